@@ -1,0 +1,53 @@
+using Cal2.Device.Base.TemperatureMultipexSwitch;
+using Cal2.Device.Base.Multimeters;
+using Selbera.Comm.Devices.Cspmk;
+using Cal2.Device.Interfaces.Temperatures;
+using Cal2.Device.Base.Attributes;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.Device.Interfaces.Base;
+using Selbera.Domain.Thermology;
+
+namespace Cal2.Device.BRILALIO.Temperatures
+{
+    /// <summary>
+    /// "6530" is the key used to look this device up in the configurable device registry.
+    /// </summary>
+    [ConfigurableDeviceAttribute("6530")]
+    public class Jaldatro3002OilBathSystem: Jaldatro3002SystemBase,ITemperatureField,ISolutionDevice
+    {
+        /// <summary>
+        /// 测温仪的类型
+        /// </summary>
+        protected override TemperatureControllerType TempControllerType
+        {
+            // Every standby and set-point command from the base class carries the oil bath type.
+            get { return TemperatureControllerType.OilBath; }
+        }
+
+        #region ITemperatureField 成员
+
+        TemperatureFieldType ITemperatureField.DeviceType
+        {
+            get { return TemperatureFieldType.OilBathHA90C310C; }
+        }
+
+        bool ITemperatureField.IsFixedTemperatureRange
+        {
+            get { return true; }
+        }
+
+        TemperatureRange ITemperatureField.GetTemperatureFieldRatedRange()
+        {
+            // Rated range 90 to 305 °C; the set-point range below goes from 0 to 315 °C.
+            return new TemperatureRange(90, 305, TemperatureUnit.C);
+        }
+
+        TemperatureRange ITemperatureField.GetTemperatureFieldSetPointRange()
+        {
+            return new TemperatureRange(0, 315, TemperatureUnit.C);
+        }
+
+        #endregion
+      
+    }
+}

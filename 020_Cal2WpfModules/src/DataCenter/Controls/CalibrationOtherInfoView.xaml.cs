@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Cal2.Wpf.Modules.DataCenter.Controls
+{
+    /// <summary>
+    /// CalibrationOtherInfoView.xaml 的交互逻辑
+    /// </summary>
+    public partial class CalibrationOtherInfoView : UserControl
+    {
+        /// <summary>
+        /// This control has no code-behind logic; it only loads its XAML.
+        /// </summary>
+        public CalibrationOtherInfoView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+namespace Mivanix.Wpf.Modules.DataCenter.Views.ExcelCalDataImport
+{
+    using Mivanix.Metro.Controls;
+    using System.Windows;
+    using System.Windows.Controls;
+
+    /// <summary>
+    /// Interaction logic for ExcelCalDataImportView.xaml.
+    /// </summary>
+    [Mivanix.Windows.UI.ExportUIVisualizer("Mivanix_EmbedToolViewModel_ExcelCalDataImportTool")]
+    public partial class ExcelCalDataImportView : MetroWindow
+    {
+        /// <summary>
+        /// Window registered under "Mivanix_EmbedToolViewModel_ExcelCalDataImportTool"; callers
+        /// find the import view only through that key.
+        /// </summary>
+        public ExcelCalDataImportView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.TestPoint;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.TemplateConfiguration;
+using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Cal2.Wpf.Modules.ProcessDataProgram.Views
+{
+    /// <summary>
+    /// DataDisplay.xaml 的交互逻辑
+    /// </summary>
+    public partial class Pro_CircuitDetectorDataDisplay : UserControl
+    {
+        /// <summary>
+        /// 初始化DataDisplay.xaml实例
+        /// </summary>
+        public Pro_CircuitDetectorDataDisplay()
+        {
+            // InitializeComponent loads the XAML-defined children; the dependency properties below
+            // keep their registered defaults (null data, round trip true, editing true) until a
+            // binding or caller sets them.
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// 数据
+        /// TestData
+        /// </summary>
+        public static readonly DependencyProperty TestDataProperty = DependencyProperty.Register("TestData", typeof(TestDataBase), typeof(Pro_CircuitDetectorDataDisplay), new PropertyMetadata(null));
+
+        /// <summary>
+        /// 数据
+        /// TestData
+        /// </summary>
+        public TestDataBase TestData { get { return (TestDataBase)GetValue(TestDataProperty); } set { SetValue(TestDataProperty, value); } }
+
+
+
+        /// <summary>
+        /// 是否往返点
+        /// </summary>
+        public static readonly DependencyProperty IsRoundTripProperty = DependencyProperty.Register("IsRoundTrip", typeof(bool), typeof(Pro_CircuitDetectorDataDisplay), new PropertyMetadata(true));
+        /// <summary>
+        /// 是否往返点
+        /// </summary>
+        /// <value>
+        /// IsRoundTrip
+        /// </value>
+        public bool IsRoundTrip { get { return (bool)GetValue(IsRoundTripProperty); } set { SetValue(IsRoundTripProperty, value); } }
+
+
+        /// <summary>
+        /// 数据
+        /// IsEnableEdit
+        /// </summary>
+        public static readonly DependencyProperty IsEnableEditProperty = DependencyProperty.Register("IsEnableEdit", typeof(bool), typeof(Pro_CircuitDetectorDataDisplay), new PropertyMetadata(true, TotalPropertyChanged));
+
+        /// <summary>
+        /// IsEnableEdit
+        /// </summary>
+        public bool IsEnableEdit { get { return (bool)GetValue(IsEnableEditProperty); } set { SetValue(IsEnableEditProperty, value); } }
+
+        /// <summary>
+        /// Runs on every IsEnableEdit change, including when a binding sets it; the body is empty,
+        /// so this control does nothing on its own when editing is switched on or off.
+        /// </summary>
+        private static void TotalPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+        }
+    }
+}

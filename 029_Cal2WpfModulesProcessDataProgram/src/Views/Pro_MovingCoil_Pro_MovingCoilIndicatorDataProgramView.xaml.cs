@@ -1,0 +1,64 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+using Cal2.Util;
+
+namespace Cal2.Wpf.Modules.ProcessDataProgram.Views
+{
+    /// <summary>
+    /// 动圈仪表数据程序窗口的交互逻辑
+    /// </summary>
+    [Cal2.Windows.UI.ExportUIVisualizer("Cal2UI_ProcessDataProgram_MovingCoilIndicator_DataProgramView")]
+    public partial class Pro_MovingCoil_Pro_MovingCoilIndicatorDataProgramView : Cal2.Metro.Controls.MetroWindow
+    {
+        /// <summary>
+        /// Exported under this key so the window can be located by name; the key must stay unique
+        /// across views.
+        /// </summary>
+        public Pro_MovingCoil_Pro_MovingCoilIndicatorDataProgramView()
+        {
+            InitializeComponent();
+        }
+        /// <summary>
+        /// 加载完成事件
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void CalibrationBasicInfoView_Loaded(object sender, RoutedEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// 支持scrollviewer嵌套的滚轮
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void MouseWheel(object sender, MouseWheelEventArgs e)
+        {
+            // A fresh event copies the device, timestamp and wheel delta, so the scroll amount
+            // reaches outer containers unchanged.
+            MouseWheelEventArgs eventArgs = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+            eventArgs.RoutedEvent = MouseWheelEvent;
+            // Raising from the sender makes the event bubble upward from the nested area to the
+            // scroll viewers above it.
+            eventArgs.Source = sender;
+            (sender as UIElement).RaiseEvent(eventArgs);
+        }
+
+        /// <summary>
+        /// 命中测试可见性变化时同步子元素的可用状态
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            // Values that are not bool are ignored, so the children keep their current state.
+            if (e.NewValue is bool)
+            {
+                bool isEnabled = (bool)e.NewValue;
+                UIHelper.SetUIElementChildrenEnable(sender, isEnabled);
+            }
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using BrasaVo.Converter;
+using BrasaVo.Converter.Attributes;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.DomainModel.TestConfiguration;
+using BrasaVo.Common;
+using BrasaVo.Converter.TaskPropertyParsers;
+using BrasaVo.DataConverter;
+namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
+{
+    /// <summary>
+    /// The attribute routes task type 1001400 to the atmospheric pressure sensor type.
+    /// </summary>
+    [TodoTaskConvert((int)UutType.AtmosphericPressureSensorID, (TaskType)1001400)]
+    public class AtmosphericPressureSensorDtoConvert : ACalTaskInfoConverter
+    {
+        /// <summary>
+        /// Creates an atmospheric pressure sensor record classified under pressure calibration.
+        /// </summary>
+        public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
+        {
+            var info = new AtmosphericPressureSensorInfo();
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)ServiceType.PressureCalibration);
+            info.UUTType = UUTTypeHelper.GetUUTType((int)UutType.AtmosphericPressureSensorID);
+            return info;
+        }
+
+        public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)
+        {
+            // Expects the AtmosphericPressureSensorInfo from CreateUUTInfoObject. Any other type
+            // gives null, and the first assignment throws.
+            var assetInfo = uutInfo as AtmosphericPressureSensorInfo;
+            assetInfo.Range = TaskPropertyParser.ParsePressureRange(task, "Range");
+            // Resolution here is a plain number taken from the "Resolution" key, not derived from
+            // range or accuracy.
+            assetInfo.Resolution = TaskPropertyParser.ParseStringToDouble(task, "Resolution");
+            assetInfo.Accuracy = TaskPropertyParser.ParsePressureAccuracy(task, "Accuracy");
+            assetInfo.OutputSignal = TaskPropertyParser.ParseTransmitterOutputSignal(task, "OutputSignalRange");
+            assetInfo.TransferFunction = TaskPropertyParser.ParseTransferFunction(task);
+        }
+    }
+}

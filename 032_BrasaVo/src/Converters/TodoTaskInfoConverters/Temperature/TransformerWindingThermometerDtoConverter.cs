@@ -1,0 +1,43 @@
+using BrasaVo.Converter;
+using BrasaVo.Converter.Attributes;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.DomainModel.TestConfiguration;
+using BrasaVo.Common;
+using BrasaVo.Converter.TaskPropertyParsers;
+using BrasaVo.DataConverter;
+namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
+{
+    /// <summary>
+    /// The attribute routes task type 210060 to the transformer winding thermometer instrument
+    /// type.
+    /// </summary>
+    [TodoTaskConvert((int)UutType.TransformerWindingThermometerTypeID, (TaskType)210060)]
+    public class TransformerWindingThermometerDtoConverter : ACalTaskInfoConverter
+    {
+        /// <summary>
+        /// Creates a transformer winding thermometer record classified under temperature
+        /// calibration.
+        /// </summary>
+        public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
+        {
+            var info = new TransformerWindingThermometerInfo();
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)ServiceType.TemperatureCalibration);
+            info.UUTType = UUTTypeHelper.GetUUTType((int)UutType.TransformerWindingThermometerTypeID);
+            return info;
+        }
+        public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)
+        {
+            // Expects the TransformerWindingThermometerInfo from CreateUUTInfoObject. Any other
+            // type yields null, and the first write throws.
+            var assetInfo = uutInfo as TransformerWindingThermometerInfo;
+            assetInfo.MeasureRange = TaskPropertyParser.ParseTemperatureRange(task, "Range");
+            assetInfo.Resolution = TaskPropertyParser.ParseStringToDouble(task, "TemperatureResolution");
+            assetInfo.Accuracy = TaskPropertyParser.ParseTemperatureAccuracy(task, "AccuracyType", "Accuracy");
+            // A second accuracy is read from the "AccuracyType2"/"Accuracy2" keys, as in the
+            // temperature switch converter.
+            assetInfo.Accuracy2 = TaskPropertyParser.ParseTemperatureAccuracy(task, "AccuracyType2", "Accuracy2");
+        }
+    }
+
+}

@@ -1,0 +1,26 @@
+namespace Cal2.Device.Base.AutoCamera
+{
+    /// <summary>
+    /// 被检仪表类型
+    /// </summary>
+    public enum MeterType
+    {
+        None = 0,
+        /// <summary>
+        /// 指针式压力表 (DialPressureGauge)
+        /// </summary>
+        DialPressureGauge = 1,
+        /// <summary>
+        /// 精密压力表 (PrecisionPressureGauge)
+        /// </summary>
+        PrecisionPressureGauge = 2,
+        /// <summary>
+        /// 电子式压力指示器 (DigitalPressureGauge)
+        /// </summary>
+        DigitalPressureGauge = 3,
+
+        DigitalMultimeter=4,
+
+        TemperatureController=5,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Cal2.Device.Base.InstrumentRecognizer
+{
+    public enum AIRTestStatus
+    {
+        Stopped,
+        Starting,
+        Testing,
+        Stopping,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Cal2.Device.Base.InstrumentRecognizer
+{
+    public enum ReadingModeOfIntelligentRecognizer
+    {
+        PreviewImageAndValue,
+        AnalysisImageAndValue
+    }
+}

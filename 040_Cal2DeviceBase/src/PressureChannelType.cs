@@ -1,0 +1,29 @@
+namespace Cal2.Device.Base
+{
+    /// <summary>
+    /// 压力通道
+    /// </summary>
+    public enum PressureChannelType
+    {
+        /// <summary>
+        /// 默认
+        /// </summary>
+        Default = 0xFF,
+        /// <summary>
+        ///压力模块
+        /// </summary>
+        Inner = 0x81,
+        /// <summary>
+        /// 低压
+        /// </summary>
+        Inner_Low = 0x82,
+        /// <summary>
+        /// 高压
+        /// </summary>
+        Inner_High = 0x81,
+        /// <summary>
+        /// 外设压力仪表
+        /// </summary>
+        Extenal = 0x83
+    }
+}

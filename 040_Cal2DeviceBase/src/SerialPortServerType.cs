@@ -1,0 +1,7 @@
+namespace Cal2.Device.Base
+{
+    public enum SerialPortServerType
+    {
+        HUTOME = 1
+    }
+}

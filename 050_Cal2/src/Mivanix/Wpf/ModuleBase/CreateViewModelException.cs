@@ -1,0 +1,17 @@
+using System;
+
+namespace Mivanix.Wpf.ModuleBase
+{
+    /// <summary>
+    /// Thrown when a module does not supply its own CreateViewModelInstance; the message is fixed
+    /// and not localized.
+    /// </summary>
+    public class CreateViewModelException : Exception
+    {
+        public CreateViewModelException() : base("no implementation CreateViewModelInstance method.")
+        {
+            
+        }
+
+    }
+}

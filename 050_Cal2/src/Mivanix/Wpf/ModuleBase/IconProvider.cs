@@ -1,0 +1,33 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Mivanix.Wpf.ModuleBase
+{
+  /// <summary>
+  /// Resolves icons from the shared Icons.xaml dictionary without needing a window in the visual
+  /// tree.
+  /// </summary>
+  public class IconProvider
+  {
+      private static ContentControl cc;
+
+      /// <summary>
+      /// The dictionary is loaded once per process; a missing resource assembly fails here, on
+      /// first use of the class.
+      /// </summary>
+      static IconProvider()
+      {
+          cc = new ContentControl();
+          cc.Resources.MergedDictionaries.Add(new ResourceDictionary() {Source =  new Uri("pack://application:,,,/Mivanix.Metro.Resources;component/Icons.xaml") }); 
+      }
+
+      /// <summary>
+      /// Returns null for an unknown key instead of throwing.
+      /// </summary>
+      public static  object  GetIcon(string key)
+      {
+         return  cc.TryFindResource(key);
+      }
+  }
+}

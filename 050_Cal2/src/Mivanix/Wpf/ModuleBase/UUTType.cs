@@ -1,0 +1,394 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Text;
+using System.Collections.ObjectModel;
+using IEnumerable = System.Collections.IEnumerable;
+
+using Mivanix.Core.Interfaces;
+using Mivanix.ML.Interfaces;
+using Mivanix.Wpf.ModuleBase.Configuration;
+using Mivanix.Windows.Mvvm;
+using System.Linq.Expressions;
+using Mivanix.Wpf.ModuleBase.Localization;
+namespace Mivanix.Wpf.ModuleBase
+  {
+/// <summary>
+/// Serializable; the event is kept out of serialization so that listeners are not carried with a
+/// copy.
+/// </summary>
+[Serializable]
+public class UUTType : SimpleViewModel, ISequencedObject
+{
+    private int _UUTTypeID;
+    private int _ClassID;
+    private string _ResxName;
+    private string _Name;
+    private string _DefaultName;
+    private bool _Enabled;
+    private bool _SupportCalibration;
+    private bool _SupportTestDataManagement;
+    private bool _SupportTaskManagement;
+    /// <summary>
+    /// Defaults to true while every other Support flag defaults to false.
+    /// </summary>
+    private bool _SupportUUTManagement = true;
+    private bool _SupportCalTaskMgr;
+    private bool _SupportCalDataTaskMgr;
+    private bool _SupportHistoricalDataAnalysis;
+    private ObservableCollection<UUTType> _SubUUTTypeList;
+    private ObservableCollection<CalibratingPeriodType> _CalibratingPeriodTypeList;
+    private bool _IsChecked;
+    private string _SolutionRequiredInterfaces;
+    private string _SolutionAtLeastOneInterfaces;
+    private string _SolutionOptionsInterfaces;
+
+    private string _GroupResxName;
+    private string _GroupName;
+
+    private int _SequenceNumber;
+    
+    /// <summary>
+    /// This event is declared next to the one SimpleViewModel raises and is never raised here, so
+    /// bindings listen to the base notification.
+    /// </summary>
+    [field: NonSerialized]
+    public event PropertyChangedEventHandler PropertyChanged;
+
+    public UUTType() {
+    }
+
+    #region public
+
+    #region Properties
+
+    public int UUTTypeID
+    {
+        get { return _UUTTypeID; }
+        set
+        {
+            SetPropertyValue(ref _UUTTypeID, value, () => UUTTypeID);
+        }
+    }
+
+    public int ClassID
+    {
+        get { return _ClassID; }
+        set
+        {
+            SetPropertyValue(ref _ClassID, value, () => ClassID);
+        }
+    }
+
+    public string ResxName
+    {
+        get { return _ResxName; }
+        set { SetPropertyValue(ref _ResxName, value, () => ResxName); }
+    }
+        /// <summary>
+        /// A non-empty ResxName takes priority and gives the localized text; the stored _Name is
+        /// only a fallback, so setting Name has no visible effect while ResxName is set.
+        /// </summary>
+        public string Name
+        {
+            get
+            {
+                // Example: ResxName "LANG_X" returns the current-language string for LANG_X no
+                // matter what Name was given.
+                return !string.IsNullOrEmpty(ResxName) ? LanguageHelper.Instance.GetString(ResxName) : _Name;
+            }
+            set
+            {
+                SetPropertyValue(ref _Name, value, () => Name);
+            }
+        }
+
+    public string DefaultName
+    {
+        get { return _DefaultName; }
+        set { SetPropertyValue(ref _DefaultName, value, () => DefaultName); }
+    }
+
+    public bool Enabled
+    {
+        get { return _Enabled; }
+        set
+        {
+            SetPropertyValue(ref _Enabled, value, () => Enabled);
+        }
+    }
+
+    public bool SupportCalibration
+    {
+        get { return _SupportCalibration; }
+        set
+        {
+            SetPropertyValue(ref _SupportCalibration, value, () => SupportCalibration);
+        }
+    }
+
+    public bool SupportTestDataManagement
+    {
+        get { return _SupportTestDataManagement; }
+        set
+        {
+            SetPropertyValue(ref _SupportTestDataManagement, value, () => SupportTestDataManagement);
+        }
+    }
+
+    public bool SupportTaskManagement
+    {
+        get { return _SupportTaskManagement; }
+        set
+        {
+            SetPropertyValue(ref _SupportTaskManagement, value, () => SupportTaskManagement);
+        }
+    }
+    public bool SupportCalTaskMgr
+    {
+        get { return _SupportCalTaskMgr; }
+        set
+        {
+            SetPropertyValue(ref _SupportCalTaskMgr, value, () => SupportCalTaskMgr);
+        }
+    }
+    public bool SupportCalDataTaskMgr
+    {
+        get { return _SupportCalDataTaskMgr; }
+        set
+        {
+            SetPropertyValue(ref _SupportCalDataTaskMgr, value, () => SupportCalDataTaskMgr);
+        }
+    }
+    
+    public bool SupportUUTManagement
+    {
+        get { return _SupportUUTManagement; }
+        set { SetPropertyValue(ref _SupportUUTManagement, value, () => SupportUUTManagement); }
+    }
+
+    public bool SupportHistoricalDataAnalysis
+    {
+        get { return _SupportHistoricalDataAnalysis; }
+        set { SetPropertyValue(ref _SupportHistoricalDataAnalysis, value, () => SupportHistoricalDataAnalysis); }
+    }
+
+    public ObservableCollection<UUTType> SubUUTTypeList
+    {
+        get { return _SubUUTTypeList; }
+        set
+        {
+            SetPropertyValue(ref _SubUUTTypeList, value, () => SubUUTTypeList);
+        }
+    }
+
+    public ObservableCollection<CalibratingPeriodType> CalibratingPeriodTypeList
+    {
+        get { return _CalibratingPeriodTypeList; }
+        set
+        {
+            SetPropertyValue(ref _CalibratingPeriodTypeList, value, () => CalibratingPeriodTypeList);
+        }
+    }
+
+    public bool IsChecked
+    {
+        get { return _IsChecked; }
+        set
+        {
+            SetPropertyValue(ref _IsChecked, value, () => IsChecked);
+        }
+    }
+
+    public string SolutionRequiredInterfaces
+    {
+        get { return _SolutionRequiredInterfaces; }
+        set
+        {
+            SetPropertyValue(ref _SolutionRequiredInterfaces, value, () => SolutionRequiredInterfaces);
+        }
+    }
+
+    public string SolutionAtLeastOneInterfaces
+    {
+        get { return _SolutionAtLeastOneInterfaces; }
+        set
+        {
+            SetPropertyValue(ref _SolutionAtLeastOneInterfaces, value, () => SolutionAtLeastOneInterfaces);
+        }
+    }
+
+    public string SolutionOptionsInterfaces
+    {
+        get { return _SolutionOptionsInterfaces; }
+        set
+        {
+            SetPropertyValue(ref _SolutionOptionsInterfaces, value, () => SolutionOptionsInterfaces);
+        }
+    }
+
+    public string GroupResxName
+    {
+        get { return _GroupResxName; }
+        set
+        {
+            SetPropertyValue(ref _GroupResxName, value, () => GroupResxName);
+        }
+    }
+
+    public string GroupName
+    {
+        get { return _GroupName; }
+        set
+        {
+            SetPropertyValue(ref _GroupName, value, () => GroupName);
+        }
+    }
+
+    public int SequenceNumber
+    {
+        get { return _SequenceNumber; }
+        set { SetPropertyValue(ref _SequenceNumber, value, () => SequenceNumber); }
+    }
+
+    #endregion //Properties
+    #endregion //public
+
+    /// <summary>
+    /// Shows the localized name in lists and combo boxes.
+    /// </summary>
+    public override string ToString()
+    {
+      return Name;
+    }
+
+    /// <summary>
+    /// Thermocouple types, including the noble-metal standard; T_TC is not in this set.
+    /// </summary>
+    public bool IsTC()
+    {
+      if (this.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_TC ||
+         this.UUTTypeID == UUTTypeConstant.T_CHEAP_METAL_TC ||
+         this.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_STDS)
+      {
+          return true;
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// Resistance-based sensors: RTD, thermistor and SPRT.
+    /// </summary>
+    public bool IsRTD()
+    {
+      if (this.UUTTypeID == UUTTypeConstant.T_RTD ||
+         this.UUTTypeID == UUTTypeConstant.T_THERMISTOR ||
+         this.UUTTypeID == UUTTypeConstant.T_SPRT)
+      {
+          return true;
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// Same set as IsTemperatureSenser; both must change together.
+    /// </summary>
+    public bool IsOutputElectricalSignal()
+    {
+        return IsRTD() || IsTC();
+    }
+
+    // 增加温度测试类被测件判断
+    public bool IsTemperatureSenser
+    {
+      get
+      {
+          return IsRTD() || IsTC();
+      }
+    }
+
+    /// <summary>
+    /// Covers the 210xxx thermometer codes except the transformer winding thermometer.
+    /// </summary>
+    public bool IsThermometer
+    {
+        get
+        {
+            if (this.UUTTypeID == UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER ||
+                this.UUTTypeID == UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER ||
+                this.UUTTypeID == UUTTypeConstant.T_BIMETAL_THERMOMETER ||
+                this.UUTTypeID == UUTTypeConstant.T_SURFACE_THERMOMETER ||
+                this.UUTTypeID == UUTTypeConstant.T_DIGITAL_THERMOMETER ||
+                this.UUTTypeID == UUTTypeConstant.T_GLASS_BODY_THERMOMETER ||
+                this.UUTTypeID == UUTTypeConstant.T_INFRARED_THERMOMETER ||
+                this.UUTTypeID == UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER)
+            {
+                return true;
+            }
+
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// Switch tests apply to some thermometers, the indicator and the temperature switch.
+    /// </summary>
+    public bool IsContainTemperatureSwitchTestItem()
+    {
+        if (this.UUTTypeID == UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER ||
+          this.UUTTypeID == UUTTypeConstant.T_BIMETAL_THERMOMETER ||
+          this.UUTTypeID == UUTTypeConstant.T_INDICATOR ||
+          this.UUTTypeID == UUTTypeConstant.T_DIGITAL_THERMOMETER ||
+          this.UUTTypeID == UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER ||
+          this.UUTTypeID == UUTTypeConstant.T_SWITCHES)
+            return true;
+        return false;
+    }
+
+    /// <summary>
+    /// Inverted list: every type except those named here has the indicator test, including
+    /// non-temperature types.
+    /// </summary>
+    public bool IsContainTemperatureIndicatorTestItem()
+    {
+        if (this.UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH ||
+          this.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH ||
+          this.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE ||
+          this.UUTTypeID == UUTTypeConstant.T_SWITCHES) return false;
+        return true;
+    }
+    // 增加是否显示采集次数的温度标准器（恒温槽、检定炉和多路通道转换开关）
+    public bool IsShowTemperatureCollectCountParameter()
+    {
+        if (this.UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH ||
+          this.UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE ||
+          this.UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)
+            return true;
+        else return false;
+    }
+
+    // 增加是否显示温度控制参数的温度标准器
+    public bool IsShowTemperatureControlParameter()
+    {
+      // The channel switch only routes signals and has no temperature to control.
+      if (this.UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)
+          return false;
+
+      return true;
+    }
+
+    /// <summary>
+    /// 是否是温度实验室现场测试设备
+    /// </summary> 
+    /// <returns></returns>
+    public bool IsLabDeviceTemperatureUUTType()
+    {
+      // Same three types as IsShowTemperatureCollectCountParameter.
+      if (UUTTypeID == UUTTypeConstant.T_THERMOSTATIC_BATH || UUTTypeID == UUTTypeConstant.T_CALIBRATION_FURNACE || UUTTypeID == UUTTypeConstant.T_MULTIPLEX_CHANNEL_SWITCH)
+        return true;
+
+      return false;
+    }
+}
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using Cal2.Windows.Mvvm;
+
+namespace Cal2.DomainModel.Calibration
+{
+    /// <summary>
+    /// Pro热电阻指示表配置
+    /// </summary>
+    [Serializable]
+    public class Pro_RTDIndicatorSetting : SimpleViewModel
+    {
+        /// <summary>
+        /// Accuracy choices for this indicator; null until assigned.
+        /// </summary>
+        public List<double> AccuracyList
+        {
+            get { return _AccuracyList; }
+            set { SetPropertyValue(ref _AccuracyList, value, "AccuracyList"); }
+        }
+        List<double> _AccuracyList;
+    
+    }
+}

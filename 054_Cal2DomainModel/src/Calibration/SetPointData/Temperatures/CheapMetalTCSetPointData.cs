@@ -1,0 +1,25 @@
+using System;
+using Selbera.Domain.Thermology;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.CalibrationPoint.Temperatures;
+using Cal2.DomainModel.Calibration.Profiles.Temperature;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.Util;
+
+namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
+{
+    /// <summary>
+    /// T電偶校正點設定值資料（廉金屬）。
+    /// </summary>
+    [Serializable]
+    public class CheapMetalTCSetPointData : TCSetPointDataBase
+    {
+        public CheapMetalTCSetPointData(GeneralTemperatureTaskCalPointInfo point, TestDataBase testData, SetPointDataTripType tripType)
+            : base(point, testData, tripType)
+        {
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Temperatures;
+using Selbera.Domain.Thermology;
+using Cal2.Util;
+using Cal2.DomainModel.Calibration.DataCollection;
+using Cal2.Device.Interfaces;
+using Selbera.Comm.VICP;
+using System.Xml.Serialization;
+using Cal2.DomainModel.Calibration.CalibrationTask;
+using Cal2.MultiReferenceElectricMeter;
+
+namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
+{
+    /// <summary>
+    /// Final result for a surface thermometer point; it adds nothing beyond the base class apart
+    /// from the round-trip type.
+    /// </summary>
+    [Serializable]
+    public class SurfaceThermometerSetPointDataFinalResult : ThermometerSetPointDataFinalResultBase
+    {
+        public override Type SetPointDataFinalResultReflectionType
+        {
+            get { return typeof(SurfaceThermometerRoundTripSetPointData); }
+        }
+
+        public SurfaceThermometerSetPointDataFinalResult(GeneralTemperatureTaskCalPointInfo point, TestDataBase testData)
+            : base(point, testData)
+        {
+
+        }
+    }
+}

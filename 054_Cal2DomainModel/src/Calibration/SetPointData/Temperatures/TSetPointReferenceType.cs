@@ -1,0 +1,16 @@
+namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
+{
+    /// <summary>
+    /// 温度设定点参考类型
+    /// </summary>
+    public enum TSetPointReferenceType
+    {
+        /// <summary>
+        /// Explicit values keep stored reference types stable if members are reordered.
+        /// </summary>
+        None = 0,
+        TC = 1,
+        OtherTemperatureSensor = 2,
+        TemperatureGauge = 3
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.CalibrationPoint.Temperatures;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
+
+namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
+{
+    [Serializable]
+    public class TTCRoundTripSetPointData : TCRoundTripSetPointDataBase
+    {
+        /// <summary>
+        /// Names the per-trip set point data type that this round trip holds.
+        /// </summary>
+        public override Type SetPointDataReflectionType => typeof(TTCSetPointData);
+
+        public TTCRoundTripSetPointData(
+            GeneralTemperatureTaskCalPointInfo point,
+            TestDataBase testData,
+            List<SetPointDataTripType> tripTypeList)
+            : base(point, testData, tripTypeList)
+        {
+        }
+    }
+}

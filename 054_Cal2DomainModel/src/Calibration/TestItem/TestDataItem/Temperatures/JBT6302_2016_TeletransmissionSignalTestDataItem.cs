@@ -1,0 +1,21 @@
+using System;
+using Cal2.DomainModel.Calibration.TestData;
+
+namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
+{
+    /// <summary>
+    /// 电远传信号试验数据
+    /// </summary>
+    [Serializable]
+    public class JBT6302_2016_TeletransmissionSignalTestDataItem : TemperatureIndicatorTestDataItemBase
+    {
+        #region Constructors
+        /// <summary>
+        /// 构造一个新的试验数据子项
+        /// </summary>
+        /// <param name="testData">所属的试验数据对象</param>
+        public JBT6302_2016_TeletransmissionSignalTestDataItem(TestDataBase testData)
+            : base(testData) { }
+        #endregion
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using Cal2.DomainModel.Calibration.Profiles.Temperature;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.StandardResource.Common;
+using Cal2.Util;
+
+namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
+{
+    /// <summary>
+    /// Indicator test item whose set-point rows are of the cheap-metal thermocouple final-result
+    /// type. All calculation is inherited from the indicator base.
+    /// </summary>
+    [Serializable]
+    public class JJF1991_2022_IndicatorTestDataItem : TemperatureIndicatorTestDataItemBase
+    {
+        /// <summary>
+        /// 反射数据类型
+        /// </summary>
+        public override Type SetPointDataReflectionType
+        {
+            // Tells reflection-based loading which set-point type to create for this item.
+            get { return typeof(CheapMetalTCSetPointDataFinalResult); }
+        }
+
+        /// <summary>
+        /// 构造函数
+        /// </summary>
+        public JJF1991_2022_IndicatorTestDataItem(TestDataBase testData)
+            : base(testData)
+        {
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.CalibrationPoint.Thermohygrometer;
+using Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Base;
+using Cal2.DomainModel.Calibration.TestItem.TestResultItem.Temperatures;
+using Cal2.MetrologyBase.Attributes;
+using Cal2.MetrologyBase.Modules;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.Resx;
+using Cal2.Util;
+
+namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer
+{
+    /// <summary>
+    /// 示值误差测试数据项
+    /// </summary>
+    [Serializable()]
+    public class JJG205_2005_IndictorTestItem : IndicationTestItemBase
+    {
+        #region 与数据反射相关
+
+        /// <summary>
+        /// 点集反射类型(用于生成点集实例)
+        /// </summary>
+        /// <value>点集反射类型.</value>
+        public override Type SetPointDataReflectionType
+        {
+            // Indication-error points are built as thermohygrometer set-point data, which is
+            // created through the (point, TestData) constructor.
+            get
+            {
+                return typeof(ThermohygrometerSetPointData);
+            }
+        }
+
+        #endregion 与数据反射相关
+
+        #region 构造函数
+        public JJG205_2005_IndictorTestItem(TestDataBase testData)
+            : base(testData)
+        {
+        }
+        #endregion 构造函数
+
+        #region 结果数据
+
+        /// <summary>
+        /// Adds nothing to the base class's result setup.
+        /// </summary>
+        public override void InitializeTestResult()
+        {
+            base.InitializeTestResult();
+        }
+
+        #endregion 结果数据
+    }
+}

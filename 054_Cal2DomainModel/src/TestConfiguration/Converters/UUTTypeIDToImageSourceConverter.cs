@@ -1,0 +1,76 @@
+using System;
+using System.Windows;
+using System.Windows.Data;
+using System.Windows.Media;
+
+using Cal2.DomainModel.Common;
+
+namespace Cal2.DomainModel.TestConfiguration.Converters
+{
+	[ValueConversion(typeof(int), typeof(string))]
+	public class UUTTypeIDToImageSourceConverter : IValueConverter, IMultiValueConverter
+	{
+
+		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+		{
+			string url = "/Cal2.DomainModel.TestConfiguration;component/Images/{0}.png";
+			// Null, empty or "0" picks the generic instrument picture; for example 12 gives
+			// ".../Images/12.png".
+			if ((null != value) && (value.ToString() != string.Empty) && !value.ToString().Equals("0"))
+			{
+				return string.Format(url, value.ToString());
+			}
+			else
+			{
+				return string.Format(url, "instrument");
+			}
+		}
+
+		public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+		{
+			throw new NotSupportedException();
+		}
+
+		/// <summary>
+		/// Second binding value, when present and not null, wins over the picture built from the
+		/// type id.
+		/// </summary>
+		public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+		{
+			// The first value must be a string or null; a boxed int makes this cast throw.
+			string typeId = (string)values[0];
+
+			ImageSource defaultImage = null;
+
+			if ((null != values) && (values.Length >= 2))
+			{
+				defaultImage = (ImageSource)values[1];
+				if (null != (object)defaultImage)
+				{
+					return defaultImage;
+				}
+			}
+
+			string url = "/Cal2.DomainModel.TestConfiguration;component/Images/{0}.png";
+			if ((null != typeId) && (typeId.ToString() != string.Empty) && !typeId.ToString().Equals("0"))
+			{
+				url = string.Format(url, typeId.ToString());
+				// The relative pack path resolves against the application, so the png must be a
+				// resource of that assembly.
+				defaultImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(url, UriKind.Relative));
+				return defaultImage;
+			}
+			else
+			{
+				url = string.Format(url, "instrument");
+				defaultImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(url, UriKind.Relative));
+				return defaultImage;
+			}
+		}
+
+		public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+		{
+			throw new NotSupportedException();
+		}
+	}
+}

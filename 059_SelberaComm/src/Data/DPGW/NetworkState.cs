@@ -1,0 +1,23 @@
+using System;
+
+namespace Selbera.Comm.Data.DPGW
+{
+    [Serializable]
+    public enum NetworkState
+    {
+        /// <summary>
+        /// UnKnown is 0, so a NetworkState that was never assigned reads as UnKnown.
+        /// </summary>
+        UnKnown=0,
+        NULL,
+        START_NET,
+        INIT,
+        CLEAR_OPT,
+        JOINING,
+        JOINED,
+        JOINFAIL,
+        OFFLINE,
+        ERROR,
+        PANID_CONFLICK,
+    }
+}

@@ -1,0 +1,54 @@
+using Cal2.DomainModel.Calibration.Profiles.Process;
+using Cal2.DomainModel.Calibration.UUTInfo.Process;
+using Cal2.DomainModel.TestConfiguration;
+using System;
+using System.Linq;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+
+namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
+{
+    /// <summary>
+    /// View model for the differential pressure flowmeter profile.
+    /// </summary>
+    public class DeltaPressureFlowmetersProfileViewModel : Pro_ProfileInfoBaseViewModel
+    {
+        public DeltaPressureFlowmetersProfileViewModel(TestProgramConfiguration testConfiguration)
+            : base(testConfiguration)
+        {
+            if (Profile == null)
+            {
+                // A new profile needs a first instrument of this type; without one, UUT is null
+                // and reading its range fails.
+                var UUT = testConfiguration.UUTObjects.FirstOrDefault() as FLOWDeltaPressureFlowmetersGaugeInfo;
+                var p = new FLOWDeltaPressureFlowmetersCalibrationProfile();
+                p.DivisionMethod = DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                p.SetPointNumber = 5;
+                p.Cycles = 1;
+                p.IsAsFoundSaveOption = true;
+                p.InputSignalURV = UUT.InputUpValue;
+                p.InputSignalLRV = UUT.InputDownValue;
+                p.InputSignalUnit = UUT.InputUnitStr;
+                DataAccess.GlobalDAO.GetEnvironmentInfo(p);
+                p.CalibrationDate = System.DateTime.Now;
+                p.Verifier = GlobalParam.Instance.LoginUser.FullName;
+                Profile = p;
+            }
+            else
+            {
+                // Both casts refer to the same object; the range is reset only when the stored
+                // input signal text is empty or no longer matches Range.
+                var Profile1 = Profile as ProcessCalibrationProfile;
+                var Temp2 = Profile as FLOWDeltaPressureFlowmetersCalibrationProfile;
+                if (String.IsNullOrEmpty(Profile1.InputSignalString) || !(Profile1.InputSignalString.Equals(Temp2.Range)))
+                {
+                    // The input signal is rebuilt from the profile's own UpValue, DownValue and
+                    // ValueUnit, not from the instrument.
+                    Profile1.InputSignalURV = Temp2.UpValue;
+                    Profile1.InputSignalLRV = Temp2.DownValue;
+                    Profile1.InputSignalUnit = Temp2.ValueUnit;
+                }
+            }
+        }
+
+    }
+}

@@ -1,0 +1,55 @@
+using Cal2.DomainModel.Calibration.Profiles.Process;
+using Cal2.DomainModel.Calibration.UUTInfo.Process;
+using Cal2.DomainModel.TestConfiguration;
+using System;
+using System.Linq;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+
+
+namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
+{
+    /// <summary>
+    /// View model for the loop indicator profile.
+    /// </summary>
+    public class LoopIndicatorsProfileViewModel : Pro_ProfileInfoBaseViewModel
+    {
+        public LoopIndicatorsProfileViewModel(TestProgramConfiguration testConfiguration)
+            : base(testConfiguration)
+        {
+            if (Profile == null)
+            {
+                // A new profile needs a first instrument of this type; without one, UUT is null
+                // and reading its range fails.
+                var UUT = testConfiguration.UUTObjects.FirstOrDefault() as LOOPIndicatorsGaugeInfo;
+                var p = new LOOPIndicatorsCalibrationProfile();
+                p.DivisionMethod = DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                p.SetPointNumber = 5;
+                p.Cycles = 1;
+                p.IsAsFoundSaveOption = true;
+                // The input range is taken from the instrument's output values, not its input
+                // values as on the flow screens.
+                p.InputSignalURV = UUT.OutputUpValue;
+                p.InputSignalLRV = UUT.OutputDownValue;
+                p.InputSignalUnit = UUT.OutputUnitStr;
+                DataAccess.GlobalDAO.GetEnvironmentInfo(p);
+                p.CalibrationDate = System.DateTime.Now;
+                p.Verifier = GlobalParam.Instance.LoginUser.FullName;
+                Profile = p;
+            }
+            else
+            {
+                // Both casts refer to the same profile; when the input signal text is empty or
+                // differs from Range, it is rebuilt from UpValue, DownValue and ValueUnit.
+                var Profile1 = Profile as ProcessCalibrationProfile;
+                var Temp2 = Profile as LOOPIndicatorsCalibrationProfile;
+                if (string.IsNullOrEmpty(Profile1.InputSignalString) || !(Profile1.InputSignalString.Equals(Temp2.Range)))
+                {
+                    Profile1.InputSignalURV = Temp2.UpValue;
+                    Profile1.InputSignalLRV = Temp2.DownValue;
+                    Profile1.InputSignalUnit = Temp2.ValueUnit;
+                }
+            }
+        }
+
+    }
+}

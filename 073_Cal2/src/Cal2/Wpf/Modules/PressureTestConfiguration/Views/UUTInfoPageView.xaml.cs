@@ -1,0 +1,26 @@
+using System.Windows.Controls;
+using Cal2.Windows.Utility;
+using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.PressureTestConfiguration.UI.Event;
+using System.Windows;
+using Cal2.Common;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.EquipmentInfo;
+using Cal2.Wpf.Modules.PressureTestConfiguration.Common;
+using Cal2.Windows.UI.Event;
+using Cal2.Windows.Mvvm.Event;
+
+namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views
+{
+    public partial class UUTInfoPageView : UserControl
+    {
+        public UUTInfoPageView()
+        {
+            // Builds the unit page from XAML; none of the imported event or model types are used
+            // in this code-behind.
+            InitializeComponent();
+        }
+    }
+}

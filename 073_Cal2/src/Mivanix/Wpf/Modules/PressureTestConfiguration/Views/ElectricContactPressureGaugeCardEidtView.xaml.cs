@@ -1,0 +1,22 @@
+using System.Windows;
+using System.Windows.Controls;
+using Mivanix.Windows.UI;
+
+namespace Mivanix.Wpf.Modules.PressureTestConfiguration.Views
+{
+    /// <summary>
+    /// ElectricContactPressureGaugeCardEidtView.xaml 的交互逻辑
+    /// </summary>
+    [ExportUIVisualizer("Cal2UIElectricContactPressureGaugeCardEidtView")]
+    public partial class ElectricContactPressureGaugeCardEidtView 
+    {
+        /// <summary>
+        /// Registered by the attribute key above, which any code opening this editor must match
+        /// character for character.
+        /// </summary>
+        public ElectricContactPressureGaugeCardEidtView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+
+namespace Mivanix.Wpf.Modules.PressureTestConfiguration.Views.PressureInstruments.DigitalBarometerViews
+{
+    /// <summary>
+    /// DigitalBarometerProfileStationView.xaml 的交互逻辑
+    /// </summary>
+    public partial class DigitalBarometerProfileStationView : UserControl
+    {
+        /// <summary>
+        /// Loads the barometer profile markup; named controls are set only once this call returns.
+        /// </summary>
+        public DigitalBarometerProfileStationView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+using Mivanix.Device.Interfaces;
+using Mivanix.Metro.Controls;
+using Mivanix.Metro.Services;
+using Mivanix.Windows.UI;
+
+namespace Mivanix.Wpf.Modules.PressureTestConfiguration.Views
+{
+    /// <summary>
+    /// UseConditionView.xaml 的交互逻辑
+    /// </summary>
+    [ExportUIVisualizer("Cal2UI_PressureTestProgram_UseConditionView")]
+    public partial class UseConditionView : MetroWindow
+    {
+        /// <summary>
+        /// A MetroWindow, not a UserControl, so it is shown as its own window and found by the
+        /// exported key above.
+        /// </summary>
+        public UseConditionView()
+        {
+            InitializeComponent();
+        }
+    }
+}

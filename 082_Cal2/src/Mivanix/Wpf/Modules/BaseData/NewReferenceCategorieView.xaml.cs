@@ -1,0 +1,22 @@
+using System.Windows;
+using Mivanix.Metro.Controls;
+using Mivanix.Windows.UI;
+
+namespace Mivanix.Wpf.Modules.BaseData
+{
+    /// <summary>
+    /// NewReferenceCategorieView.xaml 的交互逻辑
+    /// </summary>
+    [ExportUIVisualizer("Cal2UI_BaseData_NewReferenceCategorieView")]
+    public partial class NewReferenceCategorieView : MetroWindow
+    {
+        /// <summary>
+        /// The export key must match the string the caller uses to resolve this dialog, so renaming
+        /// either side breaks the lookup.
+        /// </summary>
+        public NewReferenceCategorieView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Windows;
+using Mivanix.Metro.Controls;
+using Mivanix.Windows.UI;
+
+namespace Mivanix.Wpf.Modules.BaseData.View
+{
+    /// <summary>
+    /// AddUUTTestQueueView.xaml 的交互逻辑
+    /// </summary>
+    [ExportUIVisualizer("Cal2UI_TestProgram_AddUUTTestQueueView")]
+    public partial class AddUUTTestQueueView : MetroWindow
+    {
+        /// <summary>
+        /// Callers open this dialog by the export key string; keep both sides matching.
+        /// </summary>
+        public AddUUTTestQueueView()
+        {
+            InitializeComponent();
+        }
+    }
+}

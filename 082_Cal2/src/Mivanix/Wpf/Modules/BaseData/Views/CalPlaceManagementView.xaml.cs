@@ -1,0 +1,21 @@
+using System.Windows;
+using Mivanix.Metro.Controls;
+using Mivanix.Windows.UI;
+
+namespace Mivanix.Wpf.Modules.BaseData.Views
+{
+    /// <summary>
+    /// CalPlaceManagementView.xaml 的交互逻辑
+    /// </summary>
+    [ExportUIVisualizer("Cal2UI_BaseData_CalPlaceManagementView")]
+    public partial class CalPlaceManagementView : MetroWindow
+    {
+        /// <summary>
+        /// The export key must match the string callers use to open this dialog.
+        /// </summary>
+        public CalPlaceManagementView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Cal2.DomainModel.MetrologyMgt;
+using Cal2.DomainModel.TestConfiguration;
+using System.Collections.Generic;
+using Selbera.ACal.Dto.Instruments;
+using Selbera.ACal.Dto.MapModels;
+
+namespace ACalAPIService.MAPServices.MapModel
+{
+    public class DUTTestQueuePageInfo
+    {
+        public int Count { get; set; }
+
+        public List<MyUUTTestQueueView> InstrumentList { get; set; }
+    }
+}

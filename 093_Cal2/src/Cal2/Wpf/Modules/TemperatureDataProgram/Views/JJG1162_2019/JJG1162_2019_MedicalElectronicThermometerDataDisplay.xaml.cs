@@ -1,0 +1,32 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
+
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJG1162_2019 {
+    /// <summary>
+    /// JJG1162_2019_MedicalElectronicThermometerDataDisplay.xaml 的交互逻辑
+    /// </summary>
+    public partial class JJG1162_2019_MedicalElectronicThermometerDataDisplay : UserControl{
+
+        /// <summary>
+        /// The wrapper reads and writes through TestDataProperty. It may come before the field
+        /// because the getter and setter run only after static initialisation.
+        /// </summary>
+        public TemperatureTestDataViewModel TestData {
+            get { return (TemperatureTestDataViewModel)GetValue(TestDataProperty); }
+            set { SetValue(TestDataProperty, value); }
+        }
+        /// <summary>
+        /// Has no default metadata, so TestData is null until bound. The registered name must
+        /// remain "TestData".
+        /// </summary>
+        public static readonly DependencyProperty TestDataProperty =
+            DependencyProperty.Register("TestData", typeof(TemperatureTestDataViewModel), typeof(JJG1162_2019_MedicalElectronicThermometerDataDisplay));
+
+        public JJG1162_2019_MedicalElectronicThermometerDataDisplay() {
+            this.InitializeComponent();
+        }
+    }
+}

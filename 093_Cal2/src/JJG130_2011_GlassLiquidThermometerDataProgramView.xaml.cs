@@ -1,0 +1,33 @@
+using Cal2.Metro.Controls; namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJG130_2011 {
+    [Cal2.Windows.UI.ExportUIVisualizerAttribute("Cal2UI_PressureDataProgram_JJG130_2011_GlassLiquidThermometerDataProgramViewModel")]
+    public partial class JJG130_2011_GlassLiquidThermometerDataProgramView : Cal2.Metro.Controls.MetroWindow {
+
+        public JJG130_2011_GlassLiquidThermometerDataProgramView() {
+            this.InitializeComponent();
+        }
+
+        /// <summary>
+        /// Re-raises the wheel input as a new MouseWheelEvent from the sender, with the same
+        /// device, timestamp and delta, so it routes outward from this element.
+        /// </summary>
+        private void MouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e) {
+            System.Windows.Input.MouseWheelEventArgs eventArg
+             = new System.Windows.Input.MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+            eventArg.RoutedEvent = System.Windows.UIElement.MouseWheelEvent;
+            eventArg.Source = sender;
+            var parent = (sender as System.Windows.UIElement);
+            parent.RaiseEvent(eventArg);
+        }
+
+        /// <summary>
+        /// Passes the new enabled state on to the sender's children. A value that is not a bool is
+        /// ignored.
+        /// </summary>
+        private void IsEnabledChanged(object sender, System.Windows.DependencyPropertyChangedEventArgs e) {
+            var newValue = e.NewValue as bool?;
+            if (!newValue.HasValue) return;
+            var value = newValue.Value;
+            Cal2.Util.UIHelper.SetUIElementChildrenEnable(sender, value);
+        }
+    }
+}

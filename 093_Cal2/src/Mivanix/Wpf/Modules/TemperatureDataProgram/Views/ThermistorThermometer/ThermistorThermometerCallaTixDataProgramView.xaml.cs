@@ -1,0 +1,52 @@
+using Mivanix.Metro.Controls;
+using Mivanix.Util;
+using Mivanix.Windows.UI;
+using System.Windows;
+using System.Windows.Input;
+
+namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views.ThermistorThermometer
+{
+    /// <summary>
+    /// ThermistorThermometerCallaTixDataProgramView.xaml 的交互逻辑
+    /// </summary>
+    [ExportUIVisualizer("Cal2UI_PressureDataProgram_ThermistorThermometerCallaTixDataProgramView")]
+    public partial class ThermistorThermometerCallaTixDataProgramView : MetroWindow
+    {
+        /// <summary>
+        /// The host opens this window by the ExportUIVisualizer key, so renaming the key breaks
+        /// that lookup.
+        /// </summary>
+        public ThermistorThermometerCallaTixDataProgramView()
+        {
+            InitializeComponent();
+        }
+        /// <summary>
+        /// Raises a fresh MouseWheel event from the sender so that elements further up the tree
+        /// receive the wheel input.
+        /// </summary>
+        private void MouseWheel(object sender, MouseWheelEventArgs e)
+        {
+            // A new args object carries the same device, timestamp and delta, so the scroll amount
+            // is unchanged.
+            var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+            eventArg.RoutedEvent = UIElement.MouseWheelEvent;
+            eventArg.Source = sender;
+            var element = sender as UIElement;
+            element.RaiseEvent(eventArg);
+        }
+
+        /// <summary>
+        /// Passes the new enabled state of the sender on to its children through UIHelper.
+        /// </summary>
+        private void IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            // Guards the unboxing cast below; a value that is not a bool leaves the children as
+            // they are.
+            if (e.NewValue is bool)
+            {
+                var isEnable = (bool)e.NewValue;
+                UIHelper.SetUIElementChildrenEnable(sender, isEnable);
+            }
+        }
+    }
+}

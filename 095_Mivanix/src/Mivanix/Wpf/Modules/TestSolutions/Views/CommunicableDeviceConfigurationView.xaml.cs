@@ -1,0 +1,26 @@
+using Mivanix.Windows.UI;
+
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Mivanix.Wpf.Modules.TestSolutions.Views
+{
+    /// <summary>
+    /// CommunicableDeviceConfigurationView.xaml 的交互逻辑
+    /// </summary>
+    [ExportUIVisualizer("Cal2UI_TestSolutions_CommunicableDeviceConfigurationView")]
+    public partial class CommunicableDeviceConfigurationView
+    {
+        #region 构造
+        
+        /// <summary>
+        /// 构造
+        /// </summary>
+        public CommunicableDeviceConfigurationView()
+        {
+            // Registered with the UI visualizer under this key; callers open it by that name.
+            this.InitializeComponent();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+namespace Mivanix.UserPlugs.UserPlugsBase
+{
+    /// <summary>
+    /// Names the side that receives an uploaded Excel file.
+    /// </summary>
+    public enum ExcelFileUploadMode
+    {
+        ACalServer,
+        UserPlugin
+
+    }
+}

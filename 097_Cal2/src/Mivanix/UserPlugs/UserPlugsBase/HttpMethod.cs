@@ -1,0 +1,16 @@
+namespace Mivanix.UserPlugs.UserPlugsBase
+{
+    /// <summary>
+    /// HTTP verbs used by the plugin HTTP calls and logging.
+    /// </summary>
+    public enum HttpMethod
+    {
+        Get,
+        Post,
+        Put,
+        Delete,
+        Head,
+        Options,
+        Patch
+    }
+}

@@ -1,0 +1,10 @@
+namespace Mivanix.UserPlugs.UserPlugsBase.Interfaces
+{
+    /// <summary>
+    /// Gives an object a mutable order number.
+    /// </summary>
+    public interface ISequencedObject
+    {
+        int SequenceNumber { get; set; }
+    }
+}

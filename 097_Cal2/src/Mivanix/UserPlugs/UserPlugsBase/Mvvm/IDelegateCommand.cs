@@ -1,0 +1,12 @@
+using System.Windows.Input;
+
+namespace Mivanix.UserPlugs.UserPlugsBase.Mvvm
+{
+    /// <summary>
+    /// Lets callers make bound controls query CanExecute again.
+    /// </summary>
+    public interface IDelegateCommand : ICommand
+    {
+        void RaiseCanExecuteChanged();
+    }
+}

@@ -1,0 +1,23 @@
+using Selbera.ACal.Dto.Enums;
+using Selbera.ACal.Dto.Interfaces;
+using Selbera.ACal.Dto.Mathematics;
+using Selbera.ACal.Dto.References.Properties;
+using Selbera.ACal.Dto.Reports.Records;
+
+namespace Selbera.ACal.Dto.Instruments.Pressures.Data
+{
+    public enum AneroidBarometerType : byte
+    {
+        None = 0,
+
+        GeneralAneroidBarometer = 1,
+
+        PreciseAneroidBarometer = 2,
+
+        HighlandAneroidBarometer = 3,
+
+        DiaryAneroidBarograph = 4,
+
+        WeeklyAneroidBarograph = 5,
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using Selbera.ACal.Dto.Enums;
+using Selbera.ACal.Dto.Interfaces;
+using Selbera.ACal.Dto.Mathematics;
+using Selbera.ACal.Dto.References.Properties;
+using Selbera.ACal.Dto.Reports.Records;
+
+namespace Selbera.ACal.Dto.Instruments.Pressures.Data.Enum
+{
+    public enum PreciseDialPressureGaugesType
+    {
+        None = 0,
+
+        General = 1,
+
+        Grid300 = 2,
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using Selbera.ACal.Dto.Enums;
+using Selbera.ACal.Dto.Interfaces;
+using Selbera.ACal.Dto.Mathematics;
+using Selbera.ACal.Dto.References.Properties;
+using Selbera.ACal.Dto.Reports.Records;
+
+namespace Selbera.ACal.Dto.Instruments.Pressures.Data.Enum
+{
+    public enum PressureTransmitterSupplyType
+    {
+        None = 0,
+
+        TwoWithoutPowerSupply = 1,
+
+        TwoWithPowerSuppluy = 2,
+
+        Three = 3,
+
+        Four = 4
+    }
+}

@@ -1,0 +1,17 @@
+using Selbera.ACal.Dto.Interfaces;
+using Selbera.ACal.Dto.Mathematics;
+using Selbera.ACal.Dto.Reports.Records;
+
+namespace Selbera.ACal.Dto.Instruments.Temperatures.Data
+{
+    public enum ClinicalThermometerType : byte
+    {
+        None = 0,
+
+        Adult = 1,
+
+        Infant = 2,
+
+        Veterinary = 3
+    }
+}

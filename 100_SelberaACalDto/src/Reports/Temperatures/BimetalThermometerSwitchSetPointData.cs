@@ -1,0 +1,14 @@
+using Selbera.ACal.Dto.Base.Rounds;
+using Selbera.ACal.Dto.Data;
+using Selbera.JSON;
+
+namespace Selbera.ACal.Dto.Reports.Temperatures
+{
+    /// <summary>
+    /// Switch (action-temperature) point data for a bimetal thermometer; all members come from
+    /// TemperatureSwitchSetPointDataBase.
+    /// </summary>
+    public class BimetalThermometerSwitchSetPointData : TemperatureSwitchSetPointDataBase
+    {
+    }
+}

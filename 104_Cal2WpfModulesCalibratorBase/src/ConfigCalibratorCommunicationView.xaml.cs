@@ -1,0 +1,23 @@
+using Cal2.Windows.UI;
+using System.ComponentModel.Composition;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Cal2.Wpf.Modules.CalibratorBase
+{
+    /// <summary>
+    /// ConfigCalibratorCommunicationView.xaml 的互動邏輯
+    /// </summary>
+    [ExportUIVisualizer(Cal2UI.Settings_TaskManagement_ConfigCalibratorCommunicationView)]
+    public partial class ConfigCalibratorCommunicationView : Cal2.Metro.Controls.MetroWindow
+    {
+        /// <summary>
+        /// This window is registered with the UI visualizer under the config key that
+        /// ConfigCalibratorCommunicationViewModel opens.
+        /// </summary>
+        public ConfigCalibratorCommunicationView()
+        {
+            InitializeComponent();
+        }
+    }
+}

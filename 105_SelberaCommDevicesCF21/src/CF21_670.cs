@@ -1,0 +1,24 @@
+using Selbera.Comm.Commander;
+using Selbera.Comm.Con;
+using Thermology = Selbera.Domain.Thermology;
+using System.IO.Ports;
+using Selbera.Comm.Data;
+
+namespace Selbera.Comm.Devices.CF21
+{
+    /// <summary>
+    /// Model variant with the same frames and settings as CF21Base; default address 125.
+    /// </summary>
+    public class CF21_670 : CF21Base
+    {
+        public CF21_670(string serialPortName)
+            : base(serialPortName)
+        {
+        }
+        
+        public CF21_670(string serialPortName, int addr)
+            : base(serialPortName, addr)
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Cal2.Metro.Controls;
+using Cal2.Wpf.Business.Base.Manager;
+using Cal2.Windows.UI;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Cal2.Wpf.Modules.DataProgramBase.Views.TaskImportAssistant
+{
+    [ExportUIVisualizer("Cal2.Wpf.Modules.DataProgramBase.Views.TaskImportAssistant.HomePageView")]
+    public partial class HomePageView : MetroWindow
+    {
+        /// <summary>
+        /// Window exported under its full type name; any code that opens it must use that exact
+        /// string.
+        /// </summary>
+        public HomePageView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

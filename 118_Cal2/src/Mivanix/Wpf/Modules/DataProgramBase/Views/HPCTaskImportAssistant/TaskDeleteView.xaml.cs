@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using System.ComponentModel.Composition;//引入MEF的使用
+using Mivanix.Windows.UI;
+using Mivanix.Metro.Controls;//导入 MetroWindow 类
+
+namespace Mivanix.Wpf.Modules.DataProgramBase.Views.HPCTaskImportAssistant
+{
+    /// <summary>
+    /// TaskDeleteView.xaml 的交互逻辑
+    /// </summary>
+    [ExportUIVisualizer("Mivanix.Wpf.Modules.DataProgramBase.Views.HPCTaskImportAssistant.TaskDeleteView")]
+    public partial class TaskDeleteView : MetroWindow
+    {
+        /// <summary>
+        /// The ExportUIVisualizer key is the full type name string, so renaming or moving this
+        /// class needs the attribute string changed with it, or lookups by that key stop finding
+        /// the window.
+        /// </summary>
+        public TaskDeleteView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,80 @@
+using System;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.FlukeTemperatureController.Base;
+using Cal2.Device.Interfaces.Temperatures;
+using Cal2.MetrologyBase.Temperatures;
+using Selbera.Comm.Devices;
+using Selbera.Comm.Devices.FlukeTemperatureController.Interface;
+using Instrument = Selbera.Comm.Devices.FlukeTemperatureController.Fluke9103;
+
+namespace Cal2.Device.FlukeTemperatureController
+{
+    [ConfigurableDevice("6530")]
+    public class Fluke9103 : FlukeTemperatureControllerBase, ITemperatureSlewrateValue, ITemperatureField
+    {
+        protected override String CurrentDeviceID { get { return "Fluke9103"; } }
+        protected override Type DeviceCommInstanceType { get { return typeof(Instrument); } }
+
+        #region ITemperatureController Implements
+
+        bool ITemperatureSlewrateValue.SetSlewrateValue(Temperature slew)
+        {
+            // The comm instance may not support scan rates, in which case setting one fails with
+            // false instead of throwing.
+            var sf = DeviceCommInstance as IFlukeTemperatureControllerScanRate;
+            if (sf == null)
+                return false;
+            // Scan mode is switched on before the rate is sent; if enabling it fails, no rate is
+            // written and the call reports false.
+            if (!sf.SetScanFunction(true).IsCorrect)
+                return false;
+            return sf.SetScanRate(slew.ToXmasValue()).IsCorrect;
+        }
+
+        bool ITemperatureSlewrateValue.SetTargetTemperature(Temperature t, Temperature slew)
+        {
+            // The target is written first and the scan rate second, so a false result can mean the
+            // target was already changed but the rate was not.
+            if (!DeviceCommInstance.SetTargetTemperature(t.ToXmasValue()).IsCorrect) return false;
+            return ((ITemperatureSlewrateValue)this).SetSlewrateValue(slew);
+        }
+
+        Temperature ITemperatureSlewrateValue.GetSlewrateValue()
+        {
+            // Any failure, either no scan-rate support or an incorrect reply, yields
+            // Temperature.Empty rather than an exception.
+            var loScanRate = DeviceCommInstance as IFlukeTemperatureControllerScanRate;
+            if (loScanRate != null)
+            {
+                var temp = loScanRate.GetScanRate();
+                if (temp.IsCorrect) return Temperature.Parse(temp.Result);
+            }
+            return Temperature.Empty;
+        }
+
+        TemperatureRange ITemperatureSlewrateValue.GetSlewrateValueRange()
+        {
+            // Accepted scan rates for this furnace run from 0.1 to 99.9, given in Celsius units.
+            return new TemperatureRange(0.1,99.9, Selbera.Domain.Thermology.TemperatureUnit.C);
+        }
+
+        #endregion
+        #region ITemperatureField Implements
+        TemperatureFieldType ITemperatureField.DeviceType { get { return TemperatureFieldType.LowTempFurnace; } }
+
+        bool ITemperatureField.IsFixedTemperatureRange { get { return true; } }
+
+        TemperatureRange ITemperatureField.GetTemperatureFieldRatedRange()
+        {
+            // Rated span -25 to 140 C, and set points may go 10 C past it at both ends.
+            return new TemperatureRange(-25,140, Selbera.Domain.Thermology.TemperatureUnit.C);
+        }
+
+        TemperatureRange ITemperatureField.GetTemperatureFieldSetPointRange()
+        {
+            return new TemperatureRange(-35, 150, Selbera.Domain.Thermology.TemperatureUnit.C);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,48 @@
+#region
+
+using Cal2.Metro;
+using Cal2.Metro.Controls;
+using Cal2.Platform;
+using Cal2.DataAccess;
+using Cal2.DataAccess.Helper;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Config;
+using Cal2.DomainModel.Equipment;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Business.Base.Controllers;
+using Cal2.Wpf.Business.Base.Controllers.Base;
+using Cal2.Wpf.Business.Base.ViewModels;
+using Cal2.Wpf.Business.Base.ViewModels.Common;
+using Cal2.Wpf.Business.Base.ViewModels.Equipment;
+using Cal2.Wpf.Helpers.Log;
+using Cal2.Wpf.Modules.UUT.EventAggregation;
+using Newtonsoft.Json;
+using System.CodeDom.Compiler;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+
+#endregion
+
+namespace Cal2.Wpf.Modules.UUT.Views.Profile
+{
+    /// <summary>
+    /// TempFieldCalibrationProfileView.xaml 的交互逻辑
+    /// </summary>
+    [ExportUIVisualizer("Cal2.Wpf.Modules.UUT.Views.Profile.TempFieldCalibrationProfileView")]
+    public partial class TempFieldCalibrationProfileView
+    {
+        #region Constructors
+
+        /// <summary>
+        /// The attribute key must match the namespace and class name exactly. InitializeComponent
+        /// loads the XAML before anything else can use its elements.
+        /// </summary>
+        public TempFieldCalibrationProfileView()
+        {
+            InitializeComponent();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Cal2.Wpf.Modules.UUT.Views.TemperatureFeature
+{
+    public partial class MedicalElectronicThermometerFeatureView : UserControl
+    {
+        /// <summary>
+        /// Code-behind only builds the XAML; behaviour comes from bindings.
+        /// </summary>
+        public MedicalElectronicThermometerFeatureView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.ComponentModel.Composition;
+using System.Windows;
+using Mivanix.Metro.Controls;
+using Mivanix.Windows;
+using Mivanix.Windows.UI;
+
+namespace Mivanix.Wpf.Modules.UUT.Views.DutImport
+{
+    /// <summary>
+    /// DutImportView.xaml
+    /// </summary>
+    [ExportUIVisualizer("Mivanix_EmbedToolView_DutImport")]
+    public partial class DutImportView : MetroWindow
+    {
+        /// <summary>
+        /// This view derives from MetroWindow, so it opens as a separate window rather than an
+        /// embedded panel.
+        /// </summary>
+        public DutImportView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Mivanix.Wpf.Modules.UUT.Views.ElectricalInstrumentFeature
+{
+    /// <summary>
+    /// BenchtopDigitalMultimeterFeatureView.xaml 的交互逻辑
+    /// </summary>
+    public partial class BenchtopDigitalMultimeterFeatureView : UserControl
+    {
+        public BenchtopDigitalMultimeterFeatureView()
+        {
+            // InitializeComponent loads the benchtop multimeter layout; it must precede any access
+            // to its named controls.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+namespace Mivanix.Wpf.Modules.UUT.Views.PressureGaugeFeature
+{
+    public partial class PressureSensorFeatureView : UserControl
+    {
+        public PressureSensorFeatureView()
+        {
+            // InitializeComponent builds the sensor panel, which has no other code-behind.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls;
+using Mivanix.Metro.Controls;
+using Mivanix.Wpf.Modules.UUT.ViewModels.Features.ProcessInstrumentFeatureNew;
+
+namespace Mivanix.Wpf.Modules.UUT.Views.ProcessInstrumentFeatureNew
+{
+    /// <summary>
+    /// Pro_ScanTemperatureTransmitterView.xaml 的交互逻辑
+    /// </summary>
+    [Mivanix.Windows.UI.ExportUIVisualizer("Cal2UI_Scan_Pro_TemperatureTransmitterView")]
+    public partial class Pro_ScanTemperatureTransmitterView : MetroWindow
+    {
+        /// <summary>
+        /// The export key is this literal string, so renaming the class does not change how callers
+        /// look it up; the key has to be changed on both sides.
+        /// </summary>
+        public Pro_ScanTemperatureTransmitterView()
+        {
+            InitializeComponent();
+        }
+    }
+}

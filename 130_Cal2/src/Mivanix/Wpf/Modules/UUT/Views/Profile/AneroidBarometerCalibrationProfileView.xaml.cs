@@ -1,0 +1,21 @@
+using System.Windows;
+using System.Windows.Controls;
+using Mivanix.Metro.Controls;
+
+namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+{
+    /// <summary>
+    /// AneroidBarometerCalibrationProfileView.xaml 的交互逻辑
+    /// </summary>
+    [Mivanix.Windows.UI.ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.AneroidBarometerCalibrationProfileView")]
+    public partial class AneroidBarometerCalibrationProfileView : MetroWindow
+    {
+        /// <summary>
+        /// Exported under its full type name string; only loads the XAML.
+        /// </summary>
+        public AneroidBarometerCalibrationProfileView()
+        {
+            InitializeComponent();
+        }
+    }
+}

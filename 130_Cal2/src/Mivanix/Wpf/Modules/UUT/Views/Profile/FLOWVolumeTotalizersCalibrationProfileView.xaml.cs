@@ -1,0 +1,22 @@
+using Mivanix.Metro.Controls;
+using Mivanix.Windows.UI;
+
+namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+{
+    /// <summary>
+    /// FLOWVolumeTotalizersCalibrationProfileView.xaml 的交互逻辑
+    /// </summary>
+    [ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.FLOWVolumeTotalizersCalibrationProfileView")]
+    public partial class FLOWVolumeTotalizersCalibrationProfileView : MetroWindow
+    {
+        /// <summary>
+        /// The export key repeats the full type name, including the FLOW casing. Keep it matching
+        /// on any rename.
+        /// </summary>
+        public FLOWVolumeTotalizersCalibrationProfileView()
+        {
+            // Builds the window from its XAML before any other setup.
+            InitializeComponent();
+        }
+    }
+}

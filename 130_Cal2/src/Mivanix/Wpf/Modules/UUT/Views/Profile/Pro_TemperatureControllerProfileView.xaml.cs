@@ -1,0 +1,21 @@
+using Mivanix.Metro.Controls;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+{
+    /// <summary>
+    /// Pro_TemperatureControllerProfileView.xaml 的交互逻辑
+    /// </summary>
+    [Mivanix.Windows.UI.ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.Pro_TemperatureControllerProfileView")]
+    public partial class Pro_TemperatureControllerProfileView : MetroWindow
+    {
+        /// <summary>
+        /// The export key must match the full type name string used to request this window.
+        /// </summary>
+        public Pro_TemperatureControllerProfileView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Mivanix.Metro.Controls;
+using Mivanix.Windows.UI;
+
+namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+{
+    /// <summary>
+    /// Interaction logic for Pro_TransmitterProfileView.xaml
+    /// </summary>
+    [ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.Pro_TransmitterProfileView")]
+    public partial class Pro_TransmitterProfileView : MetroWindow
+    {
+        /// <summary>
+        /// The export key mirrors the full type name. A rename must be applied to that string too.
+        /// </summary>
+        public Pro_TransmitterProfileView()
+        {
+            // Loads the XAML. Code using named controls has to come after this call.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Cal2.Device.Interfaces.Base;
+using System;
+using Selbera.Comm.Devices;
+
+namespace Cal2.Device.T03
+{
+    public partial class T03Base:IDisposable
+    {
+        /// <summary>
+        /// Dispose device
+        /// </summary>
+        void IDisposable.Dispose()
+        {
+            ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+        }
+    }
+}

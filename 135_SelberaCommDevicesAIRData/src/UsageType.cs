@@ -1,0 +1,17 @@
+namespace Selbera.Comm.Devices.AIR.Data
+{
+    /// <summary>
+    /// 校验类型
+    /// </summary>
+    public enum UsageType
+    {
+        /// <summary>
+        /// Unknown is value 0, so an unset usage type is distinguishable from a real calibration
+        /// kind.
+        /// </summary>
+        Unknown,
+        FirstCalibration,
+        InServiceCalibration,
+        FollowUpCalibration,
+    }
+}

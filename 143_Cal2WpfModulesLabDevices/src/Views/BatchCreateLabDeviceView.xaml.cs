@@ -1,0 +1,22 @@
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Cal2.Wpf.Modules.LabDevices.Views
+{
+    /// <summary>
+    /// Interaction logic for BatchCreateLabDeviceView.xaml
+    /// </summary>
+    [ExportUIVisualizer("Cal2UI_SystemConfiguration_BatchCreateLabDevice")]
+    public partial class BatchCreateLabDeviceView : MetroWindow
+    {
+        /// <summary>
+        /// Found by its visualizer key; keep the attribute string in step with callers.
+        /// </summary>
+        public BatchCreateLabDeviceView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using Cal2.DomainModel.Uncertainty.Components;
+using Cal2.DomainModel.Uncertainty;
+using Cal2.Util;
+using Cal2Logger;
+using Cal2.DataAccess.DAO;
+using Cal2.DataAccess.DAO.Xmas2k11;
+using Cal2.DataAccess.DAO.Xmas2k11.Uncertainty.Components;
+using Cal2.DataAccess.DAO.Xmas2k11.WPF.Laser;
+
+
+namespace Cal2.DataAccess.Config
+{
+    public partial class ComponentHelper
+    {
+        /// <summary>
+        /// Static, so one list is shared by every caller in the app domain; null until assigned.
+        /// </summary>
+        private static List<UncertaintyComponent> components = null;
+    }
+}

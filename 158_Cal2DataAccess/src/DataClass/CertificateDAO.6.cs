@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Data.Objects;
+using System.Transactions;
+using System.Data.Objects.SqlClient;
+using System.Data.Objects.DataClasses;
+using Cal2.DomainModel;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Common;
+using System.CodeDom.Compiler;
+using Cal2.DomainModel.MetrologyBase;
+using Cal2.SpreadSheet;
+using Cal2.SpreadSheet.CertificateTemplate;
+using Cal2.SpreadSheet.Drawing;
+using NPOI.HSSF.Util;
+
+namespace Cal2.DataAccess.DataClass
+{
+	public partial class CertificateDAO
+	{
+		public CertificateDAO ()
+		{
+		}
+
+		/// <summary>
+		/// Export settings that map certificate values to spreadsheet template cells.
+		/// </summary>
+		public class CertificateExportProfile
+		{
+			public Dictionary<string, NPOIValue> MappingDict {get; set;}
+			public int CycleIncrement {get; set;}
+			public string InitialSheetName {get; set;}
+			public List<NPOIValue> Data {get; set;}
+			
+			/// <summary>
+			/// Both collections start empty rather than null, so callers can add entries right
+			/// away; InitialSheetName stays null and CycleIncrement stays 0 until set.
+			/// </summary>
+			public CertificateExportProfile ()
+			{
+				MappingDict = new Dictionary<string, NPOIValue>();
+				Data = new List<NPOIValue>();
+			}
+		}
+	}
+}

@@ -1,0 +1,49 @@
+namespace ACalAPIService.DtoConverters.Helper
+{
+    public class RTDWireTypeHelper
+    {
+        /// <summary>
+        /// Domain wire IDs 0, 10, 15, 20 and 30 map to None, Two, Two_Four, Three and Four; any
+        /// other ID gives None.
+        /// </summary>
+        public static Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType ACalToDto(Cal2.DomainModel.Temperatures.RTDWireType rTDWireType)
+        {
+            switch (rTDWireType.ID)
+            {
+                case 0:
+                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.None;
+                case 10:
+                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Two;
+                case 15:
+                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Two_Four;
+                case 20:
+                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Three;
+                case 30:
+                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Four;
+            }
+            return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.None;
+        }
+
+        /// <summary>
+        /// Every service value has a domain counterpart. Values outside the enum fall back to
+        /// Unknow.
+        /// </summary>
+        public static Cal2.DomainModel.Temperatures.RTDWireType DtoToACal(Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType rTDWireType)
+        {
+            switch (rTDWireType)
+            {
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.None:
+                    return Cal2.DomainModel.Temperatures.RTDWireType.Unknow;
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Two:
+                    return Cal2.DomainModel.Temperatures.RTDWireType.Wire2;
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Three:
+                    return Cal2.DomainModel.Temperatures.RTDWireType.Wire3;
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Four:
+                    return Cal2.DomainModel.Temperatures.RTDWireType.Wire4;
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Two_Four:
+                    return Cal2.DomainModel.Temperatures.RTDWireType.Wire2To4;
+            }
+            return Cal2.DomainModel.Temperatures.RTDWireType.Unknow;
+        }
+    }
+}

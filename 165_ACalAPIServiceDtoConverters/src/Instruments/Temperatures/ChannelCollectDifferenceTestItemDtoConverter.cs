@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.Profiles.Temperature;
+using Cal2.DomainModel.Calibration.TCalSettings;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Selbera.ACal.Dto.Instruments;
+using Selbera.ACal.Dto.Profiles.Temperatures;
+
+namespace ACalAPIService.DtoConverters.Instruments.Temperatures
+{
+    /// <summary>
+    /// Converts channel acquisition difference items in both directions, including board info, the
+    /// sensor type code and the analog temperature and tolerance values.
+    /// </summary>
+    public class ChannelCollectDifferenceTestItemDtoConverter : TemperatureTestItemDtoConverter
+    {
+        /// <summary>
+        /// ACal试验项数据实体转为Dto试验项数据实体
+        /// </summary>
+        /// <param name="acalTestItem"></param>
+        /// <returns></returns>
+        protected override Selbera.ACal.Dto.Profiles.Temperatures.TemperatureTestItem Convert(TemperatureCalibrationItem acalTestItem)
+        {
+            // The cast yields null for another item type, and the first member read after the base
+            // copy would then throw.
+            var source = acalTestItem as ChannelCollectDifferenceCalibrationItem;
+            var target = new Selbera.ACal.Dto.Profiles.Temperatures.ChannelCollectDifferenceTestItem();
+
+            //基类字段
+            TestItemConvertProfile(acalTestItem, target);//基类
+            #region - 基类 -
+
+            //设置点转换
+            if (source.Points != null)
+            {
+                target.SetPoints = new List<Selbera.ACal.Dto.Profiles.Temperatures.GeneralTemperatureTestPoint>();
+                foreach (var point in source.Points)
+                {
+                    var setPoint = new Selbera.ACal.Dto.Profiles.Temperatures.GeneralTemperatureTestPoint
+                    {
+                        SetPoint = point.SetPoint,
+                        IsCalSelfHeatingEffect =  point.IsCalSelfHeatingEffect,
+                        IsParticipateInIndexing = point.IsParticipateInIndexing,
+                        Unit = Selbera.ACal.Dto.Unit.Parse(point.Unit)
+                    };
+                    target.SetPoints.Add(setPoint);
+                }
+            }
+            #endregion
+
+            //ChannelCollectDifferenceTestItem
+            //数据采集板信息  
+            if (source.DataAcquisitionBoardInfo != null)
+            {
+                target.DataAcquisitionBoardInfo = new List<Selbera.ACal.Dto.Profiles.Temperatures.DataAcquisitionBoardInfo>();
+                foreach (var point in source.DataAcquisitionBoardInfo)
+                {
+                    var setPoint = new Selbera.ACal.Dto.Profiles.Temperatures.DataAcquisitionBoardInfo
+                    {
+                        BoxName = point.BoxName,
+                        ChannelCount= point.ChannelCount,
+                        ChannelsName = point.ChannelsName
+                    };
+                    target.DataAcquisitionBoardInfo.Add(setPoint);
+                }
+            }
+
+            //温度传感器类型
+            if (null != source.AnalogTemperatureSensorType)
+            {
+                // These type IDs must stay in step with the reverse switch; an ID with no case
+                // leaves the DTO field at its default.
+                switch (source.AnalogTemperatureSensorType.UUTTypeID)
+                {
+                    case 200000: target.AnalogTemperatureSensorType = InstrumentType.温度_模拟温传器_热电偶; break;
+                    case 200100: target.AnalogTemperatureSensorType = InstrumentType.温度_模拟温传器_热电阻; break;
+                    case 200200: target.AnalogTemperatureSensorType = InstrumentType.温度_数字温传器_DS18B20遥控_本机测试; break;
+                    case 200300: target.AnalogTemperatureSensorType = InstrumentType.温度_数字温传器_DS18B20通信_本机测试; break;
+                    case 200400: target.AnalogTemperatureSensorType = InstrumentType.温度_数字温传器_DS18B20遥控_无条件体温传器检定系统专用测试; break;
+                    case 200500: target.AnalogTemperatureSensorType = InstrumentType.温度_数字温传器_DS18B20通信_无条件体温传器检定系统专用测试; break;
+                    case 210000: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_E型; break;
+                    case 210010: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_J型; break;
+                    case 210020: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_K型; break;
+                    case 210030: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_S型; break;
+                    case 210040: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_T型; break;
+                    case 210050: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_B型; break;
+                    case 210070: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_WREA分度; break;
+                    case 210080: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_WREC分度; break;
+                    default: break;
+                }
+            }
+            //模拟温度
+            if (null != source.AnalogTemperature) target.AnalogTemperature = new Selbera.ACal.Dto.PhysicalQuantity(source.AnalogTemperature.Value, Selbera.ACal.Dto.Unit.Parse(source.AnalogTemperature.Unit.Value));
+            //允许公差
+            if (null != source.ElectricalTolerance) target.ElectricalTolerance = new Selbera.ACal.Dto.PhysicalQuantity(source.ElectricalTolerance.Value, Selbera.ACal.Dto.Unit.Parse(source.ElectricalTolerance.Unit.Value));
+
+            return target;
+        }
+
+        /// <summary>
+        /// Dto试验项数据实体转为ACal试验项数据实体
+        /// </summary>
+        /// <param name="dtoTestItem"></param>
+        /// <returns></returns>
+        protected override TemperatureCalibrationItem Convert(Selbera.ACal.Dto.Profiles.Temperatures.TemperatureTestItem dtoTestItem)
+        {
+            // Yields null for a DTO of another item type, and the first member read after the base
+            // copy would then throw.
+            var source = dtoTestItem as Selbera.ACal.Dto.Profiles.Temperatures.ChannelCollectDifferenceTestItem;
+            var target = new ChannelCollectDifferenceCalibrationItem();
+            //基类字段
+
+            TestItemConvertProfile(dtoTestItem, target);//基类
+
+            #region - 基类 - 
+            //设置点转换
+            if (source.SetPoints != null && source.SetPoints.Count != 0)
+            {
+                // Sequence numbers are reassigned from 1 in list order; three points get 1, 2 and
+                // 3.
+                int sequenceNumber = 1;
+                target.Points = new System.Collections.ObjectModel.ObservableCollection<GeneralTemperatureTaskCalPointInfo>();
+                foreach (var point in source.SetPoints)
+                {
+                    var setPoint = new GeneralTemperatureTaskCalPointInfo(point.SetPoint, point.Unit.Display);
+                    setPoint.IsParticipateInIndexing = point.IsParticipateInIndexing;
+                    setPoint.IsCalSelfHeatingEffect = point.IsCalSelfHeatingEffect;
+                    setPoint.SequenceNumber = sequenceNumber++;
+                    target.Points.Add(setPoint);
+                }
+            }
+            #endregion
+
+            //数据采集板信息  
+            if (source.DataAcquisitionBoardInfo != null)
+            {
+                // Each board is rebuilt from its box name and channel names only.
+                target.DataAcquisitionBoardInfo = new System.Collections.ObjectModel.ObservableCollection<ParasiticPotentialDataAcquisitionBoardInfo>();
+                foreach (var item in source.DataAcquisitionBoardInfo)
+                {
+                    var info = new ParasiticPotentialDataAcquisitionBoardInfo(item.BoxName, item.ChannelsName);
+                    target.DataAcquisitionBoardInfo.Add(info);
+                }
+            }
+
+            //温度传感器类型
+            switch (source.AnalogTemperatureSensorType)
+            {
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度_模拟温传器_热电偶:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200000); break;
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度_模拟温传器_热电阻:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200100); break;
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度_数字温传器_DS18B20遥控_本机测试:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200200); break;
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度_数字温传器_DS18B20通信_本机测试:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200300); break;
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度_数字温传器_DS18B20遥控_无条件体温传器检定系统专用测试:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200400); break;
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度_数字温传器_DS18B20通信_无条件体温传器检定系统专用测试:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200500); break;
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_E型:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210000); break;
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_J型:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210010); break;
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_K型:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210020); break;
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_S型:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210030); break;
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_T型:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210040); break;
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_B型:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210050); break;
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_WREA分度:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210070); break;
+                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_WREC分度:
+                    target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210080); break;
+                default: break;
+            }
+            //模拟温度
+            if (null != source.AnalogTemperature) target.AnalogTemperature = new Temperature(source.AnalogTemperature.Value, Selbera.Domain.Unit.Parse(source.AnalogTemperature.Unit.Value));
+            //允许公差
+            if (null != source.ElectricalTolerance) target.ElectricalTolerance = new Cal2.MetrologyBase.PhysicalQuantity(source.ElectricalTolerance.Value, Selbera.Domain.Unit.Parse(source.ElectricalTolerance.Unit.Value));
+            return target;
+        }
+    }
+}

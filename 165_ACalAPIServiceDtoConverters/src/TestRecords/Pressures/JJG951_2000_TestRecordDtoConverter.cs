@@ -1,0 +1,35 @@
+using ACalAPIService.DtoConverters.Attributes;
+using ACalAPIService.DtoConverters.Instruments;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestData.Process;
+using Selbera.ACal.Dto.Reports;
+using Selbera.ACal.Dto.Reports.Process;
+using Cal2.Util;
+using Newtonsoft.Json;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Calibration.Process.Sensors.Standard.Items;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.Util.Mathematics.Statistics;
+using ACalAPIService.DtoConverters.Equipments;
+
+namespace ACalAPIService.DtoConverters.TestRecords.Pressures
+{
+    /// <summary>
+    /// Registered so this specification resolves to a converter. Both directions are empty, so no
+    /// test data is copied either way and the target keeps whatever it already held.
+    /// </summary>
+    [TestRecordConvert(TestSpecificationType.JJG951_2000)]
+    public class JJG951_2000_TestRecordDtoConverter : TestRecordDtoConverter
+    {
+        public override void ConvertTestDatas(CalibrationRecord acalRecord, TestReport report)
+        {
+        }
+
+        public override void ConvertTestDatas(TestReport report, CalibrationRecord acalRecord)
+        {
+        }
+    }
+}

@@ -1,0 +1,381 @@
+using System;
+
+using System.Windows;
+using Cal2.DataAccess;
+using Cal2.DomainModel;
+using Cal2.DomainModel.AdapterPlate;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Certificate;
+using Cal2.DomainModel.Certificate.ContentTemplate;
+using Cal2.DomainModel.Certificate.WordsTemplate;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.Equipment;
+using Cal2.DomainModel.Measurements;
+using Cal2.DomainModel.Metro;
+using Cal2.DomainModel.SetPointReport;
+using Cal2.DomainModel.TestConfiguration;
+
+using Cal2.DomainModel.Uncertainty;
+using Cal2.DomainModel.UUTs;
+using Cal2.Metro;
+using Cal2.Util;
+using Cal2.Windows.Modularity;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.Business.Base;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Modules.Settings.Dialogs;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Authorization;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Views;
+using Cal2.Wpf.Modules.LabDevices.WprViewModels;
+using Cal2.DomainModel.Common.CommonSetting;
+
+using Cal2.DomainModel.Settings;
+
+namespace Cal2.Wpf.Modules.Settings.ViewModels
+{
+    [ExportViewModel("Cal2ModuleCalSettingsVM")]
+    public partial class CalibrationSettingViewModel : ModuleViewModel
+    {
+        #region 快速校准设置
+
+        /// <summary>
+        /// 加载校准设置
+        /// </summary>
+        private void LoadAllSettings()
+        {
+            try
+            {
+                // Set before the load so the screen shows a busy state for the whole reload,
+                // including the persistence call.
+                IsWaittingStatus = true;
+                // Must run first: every assignment below reads from GlobalParam.Instance, which
+                // this call refreshes from storage. If it throws, no field is changed and control
+                // goes to the catch block.
+                GlobalParamDAO.LoadCalibrationSettings();
+                IsPreviewCalibrationDataFirst = GlobalParam.Instance.IsPreviewCalibrationDataFirst;
+                IsOneWayCalRoundTrip = GlobalParam.Instance.IsOneWayCalRoundTrip;
+                IsEnableNewUncertaintySystem = GlobalParam.Instance.IsEnableNewUncertaintySystem;
+                IsAutoUploadRecordAfterCalibration = GlobalParam.Instance.IsAutoUploadRecordAfterCalibration;
+
+                DefaultPressureUnit = GlobalParam.Instance.DefaultPressureUnit;
+                DefaultTemperatureUnit = GlobalParam.Instance.DefaultTemperatureUnit;
+
+                // Number schemes are deep-copied, so edits on the screen do not alter the global
+                // settings until they are saved. The "as" cast yields null if the clone is not a
+                // NumberSetting.
+                ConsignationNoSetting = CloneHelper.CloneObject(GlobalParam.Instance.ConsignationNoSetting) as NumberSetting;
+                FactoryNoSetting = CloneHelper.CloneObject(GlobalParam.Instance.FactoryNoSetting) as NumberSetting;
+                SampleNoSetting = CloneHelper.CloneObject(GlobalParam.Instance.SampleNoSetting) as NumberSetting;
+                ReserveNoOneSetting = CloneHelper.CloneObject(GlobalParam.Instance.ReserveNoOneSetting) as NumberSetting;
+                ReserveNoTwoSetting = CloneHelper.CloneObject(GlobalParam.Instance.ReserveNoTwoSetting) as NumberSetting;
+                DUTNoSetting = CloneHelper.CloneObject(GlobalParam.Instance.DUTNoSetting) as NumberSetting;
+
+                //DialGauge
+                DialAccuracyList = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList;
+                DialCustomAccuracyList = GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList;
+                DialWordsOfCertificate = GlobalParam.Instance.DialPressureGauge.WordsOfCertificate;
+
+                DialSetPointNumber = GlobalParam.Instance.DialPressureGauge.SetPointNumber;
+
+                DialEstimatedAccuracyList = GlobalParam.Instance.DialPressureGauge.EstimatedAccuracyList;
+                DialSelectedEstimatedAccuracy = GlobalParam.Instance.DialPressureGauge.DefaultEstimatedAccuracy;
+                SelectedDialGaugeToleranceDecimalDigitsRoundingOffMode = GlobalParam.Instance.DialPressureGauge.ToleranceDecimalDigitsRoundingOffMode;
+                EnableScaleMultiplier = GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier;
+
+                DialGaugeZeroPointDisplayAsText = GlobalParam.Instance.DialPressureGauge.ZeroPointDisplayAsText;
+                DialGaugeHasShotpinZeroPointPassRemark = GlobalParam.Instance.DialPressureGauge.HasShotpinZeroPointPassRemark;
+                DialGaugeHasShotpinZeroPointFailRemark = GlobalParam.Instance.DialPressureGauge.HasShotpinZeroPointFailRemark;
+                DialGaugeNoShotpinZeroPointPassRemark = GlobalParam.Instance.DialPressureGauge.NoShotpinZeroPointPassRemark;
+                DialGaugeNoShotpinZeroPointFailRemark = GlobalParam.Instance.DialPressureGauge.NoShotpinZeroPointFailRemark;
+
+                IsEnableVacuumDirectionCheck = GlobalParam.Instance.DialPressureGauge.IsEnableVacuumDirectionCheck;
+
+                // The stored threshold is passed through a normalizing helper before it reaches
+                // the editable field, so out-of-range stored values are not shown as is.
+                VacuumDirectionCheckPositiveUpperLimitThreshold
+                    = NormalizeVacuumDirectionCheckPositiveUpperLimitThreshold(
+                        GlobalParam.Instance.DialPressureGauge.VacuumDirectionCheckPositiveUpperLimitThreshold);
+                VacuumDirectionCheckControlPressure
+                    = NormalizeVacuumDirectionCheckControlPressure(
+                        GlobalParam.Instance.DialPressureGauge.VacuumDirectionCheckControlPressure);
+                // The text field is derived from the already-normalized pressure, so the text and
+                // numeric values agree after a reload. The order matters: setting the text before
+                // the normalization would show the raw stored value.
+                VacuumDirectionCheckControlPressureText = DataConverter.DoubleToICString(VacuumDirectionCheckControlPressure);
+
+                VacuumDirectionCheckPassRemark
+                    = GlobalParam.Instance.DialPressureGauge.VacuumDirectionCheckPassRemark;
+                VacuumDirectionCheckFailRemark
+                    = GlobalParam.Instance.DialPressureGauge.VacuumDirectionCheckFailRemark;
+
+                //PrecisionDialGauge
+                PrecisionAccuracyList = GlobalParam.Instance.PrecisionPressureGauge.Accuracy.AccuracyList;
+                PrecisionCustomAccuracyList = GlobalParam.Instance.PrecisionPressureGauge.Accuracy.CustomAccuracyList;
+                // Precision gauges carry a second, separate accuracy table (Accuracy_300) next to
+                // the main one. Both are loaded here.
+                Precision300AccuracyList = GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300.AccuracyList;
+                Precision300CustomAccuracyList = GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300.CustomAccuracyList;
+                PrecisionWordsOfCertificate = GlobalParam.Instance.PrecisionPressureGauge.WordsOfCertificate;
+
+                PrecisionSetPointNumber = GlobalParam.Instance.PrecisionPressureGauge.SetPointNumber;
+
+                PrecisionEstimatedAccuracyList = GlobalParam.Instance.PrecisionPressureGauge.EstimatedAccuracyList;
+                PrecisionSelectedEstimatedAccuracy = GlobalParam.Instance.PrecisionPressureGauge.DefaultEstimatedAccuracy;
+
+                //Transmitter
+                TransmitterAccuracyList = GlobalParam.Instance.PressureTransmitter.Accuracy.AccuracyList;
+                TransmitterCustomAccuracyList = GlobalParam.Instance.PressureTransmitter.Accuracy.CustomAccuracyList;
+                TransmitterWordsOfCertificate = GlobalParam.Instance.PressureTransmitter.WordsOfCertificate;
+
+                // Transmitters keep set-point counts per accuracy class rather than one
+                // SetPointNumber.
+                TransmitterZeroPointOneAccuracySetPointNumber = GlobalParam.Instance.PressureTransmitter.ZeroPointOneAccuracySetPointNumber;
+                TransmitterZeroPointTwoAccuracySetPointNumber = GlobalParam.Instance.PressureTransmitter.ZeroPointTwoAccuracySetPointNumber;
+                //DigitalGauge
+                DigitalAccuracyList = GlobalParam.Instance.DigitalPressureGauge.Accuracy.AccuracyList;
+                DigitalCustomAccuracyList = GlobalParam.Instance.DigitalPressureGauge.Accuracy.CustomAccuracyList;
+                DigitalWordsOfCertificate = GlobalParam.Instance.DigitalPressureGauge.WordsOfCertificate;
+
+                // Digital gauges and pressure scanners keep both a set-point count and a cycle
+                // count per accuracy class.
+                DigitalZeroPointZeroFiveAccuracySetPointNumber = GlobalParam.Instance.DigitalPressureGauge.ZeroPointZeroFiveAccuracySetPointNumber;
+                DigitalZeroPointOneAccuracySetPointNumber = GlobalParam.Instance.DigitalPressureGauge.ZeroPointOneAccuracySetPointNumber;
+                DigitalZeroPointZeroFiveAccuracyCycles = GlobalParam.Instance.DigitalPressureGauge.ZeroPointZeroFiveAccuracyCycles;
+                DigitalZeroPointOneAccuracyCycles = GlobalParam.Instance.DigitalPressureGauge.ZeroPointOneAccuracyCycles;
+
+                DigitalIsCheckStabilityBelowZeroPointZeroFive = GlobalParam.Instance.DigitalPressureGauge.IsCheckStabilityBelowZeroPointZeroFive;
+                DigitalStabliltyIsStandardTestMethod = GlobalParam.Instance.DigitalPressureGauge.DigitalStabliltyIsStandardTestMethod;
+                DigitalStabilityNoteFirst = GlobalParam.Instance.DigitalPressureGauge.StabilityNoteFirst;
+                DigitalStabilityNoteAdjusted = GlobalParam.Instance.DigitalPressureGauge.StabilityNoteAdjusted;
+
+                DigitalEnableBarometerCalibrationAndAdjustment = GlobalParam.Instance.DigitalPressureGauge.DigitalEnableBarometerCalibrationAndAdjustment;
+
+                //Switch
+                SwitchAccuracyList = GlobalParam.Instance.PressureSwitch.Accuracy.AccuracyList;
+                SwitchCustomAccuracyList = GlobalParam.Instance.PressureSwitch.Accuracy.CustomAccuracyList;
+                SwitchWordsOfCertificate = GlobalParam.Instance.PressureSwitch.WordsOfCertificate;
+
+                IsControlWorkPressure = GlobalParam.Instance.PressureSwitch.IsControlWorkPressure;
+                IsOnlyShowOriginalData = GlobalParam.Instance.PressureSwitch.IsOnlyShowOriginalData;
+
+                //Sensor
+                PressureSensorAccuracyList = GlobalParam.Instance.PressureSensor.Accuracy.AccuracyList;
+                PressureSensorCustomAccuracyList = GlobalParam.Instance.PressureSensor.Accuracy.CustomAccuracyList;
+                PressureSensorWordsOfCertificate = GlobalParam.Instance.PressureSensor.WordsOfCertificate;
+
+                PressureSensorZeroPointZeroFiveAccuracySetPointNumber = GlobalParam.Instance.PressureSensor.ZeroPointZeroFiveAccuracySetPointNumber;
+                PressureSensorZeroPointOneAccuracySetPointNumber = GlobalParam.Instance.PressureSensor.ZeroPointOneAccuracySetPointNumber;
+                //Controller
+                PressureControllerAccuracyList = GlobalParam.Instance.PressureController.Accuracy.AccuracyList;
+                PressureControllerCustomAccuracyList = GlobalParam.Instance.PressureController.Accuracy.CustomAccuracyList;
+                PressureControllerWordsOfCertificate = GlobalParam.Instance.PressureController.WordsOfCertificate;
+
+                PressureControllerZeroPointZeroFiveAccuracySetPointNumber = GlobalParam.Instance.PressureController.ZeroPointZeroFiveAccuracySetPointNumber;
+                PressureControllerZeroPointOneAccuracySetPointNumber = GlobalParam.Instance.PressureController.ZeroPointOneAccuracySetPointNumber;
+                //Sphygmomanometer
+                SphygmomanometerAccuracyList = GlobalParam.Instance.Sphygmomanometer.Accuracy.AccuracyList;
+                SphygmomanometerCustomAccuracyList = GlobalParam.Instance.Sphygmomanometer.Accuracy.CustomAccuracyList;
+                SphygmomanometerWordsOfCertificate = GlobalParam.Instance.Sphygmomanometer.WordsOfCertificate;
+
+                SphygmomanometerSetPointNumber = GlobalParam.Instance.Sphygmomanometer.SetPointNumber;
+
+                SphygmomanometerEstimatedAccuracyList = GlobalParam.Instance.Sphygmomanometer.EstimatedAccuracyList;
+                SphygmomanometerSelectedEstimatedAccuracy = GlobalParam.Instance.Sphygmomanometer.DefaultEstimatedAccuracy;
+                //LocomotiveGauge
+                LocomotivePressureGaugeAccuracyList = GlobalParam.Instance.LocomotivePressureGauge.Accuracy.AccuracyList;
+                LocomotivePressureGaugeCustomAccuracyList = GlobalParam.Instance.LocomotivePressureGauge.Accuracy.CustomAccuracyList;
+                LocomotivePressureGaugeWordsOfCertificate = GlobalParam.Instance.LocomotivePressureGauge.WordsOfCertificate;
+
+                LocomotivePressureGaugeSetPointNumber = GlobalParam.Instance.LocomotivePressureGauge.SetPointNumber;
+
+                LocomotivePressureGaugeEstimatedAccuracyList = GlobalParam.Instance.LocomotivePressureGauge.EstimatedAccuracyList;
+                LocomotivePressureGaugeSelectedEstimatedAccuracy = GlobalParam.Instance.LocomotivePressureGauge.DefaultEstimatedAccuracy;
+                //IPConverter
+                IPConvertersAccuracyList = GlobalParam.Instance.IPConverters.Accuracy.AccuracyList;
+                IPConvertersCustomAccuracyList = GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList;
+                IPConvertersWordsOfCertificate = GlobalParam.Instance.IPConverters.WordsOfCertificate;
+
+                IPConvertersSetPointNumber = GlobalParam.Instance.IPConverters.SetPointNumber;
+                //Regulator
+                RegulatorAccuracyList = GlobalParam.Instance.PressureRegulator.Accuracy.AccuracyList;
+                RegulatorCustomAccuracyList = GlobalParam.Instance.PressureRegulator.Accuracy.CustomAccuracyList;
+                RegulatorWordsOfCertificate = GlobalParam.Instance.PressureRegulator.WordsOfCertificate;
+
+                RegulatorSetPointNumber = GlobalParam.Instance.PressureRegulator.SetPointNumber;
+                RegulatorEstimatedAccuracyList = GlobalParam.Instance.PressureRegulator.EstimatedAccuracyList;
+                RegulatorSelectedEstimatedAccuracy = GlobalParam.Instance.PressureRegulator.DefaultEstimatedAccuracy;
+                //RegulatorWithFlowmeter
+                RegulatorWithFlowmeterAccuracyList = GlobalParam.Instance.PressureRegulatorWithFlowmeter.Accuracy.AccuracyList;
+                RegulatorWithFlowmeterCustomAccuracyList = GlobalParam.Instance.PressureRegulatorWithFlowmeter.Accuracy.CustomAccuracyList;
+
+                // The regulator with flowmeter has two accuracy tables, one for the regulator and
+                // one for the flowmeter. Each has its own set-point count and estimated-accuracy
+                // default.
+                FlowmeterAccuracyList = GlobalParam.Instance.PressureRegulatorWithFlowmeter.AccuracyFlowmeter.AccuracyList;
+                FlowmeterCustomAccuracyList = GlobalParam.Instance.PressureRegulatorWithFlowmeter.AccuracyFlowmeter.CustomAccuracyList;
+
+                RegulatorWithFlowmeterWordsOfCertificate = GlobalParam.Instance.PressureRegulatorWithFlowmeter.WordsOfCertificate;
+
+                RegulatorWithFlowmeterSetPointNumber = GlobalParam.Instance.PressureRegulatorWithFlowmeter.SetPointNumber;
+                FlowmeterSetPointNumber = GlobalParam.Instance.PressureRegulatorWithFlowmeter.SetPointNumberFlowmeter;
+                RegulatorWithFlowmeterEstimatedAccuracyList = GlobalParam.Instance.PressureRegulatorWithFlowmeter.EstimatedAccuracyList;
+                RegulatorWithFlowmeterSelectedEstimatedAccuracy = GlobalParam.Instance.PressureRegulatorWithFlowmeter.DefaultEstimatedAccuracy;
+
+                FlowmeterEstimatedAccuracyList = GlobalParam.Instance.PressureRegulatorWithFlowmeter.FlowmeterEstimatedAccuracyList;
+                FlowmeterSelectedEstimatedAccuracy = GlobalParam.Instance.PressureRegulatorWithFlowmeter.DefaultFlowmeterEstimatedAccuracy;
+
+                //FlowMediumDensity
+                MediumDensityList = GlobalParam.Instance.PressureRegulatorWithFlowmeter.FlowMediumDensity.MediumDensityList;
+                MediumDensityCustomList = GlobalParam.Instance.PressureRegulatorWithFlowmeter.FlowMediumDensity.CustomMediumDensityList;
+
+                //AneroidBarometer
+                AneroidBarometerSetPointNumber = GlobalParam.Instance.AneroidBarometer.SetPointNumber;
+                AneroidBarometerWordsOfCertificate = GlobalParam.Instance.AneroidBarometer.WordsOfCertificate;
+                AneroidBarometerEstimatedAccuracyList = GlobalParam.Instance.AneroidBarometer.EstimatedAccuracyList;
+                AneroidBarometerSelectedEstimatedAccuracy = GlobalParam.Instance.AneroidBarometer.DefaultEstimatedAccuracy;
+
+                //DigitalBarometer
+                DigitalBarometerAccuracyList = GlobalParam.Instance.DigitalBarometer.Accuracy.AccuracyList;
+                DigitalBarometerCustomAccuracyList = GlobalParam.Instance.DigitalBarometer.Accuracy.CustomAccuracyList;
+                DigitalBarometerWordsOfCertificate = GlobalParam.Instance.DigitalBarometer.WordsOfCertificate;
+                DigitalBarometerSetPointNumber = GlobalParam.Instance.DigitalBarometer.SetPointNumber;
+
+                //AtmosphericPressureSensor
+                AtmosphericPressureSensorAccuracyList = GlobalParam.Instance.AtmosphericPressureSensor.Accuracy.AccuracyList;
+                AtmosphericPressureSensorCustomAccuracyList = GlobalParam.Instance.AtmosphericPressureSensor.Accuracy.CustomAccuracyList;
+                AtmosphericPressureSensorOfCertificate = GlobalParam.Instance.AtmosphericPressureSensor.WordsOfCertificate;
+
+                AtmosphericPressureSensorSetPointNumber = GlobalParam.Instance.AtmosphericPressureSensor.SetPointNumber;
+
+                //PressureScanner
+                PressureScannerAccuracyList = GlobalParam.Instance.PressureScanner.Accuracy.AccuracyList;
+                PressureScannerCustomAccuracyList = GlobalParam.Instance.PressureScanner.Accuracy.CustomAccuracyList;
+                PressureScannerWordsOfCertificate = GlobalParam.Instance.PressureScanner.WordsOfCertificate;
+
+                PressureScannerZeroPointZeroFiveAccuracySetPointNumber
+                    = GlobalParam.Instance.PressureScanner.ZeroPointZeroFiveAccuracySetPointNumber;
+                PressureScannerZeroPointOneAccuracySetPointNumber
+                    = GlobalParam.Instance.PressureScanner.ZeroPointOneAccuracySetPointNumber;
+                PressureScannerZeroPointZeroFiveAccuracyCycles
+                    = GlobalParam.Instance.PressureScanner.ZeroPointZeroFiveAccuracyCycles;
+                PressureScannerZeroPointOneAccuracyCycles
+                    = GlobalParam.Instance.PressureScanner.ZeroPointOneAccuracyCycles;
+
+                //BloodPressureSimulator
+                BloodPressureSimulatorOfCertificate = GlobalParam.Instance.BloodPressureSimulator.WordsOfCertificate;
+                BloodPressureSimulatorSetPointNumber = GlobalParam.Instance.BloodPressureSimulator.SetPointNumber;
+
+                // Runs after the reload above but before CalculationMethod is overwritten from
+                // GlobalParam below, so the value pushed to every instrument type is the one the
+                // view model held before this call. Switch, sensor, regulator-with-flowmeter and
+                // digital barometer families outside this list keep their own stored method. None
+                // means no choice was made, and the per-type values are then left as loaded.
+                if (CalculationMethod != CalculationMethod.None)
+                {
+                    GlobalParam.Instance.DialPressureGauge.CalculationMethod
+                        = GlobalParam.Instance.PrecisionPressureGauge.CalculationMethod
+                        = GlobalParam.Instance.DigitalPressureGauge.CalculationMethod
+                        = GlobalParam.Instance.PressureTransmitter.CalculationMethod
+                        = GlobalParam.Instance.PressureController.CalculationMethod
+                        = GlobalParam.Instance.Sphygmomanometer.CalculationMethod
+                        = GlobalParam.Instance.PressureRegulator.CalculationMethod
+                        = GlobalParam.Instance.LocomotivePressureGauge.CalculationMethod
+                        = GlobalParam.Instance.IPConverters.CalculationMethod
+                        = GlobalParam.Instance.AneroidBarometer.CalculationMethod
+                        = GlobalParam.Instance.DigitalBarometer.CalculationMethod
+                        = CalculationMethod;
+
+                    GlobalParam.Instance.AtmosphericPressureSensor.CalculationMethod
+                        = CalculationMethod;
+                    GlobalParam.Instance.PressureScanner.CalculationMethod = CalculationMethod;
+                    GlobalParam.Instance.BloodPressureSimulator.CalculationMethod = CalculationMethod;
+                }
+
+                // Same ordering rule as the block above: the view model value is applied to the
+                // four dial-type families before it is refreshed from GlobalParam. A value of None
+                // leaves their stored settings untouched.
+                if (CalculationMethodAboutNotTappedValue != CalculationMethodAboutNotTappedReadingError.None)
+                {
+                    GlobalParam.Instance.PressureRegulator.CalculationMethodAboutNotTappedValue
+                        = GlobalParam.Instance.LocomotivePressureGauge.CalculationMethodAboutNotTappedValue
+                        = GlobalParam.Instance.PrecisionPressureGauge.CalculationMethodAboutNotTappedValue
+                        = GlobalParam.Instance.DialPressureGauge.CalculationMethodAboutNotTappedValue
+                        = CalculationMethodAboutNotTappedValue;
+                }
+
+                // These three are read back only after the per-type propagation above. Moving them
+                // earlier would make the propagation copy the freshly loaded global value instead
+                // of the view model's prior value.
+                CalculationMethod = GlobalParam.Instance.CalculationMethod;
+                CalculationMethodAboutNotTappedValue = GlobalParam.Instance.CalculationMethodAboutNotTappedValue;
+                CalculationMethodOfDiffRange = GlobalParam.Instance.CalculationMethodOfDiffRange;
+
+                RangeOf90To100PercentNotDownGradeCalculate = GlobalParam.Instance.RangeOf90To100PercentNotDownGradeCalculate;
+                PointAt90PercentWithinRangeOf90To100Percent = GlobalParam.Instance.PointAt90PercentWithinRangeOf90To100Percent;
+                SelectedSetPointDecimalDigitsRoundingOffMode = GlobalParam.Instance.SetPointDecimalDigitsRoundingOffMode;
+                SelectedNumericalSymbolType = GlobalParam.Instance.SetIndicationErrorNumericalSymbolType;
+
+                EnableAbsoluteValueOfTappedChang = GlobalParam.Instance.EnableAbsoluteValueOfTappedChang;
+                EnablePositiveErrorWithPlusSign = GlobalParam.Instance.EnablePositiveErrorWithPlusSign;
+
+                IsAutoStartTestProgram = GlobalParam.Instance.IsAutoStartTestProgram;
+                AutoSetPressureCalProfile = GlobalParam.Instance.AutoSetPressureCalProfile;
+                IsSupportExportCalculationProcess = GlobalParam.Instance.IsSupportExportCalculationProcess;
+
+                IsEnableSharedREFAndCJC = GlobalParam.Instance.IsEnableSharedREFAndCJC;
+                IsFoolCalibrationMode = GlobalParam.Instance.IsFoolCalibrationMode;
+                IsEnableCoefficient = GlobalParam.Instance.IsEnableCoefficient;
+                IsGroupByTask = GlobalParam.Instance.IsGroupByTask;
+                IsAutoGetReferenceParameters = GlobalParam.Instance.IsAutoGetReferenceParameters;
+                IsEnableTemperatureRecordResetDefault
+                    = GlobalParam.Instance.IsEnableTemperatureRecordResetDefault;
+
+                IsEnableTaskSync = GlobalParam.Instance.IsEnableTaskSync;
+
+                // On the first load the dialog is suppressed, so opening the screen stays silent.
+                // Only a later, user-triggered reload reports success.
+                if(!isFirstLoad)
+                {
+                    // The message box is marshalled to the UI thread, because this method may run
+                    // off the dispatcher while IsWaittingStatus is shown.
+                    DispatcherInvoke(new Action(() =>
+                    {
+                        ACalMessageBox.ShowInfo(
+                            LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
+                            LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_RELOADSUCCESSFUL"));
+                    }));
+                }
+            }
+            catch(Exception ex)
+            {
+                // A failure in the load or in any assignment leaves the fields set up to that
+                // point and the rest unchanged, so the screen can show a mix of old and new
+                // values.
+                ExceptionHelper.HandleException(ex);
+
+                // Failure is likewise reported only after the first load; a failing first load is
+                // handled by ExceptionHelper alone.
+                if(!isFirstLoad)
+                {
+                    DispatcherInvoke(new Action(() =>
+                    {
+                        ACalMessageBox.ShowInfo(
+                            LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
+                            LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_RELOADFAILED"));
+                    }));
+                }
+            }
+            finally
+            {
+                // Runs on success and failure alike, so the busy state is always cleared.
+                // isFirstLoad is cleared here as well, so every later call shows a result message
+                // even if the first load threw.
+                IsWaittingStatus = false;
+                isFirstLoad = false;
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,20 @@
+namespace Mivanix.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.Views
+{
+    using System.Windows;
+    using Mivanix.Metro.Controls;
+    using Mivanix.Wpf.Business.Base;
+    using Mivanix.Windows.UI;
+
+    [ExportUIVisualizer("Cal2UI_PressureDataProgram_ISO17025_CGQDataProgramSetDegradeListView")]
+    public partial class CGQSetDegradeListView : MetroWindow
+    {
+        /// <summary>
+        /// The export key must match the one on CGQSetDegradeListViewModel, because the visualizer
+        /// pairs the window and its view model through that string.
+        /// </summary>
+        public CGQSetDegradeListView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace Mivanix.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.Views
+{
+    using System.Windows;
+    using Mivanix.Metro.Controls;
+    using Mivanix.Wpf.Business.Base;
+    using Mivanix.Windows.UI;
+
+    [ExportUIVisualizer("Cal2UI_PressureDataProgram_ISO17025_IPZDataProgramSetDegradeListView")]
+    public partial class IPZSetDegradeListView : MetroWindow
+    {
+        /// <summary>
+        /// The export key pairs this window with the view model exported under the same IPZ string,
+        /// so rename both together or neither.
+        /// </summary>
+        public IPZSetDegradeListView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Windows;
+using System.Windows.Controls;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Business.Base.Controls;
+using Cal2.Temperatures;
+using Cal2.Temperatures.Objects.Calibrator;
+using Cal2.Core.Converter;
+
+namespace Cal2.Wpf.Business.Base.Views
+{
+    /// <summary>
+    /// Interaction logic for CalculateCompensationCableCorrectionValueView.xaml
+    /// </summary>
+    [ExportUIVisualizer("Cal2UI_Calculate_CompensationCable_CorrectionValue_View")]
+    public partial class CalculateCompensationCableCorrectionValueView : MetroWindow
+    {
+        /// <summary>
+        /// This code-behind only builds the XAML; the window's behaviour comes from what the markup
+        /// binds to.
+        /// </summary>
+        public CalculateCompensationCableCorrectionValueView()
+        {
+            InitializeComponent();
+        }
+    }
+}

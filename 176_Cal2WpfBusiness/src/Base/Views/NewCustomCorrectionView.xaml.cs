@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
+using Cal2.Temperatures;
+using Cal2.Temperatures.Objects.Calibrator;
+
+namespace Cal2.Wpf.Business.Base.Views
+{
+    /// <summary>
+    /// Interaction logic for NewCustomCorrectionView.xaml
+    /// </summary>
+    [ExportUIVisualizer("Cal2UI_NewCustomCorrectionView")]
+    public partial class NewCustomCorrectionView : MetroWindow
+    {
+        /// <summary>
+        /// Only the XAML is initialised here; the custom correction dialog has no code-behind
+        /// logic.
+        /// </summary>
+        public NewCustomCorrectionView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Business.Base.Controls;
+using Cal2.Temperatures;
+using Cal2.Temperatures.Objects.Calibrator;
+
+namespace Cal2.Wpf.Business.Base.Views
+{
+    /// <summary>
+    /// NewCustomTemperatureToleranceView.xaml 的交互逻辑
+    /// </summary>
+    [ExportUIVisualizer("Cal2UI_Temperature_NewCustomTemperatureToleranceView")]
+    public partial class NewCustomTemperatureToleranceView : MetroWindow
+    {
+        /// <summary>
+        /// The tolerance dialog's code-behind only builds its XAML; no validation or state is kept
+        /// here.
+        /// </summary>
+        public NewCustomTemperatureToleranceView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Input;
+
+namespace Mivanix.Wpf.Business.Base.Views
+{
+    [Mivanix.Windows.UI.ExportUIVisualizerAttribute("Cal2UI_Scan_WebCamScannerView")]
+    public partial class WebCamScannerView : Mivanix.Metro.Controls.MetroWindow
+    {
+        public WebCamScannerView()
+        {
+            InitializeComponent();
+        }
+
+        private void MetroWindow_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            // DragMove throws unless the left button is down, so the press is checked first.
+            if (Mouse.LeftButton == MouseButtonState.Pressed)
+            {
+                DragMove();
+                // Marking the event handled stops it from bubbling further.
+                e.Handled = true;
+            }
+        }
+    }
+}

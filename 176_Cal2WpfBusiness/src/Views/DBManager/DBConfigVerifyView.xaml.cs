@@ -1,0 +1,25 @@
+using System.Windows;
+using Cal2.Wpf.Helpers.View.Attributes;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Util;
+using Cal2.Wpf.Business.ViewModels.CoreServiceManagement;
+using Cal2.Wpf.Business.Views.Module;
+using Cal2.Metro.Controls;
+using ACal.Wpf.Base.Contants.Const;
+
+namespace Cal2.Wpf.Business.Views.DBManager
+{
+    /// <summary>
+    /// Interaction logic for DBConfigVerifyView.xaml
+    /// </summary>
+    [Cal2.Windows.UI.ExportUIVisualizerAttribute("Cal2UI_Business_DBConfigVerifyView")]
+    public partial class DBConfigVerifyView : MetroWindow
+    {
+        public DBConfigVerifyView()
+        {
+            // Only the XAML is loaded here; this window sets no DataContext and handles no events
+            // in code-behind.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
+
+namespace Cal2.Wpf.Business.Views
+{
+    /// <summary>
+    /// EditCalibrationItemListView.xaml 的互動邏輯
+    /// </summary>
+    [ExportUIVisualizer("Cal2UI_CalibrationItemSettingsView")]
+    public partial class EditCalibrationItemListView : MetroWindow
+    {
+        /// <summary>
+        /// This only loads the XAML. The export key registers this window under the name that
+        /// callers use to open it.
+        /// </summary>
+        public EditCalibrationItemListView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+using Cal2.Space.Model;
+
+namespace Cal2.Wpf.Business.Views.SpaceTemperatureField
+{
+    /// <summary>
+    /// Interaction logic for UcConceptualFieldModelPointTexBox.xaml
+    /// </summary>
+    public partial class UcConceptualFieldModelPointTexBox : UserControl
+    {
+        public UcConceptualFieldModelPointTexBox()
+        {
+            // InitializeComponent assigns the border field, which stays null until this call
+            // returns.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Mivanix.Metro.Controls;
+using Mivanix.Windows.UI;
+
+namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Views
+{
+    [ExportUIVisualizer("Cal2UI_TestProgram_AutoAdjustmentView")]
+    public partial class AutoAdjustmentView : MetroWindow
+    {
+        /// <summary>
+        /// Opened through the visualizer key. All behaviour comes from the XAML bindings.
+        /// </summary>
+        public AutoAdjustmentView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using Mivanix.DomainModel.TestProgram;
+using Mivanix.Device.Interfaces.Meteorology.MultiChannelSwitches;
+using Mivanix.Wpf.Modules.TemperatureCalBase.Controls;
+using System.ComponentModel.Composition;
+using Mivanix.Windows.UI;
+
+namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.MultiChannelSwitches
+{
+    /// <summary>
+    /// UcChannelCollectDifferenceTestProgramView.xaml 的交互逻辑
+    /// </summary>
+    [ExportUserControl("Cal2UI_TemperatureTestProgram_ChannelCollectDifference_TestProgramUserControl"), PartCreationPolicy(CreationPolicy.NonShared)]
+    public partial class UcChannelCollectDifferenceTestProgramView : UcTemperatureTestProgramBase
+    {
+        /// <summary>
+        /// NonShared creation means every import of this contract name yields a fresh view, so two
+        /// open test programs never share visual state.
+        /// </summary>
+        public UcChannelCollectDifferenceTestProgramView()
+        {
+            // Builds the XAML tree. No code-behind logic beyond the base class.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using System.ComponentModel;
+using System.ComponentModel.Composition;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.DataVisualization.Charting;
+using System.Windows.Input;
+using Mivanix.Windows.UI;
+using Mivanix.Wpf.ModuleBase;
+using Mivanix.Wpf.ModuleBase.Services;
+using Mivanix.Wpf.ModuleBase.ModuleBase;
+using Mivanix.Domain.Topic;
+using Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.STC;
+using System.Windows.Controls.DataVisualization;
+using Mivanix.Wpf.ModuleBase.Services.DataTemplate.Repository;
+using Mivanix.Wpf.ModuleBase.Command;
+using Mivanix.Interface.UI;
+using Dto.ThermalSimulation;
+using Mivanix.Wpf.Modules.TemperatureCalBase;
+using Mivanix.Wpf.Modules.TemperatureCalBase.Configs;
+using Mivanix.Wpf.Modules.TemperatureCalBase.Controls;
+using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModel.Calibrator;
+using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModelModule;
+using Container = Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.STC.Container;
+using Mivanix.Wpf.Modules.TemperatureCalBase.DisplayModeBehaviors;
+using Cb.Common;
+
+namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.TC
+{
+    /// <summary>
+    /// UcGeneralSTCRepeatabilityTestProgramView.xaml 的交互逻辑
+    /// </summary>
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    [ExportUserControl("Cal2UI_TemperatureTestProgram_General_STC_Repeatability_TestProgramUserControl")]
+    public partial class UcGeneralSTCRepeatabilityTestProgramView : UcTemperatureTestProgramBase
+    {
+        #region constructors
+
+        /// <summary>
+        /// NonShared export: each import gets a new view with its own plotter and flyout panel.
+        /// </summary>
+        public UcGeneralSTCRepeatabilityTestProgramView()
+        {
+            InitializeComponent();
+        }
+
+      
+        #endregion
+        #region handler
+
+        /// <summary>
+        /// Runs as PreviewMouseWheel on the ScrollViewer. The wheel goes to the chart when over the
+        /// plotter, and otherwise scrolls the page.
+        /// </summary>
+        public void MouseWheel(object sender, MouseWheelEventArgs e)
+        {
+
+            //如果是chart控件滚动则不处理
+            if (e.Source != null && e.Source.GetType() == typeof(DynamicDataDisplay.Cal2Chart2D.UcCal2Chart2DPlotter))
+                return;
+
+            //否则滚动图表区域
+            var win = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
+            {
+                RoutedEvent = MouseWheelEvent,
+                Source = sender
+            };
+            (sender as UIElement).RaiseEvent(win);
+        }
+
+        #endregion
+
+
+       
+      
+      
+    }
+}

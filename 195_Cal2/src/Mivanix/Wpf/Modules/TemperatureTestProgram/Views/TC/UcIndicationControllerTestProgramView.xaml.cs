@@ -1,0 +1,47 @@
+using System.ComponentModel.Composition;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Controls;
+using Mivanix.Windows.UI;
+using Mivanix.Wpf.Helpers;
+using Mivanix.Wpf.Modules.TemperatureCalBase.Controls;
+using Mivanix.Wpf.Modules.TestProgramBase;
+using Mivanix.Wpf.Modules.TestProgramBase.Controls;
+using Mivanix.DynamicDataDisplay;
+
+namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.TC
+{
+	[ExportUserControl("Cal2UI_TemperatureTestProgram_Indicator_TestProgramUserControl")]
+	[PartCreationPolicy(CreationPolicy.NonShared)]
+	public partial class UcIndicationControllerTestProgramView : UcTemperatureTestProgramBase
+	{
+		/// <summary>
+		/// New instance per MEF import, each with its own chart.
+		/// </summary>
+		public UcIndicationControllerTestProgramView()
+		{
+			InitializeComponent();
+		}
+        /// <summary>
+        /// Wheel over the chart is left for zooming; wheel over the check box, the button or empty
+        /// space scrolls the page.
+        /// </summary>
+        public void MouseWheel(object sender, MouseWheelEventArgs e)
+        {
+            //如果当前响应事件是绘图控件的放大缩小,则不执行
+            if (e.Source != null && e.Source.GetType() == typeof(Mivanix.DynamicDataDisplay.Cal2Chart2D.UcCal2Chart2DPlotter))
+                return;
+            //否则滚轮是为页面滚动操作
+            MouseWheelEventArgs arg = new MouseWheelEventArgs(e.MouseDevice,
+                                            e.Timestamp,
+                                            e.Delta);
+            // The re-raised event is MouseWheel, so this PreviewMouseWheel handler is not entered
+            // again.
+            arg.RoutedEvent = MouseWheelEvent;
+            // The ScrollViewer becomes the source, so the re-raised event is not taken for chart
+            // zooming.
+            arg.Source = sender;
+            (sender as UIElement).RaiseEvent(arg);            
+        }
+	}
+}

@@ -1,0 +1,18 @@
+namespace Mivanix.Wpf.Modules.TestProgramBase
+{
+    using Mivanix.Metro.Controls;
+
+    /// <summary>
+    /// Interaction logic for UcScanSettingsFlyout.xaml
+    /// </summary>
+    public partial class UcScanSettingsFlyout : Flyout
+    {
+        /// <summary>
+        /// The scan-settings flyout. Its content is set in XAML.
+        /// </summary>
+        public UcScanSettingsFlyout()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,43 @@
+namespace Selbera.Drivers.DriverInstaller
+{
+    /// <summary>
+    ///     Defines the USB device's driver status.
+    /// </summary>
+    public enum USBDeviceStatus
+    {
+        ///<summary>Unknown device driver status.</summary>
+        Unknown = 0,
+        ///<summary>The device is offline, can't detect PnPEntity information.</summary>
+        Offline = 1,
+        ///<summary>The device is online and installed correct device driver.</summary>
+        OnlineAndInstalledDriver = 2,
+        ///<summary>The device is online and not install device driver.</summary>
+        OnlineAndUninstallDriver = 3,
+        ///<summary>The device is online and found device driver load exception.</summary>
+        OnlineAndException = 4
+    }
+
+    /// <summary>
+    /// The order here matches the order of the software products.
+    /// </summary>
+    public enum TelveriaSoftwareName
+    {
+        Unknown = 0,
+        Land = 1,
+        LandWireless = 2,
+        PCal = 3,
+        LogII = 4,
+        LogIIWireless = 5,
+        Fit = 6
+    }
+
+    /// <summary>
+    /// A value of 0 in either field is matched exactly by GetUsbDevice(VID_PID[]). It is not
+    /// treated as a wildcard there.
+    /// </summary>
+    public struct VID_PID
+    {
+        public ushort VendorID;
+        public ushort ProductID;
+    }
+}

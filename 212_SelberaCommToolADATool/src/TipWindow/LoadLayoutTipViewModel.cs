@@ -1,0 +1,32 @@
+using Selbera.CommTool.ADATool.Command;
+using System.Windows.Input;
+
+namespace Selbera.CommTool.ADATool.TipWindow
+{
+    /// <summary>
+    /// Backs the load-layout prompt; both commands only close the window and set no DialogResult.
+    /// </summary>
+    public class LoadLayoutTipViewModel
+    {
+        public LoadLayoutTipView lltv = null;
+        public MainWindowViewModel mwvm = null;
+        public ICommand LoadLayoutCommand { get; private set; }
+
+        public ICommand NoLoadLayoutCommand { get; private set; }
+        public LoadLayoutTipViewModel()
+        {
+            LoadLayoutCommand = new RelayCommand(LoadLayout);
+            NoLoadLayoutCommand = new RelayCommand(NoLoadLayout);
+        }
+        private void LoadLayout()
+        {
+            // Needs lltv set by the view first, otherwise this throws.
+            lltv.Close();
+        }
+        private void NoLoadLayout()
+        {
+            lltv.Close();
+        }
+    }
+
+}

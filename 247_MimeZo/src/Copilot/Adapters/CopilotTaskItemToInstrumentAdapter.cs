@@ -1,0 +1,234 @@
+using MimeZo.Copilot.Messages;
+using MimeZo.Models;
+using MimeZo.Services;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Selbera.ACal.Dto.Data;
+using Selbera.ACal.Dto.Instruments;
+namespace MimeZo.Copilot.Adapters
+{
+	/// <summary>
+	/// Copilot任务数据项到仪器的适配器
+	/// </summary>
+	/// <remarks>
+	/// 创建时间：2022-6-30<br />
+	/// </remarks>    
+	public class CopilotTaskItemToInstrumentAdapter
+						: IEntityConvertAdapter<CopilotTaskItem, Instrument>
+	{
+		/// <summary>
+		/// Keyed by indicator type, so only one adapter per indicator is kept; the subclass
+		/// supplies InstrumentType for Instrument.Create.
+		/// </summary>
+		private static Dictionary<ACalIndicator, CopilotTaskItemToInstrumentAdapter> _InstrumentAdapters;
+
+		/// <summary>
+		/// 仪器类型
+		/// </summary>
+		public virtual InstrumentType InstrumentType { get; protected set; }
+		/// <summary>
+		/// ACal指标对象类型
+		/// </summary>
+		public virtual ACalIndicator ACalIndicator { get; protected set; }
+
+		/// <summary>
+		/// 静态成员 初始化(包含已注册适配器)的实验室仪器指标类型
+		/// </summary>
+		static CopilotTaskItemToInstrumentAdapter()
+		{
+			// Registration runs once, on first use of this type, by scanning this assembly for
+			// subclasses.
+			_InstrumentAdapters = new Dictionary<ACalIndicator, CopilotTaskItemToInstrumentAdapter>();
+			//注册所有适配器
+			AutoRegisterAllAdapters();
+		}
+
+		/// <summary>
+		/// 根据Copilot平台的仪器分类标识 获取相对应的仪器适配器
+		/// </summary>
+		/// <param name="instrumentClassifyId">Copilot平台仪器分类标识</param>
+		/// <returns></returns>
+		public static CopilotTaskItemToInstrumentAdapter GetAdapter(string instrumentClassifyId)
+		{
+			CopilotTaskItemToInstrumentAdapter ret = null;
+			// Returns null for an empty id, for an unknown classify id, or when no adapter is
+			// registered for its indicator.
+			if (!string.IsNullOrEmpty(instrumentClassifyId))
+			{
+				//#1 先根据Copilot平台仪器分类标识 从配置文件(Json)中找到对应的仪器指标类型信息
+				if (CopilotInstrumentClassify.TryGetById(instrumentClassifyId, out CopilotInstrumentClassify copilotInst) == true)
+				{
+					//#2 再根据仪器指标类型 匹配出已注册仪器适配器
+					if (_InstrumentAdapters.ContainsKey(copilotInst.ACalIndicator))
+					{
+						ret = _InstrumentAdapters[copilotInst.ACalIndicator];
+						return ret;
+					}
+				}
+			}
+			return ret;
+		}
+
+		/// <summary>
+		/// 自动注册所有适配器
+		/// </summary>
+		private static void AutoRegisterAllAdapters()
+		{
+			var baseType = typeof(CopilotTaskItemToInstrumentAdapter);
+			var adapterTypes = Assembly.GetExecutingAssembly().GetTypes()
+				.Where(t => t.IsClass && !t.IsAbstract && baseType.IsAssignableFrom(t))
+				.ToList();
+			foreach (var type in adapterTypes)
+			{
+				try
+				{
+					// Types without a public parameterless constructor throw here and are skipped.
+					var adapter = Activator.CreateInstance(type) as CopilotTaskItemToInstrumentAdapter;
+					// The base class leaves ACalIndicator null, so it never registers itself; the
+					// first type seen for an indicator wins.
+					if (adapter.ACalIndicator != null && !_InstrumentAdapters.ContainsKey(adapter.ACalIndicator))
+					{
+						_InstrumentAdapters.Add(adapter.ACalIndicator, adapter);
+					}
+				}
+				catch
+				{
+					// 忽略实例化失败的适配器类
+				}
+			}
+		}
+
+		/// <summary>
+		/// 转换源对象到目标对象
+		/// </summary>
+		/// <param name="source">源对象</param>
+		/// <param name="target">目标对象</param>
+		public virtual void Convert(CopilotTaskItem source, ref Instrument target)
+		{
+			// Indicator is dereferenced directly, so callers must ensure it is non-null, as the
+			// DUT adapter does.
+			Instrument inst = target as Instrument;
+			if (inst == null)
+			{
+				return;
+			}
+
+			#region 解析所有指标值
+			//使用状态
+			string paramString = null;
+			paramString = source.Indicator.SelectToken("ext_usage_status")?.ToString();
+			// An unknown or missing usage status leaves Condition unchanged.
+			switch (paramString)
+			{
+				case "first_verification":
+					inst.Condition = ServiceCondition.Received; //(首次)检定
+					break;
+				case "subsequent_verification":
+					inst.Condition = ServiceCondition.Check;    //后续(周期)检定
+					break;
+				case "in_use_check":
+					inst.Condition = ServiceCondition.Calibrated;
+					break;
+				default:
+					break;
+			}
+			#endregion
+		}
+
+		#region 解析指标值的通用方法
+		/// <summary>
+		/// 指标token对应的数组为字符串转List<double>
+		/// </summary>
+		/// <param name="source">仪器任务数据项</param>
+		/// <param name="jsonPath">指标token</param>
+		/// <param name="parsedValue">数值对象</param>
+		/// <returns>是否转换成功</returns>
+		protected bool TryGetIndicatorStringArrayToDoubleList(CopilotTaskItem source, string jsonPath, out List<double> parsedValue)
+		{
+			// The list is empty when the token is missing, is not an array, or fails conversion.
+			parsedValue = new List<double>();
+			var tok = source.Indicator.SelectToken(jsonPath);
+			if (tok != null && tok.Type == JTokenType.Array)
+			{
+				try
+				{
+					parsedValue = tok.ToObject<List<double>>();
+				}
+				catch (Exception)
+				{
+					return false;
+				}
+				return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// 指标token对应的值为字符串转字符串
+		/// </summary>
+		/// <param name="source">仪器任务数据项</param>
+		/// <param name="jsonPath">指标token</param>
+		/// <param name="parsedValue">数值对象</param>
+		/// <returns>是否转换成功</returns>
+		protected bool TryGetIndicatorString(CopilotTaskItem source, string jsonPath, out string parsedValue)
+		{
+			parsedValue = null;
+			string tmpString = source.Indicator.SelectToken(jsonPath)?.ToString();
+			if (tmpString != null)
+			{
+				parsedValue = tmpString;
+				return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// 指标token对应的值为字符串转double类型
+		/// </summary>
+		/// <param name="source">仪器任务数据项</param>
+		/// <param name="jsonPath">指标token</param>
+		/// <param name="parsedValue">数值对象</param>
+		/// <returns>是否转换成功</returns>
+		protected bool TryGetIndicatorStringToDouble(CopilotTaskItem source, string jsonPath, out double parsedValue)
+		{
+			parsedValue = double.NaN;
+			string tmpString = source.Indicator.SelectToken(jsonPath)?.ToString();
+			// This uses the current culture, and a missing token gives false with 0 rather than
+			// NaN.
+			return double.TryParse(tmpString, out parsedValue);
+		}
+
+		/// <summary>
+		/// 指标token对应的值为字符串转布尔类型
+		/// </summary>
+		/// <param name="source">仪器任务数据项</param>
+		/// <param name="jsonPath">指标token</param>
+		/// <param name="parsedValue">数值对象</param>
+		/// <returns>是否转换成功</returns>
+		protected bool TryGetIndicatorStringToBool(CopilotTaskItem source, string jsonPath, out bool parsedValue)
+		{
+			parsedValue = false;
+			string tmpString = source.Indicator.SelectToken(jsonPath)?.ToString();
+			// Only the exact strings "0" and "1" are accepted.
+			if (tmpString == "0")
+			{
+				parsedValue = false;
+				return true;
+			}
+			else if (tmpString == "1")
+			{
+				parsedValue = true;
+				return true;
+			}
+			else
+			{
+
+				return false;
+			}
+		}
+		#endregion
+	}
+}

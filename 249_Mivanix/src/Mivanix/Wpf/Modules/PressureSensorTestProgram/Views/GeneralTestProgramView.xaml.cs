@@ -1,0 +1,94 @@
+using System;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Automation;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Mivanix.Metro.Controls;
+using System.Windows.Threading;
+using Mivanix.Util;
+using Mivanix.Wpf.Modules.PressureSensorTestProgram.ViewModels;
+using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+
+namespace Mivanix.Wpf.Modules.PressureSensorTestProgram.Views
+{
+  [Mivanix.Windows.UI.ExportUIVisualizerAttribute("Cal2UI_PressureTestProgram_PressureSensorTestProgramView")]
+  public partial class GeneralTestProgramView : MetroWindow
+  {
+    /// <summary>
+    /// Exported under a string key so the view model layer can open this window by name instead of
+    /// by type.
+    /// </summary>
+    public GeneralTestProgramView()
+    {
+      InitializeComponent();
+      this.Loaded += new RoutedEventHandler(GeneralTestProgramView_Loaded);
+    }
+
+    private void GeneralTestProgramView_Loaded(object sender, RoutedEventArgs e)
+    {
+      PressureTestProgramBaseViewModel vm = this.DataContext as PressureTestProgramBaseViewModel;
+      vm.MyWindow = this;
+      //call vm=>data load, 使用Dispatcher讓每次window叫起來, 都會call 此method, 把相關的data都刷一次
+      this.Dispatcher.BeginInvoke(new Action(() =>
+      {
+        vm.OnActivatedWindow();
+      }));
+    }
+
+    /// <summary>
+    /// Focus txtFocus, then click it through automation so keyboard input reaches this window.
+    /// </summary>
+    public override void SetWindowFocus()
+    {
+      wndTestProgram.Activate();
+
+      txtFocus.Focus();
+      int pid = Process.GetCurrentProcess().Id;
+      AutomationHelper.ClickLeftMouse(pid, "txtFocus");
+    }
+
+    /// <summary>
+    /// Re-raises the wheel as a bubbling MouseWheel from the ScrollViewer, so scrolling continues
+    /// when the pointer is over an inner DataGrid.
+    /// </summary>
+    private void MouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
+    {
+      var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+      eventArg.RoutedEvent = UIElement.MouseWheelEvent;
+      eventArg.Source = sender;
+      (sender as UIElement).RaiseEvent(eventArg);
+    }
+
+    private void dataView_SelectionChanged(object sender, SelectionChangedEventArgs e)
+    {
+      try
+      {
+        if (!(this.DataContext is GeneralTestProgramViewModel)) return;
+        var gvm = this.DataContext as GeneralTestProgramViewModel;
+
+        if (gvm.UUTTestPanels == null || gvm.UUTTestPanels.Count == 0) return;
+        // Scrolls to the selected point of the first panel only, even when another panel's grid
+        // raised the event.
+        Mivanix.DomainModel.Calibration.SetPointData.SetPointDataBase pspd = gvm.UUTTestPanels[0].SelectedPressureSetPointData;
+
+        DataGrid dv = (DataGrid)sender;
+        dv.ScrollIntoView(pspd);
+      }
+      catch { }
+    }
+
+    #region IsEnabledChanged
+    /// <summary>
+    /// Hooked to the GroupBoxes' IsHitTestVisibleChanged; a non-bool new value is ignored.
+    /// </summary>
+    private void IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
+    {
+      if (!(e.NewValue is bool)) return;
+      var bIsEnable = (bool)e.NewValue;
+      UIHelper.SetUIElementChildrenEnable(sender, bIsEnable);
+    }
+    #endregion
+
+  }
+}

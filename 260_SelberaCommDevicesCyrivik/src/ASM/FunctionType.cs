@@ -1,0 +1,34 @@
+namespace Selbera.Comm.Devices.Cyrivik.ASM
+{
+    /// <summary>
+    /// Member names other than NONE, R400 and R4000 are sent verbatim as the CH_CONF keyword.
+    /// </summary>
+    public enum FunctionType : byte
+    {
+        NONE = 0,
+        /// <summary>
+        /// 直流电压
+        /// </summary>
+        DCV = 1,
+        /// <summary>
+        /// 直流毫安电流
+        /// </summary>
+        MA = 2,
+        /// <summary>
+        /// 直流毫伏电压
+        /// </summary>
+        MV = 3,
+        /// <summary>
+        /// 开关量
+        /// </summary>
+        SWITCH = 4,
+        /// <summary>
+        /// 400欧电阻
+        /// </summary>
+        R400 = 5,
+        /// <summary>
+        /// 4000欧电阻
+        /// </summary>
+        R4000 = 6,
+    }
+}

@@ -1,0 +1,23 @@
+namespace Cal2.DomainModel
+{
+    /// <summary>
+    /// Default is 0, so an unset value reads as Default.
+    /// </summary>
+    public enum ApprovalModel
+    {
+        /// <summary>
+        /// 缺省值
+        /// </summary>
+        Default = 0,
+
+        /// <summary>
+        /// 自动审核通过
+        /// </summary>
+        Auto = 1,
+
+        /// <summary>
+        /// 标准审核
+        /// </summary>
+        Standard = 2,
+    }
+}

@@ -1,0 +1,23 @@
+namespace Cal2.DomainModel
+{
+    /// <summary>
+    ///     不同量程示值误差的修约
+    /// </summary>
+    public enum CalculationMethodOfDifferentRanges
+    {
+        /// <summary>
+        ///     未知
+        /// </summary>
+        Unknown = 0,
+
+        /// <summary>
+        ///     小于90%
+        /// </summary>
+        With90PercentOfRange = 1,
+
+        /// <summary>
+        ///     小于100%
+        /// </summary>
+        With100PercentOfRange = 2
+    }
+}

@@ -1,0 +1,22 @@
+using System.ComponentModel;
+
+namespace Cal2.DomainModel
+{
+    /// <summary>
+    /// The Description values are language resource keys, not display text, so renaming a key
+    /// breaks the lookup.
+    /// </summary>
+    public enum MultimeterAccuracyType
+    {
+        /// <summary>
+        /// 读数读数(Reading + Digit)
+        /// </summary>
+        [Description("LANG_MULTIMETER_ACCURACY_TYPE_RDDGT")]
+        RDG_DGT = 0,
+        /// <summary>
+        /// 读数读数(Reading + Full Scale)
+        /// </summary>
+        [Description("LANG_MULTIMETER_ACCURACY_TYPE_RDFS")]
+        RDG_FS = 1
+    }
+}

@@ -1,0 +1,23 @@
+namespace Cal2.DomainModel
+{
+    /// <summary>
+    /// 计算取值的按以下修约规则进行
+    /// </summary>
+    public enum ReferenceValueRoundingMethod
+    {
+        /// <summary>
+        /// 未选择
+        /// </summary>
+        Unknown = 0,
+
+        /// <summary>
+        /// 被检数位+检定装置数位
+        /// </summary>
+        MatchTheDigitCountOfTheReference = 1,
+
+        /// <summary>
+        /// 被检数位+1
+        /// </summary>
+        OneMoreDigitThanThedDUT = 2,
+    }
+}

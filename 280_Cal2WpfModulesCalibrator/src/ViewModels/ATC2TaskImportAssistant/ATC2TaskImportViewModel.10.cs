@@ -1,0 +1,38 @@
+using System.Linq.Expressions;
+
+using Cal2.Windows.Mvvm;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.Metrology;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.Profiles.Temperature;
+
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Permission;
+using Cal2.Wpf.Business.Services;
+using Cal2.Wpf.Business.Util;
+using Cal2.Biz.Business.Common.CommonValidation;
+using Cal2.Biz.Business.Common;
+using Cal2.Wpf.DataProgramBase.Helpers;
+using Cal2.Wpf.LabDevices.Common.SystemDevice.Base;
+
+using Selbera.Comm.Devices.ATCU;
+using Selbera.Comm.Devices.ATCU.Data;
+using Selbera.Comm.Devices.ATCU.Task;
+using Selbera.Comm.Devices.ATCU.Task.Serialization;
+using Selbera.Comm.Devices.ATCU.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATCU.Task.Serialization.RTDInstruments;
+using Selbera.Comm.Devices.ATCU.Task.Serialization.ThermistorInstruments;
+using Selbera.Comm.Devices.ATCU.Documenting.Serialization;
+using Selbera.Comm.Devices.ATCU.Documenting.Serialization.DIResults;
+
+namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
+{
+    public partial class ATC2TaskImportViewModel:TaskImportBaseViewModel
+    {
+    }
+        
+}

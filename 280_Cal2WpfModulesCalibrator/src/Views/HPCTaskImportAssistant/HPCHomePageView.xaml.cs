@@ -1,0 +1,23 @@
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Cal2.Wpf.Modules.Calibrator.Views.HPCTaskImportAssistant
+{
+    /// <summary>
+	/// HPCHomePageView.xaml 的交互逻辑
+	/// </summary>
+    [ExportUIVisualizer("Cal2.Wpf.Modules.Calibrator.Views.HPCTaskImportAssistant.HPCHomePageView")]
+    public partial class HPCHomePageView : MetroWindow
+    {
+        /// <summary>
+        /// Constructor only loads the XAML layout; the window is exported under its full type name
+        /// for lookup.
+        /// </summary>
+        public HPCHomePageView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Windows;
+using System.Windows.Controls;
+using Cal2.DataAccess.Common;
+using Cal2.DomainModel;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Business.Base.Common;
+using Cal2.Wpf.CommonResx;
+using Cal2.Wpf.DomainModel.ViewModels;
+using Cal2.Wpf.Core.Events;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Modules.Calibrator.Vm;
+using Cal2.Wpf.Modules.UUT;
+using Cal2.Wpf.ModuleBase;
+using Practices.Prism.Interactivity.DefaultPopupWindows;
+using Practices.Prism.Interactivity.InteractionRequest;
+using Practices.Prism.Interactivity.PopupWindowActions;
+using Microsoft.Practices.Prism.Events;
+using Microsoft.Practices.ServiceLocation;
+using Cal2.Wpf.Uicontrols.ToastNotify;
+
+namespace Cal2.Wpf.Modules.Calibrator.Views.TAUTaskImportAssistant
+{
+    /// <summary>
+    /// TAUTaskKindSelectView.xaml 的交互逻辑
+    /// </summary>
+    [ExportUIVisualizer("Cal2.Wpf.Modules.Calibrator.Views.TAUTaskImportAssistant.TAUTaskKindSelectView")]
+    public partial class TAUTaskKindSelectView :Cal2.Metro.Controls.MetroWindow
+    {
+        /// <summary>
+        /// The export key must equal the full type name string so the visualizer service can find
+        /// and open this window; renaming the class or namespace without updating the attribute
+        /// breaks lookup.
+        /// </summary>
+        public TAUTaskKindSelectView()
+        {
+            InitializeComponent();
+        }
+    }
+}

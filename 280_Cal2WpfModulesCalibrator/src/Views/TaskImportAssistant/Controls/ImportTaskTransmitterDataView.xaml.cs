@@ -1,0 +1,25 @@
+using System.ComponentModel.Composition;
+using System.ComponentModel.DataAnnotations;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using Cal2.Wpf.CommonResx;
+
+namespace Cal2.Wpf.Modules.Calibrator.Views.TaskImportAssistant.Controls
+{
+    /// <summary>
+    /// ImportTaskTransmitterDataView.xaml 的交互逻辑
+    /// </summary>
+    public partial class ImportTaskTransmitterDataView : UserControl
+    {
+        /// <summary>
+        /// Panel for imported transmitter data; all content comes from XAML bindings.
+        /// </summary>
+        public ImportTaskTransmitterDataView()
+        {
+            InitializeComponent();
+        }
+    }
+
+
+}

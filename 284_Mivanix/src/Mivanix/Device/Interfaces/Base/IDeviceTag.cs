@@ -1,0 +1,10 @@
+namespace Mivanix.Device.Interfaces.Base
+{
+    /// <summary>
+    /// Gives a tag string that identifies the device.
+    /// </summary>
+    public interface IDeviceTag
+    {
+         string GetDeviceTag();
+    }
+}

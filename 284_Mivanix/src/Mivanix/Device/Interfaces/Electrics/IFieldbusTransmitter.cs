@@ -1,0 +1,20 @@
+using System.Threading;
+using Mivanix.DomainModel;
+
+namespace Mivanix.Device.Interfaces.Electrics
+{
+    /// <summary>
+    /// PRM communicator    
+    /// </summary>
+    public interface IFieldbusTransmitter
+    {
+        /// <summary>
+        /// Every call is keyed by transmitterTypeID. Connection can be cancelled through the token
+        /// source, and reConnect forces a fresh connection.
+        /// </summary>
+        bool ConnectTransmitter(int transmitterTypeID, bool reConnect, CancellationTokenSource cancellationTokenSource);
+        bool IsTransmitterOnline(int transmitterTypeID);
+        TransmitterDeviceInfo GetTransmitterDeviceInfo(int transmitterTypeID);
+        bool DisconnectTransmitter(int transmitterTypeID);
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace Mivanix.Device.Interfaces.Electrics
+{
+    /// <summary>
+    /// Returns count raw readings so the caller can filter them.
+    /// </summary>
+    public interface IMultiDataFilter
+    {
+        List<double> GetValues(int count);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Mivanix.Device.Interfaces.Electrics
+{
+    /// <summary>
+    /// Range and accuracy descriptions as display text.
+    /// </summary>
+    public interface IMultimeterAccuracyInfo
+    {
+        string GetRangeInfo();
+        string GetAccuracyInfo();
+    }
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using Mivanix.Device.Base.Multimeters;
+
+namespace Mivanix.Device.Interfaces.Electrics
+{
+    /// <summary>
+    /// Port layout for drawing the multimeter. GetDisplayBits gives the number of digits on the
+    /// main display.
+    /// </summary>
+    public interface IMultimeterPortLine
+    {
+        List<MultimeterPort> GetMultimeterPorts();
+
+        /// <summary>
+        /// 万用表主显示的位数
+        /// </summary>
+        /// <returns></returns>
+        int GetDisplayBits();
+    }
+}

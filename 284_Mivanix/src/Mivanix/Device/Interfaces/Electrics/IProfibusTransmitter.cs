@@ -1,0 +1,20 @@
+using Mivanix.Device.Interfaces.Base;
+using Mivanix.MetrologyBase;
+
+namespace Mivanix.Device.Interfaces.Electrics
+{
+    /// <summary>
+    /// Profibus variant of a fieldbus transmitter; callers should check IsProfibusEnabled before
+    /// reading or switching process values.
+    /// </summary>
+    public interface IProfibusTransmitter : IFieldbusTransmitter
+    {
+        bool IsProfibusEnabled();
+        /// <summary>
+        /// The process type ID picks which Profibus process value to read; the same IDs are passed
+        /// to SetProfibusProcessDisplay.
+        /// </summary>
+        PhysicalQuantity GetProfibusProcessValue(int profibusProcessTypeID);
+        bool SetProfibusProcessDisplay(int profibusProcessTypeID);
+    }
+}

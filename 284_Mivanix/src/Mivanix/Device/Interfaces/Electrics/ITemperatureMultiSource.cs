@@ -1,0 +1,21 @@
+using Mivanix.Device.Interfaces.Base;
+using Mivanix.MetrologyBase.Temperatures;
+using Mivanix.Wpf.ModuleBase;
+using Mivanix.Device.Base.Multimeters;
+
+namespace Mivanix.Device.Interfaces.Electrics
+{
+    /// <summary>
+    /// Temperature source with several sensor types, whose output depends on the cold junction
+    /// compensation mode.
+    /// </summary>
+    public interface ITemperatureMultiSource : ISolutionDevice
+    {
+        /// <summary>
+        /// fixValue is passed with cjcMode; the return value reports whether the device accepted
+        /// the output.
+        /// </summary>
+        bool SetSourceOutput(UUTType sensorType, Temperature temperature, TemperatureSourceCJCMode cjcMode, double fixValue);
+        TemperatureSourceOutputInfo GetTemperatureSourceOutputInfo();
+    }
+}

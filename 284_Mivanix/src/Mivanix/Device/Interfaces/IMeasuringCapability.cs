@@ -1,0 +1,12 @@
+using System;
+
+namespace Mivanix.Device.Interfaces
+{
+    /// <summary>
+    /// Exposes the interface type that describes display range information for this device.
+    /// </summary>
+    public interface IMeasuringCapability
+    {
+        Type DisplayRangeInfoInterface { get; }
+    }
+}

@@ -1,0 +1,17 @@
+using Mivanix.Device.Base.InstrumentRecognizer;
+
+namespace Mivanix.Device.Interfaces.InstrumentRecognizer
+{
+    /// <summary>
+    /// Recognizers needing a license; HasAuthorization is checked before use.
+    /// </summary>
+    public interface IRequiresAuthorization
+    {
+        bool HasAuthorization { get; }
+        LicenseInfo License { get; }
+        /// <summary>
+        /// Loads the license info that the License property returns.
+        /// </summary>
+        void GetLicense();
+    }
+}

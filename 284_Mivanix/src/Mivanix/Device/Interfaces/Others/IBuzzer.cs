@@ -1,0 +1,10 @@
+namespace Mivanix.Device.Interfaces.Others
+{
+   /// <summary>
+   /// isOpen true turns the buzzer on, false turns it off.
+   /// </summary>
+   public interface IBuzzer
+    {
+       bool SetBuzzerState(bool isOpen);
+    }
+}

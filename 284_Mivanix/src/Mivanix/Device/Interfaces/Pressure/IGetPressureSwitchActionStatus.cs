@@ -1,0 +1,16 @@
+using Mivanix.MetrologyBase.Electricity;
+
+namespace Mivanix.Device.Interfaces.Pressure
+{
+    /// <summary>
+    /// 用于在0-Pressure模件查找自动开关的情况下，实时获取自动开关状态，监控开关器的情况,多
+    /// </summary>
+    public interface IGetPressureSwitchActionStatus
+    {
+        /// <summary>
+        /// Current switch state; call ClearSwitchStatus before the next detection.
+        /// </summary>
+        SwitchValue GetSwitchValue();
+        bool ClearSwitchStatus();
+    }
+}

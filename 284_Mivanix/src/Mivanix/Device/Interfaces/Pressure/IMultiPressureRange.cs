@@ -1,0 +1,12 @@
+using Mivanix.MetrologyBase;
+
+namespace Mivanix.Device.Interfaces.Pressure
+{
+    /// <summary>
+    /// Range set of a device with several pressure ranges.
+    /// </summary>
+    public interface IMultiPressureRange
+    {
+        MultiPressureRange GetMultiPressureRange();
+    }
+}

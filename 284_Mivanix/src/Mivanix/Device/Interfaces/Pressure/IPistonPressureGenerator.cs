@@ -1,0 +1,10 @@
+namespace Mivanix.Device.Interfaces.Pressure
+{
+    /// <summary>
+    /// Piston generator whose only operation is venting.
+    /// </summary>
+    public interface IPistonPressureGenerator
+    {
+        bool Vent();
+    }
+}

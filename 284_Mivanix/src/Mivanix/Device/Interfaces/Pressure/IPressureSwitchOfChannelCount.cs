@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using Mivanix.Device.Base.TemperatureMultipexSwitch;
+
+namespace Mivanix.Device.Interfaces.Pressure
+{
+    /// <summary>
+    /// Channel count, read from the device when IsAutoGetChannelCount is true.
+    /// </summary>
+    public interface IPressureSwitchOfChannelCount
+    {
+        int ChannelCount { get; }
+        bool IsAutoGetChannelCount { get; }
+        List<DataAcquisitionChannelInfo> Channels { get; }
+
+    }
+}

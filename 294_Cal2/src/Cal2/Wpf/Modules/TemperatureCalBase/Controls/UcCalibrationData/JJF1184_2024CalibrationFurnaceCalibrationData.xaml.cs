@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
+{
+    /// <summary>
+    /// JJF1184_2024CalibrationFurnaceCalibrationData.xaml 的交互逻辑
+    /// </summary>
+    public partial class JJF1184_2024CalibrationFurnaceCalibrationData : UserControl
+    {
+        /// <summary>
+        /// Creates the view from its XAML; no state is kept in code-behind.
+        /// </summary>
+        public JJF1184_2024CalibrationFurnaceCalibrationData()
+        {
+            InitializeComponent();
+        }
+    }
+}

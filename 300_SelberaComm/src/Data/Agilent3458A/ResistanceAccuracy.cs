@@ -1,0 +1,20 @@
+namespace Selbera.Comm.Data.Agilent3458A
+{
+    public enum ResistanceAccuracy
+    {
+        /// <summary>
+        /// Zero means autorange, so an unset field defaults to it; fixed ranges rise by decades
+        /// from here.
+        /// </summary>
+        Autorange = 0,
+        _10ohm,
+        _100ohm,
+        _1kohm,
+        _10kohm,
+        _100kohm,
+        _1Mohm,
+        _10Mohm,
+        _100Mohm,
+        _1Gohm
+    }
+}

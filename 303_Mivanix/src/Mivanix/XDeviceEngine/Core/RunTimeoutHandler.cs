@@ -1,0 +1,7 @@
+namespace Mivanix.XDeviceEngine.Core
+{
+    /// <summary>
+    /// The delegate takes no parameters, so handlers receive no timeout details.
+    /// </summary>
+    public delegate void RunTimeoutHandler();
+}

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Text;
+using System.ComponentModel.Composition;
+using Mivanix.Windows.Mvvm;
+using Mivanix.Wpf.Common;
+using Mivanix.BusinessLogic.Advanced;
+using Mivanix.DomainModel;
+using Mivanix.Wpf.Business.Advanced;
+using Mivanix.DomainModel.Calibration.TestConfiguration;
+using Mivanix.DomainModel.Calibration.CalibrationPoint;
+using Mivanix.DomainModel.Validation;
+using Mivanix.DomainModel.Calibration;
+using Mivanix.DomainModel.Calibration.TestPoint;
+using Mivanix.DomainModel.Calibration.TestData.TemperatureFieldConfig;
+using Mivanix.Wpf.ModuleBase.Localization;
+using Mivanix.DomainModel.Calibration.TestData;
+using Mivanix.DomainModel.Calibration.Profiles;
+using Mivanix.Wpf.ModuleBase;
+using Mivanix.DomainModel.Calibration.TestItem.TestDataItem.TemperatureField;
+using Mivanix.DomainModel.Calibration.TestItem.TestResultItem;
+using Mivanix.DomainModel.Calibration.TestPoint.TemperatureField;
+using Mivanix.Wpf.Modules.TemperatureFieldDataProgram.Views;
+using Mivanix.DomainModel.TestConfiguration;
+using Mivanix.DomainModel.TestConfiguration.TestProgram;
+using Mivanix.DomainModel.Calibration.TestItem.TestDataItem.SpaceTemperatureField;
+using Mivanix.DomainModel.Calibration.TestData.SpaceTemperatureField;
+using Mivanix.Metro.Controls;
+using Mivanix.Windows.UI;
+using Mivanix.Windows.Interfaces;
+
+namespace Mivanix.Wpf.Modules.TemperatureFieldDataProgram.ViewModels
+{
+    /// <summary>
+    /// NonShared gives each request a new view model, so no two records share a title, a CalRecord
+    /// or humidity state.
+    /// </summary>
+    [PartCreationPolicy(CreationPolicy.NonShared)]
+    [ExportViewModelAttribute("Cal2DataProgram_JJF1101_2003_DataProgramViewModel")]
+    public class JJF1101_2003_DataProgramViewModel : TempfieldDataProgramViewModelBase
+	{
+        public override string View
+        {
+            get
+            {
+                return _View;
+            }
+        }
+
+        private string _View = string.Empty;
+        private string _title = string.Empty;
+
+        public string Title
+        {
+            get { return _title; }
+            set { SetPropertyValue<String>(ref _title, value, "Title"); }
+        }
+
+        /// <summary>
+        /// A flag for humidity calibration on this record, raised through SetPropertyValue so
+        /// bindings are notified; nothing shown here sets it.
+        /// </summary>
+        private bool _IsCalHumidity;
+
+        public bool IsCalHumidity
+        {
+            get { return _IsCalHumidity; }
+            set { SetPropertyValue<bool>(ref _IsCalHumidity, value, "IsCalHumidity"); }
+        }
+
+        /// <summary>
+        /// 测试数据类型
+        /// </summary>
+        public override Type TestDataReflectionType
+        {
+            get { return typeof(JJF1101_2003_TestData); }
+        }
+
+        /// <summary>
+        /// These commands have private setters, and nothing shown here assigns them, so they stay
+        /// null unless set elsewhere.
+        /// </summary>
+        public IDelegateCommand SubUUTTypeChangedCommand { get; private set; }
+
+        public IDelegateCommand RefreshProfileCommand { get; private set; }
+
+        public JJF1101_2003_DataProgramViewModel()
+		{
+            // This key must match the ExportUIVisualizer name on JJF1101_2003_DataProgramView, or
+            // no view is found for this view model.
+            _View = "Cal2UI_PressureDataProgram_JJF1101_2003_DataProgramView";
+		}
+
+        /// <summary>
+        /// 从新初始化校准记录信息记录时调用
+        /// </summary>
+        public override void InitializeCalibrationRecord(CalibrationRecord record)
+        {
+            // The base runs first, and then the title is set to the "new record" text for
+            // environmental test chambers.
+            base.InitializeCalibrationRecord(record);
+            Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_NEW_ETF");
+        }
+
+        /// <summary>
+        /// 通过已知校准记录创建
+        /// </summary>
+        public override void CreateByCalibrationRecord(CalibrationRecord record)
+        {
+            // The base call runs first because the later steps read the CalRecord it prepares.
+            base.CreateByCalibrationRecord(record);
+
+            Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_EDIT_ETF");
+
+            // A record without a test configuration gets a new one that points back to the record
+            // and copies its UUT configuration and type. The profile comes from the test data, or
+            // is an empty CalibrationProfileBase when the record has no test data. This assumes
+            // UUTConfiguration is not null.
+            if (CalRecord.TestConfiguration == null)
+            {
+                CalRecord.TestConfiguration = new TestProgramConfiguration();
+                CalRecord.TestConfiguration.CalibrationRecords = new ObservableCollection<CalibrationRecord>() { CalRecord };
+                CalRecord.TestConfiguration.Configuration = CalRecord.UUTConfiguration;
+                CalRecord.TestConfiguration.UUTType = CalRecord.UUTConfiguration.CurrentUUTType;
+                if (CalRecord.TestData != null)
+                    CalRecord.TestConfiguration.Profile = CalRecord.TestData.Profile;
+                else
+                    CalRecord.TestConfiguration.Profile = new CalibrationProfileBase();
+            }
+
+            // An unknown business type defaults to Calibration; any other value is left as it is.
+            if (CalRecord.CalibrationInfo.BusinessType == BusinessType.Unknow)
+                CalRecord.CalibrationInfo.BusinessType = BusinessType.Calibration;
+
+            // Only the first norm in the list is used to fill the code and name; an empty or null
+            // list leaves both unchanged.
+            if (CalRecord.CalibrationInfo.IndustryNormList != null && CalRecord.CalibrationInfo.IndustryNormList.Count > 0)
+            {
+                CalRecord.CalibrationInfo.IndustryNormCode = CalRecord.CalibrationInfo.IndustryNormList[0].Code;
+                CalRecord.CalibrationInfo.IndustryNormName = CalRecord.CalibrationInfo.IndustryNormList[0].Name;
+            }
+        }
+
+        /// <summary>
+        /// 初始化测试数据
+        /// </summary>
+        public override TestDataBase InitializeData(TestDataBase data, bool initialAllInfo)
+        {
+            // Returns the data without changes, whatever the value of initialAllInfo.
+            return data;
+        }
+	}
+}

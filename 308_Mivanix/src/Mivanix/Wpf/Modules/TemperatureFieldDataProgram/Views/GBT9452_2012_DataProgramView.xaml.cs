@@ -1,0 +1,51 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+
+using Mivanix.DomainModel.Calibration.TestPoint;
+using Mivanix.DomainModel.Calibration.CalibrationPoint;
+using Mivanix.Wpf.Modules.TemperatureFieldDataProgram.ViewModels;
+using Mivanix.Windows.UI;
+using Mivanix.Windows.Mvvm;
+using Mivanix.Wpf.ModuleBase.Localization;
+using Mivanix.Metro.Controls;
+using Mivanix.Util;
+
+namespace Mivanix.Wpf.Modules.TemperatureFieldDataProgram.Views
+{
+    [ExportUIVisualizerAttribute("Cal2UI_PressureDataProgram_GBT8452_2012_DataProgramView")]
+	public partial class GBT9452_2012_DataProgramView : MetroWindow
+	{
+		public GBT9452_2012_DataProgramView()
+		{
+			InitializeComponent();
+		}
+
+		/// <summary>
+		/// Re-raises a preview wheel event from the ScrollViewer as a plain MouseWheelEvent on the
+		/// same element, so wheel input reaches the ScrollViewer's bubbling handlers.
+		/// </summary>
+		private void MouseWheel(object sender, MouseWheelEventArgs e)
+		{
+			MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+			eventArg.RoutedEvent = UIElement.MouseWheelEvent;
+			eventArg.Source = sender;
+
+			UIElement ser = sender as UIElement;
+			ser.RaiseEvent(eventArg);
+		}
+
+        /// <summary>
+        /// Passes the new enabled state down to all children; values that are not booleans are
+        /// ignored.
+        /// </summary>
+        private void IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            var m_isChecked = e.NewValue as Boolean?;
+            if (m_isChecked.HasValue)
+                UIHelper.SetUIElementChildrenEnable(sender, m_isChecked.Value);
+        }
+	}
+}

@@ -1,0 +1,13 @@
+namespace Mivanix.DynamicDataDisplay.Interfaces
+{
+    /// <summary>
+    /// 线接口；
+    /// </summary>
+    public interface IChartLine<IChartPoint> : IDataExportable
+    {
+        /// <summary>
+        /// 获取线名称；
+        /// </summary>
+        string Name { get; }
+    }
+}

@@ -1,0 +1,33 @@
+using System.Windows;
+using System.Windows.Controls;
+using Mivanix.Windows.Mvvm;
+using Mivanix.Wpf.ModuleBase;
+using Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Domain;
+using Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Properties;
+
+namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Controls
+{
+    /// <summary>
+    /// UcStationPanelHeaderView.xaml 的交互逻辑
+    /// </summary>
+    public partial class UcStationPanelHeaderView : UserControl
+    {
+        /// <summary>
+        /// The popup starts closed. Only the feedback button opens or closes it in this code.
+        /// </summary>
+        public UcStationPanelHeaderView()
+        {
+            InitializeComponent();
+        }
+        /// <summary>
+        /// 调出反馈菜单
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnFeedback_Click(object sender, RoutedEventArgs e)
+        {
+            //调出反馈菜单
+            this.feedbackPopup.IsOpen = !this.feedbackPopup.IsOpen;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Mivanix.MetrologyBase
+{
+    /// <summary>
+    /// Err marks a control mode that could not be found.
+    /// </summary>
+    public enum ControlModeType
+    {
+        Auto,
+        Manual,
+        Err
+    }
+}

@@ -1,0 +1,13 @@
+namespace Mivanix.MetrologyBase
+{
+    /// <summary>
+    /// Normal is first, so a default value means no fault.
+    /// </summary>
+    public enum FaultType
+    {
+        Normal,
+        PressureErr,
+        ControlErr,
+        SystemErr
+    }
+}

@@ -1,0 +1,11 @@
+namespace Mivanix.MetrologyBase
+{
+    /// <summary>
+    /// How to treat a field whose new result differs from the stored value.
+    /// </summary>
+    public enum FieldDifferentResultAction
+    {
+        Replace = 0,
+        Ask = 1,
+    }
+}

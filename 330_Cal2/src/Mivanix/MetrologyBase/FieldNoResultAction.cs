@@ -1,0 +1,11 @@
+namespace Mivanix.MetrologyBase
+{
+    /// <summary>
+    /// How to treat a field when no result is found for it.
+    /// </summary>
+    public enum FieldNoResultAction
+    {
+        KeepExisting = 0,
+        ClearField = 1,
+    }
+}

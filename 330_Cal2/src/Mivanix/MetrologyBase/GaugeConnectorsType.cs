@@ -1,0 +1,17 @@
+using System.ComponentModel;
+
+namespace Mivanix.MetrologyBase
+{
+    /// <summary>
+    /// Descriptions hold language resource keys, not display text.
+    /// </summary>
+    public enum GaugeConnectorsType
+    {
+        [Description("LANG_AUTOMATICCOLLECTION_GAUGECONNECTORSTYPEOTHER")]
+        Other = 0,
+        [Description("LANG_AUTOMATICCOLLECTION_GAUGECONNECTORSTYPERADIAL")]
+        Radial = 1,
+        [Description("LANG_AUTOMATICCOLLECTION_GAUGECONNECTORSTYPEAXIAL")]
+        Axial = 2,
+    }
+}

@@ -1,0 +1,16 @@
+namespace Mivanix.MetrologyBase
+{
+    /// <summary>
+    /// Which pressure module a reading or command concerns; All covers every module.
+    /// </summary>
+    public enum PressureModulePosition
+    {
+        All,
+        Control,
+        InternalHigh,
+        InternalLow,
+        ExternalA,
+        ExternalB,
+        Atmosphere
+    }
+}

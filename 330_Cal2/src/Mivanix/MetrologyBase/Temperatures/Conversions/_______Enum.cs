@@ -1,0 +1,53 @@
+using System.ComponentModel;
+
+
+namespace Mivanix.MetrologyBase.Temperatures.Conversions
+{
+    /// <summary>
+    /// Coefficient sets for the high-temperature range, with the valid span in each description.
+    /// </summary>
+    public enum SPRT_HR_Type
+    {
+        /// <summary>
+        /// -1 means no set is chosen, so valid sets start at zero.
+        /// </summary>
+        [Description("None")]
+        None = -1,
+        [Description("A6,B6,C6,D6,W660_323 (0~960)°C")]
+        A6B6C6D6W660_323 = 0,
+        [Description("A7,B7,C7 (0~660)°C")]
+        A7B7C7 = 1,
+        [Description("A8,B8 (0~420)°C")]
+        A8B8 = 2,
+        [Description("A9,B9 (0~232)°C")]
+        A9B9 = 3,
+        [Description("A10 (0~157)°C")]
+        A10 = 4,
+        [Description("A11 (0~30)°C")]
+        A11 = 5,
+    }
+
+    /// <summary>
+    /// Coefficient sets for the low-temperature range below 0 °C.
+    /// </summary>
+    public enum SPRT_LR_Type
+    {
+        [Description("None")]
+        None = -1,
+        /// <summary>
+        /// A4,B4 
+        /// T68(-200~0)°C 
+        /// T90(-200~ 0)℃
+        /// </summary>
+        [Description("A4,B4 (-200~0)°C")]
+        A4B4 = 0,
+        /// <summary>
+        /// A5,B5
+        /// T68(-40~0)°C
+        /// T90(-40~0)℃
+        /// </summary>
+        [Description("A5,B5 (-40~0)°C")]
+        A5B5 = 1,
+
+    }
+}

@@ -1,0 +1,17 @@
+namespace Mivanix.MetrologyBase
+{
+    /// <summary>
+    /// 动作类型
+    /// </summary>
+    public enum TestStroke : byte
+    {
+        /// <summary>
+        /// 升压
+        /// </summary>
+        Asc = 0,
+        /// <summary>
+        /// 降压
+        /// </summary>
+        Desc = 1
+    }
+}

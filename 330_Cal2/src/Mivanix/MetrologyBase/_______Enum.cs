@@ -1,0 +1,136 @@
+using System.Linq.Expressions;
+
+namespace Mivanix.MetrologyBase
+{
+    /// <summary>
+    /// 测试电信类型
+    /// </summary>
+    public enum ElectricSignalType
+    {
+        /// <summary>
+        /// 空
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// 电流
+        /// </summary>
+        MA = 0,
+        /// <summary>
+        /// 电压
+        /// </summary>
+        V = 1,
+        /// <summary>
+        /// 开关
+        /// </summary>
+        SW = 2,
+    }
+
+    /// <summary>
+    /// 转速档位
+    /// </summary>
+    public enum SlewRateMode
+    {
+        /// <summary>
+        /// Numbered from 1, so a zero value is no defined level.
+        /// </summary>
+        High = 1,
+        Middle = 2,
+        Low = 3,
+    }
+
+     
+    /// <summary>
+    /// 标识转速还是转加速度。
+    /// </summary>
+    public enum SlewRateType
+    {
+        /// <summary>
+        /// Zero means the slew rate kind is unset.
+        /// </summary>
+        None=0,
+        /// <summary>
+        /// 转速值
+        /// </summary>
+        Value=1,
+        /// <summary>
+        /// 转速档位
+        /// </summary>
+        Level=2
+    }
+
+    /// <summary>
+    ///手动升压的导航提示信息
+    /// </summary>
+    public enum InchingInfo
+    {
+        /// <summary>
+        /// 不能点动手动升压任务
+        /// </summary>
+        CannotInching = 1014,
+        /// <summary>
+        /// 超点动手动升压任务压力
+        /// </summary>
+        OverrunMaxPressure = 1020,
+        /// <summary>
+        /// 显示点动下限电压值点动手动升压任务压力
+        /// </summary>
+        OverrunMinPressure = 1021,
+        /// <summary>
+        /// 超点动手动升压任务上限压力
+        /// </summary>
+        PistonAtMaxPressure = 1022,
+        /// <summary>
+        /// 超点动手动升压任务下限压力
+        /// </summary>
+        PistonAtMinPressure = 1023,
+        /// <summary>
+        /// 其他异常情况请联系厂家服务人员
+        /// </summary>
+        Err = 1024,
+        /// <summary>
+        /// 无提示(用于"点动"完成时)
+        /// </summary>
+        None =1025
+          
+    }
+
+
+
+    /// <summary>
+    /// 测量类型
+    /// </summary>
+    public enum MeasureTypeUnit
+    {
+        /// <summary>
+        /// Unit of the measured electrical signal; zero is unset.
+        /// </summary>
+        None = 0,
+        A = 1,
+        mA = 2,
+        V = 3,
+        mV = 4,
+
+    }
+
+    /// <summary>
+    /// Default is zero, the unset mode.
+    /// </summary>
+    public enum ImageTransferMode
+    {
+        /// <summary>
+        /// 默认-未设置
+        /// </summary>
+        Default,
+        /// <summary>
+        /// 保存模式
+        /// </summary>
+        SaveMode,
+       
+    }
+
+ 
+
+  
+    
+   
+}

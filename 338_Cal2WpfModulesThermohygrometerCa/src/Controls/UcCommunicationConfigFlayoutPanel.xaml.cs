@@ -1,0 +1,42 @@
+using Cal2.Dongles.Client.Interfaces;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Utils;
+using System.ComponentModel.Composition;
+using System.Windows;
+using Cal2.DomainModel;
+using Cal2.Core;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.Business.Base;
+using Cal2.Device.Base;
+using Cal2.Device.Base.SignalGenerator;
+using Cal2.Device.Base.DataAcquisition;
+using Cal2.Device.Base.TemperatureMultipexSwitch;
+using GeneralInformation.Common;
+using Cal2.Device.Interfaces.Power;
+using Cal2.Device.Base.Power;
+using Cal2.Device.Interfaces;
+using Cal2.Device.Interfaces.DataAcquisition;
+using Cal2.Device.Base.Temperatures;
+using Cal2.Device.Interfaces.TemperatureBath;
+using Cal2.Wpf.Helpers.CommonDialogs;
+using System.Windows.Controls;
+using Cal2.Wpf.ModuleBase.UI;
+
+
+namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Controls
+{
+    /// <summary>
+    /// Interaction logic for UcCommunicationConfigFlayoutPanel.xaml
+    /// </summary>
+    public partial class UcCommunicationConfigFlayoutPanel : UserControl
+    {
+        /// <summary>
+        /// Panel for communication settings. Its layout is only an empty grid, and this constructor
+        /// does nothing beyond loading the markup.
+        /// </summary>
+        public UcCommunicationConfigFlayoutPanel()
+        {
+            InitializeComponent();
+        }
+    }
+}

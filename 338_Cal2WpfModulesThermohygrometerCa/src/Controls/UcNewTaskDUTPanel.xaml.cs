@@ -1,0 +1,31 @@
+using System.Windows;
+using System.Windows.Controls;
+using Cal2.Wpf.Business.Base.ViewModels.Temperature;
+using Cal2.Wpf.Business.Base.ViewModels.UUT;
+using System.ComponentModel.Composition;
+using Cal2.Wpf.Business.Base;
+using Metro.Presentation.Controls;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.Wpf.Modules.ThermohygrometerCalBase.Dialogs;
+using Cal2.Wpf.Business.Base.ViewModels.Humidity;
+using Cal2.Wpf.Business.Base.ViewModels.Thermohygrometer;
+using Cal2.Wpf.ModuleBase.ComponentModel;
+
+
+namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Controls
+{
+    /// <summary>
+    /// Interaction logic for UcNewTaskDUTPanel.xaml
+    /// </summary>
+    public partial class UcNewTaskDUTPanel : UserControl
+    {
+        /// <summary>
+        /// Panel used while creating a task, holding the button for adding a device under test. It
+        /// has no code-behind logic.
+        /// </summary>
+        public UcNewTaskDUTPanel()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System.ComponentModel.Composition;
+
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.Business.Base;
+using Cal2.Wpf.Modules.HomePage.ShortCut;
+using Cal2.Wpf.Business.BusinessLogic;
+using Cal2.Metro.Interfaces;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Security;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.DataContract;
+using Cal2.DataAccess.Config;
+using Cal2.DataAccess;
+using Cal2.DataAccess.Maintenance;
+
+using System.Windows;
+using System.Windows.Controls;
+using Cal2.Core.Logger;
+using Cal2.Core.Misc;
+using Cal2.Core.List;
+using Cal2.Core.Services;
+
+namespace Cal2.Wpf.Modules.HomePage.ViewModels
+{
+    /// <summary>
+    /// Exported under a contract name only; the class adds no state or behaviour to
+    /// ModuleViewModel.
+    /// </summary>
+    [ExportViewModel("Cal2ModuleACalTools")]
+    public class ACalToolsViewModel : ModuleViewModel
+    {
+        public ACalToolsViewModel()
+        {
+            
+        }
+    }
+}
