@@ -4,20 +4,20 @@ using System.IO.Ports;
 using System.Linq;
 using System.Net;
 using System.Threading;
-using Mivanix.Device.Base;
-using Mivanix.Device.Interfaces;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Interfaces.Pressure;
+using Cal2.Device.Base;
+using Cal2.Device.Interfaces;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Pressure;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
-using Mivanix.MetrologyBase;
-using Mivanix.Device.Base.DeviceInfo;
-using Mivanix.Device.Base.ErrorMessage;
-using Mivanix.Device.Communications;
+using Cal2.MetrologyBase;
+using Cal2.Device.Base.DeviceInfo;
+using Cal2.Device.Base.ErrorMessage;
+using Cal2.Device.Communications;
 using System.Collections.ObjectModel;
 using Selbera.Comm.Devices.PSIScanner;
 
-namespace Mivanix.Device.PSIScanner
+namespace Cal2.Device.PSIScanner
 {
     public class PSI9116 : ISolutionDevice, IPressureScanner,IMeasuringCapability,IPressureScannerCalibration
     {
@@ -281,7 +281,7 @@ namespace Mivanix.Device.PSIScanner
             }
         }
 
-        bool ISolutionDevice.InitializeDevice(Mivanix.Device.Base.DeviceInitializationArgument argument)
+        bool ISolutionDevice.InitializeDevice(Cal2.Device.Base.DeviceInitializationArgument argument)
         {
             return true;
         }
@@ -352,7 +352,7 @@ namespace Mivanix.Device.PSIScanner
             }
         }
 
-        private ObservableCollection<Mivanix.Device.Communications.CommunicationMode> _commModes = new ObservableCollection<CommunicationMode>()
+        private ObservableCollection<Cal2.Device.Communications.CommunicationMode> _commModes = new ObservableCollection<CommunicationMode>()
         {
             CommunicationMode.SerialPort,
             CommunicationMode.Network
@@ -363,7 +363,7 @@ namespace Mivanix.Device.PSIScanner
             get { return _commModes; }
         }
 
-        Mivanix.Device.Communications.CommunicationMode ISolutionDevice.DefaultCommMode
+        Cal2.Device.Communications.CommunicationMode ISolutionDevice.DefaultCommMode
         {
             get
             {

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using Mivanix.Device.Base.FaceRecognition;
-using Mivanix.Device.Interfaces.Others;
+using Cal2.Device.Base.FaceRecognition;
+using Cal2.Device.Interfaces.Others;
 using FaceRecognitionDotNet;
 using Newtonsoft.Json;
 
-namespace Mivanix.Device.FaceRecognition
+namespace Cal2.Device.FaceRecognition
 {
     /// <summary>
     /// Implements detection, signature extraction and comparison over one FaceRecognition instance

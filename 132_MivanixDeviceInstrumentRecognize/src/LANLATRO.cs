@@ -1,29 +1,29 @@
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
-using Mivanix.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase;
 using Selbera.Drivers.DriverInstaller;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using System.Threading;
-using Mivanix.Device.Base.DeviceInfo;
-using Mivanix.Device.Base;
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Communications;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Base.ErrorMessage;
+using Cal2.Device.Base.DeviceInfo;
+using Cal2.Device.Base;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Communications;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Base.ErrorMessage;
 using System;
-using Mivanix.Device.Interfaces;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.Device.AutoCameraFirstBase;
-using Mivanix.Net02.Helper;
-using Mivanix.Device.Base.InstrumentRecognizer;
-using Mivanix.Device.Base.AutoCamera;
+using Cal2.Device.Interfaces;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.Device.AutoCameraFirstBase;
+using Cal2.Net02.Helper;
+using Cal2.Device.Base.InstrumentRecognizer;
+using Cal2.Device.Base.AutoCamera;
 using System.IO;
-using Mivanix.Device.Interfaces.InstrumentRecognizer;
+using Cal2.Device.Interfaces.InstrumentRecognizer;
 using System.Collections.ObjectModel;
-using DeviceCommunicationMode = Mivanix.Device.Communications.CommunicationMode;
+using DeviceCommunicationMode = Cal2.Device.Communications.CommunicationMode;
 
-namespace Mivanix.Device.InstrumentRecognizer.LANLATRO
+namespace Cal2.Device.InstrumentRecognizer.LANLATRO
 {
     [ConfigurableDevice("6750")]
     public class LANLATRO : IInstrumentRecognizer, ISolutionDevice, IDevice, IDisposable, IManualPositionCircleCenter, IInstallDriver, IIgnoreAddStdInstrument
@@ -71,7 +71,7 @@ namespace Mivanix.Device.InstrumentRecognizer.LANLATRO
         #endregion
 
         #region Why use first base?
-        Mivanix.Device.AutoCameraFirstBase.AutoCameraFirstBase _CameraFirstBaseInstance;
+        Cal2.Device.AutoCameraFirstBase.AutoCameraFirstBase _CameraFirstBaseInstance;
 
         public LANLATRO()
         {
@@ -89,7 +89,7 @@ namespace Mivanix.Device.InstrumentRecognizer.LANLATRO
                 _CameraFirstBaseInstance = FirstBaseSimulation;
             }
             else
-                _CameraFirstBaseInstance = new Mivanix.Device.AutoCameraFirstBase.AutoCameraFirstBase();
+                _CameraFirstBaseInstance = new Cal2.Device.AutoCameraFirstBase.AutoCameraFirstBase();
         }
 
         #region IInstrumentRecognizer 成员
@@ -245,7 +245,7 @@ namespace Mivanix.Device.InstrumentRecognizer.LANLATRO
             }
         }
 
-        Mivanix.Device.Base.DeviceInfo.DeviceInfoBase _DeviceInfo = new DeviceInfoBase("DrariTra");
+        Cal2.Device.Base.DeviceInfo.DeviceInfoBase _DeviceInfo = new DeviceInfoBase("DrariTra");
         DeviceInfoBase ISolutionDevice.DeviceInfo
         {
             get { return _DeviceInfo; }

@@ -1,13 +1,13 @@
-using Mivanix.Device.Base;
-using Mivanix.Device.Base.DeviceInfo;
-using Mivanix.Device.Base.ErrorMessage;
-using Mivanix.Device.Communications;
-using Mivanix.Device.Interfaces;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Interfaces.Others;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.Exceptions;
-using Mivanix.MetrologyBase;
+using Cal2.Device.Base;
+using Cal2.Device.Base.DeviceInfo;
+using Cal2.Device.Base.ErrorMessage;
+using Cal2.Device.Communications;
+using Cal2.Device.Interfaces;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Others;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.Exceptions;
+using Cal2.MetrologyBase;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices.ScannerLibraries;
 using Selbera.Domain.Mechanics;
@@ -16,9 +16,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
-using Unit = Mivanix.MetrologyBase.Unit;
+using Unit = Cal2.MetrologyBase.Unit;
 
-namespace Mivanix.Device.ScannerLibraries
+namespace Cal2.Device.ScannerLibraries
 {
     public class CIMM_PSV16S_DSA_Device : ISolutionDevice, IPressureScanner, IPressureScannerCalibration, ISavingProgress
     {
@@ -127,7 +127,7 @@ namespace Mivanix.Device.ScannerLibraries
             _DeviceCommInstance.CommInstance.Dispose();
         }
 
-        Type IMeasuringCapability.DisplayRangeInfoInterface { get { return typeof(Mivanix.Device.Interfaces.Pressure.IPressureScanner); } }
+        Type IMeasuringCapability.DisplayRangeInfoInterface { get { return typeof(Cal2.Device.Interfaces.Pressure.IPressureScanner); } }
 
         string ISolutionDevice.DeviceID { get { return "PSV16S"; } }
 

@@ -7,21 +7,21 @@ using System.Xml;
 using System.IO;
 using System.Threading;
 
-using Mivanix.Device.Base;
-using Mivanix.Device.Interfaces;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Base.DeviceInfo;
-using Mivanix.Device.Communications;
-using Mivanix.Device.Base.ErrorMessage;
-using Mivanix.Device.Interfaces.Electrics;
+using Cal2.Device.Base;
+using Cal2.Device.Interfaces;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Base.DeviceInfo;
+using Cal2.Device.Communications;
+using Cal2.Device.Base.ErrorMessage;
+using Cal2.Device.Interfaces.Electrics;
 
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.MeasureValue;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.MeasureValue;
 
-using Mivanix.DomainModel;
+using Cal2.DomainModel;
 
-using Mivanix.Exceptions;
+using Cal2.Exceptions;
 
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
@@ -29,9 +29,9 @@ using Selbera.Comm.Data.QYP100WX;
 using Selbera.Domain;
 using Selbera.Domain.Electrics;
 
-using Mivanix.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase;
 
-namespace Mivanix.Device.QYP100WX
+namespace Cal2.Device.QYP100WX
 {
     [ConfigurableDevice("4000")]
     public class QYP100WX

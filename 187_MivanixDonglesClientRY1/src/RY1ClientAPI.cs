@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.Dongles.Client.RY1
+namespace Cal2.Dongles.Client.RY1
 {
     /// <summary>
     /// Rockey1S 客户端API类

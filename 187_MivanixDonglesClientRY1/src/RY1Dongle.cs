@@ -1,8 +1,8 @@
 using System;
 using System.Text;
-using Mivanix.Dongles.Client.Interfaces;
+using Cal2.Dongles.Client.Interfaces;
 
-namespace Mivanix.Dongles.Client.RY1
+namespace Cal2.Dongles.Client.RY1
 {
     /// <summary>
     /// Represents the Rockey1S dongle.

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace Mivanix.Dongles.Client.RY1
+namespace Cal2.Dongles.Client.RY1
 {
     /// <summary>
     /// Rockey1S X86客户端API类

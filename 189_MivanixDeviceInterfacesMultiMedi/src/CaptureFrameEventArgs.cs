@@ -1,6 +1,6 @@
 using System.Threading;
 
-namespace Mivanix.Device.Interfaces.MultiMedia
+namespace Cal2.Device.Interfaces.MultiMedia
 {
     /// <summary>
     /// Raised for each captured frame; the Token lets a handler drop the frame if capture is being

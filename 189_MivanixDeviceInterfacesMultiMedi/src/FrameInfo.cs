@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.InteropServices;
 
-namespace Mivanix.Device.Interfaces.MultiMedia
+namespace Cal2.Device.Interfaces.MultiMedia
 {
     /// <summary>
     /// Holds one captured frame as a bitmap and its encoded bytes, with the capture time.

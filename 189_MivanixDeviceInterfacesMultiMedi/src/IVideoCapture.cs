@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Mivanix.Device.Interfaces.MultiMedia
+namespace Cal2.Device.Interfaces.MultiMedia
 {
     /// <summary>
     /// A capture source that the player control subscribes to for frames.

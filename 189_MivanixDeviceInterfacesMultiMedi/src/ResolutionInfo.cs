@@ -1,7 +1,7 @@
 using System;
 using AForge.Video.DirectShow;
 
-namespace Mivanix.Device.Interfaces.MultiMedia
+namespace Cal2.Device.Interfaces.MultiMedia
 {
     /// <summary>
     /// Class ResolutionInfo.

@@ -5,7 +5,7 @@ using System.Linq;
 using AForge.Video.DirectShow;
 using Selbera.Comm.Core;
 
-namespace Mivanix.Device.Interfaces.MultiMedia
+namespace Cal2.Device.Interfaces.MultiMedia
 {
     /// <summary>
     /// Class VideoCaptureDeviceInfo.

@@ -4,18 +4,18 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Cal2PDFViewer;
 using System.Windows;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.TestConfiguration;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.TestConfiguration;
 using System.Diagnostics;
 using System.IO;
-using Mivanix.Util;
-using Mivanix.DataAccess;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Business.ViewModels;
+using Cal2.Util;
+using Cal2.DataAccess;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Business.ViewModels;
 
-namespace Mivanix.Wpf.Business
+namespace Cal2.Wpf.Business
 {
     /// <summary>
     /// Exports certificates to the preview location and shows them in the built-in viewer window or
@@ -56,7 +56,7 @@ namespace Mivanix.Wpf.Business
             CertificateFileHelper certFileHelper = new CertificateFileHelper();
             string certFileName = "";
 
-            var listCert = new ObservableCollection<Mivanix.DomainModel.Calibration.Certificate>() { cert };
+            var listCert = new ObservableCollection<Cal2.DomainModel.Calibration.Certificate>() { cert };
             //校准证书在预览时，直接直接导出至预览目录
             if (!certFileHelper.ExportCertificateWithConfigTemplate(listCert, ExcelOperationType.Preview, certificateExportConfig))
                 return;
@@ -97,7 +97,7 @@ namespace Mivanix.Wpf.Business
                         // PDF has been deleted.
                         CertificateFileHelper.AddSystemLog(cert, "LANG_MODULE_CERTIFICATE_PREVIEWCERTIFICATE");
 
-                        MainWindow mw = new MainWindow(certFileName, new List<Mivanix.DomainModel.Calibration.Certificate>() { cert }, isPreview, isTempCert);
+                        MainWindow mw = new MainWindow(certFileName, new List<Cal2.DomainModel.Calibration.Certificate>() { cert }, isPreview, isTempCert);
                         if (onPreviewWindowClosed != null)
                         {
                             mw.Closed += new EventHandler(onPreviewWindowClosed.Invoke);

@@ -4,17 +4,17 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Util;
-using Mivanix.Wpf.Business.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Util;
+using Cal2.Wpf.Business.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 using Cal2PDFViewer;
-using Mivanix.DomainModel.Uncertainty.EvaluationDatas;
+using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 
-namespace Mivanix.Wpf.Business
+namespace Cal2.Wpf.Business
 {
     /// <summary>
     /// Opens exported calibration and uncertainty records either in the built-in PDF viewer window

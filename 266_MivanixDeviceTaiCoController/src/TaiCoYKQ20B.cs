@@ -1,11 +1,11 @@
-using Mivanix.Device.Communications;
-using Mivanix.Device.Interfaces;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.Device.Base;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.Electricity;
-using Mivanix.MetrologyBase.MeasureValue;
+using Cal2.Device.Communications;
+using Cal2.Device.Interfaces;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.Device.Base;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Electricity;
+using Cal2.MetrologyBase.MeasureValue;
 using System.Collections.ObjectModel;
 using System.Net;
 using Selbera.Comm.Core;
@@ -13,16 +13,16 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.TAICO;
 using System;
 using System.Collections.Generic;
-using Mivanix.Device.Base.DeviceInfo;
-using Mivanix.Device.Base.ErrorMessage;
-using Mivanix.Device.Base.DeviceInitialize;
+using Cal2.Device.Base.DeviceInfo;
+using Cal2.Device.Base.ErrorMessage;
+using Cal2.Device.Base.DeviceInitialize;
 using Unit = Selbera.Domain.Unit;
-using Mivanix.Exceptions;
-using Mivanix.Device.Base.DeviceCalibrationInfo;
-using Mivanix.Device.Base ;
+using Cal2.Exceptions;
+using Cal2.Device.Base.DeviceCalibrationInfo;
+using Cal2.Device.Base ;
 using System.Threading;
 
-namespace Mivanix.Device.TaiCoController
+namespace Cal2.Device.TaiCoController
 {
     /// <summary>
     /// TAICO YKQ-20B压力控制器设备驱动类
@@ -136,7 +136,7 @@ namespace Mivanix.Device.TaiCoController
             }
         }
 
-        Mivanix.MetrologyBase.Pressure IDigitalBarometer.GetBarometerPressure()
+        Cal2.MetrologyBase.Pressure IDigitalBarometer.GetBarometerPressure()
         {
             lock (_lock)
             {
@@ -148,9 +148,9 @@ namespace Mivanix.Device.TaiCoController
                     // The unit string comes from Unit.Display here, while the gauge and controller
                     // members use Unit.ToString(). Callers may get a different string for the same
                     // unit.
-                    return new Mivanix.MetrologyBase.Pressure(v_converted, u_converted.Display);
+                    return new Cal2.MetrologyBase.Pressure(v_converted, u_converted.Display);
                 }
-                return Mivanix.MetrologyBase.Pressure.Empty;
+                return Cal2.MetrologyBase.Pressure.Empty;
             }
         }
 
@@ -180,7 +180,7 @@ namespace Mivanix.Device.TaiCoController
 
         }
 
-        Mivanix.MetrologyBase.Pressure IPressureGauge.GetPressure()
+        Cal2.MetrologyBase.Pressure IPressureGauge.GetPressure()
         {
             lock (_lock)
             {
@@ -191,9 +191,9 @@ namespace Mivanix.Device.TaiCoController
                     Unit u_converted = r.Result.Unit;
                     // The unit string comes from ToString(), unlike GetBarometerPressure, which
                     // uses Display.
-                    return new Mivanix.MetrologyBase.Pressure(v_converted, u_converted.ToString());
+                    return new Cal2.MetrologyBase.Pressure(v_converted, u_converted.ToString());
                 }
-                return Mivanix.MetrologyBase.Pressure.Empty;
+                return Cal2.MetrologyBase.Pressure.Empty;
             }
         }
 
@@ -568,8 +568,8 @@ namespace Mivanix.Device.TaiCoController
                         {
                             // The device exposes a single range, so this array always holds
                             // exactly one element once it is filled.
-                            _ControllerRanges = new Mivanix.MetrologyBase.PressureRange[1];
-                            _ControllerRanges[0] = new Mivanix.MetrologyBase.PressureRange(r.Result.LowerValue, r.Result.UpperValue, r.Result.Unit.ToString());
+                            _ControllerRanges = new Cal2.MetrologyBase.PressureRange[1];
+                            _ControllerRanges[0] = new Cal2.MetrologyBase.PressureRange(r.Result.LowerValue, r.Result.UpperValue, r.Result.Unit.ToString());
                         }
                     }
                 }
@@ -610,7 +610,7 @@ namespace Mivanix.Device.TaiCoController
                         var r = _DeviceCommInstance.GetPressureRange();
                         if (r.IsCorrect)
                         {
-                            _SetPointRange = new Mivanix.MetrologyBase.PressureRange(r.Result.LowerValue, r.Result.UpperValue, r.Result.Unit.ToString());
+                            _SetPointRange = new Cal2.MetrologyBase.PressureRange(r.Result.LowerValue, r.Result.UpperValue, r.Result.Unit.ToString());
                         }
                     }
                 }
@@ -823,7 +823,7 @@ namespace Mivanix.Device.TaiCoController
                 var rPressure = _DeviceCommInstance.GetPressure();
                 if (rPressure.IsCorrect)
                 {
-                    pValue.CurrentPressure = new Mivanix.MetrologyBase.Pressure(rPressure.Result.Value, rPressure.Result.Unit.ToString());
+                    pValue.CurrentPressure = new Cal2.MetrologyBase.Pressure(rPressure.Result.Value, rPressure.Result.Unit.ToString());
                     // Any successful read is reported as stable and fault-free. The device is not
                     // asked about stability.
                     pValue.StableState = true;
@@ -838,7 +838,7 @@ namespace Mivanix.Device.TaiCoController
             lock (_lock)
             {
                 // The unit is always reported as hPa, whatever unit GetPressure returns.
-                return Mivanix.MetrologyBase.PressureUnit.HPa.ToString();
+                return Cal2.MetrologyBase.PressureUnit.HPa.ToString();
             }
         }
 

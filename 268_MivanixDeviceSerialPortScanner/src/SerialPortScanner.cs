@@ -2,19 +2,19 @@ using System;
 using System.IO.Ports;
 using System.Threading;
 using System.Windows;
-using Mivanix.Device.Base;
-using Mivanix.Device.BaseScanner;
-using Mivanix.Device.Communications;
-using Mivanix.Device.Interfaces;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Interfaces.BarCodeScanner;
-using Mivanix.Exceptions;
-using Mivanix.Util;
-using Mivanix.Wpf.ModuleBase;
+using Cal2.Device.Base;
+using Cal2.Device.BaseScanner;
+using Cal2.Device.Communications;
+using Cal2.Device.Interfaces;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.BarCodeScanner;
+using Cal2.Exceptions;
+using Cal2.Util;
+using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 
-namespace Mivanix.Device.SerialPortScanner
+namespace Cal2.Device.SerialPortScanner
 {
     public class SerialPortScanner : IScanner, IDevice, IDisposable
     {
@@ -136,7 +136,7 @@ namespace Mivanix.Device.SerialPortScanner
         bool _IsHandlingAsyncMessage = false;
 
 
-        Mivanix.Device.Interfaces.ScannerDataReceivedHandler _OnInstrumentComm = null;
+        Cal2.Device.Interfaces.ScannerDataReceivedHandler _OnInstrumentComm = null;
 
         bool IDevice.IsASyncReceived
         {
@@ -225,7 +225,7 @@ namespace Mivanix.Device.SerialPortScanner
                         if (int.TryParse(measureValue[0], out typeID) && int.TryParse(measureValue[1], out subTypeID))
                             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                                                                       {
-                                                                                          _OnInstrumentComm.Invoke(new Mivanix.MetrologyBase.Scanner.BarCodeData(typeID,
+                                                                                          _OnInstrumentComm.Invoke(new Cal2.MetrologyBase.Scanner.BarCodeData(typeID,
                                                                                                                                                               subTypeID,
                                                                                                                                                               measureValue[2]));
                                                                                       }));
@@ -233,7 +233,7 @@ namespace Mivanix.Device.SerialPortScanner
                     {
                         Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                                                                       {
-                                                                                          _OnInstrumentComm.Invoke(new Mivanix.MetrologyBase.Scanner.BarCodeData(0,
+                                                                                          _OnInstrumentComm.Invoke(new Cal2.MetrologyBase.Scanner.BarCodeData(0,
                                                                                                                                                               0,
                                                                                                                                                               measureValue[0]));
                                                                                       }));
@@ -278,7 +278,7 @@ namespace Mivanix.Device.SerialPortScanner
             }
         }
 
-        event Mivanix.Device.Interfaces.ScannerDataReceivedHandler IScanner.OnInstrumentComm
+        event Cal2.Device.Interfaces.ScannerDataReceivedHandler IScanner.OnInstrumentComm
         {
             add
             {

@@ -7,7 +7,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using OpenCV;
 
-namespace Mivanix.Device.AutoCameraFirstBase
+namespace Cal2.Device.AutoCameraFirstBase
 {
     /// <summary>
     /// Camera-driven dial gauge reader. Frames arrive through a native callback, the native reader
@@ -115,7 +115,7 @@ namespace Mivanix.Device.AutoCameraFirstBase
 
         List<double> _Values = new List<double>();
 
-        public Mivanix.Device.AutoCameraFirstBase.Math.Ellipse _Ellipse = new Mivanix.Device.AutoCameraFirstBase.Math.Ellipse();
+        public Cal2.Device.AutoCameraFirstBase.Math.Ellipse _Ellipse = new Cal2.Device.AutoCameraFirstBase.Math.Ellipse();
         /// <summary>
         /// Default ellipse radii. In manual mode they are overwritten with 90% of the radius that
         /// read_data7 detects.

@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 using System.Windows.Forms;
 
 
-namespace Mivanix.Device.AutoCameraFirstBase
+namespace Cal2.Device.AutoCameraFirstBase
 {
     /// <summary>
     /// Simulated camera. A timer replays labelled sample images and reports each image's labelled

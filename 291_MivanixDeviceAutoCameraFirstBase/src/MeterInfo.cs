@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.Device.AutoCameraFirstBase
+namespace Cal2.Device.AutoCameraFirstBase
 {
     /// <summary>
     /// Gauge settings passed to the native reader. The span is RangeUp - RangeDown, Scale is the

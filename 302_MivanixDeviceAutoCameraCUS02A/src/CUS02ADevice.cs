@@ -1,17 +1,17 @@
-using Mivanix.Device.Base;
-using Mivanix.Device.Base.AutoCamera;
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Base.DeviceInfo;
-using Mivanix.Device.Base.ErrorMessage;
-using Mivanix.Device.Base.InstrumentRecognizer;
-using Mivanix.Device.Communications;
-using Mivanix.Device.Interfaces;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Interfaces.InstrumentRecognizer;
-using Mivanix.Device.Interfaces.Others;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.Exceptions;
-using Mivanix.MetrologyBase;
+using Cal2.Device.Base;
+using Cal2.Device.Base.AutoCamera;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Base.DeviceInfo;
+using Cal2.Device.Base.ErrorMessage;
+using Cal2.Device.Base.InstrumentRecognizer;
+using Cal2.Device.Communications;
+using Cal2.Device.Interfaces;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.InstrumentRecognizer;
+using Cal2.Device.Interfaces.Others;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.Exceptions;
+using Cal2.MetrologyBase;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -23,7 +23,7 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.CUS02A;
 
-namespace Mivanix.Device.AutoCamera.CUS02A
+namespace Cal2.Device.AutoCamera.CUS02A
 {
     [ConfigurableDevice("6750")]
     public class CUS02ADevice : IInstrumentRecognizer, ISolutionDevice, IDevice, IDisposable, IIntegratedTapper, IIgnoreAddStdInstrument, IAIRCommStatus,ISupportRecognizeType
@@ -41,7 +41,7 @@ namespace Mivanix.Device.AutoCamera.CUS02A
         /// <summary>
         /// 追踪网络情况
         /// </summary>
-        private Mivanix.MetrologyBase.DataCollector networkQuality;
+        private Cal2.MetrologyBase.DataCollector networkQuality;
 
         public CUS02ADevice()
         {
@@ -521,7 +521,7 @@ namespace Mivanix.Device.AutoCamera.CUS02A
             var retValue = readingMode == ReadingModeOfIntelligentRecognizer.Analysis ? ReadAnalysisData(collectCount, setPoint) : ReadPreviewValue(collectCount);
             return new RecognizeResult() { Value = retValue, RawValue = retValue, StrValue = String.Empty };
         }
-        Mivanix.Device.Base.InstrumentRecognizer.AIRCommStatus _Status = new Mivanix.Device.Base.InstrumentRecognizer.AIRCommStatus(false, false, 0);
+        Cal2.Device.Base.InstrumentRecognizer.AIRCommStatus _Status = new Cal2.Device.Base.InstrumentRecognizer.AIRCommStatus(false, false, 0);
 
         readonly object lockResetTestStatus = new object();
         bool resetAppStatus = false;

@@ -1,24 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Interfaces;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Interfaces.Pressures;
-using Mivanix.Device.Interfaces.Temperatures;
-using Mivanix.Device.Interfaces.Thermohygrometer;
-using Mivanix.Exceptions;
-using Mivanix.MetrologyBase.Humiditys;
-using Mivanix.MetrologyBase.Temperatures;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Interfaces;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Pressures;
+using Cal2.Device.Interfaces.Temperatures;
+using Cal2.Device.Interfaces.Thermohygrometer;
+using Cal2.Exceptions;
+using Cal2.MetrologyBase.Humiditys;
+using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices.Edgetech;
 using Selbera.Domain;
 using Unit = Selbera.Domain.Unit;
-using Mivanix.Device.Communications;
-using Mivanix.Device.Base.DeviceInfo;
-using Mivanix.Device.Base.ErrorMessage;
+using Cal2.Device.Communications;
+using Cal2.Device.Base.DeviceInfo;
+using Cal2.Device.Base.ErrorMessage;
 using System.Collections.ObjectModel;
-namespace Mivanix.Device.Edgetech
+namespace Cal2.Device.Edgetech
 {
 
     [ConfigurableDeviceAttribute("6920")]

@@ -1,4 +1,4 @@
-namespace Mivanix.DynamicDataDisplay
+namespace Cal2.DynamicDataDisplay
 {
     public static class D3AssemblyConstants
     {

@@ -1,13 +1,13 @@
-using Mivanix.Wpf.Business.UAC.RegistryFix;
+using Cal2.Wpf.Business.UAC.RegistryFix;
 using System;
 using System.Text;
 using Microsoft.Win32;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Util;
-using Mivanix.Wpf.ModuleBase;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Util;
+using Cal2.Wpf.ModuleBase;
 using System.IO;
 
-namespace Mivanix.Wpf.Business.UAC
+namespace Cal2.Wpf.Business.UAC
 {
     class Program
     {

@@ -1,11 +1,11 @@
-using Mivanix.Metro;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Metro;
+using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 
-namespace Mivanix.Wpf.Business.UAC
+namespace Cal2.Wpf.Business.UAC
 {
     /// <summary>
     /// To sole with resource.
@@ -25,26 +25,26 @@ namespace Mivanix.Wpf.Business.UAC
             LanguageHelper.Instance.SetCulture(Program.OrigionalCultureInfoFile);
 
             List<Uri> uriList = new List<Uri>();
-            uriList.Add(new Uri("pack://application:,,,/Mivanix.Metro;component/Styles/Controls.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Mivanix.Metro;component/Styles/Colors.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Mivanix.Metro;component/Styles/Accents/Blue.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Mivanix.Metro;component/Styles/Accents/BaseLight.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2.Metro;component/Styles/Controls.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2.Metro;component/Styles/Colors.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2.Metro;component/Styles/Accents/Blue.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2.Metro;component/Styles/Accents/BaseLight.xaml", UriKind.RelativeOrAbsolute));
             //For resource
-            uriList.Add(new Uri("pack://application:,,,/Mivanix.Wpf.CommonResx;Component/Styles/LeftTab.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Mivanix.Wpf.CommonResx;Component/Styles/ButtonStyle.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Mivanix.Wpf.CommonResx;Component/Styles/SysButtonStyle.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Mivanix.Wpf.CommonResx;Component/Styles/MenuItemStyle.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Mivanix.Wpf.CommonResx;Component/Styles/ButtonResource.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Mivanix.Wpf.CommonResx;Component/Styles/TabControlStyle.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Mivanix.Wpf.CommonResx;Component/Styles/BrushStyle.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Mivanix.Metro.Resources;component/Icons.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/LeftTab.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/ButtonStyle.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/SysButtonStyle.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/MenuItemStyle.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/ButtonResource.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/TabControlStyle.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/BrushStyle.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2.Metro.Resources;component/Icons.xaml", UriKind.RelativeOrAbsolute));
             if (LanguageHelper.Instance.CurrentCulture == "zh-CHS")
             {
-                uriList.Add(new Uri("pack://application:,,,/Mivanix.Metro;component/Styles/Fonts(zh-CHS).xaml", UriKind.RelativeOrAbsolute));
+                uriList.Add(new Uri("pack://application:,,,/Cal2.Metro;component/Styles/Fonts(zh-CHS).xaml", UriKind.RelativeOrAbsolute));
             }
             else
             {
-                uriList.Add(new Uri("pack://application:,,,/Mivanix.Metro;component/Styles/Fonts.xaml", UriKind.RelativeOrAbsolute));
+                uriList.Add(new Uri("pack://application:,,,/Cal2.Metro;component/Styles/Fonts.xaml", UriKind.RelativeOrAbsolute));
             }
 
             for (int i = 0; i < uriList.Count; i++)

@@ -1,4 +1,4 @@
-namespace Mivanix.Dongles.Client.RY1.Properties {
+namespace Cal2.Dongles.Client.RY1.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

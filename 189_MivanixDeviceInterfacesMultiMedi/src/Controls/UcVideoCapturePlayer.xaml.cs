@@ -7,7 +7,7 @@ using System.Timers;
 using System.IO;
 using System.Windows.Media;
 
-namespace Mivanix.Device.Interfaces.MultiMedia.Controls
+namespace Cal2.Device.Interfaces.MultiMedia.Controls
 {
     /// <summary>
     /// UcVideoCapturePlayer.xaml 的交互逻辑

@@ -1,4 +1,4 @@
-namespace Mivanix.Wpf.Business.Properties {
+namespace Cal2.Wpf.Business.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

@@ -1,4 +1,4 @@
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D
 {
     using System;
     using System.Collections.Generic;
@@ -20,18 +20,18 @@ namespace Mivanix.DynamicDataDisplay.Cal2Chart2D
     using Microsoft.Research.DynamicDataDisplay.ViewportRestrictions;
     using Microsoft.Research.DynamicDataDisplay.Common;
 
-    using Mivanix.DynamicDataDisplay.Interfaces;
-    using Mivanix.DynamicDataDisplay.Cal2Chart2D.Point;
-    using Mivanix.DynamicDataDisplay.Cal2Chart2D.Line;
-    using Mivanix.DynamicDataDisplay.Cal2Chart2D.ToolBar;
-    using Mivanix.DynamicDataDisplay.Cal2Chart2D.ElementData;
+    using Cal2.DynamicDataDisplay.Interfaces;
+    using Cal2.DynamicDataDisplay.Cal2Chart2D.Point;
+    using Cal2.DynamicDataDisplay.Cal2Chart2D.Line;
+    using Cal2.DynamicDataDisplay.Cal2Chart2D.ToolBar;
+    using Cal2.DynamicDataDisplay.Cal2Chart2D.ElementData;
 
-    using Mivanix.Util;
-    using Mivanix.Wpf.ModuleBase;
+    using Cal2.Util;
+    using Cal2.Wpf.ModuleBase;
 
     using CalroLix;
-    using Mivanix.SpreadSheet.CertificateTemplate;
-    using Mivanix.SpreadSheet.Utils;
+    using Cal2.SpreadSheet.CertificateTemplate;
+    using Cal2.SpreadSheet.Utils;
 
     /// <summary>
     /// UcCal2Chart2DPlotter.xaml 的互動邏輯

@@ -1,4 +1,4 @@
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D
 {
     using System;
 
@@ -7,8 +7,8 @@ namespace Mivanix.DynamicDataDisplay.Cal2Chart2D
 
     using Microsoft.Research.DynamicDataDisplay.Charts;
 
-    using Mivanix.DynamicDataDisplay.Cal2Chart2D.Point;
-    using Mivanix.DynamicDataDisplay.Cal2Chart2D.Line;
+    using Cal2.DynamicDataDisplay.Cal2Chart2D.Point;
+    using Cal2.DynamicDataDisplay.Cal2Chart2D.Line;
     using System.Linq;
 
     public partial class UcCal2Chart2DPlotter : UserControl

@@ -1,4 +1,4 @@
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D
 {
     using System.Collections.Generic;
     using System.Windows;
@@ -7,10 +7,10 @@ namespace Mivanix.DynamicDataDisplay.Cal2Chart2D
     using Microsoft.Research.DynamicDataDisplay.DataSources;
     using Microsoft.Research.DynamicDataDisplay.PointMarkers;
 
-    using Mivanix.DynamicDataDisplay.Cal2Chart2D.ElementData;
-    using Mivanix.DynamicDataDisplay.Cal2Chart2D.Point;
-    using Mivanix.DynamicDataDisplay.Cal2Chart2D.Line;
-    using Mivanix.DynamicDataDisplay.Interfaces;
+    using Cal2.DynamicDataDisplay.Cal2Chart2D.ElementData;
+    using Cal2.DynamicDataDisplay.Cal2Chart2D.Point;
+    using Cal2.DynamicDataDisplay.Cal2Chart2D.Line;
+    using Cal2.DynamicDataDisplay.Interfaces;
 
     public partial class UcCal2Chart2DPlotter : IChartPlotter
     {

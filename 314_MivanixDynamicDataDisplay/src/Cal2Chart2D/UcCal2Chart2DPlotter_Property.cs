@@ -1,13 +1,13 @@
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D
 {
     using System;
     using System.Windows;
     using Microsoft.Research.DynamicDataDisplay.Charts;
     using Microsoft.Research.DynamicDataDisplay.DataSources;
     using Microsoft.Research.DynamicDataDisplay.PointMarkers;
-    using Mivanix.DynamicDataDisplay.Cal2Chart2D.Point;
-    using Mivanix.DynamicDataDisplay.Cal2Chart2D.Line;
-    using Mivanix.DynamicDataDisplay.Interfaces;
+    using Cal2.DynamicDataDisplay.Cal2Chart2D.Point;
+    using Cal2.DynamicDataDisplay.Cal2Chart2D.Line;
+    using Cal2.DynamicDataDisplay.Interfaces;
     using System.Windows.Controls;
 
     public partial class UcCal2Chart2DPlotter : UserControl, IChartPlotter, IDataExportable

@@ -1,4 +1,4 @@
-namespace Mivanix.DynamicDataDisplay.Interfaces
+namespace Cal2.DynamicDataDisplay.Interfaces
 {
     /// <summary>
     /// 线接口；

@@ -1,4 +1,4 @@
-namespace Mivanix.DynamicDataDisplay.Interfaces
+namespace Cal2.DynamicDataDisplay.Interfaces
 {
     /// <summary>
     /// 可导出数据的元素；

@@ -1,7 +1,7 @@
 using System;
 using Microsoft.Win32;
 
-namespace Mivanix.Wpf.Business.UAC.RegistryFix
+namespace Cal2.Wpf.Business.UAC.RegistryFix
 {
     /// <summary>
     /// RegitsryOperation to fix FIPS issue

@@ -1,4 +1,4 @@
-namespace Mivanix.Wpf.Business.UAC.RegistryFix
+namespace Cal2.Wpf.Business.UAC.RegistryFix
 {
     /// <summary>
     /// Default multiple param.

@@ -10,7 +10,7 @@ using System.Runtime.Serialization.Formatters.Soap;
 using System.Reflection;
 using Cal2Logger;
 
-namespace Mivanix.Util
+namespace Cal2.Util
 {
     /// <summary>
     /// 序列化工厂

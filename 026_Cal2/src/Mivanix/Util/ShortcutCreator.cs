@@ -1,7 +1,7 @@
 using IWshRuntimeLibrary;
 using System;
 
-namespace Mivanix.Util
+namespace Cal2.Util
 {
     public class ShortcutCreator
     {

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-namespace Mivanix.Util
+namespace Cal2.Util
 {
     public class StringHelper
     {

@@ -13,7 +13,7 @@ using System.Net.Sockets;
 using Microsoft.Win32;
 using Cal2Common;
 
-namespace Mivanix.Util
+namespace Cal2.Util
 {
     /// <summary>
     /// 系统信息类

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Mivanix.Util
+namespace Cal2.Util
 {
     public class TypeLoader
     {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Util
+namespace Cal2.Util
 {
     public class UIHelper
     {

@@ -10,7 +10,7 @@ using System.Windows.Shapes;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
-namespace Mivanix.SpaceModel
+namespace Cal2.SpaceModel
 {
     /// <summary>
     /// 空间模型页面

@@ -3,20 +3,20 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
-using Mivanix.Device.Base.Core;
-using Mivanix.DomainModel;
-using Mivanix.Windows.Mvvm;
+using Cal2.Device.Base.Core;
+using Cal2.DomainModel;
+using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
-using Mivanix.XDeviceEngine.Core;
+using Cal2.XDeviceEngine.Core;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Domain;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using System.Reflection;
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Base;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Base;
 
-namespace Mivanix.XDeviceEngine
+namespace Cal2.XDeviceEngine
 {
     /// <summary>
     /// Runs device methods by name. Each method's commands are sent in order and their results are
@@ -131,7 +131,7 @@ namespace Mivanix.XDeviceEngine
             if (string.IsNullOrEmpty(configXml))
                 return result;
 
-            XDeviceInfo xmlxDeviceInfo = Mivanix.Device.Base.Core.XDeviceInfo.Deserialize(configXml);
+            XDeviceInfo xmlxDeviceInfo = Cal2.Device.Base.Core.XDeviceInfo.Deserialize(configXml);
             if (xmlxDeviceInfo == null
                 || xmlxDeviceInfo.MethodList == null || xmlxDeviceInfo.MethodList.Count == 0)
                 return result;

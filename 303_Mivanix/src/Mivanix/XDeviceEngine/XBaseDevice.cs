@@ -2,7 +2,7 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Core;
 using Selbera.Comm.Domain;
 
-namespace Mivanix.XDeviceEngine
+namespace Cal2.XDeviceEngine
 {
     /// <summary>
     /// It adds nothing to BaseDevice, but the engine's methods accept only this type.

@@ -1,8 +1,8 @@
-using Mivanix.DynamicDataDisplay.Interfaces;
+using Cal2.DynamicDataDisplay.Interfaces;
 using System;
 using System.Collections.Generic;
 
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D.ElementData
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D.ElementData
 {
     /// <summary>
     /// Plain public fields are used so binary serialization stores the whole line state.

@@ -1,8 +1,8 @@
-using Mivanix.DynamicDataDisplay.Interfaces;
+using Cal2.DynamicDataDisplay.Interfaces;
 using System;
 using System.Windows;
 
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D.ElementData
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D.ElementData
 {
     /// <summary>
     /// Pen settings are kept as strings and numbers because WPF pens are not serializable.

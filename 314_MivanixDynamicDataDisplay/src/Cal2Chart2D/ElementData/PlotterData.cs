@@ -1,10 +1,10 @@
-using Mivanix.DynamicDataDisplay.Interfaces;
+using Cal2.DynamicDataDisplay.Interfaces;
 using Microsoft.Research.DynamicDataDisplay;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D.ElementData
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D.ElementData
 {
     /// <summary>
     /// One object holds all plotter settings together with the exported data of every line and mark

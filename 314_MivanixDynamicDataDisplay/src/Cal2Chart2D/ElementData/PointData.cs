@@ -1,7 +1,7 @@
-using Mivanix.DynamicDataDisplay.Interfaces;
+using Cal2.DynamicDataDisplay.Interfaces;
 using System;
 
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D.ElementData
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D.ElementData
 {
     [Serializable]
     public class PointData : IChartElementData

@@ -9,10 +9,10 @@ using Microsoft.Research.DynamicDataDisplay.Charts;
 using Microsoft.Research.DynamicDataDisplay.Charts.Filters;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
 using Microsoft.Research.DynamicDataDisplay.PointMarkers;
-using Mivanix.DynamicDataDisplay.Interfaces;
-using Mivanix.DynamicDataDisplay.Cal2Chart2D.ElementData;
+using Cal2.DynamicDataDisplay.Interfaces;
+using Cal2.DynamicDataDisplay.Cal2Chart2D.ElementData;
 
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D.Line
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D.Line
 {
     /// <summary>
     /// 2D 线；线的数据源与线的最后一个点的数据源是分开定义的；

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using Mivanix.DynamicDataDisplay.Interfaces;
+using Cal2.DynamicDataDisplay.Interfaces;
 
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D.Line
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D.Line
 {
     /// <summary>
     /// 2D 线集合；

@@ -4,10 +4,10 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Navigation;
-using Mivanix.DynamicDataDisplay.Interfaces;
-using Mivanix.DynamicDataDisplay.Cal2Chart2D.ElementData;
+using Cal2.DynamicDataDisplay.Interfaces;
+using Cal2.DynamicDataDisplay.Cal2Chart2D.ElementData;
 
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D.Line
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D.Line
 {
     /// <summary>
     /// 2D 标记线；

@@ -1,11 +1,11 @@
-using Mivanix.DataPersistent;
-using Mivanix.DynamicDataDisplay.Cal2Chart2D.ElementData;
-using Mivanix.DynamicDataDisplay.Exceptions;
-using Mivanix.DynamicDataDisplay.Interfaces;
+using Cal2.DataPersistent;
+using Cal2.DynamicDataDisplay.Cal2Chart2D.ElementData;
+using Cal2.DynamicDataDisplay.Exceptions;
+using Cal2.DynamicDataDisplay.Interfaces;
 using System;
 using System.Windows;
 
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D.Point
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D.Point
 {
     /// <summary>
     /// 2D波形图 Point

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Runtime.InteropServices;
 
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D.ToolBar
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D.ToolBar
 {
     /// <summary>
     /// UCCal2Chart2DHelper.xaml 的交互逻辑

@@ -3,9 +3,9 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System;
-using Mivanix.DynamicDataDisplay.Interfaces;
+using Cal2.DynamicDataDisplay.Interfaces;
 
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D.ToolBar
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D.ToolBar
 {
     /// <summary>
     /// UcCal2Chart2DSettingFlyout.xaml 的交互逻辑

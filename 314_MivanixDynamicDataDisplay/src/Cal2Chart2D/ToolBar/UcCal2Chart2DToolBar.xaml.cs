@@ -4,11 +4,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Microsoft.Research.DynamicDataDisplay;
-using Mivanix.DynamicDataDisplay.Interfaces;
-using Mivanix.DynamicDataDisplay.Cal2Chart2D.HorizontalAxis;
-using Mivanix.DynamicDataDisplay.Cal2Chart2D.Style;
+using Cal2.DynamicDataDisplay.Interfaces;
+using Cal2.DynamicDataDisplay.Cal2Chart2D.HorizontalAxis;
+using Cal2.DynamicDataDisplay.Cal2Chart2D.Style;
 
-namespace Mivanix.DynamicDataDisplay.Cal2Chart2D.ToolBar
+namespace Cal2.DynamicDataDisplay.Cal2Chart2D.ToolBar
 {
     /// <summary>
     /// UcCal2Chart2DToolBar.xaml 的交互逻辑

@@ -1,4 +1,4 @@
-namespace Mivanix.MetrologyBase
+namespace Cal2.MetrologyBase
 {
     /// <summary>
     /// The values are fixed integers and so must keep their numbers once stored.

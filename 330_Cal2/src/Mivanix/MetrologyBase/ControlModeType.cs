@@ -1,4 +1,4 @@
-namespace Mivanix.MetrologyBase
+namespace Cal2.MetrologyBase
 {
     /// <summary>
     /// Err marks a control mode that could not be found.

@@ -1,4 +1,4 @@
-namespace Mivanix.MetrologyBase
+namespace Cal2.MetrologyBase
 {
     /// <summary>
     /// Normal is first, so a default value means no fault.

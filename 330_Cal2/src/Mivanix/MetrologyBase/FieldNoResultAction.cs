@@ -1,4 +1,4 @@
-namespace Mivanix.MetrologyBase
+namespace Cal2.MetrologyBase
 {
     /// <summary>
     /// How to treat a field when no result is found for it.

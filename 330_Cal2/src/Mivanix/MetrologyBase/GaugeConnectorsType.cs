@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace Mivanix.MetrologyBase
+namespace Cal2.MetrologyBase
 {
     /// <summary>
     /// Descriptions hold language resource keys, not display text.

@@ -1,4 +1,4 @@
-namespace Mivanix.MetrologyBase
+namespace Cal2.MetrologyBase
 {
     /// <summary>
     /// Which pressure module a reading or command concerns; All covers every module.

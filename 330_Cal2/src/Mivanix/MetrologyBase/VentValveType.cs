@@ -1,4 +1,4 @@
-namespace Mivanix.MetrologyBase
+namespace Cal2.MetrologyBase
 {
     /// <summary>
     /// 排气控制阀的类型的分类。集成控制器、压力切换板等设备，中间可能相关的阀是气阀还是液压阀。

@@ -1,6 +1,6 @@
 using System.Linq.Expressions;
 
-namespace Mivanix.MetrologyBase
+namespace Cal2.MetrologyBase
 {
     /// <summary>
     /// 测试电信类型

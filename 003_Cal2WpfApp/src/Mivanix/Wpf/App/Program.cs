@@ -1,22 +1,22 @@
-using Mivanix.DataAccess;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Dongles.Client.Interfaces;
-using Mivanix.UserPlugs.UserPlugsBase;
-using Mivanix.Util;
-using Mivanix.Wpf.App.ViewModel;
-using Mivanix.Wpf.App.Views;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.Business.Base.UserPlugin;
-using Mivanix.Wpf.Business.FaceRecognition;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Installer;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels;
-using Mivanix.Wpf.Modules.TempFieldTestProgram;
-using Mivanix.Wpf.Modules.ThermohygrometerCalBase;
-using Mivanix.Wpf.Modules.Users.ViewModels;
-using Mivanix.Wpf.Modules.Users.Views;
+using Cal2.DataAccess;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Dongles.Client.Interfaces;
+using Cal2.UserPlugs.UserPlugsBase;
+using Cal2.Util;
+using Cal2.Wpf.App.ViewModel;
+using Cal2.Wpf.App.Views;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.Business.Base.UserPlugin;
+using Cal2.Wpf.Business.FaceRecognition;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Installer;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
+using Cal2.Wpf.Modules.TempFieldTestProgram;
+using Cal2.Wpf.Modules.ThermohygrometerCalBase;
+using Cal2.Wpf.Modules.Users.ViewModels;
+using Cal2.Wpf.Modules.Users.Views;
 using Selbera.Drivers.DriverInstaller;
 using System;
 using System.Collections.Generic;
@@ -29,7 +29,7 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
-namespace Mivanix.Wpf.App
+namespace Cal2.Wpf.App
 {
     /// <summary>
     /// Entry point and process-wide event handlers for the desktop application. Main runs the
@@ -73,7 +73,7 @@ namespace Mivanix.Wpf.App
 
 
             var lstArgs = args.ToList();
-            var restart = Mivanix.Wpf.Business.Helper.ACalApplicationHelper.RestartArguments;
+            var restart = Cal2.Wpf.Business.Helper.ACalApplicationHelper.RestartArguments;
             if (GlobalParam.Instance.IsSingleInstance == true)
             {
                 // A process started with the restart argument skips the guard, because the
@@ -127,7 +127,7 @@ namespace Mivanix.Wpf.App
             {
                 try
                 {
-                    var notUse = Mivanix.Core.Services.ServiceLocator.Instance;
+                    var notUse = Cal2.Core.Services.ServiceLocator.Instance;
                 }
                 catch
                 {
@@ -404,7 +404,7 @@ namespace Mivanix.Wpf.App
                 dataThread.IsBackground = true;
                 dataThread.Start();
             }
-            Mivanix.ServiceRef.LockWindows.Instance.Start();
+            Cal2.ServiceRef.LockWindows.Instance.Start();
             if (ACalProductInfo.SoftLicense.IsTrailVersion || ACalProductInfo.IsSalesDemoVersion)
             {
                 ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_SOFTREGISTER_TRIALMESSAGE");
@@ -659,7 +659,7 @@ namespace Mivanix.Wpf.App
         {
             // The plug-in IPC is stopped only if it was started, which matches the Enabled check
             // at startup.
-            Mivanix.ServiceRef.LockWindows.Instance.Stop();
+            Cal2.ServiceRef.LockWindows.Instance.Stop();
             if (UserPluginProfile.Enabled)
             {
                 ACalIPCService.Instance.Stop();

@@ -1,18 +1,18 @@
 using System.Windows;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.CommonResx.Treeview;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.CommonResx.Treeview;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
 
-namespace Mivanix.Wpf.App
+namespace Cal2.Wpf.App
 {
     /// <summary>
     /// View model for an instrument-type tree. It opens with type 100200 selected and can jump to
     /// classification 100.
     /// </summary>
-    public class TreeViewDemoViewModel : Mivanix.Windows.Mvvm.ViewModel
+    public class TreeViewDemoViewModel : Cal2.Windows.Mvvm.ViewModel
     {
         #region Model
 

@@ -1,7 +1,7 @@
 using System;
-using Mivanix.SpreadSheet.Compatible.NPOI.SS.UserModel;
+using Cal2.SpreadSheet.Compatible.NPOI.SS.UserModel;
 
-namespace Mivanix.SpreadSheet.Components
+namespace Cal2.SpreadSheet.Components
 {
     public class NCell
     {

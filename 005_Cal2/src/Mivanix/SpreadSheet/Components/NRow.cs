@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.SpreadSheet.Components
+namespace Cal2.SpreadSheet.Components
 {
     /// <summary>
     /// Row data plus a GetCell delegate supplied by whoever builds the row; GetCell is null until

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Mivanix.SpreadSheet.Components
+namespace Cal2.SpreadSheet.Components
 {
     /// <summary>
     /// Cells, GetRow and ShiftRows stay null until assigned. ShiftRows takes startRow, endRow and

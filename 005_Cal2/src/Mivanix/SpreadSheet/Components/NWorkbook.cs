@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Mivanix.SpreadSheet.Components
+namespace Cal2.SpreadSheet.Components
 {
     /// <summary>
     /// Sheets is null until assigned; nothing here fills it from WorkbookInstance.

@@ -1,11 +1,11 @@
-using Mivanix.SpreadSheet.Components;
-using Mivanix.SpreadSheet.CertificateTemplate;
-using Mivanix.SpreadSheet.Compatible.NPOI.SS.Util;
+using Cal2.SpreadSheet.Components;
+using Cal2.SpreadSheet.CertificateTemplate;
+using Cal2.SpreadSheet.Compatible.NPOI.SS.Util;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 
-namespace Mivanix.SpreadSheet.Interfaces
+namespace Cal2.SpreadSheet.Interfaces
 {
     /// <summary>
     /// Any implementation must provide the sheet, row and cell members as well as the workbook

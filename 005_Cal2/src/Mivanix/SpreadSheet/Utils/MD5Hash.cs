@@ -3,7 +3,7 @@ using System.Text;
 using System.Security.Cryptography;
 using System.IO;
 
-namespace Mivanix.SpreadSheet.Utils
+namespace Cal2.SpreadSheet.Utils
 {
     public class MD5Hash
     {

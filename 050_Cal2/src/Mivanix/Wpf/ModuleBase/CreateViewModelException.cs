@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.Wpf.ModuleBase
+namespace Cal2.Wpf.ModuleBase
 {
     /// <summary>
     /// Thrown when a module does not supply its own CreateViewModelInstance; the message is fixed

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.ModuleBase
+namespace Cal2.Wpf.ModuleBase
 {
     /// <summary>
     /// Interaction logic for ErrorMsgControl.xaml

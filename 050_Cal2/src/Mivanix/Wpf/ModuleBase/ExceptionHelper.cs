@@ -3,11 +3,11 @@ using System.Text;
 using Cal2Logger.Core;
 using System.Data.SqlClient;
 using System.Data.Entity.Core;
-using Mivanix.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase;
 using System.Data.Entity.Core.Objects;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.Wpf.ModuleBase
+namespace Cal2.Wpf.ModuleBase
 {
     public class ExceptionHelper
     {

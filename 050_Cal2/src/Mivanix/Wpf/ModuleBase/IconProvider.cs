@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.ModuleBase
+namespace Cal2.Wpf.ModuleBase
 {
   /// <summary>
   /// Resolves icons from the shared Icons.xaml dictionary without needing a window in the visual
@@ -19,7 +19,7 @@ namespace Mivanix.Wpf.ModuleBase
       static IconProvider()
       {
           cc = new ContentControl();
-          cc.Resources.MergedDictionaries.Add(new ResourceDictionary() {Source =  new Uri("pack://application:,,,/Mivanix.Metro.Resources;component/Icons.xaml") }); 
+          cc.Resources.MergedDictionaries.Add(new ResourceDictionary() {Source =  new Uri("pack://application:,,,/Cal2.Metro.Resources;component/Icons.xaml") }); 
       }
 
       /// <summary>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 
-namespace Mivanix.Wpf.ModuleBase
+namespace Cal2.Wpf.ModuleBase
 {
     public class MVVMViewHelper
     {

@@ -1,8 +1,8 @@
-using Mivanix.Metro.Controls.Dialogs;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Metro.Controls.Dialogs;
+using Cal2.Wpf.ModuleBase.Localization;
 using System.Text;
 
-namespace Mivanix.Wpf.ModuleBase
+namespace Cal2.Wpf.ModuleBase
 {
     /// <summary>
     /// Bundles what a Metro message dialog needs, so a caller can pass one object and the result

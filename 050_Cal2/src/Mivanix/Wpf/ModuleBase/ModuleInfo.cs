@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-namespace Mivanix.Wpf.ModuleBase
+namespace Cal2.Wpf.ModuleBase
 {
     /// <summary>
     /// Sorting orders entries by ascending ModuleIndex; List.Sort gives equal indices no fixed

@@ -1,17 +1,17 @@
-using Mivanix.Dongles.Client.Interfaces;
-using Mivanix.Metro.Controls.Dialogs;
-using Mivanix.Util;
-using Mivanix.Wpf.ModuleBase.Dongle;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Messaging;
-using Mivanix.Windows.Interfaces;
+using Cal2.Dongles.Client.Interfaces;
+using Cal2.Metro.Controls.Dialogs;
+using Cal2.Util;
+using Cal2.Wpf.ModuleBase.Dongle;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Messaging;
+using Cal2.Windows.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Xml;
 
-namespace Mivanix.Wpf.ModuleBase
+namespace Cal2.Wpf.ModuleBase
 {
     /// <summary>
     /// Lazily created singleton; the null check is not locked, so first access is expected from one
@@ -67,7 +67,7 @@ namespace Mivanix.Wpf.ModuleBase
                 moduleInfo.ModuleName = XmlHelper.GetAttributeStringValue(node, "ModuleName");
                 // A localized name keyed by ModuleID overrides the XML ModuleName only when the
                 // lookup returns a non-empty string.
-                string moduleName = Mivanix.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString(moduleInfo.ModuleID);
+                string moduleName = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString(moduleInfo.ModuleID);
                 if (!String.IsNullOrEmpty(moduleName))
                     moduleInfo.ModuleName = moduleName;
                 moduleInfo.ModuleIndex = XmlHelper.GetAttributeIntValue(node, "ModuleIndex");
@@ -86,7 +86,7 @@ namespace Mivanix.Wpf.ModuleBase
                     ModuleInfo subModuleInfo = new ModuleInfo();
                     subModuleInfo.ModuleID = XmlHelper.GetAttributeStringValue(subNode, "ModuleID");
                     subModuleInfo.ModuleName = XmlHelper.GetAttributeStringValue(subNode, "ModuleName");
-                    string subModuleName = Mivanix.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString(subModuleInfo.ModuleID);
+                    string subModuleName = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString(subModuleInfo.ModuleID);
                     if (!String.IsNullOrEmpty(subModuleName))
                         subModuleInfo.ModuleName = subModuleName;
                     subModuleInfo.ModuleIndex = XmlHelper.GetAttributeIntValue(subNode, "ModuleIndex");

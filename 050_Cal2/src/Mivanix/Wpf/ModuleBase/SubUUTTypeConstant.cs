@@ -1,8 +1,8 @@
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Linq;
 
-namespace Mivanix.Wpf.ModuleBase
+namespace Cal2.Wpf.ModuleBase
 {
     /// <summary>
     /// Instrument sub-type codes; several values repeat under another name, for example
@@ -277,11 +277,11 @@ namespace Mivanix.Wpf.ModuleBase
         {
             // Membership is decided by the sub-type lists configured under groups 200000 and
             // 200100, not by the constant values in this class.
-            if (Mivanix.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetTemperatureUUTType(200000).SubUUTTypeList.Select(t=>t.UUTTypeID).Contains(uuttypeId))
+            if (Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetTemperatureUUTType(200000).SubUUTTypeList.Select(t=>t.UUTTypeID).Contains(uuttypeId))
             {
                 return true;
             }
-            if (Mivanix.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetTemperatureUUTType(200100).SubUUTTypeList.Select(t=>t.UUTTypeID).Contains(uuttypeId))
+            if (Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetTemperatureUUTType(200100).SubUUTTypeList.Select(t=>t.UUTTypeID).Contains(uuttypeId))
             {
                 return true;
             }
@@ -295,7 +295,7 @@ namespace Mivanix.Wpf.ModuleBase
         {
             // Uses only the 200200 group's configured sub-types, so a code is a resistance
             // thermometer only if it is listed there.
-            if (Mivanix.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetTemperatureUUTType(200200).SubUUTTypeList.Select(t => t.UUTTypeID).Contains(uuttypeId))
+            if (Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetTemperatureUUTType(200200).SubUUTTypeList.Select(t => t.UUTTypeID).Contains(uuttypeId))
             {
                 return true;
             }

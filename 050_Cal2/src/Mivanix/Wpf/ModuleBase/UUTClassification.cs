@@ -1,13 +1,13 @@
 using System;
 using System.Collections.ObjectModel;
-using Mivanix.Core.Interfaces;
-using Mivanix.ML.Interfaces;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Windows.Mvvm;
+using Cal2.Core.Interfaces;
+using Cal2.ML.Interfaces;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Windows.Mvvm;
 using System.Linq.Expressions;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.Wpf.ModuleBase
+namespace Cal2.Wpf.ModuleBase
 {
     /// <summary>
     /// Serializable with the type list excluded, so a serialized classification carries only its

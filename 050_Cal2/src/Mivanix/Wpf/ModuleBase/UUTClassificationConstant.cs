@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace Mivanix.Wpf.ModuleBase
+namespace Cal2.Wpf.ModuleBase
 {
     /// <summary>
     ///  设备类型CLASSID常量

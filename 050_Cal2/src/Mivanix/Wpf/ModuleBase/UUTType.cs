@@ -6,13 +6,13 @@ using System.Text;
 using System.Collections.ObjectModel;
 using IEnumerable = System.Collections.IEnumerable;
 
-using Mivanix.Core.Interfaces;
-using Mivanix.ML.Interfaces;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Windows.Mvvm;
+using Cal2.Core.Interfaces;
+using Cal2.ML.Interfaces;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Windows.Mvvm;
 using System.Linq.Expressions;
-using Mivanix.Wpf.ModuleBase.Localization;
-namespace Mivanix.Wpf.ModuleBase
+using Cal2.Wpf.ModuleBase.Localization;
+namespace Cal2.Wpf.ModuleBase
   {
 /// <summary>
 /// Serializable; the event is kept out of serialization so that listeners are not carried with a

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mivanix.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Configuration;
 
-namespace Mivanix.Wpf.ModuleBase
+namespace Cal2.Wpf.ModuleBase
 {
   /// <summary>
   /// Type codes start with the digits of their class ID, e.g. 100100 belongs to 100 and 320010 to

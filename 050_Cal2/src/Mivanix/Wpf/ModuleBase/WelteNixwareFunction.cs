@@ -1,9 +1,9 @@
-using Mivanix.Dongles.Client.Interfaces;
+using Cal2.Dongles.Client.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace Mivanix.Wpf.ModuleBase
+namespace Cal2.Wpf.ModuleBase
 {
     /// <summary>
     /// Provides information about the software functions.
@@ -60,9 +60,9 @@ namespace Mivanix.Wpf.ModuleBase
         /// </summary>
         static WelteNixwareFunction()
         {
-            _Unknown = new WelteNixwareFunction(0, "Unknown", Mivanix.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_COMMONTYPE_UNKNOWN"));
-            _PressureCalibration = new WelteNixwareFunction(231, "Pressure Calibration", Mivanix.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_TRIALFUNCTION_PRESSURE"));
-            _TemperatureCalibration = new WelteNixwareFunction(233, "Temperature Calibration", Mivanix.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_TRIALFUNCTION_TEMPERATURE"));
+            _Unknown = new WelteNixwareFunction(0, "Unknown", Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_COMMONTYPE_UNKNOWN"));
+            _PressureCalibration = new WelteNixwareFunction(231, "Pressure Calibration", Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_TRIALFUNCTION_PRESSURE"));
+            _TemperatureCalibration = new WelteNixwareFunction(233, "Temperature Calibration", Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_TRIALFUNCTION_TEMPERATURE"));
 
         }
 

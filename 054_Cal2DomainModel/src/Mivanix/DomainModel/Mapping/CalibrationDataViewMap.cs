@@ -1,8 +1,8 @@
 using System.Data.Entity.ModelConfiguration;
 using System;
-using Mivanix.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration;
 
-namespace Mivanix.DomainModel.Mapping
+namespace Cal2.DomainModel.Mapping
 {
     /// <summary>
     /// Configures the entity for the CalibrationDataView view. The key below is composite, so a

@@ -1,15 +1,15 @@
 using System;
 using System.Text;
 using System.Threading;
-using Mivanix.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Base;
 using System.ComponentModel.Composition;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Device.Communications;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Interfaces;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Device.Communications;
 
-namespace Mivanix.DomainModel.ViewModels
+namespace Cal2.DomainModel.ViewModels
 {
     /// <summary>
     /// 校验BlueTooth设备

@@ -1,16 +1,16 @@
-using Mivanix.Core.Extensions;
-using Mivanix.MetrologyBase;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Core.Extensions;
+using Cal2.MetrologyBase;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 
 
-namespace Mivanix.DomainModel.ViewModels
+namespace Cal2.DomainModel.ViewModels
 {
     public class PressureScannerGroupConfigViewModel : ViewModel
     {
@@ -141,7 +141,7 @@ namespace Mivanix.DomainModel.ViewModels
 
             PressureScannerChannelGroup channelGroup = new PressureScannerChannelGroup()
             {
-                GroupID = Mivanix.Core.Cal2Guid.NewGuid(),
+                GroupID = Cal2.Core.Cal2Guid.NewGuid(),
                 PressureSensorType = this.PressureSensorTypeList.FirstOrDefault(),
                 InputSignalUnitObject = PressureUnit.psi,
                 ToleranceLevelSelectedItem = 0.05,

@@ -1,15 +1,15 @@
-using Mivanix.Core.Extensions;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Core.Extensions;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 using System.IO;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Selbera.Barcode;
 using Selbera.Barcode.Common;
 
-namespace Mivanix.DomainModel.ViewModels
+namespace Cal2.DomainModel.ViewModels
 {
     public class PressureStationBarcodePreviewViewModel : ViewModel
     {

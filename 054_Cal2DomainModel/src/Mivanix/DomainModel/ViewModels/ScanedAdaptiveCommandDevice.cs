@@ -1,14 +1,14 @@
-using Mivanix.Core.Interfaces;
-using Mivanix.Device.Communications;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Windows.Helpers;
+using Cal2.Core.Interfaces;
+using Cal2.Device.Communications;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Windows.Helpers;
 
-namespace Mivanix.DomainModel.ViewModels
+namespace Cal2.DomainModel.ViewModels
 {
     /// <summary>
     /// 扫描自身类型、自身版本的设备
     /// </summary>
-    public class ScanedAdaptiveCommandDevice : Mivanix.Windows.Mvvm.SimpleViewModel, ICheckedObject, ISequencedObject
+    public class ScanedAdaptiveCommandDevice : Cal2.Windows.Mvvm.SimpleViewModel, ICheckedObject, ISequencedObject
     {
         /// <summary>
         /// Holds the communication instance found by the scan; this view model only stores it and

@@ -5,14 +5,14 @@ using System.Reflection;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Interfaces.InstrumentRecognizer;
-using Mivanix.Device.Interfaces.MultiMedia;
-using Mivanix.MetrologyBase;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.InstrumentRecognizer;
+using Cal2.Device.Interfaces.MultiMedia;
+using Cal2.MetrologyBase;
 using Newtonsoft.Json.Linq;
 
 
-namespace Mivanix.DomainModel.Views
+namespace Cal2.DomainModel.Views
 {
     /// <summary>
     /// Interaction logic for UcVideoCaptureDeviceSettings.xaml

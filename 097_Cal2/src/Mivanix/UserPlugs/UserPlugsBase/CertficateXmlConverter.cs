@@ -4,7 +4,7 @@ using System.Linq;
 using System.IO;
 using System.Xml.Linq;
 
-namespace Mivanix.UserPlugs.UserPlugsBase
+namespace Cal2.UserPlugs.UserPlugsBase
 {
     /// <summary>
     /// Turns calibration certificate XML into one flat string dictionary per supported certificate.

@@ -1,4 +1,4 @@
-namespace Mivanix.UserPlugs.UserPlugsBase
+namespace Cal2.UserPlugs.UserPlugsBase
 {
     /// <summary>
     /// Picks which certificate XML kind is handled, told apart by file extension.

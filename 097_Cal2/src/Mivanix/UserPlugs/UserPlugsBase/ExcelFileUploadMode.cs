@@ -1,4 +1,4 @@
-namespace Mivanix.UserPlugs.UserPlugsBase
+namespace Cal2.UserPlugs.UserPlugsBase
 {
     /// <summary>
     /// Names the side that receives an uploaded Excel file.

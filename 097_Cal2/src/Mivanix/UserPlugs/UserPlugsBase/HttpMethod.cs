@@ -1,4 +1,4 @@
-namespace Mivanix.UserPlugs.UserPlugsBase
+namespace Cal2.UserPlugs.UserPlugsBase
 {
     /// <summary>
     /// HTTP verbs used by the plugin HTTP calls and logging.

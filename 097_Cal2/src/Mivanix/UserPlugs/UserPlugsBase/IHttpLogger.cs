@@ -1,4 +1,4 @@
-namespace Mivanix.UserPlugs.UserPlugsBase
+namespace Cal2.UserPlugs.UserPlugsBase
 {
     /// <summary>
     /// Gets one call before the request is sent and one after the response arrives.

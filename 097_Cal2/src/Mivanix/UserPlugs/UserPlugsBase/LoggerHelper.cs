@@ -1,9 +1,9 @@
 using System;
 using Cal2Logger;
 using Cal2Logger.Targets;
-using Mivanix.UserPlugs.UserPlugsBase.Utils;
+using Cal2.UserPlugs.UserPlugsBase.Utils;
 
-namespace Mivanix.UserPlugs.UserPlugsBase
+namespace Cal2.UserPlugs.UserPlugsBase
 {
     /// <summary>
     /// UserPlugs log utility class

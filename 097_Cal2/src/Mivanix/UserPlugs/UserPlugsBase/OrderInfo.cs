@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.UserPlugs.UserPlugsBase
+namespace Cal2.UserPlugs.UserPlugsBase
 {
     /// <summary>
     /// Plain holder for customer order details. The fee is kept as a string, so it is not parsed or

@@ -1,4 +1,4 @@
-namespace Mivanix.UserPlugs.UserPlugsBase
+namespace Cal2.UserPlugs.UserPlugsBase
 {
     /// <summary>
     /// How a plugin message is packed; Hybrid is the only format that also carries buffers.

@@ -5,7 +5,7 @@ using System.IO;
 using System.Windows.Media;
 
 
-namespace Mivanix.UserPlugs.UserPlugsBase
+namespace Cal2.UserPlugs.UserPlugsBase
 {
     /// <summary>
     /// Static holder for one plugin process's settings. Initialize fills it from the launch

@@ -1,8 +1,8 @@
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Interfaces.Temperatures;
-using Mivanix.MetrologyBase.Temperatures;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Temperatures;
+using Cal2.MetrologyBase.Temperatures;
 
-namespace Mivanix.Device.XTemperatureSource {
+namespace Cal2.Device.XTemperatureSource {
     public class XTemperatureBath : XTemperatureSourceBase, ITemperatureField {
         #region Implementation of ITemperatureField
 

@@ -7,21 +7,21 @@ using System.Data.Entity.Infrastructure;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.Scanner;
-using Mivanix.Wpf.CommonResx.Treeview;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Configuration.Paging;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Scanner;
+using Cal2.Wpf.CommonResx.Treeview;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using System.Collections.ObjectModel;
-using Mivanix.DataAccess;
-using Mivanix.DomainModel;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.SpreadSheet;
-using Mivanix.Core;
+using Cal2.DataAccess;
+using Cal2.DomainModel;
+using Cal2.Wpf.ModuleBase;
+using Cal2.SpreadSheet;
+using Cal2.Core;
 using Cal2Logger;
 
-namespace Mivanix.DataAccess.DataClass
+namespace Cal2.DataAccess.DataClass
 {
 	/// <summary>
 	/// CalibrationDataQuery SQLServer 版本的查询实现
@@ -131,13 +131,13 @@ namespace Mivanix.DataAccess.DataClass
                     {
                         // The node's DataContext is cast with "as", so a type node whose
                         // DataContext is not a UUTType throws here.
-                        Int32? UUTTypeID = (uutTypeNode.DataContext as Mivanix.Wpf.ModuleBase.UUTType).UUTTypeID;
+                        Int32? UUTTypeID = (uutTypeNode.DataContext as Cal2.Wpf.ModuleBase.UUTType).UUTTypeID;
                         sqlWhere.Append(string.Format(" and UUTTypeID = '{0}' ", UUTTypeID));
 
                     }
                     else if (uutTypeNode is UUTClassificationsTreeviewNode)
                     {
-                        Int32? ClassID = (uutTypeNode.DataContext as Mivanix.Wpf.ModuleBase.UUTClassification).ClassID;
+                        Int32? ClassID = (uutTypeNode.DataContext as Cal2.Wpf.ModuleBase.UUTClassification).ClassID;
                         //如果是过程仪表的话
                        
                             if (UUTClassificationConstant.IsProcessInstrument(ClassID.Value))
@@ -466,14 +466,14 @@ namespace Mivanix.DataAccess.DataClass
                 {
                     if (uutTypeNode is UUTTypeTreeviewNode)
                     {
-                        Int32? UUTTypeID = (uutTypeNode.DataContext as Mivanix.Wpf.ModuleBase.UUTType).UUTTypeID;
+                        Int32? UUTTypeID = (uutTypeNode.DataContext as Cal2.Wpf.ModuleBase.UUTType).UUTTypeID;
                         sqlWhere.Append(string.Format(" and UUTTypeID = '{0}' ", UUTTypeID));
 
                     }
                     else if (uutTypeNode is UUTClassificationsTreeviewNode)
                     {
 
-                        Int32? ClassID = (uutTypeNode.DataContext as Mivanix.Wpf.ModuleBase.UUTClassification).ClassID;
+                        Int32? ClassID = (uutTypeNode.DataContext as Cal2.Wpf.ModuleBase.UUTClassification).ClassID;
 
                       
                           if (UUTClassificationConstant.IsProcessInstrument(ClassID.Value))
@@ -1182,13 +1182,13 @@ namespace Mivanix.DataAccess.DataClass
                 {
                     if (uutTypeNode is UUTTypeTreeviewNode)
                     {
-                        Int32? UUTTypeID = (uutTypeNode.DataContext as Mivanix.Wpf.ModuleBase.UUTType).UUTTypeID;
+                        Int32? UUTTypeID = (uutTypeNode.DataContext as Cal2.Wpf.ModuleBase.UUTType).UUTTypeID;
                         sqlWhere.Append(string.Format(" and UUTTypeID = '{0}' ", UUTTypeID));
 
                     }
                     else if (uutTypeNode is UUTClassificationsTreeviewNode)
                     {
-                        Int32? ClassID = (uutTypeNode.DataContext as Mivanix.Wpf.ModuleBase.UUTClassification).ClassID;
+                        Int32? ClassID = (uutTypeNode.DataContext as Cal2.Wpf.ModuleBase.UUTClassification).ClassID;
                         //如果是过程仪表的话
                        
                             if (UUTClassificationConstant.IsProcessInstrument(ClassID.Value))

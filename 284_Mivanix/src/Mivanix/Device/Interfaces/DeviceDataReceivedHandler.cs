@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.MetrologyBase.MeasureValue;
+using Cal2.Device.Interfaces.Base;
+using Cal2.MetrologyBase.MeasureValue;
 
-namespace Mivanix.Device.Interfaces
+namespace Cal2.Device.Interfaces
 {
     /// <summary>
     /// 接收实时数据回调

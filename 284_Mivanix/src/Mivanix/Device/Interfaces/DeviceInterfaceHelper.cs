@@ -4,10 +4,10 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Base;
-using Mivanix.Wpf.ModuleBase.Localization;
-namespace Mivanix.Device.Interfaces
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Base;
+using Cal2.Wpf.ModuleBase.Localization;
+namespace Cal2.Device.Interfaces
 {
     /// <summary>
     /// Builds device interface lists, ID strings and solution template lists from the

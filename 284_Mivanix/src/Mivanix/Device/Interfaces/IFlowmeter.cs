@@ -1,8 +1,8 @@
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.MetrologyBase.VolFlow;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Interfaces.Base;
+using Cal2.MetrologyBase.VolFlow;
 
-namespace Mivanix.Device.Interfaces
+namespace Cal2.Device.Interfaces
 {
     #region 流量计 IFlowmeter
 

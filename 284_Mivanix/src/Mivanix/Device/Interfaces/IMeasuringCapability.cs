@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.Device.Interfaces
+namespace Cal2.Device.Interfaces
 {
     /// <summary>
     /// Exposes the interface type that describes display range information for this device.

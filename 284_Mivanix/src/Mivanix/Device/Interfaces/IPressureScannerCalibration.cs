@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Mivanix.MetrologyBase;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces
+namespace Cal2.Device.Interfaces
 {
     /// <summary>
     /// 所有压力扫描模块校准需实现该接口
@@ -40,7 +40,7 @@ namespace Mivanix.Device.Interfaces
         /// <param name="pressure">零点压力值</param>
         /// <param name="isWriteToNoVolatileMemory">是否写入非易失性存储器</param>
         /// <returns>零点调整</returns>
-        bool ZeroCal(List<int> channelNumber, Mivanix.MetrologyBase.Pressure pressure, bool isWriteToNoVolatileMemory);
+        bool ZeroCal(List<int> channelNumber, Cal2.MetrologyBase.Pressure pressure, bool isWriteToNoVolatileMemory);
 
         /// <summary>
         /// 满量程调整
@@ -49,7 +49,7 @@ namespace Mivanix.Device.Interfaces
         /// <param name="pressure">满量程压力值</param>
         /// <param name="isWriteToNoVolatileMemory">是否写入非易失性存储器</param> 
         /// <returns>满量程调整</returns>
-        bool FullSpanCal(List<int> channelNumber, Mivanix.MetrologyBase.Pressure pressure, bool isWriteToNoVolatileMemory);
+        bool FullSpanCal(List<int> channelNumber, Cal2.MetrologyBase.Pressure pressure, bool isWriteToNoVolatileMemory);
 
         /// <summary>
         /// 开始多点校准 所有响应的寄存器复位为零
@@ -65,7 +65,7 @@ namespace Mivanix.Device.Interfaces
         /// <param name="pointIndex">多点校准点序号</param>
         /// <param name="pressure">当前施加的压力值</param>
         /// <returns>执行多点校准</returns>
-        bool ExecuteMultiPointCal(int pointIndex, Mivanix.MetrologyBase.Pressure pressure);
+        bool ExecuteMultiPointCal(int pointIndex, Cal2.MetrologyBase.Pressure pressure);
 
         /// <summary>
         /// 保存多点校准

@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Base
+namespace Cal2.Device.Base
 {
     /// <summary>
     /// 裝置命令格式

@@ -1,4 +1,4 @@
-namespace Mivanix.XDeviceEngine.Core
+namespace Cal2.XDeviceEngine.Core
 {
     /// <summary>
     /// The delegate takes no parameters, so handlers receive no timeout details.

@@ -1,6 +1,6 @@
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.XDeviceEngine.Core
+namespace Cal2.XDeviceEngine.Core
 {
     /// <summary>
     /// 腳本語言類型

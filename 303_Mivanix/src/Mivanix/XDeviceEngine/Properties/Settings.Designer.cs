@@ -1,4 +1,4 @@
-namespace Mivanix.XDeviceEngine.Properties {
+namespace Cal2.XDeviceEngine.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

@@ -1,9 +1,9 @@
-namespace Mivanix.MetrologyBase.BarcodeMaker
+namespace Cal2.MetrologyBase.BarcodeMaker
 {
     using System.Collections.Generic;
-    using Mivanix.LabelComponent.PrintSettings;
-    using Mivanix.MetrologyBase;
-    using Mivanix.MetrologyBase.Scanner;
+    using Cal2.LabelComponent.PrintSettings;
+    using Cal2.MetrologyBase;
+    using Cal2.MetrologyBase.Scanner;
     using Selbera.Domain;
 
     /// <summary>

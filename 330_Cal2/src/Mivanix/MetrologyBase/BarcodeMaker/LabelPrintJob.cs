@@ -1,7 +1,7 @@
-namespace Mivanix.MetrologyBase.BarcodeMaker
+namespace Cal2.MetrologyBase.BarcodeMaker
 {
     using System.Collections.Generic;
-    using Mivanix.LabelComponent.PrintSettings;
+    using Cal2.LabelComponent.PrintSettings;
     using Selbera.Domain;
 
     /// <summary>

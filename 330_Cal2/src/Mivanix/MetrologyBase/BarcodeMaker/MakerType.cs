@@ -1,7 +1,7 @@
 using System.Text;
 using System.Collections.ObjectModel;
-using Mivanix.Wpf.ModuleBase.Localization;
-namespace Mivanix.MetrologyBase.BarcodeMaker
+using Cal2.Wpf.ModuleBase.Localization;
+namespace Cal2.MetrologyBase.BarcodeMaker
 {
     /// <summary>
     /// 条码类型

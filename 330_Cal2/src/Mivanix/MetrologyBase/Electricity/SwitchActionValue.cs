@@ -1,7 +1,7 @@
 using System;
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.MetrologyBase.Electricity
+namespace Cal2.MetrologyBase.Electricity
 {
     /// <summary>
     /// 开关动作值

@@ -1,7 +1,7 @@
 using System;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.MetrologyBase.Electricity
+namespace Cal2.MetrologyBase.Electricity
 {
     /// <summary>
     /// Switch state with a fixed ID (-1 unknown, 0 off, 1 on) and a localized text.

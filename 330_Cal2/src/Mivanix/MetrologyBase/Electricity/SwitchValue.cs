@@ -1,10 +1,10 @@
 using System;
 using ES = System.Environment;
 
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 using Selbera.Domain.Pneumatic;
-using Mivanix.Wpf.ModuleBase.Localization;
-namespace Mivanix.MetrologyBase.Electricity
+using Cal2.Wpf.ModuleBase.Localization;
+namespace Cal2.MetrologyBase.Electricity
 {
     /// <summary>
     /// Switch reading for one channel, with two trip records for each of two contact sets; the L

@@ -2,7 +2,7 @@ using System;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 
-namespace Mivanix.MetrologyBase.Electricity
+namespace Cal2.MetrologyBase.Electricity
 {
     /// <summary>
     /// Voltage quantity; unit handling is left to the PhysicalQuantity base.

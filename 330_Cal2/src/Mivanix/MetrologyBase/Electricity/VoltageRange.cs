@@ -1,7 +1,7 @@
 using System;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
-namespace Mivanix.MetrologyBase.Electricity
+namespace Cal2.MetrologyBase.Electricity
 {
 
     /// <summary>

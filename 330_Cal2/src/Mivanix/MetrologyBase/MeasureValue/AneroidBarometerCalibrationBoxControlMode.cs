@@ -1,8 +1,8 @@
 using System;
-using Mivanix.MetrologyBase;
+using Cal2.MetrologyBase;
 using Selbera.Domain.Pneumatic;
 
-namespace Mivanix.MetrologyBase.MeasureValue
+namespace Cal2.MetrologyBase.MeasureValue
 {
     /// <summary>
     /// -1 is unknown, so zero is the standby measuring mode.

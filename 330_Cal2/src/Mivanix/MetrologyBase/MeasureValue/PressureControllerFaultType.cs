@@ -1,4 +1,4 @@
-namespace Mivanix.MetrologyBase.MeasureValue
+namespace Cal2.MetrologyBase.MeasureValue
 {
     /// <summary>
     /// 指示类型

@@ -1,4 +1,4 @@
-namespace Mivanix.MetrologyBase.TechnicalIndicator
+namespace Cal2.MetrologyBase.TechnicalIndicator
 {
     /// <summary>
     /// Carries the measuring range and accuracy of a multimeter as free text.

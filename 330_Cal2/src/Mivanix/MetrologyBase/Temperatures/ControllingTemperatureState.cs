@@ -1,4 +1,4 @@
-namespace Mivanix.MetrologyBase.Temperatures
+namespace Cal2.MetrologyBase.Temperatures
 {
     /// <summary>
     /// 温度控制状态

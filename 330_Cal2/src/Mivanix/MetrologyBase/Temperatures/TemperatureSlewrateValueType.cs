@@ -1,6 +1,6 @@
 using System.Linq.Expressions;
 
-namespace Mivanix.MetrologyBase.Temperatures
+namespace Cal2.MetrologyBase.Temperatures
 {
     /// <summary>
     /// Tells whether a slew rate is given as a PWM duty or as a direct rate value.

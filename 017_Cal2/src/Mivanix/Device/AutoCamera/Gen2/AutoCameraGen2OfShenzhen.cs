@@ -1,26 +1,26 @@
 using System;
 using System.Collections.Generic;
-using Mivanix.Device.AutoCamera.Gen2;
+using Cal2.Device.AutoCamera.Gen2;
 using Selbera.Drivers.DriverInstaller;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.Device.Base;
-using Mivanix.Util;
-using Mivanix.Device.Interfaces;
-using Mivanix.Device.Base.InstrumentRecognizer;
-using Mivanix.Device.Base.AutoCamera;
-using Mivanix.Device.Base.DeviceInfo;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.Device.Base;
+using Cal2.Util;
+using Cal2.Device.Interfaces;
+using Cal2.Device.Base.InstrumentRecognizer;
+using Cal2.Device.Base.AutoCamera;
+using Cal2.Device.Base.DeviceInfo;
 using System.Drawing;
 using System.Collections.ObjectModel;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
-using Mivanix.Device.Base.ErrorMessage;
-using Mivanix.AppCommon;
-using Mivanix.Device.Communications;
-using Mivanix.Device.Base.AutoCamera.CV;
+using Cal2.Device.Base.ErrorMessage;
+using Cal2.AppCommon;
+using Cal2.Device.Communications;
+using Cal2.Device.Base.AutoCamera.CV;
 
 
-namespace Mivanix.Device.AutoCamera.Gen2
+namespace Cal2.Device.AutoCamera.Gen2
 {
     public class AutoCameraGen2OfShenzhen : IInstrumentRecognizer, ISolutionDevice, IDevice, IDisposable, IInstallDriver, IIgnoreAddStdInstrument
     {

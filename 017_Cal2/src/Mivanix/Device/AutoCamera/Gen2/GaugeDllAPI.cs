@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace Mivanix.Device.AutoCamera.Gen2
+namespace Cal2.Device.AutoCamera.Gen2
 {
     /// <summary>
     /// 声明压力表检测进程使用的API

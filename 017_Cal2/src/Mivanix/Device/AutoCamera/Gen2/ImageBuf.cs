@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.Device.AutoCamera.Gen2
+namespace Cal2.Device.AutoCamera.Gen2
 {
     /// <summary>
     /// 图像缓冲区

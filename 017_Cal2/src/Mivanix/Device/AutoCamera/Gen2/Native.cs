@@ -2,9 +2,9 @@ using System;
 using System.Runtime.InteropServices;
 using System.Drawing.Imaging;
 using System.Windows.Threading;
-using Mivanix.Device.AutoCamera.Gen2;
+using Cal2.Device.AutoCamera.Gen2;
 
-namespace Mivanix.Device.AutoCamera.Gen2
+namespace Cal2.Device.AutoCamera.Gen2
 {
     /// <summary>
     /// 与DMF397接口直接访问的类

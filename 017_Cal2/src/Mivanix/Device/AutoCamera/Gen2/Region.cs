@@ -1,4 +1,4 @@
-namespace Mivanix.Device.AutoCamera.Gen2
+namespace Cal2.Device.AutoCamera.Gen2
 {
     /// <summary>
     /// 指针表图像采集区域,使用方形表示

@@ -7,7 +7,7 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices; 
 
-namespace Mivanix.Device.AutoCamera.Gen2
+namespace Cal2.Device.AutoCamera.Gen2
 {
     /// <summary>
     /// 视觉相机访问

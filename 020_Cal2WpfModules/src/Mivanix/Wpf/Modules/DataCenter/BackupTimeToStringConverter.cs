@@ -1,9 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Data;
-using Mivanix.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration;
 
-namespace Mivanix.Wpf.Modules.DataCenter
+namespace Cal2.Wpf.Modules.DataCenter
 {
     /// <summary>
     /// Converts a backup time to display text, as a date alone or as date and time depending on the

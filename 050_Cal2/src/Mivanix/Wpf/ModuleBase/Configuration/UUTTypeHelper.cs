@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Xml;
-using Mivanix.Wpf.ModuleBase.Installer;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Util;
+using Cal2.Wpf.ModuleBase.Installer;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Util;
 
-namespace Mivanix.Wpf.ModuleBase.Configuration
+namespace Cal2.Wpf.ModuleBase.Configuration
 {
     /// <summary>
     /// Static cache of the instrument-type configuration, held in two independent lists: the full
@@ -692,7 +692,7 @@ namespace Mivanix.Wpf.ModuleBase.Configuration
 
         public static string GetUUTTypeIconString(int uutIndex)
         {
-            string baseUri = @"pack://application:,,,/Mivanix.DomainModel.TestConfiguration;component/Images/{0}.png";
+            string baseUri = @"pack://application:,,,/Cal2.DomainModel.TestConfiguration;component/Images/{0}.png";
             // Index 0 maps to the "instrument" image. Any other value, including a negative one,
             // is inserted as its decimal text, for example 200000 gives "200000.png".
             if (uutIndex.ToString().Equals("0"))

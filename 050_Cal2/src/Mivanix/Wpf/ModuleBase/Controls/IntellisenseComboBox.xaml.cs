@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Text.RegularExpressions;
 using System.Collections;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Localization;
 using ExposedObject;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -15,7 +15,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using NPinyin;
 
-namespace Mivanix.Wpf.ModuleBase.Controls
+namespace Cal2.Wpf.ModuleBase.Controls
 {
     /// <summary>
     /// IntellisenseComboBox.xaml 的交互逻辑

@@ -1,6 +1,6 @@
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.Wpf.ModuleBase.Controls
+namespace Cal2.Wpf.ModuleBase.Controls
 {
     /// <summary>
     /// Change notification comes from SimpleViewModel, so a CheckBox bound to IsSelected updates

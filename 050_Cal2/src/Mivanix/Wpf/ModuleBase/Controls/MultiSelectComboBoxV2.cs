@@ -3,9 +3,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Text;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.Wpf.ModuleBase.Controls
+namespace Cal2.Wpf.ModuleBase.Controls
 {
     /// <summary>
     /// MultiSelectComboBoxV2.xaml 的交互逻辑

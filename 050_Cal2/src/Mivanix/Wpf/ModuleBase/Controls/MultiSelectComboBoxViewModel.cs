@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 
-namespace Mivanix.Wpf.ModuleBase.Controls
+namespace Cal2.Wpf.ModuleBase.Controls
 {
-    public class MultiSelectComboBoxViewModel : Mivanix.Windows.Mvvm.SimpleViewModel
+    public class MultiSelectComboBoxViewModel : Cal2.Windows.Mvvm.SimpleViewModel
     {
         private ObservableCollection<MultiSelectComboBoxItem> _ItemSource;
         /// <summary>

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace Mivanix.Wpf.ModuleBase.Controls
+namespace Cal2.Wpf.ModuleBase.Controls
 {
     /// <summary>
     /// 通用节点

@@ -12,13 +12,13 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using Mivanix.Util;
-using Mivanix.Wpf.Helpers;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Util;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.Wpf.ModuleBase.ViewModels
+namespace Cal2.Wpf.ModuleBase.ViewModels
 {
-    public class OnlineFeedbackViewModel : Mivanix.Windows.Mvvm.ViewModel
+    public class OnlineFeedbackViewModel : Cal2.Windows.Mvvm.ViewModel
     {
         /// <summary>
         /// 50 MB in bytes, 52428800; checked on selection and again before upload.
@@ -176,19 +176,19 @@ namespace Mivanix.Wpf.ModuleBase.ViewModels
             }
         }
 
-        public Mivanix.Windows.Interfaces.IDelegateCommand SelectFileCommand { get; private set; }
+        public Cal2.Windows.Interfaces.IDelegateCommand SelectFileCommand { get; private set; }
 
-        public Mivanix.Windows.Interfaces.IDelegateCommand ClearFileCommand { get; private set; }
+        public Cal2.Windows.Interfaces.IDelegateCommand ClearFileCommand { get; private set; }
 
-        public Mivanix.Windows.Interfaces.IDelegateCommand RemoveFileCommand { get; private set; }
+        public Cal2.Windows.Interfaces.IDelegateCommand RemoveFileCommand { get; private set; }
 
-        public Mivanix.Windows.Interfaces.IDelegateCommand SubmitCommand { get; private set; }
+        public Cal2.Windows.Interfaces.IDelegateCommand SubmitCommand { get; private set; }
 
-        public Mivanix.Windows.Interfaces.IDelegateCommand CancelCommand { get; private set; }
+        public Cal2.Windows.Interfaces.IDelegateCommand CancelCommand { get; private set; }
 
-        public Mivanix.Windows.Interfaces.IDelegateCommand OnClosingWindowCommand { get; private set; }
+        public Cal2.Windows.Interfaces.IDelegateCommand OnClosingWindowCommand { get; private set; }
 
-        public Mivanix.Windows.Interfaces.IDelegateCommand SelectFeedbackTypeCommand { get; private set; }
+        public Cal2.Windows.Interfaces.IDelegateCommand SelectFeedbackTypeCommand { get; private set; }
 
         public OnlineFeedbackViewModel()
             : base(false, false)
@@ -196,13 +196,13 @@ namespace Mivanix.Wpf.ModuleBase.ViewModels
             Feedback = new OnlineFeedbackInfo { FeedbackType = FeedbackType.FeatureRequest };
             FeedbackTypeOptions = CreateFeedbackTypeOptions();
             ClearSelectedAttachments();
-            SelectFileCommand = new Mivanix.Windows.Mvvm.DelegateCommand(SelectFile);
-            ClearFileCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ClearFile);
-            RemoveFileCommand = new Mivanix.Windows.Mvvm.DelegateCommand(RemoveFile);
-            SubmitCommand = new Mivanix.Windows.Mvvm.DelegateCommand(Submit);
-            CancelCommand = new Mivanix.Windows.Mvvm.DelegateCommand(Cancel);
-            OnClosingWindowCommand = new Mivanix.Windows.Mvvm.DelegateCommand(OnClosingWindow);
-            SelectFeedbackTypeCommand = new Mivanix.Windows.Mvvm.DelegateCommand(SelectFeedbackType);
+            SelectFileCommand = new Cal2.Windows.Mvvm.DelegateCommand(SelectFile);
+            ClearFileCommand = new Cal2.Windows.Mvvm.DelegateCommand(ClearFile);
+            RemoveFileCommand = new Cal2.Windows.Mvvm.DelegateCommand(RemoveFile);
+            SubmitCommand = new Cal2.Windows.Mvvm.DelegateCommand(Submit);
+            CancelCommand = new Cal2.Windows.Mvvm.DelegateCommand(Cancel);
+            OnClosingWindowCommand = new Cal2.Windows.Mvvm.DelegateCommand(OnClosingWindow);
+            SelectFeedbackTypeCommand = new Cal2.Windows.Mvvm.DelegateCommand(SelectFeedbackType);
             // Fills name, phone and email from the stored entry of the current login user, if any.
             ApplyHistoryFeedbackToUi();
         }

@@ -6,12 +6,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Threading;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Metro.Controls;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Metro.Controls;
 
 #endregion
 
-namespace Mivanix.Wpf.ModuleBase.Views
+namespace Cal2.Wpf.ModuleBase.Views
 {
     public partial class ACalMessageboxView : MetroWindow
     {
@@ -57,12 +57,12 @@ namespace Mivanix.Wpf.ModuleBase.Views
             if (image == MessageBoxImage.Asterisk)
             {
                 img.Source = (new System.Windows.Media.Imaging.BitmapImage(
-                    new Uri("/Mivanix.Wpf.ModuleBase;component/Resources/Information.png", UriKind.RelativeOrAbsolute)));
+                    new Uri("/Cal2.Wpf.ModuleBase;component/Resources/Information.png", UriKind.RelativeOrAbsolute)));
             }
             else if (image == MessageBoxImage.Exclamation)
             {
                 img.Source = (new System.Windows.Media.Imaging.BitmapImage(
-                    new Uri("/Mivanix.Wpf.ModuleBase;component/Resources/Warning.png", UriKind.RelativeOrAbsolute)));
+                    new Uri("/Cal2.Wpf.ModuleBase;component/Resources/Warning.png", UriKind.RelativeOrAbsolute)));
                 // For warning and error images btn3 is made default here, but the button block
                 // below can also set btn1 or btn2 as default, so the focus order at the end
                 // decides.
@@ -71,18 +71,18 @@ namespace Mivanix.Wpf.ModuleBase.Views
             else if (image == MessageBoxImage.Hand)
             {
                 img.Source = (new System.Windows.Media.Imaging.BitmapImage(
-                    new Uri("/Mivanix.Wpf.ModuleBase;component/Resources/Error.png", UriKind.RelativeOrAbsolute)));
+                    new Uri("/Cal2.Wpf.ModuleBase;component/Resources/Error.png", UriKind.RelativeOrAbsolute)));
                 btn3.IsDefault = true;
             }
             else if (image == MessageBoxImage.Question)
             {
                 img.Source = (new System.Windows.Media.Imaging.BitmapImage(
-                    new Uri("/Mivanix.Wpf.ModuleBase;component/Resources/Query.png", UriKind.RelativeOrAbsolute)));
+                    new Uri("/Cal2.Wpf.ModuleBase;component/Resources/Query.png", UriKind.RelativeOrAbsolute)));
             }
             else
             {
                 img.Source = (new System.Windows.Media.Imaging.BitmapImage(
-                    new Uri("/Mivanix.Wpf.ModuleBase;component/Resources/Asterisk.png", UriKind.RelativeOrAbsolute)));
+                    new Uri("/Cal2.Wpf.ModuleBase;component/Resources/Asterisk.png", UriKind.RelativeOrAbsolute)));
             }
 
             //Buttons

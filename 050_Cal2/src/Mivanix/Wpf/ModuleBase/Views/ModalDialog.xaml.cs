@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.ModuleBase.Views
+namespace Cal2.Wpf.ModuleBase.Views
 {
     /// <summary>
     /// Interaction logic for ModalDialog.xaml

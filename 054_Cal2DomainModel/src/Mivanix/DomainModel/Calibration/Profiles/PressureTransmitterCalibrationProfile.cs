@@ -1,12 +1,12 @@
 using System;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.MetrologyBase.Pressures;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.MetrologyBase.Pressures;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.DomainModel.Calibration.Profiles
+namespace Cal2.DomainModel.Calibration.Profiles
 {
     /// <summary>
     /// 压力变送器校准存储配置（状态基本信息+压力校准配置）

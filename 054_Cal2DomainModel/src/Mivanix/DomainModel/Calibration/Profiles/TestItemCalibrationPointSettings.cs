@@ -1,19 +1,19 @@
 using System;
-using Mivanix.Core.Interfaces;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.MetrologyBase.Pressures;
-using Mivanix.Windows.Interfaces;
+using Cal2.Core.Interfaces;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.MetrologyBase.Pressures;
+using Cal2.Windows.Interfaces;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 using System.Linq;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.ModuleBase.Localization;
 using System.Text;
 
-namespace Mivanix.DomainModel.Calibration.Profiles
+namespace Cal2.DomainModel.Calibration.Profiles
 {
     /// <summary>
     /// One test item's point settings, shown and checked in a list; PointsText is a comma-joined

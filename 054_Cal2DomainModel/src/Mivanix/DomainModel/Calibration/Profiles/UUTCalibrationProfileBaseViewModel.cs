@@ -1,15 +1,15 @@
 using System;
-using Mivanix.Windows.Mvvm;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.CalibrationPointProfile;
-using Mivanix.DomainModel.TestConfiguration;
+using Cal2.Windows.Mvvm;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.CalibrationPointProfile;
+using Cal2.DomainModel.TestConfiguration;
 using System.Collections.ObjectModel;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Windows.Interfaces;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Windows.Interfaces;
 using System.Linq;
-using Mivanix.Util;
+using Cal2.Util;
 
-namespace Mivanix.DomainModel.Calibration.Profiles
+namespace Cal2.DomainModel.Calibration.Profiles
 {
     /// <summary>
     /// Base view model for editing one unit-under-test calibration profile, its point settings and

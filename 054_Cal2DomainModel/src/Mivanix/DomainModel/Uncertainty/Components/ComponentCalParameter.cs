@@ -1,14 +1,14 @@
 using System;
 using System.Linq.Expressions;
 using Selbera.Domain.Core;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Mvvm.ViewModel;
-using Mivanix.Windows.Mvvm.Windows;
-using Mivanix.Core.Interfaces;
-using Mivanix.DomainModel.Uncertainty.Components.ComponentDataSources;
-using Mivanix.DomainModel.Calibration;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Mvvm.ViewModel;
+using Cal2.Windows.Mvvm.Windows;
+using Cal2.Core.Interfaces;
+using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
+using Cal2.DomainModel.Calibration;
 
-namespace Mivanix.DomainModel.Uncertainty.Components
+namespace Cal2.DomainModel.Uncertainty.Components
 {
     /// <summary>
     /// 分量计算参数：如测量点数量、测量点均值等

@@ -1,12 +1,12 @@
 using System;
 using System.Linq.Expressions;
 using Selbera.Domain.Core;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Mvvm.ViewModel;
-using Mivanix.Windows.Mvvm.Windows;
-using Mivanix.DomainModel.Uncertainty.Components.ComponentDataSources;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Mvvm.ViewModel;
+using Cal2.Windows.Mvvm.Windows;
+using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 
-namespace Mivanix.DomainModel.Uncertainty.Components
+namespace Cal2.DomainModel.Uncertainty.Components
 {
     /// <summary>
     /// Common base for A and B component data, for property change notification.

@@ -1,8 +1,8 @@
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Text;
 
-namespace Mivanix.DomainModel.Uncertainty.Components
+namespace Cal2.DomainModel.Uncertainty.Components
 {
     /// <summary>
     /// 数据处理类型：默认；最大值

@@ -3,14 +3,14 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Text;
 using System.Linq.Expressions;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Mvvm.ViewModel;
-using Mivanix.Windows.Mvvm.Windows;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Mvvm.ViewModel;
+using Cal2.Windows.Mvvm.Windows;
 using System.Collections.ObjectModel;
-using Mivanix.Core.Services;
+using Cal2.Core.Services;
 using Selbera.ExpressionCal;
 
-namespace Mivanix.DomainModel.Uncertainty.Components
+namespace Cal2.DomainModel.Uncertainty.Components
 {
     /// <summary>
     /// 灵敏度系数计算信息
@@ -89,7 +89,7 @@ namespace Mivanix.DomainModel.Uncertainty.Components
 
         public void SetCollectionSequence(object sender, NotifyCollectionChangedEventArgs e)
         {
-            Mivanix.Core.Services.SequencingService.SetCollectionSequence<ComponentCalParameter>(Parameters);
+            Cal2.Core.Services.SequencingService.SetCollectionSequence<ComponentCalParameter>(Parameters);
         }
 
         public override string ToString()

@@ -3,14 +3,14 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Linq.Expressions;
 using Selbera.Domain.Core;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Mvvm.ViewModel;
-using Mivanix.Windows.Mvvm.Windows;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Mvvm.ViewModel;
+using Cal2.Windows.Mvvm.Windows;
 using System.Collections.ObjectModel;
-using Mivanix.DomainModel.Uncertainty.Components.ComponentDataSources;
-using Mivanix.Core.Services;
+using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
+using Cal2.Core.Services;
 
-namespace Mivanix.DomainModel.Uncertainty.Components
+namespace Cal2.DomainModel.Uncertainty.Components
 {
     /// <summary>
     /// B-type component: either a fixed standard uncertainty or one computed from parameters with
@@ -94,7 +94,7 @@ namespace Mivanix.DomainModel.Uncertainty.Components
         /// <param name="e"></param>
         public void SetCollectionSequence(object sender, NotifyCollectionChangedEventArgs e)
         {
-            Mivanix.Core.Services.SequencingService.SetCollectionSequence<ComponentCalParameter>(Parameters);
+            Cal2.Core.Services.SequencingService.SetCollectionSequence<ComponentCalParameter>(Parameters);
         }
     }
 }

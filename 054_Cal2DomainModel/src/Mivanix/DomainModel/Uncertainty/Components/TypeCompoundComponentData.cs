@@ -2,27 +2,27 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Newtonsoft.Json;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Base;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase.Modules;
-using Mivanix.MetrologyBase.Accuracy;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Base;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase.Modules;
+using Cal2.MetrologyBase.Accuracy;
 using System.ComponentModel.DataAnnotations.Schema;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Core.Interfaces;
-using Mivanix.ExpressionCal;
-using Mivanix.Windows.Models;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Core.Interfaces;
+using Cal2.ExpressionCal;
+using Cal2.Windows.Models;
 using Newtonsoft.Json.Serialization;
-using Mivanix.DomainModel;
+using Cal2.DomainModel;
 using System.Linq.Expressions;
-using Mivanix.Metro;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.Core;
+using Cal2.Metro;
+using Cal2.DomainModel.Calibration;
+using Cal2.Core;
 using System.Windows;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Wpf.ModuleBase.Encrypt;
-namespace Mivanix.DomainModel.Uncertainty.Components
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.ModuleBase.Encrypt;
+namespace Cal2.DomainModel.Uncertainty.Components
 {
     [Serializable]
     public class TypeCompoundComponentData : ComponentDataBase

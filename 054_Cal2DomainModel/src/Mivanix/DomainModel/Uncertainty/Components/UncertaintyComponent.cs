@@ -2,33 +2,33 @@ using System;
 using System.Text;
 using System.ComponentModel.DataAnnotations;
 using System.Xml.Serialization;
-using Mivanix.Device.Interfaces;
-using Mivanix.Wpf.ModuleBase;
+using Cal2.Device.Interfaces;
+using Cal2.Wpf.ModuleBase;
 using System.ComponentModel.DataAnnotations.Schema;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.ModuleBase.Base;
-using Mivanix.Windows.Mvvm;
-using Mivanix.MetrologyBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Base;
+using Cal2.Windows.Mvvm;
+using Cal2.MetrologyBase;
 using System.IO;
-using Mivanix.Util;
-using Mivanix.Core.Interfaces;
+using Cal2.Util;
+using Cal2.Core.Interfaces;
 using System.Xml.XPath;
-using Mivanix.Device.Base;
-using Mivanix.Devices.TDAP.Device;
-using Mivanix.Device.Interfaces.MultiMedia;
+using Cal2.Device.Base;
+using Cal2.Devices.TDAP.Device;
+using Cal2.Device.Interfaces.MultiMedia;
 using System.Windows;
-using Mivanix.Core;
-using Mivanix.MetrologyBase.Accuracy;
-using Mivanix.Wpf.ModuleBase.Modules;
-using Mivanix.DomainModel;
+using Cal2.Core;
+using Cal2.MetrologyBase.Accuracy;
+using Cal2.Wpf.ModuleBase.Modules;
+using Cal2.DomainModel;
 using Newtonsoft.Json;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.Metro;
-using Mivanix.ExpressionCal.Storage;
-using Mivanix.ExpressionCal;
-using Mivanix.ExpressionCal.ExpressionSupport;
-namespace Mivanix.DomainModel.Uncertainty.Components
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.DomainModel.Calibration;
+using Cal2.Metro;
+using Cal2.ExpressionCal.Storage;
+using Cal2.ExpressionCal;
+using Cal2.ExpressionCal.ExpressionSupport;
+namespace Cal2.DomainModel.Uncertainty.Components
 {
     /// <summary>
     /// 不确定度分量 
@@ -695,7 +695,7 @@ namespace Mivanix.DomainModel.Uncertainty.Components
             set { SetPropertyValue(ref _DynamicType, value, () => DynamicType); }
         }
 
-        private DataRoundType _DataRoundType = Mivanix.DomainModel.Uncertainty.Components.DataRoundType.Default;
+        private DataRoundType _DataRoundType = Cal2.DomainModel.Uncertainty.Components.DataRoundType.Default;
 
         /// <summary>
         /// 单位的修约方式
@@ -705,7 +705,7 @@ namespace Mivanix.DomainModel.Uncertainty.Components
             get
             {
                 if (_DataRoundType == null)
-                    _DataRoundType = Mivanix.DomainModel.Uncertainty.Components.DataRoundType.Default;
+                    _DataRoundType = Cal2.DomainModel.Uncertainty.Components.DataRoundType.Default;
                 return _DataRoundType;
             }
             set

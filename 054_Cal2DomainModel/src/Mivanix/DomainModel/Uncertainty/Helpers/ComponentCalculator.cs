@@ -1,9 +1,9 @@
-using Mivanix.DomainModel.Uncertainty.Components;
+using Cal2.DomainModel.Uncertainty.Components;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Mivanix.DomainModel.Uncertainty.Helpers
+namespace Cal2.DomainModel.Uncertainty.Helpers
 {
     /// <summary>
     /// 分量计算器

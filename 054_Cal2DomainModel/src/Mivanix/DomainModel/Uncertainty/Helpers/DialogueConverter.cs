@@ -1,8 +1,8 @@
 using System.Windows.Data;
 using System.Globalization;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.DomainModel.Uncertainty.Helpers
+namespace Cal2.DomainModel.Uncertainty.Helpers
 {
     /// <summary>
     /// Turns a list of DistributionTypeEnum into localized strings through each member's

@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Windows.Controls;
 
-namespace Mivanix.UserPlugs.UserPlugsBase.Controls
+namespace Cal2.UserPlugs.UserPlugsBase.Controls
 {
     /// <summary>
     /// Saved state for one column. Name, OverrideHeader, DesignIndex, DisplayIndex, Width and

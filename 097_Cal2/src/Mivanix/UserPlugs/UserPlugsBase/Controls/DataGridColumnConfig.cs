@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.UserPlugs.UserPlugsBase.Mvvm;
-namespace Mivanix.UserPlugs.UserPlugsBase.Controls
+using Cal2.UserPlugs.UserPlugsBase.Mvvm;
+namespace Cal2.UserPlugs.UserPlugsBase.Controls
 {
     /// <summary>
     /// DataGridColumn對應屬性類

@@ -6,9 +6,9 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Mivanix.UserPlugs.UserPlugsBase.Mvvm;
-using Mivanix.UserPlugs.UserPlugsBase.Views;
-namespace Mivanix.UserPlugs.UserPlugsBase.Controls
+using Cal2.UserPlugs.UserPlugsBase.Mvvm;
+using Cal2.UserPlugs.UserPlugsBase.Views;
+namespace Cal2.UserPlugs.UserPlugsBase.Controls
 {
     /// <summary>
     /// 控制項欄位顯示排序設定

@@ -12,12 +12,12 @@ using System.Timers;
 using System.ComponentModel;
 using System.IO;
 using System.Xaml;
-using Mivanix.Logger;
-using Mivanix.Util;
-using Mivanix.UserPlugs.UserPlugsBase.Utils;
+using Cal2.Logger;
+using Cal2.Util;
+using Cal2.UserPlugs.UserPlugsBase.Utils;
 using System.Windows.Markup;
 
-namespace Mivanix.UserPlugs.UserPlugsBase.Controls
+namespace Cal2.UserPlugs.UserPlugsBase.Controls
 {
     /// <summary>
     /// DataGrid that persists each column's order, width, visibility and renamed header per table

@@ -1,7 +1,7 @@
 using System;
-using Mivanix.UserPlugs.UserPlugsBase.Mvvm;
+using Cal2.UserPlugs.UserPlugsBase.Mvvm;
 
-namespace Mivanix.UserPlugs.UserPlugsBase.Controls
+namespace Cal2.UserPlugs.UserPlugsBase.Controls
 {
     /// <summary>
     /// One drop-down row: a diameter label and the resolution it gives. Diameter is text and is

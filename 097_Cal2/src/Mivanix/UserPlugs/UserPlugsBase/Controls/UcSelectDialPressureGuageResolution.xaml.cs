@@ -5,9 +5,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Collections.ObjectModel;
-using Mivanix.UserPlugs.UserPlugsBase.Mvvm;
-using Mivanix.UserPlugs.UserPlugsBase.Metrology;
-namespace Mivanix.UserPlugs.UserPlugsBase.Controls
+using Cal2.UserPlugs.UserPlugsBase.Mvvm;
+using Cal2.UserPlugs.UserPlugsBase.Metrology;
+namespace Cal2.UserPlugs.UserPlugsBase.Controls
 {
     /// <summary>
     /// Interaction logic for UcSelectDialPressureGuageResolution.xaml

@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.UserPlugs.UserPlugsBase.Entities
+namespace Cal2.UserPlugs.UserPlugsBase.Entities
 {
     /// <summary>
     /// 호출 규약을 정의한 열거형입니다. 

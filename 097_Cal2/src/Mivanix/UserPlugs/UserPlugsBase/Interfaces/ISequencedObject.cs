@@ -1,4 +1,4 @@
-namespace Mivanix.UserPlugs.UserPlugsBase.Interfaces
+namespace Cal2.UserPlugs.UserPlugsBase.Interfaces
 {
     /// <summary>
     /// Gives an object a mutable order number.

@@ -1,6 +1,6 @@
 using System.Windows.Input;
 
-namespace Mivanix.UserPlugs.UserPlugsBase.Mvvm
+namespace Cal2.UserPlugs.UserPlugsBase.Mvvm
 {
     /// <summary>
     /// Lets callers make bound controls query CanExecute again.

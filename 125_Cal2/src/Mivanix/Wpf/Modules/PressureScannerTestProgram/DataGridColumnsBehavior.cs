@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Interactivity;
 using System.Windows.Data;
 
-namespace Mivanix.Wpf.Modules.PressureScannerTestProgram
+namespace Cal2.Wpf.Modules.PressureScannerTestProgram
 {
     /// <summary>
     /// Rebuilds the attached DataGrid's columns from ColumnsSource, because DataGrid.Columns cannot

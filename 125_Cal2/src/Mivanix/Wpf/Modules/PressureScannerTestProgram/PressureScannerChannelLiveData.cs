@@ -1,8 +1,8 @@
-namespace Mivanix.Wpf.Modules.PressureScannerTestProgram
+namespace Cal2.Wpf.Modules.PressureScannerTestProgram
 {
-    using Mivanix.Util;
-    using Mivanix.Wpf.ModuleBase.Localization;
-    using Mivanix.Windows.Mvvm;
+    using Cal2.Util;
+    using Cal2.Wpf.ModuleBase.Localization;
+    using Cal2.Windows.Mvvm;
 
     /// <summary>
     /// Live reading of one scanner channel for display. ChannelValueString is the displayed text,

@@ -1,9 +1,9 @@
 using System;
 
-namespace Mivanix.Wpf.Modules.PressureScannerTestProgram
+namespace Cal2.Wpf.Modules.PressureScannerTestProgram
 {
-    using Mivanix.Device.Communications;
-    using Mivanix.Windows.Mvvm;
+    using Cal2.Device.Communications;
+    using Cal2.Windows.Mvvm;
 
     /// <summary>
     /// Connection settings for one test station and the model of the device under test.

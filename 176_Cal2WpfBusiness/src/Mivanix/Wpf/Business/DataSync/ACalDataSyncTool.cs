@@ -1,9 +1,9 @@
-using Mivanix.DataAccess;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Util.NPOIUtil;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.Common;
+using Cal2.DataAccess;
+using Cal2.DomainModel;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Util.NPOIUtil;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.Common;
 using NPOI.SS.UserModel;
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ using System.Data.Entity;
 using System.Linq;
 
 
-namespace Mivanix.Wpf.Business.DataSync
+namespace Cal2.Wpf.Business.DataSync
 {
     public partial class ACalDataSyncTool : SimpleViewModel
     {

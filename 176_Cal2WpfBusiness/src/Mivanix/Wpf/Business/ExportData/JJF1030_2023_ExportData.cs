@@ -1,22 +1,22 @@
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.TestData.Temperatures;
-using Mivanix.DomainModel.Calibration.TestItem.TestDataItem;
-using Mivanix.DomainModel.Calibration.UncertaintySourceData.Temperatures;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Calibration.UUTInfo.Temperature;
-using Mivanix.DomainModel.TestConfiguration.TemperatureExportProfile;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.Temperatures;
-using Mivanix.MetrologyBase.TechnicalIndicator;
-using Mivanix.SpreadSheet.CertificateTemplate;
-using Mivanix.UserPlugin;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
+using Cal2.DomainModel.Calibration.UncertaintySourceData.Temperatures;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Calibration.UUTInfo.Temperature;
+using Cal2.DomainModel.TestConfiguration.TemperatureExportProfile;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.MetrologyBase.TechnicalIndicator;
+using Cal2.SpreadSheet.CertificateTemplate;
+using Cal2.UserPlugin;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Mivanix.Wpf.Business.ExportData
+namespace Cal2.Wpf.Business.ExportData
 {
     class JJF1030_2023_ExportData : TemperatureExportDataBase
     {
@@ -27,11 +27,11 @@ namespace Mivanix.Wpf.Business.ExportData
         /// block, so it must match the template's layout.
         /// </summary>
         private const int SPACE = 80;
-        private Mivanix.MetrologyBase.TechnicalIndicator.TemperatureFieldTechnicalIndicator _TechnicalIndicator;
+        private Cal2.MetrologyBase.TechnicalIndicator.TemperatureFieldTechnicalIndicator _TechnicalIndicator;
         /// <summary>
         /// 温度温度场技术指标
         /// </summary>
-        private Mivanix.MetrologyBase.TechnicalIndicator.TemperatureFieldTechnicalIndicator TechnicalIndicator
+        private Cal2.MetrologyBase.TechnicalIndicator.TemperatureFieldTechnicalIndicator TechnicalIndicator
         {
             get
             {
@@ -47,8 +47,8 @@ namespace Mivanix.Wpf.Business.ExportData
                         // If several field indicators are present, only the first in list order is
                         // used.
                         _TechnicalIndicator = uut_info.DUTInfo.TechnicalIndicatorManager.TechnicalIndicators.FirstOrDefault
-                            (t => t is Mivanix.MetrologyBase.TechnicalIndicator.TemperatureFieldTechnicalIndicator)
-                            as Mivanix.MetrologyBase.TechnicalIndicator.TemperatureFieldTechnicalIndicator;
+                            (t => t is Cal2.MetrologyBase.TechnicalIndicator.TemperatureFieldTechnicalIndicator)
+                            as Cal2.MetrologyBase.TechnicalIndicator.TemperatureFieldTechnicalIndicator;
                     }
                 }
                 return _TechnicalIndicator;

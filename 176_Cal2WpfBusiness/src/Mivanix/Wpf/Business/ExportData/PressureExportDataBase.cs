@@ -1,21 +1,21 @@
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.SpreadSheet.CertificateTemplate;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.SpreadSheet.CertificateTemplate;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
 
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.MetrologyBase;
-using Mivanix.DomainModel;
-using Mivanix.Wpf.Business.Common;
-using Mivanix.DataAccess;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.MetrologyBase;
+using Cal2.DomainModel;
+using Cal2.Wpf.Business.Common;
+using Cal2.DataAccess;
 
-namespace Mivanix.Wpf.Business.ExportData
+namespace Cal2.Wpf.Business.ExportData
 {
     /// <summary>
     /// 压力导出通用类
@@ -419,7 +419,7 @@ namespace Mivanix.Wpf.Business.ExportData
             TestDataBase testData = this.TestData;
             if (testData != null)
             {
-                var profile = testData.Profile as Mivanix.DomainModel.Calibration.Profiles.PressureCalibrationProfile;
+                var profile = testData.Profile as Cal2.DomainModel.Calibration.Profiles.PressureCalibrationProfile;
                 if (profile != null)
                 {
                     list.Add(new NPOIValue(this.InfoSheetName, 76, 8, profile.Points.Count));//配置信息-校准点数量

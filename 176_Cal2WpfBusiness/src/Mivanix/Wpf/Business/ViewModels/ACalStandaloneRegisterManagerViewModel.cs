@@ -1,11 +1,11 @@
-using Mivanix.Dongles.Client.Interfaces;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Installer;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.ModuleBase.Multilingual;
-using Mivanix.Wpf.ModuleBase.MVVM.Common;
-using Mivanix.Wpf.ModuleBase.SystemConfig;
+using Cal2.Dongles.Client.Interfaces;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Installer;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Multilingual;
+using Cal2.Wpf.ModuleBase.MVVM.Common;
+using Cal2.Wpf.ModuleBase.SystemConfig;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,19 +16,19 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Selbera.Domain;
-using Mivanix.Core;
-using Mivanix.Core.Extensions;
-using Mivanix.Wpf.ModuleBase.Properties;
-using Mivanix.Wpf.Business.Views;
+using Cal2.Core;
+using Cal2.Core.Extensions;
+using Cal2.Wpf.ModuleBase.Properties;
+using Cal2.Wpf.Business.Views;
 using System.ComponentModel.Composition;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Wpf.Business.NetSvrComponent;
-using Mivanix.Wpf.ModuleBase.ValueRange;
-using Mivanix.Wpf.Business.Service;
-using Mivanix.Dongles.Client.Interfaces.LicenseModule;
-using Mivanix.Wpf.ModuleBase.Tools;
-namespace Mivanix.Wpf.Business.ViewModels
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Interfaces;
+using Cal2.Wpf.Business.NetSvrComponent;
+using Cal2.Wpf.ModuleBase.ValueRange;
+using Cal2.Wpf.Business.Service;
+using Cal2.Dongles.Client.Interfaces.LicenseModule;
+using Cal2.Wpf.ModuleBase.Tools;
+namespace Cal2.Wpf.Business.ViewModels
 {
     public class ACalStandaloneRegisterManagerViewModel : ViewModel
     {

@@ -1,17 +1,17 @@
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.UUT.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.Windows.Interfaces;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -20,12 +20,12 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.CodeDom.Compiler;
-using Mivanix.Device.Base;
-using Mivanix.Device.Communications;
-using Mivanix.DataAccess;
-using Mivanix.MetrologyBase;
+using Cal2.Device.Base;
+using Cal2.Device.Communications;
+using Cal2.DataAccess;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
 {
     public abstract class DigitalPressureGaugeTestPanelViewModelBase : UUTTestPanelViewModelBase
     {
@@ -626,7 +626,7 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
                         Type type = Type.GetType(CurrentCommunicationDUTModel.CommunicationLibrary);
                         if (type != null)
                         {
-                            var solutionDevice = Activator.CreateInstance(type) as Mivanix.Device.Interfaces.Base.ISolutionDevice;
+                            var solutionDevice = Activator.CreateInstance(type) as Cal2.Device.Interfaces.Base.ISolutionDevice;
                             var configurableDevice = new ConfigurableDevice();
                             configurableDevice.CommInstance = solutionDevice;
                             if (solutionDevice != null)
@@ -658,7 +658,7 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
                                             {
                                                 if (solutionDevice.Open())
                                                 {
-                                                    var digitalPressureGauge = solutionDevice as Mivanix.Device.Interfaces.Pressure.IPressureGauge;
+                                                    var digitalPressureGauge = solutionDevice as Cal2.Device.Interfaces.Pressure.IPressureGauge;
                                                     // The device is kept only if it opens, implements
                                                     // IPressureGauge and reports that the physical unit
                                                     // exists. Otherwise it is closed right away so the
@@ -747,7 +747,7 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
                     var argument = new Device.Base.DeviceInitializationArgument()
                     {
                         UUTType = ((this as DigitalPressureGaugeTestPanelViewModelBase).TestConfiguration as TestProgramConfiguration).UUTType,
-                        InterfaceTypes = new List<Type> { typeof(Mivanix.Device.Interfaces.Pressure.IPressureGauge) },
+                        InterfaceTypes = new List<Type> { typeof(Cal2.Device.Interfaces.Pressure.IPressureGauge) },
                         WorkMode = GlobalParam.Instance.WorkMode
                     };
                     WorkingDigitalPressureGauge.CommInstance.InitializeDevice(argument);
@@ -799,11 +799,11 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
                         }
                         else
                         {
-                            Mivanix.Device.Interfaces.Pressure.IPressureGauge idpg = WorkingDigitalPressureGauge.CommInstance as Mivanix.Device.Interfaces.Pressure.IPressureGauge;
+                            Cal2.Device.Interfaces.Pressure.IPressureGauge idpg = WorkingDigitalPressureGauge.CommInstance as Cal2.Device.Interfaces.Pressure.IPressureGauge;
                             if (idpg != null)
                             {
                                 var currentData = idpg.GetPressure();
-                                Mivanix.MetrologyBase.Unit displayUnit = currentData.Unit;
+                                Cal2.MetrologyBase.Unit displayUnit = currentData.Unit;
                                 // Readings are converted to the range unit of the gauge when one
                                 // is set; otherwise the device's own unit is shown.
                                 if ((UUTInfo as DigitalPressureGaugeInfo).Range != null)
@@ -819,7 +819,7 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
                                 if (!double.IsNaN(this.RefValue))
                                     this.RefValueString = this.RefValue.ToString(string.Format("F{0}", displayDigits + 1));
 
-                                this.UUTValue = Mivanix.MetrologyBase.UnitConverter.TransferUnit(currentData.P, currentData.Unit, displayUnit);
+                                this.UUTValue = Cal2.MetrologyBase.UnitConverter.TransferUnit(currentData.P, currentData.Unit, displayUnit);
                                 if (!double.IsNaN(this.UUTValue))
                                     this.UUTValueString = RoundUUTValue(this.UUTValue);
                                 else
@@ -835,7 +835,7 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
 
                     return;
                 }
-                catch (Mivanix.Exceptions.UserException)
+                catch (Cal2.Exceptions.UserException)
                 {
 
                     return;

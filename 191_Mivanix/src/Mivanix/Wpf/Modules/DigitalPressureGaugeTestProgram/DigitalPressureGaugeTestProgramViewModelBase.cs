@@ -1,38 +1,38 @@
-using Mivanix.Core.Extensions;
-using Mivanix.Core.Services;
-using Mivanix.DataAccess;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Common;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
-using Mivanix.Device.Base;
-using Mivanix.Device.Base.AutoCamera;
-using Mivanix.Device.Communications;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.Exceptions;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.MeasureValue;
-using Mivanix.Util;
-using Mivanix.UserPlugin;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
-using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels;
-using Mivanix.Wpf.Modules.PressureTestConfiguration.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.TestSolutions.ViewModels;
-using Mivanix.Wpf.Modules.UUT.ViewModels;
+using Cal2.Core.Extensions;
+using Cal2.Core.Services;
+using Cal2.DataAccess;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.Device.Base;
+using Cal2.Device.Base.AutoCamera;
+using Cal2.Device.Communications;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.Exceptions;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.MeasureValue;
+using Cal2.Util;
+using Cal2.UserPlugin;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
+using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels;
+using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.TestSolutions.ViewModels;
+using Cal2.Wpf.Modules.UUT.ViewModels;
 using Selbera.Comm.Devices;
 using System;
 using System.Collections.Generic;
@@ -45,7 +45,7 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Threading;
 
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
 {
     public abstract class DigitalPressureGaugeTestProgramViewModelBase : PressureTestProgramBaseViewModel
     {
@@ -1941,7 +1941,7 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
                             if (panel.CanAutoCommunication)
                             {
                                 //接口已做过自动连接处理
-                                if (Mivanix.Device.Base.SystemTestDevice.IsTestMode)//TestMode
+                                if (Cal2.Device.Base.SystemTestDevice.IsTestMode)//TestMode
                                 {
                                     Random r = new Random(DateTime.Now.Millisecond);
 
@@ -2114,7 +2114,7 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
             }
         }
 
-        protected override void BatchNewUUT(ObservableCollection<Mivanix.DomainModel.UUT> uutList)
+        protected override void BatchNewUUT(ObservableCollection<Cal2.DomainModel.UUT> uutList)
         {
             try
             {
@@ -2148,10 +2148,10 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
             }
         }
 
-        public override bool AddUUT(Mivanix.DomainModel.UUT uut)
+        public override bool AddUUT(Cal2.DomainModel.UUT uut)
         {
             RefreshUUTHandler aRefreshUUTHandler = new RefreshUUTHandler(AddUUTPanel);
-            //编辑产品界面路径:Mivanix.Wpf.Modules.UUT/ViewModels
+            //编辑产品界面路径:Cal2.Wpf.Modules.UUT/ViewModels
             EditUUTViewModel editUUTViewModel = new EditUUTViewModel(uut, aRefreshUUTHandler, this.TestConfiguration.Configuration, false)
             {
                 Title = LanguageHelper.Instance.GetString("LANG_UUT_NEWUUT"),
@@ -2231,7 +2231,7 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
 
         }
 
-        protected override bool IsUUTValid(Mivanix.DomainModel.UUT uut, out string messageresxName, out ObservableCollection<string> unValidString)
+        protected override bool IsUUTValid(Cal2.DomainModel.UUT uut, out string messageresxName, out ObservableCollection<string> unValidString)
         {
             if (base.IsUUTValid(uut, out messageresxName, out unValidString))
             {
@@ -3193,7 +3193,7 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
                             if (panel.CanAutoCommunication && panel.IsParticipateCalibration)
                             {
                                 //接口已做过自动连接处理
-                                if (Mivanix.Device.Base.SystemTestDevice.IsTestMode)//TestMode
+                                if (Cal2.Device.Base.SystemTestDevice.IsTestMode)//TestMode
                                 {
                                     Random r = new Random(DateTime.Now.Millisecond);
 
@@ -3510,9 +3510,9 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
 
         }
 
-        public override Mivanix.DomainModel.UUT CreateUUTObject(RecognizedDutInfo dutInfoFromRecognizer, AutoReaderViewModel autoReader = null, bool checkDutInfo = true)
+        public override Cal2.DomainModel.UUT CreateUUTObject(RecognizedDutInfo dutInfoFromRecognizer, AutoReaderViewModel autoReader = null, bool checkDutInfo = true)
         {
-            Mivanix.DomainModel.UUT uut = base.CreateUUTObject(dutInfoFromRecognizer, autoReader, checkDutInfo);
+            Cal2.DomainModel.UUT uut = base.CreateUUTObject(dutInfoFromRecognizer, autoReader, checkDutInfo);
             if (IsGen2Recognizer && uut != null && !string.IsNullOrEmpty(autoReader?.OriginalReadingValue))
             {
                 // The Gen2 recognizer's resolution is inferred from the decimal places of the

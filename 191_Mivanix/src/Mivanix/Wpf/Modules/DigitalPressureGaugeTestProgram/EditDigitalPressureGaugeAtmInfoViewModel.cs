@@ -1,14 +1,14 @@
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
 {
     /// <summary>
     /// Edit buffer for an AtmInfoOfDigitalPressureGauge: fields are copied in on construction and

@@ -1,14 +1,14 @@
-namespace Mivanix.Wpf.Modules.TestProgramBase
+namespace Cal2.Wpf.Modules.TestProgramBase
 {
     using System;
     using System.Linq;
 
-    using Mivanix.Device.Base.AutoCamera;
-    using Mivanix.Device.Base.InstrumentRecognizer;
-    using Mivanix.Device.Interfaces.Pressure;
-    using Mivanix.DomainModel.Calibration.UUTInfo;
-    using Mivanix.MetrologyBase;
-    using Mivanix.Util;
+    using Cal2.Device.Base.AutoCamera;
+    using Cal2.Device.Base.InstrumentRecognizer;
+    using Cal2.Device.Interfaces.Pressure;
+    using Cal2.DomainModel.Calibration.UUTInfo;
+    using Cal2.MetrologyBase;
+    using Cal2.Util;
 
     /// <summary>
     /// Clamps camera-read pressure values that fall outside a plausible band around the gauge

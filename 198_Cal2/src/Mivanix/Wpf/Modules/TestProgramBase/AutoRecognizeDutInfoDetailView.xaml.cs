@@ -1,10 +1,10 @@
-namespace Mivanix.Wpf.Modules.TestProgramBase
+namespace Cal2.Wpf.Modules.TestProgramBase
 {
     using System.ComponentModel.Composition;
     using System.Windows;
     using System.Windows.Controls;
 
-    using Mivanix.Windows.UI;
+    using Cal2.Windows.UI;
 
 
     /// <summary>

@@ -1,15 +1,15 @@
-namespace Mivanix.Wpf.Modules.TestProgramBase
+namespace Cal2.Wpf.Modules.TestProgramBase
 {
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Linq.Expressions;
 
-    using Mivanix.Core.Extensions;
-    using Mivanix.Wpf.Helpers;
-    using Mivanix.Wpf.ModuleBase;
-    using Mivanix.Wpf.ModuleBase.Localization;
-    using Mivanix.Windows.Interfaces;
-    using Mivanix.Windows.Mvvm;
+    using Cal2.Core.Extensions;
+    using Cal2.Wpf.Helpers;
+    using Cal2.Wpf.ModuleBase;
+    using Cal2.Wpf.ModuleBase.Localization;
+    using Cal2.Windows.Interfaces;
+    using Cal2.Windows.Mvvm;
 
     public class ReCalibrationTestItemConfigViewModel : ViewModel
     {

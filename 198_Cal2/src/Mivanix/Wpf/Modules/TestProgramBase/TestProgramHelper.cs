@@ -3,33 +3,33 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using Mivanix.Core.Services;
-using Mivanix.DataAccess.Config;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Common;
-using Mivanix.DomainModel.Messages;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
-using Mivanix.Dongles.Client.Interfaces;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.CommonResx;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.TestSolutions.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Windows;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels.Electrical;
+using Cal2.Core.Services;
+using Cal2.DataAccess.Config;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.Messages;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.Dongles.Client.Interfaces;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.CommonResx;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.TestSolutions.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Windows;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical;
 
-namespace Mivanix.Wpf.Modules.TestProgramBase
+namespace Cal2.Wpf.Modules.TestProgramBase
 {
     /// <summary>
     /// 启动校准帮助类
@@ -51,7 +51,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase
             TestProgramConfiguration testProgramConfiguration = new TestProgramConfiguration();
             testProgramConfiguration.UUTType = uutType;
             testProgramConfiguration.Configuration = uutConfiguration;
-            testProgramConfiguration.UUTObjects = new System.Collections.ObjectModel.ObservableCollection<Mivanix.DomainModel.Calibration.UUTInfo.UUTBaseInfo>();
+            testProgramConfiguration.UUTObjects = new System.Collections.ObjectModel.ObservableCollection<Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo>();
             testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.FromModule;
 
             return StartCalibration(testProgramConfiguration);
@@ -313,10 +313,10 @@ namespace Mivanix.Wpf.Modules.TestProgramBase
             if (uutList == null || uutList.Count == 0) return false;
 
             // 获取uutInfoList
-            var uutInfoList = new System.Collections.ObjectModel.ObservableCollection<Mivanix.DomainModel.Calibration.UUTInfo.UUTBaseInfo>();
+            var uutInfoList = new System.Collections.ObjectModel.ObservableCollection<Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo>();
             foreach (UUT uut in uutList)
             {
-                uutInfoList.Add(Mivanix.DomainModel.Calibration.UUTInfo.UUTBaseInfo.CreateInstance(uut));
+                uutInfoList.Add(Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo.CreateInstance(uut));
             }
 
             if (!IsSameUUTType(uutInfoList))
@@ -458,13 +458,13 @@ namespace Mivanix.Wpf.Modules.TestProgramBase
         /// Matches each UUT's customer ID against the customer list and copies name, address and
         /// customer object onto the UUT and its info.
         /// </summary>
-        private void SetCustomer(IList<Mivanix.DomainModel.Calibration.UUTInfo.UUTBaseInfo> uutInfoList)
+        private void SetCustomer(IList<Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo> uutInfoList)
         {
             foreach (var info in uutInfoList)
             {
                 try
                 {
-                    var customerlist = Mivanix.DataAccess.DataClass.CustomerDAO.GetData().ToList();
+                    var customerlist = Cal2.DataAccess.DataClass.CustomerDAO.GetData().ToList();
                     // UUTs with no customer ID keep whatever customer values they already have.
                     if (!string.IsNullOrEmpty(info.UUT.NewCustomerID))
                     {
@@ -495,10 +495,10 @@ namespace Mivanix.Wpf.Modules.TestProgramBase
         /// 启动校准的接口
         /// </summary>
         /// <param name="scheduleDetailDataViewList">任务计划明细</param>
-        public bool StartCalibration(System.Collections.ObjectModel.ObservableCollection<Mivanix.DomainModel.UUTScheduleDetailDataView> scheduleDetailDataViewList)
+        public bool StartCalibration(System.Collections.ObjectModel.ObservableCollection<Cal2.DomainModel.UUTScheduleDetailDataView> scheduleDetailDataViewList)
         {
             // 获取uutInfoList
-            var uutInfoList = Mivanix.DataAccess.DataClass.UUTDAO.GetUUTInfoList(scheduleDetailDataViewList);
+            var uutInfoList = Cal2.DataAccess.DataClass.UUTDAO.GetUUTInfoList(scheduleDetailDataViewList);
 
             if (!IsSameUUTType(uutInfoList))
             {
@@ -822,7 +822,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase
         /// <summary>
         /// 检查UUT类型是否相同
         /// </summary>
-        private bool IsSameUUTType(System.Collections.ObjectModel.ObservableCollection<Mivanix.DomainModel.Calibration.UUTInfo.UUTBaseInfo> uutInfoList)
+        private bool IsSameUUTType(System.Collections.ObjectModel.ObservableCollection<Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo> uutInfoList)
         {
             List<int> uutTypeIDs = new List<int>();
             foreach (var uutInfo in uutInfoList)
@@ -919,7 +919,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase
             }
 
             // Recognisers that are not intelligent readers need no licence and pass.
-            if (instrumentRecognizer.CommInstance is Mivanix.Device.Interfaces.InstrumentRecognizer.IIntelligentReader)
+            if (instrumentRecognizer.CommInstance is Cal2.Device.Interfaces.InstrumentRecognizer.IIntelligentReader)
             {
                 var result = LicenseModuleHelper.GetLicenseModulePermission((int)licenseModuleType);
 

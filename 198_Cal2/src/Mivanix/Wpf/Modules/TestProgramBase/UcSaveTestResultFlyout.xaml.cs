@@ -1,6 +1,6 @@
-namespace Mivanix.Wpf.Modules.TestProgramBase
+namespace Cal2.Wpf.Modules.TestProgramBase
 {
-    using Mivanix.Metro.Controls;
+    using Cal2.Metro.Controls;
 
     /// <summary>
     /// Interaction logic for UcSaveTestResultFlyout.xaml

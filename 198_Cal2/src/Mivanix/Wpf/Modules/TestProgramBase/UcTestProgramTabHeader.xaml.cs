@@ -1,9 +1,9 @@
-namespace Mivanix.Wpf.Modules.TestProgramBase
+namespace Cal2.Wpf.Modules.TestProgramBase
 {
     using System.ComponentModel.Composition;
     using System.Windows.Controls;
 
-    using Mivanix.Windows.UI;
+    using Cal2.Windows.UI;
 
     [ExportUserControl("Cal2UI_TestProgram_TabHeader_Default")]
     [PartCreationPolicy(System.ComponentModel.Composition.CreationPolicy.NonShared)]    

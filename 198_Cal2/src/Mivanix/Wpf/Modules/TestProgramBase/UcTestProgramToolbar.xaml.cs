@@ -1,4 +1,4 @@
-namespace Mivanix.Wpf.Modules.TestProgramBase
+namespace Cal2.Wpf.Modules.TestProgramBase
 {
     using System.Windows.Controls;
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.Dongles.Client.Interfaces
+namespace Cal2.Dongles.Client.Interfaces
 {
     /// <summary>
     /// Marked serializable so instances can be copied whole by binary serialization along with

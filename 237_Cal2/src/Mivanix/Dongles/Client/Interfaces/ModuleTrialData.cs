@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.Dongles.Client.Interfaces
+namespace Cal2.Dongles.Client.Interfaces
 {
     [Serializable()]
     public class  ModuleTrialData

@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.Dongles.Client.Interfaces
+namespace Cal2.Dongles.Client.Interfaces
 {
     /// <summary>
     /// Serializable so it can travel with the license data.

@@ -1,6 +1,6 @@
 using CytaRix;
 
-namespace Mivanix.Dongles.Client.Interfaces
+namespace Cal2.Dongles.Client.Interfaces
 {
     /// <summary>
     /// Process-wide mutable state with no locking; readers see whatever was last assigned.

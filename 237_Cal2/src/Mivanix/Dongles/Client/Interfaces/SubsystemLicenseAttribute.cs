@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.Dongles.Client.Interfaces
+namespace Cal2.Dongles.Client.Interfaces
 {
     /// <summary>
     /// Has no AttributeUsage, so it gets the defaults: any target, single use.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Mivanix.Dongles.Client.Interfaces
+namespace Cal2.Dongles.Client.Interfaces
 {
     /// <summary>
     /// Lookup tables from sales model codes to software editions and licensed module types.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.Dongles.Client.Interfaces
+namespace Cal2.Dongles.Client.Interfaces
 {
     /// <summary>
     /// Not marked serializable, unlike the module types; it holds a native IntPtr handle, which is

@@ -3,40 +3,40 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Device.Interfaces.Thermometer;
-using Mivanix.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Device.Interfaces.Thermometer;
+using Cal2.DomainModel.Calibration.UUTInfo;
 using System.Collections.Specialized;
-using Mivanix.Wpf.Modules.TestProgramBase.TestItems;
-using Mivanix.Device.Interfaces;
+using Cal2.Wpf.Modules.TestProgramBase.TestItems;
+using Cal2.Device.Interfaces;
 using System.ComponentModel;
-using Mivanix.DomainModel.Authentication;
-using Mivanix.DomainModel.Print.Certificate.Internal;
-using Mivanix.Wpf.Modules.TestProgramBase.Controls;
-using Mivanix.DataAccess;
+using Cal2.DomainModel.Authentication;
+using Cal2.DomainModel.Print.Certificate.Internal;
+using Cal2.Wpf.Modules.TestProgramBase.Controls;
+using Cal2.DataAccess;
 using System.Windows.Controls;
-using Mivanix.Device.Interfaces.Power;
-using Mivanix.DomainModel.Presentation.TADiagram;
-using Mivanix.Device.Interfaces.Communication;
+using Cal2.Device.Interfaces.Power;
+using Cal2.DomainModel.Presentation.TADiagram;
+using Cal2.Device.Interfaces.Communication;
 using System.Windows.Threading;
-using Mivanix.DomainModel.Print;
+using Cal2.DomainModel.Print;
 using Selbera_Common = Selbera.Comm.Core;
-using Mivanix.Device.Interfaces.Electrics;
-using Mivanix.Device.Interfaces.Transmitter;
-using Mivanix.Device.Base;
-using Mivanix.Device.Interfaces.Devices;
+using Cal2.Device.Interfaces.Electrics;
+using Cal2.Device.Interfaces.Transmitter;
+using Cal2.Device.Base;
+using Cal2.Device.Interfaces.Devices;
 using Selbera.Comm.Core;
 using System.Windows.Controls.Primitives;
-using Mivanix.Util;
-using Mivanix.DomainModel.TestConfiguration;
+using Cal2.Util;
+using Cal2.DomainModel.TestConfiguration;
 using System.Windows.Media.Animation;
 
-namespace Mivanix.Wpf.Modules.PressureTransmitterTestProgram
+namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 {
     public abstract partial class PressureTransmitterTestProgramViewModelBase : PressureTestProgramBaseViewModel
     {

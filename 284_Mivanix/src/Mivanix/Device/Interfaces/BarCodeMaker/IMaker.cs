@@ -1,7 +1,7 @@
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.MetrologyBase.BarcodeMaker;
+using Cal2.Device.Interfaces.Base;
+using Cal2.MetrologyBase.BarcodeMaker;
 
-namespace Mivanix.Device.Interfaces.BarCodeMaker
+namespace Cal2.Device.Interfaces.BarCodeMaker
 {
     /// <summary>
     /// 打印机

@@ -1,7 +1,7 @@
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.MetrologyBase.Scanner;
+using Cal2.Device.Interfaces.Base;
+using Cal2.MetrologyBase.Scanner;
 
-namespace Mivanix.Device.Interfaces.BarCodeScanner
+namespace Cal2.Device.Interfaces.BarCodeScanner
 {
     /// <summary>
     /// 扫描枪
@@ -26,7 +26,7 @@ namespace Mivanix.Device.Interfaces.BarCodeScanner
     }
 }
 
-namespace Mivanix.Device.Interfaces
+namespace Cal2.Device.Interfaces
 {
     /// <summary>
     /// 扫描到数据并发布

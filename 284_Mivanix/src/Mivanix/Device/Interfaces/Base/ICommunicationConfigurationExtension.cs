@@ -1,6 +1,6 @@
-using Mivanix.Device.Communications;
+using Cal2.Device.Communications;
 
-namespace Mivanix.Device.Interfaces.Base
+namespace Cal2.Device.Interfaces.Base
 {
     /// <summary>
     /// Converts communication settings to and from a string form. The two methods should

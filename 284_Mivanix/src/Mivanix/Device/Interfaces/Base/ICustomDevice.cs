@@ -1,6 +1,6 @@
-using Mivanix.Device.Base;
+using Cal2.Device.Base;
 
-namespace Mivanix.Device.Interfaces.Base
+namespace Cal2.Device.Interfaces.Base
 {
     /// <summary>
     /// Device driven by a user-loaded script contract. LoadedScriptContract reports whether

@@ -1,8 +1,8 @@
 using System;
-using Mivanix.Device.Base;
-using Mivanix.Device.Base.ErrorMessage;
+using Cal2.Device.Base;
+using Cal2.Device.Base.ErrorMessage;
 
-namespace Mivanix.Device.Interfaces.Base
+namespace Cal2.Device.Interfaces.Base
 {
     /// <summary>
     /// Base contract for every device. Disposable, so it owns its communication resources.

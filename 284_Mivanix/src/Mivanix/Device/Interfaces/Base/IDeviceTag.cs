@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Base
+namespace Cal2.Device.Interfaces.Base
 {
     /// <summary>
     /// Gives a tag string that identifies the device.

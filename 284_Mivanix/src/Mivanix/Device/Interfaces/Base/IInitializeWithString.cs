@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Base
+namespace Cal2.Device.Interfaces.Base
 {
     /// <summary>
     /// Saves state as a string and restores it. SaveInitializeString output is expected as later

@@ -1,6 +1,6 @@
 using Selbera.Drivers.DriverInstaller;
 
-namespace Mivanix.Device.Interfaces.Base
+namespace Cal2.Device.Interfaces.Base
 {
     /// <summary>
     /// USB driver handling. AutoInstallDriver is meaningful only when EnableAutoInstallDriver is

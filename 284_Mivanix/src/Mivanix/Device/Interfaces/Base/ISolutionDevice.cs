@@ -1,11 +1,11 @@
 using System.Collections.Generic;
-using Mivanix.Device.Base;
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Base.DeviceInfo;
-using Mivanix.Device.Base.ErrorMessage;
-using Mivanix.MetrologyBase;
+using Cal2.Device.Base;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Base.DeviceInfo;
+using Cal2.Device.Base.ErrorMessage;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Base
+namespace Cal2.Device.Interfaces.Base
 {
     /// <summary>
     /// 解决设备之间的堆叠接口
@@ -125,18 +125,18 @@ namespace Mivanix.Device.Interfaces.Base
         /// The communication modes this device can use. DefaultCommMode is expected to be one of
         /// them.
         /// </summary>
-        System.Collections.ObjectModel.ObservableCollection<Mivanix.Device.Communications.CommunicationMode> SupportCommModes { get; }
+        System.Collections.ObjectModel.ObservableCollection<Cal2.Device.Communications.CommunicationMode> SupportCommModes { get; }
 
         /// <summary>
         /// USB通讯为默认通讯方式
         /// </summary>
-        Mivanix.Device.Communications.CommunicationMode DefaultCommMode { get; }
+        Cal2.Device.Communications.CommunicationMode DefaultCommMode { get; }
 
         /// <summary>
         /// 初始化通讯
         /// </summary>
         /// <param name="config"></param>
-        void InitializeCommunication(Mivanix.Device.Communications.CommunicationConfiguration config);
+        void InitializeCommunication(Cal2.Device.Communications.CommunicationConfiguration config);
 
         /// <summary>
         /// 体检时 要求删选具有异常信息

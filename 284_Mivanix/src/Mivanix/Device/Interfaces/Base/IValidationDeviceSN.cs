@@ -1,6 +1,6 @@
-using Mivanix.Device.Base.Attributes;
+using Cal2.Device.Base.Attributes;
 
-namespace Mivanix.Device.Interfaces.Base
+namespace Cal2.Device.Interfaces.Base
 {
     /// <summary>
     /// 验证设备的编号是否正确

@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.Device.Interfaces.Base
+namespace Cal2.Device.Interfaces.Base
 {
     /// <summary>
     /// Context passed to LoadInitializeString. Parent is free text supplied by the caller.

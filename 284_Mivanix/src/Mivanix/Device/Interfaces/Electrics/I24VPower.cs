@@ -1,6 +1,6 @@
-using Mivanix.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Base;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Switches the device's 24 V supply on or off and returns whether the command succeeded.

@@ -1,8 +1,8 @@
 using System;
-using Mivanix.DomainModel;
-using Mivanix.MetrologyBase;
+using Cal2.DomainModel;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// A11 Fieldbus of pressure transmitter
@@ -14,7 +14,7 @@ namespace Mivanix.Device.Interfaces.Electrics
         /// before sampling.
         /// </summary>
         byte[] CurrentAddress64 { get; set; }
-        Mivanix.MetrologyBase.Pressure GetA11MeasurementValue();
+        Cal2.MetrologyBase.Pressure GetA11MeasurementValue();
 
         TimeSpan DelayedDataCollectionTime { get; set; }
         TimeSpan MinCommunicationCycle { get; }

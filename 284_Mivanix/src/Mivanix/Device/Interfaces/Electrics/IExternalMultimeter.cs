@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Queries a multimeter attached to this device. The serial number and type are meaningful only

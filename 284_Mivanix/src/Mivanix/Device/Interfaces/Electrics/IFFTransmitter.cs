@@ -1,7 +1,7 @@
-using Mivanix.DomainModel;
-using Mivanix.MetrologyBase;
+using Cal2.DomainModel;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// FFHSE2 transmitter

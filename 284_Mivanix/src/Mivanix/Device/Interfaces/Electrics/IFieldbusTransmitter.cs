@@ -1,7 +1,7 @@
 using System.Threading;
-using Mivanix.DomainModel;
+using Cal2.DomainModel;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// PRM communicator    

@@ -1,8 +1,8 @@
-using Mivanix.DomainModel;
-using Mivanix.MetrologyBase;
+using Cal2.DomainModel;
+using Cal2.MetrologyBase;
 using Selbera.Comm.Data.Common;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// HART communicator

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Returns count raw readings so the caller can filter them.

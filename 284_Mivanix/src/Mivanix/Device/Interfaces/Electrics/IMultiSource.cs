@@ -1,10 +1,10 @@
 using System.Collections.Generic;
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Base.Multimeters;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.MetrologyBase;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Base.Multimeters;
+using Cal2.Device.Interfaces.Base;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Group 200 (electrics). It appears in both the PROCESS and ELECTRICAL solution templates at

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Mivanix.MetrologyBase;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Correction entries used for the source's accuracy.

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Windows;
-using Mivanix.Device.Base.Multimeters;
+using Cal2.Device.Base.Multimeters;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Layout data for drawing the source's ports. Margins and image keys are keyed by port number,
@@ -22,6 +22,6 @@ namespace Mivanix.Device.Interfaces.Electrics
         /// <summary>
         /// Lead resistance used for two-wire resistance output.
         /// </summary>
-        Mivanix.MetrologyBase.Electricity.Resistance GetTwoWireResistance();
+        Cal2.MetrologyBase.Electricity.Resistance GetTwoWireResistance();
     }
 }

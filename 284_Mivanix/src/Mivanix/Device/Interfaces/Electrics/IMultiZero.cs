@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Zeroing control. CloseZero is expected after OpenZero when IsNeedCloseZero is true.

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Base.Multimeters;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.DomainModel.Temperatures;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.Electricity;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Base.Multimeters;
+using Cal2.Device.Interfaces.Base;
+using Cal2.DomainModel.Temperatures;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Electricity;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     #region 数字万用表 基于IDevice的接口
 

@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Range and accuracy descriptions as display text.

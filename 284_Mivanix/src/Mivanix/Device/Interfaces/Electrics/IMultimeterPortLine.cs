@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Mivanix.Device.Base.Multimeters;
+using Cal2.Device.Base.Multimeters;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Port layout for drawing the multimeter. GetDisplayBits gives the number of digits on the

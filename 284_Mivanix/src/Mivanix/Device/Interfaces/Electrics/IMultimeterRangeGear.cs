@@ -1,7 +1,7 @@
-using Mivanix.DomainModel.Temperatures;
-using Mivanix.MetrologyBase;
+using Cal2.DomainModel.Temperatures;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Selects a range by the expected value instead of by a named gear. The RTD overload also sets

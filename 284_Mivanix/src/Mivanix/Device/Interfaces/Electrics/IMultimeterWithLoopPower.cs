@@ -1,6 +1,6 @@
-using Mivanix.Device.Base.Multimeters;
+using Cal2.Device.Base.Multimeters;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     ///  电流挡带电源的万用表

@@ -1,9 +1,9 @@
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Base.TemperatureMultipexSwitch;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Base.Multimeters;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Base.TemperatureMultipexSwitch;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Base.Multimeters;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// 用于多通道数据采集切换的万用表

@@ -1,8 +1,8 @@
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Base.TemperatureMultipexSwitch;
-using Mivanix.Device.Interfaces.Base;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Base.TemperatureMultipexSwitch;
+using Cal2.Device.Interfaces.Base;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// 多通道切换主接口

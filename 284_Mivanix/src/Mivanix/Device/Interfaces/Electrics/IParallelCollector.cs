@@ -1,10 +1,10 @@
 using System.Collections.Generic;
-using Mivanix.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Base;
 
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Base;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Base;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Registers this contract through DeviceInterfaceAttribute so the workflows can offer it as a

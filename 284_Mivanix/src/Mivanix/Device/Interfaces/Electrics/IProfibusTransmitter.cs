@@ -1,7 +1,7 @@
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.MetrologyBase;
+using Cal2.Device.Interfaces.Base;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Profibus variant of a fieldbus transmitter; callers should check IsProfibusEnabled before

@@ -1,7 +1,7 @@
 using Selbera.Comm.Data.Common;
 using Selbera.Domain.Electricity;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
    /// <summary>
    /// Pulse output overloads; the shorter ones leave edge, amplitude or frequency to the driver's

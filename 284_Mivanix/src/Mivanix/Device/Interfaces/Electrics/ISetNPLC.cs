@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
   /// <summary>
   /// NPLC setting for integrating measurements; SetNPLC callers should keep the value between

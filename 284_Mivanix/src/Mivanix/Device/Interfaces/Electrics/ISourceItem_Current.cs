@@ -1,7 +1,7 @@
 using Selbera.Comm.Devices;
 using Selbera.Domain.Electricity;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Current source; call ChangeToSource_A before setting or reading, so the output is in current

@@ -1,7 +1,7 @@
 using Selbera.Comm.Devices;
 using Selbera.Domain.Electricity;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Frequency source; call ChangeToSource_Hz first, and note that setting a frequency also needs

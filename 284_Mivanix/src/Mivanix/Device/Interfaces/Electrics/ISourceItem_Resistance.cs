@@ -1,7 +1,7 @@
 using Selbera.Comm.Devices;
 using Selbera.Domain.Electricity;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Resistance source; call ChangeToSource_OHM before setting or reading, so the output is in

@@ -1,9 +1,9 @@
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.MetrologyBase.Temperatures;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Device.Base.Multimeters;
+using Cal2.Device.Interfaces.Base;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Device.Base.Multimeters;
 
-namespace Mivanix.Device.Interfaces.Electrics
+namespace Cal2.Device.Interfaces.Electrics
 {
     /// <summary>
     /// Temperature source with several sensor types, whose output depends on the cold junction

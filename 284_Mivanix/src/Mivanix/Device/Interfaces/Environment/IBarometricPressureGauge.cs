@@ -1,7 +1,7 @@
 using System;
 using Selbera.Domain.Mechanics;
 
-namespace Mivanix.Device.Interfaces.Environment
+namespace Cal2.Device.Interfaces.Environment
 {
     /// <summary>
     /// Barometric pressure sensor; bp is meaningful only when the call returns true.

@@ -1,8 +1,8 @@
 using System;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Communications;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Communications;
 
-namespace Mivanix.Device.Interfaces.Environment
+namespace Cal2.Device.Interfaces.Environment
 {
     /// <summary>
     /// Common base for environment sensors; communication must be initialized before other calls

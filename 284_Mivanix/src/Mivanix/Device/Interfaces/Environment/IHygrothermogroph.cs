@@ -1,7 +1,7 @@
 using System;
 using Selbera.Domain.Thermology;
 
-namespace Mivanix.Device.Interfaces.Environment
+namespace Cal2.Device.Interfaces.Environment
 {
     /// <summary>
     /// Temperature and humidity sensor; the out values are meaningful only when the call returns

@@ -1,9 +1,9 @@
 using System;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
-using Mivanix.Device.Base.EnvironmentDevices;
+using Cal2.Device.Base.EnvironmentDevices;
 
-namespace Mivanix.Device.Interfaces.Environment
+namespace Cal2.Device.Interfaces.Environment
 {
     /// <summary>
     /// Environment data taken from a network platform rather than a local link; token, URL, keys

@@ -2,7 +2,7 @@ using System;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.Mechanics;
 
-namespace Mivanix.Device.Interfaces.Environment
+namespace Cal2.Device.Interfaces.Environment
 {
     /// <summary>
     /// Combined temperature, humidity and barometric pressure sensor; the out values are valid only

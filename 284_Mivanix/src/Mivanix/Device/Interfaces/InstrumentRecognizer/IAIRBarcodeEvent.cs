@@ -1,7 +1,7 @@
 using System;
-using Mivanix.Device.Base.InstrumentRecognizer;
+using Cal2.Device.Base.InstrumentRecognizer;
 
-namespace Mivanix.Device.Interfaces.InstrumentRecognizer
+namespace Cal2.Device.Interfaces.InstrumentRecognizer
 {
     /// <summary>
     /// Raised when the recognizer reports a scanned barcode; handlers run on the raising thread.

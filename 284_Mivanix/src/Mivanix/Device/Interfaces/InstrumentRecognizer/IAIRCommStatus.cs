@@ -1,6 +1,6 @@
-using Mivanix.Device.Base.InstrumentRecognizer;
+using Cal2.Device.Base.InstrumentRecognizer;
 
-namespace Mivanix.Device.Interfaces.InstrumentRecognizer
+namespace Cal2.Device.Interfaces.InstrumentRecognizer
 {
     /// <summary>
     /// Current communication state of the recognizer, for checking before issuing commands.

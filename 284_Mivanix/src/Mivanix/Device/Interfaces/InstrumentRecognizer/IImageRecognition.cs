@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.InstrumentRecognizer
+namespace Cal2.Device.Interfaces.InstrumentRecognizer
 {
     /// <summary>
     /// Generic recognition entry; TArgs and TResult must match what the implementation expects.

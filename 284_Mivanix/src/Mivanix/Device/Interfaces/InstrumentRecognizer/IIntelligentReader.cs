@@ -1,9 +1,9 @@
 using System;
-using Mivanix.Device.Base.InstrumentRecognizer;
-using Mivanix.Device.Base.AutoCamera;
+using Cal2.Device.Base.InstrumentRecognizer;
+using Cal2.Device.Base.AutoCamera;
 using System.Collections.ObjectModel;
 
-namespace Mivanix.Device.Interfaces.InstrumentRecognizer
+namespace Cal2.Device.Interfaces.InstrumentRecognizer
 {
     /// <summary>
     /// Camera-based reader control: reading mode, recognition regions, image quality and gauge

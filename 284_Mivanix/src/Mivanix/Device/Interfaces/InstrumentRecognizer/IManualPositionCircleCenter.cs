@@ -1,6 +1,6 @@
-using Mivanix.Net02.Helper;
+using Cal2.Net02.Helper;
 
-namespace Mivanix.Device.Interfaces.InstrumentRecognizer
+namespace Cal2.Device.Interfaces.InstrumentRecognizer
 {
     /// <summary>
     /// Lets the user place the dial circle center by mouse when IsManual is set.

@@ -1,8 +1,8 @@
 using System;
-using Mivanix.Device.Base.InstrumentRecognizer;
-using Mivanix.Device.Base.AutoCamera;
+using Cal2.Device.Base.InstrumentRecognizer;
+using Cal2.Device.Base.AutoCamera;
 
-namespace Mivanix.Device.Interfaces.InstrumentRecognizer
+namespace Cal2.Device.Interfaces.InstrumentRecognizer
 {
     /// <summary>
     /// DUT identification from the recognizer: scan results, stored gauge archive and the current

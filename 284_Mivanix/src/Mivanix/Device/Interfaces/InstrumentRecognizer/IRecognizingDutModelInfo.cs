@@ -1,7 +1,7 @@
 using System;
-using Mivanix.Device.Base.AutoCamera;
+using Cal2.Device.Base.AutoCamera;
 
-namespace Mivanix.Device.Interfaces.InstrumentRecognizer
+namespace Cal2.Device.Interfaces.InstrumentRecognizer
 {
     /// <summary>
     /// Reads DUT model info and knob position from the image.

@@ -1,6 +1,6 @@
-using Mivanix.Device.Base.InstrumentRecognizer;
+using Cal2.Device.Base.InstrumentRecognizer;
 
-namespace Mivanix.Device.Interfaces.InstrumentRecognizer
+namespace Cal2.Device.Interfaces.InstrumentRecognizer
 {
     /// <summary>
     /// Recognizers needing a license; HasAuthorization is checked before use.

@@ -1,6 +1,6 @@
-using Mivanix.MetrologyBase;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.InstrumentRecognizer
+namespace Cal2.Device.Interfaces.InstrumentRecognizer
 {
     /// <summary>
     /// Gauge connector type handling; when IsAutoAdapt is set the device detects the type itself.

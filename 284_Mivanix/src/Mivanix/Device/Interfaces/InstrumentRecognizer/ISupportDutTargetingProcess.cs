@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.InstrumentRecognizer
+namespace Cal2.Device.Interfaces.InstrumentRecognizer
 {
     /// <summary>
     /// Tells whether the device supports the DUT targeting process.

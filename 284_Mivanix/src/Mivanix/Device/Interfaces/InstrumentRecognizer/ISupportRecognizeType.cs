@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Mivanix.Device.Base.AutoCamera;
+using Cal2.Device.Base.AutoCamera;
 
-namespace Mivanix.Device.Interfaces.InstrumentRecognizer
+namespace Cal2.Device.Interfaces.InstrumentRecognizer
 {
     /// <summary>
     /// Meter types this recognizer can read; compare before SetRecognizeMeterType.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Mivanix.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Base;
 
-namespace Mivanix.Device.Interfaces.MasterDevice
+namespace Cal2.Device.Interfaces.MasterDevice
 {
    /// <summary>
    /// Wireless master for field devices; check WMDIsExist before setting channels or addresses.

@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Others
+namespace Cal2.Device.Interfaces.Others
 {
    /// <summary>
    /// isOpen true turns the buzzer on, false turns it off.

@@ -1,6 +1,6 @@
-using Mivanix.Device.Base.FaceRecognition;
+using Cal2.Device.Base.FaceRecognition;
 
-namespace Mivanix.Device.Interfaces.Others
+namespace Cal2.Device.Interfaces.Others
 {
     /// <summary>
     /// 面部比较器

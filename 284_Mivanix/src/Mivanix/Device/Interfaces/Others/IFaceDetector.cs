@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Mivanix.Device.Base.FaceRecognition;
+using Cal2.Device.Base.FaceRecognition;
 using System.Drawing;
 
-namespace Mivanix.Device.Interfaces.Others
+namespace Cal2.Device.Interfaces.Others
 {
     /// <summary>
     /// 面部检测器

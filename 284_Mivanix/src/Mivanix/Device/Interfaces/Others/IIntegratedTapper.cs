@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Others
+namespace Cal2.Device.Interfaces.Others
 {
     /// <summary>
     /// 集成式拍打装置

@@ -1,6 +1,6 @@
 using System;
 
-namespace Mivanix.Device.Interfaces.Others
+namespace Cal2.Device.Interfaces.Others
 {
     /// <summary>
     /// Progress of an upload or download; the two ints are passed through as the device reports

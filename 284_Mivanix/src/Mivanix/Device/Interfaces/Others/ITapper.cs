@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Mivanix.Device.Interfaces.Others
+namespace Cal2.Device.Interfaces.Others
 {
     /// <summary>
     /// Tapping device control; SwitchTapper selects the tapper that Tap and StopTap act on.

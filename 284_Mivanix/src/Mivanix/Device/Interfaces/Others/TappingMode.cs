@@ -1,10 +1,10 @@
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
-using Mivanix.Util;
-using Mivanix.Windows.Mvvm;
+using Cal2.Util;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.Device.Interfaces.Others
+namespace Cal2.Device.Interfaces.Others
 {
     /// <summary>
     /// Only ID and Name are binary-serialized. Check state, description, image and the change

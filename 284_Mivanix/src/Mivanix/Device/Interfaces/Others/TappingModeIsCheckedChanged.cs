@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Others
+namespace Cal2.Device.Interfaces.Others
 {
     /// <summary>
     /// Raised with the mode whose checked state changed.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Mivanix.MetrologyBase;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// User calibration of the atmospheric module; only types from GetSupportedCalibrationType
@@ -19,7 +19,7 @@ namespace Mivanix.Device.Interfaces.Pressure
         /// <summary>
         /// Raw reading for the given type, used as a calibration point's measured value.
         /// </summary>
-        Mivanix.MetrologyBase.Pressure GetOriginalValue(ATMCalibrationType type);
+        Cal2.MetrologyBase.Pressure GetOriginalValue(ATMCalibrationType type);
 
         /// <summary>
         /// 获取设备出厂时模块的校准点数据

@@ -1,7 +1,7 @@
-using Mivanix.Device.Base.Attributes;
-using Mivanix.MetrologyBase.Temperatures;
+using Cal2.Device.Base.Attributes;
+using Cal2.MetrologyBase.Temperatures;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Registered through DeviceInterfaceAttribute as a pressure group device interface.

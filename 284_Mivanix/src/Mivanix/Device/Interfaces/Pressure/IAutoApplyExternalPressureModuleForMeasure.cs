@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// 软件是否下发外接模块信息的逻辑，IPressureController控制的时候，以切换模块为准，IPressureSwitch测量或者采集的时候，依据这个标志位控制是否下发外接模块信息

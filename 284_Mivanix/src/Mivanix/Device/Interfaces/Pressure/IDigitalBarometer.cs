@@ -1,6 +1,6 @@
-using Mivanix.MetrologyBase;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Digital barometer; pressure readings come back in the unit set by SetBarometerUnit.
@@ -21,7 +21,7 @@ namespace Mivanix.Device.Interfaces.Pressure
         /// Use the range to check readings against the full scale.
         /// </summary>
         PressureRange GetBarometerRange();
-        Mivanix.MetrologyBase.Pressure GetBarometerPressure();
+        Cal2.MetrologyBase.Pressure GetBarometerPressure();
         /// <summary>
         /// The unit is passed as a string name; false means it was rejected.
         /// </summary>

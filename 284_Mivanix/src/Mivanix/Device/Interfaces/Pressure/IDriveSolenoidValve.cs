@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Mivanix.MetrologyBase;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Solenoid valves by port; initialize a port before opening or closing it.

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.Electricity;
-using Mivanix.MetrologyBase.Pressures;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Electricity;
+using Cal2.MetrologyBase.Pressures;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Fast sampling; values buffer on the device and come back in batches.
@@ -28,7 +28,7 @@ namespace Mivanix.Device.Interfaces.Pressure
         /// <summary>
         /// Returns samples not yet read; each call returns only new ones.
         /// </summary>
-        List<Mivanix.MetrologyBase.Pressure> GetUnreadingPressureValue();
+        List<Cal2.MetrologyBase.Pressure> GetUnreadingPressureValue();
 
         /// <summary>
         /// Samples with timestamps; isEnableTimeRandom controls timestamp jitter as the driver

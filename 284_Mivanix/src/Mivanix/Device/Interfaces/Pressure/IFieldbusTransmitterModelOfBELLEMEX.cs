@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// 隔离盒型号具有开关传感器模式的功能

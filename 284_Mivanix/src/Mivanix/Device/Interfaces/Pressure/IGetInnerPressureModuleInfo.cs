@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Mivanix.MetrologyBase;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// 用来获取1023或者1173设备内部模块信息的接口

@@ -1,9 +1,9 @@
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Base.AutoCamera;
-using Mivanix.Device.Base.InstrumentRecognizer;
-using Mivanix.Device.Interfaces.Base;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Base.AutoCamera;
+using Cal2.Device.Base.InstrumentRecognizer;
+using Cal2.Device.Interfaces.Base;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// 智能读数仪接口，

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Mivanix.Device.Base;
+using Cal2.Device.Base;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Check IsNeedSetMeasuringGear before calling SetMeasuringGear.

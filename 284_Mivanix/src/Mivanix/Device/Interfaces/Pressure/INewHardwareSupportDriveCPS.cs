@@ -1,6 +1,6 @@
-using Mivanix.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Base;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Newer hardware reports CPS support at runtime instead of assuming it.

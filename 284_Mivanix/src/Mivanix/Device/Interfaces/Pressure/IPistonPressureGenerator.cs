@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Piston generator whose only operation is venting.

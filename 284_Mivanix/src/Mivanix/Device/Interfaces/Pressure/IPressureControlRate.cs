@@ -1,13 +1,13 @@
-using Mivanix.MetrologyBase;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Pressure change rate the controller uses while driving toward a target.
     /// </summary>
     public interface IPressureControlRate
     {
-        ChangeRate<Mivanix.MetrologyBase.Pressure> GetPressureControlRate();
-        bool SetPressureControlRate(ChangeRate<Mivanix.MetrologyBase.Pressure> pressureChangeRate);
+        ChangeRate<Cal2.MetrologyBase.Pressure> GetPressureControlRate();
+        bool SetPressureControlRate(ChangeRate<Cal2.MetrologyBase.Pressure> pressureChangeRate);
     }
 }

@@ -1,11 +1,11 @@
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Base.Pressures;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.MeasureValue;
-using Mivanix.MetrologyBase.PressureControllers;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Base.Pressures;
+using Cal2.Device.Interfaces.Base;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.MeasureValue;
+using Cal2.MetrologyBase.PressureControllers;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Registered through DeviceInterfaceAttribute as a pressure controller solution device.
@@ -33,13 +33,13 @@ namespace Mivanix.Device.Interfaces.Pressure
         bool SetMeasureMode();
         bool SetControlMode();
         bool Vent();
-        Mivanix.MetrologyBase.Pressure GetVentPressure();
+        Cal2.MetrologyBase.Pressure GetVentPressure();
         /// <summary>
         /// Zeroing, with the zero reading taken while the system is vented.
         /// </summary>
         bool Zero();
 
-        bool SetTargetPressure(Mivanix.MetrologyBase.Pressure pressure);
+        bool SetTargetPressure(Cal2.MetrologyBase.Pressure pressure);
         bool SetPressureControllerUnit(string unit);
 
         /// <summary>
@@ -53,12 +53,12 @@ namespace Mivanix.Device.Interfaces.Pressure
         /// <summary>
         /// The value must lie in GetSlewrateRange.
         /// </summary>
-        bool SetSlewrateValue(Mivanix.MetrologyBase.Pressure value);
+        bool SetSlewrateValue(Cal2.MetrologyBase.Pressure value);
         PressureRange GetSlewrateRange();
 
         bool SetPressureType(PressureSensorType type);
 
-        Mivanix.MetrologyBase.Pressure GetTargetPressure();
+        Cal2.MetrologyBase.Pressure GetTargetPressure();
 
         /// <summary>
         /// One snapshot of live data from the controller.

@@ -1,9 +1,9 @@
-using Mivanix.Device.Base;
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.MetrologyBase;
+using Cal2.Device.Base;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Interfaces.Base;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Registered as a pressure reference; the XDeviceMethod attributes expose methods by id.
@@ -21,7 +21,7 @@ namespace Mivanix.Device.Interfaces.Pressure
         /// </summary>
         [XDeviceMethodAttribute(true, 1010, "PressureGauge", "", "GetPressure", "获取压力值", "")]
         [ReturnValueAttribute("GetPressure", "Numeric|String", "", "压力值|压力单位", "")] 
-        Mivanix.MetrologyBase.Pressure GetPressure();
+        Cal2.MetrologyBase.Pressure GetPressure();
     
         /// <summary>
         /// Returns lower limit, upper limit and unit.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Mivanix.MetrologyBase;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Module user calibration: start, set points, then save or cancel.
@@ -60,7 +60,7 @@ namespace Mivanix.Device.Interfaces.Pressure
         /// <summary>
         /// Raw reading used as a point's measured value.
         /// </summary>
-        Mivanix.MetrologyBase.Pressure GetOriginalValue();
+        Cal2.MetrologyBase.Pressure GetOriginalValue();
 
         /// <summary>
         /// 1173设备上的模块是否需要在校准的开始进行一次归零，用于需要确认初值的校准

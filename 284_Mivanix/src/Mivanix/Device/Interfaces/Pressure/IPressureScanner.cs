@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Mivanix.Device.Base;
-using Mivanix.MetrologyBase;
+using Cal2.Device.Base;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Multichannel pressure scanner; channel numbers must be below GetChannelCount.

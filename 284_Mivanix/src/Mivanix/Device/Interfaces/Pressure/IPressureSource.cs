@@ -1,7 +1,7 @@
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Interfaces.Base;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Interfaces.Base;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Registered through DeviceInterfaceAttribute as a pressure source; WorkMedium names the

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Mivanix.Device.Base.TemperatureMultipexSwitch;
+using Cal2.Device.Base.TemperatureMultipexSwitch;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Channel count, read from the device when IsAutoGetChannelCount is true.

@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Main circuit switching; the overload with an int connects one given channel.

@@ -1,6 +1,6 @@
-using Mivanix.MetrologyBase;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Device.Interfaces.Pressure
+namespace Cal2.Device.Interfaces.Pressure
 {
     /// <summary>
     /// Parameters for venting a pressure controller. Defaults: vent to 0 kPa gauge, give up after
@@ -11,7 +11,7 @@ namespace Mivanix.Device.Interfaces.Pressure
         /// <summary>
         /// One shared instance is used as the default VentPressure for every new args object.
         /// </summary>
-        public static readonly Mivanix.MetrologyBase.Pressure GAUGE_PRESSURE_ZERO = new Mivanix.MetrologyBase.Pressure(0, PressureUnit.kPa.Name);
+        public static readonly Cal2.MetrologyBase.Pressure GAUGE_PRESSURE_ZERO = new Cal2.MetrologyBase.Pressure(0, PressureUnit.kPa.Name);
 
         public PressureControllerVentArgs()
         {
@@ -20,7 +20,7 @@ namespace Mivanix.Device.Interfaces.Pressure
         public IPressureController WorkingPressureController;
         public IPressureGauge WorkingReferencePressureGauge;
 
-        public Mivanix.MetrologyBase.Pressure VentPressure = GAUGE_PRESSURE_ZERO;
+        public Cal2.MetrologyBase.Pressure VentPressure = GAUGE_PRESSURE_ZERO;
         public System.TimeSpan Timeout = System.TimeSpan.FromMilliseconds(5000);
         public System.TimeSpan Period = System.TimeSpan.FromMilliseconds(100);
 

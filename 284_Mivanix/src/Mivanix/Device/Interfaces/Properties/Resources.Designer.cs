@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Properties
+namespace Cal2.Device.Interfaces.Properties
 {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -19,7 +19,7 @@ namespace Mivanix.Device.Interfaces.Properties
             {
                 if (resourceMan == null)
                 {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Mivanix.Device.Interfaces.Properties.Resources", typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Cal2.Device.Interfaces.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

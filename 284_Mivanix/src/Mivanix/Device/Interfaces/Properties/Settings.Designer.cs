@@ -1,4 +1,4 @@
-namespace Mivanix.Device.Interfaces.Properties
+namespace Cal2.Device.Interfaces.Properties
 {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "11.0.0.0")]
     internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase

@@ -1,7 +1,7 @@
-namespace Mivanix.MetrologyBase.Electricity.Switch
+namespace Cal2.MetrologyBase.Electricity.Switch
 {
     using System;
-    using Mivanix.Wpf.ModuleBase.Localization;
+    using Cal2.Wpf.ModuleBase.Localization;
     using Selbera.Domain;
 
     /// <summary>

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 
 
-namespace Mivanix.MetrologyBase.Temperatures.Conversions
+namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
     /// <summary>
     /// Coefficient sets for the high-temperature range, with the valid span in each description.

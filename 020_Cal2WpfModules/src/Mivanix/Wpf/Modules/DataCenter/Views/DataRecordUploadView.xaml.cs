@@ -1,13 +1,13 @@
-namespace Mivanix.Wpf.Modules.DataCenter.Views
+namespace Cal2.Wpf.Modules.DataCenter.Views
 {
-    using Mivanix.Metro.Controls;
+    using Cal2.Metro.Controls;
     using System.Windows;
     using System.Windows.Controls;
 
     /// <summary>
     /// Interaction logic for DataRecordUploadView.xaml
     /// </summary>
-    [Mivanix.Windows.UI.ExportUIVisualizer("DATARECORD_UPTOSERVER_VIEW")]
+    [Cal2.Windows.UI.ExportUIVisualizer("DATARECORD_UPTOSERVER_VIEW")]
     public partial class DataRecordUploadView : MetroWindow
     {
         /// <summary>

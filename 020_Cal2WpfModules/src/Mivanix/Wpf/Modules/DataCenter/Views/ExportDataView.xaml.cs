@@ -1,9 +1,9 @@
-namespace Mivanix.Wpf.Modules.DataCenter.Views
+namespace Cal2.Wpf.Modules.DataCenter.Views
 {
-    using Mivanix.Metro.Commands;
-    using Mivanix.Metro.Controls;
-    using Mivanix.Wpf.Modules.DataCenter.Resources;
-    using Mivanix.Wpf.Modules.DataCenter.ViewModels;
+    using Cal2.Metro.Commands;
+    using Cal2.Metro.Controls;
+    using Cal2.Wpf.Modules.DataCenter.Resources;
+    using Cal2.Wpf.Modules.DataCenter.ViewModels;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Media.Animation;
@@ -11,7 +11,7 @@ namespace Mivanix.Wpf.Modules.DataCenter.Views
     /// <summary>
     /// Interaction logic for ExportDataView.xaml
     /// </summary>
-    [Mivanix.Windows.UI.ExportUIVisualizer("Cal2UI_DataCenter_ExportDataView")]
+    [Cal2.Windows.UI.ExportUIVisualizer("Cal2UI_DataCenter_ExportDataView")]
     public partial class ExportDataView : MetroWindow
     {
         /// <summary>

@@ -1,13 +1,13 @@
-namespace Mivanix.Wpf.Modules.DataCenter.Views
+namespace Cal2.Wpf.Modules.DataCenter.Views
 {
-    using Mivanix.Metro.Controls;
+    using Cal2.Metro.Controls;
     using System.Windows;
     using System.Windows.Controls;
 
     /// <summary>
     /// Interaction logic for SpecifyUUTDataCenterView.xaml
     /// </summary>
-    [Mivanix.Windows.UI.ExportUIVisualizer("Cal2UI_DataProgram_SpecifyUUTDataCenterView")]
+    [Cal2.Windows.UI.ExportUIVisualizer("Cal2UI_DataProgram_SpecifyUUTDataCenterView")]
     public partial class SpecifyUUTDataCenterView : MetroWindow
     {
         /// <summary>

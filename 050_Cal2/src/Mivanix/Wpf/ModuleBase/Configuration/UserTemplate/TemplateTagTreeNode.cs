@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using Mivanix.Wpf.CommonResx.Resources;
-using Mivanix.Wpf.ModuleBase.Configuration.UserTemplate.TemplateDocs;
+using Cal2.Wpf.CommonResx.Resources;
+using Cal2.Wpf.ModuleBase.Configuration.UserTemplate.TemplateDocs;
 using System.Linq;
 
-namespace Mivanix.Wpf.ModuleBase.Configuration.UserTemplate
+namespace Cal2.Wpf.ModuleBase.Configuration.UserTemplate
 {
     /// <summary>
     /// Fixed tree of template categories. The suffix of each field name mirrors its position in the

@@ -1,12 +1,12 @@
-using Mivanix.Wpf.ModuleBase.Configuration.Paging;
+using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using System.Windows;
 using System.ComponentModel;
 using System.Windows.Input;
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 using System.Windows.Controls;
-using Mivanix.Metro.Controls;
+using Cal2.Metro.Controls;
 
-namespace Mivanix.Wpf.ModuleBase.Controls.Paging
+namespace Cal2.Wpf.ModuleBase.Controls.Paging
 {
     /// <summary>
     /// UcItemsControlWithPage.xaml 的交互逻辑

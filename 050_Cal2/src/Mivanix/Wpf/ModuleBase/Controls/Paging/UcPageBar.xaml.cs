@@ -1,8 +1,8 @@
 using System.Windows.Controls;
 using System.Windows;
-using Mivanix.Metro.Controls;
+using Cal2.Metro.Controls;
 
-namespace Mivanix.Wpf.ModuleBase.Controls.Paging
+namespace Cal2.Wpf.ModuleBase.Controls.Paging
 {
     /// <summary>
     /// UcPageBar.xaml 的交互逻辑

@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
-using Mivanix.Core.Interfaces;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Profiles.Thermohygrometer.Items;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.MetrologyBase.Temperatures;
-using Mivanix.MetrologyBase.Humiditys;
+using Cal2.Core.Interfaces;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.MetrologyBase.Humiditys;
 
-namespace Mivanix.DomainModel.Calibration.Profiles.Thermohygrometer
+namespace Cal2.DomainModel.Calibration.Profiles.Thermohygrometer
 {
     /// <summary>
     /// Profile for temperature and humidity meters: test items, reading timing and control

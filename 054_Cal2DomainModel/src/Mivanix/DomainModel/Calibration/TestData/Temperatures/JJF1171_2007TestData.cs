@@ -4,33 +4,33 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.DomainModel.Calibration.TestItem;
-using Mivanix.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
-using Mivanix.DomainModel.Traceability;
-using Mivanix.DomainModel.Uncertainty.Components.ComponentDataSources;
-using Mivanix.DomainModel.Uncertainty.Components.RepeatabilityData;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.Temperatures;
-using Mivanix.Util.DomainProxy;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.TestItem;
+using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
+using Cal2.DomainModel.Traceability;
+using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
+using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.Util.DomainProxy;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
-using Mivanix.DomainModel.Calibration.TestItem.TestResultItem;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.Profiles.Temperature;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.DomainModel.Calibration.Reference;
-using Mivanix.DomainModel.Uncertainty.Components;
-using Mivanix.DomainModel.Uncertainty.Coverage;
-using Mivanix.DomainModel.Uncertainty.CurveFitting.SupportVariable;
-using Mivanix.Util.DomainProxyService;
-using Mivanix.Util;
-using Mivanix.DomainModel.TestConfiguration;
+using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.Profiles.Temperature;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.DomainModel.Calibration.Reference;
+using Cal2.DomainModel.Uncertainty.Components;
+using Cal2.DomainModel.Uncertainty.Coverage;
+using Cal2.DomainModel.Uncertainty.CurveFitting.SupportVariable;
+using Cal2.Util.DomainProxyService;
+using Cal2.Util;
+using Cal2.DomainModel.TestConfiguration;
 
 #endregion Using Directives
 
-namespace Mivanix.DomainModel.Calibration.TestData.Temperatures
+namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {
     [Serializable]
     public class JJF1171_2007TestData : TemperatureTestData

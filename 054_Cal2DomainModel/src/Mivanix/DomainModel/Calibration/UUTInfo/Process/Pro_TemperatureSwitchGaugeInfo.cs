@@ -1,24 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mivanix.MetrologyBase;
+using Cal2.MetrologyBase;
 using Selbera.Domain;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Wpf.ModuleBase.Configuration;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Interfaces;
+using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Domain.Pressures;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.DomainModel.Pressures;
-using Mivanix.DomainModel.Temperatures;
-using Mivanix.Wpf.Helpers.Attribute;
+using Cal2.Wpf.ModuleBase;
+using Cal2.DomainModel.Pressures;
+using Cal2.DomainModel.Temperatures;
+using Cal2.Wpf.Helpers.Attribute;
 using Selbera.Domain.Thermology;
 using Selbera.ExpressionCal;
-using Mivanix.Basic.Copy;
+using Cal2.Basic.Copy;
 using System.Xml.Serialization;
-using Mivanix.Wpf.Helpers.UserControls;
+using Cal2.Wpf.Helpers.UserControls;
 using Selbera.Domain.Electricity;
 
-namespace Mivanix.DomainModel.Calibration.UUTInfo.Process
+namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {
     /// <summary>
     /// Configuration of a temperature signal conditioner under test: sensor type, temperature unit,
@@ -167,7 +167,7 @@ namespace Mivanix.DomainModel.Calibration.UUTInfo.Process
         {
             get
             {
-                return this.ElectricSignalProcessingType == Mivanix.DomainModel.ElectricSignalProcessingType.Linear;
+                return this.ElectricSignalProcessingType == Cal2.DomainModel.ElectricSignalProcessingType.Linear;
             }
         }
         #endregion

@@ -3,22 +3,22 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Xml.Serialization;
-using Mivanix.DomainModel.Common;
-using Mivanix.DomainModel.Humidity;
-using Mivanix.DomainModel.IO;
-using Mivanix.DomainModel.Pressures;
-using Mivanix.DomainModel.Temperatures;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.Humidity;
+using Cal2.DomainModel.IO;
+using Cal2.DomainModel.Pressures;
+using Cal2.DomainModel.Temperatures;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Domain;
 using Selbera.Domain.Flow;
 using Selbera.Domain.Humidity;
 using Selbera.Domain.Pressures;
 using Selbera.Domain.Thermology;
 
-namespace Mivanix.DomainModel.Calibration.UUTInfo.Process
+namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {
     /// <summary>
     /// 流量计信息基类(涡轮/涡街/即时)

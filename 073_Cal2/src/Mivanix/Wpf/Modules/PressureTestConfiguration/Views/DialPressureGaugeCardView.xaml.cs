@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.PressureTestConfiguration.Views
+namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views
 {
     /// <summary>
     /// DialPressureGaugeCardView.xaml 的交互逻辑

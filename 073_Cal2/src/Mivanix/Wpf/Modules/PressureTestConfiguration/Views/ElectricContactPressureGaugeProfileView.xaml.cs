@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 
-namespace Mivanix.Wpf.Modules.PressureTestConfiguration.Views
+namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views
 {
     /// <summary>
     /// ElectricContactPressureGaugeProfileView.xaml 的交互逻辑

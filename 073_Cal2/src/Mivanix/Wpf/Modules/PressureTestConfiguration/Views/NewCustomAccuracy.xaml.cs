@@ -1,10 +1,10 @@
 using System.Windows.Controls;
-using Mivanix.Metro.Controls;
-using Mivanix.Passeggiata.Ulities;
-using Mivanix.Wpf.Helper;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Passeggiata.Ulities;
+using Cal2.Wpf.Helper;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.PressureTestConfiguration.Views
+namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views
 {
     /// <summary>
     /// Interaction logic for NewCustomAccuracyView.xaml

@@ -1,15 +1,15 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Mivanix.Windows.UI;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.PressureTestConfiguration.Views
+namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views
 {
     /// <summary>
     /// PressureProfileView.xaml 的交互逻辑
     /// </summary>
      [ExportUIVisualizer("Cal2UIPressureProfileView")]
-    public partial class PressureProfileView : Mivanix.Metro.Controls.MetroWindow
+    public partial class PressureProfileView : Cal2.Metro.Controls.MetroWindow
     {
         /// <summary>
         /// The shell finds this window by the key in the export attribute; renaming that key breaks

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.PressureTestConfiguration.Views
+namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views
 {
     /// <summary>
     /// PressureSwitchCardEditView.xaml 的交互逻辑

@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Device.Interfaces;
-using Mivanix.Metro.Controls;
-using Mivanix.Metro.Services;
-using Mivanix.Windows.UI;
+using Cal2.Device.Interfaces;
+using Cal2.Metro.Controls;
+using Cal2.Metro.Services;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.PressureTestConfiguration.Views
+namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views
 {
     /// <summary>
     /// UseConditionView.xaml 的交互逻辑

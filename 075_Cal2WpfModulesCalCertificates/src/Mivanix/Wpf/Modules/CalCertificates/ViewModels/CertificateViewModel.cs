@@ -1,16 +1,16 @@
 using System;
-using Mivanix.Core.Services;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Metro;
-using Mivanix.Util;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.Business.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.Modules.BaseData.ViewModels;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.Core.Services;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Metro;
+using Cal2.Util;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.Business.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.Modules.BaseData.ViewModels;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
@@ -19,37 +19,37 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Forms;
-using Mivanix.Wpf.ModuleBase.Messaging;
-using Mivanix.Core;
+using Cal2.Wpf.ModuleBase.Messaging;
+using Cal2.Core;
 using System.Windows.Input;
-using Mivanix.DomainModel;
-using Mivanix.Wpf.Business;
-using Mivanix.Wpf.Business.Views;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.ModuleBase.Installer;
-using Mivanix.DataAccess;
+using Cal2.DomainModel;
+using Cal2.Wpf.Business;
+using Cal2.Wpf.Business.Views;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Installer;
+using Cal2.DataAccess;
 using System.Windows.Controls;
-using Mivanix.Wpf.Business.DataSync;
-using Mivanix.Windows;
-using Mivanix.DomainModel.Calibration;
+using Cal2.Wpf.Business.DataSync;
+using Cal2.Windows;
+using Cal2.DomainModel.Calibration;
 using System.Linq.Expressions;
 using System.IO;
-using Mivanix.Wpf.CommonResx.Treeview;
-using Mivanix.Wpf.ModuleBase.Configuration.Paging;
-using Mivanix.UserPlugs.UserPlugsBase;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.Scanner;
-using Mivanix.MetrologyBase.BarcodeMaker;
+using Cal2.Wpf.CommonResx.Treeview;
+using Cal2.Wpf.ModuleBase.Configuration.Paging;
+using Cal2.UserPlugs.UserPlugsBase;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Scanner;
+using Cal2.MetrologyBase.BarcodeMaker;
 using System.Data.Entity;
 
-namespace Mivanix.Wpf.Modules.CalCertificates.ViewModels
+namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
 {
     [ExportViewModel("Cal2ModuleCertificates")]
     public class CertificateViewModel : ModuleViewModel
     {
 
         [Import]
-        private Mivanix.Windows.Interfaces.IUIVisualizer _uiVisualizer;
+        private Cal2.Windows.Interfaces.IUIVisualizer _uiVisualizer;
         private CertificateFileHelper certHelper;
         private CertificatePreviewHelper cpHelper;
 
@@ -111,7 +111,7 @@ namespace Mivanix.Wpf.Modules.CalCertificates.ViewModels
             cpHelper = new CertificatePreviewHelper();
             // Created once. SelectionChanged clears and refills this same instance, and the setter
             // raises no change notification.
-            _SelectedCertList = new ObservableCollection<Mivanix.DomainModel.TestConfiguration.CertificateDataView>();
+            _SelectedCertList = new ObservableCollection<Cal2.DomainModel.TestConfiguration.CertificateDataView>();
 
             _DatePickerLow = DateTime.Now;
             _DatePickerTop = DateTime.Now;
@@ -174,8 +174,8 @@ namespace Mivanix.Wpf.Modules.CalCertificates.ViewModels
 
             // The navigation tree and the search popup tree are built separately. Only the popup
             // tree includes sub types. Both show only types the user may read.
-            UUTTypeNodeList = Mivanix.Wpf.Business.Helper.UUTTypeTreeViewHelper.GetUUTTypeNodeList(ModuleBase.Configuration.UUTTypePermissionLevel.ReadAllowed);
-            SearchUUTTypeNodeList = Mivanix.Wpf.Business.Helper.UUTTypeTreeViewHelper.GetUUTTypeNodeListWithSubUUTType(ModuleBase.Configuration.UUTTypePermissionLevel.ReadAllowed, false);
+            UUTTypeNodeList = Cal2.Wpf.Business.Helper.UUTTypeTreeViewHelper.GetUUTTypeNodeList(ModuleBase.Configuration.UUTTypePermissionLevel.ReadAllowed);
+            SearchUUTTypeNodeList = Cal2.Wpf.Business.Helper.UUTTypeTreeViewHelper.GetUUTTypeNodeListWithSubUUTType(ModuleBase.Configuration.UUTTypePermissionLevel.ReadAllowed, false);
 
             this.OpenDatabaseMenuCommand = new DelegateCommand(OpenDatabaseMenu);
             this.ExportSelectedItemsCommand = new DelegateCommand(ExportSelectedItems, CanDelete);
@@ -376,7 +376,7 @@ namespace Mivanix.Wpf.Modules.CalCertificates.ViewModels
             thread.IsBackground = true;
             // Must be called before Start so the worker has these culture settings from its first
             // line.
-            Mivanix.Wpf.ModuleBase.Localization.LanguageHelper.Instance.SetNonUIThreadCulture(thread);
+            Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.SetNonUIThreadCulture(thread);
             thread.Start();
 
             // Paging always goes back to SearchCommand, so changing page reruns the search with
@@ -490,7 +490,7 @@ namespace Mivanix.Wpf.Modules.CalCertificates.ViewModels
         {
             // Reloaded from the database every time the drop-down asks; customers, verifiers and
             // operators below are loaded only once.
-            UUTNames = Mivanix.DataAccess.DataClass.UUTDAO.GetUUTNameList().ToList();
+            UUTNames = Cal2.DataAccess.DataClass.UUTDAO.GetUUTNameList().ToList();
         }
         void InitializeCustomers()
         {
@@ -509,7 +509,7 @@ namespace Mivanix.Wpf.Modules.CalCertificates.ViewModels
         }
         void InitializeModels()
         {
-            Models = Mivanix.DataAccess.DataClass.UUTDAO.GetUUTModelList().ToList();
+            Models = Cal2.DataAccess.DataClass.UUTDAO.GetUUTModelList().ToList();
         }
         void InitializeVerifiers()
         {
@@ -839,7 +839,7 @@ namespace Mivanix.Wpf.Modules.CalCertificates.ViewModels
                     if (!printDialog.PrintDialogResult.HasFlag(PrintDialogResult.Ok)) return;
                     foreach(var backupFile in backupFileList)
                     {
-                        Mivanix.Wpf.Business.Helper.PrintHelper.PrintPDF(backupFile, printDialog);
+                        Cal2.Wpf.Business.Helper.PrintHelper.PrintPDF(backupFile, printDialog);
                     }
                 });
                 CertificateFileHelper.AddSystemLog(SelectedCertList, "LANG_MODULE_CERTIFICATE_BACKUPPRINTCERT");
@@ -1060,7 +1060,7 @@ namespace Mivanix.Wpf.Modules.CalCertificates.ViewModels
                     foreach (CertificateDataView item in (e.Source as System.Windows.Controls.DataGrid).SelectedItems)
                     {
                         item.IsSelected = true;
-                        item.Status = Mivanix.DomainModel.PrintWorkingStatus.Pause;
+                        item.Status = Cal2.DomainModel.PrintWorkingStatus.Pause;
                         SelectedCertList.Add(item);
                     }
                 }
@@ -1648,7 +1648,7 @@ namespace Mivanix.Wpf.Modules.CalCertificates.ViewModels
                 {
                     recordNo.Add(selectedItem.DataNumber);
                     certNo.Add(selectedItem.CertNo);
-                    uutTypeName = Mivanix.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType((int)selectedItem.UUTTypeID).Name;
+                    uutTypeName = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType((int)selectedItem.UUTTypeID).Name;
                 }
                 var operationTypeContent = LanguageHelper.Instance.GetString(operationTypeResxName);
                 log = SystemLog.CreateLog(moduleName, uutTypeName, operationTypeContent, recordNo, certNo);

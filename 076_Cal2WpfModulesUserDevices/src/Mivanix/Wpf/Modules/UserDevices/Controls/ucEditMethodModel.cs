@@ -1,16 +1,16 @@
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Highlighting;
 using ICSharpCode.AvalonEdit.Editing;
 using ICSharpCode.AvalonEdit;
 using ICSharpCode.AvalonEdit.Highlighting.Xshd;
-using Mivanix.DataAccess;
-using Mivanix.Logger;
-using Mivanix.XDeviceEngine;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.TestConfiguration;
+using Cal2.DataAccess;
+using Cal2.Logger;
+using Cal2.XDeviceEngine;
+using Cal2.DomainModel;
+using Cal2.DomainModel.TestConfiguration;
 
-namespace Mivanix.Wpf.Modules.UserDevices.Controls
+namespace Cal2.Wpf.Modules.UserDevices.Controls
 {
     /// <summary>
     /// View-model for one script method shown in the editor; each part is a separate bindable

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 
-namespace Mivanix.Wpf.Modules.BarometerTestProgram.Controls
+namespace Cal2.Wpf.Modules.BarometerTestProgram.Controls
 {
     public partial class UcAdjustmentDataView
     {

@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Mivanix.Util;
+using Cal2.Util;
 
-namespace Mivanix.Wpf.Modules.BarometerTestProgram.Controls
+namespace Cal2.Wpf.Modules.BarometerTestProgram.Controls
 {
     public partial class UcGeneralTestDataStationView
     {

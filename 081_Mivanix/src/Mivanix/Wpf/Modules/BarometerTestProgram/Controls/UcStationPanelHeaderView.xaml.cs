@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.BarometerTestProgram.Controls
+namespace Cal2.Wpf.Modules.BarometerTestProgram.Controls
 {
     /// <summary>
     /// UcStationPanelHeaderView.xaml에 대한 상호 작용 논리

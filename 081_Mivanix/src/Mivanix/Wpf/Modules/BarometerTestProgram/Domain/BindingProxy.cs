@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace Mivanix.Wpf.Modules.BarometerTestProgram.Domain
+namespace Cal2.Wpf.Modules.BarometerTestProgram.Domain
 {
     /// <summary>
     /// Because this is a Freezable, it inherits the DataContext even when placed in Resources. That

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 using System.Windows;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Device.Communications;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Device.Communications;
 using Newtonsoft.Json;
 
-namespace Mivanix.Wpf.Modules.BarometerTestProgram.Domain
+namespace Cal2.Wpf.Modules.BarometerTestProgram.Domain
 {
     /// <summary>
     /// Communication settings for one station. Only the settings are serialized, and the JsonIgnore

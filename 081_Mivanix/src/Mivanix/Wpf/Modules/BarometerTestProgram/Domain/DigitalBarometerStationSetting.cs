@@ -1,8 +1,8 @@
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
-using Mivanix.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Configuration;
 
-namespace Mivanix.Wpf.Modules.BarometerTestProgram.Domain
+namespace Cal2.Wpf.Modules.BarometerTestProgram.Domain
 {
     /// <summary>
     /// Process-wide singleton that holds station display switches and the communication

@@ -1,4 +1,4 @@
-namespace Mivanix.Wpf.Modules.BarometerTestProgram.Properties {
+namespace Cal2.Wpf.Modules.BarometerTestProgram.Properties {
     /// <summary>
     ///   一個強型別的資源類別，用以尋找當地語系化的字串等等。
     /// </summary>
@@ -26,7 +26,7 @@ namespace Mivanix.Wpf.Modules.BarometerTestProgram.Properties {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Mivanix.Wpf.Modules.BarometerTestProgram.Properties.Resources", typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Cal2.Wpf.Modules.BarometerTestProgram.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -1,4 +1,4 @@
-namespace Mivanix.Wpf.Modules.BarometerTestProgram.Properties {
+namespace Cal2.Wpf.Modules.BarometerTestProgram.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

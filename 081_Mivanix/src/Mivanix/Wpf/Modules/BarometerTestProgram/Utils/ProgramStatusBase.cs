@@ -1,10 +1,10 @@
 using System;
 using System.Text;
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 using System.Threading;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.Wpf.Modules.BarometerTestProgram.Utils
+namespace Cal2.Wpf.Modules.BarometerTestProgram.Utils
 {
     /// <summary>
     /// 大氣壓測試程式狀態共用類別。

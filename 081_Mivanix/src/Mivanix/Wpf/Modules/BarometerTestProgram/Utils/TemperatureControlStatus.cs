@@ -1,6 +1,6 @@
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.Wpf.Modules.BarometerTestProgram.Utils
+namespace Cal2.Wpf.Modules.BarometerTestProgram.Utils
 {
     /// <summary>
     /// 溫度程式進度狀態。

@@ -3,13 +3,13 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.UserPlugin;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Modules.DigitalBarometerTestProgram.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase;
+using Cal2.UserPlugin;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase;
 
 
-namespace Mivanix.Wpf.Modules.BarometerTestProgram.Views
+namespace Cal2.Wpf.Modules.BarometerTestProgram.Views
 {
     /// <summary>
     /// Interaction logic for DigitalBarometerTestProgramStationView.xaml

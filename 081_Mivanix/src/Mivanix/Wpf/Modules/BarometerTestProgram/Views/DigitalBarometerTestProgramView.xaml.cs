@@ -3,14 +3,14 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Modules.DigitalBarometerTestProgram.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Util;
-using Mivanix.DomainModel.Calibration.SetPointData;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Util;
+using Cal2.DomainModel.Calibration.SetPointData;
 
 
-namespace Mivanix.Wpf.Modules.BarometerTestProgram.Views
+namespace Cal2.Wpf.Modules.BarometerTestProgram.Views
 {
     /// <summary>
     /// Interaction logic for DigitalBarometerTestProgramView.xaml
@@ -49,7 +49,7 @@ namespace Mivanix.Wpf.Modules.BarometerTestProgram.Views
 
             txtFocus.Focus();
             int pid = System.Diagnostics.Process.GetCurrentProcess().Id;
-            Mivanix.Util.AutomationHelper.ClickLeftMouse(pid, "txtFocus");
+            Cal2.Util.AutomationHelper.ClickLeftMouse(pid, "txtFocus");
         }
 
         /// <summary>

@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.BaseData.View
+namespace Cal2.Wpf.Modules.BaseData.View
 {
     /// <summary>
     /// UcUUTSearchView.xaml 的交互逻辑

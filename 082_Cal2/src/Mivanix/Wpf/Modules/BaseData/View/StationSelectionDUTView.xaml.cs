@@ -1,8 +1,8 @@
 using System.Windows;
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.BaseData.View
+namespace Cal2.Wpf.Modules.BaseData.View
 {
     /// <summary>
     /// StationSelectionDUTView.xaml 的交互逻辑

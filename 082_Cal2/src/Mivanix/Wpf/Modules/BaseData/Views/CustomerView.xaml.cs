@@ -1,7 +1,7 @@
 using System.Windows;
-using Mivanix.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase;
 
-namespace Mivanix.Wpf.Modules.BaseData.Views
+namespace Cal2.Wpf.Modules.BaseData.Views
 {
     /// <summary>
     /// CustomerView.xaml 的交互逻辑

@@ -1,8 +1,8 @@
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.BaseData.ViewModels;
-using Mivanix.Wpf.ModuleBase;
+using Cal2.Wpf.Modules.BaseData.ViewModels;
+using Cal2.Wpf.ModuleBase;
 
-namespace Mivanix.Wpf.Modules.BaseData.Views
+namespace Cal2.Wpf.Modules.BaseData.Views
 {
     public partial class InstrumentManageCategoriesView : ModuleViewBase
     {

@@ -2,24 +2,24 @@ using System;
 using System.Linq;
 using System.Text;
 using System.ComponentModel.Composition;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Localization;
 using System.Collections.ObjectModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.TestData.Temperatures;
-using Mivanix.DomainModel.Calibration.TestItem.TestDataItem;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.UUTInfo;
 
 
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 {
     /// <summary>
     /// 铂电阻温度计不确定度测试数据编辑视图模型
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    [Mivanix.Windows.Mvvm.ExportViewModelAttribute("Cal2DataProgram_RTDUncertaintyDataProgramViewModel")]
+    [Cal2.Windows.Mvvm.ExportViewModelAttribute("Cal2DataProgram_RTDUncertaintyDataProgramViewModel")]
     public class RTDUncertaintyDataProgramViewModel : UncertaintyDataProgramViewModelBase
     {
         #region 构造函数

@@ -1,15 +1,15 @@
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Core.CustomPlug;  
-using Mivanix.Core.Runtime;     
-using Mivanix.DomainModel.Calibration.TestItem.TestDataItem;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels.ItemSummaryViewModel;
-using Mivanix.Util;
-using Mivanix.Device.Temperatures;
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Core.CustomPlug;  
+using Cal2.Core.Runtime;     
+using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ItemSummaryViewModel;
+using Cal2.Util;
+using Cal2.Device.Temperatures;
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 {
     /// <summary>
     /// 温度不确定度数据编辑视图模型

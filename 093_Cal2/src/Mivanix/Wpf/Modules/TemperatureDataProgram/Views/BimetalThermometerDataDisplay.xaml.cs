@@ -1,22 +1,22 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Device.Temperatures;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.Wpf.ModuleBase.ConfigService;
-using Mivanix.Windows.UI.Services;
-using Mivanix.Device.Base;
-using Mivanix.DomainModel.Calibration.TestData.Temperatures;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels.DataMain;
-using Mivanix.Wpf.Business.Advanced.Temperatures;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels.DataMain.BimetalThermometerView;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels.ItemSummaryViewModel;
-using Mivanix.Model.Document.Temperatures;
-using Mivanix.Wpf.Business.Advanced.Temperatures.Config;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
+using Cal2.Device.Temperatures;
+using Cal2.DomainModel.Calibration;
+using Cal2.Wpf.ModuleBase.ConfigService;
+using Cal2.Windows.UI.Services;
+using Cal2.Device.Base;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.DataMain;
+using Cal2.Wpf.Business.Advanced.Temperatures;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.DataMain.BimetalThermometerView;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ItemSummaryViewModel;
+using Cal2.Model.Document.Temperatures;
+using Cal2.Wpf.Business.Advanced.Temperatures.Config;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     /// <summary>
     /// BimetalThermometerDataDisplay.xaml

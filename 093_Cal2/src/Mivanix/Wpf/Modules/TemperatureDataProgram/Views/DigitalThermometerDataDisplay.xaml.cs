@@ -2,14 +2,14 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
-using Mivanix.UserControls;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
-using Mivanix.DomainModel.Common;
-using Mivanix.Wpf.Helpers;
+using Cal2.UserControls;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
+using Cal2.DomainModel.Common;
+using Cal2.Wpf.Helpers;
 using Microsoft.Win32;
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     /// <summary>
     /// SE/UUT：被检数据显示控件

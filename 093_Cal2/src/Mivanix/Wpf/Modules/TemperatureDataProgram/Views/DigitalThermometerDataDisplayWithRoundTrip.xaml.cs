@@ -1,16 +1,16 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.DomainModel.Common;
-using Mivanix.UserControls;
-using Mivanix.Wpf.Helpers;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
+using Cal2.DomainModel.Common;
+using Cal2.UserControls;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
 using Microsoft.Win32;
 
 
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     /// <summary>
     /// SE/UUT：被检数据显示控件

@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
-using Mivanix.Wpf.Helpers;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
+using Cal2.Wpf.Helpers;
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     /// <summary>
     /// SE/UUT：被检数据显示控件

@@ -1,13 +1,13 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
-using Mivanix.UserControls;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
+using Cal2.UserControls;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
 using Microsoft.Win32;
-using Mivanix.Wpf.Helpers;
+using Cal2.Wpf.Helpers;
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     /// <summary>
     /// SE/UUT：被检数据显示控件

@@ -1,14 +1,14 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Wpf.Helpers;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
 using Microsoft.Win32;
-using Mivanix.UserControls;
-using Mivanix.DomainModel.Common;
+using Cal2.UserControls;
+using Cal2.DomainModel.Common;
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     /// <summary>
     /// SE/UUT：被检数据显示控件

@@ -1,9 +1,9 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     /// <summary>
     /// JJF1909-2021 - Calibration Specification for Pressure Thermometers

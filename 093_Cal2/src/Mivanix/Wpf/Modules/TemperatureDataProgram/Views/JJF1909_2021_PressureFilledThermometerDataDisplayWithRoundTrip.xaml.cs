@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     /// <summary>
     /// JJF1909_2021_PressureFilledThermometerDataDisplayWithRoundTrip.xaml 的交互逻辑

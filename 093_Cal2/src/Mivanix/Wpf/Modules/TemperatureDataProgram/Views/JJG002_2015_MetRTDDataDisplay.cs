@@ -1,10 +1,10 @@
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     #region using
 
     using System.Windows;
     using System.Windows.Controls;
-    using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
+    using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 
     #endregion
 

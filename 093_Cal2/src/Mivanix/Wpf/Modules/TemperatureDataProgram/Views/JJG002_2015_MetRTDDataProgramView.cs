@@ -1,7 +1,7 @@
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
-    using Mivanix.Metro.Controls;
-    using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
+    using Cal2.Metro.Controls;
+    using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
@@ -9,7 +9,7 @@ namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
     /// <summary>
     ///     气象用铂电阻温度计数据程序
     /// </summary>
-    [Mivanix.Windows.UI.ExportUIVisualizer("Cal2UI_PressureDataProgram_JJG002_2015_MetRTDDataProgramView")]
+    [Cal2.Windows.UI.ExportUIVisualizer("Cal2UI_PressureDataProgram_JJG002_2015_MetRTDDataProgramView")]
     public partial class JJG002_2015_MetRTDDataProgramView : MetroWindow
     {
         #region Constructors

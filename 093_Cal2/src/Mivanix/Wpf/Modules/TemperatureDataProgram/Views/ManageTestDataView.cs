@@ -1,15 +1,15 @@
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     using System.Windows;
     using System.Windows.Controls;
 
-    using Mivanix.Metro.Controls;
-    using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
+    using Cal2.Metro.Controls;
+    using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 
     /// <summary>
     /// 测试数据管理窗口
     /// </summary>
-    [Mivanix.Windows.UI.ExportUIVisualizer("Cal2UI_ManageTestData_View")]
+    [Cal2.Windows.UI.ExportUIVisualizer("Cal2UI_ManageTestData_View")]
     public partial class ManageTestDataView : MetroWindow
     {
         #region Constructors

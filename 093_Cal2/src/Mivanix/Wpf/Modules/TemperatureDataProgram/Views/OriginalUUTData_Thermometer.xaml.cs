@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.Wpf.Helpers;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.Wpf.Helpers;
 
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     /// <summary>
     /// SE/UUT：被检数据显示控件

@@ -1,36 +1,36 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Windows.UI;
 using System.ComponentModel.Composition;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.EventArgs;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.EventArgs;
 using System.Windows.Threading;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Localization;
 
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.Core.Runtime;
-using Mivanix.DataAccess.Resource;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.Device.Base;
-using Mivanix.Util;
-using Mivanix.Device.Temperatures;
-using Mivanix.Wpf.ModuleBase.CheckPointOfUncertainty;
-using Mivanix.Wpf.ModuleBase.TestDataMeasureBase;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.Wpf.Modules.UncertaintyCenter.ViewModels;
-using Mivanix.Wpf.Business.Advanced.Temperatures;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.DomainModel.Calibration.SetPointData.Base;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels.ItemSummaryViewModel;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels.DataMain;
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.Core.Runtime;
+using Cal2.DataAccess.Resource;
+using Cal2.DomainModel.Calibration;
+using Cal2.Device.Base;
+using Cal2.Util;
+using Cal2.Device.Temperatures;
+using Cal2.Wpf.ModuleBase.CheckPointOfUncertainty;
+using Cal2.Wpf.ModuleBase.TestDataMeasureBase;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
+using Cal2.Wpf.Business.Advanced.Temperatures;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.SetPointData.Base;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ItemSummaryViewModel;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.DataMain;
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     /// <summary>
     /// TestToolView.xaml 的交互逻辑
     /// </summary>
     [ExportUIVisualizer("Cal2UI_DataProgram_TestToolView")]
-    public partial class TestToolView : Mivanix.Metro.Controls.MetroWindow
+    public partial class TestToolView : Cal2.Metro.Controls.MetroWindow
     {
         #region 构造函数
 

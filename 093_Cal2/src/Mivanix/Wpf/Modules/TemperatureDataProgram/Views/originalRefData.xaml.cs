@@ -1,11 +1,11 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Core;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
+using Cal2.Core;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     /// <summary>
     /// originalRefData.xaml 的交互逻辑

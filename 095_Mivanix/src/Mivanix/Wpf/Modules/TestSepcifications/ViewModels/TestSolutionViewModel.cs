@@ -7,16 +7,16 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
-using Mivanix.Core.Services;
-using Mivanix.DataAccess.Config;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Wpf.Modules.TestSolutions.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.Core.Services;
+using Cal2.DataAccess.Config;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.Modules.TestSolutions.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.Wpf.Modules.TestSepcifications.ViewModels
+namespace Cal2.Wpf.Modules.TestSepcifications.ViewModels
 {
 	/// <summary>
 	/// 测试解决方案ViewModel

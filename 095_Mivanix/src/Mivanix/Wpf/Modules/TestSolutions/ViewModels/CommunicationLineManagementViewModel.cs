@@ -6,19 +6,19 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-using Mivanix.Core.Extensions;
-using Mivanix.Core.Services;
-using Mivanix.DataAccess.MakerProvider;
-using Mivanix.Device.Base.Communications;
-using Mivanix.Device.Communications;
-using Mivanix.Events;
-using Mivanix.MetrologyBase.BarcodeMaker;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.Modules.TestSolutions.Views;
+using Cal2.Core.Extensions;
+using Cal2.Core.Services;
+using Cal2.DataAccess.MakerProvider;
+using Cal2.Device.Base.Communications;
+using Cal2.Device.Communications;
+using Cal2.Events;
+using Cal2.MetrologyBase.BarcodeMaker;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.Modules.TestSolutions.Views;
 
-namespace Mivanix.Wpf.Modules.TestSolutions.ViewModels
+namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 {
     /// <summary>
     /// View model behind the communication line dialog; edits happen in place on

@@ -1,11 +1,11 @@
-namespace Mivanix.Wpf.Modules.TestSolutions.ViewModels
+namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 {
     using System.Collections.ObjectModel;
     using System.Linq;
-    using Mivanix.DomainModel;
-    using Mivanix.DomainModel.TestConfiguration;
-    using Mivanix.Windows.Interfaces;
-    using Mivanix.Windows.Mvvm;
+    using Cal2.DomainModel;
+    using Cal2.DomainModel.TestConfiguration;
+    using Cal2.Windows.Interfaces;
+    using Cal2.Windows.Mvvm;
 
     /// <summary>
     /// Asks the user to confirm a serial number for each scanned device before closing.

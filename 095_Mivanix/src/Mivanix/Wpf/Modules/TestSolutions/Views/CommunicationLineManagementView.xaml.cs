@@ -1,5 +1,5 @@
-using Mivanix.Wpf.Modules.TestSolutions.ViewModels;
-using Mivanix.Windows.UI;
+using Cal2.Wpf.Modules.TestSolutions.ViewModels;
+using Cal2.Windows.UI;
 
 using System;
 using System.Windows;
@@ -8,7 +8,7 @@ using System.Windows.Input;
 using System.Windows.Controls.Primitives;
 
 
-namespace Mivanix.Wpf.Modules.TestSolutions.Views
+namespace Cal2.Wpf.Modules.TestSolutions.Views
 {
     /// <summary>
     /// CommunicationLineManagementView.xaml 的交互逻辑

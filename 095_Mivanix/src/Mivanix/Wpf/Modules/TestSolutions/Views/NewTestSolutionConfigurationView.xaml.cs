@@ -2,12 +2,12 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.Modules.TestSolutions.ViewModels;
-using Mivanix.Windows.UI;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.Modules.TestSolutions.ViewModels;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.TestSolutions.Views
+namespace Cal2.Wpf.Modules.TestSolutions.Views
 {
     /// <summary>
     /// NewTestSolutionConfigurationView.xaml 的交互逻辑
@@ -54,7 +54,7 @@ namespace Mivanix.Wpf.Modules.TestSolutions.Views
                 {
                     if (dev.CreateCommInstance())
                     {
-                        if (dev.CommInstance is Mivanix.Device.Interfaces.Base.ICustomDevice)
+                        if (dev.CommInstance is Cal2.Device.Interfaces.Base.ICustomDevice)
                         {
                             hasDriver = true;
                             break;

@@ -5,21 +5,21 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Windows.UI;
-using Mivanix.Metro.Controls;
-using Mivanix.Metro.Controls.Dialogs;
-using Mivanix.Wpf.Modules.TestSolutions.Presenters;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.TestConfiguration.ViewModels;
-using Mivanix.Core;
-using Mivanix.Windows;
-using Mivanix.Windows.Interactivity;
-using Mivanix.Device.Base.Attributes;
-using Mivanix.Device.Interfaces;
-using Mivanix.Util;
+using Cal2.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Metro.Controls.Dialogs;
+using Cal2.Wpf.Modules.TestSolutions.Presenters;
+using Cal2.Wpf.ModuleBase;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration.ViewModels;
+using Cal2.Core;
+using Cal2.Windows;
+using Cal2.Windows.Interactivity;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Interfaces;
+using Cal2.Util;
 
-namespace Mivanix.Wpf.Modules.TestSolutions.Views
+namespace Cal2.Wpf.Modules.TestSolutions.Views
 {
     /// <summary>
     /// NewTestSolutionDefinitionView.xaml 的交互逻辑
@@ -133,7 +133,7 @@ namespace Mivanix.Wpf.Modules.TestSolutions.Views
 
                     // When this licence check passes and the interface is in the filtering list,
                     // the device is not added to the slot.
-                    if (ACalProductInfo.SoftLicense.CheckSubSystemVersion(ACalProductInfo.SoftwareVersion, Mivanix.Dongles.Client.Interfaces.LicenseModuleType.L08461D22, Mivanix.Dongles.Client.Interfaces.WelteNixwareVersion.ACalV2P4) && Mivanix.Wpf.Business.Helper.TestSolutionAuthorityHelper.FilteringDeviceIntefaceIDList.Contains(attrib.InterfaceID))
+                    if (ACalProductInfo.SoftLicense.CheckSubSystemVersion(ACalProductInfo.SoftwareVersion, Cal2.Dongles.Client.Interfaces.LicenseModuleType.L08461D22, Cal2.Dongles.Client.Interfaces.WelteNixwareVersion.ACalV2P4) && Cal2.Wpf.Business.Helper.TestSolutionAuthorityHelper.FilteringDeviceIntefaceIDList.Contains(attrib.InterfaceID))
                     {
                         
                     }
@@ -153,7 +153,7 @@ namespace Mivanix.Wpf.Modules.TestSolutions.Views
 
                             // Interfaces in the filtering list are skipped under the same licence
                             // condition as above.
-                            if (ACalProductInfo.SoftLicense.CheckSubSystemVersion(ACalProductInfo.SoftwareVersion, Mivanix.Dongles.Client.Interfaces.LicenseModuleType.L08461D22, Mivanix.Dongles.Client.Interfaces.WelteNixwareVersion.ACalV2P4) && Mivanix.Wpf.Business.Helper.TestSolutionAuthorityHelper.FilteringDeviceIntefaceIDList.Contains(interfaceDeviceVM.InterfaceInfo.InterfaceID))
+                            if (ACalProductInfo.SoftLicense.CheckSubSystemVersion(ACalProductInfo.SoftwareVersion, Cal2.Dongles.Client.Interfaces.LicenseModuleType.L08461D22, Cal2.Dongles.Client.Interfaces.WelteNixwareVersion.ACalV2P4) && Cal2.Wpf.Business.Helper.TestSolutionAuthorityHelper.FilteringDeviceIntefaceIDList.Contains(interfaceDeviceVM.InterfaceInfo.InterfaceID))
                             {
                                 continue;
                             }

@@ -1,14 +1,14 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
-using Mivanix.Metro.Controls.Dialogs;
-using Mivanix.Wpf.Modules.TestSolutions.Presenters;
-using Mivanix.DomainModel.TestConfiguration.ViewModels;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Windows;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
+using Cal2.Metro.Controls.Dialogs;
+using Cal2.Wpf.Modules.TestSolutions.Presenters;
+using Cal2.DomainModel.TestConfiguration.ViewModels;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Windows;
 
-namespace Mivanix.Wpf.Modules.TestSolutions.Views
+namespace Cal2.Wpf.Modules.TestSolutions.Views
 {
     /// <summary>
     /// NewTestSolutionTypeView.xaml 的交互逻辑

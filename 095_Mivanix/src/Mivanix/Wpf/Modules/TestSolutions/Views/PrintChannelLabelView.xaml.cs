@@ -1,9 +1,9 @@
-using Mivanix.Windows.UI;
+using Cal2.Windows.UI;
 
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.TestSolutions.Views
+namespace Cal2.Wpf.Modules.TestSolutions.Views
 {
     /// <summary>
     /// PrintChannelLabelView.xaml 的交互逻辑

@@ -1,4 +1,4 @@
-namespace Mivanix.Wpf.Modules.TestSolutions.Views
+namespace Cal2.Wpf.Modules.TestSolutions.Views
 {
     /// <summary>
     /// TestSolutionsView.xaml 的交互逻辑

@@ -2,9 +2,9 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Metro.Controls;
+using Cal2.Metro.Controls;
 
-namespace Mivanix.Wpf.Modules.TestSolutions.Views
+namespace Cal2.Wpf.Modules.TestSolutions.Views
 {
     /// <summary>
     /// UcSearchCalibrationSolutionFlyoutView.xaml 的交互逻辑

@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Modules.TestSolutions.Presenters;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.TestSolutions.Presenters;
 
-namespace Mivanix.Wpf.Modules.TestSolutions.Views
+namespace Cal2.Wpf.Modules.TestSolutions.Views
 {
     /// <summary>
     /// VerifyTestSolutionView.xaml 的交互逻辑

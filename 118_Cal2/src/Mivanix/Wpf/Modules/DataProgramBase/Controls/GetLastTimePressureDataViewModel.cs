@@ -1,21 +1,21 @@
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase.Scanner;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase.Scanner;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.Core.Services;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DataAccess.DataClass;
+using Cal2.Core.Services;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
 using System.Collections.ObjectModel;
 
-namespace Mivanix.Wpf.Modules.DataProgramBase.Controls
+namespace Cal2.Wpf.Modules.DataProgramBase.Controls
 {
     /// <summary>
     /// Lists earlier calibrations of the same gauge whose test points and division method match the

@@ -1,22 +1,22 @@
 using System.Text;
-using Mivanix.Core.Services;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Common;
-using Mivanix.DomainModel.Equipment;
-using Mivanix.DomainModel.Metrology;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Wpf.Modules.LabDevices.ViewModels;
-using Mivanix.MetrologyBase.VariableConstants.Enums;
-using Mivanix.DomainModel.Helpers;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.DomainModel.TestConfiguration.Profiles;
+using Cal2.Core.Services;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.Equipment;
+using Cal2.DomainModel.Metrology;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.Modules.LabDevices.ViewModels;
+using Cal2.MetrologyBase.VariableConstants.Enums;
+using Cal2.DomainModel.Helpers;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.DomainModel.TestConfiguration.Profiles;
 
-namespace Mivanix.Wpf.Modules.DataProgramBase.Controls
+namespace Cal2.Wpf.Modules.DataProgramBase.Controls
 {
     public class ISOCalibrationBasicInfoViewModel:ViewModel
     {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.DataProgramBase.Controls
+namespace Cal2.Wpf.Modules.DataProgramBase.Controls
 {
     /// <summary>
     /// Interaction logic for ISOCalibrationBasicInfoView.xaml

@@ -3,18 +3,18 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
 using System.ComponentModel.Composition;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Interfaces;
-using Mivanix.DomainModel;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.Core.Services;
-using Mivanix.Wpf.Modules.BaseData.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.DomainModel.SystemManager;
-using Mivanix.Dongles.Client.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Interfaces;
+using Cal2.DomainModel;
+using Cal2.DataAccess.DataClass;
+using Cal2.Core.Services;
+using Cal2.Wpf.Modules.BaseData.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.DomainModel.SystemManager;
+using Cal2.Dongles.Client.Interfaces;
 
-namespace Mivanix.Wpf.Modules.DataProgramBase.Controls
+namespace Cal2.Wpf.Modules.DataProgramBase.Controls
 {
     /// <summary>
     /// Lists laboratories and lets the user add, edit, set a default and choose one to close the

@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Windows.UI;
-using Mivanix.Metro.Controls;
+using Cal2.Windows.UI;
+using Cal2.Metro.Controls;
 
-namespace Mivanix.Wpf.Modules.DataProgramBase.Controls
+namespace Cal2.Wpf.Modules.DataProgramBase.Controls
 {
     /// <summary>
     /// Interaction logic for ManageStandardView.xaml

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
-using Mivanix.DomainModel;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.ModuleBase.Localization.Interfaces;
+using Cal2.DomainModel;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.DataAccess.DataClass;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Localization.Interfaces;
 
-namespace Mivanix.Wpf.Modules.Schedules.ViewModels
+namespace Cal2.Wpf.Modules.Schedules.ViewModels
 {
     [ExportViewModel("Cal2Module_UUTScheduleEditor")]
     public class UUTScheduleEditorViewModel : ViewModel
@@ -34,7 +34,7 @@ namespace Mivanix.Wpf.Modules.Schedules.ViewModels
             UUTSchedule = uutSchedule;
             // The name as first loaded is kept apart from later edits.
             this.EditName = this.UUTSchedule.Name;
-            ScheduleStatusList = Mivanix.DomainModel.ScheduleStatus.GetAllScheduleName();
+            ScheduleStatusList = Cal2.DomainModel.ScheduleStatus.GetAllScheduleName();
             if (UUTSchedule.IsNew)
             {
                 // Both dates start at the same moment so a new schedule passes the date-order
@@ -62,7 +62,7 @@ namespace Mivanix.Wpf.Modules.Schedules.ViewModels
             OKCommand = new DelegateCommand(Save, () => CanSave);
             //根据选择的uut生成检定计划
             UUTSchedule = new UUTSchedule();
-            ScheduleStatusList = Mivanix.DomainModel.ScheduleStatus.GetAllScheduleName();
+            ScheduleStatusList = Cal2.DomainModel.ScheduleStatus.GetAllScheduleName();
             UUTSchedule.ScheduleEndDate = UUTSchedule.ScheduleBeginDate = DateTime.Now;
             if (ScheduleStatusList != null && ScheduleStatusList.Count > 0)
                 UUTSchedule.ScheduleStatus = ScheduleStatusList[0];

@@ -14,20 +14,20 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Core;
-using Mivanix.Device.Communications;
-using Mivanix.Util;
-using Mivanix.Wpf.Helpers;
-using Mivanix.Wpf.Modules.PressureScannerTestProgram.Controls;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Prism.Interactivity.InteractionRequest;
-using Mivanix.Windows.WPF.Controls;
+using Cal2.Core;
+using Cal2.Device.Communications;
+using Cal2.Util;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Modules.PressureScannerTestProgram.Controls;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Prism.Interactivity.InteractionRequest;
+using Cal2.Windows.WPF.Controls;
 using Newtonsoft.Json;
 
-namespace Mivanix.Wpf.Modules.PressureScannerTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 {
     /// <summary>
     ///     压力模控制器适配器设置窗口
@@ -52,16 +52,16 @@ namespace Mivanix.Wpf.Modules.PressureScannerTestProgram.ViewModels
             }
         }
 
-        public Mivanix.Windows.Interfaces.IDelegateCommand SaveCommand { get; private set; }
-        public Mivanix.Windows.Interfaces.IDelegateCommand CloseCommand { get; private set; }
+        public Cal2.Windows.Interfaces.IDelegateCommand SaveCommand { get; private set; }
+        public Cal2.Windows.Interfaces.IDelegateCommand CloseCommand { get; private set; }
 
-        public Mivanix.Windows.Interfaces.IDelegateCommand LoadSelectedParamCommand { get; private set; }
+        public Cal2.Windows.Interfaces.IDelegateCommand LoadSelectedParamCommand { get; private set; }
 
-        public Mivanix.Windows.Interfaces.IDelegateCommand AddGroupCommand { get; private set; }
+        public Cal2.Windows.Interfaces.IDelegateCommand AddGroupCommand { get; private set; }
 
-        public Mivanix.Windows.Interfaces.IDelegateCommand DeleteGroupCommand { get; private set; }
+        public Cal2.Windows.Interfaces.IDelegateCommand DeleteGroupCommand { get; private set; }
 
-        public Mivanix.Windows.Interfaces.IDelegateCommand SaveGroupsCommand { get; private set; }
+        public Cal2.Windows.Interfaces.IDelegateCommand SaveGroupsCommand { get; private set; }
 
         private ObservableCollection<EthernetNetwork> _EthernetNetworkList;
         public ObservableCollection<EthernetNetwork> EthernetNetworkList

@@ -1,21 +1,21 @@
-using Mivanix.Device.Interfaces;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Windows;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.Device.Interfaces;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Windows;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
-using Localization = Mivanix.Wpf.ModuleBase.Localization;
+using Localization = Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.Wpf.Modules.PressureScannerTestProgram.ViewModels {
+namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels {
     /// <summary>
     /// Builds per-channel slope and offset corrections from recorded test data on a background
     /// thread and writes the checked ones to the device through IPressureScannerCalibration.

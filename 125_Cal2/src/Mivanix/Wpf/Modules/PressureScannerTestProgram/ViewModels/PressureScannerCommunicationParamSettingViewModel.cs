@@ -1,16 +1,16 @@
-using Mivanix.Device.Communications;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.Device.Communications;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO.Ports;
 using System.Linq;
 using System.Timers;
-using Localization = Mivanix.Wpf.ModuleBase.Localization;
+using Localization = Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.Wpf.Modules.PressureScannerTestProgram.ViewModels {
+namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels {
     /// <summary>
     /// Dialog model for choosing network or serial connection settings. A timer watches for newly
     /// attached serial ports while the dialog is open.

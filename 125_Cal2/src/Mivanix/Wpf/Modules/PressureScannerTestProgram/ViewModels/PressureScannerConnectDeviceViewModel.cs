@@ -1,18 +1,18 @@
-using Mivanix.Core;
-using Mivanix.Core.Extensions;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.TestConfiguration.ViewModels;
-using Mivanix.Device.Communications;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.MetrologyBase;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.PressureScannerTestProgram.Controls;
+using Cal2.Core;
+using Cal2.Core.Extensions;
+using Cal2.DomainModel;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration.ViewModels;
+using Cal2.Device.Communications;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.MetrologyBase;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.PressureScannerTestProgram.Controls;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -29,7 +29,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace Mivanix.Wpf.Modules.PressureScannerTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 {
     public class PressureScannerConnectDeviceViewModel : ViewModel
     {

@@ -1,45 +1,45 @@
-using Mivanix.AutoMetrologyBase;
-using Mivanix.Core;
-using Mivanix.Core.Extensions;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Converters;
-using Mivanix.DomainModel.Calibration.MeasurementState;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Dispatcher;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.TestConfiguration.ViewModels;
-using Mivanix.Device.Base;
-using Mivanix.Device.Communications;
-using Mivanix.Device.Interfaces;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.MeasureValue;
-using Mivanix.Util;
-using Mivanix.Windows;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.DataGridSetting;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.ModuleBase.Logging;
-using Mivanix.Wpf.Modules.BaseData.Field;
-using Mivanix.Wpf.Modules.BaseData.TestPlan;
-using Mivanix.Wpf.Modules.BaseData.TestProgram;
-using Mivanix.Wpf.Modules.BaseData.UUTDevice;
-using Mivanix.Wpf.Modules.PressureScannerTestProgram.Domain;
-using Mivanix.Wpf.Modules.PressureScannerTestProgram.Module;
-using Mivanix.Wpf.Modules.DataCenter.Reports;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.Reports;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.UUT.Entities;
-using Mivanix.Wpf.Modules.UUT.ViewModel;
+using Cal2.AutoMetrologyBase;
+using Cal2.Core;
+using Cal2.Core.Extensions;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Converters;
+using Cal2.DomainModel.Calibration.MeasurementState;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Dispatcher;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration.ViewModels;
+using Cal2.Device.Base;
+using Cal2.Device.Communications;
+using Cal2.Device.Interfaces;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.MeasureValue;
+using Cal2.Util;
+using Cal2.Windows;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.DataGridSetting;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Logging;
+using Cal2.Wpf.Modules.BaseData.Field;
+using Cal2.Wpf.Modules.BaseData.TestPlan;
+using Cal2.Wpf.Modules.BaseData.TestProgram;
+using Cal2.Wpf.Modules.BaseData.UUTDevice;
+using Cal2.Wpf.Modules.PressureScannerTestProgram.Domain;
+using Cal2.Wpf.Modules.PressureScannerTestProgram.Module;
+using Cal2.Wpf.Modules.DataCenter.Reports;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.Reports;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.UUT.Entities;
+using Cal2.Wpf.Modules.UUT.ViewModel;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -52,7 +52,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 
-namespace Mivanix.Wpf.Modules.PressureScannerTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 {
     public class PressureScannerStationViewModel:PressureTestProgramStationViewModel
     {
@@ -1460,7 +1460,7 @@ namespace Mivanix.Wpf.Modules.PressureScannerTestProgram.ViewModels
         #endregion
 
         #region 被检信息
-        protected override void InitializeUUTDefaultValue(Mivanix.DomainModel.UUT uut)
+        protected override void InitializeUUTDefaultValue(Cal2.DomainModel.UUT uut)
         {
             base.InitializeUUTDefaultValue(uut);
             // New devices default to 0..25 psi when no range is set.
@@ -1478,7 +1478,7 @@ namespace Mivanix.Wpf.Modules.PressureScannerTestProgram.ViewModels
             }
         }
 
-        public override void InitializeUUT(Mivanix.DomainModel.UUT uut)
+        public override void InitializeUUT(Cal2.DomainModel.UUT uut)
         {
             base.InitializeUUT(uut);
         }
@@ -1496,7 +1496,7 @@ namespace Mivanix.Wpf.Modules.PressureScannerTestProgram.ViewModels
             }
         }
 
-        protected override CalibrationProfileBase CreateCalibrationProfile(Mivanix.DomainModel.UUT uut, CalibrationProfileBase profile)
+        protected override CalibrationProfileBase CreateCalibrationProfile(Cal2.DomainModel.UUT uut, CalibrationProfileBase profile)
         {
             var calibrationProfile = base.CreateCalibrationProfile(uut, profile);
             return calibrationProfile;
@@ -1512,7 +1512,7 @@ namespace Mivanix.Wpf.Modules.PressureScannerTestProgram.ViewModels
             });
         }
 
-        protected override void ReplaceHiddenFields(Mivanix.DomainModel.UUT queryUUT)
+        protected override void ReplaceHiddenFields(Cal2.DomainModel.UUT queryUUT)
         {
             base.ReplaceHiddenFields(queryUUT);
             // These scanner-specific fields are copied along with the base hidden fields, so a
@@ -1522,7 +1522,7 @@ namespace Mivanix.Wpf.Modules.PressureScannerTestProgram.ViewModels
             UUT.PressureScannerExtendInfo = queryUUT.PressureScannerExtendInfo;
         }
 
-        public override void UpdateUUTInfo(Mivanix.DomainModel.UUT uut, bool checkDutInfo, bool copyOtherInfo, bool isAutoGenerateModel = true, bool isVerifyFieldAllowCopy = false)
+        public override void UpdateUUTInfo(Cal2.DomainModel.UUT uut, bool checkDutInfo, bool copyOtherInfo, bool isAutoGenerateModel = true, bool isVerifyFieldAllowCopy = false)
         {
             if (uut != null)
             {
@@ -1550,7 +1550,7 @@ namespace Mivanix.Wpf.Modules.PressureScannerTestProgram.ViewModels
             base.UpdateUUTInfo(uut, checkDutInfo, copyOtherInfo, isAutoGenerateModel, isVerifyFieldAllowCopy);
         }
 
-        protected override bool IsUUTFeatureChanged(PressureTestProgramStationViewModel station, Mivanix.DomainModel.UUT newUUT)
+        protected override bool IsUUTFeatureChanged(PressureTestProgramStationViewModel station, Cal2.DomainModel.UUT newUUT)
         {
             // A change in sensor type also counts as a changed feature.
             return base.IsUUTFeatureChanged(station, newUUT) || station.UUT.PressureSensorType != UUT.PressureSensorType;

@@ -2,30 +2,30 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Common;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.UUT.Entities;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.UUT.Entities;
 using Newtonsoft.Json;
-using Mivanix.Wpf.Modules.BaseData.Business.Dictionary;
+using Cal2.Wpf.Modules.BaseData.Business.Dictionary;
 using System.Net.Http;
-using Mivanix.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Domain;
 using Selbera.Domain.Utilities;
 using Selbera.IO;
-using Mivanix.Util;
+using Cal2.Util;
 using System.Runtime.Serialization.Formatters;
-using Mivanix.Logger;
+using Cal2.Logger;
 using System.ComponentModel.DataAnnotations;
-using Mivanix.Wpf.Modules.DataProgramBase;
-using Mivanix.Wpf.Modules.UUT.Helpers;
-using Mivanix.Wpf.Modules.UUT.Modules.UUTValidator;
+using Cal2.Wpf.Modules.DataProgramBase;
+using Cal2.Wpf.Modules.UUT.Helpers;
+using Cal2.Wpf.Modules.UUT.Modules.UUTValidator;
 
-namespace Mivanix.Wpf.Modules.UUT.Utils
+namespace Cal2.Wpf.Modules.UUT.Utils
 {
     public class ImportDutFromSomewhere
     {

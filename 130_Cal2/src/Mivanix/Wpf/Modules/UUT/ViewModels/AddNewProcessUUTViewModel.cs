@@ -1,25 +1,25 @@
-using Mivanix.Wpf.Modules.UUT.ViewModels.BatchNewProcessUUTFeature;
+using Cal2.Wpf.Modules.UUT.ViewModels.BatchNewProcessUUTFeature;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.UUT.Constants;
-using Mivanix.Wpf.Modules.UUT.Utils;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Logger;
-using Mivanix.Wpf.Modules.UUT.Modules.DUTManagementTools.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Controls;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.UUT.Modules.BatchCreateDutWithModel.ViewModels;
-using Mivanix.Wpf.Modules.UUT.Modules.DUTManagementTools.Helpers;
+using Cal2.Wpf.Modules.UUT.Constants;
+using Cal2.Wpf.Modules.UUT.Utils;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Logger;
+using Cal2.Wpf.Modules.UUT.Modules.DUTManagementTools.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Controls;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.UUT.Modules.BatchCreateDutWithModel.ViewModels;
+using Cal2.Wpf.Modules.UUT.Modules.DUTManagementTools.Helpers;
 
-namespace Mivanix.Wpf.Modules.UUT.ViewModels
+namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
-    public class AddNewProcessUUTViewModel : Mivanix.Windows.Mvvm.ViewModel
+    public class AddNewProcessUUTViewModel : Cal2.Windows.Mvvm.ViewModel
     {
         #region private
         private BatchNewProcessUUTFeatureViewModelBase _FeatureViewModel;
@@ -127,7 +127,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels
         /// <summary>
         /// 待添加的受检表集
         /// </summary>
-        public ObservableCollection<Mivanix.DomainModel.UUT> UUTList
+        public ObservableCollection<Cal2.DomainModel.UUT> UUTList
         {
             get
             {

@@ -2,18 +2,18 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.CommonResx.Treeview;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.CommonResx.Treeview;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.UUT.Entities;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.UUT.Entities;
 using System.Collections.ObjectModel;
 
-namespace Mivanix.Wpf.Modules.UUT.ViewModels
+namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
     /// <summary>
     /// View model for the device-type tree screen; it holds the batch-create tool and checks the
@@ -113,14 +113,14 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels
         /// one message, so the user sees every missing field in a single dialog instead of one
         /// error per save attempt.
         /// </summary>
-        private bool ValidUUTData(IEnumerable<Mivanix.DomainModel.UUT> sourceDuts)
+        private bool ValidUUTData(IEnumerable<Cal2.DomainModel.UUT> sourceDuts)
         {
             bool ResultFlag = true;
             string ErrType = string.Empty;
             // Shared prefix: {0} becomes the device's SequenceNumber, and the field name is
             // appended after it.
             string ErrInfo = LanguageHelper.Instance.GetString("LANG_MODULE_UUT_ID") + ": [{0}] ," + LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_VAILD");
-            foreach (Mivanix.DomainModel.UUT uut in sourceDuts)
+            foreach (Cal2.DomainModel.UUT uut in sourceDuts)
             {
                  // The name is required only while the name column is visible.
                  if (DUTFiledSetting.Instance.DUTNameVisibility == true && string.IsNullOrEmpty(uut.Name))
@@ -128,36 +128,36 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels
                      ErrType += string.Format(ErrInfo +  LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_UUTNAME") + "\r\n", uut.SequenceNumber);
                      ResultFlag = false;
                  }
-                if (Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.FactoryNoSetting.IsNecessary == true && string.IsNullOrEmpty(uut.FactoryNo))
+                if (Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.FactoryNoSetting.IsNecessary == true && string.IsNullOrEmpty(uut.FactoryNo))
                 {
-                    ErrType += string.Format(ErrInfo + "{1}\r\n", uut.SequenceNumber, Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.FactoryNoSetting.Name);
+                    ErrType += string.Format(ErrInfo + "{1}\r\n", uut.SequenceNumber, Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.FactoryNoSetting.Name);
                     ResultFlag = false;
                 }
-                if (Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.SampleNoSetting.IsNecessary == true && string.IsNullOrEmpty(uut.SampleNo))
+                if (Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.SampleNoSetting.IsNecessary == true && string.IsNullOrEmpty(uut.SampleNo))
                 {
-                    ErrType += string.Format(ErrInfo + "{1}\r\n", uut.SequenceNumber, Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.SampleNoSetting.Name);
+                    ErrType += string.Format(ErrInfo + "{1}\r\n", uut.SequenceNumber, Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.SampleNoSetting.Name);
                     ResultFlag = false;
                 }
-                if (Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.ConsignationNoSetting.IsNecessary == true && string.IsNullOrEmpty(uut.ConsignationNo))
+                if (Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.ConsignationNoSetting.IsNecessary == true && string.IsNullOrEmpty(uut.ConsignationNo))
                 {
-                    ErrType += string.Format(ErrInfo + "{1}\r\n", uut.SequenceNumber, Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.ConsignationNoSetting.Name);
+                    ErrType += string.Format(ErrInfo + "{1}\r\n", uut.SequenceNumber, Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.ConsignationNoSetting.Name);
                     ResultFlag = false;
                 }
-                if (Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.ReserveNoOneSetting.IsNecessary == true && string.IsNullOrEmpty(uut.ReserveNoOne))
+                if (Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.ReserveNoOneSetting.IsNecessary == true && string.IsNullOrEmpty(uut.ReserveNoOne))
                 {
-                    ErrType += string.Format(ErrInfo + "{1}\r\n", uut.SequenceNumber, Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.ReserveNoOneSetting.Name);
+                    ErrType += string.Format(ErrInfo + "{1}\r\n", uut.SequenceNumber, Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.ReserveNoOneSetting.Name);
                     ResultFlag = false;
                 }
-                if (Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.ReserveNoTwoSetting.IsNecessary == true && string.IsNullOrEmpty(uut.ReserveNoTwo))
+                if (Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.ReserveNoTwoSetting.IsNecessary == true && string.IsNullOrEmpty(uut.ReserveNoTwo))
                 {
-                    ErrType += string.Format(ErrInfo + "{1}\r\n", uut.SequenceNumber, Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.ReserveNoTwoSetting.Name);
+                    ErrType += string.Format(ErrInfo + "{1}\r\n", uut.SequenceNumber, Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.ReserveNoTwoSetting.Name);
                     ResultFlag = false;
                 }
                 // The DUT number is also skipped when the setting is not in use, even if it is
                 // marked necessary.
-                if (Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.DUTNoSetting.IsUsing == true && Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.DUTNoSetting.IsNecessary == true && string.IsNullOrEmpty(uut.DUTNo))
+                if (Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.DUTNoSetting.IsUsing == true && Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.DUTNoSetting.IsNecessary == true && string.IsNullOrEmpty(uut.DUTNo))
                 {
-                    ErrType += string.Format(ErrInfo + "{1}\r\n", uut.SequenceNumber, Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.DUTNoSetting.Name);
+                    ErrType += string.Format(ErrInfo + "{1}\r\n", uut.SequenceNumber, Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.DUTNoSetting.Name);
                     ResultFlag = false;
 
                 }

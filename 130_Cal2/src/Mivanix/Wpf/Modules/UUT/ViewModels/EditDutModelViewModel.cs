@@ -2,20 +2,20 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Text;
-using Mivanix.DataAccess;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Util;
-using Mivanix.Wpf.CommonResx.Dialogs;
-using Mivanix.Wpf.Helpers.Utils;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Business.Base;
-using Mivanix.Windows.Mvvm;
+using Cal2.DataAccess;
+using Cal2.DomainModel;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Util;
+using Cal2.Wpf.CommonResx.Dialogs;
+using Cal2.Wpf.Helpers.Utils;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Business.Base;
+using Cal2.Windows.Mvvm;
 using SpaceModel;
 using MetrologyBase;
-namespace Mivanix.Wpf.Modules.UUT.ViewModels
+namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
     /// <summary>
     /// Exported under this contract name so the view model can be resolved by name at runtime.
@@ -26,29 +26,29 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels
         public EditDutModelViewModel()
         {
         }
-        public EditDutModelViewModel(Mivanix.DomainModel.UUT uut)
+        public EditDutModelViewModel(Cal2.DomainModel.UUT uut)
             : base(uut)
         {
         }
 
-        public EditDutModelViewModel(Mivanix.DomainModel.UUT uut, RefreshUUTHandler handler)
+        public EditDutModelViewModel(Cal2.DomainModel.UUT uut, RefreshUUTHandler handler)
             : base(uut, handler)
         {
         }
-        public EditDutModelViewModel(Mivanix.DomainModel.UUT uut, RefreshUUTHandler handler, UUTConfiguration configutation, bool isRecognizeDutInfo = false)
+        public EditDutModelViewModel(Cal2.DomainModel.UUT uut, RefreshUUTHandler handler, UUTConfiguration configutation, bool isRecognizeDutInfo = false)
             : base(uut, handler, configutation, isRecognizeDutInfo)
         {
 
         }
 
-        public EditDutModelViewModel(Mivanix.DomainModel.UUT uut, bool isCopy)
+        public EditDutModelViewModel(Cal2.DomainModel.UUT uut, bool isCopy)
             : base(uut, isCopy)
         {
         }
 
         #region 重载
 
-        protected override void InitialViewModel(Mivanix.DomainModel.UUT uut)
+        protected override void InitialViewModel(Cal2.DomainModel.UUT uut)
         {
             // IsInitialized stays true while the list is edited and is cleared afterwards, so
             // changes made here are treated as loading rather than user edits.

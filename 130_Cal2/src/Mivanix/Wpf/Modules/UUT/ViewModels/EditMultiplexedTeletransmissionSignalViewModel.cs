@@ -4,20 +4,20 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-using Mivanix.Core;
-using Mivanix.Core.Extensions;
-using Mivanix.Core.Services;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Temperatures;
-using Mivanix.MetrologyBase.Temperatures;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.Core;
+using Cal2.Core.Extensions;
+using Cal2.Core.Services;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Temperatures;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.Wpf.Modules.UUT.ViewModels
+namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
     /// <summary>
     /// Editor for the multiplexed transmission channels of one temperature instrument; channels are
@@ -39,7 +39,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels
         private TeletransmissionSignalInfo _EditTeletransmissionSignalInfo;
         private List<TeletransmissionSignalType> _TeletransmissionSignalTypesList;
         private TeletransmissionSignalType _SelectedSignalType;
-        private List<Mivanix.Wpf.ModuleBase.UUTType> _RTDSubUUTTypesList;
+        private List<Cal2.Wpf.ModuleBase.UUTType> _RTDSubUUTTypesList;
         private List<RTDWireType> _RTDWireTypeList;
         private List<Unit> _OutputSignalUnitList;
         private bool _OpenEditSignalInfoView;
@@ -70,7 +70,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels
             get { return _SelectedSignalType; }
             set { SetPropertyValue(ref _SelectedSignalType, value, () => SelectedSignalType); }
         }
-        public List<Mivanix.Wpf.ModuleBase.UUTType> RTDSubUUTTypesList
+        public List<Cal2.Wpf.ModuleBase.UUTType> RTDSubUUTTypesList
         {
             get { return _RTDSubUUTTypesList; }
             set { SetPropertyValue(ref _RTDSubUUTTypesList, value, () => RTDSubUUTTypesList); }
@@ -110,8 +110,8 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels
             get { return _OperatorContent; }
             set { SetPropertyValue(ref _OperatorContent, value, () => OperatorContent); }
         }
-        private Mivanix.DomainModel.UUT _UUT;
-        public Mivanix.DomainModel.UUT UUT
+        private Cal2.DomainModel.UUT _UUT;
+        public Cal2.DomainModel.UUT UUT
         {
             get { return _UUT; }
             set
@@ -131,13 +131,13 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels
             SelectionChangedCommand = new DelegateCommand<object>(SelectionChanged);
             TeletransmissionSignalTypesList = TeletransmissionSignalType.GetSinglelTypes();
             // Resistance-thermometer subtypes come from the temperature type with ID 200200.
-            RTDSubUUTTypesList = Mivanix.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetTemperatureUUTType(200200).SubUUTTypeList.ToList();
+            RTDSubUUTTypesList = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetTemperatureUUTType(200200).SubUUTTypeList.ToList();
             // A transmitter's output unit can only be mA or V, which match the two labels set in
             // Refresh.
             OutputSignalUnitList = new List<Unit>() { CurrentUnit.mA, VoltageUnit.V };
             RTDWireTypeList = RTDWireType.GetRTDWireTypes();
         }
-        public EditMultiplexedTeletransmissionSignalViewModel(Mivanix.DomainModel.UUT uut)
+        public EditMultiplexedTeletransmissionSignalViewModel(Cal2.DomainModel.UUT uut)
             : this()
         {
             this.UUT = uut;

@@ -1,22 +1,22 @@
-namespace Mivanix.Wpf.Modules.UUT.ViewModels
+namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
     using Microsoft.Research.DynamicDataDisplay;
-    using Mivanix.DataAccess.DataClass;
-    using Mivanix.DomainModel;
-    using Mivanix.DomainModel.Calibration;
-    using Mivanix.DomainModel.HistoricalError;
-    using Mivanix.DomainModel.TestConfiguration;
-    using Mivanix.MetrologyBase;
-    using Mivanix.Util;
-    using Mivanix.Windows.Interfaces;
-    using Mivanix.Windows.Mvvm;
-    using Mivanix.Wpf.ModuleBase.Localization;
-    using Mivanix.Wpf.CommonResx.Treeview;
+    using Cal2.DataAccess.DataClass;
+    using Cal2.DomainModel;
+    using Cal2.DomainModel.Calibration;
+    using Cal2.DomainModel.HistoricalError;
+    using Cal2.DomainModel.TestConfiguration;
+    using Cal2.MetrologyBase;
+    using Cal2.Util;
+    using Cal2.Windows.Interfaces;
+    using Cal2.Windows.Mvvm;
+    using Cal2.Wpf.ModuleBase.Localization;
+    using Cal2.Wpf.CommonResx.Treeview;
     using Cal2Logger;
-    using Mivanix.Wpf.Modules.DataProgramBase;
-    using Mivanix.Wpf.ModuleBase;
-    using Mivanix.Wpf.ModuleBase.Configuration;
-    using Mivanix.Wpf.ModuleBase.Configuration.Paging;
+    using Cal2.Wpf.Modules.DataProgramBase;
+    using Cal2.Wpf.ModuleBase;
+    using Cal2.Wpf.ModuleBase.Configuration;
+    using Cal2.Wpf.ModuleBase.Configuration.Paging;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -1,17 +1,17 @@
-using Mivanix.DomainModel;
-using Mivanix.Metro.Controls;
-using Mivanix.Wpf.Controls;
-using Mivanix.Wpf.Controls.Interface;
-using Mivanix.Wpf.Modules.UUT.ViewModels;
-using Mivanix.Wpf.ModuleBase.Controls;
+using Cal2.DomainModel;
+using Cal2.Metro.Controls;
+using Cal2.Wpf.Controls;
+using Cal2.Wpf.Controls.Interface;
+using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.Wpf.ModuleBase.Controls;
 using System;
 using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Windows.UI;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.UUT.Views
+namespace Cal2.Wpf.Modules.UUT.Views
 {
   /// <summary>
   /// AddUUTView.xaml 的交互逻辑

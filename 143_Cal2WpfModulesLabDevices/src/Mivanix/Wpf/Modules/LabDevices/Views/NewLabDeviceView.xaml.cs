@@ -1,16 +1,16 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.LabDevices.CL.Devices;
-using Mivanix.Wpf.Modules.LabDevices.CL.Devices.Common;
-using Mivanix.Wpf.Helpers.UI.Core;
-using Mivanix.Metro.Controls;
+using Cal2.Wpf.Modules.LabDevices.CL.Devices;
+using Cal2.Wpf.Modules.LabDevices.CL.Devices.Common;
+using Cal2.Wpf.Helpers.UI.Core;
+using Cal2.Metro.Controls;
 using Selbera.Comm.Core;
 using Selbera.Comm.Common;
 using Selbera.IO.USB;
-using Mivanix.Util.Test;
-using Mivanix.Windows.UI;
+using Cal2.Util.Test;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.LabDevices.Views
+namespace Cal2.Wpf.Modules.LabDevices.Views
 {
     /// <summary>
     /// Interaction logic for NewLabDeviceView.xaml

@@ -1,21 +1,21 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Windows;
-using Mivanix.Device.Base;
-using Mivanix.Device.Base.Multimeters;
-using Mivanix.Device.Interfaces.Electrics;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Calibration.UUTInfo.Process;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Mvvm.ViewModel;
-using Mivanix.Wpf.Modules.ProcessTestProgram.Views.UserControls;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.UUT.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Device.Base;
+using Cal2.Device.Base.Multimeters;
+using Cal2.Device.Interfaces.Electrics;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Calibration.UUTInfo.Process;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Mvvm.ViewModel;
+using Cal2.Wpf.Modules.ProcessTestProgram.Views.UserControls;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.Wpf.Modules.ProcessTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {
     /// <summary>
     /// 压力液位温度流量 限位开关及超限报警ViewModel
@@ -137,7 +137,7 @@ namespace Mivanix.Wpf.Modules.ProcessTestProgram.ViewModels
         /// <summary>
         /// 添加UUT.
         /// </summary>
-        protected override void AddUUT(Mivanix.DomainModel.UUT uut)
+        protected override void AddUUT(Cal2.DomainModel.UUT uut)
         {
 
             var uutDataEntry = new RefreshUUTHandler(AddUUTPanel);
@@ -167,7 +167,7 @@ namespace Mivanix.Wpf.Modules.ProcessTestProgram.ViewModels
                 {
                     if (vm.BatchUUTList != null && vm.BatchUUTList.Count > 0)
                     {
-                        foreach (Mivanix.DomainModel.UUT uutsitem in vm.BatchUUTList)
+                        foreach (Cal2.DomainModel.UUT uutsitem in vm.BatchUUTList)
                         {
                             AddUUTPanel(uutsitem);
                         }

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.ProcessTestProgram.Views
+namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
 {
     /// <summary>
     /// DigitalIndicatorStationDutInfoView.xaml 的交互逻辑

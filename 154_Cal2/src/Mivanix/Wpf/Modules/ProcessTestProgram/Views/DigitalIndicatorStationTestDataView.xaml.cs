@@ -2,14 +2,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Config;
-using Mivanix.UserPlugs.UserPlugsBase;
-using Mivanix.Util;
-using Mivanix.Wpf.Modules.TestProgramBase.Controls;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Config;
+using Cal2.UserPlugs.UserPlugsBase;
+using Cal2.Util;
+using Cal2.Wpf.Modules.TestProgramBase.Controls;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 
-namespace Mivanix.Wpf.Modules.ProcessTestProgram.Views
+namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
 {
     /// <summary>
     /// DigitalIndicatorStationTestDataView.xaml 的交互逻辑

@@ -2,12 +2,12 @@ using System;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Input;
-using Mivanix.DomainModel.Config;
-using Mivanix.Windows.UI;
-using Mivanix.UserPlugs.UserPlugsBase;
+using Cal2.DomainModel.Config;
+using Cal2.Windows.UI;
+using Cal2.UserPlugs.UserPlugsBase;
 using FocusManager = System.Windows.Input.FocusManager;
 
-namespace Mivanix.Wpf.Modules.ProcessTestProgram.Views
+namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
 {
     /// <summary>
     /// TemperatureControllerTestProgramView.xaml 的交互逻辑

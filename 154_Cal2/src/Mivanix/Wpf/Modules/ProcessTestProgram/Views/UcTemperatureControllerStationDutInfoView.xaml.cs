@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.ProcessTestProgram.ViewModels;
+using Cal2.Wpf.Modules.ProcessTestProgram.ViewModels;
 
-namespace Mivanix.Wpf.Modules.ProcessTestProgram.Views
+namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
 {
     /// <summary>
     /// UcTemperatureControllerStationDutInfoView.xaml 的交互逻辑

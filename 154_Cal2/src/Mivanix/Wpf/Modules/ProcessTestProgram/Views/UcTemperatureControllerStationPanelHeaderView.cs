@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.ProcessTestProgram.Views
+namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
 {
     /// <summary>
     /// UcTemperatureControllerStationPanelHeaderView.xaml 的交互逻辑

@@ -1,15 +1,15 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.UserPlugs.UserPlugsBase;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Util;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.UserPlugs.UserPlugsBase;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Util;
 using System.Linq;
-using Mivanix.Wpf.Modules.TestProgramBase.Controls;
-using Mivanix.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.Controls;
+using Cal2.Wpf.Modules.TestProgramBase;
 
-namespace Mivanix.Wpf.Modules.ProcessTestProgram.Views
+namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
 {
     /// <summary>
     /// UcTemperatureControllerTestDataStationView.xaml 的交互逻辑

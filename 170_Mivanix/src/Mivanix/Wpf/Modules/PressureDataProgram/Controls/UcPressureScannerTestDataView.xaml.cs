@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Util;
+using Cal2.Util;
 
-namespace Mivanix.Wpf.Modules.PressureDataProgram.Controls
+namespace Cal2.Wpf.Modules.PressureDataProgram.Controls
 {
     public partial class UcPressureScannerTestDataView : UserControl
     {

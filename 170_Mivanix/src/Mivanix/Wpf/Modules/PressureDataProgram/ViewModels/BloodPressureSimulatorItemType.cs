@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 
-namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
+namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 {
     /// <summary>
     /// Lists the blood pressure simulator test items. The Chinese summaries name each item, and new

@@ -1,16 +1,16 @@
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.DataProgramBase.DataStruct;
-using Mivanix.Wpf.Modules.UUT.ViewModels.Profile;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
+using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -18,9 +18,9 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Text;
 
-namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
+namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels {
 
-    [Mivanix.Windows.Mvvm.ExportViewModel("Cal2DataProgram_JJG860_2015_CGQDataProgramViewModel")]
+    [Cal2.Windows.Mvvm.ExportViewModel("Cal2DataProgram_JJG860_2015_CGQDataProgramViewModel")]
     [System.ComponentModel.Composition.PartCreationPolicy(CreationPolicy.NonShared)]
     public class JJG860_2015_CGQDataProgramViewModel : PressureDataProgramViewModel {
 
@@ -140,7 +140,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
             set {
                 // When the global edit setting allows editing calibration data, the feature stays
                 // active regardless of the value being assigned.
-                if (Mivanix.DataAccess.GlobalParamDAO.CanEditCalibrationData())
+                if (Cal2.DataAccess.GlobalParamDAO.CanEditCalibrationData())
                     value = true;
                 SetPropertyValue<bool>(ref _IsFeatureActive, value, () => IsFeatureActive);
             }
@@ -296,12 +296,12 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
 
         #region Private Method
 
-        public override void InitializeCalibrationRecord(Mivanix.DomainModel.Calibration.CalibrationRecord record) {
+        public override void InitializeCalibrationRecord(Cal2.DomainModel.Calibration.CalibrationRecord record) {
             base.InitializeCalibrationRecord(record);
             CalRecord.UUTInfo = new PressureSensorInfo();
             // Defaults are applied only when no earlier record exists to copy from.
             if (!GetLastTimeCalibrationData(CalRecord.UUTConfiguration.UUTTypeID, CalRecord.UUTConfiguration.ID)) {
-                CalRecord.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<Mivanix.DomainModel.TestConfiguration.LabDevice>();
+                CalRecord.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<Cal2.DomainModel.TestConfiguration.LabDevice>();
                 CalRecord.UUTInfo.UUTType = CalRecord.UUTConfiguration.CurrentUUTType;
                 CalRecord.UUTInfo.SubUUTType = UUTTypeHelper.GetUUTSubType(10060010);
                 CalRecord.UUTInfo.UUTName = string.Empty;
@@ -342,7 +342,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
                 pressureSensorInfo.Range.Up.P = 100;
                 pressureSensorInfo.Range.Up.Unit = PressureUnit.kPa;
                 pressureSensorInfo.Range.Unit = pressureSensorInfo.Range.Down.Unit;
-                CalRecord.CalibrationInfo.MeasurementStandarList = new ObservableCollection<Mivanix.DomainModel.MeasurementStandardInfo>();
+                CalRecord.CalibrationInfo.MeasurementStandarList = new ObservableCollection<Cal2.DomainModel.MeasurementStandardInfo>();
             }
             // pInfo is dereferenced before the null check that follows, so this relies on UUTInfo
             // being a PressureSensorInfo.
@@ -358,7 +358,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
                 Cycles = 3,
                 SetPointNumber = GlobalParam.Instance.PressureSensor.ZeroPointOneAccuracySetPointNumber,
                 Range = pressureRange,
-                DivisionMethod = Mivanix.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
+                DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
             };
             // Set points can only be divided when the range has bounds. An empty range leaves the
             // profile without points.
@@ -367,9 +367,9 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
             if (CalRecord.UUTInfo.SubUUTType == null) CalRecord.UUTInfo.SubUUTType = UUTTypeHelper.GetUUTSubType(10060010);
             else CalRecord.UUTInfo.SubUUTType = UUTTypeHelper.GetUUTSubType(CalRecord.UUTInfo.SubUUTType.UUTTypeID);
 
-            CalRecord.CalibrationInfo.IndustryNormList = new ObservableCollection<Mivanix.DomainModel.Calibration.SerializableIndustryNorm>();
+            CalRecord.CalibrationInfo.IndustryNormList = new ObservableCollection<Cal2.DomainModel.Calibration.SerializableIndustryNorm>();
             for (int i = 0; i < CalRecord.UUTConfiguration.IndustryNorms.Count; i++) {
-                Mivanix.DomainModel.Calibration.SerializableIndustryNorm newIndustryNorm = (new Mivanix.DomainModel.Calibration.SerializableIndustryNorm(CalRecord.UUTConfiguration.IndustryNorms.ToList()[i]));
+                Cal2.DomainModel.Calibration.SerializableIndustryNorm newIndustryNorm = (new Cal2.DomainModel.Calibration.SerializableIndustryNorm(CalRecord.UUTConfiguration.IndustryNorms.ToList()[i]));
                 CalRecord.CalibrationInfo.IndustryNormList.Add(newIndustryNorm);
             }
 
@@ -412,14 +412,14 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
 
             InitializeCalibrationInterval();
             CalRecord.CalibrationInfo.CalibrationDate = DateTime.Now;
-            CalRecord.CalibrationInfo.CalIntervalTypes = Mivanix.DomainModel.Common.CalibrationIntervalDateType.GetData();
+            CalRecord.CalibrationInfo.CalIntervalTypes = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetData();
             // The due date is derived from the calibration date plus the interval set by
             // InitializeCalibrationInterval. CalIntervalValue must be non-null at this point.
-            CalRecord.CalibrationInfo.DueDate = Mivanix.DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(CalRecord.CalibrationInfo.CalibrationDate, CalRecord.CalibrationInfo.CalIntervalValue.Value, CalRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            CalRecord.CalibrationInfo.DueDate = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(CalRecord.CalibrationInfo.CalibrationDate, CalRecord.CalibrationInfo.CalIntervalValue.Value, CalRecord.CalibrationInfo.CalIntervalDateTypeObject);
             CalRecord.CalibrationInfo.VerificationDate = null;
 
             CalRecord.CalibrationInfo.ReceivedDate = CalRecord.UUTInfo.ReceivedDate;
-            Mivanix.DataAccess.GlobalDAO.GetEnvironmentInfo(CalRecord.CalibrationInfo);
+            Cal2.DataAccess.GlobalDAO.GetEnvironmentInfo(CalRecord.CalibrationInfo);
 
             CalRecord.CalibrationInfo.WordsOfCertificate = GlobalParam.Instance.PressureSensor.WordsOfCertificate;
 
@@ -428,25 +428,25 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
             CalRecord.CalibrationInfo.AuditStatus = null;
             CalRecord.CalibrationInfo.UploadStatus = null;
             CalRecord.CalibrationInfo.UploadDate = null;
-            CalRecord.CalibrationInfo.LabInfo = Mivanix.DataAccess.DataClass.LaboratoryDAO.GetDefaultLaboratoryByVerifier(GlobalParam.Instance.LoginUser.NewUserID);
+            CalRecord.CalibrationInfo.LabInfo = Cal2.DataAccess.DataClass.LaboratoryDAO.GetDefaultLaboratoryByVerifier(GlobalParam.Instance.LoginUser.NewUserID);
             CalRecord.CalibrationInfo.CalibrationItemConfig = new ObservableCollection<CalibrationItem>(CalRecord.UUTConfiguration.CalibrationItemList);
             // The business type follows the calibration mode flag: Calibration when the flag is
             // set, otherwise Verification.
             CalRecord.CalibrationInfo.BusinessType = CalRecord.JJGCalibrationMode ? BusinessType.Calibration : BusinessType.Verification;
             CalRecord.CalibrationInfo.CalFee = CalRecord.UUTInfo.CalFee;
             CalRecord.AsFoundData = new JJG860_2015_TestData(CalRecord.UUTInfo, CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PressureSensor.Accuracy);
-            CalRecord.AsFoundData.DataType = Mivanix.DomainModel.Calibration.TestData.TestDataType.AsFound;
+            CalRecord.AsFoundData.DataType = Cal2.DomainModel.Calibration.TestData.TestDataType.AsFound;
             CalRecord.AsFoundData = InitializeData(CalRecord.AsFoundData, true);
 
             ManageUUTInfoCommand = new ManageUUTInfoCommandTM(_uiVisualizer, CalRecord, View);
             ManageLabInfoCommand = new ManageLabInfoCommandTM(_uiVisualizer, CalRecord, View);
             ManageStandardCommand = new ManageStandardCommandTM(_uiVisualizer, CalRecord, View);
             ManageTestDataCommand = new ManageTestDataCommandTM(this);
-            ManageMeasurementStandarInfoCommand = new Mivanix.Wpf.Modules.DataProgramBase.ViewModels.ManageMeasurementStandardInfoCommandTM(_uiVisualizer, CalRecord, View, CalRecord.UUTConfiguration.UUTTypeID);
+            ManageMeasurementStandarInfoCommand = new Cal2.Wpf.Modules.DataProgramBase.ViewModels.ManageMeasurementStandardInfoCommandTM(_uiVisualizer, CalRecord, View, CalRecord.UUTConfiguration.UUTTypeID);
             Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_NEWPRESSURESENSORCALRECORD");
         }
 
-        public override void CreateByCalibrationRecord(Mivanix.DomainModel.Calibration.CalibrationRecord record) {
+        public override void CreateByCalibrationRecord(Cal2.DomainModel.Calibration.CalibrationRecord record) {
             IsNew = false;
             Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_EDITPRESSURESENSORCALRECORD");
             CalRecord = record;
@@ -457,7 +457,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
                 };
                 CalRecord.TestConfiguration.Configuration = CalRecord.UUTConfiguration;
                 CalRecord.TestConfiguration.UUTType = CalRecord.UUTConfiguration.CurrentUUTType;
-                CalRecord.TestConfiguration.Profile = new Mivanix.DomainModel.Calibration.Profiles.CalibrationProfileBase();
+                CalRecord.TestConfiguration.Profile = new Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase();
             }
             if (CalRecord.CalibrationInfo.BusinessType == DomainModel.TestConfiguration.BusinessType.Unknow)
                 CalRecord.CalibrationInfo.BusinessType = DomainModel.TestConfiguration.BusinessType.Verification;
@@ -537,7 +537,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
             ManageLabInfoCommand = new ManageLabInfoCommandTM(_uiVisualizer, CalRecord, View);
             ManageStandardCommand = new ManageStandardCommandTM(_uiVisualizer, CalRecord, View);
             ManageTestDataCommand = new ManageTestDataCommandTM(this);
-            ManageMeasurementStandarInfoCommand = new Mivanix.Wpf.Modules.DataProgramBase.ViewModels.ManageMeasurementStandardInfoCommandTM(_uiVisualizer, CalRecord, View, CalRecord.UUTConfiguration.UUTTypeID);
+            ManageMeasurementStandarInfoCommand = new Cal2.Wpf.Modules.DataProgramBase.ViewModels.ManageMeasurementStandardInfoCommandTM(_uiVisualizer, CalRecord, View, CalRecord.UUTConfiguration.UUTTypeID);
         }
 
         public override void FormLoad() {
@@ -702,8 +702,8 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
             // The profile editor warns about discarding results only when the record has a
             // calculated Pass or UnPass result.
             if (CalRecord.CalibrationInfo != null &&
-                (CalRecord.CalibrationInfo.CalibrationResult == Mivanix.MetrologyBase.CalibrationRecordTestItemStatus.Pass ||
-                CalRecord.CalibrationInfo.CalibrationResult == Mivanix.MetrologyBase.CalibrationRecordTestItemStatus.UnPass) &&
+                (CalRecord.CalibrationInfo.CalibrationResult == Cal2.MetrologyBase.CalibrationRecordTestItemStatus.Pass ||
+                CalRecord.CalibrationInfo.CalibrationResult == Cal2.MetrologyBase.CalibrationRecordTestItemStatus.UnPass) &&
                 CalRecord.CalibrationInfo.IsCalculation) isIgnoreWarning = false;
 
             UUTCalProfileHelper editHelper = new UUTCalProfileHelper(uut, profile, true, isIgnoreWarning, MyViewWindow);
@@ -724,7 +724,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
         }
 
         public void EditCalibrationItemsProfile() {
-            var vm = new Mivanix.Wpf.Business.ViewModels.EditCalibrationItemListViewModel(this.CalibrationItemList, this.IsEnableEdit);
+            var vm = new Cal2.Wpf.Business.ViewModels.EditCalibrationItemListViewModel(this.CalibrationItemList, this.IsEnableEdit);
             bool? rst = _uiVisualizer.ShowDialog("Cal2UI_CalibrationItemSettingsView", vm, MyViewWindow);
             if (rst.HasValue && rst.Value) {
                 // This flag forces InitialTestItem to re-seed items on an existing record. It is
@@ -752,7 +752,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
             }
         }
 
-        public override Mivanix.DomainModel.Calibration.TestData.TestDataBase InitializeData(Mivanix.DomainModel.Calibration.TestData.TestDataBase data, bool initialAllInfo) {
+        public override Cal2.DomainModel.Calibration.TestData.TestDataBase InitializeData(Cal2.DomainModel.Calibration.TestData.TestDataBase data, bool initialAllInfo) {
 
             PressureSensorInfo pInfo = CalRecord.UUTInfo as PressureSensorInfo;
             CalRecord.TestConfiguration.Profile = InitializeProfile(pInfo);
@@ -765,10 +765,10 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
                 data.DataType = format;
                 // Decimal digits follow the resolution. For example, a resolution of 0.0001 gives
                 // 4 UUT digits, and the reference gets one more digit (5).
-                data.UUTDecimalDigits = Mivanix.Util.DecimalDigitsRound.GetDataDigits(pInfo.Resolution);
+                data.UUTDecimalDigits = Cal2.Util.DecimalDigitsRound.GetDataDigits(pInfo.Resolution);
                 data.ReferenceDecimalDigits = data.UUTDecimalDigits + 1;
                 data.AccuracyGrades = GlobalParam.Instance.PressureSensor.Accuracy;
-                data.TestResult = Mivanix.MetrologyBase.CalibrationRecordTestItemStatus.InCalibration;
+                data.TestResult = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.InCalibration;
                 if (initialAllInfo) {
                     (data as JJG860_2015_TestData).ClearStaticPressureData();
                     (data as JJG860_2015_TestData).ClearZeroShift();
@@ -779,21 +779,21 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
             return data;
         }
 
-        public override Mivanix.DomainModel.Calibration.TestData.TestDataBase NewTestData(Mivanix.DomainModel.Calibration.TestData.TestDataType dataType) {
+        public override Cal2.DomainModel.Calibration.TestData.TestDataBase NewTestData(Cal2.DomainModel.Calibration.TestData.TestDataType dataType) {
             PressureSensorInfo pInfo = CalRecord.UUTInfo as PressureSensorInfo;
             CalRecord.TestConfiguration.Profile = InitializeProfile(pInfo);
             var data = new JJG860_2015_TestData(CalRecord.UUTInfo, CalRecord.TestConfiguration.Profile, GlobalParam.Instance.PressureSensor.Accuracy);
             data.DataType = dataType;
-            data.UUTDecimalDigits = Mivanix.Util.DecimalDigitsRound.GetDataDigits(pInfo.Resolution);
+            data.UUTDecimalDigits = Cal2.Util.DecimalDigitsRound.GetDataDigits(pInfo.Resolution);
             data.ReferenceDecimalDigits = data.UUTDecimalDigits + 1;
-            data.TestResult = Mivanix.MetrologyBase.CalibrationRecordTestItemStatus.InCalibration;
+            data.TestResult = Cal2.MetrologyBase.CalibrationRecordTestItemStatus.InCalibration;
             data.Profile = CalRecord.TestConfiguration.Profile;
             InitilizeProfile(data);
             InitialTestItem(data);
             return data;
         }
 
-        private void InitialTestItem(Mivanix.DomainModel.Calibration.TestData.TestDataBase testdata) {
+        private void InitialTestItem(Cal2.DomainModel.Calibration.TestData.TestDataBase testdata) {
             if (testdata == null) return;
             PressureSensorInfo dialInfo = this.CalRecord.UUTInfo as PressureSensorInfo;
             if (CalRecord.CalibrationInfo.CalibrationItemConfig == null) {
@@ -801,14 +801,14 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
                 // Stores a deep copy of the filtered items via a binary serialize/deserialize
                 // round trip. Later edits to CalibrationItemList therefore do not change the
                 // stored config, and the reverse holds too.
-                CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)Mivanix.Util.SerializerFactory.BinaryDeserialize(null, Mivanix.Util.SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer());
+                CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)Cal2.Util.SerializerFactory.BinaryDeserialize(null, Cal2.Util.SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer());
             } else CalibrationItemList = new ObservableCollection<CalibrationItem>(CalRecord.CalibrationInfo.CalibrationItemConfig.Where(t => t.ServiceCondition == dialInfo.ServiceCondition));
             // If the saved config has no items for the current service condition, the list is
             // rebuilt from the UUT configuration. The stored config is overwritten so the two stay
             // consistent.
             if (CalibrationItemList == null || CalibrationItemList.Count <= 0) {
                 CalibrationItemList = new ObservableCollection<CalibrationItem>(CalRecord.UUTConfiguration.CalibrationItemList.Where(t => t.ServiceCondition == dialInfo.ServiceCondition));
-                CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)Mivanix.Util.SerializerFactory.BinaryDeserialize(null, Mivanix.Util.SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer());
+                CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)Cal2.Util.SerializerFactory.BinaryDeserialize(null, Cal2.Util.SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer());
             }
             JJG860_2015_TestData data = testdata as JJG860_2015_TestData;
             // Test items are only re-seeded for a new record, for data that has never been saved
@@ -844,7 +844,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
             return profile;
         }
 
-        protected override void InitilizeProfile(Mivanix.DomainModel.Calibration.TestData.TestDataBase data) {
+        protected override void InitilizeProfile(Cal2.DomainModel.Calibration.TestData.TestDataBase data) {
             if (data == null) return;
             var testdata = data as JJG860_2015_TestData;
             if (testdata != null) {
@@ -951,14 +951,14 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
             return rst;
         }
 
-        public override void InitialBindingPressureData(Mivanix.DomainModel.Calibration.TestData.TestDataBase testData) {
+        public override void InitialBindingPressureData(Cal2.DomainModel.Calibration.TestData.TestDataBase testData) {
 
         }
         #endregion
 
         #region TestItem
-        public override bool BindingTestItemWithCode(Mivanix.DomainModel.Calibration.TestData.TestDataBase testDataBase) {
-            Mivanix.DomainModel.Calibration.TestData.JJG860_2015_TestData testData = testDataBase as Mivanix.DomainModel.Calibration.TestData.JJG860_2015_TestData;
+        public override bool BindingTestItemWithCode(Cal2.DomainModel.Calibration.TestData.TestDataBase testDataBase) {
+            Cal2.DomainModel.Calibration.TestData.JJG860_2015_TestData testData = testDataBase as Cal2.DomainModel.Calibration.TestData.JJG860_2015_TestData;
             if (testData == null) { return false; }
             // Ties each coded test item status to its plain status property.
             // UnBindingTestItemStatus must release the same three.
@@ -968,8 +968,8 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
             return true;
 
         }
-        protected override void UnBindingTestItemStatus(Mivanix.DomainModel.Calibration.TestData.TestDataBase testDataBase) {
-            Mivanix.DomainModel.Calibration.TestData.JJG860_2015_TestData testData = testDataBase as Mivanix.DomainModel.Calibration.TestData.JJG860_2015_TestData;
+        protected override void UnBindingTestItemStatus(Cal2.DomainModel.Calibration.TestData.TestDataBase testDataBase) {
+            Cal2.DomainModel.Calibration.TestData.JJG860_2015_TestData testData = testDataBase as Cal2.DomainModel.Calibration.TestData.JJG860_2015_TestData;
             if (testData != null) {
                 testData.TestItemOfAppearanceCheckWithCode.TestItemStatusUnBinding();
                 testData.TestItemOfLeakproofnessWithCode.TestItemStatusUnBinding();
@@ -979,53 +979,53 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
         #endregion
 
         #region Set Default Value
-        public override void SetDefaultValue(Mivanix.DomainModel.Calibration.TestData.TestDataBase testData) {
+        public override void SetDefaultValue(Cal2.DomainModel.Calibration.TestData.TestDataBase testData) {
             if (testData == null) { return; }
-            var data = testData as Mivanix.DomainModel.Calibration.TestData.JJG860_2015_TestData;
+            var data = testData as Cal2.DomainModel.Calibration.TestData.JJG860_2015_TestData;
             if(data!=null && data.SetPointResult != null) {
                 foreach (var setPoint in data.SetPointResult) {
                     if (setPoint.CycleData1 != null) {
                         // Defaults every present cycle to the set point itself, rounded to the
                         // reference digits for the reference readings and to the UUT digits for
                         // the UUT readings. Ascending and descending readings get the same value.
-                        setPoint.CycleData1.DescRefValueString = setPoint.CycleData1.AscRefValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
-                        setPoint.CycleData1.DescUUTValueString = setPoint.CycleData1.AscUUTValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
+                        setPoint.CycleData1.DescRefValueString = setPoint.CycleData1.AscRefValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
+                        setPoint.CycleData1.DescUUTValueString = setPoint.CycleData1.AscUUTValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
                     }
                     if (setPoint.CycleData2 != null) {
-                        setPoint.CycleData2.DescRefValueString = setPoint.CycleData2.AscRefValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
-                        setPoint.CycleData2.DescUUTValueString = setPoint.CycleData2.AscUUTValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
+                        setPoint.CycleData2.DescRefValueString = setPoint.CycleData2.AscRefValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
+                        setPoint.CycleData2.DescUUTValueString = setPoint.CycleData2.AscUUTValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
                     }
                     if (setPoint.CycleData3 != null) {
-                        setPoint.CycleData3.DescRefValueString = setPoint.CycleData3.AscRefValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
-                        setPoint.CycleData3.DescUUTValueString = setPoint.CycleData3.AscUUTValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
+                        setPoint.CycleData3.DescRefValueString = setPoint.CycleData3.AscRefValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
+                        setPoint.CycleData3.DescUUTValueString = setPoint.CycleData3.AscUUTValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
                     }
                     if (setPoint.CycleData4 != null) {
-                        setPoint.CycleData4.DescRefValueString = setPoint.CycleData4.AscRefValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
-                        setPoint.CycleData4.DescUUTValueString = setPoint.CycleData4.AscUUTValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
+                        setPoint.CycleData4.DescRefValueString = setPoint.CycleData4.AscRefValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
+                        setPoint.CycleData4.DescUUTValueString = setPoint.CycleData4.AscUUTValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
                     }
                     if (setPoint.CycleData5 != null) {
-                        setPoint.CycleData5.DescRefValueString = setPoint.CycleData5.AscRefValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
-                        setPoint.CycleData5.DescUUTValueString = setPoint.CycleData5.AscUUTValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
+                        setPoint.CycleData5.DescRefValueString = setPoint.CycleData5.AscRefValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
+                        setPoint.CycleData5.DescUUTValueString = setPoint.CycleData5.AscUUTValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
                     }
                     if (setPoint.CycleData6 != null) {
-                        setPoint.CycleData6.DescRefValueString = setPoint.CycleData6.AscRefValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
-                        setPoint.CycleData6.DescUUTValueString = setPoint.CycleData6.AscUUTValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
+                        setPoint.CycleData6.DescRefValueString = setPoint.CycleData6.AscRefValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
+                        setPoint.CycleData6.DescUUTValueString = setPoint.CycleData6.AscUUTValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
                     }
                     if (setPoint.CycleData7 != null) {
-                        setPoint.CycleData7.DescRefValueString = setPoint.CycleData7.AscRefValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
-                        setPoint.CycleData7.DescUUTValueString = setPoint.CycleData7.AscUUTValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
+                        setPoint.CycleData7.DescRefValueString = setPoint.CycleData7.AscRefValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
+                        setPoint.CycleData7.DescUUTValueString = setPoint.CycleData7.AscUUTValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
                     }
                     if (setPoint.CycleData8 != null) {
-                        setPoint.CycleData8.DescRefValueString = setPoint.CycleData8.AscRefValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
-                        setPoint.CycleData8.DescUUTValueString = setPoint.CycleData8.AscUUTValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
+                        setPoint.CycleData8.DescRefValueString = setPoint.CycleData8.AscRefValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
+                        setPoint.CycleData8.DescUUTValueString = setPoint.CycleData8.AscUUTValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
                     }
                     if (setPoint.CycleData9 != null) {
-                        setPoint.CycleData9.DescRefValueString = setPoint.CycleData9.AscRefValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
-                        setPoint.CycleData9.DescUUTValueString = setPoint.CycleData9.AscUUTValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
+                        setPoint.CycleData9.DescRefValueString = setPoint.CycleData9.AscRefValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
+                        setPoint.CycleData9.DescUUTValueString = setPoint.CycleData9.AscUUTValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
                     }
                     if (setPoint.CycleData10 != null) {
-                        setPoint.CycleData10.DescRefValueString = setPoint.CycleData10.AscRefValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
-                        setPoint.CycleData10.DescUUTValueString = setPoint.CycleData10.AscUUTValueString = Mivanix.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
+                        setPoint.CycleData10.DescRefValueString = setPoint.CycleData10.AscRefValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.ReferenceDecimalDigits);
+                        setPoint.CycleData10.DescUUTValueString = setPoint.CycleData10.AscUUTValueString = Cal2.Util.DecimalDigitsRound.Round(setPoint.SetPoint, setPoint.TestData.UUTDecimalDigits);
                     }
                 }
 
@@ -1100,9 +1100,9 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels {
             if (CalRecord.TestData == null) return;
             // Works on a clone. The altitude settings only reach the record when the dialog is
             // confirmed, and that step also recalculates.
-            Mivanix.DomainModel.Calibration.Profiles.PressureCalibrationProfile profile = CalRecord.TestData.Profile.Clone() as Mivanix.DomainModel.Calibration.Profiles.PressureCalibrationProfile;
+            Cal2.DomainModel.Calibration.Profiles.PressureCalibrationProfile profile = CalRecord.TestData.Profile.Clone() as Cal2.DomainModel.Calibration.Profiles.PressureCalibrationProfile;
 
-            Mivanix.Wpf.Business.ViewModels.AltitudeDifferenceCorrectionViewModel vm = new  Mivanix.Wpf.Business.ViewModels.AltitudeDifferenceCorrectionViewModel(profile.IsEnableAltitudeCorrection, profile.DeltaH, profile.GravityAcceleration, profile.MediumDensity, profile.RelativeMolecularMass, profile.IsGasMediume, true);
+            Cal2.Wpf.Business.ViewModels.AltitudeDifferenceCorrectionViewModel vm = new  Cal2.Wpf.Business.ViewModels.AltitudeDifferenceCorrectionViewModel(profile.IsEnableAltitudeCorrection, profile.DeltaH, profile.GravityAcceleration, profile.MediumDensity, profile.RelativeMolecularMass, profile.IsGasMediume, true);
             bool? rst = _uiVisualizer.ShowDialog("Cal2UI_SoftwareBusiness_AltitudeDifferenceCorrectionView", vm);
             if (rst.HasValue && rst.Value) {
                 profile.IsEnableAltitudeCorrection = vm.IsEnableAltitudeCorrection;

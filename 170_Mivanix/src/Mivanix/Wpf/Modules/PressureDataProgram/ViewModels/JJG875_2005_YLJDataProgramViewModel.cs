@@ -6,37 +6,37 @@ using System.Linq;
 using System.Text;
 using System.Windows.Controls;
 
-using Mivanix.MetrologyBase;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.TestItem;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Common;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DataAccess;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Wpf.Modules.DataProgramBase.DataStruct;
-using Mivanix.Wpf.Modules.PressureDataProgram.DataStruct;
-using Mivanix.Wpf.Modules.PressureDataProgram.Views;
-using Mivanix.Wpf.Modules.UncertaintyCenter.Views;
-using Mivanix.Wpf.Modules.DataProgramBase.Controls;
-using Mivanix.Wpf.Modules.UUT.ViewModels.Profile;
+using Cal2.MetrologyBase;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestItem;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DataAccess;
+using Cal2.DataAccess.DataClass;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Interfaces;
+using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
+using Cal2.Wpf.Modules.PressureDataProgram.DataStruct;
+using Cal2.Wpf.Modules.PressureDataProgram.Views;
+using Cal2.Wpf.Modules.UncertaintyCenter.Views;
+using Cal2.Wpf.Modules.DataProgramBase.Controls;
+using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Business.Base.InstrumentRecognizer;
-using Mivanix.Util;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.Business.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Business.Base.InstrumentRecognizer;
+using Cal2.Util;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.Business.ViewModels;
 
-namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
+namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 {
     /// <summary>
     /// [中华人民共和国国家计量检定规程 JJG 875-2005]检定/校准数据页的视图模型
@@ -409,7 +409,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
             ManageStandardCommand = new ManageStandardCommandTM(_uiVisualizer, base.CalRecord, View);
             ManageTestDataCommand = new JJG875_2005ManageTestDataCommandTM(this);
 
-            ManageMeasurementStandarInfoCommand = new Mivanix.Wpf.Modules.DataProgramBase.ViewModels.ManageMeasurementStandardInfoCommandTM(_uiVisualizer, base.CalRecord, View, base.CalRecord.UUTConfiguration.UUTTypeID);
+            ManageMeasurementStandarInfoCommand = new Cal2.Wpf.Modules.DataProgramBase.ViewModels.ManageMeasurementStandardInfoCommandTM(_uiVisualizer, base.CalRecord, View, base.CalRecord.UUTConfiguration.UUTTypeID);
 
             Title = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_NEWDIGITALGAUGECALRECORD");
         }
@@ -631,7 +631,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
             ManageStandardCommand = new ManageStandardCommandTM(_uiVisualizer, base.CalRecord, View);
             ManageTestDataCommand = new JJG875_2005ManageTestDataCommandTM(this);
 
-            ManageMeasurementStandarInfoCommand = new Mivanix.Wpf.Modules.DataProgramBase.ViewModels.ManageMeasurementStandardInfoCommandTM(_uiVisualizer, base.CalRecord, View, base.CalRecord.UUTConfiguration.UUTTypeID);
+            ManageMeasurementStandarInfoCommand = new Cal2.Wpf.Modules.DataProgramBase.ViewModels.ManageMeasurementStandardInfoCommandTM(_uiVisualizer, base.CalRecord, View, base.CalRecord.UUTConfiguration.UUTTypeID);
 
             var asFundData = base.CalRecord.AsFoundData as JJG875_2005_TestData;
             if (asFundData != null)
@@ -856,7 +856,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
             if (base.CalRecord.TestData == null) return;
             DigitalPressureGaugeCalibrationProfile profile = base.CalRecord.TestData.Profile.Clone() as DigitalPressureGaugeCalibrationProfile;
             if (base.CalRecord.UUTInfo == null) return;
-            Mivanix.DomainModel.UUT uut = base.CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = base.CalRecord.UUTInfo.ConvertToUUT();
             bool isChangeSetPointCount = true;
             // Once a record has a calculated pass or fail result, the set-point count is locked in
             // the profile editor.
@@ -1678,7 +1678,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
         /// <summary>
         /// 准备AsFound读数对话框的数据
         /// </summary>
-        public override List<Mivanix.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> PrepareAsFoundShowReadingImage()
+        public override List<Cal2.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> PrepareAsFoundShowReadingImage()
         {
             return PrepareShowReadingImage(CalRecord, selectedAsFoundSpData);
         }
@@ -1686,7 +1686,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
         /// <summary>
         /// 准备AsLeft 读数对话框的数据
         /// </summary>
-        public override List<Mivanix.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> PrepareAsLeftShowReadingImage()
+        public override List<Cal2.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> PrepareAsLeftShowReadingImage()
         {
             return PrepareShowReadingImage(CalRecord, selectedAsLeftSpData);
         }
@@ -1694,9 +1694,9 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
         /// <summary>
         /// 准备asFound,asLeft 读数对话框的数据
         /// </summary>
-        public List<Mivanix.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> PrepareShowReadingImage(CalibrationRecord record, RoundTripDigitalPressureGaugeSetPointData setPointData)
+        public List<Cal2.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> PrepareShowReadingImage(CalibrationRecord record, RoundTripDigitalPressureGaugeSetPointData setPointData)
         {
-            List<Mivanix.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> Images = new List<Business.Base.InstrumentRecognizer.ImageOfReading>();
+            List<Cal2.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> Images = new List<Business.Base.InstrumentRecognizer.ImageOfReading>();
             // Ascending and descending images are added in that order, and only the strokes that
             // have a file ID are included.
             if (!string.IsNullOrEmpty(setPointData.AscImageFileID))

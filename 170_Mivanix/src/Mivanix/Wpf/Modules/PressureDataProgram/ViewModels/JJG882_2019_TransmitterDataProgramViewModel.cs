@@ -4,36 +4,36 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Collections.ObjectModel;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Interfaces;
-using Mivanix.DomainModel.Common;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DataAccess;
-using Mivanix.Wpf.Business.Base;
-using Mivanix.Wpf.Business.Base.InstrumentRecognizer;
-using Mivanix.Wpf.Business.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.MetrologyBase;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Common.Metrology;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
-using Mivanix.Wpf.Modules.DataProgramBase.DataStruct;
-using Mivanix.Wpf.Modules.UUT.ViewModels.Profile;
-using Mivanix.Wpf.Modules.DataProgramBase.ViewModels;
-using Mivanix.Util;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Interfaces;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DataAccess;
+using Cal2.Wpf.Business.Base;
+using Cal2.Wpf.Business.Base.InstrumentRecognizer;
+using Cal2.Wpf.Business.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.MetrologyBase;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Common.Metrology;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.Wpf.Business.Helper;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
+using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
+using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
+using Cal2.Util;
 using System.Windows.Controls;
-using Mivanix.Metro;
+using Cal2.Metro;
 
-namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
+namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2DataProgram_JJG882_2019_TransmitterDataProgramViewModel")]
@@ -224,7 +224,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
             // 设置分辨力可选范围
             this.ResolutionList = new ObservableCollection<Double> { 1.0, 0.1, 0.01, 0.001, 0.0001, 0.00001 };
             // 介质类型列表
-            this.WorkMediumList = Mivanix.DomainModel.WorkMediumHelper.GetDefaultData(); //介质类型集合
+            this.WorkMediumList = Cal2.DomainModel.WorkMediumHelper.GetDefaultData(); //介质类型集合
             this.PressureSensorTypeList = PressureSensorType.GetAllSensorTypes(); //压力敏感元件集合
             this.StaticPressureTypeList = StaticPressureType.GetLowerStaticPressureTypeItem(); //静压次序集合
             this.TransmitterTypeList = UUTTypeHelper.GetUUTType(100300).SubUUTTypeList; //类型集合
@@ -270,7 +270,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
             if (!this.GetLastTimeCalibrationData(this.CalRecord.UUTConfiguration.UUTTypeID, this.CalRecord.UUTConfiguration.ID))
             {
                 // 设备校准记录信息
-                this.CalRecord.CalibrationInfo.CalibrationDeviceList = new System.Collections.ObjectModel.ObservableCollection<Mivanix.DomainModel.TestConfiguration.LabDevice>();
+                this.CalRecord.CalibrationInfo.CalibrationDeviceList = new System.Collections.ObjectModel.ObservableCollection<Cal2.DomainModel.TestConfiguration.LabDevice>();
 
                 // 获取基础数据
                 this.CalRecord.UUTInfo.UUTType = this.CalRecord.UUTConfiguration.CurrentUUTType;
@@ -383,7 +383,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
             this.CalRecord.CalibrationInfo.AuditStatus = null;
             this.CalRecord.CalibrationInfo.UploadStatus = null;
             this.CalRecord.CalibrationInfo.UploadDate = null;
-            this.CalRecord.CalibrationInfo.LabInfo = Mivanix.DataAccess.DataClass.LaboratoryDAO.GetDefaultLaboratoryByVerifier(GlobalParam.Instance.LoginUser.NewUserID);
+            this.CalRecord.CalibrationInfo.LabInfo = Cal2.DataAccess.DataClass.LaboratoryDAO.GetDefaultLaboratoryByVerifier(GlobalParam.Instance.LoginUser.NewUserID);
 
             this.CalRecord.CalibrationInfo.CalibrationItemConfig = new ObservableCollection<CalibrationItem>(this.CalRecord.UUTConfiguration.CalibrationItemList);
             this.CalRecord.CalibrationInfo.BusinessType = this.CalRecord.JJGCalibrationMode ? BusinessType.Calibration : BusinessType.Verification;
@@ -444,8 +444,8 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
                 IsShowCancelDegrade = true;
             }
             //根据量程单位获取量程单位对象
-            pInfo.Range.Down.Unit = Mivanix.MetrologyBase.Unit.GetUnit(pInfo.Range.Down.SUnit);
-            pInfo.Range.Up.Unit = Mivanix.MetrologyBase.Unit.GetUnit(pInfo.Range.Up.SUnit);
+            pInfo.Range.Down.Unit = Cal2.MetrologyBase.Unit.GetUnit(pInfo.Range.Down.SUnit);
+            pInfo.Range.Up.Unit = Cal2.MetrologyBase.Unit.GetUnit(pInfo.Range.Up.SUnit);
             pInfo.Range.Unit = pInfo.Range.Down.Unit;
 
             //选择数据对象
@@ -798,7 +798,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
             CalibrationProfileBase profile = this.CalRecord.TestData.Profile.Clone() as PressureTransmitterCalibrationProfile;
 
             if (this.CalRecord.UUTInfo == null) return;
-            Mivanix.DomainModel.UUT uut = this.CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = this.CalRecord.UUTInfo.ConvertToUUT();
             bool isEnableEdit = true;
             if (this.CalRecord.CalibrationInfo != null)
             {
@@ -1031,7 +1031,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
             if (this.CalRecord.CalibrationInfo.CalibrationItemConfig == null)
             {
                 CalibrationItemList = new ObservableCollection<CalibrationItem>(this.CalRecord.UUTConfiguration.CalibrationItemList.Where(t => t.ServiceCondition == dialInfo.ServiceCondition));
-                this.CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)Mivanix.Util.SerializerFactory.BinaryDeserialize(null, Mivanix.Util.SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer());
+                this.CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)Cal2.Util.SerializerFactory.BinaryDeserialize(null, Cal2.Util.SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer());
             }
             else
                 CalibrationItemList = new ObservableCollection<CalibrationItem>(this.CalRecord.CalibrationInfo.CalibrationItemConfig.Where(t => t.ServiceCondition == dialInfo.ServiceCondition));
@@ -1040,7 +1040,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
             if (CalibrationItemList == null || CalibrationItemList.Count <= 0)
             {
                 CalibrationItemList = new ObservableCollection<CalibrationItem>(this.CalRecord.UUTConfiguration.CalibrationItemList.Where(t => t.ServiceCondition == dialInfo.ServiceCondition));
-                this.CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)Mivanix.Util.SerializerFactory.BinaryDeserialize(null, Mivanix.Util.SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer());
+                this.CalRecord.CalibrationInfo.CalibrationItemConfig = (ObservableCollection<CalibrationItem>)Cal2.Util.SerializerFactory.BinaryDeserialize(null, Cal2.Util.SerializerFactory.BinarySerialize(CalibrationItemList).GetBuffer());
             }
             var td = testdata as JJG882_2019_TestData;
             // Items are reinitialized only for a new record, for data not yet saved (no ID), or on
@@ -1237,7 +1237,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
         private void RangeUnitSelectionChanged()
         {
             var info = this.CalRecord.UUTInfo as PressureTransmitterInfo;
-            info.Range.Unit = Mivanix.MetrologyBase.Unit.GetUnit(info.Range.Down.SUnit);
+            info.Range.Unit = Cal2.MetrologyBase.Unit.GetUnit(info.Range.Down.SUnit);
             // The property is assigned to itself, so its setter re-runs against the new unit.
             info.Resolution = info.Resolution;
             if (!info.IsElectricSignalData)
@@ -1577,19 +1577,19 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.ViewModels
                 && (!string.IsNullOrEmpty(setPointData.AscImageFileID) || !string.IsNullOrEmpty(setPointData.DescImageFileID));
         }
 
-        public override List<Mivanix.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> PrepareAsFoundShowReadingImage()
+        public override List<Cal2.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> PrepareAsFoundShowReadingImage()
         {
             return PrepareShowReadingImage(this.CalRecord, selectedAsFoundSpData);
         }
 
-        public override List<Mivanix.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> PrepareAsLeftShowReadingImage()
+        public override List<Cal2.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> PrepareAsLeftShowReadingImage()
         {
             return PrepareShowReadingImage(this.CalRecord, selectedAsLeftSpData);
         }
 
-        public List<Mivanix.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> PrepareShowReadingImage(CalibrationRecord record, RoundTripPressureTransmitterSetPointData setPointData)
+        public List<Cal2.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> PrepareShowReadingImage(CalibrationRecord record, RoundTripPressureTransmitterSetPointData setPointData)
         {
-            List<Mivanix.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> images = new List<Mivanix.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading>();
+            List<Cal2.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading> images = new List<Cal2.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading>();
             // Each stroke with an image file adds one entry, labelled with that stroke's reading.
             if (!string.IsNullOrEmpty(setPointData.AscImageFileID))
             {

@@ -2,23 +2,23 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.DomainModel;
-using Mivanix.Util;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Business.Base.BaseVms;
-using Mivanix.Wpf.Business.Base.BaseVms.TestConfigurationVms;
-using Mivanix.Wpf.Modules.DataProgramBase;
-using Mivanix.Wpf.Modules.DataProgramBase.Models;
-using Mivanix.Wpf.Modules.DataProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.DataProgramBase.ViewModels.DataPointVms;
-using Mivanix.Wpf.Modules.PressureDataProgram.ViewModels;
-using Mivanix.Wpf.Modules.UUT.Models;
-using Mivanix.Wpf.Modules.UUT.ViewModels;
-using Mivanix.Wpf.Modules.UncertaintyCenter.Models;
-using Mivanix.Wpf.Modules.UncertaintyCenter.ViewModels;
-using Mivanix.Wpf.Modules.PressureTestConfiguration.ViewModels;
+using Cal2.DomainModel;
+using Cal2.Util;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Business.Base.BaseVms;
+using Cal2.Wpf.Business.Base.BaseVms.TestConfigurationVms;
+using Cal2.Wpf.Modules.DataProgramBase;
+using Cal2.Wpf.Modules.DataProgramBase.Models;
+using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
+using Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataPointVms;
+using Cal2.Wpf.Modules.PressureDataProgram.ViewModels;
+using Cal2.Wpf.Modules.UUT.Models;
+using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.Wpf.Modules.UncertaintyCenter.Models;
+using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
+using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 
-namespace Mivanix.Wpf.Modules.PressureDataProgram.Views
+namespace Cal2.Wpf.Modules.PressureDataProgram.Views
 {
     [ExportUIVisualizer("Cal2UI_PressureDataProgram_ISO17025_CGQDataProgramView")]
     public partial class ISO17025_CGQDataProgramView : Metro.Controls.MetroWindow

@@ -1,12 +1,12 @@
-using Mivanix.Metro.Controls;
-using Mivanix.Util;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.ModuleBase.Controls;
+using Cal2.Metro.Controls;
+using Cal2.Util;
+using Cal2.Windows.UI;
+using Cal2.Wpf.ModuleBase.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace Mivanix.Wpf.Modules.PressureDataProgram.Views
+namespace Cal2.Wpf.Modules.PressureDataProgram.Views
 {
     /// <summary>
     /// JJF1328_2011_JYQDataProgramView.xaml 的交互逻辑

@@ -6,11 +6,11 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Mivanix.Metro.Controls;
-using Mivanix.Util;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Util;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.PressureDataProgram.Views {
+namespace Cal2.Wpf.Modules.PressureDataProgram.Views {
     /// <summary>
     /// Interaction logic for JJF1626_2017_NIBPDataProgramView.xaml
     /// </summary>
@@ -41,7 +41,7 @@ namespace Mivanix.Wpf.Modules.PressureDataProgram.Views {
                 var IsInChart = false;
                 // Every chart in the viewer is tested; one hit is enough, and an empty viewer
                 // counts as outside.
-                foreach ( var plotter in FindVisualChildren<Mivanix.DynamicDataDisplay.Cal2Chart2D.UcCal2Chart2DPlotter>( sv ) ) {
+                foreach ( var plotter in FindVisualChildren<Cal2.DynamicDataDisplay.Cal2Chart2D.UcCal2Chart2DPlotter>( sv ) ) {
                     var position = e.GetPosition( plotter );
                     // Position is relative to the plotter, so inside means 0..ActualWidth by
                     // 0..ActualHeight; e.g. (-3, 10) is outside.

@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Metro.Controls;
-using Mivanix.Util;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Util;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.PressureDataProgram.Views {
+namespace Cal2.Wpf.Modules.PressureDataProgram.Views {
     /// <summary>
     /// Interaction logic for JJG1084_2013_DigitalBarometerDataProgramView.xaml
     /// </summary>

@@ -1,16 +1,16 @@
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
-using Mivanix.Metro.Controls;
-using Mivanix.Wpf.Modules.PressureTestConfiguration.ViewModels;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
+using Cal2.Windows.UI;
 using System.Windows;
-using Mivanix.Wpf.Modules.DataProgramBase.Interface;
+using Cal2.Wpf.Modules.DataProgramBase.Interface;
 using System.Windows.Input;
-using Mivanix.Util;
+using Cal2.Util;
 using Mivanix;
-using Mivanix.Metro.Theme;
+using Cal2.Metro.Theme;
 
-namespace Mivanix.Wpf.Modules.PressureDataProgram.Views
+namespace Cal2.Wpf.Modules.PressureDataProgram.Views
 {
     /// <summary>
     /// JJG 544-2011

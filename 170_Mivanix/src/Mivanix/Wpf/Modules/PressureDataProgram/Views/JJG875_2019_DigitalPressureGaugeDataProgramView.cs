@@ -1,13 +1,13 @@
 using System.Windows.Controls.Primitives;
-using Mivanix.Metro.Controls;
-using Mivanix.Util;
+using Cal2.Metro.Controls;
+using Cal2.Util;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.ModuleBase.Controls;
+using Cal2.Windows.UI;
+using Cal2.Wpf.ModuleBase.Controls;
 
-namespace Mivanix.Wpf.Modules.PressureDataProgram.Views
+namespace Cal2.Wpf.Modules.PressureDataProgram.Views
 {
 
 

@@ -1,11 +1,11 @@
-using Mivanix.Metro.Controls;
-using Mivanix.Util;
+using Cal2.Metro.Controls;
+using Cal2.Util;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Windows.UI;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.PressureDataProgram.Views
+namespace Cal2.Wpf.Modules.PressureDataProgram.Views
 {
     /// <summary>
     /// JJG882_2004_YLBDataProgramView.xaml 的交互逻辑

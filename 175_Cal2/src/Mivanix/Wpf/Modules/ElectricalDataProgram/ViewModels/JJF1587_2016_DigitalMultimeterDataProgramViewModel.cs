@@ -1,24 +1,24 @@
-using Mivanix.DataAccess;
-using Mivanix.DataAccess.Config;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.Profiles.Electrical;
-using Mivanix.DomainModel.Calibration.SetPointData.Electrical;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.TestData.Electrical;
-using Mivanix.DomainModel.Calibration.TestItem;
-using Mivanix.DomainModel.Calibration.TestItem.TestDataItem.Electrical;
-using Mivanix.DomainModel.Calibration.TestItem.TestResultItem;
-using Mivanix.DomainModel.Common;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.Business.Base.InstrumentRecognizer;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.UUT.ViewModels;
-using Mivanix.Windows.Interactivity;
-using Mivanix.Windows.Mvvm;
+using Cal2.DataAccess;
+using Cal2.DataAccess.Config;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.Profiles.Electrical;
+using Cal2.DomainModel.Calibration.SetPointData.Electrical;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestData.Electrical;
+using Cal2.DomainModel.Calibration.TestItem;
+using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Electrical;
+using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.Business.Base.InstrumentRecognizer;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.Windows.Interactivity;
+using Cal2.Windows.Mvvm;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
@@ -26,7 +26,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 
-namespace Mivanix.Wpf.Modules.ElectricalDataProgram.ViewModels
+namespace Cal2.Wpf.Modules.ElectricalDataProgram.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2DataProgram_JJF1587_2016_DigitalMultimeterDataProgramViewModel")]
@@ -213,7 +213,7 @@ namespace Mivanix.Wpf.Modules.ElectricalDataProgram.ViewModels
             // Value is read without a check, so InitializeCalibrationInterval must have set
             // CalIntervalValue before this line. For example, calibrating today with an interval
             // of 1 year gives a due date one year later.
-            CalRecord.CalibrationInfo.DueDate = Mivanix.DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(CalRecord.CalibrationInfo.CalibrationDate, CalRecord.CalibrationInfo.CalIntervalValue.Value, CalRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            CalRecord.CalibrationInfo.DueDate = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(CalRecord.CalibrationInfo.CalibrationDate, CalRecord.CalibrationInfo.CalIntervalValue.Value, CalRecord.CalibrationInfo.CalIntervalDateTypeObject);
             CalRecord.CalibrationInfo.VerificationDate = null;
             CalRecord.CalibrationInfo.ReceivedDate = CalRecord.UUTInfo.ReceivedDate;
 

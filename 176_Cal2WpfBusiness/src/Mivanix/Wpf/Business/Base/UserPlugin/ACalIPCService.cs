@@ -3,7 +3,7 @@ using System.ComponentModel.Composition;
 using UserPlugsBase.IPC;
 using System.Threading;
 
-namespace Mivanix.Wpf.Business.Base.UserPlugin
+namespace Cal2.Wpf.Business.Base.UserPlugin
 {
     /// <summary>
     /// Single shared instance. Start must run before Send or Stop, because the mailboxes and the
@@ -79,11 +79,11 @@ namespace Mivanix.Wpf.Business.Base.UserPlugin
                     {
                         if (req is QueryACalUUTIPCMessage)
                         {
-                            Mivanix.UserPlugin.SearchUUTHelper.QueryACalUUT(req as QueryACalUUTIPCMessage);
+                            Cal2.UserPlugin.SearchUUTHelper.QueryACalUUT(req as QueryACalUUTIPCMessage);
                         }
-                        else if (req is Mivanix.UserPlugs.UserPlugsBase.IPC.ACal.QueryACalRecordIPCMessage)
+                        else if (req is Cal2.UserPlugs.UserPlugsBase.IPC.ACal.QueryACalRecordIPCMessage)
                         {
-                            Mivanix.UserPlugin.SearchUUTHelper.QueryACalRecord(req as Mivanix.UserPlugs.UserPlugsBase.IPC.ACal.QueryACalRecordIPCMessage);
+                            Cal2.UserPlugin.SearchUUTHelper.QueryACalRecord(req as Cal2.UserPlugs.UserPlugsBase.IPC.ACal.QueryACalRecordIPCMessage);
                         }
                     }
                     catch (Exception ex)

@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Input;
 
-namespace Mivanix.Wpf.Business.Base.Views
+namespace Cal2.Wpf.Business.Base.Views
 {
-    [Mivanix.Windows.UI.ExportUIVisualizerAttribute("Cal2UI_Scan_WebCamScannerView")]
-    public partial class WebCamScannerView : Mivanix.Metro.Controls.MetroWindow
+    [Cal2.Windows.UI.ExportUIVisualizerAttribute("Cal2UI_Scan_WebCamScannerView")]
+    public partial class WebCamScannerView : Cal2.Metro.Controls.MetroWindow
     {
         public WebCamScannerView()
         {

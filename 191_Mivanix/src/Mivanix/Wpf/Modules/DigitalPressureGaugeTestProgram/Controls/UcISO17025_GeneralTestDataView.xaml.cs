@@ -1,10 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels;
 
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Controls
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Controls
 {
     /// <summary>
     /// UcISO17025_GeneralTestDataView.xaml 的交互逻辑

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Controls
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Controls
 {
     /// <summary>
     /// UcStationDutInfoView.xaml 的交互逻辑

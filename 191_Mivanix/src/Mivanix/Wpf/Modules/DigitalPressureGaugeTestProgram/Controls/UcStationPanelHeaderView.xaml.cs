@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Controls
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Controls
 {
     /// <summary>
     /// UcStationPanelHeaderView.xaml 的交互逻辑

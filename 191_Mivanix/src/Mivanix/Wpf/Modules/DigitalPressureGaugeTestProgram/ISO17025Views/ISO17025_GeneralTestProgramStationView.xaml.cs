@@ -3,11 +3,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.ComponentModel.Composition;
-using Mivanix.Windows.UI;
-using Mivanix.Metro.Controls;
-using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels;
+using Cal2.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels;
 
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ISO17025Views
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ISO17025Views
 {
      /// <summary>
      /// ISO17025_GeneralTestProgramStationView.xaml 的互動邏輯
@@ -42,7 +42,7 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ISO17025Views
           private void wndTestProgram_PreviewKeyUp(object sender, KeyEventArgs e)
           {
                var viewModel = this.DataContext as ISO17025_GeneralTestProgramViewModel;
-               if (viewModel != null && viewModel.ProgramStatus == Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.CollectingData && viewModel.IsOpenDataInputPanel)
+               if (viewModel != null && viewModel.ProgramStatus == Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.CollectingData && viewModel.IsOpenDataInputPanel)
                {
                     #region 數據輸入狀態下，Enter 為自動切換至下個 DUT 用
                     if (e.Key == Key.Return)

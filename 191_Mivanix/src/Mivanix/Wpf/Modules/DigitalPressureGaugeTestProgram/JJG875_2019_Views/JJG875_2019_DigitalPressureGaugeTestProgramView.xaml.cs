@@ -5,17 +5,17 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Metro.Controls;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Util;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModels;
-using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram;
+using Cal2.Metro.Controls;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Util;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModels;
+using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram;
 
 
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_Views
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_Views
 {
     /// <summary>
     /// 数字压力计校准程序，标准国标JJG 875－2019

@@ -1,4 +1,4 @@
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Properties
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Properties
 {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -19,7 +19,7 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Properties
             {
                 if (resourceMan == null)
                 {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Properties.Resources", typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

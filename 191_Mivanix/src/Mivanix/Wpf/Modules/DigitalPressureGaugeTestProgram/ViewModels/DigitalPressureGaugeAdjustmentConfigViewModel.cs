@@ -1,17 +1,17 @@
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
 {
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
 
-    using Mivanix.Device.Interfaces.Pressure;
-    using Mivanix.MetrologyBase;
-    using Mivanix.Wpf.ModuleBase.Localization;
-    using Mivanix.Util;
-    using Mivanix.Windows.Interfaces;
-    using Mivanix.Windows.Mvvm;
-    using Mivanix.Wpf.ModuleBase;
+    using Cal2.Device.Interfaces.Pressure;
+    using Cal2.MetrologyBase;
+    using Cal2.Wpf.ModuleBase.Localization;
+    using Cal2.Util;
+    using Cal2.Windows.Interfaces;
+    using Cal2.Windows.Mvvm;
+    using Cal2.Wpf.ModuleBase;
 
     /// <summary>
     /// 裝置調校設定view model

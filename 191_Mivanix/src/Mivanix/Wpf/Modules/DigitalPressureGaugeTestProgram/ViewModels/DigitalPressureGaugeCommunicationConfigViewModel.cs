@@ -1,4 +1,4 @@
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
 {
     using System;
     using System.Collections.ObjectModel;
@@ -9,22 +9,22 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
 
     using Newtonsoft.Json;
 
-    using Mivanix.Core;
-    using Mivanix.Device.Base;
-    using Mivanix.Device.Communications;
-    using Mivanix.Device.Interfaces.Base;
+    using Cal2.Core;
+    using Cal2.Device.Base;
+    using Cal2.Device.Communications;
+    using Cal2.Device.Interfaces.Base;
 
-    using Mivanix.DomainModel.TestConfiguration;
-    using Mivanix.MetrologyBase;
-    using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram;
-    using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
-    using Mivanix.Wpf.ModuleBase.Localization;
-    using Mivanix.Wpf.ModuleBase;
-    using Mivanix.Wpf.ModuleBase.Configuration;
-    using Mivanix.Wpf.ModuleBase.Core;
-    using Mivanix.Util;
-    using Mivanix.Windows.Interfaces;
-    using Mivanix.Windows.Mvvm;
+    using Cal2.DomainModel.TestConfiguration;
+    using Cal2.MetrologyBase;
+    using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram;
+    using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
+    using Cal2.Wpf.ModuleBase.Localization;
+    using Cal2.Wpf.ModuleBase;
+    using Cal2.Wpf.ModuleBase.Configuration;
+    using Cal2.Wpf.ModuleBase.Core;
+    using Cal2.Util;
+    using Cal2.Windows.Interfaces;
+    using Cal2.Windows.Mvvm;
 
     /// <summary>
     /// Dialog view model that builds one communication entry per test station, checks that each
@@ -266,8 +266,8 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                             {
                                 // Opening the connection is not enough: the device must implement
                                 // IPressureGauge and IsExist() must return true.
-                                if ((configInstance.CommInstance is Mivanix.Device.Interfaces.Pressure.IPressureGauge)
-                                    && (configInstance.CommInstance as Mivanix.Device.Interfaces.Pressure.IPressureGauge).IsExist())
+                                if ((configInstance.CommInstance is Cal2.Device.Interfaces.Pressure.IPressureGauge)
+                                    && (configInstance.CommInstance as Cal2.Device.Interfaces.Pressure.IPressureGauge).IsExist())
                                 {
                                     stationCommConfig.IsVerified = true;
                                 }

@@ -5,26 +5,26 @@ using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
 
-using Mivanix.Core.Exceptions;
-using Mivanix.Core.Extensions;
-using Mivanix.DataAccess;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
-using Mivanix.Util;
-using Mivanix.Wpf.Modules.BaseData.BusinessServices;
-using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.UUT.Entities;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Core.Exceptions;
+using Cal2.Core.Extensions;
+using Cal2.DataAccess;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.Util;
+using Cal2.Wpf.Modules.BaseData.BusinessServices;
+using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.UUT.Entities;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 using Newtonsoft.Json;
-using Mivanix.DomainModel;
-using Mivanix.Wpf.ModuleBase.Configuration;
+using Cal2.DomainModel;
+using Cal2.Wpf.ModuleBase.Configuration;
 
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
 {
     /// <summary>
     /// 数字压力计测试程序站体配置视图模型

@@ -1,42 +1,42 @@
-using Mivanix.Core.Collections;
-using Mivanix.Core.Extensions;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.ProfileVerify;
-using Mivanix.DomainModel.Calibration.ProfileVerify.JJG875_2019;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
-using Mivanix.MetrologyBase;
-using Mivanix.Util;
-using Mivanix.Wpf.Helpers.Extensions;
-using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
-using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModels;
-using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModels.ViewModelFactory;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.TestSolutions.ViewModels;
+using Cal2.Core.Collections;
+using Cal2.Core.Extensions;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.ProfileVerify;
+using Cal2.DomainModel.Calibration.ProfileVerify.JJG875_2019;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.MetrologyBase;
+using Cal2.Util;
+using Cal2.Wpf.Helpers.Extensions;
+using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
+using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModels;
+using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModels.ViewModelFactory;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.UUT.Base;
-using Mivanix.Wpf.Modules.UUT.Entities;
+using Cal2.Wpf.Modules.UUT.Base;
+using Cal2.Wpf.Modules.UUT.Entities;
 using Selbera.Comm.Devices;
-using Mivanix.Wpf.Modules.UUT;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels.Decorator;
-using Mivanix.Windows.Mvvm;
+using Cal2.Wpf.Modules.UUT;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Decorator;
+using Cal2.Windows.Mvvm;
 using Selbera.Comm.Core;
-using Mivanix.Logger;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Communications;
-using Mivanix.Device.Base;
+using Cal2.Logger;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Communications;
+using Cal2.Device.Base;
 
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels {
-	using UUT = Mivanix.DomainModel.UUT;
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels {
+	using UUT = Cal2.DomainModel.UUT;
 
 	public partial class DigitalPressureGaugeStationViewModel : PressureTestProgramStationViewModel {
 
@@ -106,7 +106,7 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels {
 		/// converted result even when it is not a DigitalPressureGaugeCalibrationProfile, and then
 		/// test items are not initialized.
 		/// </summary>
-		protected override Mivanix.DomainModel.Calibration.Profiles.CalibrationProfileBase CreateCalibrationProfile(UUT uut, Mivanix.DomainModel.Calibration.Profiles.CalibrationProfileBase profile) {
+		protected override Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase CreateCalibrationProfile(UUT uut, Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase profile) {
 			CalibrationProfileBase calProfile = base.CreateCalibrationProfile(uut, profile);
 			var result = DigitalPressureGaugeCalibrationProfile.CreateProfile(calProfile, TestProgramViewModel.TestConfiguration) as PressureCalibrationProfile;
 			DigitalPressureGaugeCalibrationProfile dpgProfile = result as DigitalPressureGaugeCalibrationProfile;

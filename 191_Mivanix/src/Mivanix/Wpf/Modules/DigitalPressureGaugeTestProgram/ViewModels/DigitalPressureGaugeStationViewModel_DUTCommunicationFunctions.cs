@@ -1,27 +1,27 @@
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
-using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels.Decorator;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
+using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Decorator;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Core.Extensions;
-using Mivanix.Logger;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.MetrologyBase;
-using Mivanix.DomainModel;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Core.Extensions;
+using Cal2.Logger;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.MetrologyBase;
+using Cal2.DomainModel;
 using Newtonsoft.Json;
-using Mivanix.Util;
+using Cal2.Util;
 
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels {
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels {
 	public partial class DigitalPressureGaugeStationViewModel : PressureTestProgramStationViewModel {
 
 		#region - Communication Properties -

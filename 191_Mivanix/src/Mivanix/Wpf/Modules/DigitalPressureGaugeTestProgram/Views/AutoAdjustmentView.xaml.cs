@@ -1,7 +1,7 @@
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Views
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Views
 {
     [ExportUIVisualizer("Cal2UI_TestProgram_AutoAdjustmentView")]
     public partial class AutoAdjustmentView : MetroWindow

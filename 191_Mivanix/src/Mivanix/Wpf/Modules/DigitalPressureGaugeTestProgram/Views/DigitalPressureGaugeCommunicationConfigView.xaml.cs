@@ -1,7 +1,7 @@
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Views
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Views
 {
-    using Mivanix.Metro.Controls;
-    using Mivanix.Windows.UI;
+    using Cal2.Metro.Controls;
+    using Cal2.Windows.UI;
     using System.Windows.Controls;
 
     [ExportUIVisualizer("Cal2UI_PressureTestProgram_DigitalPressureGaugeDUTCommunicationConfigView")]

@@ -1,4 +1,4 @@
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Views
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Views
 {
     using System;
     using System.Windows;
@@ -8,14 +8,14 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Views
     using System.Windows.Input;
     using System.Windows.Media.Animation;
     using System.ComponentModel.Composition;
-    using Mivanix.Device.Interfaces;
-    using Mivanix.Metro.Controls;
-    using Mivanix.Windows.UI;
-    using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModels;
-    using Mivanix.DomainModel.Calibration.SetPointData;
-    using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels;
-    using Mivanix.Wpf.Modules.TestProgramBase;
-    using Mivanix.Util;
+    using Cal2.Device.Interfaces;
+    using Cal2.Metro.Controls;
+    using Cal2.Windows.UI;
+    using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModels;
+    using Cal2.DomainModel.Calibration.SetPointData;
+    using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels;
+    using Cal2.Wpf.Modules.TestProgramBase;
+    using Cal2.Util;
     using System.Windows.Threading;
 
     [PartCreationPolicy(CreationPolicy.NonShared)]

@@ -1,8 +1,8 @@
-namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Views
+namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Views
 {
-    using Mivanix.Metro;
-    using Mivanix.Util;
-    using Mivanix.Windows.UI;
+    using Cal2.Metro;
+    using Cal2.Util;
+    using Cal2.Windows.UI;
     using System;
     using System.ComponentModel.Composition;
     using System.Diagnostics;
@@ -10,11 +10,11 @@ namespace Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.Views
     using System.Windows.Controls;
     using System.Windows.Input;
     using System.Windows.Threading;
-    using Mivanix.Metro.Controls;
-    using Mivanix.Device.Interfaces;
-    using Mivanix.DomainModel.Calibration.SetPointData;
-    using Mivanix.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels;
-    using Mivanix.Wpf.Modules.TestProgramBase;
+    using Cal2.Metro.Controls;
+    using Cal2.Device.Interfaces;
+    using Cal2.DomainModel.Calibration.SetPointData;
+    using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels;
+    using Cal2.Wpf.Modules.TestProgramBase;
     using System.Windows.Controls.Primitives;
 
     [PartCreationPolicy(CreationPolicy.NonShared)]

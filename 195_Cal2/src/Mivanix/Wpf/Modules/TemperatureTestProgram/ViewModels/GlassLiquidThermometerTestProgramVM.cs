@@ -1,23 +1,23 @@
 using System;
 using System.Linq;
 using System.ComponentModel.Composition;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using System.Windows;
-using TD = Mivanix.DomainModel.Calibration.TestData.Temperatures;
-using Mivanix.MetrologyBase;
-using Mivanix.Windows.Mvvm;
+using TD = Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.MetrologyBase;
+using Cal2.Windows.Mvvm;
 using System.Windows.Controls;
-using Mivanix.Windows.Interfaces;
+using Cal2.Windows.Interfaces;
 using UserControl = System.Windows.Controls.UserControl;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels;
-using SetPointData = Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using TestData = Mivanix.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
+using SetPointData = Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using TestData = Cal2.DomainModel.Calibration.TestData.Temperatures;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
 {
     /// <summary> 玻璃液体温度计检定任务界面的ViewModel类 </summary>
 

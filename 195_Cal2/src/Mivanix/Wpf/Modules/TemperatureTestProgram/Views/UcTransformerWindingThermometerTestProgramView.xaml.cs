@@ -3,25 +3,25 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Input;
-using Mivanix.Domain.Topic;
-using Mivanix.Dto.Entities.General;
-using Mivanix.Interface.UI;
-using Mivanix.Platform.Interface;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Command;
-using Mivanix.Wpf.ModuleBase.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Services;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Configs;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Behaviors;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Controls;
-using Mivanix.Wpf.Modules.TemperatureCalBase.DisplayModeBehaviors;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModelModule;
-using Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.Transformer;
+using Cal2.Domain.Topic;
+using Cal2.Dto.Entities.General;
+using Cal2.Interface.UI;
+using Cal2.Platform.Interface;
+using Cal2.Windows.UI;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Command;
+using Cal2.Wpf.ModuleBase.ModuleBase;
+using Cal2.Wpf.ModuleBase.Services;
+using Cal2.Wpf.Modules.TemperatureCalBase.Configs;
+using Cal2.Wpf.Modules.TemperatureCalBase.Behaviors;
+using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
+using Cal2.Wpf.Modules.TemperatureCalBase.DisplayModeBehaviors;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModelModule;
+using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Transformer;
 using Transformer;
-using Container = Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.Transformer.Container;
+using Container = Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Transformer.Container;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views
 {
     /// <summary>
     /// UcTransformerWindingThermometerTestProgramView.xaml 的交互逻辑

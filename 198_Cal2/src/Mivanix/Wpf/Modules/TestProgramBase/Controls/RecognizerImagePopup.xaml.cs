@@ -7,9 +7,9 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using System.IO;
-using Mivanix.Util;
+using Cal2.Util;
 
-namespace Mivanix.Wpf.Modules.TestProgramBase.Controls
+namespace Cal2.Wpf.Modules.TestProgramBase.Controls
 {
     /// <summary>
     /// Interaction logic for RecognizerImagePopup.xaml

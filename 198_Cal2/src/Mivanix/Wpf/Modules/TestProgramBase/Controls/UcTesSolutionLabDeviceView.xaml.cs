@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.TestProgramBase.Controls
+namespace Cal2.Wpf.Modules.TestProgramBase.Controls
 {
     /// <summary>
     /// UcTesSolutionLabDeviceView.xaml 的交互逻辑

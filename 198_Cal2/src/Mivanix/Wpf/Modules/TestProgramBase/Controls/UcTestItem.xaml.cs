@@ -1,9 +1,9 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Windows.Interfaces;
+using Cal2.Windows.Interfaces;
 
-namespace Mivanix.Wpf.Modules.TestProgramBase.Controls
+namespace Cal2.Wpf.Modules.TestProgramBase.Controls
 {
     /// <summary>
     /// Interaction logic for UcTestItem.xaml

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace Mivanix.Wpf.Modules.TestProgramBase.Controls
+namespace Cal2.Wpf.Modules.TestProgramBase.Controls
 {
     /// <summary>
     /// Interaction logic for UcTestSolutionUsingReferenceGroupView.xaml

@@ -4,32 +4,32 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using Mivanix.UserPlugs.UserPlugsBase;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.Helpers.Common;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.UserPlugs.UserPlugsBase;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.Helpers.Common;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 using System.Text;
-using Mivanix.MetrologyBase.Scanner;
-using Mivanix.Metro.Test.Calibration;
-using Mivanix.DataAccess;
-using Mivanix.MetrologyBase;
-using Mivanix.Utility.ZipCompress;
-using Mivanix.DomainModel.Resources;
-using Mivanix.Utility;
+using Cal2.MetrologyBase.Scanner;
+using Cal2.Metro.Test.Calibration;
+using Cal2.DataAccess;
+using Cal2.MetrologyBase;
+using Cal2.Utility.ZipCompress;
+using Cal2.DomainModel.Resources;
+using Cal2.Utility;
 using System.IO;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.Steps;
-using Mivanix.Wpf.Modules.TestSolutions.CalibrationControllers;
-using Mivanix.DomainModel.Resources.Cylinder;
-using Mivanix.UserPlugs.UserPlugsBase.DialogConfig;
-using Mivanix.UserPlugs.UserPlugsBase.MES;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.Steps;
+using Cal2.Wpf.Modules.TestSolutions.CalibrationControllers;
+using Cal2.DomainModel.Resources.Cylinder;
+using Cal2.UserPlugs.UserPlugsBase.DialogConfig;
+using Cal2.UserPlugs.UserPlugsBase.MES;
 
-namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
+namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
     public abstract partial class PressureTestProgramBaseViewModel : TestProgramViewModelBase
     {

@@ -5,20 +5,20 @@ using System.ComponentModel.Composition;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
-using Mivanix.Device.Base.Exceptions;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.MeasureValue;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.TestProgramBase.Camera;
+using Cal2.Device.Base.Exceptions;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.MeasureValue;
+using Cal2.Windows.Interfaces;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.TestProgramBase.Camera;
 
-namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
+namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
 	public abstract partial class PressureTestProgramBaseViewModel : TestProgramViewModelBase
 	{

@@ -5,72 +5,72 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using Mivanix.Core;
-using Mivanix.DataAccess;
-using Mivanix.Device.Base.Communications.Mode;
-using Mivanix.Device.Base.MultimeterAssisting;
-using Mivanix.Device.Base.ParallelCollector;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.FlowProcedure;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
-using Mivanix.Metrology.Helper;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.MeasureValue;
-using Mivanix.Net02.Gen2UI.AutoReader;
-using Mivanix.UserPlugin;
-using Mivanix.UserPlugin.CertificateTextPreprocessor;
-using Mivanix.UserPlugin.Param;
-using Mivanix.UserPlugin.TAR;
-using Mivanix.Util;
-using Mivanix.Util.Security;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.CommonResx;
-using Mivanix.Wpf.Helpers;
-using Mivanix.Wpf.Modules.BaseData.Process;
-using Mivanix.Wpf.Modules.BaseData.Validator;
-using Mivanix.Wpf.Modules.BaseData.ViewModels.HelpScreen;
-using Mivanix.Wpf.Modules.LabDevices.Helper;
-using Mivanix.Wpf.Modules.TestProgramBase.Helper;
-using Mivanix.Wpf.Modules.TestProgramBase.Views;
-using Mivanix.Wpf.Modules.TestSolutions.Validator;
-using Mivanix.Wpf.Modules.TestSolutions.Views.Wizard;
-using Mivanix.Device.Base;
-using Mivanix.Device.Base.AutoCamera;
-using Mivanix.Device.Base.InstrumentRecognizer;
-using Mivanix.Device.Base.Others;
-using Mivanix.Device.Communications;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.Device.Interfaces.Others;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.Metrology;
-using Mivanix.Wpf.Modules.TestProgramBase.Camera;
-using Mivanix.Wpf.Modules.TestProgramBase.Validator;
-using Mivanix.Wpf.Modules.TestSolutions.Views.BaseData;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Core;
+using Cal2.DataAccess;
+using Cal2.Device.Base.Communications.Mode;
+using Cal2.Device.Base.MultimeterAssisting;
+using Cal2.Device.Base.ParallelCollector;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.FlowProcedure;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.Metrology.Helper;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.MeasureValue;
+using Cal2.Net02.Gen2UI.AutoReader;
+using Cal2.UserPlugin;
+using Cal2.UserPlugin.CertificateTextPreprocessor;
+using Cal2.UserPlugin.Param;
+using Cal2.UserPlugin.TAR;
+using Cal2.Util;
+using Cal2.Util.Security;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.CommonResx;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Modules.BaseData.Process;
+using Cal2.Wpf.Modules.BaseData.Validator;
+using Cal2.Wpf.Modules.BaseData.ViewModels.HelpScreen;
+using Cal2.Wpf.Modules.LabDevices.Helper;
+using Cal2.Wpf.Modules.TestProgramBase.Helper;
+using Cal2.Wpf.Modules.TestProgramBase.Views;
+using Cal2.Wpf.Modules.TestSolutions.Validator;
+using Cal2.Wpf.Modules.TestSolutions.Views.Wizard;
+using Cal2.Device.Base;
+using Cal2.Device.Base.AutoCamera;
+using Cal2.Device.Base.InstrumentRecognizer;
+using Cal2.Device.Base.Others;
+using Cal2.Device.Communications;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.Others;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.Metrology;
+using Cal2.Wpf.Modules.TestProgramBase.Camera;
+using Cal2.Wpf.Modules.TestProgramBase.Validator;
+using Cal2.Wpf.Modules.TestSolutions.Views.BaseData;
+using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.ACal.Dto;
-using Mivanix.Core.Extensions;
+using Cal2.Core.Extensions;
 
 
-using Mivanix.Wpf.Modules.TestProgramBase.Events;
+using Cal2.Wpf.Modules.TestProgramBase.Events;
 using AForge.Imaging.Recognition;
 using System.Threading.Tasks;
 using System.Threading;
-using Mivanix.Device.Base.Devices;
-using Mivanix.Windows.Interfaces;
+using Cal2.Device.Base.Devices;
+using Cal2.Windows.Interfaces;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
 using System.Drawing;
-using Mivanix.Net02.Helper;
-using Mivanix.UserPlugin.Text;
+using Cal2.Net02.Helper;
+using Cal2.UserPlugin.Text;
 using System.Drawing.Imaging;
-using Mivanix.UserPlugin.Param.ResolutionParam;
-using Mivanix.Device.Base.Communications;
-namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
+using Cal2.UserPlugin.Param.ResolutionParam;
+using Cal2.Device.Base.Communications;
+namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
     public abstract partial class PressureTestProgramBaseViewModel : TestProgramViewModelBase
     {
@@ -145,7 +145,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
         protected Thread adjustmentProcedureThread;
         protected Thread readLiveDataThread;
         protected Thread uutLiveDataThread;
-        private Mivanix.MetrologyBase.Pressure _RealReferencePressure;
+        private Cal2.MetrologyBase.Pressure _RealReferencePressure;
         private PressureControllerMeasureValue _RealControllerValue;
         private bool _IsUnknownRealControllerValueTargetPressurePressureStringValue;
         private ObservableCollection<ConfigurableDevice> _AllPressureControllers;
@@ -515,7 +515,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
                 para.ImageSavingFolder = ScanedCameraList[0].CameraParameter.ImageSavingFolder;
                 para.IsUpExposure = ScanedCameraList[0].CameraParameter.IsUpExposure;
                 var viewModel = new CameraSettingViewModel(para);
-                var result = _uiVisualizer.ShowDialog("Mivanix.Wpf.Modules.TestProgramBase.Camera.CameraSettingView", viewModel);
+                var result = _uiVisualizer.ShowDialog("Cal2.Wpf.Modules.TestProgramBase.Camera.CameraSettingView", viewModel);
                 // Calling Value on a null dialog result throws, so a null result cannot be treated
                 // as a cancel here.
                 if (result.Value)
@@ -630,7 +630,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
                         {
                             // A dialog result that is null or false cancels setup, and the camera
                             // player stays hidden.
-                            isOK = _uiVisualizer.ShowDialog("Mivanix.Wpf.Modules.TestProgramBase.Camera.CameraDistributionView", cameraDistribution).Value;
+                            isOK = _uiVisualizer.ShowDialog("Cal2.Wpf.Modules.TestProgramBase.Camera.CameraDistributionView", cameraDistribution).Value;
                         }));
 
                     }

@@ -1,12 +1,12 @@
-using Mivanix.Core.Interfaces;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.Accuracy;
-using Mivanix.Wpf.Modules.TestProgramBase.Camera;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels.Electrical;
+using Cal2.Core.Interfaces;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Accuracy;
+using Cal2.Wpf.Modules.TestProgramBase.Camera;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -14,34 +14,34 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Mivanix.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2Chart.DynamicDataDisplay.Charts;
-using Mivanix.DomainModel.Calibration.TestItem.TestResultItem;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
-using Mivanix.DomainModel.Calibration.UUTInfo.ACALSN;
-using Mivanix.DomainModel.Uncertainty.EvaluationDatas;
-using Mivanix.DomainModel.Uncertainty.Models;
-using Mivanix.Wpf.ModuleBase.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.ModuleBase.Messaging;
-using Mivanix.Core.Services;
-using Mivanix.Windows.Interfaces;
+using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.DomainModel.Calibration.UUTInfo.ACALSN;
+using Cal2.DomainModel.Uncertainty.EvaluationDatas;
+using Cal2.DomainModel.Uncertainty.Models;
+using Cal2.Wpf.ModuleBase.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Messaging;
+using Cal2.Core.Services;
+using Cal2.Windows.Interfaces;
 using Cal2Chart.Helper;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Converter;
-using Mivanix.Device.Base.InstrumentRecognizer;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.Wpf.ModuleBase.Views;
-using Mivanix.Wpf.Business.ViewModels;
-using Mivanix.Wpf.Business.Base.ViewModels;
-using Mivanix.Wpf.Modules.DataProgramBase.ViewModels;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Converter;
+using Cal2.Device.Base.InstrumentRecognizer;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.Wpf.ModuleBase.Views;
+using Cal2.Wpf.Business.ViewModels;
+using Cal2.Wpf.Business.Base.ViewModels;
+using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 
-namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
+namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
-    public abstract class UUTTestPanelViewModelBase : Mivanix.Windows.Mvvm.ViewModel, ISequencedObject
+    public abstract class UUTTestPanelViewModelBase : Cal2.Windows.Mvvm.ViewModel, ISequencedObject
     {
         [Import]
         protected IUIVisualizer _uiVisualizer = null;
@@ -162,23 +162,23 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
             {
                 RaisePropertyChanged("TestProgramViewModel");
             }
-            EditUUTInfoCommand = new Mivanix.Windows.Mvvm.DelegateCommand(EditUUTInfo, () => this.CanEditUUTInfo);
-            OpenTestDataWindowCommand = new Mivanix.Windows.Mvvm.DelegateCommand(OpenTestDataWindow, () => this.CanOpenTestDataWindow);
-            CloseUUTTestPanelCommand = new Mivanix.Windows.Mvvm.DelegateCommand(CloseUUTTestPanel, () => this.CanCloseUUTTestPanel);
-            SaveUUTPanelTestDataCommand = new Mivanix.Windows.Mvvm.DelegateCommand(SaveUUTPanelTestData, () => this.CanSaveUUTPanelTest);
-            ExtendUUTTestPanelWidthCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ExtendUUTTestPanelWidth, () => this.CanExtendUUTTestPanelWidth);
-            ShrinkUUTTestPanelWidthCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ShrinkUUTTestPanelWidth, () => this.CanShrinkUUTTestPanelWidth);
-            UUTGotFocusCommand = new Mivanix.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(GotUUTDataInputFocus);
-            UUTLostFocusCommand = new Mivanix.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(LoseUUTDataInputFocus);
-            ShowErrorGraphCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ShowErrorGraph);
-            ResetConfirmedDUTValueCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ResetConfirmedDUTValue);
-            SetDefaultValueCommand = new Mivanix.Windows.Mvvm.DelegateCommand(SetDefaultValue, () => this.CanPaddingTestData);
-            SelectNotPassCauseCommand = new Mivanix.Windows.Mvvm.DelegateCommand<object>(SelectNotPassCause);
-            OpenChannelMenuCommand = new Mivanix.Windows.Mvvm.DelegateCommand(OpenChannelMenu);
-            SelectedChannelCommand = new Mivanix.Windows.Mvvm.DelegateCommand<object>(SelectedChannel);
-            EditTestItemCommand = new Mivanix.Windows.Mvvm.DelegateCommand<object>(EditTestItem);
-            ZeroCalibrationStateManualChangeCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ZeroCalibrationStateManualChange);
-            ImageRecognitionFeedbackCommand = new Mivanix.Windows.Mvvm.DelegateCommand<object>(ImageRecognitionFeedback);
+            EditUUTInfoCommand = new Cal2.Windows.Mvvm.DelegateCommand(EditUUTInfo, () => this.CanEditUUTInfo);
+            OpenTestDataWindowCommand = new Cal2.Windows.Mvvm.DelegateCommand(OpenTestDataWindow, () => this.CanOpenTestDataWindow);
+            CloseUUTTestPanelCommand = new Cal2.Windows.Mvvm.DelegateCommand(CloseUUTTestPanel, () => this.CanCloseUUTTestPanel);
+            SaveUUTPanelTestDataCommand = new Cal2.Windows.Mvvm.DelegateCommand(SaveUUTPanelTestData, () => this.CanSaveUUTPanelTest);
+            ExtendUUTTestPanelWidthCommand = new Cal2.Windows.Mvvm.DelegateCommand(ExtendUUTTestPanelWidth, () => this.CanExtendUUTTestPanelWidth);
+            ShrinkUUTTestPanelWidthCommand = new Cal2.Windows.Mvvm.DelegateCommand(ShrinkUUTTestPanelWidth, () => this.CanShrinkUUTTestPanelWidth);
+            UUTGotFocusCommand = new Cal2.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(GotUUTDataInputFocus);
+            UUTLostFocusCommand = new Cal2.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(LoseUUTDataInputFocus);
+            ShowErrorGraphCommand = new Cal2.Windows.Mvvm.DelegateCommand(ShowErrorGraph);
+            ResetConfirmedDUTValueCommand = new Cal2.Windows.Mvvm.DelegateCommand(ResetConfirmedDUTValue);
+            SetDefaultValueCommand = new Cal2.Windows.Mvvm.DelegateCommand(SetDefaultValue, () => this.CanPaddingTestData);
+            SelectNotPassCauseCommand = new Cal2.Windows.Mvvm.DelegateCommand<object>(SelectNotPassCause);
+            OpenChannelMenuCommand = new Cal2.Windows.Mvvm.DelegateCommand(OpenChannelMenu);
+            SelectedChannelCommand = new Cal2.Windows.Mvvm.DelegateCommand<object>(SelectedChannel);
+            EditTestItemCommand = new Cal2.Windows.Mvvm.DelegateCommand<object>(EditTestItem);
+            ZeroCalibrationStateManualChangeCommand = new Cal2.Windows.Mvvm.DelegateCommand(ZeroCalibrationStateManualChange);
+            ImageRecognitionFeedbackCommand = new Cal2.Windows.Mvvm.DelegateCommand<object>(ImageRecognitionFeedback);
             _TestProgramViewModel = ptpViewModel;            
             InitializeTestData();
             InitializeOtherItemTestData();
@@ -243,18 +243,18 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
             {
                 RaisePropertyChanged("TestProgramViewModel");
             }
-            EditUUTInfoCommand = new Mivanix.Windows.Mvvm.DelegateCommand(EditUUTInfo, () => this.CanEditUUTInfo);
-            OpenTestDataWindowCommand = new Mivanix.Windows.Mvvm.DelegateCommand(OpenTestDataWindow, () => this.CanOpenTestDataWindow);
-            CloseUUTTestPanelCommand = new Mivanix.Windows.Mvvm.DelegateCommand(CloseUUTTestPanel, () => this.CanCloseUUTTestPanel);
-            SaveUUTPanelTestDataCommand = new Mivanix.Windows.Mvvm.DelegateCommand(SaveUUTPanelTestData, () => this.CanSaveUUTPanelTest);
-            ExtendUUTTestPanelWidthCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ExtendUUTTestPanelWidth, () => this.CanExtendUUTTestPanelWidth);
-            ShrinkUUTTestPanelWidthCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ShrinkUUTTestPanelWidth, () => this.CanShrinkUUTTestPanelWidth);
-            UUTGotFocusCommand = new Mivanix.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(GotUUTDataInputFocus);
-            UUTLostFocusCommand = new Mivanix.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(LoseUUTDataInputFocus);
-            ShowErrorGraphCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ShowErrorGraph);
-            ResetConfirmedDUTValueCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ResetConfirmedDUTValue);
-            SetDefaultValueCommand = new Mivanix.Windows.Mvvm.DelegateCommand(SetDefaultValue, () => this.CanPaddingTestData);
-            SelectNotPassCauseCommand = new Mivanix.Windows.Mvvm.DelegateCommand<object>(SelectNotPassCause);
+            EditUUTInfoCommand = new Cal2.Windows.Mvvm.DelegateCommand(EditUUTInfo, () => this.CanEditUUTInfo);
+            OpenTestDataWindowCommand = new Cal2.Windows.Mvvm.DelegateCommand(OpenTestDataWindow, () => this.CanOpenTestDataWindow);
+            CloseUUTTestPanelCommand = new Cal2.Windows.Mvvm.DelegateCommand(CloseUUTTestPanel, () => this.CanCloseUUTTestPanel);
+            SaveUUTPanelTestDataCommand = new Cal2.Windows.Mvvm.DelegateCommand(SaveUUTPanelTestData, () => this.CanSaveUUTPanelTest);
+            ExtendUUTTestPanelWidthCommand = new Cal2.Windows.Mvvm.DelegateCommand(ExtendUUTTestPanelWidth, () => this.CanExtendUUTTestPanelWidth);
+            ShrinkUUTTestPanelWidthCommand = new Cal2.Windows.Mvvm.DelegateCommand(ShrinkUUTTestPanelWidth, () => this.CanShrinkUUTTestPanelWidth);
+            UUTGotFocusCommand = new Cal2.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(GotUUTDataInputFocus);
+            UUTLostFocusCommand = new Cal2.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(LoseUUTDataInputFocus);
+            ShowErrorGraphCommand = new Cal2.Windows.Mvvm.DelegateCommand(ShowErrorGraph);
+            ResetConfirmedDUTValueCommand = new Cal2.Windows.Mvvm.DelegateCommand(ResetConfirmedDUTValue);
+            SetDefaultValueCommand = new Cal2.Windows.Mvvm.DelegateCommand(SetDefaultValue, () => this.CanPaddingTestData);
+            SelectNotPassCauseCommand = new Cal2.Windows.Mvvm.DelegateCommand<object>(SelectNotPassCause);
             PROTestProgramViewModel = ptpViewModel;
             InitializeTestData();
             InitializeOtherItemTestData();
@@ -314,18 +314,18 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
             {
                 RaisePropertyChanged("TestProgramViewModel");
             }
-            EditUUTInfoCommand = new Mivanix.Windows.Mvvm.DelegateCommand(EditUUTInfo, () => this.CanEditUUTInfo);
-            OpenTestDataWindowCommand = new Mivanix.Windows.Mvvm.DelegateCommand(OpenTestDataWindow, () => this.CanOpenTestDataWindow);
-            CloseUUTTestPanelCommand = new Mivanix.Windows.Mvvm.DelegateCommand(CloseUUTTestPanel, () => this.CanCloseUUTTestPanel);
-            SaveUUTPanelTestDataCommand = new Mivanix.Windows.Mvvm.DelegateCommand(SaveUUTPanelTestData, () => this.CanSaveUUTPanelTest);
-            ExtendUUTTestPanelWidthCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ExtendUUTTestPanelWidth, () => this.CanExtendUUTTestPanelWidth);
-            ShrinkUUTTestPanelWidthCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ShrinkUUTTestPanelWidth, () => this.CanShrinkUUTTestPanelWidth);
-            UUTGotFocusCommand = new Mivanix.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(GotUUTDataInputFocus);
-            UUTLostFocusCommand = new Mivanix.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(LoseUUTDataInputFocus);
-            ShowErrorGraphCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ShowErrorGraph);
-            ResetConfirmedDUTValueCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ResetConfirmedDUTValue);
-            SetDefaultValueCommand = new Mivanix.Windows.Mvvm.DelegateCommand(SetDefaultValue, () => this.CanPaddingTestData);
-            SelectNotPassCauseCommand = new Mivanix.Windows.Mvvm.DelegateCommand<object>(SelectNotPassCause);
+            EditUUTInfoCommand = new Cal2.Windows.Mvvm.DelegateCommand(EditUUTInfo, () => this.CanEditUUTInfo);
+            OpenTestDataWindowCommand = new Cal2.Windows.Mvvm.DelegateCommand(OpenTestDataWindow, () => this.CanOpenTestDataWindow);
+            CloseUUTTestPanelCommand = new Cal2.Windows.Mvvm.DelegateCommand(CloseUUTTestPanel, () => this.CanCloseUUTTestPanel);
+            SaveUUTPanelTestDataCommand = new Cal2.Windows.Mvvm.DelegateCommand(SaveUUTPanelTestData, () => this.CanSaveUUTPanelTest);
+            ExtendUUTTestPanelWidthCommand = new Cal2.Windows.Mvvm.DelegateCommand(ExtendUUTTestPanelWidth, () => this.CanExtendUUTTestPanelWidth);
+            ShrinkUUTTestPanelWidthCommand = new Cal2.Windows.Mvvm.DelegateCommand(ShrinkUUTTestPanelWidth, () => this.CanShrinkUUTTestPanelWidth);
+            UUTGotFocusCommand = new Cal2.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(GotUUTDataInputFocus);
+            UUTLostFocusCommand = new Cal2.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(LoseUUTDataInputFocus);
+            ShowErrorGraphCommand = new Cal2.Windows.Mvvm.DelegateCommand(ShowErrorGraph);
+            ResetConfirmedDUTValueCommand = new Cal2.Windows.Mvvm.DelegateCommand(ResetConfirmedDUTValue);
+            SetDefaultValueCommand = new Cal2.Windows.Mvvm.DelegateCommand(SetDefaultValue, () => this.CanPaddingTestData);
+            SelectNotPassCauseCommand = new Cal2.Windows.Mvvm.DelegateCommand<object>(SelectNotPassCause);
             ElectricalTestProgramViewModel = ptpViewModel;
             InitializeTestData();
             InitializeOtherItemTestData();
@@ -364,21 +364,21 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
             {
                 RaisePropertyChanged("TestProgramViewModel");
             }
-            EditUUTInfoCommand = new Mivanix.Windows.Mvvm.DelegateCommand(EditUUTInfo, () => this.CanEditUUTInfo);
-            OpenTestDataWindowCommand = new Mivanix.Windows.Mvvm.DelegateCommand(OpenTestDataWindow, () => this.CanOpenTestDataWindow);
-            CloseUUTTestPanelCommand = new Mivanix.Windows.Mvvm.DelegateCommand(CloseUUTTestPanel, () => this.CanCloseUUTTestPanel);
-            SaveUUTPanelTestDataCommand = new Mivanix.Windows.Mvvm.DelegateCommand(SaveUUTPanelTestData, () => this.CanSaveUUTPanelTest);
-            ExtendUUTTestPanelWidthCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ExtendUUTTestPanelWidth, () => this.CanExtendUUTTestPanelWidth);
-            ShrinkUUTTestPanelWidthCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ShrinkUUTTestPanelWidth, () => this.CanShrinkUUTTestPanelWidth);
-            UUTGotFocusCommand = new Mivanix.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(GotUUTDataInputFocus);
-            UUTLostFocusCommand = new Mivanix.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(LoseUUTDataInputFocus);
-            ShowErrorGraphCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ShowErrorGraph);
-            ResetConfirmedDUTValueCommand = new Mivanix.Windows.Mvvm.DelegateCommand(ResetConfirmedDUTValue);
-            SetDefaultValueCommand = new Mivanix.Windows.Mvvm.DelegateCommand(SetDefaultValue, () => this.CanPaddingTestData);
-            SelectNotPassCauseCommand = new Mivanix.Windows.Mvvm.DelegateCommand<object>(SelectNotPassCause);
-            OpenChannelMenuCommand = new Mivanix.Windows.Mvvm.DelegateCommand(OpenChannelMenu);
-            SelectedChannelCommand = new Mivanix.Windows.Mvvm.DelegateCommand<object>(SelectedChannel);
-            EditTestItemCommand = new Mivanix.Windows.Mvvm.DelegateCommand<object>(EditTestItem);
+            EditUUTInfoCommand = new Cal2.Windows.Mvvm.DelegateCommand(EditUUTInfo, () => this.CanEditUUTInfo);
+            OpenTestDataWindowCommand = new Cal2.Windows.Mvvm.DelegateCommand(OpenTestDataWindow, () => this.CanOpenTestDataWindow);
+            CloseUUTTestPanelCommand = new Cal2.Windows.Mvvm.DelegateCommand(CloseUUTTestPanel, () => this.CanCloseUUTTestPanel);
+            SaveUUTPanelTestDataCommand = new Cal2.Windows.Mvvm.DelegateCommand(SaveUUTPanelTestData, () => this.CanSaveUUTPanelTest);
+            ExtendUUTTestPanelWidthCommand = new Cal2.Windows.Mvvm.DelegateCommand(ExtendUUTTestPanelWidth, () => this.CanExtendUUTTestPanelWidth);
+            ShrinkUUTTestPanelWidthCommand = new Cal2.Windows.Mvvm.DelegateCommand(ShrinkUUTTestPanelWidth, () => this.CanShrinkUUTTestPanelWidth);
+            UUTGotFocusCommand = new Cal2.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(GotUUTDataInputFocus);
+            UUTLostFocusCommand = new Cal2.Windows.Mvvm.DelegateCommand<RoutedEventArgs>(LoseUUTDataInputFocus);
+            ShowErrorGraphCommand = new Cal2.Windows.Mvvm.DelegateCommand(ShowErrorGraph);
+            ResetConfirmedDUTValueCommand = new Cal2.Windows.Mvvm.DelegateCommand(ResetConfirmedDUTValue);
+            SetDefaultValueCommand = new Cal2.Windows.Mvvm.DelegateCommand(SetDefaultValue, () => this.CanPaddingTestData);
+            SelectNotPassCauseCommand = new Cal2.Windows.Mvvm.DelegateCommand<object>(SelectNotPassCause);
+            OpenChannelMenuCommand = new Cal2.Windows.Mvvm.DelegateCommand(OpenChannelMenu);
+            SelectedChannelCommand = new Cal2.Windows.Mvvm.DelegateCommand<object>(SelectedChannel);
+            EditTestItemCommand = new Cal2.Windows.Mvvm.DelegateCommand<object>(EditTestItem);
             // This calls the abstract InitializeTestData while the base constructor runs, before
             // derived constructors, so overrides see their own fields uninitialized. The
             // constructors also call it again afterwards.
@@ -400,13 +400,13 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
             }
             // INI values override the defaults of 90 and 20 only when they parse as integers. A
             // missing or malformed entry keeps the previous value.
-            string compressionQualityString = Mivanix.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.MySettingsFile, "CameraSetting", "CompressionQuality");
+            string compressionQualityString = Cal2.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.MySettingsFile, "CameraSetting", "CompressionQuality");
             int compressionQuality;
             if (int.TryParse(compressionQualityString, out compressionQuality))
             {
                 CompressionQuality = compressionQuality;
             }
-            string compressedSizeLimitString = Mivanix.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.MySettingsFile, "CameraSetting", "CompressedSizeLimit");
+            string compressedSizeLimitString = Cal2.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.MySettingsFile, "CameraSetting", "CompressedSizeLimit");
             int compressedSizeLimit;
             if (int.TryParse(compressedSizeLimitString, out compressedSizeLimit))
             {
@@ -424,7 +424,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
             if (TestProgramViewModel != null)
             {
                 //按下Button.Enter按钮时,NumericUpDown获取不了Focus事件，导致事件无法触发。故进行异常处理
-                Mivanix.Metro.Controls.NumericUpDown nud = e.Source as Mivanix.Metro.Controls.NumericUpDown;
+                Cal2.Metro.Controls.NumericUpDown nud = e.Source as Cal2.Metro.Controls.NumericUpDown;
                 // Focus from anything other than a NumericUpDown is swallowed here, as is a nested
                 // focus event raised while one is already being handled.
                 if (nud == null || handleNumericUpDownGetFocus)
@@ -1110,7 +1110,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
                     _CalRecord.CalibrationInfo.BusinessType = DomainModel.TestConfiguration.BusinessType.Calibration;
                 }
 
-                Mivanix.Wpf.Business.Helper.SnHelper.SetRecordNo(_CalRecord, null);
+                Cal2.Wpf.Business.Helper.SnHelper.SetRecordNo(_CalRecord, null);
                 if (TestConfiguration.Configuration.CalibrationItemList != null)
                 {
                     // Only calibration items whose service condition matches the UUT's are kept.
@@ -2616,7 +2616,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
                     _UUTTestData.UnBindingTestItemStatus();
                     if (!string.IsNullOrEmpty(_UUTTestData.ID))
                     {
-                        Mivanix.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading.ClearCache(_UUTTestData.ID);
+                        Cal2.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading.ClearCache(_UUTTestData.ID);
                     }
                 }
                 SetPropertyValue(ref _UUTTestData, value, () => this.UUTTestData);
@@ -2867,7 +2867,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
             {
                 // When image saving is off, an empty ID is returned and nothing is written.
                 // Otherwise UUTTestData must exist, because its ID names the image folder.
-                return Mivanix.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading.Save(ir.ValueMapData, UUTTestData.ID, ImageFileName, CompressionQuality, CompressedSizeLimit);
+                return Cal2.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading.Save(ir.ValueMapData, UUTTestData.ID, ImageFileName, CompressionQuality, CompressedSizeLimit);
             }
             else
                 return string.Empty;
@@ -2877,7 +2877,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
         {
             if (GlobalParam.Instance.IsSaveRecognizeImage)
             {
-                return Mivanix.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading.Save(imageData, UUTTestData.ID, ImageFileName, CompressionQuality, CompressedSizeLimit);
+                return Cal2.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading.Save(imageData, UUTTestData.ID, ImageFileName, CompressionQuality, CompressedSizeLimit);
             }
             else
                 return string.Empty;
@@ -2889,7 +2889,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
             {
                 // A rename also returns an empty ID when saving is off, so callers must accept an
                 // empty result.
-                return Mivanix.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading.Rename(UUTTestData.ID, notTappedUUTValueImageFileID, imageFileName);
+                return Cal2.Wpf.Business.Base.InstrumentRecognizer.ImageOfReading.Rename(UUTTestData.ID, notTappedUUTValueImageFileID, imageFileName);
             }
             else
                 return string.Empty;
@@ -3032,7 +3032,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
 
             uncertaintyRecord.EvaluationDate = System.DateTime.Now;
             uncertaintyRecord.UUTConfiguration = this.TestConfiguration.Configuration;
-            uncertaintyRecord.Profile = new Mivanix.DomainModel.Uncertainty.EvaluationDatas.EvaluationProfile();
+            uncertaintyRecord.Profile = new Cal2.DomainModel.Uncertainty.EvaluationDatas.EvaluationProfile();
             uncertaintyRecord.Operator = this.CalRecord.Operator;
 
             uncertaintyRecord.CurrentUUTType = UUTInfo.UUTType;
@@ -3146,7 +3146,7 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
         private DateTime _LiveDataTime;
         private TimeSpan _WaiteForTime;
         private bool _IsLiveDataValid = false;
-        private Mivanix.Wpf.ModuleBase.Views.ModalDialogViewModel _ModalDialog = new Mivanix.Wpf.ModuleBase.Views.ModalDialogViewModel();
+        private Cal2.Wpf.ModuleBase.Views.ModalDialogViewModel _ModalDialog = new Cal2.Wpf.ModuleBase.Views.ModalDialogViewModel();
 
         public double UUTLiveData
         {
@@ -3291,14 +3291,14 @@ namespace Mivanix.Wpf.Modules.TestProgramBase.ViewModels
                     ProductName = TestProgramViewModel?.TestConfiguration?.UUTType?.Name,
                     RecognizerDeviceBasicInfo = readerDeviceBasicInfo,
                 };
-                dataJson = Mivanix.Util.NewtonsoftJsonHelper.ObjectToJson(feedbackInfo);
+                dataJson = Cal2.Util.NewtonsoftJsonHelper.ObjectToJson(feedbackInfo);
             }
 
             var vm =new OnlineFeedbackViewModel(new List<string> { filePath }, FeedbackType.ImageRecognition, dataJson);            
             var result = ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_App_OnlineFeedbackView", vm, TestProgramViewModel.View, TestProgramViewModel.MyWindow);
         }
 
-        public Mivanix.Wpf.ModuleBase.Views.ModalDialogViewModel ModalDialog
+        public Cal2.Wpf.ModuleBase.Views.ModalDialogViewModel ModalDialog
         {
             get { return _ModalDialog; }
             set { SetPropertyValue(ref _ModalDialog, value, () => this.ModalDialog); }

@@ -10,28 +10,28 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using Mivanix.Core.Services;
-using Mivanix.DataAccess;
-using Mivanix.DataAccess.Config;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.Device.Base;
-using Mivanix.DomainModel.Uncertainty.EvaluationDatas;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.Business;
-using Mivanix.Wpf.Business.DataSync;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.Business.ViewModels;
-using Mivanix.Wpf.CommonResx.Treeview;
-using Mivanix.Wpf.Modules.UncertaintyCenter;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Configuration.Paging;
-using Mivanix.Wpf.ModuleBase.Installer;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Util;
+using Cal2.Core.Services;
+using Cal2.DataAccess;
+using Cal2.DataAccess.Config;
+using Cal2.DataAccess.DataClass;
+using Cal2.Device.Base;
+using Cal2.DomainModel.Uncertainty.EvaluationDatas;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.Business;
+using Cal2.Wpf.Business.DataSync;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.Business.ViewModels;
+using Cal2.Wpf.CommonResx.Treeview;
+using Cal2.Wpf.Modules.UncertaintyCenter;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Configuration.Paging;
+using Cal2.Wpf.ModuleBase.Installer;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Util;
 
-namespace Mivanix.Wpf.Modules.UncertaintyCenter.ViewModels
+namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 {
   [ExportViewModel("Cal2ModuleEvaluationData")]
   public class EvaluationDataViewModel : ModuleViewModel
@@ -713,18 +713,18 @@ namespace Mivanix.Wpf.Modules.UncertaintyCenter.ViewModels
         if (SelectedUUTTypeNode.Nodes != null && SelectedUUTTypeNode.Nodes.Count > 0)
         {
           TreeViewNode selectedNode = SelectedUUTTypeNode.Nodes.FirstOrDefault();
-          var data = selectedNode.DataContext as Mivanix.Wpf.ModuleBase.UUTClassification;
+          var data = selectedNode.DataContext as Cal2.Wpf.ModuleBase.UUTClassification;
           uutType = data.UUTTypeList.FirstOrDefault().UUTTypeID;
         }
       }
-      else if (SelectedUUTTypeNode is Mivanix.Wpf.ModuleBase.Configuration.UUTClassificationsTreeviewNode)
+      else if (SelectedUUTTypeNode is Cal2.Wpf.ModuleBase.Configuration.UUTClassificationsTreeviewNode)
       {
-        var data = SelectedUUTTypeNode.DataContext as Mivanix.Wpf.ModuleBase.UUTClassification;
+        var data = SelectedUUTTypeNode.DataContext as Cal2.Wpf.ModuleBase.UUTClassification;
         uutType = data.UUTTypeList.FirstOrDefault().UUTTypeID;
       }
-      else if (SelectedUUTTypeNode is Mivanix.Wpf.ModuleBase.Configuration.UUTTypeTreeviewNode)
+      else if (SelectedUUTTypeNode is Cal2.Wpf.ModuleBase.Configuration.UUTTypeTreeviewNode)
       {
-        var data = SelectedUUTTypeNode.DataContext as Mivanix.Wpf.ModuleBase.UUTType;
+        var data = SelectedUUTTypeNode.DataContext as Cal2.Wpf.ModuleBase.UUTType;
         uutType = data.UUTTypeID;
       }
       return uutType;

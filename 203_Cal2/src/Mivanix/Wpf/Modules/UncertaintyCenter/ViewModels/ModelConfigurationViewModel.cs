@@ -5,40 +5,40 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using Mivanix.Core;
-using Mivanix.Core.Services;
-using Mivanix.DataAccess;
-using Mivanix.DataAccess.Config;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.Device.Base;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.Uncertainty;
-using Mivanix.DomainModel.Uncertainty.Configurations;
-using Mivanix.DomainModel.Uncertainty.Models;
-using Mivanix.Wpf.Business.ViewModels;
-using Mivanix.Wpf.CommonResx.Treeview;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.Modules.UUT.ViewModel;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.CommandParameters;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Configuration.Paging;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Core;
+using Cal2.Core.Services;
+using Cal2.DataAccess;
+using Cal2.DataAccess.Config;
+using Cal2.DataAccess.DataClass;
+using Cal2.Device.Base;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.Uncertainty;
+using Cal2.DomainModel.Uncertainty.Configurations;
+using Cal2.DomainModel.Uncertainty.Models;
+using Cal2.Wpf.Business.ViewModels;
+using Cal2.Wpf.CommonResx.Treeview;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.Modules.UUT.ViewModel;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.CommandParameters;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Configuration.Paging;
+using Cal2.Wpf.ModuleBase.Localization;
 using System.IO;
 
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.Business.DataSync;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.Business.DataSync;
 using System.Windows.Controls;
 using System.Threading;
-using Mivanix.Wpf.Modules.UUT.Configuration;
-using Mivanix.Wpf.CommonResx.Helpler;
+using Cal2.Wpf.Modules.UUT.Configuration;
+using Cal2.Wpf.CommonResx.Helpler;
 using System.Windows.Forms;
 using Survey = Selbera.Domain.Data.Survey;
-using Mivanix.Util;
+using Cal2.Util;
 using System.Data.Entity;
 
-namespace Mivanix.Wpf.Modules.UncertaintyCenter.ViewModels
+namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 {
     /// <summary>
     /// View model for the model list: filters uncertainty models by the selected instrument-type

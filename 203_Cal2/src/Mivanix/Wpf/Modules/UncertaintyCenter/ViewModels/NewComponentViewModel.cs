@@ -8,26 +8,26 @@ using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.Electricity;
 using Selbera.ExpressionCal;
-using Mivanix.DataAccess.DataClass;
+using Cal2.DataAccess.DataClass;
 
 
-using Mivanix.Util;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Controls;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.Util;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Controls;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 
-using Mivanix.DomainModel.Uncertainty.Components.RepeatabilityData;
-using Mivanix.DomainModel.Uncertainty.Components;
-using Mivanix.DomainModel.Uncertainty.Components.ComponentDataSources;
-using Mivanix.DomainModel.Uncertainty;
-using Mivanix.Core.Services;
-using Mivanix.Core.Extensions;
-using Mivanix.MetrologyBase;
+using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
+using Cal2.DomainModel.Uncertainty.Components;
+using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
+using Cal2.DomainModel.Uncertainty;
+using Cal2.Core.Services;
+using Cal2.Core.Extensions;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Wpf.Modules.UncertaintyCenter.ViewModels
+namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 {
     /// <summary>
     /// Each import gets a separate instance, so dialogs do not share state.
@@ -723,7 +723,7 @@ namespace Mivanix.Wpf.Modules.UncertaintyCenter.ViewModels
                 }
                 else if (Component.UUTClassificationID == 200)
                 {
-                    UnitList = new ObservableCollection<string>(Mivanix.MetrologyBase.Unit.GetTemperatureUnits().Select(t => t.Name).ToList());
+                    UnitList = new ObservableCollection<string>(Cal2.MetrologyBase.Unit.GetTemperatureUnits().Select(t => t.Name).ToList());
                 }
                 else if (Component.UUTClassificationID == 600)
                 {

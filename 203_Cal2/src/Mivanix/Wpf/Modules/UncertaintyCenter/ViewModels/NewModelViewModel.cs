@@ -1,24 +1,24 @@
-namespace Mivanix.Wpf.Modules.UncertaintyCenter.ViewModels
+namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 {
-    using Mivanix.Core.Services;
-    using Mivanix.DataAccess;
-    using Mivanix.DataAccess.Config;
-    using Mivanix.DataAccess.DataClass;
-    using Mivanix.DomainModel;
-    using Mivanix.DomainModel.TestConfiguration;
-    using Mivanix.DomainModel.Uncertainty;
-    using Mivanix.DomainModel.Uncertainty.Components;
-    using Mivanix.DomainModel.Uncertainty.Models;
-    using Mivanix.MetrologyBase;
-    using Mivanix.ProgressManagement;
-    using Mivanix.Util;
-    using Mivanix.Wpf.ModuleBase;
-    using Mivanix.Wpf.ModuleBase.Configuration;
-    using Mivanix.Wpf.ModuleBase.Localization;
-    using Mivanix.Windows.Interfaces;
-    using Mivanix.Windows.Mvvm;
-    using Mivanix.Wpf.Modules.UUT.ViewModel;
-    using Mivanix.Wpf.ModuleBase.Services;
+    using Cal2.Core.Services;
+    using Cal2.DataAccess;
+    using Cal2.DataAccess.Config;
+    using Cal2.DataAccess.DataClass;
+    using Cal2.DomainModel;
+    using Cal2.DomainModel.TestConfiguration;
+    using Cal2.DomainModel.Uncertainty;
+    using Cal2.DomainModel.Uncertainty.Components;
+    using Cal2.DomainModel.Uncertainty.Models;
+    using Cal2.MetrologyBase;
+    using Cal2.ProgressManagement;
+    using Cal2.Util;
+    using Cal2.Wpf.ModuleBase;
+    using Cal2.Wpf.ModuleBase.Configuration;
+    using Cal2.Wpf.ModuleBase.Localization;
+    using Cal2.Windows.Interfaces;
+    using Cal2.Windows.Mvvm;
+    using Cal2.Wpf.Modules.UUT.ViewModel;
+    using Cal2.Wpf.ModuleBase.Services;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
@@ -82,7 +82,7 @@ namespace Mivanix.Wpf.Modules.UncertaintyCenter.ViewModels
                     if (value.ClassID == 100)
                         UnitList = new ObservableCollection<string>(PressureUnit.GetPressureUnitValues().ToList());
                     else if (value.ClassID == 200)
-                        UnitList = new ObservableCollection<string>(Mivanix.MetrologyBase.Unit.GetTemperatureUnits().Select(t => t.Name).ToList());
+                        UnitList = new ObservableCollection<string>(Cal2.MetrologyBase.Unit.GetTemperatureUnits().Select(t => t.Name).ToList());
                     // 濕度參照器使用相對濕度
                     else if (value.ClassID == 600)
                         UnitList = new ObservableCollection<string>(new List<string>() { HumidityUnit.RH.Display });

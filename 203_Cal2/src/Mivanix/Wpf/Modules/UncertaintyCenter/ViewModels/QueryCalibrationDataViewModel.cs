@@ -1,14 +1,14 @@
-using Mivanix.CommonResx;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Configuration.Paging;
+using Cal2.CommonResx;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using System.Collections.ObjectModel;
 
-namespace Mivanix.Wpf.Modules.UncertaintyCenter.ViewModels
+namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 {
     /// <summary>
     /// Dialog view model for picking one calibration data record of a device type; the caller reads

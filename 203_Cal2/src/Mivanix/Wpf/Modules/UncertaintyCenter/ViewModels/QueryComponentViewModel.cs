@@ -1,18 +1,18 @@
-using Mivanix.CommonResx;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel.Uncertainty.Components;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration.Paging;
+using Cal2.CommonResx;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel.Uncertainty.Components;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
-using Mivanix.Core.Services;
+using Cal2.Core.Services;
 
-namespace Mivanix.Wpf.Modules.UncertaintyCenter.ViewModels
+namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 {
     /// <summary>
     /// Non-shared, so each dialog gets its own component list and IsSelected flags.

@@ -1,7 +1,7 @@
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.Wpf.Modules.UncertaintyCenter.ViewModels
+namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 {
 
     /// <summary>

@@ -1,7 +1,7 @@
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Interfaces;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -9,12 +9,12 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using Mivanix.DomainModel.Uncertainty.EvaluationDatas;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Business;
-using Mivanix.DomainModel;
+using Cal2.DomainModel.Uncertainty.EvaluationDatas;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Business;
+using Cal2.DomainModel;
 
-namespace Mivanix.Wpf.Modules.UncertaintyCenter.ViewModels
+namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 {
     /// <summary>
     /// Non-shared, so each preview window keeps its own per-item records and selection.

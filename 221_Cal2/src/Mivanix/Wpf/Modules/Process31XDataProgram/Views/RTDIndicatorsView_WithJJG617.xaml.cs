@@ -1,13 +1,13 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Util;
+using Cal2.Util;
 using System.Windows.Input;
 using System.ComponentModel.Composition;
-using Mivanix.Windows.UI;
-using Mivanix.MetrologyBase.TestConfiguration;
-using Mivanix.Wpf.Modules.DataProgramBase;
+using Cal2.Windows.UI;
+using Cal2.MetrologyBase.TestConfiguration;
+using Cal2.Wpf.Modules.DataProgramBase;
 
-namespace Mivanix.Wpf.Modules.Process31XDataProgram.Views
+namespace Cal2.Wpf.Modules.Process31XDataProgram.Views
 {
     [ExportUIVisualizer("Cal2UI_PressureDataProgram_RTDIndicator_WithJJG617_DataProgramView")]
     public partial class RTDIndicatorsView_WithJJG617

@@ -1,7 +1,7 @@
-using Mivanix.Device.Communications;
-using Mivanix.Windows.Mvvm;
+using Cal2.Device.Communications;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.Wpf.Modules.DigitalMultimeterTestProgram.Model {
+namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model {
     /// <summary>
     /// Serializable connection settings for the meter under test. CommModeID defaults to 100, and
     /// the code gives no meaning to that number.

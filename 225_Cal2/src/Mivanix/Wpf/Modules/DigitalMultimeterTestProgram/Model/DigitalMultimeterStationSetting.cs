@@ -1,6 +1,6 @@
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.Wpf.Modules.DigitalMultimeterTestProgram.Model
+namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.Model
 {
    /// <summary>
    /// Process-wide station settings reached through Instance.

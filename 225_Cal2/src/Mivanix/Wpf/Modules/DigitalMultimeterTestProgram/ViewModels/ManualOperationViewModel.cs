@@ -1,9 +1,9 @@
-using Mivanix.Device.Interfaces.Electrics;
-using Mivanix.DomainModel.Calibration.Profiles.Electrical;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Device.Interfaces.Electrics;
+using Cal2.DomainModel.Calibration.Profiles.Electrical;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -12,12 +12,12 @@ using System.Text;
 using System.Threading;
 using System.Timers;
 using System.Windows;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Device.Base.AutoCamera;
-using Mivanix.Device.Base.Multimeters;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Interfaces;
+using Cal2.Device.Base.AutoCamera;
+using Cal2.Device.Base.Multimeters;
 
-namespace Mivanix.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
 {
     /// <summary>
     /// Dialog state for one manual rewiring pause: it copies the pending changes from the test
@@ -128,13 +128,13 @@ namespace Mivanix.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
             set { SetPropertyValue(ref _IsACDCChanged, value, () => IsACDCChanged); }
         }
 
-        private string _GearChangedImagePath = Mivanix.Wpf.ModuleBase.Cal2FileSystem.Instance.GearChangedImagePath;
+        private string _GearChangedImagePath = Cal2.Wpf.ModuleBase.Cal2FileSystem.Instance.GearChangedImagePath;
         public string GearChangedImagePath {
             get { return _GearChangedImagePath; }
             set { SetPropertyValue(ref _GearChangedImagePath, value, () => GearChangedImagePath); }
         }
 
-        private string _ACDCChangedImagePath = Mivanix.Wpf.ModuleBase.Cal2FileSystem.Instance.ACDCChangedImagePath;
+        private string _ACDCChangedImagePath = Cal2.Wpf.ModuleBase.Cal2FileSystem.Instance.ACDCChangedImagePath;
         public string ACDCChangedImagePath {
             get { return _ACDCChangedImagePath; }
             set { SetPropertyValue(ref _ACDCChangedImagePath, value, () => ACDCChangedImagePath); }

@@ -1,10 +1,10 @@
-using Mivanix.Core.Extensions;
-using Mivanix.DomainModel.Calibration.Profiles.Electrical;
+using Cal2.Core.Extensions;
+using Cal2.DomainModel.Calibration.Profiles.Electrical;
 using System.Collections.ObjectModel;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
 {
     /// <summary>
     /// Dialog for picking which gear processes to recalibrate. The caller reads the IsChecked flags

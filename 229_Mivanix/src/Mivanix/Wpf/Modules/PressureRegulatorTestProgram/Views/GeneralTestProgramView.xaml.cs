@@ -1,19 +1,19 @@
-using Mivanix.Wpf.Business.Base;
-using Mivanix.Device.Interfaces;
-using Mivanix.Metro;
-using Mivanix.Metro.Controls;
-using Mivanix.Util;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Modules.PressureRegulatorTestProgram.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Business.Base;
+using Cal2.Device.Interfaces;
+using Cal2.Metro;
+using Cal2.Metro.Controls;
+using Cal2.Util;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase;
 using System.ComponentModel.Composition;
-using Mivanix.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.SetPointData;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace Mivanix.Wpf.Modules.PressureRegulatorTestProgram.Views
+namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.Views
 {
     /// <summary>
     /// Interaction logic for GeneralTestProgramView.xaml

@@ -1,8 +1,8 @@
 using System.ComponentModel.Composition;
 using System.Windows;
-using Mivanix.Metro;
-using Mivanix.Metro.Controls;
-namespace Mivanix.Wpf.Modules.PressureRegulatorTestProgram.Views
+using Cal2.Metro;
+using Cal2.Metro.Controls;
+namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.Views
 {
     /// <summary>
     /// SafeValveActionMessageView

@@ -1,18 +1,18 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.UUT;
-using Mivanix.UUT.Basic.Domain;
-using Mivanix.Util;
-using Mivanix.Util.Ext;
-using Mivanix.Wpf.Helpers;
-using Mivanix.Wpf.Modules.BaseData.Views;
-using Mivanix.Wpf.Modules.UUT.Domain;
-using Mivanix.Wpf.Modules.UUT.Interfaces;
+using Cal2.UUT;
+using Cal2.UUT.Basic.Domain;
+using Cal2.Util;
+using Cal2.Util.Ext;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Modules.BaseData.Views;
+using Cal2.Wpf.Modules.UUT.Domain;
+using Cal2.Wpf.Modules.UUT.Interfaces;
 using Microsoft.Practices.ServiceLocation;
 using User.Modules.UUT;
-using Mivanix.Wpf.Modules.AtmosphericPressureSensorTestProgram.Domain;
+using Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Domain;
 
-namespace Mivanix.Wpf.Modules.AtmosphericPressureSensorTestProgram.Controls
+namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Controls
 {
 	public partial class UcGeneralTestDataStationView : UserControl
 	{

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.BaseData.Views;
+using Cal2.Wpf.Modules.BaseData.Views;
 
-namespace Mivanix.Wpf.Modules.AtmosphericPressureSensorTestProgram.Controls
+namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Controls
 {
     public partial class UcStationDutInfoView : UserControl
     {

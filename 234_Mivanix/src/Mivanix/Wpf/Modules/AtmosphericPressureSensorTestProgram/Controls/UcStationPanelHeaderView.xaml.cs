@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.AtmosphericPressureSensorTestProgram.Controls
+namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Controls
 {
 	public partial class UcStationPanelHeaderView : UserControl
 	{

@@ -1,12 +1,12 @@
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.UUT.Domain;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.Modules.BaseData.Domain;
-using Mivanix.Wpf.Modules.UUT.Domain;
-using Mivanix.Wpf.Modules.UUT.Views;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.UUT.Domain;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.Modules.BaseData.Domain;
+using Cal2.Wpf.Modules.UUT.Domain;
+using Cal2.Wpf.Modules.UUT.Views;
 
 
-namespace Mivanix.Wpf.Modules.AtmosphericPressureSensorTestProgram.Domain
+namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Domain
 {
     /// <summary>
     /// Holds the station-wide switches that decide which columns and test items the station views

@@ -1,19 +1,19 @@
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
-using Mivanix.Util;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.Modules.AtmosphericPressureSensorTestProgram.Domain;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.UUT.ViewModels;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.Util;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Domain;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.UUT.ViewModels;
 using System;
 using System.ComponentModel.Composition;
-using Mivanix.Wpf.Modules.UUT.Entities;
-using Mivanix.Wpf.Business.ViewModels;
+using Cal2.Wpf.Modules.UUT.Entities;
+using Cal2.Wpf.Business.ViewModels;
 using System.IO;
-using Mivanix.Wpf.Modules.UUT.Public;
-using Mivanix.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.UUT.Public;
+using Cal2.Wpf.Modules.TestProgramBase;
 
-namespace Mivanix.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 {
     /// <summary>
     /// Station settings for the atmospheric pressure sensor program: data-column and test-item
@@ -176,21 +176,21 @@ namespace Mivanix.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
             // Keys compared with != "0" default to true when the key is missing or empty; keys
             // compared with == "1" default to false. Only an explicit "0" hides a default-on
             // column.
-            this.BusinessTypeVisibility = Mivanix.Util.INIFile.ReadINIValue(StationConfigFilePath, "Common", "BusinessTypeVisibility") != "0";
-            this.GlobalConfigBusinessType = Mivanix.Util.INIFile.ReadINIValue(StationConfigFilePath, "Common", "GlobalConfigBusinessType") != "0";
+            this.BusinessTypeVisibility = Cal2.Util.INIFile.ReadINIValue(StationConfigFilePath, "Common", "BusinessTypeVisibility") != "0";
+            this.GlobalConfigBusinessType = Cal2.Util.INIFile.ReadINIValue(StationConfigFilePath, "Common", "GlobalConfigBusinessType") != "0";
 
-            this.EnableSettingAdjustTypeAtStation = Mivanix.Util.INIFile.ReadINIValue(StationConfigFilePath, "Common", "EnableSettingAdjustTypeAtStation") == "1";
-            WorkMediumVisibility = Mivanix.Util.INIFile.ReadINIValue(StationConfigFilePath, "Common", "WorkMediumVisibility") == "1";
+            this.EnableSettingAdjustTypeAtStation = Cal2.Util.INIFile.ReadINIValue(StationConfigFilePath, "Common", "EnableSettingAdjustTypeAtStation") == "1";
+            WorkMediumVisibility = Cal2.Util.INIFile.ReadINIValue(StationConfigFilePath, "Common", "WorkMediumVisibility") == "1";
 
             // SetPoint, AverageRefValue and AverageValueOfAscDescAverage are shown by default;
             // IndicationError is hidden unless the file holds "1".
-            SetPointVisibility = Mivanix.Util.INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "SetPointVisibility") != "0";
-            IndicationErrorVisibility = Mivanix.Util.INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "IndicationErrorVisibility") == "1";
-            AverageRefValueVisibility = Mivanix.Util.INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "AverageRefValueVisibility") != "0";
-            AverageValueOfAscDescAverageVisibility = Mivanix.Util.INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "AverageValueOfAscDescAverageVisibility") != "0";
+            SetPointVisibility = Cal2.Util.INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "SetPointVisibility") != "0";
+            IndicationErrorVisibility = Cal2.Util.INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "IndicationErrorVisibility") == "1";
+            AverageRefValueVisibility = Cal2.Util.INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "AverageRefValueVisibility") != "0";
+            AverageValueOfAscDescAverageVisibility = Cal2.Util.INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "AverageValueOfAscDescAverageVisibility") != "0";
 
-            TestItemOfAppearanceVisibility = Mivanix.Util.INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "TestItemOfAppearanceVisibility") != "0";
-            TestItemOfStabilityVisibility = Mivanix.Util.INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "TestItemOfStabilityVisibility") != "0";
+            TestItemOfAppearanceVisibility = Cal2.Util.INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "TestItemOfAppearanceVisibility") != "0";
+            TestItemOfStabilityVisibility = Cal2.Util.INIFile.ReadINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "TestItemOfStabilityVisibility") != "0";
 
           
 
@@ -210,13 +210,13 @@ namespace Mivanix.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
             try
             {
-                Mivanix.Util.INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "SetPointVisibility", SetPointVisibility ? "1" : "0");
-                Mivanix.Util.INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "IndicationErrorVisibility", IndicationErrorVisibility ? "1" : "0");
-                Mivanix.Util.INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "AverageRefValueVisibility", AverageRefValueVisibility ? "1" : "0");
-                Mivanix.Util.INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "AverageValueOfAscDescAverageVisibility", AverageValueOfAscDescAverageVisibility ? "1" : "0");
+                Cal2.Util.INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "SetPointVisibility", SetPointVisibility ? "1" : "0");
+                Cal2.Util.INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "IndicationErrorVisibility", IndicationErrorVisibility ? "1" : "0");
+                Cal2.Util.INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "AverageRefValueVisibility", AverageRefValueVisibility ? "1" : "0");
+                Cal2.Util.INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_COLUMN_CONFIG_SECTION, "AverageValueOfAscDescAverageVisibility", AverageValueOfAscDescAverageVisibility ? "1" : "0");
 
-                Mivanix.Util.INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "TestItemOfAppearanceVisibility", TestItemOfAppearanceVisibility ? "1" : "0");
-                Mivanix.Util.INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "TestItemOfStabilityVisibility", TestItemOfStabilityVisibility ? "1" : "0");
+                Cal2.Util.INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "TestItemOfAppearanceVisibility", TestItemOfAppearanceVisibility ? "1" : "0");
+                Cal2.Util.INIFile.WriteINIValue(StationConfigFilePath, STATION_CAL_DATA_TEST_ITEM_VISIBILITY_CONFIG_SECTION, "TestItemOfStabilityVisibility", TestItemOfStabilityVisibility ? "1" : "0");
                 // Query fields and the singleton refresh are skipped if any write above throws, in
                 // which case false is returned.
                 base.SaveQueryFieldSettings();

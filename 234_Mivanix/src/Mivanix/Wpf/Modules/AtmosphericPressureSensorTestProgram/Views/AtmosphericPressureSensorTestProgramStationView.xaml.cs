@@ -1,15 +1,15 @@
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Util;
-using Mivanix.Wpf.Business.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Util;
+using Cal2.Wpf.Business.ViewModels;
 using System.Windows.Input;
 
-namespace Mivanix.Wpf.Modules.AtmosphericPressureSensorTestProgram.Views
+namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Views
 {
     /// <summary>
     /// AtmosphericPressureSensorTestProgramStationView.xaml 的交互逻辑

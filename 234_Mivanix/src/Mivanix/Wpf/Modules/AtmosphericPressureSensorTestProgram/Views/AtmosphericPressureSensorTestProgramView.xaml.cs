@@ -2,15 +2,15 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System.Windows.Input;
-using Mivanix.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels;
-using Mivanix.Util;
-using Mivanix.DomainModel.PMBaseData;
-using Mivanix.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels;
+using Cal2.Util;
+using Cal2.DomainModel.PMBaseData;
+using Cal2.Wpf.Modules.TestProgramBase;
 
-namespace Mivanix.Wpf.Modules.AtmosphericPressureSensorTestProgram.Views
+namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Views
 {
     /// <summary>
     /// AtmosphericPressureSensorTestProgramView.xaml 的交互逻辑

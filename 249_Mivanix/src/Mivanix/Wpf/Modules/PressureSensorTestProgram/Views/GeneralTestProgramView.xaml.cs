@@ -4,15 +4,15 @@ using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Metro.Controls;
+using Cal2.Metro.Controls;
 using System.Windows.Threading;
-using Mivanix.Util;
-using Mivanix.Wpf.Modules.PressureSensorTestProgram.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Util;
+using Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 
-namespace Mivanix.Wpf.Modules.PressureSensorTestProgram.Views
+namespace Cal2.Wpf.Modules.PressureSensorTestProgram.Views
 {
-  [Mivanix.Windows.UI.ExportUIVisualizerAttribute("Cal2UI_PressureTestProgram_PressureSensorTestProgramView")]
+  [Cal2.Windows.UI.ExportUIVisualizerAttribute("Cal2UI_PressureTestProgram_PressureSensorTestProgramView")]
   public partial class GeneralTestProgramView : MetroWindow
   {
     /// <summary>
@@ -70,7 +70,7 @@ namespace Mivanix.Wpf.Modules.PressureSensorTestProgram.Views
         if (gvm.UUTTestPanels == null || gvm.UUTTestPanels.Count == 0) return;
         // Scrolls to the selected point of the first panel only, even when another panel's grid
         // raised the event.
-        Mivanix.DomainModel.Calibration.SetPointData.SetPointDataBase pspd = gvm.UUTTestPanels[0].SelectedPressureSetPointData;
+        Cal2.DomainModel.Calibration.SetPointData.SetPointDataBase pspd = gvm.UUTTestPanels[0].SelectedPressureSetPointData;
 
         DataGrid dv = (DataGrid)sender;
         dv.ScrollIntoView(pspd);

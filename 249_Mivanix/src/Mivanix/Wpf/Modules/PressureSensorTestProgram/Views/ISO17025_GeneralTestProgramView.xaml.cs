@@ -3,16 +3,16 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.UUT;
-using Mivanix.Metro.Controls;
-using Mivanix.Util;
-using Mivanix.Wpf.Modules.PressureSensorTestProgram.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.UUT;
+using Cal2.Metro.Controls;
+using Cal2.Util;
+using Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 
-namespace Mivanix.Wpf.Modules.PressureSensorTestProgram.Views
+namespace Cal2.Wpf.Modules.PressureSensorTestProgram.Views
 {
-  [Mivanix.Windows.UI.ExportUIVisualizerAttribute("Cal2UI_PressureTestProgram_ISO17025_PressureSensorTestProgramView")]
+  [Cal2.Windows.UI.ExportUIVisualizerAttribute("Cal2UI_PressureTestProgram_ISO17025_PressureSensorTestProgramView")]
   public partial class ISO17025_GeneralTestProgramView : MetroWindow
   {
     /// <summary>

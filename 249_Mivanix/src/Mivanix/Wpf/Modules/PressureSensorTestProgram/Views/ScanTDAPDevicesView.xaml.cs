@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Metro.Controls;
-using Mivanix.Util;
+using Cal2.Metro.Controls;
+using Cal2.Util;
 
-namespace Mivanix.Wpf.Modules.PressureSensorTestProgram.Views
+namespace Cal2.Wpf.Modules.PressureSensorTestProgram.Views
 {
-  [Mivanix.Windows.UI.ExportUIVisualizerAttribute("Cal2UI_TestProgram_ScanPressureSensorView")]
+  [Cal2.Windows.UI.ExportUIVisualizerAttribute("Cal2UI_TestProgram_ScanPressureSensorView")]
   public partial class ScanTDAPDevicesView : MetroWindow
   {
     /// <summary>

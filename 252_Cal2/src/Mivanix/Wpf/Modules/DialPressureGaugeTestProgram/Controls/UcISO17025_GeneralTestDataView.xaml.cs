@@ -1,12 +1,12 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Metro.Controls;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.Metro.Windows;
-using Mivanix.Wpf.Modules.TestProgramBase.Controls;
+using Cal2.Metro.Controls;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.Metro.Windows;
+using Cal2.Wpf.Modules.TestProgramBase.Controls;
 
-namespace Mivanix.Wpf.Modules.DialPressureGaugeTestProgram.Controls
+namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Controls
 {
     /// <summary>
     /// UcISO17025_GeneralTestDataView.xaml 的交互逻辑

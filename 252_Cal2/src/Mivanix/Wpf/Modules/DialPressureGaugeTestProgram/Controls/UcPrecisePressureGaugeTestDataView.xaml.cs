@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Metro.Controls;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.Metro.Windows;
+using Cal2.Metro.Controls;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.Metro.Windows;
 
-namespace Mivanix.Wpf.Modules.DialPressureGaugeTestProgram.Controls
+namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Controls
 {
     /// <summary>
     /// UcPrecisePressureGaugeTestDataView.xaml 的交互逻辑

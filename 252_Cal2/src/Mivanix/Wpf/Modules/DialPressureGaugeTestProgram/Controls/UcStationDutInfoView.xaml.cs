@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.DialPressureGaugeTestProgram.Controls
+namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Controls
 {
     /// <summary>
     /// UcStationDutInfoView.xaml 的交互逻辑

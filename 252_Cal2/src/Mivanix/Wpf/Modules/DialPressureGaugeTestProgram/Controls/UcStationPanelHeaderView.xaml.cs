@@ -1,14 +1,14 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Metro;
-using Mivanix.Metro.Controls;
-using Mivanix.Wpf.Helpers;
-using Mivanix.Wpf.Modules;
-using Mivanix.Wpf.Modules.BaseData;
-using Mivanix.Wpf.Modules.DataCenter.Controls;
+using Cal2.Metro;
+using Cal2.Metro.Controls;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Modules;
+using Cal2.Wpf.Modules.BaseData;
+using Cal2.Wpf.Modules.DataCenter.Controls;
 using Microsoft.Win32;
 
-namespace Mivanix.Wpf.Modules.DialPressureGaugeTestProgram.Controls
+namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Controls
 {
     /// <summary>
     /// UcStationPanelHeaderView.xaml 的交互逻辑

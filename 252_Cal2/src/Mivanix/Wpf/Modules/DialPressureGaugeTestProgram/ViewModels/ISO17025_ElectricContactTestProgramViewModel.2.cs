@@ -4,25 +4,25 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.ComponentModel.Composition;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.MeasureValue;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.Device.Interfaces.Electrics;
-using Mivanix.Device.Base;
-using Mivanix.Util;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.Utils;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase.Entities;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.MeasureValue;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.Device.Interfaces.Electrics;
+using Cal2.Device.Base;
+using Cal2.Util;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.Utils;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase.Entities;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
     public partial class ISO17025_ElectricContactTestProgramViewModel : PressureTestProgramBaseViewModel
     {

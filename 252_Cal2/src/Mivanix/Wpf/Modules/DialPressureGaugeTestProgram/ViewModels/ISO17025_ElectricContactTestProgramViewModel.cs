@@ -4,26 +4,26 @@ using System.ComponentModel.Composition;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
-using Mivanix.Core.Extensions;
-using Mivanix.DataAccess;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Exceptions;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.MeasureValue;
-using Mivanix.Util;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Core.Extensions;
+using Cal2.DataAccess;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Exceptions;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.MeasureValue;
+using Cal2.Util;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 
-namespace Mivanix.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("ISO17025_Cal2ElectricContactPressureTestProgramVM")]
@@ -401,7 +401,7 @@ namespace Mivanix.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                         //等待进入稳定状态
 
-                                        Mivanix.Util.DispatcherSleeper.Sleep(0.1);
+                                        Cal2.Util.DispatcherSleeper.Sleep(0.1);
 
                                         if (RealControllerValue != null)
                                         {
@@ -454,7 +454,7 @@ namespace Mivanix.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                         //等待进入稳定状态
 
-                                        Mivanix.Util.DispatcherSleeper.Sleep(0.1);
+                                        Cal2.Util.DispatcherSleeper.Sleep(0.1);
 
                                         if (RealControllerValue != null)
                                         {
@@ -499,7 +499,7 @@ namespace Mivanix.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                         //等待进入稳定状态
 
-                                        Mivanix.Util.DispatcherSleeper.Sleep(0.1);
+                                        Cal2.Util.DispatcherSleeper.Sleep(0.1);
 
                                         if (RealControllerValue != null)
                                         {
@@ -844,7 +844,7 @@ namespace Mivanix.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     PressureControllerStableState = IsStableByReferenceJudge(tmp2AccuracyAll);
                             }
 
-                            Mivanix.Util.DispatcherSleeper.Sleep(0.2);
+                            Cal2.Util.DispatcherSleeper.Sleep(0.2);
                             allIsConfirmDataInput = true;
                             for (int i = 0; i < UUTTestPanels.Count; i++)
                             {

@@ -2,21 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Device;
-using Mivanix.DomainModel.ProcedureSetting;
-using Mivanix.DomainModel.Properties;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.Util;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.UUT.Entities;
-using Mivanix.Wpf.Modules.UUT.ViewModels;
-using Mivanix.DomainModel.Resources;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Device;
+using Cal2.DomainModel.ProcedureSetting;
+using Cal2.DomainModel.Properties;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.Util;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.UUT.Entities;
+using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.DomainModel.Resources;
 
-namespace Mivanix.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
     public class PrecisePressureGaugeStationViewModel : PressureTestProgramStationViewModel
     {

@@ -1,30 +1,30 @@
 using System;
 using System.ComponentModel.Composition;
 
-using Mivanix.Wpf.Helpers;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Modules.PressureTransmitterTestProgram.ViewModels;
+using Cal2.Wpf.Helpers;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels;
 
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 
-using Mivanix.DomainModel.Calibration.SetPointData;
-
-
+using Cal2.DomainModel.Calibration.SetPointData;
 
 
-namespace Mivanix.Wpf.Modules.PressureTransmitterTestProgram.ISO17025Views
+
+
+namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ISO17025Views
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportUIVisualizer("Cal2UI_PressureTestProgram_ISO17025_PressureTransmitterTestProgramStationView")]
     /// <summary>
     /// GeneralTestProgramStationView.xaml 的交互逻辑
     /// </summary>
-    public partial class ISO17025_GeneralTestProgramStationView : Mivanix.Metro.Controls.MetroWindow
+    public partial class ISO17025_GeneralTestProgramStationView : Cal2.Metro.Controls.MetroWindow
     {
         public ISO17025_GeneralTestProgramStationView()
         {

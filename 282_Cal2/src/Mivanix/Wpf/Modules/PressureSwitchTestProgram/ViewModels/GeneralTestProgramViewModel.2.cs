@@ -2,25 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 {
-    public partial class GeneralTestProgramViewModel : Mivanix.Wpf.Modules.TestProgramBase.ViewModels.PressureTestProgramBaseViewModel
+    public partial class GeneralTestProgramViewModel : Cal2.Wpf.Modules.TestProgramBase.ViewModels.PressureTestProgramBaseViewModel
     {
         public override void AdjustmentProcess()
         {
             
 
-            this.ProgramStatus = Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.Adjusting;
+            this.ProgramStatus = Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Adjusting;
             for (int i = 0; i < UUTTestPanels.Count; i++)
             {
                 PressureSwitchTestPanelViewModel sptpvm = this.UUTTestPanels[i] as PressureSwitchTestPanelViewModel;
 
                 sptpvm.SwitchValue = null;
-                sptpvm.SwitchValueList = new System.Collections.ObjectModel.ObservableCollection<Mivanix.MetrologyBase.Electricity.SwitchActionValue>();
+                sptpvm.SwitchValueList = new System.Collections.ObjectModel.ObservableCollection<Cal2.MetrologyBase.Electricity.SwitchActionValue>();
                 
                 if (sptpvm.WorkingMultimeter != null)
                 {
-                    Mivanix.Device.Interfaces.Electrics.IMultimeter m = sptpvm.WorkingMultimeter.CommInstance as Mivanix.Device.Interfaces.Electrics.IMultimeter;
+                    Cal2.Device.Interfaces.Electrics.IMultimeter m = sptpvm.WorkingMultimeter.CommInstance as Cal2.Device.Interfaces.Electrics.IMultimeter;
                     m.ClearSwitchStatus();
                 }
 
@@ -28,11 +28,11 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 {
                     // First() throws if no channel on the selected board matches the selected
                     // channel position.
-                    Mivanix.Device.Base.ParallelCollectorChannelParameterInfo panelSelectedChannelInfo = sptpvm.SelectedParallelCollectorBoardParameterInfo.ChannelInfoList.Where(
+                    Cal2.Device.Base.ParallelCollectorChannelParameterInfo panelSelectedChannelInfo = sptpvm.SelectedParallelCollectorBoardParameterInfo.ChannelInfoList.Where(
                         p => p.Positioin == sptpvm.SelectedParallelCollectorChannelParameterInfo.Positioin).First();
 
-                    Mivanix.Device.Base.ParallelCollectorChannelInfo pcci = panelSelectedChannelInfo.ChannelDataInfo;
-                    pcci.OriginalStatus = Mivanix.MetrologyBase.Electricity.SwitchStatus.Unknown;
+                    Cal2.Device.Base.ParallelCollectorChannelInfo pcci = panelSelectedChannelInfo.ChannelDataInfo;
+                    pcci.OriginalStatus = Cal2.MetrologyBase.Electricity.SwitchStatus.Unknown;
                 }
             }
 
@@ -42,13 +42,13 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             while (true)
             {
                 System.Threading.Thread.Sleep(100);
-                if (this.ProgramStatus == Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopping)
+                if (this.ProgramStatus == Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopping)
                 {
                     break;
                 }
                 //判定压力动态控制器在控制状态
-                if (this.RealControllerValue.ControlMode == Mivanix.MetrologyBase.MeasureValue.PressureControlMode.HydraulicPumpSetPressure
-                    || this.RealControllerValue.ControlMode == Mivanix.MetrologyBase.MeasureValue.PressureControlMode.StepverPumpSetPressure)
+                if (this.RealControllerValue.ControlMode == Cal2.MetrologyBase.MeasureValue.PressureControlMode.HydraulicPumpSetPressure
+                    || this.RealControllerValue.ControlMode == Cal2.MetrologyBase.MeasureValue.PressureControlMode.StepverPumpSetPressure)
                 {
                     this.PressureControllerControlState = true;
                 }
@@ -84,16 +84,16 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         // modified on the dispatcher thread.
                         this.DispatcherInvoke(new System.Action(() =>
                         {
-                            Mivanix.MetrologyBase.Pressure p = null;
+                            Cal2.MetrologyBase.Pressure p = null;
                             // With a multiplex switch the L action pressure is used; in both cases
                             // it is converted to the unit of the switch range.
                             if(this.EnabledPressureMultiplexSwitch)
-                                p = Mivanix.MetrologyBase.Pressure.ConvertTo(sptpvm.SwitchValue.ActionPressure2L, (sptpvm.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.PressureSwitchInfo).Range.Unit);
+                                p = Cal2.MetrologyBase.Pressure.ConvertTo(sptpvm.SwitchValue.ActionPressure2L, (sptpvm.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureSwitchInfo).Range.Unit);
                             else
-                                p = Mivanix.MetrologyBase.Pressure.ConvertTo(sptpvm.SwitchValue.ActionPressure2, (sptpvm.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.PressureSwitchInfo).Range.Unit);
+                                p = Cal2.MetrologyBase.Pressure.ConvertTo(sptpvm.SwitchValue.ActionPressure2, (sptpvm.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureSwitchInfo).Range.Unit);
 
                             sptpvm.SwitchValueList.Add(
-                                new Mivanix.MetrologyBase.Electricity.SwitchActionValue(sptpvm.SwitchValueList.Count + 1, sptpvm.SwitchValue.Status2, RoundPressureReferenceData(p.P) + " " + p.Unit));
+                                new Cal2.MetrologyBase.Electricity.SwitchActionValue(sptpvm.SwitchValueList.Count + 1, sptpvm.SwitchValue.Status2, RoundPressureReferenceData(p.P) + " " + p.Unit));
                         }));
 
                     }
@@ -108,21 +108,21 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 PressureSwitchTestPanelViewModel sptpvm = this.UUTTestPanels[i] as PressureSwitchTestPanelViewModel;
 
                 sptpvm.SwitchValue = null;
-                sptpvm.SwitchValueList = new System.Collections.ObjectModel.ObservableCollection<Mivanix.MetrologyBase.Electricity.SwitchActionValue>();
+                sptpvm.SwitchValueList = new System.Collections.ObjectModel.ObservableCollection<Cal2.MetrologyBase.Electricity.SwitchActionValue>();
 
                 if (sptpvm.WorkingMultimeter != null)
                 {
-                    Mivanix.Device.Interfaces.Electrics.IMultimeter m = sptpvm.WorkingMultimeter.CommInstance as Mivanix.Device.Interfaces.Electrics.IMultimeter;
+                    Cal2.Device.Interfaces.Electrics.IMultimeter m = sptpvm.WorkingMultimeter.CommInstance as Cal2.Device.Interfaces.Electrics.IMultimeter;
                     m.ClearSwitchStatus();
                 }
 
                 if (this.EnabledParallelCollector)
                 {
-                    Mivanix.Device.Base.ParallelCollectorChannelParameterInfo panelSelectedChannelInfo = sptpvm.SelectedParallelCollectorBoardParameterInfo.ChannelInfoList.Where(
+                    Cal2.Device.Base.ParallelCollectorChannelParameterInfo panelSelectedChannelInfo = sptpvm.SelectedParallelCollectorBoardParameterInfo.ChannelInfoList.Where(
                         p => p.Positioin == sptpvm.SelectedParallelCollectorChannelParameterInfo.Positioin).First();
 
-                    Mivanix.Device.Base.ParallelCollectorChannelInfo pcci = panelSelectedChannelInfo.ChannelDataInfo;
-                    pcci.OriginalStatus = Mivanix.MetrologyBase.Electricity.SwitchStatus.Unknown;
+                    Cal2.Device.Base.ParallelCollectorChannelInfo pcci = panelSelectedChannelInfo.ChannelDataInfo;
+                    pcci.OriginalStatus = Cal2.MetrologyBase.Electricity.SwitchStatus.Unknown;
                 }
             }
         }
@@ -131,7 +131,7 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         {
             get
             {
-                Mivanix.DomainModel.Calibration.Profiles.PressureSwitchCalibrationProfile p = this.CalibrationProfile as Mivanix.DomainModel.Calibration.Profiles.PressureSwitchCalibrationProfile;
+                Cal2.DomainModel.Calibration.Profiles.PressureSwitchCalibrationProfile p = this.CalibrationProfile as Cal2.DomainModel.Calibration.Profiles.PressureSwitchCalibrationProfile;
                 if (p != null)
                 {
                     // The getter recomputes the value from the profile on every read, so a value
@@ -161,14 +161,14 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             if (pstpvm == null) return false;
 
             _CalibrationEventQueue = new System.Collections.Generic.Queue<CalibrationEventHandler>();
-            _CalibrationEventArgsQueue = new System.Collections.Generic.Queue<Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs>();
+            _CalibrationEventArgsQueue = new System.Collections.Generic.Queue<Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs>();
 
             _IsHandleCalibrationEvent = true;
             _WaitHandleCalibrationEvent = new System.Threading.AutoResetEvent(false);
             _WaitCalibrationProcessEvent = new System.Threading.AutoResetEvent(false);
             //初始化事件参数
-            Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e = new Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs();
-            e.CommInstance = this.WorkingPressureController.CommInstance as Mivanix.Device.Interfaces.Pressure.IPressureSwitchAutoMeasure;
+            Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e = new Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs();
+            e.CommInstance = this.WorkingPressureController.CommInstance as Cal2.Device.Interfaces.Pressure.IPressureSwitchAutoMeasure;
             e.CalibrationProfile = this.CalibrationProfile;
             e.UUTTestPanel = pstpvm;
 
@@ -189,7 +189,7 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                 this.PointIndex = pointIndex;
                 this.CycleIndex = -1;
-                this.ProgramStatus = Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.Calibrating;
+                this.ProgramStatus = Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Calibrating;
 
 
                 // The system vents before each set point so every point starts from a known state.
@@ -197,9 +197,9 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
 
                 this.DispatcherInvoke(new System.Action(() => {
-                    string sSceneSetPoint = string.Format(Mivanix.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CHANGESETPOINT"),
+                    string sSceneSetPoint = string.Format(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CHANGESETPOINT"),
                         (pointIndex + 1), e.CalibrationProfile.TestProgramPoints[pointIndex].SetPoint, e.CalibrationProfile.TestProgramPoints[pointIndex].Unit);
-                    Mivanix.Wpf.ModuleBase.ACalMessageBox.ShowInfo(Mivanix.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), sSceneSetPoint);
+                    Cal2.Wpf.ModuleBase.ACalMessageBox.ShowInfo(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), sSceneSetPoint);
                 }));
 
                 this.CurrentSetPoint = e.CalibrationProfile.TestProgramPoints[pointIndex];
@@ -209,12 +209,12 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 {
                     if (pstpvm.WorkingMultimeter != null)
                     {
-                        Mivanix.Device.Interfaces.Electrics.IMultimeter m = pstpvm.WorkingMultimeter.CommInstance as Mivanix.Device.Interfaces.Electrics.IMultimeter;
+                        Cal2.Device.Interfaces.Electrics.IMultimeter m = pstpvm.WorkingMultimeter.CommInstance as Cal2.Device.Interfaces.Electrics.IMultimeter;
                         m.ClearSwitchStatus();
                     }
 
                     pstpvm.SwitchValue = null;
-                    pstpvm.FirstSwitchStatus = Mivanix.MetrologyBase.Electricity.SwitchStatus.Unknown;
+                    pstpvm.FirstSwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus.Unknown;
                     // This blocks until the panel receives a switch value. That value's current
                     // status becomes the reference original status for the point.
                     while (true)
@@ -239,7 +239,7 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 {
                     this.CycleIndex = cyclesIndex + 1;
 
-                    Mivanix.DomainModel.Calibration.TestData.JJG544_2011_TestData tdJJG544 = pstpvm.UUTTestData as Mivanix.DomainModel.Calibration.TestData.JJG544_2011_TestData;
+                    Cal2.DomainModel.Calibration.TestData.JJG544_2011_TestData tdJJG544 = pstpvm.UUTTestData as Cal2.DomainModel.Calibration.TestData.JJG544_2011_TestData;
                     // Pressure data is laid out point by point, with CycleCount entries per point.
                     // For example, CycleCount 3, point 2 and cycle 1 give index 7.
                     pstpvm.SelectedPressureSetPointData = tdJJG544.PressureData[pointIndex * this.CycleCount + cyclesIndex];
@@ -284,10 +284,10 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         // been recorded, so the first action of each parity is never judged.
                         if (!double.IsNaN(actionedPressurePrevious))
                         {
-                            double scopeTolerance = (e.UUTTestPanel.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.PressureSwitchInfo).GetTolerance(
+                            double scopeTolerance = (e.UUTTestPanel.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureSwitchInfo).GetTolerance(
                                 e.CalibrationProfile.TestProgramPoints[pointIndex].SetPoint, e.CalibrationProfile.TestProgramPoints[pointIndex].SetPoint);
 
-                            double divisor = (e.CalibrationProfile as Mivanix.DomainModel.Calibration.Profiles.PressureSwitchCalibrationProfile).ControllerAutoCalibrationSwitchToleranceDivide;
+                            double divisor = (e.CalibrationProfile as Cal2.DomainModel.Calibration.Profiles.PressureSwitchCalibrationProfile).ControllerAutoCalibrationSwitchToleranceDivide;
 
 
                             double temp = System.Math.Abs(e.ActionPressure - actionedPressurePrevious);
@@ -333,8 +333,8 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         InvokeHandleCalibrationEvent(Process_SetSwitchAutoMeasureStopNarrow, e);
                     }
 
-                    tdJJG544 = e.UUTTestPanel.UUTTestData as Mivanix.DomainModel.Calibration.TestData.JJG544_2011_TestData;
-                    Mivanix.DomainModel.Calibration.SetPointData.RoundTripPressureSwitchSetPointData rtpsspd = tdJJG544.PressureData[pointIndex * this.CycleCount + cyclesIndex];
+                    tdJJG544 = e.UUTTestPanel.UUTTestData as Cal2.DomainModel.Calibration.TestData.JJG544_2011_TestData;
+                    Cal2.DomainModel.Calibration.SetPointData.RoundTripPressureSwitchSetPointData rtpsspd = tdJJG544.PressureData[pointIndex * this.CycleCount + cyclesIndex];
                     if (isMaxDifferentialGapProcess)
                     {
                         // The last odd action is stored as the high switching value and the last
@@ -355,7 +355,7 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                 this.IsUnknownRealControllerValueTargetPressurePressureStringValue = false;
 
-                Mivanix.DomainModel.Calibration.TestData.TestDataBase tdb = pstpvm.UUTTestData;
+                Cal2.DomainModel.Calibration.TestData.TestDataBase tdb = pstpvm.UUTTestData;
                 tdb.Calculate();
             }
 
@@ -397,7 +397,7 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         /// first-in, first-out order on a single thread. Device commands are therefore never issued
         /// concurrently.
         /// </summary>
-        void InvokeHandleCalibrationEvent(CalibrationEventHandler method, Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
+        void InvokeHandleCalibrationEvent(CalibrationEventHandler method, Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
         {
             _CalibrationEventQueue.Enqueue(method);
             _CalibrationEventArgsQueue.Enqueue(e);
@@ -422,7 +422,7 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                             ceh = _CalibrationEventQueue.Dequeue();
                         }
 
-                        Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs ceas;
+                        Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs ceas;
                         lock (_CalibrationEventArgsQueue)
                         {
                             ceas = _CalibrationEventArgsQueue.Dequeue();
@@ -438,9 +438,9 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             catch (Exception ex)
             {
                 //当程序状态停止时，线程终止发出的异常触发不做理会
-                if (this.ProgramStatus != Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.Finished
-                    && this.ProgramStatus != Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopped
-                    && this.ProgramStatus != Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopping)
+                if (this.ProgramStatus != Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Finished
+                    && this.ProgramStatus != Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopped
+                    && this.ProgramStatus != Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopping)
                 {
                     Cal2Logger.Instance.Exception(ex);
                 }
@@ -450,10 +450,10 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
         private void CatchProgramStatus(object arg)
         {
-            Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e = arg as Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs;
+            Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e = arg as Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs;
 
             bool isFinished = true;
-            Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus ps = Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.NoStartup;
+            Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus ps = Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.NoStartup;
 
             // The program status is polled every 10 ms, but the thread acts only once per status
             // change, tracked through ps and isFinished.
@@ -467,10 +467,10 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                 if (!isFinished)
                 {
-                    if (this.ProgramStatus == Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.Pausing)
+                    if (this.ProgramStatus == Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Pausing)
                     {
                     }
-                    else if (this.ProgramStatus == Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopping)
+                    else if (this.ProgramStatus == Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopping)
                     {
                         // On stopping, the thread queues a measure stop, a controller vent, and
                         // finally the stop handler. Because the queue runs in order, the device
@@ -493,12 +493,12 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         }
 
 
-        void EnterPausingStatus(Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
+        void EnterPausingStatus(Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
         {
             _WaitHandleCalibrationEvent.WaitOne();
         }
 
-        void EnterStopingStatus(Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
+        void EnterStopingStatus(Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
         {
             // Clearing the flag ends the handler loop and the main calibration loops, and setting
             // the event lets the handler thread reach that check.
@@ -510,24 +510,24 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             _WaitCalibrationProcessEvent.Set();
         }
 
-        void EnterCalibratingStatus(Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
+        void EnterCalibratingStatus(Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
         {
             _WaitHandleCalibrationEvent.Set();
         }
 
-        private void Process_SetSwitchPressureRange(Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
+        private void Process_SetSwitchPressureRange(Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
         {
-            Mivanix.Device.Interfaces.Pressure.IPressureSwitchAutoMeasure psswd = e.CommInstance;
-            Mivanix.MetrologyBase.PressureRange pr = new Mivanix.MetrologyBase.PressureRange(e.CalibrationProfile.Range.Down.P, e.CalibrationProfile.Range.Up.P, e.CalibrationProfile.Range.Unit);
+            Cal2.Device.Interfaces.Pressure.IPressureSwitchAutoMeasure psswd = e.CommInstance;
+            Cal2.MetrologyBase.PressureRange pr = new Cal2.MetrologyBase.PressureRange(e.CalibrationProfile.Range.Down.P, e.CalibrationProfile.Range.Up.P, e.CalibrationProfile.Range.Unit);
             // The profile's upper range limit is replaced with the value from
             // PressureRangeUpperTargetPressureHandle before it is sent to the device.
             pr.Up = this.PressureRangeUpperTargetPressureHandle();
             psswd.SetSwitchPressureRange(pr);
         }
 
-        private void Process_SetSwitchAutoMeasureStop(Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
+        private void Process_SetSwitchAutoMeasureStop(Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
         {
-            Mivanix.Device.Interfaces.Pressure.IPressureSwitchAutoMeasure psswd = e.CommInstance;
+            Cal2.Device.Interfaces.Pressure.IPressureSwitchAutoMeasure psswd = e.CommInstance;
             psswd.SetSwitchAutoMeasureStop();
 
             // This signals the main thread, which may be waiting for the stop to complete before
@@ -535,20 +535,20 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             _WaitCalibrationProcessEvent.Set();
         }
 
-        private void Process_SetSwitchAutoMeasureStart(Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
+        private void Process_SetSwitchAutoMeasureStart(Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
         {
-            Mivanix.Device.Interfaces.Pressure.IPressureSwitchAutoMeasure psswd = e.CommInstance;
+            Cal2.Device.Interfaces.Pressure.IPressureSwitchAutoMeasure psswd = e.CommInstance;
             psswd.SetSwitchAutoMeasureStart();
         }
 
-        private void Process_SetSwitchAutoMeasureStopNarrow(Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
+        private void Process_SetSwitchAutoMeasureStopNarrow(Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
         {
-            Mivanix.Device.Interfaces.Pressure.IPressureSwitchAutoMeasure psswd = e.CommInstance;
+            Cal2.Device.Interfaces.Pressure.IPressureSwitchAutoMeasure psswd = e.CommInstance;
             psswd.SetSwitchAutoMeasureStopNarrow();
         }
 
 
-        private void Process_GetSwitchValue(Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
+        private void Process_GetSwitchValue(Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
         {
             PressureSwitchTestPanelViewModel pstpvm = e.UUTTestPanel as PressureSwitchTestPanelViewModel;
             // The previous status and pressure are kept, and new values are read only when the
@@ -560,7 +560,7 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 e.ActionStatus = pstpvm.SwitchValue.Status2;
                 // The action pressure is converted to the profile range unit so it can be compared
                 // with the tolerance at the set point.
-                e.ActionPressure = Mivanix.MetrologyBase.Pressure.ConvertTo(pstpvm.SwitchValue.ActionPressure2, e.CalibrationProfile.Range.Unit).P;
+                e.ActionPressure = Cal2.MetrologyBase.Pressure.ConvertTo(pstpvm.SwitchValue.ActionPressure2, e.CalibrationProfile.Range.Unit).P;
                 
             }
 
@@ -569,7 +569,7 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             _WaitCalibrationProcessEvent.Set();
         }
 
-        private void Process_SetControllerVent(Mivanix.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
+        private void Process_SetControllerVent(Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
         {
         }
 
@@ -577,7 +577,7 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         private bool ManualProcessWithDifferentialGap(double diff, bool isMaxDifferentialGapProcess)
         {
             bool isEnableLowSpeedControl = true;
-            Mivanix.Device.Interfaces.Pressure.IPressureController pc = this.WorkingPressureController?.CommInstance as Mivanix.Device.Interfaces.Pressure.IPressureController;
+            Cal2.Device.Interfaces.Pressure.IPressureController pc = this.WorkingPressureController?.CommInstance as Cal2.Device.Interfaces.Pressure.IPressureController;
             if (pc == null || pc.IsVirtualed)
             {
                 isEnableLowSpeedControl = false;
@@ -588,19 +588,19 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             TimeSpan delayOfJudgmentSwitchActionResults = TimeSpan.FromMilliseconds(500);
 
             _ActionedPressureSwitchTestPanels = new List<PressureSwitchTestPanelViewModel>();
-            this.ProgramStatus = Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.Calibrating;
+            this.ProgramStatus = Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Calibrating;
 
             //执行标定过程
             GetWorkingSolutionDevice(this.CurrentSetPoint);
-            ResetAllSwitchStatus(Mivanix.MetrologyBase.PressureSwitchTestStroke.Unknown);
+            ResetAllSwitchStatus(Cal2.MetrologyBase.PressureSwitchTestStroke.Unknown);
 
             do
             {
                 //判定仿真模式时退出
-                if (Mivanix.Device.Base.SystemTestDevice.IsTestMode)
+                if (Cal2.Device.Base.SystemTestDevice.IsTestMode)
                     break;
 
-                if (this.ProgramStatus == Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopping)
+                if (this.ProgramStatus == Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopping)
                     return false;
 
                 for (int index = 0; index < this.UUTTestPanels.Count; index++)
@@ -608,9 +608,9 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     PressureSwitchTestPanelViewModel pstpvm = this.UUTTestPanels[index] as PressureSwitchTestPanelViewModel;
 
                     //判定仿真模式时退出
-                    if (Mivanix.Device.Base.SystemTestDevice.IsTestMode)
+                    if (Cal2.Device.Base.SystemTestDevice.IsTestMode)
                         break;
-                    if (this.ProgramStatus == Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopping)
+                    if (this.ProgramStatus == Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Stopping)
                         return false;
 
                     // Panels with no multimeter, parallel collector or multiplex switch cannot
@@ -623,7 +623,7 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                         continue;
                     }
-                    Mivanix.MetrologyBase.Electricity.SwitchValue ssv = null;
+                    Cal2.MetrologyBase.Electricity.SwitchValue ssv = null;
 
                     bool flag = true;
                     TimeSpan delay_of_judgment_realtest_pressure_stable = TimeSpan.FromMilliseconds(100);
@@ -691,7 +691,7 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 }
             } while (!(_ActionedPressureSwitchTestPanels.Count == this.UUTTestPanels.Count));
 
-            Mivanix.DataAccess.GlobalDAO.GetEnvironmentRealInfo(this.CalibrationProfile);
+            Cal2.DataAccess.GlobalDAO.GetEnvironmentRealInfo(this.CalibrationProfile);
 
             return true;
         }
@@ -700,10 +700,10 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         {
             // The status before the panel opened is saved so it can be restored if opening the
             // panel switched it to CollectingData.
-            Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus testProgramStartupStatus = this.ProgramStatus;
+            Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus testProgramStartupStatus = this.ProgramStatus;
             base.OpenDataInputPanel();
 
-            Mivanix.MetrologyBase.Pressure p = this.RealReferencePressure;
+            Cal2.MetrologyBase.Pressure p = this.RealReferencePressure;
 
             foreach (var item in this.UUTTestPanels)
             {
@@ -716,10 +716,10 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 // dialog has a value to edit.
                 if (pstpvm.OccurringSwitchValue == null)
                 {
-                    pstpvm.OccurringSwitchValue = new Mivanix.MetrologyBase.Electricity.SwitchValue()
+                    pstpvm.OccurringSwitchValue = new Cal2.MetrologyBase.Electricity.SwitchValue()
                     {
-                        CurrentStatus = Mivanix.MetrologyBase.Electricity.SwitchStatus.Off,
-                        CurrentStatusL = Mivanix.MetrologyBase.Electricity.SwitchStatus.Off,
+                        CurrentStatus = Cal2.MetrologyBase.Electricity.SwitchStatus.Off,
+                        CurrentStatusL = Cal2.MetrologyBase.Electricity.SwitchStatus.Off,
                     };
                 }
                 // The reference pressure read when the panel opened is taken as the action
@@ -742,7 +742,7 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             }
 
             //收集数据状态时恢复原程序状态
-            if (this.ProgramStatus == Mivanix.Wpf.Modules.TestProgramBase.TestProgramStatus.CollectingData)
+            if (this.ProgramStatus == Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.CollectingData)
             {
                 this.ProgramStatus = testProgramStartupStatus;
             }

@@ -1,24 +1,24 @@
 using System;
-using Mivanix.Device.Interfaces.Base;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase.Utils;
-using Mivanix.Wpf.Modules.UUT.Views;
-using Mivanix.MetrologyBase;
-using Mivanix.DataAccess;
+using Cal2.Device.Interfaces.Base;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase.Utils;
+using Cal2.Wpf.Modules.UUT.Views;
+using Cal2.MetrologyBase;
+using Cal2.DataAccess;
 using System.Collections.Generic;
 using System.Linq;
-using Mivanix.Util;
-using Mivanix.DomainModel.Calibration;
+using Cal2.Util;
+using Cal2.DomainModel.Calibration;
 
-namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 {
 	public partial class GeneralTestProgramViewModel : PressureTestProgramBaseViewModel
 	{

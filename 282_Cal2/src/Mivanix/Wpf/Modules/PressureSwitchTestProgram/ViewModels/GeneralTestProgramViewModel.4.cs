@@ -1,28 +1,28 @@
-using Mivanix.Exceptions;
+using Cal2.Exceptions;
 using Cal2Logger;
-using Mivanix.Device.Base;
-using Mivanix.Device.Interfaces.Electrics;
-using Mivanix.Device.Interfaces.Power;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.DomainModel.AdjustmentController;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.Electricity;
-using Mivanix.UserPlugin;
-using Mivanix.Util;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.Helpers;
-using Mivanix.Wpf.Modules.PressureTestConfiguration.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.Enums;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels.AdjustmentControllerPanel;
-using Mivanix.Wpf.Modules.UUT.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Device.Base;
+using Cal2.Device.Interfaces.Electrics;
+using Cal2.Device.Interfaces.Power;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.DomainModel.AdjustmentController;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Electricity;
+using Cal2.UserPlugin;
+using Cal2.Util;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.Enums;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels.AdjustmentControllerPanel;
+using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -32,7 +32,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Media = System.Windows.Media;
 
-namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 {
     public partial class GeneralTestProgramViewModel : PressureTestProgramBaseViewModel
     {
@@ -370,7 +370,7 @@ namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             }
         }
 
-        protected override Mivanix.DomainModel.Calibration.Profiles.PressureCalibrationProfile InitializePressureCalibrationProfile()
+        protected override Cal2.DomainModel.Calibration.Profiles.PressureCalibrationProfile InitializePressureCalibrationProfile()
         {
             PressureSwitchCalibrationProfile profile = base.InitializePressureCalibrationProfile() as PressureSwitchCalibrationProfile;
 

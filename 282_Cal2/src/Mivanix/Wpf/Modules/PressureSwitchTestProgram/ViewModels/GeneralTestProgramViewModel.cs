@@ -5,22 +5,22 @@ using System.Threading;
 using System.Windows;
 using System.ComponentModel.Composition;
 
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.Electricity;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Electricity;
 
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.TestProgramBase.Entities;
-using Mivanix.Wpf.Modules.TestProgramBase.Utils;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.TestProgramBase.Entities;
+using Cal2.Wpf.Modules.TestProgramBase.Utils;
 
-namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2PressureSwitchTestProgramVM")]

@@ -1,15 +1,15 @@
-using Mivanix.Metro.Controls;
-using Mivanix.Util;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Metro.Controls;
+using Cal2.Util;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using UIHelpers = Mivanix.Util.UIHelper;
+using UIHelpers = Cal2.Util.UIHelper;
 
-namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.Views
+namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.Views
 {
     [ExportUIVisualizer("Cal2UI_PressureTestProgram_PressureSwitchTestProgramView")]
     public partial class GeneralTestProgramView : MetroWindow

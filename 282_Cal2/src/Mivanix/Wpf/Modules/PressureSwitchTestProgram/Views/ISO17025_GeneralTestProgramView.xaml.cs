@@ -1,14 +1,14 @@
-using Mivanix.Metro.Controls;
-using Mivanix.Util;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Modules.PressureSwitchTestProgram.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Metro.Controls;
+using Cal2.Util;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace Mivanix.Wpf.Modules.PressureSwitchTestProgram.Views
+namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.Views
 {
     [ExportUIVisualizer("Cal2UI_PressureTestProgram_ISO17025_PressureSwitchTestProgramView")]
     public partial class ISO17025_GeneralTestProgramView : MetroWindow

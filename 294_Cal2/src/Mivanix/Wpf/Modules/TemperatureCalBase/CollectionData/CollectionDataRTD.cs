@@ -1,8 +1,8 @@
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels;
-using Mivanix.Util;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
+using Cal2.Util;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.CollectionData
+namespace Cal2.Wpf.Modules.TemperatureCalBase.CollectionData
 {
     /// <summary>
     /// RTD采集数据

@@ -1,7 +1,7 @@
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels;
-using Mivanix.MetrologyBase;
-using Mivanix.Util;
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.CollectionData
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
+using Cal2.MetrologyBase;
+using Cal2.Util;
+namespace Cal2.Wpf.Modules.TemperatureCalBase.CollectionData
 {
     /// <summary>
     /// 开关数据

@@ -1,8 +1,8 @@
 using System.Windows.Controls;
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
+namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     /// <summary>
     /// ApplyCalPointToUUTView.xaml 的交互逻辑

@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
+namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     /// <summary>
     /// NewTemperatureCalStrategyView.xaml 的交互逻辑

@@ -1,9 +1,9 @@
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
+namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     /// <summary>
     /// NewTemperatureCalTaskView.xaml 的交互逻辑

@@ -2,29 +2,29 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Mivanix.Device.Base;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.ViewModel;
-using Mivanix.Logger;
-using Mivanix.Metro.UncertaintyCalculate;
-using Mivanix.MetrologyBase.Temperatures;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Mvvm.Commands;
-using Mivanix.Wpf.Business.Base.ViewModels;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.DataProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.TestSolutions.ViewModels;
+using Cal2.Device.Base;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.ViewModel;
+using Cal2.Logger;
+using Cal2.Metro.UncertaintyCalculate;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Mvvm.Commands;
+using Cal2.Wpf.Business.Base.ViewModels;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
+using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using TDAP;
-using Mivanix.Wpf.Helpers;
+using Cal2.Wpf.Helpers;
 using System.Text;
-using Mivanix.Wpf.Business.Base.Helper;
+using Cal2.Wpf.Business.Base.Helper;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
+namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     public partial class NewTemperatureCalTaskViewModel : ViewModel
     {
@@ -235,7 +235,7 @@ namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
                 // The subscribed view is fetched or created for this client and solution. It is
                 // then stamped with the task's UUT type so the configuration dialog works against
                 // that type.
-                SubscribedTestSolutionDataView newSubscribeTsDataView = Mivanix.DataAccess.Config.SubscribedTestSolutionDataViewDAO.GetOrCreateSubscribedTestSolutionView(TestConfigurationGlobal.ClientID, currCalPoint.SelectedTestSolution);
+                SubscribedTestSolutionDataView newSubscribeTsDataView = Cal2.DataAccess.Config.SubscribedTestSolutionDataViewDAO.GetOrCreateSubscribedTestSolutionView(TestConfigurationGlobal.ClientID, currCalPoint.SelectedTestSolution);
 
                 newSubscribeTsDataView.UUTTypeID = Task.UUTType.UUTTypeID;
 
@@ -351,8 +351,8 @@ namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
 
                 // The device is reloaded by ID, so the edit dialog works on stored data rather
                 // than on the instance shown in the lists.
-                LabDevice labDevice = Mivanix.DataAccess.Config.LabDeviceDAO.GetLabDeviceByDeviceID(currCalPoint.Reference.DeviceID);
-                Mivanix.Wpf.Modules.LabDevices.ViewModels.NewLabDeviceViewModelV2 vm = new Mivanix.Wpf.Modules.LabDevices.ViewModels.NewLabDeviceViewModelV2(labDevice);
+                LabDevice labDevice = Cal2.DataAccess.Config.LabDeviceDAO.GetLabDeviceByDeviceID(currCalPoint.Reference.DeviceID);
+                Cal2.Wpf.Modules.LabDevices.ViewModels.NewLabDeviceViewModelV2 vm = new Cal2.Wpf.Modules.LabDevices.ViewModels.NewLabDeviceViewModelV2(labDevice);
 
                 vm.Title = LanguageHelper.Instance.GetString("LANG_MODULE_RDEVICE_EDITCALIBRATORDEVICE");
                 vm.IsShowEditRecordButton = true;

@@ -5,33 +5,33 @@ using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
-using Mivanix.Core;
-using Mivanix.Core.Services;
-using Mivanix.DataAccess;
-using Mivanix.Dongles.Client.Interfaces;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase.Temperatures;
-using Mivanix.UserPlugin;
-using Mivanix.UserPlugs.UserPlugsBase;
-using Mivanix.Wpf.Business.Base.UserPlugin;
-using Mivanix.Wpf.Business.Base.ViewModels;
-using Mivanix.Wpf.Modules.BaseData.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.UUT.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Installer;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.Core;
+using Cal2.Core.Services;
+using Cal2.DataAccess;
+using Cal2.Dongles.Client.Interfaces;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.UserPlugin;
+using Cal2.UserPlugs.UserPlugsBase;
+using Cal2.Wpf.Business.Base.UserPlugin;
+using Cal2.Wpf.Business.Base.ViewModels;
+using Cal2.Wpf.Modules.BaseData.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Installer;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 using Selbera.Domain;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
+namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("VM_Temperature_NewTemperatureCalTask")]
@@ -385,13 +385,13 @@ namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
 
         private bool _EnableGetChannelTemperatureSensor;
 
-        private ObservableCollection<Mivanix.Wpf.ModuleBase.UUTType> _TemperatureUUTTypeList;
+        private ObservableCollection<Cal2.Wpf.ModuleBase.UUTType> _TemperatureUUTTypeList;
 
         private ObservableCollection<UUTConfiguration> _UUTConfigurationList;
 
         private List<Unit> _TemperatureUnitList;
 
-        private Mivanix.Wpf.ModuleBase.UUTType _SelectedUUTType;
+        private Cal2.Wpf.ModuleBase.UUTType _SelectedUUTType;
 
         private UUTConfiguration _SelectedUUTConfiguration;
 
@@ -503,7 +503,7 @@ namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
 
         private void NewUUT()
         {
-            Mivanix.DomainModel.UUT newUUT = new Mivanix.DomainModel.UUT();
+            Cal2.DomainModel.UUT newUUT = new Cal2.DomainModel.UUT();
             // New devices are created with classification 200, the same classification ViewUserUUT
             // checks for before accepting downloaded tasks.
             newUUT.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(200);
@@ -527,7 +527,7 @@ namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
                 {
                     ObservableCollection<UUTBaseInfo> currTodoUUTList = new ObservableCollection<UUTBaseInfo>();
 
-                    foreach (Mivanix.DomainModel.UUT uut in uutViewModel.BatchUUTList)
+                    foreach (Cal2.DomainModel.UUT uut in uutViewModel.BatchUUTList)
                     {
                         UUTBaseInfo uutInfo = UUTBaseInfo.CreateInstance(uut);
                         // A batch entry without an ID gets a fresh one, because the duplicate
@@ -612,7 +612,7 @@ namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
-        private void HandleNewUUT(Mivanix.DomainModel.UUT uut)
+        private void HandleNewUUT(Cal2.DomainModel.UUT uut)
         {
             // Captured before the add, so 0 means this device is the first one and the calibration
             // parameters get auto-chosen.

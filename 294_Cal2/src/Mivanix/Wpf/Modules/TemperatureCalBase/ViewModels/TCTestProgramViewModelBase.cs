@@ -1,26 +1,26 @@
 using System;
 using System.Linq;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.MetrologyBase;
-using Mivanix.Util;
-using Mivanix.MetrologyBase.Temperatures;
-using Mivanix.Device.Base;
-using Mivanix.Device.Base.TemperatureMultipexSwitch;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.MetrologyBase;
+using Cal2.Util;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.Device.Base;
+using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Selbera.Domain;
-using Mivanix.Metro;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Devices;
-using Mivanix.DomainModel.Firmwares;
-using Mivanix.MetrologyBase.Temperatures.Conversions;
-using Mivanix.Wpf.Modules.TestSolutions;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel.Temperatures;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.DomainModel.Calibration.SetPointData;
+using Cal2.Metro;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Devices;
+using Cal2.DomainModel.Firmwares;
+using Cal2.MetrologyBase.Temperatures.Conversions;
+using Cal2.Wpf.Modules.TestSolutions;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel.Temperatures;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.SetPointData;
 using Selbera.Comm.Data.Common;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
+namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     public abstract class TCTestProgramViewModelBase : TemperatureSensorTestProgramViewModelBase
     {
@@ -229,7 +229,7 @@ namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
                         + new Random((int)DateTime.Now.Ticks).Next(0, 10) * 0.0001, "V"),
                         CoolendTemperature);
 
-                    collectData.ElectricalValue = Mivanix.MetrologyBase.PhysicalQuantity.CreateRightInstance(collectData.OriginalElectricalValue.Value + 0.1, "mV");
+                    collectData.ElectricalValue = Cal2.MetrologyBase.PhysicalQuantity.CreateRightInstance(collectData.OriginalElectricalValue.Value + 0.1, "mV");
 
                     // The lambda captures the loop variable index. DUTTestPanelList[index] is read
                     // again when the dispatcher runs the action, so the panel used depends on when

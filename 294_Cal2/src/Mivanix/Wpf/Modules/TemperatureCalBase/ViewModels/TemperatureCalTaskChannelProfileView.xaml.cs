@@ -1,7 +1,7 @@
-using Mivanix.Metro.Controls;
+using Cal2.Metro.Controls;
 using System.Windows;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
+namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     /// <summary>
     /// TemperatureCalTaskChannelProfileView.xaml 的交互逻辑

@@ -1,14 +1,14 @@
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.Devices.LabDevice;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.Wpf.Modules.TemperatureCore.ViewModel;
-using Mivanix.MetrologyBase.SpaceConverts;
-using Mivanix.Wpf.Modules.TemperatureCalBase.CollectionData;
-using Mivanix.Wpf.Modules.TemperatureTestProgramBase.ViewModel;
-using Mivanix.MetrologyBase.SpaceConverts.Conversions;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.Devices.LabDevice;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.Wpf.Modules.TemperatureCore.ViewModel;
+using Cal2.MetrologyBase.SpaceConverts;
+using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
+using Cal2.Wpf.Modules.TemperatureTestProgramBase.ViewModel;
+using Cal2.MetrologyBase.SpaceConverts.Conversions;
 using System.Windows;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
+namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
    /// <summary>
    /// Base for sensor test programs whose indicator readings are always taken automatically rather

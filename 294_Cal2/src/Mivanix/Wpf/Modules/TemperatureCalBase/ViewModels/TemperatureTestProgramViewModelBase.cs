@@ -4,40 +4,40 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Timers;
-using Mivanix.DomainModel.Abstracts.Calibration.Report.GeneralReport;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Channel;
-using Mivanix.DomainModel.Calibration.Group;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Common;
-using Mivanix.DomainModel.StandardPoint;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.ModuleBase.Regions;
-using Mivanix.Wpf.Business;
-using Mivanix.DomainModel.Calibration.Equipment;
-using Mivanix.SpaceModel.Channel;
-using Mivanix.Wpf.Modules.UUT.ViewModels;
-using Mivanix.DomainModel.Calibration.ProfileRata;
-using Mivanix.Wpf.Business.Config;
-using Mivanix.DomainModel;
-using Mivanix.Device.Interfaces.Temperatures;
-using Mivanix.MetrologyBase.Temperatures;
-using Mivanix.Device.Interfaces.Base;
+using Cal2.DomainModel.Abstracts.Calibration.Report.GeneralReport;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Channel;
+using Cal2.DomainModel.Calibration.Group;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.StandardPoint;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Regions;
+using Cal2.Wpf.Business;
+using Cal2.DomainModel.Calibration.Equipment;
+using Cal2.SpaceModel.Channel;
+using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.DomainModel.Calibration.ProfileRata;
+using Cal2.Wpf.Business.Config;
+using Cal2.DomainModel;
+using Cal2.Device.Interfaces.Temperatures;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.Device.Interfaces.Base;
 using ACalAPIService.DtoConverters;
-using Mivanix.Wpf.Controls;
+using Cal2.Wpf.Controls;
 using System.Windows;
 using System.Runtime.CompilerServices;
 using Selbera.Domain;
 
 
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
+namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     public abstract partial class TemperatureTestProgramViewModelBase : TestProgramViewModelBase, ILockSharingDeviceViewModel
     {
@@ -615,7 +615,7 @@ namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels
                             // VerifyCollectDataProcess still runs without the lock.
                             while (!LockSharingDevice())
                             {
-                                Mivanix.Util.DispatcherSleeper.Sleep(0.7);
+                                Cal2.Util.DispatcherSleeper.Sleep(0.7);
                                 if (!IsTaskRunning())
                                 {
                                     break;

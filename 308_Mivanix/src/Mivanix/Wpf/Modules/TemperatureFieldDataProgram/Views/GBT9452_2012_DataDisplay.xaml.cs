@@ -5,10 +5,10 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
 
-using Mivanix.DomainModel.Calibration.TestItem.TestResultItem;
-using Mivanix.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
+using Cal2.DomainModel.Calibration.TestData;
 
-namespace Mivanix.Wpf.Modules.TemperatureFieldDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.Views
 {
 	/// <summary>
 	/// GBT9452_2012_DataDisplay.xaml 的交互逻辑

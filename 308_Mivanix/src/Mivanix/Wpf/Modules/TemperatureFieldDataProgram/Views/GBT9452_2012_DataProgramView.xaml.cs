@@ -4,16 +4,16 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 
-using Mivanix.DomainModel.Calibration.TestPoint;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.Wpf.Modules.TemperatureFieldDataProgram.ViewModels;
-using Mivanix.Windows.UI;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Metro.Controls;
-using Mivanix.Util;
+using Cal2.DomainModel.Calibration.TestPoint;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.Wpf.Modules.TemperatureFieldDataProgram.ViewModels;
+using Cal2.Windows.UI;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Metro.Controls;
+using Cal2.Util;
 
-namespace Mivanix.Wpf.Modules.TemperatureFieldDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.Views
 {
     [ExportUIVisualizerAttribute("Cal2UI_PressureDataProgram_GBT8452_2012_DataProgramView")]
 	public partial class GBT9452_2012_DataProgramView : MetroWindow

@@ -5,10 +5,10 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
 
-using Mivanix.DomainModel.Calibration.TestItem.TestDataItem.SpaceTemperatureField;
-using Mivanix.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestItem.TestDataItem.SpaceTemperatureField;
+using Cal2.DomainModel.Calibration.TestData;
 
-namespace Mivanix.Wpf.Modules.TemperatureFieldDataProgram.Views
+namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.Views
 {
 	/// <summary>
 	/// JJF1101_2003_DataDisplay.xaml 的交互逻辑

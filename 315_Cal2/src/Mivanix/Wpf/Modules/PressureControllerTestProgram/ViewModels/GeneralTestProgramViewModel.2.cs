@@ -1,34 +1,34 @@
 using System;
 using System.Collections.Generic;
-using Mivanix.Core;
-using Mivanix.Core.Extensions;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.CalibrationProcedure.Repository;
-using Mivanix.DomainModel.Calibration.HandInputData;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.MeasureValue;
-using Mivanix.MetrologyBase.TestItem;
-using Mivanix.Wpf.Modules.CalculateSetPointData;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase.Views;
-using Mivanix.Wpf.Modules.UUT.ViewModels;
-using Mivanix.Device.Base;
-using Mivanix.Device.Base.Calibrator;
-using Mivanix.Device.Base.PVConvert;
-using Mivanix.Utility;
-using Mivanix.Windows.Mvvm;
-using Mivanix.DataAccess;
-using Mivanix.Util;
+using Cal2.Core;
+using Cal2.Core.Extensions;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.CalibrationProcedure.Repository;
+using Cal2.DomainModel.Calibration.HandInputData;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.MeasureValue;
+using Cal2.MetrologyBase.TestItem;
+using Cal2.Wpf.Modules.CalculateSetPointData;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase.Views;
+using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.Device.Base;
+using Cal2.Device.Base.Calibrator;
+using Cal2.Device.Base.PVConvert;
+using Cal2.Utility;
+using Cal2.Windows.Mvvm;
+using Cal2.DataAccess;
+using Cal2.Util;
 using System.ComponentModel.Composition;
 
-namespace Mivanix.Wpf.Modules.PressureControllerTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 {
     public partial class GeneralTestProgramViewModel : PressureTestProgramBaseViewModel
     {
@@ -361,7 +361,7 @@ namespace Mivanix.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                 if (GlobalParam.Instance.DelayAfterStablity <= 0)
                                 {
                                     System.Threading.Thread.Sleep(0);
-                                    Mivanix.Core.Extensions.DispatcherExtensions.DoEvents(System.Windows.Threading.Dispatcher.CurrentDispatcher);
+                                    Cal2.Core.Extensions.DispatcherExtensions.DoEvents(System.Windows.Threading.Dispatcher.CurrentDispatcher);
                                 }
                                 else
                                 {
@@ -378,7 +378,7 @@ namespace Mivanix.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
                                         System.Threading.Thread.Sleep(0);
                                         System.Threading.Thread.Sleep(30);
-                                        Mivanix.Core.Extensions.DispatcherExtensions.DoEvents(System.Windows.Threading.Dispatcher.CurrentDispatcher);
+                                        Cal2.Core.Extensions.DispatcherExtensions.DoEvents(System.Windows.Threading.Dispatcher.CurrentDispatcher);
 
 
                                         //validate stable

@@ -3,47 +3,47 @@ using System.ComponentModel.Composition;
 using System.Text;
 using System.Threading;
 using System.Windows;
-using Mivanix.Device.Base;
-using Mivanix.Device.Interfaces;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.Device.Interfaces.Temperature;
-using Mivanix.Device.Interfaces.Weight;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.MaintenanceSystem;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Metro.FPU;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.MeasureValue;
-using Mivanix.MetrologyBase.Status;
-using Mivanix.MetrologyBase.UncertaintyModel;
-using Mivanix.MetrologyBase.UncertaintyPolicy;
-using Mivanix.UserPlugin.TestProgram.Criterion;
-using Mivanix.UserPlugin.TestProgram.Criterion.EA_514_334_1802_108_001;
-using Mivanix.UserPlugin.TestProgram.Criterion.JJF_1315_2011;
-using Mivanix.UserPlugin.TestProgram.Criterion.JJG_1103_2015;
-using Mivanix.UserPlugin.TestProgram.Criterion.JJG_1107_2015;
-using Mivanix.UserPlugin.TestProgram.Criterion.JJG_1165_2007;
-using Mivanix.UserPlugin.TestProgram.Criterion.JJG_52_2013;
-using Mivanix.UserPlugin.TestProgram.Criterion.JJG_52_2013_FloatingBall;
-using Mivanix.UserPlugin.TestProgram.Criterion.JJG_52_2013_Liquid;
-using Mivanix.UserPlugin.TestProgram.Criterion.JJG_770_2012;
-using Mivanix.UserPlugin.TestProgram.Criterion.JJG_770_2012_A;
-using Mivanix.UserPlugin.TestProgram.Criterion.JJG_770_2012_B;
-using Mivanix.UserPlugin.TestProgram.Criterion.JJG_875_2017;
-using Mivanix.UserPlugin.TestProgram.Criterion.JJG_96_2011;
-using Mivanix.UserPlugin.TestProgram.Criterion.JJP_144_2014;
-using Mivanix.Util;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.PressureControllerTestProgram.Views;
+using Cal2.Device.Base;
+using Cal2.Device.Interfaces;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.Device.Interfaces.Temperature;
+using Cal2.Device.Interfaces.Weight;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.MaintenanceSystem;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Metro.FPU;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.MeasureValue;
+using Cal2.MetrologyBase.Status;
+using Cal2.MetrologyBase.UncertaintyModel;
+using Cal2.MetrologyBase.UncertaintyPolicy;
+using Cal2.UserPlugin.TestProgram.Criterion;
+using Cal2.UserPlugin.TestProgram.Criterion.EA_514_334_1802_108_001;
+using Cal2.UserPlugin.TestProgram.Criterion.JJF_1315_2011;
+using Cal2.UserPlugin.TestProgram.Criterion.JJG_1103_2015;
+using Cal2.UserPlugin.TestProgram.Criterion.JJG_1107_2015;
+using Cal2.UserPlugin.TestProgram.Criterion.JJG_1165_2007;
+using Cal2.UserPlugin.TestProgram.Criterion.JJG_52_2013;
+using Cal2.UserPlugin.TestProgram.Criterion.JJG_52_2013_FloatingBall;
+using Cal2.UserPlugin.TestProgram.Criterion.JJG_52_2013_Liquid;
+using Cal2.UserPlugin.TestProgram.Criterion.JJG_770_2012;
+using Cal2.UserPlugin.TestProgram.Criterion.JJG_770_2012_A;
+using Cal2.UserPlugin.TestProgram.Criterion.JJG_770_2012_B;
+using Cal2.UserPlugin.TestProgram.Criterion.JJG_875_2017;
+using Cal2.UserPlugin.TestProgram.Criterion.JJG_96_2011;
+using Cal2.UserPlugin.TestProgram.Criterion.JJP_144_2014;
+using Cal2.Util;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.PressureControllerTestProgram.Views;
 using Cal2Logger;
 
-namespace Mivanix.Wpf.Modules.PressureControllerTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 {
     public partial class GeneralTestProgramViewModel : PressureTestProgramBaseViewModel
     {
@@ -259,7 +259,7 @@ namespace Mivanix.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         {
                             IsCalibrationControlFunction = true;
                             IsFastReadingConfiging = true;
-                            var tempRange = Mivanix.MetrologyBase.PressureRange.Empty;
+                            var tempRange = Cal2.MetrologyBase.PressureRange.Empty;
                             // The range sent to the reference comes from the profile, except
                             // during adjustment, when it is read from the first UUT panel's gauge
                             // info.

@@ -1,13 +1,13 @@
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Properties;
-using Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Properties;
+using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels;
 
-namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Controls
+namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Controls
 {
 	/// <summary>
 	/// UcGeneralTestDataStationView.xaml 的交互逻辑

@@ -1,10 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.Modules.TestProgramBase;
 
-namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Controls
+namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Controls
 {
 	/// <summary>
 	/// UcStationDutInfoView.xaml 的交互逻辑

@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Domain;
-using Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Properties;
+using Cal2.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Domain;
+using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Properties;
 
-namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Controls
+namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Controls
 {
     /// <summary>
     /// UcStationPanelHeaderView.xaml 的交互逻辑

@@ -1,6 +1,6 @@
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Domain
+namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Domain
 {
 	/// <summary>
 	/// 车压表站位设置

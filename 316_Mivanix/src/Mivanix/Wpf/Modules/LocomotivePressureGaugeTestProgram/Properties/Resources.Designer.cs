@@ -1,4 +1,4 @@
-namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Properties
+namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Properties
 {
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
 	[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -17,7 +17,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Properties
 			{
 				if (resourceMan == null)
 				{
-					global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Properties.Resources", typeof(Resources).Assembly);
+					global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Properties.Resources", typeof(Resources).Assembly);
 					resourceMan = temp;
 				}
 				return resourceMan;

@@ -2,7 +2,7 @@ using System.CodeDom.Compiler;
 using System.Configuration;
 using System.Runtime.CompilerServices;
 
-namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Properties
+namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Properties
 {
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "11.0.0.0")]
 	internal sealed class Settings : global::System.Configuration.ApplicationSettingsBase

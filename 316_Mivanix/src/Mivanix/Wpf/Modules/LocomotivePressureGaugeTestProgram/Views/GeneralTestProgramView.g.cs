@@ -1,28 +1,28 @@
 #pragma warning disable 1591
 
-namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
-    using Mivanix.Metro.Controls;
-    using Mivanix.Metro.Theming;
-    using Mivanix.Wpf.ModuleBase.AttachProperty;
-    using Mivanix.Wpf.ModuleBase.Controls;
-    using Mivanix.Wpf.ModuleBase.Converter;
-    using Mivanix.Wpf.Modules.DataCenter.ViewModels;
-    using Mivanix.Wpf.Modules.DataCenter.Views;
-    using Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels;
-    using Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views;
-    using Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.Converter;
-    using Mivanix.Wpf.Modules.TestProgramBase;
-    using Mivanix.Wpf.Modules.TestProgramBase.Control;
-    using Mivanix.Wpf.Modules.TestProgramBase.Converters;
-    using Mivanix.Wpf.Modules.TestProgramBase.Models;
-    using Mivanix.Wpf.Modules.TestProgramBase.StartMask;
-    using Mivanix.Wpf.Modules.UUT.Control;
-    using Mivanix.Wpf.Modules.UUT.ViewModels;
-    using Mivanix.Wpf.Modules.UUT.Views;
-    using Mivanix.Wpf.Modules.UUT.Views.Converter;
-    using Mivanix.Wpf.Modules.UUT.Views.Setting;
-    using Mivanix.Windows.UI;
-    using Mivanix.Windows.UI.Media;
+namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
+    using Cal2.Metro.Controls;
+    using Cal2.Metro.Theming;
+    using Cal2.Wpf.ModuleBase.AttachProperty;
+    using Cal2.Wpf.ModuleBase.Controls;
+    using Cal2.Wpf.ModuleBase.Converter;
+    using Cal2.Wpf.Modules.DataCenter.ViewModels;
+    using Cal2.Wpf.Modules.DataCenter.Views;
+    using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels;
+    using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views;
+    using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.Converter;
+    using Cal2.Wpf.Modules.TestProgramBase;
+    using Cal2.Wpf.Modules.TestProgramBase.Control;
+    using Cal2.Wpf.Modules.TestProgramBase.Converters;
+    using Cal2.Wpf.Modules.TestProgramBase.Models;
+    using Cal2.Wpf.Modules.TestProgramBase.StartMask;
+    using Cal2.Wpf.Modules.UUT.Control;
+    using Cal2.Wpf.Modules.UUT.ViewModels;
+    using Cal2.Wpf.Modules.UUT.Views;
+    using Cal2.Wpf.Modules.UUT.Views.Converter;
+    using Cal2.Wpf.Modules.UUT.Views.Setting;
+    using Cal2.Windows.UI;
+    using Cal2.Windows.UI.Media;
     using System;
     using System.Diagnostics;
     using System.Diagnostics.CodeAnalysis;
@@ -41,21 +41,21 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     /// <summary>
     /// GeneralTestProgramStationView
     /// </summary>
-    [global::Mivanix.Windows.UI.ExportUIVisualizer("Cal2UI_PressureTestProgram_LocomotivePressureGaugeTestProgramStationView")] // type metadata for composition
+    [global::Cal2.Windows.UI.ExportUIVisualizer("Cal2UI_PressureTestProgram_LocomotivePressureGaugeTestProgramStationView")] // type metadata for composition
     [global::System.ComponentModel.Composition.PartCreationPolicy(System.ComponentModel.Composition.CreationPolicy.NonShared)] // configure as per Export attribute
-    public class GeneralTestProgramStationView : Mivanix.Metro.Controls.MetroWindow, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
+    public class GeneralTestProgramStationView : Cal2.Metro.Controls.MetroWindow, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
         
         #pragma warning disable 1591
     
         #line 124 "..\..\..\Views\GeneralTestProgramStationView.xaml"
-        internal Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.GeneralTestProgramStationView wndTestProgramStation;
+        internal Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.GeneralTestProgramStationView wndTestProgramStation;
         
         #line default
         #line hidden
         
         
         #line 127 "..\..\..\Views\GeneralTestProgramStationView.xaml"
-        internal Mivanix.Wpf.Modules.TestProgramBase.UcTestProgramStationToolbar toolbar;
+        internal Cal2.Wpf.Modules.TestProgramBase.UcTestProgramStationToolbar toolbar;
         
         #line default
         #line hidden
@@ -90,7 +90,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
         
         
         #line 371 "..\..\..\Views\GeneralTestProgramStationView.xaml"
-        internal Mivanix.Metro.Controls.Flyout DataInputFlyout;
+        internal Cal2.Metro.Controls.Flyout DataInputFlyout;
         
         #line default
         #line hidden
@@ -111,7 +111,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
         
         
         #line 408 "..\..\..\Views\GeneralTestProgramStationView.xaml"
-        internal Mivanix.Metro.Controls.NumericUpDown nudRefValue;
+        internal Cal2.Metro.Controls.NumericUpDown nudRefValue;
         
         #line default
         #line hidden
@@ -125,7 +125,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
         
         
         #line 473 "..\..\..\Views\GeneralTestProgramStationView.xaml"
-        internal Mivanix.Wpf.Modules.TestProgramBase.DialControl dialTool;
+        internal Cal2.Wpf.Modules.TestProgramBase.DialControl dialTool;
         
         #line default
         #line hidden
@@ -139,16 +139,16 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
         /// </summary>
         public GeneralTestProgramStationView() {
             this.InitializeComponent();
-            (Application.Current as Mivanix.Wpf.ModuleBase.IApp).Messager.Register(this);
+            (Application.Current as Cal2.Wpf.ModuleBase.IApp).Messager.Register(this);
             this.Loaded += GeneralTestProgramView_Loaded;
         }
 
         void GeneralTestProgramView_Loaded(object sender, RoutedEventArgs e)
         {
-            var vm = this.DataContext as Mivanix.Windows.Mvvm.ViewModel;
+            var vm = this.DataContext as Cal2.Windows.Mvvm.ViewModel;
             if (vm != null)
             {
-                vm.CloseRequest += new EventHandler<Mivanix.Windows.Mvvm.CloseRequestEventArgs>(vm_CloseRequest);
+                vm.CloseRequest += new EventHandler<Cal2.Windows.Mvvm.CloseRequestEventArgs>(vm_CloseRequest);
                 var tpvm = (vm as GeneralTestProgramViewModel);
 
                 tpvm.DialControlInstance = dialTool;
@@ -161,7 +161,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
             }
         }
 
-        void vm_CloseRequest(object sender, Mivanix.Windows.Mvvm.CloseRequestEventArgs e)
+        void vm_CloseRequest(object sender, Cal2.Windows.Mvvm.CloseRequestEventArgs e)
         {
             this.Dispose();
         }
@@ -170,7 +170,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
         {
             try
             {
-                (Application.Current as Mivanix.Wpf.ModuleBase.IApp).Messager.Unregister(this);
+                (Application.Current as Cal2.Wpf.ModuleBase.IApp).Messager.Unregister(this);
             }
             catch { }
         }
@@ -212,18 +212,18 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
         }
 
 
-        [Mivanix.Core.MessageMediatorTarget("CLEAR_DATAINPUT_FOCUS_MESSAGE")]
-        public void ClearDataInputFocusMessage(Mivanix.Wpf.ModuleBase.Messaging.ClearDataInputFocusMessage msg)
+        [Cal2.Core.MessageMediatorTarget("CLEAR_DATAINPUT_FOCUS_MESSAGE")]
+        public void ClearDataInputFocusMessage(Cal2.Wpf.ModuleBase.Messaging.ClearDataInputFocusMessage msg)
         {
             ClearDataInputFocusMessage();
         }
 
         private void ClearDataInputFocusMessage()
         {
-            var firstGrid = Mivanix.Wpf.ModuleBase.MVVMViewHelper.FindFirstElementInVisualTree<Grid>(lboxUUTDataPanel);
+            var firstGrid = Cal2.Wpf.ModuleBase.MVVMViewHelper.FindFirstElementInVisualTree<Grid>(lboxUUTDataPanel);
             if (firstGrid != null)
             {
-                var nudList = Mivanix.Wpf.ModuleBase.MVVMViewHelper.FindElementInVisualTree<NumericUpDown>(firstGrid);
+                var nudList = Cal2.Wpf.ModuleBase.MVVMViewHelper.FindElementInVisualTree<NumericUpDown>(firstGrid);
                 if (nudList != null)
                 {
                     foreach (var nud in nudList)
@@ -283,7 +283,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram;component/views/generaltestpr" +
+            System.Uri resourceLocater = new System.Uri("/Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram;component/views/generaltestpr" +
                     "ogramstationview.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\Views\GeneralTestProgramStationView.xaml"
@@ -300,7 +300,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
             switch (connectionId)
             {
             case 1:
-            this.wndTestProgramStation = ((Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.GeneralTestProgramStationView)(target));
+            this.wndTestProgramStation = ((Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.GeneralTestProgramStationView)(target));
             
             #line 124 "..\..\..\Views\GeneralTestProgramStationView.xaml"
             this.wndTestProgramStation.PreviewKeyUp += new System.Windows.Input.KeyEventHandler(this.wndTestProgram_PreviewKeyUp);
@@ -309,7 +309,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
             #line hidden
             return;
             case 4:
-            this.toolbar = ((Mivanix.Wpf.Modules.TestProgramBase.UcTestProgramStationToolbar)(target));
+            this.toolbar = ((Cal2.Wpf.Modules.TestProgramBase.UcTestProgramStationToolbar)(target));
             
             #line 127 "..\..\..\Views\GeneralTestProgramStationView.xaml"
             this.toolbar.PreviewMouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.toolbar_PreviewMouseLeftButtonDown);
@@ -330,7 +330,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
             this.chkIsShowTARVisibility = ((System.Windows.Controls.CheckBox)(target));
             return;
             case 9:
-            this.DataInputFlyout = ((Mivanix.Metro.Controls.Flyout)(target));
+            this.DataInputFlyout = ((Cal2.Metro.Controls.Flyout)(target));
             return;
             case 10:
             this.btnConfirmDataInput = ((System.Windows.Controls.Button)(target));
@@ -339,7 +339,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
             this.txtDataInputPanelFocus = ((System.Windows.Controls.TextBox)(target));
             return;
             case 12:
-            this.nudRefValue = ((Mivanix.Metro.Controls.NumericUpDown)(target));
+            this.nudRefValue = ((Cal2.Metro.Controls.NumericUpDown)(target));
             return;
             case 13:
             this.lboxUUTDataPanel = ((System.Windows.Controls.ListBox)(target));
@@ -351,7 +351,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
             #line hidden
             return;
             case 14:
-            this.dialTool = ((Mivanix.Wpf.Modules.TestProgramBase.DialControl)(target));
+            this.dialTool = ((Cal2.Wpf.Modules.TestProgramBase.DialControl)(target));
             return;
             }
             this._contentLoaded = true;
@@ -374,33 +374,33 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     }
 }
 
-namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
-    using Mivanix.Metro.Controls;
-    using Mivanix.Metro.Theming;
-    using Mivanix.Wpf.ModuleBase.AttachProperty;
-    using Mivanix.Wpf.ModuleBase.Controls;
-    using Mivanix.Wpf.ModuleBase.Converter;
-    using Mivanix.Wpf.Modules.DataCenter.ViewModels;
-    using Mivanix.Wpf.Modules.DataCenter.Views;
-    using Mivanix.Wpf.Modules.DataCenter.Views.Converter;
-    using Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels;
-    using Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views;
-    using Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.Converter;
-    using Mivanix.Wpf.Modules.TestProgramBase;
-    using Mivanix.Wpf.Modules.TestProgramBase.AutoCalibration.Control;
-    using Mivanix.Wpf.Modules.TestProgramBase.AutoCalibration.Converter;
-    using Mivanix.Wpf.Modules.TestProgramBase.AutoCalibration.Panel;
-    using Mivanix.Wpf.Modules.TestProgramBase.Behavior;
-    using Mivanix.Wpf.Modules.TestProgramBase.Column;
-    using Mivanix.Wpf.Modules.TestProgramBase.Control;
-    using Mivanix.Wpf.Modules.TestProgramBase.Converter;
-    using Mivanix.Wpf.Modules.TestProgramBase.Models;
-    using Mivanix.Wpf.Modules.TestProgramBase.StartMask;
-    using Mivanix.Wpf.Modules.UUT.Control;
-    using Mivanix.Wpf.Modules.UUT.ViewModels;
-    using Mivanix.Wpf.Modules.UUT.Views;
-    using Mivanix.Wpf.Modules.UUT.Views.Converter;
-    using Mivanix.Windows.UI;
+namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
+    using Cal2.Metro.Controls;
+    using Cal2.Metro.Theming;
+    using Cal2.Wpf.ModuleBase.AttachProperty;
+    using Cal2.Wpf.ModuleBase.Controls;
+    using Cal2.Wpf.ModuleBase.Converter;
+    using Cal2.Wpf.Modules.DataCenter.ViewModels;
+    using Cal2.Wpf.Modules.DataCenter.Views;
+    using Cal2.Wpf.Modules.DataCenter.Views.Converter;
+    using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels;
+    using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views;
+    using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.Converter;
+    using Cal2.Wpf.Modules.TestProgramBase;
+    using Cal2.Wpf.Modules.TestProgramBase.AutoCalibration.Control;
+    using Cal2.Wpf.Modules.TestProgramBase.AutoCalibration.Converter;
+    using Cal2.Wpf.Modules.TestProgramBase.AutoCalibration.Panel;
+    using Cal2.Wpf.Modules.TestProgramBase.Behavior;
+    using Cal2.Wpf.Modules.TestProgramBase.Column;
+    using Cal2.Wpf.Modules.TestProgramBase.Control;
+    using Cal2.Wpf.Modules.TestProgramBase.Converter;
+    using Cal2.Wpf.Modules.TestProgramBase.Models;
+    using Cal2.Wpf.Modules.TestProgramBase.StartMask;
+    using Cal2.Wpf.Modules.UUT.Control;
+    using Cal2.Wpf.Modules.UUT.ViewModels;
+    using Cal2.Wpf.Modules.UUT.Views;
+    using Cal2.Wpf.Modules.UUT.Views.Converter;
+    using Cal2.Windows.UI;
     using System;
     using System.Diagnostics;
     using System.Diagnostics.CodeAnalysis;
@@ -419,14 +419,14 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     /// <summary>
     /// GeneralTestProgramView
     /// </summary>
-    [global::Mivanix.Windows.UI.ExportUIVisualizer("Cal2UI_PressureTestProgram_LocomotivePressureGaugeTestProgramView")] // type metadata for composition
+    [global::Cal2.Windows.UI.ExportUIVisualizer("Cal2UI_PressureTestProgram_LocomotivePressureGaugeTestProgramView")] // type metadata for composition
     [global::System.ComponentModel.Composition.PartCreationPolicy(System.ComponentModel.Composition.CreationPolicy.NonShared)] // configure as per Export attribute
-    public class GeneralTestProgramView : Mivanix.Metro.Controls.MetroWindow, System.IDisposable, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
+    public class GeneralTestProgramView : Cal2.Metro.Controls.MetroWindow, System.IDisposable, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
         
         #pragma warning disable 1591
     
         #line 328 "..\..\..\Views\GeneralTestProgramView.xaml"
-        internal Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.GeneralTestProgramView wndTestProgram;
+        internal Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.GeneralTestProgramView wndTestProgram;
         
         #line default
         #line hidden
@@ -482,7 +482,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
         
         
         #line 788 "..\..\..\Views\GeneralTestProgramView.xaml"
-        internal Mivanix.Metro.Controls.Flyout DataInputFlyout;
+        internal Cal2.Metro.Controls.Flyout DataInputFlyout;
         
         #line default
         #line hidden
@@ -503,7 +503,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
         
         
         #line 825 "..\..\..\Views\GeneralTestProgramView.xaml"
-        internal Mivanix.Metro.Controls.NumericUpDown nudRefValue;
+        internal Cal2.Metro.Controls.NumericUpDown nudRefValue;
         
         #line default
         #line hidden
@@ -517,14 +517,14 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
         
         
         #line 890 "..\..\..\Views\GeneralTestProgramView.xaml"
-        internal Mivanix.Wpf.Modules.TestProgramBase.DialControl dialTool;
+        internal Cal2.Wpf.Modules.TestProgramBase.DialControl dialTool;
         
         #line default
         #line hidden
         
         
         #line 929 "..\..\..\Views\GeneralTestProgramView.xaml"
-        internal Mivanix.Metro.Controls.Flyout cameraPlayer;
+        internal Cal2.Metro.Controls.Flyout cameraPlayer;
         
         #line default
         #line hidden
@@ -559,16 +559,16 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
         /// </summary>
         public GeneralTestProgramView() {
             this.InitializeComponent();
-            (Application.Current as Mivanix.Wpf.ModuleBase.IApp).Messager.Register(this);
+            (Application.Current as Cal2.Wpf.ModuleBase.IApp).Messager.Register(this);
             this.Loaded += GeneralTestProgramView_Loaded;
         }
 
         void GeneralTestProgramView_Loaded(object sender, RoutedEventArgs e)
         {
-            var vm = this.DataContext as Mivanix.Windows.Mvvm.ViewModel;
+            var vm = this.DataContext as Cal2.Windows.Mvvm.ViewModel;
             if (vm != null)
             {
-                vm.CloseRequest += new EventHandler<Mivanix.Windows.Mvvm.CloseRequestEventArgs>(vm_CloseRequest);
+                vm.CloseRequest += new EventHandler<Cal2.Windows.Mvvm.CloseRequestEventArgs>(vm_CloseRequest);
                 var tpvm = (vm as GeneralTestProgramViewModel);
 
                 tpvm.DialControlInstance = dialTool;
@@ -581,7 +581,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
             }
         }
 
-        void vm_CloseRequest(object sender, Mivanix.Windows.Mvvm.CloseRequestEventArgs e)
+        void vm_CloseRequest(object sender, Cal2.Windows.Mvvm.CloseRequestEventArgs e)
         {
             this.Dispose();
         }
@@ -591,7 +591,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
 
             txtFocus.Focus();
             int processId = System.Diagnostics.Process.GetCurrentProcess().Id;
-            Mivanix.Util.AutomationHelper.ClickLeftMouse(processId, "txtFocus");
+            Cal2.Util.AutomationHelper.ClickLeftMouse(processId, "txtFocus");
         }
 
         private void wndTestProgram_PreviewKeyUp(object sender, KeyEventArgs e)
@@ -631,17 +631,17 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
         }
 
 
-        [Mivanix.Core.MessageMediatorTarget("CLEAR_DATAINPUT_FOCUS_MESSAGE")]
-        public void ClearDataInputFocusMessage(Mivanix.Wpf.ModuleBase.Messaging.ClearDataInputFocusMessage msg)
+        [Cal2.Core.MessageMediatorTarget("CLEAR_DATAINPUT_FOCUS_MESSAGE")]
+        public void ClearDataInputFocusMessage(Cal2.Wpf.ModuleBase.Messaging.ClearDataInputFocusMessage msg)
         {
             ClearDataInputFocusMessage();
         }
 
         private void ClearDataInputFocusMessage()
         {
-            var firstGrid = Mivanix.Wpf.ModuleBase.MVVMViewHelper.FindFirstElementInVisualTree<Grid>(lboxUUTDataPanel);
+            var firstGrid = Cal2.Wpf.ModuleBase.MVVMViewHelper.FindFirstElementInVisualTree<Grid>(lboxUUTDataPanel);
             if (firstGrid != null) {
-                var nudList = Mivanix.Wpf.ModuleBase.MVVMViewHelper.FindElementInVisualTree<NumericUpDown>(firstGrid);
+                var nudList = Cal2.Wpf.ModuleBase.MVVMViewHelper.FindElementInVisualTree<NumericUpDown>(firstGrid);
                 if (nudList != null) {
                     foreach (var nud in nudList) 
                         nud.TabIndex = -1;
@@ -684,7 +684,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
         {
             try
             {
-                (Application.Current as Mivanix.Wpf.ModuleBase.IApp).Messager.Unregister(this);
+                (Application.Current as Cal2.Wpf.ModuleBase.IApp).Messager.Unregister(this);
             }
             catch { }
         }
@@ -714,7 +714,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
             if (!(e.NewValue is bool)) return;
             
             bool isEnable = (bool)e.NewValue;
-            Mivanix.Util.UIHelper.SetUIElementChildrenEnable(sender, isEnable);
+            Cal2.Util.UIHelper.SetUIElementChildrenEnable(sender, isEnable);
         }
         
         /// <summary>
@@ -727,7 +727,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram;component/views/generaltestpr" +
+            System.Uri resourceLocater = new System.Uri("/Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram;component/views/generaltestpr" +
                     "ogramview.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\Views\GeneralTestProgramView.xaml"
@@ -744,7 +744,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
             switch (connectionId)
             {
             case 1:
-            this.wndTestProgram = ((Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.GeneralTestProgramView)(target));
+            this.wndTestProgram = ((Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.GeneralTestProgramView)(target));
             
             #line 328 "..\..\..\Views\GeneralTestProgramView.xaml"
             this.wndTestProgram.PreviewKeyUp += new System.Windows.Input.KeyEventHandler(this.wndTestProgram_PreviewKeyUp);
@@ -792,7 +792,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
             this.itemControl = ((System.Windows.Controls.ItemsControl)(target));
             return;
             case 11:
-            this.DataInputFlyout = ((Mivanix.Metro.Controls.Flyout)(target));
+            this.DataInputFlyout = ((Cal2.Metro.Controls.Flyout)(target));
             return;
             case 12:
             this.btnConfirmDataInput = ((System.Windows.Controls.Button)(target));
@@ -801,7 +801,7 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
             this.txtDataInputPanelFocus = ((System.Windows.Controls.TextBox)(target));
             return;
             case 14:
-            this.nudRefValue = ((Mivanix.Metro.Controls.NumericUpDown)(target));
+            this.nudRefValue = ((Cal2.Metro.Controls.NumericUpDown)(target));
             return;
             case 15:
             this.lboxUUTDataPanel = ((System.Windows.Controls.ListBox)(target));
@@ -813,10 +813,10 @@ namespace Mivanix.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
             #line hidden
             return;
             case 16:
-            this.dialTool = ((Mivanix.Wpf.Modules.TestProgramBase.DialControl)(target));
+            this.dialTool = ((Cal2.Wpf.Modules.TestProgramBase.DialControl)(target));
             return;
             case 17:
-            this.cameraPlayer = ((Mivanix.Metro.Controls.Flyout)(target));
+            this.cameraPlayer = ((Cal2.Metro.Controls.Flyout)(target));
             return;
             case 18:
             this.cameraImageWidth = ((System.Windows.Controls.TextBlock)(target));

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using Mivanix.Wpf.Modules.TestProgramBase.Controls;
-using Mivanix.MetrologyBase;
+using Cal2.Wpf.Modules.TestProgramBase.Controls;
+using Cal2.MetrologyBase;
 
-namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.Controls
+namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.Controls
 {
     /// <summary>
     /// UcBloodPressureSimulatorAirTightnessDataInput.xaml 的交互逻辑

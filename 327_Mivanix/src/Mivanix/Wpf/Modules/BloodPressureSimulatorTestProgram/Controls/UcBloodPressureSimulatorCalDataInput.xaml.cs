@@ -3,14 +3,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.Controls;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.Controls;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels;
 
-namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.Controls
+namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.Controls
 {
     /// <summary>
     /// UcBloodPressureSimulatorCalDataInput.xaml 的交互逻辑

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.Controls
+namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.Controls
 {
     /// <summary>
     /// UcBloodPressureSimulatorStationDutInfoView.xaml 的交互逻辑

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
-namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.Controls
+namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.Controls
 {
     /// <summary>
     /// UcBloodPressureSimulatorTestDataStationView.xaml 的交互逻辑

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.Controls
+namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.Controls
 {
     /// <summary>
     /// UcBloodTestProgramStationPointToolbar.xaml 的交互逻辑

@@ -1,6 +1,6 @@
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.Domain
+namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.Domain
 {
     /// <summary>
     /// Station display flags shared by every view through Instance; each setter goes through

@@ -1,6 +1,6 @@
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 
-namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 {
     /// <summary>
     /// Test item kinds; the values 0 to 4 are given explicitly, so keep them fixed if they are

@@ -1,17 +1,17 @@
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.PressureRegulator;
-using Mivanix.UserPlugs.UserPlugsBase.Mvvm;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.PressureRegulator;
+using Cal2.UserPlugs.UserPlugsBase.Mvvm;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Mivanix.Wpf.Modules.UUT.Entities;
+using Cal2.Wpf.Modules.UUT.Entities;
 
 
-namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 {
     public class BloodPressureSimulatorStationViewModel : PressureTestProgramStationViewModel
     {
@@ -40,7 +40,7 @@ namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             this.UnitChangedCommand = new DelegateCommand(UnitChanged);
         }
 
-        protected override void InitializeUUTDefaultValue(Mivanix.DomainModel.UUT uut)
+        protected override void InitializeUUTDefaultValue(Cal2.DomainModel.UUT uut)
         {
             // Nothing is set when no UUT is passed.
             if (uut == null)
@@ -93,7 +93,7 @@ namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 
         }
 
-        protected override CalibrationProfileBase CreateCalibrationProfile(Mivanix.DomainModel.UUT uut, CalibrationProfileBase profile)
+        protected override CalibrationProfileBase CreateCalibrationProfile(Cal2.DomainModel.UUT uut, CalibrationProfileBase profile)
         {
             CalibrationProfileBase calibrationProfile = base.CreateCalibrationProfile(uut, profile);
 
@@ -101,7 +101,7 @@ namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             return calibrationProfile;
         }
 
-        protected override void ReplaceHiddenFields(Mivanix.DomainModel.UUT queryUUT)
+        protected override void ReplaceHiddenFields(Cal2.DomainModel.UUT queryUUT)
         {
             base.ReplaceHiddenFields(queryUUT);
             // After the base replaces hidden fields, the whole extend info block is taken from the
@@ -109,7 +109,7 @@ namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             this.UUT.BloodPressureSimulatorExtendInfo = queryUUT.BloodPressureSimulatorExtendInfo;
         }
 
-        public override void UpdateUUTInfo(Mivanix.DomainModel.UUT uut, bool checkDutInfo, bool copyOtherInfo, bool isAutoGenerateModel = true, bool isVerifyFieldAllowCopy = false)
+        public override void UpdateUUTInfo(Cal2.DomainModel.UUT uut, bool checkDutInfo, bool copyOtherInfo, bool isAutoGenerateModel = true, bool isVerifyFieldAllowCopy = false)
         {
             if (uut != null)
             {
@@ -206,23 +206,23 @@ namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 
             // Numbering fields are blanked when hidden or when their number setting is not in use.
             // The fields further down depend on visibility only.
-            if (!DUTFiledSetting.Instance.ConsignationNoVisibility || !Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.ConsignationNoSetting.IsUsing)
+            if (!DUTFiledSetting.Instance.ConsignationNoVisibility || !Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.ConsignationNoSetting.IsUsing)
             {
                 this.UUT.ConsignationNo = string.Empty;
             }
-            if (!DUTFiledSetting.Instance.SampleNoVisibility || !Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.SampleNoSetting.IsUsing)
+            if (!DUTFiledSetting.Instance.SampleNoVisibility || !Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.SampleNoSetting.IsUsing)
             {
                 this.UUT.SampleNo = string.Empty;
             }
-            if (!DUTFiledSetting.Instance.DUTNoVisibility || !Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.DUTNoSetting.IsUsing)
+            if (!DUTFiledSetting.Instance.DUTNoVisibility || !Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.DUTNoSetting.IsUsing)
             {
                 this.UUT.DUTNo = string.Empty;
             }
-            if (!DUTFiledSetting.Instance.ReserveNoOneVisibility || !Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.ReserveNoOneSetting.IsUsing)
+            if (!DUTFiledSetting.Instance.ReserveNoOneVisibility || !Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.ReserveNoOneSetting.IsUsing)
             {
                 this.UUT.ReserveNoOne = string.Empty;
             }
-            if (!DUTFiledSetting.Instance.ReserveNoTwoVisibility || !Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.ReserveNoTwoSetting.IsUsing)
+            if (!DUTFiledSetting.Instance.ReserveNoTwoVisibility || !Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.ReserveNoTwoSetting.IsUsing)
             {
                 this.UUT.ReserveNoTwo = string.Empty;
             }

@@ -4,30 +4,30 @@ using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Mivanix.Core.Extensions;
-using Mivanix.Device.Interfaces.Pressure;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.Util;
-using Mivanix.Windows.Mvvm;
-using Mivanix.UserPlugin;
-using Mivanix.Wpf.Modules.BaseData.ViewModels;
-using Mivanix.Wpf.Modules.DataCenter.ViewModels;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
-using Mivanix.Wpf.Modules.UUT.Entities;
-using Mivanix.Wpf.Modules.UUT.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.DomainModel.TestConfiguration.TestProgram;
+using Cal2.Core.Extensions;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.Util;
+using Cal2.Windows.Mvvm;
+using Cal2.UserPlugin;
+using Cal2.Wpf.Modules.BaseData.ViewModels;
+using Cal2.Wpf.Modules.DataCenter.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.UUT.Entities;
+using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
 
-namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 {
     /// <summary>
     /// Test center view model.
@@ -268,7 +268,7 @@ namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             }
         }
 
-        protected override void BatchNewUUT(ObservableCollection<Mivanix.DomainModel.UUT> uutList)
+        protected override void BatchNewUUT(ObservableCollection<Cal2.DomainModel.UUT> uutList)
         {
             try
             {
@@ -302,7 +302,7 @@ namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             }
         }
 
-        public override bool AddUUT(Mivanix.DomainModel.UUT uut)
+        public override bool AddUUT(Cal2.DomainModel.UUT uut)
         {
             RefreshUUTHandler RefreshUUT = new RefreshUUTHandler(AddUUTPanel);
             EditUUTViewModel vm = new EditUUTViewModel(uut, RefreshUUT, TestConfiguration.Configuration, IsRecognizedDutInfo)
@@ -330,7 +330,7 @@ namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 {
                     if (vm.BatchUUTList != null && vm.BatchUUTList.Count > 0)
                     {
-                        foreach (Mivanix.DomainModel.UUT uItem in vm.BatchUUTList)
+                        foreach (Cal2.DomainModel.UUT uItem in vm.BatchUUTList)
                         {
                             AddUUTPanel(uItem);
                         }

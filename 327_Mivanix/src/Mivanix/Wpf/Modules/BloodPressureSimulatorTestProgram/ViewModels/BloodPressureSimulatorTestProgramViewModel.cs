@@ -5,30 +5,30 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Mivanix.Core.Extensions;
-using Mivanix.DataAccess;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.MeasureValue;
-using Mivanix.UserPlugin;
-using Mivanix.Util;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Mvvm.Messaging;
-using Mivanix.Wpf.Helpers;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.CollectorData;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.QueryParameter;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.Views;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.Messages;
-using Mivanix.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Core.Extensions;
+using Cal2.DataAccess;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.MeasureValue;
+using Cal2.UserPlugin;
+using Cal2.Util;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Mvvm.Messaging;
+using Cal2.Wpf.Helpers;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.CollectorData;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.QueryParameter;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.Views;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.Messages;
+using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2Logger;
 
-namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
+namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 {
     public partial class BloodPressureSimulatorTestProgramViewModel : PressureTestProgramBaseViewModel
     {

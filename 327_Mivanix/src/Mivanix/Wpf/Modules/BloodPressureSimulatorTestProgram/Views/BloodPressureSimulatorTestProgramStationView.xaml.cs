@@ -2,10 +2,10 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.Controls;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.Controls;
 
-namespace Mivanix.Wpf.Modules.BloodPressureSimulatorTestProgram.Views
+namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.Views
 {
     /// <summary>
     /// BloodPressureSimulatorTestProgramStationView.xaml 的交互逻辑

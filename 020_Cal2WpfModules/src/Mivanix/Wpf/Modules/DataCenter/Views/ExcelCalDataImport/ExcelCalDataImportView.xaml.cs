@@ -1,13 +1,13 @@
-namespace Mivanix.Wpf.Modules.DataCenter.Views.ExcelCalDataImport
+namespace Cal2.Wpf.Modules.DataCenter.Views.ExcelCalDataImport
 {
-    using Mivanix.Metro.Controls;
+    using Cal2.Metro.Controls;
     using System.Windows;
     using System.Windows.Controls;
 
     /// <summary>
     /// Interaction logic for ExcelCalDataImportView.xaml.
     /// </summary>
-    [Mivanix.Windows.UI.ExportUIVisualizer("Mivanix_EmbedToolViewModel_ExcelCalDataImportTool")]
+    [Cal2.Windows.UI.ExportUIVisualizer("Mivanix_EmbedToolViewModel_ExcelCalDataImportTool")]
     public partial class ExcelCalDataImportView : MetroWindow
     {
         /// <summary>

@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
-using Mivanix.Util;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
+using Cal2.Util;
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views.Repeatability
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.Repeatability
 {
     /// <summary>
     /// NobleMetalTCRepeatabilityDataProgramView.xaml 的交互逻辑

@@ -1,8 +1,8 @@
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views.TemperatureSwitch
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.TemperatureSwitch
 {
     /// <summary>
     /// TemperatureSwitchDataDisplay.xaml 的交互逻辑

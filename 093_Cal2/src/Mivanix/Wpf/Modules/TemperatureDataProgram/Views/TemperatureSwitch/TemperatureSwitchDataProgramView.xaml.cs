@@ -1,10 +1,10 @@
-using Mivanix.Metro.Controls;
-using Mivanix.Util;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Util;
+using Cal2.Windows.UI;
 using System.Windows;
 using System.Windows.Input;
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views.TemperatureSwitch
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.TemperatureSwitch
 {
     /// <summary>
     /// TemperatureSwitchDataProgramView.xaml 的交互逻辑

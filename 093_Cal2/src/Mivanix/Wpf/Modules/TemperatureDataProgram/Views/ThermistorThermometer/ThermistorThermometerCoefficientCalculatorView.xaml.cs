@@ -1,8 +1,8 @@
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Modules.TemperatureDataProgram.ViewModels;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views.ThermistorThermometer
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.ThermistorThermometer
 {
     /// <summary>
     /// ThermistorThermometerCoefficientCalculatorView.xaml 的交互逻辑

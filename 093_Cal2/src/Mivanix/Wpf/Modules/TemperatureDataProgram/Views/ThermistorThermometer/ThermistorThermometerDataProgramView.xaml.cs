@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Metro.Controls;
-using Mivanix.Util;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Util;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.TemperatureDataProgram.Views.ThermistorThermometer
+namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.ThermistorThermometer
 {
     /// <summary>
     /// ThermistorThermometerDataProgramView.xaml 的交互逻辑

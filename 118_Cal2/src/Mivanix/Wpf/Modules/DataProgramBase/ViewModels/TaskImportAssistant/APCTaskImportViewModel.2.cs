@@ -2,29 +2,29 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
-using Mivanix.DataAccess;
-using Mivanix.DataAccess.Config;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Common;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.Util;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.ModuleBase.UIEvents;
-using Mivanix.UserPlugs.UserPlugsBase;
+using Cal2.DataAccess;
+using Cal2.DataAccess.Config;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.Util;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.UIEvents;
+using Cal2.UserPlugs.UserPlugsBase;
 using DataEnumeration = Selbera.Comm.Common.Data.DataEnumeration;
 
 
-namespace Mivanix.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
+namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
 {
     public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {
@@ -139,7 +139,7 @@ namespace Mivanix.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                 }
                 else
                 {
-                    calibrationRecord.CalibrationInfo.RecordNo = Mivanix.UserPlugin.UserPluginHelper.GetRecordNo(calibrationRecord.UUTInfo.UUTType);
+                    calibrationRecord.CalibrationInfo.RecordNo = Cal2.UserPlugin.UserPluginHelper.GetRecordNo(calibrationRecord.UUTInfo.UUTType);
                 }
                 //检定周期
                 calibrationRecord.CalibrationInfo.CalIntervalValue = GlobalParam.Instance.PressureSwitch.CalIntervalValue;

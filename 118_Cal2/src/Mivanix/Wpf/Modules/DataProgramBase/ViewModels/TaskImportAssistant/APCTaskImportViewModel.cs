@@ -1,34 +1,34 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Mivanix.DataAccess;
-using Mivanix.DataAccess.Config;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Common;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.UserPlugin;
-using Mivanix.Util;
-using Mivanix.Wpf.Modules.DataProgramBase.CalibrationMenu;
-using Mivanix.Wpf.Modules.DataProgramBase.UserControls;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Base;
-using Mivanix.Wpf.Modules.DataProgramBase.UserControls.APC;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.DataAccess;
+using Cal2.DataAccess.Config;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.UserPlugin;
+using Cal2.Util;
+using Cal2.Wpf.Modules.DataProgramBase.CalibrationMenu;
+using Cal2.Wpf.Modules.DataProgramBase.UserControls;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Base;
+using Cal2.Wpf.Modules.DataProgramBase.UserControls.APC;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Localization;
 using DataEnumeration = Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC;
 using Selbera.Comm.Data.Common;
-using Mivanix.UserPlugs.UserPlugsBase;
+using Cal2.UserPlugs.UserPlugsBase;
 
-namespace Mivanix.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
+namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
 {
     public partial class APCTaskImportViewModel:TaskImportBaseViewModel
     {

@@ -2,9 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 
 using System.ComponentModel.Composition;//引入MEF的使用
-using Mivanix.Windows.UI;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.DataProgramBase.Views.DPCTaskImportAssistant
+namespace Cal2.Wpf.Modules.DataProgramBase.Views.DPCTaskImportAssistant
 {
     /// <summary>
     /// DPCTaskImportView.xaml 的交互逻辑

@@ -2,15 +2,15 @@ using System.Windows;
 using System.Windows.Controls;
 
 using System.ComponentModel.Composition;//引入MEF的使用
-using Mivanix.Windows.UI;
-using Mivanix.Metro.Controls;//导入 MetroWindow 类
+using Cal2.Windows.UI;
+using Cal2.Metro.Controls;//导入 MetroWindow 类
 
-namespace Mivanix.Wpf.Modules.DataProgramBase.Views.HPCTaskImportAssistant
+namespace Cal2.Wpf.Modules.DataProgramBase.Views.HPCTaskImportAssistant
 {
     /// <summary>
     /// TaskDeleteView.xaml 的交互逻辑
     /// </summary>
-    [ExportUIVisualizer("Mivanix.Wpf.Modules.DataProgramBase.Views.HPCTaskImportAssistant.TaskDeleteView")]
+    [ExportUIVisualizer("Cal2.Wpf.Modules.DataProgramBase.Views.HPCTaskImportAssistant.TaskDeleteView")]
     public partial class TaskDeleteView : MetroWindow
     {
         /// <summary>

@@ -1,20 +1,20 @@
-using Mivanix.DataAccess.Config;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.Profiles.Process;
-using Mivanix.DomainModel.Calibration.UUTInfo.Process;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.DataAccess.Config;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.Profiles.Process;
+using Cal2.DomainModel.Calibration.UUTInfo.Process;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.UUT.ViewModels.Profile
+namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
     /// <summary>
     /// View model for the flowmeter profile dialog; it edits a copy of the profile, so cancelling
@@ -73,10 +73,10 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.Profile
             set { SetPropertyValue(ref this._IsShowTapped, value, "IsShowTapped"); }
         }
 
-        public FLOWDeltaPressureFlowmetersProfileViewModel(Mivanix.DomainModel.UUT UUT, CalibrationProfileBase profile, bool isCanSave)
+        public FLOWDeltaPressureFlowmetersProfileViewModel(Cal2.DomainModel.UUT UUT, CalibrationProfileBase profile, bool isCanSave)
         {
             // This dialog reuses the indicator view.
-            ViewKey = "Mivanix.Wpf.Modules.UUT.Views.Profile.RTDIndicatorProfileView";
+            ViewKey = "Cal2.Wpf.Modules.UUT.Views.Profile.RTDIndicatorProfileView";
             this.IsEnableSave = isCanSave;
             // A profile of another kind becomes null here, so a fresh profile is built from the
             // device instead.
@@ -112,7 +112,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.Profile
         /// <summary>
         /// Builds a one-cycle profile whose range and unit come from the device's input signal.
         /// </summary>
-        private FLOWDeltaPressureFlowmetersCalibrationProfile InitializeProfile(Mivanix.DomainModel.UUT UUT)
+        private FLOWDeltaPressureFlowmetersCalibrationProfile InitializeProfile(Cal2.DomainModel.UUT UUT)
         {
 
             var gaugeInfo = new FLOWDeltaPressureFlowmetersGaugeInfo(UUT);
@@ -124,7 +124,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.Profile
             return profile;
         }
 
-        private void ChangeRange(FLOWDeltaPressureFlowmetersCalibrationProfile pProfile, Mivanix.DomainModel.UUT UUT)
+        private void ChangeRange(FLOWDeltaPressureFlowmetersCalibrationProfile pProfile, Cal2.DomainModel.UUT UUT)
         {
             var gaugeInfo = new FLOWDeltaPressureFlowmetersGaugeInfo(UUT);
             pProfile.UpValue = gaugeInfo.InputUpValue;

@@ -1,20 +1,20 @@
-using Mivanix.DataAccess.Config;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.Profiles.Process;
-using Mivanix.DomainModel.Calibration.UUTInfo.Process;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.DataAccess.Config;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.Profiles.Process;
+using Cal2.DomainModel.Calibration.UUTInfo.Process;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.UUT.ViewModels.Profile
+namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
     /// <summary>
     /// View model for the temperature indicator profile dialog; it edits a copy of the profile, so
@@ -73,9 +73,9 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.Profile
             set { SetPropertyValue(ref this._IsShowTapped, value, "IsShowTapped"); }
         }
 
-        public RTDIndicatorProfileViewModel(Mivanix.DomainModel.UUT UUT, CalibrationProfileBase profile, bool isCanSave)
+        public RTDIndicatorProfileViewModel(Cal2.DomainModel.UUT UUT, CalibrationProfileBase profile, bool isCanSave)
         {
-            ViewKey = "Mivanix.Wpf.Modules.UUT.Views.Profile.RTDIndicatorProfileView";
+            ViewKey = "Cal2.Wpf.Modules.UUT.Views.Profile.RTDIndicatorProfileView";
             this.IsEnableSave = isCanSave;
             // A profile of another kind becomes null here, so a fresh profile is built from the
             // device.
@@ -110,7 +110,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.Profile
         /// <summary>
         /// Builds a one-cycle profile from the device's range and selected unit.
         /// </summary>
-        private RTDIndicatorCalibrationProfile InitializeProfile(Mivanix.DomainModel.UUT UUT)
+        private RTDIndicatorCalibrationProfile InitializeProfile(Cal2.DomainModel.UUT UUT)
         {
 
             var gaugeInfo = new RTDIndicatorGaugeInfo(UUT);
@@ -122,7 +122,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.Profile
             return profile;
         }
 
-        private void ChangeRange(RTDIndicatorCalibrationProfile pProfile, Mivanix.DomainModel.UUT UUT)
+        private void ChangeRange(RTDIndicatorCalibrationProfile pProfile, Cal2.DomainModel.UUT UUT)
         {
             var gaugeInfo = new RTDIndicatorGaugeInfo(UUT);
             pProfile.UpValue = gaugeInfo.UpValue;

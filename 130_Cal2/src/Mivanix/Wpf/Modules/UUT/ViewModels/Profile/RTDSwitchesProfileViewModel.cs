@@ -1,20 +1,20 @@
-using Mivanix.DataAccess.Config;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.Profiles.Process;
-using Mivanix.DomainModel.Calibration.UUTInfo.Process;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.DataAccess.Config;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.Profiles.Process;
+using Cal2.DomainModel.Calibration.UUTInfo.Process;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.UUT.ViewModels.Profile
+namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
     /// <summary>
     /// View model for the temperature switch profile dialog; unlike the other two, its range is
@@ -112,10 +112,10 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.Profile
             set { SetPropertyValue(ref this._IsWorkPressureVisibility, value, "IsWorkPressureVisibility"); }
         }
 
-        public RTDSwitchesProfileViewModel(Mivanix.DomainModel.UUT UUT, CalibrationProfileBase profile, bool isCanSave)
+        public RTDSwitchesProfileViewModel(Cal2.DomainModel.UUT UUT, CalibrationProfileBase profile, bool isCanSave)
         {
             // This dialog uses the process switch view.
-            ViewKey = "Mivanix.Wpf.Modules.UUT.Views.Profile.ProcessSwitchesProfileView";
+            ViewKey = "Cal2.Wpf.Modules.UUT.Views.Profile.ProcessSwitchesProfileView";
             this.IsEnableSave = isCanSave;
             // A profile of another kind becomes null here and is replaced by an empty switch
             // profile.

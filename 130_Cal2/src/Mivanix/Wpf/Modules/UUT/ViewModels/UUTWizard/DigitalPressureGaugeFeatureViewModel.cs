@@ -5,19 +5,19 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.ModuleBase.Mvvm;
-using Mivanix.Wpf.ModuleBase.Views;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Services;
-using Mivanix.Util;
-using Mivanix.DataAccess;
+using Cal2.DomainModel;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.Windows.Interfaces;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.Mvvm;
+using Cal2.Wpf.ModuleBase.Views;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Services;
+using Cal2.Util;
+using Cal2.DataAccess;
 
-namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
+namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
 {
     /// <summary>
     /// Wizard page for a digital pressure gauge: loads the pick lists, fills defaults for a new
@@ -78,7 +78,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
 
         [Import]
         private IUIVisualizer _uiVisualizer = null;
-        public DigitalPressureGaugeFeatureViewModel(Mivanix.DomainModel.UUT uut)
+        public DigitalPressureGaugeFeatureViewModel(Cal2.DomainModel.UUT uut)
             :base(uut)
         {
             this.CustomAccuracyCommand = new DelegateCommand(NewCustomAccuracyMethod);
@@ -212,9 +212,9 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
         {
             base.InitView();
 
-            PressureUnitList = Mivanix.MetrologyBase.Unit.GetPressureUnits();
+            PressureUnitList = Cal2.MetrologyBase.Unit.GetPressureUnits();
 
-            PressureSensorTypeList = Mivanix.MetrologyBase.PressureSensorType.GetAllSensorTypes();
+            PressureSensorTypeList = Cal2.MetrologyBase.PressureSensorType.GetAllSensorTypes();
 
             ServiceConditionTypeList = DomainModel.ServiceConditionType.GetServiceConditionType();
 
@@ -226,9 +226,9 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
             {
                 AccuracyTypeList = DataAccess.GlobalDAO.GetAccuracyTypeListByUUTConfiguration(this.UUT);
             }
-            AccuracyGradeList = Mivanix.MetrologyBase.ASMEGradeType.GetAllGradeTypes();
+            AccuracyGradeList = Cal2.MetrologyBase.ASMEGradeType.GetAllGradeTypes();
 
-            AccuracyGradeCN = Mivanix.DomainModel.TestConfiguration.GlobalParam.Instance.DigitalPressureGauge.Accuracy.AccuracyList;
+            AccuracyGradeCN = Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.DigitalPressureGauge.Accuracy.AccuracyList;
 
             // Copies the stored span back into the field of the selected accuracy type, so an
             // existing device shows its saved value when the page opens.
@@ -258,7 +258,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
                     this.UUT.ToleranceSpan = AccuracyGradeCN[0];
 
                 //預設根據型號判斷校正週期
-                CalibratingPeriodDefinition tCalibrateCycle = Mivanix.DataAccess.DataClass.CalibratingPeriodDAO.GetData(this.UUT);
+                CalibratingPeriodDefinition tCalibrateCycle = Cal2.DataAccess.DataClass.CalibratingPeriodDAO.GetData(this.UUT);
                 if (tCalibrateCycle != null)
                 {
                     // The cast to byte keeps only the low eight bits, so a period value above 255
@@ -297,7 +297,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
                 // Takes the bound with the larger magnitude and derives the digit count from it
                 // with 5 as the second argument; the resolution is 10 to the minus digits, so 2
                 // digits give 0.01.
-                int digit = Mivanix.Util.DataLengthRound.GetDigits(Math.Abs((double)this.UUT.InputSignalLRV) < Math.Abs((double)this.UUT.InputSignalURV) ? this.UUT.InputSignalURV.Value : this.UUT.InputSignalLRV.Value, 5);
+                int digit = Cal2.Util.DataLengthRound.GetDigits(Math.Abs((double)this.UUT.InputSignalLRV) < Math.Abs((double)this.UUT.InputSignalURV) ? this.UUT.InputSignalURV.Value : this.UUT.InputSignalLRV.Value, 5);
                 // 1f is a float, but Math.Pow returns a double, so the division is done in double.
                 this.UUT.UUTResolution = (double)(1f / Math.Pow(10, digit));
             }

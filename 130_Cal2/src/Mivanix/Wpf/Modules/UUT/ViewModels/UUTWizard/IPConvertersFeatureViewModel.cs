@@ -2,18 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.MetrologyBase;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Wpf.ModuleBase.Mvvm;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Services;
-using Mivanix.Util;
-using Mivanix.DataAccess;
+using Cal2.DomainModel;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.Windows.Interfaces;
+using Cal2.Wpf.ModuleBase.Mvvm;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Services;
+using Cal2.Util;
+using Cal2.DataAccess;
 using System.Windows;
 
-namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
+namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
 {
     /// <summary>
     /// Wizard page for a current or voltage to pressure converter: the input is in mA or V and the
@@ -60,7 +60,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
         private bool _IsWaitingForDataAccuracy;
         #endregion
 
-        public IPConvertersFeatureViewModel(Mivanix.DomainModel.UUT uut)
+        public IPConvertersFeatureViewModel(Cal2.DomainModel.UUT uut)
             : base(uut)
         {
             this.IsWaitingForDataLRV = this.IsWaitingForDataURV = this.IsWaitingForDataOutputLRV
@@ -179,9 +179,9 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
         {
             base.InitView();
 
-            PressureUnitList = Mivanix.MetrologyBase.Unit.GetPressureUnits();
+            PressureUnitList = Cal2.MetrologyBase.Unit.GetPressureUnits();
 
-            PressureSensorTypeList = Mivanix.MetrologyBase.PressureSensorType.GetAllSensorTypes();
+            PressureSensorTypeList = Cal2.MetrologyBase.PressureSensorType.GetAllSensorTypes();
 
             // Device type 1001000 gets its own service condition list.
             if(this.UUT != null && this.UUT.UUTTypeID == 1001000)
@@ -202,7 +202,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
                 AccuracyTypeList = DataAccess.GlobalDAO.GetAccuracyTypeListByUUTConfiguration(this.UUT);
             }
 
-            AccuracyGradeList = Mivanix.MetrologyBase.ASMEGradeType.GetAllGradeTypes();
+            AccuracyGradeList = Cal2.MetrologyBase.ASMEGradeType.GetAllGradeTypes();
 
             // The converter input is electrical, so only mA and V are offered, and a new device
             // defaults to mA.

@@ -1,13 +1,13 @@
-using Mivanix.DomainModel;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
+using Cal2.DomainModel;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 
-namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
+namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
 {
     /// <summary>
     /// Feature page for temperature transmitters: picks input and output signal types, units and

@@ -1,11 +1,11 @@
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Proxies;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.SpaceModel;
-using Mivanix.Windows.Mvvm;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Proxies;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.SpaceModel;
+using Cal2.Windows.Mvvm;
 using System.ComponentModel;
 
-namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
+namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
 {
     /// <summary>
     /// Base for one wizard page bound to the shared UUT. IsValid decides whether the wizard can

@@ -3,25 +3,25 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 using System.ComponentModel.Composition;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Metrology.UUTs;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.DomainModel.Proxies;
-using Mivanix.Device.Interfaces;
-using Mivanix.Wpf.Modules.Calibrators.Info;
-using Mivanix.DomainModel;
-using Mivanix.Windows;
-using Mivanix.DataAccess;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.MetrologyBase;
-using Mivanix.DomainModel.ModelDefinition;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Wpf.ModuleBase.Security;
-using Mivanix.Wpf.Modules.UUT.Views.UUTWizard;
+using Cal2.Windows.Interfaces;
+using Cal2.Metrology.UUTs;
+using Cal2.Wpf.ModuleBase;
+using Cal2.DomainModel.Proxies;
+using Cal2.Device.Interfaces;
+using Cal2.Wpf.Modules.Calibrators.Info;
+using Cal2.DomainModel;
+using Cal2.Windows;
+using Cal2.DataAccess;
+using Cal2.DataAccess.DataClass;
+using Cal2.MetrologyBase;
+using Cal2.DomainModel.ModelDefinition;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.ModuleBase.Security;
+using Cal2.Wpf.Modules.UUT.Views.UUTWizard;
 
-namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
+namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
 {
     public class UUTWizardViewModel : ViewModel
     {
@@ -237,7 +237,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
                         return ;
                     }
 
-                   SerialNumber.SetTextFunctionHandler(serialNumberCollections,new Mivanix.Wpf.Business.Helper.TextFunctionAssist(UUT));
+                   SerialNumber.SetTextFunctionHandler(serialNumberCollections,new Cal2.Wpf.Business.Helper.TextFunctionAssist(UUT));
                    ObservableCollection<SerialNumber> serialNumbers = new ObservableCollection<SerialNumber>();
                    // A checked number the user edited by hand is kept and not counted as used.
                    if (UUT.IsFactoryNoChecked  && UUT.FactoryNo == UUT.FactoryNoSerialNumber.CurrentSerialNumberString)
@@ -400,7 +400,7 @@ namespace Mivanix.Wpf.Modules.UUT.ViewModels.UUTWizard
         }
         #endregion
 
-        [Mivanix.Core.MessageMediatorTarget("MODULE_BARCODE")]
+        [Cal2.Core.MessageMediatorTarget("MODULE_BARCODE")]
         public void BarCode(Messaging.BarCodeMessage barCodeMsg)
         {
 

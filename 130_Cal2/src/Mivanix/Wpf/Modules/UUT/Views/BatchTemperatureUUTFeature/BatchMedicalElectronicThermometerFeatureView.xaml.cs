@@ -1,7 +1,7 @@
 using System.Windows.Controls;
-using Mivanix.Wpf.ModuleBase.Resx;
+using Cal2.Wpf.ModuleBase.Resx;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.BatchTemperatureUUTFeature
+namespace Cal2.Wpf.Modules.UUT.Views.BatchTemperatureUUTFeature
 {
     /// <summary>
     /// BatchMedicalElectronicThermometerFeatureView.xaml 的交互逻辑

@@ -1,10 +1,10 @@
 using System.ComponentModel.Composition;
 using System.Windows;
-using Mivanix.Metro.Controls;
-using Mivanix.Windows;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Windows;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.DutImport
+namespace Cal2.Wpf.Modules.UUT.Views.DutImport
 {
     /// <summary>
     /// DutImportView.xaml

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.ElectricalInstrumentFeature
+namespace Cal2.Wpf.Modules.UUT.Views.ElectricalInstrumentFeature
 {
     /// <summary>
     /// BenchtopDigitalMultimeterFeatureView.xaml 的交互逻辑

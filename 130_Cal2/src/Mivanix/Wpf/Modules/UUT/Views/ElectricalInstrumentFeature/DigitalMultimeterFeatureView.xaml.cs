@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.ElectricalInstrumentFeature
+namespace Cal2.Wpf.Modules.UUT.Views.ElectricalInstrumentFeature
 {
     /// <summary>
     /// DigitalMultimeterFeatureView.xaml 的交互逻辑

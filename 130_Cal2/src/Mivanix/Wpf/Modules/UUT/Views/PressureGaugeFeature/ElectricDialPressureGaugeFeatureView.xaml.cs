@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.PressureGaugeFeature
+namespace Cal2.Wpf.Modules.UUT.Views.PressureGaugeFeature
 {
     /// <summary>
     /// ElectricDialPressureGaugeFeatureView.xaml 的交互逻辑

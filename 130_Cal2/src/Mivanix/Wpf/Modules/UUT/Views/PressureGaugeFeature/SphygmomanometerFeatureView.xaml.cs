@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.PressureGaugeFeature
+namespace Cal2.Wpf.Modules.UUT.Views.PressureGaugeFeature
 {
     /// <summary>
     /// SphygmomanometerFeatureView.xaml 的交互逻辑

@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using Mivanix.Wpf.Modules.UUT.ViewModels.Features.ProcessInstrumentFeatureNew;
+using Cal2.Wpf.Modules.UUT.ViewModels.Features.ProcessInstrumentFeatureNew;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.ProcessInstrumentFeatureNew
+namespace Cal2.Wpf.Modules.UUT.Views.ProcessInstrumentFeatureNew
 {
     /// <summary>
     /// Pro_Analog_IndicatorFeatureView.xaml 的交互逻辑

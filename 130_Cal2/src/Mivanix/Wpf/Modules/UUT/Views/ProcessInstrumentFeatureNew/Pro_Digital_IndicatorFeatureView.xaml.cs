@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.ProcessInstrumentFeatureNew
+namespace Cal2.Wpf.Modules.UUT.Views.ProcessInstrumentFeatureNew
 {
     /// <summary>
     /// Pro_Digital_IndicatorFeatureView.xaml 的交互逻辑

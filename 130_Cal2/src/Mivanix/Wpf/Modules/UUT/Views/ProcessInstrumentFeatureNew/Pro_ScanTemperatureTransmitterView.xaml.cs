@@ -1,14 +1,14 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Metro.Controls;
-using Mivanix.Wpf.Modules.UUT.ViewModels.Features.ProcessInstrumentFeatureNew;
+using Cal2.Metro.Controls;
+using Cal2.Wpf.Modules.UUT.ViewModels.Features.ProcessInstrumentFeatureNew;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.ProcessInstrumentFeatureNew
+namespace Cal2.Wpf.Modules.UUT.Views.ProcessInstrumentFeatureNew
 {
     /// <summary>
     /// Pro_ScanTemperatureTransmitterView.xaml 的交互逻辑
     /// </summary>
-    [Mivanix.Windows.UI.ExportUIVisualizer("Cal2UI_Scan_Pro_TemperatureTransmitterView")]
+    [Cal2.Windows.UI.ExportUIVisualizer("Cal2UI_Scan_Pro_TemperatureTransmitterView")]
     public partial class Pro_ScanTemperatureTransmitterView : MetroWindow
     {
         /// <summary>

@@ -1,8 +1,8 @@
-using Mivanix.Wpf.Modules.UUT.ViewModels.Features.ProcessInstrumentFeatureNew;
+using Cal2.Wpf.Modules.UUT.ViewModels.Features.ProcessInstrumentFeatureNew;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.ProcessInstrumentFeatureNew
+namespace Cal2.Wpf.Modules.UUT.Views.ProcessInstrumentFeatureNew
 {
     /// <summary>
     /// Pro_MovingCoil_IndicatorFeatureView.xaml 的交互逻辑

@@ -1,14 +1,14 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Metro.Controls;
+using Cal2.Metro.Controls;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+namespace Cal2.Wpf.Modules.UUT.Views.Profile
 {
     /// <summary>
     /// ElectricContactPressureGaugeCalibrationProfileView.xaml 的交互逻辑
     /// </summary>
-    [Mivanix.Windows.UI.ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.ElectricContactPressureGaugeCalibrationProfileView")]
+    [Cal2.Windows.UI.ExportUIVisualizer("Cal2.Wpf.Modules.UUT.Views.Profile.ElectricContactPressureGaugeCalibrationProfileView")]
     public partial class ElectricContactPressureGaugeCalibrationProfileView : MetroWindow
     {
         /// <summary>

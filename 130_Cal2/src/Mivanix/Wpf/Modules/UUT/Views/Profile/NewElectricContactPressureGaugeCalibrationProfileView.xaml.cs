@@ -1,15 +1,15 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+namespace Cal2.Wpf.Modules.UUT.Views.Profile
 {
     /// <summary>
     /// NewElectricContactPressureGaugeCalibrationProfileView.xaml 的交互逻辑
     /// </summary>
-    [ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.NewElectricContactPressureGaugeCalibrationProfileView")]
+    [ExportUIVisualizer("Cal2.Wpf.Modules.UUT.Views.Profile.NewElectricContactPressureGaugeCalibrationProfileView")]
     public partial class NewElectricContactPressureGaugeCalibrationProfileView : MetroWindow
     {
         /// <summary>

@@ -1,12 +1,12 @@
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+namespace Cal2.Wpf.Modules.UUT.Views.Profile
 {
     /// <summary>
     /// NewIPConvertersCalibrationProfileView.xaml 的交互逻辑
     /// </summary>
-    [ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.NewIPConvertersCalibrationProfileView")]
+    [ExportUIVisualizer("Cal2.Wpf.Modules.UUT.Views.Profile.NewIPConvertersCalibrationProfileView")]
     public partial class NewIPConvertersCalibrationProfileView : MetroWindow
     {
         /// <summary>

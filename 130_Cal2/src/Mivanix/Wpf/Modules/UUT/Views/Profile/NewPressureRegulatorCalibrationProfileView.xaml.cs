@@ -1,15 +1,15 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.UUT.ViewModels.Profile;
-using Mivanix.Metro.Controls;
-using Mivanix.DomainModel.Calibration.Profiles;
+using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
+using Cal2.Metro.Controls;
+using Cal2.DomainModel.Calibration.Profiles;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+namespace Cal2.Wpf.Modules.UUT.Views.Profile
 {
     /// <summary>
     /// NewPressureRegulatorCalibrationProfileView.xaml 的交互逻辑
     /// </summary>
-    [Mivanix.Windows.UI.ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.NewPressureRegulatorCalibrationProfileView")]
+    [Cal2.Windows.UI.ExportUIVisualizer("Cal2.Wpf.Modules.UUT.Views.Profile.NewPressureRegulatorCalibrationProfileView")]
     public partial class NewPressureRegulatorCalibrationProfileView : MetroWindow
     {
         /// <summary>

@@ -1,9 +1,9 @@
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+namespace Cal2.Wpf.Modules.UUT.Views.Profile
 {
-    [ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.PressureCalibrationProfileView")]
+    [ExportUIVisualizer("Cal2.Wpf.Modules.UUT.Views.Profile.PressureCalibrationProfileView")]
     public partial class PressureCalibrationProfileView : MetroWindow
     {
         /// <summary>

@@ -1,13 +1,13 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Metro.Controls;
+using Cal2.Metro.Controls;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+namespace Cal2.Wpf.Modules.UUT.Views.Profile
 {
     /// <summary>
     /// PressureScannerCalibrationProfileView.xaml 的交互逻辑
     /// </summary>
-    [Mivanix.Windows.UI.ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.PressureScannerCalibrationProfileView")]
+    [Cal2.Windows.UI.ExportUIVisualizer("Cal2.Wpf.Modules.UUT.Views.Profile.PressureScannerCalibrationProfileView")]
     public partial class PressureScannerCalibrationProfileView : MetroWindow
     {
         /// <summary>

@@ -1,13 +1,13 @@
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
 
 
-namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+namespace Cal2.Wpf.Modules.UUT.Views.Profile
 {
     /// <summary>
     /// Pro_CircuitDetectorProfileView.xaml 的交互逻辑
     /// </summary>
-    [ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.Pro_CircuitDetectorProfileView")]
+    [ExportUIVisualizer("Cal2.Wpf.Modules.UUT.Views.Profile.Pro_CircuitDetectorProfileView")]
     public partial class Pro_CircuitDetectorProfileView : MetroWindow
     {
         /// <summary>

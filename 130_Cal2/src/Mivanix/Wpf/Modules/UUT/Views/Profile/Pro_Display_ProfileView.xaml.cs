@@ -1,13 +1,13 @@
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
 
 
-namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+namespace Cal2.Wpf.Modules.UUT.Views.Profile
 {
     /// <summary>
     /// Pro_Display_ProfileView.xaml 的交互逻辑
     /// </summary>
-    [ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.Pro_Display_ProfileView")]
+    [ExportUIVisualizer("Cal2.Wpf.Modules.UUT.Views.Profile.Pro_Display_ProfileView")]
     public partial class Pro_Display_ProfileView : MetroWindow
     {
         /// <summary>

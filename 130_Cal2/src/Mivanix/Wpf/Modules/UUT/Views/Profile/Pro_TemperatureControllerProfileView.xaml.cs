@@ -1,13 +1,13 @@
-using Mivanix.Metro.Controls;
+using Cal2.Metro.Controls;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+namespace Cal2.Wpf.Modules.UUT.Views.Profile
 {
     /// <summary>
     /// Pro_TemperatureControllerProfileView.xaml 的交互逻辑
     /// </summary>
-    [Mivanix.Windows.UI.ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.Pro_TemperatureControllerProfileView")]
+    [Cal2.Windows.UI.ExportUIVisualizer("Cal2.Wpf.Modules.UUT.Views.Profile.Pro_TemperatureControllerProfileView")]
     public partial class Pro_TemperatureControllerProfileView : MetroWindow
     {
         /// <summary>

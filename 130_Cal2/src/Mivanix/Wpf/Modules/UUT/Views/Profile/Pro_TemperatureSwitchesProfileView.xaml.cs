@@ -1,13 +1,13 @@
-using Mivanix.Metro.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
 
 
-namespace Mivanix.Wpf.Modules.UUT.Views.Profile
+namespace Cal2.Wpf.Modules.UUT.Views.Profile
 {
     /// <summary>
     /// Pro_TemperatureSwitchesProfileView.xaml 的交互逻辑
     /// </summary>
-    [ExportUIVisualizer("Mivanix.Wpf.Modules.UUT.Views.Profile.Pro_TemperatureSwitchesProfileView")]
+    [ExportUIVisualizer("Cal2.Wpf.Modules.UUT.Views.Profile.Pro_TemperatureSwitchesProfileView")]
     public partial class Pro_TemperatureSwitchesProfileView : MetroWindow
     {
         /// <summary>
@@ -23,6 +23,6 @@ namespace Mivanix.Wpf.Modules.UUT.Views.Profile
         /// Holds the same text as the export key on this class. Change both together so code using
         /// this constant still matches the registered name.
         /// </summary>
-        public const string ProTemperatureSwitchesProfileView = "Mivanix.Wpf.Modules.UUT.Views.Profile.Pro_TemperatureSwitchesProfileView";
+        public const string ProTemperatureSwitchesProfileView = "Cal2.Wpf.Modules.UUT.Views.Profile.Pro_TemperatureSwitchesProfileView";
     }
 }

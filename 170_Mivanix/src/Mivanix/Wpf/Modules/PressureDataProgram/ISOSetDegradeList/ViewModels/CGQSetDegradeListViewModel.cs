@@ -1,17 +1,17 @@
-namespace Mivanix.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
+namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
 {
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Windows;
-    using Mivanix.Wpf.Business.Base;
-    using Mivanix.Wpf.ModuleBase;
-    using Mivanix.Wpf.ModuleBase.Localization;
-    using Mivanix.Windows.Mvvm;
-    using Mivanix.Windows.UI;
-    using Mivanix.Windows.Interfaces;
-    using Mivanix.DomainModel.TestConfiguration;
+    using Cal2.Wpf.Business.Base;
+    using Cal2.Wpf.ModuleBase;
+    using Cal2.Wpf.ModuleBase.Localization;
+    using Cal2.Windows.Mvvm;
+    using Cal2.Windows.UI;
+    using Cal2.Windows.Interfaces;
+    using Cal2.DomainModel.TestConfiguration;
 
     /// <summary>
     /// This is the dialog for editing pressure sensor accuracy grades. Edits to the custom list are

@@ -1,18 +1,18 @@
-namespace Mivanix.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
+namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
 {
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Windows;
-    using Mivanix.Wpf.Business.Base;
-    using Mivanix.Wpf.ModuleBase;
-    using Mivanix.Wpf.ModuleBase.Localization;
-    using Mivanix.Windows.Mvvm;
-    using Mivanix.Windows.UI;
-    using Mivanix.Windows.Interfaces;
-    using Mivanix.DomainModel.TestConfiguration;
-    using Mivanix.DomainModel.Calibration;
+    using Cal2.Wpf.Business.Base;
+    using Cal2.Wpf.ModuleBase;
+    using Cal2.Wpf.ModuleBase.Localization;
+    using Cal2.Windows.Mvvm;
+    using Cal2.Windows.UI;
+    using Cal2.Windows.Interfaces;
+    using Cal2.DomainModel.TestConfiguration;
+    using Cal2.DomainModel.Calibration;
 
     /// <summary>
     /// This is the dial gauge version of the grade dialog. Its export key reads PTB and must match

@@ -1,9 +1,9 @@
-namespace Mivanix.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.Views
+namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.Views
 {
     using System.Windows;
-    using Mivanix.Metro.Controls;
-    using Mivanix.Wpf.Business.Base;
-    using Mivanix.Windows.UI;
+    using Cal2.Metro.Controls;
+    using Cal2.Wpf.Business.Base;
+    using Cal2.Windows.UI;
 
     [ExportUIVisualizer("Cal2UI_PressureDataProgram_ISO17025_YLBDataProgramSetDegradeListView")]
     public partial class YLBSetDegradeListView : MetroWindow

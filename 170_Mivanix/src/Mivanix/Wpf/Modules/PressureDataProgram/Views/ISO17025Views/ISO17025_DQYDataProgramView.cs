@@ -1,11 +1,11 @@
 using System.Windows.Input;
-using Mivanix.Util;
-using Mivanix.Metro.Controls;
+using Cal2.Util;
+using Cal2.Metro.Controls;
 using System.Windows.Controls;
 using System.Windows;
-using Mivanix.Windows.UI;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.PressureDataProgram.Views.ISO17025Views
+namespace Cal2.Wpf.Modules.PressureDataProgram.Views.ISO17025Views
 {
     /// <summary>
     /// ISO17025_DQYDataProgramView.xaml 的交互逻辑

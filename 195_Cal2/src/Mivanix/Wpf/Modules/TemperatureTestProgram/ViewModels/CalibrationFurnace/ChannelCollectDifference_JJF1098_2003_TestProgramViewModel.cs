@@ -3,33 +3,33 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
-using Mivanix.Device.Base.Multimeters;
-using Mivanix.Device.Base.TemperatureMultipexSwitch;
-using Mivanix.Device.Interfaces.Electrics;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.Profiles.Temperature;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.TestData.Temperatures;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Temperatures;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Logger;
-using Mivanix.MetrologyBase;
-using Mivanix.MetrologyBase.Temperatures;
-using Mivanix.Wpf.Helpers;
-using Mivanix.Wpf.Modules.TemperatureCalBase;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Device.Base.Multimeters;
+using Cal2.Device.Base.TemperatureMultipexSwitch;
+using Cal2.Device.Interfaces.Electrics;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.Profiles.Temperature;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Temperatures;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Logger;
+using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Temperatures;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Modules.TemperatureCalBase;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain;
 using System.Collections.ObjectModel;
-using Mivanix.Windows.Interfaces;
+using Cal2.Windows.Interfaces;
 using System.Threading;
-using Mivanix.Windows.Mvvm;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurnace
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurnace
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2Temperature_ChannelCollectDifference_JJF1098_2003TestProgramVM")]
@@ -285,7 +285,7 @@ namespace Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurna
             {
                 if (AnalogTemperatureSensorType != null && AnalogTemperature != null)
                 {
-                    UUTType utype = Mivanix.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTTypeBySubUUTTypeID(AnalogTemperatureSensorType.UUTTypeID);
+                    UUTType utype = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTTypeBySubUUTTypeID(AnalogTemperatureSensorType.UUTTypeID);
                     if (utype.IsRTD())
                     {
                         RTDInfo info = new RTDInfo { SubUUTType = AnalogTemperatureSensorType };
@@ -475,7 +475,7 @@ namespace Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurna
             {
                 // AnalogTemperatureSensorType comes from the first set point's profile in
                 // InitDUTTestPanel and must be set before this runs.
-                UUTType utype = Mivanix.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTTypeBySubUUTTypeID(AnalogTemperatureSensorType.UUTTypeID);
+                UUTType utype = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTTypeBySubUUTTypeID(AnalogTemperatureSensorType.UUTTypeID);
                 // If the operator deselected every board, this is null and the dereference below
                 // throws. That exception ends the run through the general catch.
                 var boardinfo = BoardInfoList.Where(t => t.IsSelected == true).FirstOrDefault();
@@ -683,7 +683,7 @@ namespace Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurna
 
                         //采集
                         isAppliedChannelReadingDelay = true;
-                        UUTType utype = Mivanix.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTTypeBySubUUTTypeID(AnalogTemperatureSensorType.UUTTypeID);
+                        UUTType utype = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTTypeBySubUUTTypeID(AnalogTemperatureSensorType.UUTTypeID);
 
 
                         BtnExecutionIsEnable = false;

@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Device.Base.TemperatureMultipexSwitch;
-using Mivanix.Windows.Mvvm;
+using Cal2.Device.Base.TemperatureMultipexSwitch;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurnace {
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurnace {
     public class DataAcquisitionBoardInfoBing : SimpleViewModel
     {
         public DataAcquisitionBoardInfo BoardInfo

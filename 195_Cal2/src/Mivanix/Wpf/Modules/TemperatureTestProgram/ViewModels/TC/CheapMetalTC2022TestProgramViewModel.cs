@@ -1,35 +1,35 @@
 using System;
 using System.Linq;
 using System.ComponentModel.Composition;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.CalibrationStep.Base.Temperatures;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.TestData.Temperatures;
-using Mivanix.DomainModel.Calibration.TestItem.TestDataItem;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Calibration.UUTInfo.Temperatures;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel.UUT.Temperatures.Base;
-using Mivanix.Wpf.Modules.TemperatureCalBase;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Behaviors;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram.Base;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Communication;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Metrology.DeviceAdapter.Interface;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.Modules.TestProgramBase;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.CalibrationStep.Base.Temperatures;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Calibration.UUTInfo.Temperatures;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel.UUT.Temperatures.Base;
+using Cal2.Wpf.Modules.TemperatureCalBase;
+using Cal2.Wpf.Modules.TemperatureCalBase.Behaviors;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram.Base;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Communication;
+using Cal2.Windows.Mvvm;
+using Cal2.Metrology.DeviceAdapter.Interface;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.Modules.TestProgramBase;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.TC
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TC
 {
     /// <summary>
     /// Cheap Metal Thermocouple Calibration View Model 
     /// JJF1991-2022
     /// </summary>
-    [Mivanix.Windows.Mvvm.ExportViewModel("Cal2Temperature_CheapMetalTC2022TestProgramVM")]
+    [Cal2.Windows.Mvvm.ExportViewModel("Cal2Temperature_CheapMetalTC2022TestProgramVM")]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class CheapMetalTC2022TestProgramViewModel : TCTestProgramViewModelBase
     {

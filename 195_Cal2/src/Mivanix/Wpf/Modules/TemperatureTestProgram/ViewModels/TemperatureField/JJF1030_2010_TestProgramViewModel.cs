@@ -1,20 +1,20 @@
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.TestData.Temperatures;
-using Mivanix.DomainModel.Calibration.TestItem;
-using Mivanix.DomainModel.Calibration.TestItem.TestDataItem;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.Modules.TemperatureCalBase;
-using Mivanix.Wpf.Modules.TemperatureCalBase.CollectionData;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.Tank;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Windows;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.DomainModel.Calibration.TestItem;
+using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.Modules.TemperatureCalBase;
+using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
+using Cal2.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.Tank;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Windows;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
@@ -26,7 +26,7 @@ using System.Collections.ObjectModel;
 using Selbera.Domain;
 using System.Text;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2Temperature_ThermostaticBath_JJF1030_2010TestProgramVM")]
@@ -47,7 +47,7 @@ namespace Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
 
         public override Type TestDataReflectionType
         {
-            get { return typeof(Mivanix.DomainModel.Calibration.TestData.Temperatures.JJF1030_2010_TestData); }
+            get { return typeof(Cal2.DomainModel.Calibration.TestData.Temperatures.JJF1030_2010_TestData); }
         }
 
         public override string SinglePointCollectProcessMethodOfIndicator
@@ -55,8 +55,8 @@ namespace Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
             get { return THERMOSTATIC_BATH_COLLECT_DATA_PROCESS; }
         }
 
-        private Mivanix.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.Tank.ThermostaticBathTestPointList _ThermostaticBathTestPointList;
-        public Mivanix.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.Tank.ThermostaticBathTestPointList ThermostaticBathTestPointList
+        private Cal2.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.Tank.ThermostaticBathTestPointList _ThermostaticBathTestPointList;
+        public Cal2.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.Tank.ThermostaticBathTestPointList ThermostaticBathTestPointList
         {
             get { return _ThermostaticBathTestPointList; }
             set { SetPropertyValue(ref _ThermostaticBathTestPointList, value, () => ThermostaticBathTestPointList); }
@@ -148,11 +148,11 @@ namespace Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
             set { SetPropertyValue(ref _IsEnableFluctuationTest, value, () => IsEnableFluctuationTest); }
         }
 
-        private Mivanix.Wpf.Modules.TemperatureCalBase.CollectionDataMuster _FluctuationCollectionData;
+        private Cal2.Wpf.Modules.TemperatureCalBase.CollectionDataMuster _FluctuationCollectionData;
         /// <summary>
         /// 波动性数据采集
         /// </summary>
-        public Mivanix.Wpf.Modules.TemperatureCalBase.CollectionDataMuster FluctuationCollectionData
+        public Cal2.Wpf.Modules.TemperatureCalBase.CollectionDataMuster FluctuationCollectionData
         {
             get
             {

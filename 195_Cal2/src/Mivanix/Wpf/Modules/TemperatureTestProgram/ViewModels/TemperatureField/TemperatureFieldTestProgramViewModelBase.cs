@@ -1,20 +1,20 @@
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
 {
-    using Mivanix.Core.Extensions;
-    using Mivanix.DomainModel.Calibration;
-    using Mivanix.DomainModel.Calibration.CalibrationPoint;
-    using Mivanix.DomainModel.TestConfiguration;
-    using Mivanix.Device.Interfaces;
-    using Mivanix.Device.Base;
-    using Mivanix.DynamicDataDisplay.Cal2Chart2D.Line;
-    using Mivanix.DynamicDataDisplay.Cal2Chart2D.Point;
-    using Mivanix.MetrologyBase;
-    using Mivanix.MetrologyBase.Temperatures;
-    using Mivanix.Util;
-    using Mivanix.Wpf.Helpers;
-    using Mivanix.Wpf.ModuleBase.Localization;
-    using Mivanix.Wpf.Modules.TemperatureCalBase;
-    using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels;
+    using Cal2.Core.Extensions;
+    using Cal2.DomainModel.Calibration;
+    using Cal2.DomainModel.Calibration.CalibrationPoint;
+    using Cal2.DomainModel.TestConfiguration;
+    using Cal2.Device.Interfaces;
+    using Cal2.Device.Base;
+    using Cal2.DynamicDataDisplay.Cal2Chart2D.Line;
+    using Cal2.DynamicDataDisplay.Cal2Chart2D.Point;
+    using Cal2.MetrologyBase;
+    using Cal2.MetrologyBase.Temperatures;
+    using Cal2.Util;
+    using Cal2.Wpf.Helpers;
+    using Cal2.Wpf.ModuleBase.Localization;
+    using Cal2.Wpf.Modules.TemperatureCalBase;
+    using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField;
+using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.CalibrationFurnace
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.CalibrationFurnace
 {
     /// <summary>
     /// UcJJF1184_2024CalibrationFurnaceTestModalDialog.xaml 的交互逻辑

@@ -1,11 +1,11 @@
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
-using Mivanix.Wpf.Helpers;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Base;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels.Preparations;
-using Mivanix.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Modules.TemperatureCalBase.Base;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.Preparations;
+using Cal2.Wpf.Modules.TestProgramBase;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.MultiChannelSwitches
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.MultiChannelSwitches
 {
 	[PartCreationPolicy(CreationPolicy.NonShared)]
 	public partial class UcChooseDataAcquisitionBoardView : UserControl

@@ -1,18 +1,18 @@
 using System;
-using Mivanix.DomainModel.TestProgram;
+using Cal2.DomainModel.TestProgram;
 using System.ComponentModel;
-using Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD;
+using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD;
 using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;
 using System.IO;
 using System.Windows.Media.Imaging;
-using Mivanix.Device.Interfaces.Tasks;
+using Cal2.Device.Interfaces.Tasks;
 using System.ComponentModel.Composition;
-using Mivanix.Metro.Controls;
+using Cal2.Metro.Controls;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.RTD
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.RTD
 {
     /// <summary>
     /// 测定引线电阻输入界面

@@ -2,13 +2,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using Mivanix.DomainModel.TestProgram;
-using Mivanix.Device.Interfaces.Meteorology.MultiChannelSwitches;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Controls;
+using Cal2.DomainModel.TestProgram;
+using Cal2.Device.Interfaces.Meteorology.MultiChannelSwitches;
+using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
 using System.ComponentModel.Composition;
-using Mivanix.Windows.UI;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.RTD
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.RTD
 {
     /// <summary>
     /// UcMetRTDTestProgramView.xaml 的交互逻辑

@@ -3,11 +3,11 @@
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using Mivanix.Metro.Controls;
+using Cal2.Metro.Controls;
 
 #endregion
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.RTD
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.RTD
 {
     /// <summary>
     /// 铂电阻图片显示界面

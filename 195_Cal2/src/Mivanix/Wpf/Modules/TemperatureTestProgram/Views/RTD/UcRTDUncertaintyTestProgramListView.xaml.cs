@@ -1,9 +1,9 @@
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Controls;
-using Mivanix.Windows.UI;
+using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.RTD
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.RTD
 {
     /// <summary>
     /// Interaction logic for UcRTDUncertaintyTestProgramListView.xaml

@@ -2,11 +2,11 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.DynamicDataDisplay.Cal2Chart2D;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Controls;
-using Mivanix.Windows.UI;
+using Cal2.DynamicDataDisplay.Cal2Chart2D;
+using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
+using Cal2.Windows.UI;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.RTD
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.RTD
 {
     /// <summary>
     /// Interaction logic for UcRTDUncertaintyTestProgramView.xaml

@@ -4,10 +4,10 @@ using System.Windows.Media.Animation;
 
 using System.ComponentModel.Composition;
 using System.Windows.Markup;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Controls.Print;
-using Mivanix.Metro.Controls;
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.RTD
+using Cal2.Windows.UI;
+using Cal2.Wpf.Modules.TemperatureCalBase.Controls.Print;
+using Cal2.Metro.Controls;
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.RTD
 {
     [ExportUIVisualizer("Cal2UI_TemperatureTestProgram_UcReferenceRtpTestView")]
     public partial class UcReferenceRtpTestView : MetroWindow

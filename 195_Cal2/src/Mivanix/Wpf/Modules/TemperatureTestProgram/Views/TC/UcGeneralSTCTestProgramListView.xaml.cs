@@ -2,24 +2,24 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.DataVisualization.Charting;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Services;
-using Mivanix.Wpf.ModuleBase.ModuleBase;
-using Mivanix.Domain.Topic;
-using Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.STC;
+using Cal2.Windows.UI;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Services;
+using Cal2.Wpf.ModuleBase.ModuleBase;
+using Cal2.Domain.Topic;
+using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.STC;
 using System.Windows.Controls.DataVisualization;
-using Mivanix.Wpf.ModuleBase.Services.DataTemplate.Repository;
-using Mivanix.Wpf.ModuleBase.Command;
-using Mivanix.Interface.UI;
+using Cal2.Wpf.ModuleBase.Services.DataTemplate.Repository;
+using Cal2.Wpf.ModuleBase.Command;
+using Cal2.Interface.UI;
 using Dto.ThermalSimulation;
-using Mivanix.Wpf.Modules.TemperatureCalBase;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Configs;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Controls;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModel.Calibrator;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModelModule;
+using Cal2.Wpf.Modules.TemperatureCalBase;
+using Cal2.Wpf.Modules.TemperatureCalBase.Configs;
+using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModel.Calibrator;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModelModule;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.TC
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
 {
     /// <summary>
     /// UcGeneralSTCTestProgramListView.xaml 的交互逻辑

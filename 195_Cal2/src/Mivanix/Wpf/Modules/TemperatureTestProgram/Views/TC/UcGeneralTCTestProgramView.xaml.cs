@@ -2,14 +2,14 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Helpers;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Controls;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.Controls;
-using Mivanix.DynamicDataDisplay;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.Controls;
+using Cal2.DynamicDataDisplay;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.TC
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
 {
 	[ExportUserControl("Cal2UI_TemperatureTestProgram_General_TC_TestProgramUserControl")]
 	[PartCreationPolicy(CreationPolicy.NonShared)]
@@ -29,7 +29,7 @@ namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.TC
         public void MouseWheel(object sender, MouseWheelEventArgs e)
         {
             //如果当前响应事件是绘图控件的放大缩小,则不执行
-            if (e.Source != null && e.Source.GetType() == typeof(Mivanix.DynamicDataDisplay.Cal2Chart2D.UcCal2Chart2DPlotter))
+            if (e.Source != null && e.Source.GetType() == typeof(Cal2.DynamicDataDisplay.Cal2Chart2D.UcCal2Chart2DPlotter))
                 return;
             //否则滚轮是为页面滚动操作
             MouseWheelEventArgs arg = new MouseWheelEventArgs(e.MouseDevice,

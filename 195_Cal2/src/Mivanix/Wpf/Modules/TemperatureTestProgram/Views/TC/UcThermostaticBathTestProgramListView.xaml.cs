@@ -1,13 +1,13 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Windows.UI;
-using Mivanix.Wpf.Helpers;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Controls;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.TestProgramBase.Controls;
+using Cal2.Windows.UI;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.TestProgramBase.Controls;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.TC
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
 {
 	[ExportUserControl("Cal2UI_TemperatureTestProgram_ThermostaticBath_TestProgramUserControl_ListView")]
 	[PartCreationPolicy(CreationPolicy.NonShared)]

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField;
+using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.ThermostaticBath
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.ThermostaticBath
 {
     /// <summary>
     /// UcRedoUniformityTestModalDialog.xaml 的交互逻辑

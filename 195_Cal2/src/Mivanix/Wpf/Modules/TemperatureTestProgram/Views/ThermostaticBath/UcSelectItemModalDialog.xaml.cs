@@ -2,9 +2,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField;
+using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField;
 
-namespace Mivanix.Wpf.Modules.TemperatureTestProgram.Views.ThermostaticBath
+namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.ThermostaticBath
 {
     /// <summary>
     /// UcSelectItemModalDialog.xaml 的交互逻辑

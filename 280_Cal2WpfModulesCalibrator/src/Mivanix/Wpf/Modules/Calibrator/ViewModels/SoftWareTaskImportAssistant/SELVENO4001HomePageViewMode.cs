@@ -13,50 +13,50 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
-using Mivanix.DataAccess;
-using Mivanix.DataAccess.Config;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.CheckItems;
-using Mivanix.DomainModel.Calibration.PressureVacuumOutlet;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.TestData.Temperatures;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Common;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Metro;
-using Mivanix.MetrologyBase;
-using Mivanix.Util;
-using Mivanix.Wpf.Business.Base.DataClass;
-using Mivanix.Wpf.Business.Base.Entity;
-using Mivanix.Wpf.CommonResx;
-using Mivanix.Wpf.CommonResx.PropertyResource;
-using Mivanix.Wpf.Helpers;
-using Mivanix.Wpf.Helpers.Conditions;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.DataValidation;
-using Mivanix.Wpf.ModuleBase.Device;
-using Mivanix.Wpf.ModuleBase.EmbedTools;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.ModuleBase.PrintUtilities.Model;
-using Mivanix.Wpf.ModuleBase.UiSerialization;
-using Mivanix.Wpf.Modules.Calibrator.SELVENO4001DataMigration;
-using Mivanix.Wpf.Modules.Calibrator.Property;
-using Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant.ItemJson.Common;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Windows.Services;
+using Cal2.DataAccess;
+using Cal2.DataAccess.Config;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.CheckItems;
+using Cal2.DomainModel.Calibration.PressureVacuumOutlet;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Metro;
+using Cal2.MetrologyBase;
+using Cal2.Util;
+using Cal2.Wpf.Business.Base.DataClass;
+using Cal2.Wpf.Business.Base.Entity;
+using Cal2.Wpf.CommonResx;
+using Cal2.Wpf.CommonResx.PropertyResource;
+using Cal2.Wpf.Helpers;
+using Cal2.Wpf.Helpers.Conditions;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.DataValidation;
+using Cal2.Wpf.ModuleBase.Device;
+using Cal2.Wpf.ModuleBase.EmbedTools;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase.PrintUtilities.Model;
+using Cal2.Wpf.ModuleBase.UiSerialization;
+using Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration;
+using Cal2.Wpf.Modules.Calibrator.Property;
+using Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant.ItemJson.Common;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
+using Cal2.Windows.Services;
 using Newtonsoft.Json.Linq;
 using Selbera.Comm.Devices.APC2;
 
 #endregion
 
-namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
+namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Mivanix_EmbedToolViewModel_SELVENO4001DataMigration")]
@@ -71,7 +71,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
         public override string View
         {
-            get { return "Mivanix.Wpf.Modules.Calibrator.Views.SoftWareTaskImportAssistant.SELVENO4001HomePageView"; }
+            get { return "Cal2.Wpf.Modules.Calibrator.Views.SoftWareTaskImportAssistant.SELVENO4001HomePageView"; }
         }
 
         private string _SoftwarePicture;
@@ -256,7 +256,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                 var model = new SELVENO4001SettingViewModel();
 
-                var result = ModuleManager.Instance.ShowView(this._uiVisualizer, "Mivanix.Wpf.Modules.Calibrator.Views.SoftWareTaskImportAssistant.SELVENO4001SettingView", model, null);
+                var result = ModuleManager.Instance.ShowView(this._uiVisualizer, "Cal2.Wpf.Modules.Calibrator.Views.SoftWareTaskImportAssistant.SELVENO4001SettingView", model, null);
 
                 // The import starts only when the settings dialog returns true. Cancel leaves
                 // IsReadTask false.

@@ -1,33 +1,33 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mivanix.DomainModel;
-using Mivanix.MetrologyBase;
-using Mivanix.Wpf.ModuleBase;
+using Cal2.DomainModel;
+using Cal2.MetrologyBase;
+using Cal2.Wpf.ModuleBase;
 using System.Collections.ObjectModel;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.DataAccess.Config;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Wpf.ModuleBase.EmbedTools;
-using Mivanix.Windows.Mvvm;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.DataAccess.Config;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.ModuleBase.EmbedTools;
+using Cal2.Windows.Mvvm;
 using System.ComponentModel.Composition;
-using Mivanix.DomainModel.Common;
-using Mivanix.DataAccess.Baseline;
+using Cal2.DomainModel.Common;
+using Cal2.DataAccess.Baseline;
 using System.Windows;
-using Mivanix.Wpf.Modules.Calibrator;
-using Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskTransfer;
-using Mivanix.Wpf.Modules.Calibrator.Views.SoftWareTaskTransfer;
+using Cal2.Wpf.Modules.Calibrator;
+using Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskTransfer;
+using Cal2.Wpf.Modules.Calibrator.Views.SoftWareTaskTransfer;
 using System.Windows.Threading;
-using Mivanix.Wpf.Business.Base.Common;
-using Mivanix.Wpf.Business.Base.DataClass;
-using Mivanix.Wpf.Business.Base.Report;
-using Mivanix.DomainModel.Reporting.TraceabilityReport;
-using Mivanix.DomainModel.Reporting;
-using Mivanix.DataAccess.Reports;
-using Mivanix.Util;
+using Cal2.Wpf.Business.Base.Common;
+using Cal2.Wpf.Business.Base.DataClass;
+using Cal2.Wpf.Business.Base.Report;
+using Cal2.DomainModel.Reporting.TraceabilityReport;
+using Cal2.DomainModel.Reporting;
+using Cal2.DataAccess.Reports;
+using Cal2.Util;
 using Selbera.Comm.Devices.TAU;
 
-namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
+namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 {
     /// <summary> SELVENO-700s首页 </summary>
     public partial class SELVENO700SHomePageViewModel : EmbedToolViewModel
@@ -38,7 +38,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
         /// that produced defaultData. Any exception that escapes the inner blocks aborts this
         /// record only: the user is told which record (field 1) failed and the error is logged.
         /// </summary>
-        public void ImportElectConncetionDialTask(SELVENO2000HashTable defaultData, Mivanix.DomainModel.Calibration.CalibrationRecord calibrationRecord)
+        public void ImportElectConncetionDialTask(SELVENO2000HashTable defaultData, Cal2.DomainModel.Calibration.CalibrationRecord calibrationRecord)
         {
             try
             {
@@ -47,13 +47,13 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                 #region UUTInfo
 
-                calibrationRecord.UUTInfo = new Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo();
+                calibrationRecord.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo();
 
                 // Type 100105 is the fixed UUT type for this import. FirstOrDefault returns null
                 // if it is not configured, and the Name read below then throws.
                 calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == 100105).FirstOrDefault();
 
-                calibrationRecord.UUTInfo.UUTClassification = Mivanix.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(100);
+                calibrationRecord.UUTInfo.UUTClassification = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTClassification(100);
                 calibrationRecord.UUTInfo.UUTName = calibrationRecord.UUTInfo.UUTType.Name;
 
                 calibrationRecord.UUTInfo.FactoryNo = defaultData[7];
@@ -66,43 +66,43 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                 calibrationRecord.UUTInfo.Customer = defaultData[4];
 
                 //指示式量程
-                (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Range = new PressureRange(DataConverter.ICStringToDouble(defaultData[20]), DataConverter.ICStringToDouble(defaultData[21]), defaultData[22]);
+                (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Range = new PressureRange(DataConverter.ICStringToDouble(defaultData[20]), DataConverter.ICStringToDouble(defaultData[21]), defaultData[22]);
 
                 //分辨力
-                (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Resolution = DataConverter.ICStringToDouble(defaultData[23]);
+                (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Resolution = DataConverter.ICStringToDouble(defaultData[23]);
 
                 //工作介质
-                (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).WorkMeidum = defaultData[90];
+                (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).WorkMeidum = defaultData[90];
                 // Only the two exact texts map to first or in-service calibration. Anything else,
                 // including empty, becomes follow-up calibration.
                 switch (defaultData[25].ToString().Trim())
                 {
                     case "首次检定":
                         {
-                            (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).ServiceCondition = ServiceConditionType.FirstCalibration;
+                            (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).ServiceCondition = ServiceConditionType.FirstCalibration;
                             break;
                         }
                     case "使用中检定":
                         {
-                            (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).ServiceCondition = ServiceConditionType.InServiceCalibration;
+                            (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).ServiceCondition = ServiceConditionType.InServiceCalibration;
                             break;
                         }
                     default:
                         {
-                            (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).ServiceCondition = ServiceConditionType.FollowUpCalibration;
+                            (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).ServiceCondition = ServiceConditionType.FollowUpCalibration;
                             break;
                         }
                 }
 
                 //表面类型
-                (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).SensorType = PressureSensorType.G; //表压
+                (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).SensorType = PressureSensorType.G; //表压
 
                 //检定项配置
                 calibrationRecord.UUTConfiguration = UUTProfileDAO.GetUUTProfile("C48082ED3C1742C6990FAB500E227320");
                 // Item settings are initialised and then loaded before CalibrationItemList is
                 // taken, so selection status is applied to loaded items.
                 CalibrationItemHelper.Init(new ObservableCollection<UUTConfiguration>() { calibrationRecord.UUTConfiguration });
-                Mivanix.DataAccess.GlobalParamDAO.LoadCalibrationItemsSetting(new ObservableCollection<UUTConfiguration>() { calibrationRecord.UUTConfiguration }, null);
+                Cal2.DataAccess.GlobalParamDAO.LoadCalibrationItemsSetting(new ObservableCollection<UUTConfiguration>() { calibrationRecord.UUTConfiguration }, null);
                 calibrationRecord.CalibrationInfo.CalibrationItemConfig = calibrationRecord.UUTConfiguration.CalibrationItemList;
 
                 // These three items are always included by default. A valid verdict list in field
@@ -242,34 +242,34 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                 }
 
                 //止销
-                (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).StopPin = bool.Parse(defaultData[30]);
+                (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).StopPin = bool.Parse(defaultData[30]);
 
                 //不确定度
                 calibrationRecord.UUTInfo.Uncertainty = defaultData[11];
 
                 //准确度等级
-                (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Accuracy = new PressureAccuracy();
-                (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Accuracy.Type = AccuracyType.VerificationLevel;
-                (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Accuracy.FSPercent = DecimalDigitsRound.RoundDouble45((defaultData[10]), 7);
+                (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Accuracy = new PressureAccuracy();
+                (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Accuracy.Type = AccuracyType.VerificationLevel;
+                (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Accuracy.FSPercent = DecimalDigitsRound.RoundDouble45((defaultData[10]), 7);
 
-                calibrationRecord.UUTInfo.AccuracyStr = ((calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Accuracy).ToString();
+                calibrationRecord.UUTInfo.AccuracyStr = ((calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Accuracy).ToString();
                 //更新导入的精度
                 try
                 {
                     // First() throws when the imported accuracy is not in the configured list. The
                     // catch then registers it as a custom accuracy and persists the list, so later
                     // records reuse it without saving again.
-                    double temp = ((Mivanix.DomainModel.Calibration.AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).AccuracyList.AsEnumerable().Where(t => Math.Abs(t - (double)(calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Accuracy.FSPercent) < 0.00001).First();
+                    double temp = ((Cal2.DomainModel.Calibration.AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).AccuracyList.AsEnumerable().Where(t => Math.Abs(t - (double)(calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Accuracy.FSPercent) < 0.00001).First();
                 }
                 catch
                 {
-                    ((Mivanix.DomainModel.Calibration.AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).CustomAccuracyList.Add((double)(calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Accuracy.FSPercent);
+                    ((Cal2.DomainModel.Calibration.AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).CustomAccuracyList.Add((double)(calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Accuracy.FSPercent);
 
-                    Mivanix.DataAccess.DataClass.SystemSetDAO systemSetDAO = new Mivanix.DataAccess.DataClass.SystemSetDAO("", "CalSettings");
+                    Cal2.DataAccess.DataClass.SystemSetDAO systemSetDAO = new Cal2.DataAccess.DataClass.SystemSetDAO("", "CalSettings");
 
                     // Custom accuracies are stored as a single colon-joined string under
                     // CalSettings/DialPressureGauge.
-                    systemSetDAO.SetValue("", "CalSettings", "CustomAccuracyList", "DialPressureGauge", DataConverter.JoinWithIC(((Mivanix.DomainModel.Calibration.AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).CustomAccuracyList.ToArray(), ":"));
+                    systemSetDAO.SetValue("", "CalSettings", "CustomAccuracyList", "DialPressureGauge", DataConverter.JoinWithIC(((Cal2.DomainModel.Calibration.AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).CustomAccuracyList.ToArray(), ":"));
 
                     systemSetDAO.Save();
                 }
@@ -306,10 +306,10 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     // copied into the serializable list.
                     calibrationRecord.CalibrationInfo.IndustryNormCode = calibrationRecord.UUTConfiguration.IndustryNorms.ElementAt(0).Code;
                     calibrationRecord.CalibrationInfo.IndustryNormName = calibrationRecord.UUTConfiguration.IndustryNorms.ElementAt(0).Name;
-                    calibrationRecord.CalibrationInfo.IndustryNormList = new System.Collections.ObjectModel.ObservableCollection<Mivanix.DomainModel.Calibration.SerializableIndustryNorm>();
+                    calibrationRecord.CalibrationInfo.IndustryNormList = new System.Collections.ObjectModel.ObservableCollection<Cal2.DomainModel.Calibration.SerializableIndustryNorm>();
                     foreach (var item in calibrationRecord.UUTConfiguration.IndustryNorms)
                     {
-                        var serializableIndustryNorm = new Mivanix.DomainModel.Calibration.SerializableIndustryNorm(item);
+                        var serializableIndustryNorm = new Cal2.DomainModel.Calibration.SerializableIndustryNorm(item);
                         calibrationRecord.CalibrationInfo.IndustryNormList.Add(serializableIndustryNorm);
                     }
                 }
@@ -334,7 +334,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                 #region TestData
 
                 DomainModel.Calibration.Profiles.ElectricContactPressureGaugeCalibrationProfile profile = new DomainModel.Calibration.Profiles.ElectricContactPressureGaugeCalibrationProfile();
-                profile.Range = (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Range;
+                profile.Range = (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).Range;
                 // The profile always uses tapped readings. Each set point is rounded to 7
                 // decimals, and its sequence number starts at 1.
                 profile.IsTapping = true;
@@ -364,12 +364,12 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                 // Field 31 gives the cycle count. Zero cycles gives empty test data.
                 profile.Cycles = int.Parse(defaultData[31]);
 
-                calibrationRecord.AsFoundData = new Mivanix.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData((calibrationRecord.UUTInfo) as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo, profile, (Mivanix.DomainModel.Calibration.AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy);
-                calibrationRecord.AsLeftData = new Mivanix.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData((calibrationRecord.UUTInfo) as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo, profile, (Mivanix.DomainModel.Calibration.AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy);
+                calibrationRecord.AsFoundData = new Cal2.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData((calibrationRecord.UUTInfo) as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo, profile, (Cal2.DomainModel.Calibration.AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy);
+                calibrationRecord.AsLeftData = new Cal2.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData((calibrationRecord.UUTInfo) as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo, profile, (Cal2.DomainModel.Calibration.AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy);
 
                 //计算设定值及次序
-                System.Collections.ObjectModel.ObservableCollection<Mivanix.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData> asfoundSetPointDataList = new System.Collections.ObjectModel.ObservableCollection<Mivanix.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData>();
-                System.Collections.ObjectModel.ObservableCollection<Mivanix.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData> aslefSetPointDataList = new System.Collections.ObjectModel.ObservableCollection<Mivanix.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData>();
+                System.Collections.ObjectModel.ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData> asfoundSetPointDataList = new System.Collections.ObjectModel.ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData>();
+                System.Collections.ObjectModel.ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData> aslefSetPointDataList = new System.Collections.ObjectModel.ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData>();
 
                 int SourStartIndex = 430;
 
@@ -400,15 +400,15 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                 // slots 2, 1, 0.
                                 indexModified = negativeModified - i - 1;
                                 //标准压力点（表实际用到的计量标准点）
-                                var standardPressurePoint = new Mivanix.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
+                                var standardPressurePoint = new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
                                 standardPressurePoint.SequenceNumber = i + 1;
                                 standardPressurePoint.Unit = defaultData[22];
                                 // The standard set point comes from the same 410-based block that
                                 // filled DigitalValue (430 - 20 = 410).
                                 standardPressurePoint.SetPoint = DataConverter.ICStringToDouble(defaultData[SourStartIndex - 20 + indexModified]);
                                 standardPressurePoint.SetPoint = DecimalDigitsRound.RoundDouble45(standardPressurePoint.SetPoint, 7);
-                                DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData asFoundSetPoint = new Mivanix.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData(calibrationRecord.AsFoundData, standardPressurePoint);
-                                DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData asLeftSetPoint = new Mivanix.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData(calibrationRecord.AsLeftData, standardPressurePoint);
+                                DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData asFoundSetPoint = new Cal2.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData(calibrationRecord.AsFoundData, standardPressurePoint);
+                                DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData asLeftSetPoint = new Cal2.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData(calibrationRecord.AsLeftData, standardPressurePoint);
                                 if (AscDesc == 0)
                                 {
                                     asFoundSetPoint.SequenceNumber = i + 1;
@@ -489,13 +489,13 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                             {//正压阶段数据处理
                                 indexModified = i;
                                 //标准压力点（表实际用到的计量标准点）
-                                var standardPressurePoint = new Mivanix.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
+                                var standardPressurePoint = new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
                                 standardPressurePoint.SequenceNumber = i + 1;
                                 standardPressurePoint.Unit = defaultData[22];
                                 standardPressurePoint.SetPoint = DataConverter.ICStringToDouble(defaultData[SourStartIndex - 20 + indexModified]);
                                 standardPressurePoint.SetPoint = DecimalDigitsRound.RoundDouble45(standardPressurePoint.SetPoint, 7);
-                                DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData asFoundSetPoint = new Mivanix.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData(calibrationRecord.AsFoundData, standardPressurePoint);
-                                DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData asLeftSetPoint = new Mivanix.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData(calibrationRecord.AsLeftData, standardPressurePoint);
+                                DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData asFoundSetPoint = new Cal2.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData(calibrationRecord.AsFoundData, standardPressurePoint);
+                                DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData asLeftSetPoint = new Cal2.DomainModel.Calibration.SetPointData.DialPressureGaugeSetPointData(calibrationRecord.AsLeftData, standardPressurePoint);
                                 if (AscDesc == 0)
                                 {
                                     asFoundSetPoint.SequenceNumber = i + 1;
@@ -567,13 +567,13 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         {
                             for (int i = 0; i < asfoundSetPointDataList.Count; i++)
                             {
-                                ((Mivanix.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)(calibrationRecord.AsFoundData)).SourcePressureData.Add(asfoundSetPointDataList[i]);
+                                ((Cal2.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)(calibrationRecord.AsFoundData)).SourcePressureData.Add(asfoundSetPointDataList[i]);
                                 // AsLeft data is filled only in calibration mode. In any other
                                 // mode it is set to null after the loops, and every AsLeft step
                                 // below is skipped.
                                 if (GlobalParam.Instance.IsCalibrationMode)
                                 {
-                                    (((Mivanix.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)(calibrationRecord.AsLeftData)).SourcePressureData.Add(aslefSetPointDataList[i]));
+                                    (((Cal2.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)(calibrationRecord.AsLeftData)).SourcePressureData.Add(aslefSetPointDataList[i]));
                                 }
                             }
                         }
@@ -582,10 +582,10 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                             //下降
                             for (int i = asfoundSetPointDataList.Count - 1; i > -1; i--)
                             {
-                                ((Mivanix.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)(calibrationRecord.AsFoundData)).SourcePressureData.Add(asfoundSetPointDataList[i]);
+                                ((Cal2.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)(calibrationRecord.AsFoundData)).SourcePressureData.Add(asfoundSetPointDataList[i]);
                                 if (GlobalParam.Instance.IsCalibrationMode)
                                 {
-                                    (((Mivanix.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)(calibrationRecord.AsLeftData)).SourcePressureData.Add(aslefSetPointDataList[i]));
+                                    (((Cal2.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)(calibrationRecord.AsLeftData)).SourcePressureData.Add(aslefSetPointDataList[i]));
                                 }
                             }
                         }
@@ -663,11 +663,11 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                 // contains that text; otherwise it is magnetic. The adjust type is
                                 // always three-adjustment.
                                 if (defaultData[381].Contains("直接作用式"))
-                                    (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).InstrumentType = ElectricContactPressureGaugeType.DirectOperated;
+                                    (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).InstrumentType = ElectricContactPressureGaugeType.DirectOperated;
                                 else
-                                    (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).InstrumentType = ElectricContactPressureGaugeType.OptimizedMagnetism;
+                                    (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).InstrumentType = ElectricContactPressureGaugeType.OptimizedMagnetism;
 
-                                (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).ElectricContactAdjustType = ElectricContactPressureGaugeAdjustType.ThreeAdjustment;
+                                (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).ElectricContactAdjustType = ElectricContactPressureGaugeAdjustType.ThreeAdjustment;
 
                                 ObservableCollection<DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo> electricContactSetPointList = new ObservableCollection<DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo>();
                                 ObservableCollection<DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData> asfoundElectricContactSetPointDataList = new ObservableCollection<DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData>();
@@ -685,7 +685,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                         for (int i = 0; i < 2; i++)
                                         {
                                             //标准压力点（表实际用到的计量标准点）
-                                            var standardPressurePoint = new Mivanix.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
+                                            var standardPressurePoint = new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
                                             standardPressurePoint.SequenceNumber = i + 1;
                                             standardPressurePoint.Unit = defaultData[22];
                                             standardPressurePoint.SetPoint = DataConverter.ICStringToDouble(defaultData[ElectricContactStartIndex + i]);
@@ -693,7 +693,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                                             electricContactSetPointList.Add(standardPressurePoint);
 
-                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData asfoundElectricContactSetPoint = new Mivanix.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsFoundData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
+                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData asfoundElectricContactSetPoint = new Cal2.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsFoundData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
                                             asfoundElectricContactSetPoint.CalibrationPoint = standardPressurePoint;
                                             // BindingSetPoint holds the rounded set point as text,
                                             // so it matches SetPoint exactly.
@@ -716,7 +716,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                         for (int i = 0; i < 2; i++)
                                         {
                                             //标准压力点（表实际用到的计量标准点）
-                                            var standardPressurePoint = new Mivanix.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
+                                            var standardPressurePoint = new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
                                             standardPressurePoint.SequenceNumber = i + 1;
                                             standardPressurePoint.Unit = defaultData[22];
                                             standardPressurePoint.SetPoint = DataConverter.ICStringToDouble(defaultData[ElectricContactStartIndex + i]);
@@ -724,7 +724,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                                             electricContactSetPointList.Add(standardPressurePoint);
 
-                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData dialGaugeElectricContactSetPoint = new Mivanix.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsFoundData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
+                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData dialGaugeElectricContactSetPoint = new Cal2.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsFoundData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
                                             dialGaugeElectricContactSetPoint.CalibrationPoint = standardPressurePoint;
                                             dialGaugeElectricContactSetPoint.CalibrationPoint.BindingSetPoint = standardPressurePoint.SetPoint.ToString();
                                             dialGaugeElectricContactSetPoint.SequenceNumber = i + 1;
@@ -740,7 +740,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                         for (int i = 0; i < 2; i++)
                                         {
                                             //标准压力点（表实际用到的计量标准点）
-                                            var standardPressurePoint = new Mivanix.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
+                                            var standardPressurePoint = new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
                                             standardPressurePoint.SequenceNumber = i + 1;
                                             standardPressurePoint.Unit = defaultData[22];
                                             standardPressurePoint.SetPoint = DataConverter.ICStringToDouble(defaultData[ElectricContactStartIndex + i]);
@@ -748,7 +748,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                                             electricContactSetPointList.Add(standardPressurePoint);
 
-                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData dialGaugeElectricContactSetPoint = new Mivanix.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsFoundData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
+                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData dialGaugeElectricContactSetPoint = new Cal2.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsFoundData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
                                             dialGaugeElectricContactSetPoint.CalibrationPoint = standardPressurePoint;
                                             dialGaugeElectricContactSetPoint.CalibrationPoint.BindingSetPoint = standardPressurePoint.SetPoint.ToString();
                                             dialGaugeElectricContactSetPoint.SequenceNumber = i + 1;
@@ -762,13 +762,13 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                         ElectricContactStartIndex = 870;
                                         for (int i = 0; i < 2; i++)
                                         {
-                                            var standardPressurePoint = new Mivanix.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
+                                            var standardPressurePoint = new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
                                             standardPressurePoint.SequenceNumber = i + 1 + 2;
                                             standardPressurePoint.Unit = defaultData[22];
                                             standardPressurePoint.SetPoint = DataConverter.ICStringToDouble(defaultData[ElectricContactStartIndex + i]);
                                             standardPressurePoint.SetPoint = DecimalDigitsRound.RoundDouble45(standardPressurePoint.SetPoint, 7);
                                             electricContactSetPointList.Add(standardPressurePoint);
-                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData dialGaugeElectricContactSetPoint = new Mivanix.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsFoundData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
+                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData dialGaugeElectricContactSetPoint = new Cal2.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsFoundData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
                                             dialGaugeElectricContactSetPoint.CalibrationPoint = standardPressurePoint;
                                             dialGaugeElectricContactSetPoint.CalibrationPoint.BindingSetPoint = standardPressurePoint.SetPoint.ToString();
                                             dialGaugeElectricContactSetPoint.SequenceNumber = i + 1 + 2;
@@ -793,7 +793,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                                     foreach (var item in asfoundElectricContactSetPointDataList)
                                     {
-                                        ((Mivanix.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)calibrationRecord.AsFoundData).SourceElectricContactData.Add(item);
+                                        ((Cal2.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)calibrationRecord.AsFoundData).SourceElectricContactData.Add(item);
                                     }
                                 }
                             }
@@ -811,7 +811,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         // The transform returns a new test data object that replaces AsFoundData.
                         // Verdicts must therefore be written after this call, or they would be
                         // lost. The error text is not checked here.
-                        calibrationRecord.AsFoundData = Mivanix.DomainModel.Calibration.TestData.TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref AsFoundTrasnformError);
+                        calibrationRecord.AsFoundData = Cal2.DomainModel.Calibration.TestData.TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref AsFoundTrasnformError);
 
                         //修改检定项对应的试验结果
                         DomainModel.Calibration.TestData.JJG52_2013_TestIemData asFoundTestItemData = calibrationRecord.AsFoundData as DomainModel.Calibration.TestData.JJG52_2013_TestIemData;
@@ -869,11 +869,11 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                             if (isJoinElectricContact)
                             {
                                 if (defaultData[381].Contains("直接作用式"))
-                                    (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).InstrumentType = ElectricContactPressureGaugeType.DirectOperated;
+                                    (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).InstrumentType = ElectricContactPressureGaugeType.DirectOperated;
                                 else
-                                    (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).InstrumentType = ElectricContactPressureGaugeType.OptimizedMagnetism;
+                                    (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).InstrumentType = ElectricContactPressureGaugeType.OptimizedMagnetism;
 
-                                (calibrationRecord.UUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).ElectricContactAdjustType = ElectricContactPressureGaugeAdjustType.ThreeAdjustment;
+                                (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.ElectricContactPressureGaugeInfo).ElectricContactAdjustType = ElectricContactPressureGaugeAdjustType.ThreeAdjustment;
 
                                 ObservableCollection<DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo> electricContactSetPointList = new ObservableCollection<DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo>();
                                 ObservableCollection<DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData> aslefElectricContactSetPointDataList = new ObservableCollection<DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData>();
@@ -886,7 +886,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                         for (int i = 0; i < 2; i++)
                                         {
                                             //标准压力点（表实际用到的计量标准点）
-                                            var standardPressurePoint = new Mivanix.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
+                                            var standardPressurePoint = new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
                                             standardPressurePoint.SequenceNumber = i + 1;
                                             standardPressurePoint.Unit = defaultData[22];
                                             standardPressurePoint.SetPoint = DataConverter.ICStringToDouble(defaultData[ElectricContactStartIndex + i]);
@@ -894,7 +894,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                                             electricContactSetPointList.Add(standardPressurePoint);
 
-                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData aslefElectricContactSetPoint = new Mivanix.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsLeftData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
+                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData aslefElectricContactSetPoint = new Cal2.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsLeftData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
                                             aslefElectricContactSetPoint.CalibrationPoint = standardPressurePoint;
                                             aslefElectricContactSetPoint.CalibrationPoint.BindingSetPoint = standardPressurePoint.SetPoint.ToString();
                                             aslefElectricContactSetPoint.SequenceNumber = i + 1;
@@ -914,7 +914,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                         for (int i = 0; i < 2; i++)
                                         {
                                             //标准压力点（表实际用到的计量标准点）
-                                            var standardPressurePoint = new Mivanix.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
+                                            var standardPressurePoint = new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
                                             standardPressurePoint.SequenceNumber = i + 1;
                                             standardPressurePoint.Unit = defaultData[22];
                                             standardPressurePoint.SetPoint = DataConverter.ICStringToDouble(defaultData[ElectricContactStartIndex + i]);
@@ -922,7 +922,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                                             electricContactSetPointList.Add(standardPressurePoint);
 
-                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData aslefElectricContactSetPoint = new Mivanix.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsLeftData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
+                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData aslefElectricContactSetPoint = new Cal2.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsLeftData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
                                             aslefElectricContactSetPoint.CalibrationPoint = standardPressurePoint;
                                             aslefElectricContactSetPoint.CalibrationPoint.BindingSetPoint = standardPressurePoint.SetPoint.ToString();
                                             aslefElectricContactSetPoint.SequenceNumber = i + 1;
@@ -939,7 +939,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                         for (int i = 0; i < 2; i++)
                                         {
                                             //标准压力点（表实际用到的计量标准点）
-                                            var standardPressurePoint = new Mivanix.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
+                                            var standardPressurePoint = new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
                                             standardPressurePoint.SequenceNumber = i + 1;
                                             standardPressurePoint.Unit = defaultData[22];
                                             standardPressurePoint.SetPoint = DataConverter.ICStringToDouble(defaultData[ElectricContactStartIndex + i]);
@@ -947,7 +947,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                                             electricContactSetPointList.Add(standardPressurePoint);
 
-                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData aslefElectricContactSetPoint = new Mivanix.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsLeftData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
+                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData aslefElectricContactSetPoint = new Cal2.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsLeftData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
                                             aslefElectricContactSetPoint.CalibrationPoint = standardPressurePoint;
                                             aslefElectricContactSetPoint.CalibrationPoint.BindingSetPoint = standardPressurePoint.SetPoint.ToString();
                                             aslefElectricContactSetPoint.SequenceNumber = i + 1;
@@ -961,13 +961,13 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                         ElectricContactStartIndex = 870;
                                         for (int i = 0; i < 2; i++)
                                         {
-                                            var standardPressurePoint = new Mivanix.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
+                                            var standardPressurePoint = new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo();
                                             standardPressurePoint.SequenceNumber = i + 1 + 2;
                                             standardPressurePoint.Unit = defaultData[22];
                                             standardPressurePoint.SetPoint = DataConverter.ICStringToDouble(defaultData[ElectricContactStartIndex + i]);
                                             standardPressurePoint.SetPoint = DecimalDigitsRound.RoundDouble45(standardPressurePoint.SetPoint, 7);
                                             electricContactSetPointList.Add(standardPressurePoint);
-                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData asLeftElectricContactSetPoint = new Mivanix.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsLeftData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
+                                            DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData asLeftElectricContactSetPoint = new Cal2.DomainModel.Calibration.SetPointData.ElectricContactPressureGaugeSetPointData(calibrationRecord.AsLeftData, electricContactSetPointList[electricContactSetPointList.Count - 1]);
                                             asLeftElectricContactSetPoint.CalibrationPoint = standardPressurePoint;
                                             asLeftElectricContactSetPoint.CalibrationPoint.BindingSetPoint = standardPressurePoint.SetPoint.ToString();
                                             asLeftElectricContactSetPoint.SequenceNumber = i + 1 + 2;
@@ -983,7 +983,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                 {
                                     foreach (var item in aslefElectricContactSetPointDataList)
                                     {
-                                        ((Mivanix.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)calibrationRecord.AsLeftData).SourceElectricContactData.Add(item);
+                                        ((Cal2.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)calibrationRecord.AsLeftData).SourceElectricContactData.Add(item);
                                     }
                                 }
                             }
@@ -998,7 +998,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         string AsLeftTrasnformError = string.Empty;
                         // AsLeft is transformed the same way as AsFound, and the verdicts must
                         // follow the transform for the same reason.
-                        calibrationRecord.AsLeftData = Mivanix.DomainModel.Calibration.TestData.TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsLeftData, calibrationRecord.UUTConfiguration, ref AsLeftTrasnformError);
+                        calibrationRecord.AsLeftData = Cal2.DomainModel.Calibration.TestData.TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsLeftData, calibrationRecord.UUTConfiguration, ref AsLeftTrasnformError);
 
                         //修改检定项对应的试验结果
                         DomainModel.Calibration.TestData.JJG52_2013_TestIemData asLeftTestItemData = calibrationRecord.AsLeftData as DomainModel.Calibration.TestData.JJG52_2013_TestIemData;

@@ -9,37 +9,37 @@ using Selbera.Comm.Common;
 using Selbera.Comm.Devices.API;
 using Selbera.Comm.Devices.APC;
 using Selbera.Comm.Data.APC;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.DomainModel;
-using Mivanix.DomainModel.Common;
-using Mivanix.Util;
-using Mivanix.Windows.Mvvm;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Common;
+using Cal2.Util;
+using Cal2.Windows.Mvvm;
 using System.ComponentModel.Composition;
 using System.Collections.ObjectModel;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.TestData;
-using Mivanix.DomainModel.Calibration.IntervalSetting;
-using Mivanix.DataAccess.Config;
-using Mivanix.DomainModel.Calibration;
-using Mivanix.DataAccess.DataClass;
-using Mivanix.MetrologyBase;
-using Mivanix.DomainModel.Calibration.SetPointData;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.DomainModel.Calibration.Profiles;
-using Mivanix.DataAccess.DataCenter;
-using Mivanix.DataAccess;
-using Mivanix.Wpf.ModuleBase;
-using Mivanix.Wpf.ModuleBase.Configuration;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.IntervalSetting;
+using Cal2.DataAccess.Config;
+using Cal2.DomainModel.Calibration;
+using Cal2.DataAccess.DataClass;
+using Cal2.MetrologyBase;
+using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DataAccess.DataCenter;
+using Cal2.DataAccess;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
 
 using Newtonsoft.Json;
-using Mivanix.Wpf.Business;
-using Mivanix.Wpf.Business.Helper;
-using Mivanix.Wpf.ModuleBase.EmbedTools;
+using Cal2.Wpf.Business;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase.EmbedTools;
 using Mivanix_PCCalV5_WPF.Service;
-using Mivanix.Wpf.Business.Base.Data;
-using Mivanix.Wpf.Business.Base.DataClass;
+using Cal2.Wpf.Business.Base.Data;
+using Cal2.Wpf.Business.Base.DataClass;
 
-namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
+namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
     public partial class HomePageViewModel : EmbedToolViewModel
     {
@@ -140,7 +140,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 {
                     (calibrationRecord.UUTInfo as IPConvertersInfo).Accuracy.Type = AccuracyType.FullSpan;
                 }
-                (calibrationRecord.UUTInfo as IPConvertersInfo).Accuracy.FSPercent = Mivanix.Util.DecimalDigitsRound.RoundDouble45(Convert.ToDouble(scanedTask.TaskData.RangeErrorValue),7);
+                (calibrationRecord.UUTInfo as IPConvertersInfo).Accuracy.FSPercent = Cal2.Util.DecimalDigitsRound.RoundDouble45(Convert.ToDouble(scanedTask.TaskData.RangeErrorValue),7);
                 (calibrationRecord.UUTInfo).AccuracyStr = (calibrationRecord.UUTInfo as IPConvertersInfo).Accuracy.ToString();
                 try
                 {
@@ -230,7 +230,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 {
                     // Set points are rounded to 7 decimal digits so that the profile points and
                     // the data rows built from the same values compare equal.
-                    CalibrationPointInfo calibrationPoint = new CalibrationPointInfo(Mivanix.Util.DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.CalibrationPointValue[i],7));
+                    CalibrationPointInfo calibrationPoint = new CalibrationPointInfo(Cal2.Util.DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.CalibrationPointValue[i],7));
                     calibrationPoint.SequenceNumber = i + 1;
                     testProfile.Points.Add(calibrationPoint);
                 }
@@ -280,7 +280,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                             // order, or the index throws and the whole import is reported as
                             // failed.
                             calibrationPoint.SetPoint = scanedTask.TaskData.CalibrationPointValue[(number) % (count)];
-                            calibrationPoint.SetPoint = Mivanix.Util.DecimalDigitsRound.RoundDouble45(calibrationPoint.SetPoint, 7);
+                            calibrationPoint.SetPoint = Cal2.Util.DecimalDigitsRound.RoundDouble45(calibrationPoint.SetPoint, 7);
                             // AllWay and AscWay tasks supply both rising and falling readings; any
                             // other mode supplies only rising readings.
                             if (scanedTask.TaskData.AsFoundProcessMode == TaskProcessMode.AllWay || scanedTask.TaskData.AsFoundProcessMode == TaskProcessMode.AscWay)
@@ -349,7 +349,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                             calibrationPoint.SequenceNumber = number + 1;
                             calibrationPoint.Unit = scanedTask.TaskData.OutputingUnit;
                             calibrationPoint.SetPoint = scanedTask.TaskData.CalibrationPointValue[(number) % (count)];
-                            calibrationPoint.SetPoint = Mivanix.Util.DecimalDigitsRound.RoundDouble45(calibrationPoint.SetPoint, 7);
+                            calibrationPoint.SetPoint = Cal2.Util.DecimalDigitsRound.RoundDouble45(calibrationPoint.SetPoint, 7);
                             if (scanedTask.TaskData.AsLeftProcessMode == TaskProcessMode.AllWay || scanedTask.TaskData.AsLeftProcessMode == TaskProcessMode.AscWay)
                             {
                                 RoundTripIPConvertersSetPointData roundtripIPConvertersSetPointData = new RoundTripIPConvertersSetPointData();
@@ -425,7 +425,7 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                             // Set points repeat every count readings, so number 4 with count 3
                             // maps to CalibrationPointValue[1].
                             calibrationPoint.SetPoint = scanedTask.TaskData.CalibrationPointValue[(number) % (count)];
-                            calibrationPoint.SetPoint = Mivanix.Util.DecimalDigitsRound.RoundDouble45(calibrationPoint.SetPoint, 7);
+                            calibrationPoint.SetPoint = Cal2.Util.DecimalDigitsRound.RoundDouble45(calibrationPoint.SetPoint, 7);
                             if (scanedTask.TaskData.AsLeftProcessMode == TaskProcessMode.AllWay || scanedTask.TaskData.AsLeftProcessMode == TaskProcessMode.AscWay)
                             {
                                 RoundTripIPConvertersSetPointData roundtripIPConvertersSetPointData = new RoundTripIPConvertersSetPointData();
@@ -546,8 +546,8 @@ namespace Mivanix.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // Any failure aborts this task only: the user sees the task name with a data error
                 // message, nothing is appended to recordNos, and the caller can go on with the
                 // next task.
-                ACalMessageBox.ShowInfo(Mivanix.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), 
-                    String.Format("{0} {1}", scanedTask.TaskData.TaskName, Mivanix.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILDATAWRONG")));
+                ACalMessageBox.ShowInfo(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), 
+                    String.Format("{0} {1}", scanedTask.TaskData.TaskName, Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILDATAWRONG")));
                 Cal2Logger.Instance.Exception(ee);
             }
         }

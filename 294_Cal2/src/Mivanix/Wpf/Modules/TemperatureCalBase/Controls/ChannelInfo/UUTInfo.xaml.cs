@@ -2,11 +2,11 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
+namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
 {
     /// <summary>
     /// UUTInfo.xaml 的交互逻辑

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
+namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
 {
     /// <summary>
     /// UcSensorAndWires.xaml 的交互逻辑
@@ -66,13 +66,13 @@ namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
             if (this.DataContext != null)
             {
 
-                if (this.DataContext is Mivanix.DomainModel.Calibration.UUTInfo.TemperatureUUTInfo)
+                if (this.DataContext is Cal2.DomainModel.Calibration.UUTInfo.TemperatureUUTInfo)
                 {
-                    Mivanix.DomainModel.Calibration.UUTInfo.TemperatureUUTInfo uutInfo = (this.DataContext as Mivanix.DomainModel.Calibration.UUTInfo.TemperatureUUTInfo);
+                    Cal2.DomainModel.Calibration.UUTInfo.TemperatureUUTInfo uutInfo = (this.DataContext as Cal2.DomainModel.Calibration.UUTInfo.TemperatureUUTInfo);
                     if (uutInfo == null) return;
                     // This unit type always shows "S" regardless of its sub type; for other types
                     // the label keeps its previous text when SubUUTType is null.
-                    if (uutInfo.UUTType != null && uutInfo.UUTType.UUTTypeID == Mivanix.Enums.UUTTypeEnum.温度巡检仪)
+                    if (uutInfo.UUTType != null && uutInfo.UUTType.UUTTypeID == Cal2.Enums.UUTTypeEnum.温度巡检仪)
                     {
                         txtSensorName.Text = "S";
                     }
@@ -80,13 +80,13 @@ namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
                     {
                         if (uutInfo.SubUUTType != null) txtSensorName.Text = uutInfo.SubUUTType.Name;
                     }
-                    if (uutInfo is Mivanix.DomainModel.Calibration.UUTInfo.RTDInfo)
+                    if (uutInfo is Cal2.DomainModel.Calibration.UUTInfo.RTDInfo)
                     {
                         // Wire2To4 is drawn with four wires. A wire type matching none of these
                         // leaves Wires unchanged.
-                        if ((uutInfo as Mivanix.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Mivanix.DomainModel.Temperatures.RTDWireType.Wire2) this.Wires = 2;
-                        else if ((uutInfo as Mivanix.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Mivanix.DomainModel.Temperatures.RTDWireType.Wire3) this.Wires = 3;
-                        else if ((uutInfo as Mivanix.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Mivanix.DomainModel.Temperatures.RTDWireType.Wire4 || (uutInfo as Mivanix.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Mivanix.DomainModel.Temperatures.RTDWireType.Wire2To4) this.Wires = 4;
+                        if ((uutInfo as Cal2.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Cal2.DomainModel.Temperatures.RTDWireType.Wire2) this.Wires = 2;
+                        else if ((uutInfo as Cal2.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Cal2.DomainModel.Temperatures.RTDWireType.Wire3) this.Wires = 3;
+                        else if ((uutInfo as Cal2.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Cal2.DomainModel.Temperatures.RTDWireType.Wire4 || (uutInfo as Cal2.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Cal2.DomainModel.Temperatures.RTDWireType.Wire2To4) this.Wires = 4;
                     }
                     else if (uutInfo.UUTType.IsTC())
                     {
@@ -97,34 +97,34 @@ namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
                     }
 
                 }
-                else if (this.DataContext is Mivanix.DomainModel.TestConfiguration.LabDevice)
+                else if (this.DataContext is Cal2.DomainModel.TestConfiguration.LabDevice)
                 {
-                    Mivanix.DomainModel.TestConfiguration.LabDevice labDevice = this.DataContext as Mivanix.DomainModel.TestConfiguration.LabDevice;
+                    Cal2.DomainModel.TestConfiguration.LabDevice labDevice = this.DataContext as Cal2.DomainModel.TestConfiguration.LabDevice;
                     if (labDevice == null) return;
                     // A device without a temperature sensor indicator keeps its previous label and
                     // wires.
-                    Mivanix.MetrologyBase.Temperatures.TSensorTechnicalIndicator indicator = labDevice.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator();
+                    Cal2.MetrologyBase.Temperatures.TSensorTechnicalIndicator indicator = labDevice.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator();
                     if (indicator != null)
                     {
-                        if (indicator is Mivanix.MetrologyBase.TechnicalIndicator.RTDTechnicalIndicator)
+                        if (indicator is Cal2.MetrologyBase.TechnicalIndicator.RTDTechnicalIndicator)
                         {
                             // WireType is read with .Value, so the indicator must carry a wire
                             // count here; its number maps straight onto the grid choice, where
                             // anything but 3 or 4 draws two wires.
-                            Wires = (indicator as Mivanix.MetrologyBase.TechnicalIndicator.RTDTechnicalIndicator).WireType.Value;
+                            Wires = (indicator as Cal2.MetrologyBase.TechnicalIndicator.RTDTechnicalIndicator).WireType.Value;
                             txtSensorName.Text = "CVD";
                         }
-                        else if (indicator is Mivanix.MetrologyBase.Temperatures.SPRTTechnicalIndicator)
+                        else if (indicator is Cal2.MetrologyBase.Temperatures.SPRTTechnicalIndicator)
                         {
-                            Wires = (indicator as Mivanix.MetrologyBase.Temperatures.SPRTTechnicalIndicator).WireType.Value;
+                            Wires = (indicator as Cal2.MetrologyBase.Temperatures.SPRTTechnicalIndicator).WireType.Value;
                             txtSensorName.Text = "SPRT";
                         }
-                        else if (indicator is Mivanix.MetrologyBase.Temperatures.STCTechnicalIndicator)
+                        else if (indicator is Cal2.MetrologyBase.Temperatures.STCTechnicalIndicator)
                         {
                             Wires = 2;
                             txtSensorName.Text = "S";
                         }
-                        else if (indicator is Mivanix.MetrologyBase.Temperatures.BTCTechnicalIndicator)
+                        else if (indicator is Cal2.MetrologyBase.Temperatures.BTCTechnicalIndicator)
                         {
                             Wires = 2;
                             txtSensorName.Text = "B";

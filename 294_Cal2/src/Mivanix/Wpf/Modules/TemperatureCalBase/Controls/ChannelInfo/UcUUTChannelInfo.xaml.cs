@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Controls.ViewModel;
+using Cal2.Wpf.Modules.TemperatureCalBase.Controls.ViewModel;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
+namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
 {
     /// <summary>
     /// UcUUTChannelInfo.xaml 的交互逻辑
@@ -98,20 +98,20 @@ namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
 
                     // The switch point image appears only for a switch calibration point on a
                     // transformer winding thermometer.
-                    switchPoint.Visibility = preloadDUTInfo.SetPointInfo is Mivanix.DomainModel.Calibration.CalibrationPoint.TemperatureSwitchCalPointInfo && preloadDUTInfo.DUTInfo is Mivanix.DomainModel.Calibration.UUTInfo.TransformerWindingThermometerInfo ? Visibility.Visible : Visibility.Collapsed;
+                    switchPoint.Visibility = preloadDUTInfo.SetPointInfo is Cal2.DomainModel.Calibration.CalibrationPoint.TemperatureSwitchCalPointInfo && preloadDUTInfo.DUTInfo is Cal2.DomainModel.Calibration.UUTInfo.TransformerWindingThermometerInfo ? Visibility.Visible : Visibility.Collapsed;
                 }
-                if (preloadDUTInfo.DUTInfo is Mivanix.DomainModel.Calibration.UUTInfo.RTDInfo)
+                if (preloadDUTInfo.DUTInfo is Cal2.DomainModel.Calibration.UUTInfo.RTDInfo)
                 {
-                    if ((preloadDUTInfo.DUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Mivanix.DomainModel.Temperatures.RTDWireType.Wire2) this.Wires = 2;
-                    else if ((preloadDUTInfo.DUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Mivanix.DomainModel.Temperatures.RTDWireType.Wire3) this.Wires = 3;
-                    else if ((preloadDUTInfo.DUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Mivanix.DomainModel.Temperatures.RTDWireType.Wire4 || (preloadDUTInfo.DUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Mivanix.DomainModel.Temperatures.RTDWireType.Wire2To4) this.Wires = 4;
+                    if ((preloadDUTInfo.DUTInfo as Cal2.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Cal2.DomainModel.Temperatures.RTDWireType.Wire2) this.Wires = 2;
+                    else if ((preloadDUTInfo.DUTInfo as Cal2.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Cal2.DomainModel.Temperatures.RTDWireType.Wire3) this.Wires = 3;
+                    else if ((preloadDUTInfo.DUTInfo as Cal2.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Cal2.DomainModel.Temperatures.RTDWireType.Wire4 || (preloadDUTInfo.DUTInfo as Cal2.DomainModel.Calibration.UUTInfo.RTDInfo).WireType == Cal2.DomainModel.Temperatures.RTDWireType.Wire2To4) this.Wires = 4;
                 }
                 else if (preloadDUTInfo.DUTInfo.UUTType.IsTC())
                 {
                     Wires = 2;
 
                 }
-                else if (preloadDUTInfo.DUTInfo is Mivanix.DomainModel.Calibration.UUTInfo.TransformerWindingThermometerInfo)
+                else if (preloadDUTInfo.DUTInfo is Cal2.DomainModel.Calibration.UUTInfo.TransformerWindingThermometerInfo)
                 {
                     // WireType is read with .Value, so the DUTEndInfo must carry a wire count for
                     // these thermometer types.
@@ -123,16 +123,16 @@ namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
                     {
                         // ChannelParameters may be null, passing a null ID; a null result leaves
                         // the value text empty.
-                        Mivanix.MetrologyBase.Temperatures.TeletransmissionSignalInfo tm = (preloadDUTInfo.DUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.TransformerWindingThermometerInfo).GetTeletransmissionSignal(preloadDUTInfo.ChannelParameters?.ID);
+                        Cal2.MetrologyBase.Temperatures.TeletransmissionSignalInfo tm = (preloadDUTInfo.DUTInfo as Cal2.DomainModel.Calibration.UUTInfo.TransformerWindingThermometerInfo).GetTeletransmissionSignal(preloadDUTInfo.ChannelParameters?.ID);
                         this.txtSetPointNumber.Visibility = txtSetPointValue.Visibility = rectTeletransmissionSignal.Visibility = Visibility.Visible;
 
                         this.txtUUTNumber.Visibility = Visibility.Collapsed;
                         txtSetPointNumber.Text = (e.NewValue as DUTEndInfo).DUTInfo.SequenceNumber.ToString();
                         txtSetPointValue.Text = tm?.FunctionCode;
-                        this.ToolTip = (preloadDUTInfo.DUTInfo as Mivanix.DomainModel.Calibration.UUTInfo.TransformerWindingThermometerInfo).GetTeletransmissionSignalInfo(tm);
+                        this.ToolTip = (preloadDUTInfo.DUTInfo as Cal2.DomainModel.Calibration.UUTInfo.TransformerWindingThermometerInfo).GetTeletransmissionSignalInfo(tm);
                     }
                 }
-                else if (preloadDUTInfo.DUTInfo is Mivanix.DomainModel.Calibration.UUTInfo.ThermistorThermometerInfo)
+                else if (preloadDUTInfo.DUTInfo is Cal2.DomainModel.Calibration.UUTInfo.ThermistorThermometerInfo)
                 {
                     Wires = preloadDUTInfo.WireType.Value;
                 }

@@ -2,14 +2,14 @@
 
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Controls.Base;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.Wpf.Modules.TemperatureCalBase.Controls.Base;
 using System.Collections.ObjectModel;
-using Mivanix.DomainModel.Calibration.CalibrationPoint.Temperatures;
+using Cal2.DomainModel.Calibration.CalibrationPoint.Temperatures;
 
 #endregion
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.Task
+namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.Task
 {
     /// <summary>
     ///     Interaction logic for UcTaskCalPointProgress.xaml

@@ -3,12 +3,12 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.DomainModel.Calibration.CalibrationPoint.Temperatures;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.DomainModel.Calibration.CalibrationPoint.Temperatures;
 
 #endregion
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.Task
+namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.Task
 {
     /// <summary>
     ///     Interaction logic for UcTaskCurrentCalPoint.xaml

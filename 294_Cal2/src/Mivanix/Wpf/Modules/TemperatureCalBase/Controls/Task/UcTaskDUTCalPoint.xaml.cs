@@ -2,12 +2,12 @@
 
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.DomainModel.Calibration.CalibrationPoint;
-using Mivanix.Wpf.Business.Base.ViewModels;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Cal2.Wpf.Business.Base.ViewModels;
 
 #endregion
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.Task
+namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.Task
 {
     /// <summary>
     ///     Interaction logic for UcTaskDUTCalPoint.xaml

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 #endregion
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.Task
+namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.Task
 {
     /// <summary>
     /// Interaction logic for UcTaskSingleRefDUTInfo.xaml

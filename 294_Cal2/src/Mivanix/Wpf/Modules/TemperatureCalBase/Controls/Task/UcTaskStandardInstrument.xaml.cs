@@ -3,11 +3,11 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.DomainModel.TestConfiguration;
+using Cal2.DomainModel.TestConfiguration;
 
 #endregion
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.Task
+namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.Task
 {
     /// <summary>
     ///     Interaction logic for UcTaskStandardInstrument.xaml

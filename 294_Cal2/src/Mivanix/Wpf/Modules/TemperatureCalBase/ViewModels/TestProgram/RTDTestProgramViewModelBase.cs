@@ -1,34 +1,34 @@
 using System;
 using System.Linq;
-using Mivanix.MetrologyBase;
+using Cal2.MetrologyBase;
 using System.ComponentModel.Composition;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.Electricity;
-using Mivanix.DomainModel.Calibration.CalProfile.Base;
-using Mivanix.Wpf.Modules.TemperatureTestProgramBase.ViewModel;
-using Mivanix.Wpf.Modules.TemperatureCalBase.CollectionData;
-using Mivanix.MetrologyBase.SpaceConverts.Conversions;
-using Mivanix.DomainModel.Calibration.UUTInfo.Component;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels;
+using Cal2.DomainModel.Calibration.CalProfile.Base;
+using Cal2.Wpf.Modules.TemperatureTestProgramBase.ViewModel;
+using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
+using Cal2.MetrologyBase.SpaceConverts.Conversions;
+using Cal2.DomainModel.Calibration.UUTInfo.Component;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Selbera.Domain;
 using System.Windows;
-using Mivanix.Device.Base.TemperatureMultipexSwitch;
-using Mivanix.Util;
-using Mivanix.DomainModel.Calibration.Profiles.Temperature;
-using Mivanix.MetrologyBase.Electricity.Measures.SingleInstance;
+using Cal2.Device.Base.TemperatureMultipexSwitch;
+using Cal2.Util;
+using Cal2.DomainModel.Calibration.Profiles.Temperature;
+using Cal2.MetrologyBase.Electricity.Measures.SingleInstance;
 using System.Windows.Threading;
-using Mivanix.DomainModel.Enum.Id;
+using Cal2.DomainModel.Enum.Id;
 using System.Windows.Controls;
-using Mivanix.DomainModel.Calibration.UUTInfo;
-using Mivanix.Wpf.Modules.TemperatureCore.ViewModel;
-using Mivanix.CoreHelper;
-using Mivanix.Wpf.Modules.TemperatureCore.AdditionalPanel.Thermocouple;
-using Mivanix.MetrologyBase.SpaceConverts;
-using Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels.View_TC;
-using Mivanix.MetrologyBase.Temperatures.Conversions;
-using Temperature = Mivanix.MetrologyBase.Temperatures.Temperature;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.Wpf.Modules.TemperatureCore.ViewModel;
+using Cal2.CoreHelper;
+using Cal2.Wpf.Modules.TemperatureCore.AdditionalPanel.Thermocouple;
+using Cal2.MetrologyBase.SpaceConverts;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.View_TC;
+using Cal2.MetrologyBase.Temperatures.Conversions;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram
+namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram
 {
     /// <summary>
     /// RTD 测试程序基类。

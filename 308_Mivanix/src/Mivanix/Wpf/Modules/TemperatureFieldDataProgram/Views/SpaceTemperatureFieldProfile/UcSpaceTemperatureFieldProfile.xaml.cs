@@ -2,14 +2,14 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 
-using Mivanix.DomainModel.Calibration.CalibrationPoint.SpaceTemperatureField;
-using Mivanix.Windows.Interfaces;
-using Mivanix.Windows.UI;
-using Mivanix.Windows.Mvvm;
-using Mivanix.Metro.Controls;
-using Mivanix.Wpf.ModuleBase.Localization;
+using Cal2.DomainModel.Calibration.CalibrationPoint.SpaceTemperatureField;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.UI;
+using Cal2.Windows.Mvvm;
+using Cal2.Metro.Controls;
+using Cal2.Wpf.ModuleBase.Localization;
 
-namespace Mivanix.Wpf.Modules.TemperatureFieldDataProgram.Views.SpaceTemperatureFieldProfile
+namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.Views.SpaceTemperatureFieldProfile
 {
     /// <summary>
     /// UcSpaceTemperatureFieldProfile.xaml 的交互逻辑

@@ -1,13 +1,13 @@
-using Mivanix.DataAccess.Config;
-using Mivanix.Device.Base;
-using Mivanix.Device.Base.Communications;
-using Mivanix.Device.Interfaces.Temperatures;
-using Mivanix.Device.Interfaces.Thermohygrometer;
-using Mivanix.DomainModel.TestConfiguration;
-using Mivanix.Wpf.ModuleBase.Configuration;
-using Mivanix.Wpf.ModuleBase.Localization;
-using Mivanix.Wpf.Modules.TestProgramBase;
-using Mivanix.Wpf.Modules.ThermohygrometerCalBase.Domain;
+using Cal2.DataAccess.Config;
+using Cal2.Device.Base;
+using Cal2.Device.Base.Communications;
+using Cal2.Device.Interfaces.Temperatures;
+using Cal2.Device.Interfaces.Thermohygrometer;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,12 +17,12 @@ using Selbera.DynamicDataDisplay.Controls;
 using Selbera.DynamicDataDisplay.Controls.Charts;
 using Selbera.DynamicDataDisplay.Controls.Lines;
 using Selbera.DynamicDataDisplay.Controls.Points;
-using Mivanix.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
-using Mivanix.Windows.Mvvm;
-using Mivanix.MetrologyBase.TechnicalIndicator;
-using Mivanix.MetrologyBase.Temperatures;
+using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
+using Cal2.Windows.Mvvm;
+using Cal2.MetrologyBase.TechnicalIndicator;
+using Cal2.MetrologyBase.Temperatures;
 
-namespace Mivanix.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
+namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
 {
     public partial class OnlineSolutionViewModel : ViewModel, ILockSharingDeviceViewModel
     {

@@ -1,15 +1,15 @@
-namespace Mivanix.Wpf.Modules.DataCenter.Views.Temperatures.DataMerge
+namespace Cal2.Wpf.Modules.DataCenter.Views.Temperatures.DataMerge
 {
-    using Mivanix.DomainModel.Temperatures;
-    using Mivanix.Metro.Controls;
-    using Mivanix.Wpf.Modules.DataCenter.ViewModels.Temperatures.DataMerge;
+    using Cal2.DomainModel.Temperatures;
+    using Cal2.Metro.Controls;
+    using Cal2.Wpf.Modules.DataCenter.ViewModels.Temperatures.DataMerge;
     using System.Windows;
     using System.Windows.Controls;
 
     /// <summary>
     /// Interaction logic for DataMergeView.xaml
     /// </summary>
-    [Mivanix.Windows.UI.ExportUIVisualizer("Cal2UI_DataMergeView_View")]
+    [Cal2.Windows.UI.ExportUIVisualizer("Cal2UI_DataMergeView_View")]
     public partial class DataMergeView : MetroWindow
     {
         /// <summary>

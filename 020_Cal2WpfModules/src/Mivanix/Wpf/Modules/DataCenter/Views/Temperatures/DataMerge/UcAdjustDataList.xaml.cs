@@ -1,6 +1,6 @@
-namespace Mivanix.Wpf.Modules.DataCenter.Views.Temperatures.DataMerge
+namespace Cal2.Wpf.Modules.DataCenter.Views.Temperatures.DataMerge
 {
-    using Mivanix.Wpf.Modules.DataCenter.ViewModels.Temperatures.DataMerge;
+    using Cal2.Wpf.Modules.DataCenter.ViewModels.Temperatures.DataMerge;
     using System.Collections.ObjectModel;
     using System.Windows;
     using System.Windows.Controls;

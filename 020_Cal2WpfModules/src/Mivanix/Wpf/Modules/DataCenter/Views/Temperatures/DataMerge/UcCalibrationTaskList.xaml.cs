@@ -1,6 +1,6 @@
-namespace Mivanix.Wpf.Modules.DataCenter.Views.Temperatures.DataMerge
+namespace Cal2.Wpf.Modules.DataCenter.Views.Temperatures.DataMerge
 {
-    using Mivanix.DomainModel.TestConfiguration;
+    using Cal2.DomainModel.TestConfiguration;
     using System.Windows;
     using System.Windows.Controls;
 

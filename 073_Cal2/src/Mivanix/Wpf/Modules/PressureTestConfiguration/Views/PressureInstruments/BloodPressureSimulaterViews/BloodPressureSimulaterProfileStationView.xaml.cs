@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Mivanix.Device.Base;
+using Cal2.Device.Base;
 
-namespace Mivanix.Wpf.Modules.PressureTestConfiguration.Views.PressureInstruments.BloodPressureSimulaterViews
+namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views.PressureInstruments.BloodPressureSimulaterViews
 {
     /// <summary>
     /// BloodPressureSimulaterProfileStationView.xaml 的交互逻辑

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 
-namespace Mivanix.Wpf.Modules.PressureTestConfiguration.Views.PressureInstruments.DigitalBarometerViews
+namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views.PressureInstruments.DigitalBarometerViews
 {
     /// <summary>
     /// DigitalBarometerProfileStationView.xaml 的交互逻辑

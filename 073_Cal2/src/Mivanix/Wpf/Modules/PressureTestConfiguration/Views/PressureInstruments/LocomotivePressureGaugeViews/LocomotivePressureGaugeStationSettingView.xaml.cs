@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 
-namespace Mivanix.Wpf.Modules.PressureTestConfiguration.Views.PressureInstruments.LocomotivePressureGaugeViews
+namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views.PressureInstruments.LocomotivePressureGaugeViews
 {
     /// <summary>
     /// LocomotivePressureGaugeStationSettingView.xaml 的交互逻辑

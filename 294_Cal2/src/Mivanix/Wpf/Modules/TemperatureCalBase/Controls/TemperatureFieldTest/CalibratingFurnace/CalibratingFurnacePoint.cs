@@ -1,7 +1,7 @@
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.Tank;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.Tank;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.CalibratingFurnace
+namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.CalibratingFurnace
 {
     /// <summary>
     /// One display entry per RadialTestPoint value. It carries the radial position that

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
-using Mivanix.Windows.Mvvm;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.Windows.Mvvm;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.CalibratingFurnace
+namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.CalibratingFurnace
 {
     public class CalibratingFurnaceTestPointList : SimpleViewModel
     {

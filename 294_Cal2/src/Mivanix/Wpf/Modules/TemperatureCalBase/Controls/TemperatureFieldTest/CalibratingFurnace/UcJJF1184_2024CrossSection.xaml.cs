@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mivanix.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 
-namespace Mivanix.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.CalibratingFurnace
+namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.CalibratingFurnace
 {
     /// <summary>
     /// Interaction logic for UcJJF1184_2024CrossSection.xaml
