@@ -1,0 +1,12 @@
+using System;
+
+namespace Selbera.Comm.Core
+{
+    /// <summary>
+    /// A link a device driver talks through; a driver made from settings gets the client those
+    /// settings ask for.
+    /// </summary>
+    public interface ICommClient : IClient, IDisposable
+    {
+    }
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Commander;
+
+namespace Selbera.Comm.Devices
+{
+    /// <summary>
+    /// The answer of a device call: whether it succeeded (<see cref="IsCorrect"/>), the error
+    /// it ended with (<see cref="ErrorCode"/>) and every exchange made on the way
+    /// (<see cref="Content"/>). A response made without an error code is correct; one made with an
+    /// error code is correct when that code is <see cref="iErrorCode.Empty"/>; a response can also
+    /// be given its correctness outright.
+    /// </summary>
+    [Serializable]
+    public class iResponse
+    {
+        public iResponse()
+            : this(null, true, iErrorCode.Empty)
+        {
+        }
+
+        public iResponse(IEnumerable<iResult> content)
+            : this(content, true, iErrorCode.Empty)
+        {
+        }
+
+        public iResponse(iResult content)
+            : this(new[] { content }, true, iErrorCode.Empty)
+        {
+        }
+
+        public iResponse(IEnumerable<iResult> content, iErrorCode errorCode)
+            : this(content, IsNoError(errorCode), errorCode)
+        {
+        }
+
+        public iResponse(iResult content, iErrorCode errorCode)
+            : this(new[] { content }, IsNoError(errorCode), errorCode)
+        {
+        }
+
+        public iResponse(IEnumerable<iResult> content, bool isCorrect, iErrorCode errorCode)
+        {
+            Content = content == null ? new List<iResult>() : new List<iResult>(content);
+            IsCorrect = isCorrect;
+            ErrorCode = errorCode ?? iErrorCode.Empty;
+        }
+
+        /// <summary>
+        /// Every exchange made for the call, in order.
+        /// </summary>
+        public List<iResult> Content { get; private set; }
+
+        public bool IsCorrect { get; private set; }
+
+        /// <summary>
+        /// The error the call ended with; <see cref="iErrorCode.Empty"/> for none.
+        /// </summary>
+        public iErrorCode ErrorCode { get; private set; }
+
+        private static bool IsNoError(iErrorCode errorCode)
+        {
+            return errorCode == null || errorCode.IsEmpty;
+        }
+
+        public override string ToString()
+        {
+            return IsCorrect ? "OK" : ErrorCode.ToString();
+        }
+    }
+
+    /// <summary>
+    /// The answer of a device query: an <see cref="iResponse"/> with the value read
+    /// (<see cref="Result"/>); a failed query holds the default value unless one is given.
+    /// </summary>
+    [Serializable]
+    public class iResponse<T> : iResponse
+    {
+        public iResponse()
+        {
+        }
+
+        public iResponse(IEnumerable<iResult> content)
+            : base(content)
+        {
+        }
+
+        public iResponse(IEnumerable<iResult> content, T result)
+            : base(content)
+        {
+            Result = result;
+        }
+
+        public iResponse(iResult content, T result)
+            : base(content)
+        {
+            Result = result;
+        }
+
+        public iResponse(IEnumerable<iResult> content, iErrorCode errorCode)
+            : base(content, errorCode)
+        {
+        }
+
+        public iResponse(iResult content, iErrorCode errorCode)
+            : base(content, errorCode)
+        {
+        }
+
+        public iResponse(IEnumerable<iResult> content, iErrorCode errorCode, T result)
+            : base(content, errorCode)
+        {
+            Result = result;
+        }
+
+        public iResponse(IEnumerable<iResult> content, bool isCorrect, iErrorCode errorCode)
+            : base(content, isCorrect, errorCode)
+        {
+        }
+
+        public iResponse(IEnumerable<iResult> content, bool isCorrect, iErrorCode errorCode, T result)
+            : base(content, isCorrect, errorCode)
+        {
+            Result = result;
+        }
+
+        /// <summary>
+        /// The value read.
+        /// </summary>
+        public T Result { get; set; }
+
+        public override string ToString()
+        {
+            return IsCorrect ? Convert.ToString(Result) : ErrorCode.ToString();
+        }
+    }
+}

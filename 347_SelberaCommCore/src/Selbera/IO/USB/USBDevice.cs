@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Management;
+using System.Text.RegularExpressions;
+
+namespace Selbera.IO.USB
+{
+    /// <summary>
+    /// Finds the USB devices plugged into the host, through the Windows device list (WMI).
+    /// Where that list cannot be read nothing is found.
+    /// </summary>
+    public static class USBDevice
+    {
+        private static readonly Regex DeviceIdPattern = new Regex(@"^USB\\VID_([0-9A-F]{4})&PID_([0-9A-F]{4})(?:&[^\\]*)?\\(.+)$", RegexOptions.IgnoreCase);
+
+        /// <summary>
+        /// Adds the devices with the vendor and product id to <paramref name="devices"/>; true when
+        /// any was found.
+        /// </summary>
+        public static bool Find(int vid, int pid, ref List<DeviceProperties> devices)
+        {
+            if (devices == null)
+                devices = new List<DeviceProperties>();
+            bool found = false;
+            foreach (DeviceProperties device in Enumerate())
+            {
+                if (device.VID == vid && device.PID == pid)
+                {
+                    devices.Add(device);
+                    found = true;
+                }
+            }
+            return found;
+        }
+
+        /// <summary>
+        /// Fills <paramref name="devices"/> with every USB device, grouped by vendor and product id;
+        /// true when any was found.
+        /// </summary>
+        public static bool Find(ref Dictionary<USBVidPid, List<DeviceProperties>> devices)
+        {
+            if (devices == null)
+                devices = new Dictionary<USBVidPid, List<DeviceProperties>>();
+            bool found = false;
+            foreach (DeviceProperties device in Enumerate())
+            {
+                USBVidPid key = new USBVidPid(device.VID, device.PID);
+                List<DeviceProperties> list;
+                if (!devices.TryGetValue(key, out list))
+                {
+                    list = new List<DeviceProperties>();
+                    devices.Add(key, list);
+                }
+                list.Add(device);
+                found = true;
+            }
+            return found;
+        }
+
+        private static List<DeviceProperties> Enumerate()
+        {
+            List<DeviceProperties> result = new List<DeviceProperties>();
+            try
+            {
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(
+                    "SELECT DeviceID, Name FROM Win32_PnPEntity WHERE DeviceID LIKE 'USB%'"))
+                {
+                    foreach (ManagementBaseObject entity in searcher.Get())
+                    {
+                        string deviceId = Convert.ToString(entity["DeviceID"]);
+                        Match match = DeviceIdPattern.Match(deviceId ?? string.Empty);
+                        if (!match.Success)
+                            continue;
+                        string instance = match.Groups[3].Value;
+                        result.Add(new DeviceProperties
+                        {
+                            VID = ushort.Parse(match.Groups[1].Value, NumberStyles.HexNumber),
+                            PID = ushort.Parse(match.Groups[2].Value, NumberStyles.HexNumber),
+                            DeviceLocation = instance,
+                            FriendlyName = Convert.ToString(entity["Name"]),
+                            SerialNumber = instance.Contains("&") ? string.Empty : instance,
+                        });
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                // No device list on this host.
+            }
+            return result;
+        }
+    }
+}
