@@ -9,7 +9,6 @@ using Selbera.Comm.Devices.Interface;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.ConST976;
 using Selbera.Comm.Common;
-using Selbera.Comm.Common.Delegates;
 
 namespace Selbera.Comm.Devices
 {

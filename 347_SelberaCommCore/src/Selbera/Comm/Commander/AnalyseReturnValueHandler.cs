@@ -30,4 +30,10 @@ namespace Selbera.Comm.Commander
     /// tells why it does not match.
     /// </summary>
     public delegate bool AnalyseReturnValueHandler_Fluke_Check<T>(string returnValue, T parameter, out iErrorCode errorCode);
+
+    /// <summary>
+    /// Checks the reply fields of a command against the parameter it was sent with; true when
+    /// they match.
+    /// </summary>
+    public delegate bool AnalyseReturnValueHandler_Check<T>(string[] returnValue, T parameter);
 }

@@ -77,9 +77,9 @@ namespace Selbera.Comm.Commander
         /// <summary>
         /// True when this is no error: neither a code nor a description.
         /// </summary>
-        public bool IsEmpty
+        public bool IsEmpty()
         {
-            get { return Code.Length == 0 && Description.Length == 0; }
+            return Code.Length == 0 && Description.Length == 0;
         }
 
         public override bool Equals(object obj)
@@ -109,7 +109,7 @@ namespace Selbera.Comm.Commander
 
         public override string ToString()
         {
-            if (IsEmpty)
+            if (IsEmpty())
                 return string.Empty;
             if (Description.Length == 0)
                 return Code;

@@ -303,6 +303,24 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// Takes what the instrument sends under <paramref name="policy"/> without sending
+        /// anything; the result is correct when bytes came.
+        /// </summary>
+        protected iResult Receive(iPolicy policy)
+        {
+            if (policy == null)
+                policy = Policy ?? new iPolicy();
+            if (_commInstance == null)
+                return new iResult(_commInstance, null, policy);
+            lock (ExecuteLock)
+            {
+                if (!_commInstance.IsOpen && !_commInstance.Connect())
+                    return new iResult(_commInstance, null, policy);
+                return new iResult(_commInstance, null, policy, WaitReply(policy));
+            }
+        }
+
+        /// <summary>
         /// One send and the wait for its reply; null when none came.
         /// </summary>
         private byte[] Exchange(iCommand command, iPolicy policy)
@@ -316,7 +334,14 @@ namespace Selbera.Comm.Devices
             {
                 return null;
             }
+            return WaitReply(policy);
+        }
 
+        /// <summary>
+        /// Collects the reply bytes; null when none came within the request timeout.
+        /// </summary>
+        private byte[] WaitReply(iPolicy policy)
+        {
             List<byte> reply = new List<byte>();
             DateTime sentAt = DateTime.Now;
             DateTime lastByteAt = sentAt;

@@ -60,7 +60,7 @@ namespace Selbera.Comm.Devices
 
         private static bool IsNoError(iErrorCode errorCode)
         {
-            return errorCode == null || errorCode.IsEmpty;
+            return errorCode == null || errorCode.IsEmpty();
         }
 
         public override string ToString()

@@ -1,0 +1,14 @@
+using System;
+
+namespace Selbera.Comm.Data.Common
+{
+    /// <summary>
+    /// The display language of an instrument.
+    /// </summary>
+    [Serializable]
+    public enum Languages
+    {
+        Chinese,
+        English,
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+
+namespace Selbera.Comm.Data.Common
+{
+    /// <summary>
+    /// A firmware version as instruments report it, e.g. "CONST211V01" or "DPG V4.1": the model
+    /// part before the last 'V' (<see cref="Prefix"/>) and the number after it
+    /// (<see cref="Version"/>).
+    /// </summary>
+    [Serializable]
+    public class iVersion
+    {
+        /// <summary>
+        /// No version.
+        /// </summary>
+        public static readonly iVersion Empty = new iVersion();
+
+        public iVersion()
+            : this(string.Empty, string.Empty, string.Empty)
+        {
+        }
+
+        public iVersion(string text, string prefix, string version)
+        {
+            Text = text ?? string.Empty;
+            Prefix = prefix ?? string.Empty;
+            Version = version ?? string.Empty;
+        }
+
+        /// <summary>
+        /// The version text as the instrument gave it.
+        /// </summary>
+        public string Text { get; private set; }
+
+        /// <summary>
+        /// The model part, before the version number.
+        /// </summary>
+        public string Prefix { get; private set; }
+
+        /// <summary>
+        /// The version number.
+        /// </summary>
+        public string Version { get; private set; }
+
+        public override string ToString()
+        {
+            return Text;
+        }
+    }
+}
