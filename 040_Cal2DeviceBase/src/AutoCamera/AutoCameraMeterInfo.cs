@@ -2,7 +2,6 @@ using System;
 
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using Cal2.Base;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel;
 using Cal2.Util;

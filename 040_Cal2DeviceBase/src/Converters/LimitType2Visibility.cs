@@ -1,4 +1,3 @@
-using Cal2.SensorCalibration.Workflows.Base;
 using System;
 using System.Globalization;
 using System.Windows;

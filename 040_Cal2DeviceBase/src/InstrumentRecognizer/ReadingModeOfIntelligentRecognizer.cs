@@ -2,7 +2,7 @@ namespace Cal2.Device.Base.InstrumentRecognizer
 {
     public enum ReadingModeOfIntelligentRecognizer
     {
-        PreviewImageAndValue,
-        AnalysisImageAndValue
+        Preview,
+        Analysis
     }
 }

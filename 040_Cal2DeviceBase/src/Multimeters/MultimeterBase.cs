@@ -1,5 +1,4 @@
 using Cal2.DomainModel.Temperatures;
-using Cal2.Infrastructure;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.MetrologyBase.Temperatures;
@@ -38,7 +37,7 @@ namespace Cal2.Device.Base.Multimeters
         /// <summary>
         /// 分度号
         /// </summary>
-        public RTDGraduationType Graduation { get; set; }
+        public Cal2.Wpf.ModuleBase.UUTType Graduation { get; set; }
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows.Mvvm;
-using Cal2.Xml;
 using Newtonsoft.Json;
 
 namespace Cal2.Device.Base.TemperatureMultipexSwitch

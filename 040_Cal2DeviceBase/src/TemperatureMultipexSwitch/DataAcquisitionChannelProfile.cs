@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Xml;
 using Newtonsoft.Json;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;

@@ -17,7 +17,7 @@ namespace Cal2.Device.Interfaces.Pressure
         /// <summary>
         /// 外置设备的类型
         /// </summary>
-        InstrumentRecognizer.ExternalDeviceType ExternalDeviceType { get; }
+        Cal2.Device.Base.InstrumentRecognizer.ExternalDeviceType ExternalDeviceType { get; }
 
 
         /// <summary>

@@ -2,7 +2,6 @@ using Cal2.Device.Base;
 using Cal2.MetrologyBase;
 using Selbera.Comm.Data.Transmitter;
 using Cal2.Device.Base.Attributes;
-using Cal2.Device.Base.Profibus;
 
 namespace Cal2.Device.Interfaces.Transmitter
 {

@@ -1,7 +1,6 @@
 using System;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
-using Cal2.Device.Base.EnvironmentDevices;
 
 namespace Cal2.Device.Interfaces.Environment
 {

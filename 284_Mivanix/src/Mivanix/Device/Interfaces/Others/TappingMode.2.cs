@@ -3,7 +3,7 @@ namespace Cal2.Device.Interfaces.Others
     /// <summary>
     /// 拍打方式
     /// </summary>
-    public enum TappingMode
+    public enum TappingMethod
     {        
         /// <summary>
         /// 气动阀拍打

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
-using Cal2.MetrologyBase.Pressures;
 
 namespace Cal2.Device.Interfaces.Pressure
 {

@@ -26,13 +26,13 @@ namespace Cal2.Device.Interfaces.Pressure
         /// 智能读数结果
         /// </summary>
         /// <param name="collectCount">每次识别连续采集次数</param>
-        double ReadValue(ReadingModeOfIntelligentRecognizer readingMode = ReadingModeOfIntelligentRecognizer.Fast, int collectCount = 1,
+        double ReadValue(ReadingModeOfIntelligentRecognizer readingMode = ReadingModeOfIntelligentRecognizer.Preview, int collectCount = 1,
                 double? setPoint = null);
         /// <summary>
         /// Same inputs as ReadValue but returns the full result, not just the number; setPoint may
         /// be null.
         /// </summary>
-        RecognizeResult ReadResult(ReadingModeOfIntelligentRecognizer readingMode = ReadingModeOfIntelligentRecognizer.Fast, int collectCount = 1,
+        RecognizeResult ReadResult(ReadingModeOfIntelligentRecognizer readingMode = ReadingModeOfIntelligentRecognizer.Preview, int collectCount = 1,
                 double? setPoint = null);
         /// <summary>
         /// 拍照并保存图像

@@ -1,9 +1,7 @@
 using Cal2.Device.Base.Attributes;
-using Cal2.Device.Base.Pressures;
 using Cal2.Device.Interfaces.Base;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
-using Cal2.MetrologyBase.PressureControllers;
 
 namespace Cal2.Device.Interfaces.Pressure
 {
