@@ -7,10 +7,7 @@ using System.Collections.ObjectModel;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Base.Attributes;
-using Cal2.Device.Common;
-using Cal2.Device.Common.DeviceCommands;
 using Cal2.Device.Base.ErrorMessage;
-using Cal2.Device.Base.Cal;
 using Cal2.Device.Base.DeviceInfo;
 
 using Selbera.Comm.Data.Common;

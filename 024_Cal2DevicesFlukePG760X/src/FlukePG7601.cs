@@ -4,7 +4,6 @@ using System.Linq;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Cal2.Device.Base;
-using Cal2.Device.Monitor;
 using Cal2.MetrologyBase;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces;

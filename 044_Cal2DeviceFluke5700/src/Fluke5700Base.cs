@@ -20,7 +20,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Base.ErrorMessage;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.Multimeters;
-using Cal2.Device.Base.IMessageAdapter;
 
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;

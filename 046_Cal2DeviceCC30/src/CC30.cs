@@ -13,7 +13,6 @@ using Selbera.Comm.Devices.CC30.Base;
 using Selbera.Comm.Devices.CC30;
 using System.Threading;
 
-using Cal2.Device.Interfaces.Dmm;
 using Cal2.Device.Interfaces.Electrics;
 using Selbera.Comm.Core;
 

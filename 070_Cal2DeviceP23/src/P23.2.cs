@@ -20,7 +20,6 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.APC2.Data;
 using Selbera.Comm.Data.Common;
-using Cal2.Device.Interfaces.Electrics.Transmitter;
 using Selbera.Comm.TransmitterProtocal.Hart;
 using Selbera.Comm.Core;
 using Cal2.Device.Interfaces.Transmitter;

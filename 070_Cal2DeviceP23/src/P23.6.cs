@@ -10,7 +10,6 @@ using Cal2.Device.Base.Multimeters;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Extends;
-using Cal2.Device.Interfaces.IPC.DAQMission;
 using Cal2.Device.Interfaces.Others;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Pressure.Transmitter;
@@ -37,7 +36,6 @@ using Selbera.Comm.Devices.APC2.Task.Types;
 using Selbera.Comm.Devices.APC2.Utils;
 using Selbera.Comm.Domain;
 
-using Cal2.Device.P23.Resources;
 
 using Cal2.Device.Base.Attributes;
 
@@ -67,7 +65,6 @@ using Cal2.Wpf.CommonResx;
 using Cal2.DomainModel.CalibratorTask;
 using Cal2.DomainModel.ResetTask;
 using Cal2.DomainModel.UUTData.Enums;
-using Cal2.Device.Interfaces.Others.P23;
 using Selbera.Comm.Devices.APC2.Task.Info;
 #endregion
 

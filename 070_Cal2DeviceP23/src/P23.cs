@@ -20,7 +20,6 @@ using CommonDomain = Selbera.Domain;
 using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 using Selbera.Domain.Mechanics;
 using Cal2.MetrologyBase;
-using Cal2.Device.Base.Pressure;
 using Selbera.Comm.Devices.APC2;
 using Cal2.Device.Interfaces.Base;
 using Selbera.Comm.Devices.APC2.Data;

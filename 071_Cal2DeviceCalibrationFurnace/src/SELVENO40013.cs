@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Base.DeviceService;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Communications;
 using Cal2.Device.Base.ErrorMessage;

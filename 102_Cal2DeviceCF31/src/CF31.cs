@@ -6,7 +6,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.ErrorMessage;
-using Cal2.Device.Base.Measurements;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Thermohygrometer;
 using Cal2.Device.Interfaces.Temperatures;

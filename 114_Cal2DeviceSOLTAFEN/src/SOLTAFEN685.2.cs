@@ -8,17 +8,12 @@ using Cal2.Device.Base.Multimeters;
 
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
-using Cal2.Device.Base.DeviceArgument;
-using Cal2.Device.Base.Helper;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.Driver;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Extends;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Interfaces.Temperatures.Function;
-using Cal2.Device.Interfaces.Wintriss;
 using Cal2.Device.Interfaces.TempFieldTest;
-using Cal2.Device.Interfaces.Net;
 using Cal2.DomainModel.Common;
 using Cal2.Device.Interfaces;
 using TAU = Selbera.Comm.Data.TAU;
@@ -28,8 +23,6 @@ using Communication = Selbera.Comm.Core.Communication;
 using Cal2.Device.Interfaces.Pressure;
 using Selbera.Domain;
 using Selbera.Drivers.DriverInstaller;
-using Cal2.Device.Interfaces.Extends.StandardMaterial;
-using Cal2.Device.Interfaces.Base.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Comm.Devices.TAU;
 using Selbera.Comm.Data.TAU;
@@ -40,18 +33,14 @@ using Cal2.MetrologyBase;
 using Cal2.Logger;
 
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Device.Interfaces.Base.Pressure;
-using Subsystem = Cal2.Device.Base.TemperatureMultipexSwitch.Subsystem;
 using DataAcquisitionBoardInfo = Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionBoardInfo;
 using DataAcquisitionChannelInfoBase = Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionChannelInfoBase;
 using DataAcquisitionChannelInfo = Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionChannelInfo;
 using DataAcquisitionSubChannelInfo = Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionSubChannelInfo;
 using DataAcquisitionBoardType = Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionBoardType;
-using PressureModule = Cal2.Device.Base.TemperatureMultipexSwitch.PressureModule;
 using RTDWireType = Cal2.DomainModel.Temperatures.RTDWireType;
 using LanguageHelper = Cal2.Wpf.ModuleBase.Localization.LanguageHelper;
 using Cal2.MetrologyBase.Enums;
-using Cal2.Device.Interfaces.Temperatures.StandardTC;
 using System.Collections.ObjectModel;
 
 namespace Cal2.Device.SOLTAFEN

@@ -1,5 +1,4 @@
 using Cal2.Device.Base;
-using Cal2.Device.Interfaces.ModuleBase;
 using Cal2.Device.Interfaces.Temperatures;
 using System;
 using System.Collections.Generic;
@@ -19,10 +18,8 @@ namespace Cal2.Device.SOLTAFEN
     using Selbera.Comm.Data.TAU;
     using Selbera.Comm.Devices;
     using Selbera.Comm.Devices.TAU;
-    using Base.Instruments;
     using System.Threading;
     using Cal2.Device.Interfaces.Electrics;
-    using Cal2.Device.Base.Multimeters.Accuracy;
     #region TAU 6535设备接口定义
     /// <summary>
     /// KAM6535设备

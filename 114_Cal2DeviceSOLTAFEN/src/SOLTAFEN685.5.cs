@@ -33,7 +33,6 @@ using Cal2.MetrologyBase.Electricity;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
-using Cal2.Device.Base.Pressure;
 using Cal2.Device.Interfaces.TempFieldTest;
 using Cal2.MetrologyBase.Electricity.Switch;
 

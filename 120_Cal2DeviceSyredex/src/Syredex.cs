@@ -28,7 +28,6 @@ using Selbera.Comm.Data.Common;
 using Cal2.DomainModel.HART;
 using Cal2.Exceptions;
 using System.Threading;
-using Cal2.Device.Communications.Protocol.WITTExtention.Dispatch.Entity;
 using Cal2;
 using Cal2.MetrologyBase.Electricity;
 using Pressure = Cal2.MetrologyBase.Pressure;

@@ -5,13 +5,11 @@ using System.Threading;
 
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Base.DTA;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.ErrorMessage;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base;
-using Cal2.Device.Base.Attributes.OptionAttributes;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Temperatures;
 using Selbera.Comm.Core;

@@ -1,11 +1,9 @@
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.DeviceInfo;
-using Cal2.Device.Base.ExceptionHelpers;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.Electrical;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;

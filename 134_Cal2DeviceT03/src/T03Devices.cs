@@ -2,7 +2,6 @@ using Selbera.Domain.Thermology;
 using Selbera.Drivers.DriverInstaller;
 using Selbera.Drivers.TCB;
 
-using Cal2.Device.T03.Hardware;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces.Temperatures;

@@ -10,7 +10,6 @@ using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Pressure.Transmitter;
 using Cal2.Device.Interfaces.Transmitter;
-using Cal2.Device.Quantity;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;

@@ -12,7 +12,6 @@ using Selbera.Comm.Devices;
 using Cal2.Device.Base.ErrorMessage;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Communications;
-using Cal2.Device.Interfaces.Base.Setup;
 
 
 namespace Cal2.Device.Thermometer

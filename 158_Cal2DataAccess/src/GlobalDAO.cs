@@ -10,7 +10,6 @@ namespace Cal2.DataAccess
     using Cal2.DomainModel.Calibration;
     using Cal2.DomainModel.Calibration.Profiles;
     using Cal2.DomainModel;
-    using Cal2.Device.Common;
     using Cal2.DomainModel.TestConfiguration;
     using System.Collections.ObjectModel;
     using Cal2.FileSystem;

@@ -9,7 +9,6 @@ using Cal2.Base.Linearization;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.ErrorMessage;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Interfaces.Analog;
 using Cal2.Device.Interfaces.Base;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
@@ -42,7 +41,6 @@ using Cal2.DomainModel.Common;
 using System.Collections.ObjectModel;
 using Cal2.Core;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Device.Base.SourceMeasure;
 
 using ATCU.Documenting.Serialization.DITasks;
 using Selbera.Comm.Devices.ATCU.Data;
@@ -55,11 +53,6 @@ using Selbera.Comm.Devices.ATCU.Task.Serialization;
 using Selbera.Comm.Devices.ATCU.Task.Serialization.DITasks;
 using Selbera.Comm.Devices.ATCU.Task.Types;
 using Cal2;
-using Cal2.Device.T01.ATCUInterfaceImplement;
-using Cal2.Device.Base.BaseInterfaceImplement;
-using Cal2.Device.T01.SourceMeasureImplement;
-using Cal2.Device.Base.Temperatures;
-using Cal2.Device.T01.Base;
 
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;

@@ -1,6 +1,5 @@
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
-using Cal2.Device.Base.DeviceLockService;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Temperatures;

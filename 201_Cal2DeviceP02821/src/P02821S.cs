@@ -23,8 +23,6 @@ using Cal2.MetrologyBase.Electricity;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.Mechanic;
-using Cal2.Device.Helpers;
 using Selbera.Comm.Data.Common;
 
 namespace Cal2.Device.P02821

@@ -1,7 +1,6 @@
 using System;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.Cyrivik.ATC;
-using Cal2.Device.Interfaces.TemperatureTest;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Base.Attributes;
 using Cal2.DomainModel.TestConfiguration;

@@ -13,7 +13,6 @@ using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.Device.Base.Multimeters;
-using Cal2.Device.Base.Interfaces;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Electrics;

@@ -22,7 +22,6 @@ using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 using Selbera;
 using Selbera.Comm.Devices.Electrics;
-using Cal2.Device.Common.Base;
 
 namespace Cal2.Device.Fluke6270A
 {

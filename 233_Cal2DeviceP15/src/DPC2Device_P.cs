@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
-using Cal2.Device.Base.Cancellation;
 using Cal2.Device.Base.Hart;
 using Cal2.Device.Base.Multimeters;
 using Cal2.Device.Interfaces.Base;

@@ -22,7 +22,6 @@ using Cal2.Device.Base.ErrorMessage;
 using Selbera.Domain;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.CommonResx;
-using Cal2.Device.Base.Collections;
 using Selbera.Comm.Core;
 using System.Threading;
 using Cal2.Exceptions;

@@ -4,9 +4,7 @@ using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Temperatures;
 using Selbera.Comm.Devices.ATC.Data;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Base.Thermometer;
 using Cal2.Device.Interfaces.Extends;
-using Cal2.Device.Base.Communicate;
 
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.DeviceInfo;
-using Cal2.Device.Base.Interfaces;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;

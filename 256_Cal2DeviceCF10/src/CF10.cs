@@ -12,7 +12,6 @@ using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
  
 using Cal2.Device.Base.DeviceInfo;
-using Cal2.Device.Interfaces.Multimeters;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Base.Multimeters;
@@ -21,7 +20,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.Exceptions;
-using Cal2.Device.Interfaces.Signal;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Base.ErrorMessage;

@@ -15,10 +15,8 @@ using System;
 using System.Collections.Generic;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.ErrorMessage;
-using Cal2.Device.Base.DeviceInitialize;
 using Unit = Selbera.Domain.Unit;
 using Cal2.Exceptions;
-using Cal2.Device.Base.DeviceCalibrationInfo;
 using Cal2.Device.Base ;
 using System.Threading;
 

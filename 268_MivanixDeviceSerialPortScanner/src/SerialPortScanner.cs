@@ -3,7 +3,6 @@ using System.IO.Ports;
 using System.Threading;
 using System.Windows;
 using Cal2.Device.Base;
-using Cal2.Device.BaseScanner;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;

@@ -6,10 +6,7 @@ using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.ErrorMessage;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Interfaces.Misc;
-using Cal2.Device.Interfaces.MultipleFunctionMeter;
 using Cal2.Device.Interfaces.Thermohygrometer;
-using Cal2.Device.Interfaces.Thermometry;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase.Humiditys;
@@ -21,7 +18,6 @@ using Selbera.Comm.Utility;
 using Selbera.Comm.Comparison;
 using Selbera.Comm.Calibration.VRTemperature;
 using Selbera.Comm.Instrument;
-using Cal2.Device.Interfaces.Multimeters;
 
 namespace Cal2.Device.DordeRia
 {

@@ -1,7 +1,6 @@
 using Cal2.Device.Interfaces.TempFieldTest;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Base.DeviceConfiguration;
 
 namespace Cal2.Device.TemperatureSensor
 {

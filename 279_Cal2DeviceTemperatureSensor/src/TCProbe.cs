@@ -1,6 +1,5 @@
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Base.DeviceConfiguration;
 using Cal2.Device.Interfaces.TempFieldTest;
 
 namespace Cal2.Device.TemperatureSensor

@@ -8,7 +8,6 @@ using Cal2.Device.Base.InstrumentRecognizer;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.Generic.Communications;
 using Cal2.Device.Interfaces.MultiMedia;
 using Cal2.Device.Interfaces.Pressure;
 using Newtonsoft.Json.Linq;

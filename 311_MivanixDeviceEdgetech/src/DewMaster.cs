@@ -4,7 +4,6 @@ using System.Net;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.Pressures;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Interfaces.Thermohygrometer;
 using Cal2.Exceptions;

@@ -8,7 +8,6 @@ using Selbera.Comm.Core;
 using Cal2.Device.Base;
 using Selbera.Comm.Devices;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Internal;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Exceptions;

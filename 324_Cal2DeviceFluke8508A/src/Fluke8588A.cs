@@ -2,7 +2,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.Multimeters;
-using Cal2.Device.Base.MyResult;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;

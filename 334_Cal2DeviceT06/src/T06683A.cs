@@ -8,7 +8,6 @@ using System.Threading;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.DeviceInfo;
-using Cal2.Device.Base.CalOrder;
 using Cal2.Exceptions;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;

@@ -13,7 +13,6 @@ using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Temperatures;
 using System.Collections.ObjectModel;
-using Cal2.Device.Communications.SerialPorts;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Exceptions;
 using Cal2.Device.Interfaces.Electrics;

@@ -11,11 +11,8 @@ using Cal2.Core.Interfaces;
 using Cal2.DomainModel;
 using Cal2.Device.Base;
 using Cal2.Device.Communications;
-using Cal2.Device.Enums;
-using Cal2.Device.Exceptions;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Environment;
-using Cal2.Device.Model;
 using Cal2.Windows.Mvvm;
 using Selbera.Comm;
 using Selbera.Comm.I3;
@@ -26,12 +23,9 @@ using Selbera.Domain.Measure;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.Thermology;
 using System.ComponentModel.DataAnnotations.Schema;
-using Cal2.Device.Interfaces.Usb;
 using Selbera.Domain.ExtenteionMethod.Thermology;
-using Cal2.Device.Implement.UwbTy201;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2Chart.DynamicDataDisplay.DataSources;
-using Cal2.Device.Interfaces.Network;
 using Selbera.Comm.Ali;
 
 namespace Cal2.DomainModel.TestConfiguration

@@ -13,7 +13,6 @@ using Selbera.Comm.Core;
 using System.IO.Ports;
 using System.Net;
 using Selbera.IO.USB;
-using Cal2.Device.Parameters;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Interfaces.Temperatures.SolutionDevice;
 using Cal2.Device.Communications;

@@ -30,8 +30,6 @@ using Cal2.Device.Interfaces;
 using Cal2.Wpf.Modules.TestProgramBase.Utils.StepPromptInfo;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Util;
-using Cal2.Device.Interfaces.Keyboard;
-using Cal2.Device.Base.Keyboard;
 
 namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
 {

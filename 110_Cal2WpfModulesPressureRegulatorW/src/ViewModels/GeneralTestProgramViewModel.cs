@@ -13,7 +13,6 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
     using Cal2.Device.Base;
     using Cal2.Device.Interfaces.Base;
     using Cal2.Device.Interfaces.Pressure;
-    using Cal2.Device.Interfaces.VolFlow;
     using Cal2.MetrologyBase;
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Mvvm;

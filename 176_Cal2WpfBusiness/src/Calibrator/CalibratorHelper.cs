@@ -1,7 +1,6 @@
 using Cal2.Wpf.CommonResx;
 using Cal2.MetrologyBase;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Interfaces.Calibrator;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase.ExtModuleInterface;

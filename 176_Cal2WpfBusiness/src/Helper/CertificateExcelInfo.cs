@@ -1,4 +1,3 @@
-using Cal2.Device.Base.Data.Certificate;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.State;

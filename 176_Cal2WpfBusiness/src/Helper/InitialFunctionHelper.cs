@@ -20,7 +20,6 @@ using Cal2.Core;
 using Cal2.SpreadSheet.Utils;
 using Cal2.SpreadSheet.CertificateTemplate.CommentRules;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Base.Keyword;
 using System.Data.SqlClient;
 using Cal2.DataAccess;
 using System.Data;

@@ -13,27 +13,17 @@ using Selbera.Comm.Utils;
 
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.EthernetInterfaces;
-using Cal2.Device.Interfaces.Thermometer;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.Device.Interfaces.Humidity;
 using Cal2.Device.Base;
-using Cal2.Device.ErrorMsgHelper;
 
-using Cal2.Device.Base.Log;
 using Cal2.Device.Communications;
 using Cal2.Device.Base.DeviceInfo;
-using Cal2.Device.Base.Property;
 using Cal2.Device.Base.ErrorMessage;
-using Cal2.Device.Base.Configure;
 
 using Cal2.Exceptions;
-using Cal2.Device.Base.ServiceResult;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Device.Interfaces.Scripts;
-using Cal2.Device.Interfaces.Scripts.TemperatureMeters;
-using Cal2.Device.Interfaces.Scripts.PressureGauge;
 
 namespace Cal2.Device.XPressureController
 {

@@ -24,8 +24,6 @@ using Cal2.Common;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.Humiditys;
-using Cal2.Device.Interfaces.Describer;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Base;
 using Cal2.Device.Base.DeviceInfo;

@@ -10,7 +10,6 @@ using Cal2.DataAccess;
 using Cal2.Device.Base;
 using Cal2.Device.Base.AutoCamera;
 using Cal2.Device.Base.InstrumentRecognizer;
-using Cal2.Device.Base.Logger.Base;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.DomainModel;

@@ -25,7 +25,6 @@ using Cal2.Wpf.Themes;
 using Cal2.Wpf.Helpers.Plugins;
 using Cal2.Wpf.ModuleBase.ProgressPanels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Cal2.Device.Interfaces.Pressures;
 using Cal2.ModuleService.StartupData;
 using Selbera.Domain.Controller;
 using System.Windows.Threading;

@@ -38,8 +38,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels;
 using Cal2.Wpf.Helpers;
-using Cal2.Device.Interfaces.Transmitter.Results;
-using Cal2.Device.Interfaces.Results;
 using Cal2.DomainModel.DataCenter;
 using Cal2.DomainModel.Counters;
 namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram

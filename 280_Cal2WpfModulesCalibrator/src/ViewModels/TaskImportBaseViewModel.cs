@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cal2.Device.Base.Basic;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Proxies;

@@ -8,9 +8,6 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
 {
     using System;
     using Cal2.DataAccess.DataClass;
-    using Cal2.Device.Port;
-    using Cal2.Device.UUT.Base;
-    using Cal2.Device.UUT.Base.Model;
     using Cal2.DomainModel;
     using Cal2.DomainModel.Calibration;
     using Cal2.DomainModel.Calibration.Profiles;

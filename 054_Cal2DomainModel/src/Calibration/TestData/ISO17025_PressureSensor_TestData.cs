@@ -29,8 +29,6 @@ using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel.Calibration.UUTCalResult;
 using Cal2.Wpf.ModuleBase.Views;
-using Cal2.Device.Base.CalFunction;
-using Cal2.Device.Base.Measurement;
 using Cal2.DomainModel.Calibration.Methods;
 using NPOI.SS.Formula.Functions;
 

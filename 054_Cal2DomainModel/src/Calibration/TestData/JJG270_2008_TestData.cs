@@ -29,7 +29,6 @@ using Cal2.Metro;
 
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.Device.Interfaces;
-using Cal2.Devices.TDAP.Device;
 
 using Selbera.ExpressionCal;
 

@@ -20,7 +20,6 @@ using Cal2.DomainModel.Utils.TestData;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Pressure;
 using Cal2.MetrologyBase.TestItemEvaluator;
-using Cal2.Device.TDAP;
 using Cal2.DomainModel.Config.MetroConfig;
 using Cal2.Util;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.Device.Interfaces.Database;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Calibrator;
 using Cal2.DomainModel.Calibration.Profiles;

@@ -6,7 +6,6 @@ using Selbera.Data.Entity.Model;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Util;
-using Cal2.Device.Base.DigitalMultimeter;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Interface;

@@ -13,11 +13,8 @@ using Cal2.Device.Base.Multimeters;
 
 using Cal2.Util;
 using Cal2.Device;
-using Cal2.Device.Domain;
-using Cal2.Device.Domain.Thermohygrometer;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.Metro;
-using Cal2.Device.Domain.Multimeters;
 using TDAP.Interfaces.MeasuringSession;
 using TDAP.Interfaces;
 using TDAP.Interfaces.Multimeters;

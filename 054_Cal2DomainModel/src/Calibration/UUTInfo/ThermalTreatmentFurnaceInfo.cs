@@ -8,7 +8,6 @@ using Cal2.MetrologyBase.PMC;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Base.Multimeters;
-using Cal2.Device.Base.DigitalMultimeter;
 using Cal2.MetrologyBase.SpaceTemperatureField;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo

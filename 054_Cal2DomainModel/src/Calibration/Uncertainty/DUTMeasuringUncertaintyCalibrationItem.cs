@@ -10,7 +10,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain;
 
 using DomainType = Cal2.DomainModel;
-using Cal2.Devices.Shared;
 using Cal2.Windows.Mvvm;
 
 namespace Cal2.DomainModel.Calibration.Uncertainty

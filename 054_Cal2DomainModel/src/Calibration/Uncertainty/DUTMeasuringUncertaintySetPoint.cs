@@ -4,7 +4,6 @@ using Cal2.Core.Extensions;
 using Cal2.Core.Interfaces;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain;
-using Cal2.Devices.Shared;
 using Cal2.Windows.Mvvm;
 
 namespace Cal2.DomainModel.Calibration.Uncertainty

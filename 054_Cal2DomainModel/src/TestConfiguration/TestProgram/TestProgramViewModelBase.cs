@@ -13,7 +13,6 @@ using Cal2.DomainModel;
 using Cal2.Device.Interfaces;
 using System.Collections.Generic;
 using System.Windows;
-using Cal2.Devices.TDAP.Device;
 using System.IO;
 using Cal2.Wpf.ModuleBase.Views.Dialog;
 using Cal2Device = Cal2.Device;

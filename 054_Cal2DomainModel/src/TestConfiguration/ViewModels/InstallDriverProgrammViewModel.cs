@@ -14,7 +14,6 @@ using Cal2.Wpf.ModuleBase.ViewModel;
 using Cal2.Windows.Mvvm;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
-using Cal2.Device.Configuration.COMMs;
 using System.IO.Ports;
 
 namespace Cal2.DomainModel.TestConfiguration.ViewModels

@@ -7,7 +7,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using Cal2.DomainModel.Device.Configuration;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Device.Base.Configuration;
 using Cal2.Device.Base.Attributes;
 using Cal2.Wpf.ModuleBase.ViewModel;
 

@@ -4,7 +4,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.Core;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Device.Interfaces.Sensor;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Common;
@@ -22,7 +21,6 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.PhysicalQuantity;
 
 
-using Cal2.Device.DeviceError;
 using Selbera.Domain.Thermology;
 using System.Windows;
 

@@ -9,7 +9,6 @@ using Cal2.DomainModel.TestConfiguration;
 using System.ComponentModel.Composition;
 using Cal2.Device.Base.Attributes;
 using Cal2.Infrastructure.Services;
-using Cal2.Device.Interfaces.BatteryPowered;
 using Cal2.Device.Interfaces.Electrics;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators

@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Device.Base.Attributes;
 using Cal2.UserPlugin;
-using Cal2.Device.Interfaces.Pressures;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Xml;

@@ -9,7 +9,6 @@ using System.Xml;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.Core;
-using Cal2.Device.Interfaces.Sensor;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
@@ -32,7 +31,6 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.PhysicalQuantity;
 using Cal2.MetrologyBase.PhysicalQuantity.World;
 
-using Cal2.Device.DeviceError;
 
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;

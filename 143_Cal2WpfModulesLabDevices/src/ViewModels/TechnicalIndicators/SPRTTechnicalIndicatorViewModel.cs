@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cal2.Device.Base.DeviceDriverHelper;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;

@@ -23,7 +23,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.PhysicalQuantity.World;
 
-using Cal2.Device.DeviceError;
 
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase.Temperatures;

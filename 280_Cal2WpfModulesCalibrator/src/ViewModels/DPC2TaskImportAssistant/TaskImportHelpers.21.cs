@@ -18,8 +18,6 @@ using System.Linq;
 using System.Windows;
 using Selbera.Domain;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Interfaces.ThermometryBase.Sensors;
-using Cal2.Device.Interfaces.ThermometryBase.TechnicalIndicator;
 using Cal2.MetrologyBase.Conversions;
 using Cal2.MetrologyBase.Factories;
 using Cal2.MetrologyBase.Temperatures;

@@ -1,4 +1,3 @@
-using Cal2.Device.Base.Pressure;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

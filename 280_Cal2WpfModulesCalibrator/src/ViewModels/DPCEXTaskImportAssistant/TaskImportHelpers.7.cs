@@ -1,5 +1,4 @@
 using Cal2.DataAccess;
-using Cal2.Device.Interfaces.Enums;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.AccuracyGrades;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

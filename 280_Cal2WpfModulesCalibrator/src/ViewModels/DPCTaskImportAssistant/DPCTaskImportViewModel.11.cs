@@ -15,7 +15,6 @@ using QuadaTo.Dictionary;
 using Cal2.DomainModel.Calibration;
 using QuadaTo.Log;
 using Cal2.Wpf.CommonResx.TestResult;
-using Cal2.Device.Interfaces.TestingInterface;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.DPCEX;
 using Microsoft.Win32;

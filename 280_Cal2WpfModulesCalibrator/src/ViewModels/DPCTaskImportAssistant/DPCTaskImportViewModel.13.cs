@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using Cal2.Device.Class;
 using Cal2.Device.Interfaces;
 using Cal2.Metro.Base.Aop.Log.Controls;
 using Cal2.Wpf.ModuleBase;

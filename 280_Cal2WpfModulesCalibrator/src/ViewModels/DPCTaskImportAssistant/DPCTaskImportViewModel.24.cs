@@ -18,7 +18,6 @@ using Cal2.DomainModel;
 using Cal2.MetrologyBase;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Device.Base.CalPoint;
 using Cal2.Device.Base;
 using Cal2.Exceptions;
 using Cal2.Metro.Devices.DPCScanTask;

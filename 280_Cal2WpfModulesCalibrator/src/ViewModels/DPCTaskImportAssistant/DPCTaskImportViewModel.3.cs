@@ -7,7 +7,6 @@ using System.Windows;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
-using Cal2.Device.Interface;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;

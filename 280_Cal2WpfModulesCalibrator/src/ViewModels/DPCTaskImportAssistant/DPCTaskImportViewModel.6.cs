@@ -1,4 +1,3 @@
-using Cal2.Device.Base.Pressure;
 using Cal2.DomainModel.UUT;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Helpers;

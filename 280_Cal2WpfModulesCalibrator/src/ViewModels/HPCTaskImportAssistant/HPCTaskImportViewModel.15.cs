@@ -28,7 +28,6 @@ using Cal2.DomainModel.Calibration.CalibrationInfo;
 using Cal2.DomainModel.Common;
 using Cal2.MetrologyBase.UUTTypeInfo;
 using Cal2.DomainModel.Calibration.SetPointData.ManufacturerSetPoint;
-using Cal2.Device.UUT.Channels;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.UUT;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.CustomControls;

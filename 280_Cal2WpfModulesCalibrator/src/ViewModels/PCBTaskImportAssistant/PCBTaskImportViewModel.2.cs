@@ -14,7 +14,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
     using Cal2.DataAccess.Config;
     using Cal2.DataAccess.Calibration;
     using Cal2.DataAccess.DataClass;
-    using Cal2.Device.Interfaces.DeviceInterfaces.UUTInterface;
     using Cal2.DomainModel;
     using Cal2.DomainModel.Common;
     using Cal2.DomainModel.Calibration;

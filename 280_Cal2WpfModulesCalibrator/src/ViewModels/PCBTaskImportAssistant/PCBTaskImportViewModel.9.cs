@@ -101,7 +101,6 @@ using log4net;
 using microsoft.practices.composite.presentation.events;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels.Temperature;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.ImportCalLevelFile;
-using Cal2.Device.Base.Extensions.Temperature;
 using Cal2.Wpf.Modules.CalibratorBase.Utilities;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels.Calibrator.Dialogs;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels.TaskImportAssistant;

@@ -25,7 +25,6 @@ using Cal2.Wpf.Modules.CalibratorBase.ViewModels.DataValidationFailedViewModels;
 using Cal2.Wpf.Modules.CalibratorBase.Views;
 using Cal2.Wpf.Modules.CalibratorBase.Views.DataValidationFailedViews;
 using Cal2.Wpf.Modules.CalibratorBase.Views.DataValidationFailedViews.KeithleyViews;
-using Cal2.Device.Keithley2000Rev1;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.PCB;

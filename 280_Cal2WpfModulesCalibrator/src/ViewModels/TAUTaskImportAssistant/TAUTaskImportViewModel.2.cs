@@ -15,7 +15,6 @@ using Cal2.Device.Interfaces;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Device.Models;
 using System.Collections.ObjectModel;
 using Cal2.Util;
 using Cal2.MetrologyBase.Temperatures;

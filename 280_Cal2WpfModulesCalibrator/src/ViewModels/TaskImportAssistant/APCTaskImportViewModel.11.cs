@@ -1,6 +1,5 @@
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
-using Cal2.Device.APC;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.ArchiveCenterResult;
 using Cal2.DomainModel.Calibration.Profiles;

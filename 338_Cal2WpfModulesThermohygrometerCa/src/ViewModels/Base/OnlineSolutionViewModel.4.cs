@@ -6,10 +6,8 @@ using System.Text;
 using Cal2.DomainModel;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.Pressures;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Interfaces.Thermohygrometer;
-using Cal2.Device.Interfaces.Services;
 
 using Cal2.Metro;
 using Cal2.Util;

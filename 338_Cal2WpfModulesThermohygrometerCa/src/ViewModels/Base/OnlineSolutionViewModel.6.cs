@@ -22,10 +22,8 @@ using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Thermology;
 using Selbera.ACal.Dto;
 using Selbera.Comm.Common;
-using Cal2.Device.Base.Multimeters.MeasuringStrategies;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Device.Base.Humidity;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
 {

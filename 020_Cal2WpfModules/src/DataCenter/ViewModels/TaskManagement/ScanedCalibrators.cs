@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using Cal2.Core.Interfaces;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Communications;
-using Cal2.Device.ManufactoryBase;
 namespace Cal2.Wpf.Modules.DataCenter.ViewModels.TaskManagement
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Cal2.Devices.Client.Interfaces.DataStructures;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.CalibrationPoint.Temperatures;
 using Cal2.DomainModel.Calibration.DataCollection;

@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.CalibrationData.Temperatures;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.Calibration.DataCollection;
 using Cal2.Device.Interfaces;
-using Cal2.Device.SignalDevices;
 using Cal2.IocConfig;
 using System.Xml.Serialization;
 

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using Cal2.Core.Services;
 using Cal2.Util;
 using Cal2.MetrologyBase;
-using Cal2.Devices.Metrology.ProcessInstrument;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.SetPointData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;

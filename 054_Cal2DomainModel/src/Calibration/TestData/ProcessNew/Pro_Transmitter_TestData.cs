@@ -12,7 +12,6 @@ using Cal2.Util;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Cal2.Device.Interfaces.Process;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Common;

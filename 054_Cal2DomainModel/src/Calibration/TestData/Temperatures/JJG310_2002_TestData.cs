@@ -22,7 +22,6 @@ using CalroLix;
 using Cal2.Util;
 using Microsoft.Win32;
 using Selbera.Domain.Measurement;
-using Cal2.Device.Interfaces.Four_Wire_Multi;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Metro;
 using Selbera.Domain;
@@ -36,8 +35,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using System;
 using Selbera.Domain.Signal;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Base.Utility;
-using Cal2.Devices.TDAP.Device;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -19,7 +19,6 @@ using Cal2.Util;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Core.Services;
-using Cal2.Device.Base.Lab;
 using Cal2.Core.Extensions;
 using Cal2.DomainModel.Services.UUT;
 using Cal2.DomainModel.Calibration.UUTInfo;

@@ -9,7 +9,6 @@ using Cal2.Wpf.ModuleBase.Mvvm;
 using System;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Device.Base.Gauges;
 using System.Linq;
 using Cal2.DomainModel.Configuration;
 using Cal2.MetrologyBase.Business.Test.Process;

@@ -11,7 +11,6 @@ using System;
 using System.Windows;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
-using Cal2.Device.Base.Gauges;
 using Selbera.Domain.Pressure;
 using Cal2.DomainModel.Configuration;
 using Cal2.MetrologyBase.Business.Test.Process;

@@ -7,7 +7,6 @@ using Cal2.DomainModel.Uncertainty;
 using System.Windows;
 using Cal2.Sys.Util;
 using Cal2.DomainModel.CalibrationLab;
-using Cal2.DeviceCtrlLab;
 using Cal2.DataBaseLab;
 using Cal2.MetrologyLab.AreaResource;
 using Cal2.DataBaseAccess;

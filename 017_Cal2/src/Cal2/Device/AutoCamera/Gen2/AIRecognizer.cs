@@ -5,7 +5,6 @@ using Cal2.MetrologyBase;
 using Cal2.Device.Base.Attributes;
 using System;
 using Selbera.Comm.Devices.AIR.Configuration;
-using Cal2.Device.AutoCamera.Gen2.Abstract;
 using Selbera.Comm.Devices.AIR.Collections;
 
 namespace Cal2.Device.AutoCamera.Gen2

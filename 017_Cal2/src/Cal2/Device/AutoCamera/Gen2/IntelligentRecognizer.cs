@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Cal2.Device.Base.AutoCamera;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.ErrorMessage;
-using Cal2.Device.Base.ErrorMessage.DeviceError;
 using Cal2.Device.Base.InstrumentRecognizer;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;

@@ -17,7 +17,6 @@ using Selbera.Comm.Devices;
 using Cal2.Device.Base.ErrorMessage;
 using Cal2.AppCommon;
 using Cal2.Device.Communications;
-using Cal2.Device.Base.AutoCamera.CV;
 
 
 namespace Cal2.Device.AutoCamera.Gen2

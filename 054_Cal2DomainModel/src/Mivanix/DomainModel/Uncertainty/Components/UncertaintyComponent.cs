@@ -14,7 +14,6 @@ using Cal2.Util;
 using Cal2.Core.Interfaces;
 using System.Xml.XPath;
 using Cal2.Device.Base;
-using Cal2.Devices.TDAP.Device;
 using Cal2.Device.Interfaces.MultiMedia;
 using System.Windows;
 using Cal2.Core;

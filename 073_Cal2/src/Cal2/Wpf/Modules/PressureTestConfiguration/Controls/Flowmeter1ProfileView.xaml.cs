@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.Device.Interfaces.TestPoints;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Models;
 

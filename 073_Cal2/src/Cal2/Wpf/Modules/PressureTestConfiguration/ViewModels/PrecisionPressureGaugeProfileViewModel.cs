@@ -13,7 +13,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Events;
 using Cal2.Wpf.ModuleBase.Commands;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Interfaces.Instrument;
 using Cal2.DataAccess;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;

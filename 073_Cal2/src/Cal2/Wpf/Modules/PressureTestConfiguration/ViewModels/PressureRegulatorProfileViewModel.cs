@@ -19,7 +19,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Cal2.DevicesManagement;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.CalibrationPointProfile;
 using Cal2.DomainModel.Calibration.Profiles;

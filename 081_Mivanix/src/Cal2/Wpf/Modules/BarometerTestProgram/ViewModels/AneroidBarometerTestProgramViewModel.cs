@@ -13,7 +13,6 @@ using Cal2.Core.Extensions;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.Device.Interfaces.XmasDataMessage;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;

@@ -33,7 +33,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel;
 using Cal2.DataAccess.DataClass;
 using Cal2.Device;
-using Cal2.Device.ConSTCommunication;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.DomainModel.TestConfiguration;

@@ -30,7 +30,6 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.DomainModel.Calibration;
     using Cal2.DomainModel.TestConfiguration.Temperatures;
     using Cal2.Device.Base;
-    using Cal2.Device.Base.StandardPlatinumResistanceThermometerReader;
     using Cal2.DomainModel;
     using Cal2.Wpf.Modules.LabDevices.TemperatureLabDevices.ViewModels;
     using Cal2.Wpf.Modules.LabDevices.Modules;

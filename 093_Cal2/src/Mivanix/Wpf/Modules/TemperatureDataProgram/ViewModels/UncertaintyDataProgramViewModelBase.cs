@@ -8,7 +8,6 @@ using Cal2.Core.Runtime;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ItemSummaryViewModel;
 using Cal2.Util;
-using Cal2.Device.Temperatures;
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.Device.Temperatures;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.ModuleBase.ConfigService;
 using Cal2.Windows.UI.Services;

@@ -13,7 +13,6 @@ using Cal2.DataAccess.Resource;
 using Cal2.DomainModel.Calibration;
 using Cal2.Device.Base;
 using Cal2.Util;
-using Cal2.Device.Temperatures;
 using Cal2.Wpf.ModuleBase.CheckPointOfUncertainty;
 using Cal2.Wpf.ModuleBase.TestDataMeasureBase;
 using Cal2.DomainModel.Calibration.UUTInfo;

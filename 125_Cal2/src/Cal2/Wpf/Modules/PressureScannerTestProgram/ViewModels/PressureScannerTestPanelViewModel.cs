@@ -25,7 +25,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Pressure;
 using ISolutionDevice = Cal2.Device.Interfaces.Base.ISolutionDevice;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Interfaces.Pressure.PressureControlNPT;
 using Cal2.Wpf.Modules.TestProgramBase.TestProgramLogic;
 
 namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels

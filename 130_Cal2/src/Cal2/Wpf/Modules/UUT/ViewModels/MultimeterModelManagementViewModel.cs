@@ -1,6 +1,5 @@
 using Cal2.Core;
 using Cal2.Core.Services;
-using Cal2.Device.Interfaces.Bases.Multimeter;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Multimeter;
 using Cal2.Util;
@@ -28,7 +27,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Device.Bases.Multimeter;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Modules.BaseData;

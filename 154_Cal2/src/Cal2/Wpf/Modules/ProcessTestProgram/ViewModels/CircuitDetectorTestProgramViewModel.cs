@@ -31,7 +31,6 @@ using Cal2.DomainModel.Calibration.TestData.Process;
 using Selbera.Comm.Common;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.Devices.TDAP.Device;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels.ProcessViewModels;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Pro_ViewModels;

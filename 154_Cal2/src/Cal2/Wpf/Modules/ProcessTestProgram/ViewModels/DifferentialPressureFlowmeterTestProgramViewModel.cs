@@ -35,7 +35,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
     using Cal2.Wpf.Modules.UUT.ViewModels;
     using Cal2.Wpf.Modules.TestProgramBase;
     using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-    using Cal2.Device.Base.SignalSource;
     using Cal2.DataAccess.Product;
      
 

@@ -13,7 +13,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.MetrologyBase;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Multimeters;
-using Cal2.Device.Base.TemperatureBaths;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.MultiPoints;
 using System.Windows.Threading;
@@ -21,7 +20,6 @@ using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.Wpf.Modules.Reports;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.Device.Interfaces.Electrics.Multimeters;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Wpf.Modules.TestProgramBase;
 

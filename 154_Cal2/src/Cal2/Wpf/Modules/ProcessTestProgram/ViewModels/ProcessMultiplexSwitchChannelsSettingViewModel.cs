@@ -10,8 +10,6 @@ using Cal2.Windows.Mvvm;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Cal2.Device.Base.TemperatureInstruments;
-using Inst=Cal2.Device.Base.TemperatureInstruments;
 using DM=Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TemperatureCalibration;
 using Cal2.DomainModel.TestConfiguration;

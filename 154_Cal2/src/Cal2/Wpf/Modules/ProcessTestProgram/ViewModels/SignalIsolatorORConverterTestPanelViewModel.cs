@@ -14,7 +14,6 @@ using Cal2.MetrologyBase;
 using Cal2.DataAccess;
 using Cal2.SystemLogger;
 using Cal2.Devices;
-using Cal2.Devices.Interfaces;
 
 
 using Cal2.DomainModel;

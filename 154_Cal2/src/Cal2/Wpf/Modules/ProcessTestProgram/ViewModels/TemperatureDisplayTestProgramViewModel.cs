@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows;
 using System.Text;
 
-using Cal2.Devices.TDAP.Device;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Config;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -34,7 +33,6 @@ using Cal2.Util;
 using Cal2.Core;
 using Cal2.Core.Log;
 using Cal2.Device.Base;
-using Cal2.Device.Base.Events;
 using Cal2.Device.Interfaces;
 using Cal2.Metro;
 

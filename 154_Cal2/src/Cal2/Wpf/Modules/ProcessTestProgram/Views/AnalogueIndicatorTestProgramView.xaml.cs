@@ -23,7 +23,6 @@ using Cal2.Wpf.Modules.TestProgramBase;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Device.Base;
-using Cal2.Device.Base.Interfaces;
 using Cal2.DomainModel.Calibration.AnalogueIndicator;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Util;

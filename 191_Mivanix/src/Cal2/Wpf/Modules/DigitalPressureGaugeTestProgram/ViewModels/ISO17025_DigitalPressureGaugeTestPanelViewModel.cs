@@ -34,7 +34,6 @@ using Cal2.DomainModel.TestConfiguration.GlobalParams;
 using Cal2.Wpf.Modules.TestProgramBase.ModuleLogic;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Metro.Controls;
-using Cal2.Device.Base.InductiveDevice;
 using Process = System.Diagnostics.Process;
 using Cal2.Wpf.Modules.UUT;
 using System.Diagnostics;

@@ -1,5 +1,4 @@
 using Cal2.DataAccess.CalibrationRecorder;
-using Cal2.Device.TemperatureCalibrator;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;

@@ -8,7 +8,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Device.Base.AutoCamera;
     using Cal2.Device.Base.InstrumentRecognizer;
     using Cal2.Device.Interfaces.Base;
-    using Cal2.Device.Interfaces.Base.DongleLicense;
     using Cal2.Device.Interfaces.InstrumentRecognizer;
     using Cal2.Device.Interfaces.Pressure;
     using Cal2.DomainModel;

@@ -51,8 +51,6 @@ using Cal2.Wpf.Modules.DataProgramBase.Service;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Maintenance.TriggerMaintenance;
 using System.ComponentModel.Composition;
-using Cal2.Device.Base.DeviceSettings;
-using Cal2.Device.Interfaces.DataCollector;
 using Cal2.DomainModel.TestConfiguration.UnnecessaryReferencePolicy;
 using Selbera.Comm;
 using Cal2.DataAccess.Utils;

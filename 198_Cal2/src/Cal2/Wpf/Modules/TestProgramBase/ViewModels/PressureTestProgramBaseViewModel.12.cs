@@ -13,7 +13,6 @@ using Cal2.Wpf.Helper;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.TestProgramBase.TestSolutions;
 using Cal2.Device.Communications;
-using Cal2.Device.Interfaces.PressureGauge;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Wpf.Modules.TestProgramBase.Views;

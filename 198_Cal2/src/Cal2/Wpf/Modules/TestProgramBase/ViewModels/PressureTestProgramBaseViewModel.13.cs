@@ -25,7 +25,6 @@ using Cal2.Device.Base;
 using Cal2.Core.Extensions;
 using Cal2.Device.Base.Exceptions;
 using Cal2.Core.Extensions.General;
-using Cal2.Device.Interfaces.Base.Exceptions;
 using Cal2.Util;
 using Cal2.Exceptions;
 using Cal2.Device.Interfaces;

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Exceptions;
-using Cal2.Device.Helper;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.RangePoint;
 using Cal2.DomainModel.Calibration.UUTInfo;

@@ -17,7 +17,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Util;
 using Cal2.Device.Base;
-using Cal2.Device.Base.Electricity;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Windows.Threading;

@@ -12,13 +12,7 @@ using Cal2.MetrologyBase.Scanner;
 using Cal2.MetrologyBase.BarcodeMaker;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Interfaces.Common;
-using Cal2.Device.Interfaces.ACal;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.Device.Interfaces.MultiMeter;
-using Cal2.Device.Interfaces.MeasureSource;
-using Cal2.Device.Interfaces.VoltageSource;
-using Cal2.Device.Interface.Contracts.Callback.Events.Device;
 
 
 using Cal2.Util ;
@@ -72,8 +66,6 @@ using Cal2.Wpf.Business.Shedules;
 using Cal2.Wpf.Business.WorkFlowActions.DataRecords;
 
 
-using Cal2.Devices.TDAP.Device;
-using Cal2.Devices.BaseDevice.Ports;
 
 using Cal2.Net02.Helper;
 using Cal2.UserPlugin;

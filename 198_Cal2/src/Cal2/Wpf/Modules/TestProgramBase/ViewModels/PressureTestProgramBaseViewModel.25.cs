@@ -13,7 +13,6 @@ using Cal2.Core;
 using Cal2.DataAccess;
 using TDAP.Logger;
 
-using Cal2.Device.Interfaces.General.Instrument;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.Calibration;
 

@@ -27,15 +27,12 @@ using Cal2.DataAccess.DataClass;
 using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase.Views;
 using Cal2.Device;
-using Cal2.Device.Parameters.Units;
 using System.Threading;
 using Selbera.Domain.Electricity;
 using Cal2.Device.TDAPDevice;
-using Cal2.Device.TDAPDeviceModel;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels.RemoteCalibrationViewModels;
 using Cal2.Wpf.CommonResx.Misc;
 using Cal2.Misc;
-using Cal2.Device.Device.Parameters.Units;
 using Cal2.Logger;
 using Cal2.Device.Interfaces.Base;
 

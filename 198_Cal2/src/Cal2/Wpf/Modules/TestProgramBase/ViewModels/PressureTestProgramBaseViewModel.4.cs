@@ -3,7 +3,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Base.Exceptions;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
-using Cal2.Device.Interfaces.Pneumatic;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;

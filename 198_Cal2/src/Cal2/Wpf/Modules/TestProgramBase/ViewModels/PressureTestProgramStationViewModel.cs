@@ -29,7 +29,6 @@ using Cal2.Wpf.ModuleBase.Common;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Unity;
 
-using Cal2.Device.Interfaces.InstrumentRecognizer.Camera;
 using Cal2.Device.Base;
 using Cal2.Device.Base.AutoCamera;
 

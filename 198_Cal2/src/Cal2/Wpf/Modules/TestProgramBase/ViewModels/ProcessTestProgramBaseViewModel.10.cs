@@ -24,7 +24,6 @@ using Cal2.Core;
 using Cal2.Core.Extensions;
 using Cal2.Core.Services;
 using Cal2.Core.AccessControl;
-using Cal2.Device.Interfaces.Process;
 using Cal2.Device.Interfaces.Base;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
@@ -39,8 +38,6 @@ using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.DomainModel.DatabaseHelper.PropertyRechanges;
 using Cal2.Exceptions;
-using Cal2.Device.Interfaces.Process.Recorders;
-using Cal2.Device.Base.Recorders;
 using Cal2.Device.Base.Multimeters;
 
 using Cal2.MetrologyBase;

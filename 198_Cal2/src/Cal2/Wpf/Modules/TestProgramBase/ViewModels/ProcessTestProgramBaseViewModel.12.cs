@@ -15,7 +15,6 @@ using Cal2.Util;
 using Cal2.Core.Extensions;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Base;
-using Cal2.Device.Base.RTD;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Standards;
@@ -66,7 +65,6 @@ using AForge.Imaging;
 using LinqHelper = Cal2.DomainModel.Common.LinqHelper;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2.Devices.TDAP.Device;
 using TDAP;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 

@@ -2,7 +2,6 @@ using Cal2.Core;
 using Cal2.Core.Extensions;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.TemperatureMultipexSwitch;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;

@@ -11,7 +11,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.DataAccess;
     using Cal2.DataAccess.DataClass;
     using Cal2.Device.Base;
-    using Cal2.Device.Interfaces.Common;
     using Cal2.Device.Interfaces.Pressure;
     using Cal2.DomainModel;
     using Cal2.DomainModel.Calibration;

@@ -19,7 +19,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Base.Multimeters;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.Communications;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.DomainModel;
 using Cal2.DomainModel.ACal;

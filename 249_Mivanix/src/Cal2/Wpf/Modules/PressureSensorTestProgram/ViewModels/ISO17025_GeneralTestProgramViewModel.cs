@@ -39,7 +39,6 @@ using System.Windows.Threading;
 using Cal2.Core.Extensions;
 
 using Cal2.Device.Interfaces.Base;
-using Cal2.Devices.TDAP.Device;
 
 using Cal2.Util;
 

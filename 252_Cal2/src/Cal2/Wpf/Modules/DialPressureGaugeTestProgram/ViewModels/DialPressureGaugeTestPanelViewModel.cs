@@ -10,8 +10,6 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 	using Cal2.DataAccess;
 	using Cal2.Device.Base;
 	using Cal2.Device.Base.AutoCamera;
-	using Cal2.Device.Base.IntelligentReader;
-	using Cal2.Device.Base.IntelligentReader.ImageProcess;
 	using Cal2.Device.Base.InstrumentRecognizer;
 	using Cal2.Device.Interfaces.Pressure;
 	using Cal2.Device.Interfaces.Others;

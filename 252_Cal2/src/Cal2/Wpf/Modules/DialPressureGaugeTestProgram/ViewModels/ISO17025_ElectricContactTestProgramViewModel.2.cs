@@ -8,7 +8,6 @@ using Cal2.Core;
 using Cal2.Core.Extensions;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.Device.Interfaces.Power;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;

@@ -8,7 +8,6 @@ using System.Windows;
 using Cal2.DataAccess;
 using Cal2.Device;
 using Cal2.Device.Base;
-using Cal2.Device.Electrics;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Pressure;

@@ -28,7 +28,6 @@ using Selbera.Domain.Percent;
 using System.Windows;
 using Cal2.Util;
 using Cal2.Device.Interfaces.Temperatures.SolutionDevice;
-using Cal2.Devices.TDAP.Device;
 using Cal2.DataAccess.Config;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Wpf.ModuleBase;

@@ -1,7 +1,5 @@
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.Communication.Com;
-using Cal2.Device.Interfaces.Temperature;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -10,17 +10,14 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration;
 using Cal2.MetrologyBase.Pressure;
 using Cal2.Device.Interfaces.Temperatures;
-using Cal2.Device.Base.Temperatures;
 using Cal2.Exceptions;
 using Cal2.Device.Base;
 using Selbera.Comm.Data.Common;
 using System.Threading;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
-using Cal2.Device.Base.MultimeterSwitch;
 using Cal2.DomainModel.Devices;
 using Cal2.DomainModel.Devices.DeviceInfo;
-using Cal2.Device.Interfaces.SwitchUnits;
 using Cal2LogHelper;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

@@ -1,5 +1,4 @@
 using Cal2.Device.Base.Multimeters;
-using Cal2.Device.Base.ServiceClient;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;

@@ -23,7 +23,6 @@ using Cal2.Wpf.Modules.ItemCollect.ViewModels;
 using Cal2.DataAccess.Config;
 using Cal2.Device.Base;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Device.Interfaces.Multimeters;
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     /// <summary>

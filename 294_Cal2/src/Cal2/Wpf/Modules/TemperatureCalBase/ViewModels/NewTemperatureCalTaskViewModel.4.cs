@@ -13,7 +13,6 @@ using Cal2.Windows.Mvvm;
 using Selbera.Domain;
 using Cal2.Wpf.Modules.TestSolutions.Temperature;
 using Cal2.Wpf.Business.Base.ViewModels;
-using Cal2.Device.Base.Metrology;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

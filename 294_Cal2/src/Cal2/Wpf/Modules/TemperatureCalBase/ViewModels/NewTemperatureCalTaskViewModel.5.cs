@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.Modules.TestSolutions;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
-using Cal2.Devices.TDAP.Device;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Core.Services;

@@ -12,7 +12,6 @@ using Cal2.DataAccess.Config;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.MultiMedia;
-using Cal2.Device.Interfaces.Humiture;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

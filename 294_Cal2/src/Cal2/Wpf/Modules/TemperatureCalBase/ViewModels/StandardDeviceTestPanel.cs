@@ -1,7 +1,6 @@
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Device.Base;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
-using Cal2.Device.Interfaces.Common;
 using Cal2.MetrologyBase;
 using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Temperatures;

@@ -4,7 +4,6 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using Cal2.Device.Interfaces.Temperatures;
-using Cal2.Devices.TDAP.Device;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration.TestProgram;

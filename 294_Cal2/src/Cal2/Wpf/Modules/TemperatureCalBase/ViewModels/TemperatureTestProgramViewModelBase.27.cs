@@ -51,7 +51,6 @@ using Cal2.DomainModel.Calibration.OilBathTask;
 using Selbera.Comm.Common.ServiceFramework.ESAM;
 using Selbera.Comm.Common.Caches;
 using Cal2.MetrologyBase.Helpers.PhysicalCalculation;
-using Cal2.Device.Base.TemperatureMultipexSwitch.TempDevice;
 using Cal2.Windows.Interfaces;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

@@ -20,7 +20,6 @@ using Cal2.Wpf.Business.Base.Managers.Dialogs;
 using Cal2.Metro;
 using System.Windows.Controls;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
-using Cal2.Device.Interfaces.Electrics.MultiDigitalMultimeter;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

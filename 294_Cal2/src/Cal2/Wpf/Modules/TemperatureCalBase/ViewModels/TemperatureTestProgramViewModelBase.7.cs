@@ -17,7 +17,6 @@ using Cal2.Wpf.Helpers.MVVM;
 using Cal2.Wpf.Interaction;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Interfaces.DeviceFunc;
 using Cal2.Device.Interfaces.MultiMedia;
 using UserPlugsBase.ChannelGroup;
 using Cal2.SpaceModel.UUTChannel;
@@ -69,14 +68,11 @@ using Cal2.Wpf.Modules.TestSolutions.ViewModel;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration.TestPort;
 using Cal2.DomainModel.Common.CommunicationUtility;
-using Cal2.Device.Base.Strategy.PanelReceiver;
-using Cal2.Device.Base.Strategy.Panel.Reference;
 using ACalAPIService.DtoConverters;
 using Selbera.ACal.Dto;
 using Selbera.Common.Utility;
 using Selbera.DynamicDataDisplay;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Device.Interfaces.Helpers;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

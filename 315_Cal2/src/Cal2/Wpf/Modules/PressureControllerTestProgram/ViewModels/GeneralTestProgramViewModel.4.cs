@@ -41,7 +41,6 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.MetrologyBase.Uncertainty;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase.MeasureValue;
-using Cal2.Device.Interfaces.Electricity;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.Wpf.Business.Base;
 using Cal2.MetrologyBase.Tolerance;

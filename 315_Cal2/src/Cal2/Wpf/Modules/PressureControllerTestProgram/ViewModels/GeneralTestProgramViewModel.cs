@@ -18,7 +18,6 @@ using Cal2.DomainModel.DomainService;
 using Cal2.DomainModel.DomainService.DataAccess;
 using Cal2.DomainModel.DomainService.Objects;
 
-using Cal2.Device.PressureController;
 using Cal2.DomainModel.Device.PressureController;
 using Cal2.DomainModel.Calibration.UUT;
 using Cal2.DomainModel.Calibration.UUTInfo;

@@ -29,7 +29,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using System.IO;
 using Cal2.Wpf.Business.Base;
 using System.Threading;
-using Cal2.Device.Interfaces.Effector;
 using Cal2.Service.ConST6100;
 using Selbera.Comm.Common;
 using Selbera.Comm.Core;

@@ -20,8 +20,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Device.Base;
-using Cal2.Device.Base.Calibrator;
-using Cal2.Device.Base.PVConvert;
 using Cal2.Utility;
 using Cal2.Windows.Mvvm;
 using Cal2.DataAccess;

@@ -6,8 +6,6 @@ using System.Windows;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.Device.Interfaces.Temperature;
-using Cal2.Device.Interfaces.Weight;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;

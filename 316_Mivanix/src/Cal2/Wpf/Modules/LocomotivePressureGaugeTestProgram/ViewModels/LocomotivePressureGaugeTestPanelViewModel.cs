@@ -37,7 +37,6 @@ using Cal2.DomainModel.Calibration.AutoCalibration.SensorCalculate;
 using Cal2.Device.Base.InstrumentRecognizer;
 using Cal2.Metro.Controls;
 using Cal2.Device.Interfaces.Others;
-using Cal2.Device.Base.IntegratedTapper;
 
 namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
 {

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.IO;
 using System.Windows.Media.Imaging;
-using Cal2.Device.Interfaces.Tasks;
 using System.ComponentModel.Composition;
 using Cal2.Metro.Controls;
 

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Cal2.DomainModel.TestProgram;
-using Cal2.Device.Interfaces.Meteorology.MultiChannelSwitches;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
 using System.ComponentModel.Composition;
 using Cal2.Windows.UI;
