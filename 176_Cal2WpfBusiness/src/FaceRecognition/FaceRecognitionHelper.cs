@@ -137,7 +137,7 @@ namespace Cal2.Wpf.Business.FaceRecognition
             var allDllFiles = Directory.GetFiles(Path.GetDirectoryName(assemblyLocation));
             foreach (var path in allDllFiles)
             {
-                if (Path.GetFileName(path).Equals("Cal2.Device.FaceRecognition.dll"))
+                if (Path.GetFileName(path).Equals("Cal2.dll"))
                 {
                     // 在该程序集中查找实现 IFaceEngine 的类型
                     var assembly = Assembly.LoadFrom(path);

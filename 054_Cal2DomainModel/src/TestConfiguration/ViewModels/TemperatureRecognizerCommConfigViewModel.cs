@@ -76,7 +76,7 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
 
         private ObservableCollection<string> _VideoCaptureAssemblyStrings = new ObservableCollection<string>()
         {
-            "Cal2.Device.Webcam.AForgeVideo.dll"
+            "Cal2.dll"
         };
         public ObservableCollection<string> VideoCaptureAssemblyStrings
         {

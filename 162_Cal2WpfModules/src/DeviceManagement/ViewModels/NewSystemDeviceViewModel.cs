@@ -276,7 +276,7 @@ namespace Cal2.Wpf.Modules.DeviceManagement.ViewModels
                 Assembly deviceAssembly = null;
                 try
                 {
-                    deviceAssembly = Assembly.LoadFile(dialog.FileName);
+                    deviceAssembly = Assembly.LoadFrom(dialog.FileName);
                 }
                 catch
                 {
