@@ -58,6 +58,7 @@ using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
+using TemperatureMultipexSwitch = Cal2.Device.Base.TemperatureMultipexSwitch;
 
 namespace Cal2.Device.T01_U
 {

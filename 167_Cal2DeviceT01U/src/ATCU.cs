@@ -15,6 +15,7 @@ using System.Linq;
 using System.Threading;
 using Selbera.Domain;
 using Cal2.DomainModel;
+using TemperatureMultipexSwitch = Cal2.Device.Base.TemperatureMultipexSwitch;
 
 namespace Cal2.Device.T01_U
 {

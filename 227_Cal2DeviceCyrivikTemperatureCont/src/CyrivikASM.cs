@@ -119,11 +119,11 @@ namespace Cal2.Device.CyrivikTemperatureController
             }
         }
 
-        Base.ErrorMessage.DeviceErrorMessageCollection ISolutionDevice.ErrorMsgList
+        Cal2.Device.Base.ErrorMessage.DeviceErrorMessageCollection ISolutionDevice.ErrorMsgList
         {
             get
             {
-                return new Base.ErrorMessage.DeviceErrorMessageCollection(1);
+                return new Cal2.Device.Base.ErrorMessage.DeviceErrorMessageCollection(1);
             }
         }
 

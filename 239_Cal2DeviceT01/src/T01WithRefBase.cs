@@ -5,6 +5,7 @@ using Cal2.Device.Interfaces.Temperatures;
 using Selbera.Comm.Devices.ATC.Data;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Extends;
+using TemperatureMultipexSwitch = Cal2.Device.Base.TemperatureMultipexSwitch;
 
 
 

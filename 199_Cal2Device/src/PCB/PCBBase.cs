@@ -57,6 +57,7 @@ using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureUnit = Selbera.Domain.Thermology.TemperatureUnit;
 using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
+using TemperatureMultipexSwitch = Cal2.Device.Base.TemperatureMultipexSwitch;
 
 
 namespace Cal2.Device.PCB
