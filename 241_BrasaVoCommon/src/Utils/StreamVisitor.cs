@@ -14,7 +14,7 @@ namespace BrasaVo.Common.Utils
         /// </summary>
         /// <param name="stream"> The stream. </param>
         /// <param name="payload"> The payload. </param>
-        public static void WriteMessage(Stream stream, byte[] payload)
+        public static void WriteMessage(this Stream stream, byte[] payload)
         {
             // The length prefix uses the machine's byte order, so both ends must share it, as they
             // do in one program on one machine.
@@ -30,7 +30,7 @@ namespace BrasaVo.Common.Utils
         /// </summary>
         /// <param name="stream"> The stream. </param>
         /// <returns> </returns>
-        public static byte[] ReadMessage(Stream stream)
+        public static byte[] ReadMessage(this Stream stream)
         {
             // A frame is a 4-byte Int32 length followed by exactly that many payload bytes,
             // matching WriteMessage.
