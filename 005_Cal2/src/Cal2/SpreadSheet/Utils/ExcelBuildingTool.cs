@@ -9,6 +9,7 @@ using Cal2.SpreadSheet.Interfaces;
 using Cal2.SpreadSheet.Components;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.SpreadSheet.Compatible.NPOI.SS.Util;
+using Cal2.Util;
 
 using System.Text.RegularExpressions;
 using System.Drawing.Imaging;
