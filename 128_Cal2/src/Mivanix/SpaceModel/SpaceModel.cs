@@ -9,6 +9,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using Cal2.DomainModel.TestConfiguration.FieldModelConfig;
 
 namespace Cal2.SpaceModel
 {
