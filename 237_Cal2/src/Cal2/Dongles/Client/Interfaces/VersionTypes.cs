@@ -1,0 +1,89 @@
+using System.Runtime.Serialization;
+
+namespace Cal2.Dongles.Client.Interfaces
+{
+    /// <summary>
+    /// The edition of the software a licence is for (values as in the dongle service contract).
+    /// </summary>
+    [DataContract]
+    public enum WelteNixwareVersion
+    {
+        [EnumMember]
+        Unknown = 0,
+        [EnumMember]
+        ACalNetwork = 1,
+        [EnumMember]
+        ACalProfessional = 2,
+        [EnumMember]
+        ACalStandard = 3,
+        [EnumMember]
+        ACalOfflineNetwork = 99,
+    }
+
+    /// <summary>
+    /// The industry line of the software (values as in the dongle service contract, plus the
+    /// education line).
+    /// </summary>
+    [DataContract]
+    public enum ACalIndustryVersion
+    {
+        [EnumMember]
+        Unknown = 0,
+        [EnumMember]
+        ACalCommon = 1,
+        [EnumMember]
+        ACalMeteorology = 2,
+        [EnumMember]
+        ACalEducation = 3,
+    }
+
+    /// <summary>
+    /// How an installation without a full licence is limited.
+    /// </summary>
+    public enum EvaluationVersionTypeOfACalInstaller
+    {
+        TrialVersion = 0,
+        Unlimited = 1,
+    }
+
+    /// <summary>
+    /// How a computer was activated.
+    /// </summary>
+    public enum ActivationType
+    {
+        Standard = 0,
+        Dongle = 1,
+        HardwareSoftDog = 2,
+    }
+
+    /// <summary>
+    /// The state of a licensed module.
+    /// </summary>
+    public enum LicenseModulePermission
+    {
+        /// <summary>
+        /// Not licensed.
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Licensed.
+        /// </summary>
+        Granted = 1,
+
+        /// <summary>
+        /// Licensed, but the licence has run out.
+        /// </summary>
+        GrantedExpired = 2,
+
+        /// <summary>
+        /// In its trial period.
+        /// </summary>
+        Trialing = 3,
+
+        /// <summary>
+        /// The trial period is over.
+        /// </summary>
+        Expired = 4,
+    }
+}
