@@ -1,15 +1,11 @@
 using Selbera.ACal.Dto.Base.Attributes;
 using Selbera.ACal.Dto.Data;
-using Selbera.ACal.Dto.Data.TestData;
 using Selbera.ACal.Dto.Interfaces;
 using Selbera.ACal.Dto.Reports;
-using Selbera.ACal.Dto.Reports.DynamicTestReports.LoopProcess;
-using Selbera.ACal.Dto.Instruments.LoopInstruments;
-using Selbera.ACal.Dto.Reports.Loop;
 
 namespace Selbera.ACal.Calculators.LoopProcess
 {
-    [TestDataCalculator(TestDataModel.LimitSwitchesAlarmReport)]
+    [TestDataCalculator(TestDataModel.LimitSwitchesAlarm)]
     public partial class LimitSwitchesAlarmCalculator : ITestDataCalculator
     {
     }

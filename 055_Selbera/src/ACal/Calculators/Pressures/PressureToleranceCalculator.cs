@@ -4,7 +4,6 @@ using System.Linq;
 using Selbera.ACal.Dto;
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto.Instruments.Pressures;
-using Selbera.ACal.Dto.Base.ExtensionMethods;
 using Selbera.ACal.Dto.Base.Rounds;
 
 namespace Selbera.ACal.Calculators.Pressures

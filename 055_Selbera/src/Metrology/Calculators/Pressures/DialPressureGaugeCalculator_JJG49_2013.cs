@@ -15,7 +15,7 @@ namespace Selbera.Metrology.Calculators.Pressures
     /// <summary>
     ///具体的计算项目(压力)
     /// </summary>
-    [TestDataCalculator(TestDataModel.DialPressureGaugeSmallScale_JJG49_2013)]
+    [TestDataCalculator(TestDataModel.DialPressureGauge_JJG49_2013)]
     public class DialPressureGaugeCalculator_JJG49_2013 : ITestDataCalculator
     {
         public virtual bool Calculate(TestDataBase testdata, TestReport report)

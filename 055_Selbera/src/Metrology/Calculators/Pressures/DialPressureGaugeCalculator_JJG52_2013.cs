@@ -2,7 +2,6 @@ using Selbera.ACal.Calculators.Pressures;
 using Selbera.ACal.Dto.Base.Attributes;
 using Selbera.ACal.Dto.Base.Rounds;
 using Selbera.ACal.Dto.Data;
-using Selbera.ACal.Dto.EngineeringTypes;
 using Selbera.ACal.Dto.Instruments.Pressures;
 using Selbera.ACal.Dto.Instruments.Pressures.Data;
 using Selbera.ACal.Dto.Reports;
@@ -16,7 +15,7 @@ namespace Selbera.Metrology.Calculators.Pressures
     /// <summary>
     /// 弹簧管压力表检定记录(经典)计算器(JJG 52--2013)
     /// </summary>
-    [TestDataCalculator(TestDataModel.弹簧管压力表检定经典JJG52_2013)]
+    [TestDataCalculator(TestDataModel.DialPressureGauge_JJG52_2013)]
     public class DialPressureGaugeCalculator_JJG52_2013 : DialPressureGaugeCalculator
     {
         /// <summary>

@@ -21,7 +21,7 @@ using Selbera.ACal.Dto.Instruments.Pressures;
 
 namespace Selbera.Metrology.Calculators.Pressures
 {
-    [TestDataCalculator(TestDataModel.JJG875_2019)]
+    [TestDataCalculator(TestDataModel.DigitalPressureGauge_JJG875_2005)]
     public class DigitalPressureGaugeCalculator_JJG875_2019 : DigitalPressureGaugeCalculator
     {
         /// <summary>

@@ -1,9 +1,7 @@
-using Selbera.ACal.Calculators.Instruments.Pressures;
 using Selbera.ACal.Dto.Base.Attributes;
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Pressures;
-using Selbera.ACal.Dto.Printing;
 using Selbera.ACal.Dto.Instruments.Pressures;
 using Selbera.ACal.Calculators.Pressures;
 using Selbera.ACal.Dto.Base.Rounds;
@@ -14,7 +12,7 @@ namespace Selbera.Metrology.Calculators.Pressures
     /// <summary>
     /// 补偿式变送器检定结果计算（JJG23-1989）
     /// </summary>
-    [TestDataCalculator(TestDataModel.IPConverterJJG23_1989)]
+    [TestDataCalculator(TestDataModel.IPConverterTestData_JJG23_1989)]
     public class IPConverterCalculator_JJG23_1989 : ITestDataCalculator
     {
         #region ITestDataCalculator 成员

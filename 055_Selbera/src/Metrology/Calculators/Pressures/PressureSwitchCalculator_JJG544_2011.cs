@@ -1,11 +1,9 @@
-using Selbera.ACal.Calculators.Instruments.Pressures;
 using Selbera.ACal.Dto.Base.Attributes;
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Pressures;
 using System.Collections.Generic;
 using System.Linq;
-using Selbera.ACal.Dto.Printing;
 using Selbera.ACal.Dto.Instruments.Pressures;
 using Selbera.ACal.Calculators.Pressures;
 using Selbera.ACal.Dto.Base.Rounds;
@@ -16,7 +14,7 @@ namespace Selbera.Metrology.Calculators.Pressures
     /// <summary>
     /// 压力开关检定结果计算（JJG544-2011）
     /// </summary>
-    [TestDataCalculator(TestDataModel.PressureSwitchJJG544_2011)]
+    [TestDataCalculator(TestDataModel.PressureSwitch_JJG544_2011)]
     public class PressureSwitchCalculator_JJG544_2011 : PressureSwitchCalculator
     {
         #region ITestDataCalculator 成员

@@ -4,7 +4,6 @@ using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Pressures;
 using System.Collections.Generic;
 using System.Linq;
-using Selbera.ACal.Dto.Printing;
 using Selbera.ACal.Dto.Instruments.Pressures;
 using Selbera.ACal.Calculators.Pressures;
 using Selbera.ACal.Dto.Base.Rounds;
@@ -15,7 +14,7 @@ namespace Selbera.Metrology.Calculators.Pressures
     /// <summary>
     /// 压力变送器检定结果计算（JJG882-2019）
     /// </summary>
-    [TestDataCalculator(TestDataModel.PressureTransmitterJJG882_2019)]
+    [TestDataCalculator(TestDataModel.PressureTransmitter_JJG882_2004)]
     public class PressureTransmitterCalculator_JJG882_2019 : PressureTransmitterCalculator
     {
         #region ITestDataCalculator 成员

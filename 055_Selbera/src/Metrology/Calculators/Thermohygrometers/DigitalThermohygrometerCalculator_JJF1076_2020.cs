@@ -19,7 +19,7 @@ namespace Selbera.Metrology.Calculators.Thermohygrometers
     /// Selected by TestDataModel.ThermohygrometerControlSystem; averages reference and device
     /// readings per humidity set point and judges humidity and temperature separately.
     /// </summary>
-    [TestDataCalculator(TestDataModel.ThermohygrometerControlSystem)]
+    [TestDataCalculator(TestDataModel.Thermohygrometer_Digital_JJF1076_2020)]
     public class DigitalThermohygrometerCalculator_JJF1076_2020 : ITestDataCalculator
     {
         /// <summary>

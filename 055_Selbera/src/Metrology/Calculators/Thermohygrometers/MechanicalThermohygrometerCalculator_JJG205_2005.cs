@@ -15,7 +15,7 @@ namespace Selbera.Metrology.Calculators.Thermohygrometers
     /// The attribute ties this calculator to the mechanical thermohygrometer data model, so only
     /// data of that model should reach Calculate.
     /// </summary>
-    [TestDataCalculator(TestDataModel.MechanicalThermohygrometer_JJG_205_2005)]
+    [TestDataCalculator(TestDataModel.Thermohygrometer_Mechanical_JJG205_2005)]
     public class MechanicalThermohygrometerCalculator_JJG205_2005 : ITestDataCalculator
     {
         /// <summary>
