@@ -259,9 +259,9 @@ namespace Cal2.MetrologyBase
 				return precompareResult.Value;
 			// Operands whose units cannot be converted into each other throw rather than report
 			// unequal.
-			if (!UnitConverter.HasBridge(left.Unit, right.Unit))
+			if (!Selbera.Domain.UnitConverter.HasBridge(left.Unit, right.Unit))
 				throw new CalculateException(string.Format("Can't compare! {0} and {1} are different!", left.ToString(), right.ToString()));
-			double rtInTermOfLeftValue = UnitConverter.Transfer(right.Value, right.Unit, left.Unit);
+			double rtInTermOfLeftValue = Selbera.Domain.UnitConverter.Transfer(right.Value, right.Unit, left.Unit);
             // Right is converted into left's unit and compared with an absolute tolerance of 1E-6,
             // so 1.0000004 and 1.0 are equal. This is independent of the magnitude of the values.
             return Math.Abs(left._value - rtInTermOfLeftValue) < 1E-6;
@@ -279,9 +279,9 @@ namespace Cal2.MetrologyBase
 			// equality would return a value.
 			if (PrecompareEquals(left, right, out comparerMessage) != null)
 				throw new CalculateException(comparerMessage);
-			if (!UnitConverter.HasBridge(left.Unit, right.Unit))
+			if (!Selbera.Domain.UnitConverter.HasBridge(left.Unit, right.Unit))
 				throw new CalculateException(string.Format("Can't compare! {0} and {1} are different!", left.ToString(), right.ToString()));
-			double rtInTermOfLeftValue = UnitConverter.Transfer(right.Value, right.Unit, left.Unit);
+			double rtInTermOfLeftValue = Selbera.Domain.UnitConverter.Transfer(right.Value, right.Unit, left.Unit);
 			return left.Value < rtInTermOfLeftValue;
 		}
 
@@ -292,9 +292,9 @@ namespace Cal2.MetrologyBase
 			{
 				throw new CalculateException(comparerMessage);
 			}
-			if (!UnitConverter.HasBridge(left.Unit, right.Unit))
+			if (!Selbera.Domain.UnitConverter.HasBridge(left.Unit, right.Unit))
 				throw new CalculateException(string.Format("Can't compare! {0} and {1} are different!", left.ToString(), right.ToString()));
-			double rtInTermOfLeftValue = UnitConverter.Transfer(right.Value, right.Unit, left.Unit);
+			double rtInTermOfLeftValue = Selbera.Domain.UnitConverter.Transfer(right.Value, right.Unit, left.Unit);
 			return left.Value <= rtInTermOfLeftValue;
 		}
 
@@ -317,9 +317,9 @@ namespace Cal2.MetrologyBase
 			{
 				throw new CalculateException(comparerMessage);
 			}
-			if (!UnitConverter.HasBridge(left.Unit, right.Unit))
+			if (!Selbera.Domain.UnitConverter.HasBridge(left.Unit, right.Unit))
 				throw new CalculateException(string.Format("Can't calculate! {0} and {1} are different!", left.ToString(), right.ToString()));
-			double rtInTermOfLeftValue = UnitConverter.Transfer(right.Value, right.Unit, left.Unit);
+			double rtInTermOfLeftValue = Selbera.Domain.UnitConverter.Transfer(right.Value, right.Unit, left.Unit);
 			// The result takes left's unit and left's concrete type, for example 1 m minus 50 cm
 			// gives 0.5 m.
 			return left.CreateInstance(left.Value - rtInTermOfLeftValue, left.Unit);
@@ -332,10 +332,10 @@ namespace Cal2.MetrologyBase
 			{
 				throw new CalculateException(comparerMessage);
 			}
-			if (!UnitConverter.HasBridge(left.Unit, right.Unit))
+			if (!Selbera.Domain.UnitConverter.HasBridge(left.Unit, right.Unit))
 				throw new CalculateException(string.Format("Can't calculate! {0} and {1} are different!", left.ToString(), right.ToString()));
 
-			double rtInTermOfLeftValue = UnitConverter.Transfer(right.Value, right.Unit, left.Unit);
+			double rtInTermOfLeftValue = Selbera.Domain.UnitConverter.Transfer(right.Value, right.Unit, left.Unit);
 			return left.CreateInstance(left.Value + rtInTermOfLeftValue, left.Unit);
 		}
 
@@ -356,9 +356,9 @@ namespace Cal2.MetrologyBase
 			// quantity rather than an exception.
 			if (UnitCollection != null && UnitCollection.UnitsArray.Contains(unit) && !this.IsEmpty())
 			{
-				if (!UnitConverter.HasBridge(this.Unit, unit))
+				if (!Selbera.Domain.UnitConverter.HasBridge(this.Unit, unit))
 					throw new CalculateException(string.Format("Can't compare! {0} and {1} are different!", this.Unit.ToString(), unit.ToString()));
-				return CreateInstance(UnitConverter.Transfer(this.Value, this.Unit, unit), unit);
+				return CreateInstance(Selbera.Domain.UnitConverter.Transfer(this.Value, this.Unit, unit), unit);
 			}
 			else
 			{
@@ -370,11 +370,11 @@ namespace Cal2.MetrologyBase
 		{
 			if (UnitCollection != null && UnitCollection.UnitsArray.Contains(unit) && !this.IsEmpty())
 			{
-				if (!UnitConverter.HasBridge(this.Unit, unit))
+				if (!Selbera.Domain.UnitConverter.HasBridge(this.Unit, unit))
 					throw new CalculateException(string.Format("Can't compare! {0} and {1} are different!", this.Unit.ToString(), unit.ToString()));
 				// Uses the span conversion, meant for differences such as intervals, rather than
 				// the point conversion used by ToOtherUnit.
-				return CreateInstance(UnitConverter.Transfer_Span(this.Value, this.Unit, unit), unit);
+				return CreateInstance(Selbera.Domain.UnitConverter.Transfer_Span(this.Value, this.Unit, unit), unit);
 
 			}
 			else

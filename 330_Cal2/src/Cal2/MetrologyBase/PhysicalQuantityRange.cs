@@ -7,9 +7,7 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase;
 
 using Selbera.Domain;
-using Selbera.Exceptions.UseCase;
 using Selbera.Exceptions.Domain;
-using Selbera.Exceptions.Infrastructure;
 using Cal2.Util;
 
 namespace Cal2.MetrologyBase {
@@ -32,7 +30,7 @@ namespace Cal2.MetrologyBase {
         /// Factory for the concrete quantity type, so base-class code can build bounds without
         /// knowing the subclass.
         /// </summary>
-        public abstract PhysicalQuantity CreatePhysicalQuantity(double lowerValue, Unit unit);
+        public abstract PhysicalQuantity CreatePhysicalQuantity(double lowerValue, Selbera.Domain.Unit unit);
         public abstract PhysicalQuantityRange CreatePhysicalQuantityRange(PhysicalQuantity lower, PhysicalQuantity upper);
 
         public PhysicalQuantity Upper {
@@ -53,9 +51,9 @@ namespace Cal2.MetrologyBase {
         /// The range's unit is taken from Lower only, since both bounds are kept in the same unit;
         /// with no Lower it reports Unit.unknown.
         /// </summary>
-        public Unit Unit {
+        public Selbera.Domain.Unit Unit {
             get {
-                if(_Lower == null) return Unit.unknown;
+                if(_Lower == null) return Selbera.Domain.Unit.unknown;
                 else return _Lower.Unit;
             }
         }
@@ -71,7 +69,7 @@ namespace Cal2.MetrologyBase {
         /// <summary>
         /// 赋值构造函数
         /// </summary>
-        public PhysicalQuantityRange(Double down, Double up, Unit unit) {
+        public PhysicalQuantityRange(Double down, Double up, Selbera.Domain.Unit unit) {
             this.Lower = CreatePhysicalQuantity(down, unit);
             this.Upper = CreatePhysicalQuantity(up, unit);
         }
@@ -88,13 +86,13 @@ namespace Cal2.MetrologyBase {
             if (down.Unit != up.Unit) {
                 // Convertible units: Upper is re-expressed in Lower's unit, so a range given as
                 // 500 mV to 2 V ends up as bounds in mV.
-                if(UnitConverter.HasBridge(down.Unit, up.Unit)) {
+                if(Selbera.Domain.UnitConverter.HasBridge(down.Unit, up.Unit)) {
                     this.Upper = up.ToOtherUnit(down.Unit);
                 }
                 else {
                     // Units with no conversion bridge leave both bounds as NaN with an unknown
                     // unit, i.e. an empty range, instead of throwing.
-                    this.Lower = this.Upper = CreatePhysicalQuantity(Double.NaN, Unit.unknown);
+                    this.Lower = this.Upper = CreatePhysicalQuantity(Double.NaN, Selbera.Domain.Unit.unknown);
                 }
             }
         }
@@ -219,7 +217,7 @@ namespace Cal2.MetrologyBase {
         /// <summary>
         /// 转换成其它的单位
         /// </summary>
-        public PhysicalQuantityRange ToOtherUnit(Unit unit) {
+        public PhysicalQuantityRange ToOtherUnit(Selbera.Domain.Unit unit) {
 
             // Only units in this range's collection can be targets; anything else yields a NaN
             // range instead of an exception.
@@ -228,7 +226,7 @@ namespace Cal2.MetrologyBase {
                 if (IsEmpty()) {
                     return this;
                 }
-                if(!UnitConverter.HasBridge(this.Upper.Unit, unit))
+                if(!Selbera.Domain.UnitConverter.HasBridge(this.Upper.Unit, unit))
                     throw new CalculateException(
                         string.Format("Can't compare! {0} and {1} are different!", this.Upper.Unit.ToString(), unit.ToString()));
 
@@ -236,8 +234,8 @@ namespace Cal2.MetrologyBase {
             }
             else {
                 return CreatePhysicalQuantityRange(
-                    CreatePhysicalQuantity(System.Double.NaN, Unit.unknown),
-                    CreatePhysicalQuantity(System.Double.NaN, Unit.unknown));
+                    CreatePhysicalQuantity(System.Double.NaN, Selbera.Domain.Unit.unknown),
+                    CreatePhysicalQuantity(System.Double.NaN, Selbera.Domain.Unit.unknown));
             }
         }
 
@@ -248,7 +246,7 @@ namespace Cal2.MetrologyBase {
             // Returns null when the unit is in none of the collections below; callers must check
             // for it.
             PhysicalQuantityRange result = null;
-            Unit uu = Unit.Parse(unit);
+            Selbera.Domain.Unit uu = Selbera.Domain.Unit.Parse(unit);
             // Collections are tried in this order and the first match wins, so a unit listed in
             // more than one collection maps to the earlier kind.
             if (Current.UnitCollectionInstance.Contains(uu)) {

@@ -2,13 +2,14 @@ using System;
 using System.Globalization;
 using Selbera.Comm;
 using Selbera.Comm.Common;
-using Selbera.Core;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using System.Linq;
 
 namespace Cal2.MetrologyBase.Electricity
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Cal2 能夠吃的電流性質的物理量.
     /// </summary>

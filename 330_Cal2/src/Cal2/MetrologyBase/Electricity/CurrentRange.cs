@@ -1,11 +1,13 @@
 using System;
 using Selbera.Comm.Common;
-using Selbera.Core;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 
 namespace Cal2.MetrologyBase.Electricity
 {
+    using Unit = Selbera.Domain.Unit;
+    using UnitConverter = Selbera.Domain.UnitConverter;
+
     /// <summary>
     /// 電流性質的物理量的範圍.
     /// </summary>

@@ -1,12 +1,13 @@
 using System;
 using Selbera.Comm;
 using Selbera.Comm.Common;
-using Selbera.Core;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 
 namespace Cal2.MetrologyBase.Electricity
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Cal2 能夠吃的電阻性質的物理量.
     /// </summary>

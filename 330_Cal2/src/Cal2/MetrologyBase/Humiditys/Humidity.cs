@@ -6,6 +6,8 @@ using System.Globalization;
 
 namespace Cal2.MetrologyBase.Humiditys
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Cal2 能夠吃的濕度性質的物理量.
     /// </summary>    

@@ -5,6 +5,8 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.Humiditys
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// 濕度性質的物理量的範圍.
     /// </summary>

@@ -1,6 +1,5 @@
 using System;
 using Cal2.MetrologyBase.Electricity;
-using Cal2.MetrologyBase.Qualities;
 using System.Xml.Serialization;
 using Selbera.Domain;
 

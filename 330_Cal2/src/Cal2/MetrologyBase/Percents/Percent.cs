@@ -8,6 +8,8 @@ using Selbera.Domain.Percent;
 
 namespace Cal2.MetrologyBase.Percents
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Cal2 能夠吃的百分比性質的物理量.
     /// </summary>    

@@ -1,11 +1,13 @@
 using System;
 using Selbera.Comm.Common;
-using Selbera.Core;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 
 namespace Cal2.MetrologyBase.Percents
 {
+    using Unit = Selbera.Domain.Unit;
+    using UnitConverter = Selbera.Domain.UnitConverter;
+
     /// <summary>
     /// 百分比性質的物理量的範圍.
     /// </summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Windows;
-using Cal2.LabelComponent.Items;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 

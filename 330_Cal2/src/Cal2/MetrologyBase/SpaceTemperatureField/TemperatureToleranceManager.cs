@@ -11,6 +11,9 @@ using Cal2.Windows.Mvvm;
 
 namespace Cal2.MetrologyBase.SpaceTemperatureField
 {
+    using Unit = Selbera.Domain.Unit;
+    using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+
     [Serializable]
     public class TemperatureToleranceManager : SimpleViewModel
     {

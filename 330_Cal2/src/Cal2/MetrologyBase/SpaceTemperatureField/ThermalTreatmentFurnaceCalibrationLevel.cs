@@ -1,6 +1,5 @@
 using System;
 using Cal2.Windows.Mvvm;
-using Selbera.Domain.SI;
 using Selbera.Domain.Thermology;
 using System.Collections.ObjectModel;
 

@@ -5,6 +5,10 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator
 {
+    using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
+    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+    using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+
     /// <summary>
     /// 露点控制器类
     /// </summary>

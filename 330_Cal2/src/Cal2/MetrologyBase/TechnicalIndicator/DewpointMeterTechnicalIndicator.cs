@@ -1,6 +1,5 @@
 using System;
 using Cal2.MetrologyBase.Accuracy;
-using Cal2.MetrologyBase.Qualities;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator
 {

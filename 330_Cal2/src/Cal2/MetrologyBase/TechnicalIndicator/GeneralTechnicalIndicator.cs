@@ -1,4 +1,3 @@
-using Cal2.MetrologyBase.Properties;
 using System.Collections.Generic;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator

@@ -4,26 +4,27 @@ using System.Xml.Serialization;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.MetrologyBase.Humiditys;
-using Cal2.MetrologyBase.HumidityConverter;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.MetrologyBase.TemperatureConverter;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
-using Selbera.Domain.Humidity;
 using Selbera.Domain.Thermology;
-using Selbera.Domain.Pressure;
-using Cal2.Wpf.ModuleBase.Instrument;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.DomainModel.Temperatures;
-using Cal2.MetrologyBase.TransducerConverter;
-using Cal2.DomainModel.Electricity;
-using Cal2.MetrologyBase.HumidityConverter.Fitting;
 
 
 namespace Cal2.MetrologyBase.TechnicalIndicator
 {
+    using Unit = Selbera.Domain.Unit;
+    using Current = Cal2.MetrologyBase.Electricity.Current;
+    using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
+    using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
+    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+    using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+    using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
+    using VoltageRange = Cal2.MetrologyBase.Electricity.VoltageRange;
+
     /// <summary>
     /// 多路温度测试仪
     /// </summary>

@@ -3,7 +3,6 @@ using System.Linq;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Humiditys;
-using Cal2.MetrologyBase.Qualities;
 using Cal2.MetrologyBase.Accuracy;
 using Selbera.Domain;
 using System.Collections.ObjectModel;

@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Humiditys;
-using Cal2.MetrologyBase.Qualities;
 using Cal2.MetrologyBase.Accuracy;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator

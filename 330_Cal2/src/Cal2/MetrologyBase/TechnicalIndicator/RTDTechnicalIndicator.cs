@@ -14,6 +14,8 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Resistance thermometer described by R0 and the a, b, c coefficients, with the resistance
     /// signal in ohms.

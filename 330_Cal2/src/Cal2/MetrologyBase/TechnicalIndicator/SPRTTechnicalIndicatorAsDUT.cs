@@ -8,6 +8,8 @@ using Selbera.Domain.Electricity;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// SPRT used as the device under test. Its node name is "IIndustrySPRTQ".
     /// </summary>

@@ -8,6 +8,9 @@ using Cal2.Windows.Mvvm;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator
 {
+    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+    using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+
     /// <summary>
     /// The XmlInclude attributes let XmlSerializer handle the Temperature and TemperatureRange
     /// values held by these properties.

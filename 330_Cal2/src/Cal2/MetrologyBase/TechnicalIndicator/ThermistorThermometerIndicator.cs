@@ -1,4 +1,3 @@
-using Cal2.MetrologyBase.Properties;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.Temperatures.Conversions.Arguments;
@@ -14,6 +13,9 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator
 {
+    using Unit = Selbera.Domain.Unit;
+    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+
     [Serializable]
     public class ThermistorThermometerIndicator : TSensorTechnicalIndicator
     {

@@ -6,6 +6,10 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator
 {
+    using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
+    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+    using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+
     /// <summary>
     /// Climate chamber spec. The constructor fills every field with preset values, so a new
     /// instance is never blank.

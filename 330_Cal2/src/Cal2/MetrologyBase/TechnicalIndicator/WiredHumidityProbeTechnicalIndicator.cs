@@ -6,6 +6,8 @@ using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// 线形湿度探头
     /// </summary>

@@ -6,6 +6,8 @@ using Selbera.Domain.Electricity;
 
 namespace Cal2.MetrologyBase.Temperatures
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// 铂铑30-铂铑6热电偶技术指标
     /// </summary>

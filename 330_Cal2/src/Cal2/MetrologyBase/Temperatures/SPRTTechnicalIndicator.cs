@@ -11,6 +11,8 @@ using Cal2.MetrologyBase.Temperatures.Conversions;
 
 namespace Cal2.MetrologyBase.Temperatures
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// 标准铂电阻温度计技术指标
     /// </summary>

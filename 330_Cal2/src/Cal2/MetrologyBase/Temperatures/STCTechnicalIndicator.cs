@@ -8,6 +8,8 @@ using Cal2.Core;
 
 namespace Cal2.MetrologyBase.Temperatures
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// 铂铑10-铂热电偶技术指标
     /// </summary>

@@ -8,6 +8,8 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 
 namespace Cal2.MetrologyBase.Temperatures
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// 温度传感器校准技术指标
     /// </summary>

@@ -13,6 +13,8 @@ using Selbera.Domain.Electricity;
 
 namespace Cal2.MetrologyBase.Temperatures
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// 远传装置输出信号对象
     /// </summary>

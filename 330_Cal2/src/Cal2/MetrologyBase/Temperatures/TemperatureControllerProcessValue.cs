@@ -1,7 +1,5 @@
 using Cal2.DomainModel.Temperatures;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Services;
-using Cal2.Wpf.ModuleBase.Transaction;
 using Selbera.Comm.Common;
 
 namespace Cal2.MetrologyBase.Temperatures

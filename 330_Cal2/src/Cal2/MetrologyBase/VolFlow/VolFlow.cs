@@ -6,6 +6,8 @@ using System.Linq;
 
 namespace Cal2.MetrologyBase.VolFlow
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// A volumetric flow value. A unit that is not in the VolFlow unit collection is stored as
     /// Unit.unknown instead of being kept.

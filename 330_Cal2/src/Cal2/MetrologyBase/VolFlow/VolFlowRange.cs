@@ -4,6 +4,8 @@ using System;
 
 namespace Cal2.MetrologyBase.VolFlow
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// A lower and upper VolFlow pair.
     /// </summary>

@@ -3,6 +3,9 @@ using Selbera.Domain;
 using Selbera.Domain.Electricity;
 namespace Cal2.MetrologyBase.Electricity
 {
+    using Unit = Selbera.Domain.Unit;
+    using UnitConverter = Selbera.Domain.UnitConverter;
+
 
     /// <summary>
     /// Range of two resistances that always share one unit, or are both empty when no conversion

@@ -2,7 +2,6 @@ using System;
 using ES = System.Environment;
 
 using Cal2.Windows.Mvvm;
-using Selbera.Domain.Pneumatic;
 using Cal2.Wpf.ModuleBase.Localization;
 namespace Cal2.MetrologyBase.Electricity
 {

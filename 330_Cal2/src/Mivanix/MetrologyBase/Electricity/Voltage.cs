@@ -4,6 +4,8 @@ using Selbera.Domain.Electricity;
 
 namespace Cal2.MetrologyBase.Electricity
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Voltage quantity; unit handling is left to the PhysicalQuantity base.
     /// </summary>

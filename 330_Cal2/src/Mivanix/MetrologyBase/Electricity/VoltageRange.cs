@@ -3,6 +3,9 @@ using Selbera.Domain;
 using Selbera.Domain.Electricity;
 namespace Cal2.MetrologyBase.Electricity
 {
+    using Unit = Selbera.Domain.Unit;
+    using UnitConverter = Selbera.Domain.UnitConverter;
+
 
     /// <summary>
     /// Range of two voltages kept in one unit; both bounds are empty when the units cannot be

@@ -1,6 +1,5 @@
 using System;
 using Cal2.MetrologyBase;
-using Selbera.Domain.Pneumatic;
 
 namespace Cal2.MetrologyBase.MeasureValue
 {

@@ -6,6 +6,8 @@ using Cal2.MetrologyBase.Temperatures.Conversions.NTC;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Thermistor Types:NTC
     /// </summary>

@@ -2,6 +2,8 @@ using System;
 using Selbera.Domain;
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
 	/// PTC Matrial Electrial Resistor Convertor
 	/// rb=804,Tb=161.83,Bp=0.205, r = rb* exp(Bp* (t - tb))

@@ -8,6 +8,8 @@ using System.Linq.Expressions;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     public abstract class PtRTDConverterBase : RTDConverterBase
     {
         public PtRTDConverterBase()

@@ -2,6 +2,8 @@ using Selbera.Domain;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     #region helper classes
     
     #region CVD

@@ -4,6 +4,8 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Linear copper converter with α = 0.00426 per °C. It inverts analytically with no iterative
     /// search.

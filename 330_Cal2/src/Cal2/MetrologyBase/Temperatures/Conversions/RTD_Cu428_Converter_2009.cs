@@ -5,6 +5,8 @@ using Selbera.Domain.Electricity;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Copper 428 converter with user-overridable A, B and C. At or above 0 °C it is linear in A.
     /// </summary>

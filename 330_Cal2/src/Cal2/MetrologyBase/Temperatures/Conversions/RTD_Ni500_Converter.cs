@@ -5,6 +5,8 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Despite its class name, it is registered as Ni1000 and uses NI1000 coefficients. It is a
     /// cubic whose D, E and F terms are zero.

@@ -6,6 +6,8 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Ni100(617) converter whose A, B and C coefficients can be replaced by user arguments.
     /// </summary>

@@ -6,6 +6,8 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Ni100(618) converter with a sixth-order polynomial. The C and E terms are zero but kept so
     /// the formula stays complete.

@@ -6,6 +6,8 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Ni120(617) converter using a piecewise cubic in t, with one row per band of up to 30 °C from
     /// -80 to 260 °C. Each row scales R0.

@@ -2,6 +2,8 @@ using Selbera.Domain;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Name: Pt 0.003910
     /// A: 0.003969

@@ -2,6 +2,8 @@ using Selbera.Domain;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Pt385与Pt3911同属JIS  参数与ITS90不同 Ptxx字母后数字-100等于电阻温度系数*100
     /// </summary>

@@ -214,12 +214,12 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
                 switch (SensorParameter.LRType)
                 {
                     case SPRT_LR_Type.A4B4:
-                        t = this.RToTemperatureMinus(ohm, SensorParameter.Rtp, SensorParameter.a4, SensorParameter.b4);
+                        t = RToTemperatureMinus(ohm, SensorParameter.Rtp, SensorParameter.a4, SensorParameter.b4);
                         break;
                     case SPRT_LR_Type.A5B5:
                         // A5B5 reuses the above-zero deviation form with only the linear and
                         // quadratic terms (a4 as a, b4 as b) and the W660 term zeroed.
-                        t = this.RToTemperatureAboveZero(ohm, SensorParameter.Rtp, 0, SensorParameter.a4, SensorParameter.b4, 0, 0);
+                        t = RToTemperatureAboveZero(ohm, SensorParameter.Rtp, 0, SensorParameter.a4, SensorParameter.b4, 0, 0);
                         break;
                     default:
                         t = double.NaN;
@@ -227,7 +227,7 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
                 }
             }
             else 
-                t = this.RToTemperatureAboveZero(ohm, SensorParameter.Rtp, SensorParameter.W660_323, SensorParameter.a, SensorParameter.b, SensorParameter.c, SensorParameter.d);
+                t = RToTemperatureAboveZero(ohm, SensorParameter.Rtp, SensorParameter.W660_323, SensorParameter.a, SensorParameter.b, SensorParameter.c, SensorParameter.d);
             if (double.IsNaN(t) || double.IsNegativeInfinity(t) || double.IsPositiveInfinity(t))
                 return double.NaN;
             return t;
@@ -239,19 +239,19 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
             // the triple point since the deviations vanish at W = 1.
             if (tempCelsius > 0d)
             {
-                ohm = this.TemperatureAboveZeroToR(tempCelsius, SensorParameter.Rtp, SensorParameter.W660_323, SensorParameter.a, SensorParameter.b, SensorParameter.c, SensorParameter.d);
+                ohm = TemperatureAboveZeroToR(tempCelsius, SensorParameter.Rtp, SensorParameter.W660_323, SensorParameter.a, SensorParameter.b, SensorParameter.c, SensorParameter.d);
             }
             else
             {
                 switch (SensorParameter.LRType)
                 {
                     case SPRT_LR_Type.A4B4:
-                        ohm = this.TemperatureMinusToR(tempCelsius, SensorParameter.Rtp, SensorParameter.a4, SensorParameter.b4);
+                        ohm = TemperatureMinusToR(tempCelsius, SensorParameter.Rtp, SensorParameter.a4, SensorParameter.b4);
                         break;
                     case SPRT_LR_Type.A5B5:
                         // Feeds a below-zero temperature into the above-zero reference polynomial;
                         // the low range here is handled with the same form as in EtoT.
-                        ohm = this.TemperatureAboveZeroToR(tempCelsius, SensorParameter.Rtp, 0, SensorParameter.a4, SensorParameter.b4, 0, 0);
+                        ohm = TemperatureAboveZeroToR(tempCelsius, SensorParameter.Rtp, 0, SensorParameter.a4, SensorParameter.b4, 0, 0);
                         break;
                     default:
                         ohm = double.NaN;

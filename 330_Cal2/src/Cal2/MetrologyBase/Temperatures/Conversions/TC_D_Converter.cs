@@ -3,6 +3,8 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Alloy: Tungsten/Rhenium 3% - Tungsten/Rhenium 25% 
     /// NIST C

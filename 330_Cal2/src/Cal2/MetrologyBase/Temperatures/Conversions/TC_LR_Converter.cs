@@ -3,6 +3,8 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Alloy: Nickel/Chromium - Nickel/Aluminum 
     /// ANSI: K 

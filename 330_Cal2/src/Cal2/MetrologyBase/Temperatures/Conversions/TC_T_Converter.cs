@@ -4,6 +4,8 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Alloy: Copper - Constantan 
     /// NIST T Mathematica T IEC ANSI Type T.

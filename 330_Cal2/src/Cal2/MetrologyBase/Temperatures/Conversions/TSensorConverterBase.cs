@@ -4,7 +4,6 @@ using Selbera.Domain;
 using Selbera.Domain.Thermology;
 
 using Cal2.MetrologyBase.Temperatures.Conversions.NTC;
-using Cal2.MetrologyBase.Temperatures.Conversions.TC;
 using Cal2.MetrologyBase.Temperatures.Conversions.RTD;
 using Cal2.MetrologyBase.Temperatures.Conversions.Arguments;
 using Cal2.Windows.Mvvm;
@@ -12,6 +11,8 @@ using Cal2.Util;
 
 namespace Cal2.MetrologyBase.Temperatures.Conversions
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// TSensor 種類類型的轉換運算基底類別.
     /// </summary>

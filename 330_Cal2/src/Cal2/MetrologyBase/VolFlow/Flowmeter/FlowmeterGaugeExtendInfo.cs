@@ -3,6 +3,8 @@ using System;
 
 namespace Cal2.MetrologyBase.VolFlow.Flowmeter
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Holds one flowmeter's details and its input range. The range bounds are nullable so an unset
     /// bound can be told apart from 0.

@@ -1,5 +1,7 @@
 namespace Cal2.MetrologyBase.Electricity.Switch
 {
+    using Unit = Selbera.Domain.Unit;
+
     using System;
     using Cal2.Wpf.ModuleBase.Localization;
     using Selbera.Domain;

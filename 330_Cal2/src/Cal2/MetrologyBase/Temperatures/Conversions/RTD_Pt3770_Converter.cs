@@ -1,0 +1,113 @@
+using Selbera.Domain;
+
+namespace Cal2.MetrologyBase.Temperatures.Conversions
+{
+    using Unit = Selbera.Domain.Unit;
+
+    /// <summary>
+    /// Name: Pt 0.003770
+    /// A: 0.0038285
+    /// B: -5.8495E-07
+    /// C: -2.77E-12
+    /// Coefficients follow from alpha 0.003770 and the registered resistances (Pt200: 169.1799 Ω at -40 ℃, 848.7099 Ω at 1000 ℃).
+    /// </summary>
+    public class RTD_Pt3770_Converter : PtRTDConverterBase
+    {
+        /// <summary>
+        /// Default coefficients, returned by A, B and C while UserArgs is null.
+        /// </summary>
+        private const double PT3770_A = 0.0038285;
+        private const double PT3770_B = -5.8495E-07;
+        private const double PT3770_C = -2.77E-12;
+
+        public double A
+        {
+            get
+            {
+                // IsCustomArgs is always true, so the user coefficients apply whenever UserArgs is
+                // non-null.
+                if (IsCustomArgs && UserArgs != null) {
+                    return (UserArgs as RTDConversionArgs).a;
+                }
+                else {
+                    return PT3770_A;
+                }
+            }
+        }
+
+        public double B
+        {
+            get
+            {
+                if (IsCustomArgs && UserArgs != null) {
+                    return (UserArgs as RTDConversionArgs).b;
+                }
+                else {
+                    return PT3770_B;
+                }
+            }
+        }
+
+        public double C
+        {
+            get
+            {
+                if (IsCustomArgs && UserArgs != null) {
+                    return (UserArgs as RTDConversionArgs).c;
+                }
+                else {
+                    return PT3770_C;
+                }
+            }
+        }
+
+        public override bool IsCustomArgs
+        {
+            get
+            {
+                return true;
+            }
+        }
+
+        public RTD_Pt3770_Converter() { }
+
+        public RTD_Pt3770_Converter(int sensorTypeID, string name, string officalName, double eMin, double eMax, Unit electricalUnit
+            , double tMin, double tMax, Unit temperatureUnit, double r0, bool isConvertible, double precisionLimit = CPrecisionLimit)
+            : base(sensorTypeID, name, officalName, eMin, eMax, electricalUnit, tMin, tMax, temperatureUnit, r0, isConvertible, precisionLimit) { }
+
+        /// <summary>
+        /// Both directions use R0Value and the same A, B and C, so they stay inverse to each other.
+        /// </summary>
+        public override double TtoE(double t)
+        {
+            return Pt_TtoR(t, R0Value, A, B, C);
+        }
+
+        public override double EtoT(double r)
+        {
+            return Pt_RtoT(r, R0Value, A, B, C);
+        }
+
+        #region TSensorConverterBase Members
+
+        /// <summary>
+        /// Reports the factory coefficients along with the current range, unit and R0.
+        /// </summary>
+        public override TSensorConversionArgs GetSensorDefaultArgs()
+        {
+            RTDConversionArgs defaultArgs = new RTDConversionArgs();
+
+            defaultArgs.TMin = this.TMin;
+            defaultArgs.TMax = this.TMax;
+            defaultArgs.TUnit = this.TUnit;
+            defaultArgs.R0 = this.R0;
+            defaultArgs.a = PT3770_A;
+            defaultArgs.b = PT3770_B;
+            defaultArgs.c = PT3770_C;
+
+            return defaultArgs;
+        }
+
+        #endregion
+    }
+}
