@@ -106,6 +106,28 @@ namespace Selbera.Domain
             return !result.IsEmpty();
         }
 
+        /// <summary>
+        /// Splits text written as a number followed by its unit ("100 kPa", "100kPa", "100,kPa")
+        /// into both; false when the text starts with no number.
+        /// </summary>
+        public static bool SplitText(string text, out double value, out string unit)
+        {
+            value = double.NaN;
+            unit = string.Empty;
+            if (string.IsNullOrEmpty(text))
+                return false;
+            text = text.Trim();
+            int i = 0;
+            while (i < text.Length && (char.IsDigit(text[i]) || "+-.eE".IndexOf(text[i]) >= 0))
+                i++;
+            // An exponent letter directly followed by the unit ("1e" of "1ebar") is not a number.
+            while (i > 0 && (text[i - 1] == 'e' || text[i - 1] == 'E'))
+                i--;
+            value = ParseValue(text.Substring(0, i));
+            unit = text.Substring(i).Trim(' ', ',', ';', '\t');
+            return !double.IsNaN(value);
+        }
+
         protected static double ParseValue(string value)
         {
             double result;

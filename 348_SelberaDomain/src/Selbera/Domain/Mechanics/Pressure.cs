@@ -89,16 +89,10 @@ namespace Selbera.Domain.Mechanics
         /// </summary>
         public static Pressure Parse(string text)
         {
-            if (string.IsNullOrEmpty(text))
-                return Empty;
-            text = text.Trim();
-            int i = 0;
-            while (i < text.Length && (char.IsDigit(text[i]) || "+-.eE".IndexOf(text[i]) >= 0))
-                i++;
-            // An exponent letter directly followed by the unit ("1e" of "1ebar") is not a number.
-            while (i > 0 && (text[i - 1] == 'e' || text[i - 1] == 'E'))
-                i--;
-            return Parse(text.Substring(0, i), text.Substring(i).Trim(' ', ',', ';', '\t'));
+            double value;
+            string unit;
+            SplitText(text, out value, out unit);
+            return new Pressure(value, PressureUnit.Parse(unit));
         }
 
         public static Pressure ConvertTo(Pressure value, Unit unit)
