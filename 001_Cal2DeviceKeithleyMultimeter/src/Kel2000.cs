@@ -40,6 +40,8 @@ using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
 using ResistanceRange = Selbera.Comm.Devices.Keithley20XX.Data.ResistanceRange;
 using VoltageRange = Selbera.Comm.Devices.Keithley20XX.Data.VoltageRange;
 using CurrentRange = Selbera.Comm.Devices.Keithley20XX.Data.CurrentRange;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.KeithleyMultimeter
 {

@@ -26,6 +26,12 @@ using Selbera.Comm.Devices.Keithley20XX.Data;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using CommSettings = Selbera.Comm.Core.CommSettings;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
+using Current = Cal2.MetrologyBase.Electricity.Current;
+using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
+using VoltageRange = Cal2.MetrologyBase.Electricity.VoltageRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.KeithleyMultimeter
 {

@@ -32,6 +32,8 @@ using System.Net;
 using Selbera.Comm.Devices.Keithley20XX;
 using Selbera.Comm.Devices.Keithley20XX.Data;
 using Cal2.Device.Base.ErrorMessage;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Device.KeithleyMultimeter

@@ -22,6 +22,10 @@ using Selbera.Domain;
 using Cal2.DomainModel.Temperatures;
 using Selbera.Domain.Electricity;
 using System.Collections.ObjectModel;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
+using Current = Cal2.MetrologyBase.Electricity.Current;
+using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
 
 namespace Cal2.Device.KeithleyMultimeter
 {

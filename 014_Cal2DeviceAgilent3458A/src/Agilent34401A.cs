@@ -28,6 +28,11 @@ using Selbera.Comm.Devices.HP344XXA;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using CommSettings = Selbera.Comm.Core.CommSettings;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
+using Current = Cal2.MetrologyBase.Electricity.Current;
+using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
+using Unit = Selbera.Domain.Unit;
 
 #endregion
 

@@ -26,6 +26,7 @@ using Cal2.Device.Communications.ConnectionStringBuilders;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Temperatures;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Device.Agilent3458A
 {

@@ -27,6 +27,8 @@ using MetroQuantity = Cal2.MetrologyBase.TemperatureQuantity;
 using MetroUnit = Cal2.MetrologyBase.TemperatureUnit;
 using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase.Temperatures;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.EvraRio
 {

@@ -19,6 +19,8 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.CF610;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 #endregion
 
 namespace Cal2.Device.EvraRio

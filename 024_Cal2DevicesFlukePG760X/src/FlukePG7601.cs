@@ -22,6 +22,7 @@ using Cal2.DomainModel;
 using Selbera.Domain.Mechanics;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Devices.FlukePG760X
 {

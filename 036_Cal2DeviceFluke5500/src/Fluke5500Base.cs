@@ -27,6 +27,7 @@ using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
 using Selbera.Infrastructure.UnitConverters;
 using Unit = Selbera.Domain.Unit;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Device.Fluke5500
 {

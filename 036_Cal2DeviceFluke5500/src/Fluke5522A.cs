@@ -6,6 +6,7 @@ using Cal2.Device.Interfaces.Electrics;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
 using Selbera.Domain.Electricity;
+using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
 
 namespace Cal2.Device.Fluke5500
 {

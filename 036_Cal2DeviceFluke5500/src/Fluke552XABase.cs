@@ -32,6 +32,8 @@ using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.DeviceConfigItems;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using VoltageRange = Cal2.MetrologyBase.Electricity.VoltageRange;
 
 
 namespace Cal2.Device.Fluke5500

@@ -44,6 +44,8 @@ using Pressure = Cal2.MetrologyBase.Pressure;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
 using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.Lorlavex
 {

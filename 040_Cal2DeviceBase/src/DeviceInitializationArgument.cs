@@ -9,6 +9,7 @@ using Cal2.Core.Data.Repository.Standard;
 using Cal2.DomainModel;
 using Selbera.Comm.Data.Common;
 using System.Collections.ObjectModel;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.Base
 {

@@ -9,6 +9,7 @@ using Cal2.Wpf.ModuleBase.Scripts;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 using Newtonsoft.Json;
+using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 
 namespace Cal2.Device.Base
 {

@@ -22,6 +22,9 @@ using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using DomainTemperature = Selbera.Domain.Thermology.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.ZoglabTM1000
 {

@@ -30,6 +30,7 @@ using Cal2.Device.Interfaces.Electrics;
 using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
 using Current = Cal2.MetrologyBase.Electricity.Current;
 using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
+using VoltageRange = Cal2.MetrologyBase.Electricity.VoltageRange;
 
 
 namespace Cal2.Device.Fluke5700

@@ -36,6 +36,7 @@ using Selbera.Drivers.DriverInstaller;
 using Selbera.Comm.Devices;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.P23
 {

@@ -17,6 +17,7 @@ using Selbera.Comm.Devices;
 using Selbera.Domain.ErrorLog;
 using Selbera.Comm.DataBuffers.ConSt;
 using Selbera.Domain.Thermology;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.CalibrationFurnace
 {

@@ -32,6 +32,8 @@ using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Cal2.Logger;
 using Selbera.Comm.Data.Fluke7526;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.Fluke7526A
 {

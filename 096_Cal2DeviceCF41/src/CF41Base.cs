@@ -25,6 +25,7 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 
 using Cal2;
 using Cal2.Exceptions;
+using Unit = Selbera.Domain.Unit;
 
 #endregion
 

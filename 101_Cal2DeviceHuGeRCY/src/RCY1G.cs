@@ -23,6 +23,7 @@ using Selbera.Comm.Devices.HuaGeRCY;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 
 namespace Cal2.Device.HuGeRCY

@@ -24,6 +24,7 @@ using Selbera.Comm.Devices;
 using Cal2;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.Michell
 {

@@ -36,6 +36,10 @@ using Selbera.Domain.Thermology;
 using Cal2.Device.Base.Pressure;
 using Cal2.Device.Interfaces.TempFieldTest;
 using Cal2.MetrologyBase.Electricity.Switch;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.SOLTAFEN
 {

@@ -28,6 +28,8 @@ using Selbera.Comm.Devices.DMM;
 using Selbera.Comm.Devices.TAU;
 using Selbera.Domain;
 using Selbera.Drivers.DriverInstaller;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Device.SOLTAFEN

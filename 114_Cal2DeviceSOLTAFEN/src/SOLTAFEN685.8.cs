@@ -33,6 +33,7 @@ using Cal2.Device.Interfaces.TempFieldTest;
 using Cal2.Device.Base.TempFieldTest;
 using Cal2.Device.Interfaces.Extends;
 using Cal2.MetrologyBase.TempFieldTest;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 
 namespace Cal2.Device.SOLTAFEN

@@ -33,6 +33,8 @@ using Cal2;
 using Cal2.MetrologyBase.Electricity;
 using Pressure = Cal2.MetrologyBase.Pressure;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.Syredex
 {

@@ -27,6 +27,7 @@ using System.Xml;
 using Cal2.Wpf.ModuleBase;
 using System.IO.Ports;
 using Cal2.Exceptions;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.SHIMADEN
 {

@@ -22,6 +22,7 @@ using Selbera.Domain;
 using Selbera.Comm.Data.Common;
 using Unit = Selbera.Domain.Unit;
 using Selbera.Comm.Devices.SHIMADEN.Data;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.SHIMADEN
 {

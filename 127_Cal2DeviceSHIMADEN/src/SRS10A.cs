@@ -35,6 +35,7 @@ using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase.Humidities;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.SHIMADEN
 {

@@ -12,6 +12,7 @@ using Selbera.Domain.Thermology;
 using Selbera.Comm.Devices.FlukeTemperatureController;
 using Selbera.Comm.Data.Common;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.FlukeTemperatureController
 {

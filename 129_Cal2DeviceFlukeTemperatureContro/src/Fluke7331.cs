@@ -8,6 +8,7 @@ using Cal2.Device.Base.Attributes;
 using Cal2.Device.FlukeTemperatureController.Base;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 namespace Cal2.Device.FlukeTemperatureController
 {
     /// <summary>

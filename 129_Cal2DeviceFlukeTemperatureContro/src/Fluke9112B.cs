@@ -22,6 +22,8 @@ using Selbera.Comm.Devices.FlukeTemperatureController;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.FlukeTemperatureController
 {

@@ -19,6 +19,7 @@ using Selbera.Comm.Devices.FlukeTemperatureController;
 using Selbera.Comm.Devices.FlukeTemperatureController.Interface;
 using Selbera.Domain.Thermology;
 using Selbera.Comm.Data.Common;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 namespace Cal2.Device.FlukeTemperatureController
 {
     /// <summary>

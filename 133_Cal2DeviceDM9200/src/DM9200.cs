@@ -20,6 +20,9 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DM9200;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
 
 
 namespace Cal2.Device.DM9200

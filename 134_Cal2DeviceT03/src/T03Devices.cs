@@ -9,6 +9,7 @@ using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Cal2.Device.Interfaces.Base;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.T03
 {

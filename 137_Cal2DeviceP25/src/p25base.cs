@@ -34,6 +34,7 @@ using SlewRateMode = Cal2.MetrologyBase.SlewRateMode;
 using SlewRateType = Cal2.MetrologyBase.SlewRateType;
 using PressureModuleInfo = Selbera.Comm.Devices.MPC2.PressureModuleInfo;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Device.P25
 {

@@ -17,6 +17,9 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using Unit = Cal2.MetrologyBase.Unit;
+using Pressure = Cal2.MetrologyBase.Pressure;
+using PressureRange = Cal2.MetrologyBase.PressureRange;
+using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 
 namespace Cal2.Device.ScannerLibraries
 {

@@ -27,6 +27,7 @@ namespace Cal2.Device.Solvivia
     using PressureRange = Cal2.MetrologyBase.PressureRange;
     using PressureUnit = Cal2.MetrologyBase.PressureUnit;
     using Unit = Cal2.MetrologyBase.Unit;
+    using UnitConverter = Cal2.MetrologyBase.UnitConverter;
 
     [ConfigurableDevice("4000")]
     public class CDPDevice : DigitalPressureModuleBase, IPressureGauge, ISolutionDevice, IDevice, IDisposable, IMultiPressureRange, IPressureModuleUserCalibration, IFastReadingPressure, Interfaces.IMeasuringCapability, Interfaces.Pressure.IDigitalBarometer, Interfaces.Pressure.IDynamicPressureHighSpeedAcquisitionModule

@@ -26,6 +26,9 @@ using Cal2.Device.Base.Attributes;
 using System.Collections.ObjectModel;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Device.CF55

@@ -63,6 +63,7 @@ namespace Cal2.DataAccess
     using Cal2.DomainModel;
     using System.Collections.Generic;
     using System.Data.Entity;
+    using Pressure = Cal2.MetrologyBase.Pressure;
 
     public class GlobalDAO
     {

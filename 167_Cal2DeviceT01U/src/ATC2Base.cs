@@ -65,6 +65,8 @@ using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
+using PhysicalQuantityRange = Cal2.MetrologyBase.PhysicalQuantityRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.T01_U
 {

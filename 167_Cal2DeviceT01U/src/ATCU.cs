@@ -16,6 +16,7 @@ using System.Linq;
 using System.Threading;
 using Selbera.Domain;
 using Cal2.DomainModel;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Device.T01_U
 {

@@ -21,6 +21,7 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using Selbera.Domain;
+using Unit = Cal2.MetrologyBase.Unit;
 
 namespace Cal2.Wpf.Modules.Settings
 {

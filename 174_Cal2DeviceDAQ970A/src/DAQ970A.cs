@@ -29,6 +29,8 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DomainModel.Temperatures;
 using Selbera.Comm.Devices.DAQ970A;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.DAQ970A
 {

@@ -20,6 +20,7 @@ using Selbera.Comm.Devices.TorraniaWDXS5;
 using Cal2.MetrologyBase.Pressures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.Device.AneroidBarometerCalbox
 {

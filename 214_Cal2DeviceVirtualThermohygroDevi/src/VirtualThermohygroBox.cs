@@ -16,6 +16,9 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Humiditys;
 using Selbera.Domain.Thermology;
 using Selbera.Domain;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
 
 namespace Cal2.Device.VirtualThermohygroDevice
 {

@@ -9,6 +9,7 @@ using Cal2.Device.CyrivikTemperatureController.Base;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain.Thermology;
 using Cal2.Device.Communications;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.CyrivikTemperatureController
 {

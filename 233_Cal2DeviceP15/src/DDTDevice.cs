@@ -27,6 +27,7 @@ using Selbera.Domain.Mechanics;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.P15
 {

@@ -31,6 +31,8 @@ using Cal2.Device.Base.Attributes;
 using Selbera.Domain;
 using IInstallDriver = Cal2.Device.Interfaces.Base.IInstallDriver;
 using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.P15
 {

@@ -26,6 +26,7 @@ using Cal2.Device.Base.Collections;
 using Selbera.Comm.Core;
 using System.Threading;
 using Cal2.Exceptions;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 
 namespace Cal2.Device.P15

@@ -41,6 +41,7 @@ using Cal2.Device.Interfaces;
 using Flukedpc2 = Selbera.Comm.Devices.DPC2;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.UUTInfo;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.P15
 {

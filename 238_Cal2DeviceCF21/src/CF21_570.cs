@@ -8,6 +8,7 @@ using System;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces;
 using Selbera.Domain.Thermology;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.CF21
 {

@@ -25,6 +25,9 @@ using Selbera.Comm.Devices.Multimeters;
 using Selbera.Comm.Devices.TemperatureBases;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Device.T01

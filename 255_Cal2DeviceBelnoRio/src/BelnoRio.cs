@@ -22,6 +22,7 @@ namespace Cal2.Device.BelnoRio
     using Selbera.Comm.Devices.BelnoRio;
     using Selbera.Domain.Thermology;
     using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+    using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
     [ConfigurableDevice("6530")]
     public class BelnoRio : ISolutionDevice, IDevice, IDisposable, ITemperatureController, ITemperatureGauge, ITemperatureField, ITemperatureReference

@@ -19,6 +19,9 @@ using Selbera.Domain;
 using Cal2.MetrologyBase.Humiditys;
 using Cal2.Device.Interfaces.Thermohygrometer;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
 
 namespace Cal2.Device.CF610
 {

@@ -52,6 +52,7 @@ using Selbera.Comm.Common;
 using Selbera.ExpressionCal;
 using Selbera.Domain.Thermology.Conversions;
 using Cal2.MetrologyBase.Mechanics;
+using PressureRange = Cal2.MetrologyBase.PressureRange;
 
 namespace Cal2.DomainModel
 {

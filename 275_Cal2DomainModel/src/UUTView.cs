@@ -18,6 +18,7 @@ using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase.Temperatures;
 using System.Windows.Media;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel
 {

@@ -17,6 +17,7 @@ using Cal2.MetrologyBase.Humiditys;
 using Selbera.Domain.Thermology;
 using Cal2.Device.Base.Attributes;
 using System.Collections.ObjectModel;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 
 namespace Cal2.Device.MBW473

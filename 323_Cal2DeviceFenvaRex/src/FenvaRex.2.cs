@@ -29,6 +29,8 @@ namespace Cal2.Device.FenvaRex
     using Cal2.Device.Interfaces.Extends;
     using System.Collections.ObjectModel;
     using Cal2.DomainModel.Calibration.UUTInfo;
+    using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+    using Unit = Selbera.Domain.Unit;
 
 
     public partial class FenvaRex : MultimeterBase,

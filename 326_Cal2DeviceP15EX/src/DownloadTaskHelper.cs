@@ -23,6 +23,8 @@ using System.Xml.Serialization;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Device.Interfaces.Extends;
+using Unit = Selbera.Domain.Unit;
+using UnitConverter = Selbera.Domain.UnitConverter;
 
 namespace Cal2.Device.P15EX
 {

@@ -34,6 +34,9 @@ namespace Cal2.Device.P15EX
     using Selbera.Drivers.DriverInstaller;
 
     using UnitUtility = Selbera.Domain.Unit;
+    using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+    using PhysicalQuantityRange = Cal2.MetrologyBase.PhysicalQuantityRange;
+    using UnitConverter = Cal2.MetrologyBase.UnitConverter;
 
     /// <summary>
     /// P15x系列的控制类：

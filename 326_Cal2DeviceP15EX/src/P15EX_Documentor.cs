@@ -29,6 +29,12 @@ using Selbera.Comm.Devices.DPCEX;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
+using Frequency = Cal2.MetrologyBase.Electricity.Frequency;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.P15EX
 {

@@ -17,6 +17,9 @@ using Cal2.Exceptions;
 using Cal2.Device.Communications;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.DeviceInfo;
+using Pressure = Cal2.MetrologyBase.Pressure;
+using PressureRange = Cal2.MetrologyBase.PressureRange;
+using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 namespace Cal2.Device.T4P
 { 
     [ConfigurableDevice("4000")]

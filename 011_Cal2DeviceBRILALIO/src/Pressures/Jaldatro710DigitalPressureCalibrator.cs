@@ -24,6 +24,7 @@ using Selbera.Comm.Devices.Cspmk;
 using Selbera.Comm.Devices;
 
 using Cal2.Device.Interfaces.Electrics;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Device.BRILALIO.Pressures
 {

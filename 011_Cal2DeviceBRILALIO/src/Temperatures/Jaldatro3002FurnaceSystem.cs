@@ -6,6 +6,7 @@ using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Device.Interfaces.Base;
 using Selbera.Domain.Thermology;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.BRILALIO.Temperatures
 {

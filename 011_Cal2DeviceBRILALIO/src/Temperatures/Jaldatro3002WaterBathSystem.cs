@@ -3,6 +3,7 @@ using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Devices.Cspmk;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.BRILALIO.Temperatures
 {

@@ -30,6 +30,7 @@ using Cal2.Util;
 using Selbera.Domain;
 using Selbera.Domain.Pressure;
 using Selbera.Domain.Thermology;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {

@@ -36,6 +36,7 @@ using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.TestProgramBase.Providers;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.Base.InstrumentRecognizer;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {

@@ -40,6 +40,7 @@ using Cal2Chart.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 using Selbera.Domain;
 using UUTType = Cal2.Wpf.ModuleBase.UUTType;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {

@@ -33,6 +33,7 @@ using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DataAccess.DataClass;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {

@@ -38,6 +38,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2Chart.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {

@@ -33,6 +33,8 @@ using System.Linq;
 using System;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Wpf.Modules.ThermohygrometerDataProgram.ViewModels

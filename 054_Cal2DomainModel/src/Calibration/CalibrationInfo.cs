@@ -19,6 +19,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration
 {

@@ -11,6 +11,8 @@ using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration
 {

@@ -3,6 +3,7 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.Uncertainty;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.PresetData {
     public class TemperatureMeasuringUncertaintyPresetData {

@@ -12,6 +12,8 @@ namespace Cal2.DomainModel.PresetData
     using Selbera.Domain;
     using Selbera.Domain.Electricity;
     using Selbera.Domain.Thermology;
+    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+    using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
     /// <summary>
     /// 温度校准参数预置数据类.

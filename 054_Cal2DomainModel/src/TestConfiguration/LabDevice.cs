@@ -17,6 +17,7 @@ using Cal2.Wpf.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Linq.Expressions;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.TestConfiguration
 {

@@ -30,6 +30,9 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.DomainModel.TestConfiguration.Helpers;
 using Cal2.Wpf.Helpers;
 using Cal2.Dongles.Client.Interfaces;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using PressureRange = Cal2.MetrologyBase.PressureRange;
+using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 {

@@ -39,6 +39,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Documents;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Business.ExportData
 {

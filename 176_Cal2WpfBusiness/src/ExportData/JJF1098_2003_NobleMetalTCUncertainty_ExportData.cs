@@ -17,6 +17,7 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.TestDataItemBase;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -11,6 +11,7 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.MetrologyBase;
 using Selbera.Domain;
 using Cal2.Wpf.Business.Helper;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Business.ExportData
 {

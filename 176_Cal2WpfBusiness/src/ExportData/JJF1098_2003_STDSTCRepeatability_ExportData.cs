@@ -14,6 +14,7 @@ using System;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -23,6 +23,7 @@ using NPinyin;
 using System.Collections.Generic;
 using System.Windows;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Business.ExportData
 {

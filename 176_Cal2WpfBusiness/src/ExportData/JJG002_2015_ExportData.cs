@@ -23,6 +23,7 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.TestItem;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.Wpf.Business.ExportData
 {

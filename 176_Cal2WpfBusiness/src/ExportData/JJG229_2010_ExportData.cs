@@ -21,6 +21,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Selbera.Domain.Thermology;
 using Selbera.ExpressionCal;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -57,6 +57,8 @@ using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureUnit = Selbera.Domain.Thermology.TemperatureUnit;
 using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Device.PCB

@@ -25,6 +25,9 @@ using Selbera.Comm.Devices.PCB.Data;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Cal2.Device;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.T05
 {

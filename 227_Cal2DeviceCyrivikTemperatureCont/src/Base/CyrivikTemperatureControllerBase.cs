@@ -40,6 +40,8 @@ using Cal2.MetrologyBase.Electrics;
 using Cal2.MetrologyBase.QualityIndicators;
 
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.CyrivikTemperatureController.Base
 {

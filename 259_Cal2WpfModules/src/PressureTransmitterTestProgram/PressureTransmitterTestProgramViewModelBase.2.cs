@@ -33,6 +33,8 @@ using Cal2.DataAccess;
 using Cal2.MetrologyBase.PressureUnitSupport;
 using Cal2.Wpf.Modules.UUT.DataModels;
 using System.Threading;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 {

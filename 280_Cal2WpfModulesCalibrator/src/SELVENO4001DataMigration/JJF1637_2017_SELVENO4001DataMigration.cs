@@ -23,6 +23,7 @@ using Cal2.Wpf.Models.CalibratorControllerModel;
 using Cal2.Wpf.Modules.Calibrator.ViewModels;
 
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
 {

@@ -13,6 +13,7 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
 {
     /// <summary>

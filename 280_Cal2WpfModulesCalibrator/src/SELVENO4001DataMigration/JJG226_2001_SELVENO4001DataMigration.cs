@@ -23,6 +23,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.SettingData;
 using Cal2.Wpf.Business.Calibrator;
 using Cal2.Core.Logger;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
 {
     public class JJG226_2001_SELVENO4001DataMigration : ThermometerSELVENO4001DataMigration

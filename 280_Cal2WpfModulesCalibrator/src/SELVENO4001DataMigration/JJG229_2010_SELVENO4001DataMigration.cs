@@ -18,6 +18,7 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration

@@ -13,6 +13,7 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
 {

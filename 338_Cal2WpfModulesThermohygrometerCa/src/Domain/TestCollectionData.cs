@@ -7,6 +7,8 @@ using Selbera.Utility;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain;
 using Cal2.Util;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
 {

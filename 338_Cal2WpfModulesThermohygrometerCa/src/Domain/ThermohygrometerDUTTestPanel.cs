@@ -42,6 +42,7 @@ using Selbera.DynamicDataDisplay.Controls.Points;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.UUTInfo.Thermohygrometer;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Setting;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
 {

@@ -46,6 +46,7 @@
   using Selbera.Domain.Thermology;
   using Microsoft.Research.DynamicDataDisplay;
   using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items;
+using Unit = Selbera.Domain.Unit;
 
   namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels
   {

@@ -16,6 +16,9 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.Humiditys;
 using Cal2.DomainModel.Common;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using PhysicalQuantityRange = Cal2.MetrologyBase.PhysicalQuantityRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace BrasaVo.Converter.TaskPropertyParsers
 {

@@ -12,6 +12,8 @@ using Selbera.Domain.Thermology;
 using Selbera.Domain.PropertyTypes;
 using System.Collections.ObjectModel;
 using Cal2.MetrologyBase.Humiditys;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
 
 namespace Cal2.DomainModel.Calibration.CalibrationPoint
 {

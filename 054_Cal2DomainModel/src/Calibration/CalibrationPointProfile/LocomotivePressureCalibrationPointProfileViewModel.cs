@@ -14,6 +14,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Selbera.Domain;
+using Unit = Cal2.MetrologyBase.Unit;
 
 namespace Cal2.DomainModel.Calibration.CalibrationPointProfile
 {

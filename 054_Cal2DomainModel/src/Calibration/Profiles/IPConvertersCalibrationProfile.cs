@@ -8,6 +8,8 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase;
 using Selbera.Domain;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.Profiles
 {

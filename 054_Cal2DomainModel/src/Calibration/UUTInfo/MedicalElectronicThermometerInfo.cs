@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Cal2.DomainModel.Temperatures;
 using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase.Temperatures;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo
 {

@@ -14,6 +14,8 @@ using Cal2.MetrologyBase.Temperatures;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using Cal2.Util;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo
 {

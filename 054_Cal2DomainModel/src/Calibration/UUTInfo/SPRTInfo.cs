@@ -9,6 +9,8 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
     using System.Collections.Generic;
     using System.Linq;
     using Cal2.Device.Base.TemperatureMultipexSwitch;
+    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+    using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
     /// <summary>
     /// 标准铂电阻温度计

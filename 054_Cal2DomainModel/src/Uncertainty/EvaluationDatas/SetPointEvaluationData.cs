@@ -16,6 +16,10 @@ using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Pressure = Cal2.MetrologyBase.Pressure;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
+using UnitConverter = Selbera.Domain.UnitConverter;
 
 namespace Cal2.DomainModel.Uncertainty.EvaluationDatas
 {

@@ -13,6 +13,10 @@ using Cal2.DomainModel.TestConfiguration;
 using Selbera.Domain.Mechanics;
 using Cal2.DomainModel.Equipment;
 using Cal2.DomainModel.Calibration.UUTInfo;
+using Pressure = Cal2.MetrologyBase.Pressure;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
+using UnitConverter = Selbera.Domain.UnitConverter;
 
 namespace Cal2.DomainModel.Uncertainty.EvaluationDatas
 {

@@ -10,6 +10,7 @@ using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using System.Collections.ObjectModel;
 using Cal2.MetrologyBase;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
 {

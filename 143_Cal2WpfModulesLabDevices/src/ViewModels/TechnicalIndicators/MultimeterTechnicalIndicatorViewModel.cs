@@ -9,6 +9,7 @@ using Selbera.Domain.Thermology;
 using Selbera.Domain;
 using System.Collections.ObjectModel;
 using Cal2.MetrologyBase;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
 {

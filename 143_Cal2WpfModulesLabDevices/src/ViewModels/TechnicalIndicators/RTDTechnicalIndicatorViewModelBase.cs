@@ -37,6 +37,8 @@ using Cal2.Device.DeviceError;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Helpers;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators {
     /// <summary>

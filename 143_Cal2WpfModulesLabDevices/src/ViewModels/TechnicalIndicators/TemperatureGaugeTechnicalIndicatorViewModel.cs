@@ -23,6 +23,8 @@ using Cal2.Wpf.Modules.LabDevices.Contracts;
 using Cal2.Wpf.Modules.LabDevices.View;
 using Cal2.Windows.Services.Interfaces;
 using System.Windows;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
 {

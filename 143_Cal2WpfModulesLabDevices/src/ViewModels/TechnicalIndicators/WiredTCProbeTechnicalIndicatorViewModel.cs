@@ -20,6 +20,8 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators

@@ -26,6 +26,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.DataAccess.Config;
 using Cal2.Device.Base.ConfigurableDevice;
 using Cal2.DomainModel.Common.Validation;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TempFieldProbe
 {

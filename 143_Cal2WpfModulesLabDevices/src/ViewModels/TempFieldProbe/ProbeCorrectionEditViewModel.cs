@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TempFieldProbe
 {

@@ -16,6 +16,7 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Instrument = Selbera.ACal.Dto.Instruments.Instrument;
+using Unit = Selbera.Domain.Unit;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {

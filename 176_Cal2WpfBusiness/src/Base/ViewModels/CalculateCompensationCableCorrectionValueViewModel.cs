@@ -16,6 +16,9 @@ using Cal2.MetrologyBase.Temperatures.Conversions;
 using Selbera.Domain.Electricity;
 using Selbera.Domain;
 using Cal2.MetrologyBase.Temperatures;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Business.Base.ViewModels {
     public class CalculateCompensationCableCorrectionValueViewModel : ViewModel {

@@ -13,6 +13,14 @@ using Cal2.MetrologyBase.Humiditys;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
+using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
+using Current = Cal2.MetrologyBase.Electricity.Current;
+using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
+using VoltageRange = Cal2.MetrologyBase.Electricity.VoltageRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Business.Base.ViewModels
 {

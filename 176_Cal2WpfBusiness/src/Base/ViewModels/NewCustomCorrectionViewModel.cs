@@ -16,6 +16,8 @@ using System.ComponentModel.Composition;
 using Cal2.Wpf.ModuleBase.DeviceAccess;
 using Cal2.DomainModel;
 using Selbera.Domain;
+using PhysicalQuantityRange = Cal2.MetrologyBase.PhysicalQuantityRange;
+using UnitConverter = Selbera.Domain.UnitConverter;
 
 namespace Cal2.Wpf.Business.Base.ViewModels
 {

@@ -25,6 +25,7 @@ using ExtensionNET;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
 using Unit = Selbera.Domain.Unit;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.Wpf.Business.Base.ViewModels
 {

@@ -13,6 +13,7 @@ using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
 using Selbera.ExpressionCal;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Wpf.Business.Base.ViewModels
 {

@@ -13,6 +13,7 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Wpf.Business.Base.ViewModels
 {

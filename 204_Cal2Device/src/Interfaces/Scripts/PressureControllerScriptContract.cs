@@ -12,6 +12,8 @@ using Newtonsoft.Json;
 using Binder = Microsoft.CSharp.RuntimeBinder.Binder;
 using Unit = Selbera.Domain.Unit;
 using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
+using Pressure = Cal2.MetrologyBase.Pressure;
+using PressureRange = Cal2.MetrologyBase.PressureRange;
 
 namespace Cal2.Device.Interfaces.Scripts
 {

@@ -38,6 +38,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
     using Selbera.Comm.Devices.APC2.Task.Serialization.ManualSource;
     using Selbera.Comm.Devices.APC2.Task.Types;
     using Selbera.Domain;
+    using Unit = Selbera.Domain.Unit;
     #endregion
     public partial class APC2TaskImportViewModel : TaskImportBaseViewModel
     {

@@ -28,6 +28,7 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Settings;
 using Cal2.Util;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {

@@ -61,6 +61,7 @@ using Selbera.Comm.Devices.APC2.Task.Types;
 using Selbera.Comm.Devices.APC2.Task.Xfers;
 using Selbera.Domain;
 using Selbera.Peripheral;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {

@@ -23,6 +23,7 @@ using Selbera.Comm.Devices.APC2.Task.Types;
 using Selbera.Domain;
 using DICGasType = Selbera.Comm.Devices.APC2.Task.Serialization.Base.DICGasType;
 using TestInfo = Cal2.DomainModel.Calibration.Generic.TestInfo;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {

@@ -43,6 +43,7 @@ using Cal2.Wpf.Business.Base.BusinessEntity;
 using Selbera.Comm.Devices.Data.TAU;
 using Selbera.Metrology.Temperature.Thermometers.Sensors;
 using Cal2.Metrology.Temperature.Thermometers.Standards;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 {

@@ -13,6 +13,7 @@ using Selbera.Domain;
 using Cal2.Wpf.ModuleBase;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {

@@ -52,6 +52,7 @@ using Cal2.DomainModel.Calibration.UUTInfo.Annunciator;
 using Cal2.DomainModel.Calibration.UUTInfo.Valve;
 using Cal2.DomainModel.Calibration.UUTInfo.Contact;
 using Selbera.Comm.Devices.DPCEX;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {

@@ -18,6 +18,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Cal2.DomainModel.Calibration.CalibrationRecord.ProcessCalibrationRecord.FlowCalRecord;
 using Cal2.DataAccess;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {

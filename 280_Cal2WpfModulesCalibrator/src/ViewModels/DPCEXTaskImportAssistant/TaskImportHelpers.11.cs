@@ -25,6 +25,7 @@ using Selbera.Domain;
 using Selbera.Domain.Pressure;
 using Selbera.Domain.Thermology;
 using Cal2.Wpf.ModuleBase;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant

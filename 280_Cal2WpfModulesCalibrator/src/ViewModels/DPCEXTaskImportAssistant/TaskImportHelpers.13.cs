@@ -19,6 +19,8 @@ using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
+using Unit = Selbera.Domain.Unit;
+using UnitConverter = Selbera.Domain.UnitConverter;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {

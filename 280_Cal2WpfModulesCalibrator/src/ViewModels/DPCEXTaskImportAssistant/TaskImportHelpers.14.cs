@@ -18,6 +18,7 @@ using System.Linq;
 using Selbera.Domain;
 using Selbera.Domain.Pneumatics;
 using Selbera.Domain.Thermology;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {

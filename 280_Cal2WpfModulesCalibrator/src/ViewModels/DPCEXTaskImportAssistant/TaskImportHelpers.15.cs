@@ -32,6 +32,7 @@ using Cal2.DataAccess;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Cal2.MetrologyBase;
+using UnitConverter = Selbera.Domain.UnitConverter;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {

@@ -23,6 +23,7 @@ using Cal2.DataAccess.Config;
 using Selbera.Comm.Devices.DPCEX;
 
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {

@@ -14,6 +14,7 @@ using System;
 using System.Collections.ObjectModel;
 using Cal2.Util;
 using Selbera.Comm.Devices.DPC2;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant

@@ -20,6 +20,7 @@ using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.DPCEX;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {

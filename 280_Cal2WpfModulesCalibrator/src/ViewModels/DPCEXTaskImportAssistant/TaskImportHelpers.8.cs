@@ -25,6 +25,8 @@ using Selbera.Comm.Devices.DPCEX;
 using Selbera.Comm.Devices.TAU;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Unit = Selbera.Domain.Unit;
+using UnitConverter = Selbera.Domain.UnitConverter;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {

@@ -24,6 +24,7 @@ using System.Linq;
 using Selbera.Comm.Data.DPC;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

@@ -31,6 +31,7 @@ using Selbera.Domain;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Selbera.Comm.Data.DPC;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

@@ -30,6 +30,9 @@ using Selbera.Comm.Data.Model;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.Pressure;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 {

@@ -42,6 +42,8 @@ using Newtonsoft.Json;
 using ICVD = Selbera.Comm.Devices.TAU.ICVD;
 using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 using Convert = System.Convert;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 {

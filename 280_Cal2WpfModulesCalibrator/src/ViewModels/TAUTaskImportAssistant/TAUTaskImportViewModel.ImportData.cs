@@ -12,6 +12,7 @@ using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Data.TAU;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 {

@@ -5,6 +5,8 @@ using Cal2.Wpf.ModuleBase.Scripts;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
 using Selbera.Domain.Mechanics;
+using Pressure = Cal2.MetrologyBase.Pressure;
+using PressureRange = Cal2.MetrologyBase.PressureRange;
 
 // ReSharper disable once CheckNamespace
 namespace Cal2.Device.Interfaces.Scripts

@@ -40,6 +40,7 @@ using Cal2.Wpf.ModuleBase.ViewModel;
 using Cal2.Wpf.ModuleBase.ViewModel.TestProgramBase;
 using Cal2.Wpf.ModuleBase.Service;
 using Cal2.Wpf.ModuleBase;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base

@@ -32,6 +32,7 @@ using Selbera.DynamicDataDisplay.Controls.Charts;
 using Selbera.DynamicDataDisplay.Controls.Lines;
 using Selbera.DynamicDataDisplay.Controls.Points;
 using Cal2.Wpf.Modules.TestProgramBase;
+using Unit = Selbera.Domain.Unit;
 
 #endregion
 

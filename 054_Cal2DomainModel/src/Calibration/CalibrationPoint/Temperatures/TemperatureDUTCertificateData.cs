@@ -9,6 +9,9 @@ using System.Linq;
 using Selbera.Domain;
 using Selbera.Domain.Temperature;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.CalibrationPoint.Temperatures
 {

@@ -6,6 +6,7 @@ using Cal2.Util;
 using Cal2.Wpf.Mvvm;
 using System.Collections.ObjectModel;
 using Selbera.Domain.Electricity;
+using Current = Cal2.MetrologyBase.Electricity.Current;
 
 namespace Cal2.DomainModel.Calibration.CalibrationPoint.Temperatures
 {

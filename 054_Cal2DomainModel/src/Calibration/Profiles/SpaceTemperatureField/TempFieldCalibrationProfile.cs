@@ -8,6 +8,7 @@ using Selbera.Domain;
 using Cal2.DomainModel.TestConfiguration.FieldModelConfig;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.Profiles.SpaceTemperatureField
 {

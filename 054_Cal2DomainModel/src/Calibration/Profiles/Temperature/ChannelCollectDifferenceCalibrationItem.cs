@@ -11,6 +11,7 @@ using System.Collections.ObjectModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.DomainModel.Calibration.Profiles.Temperature
 {

@@ -7,6 +7,7 @@ using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.DomainModel.Calibration.Profiles.Temperature
 {

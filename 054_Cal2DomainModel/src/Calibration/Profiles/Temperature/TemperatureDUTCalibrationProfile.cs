@@ -17,6 +17,7 @@ using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.Profiles.Temperature
 {

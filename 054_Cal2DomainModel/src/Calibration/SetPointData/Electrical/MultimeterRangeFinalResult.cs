@@ -7,6 +7,8 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Multimeter.Accuracy;
 using Cal2.Util;
 using Selbera.Domain;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using UnitConverter = Selbera.Domain.UnitConverter;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Electrical
 {

@@ -15,6 +15,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.SpaceTemperatureField;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.SpaceTemperatureField
 {

@@ -13,6 +13,8 @@ using Selbera.Domain.Thermology;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.SpaceTemperatureField;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.SpaceTemperatureField
 {

@@ -10,6 +10,8 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.ExpressionCal;
 using Cal2.Util;
 using Cal2.MetrologyBase.Accuracy;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

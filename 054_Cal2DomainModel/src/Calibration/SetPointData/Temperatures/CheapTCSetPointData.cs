@@ -18,6 +18,8 @@ using Cal2.MetrologyBase.DataParser;
 using Cal2.MetrologyBase.Archivers;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.DomainModel.Calibration;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

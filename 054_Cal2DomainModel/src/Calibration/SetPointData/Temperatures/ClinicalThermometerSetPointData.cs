@@ -12,6 +12,8 @@ using Cal2.Util;
 using Cal2.DomainModel.Calibration.DataCollection;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using System.Xml.Serialization;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -14,6 +14,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Xml.Serialization;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -8,6 +8,8 @@ using Cal2.Util;
 using System;
 using System.Linq;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -10,6 +10,8 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain.Thermology;
 using Cal2;
 using Newtonsoft.Json;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -16,6 +16,8 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.Util;
 using Cal2.DomainModel.Stages;
 using Cal2.DomainModel.Server;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

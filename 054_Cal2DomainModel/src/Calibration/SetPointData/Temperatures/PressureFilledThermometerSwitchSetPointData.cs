@@ -9,6 +9,8 @@ using Cal2.Util;
 using Selbera.Domain.Thermology;
 using Cal2.Metrology;
 using System.Xml.Serialization;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -17,6 +17,8 @@ using Cal2.MetrologyBase.Accuracy;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -16,6 +16,7 @@ using Cal2.MetrologyBase.Accuracy;
 using Cal2.DomainModel.Calibration.Mode.Setting;
 using Cal2.DomainModel.Calibration.Mode.Setting.Temperatures;
 using Cal2.DomainModel.Temperatures;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -12,6 +12,7 @@ using Cal2.DomainModel.Calibration.DataCollection;
 using System.Xml.Serialization;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -15,6 +15,7 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Selbera.Domain.Thermology;
 using Cal2.Metrology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

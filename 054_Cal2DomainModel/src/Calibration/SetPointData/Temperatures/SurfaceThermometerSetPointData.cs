@@ -12,6 +12,8 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.SignalDevices;
 using Cal2.IocConfig;
 using System.Xml.Serialization;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

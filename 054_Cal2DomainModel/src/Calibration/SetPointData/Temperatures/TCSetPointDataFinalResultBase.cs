@@ -10,6 +10,7 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Accuracy;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

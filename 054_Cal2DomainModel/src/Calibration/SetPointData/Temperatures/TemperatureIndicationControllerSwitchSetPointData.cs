@@ -6,6 +6,7 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -19,6 +19,7 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.Pressures;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -9,6 +9,7 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.TestConfiguration;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

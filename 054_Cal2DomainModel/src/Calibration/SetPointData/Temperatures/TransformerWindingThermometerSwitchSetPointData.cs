@@ -13,6 +13,8 @@ using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase;
 
 using Resx = Cal2.DomainModel.Calibration.SetPointData.Resources.getTextResource;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -20,6 +20,7 @@ using System.Text;
 using Selbera.Domain;
 using Selbera.Domain.Temperatures;
 using Selbera.Domain.Thermology;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -18,6 +18,7 @@ using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -22,6 +22,7 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -26,6 +26,7 @@ using Cal2.DomainModel.ModuleConfiguration;
 using Cal2.DomainModel.ModuleConfiguration.Uncertainty.Temperature;
 
 using Cal2.DomainModel.Calibration.TestData;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -20,6 +20,7 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.DUTInfo;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -18,6 +18,7 @@ using Cal2.DomainModel.Calibration.UUTInfo.Noise;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -20,6 +20,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain;
 using System;
 using System.Text;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -28,6 +28,7 @@ using System.Text;
 using Cal2.DomainModel.Calibration.SetPointData.Pressures;
 using Selbera.Global;
 using PhysicalQuantity = Selbera.Domain.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -18,6 +18,7 @@ using Selbera.Domain;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.Util;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

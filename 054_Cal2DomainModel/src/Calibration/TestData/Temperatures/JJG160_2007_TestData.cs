@@ -24,6 +24,9 @@ using TDAP.Interfaces.DeviceInterface;
 using TDAP.Common;
 using CalroLix;
 using PhysicalQuantity = Selbera.Domain.PhysicalQuantity;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

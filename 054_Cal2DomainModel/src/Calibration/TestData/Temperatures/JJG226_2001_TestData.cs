@@ -24,6 +24,7 @@ using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Uncertainty.Components.SetPointDeviations;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {
     [Serializable]

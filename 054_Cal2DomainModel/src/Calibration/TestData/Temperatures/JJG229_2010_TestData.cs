@@ -24,6 +24,7 @@ using System;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Util.Log;
 using PhysicalQuantity = Selbera.Domain.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

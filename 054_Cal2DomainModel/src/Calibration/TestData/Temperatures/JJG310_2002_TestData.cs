@@ -38,6 +38,7 @@ using Selbera.Domain.Signal;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Base.Utility;
 using Cal2.Devices.TDAP.Device;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -27,6 +27,7 @@ using System.Linq.Expressions;
 using System.Text;
 using System.Windows;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -29,6 +29,7 @@ using Cal2.Wpf.ModuleBase;
 using System.Reflection;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using TemperatureUnit = Selbera.Domain.Thermology.TemperatureUnit;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

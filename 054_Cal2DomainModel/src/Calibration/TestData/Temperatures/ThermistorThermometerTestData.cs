@@ -22,6 +22,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

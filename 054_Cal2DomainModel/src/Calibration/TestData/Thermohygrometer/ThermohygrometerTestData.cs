@@ -20,6 +20,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Thermohygrometer
     using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
     using Cal2.MetrologyBase;
     using Selbera.Domain;
+    using Unit = Selbera.Domain.Unit;
 
     [Serializable]
     public abstract class ThermohygrometerTestData : TestDataBase

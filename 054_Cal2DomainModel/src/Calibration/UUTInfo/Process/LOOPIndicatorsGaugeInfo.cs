@@ -15,6 +15,7 @@ using Cal2.Wpf.Strings;
 using Selbera.Domain;
 using Selbera.Platform;
 using Selbera.Platform.Extensions;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {

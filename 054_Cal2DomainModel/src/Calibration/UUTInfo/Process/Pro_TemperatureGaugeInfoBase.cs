@@ -21,6 +21,7 @@ using Cal2.DomainModel.Pressures;
 using Cal2.DomainModel.Temperatures.Thermometer;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Cal2.DomainModel.Calibration.Model;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {

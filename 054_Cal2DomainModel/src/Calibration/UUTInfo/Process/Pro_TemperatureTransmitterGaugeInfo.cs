@@ -6,6 +6,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.Temperatures;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {

@@ -6,6 +6,7 @@ using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Util;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process {
     /// <summary>

@@ -33,6 +33,9 @@ using Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator.UncertaintyAnalysis.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
+using UnitConverter = Selbera.Domain.UnitConverter;
 
 namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
 {

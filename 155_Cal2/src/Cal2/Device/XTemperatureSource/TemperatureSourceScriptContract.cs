@@ -8,6 +8,8 @@ using Newtonsoft.Json;
 using System.Diagnostics;
 using System.Dynamic;
 using Cal2.Wpf.ModuleBase.Scripts;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 namespace Cal2.Device.XTemperatureSource
 {
 	/// <summary>

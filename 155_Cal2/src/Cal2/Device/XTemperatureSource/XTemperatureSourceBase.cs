@@ -25,6 +25,7 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Selbera.Comm.TemperatureControllers.Fluke;
 using Cal2;
+using Unit = Cal2.MetrologyBase.Unit;
 
 namespace Cal2.Device.XTemperatureSource
 {

@@ -12,6 +12,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items
 {

@@ -17,6 +17,8 @@ using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
 {

@@ -16,6 +16,7 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Core.Services;
 using Cal2.Wpf.ModuleBase.Localization;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
 {

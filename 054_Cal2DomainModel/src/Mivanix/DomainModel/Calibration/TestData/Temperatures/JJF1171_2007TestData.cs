@@ -27,6 +27,8 @@ using Cal2.DomainModel.Uncertainty.CurveFitting.SupportVariable;
 using Cal2.Util.DomainProxyService;
 using Cal2.Util;
 using Cal2.DomainModel.TestConfiguration;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 #endregion Using Directives
 

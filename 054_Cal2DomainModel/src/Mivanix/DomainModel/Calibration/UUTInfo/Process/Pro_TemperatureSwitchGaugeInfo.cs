@@ -17,6 +17,7 @@ using Cal2.Basic.Copy;
 using System.Xml.Serialization;
 using Cal2.Wpf.Helpers.UserControls;
 using Selbera.Domain.Electricity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {

@@ -44,6 +44,8 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Input;
 using Selbera.Domain;
+using Unit = Cal2.MetrologyBase.Unit;
+using UnitConverter = Cal2.MetrologyBase.UnitConverter;
 
 namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
 {

@@ -37,6 +37,7 @@ using Cal2.Device.ConSTCommunication;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.DomainModel.TestConfiguration;
+using Unit = Selbera.Domain.Unit;
 
 
 

@@ -70,6 +70,8 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Selbera.Domain;
     using Selbera.Domain.Thermology;
     using Cal2.Wpf.Business.Base.ViewModels;
+    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+    using Unit = Selbera.Domain.Unit;
 
 
     public abstract class TemperatureDataProgramViewModelBase : DataProgramViewModelBase

@@ -31,6 +31,7 @@ using Selbera.Domain.Thermology;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Core.Services;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 {

@@ -52,6 +52,9 @@ using Cal2.Device.Interfaces.Temperatures.SolutionDevice;
 using Cal2.Device.Interfaces.Temperatures.Function;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Temperatures;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 #endregion
 

@@ -29,6 +29,8 @@ using Cal2.Device.Base.Multimeters;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Util;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {

@@ -29,6 +29,7 @@ using Cal2.Device.Base;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Exceptions;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {

@@ -23,6 +23,8 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Selbera.Domain;
 using Cal2.Device.Base;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {

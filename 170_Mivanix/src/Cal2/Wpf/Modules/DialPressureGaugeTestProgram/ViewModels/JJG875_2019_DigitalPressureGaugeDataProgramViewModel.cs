@@ -36,6 +36,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
+using Unit = Cal2.MetrologyBase.Unit;
 
 
 

@@ -32,6 +32,7 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.Uncertainty;
 using Cal2.Windows.Interfaces;
 using Cal2.Util;
+using Unit = Cal2.MetrologyBase.Unit;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 {

@@ -29,6 +29,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
     using Cal2.Util;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Localization;
+    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
     /// <summary>
     /// NonShared makes MEF create a separate view model for every import, so per-run state such as

@@ -27,6 +27,8 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Selbera.Domain.Mechanics;
 using System.ComponentModel.Composition;
+using Pressure = Cal2.MetrologyBase.Pressure;
+using PressureRange = Cal2.MetrologyBase.PressureRange;
 
 #endregion
 

@@ -42,6 +42,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Wpf.ModuleBase.ModuleInitialization;
     using Selbera.Domain;
     using Selbera.Domain.Thermology;
+    using Unit = Selbera.Domain.Unit;
 
     public abstract partial class ProcessTestProgramBaseViewModel : TestProgramViewModelBase
     {

@@ -80,6 +80,7 @@ using System.Net.NetworkInformation;
 using Cal2.Device.Base.Exceptions;
 using Cal2.Wpf.Modules.CalibrationCenter.ViewModels;
 using Cal2.Wpf.RightWindow;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {

@@ -32,6 +32,7 @@ using Selbera.Domain.Electricity;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.Thermology;
 using Unit = Selbera.Domain.Unit;
+using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {

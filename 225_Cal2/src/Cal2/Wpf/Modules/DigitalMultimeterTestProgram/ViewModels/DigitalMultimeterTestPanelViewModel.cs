@@ -41,6 +41,8 @@ using System.Text;
 using System.Threading;
 
 using Selbera.Domain.Electricity;
+using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
+using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
 
 namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
 {

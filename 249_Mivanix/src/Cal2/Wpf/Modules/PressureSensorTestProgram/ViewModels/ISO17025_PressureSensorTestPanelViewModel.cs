@@ -30,6 +30,8 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Device;
 using Cal2.MetrologyBase;
 using Cal2.Device.Interfaces.Base;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
 {

@@ -36,6 +36,11 @@ using Cal2.DataAccess;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Chart;
 using Cal2.DynamicDataDisplay.Cal2Chart2D;
 using Cal2.Windows.Mvvm;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using PhysicalQuantityRange = Cal2.MetrologyBase.PhysicalQuantityRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.TemperatureController
 {

@@ -23,6 +23,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

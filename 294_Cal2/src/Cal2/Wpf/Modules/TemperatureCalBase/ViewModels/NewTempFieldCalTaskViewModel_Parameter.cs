@@ -20,6 +20,7 @@ using Cal2.Wpf.Modules.LabDevices.ViewModels.TempFieldProbe;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Selbera.Domain.Thermology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

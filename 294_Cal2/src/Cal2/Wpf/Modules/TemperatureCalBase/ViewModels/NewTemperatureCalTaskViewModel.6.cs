@@ -42,6 +42,7 @@ using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Selbera.Domain.Thermology;
 using Cal2.Wpf.Business.Helper;
 using Selbera.Domain;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -35,6 +35,7 @@ using Cal2.Wpf.Helpers.Converters.Unit;
 using Cal2.Device.Base;
 using Selbera.Domain;
 using Cal2.DataAccess.DataClass.Calibration;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -28,6 +28,8 @@ using Selbera.Domain;
 
 using Cal2.Util;
 using Cal2.Wpf.Modules.TemperatureCalBase.Setting.ViewModels;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 #endregion
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

@@ -60,6 +60,7 @@ using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Line;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Line.Group;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Point;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 #endregion
 

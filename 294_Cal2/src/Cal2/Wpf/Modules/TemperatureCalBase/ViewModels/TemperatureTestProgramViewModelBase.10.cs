@@ -51,6 +51,8 @@ using Cal2.Util.System;
 using Selbera.Domain.Thermology;
 using Cal2.Wpf.Modules.Helper.Helpers;
 using Cal2.Wpf.Business.Base;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

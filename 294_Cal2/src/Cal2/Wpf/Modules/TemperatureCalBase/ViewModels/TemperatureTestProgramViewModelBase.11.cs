@@ -44,6 +44,9 @@ using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Cal2Logger;
 using System.Diagnostics;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

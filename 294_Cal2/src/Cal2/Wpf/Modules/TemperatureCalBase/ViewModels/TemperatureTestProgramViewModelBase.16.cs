@@ -19,6 +19,7 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Helper;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.Dashboard.DataCollectorMethod;
 using Selbera.Domain;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels {
 	/// <summary>

@@ -33,6 +33,7 @@ using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using System.Threading;
 using Selbera.Domain;
 using Cal2;
+using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -29,6 +29,8 @@ using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

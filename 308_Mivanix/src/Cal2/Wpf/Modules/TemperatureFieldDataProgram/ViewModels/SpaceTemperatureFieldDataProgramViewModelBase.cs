@@ -26,6 +26,8 @@ using Selbera.Domain.Thermology;
 using Cal2.Util;
 using System.Linq;
 using Cal2.DomainModel.Calibration.UUTInfo;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.ViewModels

@@ -121,6 +121,7 @@ using Cal2.Core.Services;
 using Selbera.Domain.Thermology;
 using Selbera.Domain;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.ViewModels
 {

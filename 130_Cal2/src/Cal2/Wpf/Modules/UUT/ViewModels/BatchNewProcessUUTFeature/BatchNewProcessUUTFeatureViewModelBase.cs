@@ -28,6 +28,7 @@ using Selbera.Domain.Thermology;
 using Cal2.DomainModel.Proxies;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Util;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchNewProcessUUTFeature

@@ -17,6 +17,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Selbera.Domain.Thermology;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
 {

@@ -29,6 +29,7 @@ using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.ModuleBase.Localization;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Windows;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
 {

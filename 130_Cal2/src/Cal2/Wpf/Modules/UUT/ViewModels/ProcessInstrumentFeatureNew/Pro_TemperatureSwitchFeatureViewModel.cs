@@ -52,6 +52,7 @@ using Cal2.Wpf.Modules.UUT.Views;
 using Cal2.Wpf.Modules.UUT.Views.Process;
 using System.Collections.ObjectModel;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
 {

@@ -10,6 +10,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.UUT.Views.SpaceTemperatureField;
 using Cal2.Wpf.Business.ViewModels.SpaceTemperatureField;
 using Cal2.Wpf.Modules.UUT.ViewModels;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 namespace Cal2.Wpf.Modules.UUT.ViewModels.SpaceTemperatureFieldFeature
 {
     /// <summary>

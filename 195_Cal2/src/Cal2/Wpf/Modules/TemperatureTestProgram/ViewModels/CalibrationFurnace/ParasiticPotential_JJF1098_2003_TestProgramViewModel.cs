@@ -32,6 +32,8 @@ using Selbera.Domain;
 using Cal2.MetrologyBase;
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurnace
 {

@@ -20,6 +20,8 @@ using System;
 using System.Windows;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Selbera.Domain;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
 {

@@ -36,6 +36,8 @@ using System.Threading;
 using Cal2.MetrologyBase.Electricity.Conversions;
 using System.ComponentModel.Composition;
 using Cal2.DomainModel.TestConfiguration;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
 {
     /// <summary>

@@ -28,6 +28,7 @@ using Selbera.Infrastructures;
 using Cal2.DomainModel.TestConfiguration;
 using System.Windows;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
 {

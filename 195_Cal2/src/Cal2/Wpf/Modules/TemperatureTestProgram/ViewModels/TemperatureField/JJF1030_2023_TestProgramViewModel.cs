@@ -25,6 +25,8 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Exceptions;
 using Selbera.Domain;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
 {

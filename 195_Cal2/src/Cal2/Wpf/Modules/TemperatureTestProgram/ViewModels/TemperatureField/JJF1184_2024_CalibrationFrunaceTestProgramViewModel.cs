@@ -56,6 +56,7 @@ using Cal2.DomainModel.Calibration.UncertaintyAnalysis;
 using Cal2.DomainModel.Calibration.TestData.Others;
 using Cal2.Device.Shell;
 using Cal2.Wpf.Helpers.Container;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField {
     [PartCreationPolicy(CreationPolicy.NonShared)]

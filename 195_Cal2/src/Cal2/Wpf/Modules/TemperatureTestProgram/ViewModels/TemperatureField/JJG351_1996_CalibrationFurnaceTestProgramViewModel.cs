@@ -19,6 +19,8 @@ using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Localization;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField 

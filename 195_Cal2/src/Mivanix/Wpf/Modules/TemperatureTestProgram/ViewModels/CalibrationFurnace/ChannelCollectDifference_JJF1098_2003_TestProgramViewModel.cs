@@ -28,6 +28,8 @@ using System.Collections.ObjectModel;
 using Cal2.Windows.Interfaces;
 using System.Threading;
 using Cal2.Windows.Mvvm;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurnace
 {

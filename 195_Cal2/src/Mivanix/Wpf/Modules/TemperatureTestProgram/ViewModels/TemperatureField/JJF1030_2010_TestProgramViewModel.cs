@@ -25,6 +25,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Selbera.Domain;
 using System.Text;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
 {

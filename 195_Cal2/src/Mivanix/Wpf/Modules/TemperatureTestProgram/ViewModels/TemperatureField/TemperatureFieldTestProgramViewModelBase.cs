@@ -23,6 +23,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
     using System.Windows;
     using System.Windows.Media;
     using Selbera.Domain;
+    using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
     /// <summary>
     /// 温度场测试项目运行逻辑

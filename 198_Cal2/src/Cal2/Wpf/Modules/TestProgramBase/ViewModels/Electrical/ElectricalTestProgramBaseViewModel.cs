@@ -82,6 +82,8 @@ using Cal2.Device;
 using Cal2.Device.Base.Communications;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel.Calibration.UUTInfo;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using UnitConverter = Selbera.Domain.UnitConverter;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
 {

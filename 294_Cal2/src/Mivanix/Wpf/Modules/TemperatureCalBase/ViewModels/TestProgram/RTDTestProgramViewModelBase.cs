@@ -27,6 +27,8 @@ using Cal2.MetrologyBase.SpaceConverts;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.View_TC;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram
 {
