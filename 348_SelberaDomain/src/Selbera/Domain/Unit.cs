@@ -110,9 +110,10 @@ namespace Selbera.Domain
         /// <summary>
         /// Every name the unit is known by, the display text first.
         /// </summary>
-        public IList<string> Names
+        public List<string> Names
         {
-            get { return _names.AsReadOnly(); }
+            get { return _names; }
+            set { _names = value ?? new List<string>(); }
         }
 
         /// <summary>
