@@ -33,6 +33,7 @@ using Cal2.Dongles.Client.Interfaces;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
 using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 {

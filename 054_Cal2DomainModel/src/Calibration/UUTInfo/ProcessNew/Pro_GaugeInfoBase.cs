@@ -11,6 +11,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Logging;
 using Cal2.DomainModel.Common;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.ProcessNew
 {
