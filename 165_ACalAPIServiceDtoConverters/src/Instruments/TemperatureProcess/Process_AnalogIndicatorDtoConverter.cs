@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
+using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
 
 namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
 {

@@ -17,6 +17,7 @@ using Selbera.ACal.Dto.Instruments.TemperatureProcess;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.TemperatureProcess;
 using Selbera.Domain;
+using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
 
 namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
 {
