@@ -26,7 +26,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Metro.Localization;
 using Cal2.Util.SerializerHelper;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;

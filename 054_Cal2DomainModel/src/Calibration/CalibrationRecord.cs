@@ -6,7 +6,6 @@ using System.Text;
 
 using Cal2.Core;
 using Cal2.Windows.Mvvm;
-using Cal2.Metro.Profiles;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.TestConfiguration.CustomerConfigurations;

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using Cal2.Device.Base;
 using Cal2.Device.Devices.MTS;
-using Cal2.Metro.Logging;
-using Cal2.Metro.Services;
 using Cal2.Util;
 using Selbera.Domain;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ namespace Cal2.Wpf.Business.ExportData
     using Cal2.DomainModel.Calibration.TestData.SpaceTemperatureField;
     using Cal2.DomainModel.Calibration.TestData.TemperatureField;
     using Cal2.DomainModel.Calibration.UUTInfo;
-    using Cal2.Metro.Rule;
     using Cal2.MetrologyBase;
     using Cal2.SpreadSheet.CertificateTemplate;
     using Cal2.DomainModel.TestConfiguration;

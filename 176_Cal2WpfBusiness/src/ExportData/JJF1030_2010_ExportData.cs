@@ -22,7 +22,6 @@ using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.SS.Util;
-using Cal2.Metro.UI;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metro.Physical;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;

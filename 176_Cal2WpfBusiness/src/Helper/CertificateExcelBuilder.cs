@@ -5,7 +5,6 @@ using Cal2.DomainModel.Helpers;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.DomainModel.UUTConfiguration;
-using Cal2.Metro.ExpressionCalculateModule;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.TemplateScripts;

@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using System.Reflection;
-using Cal2.Metro.Messaging;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.ModuleBase;

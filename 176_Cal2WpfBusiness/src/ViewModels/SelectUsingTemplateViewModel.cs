@@ -1,6 +1,5 @@
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metro.Interfaces;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.Views;
 using Cal2.Wpf.ModuleBase;

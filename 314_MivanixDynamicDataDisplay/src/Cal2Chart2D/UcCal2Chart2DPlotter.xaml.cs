@@ -18,7 +18,6 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
     using Microsoft.Research.DynamicDataDisplay.DataSources;
     using Microsoft.Research.DynamicDataDisplay.PointMarkers;
     using Microsoft.Research.DynamicDataDisplay.ViewportRestrictions;
-    using Microsoft.Research.DynamicDataDisplay.Common;
 
     using Cal2.DynamicDataDisplay.Interfaces;
     using Cal2.DynamicDataDisplay.Cal2Chart2D.Point;

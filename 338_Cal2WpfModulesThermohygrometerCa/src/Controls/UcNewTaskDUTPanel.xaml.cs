@@ -4,7 +4,6 @@ using Cal2.Wpf.Business.Base.ViewModels.Temperature;
 using Cal2.Wpf.Business.Base.ViewModels.UUT;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Business.Base;
-using Metro.Presentation.Controls;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Dialogs;
 using Cal2.Wpf.Business.Base.ViewModels.Humidity;

@@ -6,7 +6,6 @@ using Media = System.Windows.Media;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Business.Base.ViewModels.Thermohygrometer;
 using Cal2.Wpf.Business.Base;
-using Metro.Presentation.Controls;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;

@@ -4,7 +4,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Modules.HomePage.ShortCut;
 using Cal2.Wpf.Business.BusinessLogic;
-using Cal2.Metro.Interfaces;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Security;
 using Cal2.Wpf.ModuleBase.Configuration;

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Microsoft.Research.DynamicDataDisplay.Filters;
 using Selbera.DynamicDataDisplay.Controls.Charts;
 using Selbera.DynamicDataDisplay.Controls.Interfaces;
 using Selbera.DynamicDataDisplay.Controls.Points;

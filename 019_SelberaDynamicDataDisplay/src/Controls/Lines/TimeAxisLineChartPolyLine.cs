@@ -7,7 +7,6 @@ using Selbera.DynamicDataDisplay.Controls.Interfaces;
 using Selbera.DynamicDataDisplay.Controls.Points;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
-using Microsoft.Research.DynamicDataDisplay.Charts.Markers;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
 using Microsoft.Research.DynamicDataDisplay.PointMarkers;
 using System.Runtime.CompilerServices;
@@ -16,7 +15,6 @@ using System;
 using System.Collections;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Threading;
-using Microsoft.Research.DynamicDataDisplay.Charts.Strategies;
 using Selbera.DynamicDataDisplay.Controls.Charts;
 using Selbera.DynamicDataDisplay.Controls.ElementData;
 

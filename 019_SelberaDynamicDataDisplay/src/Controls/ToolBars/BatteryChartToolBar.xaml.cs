@@ -6,7 +6,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
-using Microsoft.Research.DynamicDataDisplay.Common;
 using Selbera.DynamicDataDisplay.Controls.Charts;
 using Selbera.DynamicDataDisplay.Controls.Interfaces;
 

@@ -16,7 +16,6 @@ using System.Windows.Controls.Primitives;
 using Cal2.Wpf.Commands;
 using Cal2.Util;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Events;
-using DynamicDataDisplay;
 using Cal2.Metro.Controls;
 using Cal2.Device.Base;
 

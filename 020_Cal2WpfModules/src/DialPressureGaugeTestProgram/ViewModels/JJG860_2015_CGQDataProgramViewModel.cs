@@ -40,7 +40,6 @@ using Cal2.Wpf.Modules.DataProgramBase.Controllers;
 using Cal2.DomainModel.TestConfiguration.InstrumentSetting;
 using Cal2.DomainModel.Calibration.Charts;
 using Cal2.MetrologyBase.EnumType;
-using Cal2.Metro.Work;
 using Cal2.UserPlugin.Data.Filiter;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels

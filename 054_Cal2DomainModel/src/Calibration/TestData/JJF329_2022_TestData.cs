@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.TestItemData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro;
-using Cal2.Metro.Evaluation;
 using Cal2.MetrologyBase;
 using Cal2.Util.Encoding;
 

@@ -17,7 +17,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
-using Cal2.Metro.Measurements;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.MetrologyBase.Humidities;

@@ -10,8 +10,6 @@ using Cal2.DomainModel.Utils.TestData;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.Basic;
 using Cal2.Metro;
-using Cal2.Metro.MeasureMethod;
-using Cal2.Metro.MeasureMethod.NumberConverter;
 using Cal2.MetrologyBase;
 using System.Linq;
 using System.Diagnostics;

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Windows.Mvvm;
 using Cal2.Metro.Controls;
-using Cal2.Metro.Commands;
-using Cal2.Metro.Core;
 
 namespace LorlaVex.Views
 {

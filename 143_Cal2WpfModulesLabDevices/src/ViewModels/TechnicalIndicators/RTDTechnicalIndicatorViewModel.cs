@@ -4,7 +4,6 @@ using Cal2.UserPlugin;
 using Cal2.Device.Interfaces.Temperatures;
 using System.Xml;
 using Cal2.DataAccess;
-using Cal2.Metro.Temperatures;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.MetrologyBase.TechnicalIndicator;

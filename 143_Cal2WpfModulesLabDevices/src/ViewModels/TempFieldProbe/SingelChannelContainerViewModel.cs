@@ -4,7 +4,6 @@ using Cal2.Dongles.Client.Interfaces;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metro.ConstDefine;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.LabDevices.NewUIView.DataCenter;

@@ -24,7 +24,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Core.Observer;
 using Cal2.Util;
-using Cal2.Metro.Converters;
 
 namespace Cal2.Wpf.Business.Base.ViewModels
 {

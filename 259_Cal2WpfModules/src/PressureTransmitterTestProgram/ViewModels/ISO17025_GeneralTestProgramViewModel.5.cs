@@ -42,8 +42,6 @@ using System.Windows.Controls;
 
 using Chart = Cal2Chart.Chart.ViewModels.Chart.ChartViewModelWithRangeSelector;
 
-using Cal2.Metro.Theme;
-using Cal2.Metro.Core;
 using Cal2.Util;
 
 using Cal2.Windows.Mvvm;

@@ -10,7 +10,6 @@ using System.Timers;
 using System.Threading;
 using System.Text;
 using Cal2.Wpf.Helpers;
-using Cal2.Metro.Theme;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.UI;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -34,7 +34,6 @@ using Cal2.DomainModel.Calibration.TestData.TemperatureCalibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData.TemperatureCalibration.PointData;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.ScaleConvert;
-using Cal2.Metro.Gauges;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.LabDevices;

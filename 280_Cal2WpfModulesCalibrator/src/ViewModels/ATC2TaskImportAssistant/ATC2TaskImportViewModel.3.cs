@@ -11,7 +11,6 @@ using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using S = Cal2.Wpf.Modules.Calibrator.Resources.Strings;
 using M = Cal2.Metro.Resources.Strings;
-using Cal2.Metro.Windows;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Selbera.Comm.Devices.ATCU.Task.Serialization;

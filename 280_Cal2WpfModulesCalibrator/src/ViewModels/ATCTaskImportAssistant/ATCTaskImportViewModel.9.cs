@@ -1,8 +1,6 @@
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metro.Helpers;
-using Cal2.Metro.Modules;
 using Cal2.Wpf.Helpers;
 using Selbera.Comm.Devices.ATC;
 

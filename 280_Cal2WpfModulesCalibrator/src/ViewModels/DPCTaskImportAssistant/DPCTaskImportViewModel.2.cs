@@ -1,4 +1,3 @@
-using Cal2.Metro.Styles;
 using Cal2.Wpf.Business.Base.Host544x;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;

@@ -21,8 +21,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Device.Base.CalPoint;
 using Cal2.Device.Base;
 using Cal2.Exceptions;
-using Cal2.Metro.Devices.DPCScanTask;
-using Cal2.Metro.Devices.DPC;
 
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData;

@@ -17,7 +17,6 @@ using Cal2.AbstractDevice;
 using Cal2.Wpf.ModuleBase.ProcessForm;
 using Cal2.DomainModel.AbstractClass;
 using Cal2.Metro.Controls;
-using Cal2.Metro.Controls.Controls;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Util.ExtensionMethods;
 using Cal2.Log;

@@ -6,8 +6,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metro.Core;
-using Cal2.Metro.Messaging;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.UncertaintyExpression;
 using Cal2.MetrologyBase.UncertaintyExpression.Item;

@@ -16,7 +16,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Devices;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metro.PseudoClasses;
 using Cal2.Util;
 using Cal2.Wpf.Controls.BasedPages;
 using Cal2.Wpf.Helpers.Extensions;

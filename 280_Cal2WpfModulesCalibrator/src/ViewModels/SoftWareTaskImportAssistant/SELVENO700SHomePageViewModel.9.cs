@@ -11,7 +11,6 @@ using Cal2.Wpf.Business.Business;
 using Cal2.Wpf.Business.Business.CalibrationSession.Helpers;
 using Cal2.Wpf.Business.Business.Operator.Helpers;
 using Cal2.Wpf.Helpers;
-using Cal2.Metro.ViewTools;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Commands;

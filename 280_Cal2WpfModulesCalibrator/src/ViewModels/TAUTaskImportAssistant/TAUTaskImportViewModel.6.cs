@@ -3,7 +3,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem.Temperatures.ThermostaticBath;
-using Cal2.Metro.Dialog;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Wpf.Helpers;
 using System.Linq;

@@ -23,7 +23,6 @@ using Cal2.DomainModel.Device.Dut;
 using Cal2.DomainModel.Dongle;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.Metro.BaseMetrologyProxies;
 using Cal2.Wpf.Controls.Extensions;
 using Cal2.Wpf.Helpers.Controls;
 using Cal2.Wpf.Helpers.Extensions;

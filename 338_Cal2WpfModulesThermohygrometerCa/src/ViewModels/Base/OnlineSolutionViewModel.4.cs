@@ -26,7 +26,6 @@ using Cal2.Presenter.ViewModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.FlowChart;
-using Cal2.Metro.Entity;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TestSolutions;

@@ -1,6 +1,5 @@
 using Cal2.Windows.Mvvm;
 using Cal2.Metro;
-using Cal2.Metro.Routine.Electrical;
 
 namespace Cal2.DomainModel.Calibration.Profiles.Electrical
 {

@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Core.Services;
 using Cal2.Core.ExceptionHandling;
-using Cal2.Metro.Constants;
 using Cal2.Util;
 using Cal2.Core.Logging;
 using System.Collections.ObjectModel;

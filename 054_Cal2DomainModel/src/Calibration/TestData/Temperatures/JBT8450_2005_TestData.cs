@@ -31,9 +31,7 @@ using Cal2.DomainModel.Calculator.Temperatures.UncertaintyCalculators.Transforme
 using Cal2.DomainModel.Calibration.TestItem.CalculateRecord;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.Correlations.Temperatures;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.Temperatures;
-using Cal2.Metro.Standards;
 using Cal2.MetrologyBase;
-using Cal2.Metro.Standards.Temperatures.CorrectionIndex;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
@@ -41,10 +39,8 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain;
 using Cal2.DomainModel.Metrology.Alert;
 using Cal2.DomainModel.Calibration.Temperatures.CalibrationModel;
-using Cal2.Metro.Standards.InstrumentFactors.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.TemperatureOnlyTests;
 using Selbera.Domain.expr;
-using Cal2.Metro.Standards.Climates;
 using Selbera.ExpressionCal.interpreter;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures

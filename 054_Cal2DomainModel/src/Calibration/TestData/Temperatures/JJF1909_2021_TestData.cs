@@ -12,7 +12,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Uncertainty.UncertainEvaluationSchemes;
-using Cal2.Metro.Calibration.UncertaintyEvaluation.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Helpers.Converter;

@@ -28,7 +28,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature.OldCustomProfiles;
 using Cal2.DomainModel.Uncertainty;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
-using Cal2.Metro.Logging;
 using Selbera.Domain;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures

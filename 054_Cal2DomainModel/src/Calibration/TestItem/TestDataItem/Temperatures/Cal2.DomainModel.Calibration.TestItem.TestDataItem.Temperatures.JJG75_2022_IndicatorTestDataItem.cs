@@ -4,7 +4,6 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Util;
-using Cal2.Metro.Accuracy;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;

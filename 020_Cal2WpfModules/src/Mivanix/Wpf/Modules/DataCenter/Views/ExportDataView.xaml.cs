@@ -1,6 +1,5 @@
 namespace Cal2.Wpf.Modules.DataCenter.Views
 {
-    using Cal2.Metro.Commands;
     using Cal2.Metro.Controls;
     using Cal2.Wpf.Modules.DataCenter.Resources;
     using Cal2.Wpf.Modules.DataCenter.ViewModels;

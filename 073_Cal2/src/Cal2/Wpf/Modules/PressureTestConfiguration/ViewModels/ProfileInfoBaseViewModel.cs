@@ -6,7 +6,6 @@ using System.Linq;
 using System.ComponentModel.Composition;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.MetrologyBase;
-using Cal2.Metro.ViewModels;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Device.Interfaces;
 using Cal2.Metro.Controls;
-using Cal2.Metro.Services;
 using Cal2.Windows.UI;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views

@@ -9,7 +9,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Services;
-using Cal2.Metro.Services;
 using Cal2.Metro.Controls;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;

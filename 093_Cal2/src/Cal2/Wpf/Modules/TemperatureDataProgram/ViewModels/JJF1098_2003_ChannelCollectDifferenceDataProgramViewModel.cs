@@ -11,7 +11,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.UUTInfo.Temperature;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DataAccess.Config;
-using Cal2.Metro.GUM;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.ModuleBase;

@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestItemDefinition;
-using Cal2.Metro.Physics;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Windows.Mvvm;

@@ -4,7 +4,6 @@ using System.Windows;
 using Cal2.Core.Services;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
-using Cal2.Metro.Instruments;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.TestItem.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;

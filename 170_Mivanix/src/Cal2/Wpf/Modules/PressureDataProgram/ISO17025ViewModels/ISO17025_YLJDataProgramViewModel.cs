@@ -32,7 +32,6 @@ using Cal2.Wpf.Modules.PressureDataProgram.ISOViewModels;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
 using Cal2Chart.Helper;
-using DynamicDataDisplay.Markers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

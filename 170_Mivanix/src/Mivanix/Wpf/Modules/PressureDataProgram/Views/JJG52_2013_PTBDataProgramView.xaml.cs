@@ -10,7 +10,6 @@ using System.Windows.Input;
 using Cal2.Util;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views;
 using Mivanix;
-using Cal2.Metro.Theme;
 using Cal2.Wpf.Business.Base;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.Views

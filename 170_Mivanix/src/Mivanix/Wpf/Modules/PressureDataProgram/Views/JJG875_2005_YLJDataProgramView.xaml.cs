@@ -8,7 +8,6 @@ using Cal2.Wpf.Modules.DataProgramBase.Interface;
 using System.Windows.Input;
 using Cal2.Util;
 using Mivanix;
-using Cal2.Metro.Theme;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.Views
 {

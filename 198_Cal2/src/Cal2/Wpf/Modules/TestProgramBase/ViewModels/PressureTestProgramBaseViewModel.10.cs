@@ -38,7 +38,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
-using Cal2.Metro.Controls.Chart;
 using Cal2.Device.Base.InstrumentRecognizer;
 using Cal2.Dongles.Client.Interfaces.Domain;
 

@@ -26,7 +26,6 @@ using Cal2.Dongles.Client.Interfaces;
 using Cal2.Misc;
 
 using Cal2.Metro;
-using Cal2.Metro.Dialogs;
 using Cal2.Wpf.Helpers;
 using Cal2.Logger;
 

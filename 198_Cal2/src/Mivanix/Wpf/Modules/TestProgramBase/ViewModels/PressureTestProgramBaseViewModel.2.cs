@@ -13,7 +13,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Text;
 using Cal2.MetrologyBase.Scanner;
-using Cal2.Metro.Test.Calibration;
 using Cal2.DataAccess;
 using Cal2.MetrologyBase;
 using Cal2.Utility.ZipCompress;

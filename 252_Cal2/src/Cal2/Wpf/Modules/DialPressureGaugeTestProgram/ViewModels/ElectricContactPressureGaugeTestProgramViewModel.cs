@@ -11,8 +11,6 @@ using System.Threading;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Logger;
-using Cal2.Metro.Collections;
-using Cal2.Metro.Extensions;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Util.Extensions;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Cal2.Metro.Controls;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.Metro.Windows;
 using Cal2.Wpf.Modules.TestProgramBase.Controls;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Controls

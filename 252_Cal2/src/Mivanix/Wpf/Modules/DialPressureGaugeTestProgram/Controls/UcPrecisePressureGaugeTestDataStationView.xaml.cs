@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Cal2.Metro.Controls;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.Metro.Windows;
 using System.Linq;
 using Cal2.Wpf.Modules.TestProgramBase.Controls;
 

@@ -13,7 +13,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration;
-using Metro.DialogManager;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.TemperatureController
 {

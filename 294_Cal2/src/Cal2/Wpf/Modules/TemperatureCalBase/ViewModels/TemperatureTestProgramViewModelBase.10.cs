@@ -13,7 +13,6 @@ using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestResult;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.TestConfiguration.TestSolution.Temperatures.Raw;
-using Cal2.Metro.Message;
 using Cal2.Wpf.Business.Base.Helper;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Helpers;

@@ -23,7 +23,6 @@ using Cal2.DomainModel.Device.DCDevice;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestItem;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Metro.Uncertainty;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.SpaceModel.Devices.Interfaces.Base;

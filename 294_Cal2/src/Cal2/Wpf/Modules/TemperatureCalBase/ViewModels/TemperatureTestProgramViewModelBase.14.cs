@@ -4,7 +4,6 @@ using Cal2.Device.Base.Multimeters;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DynamicDataDisplay;
-using Cal2.Metro.Units;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.SpaceModel.Temperature.Calibrations;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Media;
 using System.Windows.Threading;
-using DynamicDataDisplay;
 
 
 using Cal2.DynamicDataDisplay.Cal2Chart2D;

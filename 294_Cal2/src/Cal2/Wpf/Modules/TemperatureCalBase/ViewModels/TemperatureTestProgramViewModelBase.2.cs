@@ -21,7 +21,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Views;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using DynamicDataDisplay;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Selbera.Comm.Data.Common;

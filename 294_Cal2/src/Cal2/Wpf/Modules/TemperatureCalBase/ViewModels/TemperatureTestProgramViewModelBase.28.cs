@@ -40,7 +40,6 @@ using Selbera.Comm.Core.Data.DataDescriptor;
 using Cal2.Wpf.Modules.TestProgramBase.UserControls;
 using Cal2.Wpf.Modules.BaseData.Commands;
 using System.ComponentModel.Composition;
-using Cal2.Metro.Business.Temperatures;
 using Selbera.Comm.Data.Common;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

@@ -72,7 +72,6 @@ using Cal2.DataAccess.DataClass.UUTRepeatability;
 using Cal2.DataAccess.DataClass.UUTReproducibility;
 using Cal2.DataAccess.DataClass.UUTEvaluateMethods;
 
-using Cal2.Metro.Excel;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Helpers.Logging;

@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.MaintenanceSystem;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metro.FPU;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.MetrologyBase.Status;

@@ -2,7 +2,6 @@
 
 namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     using Cal2.Metro.Controls;
-    using Cal2.Metro.Theming;
     using Cal2.Wpf.ModuleBase.AttachProperty;
     using Cal2.Wpf.ModuleBase.Controls;
     using Cal2.Wpf.ModuleBase.Converter;
@@ -376,7 +375,6 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
 
 namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     using Cal2.Metro.Controls;
-    using Cal2.Metro.Theming;
     using Cal2.Wpf.ModuleBase.AttachProperty;
     using Cal2.Wpf.ModuleBase.Controls;
     using Cal2.Wpf.ModuleBase.Converter;

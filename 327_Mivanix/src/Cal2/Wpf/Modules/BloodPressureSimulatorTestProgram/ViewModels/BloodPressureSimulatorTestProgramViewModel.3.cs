@@ -28,8 +28,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Models;
 using Cal2.Wpf.Modules.UUT.Services;
 using Cal2Logger;
-using DynamicDataDisplay;
-using DynamicDataDisplay.Markers;
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;

@@ -14,7 +14,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
     using Cal2.DomainModel.Common;
     using Cal2.DomainModel.Result;
     using Cal2.DomainModel.TestConfiguration;
-    using Cal2.Metro.MetroWindow;
     using Cal2.MetrologyBase;
     using Cal2.Util;
     using Cal2.Wpf.Business.Base.Converter;

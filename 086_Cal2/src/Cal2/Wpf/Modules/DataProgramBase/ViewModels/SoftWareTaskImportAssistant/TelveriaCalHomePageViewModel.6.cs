@@ -4,7 +4,6 @@ using Cal2.DataAccess.Report.ReportConfigure;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Instrument;
 using Cal2.DomainModel.Report.Result;
-using Cal2.Metro.Models;
 using Cal2.Plugin;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Windows.Mvvm;

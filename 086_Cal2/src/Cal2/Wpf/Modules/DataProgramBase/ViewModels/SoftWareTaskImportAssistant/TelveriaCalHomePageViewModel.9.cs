@@ -21,7 +21,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
-using Metro;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;

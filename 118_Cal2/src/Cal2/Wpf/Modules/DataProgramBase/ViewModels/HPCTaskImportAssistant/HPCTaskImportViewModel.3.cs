@@ -20,7 +20,6 @@ using System.Threading;
 using System.Windows;
 using Cal2.DomainModel.Config;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metro.Dialogs;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Data.Entity;
 using Cal2.DomainModel;

@@ -15,7 +15,6 @@ using System.Collections.ObjectModel;
 using Cal2.DomainModel.Common;
 using Cal2.DataCenter;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metro.Controls.Controller;
 using Cal2.Wpf.Modules.LabDevices.HPC.ViewModels;
 using Cal2.UserPlugin;
 using Cal2.Util;

@@ -5,7 +5,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Controls;
 using Cal2.Wpf.Helpers;
-using Cal2.Metro.Widgets;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Windows.Mvvm;

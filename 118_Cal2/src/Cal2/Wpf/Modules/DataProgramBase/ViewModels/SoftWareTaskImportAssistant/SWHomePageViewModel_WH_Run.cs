@@ -24,9 +24,6 @@ using Cal2.WHRead;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
-using DynamicDataDisplay.Charts;
-using Metro.Controls;
-using Metro.ViewModel;
 using Microsoft.Win32;
 using Cal2.Windows.Mvvm;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant

@@ -22,7 +22,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Reference;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.Configuration;
-using Cal2.Metro.Interfaces.ReferenceStandard;
 using Cal2.MetrologyBase;
 using Cal2.UserPlugin;
 using Cal2.Wpf.ModuleBase;

@@ -6,7 +6,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.UUTFileInfo;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Metro.Extensions;
 using Cal2.MetrologyBase;
 using Cal2.Metro;
 

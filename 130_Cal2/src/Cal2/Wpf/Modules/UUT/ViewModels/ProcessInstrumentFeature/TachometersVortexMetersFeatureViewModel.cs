@@ -7,7 +7,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.UUTFileInfo;
 using System.Windows;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Metro.Extensions;
 using Cal2.MetrologyBase;
 using Cal2.Metro;
 

@@ -1,6 +1,5 @@
 using Cal2.Device.Interfaces.Thermostat;
 using Cal2.DomainModel.Calibration;
-using Cal2.Metro.Temperature;
 using Cal2.Wpf.Business.Base;
 using Cal2.Device.Interfaces.Barometer;
 using Cal2.Device.Interfaces.StandardMeter;
@@ -9,7 +8,6 @@ using Cal2.DomainModel.Common;
 using Cal2.Device.Interfaces.SPRT;
 using Microsoft.Win32;
 using Cal2.Device.Interfaces.SwitchControlUnit;
-using Cal2.Metro.Common;
 using System.Windows;
 using System.Windows.Controls;
 
