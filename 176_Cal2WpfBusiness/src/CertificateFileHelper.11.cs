@@ -34,7 +34,6 @@ using Cal2.Wpf.ModuleBase.Messager;
 using Cal2Chart;
 using CalroLix;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Metro.ModuleHelper;
 
 namespace Cal2.Wpf.Business
 {

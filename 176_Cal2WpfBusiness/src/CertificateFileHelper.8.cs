@@ -14,7 +14,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DataAccess;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Metro;
 using Cal2.Wpf.Helpers;
 using CalroLix;
 using Cal2.SpreadSheet;

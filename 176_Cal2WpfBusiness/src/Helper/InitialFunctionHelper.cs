@@ -6,7 +6,6 @@ using Cal2.Logger;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.SpreadSheet.Formula.User;
 using Cal2.Util;
-using Cal2.Wpf.Metro.CommonControls;
 using CalroLix;
 using Newtonsoft.Json;
 using System;

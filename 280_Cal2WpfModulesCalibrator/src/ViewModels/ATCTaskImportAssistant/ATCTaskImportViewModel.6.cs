@@ -22,7 +22,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Metro.Controls;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.Wpf.Helpers.AppConfig.UTUCategory;
 using Cal2.DataAccess.Common;

@@ -28,7 +28,6 @@ using Selbera.Comm.Devices.APC2.DED;
 using Selbera.Comm.Devices.APC2.VPM;
 using Selbera.Comm.Devices.APC2.D448;
 using Selbera.Comm.Common.V2.D272;
-using Cal2.Wpf.Metro;
 using Cal2.Wpf.Modules.Calibrator.UserControls;
 using Cal2.DomainModel.Notification;
 using Cal2.DomainModel.Metrology.ProcessInstrument;

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using Cal2.Wpf.UserControls;
 using Cal2.Core.Interfaces;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Metro;
 using System.Windows.Data;
 using Cal2.Windows.Mvvm;
 using System.Linq;

@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Metro.Controls;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.Calibrator.Business;

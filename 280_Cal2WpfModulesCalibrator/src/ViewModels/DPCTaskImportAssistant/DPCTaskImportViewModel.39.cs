@@ -25,8 +25,6 @@ using Selbera.Comm.Devices.HPC;
 using System.Reflection;
 using Selbera.Comm.Common;
 using System.Windows;
-using Cal2.Wpf.Metro.MsgBox;
-using Cal2.Wpf.Metro;
 using Cal2.Wpf.Business.Base;
 using Cal2.ClientServices.FunctionService.Calibrator;
 using Cal2.Wpf.ModuleBase.Settings;

@@ -4,7 +4,6 @@ using System.Windows;
 using Cal2.Util;
 using Selbera.Comm.Domain;
 using Selbera.Comm.Devices.HPCTask;
-using Cal2.Wpf.Metro.Dialogs;
 using Cal2.DomainModel.Calibration;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -75,7 +75,6 @@ using Cal2.Wpf.Modules.DatabaseUploadLog.ViewModels;
 using System.Timers;
 using System.Windows.Forms;
 using System.Windows.Threading;
-using Cal2.Wpf.Metro.Controls;
 using System.Net.NetworkInformation;
 using Cal2.Device.Base.Exceptions;
 using Cal2.Wpf.Modules.CalibrationCenter.ViewModels;

@@ -8,8 +8,6 @@ using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DynamicDataDisplay;
-using Cal2.Metro.CGDataMapping.v2009A;
-using Cal2.Metro.CGDataMapping.v2018B;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;

@@ -46,7 +46,6 @@ using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Data.Common;
 using Cal2.Wpf.Modules.DataProgramBase.Views.HPCTaskImportAssistant;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.Metro.Controls.Dialog;
 using Cal2.Util.CalUser;
 using Cal2.Wpf.Helpers.Events;
 
