@@ -3,7 +3,6 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Practices.Unity;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.Settings.ViewModels;

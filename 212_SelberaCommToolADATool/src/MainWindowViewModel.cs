@@ -18,7 +18,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Xml;
-using Xceed.Wpf.AvalonDock.Controls;
 using Selbera.CommTool.ADATool.Profile.ViewModel;
 /////////////////////////////////////////////
 namespace Selbera.CommTool.ADATool

@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 
-using Microsoft.Practices.Unity;
 
 using Cal2.Models;
 using Cal2.Wpf.Business.Base;

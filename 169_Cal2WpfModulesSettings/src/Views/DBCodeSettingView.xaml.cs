@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Practices.Unity;
 
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base;

@@ -27,7 +27,6 @@ using Cal2.Dom.Core;
 using Cal2.Wpf.Business.Base;
 using System.Threading;
 using System.Threading.Tasks;
-using ControlX.Controls;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Cal2.Wpf.ModuleBase.Sync.Interface;

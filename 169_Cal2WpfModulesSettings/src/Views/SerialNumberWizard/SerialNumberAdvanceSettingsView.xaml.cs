@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
 
-using Microsoft.Practices.Unity;
 using Cal2.Wpf.Modules.Settings.ViewModels;
 using Cal2.Windows.UI;
 using Cal2.Wpf.Modules.Settings.Model;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Linq;
 
-using Microsoft.Practices.Prism.Logging;
 
 using Cal2.Core;
 using System.Collections.ObjectModel;
@@ -37,7 +36,6 @@ using Cal2.Wpf.Modules.UUT.ViewModels;
 
 using System.Threading;
 using System.Windows;
-using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Controls;
 
 using Chart = Cal2Chart.Chart.ViewModels.Chart.ChartViewModelWithRangeSelector;

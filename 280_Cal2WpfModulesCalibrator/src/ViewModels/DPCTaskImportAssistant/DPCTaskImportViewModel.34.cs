@@ -23,7 +23,6 @@ using Cal2.Wpf.Modules.Calibrator.Services.TestItemHandle;
 using Cal2.Wpf.Modules.CalibratorBase;
 using Cal2.Wpf.Modules.Teamperature;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Microsoft.Practices.Unity;
 using Newtonsoft.Json.Linq;
 using NumberUtils;
 using System;

@@ -18,7 +18,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Comm.Devices;
-using Infragistics.Windows.DataPresenter;
 using Cal2.DomainModel.Calibration.Execution;
 using Cal2.Wpf.Common;
 using Cal2.MetrologyBase;

@@ -36,7 +36,6 @@ using Cal2.Device.Base;
 using Cal2.Wpf.Modules.Base;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Device.Ethernet;
-using Microsoft.Practices.Composite.PubSub;
 using Cal2.Wpf.Modules.LabDevices.Views;
 using Cal2.Metrology.Module.Interaction;
 using Cal2.DomainModel.Software.Conversion;

@@ -13,7 +13,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
     using Cal2.Util;
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Mvvm;
-    using Microsoft.Practices.Prism.PubSubEvents;
     using Selbera.Comm.Data;
     using System;
     using System.Collections.ObjectModel;

@@ -11,11 +11,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.Calibrator.Vm;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.ModuleBase;
-using Practices.Prism.Interactivity.DefaultPopupWindows;
-using Practices.Prism.Interactivity.InteractionRequest;
-using Practices.Prism.Interactivity.PopupWindowActions;
-using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
 using Cal2.Wpf.Uicontrols.ToastNotify;
 
 namespace Cal2.Wpf.Modules.Calibrator.Views.TAUTaskImportAssistant

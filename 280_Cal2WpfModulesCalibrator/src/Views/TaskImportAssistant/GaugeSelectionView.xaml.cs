@@ -6,8 +6,6 @@ using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.DomainModel.ViewModels;
 using Cal2.Wpf.Core.Events;
 using Cal2.Wpf.Helpers;
-using CommonServiceLocator;
-using Microsoft.Practices.Prism.Events;
 using Cal2.Wpf.Uicontrols.ToastNotify;
 
 namespace Cal2.Wpf.Modules.Calibrator.Views.TaskImportAssistant

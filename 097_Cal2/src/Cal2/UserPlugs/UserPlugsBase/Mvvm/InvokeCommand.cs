@@ -3,6 +3,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Interactivity;
+using EventTrigger = System.Windows.Interactivity.EventTrigger;
 
 namespace Cal2.UserPlugs.UserPlugsBase.Mvvm
 {

@@ -1,9 +1,5 @@
 using Cal2.Windows.Mvvm;
 using ICSharpCode.AvalonEdit.Document;
-using ICSharpCode.AvalonEdit.Highlighting;
-using ICSharpCode.AvalonEdit.Editing;
-using ICSharpCode.AvalonEdit;
-using ICSharpCode.AvalonEdit.Highlighting.Xshd;
 using Cal2.DataAccess;
 using Cal2.Logger;
 using Cal2.XDeviceEngine;

@@ -42,7 +42,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using CalneVia.Windows.Drawing;
     using CalneVia.Windows.Media.Imaging;
     using CalneVia.Windows.Media.Imaging.RenderTargetBitmapEx;
-    using Microsoft.Expression.Drawing.Core;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

@@ -56,7 +56,6 @@ using Cal2.DomainModel.TestConfiguration.UnnecessaryReferencePolicy;
 using Selbera.Comm;
 using Cal2.DataAccess.Utils;
 using Cal2.Util;
-using ToastNotifications;
 using Cal2.Net02.Helper;
 using Cal2.Wpf.Modules.LabDevices.Views;
 using Cal2.Wpf.Business.TestSolution.Views.PressureTestConfiguration;

@@ -51,7 +51,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Environments = Cal2.Wpf.ModuleBase.Environments;
-using Microsoft.Expression.Drawing.Core;
 using Cal2.DataAccess;
 using Cal2.DataAccess.QueryConditionBusiness;
 using Cal2.Dongles.Client.Interfaces;

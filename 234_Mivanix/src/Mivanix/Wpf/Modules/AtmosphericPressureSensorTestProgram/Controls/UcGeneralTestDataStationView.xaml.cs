@@ -8,7 +8,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.BaseData.Views;
 using Cal2.Wpf.Modules.UUT.Domain;
 using Cal2.Wpf.Modules.UUT.Interfaces;
-using Microsoft.Practices.ServiceLocation;
 using User.Modules.UUT;
 using Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Domain;
 

@@ -55,7 +55,6 @@ using Cal2.Wpf.Types;
 using Cal2.Selbera.Domain;
 using Cal2Chart;
 using MimeZo.Dto;
-using Charts;
 using UUTBase;
 using System.ComponentModel.Composition;
 using Cal2.Windows.Mvvm;

@@ -83,9 +83,7 @@ using Cal2.Wpf.Windows.Helpers;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Windows.ViewModels.TaskInterAction;
 using Cal2Chart;
-using ChartErrors;
 using Microsoft.Win32;
-using XCharts;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

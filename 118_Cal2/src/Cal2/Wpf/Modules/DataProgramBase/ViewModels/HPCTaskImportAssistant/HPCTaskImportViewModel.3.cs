@@ -33,7 +33,6 @@ using Selbera.Comm.Devices.HPCTask;
 using Cal2.Wpf.Modules.LabDevices.Views.DeviceManagement;
 using Cal2.MetrologyBase;
 using DDD = DynamicDataDisplay;
-using Microsoft.Windows.Data.DataVirtualization;
 using System.ComponentModel;
 using Cal2.Xmpp.Utils;
 using Cal2.Wpf.ModuleBase.Communication;

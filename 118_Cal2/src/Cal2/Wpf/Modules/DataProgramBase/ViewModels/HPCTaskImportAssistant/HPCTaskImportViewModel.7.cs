@@ -5,10 +5,6 @@ using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using System.Windows;
 
-using Microsoft.Practices.Prism;
-using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
-using Microsoft.Practices.Prism.ViewModel;
 
 using Cal2.Util;
 using Cal2.DomainModel;

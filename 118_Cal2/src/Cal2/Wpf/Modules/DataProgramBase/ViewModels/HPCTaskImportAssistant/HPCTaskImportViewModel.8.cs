@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using System.ComponentModel.Composition;
-using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.Prism.Commands;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.ViewModels;

@@ -1,5 +1,4 @@
 using System.Windows;
-using System.Windows.Controls.Extensions;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
 using Cal2.Windows.UI;

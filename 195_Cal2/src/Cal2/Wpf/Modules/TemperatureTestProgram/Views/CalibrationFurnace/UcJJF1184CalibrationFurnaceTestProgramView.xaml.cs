@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Input;
-using System.Windows.Controls.Extensions;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
 using Cal2.Windows.UI;

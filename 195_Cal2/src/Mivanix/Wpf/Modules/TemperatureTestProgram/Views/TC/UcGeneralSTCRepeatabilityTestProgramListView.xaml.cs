@@ -1,14 +1,12 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.DataVisualization.Charting;
 using Cal2.Windows.UI;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Services;
 using Cal2.Wpf.ModuleBase.ModuleBase;
 using Cal2.Domain.Topic;
 using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.STC;
-using System.Windows.Controls.DataVisualization;
 using Cal2.Wpf.ModuleBase.Services.DataTemplate.Repository;
 using Cal2.Wpf.ModuleBase.Command;
 using Cal2.Interface.UI;

@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Input;
 using Cal2.Windows.UI;
 using Cal2.Wpf.ModuleBase;
@@ -9,7 +8,6 @@ using Cal2.Wpf.ModuleBase.Services;
 using Cal2.Wpf.ModuleBase.ModuleBase;
 using Cal2.Domain.Topic;
 using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TC;
-using System.Windows.Controls.DataVisualization;
 using Cal2.Wpf.ModuleBase.Services.DataTemplate.Repository;
 using Cal2.Wpf.ModuleBase.Command;
 using Cal2.Interface.UI;
