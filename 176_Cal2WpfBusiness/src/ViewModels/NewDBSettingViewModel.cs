@@ -24,8 +24,6 @@ using Cal2.Wpf.Business.DataSync;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.REPORT;
 using Cal2.Wpf.Business.UUTProcessor.UUTLogger;
-using TORRELIO.MetrologyUnifiedView;
-using TORRELIO.UnifiedView;
 using Cal2.Wpf.Business.UUTProcessor.Measurement;
 using Selbera.Domain.Modle.Enum;
 using Cal2.DomainModel.ACalEnum;
