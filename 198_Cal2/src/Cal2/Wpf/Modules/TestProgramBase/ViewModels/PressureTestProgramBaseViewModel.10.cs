@@ -38,7 +38,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
-using Cal2.Metro.Controls.Chart;
 using Cal2.Device.Base.InstrumentRecognizer;
 using Cal2.Dongles.Client.Interfaces.Domain;
 
@@ -57,7 +56,6 @@ using Cal2.DomainModel.TestConfiguration.UnnecessaryReferencePolicy;
 using Selbera.Comm;
 using Cal2.DataAccess.Utils;
 using Cal2.Util;
-using ToastNotifications;
 using Cal2.Net02.Helper;
 using Cal2.Wpf.Modules.LabDevices.Views;
 using Cal2.Wpf.Business.TestSolution.Views.PressureTestConfiguration;

@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using System.ComponentModel.Composition;
-using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.Prism.Commands;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.ViewModels;
@@ -15,7 +13,6 @@ using System.Collections.ObjectModel;
 using Cal2.DomainModel.Common;
 using Cal2.DataCenter;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metro.Controls.Controller;
 using Cal2.Wpf.Modules.LabDevices.HPC.ViewModels;
 using Cal2.UserPlugin;
 using Cal2.Util;
