@@ -59,6 +59,8 @@ using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 using TemperatureMultipexSwitch = Cal2.Device.Base.TemperatureMultipexSwitch;
+using PhysicalQuantityRange = Cal2.MetrologyBase.PhysicalQuantityRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.T01_U
 {

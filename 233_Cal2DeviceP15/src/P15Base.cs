@@ -25,6 +25,7 @@ using Cal2.Wpf.CommonResx;
 using Selbera.Comm.Core;
 using System.Threading;
 using Cal2.Exceptions;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 
 namespace Cal2.Device.P15

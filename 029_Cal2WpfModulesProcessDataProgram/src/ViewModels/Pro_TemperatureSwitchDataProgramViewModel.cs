@@ -26,13 +26,13 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Metro.Localization;
 using Cal2.Util.SerializerHelper;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DataAccess.DataClass;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {

@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metro.Independent;
 using Cal2.MetrologyBase;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Multimeters;
@@ -25,12 +24,13 @@ using Cal2Logger = Cal2.Logger.Cal2Logger;
 using Cal2.Wpf.Modules.TestProgramBase.Commands;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Models;
-using Cal2.Metro.Interface;
 using Selbera.Comm.Interfaces;
 using Cal2.DataAccess;
 using Cal2.MetrologyBase.PressureUnitSupport;
 using Cal2.Wpf.Modules.UUT.DataModels;
 using System.Threading;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 {

@@ -24,7 +24,6 @@ using Cal2.Presenter.ViewModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.FlowChart;
-using Cal2.Metro.Entity;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TestSolutions;
@@ -38,6 +37,7 @@ using Cal2.Wpf.ModuleBase.ViewModel;
 using Cal2.Wpf.ModuleBase.ViewModel.TestProgramBase;
 using Cal2.Wpf.ModuleBase.Service;
 using Cal2.Wpf.ModuleBase;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base

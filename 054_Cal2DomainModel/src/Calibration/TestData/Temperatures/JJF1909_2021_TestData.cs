@@ -12,7 +12,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Uncertainty.UncertainEvaluationSchemes;
-using Cal2.Metro.Calibration.UncertaintyEvaluation.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Helpers.Converter;
@@ -20,6 +19,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain;
 using System;
 using System.Text;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

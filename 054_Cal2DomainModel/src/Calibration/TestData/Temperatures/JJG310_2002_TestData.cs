@@ -35,6 +35,7 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using System;
 using Selbera.Domain.Signal;
 using Cal2.Device.Interfaces;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -23,7 +23,6 @@ using Cal2.DomainModel.Device.DCDevice;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestItem;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Metro.Uncertainty;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.SpaceModel.Devices.Interfaces.Base;
@@ -44,6 +43,9 @@ using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Cal2Logger;
 using System.Diagnostics;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -72,7 +72,6 @@ using Cal2.DataAccess.DataClass.UUTRepeatability;
 using Cal2.DataAccess.DataClass.UUTReproducibility;
 using Cal2.DataAccess.DataClass.UUTEvaluateMethods;
 
-using Cal2.Metro.Excel;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Helpers.Logging;
@@ -121,6 +120,7 @@ using Cal2.Core.Services;
 using Selbera.Domain.Thermology;
 using Selbera.Domain;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.ViewModels
 {

@@ -55,6 +55,7 @@ using Cal2.DomainModel.Calibration.Allowance.Temperatures;
 using Cal2.DomainModel.Calibration.UncertaintyAnalysis;
 using Cal2.DomainModel.Calibration.TestData.Others;
 using Cal2.Wpf.Helpers.Container;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField {
     [PartCreationPolicy(CreationPolicy.NonShared)]

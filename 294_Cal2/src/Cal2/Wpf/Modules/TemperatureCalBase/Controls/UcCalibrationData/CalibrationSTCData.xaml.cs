@@ -1,10 +1,8 @@
 using Cal2.DomainModel.Calibration;
-using Cal2.Metro.Temperature;
 using Cal2.Wpf.Business.Base;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Common;
 using Microsoft.Win32;
-using Cal2.Metro.Common;
 using System.Windows;
 using System.Windows.Controls;
 
