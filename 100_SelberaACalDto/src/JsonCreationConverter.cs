@@ -1,5 +1,5 @@
-using Selbera.Json;
-using Selbera.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
 

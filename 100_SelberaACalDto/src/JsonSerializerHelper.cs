@@ -1,4 +1,4 @@
-using Selbera.Json;
+using Newtonsoft.Json;
 using System;
 using System.Text;
 

@@ -84,13 +84,13 @@ namespace Selbera.ACal.Dto
             set { _unit = value; }
         }
 
-        [Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         public PhysicalQuantity Upper
         {
             get { return new PhysicalQuantity(_upperValue, _unit); }
         }
 
-        [Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         public PhysicalQuantity Lower
         {
             get { return new PhysicalQuantity(_lowerValue, _unit); }

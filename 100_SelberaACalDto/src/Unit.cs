@@ -115,7 +115,7 @@ namespace Selbera.ACal.Dto
         /// <summary>
         /// 描述。
         /// </summary>
-        [Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         public string Discription
         {
             get { return _discription; }
@@ -124,7 +124,7 @@ namespace Selbera.ACal.Dto
         /// <summary>
         /// 符号。
         /// </summary>
-        [Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         public string Symbol
         {
             get { return _symbol; }
@@ -133,27 +133,27 @@ namespace Selbera.ACal.Dto
         /// <summary>
         /// 换算公式的参数。
         /// </summary>
-        [Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         public EquivalentAlgorithm Equivalence
         {
             get { return _equivalence; }
             set { _equivalence = value; }
         }
 
-        [Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         public List<string> Names
         {
             get { return _names; }
             set { _names = value; }
         }
 
-        [Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         public int NamesCount
         {
             get { return _names != null ? _names.Count : 0; }
         }
 
-        [Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         public List<int> Values
         {
             get { return _values; }

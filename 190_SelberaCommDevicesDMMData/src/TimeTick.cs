@@ -1,7 +1,7 @@
 using System;
 using ProtoBuf;
-using Selbera.Json;
-using Selbera.Json.Converters;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 
 namespace Selbera.Comm.Devices.DMM.Data
 {

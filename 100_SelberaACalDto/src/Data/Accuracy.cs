@@ -1,7 +1,7 @@
 using System;
 using Selbera.ACal.Dto.Attributes;
 using Selbera.ACal.Dto.Json.Converters;
-using Selbera.Json;
+using Newtonsoft.Json;
 
 namespace Selbera.ACal.Dto.Data
 {

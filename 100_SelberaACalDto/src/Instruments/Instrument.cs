@@ -12,7 +12,7 @@ namespace Selbera.ACal.Dto.Instruments
     /// <summary>
     /// 仪表基类
     /// </summary>
-    [Selbera.Json.JsonConverter(typeof(InstrumentJsonConverter))]
+    [Newtonsoft.Json.JsonConverter(typeof(InstrumentJsonConverter))]
     public abstract class Instrument : IDataVersion
     {
         /// <summary>

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using Selbera.Json;
+using Newtonsoft.Json;
 
 namespace Selbera.ACal.Dto.Instruments
 {

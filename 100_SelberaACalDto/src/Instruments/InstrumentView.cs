@@ -1,6 +1,6 @@
 using Selbera.ACal.Dto.Json.Converters;
 using Selbera.ACal.Dto.Interfaces;
-using Selbera.Json;
+using Newtonsoft.Json;
 using System;
 
 namespace Selbera.ACal.Dto.Instruments

@@ -1,6 +1,6 @@
 using System;
 using Selbera.ACal.Dto.Data;
-using Selbera.Json;
+using Newtonsoft.Json;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Json.Converters;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.References;
-using Selbera.Json;
+using Newtonsoft.Json;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Attributes;
 using Selbera.ACal.Dto.Json.Converters;

@@ -1,7 +1,7 @@
 using System;
 using Selbera.ACal.Dto.Attributes;
-using Selbera.Json;
-using Selbera.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Selbera.ACal.Dto.Json.Converters
 {

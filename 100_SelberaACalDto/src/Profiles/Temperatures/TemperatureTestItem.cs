@@ -1,6 +1,6 @@
 using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Selbera.ACal.Dto.Json.Converters;
-using Selbera.Json;
+using Newtonsoft.Json;
 
 namespace Selbera.ACal.Dto.Profiles.Temperatures
 {

@@ -3,7 +3,7 @@ using Selbera.ACal.Dto.Attributes;
 using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Selbera.ACal.Dto.Json.Converters;
-using Selbera.Json;
+using Newtonsoft.Json;
 
 namespace Selbera.ACal.Dto.Profiles.Temperatures
 {

@@ -5,7 +5,7 @@ namespace Selbera.ACal.Dto.Reports.Pressures
     using System.Collections.Generic;
     using Selbera.ACal.Dto.Data;
     using Selbera.ACal.Dto.Reports.TestItem;
-    using Selbera.Json;
+    using Newtonsoft.Json;
     using Selbera.ACal.Dto.Interfaces;
     using Selbera.ACal.Dto.Attributes;
 

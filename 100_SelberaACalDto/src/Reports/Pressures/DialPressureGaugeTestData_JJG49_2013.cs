@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Selbera.Json;
+using Newtonsoft.Json;
 using Selbera.ACal.Dto.Attributes;
 using Selbera.ACal.Dto.Base.Rounds;
 using Selbera.ACal.Dto.Data;

@@ -1,6 +1,6 @@
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto.Reports.TestItem;
-using Selbera.JSON;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 
 namespace Selbera.ACal.Dto.Reports.Temperatures

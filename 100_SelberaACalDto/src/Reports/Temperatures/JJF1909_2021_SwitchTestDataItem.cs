@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Selbera.ACal.Dto.Data;
-using Selbera.JSON;
+using Newtonsoft.Json;
 
 namespace Selbera.ACal.Dto.Reports.Temperatures
 {

@@ -1,4 +1,4 @@
-using Selbera.JSON;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 
 namespace Selbera.ACal.Dto.Reports.Temperatures

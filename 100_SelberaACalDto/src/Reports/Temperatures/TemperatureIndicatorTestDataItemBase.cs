@@ -1,4 +1,4 @@
-using Selbera.JSON;
+using Newtonsoft.Json;
 using Selbera.ACal.Dto.Reports.TestItem;
 
 namespace Selbera.ACal.Dto.Reports.Temperatures

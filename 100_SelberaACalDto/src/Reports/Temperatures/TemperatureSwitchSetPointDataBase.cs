@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Selbera.ACal.Dto.Base.Rounds;
 using Selbera.ACal.Dto.Data;
-using Selbera.JSON;
+using Newtonsoft.Json;
 
 namespace Selbera.ACal.Dto.Reports.Temperatures
 {

@@ -1,6 +1,6 @@
 using Selbera.ACal.Dto.Base.Rounds;
 using Selbera.ACal.Dto.Data;
-using Selbera.JSON;
+using Newtonsoft.Json;
 using Selbera.ACal.Dto.Reports.TestItem;
 
 namespace Selbera.ACal.Dto.Reports.Temperatures

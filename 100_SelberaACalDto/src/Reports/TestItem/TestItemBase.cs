@@ -1,5 +1,5 @@
 using Selbera.ACal.Dto.Data;
-using Selbera.Json;
+using Newtonsoft.Json;
 using Selbera.ACal.Dto.Json.Converters;
 using Selbera.ACal.Dto.Profiles;
 

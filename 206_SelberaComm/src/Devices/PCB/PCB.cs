@@ -20,9 +20,8 @@ using Selbera.Comm.Devices.PCB.Data;
 using Selbera.Comm.Devices.PCB.Data.File;
 
 using Selbera.Domain.DataProcessing;
-using Selbera.Json;
+using Newtonsoft.Json;
 
-using Selbera.Json.Error;
 
 using ProtoBuf;
 using Selbera.IO.USB;

@@ -1,4 +1,4 @@
-using Selbera.JSON;
+using Newtonsoft.Json;
 using Selbera.ACal.Dto.Data;
 
 namespace Selbera.ACal.Dto.Reports.Process.Temperature

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Selbera.JSON;
+using Newtonsoft.Json;
 
 using Microsoft.Win32.SafeHandles;
 using Selbera.ACal.Dto.Data;

@@ -1,5 +1,5 @@
 using Selbera.ACal.Dto.Data;
-using Selbera.JSON;
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 

@@ -9,7 +9,7 @@ using Selbera.Comm.Commander;
 using Selbera.Comm.Devices.Interface;
 using System.IO;
 using Selbera.IO.USB;
-using Selbera.Json;
+using Newtonsoft.Json;
 using Selbera.Comm.Devices.DMM.Data;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
