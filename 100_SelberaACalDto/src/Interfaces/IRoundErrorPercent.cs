@@ -1,4 +1,3 @@
-using Selbera.ACal.Dto.Mathematics;
 using System;
 
 namespace Selbera.ACal.Dto.Interfaces

@@ -1,6 +1,5 @@
 using System;
 using Selbera.ACal.Dto.Reports;
-using Selbera.ACal.Dto.Reports.Records;
 
 namespace Selbera.ACal.Dto.Interfaces
 {

@@ -7,14 +7,11 @@ using Newtonsoft.Json;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Attributes;
 using Selbera.ACal.Dto.Json.Converters;
-using Selbera.ACal.Dto.Reports.Thermocouples;
-using Selbera.ACal.Dto.SpecBody.Methods;
 using Selbera.ACal.Dto.Interfaces;
 using System.Reflection;
 using Selbera.ACal.Dto.Base.Attributes;
 #region using body
 using Selbera.ACal.Dto.Reports.TestItem;
-using Selbera.ACal.Dto.Reports.Thermometers;
 #endregion
 namespace Selbera.ACal.Dto.Reports
 {

@@ -6,7 +6,7 @@ namespace Selbera.ACal.Dto.Base.Rounds
   /// <summary>
   /// 提供待格式字符串小数位及格式保留小数位格式化
   /// </summary>
-  public class DecimalDigitsRound
+  public static class DecimalDigitsRound
   {
     /// <summary>
     /// 格式化 decimal 数值
@@ -115,7 +115,7 @@ namespace Selbera.ACal.Dto.Base.Rounds
       return result;
     }
 
-    public static double RoundDouble(double? gValue, int gDigits)
+    public static double RoundDouble(this double? gValue, int gDigits)
     {
 
       // A null value maps to NaN, keeping NaN as the single "no value" marker for double results.

@@ -1,4 +1,3 @@
-using Selbera.ACal.Dto.Enums;
 using Selbera.ACal.Dto.Interfaces;
 using Selbera.ACal.Dto.References.Properties;
 

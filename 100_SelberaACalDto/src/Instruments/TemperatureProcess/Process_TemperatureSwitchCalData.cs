@@ -1,4 +1,3 @@
-using Selbera.ACal.Dto.Reports.Records;
 
 namespace Selbera.ACal.Dto.Instruments.TemperatureProcess
 {

@@ -8,7 +8,6 @@ namespace Selbera.ACal.Dto.Reports.Pressures
     using Dto.Reports.TestItem;
     using Dto.Profiles.Pressures;
     using Dto.Base.Rounds;
-    using Dto.Reports.Base;
     using Dto.Base;
 
     /// <summary>

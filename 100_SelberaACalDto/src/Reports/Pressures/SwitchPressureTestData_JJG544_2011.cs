@@ -1,14 +1,10 @@
 using Selbera.ACal.Dto.Attributes;
-using Selbera.ACal.Dto.Base.Enums;
 using Selbera.ACal.Dto.Base.Rounds;
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto.Instruments.Pressures;
 using Selbera.ACal.Dto.Instruments.Pressures.Data.Enum;
-using Selbera.ACal.Dto.Instruments.Pre.JDQZ;
 using Selbera.ACal.Dto.Interfaces;
 using Selbera.ACal.Dto.Profiles.Pressures;
-using Selbera.ACal.Dto.Profiles.Pre.JDQZ;
-using Selbera.ACal.Dto.Profiles.Pre.YLQD;
 using Selbera.ACal.Dto.Reports.TestItem;
 using System;
 using System.Collections.Generic;

@@ -98,8 +98,8 @@ namespace Selbera.ACal.Dto.Reports.Pressures
         /// Stays null until set. While it is null, CalculateStaticPressureTolerance leaves the
         /// tolerance untouched.
         /// </summary>
-        private PhysicalQuantity _StaticPressure = null;
-        public PhysicalQuantity StaticPressure
+        private PhysicalQuantity? _StaticPressure = null;
+        public PhysicalQuantity? StaticPressure
         {
             get { return _StaticPressure; }
             set { _StaticPressure = value; }
@@ -168,7 +168,7 @@ namespace Selbera.ACal.Dto.Reports.Pressures
             {
                 return;
             }
-            var pressure = StaticPressure;
+            var pressure = StaticPressure.Value;
             // Accuracy.Value must convert to a double whose ToString matches a table case, such as
             // "0.25". Any other class falls through to -1.
             double accuracy = Convert.ToDouble(pressureGauge.Accuracy.Value);

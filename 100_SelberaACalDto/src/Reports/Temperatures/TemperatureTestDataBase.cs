@@ -1,7 +1,6 @@
 using Selbera.ACal.Dto.Base.Rounds;
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto.Reports.TestItem;
-using Selbera.ACal.Dto.Standards;
 
 namespace Selbera.ACal.Dto.Reports.Temperatures
 {

@@ -1,8 +1,5 @@
-using Selbera.ACal.Dto.Enums;
 using Selbera.ACal.Dto.Interfaces;
-using Selbera.ACal.Dto.Mathematics;
 using Selbera.ACal.Dto.References.Properties;
-using Selbera.ACal.Dto.Reports.Records;
 
 namespace Selbera.ACal.Dto.Instruments.Pressures.Data
 {

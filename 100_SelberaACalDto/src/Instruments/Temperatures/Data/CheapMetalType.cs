@@ -1,6 +1,4 @@
 using Selbera.ACal.Dto.Interfaces;
-using Selbera.ACal.Dto.Mathematics;
-using Selbera.ACal.Dto.Reports.Records;
 
 namespace Selbera.ACal.Dto.Instruments.Temperatures.Data
 {

@@ -1,7 +1,4 @@
-using Selbera.ACal.Dto.Instruments.Standards;
 using Selbera.ACal.Dto.Instruments.Thermohygrometers.Data;
-using Selbera.ACal.Dto.Mathematics;
-using Selbera.ACal.Dto.Reports.Records;
 
 namespace Selbera.ACal.Dto.Instruments.Temperatures.Data
 {

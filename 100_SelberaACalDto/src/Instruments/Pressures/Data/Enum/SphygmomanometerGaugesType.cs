@@ -1,9 +1,6 @@
 using System;
-using Selbera.ACal.Dto.Enums;
 using Selbera.ACal.Dto.Interfaces;
-using Selbera.ACal.Dto.Mathematics;
 using Selbera.ACal.Dto.References.Properties;
-using Selbera.ACal.Dto.Reports.Records;
 
 namespace Selbera.ACal.Dto.Instruments.Pressures.Data.Enum
 {
