@@ -380,7 +380,7 @@ namespace Selbera.ACal.Dto.Reports
             if (this.TestDataList == null || this.TestDataList.Count == 0) return;
             // The library must sit in the same folder as this assembly. A missing file makes
             // LoadFrom throw.
-            string calDLLPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Selbera.ACal.Calculators.dll");
+            string calDLLPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Cal2.dll");
             Assembly assembly = Assembly.LoadFrom(calDLLPath);
             var types = assembly.GetExportedTypes();
             //遍历校准数据项目列表

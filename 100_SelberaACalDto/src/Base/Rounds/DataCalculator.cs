@@ -7,7 +7,7 @@ namespace Selbera.ACal.Dto.Base.Rounds
     /// <summary>
     /// 数据计算器
     /// </summary>
-    public class DataCalculator
+    public static class DataCalculator
     {
         /// <summary>
         /// 获得最大示值误差
@@ -37,7 +37,7 @@ namespace Selbera.ACal.Dto.Base.Rounds
         /// </summary>
         /// <param name="values">数据</param>
         /// <returns>绝对值最大数</returns>
-        public static double GetAbsMaxValue(List<double> values)
+        public static double GetAbsMaxValue(this List<double> values)
         {
             // The signed value is returned. On equal magnitudes the earlier one wins because the
             // test is strict.
@@ -56,7 +56,7 @@ namespace Selbera.ACal.Dto.Base.Rounds
         /// </summary>
         /// <param name="values">数据</param>
         /// <returns>绝对值最大数</returns>
-        public static double GetAbsMaxValue(List<double?> values)
+        public static double GetAbsMaxValue(this List<double?> values)
         {
             // Null and NaN entries are both dropped, and an empty result gives NaN.
             List<double> list = RemoveNaNAndNullValue(values);//去掉NaN值

@@ -61,7 +61,7 @@ namespace Selbera.ACal.Calculators.Pressures
         /// <returns></returns>
         public double GetDialPressureGaugeTolerance(Double? setPoint, Double? refValue, List<double> SystemAccuracyList, List<double> SystemAccuracyTolerance0_90List, List<double> SystemAccuracyTolerance90_100List)
         {
-            if (this.Accuracy.Type == AccuracyType.NumValue)
+            if (this.Accuracy.Type == AccuracyType.NumericLevel)
             {
                 var IsIn0_90 = false;
 
@@ -95,19 +95,19 @@ namespace Selbera.ACal.Calculators.Pressures
             double tolerance = double.NaN;
 
             //支持按量程满度百分数
-            if (Accuracy.Type == AccuracyType.NumValue)
+            if (Accuracy.Type == AccuracyType.NumericLevel)
             {
                 // NumValueAndRefValue uses the same full-span formula as NumValue, so the reading
                 // does not affect it. Example: range 0..10, value 1.6 gives 0.16.
                 return Math.Round(Math.Abs(Range.UpperValue - Range.LowerValue) * Convert.ToDouble(Accuracy.Value) * 0.01, MAX_DOUBLE_DIGITS);
             }
             //按量程满度及读数值
-            else if (Accuracy.Type == AccuracyType.NumValueAndRefValue)
+            else if (Accuracy.Type == AccuracyType.FullSpan)
             {
                 return Math.Round(Math.Abs(Range.UpperValue - Range.LowerValue) * Convert.ToDouble(Accuracy.Value) * 0.01, MAX_DOUBLE_DIGITS);
             }
             //使用美国ASME B40.100标准
-            else if (Accuracy.Type == AccuracyType.ASMEGrade)
+            else if (Accuracy.Type == AccuracyType.ASME)
             {
                 if (Accuracy.Value != null)
                 {
@@ -116,35 +116,35 @@ namespace Selbera.ACal.Calculators.Pressures
                     var currentValue = (ASMEGrade)Accuracy.Value;
                     switch (currentValue)
                     {
-                        case ASMEGrade.Grade0_10:
+                        case ASMEGrade.A4:
                             tolerance = Math.Abs(Range.UpperValue - Range.LowerValue) * 0.1 * 0.01;
                             break;
-                        case ASMEGrade.Grade0_25:
+                        case ASMEGrade.A3:
                             tolerance = Math.Abs(Range.UpperValue - Range.LowerValue) * 0.25 * 0.01;
                             break;
 
-                        case ASMEGrade.Grade0_50:
+                        case ASMEGrade.A2:
                             tolerance = Math.Abs(Range.UpperValue - Range.LowerValue) * 0.5 * 0.01;
                             break;
 
-                        case ASMEGrade.Grade1_00:
+                        case ASMEGrade.A1:
                             tolerance = Math.Abs(Range.UpperValue - Range.LowerValue) * 1.0 * 0.01;
                             break;
 
-                        case ASMEGrade.Grade1_00_:
+                        case ASMEGrade.A:
                             // These grades vary with where the reading sits. The middle band gets
                             // the tighter value and both ends get the wider one.
                             tolerance = GetASMEGreadTolerance(refValue, 2.0, 1.0, 2.0);
                             break;
 
-                        case ASMEGrade.Grade2_00:
+                        case ASMEGrade.B:
                             tolerance = GetASMEGreadTolerance(refValue, 3.0, 2.0, 3.0);
                             break;
 
-                        case ASMEGrade.Grade3_00:
+                        case ASMEGrade.C:
                             tolerance = GetASMEGreadTolerance(refValue, 4.0, 3.0, 4.0);
                             break;
-                        case ASMEGrade.Grade5_00:
+                        case ASMEGrade.D:
                             tolerance = Math.Abs(Range.UpperValue - Range.LowerValue) * 5.0 * 0.01;
                             break;
 
@@ -154,9 +154,9 @@ namespace Selbera.ACal.Calculators.Pressures
 
             }
             //自定按量程满度及读数值
-            else if (Accuracy.Type == AccuracyType.UserDefined)
+            else if (Accuracy.Type == AccuracyType.SegmentFullSpanAndReadingAndConstant)
             {
-                var list = Accuracy.Value as List<FullSpanAndReadingTolerance>;
+                var list = (Accuracy as SegmentFullSpanAndReadingAccuracy).Items;
                 for (var i = 0; i < list.Count; i++)
                 {
                     //不考虑负值情况下的指示值区间
@@ -318,17 +318,17 @@ namespace Selbera.ACal.Calculators.Pressures
                 tolerance = transmitterIns.Range.GetSpan();
             var result = tolerance * value * 0.01;
             //混合智能压力变送器
-            if(transmitterIns.TransmitterType == Dto.Data.Enum.TransmitterType.HARTTransmitter)
+            if(transmitterIns.TransmitterType == Dto.Data.Enum.TransmitterType.HART)
             {
                 //温度液位智能压力变送器
-                if(transmitterIns.HARTType == Dto.Data.Enum.HARTProcessType.DigitalTempLevelPressure)
+                if(transmitterIns.HARTType == Dto.Data.Enum.HARTProcessType.PV)
                     result = Math.Round(transmitterIns.Range.GetSpan() * value * 0.01, MAX_DOUBLE_DIGITS);
                 //智能电动压力变送器
-                else if(transmitterIns.HARTType == Dto.Data.Enum.HARTProcessType.DigitalElectric300 ||
-                    transmitterIns.HARTType == Dto.Data.Enum.HARTProcessType.DigitalElectric800)
+                else if(transmitterIns.HARTType == Dto.Data.Enum.HARTProcessType.AO ||
+                    transmitterIns.HARTType == Dto.Data.Enum.HARTProcessType.Loop)
                     result = Math.Round(16.0 * value * 0.01, MAX_DOUBLE_DIGITS);
                 //智能气动压力变送器
-                else if(transmitterIns.HARTType == Dto.Data.Enum.HARTProcessType.DigitalPneumatic)
+                else if(transmitterIns.HARTType == Dto.Data.Enum.HARTProcessType.Percent)
                     result = value;
             }
             return Math.Round(result, MAX_DOUBLE_DIGITS);

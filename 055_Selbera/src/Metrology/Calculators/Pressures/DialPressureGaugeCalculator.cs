@@ -87,17 +87,17 @@ namespace Selbera.Metrology.Calculators.Pressures
                 spResult.ResultOfReadingError = spResult.ProcessData.All(spData =>
                     Math.Abs(spData.ReadingError.ToDoubleOrNaN()) <= spData.ToleranceOfReading)
                    ? TestItemState.Pass
-                   : TestItemState.Fail;
+                   : TestItemState.NoPass;
 
                 spResult.ResultOfTappedChanges = spResult.ProcessData.All(spData =>
                       Math.Abs(spData.TappedChanges.ToDoubleOrNaN()) <= spData.ToleranceOfTappedChanges)
                    ? TestItemState.Pass
-                   : TestItemState.Fail;
+                   : TestItemState.NoPass;
 
                 spResult.ResultOfHysteresisError = spResult.ProcessData.All(spData =>
                     Math.Abs(spData.HysteresisError.ToDoubleOrNaN()) <= spData.ToleranceOfHysteresisError)
                    ? TestItemState.Pass
-                   : TestItemState.Fail;
+                   : TestItemState.NoPass;
 
                 spResult.AscAverageValue = dpgTestData.RoundByResolution(spResult.ProcessData.Average(t => t.AscUUTValue));
                 spResult.DescAverageValue = dpgTestData.RoundByResolution(spResult.ProcessData.Average(t => t.DescUUTValue));
@@ -167,17 +167,17 @@ namespace Selbera.Metrology.Calculators.Pressures
             dpgTestData.TestItemOfReadingError = dpgTestData.PressureDataResult.All(spResult =>
                     spResult.ResultOfReadingError == TestItemState.Pass
                     )
-                ? TestItemState.Pass : TestItemState.Fail;
+                ? TestItemState.Pass : TestItemState.NoPass;
 
             dpgTestData.TestItemOfHysteresisError = dpgTestData.PressureDataResult.All(spResult =>
                     spResult.ResultOfHysteresisError == TestItemState.Pass
                     )
-                ? TestItemState.Pass : TestItemState.Fail;
+                ? TestItemState.Pass : TestItemState.NoPass;
 
             dpgTestData.TestItemOfTappedChanges = dpgTestData.PressureDataResult.All(spResult =>
                     spResult.ResultOfTappedChanges == TestItemState.Pass
                     )
-                ? TestItemState.Pass : TestItemState.Fail;
+                ? TestItemState.Pass : TestItemState.NoPass;
 
             // The overall result fails if any one of the three items failed. The electric contact
             // part below may still turn a Pass into a Fail.
@@ -186,8 +186,8 @@ namespace Selbera.Metrology.Calculators.Pressures
                 dpgTestData.TestItemOfReadingError,
                 dpgTestData.TestItemOfHysteresisError,
                 dpgTestData.TestItemOfTappedChanges
-            }.Any(t => t == TestItemState.Fail)
-                ? TestItemState.Fail
+            }.Any(t => t == TestItemState.NoPass)
+                ? TestItemState.NoPass
                 : TestItemState.Pass;
 
             #region 电接点计算
@@ -213,7 +213,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                         spData.AscSetPointDeviation = dpgTestData.RoundUUTValue(spData.AscSwitchingValue - spResult.SetPoint);
                         spData.DescSetPointDeviation = dpgTestData.RoundUUTValue(spData.DescSwitchingValue - spResult.SetPoint);
 
-                        if (epg.GaugeType == ElectricContactPressureGaugeType.Magnetic)
+                        if (epg.GaugeType == ElectricContactPressureGaugeType.OptimizedMagnetism)
                         {
                             spData.LowToleranceOfSetPointDeviation = lowDeviationTolerance;
                             spData.HightToleranceOfSetPointDeviation = hightDeviationTolerance;
@@ -253,7 +253,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                             , spData.DescSetPointDeviation.ToDoubleOrNaN() }) as double?;
                         }
                     }
-                    if (epg.GaugeType == ElectricContactPressureGaugeType.Magnetic)
+                    if (epg.GaugeType == ElectricContactPressureGaugeType.OptimizedMagnetism)
                     {
                         // A magnetic contact must switch within the band in both directions. A
                         // deviation smaller than the low limit fails just like one above the high
@@ -264,7 +264,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                          && Math.Abs(spData.DescSetPointDeviation.ToDoubleOrNaN()) <= spData.HightToleranceOfSetPointDeviation
                         && Math.Abs(spData.DescSetPointDeviation.ToDoubleOrNaN()) >= spData.LowToleranceOfSetPointDeviation)
                        ? TestItemState.Pass
-                       : TestItemState.Fail;
+                       : TestItemState.NoPass;
                     }
                     else
                     {
@@ -272,7 +272,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                         spResult.ResultOfSetPointDeviation = spResult.ProcessData.All(spData =>
                        Math.Abs(spData.SetPointDeviation.ToDoubleOrNaN()) <= spData.HightToleranceOfSetPointDeviation)
                       ? TestItemState.Pass
-                      : TestItemState.Fail;
+                      : TestItemState.NoPass;
                     }
 
                     // The tolerance is taken as an absolute value, so a negative tolerance still
@@ -280,7 +280,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                     spResult.ResultOfDifferentialGap = spResult.ProcessData.All(spData =>
                         Math.Abs(spData.DifferentialGap.ToDoubleOrNaN()) <= Math.Abs(spData.ToleranceOfDifferentialGap.ToDoubleOrNaN()))
                        ? TestItemState.Pass
-                       : TestItemState.Fail;
+                       : TestItemState.NoPass;
 
                     spResult.MaxSetPointDeviation = DataCalculator.GetAbsMaxValue(spResult.ProcessData.Select(t => t.SetPointDeviation).ToList()) as double?;
                     spResult.MaxDifferentialGap = DataCalculator.GetAbsMaxValue(spResult.ProcessData.Select(t => t.DifferentialGap).ToList()) as double?;
@@ -288,7 +288,7 @@ namespace Selbera.Metrology.Calculators.Pressures
 
                 //整体磁吸型
 
-                if (epg.GaugeType == ElectricContactPressureGaugeType.Magnetic)
+                if (epg.GaugeType == ElectricContactPressureGaugeType.OptimizedMagnetism)
                 {
                     dpgTestData.ToleranceOfElectricContactSetPointDeviationMegnetic = lowDeviationTolerance;
                     dpgTestData.ToleranceOfElectricContactSetPointDeviation = hightDeviationTolerance;
@@ -378,12 +378,12 @@ namespace Selbera.Metrology.Calculators.Pressures
                 dpgTestData.TestItemOfElectricContactSetPointError = dpgTestData.ElectricContactDataResult.All(spResult =>
                         spResult.ResultOfSetPointDeviation == TestItemState.Pass
                     )
-                ? TestItemState.Pass : TestItemState.Fail;
+                ? TestItemState.Pass : TestItemState.NoPass;
 
                 dpgTestData.TestItemOfElectricContactDifferentialGapError = dpgTestData.ElectricContactDataResult.All(spResult =>
                         spResult.ResultOfDifferentialGap == TestItemState.Pass
                     )
-                ? TestItemState.Pass : TestItemState.Fail;
+                ? TestItemState.Pass : TestItemState.NoPass;
 
                 // Electric contact items are folded into the result of the pressure items computed
                 // above.
@@ -392,8 +392,8 @@ namespace Selbera.Metrology.Calculators.Pressures
                     dpgTestData.Result,
                     dpgTestData.TestItemOfElectricContactSetPointError,
                     dpgTestData.TestItemOfElectricContactDifferentialGapError
-                }.Any(t => t == TestItemState.Fail)
-                    ? TestItemState.Fail
+                }.Any(t => t == TestItemState.NoPass)
+                    ? TestItemState.NoPass
                     : TestItemState.Pass;
             }
             #endregion

@@ -108,8 +108,8 @@ namespace Selbera.Metrology.Calculators.Pressures
 
                     spData.HysteresisErrorPercent = td.RoundErrorPercent((spData.HysteresisError / guageSpan) * 100);
                     spData.TappedChangesPercent = td.RoundErrorPercent((spData.TappedChanges / guageSpan) * 100);
-                    if (guage.GuageType == PreciseDialPressureGaugesType.DigitalVacuum &&
-                        td.TestItemOfNonLinear != TestItemState.NotCalculate)
+                    if (guage.GuageType == PreciseDialPressureGaugesType.Grid300 &&
+                        td.TestItemOfNonLinear != TestItemState.NotTesting)
                     { //数字真空压力计非线性误差计算
                         // The first set point of each series has no predecessor, so it gets no
                         // non-linearity tolerance or error and keeps whatever values it already
@@ -149,11 +149,11 @@ namespace Selbera.Metrology.Calculators.Pressures
                 // A series passes an item only if every set point is within tolerance; both sides
                 // are compared as absolute values, so the sign of a tolerance never matters.
                 spResult.ResultOfReadingError = spResult.ProcessData.All(spData => Math.Abs(spData.ReadingError.ToDoubleOrNaN()) <= Math.Abs(spData.ToleranceOfReading.ToDoubleOrNaN()))
-                 ? TestItemState.PASS : TestItemState.NotPass;
+                 ? TestItemState.Pass : TestItemState.NoPass;
                 spResult.ResultOfTappedChanges = spResult.ProcessData.All(spData => Math.Abs(spData.TappedChanges.ToDoubleOrNaN()) <= Math.Abs(spData.ToleranceOfTappedChanges.ToDoubleOrNaN()))
-                ? TestItemState.PASS : TestItemState.NotPass;
+                ? TestItemState.Pass : TestItemState.NoPass;
                 spResult.ResultOfHysteresisError = spResult.ProcessData.All(spData => Math.Abs(spData.HysteresisError.ToDoubleOrNaN()) <= Math.Abs(spData.ToleranceOfHysteresisError.ToDoubleOrNaN()))
-                ? TestItemState.PASS : TestItemState.NotPass;
+                ? TestItemState.Pass : TestItemState.NoPass;
 
                 // Averages are taken over the tapped readings only.
                 spResult.AscAverageValue = td.RoundByResolution(spResult.ProcessData.Average(t => t.AscUUTValue));
@@ -168,11 +168,11 @@ namespace Selbera.Metrology.Calculators.Pressures
                 spResult.MaxHysteresisErrorPercent = td.RoundErrorPercent((spResult.MaxHysteresisError / guageSpan) * 100);
                 spResult.MaxTappedChangesPercent = td.RoundErrorPercent((spResult.MaxTappingChanges / guageSpan) * 100);
                 //非线性误差,需要保存到spResult节点上
-                if (guage.GuageType == PreciseDialPressureGaugesType.DigitalVacuum &&
-                        td.TestItemOfNonLinear != TestItemState.NotCalculate)
+                if (guage.GuageType == PreciseDialPressureGaugesType.Grid300 &&
+                        td.TestItemOfNonLinear != TestItemState.NotTesting)
                 {
                     spResult.ResultOfNonLinear = spResult.ProcessData.All(spData => Math.Abs(spData.NonLinearError.ToDoubleOrNaN()) <= Math.Abs(spData.ToleranceOfNonLinear.ToDoubleOrNaN()))
-                        ? TestItemState.PASS : TestItemState.NotPass;
+                        ? TestItemState.Pass : TestItemState.NoPass;
                     spResult.MaxNonLinear = spResult.ProcessData.Select(t => t.NonLinearError).ToList().GetAbsMaxValue();
                 }
             }
@@ -189,13 +189,13 @@ namespace Selbera.Metrology.Calculators.Pressures
             td.ToleranceOfReading = toleranceOfReading;
             td.ToleranceOfHysteresisError = toleranceOfHysteresisError;
             td.ToleranceOfTappedChanges = toleranceOfTapping;
-            td.TestItemOfReadingError = td.PressureDataResult.All(spResult => spResult.ResultOfReadingError == TestItemState.PASS) ? TestItemState.PASS : TestItemState.NotPass;
-            td.TestItemOfHysteresisError = td.PressureDataResult.All(spResult => spResult.ResultOfHysteresisError == TestItemState.PASS) ? TestItemState.PASS : TestItemState.NotPass;
-            td.TestItemOfTappedChanges = td.PressureDataResult.All(spResult => spResult.ResultOfTappedChanges == TestItemState.PASS) ? TestItemState.PASS : TestItemState.NotPass;
-            if (guage.GuageType == PreciseDialPressureGaugesType.DigitalVacuum &&
-                td.TestItemOfNonLinear != TestItemState.NotCalculate)
+            td.TestItemOfReadingError = td.PressureDataResult.All(spResult => spResult.ResultOfReadingError == TestItemState.Pass) ? TestItemState.Pass : TestItemState.NoPass;
+            td.TestItemOfHysteresisError = td.PressureDataResult.All(spResult => spResult.ResultOfHysteresisError == TestItemState.Pass) ? TestItemState.Pass : TestItemState.NoPass;
+            td.TestItemOfTappedChanges = td.PressureDataResult.All(spResult => spResult.ResultOfTappedChanges == TestItemState.Pass) ? TestItemState.Pass : TestItemState.NoPass;
+            if (guage.GuageType == PreciseDialPressureGaugesType.Grid300 &&
+                td.TestItemOfNonLinear != TestItemState.NotTesting)
             {
-                td.TestItemOfNonLinear = td.PressureDataResult.All(spResult => spResult.ResultOfNonLinear == TestItemState.PASS) ? TestItemState.PASS : TestItemState.NotPass;
+                td.TestItemOfNonLinear = td.PressureDataResult.All(spResult => spResult.ResultOfNonLinear == TestItemState.Pass) ? TestItemState.Pass : TestItemState.NoPass;
                 td.MaxNonLinearError = td.PressureDataResult.Select(t => t.MaxNonLinear).ToList().GetAbsMaxValue();
                 // The reported overall tolerance is the reading tolerance of the point whose
                 // non-linearity equals the overall maximum, found by exact equality; series with
@@ -217,9 +217,9 @@ namespace Selbera.Metrology.Calculators.Pressures
                      td.TestItemOfReadingError,
                      td.TestItemOfHysteresisError,
                      td.TestItemOfTappedChanges
-                 }.Any(t => t == TestItemState.NotPass)
-                ? TestItemState.NotPass
-                : TestItemState.PASS;
+                 }.Any(t => t == TestItemState.NoPass)
+                ? TestItemState.NoPass
+                : TestItemState.Pass;
             return true;
         }
         /// <summary>
@@ -227,9 +227,9 @@ namespace Selbera.Metrology.Calculators.Pressures
         /// </summary>
         private double GetToleranceOfReading(PreciseDialPressureGauge guage)
         {
-            var toleranceOfReading = Math.Round(guage.Range.GetSpan() * guage.Accuracy.Value * 0.01, 8);
-            if (guage.GuageType == PreciseDialPressureGaugesType.DigitalVacuum)
-                toleranceOfReading = 300 * guage.Accuracy.Value * 0.01; //(300kpa)
+            var toleranceOfReading = Math.Round(guage.Range.GetSpan() * Convert.ToDouble(guage.Accuracy.Value) * 0.01, 8);
+            if (guage.GuageType == PreciseDialPressureGaugesType.Grid300)
+                toleranceOfReading = 300 * Convert.ToDouble(guage.Accuracy.Value) * 0.01; //(300kpa)
             return toleranceOfReading;
         }
 
@@ -238,13 +238,13 @@ namespace Selbera.Metrology.Calculators.Pressures
         /// </summary>
         private double GetToleranceOfTapping(PreciseDialPressureGauge guage, List<double> systemAccuracyLevelList, List<double> systemAccuracyToleranceOfTappingList)
         {
-            var accuracy = guage.Accuracy.Value;
-            if (guage.GuageType == PreciseDialPressureGaugesType.DigitalSmallRange)
+            var accuracy = Convert.ToDouble(guage.Accuracy.Value);
+            if (guage.GuageType == PreciseDialPressureGaugesType.General)
             {
                 // Small-range digital gauges ignore the lists and use half the span-based reading
                 // tolerance, e.g. span 100 at accuracy 0.1 gives 0.05.
                 return Math.Round(Math.Abs(guage.Range.GetSpan() *
-                                           guage.Accuracy.Value * 0.01 / 2), 8);
+                                           accuracy * 0.01 / 2), 8);
             }
             else
             {
@@ -263,7 +263,7 @@ namespace Selbera.Metrology.Calculators.Pressures
         private double PressureToScaleValue(PreciseDialPressureGauge guage, double pressure)
         {
             var referedScaleValue = pressure;
-            if (guage.GuageType == PreciseDialPressureGaugesType.DigitalVacuum)
+            if (guage.GuageType == PreciseDialPressureGaugesType.Grid300)
                 referedScaleValue = Math.Round(pressure / guage.Range.GetSpan() * 300, 8); //指示值(参考值:)
             return referedScaleValue;
         }

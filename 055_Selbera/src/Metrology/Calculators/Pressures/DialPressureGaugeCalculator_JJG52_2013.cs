@@ -166,17 +166,17 @@ namespace Selbera.Metrology.Calculators.Pressures
                 // 指示误差
                 setpointResult.ResultOfReadingError = setpointResult.ProcessData.All(spData
                     => Math.Abs(spData.ReadingError.ToDoubleOrNaN()) <= spData.ToleranceOfReading)
-                    ? TestItemState.合格 : TestItemState.不合格;
+                    ? TestItemState.Pass : TestItemState.NoPass;
 
                 // 指示轻敲位移
                 setpointResult.ResultOfTappedChanges = setpointResult.ProcessData.All(spData
                     => Math.Abs(spData.TappedChanges.ToDoubleOrNaN()) <= spData.ToleranceOfTappedChanges)
-                    ? TestItemState.合格 : TestItemState.不合格;
+                    ? TestItemState.Pass : TestItemState.NoPass;
 
                 // 变差合格情况
                 setpointResult.ResultOfHysteresisError = setpointResult.ProcessData.All(spData
                     => Math.Abs(spData.HysteresisError.ToDoubleOrNaN()) <= spData.ToleranceOfHysteresisError)
-                    ? TestItemState.合格 : TestItemState.不合格;
+                    ? TestItemState.Pass : TestItemState.NoPass;
 
                 #endregion
 
@@ -226,7 +226,7 @@ namespace Selbera.Metrology.Calculators.Pressures
 
             // Each range type splits the set points into zone 0 (inside 90 %) and zone 90 (outside
             // it). The flag decides which zone holds a point lying exactly on the 90 % boundary.
-            if (pressureGuage.Range.RangeType == RangeTye.X0_Plus)
+            if (pressureGuage.Range.RangeType == RangeTye.Positive)
             {
                 // Both sides are cast to decimal, which keeps about 15 significant digits. So 1.6
                 // × 0.9 compares as 1.44, and a set point of 1.44 falls on the boundary rather
@@ -257,7 +257,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                         .ToList());
                 }
             }
-            else if (pressureGuage.Range.RangeType == RangeTye.肉眼_0_Plus)
+            else if (pressureGuage.Range.RangeType == RangeTye.Negative)
             {
                 // For this range type, the boundary is 90 % of the lower limit; set points above
                 // it form zone 0.
@@ -287,7 +287,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                         .ToList());
                 }
             }
-            else if (pressureGuage.Range.RangeType == RangeTye.MinusCrossZero_Plus)
+            else if (pressureGuage.Range.RangeType == RangeTye.Compound)
             {
                 // For a range crossing zero, zone 0 lies between 90 % of the lower limit and 90 %
                 // of the upper limit, and zone 90 is everything beyond either bound.
@@ -376,10 +376,10 @@ namespace Selbera.Metrology.Calculators.Pressures
             // the lower and upper limits, compared as doubles here rather than as decimals.
             bool resultOfReadingError = dialData.CalculateWith90PercentRange ?
                 dialData.PressureDataResult.Where(t => t.SetPoint <= pressureGuage.Range.GetUpper().Value * 0.9 && t.SetPoint >= pressureGuage.Range.GetLower().Value * 0.9)
-                .All(spResult => spResult.ResultOfReadingError == TestItemState.合格) :
-                dialData.PressureDataResult.All(spResult => spResult.ResultOfReadingError == TestItemState.合格);
+                .All(spResult => spResult.ResultOfReadingError == TestItemState.Pass) :
+                dialData.PressureDataResult.All(spResult => spResult.ResultOfReadingError == TestItemState.Pass);
 
-            dialData.TestItemOfReadingError = resultOfReadingError ? TestItemState.合格 : TestItemState.不合格;
+            dialData.TestItemOfReadingError = resultOfReadingError ? TestItemState.Pass : TestItemState.NoPass;
 
             #endregion
 
@@ -387,9 +387,9 @@ namespace Selbera.Metrology.Calculators.Pressures
 
             // Items marked as not performed keep that state and skip both the zone maxima and the
             // verdict.
-            if (dialData.TestItemOfHysteresisError != TestItemState.不进行)
+            if (dialData.TestItemOfHysteresisError != TestItemState.NotTesting)
             {
-                if (pressureGuage.Range.RangeType == RangeTye.X0_Plus)
+                if (pressureGuage.Range.RangeType == RangeTye.Positive)
                 {
                     if (dialData.PointAt90PercentWithinRangeOf90To100Percent)
                     {
@@ -416,7 +416,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                             .ToList());
                     }
                 }
-                else if (pressureGuage.Range.RangeType == RangeTye.肉眼_0_Plus)
+                else if (pressureGuage.Range.RangeType == RangeTye.Negative)
                 {
                     if (dialData.PointAt90PercentWithinRangeOf90To100Percent)
                     {
@@ -443,7 +443,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                             .ToList());
                     }
                 }
-                else if (pressureGuage.Range.RangeType == RangeTye.MinusCrossZero_Plus)
+                else if (pressureGuage.Range.RangeType == RangeTye.Compound)
                 {
                     if (dialData.PointAt90PercentWithinRangeOf90To100Percent)
                     {
@@ -517,10 +517,10 @@ namespace Selbera.Metrology.Calculators.Pressures
                 dialData.MaxHysteresisErrorPercent = dialData.RoundErrorPercent(dialData.MaxHysteresisError / rangeSpan * 100);
                 bool resultHE = dialData.CalculateWith90PercentRange ?
                 dialData.PressureDataResult.Where(t => t.SetPoint <= pressureGuage.Range.GetUpper().Value * 0.9 && t.SetPoint >= pressureGuage.Range.GetLower().Value * 0.9)
-                .All(spResult => spResult.ResultOfHysteresisError == TestItemState.合格) :
-                dialData.PressureDataResult.All(spResult => spResult.ResultOfHysteresisError == TestItemState.合格);
+                .All(spResult => spResult.ResultOfHysteresisError == TestItemState.Pass) :
+                dialData.PressureDataResult.All(spResult => spResult.ResultOfHysteresisError == TestItemState.Pass);
 
-                dialData.TestItemOfHysteresisError = resultHE ? TestItemState.合格 : TestItemState.不合格;
+                dialData.TestItemOfHysteresisError = resultHE ? TestItemState.Pass : TestItemState.NoPass;
             }
 
             #endregion
@@ -528,9 +528,9 @@ namespace Selbera.Metrology.Calculators.Pressures
             #region 指示轻敲位移限差
 
             // Tapping shift uses the same zone split and zone choice as hysteresis.
-            if (dialData.TestItemOfTappedChanges != TestItemState.不进行)
+            if (dialData.TestItemOfTappedChanges != TestItemState.NotTesting)
             {
-                if (pressureGuage.Range.RangeType == RangeTye.X0_Plus)
+                if (pressureGuage.Range.RangeType == RangeTye.Positive)
                 {
                     if (dialData.PointAt90PercentWithinRangeOf90To100Percent)
                     {
@@ -557,7 +557,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                             .ToList());
                     }
                 }
-                else if (pressureGuage.Range.RangeType == RangeTye.肉眼_0_Plus)
+                else if (pressureGuage.Range.RangeType == RangeTye.Negative)
                 {
                     if (dialData.PointAt90PercentWithinRangeOf90To100Percent)
                     {
@@ -584,7 +584,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                             .ToList());
                     }
                 }
-                else if (pressureGuage.Range.RangeType == RangeTye.MinusCrossZero_Plus)
+                else if (pressureGuage.Range.RangeType == RangeTye.Compound)
                 {
                     if (dialData.PointAt90PercentWithinRangeOf90To100Percent)
                     {
@@ -660,17 +660,17 @@ namespace Selbera.Metrology.Calculators.Pressures
 
             bool resultTc = dialData.CalculateWith90PercentRange ?
                 dialData.PressureDataResult.Where(t => t.SetPoint <= pressureGuage.Range.GetUpper().Value * 0.9 && t.SetPoint >= pressureGuage.Range.GetLower().Value * 0.9)
-                .All(spResult => spResult.ResultOfTappedChanges == TestItemState.合格) :
-                dialData.PressureDataResult.All(spResult => spResult.ResultOfTappedChanges == TestItemState.合格);
+                .All(spResult => spResult.ResultOfTappedChanges == TestItemState.Pass) :
+                dialData.PressureDataResult.All(spResult => spResult.ResultOfTappedChanges == TestItemState.Pass);
 
-            dialData.TestItemOfTappedChanges = resultTc ? TestItemState.合格 : TestItemState.不合格;
+            dialData.TestItemOfTappedChanges = resultTc ? TestItemState.Pass : TestItemState.NoPass;
 
             // The overall verdict passes unless some listed item failed, so items marked as not
             // performed do not fail it.
             dialData.Result = !new List<TestItemState> { dialData.TestItemOfAppearanceCheck, dialData.TestItemOfIsPassZeroError, dialData.TestItemOfIndicatorSmothness,
             dialData.TestItemOfReadingError, dialData.TestItemOfHysteresisError, dialData.TestItemOfTappedChanges, dialData.TestItemOfOtherCheck }
-                .Any(t => t == TestItemState.不合格) 
-                ? TestItemState.合格 : TestItemState.不合格;
+                .Any(t => t == TestItemState.NoPass) 
+                ? TestItemState.Pass : TestItemState.NoPass;
 
             #region 计算电接点压力表结果
 
@@ -711,7 +711,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                         // Magnetic-assist gauges must switch within a band: the deviation
                         // magnitude has to be no smaller than the low limit and no larger than the
                         // high limit.
-                        if (ecPressureGauge.GaugeType == ElectricContactPressureGaugeType.磁助电接点压力表)
+                        if (ecPressureGauge.GaugeType == ElectricContactPressureGaugeType.OptimizedMagnetism)
                         {
                             ecpData.LowToleranceOfSetPointDeviation = hightToleranceOfSetPointDeviationMegnetic;
                             ecpData.HightToleranceOfSetPointDeviation = hightToleranceOfSetPointDeviation;
@@ -747,7 +747,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                                 <= t.HightToleranceOfSetPointDeviation
                                 && Math.Abs(t.DescSetPointDeviation.ToDoubleOrNaN())
                                 >= t.LowToleranceOfSetPointDeviation
-                                ) ? TestItemState.合格 : TestItemState.不合格;
+                                ) ? TestItemState.Pass : TestItemState.NoPass;
                         }
                         else
                         {
@@ -764,7 +764,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                                 t => Math.Abs(t.SetPointDeviation.ToDoubleOrNaN())
                                 <= t.HightToleranceOfSetPointDeviation
                                 )
-                                ? TestItemState.合格 : TestItemState.不合格;
+                                ? TestItemState.Pass : TestItemState.NoPass;
                         }
                     }
 
@@ -773,7 +773,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                     ecpResult.ResultOfDifferentialGap = ecpResult.ProcessData.All(
                         spData => Math.Abs(spData.DifferentialGap.ToDoubleOrNaN())
                         <= Math.Abs(spData.ToleranceOfDifferentialGap.ToDoubleOrNaN()))
-                         ? TestItemState.合格 : TestItemState.不合格;
+                         ? TestItemState.Pass : TestItemState.NoPass;
 
                     ecpResult.MaxSetPointDeviation = DataCalculator.GetAbsMaxValue(
                         ecpResult.ProcessData.Select(t => t.SetPointDeviation).ToList());
@@ -784,7 +784,7 @@ namespace Selbera.Metrology.Calculators.Pressures
 
                 // Across set points, the reported deviation follows this order: the worst outside
                 // the band first, then the one closest to a band edge.
-                if (ecPressureGauge.GaugeType == ElectricContactPressureGaugeType.磁助电接点压力表)
+                if (ecPressureGauge.GaugeType == ElectricContactPressureGaugeType.OptimizedMagnetism)
                 {
                     dialData.ToleranceOfElectricContactSetPointDeviationMegnetic = hightToleranceOfSetPointDeviationMegnetic;
                     dialData.ToleranceOfElectricContactSetPointDeviation = hightToleranceOfSetPointDeviation;
@@ -862,17 +862,17 @@ namespace Selbera.Metrology.Calculators.Pressures
                 }
 
                 dialData.TestItemOfElectricContactSetPointError = dialData.ElectricContactDataResult.All(spResult =>
-                 spResult.ResultOfSetPointDeviation == TestItemState.合格) ? TestItemState.合格 : TestItemState.不合格;
+                 spResult.ResultOfSetPointDeviation == TestItemState.Pass) ? TestItemState.Pass : TestItemState.NoPass;
 
                 dialData.TestItemOfElectricContactDifferentialGapError = dialData.ElectricContactDataResult.All(spResult =>
-                 spResult.ResultOfDifferentialGap == TestItemState.合格) ? TestItemState.合格 : TestItemState.不合格;
+                 spResult.ResultOfDifferentialGap == TestItemState.Pass) ? TestItemState.Pass : TestItemState.NoPass;
 
-                if (dialData.TestItemOfInsulationResistance != TestItemState.不进行)
+                if (dialData.TestItemOfInsulationResistance != TestItemState.NotTesting)
                 {
                     // Insulation resistance passes at or above the limit and is checked only when
                     // performed.
                     dialData.TestItemOfInsulationResistance = dialData.InsulationResistanceValue >= dialData.InsulationResistanceLimitValue
-                        ? TestItemState.合格 : TestItemState.不合格;
+                        ? TestItemState.Pass : TestItemState.NoPass;
                 }
 
                 // 计算结论
@@ -883,7 +883,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                     dialData.TestItemOfElectricContactDifferentialGapError,
                     dialData.TestItemOfInsulationResistance, 
                     dialData.TestItemOfInsulationStrength
-                }.Any(t => t == TestItemState.不合格) ? TestItemState.合格 : TestItemState.不合格;
+                }.Any(t => t == TestItemState.NoPass) ? TestItemState.Pass : TestItemState.NoPass;
             }
 
             #endregion
@@ -900,9 +900,9 @@ namespace Selbera.Metrology.Calculators.Pressures
                     dialData.TestItemOfInsulationResistance, 
                     dialData.TestItemOfInsulationStrength,
                     dialData.TestItemOfOtherCheck
-                }.Any(t => t == TestItemState.不合格)
-                     ? TestItemState.合格
-                     : TestItemState.不合格;
+                }.Any(t => t == TestItemState.NoPass)
+                     ? TestItemState.Pass
+                     : TestItemState.NoPass;
             // The method reports completion and always returns true, with the outcome carried in
             // the Result fields.
             return true;

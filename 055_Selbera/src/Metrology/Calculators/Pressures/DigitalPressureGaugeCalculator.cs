@@ -75,12 +75,12 @@ namespace Selbera.Metrology.Calculators.Pressures
                 // point with no process data passes, because All is true on an empty sequence.
                 outPut.ResultOfReadingError =outPut.ProcessData.All(spData => Math.Abs(spData.ReadingError.ToDoubleOrNaN()) <= spData.ToleranceOfReading.ToDoubleOrNaN())
                                                                                     ? TestItemState.Pass
-                                                                                    : TestItemState.NG;
+                                                                                    : TestItemState.NoPass;
 
                 //修正结果判断
                 outPut.ResultOfHysteresisError = outPut.ProcessData.All(spData => Math.Abs(spData.HysteresisError.ToDoubleOrNaN()) <= spData.ToleranceOfHysteresisError.ToDoubleOrNaN())
                                                         ? TestItemState.Pass
-                                                        : TestItemState.NG;
+                                                        : TestItemState.NoPass;
 
                 //每点的平均值
                 outPut.AscAverageValue = dpgTestData.RoundUUTValue(outPut.ProcessData.Average(t => t.AscUUTValue));
@@ -141,16 +141,16 @@ namespace Selbera.Metrology.Calculators.Pressures
             dpgTestData.TestItemOfReadingError =
                 dpgTestData.PressureDataResult.All(spResult => spResult.ResultOfReadingError == TestItemState.Pass)
                     ? TestItemState.Pass
-                    : TestItemState.NG;
+                    : TestItemState.NoPass;
 
             dpgTestData.TestItemOfHysteresisError =
                 dpgTestData.PressureDataResult.All(spResult => spResult.ResultOfHysteresisError == TestItemState.Pass)
                     ? TestItemState.Pass
-                    : TestItemState.NG;
+                    : TestItemState.NoPass;
 
             // The overall result is NG if either the reading or the hysteresis test item is NG.
-            dpgTestData.Result = new List<TestItemState> {dpgTestData.TestItemOfReadingError, dpgTestData.TestItemOfHysteresisError}.Any(t => t == TestItemState.NG)
-                                     ? TestItemState.NG
+            dpgTestData.Result = new List<TestItemState> {dpgTestData.TestItemOfReadingError, dpgTestData.TestItemOfHysteresisError}.Any(t => t == TestItemState.NoPass)
+                                     ? TestItemState.NoPass
                                      : TestItemState.Pass;
             return true;
         }

@@ -49,7 +49,7 @@ namespace Selbera.Metrology.Calculators.Pressures
             double range = dut.Range.GetSpan();
             foreach (var spRes in data.PressureDataResult)
             {
-                if (!(data.TestItemOfStability == TestItemState.NotUse))
+                if (!(data.TestItemOfStability == TestItemState.NotTesting))
                 {
                     spRes.AscStabilityError = data.RoundUUTValue(spRes.AscStabilityError);
                     var v1 = spRes.AscStabilityError.ToDoubleOrNaN();
@@ -82,10 +82,10 @@ namespace Selbera.Metrology.Calculators.Pressures
             data.CalculateStaticPressureZero();
             // Overwrites the NotUse check made in the loop, so stability always ends Pass or
             // NotPass; a NaN maximum fails.
-            data.TestItemOfStability = Math.Abs(data.MaxStabilityValueError.ToDoubleOrNaN()) <= data.ToleranceOfStability ? TestItemState.Pass : TestItemState.NotPass;
+            data.TestItemOfStability = Math.Abs(data.MaxStabilityValueError.ToDoubleOrNaN()) <= data.ToleranceOfStability ? TestItemState.Pass : TestItemState.NoPass;
 
             // Overall fails if any listed item is NotPass; NotUse and other states do not fail it.
-            data.Result = new List<TestItemState>() { data.TestItemOfReadingError, data.TestItemOfHysteresisError, data.TestItemOfZeroShift, data.TestItemOfStaticPressureZero , data.TestItemOfStability, data.TestItemOfAppearanceCheck, data.TestItemOfInsulationResistance }.Any(t => t == TestItemState.NotPass) ? TestItemState.NotPass : TestItemState.Pass;
+            data.Result = new List<TestItemState>() { data.TestItemOfReadingError, data.TestItemOfHysteresisError, data.TestItemOfZeroShift, data.TestItemOfStaticPressureZero , data.TestItemOfStability, data.TestItemOfAppearanceCheck, data.TestItemOfInsulationResistance }.Any(t => t == TestItemState.NoPass) ? TestItemState.NoPass : TestItemState.Pass;
 
             return result;
         }

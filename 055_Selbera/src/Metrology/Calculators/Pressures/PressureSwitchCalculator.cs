@@ -68,15 +68,15 @@ namespace Selbera.Metrology.Calculators.Pressures
 
                         switch (swInfo.ControlType)
                         {
-                            case PressureSwitchSetPointControlType.Set:
+                            case PressureSwitchSetPointControlType.High:
                                 spData.SetPointDeviation = spData.SetPointSetValueDeviation;
                                 break;
-                            case PressureSwitchSetPointControlType.Reset:
+                            case PressureSwitchSetPointControlType.Low:
                                 spData.SetPointDeviation = spData.SetPointResetValueDeviation;
                                 break;
                             // For both-qualified and any unlisted control type, the larger
                             // magnitude of the set and reset deviations counts.
-                            case PressureSwitchSetPointControlType.BothQualified:
+                            case PressureSwitchSetPointControlType.HighAndLow:
                                 spData.SetPointDeviation = DataCalculator.GetAbsMaxValue(new System.Collections.Generic.List<double>() { spData.SetPointSetValueDeviation.ToDoubleOrNaN(), spData.SetPointResetValueDeviation.ToDoubleOrNaN() });
                                 break;
                             default:
@@ -119,10 +119,10 @@ namespace Selbera.Metrology.Calculators.Pressures
 
                 // The absolute deviation is compared because the tolerance is symmetric around the
                 // set point; one failing reading marks the whole set point as a warning.
-                spResult.ResultOfSetPointDeviation = spResult.ProcessData.All(spData => Math.Abs(spData.SetPointDeviation.ToDoubleOrNaN()) <= spData.ToleranceOfSetPoint.ToDoubleOrNaN()) ? TestItemState.Passed : TestItemState.Warning;
+                spResult.ResultOfSetPointDeviation = spResult.ProcessData.All(spData => Math.Abs(spData.SetPointDeviation.ToDoubleOrNaN()) <= spData.ToleranceOfSetPoint.ToDoubleOrNaN()) ? TestItemState.Pass : TestItemState.NoPass;
                 // Only an exact zero passes, which matches the rounded zero assigned for in-band
                 // readings.
-                spResult.ResultOfSetPointDeadBand = spResult.ProcessData.All(spData => spData.SetPointDeadBandDeviation == 0) ? TestItemState.Passed : TestItemState.Warning;
+                spResult.ResultOfSetPointDeadBand = spResult.ProcessData.All(spData => spData.SetPointDeadBandDeviation == 0) ? TestItemState.Pass : TestItemState.NoPass;
 
                 #region GetMaximumStatistics
 
@@ -170,11 +170,11 @@ namespace Selbera.Metrology.Calculators.Pressures
 
             #region Evaluate
 
-            spTestData.TestItemOfSetPointDeviation = spTestData.PressureDataResult.All(spResult => spResult.ResultOfSetPointDeviation == TestItemState.Passed) ? TestItemState.Passed : TestItemState.Warning;
-            spTestData.TestItemOfSetPointDeadBand = spTestData.PressureDataResult.All(spResult => spResult.ResultOfSetPointDeadBand == TestItemState.Passed) ? TestItemState.Passed : TestItemState.Warning;
+            spTestData.TestItemOfSetPointDeviation = spTestData.PressureDataResult.All(spResult => spResult.ResultOfSetPointDeviation == TestItemState.Pass) ? TestItemState.Pass : TestItemState.NoPass;
+            spTestData.TestItemOfSetPointDeadBand = spTestData.PressureDataResult.All(spResult => spResult.ResultOfSetPointDeadBand == TestItemState.Pass) ? TestItemState.Pass : TestItemState.NoPass;
 
             // The test passes only if both the deviation and the dead band items passed.
-            spTestData.Result = new[] { spTestData.TestItemOfSetPointDeviation, spTestData.TestItemOfSetPointDeadBand }.Any(t => t == TestItemState.Warning) ? TestItemState.Warning : TestItemState.Passed;
+            spTestData.Result = new[] { spTestData.TestItemOfSetPointDeviation, spTestData.TestItemOfSetPointDeadBand }.Any(t => t == TestItemState.NoPass) ? TestItemState.NoPass : TestItemState.Pass;
 
             #endregion Evaluate
 

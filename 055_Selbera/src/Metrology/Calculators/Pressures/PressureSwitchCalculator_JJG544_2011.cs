@@ -55,8 +55,8 @@ namespace Selbera.Metrology.Calculators.Pressures
                 data.TestItemOfDifferentialGap,
                 data.TestItemOfAppearanceCheck,
                 data.TestItemOfInsulationResistance,
-                data.TestItemOfInsulationStrength}.Any(t => t == TestItemState.Disqualified) ?
-                        TestItemState.Disqualified : TestItemState.Qualifyed;
+                data.TestItemOfInsulationStrength}.Any(t => t == TestItemState.NoPass) ?
+                        TestItemState.NoPass : TestItemState.Pass;
 
             return result;
         }

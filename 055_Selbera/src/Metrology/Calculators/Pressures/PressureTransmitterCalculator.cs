@@ -90,14 +90,14 @@ namespace Selbera.Metrology.Calculators.Pressures
 
                     // Dispatch tightens the hysteresis limit to 80% of the reading tolerance, e.g.
                     // 0.5 becomes 0.4.
-                    if (condition == ServiceCondition.Dispatch)
+                    if (condition == ServiceCondition.InitialVerfication)
                         spData.ToleranceOfHysteresisError = spData.ToleranceOfHysteresisError * 0.8;
                 }
 
                 // A NaN error compares false against the tolerance, so any unreadable point fails
                 // the whole set point.
-                spResult.ResultOfReadingError = spResult.ProcessData.All(spData => System.Math.Abs(DoubleExtensions.ToDoubleOrNaN(spData.ReadingError)) <= spData.ToleranceOfReading) ? TestItemState.Pass : TestItemState.Fail;
-                spResult.ResultOfHysteresisError = spResult.ProcessData.All(spData => System.Math.Abs(DoubleExtensions.ToDoubleOrNaN(spData.HysteresisError)) <= spData.ToleranceOfHysteresisError) ? TestItemState.Pass : TestItemState.Fail;
+                spResult.ResultOfReadingError = spResult.ProcessData.All(spData => System.Math.Abs(DoubleExtensions.ToDoubleOrNaN(spData.ReadingError)) <= spData.ToleranceOfReading) ? TestItemState.Pass : TestItemState.NoPass;
+                spResult.ResultOfHysteresisError = spResult.ProcessData.All(spData => System.Math.Abs(DoubleExtensions.ToDoubleOrNaN(spData.HysteresisError)) <= spData.ToleranceOfHysteresisError) ? TestItemState.Pass : TestItemState.NoPass;
 
                 //平均值[UUT显示]
                 spResult.AscAverageValue = transmitterTestData.RoundUUTValue(spResult.ProcessData.Average(t => t.AscUUTValue));
@@ -137,11 +137,11 @@ namespace Selbera.Metrology.Calculators.Pressures
 
             // A test item passes only if every set point passed. An empty result list counts as
             // Pass.
-            transmitterTestData.TestItemOfReadingError = transmitterTestData.PressureDataResult.All(spResult => spResult.ResultOfReadingError == TestItemState.Pass) ? TestItemState.Pass : TestItemState.Fail;
-            transmitterTestData.TestItemOfHysteresisError = transmitterTestData.PressureDataResult.All(spResult => spResult.ResultOfHysteresisError == TestItemState.Pass) ? TestItemState.Pass : TestItemState.Fail;
+            transmitterTestData.TestItemOfReadingError = transmitterTestData.PressureDataResult.All(spResult => spResult.ResultOfReadingError == TestItemState.Pass) ? TestItemState.Pass : TestItemState.NoPass;
+            transmitterTestData.TestItemOfHysteresisError = transmitterTestData.PressureDataResult.All(spResult => spResult.ResultOfHysteresisError == TestItemState.Pass) ? TestItemState.Pass : TestItemState.NoPass;
 
             // The test fails if either the reading or the hysteresis item fails.
-            td.Result = new List<TestItemState>() { transmitterTestData.TestItemOfReadingError, transmitterTestData.TestItemOfHysteresisError }.Any(t => t == TestItemState.Fail) ? TestItemState.Fail : TestItemState.Pass;
+            td.Result = new List<TestItemState>() { transmitterTestData.TestItemOfReadingError, transmitterTestData.TestItemOfHysteresisError }.Any(t => t == TestItemState.NoPass) ? TestItemState.NoPass : TestItemState.Pass;
 
             return true;
         }

@@ -56,7 +56,7 @@ namespace Selbera.Metrology.Calculators.Pressures
 
                 // NaN compares false, so a missing error marks the item disqualified.
                 data.TestItemOfStaticPressure =
-                    Math.Abs(data.MaxStaticPressureError.ToDoubleOrNaN()) <= data.ToleranceOfStaticPressure ? TestItemState.Qualifyed : TestItemState.Disqualified;
+                    Math.Abs(data.MaxStaticPressureError.ToDoubleOrNaN()) <= data.ToleranceOfStaticPressure ? TestItemState.Pass : TestItemState.NoPass;
             }
 
             //绝缘检测
@@ -64,7 +64,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                 data.TestItemOfInsulationResistance =
                     (data.InsulationResistanceValue >= data.InsulationResistanceLimitValue) &&
                     data.InsulationResistanceValue != null && data.InsulationResistanceLimitValue != null
-                    ? TestItemState.Qualifyed : TestItemState.Disqualified;
+                    ? TestItemState.Pass : TestItemState.NoPass;
 
             //报告最终结果
             data.Result = new List<TestItemState>(){data.TestItemOfReadingError,
@@ -74,8 +74,8 @@ namespace Selbera.Metrology.Calculators.Pressures
                                      data.TestItemOfTightness,
                                      data.TestItemOfInsulationResistance,
                                      data.TestItemOfInsulationStrength}
-                                    .Any(t => t == TestItemState.Disqualified) ?
-                                                TestItemState.Disqualified : TestItemState.Qualifyed;
+                                    .Any(t => t == TestItemState.NoPass) ?
+                                                TestItemState.NoPass : TestItemState.Pass;
 
             // Items left at None never match Disqualified, so skipped items cannot fail the test.
             return result;

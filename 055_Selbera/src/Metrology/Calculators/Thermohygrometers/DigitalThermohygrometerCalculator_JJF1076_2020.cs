@@ -93,7 +93,7 @@ namespace Selbera.Metrology.Calculators.Thermohygrometers
         {
             if (acc != null)
             {
-                if (acc.Type == AccuracyType.AbsoluteVaule)
+                if (acc.Type == AccuracyType.FixedValue)
                     return (double)acc.Value;
             }
 

@@ -225,11 +225,11 @@ namespace Selbera.Metrology.Calculators.Thermohygrometers
         {
             if (acc != null)
             {
-                if (acc.Type == AccuracyType.Absolute)
+                if (acc.Type == AccuracyType.FixedValue)
                 {
                     return (double)acc.Value;
                 }
-                if (acc.Type == AccuracyType.SegmentFullSpanAndReading)
+                if (acc.Type == AccuracyType.SegmentFullSpanAndReadingAndConstant)
                 {
                     var segmentAccuracy = acc as SegmentFullSpanAndReadingAccuracy;
                     if (segmentAccuracy != null)
