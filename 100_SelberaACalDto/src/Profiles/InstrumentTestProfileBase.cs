@@ -4,9 +4,8 @@ using Selbera.ACal.Dto.Json.Converters;
 namespace Selbera.ACal.Dto.Profiles
 {
     /// <summary>
-    /// 器具检定方案基类
-    /// Reading a profile reference goes through InstrumentTestProfileJsonConverter, which picks
-    /// the concrete class from ProfileType.
+    /// Base of the instrument test profiles. Reading a profile reference goes through
+    /// InstrumentTestProfileJsonConverter, which picks the concrete class from ProfileType.
     /// </summary>
     [JsonConverter(typeof(InstrumentTestProfileJsonConverter))]
     public abstract class InstrumentTestProfileBase

@@ -4,9 +4,9 @@ using Selbera.ACal.Dto.Json.Converters;
 namespace Selbera.ACal.Dto.References.Properties
 {
     /// <summary>
-    /// 标准器属性基类
-    /// Reading a property reference goes through StandardInstrumentPropertyJsonConverter, which
-    /// picks the concrete class from Type.
+    /// Base of the technical indicators of a standard instrument. Reading a property reference
+    /// goes through StandardInstrumentPropertyJsonConverter, which picks the concrete class from
+    /// Type.
     /// </summary>
     [JsonConverter(typeof(StandardInstrumentPropertyJsonConverter))]
     public abstract class StandardInstrumentProperty
