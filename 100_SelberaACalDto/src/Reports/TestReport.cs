@@ -3,18 +3,15 @@ using System.Collections.Generic;
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.References;
-using Selbera.Json;
+using Newtonsoft.Json;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Attributes;
 using Selbera.ACal.Dto.Json.Converters;
-using Selbera.ACal.Dto.Reports.Thermocouples;
-using Selbera.ACal.Dto.SpecBody.Methods;
 using Selbera.ACal.Dto.Interfaces;
 using System.Reflection;
 using Selbera.ACal.Dto.Base.Attributes;
 #region using body
 using Selbera.ACal.Dto.Reports.TestItem;
-using Selbera.ACal.Dto.Reports.Thermometers;
 #endregion
 namespace Selbera.ACal.Dto.Reports
 {
@@ -383,7 +380,7 @@ namespace Selbera.ACal.Dto.Reports
             if (this.TestDataList == null || this.TestDataList.Count == 0) return;
             // The library must sit in the same folder as this assembly. A missing file makes
             // LoadFrom throw.
-            string calDLLPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Selbera.ACal.Calculators.dll");
+            string calDLLPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Cal2.dll");
             Assembly assembly = Assembly.LoadFrom(calDLLPath);
             var types = assembly.GetExportedTypes();
             //遍历校准数据项目列表
