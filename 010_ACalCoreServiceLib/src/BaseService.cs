@@ -1,5 +1,4 @@
 using Cal2.Util;
-using Cal2Logger;
 
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using System.ServiceModel;
 using System.Runtime.Serialization;
 
 using Cal2.Dongles.Client.Interfaces;
-using Cal2Logger;
 using Cal2.Util;
 
 namespace ACalCoreServiceLib

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.ServiceModel;
-using Cal2Logger;
 using Cal2.Util;
 
 

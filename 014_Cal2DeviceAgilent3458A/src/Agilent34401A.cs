@@ -19,7 +19,6 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
-using Cal2Logger;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;

@@ -11,7 +11,6 @@ using Cal2.Exceptions;
 using Cal2.Infrastructure.ExtensionMethods;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2Logger;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

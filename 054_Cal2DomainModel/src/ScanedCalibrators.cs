@@ -8,7 +8,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Logger;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Configuration;

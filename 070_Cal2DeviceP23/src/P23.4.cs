@@ -17,7 +17,6 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.DomainModel;
 using Cal2.DomainModel.CalibratorTask;
 using Cal2.DomainModel.Temperatures;
-using Cal2.Logger;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.Util;

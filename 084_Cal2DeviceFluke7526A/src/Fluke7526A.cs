@@ -30,7 +30,6 @@ using Selbera.Comm.Devices.Fluke7526.Enums;
 using Selbera.Comm.Exceptions;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
-using Cal2.Logger;
 using Selbera.Comm.Data.Fluke7526;
 
 namespace Cal2.Device.Fluke7526A

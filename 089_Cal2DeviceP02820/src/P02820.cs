@@ -18,7 +18,6 @@ using Selbera.Comm.Devices;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using System.Collections.ObjectModel;
-using Cal2Logger;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.Exceptions;
 using System.Linq;

@@ -8,7 +8,6 @@ using Cal2.DataAccess;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Installer;
-using Cal2Logger;
 
 using MQTTnet.Client;
 using MQTTnet.Server;
@@ -80,7 +79,7 @@ namespace ACalAPIService
             // before any setup runs.
             if (AppServiceHelper.DebugMode)
                 Thread.Sleep(20000);
-            var logLeve = Cal2Logger.LogLevel.Info;
+            var logLeve = NLog.LogLevel.Info;
             #region 启动日志
 
             try

@@ -1,7 +1,6 @@
 using ACalAPIService.DataContracts;
 using Cal2.DomainModel;
 using Cal2.Util;
-using Cal2Logger;
 using System;
 using System.Collections.Generic;
 using System.Linq;

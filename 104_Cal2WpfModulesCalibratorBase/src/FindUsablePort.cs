@@ -4,7 +4,6 @@ using Cal2.Device.Interfaces.Base;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Core;
 using Cal2.Util;
-using Cal2Logger;
 
 namespace Cal2.Wpf.Modules.CalibratorBase
 {
@@ -58,7 +57,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
             }
             catch(Exception ex)
             {
-                Cal2Logger.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
             
         }

@@ -2,7 +2,6 @@ using Cal2.Core.Extensions;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
 using Cal2.DomainModel;
-using Cal2.Logger;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -37,7 +37,6 @@ using Selbera.Comm.Devices;
 using Cal2.MetrologyBase.PressureBase;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.MetrologyBase;
-using Cal2.Logger;
 
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Device.Interfaces.Base.Pressure;

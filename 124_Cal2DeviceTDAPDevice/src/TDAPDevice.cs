@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using uPLibrary.Networking.M2Mqtt.Messages;
 using TDAP;
-using Cal2Logger;
 
 namespace Cal2.Device.TDAPDevice
 {

@@ -20,7 +20,6 @@ using Cal2.Device.Base.DeviceInfo;
 using Cal2.Utility;
 using Cal2.ProcessorAttachment;
 using Selbera.Comm.Devices.SHIMADEN.Base;
-using Cal2.Log;
 using Cal2.Exceptions;
 using Cal2.Form;
 using Cal2.Device.Base.Attributes;

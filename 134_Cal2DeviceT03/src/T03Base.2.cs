@@ -277,7 +277,7 @@ namespace Cal2.Device.T03
             }
             catch (Exception ex)
             {
-                Cal2Logger.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
         }
 

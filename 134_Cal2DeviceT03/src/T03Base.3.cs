@@ -105,13 +105,13 @@ namespace Cal2.Device.T03
                 }
                 catch (Exception e)
                 {
-                    Cal2.Cal2Logger.Cal2Logger.Instance.Exception(e);
+                    Cal2Logger.Instance.Exception(e);
                     return false;
                 }
             }
             catch (Exception ex)
             {
-                Cal2.Cal2Logger.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
                 return false;
             }
         }
@@ -176,7 +176,7 @@ namespace Cal2.Device.T03
             }
             catch (Exception ex)
             {
-                Cal2.Cal2Logger.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
             finally
             {

@@ -25,7 +25,6 @@ using Selbera.Comm.Devices.MPC2.PB;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 using Cal2.DomainModel.Temperatures;
-using Cal2Logger=Cal2.Utility.Logger.Cal2Logger;
 using Cal2.Wpf.ModuleBase.Localization;
 using Pressure = Cal2.MetrologyBase.Pressure;
 using PressureRange = Cal2.MetrologyBase.PressureRange;

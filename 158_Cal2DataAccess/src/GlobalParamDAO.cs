@@ -8,7 +8,6 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using System;
 using Cal2.Dongles.Client.Interfaces;
-using Cal2.Logger;
 
 namespace Cal2.DataAccess
 {

@@ -9,7 +9,6 @@ namespace Cal2.DataAccess
     using Cal2.DomainModel;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.Util;
-    using Cal2Logger;
     using System.IO;
     using Cal2.Wpf.ModuleBase;
 

@@ -466,7 +466,7 @@ namespace Cal2.Device.DAQ970A
             }
             catch (Exception ex)
             {
-                Cal2.LogService.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
         }
 
@@ -567,7 +567,7 @@ namespace Cal2.Device.DAQ970A
             }
             catch (Exception ex)
             {
-                Cal2.LogService.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
                 return false;
             }
         }
@@ -613,7 +613,7 @@ namespace Cal2.Device.DAQ970A
             }
             catch (Exception ex)
             {
-                Cal2.LogService.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
             finally
             {
@@ -1297,7 +1297,7 @@ namespace Cal2.Device.DAQ970A
                 }
                 catch (Exception ex)
                 {
-                    Cal2.LogService.Cal2Logger.Instance.Exception(ex);
+                    Cal2Logger.Instance.Exception(ex);
                 }
                 return null;
             }

@@ -28,7 +28,7 @@ namespace Cal2.Wpf.Business
     using CalroLix;
     using Cal2.Util;
     using Cal2.SpreadSheet.Compatible.NPOI.SS.Util;
-    using Cal2Logger;
+    using NLog;
 
     public partial class CertificateFileHelper
     {

@@ -22,7 +22,6 @@ using Cal2.DomainModel.Uncertainty.UncertaintyBudget;
 using Cal2.MetrologyBase;
 using Cal2.SpreadSheet.Utils;
 using Cal2.Util;
-using Cal2.Util.Logger;
 using Cal2.Wpf.Business.ExportData;
 using Cal2.Wpf.Business.ViewModel;
 using Cal2.Wpf.ModuleBase;
@@ -636,7 +635,7 @@ namespace Cal2.Wpf.Business
             // At debug logging level a preview copy is also written to the label temp folder. It
             // is always named TempLabel plus the template extension, so each run overwrites the
             // previous copy.
-            if (LogManager.GlobalThreshold.CompareTo(LogLevel.Debug) <= 0)
+            if (NLog.LogManager.GlobalThreshold.CompareTo(NLog.LogLevel.Debug) <= 0)
             {
                 //save to file preView
                 excelBuilder.SetData(builderNpoiValue);

@@ -20,7 +20,6 @@ using Cal2.Device.Interfaces;
 using System.Xml.Linq;
 using System.Data;
 using Cal2.DataAccess;
-using Cal2.Logger;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.SpreadSheet.Utils;
 using Cal2.UserPlugs.UserPlugsBase;

@@ -27,8 +27,6 @@ using DoubleExtension = Cal2.DomainModel.Common.DoubleExtension;
 using Date = Cal2.Util.Date;
 using Cal2.Wpf.ModuleBase.Views.DeviceView;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
-using Cal2.Logger;
-using Cal2.Logger.LoggerModels;
 using Cal2.DomainModel.Calibration.TestData.Pressures;
 using Cal2Chart.Helper;
 using Cal2.Wpf.Business.ExcelWrapper;

@@ -7,7 +7,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows;
-using Cal2Logger;
 using Cal2.Core;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Common.Devices.Test;
@@ -109,7 +108,7 @@ public partial class App : Application
         EnsureMapSettingsFileCopy(dataFilePath2, dataFilePath1, dataFilePath3);
         EnsureMapSettingsFileCopy(dataFilePath3, dataFilePath1, dataFilePath2);
 
-        Cal2Logger.LogLevel logLevel = Cal2Logger.LogLevel.Info;
+        NLog.LogLevel logLevel = NLog.LogLevel.Info;
         try
         {
             Cal2Logger.Instance.Initialize(Cal2FileSystem.Instance.CompanyDirName, Cal2FileSystem.Instance.APIServiceManagerBasePath, logLevel, logToConsole: true, 30, true);

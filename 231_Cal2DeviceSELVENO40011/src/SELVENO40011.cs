@@ -10,7 +10,6 @@ using Selbera.Comm.Devices;
 
 using Cal2.Exceptions;
 
-using Cal2Logger;
 using Cal2.DomainModel.Helper;
 using Cal2.DomainModel.Temperatures;
 

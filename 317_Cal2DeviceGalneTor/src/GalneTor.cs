@@ -499,7 +499,7 @@ namespace Cal2.Device.GalneTor
             }
             catch (Exception exp)
             {
-                Cal2.Logger.Cal2Logger.Instance.Exception(exp);
+                Cal2Logger.Instance.Exception(exp);
                 return false;
             }
         }
@@ -634,7 +634,7 @@ namespace Cal2.Device.GalneTor
                 }
                 catch (Exception exp)
                 {
-                    Cal2.Logger.Cal2Logger.Instance.Exception(exp);
+                    Cal2Logger.Instance.Exception(exp);
                 }
                 finally
                 {
@@ -691,7 +691,7 @@ namespace Cal2.Device.GalneTor
                 {
                     string msg = string.Format(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_COMMUNICATEFAILED"),
                         "SetChannel()\r\n" + irp.GetContent(true, true));
-                    Cal2.Logger.Cal2Logger.Instance.Info(msg);
+                    Cal2Logger.Instance.Info(msg);
                     return false;
                 }
             }
@@ -711,7 +711,7 @@ namespace Cal2.Device.GalneTor
                 }
                 else
                 {
-                    Cal2.Logger.Cal2Logger.Instance.Info("入网失败");
+                    Cal2Logger.Instance.Info("入网失败");
                     return false;
                 }
             }
@@ -723,7 +723,7 @@ namespace Cal2.Device.GalneTor
             {
                 string msg = string.Format(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_COMMUNICATEFAILED"),
                     "SetMACEnable()\r\n" + irp.GetContent(true, true));
-                Cal2.Logger.Cal2Logger.Instance.Info(msg);
+                Cal2Logger.Instance.Info(msg);
                 return false;
             }
             #endregion
@@ -739,7 +739,7 @@ namespace Cal2.Device.GalneTor
                 {
                     string msg = string.Format(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_COMMUNICATEFAILED"),
                         "GetDeviceList()\r\n" + irpDeviceCount.GetContent(true, true));
-                    Cal2.Logger.Cal2Logger.Instance.Info(msg);
+                    Cal2Logger.Instance.Info(msg);
                     return false;
                 }
                 //有查找到设备
@@ -759,7 +759,7 @@ namespace Cal2.Device.GalneTor
                 }
                 else
                 {
-                    Cal2.Logger.Cal2Logger.Instance.Info("扫描设备超时");
+                    Cal2Logger.Instance.Info("扫描设备超时");
                     return false;
                 }
             }
@@ -897,7 +897,7 @@ namespace Cal2.Device.GalneTor
                 }
                 catch (Exception ex)
                 {
-                    Cal2.Logger.Cal2Logger.Instance.Exception(ex);
+                    Cal2Logger.Instance.Exception(ex);
                     return false;
                 }
             }
@@ -913,7 +913,7 @@ namespace Cal2.Device.GalneTor
                 }
                 catch (Exception ex)
                 {
-                    Cal2.Logger.Cal2Logger.Instance.Exception(ex);
+                    Cal2Logger.Instance.Exception(ex);
                     return false;
                 }
             }
@@ -967,7 +967,7 @@ namespace Cal2.Device.GalneTor
                 }
                 catch (Exception ex)
                 {
-                    Cal2.Logger.Cal2Logger.Instance.Exception(ex);
+                    Cal2Logger.Instance.Exception(ex);
                 }
                 return new List<PressureCalibrationPointData>();
             }
@@ -990,7 +990,7 @@ namespace Cal2.Device.GalneTor
                 }
                 catch (Exception ex)
                 {
-                    Cal2.Logger.Cal2Logger.Instance.Exception(ex);
+                    Cal2Logger.Instance.Exception(ex);
                     return Pressure.Empty;
                 }
             }
@@ -1011,7 +1011,7 @@ namespace Cal2.Device.GalneTor
                 }
                 catch (Exception ex)
                 {
-                    Cal2.Logger.Cal2Logger.Instance.Exception(ex);
+                    Cal2Logger.Instance.Exception(ex);
                     return false;
                 }
             }
@@ -1081,7 +1081,7 @@ namespace Cal2.Device.GalneTor
                 }
                 catch (Exception ex)
                 {
-                    Cal2.Logger.Cal2Logger.Instance.Exception(ex);
+                    Cal2Logger.Instance.Exception(ex);
                     return false;
                 }
             }
@@ -1104,7 +1104,7 @@ namespace Cal2.Device.GalneTor
                 }
                 catch (Exception ex)
                 {
-                    Cal2.Logger.Cal2Logger.Instance.Exception(ex);
+                    Cal2Logger.Instance.Exception(ex);
                 }
                 return false;
             }
@@ -1119,7 +1119,7 @@ namespace Cal2.Device.GalneTor
                 }
                 catch (Exception ex)
                 {
-                    Cal2.Logger.Cal2Logger.Instance.Exception(ex);
+                    Cal2Logger.Instance.Exception(ex);
                     return false;
                 }
             }

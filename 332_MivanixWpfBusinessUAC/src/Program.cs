@@ -45,12 +45,12 @@ namespace Cal2.Wpf.Business.UAC
         [STAThread]
         static int Main(params string[] args)
         {
-            Cal2Logger.LogLevel logLevelSelected = Cal2Logger.LogLevel.Info;
+            NLog.LogLevel logLevelSelected = NLog.LogLevel.Info;
             if (args.Length !=0)
             {
                 try
                 {
-                    logLevelSelected = Cal2Logger.LogLevel.FromString(args[0]);
+                    logLevelSelected = NLog.LogLevel.FromString(args[0]);
                 }
                 catch
                 {

@@ -10,7 +10,6 @@ using Cal2.Wpf.Business.ViewModels;
 using System.IO;
 using System.Threading;
 using Cal2.Wpf.Business;
-using Cal2Logger;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
@@ -98,7 +97,7 @@ namespace Cal2.Wpf.App.ViewModel
             { }
             catch (Exception exp)
             {
-                Cal2Logger.Cal2Logger.Instance.Exception(exp);
+                Cal2Logger.Instance.Exception(exp);
             }
         }
 
@@ -217,12 +216,12 @@ namespace Cal2.Wpf.App.ViewModel
                     catch
                     { }
                 }
-                Cal2Logger.Cal2Logger.Instance.Exception(exp);
+                Cal2Logger.Instance.Exception(exp);
                 return false;
             }
             catch (Exception exp)
             {
-                Cal2Logger.Cal2Logger.Instance.Exception(exp);
+                Cal2Logger.Instance.Exception(exp);
                 return false;
             }
         }

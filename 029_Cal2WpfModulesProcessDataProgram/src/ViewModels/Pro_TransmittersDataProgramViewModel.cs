@@ -24,7 +24,6 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.Msg;
 using Cal2.Util;
-using Cal2.Util.LogHelper;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;

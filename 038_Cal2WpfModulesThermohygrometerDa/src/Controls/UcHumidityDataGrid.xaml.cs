@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.TestData.Thermohygrometer;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Util.Log;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Util;

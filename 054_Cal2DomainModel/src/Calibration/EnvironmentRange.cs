@@ -1,4 +1,3 @@
-using Cal2Logger;
 using System.Linq;
 using Cal2.Windows.Mvvm;
 
@@ -59,7 +58,7 @@ namespace Cal2.DomainModel.Calibration
             }
             catch (System.Exception ex)
             {
-                Cal2Logger.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
                 return dec;
             }
         }

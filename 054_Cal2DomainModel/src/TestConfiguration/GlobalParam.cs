@@ -7,7 +7,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Scanner;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
-using Cal2Logger;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

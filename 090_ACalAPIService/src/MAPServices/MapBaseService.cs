@@ -11,7 +11,6 @@ using Cal2.Util;
 using Cal2.Util.Broadcast;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Logger.Util;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.UserPlug.Base;
 using Cal2.Exceptions;
-using Cal2Logger;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Base;

@@ -29,7 +29,6 @@ using Cal2.SpreadSheet.CertificateTemplate;
 using CalroLix;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Common;
-using Cal2Logger = Selbera.Infrastructure.Cal2Logger;
 using Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels

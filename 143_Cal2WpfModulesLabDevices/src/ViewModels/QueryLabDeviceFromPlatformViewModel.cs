@@ -8,7 +8,6 @@ using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.LabDevices.CodeBehind;
-using Cal2Logger;
 using CalroLix;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.LabDevices.CodeBehind;
 using Cal2.Wpf.Modules.LabDevices.Views;
-using Cal2Logger;
 using CalroLix;
 using System;
 using System.Collections.Generic;

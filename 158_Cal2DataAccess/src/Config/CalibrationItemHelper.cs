@@ -7,7 +7,6 @@ using Cal2.DomainModel.TestConfiguration.Parameters;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Common.Parameters;
 using Cal2.LabelComponent;
-using Cal2.Logger;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 

@@ -33,7 +33,6 @@ using Cal2.Wpf.Helpers;
 using System.Xml.Serialization;
 
 using Cal2.SpreadSheet;
-using Cal2Logger;
 using Cal2.DomainModel.Calibration.CalibrationBriefReport;
 
 namespace Cal2.DataAccess.DataClass

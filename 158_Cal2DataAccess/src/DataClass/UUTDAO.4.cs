@@ -2,7 +2,6 @@ using Cal2.Core;
 using Cal2.DomainModel;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
-using Cal2Logger;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 
 using Cal2.Dongles.Client.Interfaces;
-using Cal2.Log;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Windows.Command;

@@ -128,7 +128,7 @@ namespace Cal2.Wpf.Business.Helper
 
             // Debug output is on when the global log threshold is Debug or lower. In that case
             // each filled template is also written to the temp folder as "Cert<n><ext>".
-            bool isDebug = Cal2Logger.LogManager.GlobalThreshold.CompareTo(Cal2Logger.LogLevel.Debug) <= 0;
+            bool isDebug = NLog.LogManager.GlobalThreshold.CompareTo(NLog.LogLevel.Debug) <= 0;
 
             string extension = null;
             string debugDirectory = null;

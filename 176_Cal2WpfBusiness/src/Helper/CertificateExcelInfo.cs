@@ -13,7 +13,6 @@ using CalroLix;
 using Cal2.SpreadSheet.Office2003.Excel;
 using Cal2.SpreadSheet.Compatible.NPOI.SS.Util;
 using Cal2.SpreadSheet.Utils;
-using Cal2Logger;
 using NPOI.HSSF.UserModel;
 using Microsoft.Win32;
 using System;
@@ -254,7 +253,7 @@ namespace Cal2.Wpf.Business.Helper
 			}
 			catch (Exception e)
 			{
-				Cal2Logger.Cal2Logger.Instance.Exception(e);
+				Cal2Logger.Instance.Exception(e);
 			}
 			return null;
 		}

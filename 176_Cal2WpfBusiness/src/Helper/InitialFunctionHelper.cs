@@ -2,7 +2,6 @@ using AForge.Video.DirectShow;
 using Cal2.Device.Base;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.Logger;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.SpreadSheet.Formula.User;
 using Cal2.Util;

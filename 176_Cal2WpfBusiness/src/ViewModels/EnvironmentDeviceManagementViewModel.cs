@@ -768,7 +768,7 @@ namespace Cal2.Wpf.Business.ViewModels
             }
             catch (Exception ex)
             {
-                Cal2.Logger.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
                 ACalMessageBox.ShowResxInfo("LANG_MODULES_TESTSOLUTION_VERIFICATIONDEVICE", "LANG_MODULES_TESTSOLUTION_VERIFYFAILED");
             }
             finally

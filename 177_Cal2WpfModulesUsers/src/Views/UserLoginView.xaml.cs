@@ -5,7 +5,6 @@ using Cal2.Windows.UI;using Cal2.Metro.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Cal2.Logger;
 
 namespace Cal2.Wpf.Modules.Users.Views
 {

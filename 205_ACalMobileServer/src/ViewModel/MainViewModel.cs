@@ -14,7 +14,6 @@ using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Cal2Common;
 using Cal2.Wpf.ModuleBase.Installer;
-using Cal2Logger;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -22,7 +22,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Logger.Base;
 using Cal2.Metro.Controls;
 using Cal2.MetrologyBase;
 using Cal2.UserPlugin.Pressure;

@@ -22,7 +22,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Selbera.Domain;
-using Cal2Logger = Cal2.Logger.Cal2Logger;
 using Cal2.Wpf.Modules.TestProgramBase.Commands;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Models;

@@ -10,7 +10,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestData;
 using Cal2.Exceptions;
 using Cal2.GlobalAppSettings;
-using Cal2.Logger;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TestProgramBase;

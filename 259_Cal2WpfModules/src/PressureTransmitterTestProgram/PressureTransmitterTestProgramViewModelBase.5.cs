@@ -21,7 +21,6 @@ using Cal2.Wpf.Modules.UUT.ViewModels;
 using DomainModel.Calibration.TestData;
 using Cal2.DomainModel;
 using System.Threading;
-using Cal2Logger;
 namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 {
     using XMAS;

@@ -26,7 +26,6 @@ using Cal2.DomainModel.Unit;
 using Cal2.DomainModel.Users;
 using Cal2.DomainModel.WorkOrders;
 using Cal2.Exceptions;
-using Cal2.Logger;
 using Cal2.MetrologyBase;
 using Cal2.UserPlugin;
 using Cal2.Util;

@@ -10,7 +10,6 @@ using Cal2.DataAccess;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2Chart;
-using Cal2.Logger;
 using System.Collections.Concurrent;
 using System.Threading;
 using System.ComponentModel.Composition;

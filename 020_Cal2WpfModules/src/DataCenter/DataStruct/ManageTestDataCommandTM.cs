@@ -12,7 +12,6 @@ using System.Windows;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.CommonResx.Utils;
 using Cal2.Wpf.Modules.DataCenter.Views;
-using Cal2Logger;
 using Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels;
 using Cal2.MetrologyBase;
 

@@ -11,7 +11,6 @@ using Cal2.Wpf.Modules.TestProgramBase.Enums;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Business.Advanced;
 using Cal2.Wpf.Business.Base;
-using Cal2.Util.Logging;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;

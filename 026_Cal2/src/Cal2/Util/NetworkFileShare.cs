@@ -1,4 +1,3 @@
-using Cal2Logger;
 using System;
 using System.Diagnostics;
 
@@ -73,7 +72,7 @@ namespace Cal2.Util
             catch (Exception ee)
             {
                 errorMessage = ee.Message;
-                Cal2Logger.Cal2Logger.Instance.Exception(ee);
+                Cal2Logger.Instance.Exception(ee);
             }
             finally
             {

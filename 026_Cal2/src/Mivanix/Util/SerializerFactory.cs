@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Serialization.Formatters.Soap;
 using System.Reflection;
-using Cal2Logger;
 
 namespace Cal2.Util
 {

@@ -1,4 +1,3 @@
-using Cal2Logger;
 using System;
 using System.Management;
 using System.Net.NetworkInformation;

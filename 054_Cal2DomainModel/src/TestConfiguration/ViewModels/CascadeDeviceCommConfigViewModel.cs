@@ -11,7 +11,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using System.ComponentModel.Composition;
 using Cal2.Core.Extensions;
 using Cal2.Wpf.ModuleBase;
-using Cal2Logger = Cal2.Util.Cal2Logger;
 using System.Net;
 
 namespace Cal2.DomainModel.TestConfiguration.ViewModels

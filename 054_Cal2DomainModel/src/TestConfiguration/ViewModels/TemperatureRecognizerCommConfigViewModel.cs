@@ -10,7 +10,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2Logger;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
-using Cal2Logger;
 using System;
 using System.Collections.Generic;
 using System.Linq;

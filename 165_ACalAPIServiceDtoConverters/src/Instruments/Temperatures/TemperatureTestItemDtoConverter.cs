@@ -1,5 +1,4 @@
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using Cal2Logger;
 using System;
 using System.Text;
 using DtoTemperatures = Selbera.ACal.Dto.Profiles.Temperatures;
@@ -139,7 +138,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             }
             catch (Exception ex)
             {
-                Cal2Logger.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
                 return null;
             }
         }
@@ -162,7 +161,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             }
             catch (Exception ex)
             {
-                Cal2Logger.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
                 return null;
             }
         }

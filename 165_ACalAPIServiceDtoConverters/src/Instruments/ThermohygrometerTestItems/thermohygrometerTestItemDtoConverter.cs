@@ -1,6 +1,5 @@
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items;
-using Cal2.Logger;
 using System;
 using Selbera.ACal.Dto;
 using Selbera.ACal.Dto.Instruments.Thermohygrometers.Data;

@@ -7,7 +7,6 @@ using ACalAPIService.DtoConverters.Instruments;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.Logger;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

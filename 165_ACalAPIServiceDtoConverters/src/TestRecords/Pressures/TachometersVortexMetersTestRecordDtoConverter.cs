@@ -15,7 +15,6 @@ using Cal2.DomainModel.Scheme.TestSchemes;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2Logger;
 using Entry = Cal2.DomainModel.Pr.Entry;
 using Selbera.ACal.Dto.Reports;
 using System;

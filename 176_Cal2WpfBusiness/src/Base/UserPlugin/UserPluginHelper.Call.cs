@@ -327,9 +327,9 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
         #region LogHelper for UserPlugin 
         private static void InitializeLogHelper() {
             // level below debug  disable the logger  to increase the performance 
-            var logLevel = Cal2Logger.LogManager.GlobalThreshold;
+            var logLevel = NLog.LogManager.GlobalThreshold;
             // Pipe logging is on only when the global threshold is Debug or lower.
-            if (logLevel <= Cal2Logger.LogLevel.Debug) {
+            if (logLevel <= NLog.LogLevel.Debug) {
                 LogHelper.EnabledLog = true;
             } else {
                 LogHelper.EnabledLog = false;

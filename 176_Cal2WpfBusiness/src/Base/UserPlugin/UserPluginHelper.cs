@@ -32,7 +32,6 @@ using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DataAccess.DataClass;
 
-using Cal2Logger;
 
 using System.Linq;
 using Cal2.Wpf.Helpers;

@@ -9,7 +9,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Logger;
 #region CAL2 Devices
 using Cal2.Device.Base;
 using Cal2.Device.Base.Multimeters;

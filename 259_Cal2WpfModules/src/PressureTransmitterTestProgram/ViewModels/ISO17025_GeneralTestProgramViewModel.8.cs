@@ -14,7 +14,6 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.Util;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.LogProvider;
 using Selbera.Comm.HartProtocal;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Master;

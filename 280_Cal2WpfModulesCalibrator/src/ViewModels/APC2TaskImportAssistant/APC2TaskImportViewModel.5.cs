@@ -14,7 +14,6 @@ using Cal2.DataAccess.Config;
 using Selbera.Comm.Devices.APC2.Task.Serialization;
 using Cal2.Util;
 using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-using Cal2Logger;
 using Selbera.Comm.Devices.APC2;
 using Cal2.DomainModel.Calibration;
 using Cal2.MetrologyBase;

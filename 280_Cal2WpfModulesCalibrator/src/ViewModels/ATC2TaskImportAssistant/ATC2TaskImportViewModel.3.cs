@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cal2.DomainModel;
-using Cal2.Util.Logger;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Helpers;
 using Cal2.DomainModel.Calibration;

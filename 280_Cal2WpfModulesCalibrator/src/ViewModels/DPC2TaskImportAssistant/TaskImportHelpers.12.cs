@@ -14,7 +14,6 @@ using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Core.Services;
 using Cal2.Wpf.Modules.DataProgramBase.Services;
 using Selbera.Comm;
-using Cal2.Logger;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Windows.Interfaces;
 using Cal2.DomainModel.Calibration.UUTInfo;

@@ -16,7 +16,6 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.Calibrator.Helpers;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant;
-using Cal2Logger;
 using Selbera.Comm.Common;
 using Selbera.Comm.Devices.Common;
 using Selbera.Comm.Devices.DPC2;

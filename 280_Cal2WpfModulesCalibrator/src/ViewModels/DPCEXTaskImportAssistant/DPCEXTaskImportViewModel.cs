@@ -52,7 +52,6 @@ using System.Windows.Controls.Primitives;
 
 using Cal2.DataAccess.Config;
 
-using Cal2.Logger;
 
 using Cal2.DataAccess;
 

@@ -10,7 +10,6 @@ using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Logger;
 using System;
 using System.Collections.ObjectModel;
 

@@ -21,7 +21,6 @@ using Cal2.DomainModel.Calibration.Result.DPC;
 using Selbera.Comm.Devices.APC2.Device22X;
 using Selbera.Comm.Devices.APC2.Device22X.Record.Range;
 using Selbera.Comm.Devices.APC2.Device22X.Record.Point;
-using Cal2.Logger;
 using System.Collections.ObjectModel;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;

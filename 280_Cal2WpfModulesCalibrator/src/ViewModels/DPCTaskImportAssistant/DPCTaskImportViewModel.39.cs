@@ -4,7 +4,6 @@ using Cal2.ClientServices.FunctionService;
 using Cal2.DB.DataAccess.Model;
 using Cal2.DomainModel;
 using Cal2.Faults;
-using Cal2.Log;
 using Cal2.Wpf.Modules.Calibrator.Models;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Interfaces;

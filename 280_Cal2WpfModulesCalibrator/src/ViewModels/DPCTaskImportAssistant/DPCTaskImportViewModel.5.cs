@@ -23,7 +23,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.AuthorityManage;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2Logger;
 using Newtonsoft.Json;
 using Cal2.DataAccess.AuthorityManage;
 using Selbera.Comm.Devices;
@@ -150,7 +149,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 }
                 catch (Exception exception)
                 {
-                    Cal2Logger.Cal2Logger.Instance.Exception(exception);
+                    Cal2Logger.Instance.Exception(exception);
                 }
                 // The (int) cast throws when CalIntervalValue is still null, which happens when no
                 // UUT interval was found and the default period lookup returned null. If the task

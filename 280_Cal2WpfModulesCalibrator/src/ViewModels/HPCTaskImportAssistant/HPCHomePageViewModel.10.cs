@@ -20,7 +20,6 @@ using Cal2.Metro.Controls;
 using Cal2.Metro.Controls.Controls;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Util.ExtensionMethods;
-using Cal2.Log;
 using System.Windows;
 using Cal2.Wpf.ModuleBase.Navigate;
 using Cal2.DomainModel;
@@ -42,7 +41,6 @@ using Selbera.Comm.Devices.PCB21;
 using Cal2.DomainModel.Standard;
 using Cal2.DomainModel.Calibration.UncertaintyInfo;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2Logger;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {

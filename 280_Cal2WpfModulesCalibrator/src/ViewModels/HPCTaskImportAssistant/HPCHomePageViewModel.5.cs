@@ -67,7 +67,6 @@ using System.Windows.Threading;
 using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase.MultiLanguage;
 using Selbera.Comm.Common.Schema;
-using Cal2.Logger;
 using Cal2.Wpf.ModuleBase.LabDevice;
 using Cal2.Wpf.ModuleBase.MultiLanguage.Configuration;
 

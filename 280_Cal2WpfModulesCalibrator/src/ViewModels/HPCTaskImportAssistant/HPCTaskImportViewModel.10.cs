@@ -19,7 +19,6 @@ using Cal2.Wpf.CommonResx.Localizers;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2Logger;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Wpf.Helpers.CommandWpf;
 using Cal2.Wpf.Modules.Calibrator.Business;

@@ -26,7 +26,6 @@ using Cal2.Wpf.Modules.Calibrator.Models.Temperature;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.ManualOperate;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.ProcessOperate;
 using Cal2.Wpf.Modules.Calibrator.Views.ManualOperate.Keithley2182;
-using Cal2Logger;
 using Selbera.Comm.Core.Exceptions;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.HPCTask;

@@ -13,7 +13,6 @@ using Cal2.Util;
 using Cal2.Wpf.Helpers.Units;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2Logger.Logging;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -11,7 +11,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using System.Collections.ObjectModel;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.CalibrationPointResult;
-using Cal2.Logger;
 using Cal2.CalibratorBase;
 using System.Windows.Markup;
 

@@ -18,7 +18,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
     using Cal2.Wpf.ModuleBase.Config;
     using Cal2.Wpf.ModuleBase.DataOperation.Services;
     using Cal2.Wpf.ModuleBase.UI.DisplayBuilders.DataGrid;
-    using Cal2Logger;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -28,7 +28,6 @@ using Cal2.Wpf.ModuleBase.DefaultValues;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.Operation.Calibrator.Models.Standard;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2Logger;
 using Selbera.Comm.Data.APC;
 using Cal2.DataAccess.DataClass;
 using PressureType = Selbera.Comm.Data.Common.PressureType;

@@ -31,7 +31,6 @@ using Cal2.Wpf.Modules.Calibrator.ExportImport.APC;
 using Cal2.Wpf.Modules.LabDevices;
 using Cal2.Wpf.Windows.LogonService;
 using Cal2.Windows.Mvvm;
-using Cal2Logger.Log;
 using Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC;
 using Selbera.Comm.Data.Common;

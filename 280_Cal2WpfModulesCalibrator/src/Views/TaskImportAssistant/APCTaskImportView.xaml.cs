@@ -15,7 +15,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.Calibrator.PopWindow;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Uicontrols.ToastNotify;
-using Cal2Logger;
 using Microsoft.Practices.ObjectBuilder2;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.ServiceLocation;

@@ -13,7 +13,6 @@ using Cal2.Device.Interfaces.Services;
 
 using Cal2.Metro;
 using Cal2.Util;
-using Cal2.Logger;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Base;

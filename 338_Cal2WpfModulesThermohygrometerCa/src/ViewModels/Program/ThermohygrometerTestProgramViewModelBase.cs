@@ -37,7 +37,6 @@ using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Business.Uncertainty;
-using Cal2.Logger;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.Base.DataClass;

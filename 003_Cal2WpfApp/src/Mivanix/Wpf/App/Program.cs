@@ -172,7 +172,7 @@ namespace Cal2.Wpf.App
             threadPreheatingEF.Start();
 
             AddStartupLog("Async load NLog component...");
-            Cal2Logger.LogLevel loggerLevel = Cal2Logger.LogLevel.Info;
+            NLog.LogLevel loggerLevel = NLog.LogLevel.Info;
             // Optional arguments: the first is a log-level name and the second an
             // WelteNixwareVersion name. If either fails to parse, the Info level or the profile's
             // own version is kept.
@@ -180,7 +180,7 @@ namespace Cal2.Wpf.App
             {
                 try
                 {
-                    loggerLevel = Cal2Logger.LogLevel.FromString(lstArgs[0]);
+                    loggerLevel = NLog.LogLevel.FromString(lstArgs[0]);
                     if (lstArgs.Count > 1)
                         ACalInstallerProfile.Current.InstallerParameter.SoftVersion = (WelteNixwareVersion)Enum.Parse(typeof(WelteNixwareVersion), lstArgs[1]);
                 }
@@ -189,10 +189,10 @@ namespace Cal2.Wpf.App
             Cal2Logger.Instance.Initialize(Cal2FileSystem.Instance.CompanyDirName, Cal2FileSystem.Instance.ClientProductDirName , loggerLevel);
             try
             {
-                Cal2Logger.LogManager.GlobalThreshold = loggerLevel;
+                NLog.LogManager.GlobalThreshold = loggerLevel;
                 // Temperature-calibration debugging is enabled for Debug or any lower level, for
                 // example Trace.
-                GlobalParam.Instance.IsEnableTemperatureCalibrationDebug = loggerLevel.CompareTo(Cal2Logger.LogLevel.Debug) <= 0;
+                GlobalParam.Instance.IsEnableTemperatureCalibrationDebug = loggerLevel.CompareTo(NLog.LogLevel.Debug) <= 0;
                 Cal2Logger.Instance.Debug("Debug Mode");
             }
             catch { }

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Cal2Logger.Core;
 using System.Data.SqlClient;
 using System.Data.Entity.Core;
 using Cal2.Wpf.ModuleBase;

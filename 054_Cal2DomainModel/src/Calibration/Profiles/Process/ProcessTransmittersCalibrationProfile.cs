@@ -3,7 +3,6 @@ using Cal2.DomainModel.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
-using Cal2Logger;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

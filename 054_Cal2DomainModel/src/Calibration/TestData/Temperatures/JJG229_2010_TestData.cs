@@ -22,7 +22,6 @@ using Cal2.MetrologyBase.Temperatures.Conversions.RTD;
 using System.Text;
 using System;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Util.Log;
 using PhysicalQuantity = Selbera.Domain.PhysicalQuantity;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures

@@ -258,7 +258,7 @@ namespace Cal2.DomainModel.ViewModels
             }
             catch (Exception ex)
             {
-                Cal2Logger.Logger.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
         }
 

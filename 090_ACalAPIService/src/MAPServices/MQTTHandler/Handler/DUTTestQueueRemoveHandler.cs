@@ -12,7 +12,6 @@ using Cal2.DomainModel.Enums;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Logger;
 using System;
 using System.Linq;
 using System.Text;

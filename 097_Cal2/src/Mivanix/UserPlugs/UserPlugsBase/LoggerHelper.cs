@@ -1,6 +1,6 @@
 using System;
-using Cal2Logger;
-using Cal2Logger.Targets;
+using NLog;
+using NLog.Targets;
 using Cal2.UserPlugs.UserPlugsBase.Utils;
 
 namespace Cal2.UserPlugs.UserPlugsBase
@@ -30,7 +30,7 @@ namespace Cal2.UserPlugs.UserPlugsBase
                     string logDir = UserPluginConfigManagerBase.APPDATA_LOG_FOLDER;
                     // Keeps at most 10 archive files, archives at 5 MB (5 × 1024 × 1024 = 5242880
                     // bytes) and also archives monthly.
-                    Instance.Initialize(UserPluginConfigManagerBase.CompanyDirName, UserPluginConfigManagerBase.ClientProductDirName, logDir, level, 10, 1024 * 1024 * 5, FileArchivePeriod.Monthly);
+                    Cal2Logger.Instance.Initialize(UserPluginConfigManagerBase.CompanyDirName, UserPluginConfigManagerBase.ClientProductDirName, logDir, level, 10, 1024 * 1024 * 5, FileArchivePeriod.Month);
                 }
                 catch (Exception)
                 {
@@ -54,7 +54,7 @@ namespace Cal2.UserPlugs.UserPlugsBase
             // the caller is not told.
             try
             {
-                Instance.Initialize(company, product, logDir, level, maxArchiveFiles, archiveAboveSize, FileArchivePeriod.Monthly);
+                Cal2Logger.Instance.Initialize(company, product, logDir, level, maxArchiveFiles, archiveAboveSize, FileArchivePeriod.Month);
             }
             catch (Exception)
             { }

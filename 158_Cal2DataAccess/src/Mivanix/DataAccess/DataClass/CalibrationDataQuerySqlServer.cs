@@ -19,7 +19,6 @@ using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.SpreadSheet;
 using Cal2.Core;
-using Cal2Logger;
 
 namespace Cal2.DataAccess.DataClass
 {

@@ -12,7 +12,6 @@ using System.Timers;
 using System.ComponentModel;
 using System.IO;
 using System.Xaml;
-using Cal2.Logger;
 using Cal2.Util;
 using Cal2.UserPlugs.UserPlugsBase.Utils;
 using System.Windows.Markup;

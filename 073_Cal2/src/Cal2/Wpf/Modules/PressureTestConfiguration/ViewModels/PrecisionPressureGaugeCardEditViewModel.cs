@@ -15,7 +15,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Metrology;
 using Cal2.Resources.Properties;
-using Cal2.Util.Logging;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

@@ -1,7 +1,6 @@
 using Cal2.DomainModel;
 using Cal2.DomainModel.BaseData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Util.Logging;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Mvvm;

@@ -4,7 +4,6 @@ using System.Text;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
-using Cal2.Util.Logging;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;

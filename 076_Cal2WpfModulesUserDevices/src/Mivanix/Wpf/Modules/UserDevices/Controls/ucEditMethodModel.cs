@@ -5,7 +5,6 @@ using ICSharpCode.AvalonEdit.Editing;
 using ICSharpCode.AvalonEdit;
 using ICSharpCode.AvalonEdit.Highlighting.Xshd;
 using Cal2.DataAccess;
-using Cal2.Logger;
 using Cal2.XDeviceEngine;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;

@@ -33,7 +33,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.DomainModel.SubDUTType;
-using Cal2Logger = Cal2.Logger.Cal2Logger;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.UserPlugin;

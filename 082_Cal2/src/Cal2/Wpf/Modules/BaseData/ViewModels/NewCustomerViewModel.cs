@@ -9,7 +9,6 @@ using System.Data.Entity.Validation;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using ACalLogging = Cal2.Logging;
 
 namespace Cal2.Wpf.Modules.BaseData.ViewModels
 {

@@ -7,7 +7,6 @@ using Cal2.Windows.Mvvm;
 using System;
 using System.Text;
 using System.Windows;
-using ACalLogging = Cal2.Logging;
 using ServiceProxies = Cal2.ServiceRef;
 using Cal2.DomainModel.Terminology;
 

@@ -11,7 +11,6 @@ using Cal2.Wpf.Modules.BaseData;
 using Newtonsoft.Json;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.DomainModel.DUT;
-using Cal2Logger;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.DomainModel.WorkingPlace;

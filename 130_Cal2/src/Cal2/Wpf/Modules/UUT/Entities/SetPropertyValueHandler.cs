@@ -1,7 +1,6 @@
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Logger;
 using Cal2.Wpf.Modules.UUT.Helper;
 using Cal2.Dongles.Client;
 using Cal2.Wpf.Helpers;

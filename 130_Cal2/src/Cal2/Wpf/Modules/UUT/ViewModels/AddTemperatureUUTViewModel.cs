@@ -18,7 +18,6 @@ using Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature;
 using Cal2.Wpf.Modules.UUT.Views;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2Logger;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

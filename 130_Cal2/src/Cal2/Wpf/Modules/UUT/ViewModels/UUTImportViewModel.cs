@@ -26,7 +26,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.Core;
 using Cal2.DataAccess.DbContexts;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Logger;
 
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels

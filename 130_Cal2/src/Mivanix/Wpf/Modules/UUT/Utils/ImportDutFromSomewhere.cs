@@ -19,7 +19,6 @@ using Selbera.Domain.Utilities;
 using Selbera.IO;
 using Cal2.Util;
 using System.Runtime.Serialization.Formatters;
-using Cal2.Logger;
 using System.ComponentModel.DataAnnotations;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.UUT.Helpers;

@@ -8,7 +8,6 @@ using Cal2.Wpf.Modules.UUT.Constants;
 using Cal2.Wpf.Modules.UUT.Utils;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Logger;
 using Cal2.Wpf.Modules.UUT.Modules.DUTManagementTools.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;

@@ -12,7 +12,6 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
     using Cal2.Windows.Mvvm;
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Wpf.CommonResx.Treeview;
-    using Cal2Logger;
     using Cal2.Wpf.Modules.DataProgramBase;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;

@@ -15,7 +15,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel;
-using Cal2Logger;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using System.Windows;
 using Cal2.DomainModel.Calibration.UUTInfo.Level;

@@ -16,7 +16,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Util;
 using Cal2.DomainModel;
-using Cal2Logger;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Microsoft.Win32;
 using Cal2.DomainModel.Calibration.UUTInfo.Level;

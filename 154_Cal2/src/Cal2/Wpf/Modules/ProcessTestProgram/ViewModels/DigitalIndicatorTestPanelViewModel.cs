@@ -23,7 +23,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Exceptions;
-using Cal2.Logger;
 using Cal2.Metrology;
 using Cal2.MetrologyBase;
 using Cal2.Util;

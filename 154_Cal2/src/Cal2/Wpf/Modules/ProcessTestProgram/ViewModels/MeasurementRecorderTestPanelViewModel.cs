@@ -20,7 +20,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
     using Cal2.Wpf.Modules.UUT.ViewModels;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Localization;
-    using Cal2Logger;
     using System;
     using System.Linq;
     using System.Collections.ObjectModel;

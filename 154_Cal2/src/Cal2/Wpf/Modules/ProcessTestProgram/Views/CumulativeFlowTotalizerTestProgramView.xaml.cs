@@ -13,7 +13,6 @@ using Cal2.Wpf.Modules.ProcessTestProgram.Controls;
 using Cal2.Wpf.Modules.ProcessTestProgram.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2Logger;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
 {

@@ -12,7 +12,6 @@ using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas.StandardInPuts.MetrologyBase;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Util.Logs;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base.InstrumentRecognizer;

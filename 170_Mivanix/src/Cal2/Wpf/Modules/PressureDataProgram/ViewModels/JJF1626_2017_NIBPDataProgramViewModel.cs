@@ -48,7 +48,6 @@ using Cal2.DynamicDataDisplay.Cal2Chart2D.Legend;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Line;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2Logger;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 {

@@ -30,7 +30,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Decorator;
 using Cal2.Windows.Mvvm;
 using Selbera.Comm.Core;
-using Cal2.Logger;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Communications;
 using Cal2.Device.Base;

@@ -13,7 +13,6 @@ using System.Windows.Controls;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Core.Extensions;
-using Cal2.Logger;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;

@@ -7,7 +7,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.ServiceInterface;
-using Cal2.Logger;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.TestData;

@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.TemperatureCalibration;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.TestDefinitions.Base;
-using Cal2.Logger;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.CommandsView.Temperature;

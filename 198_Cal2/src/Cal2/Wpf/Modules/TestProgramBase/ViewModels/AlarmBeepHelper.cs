@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using Cal2.Windows.Mvvm;
 using Cal2;
-using Cal2Logger;
 using Cal2.Util;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

@@ -3,7 +3,6 @@ using System.Threading;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2Logger;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {

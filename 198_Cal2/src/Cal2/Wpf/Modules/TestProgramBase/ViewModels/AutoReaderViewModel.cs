@@ -38,7 +38,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical;
     using Cal2.Wpf.Modules.TestProgramBase.Views;
     using Cal2.Wpf.Modules.TestProgramBase.Views.Windows;
-    using Cal2Logger;
     using CalneVia.Windows.Drawing;
     using CalneVia.Windows.Media.Imaging;
     using CalneVia.Windows.Media.Imaging.RenderTargetBitmapEx;

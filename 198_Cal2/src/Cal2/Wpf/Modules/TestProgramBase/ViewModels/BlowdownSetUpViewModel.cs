@@ -1,7 +1,6 @@
 using Cal2.Windows.Mvvm;
 using Cal2.MetrologyBase;
 using Cal2.Windows.Interfaces;
-using Cal2Logger;
 using System;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

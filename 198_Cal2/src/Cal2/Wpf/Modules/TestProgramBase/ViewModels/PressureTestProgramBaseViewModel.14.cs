@@ -26,7 +26,6 @@ using System.Windows;
 using Cal2.Device.Interfaces.Pressure;
 using ToastNotification;
 using Cal2.Wpf.Helpers;
-using Cal2.Logging;
 using System.Windows.Threading;
 using Microsoft.Expression.Drawing.Core;
 using Cal2.Wpf.Drawing;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Cal2.Logger;
 using System.Windows.Threading;
 using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.DomainModel.TestConfiguration;

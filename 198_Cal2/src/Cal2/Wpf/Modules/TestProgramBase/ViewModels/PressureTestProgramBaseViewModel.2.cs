@@ -31,7 +31,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.DomainModel.Common;
 using Cal2.Core.Extensions;
-using Cal2Logger;
 using Cal2.DomainModel.Calibration.Profiles;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

@@ -28,7 +28,6 @@ using Cal2.Misc;
 using Cal2.Metro;
 using Cal2.Metro.Dialogs;
 using Cal2.Wpf.Helpers;
-using Cal2.Logger;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.CommonResx;

@@ -36,7 +36,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels.RemoteCalibrationViewModels;
 using Cal2.Wpf.CommonResx.Misc;
 using Cal2.Misc;
 using Cal2.Device.Device.Parameters.Units;
-using Cal2.Logger;
 using Cal2.Device.Interfaces.Base;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

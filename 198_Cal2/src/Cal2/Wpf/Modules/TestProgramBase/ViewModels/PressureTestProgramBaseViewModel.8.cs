@@ -27,7 +27,6 @@ using Cal2.Net02.Helper;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Wpf.ViewModels;
 using Cal2.Wpf.Views.Reading;
-using Cal2Logger;
 using Selbera.Common.Constants;
 using Selbera.Comm.Interfaces;
 using Selbera.Comm.Result;

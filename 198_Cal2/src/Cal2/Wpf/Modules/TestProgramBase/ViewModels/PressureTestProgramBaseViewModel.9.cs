@@ -41,7 +41,6 @@ using Cal2.Wpf.ModuleBase.Helper;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Windows.Input;
 using Microsoft.Win32;
-using Cal2Logger;
 using System.Windows.Controls;
 using Cal2.Wpf.PressureTestConfiguration.ViewModels;
 using Cal2.Windows.Interfaces;

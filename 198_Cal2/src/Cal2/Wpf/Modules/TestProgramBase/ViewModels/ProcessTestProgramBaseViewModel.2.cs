@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Logging;
 using Cal2.Metro.Market;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.DeviceCheck;

@@ -33,7 +33,6 @@ using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
 using Newtonsoft.Json;
 using UUT = Cal2.DomainModel.UUT;
-using Cal2.Logger;
 using Cal2.Wpf.Business.Base.New;
 using Cal2.DomainModel.Message;
 using Cal2.MetrologyBase;
@@ -610,7 +609,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         }
                     }
                 }
-                Cal2Logger.TraceInfo(sb1.ToString());
+                Cal2Logger.Instance.Info(sb1.ToString());
                 if (!ValidUUTInfo())
                     return;
 

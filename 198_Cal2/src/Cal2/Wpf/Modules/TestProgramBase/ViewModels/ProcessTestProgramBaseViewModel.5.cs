@@ -21,7 +21,6 @@ using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Views;
-using Cal2Logger;
 using Selbera.Comm.Core.Data;
 using System;
 using System.Collections.Generic;

@@ -40,7 +40,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess;
-using Cal2Logger;
 using Cal2.UserPlugin;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.PressureRegulatorTestProgram.Views;

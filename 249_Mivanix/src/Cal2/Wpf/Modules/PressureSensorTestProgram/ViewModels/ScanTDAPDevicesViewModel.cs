@@ -18,7 +18,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Cal2Logger;
+using Logger = Cal2Logger;
 
 namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
 {

@@ -10,7 +10,6 @@ using System.Windows;
 using System.Threading;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.Logger;
 using Cal2.Metro.Collections;
 using Cal2.Metro.Extensions;
 using Cal2.MetrologyBase;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using Cal2.Windows.Mvvm;
-using Cal2.Logger;
 using Cal2.DomainModel.Calibration.UUTManager;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestConfigurationData;

@@ -31,7 +31,6 @@ using Cal2.DomainModel.Calibration.TestSection;
 using Cal2.Wpf.Modules.TestProgramBase.Controls;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
-using Logger = Cal2Logger.Logger;
 using Cal2.DomainModel.Calibration;
 
 

@@ -1,5 +1,4 @@
 using Cal2.Exceptions;
-using Cal2Logger;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Power;
@@ -234,7 +233,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 {
                     if (this.ProgramStatus != TestProgramStatus.Finished && this.ProgramStatus != TestProgramStatus.Stopped && this.ProgramStatus != TestProgramStatus.Stopping)
                     {
-                        Cal2Logger.Cal2Logger.Instance.Exception(ex);
+                        Cal2Logger.Instance.Exception(ex);
                     }
                 }
             }
@@ -300,7 +299,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 {
                     if (this.ProgramStatus != TestProgramStatus.Finished && this.ProgramStatus != TestProgramStatus.Stopped && this.ProgramStatus != TestProgramStatus.Stopping)
                     {
-                        Cal2Logger.Cal2Logger.Instance.Exception(ex);
+                        Cal2Logger.Instance.Exception(ex);
                     }
                 }
             }

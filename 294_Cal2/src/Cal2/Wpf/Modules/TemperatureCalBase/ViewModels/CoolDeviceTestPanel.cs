@@ -9,7 +9,6 @@ using Cal2.Util;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain.Thermology;
-using Cal2Logger;
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     /// <summary>

@@ -21,7 +21,6 @@ using Cal2.PlatformService;
 using Cal2.ACal.BusinessLogic;
 using Cal2.DataAccess;
 using Cal2.DomainModel.Temperatures.TestConfiguration;
-using Cal2.Logger;
 using Cal2.RecurrentDays;
 using Cal2.Util;
 using Cal2.Windows.Messenger;

@@ -12,7 +12,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
-using Cal2Logger;
 using System;
 using System.Threading;
 using System.Windows;

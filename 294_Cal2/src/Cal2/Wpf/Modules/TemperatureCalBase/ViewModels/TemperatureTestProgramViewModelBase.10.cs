@@ -40,7 +40,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Helper;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.TestConfiguration.TestSolution.Enum6110;
 using Cal2.Util.Report;
-using Cal2.Logger;
 using Cal2.DomainModel.Calibration.Pluses;
 using Cal2.MetrologyBase.TemperatureStandards;
 using Cal2.Wpf.Modules.Helper.UserControls;

@@ -42,7 +42,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Views.Dialog;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
-using Cal2Logger;
 using System.Diagnostics;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

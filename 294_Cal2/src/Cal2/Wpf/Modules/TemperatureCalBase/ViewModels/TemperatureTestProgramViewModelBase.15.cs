@@ -56,7 +56,6 @@ using System.Text;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.DomainModel.Calibration;
 using Cal2.Device.Interfaces.Resource;
-using Cal2.Logger;
 using Cal2.DomainModel.BaseData;
 using Cal2.ACalAPIService.DtoConverters;
 using Cal2.DomainModel;

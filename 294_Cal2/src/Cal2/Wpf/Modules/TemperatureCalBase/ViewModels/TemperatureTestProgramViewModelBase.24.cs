@@ -24,7 +24,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Logger;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;

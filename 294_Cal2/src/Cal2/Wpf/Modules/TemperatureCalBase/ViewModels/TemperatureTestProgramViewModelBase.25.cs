@@ -26,7 +26,6 @@ using Selbera.Domain.Temperatures;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Base.Multimeters;
 using Cal2.Device.Interfaces;
-using Cal2.Logger;
 using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
 using ResistanceUnit = Selbera.Domain.Electricity.ResistanceUnit;
 using Unit = Selbera.Domain.Unit;

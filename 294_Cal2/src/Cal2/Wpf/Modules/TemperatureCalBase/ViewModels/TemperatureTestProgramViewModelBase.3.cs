@@ -40,7 +40,6 @@ using Cal2.DomainModel.TestConfiguration.Strategy;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.ToolkitGroup;
-using Cal2.Logger;
 using Cal2.Metro;
 using Cal2.MetroConfigure.Utils.Collections;
 using Cal2.MetrologyBase;

@@ -77,7 +77,6 @@ using Cal2.Device.Base.Instrument;
 using Selbera.DomainModel.TestConfiguration.ProcessConfig;
 using Cal2.Metro.HART.Interfaces;
 using System.Diagnostics;
-using Cal2.Logger;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -6,7 +6,6 @@ using System.Collections.Concurrent;
 
 using Cal2.Core;
 using Cal2.Metro;
-using Cal2.Logging;
 using Cal2.UserPlugin;
 using Cal2.DomainModel;
 using Cal2.Dongles.Client;

@@ -4,7 +4,6 @@ using Cal2.Util;
 using System.Windows.Threading;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Logger;
 using Cal2.Device.Interfaces;
 using Selbera.Comm.Common.Interface;
 using Cal2.Core.UnitLibrary;

@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.ViewModel;
-using Cal2.Logger;
 using Cal2.Metro.UncertaintyCalculate;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows.Mvvm;

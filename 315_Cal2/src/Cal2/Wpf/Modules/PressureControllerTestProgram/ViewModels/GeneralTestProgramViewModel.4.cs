@@ -53,7 +53,6 @@ using Cal2.Util.Extension;
 using Cal2.Util.Reflection;
 using Cal2.Wpf.Helpers;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2Logger;
 
 namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 {

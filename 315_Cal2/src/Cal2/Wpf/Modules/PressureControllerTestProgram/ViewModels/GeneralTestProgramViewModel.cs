@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Windows;
 
 using Cal2.Util;
-using Cal2.Logger;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;

@@ -41,7 +41,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.PressureControllerTestProgram.Views;
-using Cal2Logger;
 
 namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 {

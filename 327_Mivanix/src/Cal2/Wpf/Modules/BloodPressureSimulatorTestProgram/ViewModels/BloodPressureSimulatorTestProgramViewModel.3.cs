@@ -27,7 +27,6 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Models;
 using Cal2.Wpf.Modules.UUT.Services;
-using Cal2Logger;
 using DynamicDataDisplay;
 using DynamicDataDisplay.Markers;
 using System;

@@ -32,7 +32,6 @@ using Cal2.MetrologyBase.Measure.MeasureValue;
 using Cal2.MetrologyBase.Standard;
 using Cal2.MetrologyBase.Standard.Pressure;
 using Cal2.UserPlugs.UserPlugsBase.Mvvm;
-using Cal2Logger;
 using Cal2.Wpf.Controls;
 using Cal2.Core.Utility;
 using Cal2.Metro;

@@ -26,7 +26,6 @@ using Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.Views;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.Messages;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2Logger;
 
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 {

@@ -33,7 +33,6 @@ using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels.UUTFilePanel;
 using Cal2.Wpf.Modules.DataProgramBase.Views.MainWindow;
-using Cal2Logger;
 using Newtonsoft.Json;
 using UserPlugsBase.ExchangeData;
 

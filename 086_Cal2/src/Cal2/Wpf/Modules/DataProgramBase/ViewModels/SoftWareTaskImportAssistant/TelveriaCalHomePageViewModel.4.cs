@@ -27,7 +27,6 @@ using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Logger;
 using Microsoft.Win32;
 using System;
 using System.Collections.ObjectModel;

@@ -22,7 +22,6 @@ using Cal2.UserPlugs;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
-using Cal2.Util.LogSys;
 using Cal2.Util.FileResource;
 using Cal2.Util.FolderResource;
 using Cal2.Wpf.Modules.DataProgramBase.Views;

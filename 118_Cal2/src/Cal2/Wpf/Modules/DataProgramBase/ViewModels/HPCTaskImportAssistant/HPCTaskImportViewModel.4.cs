@@ -20,7 +20,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Logger;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.UserPlugin;
 using Cal2.UserPlugs.UserPlugsBase;

@@ -36,7 +36,6 @@ using Selbera.Comm.Devices.DPC;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.HPCTask;
-using Cal2Logger;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -16,7 +16,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2Logger;
 using Selbera.Comm.Data.Common;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Util;

@@ -23,7 +23,6 @@ using Cal2.DataAccess.DataClass;
 using System.Resources;
 using System.Collections;
 using Cal2.DataAccess.Query;
-using Cal2.Logger;
 using System.Data.OleDb;
 using Cal2.Wpf.Ext.BehavePanelClass;
 using Cal2.DomainModel.TestConfiguration;

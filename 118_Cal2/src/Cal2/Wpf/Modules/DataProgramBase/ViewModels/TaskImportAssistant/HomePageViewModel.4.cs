@@ -3,7 +3,6 @@ using System.Text;
 
 using Cal2.Core;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Logger;
 using Microsoft.Win32;
 using Cal2.Wpf.ModuleBase.Interface;
 using Cal2.Wpf.Helpers;

@@ -27,7 +27,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
-using Cal2Logger;
 using Microsoft.Win32;
 
 

@@ -29,7 +29,6 @@ using Cal2.Metrologies.Electronics.Constants;
 using Cal2.Wpf.Helpers.Common;
 using Cal2.Wpf.Business.TestDataConverter;
 using Cal2.Wpf.Business.Base;
-using Cal2Logger;
 using Cal2.DomainModel.TestConfiguration;
 namespace Cal2.Wpf.Modules.UUT.ViewModels.ElectricalInstrumentFeature
 {

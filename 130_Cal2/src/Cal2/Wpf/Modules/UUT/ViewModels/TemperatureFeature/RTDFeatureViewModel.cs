@@ -6,7 +6,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base.Views;
-using Cal2.Util.Log;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.UUTInfo;

@@ -5,7 +5,6 @@ using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Logger;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;

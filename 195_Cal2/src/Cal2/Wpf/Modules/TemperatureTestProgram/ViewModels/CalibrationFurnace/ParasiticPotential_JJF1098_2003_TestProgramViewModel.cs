@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
-using Cal2.Logger;
 using Cal2.Device.Base.Electrics;
 using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;

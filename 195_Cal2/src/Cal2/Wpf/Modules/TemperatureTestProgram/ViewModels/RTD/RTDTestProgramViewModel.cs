@@ -22,7 +22,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram;
 
-using Cal2.Logger;
 
 using Cal2.Windows.Mvvm;
 using Selbera.Domain;

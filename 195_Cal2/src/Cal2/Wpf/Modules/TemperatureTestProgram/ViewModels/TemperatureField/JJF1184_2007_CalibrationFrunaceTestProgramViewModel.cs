@@ -13,7 +13,6 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
     using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
     using Cal2.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.CalibratingFurnace;
     using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
-    using Cal2Logger;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

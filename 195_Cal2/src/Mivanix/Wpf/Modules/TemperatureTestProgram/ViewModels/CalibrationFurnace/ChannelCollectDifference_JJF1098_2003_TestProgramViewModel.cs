@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Logger;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.Helpers;
