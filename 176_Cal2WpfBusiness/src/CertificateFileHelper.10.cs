@@ -88,10 +88,10 @@ namespace Cal2.Wpf.Business
                 string strVerticalHeadStr = null;
                 switch (chart.VerticalAxisType)
                 {
-                    case VerticalAxisType.Absolute:
+                    case VerticalAxisType.Value:
                         strVerticalHeadStr = string.Format(LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), uutinfo.MeasureRange.Unit);
                         break;
-                    case VerticalAxisType.Percentage:
+                    case VerticalAxisType.Percent:
                         strVerticalHeadStr = string.Format(LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), "%");
                         break;
                 }
@@ -123,7 +123,7 @@ namespace Cal2.Wpf.Business
                 chart.IsShowMinorTicks = false;
                 chart.IsShowDataLable = GlobalParam.Instance.IsShowErrorLineDataLable;
                 
-                chart.VerticalAxisType = VerticalAxisType.Percentage;
+                chart.VerticalAxisType = VerticalAxisType.Percent;
 
                 chart.SetHorizontalByPressureGaugeRange(pressureGaugeInfo);
                 chart.SetVerticalRangeByAccuracy(pressureGaugeInfo, Points);
@@ -137,10 +137,10 @@ namespace Cal2.Wpf.Business
 
                 switch (chart.VerticalAxisType)
                 {
-                    case VerticalAxisType.Absolute:
+                    case VerticalAxisType.Value:
                         strV = string.Format(LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), pressureGaugeInfo.Range.Unit.Name);
                         break;
-                    case VerticalAxisType.Percentage:
+                    case VerticalAxisType.Percent:
                         strV = string.Format(LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), "%");
                         break;
                 }
@@ -170,7 +170,7 @@ namespace Cal2.Wpf.Business
                 chart.IsShowMinorTicks = false;
                 chart.IsShowDataLable = GlobalParam.Instance.IsShowErrorLineDataLable;
               
-                chart.VerticalAxisType = VerticalAxisType.Percentage;
+                chart.VerticalAxisType = VerticalAxisType.Percent;
 
                 chart.SetHorizontalByPressureGaugeRange(rangUp, rangeDown);
                 chart.SetVerticalRangeByAccuracy(rangUp, rangeDown, tolerence, Points);
@@ -184,10 +184,10 @@ namespace Cal2.Wpf.Business
 
                 switch (chart.VerticalAxisType)
                 {
-                    case VerticalAxisType.Absolute:
+                    case VerticalAxisType.Value:
                         strV = string.Format(LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), unitName);
                         break;
-                    case VerticalAxisType.Percentage:
+                    case VerticalAxisType.Percent:
                         strV = string.Format(LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), "%");
                         break;
                 }
@@ -216,7 +216,7 @@ namespace Cal2.Wpf.Business
                 chart.IsShowMinorTicks = false;
                 chart.IsShowDataLable = GlobalParam.Instance.IsShowErrorLineDataLable;
 
-                chart.VerticalAxisType = VerticalAxisType.Percentage;
+                chart.VerticalAxisType = VerticalAxisType.Percent;
 
                 chart.SetHorizontalByPressureGaugeRange(rangUp, rangeDown);
                 chart.SetVerticalRangeByAccuracy(vUp, vDown, tolerence, Points);
@@ -230,10 +230,10 @@ namespace Cal2.Wpf.Business
 
                 switch (chart.VerticalAxisType)
                 {
-                    case VerticalAxisType.Absolute:
+                    case VerticalAxisType.Value:
                         strV = string.Format(LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), unitName);
                         break;
-                    case VerticalAxisType.Percentage:
+                    case VerticalAxisType.Percent:
                         strV = string.Format(LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), "%");
                         break;
                 }

@@ -31,7 +31,6 @@ using Cal2.Wpf.Business.Base.UserPlugin;
 using Cal2.Wpf.Business.TemplateScripts;
 using Cal2.DomainModel.IO.CommonFileFormat;
 using System.Xml.Serialization;
-using Cal2ChartInterface;
 
 namespace Cal2.Wpf.Business
 {

@@ -16,7 +16,6 @@ using Cal2.Wpf.ModuleBase.Business.Params;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Views.WdfViewer;
 using Cal2Chart;
-using Cal2Chart.StandardChart;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using System.Drawing;

@@ -8,6 +8,7 @@ using Cal2.Windows.Interfaces;
 using System;
 using System.Collections.Generic;
 using Cal2.UserPlugs.UserPlugsBase;
+using Cal2.Util;
 
 namespace Cal2.Wpf.Business
 {

@@ -739,7 +739,7 @@ namespace Cal2.Wpf.App.ViewModel
         {
             // The details are wrapped in an Exception so they go through the logger's exception
             // channel.
-            var os64Bit = SystemInfo.Is64BitWindows ? "x64" : "x86";
+            var os64Bit = SystemInfo.Is64BitOperatingSystem() ? "x64" : "x86";
             string os = string.Format("{0} ({1})", SystemInfo.OperatingSystem, os64Bit);
 
             string company = string.Format("{0} | {1} | {2} | DB Version: {3} | {4} | {5}", DalreRexProductInfo.Company,

@@ -1267,14 +1267,14 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             double detail = Math.Abs(up - down) * resolution * 0.01;
 
             double tolerance = Math.Abs(detail / (up - down) * 100);
-            Cal2Chart.DynamicDataDisplay.Charts.Range<double> verticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(-tolerance, tolerance);
+            Microsoft.Research.DynamicDataDisplay.Charts.Range<double> verticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-tolerance, tolerance);
 
             // The displayed band is 2.2 times the tolerance on each side, for example ±1 becomes
             // ±2.2. The current, minimum and maximum vertical ranges are set to the same band, so
             // the vertical axis has no room to zoom beyond it.
-            VerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
-            MinVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
-            MaxVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
+            VerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
+            MinVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
+            MaxVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
         }
 
         public override void SetDefaultValue(TestDataBase testData)

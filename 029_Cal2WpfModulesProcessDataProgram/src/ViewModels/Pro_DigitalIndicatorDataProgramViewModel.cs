@@ -1285,14 +1285,14 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 			// b turns a back into a percentage of span, so it is always |resolution| whatever the
 			// span is. The span step only matters when the span is zero.
 			double b = Math.Abs((a / (up - down)) * 100);
-			Cal2Chart.DynamicDataDisplay.Charts.Range<double> r = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(-b, b);
+			Microsoft.Research.DynamicDataDisplay.Charts.Range<double> r = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-b, b);
 
 			// A 2.2 factor gives headroom so points just outside tolerance stay visible. The
 			// current, minimum and maximum ranges are kept the same so the axis cannot be zoomed
 			// off this band.
-			VerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(r.Min * 2.2, r.Max * 2.2);
-			MinVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(r.Min * 2.2, r.Max * 2.2);
-			MaxVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(r.Min * 2.2, r.Max * 2.2);
+			VerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(r.Min * 2.2, r.Max * 2.2);
+			MinVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(r.Min * 2.2, r.Max * 2.2);
+			MaxVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(r.Min * 2.2, r.Max * 2.2);
 		}
 
 		#region 恢复默认数据

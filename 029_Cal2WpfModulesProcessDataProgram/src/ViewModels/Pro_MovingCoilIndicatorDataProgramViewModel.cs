@@ -37,7 +37,7 @@ using Cal2.Windows.Mvvm;
 using DelegateCommand = Cal2.Windows.Mvvm.DelegateCommand;
 using Cal2.Util;
 using Cal2Chart.Helper;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Selbera.Domain;
 using Unit=Selbera.Domain.Unit;
 

@@ -26,7 +26,7 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2Chart.Helper;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -1042,7 +1042,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             // 1.1 after the 2.2 margin below.
             double tolerance = Math.Abs(up - down) * resolution * 0.01;
             double tolerancePercent = Math.Abs(tolerance / (up - down) * 100); // 容差百分比
-            Cal2Chart.DynamicDataDisplay.Charts.Range<double> vRange = new Range<double>(-tolerancePercent, tolerancePercent);
+            Microsoft.Research.DynamicDataDisplay.Charts.Range<double> vRange = new Range<double>(-tolerancePercent, tolerancePercent);
             // The current, minimum and maximum ranges are set to the same band, so the error chart
             // opens at ±2.2 times the tolerance, which leaves room to see points beyond the limit.
             this.VerticalRange = new Range<double>(vRange.Min * 2.2, vRange.Max * 2.2);

@@ -36,7 +36,7 @@ using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 using Selbera.Domain;
 using UUTType = Cal2.Wpf.ModuleBase.UUTType;

@@ -34,7 +34,7 @@ using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 using Selbera.Domain;
 
@@ -1243,13 +1243,13 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             // / 0 and gives NaN.
             var uutAccuracy = Math.Abs((up - down)) * resolution * 0.01;
             var tolerance = Math.Abs(uutAccuracy / (up - down) * 100);
-            var verticalRange = new global::Cal2Chart.DynamicDataDisplay.Charts.Range<double>(-tolerance, tolerance);
+            var verticalRange = new global::Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-tolerance, tolerance);
             // The visible, minimum and maximum vertical ranges are all set to 2.2 times the
             // tolerance. The error band then sits inside the chart with margin, and the axis stays
             // fixed at that size.
-            VerticalRange = new global::Cal2Chart.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
-            MinVerticalRange = new global::Cal2Chart.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
-            MaxVerticalRange = new global::Cal2Chart.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
+            VerticalRange = new global::Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
+            MinVerticalRange = new global::Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
+            MaxVerticalRange = new global::Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
         }
 
         public override void SetDefaultValue(TestDataBase testData)

@@ -30,7 +30,7 @@ using Cal2.Device.Interfaces.Usb;
 using Selbera.Domain.ExtenteionMethod.Thermology;
 using Cal2.Device.Implement.UwbTy201;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Chart.DynamicDataDisplay.DataSources;
+using Microsoft.Research.DynamicDataDisplay.DataSources;
 using Cal2.Device.Interfaces.Network;
 using Selbera.Comm.Ali;
 

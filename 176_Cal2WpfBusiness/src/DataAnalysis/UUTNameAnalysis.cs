@@ -1,6 +1,7 @@
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.UserPlugs.UserPlugsBase;
+using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using System;
 using System.Collections.Generic;

@@ -148,7 +148,7 @@ namespace Cal2.Wpf.Business.ViewModels
         {
 
             //在子线程中获取
-            IPAddressQuery.GetLocalIP(ref localIP);
+            IPAddressQuery.GetLocalIP(out localIP);
             Search();
         }
 

@@ -12,6 +12,7 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.UserPlugs.UserPlugsBase;
+using Cal2.Util;
 using Cal2.Wpf.Business.Enums;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;

@@ -1,4 +1,5 @@
 using Cal2.UserPlugs.UserPlugsBase;
+using Cal2.Util;
 using System;
 
 namespace PlatformUUTSearch.ViewModels

@@ -13,7 +13,7 @@ using Cal2Chart;
 using System.Collections.Concurrent;
 using System.Threading;
 using System.ComponentModel.Composition;
-using Cal2Chart.DynamicDataDisplay.DataSources;
+using Microsoft.Research.DynamicDataDisplay.DataSources;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DataAccess.Config;
 using Cal2.Wpf.ModuleBase.Messaging;

@@ -1081,11 +1081,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                             if (errorList[index].ValidData())
                             {
                                 Cal2Chart.Helper.ChartPoint point = new Cal2Chart.Helper.ChartPoint();
-                                point.Point = errorList[index].CalibrationPoint.SetPoint;
+                                point.SetPoint = errorList[index].CalibrationPoint.SetPoint;
                                 point.Error = errorList[index].ReadingError;
                                 point.Tolerance = errorList[index].ToleranceOfReading;
                                 if (asFoundData.Profile.DivisionMethod == CalibrationPoint.CalibrationPointDivisionMethod.OneWay)//单向
-                                    point.Stroke = Cal2Chart.Helper.Stroke.Stroke1;
+                                    point.Stroke = Cal2Chart.Helper.Stroke.Up;
                                 else if (asFoundData.Profile.DivisionMethod == CalibrationPoint.CalibrationPointDivisionMethod.Symmetric ||
                                     asFoundData.Profile.DivisionMethod == CalibrationPoint.CalibrationPointDivisionMethod.RoundTrip)
                                 {
@@ -1094,12 +1094,12 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                                     // example, with 10 points per cycle, sequences 1 to 5 use
                                     // Stroke1 and 6 to 10 use Stroke2.
                                     if (i - 1 < totalPoints / 2)
-                                        point.Stroke = Cal2Chart.Helper.Stroke.Stroke1;
+                                        point.Stroke = Cal2Chart.Helper.Stroke.Up;
                                     else
-                                        point.Stroke = Cal2Chart.Helper.Stroke.Stroke2;
+                                        point.Stroke = Cal2Chart.Helper.Stroke.Down;
                                 }
                                 else
-                                    point.Stroke = Cal2Chart.Helper.Stroke.AllCycle;
+                                    point.Stroke = Cal2Chart.Helper.Stroke.NA;
 
                                 // The first valid reading for a sequence adds its point. Later
                                 // cycles replace it only when their absolute error is larger. If
@@ -1157,23 +1157,23 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                             if (errorList[index].ValidData())
                             {
                                 Cal2Chart.Helper.ChartPoint point = new Cal2Chart.Helper.ChartPoint();
-                                point.Point = errorList[index].CalibrationPoint.SetPoint;
+                                point.SetPoint = errorList[index].CalibrationPoint.SetPoint;
                                 point.Error = errorList[index].ReadingError;
                                 point.Tolerance = errorList[index].ToleranceOfReading;
                                 if (asLeftData.Profile.DivisionMethod == CalibrationPoint.CalibrationPointDivisionMethod.OneWay)//单向
-                                    point.Stroke = Cal2Chart.Helper.Stroke.Stroke1;
+                                    point.Stroke = Cal2Chart.Helper.Stroke.Up;
                                 else if (asLeftData.Profile.DivisionMethod == CalibrationPoint.CalibrationPointDivisionMethod.Symmetric ||
                                     asLeftData.Profile.DivisionMethod == CalibrationPoint.CalibrationPointDivisionMethod.RoundTrip)
                                 {
                                     // The same split is used as for as-found data: first half of
                                     // the sequence numbers in Stroke1, second half in Stroke2.
                                     if (i - 1 < totalPoints / 2)
-                                        point.Stroke = Cal2Chart.Helper.Stroke.Stroke1;
+                                        point.Stroke = Cal2Chart.Helper.Stroke.Up;
                                     else
-                                        point.Stroke = Cal2Chart.Helper.Stroke.Stroke2;
+                                        point.Stroke = Cal2Chart.Helper.Stroke.Down;
                                 }
                                 else
-                                    point.Stroke = Cal2Chart.Helper.Stroke.AllCycle;
+                                    point.Stroke = Cal2Chart.Helper.Stroke.NA;
 
                                 if (pointData.Count < i)
                                 {

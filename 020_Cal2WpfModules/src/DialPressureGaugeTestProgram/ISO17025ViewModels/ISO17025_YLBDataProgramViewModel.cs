@@ -1358,20 +1358,20 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                             if (ldt[j].ValidData())
                             {
                                 ChartPoint _cp = new ChartPoint();
-                                _cp.Point = ldt[j].CalibrationPoint.SetPoint;
+                                _cp.SetPoint = ldt[j].CalibrationPoint.SetPoint;
                                 _cp.Error = ldt[j].Deviation;
                                 _cp.Tolerance = ldt[j].Tolerance;
 
-                                // OneWay data is always drawn as down stroke. Symmetric and
+                                // OneWay data is always drawn as up stroke. Symmetric and
                                 // RoundTrip split the sequences into halves. Any other division
                                 // method is drawn as a single stroke.
                                 if (gData.Profile.DivisionMethod == CalibrationPointDivisionMethod.OneWay)
-                                    _cp.Stroke = Stroke.DownStroke;
+                                    _cp.Stroke = Stroke.Up;
                                 else if (gData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric
                                     || gData.Profile.DivisionMethod == CalibrationPointDivisionMethod.RoundTrip)
-                                    if (i - 1 < t / 2) _cp.Stroke = Stroke.DownStroke;
-                                    else _cp.Stroke = Stroke.UpStroke;
-                                else _cp.Stroke = Stroke.SingleStroke;
+                                    if (i - 1 < t / 2) _cp.Stroke = Stroke.Up;
+                                    else _cp.Stroke = Stroke.Down;
+                                else _cp.Stroke = Stroke.NA;
 
                                 // The first valid reading for sequence i appends a new point.
                                 // Later cycles replace it only when their error is larger.
@@ -1449,17 +1449,17 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                             if (ldt[j].ValidData())
                             {
                                 ChartPoint _cp = new ChartPoint();
-                                _cp.Point = ldt[j].CalibrationPoint.SetPoint;
+                                _cp.SetPoint = ldt[j].CalibrationPoint.SetPoint;
                                 _cp.Error = ldt[j].Deviation;
                                 _cp.Tolerance = ldt[j].Tolerance;
 
                                 if (gData.Profile.DivisionMethod == CalibrationPointDivisionMethod.OneWay)
-                                    _cp.Stroke = Stroke.DownStroke;
+                                    _cp.Stroke = Stroke.Up;
                                 else if (gData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric
                                     || gData.Profile.DivisionMethod == CalibrationPointDivisionMethod.RoundTrip)
-                                    if (i - 1 < t / 2) _cp.Stroke = Stroke.DownStroke;
-                                    else _cp.Stroke = Stroke.UpStroke;
-                                else _cp.Stroke = Stroke.SingleStroke;
+                                    if (i - 1 < t / 2) _cp.Stroke = Stroke.Up;
+                                    else _cp.Stroke = Stroke.Down;
+                                else _cp.Stroke = Stroke.NA;
 
                                 if (_tmp.Count < i)
                                 {

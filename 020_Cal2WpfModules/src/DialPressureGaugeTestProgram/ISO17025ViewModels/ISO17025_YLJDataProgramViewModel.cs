@@ -1230,13 +1230,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                             if (setPointList[i].ValidData())
                             {
                                 ChartPoint chartPoint = new ChartPoint();
-                                chartPoint.Point = setPointList[i].CalibrationPoint.SetPoint;
+                                chartPoint.SetPoint = setPointList[i].CalibrationPoint.SetPoint;
                                 chartPoint.Error = setPointList[i].Deviation;
                                 chartPoint.Tolerance = setPointList[i].Tolerance;
 
                                 if (testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.OneWay)
                                 {
-                                    chartPoint.Stroke = Stroke.Left;
+                                    chartPoint.Stroke = Stroke.Up;
                                 }
                                 else if (testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric || testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.RoundTrip)
                                 {
@@ -1247,11 +1247,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                                     // to 4 are left.
                                     if (j - 1 < count / 2)
                                     {
-                                        chartPoint.Stroke = Stroke.Left;
+                                        chartPoint.Stroke = Stroke.Up;
                                     }
                                     else
                                     {
-                                        chartPoint.Stroke = Stroke.Right;
+                                        chartPoint.Stroke = Stroke.Down;
                                     }
                                 }
                                 else
@@ -1320,23 +1320,23 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                         if (setPointList[i].ValidData())
                         {
                             ChartPoint chartPoint = new ChartPoint();
-                            chartPoint.Point = setPointList[i].CalibrationPoint.SetPoint;
+                            chartPoint.SetPoint = setPointList[i].CalibrationPoint.SetPoint;
                             chartPoint.Error = setPointList[i].Deviation;
                             chartPoint.Tolerance = setPointList[i].Tolerance;
 
                             if (testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.OneWay)
                             {
-                                chartPoint.Stroke = Stroke.Left;
+                                chartPoint.Stroke = Stroke.Up;
                             }
                             else if (testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric || testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.RoundTrip)
                             {
                                 if (j - 1 < count / 2)
                                 {
-                                    chartPoint.Stroke = Stroke.Left;
+                                    chartPoint.Stroke = Stroke.Up;
                                 }
                                 else
                                 {
-                                    chartPoint.Stroke = Stroke.Right;
+                                    chartPoint.Stroke = Stroke.Down;
                                 }
                             }
                             else

@@ -10,6 +10,12 @@ namespace Cal2.Util
     public class DecimalDigitsRound
     {
         /// <summary>
+        /// The text of a value that is not there: what <see cref="Round(double, int)"/> gives for
+        /// NaN.
+        /// </summary>
+        public const string _NULLString = "";
+
+        /// <summary>
         /// 數值取小數後幾位
         /// Bankers rule(1.5->2 , 2.5->2)
         /// </summary>

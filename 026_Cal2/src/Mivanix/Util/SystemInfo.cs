@@ -455,6 +455,29 @@ namespace Cal2.Util
         }
 
         /// <summary>
+        /// The name of the operating system (its WMI caption), e.g. "Microsoft Windows 10 Pro".
+        /// </summary>
+        public static string OperatingSystem
+        {
+            get
+            {
+                try
+                {
+                    ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
+                    foreach (ManagementObject mo in searcher.Get())
+                    {
+                        return mo["Caption"]?.ToString()?.Trim();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Cal2Logger.Instance.Exception(ex);
+                }
+                return Environment.OSVersion.VersionString;
+            }
+        }
+
+        /// <summary>
         /// 判断是否是64位操作系统
         /// </summary>
         /// <returns></returns>

@@ -315,9 +315,9 @@ namespace Cal2.DomainModel.Calibration.TestData
 
                         // For symmetric division, ascending points below zero are drawn dotted.
                         if (testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric && newChartPoint.SetPoint < 0)
-                            newChartPoint.Stroke = Stroke.Dot;
+                            newChartPoint.Stroke = Stroke.Down;
                         else
-                            newChartPoint.Stroke = Stroke.Solid;
+                            newChartPoint.Stroke = Stroke.Up;
 
                         chartPoints.Add(newChartPoint);
                     }
@@ -341,9 +341,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                             newChartPoint.DecimalDigits = testData.UUTDecimalDigits;
 
                             if (newChartPoint.SetPoint >= 0)
-                                newChartPoint.Stroke = Stroke.Dot;
+                                newChartPoint.Stroke = Stroke.Down;
                             else
-                                newChartPoint.Stroke = Stroke.Solid;
+                                newChartPoint.Stroke = Stroke.Up;
                             chartPoints.Add(newChartPoint);
                         }
                     }

@@ -706,7 +706,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                         point.DecimalDigits = testData.UUTDecimalDigits;
                         // In symmetric profiles, negative set points are drawn as the declining
                         // stroke.
-                        point.Stroke = (testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric && point.SetPoint < 0) ? Stroke.Decline : Stroke.Raise;//如果为负压，那么用递降表示
+                        point.Stroke = (testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric && point.SetPoint < 0) ? Stroke.Down : Stroke.Up;//如果为负压，那么用递降表示
 
                         chartPoints.Add(point);
                     }
@@ -732,7 +732,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                             point.DecimalDigits = testData.UUTDecimalDigits;
                             // Mirrors the up-stroke rule: negative set points on the return are
                             // drawn as rising.
-                            point.Stroke = point.SetPoint >= 0 ? Stroke.Decline : Stroke.Raise;
+                            point.Stroke = point.SetPoint >= 0 ? Stroke.Down : Stroke.Up;
 
                             chartPoints.Add(point);
                         }

@@ -935,7 +935,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                         // On symmetric profiles, negative up-stroke points are drawn round and the
                         // others square. The down loop below does the opposite, so each stroke is
                         // drawn the same way.
-                        cPoint.Stroke = cPoint.SetPoint < 0 && testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric ? Stroke.Round : Stroke.Square;
+                        cPoint.Stroke = cPoint.SetPoint < 0 && testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric ? Stroke.Down : Stroke.Up;
                         rValue.Add(cPoint);
                     }
                 }
@@ -961,7 +961,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                             cPoint.ErrorPercent = PressureDataCalculator.GetAbsMaxValue(pDataList.Select(pData => pData.DescReadingErrorPercent).ToList());
                             cPoint.Tolerance = pDataList[0].ToleranceOfReading;
                             cPoint.DecimalDigits = testData.UUTDecimalDigits;
-                            cPoint.Stroke = cPoint.SetPoint < 0 ? Stroke.Square : Stroke.Round;
+                            cPoint.Stroke = cPoint.SetPoint < 0 ? Stroke.Up : Stroke.Down;
                             rValue.Add(cPoint);
                         }
                     }

@@ -1545,7 +1545,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                         detail.DecimalDigits = testData.UUTDecimalDigits;
                         // In a symmetric profile, negative set points are drawn dashed to set them
                         // apart from the positive branch.
-                        detail.Stroke = (testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric && detail.SetPoint < 0) ? Stroke.Dashed : Stroke.Solid;
+                        detail.Stroke = (testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric && detail.SetPoint < 0) ? Stroke.Down : Stroke.Up;
                         lineValueList.Add(detail);
                     }
                 }
@@ -1568,7 +1568,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                             detail.DecimalDigits = testData.UUTDecimalDigits;
                             // Descending points at or above zero are dashed. Together with the
                             // rule above, this keeps the two strokes visually distinct.
-                            detail.Stroke = (detail.SetPoint >= 0) ? Stroke.Dashed : Stroke.Solid;
+                            detail.Stroke = (detail.SetPoint >= 0) ? Stroke.Down : Stroke.Up;
                             lineValueList.Add(detail);
                         }
                     }

@@ -1621,7 +1621,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                         chartPoint.DecimalDigits = testData.UUTDecimalDigits;
                         // Negative points of a symmetric profile are marked Minus on the upward
                         // pass.
-                        chartPoint.Stroke = (testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric && chartPoint.SetPoint < 0) ? Stroke.Minus : Stroke.Plus;
+                        chartPoint.Stroke = (testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric && chartPoint.SetPoint < 0) ? Stroke.Down : Stroke.Up;
                         chartPoints.Add(chartPoint);
                     }
                 }
@@ -1641,7 +1641,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                             chartPoint.ErrorPercent = chartPoint.Error / Math.Abs(outputRange) * 100;
                             chartPoint.Tolerance = testData.ToleranceOfReading;
                             chartPoint.DecimalDigits = testData.UUTDecimalDigits;
-                            chartPoint.Stroke = (chartPoint.SetPoint >= 0) ? Stroke.Minus : Stroke.Plus;
+                            chartPoint.Stroke = (chartPoint.SetPoint >= 0) ? Stroke.Down : Stroke.Up;
                             chartPoints.Add(chartPoint);
                         }
                     }

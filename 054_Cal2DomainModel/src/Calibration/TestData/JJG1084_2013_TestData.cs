@@ -1587,7 +1587,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                         // In symmetric profiles, negative set points are drawn dashed on the
                         // ascending leg. The descending leg inverts this so the two legs stay
                         // distinguishable.
-                        cp.Stroke = testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric && cp.SetPoint < 0 ? Stroke.Dash : Stroke.Solid;
+                        cp.Stroke = testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric && cp.SetPoint < 0 ? Stroke.Down : Stroke.Up;
                         chartData.Add(cp);
                     }
                 }
@@ -1605,7 +1605,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                             cp.ErrorPercent = cp.Error / Math.Abs(range) * 100;
                             cp.Tolerance = testData.ToleranceOfReading;
                             cp.DecimalDigits = testData.UUTDecimalDigits;
-                            cp.Stroke = cp.SetPoint >= 0 ? Stroke.Dash : Stroke.Solid;
+                            cp.Stroke = cp.SetPoint >= 0 ? Stroke.Down : Stroke.Up;
 
                             chartData.Add(cp);
                         }

@@ -18,7 +18,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
     using System.Threading.Tasks;
     using System.Windows;
     using Microsoft.CSharp.RuntimeBinder;
-    using INIFile = Cal2.UserPlugs.UserPlugsBase.INIFile;
+    using INIFile = Cal2.Util.INIFile;
     using LogHelper = BrasaVo.Common.Utils.LogHelper;
 
     public partial class UserPluginHelper

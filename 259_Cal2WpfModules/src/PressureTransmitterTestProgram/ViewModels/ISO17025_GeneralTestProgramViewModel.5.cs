@@ -40,7 +40,6 @@ using System.Windows;
 using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Controls;
 
-using Chart = Cal2Chart.Chart.ViewModels.Chart.ChartViewModelWithRangeSelector;
 
 using Cal2.Metro.Theme;
 using Cal2.Metro.Core;

@@ -809,7 +809,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 cp.ErrorPercent = ycptAsc.AscReadingErrorPercent;
                                 cp.Tolerance = testData.ToleranceOfBase;
                                 cp.DecimalDigits = testData.UUTDecimalDigits;
-                                cp.Stroke = Stroke.Red1;
+                                cp.Stroke = Stroke.Up;
                                 newcollection.Add(cp);
                             }
                         }                        
@@ -833,7 +833,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 cp.ErrorPercent = ycptDesc.DescReadingErrorPencent;
                                 cp.Tolerance = testData.ToleranceOfBase;
                                 cp.DecimalDigits = testData.UUTDecimalDigits;
-                                cp.Stroke = Stroke.Red2;
+                                cp.Stroke = Stroke.Down;
                                 newcollection.Add(cp);
                             }
                         }

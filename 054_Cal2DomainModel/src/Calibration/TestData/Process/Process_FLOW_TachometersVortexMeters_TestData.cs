@@ -728,7 +728,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 chartPoint.Tolerance = testData.ToleranceOfBase;
                                 chartPoint.DecimalDigits = testData.UUTDecimalDigits;
 
-                                chartPoint.Stroke = Stroke.Ascending;
+                                chartPoint.Stroke = Stroke.Up;
                                 chartPointList.Add(chartPoint);
                             }
                         }
@@ -754,7 +754,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 chartPoint.Tolerance = testData.ToleranceOfBase;
                                 chartPoint.DecimalDigits = testData.UUTDecimalDigits;
 
-                                chartPoint.Stroke = Stroke.Descending;
+                                chartPoint.Stroke = Stroke.Down;
                                 chartPointList.Add(chartPoint);
                             }
                         }

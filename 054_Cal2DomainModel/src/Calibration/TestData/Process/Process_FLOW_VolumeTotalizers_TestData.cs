@@ -482,7 +482,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 ascChartPoint.ErrorPercent = singleCyclePointData.AscReadingErrorPercent;
                                 ascChartPoint.Tolerance = testData.ToleranceOfBase;
                                 ascChartPoint.DecimalDigits = testData.UUTDecimalDigits;
-                                ascChartPoint.Stroke = Stroke.Blue;
+                                ascChartPoint.Stroke = Stroke.Up;
                                 lisPoint.Add(ascChartPoint);
 
                             }
@@ -496,7 +496,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 descPoint.ErrorPercent = singleCyclePointData.DescReadingErrorPencent;
                                 descPoint.Tolerance = testData.ToleranceOfBase;
                                 descPoint.DecimalDigits = testData.UUTDecimalDigits;
-                                descPoint.Stroke = Stroke.Red;
+                                descPoint.Stroke = Stroke.Down;
                                 lisPoint.Add(descPoint);
                             }
 

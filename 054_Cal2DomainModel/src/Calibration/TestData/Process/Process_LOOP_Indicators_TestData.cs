@@ -845,7 +845,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 cp.ErrorPercent = spData.AscReadingErrorPercent;
                                 cp.Tolerance = testData.ToleranceOfBase;
                                 cp.DecimalDigits = testData.UUTDecimalDigits;
-                                cp.Stroke = Stroke.正程;
+                                cp.Stroke = Stroke.Up;
                                 cpList.Add(cp);
                             }
                         }
@@ -868,7 +868,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 cp.ErrorPercent = spData.DescReadingErrorPencent;
                                 cp.Tolerance = testData.ToleranceOfBase;
                                 cp.DecimalDigits = testData.UUTDecimalDigits;
-                                cp.Stroke = Stroke.回程;
+                                cp.Stroke = Stroke.Down;
                                 cpList.Add(cp);
                             }
                         }

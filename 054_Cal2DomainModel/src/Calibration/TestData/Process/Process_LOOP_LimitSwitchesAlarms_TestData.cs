@@ -635,7 +635,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 pt.Error = source.SetPointError;
                                 pt.Tolerance = testData.ToleranceOfBase;
                                 pt.DecimalDigits = testData.UUTDecimalDigits;
-                                pt.Stroke = Stroke.Green;
+                                pt.Stroke = Stroke.Up;
                                 chartPointList.Add(pt);
                             }
                     }

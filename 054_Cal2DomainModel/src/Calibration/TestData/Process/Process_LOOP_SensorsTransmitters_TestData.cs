@@ -790,7 +790,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 chartPoint.ErrorPercent = APointData.AscReadingErrorPercent; 
                                 chartPoint.Tolerance = testData.ToleranceOfBase;
                                 chartPoint.DecimalDigits = testData.UUTDecimalDigits;
-                                chartPoint.Stroke = Stroke.First;
+                                chartPoint.Stroke = Stroke.Up;
                                 chartPointList.Add(chartPoint);
                             }
                         }
@@ -814,7 +814,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                  
                                 chartPoint.Tolerance = testData.ToleranceOfBase;
                                 chartPoint.DecimalDigits = testData.UUTDecimalDigits;
-                                chartPoint.Stroke = Stroke.Second;
+                                chartPoint.Stroke = Stroke.Down;
                                 chartPointList.Add(chartPoint);
                             }
                         }

@@ -998,7 +998,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 chartPoint.ErrorPercent = data.AscReadingErrorPercent;
                                 chartPoint.Tolerance = testData.ToleranceOfBase;
                                 chartPoint.DecimalDigits = testData.UUTDecimalDigits;
-                                chartPoint.Stroke = Stroke.Stroke1;
+                                chartPoint.Stroke = Stroke.Up;
 
                                 chartPointList.Add(chartPoint);
                             }
@@ -1023,7 +1023,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 chartPoint.ErrorPercent = data.DescReadingErrorPencent;
                                 chartPoint.Tolerance = testData.ToleranceOfBase;
                                 chartPoint.DecimalDigits = testData.UUTDecimalDigits;
-                                chartPoint.Stroke = Stroke.Stroke2;
+                                chartPoint.Stroke = Stroke.Down;
 
                                 chartPointList.Add(chartPoint);
                             }

@@ -1242,7 +1242,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 point.ErrorPercent = sourceData.AscReadingErrorPercent;
                                 point.Tolerance = testData.ToleranceOfBase;
                                 point.DecimalDigits = testData.UUTDecimalDigits;
-                                point.Stroke = Cal2Chart.Helper.Stroke.Increasing;
+                                point.Stroke = Cal2Chart.Helper.Stroke.Up;
                                 pintList.Add(point);
                             }
                         }
@@ -1265,7 +1265,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 point.ErrorPercent = sourceData.DescReadingErrorPencent;
                                 point.Tolerance = testData.ToleranceOfBase;
                                 point.DecimalDigits = testData.UUTDecimalDigits;
-                                point.Stroke = Cal2Chart.Helper.Stroke.Decreasing;
+                                point.Stroke = Cal2Chart.Helper.Stroke.Down;
                                 pintList.Add(point);
                             }
                         }

@@ -671,7 +671,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 // Every chart point carries the same base tolerance as its band.
                                 temCp.Tolerance = testData.ToleranceOfBase;
                                 temCp.DecimalDigits = testData.UUTDecimalDigits;
-                                temCp.Stroke = Stroke.Error;
+                                temCp.Stroke = Stroke.Up;
                                 returnCps.Add(temCp);
                             }
                         }

@@ -524,7 +524,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 point.ErrorPercent = pointData.AscReadingErrorPercent;
                                 point.Tolerance = testData.ToleranceOfBase;
                                 point.DecimalDigits = testData.UUTDecimalDigits;
-                                point.Stroke = Stroke.round;
+                                point.Stroke = Stroke.Up;
 
                                 ChartPointList.Add(point);
                             }
@@ -545,7 +545,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 point.ErrorPercent = pointData.DescReadingErrorPencent;
                                 point.Tolerance = testData.ToleranceOfBase;
                                 point.DecimalDigits = testData.UUTDecimalDigits;
-                                point.Stroke = Stroke.push;
+                                point.Stroke = Stroke.Down;
 
                                 ChartPointList.Add(point);
                             }

@@ -960,7 +960,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 chartpoint.ErrorPercent = ascItem.AscReadingErrorPercent;
                                 chartpoint.Tolerance = testData.ToleranceOfBase;
                                 chartpoint.DecimalDigits = testData.UUTDecimalDigits;
-                                chartpoint.Stroke = Stroke.blue;
+                                chartpoint.Stroke = Stroke.Up;
                                 list.Add(chartpoint);
                             }
                         }
@@ -982,7 +982,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 chartpoint.ErrorPercent = refItem.DescReadingErrorPencent;
                                 chartpoint.Tolerance = testData.ToleranceOfBase;
                                 chartpoint.DecimalDigits = testData.UUTDecimalDigits;
-                                chartpoint.Stroke = Stroke.red;
+                                chartpoint.Stroke = Stroke.Down;
                                 list.Add(chartpoint);
                             }
                         }

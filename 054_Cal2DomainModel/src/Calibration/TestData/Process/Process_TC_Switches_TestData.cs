@@ -656,7 +656,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 cp.Error = setpoint.SetPointError;
                                 cp.Tolerance = testData.ToleranceOfBase;
                                 cp.DecimalDigits = testData.UUTDecimalDigits;
-                                cp.Stroke = Stroke.UpStroke;
+                                cp.Stroke = Stroke.Up;
                                 chartpointList.Add(cp);
                             }
                         }

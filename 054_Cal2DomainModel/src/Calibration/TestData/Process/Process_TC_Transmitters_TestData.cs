@@ -658,7 +658,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 item.ErrorPercent = calData.AscReadingErrorPercent;
                                 item.Tolerance = testData.ToleranceOfBase;
                                 item.DecimalDigits = testData.UUTDecimalDigits;
-                                item.Stroke = Cal2Chart.Helper.Stroke.ASC;
+                                item.Stroke = Cal2Chart.Helper.Stroke.Up;
                                 returnValue.Add(item);
                             }
                         }
@@ -679,7 +679,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 item.ErrorPercent = calData.DescReadingErrorPencent;
                                 item.Tolerance = testData.ToleranceOfBase;
                                 item.DecimalDigits = testData.UUTDecimalDigits;
-                                item.Stroke = Cal2Chart.Helper.Stroke.DESC;
+                                item.Stroke = Cal2Chart.Helper.Stroke.Down;
                                 returnValue.Add(item);
                             }
                         }

@@ -1577,7 +1577,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                     chartPoint.ErrorPercent = (double)data.AscReadingErrorPercent;
                                     chartPoint.Tolerance = testData.ToleranceOfReading;
                                     chartPoint.DecimalDigits = testData.UUTDecimalDigits;
-                                    chartPoint.Stroke = Cal2Chart.Helper.Stroke.Positive;
+                                    chartPoint.Stroke = Cal2Chart.Helper.Stroke.Up;
                                     rtnValue.Add(chartPoint);
                                 }
                             }
@@ -1602,7 +1602,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                     chartPoint.ErrorPercent = (double)data.DescReadingErrorPencent;
                                     chartPoint.Tolerance = testData.ToleranceOfReading;
                                     chartPoint.DecimalDigits = testData.UUTDecimalDigits;
-                                    chartPoint.Stroke = Cal2Chart.Helper.Stroke.Reverse;
+                                    chartPoint.Stroke = Cal2Chart.Helper.Stroke.Down;
                                     rtnValue.Add(chartPoint);
                                 }
                             }

@@ -870,7 +870,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                     // instrument.
                     p.Tolerance = testData.ToleranceOfReading;
                     p.DecimalDigits = testData.UUTDecimalDigits;
-                    p.Stroke = Stroke.Asc;
+                    p.Stroke = Stroke.Up;
                     chartPointList.Add(p);
                 }
                 //反向误差
@@ -883,7 +883,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                     p.ErrorPercent = point.DescReadingErrorPencent;
                     p.Tolerance = testData.ToleranceOfReading;
                     p.DecimalDigits = testData.UUTDecimalDigits;
-                    p.Stroke = Stroke.Desc;
+                    p.Stroke = Stroke.Down;
                     chartPointList.Add(p);
                 }
             }

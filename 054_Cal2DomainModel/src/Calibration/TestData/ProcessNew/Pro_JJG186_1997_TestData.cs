@@ -1644,7 +1644,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                 AscRead.ErrorPercent = poin.AscReadingErrorPercent;
                                 AscRead.Tolerance = testData.ToleranceOfReading;
                                 AscRead.DecimalDigits = testData.UUTDecimalDigits;
-                                AscRead.Stroke = Stroke.SolidAndHollowCircle;
+                                AscRead.Stroke = Stroke.Up;
                                 ErrorList.Add(AscRead);
                             }
                         }
@@ -1668,7 +1668,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                 DescRead.ErrorPercent = poin.DescReadingErrorPencent;
                                 DescRead.Tolerance = testData.ToleranceOfReading;
                                 DescRead.DecimalDigits = testData.UUTDecimalDigits;
-                                DescRead.Stroke = Stroke.HollowCircle;
+                                DescRead.Stroke = Stroke.Down;
                                 ErrorList.Add(DescRead);
                             }
                         }

@@ -2127,7 +2127,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                     p.ErrorPercent = tmpPressureSig.AscReadingErrorPercent;
                                     p.Tolerance = testData.ToleranceOfReading;
                                     p.DecimalDigits = testData.UUTDecimalDigits;
-                                    p.Stroke = Cal2Chart.Helper.Stroke.AscReadingError;
+                                    p.Stroke = Cal2Chart.Helper.Stroke.Up;
                                     points.Add(p);
                                 }
                             }
@@ -2151,7 +2151,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                     p.ErrorPercent = tmpPressureSig.DescReadingErrorPencent;
                                     p.Tolerance = testData.ToleranceOfReading;
                                     p.DecimalDigits = testData.UUTDecimalDigits;
-                                    p.Stroke = Cal2Chart.Helper.Stroke.DescReadingError;
+                                    p.Stroke = Cal2Chart.Helper.Stroke.Down;
                                     points.Add(p);
                                 }
                             }

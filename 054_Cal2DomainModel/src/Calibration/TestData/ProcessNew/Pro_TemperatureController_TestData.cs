@@ -21,7 +21,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Util.xSimpleConverter;
 using Cal2Chart;
-using C = Cal2Chart;
 using Cal2Chart.Helper;
 
 namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
@@ -811,7 +810,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                     chartpoint.ErrorPercent = tc.AscReadingErrorPercent;
                                     chartpoint.Tolerance = testData.ToleranceOfReading;
                                     chartpoint.DecimalDigits = testData.UUTDecimalDigits;
-                                    chartpoint.Stroke = Stroke.Asc ;
+                                    chartpoint.Stroke = Stroke.Up ;
                                     ChartPointList.Add(chartpoint);
                                 }
                             }
@@ -836,7 +835,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                     chartpoint.ErrorPercent = tc.DescReadingErrorPencent;
                                     chartpoint.Tolerance = testData.ToleranceOfReading;
                                     chartpoint.DecimalDigits = testData.UUTDecimalDigits;
-                                    chartpoint.Stroke = Stroke.Desc ;
+                                    chartpoint.Stroke = Stroke.Down ;
                                     ChartPointList.Add(chartpoint);
                                 }
                             }

@@ -1499,7 +1499,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                 cp.ErrorPercent = spdb.AscReadingErrorPercent;
                                 cp.Tolerance = testData.ToleranceOfReading;
                                 cp.DecimalDigits = testData.UUTDecimalDigits;
-                                cp.Stroke = Stroke.UpStroke;
+                                cp.Stroke = Stroke.Up;
                                 cps.Add(cp);
                             }
                         }
@@ -1527,7 +1527,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                 cp.ErrorPercent = spdb.DescReadingErrorPencent;
                                 cp.Tolerance = testData.ToleranceOfReading;
                                 cp.DecimalDigits = testData.UUTDecimalDigits;
-                                cp.Stroke = Stroke.DownStroke;
+                                cp.Stroke = Stroke.Down;
                                 cps.Add(cp);
                             }
                         }

@@ -589,8 +589,8 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                     // On a symmetric division, points below zero are drawn as the descending
                     // stroke. All other points are drawn as ascending.
                     point.Stroke = (Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric && point.SetPoint < 0)
-                                    ? Cal2Chart.Helper.Stroke.Descend
-                                    : Cal2Chart.Helper.Stroke.Ascend;
+                                    ? Cal2Chart.Helper.Stroke.Down
+                                    : Cal2Chart.Helper.Stroke.Up;
                     // Points whose error is still NaN are dropped, so the chart can hold fewer
                     // points than there are set points.
                     if (!double.IsNaN(point.Error))
@@ -638,8 +638,8 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                         // The stroke rule is mirrored from the ascending pass: set points at or
                         // above zero count as descending.
                         point.Stroke = point.SetPoint >= 0
-                                        ? Cal2Chart.Helper.Stroke.Descend
-                                        : Cal2Chart.Helper.Stroke.Ascend;
+                                        ? Cal2Chart.Helper.Stroke.Down
+                                        : Cal2Chart.Helper.Stroke.Up;
                         if (!double.IsNaN(point.Error))
                             chartPointList.Add(point);
                     }

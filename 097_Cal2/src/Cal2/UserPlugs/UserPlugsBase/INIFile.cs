@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 using System.Text;
 
-namespace Cal2.UserPlugs.UserPlugsBase
+namespace Cal2.Util
 {
     /// <summary>
     /// Static wrappers over the Win32 profile-string calls. CharSet.Unicode binds their

@@ -1,4 +1,5 @@
 using System;
+using Cal2.Util;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;

@@ -1,4 +1,4 @@
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 using System;
 using System.Collections.Generic;
@@ -7,9 +7,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Cal2Chart.DynamicDataDisplay;
-using Cal2Chart.DynamicDataDisplay.PointMarkers;
-using Cal2Chart.DynamicDataDisplay.DataSources;
+using Microsoft.Research.DynamicDataDisplay;
+using Microsoft.Research.DynamicDataDisplay.PointMarkers;
+using Microsoft.Research.DynamicDataDisplay.DataSources;
 namespace Cal2.Wpf.Modules.TestProgramBase
 {
     /// <summary>
@@ -177,7 +177,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
         public static readonly DependencyProperty VerticalAxisTypeProperty =
             DependencyProperty.Register("VerticalAxisType", typeof(VerticalAxisType), typeof(ACalChart),
-            new PropertyMetadata(VerticalAxisType.Error, new PropertyChangedCallback(VerticalAxisTypePropertyChanged)));
+            new PropertyMetadata(VerticalAxisType.Value, new PropertyChangedCallback(VerticalAxisTypePropertyChanged)));
         #endregion
 
 
@@ -540,7 +540,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
         {
             switch (verticalAxisType)
             {
-                case VerticalAxisType.Error:
+                case VerticalAxisType.Value:
                     errorLine.SetYMapping(p => p.Error);
                     break;
                 case VerticalAxisType.Percent:
@@ -557,7 +557,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
             string yResult=null;
             switch (verticalAxisType)
             {
-                case VerticalAxisType.Error:
+                case VerticalAxisType.Value:
                     yResult = Cal2.Util.DecimalDigitsRound.Round(chartPoint.Error, chartPoint.DecimalDigits);
                     break;
                 case VerticalAxisType.Percent:

@@ -22,7 +22,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.Windows.Mvvm;
     using System.Windows;
     using Cal2Chart.Helper;
-    using Cal2Chart.DynamicDataDisplay.Charts;
+    using Microsoft.Research.DynamicDataDisplay.Charts;
 
     /// <summary>
     /// 简易金属温度计重复性测试的数据录入界面

@@ -516,14 +516,14 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             // symmetric and 2.2 times wider: a tolerance of 0.5 gives -1.1 to 1.1.
             var testitem = testdata.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => Math.Abs(t.ToleranceOfMaxReadingError.Upper)).FirstOrDefault();
             var verticalRange = Math.Abs(testitem.ToleranceOfMaxReadingError.Upper);
-            Cal2Chart.DynamicDataDisplay.Charts.Range<double> range = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(-verticalRange, verticalRange);
+            Microsoft.Research.DynamicDataDisplay.Charts.Range<double> range = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-verticalRange, verticalRange);
 
             // VerticalRange, MinVerticalRange and MaxVerticalRange all get the same range, and
             // ManualRange stops the chart from rescaling automatically.
-            VerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2);
-            MinVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2);
-            MaxVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2);
-            ChartVerticalAxisType = Cal2Chart.Helper.VerticalAxisType.ManualRange;
+            VerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2);
+            MinVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2);
+            MaxVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2);
+            ChartVerticalAxisType = Cal2Chart.Helper.VerticalAxisType.Value;
         }
         #endregion
     }

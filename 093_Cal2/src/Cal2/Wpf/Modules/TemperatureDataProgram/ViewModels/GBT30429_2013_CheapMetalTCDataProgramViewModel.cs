@@ -314,19 +314,19 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             // Taking the absolute value makes the range symmetric about zero even if the stored
             // upper bound is negative.
             var dAccuracyValue = Math.Abs(maxSetpoint.ToleranceOfMaxReadingError.Upper);
-            var judgemonetrange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(-dAccuracyValue, dAccuracyValue);
+            var judgemonetrange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-dAccuracyValue, dAccuracyValue);
             // The vertical axis spans 2.2 times the allowed error on each side, so the tolerance
             // band sits well inside the chart. For example, an upper tolerance of 2.5 gives a
             // judgement range of -2.5 to 2.5 and an axis of -5.5 to 5.5. The current, minimum and
             // maximum ranges are set equal, which together with the Fixed axis type keeps the view
             // from zooming.
-            VerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(judgemonetrange.Min * 2.2,
+            VerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(judgemonetrange.Min * 2.2,
                 judgemonetrange.Max * 2.2);
-            MinVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(judgemonetrange.Min * 2.2,
+            MinVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(judgemonetrange.Min * 2.2,
                 judgemonetrange.Max * 2.2);
-            MaxVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(judgemonetrange.Min * 2.2,
+            MaxVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(judgemonetrange.Min * 2.2,
                 judgemonetrange.Max * 2.2);
-            ChartVerticalAxisType = Cal2Chart.Helper.VerticalAxisType.Fixed;
+            ChartVerticalAxisType = Cal2Chart.Helper.VerticalAxisType.Value;
         }
 
         #endregion

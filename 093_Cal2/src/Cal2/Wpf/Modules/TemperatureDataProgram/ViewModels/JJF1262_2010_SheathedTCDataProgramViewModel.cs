@@ -34,8 +34,8 @@ using Cal2.Wpf.Business.DapperDataAccess;
 using Cal2.Wpf.Common;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
  
-using Cal2Chart.DynamicDataDisplay.Charts;
-using Cal2Chart.DynamicDataDisplay.Charts.Shapes;
+using Microsoft.Research.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts.Shapes;
 using Cal2Chart.Helper;
  
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
@@ -369,7 +369,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             this.MinVerticalRange = new Range<double>(tempRate.Min * 2.2, tempRate.Max * 2.2);
             this.MaxVerticalRange = new Range<double>(tempRate.Min * 2.2, tempRate.Max * 2.2);
  
-            this.ChartVerticalAxisType = VerticalAxisType.Custom;
+            this.ChartVerticalAxisType = VerticalAxisType.Value;
         }
     }
 }

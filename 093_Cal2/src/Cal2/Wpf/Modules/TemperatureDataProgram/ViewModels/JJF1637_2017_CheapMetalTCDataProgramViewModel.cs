@@ -14,7 +14,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.ModuleBase.ViewModel.CommandImp;
 using Cal2.Windows.Mvvm;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 using System.Collections.ObjectModel;
 
@@ -333,7 +333,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             VerticalRange = new Range<double>(temp.Min * 2.2, temp.Max * 2.2);
             MinVerticalRange = new Range<double>(temp.Min * 2.2, temp.Max * 2.2);
             MaxVerticalRange = new Range<double>(temp.Min * 2.2, temp.Max * 2.2);
-            ChartVerticalAxisType = VerticalAxisType.Fixed;
+            ChartVerticalAxisType = VerticalAxisType.Value;
         }
     }
 }

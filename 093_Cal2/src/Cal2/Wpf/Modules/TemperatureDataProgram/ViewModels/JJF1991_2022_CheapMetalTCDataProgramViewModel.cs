@@ -304,15 +304,15 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             // with tolerances of 1.5 and 2.5, 2.5 is chosen.
             var setpointdata = testdata.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => Math.Abs(t.ToleranceOfMaxReadingError.Upper)).FirstOrDefault();
             var setpoint = Math.Abs(setpointdata.ToleranceOfMaxReadingError.Upper);
-            var accuracyrange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(-setpoint, setpoint);
+            var accuracyrange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-setpoint, setpoint);
             // The axis is 2.2 times the widest tolerance on each side. For a tolerance of 2.5 this
             // gives -5.5 to 5.5, which leaves room around the tolerance lines.
-            this.VerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(accuracyrange.Min * 2.2, accuracyrange.Max * 2.2);
+            this.VerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(accuracyrange.Min * 2.2, accuracyrange.Max * 2.2);
             // The minimum and maximum ranges equal the visible range, which keeps the vertical
             // axis fixed at that span.
-            this.MinVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(accuracyrange.Min * 2.2, accuracyrange.Max * 2.2);
-            this.MaxVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(accuracyrange.Min * 2.2, accuracyrange.Max * 2.2);
-            this.ChartVerticalAxisType = VerticalAxisType.Symmetric;
+            this.MinVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(accuracyrange.Min * 2.2, accuracyrange.Max * 2.2);
+            this.MaxVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(accuracyrange.Min * 2.2, accuracyrange.Max * 2.2);
+            this.ChartVerticalAxisType = VerticalAxisType.Value;
         }
     }
 }

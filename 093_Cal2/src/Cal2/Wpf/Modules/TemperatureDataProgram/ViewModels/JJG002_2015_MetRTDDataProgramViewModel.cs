@@ -23,7 +23,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using System.ComponentModel.Composition;
     using System.Windows;
     using Cal2Chart.Helper;
-    using Cal2Chart.DynamicDataDisplay.Charts;
+    using Microsoft.Research.DynamicDataDisplay.Charts;
 
     /// <summary>
     /// View model for the resistance-thermometer verification screen, exported under this contract
@@ -352,7 +352,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             // this custom range.
             MinVerticalRange = new Range<double>(range.Min * 2.2, range.Max * 2.2);
             MaxVerticalRange = new Range<double>(range.Min * 2.2, range.Max * 2.2);
-            ChartVerticalAxisType = VerticalAxisType.Custom;
+            ChartVerticalAxisType = VerticalAxisType.Value;
         }
 
     }

@@ -18,7 +18,7 @@ using Cal2.Metro.Physics;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Windows.Mvvm;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using System.Diagnostics.Contracts;
 using Cal2.Wpf.Business;
 using Cal2Chart.Helper;
@@ -365,7 +365,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             this.VerticalRange = new Range<double>(range.Min * 2.2, range.Max * 2.2);
             this.MinVerticalRange = new Range<double>(range.Min * 2.2, range.Max * 2.2);
             this.MaxVerticalRange = new Range<double>(range.Min * 2.2, range.Max * 2.2);
-            this.ChartVerticalAxisType = VerticalAxisType.MinMaxRangeValue;
+            this.ChartVerticalAxisType = VerticalAxisType.Value;
         }
     }
 }

@@ -32,7 +32,7 @@ using Cal2.Wpf.Modules.TemperatureDataProgram.Windows;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Windows.Mvvm;
 using Cal2Chart;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
@@ -584,7 +584,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             VerticalRange = new Range<double>(range.Min * 2.2, range.Max * 2.2);
             MinVerticalRange = new Range<double>(range.Min * 2.2, range.Max * 2.2);
             MaxVerticalRange = new Range<double>(range.Min * 2.2, range.Max * 2.2);
-            ChartVerticalAxisType = VerticalAxisType.Unspecified;
+            ChartVerticalAxisType = VerticalAxisType.Value;
         }
     }
 }

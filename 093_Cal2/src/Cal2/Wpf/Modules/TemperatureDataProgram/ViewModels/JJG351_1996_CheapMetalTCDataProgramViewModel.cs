@@ -26,7 +26,7 @@ using Cal2.DomainModel.Calibration.TestConfiguration;
 using System.Text;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.Misc;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
@@ -331,7 +331,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             VerticalRange = new Range<double>(range.Min * 2.2, range.Max * 2.2);
             MinVerticalRange = new Range<double>(range.Min * 2.2, range.Max * 2.2);
             MaxVerticalRange = new Range<double>(range.Min * 2.2, range.Max * 2.2);
-            ChartVerticalAxisType = VerticalAxisType.CUSTOM;
+            ChartVerticalAxisType = VerticalAxisType.Value;
         }
         #endregion
     }

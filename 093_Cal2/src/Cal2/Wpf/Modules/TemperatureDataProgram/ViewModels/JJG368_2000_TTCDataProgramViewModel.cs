@@ -292,15 +292,15 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             // mirrored around zero. This throws if there are no set points.
             var maxData = testdata.TestItemOfIndicator.SetPointDatas.OrderByDescending(t => Math.Abs(t.ToleranceOfMaxReadingError.Upper)).FirstOrDefault();
             var maxAccuracy = Math.Abs(maxData.ToleranceOfMaxReadingError.Upper);
-            Cal2Chart.DynamicDataDisplay.Charts.Range<double> range = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(-maxAccuracy, maxAccuracy);
+            Microsoft.Research.DynamicDataDisplay.Charts.Range<double> range = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-maxAccuracy, maxAccuracy);
             // The range is widened by 2.2 so errors up to about twice the tolerance stay in view.
             // For example, a tolerance of 2.5 gives a range from -5.5 to 5.5.
-            this.VerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2);
+            this.VerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2);
             // The minimum and maximum ranges are set equal to the visible range, which holds the
             // chart at this scale.
-            this.MinVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2);
-            this.MaxVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2);
-            this.ChartVerticalAxisType = Cal2Chart.Helper.VerticalAxisType.Range;
+            this.MinVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2);
+            this.MaxVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2);
+            this.ChartVerticalAxisType = Cal2Chart.Helper.VerticalAxisType.Value;
         }
     }
 }

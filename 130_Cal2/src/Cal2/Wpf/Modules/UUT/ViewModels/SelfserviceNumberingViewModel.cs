@@ -1,5 +1,5 @@
 using Cal2.DomainModel;
-using Cal2.Util.CloneHelper;
+using static Cal2.Util.CloneHelper;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;

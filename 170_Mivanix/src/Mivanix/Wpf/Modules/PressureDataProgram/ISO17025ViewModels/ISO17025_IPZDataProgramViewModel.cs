@@ -30,7 +30,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2Chart.Helper;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
 {

@@ -41,7 +41,7 @@ using System.Diagnostics;
 using System.Windows.Ink;
 using System.Runtime.CompilerServices;
 using Cal2Chart.Helper;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2.Wpf.Modules.TestProgramBase.PointStatus;
 
 namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels

@@ -25,6 +25,7 @@ using Cal2.DataAccess;
 using Cal2.Metrology.Interfaces;
 using Cal2.Net02.Helper;
 using Cal2.UserPlugs.UserPlugsBase;
+using Cal2.Util;
 using Cal2.Wpf.ViewModels;
 using Cal2.Wpf.Views.Reading;
 using Selbera.Common.Constants;

@@ -1,5 +1,4 @@
 using Cal2.Core.Extensions;
-using Cal2Chart.DataModel;
 using Cal2.Core.Extensions;
 using Cal2.Core;
 using Cal2.DataAccess;

@@ -15,7 +15,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Calibration.UUTInfo.ACALSN;
@@ -585,7 +585,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _IsShowErrorLineDataLable, value); }
         }
 
-        private VerticalAxisType _ChartVerticalAxisType = VerticalAxisType.Percentage;
+        private VerticalAxisType _ChartVerticalAxisType = VerticalAxisType.Percent;
         public VerticalAxisType ChartVerticalAxisType
         {
             get { return _ChartVerticalAxisType; }
@@ -665,10 +665,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             string resultUnitString = null;
             switch (ChartVerticalAxisType)
             {
-                case VerticalAxisType.Unit:
+                case VerticalAxisType.Value:
                     resultUnitString = string.Format(LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), unitString);
                     break;
-                case VerticalAxisType.Percentage:
+                case VerticalAxisType.Percent:
                     resultUnitString = string.Format(LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), "%");
                     break;
             }

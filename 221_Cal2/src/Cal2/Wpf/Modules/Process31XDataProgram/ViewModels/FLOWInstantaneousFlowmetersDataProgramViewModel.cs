@@ -1211,14 +1211,14 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             double offsetValue = Math.Abs(up - down) * resolution * 0.01;
             double percent = Math.Abs(offsetValue / (up - down) * 100);
 
-            Cal2Chart.DynamicDataDisplay.Charts.Range<double> verticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(-percent, percent);
+            Microsoft.Research.DynamicDataDisplay.Charts.Range<double> verticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-percent, percent);
 
             // The plotted band is 2.2 times the tolerance band, so points just outside tolerance
             // still show. In the example above, ±0.5 becomes an axis of ±1.1. The visible, minimum
             // and maximum ranges are all set to this same band.
-            VerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
-            MinVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
-            MaxVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2); ;
+            VerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
+            MinVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
+            MaxVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2); ;
         }
         #endregion
     }

@@ -1200,14 +1200,14 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             Double RelativeError = Math.Abs(up - down) * resolution * 0.01;//绝对误差
             Double RelativeErrorByDivision = Math.Abs(RelativeError / (up - down) * 100);//除以量程 再乘以100
 
-            Cal2Chart.DynamicDataDisplay.Charts.Range<Double> rang = new Cal2Chart.DynamicDataDisplay.Charts.Range<Double>(-RelativeErrorByDivision, RelativeErrorByDivision);
+            Microsoft.Research.DynamicDataDisplay.Charts.Range<Double> rang = new Microsoft.Research.DynamicDataDisplay.Charts.Range<Double>(-RelativeErrorByDivision, RelativeErrorByDivision);
             // The acceptance band is widened by a factor of 2.2 so points near the limit stay
             // visible. In the example above, ±0.5 becomes an axis of ±1.1. The current, minimum
             // and maximum ranges are all set to the same band, so the vertical axis cannot zoom
             // beyond it.
-            VerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(rang.Min * 2.2, rang.Max * 2.2);
-            MinVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(rang.Min * 2.2, rang.Max * 2.2);
-            MaxVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(rang.Min * 2.2, rang.Max * 2.2);
+            VerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(rang.Min * 2.2, rang.Max * 2.2);
+            MinVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(rang.Min * 2.2, rang.Max * 2.2);
+            MaxVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(rang.Min * 2.2, rang.Max * 2.2);
         }
 
         #endregion

@@ -15,7 +15,7 @@ using System.Windows;
 using Cal2.Wpf.Modules.DataProgramBase.Views;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Business.Base;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 using Cal2.MetrologyBase.Points;
 using ReferenceStandard = Cal2.DomainModel.ReferenceStandard;

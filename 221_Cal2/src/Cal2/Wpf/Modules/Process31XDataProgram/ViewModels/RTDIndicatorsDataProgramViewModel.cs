@@ -29,7 +29,7 @@ using Cal2.DomainModel.Calibration.Profiles;
 using System.Collections.ObjectModel;
 using Selbera.Domain;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 
 
@@ -1183,13 +1183,13 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             // When up equals down this divides zero by zero, giving NaN, and the chart range is
             // then NaN on both sides.
             double h = Math.Abs(hspan / (up - down) * 100);
-            Cal2Chart.DynamicDataDisplay.Charts.Range<double> vert1 = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(-h, h);
+            Microsoft.Research.DynamicDataDisplay.Charts.Range<double> vert1 = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-h, h);
             // The visible, minimum and maximum ranges all span 2.2 times the tolerance band, e.g.
             // ±0.5 becomes ±1.1, so points just outside the band stay on screen. All three are set
             // alike, which locks the vertical axis.
-            this.VerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(vert1.Min * 2.2, vert1.Max * 2.2);
-            this.MinVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(vert1.Min * 2.2, vert1.Max * 2.2);
-            this.MaxVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(vert1.Min * 2.2, vert1.Max * 2.2);
+            this.VerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(vert1.Min * 2.2, vert1.Max * 2.2);
+            this.MinVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(vert1.Min * 2.2, vert1.Max * 2.2);
+            this.MaxVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(vert1.Min * 2.2, vert1.Max * 2.2);
         }
 
 

@@ -33,7 +33,7 @@ using CalibrationRecordTestItemStatus = Cal2.MetrologyBase.CalibrationRecordTest
 using Unit = Cal2.MetrologyBase.Unit;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels

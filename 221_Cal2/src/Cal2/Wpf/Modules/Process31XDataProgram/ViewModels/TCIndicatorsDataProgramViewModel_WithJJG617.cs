@@ -1344,11 +1344,11 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             // yields NaN.
             double max = Math.Abs(up - down) * resolution * 0.01;
             double x = Math.Abs(max / (up - down) * 100);
-            Cal2Chart.DynamicDataDisplay.Charts.Range<double> range = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(-x, x);//准确度级别误差限
+            Microsoft.Research.DynamicDataDisplay.Charts.Range<double> range = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-x, x);//准确度级别误差限
             //为了曲线画得好看，将Y轴范围分别乘以2.2，使其超出边界
-            VerticalRange =  new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2); 
-            MinVerticalRange = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2); 
-            MaxVerticalRange =  new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2); 
+            VerticalRange =  new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2); 
+            MinVerticalRange = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2); 
+            MaxVerticalRange =  new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(range.Min * 2.2, range.Max * 2.2); 
         }
 
     }

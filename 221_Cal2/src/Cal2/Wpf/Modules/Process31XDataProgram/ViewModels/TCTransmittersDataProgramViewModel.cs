@@ -42,7 +42,7 @@ using System.ComponentModel.Composition;
 using Cal2.Wpf.Modules.Process31XDataProgram.Views;
 using Cal2.MetrologyBase;
 using System.Collections.ObjectModel;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 
 using Cal2.MetrologyBase.Mathematics;
 using System.Diagnostics;
@@ -1216,7 +1216,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             // bb is NaN and the range is NaN.
             var aa = Math.Abs(up - down) * resolution * 0.01;
             var bb = Math.Abs((aa / (up - down)) * 100);
-            Range<double> verticalRangeTemp = new Cal2Chart.DynamicDataDisplay.Charts.Range<double>(-bb, bb);
+            Range<double> verticalRangeTemp = new Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-bb, bb);
 
             // The band is widened by a factor of 2.2 so points near the tolerance limit stay
             // inside the plot. In the example above the axis runs from -1.1 to 1.1. Visible,

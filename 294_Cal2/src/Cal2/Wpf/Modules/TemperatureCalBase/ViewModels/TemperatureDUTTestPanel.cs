@@ -46,8 +46,8 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Misc;
-using Cal2Chart.DynamicDataDisplay;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 using Selbera.Comm.Common;
 using Selbera.Domain.Thermology;
@@ -955,7 +955,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             get { return _IsShowErrorLineDataLable; }
             set { SetPropertyValue(ref _IsShowErrorLineDataLable, value); }
         }
-        private VerticalAxisType _ChartVerticalAxisType = VerticalAxisType.FullSpan;
+        private VerticalAxisType _ChartVerticalAxisType = VerticalAxisType.Percent;
         public VerticalAxisType ChartVerticalAxisType
         {
             get { return _ChartVerticalAxisType; }
@@ -1050,7 +1050,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         {
             if (temperatureGaugeInfo is TCInfo || temperatureGaugeInfo is RTDInfo)
             {
-                ChartVerticalAxisType = VerticalAxisType.Accuracy;
+                ChartVerticalAxisType = VerticalAxisType.Value;
                 var tempIndItem = (data as TemperatureTestData).TestItems.FirstOrDefault(t => t is TemperatureIndicatorTestDataItemBase) as TemperatureIndicatorTestDataItemBase;
                 double maxUUT = double.NaN;
                 // Takes the set point with the largest absolute upper tolerance. Descending order
@@ -1082,8 +1082,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 temperatureGaugeInfo.Accuracy.Type == TemperatureAccuracyType.FullSpan)
                 {
                     if (temperatureGaugeInfo.Accuracy.Type == TemperatureAccuracyType.FullSpan)
-                        ChartVerticalAxisType = VerticalAxisType.FullSpan;
-                    else ChartVerticalAxisType = VerticalAxisType.Accuracy;
+                        ChartVerticalAxisType = VerticalAxisType.Percent;
+                    else ChartVerticalAxisType = VerticalAxisType.Value;
                     double arValue = temperatureGaugeInfo.Accuracy.Value;
                     Range<double> _r_temp_led_Max = new Range<double>(-(arValue), arValue);
                     // A fixed or full-span accuracy of 0.5 gives an axis of -0.575 to 0.575, a 15%
@@ -1094,7 +1094,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 }
                 else if (temperatureGaugeInfo.Accuracy.Type == TemperatureAccuracyType.Range)
                 {
-                    ChartVerticalAxisType = VerticalAxisType.Accuracy;
+                    ChartVerticalAxisType = VerticalAxisType.Value;
                     Range<double> result = new Range<double>(temperatureGaugeInfo.Accuracy.Value, temperatureGaugeInfo.Accuracy.Value2);
                     double arMin, arMax;
                     // Both ends move outward by 15%, whatever their sign. A negative minimum is
@@ -1108,7 +1108,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 }
                 else if (temperatureGaugeInfo.Accuracy.Type == TemperatureAccuracyType.Custom)
                 {
-                    ChartVerticalAxisType = VerticalAxisType.FullSpan;
+                    ChartVerticalAxisType = VerticalAxisType.Percent;
                     // Custom accuracy has no numeric bound, so a fixed -1 to 1 is shown and the
                     // zoom limits are cleared.
                     Range<double> result = new Range<double>(-1, 1);
@@ -1126,11 +1126,11 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 // Accuracy axes are labelled in the set-point unit and full-span axes in percent.
                 // Any other axis type leaves the header null.
-                case VerticalAxisType.Accuracy:
+                case VerticalAxisType.Value:
                     vertical = string.Format(
                     LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), unitString);
                     break;
-                case VerticalAxisType.FullSpan:
+                case VerticalAxisType.Percent:
                     vertical = string.Format(
                     LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), "%");
                     break;

@@ -3,7 +3,6 @@ using Cal2.Windows.UI;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 using Cal2.Wpf.ViewModels;
 using Cal2Chart;
-using Cal2Chart.Sources;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
