@@ -31,7 +31,6 @@ using Cal2.Device;
 using Cal2.Device.Communication;
 using Cal2.DataAccess.Helpers;
 using Selbera.Barcode;
-using Cal2.Common;
 using Cal2.Device.CommonLabelPrinter;
 using Cal2.Device.BrotherLabelPrinter;
 using Cal2.Device.BrotherLabelPrinter.Enums;

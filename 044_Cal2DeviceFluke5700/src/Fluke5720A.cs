@@ -3,7 +3,6 @@ namespace Cal2.Device.Fluke5700
     using Cal2.Device.Base.Attributes;
     using Cal2.Device.Interfaces;
     using Cal2.MetrologyBase;
-    using Cal2.Utils;
     using Selbera.Comm;
     using Selbera.Domain;
 

@@ -4,7 +4,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using Cal2.Core.Interfaces;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Utility;
 using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.ModuleBase.Configuration;

@@ -4,7 +4,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using Cal2.Core.Interfaces;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.MetrologyBase;
-using Cal2.Utility;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Configuration;

@@ -8,7 +8,6 @@ using Cal2.MetrologyBase.Scanner;
 using Cal2.DomainModel.Calibration;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Util;
-using Cal2.Wpf.Helpers.MessageBox;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;

@@ -17,7 +17,6 @@ using System.Net;
 using System.Xml.Serialization;
 using Cal2.Device.Base;
 using Cal2.Device.Base.DeviceInfo;
-using Cal2.Utility;
 using Cal2.ProcessorAttachment;
 using Selbera.Comm.Devices.SHIMADEN.Base;
 using Cal2.Exceptions;

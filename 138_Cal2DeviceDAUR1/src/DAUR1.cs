@@ -9,7 +9,6 @@ using Selbera.Comm.Devices;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using ProtoData;
-using Cal2.Utility;
 using Cal2.Exceptions;
 using Cal2.Device.Base;
 

@@ -21,7 +21,6 @@ using Cal2.Util;
 using Cal2.Wpf.Business.Enums;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ViewModels;
-using Cal2.Wpf.Helpers.Office;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -10,7 +10,6 @@ using Cal2.SpellCode;
 using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Util;
-using Cal2.Util.Xml;
 using Cal2.Wpf.DataAccess.CoreDataService;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.TreeViewBase;

@@ -24,7 +24,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.SpreadSheet.Utils;
 using Cal2.UserPlugs.UserPlugsBase;
 using ICSharpCode.AvalonEdit.Document;
-using Cal2.Chart.TrendAnalysis;
 using System.Drawing;
 using Cal2.UserPlugin;
 using Cal2.Wpf.Business.Base.UserPlugin;

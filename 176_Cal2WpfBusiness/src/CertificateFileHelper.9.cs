@@ -23,7 +23,6 @@ using System.Linq;
 using System.Windows;
 using DateTimeExtension = Cal2.DomainModel.Common.DateTimeExtension;
 using DoubleExtension = Cal2.DomainModel.Common.DoubleExtension;
-using Date = Cal2.Util.Date;
 using Cal2.Wpf.ModuleBase.Views.DeviceView;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData.Pressures;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows;
-using Cal2.Wpf.Helpers.Service;
 using Cal2.DomainModel;
 
 namespace Cal2.Wpf.Business

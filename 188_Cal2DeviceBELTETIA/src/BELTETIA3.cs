@@ -11,7 +11,6 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Utils;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices.SHIMAX;
 using Cal2.Exceptions;

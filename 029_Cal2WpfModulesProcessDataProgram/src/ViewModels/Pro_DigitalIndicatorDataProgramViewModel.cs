@@ -41,7 +41,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.ProcessDataProgram.ViewModels;
-using Cal2.Wpf.Helpers.UI;
 using Selbera.Domain;
 using Cal2.Wpf.Modules.ProcessDataProgram.Helper;
 using Cal2.Business.Calibration;

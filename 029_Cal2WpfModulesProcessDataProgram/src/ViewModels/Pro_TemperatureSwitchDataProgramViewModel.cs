@@ -27,7 +27,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Metro.Localization;
-using Cal2.Util.SerializerHelper;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
-using Cal2.Chart.Limit.DomainModel;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.OperatingData;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Util.Unit;
 using Selbera.Domain;
 using Cal2.DomainModel.Magnifier;
 using Cal2.Device.Base;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Cal2.Core.Interfaces;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Converters;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.MetrologyBase;

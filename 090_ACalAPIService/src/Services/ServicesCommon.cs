@@ -19,7 +19,6 @@ using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 
 using Cal2.Wpf.CommonResx.Treeview;
-using Cal2.Wpf.CommonResx.Utilities;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Configuration.UserTemplate;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
-using Cal2.Common;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Core;
 

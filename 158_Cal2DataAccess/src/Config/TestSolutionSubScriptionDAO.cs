@@ -5,7 +5,6 @@ using System.Linq;
 using System;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Core;
-using Cal2.Common;
 using Cal2.DomainModel;
 
 namespace Cal2.DataAccess.Config

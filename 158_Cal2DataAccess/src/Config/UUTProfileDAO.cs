@@ -7,15 +7,12 @@ using System.Linq;
 using System.Text;
 
 using Cal2.Core.Services;
-using Cal2.Common.Global;
 using Cal2.Core;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.CommonResx.Treeview;
-using Cal2.Wpf.CommonResx.UUTTypeClassResource;
-using Cal2.Wpf.Helpers.LocString;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Scanner;
 using Cal2.DataAccess.Utility;
-using Cal2.Util.CommonUtil;
 
 
 namespace Cal2.DataAccess.DataClass

@@ -10,7 +10,6 @@ using System.Collections.ObjectModel;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Util.WpfUtil;
 using Cal2.MetrologyBase.Scanner;
 
 namespace Cal2.DataAccess.DataClass

@@ -14,7 +14,6 @@ using Cal2.Wpf.Modules.Settings.Views;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.CalibrationStructure;
-using Cal2.Wpf.Helpers.Extensions;
 
 namespace Cal2.Wpf.Modules.Settings.ViewModels
 {

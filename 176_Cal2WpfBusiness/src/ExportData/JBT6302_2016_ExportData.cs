@@ -30,7 +30,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.Service;
 using Cal2.UserPlugins.UIElements.CalProfileItems;
-using Cal2.Common.EnumHelper;
 using Cal2.DomainModel.TestConfiguration.SmallUnits;
 using Cal2.Wpf.CommonResx;
 

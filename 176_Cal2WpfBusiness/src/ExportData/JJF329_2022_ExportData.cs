@@ -19,7 +19,6 @@ using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.Business.SampleData.UUTInfo;
-using Cal2.Util.Cfg;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -13,8 +13,6 @@ using System;
 using System.Collections.Generic;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Helpers.SpreadSheet;
-using Cal2.Util.Date;
 using Cal2.Wpf.Helpers;
 
 namespace Cal2.Wpf.Business.ExportData

@@ -24,7 +24,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.Util.LabelBarcode;
 using Cal2.DataAccess.Repository.ViewEntity;
 using Cal2.UserPlugin;
 using Cal2.Wpf.Business.Import;

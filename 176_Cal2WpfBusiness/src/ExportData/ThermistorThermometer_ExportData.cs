@@ -18,8 +18,6 @@ using Cal2.Util;
 using Cal2.Wpf.BaseModel.ViewModel;
 using Cal2.Wpf.Design.Control.Controls;
 using Cal2.Wpf.EditableConfig;
-using Cal2.Wpf.Helpers.Converter;
-using Cal2.Wpf.Helpers.Core;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System;

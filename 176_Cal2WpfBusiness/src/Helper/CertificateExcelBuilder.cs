@@ -10,7 +10,6 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.TemplateScripts;
 using Cal2.Wpf.Controls;
-using Cal2.Wpf.Helpers.PlotView;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.VDO;
 using Cal2.Wpf.ModuleBase.VDO.RefProp;

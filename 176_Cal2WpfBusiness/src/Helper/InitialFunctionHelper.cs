@@ -26,7 +26,6 @@ using System.Data;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Dongles.Client.Interfaces.Common;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.CommonResx.Resources;
 
 namespace Cal2.Wpf.Business.Helper
 {

@@ -1,4 +1,3 @@
-using Cal2.Util.IO;
 using Cal2.Wpf.Business.Views;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.TestConfiguration;

@@ -9,7 +9,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Util.IO;
 using Selbera.Domain.Thermology;
 
 namespace Cal2.Wpf.Business.Helper

@@ -25,9 +25,7 @@ using System.Windows;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass.SPC.Read;
 using Cal2.Wpf.Business.Base.UserPlugin;
-using Cal2.Utility.Ini;
 using System.Windows.Markup;
-using Cal2.Utility;
 
 namespace Cal2.Wpf.Modules.Users.ViewModels
 {

@@ -17,7 +17,6 @@ using Cal2.Wpf.Business.Helper;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Services;
-using Cal2.Wpf.CommonResx.Resx;
 using Cal2.Wpf.Controls.UserControls;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;

@@ -19,7 +19,6 @@ using Selbera.Domain.Thermology;
 
 
 using Cal2.Exceptions;
-using Cal2.Common;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;

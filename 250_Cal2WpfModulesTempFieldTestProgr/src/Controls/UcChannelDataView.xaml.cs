@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.Modules.TempFieldTestProgram.ViewModels;
-using Cal2.Utilities;
 using Cal2.DynamicDataDisplay.Cal2Chart2D;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Point;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Line;

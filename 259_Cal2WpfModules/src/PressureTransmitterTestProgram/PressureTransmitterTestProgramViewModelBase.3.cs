@@ -21,7 +21,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Resources;
 using Cal2.Wpf.Themes;
-using Cal2.Wpf.Helpers.Plugins;
 using Cal2.Wpf.ModuleBase.ProgressPanels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Device.Interfaces.Pressures;

@@ -16,7 +16,6 @@ using Cal2.DomainModel.DeviceUI;
 using Cal2.EquipCalibration.TestSolution.Thermohygrometer;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Dialog;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain.ControlViewModel;

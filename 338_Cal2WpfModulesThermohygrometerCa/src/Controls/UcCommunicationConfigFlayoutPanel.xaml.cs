@@ -18,7 +18,6 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.DataAcquisition;
 using Cal2.Device.Base.Temperatures;
 using Cal2.Device.Interfaces.TemperatureBath;
-using Cal2.Wpf.Helpers.CommonDialogs;
 using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase.UI;
 

@@ -19,7 +19,6 @@ using Cal2.MetrologyBase.Humiditys;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Extensions;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Authorization;
 using Cal2.Wpf.ModuleBase.Configuration;

@@ -10,7 +10,6 @@ using System.ComponentModel.Composition;
 using Cal2.Windows.Interfaces;
 using System.Windows;
 using Cal2.DomainModel.Calibration;
-using Cal2.Wpf.CommonResx.Utils;
 using Cal2.Wpf.Modules.DataCenter.Views;
 using Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels;
 using Cal2.MetrologyBase;

@@ -36,7 +36,6 @@ using System.Reflection.Emit;
 using Cal2.DomainModel.Calibration.TestData.TurboMolecularVacuumPump;
 using Cal2.DomainModel.Calibration.Profiles.Database;
 using Cal2.DomainModel.Calibration.TestData.Vacuum;
-using Cal2.Common;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.TestData.TemperatureRefrigeratedCirculator;
 using Cal2.DomainModel.Calibration.Profiles.HygrothermogrphMachine;

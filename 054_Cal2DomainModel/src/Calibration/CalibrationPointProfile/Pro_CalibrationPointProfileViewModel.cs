@@ -22,7 +22,6 @@ using Cal2.Wpf.ModuleBase.Navigation;
 using Cal2.Wpf.ModuleBase.Window.Dialogs.NotificationDialogWindow_Impl;
 using Cal2.DomainModel.Calibration.Profiles.Devices.ElecticalSource.Standard;
 using System.Linq.Expressions;
-using Cal2.Common;
 
 namespace Cal2.DomainModel.Calibration.CalibrationPointProfile
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Cal2.Common;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Collections.ObjectModel;
-using Cal2.Common;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

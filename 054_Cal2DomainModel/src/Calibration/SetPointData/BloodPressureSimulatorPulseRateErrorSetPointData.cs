@@ -1,5 +1,3 @@
-using Cal2.Common;
-using Cal2.Common.PropertyChanged;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase.Pressure;

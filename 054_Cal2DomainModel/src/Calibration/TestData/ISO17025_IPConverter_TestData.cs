@@ -23,7 +23,6 @@ using Cal2.DomainModel.Uncertainty.Evaluations;
 using Cal2.Devices.TDAP.Device;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.DomainModel.Calibration.Uncertainty;
-using Cal2.Wpf.Helpers.Controls.DataCenter;
 using Cal2Chart.Helper;
 
 namespace Cal2.DomainModel.Calibration.TestData

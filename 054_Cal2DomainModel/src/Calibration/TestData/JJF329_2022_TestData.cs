@@ -10,7 +10,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro;
 using Cal2.Metro.Evaluation;
 using Cal2.MetrologyBase;
-using Cal2.Util.Encoding;
 
 namespace Cal2.DomainModel.Calibration.TestData
 {

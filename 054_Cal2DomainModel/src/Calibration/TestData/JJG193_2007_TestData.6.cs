@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.Common;
 
 using Cal2.DomainModel.Utils;
 using Cal2.DomainModel.TestData;

@@ -5,7 +5,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Data.Common;
 using Selbera.Device.Temperatures;
 using Selbera.Domain.ElectricSignal;
-using Cal2.Common.DriverCommon.DataAcquisitionChannels;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo

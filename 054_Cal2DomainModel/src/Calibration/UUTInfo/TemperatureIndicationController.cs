@@ -4,7 +4,6 @@ using Cal2.Device.Base.Multimeters;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Data.Common;
 using Selbera.Device.Temperatures;
-using Cal2.Common.DriverCommon.DataAcquisitionChannels;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo

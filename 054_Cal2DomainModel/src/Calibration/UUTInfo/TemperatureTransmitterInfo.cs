@@ -9,7 +9,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Comm.Data.Common;
 using Selbera.Device.Temperatures;
 using Selbera.Domain.ElectricSignal;
-using Cal2.Common.DriverCommon.DataAcquisitionChannels;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.Temperatures;
 

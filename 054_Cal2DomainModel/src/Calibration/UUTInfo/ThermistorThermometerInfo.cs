@@ -7,7 +7,6 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 using Selbera.Comm.Data.Common;
 using Selbera.Device.Temperatures;
 using Selbera.Domain.Temperatures;
-using Cal2.Common.DriverCommon.DataAcquisitionChannels;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.Temperatures;
 

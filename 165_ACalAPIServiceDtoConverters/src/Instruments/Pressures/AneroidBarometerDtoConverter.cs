@@ -13,7 +13,6 @@ using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Pressures;
 using ACalAPIService.DtoConverters.Attributes;
 using Cal2.DomainModel;
-using Cal2.Util.Extensions;
 
 namespace ACalAPIService.DtoConverters.Instruments.Pressures
 {

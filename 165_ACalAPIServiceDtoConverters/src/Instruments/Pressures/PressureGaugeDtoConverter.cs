@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestModule;
 using Cal2.MetrologyBase;
-using Cal2.Util.Result;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.ACal.Dto;
 using Selbera.ACal.Dto.Data;

@@ -3,7 +3,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using ACalAPIService.DtoConverters.Attributes;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Common;
 using Selbera.ACal.Dto;
 using Selbera.ACal.Dto.Profiles.Pressures;
 using Selbera.ACal.Dto.Instruments;

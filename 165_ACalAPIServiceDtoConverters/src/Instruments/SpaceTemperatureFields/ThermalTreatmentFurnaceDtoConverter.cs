@@ -6,7 +6,6 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.SpaceTemperatureField;
 using Cal2.MetrologyBase.SubUUTType;
 using Cal2.Util;
-using Cal2.Util.Extensions;
 using Cal2.Wpf.ModuleBase.Configuration;
 using System;
 using ACalAPIService.DtoConverters.Attributes;

@@ -12,7 +12,6 @@ using Newtonsoft.Json;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Process.Sensors.Standard.Items;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Util.Mathematics.Statistics;
 using ACalAPIService.DtoConverters.Equipments;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures

@@ -12,7 +12,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Selbera.ACal.Dto.Reports.Process;
 using Selbera.ACal.Dto.Data;
 using Cal2.Util;
-using Cal2.Common;
 using ACalAPIService.DtoConverters.Instruments;
 using ACalAPIService.DtoConverters.Instruments.Tests;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;

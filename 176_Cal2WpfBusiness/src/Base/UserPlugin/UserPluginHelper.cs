@@ -22,7 +22,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Util;
 
-using Cal2.Common;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Scanner;
 

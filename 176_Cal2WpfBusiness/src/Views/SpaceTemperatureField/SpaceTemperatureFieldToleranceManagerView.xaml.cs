@@ -1,6 +1,5 @@
 using System.Windows;
 using Cal2.Space.Model;
-using Cal2.Wpf.Helpers.View.Attributes;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Util;
 using Cal2.Wpf.Business.ViewModels.SpaceTemperatureField;

@@ -1,4 +1,3 @@
-using Cal2.Util.Restful;
 
 namespace MimeZo.Utils.Utils
 {

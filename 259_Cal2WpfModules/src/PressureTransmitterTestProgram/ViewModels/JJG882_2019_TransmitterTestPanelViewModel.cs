@@ -19,7 +19,6 @@ using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.Util;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Util.Str;
 using Cal2.DomainModel.Calibration.Profiles;
 using System.Windows;
 using Cal2.DomainModel.Calibration.AccuracyGrades;

@@ -19,7 +19,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
     using Cal2.Metro;
     using Cal2.MetrologyBase;
     using Cal2.Util;
-    using Cal2.Util.ValidationRules;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.Modules.CalibratorBase;

@@ -34,8 +34,6 @@ using Cal2.Wpf.Modules.LabDevices;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.UUT.Utilities.PI.Instrument;
 using Cal2.Wpf.Modules.UUT.ViewModels.DialogViews.PressureIndicator;
-using Cal2.Wpf.CommonResx.StackPanelWithIdImage;
-using Cal2.Wpf.CommonResx.ViewModel;
 using Xmas = Selbera.Comm.Devices;
 using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.APC2.Code.InnerCode;
@@ -46,7 +44,6 @@ using Selbera.Comm.Devices.APC2.Task.PriceFormat;
 using String = System.String;
 using Selbera.Comm.Devices.APC2.Task.Types;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.Helper;
-using Cal2.Wpf.CommonResx.DataMaintenanceTreeViewStyleSelect;
 using System.Text;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant

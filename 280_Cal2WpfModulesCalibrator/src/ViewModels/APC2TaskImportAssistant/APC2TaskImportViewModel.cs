@@ -6,7 +6,6 @@ using Cal2.DomainModel.Common;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Cal2Extensions;
 using Cal2.Util;
-using Cal2.Wpf.CommonResx.Documents;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.Calibrator.AutoCalibration.APC2Task.Calibration;

@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.CommonResx.Resources;
 using Cal2.Wpf.Modules.Calibrator.Impl.DataProvider;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.ViewModels;

@@ -11,7 +11,6 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.Metro.Devices.DeviceInterfaces;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Util.ExtensionMethods;
 using Cal2.Wpf.Modules.Business.Base;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;

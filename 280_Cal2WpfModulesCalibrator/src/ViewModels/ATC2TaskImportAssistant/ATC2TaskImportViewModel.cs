@@ -19,8 +19,6 @@ using Cal2.DomainModel.Configuration;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MeasureService.DataAccess.MeasurementData;
 using Cal2.Util;
-using Cal2.Wpf.Helpers.GenericTypeAdapter;
-using Cal2.Wpf.Helpers.WorkspaceNavigation;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Attributes;

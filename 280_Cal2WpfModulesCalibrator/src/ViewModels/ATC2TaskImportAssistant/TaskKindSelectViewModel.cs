@@ -1,7 +1,6 @@
 using System;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.CommonResx.Treeview;
-using Cal2.Wpf.Helpers.Commands;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.Calibrator.Business;
 using Cal2.Wpf.Modules.UUT.Models;

@@ -11,7 +11,6 @@ using ATC.Documenting.Serialization.DIInstruments;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.DataClass.Log;
 using ATC.Documenting.Serialization;
-using Cal2.Wpf.Helpers.ConfigWindow.Labo;
 using Cal2.Wpf.Modules.LabDevices.UI;
 using Cal2.Device.Base;
 
@@ -24,11 +23,9 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Metro.Controls;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.Wpf.Helpers.AppConfig.UTUCategory;
 using Cal2.DataAccess.Common;
 using Cal2.Util;
 
-using Cal2.Wpf.Helpers.Resx;
 using Selbera.Comm.Devices.ATC.Data;
 using Selbera.Comm.Devices.DPC.Device;
 using Selbera.Comm.Devices.APC;

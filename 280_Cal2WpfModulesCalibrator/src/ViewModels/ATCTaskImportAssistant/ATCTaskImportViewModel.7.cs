@@ -44,7 +44,6 @@ using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors;
 using Cal2.DomainModel.TestConfiguration;
 using System.Data;
 using Cal2.Wpf.ModuleBase.TableContentConverters;
-using Cal2.Wpf.Helpers.Constants;
 using ITemperatureSensor = Cal2.Device.Interfaces.Temperatures.ITemperatureSensor;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Business.Base.SensorLibraryManage;

@@ -13,8 +13,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureUnit;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Wpf.Helpers.Cal;
-using Cal2.Wpf.Helpers.Cal.DeviceHelper.Cfg;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Helpers;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -25,7 +25,6 @@ using Cal2.MetrologyBase.Factories;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Measurings;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.Util.Conversions;
 using Cal2.Wpf.Common.Resources;
 using Unit = Cal2.MetrologyBase.Unit;
 

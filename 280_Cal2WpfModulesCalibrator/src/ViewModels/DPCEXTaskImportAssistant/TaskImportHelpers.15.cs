@@ -16,7 +16,6 @@ using Selbera.Domain;
 using Selbera.Domain.Pressure;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Domain.Electrics;
-using Cal2.Wpf.CommonResx.Wpf;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Service;
 using Cal2.DomainModel.Calibration.UUTInfo;

@@ -6,14 +6,10 @@ using System.Windows;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Helpers;
 using Cal2.Metro;
-using Cal2.Wpf.CommonResx.Metrology;
 using Cal2.Device.Config;
-using Cal2.Wpf.CommonResx.Common;
-using Cal2.Wpf.CommonResx.Resources;
 using Cal2.Util;
 using Cal2.Metro.Controls;
 using Cal2.Core.Message;
-using Cal2.Util.SN;
 
 using Cal2.Wpf.ModuleBase.Events;
 using Cal2.Wpf.ModuleBase.ViewModels.Account;
@@ -40,14 +36,12 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DataAccess;
 using Cal2.DataAccess.ServiceServer;
 using Cal2.Device.Instrument;
-using Cal2.Util.Bags;
 using Cal2.DataAccess.Config;
 using Cal2.Core.Device.DeviceMessage;
 using Cal2.Device.TopLevelDevice;
 using Cal2.Device.Devices.PCB;
 using Cal2.MetrologyBase;
 
-using Cal2.Util.XmlOprator;
 using Cal2.DomainModel.Account.BaseInfo;
 using Cal2.MetrologyBase.Algorithms;
 

@@ -10,7 +10,6 @@ using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Modules.Calibrator.Views.DPCTaskImportAssistantView;
-using Cal2.Wpf.Helpers.AppCore;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.DPCLockMessageBox;
 
 
@@ -29,7 +28,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Newtonsoft.Json;
-using Cal2.Common;
 using Cal2.Util;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant

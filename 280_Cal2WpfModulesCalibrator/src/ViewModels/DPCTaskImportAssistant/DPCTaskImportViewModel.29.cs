@@ -25,8 +25,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Util;
 using Cal2.Wpf.Core;
 using Cal2.Wpf.Document;
-using Cal2.Wpf.Helpers.Helper;
-using Cal2.Wpf.Helpers.SelectPoints;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.ContentProviders;

@@ -15,7 +15,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using System.Windows;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Util.ExtensionMethods;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.CommonResx;
 using System.Windows.Threading;

@@ -27,7 +27,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration.UnitConvert;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Extension.UnitConvert;
-using Cal2.Util.Comm;
 using Cal2.Metrology.Module;
 using Cal2.Device.BluetoothHelper;
 using Cal2.Windows.Mvvm;

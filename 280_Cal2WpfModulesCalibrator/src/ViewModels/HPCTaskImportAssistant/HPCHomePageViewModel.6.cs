@@ -16,7 +16,6 @@ using Cal2.Metrology;
 using Cal2.MetrologyBase;
 using Cal2.MVVMUtilities.Controls;
 using Cal2.SystemUtil;
-using Cal2.Utility;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Controls;
 using Cal2.Wpf.Controls.Dialog;

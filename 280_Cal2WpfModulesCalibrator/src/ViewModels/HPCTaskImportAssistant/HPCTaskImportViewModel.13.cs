@@ -7,8 +7,6 @@ using Cal2.Util;
 using System.Windows;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Service;
-using Cal2.Wpf.Helpers.Window;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices.HPC;
 using Selbera.Comm.Devices.APC2;

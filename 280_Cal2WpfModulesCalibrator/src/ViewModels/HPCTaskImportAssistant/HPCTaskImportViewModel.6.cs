@@ -16,7 +16,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Business.Base.Metrology;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Control;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.PopWindowHelper;
 using Cal2.Wpf.Modules.DataProgramBase;

@@ -21,7 +21,6 @@ using Cal2.Wpf.ModuleBase.Behavior;
 using Cal2.Wpf.Business.Base;
 using Cal2.Core;
 using Cal2.Wpf.ModuleBase.PromptInfo;
-using Cal2.Wpf.Helpers.Prompt;
 using Cal2.Device.Base;
 using Selbera.Comm.Common;
 using Cal2.Device.Interfaces;

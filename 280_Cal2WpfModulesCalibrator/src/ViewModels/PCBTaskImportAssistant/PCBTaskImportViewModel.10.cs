@@ -13,8 +13,6 @@ using Cal2.DomainModel.TestMethods.CalibrationProfile.Temperature;
 using Cal2.DomainModel.TestMethods.CalibrationProfile.Temperature.PCB;
 using Cal2.DomainModel.TestValues;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Helpers.Converters;
-using Cal2.Wpf.Helpers.Types;
 using Cal2.Wpf.Metro;
 using Cal2.Wpf.Metro.Shell;
 using Cal2.Wpf.Modules.Calibrator.Events;

@@ -19,7 +19,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Util.EventArgs;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Business.Base.VMBase;
 using Cal2.Wpf.ICBLLInterface.CommonUIInterface;

@@ -33,7 +33,6 @@ using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Common.DialogService;
 using Cal2.Wpf.Common.DialogService.Enum;
 using Cal2.Wpf.Common.DialogService.ViewModel;
-using Cal2.Wpf.Helpers.Media;
 using Cal2.Wpf.Modules.CalibratorBase.Controllers;
 using Cal2.Wpf.Modules.CalibratorBase.Core;
 using Cal2.Wpf.Modules.CalibratorBase.Enum;

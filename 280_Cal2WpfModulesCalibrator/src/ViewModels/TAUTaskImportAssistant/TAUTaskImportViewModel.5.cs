@@ -27,7 +27,6 @@ using Cal2.Wpf.Modules.LabDevices.Interfaces;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Selbera.Comm.Data.TAU;
 using Cal2.DomainModel.Calibration.TemperatureRecord;
-using Cal2.Wpf.Helpers.Resources.DataProgramBase;
 using Cal2.DomainModel.TestConfiguration.CalKitTypes;
 using Cal2.DomainModel.TestConfiguration.CalKitTypes.Process;
 using Selbera.Domain.Ircal;

@@ -21,7 +21,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.UUT;
 using Cal2.Wpf.CommonResx;
-using Cal2.Wpf.CommonResx._3C;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Business;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModel;

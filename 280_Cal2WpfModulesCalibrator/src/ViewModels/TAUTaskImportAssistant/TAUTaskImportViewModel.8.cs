@@ -29,7 +29,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.Temperatures.SetPoint;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.Wpf.CommonResx.Converters;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant.Data;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant.Data.Task;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant.Data.UUT;

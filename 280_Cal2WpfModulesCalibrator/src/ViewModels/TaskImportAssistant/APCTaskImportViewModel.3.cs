@@ -18,7 +18,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
     using Cal2.Wpf.Business.Base;
     using Cal2.Wpf.Business.Base.ViewModels;
     using Cal2.Wpf.CommonResx;
-    using Cal2.Wpf.CommonResx.LS;
     using Cal2.Wpf.Helpers;
     using Cal2.Wpf.ModuleBase.Devices;
     using Cal2.Wpf.ModuleBase.DIPTest;

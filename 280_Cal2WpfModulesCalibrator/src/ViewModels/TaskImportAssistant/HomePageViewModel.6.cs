@@ -22,7 +22,6 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.CommonResx;
-using Cal2.Wpf.Helpers.Event;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EmbedTools;

@@ -23,7 +23,6 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.CommonResx.Calibration.Devices;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EmbedTools;

@@ -44,7 +44,6 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.Domain;
 using Cal2.Metro.Controls;
 using System.Windows;
-using Cal2.Wpf.Helpers.ImportExport;
 using Selbera.DynamicDataDisplay.Controls.Points;
 using Selbera.DynamicDataDisplay.Controls.Lines;
 using Selbera.DynamicDataDisplay.Controls.Common;

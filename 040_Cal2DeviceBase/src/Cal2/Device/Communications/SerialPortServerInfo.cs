@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using Cal2.Util;
-using Cal2.Wpf.Helpers.FileLocations;
 
 namespace Cal2.Device.Communications
 {

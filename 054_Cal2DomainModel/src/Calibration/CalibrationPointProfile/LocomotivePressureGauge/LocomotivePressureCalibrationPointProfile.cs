@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Cal2.Common;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.MetroCategory;
 using Cal2.Util;

@@ -18,8 +18,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestDevices.MultifunctionCalibrators;
 using Cal2.DomainModel.Common.Resx;
 using Cal2.MetrologyBase;
-using Cal2.Util.Collections;
-using Cal2.Util.Extension;
 using System.Collections.ObjectModel;
 
 namespace Cal2.DomainModel.Calibration.TestData.Process

@@ -24,7 +24,6 @@ using Cal2.DomainModel.Common.DbHelper;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Core.ExtentionMethod;
 using System.Windows.Documents;
-using Cal2.Util.ExtentionMethod;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Devices.TDAP.Device.Modbus;
 using Cal2.DomainModel.TDAP.Profiles;

@@ -16,10 +16,8 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Util.Common;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Util.xSimpleConverter;
 using Cal2Chart;
 using Cal2Chart.Helper;
 

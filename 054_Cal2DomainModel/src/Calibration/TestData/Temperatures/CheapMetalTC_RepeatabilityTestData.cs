@@ -11,7 +11,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty.MeasurementResults;
 using Cal2.DomainModel.Uncertainty.Mesurements;
 using Cal2.DomainModel.Uncertainty.Models;
-using Cal2.Util.Console;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.Utility.Expressions;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.Device.Interfaces;
 

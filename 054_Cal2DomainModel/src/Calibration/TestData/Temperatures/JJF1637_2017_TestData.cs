@@ -14,7 +14,6 @@ using Cal2.DomainModel.Uncertainty.Mesurements;
 using Cal2.DomainModel.Uncertainty.Models;
 using Cal2.DomainModel.Util;
 using Cal2.MetrologyBase;
-using Cal2.Util.Console;
 using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Collections.ObjectModel;

@@ -15,7 +15,6 @@ using Cal2.DomainModel.Uncertainty.UncertainEvaluationSchemes;
 using Cal2.Metro.Calibration.UncertaintyEvaluation.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Wpf.Helpers.Converter;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain;
 using System;

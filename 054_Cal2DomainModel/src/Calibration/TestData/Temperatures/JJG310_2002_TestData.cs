@@ -26,7 +26,6 @@ using Cal2.Device.Interfaces.Four_Wire_Multi;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Metro;
 using Selbera.Domain;
-using Cal2.Wpf.Helpers.ViewHelpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Helpers;

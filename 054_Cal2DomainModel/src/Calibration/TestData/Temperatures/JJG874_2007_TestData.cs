@@ -14,7 +14,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Client;
 using System.Xml.Serialization;
 using Cal2.Util;
-using Cal2.Util.IO;
 using Cal2.Client.Dongle;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;

@@ -12,8 +12,6 @@ using Cal2.DataBaseLab;
 using Cal2.MetrologyLab.AreaResource;
 using Cal2.DataBaseAccess;
 using Cal2.DomainModel.ReportLab;
-using Cal2.Util.Linear;
-using Cal2.Util.Chart;
 using Cal2.DomainModel.TDAP;
 using Cal2.Wpf.WpfView.TDAP.Util;
 using Cal2.DomainModel.TDAP.Abilities;

@@ -9,7 +9,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.MetrologyMgt;
 using Cal2.DomainModel.ProcessMgt;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.CommonResx.Global;
 using Cal2.Wpf.ModuleBase.Localization;
 using Newtonsoft.Json;
 using System;

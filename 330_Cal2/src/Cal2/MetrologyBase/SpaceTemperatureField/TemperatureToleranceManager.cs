@@ -1,4 +1,3 @@
-using Cal2.Util.IO;
 using System;
 using System.Linq;
 using System.Text;

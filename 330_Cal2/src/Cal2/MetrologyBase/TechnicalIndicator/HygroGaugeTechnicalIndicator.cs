@@ -1,5 +1,4 @@
 using Cal2.MetrologyBase.Humiditys;
-using Cal2.Util.IO;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 

@@ -2,7 +2,6 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.Temperatures.Conversions.Arguments;
-using Cal2.Util.IO;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System;

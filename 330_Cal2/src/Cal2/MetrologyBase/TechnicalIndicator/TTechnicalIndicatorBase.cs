@@ -1,5 +1,4 @@
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Util.IO;
 using System;
 using System.Xml.Serialization;
 using Selbera.Domain.Thermology;

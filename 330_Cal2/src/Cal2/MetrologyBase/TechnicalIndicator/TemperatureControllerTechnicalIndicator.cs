@@ -1,6 +1,5 @@
 using Cal2.MetrologyBase.Temperatures;
 using System;
-using Cal2.Util.IO;
 using System.Xml.Serialization;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator

@@ -1,6 +1,5 @@
 using Cal2.MetrologyBase.Humiditys;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Util.IO;
 using System.Xml.Serialization;
 using Selbera.Domain.Thermology;
 

@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.CalibratorInstallController;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.CommonResx.ContrastData;
 using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures

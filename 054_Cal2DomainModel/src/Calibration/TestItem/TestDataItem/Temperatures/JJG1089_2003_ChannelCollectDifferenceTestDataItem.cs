@@ -4,7 +4,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.CommonResx.ContrastData;
 using System.Text;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -8,8 +8,6 @@ using Cal2.DomainModel.Specification;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.Util;
-using Cal2.Wpf.Helpers.Filter;
-using Cal2.Wpf.Helpers.Filter.Comparer;
 using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Collections.ObjectModel;

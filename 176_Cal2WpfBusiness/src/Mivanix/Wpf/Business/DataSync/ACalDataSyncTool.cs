@@ -1,7 +1,6 @@
 using Cal2.DataAccess;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Util.NPOIUtil;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Common;
 using NPOI.SS.UserModel;

@@ -12,7 +12,6 @@ using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Util.DomainProxy;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
@@ -24,7 +23,6 @@ using Cal2.DomainModel.Calibration.Reference;
 using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.DomainModel.Uncertainty.Coverage;
 using Cal2.DomainModel.Uncertainty.CurveFitting.SupportVariable;
-using Cal2.Util.DomainProxyService;
 using Cal2.Util;
 using Cal2.DomainModel.TestConfiguration;
 

@@ -10,12 +10,10 @@ using Selbera.Domain.Pressures;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Pressures;
 using Cal2.DomainModel.Temperatures;
-using Cal2.Wpf.Helpers.Attribute;
 using Selbera.Domain.Thermology;
 using Selbera.ExpressionCal;
 using Cal2.Basic.Copy;
 using System.Xml.Serialization;
-using Cal2.Wpf.Helpers.UserControls;
 using Selbera.Domain.Electricity;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process

@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Helpers.ValidationRule;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.BaseData.ViewModels;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Controls;
 /* Cal2 */
-using Cal2.Wpf.Helpers.ViewModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Util;
 using Cal2.Core;

@@ -18,7 +18,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.LineFit;
 using Cal2.Util;
 using Cal2.Wpf.Business.ViewModels;
-using Cal2.Wpf.Helpers.Helpers.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Commands;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -26,8 +26,6 @@ using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base.ViewModels;
-using Cal2.Wpf.Helpers.Resources.Styles;
-using Cal2.Wpf.Helpers.Services.Dialog;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 

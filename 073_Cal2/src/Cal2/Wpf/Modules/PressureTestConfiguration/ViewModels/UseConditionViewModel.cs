@@ -3,7 +3,6 @@ using System.Linq;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Utility;
-using Cal2.Common;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Common;

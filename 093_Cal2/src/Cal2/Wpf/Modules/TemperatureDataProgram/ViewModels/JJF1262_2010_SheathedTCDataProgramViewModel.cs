@@ -13,7 +13,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestProperty;
 using Cal2.DomainModel.Calibration.TestProperty.Temperatures;
  
-using Cal2.Wpf.Helpers.Behaviors;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -35,7 +35,6 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Windows.Mvvm;
     using Cal2.Metro.Controls;
-    using Cal2.Chart;
     using Cal2.Device.Base.StandardPlatinumResistanceThermometerReader;
     using Cal2.DomainModel;
     using Cal2.DataAccess;

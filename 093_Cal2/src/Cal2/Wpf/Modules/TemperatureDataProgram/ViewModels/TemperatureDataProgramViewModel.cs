@@ -20,8 +20,6 @@ using Cal2.DomainModel.ReportTemplate.TagModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro;
 using Cal2.Util;
-using Cal2.Util.Plugin;
-using Cal2.Util.Notification;
 using Cal2.Wpf.Business.Base.DataAccess;
 using Cal2.Wpf.Business.Base.ModuleNavigation.Phases;
 using Cal2.Wpf.Business.Base.ModuleNavigation.Tags;

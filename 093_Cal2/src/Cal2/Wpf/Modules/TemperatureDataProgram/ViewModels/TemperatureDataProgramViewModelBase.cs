@@ -46,7 +46,6 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.DomainModel.Calibration.CalibrationPoint;
     using Cal2.DomainModel.Temperatures;
     
-    using Cal2.Wpf.Helpers.CalStep;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Behavior;
     using Cal2.Wpf.ModuleBase.Localization;

@@ -50,6 +50,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using Binding = System.Windows.Data.Binding;
 using System.Windows.Media;
 
 namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels

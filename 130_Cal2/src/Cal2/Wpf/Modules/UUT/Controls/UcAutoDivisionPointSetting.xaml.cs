@@ -13,7 +13,6 @@ using Cal2.DomainModel.Config;
 using Microsoft.Win32;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Converters;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Modules.BaseData;
 using Cal2.Windows.Interfaces;

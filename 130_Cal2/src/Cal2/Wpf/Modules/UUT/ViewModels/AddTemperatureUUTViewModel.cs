@@ -6,8 +6,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Framework;
 using Cal2.Wpf.Business;
-using Cal2.Wpf.CommonResx.Controls;
-using Cal2.Wpf.CommonResx.Enums;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;

@@ -13,7 +13,6 @@ using Cal2.Wpf.Business.DataSync;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.CommonResx.Treeview;
-using Cal2.Wpf.Helpers.Ucs;
 using Cal2.Wpf.Modules.UUT.Views;
 using Cal2.Wpf.ModuleBase;
 using System;

@@ -27,6 +27,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using Binding = System.Windows.Data.Binding;
 using System.Windows.Input;
 using static Cal2.Util.CloneHelper;
 #endregion

@@ -6,8 +6,6 @@ using Cal2.DataAccess;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
-using Cal2.Wpf.CommonResx.Dialogs;
-using Cal2.Wpf.Helpers.Utils;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase;

@@ -2,12 +2,10 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.Modules.LabDevices.CL.Devices;
 using Cal2.Wpf.Modules.LabDevices.CL.Devices.Common;
-using Cal2.Wpf.Helpers.UI.Core;
 using Cal2.Metro.Controls;
 using Selbera.Comm.Core;
 using Selbera.Comm.Common;
 using Selbera.IO.USB;
-using Cal2.Util.Test;
 using Cal2.Windows.UI;
 
 namespace Cal2.Wpf.Modules.LabDevices.Views

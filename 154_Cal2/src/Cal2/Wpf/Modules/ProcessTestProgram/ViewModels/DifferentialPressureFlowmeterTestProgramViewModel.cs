@@ -8,7 +8,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 
     using Cal2;
     using Cal2.Windows.Mvvm;
-    using Cal2.Util.Delegates;
     using Cal2.MetrologyBase;
     using Cal2.Device.Base;
     using Cal2.Device.Base.Multimeters;
@@ -22,7 +21,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
     using Cal2.DomainModel.Calibration.Profiles.Process;
     using Cal2.DomainModel.Calibration.CalibrationPoint;
     using Cal2.Exceptions;
-    using Cal2.Util.FunctionsEx;
     using Cal2.DomainModel.Calibration.CheckStandard;
     using Cal2.DomainModel.Calibration.UUTInfo;
     using Cal2.DomainModel.Calibration.UUTInfo.Process;

@@ -5,7 +5,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro.Windows;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Wpf.Helpers.Composition;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

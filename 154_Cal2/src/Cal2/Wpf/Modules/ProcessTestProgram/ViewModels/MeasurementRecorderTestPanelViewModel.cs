@@ -14,7 +14,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
     using Cal2.DomainModel.TestConfiguration.TestProgram;
     using Cal2.MetrologyBase;
     using Cal2.Util;
-    using Cal2.Util.Command;
     using Cal2.Wpf.Modules.TestProgramBase;
     using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
     using Cal2.Wpf.Modules.UUT.ViewModels;

@@ -16,7 +16,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
     using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
     using Cal2.Wpf.Modules.UUT.ViewModels;
     using Cal2.Util;
-    using Cal2.Util.Extension;
 
     /// <summary>
     /// Interaction logic for MovingCoilIndicatorTestProgramView.xaml

@@ -10,7 +10,6 @@ using Cal2.Util;
 using Cal2.Windows.UI;
 using Cal2.Windows.Services;
 using Cal2.Metro.Controls;
-using Cal2.Util.DyncAssembly;
 using Cal2.Wpf.TestPlug;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.UUT;
@@ -18,7 +17,6 @@ using Cal2.DomainModel.Models;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.ProcessTestProgram.Windows;
 using Cal2.DomainModel.Calibration;
-using Cal2.Common;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
 {

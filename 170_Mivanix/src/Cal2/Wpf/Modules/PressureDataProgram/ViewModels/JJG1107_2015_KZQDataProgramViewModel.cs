@@ -24,7 +24,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ViewModels;
-using Cal2.Wpf.Helpers.Validation;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;

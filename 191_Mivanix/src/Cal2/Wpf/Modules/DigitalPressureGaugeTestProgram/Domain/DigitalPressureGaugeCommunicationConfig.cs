@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Cal2.Device.Base;
 using Cal2.Device.Communications;
-using Cal2.Util.StringUtil;
-using Cal2.Util.XmlExtensions;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EnvironmentParameter.Interface;
 using Cal2.Wpf.ModuleBase.RegisteredServices.Interface;

@@ -16,7 +16,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Extensions;
 using Cal2.Wpf.Metro.Helpers;
 using Cal2.Wpf.Metro.Windows;
 using Cal2.Wpf.Modules.BaseData.ViewModels;

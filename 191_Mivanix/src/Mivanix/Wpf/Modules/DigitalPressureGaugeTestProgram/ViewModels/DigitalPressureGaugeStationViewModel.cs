@@ -10,7 +10,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Wpf.Helpers.Extensions;
 using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
 using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModels;
 using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModels.ViewModelFactory;

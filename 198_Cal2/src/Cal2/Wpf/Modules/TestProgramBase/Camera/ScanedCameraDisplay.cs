@@ -4,7 +4,6 @@ using Cal2.Device.Interfaces.InstrumentRecognizer;
 using Cal2.Device.Interfaces.Others;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Net02.Helper;
-using Cal2.Wpf.Helpers.CommandHandler;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Meta = Cal2.Util.MetadataHelper;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 

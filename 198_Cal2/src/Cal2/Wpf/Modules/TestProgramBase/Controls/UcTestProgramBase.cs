@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase.Localization;
-using Meta = Cal2.Util.MetadataHelper;
 using Cal2.Util;
 using System.Windows.Controls.Primitives;
 

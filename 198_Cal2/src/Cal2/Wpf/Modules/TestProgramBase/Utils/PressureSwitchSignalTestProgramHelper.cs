@@ -1,4 +1,3 @@
-using Cal2.Common;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestClipCollections;
 using Cal2.MetrologyBase;

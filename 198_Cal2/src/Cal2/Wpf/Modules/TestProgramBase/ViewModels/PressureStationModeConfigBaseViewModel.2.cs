@@ -17,7 +17,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Mvvm;
     using Cal2.Wpf.Business.Base;
-    using Cal2.Wpf.CommonResx.Message;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Controls;
     using Cal2.Wpf.ModuleBase.Helpers;

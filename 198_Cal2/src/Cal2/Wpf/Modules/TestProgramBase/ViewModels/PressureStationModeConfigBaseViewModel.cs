@@ -5,7 +5,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Windows;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;

@@ -17,7 +17,6 @@ using Cal2.Device;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces;
 using Cal2.Windows.Interfaces;
-using Cal2.CommonResx;
 
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
@@ -32,7 +31,6 @@ using Cal2.Metro.Controls;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.TestSolution;
-using Cal2.Wpf.CommonResx.Strings;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

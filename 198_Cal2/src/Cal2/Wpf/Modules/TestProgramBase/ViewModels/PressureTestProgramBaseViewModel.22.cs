@@ -5,7 +5,6 @@ using System.Threading;
 using System.Windows;
 
 using Cal2.Core;
-using Cal2.Common;
 using Cal2.Windows.Interfaces;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Scanner;

@@ -36,7 +36,6 @@ using Cal2.Wpf.ModuleBase.Messaging;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Interfaces;
 
-using Cal2.Wpf.Helpers.Helper;
 using Cal2.Wpf.Helpers;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

@@ -33,7 +33,6 @@ using Selbera.Domain.Electricity;
 using Cal2.Device.TDAPDevice;
 using Cal2.Device.TDAPDeviceModel;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels.RemoteCalibrationViewModels;
-using Cal2.Wpf.CommonResx.Misc;
 using Cal2.Misc;
 using Cal2.Device.Device.Parameters.Units;
 using Cal2.Device.Interfaces.Base;

@@ -14,7 +14,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration.TestProgram.TestProgramConfiguration;
-using Cal2.Util.CalErrorHandling;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.BaseData.Views.UUTSelector;
@@ -38,7 +37,6 @@ using Cal2.Devices;
 using Cal2.Wpf.Modules.PressureTestConfiguration;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ModalViews;
 using Cal2.Wpf.Util;
-using Cal2.Wpf.Helpers.View;
 using Cal2.Wpf.Views.Calibration.Pressure;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

@@ -46,7 +46,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.Helper.Databinding;
-using Cal2.Wpf.Helpers.ViewModels;
 using Cal2.Wpf.Modules.TestSolutions.WarrantyManagement;
 using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.Wpf.Modules.BaseData;

@@ -28,11 +28,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Wpf.Business.Base;
     using Cal2.Wpf.Business.Base.ViewModels;
     using Cal2.Wpf.Business.Helper;
-    using Cal2.Wpf.Helpers.HardwareUI;
-    using Cal2.Wpf.Helpers.Messenger;
-    using Cal2.Wpf.Helpers.Navigation;
-    using Cal2.Wpf.Helpers.ViewModel;
-    using Cal2.Wpf.Helpers.Visual;
     using Cal2.Wpf.Modules.TestSolutions.Controls;
     using Cal2.Wpf.Modules.TestSolutions.NavigationRequests;
     using Cal2.Wpf.ModuleBase;

@@ -27,7 +27,6 @@ using Cal2.UserPlugin.CertificateTextPreprocessor;
 using Cal2.UserPlugin.Param;
 using Cal2.UserPlugin.TAR;
 using Cal2.Util;
-using Cal2.Util.Security;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Helpers;

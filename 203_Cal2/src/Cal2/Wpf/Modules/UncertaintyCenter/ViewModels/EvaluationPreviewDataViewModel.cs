@@ -26,7 +26,6 @@ using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.Helper.Messaging;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.CommonResx;
-using Cal2.Wpf.CommonResx.Enums;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;

@@ -32,7 +32,6 @@ using Cal2.Wpf.Business.DataSync;
 using System.Windows.Controls;
 using System.Threading;
 using Cal2.Wpf.Modules.UUT.Configuration;
-using Cal2.Wpf.CommonResx.Helpler;
 using System.Windows.Forms;
 using Survey = Selbera.Domain.Data.Survey;
 using Cal2.Util;

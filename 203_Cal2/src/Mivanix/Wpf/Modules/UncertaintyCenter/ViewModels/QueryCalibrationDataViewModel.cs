@@ -1,4 +1,3 @@
-using Cal2.CommonResx;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Windows.Interfaces;

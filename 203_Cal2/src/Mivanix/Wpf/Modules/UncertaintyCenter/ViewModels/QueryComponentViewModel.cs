@@ -1,4 +1,3 @@
-using Cal2.CommonResx;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.Windows.Interfaces;

@@ -33,7 +33,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Helpers.Common;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 using Selbera.Domain;

@@ -48,7 +48,6 @@ using Cal2.MetrologyBase.Mathematics;
 using System.Diagnostics;
 using Cal2Chart.Helper;
 using Selbera.Domain;
-using Cal2.Util.Resource;
 using Cal2.Interfaces;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Cal2.UUT;
 using Cal2.UUT.Basic.Domain;
 using Cal2.Util;
-using Cal2.Util.Ext;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.BaseData.Views;
 using Cal2.Wpf.Modules.UUT.Domain;

@@ -12,8 +12,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Helpers.SecurityAccess;
-using Cal2.Wpf.Helpers.UserControls.ViewModelBase;
 using Cal2.Wpf.Modules.DataCenter.Services;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

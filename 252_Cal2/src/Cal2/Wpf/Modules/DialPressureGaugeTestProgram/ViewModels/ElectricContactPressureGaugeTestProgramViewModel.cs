@@ -14,7 +14,6 @@ using Cal2.Metro.Collections;
 using Cal2.Metro.Extensions;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Util.Extensions;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.BaseData;

@@ -12,7 +12,6 @@ using Cal2.Device.Interfaces.Power;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.Wpf.Helpers.Calibration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Exceptions;

@@ -1,6 +1,5 @@
 using Cal2.Device.Base.Multimeters;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
-using Cal2.Util.Extensions;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using System;

@@ -16,7 +16,6 @@ using System.Windows;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel;
-using Cal2.Util.Extension;
 using Cal2.Wpf.Modules.TemperatureCalBase.XInterfaces;
 using System.ComponentModel.Design;
 using Cal2.DomainModel.Device.Temperature;

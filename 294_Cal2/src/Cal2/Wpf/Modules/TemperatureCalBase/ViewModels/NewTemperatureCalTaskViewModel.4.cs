@@ -5,7 +5,6 @@ using System.Linq;
 using System.ComponentModel.Composition;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Helpers.Commands;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Windows.Interfaces;

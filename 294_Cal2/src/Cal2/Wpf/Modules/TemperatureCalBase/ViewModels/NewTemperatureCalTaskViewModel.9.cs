@@ -31,7 +31,6 @@ using ALauncher;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Metro;
-using Cal2.Wpf.Helpers.Converters.Unit;
 using Cal2.Device.Base;
 using Selbera.Domain;
 using Cal2.DataAccess.DataClass.Calibration;

@@ -40,7 +40,6 @@ using Cal2.DomainModel.TestConfiguration.Debug;
 using Cal2.Wpf.Modules.TemperatureCalBase.DialogViewModels;
 using Cal2.DomainModel.Calibration.Backup;
 using System.Windows.Documents;
-using Cal2.Util.File;
 using Cal2.Wpf.Modules.TemperatureCalBase.Views;
 using Wilco.DomainModel.TestQuery;
 using System.Xml.Serialization;

@@ -9,7 +9,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.SpaceModel.Temperature.Calibrations;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Charts;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.BaseData;

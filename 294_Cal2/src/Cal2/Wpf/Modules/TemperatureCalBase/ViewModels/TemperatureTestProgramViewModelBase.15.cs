@@ -19,8 +19,6 @@ using Cal2.UserPlugin.StandardDevice;
 using Cal2.UserPlugin.TemperatureCal;
 using Cal2.UserPlugin.UUTDevice;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Commands;
-using Cal2.Wpf.Helpers.MVVM;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.ModuleBase.Views;
@@ -64,7 +62,6 @@ using Cal2.Device.Interfaces.StandardDevice;
 using Cal2.Device.Interfaces.StandardDevice.ChannelDevice.DataMark.Channels;
 using Cal2.DomainModel.Calibration.StandardDeviceChart;
 using Selbera.ACal.Dto.Objects;
-using Cal2.Wpf.Helpers.Services;
 using Cal2.Wpf.ModuleBase.Events;
 using Cal2.Dongles.Client.Interfaces;
 

@@ -25,7 +25,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.SpaceModel;
 using Cal2.Util;
-using Cal2.Util.Container;
 using Cal2.Device.Interfaces.Environment;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Selbera.Domain.Electricity;

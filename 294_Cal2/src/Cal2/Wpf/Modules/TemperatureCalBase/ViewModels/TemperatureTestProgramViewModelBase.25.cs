@@ -6,7 +6,6 @@ using System.Threading;
 using System.Collections.Generic;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Wpf.Helpers.Utils;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;

@@ -43,7 +43,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Util.ModuleTaskRunner;
 using Cal2.DomainModel.Calibration.TemperatureCalTask.DetectProgram;
 using Cal2.Device.Base.Communications;
 using Cal2.Wpf.Business.Base;

@@ -10,8 +10,6 @@ using System.Windows.Resources;
 using System.Windows.Threading;
 using Cal2.Base;
 using Cal2.Calculation;
-using Cal2.ChartHelper;
-using Cal2.ChartHelper.ControlParams;
 using Cal2.Core.DataStatistics;
 using Cal2.Core.Views;
 using Cal2.DataAccess;

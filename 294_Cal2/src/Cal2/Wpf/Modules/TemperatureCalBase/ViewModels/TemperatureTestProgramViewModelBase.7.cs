@@ -12,7 +12,6 @@ using Cal2.Dongles.Client;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.Wpf.Helpers;
 using Cal2.DataAccess;
-using Cal2.Wpf.Helpers.MVVM;
 using Cal2.Wpf.Interaction;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Device.Interfaces;

@@ -75,7 +75,6 @@ using Cal2.DataAccess.DataClass.UUTEvaluateMethods;
 using Cal2.Metro.Excel;
 
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Logging;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Adapter;

@@ -32,7 +32,6 @@ using Cal2.DataAccess;
 using Cal2.Wpf.Modules.UUT.ModuleOption;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.ModuleBase.Accessory;
-using Cal2.Wpf.Helpers.Dialog;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Modules.TestProgramBase.UserPlug.Views;
 using Cal2.Device.Base;
@@ -49,8 +48,6 @@ using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Exceptions.Event;
 using Cal2.DomainModel.Calibration.Profiles.Base;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.Util.Extension;
-using Cal2.Util.Reflection;
 using Cal2.Wpf.Helpers;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 

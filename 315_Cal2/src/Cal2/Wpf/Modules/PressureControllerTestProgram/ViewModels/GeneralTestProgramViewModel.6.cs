@@ -10,7 +10,6 @@ using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.PressureTestConfiguration.MeasurablePara.State;

@@ -22,7 +22,6 @@ using Cal2.DomainModel.Device.PressureController;
 using Cal2.DomainModel.Calibration.UUT;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Helpers.Converters;
 using Cal2.Wpf.Modules.TestProgramBase.Calibrator.Control.PC.Configuration;
 
 using Cal2.Wpf.Helpers;

@@ -22,7 +22,6 @@ using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Calibrator;
 using Cal2.Device.Base.PVConvert;
-using Cal2.Utility;
 using Cal2.Windows.Mvvm;
 using Cal2.DataAccess;
 using Cal2.Util;

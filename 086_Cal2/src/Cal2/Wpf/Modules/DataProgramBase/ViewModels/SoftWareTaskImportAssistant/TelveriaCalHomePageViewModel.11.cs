@@ -17,7 +17,6 @@ using Cal2.Metro.Commands.Metro;
 using Cal2.Metro.Controls.Metro;
 using Cal2.Metro.Dialogs.Metro.Progress;
 using Cal2.Util;
-using Cal2.Util.FileOperationHelpers;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;

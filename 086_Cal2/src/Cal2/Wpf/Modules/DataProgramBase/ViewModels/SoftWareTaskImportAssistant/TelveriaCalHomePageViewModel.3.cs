@@ -8,7 +8,6 @@ using System.Media;
 using Cal2.DomainModel.Calibration;
 using Newtonsoft.Json;
 using Telveria.FW.DAO.Dao;
-using Cal2.Wpf.Helpers.Extending;
 using System.Windows.Threading;
 using System.Xml.Serialization;
 using System.Windows;

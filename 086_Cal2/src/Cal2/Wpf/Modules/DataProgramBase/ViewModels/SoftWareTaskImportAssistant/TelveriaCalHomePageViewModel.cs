@@ -28,7 +28,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.Views.BackupAssistant;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels.BackupAssistant;
 using Telveria.FW.BaseDAO;
-using Cal2.Util.Misc;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Common;

@@ -15,7 +15,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
     using Cal2.DomainModel.Calibration.UUTInfo;
     using Cal2.Metro;
     using Cal2.Util;
-    using Cal2.Wpf.Helpers.ViewModels;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.EmbedTools;
     using Cal2.Wpf.ModuleBase.UUTInfo;

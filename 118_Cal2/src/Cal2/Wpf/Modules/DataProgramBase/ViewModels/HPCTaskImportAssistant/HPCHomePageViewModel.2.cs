@@ -12,7 +12,6 @@ using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.Modules.LabDevices.ScanDeviceImp;
 
-using Cal2.Wpf.Helpers.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Devices;
 using Cal2.Wpf.Business;

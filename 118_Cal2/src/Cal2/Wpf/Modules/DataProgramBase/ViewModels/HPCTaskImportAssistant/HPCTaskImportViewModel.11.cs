@@ -4,8 +4,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Collections.ObjectModel;
 
-using Cal2.Wpf.Helpers.XmlHelper;
-using Cal2.Wpf.Helpers.ViewModel;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
@@ -22,8 +20,6 @@ using Cal2.UserPlugs;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
-using Cal2.Util.FileResource;
-using Cal2.Util.FolderResource;
 using Cal2.Wpf.Modules.DataProgramBase.Views;
 using Cal2.Wpf.Business.Base;
 using Cal2.Util;
@@ -46,8 +42,6 @@ using Selbera.Comm.Data.Common;
 using Cal2.Wpf.Modules.DataProgramBase.Views.HPCTaskImportAssistant;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Metro.Controls.Dialog;
-using Cal2.Util.CalUser;
-using Cal2.Wpf.Helpers.Events;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 {

@@ -22,7 +22,6 @@ using Cal2.Util;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels.BaseDataAssistant;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.HPCTask;
-using Cal2.Wpf.Helpers.Validations;
 using Selbera.Comm.Devices.HPCEnum;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.Helpers;

@@ -5,7 +5,6 @@ using Selbera.Comm.Devices.HPCTask;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Helpers.Constants;
 using System.Linq;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Comm.Devices.HPCTask.Pressure;

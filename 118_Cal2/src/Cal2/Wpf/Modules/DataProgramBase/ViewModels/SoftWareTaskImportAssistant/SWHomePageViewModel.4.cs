@@ -10,7 +10,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Windows.Mvvm;
 using System.Windows;
-using Cal2.Util.Settings;
 using Cal2.Wpf.Business.Advanced.PressureGauge;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;

@@ -19,7 +19,6 @@ using Cal2.Windows.Commands;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.BusinessAdvanced;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.PrintReport;
 using Cal2.Wpf.LabDevices.Controls;
 using Cal2.Wpf.LabDevices.ViewModels;
 using Cal2.Wpf.ModuleBase;

@@ -9,7 +9,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
     using Cal2.Wpf.Business.Base;
     using UserPlugin;
     using System.Windows;
-    using Cal2.Wpf.Helpers.Utilities;
     using Cal2.Wpf.Helpers;
     using Cal2.DomainModel.Common;
     using Selbera.IO.USB;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Mvvm;
 using Cal2.Windows;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.EmbedTools;

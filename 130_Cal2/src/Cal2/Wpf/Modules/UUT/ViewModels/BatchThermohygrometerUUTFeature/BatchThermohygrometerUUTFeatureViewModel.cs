@@ -22,7 +22,6 @@ using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.CommonResx;
-using Cal2.Wpf.CommonResx.Resx;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;

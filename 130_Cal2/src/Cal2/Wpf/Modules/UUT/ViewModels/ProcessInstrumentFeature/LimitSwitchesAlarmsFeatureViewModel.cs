@@ -12,8 +12,6 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.ConfigService;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Helpers.Configs;
-using Cal2.Wpf.Helpers.Helper;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.UUT.Windows;
 using Cal2.Wpf.ModuleBase;

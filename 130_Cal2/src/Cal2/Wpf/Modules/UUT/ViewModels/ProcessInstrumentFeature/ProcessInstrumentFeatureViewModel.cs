@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Helpers.Helper;
 using Cal2.Wpf.Modules.UUT.Windows;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.ViewModels;
@@ -17,7 +16,6 @@ using System.Windows;
 using Cal2.MetrologyBase;
 using System.Windows.Controls;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.Wpf.Helpers.Configs;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeature
 {

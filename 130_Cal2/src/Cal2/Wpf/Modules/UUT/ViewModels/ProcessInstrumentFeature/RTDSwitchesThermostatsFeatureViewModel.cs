@@ -4,7 +4,6 @@ using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.ConfigService;
-using Cal2.Wpf.Helpers.Configs;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.UUT.Windows;
 using Cal2.Wpf.ModuleBase;

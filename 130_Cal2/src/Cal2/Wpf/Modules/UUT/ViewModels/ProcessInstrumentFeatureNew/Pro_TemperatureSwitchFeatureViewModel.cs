@@ -44,7 +44,6 @@ using Cal2.Wpf.Modules.UUT.Views.ProcessInstrumentFeatures;
 
 using Cal2;
 using Cal2.Device;
-using Cal2.Common;
 using Cal2.SpreadSheet;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.Schedules;

@@ -11,7 +11,6 @@ using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.TTOptions;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Helpers.WCF.CalibrationTaskService;
 using Cal2.Wpf.Modules.UUT.TranResultListView;
 using Cal2.Wpf.Modules.UUT.ViewModels.Certificate;
 using Cal2.DomainModel.TestConfiguration;

@@ -19,7 +19,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using Selbera.Domain;
-using Cal2.Wpf.CommonResx.Calibration;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {

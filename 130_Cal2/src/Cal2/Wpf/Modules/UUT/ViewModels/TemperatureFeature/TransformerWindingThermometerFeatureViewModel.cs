@@ -4,7 +4,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.GUIBase;
-using Cal2.Wpf.Helpers.Extensions;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;

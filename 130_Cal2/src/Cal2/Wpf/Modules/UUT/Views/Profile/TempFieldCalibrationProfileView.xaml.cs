@@ -14,7 +14,6 @@ using Cal2.Wpf.Business.Base.Controllers.Base;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.Base.ViewModels.Common;
 using Cal2.Wpf.Business.Base.ViewModels.Equipment;
-using Cal2.Wpf.Helpers.Log;
 using Cal2.Wpf.Modules.UUT.EventAggregation;
 using Newtonsoft.Json;
 using System.CodeDom.Compiler;

@@ -55,7 +55,6 @@ using Cal2.DomainModel.Calibration.Allowance.Temperatures;
 using Cal2.DomainModel.Calibration.UncertaintyAnalysis;
 using Cal2.DomainModel.Calibration.TestData.Others;
 using Cal2.Device.Shell;
-using Cal2.Wpf.Helpers.Container;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField {
     [PartCreationPolicy(CreationPolicy.NonShared)]

@@ -22,7 +22,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.Device.Base;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Util.Extensions;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Thermometer
 {
