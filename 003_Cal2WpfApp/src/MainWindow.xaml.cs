@@ -30,7 +30,6 @@ using Cal2.DataAccess.Maps;
 using Cal2.Device;
 using Cal2.DataAccess.Helpers;
 using Selbera.Barcode;
-using Cal2.Common;
 using Cal2.Device.CommonLabelPrinter;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestItemConfig;

@@ -20,18 +20,15 @@ using Cal2.Device.Interfaces;
 using System.Xml.Linq;
 using System.Data;
 using Cal2.DataAccess;
-using Cal2.Logger;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.SpreadSheet.Utils;
 using Cal2.UserPlugs.UserPlugsBase;
-using Cal2.Chart.TrendAnalysis;
 using System.Drawing;
 using Cal2.UserPlugin;
 using Cal2.Wpf.Business.Base.UserPlugin;
 using Cal2.Wpf.Business.TemplateScripts;
 using Cal2.DomainModel.IO.CommonFileFormat;
 using System.Xml.Serialization;
-using Cal2ChartInterface;
 
 namespace Cal2.Wpf.Business
 {

@@ -25,7 +25,7 @@ using Selbera.Domain.Thermology;
 using System.ComponentModel.DataAnnotations.Schema;
 using Selbera.Domain.ExtenteionMethod.Thermology;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Chart.DynamicDataDisplay.DataSources;
+using Microsoft.Research.DynamicDataDisplay.DataSources;
 using Selbera.Comm.Ali;
 
 namespace Cal2.DomainModel.TestConfiguration

@@ -38,7 +38,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 
-using Chart = Cal2Chart.Chart.ViewModels.Chart.ChartViewModelWithRangeSelector;
 
 using Cal2.Util;
 

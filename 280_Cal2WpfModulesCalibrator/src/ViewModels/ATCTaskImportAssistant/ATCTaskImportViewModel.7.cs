@@ -42,7 +42,6 @@ using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors;
 using Cal2.DomainModel.TestConfiguration;
 using System.Data;
 using Cal2.Wpf.ModuleBase.TableContentConverters;
-using Cal2.Wpf.Helpers.Constants;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Business.Base.SensorLibraryManage;
 using Cal2.Wpf.Business.Base;

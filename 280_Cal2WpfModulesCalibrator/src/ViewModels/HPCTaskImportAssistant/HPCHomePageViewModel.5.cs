@@ -26,7 +26,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration.UnitConvert;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Extension.UnitConvert;
-using Cal2.Util.Comm;
 using Cal2.Metrology.Module;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Mvvm.Interactivity;
@@ -62,7 +61,6 @@ using System.Windows.Threading;
 using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase.MultiLanguage;
 using Selbera.Comm.Common.Schema;
-using Cal2.Logger;
 using Cal2.Wpf.ModuleBase.LabDevice;
 using Cal2.Wpf.ModuleBase.MultiLanguage.Configuration;
 

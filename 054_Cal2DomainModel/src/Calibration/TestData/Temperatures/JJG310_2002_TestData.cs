@@ -25,7 +25,6 @@ using Selbera.Domain.Measurement;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Metro;
 using Selbera.Domain;
-using Cal2.Wpf.Helpers.ViewHelpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Helpers;

@@ -1,7 +1,6 @@
 using Cal2.Windows.Mvvm;
 using ICSharpCode.AvalonEdit.Document;
 using Cal2.DataAccess;
-using Cal2.Logger;
 using Cal2.XDeviceEngine;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;

@@ -14,13 +14,11 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
     using Cal2.DomainModel.TestConfiguration.TestProgram;
     using Cal2.MetrologyBase;
     using Cal2.Util;
-    using Cal2.Util.Command;
     using Cal2.Wpf.Modules.TestProgramBase;
     using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
     using Cal2.Wpf.Modules.UUT.ViewModels;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Localization;
-    using Cal2Logger;
     using System;
     using System.Linq;
     using System.Collections.ObjectModel;

@@ -37,9 +37,7 @@ using Cal2.Wpf.Business.Helper;
 using System.IO;
 using Cal2.Wpf.Business.ViewModels;
 using System.Diagnostics;
-using Cal2.Util.Converters;
 using Cal2.Metro;
-using Cal2.Wpf.Helpers.ViewModels;
 using Cal2Chart;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Element;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Point;
@@ -48,7 +46,6 @@ using Cal2.DynamicDataDisplay.Cal2Chart2D.Legend;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Line;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2Logger;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 {

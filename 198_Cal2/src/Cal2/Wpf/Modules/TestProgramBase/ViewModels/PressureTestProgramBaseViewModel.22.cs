@@ -5,7 +5,6 @@ using System.Threading;
 using System.Windows;
 
 using Cal2.Core;
-using Cal2.Common;
 using Cal2.Windows.Interfaces;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Scanner;
@@ -21,7 +20,6 @@ using Cal2.Misc;
 
 using Cal2.Metro;
 using Cal2.Wpf.Helpers;
-using Cal2.Logger;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.CommonResx;
