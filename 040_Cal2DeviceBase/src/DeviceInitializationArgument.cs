@@ -5,7 +5,6 @@ using Cal2.MetrologyBase;
 using System.Xml.Serialization;
 using Cal2.Device.Base.Exceptions;
 using Selbera.Domain;
-using Cal2.Core.Data.Repository.Standard;
 using Cal2.DomainModel;
 using Selbera.Comm.Data.Common;
 using System.Collections.ObjectModel;

@@ -1,5 +1,4 @@
 using Cal2.MetrologyBase;
-using Cal2.Core.Helpers;
 using Selbera.Comm.Core.Codecs.Hart.GenericCommands;
 using Selbera.Domain.Mechanics;
 

@@ -2,7 +2,6 @@ using ACalAPIService.MAP;
 using ACalAPIService.MAPServices;
 using Cal2.Core;
 using Cal2.Core.Interfaces;
-using Cal2.Core.IoC;
 using Cal2.Core.Services;
 using Cal2.DataAccess;
 using Cal2.Dongles.Client.Interfaces;

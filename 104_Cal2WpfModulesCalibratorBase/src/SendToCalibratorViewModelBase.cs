@@ -2,7 +2,6 @@ using Cal2.Device;
 using Cal2.DomainModel;
 using Cal2.DomainModel.ModelExtends;
 using Cal2.Windows;
-using Cal2.Windows.Forms;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Services;

@@ -9,7 +9,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.Settings.ViewModels;
 using Cal2.Windows.UI;
 using System.Windows.Controls.Primitives;
-using Cal2.Windows.Infrastructure;
 using Cal2.Metro.Controls;
 
 #endregion

@@ -9,7 +9,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Core.Interfaces;
 using Cal2.Core.Extensions;
-using Cal2.Core.DataAccess;
 using Cal2.DomainModel.Common;
 using Cal2.MetrologyBase;
 

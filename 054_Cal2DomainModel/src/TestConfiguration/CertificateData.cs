@@ -14,7 +14,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.Windows.Mvvm;
 using Cal2.Core.Interfaces;
-using Cal2.Core.Utility.Compress;
 
 
 namespace Cal2.DomainModel.TestConfiguration

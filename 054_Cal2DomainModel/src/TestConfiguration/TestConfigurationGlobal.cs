@@ -1,7 +1,6 @@
 using System;
 using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
-using Cal2.Core.DeviceAdapter;
 using Cal2.Util;
 
 

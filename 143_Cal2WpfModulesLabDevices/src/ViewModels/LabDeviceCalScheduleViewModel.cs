@@ -19,7 +19,6 @@ using System.ComponentModel.Composition;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Services.Interfaces;
 using System.Windows.Input;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel;

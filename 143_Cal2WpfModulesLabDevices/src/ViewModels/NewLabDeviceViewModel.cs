@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows;
 using Cal2.Wpf.Helpers;
 using Cal2.DomainModel;
-using Cal2.Windows.EventAggregation;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.LabDevices.Events;

@@ -10,7 +10,6 @@ using Cal2.Core;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Windows.Interfaces;
-using Cal2.Windows.Mvvm.Command;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

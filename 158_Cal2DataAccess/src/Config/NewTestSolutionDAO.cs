@@ -13,7 +13,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase;
-using Cal2Util = Cal2.Core.Cal2Util;
 using Cal2.Core;
 using Cal2Logger;
 using System.Data;

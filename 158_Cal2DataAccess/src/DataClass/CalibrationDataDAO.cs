@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using System.Collections.ObjectModel;
-using Cal2.Core.Utility;
 using Cal2.Core.Services;
 using System.Windows;
 using Cal2.Wpf.ModuleBase.Localization;

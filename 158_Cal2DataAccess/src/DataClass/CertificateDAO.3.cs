@@ -4,9 +4,6 @@ using System.Data.OleDb;
 using System.Collections.Generic;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.DomainModel.Calibration;
-using Cal2.Core.Server;
-using Cal2.Core.Models;
-using Cal2.Core.Reference;
 using Cal2.Core;
 using Cal2.Util;
 using System.Data.Objects;
@@ -21,7 +18,6 @@ using System.Data.Entity;
 using Cal2.Wpf.ModuleBase.Menus;
 using Cal2.Wpf.ModuleBase.Localization;
 
-using Cal2.Core.Models;
 using Cal2.ServiceRef.Client;
 using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
@@ -38,9 +34,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.CalibrationWebService;
 
-using Cal2.Core.ClientCache;
-using Cal2.Core.Reference.SynReference;
-using Cal2.Core.Login;
 
 using Cal2.TestAlgorithm.JJG52_1999;
 using Cal2.TestAlgorithm.JJG2038_2011;

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Data.Entity;
 using System.Linq;
-using Cal2.Core.ExceptionHelper;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.TestConfiguration;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data.Entity;
 using System.Linq;
-using Cal2.Core.ExceptionHelper;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.PresetData;
 using Cal2.DomainModel.TestConfiguration;

@@ -19,7 +19,6 @@ using Cal2.DomainModel.Uncertainty;
 using Cal2.DomainModel.UUTs;
 using Cal2.Metro;
 using Cal2.Util;
-using Cal2.Windows.Modularity;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Helpers;

@@ -7,8 +7,6 @@ using Cal2.Dongles.Client.Interfaces;
 using Cal2.Log;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Windows.Command;
-using Cal2.Windows.DataAccess;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;

@@ -7,7 +7,6 @@ using System.Windows;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Utilities;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 

@@ -10,7 +10,6 @@ using Cal2.Wpf.Modules.Settings.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Helpers;
 using Cal2.Windows.UI;
-using Cal2.Windows.Infrastructure;
 using Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.Wpf.Modules.Settings.Views

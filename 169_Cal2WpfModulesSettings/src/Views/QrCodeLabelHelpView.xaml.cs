@@ -4,7 +4,6 @@ using System.Windows.Controls;
 
 using Selbera.Domain;
 
-using Cal2.Windows.Infrastructure;
 using Cal2.Metro.Controls;
 using Cal2.Windows.UI;
 using Cal2.DomainModel.Common;

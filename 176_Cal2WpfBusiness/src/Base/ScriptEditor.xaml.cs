@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Microsoft.Win32;
-using Cal2.Core.Properties;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase.Scripts;
 using ICSharpCode.AvalonEdit.Search;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.Core.ObjectsManagement;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration;

@@ -1,7 +1,6 @@
 using Cal2.DataAccess;
 using Cal2.DataAccess.Product.Project;
 using Cal2.DomainModel;
-using Cal2.Windows.Helpers;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.CommonResx;

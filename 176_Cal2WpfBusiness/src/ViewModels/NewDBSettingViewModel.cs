@@ -13,7 +13,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.DataAccess;
-using Cal2.Core.DataRepositories;
 using Cal2.Core.Extensions;
 using Cal2.DomainModel;
 using Cal2.Core;

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Cal2.DataAccess.Config;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Threads;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Core.Services;

@@ -2,7 +2,6 @@
 using ACalMobileServer.Helper;
 using ACalMobileServer.Model;
 using Cal2.DomainModel.Common;
-using Cal2.Windows.Helpers;
 using Cal2.Wpf.ModuleBase;
 using System;
 using System.Collections;

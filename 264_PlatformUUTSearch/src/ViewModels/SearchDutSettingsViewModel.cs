@@ -1,4 +1,5 @@
-using Cal2.UserPlugs.UserPlugsBase.Mvvm;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 using System.Collections.Generic;
 using System.Linq;
 using Cal2.Wpf.ModuleBase;

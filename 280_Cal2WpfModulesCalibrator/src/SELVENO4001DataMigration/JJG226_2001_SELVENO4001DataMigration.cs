@@ -22,7 +22,6 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.SettingData;
 using Cal2.Wpf.Business.Calibrator;
-using Cal2.Core.Logger;
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
 {
     public class JJG226_2001_SELVENO4001DataMigration : ThermometerSELVENO4001DataMigration

@@ -15,9 +15,6 @@ using Cal2.DataAccess.Maintenance;
 
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.Core.Logger;
-using Cal2.Core.Misc;
-using Cal2.Core.List;
 using Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.HomePage.ViewModels

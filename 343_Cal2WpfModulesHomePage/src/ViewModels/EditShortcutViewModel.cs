@@ -17,11 +17,9 @@ using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain;
 using Cal2.DataAccess.Config;
 using Cal2.Core.Services;
-using Cal2.Core.Logger;
 using Cal2.Wpf.Business.Helper;
 using Cal2.DataAccess;
 using System.Windows;
-using Cal2.Core.List;
 using Cal2.DataAccess.Maintenance;
 
 namespace Cal2.Wpf.Modules.HomePage.ViewModels

@@ -5,7 +5,6 @@ using Cal2.DomainModel.Configuration;
 using Cal2.Metro.Controls;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Modules.HomePage.ShortCut;
-using Cal2.Windows.Events;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Events;

@@ -719,7 +719,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                 // and no error is shown.
                 if (!string.IsNullOrEmpty(dataProgramKey))
                 {
-                    if (!Cal2.Core.Services.ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgramKey, ref view))
+                    if (!Cal2.Core.Services.ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgramKey, out view))
                         return;
                     viewModel = view as Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataProgramViewModelBase;
 
@@ -763,7 +763,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataProgramViewModelBase viewModel = null;
             if (!string.IsNullOrEmpty(dataProgramKey))
             {
-                if (!Cal2.Core.Services.ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgramKey, ref view))
+                if (!Cal2.Core.Services.ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgramKey, out view))
                     return;
                 viewModel = view as Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataProgramViewModelBase;
 
@@ -802,7 +802,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataProgramViewModelBase viewModel = null;
             if (!string.IsNullOrEmpty(dataProgramKey))
             {
-                if (!Cal2.Core.Services.ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgramKey, ref view))
+                if (!Cal2.Core.Services.ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgramKey, out view))
                     return;
                 viewModel = view as Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataProgramViewModelBase;
 
@@ -833,7 +833,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                 Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataProgramViewModelBase viewModel = null;
                 if (!string.IsNullOrEmpty(dataProgramKey))
                 {
-                    if (!Cal2.Core.Services.ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgramKey, ref view))
+                    if (!Cal2.Core.Services.ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgramKey, out view))
                         return;
                     viewModel = view as Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataProgramViewModelBase;
 
@@ -874,7 +874,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                 Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataProgramViewModelBase viewModel = null;
                 if (!string.IsNullOrEmpty(dataProgramKey))
                 {
-                    if (!Cal2.Core.Services.ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgramKey, ref view))
+                    if (!Cal2.Core.Services.ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgramKey, out view))
                         return;
                     viewModel = view as Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataProgramViewModelBase;
 

@@ -29,7 +29,6 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using System.Windows;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Mvvm.Attributes;
 using System.Windows.Data;
 #endregion
 

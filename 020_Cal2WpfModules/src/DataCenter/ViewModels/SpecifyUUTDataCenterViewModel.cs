@@ -1,7 +1,7 @@
-using Cal2.Core.Configuration.File;
 using Cal2.Metrology.MetrologyLine;
 using Cal2.UserPlugs.Module.Common;
-using Cal2.UserPlugs.UserPlugsBase.Mvvm;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;

@@ -19,7 +19,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Windows.Controls;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.Profiles;
 using System.Windows.Controls;

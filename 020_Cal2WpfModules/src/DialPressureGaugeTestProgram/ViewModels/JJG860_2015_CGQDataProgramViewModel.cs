@@ -19,8 +19,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Windows.Configuration;
-using Cal2.Windows.Helpers;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Services;

@@ -11,7 +11,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.Accuracy;
 
-using Cal2.Core.Locales;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Util;
 using Cal2.Core.Services;

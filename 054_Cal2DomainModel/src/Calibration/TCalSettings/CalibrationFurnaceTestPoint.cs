@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Validation;
-using Cal2.Windows.Validation.Rules;
 
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Util;

@@ -135,7 +135,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _IsCheckReadingError; }
             set
             {
-                SetProperty<bool>(ref _IsCheckReadingError, value, "IsCheckReadingError");
+                SetPropertyValue<bool>(ref _IsCheckReadingError, value, "IsCheckReadingError");
             }
         }
         /// <summary>
@@ -147,7 +147,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _IsCheckHysteresisError; }
             set
             {
-                SetProperty<bool>(ref _IsCheckHysteresisError, value, "IsCheckHysteresisError");
+                SetPropertyValue<bool>(ref _IsCheckHysteresisError, value, "IsCheckHysteresisError");
             }
         }
 
@@ -160,7 +160,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _IsShowHysteresis; }
             set
             {
-                SetProperty<bool>(ref _IsShowHysteresis, value, "IsShowHysteresis");
+                SetPropertyValue<bool>(ref _IsShowHysteresis, value, "IsShowHysteresis");
             }
         }
 
@@ -173,7 +173,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _TestItemOfReadingError; }
             set
             {
-                if (SetProperty<CalibrationRecordTestItemStatus>(ref _TestItemOfReadingError, value, "TestItemOfReadingError", true))
+                if (SetPropertyValue<CalibrationRecordTestItemStatus>(ref _TestItemOfReadingError, value, "TestItemOfReadingError", true))
                 {
                     // If reading error is not tested, hysteresis cannot be tested either, because
                     // it uses the same points.
@@ -194,7 +194,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _TestItemOfHysteresisError; }
             set
             {
-                SetProperty<CalibrationRecordTestItemStatus>(ref _TestItemOfHysteresisError, value, "TestItemOfHysteresisError", true);
+                SetPropertyValue<CalibrationRecordTestItemStatus>(ref _TestItemOfHysteresisError, value, "TestItemOfHysteresisError", true);
             }
         }
 
@@ -207,7 +207,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _PressureData; }
             set
             {
-                SetProperty<ObservableCollection<RoundTripIPConvertersSetPointData>>(ref _PressureData, value, "PressureData");
+                SetPropertyValue<ObservableCollection<RoundTripIPConvertersSetPointData>>(ref _PressureData, value, "PressureData");
             }
         }
 
@@ -222,7 +222,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _GroupedTestDataList; }
             set
             {
-                SetProperty<ListCollectionView>(ref _GroupedTestDataList, value, "GroupedTestDataList");
+                SetPropertyValue<ListCollectionView>(ref _GroupedTestDataList, value, "GroupedTestDataList");
             }
         }
         /// <summary>
@@ -260,7 +260,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     // 0.2 / 80 × 100 = 0.25%.
                     this.MaxReadingErrorPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(info.OutputSignal.Up.P - info.OutputSignal.Down.P) * 100, 2, "%");
                 }
-                SetProperty<double>(ref _MaxReadingError, value, "MaxReadingError");
+                SetPropertyValue<double>(ref _MaxReadingError, value, "MaxReadingError");
             }
         }
 
@@ -268,14 +268,14 @@ namespace Cal2.DomainModel.Calibration.TestData
         public string MaxReadingErrorStr
         {
             get { return _MaxReadingErrorStr; }
-            set { SetProperty<string>(ref _MaxReadingErrorStr, value, "MaxReadingErrorStr"); }
+            set { SetPropertyValue<string>(ref _MaxReadingErrorStr, value, "MaxReadingErrorStr"); }
         }
 
         private string _MaxReadingErrorPercentStr;
         public string MaxReadingErrorPercentStr
         {
             get { return _MaxReadingErrorPercentStr; }
-            set { SetProperty<string>(ref _MaxReadingErrorPercentStr, value, "MaxReadingErrorPercentStr"); }
+            set { SetPropertyValue<string>(ref _MaxReadingErrorPercentStr, value, "MaxReadingErrorPercentStr"); }
         }
 
         /// <summary>
@@ -298,7 +298,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     MaxHysteresisErrorStr = DecimalDigitsRound.GetBindingValue(value, this.UUTDecimalDigits, info.GetOutputSignalUnit());
                     MaxHysteresisErrorPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(info.OutputSignal.Up.P - info.OutputSignal.Down.P) * 100, 2, "%");
                 }
-                SetProperty<double>(ref _MaxHysteresisError, value, "MaxHysteresisError");
+                SetPropertyValue<double>(ref _MaxHysteresisError, value, "MaxHysteresisError");
             }
         }
 
@@ -306,14 +306,14 @@ namespace Cal2.DomainModel.Calibration.TestData
         public string MaxHysteresisErrorStr
         {
             get { return _MaxHysteresisErrorStr; }
-            set { SetProperty<string>(ref _MaxHysteresisErrorStr, value, "MaxHysteresisErrorStr"); }
+            set { SetPropertyValue<string>(ref _MaxHysteresisErrorStr, value, "MaxHysteresisErrorStr"); }
         }
 
         private string _MaxHysteresisErrorPercentStr;
         public string MaxHysteresisErrorPercentStr
         {
             get { return _MaxHysteresisErrorPercentStr; }
-            set { SetProperty<string>(ref _MaxHysteresisErrorPercentStr, value, "MaxHysteresisErrorPercentStr"); }
+            set { SetPropertyValue<string>(ref _MaxHysteresisErrorPercentStr, value, "MaxHysteresisErrorPercentStr"); }
         }
 
 
@@ -340,7 +340,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     ToleranceOfReadingStr = string.Format("±{0}{1}", ((decimal)value).ToString(), info.GetOutputSignalUnit());
                     ToleranceOfReadingPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(info.OutputSignal.Up.P - info.OutputSignal.Down.P) * 100, 2, "%");
                 }
-                SetProperty<double>(ref _ToleranceOfReading, value, "ToleranceOfReading");
+                SetPropertyValue<double>(ref _ToleranceOfReading, value, "ToleranceOfReading");
             }
         }
 
@@ -348,14 +348,14 @@ namespace Cal2.DomainModel.Calibration.TestData
         public string ToleranceOfReadingStr
         {
             get { return _ToleranceOfReadingStr; }
-            set { SetProperty<string>(ref _ToleranceOfReadingStr, value, "ToleranceOfReadingStr"); }
+            set { SetPropertyValue<string>(ref _ToleranceOfReadingStr, value, "ToleranceOfReadingStr"); }
         }
 
         private string _ToleranceOfReadingPercentStr;
         public string ToleranceOfReadingPercentStr
         {
             get { return _ToleranceOfReadingPercentStr; }
-            set { SetProperty<string>(ref _ToleranceOfReadingPercentStr, value, "ToleranceOfReadingPercentStr"); }
+            set { SetPropertyValue<string>(ref _ToleranceOfReadingPercentStr, value, "ToleranceOfReadingPercentStr"); }
         }
 
         /// <summary>
@@ -378,20 +378,20 @@ namespace Cal2.DomainModel.Calibration.TestData
                     ToleranceOfHysteresisErrorStr = string.Format("{0}{1}", ((decimal)value).ToString(), info.GetOutputSignalUnit());
                     ToleranceOfHysteresisPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(info.OutputSignal.Up.P - info.OutputSignal.Down.P) * 100, 2, "%");
                 }
-                SetProperty<double>(ref _ToleranceOfHysteresisError, value, "ToleranceOfHysteresisError");
+                SetPropertyValue<double>(ref _ToleranceOfHysteresisError, value, "ToleranceOfHysteresisError");
             }
         }
         private string _ToleranceOfHysteresisErrorStr;
         public string ToleranceOfHysteresisErrorStr
         {
             get { return _ToleranceOfHysteresisErrorStr; }
-            set { SetProperty<string>(ref _ToleranceOfHysteresisErrorStr, value, "ToleranceOfHysteresisErrorStr"); }
+            set { SetPropertyValue<string>(ref _ToleranceOfHysteresisErrorStr, value, "ToleranceOfHysteresisErrorStr"); }
         }
         private string _ToleranceOfHysteresisPercentStr;
         public string ToleranceOfHysteresisPercentStr
         {
             get { return _ToleranceOfHysteresisPercentStr; }
-            set { SetProperty<string>(ref _ToleranceOfHysteresisPercentStr, value, "ToleranceOfHysteresisPercentStr"); }
+            set { SetPropertyValue<string>(ref _ToleranceOfHysteresisPercentStr, value, "ToleranceOfHysteresisPercentStr"); }
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ using System.Windows.Data;
 using System.Linq.Expressions;
 using NPOI.SS.Formula;
 using Cal2.Core;
-using Cal2.Core.COMM;
 using Cal2.Core.Services;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.TestConfiguration;

@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Core.Base;
 using Cal2.Core.Services;
 using Cal2.Util;
 using System.Collections.ObjectModel;

@@ -1,5 +1,4 @@
 using System;
-using Cal2.Core.Data;
 using Cal2.Core.Extensions;
 using Cal2.Core.Interfaces;
 using Cal2.MetrologyBase.Temperatures;

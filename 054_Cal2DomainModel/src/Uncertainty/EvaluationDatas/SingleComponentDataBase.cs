@@ -4,7 +4,6 @@ using System.Linq;
 using Cal2.Core.Services;
 using Cal2.Util;
 using Cal2.Util.Extensions;
-using Cal2.Windows.Data;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using System.Collections.ObjectModel;

@@ -5,7 +5,6 @@ using System.Text;
 using Cal2.Util;
 using Selbera.ExpressionCal;
 using Cal2.DomainModel.Uncertainty.Components;
-using Cal2.Core.DataSource;
 using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
 using Selbera.Coordinate;

@@ -20,7 +20,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.Wpf.Modules.LabDevices.Contracts;
 using Cal2.Wpf.Modules.LabDevices.View;
-using Cal2.Windows.Services.Interfaces;
 using Cal2.MetrologyBase.Accuracy;
 using Selbera.Domain.IntRange;
 using Selbera.Domain.Pressure;

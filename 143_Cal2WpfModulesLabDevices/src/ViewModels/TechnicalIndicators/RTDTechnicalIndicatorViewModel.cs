@@ -15,7 +15,6 @@ using Cal2.Core;
 using Cal2.Wpf.Modules.LabDevices.View;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.Modules.LabDevices.Contracts;
-using Cal2.Windows.Services.Interfaces;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
 {

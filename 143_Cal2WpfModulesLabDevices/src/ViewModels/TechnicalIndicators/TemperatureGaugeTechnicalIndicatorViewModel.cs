@@ -21,7 +21,6 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.Core;
 using Cal2.Wpf.Modules.LabDevices.Contracts;
 using Cal2.Wpf.Modules.LabDevices.View;
-using Cal2.Windows.Services.Interfaces;
 using System.Windows;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators

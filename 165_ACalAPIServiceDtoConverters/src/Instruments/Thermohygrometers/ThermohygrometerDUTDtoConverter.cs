@@ -14,7 +14,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Humiditys;
 using Selbera.ACal.Dto.Profiles.Thermohygrometers;
 using Selbera.ACal.Dto.Profiles.Thermohygrometers.Items;
-using Cal2.Core.Logging;
 
 namespace ACalAPIService.DtoConverters.Instruments.Thermohygrometers
 {

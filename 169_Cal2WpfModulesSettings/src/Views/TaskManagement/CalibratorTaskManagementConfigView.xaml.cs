@@ -6,7 +6,6 @@ using Microsoft.Practices.Unity;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro.Controls;
 using Cal2.Wpf.Business.Base;
-using Cal2.Windows.Infrastructure;
 using Cal2.Windows.UI;
 
 namespace Cal2.Wpf.Modules.Settings.Views.TaskManagement

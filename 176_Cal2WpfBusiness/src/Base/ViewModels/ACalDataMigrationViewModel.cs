@@ -7,7 +7,6 @@ using Cal2.UserPlugin.Comm.Shared;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Mvvm.Validation;
 using Cal2.Wpf.Business.Base.Helper;
 using Cal2.Wpf.Business.Base.Views;
 using Cal2.Wpf.Business.DataSync;

@@ -1,6 +1,5 @@
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
-using Cal2.Windows.Core;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;

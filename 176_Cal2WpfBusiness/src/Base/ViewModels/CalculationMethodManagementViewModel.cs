@@ -7,7 +7,6 @@ using Cal2.Wpf.Business.Base.Properties;
 using Cal2.Wpf.ModuleBase.Events;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
-using Cal2.Windows.Logging.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Services;
 using System;

@@ -9,7 +9,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
-using Cal2.Core.Core;
 using Cal2.Util;
 using System.Windows.Forms;
 using System.Diagnostics;

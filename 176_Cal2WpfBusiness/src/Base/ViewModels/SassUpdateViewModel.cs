@@ -7,7 +7,6 @@ using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Validation;
 using System;
 using System.Diagnostics;
 using System.Text;

@@ -14,7 +14,6 @@ using Cal2.DomainModel.Temperatures;
 using System.Windows.Input;
 using Cal2.Util;
 using System.Collections.ObjectModel;
-using Cal2.Core.I18N;
 using Cal2.DataAccess.QueryServer;
 
 

@@ -22,7 +22,6 @@ using Cal2.Wpf.ModuleBase.Result;
 using Cal2.Wpf.ModuleBase.SpaceModel;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Core.Observer;
 using Cal2.Util;
 using Cal2.Metro.Converters;
 

@@ -5,7 +5,6 @@ using Cal2.Windows.UI;
 using Cal2.Wpf.Business.Base.Controls;
 using Cal2.Temperatures;
 using Cal2.Temperatures.Objects.Calibrator;
-using Cal2.Core.Converter;
 
 namespace Cal2.Wpf.Business.Base.Views
 {

@@ -7,7 +7,6 @@ using Microsoft.Practices.Prism.Logging;
 
 using Cal2.Core;
 using System.Collections.ObjectModel;
-using Cal2.Windows.ViewModel;
 
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;

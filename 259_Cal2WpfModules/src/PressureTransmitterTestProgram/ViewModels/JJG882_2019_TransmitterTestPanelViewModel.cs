@@ -29,7 +29,6 @@ using System.Xml.Serialization;
 using Cal2.Wpf.Modules.PressureTransmitterTestProgram.Views;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Metro;
-using Cal2.Windows.Controls.DataGripView;
 using System.Windows.Controls;
 
 namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels

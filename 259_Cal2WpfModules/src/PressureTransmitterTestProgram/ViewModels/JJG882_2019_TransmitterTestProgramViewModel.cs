@@ -21,7 +21,6 @@ using Cal2.Wpf.Modules.PressureTransmitterTestProgram.Views;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Device.Base;
 using System.Windows;
-using Cal2.Windows.Controls;
 using Cal2.Wpf.Modules.DataCenter.Views;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;

@@ -137,7 +137,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                 if (!string.IsNullOrEmpty(dataProgram))
                 {
                     object viewModelObject = null;
-                    if (ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgram, ref viewModelObject) == true)
+                    if (ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgram, out viewModelObject) == true)
                     {
                         var dataprogramViewModelObject = viewModelObject as DataProgramViewModelBase;
                         if (dataprogramViewModelObject != null)
@@ -463,7 +463,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             if (!string.IsNullOrEmpty(dataProgram))
             {
                 object viewModelObject = null;
-                if (ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgram, ref viewModelObject) == true)
+                if (ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgram, out viewModelObject) == true)
                 {
                     var dataprogramViewModelObject = viewModelObject as DataProgramViewModelBase;
                     if (dataprogramViewModelObject != null)

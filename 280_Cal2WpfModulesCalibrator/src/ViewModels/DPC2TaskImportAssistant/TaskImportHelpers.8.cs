@@ -15,7 +15,6 @@ using Selbera.Domain;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Command;
 using Selbera.Comm.Core;
-using Cal2.Core.Extension;
 using Selbera.Comm.Common;
 using Cal2.Wpf.ModuleBase.TraceabilityBoxManagement;
 using Cal2.Device.TraceabilityBox;

@@ -12,7 +12,6 @@ using Cal2.Wpf.CommonResx.Common;
 using Cal2.Wpf.CommonResx.Resources;
 using Cal2.Util;
 using Cal2.Metro.Controls;
-using Cal2.Core.Message;
 using Cal2.Util.SN;
 
 using Cal2.Wpf.ModuleBase.Events;
@@ -42,7 +41,6 @@ using Cal2.DataAccess.ServiceServer;
 using Cal2.Device.Instrument;
 using Cal2.Util.Bags;
 using Cal2.DataAccess.Config;
-using Cal2.Core.Device.DeviceMessage;
 using Cal2.Device.TopLevelDevice;
 using Cal2.Device.Devices.PCB;
 using Cal2.MetrologyBase;

@@ -22,7 +22,6 @@ using ProcedureExecutor = Selbera.Comm.Devices.DPCEX.ProcedureExecutor;
 using Cal2.Wpf.ModuleBase.DPCCalSector;
 using Selbera.Comm.Devices.DPCEX_8051;
 using Cal2.Wpf.ModuleBase.Localization.Common;
-using Cal2.Windows.Authentication;
 using Cal2.Wpf.DataModels.Common;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant

@@ -32,7 +32,6 @@ using System.Windows.Threading;
 using Cal2.MetrologyBase.VerifyBase;
 
 using Cal2.Wpf.Common.HPCTask;
-using Cal2.Windows.Controls;
 using Cal2.Wpf.Controls;
 using Cal2.Wpf.Modules.Calibrator.Resources.CalibrationHelpers;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.ElectricalStandardCalibrator;

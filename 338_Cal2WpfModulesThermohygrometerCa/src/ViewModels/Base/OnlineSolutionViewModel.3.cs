@@ -28,7 +28,6 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
     using Cal2.MetrologyBase.Temperatures;
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Mvvm;
-    using Cal2.Windows.Mvvm.Input;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.ModuleBase.Localization;

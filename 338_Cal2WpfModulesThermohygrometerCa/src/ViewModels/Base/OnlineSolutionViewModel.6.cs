@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Cal2.Core;
-using Cal2.Core.ExtendMethod;
 using Cal2.DataAccess;
 using Cal2.Device.Base;
 using Cal2.DomainModel;

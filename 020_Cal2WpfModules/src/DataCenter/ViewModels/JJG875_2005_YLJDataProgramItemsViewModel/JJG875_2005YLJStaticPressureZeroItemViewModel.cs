@@ -20,7 +20,6 @@ using Cal2.Metro.Controls;
 using System.Windows;
 using Cal2.Wpf.Modules.DataCenter.ViewModels.DynamicDataDisplayViewModel;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.Core.Utils;
 using Microsoft.Win32;
 
 namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG875_2005_YLJDataProgramItemsViewModel

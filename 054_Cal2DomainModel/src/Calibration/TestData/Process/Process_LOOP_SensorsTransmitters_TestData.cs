@@ -18,7 +18,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using System.Windows;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel;
-using Cal2.Core.Tools;
 using Cal2.Device.Base;
 using Cal2.Metro;
 

@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows.Data;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Core.Services;
-using Cal2.Core.Helper;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;

@@ -1,4 +1,3 @@
-using Cal2.Core.Configuration.Profile;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Business.Test;
 using Cal2.MetrologyBase.Temperatures;

@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.TestPoints;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.Wpf.ModuleBase.Strings;
 using Cal2.Wpf.ModuleBase.Constants;
-using Cal2.Windows.Logging;
 using Selbera.Domain;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

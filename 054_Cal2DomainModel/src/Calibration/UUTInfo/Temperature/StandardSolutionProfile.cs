@@ -2,8 +2,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Core.Configuration.Profile;
-using Cal2.Core.Utils;
 using System;
 using System.Windows.Forms;
 using Cal2.MetrologyBase;

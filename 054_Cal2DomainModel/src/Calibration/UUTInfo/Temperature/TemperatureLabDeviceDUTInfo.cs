@@ -1,4 +1,3 @@
-using Cal2.Core.Configuration.Profile;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Configuration;
 using Cal2.DomainModel.TestConfiguration;

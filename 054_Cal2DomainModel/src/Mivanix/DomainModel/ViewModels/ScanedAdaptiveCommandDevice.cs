@@ -1,7 +1,6 @@
 using Cal2.Core.Interfaces;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Windows.Helpers;
 
 namespace Cal2.DomainModel.ViewModels
 {

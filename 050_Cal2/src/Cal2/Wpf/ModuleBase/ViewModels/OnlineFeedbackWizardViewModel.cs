@@ -8,7 +8,6 @@ namespace Cal2.Wpf.ModuleBase.ViewModels
     using Cal2.Plugins.Commands;
     using Cal2.Unity;
     using Cal2.Util;
-    using Cal2.Windows.Data;
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Mvvm;
     using Cal2.Wpf.CommonResx;

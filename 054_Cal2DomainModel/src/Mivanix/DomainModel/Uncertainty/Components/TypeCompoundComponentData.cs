@@ -11,7 +11,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Core.Interfaces;
 using Cal2.ExpressionCal;
-using Cal2.Windows.Models;
 using Newtonsoft.Json.Serialization;
 using Cal2.DomainModel;
 using System.Linq.Expressions;

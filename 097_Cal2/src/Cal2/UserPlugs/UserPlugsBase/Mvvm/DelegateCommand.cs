@@ -1,7 +1,8 @@
 using System;
 using System.Windows.Input;
+using Cal2.Windows.Interfaces;
 
-namespace Cal2.UserPlugs.UserPlugsBase.Mvvm
+namespace Cal2.Windows.Mvvm
 {
     /// <summary>
     /// Command wrapping a typed action with an optional predicate; a command built without a

@@ -1,10 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using System.Windows;
 
-namespace Cal2.UserPlugs.UserPlugsBase.Mvvm
+namespace Cal2.Windows.Mvvm
 {
     /// <summary>
     /// Base view model; the event starts with an empty handler so raising it needs no null check.
@@ -56,6 +57,12 @@ namespace Cal2.UserPlugs.UserPlugsBase.Mvvm
         PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
       }
 
+      protected void OnPropertyChanged(string propertyName)
+      {
+        InitProperyChangedEvent();
+        PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+      }
+
       protected bool SetPropertyValue<T>(ref T storageField, T newValue, Expression<Func<T>> propExpr)
       {
         return SetPropertyValue(ref storageField, newValue, propExpr, false);
@@ -75,7 +82,17 @@ namespace Cal2.UserPlugs.UserPlugsBase.Mvvm
         return true;
       }
 
-      protected bool SetPropertyValue<T>(ref T storageField, T newValue, string propertyName)
+      protected bool SetPropertyValue<T>(string propertyName, ref T storageField, T newValue)
+      {
+        return SetPropertyValue(ref storageField, newValue, propertyName, false);
+      }
+
+      protected bool SetPropertyValue<T>(Expression<Func<T>> propExpr, ref T storageField, T newValue)
+      {
+        return SetPropertyValue(ref storageField, newValue, propExpr, false);
+      }
+
+      protected bool SetPropertyValue<T>(ref T storageField, T newValue, [CallerMemberName] string propertyName = null)
       {
         return SetPropertyValue(ref storageField, newValue, propertyName, false);
       }

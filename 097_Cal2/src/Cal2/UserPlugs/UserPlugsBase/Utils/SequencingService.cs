@@ -1,8 +1,9 @@
-using Cal2.UserPlugs.UserPlugsBase.Interfaces;
+using Cal2.Core.Interfaces;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 
-namespace Cal2.UserPlugs.UserPlugsBase.Utils
+namespace Cal2.Core.Services
 {
     /// <summary>
     /// Numbers items in place and returns the same collection, so calls can be chained.
@@ -15,7 +16,7 @@ namespace Cal2.UserPlugs.UserPlugsBase.Utils
         /// <typeparam name="T"></typeparam>
         /// <param name="targetCollection"></param>
         /// <returns></returns>
-        public static ObservableCollection<T> SetCollectionSequence<T>(ObservableCollection<T> targetCollection) where T : ISequencedObject
+        public static ObservableCollection<T> SetCollectionSequence<T>(this ObservableCollection<T> targetCollection) where T : ISequencedObject
         {
             // One-based in enumeration order, e.g. three items get 1, 2, 3; an empty collection is
             // returned unchanged.
@@ -35,7 +36,7 @@ namespace Cal2.UserPlugs.UserPlugsBase.Utils
         /// <typeparam name="T"></typeparam>
         /// <param name="targetCollection"></param>
         /// <returns></returns>
-        public static ICollection<T> SetCollectionSequence<T>(ICollection<T> targetCollection) where T : ISequencedObject
+        public static ICollection<T> SetCollectionSequence<T>(this ICollection<T> targetCollection) where T : ISequencedObject
         {
             // Same one-based numbering as the ObservableCollection overload, following the
             // collection's own enumeration order.
@@ -47,6 +48,14 @@ namespace Cal2.UserPlugs.UserPlugsBase.Utils
                 sequence++;
             }
             return targetCollection;
+        }
+
+        /// <summary>
+        /// The items ordered by sequence number, highest first.
+        /// </summary>
+        public static IEnumerable<T> DescOrderBySequence<T>(IEnumerable<T> targetCollection) where T : ISequencedObject
+        {
+            return targetCollection.OrderByDescending(t => t.SequenceNumber);
         }
     }
 }

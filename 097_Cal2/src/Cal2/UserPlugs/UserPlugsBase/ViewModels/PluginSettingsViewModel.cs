@@ -3,7 +3,7 @@
 using System;
 using System.IO;
 using System.Windows;
-using Cal2.UserPlugs.UserPlugsBase.Mvvm;
+using Cal2.Windows.Mvvm;
 using IniParser.Model;
 using Cal2.UserPlugs.UserPlugsBase.Utils;
 

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.UserPlugs.UserPlugsBase.Mvvm;
+using Cal2.Windows.Mvvm;
 namespace Cal2.UserPlugs.UserPlugsBase.Controls
 {
     /// <summary>

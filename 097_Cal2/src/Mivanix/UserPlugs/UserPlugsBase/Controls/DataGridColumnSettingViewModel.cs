@@ -6,7 +6,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Cal2.UserPlugs.UserPlugsBase.Mvvm;
+using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 using Cal2.UserPlugs.UserPlugsBase.Views;
 namespace Cal2.UserPlugs.UserPlugsBase.Controls
 {

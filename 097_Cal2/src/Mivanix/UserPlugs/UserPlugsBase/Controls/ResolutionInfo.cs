@@ -1,5 +1,5 @@
 using System;
-using Cal2.UserPlugs.UserPlugsBase.Mvvm;
+using Cal2.Windows.Mvvm;
 
 namespace Cal2.UserPlugs.UserPlugsBase.Controls
 {

@@ -1,4 +1,4 @@
-namespace Cal2.UserPlugs.UserPlugsBase.Interfaces
+namespace Cal2.Core.Interfaces
 {
     /// <summary>
     /// Gives an object a mutable order number.

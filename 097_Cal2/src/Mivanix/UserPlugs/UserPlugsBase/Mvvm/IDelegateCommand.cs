@@ -1,6 +1,6 @@
 using System.Windows.Input;
 
-namespace Cal2.UserPlugs.UserPlugsBase.Mvvm
+namespace Cal2.Windows.Interfaces
 {
     /// <summary>
     /// Lets callers make bound controls query CanExecute again.

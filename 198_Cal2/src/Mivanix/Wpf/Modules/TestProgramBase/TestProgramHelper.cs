@@ -744,7 +744,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
             var testProgramKey = tpConfig.Configuration.TestProgramDefinition.TestProgram;
             // The test program key comes from the configuration's definition; if no view model is
             // registered under it, nothing opens and false is returned.
-            if (!ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(testProgramKey, ref testProgramObject)) return false;
+            if (!ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(testProgramKey, out testProgramObject)) return false;
             var tp = testProgramObject as TestProgramViewModelBase;
             tp.TestConfiguration = tpConfig;
 

@@ -6,7 +6,6 @@ using Selbera.ACal.Dto.Instruments.Pressures.Data;
 using Selbera.ACal.Dto.Instruments; 
 using MimeZo.Copilot.Messages;
 using Selbera.ACal.Dto.Profiles.Pressures;
-using Cal2.Core.Threading;
 using Cal2.Util;
 using System.IO;
 using static MimeZo.Copilot.Adapters.InstrumentAdapterBehaviorHelper;

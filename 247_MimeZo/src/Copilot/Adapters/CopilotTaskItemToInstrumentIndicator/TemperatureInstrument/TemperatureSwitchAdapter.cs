@@ -8,7 +8,6 @@ using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto.Instruments; 
 using MimeZo.Copilot.Messages;
-using Cal2.Core.Threading;
 using System.IO;
 using Selbera.ACal.Dto;
 using static MimeZo.Copilot.Adapters.InstrumentAdapterBehaviorHelper;

@@ -15,7 +15,6 @@ using MimeZo.Struts;
 using MimeZo.Util;
 using Cal2.Util;
 using System.IO;
-using Cal2.Core.Threading;
 using System.Runtime.CompilerServices;
 using Cal2.DomainModel.Common;
 using System.Collections.Concurrent;

@@ -263,7 +263,7 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
                 //通过检定程序界面查找数据的action，Name用来区分不同项目的检定，例如Thermocouple，如果Name相同的话可以合并显示
                 string proogramName = CalibrationTask.CalConfiguration.DataProcessorDefinition.DataProgram;
                 object DataProgram = null;
-                if (!ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(proogramName, ref DataProgram))
+                if (!ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(proogramName, out DataProgram))
                 {
                     return;
                 }

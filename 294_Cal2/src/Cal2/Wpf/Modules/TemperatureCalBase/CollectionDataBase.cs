@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using System.Windows;
-using Cal2.Core.Data.Log;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.DomainModel.CalibrationArchives.TemperatureArchive;
 

@@ -1,5 +1,4 @@
 using Cal2.Windows.UI;
-using Cal2.Windows.UI.ViewModel;
 using Cal2.Wpf.Modules.PressureControllerTestProgram;
 
 namespace Cal2.Wpf.Modules.PressureControllerTestProgram

@@ -1,5 +1,4 @@
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.UI.ViewModel;
 using Cal2.Windows.Interfaces;
 
 namespace Cal2.Wpf.Modules.PressureControllerTestProgram

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Device.Interfaces.TestPoints;
-using Cal2.Windows.Controls.Dialogs;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Models;
 using Cal2.Windows.Mvvm;
 

@@ -7,7 +7,6 @@ using Cal2.Wpf.Helpers.ViewModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Util;
 using Cal2.Core;
-using Cal2.Core.Frameworks.PubSubEvents;
 using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Events;

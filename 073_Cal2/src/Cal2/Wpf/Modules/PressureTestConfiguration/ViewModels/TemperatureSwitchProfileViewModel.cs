@@ -29,7 +29,6 @@ using Cal2.DomainModel.Calibration.Points.ProcessNew;
 using Cal2.DomainModel.Calibration.Points.ProcessNew.Base;
 using Cal2.Wpf.ModuleBase.Converter;
 using Cal2.Device.Base.Managers;
-using Cal2.Windows.Localization;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 {

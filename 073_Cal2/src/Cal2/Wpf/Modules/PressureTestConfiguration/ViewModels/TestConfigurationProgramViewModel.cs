@@ -1,5 +1,5 @@
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Windows.Mvvm.ViewModelConventions;
+using Cal2.Windows.Mvvm;
 using System.ComponentModel.Composition;
 using System.Security.Permissions;
 using Cal2.DataAccess;

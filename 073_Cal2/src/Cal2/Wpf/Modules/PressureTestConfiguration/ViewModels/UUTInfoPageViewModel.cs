@@ -12,7 +12,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Windows.Mvvm.ViewModelConventions;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 {

@@ -12,7 +12,6 @@ using Cal2.Windows.Mvvm;
 using System.Windows.Input;
 using Cal2.Windows.Interfaces;
 using System.Linq;
-using Cal2.Windows.Mvvm.ViewModelConventions;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 {

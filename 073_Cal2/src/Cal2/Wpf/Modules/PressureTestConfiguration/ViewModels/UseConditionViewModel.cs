@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
-using Cal2.Windows.Utility;
 using Cal2.Common;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Cal2.Windows.Utility;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Windows.UI;
 using Cal2.Wpf.Modules.PressureTestConfiguration.UI.Event;
@@ -9,8 +8,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.EquipmentInfo;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Common;
-using Cal2.Windows.UI.Event;
-using Cal2.Windows.Mvvm.Event;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views
 {

@@ -20,7 +20,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Utility;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.UUT.TemperatureUUTSelector;
 
-using Cal2.Windows.Utility;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows;
 

@@ -36,8 +36,6 @@ using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.Base;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Mvvm.Events;
-using Cal2.Windows.Util.Preferences;
 using Cal2.DomainModel.Common.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.StateMachine.Attribute;

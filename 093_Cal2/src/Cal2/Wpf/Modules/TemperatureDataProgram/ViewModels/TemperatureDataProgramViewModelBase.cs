@@ -22,7 +22,6 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.MetrologyBase;
     using Cal2.MetrologyBase.Temperatures;
     using Cal2.UserPlugs.UserPlugsBase;
-    using Cal2.Windows.ViewModel;
     using Cal2.Windows.Interfaces;
     using Cal2.DataAccess;
     using Cal2.DataAccess.Config;

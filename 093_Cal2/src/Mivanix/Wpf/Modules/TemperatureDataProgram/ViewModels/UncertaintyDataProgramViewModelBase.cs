@@ -3,8 +3,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Core.CustomPlug;  
-using Cal2.Core.Runtime;     
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ItemSummaryViewModel;
 using Cal2.Util;

@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.Core.Runtime;
 using Cal2.DataAccess.Resource;
 using Cal2.DomainModel.Calibration;
 using Cal2.Device.Base;

@@ -14,7 +14,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.Core;
 using Cal2.Windows;
-using Cal2.Windows.Interactivity;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces;
 using Cal2.Util;

@@ -23,8 +23,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Prism.Interactivity.InteractionRequest;
-using Cal2.Windows.WPF.Controls;
 using Newtonsoft.Json;
 
 namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels

@@ -1,5 +1,4 @@
 using Cal2.Core;
-using Cal2.Core.Helpers;
 using Cal2.Core.Services;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;

@@ -37,7 +37,6 @@ using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Core.Threading;
 using Cal2.Util;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.PressureRegulator;

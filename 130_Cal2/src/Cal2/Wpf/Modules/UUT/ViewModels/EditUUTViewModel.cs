@@ -35,7 +35,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Core.Extensions.TestProgramCombined;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Modules.BaseData;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Text;
-using Cal2.Core.Logging;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel;

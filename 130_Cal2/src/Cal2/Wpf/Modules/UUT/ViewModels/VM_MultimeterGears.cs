@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using Cal2.Core.Extensions;
-using Cal2.Core.Logging;
 using Cal2.DomainModel.Multimeter;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -32,7 +32,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Devices;
 using Cal2.Util;
 using Cal2.Core;
-using Cal2.Core.Log;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Events;
 using Cal2.Device.Interfaces;

@@ -17,7 +17,6 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Base.InstrumentRecognizer;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Cal2.Windows.Interactivity;
 using Cal2.Windows.Mvvm;
 using System;
 using System.Collections.ObjectModel;

@@ -5,7 +5,6 @@ using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
 
-using Cal2.Core.Exceptions;
 using Cal2.Core.Extensions;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;

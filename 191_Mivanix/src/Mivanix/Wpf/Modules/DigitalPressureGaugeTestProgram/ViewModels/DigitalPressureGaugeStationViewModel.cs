@@ -1,4 +1,3 @@
-using Cal2.Core.Collections;
 using Cal2.Core.Extensions;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;

@@ -18,7 +18,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestItem;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
-using Cal2.Core.Helper;
 using Cal2.Framework;
 using Cal2.Framework.MessageProvider;
 using Cal2.Framework.Mvvm;

@@ -30,7 +30,6 @@ using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Util;
 using Cal2.Util.Conversion;
 using Cal2.Util.Resources;
-using Cal2.Windows.Input;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.DataContext;

@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using Cal2.Core.Extensions;
-using Cal2.Core.Serialization;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.DtoConverters;
 using Cal2.DomainModel;

@@ -23,7 +23,6 @@ using Cal2.RegKit;
 using Cal2.Core;
 using Cal2.Core.Extensions;
 using Cal2.Core.Services;
-using Cal2.Core.AccessControl;
 using Cal2.Device.Interfaces.Process;
 using Cal2.Device.Interfaces.Base;
 using Cal2.DomainModel;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using Cal2.Core;
-using Cal2.Core.Configurations;
 using Cal2.Core.Extensions;
 
 using Cal2.DataAccess;

@@ -1326,7 +1326,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             // name, the method returns without a message.
             if (!string.IsNullOrEmpty(dataProgram))
             {
-                if (!ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgram, ref located))
+                if (!ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgram, out located))
                     return;
                 DataProgramViewModelBase dataProgramViewModel = located as DataProgramViewModelBase;
                 dataProgramViewModel.IsTestProgramEntry = true;

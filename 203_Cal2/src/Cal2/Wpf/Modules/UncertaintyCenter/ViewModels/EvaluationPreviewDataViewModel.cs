@@ -1,4 +1,3 @@
-using Cal2.Core.Helpers;
 using Cal2.Core.Services;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;

@@ -8,7 +8,6 @@ using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using System.Text;
 using LanguageHelper = Cal2.Wpf.ModuleBase.Localization.LanguageHelper;
 using System.ComponentModel.Composition;
-using Cal2.Windows.Helpers;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using System.Windows;

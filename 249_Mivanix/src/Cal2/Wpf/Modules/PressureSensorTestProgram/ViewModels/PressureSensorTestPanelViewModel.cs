@@ -16,7 +16,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Cal2.DataAccess;
 using Cal2.Windows;
-using Cal2.Windows.Behaviors.Controls;
 using System.Windows.Controls;
 using Cal2.Util;
 using System.Windows.Media;

@@ -21,8 +21,6 @@ using Cal2.MetrologyBase.MeasureValue;
 using Cal2.UserPlugin.ExtendMethod;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Mvvm.Command;
-using Cal2.Windows.Mvvm.Model;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.SetPoint;

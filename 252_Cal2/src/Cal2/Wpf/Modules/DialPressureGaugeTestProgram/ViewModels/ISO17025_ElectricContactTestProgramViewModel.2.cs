@@ -18,7 +18,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Windows.Data;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Modules;

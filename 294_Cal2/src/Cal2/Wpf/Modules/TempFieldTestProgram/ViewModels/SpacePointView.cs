@@ -7,7 +7,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Core.Data.Products;
 using Cal2.DomainModel.Calibration;
 
 namespace Cal2.Wpf.Modules.TempFieldTestProgram.ViewModels

@@ -24,7 +24,6 @@ using Cal2.DomainModel.Temperatures.TestConfiguration;
 using Cal2.Logger;
 using Cal2.RecurrentDays;
 using Cal2.Util;
-using Cal2.Windows.Messenger;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Helpers.Behaviours;
 using Cal2.Wpf.Helpers.Common;

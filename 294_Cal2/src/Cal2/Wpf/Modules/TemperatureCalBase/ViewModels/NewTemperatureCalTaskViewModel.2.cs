@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Cal2.Core.Extensions;
-using Cal2.Core.Interfaces.Base;
 using Cal2.Core.Services;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Autofac;

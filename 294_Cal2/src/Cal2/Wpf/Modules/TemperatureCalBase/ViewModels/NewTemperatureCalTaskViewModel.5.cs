@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
-using Cal2.Windows.Dialogs;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.DomainModel.Calibration;

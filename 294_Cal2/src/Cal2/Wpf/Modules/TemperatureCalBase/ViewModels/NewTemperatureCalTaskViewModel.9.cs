@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.PrismSupport.Decorates;
 using System.ComponentModel.Composition;
 using System.ComponentModel;
 using Cal2.Windows.Interfaces;

@@ -266,7 +266,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 IViewModelLocator viewModelLocator = ServiceLocator.Instance.Resolve<IViewModelLocator>();
                 // An unknown test program name ends here with false before any view model is
                 // added.
-                if (!viewModelLocator.TryLocate(testProgram, ref obj))
+                if (!viewModelLocator.TryLocate(testProgram, out obj))
                     return false;
 
                 // The located object is used as a temperature view model without a type check;

@@ -49,7 +49,6 @@ using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.DomainModel.CalibrationStandard;
 using Cal2.DomainModel.Calibration.BaseDataCalibration;
 using Cal2.Wpf.Modules.TemperatureCalBase.CalcuAloneTemperatureDeviation;
-using Cal2.Core.Parallels;
 using Selbera.XYTalk.ProtocolV1.Common.Modules.Web.SmsServerModule;
 using Cal2.Wpf.ModuleBase.Views;
 using LanguageHelper = Cal2.Wpf.ModuleBase.Localization.LanguageHelper;

@@ -1,10 +1,4 @@
 using System;
-using Cal2.Core.Dictionarys;
-using Cal2.Core.DTO.DataCollectProfileDto;
-using Cal2.Core.DTO.DictionarysDtos;
-using Cal2.Core.DTO.LabDeviceDto.TechnicalIndicatorDtos;
-using Cal2.Core.EntityFactorys.CommonEntityFactorys;
-using Cal2.Core.EntityFactorys.LabDeviceEntityFactorys.TechnicalIndicatorEntityFactorys;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.Dictionarys;
 using Cal2.Device.Base.Accessory;

@@ -12,8 +12,6 @@ using Cal2.Base;
 using Cal2.Calculation;
 using Cal2.ChartHelper;
 using Cal2.ChartHelper.ControlParams;
-using Cal2.Core.DataStatistics;
-using Cal2.Core.Views;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DtoConverters;
 using Cal2.Device.Base;

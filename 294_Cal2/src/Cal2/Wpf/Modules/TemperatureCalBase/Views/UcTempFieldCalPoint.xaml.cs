@@ -7,7 +7,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Logger;
 using Cal2.Device.Interfaces;
 using Selbera.Comm.Common.Interface;
-using Cal2.Core.UnitLibrary;
 using Cal2.DomainModel.Common;
 using Cal2.Device.Interfaces.LabDevice;
 using Cal2.DomainModel.Calibration;

@@ -12,7 +12,6 @@ using Cal2.Logger;
 using Cal2.Metro.UncertaintyCalculate;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Mvvm.Commands;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;

@@ -82,9 +82,6 @@ using Cal2.Wpf.ModuleBase.Adapter;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.View;
 using Cal2.Wpf.ModuleBase.ViewModel.Certificates;
-using Cal2.Windows.PrintBase;
-using Cal2.Windows.PrintBase.DataModel;
-using Cal2.Windows.PrintBase.Templates;
 using Cal2.Wpf.ModuleBase.ViewModel.PublicViewModel;
 
 using Cal2.Wpf.ModuleBase.Events;

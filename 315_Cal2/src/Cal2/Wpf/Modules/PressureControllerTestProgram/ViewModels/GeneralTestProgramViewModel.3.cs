@@ -15,7 +15,6 @@ using Cal2.Util;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Windows.Mvvm.UI;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.DomainModel.TestConfiguration;
 

@@ -41,11 +41,6 @@ using Cal2.Wpf.Modules.UUT;
 
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
-using Cal2.Windows.ViewModels;
-using Cal2.Windows.Navigation;
-using Cal2.Windows.Controls.Chart;
-using Cal2.Windows.Threading;
-using Cal2.Windows.Helpers;
 namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]

@@ -18,7 +18,6 @@ using Cal2.DomainModel.General;
 using Cal2.DomainModel.UUT;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
-using Cal2.Windows.UI.ViewModel;
 using Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels;
 
 namespace Cal2.Wpf.Modules.PressureControllerTestProgram.Views

@@ -11,7 +11,6 @@ using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Interfaces;
 using System.Windows;
-using Cal2.Windows.Providers;
 using Cal2.Util.Logger;
 using System.IO;
 

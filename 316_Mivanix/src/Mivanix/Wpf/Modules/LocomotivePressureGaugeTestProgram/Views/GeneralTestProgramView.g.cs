@@ -22,7 +22,6 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     using Cal2.Wpf.Modules.UUT.Views.Converter;
     using Cal2.Wpf.Modules.UUT.Views.Setting;
     using Cal2.Windows.UI;
-    using Cal2.Windows.UI.Media;
     using System;
     using System.Diagnostics;
     using System.Diagnostics.CodeAnalysis;

@@ -8,7 +8,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using Cal2.Core.Extensions;
-using Cal2.Core.Helpers;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
@@ -34,7 +33,6 @@ using Cal2.MetrologyBase.Standard.Pressure;
 using Cal2.UserPlugs.UserPlugsBase.Mvvm;
 using Cal2Logger;
 using Cal2.Wpf.Controls;
-using Cal2.Core.Utility;
 using Cal2.Metro;
 
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels

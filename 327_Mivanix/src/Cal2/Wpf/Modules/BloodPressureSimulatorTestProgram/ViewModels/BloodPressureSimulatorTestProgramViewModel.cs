@@ -14,7 +14,6 @@ using Cal2.Util;
 using Cal2.Util.Log;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Regions;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.Views;

@@ -1,5 +1,5 @@
 using System.Windows;
-using Cal2.UserPlugs.UserPlugsBase.Mvvm;
+using Cal2.Windows.Mvvm;
 using Cal2.Core.Extensions;
 
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels

@@ -12,7 +12,6 @@ using Cal2.MetrologyBase.MeasureValue;
 using Cal2.UserPlugin;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Mvvm.Messaging;
 using Cal2.Wpf.Helpers;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

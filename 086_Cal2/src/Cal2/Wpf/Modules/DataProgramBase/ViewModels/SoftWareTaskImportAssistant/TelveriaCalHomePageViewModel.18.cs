@@ -7,7 +7,6 @@ using Microsoft.Win32;
 using System.IO;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;
-using Cal2.Windows.PropertyChanged;
 using System.Windows;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.ModuleBase;

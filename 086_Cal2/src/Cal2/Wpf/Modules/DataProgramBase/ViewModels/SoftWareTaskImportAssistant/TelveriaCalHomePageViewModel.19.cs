@@ -31,7 +31,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
 using Cal2.Util.Crypto;
-using Cal2.Windows.Behaviors.OperatorCheck;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;

@@ -26,7 +26,6 @@ using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Windows.Files;
 using System;
 
 using Telveria.FW.Machine.ConST811;
@@ -35,7 +34,6 @@ using Telveria.FW.Cal;
 using Telveria.FW.BaseDAO;
 using Telveria.FW.Common;
 
-using Cal2.Windows.Dialog;
 #endregion
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant

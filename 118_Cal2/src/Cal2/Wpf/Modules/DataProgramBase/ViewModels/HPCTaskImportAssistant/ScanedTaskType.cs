@@ -6,7 +6,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 
     using Cal2.Windows.Mvvm;
     using Cal2.Windows.Interfaces;
-    using Cal2.Windows.Commands;
     using Cal2.Wpf.ModuleBase;
     /// <summary>
     /// One group of scanned tasks sharing a single instrument type, with a select-all box over its

@@ -7,7 +7,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 
     using Cal2.Windows.Mvvm;
     using Cal2.Windows.Interfaces;
-    using Cal2.Windows.Commands;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Service;
     using Cal2.Wpf.ModuleBase.Localization;

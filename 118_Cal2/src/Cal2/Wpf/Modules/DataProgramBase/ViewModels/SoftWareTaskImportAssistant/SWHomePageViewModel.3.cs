@@ -28,7 +28,6 @@ using Cal2.Wpf.Modules.DataProgramBase.Models;
 using Cal2.Wpf.Modules.DataProgramBase.Models.SoftWareTaskImportAssistant.UUTInfos;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Controls;
-using Cal2.Windows.Threading;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Modules.BaseData.Models;

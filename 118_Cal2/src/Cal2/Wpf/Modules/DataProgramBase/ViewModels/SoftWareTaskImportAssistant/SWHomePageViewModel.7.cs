@@ -13,7 +13,6 @@ using System.Linq;
 using System.Windows;
 using Selbera.IO.USB;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Command;
 using System.Data.SqlClient;
 using Cal2.DomainModel;
 using System.Windows.Threading;

@@ -1,4 +1,3 @@
-using Cal2.Core.Configuration;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
@@ -15,7 +14,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.UserPlugin;
 using Cal2.Util;
-using Cal2.Windows.Commands;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.BusinessAdvanced;
 using Cal2.Wpf.Helpers;

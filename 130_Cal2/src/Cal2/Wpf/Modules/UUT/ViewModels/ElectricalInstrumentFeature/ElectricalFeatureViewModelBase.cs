@@ -23,7 +23,6 @@ using Cal2.Core.Extensions;
 using Cal2.DomainModel.TestData;
 using Selbera.Sampler.Abstractions;
 using Cal2.Windows.Mvvm;
-using Cal2.Core.Common.Service.Main.Calibration;
 using Cal2.Metrologies.Electronics;
 using Cal2.Metrologies.Electronics.Constants;
 using Cal2.Wpf.Helpers.Common;

@@ -24,7 +24,6 @@ using Cal2.Wpf.Modules.UUT.Views.UUTWizard;
 using Cal2.Wpf.Modules.UUT.Views.UUTWizard.PressureGaugeFeature;
 using Cal2.Wpf.ViewModelsBase.Util;
 using Cal2.Windows.Interfaces;
-using Cal2.Windows.Ribbon;
 using System.Windows;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Windows.Mvvm;

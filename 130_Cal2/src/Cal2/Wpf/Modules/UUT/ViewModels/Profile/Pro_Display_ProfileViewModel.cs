@@ -3,7 +3,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.TTOptions;
-using Cal2.Core.Helper;
 using System.ComponentModel.DataAnnotations;
 using Cal2.Wpf.Modules.UUT.Models;
 using Cal2.DomainModel.Calibration.SetPointsGenerator;

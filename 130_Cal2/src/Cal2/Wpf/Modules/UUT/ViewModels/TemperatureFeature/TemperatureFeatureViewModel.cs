@@ -9,7 +9,6 @@ using Cal2.Util;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.ViewModels;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 
@@ -20,8 +19,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Windows.Controls;
-using Cal2.Windows.ViewModels.UUTHelpers;
 using Cal2.Wpf.Modules.UUT.Helpers.Temperatures;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.Business.Base.ViewModels;

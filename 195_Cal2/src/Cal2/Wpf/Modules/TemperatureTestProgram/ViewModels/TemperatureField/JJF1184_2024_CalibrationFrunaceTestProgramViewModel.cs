@@ -27,10 +27,8 @@ using Cal2.Util;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces;
-using Cal2.Windows.Application;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Helpers;
-using Cal2.Windows.Data.Validation;
 using Cal2.Wpf.ModuleBase.Events;
 using System.Windows.Controls;
 

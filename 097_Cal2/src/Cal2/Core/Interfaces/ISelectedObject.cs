@@ -1,0 +1,11 @@
+// Stand-in for the MVVM framework that is not in the first commit, written from its callers.
+namespace Cal2.Core.Interfaces
+{
+    /// <summary>
+    /// An item that can be selected in a list.
+    /// </summary>
+    public interface ISelectedObject
+    {
+        bool IsSelected { get; set; }
+    }
+}
