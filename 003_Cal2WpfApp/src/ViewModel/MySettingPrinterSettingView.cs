@@ -11,7 +11,7 @@ namespace Cal2.Wpf.App.ViewModel
     /// Edits the barcode and text positions of one printer model, loaded from and saved to the
     /// barcode maker config file.
     /// </summary>
-    public class MySettingPrinterSettingView : ViewModel
+    public class MySettingPrinterSettingView : Cal2.Windows.Mvvm.ViewModel
     {
         private string _title;
 

@@ -46,6 +46,14 @@ namespace Cal2.Core.Services
         }
 
         /// <summary>
+        /// Fills the [Import] members of an object created outside MEF.
+        /// </summary>
+        internal void SatisfyImports(object part)
+        {
+            _container.SatisfyImportsOnce(part);
+        }
+
+        /// <summary>
         /// The assemblies the catalog covers, in the order they were added.
         /// </summary>
         internal Assembly[] Assemblies

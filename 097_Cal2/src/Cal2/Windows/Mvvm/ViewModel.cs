@@ -8,9 +8,9 @@ namespace Cal2.Windows.Mvvm
 {
     /// <summary>
     /// View model base that a view (shown by the UI visualizer or by hand) can close through
-    /// CloseRequest. Every view model registers with the message mediator when it is created, so
-    /// its [MessageMediatorTarget] methods receive the messages sent under their keys, until it
-    /// is disposed.
+    /// CloseRequest. A view model registers with the message mediator when it is created (unless
+    /// told not to), so its [MessageMediatorTarget] methods receive the messages sent under their
+    /// keys, until it is disposed.
     /// </summary>
     [Serializable]
     public class ViewModel : SimpleViewModel, IDisposable
@@ -22,8 +22,26 @@ namespace Cal2.Windows.Mvvm
         public event EventHandler<CloseRequestEventArgs> CloseRequest;
 
         public ViewModel()
+            : this(true, false)
         {
-            Resolve<IMessageMediator>().Register(this);
+        }
+
+        public ViewModel(bool registerWithMessageMediator)
+            : this(registerWithMessageMediator, false)
+        {
+        }
+
+        /// <summary>
+        /// registerWithMessageMediator: whether the [MessageMediatorTarget] methods receive
+        /// messages; composeImports: whether the [Import] members are filled here, as MEF does for
+        /// a view model created through the locator.
+        /// </summary>
+        public ViewModel(bool registerWithMessageMediator, bool composeImports)
+        {
+            if (composeImports)
+                ServiceLocator.Instance.SatisfyImports(this);
+            if (registerWithMessageMediator)
+                Resolve<IMessageMediator>().Register(this);
         }
 
         /// <summary>

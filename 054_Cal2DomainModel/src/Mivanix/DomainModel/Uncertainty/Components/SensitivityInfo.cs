@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Linq.Expressions;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Mvvm.ViewModel;
 using System.Collections.ObjectModel;
 using Cal2.Core.Services;
 using Selbera.ExpressionCal;

@@ -2,7 +2,6 @@ using System;
 using System.Linq.Expressions;
 using Selbera.Domain.Core;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Mvvm.ViewModel;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Selbera.Domain.Core;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Mvvm.ViewModel;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.Core.Services;

@@ -18,7 +18,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Mvvm.ViewModel;
 using Cal2.Wpf.Modules.DataCenter.Entity;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.Modules.DataCenter.Views;
