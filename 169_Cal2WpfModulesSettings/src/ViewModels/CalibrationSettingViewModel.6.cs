@@ -6,8 +6,6 @@ using System.Windows;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Windows.Command;
-using Cal2.Windows.DataAccess;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro.Controls;
 using Cal2.Wpf.Business.Base;
-using Cal2.Windows.Infrastructure;
 using Cal2.Windows.UI;
 
 namespace Cal2.Wpf.Modules.Settings.Views.TaskManagement

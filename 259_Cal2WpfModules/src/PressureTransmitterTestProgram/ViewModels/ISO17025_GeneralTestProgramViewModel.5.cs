@@ -6,7 +6,6 @@ using System.Linq;
 
 using Cal2.Core;
 using System.Collections.ObjectModel;
-using Cal2.Windows.ViewModel;
 
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;

@@ -8,7 +8,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Metro;
 using Cal2.Util;
 using Cal2.Metro.Controls;
-using Cal2.Core.Message;
 
 using Cal2.Wpf.ModuleBase.Events;
 using Cal2.Wpf.ModuleBase.ViewModels.Account;
@@ -35,7 +34,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DataAccess;
 using Cal2.DataAccess.ServiceServer;
 using Cal2.DataAccess.Config;
-using Cal2.Core.Device.DeviceMessage;
 using Cal2.MetrologyBase;
 
 using Cal2.DomainModel.Account.BaseInfo;

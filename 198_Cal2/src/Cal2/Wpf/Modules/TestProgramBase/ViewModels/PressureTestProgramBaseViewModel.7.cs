@@ -26,7 +26,6 @@ using Cal2.MetrologyBase;
 using Cal2.TestSolutions.Cal2FlowChart;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Util;
-using Cal2.Windows.Input;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.DataContext;

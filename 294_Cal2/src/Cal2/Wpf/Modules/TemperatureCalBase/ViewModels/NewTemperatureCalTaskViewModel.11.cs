@@ -23,7 +23,6 @@ using Cal2.DataAccess;
 using Cal2.DomainModel.Temperatures.TestConfiguration;
 using Cal2.RecurrentDays;
 using Cal2.Util;
-using Cal2.Windows.Messenger;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Modules.BaseData.Servcie.Help;
 using Cal2.Wpf.Modules.BaseData.ViewModels;

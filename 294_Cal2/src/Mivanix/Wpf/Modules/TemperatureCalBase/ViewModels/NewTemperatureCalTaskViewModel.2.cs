@@ -10,7 +10,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.ViewModel;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Mvvm.Commands;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
