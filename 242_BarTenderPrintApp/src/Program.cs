@@ -169,7 +169,11 @@ namespace BarTenderPrintApp
             {
                 // Any other failure, including bad Base64 or a malformed XML file, writes its
                 // message to the result file and returns -1003.
-                File.WriteAllText(pd_output_file_name, ex.Message + ex.InnerException, Encoding.UTF8);
+                try
+                {
+                    File.WriteAllText(pd_output_file_name, ex.Message + ex.InnerException, Encoding.UTF8);
+                }
+                catch { }
                 return -1003;
             }
             finally

@@ -138,6 +138,7 @@ namespace BarTenderPrintApp
                     doc.StartPrint("", PrintOptionConstants.bpoHalfCut);
                     doc.PrintOut(1, PrintOptionConstants.bpoHalfCut);
                 }
+                doc.EndPrint();
 
                 // strError is always empty here, so a successful print leaves an empty result
                 // file.
@@ -146,7 +147,11 @@ namespace BarTenderPrintApp
             }
             catch (Exception ex)
             {
-                File.WriteAllText(strPrintFile, ex.Message + ex.InnerException, Encoding.UTF8);
+                try
+                {
+                    File.WriteAllText(strPrintFile, ex.Message + ex.InnerException, Encoding.UTF8);
+                }
+                catch { }
                 return (int)BCError.runError;
             }
             finally
