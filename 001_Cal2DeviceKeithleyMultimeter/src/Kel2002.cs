@@ -8,7 +8,6 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.Base.Multimeters;
 using Cal2.Device.KeithleyMultimeter;
 using Cal2.Device.Interfaces.Electrics;
-using Cal2.Device.Interfaces.FrontPanelKey;
 using Cal2.Exceptions;
 using Cal2.Device.Communications;
 using Cal2.MetrologyBase;
@@ -26,12 +25,13 @@ using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Interfaces.Base;
 using System.Threading;
-using Cal2.Device.Base.Usages;
 using Selbera.Comm.Data.Keithley.UnitInformation;
 using System.Net;
 using Selbera.Comm.Devices.Keithley20XX;
 using Selbera.Comm.Devices.Keithley20XX.Data;
 using Cal2.Device.Base.ErrorMessage;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Device.KeithleyMultimeter

@@ -19,7 +19,6 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
-using Cal2Logger;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
@@ -28,6 +27,11 @@ using Selbera.Comm.Devices.HP344XXA;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using CommSettings = Selbera.Comm.Core.CommSettings;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
+using Current = Cal2.MetrologyBase.Electricity.Current;
+using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
+using Unit = Selbera.Domain.Unit;
 
 #endregion
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Cal2.Device.Base;
-using Cal2.Device.Monitor;
 using Cal2.MetrologyBase;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces;
@@ -22,6 +21,7 @@ using Cal2.DomainModel;
 using Selbera.Domain.Mechanics;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Devices.FlukePG760X
 {

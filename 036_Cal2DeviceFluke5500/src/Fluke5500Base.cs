@@ -11,7 +11,6 @@ using Cal2.Exceptions;
 using Cal2.Infrastructure.ExtensionMethods;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2Logger;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -27,6 +26,7 @@ using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
 using Selbera.Infrastructure.UnitConverters;
 using Unit = Selbera.Domain.Unit;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Device.Fluke5500
 {

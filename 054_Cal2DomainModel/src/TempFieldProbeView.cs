@@ -4,13 +4,14 @@ using System.ComponentModel.DataAnnotations.Schema;
 using Cal2.Core.Interfaces;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.MetrologyBase;
-using Cal2.Utility;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain;
 using System.Linq.Expressions;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel
 {

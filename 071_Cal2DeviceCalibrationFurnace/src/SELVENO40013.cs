@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Base.DeviceService;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Communications;
 using Cal2.Device.Base.ErrorMessage;
@@ -17,6 +16,7 @@ using Selbera.Comm.Devices;
 using Selbera.Domain.ErrorLog;
 using Selbera.Comm.DataBuffers.ConSt;
 using Selbera.Domain.Thermology;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.CalibrationFurnace
 {

@@ -6,7 +6,6 @@ using System.Threading;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.Multimeters;
-using Cal2.Device.Base.MultiSwitches;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
@@ -21,18 +20,15 @@ using Selbera.Comm.Data.TAU;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.TAU;
 using Selbera.Domain.Thermology;
-using Cal2.Device.Base.Thermometers;
 using Cal2.Device.Interfaces.Temperatures;
-using Cal2.Device.Base.ChannelSelect;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.Device.Base.TempFieldTestDevice;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.Device.Base.Temperature;
 using Cal2.DomainModel.Common;
 using Cal2.Device.Interfaces.TempFieldTest;
-using Cal2.Device.Base.TempFieldTest;
 using Cal2.Device.Interfaces.Extends;
 using Cal2.MetrologyBase.TempFieldTest;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 
 namespace Cal2.Device.SOLTAFEN

@@ -17,10 +17,8 @@ using System.Net;
 using System.Xml.Serialization;
 using Cal2.Device.Base;
 using Cal2.Device.Base.DeviceInfo;
-using Cal2.Utility;
 using Cal2.ProcessorAttachment;
 using Selbera.Comm.Devices.SHIMADEN.Base;
-using Cal2.Log;
 using Cal2.Exceptions;
 using Cal2.Form;
 using Cal2.Device.Base.Attributes;
@@ -35,6 +33,7 @@ using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase.Humidities;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.SHIMADEN
 {

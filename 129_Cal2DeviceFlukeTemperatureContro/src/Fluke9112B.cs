@@ -1,11 +1,9 @@
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.DeviceInfo;
-using Cal2.Device.Base.ExceptionHelpers;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.Electrical;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
@@ -22,6 +20,8 @@ using Selbera.Comm.Devices.FlukeTemperatureController;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.FlukeTemperatureController
 {

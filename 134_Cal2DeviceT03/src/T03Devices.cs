@@ -2,13 +2,13 @@ using Selbera.Domain.Thermology;
 using Selbera.Drivers.DriverInstaller;
 using Selbera.Drivers.TCB;
 
-using Cal2.Device.T03.Hardware;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Cal2.Device.Interfaces.Base;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.T03
 {

@@ -4,11 +4,9 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Device.Base;
-using Cal2.Device.Base.DeviceFunctions;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.ErrorMessage;
 using Cal2.Device.Base.Multimeters;
-using Cal2.Device.Base.Temperatures;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
@@ -26,6 +24,9 @@ using Cal2.Device.Base.Attributes;
 using System.Collections.ObjectModel;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Device.CF55

@@ -1,6 +1,5 @@
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
-using Cal2.Device.Base.DeviceLockService;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Temperatures;
@@ -16,6 +15,8 @@ using System.Linq;
 using System.Threading;
 using Selbera.Domain;
 using Cal2.DomainModel;
+using TemperatureMultipexSwitch = Cal2.Device.Base.TemperatureMultipexSwitch;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Device.T01_U
 {

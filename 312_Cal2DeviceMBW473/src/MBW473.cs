@@ -8,7 +8,6 @@ using Selbera.Comm.Core;
 using Cal2.Device.Base;
 using Selbera.Comm.Devices;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Internal;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Exceptions;
@@ -17,6 +16,7 @@ using Cal2.MetrologyBase.Humiditys;
 using Selbera.Domain.Thermology;
 using Cal2.Device.Base.Attributes;
 using System.Collections.ObjectModel;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 
 namespace Cal2.Device.MBW473

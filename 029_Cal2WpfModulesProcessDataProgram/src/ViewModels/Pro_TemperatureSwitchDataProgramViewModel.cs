@@ -11,7 +11,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 using Selbera.Domain;
 using Cal2.Wpf.ModuleBase;
@@ -26,13 +26,12 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Metro.Localization;
-using Cal2.Util.SerializerHelper;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DataAccess.DataClass;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {

@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 
-using Microsoft.Practices.Unity;
 
 using Cal2.Models;
 using Cal2.Wpf.Business.Base;
@@ -10,7 +9,6 @@ using Cal2.Wpf.Modules.Settings.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Helpers;
 using Cal2.Windows.UI;
-using Cal2.Windows.Infrastructure;
 using Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.Wpf.Modules.Settings.Views

@@ -2,11 +2,9 @@ using AForge.Video.DirectShow;
 using Cal2.Device.Base;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.Logger;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.SpreadSheet.Formula.User;
 using Cal2.Util;
-using Cal2.Wpf.Metro.CommonControls;
 using CalroLix;
 using Newtonsoft.Json;
 using System;
@@ -20,14 +18,12 @@ using Cal2.Core;
 using Cal2.SpreadSheet.Utils;
 using Cal2.SpreadSheet.CertificateTemplate.CommentRules;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Base.Keyword;
 using System.Data.SqlClient;
 using Cal2.DataAccess;
 using System.Data;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Dongles.Client.Interfaces.Common;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.CommonResx.Resources;
 
 namespace Cal2.Wpf.Business.Helper
 {

@@ -8,17 +8,9 @@ using Cal2.Core;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base;
 using Cal2.Device.Base;
-using Cal2.Device.Base.SignalGenerator;
-using Cal2.Device.Base.DataAcquisition;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using GeneralInformation.Common;
-using Cal2.Device.Interfaces.Power;
-using Cal2.Device.Base.Power;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Interfaces.DataAcquisition;
-using Cal2.Device.Base.Temperatures;
-using Cal2.Device.Interfaces.TemperatureBath;
-using Cal2.Wpf.Helpers.CommonDialogs;
 using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase.UI;
 

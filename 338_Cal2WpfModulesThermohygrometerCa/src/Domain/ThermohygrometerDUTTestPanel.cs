@@ -6,7 +6,6 @@ using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Thermohygrometer;
-using Cal2.Device.Interfaces.UnivInput;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
@@ -19,7 +18,6 @@ using Cal2.MetrologyBase.Humiditys;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Extensions;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Authorization;
 using Cal2.Wpf.ModuleBase.Configuration;
@@ -42,6 +40,7 @@ using Selbera.DynamicDataDisplay.Controls.Points;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.UUTInfo.Thermohygrometer;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Setting;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
 {

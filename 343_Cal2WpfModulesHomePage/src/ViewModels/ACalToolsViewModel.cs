@@ -4,7 +4,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Modules.HomePage.ShortCut;
 using Cal2.Wpf.Business.BusinessLogic;
-using Cal2.Metro.Interfaces;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Security;
 using Cal2.Wpf.ModuleBase.Configuration;
@@ -15,9 +14,6 @@ using Cal2.DataAccess.Maintenance;
 
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.Core.Logger;
-using Cal2.Core.Misc;
-using Cal2.Core.List;
 using Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.HomePage.ViewModels

@@ -1,10 +1,8 @@
 using System;
-using Cal2.Core.Data;
 using Cal2.Core.Extensions;
 using Cal2.Core.Interfaces;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain;
-using Cal2.Devices.Shared;
 using Cal2.Windows.Mvvm;
 
 namespace Cal2.DomainModel.Calibration.Uncertainty

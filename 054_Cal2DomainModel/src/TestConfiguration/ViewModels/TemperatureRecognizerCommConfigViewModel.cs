@@ -10,7 +10,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2Logger;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -76,7 +75,7 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
 
         private ObservableCollection<string> _VideoCaptureAssemblyStrings = new ObservableCollection<string>()
         {
-            "Cal2.Device.Webcam.AForgeVideo.dll"
+            "Cal2.dll"
         };
         public ObservableCollection<string> VideoCaptureAssemblyStrings
         {

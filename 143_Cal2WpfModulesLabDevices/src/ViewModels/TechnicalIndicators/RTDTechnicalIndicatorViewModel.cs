@@ -4,7 +4,6 @@ using Cal2.UserPlugin;
 using Cal2.Device.Interfaces.Temperatures;
 using System.Xml;
 using Cal2.DataAccess;
-using Cal2.Metro.Temperatures;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.MetrologyBase.TechnicalIndicator;
@@ -15,7 +14,6 @@ using Cal2.Core;
 using Cal2.Wpf.Modules.LabDevices.View;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.Modules.LabDevices.Contracts;
-using Cal2.Windows.Services.Interfaces;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
 {

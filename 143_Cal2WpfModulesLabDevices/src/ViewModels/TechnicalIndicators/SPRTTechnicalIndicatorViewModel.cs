@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cal2.Device.Base.DeviceDriverHelper;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
@@ -18,6 +17,9 @@ using System.Linq;
 using Cal2.Device.Base.Attributes;
 using System.Windows;
 using Cal2.Wpf.ModuleBase.Device;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
 {

@@ -23,13 +23,15 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.PhysicalQuantity.World;
 
-using Cal2.Device.DeviceError;
 
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 
 

@@ -18,7 +18,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
     using System.Threading.Tasks;
     using System.Windows;
     using Microsoft.CSharp.RuntimeBinder;
-    using INIFile = Cal2.UserPlugs.UserPlugsBase.INIFile;
+    using INIFile = Cal2.Util.INIFile;
     using LogHelper = BrasaVo.Common.Utils.LogHelper;
 
     public partial class UserPluginHelper
@@ -327,9 +327,9 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
         #region LogHelper for UserPlugin 
         private static void InitializeLogHelper() {
             // level below debug  disable the logger  to increase the performance 
-            var logLevel = Cal2Logger.LogManager.GlobalThreshold;
+            var logLevel = NLog.LogManager.GlobalThreshold;
             // Pipe logging is on only when the global threshold is Debug or lower.
-            if (logLevel <= Cal2Logger.LogLevel.Debug) {
+            if (logLevel <= NLog.LogLevel.Debug) {
                 LogHelper.EnabledLog = true;
             } else {
                 LogHelper.EnabledLog = false;

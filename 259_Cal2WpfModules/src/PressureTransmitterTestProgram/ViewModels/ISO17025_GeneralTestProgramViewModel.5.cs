@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Text;
 using System.Linq;
 
-using Microsoft.Practices.Prism.Logging;
 
 using Cal2.Core;
 using System.Collections.ObjectModel;
-using Cal2.Windows.ViewModel;
 
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
@@ -37,13 +35,9 @@ using Cal2.Wpf.Modules.UUT.ViewModels;
 
 using System.Threading;
 using System.Windows;
-using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Controls;
 
-using Chart = Cal2Chart.Chart.ViewModels.Chart.ChartViewModelWithRangeSelector;
 
-using Cal2.Metro.Theme;
-using Cal2.Metro.Core;
 using Cal2.Util;
 
 using Cal2.Windows.Mvvm;

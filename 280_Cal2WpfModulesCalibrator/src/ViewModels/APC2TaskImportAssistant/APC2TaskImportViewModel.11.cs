@@ -19,7 +19,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
     using Cal2.Metro;
     using Cal2.MetrologyBase;
     using Cal2.Util;
-    using Cal2.Util.ValidationRules;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.Modules.CalibratorBase;
@@ -38,6 +37,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
     using Selbera.Comm.Devices.APC2.Task.Serialization.ManualSource;
     using Selbera.Comm.Devices.APC2.Task.Types;
     using Selbera.Domain;
+    using Unit = Selbera.Domain.Unit;
     #endregion
     public partial class APC2TaskImportViewModel : TaskImportBaseViewModel
     {

@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.UUTTest;
 using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
 using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
 using Cal2.DomainModel.Calibration.Device;
-using Cal2.Device.Interfaces.MasterDeivce;
 using Selbera.Comm.Devices.APC2.Task;
 using Cal2.MetrologyBase;
 using Cal2.Device.Base;
@@ -18,7 +17,6 @@ using Selbera.Comm.Devices.APC2.Task.Serialization;
 using Selbera.Comm.Core.Device;
 using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Common;
-using Cal2.Device.Interfaces.StdDevice;
 using Selbera.Comm.Devices.APC2.Task.DeviceOperation;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.SetPointData;
@@ -28,6 +26,7 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Settings;
 using Cal2.Util;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {

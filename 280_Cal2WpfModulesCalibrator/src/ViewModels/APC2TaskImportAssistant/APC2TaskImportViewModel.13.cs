@@ -34,7 +34,6 @@ using Cal2.DomainModel.Calibration.TestData.TemperatureCalibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData.TemperatureCalibration.PointData;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.ScaleConvert;
-using Cal2.Metro.Gauges;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.LabDevices;
@@ -61,6 +60,7 @@ using Selbera.Comm.Devices.APC2.Task.Types;
 using Selbera.Comm.Devices.APC2.Task.Xfers;
 using Selbera.Domain;
 using Selbera.Peripheral;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {

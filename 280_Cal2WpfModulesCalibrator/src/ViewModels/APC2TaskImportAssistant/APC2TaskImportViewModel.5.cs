@@ -14,7 +14,6 @@ using Cal2.DataAccess.Config;
 using Selbera.Comm.Devices.APC2.Task.Serialization;
 using Cal2.Util;
 using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-using Cal2Logger;
 using Selbera.Comm.Devices.APC2;
 using Cal2.DomainModel.Calibration;
 using Cal2.MetrologyBase;
@@ -24,6 +23,8 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Selbera.Domain;
 using Cal2.Wpf.ModuleBase.Localization;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {

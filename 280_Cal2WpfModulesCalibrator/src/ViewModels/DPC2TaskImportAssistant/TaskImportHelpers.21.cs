@@ -18,14 +18,11 @@ using System.Linq;
 using System.Windows;
 using Selbera.Domain;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Interfaces.ThermometryBase.Sensors;
-using Cal2.Device.Interfaces.ThermometryBase.TechnicalIndicator;
 using Cal2.MetrologyBase.Conversions;
 using Cal2.MetrologyBase.Factories;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Measurings;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.Util.Conversions;
 using Cal2.Wpf.Common.Resources;
 using Unit = Cal2.MetrologyBase.Unit;
 

@@ -15,13 +15,10 @@ using Selbera.Domain;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Command;
 using Selbera.Comm.Core;
-using Cal2.Core.Extension;
 using Selbera.Comm.Common;
 using Cal2.Wpf.ModuleBase.TraceabilityBoxManagement;
-using Cal2.Device.TraceabilityBox;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.Device.Instrument;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.SetPointData;
@@ -39,7 +36,6 @@ using Selbera.Domain.Helpers;
 using Cal2.DomainModel.Personnel;
 using Cal2.DataAccess;
 using Cal2.DomainModel.Calibration.TestPoint;
-using Cal2.Device.UUT;
 using System.Windows;
 using Cal2.DomainModel.Calibration.UUTInfo.Calibrator;
 using Cal2.DomainModel.Calibration.UUTInfo.Common.Pressure;
@@ -52,6 +48,7 @@ using Cal2.DomainModel.Calibration.UUTInfo.Annunciator;
 using Cal2.DomainModel.Calibration.UUTInfo.Valve;
 using Cal2.DomainModel.Calibration.UUTInfo.Contact;
 using Selbera.Comm.Devices.DPCEX;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {

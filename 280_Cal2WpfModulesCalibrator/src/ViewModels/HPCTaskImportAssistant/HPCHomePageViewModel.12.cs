@@ -18,7 +18,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Comm.Devices;
-using Infragistics.Windows.DataPresenter;
 using Cal2.DomainModel.Calibration.Execution;
 using Cal2.Wpf.Common;
 using Cal2.MetrologyBase;
@@ -32,7 +31,6 @@ using System.Windows.Threading;
 using Cal2.MetrologyBase.VerifyBase;
 
 using Cal2.Wpf.Common.HPCTask;
-using Cal2.Windows.Controls;
 using Cal2.Wpf.Controls;
 using Cal2.Wpf.Modules.Calibrator.Resources.CalibrationHelpers;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.ElectricalStandardCalibrator;

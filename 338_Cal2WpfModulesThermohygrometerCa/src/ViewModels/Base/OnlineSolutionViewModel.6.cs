@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Cal2.Core;
-using Cal2.Core.ExtendMethod;
 using Cal2.DataAccess;
 using Cal2.Device.Base;
 using Cal2.DomainModel;
@@ -22,10 +21,8 @@ using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Thermology;
 using Selbera.ACal.Dto;
 using Selbera.Comm.Common;
-using Cal2.Device.Base.Multimeters.MeasuringStrategies;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Device.Base.Humidity;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
 {

@@ -9,9 +9,10 @@ using Cal2.DomainModel.Calibration.CalibrationData.Temperatures;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.Calibration.DataCollection;
 using Cal2.Device.Interfaces;
-using Cal2.Device.SignalDevices;
 using Cal2.IocConfig;
 using System.Xml.Serialization;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -18,7 +18,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using System.Windows;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel;
-using Cal2.Core.Tools;
 using Cal2.Device.Base;
 using Cal2.Metro;
 
@@ -790,7 +789,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 chartPoint.ErrorPercent = APointData.AscReadingErrorPercent; 
                                 chartPoint.Tolerance = testData.ToleranceOfBase;
                                 chartPoint.DecimalDigits = testData.UUTDecimalDigits;
-                                chartPoint.Stroke = Stroke.First;
+                                chartPoint.Stroke = Stroke.Up;
                                 chartPointList.Add(chartPoint);
                             }
                         }
@@ -814,7 +813,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                  
                                 chartPoint.Tolerance = testData.ToleranceOfBase;
                                 chartPoint.DecimalDigits = testData.UUTDecimalDigits;
-                                chartPoint.Stroke = Stroke.Second;
+                                chartPoint.Stroke = Stroke.Down;
                                 chartPointList.Add(chartPoint);
                             }
                         }

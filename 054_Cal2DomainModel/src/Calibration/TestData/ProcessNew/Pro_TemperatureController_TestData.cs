@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using Cal2.Core.Services;
 using Cal2.Util;
 using Cal2.MetrologyBase;
-using Cal2.Devices.Metrology.ProcessInstrument;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.SetPointData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
@@ -16,12 +15,9 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Util.Common;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Util.xSimpleConverter;
 using Cal2Chart;
-using C = Cal2Chart;
 using Cal2Chart.Helper;
 
 namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
@@ -811,7 +807,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                     chartpoint.ErrorPercent = tc.AscReadingErrorPercent;
                                     chartpoint.Tolerance = testData.ToleranceOfReading;
                                     chartpoint.DecimalDigits = testData.UUTDecimalDigits;
-                                    chartpoint.Stroke = Stroke.Asc ;
+                                    chartpoint.Stroke = Stroke.Up ;
                                     ChartPointList.Add(chartpoint);
                                 }
                             }
@@ -836,7 +832,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                     chartpoint.ErrorPercent = tc.DescReadingErrorPencent;
                                     chartpoint.Tolerance = testData.ToleranceOfReading;
                                     chartpoint.DecimalDigits = testData.UUTDecimalDigits;
-                                    chartpoint.Stroke = Stroke.Desc ;
+                                    chartpoint.Stroke = Stroke.Down ;
                                     ChartPointList.Add(chartpoint);
                                 }
                             }

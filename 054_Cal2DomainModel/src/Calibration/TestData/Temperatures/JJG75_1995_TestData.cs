@@ -19,7 +19,6 @@ using Cal2.MetrologyBase.Accuracy;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Metrology.SQL.EF;
-using Cal2.Utils;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.ExpressionCal;
 using Selbera.Comm.Common.Extentions;
@@ -28,8 +27,8 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature.OldCustomProfiles;
 using Cal2.DomainModel.Uncertainty;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
-using Cal2.Metro.Logging;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

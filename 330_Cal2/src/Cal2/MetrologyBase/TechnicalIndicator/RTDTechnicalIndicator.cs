@@ -2,7 +2,6 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.Temperatures.Conversions.Arguments;
-using Cal2.Util.IO;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System;
@@ -14,6 +13,8 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator
 {
+    using Unit = Selbera.Domain.Unit;
+
     /// <summary>
     /// Resistance thermometer described by R0 and the a, b, c coefficients, with the resistance
     /// signal in ohms.

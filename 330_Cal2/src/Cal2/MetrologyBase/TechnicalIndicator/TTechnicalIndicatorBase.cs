@@ -1,5 +1,4 @@
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Util.IO;
 using System;
 using System.Xml.Serialization;
 using Selbera.Domain.Thermology;
@@ -8,6 +7,9 @@ using Cal2.Windows.Mvvm;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator
 {
+    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+    using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+
     /// <summary>
     /// The XmlInclude attributes let XmlSerializer handle the Temperature and TemperatureRange
     /// values held by these properties.

@@ -1,8 +1,6 @@
-using Cal2.MetrologyBase.Properties;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.Temperatures.Conversions.Arguments;
-using Cal2.Util.IO;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System;
@@ -14,6 +12,9 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.MetrologyBase.TechnicalIndicator
 {
+    using Unit = Selbera.Domain.Unit;
+    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+
     [Serializable]
     public class ThermistorThermometerIndicator : TSensorTechnicalIndicator
     {

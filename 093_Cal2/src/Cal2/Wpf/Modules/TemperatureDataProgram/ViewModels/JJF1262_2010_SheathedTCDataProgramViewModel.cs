@@ -13,7 +13,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestProperty;
 using Cal2.DomainModel.Calibration.TestProperty.Temperatures;
  
-using Cal2.Wpf.Helpers.Behaviors;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -34,8 +33,8 @@ using Cal2.Wpf.Business.DapperDataAccess;
 using Cal2.Wpf.Common;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
  
-using Cal2Chart.DynamicDataDisplay.Charts;
-using Cal2Chart.DynamicDataDisplay.Charts.Shapes;
+using Microsoft.Research.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts.Shapes;
 using Cal2Chart.Helper;
  
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
@@ -369,7 +368,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             this.MinVerticalRange = new Range<double>(tempRate.Min * 2.2, tempRate.Max * 2.2);
             this.MaxVerticalRange = new Range<double>(tempRate.Min * 2.2, tempRate.Max * 2.2);
  
-            this.ChartVerticalAxisType = VerticalAxisType.Custom;
+            this.ChartVerticalAxisType = VerticalAxisType.Value;
         }
     }
 }

@@ -22,7 +22,6 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.MetrologyBase;
     using Cal2.MetrologyBase.Temperatures;
     using Cal2.UserPlugs.UserPlugsBase;
-    using Cal2.Windows.ViewModel;
     using Cal2.Windows.Interfaces;
     using Cal2.DataAccess;
     using Cal2.DataAccess.Config;
@@ -46,7 +45,6 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.DomainModel.Calibration.CalibrationPoint;
     using Cal2.DomainModel.Temperatures;
     
-    using Cal2.Wpf.Helpers.CalStep;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Behavior;
     using Cal2.Wpf.ModuleBase.Localization;
@@ -70,6 +68,8 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Selbera.Domain;
     using Selbera.Domain.Thermology;
     using Cal2.Wpf.Business.Base.ViewModels;
+    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+    using Unit = Selbera.Domain.Unit;
 
 
     public abstract class TemperatureDataProgramViewModelBase : DataProgramViewModelBase

@@ -8,7 +8,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Device.Base.AutoCamera;
     using Cal2.Device.Base.InstrumentRecognizer;
     using Cal2.Device.Interfaces.Base;
-    using Cal2.Device.Interfaces.Base.DongleLicense;
     using Cal2.Device.Interfaces.InstrumentRecognizer;
     using Cal2.Device.Interfaces.Pressure;
     using Cal2.DomainModel;
@@ -38,11 +37,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical;
     using Cal2.Wpf.Modules.TestProgramBase.Views;
     using Cal2.Wpf.Modules.TestProgramBase.Views.Windows;
-    using Cal2Logger;
     using CalneVia.Windows.Drawing;
     using CalneVia.Windows.Media.Imaging;
     using CalneVia.Windows.Media.Imaging.RenderTargetBitmapEx;
-    using Microsoft.Expression.Drawing.Core;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

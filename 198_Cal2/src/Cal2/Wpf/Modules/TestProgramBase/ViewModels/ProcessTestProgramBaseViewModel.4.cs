@@ -11,7 +11,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.DataAccess;
     using Cal2.DataAccess.DataClass;
     using Cal2.Device.Base;
-    using Cal2.Device.Interfaces.Common;
     using Cal2.Device.Interfaces.Pressure;
     using Cal2.DomainModel;
     using Cal2.DomainModel.Calibration;
@@ -28,11 +27,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Wpf.Business.Base;
     using Cal2.Wpf.Business.Base.ViewModels;
     using Cal2.Wpf.Business.Helper;
-    using Cal2.Wpf.Helpers.HardwareUI;
-    using Cal2.Wpf.Helpers.Messenger;
-    using Cal2.Wpf.Helpers.Navigation;
-    using Cal2.Wpf.Helpers.ViewModel;
-    using Cal2.Wpf.Helpers.Visual;
     using Cal2.Wpf.Modules.TestSolutions.Controls;
     using Cal2.Wpf.Modules.TestSolutions.NavigationRequests;
     using Cal2.Wpf.ModuleBase;
@@ -42,6 +36,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Wpf.ModuleBase.ModuleInitialization;
     using Selbera.Domain;
     using Selbera.Domain.Thermology;
+    using Unit = Selbera.Domain.Unit;
 
     public abstract partial class ProcessTestProgramBaseViewModel : TestProgramViewModelBase
     {

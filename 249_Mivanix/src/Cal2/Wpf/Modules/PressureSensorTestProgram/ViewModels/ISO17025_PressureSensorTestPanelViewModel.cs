@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Selbera.Domain;
 using TdapDC.Winform;
-using Cal2.Device.Interfaces.Device.GeneralMultimeter;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
@@ -15,14 +14,13 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Threading;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Helpers;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2Chart.DynamicDataDisplay.Charts;
-using Cal2Chart.DynamicDataDisplay.DataSources;
+using Microsoft.Research.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.DataSources;
 using Cal2Chart.Helper;
 using Cal2.Wpf.ModuleBase.Configuration;
 using System.Text;
@@ -30,6 +28,8 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Device;
 using Cal2.MetrologyBase;
 using Cal2.Device.Interfaces.Base;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
 {

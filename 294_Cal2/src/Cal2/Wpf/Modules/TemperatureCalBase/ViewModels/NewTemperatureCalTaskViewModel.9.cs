@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.PrismSupport.Decorates;
 using System.ComponentModel.Composition;
 using System.ComponentModel;
 using Cal2.Windows.Interfaces;
@@ -31,10 +30,10 @@ using ALauncher;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Metro;
-using Cal2.Wpf.Helpers.Converters.Unit;
 using Cal2.Device.Base;
 using Selbera.Domain;
 using Cal2.DataAccess.DataClass.Calibration;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

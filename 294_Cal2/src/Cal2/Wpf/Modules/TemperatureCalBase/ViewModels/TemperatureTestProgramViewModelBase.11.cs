@@ -23,7 +23,6 @@ using Cal2.DomainModel.Device.DCDevice;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestItem;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Metro.Uncertainty;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.SpaceModel.Devices.Interfaces.Base;
@@ -42,8 +41,10 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Views.Dialog;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
-using Cal2Logger;
 using System.Diagnostics;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -4,7 +4,6 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using Cal2.Device.Interfaces.Temperatures;
-using Cal2.Devices.TDAP.Device;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
@@ -19,6 +18,7 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Helper;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.Dashboard.DataCollectorMethod;
 using Selbera.Domain;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels {
 	/// <summary>

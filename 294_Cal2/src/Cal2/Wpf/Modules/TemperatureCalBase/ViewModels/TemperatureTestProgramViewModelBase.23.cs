@@ -1,16 +1,7 @@
 using System;
-using Cal2.Core.Dictionarys;
-using Cal2.Core.DTO.DataCollectProfileDto;
-using Cal2.Core.DTO.DictionarysDtos;
-using Cal2.Core.DTO.LabDeviceDto.TechnicalIndicatorDtos;
-using Cal2.Core.EntityFactorys.CommonEntityFactorys;
-using Cal2.Core.EntityFactorys.LabDeviceEntityFactorys.TechnicalIndicatorEntityFactorys;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.Dictionarys;
-using Cal2.Device.Base.Accessory;
-using Cal2.Device.Base.Common;
 using Cal2.Device.Base.Multimeters;
-using Cal2.Device.Base.Temperatures;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Electrics;
@@ -25,7 +16,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.SpaceModel;
 using Cal2.Util;
-using Cal2.Util.Container;
 using Cal2.Device.Interfaces.Environment;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Selbera.Domain.Electricity;
@@ -33,6 +23,7 @@ using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using System.Threading;
 using Selbera.Domain;
 using Cal2;
+using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

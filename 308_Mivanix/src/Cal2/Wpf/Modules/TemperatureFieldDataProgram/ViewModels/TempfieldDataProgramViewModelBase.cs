@@ -72,19 +72,14 @@ using Cal2.DataAccess.DataClass.UUTRepeatability;
 using Cal2.DataAccess.DataClass.UUTReproducibility;
 using Cal2.DataAccess.DataClass.UUTEvaluateMethods;
 
-using Cal2.Metro.Excel;
 
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Logging;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Adapter;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.View;
 using Cal2.Wpf.ModuleBase.ViewModel.Certificates;
-using Cal2.Windows.PrintBase;
-using Cal2.Windows.PrintBase.DataModel;
-using Cal2.Windows.PrintBase.Templates;
 using Cal2.Wpf.ModuleBase.ViewModel.PublicViewModel;
 
 using Cal2.Wpf.ModuleBase.Events;
@@ -121,6 +116,7 @@ using Cal2.Core.Services;
 using Selbera.Domain.Thermology;
 using Selbera.Domain;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.ViewModels
 {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Windows;
 
 using Cal2.Util;
-using Cal2.Logger;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
@@ -18,12 +17,10 @@ using Cal2.DomainModel.DomainService;
 using Cal2.DomainModel.DomainService.DataAccess;
 using Cal2.DomainModel.DomainService.Objects;
 
-using Cal2.Device.PressureController;
 using Cal2.DomainModel.Device.PressureController;
 using Cal2.DomainModel.Calibration.UUT;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Helpers.Converters;
 using Cal2.Wpf.Modules.TestProgramBase.Calibrator.Control.PC.Configuration;
 
 using Cal2.Wpf.Helpers;
@@ -41,11 +38,6 @@ using Cal2.Wpf.Modules.UUT;
 
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
-using Cal2.Windows.ViewModels;
-using Cal2.Windows.Navigation;
-using Cal2.Windows.Controls.Chart;
-using Cal2.Windows.Threading;
-using Cal2.Windows.Helpers;
 namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]

@@ -1,4 +1,3 @@
-using Cal2.Core.Configuration;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
@@ -15,11 +14,9 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.UserPlugin;
 using Cal2.Util;
-using Cal2.Windows.Commands;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.BusinessAdvanced;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.PrintReport;
 using Cal2.Wpf.LabDevices.Controls;
 using Cal2.Wpf.LabDevices.ViewModels;
 using Cal2.Wpf.ModuleBase;

@@ -10,7 +10,6 @@ using Cal2.Device.Base;
 using Cal2.Device;
 using Cal2.DomainModel.Message;
 using System.Resources;
-using Cal2.Wpf.CommonResx.Properties;
 using Cal2.DomainModel.Config;
 using Cal2.DomainModel.Calibration;
 using Cal2.DataAccess.Helpers;
@@ -23,13 +22,10 @@ using Cal2.Core.Extensions;
 using Cal2.DomainModel.TestData;
 using Selbera.Sampler.Abstractions;
 using Cal2.Windows.Mvvm;
-using Cal2.Core.Common.Service.Main.Calibration;
 using Cal2.Metrologies.Electronics;
 using Cal2.Metrologies.Electronics.Constants;
-using Cal2.Wpf.Helpers.Common;
 using Cal2.Wpf.Business.TestDataConverter;
 using Cal2.Wpf.Business.Base;
-using Cal2Logger;
 using Cal2.DomainModel.TestConfiguration;
 namespace Cal2.Wpf.Modules.UUT.ViewModels.ElectricalInstrumentFeature
 {

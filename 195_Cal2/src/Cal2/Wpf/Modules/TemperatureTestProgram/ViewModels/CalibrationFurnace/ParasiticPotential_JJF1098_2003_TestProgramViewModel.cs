@@ -9,8 +9,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
-using Cal2.Logger;
-using Cal2.Device.Base.Electrics;
 using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
@@ -32,6 +30,8 @@ using Selbera.Domain;
 using Cal2.MetrologyBase;
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurnace
 {

@@ -22,7 +22,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram;
 
-using Cal2.Logger;
 
 using Cal2.Windows.Mvvm;
 using Selbera.Domain;
@@ -36,6 +35,8 @@ using System.Threading;
 using Cal2.MetrologyBase.Electricity.Conversions;
 using System.ComponentModel.Composition;
 using Cal2.DomainModel.TestConfiguration;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
 {
     /// <summary>
