@@ -104,7 +104,7 @@ public class WTNDAQ_P_1605 : SCPIBaseDevice
         CmdPostfixs = new char[1];
         // The default policy is a 1000 ms wait, a 500 ms interval and 3 attempts. Valve and save
         // commands override it to a single attempt.
-        Policy = new iPolicy(WaitTime: 1000, Interval: 500, RepeatCount: 3);
+        Policy = new iPolicy(1000, 500, 3);
     }
 
     public iResponse PowerOnClear()
@@ -361,7 +361,7 @@ public class WTNDAQ_P_1605 : SCPIBaseDevice
 
         // One attempt only, instead of the default three, so a valve switch is not sent again on a
         // slow acknowledgement.
-        var policy = new iPolicy(WaitTime: 1000, Interval: 500, RepeatCount: 1);
+        var policy = new iPolicy(1000, 500, 1);
         
         return OnExecute(analyseReturnValueHandler, policy, cmd);
     }
@@ -721,7 +721,7 @@ public class WTNDAQ_P_1605 : SCPIBaseDevice
         };
 
         // A single attempt, so the save is not repeated on a slow acknowledgement.
-        var policy = new iPolicy(WaitTime: 1000, Interval: 500, RepeatCount: 1);
+        var policy = new iPolicy(1000, 500, 1);
         
         return OnExecute(analyseReturnValueHandler, policy, cmd);
     }
@@ -745,7 +745,7 @@ public class WTNDAQ_P_1605 : SCPIBaseDevice
         };
 
         // A single attempt, as with the zero-data save.
-        var policy = new iPolicy(WaitTime: 1000, Interval: 500, RepeatCount: 1);
+        var policy = new iPolicy(1000, 500, 1);
         
         return OnExecute(analyseReturnValueHandler, policy, cmd);
     }

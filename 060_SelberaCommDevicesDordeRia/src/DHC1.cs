@@ -2,6 +2,7 @@ using System;
 using System.IO.Ports;
 using System.Linq;
 using System.Net;
+using Selbera.Comm.Commander;
 
 namespace Selbera.Comm.Devices.DordeRia
 {

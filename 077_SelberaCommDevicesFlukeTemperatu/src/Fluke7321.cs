@@ -5,6 +5,7 @@ using System.Linq;
 using System.IO.Ports;
 using Selbera.Comm;
 using Selbera.Comm.Core;
+using Selbera.Comm.Commander;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Selbera.Comm.Devices.FlukeTemperatureController.Interface;

@@ -12,7 +12,6 @@ using Selbera.Domain;
 using Selbera.Domain.BasicTypes;
 using Selbera.Domain.Mechanics;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Core.Settings;
 
 namespace Selbera.Comm.Devices.ParoscientificBarometer
 {

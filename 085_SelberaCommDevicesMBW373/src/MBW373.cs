@@ -7,7 +7,6 @@ namespace Selbera.Comm.Devices.MBW373
     using Selbera.Comm.Commander;
     using Selbera.Comm.Common;
     using System.Collections.Generic;
-    using Selbera.Comm.Common.Commander;
     using Selbera.Domain.Thermology;
 
     /// <summary>

@@ -6,21 +6,16 @@ using System.IO.Ports;
 using Selbera.Comm;
 using Selbera.Comm.Common;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Commander.Runner;
 using Selbera.Comm.Presentation;
 using Selbera.Domain;
 using Selbera.Utilities; 
 
 using Selbera.FunctionalBaseLibrary.Messages;
-using Selbera.Comm.Core.Devices;
-using Selbera.Comm.Core.Commander;
-using Selbera.Comm.Core.Controllers;
 using Selbera.Comm.Communication.Messages;
 using Selbera.Domain.Thermology;
 using IDevice = Selbera.Comm.Core.Controllers.IDevice;
 
 using Selbera.Comm.Devices.PDM483.Messages;
-using Selbera.Comm.Commander.Controllers;
 
 namespace Selbera.Comm.Devices.PDM483
 {

@@ -58,7 +58,7 @@ namespace Selbera.Comm.Devices.ISOTECH
             Tag = new object();
             CmdPostfixs = new Char[] { '\r', '\n' };
             // Replies time out after 300 ms, while writes may take up to 4 s.
-            Policy = new iPolicy(writeTimeout: 4000, readTimeout: 300, cmdPostfixsLength: 1, cmdPostfixs: CmdPostfixs);
+            Policy = new iPolicy(4000, 300, 1, CmdPostfixs);
             // No retries are made, so a single failed exchange is returned to the caller as it is.
             RetryCount = 0;
             RetryTimeSpan = 300;

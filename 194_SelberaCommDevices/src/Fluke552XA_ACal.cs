@@ -4,14 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Commander.Implement;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.Fluke5500;
 using Selbera.Comm.Impl;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
-using Selbera.Comm.Commander.Protocol;
 using System.IO.Ports;
 
 namespace Selbera.Comm.Devices

@@ -8,6 +8,7 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Device.Interface;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Commander;
+using Selbera.Comm.Commander.ConST;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain;

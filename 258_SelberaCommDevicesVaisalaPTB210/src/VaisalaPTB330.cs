@@ -47,7 +47,7 @@ namespace Selbera.Comm.Devices.VaisalaPTB210
         /// Same serial defaults as ConstructDefaultInfo: 9600 baud, 8 data bits, one stop bit, no
         /// parity.
         /// </summary>
-        public VaisalaPTB330(string serialPortName): base(serialPortName, new Core.DefaultDeviceCommSettings(false, false, true, 9600, 8, StopBits.One, Parity.None))
+        public VaisalaPTB330(string serialPortName): base(serialPortName, new DefaultDeviceCommSettings(false, false, true, 9600, 8, StopBits.One, Parity.None))
         {
             ConstructDefaultInfo();
         }

@@ -7,7 +7,6 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain;
-using Selbera.Comm.Common.Data;
 using Selbera.Domain.Thermology;
 
 namespace Selbera.Comm.Devices.MI

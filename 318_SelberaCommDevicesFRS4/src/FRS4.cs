@@ -9,7 +9,6 @@ using System.Threading;
 using System.Text;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
-using Selbera.Comm.Core.Extensions;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Comm.Resource;

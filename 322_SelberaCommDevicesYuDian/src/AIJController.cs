@@ -477,7 +477,7 @@ namespace Selbera.Comm.Devices.YuDian
 
                 Byte[] data = new Byte[0];
                 iErrorCode errorCode = new iErrorCode();
-                if (AnalyseResult(ref data, ref errorCode, ret))
+                if (AnalyseResult(out data, out errorCode, ret))
                 {
                     T result;
 

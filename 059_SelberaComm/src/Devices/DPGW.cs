@@ -16,7 +16,6 @@ using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Thermology;
 using System.IO.Ports;
 using System.Net;
-using Selbera.Comm.Commander.AT;
 using Selbera.Comm.Data.DPGW;
 using System.Globalization;
 using System.Threading;

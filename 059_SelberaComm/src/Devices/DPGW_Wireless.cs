@@ -10,7 +10,6 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Commander;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.Mechanics;
-using Selbera.Comm.Commander.Host;
 using Selbera.Comm.Commander.ConST;
 
 namespace Selbera.Comm.Devices

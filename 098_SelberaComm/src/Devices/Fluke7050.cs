@@ -11,9 +11,7 @@ using Selbera.Comm.Protocol;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.Thermology;
-using Selbera.Comm.Data.Common.Interface;
 using Selbera.Comm.Server;
-using Selbera.Comm.Data.Common.Devices;
 using Selbera.Domains.Exceptions;
 namespace Selbera.Comm.Devices
 {

@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using Selbera.Comm.Core;
 using Selbera.Comm.Common;
-using Selbera.Comm.Common.Commands;
 using Selbera.Domain;
 
 

@@ -294,8 +294,8 @@ namespace Selbera.Comm.Devices
                     return false;
                 // Lower and upper limits come from the first two replies and are combined into one
                 // range; the third reply is the pressure type code cast straight to the enum.
-                data.PressureRange = Domain.DataProcessing.DataConverter.ICToDoubleByTOP<Domain.Mechanics.PressureRange>(values[0], values[1]);
-                data.PressureType = (Selbera.Comm.Data.Common.PressureType)Domain.DataProcessing.DataConverter.ICToInt(values[2]);
+                data.Range = Domain.DataProcessing.DataConverter.ICToDoubleByTOP<Domain.Mechanics.PressureRange>(values[0], values[1]);
+                data.Type = (Selbera.Comm.Data.Common.PressureType)Domain.DataProcessing.DataConverter.ICToInt(values[2]);
                 return true;
             };
             return OnExecute(analyzer, 3, cmd1, cmd2, cmd3);

@@ -1,7 +1,6 @@
 using System;
 using System.IO.Ports;
 using System.Net;
-using Selbera.Comm.Common.Environment;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.LPC;
 namespace Selbera.Comm.Devices

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Commander.ExpirationCode;
 using Selbera.Comm.Core;
 using System.Net;
 using System.IO.Ports;

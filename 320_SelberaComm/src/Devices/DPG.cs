@@ -8,8 +8,6 @@ using System.IO.Ports;
 using System.Net;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.DPG;
-using Selbera.Comm.Commander.Data;
-using Selbera.Comm.Commander.ExpirationCode;
 using Selbera.Comm.Data.Common;
 using System.Threading;
 using Selbera.Domain.Mechanics;

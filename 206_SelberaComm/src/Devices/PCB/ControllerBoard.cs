@@ -64,7 +64,7 @@ namespace Selbera.Comm.Devices.PCB
         /// </summary>
         /// <param name="serialPortName">串口名称</param>
         public ControllerBoard(String serialPortName)
-            : base(serialPortName, new Comm.Core.DefaultDeviceCommSettings(true, true, true, 9600, 8, StopBits.Two, Parity.None))
+            : base(serialPortName, new DefaultDeviceCommSettings(true, true, true, 9600, 8, StopBits.Two, Parity.None))
         {
             ConstructDefaultInfo();//构造默认信息
         }
@@ -97,7 +97,7 @@ namespace Selbera.Comm.Devices.PCB
         {
             // Every constructor calls this, so these defaults apply whatever transport is chosen.
             // The port settings are 9600 baud, 8 data bits, two stop bits and no parity.
-            base.SetDefaultDeviceCommSettings(new Comm.Core.DefaultDeviceCommSettings(true, true, true, 9600, 8, StopBits.Two, Parity.None));
+            base.SetDefaultDeviceCommSettings(new DefaultDeviceCommSettings(true, true, true, 9600, 8, StopBits.Two, Parity.None));
             this.Name = "T01-ControllerBoard";
             // A new policy replaces any policy the base set up, so the timeouts below must be set
             // after it.

@@ -7,7 +7,6 @@ using System.Threading;
 
 using Selbera.Comm.Commander;
 using Selbera.Comm.Commander.ConST;
-using Selbera.Comm.Core.Device;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Device.RenlaZo.Data;

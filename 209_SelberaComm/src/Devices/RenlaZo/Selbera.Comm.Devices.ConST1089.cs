@@ -8,7 +8,6 @@ using System.Threading;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Commander.ConST;
 using Selbera.Comm.Core;
-using Selbera.Comm.Core.Data;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Device.RenlaZo.Data;
 using Selbera.Comm.Devices.RenlaZo.Data;

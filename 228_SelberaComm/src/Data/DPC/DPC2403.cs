@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.Text;
 using Selbera.Domain;
-using Selbera.Comm.Core.Util;
 
 namespace Selbera.Comm.Data.DPC
 {

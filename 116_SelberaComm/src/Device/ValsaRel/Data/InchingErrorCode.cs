@@ -1,3 +1,4 @@
+using Selbera.Comm.Commander;
 using Selbera.Comm.Devices;
 
 namespace Selbera.Comm.Device.ValsaRel.Data

@@ -1,5 +1,3 @@
-using Selbera.Comm.Common.Devices;
-using Selbera.Comm.Domain;
 
 namespace Selbera.Comm.Device.ValsaRel.Data
 {

@@ -1,3 +1,5 @@
+using Selbera.Comm.Commander;
+
 namespace Selbera.Comm.Devices.RenlaZo.Data
 {
     public class InchingErrorCode : iErrorCode

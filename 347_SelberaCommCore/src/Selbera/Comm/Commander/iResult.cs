@@ -89,6 +89,14 @@ namespace Selbera.Comm.Commander
             return encoding.GetString(Data);
         }
 
+        /// <summary>
+        /// The text of the command that was sent (without its terminator); empty when unknown.
+        /// </summary>
+        public string GetCommandString()
+        {
+            return Command == null ? string.Empty : Command.ToString();
+        }
+
         public override string ToString()
         {
             return (Command == null ? string.Empty : Command + " -> ") + GetResultString();

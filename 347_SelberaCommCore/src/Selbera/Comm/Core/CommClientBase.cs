@@ -76,6 +76,13 @@ namespace Selbera.Comm.Core
 
         public abstract void Write(byte[] data);
 
+        public void Write(byte[] data, int offset, int count)
+        {
+            byte[] part = new byte[count];
+            Array.Copy(data, offset, part, 0, count);
+            Write(part);
+        }
+
         public int Read(out byte[] data)
         {
             Poll();

@@ -47,6 +47,12 @@ namespace Selbera.Comm.Core
         void Write(byte[] data);
 
         /// <summary>
+        /// Sends <paramref name="count"/> bytes of <paramref name="data"/> from
+        /// <paramref name="offset"/>.
+        /// </summary>
+        void Write(byte[] data, int offset, int count);
+
+        /// <summary>
         /// Takes every received byte that has not been read yet. Returns their count; with none
         /// waiting, <paramref name="data"/> is null and the result 0.
         /// </summary>

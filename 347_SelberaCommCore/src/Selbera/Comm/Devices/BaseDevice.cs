@@ -303,6 +303,20 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// Takes what the instrument sends without sending anything, e.g. a reading it sends on
+        /// its own or a reply still on its way.
+        /// </summary>
+        public iResult ExecuteScalar()
+        {
+            return Receive(Policy);
+        }
+
+        public iResult ExecuteScalar(iPolicy policy)
+        {
+            return Receive(policy);
+        }
+
+        /// <summary>
         /// Takes what the instrument sends under <paramref name="policy"/> without sending
         /// anything; the result is correct when bytes came.
         /// </summary>

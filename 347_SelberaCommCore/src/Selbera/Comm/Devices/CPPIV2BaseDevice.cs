@@ -7,7 +7,8 @@ using Selbera.Comm.Core;
 namespace Selbera.Comm.Devices
 {
     /// <summary>
-    /// Driver base for CPPI version 2 instruments.
+    /// Driver base for CPPI version 2 instruments, whose requests name address, control byte and
+    /// a one-byte command code each time.
     /// </summary>
     [Serializable]
     public class CPPIV2BaseDevice : CPPIBaseDevice
@@ -45,6 +46,21 @@ namespace Selbera.Comm.Devices
         public CPPIV2BaseDevice(ICommClient commInstance)
             : base(commInstance)
         {
+        }
+
+        public iResponse<T> OnExecute<T>(AnalyseReturnValueHandler_Byte<T> analyseReturnValue, byte address, byte control, byte command, byte[] data)
+        {
+            return Exchange(analyseReturnValue, iCPPICommand.Build(address, control, command, data ?? new byte[0]), command);
+        }
+
+        public iResponse OnExecute(byte address, byte control, byte command, byte[] data)
+        {
+            AnalyseReturnValueHandler_Byte<bool> answered = (byte[] reply, out bool ok) =>
+            {
+                ok = true;
+                return true;
+            };
+            return OnExecute(answered, address, control, command, data);
         }
     }
 }

@@ -94,7 +94,7 @@ namespace Selbera.Comm.Devices
         /// Takes the text of a reply: without NUL, CR, LF and surrounding blanks. No reply, or
         /// one that is blank, gives Fault0000.
         /// </summary>
-        public bool AnalyseResult(out string value, out iErrorCode errorCode, iResult result)
+        public virtual bool AnalyseResult(out string value, out iErrorCode errorCode, iResult result)
         {
             value = string.Empty;
             errorCode = new iErrorCode();
@@ -183,6 +183,33 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// Sends the commands under <paramref name="policy"/> and returns the reply text.
+        /// </summary>
+        public iResponse<string> OnExecute(iPolicy policy, params string[] commands)
+        {
+            return OnExecute<string>(TakeText, policy, 1, commands);
+        }
+
+        /// <summary>
+        /// Sends the commands and checks the reply with <paramref name="analyseReturnValue"/>,
+        /// which gets the reply as its one field; a reply it rejects gives Fault3001.
+        /// </summary>
+        public iResponse OnExecute(AnalyseReturnValueHandler analyseReturnValue, params string[] commands)
+        {
+            return OnExecute(analyseReturnValue, Policy, commands);
+        }
+
+        public iResponse OnExecute(AnalyseReturnValueHandler analyseReturnValue, iPolicy policy, params string[] commands)
+        {
+            AnalyseReturnValueHandler<bool> check = (string[] fields, out bool accepted) =>
+            {
+                accepted = analyseReturnValue(fields);
+                return accepted;
+            };
+            return OnExecute(check, policy, 1, commands);
+        }
+
+        /// <summary>
         /// Sends the commands and checks the reply against <paramref name="parameter"/> with
         /// <paramref name="analyseReturnValue"/>; a reply that does not match gives Fault3002.
         /// </summary>
@@ -193,12 +220,17 @@ namespace Selbera.Comm.Devices
 
         public iResponse OnExecute<T>(AnalyseReturnValueHandler_Check<T> analyseReturnValue, T parameter, int count, params string[] commands)
         {
+            return OnExecute(analyseReturnValue, parameter, Policy, count, commands);
+        }
+
+        public iResponse OnExecute<T>(AnalyseReturnValueHandler_Check<T> analyseReturnValue, T parameter, iPolicy policy, int count, params string[] commands)
+        {
             AnalyseReturnValueHandler<bool> check = (string[] fields, out bool matched) =>
             {
                 matched = analyseReturnValue(fields, parameter);
                 return matched;
             };
-            iResponse<bool> response = OnExecute(check, Policy, count, commands);
+            iResponse<bool> response = OnExecute(check, policy, count, commands);
             if (!response.IsCorrect && response.ErrorCode == iErrorCode.Fault3001)
                 return new iResponse(response.Content, iErrorCode.Fault3002);
             return response;
@@ -285,20 +317,6 @@ namespace Selbera.Comm.Devices
         {
             iResult result = ExetuteNonQuery("*CLS");
             return new iResponse(new List<iResult> { result }, result.IsCorrect ? iErrorCode.Empty : iErrorCode.Fault0000);
-        }
-
-        /// <summary>
-        /// Takes what the instrument sends without sending anything, e.g. to drop a reply that is
-        /// still on its way.
-        /// </summary>
-        public iResult ExecuteScalar()
-        {
-            return ExecuteScalar(Policy);
-        }
-
-        public iResult ExecuteScalar(iPolicy policy)
-        {
-            return Receive(policy);
         }
 
         private static bool TakeText(string[] fields, out string text)

@@ -19,29 +19,19 @@ namespace Selbera.Comm.Devices
         {
         }
 
-        public iResponse(IEnumerable<iResult> content)
+        public iResponse(List<iResult> content)
             : this(content, true, iErrorCode.Empty)
         {
         }
 
-        public iResponse(iResult content)
-            : this(new[] { content }, true, iErrorCode.Empty)
-        {
-        }
-
-        public iResponse(IEnumerable<iResult> content, iErrorCode errorCode)
+        public iResponse(List<iResult> content, iErrorCode errorCode)
             : this(content, IsNoError(errorCode), errorCode)
         {
         }
 
-        public iResponse(iResult content, iErrorCode errorCode)
-            : this(new[] { content }, IsNoError(errorCode), errorCode)
+        public iResponse(List<iResult> content, bool isCorrect, iErrorCode errorCode)
         {
-        }
-
-        public iResponse(IEnumerable<iResult> content, bool isCorrect, iErrorCode errorCode)
-        {
-            Content = content == null ? new List<iResult>() : new List<iResult>(content);
+            Content = content ?? new List<iResult>();
             IsCorrect = isCorrect;
             ErrorCode = errorCode ?? iErrorCode.Empty;
         }
@@ -80,45 +70,34 @@ namespace Selbera.Comm.Devices
         {
         }
 
-        public iResponse(IEnumerable<iResult> content)
+        public iResponse(List<iResult> content)
             : base(content)
         {
         }
 
-        public iResponse(IEnumerable<iResult> content, T result)
-            : base(content)
-        {
-            Result = result;
-        }
-
-        public iResponse(iResult content, T result)
+        public iResponse(List<iResult> content, T result)
             : base(content)
         {
             Result = result;
         }
 
-        public iResponse(IEnumerable<iResult> content, iErrorCode errorCode)
+        public iResponse(List<iResult> content, iErrorCode errorCode)
             : base(content, errorCode)
         {
         }
 
-        public iResponse(iResult content, iErrorCode errorCode)
-            : base(content, errorCode)
-        {
-        }
-
-        public iResponse(IEnumerable<iResult> content, iErrorCode errorCode, T result)
+        public iResponse(List<iResult> content, iErrorCode errorCode, T result)
             : base(content, errorCode)
         {
             Result = result;
         }
 
-        public iResponse(IEnumerable<iResult> content, bool isCorrect, iErrorCode errorCode)
+        public iResponse(List<iResult> content, bool isCorrect, iErrorCode errorCode)
             : base(content, isCorrect, errorCode)
         {
         }
 
-        public iResponse(IEnumerable<iResult> content, bool isCorrect, iErrorCode errorCode, T result)
+        public iResponse(List<iResult> content, bool isCorrect, iErrorCode errorCode, T result)
             : base(content, isCorrect, errorCode)
         {
             Result = result;

@@ -8,10 +8,19 @@ namespace Selbera.Comm.Data.Common
     [Serializable]
     public enum OhmWires
     {
+        /// <summary>Two wires.</summary>
         Two,
+        /// <summary>Three wires.</summary>
         Three,
+        /// <summary>Four wires.</summary>
         Four,
-        /// <summary>Four wires (same as <see cref="Four"/>).</summary>
+        /// <summary>Same as <see cref="Four"/>.</summary>
         FourWire = Four,
+        /// <summary>Same as <see cref="Two"/>.</summary>
+        _2 = Two,
+        /// <summary>Same as <see cref="Three"/>.</summary>
+        _3 = Three,
+        /// <summary>Same as <see cref="Four"/>.</summary>
+        _4 = Four,
     }
 }

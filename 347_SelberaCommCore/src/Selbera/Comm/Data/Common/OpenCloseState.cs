@@ -8,11 +8,29 @@ namespace Selbera.Comm.Data.Common
     [Serializable]
     public enum OpenCloseState
     {
+        /// <summary>Open (on, unlocked).</summary>
         Open,
+        /// <summary>Closed (off, locked).</summary>
         Close,
+        /// <summary>Not known.</summary>
+        UnKnown,
         /// <summary>Same as <see cref="Open"/>.</summary>
         OPEN = Open,
+        /// <summary>Same as <see cref="Open"/>.</summary>
+        Opened = Open,
+        /// <summary>Same as <see cref="Open"/>.</summary>
+        Open_OCS = Open,
         /// <summary>Same as <see cref="Close"/>.</summary>
         CLOSE = Close,
+        /// <summary>Same as <see cref="Close"/>.</summary>
+        Closed = Close,
+        /// <summary>Same as <see cref="Close"/>.</summary>
+        Closed_OCS = Close,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        Unknown = UnKnown,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        Unkonwn = UnKnown,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        Empty = UnKnown,
     }
 }

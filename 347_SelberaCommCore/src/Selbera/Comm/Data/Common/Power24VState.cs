@@ -8,7 +8,11 @@ namespace Selbera.Comm.Data.Common
     [Serializable]
     public enum Power24VState
     {
+        /// <summary>On.</summary>
         Open,
+        /// <summary>Off.</summary>
         Close,
+        /// <summary>Powered from the bus.</summary>
+        Bus,
     }
 }

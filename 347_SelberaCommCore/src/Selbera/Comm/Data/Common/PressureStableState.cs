@@ -8,7 +8,29 @@ namespace Selbera.Comm.Data.Common
     [Serializable]
     public enum PressureStableState
     {
+        /// <summary>Stable.</summary>
         Stable,
+        /// <summary>Not stable.</summary>
         Unstable,
+        /// <summary>Not known.</summary>
+        UnKnown,
+        /// <summary>Same as <see cref="Stable"/>.</summary>
+        Stable_PSS = Stable,
+        /// <summary>Same as <see cref="Stable"/>.</summary>
+        Steady = Stable,
+        /// <summary>Same as <see cref="Stable"/>.</summary>
+        Yes = Stable,
+        /// <summary>Same as <see cref="Unstable"/>.</summary>
+        UnStable = Unstable,
+        /// <summary>Same as <see cref="Unstable"/>.</summary>
+        UnStable_PSS = Unstable,
+        /// <summary>Same as <see cref="Unstable"/>.</summary>
+        Unsteady = Unstable,
+        /// <summary>Same as <see cref="Unstable"/>.</summary>
+        No = Unstable,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        Unknown = UnKnown,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        Unkown = UnKnown,
     }
 }

@@ -3,13 +3,32 @@ using System;
 namespace Selbera.Comm.Data.Common
 {
     /// <summary>
-    /// The reference of a pressure: gauge, absolute or differential.
+    /// The reference of a pressure.
     /// </summary>
     [Serializable]
     public enum PressureType
     {
+        /// <summary>Gauge: against atmosphere.</summary>
         Gauge,
+        /// <summary>Absolute: against vacuum.</summary>
         Absolute,
+        /// <summary>Differential: between two ports.</summary>
         Differential,
+        /// <summary>Any reference other than atmosphere.</summary>
+        NotGauge,
+        /// <summary>Not known.</summary>
+        UnKnown,
+        /// <summary>Same as <see cref="Gauge"/>.</summary>
+        Gage = Gauge,
+        /// <summary>Same as <see cref="Gauge"/>.</summary>
+        Gaug = Gauge,
+        /// <summary>Same as <see cref="Gauge"/>.</summary>
+        Guage = Gauge,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        Unknown = UnKnown,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        unknown = UnKnown,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        None = UnKnown,
     }
 }

@@ -1,7 +1,8 @@
 using System;
 using System.IO.Ports;
+using Selbera.Comm.Core;
 
-namespace Selbera.Comm.Core
+namespace Selbera.Comm.Devices
 {
     /// <summary>
     /// The communication defaults a driver declares for its device: the serial line values

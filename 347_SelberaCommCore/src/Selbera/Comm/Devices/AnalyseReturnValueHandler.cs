@@ -1,4 +1,6 @@
-namespace Selbera.Comm.Commander
+using Selbera.Comm.Commander;
+
+namespace Selbera.Comm.Devices
 {
     /// <summary>
     /// Checks the reply fields of a command; true when they are what the command expects.
