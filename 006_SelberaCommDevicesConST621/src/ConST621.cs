@@ -5,7 +5,6 @@ using System.IO.Ports;
 using Selbera.Comm.Commander;
 using Selbera.Domain.Thermology;
 using Selbera.Domain;
-using Selbera.Comm.Channel;
 
 namespace Selbera.Comm.Devices.ConST621
 {

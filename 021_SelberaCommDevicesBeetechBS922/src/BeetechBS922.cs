@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Net;
 using System.IO.Ports;
-using Selbera.Domain.ComConfig;
 using Selbera.Domain.Mechanics;
 using Selbera.Comm.Common;
 using Selbera.Comm.Commander;

@@ -1,4 +1,3 @@
-using Selbera.Comm.Devices.HepatronModel.Base;
 using Selbera.Comm.Devices.SHIMADEN.Base;
 using Selbera.Comm.Devices.SHIMADEN.Data;
 using System;

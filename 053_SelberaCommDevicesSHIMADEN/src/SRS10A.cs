@@ -8,7 +8,6 @@ using System.Security.Cryptography;
 
 
 using Selbera.Comm.Core;
-using Selbera.Comm.Services;
 using Selbera.Comm.Devices.SHIMADEN.Data;
 using Selbera.Comm.Device.Interface;
 using Selbera.Domain.Thermology;

@@ -4,10 +4,8 @@ using System.Linq;
 using System.Net;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Data.Devices;
 using Selbera.Domain; 
 using Selbera.Comm.Commander; 
-using Selbera.Comm.CommanderScpi;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.DataProcessing;
 

@@ -7,8 +7,6 @@ using System.Collections.Generic;
 
 using Selbera.Comm.Commander;
     using Selbera.Comm.Core;
-    using Selbera.Comm.Scpi;
-using Selbera.Domain.DeviceModel;
 using Selbera.Domain.Thermology;
 
 namespace Selbera.Comm.Devices.ValriVo

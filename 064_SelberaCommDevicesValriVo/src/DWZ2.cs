@@ -6,9 +6,7 @@ using System.Collections.Generic;
 
 using Selbera.Comm.Commander;
     using Selbera.Comm.Core;
-using Selbera.Domain.DeviceModel;
 using Selbera.Domain.Thermology;
-using Selbera.Comm.Scpi;
 
 namespace Selbera.Comm.Devices.ValriVo
 {

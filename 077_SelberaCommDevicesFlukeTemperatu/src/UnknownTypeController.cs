@@ -8,7 +8,6 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Device;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Device.Interface;
-using Selbera.Comm.Devices.Base;
 using Selbera.Comm.Devices.FlukeTemperatureController.Interface;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;

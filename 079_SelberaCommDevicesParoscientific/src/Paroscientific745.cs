@@ -7,9 +7,7 @@ using System.Threading;
 using System.Linq.Expressions;
 using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Data.Analyzer;
 using Selbera.Domain;
-using Selbera.Domain.BasicTypes;
 using Selbera.Domain.Mechanics;
 using Selbera.Comm.Data.Common;
 

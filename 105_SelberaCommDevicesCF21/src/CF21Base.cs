@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Con;
 
 using Thermology = Selbera.Domain.Thermology;
 using DataCommon = Selbera.Comm.Data.Common;

@@ -1,5 +1,4 @@
 using Selbera.Comm.Commander;
-using Selbera.Comm.Con;
 using Thermology = Selbera.Domain.Thermology;
 using System.IO.Ports;
 using Selbera.Comm.Data;

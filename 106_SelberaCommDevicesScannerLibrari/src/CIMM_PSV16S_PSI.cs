@@ -8,7 +8,6 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Domain.Mechanics;
-using Selbera.Comm.Data.Communication;
 
 namespace Selbera.Comm.Devices.ScannerLibraries
 {

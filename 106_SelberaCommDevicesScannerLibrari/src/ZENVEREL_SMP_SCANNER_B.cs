@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Response;
 using Selbera.Comm.Data.Common;
 using System.Net;
 using System.IO.Ports;

@@ -9,7 +9,6 @@ using Selbera.Comm.Common;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Thermology;
-using Selbera.Domain.Common;
 
 namespace Selbera.Comm.Devices.CF55
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Data.Control;
 using Selbera.Domain.Thermology;
 using System.Threading;
 

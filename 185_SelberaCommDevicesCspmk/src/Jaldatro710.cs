@@ -9,7 +9,6 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Devices.Cspmk.Pressure.Data;
 using Selbera.Comm.Devices.Interface;
-using Selbera.Comm.Extension;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.Electricity;

@@ -7,7 +7,6 @@ using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.Fluke5500;
-using Selbera.Comm.Impl;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
 using System.IO.Ports;

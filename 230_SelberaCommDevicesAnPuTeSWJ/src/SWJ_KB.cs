@@ -8,14 +8,9 @@ using System.Collections.Generic;
 using System.Text;
 
 using Selbera.Domain;
-using Selbera.Domain.Unity;
-using Selbera.Domain.Electronic;
 using Selbera.Domain.Thermology;
-using Selbera.Domain.Psychrometry;
-using Selbera.Domain.Medium;
 
 using Selbera.Comm.Core;
-using Selbera.Comm.Utils;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Devices.ModBus;
 using Selbera.Comm.Data.Common;

@@ -10,7 +10,6 @@ using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
-using Selbera.Domain.Logging;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Domain.Thermology;
 using Selbera.IO.USB;

@@ -7,7 +7,6 @@ using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.Interface;
-using Selbera.Comm.PolicyProfile;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Thermology;
 using Selbera.IO.USB;

@@ -12,7 +12,6 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
-using Selbera.Domain.GeneralEntities;
 using Selbera.Domain.Mechanics;
 
 using System.Text.RegularExpressions;

@@ -2,15 +2,8 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
 
-using Selbera.Domain.Elecs;
 using Selbera.Domain.Mechanics;
-using Selbera.Domain.Electronixs;
-using Selbera.Domain.ADCollection;
-using Selbera.Domain.Optics;
-using Selbera.Domain.Sensors;
 
-using Selbera.Comm.Devices.Base;
-using Selbera.Domain.Devices;
 
 
 namespace Selbera.Comm.Devices.TianliScanner

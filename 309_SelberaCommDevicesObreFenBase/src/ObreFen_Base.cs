@@ -11,9 +11,7 @@ using Selbera.Comm.Common;
 using Selbera.Comm.Core;
 
 using Selbera.Domain;
-using Selbera.Domain.Common;
 using Selbera.Domain.Thermology;
-using Selbera.Domain.Communications;
 
 namespace Selbera.Comm.Devices.ObreFen.Base
 {

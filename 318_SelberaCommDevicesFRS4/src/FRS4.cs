@@ -11,11 +11,8 @@ using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.Interface;
-using Selbera.Comm.Resource;
-using Selbera.Comm.Utilities;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
-using Selbera.Domain.Interfaces.IFactories;
 using Selbera.Domain.Mechanics;
 using Selbera.Comm.Devices;
 

@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Serialization;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Communication;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.Common;
@@ -17,8 +16,6 @@ using Selbera.Comm.Devices.PACE;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Mechanics;
-using Selbera.Domain.Networks;
-using Selbera.Domain.IO;
 
 namespace Selbera.Comm.Devices
 {

@@ -15,7 +15,6 @@ using Selbera.Comm.Commander.ConST;
 
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data;
-using Selbera.Comm.Devices.Message;
 using Selbera.Comm.Devices.Interface;
 
 namespace Selbera.Comm.Devices

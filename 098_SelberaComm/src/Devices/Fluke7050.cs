@@ -7,12 +7,9 @@ using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.Fluke7050;
-using Selbera.Comm.Protocol;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.Thermology;
-using Selbera.Comm.Server;
-using Selbera.Domains.Exceptions;
 namespace Selbera.Comm.Devices
 {
     [Serializable]

@@ -13,7 +13,6 @@ using Selbera.Comm.Data.ValsaRel;
 using Selbera.Comm.Device.ValsaRel.Data;
 using Selbera.Comm.Commander.ConST;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Device.Common;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices.Interface;
 

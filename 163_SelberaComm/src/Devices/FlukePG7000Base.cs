@@ -5,7 +5,6 @@ using System.Net;
 using System.IO.Ports;
 using System.Threading;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Controller;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.FlukePG7000;

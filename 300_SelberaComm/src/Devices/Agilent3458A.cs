@@ -7,12 +7,9 @@ using System.Threading;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.Agilent3458A;
 using Selbera.Exceptions;
-using Selbera.Exceptions.Comm;
-using Selbera.Comm.Library;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.Library;
 using Selbera.Domain.Electricity;
 using System.Text;
 namespace Selbera.Comm.Devices

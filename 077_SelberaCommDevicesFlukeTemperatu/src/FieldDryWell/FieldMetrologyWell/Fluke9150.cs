@@ -7,7 +7,6 @@ using Selbera.Comm.Core;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Exceptions;
 using Selbera.Comm.Devices.FlukeTemperatureController.Interface;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.FlukeTemperatureController;

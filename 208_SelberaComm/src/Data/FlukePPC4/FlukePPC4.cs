@@ -1,13 +1,10 @@
 using System.Collections.Generic;
-using Selbera.Comm.Exceptions;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain;
-using Selbera.Domain.Data;
 using Selbera.Domain.Mechanics;
 using Selbera.Comm.Data.FlukePPC4;
 using System;
 using System.IO.Ports;
-using Selbera.Domain.Environment;
 
 namespace Selbera.Comm.Data.FlukePPC4
 {

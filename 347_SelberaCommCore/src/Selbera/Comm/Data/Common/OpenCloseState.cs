@@ -14,6 +14,8 @@ namespace Selbera.Comm.Data.Common
         Close,
         /// <summary>Not known.</summary>
         UnKnown,
+        /// <summary>The state could not be read (the part failed).</summary>
+        Fail,
         /// <summary>Same as <see cref="Open"/>.</summary>
         OPEN = Open,
         /// <summary>Same as <see cref="Open"/>.</summary>
