@@ -51,7 +51,7 @@ namespace Cal2.Wpf.App
             uriListToLoad.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/BrushStyle.xaml"));
 
             uriListToLoad.Add(new Uri("pack://application:,,,/Cal2.Metro.Resources;component/Icons.xaml"));
-            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2.Wpf.ModuleBase;component/Controls/DraggableDataGridResourse.xaml"));
+            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2;component/Controls/DraggableDataGridResourse.xaml"));
 
              //language
             if (LanguageHelper.Instance.CurrentCulture == "zh-CHS")

@@ -178,13 +178,13 @@ namespace IxbeVik
             // the service reads the current location the next time it starts.
             INIFile.WriteINIValue(Cal2FileSystem.Instance.APIServiceSettingsFile, "DalreRexClient", "ClientDataBasePath", Cal2FileSystem.Instance.ClientDataBasePath);
 
-            lblInstallerVersion.Text = DalreRexInstallerProfile.Current.InstallerParameter.SoftVersion.ToString();
+            lblInstallerVersion.Text = ACalInstallerProfile.Current.InstallerParameter.SoftVersion.ToString();
 
             lblVersionNo.Text = this.Version;
             lblInstallPath.Text = DalreRexClientPath;
             // Dongle installs show the server and database name from the DB config file; every
             // other version shows the local user database directory and no database name.
-            if (DalreRexInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.Dongle)
+            if (ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.Dongle)
             {
                 ServerConfiguration config = ServerConfigurationManager.GetServerConfigurationFromDBConfigFile();
                 lblDatabasePath.Text = config.DbServer;

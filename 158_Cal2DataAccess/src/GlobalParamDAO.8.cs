@@ -122,7 +122,7 @@ namespace Cal2.DataAccess
                 GlobalParam.Instance.IsEnableDataCenterESignature = iEnableDataCenterESignature == 1;
             }
 
-            if (DalreRexProductInfo.Company == CompanyName.Company100)
+            if (ACalProductInfo.Company == CompanyName.Company100)
                 GlobalParam.Instance.SealPolicy = ESealPolicy.ESeal;
             else
                 GlobalParam.Instance.SealPolicy = ESealPolicy.Stamp;

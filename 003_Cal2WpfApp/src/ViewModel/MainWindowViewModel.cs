@@ -431,7 +431,7 @@ namespace Cal2.Wpf.App.ViewModel
                 {
                     // True only when the licence number is exactly "000000". Any exception while
                     // reading the licence gives false.
-                    return (DalreRexProductInfo.SoftLicense.LicenseNumber.Equals("000000"));
+                    return (ACalProductInfo.SoftLicense.LicenseNumber.Equals("000000"));
                 }
                 catch { return false; }
             }
@@ -444,7 +444,7 @@ namespace Cal2.Wpf.App.ViewModel
                 // Returns "" when the licence cannot be read.
                 try
                 {
-                    return DalreRexProductInfo.SoftLicense.LicenseNumber;
+                    return ACalProductInfo.SoftLicense.LicenseNumber;
                 }
                 catch
                 {
@@ -459,15 +459,15 @@ namespace Cal2.Wpf.App.ViewModel
             {
                 try
                 {
-                    if (DalreRexProductInfo.SoftLicense.LicensedTo == null)
+                    if (ACalProductInfo.SoftLicense.LicensedTo == null)
                     {
                         return "";
                     }
                     // The licence bytes are decoded as UTF-8 and NUL padding is stripped.
-                    var licensedTo = System.Text.Encoding.UTF8.GetString(DalreRexProductInfo.SoftLicense.GetLicenseTo()).Replace("\0", "");
+                    var licensedTo = System.Text.Encoding.UTF8.GetString(ACalProductInfo.SoftLicense.GetLicenseTo()).Replace("\0", "");
                     // When BoolProperties2 is set, the localised offline-user text is appended
                     // after a dash.
-                    if (DalreRexProductInfo.SoftLicense.BoolProperties2)
+                    if (ACalProductInfo.SoftLicense.BoolProperties2)
                     {
                         licensedTo = licensedTo + "-" + LanguageHelper.Instance.GetString("LANG_COMMON_OFFLINEUSER");
                     }
@@ -694,8 +694,8 @@ namespace Cal2.Wpf.App.ViewModel
             get
             {
                 // This reads the installer profile's edition, not
-                // DalreRexProductInfo.SoftwareVersion used elsewhere.
-                return DalreRexInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.XCal;
+                // ACalProductInfo.SoftwareVersion used elsewhere.
+                return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.XCal;
             }
         }
 
@@ -742,7 +742,7 @@ namespace Cal2.Wpf.App.ViewModel
             var os64Bit = SystemInfo.Is64BitWindows ? "x64" : "x86";
             string os = string.Format("{0} ({1})", SystemInfo.OperatingSystem, os64Bit);
 
-            string company = string.Format("{0} | {1} | {2} | DB Version: {3} | {4} | {5}", DalreRexProductInfo.Company,
+            string company = string.Format("{0} | {1} | {2} | DB Version: {3} | {4} | {5}", ACalProductInfo.Company,
                     LicenseNumber, LicenseCustomer,
                     ServerInfoDAO.DBVersion, VersionText, Version);
 
@@ -765,7 +765,7 @@ namespace Cal2.Wpf.App.ViewModel
         {
             try
             {
-            if (DalreRexProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool)
+            if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool)
             {
                 dongleServiceClient = new DongleServiceHelper(Cal2Context.ServerConfiguration.ServerUri);
 
@@ -782,7 +782,7 @@ namespace Cal2.Wpf.App.ViewModel
 
             string temp;
             //show regiser soft if needed
-            if (DalreRexProductInfo.SoftwareVersion == WelteNixwareVersion.XCalLite || DalreRexProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXToolLite)
+            if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.XCalLite || ACalProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXToolLite)
             {
                 // For Lite editions the register button is hidden once [Installer]
                 // UpgradeNetworkVersion in MySettings is "1". Other editions keep its initial
@@ -796,7 +796,7 @@ namespace Cal2.Wpf.App.ViewModel
             }
 
             //show upgrade professional if needed
-            if (DalreRexProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXToolLite)
+            if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXToolLite)
             {
                 IsShowUpgradeProfessionalButton = true;
             }
@@ -1124,7 +1124,7 @@ namespace Cal2.Wpf.App.ViewModel
             if (tmp != string.Empty)
                 Process.Start(tmp);
             else
-                DalreRexMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_HOME_NOFOUNDHELPDOCUMENT");
+                ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_HOME_NOFOUNDHELPDOCUMENT");
 
 
         }
@@ -1220,7 +1220,7 @@ namespace Cal2.Wpf.App.ViewModel
 
             if (dialogResult.HasValue&&dialogResult.Value)
             {
-                if (DalreRexMessageBox.ShowResxQuestion("LANG_MESSAGE_QUESTION", "LANG_MODULE_TOOLBOX_ACALDBMIGRATION_PROMPT") == MessageBoxResult.Yes)
+                if (ACalMessageBox.ShowResxQuestion("LANG_MESSAGE_QUESTION", "LANG_MODULE_TOOLBOX_ACALDBMIGRATION_PROMPT") == MessageBoxResult.Yes)
                 {
                     var vm = new DalreRexDataMigrationViewModel(
                        upgradeNetwork.ServerConfig
@@ -1301,12 +1301,12 @@ namespace Cal2.Wpf.App.ViewModel
 
                 if (result.HasValue && result.Value)
                 {
-                    if (DalreRexMessageBox.ShowResxQuestion("LANG_MESSAGE_QUESTION", "LANG_MESSAGE_SETLANGUAGE_REBOOT")
+                    if (ACalMessageBox.ShowResxQuestion("LANG_MESSAGE_QUESTION", "LANG_MESSAGE_SETLANGUAGE_REBOOT")
                         == MessageBoxResult.Yes)
                     {
                         try
                         {
-                            if (DalreRexProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool)
+                            if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool)
                                 dongleServiceClient.LogoutClient();
                         }
                         catch
@@ -1351,16 +1351,16 @@ namespace Cal2.Wpf.App.ViewModel
                 return;
             }
 
-            if (DalreRexMessageBox.ShowResxQuestion("LANG_MESSAGE_QUESTION", "LANG_MESSAGE_DO_YOU_WANT_TO_CHANGE_USER") != MessageBoxResult.Yes)
+            if (ACalMessageBox.ShowResxQuestion("LANG_MESSAGE_QUESTION", "LANG_MESSAGE_DO_YOU_WANT_TO_CHANGE_USER") != MessageBoxResult.Yes)
             {
                 return;
             }
 
             try
             {
-                if (DalreRexProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool)
+                if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool)
                     dongleServiceClient.LogoutClient();
-                DalreRexInstallerProfile.Current.ReLoadInstallerProfile();
+                ACalInstallerProfile.Current.ReLoadInstallerProfile();
             }
             catch
             {
@@ -1381,7 +1381,7 @@ namespace Cal2.Wpf.App.ViewModel
                 // Without a server configuration no worker is started; only the message is shown.
                 if (Cal2Context.ServerConfiguration == null || Cal2Context.ServerConfiguration.IsEmpty())
                 {
-                    DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_USER_NOWORKCONFIG"));
+                    ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_USER_NOWORKCONFIG"));
                     return;
                 }
 
@@ -1456,7 +1456,7 @@ namespace Cal2.Wpf.App.ViewModel
 
             try
             {
-                if (DalreRexProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool)
+                if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool)
                     dongleServiceClient.LogoutClient();
             }
             catch
@@ -1487,7 +1487,7 @@ namespace Cal2.Wpf.App.ViewModel
                 // restarting.
                 if (vm.IsReadyToRecover)
                 {
-                    if (DalreRexMessageBox.ShowResxQuestion("LANG_MESSAGE_QUESTION", "LANG_MESSAGE_RECOVERDB_REBOOT") != MessageBoxResult.Yes)
+                    if (ACalMessageBox.ShowResxQuestion("LANG_MESSAGE_QUESTION", "LANG_MESSAGE_RECOVERDB_REBOOT") != MessageBoxResult.Yes)
                     {
                         return;
                     }
@@ -1706,7 +1706,7 @@ namespace Cal2.Wpf.App.ViewModel
             // stopped by a Yes/No prompt. Any new restart path must set it before calling Restart.
             if (!isReboot)
             {
-                if (DalreRexMessageBox.ShowResxQuestion("LANG_MAINWINDOW_QUIT_TITLE", "LANG_MAINWINDOW_QUIT_MESSAGE") != MessageBoxResult.Yes)
+                if (ACalMessageBox.ShowResxQuestion("LANG_MAINWINDOW_QUIT_TITLE", "LANG_MAINWINDOW_QUIT_MESSAGE") != MessageBoxResult.Yes)
                 {
                     e.Cancel = true;
                     return;
@@ -1725,7 +1725,7 @@ namespace Cal2.Wpf.App.ViewModel
 
             try
             {
-                if (DalreRexProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool)
+                if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool)
                     dongleServiceClient.LogoutClient();
             }
             catch
@@ -1763,7 +1763,7 @@ namespace Cal2.Wpf.App.ViewModel
             bool hasTaskRunning = TemperatureCalTaskManager.Instance.HasTaskRunning();
             if (hasTaskRunning)
             {
-                DalreRexMessageBox.ShowInfoWithCountDown(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_TASK_RUNNING_STOP_FIRST"),
+                ACalMessageBox.ShowInfoWithCountDown(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_TASK_RUNNING_STOP_FIRST"),
                     _CountDownSecond);
             }
             return hasTaskRunning;
@@ -1771,7 +1771,7 @@ namespace Cal2.Wpf.App.ViewModel
 
         private void UpdateClientStatus()
         {
-            if (!(DalreRexProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool))
+            if (!(ACalProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool))
                 return;
             while (true)
             {
@@ -1800,7 +1800,7 @@ namespace Cal2.Wpf.App.ViewModel
             try
             {
                 // dongleThread exists only for XCalXTool, so the same edition check guards Abort.
-                if (DalreRexProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool)
+                if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.XCalXTool)
                 {
                     dongleThread.Abort();
                 }
@@ -1864,7 +1864,7 @@ namespace Cal2.Wpf.App.ViewModel
 
             // The test center needs the right, the calibration function, and an install that is
             // not limited to task management.
-            IsShowTestCenter = app.HasAuthority("Auth_Module_Class_TestCenter") && DalreRexProductInfo.IsShowCalibrationFunction && !DalreRexProductInfo.OnlyAccessTaskManagement;
+            IsShowTestCenter = app.HasAuthority("Auth_Module_Class_TestCenter") && ACalProductInfo.IsShowCalibrationFunction && !ACalProductInfo.OnlyAccessTaskManagement;
             IsShowMyUUTTestQueue = false;
             IsShowUUTReminder = app.HasAuthority("Auth_Module_UUTReminder");
             IsShowUUTSchedule = app.HasAuthority("Auth_Module_UUTSchedule");
@@ -1931,7 +1931,7 @@ namespace Cal2.Wpf.App.ViewModel
 
             // Worked case: a non-XCalXTool edition with IsOnlyAdminManageDatabase on shows the
             // entry only to administrators. XCalXTool, or the flag off, shows it to everyone.
-            IsShowDatabaseManager = !(DalreRexInstallerProfile.Current.InstallerParameter.SoftVersion != WelteNixwareVersion.XCalXTool 
+            IsShowDatabaseManager = !(ACalInstallerProfile.Current.InstallerParameter.SoftVersion != WelteNixwareVersion.XCalXTool 
                 && GlobalParam.Instance.IsOnlyAdminManageDatabase)
                 ||UserHelper.IsAdministrator
                 ;

@@ -544,7 +544,7 @@ namespace Cal2.Wpf.App.ViewModel
         /// </summary>
         public Visibility EnableBarcodeFunctionVisibility
         {
-            get { return DalreRexProductInfo.EnableBarcodeFunction ? Visibility.Visible : Visibility.Collapsed; }
+            get { return ACalProductInfo.EnableBarcodeFunction ? Visibility.Visible : Visibility.Collapsed; }
         }
 
         /// <summary>
@@ -1238,7 +1238,7 @@ namespace Cal2.Wpf.App.ViewModel
         {
             if (FollowFunctionViewModel.Show(MyViewWindow))
             {
-                if (DalreRexMessageBox.ShowResxQuestion("LANG_MESSAGE_INFORMATION", "LANG_MESSAGE_RECOVERDB_REBOOT") ==
+                if (ACalMessageBox.ShowResxQuestion("LANG_MESSAGE_INFORMATION", "LANG_MESSAGE_RECOVERDB_REBOOT") ==
                     System.Windows.MessageBoxResult.Yes)
                 {
                     DalreRexApplicationHelper.Restart(true);
@@ -1635,7 +1635,7 @@ namespace Cal2.Wpf.App.ViewModel
         {
             string strInfo = LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION");
             string strContent = LanguageHelper.Instance.GetString("MODULE_SETTINGS_BEFORESCANINFO");
-            bool? canUSBAutoSet = DalreRexMessageBox.ShowQuestion(strInfo, strContent) == MessageBoxResult.Yes;
+            bool? canUSBAutoSet = ACalMessageBox.ShowQuestion(strInfo, strContent) == MessageBoxResult.Yes;
 
             // The comparison already yields a bool, so this returns whenever the user did not
             // answer Yes.
@@ -1772,12 +1772,12 @@ namespace Cal2.Wpf.App.ViewModel
                         //将数据库db的文件存放的路径写入到MySettings中【备份数据库】的自定义路径中
                         INIFile.WriteINIValue(Cal2FileSystem.Instance.MySettingsFile, "BackupDatabaseSetting", "PathCustomSeleted", dialog.FileName.Substring(0, dialog.FileName.LastIndexOf("\\")));
 
-                        DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_BACKUPSUCCESS"));
+                        ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_BACKUPSUCCESS"));
                     }
                 }
                 catch
                 {
-                    DalreRexMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_BACKUPFAILED"));
+                    ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_BACKUPFAILED"));
                 }
 
             }
@@ -1790,7 +1790,7 @@ namespace Cal2.Wpf.App.ViewModel
         /// </summary>
         public void Recover()
         {
-            MessageBoxResult result = DalreRexMessageBox.WarningOkCancel(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_DBBACKUPWARNING"));
+            MessageBoxResult result = ACalMessageBox.WarningOkCancel(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_DBBACKUPWARNING"));
 
             // Only Cancel aborts. Any other result goes on to the file dialog.
             if (result == MessageBoxResult.Cancel)
@@ -1824,14 +1824,14 @@ namespace Cal2.Wpf.App.ViewModel
                             }
                             else
                             {
-                                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_INVALIDDB"));
+                                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_INVALIDDB"));
                             }
                         }
                     }
                 }
                 catch
                 {
-                    DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_INVALIDDB"));
+                    ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_INVALIDDB"));
                 }
             }
         }
@@ -1855,12 +1855,12 @@ namespace Cal2.Wpf.App.ViewModel
                 // closed.
                 GetDBSize();
 
-                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_OPERATIONSUCCESS"));
+                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_OPERATIONSUCCESS"));
 
             }
             catch
             {
-                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_COMPRESSFAILED"));
+                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_COMPRESSFAILED"));
             }
         }
 

@@ -51,11 +51,11 @@ namespace Cal2.DomainModel.TestConfiguration
             _Calibration = new BusinessType(300, "Calibration", LanguageHelper.Instance.GetString("LANG_DOMAIN_BUSINESSTYPE_CALIBRATION"));
             _Test = new BusinessType(100, "Test", LanguageHelper.Instance.GetString("LANG_DOMAIN_BUSINESSTYPE_TEST"));
 
-            if (DalreRexProductInfo.Company == CompanyName.DALREREX)
+            if (ACalProductInfo.Company == CompanyName.DALREREX)
             {
                 _Default = _Verification;
             }
-            else if (DalreRexProductInfo.Company ==  CompanyName.XMAS)
+            else if (ACalProductInfo.Company ==  CompanyName.XMAS)
             {
                 _Default = _Calibration;
             }

@@ -1,9 +1,7 @@
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.Metro.Controls.Dialogs;
 using Cal2.Util;
-using Cal2.Wpf.ModuleBase.Dongle;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Messaging;
 using Cal2.Windows.Interfaces;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using Cal2.Core.Interfaces;
-using Cal2.ML.Interfaces;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Windows.Mvvm;
 using System.Linq.Expressions;

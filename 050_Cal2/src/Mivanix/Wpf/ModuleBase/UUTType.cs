@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using IEnumerable = System.Collections.IEnumerable;
 
 using Cal2.Core.Interfaces;
-using Cal2.ML.Interfaces;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Windows.Mvvm;
 using System.Linq.Expressions;

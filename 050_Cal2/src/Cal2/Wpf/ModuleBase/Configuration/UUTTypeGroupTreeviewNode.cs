@@ -1,4 +1,3 @@
-using Cal2.Resources;
 using Cal2.Wpf.CommonResx.Treeview;
 using System.Collections.Generic;
 

@@ -12,6 +12,7 @@ namespace Cal2.Wpf.ModuleBase.Controls
     using System.Windows.Media;
     using System.Windows.Media.Animation;
     using System.Windows.Shapes;
+    using Cal2.UserPlugs.UserPlugsBase.Controls;
 
     /// <summary>
     /// 可自定义显示列(带配置文件记录每一列的宽度和排列顺序)的收藏数据集

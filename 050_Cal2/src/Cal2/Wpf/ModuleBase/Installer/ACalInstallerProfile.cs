@@ -21,7 +21,7 @@ namespace Cal2.Wpf.ModuleBase.Installer
                 if (_Instance == null)
                 {
                     string className = INIFile.ReadINIValue(Cal2FileSystem.Instance.InstallerProfileFile, "Installer", "ClassName");
-                    Type t = Type.GetType(string.Format("Cal2.Wpf.ModuleBase.Installer.{0},Cal2.Wpf.ModuleBase", className));
+                    Type t = Type.GetType(string.Format("Cal2.Wpf.ModuleBase.Installer.{0},Cal2", className));
                     if (t != null)
                         _Instance = Activator.CreateInstance(t) as ACalInstallerProfile;
                     if (_Instance == null)

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Services;
 using Cal2.Wpf.ModuleBase.Configuration;
 
 namespace Cal2.Wpf.ModuleBase.Installer
@@ -11,7 +10,7 @@ namespace Cal2.Wpf.ModuleBase.Installer
     /// Standard installation profile; each getter recomputes its value on every read, so results
     /// follow the current configuration and type lists.
     /// </summary>
-    public class StandardInstallerProfile : DalreRexInstallerProfile
+    public class StandardInstallerProfile : ACalInstallerProfile
     {
         #region Business Properties
 
@@ -51,7 +50,7 @@ namespace Cal2.Wpf.ModuleBase.Installer
                 }
                 // The file name comes from the company enum's name, so renaming an enum member
                 // needs a matching image file.
-                return string.Format("skin/Loading/{0}.jpg", DalreRexProductInfo.Company.ToString());
+                return string.Format("skin/Loading/{0}.jpg", ACalProductInfo.Company.ToString());
             }
         }
         public override string SelectTestSolutionPrompt

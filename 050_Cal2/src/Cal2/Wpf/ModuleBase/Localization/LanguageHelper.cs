@@ -8,7 +8,6 @@ using System.Globalization;
 using System.Windows.Markup;
 using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Util;
-using Cal2.CultureInfo.Langs;
 using System.Threading;
 using System.Reflection;
 using System.Xml.XPath;

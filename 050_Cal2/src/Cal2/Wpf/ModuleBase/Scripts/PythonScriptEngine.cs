@@ -6,7 +6,6 @@ namespace Cal2.Wpf.ModuleBase.Scripts
     using Python.Runtime;
     using System.IO;
     using System.Windows.Controls;
-    using Cal2.Resources;
     using Cal2.Util;
 
     /// <summary>

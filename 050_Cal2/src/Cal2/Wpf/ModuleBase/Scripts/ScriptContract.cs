@@ -1,6 +1,5 @@
 namespace Cal2.Wpf.ModuleBase.Scripts
 {
-    using Cal2.Resources;
 
     /// <summary>
     /// 脚本契约

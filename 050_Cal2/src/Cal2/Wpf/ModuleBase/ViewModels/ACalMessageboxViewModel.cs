@@ -143,11 +143,11 @@ namespace Cal2.Wpf.ModuleBase.ViewModels
             // any other value fall to the last icon.
             if (image == MessageBoxImage.Asterisk)
             {
-                ImageKey = @"/Cal2.Wpf.ModuleBase;component/Resources/Information.png";
+                ImageKey = @"/Cal2;component/Resources/Information.png";
             }
             else if (image == MessageBoxImage.Exclamation)
             {
-                ImageKey = @"/Cal2.Wpf.ModuleBase;component/Resources/Warning.png";
+                ImageKey = @"/Cal2;component/Resources/Warning.png";
                 // Warning and error icons mark button three as default. The button branches below
                 // may also mark button one or two, so more than one default flag can be true at
                 // once.
@@ -155,16 +155,16 @@ namespace Cal2.Wpf.ModuleBase.ViewModels
             }
             else if (image == MessageBoxImage.Hand)
             {
-                ImageKey = @"/Cal2.Wpf.ModuleBase;component/Resources/Error.png";
+                ImageKey = @"/Cal2;component/Resources/Error.png";
                 IsDefaultButtonThree = true;
             }
             else if (image == MessageBoxImage.Question)
             {
-                ImageKey = @"/Cal2.Wpf.ModuleBase;component/Resources/Query.png";
+                ImageKey = @"/Cal2;component/Resources/Query.png";
             }
             else
             {
-                ImageKey = @"/Cal2.Wpf.ModuleBase;component/Resources/Asterisk.png";
+                ImageKey = @"/Cal2;component/Resources/Asterisk.png";
             }
 
             if (button == MessageBoxButton.OKCancel)

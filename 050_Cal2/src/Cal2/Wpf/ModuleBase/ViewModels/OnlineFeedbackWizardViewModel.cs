@@ -2,19 +2,10 @@ namespace Cal2.Wpf.ModuleBase.ViewModels
 {
     using System;
     using System.Windows;
-    using Cal2.CultureInfo;
-    using Cal2.Globalization;
-    using Cal2.Licensing.Interfaces;
-    using Cal2.Plugins.Commands;
-    using Cal2.Unity;
     using Cal2.Util;
-    using Cal2.Windows.Data;
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Mvvm;
     using Cal2.Wpf.CommonResx;
-    using Cal2.Wpf.Resources;
-    using Cal2.Wpf.Services;
-    using Cal2.Wpf.Dialogs;
 
     /// <summary>
     /// 帮助文档 -> 在线反馈引导
@@ -94,17 +85,17 @@ namespace Cal2.Wpf.ModuleBase.ViewModels
             // gets the en pictures.
             if (IsConSTSoftware)
             {
-                ImageSourceOfSinglePointData = "/Cal2.Wpf.ModuleBase;component/Resources/Feedback/zh/SinglePointData.png";
-                ImageSourceOfDialRecognition = "/Cal2.Wpf.ModuleBase;component/Resources/Feedback/zh/DialRecognition.png";
-                ImageSourceOfCalRecord = "/Cal2.Wpf.ModuleBase;component/Resources/Feedback/zh/CalRecord.png";
-                ImageSourceOfDataCenter = "/Cal2.Wpf.ModuleBase;component/Resources/Feedback/zh/DataCenter.png";
+                ImageSourceOfSinglePointData = "/Cal2;component/Resources/Feedback/zh/SinglePointData.png";
+                ImageSourceOfDialRecognition = "/Cal2;component/Resources/Feedback/zh/DialRecognition.png";
+                ImageSourceOfCalRecord = "/Cal2;component/Resources/Feedback/zh/CalRecord.png";
+                ImageSourceOfDataCenter = "/Cal2;component/Resources/Feedback/zh/DataCenter.png";
             }
             else
             {
-                ImageSourceOfSinglePointData = "/Cal2.Wpf.ModuleBase;component/Resources/Feedback/en/SinglePointData.png";
-                ImageSourceOfDialRecognition = "/Cal2.Wpf.ModuleBase;component/Resources/Feedback/en/DialRecognition.png";
-                ImageSourceOfCalRecord = "/Cal2.Wpf.ModuleBase;component/Resources/Feedback/en/CalRecord.png";
-                ImageSourceOfDataCenter = "/Cal2.Wpf.ModuleBase;component/Resources/Feedback/en/DataCenter.png";
+                ImageSourceOfSinglePointData = "/Cal2;component/Resources/Feedback/en/SinglePointData.png";
+                ImageSourceOfDialRecognition = "/Cal2;component/Resources/Feedback/en/DialRecognition.png";
+                ImageSourceOfCalRecord = "/Cal2;component/Resources/Feedback/en/CalRecord.png";
+                ImageSourceOfDataCenter = "/Cal2;component/Resources/Feedback/en/DataCenter.png";
             }
             this.CloseCommand = new DelegateCommand(Close);
             this.OnClosingWindowCommand = new DelegateCommand(OnClosingWindow);

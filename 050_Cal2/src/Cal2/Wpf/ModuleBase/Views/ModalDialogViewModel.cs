@@ -149,7 +149,7 @@ namespace Cal2.Wpf.ModuleBase.Views
                 Title = LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                 ContentViewModel = new TextBlockViewModel(content),
                 IsOpen = true,
-                ImageUrl = @"/Cal2.Wpf.ModuleBase;component/Resources/Information.png",
+                ImageUrl = @"/Cal2;component/Resources/Information.png",
                 Button1 = new ACalMessageBoxButton { Visibility = Visibility.Collapsed },
                 Button2 = new ACalMessageBoxButton { Visibility = Visibility.Collapsed },
                 Button3 = new ACalMessageBoxButton
@@ -178,7 +178,7 @@ namespace Cal2.Wpf.ModuleBase.Views
                 Title = LanguageHelper.Instance.GetString("LANG_MESSAGE_ERROR"),
                 ContentViewModel = new TextBlockViewModel(content),
                 IsOpen = true,
-                ImageUrl = @"/Cal2.Wpf.ModuleBase;component/Resources/Error.png",
+                ImageUrl = @"/Cal2;component/Resources/Error.png",
                 Button1 = new ACalMessageBoxButton { Visibility = Visibility.Collapsed },
                 Button2 = new ACalMessageBoxButton { Visibility = Visibility.Collapsed },
                 Button3 = new ACalMessageBoxButton
@@ -209,7 +209,7 @@ namespace Cal2.Wpf.ModuleBase.Views
                 Title = title,
                 ContentViewModel = new TextBlockViewModel(content),
                 IsOpen = true,
-                ImageUrl = @"/Cal2.Wpf.ModuleBase;component/Resources/Query.png",
+                ImageUrl = @"/Cal2;component/Resources/Query.png",
                 Button1 = new ACalMessageBoxButton { Visibility = Visibility.Collapsed },
                 Button2 = new ACalMessageBoxButton
                 {
@@ -243,7 +243,7 @@ namespace Cal2.Wpf.ModuleBase.Views
                 Title = title,
                 ContentViewModel = new TextBlockViewModel(content),
                 IsOpen = true,
-                ImageUrl = @"/Cal2.Wpf.ModuleBase;component/Resources/Query.png",
+                ImageUrl = @"/Cal2;component/Resources/Query.png",
                 Button1 = button1,
                 Button2 = button2,
                 Button3 = button3,
@@ -270,7 +270,7 @@ namespace Cal2.Wpf.ModuleBase.Views
                 Title = title,
                 ContentViewModel = contentViewModel,
                 IsOpen = true,
-                ImageUrl = @"/Cal2.Wpf.ModuleBase;component/Resources/Query.png",
+                ImageUrl = @"/Cal2;component/Resources/Query.png",
                 Button1 = new ACalMessageBoxButton { Visibility = Visibility.Collapsed },
                 Button2 = new ACalMessageBoxButton
                 {
@@ -308,7 +308,7 @@ namespace Cal2.Wpf.ModuleBase.Views
                 Title = title,
                 ContentViewModel = contentViewModel,
                 IsOpen = true,
-                ImageUrl = @"/Cal2.Wpf.ModuleBase;component/Resources/Query.png",
+                ImageUrl = @"/Cal2;component/Resources/Query.png",
                 Button1 = button1,
                 Button2 = button2,
                 Button3 = button3,

@@ -13,6 +13,7 @@ using System.Windows.Media.Imaging;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Cal2.Util;
+using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase.Localization;
 

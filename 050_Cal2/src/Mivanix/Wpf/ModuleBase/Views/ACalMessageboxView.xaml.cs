@@ -57,12 +57,12 @@ namespace Cal2.Wpf.ModuleBase.Views
             if (image == MessageBoxImage.Asterisk)
             {
                 img.Source = (new System.Windows.Media.Imaging.BitmapImage(
-                    new Uri("/Cal2.Wpf.ModuleBase;component/Resources/Information.png", UriKind.RelativeOrAbsolute)));
+                    new Uri("/Cal2;component/Resources/Information.png", UriKind.RelativeOrAbsolute)));
             }
             else if (image == MessageBoxImage.Exclamation)
             {
                 img.Source = (new System.Windows.Media.Imaging.BitmapImage(
-                    new Uri("/Cal2.Wpf.ModuleBase;component/Resources/Warning.png", UriKind.RelativeOrAbsolute)));
+                    new Uri("/Cal2;component/Resources/Warning.png", UriKind.RelativeOrAbsolute)));
                 // For warning and error images btn3 is made default here, but the button block
                 // below can also set btn1 or btn2 as default, so the focus order at the end
                 // decides.
@@ -71,18 +71,18 @@ namespace Cal2.Wpf.ModuleBase.Views
             else if (image == MessageBoxImage.Hand)
             {
                 img.Source = (new System.Windows.Media.Imaging.BitmapImage(
-                    new Uri("/Cal2.Wpf.ModuleBase;component/Resources/Error.png", UriKind.RelativeOrAbsolute)));
+                    new Uri("/Cal2;component/Resources/Error.png", UriKind.RelativeOrAbsolute)));
                 btn3.IsDefault = true;
             }
             else if (image == MessageBoxImage.Question)
             {
                 img.Source = (new System.Windows.Media.Imaging.BitmapImage(
-                    new Uri("/Cal2.Wpf.ModuleBase;component/Resources/Query.png", UriKind.RelativeOrAbsolute)));
+                    new Uri("/Cal2;component/Resources/Query.png", UriKind.RelativeOrAbsolute)));
             }
             else
             {
                 img.Source = (new System.Windows.Media.Imaging.BitmapImage(
-                    new Uri("/Cal2.Wpf.ModuleBase;component/Resources/Asterisk.png", UriKind.RelativeOrAbsolute)));
+                    new Uri("/Cal2;component/Resources/Asterisk.png", UriKind.RelativeOrAbsolute)));
             }
 
             //Buttons

@@ -590,7 +590,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
         public override void Initialize(IApp app, ModuleInfo moduleInfo)
         {
             base.Initialize(app, moduleInfo);
-            IsHideInstrumentTypes = DalreRexInstallerProfile.Current.IsHideDataCenterInstrumentTypes;
+            IsHideInstrumentTypes = ACalInstallerProfile.Current.IsHideDataCenterInstrumentTypes;
 
             // The navigation flag is copied and then cleared on the shared module info, so it
             // applies to this activation only.
@@ -672,7 +672,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
 
                 string message = LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION");
                 string deleteQuestion = LanguageHelper.Instance.GetString("LANG_MOUDLE_UUT_DELETEMESSAGE");
-                bool isSure = DalreRexMessageBox.ShowQuestion(message, deleteQuestion) == System.Windows.MessageBoxResult.Yes;
+                bool isSure = ACalMessageBox.ShowQuestion(message, deleteQuestion) == System.Windows.MessageBoxResult.Yes;
                 if (!isSure)
                     return;
                 // Deletes the whole multi-selection when there is one. Otherwise it falls back to
@@ -898,12 +898,12 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
 
             // Preview, print and export each need both the matching authority and the matching
             // product company. Upload is always shown.
-            IsShowPreviewRecord = App.HasAuthority("Auth_Module_Class_DataCenter_PreviewRecord") && DalreRexProductInfo.Company == CompanyName.Mivanix;
-            IsShowPrintRecord = App.HasAuthority("Auth_Module_Class_DataCenter_PrintRecord") && DalreRexProductInfo.Company == CompanyName.Mivanix;
-            IsShowExportRecord = App.HasAuthority("Auth_Module_Class_DataCenter_ExportRecord") && DalreRexProductInfo.Company == CompanyName.Mivanix;
+            IsShowPreviewRecord = App.HasAuthority("Auth_Module_Class_DataCenter_PreviewRecord") && ACalProductInfo.Company == CompanyName.Mivanix;
+            IsShowPrintRecord = App.HasAuthority("Auth_Module_Class_DataCenter_PrintRecord") && ACalProductInfo.Company == CompanyName.Mivanix;
+            IsShowExportRecord = App.HasAuthority("Auth_Module_Class_DataCenter_ExportRecord") && ACalProductInfo.Company == CompanyName.Mivanix;
             IsShowUploadRecord = true;
 
-            IsShowBackupColumn = DalreRexProductInfo.Company == CompanyName.Mivanix;
+            IsShowBackupColumn = ACalProductInfo.Company == CompanyName.Mivanix;
         }
 
         private void PreviewRecord()
@@ -977,7 +977,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             {
                 if (!string.IsNullOrEmpty(CalibrationDataList[i].RecordBackupPath) && CalibrationDataList[i].UploadStatus == true)
                 {
-                    var result = DalreRexMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
+                    var result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                         LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_FILESBACKUPALREADYEXISTS"));
                     if (result != MessageBoxResult.Yes)
                     {
@@ -997,7 +997,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                 // size minus successes, for example 10 records with 7 successes gives 3 failures.
                 if (successCount < 0)
                     successCount = 0;
-                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
+                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                     string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_BACKUP_FINISH"),
                     successCount, CalibrationDataList.Count - successCount));
                 if (successCount > 0)
@@ -1008,7 +1008,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                 // A BackupSuccessCount of -1 suppresses the error message when the dialog did not
                 // end with true.
                 if (viewModel.BackupSuccessCount != -1)
-                    DalreRexMessageBox.ShowResxError("LANG_MODULE_CERTIFICATE_UPLOADERROR");
+                    ACalMessageBox.ShowResxError("LANG_MODULE_CERTIFICATE_UPLOADERROR");
             }
         }
         #endregion

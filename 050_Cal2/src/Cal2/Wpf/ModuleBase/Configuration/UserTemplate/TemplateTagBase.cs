@@ -30,6 +30,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration.UserTemplate
         }
 
         public virtual string NullField { get { return UNKNOWN; } }
+        public virtual string TagName { get { return UNKNOWN; } }
         public static string FeatureFieldsToString(params string[] featureFields)
         {
             string fields = string.Join(FEATURE_FIELDS_SEPARATOR, featureFields);

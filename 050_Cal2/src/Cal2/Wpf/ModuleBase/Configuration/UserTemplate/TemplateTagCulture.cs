@@ -1,4 +1,3 @@
-using Cal2.CultureInfo.Langs;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Collections.Generic;
 using System.Linq;

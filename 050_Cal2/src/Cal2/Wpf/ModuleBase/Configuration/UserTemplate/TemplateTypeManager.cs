@@ -1,6 +1,5 @@
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase.Localization;
-using CalProductLicenseClient;
 using System;
 using System.Collections.Generic;
 using System.Linq;

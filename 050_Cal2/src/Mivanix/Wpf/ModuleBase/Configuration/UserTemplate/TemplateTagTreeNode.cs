@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Cal2.Wpf.CommonResx.Resources;
-using Cal2.Wpf.ModuleBase.Configuration.UserTemplate.TemplateDocs;
 using System.Linq;
 
 namespace Cal2.Wpf.ModuleBase.Configuration.UserTemplate

@@ -192,7 +192,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
         {
             base.Initialize(app, moduleInfo);
 
-            this.IsHideInstrumentTypes = ModuleBase.Installer.DalreRexInstallerProfile.Current.IsHideDataCenterInstrumentTypes;
+            this.IsHideInstrumentTypes = ModuleBase.Installer.ACalInstallerProfile.Current.IsHideDataCenterInstrumentTypes;
 
             // The navigation flag is consumed once: copied here and cleared on the module info, so
             // later initializations do not see it.
@@ -556,7 +556,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             {
                 // Deletion asks for confirmation first, and anything but Yes leaves the data
                 // unchanged.
-                if (DalreRexMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_DELECTDATA")) !=
+                if (ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_DELECTDATA")) !=
                     MessageBoxResult.Yes)
                     return;
                 //删除证书数据视图
@@ -762,7 +762,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                 var successCount = importProgressViewModel.BackupSuccessCount;
                 if (successCount < 0) successCount = 0;
                 //提示备份成功或者失败的条数
-                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
+                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                        string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_BACKUP_FINISH"), successCount, SelectedCertList.Count - successCount));
                 // The raw count is tested here, so the grid reloads only when at least one file
                 // was backed up.
@@ -771,7 +771,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             else
             {
                 if (importProgressViewModel.BackupSuccessCount != -1)
-                    DalreRexMessageBox.ShowResxError("LANG_MODULE_CERTIFICATE_UPLOADERROR");
+                    ACalMessageBox.ShowResxError("LANG_MODULE_CERTIFICATE_UPLOADERROR");
             }
         }
 
@@ -783,7 +783,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                 // downloaded to a local path first and previewed only if the download succeeds.
                 if (string.IsNullOrEmpty(SelectedCertificateDataView.CertBackupPath))
                 {
-                    DalreRexMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_ISNOTBACKUPCERT");
+                    ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_ISNOTBACKUPCERT");
                     return;
                 }
                 string backupFile = "";
@@ -812,7 +812,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                 {
                     if (string.IsNullOrEmpty(item.CertBackupPath))
                     {
-                        DalreRexMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_AUTOREMOVENOTBACKUPDATA");
+                        ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_AUTOREMOVENOTBACKUPDATA");
                         break;
                     }
                 }
@@ -862,7 +862,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                 {
                     if (string.IsNullOrEmpty(item.CertBackupPath))
                     {
-                        DalreRexMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_AUTOREMOVENOTBACKUPDATA");
+                        ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_AUTOREMOVENOTBACKUPDATA");
                         break;
                     }
                 }
@@ -890,7 +890,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                         File.Copy(backupFile, Path.Combine(fbd.SelectedPath,Path.GetFileName(backupFile)), true);//导出的证书需要显示后缀名
                     }
                 });
-                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFILESUCCESS"));
+                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFILESUCCESS"));
                             
             }
             catch (Exception ex)
@@ -908,7 +908,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             {
                 if (!string.IsNullOrEmpty(SelectedCertificateDataView.RecordBackupPath))
                 {
-                    if (DalreRexMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_BACKUPALREADYEXISTS")) != System.Windows.MessageBoxResult.Yes)
+                    if (ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_BACKUPALREADYEXISTS")) != System.Windows.MessageBoxResult.Yes)
                     {
                         return;
                     }
@@ -918,7 +918,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             catch (Exception ex)
             {
                 Cal2Logger.Instance.Exception(ex);
-                DalreRexMessageBox.ShowResxError("LANG_MODULE_CERTIFICATE_UPLOADERROR");
+                ACalMessageBox.ShowResxError("LANG_MODULE_CERTIFICATE_UPLOADERROR");
             }
         }
 
@@ -931,7 +931,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             {
                 if (string.IsNullOrEmpty(SelectedCertificateDataView.RecordBackupPath))
                 {
-                    DalreRexMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_ISNOTBACKUPRECORD");
+                    ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_ISNOTBACKUPRECORD");
                     return;
                 }
                 AddSystemLog("LANG_MODULE_CERTIFICATE_BACKUPPREVIEWRECORD");
@@ -951,7 +951,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             {
                 if (string.IsNullOrEmpty(SelectedCertificateDataView.RecordBackupPath))
                 {
-                    DalreRexMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_ISNOTBACKUPRECORD");
+                    ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_ISNOTBACKUPRECORD");
                     return;
                 }
                 AddSystemLog("LANG_MODULE_CERTIFICATE_BACKUPPRINTRECORD");
@@ -971,7 +971,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             {
                 if (string.IsNullOrEmpty(SelectedCertificateDataView.RecordBackupPath))
                 {
-                    DalreRexMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_ISNOTBACKUPRECORD");
+                    ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_ISNOTBACKUPRECORD");
                     return;
                 }
             }
@@ -1282,7 +1282,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
 
             // The barcode right alone is not enough; the product must also have barcode support
             // enabled.
-            IsShowBarCode = App.HasAuthority("Auth_Module_Class_CalCertificates_BarCode") && DalreRexProductInfo.EnableBarcodeFunction;
+            IsShowBarCode = App.HasAuthority("Auth_Module_Class_CalCertificates_BarCode") && ACalProductInfo.EnableBarcodeFunction;
 
             // The print-label button needs both the barcode right and a valid maker type.
             // ScannerTypeSetting applies the same rule when the maker settings change, so the two
@@ -1303,19 +1303,19 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
 
             // Backup needs the right plus either the network version or an enabled
             // certificate-upload plugin.
-            IsShowBackCert = App.HasAuthority("Auth_Module_Class_CalCertificates_BackCert") && (DalreRexProductInfo.IsDalreRexNetworkVersion || UserPluginProfile.EnabledUploadCertificate);
+            IsShowBackCert = App.HasAuthority("Auth_Module_Class_CalCertificates_BackCert") && (ACalProductInfo.IsACalNetworkVersion || UserPluginProfile.EnabledUploadCertificate);
 
-            IsShowAttachment = App.HasAuthority("Auth_Module_Class_CalCertificates_Attachment") && DalreRexProductInfo.IsDalreRexNetworkVersion;
+            IsShowAttachment = App.HasAuthority("Auth_Module_Class_CalCertificates_Attachment") && ACalProductInfo.IsACalNetworkVersion;
 
             IsShowAudit = App.HasAuthority("Auth_Module_Class_CalCertificates_Audit");
 
             // Batch audit depends on the login user's audit flag and a company check, not on an
             // authority key.
-            IsShowBatchAudit = UserHelper.IsLoginUserAuditCert && DalreRexProductInfo.Company == CompanyName.DalreRex;
+            IsShowBatchAudit = UserHelper.IsLoginUserAuditCert && ACalProductInfo.Company == CompanyName.DalreRex;
 
-            IsShowBizTypeColumn = DalreRexProductInfo.Company == CompanyName.DalreRex;
+            IsShowBizTypeColumn = ACalProductInfo.Company == CompanyName.DalreRex;
 
-            IsShowBackupColumn = DalreRexProductInfo.IsDalreRexNetworkVersion;
+            IsShowBackupColumn = ACalProductInfo.IsACalNetworkVersion;
         }
         #endregion
 
@@ -1452,7 +1452,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             // and the rest of the selection still prints.
             if (GlobalParam.Instance.IsPrintQuailiedCertLabelOnly && unqualifiedDataNumbers.Count > 0)
             {
-                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_QRCODESETTING_ELABEL_PRINT_UNQUALIFIED_MSG") + "\r\n" + string.Join(",", unqualifiedDataNumbers));
+                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_QRCODESETTING_ELABEL_PRINT_UNQUALIFIED_MSG") + "\r\n" + string.Join(",", unqualifiedDataNumbers));
             }
             // If every selected row was skipped, the printer is never called and no row is marked.
             if (printData.BarcodeData.Count > 0)
@@ -1601,12 +1601,12 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             var result = CertificateDataViewDAO.AuditCertificate(SelectedCertificateDataView.CertID, DateTime.Now, GlobalParam.Instance.LoginUser.FullName, true);
             if (result)
             {
-                DalreRexMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_AUDITSUCCESSFULL");
+                ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_AUDITSUCCESSFULL");
                 Refresh();
             }
             else
             {
-                DalreRexMessageBox.ShowResxError("LANG_MODULE_CERTIFICATE_AUDITFAILED");
+                ACalMessageBox.ShowResxError("LANG_MODULE_CERTIFICATE_AUDITFAILED");
             }
         }
         /// <summary>
@@ -1618,12 +1618,12 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             var result = CertificateDataViewDAO.AuditCertificate(SelectedCertificateDataView.CertID, DateTime.Now, GlobalParam.Instance.LoginUser.FullName, false);
             if (result)
             {
-                DalreRexMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_AUDITSUCCESSFULL");
+                ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_CERTIFICATE_AUDITSUCCESSFULL");
                 Refresh();
             }
             else
             {
-                DalreRexMessageBox.ShowResxError("LANG_MODULE_CERTIFICATE_AUDITFAILED");
+                ACalMessageBox.ShowResxError("LANG_MODULE_CERTIFICATE_AUDITFAILED");
             }
         }
         #endregion
@@ -1732,7 +1732,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                 var updateflag = DalreRexStandaloneDbService.UpdateDatabaseFile(exportFile);
                 if (!updateflag)
                 {
-                    DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_SQLITEDB_UPGRADE_SCRIPTS_FAIL"));
+                    ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_SQLITEDB_UPGRADE_SCRIPTS_FAIL"));
                     return;
                 }
 
@@ -1740,12 +1740,12 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                 if (ArchiveCalibrationData(connstr, SelectedCertList.ToList()))
                 {
                     CertificateFileHelper.AddSystemLog(SelectedCertList, "LANG_SQLITEDB_EXPORT_DATAFILE");
-                    DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFILESUCCESS"));
+                    ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFILESUCCESS"));
                     return;
                 }
                 else
                 {
-                    DalreRexMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFILEERROR"));
+                    ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFILEERROR"));
                 }
             }
         }
@@ -1777,7 +1777,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                 var updateflag = DalreRexStandaloneDbService.UpdateDatabaseFile(backupPath);
                 if (!updateflag)
                 {
-                    DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_SQLITEDB_UPGRADE_SCRIPTS_FAIL"));
+                    ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_SQLITEDB_UPGRADE_SCRIPTS_FAIL"));
                     return;
                 }
 
@@ -1788,12 +1788,12 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                 if (ArchiveCalibrationData(connstr, SelectedCertList.ToList()))
                 {
                     CertificateFileHelper.AddSystemLog(SelectedCertList, "LANG_SQLITEDB_EXPORT_DATABASE");
-                    DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFILESUCCESS"));
+                    ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFILESUCCESS"));
                     return;
                 }
                 else
                 {
-                    DalreRexMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFILEERROR"));
+                    ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFILEERROR"));
                 }
             }
         }

@@ -260,7 +260,7 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
         {
             try
             {
-                if ( DalreRexMessageBox.ShowQuestion( LanguageHelper.Instance.GetString( "LANG_COMMON_TIP" ),
+                if ( ACalMessageBox.ShowQuestion( LanguageHelper.Instance.GetString( "LANG_COMMON_TIP" ),
                 LanguageHelper.Instance.GetString( "LANG_MODULE_LABORATORY_DELETEMESSAGE" ) ) != MessageBoxResult.Yes )
                     return;
 
@@ -868,7 +868,7 @@ public class CustomerViewModel : ModuleViewModel
             Customer customerTemp = CustomerDAO.GetDataByCustomerID( this.CustomerSelectedItem.NewCustomerID );
             if ( customerTemp == null )
             {
-                DalreRexMessageBox.ShowWarning( LanguageHelper.Instance.GetString( "LANG_MESSAGE_INFORMATION" ), LanguageHelper.Instance.GetString( "LANG_MODULE_UUT_DELETEDMESSAGE" ) );
+                ACalMessageBox.ShowWarning( LanguageHelper.Instance.GetString( "LANG_MESSAGE_INFORMATION" ), LanguageHelper.Instance.GetString( "LANG_MODULE_UUT_DELETEDMESSAGE" ) );
                 this.Refresh( "" );
                 return;
             }
@@ -919,7 +919,7 @@ public class CustomerViewModel : ModuleViewModel
     {
         try
         {
-            if ( DalreRexMessageBox.ShowQuestion( LanguageHelper.Instance.GetString( "LANG_COMMON_TIP" ),
+            if ( ACalMessageBox.ShowQuestion( LanguageHelper.Instance.GetString( "LANG_COMMON_TIP" ),
                 LanguageHelper.Instance.GetString( "LANG_MODULE_CUSTOMER_DELETEMESSAGE" ) ) != MessageBoxResult.Yes )
                 return;
 

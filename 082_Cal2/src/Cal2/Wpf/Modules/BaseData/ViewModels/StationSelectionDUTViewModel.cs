@@ -674,7 +674,7 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
 					this.NoSelectedItem = this.NoList[0];
 			}
 
-			IsShowServiceCondition = (DalreRexProductInfo.Company == CompanyName.ServiceSpecific);
+			IsShowServiceCondition = (ACalProductInfo.Company == CompanyName.ServiceSpecific);
 			InitializeCalStatusFilterList();
 			ResetSearch();
 		}
@@ -793,7 +793,7 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
 																						select s.Name)));
 				// The default answer is No, so closing the dialog with the duplicates still in
 				// place takes an explicit Yes.
-				MessageBoxResult result = DalreRexMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), string.Format("{0}{1}{2}{3}{4}", LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_CONFIG_STATION_UUT_UNIQUENESS_CHECK_FAIL"), Environment.NewLine, msg, Environment.NewLine, LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DO_YOU_WANT_TO_CONTINUE")), MessageBoxResult.No);
+				MessageBoxResult result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), string.Format("{0}{1}{2}{3}{4}", LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_CONFIG_STATION_UUT_UNIQUENESS_CHECK_FAIL"), Environment.NewLine, msg, Environment.NewLine, LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DO_YOU_WANT_TO_CONTINUE")), MessageBoxResult.No);
 				if (result == MessageBoxResult.No)
 				{
 					return;
@@ -1051,7 +1051,7 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
 					if (uutCollect == null || uutCollect.Count == 0)
 					{
 						this.UUTSelectedItem = null;
-						DalreRexMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOTHISCODE"));
+						ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOTHISCODE"));
 						return;
 					}
 					UUTSelectedItem = uutCollect.FirstOrDefault();

@@ -673,7 +673,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     InitSecondStep();
                 }
                 else
-                    DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), errorMessage);
+                    ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), errorMessage);
             }
             else if (CurrentConnectDeviceStatus.ID == ConnectDeviceStep.ConnectDevice_SetComputerIP.ID)
             {
@@ -1808,7 +1808,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
             {
                 if (!IsValidUUT(DeviceInfo.UUT))
                 {
-                    DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_PRESSURESCANNER_CHECKDUTINFO"));
+                    ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_PRESSURESCANNER_CHECKDUTINFO"));
                     return;
                 }
                 else

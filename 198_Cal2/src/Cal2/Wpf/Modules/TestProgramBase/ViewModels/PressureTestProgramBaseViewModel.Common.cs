@@ -178,7 +178,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
             if (prompt)
             {
-                if (DalreRexMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
+                if (ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                         LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_SURETONEWCALIBRATION")) !=
                     MessageBoxResult.Yes) return;
             }
@@ -228,7 +228,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 {
                     noticeMsg = LanguageHelper.Instance.GetString("LANG_COMMON_SAVEFAILED");
                 }
-                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
+                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                     noticeMsg);
             }
         }
@@ -657,7 +657,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     string errorstr = errors.ToString();
                     if (!string.IsNullOrEmpty(errorstr))
                     {
-                        DalreRexMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_QRCODESETTING_DATABASEERROR"), errorstr);
+                        ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_QRCODESETTING_DATABASEERROR"), errorstr);
                     }
                 }
 
@@ -765,7 +765,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             else
             {
-                DalreRexMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_TESTPROGRAME_PLEASESELECTUUT");
+                ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_TESTPROGRAME_PLEASESELECTUUT");
             }
         }
 

@@ -229,7 +229,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             System.Windows.MessageBoxResult result = System.Windows.MessageBoxResult.Yes;
             DispatcherInvoke((Action)(() =>
             {
-                result = DalreRexMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
+                result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
                     LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_PRESSURETOSETPOINT_RETRY"));
             }));
             if (result == System.Windows.MessageBoxResult.Yes)
@@ -318,7 +318,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     eCalProfile.ElectricContactSetPoints[pointIndex].Unit,
                                     pstpvm.PanelName,
                                     EnabledPressureMultiplexSwitch ? "SW1" : "");
-                                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), msgInfo);
+                                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), msgInfo);
                             }));
                         }
                         else if (recount == 1)
@@ -330,7 +330,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                          eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].Unit,
                                          pstpvm.PanelName,
                                          EnabledPressureMultiplexSwitch ? "SW1" : "");
-                                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), msgInfo);
+                                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), msgInfo);
                             }));
                         }
 

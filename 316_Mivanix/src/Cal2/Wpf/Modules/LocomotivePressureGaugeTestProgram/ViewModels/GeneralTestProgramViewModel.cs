@@ -802,7 +802,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                                 this.DispatcherInvoke(() =>
                                 {
                                     string message = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_SETPOINTFLOWOUTSKIP");
-                                    result = DalreRexMessageBox.ShowQuestion(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), message);
+                                    result = ACalMessageBox.ShowQuestion(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), message);
                                 });
                                 if (result == MessageBoxResult.Yes)
                                 {
@@ -1772,7 +1772,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
             {
                 // A missing resolution only warns, and the UUT is still added.
                 if (!vm.UUT.Resolution.HasValue)
-                    DalreRexMessageBox.ShowWarning(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_RESOULATIONISNULL"));
+                    ACalMessageBox.ShowWarning(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_RESOULATIONISNULL"));
                 if (!vm.IsBatchMode)
                 {
                     this.AddUUTPanel(vm.UUT);
@@ -1842,7 +1842,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     {
                         this.DispatcherInvoke(() =>
                         {
-                            DalreRexMessageBox.ShowResxError("LANG_MODULE_TESTPROGRAME_CONVERSELYCALIBRATIONNOTAPPLYTODOUBLEPIPEPRESSUREGAUGE");
+                            ACalMessageBox.ShowResxError("LANG_MODULE_TESTPROGRAME_CONVERSELYCALIBRATIONNOTAPPLYTODOUBLEPIPEPRESSUREGAUGE");
                         });
                         return false;
                     }
@@ -2327,16 +2327,16 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 return true;
 
             var namesString = string.Join(Environment.NewLine, abnormalNames);
-            var buttons = new List<DalreRexMessageBoxButton> {new DalreRexMessageBoxButton
+            var buttons = new List<ACalMessageBoxButton> {new ACalMessageBoxButton
             {
                 Content = LanguageHelper.Instance.GetString("LANG_UICOMMAND_YES"),
                 ClickResult = MessageBoxResult.Yes,
-            }, new DalreRexMessageBoxButton
+            }, new ACalMessageBoxButton
             {
                 Content = LanguageHelper.Instance.GetString("LANG_UICOMMAND_NO"),
                 ClickResult = MessageBoxResult.No,
             } };
-            var ret = DalreRexMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
+            var ret = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
                 LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + Environment.NewLine + namesString, buttons, MessageBoxResult.No);
             return ret != MessageBoxResult.No;
         }

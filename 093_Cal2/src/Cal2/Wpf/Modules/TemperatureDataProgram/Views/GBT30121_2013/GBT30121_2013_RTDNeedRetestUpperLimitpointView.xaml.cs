@@ -79,7 +79,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.GBT30121_2013
             InitializeComponent();
             // Loads the warning icon from the ModuleBase assembly; a missing resource makes the
             // image load fail.
-            img.Source = new BitmapImage(new Uri("/Cal2.Wpf.ModuleBase;component/Resources/Warning.png", UriKind.RelativeOrAbsolute));
+            img.Source = new BitmapImage(new Uri("/Cal2;component/Resources/Warning.png", UriKind.RelativeOrAbsolute));
             this.UpperLimitPoint = upperLimitPoint;
             this.NeedRetestUUTs = needRetestUUTs;
             // Null or empty both give false; any other text, even a lone separator, gives true.

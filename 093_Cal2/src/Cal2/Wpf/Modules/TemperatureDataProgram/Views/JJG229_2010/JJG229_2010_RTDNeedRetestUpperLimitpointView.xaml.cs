@@ -81,7 +81,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJG229_2010
             InitializeComponent();
             // The pack URI points into the ModuleBase assembly, so this dialog needs that assembly
             // and its Warning.png resource at run time or the image load fails.
-            img.Source = new BitmapImage(new Uri("/Cal2.Wpf.ModuleBase;component/Resources/Warning.png", UriKind.RelativeOrAbsolute));
+            img.Source = new BitmapImage(new Uri("/Cal2;component/Resources/Warning.png", UriKind.RelativeOrAbsolute));
             this.UpperLimitPoint = upperLimitPoint;
             this.NeedRetestUUTs = needRetestUUTs;
             // Derived from the raw string so a null and an empty list both mean no incomplete

@@ -48,7 +48,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                 // precision gauge. The company check forces the dial path whatever the class. The
                 // same test is repeated further down when readings are attached, so the two must
                 // stay identical or the casts there return null.
-                if (scanedTask.TaskData.RangeErrorValue - 1f >= 0 || DalreRexProductInfo.Company == Company.LANNERIA)
+                if (scanedTask.TaskData.RangeErrorValue - 1f >= 0 || ACalProductInfo.Company == Company.LANNERIA)
                 {//Dial pressure gauges
                     calibrationRecord.UUTInfo = new DialPressureGaugeInfo();
                     // FirstOrDefault yields null when uutTypeList lacks this ID. The next lines
@@ -468,7 +468,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                         // This must match the gauge-type test at the top. That test fixed the
                         // concrete test-data type, and the cast picks the SourcePressureData list
                         // to fill.
-                        if (scanedTask.TaskData.RangeErrorValue - 1f >= 0 || DalreRexProductInfo.Company == Company.LANNERIA)
+                        if (scanedTask.TaskData.RangeErrorValue - 1f >= 0 || ACalProductInfo.Company == Company.LANNERIA)
                         {
                             // Up items are always added. Down items are added, and the method made
                             // symmetric, only under JJG or in Detail mode. In Middle mode under
@@ -606,7 +606,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                         }
                         // The type test must match the top of the method for the cast to the data
                         // type to succeed.
-                        if (scanedTask.TaskData.RangeErrorValue - 1f >= 0 || DalreRexProductInfo.Company == Company.LANNERIA)
+                        if (scanedTask.TaskData.RangeErrorValue - 1f >= 0 || ACalProductInfo.Company == Company.LANNERIA)
                         {
                             calibrationRecord.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                             for (int j = 0; j < sourceList.Count; j++)
@@ -742,7 +742,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                         }
                         // Same rule as the as-found attachment. Down items are added in reverse,
                         // and the method is made symmetric, only under JJG or in Detail mode.
-                        if (scanedTask.TaskData.RangeErrorValue - 1f >= 0 || DalreRexProductInfo.Company == Company.LANNERIA)
+                        if (scanedTask.TaskData.RangeErrorValue - 1f >= 0 || ACalProductInfo.Company == Company.LANNERIA)
                         {
                             calibrationRecord.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                             for (int j = 0; j < sourceList.Count; j++)
@@ -841,7 +841,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
             {
                 // The message shows the task name so the user can see which scanned task was
                 // skipped.
-                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), string.Format("{0} {1}", scanedTask.TaskData.TaskName, LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILDATAWRONG")));
+                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), string.Format("{0} {1}", scanedTask.TaskData.TaskName, LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTFAILDATAWRONG")));
                 Cal2Logger.Instance.Exception(ex);
             }
         }

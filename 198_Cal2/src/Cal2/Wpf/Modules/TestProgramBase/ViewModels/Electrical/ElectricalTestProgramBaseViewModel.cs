@@ -203,7 +203,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
         {
             get
             {
-                return !DalreRexProductInfo.SoftLicense.CheckSubSystemVersion(DalreRexProductInfo.SoftwareVersion, LicenseModuleType.ElectricalPressureCalibration, WelteNixwareVersion.Custom);
+                return !ACalProductInfo.SoftLicense.CheckSubSystemVersion(ACalProductInfo.SoftwareVersion, LicenseModuleType.ElectricalPressureCalibration, WelteNixwareVersion.Custom);
             }
         }
 
@@ -775,7 +775,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                     title = TestConfiguration.UUTType.Name;
                     title += LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CALIBRATIONPROGRAM");
 
-                    if (DalreRexProductInfo.IsSalesDemoVersion)
+                    if (ACalProductInfo.IsSalesDemoVersion)
                     {
                         title = title + " - " + LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_DEMOVERSIONLABEL");
                     }
@@ -1625,7 +1625,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
 
             if (this.IsRecognizer && !(this.TestProgramStations.All(t => t.Enabled == false || t.AutoReader.HasAuthorization == true)))
             {
-                DalreRexMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MESSAGE_ERROR"), LanguageHelper.Instance.GetString("LANG_AUTOMATICCOLLECTION_MOBILEAPPCANNOTSTARTCALIBRATIONINFO"));
+                ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MESSAGE_ERROR"), LanguageHelper.Instance.GetString("LANG_AUTOMATICCOLLECTION_MOBILEAPPCANNOTSTARTCALIBRATIONINFO"));
                 return;
             }
             StartCalibrate();
@@ -1832,7 +1832,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
             bool isSuccess = BuildAndSaveCalibrationRecord(UUTTestPanels, false);
             if (isSuccess)
             {
-                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_COMMON_SAVESUCCESSFULLY"));
+                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_COMMON_SAVESUCCESSFULLY"));
             }
         }
 
@@ -1915,7 +1915,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
         {
             if (StartButtonVisibility != Visibility.Visible)
             {
-                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CALIBRATIONCONNOTEXIT"));
+                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CALIBRATIONCONNOTEXIT"));
                 e.Cancel = true;
             }
             else
@@ -2330,7 +2330,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
             {
                 DispatcherInvoke(() =>
                 {
-                    DalreRexMessageBox.ShowError(ex.Message);
+                    ACalMessageBox.ShowError(ex.Message);
                 });
                 Cal2Logger.Instance.Exception(ex);
             }
@@ -2608,7 +2608,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                     if (!string.IsNullOrEmpty(validationErros))
                     {
 
-                        DalreRexMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_QRCODESETTING_DATABASEERROR"), validationErros);
+                        ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_QRCODESETTING_DATABASEERROR"), validationErros);
                     }
                 }
                 return false;
@@ -2684,7 +2684,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
 
                 DispatcherInvoke(() =>
                 {
-                    DalreRexMessageBox.ShowError(message);
+                    ACalMessageBox.ShowError(message);
                 });
                 return false;
             }
@@ -2810,7 +2810,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                             try
                             {
                                 WorkingMultiSource.CommInstance.Open();
-                                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_QRCODESETTING_CANNOTCONNECTTHESCANNERCORRECT"));
+                                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_QRCODESETTING_CANNOTCONNECTTHESCANNERCORRECT"));
                             }
                             catch(Exception )
                             {
@@ -2822,7 +2822,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
 
                         }
 
-                        DalreRexMessageBox.ShowInfo($"{LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_PRONEW_AUTOCONTROLPROCESSOUTPUTERROR")},{string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_PRONEW_SETTEMPERATUREOVERRANGE"), setPoint.SetPoint.ToString() + setPoint.Unit)}");
+                        ACalMessageBox.ShowInfo($"{LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_PRONEW_AUTOCONTROLPROCESSOUTPUTERROR")},{string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_PRONEW_SETTEMPERATUREOVERRANGE"), setPoint.SetPoint.ToString() + setPoint.Unit)}");
                         throw new Exception("Auto Set device Source Error!");
 
                     }
@@ -2858,7 +2858,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                     {
                         DispatcherInvoke(() =>
                         {
-                            DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DMM_SET_SOURCE_STANDBY_FAILED"));
+                            ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DMM_SET_SOURCE_STANDBY_FAILED"));
                         });
                         throw new Exception("The device set standby failed!");
                     }
@@ -3272,7 +3272,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                     if ((!(window.DataContext is DataProgramViewModelBase)
                      && !(window is CertificateExportConfigView)
                      && !(window is Cal2.Wpf.Business.Views.PdfPrintDialog))
-                     || window is DalreRexMessageboxView)
+                     || window is ACalMessageboxView)
                     {
                         return false;
                     }
@@ -3348,7 +3348,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
             if (response == null || response.UUTList == null || response.UUTList.Count == 0)
             {
                 if (!IsRecognizer)
-                    DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOTHISCODE"));
+                    ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOTHISCODE"));
             }
             else
             {
@@ -3359,7 +3359,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                 }
                 if (uu.CurrentUUTType != TestConfiguration.Configuration.CurrentUUTType)
                 {
-                    DalreRexMessageBox.ShowResxError("LANG_PROFILE_BARCODEUUTTYPENOTSUITTHISCALPROGRAM");
+                    ACalMessageBox.ShowResxError("LANG_PROFILE_BARCODEUUTTYPENOTSUITTHISCALPROGRAM");
                     return;
                 }
                 UUT uut = UUTDAO.GetUserUUTByUniqueNumberType(response.UniqueNoList, uu);
@@ -3485,14 +3485,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
             if (uuts == null || uuts.Count == 0)
             {
                 if (!IsRecognizer)
-                    DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOTHISCODE"));
+                    ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOTHISCODE"));
             }
             else//只能对一个台体进行处理
             {
                 UUT uut = uuts[0];
                 if (uut.UUTTypeID != TestConfiguration.UUTType.UUTTypeID)
                 {
-                    DalreRexMessageBox.ShowWarningAndErrorWithCountDown(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
+                    ACalMessageBox.ShowWarningAndErrorWithCountDown(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                       LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CODEISNOTRIGHT"),
                       3);
                 }
@@ -3556,7 +3556,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                 {
                     if (!this.IsRecognizer)
                     {
-                        DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DEVICEEXISTSINLIST"));
+                        ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DEVICEEXISTSINLIST"));
                         return;
                     }
                     existAutoReader = QueryAutoReaderByUUTPanel(existUUTPanel);
@@ -4193,7 +4193,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
             }
             catch (Exception ex)
             {
-                DalreRexMessageBox.ShowError(ex.Message);
+                ACalMessageBox.ShowError(ex.Message);
                 Cal2Logger.Instance.Exception(ex);
             }
             if (isResetData)
