@@ -22,7 +22,6 @@ using Cal2.Util;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Configuration.SystemSetup;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Messaging;
 using Cal2.Windows.Interfaces;

@@ -15,7 +15,6 @@ namespace Cal2.Device.SOLTAFEN
     using Cal2.Device.Interfaces.Temperatures.Function;
     using Cal2.Device.Interfaces.Extends;
     using Cal2.MetrologyBase;
-    using Cal2.Wpf.ModuleBase.CB17;
     using Selbera.Comm.Data.TAU;
     using Selbera.Comm.Devices;
     using Selbera.Comm.Devices.TAU;

@@ -47,7 +47,6 @@ using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Business.Windows;
 using Cal2.Wpf.Controls.Controls;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.ModuleBase.Business.Helper;
 using CalroLix;
 using Selbera.Aspose.Drawing;
 using Selbera.Barcode;

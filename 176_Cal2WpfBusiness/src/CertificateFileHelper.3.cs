@@ -39,9 +39,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Business.ExportData.ISO17025;
 using Cal2.DomainModel.Calibration.TestData;
 
-using Cal2.Wpf.ModuleBase.File;
-using Cal2.Wpf.ModuleBase.Process.Record;
-using Cal2.Wpf.ModuleBase.Process;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.ComponentModel;
 

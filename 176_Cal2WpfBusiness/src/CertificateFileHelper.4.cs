@@ -13,7 +13,6 @@ using Cal2.Util;
 using Cal2.Util.Xml;
 using Cal2.Wpf.DataAccess.CoreDataService;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.TreeViewBase;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;

@@ -14,8 +14,6 @@ using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
 using NPOI.SS.UserModel;
 using Cal2.Wpf.Common;
-using Cal2.Wpf.ModuleBase.BusinessLogic;
-using Cal2.Wpf.ModuleBase.DataAcces;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Helpers;
 using Cal2.Util;
@@ -24,7 +22,6 @@ using System.Windows.Xps.Packaging;
 using System.Windows;
 using Cal2.Wpf.ModuleBase.Configuration;
 using System.Linq.Expressions;
-using Cal2.Wpf.ModuleBase.Helpers;
 using Cal2.Metro;
 
 #endregion

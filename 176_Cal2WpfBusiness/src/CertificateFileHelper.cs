@@ -30,7 +30,6 @@ using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Controls;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.UI;
 using CalroLix;
 using Newtonsoft.Json;
 using File = System.IO.File;

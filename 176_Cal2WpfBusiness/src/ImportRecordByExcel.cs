@@ -27,7 +27,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.TestConfiguration.Labels;
 using Cal2.DataAccess.Config;
 using System.IO;
-using Cal2.Wpf.ModuleBase.Configuration.CalRecord;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.DomainModel.Calibration.TestResult;
 using Cal2.Core;

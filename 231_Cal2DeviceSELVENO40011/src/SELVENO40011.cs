@@ -25,7 +25,6 @@ using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.Device.Base.ErrorMessage;
-using Cal2.Wpf.ModuleBase.VMBase;
 
 namespace Cal2.Device.SELVENO40011
 {

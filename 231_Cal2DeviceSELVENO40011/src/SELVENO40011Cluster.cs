@@ -18,7 +18,6 @@ using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Temperatures;
-using Cal2.Wpf.ModuleBase.Resources.Languages;
 using Cal2.DomainModel.Temperatures;
 
 namespace Cal2.Device.SELVENO40011

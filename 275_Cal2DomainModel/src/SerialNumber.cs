@@ -13,12 +13,9 @@ using System.ComponentModel;
 using Cal2.Wpf.ModuleBase.Configuration;
 
 using Cal2.Core.Tracing;
-using Cal2.Wpf.ModuleBase.DataOperatorObject;
-using Cal2.Wpf.ModuleBase.IO;
 using Selbera.Comm.Common;
 using Selbera.Domain;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.SerialPort;
 using Cal2.DomainModel.Proxies;
 using Cal2.Core.Diagnostics;
 using Cal2.Core.Interfaces;

@@ -1,6 +1,5 @@
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Scanner;
 using System;
 using System.ComponentModel;
 using System.Windows;

@@ -5,9 +5,6 @@ using Device = Cal2.Device.CommonLabelPrinter;
 using System.Windows.Controls;
 using Cal2.Windows.Services;
 using Cal2.Windows.UI;
-using Cal2.Wpf.ModuleBase.Dialog;
-using Cal2.Wpf.ModuleBase.Enums;
-using Cal2.Wpf.ModuleBase.Services;
 namespace Cal2.Wpf.App.Views
 {
     [ExportUIVisualizerAttribute("Cl2UI_MySetting_NewPrinterSettingView")]

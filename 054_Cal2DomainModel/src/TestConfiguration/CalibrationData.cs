@@ -9,8 +9,6 @@ using Cal2.DomainModel.Common;
 using Cal2.MetrologyBase;
 
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.UI;
-using Cal2.Wpf.ModuleBase.Databases;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 

@@ -25,7 +25,6 @@ using System.Data;
 using System.Threading;
 using CalroLix;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.Wpf.ModuleBase.Controls.UmsMonth;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.CommonResx;
 using System.Windows;

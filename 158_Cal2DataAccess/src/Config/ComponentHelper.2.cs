@@ -1,5 +1,4 @@
 using Cal2.DomainModel.ConfigComponent;
-using Cal2.Wpf.ModuleBase.Configuration.AlarmConfig;
 using Cal2.DomainModel;
 using System.Data.SqlClient;
 using System.Windows;

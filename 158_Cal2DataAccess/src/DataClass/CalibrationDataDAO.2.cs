@@ -8,7 +8,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Core.Services;
-using Cal2.Wpf.ModuleBase.Common;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 

@@ -24,7 +24,6 @@ using Cal2.Device.Interfaces;
 using Cal2DBModel;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.ModuleBase.DesignPatterns;
 using System.Xml;
 
 using Cal2.DomainModel.Resources;

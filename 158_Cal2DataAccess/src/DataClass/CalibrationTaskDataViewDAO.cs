@@ -12,9 +12,7 @@ using Cal2.DomainModel.Common;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Configuration.Repository;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
-using Cal2.Wpf.ModuleBase.Entities;
 using Cal2.DomainModel.Calibration;
 using System.Data.Entity;
 

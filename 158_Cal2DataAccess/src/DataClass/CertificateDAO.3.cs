@@ -18,7 +18,6 @@ using System.Xml.Serialization;
 using System.Data.Entity;
 
 
-using Cal2.Wpf.ModuleBase.Menus;
 using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.Core.Models;

@@ -2,7 +2,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Configuration.UUTTypeConfiguration;
 using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
-using Cal2.Wpf.ModuleBase.Configuration.LocalSerialization;
 using Cal2.Wpf.Helpers.Linq;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;

@@ -5,7 +5,6 @@ using Cal2.Core;
 using Cal2.DomainModel;
 using System.Data.Entity;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Entities;
 
 namespace Cal2.DataAccess.DataClass
 {

@@ -8,7 +8,6 @@ using Cal2.DomainModel.Global;
 using Cal2.DomainModel.Multimeter;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Core.Extensions;
-using Cal2.Wpf.ModuleBase.Configuration.Options;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase;
@@ -18,8 +17,6 @@ using System.Collections.ObjectModel;
 using Cal2.Core.Services;
 using Cal2.MetrologyBase.Scanner;
 using Cal2.Wpf.CommonResx.Treeview;
-using Cal2.Wpf.ModuleBase.Configuration.UserSysCfg;
-using Cal2.Wpf.ModuleBase.EnvironmentCombiner.Logging;
 
 namespace Cal2.DataAccess.DataClass
 {

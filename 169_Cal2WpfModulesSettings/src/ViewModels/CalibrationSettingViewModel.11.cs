@@ -7,8 +7,6 @@ using Cal2.Wpf.Business.Base.Services;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Messenging;
-using Cal2.Wpf.ModuleBase.ModuleLoader;
 using Cal2.Wpf.Modules.Settings.Properties;
 using Cal2.Wpf.Modules.Settings.Views;
 using Cal2.Windows.Mvvm;

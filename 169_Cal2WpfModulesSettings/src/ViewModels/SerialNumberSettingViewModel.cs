@@ -5,9 +5,7 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.CustomControl;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Security;
 using Cal2.Wpf.Modules.Settings.ViewModels.LabDeviceWizard;
 using System;
 using System.Collections.Generic;
@@ -19,7 +17,6 @@ using System.Windows.Input;
 using DataGrid = System.Windows.Controls.DataGrid;
 using SelectionChangedEventArgs = System.Windows.Controls.SelectionChangedEventArgs;
 using Cal2.Wpf.Modules.Settings.ViewModels.SerialNumberWizard;
-using Cal2.Wpf.ModuleBase.Local;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Core.Services;
 

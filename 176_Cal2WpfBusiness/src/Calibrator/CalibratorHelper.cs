@@ -4,7 +4,6 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Calibrator;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.ModuleBase.ExtModuleInterface;
 
 namespace Cal2.Wpf.Business.Calibrator
 {

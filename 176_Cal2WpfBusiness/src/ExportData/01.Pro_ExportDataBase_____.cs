@@ -30,7 +30,6 @@ using Cal2.MetrologyBase;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Met;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -11,7 +11,6 @@ using Cal2.DomainModel.Calibration.TestData.Electricities;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration.PhysicalQuantity;
 using Cal2.DomainModel.Common;
-using Cal2.Wpf.ModuleBase.ModuleApplication;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.SpreadSheet.FontStyle;
 using Cal2.SpreadSheet;

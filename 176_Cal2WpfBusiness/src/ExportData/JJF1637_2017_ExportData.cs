@@ -16,8 +16,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.NPOICertificateSection;
-using Cal2.Wpf.ModuleBase.NPOICertificateSection.Section;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.ModuleBase.Config;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.UUTInfo;

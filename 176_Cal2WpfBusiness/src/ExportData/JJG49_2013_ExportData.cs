@@ -7,7 +7,6 @@ using ACalTrialExtensions;
 using Cal2.Wpf.Business.Helper;
 using Cal2.SpaceModel.Helpers;
 using Cal2.DomainModel.Calibration.Record;
-using Cal2.Wpf.ModuleBase.Helpers;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.TestData;

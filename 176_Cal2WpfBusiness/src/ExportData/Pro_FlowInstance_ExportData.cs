@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Business;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.TestData.Volume;
 using Cal2.SpreadSheet.CertificateTemplate;

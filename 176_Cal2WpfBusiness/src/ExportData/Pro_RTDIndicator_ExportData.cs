@@ -15,9 +15,6 @@ namespace Cal2.Wpf.Business.ExportData
     using Cal2.Wpf.Business.DAL;
     using Cal2.Wpf.ControlsLibrary.MessageBox;
     using Cal2.Wpf.Helpers.Helpers;
-    using Cal2.Wpf.ModuleBase.Router;
-    using Cal2.Wpf.ModuleBase.SaveAndCheck;
-    using Cal2.Wpf.ModuleBase.UiControl;
     using System.Windows;
 
     public class Pro_RTDIndicator_ExportData

@@ -17,7 +17,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Enums;
 using Cal2.DomainModel.Calibration.CalibrationRecord.ProcessNew;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.Wpf.ModuleBase.Font;
 using Cal2.MetrologyBase.DeviceRelated.ProcessDevice.WarmTubeStandard;
 using Cal2.DomainModel.Device;
 

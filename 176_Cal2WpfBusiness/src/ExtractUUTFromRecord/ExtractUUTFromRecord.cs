@@ -2,7 +2,6 @@ using Cal2.DataAccess;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.ModuleBase.Models.Calibration;
 using System;
 using System.Collections.Generic;
 using System.Linq;

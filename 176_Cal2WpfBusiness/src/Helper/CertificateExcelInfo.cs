@@ -5,7 +5,6 @@ using Cal2.DomainModel.State;
 using Cal2.Wpf.Business.ExportData;
 using Cal2.Wpf.Business.Base.SameCert;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Navigation;
 using Cal2.Wpf.Util;
 using Cal2.Wpf.Util.Base;
 using Cal2.Wpf.Util.Popup;

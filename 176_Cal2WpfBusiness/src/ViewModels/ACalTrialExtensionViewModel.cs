@@ -5,7 +5,6 @@ using Cal2.Util;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Localization.LanguageResx;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using MimeZo.Dto.PressureRegulatorModule;

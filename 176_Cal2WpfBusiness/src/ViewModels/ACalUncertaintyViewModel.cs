@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Localization.LanguageResx;
 using Cal2.Wpf.ModuleBase.Localization;
 
 

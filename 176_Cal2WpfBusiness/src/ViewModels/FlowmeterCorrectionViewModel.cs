@@ -4,7 +4,6 @@ using Cal2.MetrologyBase;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Localization.LanguageResx;
 using System;
 using Cal2.Wpf.ModuleBase;
 using System.Windows.Controls;

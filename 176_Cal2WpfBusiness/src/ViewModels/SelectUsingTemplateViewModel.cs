@@ -5,7 +5,6 @@ using Cal2.Wpf.Business.Views;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration.UserTemplate;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Sys;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

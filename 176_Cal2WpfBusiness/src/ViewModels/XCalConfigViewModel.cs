@@ -3,7 +3,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Localization.LanguageResx;
 using System;
 using System.Text;
 

@@ -18,7 +18,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Dongles.Client.Interfaces;
 using System.Windows.Controls;
 using Cal2.Wpf.Business.Base.Authorization;
-using Cal2.Wpf.ModuleBase.RegistrationControl;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Helper;
 using Cal2.SpreadSheet;

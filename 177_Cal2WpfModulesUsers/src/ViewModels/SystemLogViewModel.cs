@@ -5,7 +5,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
-using Cal2.Wpf.ModuleBase.ExcelOperate;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.Users.ViewModels.SystemLogSettingAndSearch;
 using Cal2.Wpf.Modules.Users.Views;

@@ -12,7 +12,6 @@ using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Cal2Common;
 using Cal2.Wpf.ModuleBase.Installer;
 using Cal2Logger;
 using Microsoft.Win32;

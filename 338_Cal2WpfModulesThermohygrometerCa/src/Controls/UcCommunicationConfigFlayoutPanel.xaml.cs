@@ -1,6 +1,5 @@
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Utils;
 using System.ComponentModel.Composition;
 using System.Windows;
 using Cal2.DomainModel;
@@ -20,7 +19,6 @@ using Cal2.Device.Base.Temperatures;
 using Cal2.Device.Interfaces.TemperatureBath;
 using Cal2.Wpf.Helpers.CommonDialogs;
 using System.Windows.Controls;
-using Cal2.Wpf.ModuleBase.UI;
 
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Controls

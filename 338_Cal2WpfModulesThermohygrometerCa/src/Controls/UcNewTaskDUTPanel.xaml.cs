@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Dialogs;
 using Cal2.Wpf.Business.Base.ViewModels.Humidity;
 using Cal2.Wpf.Business.Base.ViewModels.Thermohygrometer;
-using Cal2.Wpf.ModuleBase.ComponentModel;
 
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Controls

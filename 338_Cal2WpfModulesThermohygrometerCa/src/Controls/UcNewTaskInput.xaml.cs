@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Cal2.Wpf.ModuleBase.Utils;
 using Media = System.Windows.Media;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Business.Base.ViewModels.Thermohygrometer;

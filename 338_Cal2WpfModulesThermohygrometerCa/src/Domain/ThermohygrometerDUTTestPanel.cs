@@ -21,7 +21,6 @@ using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Helpers.Extensions;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Authorization;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;

@@ -22,17 +22,14 @@ using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Messaging;
 using System.Collections.ObjectModel;
-using Cal2.Wpf.ModuleBase.Service;
 using Cal2.Dom.Core;
 using Cal2.Wpf.Business.Base;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Cal2.Wpf.ModuleBase.Sync.Interface;
 using System.Windows;
 using Newtonsoft.Json.Linq;
-using Cal2.Wpf.ModuleBase.Behavior;
 
 namespace Cal2.Wpf.Modules.DataCenter.ViewModels
 {

@@ -5,7 +5,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using System.Linq;
 using System.Collections.Generic;
-using Cal2.Wpf.ModuleBase.Helpers;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using System.ComponentModel.Composition;

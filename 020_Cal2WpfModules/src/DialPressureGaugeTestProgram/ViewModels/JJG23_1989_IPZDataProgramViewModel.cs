@@ -11,9 +11,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2.Wpf.ModuleBase.Services;
 using Cal2.Wpf.Modules.DataCenter.DataStruct;
-using Cal2.Wpf.ModuleBase.Common;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.BaseData;
 using Cal2.UserPlugin;
@@ -26,7 +24,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Wpf.Business.Advanced;
-using Cal2.Wpf.ModuleBase.Unit;
 using Cal2.Wpf.Business.Helper;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;

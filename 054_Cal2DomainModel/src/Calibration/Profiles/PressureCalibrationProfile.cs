@@ -8,7 +8,6 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.ExecutionMenager.Resources;
 using Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.DomainModel.Calibration.Profiles

@@ -9,7 +9,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using Cal2.Core.Interfaces;
 using Cal2.Core.Services;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.ModuleBase.Modules.CalibrationModule.CalibrationTableViews.ViewModels;
 using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.DomainModel.Calibration.TCalTaskLog

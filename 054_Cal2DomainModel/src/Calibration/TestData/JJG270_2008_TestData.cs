@@ -12,12 +12,8 @@ using System.Windows;
 using System.Windows.Data;
 
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Services;
-using Cal2.Wpf.ModuleBase.Domain;
-using Cal2.Wpf.ModuleBase.Desktop;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.CommonResx;
-using Cal2.Wpf.ModuleBase.Communication;
 using Cal2.Util;
 using Cal2.Core;
 using Cal2.Core.Services;

@@ -12,7 +12,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.ModuleBase.Addition.Calculation;
 
 
 namespace Cal2.DomainModel.TestConfiguration.TestProgram

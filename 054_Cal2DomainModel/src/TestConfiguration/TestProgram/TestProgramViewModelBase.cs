@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using System.Windows;
 using Cal2.Devices.TDAP.Device;
 using System.IO;
-using Cal2.Wpf.ModuleBase.Views.Dialog;
 using Cal2Device = Cal2.Device;
 using Cal2.Device.TDAPDevice;
 namespace Cal2.DomainModel.TestConfiguration.TestProgram

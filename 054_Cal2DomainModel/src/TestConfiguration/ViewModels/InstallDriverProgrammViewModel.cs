@@ -10,7 +10,6 @@ using System.Windows;
 using Selbera.Drivers.DriverInstaller;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.ViewModel;
 using Cal2.Windows.Mvvm;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;

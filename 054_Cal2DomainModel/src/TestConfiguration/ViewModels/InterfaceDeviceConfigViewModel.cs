@@ -9,7 +9,6 @@ using Cal2.DomainModel.Device.Configuration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Device.Base.Configuration;
 using Cal2.Device.Base.Attributes;
-using Cal2.Wpf.ModuleBase.ViewModel;
 
 namespace Cal2.DomainModel.TestConfiguration.ViewModels
 {

@@ -1,5 +1,4 @@
 using Cal2.Device.Communications;
-using Cal2.Wpf.ModuleBase.ViewModel;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using System.Collections.Generic;

@@ -17,7 +17,6 @@ using System.Xml;
 using System.Linq;
 using Cal2.Device.Base.Attributes;
 using System.Windows;
-using Cal2.Wpf.ModuleBase.Device;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using Unit = Selbera.Domain.Unit;

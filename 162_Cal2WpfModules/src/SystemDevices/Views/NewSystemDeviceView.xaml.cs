@@ -1,6 +1,5 @@
 using Cal2.Metro.Controls;
 using Cal2.Windows.UI;
-using Cal2.Wpf.ModuleBase.Icons;
 using Cal2.Wpf.Modules.SystemDevices.Properties;
 
 

@@ -1,6 +1,5 @@
 using Cal2.Wpf.Modules.SystemDevices.Properties;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Icons;
 
 namespace Cal2.Wpf.Modules.SystemDevices.Views
 {

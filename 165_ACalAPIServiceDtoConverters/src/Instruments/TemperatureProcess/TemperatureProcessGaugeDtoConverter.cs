@@ -129,7 +129,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
             // The classification and type are fixed to ProcessElectrical and
             // Process_CircuitDetector regardless of the incoming object.
             acalIns.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTType.ProcessElectrical);
-            acalIns.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTSubType.Process_CircuitDetector);
+            acalIns.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_TEMPERATURECIRCUITDETECTOR);
             acalIns.InputSignalLRV = source.InputRange.LowerValue;
             acalIns.InputSignalURV = source.InputRange.UpperValue;
             acalIns.InputSignalUnit = Selbera.Domain.Unit.Parse(source.InputRange.Unit.Value);

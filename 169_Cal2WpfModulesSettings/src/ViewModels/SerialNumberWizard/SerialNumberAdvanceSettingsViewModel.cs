@@ -4,7 +4,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Local;
 using System;
 
 namespace Cal2.Wpf.Modules.Settings.ViewModels.SerialNumberWizard

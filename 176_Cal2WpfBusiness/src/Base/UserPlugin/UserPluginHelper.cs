@@ -27,7 +27,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Scanner;
 
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.SpaceObject.Config;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DataAccess.DataClass;
@@ -51,7 +50,6 @@ using Cal2.UserPlugin;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Cal2.Wpf.ModuleBase.Environments;
 using Cal2.DataAccess;
 
 using INIFile = Cal2.Util.INIFile;

@@ -17,7 +17,6 @@ using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EmbedTools;
-using Cal2.Wpf.ModuleBase.Helper;
 using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Wpf.ModuleBase.Localization;
 using Newtonsoft.Json;

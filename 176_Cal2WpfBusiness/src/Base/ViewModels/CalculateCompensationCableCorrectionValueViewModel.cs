@@ -4,7 +4,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.DBModel.ModuleBases;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -13,7 +13,6 @@ using Cal2.Util;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.Composition;
-using Cal2.Wpf.ModuleBase.DeviceAccess;
 using Cal2.DomainModel;
 using Selbera.Domain;
 using PhysicalQuantityRange = Cal2.MetrologyBase.PhysicalQuantityRange;

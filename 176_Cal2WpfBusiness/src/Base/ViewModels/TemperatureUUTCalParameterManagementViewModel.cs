@@ -8,7 +8,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DataAccess.DataClass;
 using System.ComponentModel.Composition;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.ModuleBase.Dialogs;
 using System.Collections.ObjectModel;
 using Cal2.DataAccess.Config;
 using System.Windows;

@@ -1,7 +1,6 @@
 using System.Windows;
 using Cal2.Wpf.Helpers.View.Attributes;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Util;
 using Cal2.Wpf.Business.ViewModels.CoreServiceManagement;
 using Cal2.Wpf.Business.Views.Module;
 using Cal2.Metro.Controls;

@@ -26,7 +26,6 @@ using DataProvider = Cal2.DomainModel.Data.DataProvider;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.Model;
 
-using Cal2.Wpf.ModuleBase.Utils;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 

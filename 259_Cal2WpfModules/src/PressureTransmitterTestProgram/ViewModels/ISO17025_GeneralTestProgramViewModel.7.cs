@@ -11,7 +11,6 @@ using System.Threading;
 using System.Text;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.UI;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase;
 using Cal2.Util;

@@ -25,7 +25,6 @@ using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.MVVM;
 using Cal2.Wpf.Modules.Calibrator.Resx.ResxResult;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.DatumStandardViewModel.DialogViews;
 using Cal2.Wpf.Modules.ClassFilesInfo;

@@ -11,7 +11,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Permission;
 using Cal2.Wpf.Business.Services;
 using Cal2.Wpf.Business.Util;
 using Cal2.Biz.Business.Common.CommonValidation;

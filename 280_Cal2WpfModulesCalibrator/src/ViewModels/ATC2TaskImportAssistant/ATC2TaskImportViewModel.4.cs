@@ -16,7 +16,6 @@ using Cal2.Wpf.Modules.Calibrator.Impl.ExecutionControl.Events;
 using Cal2.Wpf.Modules.Calibrator.Impl.ExecutionControl.Metadata;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TemperatureCalibration;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.ThermocoupleSignalSimulation;
-using Cal2.Wpf.ModuleBase.Behaviors;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.Modules.UUT.SerializationDefinition;
 using Selbera.Comm.Devices.APC;

@@ -23,7 +23,6 @@ using Cal2.Wpf.Helpers.GenericTypeAdapter;
 using Cal2.Wpf.Helpers.WorkspaceNavigation;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Attributes;
 using APC2 = Selbera.Comm.Devices.APC2;
 using TAU = Selbera.Comm.Devices.TAU;
 using APC = Selbera.Comm.Devices.APC;

@@ -29,7 +29,6 @@ using Cal2.Wpf.Helpers.DialogBox;
 using Cal2.DomainModel.Calibration.TestData.Process.DITModuleW;
 using Selbera.Comm.Devices.DPC;
 using Cal2.DomainModel.Calibration.TestData.Process.DPCModule;
-using Cal2.Wpf.ModuleBase.Settings;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {

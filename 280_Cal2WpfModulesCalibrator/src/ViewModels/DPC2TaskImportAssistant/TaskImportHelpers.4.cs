@@ -18,7 +18,6 @@ using Cal2.DomainModel.Firm;
 using Cal2.Logger;
 using Cal2.Util;
 using Cal2.DomainModel.Common;
-using Cal2.Wpf.ModuleBase.CommandHelper;
 using Cal2.Wpf.Business.ViewModels;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant

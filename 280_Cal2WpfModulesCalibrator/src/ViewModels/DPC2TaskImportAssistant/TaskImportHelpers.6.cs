@@ -12,7 +12,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
     using Cal2.MetrologyBase.Temperatures;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
-    using Cal2.Wpf.ModuleBase.Controls.Selectors.Sensors.DataViewModels;
     using Selbera.Comm.Devices.DPC2;
     using Selbera.Comm.Devices.DPC2.CalTask;
     using Selbera.Comm.Devices.DPCEX.CalTask;

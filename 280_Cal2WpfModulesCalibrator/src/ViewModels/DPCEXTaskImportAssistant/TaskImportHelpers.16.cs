@@ -14,8 +14,6 @@ using System.Data.Entity;
 using System.Linq;
 using Selbera.Domain;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.PressureCalibration;
-using Cal2.Wpf.ModuleBase.CurrentCalibration;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant

@@ -15,8 +15,6 @@ using Cal2.Metro.Controls;
 using Cal2.Core.Message;
 using Cal2.Util.SN;
 
-using Cal2.Wpf.ModuleBase.Events;
-using Cal2.Wpf.ModuleBase.ViewModels.Account;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Modules.LabDevices.Models;
 using Cal2.Wpf.Modules.UUT.Models.AssemblyType;

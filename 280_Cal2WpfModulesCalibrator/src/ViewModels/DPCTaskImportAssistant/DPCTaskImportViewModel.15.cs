@@ -8,7 +8,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.ModuleBase.Windows;
 using Cal2;
 using System;
 using System.Collections.ObjectModel;

@@ -20,7 +20,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Modules.LabDevices;
 using Cal2.Util;
-using Cal2.Wpf.ModuleBase.Helpers;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.Common;
 using Cal2.DataAccess.DataClass;

@@ -16,7 +16,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.UUTTypeSelect;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

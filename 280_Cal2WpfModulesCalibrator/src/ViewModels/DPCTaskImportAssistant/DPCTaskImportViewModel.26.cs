@@ -10,7 +10,6 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Wpf.ModuleBase.Service;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.TestData.Process;
 

@@ -29,7 +29,6 @@ using Cal2.Wpf.Helpers.Helper;
 using Cal2.Wpf.Helpers.SelectPoints;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.ContentProviders;
 using Cal2.Wpf.Modules.TemperatureCalBase.IO.ADFactory;
 using Cal2.Wpf.Modules.UUT.Views;
 using Cal2.Wpf.Modules.UUT.Views.Common;

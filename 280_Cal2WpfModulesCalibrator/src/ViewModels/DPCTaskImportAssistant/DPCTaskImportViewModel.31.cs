@@ -45,7 +45,6 @@ using Cal2.Wpf.UI.Controls;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
-    using Cal2.Wpf.ModuleBase.Constants;
 
     /// <summary>
     ///  DPC任务导入ViewModel

@@ -27,7 +27,6 @@ using Selbera.Comm.Common;
 using System.Windows;
 using Cal2.Wpf.Business.Base;
 using Cal2.ClientServices.FunctionService.Calibrator;
-using Cal2.Wpf.ModuleBase.Settings;
 using Selbera.Comm.Devices.DPC;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant

@@ -21,7 +21,6 @@ using Cal2.Util;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.AuthorityManage;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2Logger;
 using Newtonsoft.Json;

@@ -51,7 +51,6 @@ using Cal2.Wpf.Modules.Calibrator.ViewModels.TemperatureCalibration.BathAutoDete
 using Cal2.Wpf.Modules.Calibrator.Views.TemperatureCalibration.BathAutoDetect;
 using Cal2.Wpf.UserControls;
 using Cal2.DomainModel.Calibration.USBComplistHelper;
-using Cal2.Wpf.ModuleBase.Gauge;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.DPC;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.Modules.Calibrator.Views.DPCTaskImportAssistant;

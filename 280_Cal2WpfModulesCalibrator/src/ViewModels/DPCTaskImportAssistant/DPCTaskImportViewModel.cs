@@ -23,7 +23,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
     using Selbera.Comm.Devices;
     using Cal2.DomainModel;
     using Cal2.DataAccess;
-    using Cal2.Wpf.ModuleBase.Utility;
 
 
 

@@ -19,9 +19,7 @@ using Newtonsoft.Json;
 using Cal2.Util;
 using Cal2.Wpf.CommonResx.Treeview;
 using ProcedureExecutor = Selbera.Comm.Devices.DPCEX.ProcedureExecutor;
-using Cal2.Wpf.ModuleBase.DPCCalSector;
 using Selbera.Comm.Devices.DPCEX_8051;
-using Cal2.Wpf.ModuleBase.Localization.Common;
 using Cal2.Windows.Authentication;
 using Cal2.Wpf.DataModels.Common;
 

@@ -12,7 +12,6 @@ using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Core;
-using Cal2.Wpf.ModuleBase.Calibrator;
 using Cal2.StaticStore;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;

@@ -24,9 +24,7 @@ using Cal2.Windows.Base.Message;
 using Selbera.Comm.Data.Common;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Configuration.UnitConvert;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Extension.UnitConvert;
 using Cal2.Util.Comm;
 using Cal2.Metrology.Module;
 using Cal2.Device.BluetoothHelper;
@@ -55,7 +53,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Views.RealtimeChart;
 using Cal2.Wpf.Controls.Calibration.CalibrationForm.ToolBox;
 using Cal2.Metrology.Module.DataProgram.Parameter;
 using Cal2.DataAccess.Common;
-using Cal2.Wpf.ModuleBase.Configuration.LabDevice;
 using Cal2.Wpf.Controls.UUTInfos;
 using Cal2.DomainModel.Calibration.DataItem;
 using Cal2.Wpf.Controls.Calibration.CalibrationForm;
@@ -64,11 +61,8 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using System.Windows.Threading;
 using System.Windows.Controls;
-using Cal2.Wpf.ModuleBase.MultiLanguage;
 using Selbera.Comm.Common.Schema;
 using Cal2.Logger;
-using Cal2.Wpf.ModuleBase.LabDevice;
-using Cal2.Wpf.ModuleBase.MultiLanguage.Configuration;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {

@@ -26,7 +26,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Messenger;
 using Cal2.Wpf.Modules.Calibrator.ViewModels;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.ScaleCompare;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.ScaleTest;

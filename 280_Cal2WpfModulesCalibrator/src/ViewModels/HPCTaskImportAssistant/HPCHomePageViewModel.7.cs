@@ -4,9 +4,6 @@ using System;
 using System.ComponentModel.Composition;
 using System.Linq;
 using Cal2.Wpf.ModuleBase.EmbedTools;
-using Cal2.Wpf.ModuleBase.Enums;
-using Cal2.Wpf.ModuleBase.Resources;
-using Cal2.Wpf.ModuleBase.Views.UserControlDialog;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
@@ -31,8 +28,6 @@ using Cal2.MetrologyBase;
 using Cal2.Windows.Mvvm;
 using Cal2.Drawing;
 using Cal2.Wpf.Business.Mvvm.ViewModels.SystemSettings;
-using Cal2.Wpf.ModuleBase.EventChannels;
-using Cal2.Wpf.ModuleBase.ViewModels.Task;
 using Cal2.Wpf.Modules.Calibrator.Resources;
 using Cal2.Util;
 using Selbera.Comm.Core.Instrument;
@@ -43,7 +38,6 @@ using Selbera.Comm.Services;
 using Cal2.DataAccess.DataClass.TestStandard;
 using Cal2.Wpf.Business.Helper;
 using TransferFunction = Cal2.DomainModel.TransferFunction;
-using Cal2.Wpf.ModuleBase.Utils;
 
 #endregion
 

@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.ViewModel;
-using Cal2.Wpf.ModuleBase.Commands;
 using Cal2.Util;
 using System.Windows;
 using Cal2.DomainModel.TestConfiguration;

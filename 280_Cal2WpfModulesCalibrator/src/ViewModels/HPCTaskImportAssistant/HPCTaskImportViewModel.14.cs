@@ -11,7 +11,6 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.ViewModels.SearchDialog;
 using Cal2.Wpf.Modules.Calibrator.Properties;
 using System;
 using System.Collections.ObjectModel;

@@ -19,7 +19,6 @@ using Cal2.Util;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Helpers;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.Calibrator.Models.HPC;
 using Cal2.Wpf.Modules.Calibrator.Models.Temperature;

@@ -18,7 +18,6 @@ using Cal2.Wpf.Business.Base.Metrology;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Helpers.Control;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.PopWindowHelper;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.LabDevices;
 using Cal2.Wpf.Modules.TemperatureCalBase;

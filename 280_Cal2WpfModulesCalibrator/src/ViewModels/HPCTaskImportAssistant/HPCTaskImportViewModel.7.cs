@@ -17,7 +17,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro.Controls;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Wpf.ModuleBase.CalPointsGenerator.Profiles;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.HPCTask;
 using Cal2.Wpf.Modules.Calibrator.Views.HPCTaskImportAssistant;

@@ -23,8 +23,6 @@ using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.DataTemplates;
-using Cal2.Wpf.ModuleBase.Validation;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Modules.APC.Configuration;
 using Cal2.Wpf.Modules.APC.Helper;

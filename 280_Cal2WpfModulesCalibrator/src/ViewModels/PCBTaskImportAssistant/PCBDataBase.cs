@@ -1,6 +1,4 @@
 using Cal2.Core.Interfaces;
-using Cal2.Wpf.ModuleBase.Services.Navigation;
-using Cal2.Wpf.ModuleBase.Services.Navigation.SelectedItemManager;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;
 using System;

@@ -24,7 +24,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.Temperature;
     using Cal2.Wpf.ModuleBase;
-    using Cal2.Wpf.ModuleBase.Framework;
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Wpf.Business.Base.DataClass;
     using Selbera.Comm.Devices.PCB;

@@ -14,10 +14,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
     using Cal2.Util;
     using Cal2.Wpf.Business.Base.Text;
     using Cal2.Wpf.ModuleBase;
-    using Cal2.Wpf.ModuleBase.Calibration;
-    using Cal2.Wpf.ModuleBase.Config;
-    using Cal2.Wpf.ModuleBase.DataOperation.Services;
-    using Cal2.Wpf.ModuleBase.UI.DisplayBuilders.DataGrid;
     using Cal2Logger;
     using System;
     using System.Collections.Generic;

@@ -24,8 +24,6 @@ using Cal2.Wpf.Modules.Base.Messaging;
 using Cal2.Wpf.Modules.Base.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Mvvm;
-using Cal2.Wpf.ModuleBase.Mvvm.DialogService;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels.Calibrator;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels.Complex;
 using Cal2.Wpf.Modules.LabDevices;

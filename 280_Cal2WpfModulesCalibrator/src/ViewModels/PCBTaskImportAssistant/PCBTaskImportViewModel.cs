@@ -19,7 +19,6 @@ using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.ResourceOperator;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels.DataValidationFailedViewModels;
 using Cal2.Wpf.Modules.CalibratorBase.Views;

@@ -23,7 +23,6 @@ using Cal2.DomainModel.UUT;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.CommonResx._3C;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Business;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModel;
 using Selbera.Comm.Data.TAU;
 using Selbera.Comm.Devices;

@@ -7,7 +7,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.ModuleBase.Localization;
-    using Cal2.Wpf.ModuleBase.Services;
     using Cal2.Wpf.Modules.Calibrator.ViewModels;
     using Cal2.Wpf.Modules.Calibrator.ViewModels.SiteImportAssistant.Types;
     using Cal2.Util;

@@ -19,7 +19,6 @@ using Selbera.Comm.Data.APC;
 using Cal2.Wpf.Business.Base.DataClass;
 using Selbera.Comm.Data.Common;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Interaction;
 using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant

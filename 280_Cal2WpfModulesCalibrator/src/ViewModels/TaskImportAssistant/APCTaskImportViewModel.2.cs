@@ -12,7 +12,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Windows;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.ModuleBase.Logger;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant

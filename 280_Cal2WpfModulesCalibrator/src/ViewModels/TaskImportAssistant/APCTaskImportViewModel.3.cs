@@ -20,10 +20,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
     using Cal2.Wpf.CommonResx;
     using Cal2.Wpf.CommonResx.LS;
     using Cal2.Wpf.Helpers;
-    using Cal2.Wpf.ModuleBase.Devices;
-    using Cal2.Wpf.ModuleBase.DIPTest;
     using Cal2.Wpf.ModuleBase.Localization;
-    using Cal2.Wpf.ModuleBase.UUT;
     using Cal2.Wpf.Modules.CalibratorBase;
     using Cal2.Wpf.Modules.DataProgramBase;
     using Cal2.Wpf.Modules.DataProgramBase.ViewModels;

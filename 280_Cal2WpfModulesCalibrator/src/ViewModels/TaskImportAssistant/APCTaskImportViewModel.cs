@@ -3,7 +3,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.BaseConfigService;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;

@@ -27,7 +27,6 @@ using Cal2.Wpf.CommonResx.Calibration.Devices;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EmbedTools;
-using Cal2.Wpf.ModuleBase.Generic;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.Calibrator.ViewModels;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.Main2to01;

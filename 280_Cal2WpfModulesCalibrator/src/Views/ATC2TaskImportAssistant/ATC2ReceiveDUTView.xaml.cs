@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
-using Cal2.Wpf.ModuleBase.Extension;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.UI;
 using Cal2.Infra;

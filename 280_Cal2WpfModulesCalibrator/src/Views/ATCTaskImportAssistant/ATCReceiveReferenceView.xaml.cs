@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.Wpf.ModuleBase.Extension;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Core;
 using Selbera.Comm.Common;

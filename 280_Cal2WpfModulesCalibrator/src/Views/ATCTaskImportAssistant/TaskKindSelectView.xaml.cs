@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Cal2.Metro.Controls;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Base;
 using Cal2.Windows.UI;
 using Cal2.Infra;
 

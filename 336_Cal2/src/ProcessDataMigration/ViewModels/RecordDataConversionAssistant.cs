@@ -27,7 +27,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
 using Cal2.DomainModel.Calibration.SetPointData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
-using Cal2.Wpf.ModuleBase.HelperClasses;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 
 namespace ProcessDataMigration.ViewModels

@@ -35,9 +35,6 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.ViewModel;
-using Cal2.Wpf.ModuleBase.ViewModel.TestProgramBase;
-using Cal2.Wpf.ModuleBase.Service;
 using Cal2.Wpf.ModuleBase;
 using Unit = Selbera.Domain.Unit;
 

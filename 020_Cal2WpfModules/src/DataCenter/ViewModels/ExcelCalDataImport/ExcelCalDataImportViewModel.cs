@@ -14,7 +14,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Windows.Forms;
-using Cal2.Wpf.ModuleBase.Security;
 
 namespace Cal2.Wpf.Modules.DataCenter.ViewModels.ExcelCalDataImport
 {

@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Data;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.ModuleBase.Data;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

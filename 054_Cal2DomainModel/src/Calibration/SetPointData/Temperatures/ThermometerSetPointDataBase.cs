@@ -4,7 +4,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.Util;
-using Cal2.Wpf.ModuleBase.Models;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

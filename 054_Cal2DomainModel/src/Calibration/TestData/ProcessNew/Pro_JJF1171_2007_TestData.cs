@@ -19,7 +19,6 @@ using Cal2.Core.Context;
 using Cal2Chart.Helper;
 using Cal2.Core.Services;
 using Cal2.Devices.TDAP.Device.Core;
-using Cal2.Wpf.ModuleBase.UIInterfaces;
 using Cal2.DomainModel.Common.DbHelper;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Core.ExtentionMethod;

@@ -31,7 +31,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Helpers;
 using Cal2.DomainModel.Calibration.TestItem;
-using Cal2.Wpf.ModuleBase.DataStore;
 using Cal2.DomainModel.Calibration.SetPointData;
 using System;
 using Selbera.Domain.Signal;

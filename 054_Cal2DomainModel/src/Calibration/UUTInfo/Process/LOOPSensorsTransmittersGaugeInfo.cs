@@ -8,8 +8,6 @@ using Cal2.Resources;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Constants;
-using Cal2.Wpf.ModuleBase.Logging;
 using Cal2.Wpf.Strings;
 using Selbera.Domain;
 

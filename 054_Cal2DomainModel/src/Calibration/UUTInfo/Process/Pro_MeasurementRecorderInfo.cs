@@ -5,7 +5,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Mvvm;
 using System;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.TestConfiguration;

@@ -6,7 +6,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Mvvm;
 using System;
 using System.Windows;
 using Cal2.DomainModel.TestConfiguration;

@@ -3,13 +3,10 @@ using Cal2.DomainModel.TestSpecs;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.TestPoints;
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Cal2.Wpf.ModuleBase.Strings;
-using Cal2.Wpf.ModuleBase.Constants;
 using Cal2.Windows.Logging;
 using Selbera.Domain;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.ModuleBase.Logging;
 using Cal2.DomainModel.Common;
 using Unit = Selbera.Domain.Unit;
 

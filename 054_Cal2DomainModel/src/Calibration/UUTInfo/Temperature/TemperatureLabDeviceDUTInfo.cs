@@ -4,7 +4,6 @@ using Cal2.DomainModel.Configuration;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Pressures;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Mvvm;
 using System;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Temperature

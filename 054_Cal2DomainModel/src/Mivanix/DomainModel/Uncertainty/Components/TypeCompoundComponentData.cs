@@ -3,9 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Newtonsoft.Json;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Base;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.ModuleBase.Modules;
 using Cal2.MetrologyBase.Accuracy;
 using System.ComponentModel.DataAnnotations.Schema;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -21,7 +19,6 @@ using Cal2.Core;
 using System.Windows;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.ModuleBase.Encrypt;
 namespace Cal2.DomainModel.Uncertainty.Components
 {
     [Serializable]

@@ -11,8 +11,6 @@ using Cal2.MetrologyBase.Accuracy;
 using Cal2.Wpf.Business.Advanced.ViewModels;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Constants;
-using Cal2.Wpf.ModuleBase.Events;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.Controls;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;

@@ -3,9 +3,6 @@ using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Multilingual;
-using Cal2.Wpf.ModuleBase.MVVM.Common;
-using Cal2.Wpf.ModuleBase.SystemConfig;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -18,16 +15,13 @@ using System.Windows.Threading;
 using Selbera.Domain;
 using Cal2.Core;
 using Cal2.Core.Extensions;
-using Cal2.Wpf.ModuleBase.Properties;
 using Cal2.Wpf.Business.Views;
 using System.ComponentModel.Composition;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Business.NetSvrComponent;
-using Cal2.Wpf.ModuleBase.ValueRange;
 using Cal2.Wpf.Business.Service;
 using Cal2.Dongles.Client.Interfaces.LicenseModule;
-using Cal2.Wpf.ModuleBase.Tools;
 namespace Cal2.Wpf.Business.ViewModels
 {
     public class ACalStandaloneRegisterManagerViewModel : ViewModel

@@ -18,7 +18,6 @@ using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Application;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Wpf.ModuleBase.Localization;

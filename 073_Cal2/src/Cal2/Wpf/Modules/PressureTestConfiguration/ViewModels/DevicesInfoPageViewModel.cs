@@ -16,7 +16,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.UserConfig;
 using System.Windows.Controls.Primitives;
 using System.ComponentModel;
 

@@ -13,7 +13,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Windows;
-using Cal2.Wpf.ModuleBase.UserConfig;
 
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels

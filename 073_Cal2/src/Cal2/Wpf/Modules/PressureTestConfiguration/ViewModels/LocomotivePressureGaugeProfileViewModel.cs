@@ -19,7 +19,6 @@ using System.ComponentModel.Composition;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Controls.UIVisualization;
 using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels

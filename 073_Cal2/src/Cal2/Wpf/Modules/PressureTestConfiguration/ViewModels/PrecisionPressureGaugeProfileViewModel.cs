@@ -10,8 +10,6 @@ using Cal2.Core;
 using Cal2.Core.Frameworks.PubSubEvents;
 using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Events;
-using Cal2.Wpf.ModuleBase.Commands;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Instrument;
 using Cal2.DataAccess;

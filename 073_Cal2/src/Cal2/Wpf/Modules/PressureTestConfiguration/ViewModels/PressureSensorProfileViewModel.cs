@@ -13,7 +13,6 @@ using Cal2.Util;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Controls;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.LayoutRegion;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 {

@@ -20,7 +20,6 @@ using Cal2.Util;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Helpers.Helpers.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Commands;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;

@@ -17,7 +17,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.UserConfig;
 using Cal2.Wpf.Helpers;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels

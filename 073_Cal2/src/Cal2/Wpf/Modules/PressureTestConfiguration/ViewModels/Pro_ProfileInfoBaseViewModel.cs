@@ -23,7 +23,6 @@ using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.TestScenario;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Business.Base.BLL;

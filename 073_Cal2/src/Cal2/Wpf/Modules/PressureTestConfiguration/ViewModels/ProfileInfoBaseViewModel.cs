@@ -15,7 +15,6 @@ using Cal2.Wpf.Business.Helper;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Windows.Parameters;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.ModuleBase.Enums.Language;
 using Cal2.Wpf.Business.Views;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.DomainModel.Calibration.CalibrationPointProfile;

@@ -7,7 +7,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase.Pressure;
-using Cal2.Wpf.ModuleBase.UserConfig;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 {

@@ -5,7 +5,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.UserConfig;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Core.Services;

@@ -8,9 +8,6 @@ using Cal2.DataAccess;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views;
-using Cal2.Wpf.ModuleBase.Metrology;
-using Cal2.Wpf.ModuleBase.Mvvm;
-using Cal2.Wpf.ModuleBase.Navigation;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Util;
 using System;
@@ -27,7 +24,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Calibration.Points.ProcessNew;
 using Cal2.DomainModel.Calibration.Points.ProcessNew.Base;
-using Cal2.Wpf.ModuleBase.Converter;
 using Cal2.Device.Base.Managers;
 using Cal2.Windows.Localization;
 

@@ -13,7 +13,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Notification;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using System;

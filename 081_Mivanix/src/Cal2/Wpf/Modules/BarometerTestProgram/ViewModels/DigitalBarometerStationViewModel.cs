@@ -16,7 +16,6 @@ using Newtonsoft.Json;
 using Cal2.Util;
 using Cal2.Core.Extensions;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Logistics;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Common;

@@ -12,7 +12,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TemperatureCalBase;
-using Cal2.Wpf.ModuleBase.ViewModel.CommandImp;
 using Cal2.Windows.Mvvm;
 using Cal2Chart.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;

@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.TaskAssignment;
 using Cal2.Windows.Mvvm;
 using Cal2Chart.Helper;
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels

@@ -13,7 +13,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.ModuleBase.ViewModels.LabDevices;
 using Cal2.Wpf.Modules.TestProgramBase.Dialogs;
 using Cal2.Wpf.Modules.LabDevices.DeviceEditor;
 using System.ComponentModel.Composition;

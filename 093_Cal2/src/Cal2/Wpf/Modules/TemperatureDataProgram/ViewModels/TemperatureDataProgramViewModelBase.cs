@@ -48,7 +48,6 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     
     using Cal2.Wpf.Helpers.CalStep;
     using Cal2.Wpf.ModuleBase;
-    using Cal2.Wpf.ModuleBase.Behavior;
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Windows.Mvvm;

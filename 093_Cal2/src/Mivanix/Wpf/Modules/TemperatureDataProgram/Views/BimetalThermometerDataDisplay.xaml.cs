@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Device.Temperatures;
 using Cal2.DomainModel.Calibration;
-using Cal2.Wpf.ModuleBase.ConfigService;
 using Cal2.Windows.UI.Services;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Cal2.Windows.UI;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.EventArgs;
 using System.Windows.Threading;
 using Cal2.Wpf.ModuleBase.Localization;
 
@@ -14,8 +13,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.Device.Base;
 using Cal2.Util;
 using Cal2.Device.Temperatures;
-using Cal2.Wpf.ModuleBase.CheckPointOfUncertainty;
-using Cal2.Wpf.ModuleBase.TestDataMeasureBase;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
 using Cal2.Wpf.Business.Advanced.Temperatures;

@@ -11,14 +11,12 @@ using Cal2.Windows.Interfaces;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.TestSolution;
 using Cal2.Device.Base;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.DataAccess.Config;
-using Cal2.Wpf.ModuleBase.DeviceConnect;
 
 namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 {

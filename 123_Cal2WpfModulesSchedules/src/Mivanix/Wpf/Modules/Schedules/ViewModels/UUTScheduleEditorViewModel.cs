@@ -7,7 +7,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Localization.Interfaces;
 
 namespace Cal2.Wpf.Modules.Schedules.ViewModels
 {

@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.UUT.ViewModels.BatchThermohygrometerUUTFeature;
-using Cal2.Wpf.ModuleBase.Services;
 using Cal2.Windows.Interfaces;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;

@@ -28,7 +28,6 @@ using System.Collections.ObjectModel;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Data.Cloud.Azure;
-using Cal2.Wpf.ModuleBase.Infrastructure;
 using Cal2.Wpf.Context;
 using Cal2.Wpf.Business.Helper;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -1,4 +1,3 @@
-using Cal2.Wpf.ModuleBase.Measure;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

@@ -5,7 +5,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Text;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.ModuleBase.Extras;
 using Cal2.Wpf.Modules.Temperature.Eight.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.DomainModel.Calibration.UUTInfo;

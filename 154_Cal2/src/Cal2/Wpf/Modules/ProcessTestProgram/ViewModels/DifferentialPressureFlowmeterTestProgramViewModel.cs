@@ -31,7 +31,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Converters;
     using Cal2.Wpf.ModuleBase.Localization;
-    using Cal2.Wpf.ModuleBase.UserControls;
     using Cal2.Wpf.Modules.UUT.ViewModels;
     using Cal2.Wpf.Modules.TestProgramBase;
     using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

@@ -11,7 +11,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Windows;
 using Cal2.Windows.Mvvm;
 using Cal2Logger;
 using System;

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Collections.ObjectModel;
 
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.EventManager;
 using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.Util;

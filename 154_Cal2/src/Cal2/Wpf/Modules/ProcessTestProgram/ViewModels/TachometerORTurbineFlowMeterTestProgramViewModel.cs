@@ -19,7 +19,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.ComponentModel.Composition;
 using System.Threading;
-using Cal2.Wpf.ModuleBase.LegacyTDAPSupport;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {

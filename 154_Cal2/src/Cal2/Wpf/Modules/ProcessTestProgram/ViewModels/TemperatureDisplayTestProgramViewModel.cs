@@ -27,7 +27,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Services;
 using Cal2.Windows.Mvvm;
 using Cal2.Devices;
 using Cal2.Util;

@@ -8,7 +8,6 @@ using Cal2.DataAccess;
 using Cal2.DomainModel.Calibration;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.ValidationRules;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;

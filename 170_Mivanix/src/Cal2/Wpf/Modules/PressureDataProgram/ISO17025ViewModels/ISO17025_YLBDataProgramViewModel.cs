@@ -41,7 +41,6 @@ using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.TaskBase;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
 {

@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.UserSetting;
 using Cal2.Util;
-using Cal2.Wpf.ModuleBase.ModalWindow;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel;

@@ -6,8 +6,6 @@ using Cal2.Device.Communications;
 using Cal2.Util.StringUtil;
 using Cal2.Util.XmlExtensions;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.EnvironmentParameter.Interface;
-using Cal2.Wpf.ModuleBase.RegisteredServices.Interface;
 using Cal2.Windows.Mvvm;
 using System.Linq.Expressions;
 using Newtonsoft.Json;

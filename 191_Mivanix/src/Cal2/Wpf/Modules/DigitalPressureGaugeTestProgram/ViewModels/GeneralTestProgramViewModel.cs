@@ -8,7 +8,6 @@ using Cal2.DomainModel.TestConfiguration.GlobalParam;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.ModuleBase.EnvironmentParameter.Interface;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Device.Base;

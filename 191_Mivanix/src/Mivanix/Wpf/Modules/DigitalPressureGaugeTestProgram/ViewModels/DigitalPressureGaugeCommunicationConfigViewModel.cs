@@ -21,7 +21,6 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
-    using Cal2.Wpf.ModuleBase.Core;
     using Cal2.Util;
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Mvvm;

@@ -20,7 +20,6 @@ using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.MvvmWrap;
 using Cal2.Windows.Extensions;
 
 using Cal2.MetrologyBase;

@@ -1,4 +1,3 @@
-using Cal2.Wpf.ModuleBase.Helper;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {

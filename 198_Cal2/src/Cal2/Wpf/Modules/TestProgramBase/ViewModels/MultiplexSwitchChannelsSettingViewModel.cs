@@ -1,6 +1,5 @@
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Helper;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.LabDevices.Devices;
 using Cal2.Windows.Interfaces;

@@ -20,7 +20,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Wpf.CommonResx.Message;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Controls;
-    using Cal2.Wpf.ModuleBase.Helpers;
     using Cal2.Wpf.Modules.BaseData.Controller;
     using Cal2.Wpf.Modules.BaseData.Views;
     using Cal2.Wpf.Modules.LabDevices.ViewModels;

@@ -61,7 +61,6 @@ using Cal2.Wpf.Modules.LabDevices.Views;
 using Cal2.Wpf.Business.TestSolution.Views.PressureTestConfiguration;
 using Cal2.Wpf.Converters;
 using Cal2.Windows.DataCollector;
-using Cal2.Wpf.ModuleBase.UserPlug;
 
 using Selbera.Devices.Core.UnifiedDACL;
 using Selbera.Devices.Core.UnifiedDevice;

@@ -31,7 +31,6 @@ using System.Windows.Ink;
 using System.Windows.Controls;
 using Cal2.Wpf.Business.ProductConfiguration;
 using Cal2.Wpf.Modules.TestingPresenter;
-using Cal2.Wpf.ModuleBase.SystemTaskManager;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System.Windows.Media.Effects;
 using Cal2.Wpf.Modules.LabDevices.Views;

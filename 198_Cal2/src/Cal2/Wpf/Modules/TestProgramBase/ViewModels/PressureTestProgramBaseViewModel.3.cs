@@ -26,7 +26,6 @@ using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Windows;
 using Cal2.DataAccess.Config;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

@@ -36,8 +36,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Commands;
-using Cal2.Wpf.ModuleBase.Helper;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Windows.Input;
 using Microsoft.Win32;
@@ -55,8 +53,6 @@ using Cal2.Wpf.CalPlace.Helper;
 using Cal2.Business.Common;
 using Cal2.Business.Contract;
 using Cal2.Business.Help;
-using Cal2.Wpf.ModuleBase.CalCertificate.ViewModels;
-using CommandExtended = Cal2.Wpf.ModuleBase.Commands.CommandExtended;
 using ICommand = System.Windows.Input.ICommand;
 using ACal.DomainModel.SoftPlatform;
 

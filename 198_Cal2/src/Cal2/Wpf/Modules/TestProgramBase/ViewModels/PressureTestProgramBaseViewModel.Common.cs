@@ -25,7 +25,6 @@ using Cal2.Wpf.Business.Station;
 using Cal2.Wpf.Business.Uncertainty;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Kits;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Messaging;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;

@@ -25,9 +25,7 @@ using Cal2.DomainModel.TestConfiguration.AdjustList;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.ViewModels;
-using Cal2.Wpf.ModuleBase.Common;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Unity;
 
 using Cal2.Device.Interfaces.InstrumentRecognizer.Camera;
 using Cal2.Device.Base;

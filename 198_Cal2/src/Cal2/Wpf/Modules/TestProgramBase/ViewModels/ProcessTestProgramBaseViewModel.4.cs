@@ -37,9 +37,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Wpf.Modules.TestSolutions.NavigationRequests;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
-    using Cal2.Wpf.ModuleBase.Gen2;
     using Cal2.Wpf.ModuleBase.Localization;
-    using Cal2.Wpf.ModuleBase.ModuleInitialization;
     using Selbera.Domain;
     using Selbera.Domain.Thermology;
     using Unit = Selbera.Domain.Unit;

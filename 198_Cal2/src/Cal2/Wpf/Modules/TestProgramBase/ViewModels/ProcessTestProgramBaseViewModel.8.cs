@@ -40,7 +40,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Helpers.BrowserHelper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Settings;
 using CalneVia.Windows.Drawing;
 using Cal2.Net02.Helper;
 using Cal2.Wpf.Core.Extensions;

@@ -37,7 +37,6 @@ using Cal2.Wpf.Logger.RunningLog;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Controls;
 using Cal2.Wpf.ModuleBase.Installer;
-using Cal2.Wpf.ModuleBase.Messages;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Modules.TestSolutions.TestSolutionViews;
 using Cal2.Windows.Interfaces;

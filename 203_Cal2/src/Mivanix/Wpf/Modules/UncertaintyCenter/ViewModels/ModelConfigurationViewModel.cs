@@ -21,7 +21,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.UUT.ViewModel;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.CommandParameters;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -18,7 +18,6 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Mvvm;
     using Cal2.Wpf.Modules.UUT.ViewModel;
-    using Cal2.Wpf.ModuleBase.Services;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition;

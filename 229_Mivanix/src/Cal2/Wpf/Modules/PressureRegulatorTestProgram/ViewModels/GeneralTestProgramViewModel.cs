@@ -28,7 +28,6 @@ using Cal2.CalculateBase;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Admin;
 using Cal2.Windows.Interfaces;
 using Cal2.DomainModel;
 using Cal2.Util;

@@ -18,7 +18,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Windows.Threading;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Helpers;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2Chart.DynamicDataDisplay.Charts;

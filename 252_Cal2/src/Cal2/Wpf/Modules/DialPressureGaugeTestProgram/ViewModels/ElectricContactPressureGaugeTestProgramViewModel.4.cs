@@ -26,7 +26,6 @@ using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Utils;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.BaseData.Views;
 using System.ComponentModel.Composition;

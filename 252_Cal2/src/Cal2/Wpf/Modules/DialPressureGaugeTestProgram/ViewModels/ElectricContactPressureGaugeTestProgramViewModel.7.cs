@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Entities;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.Entities;

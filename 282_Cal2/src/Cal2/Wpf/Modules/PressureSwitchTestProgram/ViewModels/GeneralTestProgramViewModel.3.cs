@@ -26,7 +26,6 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.Utils;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT;
-using Cal2.Wpf.ModuleBase.ViewModel.Modules;
 
 namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
     public partial class GeneralTestProgramViewModel : PressureTestProgramBaseViewModel {

@@ -28,7 +28,6 @@ using Cal2.Util;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.Config;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.Wpf.ModuleBase.Helper;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Business.Helper;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using Cal2.DomainModel.Calibration.TCalTaskLog;
-using Cal2.Wpf.ModuleBase.TCal;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Data;
-using Cal2.Wpf.ModuleBase.Helpers;
 using Cal2.DomainModel.Calibration;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.Converters

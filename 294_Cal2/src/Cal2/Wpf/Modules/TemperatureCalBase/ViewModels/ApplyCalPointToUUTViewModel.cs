@@ -13,7 +13,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.Business;
-using Cal2.Wpf.ModuleBase.MVVM;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using System;

@@ -49,7 +49,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Converters;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.ViewModel;
 using Cal2.Wpf.ModuleBase.Views;
 using Cal2.Wpf.Types;
 using Cal2.Selbera.Domain;

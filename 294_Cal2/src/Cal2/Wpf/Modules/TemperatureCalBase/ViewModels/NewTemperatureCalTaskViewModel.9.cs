@@ -24,7 +24,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Core.Services;
 using Cal2.Wpf.Business.Base.ViewModels;
-using Cal2.Wpf.ModuleBase.ViewService;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using ALauncher;

@@ -15,7 +15,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Uncertainty;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Calibration;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

@@ -45,7 +45,6 @@ using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Misc;
 using Cal2Chart.DynamicDataDisplay;
 using Cal2Chart.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;

@@ -43,7 +43,6 @@ using Cal2.DomainModel.BaseData.TCalTask;
 using Cal2.Wpf.Modules.TemperatureCalBase.Camera.Views;
 using Cal2.DomainModel.Calibration.StandardDevice;
 using Cal2.Device.Interfaces.StandardDevice.ChannelDevice;
-using Cal2.Wpf.ModuleBase.Common;
 using Cal2.Wpf.Modules.TemperatureCalBase.Camera.ImagePlay.Views;
 using Cal2.Wpf.Modules.TemperatureCalBase.Camera.ViewModels;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
@@ -64,7 +63,6 @@ using Cal2.Device.Interfaces.StandardDevice.ChannelDevice.DataMark.Channels;
 using Cal2.DomainModel.Calibration.StandardDeviceChart;
 using Selbera.ACal.Dto.Objects;
 using Cal2.Wpf.Helpers.Services;
-using Cal2.Wpf.ModuleBase.Events;
 using Cal2.Dongles.Client.Interfaces;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

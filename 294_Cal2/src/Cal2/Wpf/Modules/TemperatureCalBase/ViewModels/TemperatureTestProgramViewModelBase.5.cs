@@ -13,7 +13,6 @@ using Cal2.DataAccess.Config;
 using Cal2.Device.Base;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Wpf.ModuleBase.Services;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business.Base.Managers.Dialogs;

@@ -21,7 +21,6 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.SpaceModel.Measurements;
 using Cal2.Wpf.Business.Base.Charsets;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.ModuleBase.Charsets;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

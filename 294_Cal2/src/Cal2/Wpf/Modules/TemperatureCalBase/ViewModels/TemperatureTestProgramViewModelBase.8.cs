@@ -20,9 +20,7 @@ using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
 using Cal2.Wpf.Modules.TemperatureCalBase.Helper;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram.Base;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Extensions;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Logging;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Selbera.Domain;
 

@@ -39,7 +39,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System.Threading;
 using Cal2.Windows.Control.DataVisualization.Charting;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.ModuleBase.Display;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Windows.Control.Display.Charts;
 using Cal2.Wpf.Modules.TestProgramBase.ChartExt;

@@ -18,7 +18,6 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Regions;
 using Cal2.Wpf.Business;
 using Cal2.DomainModel.Calibration.Equipment;
 using Cal2.SpaceModel.Channel;

@@ -14,7 +14,6 @@ using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.Controls;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Constant;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

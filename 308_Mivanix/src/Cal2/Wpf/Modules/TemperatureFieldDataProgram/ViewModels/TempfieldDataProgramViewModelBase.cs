@@ -77,16 +77,11 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Helpers.Logging;
 
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Adapter;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.View;
-using Cal2.Wpf.ModuleBase.ViewModel.Certificates;
 using Cal2.Windows.PrintBase;
 using Cal2.Windows.PrintBase.DataModel;
 using Cal2.Windows.PrintBase.Templates;
-using Cal2.Wpf.ModuleBase.ViewModel.PublicViewModel;
 
-using Cal2.Wpf.ModuleBase.Events;
 
 using Cal2.Wpf.Modules.BaseData.Models;
 using Cal2.Wpf.Modules.BaseData.ViewModels;

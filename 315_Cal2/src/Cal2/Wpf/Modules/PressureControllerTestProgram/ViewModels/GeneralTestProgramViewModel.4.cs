@@ -31,7 +31,6 @@ using Cal2.Wpf.Memento;
 using Cal2.DataAccess;
 using Cal2.Wpf.Modules.UUT.ModuleOption;
 using Cal2.Wpf.Modules.UUT;
-using Cal2.Wpf.ModuleBase.Accessory;
 using Cal2.Wpf.Helpers.Dialog;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Modules.TestProgramBase.UserPlug.Views;

@@ -30,8 +30,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.Serial;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Confirm;
-using Cal2.Wpf.ModuleBase.CustomDialog;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ModuleInfo;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views;

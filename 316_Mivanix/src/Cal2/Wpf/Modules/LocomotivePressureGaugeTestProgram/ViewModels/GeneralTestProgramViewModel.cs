@@ -34,8 +34,6 @@ using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Prism.Regions;
-using Cal2.Wpf.ModuleBase.ViewService.DialogUI;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

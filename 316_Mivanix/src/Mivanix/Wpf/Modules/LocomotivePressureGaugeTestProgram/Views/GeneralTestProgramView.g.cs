@@ -2,9 +2,7 @@
 
 namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     using Cal2.Metro.Controls;
-    using Cal2.Wpf.ModuleBase.AttachProperty;
     using Cal2.Wpf.ModuleBase.Controls;
-    using Cal2.Wpf.ModuleBase.Converter;
     using Cal2.Wpf.Modules.DataCenter.ViewModels;
     using Cal2.Wpf.Modules.DataCenter.Views;
     using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels;
@@ -375,9 +373,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
 
 namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     using Cal2.Metro.Controls;
-    using Cal2.Wpf.ModuleBase.AttachProperty;
     using Cal2.Wpf.ModuleBase.Controls;
-    using Cal2.Wpf.ModuleBase.Converter;
     using Cal2.Wpf.Modules.DataCenter.ViewModels;
     using Cal2.Wpf.Modules.DataCenter.Views;
     using Cal2.Wpf.Modules.DataCenter.Views.Converter;

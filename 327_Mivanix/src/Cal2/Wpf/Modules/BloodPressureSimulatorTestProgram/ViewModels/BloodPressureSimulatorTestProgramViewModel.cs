@@ -22,7 +22,6 @@ using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Command;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Extensions.DevicePlug;
 using Cal2.Device.Interfaces.Extensions;

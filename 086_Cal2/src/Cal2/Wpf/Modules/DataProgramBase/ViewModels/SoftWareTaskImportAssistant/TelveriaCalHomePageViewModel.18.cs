@@ -23,7 +23,6 @@ using Cal2.Wpf.Modules.DataProgramBase.Models;
 using Cal2.DomainModel.TestConfiguration;
 using System.Windows.Threading;
 using UserPlugsBase;
-using Cal2.Wpf.ModuleBase.Log;
 using Microsoft.Win32.SafeHandles;
 using System.Security.Cryptography.X509Certificates;
 using Cal2.DataAccess.DataClass;

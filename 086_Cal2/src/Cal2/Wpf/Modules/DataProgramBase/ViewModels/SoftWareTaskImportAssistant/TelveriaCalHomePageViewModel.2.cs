@@ -19,7 +19,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
     using Cal2.Wpf.Business.Base.Converter;
     using Cal2.Wpf.Helpers;
     using Cal2.Wpf.Helpers.Assistant;
-    using Cal2.Wpf.ModuleBase.Dialogs;
     using Cal2.Wpf.ModuleBase.EmbedTools;
     using Cal2.Wpf.ModuleDataProgramBase.Views;
     using Cal2.Wpf.ModuleDataProgramBase.Views.UCControl;

@@ -34,8 +34,6 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Prisms;
-using Cal2.Wpf.ModuleBase.Mvvm.Command;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.DataMigrationModule;
 using Newtonsoft.Json;

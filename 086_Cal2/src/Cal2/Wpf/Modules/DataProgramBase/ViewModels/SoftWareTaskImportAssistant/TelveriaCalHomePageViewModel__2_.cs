@@ -24,7 +24,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.ViewModels.Adjust;
 using Telveria.FW.Common;
 using ADTTaskManage;
 using Telveria.FW.Machine.IXVOTRA;

@@ -11,11 +11,9 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
-using Cal2.Wpf.ModuleBase.EmbedTools.ViewModels;
 
 using Cal2.Windows.Mvvm;
 
-using Cal2.Wpf.ModuleBase.Devices;
 
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;

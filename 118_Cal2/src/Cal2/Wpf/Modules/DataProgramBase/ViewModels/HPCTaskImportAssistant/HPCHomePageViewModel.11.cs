@@ -18,7 +18,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
     using Cal2.Wpf.Helpers.ViewModels;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.EmbedTools;
-    using Cal2.Wpf.ModuleBase.UUTInfo;
     using System;
     using Selbera.Comm.Devices.HPCTask;
     using Selbera.Comm.Data.Common;

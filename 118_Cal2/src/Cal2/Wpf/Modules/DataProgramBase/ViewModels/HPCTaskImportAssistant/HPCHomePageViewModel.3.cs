@@ -19,7 +19,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.EmbedTools;
-using Cal2.Wpf.ModuleBase.Utilities;
 using Cal2.Util;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.HPCService;

@@ -16,7 +16,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 
-using Cal2.Wpf.ModuleBase.Car;
 using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.DataAccess.DataClass;

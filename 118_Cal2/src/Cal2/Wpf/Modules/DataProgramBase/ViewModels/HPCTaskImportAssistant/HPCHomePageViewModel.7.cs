@@ -25,8 +25,6 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EmbedTools;
-using Cal2.Wpf.ModuleBase.EmbedTools.VM;
-using Cal2.Wpf.ModuleBase.ViewModel;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.Services;
 using Cal2.Wpf.Modules.LabDevices.Services;

@@ -25,8 +25,6 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Devices.HPC;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Services;
-using Cal2.Wpf.ModuleBase.StatusBar;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Devices.HPCTask;

@@ -1,10 +1,6 @@
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.CalV2.CELL;
-using Cal2.Wpf.ModuleBase.CalV2.Task;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Converter;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.UIComponents;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

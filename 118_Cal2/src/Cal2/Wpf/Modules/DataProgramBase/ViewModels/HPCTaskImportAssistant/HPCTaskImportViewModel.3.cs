@@ -15,7 +15,6 @@ using System.Text;
 using Microsoft.Win32;
 using System.IO;
 using System.Data;
-using Cal2.Wpf.ModuleBase.CommonClasses;
 using System.Threading;
 using System.Windows;
 using Cal2.DomainModel.Config;
@@ -26,7 +25,6 @@ using Cal2.DomainModel;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration;
-using Cal2.Wpf.ModuleBase.CommonClasses.CalibratorTaskManagement;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.Common;
 using Selbera.Comm.Devices.HPCTask;
@@ -35,7 +33,6 @@ using Cal2.MetrologyBase;
 using DDD = DynamicDataDisplay;
 using System.ComponentModel;
 using Cal2.Xmpp.Utils;
-using Cal2.Wpf.ModuleBase.Communication;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 {
     /// <summary>

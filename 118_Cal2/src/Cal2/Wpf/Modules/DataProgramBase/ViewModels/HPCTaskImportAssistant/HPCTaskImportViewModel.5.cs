@@ -20,7 +20,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.LabDevice;
-using Cal2.Wpf.ModuleBase.MVVMBase;
 using Cal2.Wpf.Helpers;
 
 

@@ -22,7 +22,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.Calibration;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Commands;
 using Cal2.MainModule;
 using Cal2.UserControls;
 using Cal2.LabDevice;

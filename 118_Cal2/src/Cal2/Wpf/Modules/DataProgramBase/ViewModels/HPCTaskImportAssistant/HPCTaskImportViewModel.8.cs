@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.ViewModels;
-using Cal2.Wpf.ModuleBase.ViewModels.AssistantBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataOperation;
 using Cal2.DomainModel;

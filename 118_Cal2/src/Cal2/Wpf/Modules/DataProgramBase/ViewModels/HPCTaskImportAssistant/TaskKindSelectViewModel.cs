@@ -9,10 +9,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Commands;
     using Cal2.Wpf.ModuleBase;
-    using Cal2.Wpf.ModuleBase.Service;
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Util;
-    using Cal2.Wpf.ModuleBase.Workflow;
     using Selbera.Comm.Devices;
 
     /// <summary>

@@ -5,7 +5,6 @@ using System.Text;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using System.Collections.ObjectModel;
-using Cal2.Wpf.ModuleBase.Module;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Modules.DataProgramBase.Models.SoftWareTaskImportAssistant;
 using Microsoft.Win32;

@@ -27,10 +27,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.ModuleBase.EmbedTools;
-    using Cal2.Wpf.ModuleBase.IO;
     using Cal2.Wpf.ModuleBase.Localization;
-    using Cal2.Wpf.ModuleBase.ReportObject;
-    using Cal2.Wpf.ModuleBase.Utility;
 
     public partial class SWHomePageViewModel : EmbedToolViewModel
     {

@@ -23,7 +23,6 @@ using Cal2.Wpf.Business.Config;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Common;
-using Cal2.Wpf.ModuleBase.Config;
 using Cal2.Wpf.ModuleBase.Configuration;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {

@@ -27,7 +27,6 @@ using Cal2.UserPlugin;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.ValueObjects.EnumHelpers;
 using Cal2.Wpf.Modules.BaseData.Services;
 using System;
 using System.Collections.ObjectModel;

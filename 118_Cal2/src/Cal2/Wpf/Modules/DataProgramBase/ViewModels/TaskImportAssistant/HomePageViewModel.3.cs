@@ -7,7 +7,6 @@ using Microsoft.Win32;
 using Cal2.DomainModel.Testing;
 using System.Windows.Data;
 using System.Windows;
-using Cal2.Wpf.ModuleBase.PermissionManage;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
 {

@@ -5,7 +5,6 @@ using Cal2.Core;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2Logger;
 using Microsoft.Win32;
-using Cal2.Wpf.ModuleBase.Interface;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Helpers.Controls;
 using Cal2.Wpf.Modules.BaseData.ViewModels.CalibrationInterval;
@@ -18,7 +17,6 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.ModuleBase.Mvvm;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
 {

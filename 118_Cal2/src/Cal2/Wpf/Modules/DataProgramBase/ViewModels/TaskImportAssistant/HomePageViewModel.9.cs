@@ -23,7 +23,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.ShellService;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;

@@ -16,7 +16,6 @@ using Selbera.Comm.Devices;
 using System.IO.Ports;
 using System.Threading;
 using System.Windows.Input;
-using Cal2.Wpf.ModuleBase.SystemBaseFiles;
 using Cal2.Util;
 using System.IO;
 

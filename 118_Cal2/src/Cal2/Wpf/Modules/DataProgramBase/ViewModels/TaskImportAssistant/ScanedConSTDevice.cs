@@ -16,8 +16,6 @@ using Cal2.DomainModel.Instruments;
 using Selbera.Comm.Common.Exception;
 
 
-using Cal2.Wpf.ModuleBase.SystemBaseFiles;
-using Cal2.Wpf.ModuleBase.Unit;
 using Selbera.Comm.Devices;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant

@@ -5,7 +5,6 @@ using System.Windows.Data;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.ModuleBase.SystemBaseFiles;
 using System.Collections.ObjectModel;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -24,8 +24,6 @@ using Selbera.Comm.Interfaces;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Common.Exception;
 
-using Cal2.Wpf.ModuleBase.SystemBaseFiles;
-using Cal2.Wpf.ModuleBase.Unit;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
 {

@@ -19,7 +19,6 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.UIEvents;
 using Cal2.UserPlugs.UserPlugsBase;
 using DataEnumeration = Selbera.Comm.Common.Data.DataEnumeration;
 

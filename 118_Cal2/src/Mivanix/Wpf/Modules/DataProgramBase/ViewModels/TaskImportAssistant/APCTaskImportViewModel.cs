@@ -19,7 +19,6 @@ using Cal2.Util;
 using Cal2.Wpf.Modules.DataProgramBase.CalibrationMenu;
 using Cal2.Wpf.Modules.DataProgramBase.UserControls;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Base;
 using Cal2.Wpf.Modules.DataProgramBase.UserControls.APC;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;

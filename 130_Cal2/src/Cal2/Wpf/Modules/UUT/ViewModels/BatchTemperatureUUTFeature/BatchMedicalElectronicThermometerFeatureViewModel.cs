@@ -6,7 +6,6 @@ using Cal2.DomainModel.TestConfiguration.APIClasses;
 using Cal2.DomainModel.Temperatures.TemperatureParameters;
 using Cal2.DomainModel.WrapUp;
 using Cal2.Wpf.Modules.UUT.ViewModels.UUTFeature;
-using Cal2.Wpf.ModuleBase.Mgr;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.IO.Communication;
 using System.Linq;

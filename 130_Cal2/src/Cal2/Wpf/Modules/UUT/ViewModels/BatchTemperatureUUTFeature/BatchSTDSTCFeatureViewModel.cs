@@ -5,7 +5,6 @@ using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.EquipmentReferenceSelection;
 using Cal2.Wpf.Modules.BaseData;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.UUT.Helpers;

@@ -4,7 +4,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.InteractionRequest;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Views.BatchTemperatureUUTFeature;
 using System.Linq.Expressions;

@@ -8,7 +8,6 @@ using Cal2.Wpf.Helpers.Configs;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.UUT.Windows;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Behaviors.TextBox;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

@@ -12,7 +12,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
     /// View model for a temperature controller profile; the fixed cold-junction value is shown only
     /// when the fixed compensation mode is selected.
     /// </summary>
-    public class Pro_TemperatureControllerProfileViewModel : Pro_ProfileViewModeBasel, Cal2.Wpf.ModuleBase.ICJCChanged
+    public class Pro_TemperatureControllerProfileViewModel : Pro_ProfileViewModeBasel, ICJCChanged
     {
         private bool _IsTCType;
         private bool _IsInnerMode;

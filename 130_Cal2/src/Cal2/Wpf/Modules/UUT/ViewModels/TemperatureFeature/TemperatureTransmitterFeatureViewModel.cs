@@ -14,7 +14,6 @@ using Cal2.Wpf.Modules.UUT.Views;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.ModuleBase.Models;
 using Cal2.MetrologyBase;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature

@@ -8,7 +8,6 @@ using Cal2.Wpf.Helpers.Extensions;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Resx;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Windows;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

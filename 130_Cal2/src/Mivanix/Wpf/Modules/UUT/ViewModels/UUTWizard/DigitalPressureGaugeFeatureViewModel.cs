@@ -10,7 +10,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Mvvm;
 using Cal2.Wpf.ModuleBase.Views;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Services;

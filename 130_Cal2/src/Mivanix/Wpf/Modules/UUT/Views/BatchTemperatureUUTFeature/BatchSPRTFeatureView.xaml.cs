@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Cal2.Wpf.ModuleBase.Resx;
 
 namespace Cal2.Wpf.Modules.UUT.Views.BatchTemperatureUUTFeature
 {

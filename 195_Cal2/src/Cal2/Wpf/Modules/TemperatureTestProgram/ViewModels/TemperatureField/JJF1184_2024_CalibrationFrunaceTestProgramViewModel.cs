@@ -15,8 +15,6 @@ using System.Text;
 using Cal2.DomainModel.Device;
 using Cal2.DomainModel.TestConfiguration.UUT;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Commands;
-using Cal2.Wpf.ModuleBase.Data;
 using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.Wpf.Modules.TemperatureCalBase;
@@ -31,7 +29,6 @@ using Cal2.Windows.Application;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Helpers;
 using Cal2.Windows.Data.Validation;
-using Cal2.Wpf.ModuleBase.Events;
 using System.Windows.Controls;
 
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;

@@ -14,7 +14,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Behaviors;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram.Base;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Communication;
 using Cal2.DomainModel.Calibration.CalibrationAuxEquipmentConstraint;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.SetPointData;
@@ -32,7 +31,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.Auxiliary;
 using Cal2.Wpf.Modules.TemperatureCalBase.Utils.TestProgram.TemperatureAPTask;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.ModuleBase.LogHelper;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TC
 {
