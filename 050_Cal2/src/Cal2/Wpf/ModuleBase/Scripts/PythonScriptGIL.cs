@@ -10,7 +10,7 @@ namespace Cal2.Wpf.ModuleBase.Scripts
     {
         #region 定义变量
 
-        private IntPtr gilState = IntPtr.Zero;
+        private Py.GILState gilState;
 
         #endregion
 
@@ -18,12 +18,12 @@ namespace Cal2.Wpf.ModuleBase.Scripts
         {
             // Taken on construction and released on Dispose, so it is meant to be used in a using
             // block on one thread.
-            gilState = PythonEngine.AcquireLock();
+            gilState = Py.GIL();
         }
 
         public void Dispose()
         {
-            PythonEngine.ReleaseLock(gilState);
+            gilState.Dispose();
         }
     }
 }
