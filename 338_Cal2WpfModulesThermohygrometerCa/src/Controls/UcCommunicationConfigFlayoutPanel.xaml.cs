@@ -1,6 +1,5 @@
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Utils;
 using System.ComponentModel.Composition;
 using System.Windows;
 using Cal2.DomainModel;
@@ -12,7 +11,6 @@ using Cal2.Device.Base.TemperatureMultipexSwitch;
 using GeneralInformation.Common;
 using Cal2.Device.Interfaces;
 using System.Windows.Controls;
-using Cal2.Wpf.ModuleBase.UI;
 
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Controls

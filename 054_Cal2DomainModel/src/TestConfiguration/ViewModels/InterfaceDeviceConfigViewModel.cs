@@ -8,7 +8,6 @@ using System.Windows;
 using Cal2.DomainModel.Device.Configuration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Device.Base.Attributes;
-using Cal2.Wpf.ModuleBase.ViewModel;
 
 namespace Cal2.DomainModel.TestConfiguration.ViewModels
 {

@@ -26,7 +26,6 @@ using Selbera.Comm.Devices.DPC2.EX;
 using Cal2.DomainModel.Calibration.TestData.Process.DITModuleW;
 using Selbera.Comm.Devices.DPC;
 using Cal2.DomainModel.Calibration.TestData.Process.DPCModule;
-using Cal2.Wpf.ModuleBase.Settings;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {

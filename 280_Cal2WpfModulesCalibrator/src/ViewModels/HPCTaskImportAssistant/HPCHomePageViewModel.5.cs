@@ -22,9 +22,7 @@ using Selbera.IO.USB;
 using Selbera.Comm.Data.Common;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Configuration.UnitConvert;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Extension.UnitConvert;
 using Cal2.Metrology.Module;
 using Cal2.Windows.Mvvm;
 using Cal2.Device.Base;
@@ -48,7 +46,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Views.RealtimeChart;
 using Cal2.Wpf.Controls.Calibration.CalibrationForm.ToolBox;
 using Cal2.Metrology.Module.DataProgram.Parameter;
 using Cal2.DataAccess.Common;
-using Cal2.Wpf.ModuleBase.Configuration.LabDevice;
 using Cal2.Wpf.Controls.UUTInfos;
 using Cal2.DomainModel.Calibration.DataItem;
 using Cal2.Wpf.Controls.Calibration.CalibrationForm;
@@ -57,10 +54,7 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using System.Windows.Threading;
 using System.Windows.Controls;
-using Cal2.Wpf.ModuleBase.MultiLanguage;
 using Selbera.Comm.Common.Schema;
-using Cal2.Wpf.ModuleBase.LabDevice;
-using Cal2.Wpf.ModuleBase.MultiLanguage.Configuration;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {

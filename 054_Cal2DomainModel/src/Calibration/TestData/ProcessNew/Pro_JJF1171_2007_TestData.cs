@@ -17,7 +17,6 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2Chart.Helper;
 using Cal2.Core.Services;
-using Cal2.Wpf.ModuleBase.UIInterfaces;
 using Cal2.DomainModel.Common.DbHelper;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using System.Windows.Documents;

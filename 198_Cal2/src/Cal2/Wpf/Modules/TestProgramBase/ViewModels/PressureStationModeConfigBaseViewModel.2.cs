@@ -19,7 +19,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Wpf.Business.Base;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Controls;
-    using Cal2.Wpf.ModuleBase.Helpers;
     using Cal2.Wpf.Modules.BaseData.Controller;
     using Cal2.Wpf.Modules.BaseData.Views;
     using Cal2.Wpf.Modules.LabDevices.ViewModels;

@@ -24,7 +24,6 @@ using Cal2.Wpf.Business.Station;
 using Cal2.Wpf.Business.Uncertainty;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Kits;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Messaging;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
@@ -177,7 +176,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
             if (prompt)
             {
-                if (DalreRexMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
+                if (ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                         LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_SURETONEWCALIBRATION")) !=
                     MessageBoxResult.Yes) return;
             }
@@ -227,7 +226,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 {
                     noticeMsg = LanguageHelper.Instance.GetString("LANG_COMMON_SAVEFAILED");
                 }
-                DalreRexMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
+                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
                     noticeMsg);
             }
         }
@@ -656,7 +655,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     string errorstr = errors.ToString();
                     if (!string.IsNullOrEmpty(errorstr))
                     {
-                        DalreRexMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_QRCODESETTING_DATABASEERROR"), errorstr);
+                        ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_QRCODESETTING_DATABASEERROR"), errorstr);
                     }
                 }
 
@@ -764,7 +763,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             else
             {
-                DalreRexMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_TESTPROGRAME_PLEASESELECTUUT");
+                ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_MODULE_TESTPROGRAME_PLEASESELECTUUT");
             }
         }
 

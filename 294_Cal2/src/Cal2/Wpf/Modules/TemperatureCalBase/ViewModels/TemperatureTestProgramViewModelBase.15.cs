@@ -40,7 +40,6 @@ using Microsoft.Win32;
 using Cal2.DomainModel.BaseData.TCalTask;
 using Cal2.Wpf.Modules.TemperatureCalBase.Camera.Views;
 using Cal2.DomainModel.Calibration.StandardDevice;
-using Cal2.Wpf.ModuleBase.Common;
 using Cal2.Wpf.Modules.TemperatureCalBase.Camera.ImagePlay.Views;
 using Cal2.Wpf.Modules.TemperatureCalBase.Camera.ViewModels;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
@@ -56,7 +55,6 @@ using Cal2.DomainModel;
 using Selbera.ACal.Dto.Messages.ResultMessages;
 using Cal2.DomainModel.Calibration.StandardDeviceChart;
 using Selbera.ACal.Dto.Objects;
-using Cal2.Wpf.ModuleBase.Events;
 using Cal2.Dongles.Client.Interfaces;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

@@ -32,7 +32,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Views.UserControlUI;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System.Threading;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.ModuleBase.Display;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Wpf.Modules.TestProgramBase.ChartExt;
 using System.Windows.Controls;

@@ -20,7 +20,6 @@ using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Command;
 using Cal2.Wpf.ModuleBase.Localization;
 
 // ReSharper disable once CheckNamespace

@@ -4,7 +4,6 @@ using System.Text;
 using Cal2.Core;
 using Cal2.Wpf.ModuleBase.Localization;
 using Microsoft.Win32;
-using Cal2.Wpf.ModuleBase.Interface;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.BaseData.ViewModels.CalibrationInterval;
 using System.Windows.Controls;
@@ -16,7 +15,6 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.ModuleBase.Mvvm;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
 {
