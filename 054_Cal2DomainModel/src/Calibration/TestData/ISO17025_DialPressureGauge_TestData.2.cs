@@ -19,76 +19,12 @@ namespace Cal2.DomainModel.Calibration.TestData
     /// <summary>
     /// ISO17025 表盘压力表检定数据
     /// </summary>
-    [Serializable]
-    public class ISO17025_DialPressureGauge_TestData : TestDataBase
+    public partial class ISO17025_DialPressureGauge_TestData : TestDataBase
     {
         /// <summary>
         /// 电接点压力表的被检仪器类型编号
         /// </summary>
         private const int ElectricContactPressureGaugeTypeId = 100105;
-
-        /// <summary>
-        /// 以升压上升趋势开始的指示误差测试项是否判定合格
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfReadingError { get; set; }
-        /// <summary>
-        /// 轻敲变动性
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfTappedChanges { get; set; }
-        /// <summary>
-        /// 回程误差
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfHysteresisError { get; set; }
-        /// <summary>
-        /// 压力数据
-        /// </summary>
-        public ObservableCollection<RoundTripDialPressureGaugeSetPointData> PressureData { get; set; }
-
-        /// <summary>
-        /// 分组的压力集合
-        /// </summary>
-        public ListCollectionView GroupedTestDataList { get; set; }
-        /// <summary>
-        /// 压力点校准点的最终结果数据
-        /// </summary>
-        public ObservableCollection<DialPressureGaugeSetPointFinalResult> PressureDataFinalResult { get; set; }
-
-        /// <summary>
-        /// 最大指示误差
-        /// </summary>
-        public double MaxReadingError { get; set; }
-
-        /// <summary>
-        /// 最大轻敲变动性
-        /// </summary>
-        public double MaxTappedChanges { get; set; }
-
-        /// <summary>
-        /// 最大回程误差
-        /// </summary>
-        public double MaxHysteresisError { get; set; }
-
-        /// <summary>
-        /// 要求的指示误差限
-        /// </summary>
-        public double ToleranceOfReading { get; set; }
-
-        /// <summary>
-        /// 要求的轻敲变动性
-        /// </summary>
-        public double ToleranceOfTappedChanges { get; set; }
-
-        /// <summary>
-        /// 要求的回程误差限
-        /// </summary>
-        public double ToleranceOfHysteresisError { get; set; }
-
-        /// <summary>
-        /// 电接点指示误差
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfElectricContactReadingError { get; set; }
-
-        private bool _IsDifferentiatedUpperOrLowerLimit;
         /// <summary>
         /// 是否区分上下限
         /// </summary>
@@ -103,8 +39,6 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _IsDifferentiatedUpperOrLowerLimit, value, () => IsDifferentiatedUpperOrLowerLimit);
             }
         }
-
-        private ObservableCollection<ElectricContactPressureGaugeSetPointData> _ElectricContactPressureData;
         /// <summary>
         /// 电接点压力表检定数据
         /// </summary>
@@ -113,9 +47,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _ElectricContactPressureData; }
             set { SetPropertyValue(ref _ElectricContactPressureData, value, "ElectricContactPressureData"); }
         }
-
-
-        private ElectricContactPressureGaugeSetPointData _SelectedElectricContactData;
         /// <summary>
         /// 选择的电接点压力表检定数据
         /// </summary>
@@ -124,8 +55,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _SelectedElectricContactData; }
             set { SetPropertyValue(ref _SelectedElectricContactData, value, "SelectedElectricContactData"); }
         }
-
-        private double _MaxElectricContactSetPointDeviation;
         /// <summary>
         /// 最大切换动作值偏差
         /// [JJF1707 5.6.2 3.3.2]
@@ -158,8 +87,6 @@ namespace Cal2.DomainModel.Calibration.TestData
                 
             }
         }
-
-        private string _MaxElectricContactSetPointDeviationStr;
         /// <summary>
         /// 带单位的最大切换动作值偏差
         /// </summary>
@@ -168,8 +95,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _MaxElectricContactSetPointDeviationStr; }
             set { SetPropertyValue(ref _MaxElectricContactSetPointDeviationStr, value, () => MaxElectricContactSetPointDeviationStr); }
         }
-
-        private string _MaxElectricContactSetPointDeviationPercentStr;
         /// <summary>
         /// 带单位的最大切换动作值偏差百分数（以量程为基准）
         /// </summary>
@@ -178,8 +103,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _MaxElectricContactSetPointDeviationPercentStr; }
             set { SetPropertyValue(ref _MaxElectricContactSetPointDeviationPercentStr, value, () => MaxElectricContactSetPointDeviationPercentStr); }
         }
-
-        private double _MaxElectricContactDifferentialGap;
         /// <summary>
         /// 最大切换差
         /// [JJF1707 5.6.2 3.3.2]
@@ -209,8 +132,6 @@ namespace Cal2.DomainModel.Calibration.TestData
                 
             }
         }
-
-        private string _MaxElectricContactDifferentialGapStr;
         /// <summary>
         /// 带单位的最大切换差
         /// </summary>
@@ -219,8 +140,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _MaxElectricContactDifferentialGapStr; }
             set { SetPropertyValue(ref _MaxElectricContactDifferentialGapStr, value, () => MaxElectricContactDifferentialGapStr); }
         }
-
-        private string _MaxElectricContactDifferentialGapPercentStr;
         /// <summary>
         /// 带单位的最大切换差百分数（以量程为基准）
         /// </summary>
@@ -229,9 +148,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _MaxElectricContactDifferentialGapPercentStr; }
             set { SetPropertyValue(ref _MaxElectricContactDifferentialGapPercentStr, value, () => MaxElectricContactDifferentialGapPercentStr); }
         }
-
-
-        private double _ToleranceOfElectricContactSetPointDeviation;
         /// <summary>
         /// 最大切换动作值允差
         /// [JJF1707 5.6.2 3.3.2]
@@ -256,8 +172,6 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _ToleranceOfElectricContactSetPointDeviation, value, () => ToleranceOfElectricContactSetPointDeviation);
             }
         }
-
-        private double _ToleranceOfElectricContactSetPointDeviationMegnetic;
         /// <summary>
         /// 最大切换动作值允多，在非全自动时使用
         /// </summary>
@@ -285,8 +199,6 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _ToleranceOfElectricContactSetPointDeviationMegnetic, value, () => ToleranceOfElectricContactSetPointDeviationMegnetic);
             }
         }
-
-        private string _ToleranceOfElectricContactSetPointDeviationStr;
         /// <summary>
         /// 带单位的动作值切换偏差允差
         /// </summary>
@@ -295,9 +207,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _ToleranceOfElectricContactSetPointDeviationStr; }
             set { SetPropertyValue(ref _ToleranceOfElectricContactSetPointDeviationStr, value, () => ToleranceOfElectricContactSetPointDeviationStr); }
         }
-
-
-        private double _ToleranceOfElectricContactDifferentialGap;
         /// <summary>
         /// 最大切换差允差
         /// [JJF1707 5.6.2 3.3.2]
@@ -322,8 +231,6 @@ namespace Cal2.DomainModel.Calibration.TestData
                 
             }
         }
-
-        private string _ToleranceOfElectricContactDifferentialGapStr;
         /// <summary>
         /// 带单位的切换差允差
         /// </summary>
@@ -332,8 +239,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _ToleranceOfElectricContactDifferentialGapStr; }
             set { SetPropertyValue(ref _ToleranceOfElectricContactDifferentialGapStr, value, () => ToleranceOfElectricContactDifferentialGapStr); }
         }
-
-        private bool _IsReadingErrorPass;
         /// <summary>
         /// 以升压上升趋势开始的指示误差测试项是否判定合格
         /// </summary>
@@ -342,8 +247,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _IsReadingErrorPass; }
             set { SetPropertyValue(ref _IsReadingErrorPass, value, () => IsReadingErrorPass); }
         }
-
-        private bool _IsTappedErrorPass;
         /// <summary>
         /// 轻敲变动性测试项是否判定合格
         /// </summary>
@@ -352,8 +255,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _IsTappedErrorPass; }
             set { SetPropertyValue(ref _IsTappedErrorPass, value, () => IsTappedErrorPass); }
         }
-
-        private bool _IsHysteresisErrorPass;
         /// <summary>
         /// 回程误差测试项是否判定合格
         /// </summary>
@@ -362,8 +263,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _IsHysteresisErrorPass; }
             set { SetPropertyValue(ref _IsHysteresisErrorPass, value, () => IsHysteresisErrorPass); }
         }
-
-        private bool _isCalibrationDataPass;
         /// <summary>
         /// 检定数据是否合格
         /// </summary>
@@ -372,8 +271,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _isCalibrationDataPass; }
             set { SetPropertyValue(ref _isCalibrationDataPass, value, "IsCalibrationDataPass"); }
         }
-
-        CalibrationRecordTestItemStatus _isCalibrationDataPassStatus;
         /// <summary>
         /// 检定数据是否合格
         /// </summary>
@@ -401,10 +298,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             else
                 IsCalibrationDataPassStatus = CalibrationRecordTestItemStatus.InCalibration;
         }
-
-        public List<CalibrationRecordTestItemStatus> TestItemStatusList { get; private set; }
-
-        public bool IsShowHysteresis { get; set; }
 
 
         /// <summary>

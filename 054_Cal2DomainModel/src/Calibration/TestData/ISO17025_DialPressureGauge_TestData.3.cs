@@ -18,26 +18,8 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.DomainModel.Calibration.TestData
 {
-    [Serializable]
-    public class ISO17025_DialPressureGauge_TestData : TestDataBase
+    public partial class ISO17025_DialPressureGauge_TestData : TestDataBase
     {
-        public string ElectricContactReadingErrorResultMessage { get; set; }
-        public ObservableCollection<RoundTripDialPressureGaugeSetPointData> PressureData { get; set; }
-
-        public CalibrationRecordTestItemStatus TestItemOfElectricContactReadingError { get; set; }
-        public CalibrationRecordTestItemStatus TestItemOfElectricContactDifferentialGapError { get; set; }
-        public ObservableCollection<ElectricContactPressureGaugeSetPointData> ElectricContactPressureData { get; set; }
-        public double MaxElectricContactSetPointDeviation { get; set; }
-        public string MaxElectricContactSetPointDeviationStr { get; set; }
-        public double MaxElectricContactDifferentialGap { get; set; }
-        public string MaxElectricContactDifferentialGapStr { get; set; }
-
-
-        public double ToleranceOfElectricContactSetPointDeviation { get; set; }
-        public double ToleranceOfElectricContactSetPointDeviationMegnetic { get; set; }
-        public string ToleranceOfElectricContactSetPointDeviationStr { get; set; }
-        public double ToleranceOfElectricContactDifferentialGap { get; set; }
-        public string ToleranceOfElectricContactDifferentialGapStr { get; set; }
 
         /// <summary>
         /// Recomputes tolerances, worst values and both statuses. It returns one line per failing

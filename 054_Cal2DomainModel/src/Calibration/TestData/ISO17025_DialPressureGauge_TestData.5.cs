@@ -15,105 +15,15 @@ namespace Cal2.DomainModel.Calibration.TestData
     /// <summary>
     /// ISO17025_DialPressureGauge_TestData
     /// </summary>
-	[Serializable()]
-    public class ISO17025_DialPressureGauge_TestData : TestDataBase
+    public partial class ISO17025_DialPressureGauge_TestData : TestDataBase
     {
         #region Field
-
-
-        public List<CalibrationRecordTestItemStatus> TestItemStatusList { get; private set; }
-
         #region Result
-
-        public string ReadingErrorResultMessage { get; set; }
-        public string HysteresisErrorResultMessage { get; set; }
-        public string TappedChangesResultMessage { get; set; }
-
         #endregion
-
-
-
-
-        public CalibrationRecordTestItemStatus TestItemOfReadingError { get; set; }
-
-        public CalibrationRecordTestItemStatus TestItemOfTappedChanges { get; set; }
-
-        public CalibrationRecordTestItemStatus TestItemOfHysteresisError { get; set; }
-
         #region [1 Pressure]
-
-
-
-        /// <summary>
-        /// Gets or sets the 1 pressure data.
-        /// </summary>
-        /// <value>
-        /// The 1 pressure data.
-        /// </value>
-        public ObservableCollection<RoundTripDialPressureGaugeSetPointData> PressureData { get; set; }
-
-
-        /// <summary>
-        /// Gets or sets the max error of 1 digital pressure.
-        /// </summary>
-        /// <value>
-        /// The max error of 1 digital pressure.
-        /// </value>
-        public Double MaxReadingError { get; set; }
-
-        public string MaxReadingErrorStr { get; set; }
-
-
-        public Double MaxTappedChanges { get; set; }
-
-        public string MaxTappedChangesStr { get; set; }
-
-
-        public Double MaxHysteresisError { get; set; }
-
-        public string MaxHysteresisErrorStr { get; set; }
-
-
-
-
-
-        public Double ToleranceOfReading { get; set; }
-
-        public string ToleranceOfReadingStr { get; set; }
-
-
-        public Double ToleranceOfTappedChanges { get; set; }
-
-        public string ToleranceOfTappedChangesStr { get; set; }
-
-        public Double ToleranceOfHysteresisError { get; set; }
-
-        public string ToleranceOfHysteresisErrorStr { get; set; }
-
-
-
-
         #endregion
-
-
-
         #region [3.Electric Contact Reading Error at Set Point]
-        /// <summary>
-        /// Gets or sets the 3 c data.
-        /// </summary>
-        /// <value>
-        /// The 3 c data.
-        /// </value>
-        public CalibrationRecordTestItemStatus TestItemOfElectricContactReadingError { get; set; }
-        public ObservableCollection<ElectricContactPressureGaugeSetPointData> ElectricContactPressureData { get; set; }
-
         #endregion
-
-        public Boolean IsReadingErrorPass { get; set; }
-
-        public Boolean IsTappedErrorPass { get; set; }
-
-        public Boolean IsHysteresisErrorPass { get; set; }
 
         #endregion
 

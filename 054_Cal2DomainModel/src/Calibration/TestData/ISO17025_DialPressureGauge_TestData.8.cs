@@ -18,33 +18,8 @@ namespace Cal2.DomainModel.Calibration.TestData
     /// <summary>
     /// 压力表主要数据（参考JJG52-2013）
     /// </summary>
-    [Serializable]
-    public class ISO17025_DialPressureGauge_TestData : TestDataBase
+    public partial class ISO17025_DialPressureGauge_TestData : TestDataBase
     {
-        public CalibrationRecordTestItemStatus TestItemOfReadingError { get; set; }
-        public CalibrationRecordTestItemStatus TestItemOfHysteresisError { get; set; }
-        public ObservableCollection<DialPressureGaugeSetPointFinalResult> PressureDataFinalResult { get; set; }
-
-        /// <summary>
-        /// 电接点压力表示值误差
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfElectricContactReadingError { get; set; }
-        /// <summary>
-        /// 电接点压力表回差
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfElectricContactDifferentialGapError { get; set; }
-        /// <summary>
-        /// 电接点压力表设定点偏差
-        /// </summary>
-        public ObservableCollection<ElectricContactPressureGaugeSetPointData> ElectricContactPressureData { get; set; }
-        /// <summary>
-        /// 电接点的设定值偏差的允许误差
-        /// </summary>
-        public double ToleranceOfElectricContactSetPointDeviation { get; set; }
-        /// <summary>
-        /// 电接点的回差的允许误差
-        /// </summary>
-        public double ToleranceOfElectricContactDifferentialGap { get; set; }
 
         public override List<SetPointDataBase> GetUncertaintyResultPoints(UncertaintyCalibrationItemType calibrationItemType)
         {

@@ -12,55 +12,12 @@ using Cal2.DomainModel.Calibration.Uncertainty;
 
 namespace Cal2.DomainModel.Calibration.TestData
 {
-    [Serializable]
-    public class JJG52_2013_TestIemData : TestDataBase
+    public partial class JJG52_2013_TestIemData : TestDataBase
     {
         #region 压力表
         #region 压力测量机误差
-
-        /// <summary>
-        /// 指针式压力表示值误差测量结果。
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfReadingError { get; set; }
-
-        /// <summary>
-        /// 指针式压力表回程误差测量结果。
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfHysteresisError { get; set; }
-
-        /// <summary>
-        /// 压力表校准点数据。
-        /// </summary>
-        public ObservableCollection<DialPressureGaugeSetPointFinalResult> PressureDataFinalResult { get; set; }
-
         #endregion
-
         #region 电接点压力表测试数据
-
-        /// <summary>
-        /// 电接点压力表设定点示值误差测试项状态。
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfElectricContactReadingError { get; set; }
-
-        /// <summary>
-        /// 电接点压力表回差测试项状态。
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfElectricContactDifferentialGapError { get; set; }
-
-        /// <summary>
-        /// 电接点压力表校准点数据。
-        /// </summary>
-        public ObservableCollection<ElectricContactPressureGaugeSetPointData> ElectricContactPressureData { get; set; }
-
-        /// <summary>
-        /// 电接点压力表示值误差允许值。
-        /// </summary>
-        public double ToleranceOfElectricContactSetPointDeviation { get; set; }
-
-        /// <summary>
-        /// 电接点压力表回差允许值。
-        /// </summary>
-        public double ToleranceOfElectricContactDifferentialGap { get; set; }
 
         #endregion
         #endregion

@@ -12,7 +12,7 @@ using Cal2.Util;
 namespace Cal2.DomainModel.Calibration.TestData
 {
     [Serializable]
-    public class JJG52_2013_TestIemData : TestDataBase
+    public partial class JJG52_2013_TestIemData : TestDataBase
     {
         public override bool Calculate()
         {

@@ -9,8 +9,7 @@ namespace Cal2.DomainModel.Calibration.TestData
     /// <summary>
     /// JJG 52-2013
     /// </summary>
-    [Serializable]
-    public class JJG52_2013_TestIemData : TestDataBase
+    public partial class JJG52_2013_TestIemData : TestDataBase
     {
         public override void AssignmentData(SetPointDataBase setPointData)
         {

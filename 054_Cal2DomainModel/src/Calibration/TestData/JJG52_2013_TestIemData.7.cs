@@ -22,8 +22,7 @@ namespace Cal2.DomainModel.Calibration.TestData
     /// point gets its errors, tolerances and pass flag, and the record's overall result is derived
     /// from the test item statuses.
     /// </summary>
-    [Serializable]
-    public class JJG52_2013_TestIemData : TestDataBase
+    public partial class JJG52_2013_TestIemData : TestDataBase
     {
         private bool _IsReadingErrorPass;
 
@@ -56,54 +55,6 @@ namespace Cal2.DomainModel.Calibration.TestData
         /// 計算方法（對於基本誤差）
         /// </summary>
         public CalculationMethodAboutNotTappedReadingError CalculationMethodAboutNotTappedValue { get; set; }
-
-        /// <summary>
-        /// 基本誤差測試項目
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfReadingError { get; set; }
-
-        /// <summary>
-        /// 輕敲位移測試項目
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfTappedChanges { get; set; }
-
-        /// <summary>
-        /// 變差測試項目
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfHysteresisError { get; set; }
-
-        /// <summary>
-        /// 壓力資料
-        /// </summary>
-        public ObservableCollection<RoundTripDialPressureGaugeSetPointData> PressureData { get; set; }
-
-        public NumericWithSymbolHandler MaxReadingError0SymbolHandler { get; set; }
-
-        public NumericWithSymbolHandler MaxReadingError90SymbolHandler { get; set; }
-
-        public NumericWithSymbolHandler MaxReadingErrorSymbolHandler { get; set; }
-
-        /// <summary>
-        /// 示值誤差的容差
-        /// </summary>
-        public double ToleranceOfReading { get; set; }
-
-        /// <summary>
-        /// 輕敲位移的容差
-        /// </summary>
-        public double ToleranceOfTappedChanges { get; set; }
-
-        /// <summary>
-        /// 變差的容差
-        /// </summary>
-        public double ToleranceOfHysteresisError { get; set; }
-
-        /// <summary>
-        /// 電接指示測試項目
-        /// </summary>
-        public CalibrationRecordTestItemStatus TestItemOfElectricContactReadingError { get; set; }
-
-        public ObservableCollection<ElectricContactPressureGaugeSetPointData> ElectricContactPressureData { get; set; }
 
         /// <summary>
         /// Each handler is processed only when it accepts a null argument, and all three handlers
