@@ -49,7 +49,7 @@ namespace Cal2.DomainModel.PresetData
                 foreach (TemperatureTolerance temptolerance in temptolerances)
                 {
                     temptolerance.Type = TemperatureToleranceType.Temperature;
-                    temptolerance.FormulaType = TemperatureToleranceFormulaType.OnceTolerance;
+                    temptolerance.FormulaType = TemperatureToleranceFormulaType.Default;
                     temptolerance.IsDifferenceFormula = false;
                     temptolerance.UpToleranceFormula = String.Empty;
                     temptolerance.ToleranceUnit = TemperatureUnit.C;

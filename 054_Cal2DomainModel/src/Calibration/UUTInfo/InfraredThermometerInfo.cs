@@ -92,7 +92,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             //第1个范围
             var tt = new TemperatureTolerance();
             tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.DirectlyFormula;
+            tt.FormulaType = TemperatureToleranceFormulaType.Default;
             tt.ToleranceUnit = TemperatureUnit.C;
 
             // Adjacent bands share their endpoints (36, 39), so which band owns a boundary value
@@ -109,7 +109,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             //第2个范围
             tt = new TemperatureTolerance();
             tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.DirectlyFormula;
+            tt.FormulaType = TemperatureToleranceFormulaType.Default;
             tt.ToleranceUnit = TemperatureUnit.C;
 
             tt.Range = new TemperatureRange(36, 39, TemperatureUnit.C);
@@ -122,7 +122,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             //第3个范围
             tt = new TemperatureTolerance();
             tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.DirectlyFormula;
+            tt.FormulaType = TemperatureToleranceFormulaType.Default;
             tt.ToleranceUnit = TemperatureUnit.C;
 
             // Bands run 0–36, 36–39 and 39–100 °C with no gaps; readings outside 0–100 °C match no

@@ -45,7 +45,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             //第1个范围
             var tt = new TemperatureTolerance();
             tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.DirectlyFormula;
+            tt.FormulaType = TemperatureToleranceFormulaType.Default;
             tt.ToleranceUnit = TemperatureUnit.C;
 
             // Five contiguous Celsius bands cover 0–100: 0–35.3, 35.3–37, 37–39, 39–41 and 41–100,
@@ -62,7 +62,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             //第2个范围
             tt = new TemperatureTolerance();
             tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.DirectlyFormula;
+            tt.FormulaType = TemperatureToleranceFormulaType.Default;
             tt.ToleranceUnit = TemperatureUnit.C;
 
             tt.Range = new TemperatureRange(35.3, 37, TemperatureUnit.C);
@@ -75,7 +75,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             //第3个范围
             tt = new TemperatureTolerance();
             tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.DirectlyFormula;
+            tt.FormulaType = TemperatureToleranceFormulaType.Default;
             tt.ToleranceUnit = TemperatureUnit.C;
 
             tt.Range = new TemperatureRange(37, 39, TemperatureUnit.C);
@@ -90,7 +90,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             //第4个范围
             tt = new TemperatureTolerance();
             tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.DirectlyFormula;
+            tt.FormulaType = TemperatureToleranceFormulaType.Default;
             tt.ToleranceUnit = TemperatureUnit.C;
 
             tt.Range = new TemperatureRange(39, 41, TemperatureUnit.C);
@@ -103,7 +103,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             //第5个范围
             tt = new TemperatureTolerance();
             tt.Type = TemperatureToleranceType.Temperature;
-            tt.FormulaType = TemperatureToleranceFormulaType.DirectlyFormula;
+            tt.FormulaType = TemperatureToleranceFormulaType.Default;
             tt.ToleranceUnit = TemperatureUnit.C;
 
             // The last band stops at 100 °C, so readings above it find no default tolerance.

@@ -515,7 +515,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 UpToleranceFormula = "(8.5-40*Δt)*1E-6",
                 Type = TemperatureToleranceType.Temperature,
                 ToleranceUnit = TemperatureUnit.C,
-                FormulaType =TemperatureToleranceFormulaType.Formula
+                FormulaType =TemperatureToleranceFormulaType.Default
             };
             return ta;
         }
@@ -533,7 +533,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 UpToleranceFormula = "(7-30*Δt)*1E-6",
                 Type = TemperatureToleranceType.Temperature,
                 ToleranceUnit = TemperatureUnit.C,
-                FormulaType = TemperatureToleranceFormulaType.Formula
+                FormulaType = TemperatureToleranceFormulaType.Default
             };
             return ta;
         }
@@ -548,7 +548,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 UpToleranceFormula = "(7-23*Δt)*1E-6",
                 Type = TemperatureToleranceType.Temperature,
                 ToleranceUnit = TemperatureUnit.C,
-                FormulaType = TemperatureToleranceFormulaType.Formula
+                FormulaType = TemperatureToleranceFormulaType.Default
 
             };
             return ta;
@@ -563,7 +563,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 UpToleranceFormula = "(14-21*Δt)*1E-6",
                 Type = TemperatureToleranceType.Temperature,
                 ToleranceUnit = TemperatureUnit.C,
-                FormulaType = TemperatureToleranceFormulaType.Formula
+                FormulaType = TemperatureToleranceFormulaType.Default
             };
             return ta;
         }
@@ -581,7 +581,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 UpToleranceFormula = "(32-21*Δt)*1E-6",
                 Type = TemperatureToleranceType.Temperature,
                 ToleranceUnit = TemperatureUnit.C,
-                FormulaType = TemperatureToleranceFormulaType.Formula
+                FormulaType = TemperatureToleranceFormulaType.Default
             };
             return ta;
         }
@@ -599,7 +599,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 UpToleranceFormula = "(34-47*Δt)*1E-6",
                 Type = TemperatureToleranceType.Temperature,
                 ToleranceUnit = TemperatureUnit.C,
-                FormulaType = TemperatureToleranceFormulaType.Formula
+                FormulaType = TemperatureToleranceFormulaType.Default
             };
             return ta;
         }

@@ -739,49 +739,6 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
     }
 
     /// <summary>
-    /// 径向位置(上-1，中0，下1，前一、二，后一、二)
-    /// </summary>
-    public enum RadialTestPoint
-    {
-        //上-1
-        [Bind("LabelEnum_RadialTestPoint", "UP_1")]
-        UP_1,
-        //中0
-        [Bind("LabelEnum_RadialTestPoint", "Center")]
-        Center,
-        //下+1
-        [Bind("LabelEnum_RadialTestPoint", "DOWN_1")]
-        DOWN_1,
-
-        //前1
-        [Bind("LabelEnum_RadialTestPoint", "Front_1")]
-        Front_1,
-        //前2
-        [Bind("LabelEnum_RadialTestPoint", "Front_2")]
-        Front_2,
-        //后1
-        [Bind("LabelEnum_RadialTestPoint", "Back_1")]
-        Back_1,
-        //后2
-        [Bind("LabelEnum_RadialTestPoint", "Back_2")]
-        Back_2,
-
-		/// <summary>
-		/// Members from here onward carry no Bind attribute. Their place after Back_1 keeps them
-		/// out of the radial groups.
-		/// </summary>
-		DEFAULT,
-		//上-
-		OuterUp,
-        //下+
-        OuterDown,
-        //左-
-        OuterLeft,
-        //右+
-        OuterRight,
-    }
-
-    /// <summary>
     /// 热工装置-均匀温区法均匀性检测台 数据类
     /// </summary>
     [Serializable]
