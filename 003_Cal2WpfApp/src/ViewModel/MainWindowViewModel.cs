@@ -41,13 +41,11 @@ using Cal2.ServiceRef.DongleServiceReference;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.CommonLabelPrinter;
 using Cal2.Device.Xenon1900;
-using Cal2.Device.MS1690;
 using Cal2.Device.USBKeyboard;
 using Cal2.Device.SerialPortScanner;
 using Cal2.Device.WebCamScanner;
 using Cal2.Device.XenonHID;
 using Cal2.Device.BrotherLabelPrint;
-using Cal2.Device.IntermecPF8t;
 using Cal2.Device.IntermecPC43t;
 using Cal2.Device.GodexEZ1100Plus;
 using Cal2.Dongles.Client.Interfaces;
@@ -739,7 +737,7 @@ namespace Cal2.Wpf.App.ViewModel
         {
             // The details are wrapped in an Exception so they go through the logger's exception
             // channel.
-            var os64Bit = SystemInfo.Is64BitWindows ? "x64" : "x86";
+            var os64Bit = SystemInfo.Is64BitOperatingSystem() ? "x64" : "x86";
             string os = string.Format("{0} ({1})", SystemInfo.OperatingSystem, os64Bit);
 
             string company = string.Format("{0} | {1} | {2} | DB Version: {3} | {4} | {5}", DalreRexProductInfo.Company,

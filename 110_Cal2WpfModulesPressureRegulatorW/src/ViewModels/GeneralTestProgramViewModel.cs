@@ -13,13 +13,11 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
     using Cal2.Device.Base;
     using Cal2.Device.Interfaces.Base;
     using Cal2.Device.Interfaces.Pressure;
-    using Cal2.Device.Interfaces.VolFlow;
     using Cal2.MetrologyBase;
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Mvvm;
     using Cal2.Device.Interfaces;
     using Cal2.DomainModel;
-    using Cal2.Util.Ext;
     using Cal2.Util;
     using Cal2.DomainModel.Business.Pressure;
     using System.Windows.Controls;

@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
-using Cal2.Util.Encoding;
 
 namespace Cal2.DomainModel.Calibration.TestData
 {

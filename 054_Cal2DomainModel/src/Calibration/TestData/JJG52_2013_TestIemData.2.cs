@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.Device.Interfaces.Database;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Calibrator;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -10,7 +9,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Core.Base;
 using Cal2.Core.Services;
 using Cal2.Util;
 using System.Collections.ObjectModel;

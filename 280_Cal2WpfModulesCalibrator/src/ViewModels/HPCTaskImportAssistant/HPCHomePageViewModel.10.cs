@@ -18,8 +18,6 @@ using Cal2.Wpf.ModuleBase.ProcessForm;
 using Cal2.DomainModel.AbstractClass;
 using Cal2.Metro.Controls;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Util.ExtensionMethods;
-using Cal2.Log;
 using System.Windows;
 using Cal2.Wpf.ModuleBase.Navigate;
 using Cal2.DomainModel;
@@ -27,7 +25,6 @@ using Cal2.DomainModel.Core;
 using Cal2.DomainModel.Calibration.Standard;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.Wpf.Helpers.ObjectHelpers;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Wpf.ModuleBase.Report;
 using Cal2.Wpf.Modules.DataProgramBase.StatisticalReport;
@@ -41,7 +38,6 @@ using Selbera.Comm.Devices.PCB21;
 using Cal2.DomainModel.Standard;
 using Cal2.DomainModel.Calibration.UncertaintyInfo;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2Logger;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {

@@ -1,4 +1,3 @@
-using Cal2.Core.Configuration.Profile;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Business.Test;
 using Cal2.MetrologyBase.Temperatures;
@@ -9,7 +8,6 @@ using Cal2.Wpf.ModuleBase.Mvvm;
 using System;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Device.Base.Gauges;
 using System.Linq;
 using Cal2.DomainModel.Configuration;
 using Cal2.MetrologyBase.Business.Test.Process;

@@ -3,17 +3,14 @@ using System.Linq;
 using System.Text;
 using System.Windows.Controls;
 /* Cal2 */
-using Cal2.Wpf.Helpers.ViewModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Util;
 using Cal2.Core;
-using Cal2.Core.Frameworks.PubSubEvents;
 using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Events;
 using Cal2.Wpf.ModuleBase.Commands;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Interfaces.Instrument;
 using Cal2.DataAccess;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;

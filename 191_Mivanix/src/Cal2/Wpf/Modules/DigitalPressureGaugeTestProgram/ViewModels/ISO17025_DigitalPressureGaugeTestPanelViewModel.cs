@@ -34,14 +34,13 @@ using Cal2.DomainModel.TestConfiguration.GlobalParams;
 using Cal2.Wpf.Modules.TestProgramBase.ModuleLogic;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Metro.Controls;
-using Cal2.Device.Base.InductiveDevice;
 using Process = System.Diagnostics.Process;
 using Cal2.Wpf.Modules.UUT;
 using System.Diagnostics;
 using System.Windows.Ink;
 using System.Runtime.CompilerServices;
 using Cal2Chart.Helper;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2.Wpf.Modules.TestProgramBase.PointStatus;
 
 namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels

@@ -5,20 +5,13 @@ using System.Threading;
 using System.Windows;
 
 using Cal2.Core;
-using Cal2.Common;
 using Cal2.Windows.Interfaces;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Scanner;
 using Cal2.MetrologyBase.BarcodeMaker;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Interfaces.Common;
-using Cal2.Device.Interfaces.ACal;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.Device.Interfaces.MultiMeter;
-using Cal2.Device.Interfaces.MeasureSource;
-using Cal2.Device.Interfaces.VoltageSource;
-using Cal2.Device.Interface.Contracts.Callback.Events.Device;
 
 
 using Cal2.Util ;
@@ -27,7 +20,6 @@ using Cal2.Misc;
 
 using Cal2.Metro;
 using Cal2.Wpf.Helpers;
-using Cal2.Logger;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.CommonResx;
@@ -71,8 +63,6 @@ using Cal2.Wpf.Business.Shedules;
 using Cal2.Wpf.Business.WorkFlowActions.DataRecords;
 
 
-using Cal2.Devices.TDAP.Device;
-using Cal2.Devices.BaseDevice.Ports;
 
 using Cal2.Net02.Helper;
 using Cal2.UserPlugin;

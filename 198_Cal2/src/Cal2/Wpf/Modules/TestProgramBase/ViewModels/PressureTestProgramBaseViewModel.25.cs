@@ -13,7 +13,6 @@ using Cal2.Core;
 using Cal2.DataAccess;
 using TDAP.Logger;
 
-using Cal2.Device.Interfaces.General.Instrument;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.Calibration;
 
@@ -36,7 +35,6 @@ using Cal2.Wpf.ModuleBase.Messaging;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Interfaces;
 
-using Cal2.Wpf.Helpers.Helper;
 using Cal2.Wpf.Helpers;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

@@ -15,7 +15,6 @@ using Cal2.Util;
 using Cal2.Core.Extensions;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Base;
-using Cal2.Device.Base.RTD;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Standards;
@@ -46,7 +45,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.Helper.Databinding;
-using Cal2.Wpf.Helpers.ViewModels;
 using Cal2.Wpf.Modules.TestSolutions.WarrantyManagement;
 using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.Wpf.Modules.BaseData;
@@ -66,7 +64,6 @@ using AForge.Imaging;
 using LinqHelper = Cal2.DomainModel.Common.LinqHelper;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2.Devices.TDAP.Device;
 using TDAP;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 

@@ -1,5 +1,4 @@
 using Cal2.Device.Base.Multimeters;
-using Cal2.Device.Base.ServiceClient;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
@@ -9,7 +8,6 @@ using Cal2.Util;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain.Thermology;
-using Cal2Logger;
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     /// <summary>

@@ -41,7 +41,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Views.Dialog;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
-using Cal2Logger;
 using System.Diagnostics;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;

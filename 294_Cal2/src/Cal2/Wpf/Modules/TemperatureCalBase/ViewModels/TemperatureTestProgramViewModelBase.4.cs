@@ -32,14 +32,9 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
-using Cal2.Devices.TDAP.Device;
-using Cal2.Chart;
 using Cal2.Core.Services;
 using Cal2.DataAccess.BizLogs;
 using Cal2.DataAccess.DataClass;
-using Cal2.Device.Base.ResultReadable;
-using Cal2.Device.Base.Stability;
-using Cal2.Device.BusinessLogic;
 using Cal2.DomainModel.Calibration.UUTInfo.Electricity;
 using Cal2.DomainModel.LabEnvironment;
 using Cal2.DomainModel.TestConfiguration.SubDataProcessor;
@@ -61,7 +56,6 @@ using SELBERA.Instrument.Common.DTOs;
 using Cal2.Wpf.Modules.Cal2UI.Basic.ModuleBase;
 using Cal2.Util;
 using Cal2.Usb.Dac.Device;
-using Cal2.Util.Authorization.CustomizeFeatures;
 using Cal2.Wpf.Modules.TestSolutions.Constants;
 using Cal2.Wpf.Modules.TestSolutions.GeneralSetting;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
@@ -69,11 +63,8 @@ using Cal2.Wpf.TestEntities.Devices;
 using Selbera.Comm.Common.Exceptions;
 using Cal2.Wpf.Modules.Cal2UI.Basic.Controls;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Base.DataCollectionDevice;
-using Cal2.Device.Base.Instrument;
 using Selbera.DomainModel.TestConfiguration.ProcessConfig;
 using System.Diagnostics;
-using Cal2.Logger;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

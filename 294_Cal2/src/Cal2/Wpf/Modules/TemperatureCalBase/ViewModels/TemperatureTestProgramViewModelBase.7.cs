@@ -6,18 +6,15 @@ using System.Collections.Concurrent;
 
 using Cal2.Core;
 using Cal2.Metro;
-using Cal2.Logging;
 using Cal2.UserPlugin;
 using Cal2.DomainModel;
 using Cal2.Dongles.Client;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.Wpf.Helpers;
 using Cal2.DataAccess;
-using Cal2.Wpf.Helpers.MVVM;
 using Cal2.Wpf.Interaction;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Interfaces.DeviceFunc;
 using Cal2.Device.Interfaces.MultiMedia;
 using UserPlugsBase.ChannelGroup;
 using Cal2.SpaceModel.UUTChannel;
@@ -69,14 +66,11 @@ using Cal2.Wpf.Modules.TestSolutions.ViewModel;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration.TestPort;
 using Cal2.DomainModel.Common.CommunicationUtility;
-using Cal2.Device.Base.Strategy.PanelReceiver;
-using Cal2.Device.Base.Strategy.Panel.Reference;
 using ACalAPIService.DtoConverters;
 using Selbera.ACal.Dto;
 using Selbera.Common.Utility;
 using Selbera.DynamicDataDisplay;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Device.Interfaces.Helpers;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

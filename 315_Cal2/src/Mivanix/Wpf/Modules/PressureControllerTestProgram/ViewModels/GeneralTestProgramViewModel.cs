@@ -6,8 +6,6 @@ using System.Windows;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.Device.Interfaces.Temperature;
-using Cal2.Device.Interfaces.Weight;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
@@ -40,7 +38,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.PressureControllerTestProgram.Views;
-using Cal2Logger;
 
 namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 {

@@ -11,10 +11,8 @@ using Cal2.DomainModel.Service;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Util.Log;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Regions;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.Views;
@@ -24,8 +22,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Command;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Device.Extensions.DevicePlug;
-using Cal2.Device.Interfaces.Extensions;
 
 // ReSharper disable once CheckNamespace
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels

@@ -22,12 +22,10 @@ using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.CommonResx;
-using Cal2.Wpf.CommonResx.Resx;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
-using Cal2Logger;
 using Microsoft.Win32;
 
 
