@@ -21,10 +21,8 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Messaging;
 using Cal2.Core;
 using System.Windows.Resources;
-using Cal2.DomainModel.Settings;
 using Cal2.Wpf.Helpers;
 using Cal2.Dongles.Client;
-using Cal2.DomainModel.Misc;
 using Cal2.CultureInfo.Interface;
 using Cal2.DataAccess.Maps;
 using Cal2.Device;
@@ -32,7 +30,6 @@ using Cal2.DataAccess.Helpers;
 using Selbera.Barcode;
 using Cal2.Device.CommonLabelPrinter;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestItemConfig;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.Wpf.Modules;
 using Cal2.Misc.MyToast;
@@ -40,7 +37,6 @@ using System.Management;
 using Cal2.Metro;
 using Cal2.Metro.Controls;
 using Cal2.Device.Base;
-using Cal2.DomainModel.CalDataInfo;
 using Cal2.Wpf.Modules.Users.ViewModels;
 namespace Cal2.Wpf.App
 {

@@ -24,7 +24,6 @@ using Selbera.Comm.TransmitterProtocal.Hart;
 using Selbera.Comm.Core;
 using Cal2.Device.Interfaces.Transmitter;
 using Selbera.Comm.TransmitterProtocal.Fieldbus;
-using Cal2.DomainModel.CalTask;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Device.P23

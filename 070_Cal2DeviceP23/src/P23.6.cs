@@ -15,8 +15,6 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Pressure.Transmitter;
 using Cal2.Device.Interfaces.Transmitter;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Instrument;
-using Cal2.DomainModel.Interfaces.CalCenter;
 using Cal2.Resources;
 using Cal2.Util;
 
@@ -44,11 +42,6 @@ using Cal2.Device.Interfaces.Others;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Context;
-using Cal2.DomainModel.Instrument;
-using Cal2.DomainModel.Line;
-using Cal2.DomainModel.Trace;
-using Cal2.DomainModel.UUTData;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
@@ -63,8 +56,6 @@ using Cal2.MetrologyBase.System.ModuleHelper;
 using Cal2.Wpf.CommonResx;
 
 using Cal2.DomainModel.CalibratorTask;
-using Cal2.DomainModel.ResetTask;
-using Cal2.DomainModel.UUTData.Enums;
 using Selbera.Comm.Devices.APC2.Task.Info;
 #endregion
 

@@ -5,7 +5,6 @@ using Cal2.Device.Interfaces.Extends;
 using Cal2.DomainModel;
 using Cal2.DomainModel.CalibratorTask;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Logger;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Windows.Interfaces;

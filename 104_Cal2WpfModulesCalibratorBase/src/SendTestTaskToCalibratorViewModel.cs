@@ -21,7 +21,6 @@ using Cal2.Device.Interfaces.Extends;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.CalibratorTask;
-using Cal2.DomainModel.Service;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.CommonResx;

@@ -1,6 +1,5 @@
 using Cal2.Device;
 using Cal2.DomainModel;
-using Cal2.DomainModel.ModelExtends;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

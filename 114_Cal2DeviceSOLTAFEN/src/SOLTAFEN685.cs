@@ -33,8 +33,6 @@ using SensorType = Selbera.Comm.Devices.TAU.SensorType;
 using Selbera.Domain.Electricity;
 using Selbera.Drivers.DriverInstaller;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
-using Cal2.DomainModel.EquipmentInfo;
-using Cal2.DomainModel.TempFieldTest;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Device.Interfaces.TempFieldTest;
 namespace Cal2.Device.SOLTAFEN

@@ -25,7 +25,6 @@ using Cal2.Device.Base.ErrorMessage;
 using Cal2.Util;
 using Cal2.MetrologyBase.MeasureValue;
 using Selbera.Comm.Data.Common;
-using Cal2.DomainModel.HART;
 using Cal2.Exceptions;
 using System.Threading;
 using Cal2;

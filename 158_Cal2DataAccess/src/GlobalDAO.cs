@@ -28,7 +28,6 @@ namespace Cal2.DataAccess
     using Cal2.DomainModel;
     using Cal2.DomainModel.Calibration;
     using Cal2.DomainModel.Calibration.Profiles;
-    using Cal2.DomainModel.Calibration.TestPoints;
     using Cal2.Util;
     using Cal2.DomainModel;
     using System.Collections.Generic;

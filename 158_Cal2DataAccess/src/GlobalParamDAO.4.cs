@@ -9,7 +9,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.DomainModel.DialPressureGauge;
 using Cal2.DomainModel.IntelligentRecognizer;
 
 namespace Cal2.DataAccess

@@ -1,6 +1,5 @@
 using Cal2.Core;
 using Cal2.DataAccess.DataClass;
-using Cal2.DomainModel.Certificate;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.LabelComponent.PrintSettings;
 using Cal2.MetrologyBase.MetrologyMgr;

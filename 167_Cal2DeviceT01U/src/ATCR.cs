@@ -22,7 +22,6 @@ using Selbera.Domain;
 using Cal2.Device.Interfaces.Base;
 using Selbera.Drivers.DriverInstaller;
 using Cal2.Device.Interfaces;
-using Cal2.DomainModel.HART;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
 

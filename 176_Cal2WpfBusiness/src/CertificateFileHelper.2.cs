@@ -14,7 +14,6 @@ using Cal2.ACalTrialExtensions;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.DocumentTemplate.CertificateTemplate;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.ExcelUtility;
 using Cal2.ExcelUtility.Builder;

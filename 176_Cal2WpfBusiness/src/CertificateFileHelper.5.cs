@@ -5,7 +5,6 @@ using Cal2.DataAccess;
 using Cal2.DataAccess.Datasets.CalibrationTableAdapters;
 using Cal2.DataAccess.Datasets.SharedProceduresTableAdapters;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Hardware;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase;
 

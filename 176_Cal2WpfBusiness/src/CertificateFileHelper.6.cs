@@ -6,7 +6,6 @@ using System.IO;
 using Cal2.DomainModel.Calibration;
 using System.Windows;
 using Cal2.Wpf.ModuleBase;
-using Cal2.DomainModel.TestConfiguration.CalibrationCoefficentRecord;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase;
 using CalroLix;
@@ -27,7 +26,6 @@ using System.Drawing;
 using Cal2.UserPlugin;
 using Cal2.Wpf.Business.Base.UserPlugin;
 using Cal2.Wpf.Business.TemplateScripts;
-using Cal2.DomainModel.IO.CommonFileFormat;
 using System.Xml.Serialization;
 
 namespace Cal2.Wpf.Business

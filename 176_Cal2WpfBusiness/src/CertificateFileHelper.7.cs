@@ -9,8 +9,6 @@ using Cal2.Wpf.Business.TemplateScripts;
 
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Instrument;
-using Cal2.DomainModel.DeviceStandard;
 
 using Cal2.Device.Interfaces;
 

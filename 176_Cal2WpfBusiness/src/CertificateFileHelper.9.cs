@@ -25,7 +25,6 @@ using DateTimeExtension = Cal2.DomainModel.Common.DateTimeExtension;
 using DoubleExtension = Cal2.DomainModel.Common.DoubleExtension;
 using Cal2.Wpf.ModuleBase.Views.DeviceView;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
-using Cal2.DomainModel.Calibration.TestData.Pressures;
 using Cal2Chart.Helper;
 using Cal2.Wpf.Business.ExcelWrapper;
 using Selbera.Domain;

@@ -24,12 +24,10 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.TestConfiguration.Labels;
 using Cal2.DataAccess.Config;
 using System.IO;
 using Cal2.Wpf.ModuleBase.Configuration.CalRecord;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.DomainModel.Calibration.TestResult;
 using Cal2.Core;
 namespace Cal2.Wpf.Business
 {

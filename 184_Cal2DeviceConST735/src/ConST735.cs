@@ -15,7 +15,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Temperatures;
-using Cal2.DomainModel.HART;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;

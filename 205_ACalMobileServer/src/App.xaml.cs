@@ -9,7 +9,6 @@ using System.Threading;
 using System.Windows;
 using Cal2.Core;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Common.Devices.Test;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;

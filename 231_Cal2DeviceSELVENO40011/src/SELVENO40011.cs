@@ -10,7 +10,6 @@ using Selbera.Comm.Devices;
 
 using Cal2.Exceptions;
 
-using Cal2.DomainModel.Helper;
 using Cal2.DomainModel.Temperatures;
 
 using Cal2.Device.Base;

@@ -4,7 +4,6 @@ using System.Linq;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Temperatures;
-using Cal2.DomainModel.UUTConfiguration;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Devices.ATC.Task.Types;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;

@@ -9,8 +9,6 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DomainModel;
 using Cal2.DomainModel.CalibratorTask;
-using Cal2.DomainModel.HART;
-using Cal2.DomainModel.Pressure;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;

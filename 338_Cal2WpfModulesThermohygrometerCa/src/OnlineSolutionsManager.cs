@@ -12,7 +12,6 @@ using System.Windows;
 using Cal2.Core;
 using Cal2.Core.Services;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.DeviceConfiguration;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Messages;
 using Cal2.DataAccess.DataClass;

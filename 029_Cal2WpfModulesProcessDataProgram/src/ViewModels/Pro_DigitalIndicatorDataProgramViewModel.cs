@@ -44,7 +44,6 @@ using Cal2.Wpf.Modules.ProcessDataProgram.ViewModels;
 using Selbera.Domain;
 using Cal2.Wpf.Modules.ProcessDataProgram.Helper;
 using Cal2.Business.Calibration;
-using Cal2.DomainModel.Calibration.FittingCurve;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {

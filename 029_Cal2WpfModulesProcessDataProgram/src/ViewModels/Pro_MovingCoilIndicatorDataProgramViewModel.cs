@@ -16,7 +16,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.MeasurementStandards;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;

@@ -18,7 +18,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.TestStandardPerson;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.Msg;

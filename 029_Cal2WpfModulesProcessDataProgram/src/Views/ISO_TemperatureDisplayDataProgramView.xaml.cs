@@ -9,7 +9,6 @@ using Cal2.Wpf.Modules.ProcessDataProgram.ViewModels;
 using System.Windows.Controls.Primitives;
 using Cal2.Util;
 using Cal2.Metro.Controls;
-using Cal2.DomainModel.Calibration.UUTConfiguration;
 using Cal2.Base;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.Views

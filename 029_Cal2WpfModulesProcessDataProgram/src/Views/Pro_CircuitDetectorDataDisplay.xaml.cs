@@ -1,7 +1,5 @@
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.TestPoint;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.TemplateConfiguration;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System.Windows;

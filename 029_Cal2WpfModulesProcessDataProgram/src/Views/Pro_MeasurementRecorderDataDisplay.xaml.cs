@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.TestPoint;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.TemplateConfiguration;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 

@@ -12,10 +12,8 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData.Thermohygrometer;
-using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Transmitter;
 
 using Cal2.DomainModel;
-using Cal2.DomainModel.RefComponentStdUncertaintyComponent;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Base;
 using Cal2.DomainModel.Calibration.UUTInfo;

@@ -1,6 +1,5 @@
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Expressions;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Thermohygrometer;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Base;

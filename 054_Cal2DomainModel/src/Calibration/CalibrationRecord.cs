@@ -8,7 +8,6 @@ using Cal2.Core;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.TestConfiguration.CustomerConfigurations;
 
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;

@@ -1,24 +1,17 @@
 using System;
 using System.Collections.Generic;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.OperatingData;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Domain;
-using Cal2.DomainModel.Magnifier;
 using Cal2.Device.Base;
 using Cal2.MetrologyBase.FormulaCalculator;
 using Cal2.MetrologyBase.PressureGauges;
 using Cal2.MetrologyBase.PressureGauges.NominalPressures;
 using Cal2.MetrologyBase.PressureGauges.NumberOfPointsInUse;
-using Cal2.DomainModel.HumanTouchPanel;
 
 using Cal2.MetrologyBase.Measurement;
 using Cal2.MetrologyBase.Measurement.EvaluationSpecifications;
-using Cal2.DomainModel.IntelligentRecognizer.ViewModels;
-using Cal2.DomainModel.PressureGauges.Recipes;
 using Cal2.DomainModel.IntelligentRecognizer;
-using Cal2.DomainModel.PressureGauges.Dials;
-using Cal2.DomainModel.IntelligentRecognizer.TestRecords;
 using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.DomainModel.Calibration

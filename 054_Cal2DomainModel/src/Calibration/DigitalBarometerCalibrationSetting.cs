@@ -1,7 +1,6 @@
 using System;
 using System.Linq.Expressions;
 using Cal2.Windows.Mvvm;
-using Cal2.DomainModel.Standard.StandardCheck;
 using Cal2.DomainModel.IntelligentRecognizer;
 
 

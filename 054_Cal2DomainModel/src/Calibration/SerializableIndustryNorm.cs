@@ -1,7 +1,5 @@
 using Cal2.Core.Interfaces;
-using Cal2.DomainModel.Calibration.CalibrationResult;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Metrology;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;

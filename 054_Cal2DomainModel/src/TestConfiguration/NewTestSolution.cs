@@ -7,7 +7,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Communications;
-using Cal2.DomainModel.DeviceBase;
 using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.Exceptions;
 using System.Xml.Linq;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Common.Messages;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Commands;
 using Cal2.Core;

@@ -5,7 +5,6 @@ namespace Cal2.DomainModel.TestConfiguration
     using System.ComponentModel.DataAnnotations.Schema;
     using Cal2.Core.Interfaces;
     using Cal2.DomainModel.Common;
-    using Cal2.DomainModel.Device;
 
     /// <summary>
     /// Flattened view of a stored test solution; the [NotMapped] members below hold UI state only

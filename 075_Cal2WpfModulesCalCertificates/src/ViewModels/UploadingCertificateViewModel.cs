@@ -1,9 +1,6 @@
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Metrology;
-using Cal2.DomainModel.MetrologyBase;
-using Cal2.DomainModel.Service;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
@@ -25,9 +22,7 @@ using Cal2.Wpf.CommonResx.Treeview;
 using System.Windows.Controls;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Core.Services;
-using Cal2.DomainModel.Basic;
 using Cal2.Wpf.Business;
-using Cal2.DomainModel.Person;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Util;
 

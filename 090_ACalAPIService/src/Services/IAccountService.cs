@@ -1,8 +1,5 @@
 using ACalAPIService.DataContracts;
 using ACalAPIService.DataContracts.Filters;
-using Cal2.DomainModel.Entities;
-using Cal2.DomainModel.Model;
-using Cal2.DomainModel.TestConfiguration.Entities;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 

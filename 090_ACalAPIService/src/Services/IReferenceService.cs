@@ -1,5 +1,3 @@
-using Cal2.DomainModel.Model.References;
-using Cal2.DomainModel.TestConfiguration.Entities.References;
 using ACalAPIService.DataContracts.References;
 using ACalAPIService.DataContracts.Templates;
 using System.ServiceModel;

@@ -1,7 +1,5 @@
 using ACalAPIService.DataContracts.Printing;
 using ACalAPIService.DataContracts.Templates;
-using Cal2.DomainModel.Entities;
-using Cal2.DomainModel.TestConfiguration.Entities;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 

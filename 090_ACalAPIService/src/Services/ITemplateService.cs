@@ -1,7 +1,6 @@
 using ACalAPIService.DataContracts.Printing;
 using ACalAPIService.DataContracts.Templates;
 using ACalAPIService.Services.TemplateServices;
-using Cal2.DomainModel.Entities;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 

@@ -1,6 +1,5 @@
 using ACalAPIService.DataContracts.Printing;
 using ACalAPIService.DataContracts.TestReports;
-using Cal2.DomainModel.TestConfiguration.Entities.Reports;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 

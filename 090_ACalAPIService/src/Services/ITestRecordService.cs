@@ -1,7 +1,5 @@
 using ACalAPIService.DataContracts.TaskRecords;
-using Cal2.DomainModel.TestConfiguration.Entities.TestRecords;
 using ACalAPIService.DataContracts.TestReports;
-using Cal2.DomainModel.TestConfiguration.Entities.Reports;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 

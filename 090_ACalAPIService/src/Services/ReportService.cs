@@ -13,7 +13,6 @@ using ACalAPIService.DtoConverters.References;
 using ACalAPIService.DataContracts.Templates;
 using Cal2.Wpf.Business.ResultParse;
 using Cal2.Wpf.Business.CalReport;
-using Cal2.DomainModel.Certificate;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using System.Collections.ObjectModel;

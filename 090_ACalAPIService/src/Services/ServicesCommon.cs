@@ -10,9 +10,6 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.StandardGage;
-using Cal2.DomainModel.StandardEquipment;
-using Cal2.DomainModel.Waveform;
 
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;

@@ -3,11 +3,9 @@ using System.Windows.Controls;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Uut;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Wpf.Modules.PressureTestConfiguration;
-using Cal2.DomainModel.Facility;
 using Cal2.Wpf.Modules.PressureTestConfiguration.PressureConfiguration;
 using System.Windows.Threading;
 namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.Controls

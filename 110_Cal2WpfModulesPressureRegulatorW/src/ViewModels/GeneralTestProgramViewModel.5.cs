@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Threading;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.CalibrationData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;

@@ -3,7 +3,6 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.SetPointData.Common;
 using Cal2.DomainModel.Calibration.SetPointData.PressureRegulatorWithFlowmeter;
 using Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter;
 using Cal2.DomainModel.Calibration.UUTInfo;

@@ -19,7 +19,6 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
     using Cal2.Device.Interfaces;
     using Cal2.DomainModel;
     using Cal2.Util;
-    using Cal2.DomainModel.Business.Pressure;
     using System.Windows.Controls;
     using Cal2.MetrologyBase.Resolution;
     using Cal2.MetrologyBase.VolFlow;

@@ -7,10 +7,8 @@ using System.Windows.Threading;
 
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.SetPointData.DialPressureGauge;
 using Cal2.DomainModel.Calibration.SetPointData.PressureRegulatorWithFlowmeter;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.TestData.DialPressureGauge;
 using Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;

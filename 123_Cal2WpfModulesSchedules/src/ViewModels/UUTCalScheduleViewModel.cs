@@ -20,7 +20,6 @@ using CalroLix;
 using Cal2.SpreadSheet.CertificateTemplate;
 using System.IO;
 using System.Data;
-using Cal2.DomainModel.Extensions;
 using Cal2.Core.Services;
 using System.Windows.Controls.Primitives;
 using System.Diagnostics;

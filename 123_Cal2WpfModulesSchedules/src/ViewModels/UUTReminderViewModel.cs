@@ -19,7 +19,6 @@ using System.Diagnostics;
 using Cal2.Wpf.Modules.TestProgramBase;
 using System.Data;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Device;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using System.Windows;
 using Cal2.Wpf.ModuleBase.Configuration;

@@ -27,7 +27,6 @@ using Cal2.MetrologyBase;
 using Cal2.UserPlugs.UserPlugsBase; 
 using Cal2.MetrologyBase.Temperatures; 
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.DomainModel.TestConfiguration.Helpers;
 using Cal2.Wpf.Helpers;
 using Cal2.Dongles.Client.Interfaces;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;

@@ -3,7 +3,6 @@ using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 using Cal2.Core.Services;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.UUTGroup;
 using Cal2.Helpers.TestConfigurationServices;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

@@ -1,4 +1,3 @@
-using Cal2.DomainModel.ConfigComponent;
 using Cal2.Wpf.ModuleBase.Configuration.AlarmConfig;
 using Cal2.DomainModel;
 using System.Data.SqlClient;

@@ -6,7 +6,6 @@ using System.Linq;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Conditions;
-using Cal2.DomainModel.Devices;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.Wpf.ModuleBase;

@@ -2,7 +2,6 @@ using Cal2.Core;
 using Cal2.DataAccess.Common;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.CalibrationDataQueue;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.ModuleBase;
-using Cal2.DomainModel.Calibration.DeviceData;
 using System.Xml.Linq;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Core;

@@ -9,7 +9,6 @@ using System.Security.Cryptography;
 using System.Xml.XPath;
 
 using Dalvato.Metrology.Devices;
-using Cal2.DomainModel.InJection;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.ModuleBase;
@@ -27,7 +26,6 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.DesignPatterns;
 using System.Xml;
 
-using Cal2.DomainModel.Resources;
 using System.Drawing.Printing;
 using Cal2.Wpf.Helpers;
 using System.Xml.Serialization;

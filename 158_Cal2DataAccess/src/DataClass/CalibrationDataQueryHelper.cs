@@ -4,7 +4,6 @@ namespace Cal2.DataAccess.DataClass
     using System.Linq;
     using System.Linq.Expressions;
     using Cal2.DomainModel;
-    using Cal2.DomainModel.BaseType;
     using Cal2.DomainModel.Calibration;
     using Cal2.DomainModel.Common;
     using Cal2.Util;

@@ -22,17 +22,13 @@ using Cal2.ServiceRef.Client;
 using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.SpreadSheet.Utils;
-using Cal2.DomainModel.PressureGauge;
 using Cal2.TestAlgorithm.HJJ533_2006;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.PressureTransmitter;
-using Cal2.DomainModel.StandardColumnType;
 using System.Xml;
 using Cal2.Wpf.ModuleBase;
 
 
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.CalibrationWebService;
 
 
 using Cal2.TestAlgorithm.JJG52_1999;

@@ -1,5 +1,4 @@
 using Cal2.DomainModel;
-using Cal2.DomainModel.BasicData;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData;

@@ -8,7 +8,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Common;
 using System.CodeDom.Compiler;
-using Cal2.DomainModel.MetrologyBase;
 using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.SpreadSheet.Drawing;

@@ -2,7 +2,6 @@ namespace Cal2.DataAccess.DataClass
 {
     using Cal2.DomainModel;
     using Cal2.DomainModel.TestConfiguration;
-    using Cal2.DomainModel.TestResult;
     using Cal2.Util;
     using Cal2.Wpf.CommonResx.Treeview;
     using Cal2.Wpf.ModuleBase;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cal2.DomainModel.Common.CE;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 
 namespace Cal2.DataAccess.DataClass

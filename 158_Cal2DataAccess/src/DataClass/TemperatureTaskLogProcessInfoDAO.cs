@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestExecution;
 using Cal2.DomainModel.TestProgram;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TCalTaskLog;

@@ -7,7 +7,6 @@ using UserPlugsBase;
 using UserPlugsBase.IPC;
 using Cal2.ServiceRef;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Calibration.UUT;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Core;
 using Cal2.Wpf.ModuleBase;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Data.Entity;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Global;
 using Cal2.DomainModel.Multimeter;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Core.Extensions;

@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Instruments;
 using Cal2.DomainModel.TestConfiguration;
 
 using Selbera.ACal.Dto.Data;

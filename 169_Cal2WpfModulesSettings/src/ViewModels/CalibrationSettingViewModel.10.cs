@@ -3,20 +3,11 @@ using System;
 using System.Windows;
 using Cal2.DataAccess;
 using Cal2.DomainModel;
-using Cal2.DomainModel.AdapterPlate;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Certificate;
-using Cal2.DomainModel.Certificate.ContentTemplate;
-using Cal2.DomainModel.Certificate.WordsTemplate;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Equipment;
-using Cal2.DomainModel.Measurements;
-using Cal2.DomainModel.Metro;
-using Cal2.DomainModel.SetPointReport;
 using Cal2.DomainModel.TestConfiguration;
 
 using Cal2.DomainModel.Uncertainty;
-using Cal2.DomainModel.UUTs;
 using Cal2.Metro;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
@@ -28,9 +19,7 @@ using Cal2.Wpf.ModuleBase.Authorization;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Views;
 using Cal2.Wpf.Modules.LabDevices.WprViewModels;
-using Cal2.DomainModel.Common.CommonSetting;
 
-using Cal2.DomainModel.Settings;
 
 namespace Cal2.Wpf.Modules.Settings.ViewModels
 {

@@ -13,7 +13,6 @@ using Cal2.Wpf.Modules.Settings.Properties;
 using Cal2.Wpf.Modules.Settings.Views;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestConfiguration.CalibrationStructure;
 
 namespace Cal2.Wpf.Modules.Settings.ViewModels
 {

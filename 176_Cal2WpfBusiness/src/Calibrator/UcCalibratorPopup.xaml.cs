@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using Cal2.Wpf.Business.Helper;
-using Cal2.DomainModel.Utils.TestData.IO;
 
 namespace Cal2.Wpf.Business.Calibrator
 {

@@ -1,7 +1,6 @@
 using Cal2.Container.Tools;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.UnitOfWork;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.UserPlugs.UserPlugsBase;
 using System;

@@ -6,9 +6,7 @@ namespace Cal2.Wpf.Business.ExportData
     using Cal2.DomainModel.Calibration.SetPointData;
     using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
     using Cal2.DomainModel.Calibration.SetPointData.SpaceTemperatureField;
-    using Cal2.DomainModel.Calibration.TestData.HumidityField;
     using Cal2.DomainModel.Calibration.TestData.SpaceTemperatureField;
-    using Cal2.DomainModel.Calibration.TestData.TemperatureField;
     using Cal2.DomainModel.Calibration.UUTInfo;
     using Cal2.MetrologyBase;
     using Cal2.SpreadSheet.CertificateTemplate;

@@ -5,9 +5,6 @@ using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.DomainModel.Calibration.CalibrationMethod;
-using Cal2.DomainModel.Calibration.UUTConfig;
-using Cal2.DomainModel.Calibration.Common;
 using Cal2.DomainModel.Calibration.UUTInfo;
 
 namespace Cal2.Wpf.Business.ExportData

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Device;
 using Cal2.MetrologyBase;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Wpf.ModuleBase;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.TestProfile;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration;

@@ -1,10 +1,6 @@
-using Cal2.DomainModel.Calibration.CalculationData;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.DomainModel.Calibration.SetPoints;
-using Cal2.DomainModel.Calibration.StationResult;
-using Cal2.DomainModel.Calibration.TemperatureConvert;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.TestItem;

@@ -1,16 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Cal2.DomainModel.Calibration.Monitor;
-using Cal2.DomainModel.Calibration.StandardGasType;
-using Cal2.DomainModel.Calibration.StandardGasType.Process;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.DomainModel.MD1.GasSample;
-using Cal2.DomainModel.MD6.Cylinder;
-using Cal2.DomainModel.MD6.Cylinder.Process;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Wpf.Business.CertificateTemplateParser;
 using Cal2.Wpf.ModuleBase;

@@ -7,20 +7,13 @@ using Cal2.Wpf.Business.Helpers;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.TestData.Electricities;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.TestConfiguration.PhysicalQuantity;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.ModuleBase.ModuleApplication;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.SpreadSheet.FontStyle;
 using Cal2.SpreadSheet;
-using Cal2.DomainModel.Calibration.UUT.Electricity;
-using Cal2.DomainModel.Calibration.UUT.Temperature;
-using Cal2.DomainModel.Calibration.TestItem.TestResultItem.Electricities;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
-using Cal2.DomainModel.Calibration.Profiles.Electricity;
-using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Electricities;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
@@ -29,7 +22,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.Service;
 using Cal2.UserPlugins.UIElements.CalProfileItems;
-using Cal2.DomainModel.TestConfiguration.SmallUnits;
 using Cal2.Wpf.CommonResx;
 
 namespace Cal2.Wpf.Business.ExportData

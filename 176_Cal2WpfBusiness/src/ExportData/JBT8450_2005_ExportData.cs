@@ -10,9 +10,6 @@ using Cal2.MetrologyBase;
 
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Point;
-using Cal2.DomainModel.Profile;
-using Cal2.DomainModel.Plug;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;

@@ -1,9 +1,7 @@
-using Cal2.DomainModel.Calibration.Conclusion;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
-using Cal2.DomainModel.Calibration.TestItem.VIObject.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo.Temperature;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Formula;

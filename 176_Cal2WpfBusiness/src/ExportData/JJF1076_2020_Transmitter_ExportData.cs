@@ -1,5 +1,3 @@
-using Cal2.DomainModel.Calibration.CalibrationResultData;
-using Cal2.DomainModel.Calibration.CalRecord;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer;

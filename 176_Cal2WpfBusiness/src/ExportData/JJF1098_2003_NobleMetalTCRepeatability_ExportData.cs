@@ -4,14 +4,11 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.DomainModel.Calibration.SetPointData.Pressures;
-using Cal2.DomainModel.Calibration.Definition;
 using Cal2.MetrologyBase.Pressures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
-using Cal2.DomainModel.Calibration.SetPoint;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -7,14 +7,12 @@ using Cal2.DomainModel.Calibration;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.DomainModel.Calibration.TestData.Humiditys;
 using Cal2.MetrologyBase.Humiditys;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.DomainModel.Calibration.TestItem.TestDataItem.TestDataItemBase;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Unit = Selbera.Domain.Unit;
 

@@ -1,6 +1,5 @@
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
-using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures.FixedPoint;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures.Repeatability;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;

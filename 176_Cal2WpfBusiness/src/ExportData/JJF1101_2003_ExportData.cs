@@ -5,8 +5,6 @@ using Cal2.Wpf.Business.ExportData;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.DomainModel.Calibration.Profiles.SpaceTemperatureField;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.ReferenceDevice;
-using Cal2.DomainModel.UUTInfo;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.DomainModel.Calibration.SetPointData.SpaceTemperatureField;
 using Cal2.MetrologyBase;

@@ -3,15 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.SetPointData.Process;
 using Cal2.DomainModel.Calibration.TestData.Process;
-using Cal2.DomainModel.Calibration.TestItem.TestResultItem.Process;
-using Cal2.DomainModel.Calibration.TestRequirements.Process;
-using Cal2.DomainModel.User;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.DomainModel;
-using Cal2.DomainModel.UUTInfo.Process;
-using Cal2.DomainModel.QualityAssurance;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles.Process;

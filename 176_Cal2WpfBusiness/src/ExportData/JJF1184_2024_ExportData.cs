@@ -1,7 +1,6 @@
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.DomainModel.Device;
 using System.Collections.Generic;
 using System.Linq;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -14,13 +13,11 @@ using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.Wpf.Helpers;
 using Cal2.TestConfiguration.Temperatures.PreTreatSettings;
 using Cal2.Wpf.Business.Calibrate.Temperature;
-using Cal2.DomainModel.Calibration.SetupData.Temperatures;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.Device.Interfaces;
-using Cal2.DomainModel.Site;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
 

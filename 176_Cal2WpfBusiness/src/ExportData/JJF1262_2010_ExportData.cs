@@ -9,20 +9,14 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.Profiles.Base;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.TestData.Base;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.SetPointData.Base;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.UUTInfo.UUTBase;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
-using Cal2.DomainModel.Calibration.TestItem.TestResultItem.Base;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
-using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Base;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 
 using Cal2.SpreadSheet.CertificateTemplate;

@@ -1,7 +1,5 @@
 using Cal2.DomainModel.Calibration.SetPointData.Electrical;
 using Cal2.DomainModel.Calibration.TestData.Electrical;
-using Cal2.DomainModel.Calibration.TestDataValidation;
-using Cal2.DomainModel.Calibration.TestItem.FreeStyleSetPointGenerator;
 using Cal2.DomainModel.Multimeter;
 using Cal2.MetrologyBase;
 using Cal2.SpreadSheet.CertificateTemplate;
@@ -12,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Cal2.DomainModel.Calibration.InstrumentStandardUncertainty;
 
 namespace Cal2.Wpf.Business.ExportData
 {

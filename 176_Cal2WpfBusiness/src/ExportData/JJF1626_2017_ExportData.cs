@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cal2.DomainModel.Calibration.Enum;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;

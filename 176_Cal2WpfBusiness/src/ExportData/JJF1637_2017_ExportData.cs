@@ -1,14 +1,10 @@
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Common;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.DomainModel.Calibration.Tables;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
-using Cal2.DomainModel.Calibration.TestItem.ResultTable;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
-using Cal2.DomainModel.Calibration.TestItem.TestParams;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;

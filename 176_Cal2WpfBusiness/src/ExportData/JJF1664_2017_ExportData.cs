@@ -6,7 +6,6 @@ namespace Cal2.Wpf.Business.ExportData
     using Cal2.Database;
     using Cal2.Wpf.Business.Common;
     using Cal2.DomainModel.Calibration;
-    using Cal2.DomainModel.Calibration.ProcessCrafts;
     using Cal2.SpreadSheet.CertificateTemplate;
     using Cal2.DomainModel.Common;
     using Cal2.DomainModel.Calibration.TestData;
@@ -21,14 +20,11 @@ namespace Cal2.Wpf.Business.ExportData
     using Cal2.SpaceModel.ExpendBase;
     using Cal2.SpaceModel.Extensions;
     using Cal2.SpaceModel.TestPointBase;
-    using Cal2.DomainModel.TestConfiguration.STDTempGauge;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.Calibration.Profiles;
     using Cal2.DomainModel.Calibration.TestData.ProcessNew;
-    using Cal2.DomainModel.Calibration.HPProfiles;
     using Cal2.DomainModel.Calibration.SetPointData.ProcessNew.SetPointData.Temperature;
     using Cal2.DomainModel.Calibration.Profiles.Process;
-    using Cal2.DomainModel.TestConfiguration.PressureTempSource;
 
     /// <summary>
     /// 所有电信号测温表测试项与模板工作表映射数据

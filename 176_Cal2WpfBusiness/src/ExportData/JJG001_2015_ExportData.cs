@@ -1,12 +1,5 @@
-using Cal2.DomainModel.Calibration.Org;
-using Cal2.DomainModel.Calibration.Record;
-using Cal2.DomainModel.Calibration.ModuleObject;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
-using Cal2.DomainModel.Calibration.TestItem.TestResultItem.ElectricalSignalValueTestItem;
-using Cal2.DomainModel.Calibration.TestItem.TestResultItem.NoElectricalSignalValueTestItem;
-using Cal2.DomainModel.Calibration.Technique;
-using Cal2.DomainModel.TestConfiguration.ProcedureSetting;
 using Cal2.MetrologyBase;
 using Cal2.SpreadSheet.CertificateTemplate;
 using System;

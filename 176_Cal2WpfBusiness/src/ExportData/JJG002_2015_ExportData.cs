@@ -11,7 +11,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.CalibrationItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;

@@ -1,24 +1,17 @@
 using System;
 using System.Collections.Generic;
 using Cal2.Wpf.Helpers;
-using Cal2.DomainModel.Calibration.CalibrationReocrd;
-using Cal2.DomainModel.BasicData;
 using Cal2.DomainModel.Common;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.DomainModel.Organization;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Confidentiality;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Configuration.CalPointAndTestItem;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
-using Cal2.DomainModel.Calibration.TestEquipmentCfg;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.ExpressionCal;
-using Cal2.DomainModel.Configuration;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -4,13 +4,11 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.DomainModel.Calibration.TestItem;
-using Cal2.DomainModel.Calibration.PressureCalculate;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.Domain;
 using Cal2.Wpf.Helpers;
-using Cal2.DomainModel.Common.Enums;
 
 namespace Cal2.Wpf.Business.ExportData
 {

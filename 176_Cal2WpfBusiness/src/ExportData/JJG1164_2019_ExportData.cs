@@ -1,6 +1,5 @@
 namespace Cal2.Wpf.Business.ExportData
 {
-    using Cal2.DomainModel.Calibration.CalibrationItem;
     using Cal2.DomainModel.Calibration.CalibrationPoint;
     using Cal2.DomainModel.Calibration.Profiles.Temperature;
     using Cal2.DomainModel.Calibration.SetPointData;
@@ -10,7 +9,6 @@ namespace Cal2.Wpf.Business.ExportData
     using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
     using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
     using Cal2.DomainModel.Calibration.UUTInfo;
-    using Cal2.DomainModel.Enumeration;
     using Cal2.SpreadSheet.CertificateTemplate;
     using Cal2.Util;
     using Cal2.Wpf.ModuleBase;

@@ -3,7 +3,6 @@ using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo.Temperature;
-using Cal2.DomainModel.Profile.Temperature;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.Temperatures;
@@ -15,10 +14,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Cal2.DomainModel.AdditionalInformation;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.SetPointData.Temperatures.Base;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -1,5 +1,3 @@
-using Cal2.DomainModel.Calibration.CalibrationRecord;
-using Cal2.DomainModel.Calibration.IndexInfo;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer;
 using Cal2.DomainModel.Calibration.SetPointData;

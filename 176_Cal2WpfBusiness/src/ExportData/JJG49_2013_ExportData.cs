@@ -6,16 +6,12 @@ using ACalTrialExtensions;
 
 using Cal2.Wpf.Business.Helper;
 using Cal2.SpaceModel.Helpers;
-using Cal2.DomainModel.Calibration.Record;
 using Cal2.Wpf.ModuleBase.Helpers;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.TestResult;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
-using Cal2.DomainModel.Calibration.TestItem.UncertaintyItemValue;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.TestItem.TestConditionCheckItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel;

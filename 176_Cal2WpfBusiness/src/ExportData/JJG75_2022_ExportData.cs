@@ -1,12 +1,9 @@
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.SetPointData.HumiThermometers;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.TestData.HumiThermometers;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.TestConfiguration.HumiThermometers;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Humidities;

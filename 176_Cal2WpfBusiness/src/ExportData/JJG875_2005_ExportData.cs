@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using Cal2.DomainModel.Calibration.CalibrationResult;
-using Cal2.DomainModel.Calibration.WorkOrder;
-using Cal2.DomainModel.ProcedureExecution;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.TestData;

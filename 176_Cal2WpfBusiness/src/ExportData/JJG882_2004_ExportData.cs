@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cal2.DataAccess;
-using Cal2.DomainModel.Calibration.Profile;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Device;
-using Cal2.DomainModel.Reference;
 using Cal2.SpaceModel.Report;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Wpf.Business.ExportData.ExportDataConfigurationProfile;

@@ -4,7 +4,6 @@ using System.Text;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Business;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.DomainModel.Calibration.TestData.Volume;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.SpreadSheet;
 using Cal2.DomainModel;

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Cal2.DomainModel.Calibration.CertificateSetting;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.DomainModel.Calibration.TestData.Gague;
 using Cal2.DataAccess;
 using Cal2.Wpf.ModuleBase;
 using System.Collections.ObjectModel;

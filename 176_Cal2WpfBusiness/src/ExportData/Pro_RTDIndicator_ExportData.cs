@@ -4,11 +4,8 @@ using System.Collections.ObjectModel;
 
 namespace Cal2.Wpf.Business.ExportData
 {
-    using Cal2.DomainModel.Calibration.CalibrationProcess;
-    using Cal2.DomainModel.Calibration.CalibrationRecord;
     using Cal2.DomainModel.Calibration.TestData.Process;
     using Cal2.DomainModel.Calibration.UUTInfo.Process;
-    using Cal2.DomainModel.Enums;
     using Cal2.SpreadSheet;
     using Cal2.Util;
     using Cal2.Wpf.Business.CalibrationProcess.Process;

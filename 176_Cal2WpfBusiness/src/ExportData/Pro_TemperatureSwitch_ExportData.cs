@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Cal2.DomainModel.Calibration.ProductConfigValue.ProductConfigFunctionModuleValue;
 using Cal2.Wpf.Business.Helper;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.DomainModel.Calibration.CalibrationRecord;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.UserPlugin.UUTInfoCheckHelper;
 using Cal2.DomainModel.Calibration.SetPointData;
@@ -15,11 +13,9 @@ using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Enums;
-using Cal2.DomainModel.Calibration.CalibrationRecord.ProcessNew;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Wpf.ModuleBase.Font;
 using Cal2.MetrologyBase.DeviceRelated.ProcessDevice.WarmTubeStandard;
-using Cal2.DomainModel.Device;
 
 namespace Cal2.Wpf.Business.ExportData
 {

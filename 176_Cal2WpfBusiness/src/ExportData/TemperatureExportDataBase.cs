@@ -6,7 +6,6 @@ using System.Text;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 
-using Cal2.DomainModel.Environment;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Helper;

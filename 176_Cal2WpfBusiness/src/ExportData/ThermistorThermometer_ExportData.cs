@@ -3,7 +3,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Repository;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.IO;
 using Cal2.Metro;

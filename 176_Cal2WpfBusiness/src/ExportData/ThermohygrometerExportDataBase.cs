@@ -6,7 +6,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.UUTConfiguration;
 using Cal2.Generator;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.TechnicalIndicator;

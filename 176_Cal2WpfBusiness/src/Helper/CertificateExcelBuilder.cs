@@ -1,10 +1,7 @@
 using Cal2.DataAccess;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Calculations;
-using Cal2.DomainModel.Helpers;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
-using Cal2.DomainModel.UUTConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.TemplateScripts;
@@ -39,7 +36,6 @@ using System.Drawing.Imaging;
 using Cal2.Wpf.ModuleBase.ViewModel;
 using System.ComponentModel;
 using Selbera.Comm.Common;
-using Cal2.DomainModel.TestResult;
 using Cal2.Wpf.Business.ExportData;
 using Cal2.SpreadSheet.Interfaces;
 using Cal2.DataAccess.Print;

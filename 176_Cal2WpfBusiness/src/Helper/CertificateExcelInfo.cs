@@ -1,6 +1,5 @@
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.State;
 using Cal2.Wpf.Business.ExportData;
 using Cal2.Wpf.Business.Base.SameCert;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -8,7 +8,6 @@ using Cal2.Windows;
 using Cal2.Windows.Mvvm;
 using System.Windows;
 using Cal2.DomainModel;
-using Cal2.DomainModel.UUTTypes;
 using Cal2.DomainModel.Calibration.Profiles;
 
 namespace Cal2.Wpf.Business.Helper

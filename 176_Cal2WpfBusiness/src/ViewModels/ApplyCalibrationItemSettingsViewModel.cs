@@ -8,7 +8,6 @@ using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.DomainModel;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Enums;
 using Cal2.UI;
 using Cal2.Util;
 using Cal2.Windows;

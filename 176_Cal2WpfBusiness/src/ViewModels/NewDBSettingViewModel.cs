@@ -25,7 +25,6 @@ using Cal2.Wpf.Business.REPORT;
 using Cal2.Wpf.Business.UUTProcessor.UUTLogger;
 using Cal2.Wpf.Business.UUTProcessor.Measurement;
 using Selbera.Domain.Modle.Enum;
-using Cal2.DomainModel.ACalEnum;
 
 namespace Cal2.Wpf.Business.ViewModels
 {

@@ -3,7 +3,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.DataWrapper;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestRecord;
 using Cal2.ServiceRef;
 using Cal2.Util;
 

@@ -7,7 +7,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.UI;
 using Cal2.Windows.Interfaces;
-using Cal2.DomainModel.Security;
 using Cal2.Core.Services;
 using Cal2.Wpf.Business.Base.ViewModels;
 using System.ComponentModel;

@@ -12,7 +12,6 @@ using System.IO;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Business.Authorization;
 using System.Linq.Expressions;
-using Cal2.DomainModel.Authorization;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Dongles.Client.Interfaces;

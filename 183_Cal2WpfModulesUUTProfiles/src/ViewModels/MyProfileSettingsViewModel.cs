@@ -14,7 +14,6 @@ using Cal2.DataAccess.TestConfiguration;
 using Cal2.DataAccess.TestConfiguration.TestResult;
 using Cal2.DataAccess.UtilityClass;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Utilities;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase;
 using Cal2.ServiceRef;
@@ -31,7 +30,6 @@ using System.Windows.Data;
 using Cal2.DataAccess.Administration;
 using Cal2.Wpf.Business.CommonViewModels;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.DomainModel.DataAccessViewObjects;
 using System.Windows.Interop;
 using Cal2.Wpf.Helpers;
 namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels

@@ -3,12 +3,10 @@ using System.Text;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
-using Cal2.DomainModel.Users;
 using System.Windows;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DataAccess.Config;
-using Cal2.DomainModel.Base;
 using Cal2.Wpf.Modules.DataProcessorDefinitions.Views;
 
 namespace Cal2.Wpf.Modules.DataProcessorDefinitions.ViewModels

@@ -8,7 +8,6 @@ using Cal2.Device.PCB;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.HART;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;

@@ -2,7 +2,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.HART;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;

@@ -3,8 +3,6 @@ using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Module.MapAppCenter;
-using Cal2.DomainModel.MonitorSystem;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.ServiceClient.Helper;

@@ -15,7 +15,6 @@ using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Pressure.Transmitter;
 using Cal2.Device.Interfaces.Transmitter;
-using Cal2.DomainModel.TestDataModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

@@ -1,13 +1,8 @@
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.PointValidities;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Configurations;
-using Cal2.DomainModel.Extensions;
-using Cal2.DomainModel.Security;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestData;
 using Cal2.Exceptions;
 using Cal2.GlobalAppSettings;
 using Cal2.Util;
@@ -30,7 +25,6 @@ using Cal2.Wpf.Modules.TestProgramBase.Models;
 using System.Threading;
 using Cal2.Wpf.ModuleBase.MVVM;
 using Cal2.Device.Interfaces.Electrics;
-using Cal2.DomainModel.HART;
 using Cal2.Device.Interfaces;
 using System.Timers;
 

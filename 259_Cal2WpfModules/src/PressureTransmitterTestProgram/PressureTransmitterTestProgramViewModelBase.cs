@@ -15,11 +15,8 @@ using Cal2.MetrologyBase.Calibrations.Profiles;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.TestConfiguration.TestProgram.Results;
-using Cal2.DomainModel.TestConfiguration.TestProgram.Shared;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Devices;
 using Selbera.Comm.Core;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
@@ -38,8 +35,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels;
 using Cal2.Wpf.Helpers;
-using Cal2.DomainModel.DataCenter;
-using Cal2.DomainModel.Counters;
 namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 {
     public abstract partial class PressureTransmitterTestProgramViewModelBase : PressureTestProgramBaseViewModel

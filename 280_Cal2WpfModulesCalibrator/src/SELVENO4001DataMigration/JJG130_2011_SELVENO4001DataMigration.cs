@@ -1,5 +1,4 @@
 using Cal2.DomainModel;
-using Cal2.DomainModel.Account;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
@@ -10,7 +9,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.UUTInfo.ThermometerSELVENO4001DataMigration;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;

@@ -12,7 +12,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Temperatures;
-using Cal2.DomainModel.ServiceConditionType;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel;
@@ -20,7 +19,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Calibration.SettingData;
 using Cal2.Wpf.Business.Calibrator;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration

@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Core;
 using System.Collections.Generic;
-using Cal2.DomainModel.Calibration.TestData.Pressures;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration

@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Thermohygrometer;
-using Cal2.DomainModel.Calibration.TestData.Thermohygrometer.MechanicalTestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Thermohygrometer.Domain;
 using Cal2.MetrologyBase;
@@ -38,7 +37,6 @@ using System.Windows.Media;
 using Selbera.DynamicDataDisplay.Controls.Lines;
 using Selbera.DynamicDataDisplay.Controls.Points;
 using Selbera.Domain;
-using Cal2.DomainModel.Calibration.UUTInfo.Thermohygrometer;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Setting;
 using Unit = Selbera.Domain.Unit;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Cal2.Core.Services;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.TestConfiguration.Abstract;
 using Cal2.Metro;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

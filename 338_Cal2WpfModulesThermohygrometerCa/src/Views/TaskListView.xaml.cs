@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using Cal2.Windows.UI;
 using Cal2.Wpf.Helpers;
-using Cal2.DomainModel.Meta;
 using Cal2.DomainModel;
 using Cal2.Wpf.Business.Base.Models.DomainModels;
 

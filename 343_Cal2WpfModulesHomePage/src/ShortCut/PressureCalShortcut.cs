@@ -1,9 +1,7 @@
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Configuration;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.UUTable;
 using System;
 using System.Linq;
 using System.Text;

@@ -1,8 +1,6 @@
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Configuration;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.UUTable;
 using System;
 using System.Linq;
 using System.Text;

@@ -1,7 +1,6 @@
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Configuration;
 using Cal2.Metro.Controls;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Modules.HomePage.ShortCut;

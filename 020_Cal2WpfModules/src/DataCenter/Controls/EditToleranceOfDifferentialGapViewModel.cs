@@ -12,8 +12,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.MetrologyBase.Common;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.TestData.Data;
-using Cal2.DomainModel.TestHardware;
 using PerformanceMeter = Cal2.DomainModel.PerformanceMeter;
 using Cal2.Device.Interfaces;
 using PressureGauge = Cal2.DomainModel.PressureGauge;

@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Controls.MsgBox;
 using Cal2.Wpf.Modules.DataCenter;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.TestData.Data;
 using Cal2.Metro.Controls;
 
 

@@ -15,7 +15,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.TestHardware;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.Core.Services;

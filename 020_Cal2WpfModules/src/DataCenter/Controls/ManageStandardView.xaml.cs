@@ -5,7 +5,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Controls.MsgBox;
 using Cal2.Windows.UI;
-using Cal2.DomainModel.TestHardware;
 using Cal2.Metro.Controls;
 
 namespace Cal2.Wpf.Modules.DataCenter.Controls

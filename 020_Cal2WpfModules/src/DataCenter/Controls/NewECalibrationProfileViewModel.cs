@@ -12,7 +12,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.Equipment;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Windows.Controls;

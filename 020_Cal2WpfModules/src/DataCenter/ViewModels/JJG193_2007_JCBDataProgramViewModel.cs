@@ -13,7 +13,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.LPL;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.UserPlugin;
@@ -30,7 +29,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Modules.DataProgramBase.Services;
-using Cal2.DomainModel.Calibration.Interface;
 
 namespace Cal2.Wpf.Modules.DataCenter.ViewModels
 {

@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.DomainModel.Business;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Advanced;
 using Cal2.Wpf.Modules.UUT.Events;

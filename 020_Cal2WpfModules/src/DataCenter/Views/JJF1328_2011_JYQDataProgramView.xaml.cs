@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Resources;
-using Cal2.DomainModel.Business;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Advanced;
 using Cal2.Wpf.Modules.UUT.Events;

@@ -35,8 +35,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.BusinessFactory;
 using Cal2.Wpf.Modules.DataProgramBase.Controllers;
-using Cal2.DomainModel.TestConfiguration.InstrumentSetting;
-using Cal2.DomainModel.Calibration.Charts;
 using Cal2.MetrologyBase.EnumType;
 using Cal2.UserPlugin.Data.Filiter;
 

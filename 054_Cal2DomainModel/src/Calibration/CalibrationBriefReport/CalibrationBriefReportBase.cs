@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Cal2.DomainModel.Calibration.TestData.PressureRegulator;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.TestData.MeterRelay.JJG602_2013;
 using Cal2.Wpf.ModuleBase;
-using Cal2.DomainModel.Calibration.TestData.MeterRelay.JJG859_2015;
 
 namespace Cal2.DomainModel.Calibration.CalibrationBriefReport
 {

@@ -1,5 +1,4 @@
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.TestData.PressureRegulator;
 
 namespace Cal2.DomainModel.Calibration.CalibrationBriefReport
 {

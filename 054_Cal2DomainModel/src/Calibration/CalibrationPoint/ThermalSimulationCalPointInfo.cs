@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Cal2.DomainModel.Math;
-using Cal2.DomainModel.Calibration.CalibrationStandardUUT;
 using Cal2.Resx;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.DomainModel.Settings.Uncertainties;
 using Cal2.Core.Services;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint.Temperatures;

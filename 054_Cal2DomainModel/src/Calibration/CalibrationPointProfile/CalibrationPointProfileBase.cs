@@ -2,8 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.CalibrationPoint.SpaceTemperatureField;
-using Cal2.DomainModel.Calibration.Devices;
-using Cal2.DomainModel.Calibration.Manual;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;

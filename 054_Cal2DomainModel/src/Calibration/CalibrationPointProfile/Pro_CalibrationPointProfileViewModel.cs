@@ -10,17 +10,11 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Window;
 using Cal2.MetrologyBase.Devices;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.CalibrationData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Cal2.DomainModel.Calibration.Profiles.Devices;
-using Cal2.DomainModel.Calibration.Profiles.Devices.ElecticalSource;
-using Cal2.DomainModel.Calibration.Profiles.Devices.ElecticalMeter;
-using Cal2.DomainModel.Calibration.Profiles.DartUUT;
 using Cal2.MetrologyBase.Devices.Interface;
 using Cal2.Wpf.ModuleBase.Navigation;
 using Cal2.Wpf.ModuleBase.Window.Dialogs.NotificationDialogWindow_Impl;
-using Cal2.DomainModel.Calibration.Profiles.Devices.ElecticalSource.Standard;
 using System.Linq.Expressions;
 
 namespace Cal2.DomainModel.Calibration.CalibrationPointProfile

@@ -9,7 +9,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Devices;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.CalibrationData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
 using Cal2.DomainModel.Calibration.Profiles.Process;

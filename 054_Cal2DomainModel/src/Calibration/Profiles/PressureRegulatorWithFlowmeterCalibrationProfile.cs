@@ -11,8 +11,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration;
 using Cal2.MetrologyBase.VolFlow;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Metrology;
-using Cal2.DomainModel.Metrology.Configuration;
 
 namespace Cal2.DomainModel.Calibration.Profiles
 {

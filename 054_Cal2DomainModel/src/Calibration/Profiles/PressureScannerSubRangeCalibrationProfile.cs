@@ -1,8 +1,6 @@
 using System;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.CalibrationSequence;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Metrology;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.CommonResx;

@@ -9,7 +9,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Calibration.Accuracy;
 
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Util;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.DomainModel.Calibration.CalibrationSequence;
-using Cal2.DomainModel.Standard.Pressure;
 using Cal2.MetrologyBase;
 
 namespace Cal2.DomainModel.Calibration.Profiles

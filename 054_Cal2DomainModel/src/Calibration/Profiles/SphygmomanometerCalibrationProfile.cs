@@ -1,12 +1,8 @@
 using System;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Standard.Pressure;
 using System.Collections.ObjectModel;
-using Cal2.DomainModel.Calibration.CalibrationSequence;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.Calibration.CalibrationPointOption;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Calibration.Simulation;
 using Cal2.Util;
 
 namespace Cal2.DomainModel.Calibration.Profiles

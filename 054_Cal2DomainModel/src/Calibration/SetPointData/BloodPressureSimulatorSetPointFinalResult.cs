@@ -2,9 +2,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 {
 	using System.Collections.ObjectModel;
 	using System.Linq;
-	using Cal2.DomainModel.Calibration.DataCalculator;
 	using Cal2.DomainModel.Calibration.TestData;
-	using Cal2.DomainModel.Calibration.TestPoints;
 	using Cal2.MetrologyBase;
 	using Cal2.Util;
 	using Cal2.Windows.Mvvm;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.MediaInfo;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;

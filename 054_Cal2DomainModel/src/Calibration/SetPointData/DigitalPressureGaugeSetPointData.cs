@@ -2,7 +2,6 @@ using System;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Enums;
 using Cal2.DomainModel.Calibration.UUTInfo;
 
 namespace Cal2.DomainModel.Calibration.SetPointData

@@ -1,7 +1,6 @@
 using System;
 using System.Linq.Expressions;
 using Cal2.Util;
-using Cal2.DomainModel.Enums;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;

@@ -3,7 +3,6 @@ using Cal2.Util;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Enums;
 
 namespace Cal2.DomainModel.Calibration.SetPointData
 {

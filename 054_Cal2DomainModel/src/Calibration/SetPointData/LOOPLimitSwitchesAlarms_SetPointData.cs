@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
-using Cal2.DomainModel.Calibration.SetPointStep;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
 using Cal2.Util;

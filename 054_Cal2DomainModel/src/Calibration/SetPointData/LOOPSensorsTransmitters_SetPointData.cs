@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.DomainModel.Calibration.SetPointStep;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
 using Cal2.Util;

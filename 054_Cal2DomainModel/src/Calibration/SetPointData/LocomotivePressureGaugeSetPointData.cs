@@ -1,11 +1,7 @@
 using System;
-using Cal2.DomainModel.Calibration.CalibrationData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.MeasurementData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Measurement;
-using Cal2.DomainModel.ModelBase;
 using Cal2.Util;
 
 namespace Cal2.DomainModel.Calibration.SetPointData

@@ -8,7 +8,6 @@ using Cal2.MetrologyBase;
 using System.Linq;
 using static System.Math;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.MetricInfo;
 
 namespace Cal2.DomainModel.Calibration.SetPointData
 {

@@ -1,19 +1,13 @@
 namespace Cal2.DomainModel.Calibration.SetPointData
 {
 	using Cal2.DomainModel.Calibration.Profiles;
-	using Cal2.DomainModel.Calibration.Rounds;
-	using Cal2.DomainModel.Calibration.SetPoints;
 	using Cal2.DomainModel.Calibration.TestData;
-	using Cal2.DomainModel.Calibration.TestPoints;
 	using Cal2.MetrologyBase;
 	using Cal2.Windows.Mvvm;
-	using Cal2.DomainModel.Calibration.DataCalculator;
 	using Cal2.Uncertainty;
 	using Cal2.Uncertainty.UncerItems;
 	using Cal2.Uncertainty.Caculator;
-	using Cal2.DomainModel.Calibration.TestRecord;
 	using Cal2.Uncertainty.ValueSource;
-	using Cal2.DomainModel.Calibration.MeasurementInstruments;
 
 	/// <summary>
 	/// Shared empty set point data, exposed as the static Null instance, for use where no real data

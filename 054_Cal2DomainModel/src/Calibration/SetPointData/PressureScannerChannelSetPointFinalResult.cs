@@ -3,11 +3,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 	using System.Collections.Generic;
 	using System.Collections.ObjectModel;
 	using System.Linq;
-	using Cal2.DomainModel.Calibration.DataCalculator;
-	using Cal2.DomainModel.Calibration.MeasurementInstruments;
 	using Cal2.DomainModel.Calibration.Profiles;
 	using Cal2.DomainModel.Calibration.TestData;
-	using Cal2.DomainModel.Calibration.TestPoints;
 	using Cal2.MetrologyBase;
 	using Cal2.Uncertainty;
 	using Cal2.Uncertainty.Caculator;

@@ -12,8 +12,6 @@ using Cal2.Core.Services;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Utils.TestData;
-using Cal2.DomainModel.Data;
-using Cal2.DomainModel.Exceptions;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Util;
 using System.Windows;

@@ -7,10 +7,7 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Equipments.Manager;
-using Cal2.DomainModel.Equipments;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.DigitalMultimeter.ReadingSet;
 using Cal2.DomainModel.Calibration.Uncertainty;
 
 namespace Cal2.DomainModel.Calibration.SetPointData

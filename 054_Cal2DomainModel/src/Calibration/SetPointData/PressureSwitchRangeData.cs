@@ -6,7 +6,6 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Terminologies;
 using Cal2.DomainModel.Utils.TestData;
 using System.Linq.Expressions;
 

@@ -3,8 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Cal2.Util;
 using System.Xml.Serialization;
-using Cal2.DomainModel.Terminologies;
-using Cal2.DomainModel.DBO;
 using Cal2.DomainModel.Utils.TestData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

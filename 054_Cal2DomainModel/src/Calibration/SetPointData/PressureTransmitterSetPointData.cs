@@ -3,7 +3,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.OutPutEvent.PTOutEvent;
 
 namespace Cal2.DomainModel.Calibration.SetPointData
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.CalPointProfile;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Util;
 using System.Collections.ObjectModel;

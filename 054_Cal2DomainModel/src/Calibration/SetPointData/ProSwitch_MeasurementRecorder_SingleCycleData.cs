@@ -1,7 +1,5 @@
 using System;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.Profiles.Common;
-using Cal2.DomainModel.Calibration.Product.Process;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;

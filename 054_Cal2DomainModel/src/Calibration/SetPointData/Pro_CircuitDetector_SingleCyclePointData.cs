@@ -3,7 +3,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.DomainModel.Calibration.Point;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
 
 

@@ -6,7 +6,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.SetPointData.ProcessNew.SetPointData.Temperature;
-using Cal2.DomainModel.Calibration.ChannelData;
 using Cal2.Util;
 using Cal2.MetrologyBase;
 namespace Cal2.DomainModel.Calibration.SetPointData

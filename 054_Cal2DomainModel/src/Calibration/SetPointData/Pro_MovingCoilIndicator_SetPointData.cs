@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Util;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.Calibration.ChannelData;
 namespace Cal2.DomainModel.Calibration.SetPointData
 {
     /// <summary>

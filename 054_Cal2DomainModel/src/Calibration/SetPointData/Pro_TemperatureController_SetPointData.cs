@@ -6,8 +6,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.ChannelData;
-using Cal2.DomainModel.Calibration.AuxMeter;
 using Cal2.MetrologyBase;
 namespace Cal2.DomainModel.Calibration.SetPointData
 {

@@ -1,13 +1,9 @@
 using System;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.PressureUnitLibManager;
-using Cal2.DomainModel.DataBase;
-using Cal2.DomainModel.DataBase.MetrologyDataCtxManager;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Util;
-using Cal2.DomainModel.Calibration.UUTAssignedValue;
 using Cal2.MetrologyBase;
 
 namespace Cal2.DomainModel.Calibration.SetPointData

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.ModuleAttributes;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 

@@ -1,9 +1,7 @@
 using System;
-using Cal2.DomainModel.Calibration.Result;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Util;
-using Cal2.DomainModel.Calibration.Common;
 
 namespace Cal2.DomainModel.Calibration.SetPointData
 {

@@ -2,7 +2,6 @@ using System;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.ModuleAttributes;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 

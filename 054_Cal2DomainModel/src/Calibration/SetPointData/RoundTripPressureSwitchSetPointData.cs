@@ -1,7 +1,6 @@
 using System;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.Repository;
 using System.ComponentModel.Composition;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Util;

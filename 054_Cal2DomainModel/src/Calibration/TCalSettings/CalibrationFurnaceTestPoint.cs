@@ -6,7 +6,6 @@ using Cal2.Windows.Mvvm;
 
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Util;
-using Cal2.DomainModel.UUT;
 
 namespace Cal2.DomainModel.Calibration.TCalSettings
 {

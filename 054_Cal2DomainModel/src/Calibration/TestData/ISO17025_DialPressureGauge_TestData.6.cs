@@ -15,7 +15,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.ProjectModel;
 using Cal2.Util;
 using Cal2Chart.Helper;
 

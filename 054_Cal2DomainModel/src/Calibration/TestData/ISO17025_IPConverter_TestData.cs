@@ -19,7 +19,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Data;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
-using Cal2.DomainModel.Uncertainty.Evaluations;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.DomainModel.Calibration.Uncertainty;
 using Cal2Chart.Helper;

@@ -11,8 +11,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.Calibration.ReferenceEquipment;
-using Cal2.DomainModel.Calibration.Environment;
 using Cal2.DomainModel.Calibration.Uncertainty;
 
 using Cal2.Util;
@@ -27,9 +25,7 @@ using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.Device.Interfaces;
-using Cal2.DomainModel.Calibration.UUTCalResult;
 using Cal2.Wpf.ModuleBase.Views;
-using Cal2.DomainModel.Calibration.Methods;
 using NPOI.SS.Formula.Functions;
 
 namespace Cal2.DomainModel.Calibration.TestData

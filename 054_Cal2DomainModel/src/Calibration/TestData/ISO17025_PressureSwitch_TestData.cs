@@ -18,8 +18,6 @@ namespace Cal2.DomainModel.Calibration.TestData
     using System.Windows.Data;
     using Cal2.Core.Services;
     using Cal2.DomainModel.Uncertainty.EvaluationDatas;
-    using Cal2.DomainModel.Uncertainty.Components.Configuration;
-    using Cal2.DomainModel.Uncertainty.Calculator;
 
     /// <summary>
     /// 依据ISO17025-Pressure Switch的测试数据类

@@ -1,6 +1,5 @@
 namespace Cal2.DomainModel.Calibration.TestData
 {
-    using Cal2.DomainModel.Calibration.Constant.Resource;
     using Cal2.DomainModel.TestConfiguration;
 
     /// <summary>

@@ -7,7 +7,6 @@ using System.Linq.Expressions;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.ResultJudgement;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.TestItemData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro;

@@ -15,7 +15,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.Uncertainty;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.DomainService;
 using Cal2.DomainModel.HistoricalError;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty;

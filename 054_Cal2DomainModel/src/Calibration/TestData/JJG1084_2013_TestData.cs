@@ -23,7 +23,6 @@ using Cal2.DomainModel.HistoricalError;
 using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
-using Cal2.DomainModel.Uncertainty.UncertaintyCalibrationItems;
 
 namespace Cal2.DomainModel.Calibration.TestData
 {

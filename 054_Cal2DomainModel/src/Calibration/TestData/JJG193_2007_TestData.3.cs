@@ -5,12 +5,10 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.Instrument;
 using Selbera.Domain;
 using Newtonsoft.Json;
 using Cal2.Wpf.CommonResx;
 using Cal2.Util;
-using Cal2.DomainModel.Calibration.GroupedTestData;
 using Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.DomainModel.Calibration.TestData

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Cal2.DomainModel.Utils;
-using Cal2.DomainModel.TestData;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.Model;
 using Cal2.DomainModel.Calibration.Profiles;
 
 namespace Cal2.DomainModel.Calibration.TestData

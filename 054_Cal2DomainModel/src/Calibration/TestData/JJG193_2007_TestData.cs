@@ -4,15 +4,12 @@ using System.Linq;
 using Cal2.MetrologyBase;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Calibration.MeasurementUncertainty;
 using System.Windows.Data;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Utils.TestData;
-using Cal2.DomainModel.Mathematics;
-using Cal2.DomainModel.Utils;
 
 namespace Cal2.DomainModel.Calibration.TestData
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Data;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.Parameter;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;

@@ -32,7 +32,6 @@ using Cal2.Device.Interfaces;
 
 using Selbera.ExpressionCal;
 
-using Cal2.DomainModel.Environment;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestItem;
@@ -40,13 +39,11 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.Uncertainty;
-using Cal2.DomainModel.Adjustment;
 using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.HistoricalError;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
-using Cal2.DomainModel.IntegrationData;
 using Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.DomainModel.Calibration.TestData

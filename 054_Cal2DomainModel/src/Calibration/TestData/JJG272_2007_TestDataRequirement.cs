@@ -1,7 +1,6 @@
 using System;
 
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.TestData.StandardDevice;
 
 
 namespace Cal2.DomainModel.Calibration.TestData

@@ -7,18 +7,13 @@ using System.Linq.Expressions;
 using System.Text;
 
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.PreCalibrationItem;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.PropertyGroupItem;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.Uncertainty;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.ExpressionModels;
-using Cal2.DomainModel.Materials.Equipment;
-using Cal2.DomainModel.Materials.Standard;
 using Cal2.DomainModel.SubDUTType;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty;

@@ -24,7 +24,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
-using Cal2.DomainModel.Entities;
 
 namespace Cal2.DomainModel.Calibration.TestData
 {

@@ -5,22 +5,12 @@ using Cal2.DomainModel.Calibration.SetPointData;
 
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.UUT;
-using Cal2.DomainModel.Calibration.StandardInfo;
-using Cal2.DomainModel.Calibration.Standard;
-using Cal2.DomainModel.Calibration.Environment;
-using Cal2.DomainModel.Calibration.Params;
-using Cal2.DomainModel.Calibration.StandardList;
 
-using Cal2.DomainModel.Config;
-using Cal2.DomainModel.File.Calibration;
-using Cal2.DomainModel.Utils.File;
 using Cal2.DomainModel.Utils.TestData;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Pressure;
 using Cal2.MetrologyBase.TestItemEvaluator;
-using Cal2.DomainModel.Config.MetroConfig;
 using Cal2.Util;
 
 

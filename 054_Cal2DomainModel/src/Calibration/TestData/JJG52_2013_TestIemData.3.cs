@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.ToleranceStandard;
-using Cal2.DomainModel.Calibration.TestItem.Environment;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 

@@ -1,8 +1,5 @@
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.Uncertainty;
-using Cal2.DomainModel.Define;
-using Cal2.DomainModel.Define.SourcePower;
-using Cal2.DomainModel.StandardDevice;
 using Cal2.DomainModel.Uncertainty;
 using Cal2.MetrologyBase;
 using System.Collections.Generic;

@@ -23,7 +23,6 @@ using Cal2.Core.Services;
 using Cal2.DomainModel.HistoricalError;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.ComponentModel.Composition;
-using Cal2.DomainModel.Uncertainty.EvaluationModels;
 
 namespace Cal2.DomainModel.Calibration.TestData
 {

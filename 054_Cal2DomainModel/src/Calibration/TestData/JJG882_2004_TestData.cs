@@ -9,8 +9,6 @@ using Cal2.DomainModel.Calibration.Uncertainty;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
-using Cal2.DomainModel.Uncertainty.Model;
-using Cal2.DomainModel.Uncertainty.UncertainType;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -8,8 +8,6 @@ using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Util;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Device.Base.Multimeters;
-using Cal2.DomainModel.Interface;
-using Cal2.DomainModel.TestConfiguration.ET;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo
 {

@@ -8,7 +8,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase.Humiditys;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.Calibration.UUTInfo.Thermohygrometer.ViewModels;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo
 {

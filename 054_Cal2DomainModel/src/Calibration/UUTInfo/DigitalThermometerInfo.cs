@@ -4,12 +4,10 @@ using System.Text;
 using Selbera.Data.Entity.Model;
 using Cal2.Device.Base.Multimeters;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.DomainModel.TestConfiguration.ET;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using Cal2.DomainModel.Interface;
 using System.Linq.Expressions;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo

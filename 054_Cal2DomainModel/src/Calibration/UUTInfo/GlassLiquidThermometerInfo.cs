@@ -1,8 +1,6 @@
 using System;
 using Selbera.Data.Entity.Model;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.DomainModel.Interface;
-using Cal2.DomainModel.TestConfiguration.ET;
 using System.Linq.Expressions;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo

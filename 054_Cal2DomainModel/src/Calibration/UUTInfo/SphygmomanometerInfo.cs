@@ -5,9 +5,7 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
-using Cal2.DomainModel.Interface;
 using Cal2.Util;
-using Cal2.DomainModel.TestConfiguration.UUTEntity;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo
 {

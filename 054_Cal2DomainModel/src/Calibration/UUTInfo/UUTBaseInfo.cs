@@ -22,12 +22,10 @@ using Cal2.ExpressionConstraint.Mvvm;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
 
-using Cal2.DomainModel.Measuring;
 
 using Cal2.DomainModel.Common;
 using System.ComponentModel.DataAnnotations.Schema;
 
-using Cal2.DomainModel.Measure;
 using Cal2.DomainModel.Calibration.Profiles;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Cal2.DomainModel.Calibration.SetPointData.Pressures;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.DomainModel.Inst;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Humiditys;
 using Cal2.MetrologyBase.Temperatures;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using Cal2.Core;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using Cal2.DomainModel.Calibration.Sequences;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows.Mvvm;

@@ -5,7 +5,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using Cal2.Core;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.CalibrationProfiles;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.UUTInfo;

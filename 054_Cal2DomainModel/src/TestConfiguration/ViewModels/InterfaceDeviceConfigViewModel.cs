@@ -5,7 +5,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using System.ComponentModel.Composition;
 using System.Windows;
-using Cal2.DomainModel.Device.Configuration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Device.Base.Attributes;
 using Cal2.Wpf.ModuleBase.ViewModel;

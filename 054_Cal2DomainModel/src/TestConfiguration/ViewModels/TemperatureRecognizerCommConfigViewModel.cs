@@ -2,7 +2,6 @@ using Cal2.Core.Extensions;
 using Cal2.Device.Base.Communications;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
-using Cal2.DomainModel.Common.Interfaces;
 using Cal2.DomainModel.Views;
 using Cal2.Drivers;
 using Cal2.Wpf.ModuleBase;

@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.Core.Services;
 using Cal2.Core.Interfaces;
 using Cal2.DomainModel.Uncertainty.Models;
-using Cal2.DomainModel.Uncertainty.EnumDataLists;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Selbera.Domain;
 using Cal2.MetrologyBase.Temperatures.Conversions;

@@ -11,7 +11,6 @@ using Cal2.Core.Services;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain;
-using Cal2.DomainModel.Uncertainty.Components.UsualDatas;
 using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.DomainModel.Calibration.UUTInfo;

@@ -11,7 +11,6 @@ using Cal2.MetrologyBase.KeyValue;
 using Cal2.Core.Services;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Domain.Mechanics;
-using Cal2.DomainModel.Equipment;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Pressure = Cal2.MetrologyBase.Pressure;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;

@@ -1,4 +1,3 @@
-using Cal2.DomainModel.Instrument;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 

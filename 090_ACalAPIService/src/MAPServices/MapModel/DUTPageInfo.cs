@@ -1,4 +1,3 @@
-using Cal2.DomainModel.MetrologyMgt;
 using System.Collections.Generic;
 using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.MapModels;

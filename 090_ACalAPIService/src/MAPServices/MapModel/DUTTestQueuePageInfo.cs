@@ -1,4 +1,3 @@
-using Cal2.DomainModel.MetrologyMgt;
 using Cal2.DomainModel.TestConfiguration;
 using System.Collections.Generic;
 using Selbera.ACal.Dto.Instruments;

@@ -1,8 +1,4 @@
 using Cal2.DomainModel;
-using Cal2.DomainModel.Annotations;
-using Cal2.DomainModel.Entities;
-using Cal2.DomainModel.TestConfiguration.Entities;
-using Cal2.DomainModel.TestConfiguration.References;
 
 namespace ACalAPIService.MAPServices.MapModel
 {

@@ -24,7 +24,6 @@ using Cal2.Wpf.Modules.BaseData.Data.Views;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DataAccess.Config;
-using Cal2.DomainModel.Common.Validation;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TempFieldProbe

@@ -4,7 +4,6 @@ using Selbera.ACal.Dto.Instruments;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.utilities;
 using Instrument = Selbera.ACal.Dto.Instruments.Instrument;
 using Unit = Selbera.Domain.Unit;
 using Selbera.ACal.Dto.Instruments.FlowProcess;

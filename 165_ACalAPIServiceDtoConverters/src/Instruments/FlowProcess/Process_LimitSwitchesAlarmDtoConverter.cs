@@ -4,7 +4,6 @@ using System.Linq;
 
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Cal2.DomainModel.Calibration.SetPoint;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Wpf.ModuleBase.Configuration;

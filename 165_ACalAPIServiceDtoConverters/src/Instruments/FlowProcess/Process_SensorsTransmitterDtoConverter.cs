@@ -3,9 +3,7 @@ using System;
 using Cal2;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.Profiles.PressureMeasurement.Piston;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.UUTInfo.PressureMeasurement.Piston;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.ACal.Dto;
 using Selbera.ACal.Dto.Profiles;
@@ -13,7 +11,6 @@ using Selbera.ACal.Dto.Profiles.LoopProcess;
 using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Instruments.LoopProcess;
 
-using Cal2.DomainModel.Calibration.SetPoint;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 
 using ACalAPIService.DtoConverters.Attributes;

@@ -3,7 +3,6 @@ using Cal.Core.Ext;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.CalibrationResult;
 using Cal2.MetrologyBase.SubUUTType;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Configuration;

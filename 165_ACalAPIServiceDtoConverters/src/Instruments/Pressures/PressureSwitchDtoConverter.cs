@@ -5,8 +5,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Common.UUTInfos;
-using Cal2.DomainModel.Common.UUTInfos.Enums;
 using Cal2.Framework;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Configuration;

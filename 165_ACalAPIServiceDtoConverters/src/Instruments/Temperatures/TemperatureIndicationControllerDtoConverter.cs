@@ -8,7 +8,6 @@ using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Temperatures;
 using Selbera.Domain;
-using Cal2.DomainModel.DataAccess;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 {

@@ -7,12 +7,10 @@ using Selbera.ACal.Dto.Instruments.Volume.Data;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Temperatures;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.Profiles.Mass;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using ACalAPIService.DtoConverters.Attributes;
-using Cal2.DomainModel.Masses;
 using Cal2.DomainModel.Temperatures;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures

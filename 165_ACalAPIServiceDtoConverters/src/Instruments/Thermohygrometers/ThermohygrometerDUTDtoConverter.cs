@@ -8,7 +8,6 @@ using Selbera.ACal.Dto.Profiles;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer;
-using Cal2.DomainModel.Calibration.Profiles.ManagingProfile;
 using Cal2.Wpf.ModuleBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Humiditys;

@@ -7,8 +7,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.TestConfiguration.Accuracies;
-using Cal2.DomainModel.TestConfiguration.Accuracies.Process;
 using Selbera.ACal.Dto.Data.Transmitters;
 using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Process.Temperature;

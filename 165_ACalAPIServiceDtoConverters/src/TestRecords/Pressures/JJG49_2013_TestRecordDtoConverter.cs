@@ -9,7 +9,6 @@ using Selbera.ACal.Dto.Reports.Pressures;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.Instruments;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures

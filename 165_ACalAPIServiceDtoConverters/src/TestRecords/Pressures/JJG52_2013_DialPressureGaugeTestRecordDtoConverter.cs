@@ -1,6 +1,5 @@
 using Selbera.ACal.Dto.Reports;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Common.ExtensionMethod;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.ACal.Dto.Reports.Pressures;

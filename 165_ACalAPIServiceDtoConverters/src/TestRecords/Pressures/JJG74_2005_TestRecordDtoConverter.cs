@@ -10,7 +10,6 @@ using Selbera.ACal.Dto.Reports.Process;
 using Cal2.Util;
 using Newtonsoft.Json;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.Process.Sensors.Standard.Items;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using ACalAPIService.DtoConverters.Equipments;
 

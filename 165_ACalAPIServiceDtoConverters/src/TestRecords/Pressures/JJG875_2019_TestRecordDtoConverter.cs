@@ -14,7 +14,6 @@ using Double = System.Double;
 using System;
 using Cal2.DomainModel.Calibration.Profiles;
 using CalibrationRecord = Cal2.DomainModel.Calibration.CalibrationRecord;
-using Cal2.DomainModel.Environment;
 using DigitalPressureGaugeSetPointFinalResult = Selbera.ACal.Dto.Reports.Pressures.DigitalPressureGaugeSetPointFinalResult;
 using DigitalPressureGaugeSetPointData = Selbera.ACal.Dto.Reports.Pressures.DigitalPressureGaugeSetPointData;
 

@@ -3,9 +3,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Process;
-using Cal2.DomainModel.Instruments.Metrologys;
-using Cal2.DomainModel.MeasurementChain;
-using Cal2.DomainModel.MeasurementChain.LogicalComponents;
 
 using DomainModel;
 using System;

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using Cal2.Windows.Interfaces;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Temperature.Calibration;
 using Cal2.DataAccess.Config;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -1,5 +1,4 @@
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestConfiguration.CalibrationObject;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Verify;
 using Cal2.MetrologyBase.SpaceTemperatureField;

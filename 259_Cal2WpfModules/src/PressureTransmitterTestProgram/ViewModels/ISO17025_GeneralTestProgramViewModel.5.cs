@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 
 using Cal2.MetrologyBase;
 
-using Cal2.DomainModel.Data;
 
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

@@ -16,7 +16,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.DomainModel;
-using Cal2.DomainModel.QualityControlProcedure;
 using Cal2.DataAccess;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;

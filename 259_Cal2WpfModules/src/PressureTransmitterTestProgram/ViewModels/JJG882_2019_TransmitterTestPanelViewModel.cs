@@ -21,7 +21,6 @@ using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.Profiles;
 using System.Windows;
-using Cal2.DomainModel.Calibration.AccuracyGrades;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.Resources;
 using System.Xml.Serialization;

@@ -11,7 +11,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
     using System.Windows.Documents;
 
     using Cal2.DomainModel;
-    using Cal2.DomainModel.Calibration.AccuracyCalculator.MinIncrement;
     using Cal2.DomainModel.Calibration.Profiles;
     using Cal2.DomainModel.Calibration.SetPointData;
     using Cal2.DomainModel.Calibration.TestData;

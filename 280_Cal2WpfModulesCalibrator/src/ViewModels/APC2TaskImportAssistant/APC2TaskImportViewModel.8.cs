@@ -1,5 +1,4 @@
 using Cal2.DomainModel;
-using Cal2.DomainModel.Attachment;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -8,7 +7,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestConfiguration.Standard;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Util;

@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Metrology;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;

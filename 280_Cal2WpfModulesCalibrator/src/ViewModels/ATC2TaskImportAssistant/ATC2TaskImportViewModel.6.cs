@@ -13,9 +13,7 @@ using Cal2.Util;
 
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Tasks;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.Catalog;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;

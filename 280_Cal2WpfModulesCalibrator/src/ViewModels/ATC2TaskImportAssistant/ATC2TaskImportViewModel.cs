@@ -15,7 +15,6 @@ using Selbera.Comm.Devices.HPC.Task.Documenting;
 using Selbera.Comm.Devices.ODCU.Documenting;
 using Selbera.Domain;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Configuration;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MeasureService.DataAccess.MeasurementData;
 using Cal2.Util;

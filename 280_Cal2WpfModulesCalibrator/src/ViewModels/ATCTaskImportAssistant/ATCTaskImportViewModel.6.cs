@@ -35,7 +35,6 @@ using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
 using Cal2.Wpf.Modules.CalibratorBase.UI.Panels;
 using Cal2.Wpf.Modules.CalibratorBase.UI.Calibration.UUTInfo;
-using Cal2.DomainModel.LabDevices;
 using Cal2.Wpf.Modules.LabDevices;
 using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Profile;
 using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Profile.DUT.Indictor;

@@ -45,8 +45,6 @@ using Cal2.Wpf.ModuleBase.TableContentConverters;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Business.Base.SensorLibraryManage;
 using Cal2.Wpf.Business.Base;
-using Cal2.DomainModel.UUTs;
-using Cal2.DomainModel.Company;
 using Cal2.Wpf.ModuleBase.Users;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors.DIErrorSegmentParameters;
 using Unit = Selbera.Domain.Unit;

@@ -2,12 +2,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
     using Cal2.DomainModel.Calibration;
     using Cal2.DomainModel.Calibration.CalibrationPoint;
-    using Cal2.DomainModel.Calibration.PointData;
-    using Cal2.DomainModel.Calibration.Profiles.Pressure;
     using Cal2.DomainModel.Calibration.Profiles.Process;
     using Cal2.DomainModel.Calibration.SetPointData;
     using Cal2.DomainModel.Calibration.TestData.ProcessNew;
-    using Cal2.DomainModel.Calibration.UUTInfo.Pressure;
     using Cal2.DomainModel.Calibration.UUTInfo.Process;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.Util;

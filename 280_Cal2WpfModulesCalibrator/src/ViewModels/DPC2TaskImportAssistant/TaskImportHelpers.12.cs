@@ -23,15 +23,10 @@ using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.CalibrationPoint.Temperature;
 using Cal2.Wpf.Modules.UUT.ViewModels.UUTSelfDefinition.CalibrationItems.Temperature;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
-using Cal2.DomainModel.Calibration.SetPointData.Process;
-using Cal2.DomainModel.Calibration.SetPointData.ProcessNew;
-using Cal2.DomainModel.Calibration.CalibrationPoint.ProcessNew;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.DomainModel.ExchangeUUTDatas;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {

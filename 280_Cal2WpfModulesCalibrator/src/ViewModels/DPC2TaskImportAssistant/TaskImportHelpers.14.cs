@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.SetPoint;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
@@ -20,12 +19,9 @@ using Cal2.Util;
 
 using Cal2.Wpf.Helpers;
 
-using Cal2.DomainModel.Calibration.CalibrationItems;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Selbera.Comm.Devices.DPC2.EX;
-using Cal2.DomainModel.Calibration.TestData.Process.DITModuleW;
 using Selbera.Comm.Devices.DPC;
-using Cal2.DomainModel.Calibration.TestData.Process.DPCModule;
 using Cal2.Wpf.ModuleBase.Settings;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant

@@ -4,8 +4,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Metrology;
-using Cal2.DomainModel.Process;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
@@ -29,18 +27,12 @@ using Selbera.Comm.Devices.APC2.VPM;
 using Selbera.Comm.Devices.APC2.D448;
 using Selbera.Comm.Common.V2.D272;
 using Cal2.Wpf.Modules.Calibrator.UserControls;
-using Cal2.DomainModel.Notification;
-using Cal2.DomainModel.Metrology.ProcessInstrument;
 using Selbera.Comm.Common.V2.DQI;
 using Selbera.Comm.Common.V2.DMI;
 using VpcCommon = Selbera.Comm.Common.V2;
 using VpmCommon = Selbera.Comm.Common.V2.VPM;
-using Cal2.DomainModel.Basic;
 using Selbera.Comm.Common.V2.M925;
-using Cal2.DomainModel.NormLibrary;
-using Cal2.DomainModel.Common.RefAndMut;
 using Cal2.Wpf.Modules.Calibrator.ViewModels;
-using Cal2.DomainModel.DeviceRack;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {

@@ -25,9 +25,7 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Temperatures;
-using Cal2.DomainModel.Standard;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.AdditionalDevice;
 
 using PressureCB = Cal2.Wpf.Modules.TransmitterCalBase.ViewModels.Devices.PressureControl;
 using Cal2.Wpf.Modules.TransmitterCalBase.ViewModels.Devices;

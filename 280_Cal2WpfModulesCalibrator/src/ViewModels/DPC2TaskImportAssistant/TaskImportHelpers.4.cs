@@ -14,7 +14,6 @@ using Cal2.DataAccess;
 using Cal2;
 using Selbera.Comm.Devices.DPC2.Module.Group;
 using Cal2.DataAccess.Common;
-using Cal2.DomainModel.Firm;
 using Cal2.Util;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.ModuleBase.CommandHelper;

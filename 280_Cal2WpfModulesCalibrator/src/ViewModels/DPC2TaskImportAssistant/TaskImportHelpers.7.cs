@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Configuration;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.ModuleBase.ViewMoodels;
 using Selbera.IO;
@@ -18,7 +17,6 @@ using Cal2.DataAccess.DataEntity;
 using Cal2.Wpf.Business.Base.Interfaces;
 using Selbera.Comm.Devices.DPC2;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.Calibration.UncertaintyCalculation;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {

@@ -57,7 +57,6 @@ using Cal2.DataAccess;
 
 using Selbera.Comm.Core;
 
-using Cal2.DomainModel.UUTConfiguration;
 
 using Selbera.Comm.Devices;
 

@@ -16,7 +16,6 @@ using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Cal2.DomainModel.Calibration.CalibrationRecord.ProcessCalibrationRecord.FlowCalRecord;
 using Cal2.DataAccess;
 using Unit = Selbera.Domain.Unit;
 

@@ -17,7 +17,6 @@ using Selbera.Domain.Pressure;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Domain.Electrics;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Service;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Selbera.Domain.Thermology;

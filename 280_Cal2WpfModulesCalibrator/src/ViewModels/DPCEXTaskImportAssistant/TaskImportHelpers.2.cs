@@ -19,11 +19,7 @@ using Cal2.Wpf.Modules.UUT.ModuleViews.Common;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Account;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Equipment;
-using Cal2.DomainModel.Error;
-using Cal2.DomainModel.Device.TopLevelEquipment;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
@@ -36,7 +32,6 @@ using Cal2.DataAccess.ServiceServer;
 using Cal2.DataAccess.Config;
 using Cal2.MetrologyBase;
 
-using Cal2.DomainModel.Account.BaseInfo;
 using Cal2.MetrologyBase.Algorithms;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant {

@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestContent;
 using Cal2.MetrologyBase;
 using Selbera.Comm.Devices.DPCEX;
 using System;

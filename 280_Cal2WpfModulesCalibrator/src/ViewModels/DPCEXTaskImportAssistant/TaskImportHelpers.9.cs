@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.DomainModel.SourceFiles;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.Util;

@@ -19,7 +19,6 @@ using Selbera.Comm.Data.DPC;
 using Selbera.Comm.Devices.ATC.Compitable;
 using Selbera.Comm.Devices.DPC.Compitable;
 using Selbera.Comm.Data.TAU;
-using Cal2.DomainModel.Calibration.AccessResult;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.Business.Base.CalSequenceBusiness;

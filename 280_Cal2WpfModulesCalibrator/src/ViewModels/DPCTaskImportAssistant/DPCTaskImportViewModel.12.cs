@@ -7,22 +7,17 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels;
 using System;
 using System.Text;
-using Cal2.DomainModel.Calibration.CalDeviceInfo;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.DPC;
 using System.Windows;
-using Cal2.DomainModel.Calibration.Configuration;
 using System.ComponentModel.Composition;
 using Cal2.Metro;
-using Cal2.DomainModel.Security;
-using Cal2.DomainModel.Metrology;
 using Selbera.Communication.Data;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.DomainModel.Dcc;
 using Cal2.Wpf.Helpers;
 using Cal2.Util;
 using System.Windows.Threading;
@@ -30,8 +25,6 @@ using Selbera.Comm.Devices.Common;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Base;
 using Cal2.Wpf.ModuleBase;
-using Cal2.DomainModel.Calibration.Metrology;
-using Cal2.DomainModel.UUTSpec;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

@@ -1,8 +1,6 @@
 using Cal2.DataAccess;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Profiles.Electric;
-using Cal2.DomainModel.Calibration.TestData.Electric;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Datasheet;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
@@ -14,7 +13,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.TestConfiguration.UnitMapping;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Modules.LabDevices;
@@ -26,14 +24,12 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess;
 using Cal2.Device.Interfaces;
 
-using Cal2.DomainModel.UnitMapping;
 
 using Selbera.Comm.Data.DPC;
 using Selbera.Domain.Thermology;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Newtonsoft.Json;
-using Cal2.DomainModel.Calibration.UseThreshold;
 using Cal2.DomainModel.Calibration.Uncertainty;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant

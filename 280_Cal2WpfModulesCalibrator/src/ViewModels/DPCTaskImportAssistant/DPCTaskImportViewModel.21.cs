@@ -22,7 +22,6 @@ using System.Linq;
 using System.Diagnostics;
 using Cal2.Wpf.Helpers;
 using Cal2.MetrologyBase.Helpers;
-using Cal2.DomainModel.Common.Enums;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Process;

@@ -6,7 +6,6 @@ using System.Text;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.TestData.DiscreteItems;
 using Cal2.DomainModel.Calibration.TestData.Process;
 
 using Cal2.DomainModel.TestConfiguration;

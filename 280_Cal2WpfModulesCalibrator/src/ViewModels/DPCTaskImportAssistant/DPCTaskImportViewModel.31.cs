@@ -26,7 +26,6 @@ using IndustrySystem.DomainModel.MonitorChannel;
 using IndustrySystem.DomainModel.MonitorChannel.Calibration;
 using Selbera.Comm.Data.DPC;
 using Cal2.Wpf.Operation;
-using Cal2.DomainModel.TestConfiguration.ProcessSchedule;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.Base.ViewModels.Commands.ContentNavigation;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.Step1;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Assistant;
-using Cal2.DomainModel.Communication;
 using Selbera.Comm.Devices.DPC;
 using Selbera.Comm.Devices.ATC;
 using Selbera.Comm.Devices.PCB;
@@ -19,7 +18,6 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.CommonResx;
 using System.Windows.Threading;
 using Cal2.Wpf.ModuleBase.Helpers;
-using Cal2.DomainModel.TestConfiguration.Configurator;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Device;
 using Cal2.Wpf.ModuleBase.Configuration;
@@ -35,15 +33,12 @@ using Cal2.DomainModel.Calibration.UUTInfo.Temperature;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
-using Cal2.DomainModel.Calibration.TestData.Temperature;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.DPC;
-using Cal2.DomainModel.TestConfiguration.Devices;
 using Cal2.Wpf.ModuleBase.Config;
 using Cal2.Wpf.ModuleBase.Data;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.ModuleBase.Assistant.Relay;
-using Cal2.DomainModel.Calibration.Helpers;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

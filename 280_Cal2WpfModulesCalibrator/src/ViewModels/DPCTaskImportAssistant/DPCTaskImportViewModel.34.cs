@@ -1,14 +1,11 @@
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.Process;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.ProcessNew.SetPointData.Temperature;
-using Cal2.DomainModel.Calibration.SetPointData.ProcessNew.SetPointData.Temperature.Display;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.DomainModel.Calibration.Workload;
 using Cal2.DomainModel.Common;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Base.DataClass;

@@ -1,4 +1,3 @@
-using Cal2.DomainModel.UUT;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Helpers;
 using System;
@@ -45,11 +44,9 @@ using Selbera.Comm.Devices.HPC;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.Calibration.SwitchATO;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.Calibration.AutoDetect;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.StandardResult;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TemperatureCalibration.BathAutoDetect;
 using Cal2.Wpf.Modules.Calibrator.Views.TemperatureCalibration.BathAutoDetect;
 using Cal2.Wpf.UserControls;
-using Cal2.DomainModel.Calibration.USBComplistHelper;
 using Cal2.Wpf.ModuleBase.Gauge;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.DPC;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -7,7 +7,6 @@ using Cal2.Wpf.Prism;
 using Selbera.Comm.Devices.DPC;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Domain;
-using Cal2.DomainModel.Universal.UUTOper.Process;
 using System;
 using System.Collections.ObjectModel;
 using System.Text;

@@ -15,14 +15,11 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
 using Cal2.AbstractDevice;
 using Cal2.Wpf.ModuleBase.ProcessForm;
-using Cal2.DomainModel.AbstractClass;
 using Cal2.Metro.Controls;
 using Cal2.Wpf.Business.Base.DataClass;
 using System.Windows;
 using Cal2.Wpf.ModuleBase.Navigate;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Core;
-using Cal2.DomainModel.Calibration.Standard;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -35,8 +32,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.ModuleBase.TpsGridControl;
 using Cal2.MetrologyBase;
 using Selbera.Comm.Devices.PCB21;
-using Cal2.DomainModel.Standard;
-using Cal2.DomainModel.Calibration.UncertaintyInfo;
 using Cal2.DomainModel.Calibration.SetPointData;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant

@@ -1,15 +1,9 @@
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.Report;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.DBCommon;
-using Cal2.DomainModel.Equipment;
-using Cal2.DomainModel.Equipment.DODevice;
-using Cal2.DomainModel.OutputLimit;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.UUT;
 using Cal2.Materials.Common.Geometry;
 using Cal2.Materials.Common.Infomation;
 using Cal2.Metrology;

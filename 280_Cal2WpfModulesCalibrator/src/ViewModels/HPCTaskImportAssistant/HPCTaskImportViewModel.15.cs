@@ -13,26 +13,16 @@ using Selbera.Comm.Devices.HPCTask;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Audit;
-using Cal2.DomainModel.Calibration.UUTConfiguration;
-using Cal2.DomainModel.OperatorAuthorizationControl;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.UUTConfiguration;
-using Cal2.DomainModel.UUTInfo;
-using Cal2.DomainModel.UUTInfo.UUTPrincipleInfo;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Utility;
 using Selbera.Comm.Common;
 using Selbera.Domain;
-using Cal2.DomainModel.Calibration.CalibrationInfo;
 using Cal2.DomainModel.Common;
 using Cal2.MetrologyBase.UUTTypeInfo;
-using Cal2.DomainModel.Calibration.SetPointData.ManufacturerSetPoint;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.UUT;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.CustomControls;
-using Cal2.DomainModel.Calibration.UUTRegistryInfo;
-using Cal2.DomainModel.Calibration.ModuleInfo;
 using Newtonsoft.Json;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant

@@ -11,7 +11,6 @@ using Cal2.DataAccess.DataClass.Calibration;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Config;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Business.Base.Metrology;

@@ -21,7 +21,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
     using Cal2.DomainModel.Calibration.TestData;
     using Cal2.DomainModel.Calibration.TestData.Temperatures;
     using Cal2.DomainModel.TestConfiguration;
-    using Cal2.DomainModel.Temperature;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Framework;
     using Cal2.Wpf.ModuleBase.Localization;

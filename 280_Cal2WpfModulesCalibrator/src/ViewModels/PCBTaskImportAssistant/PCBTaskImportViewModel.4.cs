@@ -10,7 +10,6 @@ using Selbera.Comm.Devices.PCB.Wrapper;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using System.Collections.ObjectModel;
 using Selbera.Domain;
-using Cal2.DomainModel.Calibration.CalibrationPointResult;
 using Cal2.CalibratorBase;
 using System.Windows.Markup;
 

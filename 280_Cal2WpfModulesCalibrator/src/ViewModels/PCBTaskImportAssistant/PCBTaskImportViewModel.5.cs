@@ -17,7 +17,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.UUTConfiguration;
 
 using Selbera.Comm.Devices.PCB.Task.Serialization;
 using Selbera.Comm.Devices.PCB.Task.Serialization.DIResults;

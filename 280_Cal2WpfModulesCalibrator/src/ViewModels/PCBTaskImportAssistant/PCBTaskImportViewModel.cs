@@ -9,7 +9,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.SMDDataConvert.TaskSMDEntity;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
@@ -35,11 +34,9 @@ using Selbera.Comm.Devices.PCB.Task.Types;
 using Cal2.Metrology.Environment;
 using Cal2.DomainModel.Common;
 using Cal2.DataAccess;
-using Cal2.DomainModel.Common.Calibration;
 using Cal2.MetrologyBase;
 using System.Windows;
 using Selbera.Comm.Devices.Element;
-using Cal2.DomainModel.TestConfiguration.Equipments;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
 {

@@ -14,7 +14,6 @@ using System.Windows;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DataAccess.Config;
-using Cal2.DomainModel.User;
 using Cal2.Util;
 using Cal2.DataAccess.DataClass;
 using System.Collections.ObjectModel;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Common.Operator;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Business;

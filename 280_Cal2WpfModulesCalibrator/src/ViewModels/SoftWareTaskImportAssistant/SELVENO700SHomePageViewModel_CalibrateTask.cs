@@ -22,7 +22,6 @@ using Cal2.Wpf.ModuleBase.EmbedTools.Params;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Modules.Calibrator.CalibrateResult.Report;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.UUT;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 {

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.AssistInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
@@ -26,11 +25,7 @@ using Cal2.Wpf.Modules.LabDevices.Device;
 using Cal2.Wpf.Modules.LabDevices.Interfaces;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Selbera.Comm.Data.TAU;
-using Cal2.DomainModel.Calibration.TemperatureRecord;
-using Cal2.DomainModel.TestConfiguration.CalKitTypes;
-using Cal2.DomainModel.TestConfiguration.CalKitTypes.Process;
 using Selbera.Domain.Ircal;
-using Cal2.DomainModel.Calibration.AdjustedRecord;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 {

@@ -17,7 +17,6 @@ using Cal2.DataAccess.Config;
 using Cal2.DataAccess.TaskProgram;
 using Cal2.DataAccess.UUT;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Calibration.SetPointData.Common;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;

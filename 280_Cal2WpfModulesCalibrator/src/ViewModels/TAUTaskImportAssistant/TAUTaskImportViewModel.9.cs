@@ -19,8 +19,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
     using Selbera.Comm.Data.TAU;
     using Selbera.Comm.Devices;
     using Selbera.Comm.Devices.TAU;
-    using Cal2.DomainModel.AutoCAL;
-    using Cal2.DomainModel.AUTOCAL;
     using Cal2.DomainModel;
     using Cal2.DomainModel.Calibration;
     using Cal2.Wpf.Business.Base;

@@ -17,7 +17,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
     using System;
     using System.Collections.ObjectModel;
     using Selbera.Comm.Data.TAU;
-    using Cal2.DomainModel.UUT;
 
     /// <summary>
     /// Dialog model for choosing application types and query filters for a TAU task import; OK

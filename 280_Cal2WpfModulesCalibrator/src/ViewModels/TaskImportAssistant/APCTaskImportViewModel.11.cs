@@ -1,7 +1,6 @@
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.ArchiveCenterResult;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;

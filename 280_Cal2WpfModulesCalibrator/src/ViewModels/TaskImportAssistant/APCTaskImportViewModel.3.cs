@@ -6,9 +6,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
     using Cal2.DomainModel.Calibration.CalibrationPoint;
     using Cal2.DomainModel.Calibration.TestData;
     using Cal2.DomainModel.Common;
-    using Cal2.DomainModel.Enumeration;
-    using Cal2.DomainModel.TestScheme;
-    using Cal2.DomainModel.UUT;
     using Cal2.MetrologyBase;
     using Cal2.MetrologyBase.DailyVerification;
     using Cal2.MetrologyBase.TaskEvent;

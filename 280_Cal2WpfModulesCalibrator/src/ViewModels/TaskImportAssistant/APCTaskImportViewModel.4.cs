@@ -16,7 +16,6 @@ using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess;
-using Cal2.DomainModel.SyncSetting;
 using Selbera.Comm.Data.Common;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant

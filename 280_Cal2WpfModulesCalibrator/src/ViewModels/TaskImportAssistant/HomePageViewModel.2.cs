@@ -11,7 +11,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.Uncertainty;
-using Cal2.DomainModel.Job;
 using Cal2.Core;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Logging;

@@ -1,6 +1,5 @@
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
-    using Cal2.DomainModel.Calibration.Task;
     using Cal2.DomainModel.Calibration.TestData;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.Util;

@@ -16,9 +16,6 @@ using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Device;
-using Cal2.DomainModel.Device.Dut;
-using Cal2.DomainModel.Dongle;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Controls.Extensions;
@@ -43,7 +40,6 @@ using Cal2.Windows.Mvvm;
 using Selbera.Comm.Common.Devices;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Modules.BaseData.Screens.StandardManage;
-using Cal2.DomainModel.Standards;
 using Cal2.Dongles.Client.Interfaces.Data.Query;
 
 

@@ -22,7 +22,6 @@ using Cal2.Presenter;
 using Cal2.Presenter.ViewModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.FlowChart;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TestSolutions;

@@ -18,7 +18,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.Calibration;
 using Cal2.Device.Base.Multimeters;
-using Cal2.DomainModel.Thermology;
 using Selbera.ACal.Dto;
 using Selbera.Comm.Common;
 using Cal2.Wpf.Modules.DataProgramBase;

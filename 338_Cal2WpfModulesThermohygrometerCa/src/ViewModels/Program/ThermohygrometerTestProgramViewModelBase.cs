@@ -28,7 +28,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.Profiles.Thermometer;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.DomainModel;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base;

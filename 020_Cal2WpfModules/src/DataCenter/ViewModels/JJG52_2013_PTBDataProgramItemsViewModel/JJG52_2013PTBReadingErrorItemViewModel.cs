@@ -20,7 +20,6 @@ using Cal2.Core;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Wpf.Modules.DataCenter.Controls;
-using Cal2.DomainModel.Calibration.Devices;
 using Cal2.Wpf.Modules.DataCenter.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Standard;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Modules.DataCenter.DataStruct;

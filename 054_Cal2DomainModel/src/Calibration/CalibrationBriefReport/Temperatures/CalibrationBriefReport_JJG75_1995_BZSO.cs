@@ -1,8 +1,6 @@
 using System;
-using Cal2.DomainModel.Calibration.TestResult;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.UUTCollection;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 namespace Cal2.DomainModel.Calibration.CalibrationBriefReport.Temperatures

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Cal2.DomainModel.Calibration.Devices;
-using Cal2.DomainModel.Calibration.Manual;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;

@@ -1,5 +1,4 @@
 using Cal2.Core.Interfaces;
-using Cal2.DomainModel.Calibration.Configuration.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows.Mvvm;

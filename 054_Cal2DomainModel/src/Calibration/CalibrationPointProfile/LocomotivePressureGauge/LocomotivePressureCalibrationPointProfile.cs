@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.MetroCategory;
 using Cal2.Util;
 
 namespace Cal2.DomainModel.Calibration.CalibrationPointProfile.LocomotivePressureGauge

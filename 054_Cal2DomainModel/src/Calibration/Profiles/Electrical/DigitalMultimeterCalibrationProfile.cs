@@ -1,7 +1,6 @@
 using System;
 using Cal2.DomainModel.Multimeter;
 using Cal2.Metro;
-using Cal2.DomainModel.TestConfiguration.Extended;
 
 namespace Cal2.DomainModel.Calibration.Profiles.Electrical
 {

@@ -1,9 +1,6 @@
-using Cal2.DomainModel.CalibrationPoint;
-using Cal2.DomainModel.Components;
 using Cal2.MetrologyBase;
 using System;
 using Cal2.Metro;
-using Cal2.DomainModel.TestConfiguration.Extended;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 

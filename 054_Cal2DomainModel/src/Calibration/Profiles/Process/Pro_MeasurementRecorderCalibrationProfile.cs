@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
 using Cal2.Device.Interfaces;
 using Cal2.Comm;
 using Cal2.Core.Services;
-using Cal2.DomainModel.Resources;
 using Cal2.Wpf.ResourceService;
 using Cal2.Util;
 

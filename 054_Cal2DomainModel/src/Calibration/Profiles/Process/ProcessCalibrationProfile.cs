@@ -5,11 +5,9 @@ using System.Linq;
 using System.Text;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestConfiguration.Modules;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
-using Cal2.DomainModel.Standard.UUT;
 using Cal2.Wpf.ModuleBase.Configuration;
 
 namespace Cal2.DomainModel.Calibration.Profiles.Process

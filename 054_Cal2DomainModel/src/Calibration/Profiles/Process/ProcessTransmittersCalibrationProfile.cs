@@ -1,5 +1,4 @@
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;

@@ -8,8 +8,6 @@ using Cal2.DomainModel.TestConfiguration.FieldModelConfig;
 using Cal2.DomainModel.Calibration.Profiles.SpaceTemperatureField;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.SetPointData.StandardSensor;
-using Cal2.DomainModel.Sensor;
 using Cal2.Windows.Mvvm;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.SetPointData;

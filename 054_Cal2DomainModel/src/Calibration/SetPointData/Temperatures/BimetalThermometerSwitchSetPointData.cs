@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.ReferenceStandard;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;

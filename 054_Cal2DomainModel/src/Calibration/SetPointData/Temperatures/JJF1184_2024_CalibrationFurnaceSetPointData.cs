@@ -1,5 +1,4 @@
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.MetrologyCin;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.Calibration.TestData;

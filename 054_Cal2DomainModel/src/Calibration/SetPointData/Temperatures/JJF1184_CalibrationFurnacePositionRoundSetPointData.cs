@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.TestPoint;
 using Cal2.Util;
 using Selbera.Domain.Thermology;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.TestPoint;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;

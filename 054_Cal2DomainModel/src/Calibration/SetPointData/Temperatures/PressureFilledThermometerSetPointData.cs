@@ -6,16 +6,11 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.Domain.Thermology;
-using Cal2.DomainModel.MCCCollection;
-using Cal2.DomainModel.Calibration.CalibrationData.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using System.Xml.Serialization;
-using Cal2.DomainModel.Calibration.DataCollection;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.Util;
-using Cal2.DomainModel.Stages;
-using Cal2.DomainModel.Server;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 

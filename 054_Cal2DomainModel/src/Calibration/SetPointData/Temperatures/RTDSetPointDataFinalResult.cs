@@ -1,7 +1,6 @@
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.CalibrationPoint.Temperatures;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using Cal2.DomainModel.Calibration.Resources;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.MetrologyBase.Temperatures;

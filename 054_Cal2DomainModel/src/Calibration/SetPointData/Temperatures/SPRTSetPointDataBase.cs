@@ -10,11 +10,8 @@ using Cal2.MetrologyBase;
 using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain.Electricity;
-using Cal2.DomainModel.Calibration.List;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.Accuracy;
-using Cal2.DomainModel.Calibration.Mode.Setting;
-using Cal2.DomainModel.Calibration.Mode.Setting.Temperatures;
 using Cal2.DomainModel.Temperatures;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 

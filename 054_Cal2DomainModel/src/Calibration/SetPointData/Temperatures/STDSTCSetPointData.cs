@@ -8,7 +8,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Metrology;
-using Cal2.DomainModel.Calibration.DataCollection;
 using System.Xml.Serialization;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Selbera.Domain.Thermology;

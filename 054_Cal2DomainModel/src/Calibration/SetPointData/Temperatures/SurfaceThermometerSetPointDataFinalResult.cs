@@ -6,11 +6,9 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain.Thermology;
 using Cal2.Util;
-using Cal2.DomainModel.Calibration.DataCollection;
 using Cal2.Device.Interfaces;
 using Selbera.Comm.VICP;
 using System.Xml.Serialization;
-using Cal2.DomainModel.Calibration.CalibrationTask;
 using Cal2.MultiReferenceElectricMeter;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures

@@ -1,7 +1,6 @@
 using System;
 
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.CalibrationUnit;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.Util;

@@ -4,12 +4,10 @@ using System.Linq;
 using System.Text;
 
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.CalibrationUnit;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.UnitProfile.Temperatures;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;

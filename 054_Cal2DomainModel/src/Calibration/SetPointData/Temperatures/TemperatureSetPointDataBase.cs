@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.ToleranceAndRange;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.MetrologyBase.Temperatures;

@@ -3,7 +3,6 @@ using System.Linq;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
-using Cal2.DomainModel.Calibration.ToleranceAndRange;
 using Cal2.MetrologyBase.Temperatures;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures

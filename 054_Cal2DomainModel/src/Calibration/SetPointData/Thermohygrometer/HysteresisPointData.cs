@@ -5,7 +5,6 @@ using Cal2.Core.Interfaces;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.Tolerance;
 using Cal2.MetrologyBase;
 using Cal2.Windows.Mvvm;
 

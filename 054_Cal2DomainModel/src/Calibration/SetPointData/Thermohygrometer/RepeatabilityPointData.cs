@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.Tolerance;
 using Cal2.MetrologyBase;
 using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;

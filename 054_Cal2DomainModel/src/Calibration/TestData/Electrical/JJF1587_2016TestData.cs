@@ -12,7 +12,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Electrical;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Electrical;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.UUTInfo.Electrical;
 using Cal2.DomainModel.Multimeter;
 using Cal2.MetrologyBase;
 using Cal2.Util;

@@ -2,11 +2,9 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
 {
     using Cal2.Core.Services;
     using Cal2.DomainModel.Calibration.CalibrationPoint;
-    using Cal2.DomainModel.Calibration.Points;
     using Cal2.DomainModel.Calibration.Profiles;
     using Cal2.DomainModel.Calibration.SetPointData;
     using Cal2.DomainModel.Calibration.SetPointData.PressureRegulatorWithFlowmeter;
-    using Cal2.DomainModel.Calibration.SetPointData.PressureRegulatorWithFlowmeter.TappedChangesMethod;
     using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
     using Cal2.DomainModel.Calibration.UUTInfo;
     using Cal2.DomainModel.TestConfiguration;

@@ -13,8 +13,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.CalibrationValue;
-using Cal2.DomainModel.Common.Helper;
 using System.Windows.Data;
 using Cal2Chart.Helper;
 

@@ -15,8 +15,6 @@ using Cal2.Core.Services;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.TestDevices.MultifunctionCalibrators;
-using Cal2.DomainModel.Common.Resx;
 using Cal2.MetrologyBase;
 using System.Collections.ObjectModel;
 

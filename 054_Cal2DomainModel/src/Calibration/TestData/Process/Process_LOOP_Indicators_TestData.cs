@@ -16,7 +16,6 @@ using Cal2Chart.Helper;
 using Cal2.Core.Services;
 using CalibrationItem = Cal2.DomainModel.TestConfiguration.CalibrationItem;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.DomainModel.Calibration.SetPoints;
 
 namespace Cal2.DomainModel.Calibration.TestData.Process
 {

@@ -18,8 +18,6 @@ using Cal2.Util;
 using Cal2Chart.Helper;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestConfiguration.UUTProfile;
-using Cal2.DomainModel.TestConfiguration.UUTProfile.Process;
 
 
 namespace Cal2.DomainModel.Calibration.TestData.Process

@@ -1,7 +1,5 @@
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.DomainModel.ImplicitCache;
-using Cal2.DomainModel.BaseStability;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;

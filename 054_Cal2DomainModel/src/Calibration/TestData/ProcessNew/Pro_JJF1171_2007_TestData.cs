@@ -18,22 +18,14 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2Chart.Helper;
 using Cal2.Core.Services;
 using Cal2.Wpf.ModuleBase.UIInterfaces;
-using Cal2.DomainModel.Common.DbHelper;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using System.Windows.Documents;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.TDAP.Profiles;
-using Cal2.DomainModel.TDAP.Profiles.TDAP;
-using Cal2.DomainModel.Calibration.TestData.Common;
 using TDAP;
 using System.ComponentModel.Composition;
-using Cal2.DomainModel.Calibration.Property;
 using TDAP.Interfaces;
 using Selbera.Drivers.DriverInstaller;
-using Cal2.DomainModel.TDAP.Profiles.TDAP.SetPointData;
 using Cal2.Dongles.Client.Interfaces;
-using Cal2.DomainModel.Calibration.StandardValue;
-using Cal2.DomainModel.StandardValueManagement;
 
 namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
 {

@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.SetPointData.ProcessNew.SetPointData.Temperat
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.DomainModel.SystemConfiguration;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;

@@ -8,7 +8,6 @@ using Cal2.Core.Services;
 using Cal2.Util;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Cal2.DomainModel.Calibration.SetPointData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;

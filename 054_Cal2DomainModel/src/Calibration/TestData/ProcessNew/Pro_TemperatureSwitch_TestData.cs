@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Common.MDM.ProcessMDM;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using System.Windows.Data;

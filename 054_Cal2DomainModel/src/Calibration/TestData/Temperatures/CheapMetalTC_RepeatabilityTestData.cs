@@ -1,15 +1,11 @@
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Electrical;
-using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Humidities;
-using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Pressures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures.Repeatability;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Uncertainty.MeasurementResults;
-using Cal2.DomainModel.Uncertainty.Mesurements;
 using Cal2.DomainModel.Uncertainty.Models;
 using System;
 using System.Collections.ObjectModel;

@@ -6,7 +6,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Uncertainty.BudgetTables;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.MetrologyBase;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.DomainModel.Calibration.SetupItem;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;

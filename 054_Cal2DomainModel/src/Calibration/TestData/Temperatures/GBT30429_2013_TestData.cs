@@ -10,8 +10,6 @@ using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Comparator;
-using Cal2.DomainModel.DigitalFilter;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;

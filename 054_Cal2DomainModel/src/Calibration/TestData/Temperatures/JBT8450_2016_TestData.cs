@@ -19,11 +19,8 @@ using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 
-using Cal2.DomainModel.Common.Uncertainty;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
-using Cal2.DomainModel.ModuleConfiguration;
-using Cal2.DomainModel.ModuleConfiguration.Uncertainty.Temperature;
 
 using Cal2.DomainModel.Calibration.TestData;
 using Unit = Selbera.Domain.Unit;

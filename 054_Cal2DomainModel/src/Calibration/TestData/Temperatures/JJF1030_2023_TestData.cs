@@ -9,9 +9,7 @@ using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem.Temperatures.ThermostaticBath;
-using Cal2.DomainModel.Calibration.TestItem.TestResultItem.Temperatures.Thermometer;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Environment;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
@@ -19,10 +17,8 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase.Temperatures;
 using System.ComponentModel.Composition;
 using Cal2.MetrologyBase.Temperatures.Conversions;
-using Cal2.DomainModel.Calibration.Records.Temperatures;
 using Newtonsoft.Json;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.DomainModel.TestConfiguration.ReferenceDeviceConfigureManager.ReferenceDeviceCapabilityItem;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

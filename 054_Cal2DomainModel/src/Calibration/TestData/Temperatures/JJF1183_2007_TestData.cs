@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
-using Cal2.DomainModel.Uncertainty.Components.EquipmentData;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -17,7 +17,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.DUTInfo;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
 using Unit = Selbera.Domain.Unit;

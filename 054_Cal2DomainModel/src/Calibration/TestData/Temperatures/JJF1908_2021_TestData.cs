@@ -13,8 +13,6 @@ using Cal2.MetrologyBase;
 using System;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.TestItem;
-using Cal2.DomainModel.Collections;
-using Cal2.DomainModel.Calibration.UUTInfo.Noise;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;

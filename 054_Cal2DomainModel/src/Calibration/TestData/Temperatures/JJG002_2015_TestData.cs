@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.TestConfiguration.CalibrationItemPersist;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.Interfaces;
 using Cal2.Interfaces.Common;

@@ -20,16 +20,12 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.TestItem.TestMethod.Temperature;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Uncertainty.Budgets;
 using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
-using Cal2.DomainModel.Uncertainty.Components.VariationUncertaintyData;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
-using Cal2.DomainModel.Uncertainty.Components.ReadingDigitalData;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures {

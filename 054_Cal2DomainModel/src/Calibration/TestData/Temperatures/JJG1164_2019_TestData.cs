@@ -18,7 +18,6 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain;
 using System.Text;
-using Cal2.DomainModel.Calibration.Resolution;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures

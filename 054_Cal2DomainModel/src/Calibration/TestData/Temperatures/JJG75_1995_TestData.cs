@@ -23,7 +23,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.ExpressionCal;
 using Selbera.Comm.Common.Extentions;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.Profiles.Temperature.OldCustomProfiles;
 using Cal2.DomainModel.Uncertainty;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using Cal2.DomainModel.Calibration.RemindItem;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures.Uncertainty;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;

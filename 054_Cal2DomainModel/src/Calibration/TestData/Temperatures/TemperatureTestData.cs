@@ -20,7 +20,6 @@ using Cal2.MetrologyBase.Accuracy;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Core.Services;
 using Cal2.Core.Extensions;
-using Cal2.DomainModel.Services.UUT;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.Domain.Electricity;
 using Cal2.DomainModel.TestConfiguration;

@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.JJF1076_2020;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.State;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Localization;

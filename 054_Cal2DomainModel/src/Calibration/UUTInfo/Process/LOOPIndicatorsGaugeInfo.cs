@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using Cal2.DomainModel.Calibration.TestPoints;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.TestSpecs;
 using Cal2.MetrologyBase;
 using Cal2.Resources;
 using Cal2.Windows.Interfaces;

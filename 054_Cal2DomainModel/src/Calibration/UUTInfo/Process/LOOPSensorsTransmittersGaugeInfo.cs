@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Cal2.DomainModel.Calibration.TestPoints;
 using Cal2.MetrologyBase;
 using Cal2.Resources;
 using Cal2.Windows.Interfaces;

@@ -11,11 +11,8 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Logging;
 using System.Diagnostics;
 using Cal2.Wpf.ViewResources;
-using Cal2.DomainModel.TestSpecs;
 using Cal2.MetrologyBase;
 using Selbera.Platform;
-using Cal2.DomainModel.Calibration.TestPoints;
-using Cal2.DomainModel.Calibration.TestPoints.Process;
 using Cal2.Wpf.ModuleBase.Configuration;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process

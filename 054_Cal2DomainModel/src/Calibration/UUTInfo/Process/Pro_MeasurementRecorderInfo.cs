@@ -9,7 +9,6 @@ using System;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.TestConfiguration;
 using System.Linq;
-using Cal2.DomainModel.Configuration;
 using Cal2.MetrologyBase.Business.Test.Process;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process

@@ -11,14 +11,10 @@ using System.Windows;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
 using Selbera.Domain.Pressure;
-using Cal2.DomainModel.Configuration;
 using Cal2.MetrologyBase.Business.Test.Process;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.Temperatures;
-using Cal2.DomainModel.Pressures;
-using Cal2.DomainModel.Temperatures.Thermometer;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
-using Cal2.DomainModel.Calibration.Model;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process

@@ -1,7 +1,5 @@
 using System;
-using Cal2.DomainModel.TestSpecs;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.Calibration.TestPoints;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.Wpf.ModuleBase.Strings;
 using Cal2.Wpf.ModuleBase.Constants;

@@ -1,5 +1,4 @@
 using Cal2.Device.Base;
-using Cal2.DomainModel.Configuration;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Pressures;
 using Cal2.Wpf.ModuleBase.Configuration;

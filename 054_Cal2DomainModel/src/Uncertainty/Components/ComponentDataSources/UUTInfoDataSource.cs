@@ -1,19 +1,14 @@
 using System;
 using System.Collections.Generic;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.UncertaintyLab;
 using Cal2.Sys.Util.Common;
 using Cal2.DomainModel.Uncertainty;
 using System.Windows;
 using Cal2.Sys.Util;
-using Cal2.DomainModel.CalibrationLab;
 using Cal2.DataBaseLab;
 using Cal2.MetrologyLab.AreaResource;
 using Cal2.DataBaseAccess;
-using Cal2.DomainModel.ReportLab;
-using Cal2.DomainModel.TDAP;
 using Cal2.Wpf.WpfView.TDAP.Util;
-using Cal2.DomainModel.TDAP.Abilities;
 
 namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
 {

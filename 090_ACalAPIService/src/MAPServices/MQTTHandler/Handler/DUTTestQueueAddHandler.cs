@@ -6,8 +6,6 @@ using ACalAPIService.Services;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.MetrologyMgt;
-using Cal2.DomainModel.ProcessMgt;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Newtonsoft.Json;

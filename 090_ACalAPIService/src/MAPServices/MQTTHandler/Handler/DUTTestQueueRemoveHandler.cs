@@ -8,7 +8,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.DataClass.DUTControl;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Enums;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -4,7 +4,6 @@ using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.HART;
 using Cal2.Wpf.ModuleBase.Configuration;
 
 namespace ACalAPIService.DtoConverters.Instruments.Pressures {

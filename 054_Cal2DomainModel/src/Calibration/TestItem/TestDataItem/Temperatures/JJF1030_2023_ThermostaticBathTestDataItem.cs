@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem.Temperatures.ThermostaticBath;
-using Cal2.DomainModel.Calibration.TestItem.ToleranceExpression;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Common;
 using Cal2.MetrologyBase;

@@ -6,7 +6,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
-using Cal2.DomainModel.CalibratorInstallController;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Localization;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 
-using Cal2.DomainModel.Calibration.Instrument;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;

@@ -1,5 +1,4 @@
 using System;
-using Cal2.DomainModel.Calibration.Instrument;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;

@@ -7,8 +7,6 @@ using Cal2.MetrologyBase;
 using System.Text;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Cal2.DomainModel.Calibration.TestItem.GuideController;
-using Cal2.DomainModel.CalibratorInstallController;
 using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures

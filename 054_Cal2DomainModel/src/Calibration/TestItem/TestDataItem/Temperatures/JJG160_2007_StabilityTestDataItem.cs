@@ -1,6 +1,4 @@
 using System;
-using Cal2.DomainModel.Calibration.SetBasePointData.Temperatures;
-using Cal2.DomainModel.Calibration.SetBasePointData.Temperatures.TemperatureSwitch;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;

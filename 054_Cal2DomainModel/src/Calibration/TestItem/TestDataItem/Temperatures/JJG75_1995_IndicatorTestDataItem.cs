@@ -2,8 +2,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem.Temperatures.STDSTC;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Factory.TestStep.STDSTC;
-using Cal2.DomainModel.Util;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.MetrologyBase.Temperatures;

@@ -3,8 +3,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
-using Cal2.DomainModel.Calibration.TestItem.TestResultItem.Temperatures;
-using Cal2.DomainModel.Specification;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.Util;

@@ -1,10 +1,8 @@
 using System;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.CalibrationPoint.Thermohygrometer;
 using Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Base;
-using Cal2.DomainModel.Calibration.TestItem.TestResultItem.Temperatures;
 using Cal2.MetrologyBase.Attributes;
 using Cal2.MetrologyBase.Modules;
 using Cal2.MetrologyBase.Temperatures;

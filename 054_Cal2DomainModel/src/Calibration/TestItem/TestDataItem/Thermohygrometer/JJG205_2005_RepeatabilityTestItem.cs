@@ -1,5 +1,4 @@
 using System;
-using Cal2.DomainModel.Calibration.CalibrationPoint.Thermohygrometer;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer;
 using Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer;
 using Cal2.DomainModel.Calibration.TestData;

@@ -1,7 +1,6 @@
 using Cal2.DataAccess.DataClass;
 using Cal2.Datas;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Certificates;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business;

@@ -10,7 +10,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using System.Windows;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
-using Cal2.DomainModel.CalibrationArchives.TemperatureArchive;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase
 {

@@ -8,7 +8,6 @@ using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.TestConfiguration.Temperature;
 using Cal2.Windows.Mvvm;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase

@@ -31,7 +31,6 @@ using Cal2.DataAccess.Config.File;
 using Cal2.Device.Interfaces.Extends;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Metrology;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;

@@ -4,8 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Linq.Expressions;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.GroupData;
-using Cal2.DomainModel.Calibration.GroupData.Process;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Process;

@@ -13,10 +13,8 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Thermohygrometer;
-using Cal2.DomainModel.Calibration.TestResults;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.SetPointData.Base;
 using Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer;
 
 namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Base

@@ -12,7 +12,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Thermohygrometer;
-using Cal2.DomainModel.Calibration.TestResults;
 using Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

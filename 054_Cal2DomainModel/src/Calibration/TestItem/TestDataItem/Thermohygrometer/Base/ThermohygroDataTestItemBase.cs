@@ -6,7 +6,6 @@ using System.Linq;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer;
 using Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer;
-using Cal2.DomainModel.Calibration.SetPoints.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;

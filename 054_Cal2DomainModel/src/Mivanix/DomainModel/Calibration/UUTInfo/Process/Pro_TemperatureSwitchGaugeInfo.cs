@@ -8,7 +8,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Domain.Pressures;
 using Cal2.Wpf.ModuleBase;
-using Cal2.DomainModel.Pressures;
 using Cal2.DomainModel.Temperatures;
 using Selbera.Domain.Thermology;
 using Selbera.ExpressionCal;

@@ -13,13 +13,10 @@ using Cal2.DataAccess;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.DomainModel.Calibration.CalibrationRecord;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.CalibrationMeasureData.ProcessInstrumentAccuracyData;
 using Cal2.Wpf.Business.Base.Instrument;
 using Cal2.DomainModel.Calibration.CalibrationPointProfile;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
-using Cal2.DomainModel.Calibration.UUTInfo.BaseInfo;
 using Cal2.MetrologyBase;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels

@@ -11,8 +11,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.TestConfiguration.TestStep;
-using Cal2.DomainModel.TestItem;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.Util;
@@ -26,8 +24,6 @@ using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.DomainModel.TestConfiguration.Business;
-using Cal2.DomainModel.TestConfiguration.ExceptionHandle;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 {

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Cal2.Core.Services;
 using Cal2.DataAccess.Config;
-using Cal2.DomainModel.Application;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;

@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 
 using Cal2.DomainModel;
-using Cal2.DomainModel.Calibration.Job;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;

@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Threading;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Application;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;

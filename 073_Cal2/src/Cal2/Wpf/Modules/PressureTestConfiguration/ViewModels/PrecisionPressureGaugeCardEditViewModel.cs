@@ -6,10 +6,8 @@ using System.Linq;
 using System.Text;
 
 using Cal2.DomainModel;
-using Cal2.DomainModel.BaseData;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Metrology;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;

@@ -1,5 +1,4 @@
 using Cal2.DomainModel;
-using Cal2.DomainModel.BaseData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.ModuleBase;

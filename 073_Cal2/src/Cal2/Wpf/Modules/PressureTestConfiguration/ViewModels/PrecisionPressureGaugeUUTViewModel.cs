@@ -7,7 +7,6 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
-using Cal2.DomainModel.BaseData;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 {

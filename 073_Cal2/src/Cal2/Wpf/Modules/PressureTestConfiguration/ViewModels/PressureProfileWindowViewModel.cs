@@ -8,7 +8,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.TestConfiguration.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views.ProfileWindowPages;

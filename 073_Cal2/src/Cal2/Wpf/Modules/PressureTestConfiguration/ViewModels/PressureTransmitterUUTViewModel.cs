@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
 using Cal2.Device.Interfaces;
-using Cal2.DomainModel.Application;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;

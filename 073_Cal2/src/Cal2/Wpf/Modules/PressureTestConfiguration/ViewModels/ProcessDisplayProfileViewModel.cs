@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DataAccess;
-using Cal2.DomainModel.Calibration.UUTInfo.BaseInfo;
 using Cal2.MetrologyBase;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels

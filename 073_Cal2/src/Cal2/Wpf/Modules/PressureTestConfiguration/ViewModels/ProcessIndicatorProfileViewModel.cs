@@ -1,8 +1,6 @@
 using System.Windows;
 using Cal2.DomainModel.Calibration.CalibrationPointProfile;
-using Cal2.DomainModel.Calibration.Points.Process;
 using Cal2.Windows.Interfaces;
-using Cal2.DomainModel.Calibration.Profiles.DataPointAdjustment;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DataAccess;
 using Cal2.DomainModel;
@@ -25,8 +23,6 @@ using Cal2.Core.Extensions;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.Calibration.Points.ProcessNew;
-using Cal2.DomainModel.Calibration.Points.ProcessNew.Base;
 using Cal2.Wpf.ModuleBase.Converter;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels

@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.UUTInfo;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -7,10 +7,8 @@ using Cal2.DataAccess;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.DomainModel.Calibration.UUTInfo.BaseInfo;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.CalibrationRecord;
 using Cal2.Util;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels

@@ -3,7 +3,6 @@ using Cal2.Windows.Mvvm;
 using System.ComponentModel.Composition;
 using System.Security.Permissions;
 using Cal2.DataAccess;
-using Cal2.DomainModel.ExternalResources;
 using Cal2.DomainModel;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels

@@ -5,7 +5,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel;
 using Cal2.DataAccess.DataClass;
-using Cal2.DomainModel.TestConfiguration.Devices;
 using Cal2.MetrologyBase;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels

@@ -5,7 +5,6 @@ using Cal2.Wpf.Modules.PressureTestConfiguration.UI.Event;
 using System.Windows;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.EquipmentInfo;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Common;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views

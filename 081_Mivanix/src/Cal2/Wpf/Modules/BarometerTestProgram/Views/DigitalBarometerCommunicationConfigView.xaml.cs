@@ -9,8 +9,6 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.Views
     using Cal2.UserPlugin;
     using Cal2.Metro.Controls;
     using Cal2.Windows.UI;
-    using Cal2.DomainModel.Common.Interfaces;
-    using Cal2.DomainModel.CAL.DataCenter;
     using Cal2.Util;
     using Cal2.Wpf.Modules.ViewModels.TestProgram;
     using Cal2.Wpf.Modules.DataProgramBase.ViewModels;

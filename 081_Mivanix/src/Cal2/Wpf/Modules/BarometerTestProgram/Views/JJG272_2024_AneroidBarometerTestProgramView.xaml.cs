@@ -11,14 +11,8 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.Views
     using Cal2.Metro.Controls;
 
     using Cal2.DomainModel.Common;
-    using Cal2.DomainModel.Calibration.TestInterfaces;
     using Cal2.DomainModel.Calibration.SetPointData;
-    using Cal2.DomainModel.Calibration.Test;
-    using Cal2.DomainModel.Common.Consts;
-    using Cal2.DomainModel.CAL.DataCenter;
-    using Cal2.DomainModel.CAL.BaseData;
     using Cal2.Wpf.ModuleBase;
-    using Cal2.DomainModel.Calibration.TestPoint;
     using Cal2.DomainModel.Calibration;
     using Cal2.Windows.UI;
     using Cal2.Wpf.Modules.BarometerTestProgram.ViewModels;

@@ -27,7 +27,6 @@ using Selbera.IO.USB;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Commander.ConST;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Configuration;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel;

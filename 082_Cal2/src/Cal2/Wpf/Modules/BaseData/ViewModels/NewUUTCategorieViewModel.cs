@@ -8,7 +8,6 @@ using System;
 using System.Text;
 using System.Windows;
 using ServiceProxies = Cal2.ServiceRef;
-using Cal2.DomainModel.Terminology;
 
 namespace Cal2.Wpf.Modules.BaseData.ViewModels
 {

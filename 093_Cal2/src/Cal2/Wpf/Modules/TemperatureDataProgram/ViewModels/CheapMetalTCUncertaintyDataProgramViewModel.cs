@@ -19,10 +19,7 @@ using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.DomainModel.Calibration.SetPointSummaryData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.ProductInfo;
-using Cal2.DomainModel.Enums;
 using Cal2.Wpf.Business.Base;
 
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels

@@ -7,11 +7,8 @@ using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Enum;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.DomainModel.Calibration.TestProperty;
-using Cal2.DomainModel.Calibration.TestProperty.Temperatures;
  
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;

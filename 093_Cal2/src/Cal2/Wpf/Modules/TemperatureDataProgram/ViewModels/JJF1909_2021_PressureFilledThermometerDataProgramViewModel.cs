@@ -1,6 +1,5 @@
 using Cal2.Core;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Searching;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;

@@ -11,7 +11,6 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.DomainModel.Calibration.TestData.Temperatures;
     using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
     using Cal2.DomainModel.Calibration.UUTInfo;
-    using Cal2.DomainModel.Standard;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.MetrologyBase;
     using Cal2.Util;

@@ -4,7 +4,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.TestItem;
-using Cal2.DomainModel.Metrologies;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using System;

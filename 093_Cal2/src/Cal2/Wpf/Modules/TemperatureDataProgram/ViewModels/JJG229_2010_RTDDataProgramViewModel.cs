@@ -7,8 +7,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.ErrorBudget.PaperDataOfErrorBudget;
-using Cal2.DomainModel.Calibration.Insulation;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;

@@ -7,17 +7,12 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using System.Collections.ObjectModel;
     using System.ComponentModel.Composition;
     using System.Linq;
-    using Cal2.DomainModel.Calibration.Device;
     using Cal2.DomainModel.Calibration.SetPointData;
     using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
     using Cal2.DomainModel.Calibration.TestData;
     using Cal2.DomainModel.Calibration.TestData.Temperatures;
-    using Cal2.DomainModel.Calibration.TestItem.Others;
-    using Cal2.DomainModel.Calibration.TestItem.TestCondition.Temperatures;
     using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
     using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
-    using Cal2.DomainModel.Calibration.TestItem.TestResult.Temperatures;
-    using Cal2.DomainModel.Calibration.UUT;
     using Cal2.DomainModel.Calibration.UUTInfo;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.Wpf.Business.Advanced;
@@ -25,10 +20,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Windows.Mvvm;
     using Cal2.Wpf.Modules.Temperature.ViewModels;
-    using Cal2.DomainModel.Calibration.MeasurementData.Temperatures;
-    using Cal2.DomainModel.Calibration.MeasurementData;
     using Cal2.DomainModel.Calibration;
-    using Cal2.DomainModel.TestConfiguration.Temperatures;
     using Cal2.Device.Base;
     using Cal2.DomainModel;
     using Cal2.Wpf.Modules.LabDevices.TemperatureLabDevices.ViewModels;

@@ -19,7 +19,6 @@ using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
 using Cal2.Wpf.Business.Advanced.Temperatures;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.DomainModel.Calibration.SetPointData.Base;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ItemSummaryViewModel;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.DataMain;
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views

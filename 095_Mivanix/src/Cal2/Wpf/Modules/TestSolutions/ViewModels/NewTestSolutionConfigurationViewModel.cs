@@ -16,7 +16,6 @@ using Cal2.DataAccess.Config;
 using Cal2.DataAccess.Configurations;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Devices;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.ViewModels;

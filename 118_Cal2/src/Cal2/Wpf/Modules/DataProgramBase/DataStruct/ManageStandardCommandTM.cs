@@ -1,6 +1,5 @@
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.TestData.Masss;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;

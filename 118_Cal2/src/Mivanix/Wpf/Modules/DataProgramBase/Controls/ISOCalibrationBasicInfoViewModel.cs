@@ -4,17 +4,13 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Equipment;
-using Cal2.DomainModel.Metrology;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
 using Cal2.MetrologyBase.VariableConstants.Enums;
-using Cal2.DomainModel.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.DomainModel.TestConfiguration.Profiles;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.Controls
 {

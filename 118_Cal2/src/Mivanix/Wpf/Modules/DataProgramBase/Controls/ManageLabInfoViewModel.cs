@@ -11,7 +11,6 @@ using Cal2.Core.Services;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.DomainModel.SystemManager;
 using Cal2.Dongles.Client.Interfaces;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.Controls

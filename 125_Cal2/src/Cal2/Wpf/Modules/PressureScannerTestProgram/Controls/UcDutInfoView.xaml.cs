@@ -1,7 +1,6 @@
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Windows;
-using Cal2.DomainModel.TestResult;
 
 namespace Cal2.Wpf.Modules.PressureScannerTestProgram.Controls
 {

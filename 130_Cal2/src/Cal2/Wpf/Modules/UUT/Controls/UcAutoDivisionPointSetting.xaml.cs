@@ -9,7 +9,6 @@ using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Config;
 using Microsoft.Win32;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;

@@ -15,16 +15,13 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
     using Cal2.DataAccess.Common;
     using Cal2.DataAccess.Metrology;
     using Cal2.DomainModel;
-    using Cal2.DomainModel.Enums;
     using Cal2.DomainModel.Common;
     using Cal2.DomainModel.Calibration.Profiles;       
     using Cal2.DomainModel.Calibration.Profiles.Process;
     using Cal2.DomainModel.Calibration.CalibrationPoint;
     using Cal2.Exceptions;
-    using Cal2.DomainModel.Calibration.CheckStandard;
     using Cal2.DomainModel.Calibration.UUTInfo;
     using Cal2.DomainModel.Calibration.UUTInfo.Process;
-    using Cal2.DomainModel.UUTRule;
     using Cal2.Wpf.Helpers;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Converters;

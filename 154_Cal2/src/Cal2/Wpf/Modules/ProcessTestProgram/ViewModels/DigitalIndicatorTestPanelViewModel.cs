@@ -8,12 +8,9 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.CalibrationPointProfile;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.Profiles.PressureScanner;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.SetPointData.Normal;
-using Cal2.DomainModel.Calibration.SetPointData.ProcessNew;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo;
@@ -41,12 +38,8 @@ using Cal2.DataAccess;
 using Cal2.Metro;
 using Timer = System.Timers.Timer;
 using TDAP.Communication.Data;
-using Cal2.DomainModel.Calibration.Devices.Electrics;
-using Cal2.DomainModel.Calibration.Devices.SwitchAction;
-using Cal2.DomainModel.TestConfiguration.TestSolutionDevices;
 using Cal2.Exceptions.Services;
 using UserPlugsBase;
-using Cal2.DomainModel.UserPlugs;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {

@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.UUT;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;

@@ -14,7 +14,6 @@ using Cal2.MetrologyBase;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.TestData.MultiPoints;
 using System.Windows.Threading;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.Wpf.Modules.Reports;

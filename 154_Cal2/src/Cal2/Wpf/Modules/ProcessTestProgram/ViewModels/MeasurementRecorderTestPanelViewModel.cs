@@ -24,7 +24,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
     using System.Collections.ObjectModel;
     using System.Threading;
 
-    using Cal2.DomainModel.Calibration.SetPointData.Process;
 
     /// <summary>
     /// 记录仪测试面板 ViewModel

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using DM=Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.TemperatureCalibration;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Temperatures;
 

@@ -9,8 +9,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
     using Cal2.DomainModel.Calibration.Profiles.Process;
     using Cal2.DomainModel.Calibration.UUTInfo;
     using Cal2.DomainModel.Calibration.UUTInfo.Process;
-    using Cal2.DomainModel.TestConfiguration.TestConfigurations;
-    using Cal2.DomainModel.TestConfiguration.UUTInfoSettings;
     using Cal2.Exceptions;
     using Cal2.Wpf.Modules.TestProgramBase;
     using Cal2.Wpf.Modules.TestProgramBase.Models;

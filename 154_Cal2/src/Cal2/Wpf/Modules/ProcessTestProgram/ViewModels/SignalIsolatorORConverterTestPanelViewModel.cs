@@ -17,9 +17,6 @@ using Cal2.Devices;
 
 
 using Cal2.DomainModel;
-using Cal2.DomainModel.CalRecord;
-using Cal2.DomainModel.ManWtCalculate;
-using Cal2.DomainModel.Metrology;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Calibration;
@@ -30,7 +27,6 @@ using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.Intellect;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 

@@ -4,7 +4,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
     using System.ComponentModel.Composition;
 
     using Cal2.DomainModel;
-    using Cal2.DomainModel.Base;
     using Cal2.DomainModel.Calibration.UUTInfo;
     using Cal2.DomainModel.Calibration.UUTInfo.Process;
     using Cal2.DomainModel.TestConfiguration.TestProgram;

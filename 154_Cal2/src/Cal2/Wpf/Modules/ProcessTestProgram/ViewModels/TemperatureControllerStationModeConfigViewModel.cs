@@ -1,19 +1,16 @@
 using System;
 using System.ComponentModel.Composition;
 using Cal2.DomainModel.Calibration.CalibrationPointProfile;
-using Cal2.DomainModel.Calibration.OtherAccuracy;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Device.Interfaces;
-using Cal2.DomainModel.Tapper;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Modules.ProcessTestProgram.Model;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Cal2.DomainModel.Calibration.UUTInfo.UUTTemperatureController;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {

@@ -6,15 +6,8 @@ using System.Windows;
 using System.Text;
 
 using Cal2.DomainModel;
-using Cal2.DomainModel.Calibration.Config;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Cal2.DomainModel.Devices;
-using Cal2.DomainModel.Calibration.TestStrategys;
-using Cal2.DomainModel.Calibration.TestPoints.BasePoints;
-using Cal2.DomainModel.Calibration.TestPoints.BasePoints.Results;
-using Cal2.DomainModel.Calibration.TestPoints.RefPoints;
-using Cal2.DomainModel.Calibration.TestPoints.RefPoints.Results;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;

@@ -16,7 +16,6 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
-using Cal2.DomainModel.Calibration.ProcessHierarchyData;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;

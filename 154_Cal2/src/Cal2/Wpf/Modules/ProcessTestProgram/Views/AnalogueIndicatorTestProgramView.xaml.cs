@@ -11,11 +11,8 @@ using Cal2.Windows.Mvvm;
 using Cal2.Windows.UI;
 
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Calibration.Pressure;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Attributes;
-using Cal2.DomainModel.TestConfiguration.TCItems;
 
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.ProcessTestProgram.ViewModels;
@@ -23,7 +20,6 @@ using Cal2.Wpf.Modules.TestProgramBase;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Device.Base;
-using Cal2.DomainModel.Calibration.AnalogueIndicator;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Util;
 using Cal2.Metro.Controls;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.DomainModel.Calibration.CalibrationStep;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
 using Cal2.Metro.Controls;

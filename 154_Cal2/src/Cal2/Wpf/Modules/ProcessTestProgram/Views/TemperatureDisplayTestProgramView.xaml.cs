@@ -16,7 +16,6 @@ using Cal2.Wpf.Modules.ProcessTestProgram.Windows;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Cal2.DomainModel.Models;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData;
 

@@ -13,7 +13,6 @@ using Cal2.Metro.Controls;
 using Cal2.Wpf.TestPlug;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.UUT;
-using Cal2.DomainModel.Models;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.ProcessTestProgram.Windows;
 using Cal2.DomainModel.Calibration;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Config;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Util;
 using Cal2.Wpf.Modules.TestProgramBase.Controls;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Input;
-using Cal2.DomainModel.Config;
 using Cal2.Windows.UI;
 using Cal2.UserPlugs.UserPlugsBase;
 using FocusManager = System.Windows.Input.FocusManager;

@@ -35,12 +35,7 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestItem;
-using Cal2.DomainModel.Calibration.TestDataChange;
-using Cal2.DomainModel.Calibration.TestRecordImage;
-using Cal2.DomainModel.Calibration.CalWorkingStandard;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.AuxiliaryDevice;
-using Cal2.DomainModel.Environment;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 
 using Cal2.MetrologyBase;

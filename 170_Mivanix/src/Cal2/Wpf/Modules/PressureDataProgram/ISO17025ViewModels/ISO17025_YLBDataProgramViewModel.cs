@@ -19,7 +19,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Uncertainty.CalculatorItems;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.Util;

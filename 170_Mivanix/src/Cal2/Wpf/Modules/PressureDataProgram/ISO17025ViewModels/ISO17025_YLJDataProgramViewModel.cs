@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
-using Cal2.DomainModel.Uncertainty.EvaluationDatas.StandardInPuts.MetrologyBase;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;

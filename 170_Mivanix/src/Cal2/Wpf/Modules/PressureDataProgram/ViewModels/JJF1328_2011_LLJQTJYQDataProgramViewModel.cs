@@ -22,7 +22,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData.PressureRegulatorWithFlowmeter;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.VolFlow;
 using Cal2.MetrologyBase.VolFlow.Flowmeter;

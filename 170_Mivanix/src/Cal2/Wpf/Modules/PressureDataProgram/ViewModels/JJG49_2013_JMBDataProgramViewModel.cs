@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase;
-using Cal2.DomainModel.UserSetting;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.ModalWindow;
 using Cal2.Windows.Interfaces;

@@ -22,7 +22,6 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Common.Metrology;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.Business.Helper;
 using Cal2.DomainModel.TestConfiguration.TestProgram;

@@ -1,5 +1,4 @@
 using System.Windows;
-using Cal2.DomainModel.UUT;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Modules.DataProgramBase.Output;

@@ -6,7 +6,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestConfiguration.GlobalParam;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.Modules.DataProgramBase.Controls;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

@@ -4,7 +4,6 @@ using System.Linq;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.TestConfiguration.GlobalParam;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

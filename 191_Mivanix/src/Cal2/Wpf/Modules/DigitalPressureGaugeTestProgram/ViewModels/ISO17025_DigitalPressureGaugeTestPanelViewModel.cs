@@ -30,7 +30,6 @@ using System.Threading;
 using Cal2.Device.Base;
 using Cal2.Device.Base.InstrumentRecognizer;
 using Cal2.Device.Base.AutoCamera;
-using Cal2.DomainModel.TestConfiguration.GlobalParams;
 using Cal2.Wpf.Modules.TestProgramBase.ModuleLogic;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Metro.Controls;

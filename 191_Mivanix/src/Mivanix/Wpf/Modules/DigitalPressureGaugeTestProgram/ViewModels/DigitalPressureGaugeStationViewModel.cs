@@ -2,8 +2,6 @@ using Cal2.Core.Extensions;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.ProfileVerify;
-using Cal2.DomainModel.Calibration.ProfileVerify.JJG875_2019;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;

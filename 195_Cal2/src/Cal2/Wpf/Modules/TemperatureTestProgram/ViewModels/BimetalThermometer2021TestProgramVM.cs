@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
-using Cal2.DomainModel.Calibration.TestItem.UUT;
 using Cal2.MetrologyBase;
 using Cal2.Resources.UI;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;

@@ -3,7 +3,6 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
     using Cal2.CalibrationBusiness;
     using Cal2.DomainModel.Calibration;
     using Cal2.DomainModel.Calibration.CalibrationPoint;
-    using Cal2.DomainModel.Calibration.Configuration;
     using Cal2.DomainModel.Calibration.Profiles.Temperature;
     using Cal2.DomainModel.Calibration.SetPointData;
     using Cal2.DomainModel.Calibration.SetPointData.Temperatures;

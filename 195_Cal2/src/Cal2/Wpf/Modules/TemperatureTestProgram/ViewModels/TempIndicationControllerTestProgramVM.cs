@@ -4,7 +4,6 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
     using Cal2.Device.Interfaces;
     using Cal2.DomainModel.Calibration;
     using Cal2.DomainModel.Calibration.CalibrationPoint;
-    using Cal2.DomainModel.Calibration.Configuration;
     using Cal2.DomainModel.Calibration.Profiles.Temperature;
     using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
     using Cal2.DomainModel.Calibration.TestData;

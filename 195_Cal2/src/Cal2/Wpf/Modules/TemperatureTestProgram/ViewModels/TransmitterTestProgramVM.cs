@@ -9,9 +9,6 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
     using Cal2.DomainModel.Calibration.TestData;
     using Cal2.DomainModel.Calibration.TestData.Temperatures;
     using Cal2.DomainModel.Calibration.UUTInfo;
-    using Cal2.DomainModel.FoundationFieldbus;
-    using Cal2.DomainModel.HART;
-    using Cal2.DomainModel.Profibus;
     using Cal2.MetrologyBase;
     using Cal2.MetrologyBase.Temperatures;
     using Cal2.MetrologyBase.Temperatures.Conversions;

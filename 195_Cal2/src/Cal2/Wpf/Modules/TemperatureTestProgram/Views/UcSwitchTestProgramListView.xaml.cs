@@ -9,7 +9,6 @@ using Selbera.Domain.Controllers;
 using Selbera.Domain;
 using Cal2.Util;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Rules;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views
 {

@@ -1,5 +1,4 @@
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.TestClipCollections;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Wpf.Modules.TestProgramBase.Base;

@@ -18,7 +18,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.DomainModel.Common;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.TestConfiguration.TestProgram;
-    using Cal2.DomainModel.Util;
     using Cal2.DTO.Common;
     using Cal2.MetrologyBase;
     using Cal2.Util;

@@ -5,7 +5,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.DataAccess.DataClass;
     using Cal2.DataAccess.Util;
     using Cal2.DomainModel;
-    using Cal2.DomainModel.Schema.DataClass;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.TestConfiguration.TestProgram;
     using Cal2.DomainModel.TestConfiguration.ViewModels;

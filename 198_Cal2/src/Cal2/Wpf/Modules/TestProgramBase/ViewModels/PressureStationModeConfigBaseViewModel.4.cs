@@ -8,7 +8,6 @@ using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
-using Cal2.DomainModel.MetrologyLab;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;

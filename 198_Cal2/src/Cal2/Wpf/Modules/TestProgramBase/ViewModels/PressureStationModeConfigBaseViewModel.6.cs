@@ -2,7 +2,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.Utility;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.ViewModels;

@@ -29,7 +29,6 @@ using Cal2.Wpf.Modules.TestProgramBase.Camera;
 using Cal2.Wpf.Modules.TestProgramBase.TestExecutor;
 using Cal2.UserPlugin;
 using Cal2.Wpf.Modules.TestProgramBase.CurrentTest;
-using Cal2.DomainModel.UUTInfo;
 using Cal2.Device.Interfaces.Others;
 using Cal2.DataAccess;
 using Cal2.Wpf.Modules.TestProgramBase.Dongle;

@@ -21,7 +21,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.TestConfiguration.TestProgram.TestProgramConfiguration;
 using Cal2.DomainModel.TestConfiguration.ViewModels;
 
 using Cal2.Wpf.ModuleBase;

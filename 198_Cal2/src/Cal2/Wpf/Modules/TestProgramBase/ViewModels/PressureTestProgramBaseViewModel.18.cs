@@ -21,13 +21,11 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.TestConfiguration.TestSolution;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2.DomainModel.Resx;
 
 #endregion
 

@@ -1,7 +1,6 @@
 using Cal2.DataAccess;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Profile;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Scanner;
 using Cal2.Wpf.Business.Helper;

@@ -32,23 +32,13 @@ using Cal2.DataAccess.CertificateHistoryDataAccess;
 using Cal2.DataAccess.CalibrationScheme;
 
 using Cal2.DomainModel ;
-using Cal2.DomainModel.TestSolution;
-using Cal2.DomainModel.Schemes;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.DataRecord;
-using Cal2.DomainModel.ProgramSetting ;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.VentInfo;
-using Cal2.DomainModel.Calibration.DisplayInfo;
-using Cal2.DomainModel.Schemes.ProofreadParams;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.VenderSourceList.Metrology;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.Calibration.Certificates.Word;
-using Cal2.DomainModel.ReportScheme.SchemeSolution;
 
 
 using Cal2.Wpf.Business.Interactions;

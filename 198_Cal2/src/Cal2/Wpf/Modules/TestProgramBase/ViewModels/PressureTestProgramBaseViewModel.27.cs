@@ -25,7 +25,6 @@ using Cal2.Device.Base;
 using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.DataAccess.Config.Dongles;
 using Cal2.Dongles.Client.Interfaces;
-using Cal2.DomainModel.Common.Dongles;
 using Cal2.Wpf.Helpers;
 using Cal2.DataAccess.Schema.Metrology.Pressure;
 

@@ -13,7 +13,6 @@ using System.Threading.Tasks;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.TestConfiguration.TestProgram.TestProgramConfiguration;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.BaseData.Views.UUTSelector;

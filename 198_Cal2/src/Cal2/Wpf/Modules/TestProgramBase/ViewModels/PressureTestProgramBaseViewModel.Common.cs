@@ -10,7 +10,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.DtoConverters;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Options;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.TestConfiguration;

@@ -28,14 +28,12 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.Recorder;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.TestConfiguration.ViewModels;
-using Cal2.DomainModel.DatabaseHelper.PropertyRechanges;
 using Cal2.Exceptions;
 using Cal2.Device.Base.Multimeters;
 

@@ -25,7 +25,6 @@ using Cal2.MetrologyBase.Scanner;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Data;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Calibration.UUTInfo;

@@ -34,7 +34,6 @@ using Cal2.Wpf.Modules.LabDevices.ViewModels;
 using Newtonsoft.Json;
 using UUT = Cal2.DomainModel.UUT;
 using Cal2.Wpf.Business.Base.New;
-using Cal2.DomainModel.Message;
 using Cal2.MetrologyBase;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

@@ -17,7 +17,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.DomainModel.Calibration.Profiles;
     using Cal2.DomainModel.Calibration.Profiles.Process;
     using Cal2.DomainModel.Calibration.UUTInfo;
-    using Cal2.DomainModel.Calibration.UUTInfo.Common;
     using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.TestConfiguration.TestProgram;

@@ -11,7 +11,6 @@ using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.Utilities;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;

@@ -14,14 +14,11 @@ using System.Text;
 using Cal2.MetrologyBase.Scanner;
 using Cal2.DataAccess;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.Resources;
 using System.IO;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.Steps;
 using Cal2.Wpf.Modules.TestSolutions.CalibrationControllers;
-using Cal2.DomainModel.Resources.Cylinder;
 using Cal2.UserPlugs.UserPlugsBase.DialogConfig;
 using Cal2.UserPlugs.UserPlugsBase.MES;
 

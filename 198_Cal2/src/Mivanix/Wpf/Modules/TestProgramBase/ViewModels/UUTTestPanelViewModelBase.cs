@@ -18,7 +18,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.Calibration.UUTInfo.ACALSN;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.DomainModel.Uncertainty.Models;
 using Cal2.Wpf.ModuleBase.ViewModels;

@@ -28,7 +28,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.UUTRefs;
 using Cal2.MetrologyBase;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;

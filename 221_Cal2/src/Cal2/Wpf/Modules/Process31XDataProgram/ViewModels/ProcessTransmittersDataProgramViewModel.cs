@@ -38,7 +38,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.DomainModel.Calibration.UUTInfo.Pressure;
 using Cal2.MetrologyBase.Pressure;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.DataProgramBase.Views.Role_pressure;

@@ -7,7 +7,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System.Windows.Input;
 using Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels;
 using Cal2.Util;
-using Cal2.DomainModel.PMBaseData;
 using Cal2.Wpf.Modules.TestProgramBase;
 
 namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Views

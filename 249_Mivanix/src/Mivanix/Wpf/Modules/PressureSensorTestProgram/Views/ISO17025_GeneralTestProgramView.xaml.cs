@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.UUT;
 using Cal2.Metro.Controls;
 using Cal2.Util;
 using Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels;

@@ -15,7 +15,6 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 	using Cal2.Device.Interfaces.Others;
     using Cal2.DomainModel;
     using Cal2.DomainModel.Calibration;
-    using Cal2.DomainModel.Calibration.AdjustInfos;
     using Cal2.DomainModel.Calibration.Profiles;
     using Cal2.DomainModel.Calibration.SetPointData;
     using Cal2.DomainModel.Calibration.TestData;

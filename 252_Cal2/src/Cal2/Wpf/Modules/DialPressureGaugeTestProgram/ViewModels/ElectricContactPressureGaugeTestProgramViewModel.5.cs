@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestConfiguration.TestStep;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;

@@ -1,9 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using Cal2.Windows.Mvvm;
-using Cal2.DomainModel.Calibration.UUTManager;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.TestConfigurationData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Common;

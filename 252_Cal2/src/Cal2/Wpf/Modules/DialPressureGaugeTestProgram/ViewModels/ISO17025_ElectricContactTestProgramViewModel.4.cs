@@ -11,12 +11,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
     using Cal2.Device.Interfaces.Base;
     using Cal2.Device.Interfaces.Pressure;
     using Cal2.DomainModel;
-    using Cal2.DomainModel.Calibration.ConfiguableDeviceAssistant;
-    using Cal2.DomainModel.Calibration.Instruments;
     using Cal2.DomainModel.Calibration.Profiles;
     using Cal2.DomainModel.Calibration.TestData;
     using Cal2.DomainModel.Calibration.UUTInfo;
-    using Cal2.DomainModel.ProductTest;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.TestConfiguration.TestProgram;
     using Cal2.Exceptions;
@@ -30,7 +27,6 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
     using Cal2.Device.Base.Multimeters;
     using Cal2.Device.Interfaces.Electrics;
     using Cal2.MetrologyBase.Electricity;
-    using Cal2.DomainModel.Calibration.Controllers;
     using Cal2.Wpf.ModuleBase;
 
     /// <summary>

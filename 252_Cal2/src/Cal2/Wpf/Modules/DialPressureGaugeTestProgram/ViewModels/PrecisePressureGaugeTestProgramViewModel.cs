@@ -1,12 +1,10 @@
 using Cal2.DataAccess;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.DomainModel;
-using Cal2.DomainModel.B100;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.RFIDData;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Exceptions;

@@ -5,16 +5,12 @@ using System.Windows;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Device;
-using Cal2.DomainModel.ProcedureSetting;
-using Cal2.DomainModel.Properties;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Cal2.DomainModel.Resources;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {

@@ -2,7 +2,6 @@ using Cal2.Exceptions;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.DomainModel.AdjustmentController;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;

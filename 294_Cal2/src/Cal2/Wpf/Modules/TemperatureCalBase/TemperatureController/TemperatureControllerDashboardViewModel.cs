@@ -5,7 +5,6 @@ using Cal2.UI;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using Cal2.DataAccess.Respository;
-using Cal2.DomainModel.Common.Config;
 using Cal2.DynamicDataDisplay;
 using Cal2.UserPlug;
 

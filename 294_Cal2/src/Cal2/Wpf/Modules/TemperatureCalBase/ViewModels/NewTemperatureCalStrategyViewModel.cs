@@ -18,7 +18,6 @@ using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel;
 using Cal2.Wpf.Modules.TemperatureCalBase.XInterfaces;
 using System.ComponentModel.Design;
-using Cal2.DomainModel.Device.Temperature;
 
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

@@ -20,7 +20,6 @@ using Cal2.MetrologyBase.Temperatures.Devices;
 using Cal2.PlatformService;
 using Cal2.ACal.BusinessLogic;
 using Cal2.DataAccess;
-using Cal2.DomainModel.Temperatures.TestConfiguration;
 using Cal2.RecurrentDays;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.ViewModels;

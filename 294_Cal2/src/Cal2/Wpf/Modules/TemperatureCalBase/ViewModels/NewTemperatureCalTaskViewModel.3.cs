@@ -23,7 +23,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Temperatures;
-using Cal2.DomainModel.Temperatures.Cold;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Domain;

@@ -20,9 +20,6 @@ using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Modules.TemperatureCalBase.Workflow.Common;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.Chart;
 using Cal2.Wpf.Business.Base.ControlInterations;
-using Cal2.DomainModel.TestConfiguration.NewTestSolutionConfig;
-using Cal2.DomainModel.Calibration.CalResult;
-using Cal2.DomainModel.Calibration.CalibrationPoint.Temperature;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -23,7 +23,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Comm.Data.Common;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Wpf.Business.Base.Controls;
-using Cal2.DomainModel.Profiles;
 using Cal2.Wpf.Modules.BaseData.Commands;
 using Selbera.Domain;
 using Cal2.DataAccess.DataClass;

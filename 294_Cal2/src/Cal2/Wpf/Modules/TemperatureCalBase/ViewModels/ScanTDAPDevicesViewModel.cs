@@ -10,7 +10,6 @@ using Cal2.Core.Extensions;
 using Cal2.Core.Services;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Calibration.ProgramConfig;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Uncertainty;
 using Cal2.Util;

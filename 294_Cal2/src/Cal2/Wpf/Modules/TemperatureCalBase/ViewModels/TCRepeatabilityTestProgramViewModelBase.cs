@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.SpaceModel.Common;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Metro;

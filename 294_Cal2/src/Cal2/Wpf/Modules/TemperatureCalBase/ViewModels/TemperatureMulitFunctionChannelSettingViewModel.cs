@@ -23,7 +23,6 @@ using Selbera.Domain.Measurement.DUT;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.Config;
 using System.Collections.ObjectModel;
-using Cal2.DomainModel.Calibration.UUTInfo.InstrumentRecognizers;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

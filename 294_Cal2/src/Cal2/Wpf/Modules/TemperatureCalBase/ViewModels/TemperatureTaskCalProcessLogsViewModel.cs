@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using System.Windows.Forms;
-using Cal2.DomainModel.UserControl;
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     /// <summary>

@@ -14,16 +14,7 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.Specification;
-using Cal2.DomainModel.Asset;
-using Cal2.DomainModel.Asset.AssetModel;
-using Cal2.DomainModel.Asset.AssetInstrument;
-using Cal2.DomainModel.Correction;
-using Cal2.DomainModel.Correction.AssetModel;
-using Cal2.DomainModel.Correction.AssetInstrument;
-using Cal2.DomainModel.Correction.CorrectionResult;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.TestConfiguration.TestPoint;
 
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.DataProgramBase;

@@ -13,7 +13,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.TestConfiguration.TestResource;
 using Cal2.Metro;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;

@@ -6,7 +6,6 @@ using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.MultiMedia;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Common.LabLayoutMgmt;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.TestConfiguration.ViewModels;

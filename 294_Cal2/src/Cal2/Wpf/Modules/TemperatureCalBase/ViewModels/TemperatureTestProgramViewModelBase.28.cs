@@ -8,12 +8,8 @@ using Cal2.Device.Base;
 
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.NotCycleProcedure;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Configurations;
-using Cal2.DomainModel.SpaceModel.Common;
-using Cal2.DomainModel.TestConfiguration.Profiles.CoolendProfiles;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Metro;
 using Cal2.MetrologyBase;

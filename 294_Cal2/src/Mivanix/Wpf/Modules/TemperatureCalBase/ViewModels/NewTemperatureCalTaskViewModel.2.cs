@@ -7,7 +7,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.ViewModel;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base.ViewModels;

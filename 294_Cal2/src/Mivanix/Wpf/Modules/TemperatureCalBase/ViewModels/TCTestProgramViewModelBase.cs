@@ -9,8 +9,6 @@ using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Selbera.Domain;
 using Cal2.Metro;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Devices;
-using Cal2.DomainModel.Firmwares;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.DataAccess.DataClass;

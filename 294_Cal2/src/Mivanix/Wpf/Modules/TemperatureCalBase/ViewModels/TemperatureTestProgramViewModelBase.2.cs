@@ -39,15 +39,11 @@ using System.Windows.Controls;
 using Cal2.Device.Interfaces.MultiMedia;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Modules.TestSolutions.Helper;
-using Cal2.DomainModel.TestConfiguration.TestSolution;
 using Cal2.Wpf.Business.ViewModels;
 using System.Windows.Threading;
 using Cal2.Util;
-using Cal2.DomainModel.TestConfiguration.TestSolution.SoultionLayout;
 using Cal2.DataAccess.DataClass.Interception;
 using Cal2.DomainModel.Calibration.TCalTaskLog;
-using Cal2.DomainModel.TestConfiguration.Work;
-using Cal2.DomainModel.Calibration.CalibrationRecord;
 using Cal2.MetrologyBase.Calibration;
 using System.Data.SqlTypes;
 

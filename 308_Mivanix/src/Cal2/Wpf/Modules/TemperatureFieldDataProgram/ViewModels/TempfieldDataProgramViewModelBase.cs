@@ -22,18 +22,12 @@ using Cal2.DomainModel.Calibration.Profiles.SpaceTemperatureField;
 using Cal2.DomainModel.Calibration.TestData.SpaceTemperatureField;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.SpaceTemperatureField;
-using Cal2.DomainModel.Calibration.Profiles.SpacePressureField;
-using Cal2.DomainModel.Calibration.TestData.SpacePressureField;
-using Cal2.DomainModel.Calibration.SetPointData.SpacePressureField;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.AdditionalRegression;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Temperatures;
 
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.FieldModelConfig;
-using Cal2.DomainModel.TestConfiguration.Repeatability;
-using Cal2.DomainModel.TestConfiguration.Reproducibility;
 
 using Cal2.Metro;
 using Cal2.MetrologyBase;

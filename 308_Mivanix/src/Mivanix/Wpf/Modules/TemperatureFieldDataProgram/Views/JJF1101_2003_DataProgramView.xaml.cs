@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 
-using Cal2.DomainModel.Calibration.TestPoint;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.Modules.TemperatureFieldDataProgram.ViewModels;
 using Cal2.Windows.UI;

@@ -45,7 +45,6 @@ using Cal2.Wpf.Business.Base;
 using Cal2.MetrologyBase.Tolerance;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Exceptions.Event;
-using Cal2.DomainModel.Calibration.Profiles.Base;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Wpf.Helpers;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -9,16 +9,10 @@ using Cal2.Util;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Device.Interfaces;
-using Cal2.DomainModel.Device;
 
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.DomainService;
-using Cal2.DomainModel.DomainService.DataAccess;
-using Cal2.DomainModel.DomainService.Objects;
 
-using Cal2.DomainModel.Device.PressureController;
-using Cal2.DomainModel.Calibration.UUT;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.TestProgramBase.Calibrator.Control.PC.Configuration;

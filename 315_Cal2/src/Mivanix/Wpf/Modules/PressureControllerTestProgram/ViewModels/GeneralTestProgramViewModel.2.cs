@@ -4,8 +4,6 @@ using Cal2.Core;
 using Cal2.Core.Extensions;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.CalibrationProcedure.Repository;
-using Cal2.DomainModel.Calibration.HandInputData;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;

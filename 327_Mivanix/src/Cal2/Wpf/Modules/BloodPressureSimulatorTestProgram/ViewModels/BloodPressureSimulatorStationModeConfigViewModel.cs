@@ -1,10 +1,6 @@
 using Cal2.Util;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram;
-using Cal2.DomainModel.Calibration.RecordBase;
-using Cal2.DomainModel.Calibration.Rules;
-using Cal2.DomainModel.Evaluation;
-using Cal2.DomainModel.Signal;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Wpf.ModuleBase;

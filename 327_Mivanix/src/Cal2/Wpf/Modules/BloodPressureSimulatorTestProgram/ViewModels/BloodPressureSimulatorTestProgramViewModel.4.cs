@@ -10,7 +10,6 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.TestData.Groups;
 using Cal2.DomainModel.Calibration.UUTInfo;
  
 using Cal2.MetrologyBase;

@@ -17,7 +17,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
     using Cal2.DomainModel.Calibration.UUTInfo;
     using Cal2.DomainModel.Calibration.UUTInfo.Process;
     using Cal2.DomainModel.Common;
-    using Cal2.DomainModel.Device;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.Util;
     using Cal2.Wpf.ModuleBase;

@@ -39,7 +39,6 @@ using Cal2.Util;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Telveria.FW.Common;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.TestConfiguration.GroupData;
 using Cal2.Wpf.DAL;
 using Cal2.DataAccess.ReportTemplateBase;
 

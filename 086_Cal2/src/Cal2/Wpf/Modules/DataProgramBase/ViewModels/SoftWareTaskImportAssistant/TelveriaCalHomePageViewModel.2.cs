@@ -12,7 +12,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
     using Cal2.DataAccess.DataClass;
     using Cal2.DomainModel;
     using Cal2.DomainModel.Common;
-    using Cal2.DomainModel.Result;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.MetrologyBase;
     using Cal2.Util;

@@ -23,7 +23,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Enumerations;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Plug.Business;
 using Cal2.Util;

@@ -11,13 +11,11 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.DetailDataEntity;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Standards;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
@@ -25,9 +23,7 @@ using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Device = Cal2.DomainModel.TestConfiguration.Device;
 using LabDevice = Cal2.DomainModel.TestConfiguration.LabDevice;
-using Cal2.DomainModel.Calibration.CalRecordData;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.Calibration.SetPointData.DataEntity;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {

@@ -11,7 +11,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.SetPointData.Temperatures;
-using Cal2.DomainModel.Calibration.TestData.Temperatures.STDS;
 
 
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.Controls

@@ -15,8 +15,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestData;
-using Cal2.DomainModel.User;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.UserPlugin;

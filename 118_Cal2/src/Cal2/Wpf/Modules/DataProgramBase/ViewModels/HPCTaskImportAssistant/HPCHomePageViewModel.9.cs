@@ -23,7 +23,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.Managers.CalibrationRecord;
 using Cal2.DataAccess.Config;
 using Cal2.Wpf.ModuleBase.UUTConfig;
-using Cal2.DomainModel.Calibration.CalibrationItem;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 {

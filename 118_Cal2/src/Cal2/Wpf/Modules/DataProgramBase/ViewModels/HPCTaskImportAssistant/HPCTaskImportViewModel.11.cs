@@ -8,8 +8,6 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.AccuracyGrades;
-using Cal2.DomainModel.Calibration.Components;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;

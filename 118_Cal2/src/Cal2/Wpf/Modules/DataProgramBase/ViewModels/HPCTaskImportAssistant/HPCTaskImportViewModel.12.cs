@@ -19,7 +19,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Comm.Devices.HPC;
 using Selbera.Comm.Devices.HPCTask;
 using Selbera.Comm.Devices.DPC;
-using Cal2.DomainModel.TestConfiguration.Descriptors;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 {

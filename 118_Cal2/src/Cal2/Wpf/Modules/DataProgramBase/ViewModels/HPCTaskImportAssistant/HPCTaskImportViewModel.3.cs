@@ -18,7 +18,6 @@ using System.Data;
 using Cal2.Wpf.ModuleBase.CommonClasses;
 using System.Threading;
 using System.Windows;
-using Cal2.DomainModel.Config;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Data.Entity;

@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.StandardInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Common;
 using Cal2.DataAccess;

@@ -27,9 +27,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.StandardDevice;
-using Cal2.DomainModel.Calibration.Resolution.ResolutionValue.PressureTransmitter;
-using Cal2.DomainModel.Calibration.DailyVerification;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 {
     #region ViewModel

@@ -31,10 +31,8 @@ using Cal2.Wpf.ModuleBase.Controls;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Modules.BaseData.Models;
-using Cal2.DomainModel.Setting.TolerancegSet;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Modules.DataProgramBase.Models.SoftWareTaskImportAssistant.TestData;
-using Cal2.DomainModel.Component.Standards;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {

@@ -15,7 +15,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
     using Cal2.DomainModel.Calibration;
     using Cal2.DomainModel.Calibration.CalibrationPoint;
     using Cal2.DomainModel.Calibration.Profiles;
-    using Cal2.DomainModel.Calibration.ReportObject;
     using Cal2.DomainModel.Calibration.SetPointData;
     using Cal2.DomainModel.Calibration.TestData;
     using Cal2.DomainModel.Calibration.UUTInfo;

@@ -19,7 +19,6 @@ using System.Windows.Threading;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using System.Collections;
-using Cal2.DomainModel.Calibration.Enum.TransmitterCalibration;
 using Cal2.DataAccess.DataClass;
 using CalTask = Cal2.DomainModel.Calibration.CalibrationTask;
 using Cal2.DomainModel.Common;

@@ -15,7 +15,6 @@ using Cal2.Devices;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Configuration;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DuJieKou;
 using Cal2.DuJieKou.Model;

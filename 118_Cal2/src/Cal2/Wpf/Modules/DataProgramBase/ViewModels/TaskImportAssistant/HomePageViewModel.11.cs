@@ -10,10 +10,8 @@ using Cal2.Windows.Mvvm;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Instruments;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Instruments.LabDevice;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

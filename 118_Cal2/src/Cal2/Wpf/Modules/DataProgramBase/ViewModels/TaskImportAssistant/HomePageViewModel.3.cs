@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Microsoft.Win32;
-using Cal2.DomainModel.Testing;
 using System.Windows.Data;
 using System.Windows;
 using Cal2.Wpf.ModuleBase.PermissionManage;

@@ -18,7 +18,6 @@ using Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataCenterViewModels;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.Comm.Data;
-using Cal2.DomainModel.TestConfiguration.AsFoundAsLeft;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -1,4 +1,3 @@
-using Cal2.DomainModel.RuleLibrary.Describe;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

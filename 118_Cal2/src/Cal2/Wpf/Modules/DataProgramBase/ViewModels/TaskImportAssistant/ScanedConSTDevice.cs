@@ -12,7 +12,6 @@ using Selbera.Comm.Data.APC;
 using Selbera.Comm.Instrument;
 using Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC.ChildData;
-using Cal2.DomainModel.Instruments;
 using Selbera.Comm.Common.Exception;
 
 

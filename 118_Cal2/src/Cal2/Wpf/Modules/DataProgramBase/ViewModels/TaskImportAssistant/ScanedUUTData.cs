@@ -1,7 +1,6 @@
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
-using Cal2.DomainModel.Instruments;
 
 
 using System.ComponentModel.Composition;

@@ -12,7 +12,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.UUT.Business.BusProp;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.DomainModel.Enum;
 using Cal2.Wpf.Modules.UUT.BusProp;
 using Cal2.Wpf.Modules.UUT.ModuleHelp;
 using Cal2.Wpf.Modules.UUT.Business;

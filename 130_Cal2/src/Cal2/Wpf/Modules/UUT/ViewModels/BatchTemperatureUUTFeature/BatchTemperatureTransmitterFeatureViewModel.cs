@@ -8,7 +8,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.UpDown125;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;

@@ -9,7 +9,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Regional;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Device.Base;

@@ -1,4 +1,3 @@
-using Cal2.DomainModel.Schedules;
 using System.Windows;
 using Cal2.DomainModel;
 using Cal2.Windows.Mvvm;

@@ -5,7 +5,6 @@ using Cal2.Device;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Helpers;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Interface;
 using Cal2.MetrologyBase;

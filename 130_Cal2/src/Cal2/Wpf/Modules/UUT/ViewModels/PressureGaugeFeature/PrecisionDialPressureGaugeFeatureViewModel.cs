@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Cal2.DomainModel.Schedules;
 using System.Windows;
 using Cal2.DomainModel;
 using Cal2.Windows.Mvvm;

@@ -3,7 +3,6 @@ using Cal2.DomainModel;
 
 using System.Windows;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Targets;
 using Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature

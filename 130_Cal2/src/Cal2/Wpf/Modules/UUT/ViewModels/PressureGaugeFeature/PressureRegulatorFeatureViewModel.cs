@@ -7,7 +7,6 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Helpers;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Targets;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Wpf.Business.Base.ViewModels;
 using System.Collections.ObjectModel;

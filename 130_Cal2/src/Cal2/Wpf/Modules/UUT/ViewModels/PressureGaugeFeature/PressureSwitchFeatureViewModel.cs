@@ -7,7 +7,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Targets;
 using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.DomainModel.Schedules;
 using System.Windows;
 using Cal2.DomainModel;
 using Cal2.Windows.Mvvm;

@@ -4,7 +4,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.UUTFileInfo;
 using Cal2.Wpf.ModuleBase;
 using Cal2.MetrologyBase;
 using Cal2.Metro;

@@ -1,6 +1,5 @@
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Calibration.Profiles.ProcessInstrument;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Domain;

@@ -5,7 +5,6 @@ using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.MetrologyBase;
 using System.Linq;
-using Cal2.DomainModel.Calibration.Profiles.ProcessCollectionTable;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
 {

@@ -15,7 +15,6 @@ using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DataAccess.Config;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.DomainModel.Simulator;
 using Cal2.Util;
 using Cal2.Core.Services;
 using System.Windows.Controls;

@@ -14,7 +14,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain.Abstraction;
 using System.Linq;
-using Cal2.DomainModel.Calibration.CalibrationRecord;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {

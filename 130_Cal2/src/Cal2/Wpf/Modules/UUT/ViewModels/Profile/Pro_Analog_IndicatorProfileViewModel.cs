@@ -6,7 +6,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.UUTType;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;

@@ -6,7 +6,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Cal2.DomainModel.Calibration.TTOptions;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Modules.UUT.TranResultListView;

@@ -6,11 +6,8 @@ using System.Linq;
 using System.Text;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.Calibration.Profiles.Mult;
-using Cal2.DomainModel.Calibration.Profiles.Resistance;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items;
-using Cal2.DomainModel.Calibration.UUTJudgement;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base.Services;
@@ -22,7 +19,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business.Helper;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.Domain;
-using Cal2.DomainModel.Calibration.Profiles.Common.ClampMeter;
 using Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile

@@ -15,7 +15,6 @@ using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.Util;
-using Cal2.DomainModel.UnitInfo;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
 {

@@ -5,7 +5,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base.Views;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.ModuleBase;
-using Cal2.DomainModel.UnitInfo;
 using Cal2.DomainModel.Temperatures;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature

@@ -11,7 +11,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Device;
 using Cal2.DataAccess.DataClass;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 

@@ -13,7 +13,6 @@ using Selbera.Domain;
 using Selbera.Domain.Thermology;
 
 using Cal2.DomainModel;
-using Cal2.DomainModel.CalClients;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration.Profiles;

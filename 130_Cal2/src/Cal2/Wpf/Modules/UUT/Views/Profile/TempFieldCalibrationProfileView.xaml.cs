@@ -6,8 +6,6 @@ using Cal2.Platform;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Helper;
 using Cal2.DomainModel;
-using Cal2.DomainModel.Config;
-using Cal2.DomainModel.Equipment;
 using Cal2.Windows.UI;
 using Cal2.Wpf.Business.Base.Controllers;
 using Cal2.Wpf.Business.Base.Controllers.Base;

@@ -16,7 +16,6 @@ using Cal2.Windows;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.ModelDefinition;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Security;
 using Cal2.Wpf.Modules.UUT.Views.UUTWizard;

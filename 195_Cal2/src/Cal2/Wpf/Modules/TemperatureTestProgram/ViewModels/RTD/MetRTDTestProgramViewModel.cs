@@ -6,7 +6,6 @@ using Selbera.Domain.Temperatures;
 using Cal2.Windows.Mvvm;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.CalTask;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase.Temperatures;

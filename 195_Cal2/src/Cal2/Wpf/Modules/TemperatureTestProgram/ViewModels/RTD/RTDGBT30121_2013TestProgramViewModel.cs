@@ -4,7 +4,6 @@ using System.Linq;
 using Selbera.Domain.Temperatures;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.CalTask;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase.Temperatures.Conversions;

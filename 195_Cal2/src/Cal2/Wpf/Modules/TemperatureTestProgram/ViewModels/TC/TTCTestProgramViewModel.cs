@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
-using Cal2.DomainModel.Metrology;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;

@@ -12,8 +12,6 @@ using System.ComponentModel.Composition;
 using System.Threading;
 using System.Text;
 
-using Cal2.DomainModel.Device;
-using Cal2.DomainModel.TestConfiguration.UUT;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Commands;
 using Cal2.Wpf.ModuleBase.Data;
@@ -44,14 +42,8 @@ using Selbera.Domain;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.DomainModel.Calibration.Allowance;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.UncertaintyAnalysis.Temperature;
-using Cal2.DomainModel.Calibration.ProcessData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
-using Cal2.DomainModel.Calibration.Allowance.Temperatures;
-using Cal2.DomainModel.Calibration.UncertaintyAnalysis;
-using Cal2.DomainModel.Calibration.TestData.Others;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField {

@@ -1,7 +1,6 @@
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.UUTs.Electrical;
 
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical

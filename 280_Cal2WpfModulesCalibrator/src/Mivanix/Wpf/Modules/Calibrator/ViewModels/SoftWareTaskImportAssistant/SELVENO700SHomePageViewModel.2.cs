@@ -21,8 +21,6 @@ using System.Windows.Threading;
 using Cal2.Wpf.Business.Base.Common;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Business.Base.Report;
-using Cal2.DomainModel.Reporting.TraceabilityReport;
-using Cal2.DomainModel.Reporting;
 using Cal2.DataAccess.Reports;
 using Cal2.Util;
 using Selbera.Comm.Devices.TAU;

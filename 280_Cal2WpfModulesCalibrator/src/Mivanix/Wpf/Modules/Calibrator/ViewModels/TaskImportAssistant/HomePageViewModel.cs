@@ -18,7 +18,6 @@ using System.ComponentModel.Composition;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.IntervalSetting;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.Calibration;
 using Cal2.DataAccess.DataClass;

@@ -8,7 +8,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Cal2.Windows.Mvvm;
-using Cal2.DomainModel.Calibration.VoltageTrace;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
 {

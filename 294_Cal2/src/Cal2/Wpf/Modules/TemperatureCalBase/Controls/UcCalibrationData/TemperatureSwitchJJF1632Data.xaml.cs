@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Windows.Mvvm;
-using Cal2.DomainModel.Calibration.Profiles.Workstand;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Contents.SwitchTable;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData

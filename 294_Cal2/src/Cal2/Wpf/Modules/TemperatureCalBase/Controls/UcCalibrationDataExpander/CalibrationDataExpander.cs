@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.RepeatabilityDataGroup;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.UncertaintyDataGroup;
-using Cal2.DomainModel.Calibration.UUT;
 using Cal2.DynamicDataDisplay;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TemperatureTestProgram;
 using Cal2Chart;

@@ -1,6 +1,5 @@
 namespace Cal2.Wpf.Modules.DataCenter.Views.Temperatures.DataMerge
 {
-    using Cal2.DomainModel.Metrology;
     using Cal2.DomainModel.TestConfiguration;
     using System.Windows;
     using System.Windows.Controls;
