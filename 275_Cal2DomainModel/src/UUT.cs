@@ -19,28 +19,19 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
-using Cal2.MetrologyBase.Temperatures.Functions;
-using Cal2.MetrologyBase.Infrared;
-using Cal2.MetrologyBase.Soundlevel;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.MetrologyBase.PressureRegulator;
 using Cal2.MetrologyBase.VolFlow;
 using Cal2.MetrologyBase.VolFlow.Flowmeter;
-using Cal2.MetrologyBase.Mechanics.Hardness;
-using Cal2.MetrologyBase.Electric.Multimeter;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using System.Windows;
 using Cal2.MetrologyBase.SpaceTemperatureField;
-using Cal2.MetrologyBase.Salinometer;
 
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
-using Selbera.Domain.Humidity;
 using Selbera.Domain.Mechanics;
 using Selbera.Comm.Common;
 using Selbera.ExpressionCal;
-using Selbera.Domain.Thermology.Conversions;
-using Cal2.MetrologyBase.Mechanics;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
 
 namespace Cal2.DomainModel

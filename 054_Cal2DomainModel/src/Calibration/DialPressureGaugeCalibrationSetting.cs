@@ -4,13 +4,7 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Domain;
 using Cal2.Device.Base;
-using Cal2.MetrologyBase.FormulaCalculator;
-using Cal2.MetrologyBase.PressureGauges;
-using Cal2.MetrologyBase.PressureGauges.NominalPressures;
-using Cal2.MetrologyBase.PressureGauges.NumberOfPointsInUse;
 
-using Cal2.MetrologyBase.Measurement;
-using Cal2.MetrologyBase.Measurement.EvaluationSpecifications;
 using Cal2.DomainModel.IntelligentRecognizer;
 using Cal2.Wpf.ModuleBase.Localization;
 

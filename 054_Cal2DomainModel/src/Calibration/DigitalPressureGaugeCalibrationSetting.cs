@@ -1,9 +1,6 @@
 using System;
-using Cal2.IO.FiniteStateMachine.Server;
 using Cal2.Util;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Calibration;
-using Cal2.IO.Comm.Core;
 
 namespace Cal2.DomainModel.Calibration
 {

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Cal2.IO.FiniteStateMachine.Server;
 using Cal2.Util;
 using Cal2.MetrologyBase;
-using Cal2.IO.Comm.Core;
-using Cal2.MetrologyBase.Calibration;
 
 
 namespace Cal2.DomainModel.Calibration

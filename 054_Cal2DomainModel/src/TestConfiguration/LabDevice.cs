@@ -13,7 +13,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Wpf.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Linq.Expressions;
 using Selbera.Domain;

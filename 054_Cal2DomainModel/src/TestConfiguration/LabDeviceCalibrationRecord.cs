@@ -1,6 +1,5 @@
 using System;
 using System.Linq.Expressions;
-using Cal2.NumericData.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Core.Interfaces;
 using Cal2.MetrologyBase;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
-using Cal2.MetrologyBase.Uncertainty;
 using Cal2.Core;
 using Cal2.Core.Extensions;
 

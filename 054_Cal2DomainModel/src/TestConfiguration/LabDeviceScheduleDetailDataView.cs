@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.ComponentModel;
-using Cal2.NumericData.Interfaces;
 using Cal2.Core.Interfaces;
 using Cal2.Core.Extensions;
 using Cal2.DomainModel.Common;

@@ -14,9 +14,7 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Prism;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.CommonResx;
-using Cal2.UserManage;
 using Cal2.Util;
-using Cal2.Sql;
 using Cal2.DomainModel.TestConfiguration;
 namespace Cal2.DomainModel.TestConfiguration
 {

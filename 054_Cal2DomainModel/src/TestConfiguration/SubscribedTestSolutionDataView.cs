@@ -17,7 +17,6 @@ using Cal2.Wpf.ModuleBase;
 using System.Windows;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Device.Base.Communications;
-using Cal2.Policy;
 using Cal2.Device.Base;
 using System.Reflection;
 using System.Xml.Serialization;

@@ -13,7 +13,6 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.Helpers;
 using Selbera.Comm.Core;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Commands.CommonCommands;
 using Localization = Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.DomainModel.ViewModels

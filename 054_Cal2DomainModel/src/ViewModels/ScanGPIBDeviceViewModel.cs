@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Text;
-using Cal2.Wpf.Commands.CommonCommands;
 using Selbera.Comm.Core.CommClient.USBTMC;
 using Selbera.Comm.Core.CommClient.USBCDC;
 using Selbera.Comm.Core.CommClient.UART;

@@ -4,7 +4,6 @@ using System.Resources;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Util;
-using Cal2.MetrologyBase.Device;
 using System.Reflection.Emit;
 using Cal2.MetrologyBase;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.Resx;
 using Cal2.Core.Services;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.Temperatures;

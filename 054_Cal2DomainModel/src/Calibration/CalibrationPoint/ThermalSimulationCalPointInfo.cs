@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cal2.Resx;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Core.Services;
 using System.Collections.ObjectModel;

@@ -4,7 +4,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Core.Services;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.MetrologyBase;
-using Cal2.UUT;
 
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Devices;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;

@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Selbera.Domain.DotCliche;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.PointSettings;

@@ -1,4 +1,3 @@
-using Cal2.MetrologyBase.Pressure;
 using System;
 using System.Collections.Generic;
 using System.Linq;

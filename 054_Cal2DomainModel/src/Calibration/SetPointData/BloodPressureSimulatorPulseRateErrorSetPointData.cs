@@ -1,6 +1,5 @@
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.MetrologyBase.Pressure;
 using Cal2.Util;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using System.Windows;
-using Cal2.MetrologyBase.Reference;
 
 namespace Cal2.DomainModel.Calibration.SetPointData
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Reference;
 
 namespace Cal2.DomainModel.Calibration.SetPointData
 {

@@ -4,10 +4,6 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 	using Cal2.DomainModel.Calibration.TestData;
 	using Cal2.MetrologyBase;
 	using Cal2.Windows.Mvvm;
-	using Cal2.Uncertainty;
-	using Cal2.Uncertainty.UncerItems;
-	using Cal2.Uncertainty.Caculator;
-	using Cal2.Uncertainty.ValueSource;
 
 	/// <summary>
 	/// Shared empty set point data, exposed as the static Null instance, for use where no real data

@@ -6,10 +6,6 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 	using Cal2.DomainModel.Calibration.Profiles;
 	using Cal2.DomainModel.Calibration.TestData;
 	using Cal2.MetrologyBase;
-	using Cal2.Uncertainty;
-	using Cal2.Uncertainty.Caculator;
-	using Cal2.Uncertainty.UncerItems;
-	using Cal2.Uncertainty.ValueSource;
 	using Cal2.Util;
 	using Cal2.Windows.Mvvm;
 	using System;

@@ -1,16 +1,8 @@
 using System;
 using System.ComponentModel.Composition;
-using PDFFormExtract;
-using Cal2.Draw;
-using Cal2.Domain.LabelComponents;
 using System.Windows;
-using Cal2.Converter;
-using Cal2.ExpressionCal;
 using NPOI.SS.UserModel;
-using Cal2.Framework;
-using Cal2.Export;
 using Cal2.Util;
-using Cal2.UI;
 
 namespace Cal2.DomainModel.Calibration.SetPointData { 
     /// <summary>

@@ -7,7 +7,6 @@ using Cal2.MetrologyBase;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.MetrologyBase.ValidSetPointData;
 using System.Xml.Serialization;
 
 namespace Cal2.DomainModel.Calibration.TestData

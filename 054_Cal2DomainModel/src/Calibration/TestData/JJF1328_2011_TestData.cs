@@ -2,7 +2,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
-using Cal2.MetrologyBase.Uncertainty;
 using Cal2.DomainModel.Calibration.Uncertainty;
 using Cal2.Core;
 using Cal2.DomainModel.Calibration.TestItem;

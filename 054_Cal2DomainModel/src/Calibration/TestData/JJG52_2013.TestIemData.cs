@@ -9,8 +9,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Utils.TestData;
 
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Pressure;
-using Cal2.MetrologyBase.TestItemEvaluator;
 using Cal2.Util;
 
 

@@ -7,7 +7,6 @@ using Cal2.Device.Interfaces;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.MetrologyBase;

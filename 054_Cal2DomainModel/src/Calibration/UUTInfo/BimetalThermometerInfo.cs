@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Cal2.Device.Base;
 using Cal2.DomainModel.TestConfiguration;
-using Selbera.Data.Entity.Model;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Util;

@@ -1,5 +1,4 @@
 using System;
-using Selbera.Data.Entity.Model;
 using Cal2.MetrologyBase.Temperatures;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo

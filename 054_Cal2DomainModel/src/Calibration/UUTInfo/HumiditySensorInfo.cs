@@ -6,7 +6,6 @@ using Selbera.Domain.Electricity;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.UUTInfo.Thermohygrometer.Domain;
 using Cal2.Device.Base.Multimeters;
-using Selbera.Domain.Temperatures;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.MetrologyBase.Humiditys;

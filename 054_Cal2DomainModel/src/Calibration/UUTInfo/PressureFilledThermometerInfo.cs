@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Cal2.Device.Base.Multimeters;
 using Cal2.MetrologyBase.Temperatures;
-using Selbera.Device.Temperatures;
 using Cal2.DomainModel.Temperatures;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo

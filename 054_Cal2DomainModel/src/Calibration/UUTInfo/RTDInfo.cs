@@ -1,7 +1,6 @@
 using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.Wpf.Commands;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Selbera.Data.Entity.Model;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration;

@@ -1,5 +1,4 @@
 using System;
-using Selbera.Data.Entity.Model;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Cal2.Device.Base.Multimeters;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Data.Common;
-using Selbera.Device.Temperatures;
-using Selbera.Domain.ElectricSignal;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo

@@ -7,8 +7,6 @@ using Cal2.MetrologyBase.Electricity;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Comm.Data.Common;
-using Selbera.Device.Temperatures;
-using Selbera.Domain.ElectricSignal;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.Temperatures;
 

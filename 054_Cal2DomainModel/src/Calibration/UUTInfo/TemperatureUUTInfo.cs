@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Cal2.Metrology;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using System.Collections.ObjectModel;

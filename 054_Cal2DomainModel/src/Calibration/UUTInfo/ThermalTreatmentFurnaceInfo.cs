@@ -1,10 +1,8 @@
 using System;
-using Selbera.Data.Entity.Model;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.PMC;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Base.Multimeters;

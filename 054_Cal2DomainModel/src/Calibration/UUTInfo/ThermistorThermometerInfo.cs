@@ -5,8 +5,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Selbera.Comm.Data.Common;
-using Selbera.Device.Temperatures;
-using Selbera.Domain.Temperatures;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.Temperatures;
 

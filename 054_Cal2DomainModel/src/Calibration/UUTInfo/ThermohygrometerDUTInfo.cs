@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Thermohygrometer.Domain;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase.Humiditys;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.MetrologyBase.Pressures;
 
 using Cal2.Metro;
 using TDAP.Interfaces;

@@ -17,7 +17,6 @@ using Cal2.MetrologyBase;
 using Cal2.Device.Base.Multimeters;
 
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.ExpressionConstraint.Mvvm;
 
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;

@@ -3,7 +3,6 @@ using Cal2.Device.Base.Communications;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
 using Cal2.DomainModel.Views;
-using Cal2.Drivers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows;

@@ -4,7 +4,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.Core.Interfaces;
 using System.Collections.ObjectModel;
-using Cal2.MetrologyBase.TypeExtensions;
 using Cal2.Util;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 

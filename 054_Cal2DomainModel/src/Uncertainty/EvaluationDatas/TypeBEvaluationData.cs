@@ -7,7 +7,6 @@ using Selbera.ExpressionCal;
 using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
-using Selbera.Coordinate;
 using Cal2.DomainModel.Calibration;
 using Cal2.MetrologyBase;
 using System.Windows.Controls;

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Selbera.Domain;
-using Cal2.MetrologyBase.KeyValue;
 using Cal2.Core.Services;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Domain.Mechanics;

@@ -3,7 +3,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.EFAccess.Condition;
 using System.Linq.Expressions;
 using Cal2.Windows.Mvvm;
 using Cal2.Core.Interfaces;

@@ -6,7 +6,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Selbera.Domain;
-using Selbera.Domain.Temperature;
 using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;

@@ -3,7 +3,6 @@ using Cal2.DomainModel.Common;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
-using Cal2.Wpf.Mvvm;
 using System.Collections.ObjectModel;
 using Selbera.Domain.Electricity;
 using Current = Cal2.MetrologyBase.Electricity.Current;

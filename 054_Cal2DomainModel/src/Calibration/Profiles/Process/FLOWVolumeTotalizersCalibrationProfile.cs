@@ -1,7 +1,6 @@
 #region
 using System;
 using Cal2.Wpf.ModuleBase.Helpers;
-using Cal2.Xml.Serialization;
 using System.Xml.Serialization;
 using Cal2.Wpf.ModuleBase.Localization;
 #endregion

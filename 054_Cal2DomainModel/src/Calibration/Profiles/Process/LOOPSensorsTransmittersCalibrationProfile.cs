@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Base;
 using System.Collections.ObjectModel;
 
 namespace Cal2.DomainModel.Calibration.Profiles.Process

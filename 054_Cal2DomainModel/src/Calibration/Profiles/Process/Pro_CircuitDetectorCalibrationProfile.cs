@@ -7,9 +7,7 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Windows.Mvvm;
 
 using Cal2.Device.Interfaces;
-using Cal2.Comm;
 
-using Cal2.Wpf.ResourceService;
 using Cal2.Core.Services;
 using Cal2.Core.Interfaces;
 

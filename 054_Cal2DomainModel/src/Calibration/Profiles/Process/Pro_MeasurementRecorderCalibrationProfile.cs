@@ -8,9 +8,7 @@ using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
 
 using Cal2.Device.Interfaces;
-using Cal2.Comm;
 using Cal2.Core.Services;
-using Cal2.Wpf.ResourceService;
 using Cal2.Util;
 
 namespace Cal2.DomainModel.Calibration.Profiles.Process

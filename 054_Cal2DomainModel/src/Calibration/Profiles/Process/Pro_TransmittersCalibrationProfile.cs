@@ -3,7 +3,6 @@ using System;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Xml.Serialization;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.TestConfiguration;
 using System.Xml.Serialization;

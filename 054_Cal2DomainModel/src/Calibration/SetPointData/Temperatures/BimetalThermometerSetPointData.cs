@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
 
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.ExpressionCal;
 using Cal2.Util;
 using Cal2.MetrologyBase.Accuracy;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;

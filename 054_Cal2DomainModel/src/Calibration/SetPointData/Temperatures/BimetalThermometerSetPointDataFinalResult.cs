@@ -9,7 +9,6 @@ using Cal2.Util;
 using Cal2.Device.Interfaces;
 using System.Xml.Serialization;
 using Selbera.Comm.VICP;
-using Cal2.MultiReferenceElectricMeter;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -8,7 +8,6 @@ using Cal2.DomainModel.TestConfiguration;
 using System.Collections.ObjectModel;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
-using Cal2.MetrologyBase.PhysicalQuantities.Temperatures;
 using Cal2.Util;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures

@@ -6,7 +6,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.MetrologyBase.PhysicalQuantity;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;

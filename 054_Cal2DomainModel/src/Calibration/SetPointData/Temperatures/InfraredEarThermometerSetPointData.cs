@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.MetrologyBase.PhysicalQuantity;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.TechnicalIndicator;

@@ -8,7 +8,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain.Thermology;
-using Cal2;
 using Newtonsoft.Json;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;

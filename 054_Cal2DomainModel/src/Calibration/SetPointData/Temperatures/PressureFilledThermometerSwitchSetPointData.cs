@@ -1,13 +1,11 @@
 using System;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.IocConfig;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Selbera.Domain.Thermology;
-using Cal2.Metrology;
 using System.Xml.Serialization;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.IocConfig;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Metrology;
 using System.Xml.Serialization;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Selbera.Domain.Thermology;

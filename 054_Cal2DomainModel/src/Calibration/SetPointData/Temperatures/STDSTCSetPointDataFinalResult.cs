@@ -10,7 +10,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Selbera.Domain.Thermology;
-using Cal2.Metrology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures

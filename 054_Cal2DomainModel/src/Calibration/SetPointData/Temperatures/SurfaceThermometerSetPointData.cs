@@ -6,7 +6,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.Domain.Thermology;
 using Cal2.Device.Interfaces;
-using Cal2.IocConfig;
 using System.Xml.Serialization;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;

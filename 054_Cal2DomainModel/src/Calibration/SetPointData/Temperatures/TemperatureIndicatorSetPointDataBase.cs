@@ -18,7 +18,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.MetrologyBase.Pressures;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures

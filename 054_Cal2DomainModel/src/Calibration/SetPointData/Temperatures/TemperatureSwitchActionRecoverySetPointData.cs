@@ -1,7 +1,6 @@
 using System;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain.Thermology;
-using Cal2.MetrologyBase.Time;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;

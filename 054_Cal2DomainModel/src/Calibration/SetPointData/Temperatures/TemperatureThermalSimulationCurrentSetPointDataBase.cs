@@ -1,6 +1,5 @@
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Type;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

@@ -1,8 +1,6 @@
-using Cal2.Dongles.Client;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Type;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

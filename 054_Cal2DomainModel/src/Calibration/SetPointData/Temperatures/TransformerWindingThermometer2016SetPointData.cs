@@ -4,7 +4,6 @@ using System.Linq;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.MetrologyBase.Conversions;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Selbera.Domain.Thermology;
 using System.Collections.ObjectModel;

@@ -10,10 +10,6 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.Utils.TestData;
     using Cal2.MetrologyBase;
-    using Cal2.MetrologyBase.Device;
-    using Cal2.MetrologyBase.Pressure;
-    using Cal2.MetrologyBase.Status;
-    using Cal2.MetrologyBase.Temp;
     using Cal2.MetrologyBase.VolFlow.Flowmeter;
     using Cal2.Util;
     using Cal2.Wpf.ModuleBase.Localization;

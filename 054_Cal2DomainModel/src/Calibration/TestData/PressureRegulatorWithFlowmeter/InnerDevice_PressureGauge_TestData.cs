@@ -18,7 +18,6 @@ using Cal2.DomainModel.Utils.TestData;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.ValueAdapter;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter

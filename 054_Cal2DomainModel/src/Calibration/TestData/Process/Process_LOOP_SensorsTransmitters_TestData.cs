@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Data;
 using Cal2.Util;
 using Cal2.Core.Services;
-using Cal2.Messages;
 using Cal2Chart.Helper;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;

@@ -10,7 +10,6 @@ using Cal2.MetrologyBase;
 using System.Windows.Data;
 using System.Diagnostics;
 using System.ComponentModel.DataAnnotations;
-using Cal2.MetrologyBase.Temperature;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Temperature;
 using Cal2.Util;

@@ -15,12 +15,9 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Cfg.Core;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Cfg.Core.ParameterSettingItem.ParameterConfigurationInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.MetrologyBase.Uncertainty.DataTrace;
 using Cal2Chart.Helper;
 
 namespace Cal2.DomainModel.Calibration.TestData.ProcessNew

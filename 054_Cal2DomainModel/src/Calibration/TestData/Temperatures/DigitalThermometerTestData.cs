@@ -17,7 +17,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Selbera.Domain;
-using Selbera.Domain.Temperatures;
 using Selbera.Domain.Thermology;
 using Unit = Selbera.Domain.Unit;
 

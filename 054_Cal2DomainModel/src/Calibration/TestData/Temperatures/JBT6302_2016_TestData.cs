@@ -13,8 +13,6 @@ using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Enum;
-using Cal2.MetrologyBase.Enum.Pressure;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;

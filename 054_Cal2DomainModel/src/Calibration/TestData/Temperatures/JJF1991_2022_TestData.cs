@@ -16,14 +16,11 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using DeleteConfirmPage.Converters;
 using Selbera.Domain;
-using Selbera.Utils;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Temperatures;
 using System.Text;
-using Selbera.Global;
 using PhysicalQuantity = Selbera.Domain.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
 

@@ -12,13 +12,10 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
-using Cal2.Comm.Common;
-using Cal2.Comm.Interfaces;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
-using Selbera.Domain.Calculate;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures

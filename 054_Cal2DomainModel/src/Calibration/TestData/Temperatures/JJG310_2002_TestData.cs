@@ -18,7 +18,6 @@ using Cal2Chart;
 using CalroLix;
 using Cal2.Util;
 using Microsoft.Win32;
-using Selbera.Domain.Measurement;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Metro;
 using Selbera.Domain;
@@ -29,7 +28,6 @@ using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.Wpf.ModuleBase.DataStore;
 using Cal2.DomainModel.Calibration.SetPointData;
 using System;
-using Selbera.Domain.Signal;
 using Cal2.Device.Interfaces;
 using Unit = Selbera.Domain.Unit;
 

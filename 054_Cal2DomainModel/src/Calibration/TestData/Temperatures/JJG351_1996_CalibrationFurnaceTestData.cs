@@ -13,7 +13,6 @@ using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.DataMapping.Temperatures;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -18,7 +18,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
-using Cal2.Metrology.SQL.EF;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.ExpressionCal;
 using Selbera.Comm.Common.Extentions;

@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
-using Cal2.MetrologyBase.Domain;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;

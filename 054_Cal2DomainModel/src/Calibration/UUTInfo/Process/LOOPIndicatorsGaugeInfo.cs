@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Windows;
 using Cal2.DomainModel.Common;
 using Cal2.MetrologyBase;
-using Cal2.Resources;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Constants;
 using Cal2.Wpf.ModuleBase.Logging;
-using Cal2.Wpf.Strings;
 using Selbera.Domain;
-using Selbera.Platform;
-using Selbera.Platform.Extensions;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process

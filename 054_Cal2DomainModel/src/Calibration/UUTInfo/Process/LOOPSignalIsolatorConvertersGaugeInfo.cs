@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Cal2.Resources;
 using Cal2.Wpf.ModuleBase.Strings;
 using Cal2.Wpf.ModuleBase.Constants;
 using Selbera.Domain;
@@ -10,9 +9,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Logging;
 using System.Diagnostics;
-using Cal2.Wpf.ViewResources;
 using Cal2.MetrologyBase;
-using Selbera.Platform;
 using Cal2.Wpf.ModuleBase.Configuration;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process

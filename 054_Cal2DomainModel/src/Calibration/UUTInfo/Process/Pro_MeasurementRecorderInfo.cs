@@ -1,5 +1,4 @@
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Business.Test;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Wpf.ModuleBase;
@@ -9,7 +8,6 @@ using System;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.TestConfiguration;
 using System.Linq;
-using Cal2.MetrologyBase.Business.Test.Process;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {

@@ -1,6 +1,4 @@
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Business.Test;
-using Cal2.MetrologyBase.Pressures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Wpf.ModuleBase;
@@ -10,8 +8,6 @@ using System;
 using System.Windows;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
-using Selbera.Domain.Pressure;
-using Cal2.MetrologyBase.Business.Test.Process;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;

@@ -1,6 +1,5 @@
 using Cal2.Device.Base;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.MetrologyBase.Pressures;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Mvvm;
 using System;

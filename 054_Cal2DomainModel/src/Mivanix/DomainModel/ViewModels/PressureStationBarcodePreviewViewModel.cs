@@ -6,8 +6,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using System.IO;
 using System.Windows;
 using System.Windows.Media.Imaging;
-using Selbera.Barcode;
-using Selbera.Barcode.Common;
 
 namespace Cal2.DomainModel.ViewModels
 {

@@ -1,14 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Cal2.DomainModel.Calibration;
-using Cal2.Sys.Util.Common;
 using Cal2.DomainModel.Uncertainty;
 using System.Windows;
-using Cal2.Sys.Util;
-using Cal2.DataBaseLab;
-using Cal2.MetrologyLab.AreaResource;
-using Cal2.DataBaseAccess;
-using Cal2.Wpf.WpfView.TDAP.Util;
 
 namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
 {

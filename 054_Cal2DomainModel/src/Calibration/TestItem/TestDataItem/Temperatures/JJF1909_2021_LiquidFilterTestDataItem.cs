@@ -4,7 +4,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Resources.Hospital;
 namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
 {
     /// <summary>

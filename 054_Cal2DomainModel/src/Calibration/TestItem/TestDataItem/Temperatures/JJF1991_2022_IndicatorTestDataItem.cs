@@ -4,7 +4,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.StandardResource.Common;
 using Cal2.Util;
 
 namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures

@@ -2,7 +2,6 @@ using System;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
-using Cal2.MetrologyBase.Utils;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;

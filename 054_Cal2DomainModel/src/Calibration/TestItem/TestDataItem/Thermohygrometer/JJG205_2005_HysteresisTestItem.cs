@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Base;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Resx;
 using Cal2.Util;
 
 namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer

@@ -3,10 +3,7 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Base;
-using Cal2.MetrologyBase.Attributes;
-using Cal2.MetrologyBase.Modules;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Resx;
 using Cal2.Util;
 
 namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer

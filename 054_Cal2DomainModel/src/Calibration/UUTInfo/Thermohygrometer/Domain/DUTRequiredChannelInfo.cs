@@ -1,5 +1,4 @@
 using Cal2.Device.Base.Multimeters;
-using Cal2.MetrologyBase.Business.Thermology;
 using Cal2.Windows.Mvvm;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Thermohygrometer.Domain

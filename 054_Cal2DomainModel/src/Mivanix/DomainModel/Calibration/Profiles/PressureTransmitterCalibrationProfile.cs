@@ -1,6 +1,5 @@
 using System;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.MetrologyBase.Pressures;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Configuration;

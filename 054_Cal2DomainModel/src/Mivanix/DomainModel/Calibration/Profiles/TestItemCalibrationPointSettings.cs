@@ -1,7 +1,6 @@
 using System;
 using Cal2.Core.Interfaces;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.MetrologyBase.Pressures;
 using Cal2.Windows.Interfaces;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

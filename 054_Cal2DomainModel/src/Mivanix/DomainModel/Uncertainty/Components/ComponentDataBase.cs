@@ -1,6 +1,5 @@
 using System;
 using System.Linq.Expressions;
-using Selbera.Domain.Core;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 

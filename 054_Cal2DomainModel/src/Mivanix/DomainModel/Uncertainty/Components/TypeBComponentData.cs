@@ -2,7 +2,6 @@ using System;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Linq.Expressions;
-using Selbera.Domain.Core;
 using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;

@@ -10,7 +10,6 @@ using Cal2.MetrologyBase.Accuracy;
 using System.ComponentModel.DataAnnotations.Schema;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Core.Interfaces;
-using Cal2.ExpressionCal;
 using Newtonsoft.Json.Serialization;
 using Cal2.DomainModel;
 using System.Linq.Expressions;

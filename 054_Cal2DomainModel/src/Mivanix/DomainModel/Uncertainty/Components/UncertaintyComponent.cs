@@ -24,9 +24,6 @@ using Newtonsoft.Json;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DomainModel.Calibration;
 using Cal2.Metro;
-using Cal2.ExpressionCal.Storage;
-using Cal2.ExpressionCal;
-using Cal2.ExpressionCal.ExpressionSupport;
 namespace Cal2.DomainModel.Uncertainty.Components
 {
     /// <summary>

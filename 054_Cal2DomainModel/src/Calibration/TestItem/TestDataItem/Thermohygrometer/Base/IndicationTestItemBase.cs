@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using Cal2.Util;
 using Cal2.Core;
 using Cal2.Core.Services;
-using Selbera.Domain.Metrology;
 using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel;

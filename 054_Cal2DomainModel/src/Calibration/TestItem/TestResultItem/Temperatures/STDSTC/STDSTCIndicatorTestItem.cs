@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Base;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Bases;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows.Mvvm;
 using Cal2.Util;

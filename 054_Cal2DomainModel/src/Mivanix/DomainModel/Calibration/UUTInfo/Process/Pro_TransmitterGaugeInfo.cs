@@ -10,9 +10,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Domain;
-using Selbera.Domain.Flow;
-using Selbera.Domain.Humidity;
-using Selbera.Domain.Pressures;
 using Selbera.Domain.Thermology;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
