@@ -8,6 +8,7 @@ using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.Serialization;
 using Cal2.DomainModel.Calibration.Uncertainty;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;

@@ -1,6 +1,7 @@
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.DomainModel.Interface;
 using Cal2.Device.Interfaces;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Util;
