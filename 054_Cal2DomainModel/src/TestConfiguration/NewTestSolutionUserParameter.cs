@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Common.Messages;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Core;
 using Cal2.DomainModel;
@@ -10,9 +9,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.CommonResx;
-using Cal2.UserManage;
 using Cal2.Util;
-using Cal2.Sql;
 using Cal2.DomainModel.TestConfiguration;
 namespace Cal2.DomainModel.TestConfiguration
 {

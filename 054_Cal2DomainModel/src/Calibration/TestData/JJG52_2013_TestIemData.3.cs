@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DomainModel.Calibration.ToleranceStandard;
-using Cal2.DomainModel.Calibration.TestItem.Environment;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 
@@ -12,7 +10,7 @@ using Cal2.Util;
 namespace Cal2.DomainModel.Calibration.TestData
 {
     [Serializable]
-    public class JJG52_2013_TestIemData : TestDataBase
+    public partial class JJG52_2013_TestIemData : TestDataBase
     {
         public override bool Calculate()
         {

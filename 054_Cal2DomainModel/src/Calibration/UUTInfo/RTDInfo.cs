@@ -1,7 +1,6 @@
 using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.Wpf.Commands;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -515,7 +514,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 UpToleranceFormula = "(8.5-40*Δt)*1E-6",
                 Type = TemperatureToleranceType.Temperature,
                 ToleranceUnit = TemperatureUnit.C,
-                FormulaType =TemperatureToleranceFormulaType.Formula
+                FormulaType =TemperatureToleranceFormulaType.Default
             };
             return ta;
         }
@@ -533,7 +532,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 UpToleranceFormula = "(7-30*Δt)*1E-6",
                 Type = TemperatureToleranceType.Temperature,
                 ToleranceUnit = TemperatureUnit.C,
-                FormulaType = TemperatureToleranceFormulaType.Formula
+                FormulaType = TemperatureToleranceFormulaType.Default
             };
             return ta;
         }
@@ -548,7 +547,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 UpToleranceFormula = "(7-23*Δt)*1E-6",
                 Type = TemperatureToleranceType.Temperature,
                 ToleranceUnit = TemperatureUnit.C,
-                FormulaType = TemperatureToleranceFormulaType.Formula
+                FormulaType = TemperatureToleranceFormulaType.Default
 
             };
             return ta;
@@ -563,7 +562,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 UpToleranceFormula = "(14-21*Δt)*1E-6",
                 Type = TemperatureToleranceType.Temperature,
                 ToleranceUnit = TemperatureUnit.C,
-                FormulaType = TemperatureToleranceFormulaType.Formula
+                FormulaType = TemperatureToleranceFormulaType.Default
             };
             return ta;
         }
@@ -581,7 +580,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 UpToleranceFormula = "(32-21*Δt)*1E-6",
                 Type = TemperatureToleranceType.Temperature,
                 ToleranceUnit = TemperatureUnit.C,
-                FormulaType = TemperatureToleranceFormulaType.Formula
+                FormulaType = TemperatureToleranceFormulaType.Default
             };
             return ta;
         }
@@ -599,7 +598,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 UpToleranceFormula = "(34-47*Δt)*1E-6",
                 Type = TemperatureToleranceType.Temperature,
                 ToleranceUnit = TemperatureUnit.C,
-                FormulaType = TemperatureToleranceFormulaType.Formula
+                FormulaType = TemperatureToleranceFormulaType.Default
             };
             return ta;
         }

@@ -1,13 +1,10 @@
 using System;
-using Selbera.Data.Entity.Model;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
-using Cal2.DomainModel.Interface;
 using Cal2.Util;
-using Cal2.DomainModel.TestConfiguration.UUTEntity;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo
 {

@@ -38,8 +38,6 @@ using System.Data;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Business.Base.SensorLibraryManage;
 using Cal2.Wpf.Business.Base;
-using Cal2.DomainModel.UUTs;
-using Cal2.DomainModel.Company;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors.DIErrorSegmentParameters;
 using Unit = Selbera.Domain.Unit;
 

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
 using Cal2.Wpf.ModuleBase;
-using Cal2.DomainModel.Calibration.Profiles.PressureGauge;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.TestConfiguration;
@@ -24,7 +23,6 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
-using Cal2.DomainModel.Calibration.SetPointData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 

@@ -2,18 +2,14 @@ using System;
 using System.Linq;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.CalibrationPoint.Temperatures;
-using Cal2.DomainModel.Calibration.DataCollection;
-using Cal2.DomainModel.Calibration.Profiles.MultiFunction;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Database.Inspective;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Selbera.Domain.Thermology;
-using Cal2.Metrology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures

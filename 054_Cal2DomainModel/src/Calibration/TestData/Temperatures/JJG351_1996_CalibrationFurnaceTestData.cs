@@ -2,22 +2,17 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
-using Cal2.DomainModel.Calibration.BaseModels.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using Cal2.DomainModel.Calibration.ScrewPitchGraph.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Instruments;
-using Cal2.DomainModel.SourceMeters;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.DataMapping.Temperatures;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -1,7 +1,5 @@
 using System;
-using Cal2.DomainModel.TestSpecs;
 using Cal2.MetrologyBase;
-using Cal2.DomainModel.Calibration.TestPoints;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Selbera.Domain;
 using Cal2.Windows.Interfaces;

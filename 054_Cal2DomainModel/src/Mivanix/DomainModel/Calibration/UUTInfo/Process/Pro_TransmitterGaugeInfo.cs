@@ -4,18 +4,12 @@ using System.Linq;
 using System.Windows;
 using System.Xml.Serialization;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Humidity;
-using Cal2.DomainModel.IO;
-using Cal2.DomainModel.Pressures;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Domain;
-using Selbera.Domain.Flow;
-using Selbera.Domain.Humidity;
-using Selbera.Domain.Pressures;
 using Selbera.Domain.Thermology;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process

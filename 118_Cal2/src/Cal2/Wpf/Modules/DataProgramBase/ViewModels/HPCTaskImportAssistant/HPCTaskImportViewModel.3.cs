@@ -17,7 +17,6 @@ using System.IO;
 using System.Data;
 using System.Threading;
 using System.Windows;
-using Cal2.DomainModel.Config;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Data.Entity;
