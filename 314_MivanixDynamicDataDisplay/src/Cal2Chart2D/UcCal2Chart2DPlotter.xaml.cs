@@ -55,6 +55,28 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
             Initialize();
         }
 
+        /// <summary>
+        /// Builds the plotter's parts: the timer that turns auto trace back on, the time span axis
+        /// with the mappings of the points onto it and the cursor texts, the tool bar and the
+        /// settings flyout, and the viewport hook that turns auto trace off while the user moves
+        /// the view.
+        /// </summary>
+        private void Initialize()
+        {
+            InitializeTimer();
+
+            _HorizontalTimeSpanAxis = new HorizontalTimeSpanAxis();
+            plotter.MainHorizontalAxis = _HorizontalTimeSpanAxis;
+            SwitchXMapping(IsDateTimeOrTimeSpanHorizontalAxis);
+            YMapping = TemperatureValueToDouble;
+            cursorCoordinateGraph.YTextMapping = VerticalAxisValueToString;
+
+            InitializeToolBar();
+            InitializeSettings();
+
+            plotter.Viewport.PropertyChanged += OnViewportVisibleChanged;
+        }
+
         private void InitializeTimer()
         {
 
@@ -660,7 +682,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
 
                 //final data
                 //塞Chart進去Excel裡面
-                if (excelFormat == ExcelFormat.Extended)
+                if (excelFormat == ExcelFormat.Excel2007)
                 {
                     excelBuilder.InsertSheet("Chart", 0);
 

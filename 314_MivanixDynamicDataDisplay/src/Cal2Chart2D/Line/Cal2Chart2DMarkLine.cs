@@ -181,7 +181,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D.Line
             {
                 double x = _XMapping(markPoint);
                 double y = _YMapping(markPoint);
-                _MarkLine.Point = new Point(x, y);
+                _MarkLine.Point = new System.Windows.Point(x, y);
             }
         }
 

@@ -1,6 +1,4 @@
-using Cal2.DataPersistent;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.ElementData;
-using Cal2.DynamicDataDisplay.Exceptions;
 using Cal2.DynamicDataDisplay.Interfaces;
 using System;
 using System.Windows;

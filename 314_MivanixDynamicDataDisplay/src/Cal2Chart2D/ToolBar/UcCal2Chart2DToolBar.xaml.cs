@@ -5,8 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Microsoft.Research.DynamicDataDisplay;
 using Cal2.DynamicDataDisplay.Interfaces;
-using Cal2.DynamicDataDisplay.Cal2Chart2D.HorizontalAxis;
-using Cal2.DynamicDataDisplay.Cal2Chart2D.Style;
 
 namespace Cal2.DynamicDataDisplay.Cal2Chart2D.ToolBar
 {
