@@ -211,17 +211,16 @@ namespace Selbera.DynamicDataDisplay.Controls.Charts
         {
             get
             {
-                return InternalConjunctionMode;
+                return (ChartConjunctionMode)InternalConjunctionMode;
             }
             set
             {
-                InternalConjunctionMode = value;
+                InternalConjunctionMode = (ViewportConjunctionMode)value;
             }
         }
 
         /// <summary>
-        /// The public value is assigned here directly; ChartConjunctionMode must convert to
-        /// ViewportConjunctionMode for this to compile.
+        /// The public value cast to the library's mode, whose members have the same values.
         /// </summary>
         internal ViewportConjunctionMode InternalConjunctionMode { get; private set; }
         #endregion

@@ -51,7 +51,7 @@ namespace Selbera.DynamicDataDisplay.Controls.ToolTips {
 
         {
         // 使用固定的URI，确保资源加载正确
-        var resourceUri = new Uri("pack://application:,,,/Selbera.DynamicDataDisplay;component/Controls/Themes/ToolTipTheme.xaml", UriKind.Absolute);
+        var resourceUri = new Uri("pack://application:,,,/Cal2;component/Controls/Themes/ToolTipTheme.xaml", UriKind.Absolute);
 
         // 检查是否已添加，如果没有则添加
         bool exists = plotter.Resources.MergedDictionaries.Any(rd => rd.Source == resourceUri);
