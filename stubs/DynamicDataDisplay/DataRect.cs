@@ -8,6 +8,7 @@ namespace Microsoft.Research.DynamicDataDisplay
     /// <summary>
     /// A rectangle in data space, given by its lower-left corner, width and height.
     /// </summary>
+    [Serializable]
     public struct DataRect : IEquatable<DataRect>
     {
         private readonly double _xMin;
