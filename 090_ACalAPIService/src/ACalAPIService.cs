@@ -11,7 +11,6 @@ using Cal2.Wpf.ModuleBase.Installer;
 using Cal2Logger;
 
 using MQTTnet.Client;
-using MQTTnet.Server;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -9,7 +9,6 @@ using Cal2.Core.Models;
 using Cal2.Core.Reference;
 using Cal2.Core;
 using Cal2.Util;
-using System.Data.Objects;
 using System.Collections;
 using Cal2.Wpf.Helpers;
 using System.IO;

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using System.Data.Objects;
 using System.Transactions;
-using System.Data.Objects.SqlClient;
-using System.Data.Objects.DataClasses;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;

@@ -5,6 +5,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using OpenCvSharp.Extensions;
 using OpenCvSharp;
+using Rect = OpenCvSharp.Rect;
 using System.Windows.Media;
 using System.Threading;
 using System.Threading.Tasks;

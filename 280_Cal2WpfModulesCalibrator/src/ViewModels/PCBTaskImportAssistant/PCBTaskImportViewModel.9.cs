@@ -95,7 +95,6 @@ using Cal2.Wpf.Modules.DataProgram.ViewModels.Temperature;
 using Cal2.Wpf.Modules.DataProgram.Views.Temperature;
 using Cal2.Wpf.Modules.TemperatureCal.ViewModels.Temperature;
 using Cal2.Wpf.Modules.TemperatureCal.Views.Temperature;
-using log4net;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels.Temperature;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.ImportCalLevelFile;
 using Cal2.Wpf.Modules.CalibratorBase.Utilities;

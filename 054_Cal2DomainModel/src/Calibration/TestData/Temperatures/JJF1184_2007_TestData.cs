@@ -5,7 +5,6 @@ using NPOI.SS.UserModel;
 using System.Text;
 using System.Windows;
 using System.ComponentModel.Composition;
-using System.Data.Objects.DataClasses;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestItem;

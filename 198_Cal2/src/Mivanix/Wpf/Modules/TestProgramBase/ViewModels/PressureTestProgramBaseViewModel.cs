@@ -53,7 +53,6 @@ using Cal2.Core.Extensions;
 
 
 using Cal2.Wpf.Modules.TestProgramBase.Events;
-using AForge.Imaging.Recognition;
 using System.Threading.Tasks;
 using System.Threading;
 using Cal2.Windows.Interfaces;

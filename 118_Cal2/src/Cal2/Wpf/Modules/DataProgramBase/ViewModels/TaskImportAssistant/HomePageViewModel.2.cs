@@ -18,7 +18,6 @@ using System.Windows;
 using Cal2.Wpf.Modules.DataProgramBase.Views.TaskImportAssistant;
 using Cal2.Wpf.Modules.DataProgramBase.PartsViewModel;
 using Cal2.DomainModel;
-using System.Data.Objects.DataClasses;
 using System.Windows.Threading;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
