@@ -9,7 +9,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Windows;
 using Aspose.Cells;
-using Aspose.Pdf.Forms;
 using Cal2.ACalTrialExtensions;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;

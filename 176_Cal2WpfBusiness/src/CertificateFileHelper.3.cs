@@ -21,8 +21,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Data.SqlClient;
 
-using Aspose.Pdf;
-using Aspose.Pdf.Generator;
 using System.IO;
 
 using System.Reflection;

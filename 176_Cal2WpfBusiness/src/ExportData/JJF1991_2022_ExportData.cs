@@ -1,4 +1,3 @@
-using Aspose.PDF;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;

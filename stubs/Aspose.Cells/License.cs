@@ -1,0 +1,26 @@
+// Stand-in for Aspose.Cells.License of Aspose.Cells (paid, not served here). The licence file
+// cannot be checked, so a licence is never accepted: a missing file is reported as missing, any
+// other file is refused.
+using System;
+using System.IO;
+
+namespace Aspose.Cells
+{
+    /// <summary>
+    /// The product licence.
+    /// </summary>
+    public class License
+    {
+        /// <summary>
+        /// Applies the licence file; always refused here.
+        /// </summary>
+        public void SetLicense(string licenseName)
+        {
+            if (!File.Exists(licenseName))
+            {
+                throw new FileNotFoundException("Cannot find license '" + licenseName + "'.", licenseName);
+            }
+            throw new InvalidOperationException("The license '" + licenseName + "' is not accepted.");
+        }
+    }
+}
