@@ -468,7 +468,7 @@ namespace Cal2.Device.DAQ970A
             }
             catch (Exception ex)
             {
-                Cal2.LogService.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
         }
 
@@ -569,7 +569,7 @@ namespace Cal2.Device.DAQ970A
             }
             catch (Exception ex)
             {
-                Cal2.LogService.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
                 return false;
             }
         }
@@ -615,7 +615,7 @@ namespace Cal2.Device.DAQ970A
             }
             catch (Exception ex)
             {
-                Cal2.LogService.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
             finally
             {
@@ -1299,7 +1299,7 @@ namespace Cal2.Device.DAQ970A
                 }
                 catch (Exception ex)
                 {
-                    Cal2.LogService.Cal2Logger.Instance.Exception(ex);
+                    Cal2Logger.Instance.Exception(ex);
                 }
                 return null;
             }

@@ -9,7 +9,6 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.TemplateScripts;
 using Cal2.Wpf.Controls;
-using Cal2.Wpf.Helpers.PlotView;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.VDO;
 using Cal2.Wpf.ModuleBase.VDO.RefProp;
@@ -127,7 +126,7 @@ namespace Cal2.Wpf.Business.Helper
 
             // Debug output is on when the global log threshold is Debug or lower. In that case
             // each filled template is also written to the temp folder as "Cert<n><ext>".
-            bool isDebug = Cal2Logger.LogManager.GlobalThreshold.CompareTo(Cal2Logger.LogLevel.Debug) <= 0;
+            bool isDebug = NLog.LogManager.GlobalThreshold.CompareTo(NLog.LogLevel.Debug) <= 0;
 
             string extension = null;
             string debugDirectory = null;

@@ -2,7 +2,6 @@ using AForge.Video.DirectShow;
 using Cal2.Device.Base;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.Logger;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.SpreadSheet.Formula.User;
 using Cal2.Util;
@@ -25,7 +24,6 @@ using System.Data;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Dongles.Client.Interfaces.Common;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.CommonResx.Resources;
 
 namespace Cal2.Wpf.Business.Helper
 {

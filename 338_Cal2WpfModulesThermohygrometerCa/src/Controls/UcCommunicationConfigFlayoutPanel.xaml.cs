@@ -11,7 +11,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using GeneralInformation.Common;
 using Cal2.Device.Interfaces;
-using Cal2.Wpf.Helpers.CommonDialogs;
 using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase.UI;
 

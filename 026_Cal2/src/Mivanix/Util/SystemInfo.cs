@@ -1,4 +1,3 @@
-using Cal2Logger;
 using System;
 using System.Management;
 using System.Net.NetworkInformation;
@@ -453,6 +452,29 @@ namespace Cal2.Util
             {
             }
             return strPath;
+        }
+
+        /// <summary>
+        /// The name of the operating system (its WMI caption), e.g. "Microsoft Windows 10 Pro".
+        /// </summary>
+        public static string OperatingSystem
+        {
+            get
+            {
+                try
+                {
+                    ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
+                    foreach (ManagementObject mo in searcher.Get())
+                    {
+                        return mo["Caption"]?.ToString()?.Trim();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Cal2Logger.Instance.Exception(ex);
+                }
+                return Environment.OSVersion.VersionString;
+            }
         }
 
         /// <summary>

@@ -22,7 +22,6 @@ using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.DomainModel.Uncertainty.Evaluations;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.DomainModel.Calibration.Uncertainty;
-using Cal2.Wpf.Helpers.Controls.DataCenter;
 using Cal2Chart.Helper;
 
 namespace Cal2.DomainModel.Calibration.TestData
@@ -134,7 +133,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _IsCheckReadingError; }
             set
             {
-                SetProperty<bool>(ref _IsCheckReadingError, value, "IsCheckReadingError");
+                SetPropertyValue<bool>(ref _IsCheckReadingError, value, "IsCheckReadingError");
             }
         }
         /// <summary>
@@ -146,7 +145,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _IsCheckHysteresisError; }
             set
             {
-                SetProperty<bool>(ref _IsCheckHysteresisError, value, "IsCheckHysteresisError");
+                SetPropertyValue<bool>(ref _IsCheckHysteresisError, value, "IsCheckHysteresisError");
             }
         }
 
@@ -159,7 +158,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _IsShowHysteresis; }
             set
             {
-                SetProperty<bool>(ref _IsShowHysteresis, value, "IsShowHysteresis");
+                SetPropertyValue<bool>(ref _IsShowHysteresis, value, "IsShowHysteresis");
             }
         }
 
@@ -172,7 +171,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _TestItemOfReadingError; }
             set
             {
-                if (SetProperty<CalibrationRecordTestItemStatus>(ref _TestItemOfReadingError, value, "TestItemOfReadingError", true))
+                if (SetPropertyValue<CalibrationRecordTestItemStatus>(ref _TestItemOfReadingError, value, "TestItemOfReadingError", true))
                 {
                     // If reading error is not tested, hysteresis cannot be tested either, because
                     // it uses the same points.
@@ -193,7 +192,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _TestItemOfHysteresisError; }
             set
             {
-                SetProperty<CalibrationRecordTestItemStatus>(ref _TestItemOfHysteresisError, value, "TestItemOfHysteresisError", true);
+                SetPropertyValue<CalibrationRecordTestItemStatus>(ref _TestItemOfHysteresisError, value, "TestItemOfHysteresisError", true);
             }
         }
 
@@ -206,7 +205,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _PressureData; }
             set
             {
-                SetProperty<ObservableCollection<RoundTripIPConvertersSetPointData>>(ref _PressureData, value, "PressureData");
+                SetPropertyValue<ObservableCollection<RoundTripIPConvertersSetPointData>>(ref _PressureData, value, "PressureData");
             }
         }
 
@@ -221,7 +220,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _GroupedTestDataList; }
             set
             {
-                SetProperty<ListCollectionView>(ref _GroupedTestDataList, value, "GroupedTestDataList");
+                SetPropertyValue<ListCollectionView>(ref _GroupedTestDataList, value, "GroupedTestDataList");
             }
         }
         /// <summary>
@@ -259,7 +258,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     // 0.2 / 80 × 100 = 0.25%.
                     this.MaxReadingErrorPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(info.OutputSignal.Up.P - info.OutputSignal.Down.P) * 100, 2, "%");
                 }
-                SetProperty<double>(ref _MaxReadingError, value, "MaxReadingError");
+                SetPropertyValue<double>(ref _MaxReadingError, value, "MaxReadingError");
             }
         }
 
@@ -267,14 +266,14 @@ namespace Cal2.DomainModel.Calibration.TestData
         public string MaxReadingErrorStr
         {
             get { return _MaxReadingErrorStr; }
-            set { SetProperty<string>(ref _MaxReadingErrorStr, value, "MaxReadingErrorStr"); }
+            set { SetPropertyValue<string>(ref _MaxReadingErrorStr, value, "MaxReadingErrorStr"); }
         }
 
         private string _MaxReadingErrorPercentStr;
         public string MaxReadingErrorPercentStr
         {
             get { return _MaxReadingErrorPercentStr; }
-            set { SetProperty<string>(ref _MaxReadingErrorPercentStr, value, "MaxReadingErrorPercentStr"); }
+            set { SetPropertyValue<string>(ref _MaxReadingErrorPercentStr, value, "MaxReadingErrorPercentStr"); }
         }
 
         /// <summary>
@@ -297,7 +296,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     MaxHysteresisErrorStr = DecimalDigitsRound.GetBindingValue(value, this.UUTDecimalDigits, info.GetOutputSignalUnit());
                     MaxHysteresisErrorPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(info.OutputSignal.Up.P - info.OutputSignal.Down.P) * 100, 2, "%");
                 }
-                SetProperty<double>(ref _MaxHysteresisError, value, "MaxHysteresisError");
+                SetPropertyValue<double>(ref _MaxHysteresisError, value, "MaxHysteresisError");
             }
         }
 
@@ -305,14 +304,14 @@ namespace Cal2.DomainModel.Calibration.TestData
         public string MaxHysteresisErrorStr
         {
             get { return _MaxHysteresisErrorStr; }
-            set { SetProperty<string>(ref _MaxHysteresisErrorStr, value, "MaxHysteresisErrorStr"); }
+            set { SetPropertyValue<string>(ref _MaxHysteresisErrorStr, value, "MaxHysteresisErrorStr"); }
         }
 
         private string _MaxHysteresisErrorPercentStr;
         public string MaxHysteresisErrorPercentStr
         {
             get { return _MaxHysteresisErrorPercentStr; }
-            set { SetProperty<string>(ref _MaxHysteresisErrorPercentStr, value, "MaxHysteresisErrorPercentStr"); }
+            set { SetPropertyValue<string>(ref _MaxHysteresisErrorPercentStr, value, "MaxHysteresisErrorPercentStr"); }
         }
 
 
@@ -339,7 +338,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     ToleranceOfReadingStr = string.Format("±{0}{1}", ((decimal)value).ToString(), info.GetOutputSignalUnit());
                     ToleranceOfReadingPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(info.OutputSignal.Up.P - info.OutputSignal.Down.P) * 100, 2, "%");
                 }
-                SetProperty<double>(ref _ToleranceOfReading, value, "ToleranceOfReading");
+                SetPropertyValue<double>(ref _ToleranceOfReading, value, "ToleranceOfReading");
             }
         }
 
@@ -347,14 +346,14 @@ namespace Cal2.DomainModel.Calibration.TestData
         public string ToleranceOfReadingStr
         {
             get { return _ToleranceOfReadingStr; }
-            set { SetProperty<string>(ref _ToleranceOfReadingStr, value, "ToleranceOfReadingStr"); }
+            set { SetPropertyValue<string>(ref _ToleranceOfReadingStr, value, "ToleranceOfReadingStr"); }
         }
 
         private string _ToleranceOfReadingPercentStr;
         public string ToleranceOfReadingPercentStr
         {
             get { return _ToleranceOfReadingPercentStr; }
-            set { SetProperty<string>(ref _ToleranceOfReadingPercentStr, value, "ToleranceOfReadingPercentStr"); }
+            set { SetPropertyValue<string>(ref _ToleranceOfReadingPercentStr, value, "ToleranceOfReadingPercentStr"); }
         }
 
         /// <summary>
@@ -377,20 +376,20 @@ namespace Cal2.DomainModel.Calibration.TestData
                     ToleranceOfHysteresisErrorStr = string.Format("{0}{1}", ((decimal)value).ToString(), info.GetOutputSignalUnit());
                     ToleranceOfHysteresisPercentStr = DecimalDigitsRound.GetBindingValue(value / Math.Abs(info.OutputSignal.Up.P - info.OutputSignal.Down.P) * 100, 2, "%");
                 }
-                SetProperty<double>(ref _ToleranceOfHysteresisError, value, "ToleranceOfHysteresisError");
+                SetPropertyValue<double>(ref _ToleranceOfHysteresisError, value, "ToleranceOfHysteresisError");
             }
         }
         private string _ToleranceOfHysteresisErrorStr;
         public string ToleranceOfHysteresisErrorStr
         {
             get { return _ToleranceOfHysteresisErrorStr; }
-            set { SetProperty<string>(ref _ToleranceOfHysteresisErrorStr, value, "ToleranceOfHysteresisErrorStr"); }
+            set { SetPropertyValue<string>(ref _ToleranceOfHysteresisErrorStr, value, "ToleranceOfHysteresisErrorStr"); }
         }
         private string _ToleranceOfHysteresisPercentStr;
         public string ToleranceOfHysteresisPercentStr
         {
             get { return _ToleranceOfHysteresisPercentStr; }
-            set { SetProperty<string>(ref _ToleranceOfHysteresisPercentStr, value, "ToleranceOfHysteresisPercentStr"); }
+            set { SetPropertyValue<string>(ref _ToleranceOfHysteresisPercentStr, value, "ToleranceOfHysteresisPercentStr"); }
         }
 
         /// <summary>
@@ -934,7 +933,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                         // On symmetric profiles, negative up-stroke points are drawn round and the
                         // others square. The down loop below does the opposite, so each stroke is
                         // drawn the same way.
-                        cPoint.Stroke = cPoint.SetPoint < 0 && testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric ? Stroke.Round : Stroke.Square;
+                        cPoint.Stroke = cPoint.SetPoint < 0 && testData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric ? Stroke.Down : Stroke.Up;
                         rValue.Add(cPoint);
                     }
                 }
@@ -960,7 +959,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                             cPoint.ErrorPercent = PressureDataCalculator.GetAbsMaxValue(pDataList.Select(pData => pData.DescReadingErrorPercent).ToList());
                             cPoint.Tolerance = pDataList[0].ToleranceOfReading;
                             cPoint.DecimalDigits = testData.UUTDecimalDigits;
-                            cPoint.Stroke = cPoint.SetPoint < 0 ? Stroke.Square : Stroke.Round;
+                            cPoint.Stroke = cPoint.SetPoint < 0 ? Stroke.Up : Stroke.Down;
                             rValue.Add(cPoint);
                         }
                     }

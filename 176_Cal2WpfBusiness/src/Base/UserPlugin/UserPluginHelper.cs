@@ -22,7 +22,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Util;
 
-using Cal2.Common;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Scanner;
 
@@ -32,7 +31,6 @@ using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DataAccess.DataClass;
 
-using Cal2Logger;
 
 using System.Linq;
 using Cal2.Wpf.Helpers;

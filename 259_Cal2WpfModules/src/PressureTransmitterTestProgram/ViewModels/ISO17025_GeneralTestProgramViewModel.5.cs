@@ -6,7 +6,6 @@ using System.Linq;
 
 using Cal2.Core;
 using System.Collections.ObjectModel;
-using Cal2.Windows.ViewModel;
 
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
@@ -38,7 +37,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 
-using Chart = Cal2Chart.Chart.ViewModels.Chart.ChartViewModelWithRangeSelector;
 
 using Cal2.Util;
 

@@ -14,7 +14,6 @@ using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Core.Services;
 using Cal2.Wpf.Modules.DataProgramBase.Services;
 using Selbera.Comm;
-using Cal2.Logger;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Windows.Interfaces;
 using Cal2.DomainModel.Calibration.UUTInfo;
@@ -137,7 +136,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                 if (!string.IsNullOrEmpty(dataProgram))
                 {
                     object viewModelObject = null;
-                    if (ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgram, ref viewModelObject) == true)
+                    if (ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgram, out viewModelObject) == true)
                     {
                         var dataprogramViewModelObject = viewModelObject as DataProgramViewModelBase;
                         if (dataprogramViewModelObject != null)
@@ -463,7 +462,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             if (!string.IsNullOrEmpty(dataProgram))
             {
                 object viewModelObject = null;
-                if (ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgram, ref viewModelObject) == true)
+                if (ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(dataProgram, out viewModelObject) == true)
                 {
                     var dataprogramViewModelObject = viewModelObject as DataProgramViewModelBase;
                     if (dataprogramViewModelObject != null)

@@ -18,8 +18,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestDevices.MultifunctionCalibrators;
 using Cal2.DomainModel.Common.Resx;
 using Cal2.MetrologyBase;
-using Cal2.Util.Collections;
-using Cal2.Util.Extension;
 using System.Collections.ObjectModel;
 
 namespace Cal2.DomainModel.Calibration.TestData.Process
@@ -482,7 +480,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 ascChartPoint.ErrorPercent = singleCyclePointData.AscReadingErrorPercent;
                                 ascChartPoint.Tolerance = testData.ToleranceOfBase;
                                 ascChartPoint.DecimalDigits = testData.UUTDecimalDigits;
-                                ascChartPoint.Stroke = Stroke.Blue;
+                                ascChartPoint.Stroke = Stroke.Up;
                                 lisPoint.Add(ascChartPoint);
 
                             }
@@ -496,7 +494,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                                 descPoint.ErrorPercent = singleCyclePointData.DescReadingErrorPencent;
                                 descPoint.Tolerance = testData.ToleranceOfBase;
                                 descPoint.DecimalDigits = testData.UUTDecimalDigits;
-                                descPoint.Stroke = Stroke.Red;
+                                descPoint.Stroke = Stroke.Down;
                                 lisPoint.Add(descPoint);
                             }
 

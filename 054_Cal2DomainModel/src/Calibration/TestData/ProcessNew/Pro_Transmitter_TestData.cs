@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows.Data;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Core.Services;
-using Cal2.Core.Helper;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
@@ -1498,7 +1497,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                 cp.ErrorPercent = spdb.AscReadingErrorPercent;
                                 cp.Tolerance = testData.ToleranceOfReading;
                                 cp.DecimalDigits = testData.UUTDecimalDigits;
-                                cp.Stroke = Stroke.UpStroke;
+                                cp.Stroke = Stroke.Up;
                                 cps.Add(cp);
                             }
                         }
@@ -1526,7 +1525,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                 cp.ErrorPercent = spdb.DescReadingErrorPencent;
                                 cp.Tolerance = testData.ToleranceOfReading;
                                 cp.DecimalDigits = testData.UUTDecimalDigits;
-                                cp.Stroke = Stroke.DownStroke;
+                                cp.Stroke = Stroke.Down;
                                 cps.Add(cp);
                             }
                         }

@@ -14,7 +14,6 @@ using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Uncertainty.UncertainEvaluationSchemes;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Wpf.Helpers.Converter;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain;
 using System;

@@ -31,7 +31,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Devices;
 using Cal2.Util;
 using Cal2.Core;
-using Cal2.Core.Log;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces;
 using Cal2.Metro;

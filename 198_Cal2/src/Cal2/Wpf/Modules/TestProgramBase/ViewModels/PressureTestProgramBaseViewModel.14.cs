@@ -23,7 +23,6 @@ using Cal2.Logon.Permissions;
 using System.Windows;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Wpf.Helpers;
-using Cal2.Logging;
 using System.Windows.Threading;
 using Cal2.Wpf.Drawing;
 using System.Windows.Ink;

@@ -1,10 +1,4 @@
 using System;
-using Cal2.Core.Dictionarys;
-using Cal2.Core.DTO.DataCollectProfileDto;
-using Cal2.Core.DTO.DictionarysDtos;
-using Cal2.Core.DTO.LabDeviceDto.TechnicalIndicatorDtos;
-using Cal2.Core.EntityFactorys.CommonEntityFactorys;
-using Cal2.Core.EntityFactorys.LabDeviceEntityFactorys.TechnicalIndicatorEntityFactorys;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.Dictionarys;
 using Cal2.Device.Base.Multimeters;
@@ -22,7 +16,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.SpaceModel;
 using Cal2.Util;
-using Cal2.Util.Container;
 using Cal2.Device.Interfaces.Environment;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Selbera.Domain.Electricity;

@@ -32,7 +32,6 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
-using Cal2.Chart;
 using Cal2.Core.Services;
 using Cal2.DataAccess.BizLogs;
 using Cal2.DataAccess.DataClass;
@@ -57,7 +56,6 @@ using SELBERA.Instrument.Common.DTOs;
 using Cal2.Wpf.Modules.Cal2UI.Basic.ModuleBase;
 using Cal2.Util;
 using Cal2.Usb.Dac.Device;
-using Cal2.Util.Authorization.CustomizeFeatures;
 using Cal2.Wpf.Modules.TestSolutions.Constants;
 using Cal2.Wpf.Modules.TestSolutions.GeneralSetting;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
@@ -67,7 +65,6 @@ using Cal2.Wpf.Modules.Cal2UI.Basic.Controls;
 using Cal2.Device.Interfaces;
 using Selbera.DomainModel.TestConfiguration.ProcessConfig;
 using System.Diagnostics;
-using Cal2.Logger;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -6,14 +6,12 @@ using System.Collections.Concurrent;
 
 using Cal2.Core;
 using Cal2.Metro;
-using Cal2.Logging;
 using Cal2.UserPlugin;
 using Cal2.DomainModel;
 using Cal2.Dongles.Client;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.Wpf.Helpers;
 using Cal2.DataAccess;
-using Cal2.Wpf.Helpers.MVVM;
 using Cal2.Wpf.Interaction;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Device.Interfaces;

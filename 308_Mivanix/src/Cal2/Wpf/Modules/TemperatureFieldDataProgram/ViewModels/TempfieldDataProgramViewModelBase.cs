@@ -73,16 +73,12 @@ using Cal2.DataAccess.DataClass.UUTEvaluateMethods;
 
 
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Helpers.Logging;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Adapter;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.View;
 using Cal2.Wpf.ModuleBase.ViewModel.Certificates;
-using Cal2.Windows.PrintBase;
-using Cal2.Windows.PrintBase.DataModel;
-using Cal2.Windows.PrintBase.Templates;
 using Cal2.Wpf.ModuleBase.ViewModel.PublicViewModel;
 
 using Cal2.Wpf.ModuleBase.Events;
