@@ -6,7 +6,6 @@ using Cal2.Dongles.Client.Interfaces;
 using Cal2.DomainModel.Calibration;
 using Cal2.Core;
 using Cal2.Util;
-using System.Data.Objects;
 using System.Collections;
 using Cal2.Wpf.Helpers;
 using System.IO;
