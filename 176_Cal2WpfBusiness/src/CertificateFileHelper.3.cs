@@ -5,9 +5,7 @@ using System.Text;
 using Cal2.DataAccess;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Services;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.UserPermissions;
 using Cal2.MetrologyBase;
 using Cal2.Metro;
 using Cal2.MetroHelper;
@@ -21,8 +19,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Data.SqlClient;
 
-using Aspose.Pdf;
-using Aspose.Pdf.Generator;
 using System.IO;
 
 using System.Reflection;
@@ -38,9 +34,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Business.ExportData.ISO17025;
 using Cal2.DomainModel.Calibration.TestData;
 
-using Cal2.Wpf.ModuleBase.File;
-using Cal2.Wpf.ModuleBase.Process.Record;
-using Cal2.Wpf.ModuleBase.Process;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.ComponentModel;
 

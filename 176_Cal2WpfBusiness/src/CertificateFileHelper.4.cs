@@ -12,7 +12,6 @@ using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Util;
 using Cal2.Wpf.DataAccess.CoreDataService;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.TreeViewBase;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;

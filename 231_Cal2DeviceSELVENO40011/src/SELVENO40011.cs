@@ -10,7 +10,6 @@ using Selbera.Comm.Devices;
 
 using Cal2.Exceptions;
 
-using Cal2.DomainModel.Helper;
 using Cal2.DomainModel.Temperatures;
 
 using Cal2.Device.Base;
@@ -24,7 +23,6 @@ using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.Device.Base.ErrorMessage;
-using Cal2.Wpf.ModuleBase.VMBase;
 
 namespace Cal2.Device.SELVENO40011
 {

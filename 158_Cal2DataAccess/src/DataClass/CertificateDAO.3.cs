@@ -6,7 +6,6 @@ using Cal2.Dongles.Client.Interfaces;
 using Cal2.DomainModel.Calibration;
 using Cal2.Core;
 using Cal2.Util;
-using System.Data.Objects;
 using System.Collections;
 using Cal2.Wpf.Helpers;
 using System.IO;
@@ -15,24 +14,19 @@ using System.Xml.Serialization;
 using System.Data.Entity;
 
 
-using Cal2.Wpf.ModuleBase.Menus;
 using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.ServiceRef.Client;
 using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.SpreadSheet.Utils;
-using Cal2.DomainModel.PressureGauge;
 using Cal2.TestAlgorithm.HJJ533_2006;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.PressureTransmitter;
-using Cal2.DomainModel.StandardColumnType;
 using System.Xml;
 using Cal2.Wpf.ModuleBase;
 
 
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.CalibrationWebService;
 
 
 using Cal2.TestAlgorithm.JJG52_1999;

@@ -1,14 +1,10 @@
 using System.Collections.Generic;
-using System.Data.Objects;
 using System.Transactions;
-using System.Data.Objects.SqlClient;
-using System.Data.Objects.DataClasses;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Common;
 using System.CodeDom.Compiler;
-using Cal2.DomainModel.MetrologyBase;
 using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.SpreadSheet.Drawing;

@@ -3,7 +3,6 @@ using Cal2.MetrologyBase;
 using Cal2.Device.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.ModuleBase.ExtModuleInterface;
 
 namespace Cal2.Wpf.Business.Calibrator
 {

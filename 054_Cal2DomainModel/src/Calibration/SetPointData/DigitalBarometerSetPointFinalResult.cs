@@ -3,13 +3,11 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.MediaInfo;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using System.Windows;
-using Cal2.MetrologyBase.Reference;
 
 namespace Cal2.DomainModel.Calibration.SetPointData
 {

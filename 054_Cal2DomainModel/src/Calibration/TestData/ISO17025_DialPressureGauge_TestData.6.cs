@@ -7,15 +7,12 @@ using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.Wpf.ModuleBase.Interface;
 using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.WorkContextModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.ProjectModel;
 using Cal2.Util;
 using Cal2Chart.Helper;
 

@@ -5,14 +5,12 @@ using System.ComponentModel.DataAnnotations.Schema;
 using Cal2.Core;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.CalibrationProfiles;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.ModuleBase.Addition.Calculation;
 
 
 namespace Cal2.DomainModel.TestConfiguration.TestProgram

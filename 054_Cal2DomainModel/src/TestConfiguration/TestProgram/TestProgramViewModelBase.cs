@@ -14,7 +14,6 @@ using Cal2.Device.Interfaces;
 using System.Collections.Generic;
 using System.Windows;
 using System.IO;
-using Cal2.Wpf.ModuleBase.Views.Dialog;
 using Cal2Device = Cal2.Device;
 using Cal2.Device.TDAPDevice;
 namespace Cal2.DomainModel.TestConfiguration.TestProgram

@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 
 using Cal2.MetrologyBase;
 
-using Cal2.DomainModel.Data;
 
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
@@ -25,7 +24,6 @@ using DataProvider = Cal2.DomainModel.Data.DataProvider;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.Model;
 
-using Cal2.Wpf.ModuleBase.Utils;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 

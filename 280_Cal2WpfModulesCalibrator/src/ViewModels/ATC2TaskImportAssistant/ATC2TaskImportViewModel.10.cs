@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
-using Cal2.DomainModel.Metrology;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
@@ -11,7 +10,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Permission;
 using Cal2.Wpf.Business.Services;
 using Cal2.Wpf.Business.Util;
 using Cal2.Biz.Business.Common.CommonValidation;

@@ -1,14 +1,11 @@
 using Cal2.DataAccess;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.Profiles.Electric;
-using Cal2.DomainModel.Calibration.TestData.Electric;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.ModuleBase.Windows;
 using Cal2;
 using System;
 using System.Collections.ObjectModel;

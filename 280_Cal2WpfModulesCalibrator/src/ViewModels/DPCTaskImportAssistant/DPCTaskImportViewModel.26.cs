@@ -4,13 +4,11 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.UUT;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Wpf.ModuleBase.Service;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.TestData.Process;
 

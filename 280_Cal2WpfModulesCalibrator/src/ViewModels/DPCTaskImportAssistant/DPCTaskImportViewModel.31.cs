@@ -26,7 +26,6 @@ using IndustrySystem.DomainModel.MonitorChannel;
 using IndustrySystem.DomainModel.MonitorChannel.Calibration;
 using Selbera.Comm.Data.DPC;
 using Cal2.Wpf.Operation;
-using Cal2.DomainModel.TestConfiguration.ProcessSchedule;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.Base.ViewModels.Commands.ContentNavigation;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.Step1;
@@ -45,7 +44,6 @@ using Cal2.Wpf.UI.Controls;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
-    using Cal2.Wpf.ModuleBase.Constants;
 
     /// <summary>
     ///  DPC任务导入ViewModel

@@ -22,9 +22,7 @@ using Selbera.IO.USB;
 using Selbera.Comm.Data.Common;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Configuration.UnitConvert;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Extension.UnitConvert;
 using Cal2.Metrology.Module;
 using Cal2.Windows.Mvvm;
 using Cal2.Device.Base;
@@ -32,8 +30,6 @@ using Cal2.Wpf.Modules.Base;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.LabDevices.Views;
 using Cal2.Metrology.Module.Interaction;
-using Cal2.DomainModel.Software.Conversion;
-using Cal2.DomainModel.Device;
 using Cal2.Metrology.Module.Data;
 using Cal2.Wpf.Controls.Calibration;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.Calibrator.CalibrationRecord;
@@ -48,19 +44,14 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Views.RealtimeChart;
 using Cal2.Wpf.Controls.Calibration.CalibrationForm.ToolBox;
 using Cal2.Metrology.Module.DataProgram.Parameter;
 using Cal2.DataAccess.Common;
-using Cal2.Wpf.ModuleBase.Configuration.LabDevice;
 using Cal2.Wpf.Controls.UUTInfos;
-using Cal2.DomainModel.Calibration.DataItem;
 using Cal2.Wpf.Controls.Calibration.CalibrationForm;
 using Cal2.Metrology.Module.Interaction.Export;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using System.Windows.Threading;
 using System.Windows.Controls;
-using Cal2.Wpf.ModuleBase.MultiLanguage;
 using Selbera.Comm.Common.Schema;
-using Cal2.Wpf.ModuleBase.LabDevice;
-using Cal2.Wpf.ModuleBase.MultiLanguage.Configuration;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {

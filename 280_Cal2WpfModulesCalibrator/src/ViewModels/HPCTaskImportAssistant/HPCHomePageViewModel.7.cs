@@ -4,18 +4,13 @@ using System;
 using System.ComponentModel.Composition;
 using System.Linq;
 using Cal2.Wpf.ModuleBase.EmbedTools;
-using Cal2.Wpf.ModuleBase.Enums;
-using Cal2.Wpf.ModuleBase.Resources;
-using Cal2.Wpf.ModuleBase.Views.UserControlDialog;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.CalibrationInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.UUT;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Common;
@@ -31,8 +26,6 @@ using Cal2.MetrologyBase;
 using Cal2.Windows.Mvvm;
 using Cal2.Drawing;
 using Cal2.Wpf.Business.Mvvm.ViewModels.SystemSettings;
-using Cal2.Wpf.ModuleBase.EventChannels;
-using Cal2.Wpf.ModuleBase.ViewModels.Task;
 using Cal2.Wpf.Modules.Calibrator.Resources;
 using Cal2.Util;
 using Selbera.Comm.Core.Instrument;
@@ -43,7 +36,6 @@ using Selbera.Comm.Services;
 using Cal2.DataAccess.DataClass.TestStandard;
 using Cal2.Wpf.Business.Helper;
 using TransferFunction = Cal2.DomainModel.TransferFunction;
-using Cal2.Wpf.ModuleBase.Utils;
 
 #endregion
 

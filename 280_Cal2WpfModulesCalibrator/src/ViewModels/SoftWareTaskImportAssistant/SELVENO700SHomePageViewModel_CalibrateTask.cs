@@ -9,7 +9,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.Config;
 using Cal2.Util;
-using Cal2.Wpf.ModuleBase.Helper;
 using System.Windows.Controls;
 using Cal2.DataAccess;
 using System.Linq;
@@ -18,11 +17,9 @@ using System.ComponentModel.Composition;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.Modules.Calibrator.Result;
 using System.Collections.ObjectModel;
-using Cal2.Wpf.ModuleBase.EmbedTools.Params;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Modules.Calibrator.CalibrateResult.Report;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.UUT;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 {

@@ -7,7 +7,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.ModuleBase.Localization;
-    using Cal2.Wpf.ModuleBase.Services;
     using Cal2.Wpf.Modules.Calibrator.ViewModels;
     using Cal2.Wpf.Modules.Calibrator.ViewModels.SiteImportAssistant.Types;
     using Cal2.Util;
@@ -17,7 +16,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
     using System;
     using System.Collections.ObjectModel;
     using Selbera.Comm.Data.TAU;
-    using Cal2.DomainModel.UUT;
 
     /// <summary>
     /// Dialog model for choosing application types and query filters for a TAU task import; OK

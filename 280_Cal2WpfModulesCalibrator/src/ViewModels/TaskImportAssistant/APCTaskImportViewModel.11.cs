@@ -1,7 +1,6 @@
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.ArchiveCenterResult;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
@@ -18,7 +17,6 @@ using Selbera.Comm.Data.APC;
 using Cal2.Wpf.Business.Base.DataClass;
 using Selbera.Comm.Data.Common;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Interaction;
 using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant

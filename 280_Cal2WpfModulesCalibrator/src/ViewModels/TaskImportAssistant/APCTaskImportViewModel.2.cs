@@ -6,13 +6,11 @@ using Selbera.Comm.Core;
 using System.Windows.Threading;
 using Cal2.DomainModel;
 using Microsoft.Win32;
-using Cal2.DomainModel.Standard;
 using Selbera.Comm.Core.DebugTools;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Windows;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.ModuleBase.Logger;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant

@@ -6,9 +6,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
     using Cal2.DomainModel.Calibration.CalibrationPoint;
     using Cal2.DomainModel.Calibration.TestData;
     using Cal2.DomainModel.Common;
-    using Cal2.DomainModel.Enumeration;
-    using Cal2.DomainModel.TestScheme;
-    using Cal2.DomainModel.UUT;
     using Cal2.MetrologyBase;
     using Cal2.MetrologyBase.DailyVerification;
     using Cal2.MetrologyBase.TaskEvent;
@@ -19,10 +16,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
     using Cal2.Wpf.Business.Base.ViewModels;
     using Cal2.Wpf.CommonResx;
     using Cal2.Wpf.Helpers;
-    using Cal2.Wpf.ModuleBase.Devices;
-    using Cal2.Wpf.ModuleBase.DIPTest;
     using Cal2.Wpf.ModuleBase.Localization;
-    using Cal2.Wpf.ModuleBase.UUT;
     using Cal2.Wpf.Modules.CalibratorBase;
     using Cal2.Wpf.Modules.DataProgramBase;
     using Cal2.Wpf.Modules.DataProgramBase.ViewModels;

@@ -22,7 +22,6 @@ using Cal2.Presenter;
 using Cal2.Presenter.ViewModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration;
-using Cal2.DomainModel.Calibration.FlowChart;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TestSolutions;
@@ -32,9 +31,6 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.ViewModel;
-using Cal2.Wpf.ModuleBase.ViewModel.TestProgramBase;
-using Cal2.Wpf.ModuleBase.Service;
 using Cal2.Wpf.ModuleBase;
 using Unit = Selbera.Domain.Unit;
 

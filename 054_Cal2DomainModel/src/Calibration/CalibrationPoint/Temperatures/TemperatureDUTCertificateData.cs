@@ -1,5 +1,4 @@
 using Cal2.Core.Interfaces;
-using Cal2.DomainModel.Calibration.Configuration.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows.Mvvm;
@@ -7,7 +6,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Selbera.Domain;
-using Selbera.Domain.Temperature;
 using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;

@@ -2,20 +2,14 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
 {
     using Cal2.Core.Services;
     using Cal2.DomainModel.Calibration.CalibrationPoint;
-    using Cal2.DomainModel.Calibration.Points;
     using Cal2.DomainModel.Calibration.Profiles;
     using Cal2.DomainModel.Calibration.SetPointData;
     using Cal2.DomainModel.Calibration.SetPointData.PressureRegulatorWithFlowmeter;
-    using Cal2.DomainModel.Calibration.SetPointData.PressureRegulatorWithFlowmeter.TappedChangesMethod;
     using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
     using Cal2.DomainModel.Calibration.UUTInfo;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.Utils.TestData;
     using Cal2.MetrologyBase;
-    using Cal2.MetrologyBase.Device;
-    using Cal2.MetrologyBase.Pressure;
-    using Cal2.MetrologyBase.Status;
-    using Cal2.MetrologyBase.Temp;
     using Cal2.MetrologyBase.VolFlow.Flowmeter;
     using Cal2.Util;
     using Cal2.Wpf.ModuleBase.Localization;

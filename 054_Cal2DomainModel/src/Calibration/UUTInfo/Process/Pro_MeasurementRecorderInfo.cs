@@ -1,16 +1,12 @@
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Business.Test;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.Mvvm;
 using System;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.TestConfiguration;
 using System.Linq;
-using Cal2.DomainModel.Configuration;
-using Cal2.MetrologyBase.Business.Test.Process;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {

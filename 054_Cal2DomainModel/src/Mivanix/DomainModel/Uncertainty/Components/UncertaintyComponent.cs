@@ -6,7 +6,6 @@ using Cal2.Device.Interfaces;
 using Cal2.Wpf.ModuleBase;
 using System.ComponentModel.DataAnnotations.Schema;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Base;
 using Cal2.Windows.Mvvm;
 using Cal2.MetrologyBase;
 using System.IO;
@@ -18,15 +17,11 @@ using Cal2.Device.Interfaces.MultiMedia;
 using System.Windows;
 using Cal2.Core;
 using Cal2.MetrologyBase.Accuracy;
-using Cal2.Wpf.ModuleBase.Modules;
 using Cal2.DomainModel;
 using Newtonsoft.Json;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DomainModel.Calibration;
 using Cal2.Metro;
-using Cal2.ExpressionCal.Storage;
-using Cal2.ExpressionCal;
-using Cal2.ExpressionCal.ExpressionSupport;
 namespace Cal2.DomainModel.Uncertainty.Components
 {
     /// <summary>

@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
 using Cal2.Device.Interfaces;
-using Cal2.DomainModel.Application;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
@@ -17,7 +16,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.UserConfig;
 using Cal2.Wpf.Helpers;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels

@@ -2,12 +2,10 @@ using System.ComponentModel.Composition;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.UUTInfo;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase.Pressure;
-using Cal2.Wpf.ModuleBase.UserConfig;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 {

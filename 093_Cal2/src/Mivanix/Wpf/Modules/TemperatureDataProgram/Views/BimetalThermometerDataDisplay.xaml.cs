@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.DomainModel.Calibration;
-using Cal2.Wpf.ModuleBase.ConfigService;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.DataMain;

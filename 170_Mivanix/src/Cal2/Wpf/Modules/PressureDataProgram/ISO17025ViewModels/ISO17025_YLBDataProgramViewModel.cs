@@ -19,7 +19,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.Uncertainty.CalculatorItems;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.Util;
@@ -41,7 +40,6 @@ using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.TaskBase;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
 {

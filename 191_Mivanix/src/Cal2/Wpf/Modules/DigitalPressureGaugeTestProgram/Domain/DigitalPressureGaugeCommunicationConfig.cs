@@ -4,8 +4,6 @@ using System.Linq;
 using Cal2.Device.Base;
 using Cal2.Device.Communications;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.ModuleBase.EnvironmentParameter.Interface;
-using Cal2.Wpf.ModuleBase.RegisteredServices.Interface;
 using Cal2.Windows.Mvvm;
 using System.Linq.Expressions;
 using Newtonsoft.Json;

@@ -5,7 +5,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.DataAccess.DataClass;
     using Cal2.DataAccess.Util;
     using Cal2.DomainModel;
-    using Cal2.DomainModel.Schema.DataClass;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.TestConfiguration.TestProgram;
     using Cal2.DomainModel.TestConfiguration.ViewModels;
@@ -19,7 +18,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Wpf.Business.Base;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Controls;
-    using Cal2.Wpf.ModuleBase.Helpers;
     using Cal2.Wpf.Modules.BaseData.Controller;
     using Cal2.Wpf.Modules.BaseData.Views;
     using Cal2.Wpf.Modules.LabDevices.ViewModels;

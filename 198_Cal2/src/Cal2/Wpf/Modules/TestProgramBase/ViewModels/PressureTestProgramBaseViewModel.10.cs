@@ -22,9 +22,6 @@ using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DomainModel.TestConfiguration.TestProgram.TestProgramConfiguration;
-using Cal2.DomainModel.TestConfiguration.TestProgram.MethodCalibrationConfiguration;
-using Cal2.DomainModel.Calibration.CalibrationTestData.PressureTestData;
 using Cal2.DomainModel.Calibration.Profiles;
 
 using Cal2.Metro.Controls;
@@ -46,9 +43,7 @@ using Cal2.Wpf.Business.Advanced;
 using AForge.Imaging;
 using Cal2.Wpf.Modules.DataProgramBase.Service;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DomainModel.Maintenance.TriggerMaintenance;
 using System.ComponentModel.Composition;
-using Cal2.DomainModel.TestConfiguration.UnnecessaryReferencePolicy;
 using Selbera.Comm;
 using Cal2.DataAccess.Utils;
 using Cal2.Util;
@@ -56,7 +51,6 @@ using Cal2.Net02.Helper;
 using Cal2.Wpf.Modules.LabDevices.Views;
 using Cal2.Wpf.Business.TestSolution.Views.PressureTestConfiguration;
 using Cal2.Wpf.Converters;
-using Cal2.Wpf.ModuleBase.UserPlug;
 
 using Selbera.Devices.Core.UnifiedDACL;
 using Selbera.Devices.Core.UnifiedDevice;

@@ -17,7 +17,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.DomainModel.Calibration.Profiles;
     using Cal2.DomainModel.Calibration.Profiles.Process;
     using Cal2.DomainModel.Calibration.UUTInfo;
-    using Cal2.DomainModel.Calibration.UUTInfo.Common;
     using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.TestConfiguration.TestProgram;
@@ -31,9 +30,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Wpf.Modules.TestSolutions.NavigationRequests;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
-    using Cal2.Wpf.ModuleBase.Gen2;
     using Cal2.Wpf.ModuleBase.Localization;
-    using Cal2.Wpf.ModuleBase.ModuleInitialization;
     using Selbera.Domain;
     using Selbera.Domain.Thermology;
     using Unit = Selbera.Domain.Unit;

@@ -10,7 +10,6 @@ using Cal2.DataAccess;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.FlowProcedure;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
@@ -52,7 +51,6 @@ using Cal2.Core.Extensions;
 
 
 using Cal2.Wpf.Modules.TestProgramBase.Events;
-using AForge.Imaging.Recognition;
 using System.Threading.Tasks;
 using System.Threading;
 using Cal2.Windows.Interfaces;

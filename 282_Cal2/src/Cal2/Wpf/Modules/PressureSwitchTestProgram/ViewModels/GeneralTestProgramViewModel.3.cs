@@ -11,9 +11,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.FileSystem;
-using Cal2.DomainModel.InstrumentManage;
-using Cal2.DomainModel.MasterData;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Communication;
 using Cal2.MetrologyBase.Electricity;
@@ -24,7 +21,6 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.Utils;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT;
-using Cal2.Wpf.ModuleBase.ViewModel.Modules;
 
 namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
     public partial class GeneralTestProgramViewModel : PressureTestProgramBaseViewModel {

@@ -7,7 +7,6 @@ using System.Windows;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.Calibration.CalibrationTask;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TCalTaskLog;
 using Cal2.DomainModel.TestConfiguration;
@@ -20,9 +19,7 @@ using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
 using Cal2.Wpf.Modules.TemperatureCalBase.Helper;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram.Base;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Extensions;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.Logging;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Selbera.Domain;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Objects.DataClasses;
 using System.Linq;
 using System.Text;
 
@@ -22,18 +21,12 @@ using Cal2.DomainModel.Calibration.Profiles.SpaceTemperatureField;
 using Cal2.DomainModel.Calibration.TestData.SpaceTemperatureField;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.SpaceTemperatureField;
-using Cal2.DomainModel.Calibration.Profiles.SpacePressureField;
-using Cal2.DomainModel.Calibration.TestData.SpacePressureField;
-using Cal2.DomainModel.Calibration.SetPointData.SpacePressureField;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.AdditionalRegression;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Temperatures;
 
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.FieldModelConfig;
-using Cal2.DomainModel.TestConfiguration.Repeatability;
-using Cal2.DomainModel.TestConfiguration.Reproducibility;
 
 using Cal2.Metro;
 using Cal2.MetrologyBase;
@@ -76,13 +69,8 @@ using Cal2.DataAccess.DataClass.UUTEvaluateMethods;
 using Cal2.Wpf.Helpers;
 
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Adapter;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.View;
-using Cal2.Wpf.ModuleBase.ViewModel.Certificates;
-using Cal2.Wpf.ModuleBase.ViewModel.PublicViewModel;
 
-using Cal2.Wpf.ModuleBase.Events;
 
 using Cal2.Wpf.Modules.BaseData.Models;
 using Cal2.Wpf.Modules.BaseData.ViewModels;

@@ -9,16 +9,10 @@ using Cal2.Util;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Device.Interfaces;
-using Cal2.DomainModel.Device;
 
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DomainModel.DomainService;
-using Cal2.DomainModel.DomainService.DataAccess;
-using Cal2.DomainModel.DomainService.Objects;
 
-using Cal2.DomainModel.Device.PressureController;
-using Cal2.DomainModel.Calibration.UUT;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.TestProgramBase.Calibrator.Control.PC.Configuration;
@@ -27,8 +21,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.Serial;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Confirm;
-using Cal2.Wpf.ModuleBase.CustomDialog;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ModuleInfo;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views;

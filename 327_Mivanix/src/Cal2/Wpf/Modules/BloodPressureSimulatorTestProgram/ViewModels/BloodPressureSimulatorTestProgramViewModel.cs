@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using Cal2.CFileHandle;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Service;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
@@ -20,7 +19,6 @@ using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Command;
 using Cal2.Wpf.ModuleBase.Localization;
 
 // ReSharper disable once CheckNamespace

@@ -22,7 +22,6 @@ using Cal2.Wpf.Modules.DataProgramBase.Models;
 using Cal2.DomainModel.TestConfiguration;
 using System.Windows.Threading;
 using UserPlugsBase;
-using Cal2.Wpf.ModuleBase.Log;
 using Microsoft.Win32.SafeHandles;
 using System.Security.Cryptography.X509Certificates;
 using Cal2.DataAccess.DataClass;
@@ -39,7 +38,6 @@ using Cal2.Util;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Telveria.FW.Common;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.DomainModel.TestConfiguration.GroupData;
 using Cal2.Wpf.DAL;
 using Cal2.DataAccess.ReportTemplateBase;
 

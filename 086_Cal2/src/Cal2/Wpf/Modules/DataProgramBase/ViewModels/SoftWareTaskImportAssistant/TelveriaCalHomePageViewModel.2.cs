@@ -12,13 +12,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
     using Cal2.DataAccess.DataClass;
     using Cal2.DomainModel;
     using Cal2.DomainModel.Common;
-    using Cal2.DomainModel.Result;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.MetrologyBase;
     using Cal2.Util;
     using Cal2.Wpf.Business.Base.Converter;
     using Cal2.Wpf.Helpers;
-    using Cal2.Wpf.ModuleBase.Dialogs;
     using Cal2.Wpf.ModuleBase.EmbedTools;
     using Cal2.Wpf.ModuleDataProgramBase.Views;
     using Cal2.Wpf.ModuleDataProgramBase.Views.UCControl;

@@ -17,7 +17,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
     using Cal2.Util;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.EmbedTools;
-    using Cal2.Wpf.ModuleBase.UUTInfo;
     using System;
     using Selbera.Comm.Devices.HPCTask;
     using Selbera.Comm.Data.Common;

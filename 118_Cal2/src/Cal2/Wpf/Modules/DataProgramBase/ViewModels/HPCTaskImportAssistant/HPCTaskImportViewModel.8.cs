@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.ViewModels;
-using Cal2.Wpf.ModuleBase.ViewModels.AssistantBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataOperation;
 using Cal2.DomainModel;
@@ -27,9 +26,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DomainModel.Calibration.StandardDevice;
-using Cal2.DomainModel.Calibration.Resolution.ResolutionValue.PressureTransmitter;
-using Cal2.DomainModel.Calibration.DailyVerification;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 {
     #region ViewModel

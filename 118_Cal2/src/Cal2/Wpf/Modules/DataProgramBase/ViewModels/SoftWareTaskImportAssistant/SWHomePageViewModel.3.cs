@@ -5,7 +5,6 @@ using System.Text;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using System.Collections.ObjectModel;
-using Cal2.Wpf.ModuleBase.Module;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Modules.DataProgramBase.Models.SoftWareTaskImportAssistant;
 using Microsoft.Win32;
@@ -31,10 +30,8 @@ using Cal2.Wpf.ModuleBase.Controls;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Modules.BaseData.Models;
-using Cal2.DomainModel.Setting.TolerancegSet;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Modules.DataProgramBase.Models.SoftWareTaskImportAssistant.TestData;
-using Cal2.DomainModel.Component.Standards;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {

@@ -1,4 +1,3 @@
-using Cal2.DomainModel.RuleLibrary.Describe;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -16,7 +15,6 @@ using Selbera.Comm.Devices;
 using System.IO.Ports;
 using System.Threading;
 using System.Windows.Input;
-using Cal2.Wpf.ModuleBase.SystemBaseFiles;
 using Cal2.Util;
 using System.IO;
 

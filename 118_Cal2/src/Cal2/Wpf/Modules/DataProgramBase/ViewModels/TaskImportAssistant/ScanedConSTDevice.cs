@@ -12,12 +12,9 @@ using Selbera.Comm.Data.APC;
 using Selbera.Comm.Instrument;
 using Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC.ChildData;
-using Cal2.DomainModel.Instruments;
 using Selbera.Comm.Common.Exception;
 
 
-using Cal2.Wpf.ModuleBase.SystemBaseFiles;
-using Cal2.Wpf.ModuleBase.Unit;
 using Selbera.Comm.Devices;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant

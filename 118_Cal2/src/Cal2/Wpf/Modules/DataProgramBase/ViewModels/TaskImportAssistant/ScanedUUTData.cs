@@ -1,7 +1,6 @@
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
-using Cal2.DomainModel.Instruments;
 
 
 using System.ComponentModel.Composition;
@@ -24,8 +23,6 @@ using Selbera.Comm.Interfaces;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Common.Exception;
 
-using Cal2.Wpf.ModuleBase.SystemBaseFiles;
-using Cal2.Wpf.ModuleBase.Unit;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
 {

@@ -7,15 +7,12 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.DomainModel.Calibration.UUTInfo.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.Behaviors;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram.Base;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleBase.Communication;
-using Cal2.DomainModel.Calibration.CalibrationAuxEquipmentConstraint;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestItem;
@@ -27,12 +24,10 @@ using Cal2.Metrology.Signals;
 using Cal2.Metrology.DeviceAdapter.Interface;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.Models.Markings;
-using Cal2.DomainModel.UUT.Temperatures.Base;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.Auxiliary;
 using Cal2.Wpf.Modules.TemperatureCalBase.Utils.TestProgram.TemperatureAPTask;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.ModuleBase.LogHelper;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TC
 {
