@@ -7,9 +7,7 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
 
-using Selbera.Comm.Devices.Base;
-using SCPIBaseDevice = Selbera.Comm.Devices.Base.SCPIBaseDevice;
-using Selbera.Domain.Devices;
+using SCPIBaseDevice = Selbera.Comm.Devices.SCPIBaseDevice;
 
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;

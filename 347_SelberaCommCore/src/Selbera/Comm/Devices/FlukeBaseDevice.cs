@@ -149,5 +149,18 @@ namespace Selbera.Comm.Devices
             iResponse<bool> response = OnExecute(check, command, Policy);
             return new iResponse(response.Content, response.IsCorrect, response.ErrorCode);
         }
+
+        /// <summary>
+        /// Asks the instrument who it is (*IDN?); the reply text, or Fault0000 when none comes.
+        /// </summary>
+        public virtual iResponse<string> IDN()
+        {
+            return OnExecute((string text, out string value, out iErrorCode errorCode) =>
+            {
+                value = text;
+                errorCode = new iErrorCode();
+                return true;
+            }, "*IDN?");
+        }
     }
 }

@@ -97,6 +97,22 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// Reads <paramref name="length"/> registers from <paramref name="address"/> (decimal
+        /// text) with the read function <paramref name="function"/> (3 holding, 4 input); the
+        /// result is the register bytes as the device sends them.
+        /// </summary>
+        public iResponse<byte[]> ReadModBusBase(byte function, string address, ushort length)
+        {
+            ushort start = ushort.Parse(address, NumberStyles.Integer, CultureInfo.InvariantCulture);
+            iBinaryCommand command = new iBinaryCommand(Frame(function, (byte)(start >> 8), (byte)start, (byte)(length >> 8), (byte)length));
+            return OnExecute((byte[] data, out byte[] registers) =>
+            {
+                registers = data;
+                return true;
+            }, command);
+        }
+
+        /// <summary>
         /// A request to write the two bytes (high, low) into the register
         /// <paramref name="address"/> (decimal text).
         /// </summary>

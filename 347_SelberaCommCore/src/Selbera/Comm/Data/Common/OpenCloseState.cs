@@ -22,6 +22,8 @@ namespace Selbera.Comm.Data.Common
         Opened = Open,
         /// <summary>Same as <see cref="Open"/>.</summary>
         Open_OCS = Open,
+        /// <summary>Same as <see cref="Open"/>.</summary>
+        打开 = Open,
         /// <summary>Same as <see cref="Close"/>.</summary>
         CLOSE = Close,
         /// <summary>Same as <see cref="Close"/>.</summary>

@@ -26,8 +26,12 @@ namespace Selbera.Comm.Data.Common
         SlowedVentDesiredLevelActuator,
         /// <summary>Same as <see cref="Measure"/>.</summary>
         Measure_PCM = Measure,
+        /// <summary>Same as <see cref="Measure"/>.</summary>
+        Measurement = Measure,
         /// <summary>Same as <see cref="Control"/>.</summary>
         Control_PCM = Control,
+        /// <summary>Same as <see cref="Control"/>: holding the pressure constant.</summary>
+        Constant = Control,
         /// <summary>Same as <see cref="Vent"/>.</summary>
         Vent_PCM = Vent,
         /// <summary>Same as <see cref="Zero"/>.</summary>
@@ -38,5 +42,7 @@ namespace Selbera.Comm.Data.Common
         Unknown = UnKnown,
         /// <summary>Same as <see cref="UnKnown"/>.</summary>
         unknown = UnKnown,
+        /// <summary>Same as <see cref="UnKnown"/>: the reply gave no mode.</summary>
+        Unavailable = UnKnown,
     }
 }

@@ -28,9 +28,15 @@ namespace Selbera.Comm.Data.Common
         Unsteady = Unstable,
         /// <summary>Same as <see cref="Unstable"/>.</summary>
         No = Unstable,
+        /// <summary>Same as <see cref="Unstable"/>.</summary>
+        DisStable = Unstable,
         /// <summary>Same as <see cref="UnKnown"/>.</summary>
         Unknown = UnKnown,
         /// <summary>Same as <see cref="UnKnown"/>.</summary>
         Unkown = UnKnown,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        unknown = UnKnown,
+        /// <summary>Same as <see cref="UnKnown"/>: the reply gave no state.</summary>
+        Unavailable = UnKnown,
     }
 }
