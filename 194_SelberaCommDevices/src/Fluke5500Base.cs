@@ -8,7 +8,6 @@ using Selbera.Domain.Electricity;
 using System.Windows.Forms;
 using System.Net;
 using Selbera.Comm.Core;
-using Selbera.Comm.Device.Common;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Comm.Devices.Fluke5500;
@@ -1055,7 +1054,7 @@ namespace Selbera.Comm.Devices
             }
 
             double curr = double.NaN;
-            if (strList[1] == "A" && Common.iAnalyzer.ICStringToDouble(strList[0], out curr))
+            if (strList[1] == "A" && iAnalyzer.ICStringToDouble(strList[0], out curr))
             {
                 // The instrument reports amperes, and the result is converted to mA, for example
                 // 0.012 A becomes 12 mA.
@@ -1135,7 +1134,7 @@ namespace Selbera.Comm.Devices
             }
 
             double curr = double.NaN;
-            if (strList[1] == "A" && Common.iAnalyzer.ICStringToDouble(strList[0], out curr))
+            if (strList[1] == "A" && iAnalyzer.ICStringToDouble(strList[0], out curr))
             {
                 // The comparison uses the Current equality operator against the requested value in
                 // its own unit.
@@ -1180,7 +1179,7 @@ namespace Selbera.Comm.Devices
             }
 
             double curr = double.NaN;
-            if (strList[1] == "V" && Common.iAnalyzer.ICStringToDouble(strList[0], out curr))
+            if (strList[1] == "V" && iAnalyzer.ICStringToDouble(strList[0], out curr))
             {
                 // The reply is in V and is returned in mV, so 0.5 V becomes 500 mV.
                 result = new Voltage(curr, VoltageUnit.V).ToUnit(VoltageUnit.mV);
@@ -1224,7 +1223,7 @@ namespace Selbera.Comm.Devices
             }
 
             double curr = double.NaN;
-            if (strList[1] == "V" && Common.iAnalyzer.ICStringToDouble(strList[0], out curr))
+            if (strList[1] == "V" && iAnalyzer.ICStringToDouble(strList[0], out curr))
             {
                 result = new Voltage(curr, VoltageUnit.V);
                 return true;
@@ -1275,7 +1274,7 @@ namespace Selbera.Comm.Devices
             }
 
             double curr = double.NaN;
-            if (strList[1] == "V" && Common.iAnalyzer.ICStringToDouble(strList[0], out curr))
+            if (strList[1] == "V" && iAnalyzer.ICStringToDouble(strList[0], out curr))
             {
                 if (new Voltage(curr, VoltageUnit.V) == parameter)
                     return true;
@@ -1323,7 +1322,7 @@ namespace Selbera.Comm.Devices
             }
 
             double rest = double.NaN;
-            if (strList[1] == "OHM" && Common.iAnalyzer.ICStringToDouble(strList[0], out rest))
+            if (strList[1] == "OHM" && iAnalyzer.ICStringToDouble(strList[0], out rest))
             {
                 result = new Resistance(rest, ResistanceUnit.Ohm).ToUnit(ResistanceUnit.Ohm);
                 return true;
@@ -1417,7 +1416,7 @@ namespace Selbera.Comm.Devices
 
             double curr = double.NaN;
             // The frequency is read from field 4, and the unit in field 1 must be V.
-            if (strList[1] == "V" && Common.iAnalyzer.ICStringToDouble(strList[4], out curr))
+            if (strList[1] == "V" && iAnalyzer.ICStringToDouble(strList[4], out curr))
             {
                 result = new Frequency(curr, FrequencyUnit.Hz);
                 return true;
@@ -1468,7 +1467,7 @@ namespace Selbera.Comm.Devices
             }
 
             double curr = double.NaN;
-            if (strList[1] == "V" && Common.iAnalyzer.ICStringToDouble(strList[4], out curr))
+            if (strList[1] == "V" && iAnalyzer.ICStringToDouble(strList[4], out curr))
             {
                 if (new Frequency  (curr, FrequencyUnit.Hz) == parameter)
                     return true;
@@ -1511,7 +1510,7 @@ namespace Selbera.Comm.Devices
             }
 
             double curr = double.NaN;
-            if (strList[1] == "V" && Common.iAnalyzer.ICStringToDouble(strList[4], out curr))
+            if (strList[1] == "V" && iAnalyzer.ICStringToDouble(strList[4], out curr))
             {
                 if (new Frequency(curr, FrequencyUnit.Hz) == parameter)
                     return true;
@@ -1557,7 +1556,7 @@ namespace Selbera.Comm.Devices
 
             double curr = double.NaN;
             // For AC current, the unit must be A and the frequency is taken from field 4.
-            if (strList[1] == "A" && Common.iAnalyzer.ICStringToDouble(strList[4], out curr))
+            if (strList[1] == "A" && iAnalyzer.ICStringToDouble(strList[4], out curr))
             {
                 if (new Frequency(curr, FrequencyUnit.Hz) == parameter)
                     return true;
@@ -1599,7 +1598,7 @@ namespace Selbera.Comm.Devices
             }
 
             double curr = double.NaN;
-            if (strList[1] == "CEL" && Common.iAnalyzer.ICStringToDouble(strList[0], out curr))
+            if (strList[1] == "CEL" && iAnalyzer.ICStringToDouble(strList[0], out curr))
             {
                 if (new Temperature(curr, TemperatureUnit.C) == parameter)
                     return true;
@@ -1731,7 +1730,7 @@ namespace Selbera.Comm.Devices
             }
 
             double curr = double.NaN;
-            if (strList[1] == "CEL" && Common.iAnalyzer.ICStringToDouble(strList[0], out curr))
+            if (strList[1] == "CEL" && iAnalyzer.ICStringToDouble(strList[0], out curr))
             {
                 if (new Temperature(curr, TemperatureUnit.C) == parameter)
                     return true;
@@ -1804,8 +1803,8 @@ namespace Selbera.Comm.Devices
 
             double value = double.NaN;
             double hzValue = double.NaN;
-            if (Common.iAnalyzer.ICStringToDouble(strList[0], out value)
-                && Common.iAnalyzer.ICStringToDouble(strList[4], out hzValue))
+            if (iAnalyzer.ICStringToDouble(strList[0], out value)
+                && iAnalyzer.ICStringToDouble(strList[4], out hzValue))
             {
                 // The reply is reported as a frequency whenever field 4 parses above 1e-6, so a DC
                 // reply such as "3.000000,A,DC,...,0" yields its own value and unit, while
@@ -1884,8 +1883,8 @@ namespace Selbera.Comm.Devices
 
             double value = double.NaN;
             double hzValue = double.NaN;
-            if (Common.iAnalyzer.ICStringToDouble(strList[0], out value)
-                && Common.iAnalyzer.ICStringToDouble(strList[4], out hzValue))
+            if (iAnalyzer.ICStringToDouble(strList[0], out value)
+                && iAnalyzer.ICStringToDouble(strList[4], out hzValue))
             {
                 // Entry 0 is always the value with its unit. Entry 1 is the frequency if it is
                 // above 1e-6, and otherwise Empty.
@@ -1926,7 +1925,7 @@ namespace Selbera.Comm.Devices
             }
 
             double curr = double.NaN;
-            if (Common.iAnalyzer.ICStringToDouble(strList[0], out curr))
+            if (iAnalyzer.ICStringToDouble(strList[0], out curr))
             {
                 // The 1e-6 tolerance absorbs the six-decimal formatting of the reply.
                 if (Math.Abs(curr - parameter) < 0.000001)

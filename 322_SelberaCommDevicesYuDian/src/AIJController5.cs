@@ -9,8 +9,6 @@ using Selbera.Comm.Devices.ModBus;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Selbera.Comm.Devices.YuDian.Data;
-using Selbera.Comm.Devices.ModBus.IModbus;
-using Selbera.Comm.Devices.ModBus.IModbus.Data;
 
 namespace Selbera.Comm.Devices.YuDian
 {
@@ -137,7 +135,7 @@ namespace Selbera.Comm.Devices.YuDian
         public iResponse<EnumAIJRunningState> GetControlState()
         {
             iBinaryCommand cmd = this.BuildReadRegisterCommand(ParameterAddress_SRun.ToString(), 1);
-            AnalyseReturnValueHandler_Byte<EnumAIJRunningState> AnalyseReturnValueHandler = (returnValue, out state) =>
+            AnalyseReturnValueHandler_Byte<EnumAIJRunningState> AnalyseReturnValueHandler = (byte[] returnValue, out EnumAIJRunningState state) =>
             {
                 state = EnumAIJRunningState.Stop;
                 if (returnValue.Length == 2)
@@ -180,7 +178,7 @@ namespace Selbera.Comm.Devices.YuDian
         public iResponse<Temperature> GetCurrentTemperature()
         {
             iBinaryCommand cmd = this.BuildReadRegisterCommand(ParameterAddress_PV.ToString(), 2);
-            AnalyseReturnValueHandler_Byte<Temperature> AnalyseReturnValueHandler = (returnValue, out temperature) =>
+            AnalyseReturnValueHandler_Byte<Temperature> AnalyseReturnValueHandler = (byte[] returnValue, out Temperature temperature) =>
             {
                 temperature = new Temperature(0, TemperatureUnit.C);
                 if (returnValue.Length == 4)
@@ -204,7 +202,7 @@ namespace Selbera.Comm.Devices.YuDian
         public iResponse<Temperature> GetCurrentSetTemperature()
         {
             iBinaryCommand cmd = this.BuildReadRegisterCommand(ParameterAddress_SV.ToString(), 2);
-            AnalyseReturnValueHandler_Byte<Temperature> AnalyseReturnValueHandler = (returnValue, out temperature) =>
+            AnalyseReturnValueHandler_Byte<Temperature> AnalyseReturnValueHandler = (byte[] returnValue, out Temperature temperature) =>
             {
                 temperature = new Temperature(0, TemperatureUnit.C);
                 if (returnValue.Length == 4)
@@ -249,7 +247,7 @@ namespace Selbera.Comm.Devices.YuDian
         #region 显示精度
         public iResponse<int> GetDisplayedPrecision()
         {
-            AnalyseReturnValueHandler_Byte<int> AnalyseReturnValueHandler = (returnValue, out precision) =>
+            AnalyseReturnValueHandler_Byte<int> AnalyseReturnValueHandler = (byte[] returnValue, out int precision) =>
             {
                 precision = 6;
                 if (returnValue.Length == 2)
@@ -327,7 +325,7 @@ namespace Selbera.Comm.Devices.YuDian
 
         public iResponse<TemperatureRange> GetControllerRange()
         {
-            AnalyseReturnValueHandler_Byte<int> AnalyseReturnValueHandler = (returnValue, out temperature) =>
+            AnalyseReturnValueHandler_Byte<int> AnalyseReturnValueHandler = (byte[] returnValue, out int temperature) =>
             {
                 temperature = 0;
                 if (returnValue.Length == 4)
@@ -374,7 +372,7 @@ namespace Selbera.Comm.Devices.YuDian
         public iResponse<byte[]> GetAlarmState()
         {
             iBinaryCommand cmd = this.BuildReadRegisterCommand("370", 2);
-            AnalyseReturnValueHandler_Byte<byte[]> AnalyseReturnValueHandler = (returnValue, out result) =>
+            AnalyseReturnValueHandler_Byte<byte[]> AnalyseReturnValueHandler = (byte[] returnValue, out byte[] result) =>
             {
                 result = returnValue;
                 return true;
@@ -385,7 +383,7 @@ namespace Selbera.Comm.Devices.YuDian
         public iResponse<Temperature> GetInputLow()
         {
             iBinaryCommand cmd = this.BuildReadRegisterCommand(ParameterAddress_InputLow.ToString(), 1);
-            AnalyseReturnValueHandler_Byte<Temperature> AnalyseReturnValueHandler = (returnValue, out temperature) =>
+            AnalyseReturnValueHandler_Byte<Temperature> AnalyseReturnValueHandler = (byte[] returnValue, out Temperature temperature) =>
             {
                 temperature = new Temperature(0, TemperatureUnit.C);
                 if (returnValue.Length == 2)
@@ -415,7 +413,7 @@ namespace Selbera.Comm.Devices.YuDian
         public iResponse<Temperature> GetInputHigh()
         {
             iBinaryCommand cmd = this.BuildReadRegisterCommand(ParameterAddress_InputHigh.ToString(), 1);
-            AnalyseReturnValueHandler_Byte<Temperature> AnalyseReturnValueHandler = (returnValue, out temperature) =>
+            AnalyseReturnValueHandler_Byte<Temperature> AnalyseReturnValueHandler = (byte[] returnValue, out Temperature temperature) =>
             {
                 temperature = new Temperature(0, TemperatureUnit.C);
                 if (returnValue.Length == 2)

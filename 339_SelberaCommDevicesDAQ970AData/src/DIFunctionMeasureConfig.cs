@@ -217,7 +217,7 @@ namespace Selbera.Comm.Devices.DAQ970A.Data
 
 		public virtual bool IsVaild()
 		{
-			return Function != Function.NONE && IsChannelVaild;
+			return Function != Function.Unknown && IsChannelVaild;
 		}
 	}
 

@@ -167,6 +167,20 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// For replies whose values are split by other characters as well (e.g. ':' and ';'):
+        /// checks the reply as the other overloads do, splitting on <paramref name="sep"/>, and
+        /// takes up to <paramref name="content"/> values from the fourth field on.
+        /// </summary>
+        public bool AnalyseResult(ref string[] response, ref iErrorCode errorCode, iResult result, string command, int content, char[] sep)
+        {
+            string[] fields;
+            if (!Check(out fields, out errorCode, result, null, command, 4, 3, 1, sep))
+                return false;
+            response = Take(fields, 3, content);
+            return true;
+        }
+
+        /// <summary>
         /// Reads a value: sends the command with a read mark, checks the reply as
         /// <see cref="AnalyseResult(out string, out iErrorCode, iResult, string, int, int)"/>
         /// does and returns the value field; up to RetryCount + 1 tries.
@@ -261,7 +275,7 @@ namespace Selbera.Comm.Devices
             return colon < 0 ? command : command.Substring(0, colon);
         }
 
-        private bool Check(out string[] fields, out iErrorCode errorCode, iResult result, string mac, string command, int wordsCount, int startIndex, int valueCount)
+        private bool Check(out string[] fields, out iErrorCode errorCode, iResult result, string mac, string command, int wordsCount, int startIndex, int valueCount, params char[] separators)
         {
             fields = new string[0];
             errorCode = new iErrorCode();
@@ -271,7 +285,7 @@ namespace Selbera.Comm.Devices
                 return false;
             }
             string text = result.GetResultString().Replace("\0", "").Replace("\r", "").Replace("\n", "");
-            fields = text.Split(':');
+            fields = text.Split(separators.Length == 0 ? new[] { ':' } : separators);
             int offset = 0;
             if (mac != null)
             {

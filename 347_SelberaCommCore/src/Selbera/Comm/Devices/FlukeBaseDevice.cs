@@ -151,6 +151,15 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// Resets the instrument (*RST); no reply is awaited.
+        /// </summary>
+        public iResponse RST()
+        {
+            iResult result = ExetuteNonQuery("*RST");
+            return new iResponse(new List<iResult> { result }, result.IsCorrect ? iErrorCode.Empty : iErrorCode.Fault0000);
+        }
+
+        /// <summary>
         /// Asks the instrument who it is (*IDN?); the reply text, or Fault0000 when none comes.
         /// </summary>
         public virtual iResponse<string> IDN()

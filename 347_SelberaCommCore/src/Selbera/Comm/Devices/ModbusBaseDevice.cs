@@ -75,7 +75,7 @@ namespace Selbera.Comm.Devices
         /// <summary>
         /// Reads values out of register data.
         /// </summary>
-        public ByteTransform ByteTransform { get; } = new ByteTransform();
+        public ByteTransformBase ByteTransform { get; } = new ByteTransformBase();
 
         private static SerialPortCommSettings LineSettings(string serialPortName, DefaultDeviceCommSettings defaultSettings, bool dtrEnable, bool rtsEnable, Handshake handshake)
         {

@@ -1,10 +1,16 @@
+using Selbera.Comm.Devices;
+using Selbera.Domain.Thermology;
+
 namespace Selbera.Comm.Device.Interface
 {
     /// <summary>
-    /// Marks a driver of a temperature controller. The driver's own methods do the work; callers
-    /// reach them through the driver type.
+    /// A driver of a temperature controller.
     /// </summary>
     public interface ITemperatureController
     {
+        /// <summary>
+        /// Sets the temperature the controller drives to.
+        /// </summary>
+        iResponse SetTargetTemperature(Temperature targetT);
     }
 }

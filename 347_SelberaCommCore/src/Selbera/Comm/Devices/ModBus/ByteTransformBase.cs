@@ -5,7 +5,7 @@ namespace Selbera.Comm.Devices.ModBus
     /// <summary>
     /// Reads values out of Modbus register data, which is big-endian (high byte first).
     /// </summary>
-    public class ByteTransform
+    public class ByteTransformBase
     {
         /// <summary>
         /// The 32-bit integer in the four bytes from <paramref name="index"/>.
