@@ -26,7 +26,7 @@ namespace Selbera.Comm.Devices.Cspmk
 
         private MeasureType _CurrentMeasureType = MeasureType.kPa;
 
-        private Pressure _CurrentTargetPressure = Pressure.Empty;
+        private Selbera.Domain.Mechanics.Pressure _CurrentTargetPressure = Selbera.Domain.Mechanics.Pressure.Empty;
         private PressureControlMode _ControlMode = PressureControlMode.Unknown;
 
         private SwitchActionValue _FirstActionValue = SwitchActionValue.Empty;
@@ -207,7 +207,7 @@ namespace Selbera.Comm.Devices.Cspmk
         /// </summary>
         /// <param name="p"></param>
         /// <returns></returns>
-        public iResponse SetTargetPressure(Pressure p)
+        public iResponse SetTargetPressure(Selbera.Domain.Mechanics.Pressure p)
         {
             var r = Handshake();
             if (!r.IsCorrect)
@@ -233,7 +233,7 @@ namespace Selbera.Comm.Devices.Cspmk
             return result;
         }
 
-        public iResponse SetPressureRate(Pressure p)
+        public iResponse SetPressureRate(Selbera.Domain.Mechanics.Pressure p)
         {
             return null;
         }
@@ -241,17 +241,17 @@ namespace Selbera.Comm.Devices.Cspmk
 
         #region Measurement Read Control
 
-        public iResponse<Pressure> GetPressure()
+        public iResponse<Selbera.Domain.Mechanics.Pressure> GetPressure()
         {
-            Pressure p = Pressure.Empty;
+            Selbera.Domain.Mechanics.Pressure p = Selbera.Domain.Mechanics.Pressure.Empty;
             var result = this.GetMeasureValue(MeasureType.kPa);
 
             if (result.IsCorrect)
             {
-                p = new Pressure(result.Result.Value, MeasureType.kPa.Unit);
+                p = new Selbera.Domain.Mechanics.Pressure(result.Result.Value, MeasureType.kPa.Unit);
             }
 
-            return new iResponse<Pressure>(result.Content, p);
+            return new iResponse<Selbera.Domain.Mechanics.Pressure>(result.Content, p);
         }
 
         public iResponse<int> GetDisplayDigits_Pressure()
@@ -280,7 +280,7 @@ namespace Selbera.Comm.Devices.Cspmk
                 {
                     var pValueAndUnit = list[0];
 
-                    data.CurrentPressure = new Pressure(pValueAndUnit.Value, PressureUnit.Parse(pValueAndUnit.Unit));
+                    data.CurrentPressure = new Selbera.Domain.Mechanics.Pressure(pValueAndUnit.Value, PressureUnit.Parse(pValueAndUnit.Unit));
 
                     if (list.Count >= 2 && (_CurrentMeasureType == MeasureType.mA || _CurrentMeasureType == MeasureType.V))
                     {
@@ -291,7 +291,7 @@ namespace Selbera.Comm.Devices.Cspmk
                     else if (list.Count >= 3 && _CurrentMeasureType == MeasureType.SW)
                     {
                         var swVAU = list[1];
-                        var swActionValue = new Pressure(swVAU.Value, PressureUnit.Parse(swVAU.Unit));
+                        var swActionValue = new Selbera.Domain.Mechanics.Pressure(swVAU.Value, PressureUnit.Parse(swVAU.Unit));
 
                         var swS = list[2];
                         var swStatusValue = (OpenCloseState)(Int32)swS.Value;

@@ -86,6 +86,11 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// Milliseconds to wait after a command is sent before its reply is read.
+        /// </summary>
+        public int WaitInterval { get; set; }
+
+        /// <summary>
         /// The link to the instrument.
         /// </summary>
         public ICommClient CommInstance
@@ -348,6 +353,8 @@ namespace Selbera.Comm.Devices
             {
                 return null;
             }
+            if (WaitInterval > 0)
+                Thread.Sleep(WaitInterval);
             return WaitReply(policy);
         }
 

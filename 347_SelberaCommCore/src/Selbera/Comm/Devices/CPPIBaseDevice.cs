@@ -85,7 +85,7 @@ namespace Selbera.Comm.Devices
         /// The exchange of one request frame: sent until a checked reply frame to
         /// <paramref name="command"/> comes, or the tries are used up.
         /// </summary>
-        protected iResponse<T> Exchange<T>(AnalyseReturnValueHandler_Byte<T> analyseReturnValue, byte[] frame, ushort command)
+        protected iResponse<T> Exchange<T>(AnalyseReturnValueHandler_Byte<T> analyseReturnValue, byte[] frame, ushort command, iPolicy policy = null)
         {
             lock (ExecuteLock)
             {
@@ -93,7 +93,7 @@ namespace Selbera.Comm.Devices
                 iErrorCode errorCode = new iErrorCode();
                 for (int attempt = 0; ; attempt++)
                 {
-                    iResult result = Execute(new iBinaryCommand(frame));
+                    iResult result = Execute(new iBinaryCommand(frame), policy);
                     results.Add(result);
                     byte[] data;
                     if (!result.IsCorrect)

@@ -42,6 +42,20 @@ namespace Selbera.Comm.Data.Common
         Unknown = UnKnown,
         /// <summary>Same as <see cref="UnKnown"/>.</summary>
         unknown = UnKnown,
+        /// <summary>Same as <see cref="Measure"/>.</summary>
+        Measuring = Measure,
+        /// <summary>Same as <see cref="Control"/>: controlling to a programmed target.</summary>
+        Programmed = Control,
+        /// <summary>Same as <see cref="Measure"/>.</summary>
+        MEASURE = Measure,
+        /// <summary>Same as <see cref="Vent"/>.</summary>
+        VENT = Vent,
+        /// <summary>Same as <see cref="Zero"/>.</summary>
+        ZERO = Zero,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        UNKNOWN = UnKnown,
+        /// <summary>Same as <see cref="Vent"/>.</summary>
+        TotalVent = Vent,
         /// <summary>Same as <see cref="UnKnown"/>: the reply gave no mode.</summary>
         Unavailable = UnKnown,
     }

@@ -50,6 +50,11 @@ namespace Selbera.Comm.Data.Common
         public string ElectricalUnit { get; set; } = string.Empty;
 
         /// <summary>
+        /// The state of the switch under test and the pressures at which it last acted.
+        /// </summary>
+        public SwitchValue SwitchValue { get; set; }
+
+        /// <summary>
         /// Whether venting was ordered.
         /// </summary>
         public OpenCloseState VentCmdState { get; set; }

@@ -36,6 +36,10 @@ namespace Selbera.Comm.Data.Common
         Unkown = UnKnown,
         /// <summary>Same as <see cref="UnKnown"/>.</summary>
         unknown = UnKnown,
+        /// <summary>Same as <see cref="Stable"/>.</summary>
+        stable = Stable,
+        /// <summary>Same as <see cref="Unstable"/>.</summary>
+        NoStable = Unstable,
         /// <summary>Same as <see cref="UnKnown"/>: the reply gave no state.</summary>
         Unavailable = UnKnown,
     }

@@ -30,5 +30,9 @@ namespace Selbera.Comm.Data.Common
         unknown = UnKnown,
         /// <summary>Same as <see cref="UnKnown"/>.</summary>
         None = UnKnown,
+        /// <summary>Same as <see cref="Gauge"/>.</summary>
+        G = Gauge,
+        /// <summary>Same as <see cref="Absolute"/>.</summary>
+        A = Absolute,
     }
 }
