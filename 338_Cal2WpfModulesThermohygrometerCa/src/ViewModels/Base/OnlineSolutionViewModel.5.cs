@@ -48,10 +48,6 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
     {
         #region 参数
 
-        /// <summary>
-        /// 是否正在进行自动测试
-        /// </summary>
-        public bool IsRunning { get; set; }
 
         #endregion
 

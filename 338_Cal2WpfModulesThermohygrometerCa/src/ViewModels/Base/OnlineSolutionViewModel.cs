@@ -160,25 +160,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
         private Humidity _CurrentHumidityDeviation;
         private TimeSpan _RunTime;
         private TimeSpan _HeatPreservationTimeSpan;
-        private bool _IsPausing;
 
-        /// <summary>
-        /// Number of decimals used by ReferenceHumidityValueString. Changing it does not refresh
-        /// the displayed string until ReferenceHumidity is set again.
-        /// </summary>
-        public int RefHumidityDigits { get; set; }
-        /// <summary>
-        /// Number of decimals used by both ReferenceTemperatureValueString and
-        /// ReferenceDewpointValueString. Changing it does not refresh either string until the
-        /// matching reading is set again.
-        /// </summary>
-        public int RefTemperatureDigits { get; set; }
-        private bool _IsAscCal;
-        private int _GroupIndex;
-        private bool _ControllerModel;
-        private double _ManualTargetTemperature;
-        private double _ManualTargetDewpoint;
-        private Unit _HumidityUnit;
 
         #endregion
 

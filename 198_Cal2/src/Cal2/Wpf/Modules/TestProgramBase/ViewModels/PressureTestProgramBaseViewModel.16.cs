@@ -335,7 +335,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private Boolean _IsShowReferencePanel;
         /// <summary>
         /// Whether isolated with panel relateds
         /// </summary>
@@ -348,7 +347,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private Boolean _IsManualInputReferenceValue;
         /// <summary>
         /// Using manual input reference values.
         /// </summary>

@@ -31,36 +31,17 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         protected IUIVisualizer _uiVisualizer = null;
         private UUTTestPanelViewModelBase _DialControlFocusUUTPanel;
         private int _CurrentNumericUpDownIndex;
-        private ACalAlarmAudioHelper AudioHelper;
         private bool _DisableDialControl = false;
-        private double _DialControlSetPoint = 0;
         private SlewRateMode _CurrentSlewRateMode = SlewRateMode.Fast;
         private UUTTestPanelViewModelBase _CurrentFocusUUTPanel;
 
-        public Window MyWindow { get; set; }
 
-        public bool IsTestProgramFinishedOrStoppingOrStopped
-        {
-            get { return IsFinished || IsNormalStopping || IsNormalStopped; }
-        }
 
-        public PressureSwitchTestStroke CurrentStroke { get; set; }
 
-        public CalibrationPointInfo CurrentSetPoint { get; set; }
 
-        public PressureCalibrationProfile CalibrationProfile { get; set; }
 
-        public bool IsSupportStation { get; set; }
 
-        public ObservableCollection<UUTTestPanelViewModelBase> UUTTestPanels { get; set; }
 
-        public bool IsConSTSoftware
-        {
-            get
-            {
-                return TestConfiguration.IsConSTSoftware;
-            }
-        }
 
         public ConfigurableDevice WorkingPressureController { get; set; }
 

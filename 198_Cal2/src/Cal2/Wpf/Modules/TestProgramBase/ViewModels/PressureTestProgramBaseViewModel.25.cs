@@ -85,11 +85,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 this.TestConfiguration.UUTObjects.Add(uutPanel.UUTInfo);
             }
         }
-        /// <summary>
-        /// 添加被校表
-        /// </summary>
-        /// <param name="uut"></param>
-        protected abstract void AddUUTPanel(UUTBaseInfo uut);
         #endregion
 
         #region 关于外部压力附加模块

@@ -210,7 +210,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 		#region 属性
 
-		private bool _IsOpenSavePanel;
 		/// <summary>
 		/// 是否打开保存面板
 		/// </summary>
@@ -226,7 +225,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsSavePanelOpening;
 		/// <summary>
 		/// 是否保存面板正在打开
 		/// </summary>
@@ -272,7 +270,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsStopCalibration;
 		/// <summary>
 		/// 停止校准
 		/// </summary>
@@ -288,7 +285,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsPauseCalibration;
 		/// <summary>
 		/// 暂停校准
 		/// </summary>
@@ -304,7 +300,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsContinueCalibration;
 		/// <summary>
 		/// 继续校准
 		/// </summary>
@@ -541,7 +536,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsShowEndAscButton;
 		/// <summary>
 		/// 是否显示 “结束升压”/’结束降压‘按钮
 		/// </summary>
@@ -574,7 +568,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsOpenDataInputPanel;
 		/// <summary>
 		/// 显示手动输入数据面板
 		/// </summary>
@@ -596,7 +589,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsDisplayCameraPlayer;
 		/// <summary>
 		/// 控制是否显示视频流播放器
 		/// </summary>
@@ -745,30 +737,18 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		/// <summary>
-		/// 显示添加待测件测试队列试图
-		/// </summary>
-		private bool _IsShowAddUUTTestQueue;
 		public bool IsShowAddUUTTestQueue
 		{
 			get { return _IsShowAddUUTTestQueue; }
 			set { SetPropertyValue(ref _IsShowAddUUTTestQueue, value, "IsShowAddUUTTestQueue"); }
 		}
 
-		/// <summary>
-		/// 是否显示开始识别待测件信息的按钮
-		/// </summary>
-		private bool _IsShowStartWithAutoRecognizeDutInfo;
 		public bool IsShowStartWithAutoRecognizeDutInfo
 		{
 			get { return _IsShowStartWithAutoRecognizeDutInfo; }
 			set { SetPropertyValue(ref _IsShowStartWithAutoRecognizeDutInfo, value, "IsShowStartWithAutoRecognizeDutInfo"); }
 		}
 
-		/// <summary>
-		/// 开始识别待测件信息的按钮可用
-		/// </summary>
-		private bool _IsStartWithAutoRecognizeDutInfoEnabled;
 		public bool IsStartWithAutoRecognizeDutInfoEnabled
 		{
 			get { return _IsStartWithAutoRecognizeDutInfoEnabled; }
@@ -878,7 +858,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsOpenTestProgramMainPanel;
 		/// <summary>
 		/// 打开testprogrampanel中MainPanelSelect
 		/// </summary>
@@ -888,10 +867,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			set { SetPropertyValue(ref _IsOpenTestProgramMainPanel, value, "IsOpenTestProgramMainPanel"); }
 		}
 
-		/// <summary>
-		/// 显示测试程序信息
-		/// </summary>
-		private bool _IsShowTestProgramInfo;
 		public bool IsShowTestProgramInfo
 		{
 			get
@@ -1048,7 +1023,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private Pressure _RealReferencePressure;
 		/// <summary>
 		/// 当前实时参考压力值
 		/// </summary>

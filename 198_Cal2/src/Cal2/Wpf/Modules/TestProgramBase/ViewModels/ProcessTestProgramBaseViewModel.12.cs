@@ -121,7 +121,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
         }
 
-        protected abstract void AddUUTPanel(UUTBaseInfo uut);
 
         void RefreshUUTPanelWidth()
         {
@@ -159,17 +158,13 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         private int _ChannelIndex = -1;
         private int _ChannelCount = -1;
 
-        private Visibility _CycleInfoVisibility = Visibility.Collapsed;
 
         private bool _IsShowSource = true;
 
-        private Visibility _StartButtonVisibility = Visibility.Visible;
 
-        private Visibility _StopButtonVisibility = Visibility.Hidden;
 
         protected Visibility _PauseButtonVisibility = Visibility.Hidden;
 
-        private Visibility _ContinueButtonVisibility = Visibility.Hidden;
 
         private bool _IsOpenSavePanel = false;
 
@@ -181,14 +176,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         #region Parameter-ManualControlProcessInterval setting
 
-        private bool _IsShowEndAscButton = false;
 
-        private bool _IsShowOpenDataInputPanelButton = false;
 
-        /// <summary>
-        /// Manual control interval, in seconds when used as an interval.
-        /// </summary>
-        private double _ManualControlProcessInterval = 0.1;
 
         private bool _IsOpenDataInputPanel = false;
 

@@ -26,7 +26,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         #region property
 
-        private Window _MyWindow;
 
         public Window MyWindow
         {
@@ -34,7 +33,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { _MyWindow = value; }
         }
 
-        private string _View = "ProcessTestProgramBaseView";
+        protected string _View = "ProcessTestProgramBaseView";
 
         public override string View
         {
@@ -50,7 +49,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private DateTime? _StartTestDate;
 
         public DateTime? StartTestDate
         {
@@ -77,7 +75,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private DateTime? _FinishTestDate;
 
         public DateTime? FinishTestDate
         {
@@ -102,7 +99,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private string _TestElapsedTime;
 
         public string TestElapsedTime
         {
@@ -110,7 +106,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _TestElapsedTime, value, "TestElapsedTime"); }
         }
 
-        private bool _IsMultichannel;
 
         public bool IsMultichannel
         {
@@ -118,7 +113,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _IsMultichannel, value, "IsMultichannel"); }
         }
 
-        private ObservableCollection<ConfigurableDevice> _UsingSolutionDevices;
 
         public ObservableCollection<ConfigurableDevice> UsingSolutionDevices
         {
@@ -126,7 +120,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _UsingSolutionDevices, value, "UsingSolutionDevices"); }
         }
 
-        private string _CurrentTestItemText;
         public string CurrentTestItemText
         {
             get
@@ -143,7 +136,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
         }
 
-        private TestProgramStatus _ProgramStatus;
 
         public TestProgramStatus ProgramStatus
         {
@@ -266,7 +258,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _ProcessControllerRunState, value, "ProcessControllerRunState"); }
         }
 
-        private int _CycleIndex = 0;
 
         public int CycleIndex
         {
@@ -301,7 +292,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             get { return (CycleIndex < 1 || CycleCount < 1) ? "---" : string.Format("{0} / {1}", CycleIndex, CycleCount); }
         }
 
-        private int _ChannelIndex = 0;
 
         public int ChannelIndex
         {
@@ -315,7 +305,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private int _ChannelCount = 0;
 
         public int ChannelCount
         {
@@ -340,7 +329,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private CalibrationPointInfo _CurrentSetPoint;
 
         public CalibrationPointInfo CurrentSetPoint
         {
@@ -356,7 +344,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _CycleInfoVisibility, value, "CycleInfoVisibility"); }
         }
 
-        private bool _IsCheckDisplayValue;
 
         public bool IsCheckDisplayValue
         {
@@ -364,7 +351,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _IsCheckDisplayValue, value, () => IsCheckDisplayValue); }
         }
 
-        private bool _IsConverselyCalibration;
 
         public bool IsConverselyCalibration
         {
@@ -373,7 +359,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         }
 
 
-        private bool _IsShowSource;
 
         public bool IsShowSource
         {
@@ -397,7 +382,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _StopButtonVisibility, value, "StopButtonVisibility"); }
         }
 
-        private Visibility _PauseButtonVisibility = Visibility.Hidden;
 
         public virtual Visibility PauseButtonVisibility
         {
@@ -414,7 +398,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         }
 
 
-        private CalibrationProfileBase _CalibrationProfile;
 
         public CalibrationProfileBase CalibrationProfile
         {
@@ -422,7 +405,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _CalibrationProfile, value, "CalibrationProfile"); }
         }
 
-        private string _ProfileButtonCaption;
 
         public string ProfileButtonCaption
         {
@@ -552,7 +534,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 }
             }
         }
-        private bool _IsOpenSavePanel;
 
         public bool IsOpenSavePanel
         {
@@ -580,7 +561,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private bool _IsStopCalibration;
 
         public bool IsStopCalibration
         {
@@ -588,7 +568,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _IsStopCalibration, value, "IsStopCalibration"); }
         }
 
-        private bool _IsPauseCalibration;
 
         public bool IsPauseCalibration
         {
@@ -596,7 +575,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _IsPauseCalibration, value, "IsPauseCalibration"); }
         }
 
-        private bool _IsContinueCalibration;
 
         public bool IsContinueCalibration
         {
@@ -644,7 +622,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _CanSelectMeasurementStandard, value, "CanSelectMeasurementStandard"); }
         }
 
-        private bool _CanSetCalibrationProfile;
 
         public bool CanSetCalibrationProfile
         {
@@ -729,7 +706,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _IsShowScanUUTButton, value, "IsShowScanUUTButton"); }
         }
 
-        private bool _IsOpenWizardSelectDUT;
 
         public bool IsOpenWizardSelectDUT
         {
@@ -761,7 +737,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _IsShowTipButton, value, () => IsShowTipButton); }
         }
 
-        private bool _IsShowManualControlProcessButton;
 
         public bool IsShowManualControlProcessButton
         {
@@ -772,7 +747,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private bool _IsShowManualControlProcessPanel;
 
         public bool IsShowManualControlProcessPanel
         {
@@ -784,7 +758,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private double _ManualControlProcessValue;
 
         public double ManualControlProcessValue
         {
@@ -812,7 +785,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private bool _IsShowSetPointControlToolbar;
 
         public bool IsShowSetPointControlToolbar
         {
@@ -820,7 +792,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _IsShowSetPointControlToolbar, value, "IsShowSetPointControlToolbar"); }
         }
 
-        private bool _IsOpenDataInputPanel;
 
         public bool IsOpenDataInputPanel
         {
@@ -836,7 +807,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private bool _EnableCollection;
 
         public virtual bool EnableCollection
         {
@@ -855,7 +825,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _IsOpenAddUUTMenu, value, "IsOpenAddUUTMenu"); }
         }
 
-        private ObservableCollection<UUTTestPanelViewModelBase> _UUTTestPanels;
 
         public ObservableCollection<UUTTestPanelViewModelBase> UUTTestPanels
         {
@@ -887,7 +856,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private UUTTestPanelViewModelBase _CurrentUUTTestPanel;
 
         public UUTTestPanelViewModelBase CurrentUUTTestPanel
         {
@@ -895,7 +863,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _CurrentUUTTestPanel, value, () => CurrentUUTTestPanel); }
         }
 
-        private bool _IsAsFoundSaveOption;
 
         public bool IsAsFoundSaveOption
         {
@@ -917,7 +884,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private bool _IsAsLeftSaveOption;
 
         public bool IsAsLeftSaveOption
         {
@@ -935,7 +901,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private bool _IsAsFoundAsLeftSaveOption;
 
         public bool IsAsFoundAsLeftSaveOption
         {
@@ -970,7 +935,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private ObservableCollection<ConfigurableDevice> _AllMultimeters;
 
         public ObservableCollection<ConfigurableDevice> AllMultimeters
         {
@@ -978,7 +942,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _AllMultimeters, value, "AllMultimeters"); }
         }
 
-        private ObservableCollection<ConfigurableDevice> _AllMultiSource;
 
         public ObservableCollection<ConfigurableDevice> AllMultiSource
         {
@@ -986,7 +949,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _AllMultiSource, value, () => AllMultiSource); }
         }
 
-        private ObservableCollection<ConfigurableDevice> _UsingReferences;
 
         public ObservableCollection<ConfigurableDevice> UsingReferences
         {
@@ -1016,7 +978,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private string _MeasurementReferenceDeviceID;
 
         public string MeasurementReferenceDeviceID
         {

@@ -650,10 +650,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         private Window _MyWindow;
 
-        /// <summary>
-        /// View name, available to derived classes.
-        /// </summary>
-        protected string _View;
 
         private DateTime? _StartTestDate;
 
@@ -667,9 +663,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         private TestProgramStatus _ProgramStatus;
 
-        private bool _ProcessControllerRunState;
 
-        private int _CycleCount;
 
         private CalibrationPointInfo _CurrentSetPoint;
 
@@ -681,23 +675,16 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         private string _ProfileButtonCaption;
 
-        private bool _CanSelectReference;
 
-        private bool _CanSelectMeasurementStandard;
 
         private bool _CanSetCalibrationProfile;
 
-        private bool _CanExit;
 
-        private bool _CanAddUUT;
 
-        private bool _IsShowUUTToolbar;
 
-        private bool _IsShowScanUUTButton;
 
         private bool _IsOpenWizardSelectDUT;
 
-        private bool _IsShowTipButton;
 
         private bool _IsShowManualControlProcessButton;
 
@@ -709,7 +696,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         private bool _EnableCollection;
 
-        private bool _IsOpenAddUUTMenu;
 
         private UUTTestPanelViewModelBase _CurrentUUTTestPanel;
 

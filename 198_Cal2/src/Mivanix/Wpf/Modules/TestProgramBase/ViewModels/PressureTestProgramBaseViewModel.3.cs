@@ -22,8 +22,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
 	public abstract partial class PressureTestProgramBaseViewModel : TestProgramViewModelBase
 	{
-		[Import]
-		protected IUIVisualizer _uiVisualizer = null;
 
 		private ACalAlarmAudioHelper AudioHelper = new ACalAlarmAudioHelper();
 
@@ -315,7 +313,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 		private bool _IsSystemVentEnable = true;
 
-		private bool _DisableDialControl = false;
 
 		/// <summary>
 		/// NaN means no dial set point has been chosen. Any comparison with NaN is false, so check
@@ -325,7 +322,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 		private bool _IsOpenCycleStabilityDataPanel = false;
 
-		private SlewRateMode _CurrentSlewRateMode = SlewRateMode.AUTO;
 
 		private bool _IsBeginStepControl = false;
 

@@ -113,21 +113,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         private string _BarometricPressure;
         private PressureCalibrationProfile _CalibrationProfile;
         private string _ProfileButtonCaption;
-        private bool _CanSelectReference;
-        private bool _CanSelectMeasurementStandard;
-        private bool _CanSetCalibrationProfile;
-        private bool _CanExit;
-        private bool _CanAddUUT;
-        private bool _IsStationCanQueryUUTByUUTModule;
-        private bool _IsShowUUTToolbar;
-        private bool _IsShowScanUUTButton;
-        private bool _IsOpenWizardSelectDUT;
-        private bool _IsShowSetPointControlToolbar;
-        private bool _EnableCollection;
-        private bool _IsOpenAddUUTMenu;
-        private bool _DefaultDescEqualAsc;
-        private bool _IsShowBarCode;
-        private bool _IsPrintBarCodeVisible;
         private bool _IsAsFoundSaveOption;
         private bool _IsAsLeftSaveOption;
         private bool _IsAsFoundAsLeftSaveOption;
@@ -138,13 +123,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         protected Thread readLiveDataThread;
         protected Thread uutLiveDataThread;
         private Cal2.MetrologyBase.Pressure _RealReferencePressure;
-        private PressureControllerMeasureValue _RealControllerValue;
-        private bool _IsUnknownRealControllerValueTargetPressurePressureStringValue;
-        private ObservableCollection<ConfigurableDevice> _AllPressureControllers;
-        private ObservableCollection<ConfigurableDevice> _AllPressureReferences;
         private ObservableCollection<ConfigurableDevice> _AllMultimeters;
         private ObservableCollection<ConfigurableDevice> _AllParallelCollector;
-        private ObservableCollection<ConfigurableDevice> _UsingReferences;
         private string _MeasurementReferenceDeviceID;
         private CalibrationPointInfo _CurrentExerciseSetPoint;
         private bool _CanSkipExercise;
@@ -228,20 +208,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         private string _ReferenceDeviceName;
         private string _ReferenceRange;
         private string _ReferenceAccuracy;
-        private bool _IsVirtualReference;
-        private ObservableCollection<ParallelCollectorBoardParameterViewModel> _ParallelCollectorBoardParameters;
         private bool _IsShowNormalMultimeterValuePanel;
-        private bool _EnabledParallelCollector;
-        private bool _IsVirtualParallelCollector;
-        private string _DynamicPressureHighSpeedAcquisitionModuleName;
-        private BitmapImage _DynamicPressureHighSpeedAcquisitionModuleLogoPicture;
-        private string _DynamicPressureHighSpeedAcquisitionModuleRange;
-        private ConfigurableDevice _WorkingDynamicPressureHighSpeedAcquisitionModule;
         private ObservableCollection<CalibrationRecord> _CalRecordList;
-        private DialControl _DialControlInstance;
-        private UUTTestPanelViewModelBase _DialControlFocusUUTPanel;
-        private int _CurrentNumericUpDownIndex;
-        private UUTTestPanelViewModelBase _CurrentFocusUUTPanel;
         private bool _IsShowDUTPressureControllerToolbar;
         private Thread thrStepController;
 
@@ -260,10 +228,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         /// </summary>
         public abstract UUTTestPanelViewModelBase CreateUUTTestPanel(UUTBaseInfo uutInfo);
 
-        /// <summary>
-        /// 添加被检表面板
-        /// </summary>
-        protected abstract void AddUUTPanel(UUTBaseInfo uut);
 
         #endregion
 

@@ -61,8 +61,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
     /// <summary>
     /// 3·1   新建温度计量任务
     /// </summary>
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("VM_Temperature_NewTemperatureCalTask")]
     public partial class NewTemperatureCalTaskViewModel : Cal2.Windows.Mvvm.ViewModel
     {
         /// <summary>

@@ -568,11 +568,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         #region NumbersOfIndicatorSetPoint
         /// <summary>
-        /// Total number of indicator set-point groups. The rising and falling counts are held
-        /// separately below.
-        /// </summary>
-        int _NumbersOfIndicatorSetPoint;
-        /// <summary>
         /// 指示设置点组数
         /// </summary>
         public int NumbersOfIndicatorSetPoint
@@ -586,8 +581,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         #endregion
 
         #region PostiveNumbersOfIndicatorSetPoint
-        // 升程
-        int _PostiveNumbersOfIndicatorSetPoint;
         /// <summary>
         /// 升程
         /// </summary>
@@ -601,8 +594,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         #endregion
 
         #region NegativeNumbersOfIndicatorSetPoint
-        // 降程
-        int _NegativeNumbersOfIndicatorSetPoint;
         /// <summary>
         /// 降程
         /// </summary>

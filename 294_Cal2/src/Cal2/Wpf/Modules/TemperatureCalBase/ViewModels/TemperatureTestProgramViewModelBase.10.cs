@@ -580,7 +580,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _IsCanManualCollectData, value, () => IsCanManualCollectData); }
         }
 
-        public virtual string SinglePointCollectProcessMethodOfIndicator => "";
 
         public virtual Type TestDataReflectionType => null;
 

@@ -53,18 +53,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         protected DataCollector dataCollector = null;
         protected DataCollector dataCollectorForStablity = null;
 
-        //目标设置值图线的笔刷
-        protected SolidColorBrush targetSetPointLineBrush = new SolidColorBrush(Colors.Orange);
-        protected string setValueLineName = "SetVauleLine";
 
-        public bool EnableManualCollectData { get; set; }
 
-        public bool EnableAutoCollectData { get; set; }
 
-        public Visibility CollectDataButtonVisibility
-        { get; set; }
 
-        public bool EnabledContinueCollection { get; set; }
 
         /// <summary>
         /// The list is built anew on every read, so a caller can change the returned list without
@@ -94,99 +86,42 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
-        public StandardDeviceTestPanel StandardTestDataPanel { get; set; }
-
-        public CoolDeviceTestPanel CoolTestDataPanel { get; set; }
-
-        //设置温度时的温控器状态
-        public TemperatureTestProgramStatus ProgramStatus
-        {
-            get;
-            set;
-        }
-
-        //设置温度时，如果温控器分辨力在1度内则还需要设置实际温度值
-        public string ReallySetTempearture { get; set; }
-
-        //是否改变目标设置点
-        public bool IsChangingTripSetPoint { get; set; }
-
-        //鉴于多次操作不同的校准点其他辅助判断参数的状态，需要设置当期选择的校准点索引
-        public int CurrentGroupIndex { get; set; }
-
-        //当前标定
-        public TemperatureCalibrationItem CurrentCalibrationItem { get; set; }
-
-        //保存设置的值
-        public GeneralTemperatureTaskCalPointInfo CurrentSetPoint { get; set; }
-
-        //当前校准流程
-        public SetPointCalibrateProcess CurrentPointCalibrateProcess { get; set; }
-
-        //当前校准策略
-        public TemperatureCalibrationParameter CurrentCalibrationParameter { get; set; }
-
-        //开始控温的时间
-        public DateTime PointCalDelayBeginTime { get; set; }
-
-        //达到温度场延迟时间
-        public double DelayMinutesBeforeJudgeBalance { get; set; }
-
-        //保温时间
-        public TimeSpan HeatPreservationTimeSpan { get; set; }
-        public TimeSpan HeatPreservationExpandTimeSpan { get; set; }
-        public TimeSpan HeatPreservationCountdown { get; set; }
 
 
-        public Temperature CurrentTemperature
-        { get; set; }
-
-        public TemperatureDataSource CurrentTemperatureDataSource
-        { get; set; }
-
-        public Temperature StandardTemperature
-        { get; set; }
 
 
-        public bool IsOpenDataCollectionPanel
-        { get; set; }
 
-        public bool IsCollectionPanelClickOk
-        { get; set; }
 
-        public bool IsCollectionPanelClickRedo
-        { get; set; }
 
-        public bool IsAutoCollectDataFinished
-        { get; set; }
 
-        public bool IsStartCollectDataFinishedCountDown
-        { get; set; }
 
-        public bool IsSaveManualCollectData
-        { get; set; }
+
+
+
+
+
+
+
+
+
+
+
+
+
+
 
         public virtual string SinglePointCollectProcessMethodOfIndicator
         {
             get { return ""; }
         }
 
-        public DateTime StartStateTime
-        { get; set; }
 
-        public ConfigurableDevice WorkingMultiChannelTemperatureCollector { get; set; }
 
-        public ConfigurableDevice WorkingTemperatureController { get; set; }
 
-        public int ControllerDisplayDecimals { get; set; }
 
-        public Temperature ControllerSetTemperature { get; set; }
 
-        public bool IsStableOfTemperatureController { get; set; }
 
-        public bool IsShowTemperatureControllerPanel { get; set; }
 
-        public TemperatureCalTask CalibrationTask { get; set; }
 
         #region 校准主要流程
 

@@ -43,54 +43,18 @@ using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
-    public abstract class TemperatureTestProgramViewModelBase : TestProgramViewModelBase, ILockSharingDeviceViewModel
+    public abstract partial class TemperatureTestProgramViewModelBase : TestProgramViewModelBase, ILockSharingDeviceViewModel
     {
         #region Fields
         private const int HEAT_PRESERVATION_EXTENDED_TIME_S = 30;
         protected DateTime _ChartStartTime;
         
         private int _SelectedTestProgressTabIndex;
-        private bool _EnabledDeviceSharingMode;
-        private int _TestProgressTabItemHeight;
-        private bool _IsStartTDAP;
         #endregion
         #region Testpanel
-        public StandardDeviceTestPanel StandardTestDataPanel{ get; set; }
-        public ObservableCollection<StandardDeviceTestPanel> StdTestPanelList { get; set; }
-        public ObservableCollection<TemperatureDUTTestPanel> DUTTestPanelList { get; set; }
-        public CoolDeviceTestPanel CoolTestDataPanel { get; set; }
 
         #endregion
         #region UI properties
-        public TemperatureTestProgramStatus ProgramStatus { get; set; }
-        public bool IsRunning { get; set; }
-        public string CurrentFluctuation { get; set; }
-        public double CurrentFluctuationValue { get; set; }
-        public string CurrentFluctuationLimitStr { get; set; }
-        public string CurrentFluctuationLimitTime { get; set; }
-        public double CurrentControlDeviationValue { get; set; }
-        public string CurrentControlDeviation { get; set; }
-        public string CurrentControlDeviationHistoryInfo { get; set; }
-        public string CurrentControlDeviationHistoryInfoHeader { get; set; }
-        public string CurrentControlDeviationLimitStr { get; set; }
-        public bool IsShowControlDeviationInfo { get; set; }
-        public bool IsShowControlDeviationToggleButton { get; set; }
-        public bool IsShowTestItemInfo { get; set; }
-        public TemperatureCalibrationItem CurrentCalibrationItem { get; set; }
-        public GeneralTemperatureTaskCalPointInfo CurrentSetPoint { get; set; }
-        public SetPointCalibrateProcess CurrentPointCalibrateProcess { get; set; }
-        public TemperatureCalibrationParameter CurrentCalibrationParameter { get; set; }
-        public TimeSpan HeatPreservationTimeSpan { get; set; }
-        public Temperature StandardTemperature { get; set; }
-        public bool IsOpenDataCollectionPanel { get; set; }
-        public bool IsShowTemperatureStandardPanel { get; set; }
-        public ConfigurableDevice WorkingMultimeter { get; set; }
-        public ConfigurableDevice WorkingMultiChannelTemperatureCollector { get; set; }
-        public ConfigurableDevice WorkingTemperatureController { get; set; }
-        public int ControllerDisplayDecimals { get; set; }
-        public ConfigurableDevice WorkingMultiplexChannelSwitch { get; set; }
-        public override string Name { get; }
-        public TemperatureCalTask CalibrationTask { get; set; }
 
         #endregion
 

@@ -27,27 +27,17 @@ using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
-    public abstract class TemperatureTestProgramViewModelBase : TestProgramViewModelBase, ILockSharingDeviceViewModel
+    public abstract partial class TemperatureTestProgramViewModelBase : TestProgramViewModelBase, ILockSharingDeviceViewModel
     {
-        public CoolDeviceTestPanel CoolTestDataPanel { get; set; }
 
-        public GeneralTemperatureTaskCalPointInfo CurrentSetPoint { get; set; }
 
-        public Cal2.MetrologyBase.Temperatures.Temperature CoolendTemperature { get; set; }
 
-        public ConfigurableDevice WorkingMultimeter { get; set; }
 
-        public Cal2.MetrologyBase.PhysicalQuantity MultimeterCurrentValue { get; set; }
 
-        public ConfigurableDevice WorkingMultiChannelTemperatureCollector { get; set; }
 
-        public Cal2.MetrologyBase.PhysicalQuantity MultiChannelTemperatureCollectorCurrentValue { get; set; }
 
-        public ConfigurableDevice WorkingMultiplexChannelSwitch { get; set; }
 
-        public string MultiplexCurrentChannelInfo { get; set; }
 
-        public override string Name { get { return "TemperatureCal"; } }//检定中心用来打印项目的
 
 
 

@@ -38,31 +38,15 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
     /// multimeter, a multi-channel collector or a channel switch, converts the reading to
     /// temperature and records the result as a process entry.
     /// </summary>
-    public abstract class TemperatureTestProgramViewModelBase : TestProgramViewModelBase, ILockSharingDeviceViewModel
+    public abstract partial class TemperatureTestProgramViewModelBase : TestProgramViewModelBase, ILockSharingDeviceViewModel
     {
-        public StandardDeviceTestPanel StandardTestDataPanel { get; set; }
-
-        public ObservableCollection<StandardDeviceTestPanel> StdTestPanelList { get; set; }
 
 
-        public CoolDeviceTestPanel CoolTestDataPanel { get; set; }
-
-        public TemperatureCalibrationItem CurrentCalibrationItem { get; set; }
-        public GeneralTemperatureTaskCalPointInfo CurrentSetPoint { get; set; }
-        public SetPointCalibrateProcess CurrentPointCalibrateProcess { get; set; }
-
-        public Temperature CurrentTemperature { get; set; }
-        public Temperature StandardTemperature { get; set; }
-        public Temperature CoolendTemperature { get; set; }
-        public MultiSwitchCalibrationData SwitchCalibrationData { get; set; }
 
 
-        public ConfigurableDevice WorkingTemperatureReference { get; set; }
-        public ConfigurableDevice WorkingMultimeter { get; set; }
-        public ConfigurableDevice WorkingMultiChannelTemperatureCollector { get; set; }
-        public ConfigurableDevice WorkingMultiplexChannelSwitch { get; set; }
-        public string MultiplexCurrentChannelInfo { get; set; }
-        public TemperatureCalTask  CalibrationTask { get; set; }
+
+
+
 
         /// <summary>
         /// Returns null when the task is stopped, when no reading is taken, or when any exception

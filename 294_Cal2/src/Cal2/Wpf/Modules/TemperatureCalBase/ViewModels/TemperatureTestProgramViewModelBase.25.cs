@@ -32,30 +32,12 @@ using Math = System.Math;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
-    public abstract class TemperatureTestProgramViewModelBase : Cal2.DomainModel.TestConfiguration.TestProgram.TestProgramViewModelBase, ILockSharingDeviceViewModel
+    public abstract partial class TemperatureTestProgramViewModelBase : Cal2.DomainModel.TestConfiguration.TestProgram.TestProgramViewModelBase, ILockSharingDeviceViewModel
     {
-        protected bool isReadingStandardTemperature;
         #region 属性
-        public StandardDeviceTestPanel StandardTestDataPanel { get; set;  }
-        public System.Collections.ObjectModel.ObservableCollection<StandardDeviceTestPanel> StdTestPanelList { get; set; }
-        public System.Collections.ObjectModel.ObservableCollection<TemperatureDUTTestPanel> DUTTestPanelList { get; set; }
        
-        public CoolDeviceTestPanel CoolTestDataPanel { get; set; }
-        public TemperatureCalibrationItem CurrentCalibrationItem { get; set; }
-        public GeneralTemperatureTaskCalPointInfo CurrentSetPoint { get; set; }
-        public Temperature CurrentTemperature { get; set; }
-        public TemperatureDataSource CurrentTemperatureDataSource { get; set; }
-        public Temperature StandardTemperature { get; set; }
-        public Temperature CoolendTemperature { get; set; }
-        public MultiSwitchCalibrationData SwitchCalibrationData { get; set; }
-        public ConfigurableDevice WorkingTemperatureReference { get; set; }
-        public ConfigurableDevice WorkingMultimeter { get; set; }
   
-        public ConfigurableDevice WorkingMultiChannelTemperatureCollector { get; set; }
-        public ConfigurableDevice WorkingMultiplexChannelSwitch { get; set; }
-        public string MultiplexCurrentChannelInfo { get; set; }
         
-        public TemperatureCalTask CalibrationTask { get; set; }
         #endregion
 
         #region PublicMethods

@@ -19,8 +19,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     public abstract partial class TemperatureTestProgramViewModelBase : TestProgramViewModelBase, ILockSharingDeviceViewModel
     {
-        public bool IsRunning { get; set; }
-        public bool IsEnabledDeviceSharingMode { get; }
 
         /// <summary>
         /// 设置受试设备开关状态

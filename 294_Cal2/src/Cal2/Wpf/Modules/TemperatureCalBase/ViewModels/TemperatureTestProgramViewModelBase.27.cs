@@ -193,10 +193,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         #region Private
         private bool isFirstCollectCJCTemperature = true;
-        protected bool isReadingStandardTemperature = false;
-        protected DataCollector dataCollector = null;
 
-        protected DataCollector dataCollectorForStablity = null;
 
         private Object locker = new Object();
 

@@ -545,7 +545,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         #region Properties
 
-        public string CurrentFluctuationLimitStr { get; set; }
 
         #endregion
 
@@ -617,25 +616,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
-        protected List<SetPointCalibrateProcess> BeforeDataCollectionSyncCalPorcess
-        {
-            get
-            {
-                // A new list is built on every read, so callers may change it without affecting
-                // later reads.
-                return new List<SetPointCalibrateProcess>()
-                           {
-                               SetPointCalibrateProcess.CollectingData, SetPointCalibrateProcess.ForceCollectingData,
-                               SetPointCalibrateProcess.Over, SetPointCalibrateProcess.SaveData
-                           };
-            }
-        }
 
-        protected List<SetPointCalibrateProcess> AfterDataCollectionSyncCalPorcess
-        {
-            // After data collection only SaveData is synchronised.
-            get { return new List<SetPointCalibrateProcess>() { SetPointCalibrateProcess.SaveData }; }
-        }
 
     }
 }

@@ -35,24 +35,11 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
     {
         object dutTestPanel;
 
-        public ObservableCollection<TemperatureDUTTestPanel> DUTTestPanelList { get; set; }
 
-        public bool IsRunning { get; set; }
 
-        public GeneralTemperatureTaskCalPointInfo CurrentSetPoint { get; set; }
 
-        /// <summary>
-        /// 采集面板上点击OK
-        /// </summary>
-        public bool IsCollectionPanelClickOk { get; set; }
-        /// <summary>
-        /// 采集面板上点击Redo测试
-        /// </summary>
-        public bool IsCollectionPanelClickRedo { get; set; }
 
-        public Cal2Chart2DLineCollection<Cal2Chart2DLine<Cal2Chart2DPoint>> ListViewLines { get; set; }
 
-        public TemperatureCalTask CalibrationTask { get; set; }
 
         #region 条码输入
 
@@ -191,7 +178,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         #region 处理数据采集后的结束广播
 
-        ushort _CollectDataFinishedBroadcastInterval;
         /// <summary>
         /// 广播消息后的广播间隔
         /// </summary>

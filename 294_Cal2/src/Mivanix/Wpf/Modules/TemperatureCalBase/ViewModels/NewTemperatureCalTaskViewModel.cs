@@ -303,35 +303,20 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         private bool _IsShowCalSettingsProfile;
 
-        private List<CalibrationPointDivisionMethod> _PointDivisionMethodList;
 
-        private List<TemperatureSwitchControlType> _SwitchControlTypeList;
 
-        private bool _IsContainUpperLowerControlType;
 
-        private bool _IsSwitchControlType;
 
-        private bool _IsAdvancedConfigMode;
 
-        private bool _IsOpenGetDefaultPointMenu;
 
-        private ObservableCollection<LabDevice> _AvailableTemperatureSensorList;
 
-        private ObservableCollection<LabDevice> _AvailableRTDSensorList;
 
-        private ObservableCollection<LabDevice> _AvailableTCSensorList;
 
-        private ObservableCollection<LabDevice> _AvailableThermometerList;
 
-        private ObservableCollection<LabDevice> _ERefereceCacheList;
 
-        private Unit _SelectedSetPointUnit;
         
-        private ObservableCollection<NewTestSolution> _AvailableTestSolutionList;
         
-        private ObservableCollection<NewTestSolution> _AvailableLabDeviceTestSolutionList;
 
-        private bool _IsEnableLabDeviceTestSolutions;
 
         private bool _IsShowWorkMedium;
         private bool _IsShowWorkAreaDepth;
@@ -343,15 +328,11 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         private Dictionary<LabDevice, TemperatureRange> thermometerDicts;
 
-        private bool _IsOpenAutoDivideSetPointMenu;
 
         
 
-        private bool _IsShowSetDefaultSetPointButton;
 
-        private bool _IsDoubleRange;
 
-        private TemperatureRange _AutoDivideSetPointRange;
 
 
         private TemperatureCalibrationItemViewModel _TestItemOfIndicator;

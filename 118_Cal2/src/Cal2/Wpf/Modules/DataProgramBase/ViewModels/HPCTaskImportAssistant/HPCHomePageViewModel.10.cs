@@ -34,8 +34,6 @@ using Selbera.IO.USB;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 {
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2_EmbedToolViewModel_HPCTaskImport")]
     public partial class HPCHomePageViewModel : EmbedToolViewModel
     {
         #region private method

@@ -29,9 +29,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
     using HPCBase = Selbera.Comm.Devices.HPCBase;
     using PressureType = Selbera.Comm.Data.Common.PressureType;
 
-    [Cal2.Windows.Mvvm.ExportViewModel("Cal2_EmbedToolViewModel_HPCTaskImport")]
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    public class HPCHomePageViewModel : Cal2.Wpf.ModuleBase.EmbedTools.EmbedToolViewModel
+    public partial class HPCHomePageViewModel : Cal2.Wpf.ModuleBase.EmbedTools.EmbedToolViewModel
     {
         /// <summary>
         /// 导入XMAS14.x版上位机软件新采集到的HPC46任务的数据

@@ -36,8 +36,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
     /// Embed Tool:HPC Task Import Assistant
     /// Task选择模块ViewModel
     /// </summary>
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2_EmbedToolViewModel_HPCTaskImport")]
     public partial class HPCHomePageViewModel : EmbedToolViewModel
     {
         /// <summary>

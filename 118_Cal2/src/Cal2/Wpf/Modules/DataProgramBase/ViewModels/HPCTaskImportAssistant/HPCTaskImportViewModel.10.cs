@@ -22,7 +22,7 @@ using Selbera.Comm.Devices.SwitchesOperations;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 {
-    public class HPCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class HPCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>
         /// Imports one task's pressure-switch results. When mode is false, every selected entry of

@@ -29,7 +29,7 @@ using Cal2.DomainModel.Calibration.TestData;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 {
     #region ViewModel
-    public class HPCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class HPCTaskImportViewModel : TaskImportBaseViewModel
     {
         #region BO
 

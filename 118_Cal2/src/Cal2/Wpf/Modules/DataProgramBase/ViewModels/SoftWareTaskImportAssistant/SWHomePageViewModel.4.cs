@@ -28,8 +28,6 @@ using System.Data.SqlClient;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2_EmbedToolViewModel_SELVENO700SDataMigration")]
     public partial class SWHomePageViewModel : EmbedToolViewModel
     {
         public void ReadPrecisionDialTask()

@@ -17,7 +17,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
     /// View model for importing tasks read from the handheld calibrator. It turns the device's
     /// numeric records into the string rows and bindings that the import assistant shows.
     /// </summary>
-    public class APCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {
         #region 读取数据
         /// <summary>

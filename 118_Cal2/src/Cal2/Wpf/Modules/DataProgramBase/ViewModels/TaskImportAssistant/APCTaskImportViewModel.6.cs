@@ -28,7 +28,7 @@ using Selbera.Comm.Data.Common;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
 {
-    public class APCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>
         /// Builds one digital pressure gauge calibration record from a scanned calibrator task and

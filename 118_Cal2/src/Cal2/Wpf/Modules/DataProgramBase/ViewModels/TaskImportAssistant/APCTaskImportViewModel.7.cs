@@ -31,7 +31,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
     /// <summary>
     /// 压力控制器TASK导入视图模型
     /// </summary>
-    public class APCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>
         /// 导入IP转换器对应的数据
