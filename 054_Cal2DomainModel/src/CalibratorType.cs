@@ -38,7 +38,7 @@ namespace Cal2.DomainModel
         /// </summary>
         public static CalibratorType Unknow { get; } = new CalibratorType(0, 0,
                                                                           String.Empty,
-                                                                          "/Cal2.Wpf.Modules.DataProgramBase;component/Images/question.png",
+                                                                          "/Cal2;component/Images/question.png",
                                                                           String.Empty,
                                                                           CalibratorCapabilities.None,
                                                                           String.Empty);
@@ -50,7 +50,7 @@ namespace Cal2.DomainModel
         /// </summary>
         public static CalibratorType APC { get; } = new CalibratorType(101, 100,
                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO811") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT761"),
-                                                                       "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iAPC.png",
+                                                                       "/Cal2;component/Images/iAPC.png",
                                                                        "Cal2.Device.Lorlavex.Lorlavex, Cal2.Device.Lorlavex",
                                                                        CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
                                                                        ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/811A.cshtml"
@@ -58,7 +58,7 @@ namespace Cal2.DomainModel
 
         public static CalibratorType APC2Gas { get; } = new CalibratorType(102, 100,
                                                                            ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO811A") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT761A"),
-                                                                           "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iAPC2.png",
+                                                                           "/Cal2;component/Images/iAPC2.png",
                                                                            "Cal2.Device.P21.P21, Cal2.Device.P21",
                                                                            CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
                                                                            ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/811A.cshtml"
@@ -66,7 +66,7 @@ namespace Cal2.DomainModel
 
         public static CalibratorType APC2Liquid { get; } = new CalibratorType(103, 100,
                                                                                ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO811A_LIQUID") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT762"),
-                                                                              "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iAPC2_L.png",
+                                                                              "/Cal2;component/Images/iAPC2_L.png",
                                                                               "Cal2.Device.P23.P23, Cal2.Device.P23",
                                                                               CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
                                                                               ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/811A_2.cshtml"
@@ -74,7 +74,7 @@ namespace Cal2.DomainModel
 
         public static CalibratorType HPC { get; } = new CalibratorType(104, 100,
                                                                          ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO810") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT760"),
-                                                                        "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iHPC.png",
+                                                                        "/Cal2;component/Images/iHPC.png",
                                                                         "Cal2.Device.P06810.P06810, Cal2.Device.P06810",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
                                                                          ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/810.cshtml"
@@ -82,7 +82,7 @@ namespace Cal2.DomainModel
 
         public static CalibratorType HPC_A { get; } = new CalibratorType(105, 100,
                                                                           ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST810A") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT760A"),
-                                                                         "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iHPC.png",
+                                                                         "/Cal2;component/Images/iHPC.png",
                                                                          "Cal2.Device.P27.P27A_Device, Cal2.Device.P27",
                                                                          CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
                                                                          ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/810A.cshtml"
@@ -93,7 +93,7 @@ namespace Cal2.DomainModel
         /// </summary>
         public static CalibratorType HPC_A_E { get; } = new CalibratorType(106, 100,
                                                                             ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST810A_E") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT760S"),
-                                                                           "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iHPC.png",
+                                                                           "/Cal2;component/Images/iHPC.png",
                                                                            "Cal2.Device.P27.P27A_Device, Cal2.Device.P27",
                                                                            CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
                                                                            ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/810A.cshtml"
@@ -101,7 +101,7 @@ namespace Cal2.DomainModel
 
         public static CalibratorType ATC { get; } = new CalibratorType(201, 200,
                                                                           ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST660") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT875"),
-                                                                        "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iATC.png",
+                                                                        "/Cal2;component/Images/iATC.png",
                                                                         "Cal2.Device.T01.ConST660, Cal2.Device.T01",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.ReceiveReference | CalibratorCapabilities.SendDUT | CalibratorCapabilities.SendReference | CalibratorCapabilities.SendTestTask,
                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/660.cshtml"
@@ -109,7 +109,7 @@ namespace Cal2.DomainModel
 
         public static CalibratorType UTC { get; } = new CalibratorType(202, 200,
                                                                             ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST6701210") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_TELVERIA8751210PC"),
-                                                                        "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iATCU.png",
+                                                                        "/Cal2;component/Images/iATCU.png",
                                                                         "Cal2.Device.T01_U.ATCU, Cal2.Device.T01_U",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.ReceiveReference | CalibratorCapabilities.SendDUT | CalibratorCapabilities.SendReference | CalibratorCapabilities.SendTestTask,
                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/660_1210.cshtml"
@@ -120,7 +120,7 @@ namespace Cal2.DomainModel
         /// </summary>
         public static CalibratorType RTC { get; } = new CalibratorType(203, 200,
                                                                          ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST670") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_TELVERIA875PC"),
-                                                                        "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iATCU.png",
+                                                                        "/Cal2;component/Images/iATCU.png",
                                                                         "Cal2.Device.T01_U.ATCR, Cal2.Device.T01_U",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.ReceiveReference | CalibratorCapabilities.SendDUT | CalibratorCapabilities.SendReference | CalibratorCapabilities.SendTestTask,
                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/670.cshtml"
@@ -128,7 +128,7 @@ namespace Cal2.DomainModel
 
         public static CalibratorType PCB { get; } = new CalibratorType(204, 200,
                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST650") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT835PC"),
-                                                                       "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iPCB.png",
+                                                                       "/Cal2;component/Images/iPCB.png",
                                                                        "Cal2.Device.T05.ConST650, Cal2.Device.T05",
                                                                        CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.ReceiveReference | CalibratorCapabilities.SendDUT | CalibratorCapabilities.SendReference | CalibratorCapabilities.SendTestTask,
                                                                        ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/650.cshtml"
@@ -140,7 +140,7 @@ namespace Cal2.DomainModel
         /// </summary>
         public static CalibratorType TAU { get; } = new CalibratorType(205, 200,
                                                                          ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST685") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_TELVERIAT02"),
-                                                                        "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iTAU.png",
+                                                                        "/Cal2;component/Images/iTAU.png",
                                                                         "Cal2.Device.SOLTAFEN.SOLTAFEN685, Cal2.Device.SOLTAFEN",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendReference,
                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/685.cshtml"
@@ -148,7 +148,7 @@ namespace Cal2.DomainModel
 
         public static CalibratorType DPC2 { get; } = new CalibratorType(301, 300,
                                                                           ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO32X") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT32X"),
-                                                                        "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iDPC2.png",
+                                                                        "/Cal2;component/Images/iDPC2.png",
                                                                         "Cal2.Device.P15.DPC2Device, Cal2.Device.P15",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/326.cshtml"
@@ -156,7 +156,7 @@ namespace Cal2.DomainModel
 
         public static CalibratorType DPC2_EX { get; } = new CalibratorType(302, 300,
                                                                           ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO32XEX") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT32XEX"),
-                                                                        "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iDPCEX.png",
+                                                                        "/Cal2;component/Images/iDPCEX.png",
                                                                         "Cal2.Device.P15EX.P15EX_Documentor, Cal2.Device.P15EX",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/326Ex.cshtml"
@@ -164,7 +164,7 @@ namespace Cal2.DomainModel
 
         public static CalibratorType DPC { get; } = new CalibratorType(303, 300, 
                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO31XA") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT22X"),
-                                                                       "/Cal2.Wpf.Modules.DataProgramBase;component/Images/iDPC.png",
+                                                                       "/Cal2;component/Images/iDPC.png",
                                                                        "Cal2.Device.FenvaRex.FenvaRex, Cal2.Device.FenvaRex",
                                                                        CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
                                                                        ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/326.cshtml"

@@ -112,7 +112,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
         #endregion Private Fields
 
         #region Const Field
-        private readonly string checkedUrl = "pack://application:,,,/Cal2.Wpf.Modules.DataProgramBase;component/Images/checkon.png";
+        private readonly string checkedUrl = "pack://application:,,,/Cal2;component/Images/checkon.png";
         private readonly string unCheckUrl = string.Empty;
         private bool _IsSelectedAsFound = false;
         private bool _IsSelectedAsLeft = false;

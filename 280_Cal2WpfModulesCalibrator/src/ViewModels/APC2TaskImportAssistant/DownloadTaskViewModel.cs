@@ -35,8 +35,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
     {
         #region  ##### 常量声明区域 #####
 
-        public static String iconClosedUrl = "pack://application:,,,/Cal2.Wpf.Modules.DataProgramBase;component/Images/FolderClosed.png";
-        public static String iconOpenUrl = "pack://application:,,,/Cal2.Wpf.Modules.DataProgramBase;component/Images/FolderOpen.png";
+        public static String iconClosedUrl = "pack://application:,,,/Cal2;component/Images/FolderClosed.png";
+        public static String iconOpenUrl = "pack://application:,,,/Cal2;component/Images/FolderOpen.png";
 
         #endregion
 

@@ -24,8 +24,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
     [ExportViewModel("Cal2_DPC2DownloadTaskViewModel")]
     public class DownloadTaskViewModel : ViewModel
     {
-        public static string iconClosedUrl = @"pack://application:,,,/Cal2.Wpf.Modules.DataProgramBase;component/Images/FolderClosed.png";
-        public static string iconOpenUrl = @"pack://application:,,,/Cal2.Wpf.Modules.DataProgramBase;component/Images/FolderOpen.png";
+        public static string iconClosedUrl = @"pack://application:,,,/Cal2;component/Images/FolderClosed.png";
+        public static string iconOpenUrl = @"pack://application:,,,/Cal2;component/Images/FolderOpen.png";
 
         private int FoldersCount;
 

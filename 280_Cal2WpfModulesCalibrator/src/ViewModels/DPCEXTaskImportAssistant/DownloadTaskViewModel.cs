@@ -27,8 +27,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
         /// Pack URIs into the DataProgramBase assembly. That assembly must be loadable at run time
         /// for the folder icons to appear.
         /// </summary>
-        public static string iconClosedUrl = "pack://application:,,,/Cal2.Wpf.Modules.DataProgramBase;component/Images/FolderClosed.png";
-        public static string iconOpenUrl = "pack://application:,,,/Cal2.Wpf.Modules.DataProgramBase;component/Images/FolderOpen.png";
+        public static string iconClosedUrl = "pack://application:,,,/Cal2;component/Images/FolderClosed.png";
+        public static string iconOpenUrl = "pack://application:,,,/Cal2;component/Images/FolderOpen.png";
 
         #region Command
 

@@ -114,26 +114,26 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Controls
             // 测试程序 前面板图片路径列表
             FrontPanelImagesPathList = new List<string>() { 
                 // 双AD
-                @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/frontpanel/100105_1.jpg", // 0001
-                @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/frontpanel/100105_2.jpg", // 0002
+                @"pack://application:,,,/Cal2;component/Images/wiringdiagram/frontpanel/100105_1.jpg", // 0001
+                @"pack://application:,,,/Cal2;component/Images/wiringdiagram/frontpanel/100105_2.jpg", // 0002
 
                 // 三AD
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/frontpanel/100300_1.jpg", // 0004
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/frontpanel/100300_2.jpg", // 0004
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/frontpanel/100300_1.jpg", // 0004
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/frontpanel/100300_2.jpg", // 0004
 
                  // 回路电流校验仪
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/frontpanel/100400_1.jpg", // 0006
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/frontpanel/100400_3.jpg", // 0006
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/frontpanel/100400_2.jpg", // 0007
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/frontpanel/100400_4.jpg", // 0008
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/frontpanel/100400_1.jpg", // 0006
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/frontpanel/100400_3.jpg", // 0006
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/frontpanel/100400_2.jpg", // 0007
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/frontpanel/100400_4.jpg", // 0008
 
                  // 压力
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/frontpanel/100600_1.jpg", // 0009
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/frontpanel/100600_2.jpg", // 0010
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/frontpanel/100600_1.jpg", // 0009
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/frontpanel/100600_2.jpg", // 0010
 
                  // 多用表
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/frontpanel/1001400_1.jpg", // 00011
-                @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/frontpanel/1001400_2.jpg" // 00012
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/frontpanel/1001400_1.jpg", // 00011
+                @"pack://application:,,,/Cal2;component/Images/wiringdiagram/frontpanel/1001400_2.jpg" // 00012
             };
 
             // 设备前面板图片说明列表
@@ -154,17 +154,17 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Controls
 
             // 测试程序 背面板图片路径列表
             RearPanelImagesPathList = new List<string>() { 
-                @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/rearpanel/35E491CA45774FF0BB4B4D7CA251720E.png", // 一拖一切换
-                @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/rearpanel/CDFEA4C0B867400D9E106D8011AB2123.png", // 二拖二切换
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/rearpanel/9303E02FB3844044B17C567CDA95B2F5.png", // 压力校准器AB模块转换器(校准压力传感器)
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/rearpanel/32CF0C051C274A58AF9451CF387B5596.png",  // 压力校准器AB模块转换器(校准压力变送器)
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/rearpanel/D26B04A06D9046168530D171051D7744.png",
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/rearpanel/DB748B59E71F4DFC9297390B1503A902.png",
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/rearpanel/274D65002060431FAF8092848AAA204E.png",
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/rearpanel/461E1870F98C43C58850049B037E10EE.png",
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/rearpanel/2B062A0CD20742369A8486A2037E1BD8.png", // PNP 切换
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/rearpanel/1E6F244B9E374C3D93F384E6D1DCEC36.png",
-                 @"pack://application:,,,/Cal2.Wpf.Modules.TestProgramBase;component/Images/wiringdiagram/rearpanel/1408E21510EB4A18A52D14987FF0C72E.png" // 压变接线图
+                @"pack://application:,,,/Cal2;component/Images/wiringdiagram/rearpanel/35E491CA45774FF0BB4B4D7CA251720E.png", // 一拖一切换
+                @"pack://application:,,,/Cal2;component/Images/wiringdiagram/rearpanel/CDFEA4C0B867400D9E106D8011AB2123.png", // 二拖二切换
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/rearpanel/9303E02FB3844044B17C567CDA95B2F5.png", // 压力校准器AB模块转换器(校准压力传感器)
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/rearpanel/32CF0C051C274A58AF9451CF387B5596.png",  // 压力校准器AB模块转换器(校准压力变送器)
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/rearpanel/D26B04A06D9046168530D171051D7744.png",
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/rearpanel/DB748B59E71F4DFC9297390B1503A902.png",
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/rearpanel/274D65002060431FAF8092848AAA204E.png",
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/rearpanel/461E1870F98C43C58850049B037E10EE.png",
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/rearpanel/2B062A0CD20742369A8486A2037E1BD8.png", // PNP 切换
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/rearpanel/1E6F244B9E374C3D93F384E6D1DCEC36.png",
+                 @"pack://application:,,,/Cal2;component/Images/wiringdiagram/rearpanel/1408E21510EB4A18A52D14987FF0C72E.png" // 压变接线图
             };
             #endregion
 

@@ -1616,7 +1616,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 Header = "ACal",
                 Context = message,
-                ImageSource = new BitmapImage(new Uri(@"/Cal2.Wpf.Modules.TestProgramBase;component/Images/msg.png", UriKind.Relative)),
+                ImageSource = new BitmapImage(new Uri(@"/Cal2;component/Images/msg.png", UriKind.Relative)),
                 Opacity = 0.95,
             };
 

@@ -67,7 +67,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls
             bool isStart = (bool)d.GetValue(StartProperty);
 
             //设置风扇的图标
-            uc.img.Source = isAlarming ? new BitmapImage(new Uri("/Cal2.Wpf.Modules.TemperatureCalBase;component/Images/FanAlarm.png", UriKind.RelativeOrAbsolute)) : new BitmapImage(new Uri("/Cal2.Wpf.Modules.TemperatureCalBase;component/Images/Fan.png", UriKind.RelativeOrAbsolute));
+            uc.img.Source = isAlarming ? new BitmapImage(new Uri("/Cal2;component/Images/FanAlarm.png", UriKind.RelativeOrAbsolute)) : new BitmapImage(new Uri("/Cal2;component/Images/Fan.png", UriKind.RelativeOrAbsolute));
 
             // The animation is queued through Dispatcher.BeginInvoke, so it takes effect after
             // this callback returns and not immediately.
