@@ -8,7 +8,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
     /// <summary>
     /// ConfigCalibratorCommunicationView.xaml 的互動邏輯
     /// </summary>
-    [ExportUIVisualizer(Cal2UI.Settings_TaskManagement_ConfigCalibratorCommunicationView)]
+    [ExportUIVisualizer(Cal2.Wpf.ModuleBase.ModuleInventory.TASKMANAGEMENT_CONFIGCALIBRATORCOMMUNICATION_VIEW)]
     public partial class ConfigCalibratorCommunicationView : Cal2.Metro.Controls.MetroWindow
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
     /// <summary>
     /// ScanCalibratorView.xaml 的互動邏輯
     /// </summary>
-    [ExportUIVisualizer(Cal2UI.PressureDataProgram_TaskManagement_ScanCalibratorView)]
+    [ExportUIVisualizer(ModuleInventory.TASKMANAGEMENT_SCAN_CALIBRATOR_VIEW)]
     public partial class ScanCalibratorView : Cal2.Metro.Controls.MetroWindow
     {
         /// <summary>

@@ -438,13 +438,13 @@ namespace Cal2.Wpf.Modules.CalibratorBase
             {
                 if (rescanMode)
                 {
-                    List<DeviceInfo> lst = USBDriverInstaller.GetUnstalledDeviceDrivers(TelveriaSoftwareName.None);
+                    List<DeviceInfo> lst = USBDriverInstaller.GetDetectedDeviceDrivers(TelveriaSoftwareName.Unknown);
                     if (lst.Count > 0)
                     {
                         List<KeyValuePair<string, string>> deviceStrs = new List<KeyValuePair<string, string>>();
                         lst.All(t =>
                         {
-                            deviceStrs.Add(new KeyValuePair<string, string>(t.DeviceName, LanguageHelper.Instance.GetString(t.ResxName)));
+                            deviceStrs.Add(new KeyValuePair<string, string>(t.DeviceName, t.DisplayName));
                             return true;
                         });
                         InstallDriverProgrammViewModel installDriverVM = new InstallDriverProgrammViewModel(deviceStrs);

@@ -8,7 +8,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
     /// <summary>
     /// SendDUTToCalibratorView.xaml 的互動邏輯
     /// </summary>
-    [ExportUIVisualizer(Cal2UI.Settings_TaskManagement_SendDUTToCalibratorView)]
+    [ExportUIVisualizer(Cal2.Wpf.ModuleBase.ModuleInventory.TASKMANAGEMENT_SENDDUTTOCALIBRATOR_VIEW)]
     public partial class SendDUTToCalibratorView : Cal2.Metro.Controls.MetroWindow
     {
         /// <summary>

@@ -29,6 +29,7 @@ using Cal2.Windows.Mvvm;
 using Cal2.Core.Services;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.Modules.CalibratorBase.ViewModels;
 
 namespace Cal2.Wpf.Modules.CalibratorBase
 {
@@ -46,7 +47,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
         {
             get
             {
-                return CalibratorCapabilities.DUT;
+                return CalibratorCapabilities.SendDUT;
             }
         }
 
@@ -60,7 +61,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
         /// <summary>
         /// 編輯UUT
         /// </summary>
-        public Func<UUT, bool> EditUUTAction { get; set; }
+        public Func<DomainModel.UUT, bool> EditUUTAction { get; set; }
 
         private bool _IsSupportSendDUT;
         public bool IsSupportSendDUT
@@ -74,7 +75,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
             // An unknown model never supports DUT sending, even if a device is present.
             if (CalibratorDevice != null && !CalibratorDevice.CalibratorModel.IsUnknown())
             {
-                IsSupportSendDUT = CalibratorDevice.CalibratorModel.HasCapabilities(CalibratorCapabilities.DUT);
+                IsSupportSendDUT = CalibratorDevice.CalibratorModel.HasCapabilities(CalibratorCapabilities.SendDUT);
             }
             else
             {
@@ -824,7 +825,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
         {
             try
             {
-                UUT uut = UUTDAO.GetDataByUUTID(SelectedTodoUUT.UUTID);
+                DomainModel.UUT uut = UUTDAO.GetDataByUUTID(SelectedTodoUUT.UUTID);
 
                 if (uut == null)
                 {

@@ -8,7 +8,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
     /// <summary>
     /// SendLabDeviceToCalibratorView.xaml 的互動邏輯
     /// </summary>
-    [ExportUIVisualizer(Cal2UI.Settings_TaskManagement_SendLabDeviceToCalibratorView)]
+    [ExportUIVisualizer(Cal2.Wpf.ModuleBase.ModuleInventory.TASKMANAGEMENT_SENDLABDEVICETOCALIBRATOR_VIEW)]
     public partial class SendLabDeviceToCalibratorView : Cal2.Metro.Controls.MetroWindow
     {
         /// <summary>

@@ -24,6 +24,7 @@ using Cal2.Device.Interfaces.Extends;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Device.Base;
+using Cal2.Wpf.Modules.CalibratorBase.ViewModels;
 
 namespace Cal2.Wpf.Modules.CalibratorBase
 {
@@ -37,7 +38,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
         /// </summary>
         public override CalibratorCapabilities CurrentCapabilitie
         {
-            get { return CalibratorCapabilities.SendLabDevice; }
+            get { return CalibratorCapabilities.SendReference; }
         }
 
         private bool _IsSendFromSavedList;
@@ -69,7 +70,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
             // than being assumed.
             if (CalibratorDevice != null && !CalibratorDevice.CalibratorModel.IsUnknown())
             {
-                this.IsSupportSendLabDevice = CalibratorDevice.CalibratorModel.HasCapabilities(CalibratorCapabilities.SendLabDevice);
+                this.IsSupportSendLabDevice = CalibratorDevice.CalibratorModel.HasCapabilities(CalibratorCapabilities.SendReference);
             }
             else
             {

@@ -34,7 +34,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
         private bool _IsSupportSendRecord;
         public override CalibratorCapabilities CurrentCapabilitie
         {
-            get { return CalibratorCapabilities.CalData; }
+            get { return CalibratorCapabilities.SendRecord; }
         }
 
         public Func<CalibrationRecord, object, bool> EditRecordAction { get; set; }
@@ -53,7 +53,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
         {
             if (CalibratorDevice != null && !CalibratorDevice.CalibratorModel.IsUnknown())
             {
-                IsSupportSendRecord = CalibratorDevice.CalibratorModel.HasCapabilities(CalibratorCapabilities.CalData);
+                IsSupportSendRecord = CalibratorDevice.CalibratorModel.HasCapabilities(CalibratorCapabilities.SendRecord);
             }
             else
             {

@@ -8,7 +8,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
     /// <summary>
     /// SendTestTaskToCalibratorView.xaml 的互動邏輯
     /// </summary>
-    [ExportUIVisualizer(Cal2UI.Settings_TaskManagement_SendTestTaskToCalibratorView)]
+    [ExportUIVisualizer(Cal2.Wpf.ModuleBase.ModuleInventory.TASKMANAGEMENT_SENDTESTTASKTOCALIBRATOR_VIEW)]
     public partial class SendTestTaskToCalibratorView : Cal2.Metro.Controls.MetroWindow
     {
         /// <summary>

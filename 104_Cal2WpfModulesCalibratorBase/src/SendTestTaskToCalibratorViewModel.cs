@@ -28,6 +28,7 @@ using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Messaging;
+using Cal2.Wpf.Modules.CalibratorBase.ViewModels;
 using System.Diagnostics;
 
 
@@ -39,7 +40,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
     /// </summary>
     public class SendTestTaskToCalibratorViewModel : SendToCalibratorViewModelBase
     {
-        public override CalibratorCapabilities CurrentCapabilitie { get { return CalibratorCapabilities.MultiTestTask; } }
+        public override CalibratorCapabilities CurrentCapabilitie { get { return CalibratorCapabilities.SendTestTask; } }
 
         #region TestPattern
 
@@ -83,7 +84,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
         {
             if (CalibratorDevice != null && !CalibratorDevice.CalibratorModel.IsUnknown())
             {
-                IsSupportSendTestTask = CalibratorDevice.CalibratorModel.HasCapabilities(CalibratorCapabilities.MultiTestTask);
+                IsSupportSendTestTask = CalibratorDevice.CalibratorModel.HasCapabilities(CalibratorCapabilities.SendTestTask);
             }
             else
             {

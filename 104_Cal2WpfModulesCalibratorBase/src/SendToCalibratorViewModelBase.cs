@@ -171,7 +171,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
         private void ScanCalibrator()
         {
             ScanCalibratorViewModel vm = new ScanCalibratorViewModel(false);
-            if (_uiVisualizer.ShowDialog(Cal2UI.PressureDataProgram_TaskManagement_ScanCalibratorView, vm) ?? false)
+            if (_uiVisualizer.ShowDialog(Cal2.Wpf.ModuleBase.ModuleInventory.TASKMANAGEMENT_SCAN_CALIBRATOR_VIEW, vm) ?? false)
             {
                 if (this.Calibrators == null)
                 {
@@ -226,7 +226,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
         protected bool ConnectCalibrator()
         {
             VerifyCalibratorCommunicationViewModel vm = new VerifyCalibratorCommunicationViewModel(this.CalibratorDevice);
-            bool? result = _uiVisualizer.ShowDialog(Cal2UI.Settings_TaskManagement_VerifyCalibratorCommunicationView, vm);
+            bool? result = _uiVisualizer.ShowDialog(Cal2.Wpf.ModuleBase.ModuleInventory.TASKMANAGEMENT_VERIFYCOMMUNICATION_VIEW, vm);
             if (!(result ?? false)) return false;
             return true;
         }

@@ -144,7 +144,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
             // settings are edited.
             Abort();
             ConfigCalibratorCommunicationViewModel vm = new ConfigCalibratorCommunicationViewModel(this.Calibrator);
-            bool? result = _uiVisualizer.ShowDialog(Cal2UI.Settings_TaskManagement_ConfigCalibratorCommunicationView, vm);
+            bool? result = _uiVisualizer.ShowDialog(Cal2.Wpf.ModuleBase.ModuleInventory.TASKMANAGEMENT_CONFIGCALIBRATORCOMMUNICATION_VIEW, vm);
             if (result ?? false)
             {
                 // save rec into the file

@@ -8,7 +8,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base;
 using Cal2.Device.Base;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
-using GeneralInformation.Common;
 using Cal2.Device.Interfaces;
 using System.Windows.Controls;
 

@@ -1,12 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.Wpf.Business.Base.ViewModels.Temperature;
-using Cal2.Wpf.Business.Base.ViewModels.UUT;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Business.Base;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.Dialogs;
-using Cal2.Wpf.Business.Base.ViewModels.Humidity;
 using Cal2.Wpf.Business.Base.ViewModels.Thermohygrometer;
 
 

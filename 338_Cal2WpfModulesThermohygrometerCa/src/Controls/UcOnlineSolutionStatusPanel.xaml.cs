@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.Base.ViewModels.UUT;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Controls
 {

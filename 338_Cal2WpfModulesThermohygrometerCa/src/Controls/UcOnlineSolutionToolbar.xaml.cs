@@ -1,8 +1,5 @@
-using Cal2.Wpf.Business.Base.Services.Interfaces;
 using Cal2.Wpf.Business.Base.ViewModels;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.Services.Interfaces;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Runtime;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,9 +1,6 @@
 using System;
-using Cal2.Wpf.Modules.Temperature.Domain;
-using Cal2.Wpf.Modules.TemperatureCalBase.Domain;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Humiditys;
-using Selbera.Utility;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain;
 using Cal2.Util;

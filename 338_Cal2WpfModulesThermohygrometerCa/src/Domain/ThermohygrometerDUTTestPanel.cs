@@ -36,7 +36,6 @@ using System.Windows.Media;
 using Selbera.DynamicDataDisplay.Controls.Lines;
 using Selbera.DynamicDataDisplay.Controls.Points;
 using Selbera.Domain;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Setting;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain

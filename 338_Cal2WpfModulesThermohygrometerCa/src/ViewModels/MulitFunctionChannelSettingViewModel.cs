@@ -1,9 +1,7 @@
 using Cal2.Core.Extensions;
-using Cal2.DataAccess.BaseData;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Wpf.Modules.BaseData.Services;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls.ViewModel;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base;
 using System;
@@ -18,7 +16,6 @@ using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Modules.TemperatureCalBase.Services;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
 using Cal2.DomainModel.Calibration.UUTInfo.Thermohygrometer.Domain;
 using Cal2.Device.Interfaces.Temperatures;

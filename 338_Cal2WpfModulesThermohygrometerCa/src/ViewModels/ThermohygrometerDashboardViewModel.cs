@@ -7,14 +7,7 @@ using Cal2.DomainModel.Calibration;
 using Cal2.Metro;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Business.Base.Converter;
-using Cal2.Wpf.Business.Base.Services;
-using Cal2.Wpf.Modules.ModuleBase;
-using Cal2.Wpf.Modules.TemperatureCalBase.Business;
-using Cal2.Wpf.Modules.TemperatureCalBase.TemperatureCalServices;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.Business;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base;
-using Selbera.ACal.Dto.Common.Abstract;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels
 {

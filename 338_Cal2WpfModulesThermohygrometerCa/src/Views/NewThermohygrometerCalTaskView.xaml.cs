@@ -1,12 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Task;
 using Cal2.Windows.UI;
-using Cal2.Wpf.Modules.TestSolutions.Helpers;
-using Cal2.Wpf.Modules.TestSolutions.Models;
 using Cal2.Wpf.Modules.TestSolutions.Views;
 using Cal2.Wpf.Modules.TestSolutions;
-using Cal2.Wpf.Modules.TestSolutions.Events;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Views
 {

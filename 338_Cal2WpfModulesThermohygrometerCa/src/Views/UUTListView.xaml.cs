@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using Cal2.Windows.UI;
 using Cal2.Wpf.Helpers;
 using Cal2.DomainModel;
-using Cal2.Wpf.Business.Base.Models.DomainModels;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Views
 {

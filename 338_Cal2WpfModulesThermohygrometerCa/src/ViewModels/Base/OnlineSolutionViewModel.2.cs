@@ -18,25 +18,17 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Controls.Extensions;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.TestSolutionStepsRequirements;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TestProgramBase.Extensions;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.Modules.TestProgramBase.ViewModels.DUTs;
-using Cal2.Wpf.Modules.UUT.Helpers;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Enum;
-using Cal2.Wpf.Modules.BaseData.ViewModels.StandardManage;
 using Cal2.Windows.Mvvm;
 using Selbera.Comm.Common.Devices;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Modules.BaseData.Screens.StandardManage;
-using Cal2.Dongles.Client.Interfaces.Data.Query;
 
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base

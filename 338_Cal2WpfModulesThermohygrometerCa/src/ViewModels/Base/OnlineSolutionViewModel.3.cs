@@ -35,7 +35,6 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
     using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
     using Selbera.DynamicDataDisplay.Controls.Points;
     using Selbera.DynamicDataDisplay.Controls.Lines;
-    using Selbera.DynamicDataDisplay.ViewModels.Point;
     using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;
 
     #endregion

@@ -10,17 +10,14 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Interfaces;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;
 using Cal2.Wpf.Modules.TemperatureCalBase;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.Service;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TestProgramBase.Mode;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Selbera.Comm.Data.Common;
@@ -28,19 +25,12 @@ using Selbera.DynamicDataDisplay.Controls.Points;
 using Cal2.DataAccess.Config;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Altitudes;
-using Cal2.MetrologyBase.Electricals;
 using Cal2.MetrologyBase.Humiditys;
-using Cal2.MetrologyBase.Pressures;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.StandardInterfaceService.TypeConvert;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.Service.Calculator;
-using Cal2.Wpf.Modules.UUT.Service;
 using Cal2.Device.Interfaces.Thermohygrometer;
 using Cal2.Device.Base;
 using Selbera.Comm.Common;
 using Selbera.ACal.Dto;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.Service.Common;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
 {

@@ -17,7 +17,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Humiditys;
-using Cal2.MetrologyBase.Pressures;
 using Cal2.Windows.Interfaces;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Thermohygrometer;
