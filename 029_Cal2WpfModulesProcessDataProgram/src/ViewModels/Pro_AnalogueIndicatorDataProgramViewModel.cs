@@ -23,7 +23,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.Profile;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 using Cal2.DomainModel.TestConfiguration;
 

@@ -24,7 +24,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
-using Cal2.Wpf.Modules.DataProgramBase.Message;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 using Cal2.Wpf.ModuleBase;

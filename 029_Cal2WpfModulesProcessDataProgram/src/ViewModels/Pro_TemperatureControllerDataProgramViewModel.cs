@@ -33,7 +33,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
-using Cal2.Wpf.Modules.TestProgramBase.Providers;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.Base.InstrumentRecognizer;
 using Unit = Selbera.Domain.Unit;

@@ -25,7 +25,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Wpf.Business.Base.Helper;
 using Cal2.Device.Interfaces;
-using Cal2.Wpf.Modules.TestProgramBase.Utils.StepPromptInfo;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Util;
 

@@ -6,7 +6,6 @@ using Cal2.WorkFlowItemTypes;
 using Cal2.DomainModel.Calibration.TestData.SpaceTemperatureField;
 using Cal2.Windows.Mvvm;
 using System.ComponentModel.Composition;
-using Cal2.Wpf.Modules.TestProgramBase.TestProgram;
 
 namespace Cal2.Wpf.Modules.TempFieldTestProgram.ViewModels
 {

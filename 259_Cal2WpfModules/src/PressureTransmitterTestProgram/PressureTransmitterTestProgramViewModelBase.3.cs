@@ -20,7 +20,6 @@ using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.ModuleService.StartupData;
 using Selbera.Domain.Controller;
 using System.Windows.Threading;
-using Cal2.Wpf.Modules.TestProgramBase.Models;
 using System.Threading;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces;

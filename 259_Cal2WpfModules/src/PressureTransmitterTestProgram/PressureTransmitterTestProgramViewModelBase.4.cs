@@ -24,9 +24,7 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Windows.Threading;
-using Cal2.Wpf.Modules.TestProgramBase.EventHandlers;
 using Cal2.Core;
-using Cal2.Wpf.Modules.TestProgramBase.Models;
 using Cal2.MetrologyBase.MeasureValue;
 namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 {

@@ -14,7 +14,6 @@ using Cal2.UserPlugin.ServiceLocating;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TestProgramBase.TestConfiguration;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Models;
 using Cal2.Wpf.Modules.UUT.ViewModels;

@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base;
 using System.Windows.Markup;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.Services;
 
 
 namespace Cal2.Wpf.Modules.ThermohygrometerTestProgram.ViewModels

@@ -16,7 +16,6 @@ using Cal2.Resources.Helper.Calibration;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.Services;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Views;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 

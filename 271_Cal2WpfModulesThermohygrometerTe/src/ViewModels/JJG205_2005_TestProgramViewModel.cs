@@ -16,7 +16,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain.ControlViewModel;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
 

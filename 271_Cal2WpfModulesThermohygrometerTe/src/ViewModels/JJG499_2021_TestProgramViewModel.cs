@@ -10,7 +10,6 @@ using Cal2.Resources.Helper.Calibration;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.Services;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 

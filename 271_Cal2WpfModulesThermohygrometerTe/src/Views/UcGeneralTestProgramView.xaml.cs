@@ -2,8 +2,6 @@ using System.Windows.Controls;
 using Cal2.Windows.UI;
 using System.ComponentModel.Composition;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.Interfaces.ViewModels.Program;
-using Cal2.Wpf.Modules.ThermohygrometerCalBase.Services;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Views;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;

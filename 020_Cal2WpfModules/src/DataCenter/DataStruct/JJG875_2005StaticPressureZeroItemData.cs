@@ -1,6 +1,5 @@
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.TestProgramBase.DataStruct;
 
 namespace Cal2.Wpf.Modules.DataCenter.DataStruct
 {

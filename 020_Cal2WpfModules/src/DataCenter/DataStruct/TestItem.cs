@@ -7,7 +7,6 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataCenter.CalibrationViews;
-using Cal2.Wpf.Modules.TestProgramBase.Enums;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Business.Advanced;
 using Cal2.Wpf.Business.Base;

@@ -28,7 +28,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Modules.DataProgramBase.Services;
 
 namespace Cal2.Wpf.Modules.DataCenter.ViewModels
 {

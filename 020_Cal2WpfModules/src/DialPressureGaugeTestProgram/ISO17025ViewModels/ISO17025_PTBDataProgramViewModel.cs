@@ -21,7 +21,6 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
     using Cal2.Wpf.Modules.DataCenter.DataStruct;
     using Cal2.Wpf.Modules.DataCenter.ISOSetDegradeList.ViewModels;
     using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-    using Cal2.Wpf.Modules.DataProgramBase.Views.DataProgramControls;
     using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
@@ -33,7 +32,6 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
     using Cal2.DomainModel.Calibration.UUTInfo;
     using Cal2.DomainModel.Calibration.TestData;
     using Cal2.DomainModel.Calibration.SetPointData;
-    using Cal2.Wpf.Modules.DataProgramBase.Views.DataProgramControls.ViewModels;
     using Cal2.Wpf.Business.WPF;
     using System.Collections.ObjectModel;
     using Cal2.Wpf.Modules.UUT.Views.UUTControls.ViewModels;

@@ -33,8 +33,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ViewModels;
-using Cal2.Wpf.Modules.DataProgramBase.BusinessFactory;
-using Cal2.Wpf.Modules.DataProgramBase.Controllers;
 using Cal2.MetrologyBase.EnumType;
 using Cal2.UserPlugin.Data.Filiter;
 

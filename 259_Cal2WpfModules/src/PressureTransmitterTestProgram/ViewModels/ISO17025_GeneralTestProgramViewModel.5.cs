@@ -22,7 +22,6 @@ using Cal2.DomainModel.TestConfiguration;
 
 using DataProvider = Cal2.DomainModel.Data.DataProvider;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TestProgramBase.Model;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -5,7 +5,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.TestProgramBase.Models;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;

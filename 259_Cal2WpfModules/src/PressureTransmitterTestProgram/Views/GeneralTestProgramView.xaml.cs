@@ -5,7 +5,6 @@ using Cal2.Windows.UI;
 using Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Panels;
 using System;
 using System.Diagnostics;
 using System.Windows;

@@ -20,7 +20,6 @@ using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.DataProgramBase.Models;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.Views;
 using Cal2.Wpf.Modules.LabDevices;

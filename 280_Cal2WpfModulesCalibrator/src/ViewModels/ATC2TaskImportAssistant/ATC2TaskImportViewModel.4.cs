@@ -24,7 +24,6 @@ using Selbera.Comm.Devices.ATCU.Documenting.Serialization.DIInstruments;
 using DIInstrument = Selbera.Comm.Devices.ATCU.Task.Serialization.DIInstruments.DIInstrument;
 using Cal2.Wpf.Modules.Calibrator.Properties;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.CalibratorBase.Scanning;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {

@@ -16,7 +16,6 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Modules.CalibratorBase.Interfaces;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Selbera.Comm.Devices.ATC.Bus;
 using Selbera.Comm.Devices.ATC.Documenting;

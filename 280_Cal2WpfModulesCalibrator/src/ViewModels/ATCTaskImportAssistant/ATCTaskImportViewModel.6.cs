@@ -33,18 +33,7 @@ using Selbera.Comm.Devices.ATC.Task;
 using Selbera.Comm.Devices.ATC.Task.Types;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
-using Cal2.Wpf.Modules.CalibratorBase.UI.Panels;
-using Cal2.Wpf.Modules.CalibratorBase.UI.Calibration.UUTInfo;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Profile;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Profile.DUT.Indictor;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Profile.DUT.Real;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Profile.DUT.Switch;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Profile.Interfaces;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Result.DUT.Indictor;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Result.DUT.Real;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Result.DUT.Switch;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Result.Interfaces;
 using System.Windows;
 
 using Cal2.Device.Interfaces;

@@ -13,7 +13,6 @@ using Cal2.Util;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.CalibratorBase.Services.DeviceService;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.ATC;
 using Selbera.Comm.Devices.ATC.Task;

@@ -7,7 +7,6 @@ using System.Windows;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.DataProgramBase.Module;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Selbera.Comm.Devices;

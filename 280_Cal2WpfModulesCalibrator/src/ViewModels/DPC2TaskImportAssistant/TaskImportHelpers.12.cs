@@ -12,7 +12,6 @@ using Cal2.Util;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Core.Services;
-using Cal2.Wpf.Modules.DataProgramBase.Services;
 using Selbera.Comm;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Windows.Interfaces;

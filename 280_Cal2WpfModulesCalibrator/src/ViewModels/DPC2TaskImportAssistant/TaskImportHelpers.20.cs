@@ -7,10 +7,7 @@ using System.Data.Entity;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 
-using Cal2.Wpf.Modules.DataProgramBase.ViewModel;
-using Cal2.Wpf.Modules.DataProgramBase.DataClass;
 
-using Cal2.Wpf.Modules.DataProgramBase.View;
 
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.Base.DataClass;
@@ -31,7 +28,6 @@ using PressureCB = Cal2.Wpf.Modules.TransmitterCalBase.ViewModels.Devices.Pressu
 using Cal2.Wpf.Modules.TransmitterCalBase.ViewModels.Devices;
 using Cal2.Wpf.Modules.TransmitterCalBase.ViewModels.Devices.VirtualModels;
 
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.Devices;
 
 using Selbera.Comm.Currents;
 using Selbera.Comm.Temperatures;

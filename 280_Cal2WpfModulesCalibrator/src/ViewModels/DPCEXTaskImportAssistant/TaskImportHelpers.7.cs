@@ -13,7 +13,6 @@ using Cal2.Util;
 using Cal2.Wpf.Modules.Calibrator.Resx;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.ProcessCalibrators;
-using Cal2.Wpf.Modules.CalibratorBase.RecordContextProviders.Calibrator;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.SMCalibration.Profiles;
 using Cal2.Wpf.Modules.SMCalibration.TestData;

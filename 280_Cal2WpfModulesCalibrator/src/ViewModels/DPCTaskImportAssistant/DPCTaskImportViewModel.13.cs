@@ -27,8 +27,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.Calibrator.Commands;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.PressureGaugeCalibrator;
 using Cal2.Wpf.Modules.Calibrator.Views.PressureGaugeCalibrator;
-using Cal2.Wpf.Modules.CalibratorBase.Calibrator;
-using Cal2.Wpf.Modules.CalibratorBase.Calibrator.View;
 using Cal2.Wpf.Modules.LabDevices.Device;
 using Cal2.Wpf.Modules.UUT.View;
 using Cal2.Wpf.Modules.UUT.ViewModel;

@@ -19,7 +19,6 @@ using Cal2.Wpf.Core;
 using Cal2.Wpf.Document;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.Modules.TemperatureCalBase.IO.ADFactory;
 using Cal2.Wpf.Modules.UUT.Views;
 using Cal2.Wpf.Modules.UUT.Views.Common;
 using Microsoft.Win32;

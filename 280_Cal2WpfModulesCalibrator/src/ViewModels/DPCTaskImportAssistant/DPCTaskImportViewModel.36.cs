@@ -13,7 +13,6 @@ using Selbera.Comm.Data;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.Calibrator.Resources;
-using Cal2.Wpf.Modules.CalibratorBase.Views.AssistantFormDataEditor;
 using Cal2.DataAccess;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant

@@ -20,8 +20,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.Wpf.Modules.DataProgramBase.StatisticalReport;
-using Cal2.Wpf.Modules.DataProgramBase.StatisticalReport.StatisticalCommon;
 using Cal2.DataAccess.DataClass.DBQuery;
 using System.Windows.Controls.Primitives;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

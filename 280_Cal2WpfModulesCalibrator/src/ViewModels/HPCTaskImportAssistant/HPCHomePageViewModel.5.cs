@@ -40,7 +40,6 @@ using Cal2.Wpf.LogStatistics;
 using Cal2.Wpf.Controls.Calibration.TempratureCal;
 using Cal2.Wpf.Modules.TemperatureCalBase.Views;
 using Cal2.Metrology.Module.CalibrationStrategy.TemperatureCalibrationStrategy;
-using Cal2.Wpf.Modules.TemperatureCalBase.Views.RealtimeChart;
 using Cal2.Wpf.Controls.Calibration.CalibrationForm.ToolBox;
 using Cal2.Metrology.Module.DataProgram.Parameter;
 using Cal2.DataAccess.Common;

@@ -23,11 +23,7 @@ using Cal2.Wpf.Modules.Calibrator.ViewModels;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.ScaleCompare;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.ScaleTest;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TestPoint;
-using Cal2.Wpf.Modules.CalibratorBase.ContextMenu;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels;
-using Cal2.Wpf.Modules.CalibratorBase.ViewModels.TestPoint;
-using Cal2.Wpf.Modules.DataProgramBase.RecentDataView;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.RecentDataView;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.UUT.Views;
@@ -55,7 +51,6 @@ using Cal2.Wpf.Modules.AutoFlowData;
 using Cal2.Wpf.Modules.AutoFlowData.ViewModels;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant;
 using Cal2.Wpf.Business.AccountManage.Share;
-using Cal2.Wpf.Modules.DataProgramBase.AccessAuthority;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {

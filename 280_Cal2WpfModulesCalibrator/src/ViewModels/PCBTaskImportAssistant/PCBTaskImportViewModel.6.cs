@@ -11,7 +11,6 @@ using Cal2.Ioc;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.Model.Calibration.TestItem;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.ATTPCBManual;
-using Cal2.Wpf.Modules.TemperatureCalBase.Factories;
 using Cal2.Wpf.Modules.UUT.Events;
 using System;
 using System.Linq;

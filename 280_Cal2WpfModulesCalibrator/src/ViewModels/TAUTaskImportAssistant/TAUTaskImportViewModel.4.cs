@@ -32,7 +32,6 @@ using Cal2.DomainModel.TestConfiguration.FieldModelConfig;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.CalibratorBase;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2.Wpf.Modules.TemperatureCalBase.ProgressBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Windows.Interfaces;

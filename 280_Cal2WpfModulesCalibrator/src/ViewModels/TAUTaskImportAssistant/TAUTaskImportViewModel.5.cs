@@ -11,7 +11,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.Wpf.Modules.Calibrator.Common;
 using Cal2.Wpf.Modules.Calibrator.Events;
-using Cal2.Wpf.Modules.DataProgramBase.Common;
 using Cal2.Wpf.Modules.Calibrator.Support;
 using Cal2.Wpf.Business.Base.HelperCommand;
 using Cal2.DomainModel.TestConfiguration;

@@ -20,7 +20,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.CalibratorBase.ViewModel;
 using Selbera.Comm.Data.TAU;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.TAU;

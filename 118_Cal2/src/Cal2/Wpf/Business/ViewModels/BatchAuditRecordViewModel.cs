@@ -1,12 +1,10 @@
 using Cal2.DataAccess.DataClass;
-using Cal2.Datas;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2.Wpf.UI;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 

@@ -2,9 +2,7 @@ using System.Collections.ObjectModel;
 using System.Timers;
 using Cal2.Core.Interfaces;
 using Cal2.Device.Base;
-using Cal2.Wpf.Modules.DataProgramBase.CalPageViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.Modules.TestSolutions.TestPanels.BaseTypes;
 
 
 namespace Cal2.Wpf.Modules.TestProgramBase

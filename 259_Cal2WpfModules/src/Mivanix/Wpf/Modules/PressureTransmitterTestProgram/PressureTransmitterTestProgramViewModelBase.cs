@@ -11,7 +11,6 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using System.Collections.Specialized;
-using Cal2.Wpf.Modules.TestProgramBase.TestItems;
 using Cal2.Device.Interfaces;
 using System.ComponentModel;
 using Cal2.Wpf.Modules.TestProgramBase.Controls;

@@ -6,7 +6,6 @@ using Cal2.DomainModel.SubDUTType;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Calibration;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using System.Linq;
 

@@ -16,7 +16,6 @@ using Cal2.MetrologyBase.ErrorHandling;
 using Cal2.MetrologyBase.Metro;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.LabDevices.DeviceSelector;
-using Cal2.Wpf.Modules.TemperatureCalBase.Utility;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.UUT.TemperatureUUTSelector;
 

@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.Wpf.Model;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
-using Cal2.Wpf.Modules.TemperatureCalBase.TemperatureCalibrationCenter;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;

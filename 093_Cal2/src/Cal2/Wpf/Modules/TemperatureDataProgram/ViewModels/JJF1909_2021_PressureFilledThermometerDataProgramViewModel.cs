@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.Wpf.Modules.DataProgramBase.Base;
 using Cal2.Wpf.Controls.Interfaces;
 using Cal2.Windows.Mvvm;
 using System;

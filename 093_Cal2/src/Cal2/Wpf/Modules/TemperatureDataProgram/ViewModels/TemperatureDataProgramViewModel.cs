@@ -28,7 +28,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.DatabaseAccess;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.TemperatureCalBase;
-using Cal2.Wpf.Modules.TemperatureCalBase.Base;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.Business.Advanced;

@@ -7,7 +7,6 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
     using Cal2.Core.Extensions;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Localization;
-    using Cal2.Wpf.ViewModels;
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Mvvm;
 

@@ -1,6 +1,5 @@
 namespace Cal2.Wpf.Modules.DataCenter.Views
 {
-    using Cal2.Wpf.ViewModels;
     using Cal2.Wpf.Business.ViewModels;
     using Cal2.Windows.UI;
     using Cal2.Metro.Controls;

@@ -8,7 +8,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
-using Cal2.MetrologyBase.VariableConstants.Enums;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 

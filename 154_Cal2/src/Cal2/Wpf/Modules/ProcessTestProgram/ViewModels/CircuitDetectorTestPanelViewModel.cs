@@ -19,7 +19,6 @@ using System.Windows;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2.Wpf.Modules.TestProgramBase.ViewModels.ProcessViewModels;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Pro_ViewModels;
 using System.Threading;
 

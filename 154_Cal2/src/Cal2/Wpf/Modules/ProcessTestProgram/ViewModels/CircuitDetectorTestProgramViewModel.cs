@@ -27,7 +27,6 @@ using Selbera.Comm.Common;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2.Wpf.Modules.TestProgramBase.ViewModels.ProcessViewModels;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Pro_ViewModels;
 using Cal2.Wpf.Modules.DataCenter.Classes;
 using Selbera.Domain;

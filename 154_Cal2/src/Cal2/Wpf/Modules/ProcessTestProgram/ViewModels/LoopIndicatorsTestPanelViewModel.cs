@@ -28,7 +28,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.MetrologyBase.SetPoints.Electric;
-using Cal2.Wpf.Modules.TestProgramBase.Reports;
 using Cal2.DataAccess;
 
 

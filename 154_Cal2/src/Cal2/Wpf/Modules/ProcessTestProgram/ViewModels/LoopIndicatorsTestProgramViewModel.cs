@@ -5,7 +5,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.TestProgramBase.MeasurementInterface;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel;

@@ -11,7 +11,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
     using Cal2.DomainModel.Calibration.UUTInfo.Process;
     using Cal2.Exceptions;
     using Cal2.Wpf.Modules.TestProgramBase;
-    using Cal2.Wpf.Modules.TestProgramBase.Models;
     using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
     using Cal2.Wpf.Modules.UUT.ViewModels;
     using Cal2.Device.Base.Multimeters;

@@ -32,7 +32,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2.Wpf.Modules.TestProgramBase.Events;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.Modules.TemperatureCalBase;

@@ -12,7 +12,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Windows.Mvvm;
-    using Cal2.Wpf.Modules.TestProgramBase.Models;
     using Cal2.Device.Interfaces.Electrics;
     using Cal2.Device.Base.Multimeters;
 

@@ -11,7 +11,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Selbera.Domain.Enum;
 using Cal2.Util;
-using Cal2.Wpf.Modules.TestProgramBase.Model;
 using Cal2.Device.Base;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels

@@ -23,7 +23,6 @@ using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.Modules.DataCenter.Views;
 using Cal2.Wpf.Modules.DataCenter.Views.UserControls;
 using Cal2.Wpf.Modules.ProcessTestProgram.Views;
-using Cal2.Wpf.Modules.TemperatureCalBase.Views.UserControls;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;

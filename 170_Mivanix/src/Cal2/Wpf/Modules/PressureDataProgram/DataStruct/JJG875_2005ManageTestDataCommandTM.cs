@@ -5,7 +5,6 @@ using Cal2.Core.Services;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
-using Cal2.Wpf.Modules.DataProgramBase.TestItem.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -11,7 +11,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.PressureDataProgram;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
-using Cal2.Wpf.Modules.DataProgramBase.Enums;
 using Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels;
 using Cal2.Wpf.Modules.PressureDataProgram.ISOViews;
 using Cal2.Wpf.Business.Helper;

@@ -30,7 +30,6 @@ using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using System.Windows.Threading;
-using Cal2.Wpf.Modules.DataProgramBase.DataGroup;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 {

@@ -20,8 +20,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.Business;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.MeasurementDeviceTransfer;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.ReviewEntity;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DataAccess;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -30,7 +28,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.Base.InstrumentRecognizer;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.ExtraInfoEntity;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using System.Text;
 #endregion

@@ -7,7 +7,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Uncertainty;
-using Cal2.Wpf.Modules.DataProgramBase.Interface;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
 using Cal2.Windows.Interfaces;

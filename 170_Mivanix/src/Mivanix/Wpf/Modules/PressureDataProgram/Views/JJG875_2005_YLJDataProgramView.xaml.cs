@@ -4,7 +4,6 @@ using Cal2.Metro.Controls;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Windows.UI;
 using System.Windows;
-using Cal2.Wpf.Modules.DataProgramBase.Interface;
 using System.Windows.Input;
 using Cal2.Util;
 using Mivanix;

@@ -1,9 +1,7 @@
 using System.Windows;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Common;
-using Cal2.Wpf.Modules.DataProgramBase.Output;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
-using Cal2.Wpf.Modules.DataProgramBase.Interfaces;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.Views;
 using Cal2.Windows.Interfaces;

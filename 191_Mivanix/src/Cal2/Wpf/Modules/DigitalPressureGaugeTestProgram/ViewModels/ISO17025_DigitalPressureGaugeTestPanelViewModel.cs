@@ -30,7 +30,6 @@ using System.Threading;
 using Cal2.Device.Base;
 using Cal2.Device.Base.InstrumentRecognizer;
 using Cal2.Device.Base.AutoCamera;
-using Cal2.Wpf.Modules.TestProgramBase.ModuleLogic;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Metro.Controls;
 using Process = System.Diagnostics.Process;
@@ -40,7 +39,6 @@ using System.Windows.Ink;
 using System.Runtime.CompilerServices;
 using Cal2Chart.Helper;
 using Microsoft.Research.DynamicDataDisplay.Charts;
-using Cal2.Wpf.Modules.TestProgramBase.PointStatus;
 
 namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
 {

@@ -23,7 +23,6 @@ using Selbera.Comm.Devices;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Decorator;
 using Cal2.Windows.Mvvm;
 using Selbera.Comm.Core;
 using Cal2.Device.Interfaces.Base;

@@ -2,7 +2,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
 using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels;
-using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Decorator;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using System;

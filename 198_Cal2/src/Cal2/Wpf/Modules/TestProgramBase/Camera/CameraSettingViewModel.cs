@@ -1,6 +1,5 @@
 using Cal2.Device.Base.AutoCamera;
 using Cal2.MetrologyBase;
-using Cal2.Net02.Helper;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

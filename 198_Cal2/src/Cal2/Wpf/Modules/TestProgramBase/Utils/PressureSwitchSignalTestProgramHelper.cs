@@ -1,12 +1,7 @@
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
-using Cal2.Wpf.Modules.TestProgramBase.Base;
-using Cal2.Wpf.Modules.TestProgramBase.Devices.Switches;
-using Cal2.Wpf.Modules.TestProgramBase.DTE;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Pressure;
-using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Switches;
 using System.ComponentModel.Composition;
 using System.Windows;
 

@@ -1,9 +1,6 @@
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
     using AForge.Imaging.Filters;
-    using AutomaticCollectionService;
-    using Cal2.Addons;
-    using Cal2.AttachedProperties;
     using Cal2.DataAccess;
     using Cal2.Device.Base.AutoCamera;
     using Cal2.Device.Base.InstrumentRecognizer;
@@ -18,27 +15,20 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.DomainModel.Common;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.TestConfiguration.TestProgram;
-    using Cal2.DTO.Common;
     using Cal2.MetrologyBase;
     using Cal2.Util;
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Mvvm;
-    using Cal2.Wpf.ACalAPIClient;
     using Cal2.Wpf.Business.Base;
-    using Cal2.Wpf.Controls;
     using Cal2.Wpf.Helpers;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Wpf.Modules.PressureTestConfiguration.Views;
     using Cal2.Wpf.Modules.TestProgramBase.Controls;
-    using Cal2.Wpf.Modules.TestProgramBase.Controls.PressureUUTPanelGroup;
     using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical;
     using Cal2.Wpf.Modules.TestProgramBase.Views;
-    using Cal2.Wpf.Modules.TestProgramBase.Views.Windows;
     using CalneVia.Windows.Drawing;
-    using CalneVia.Windows.Media.Imaging;
-    using CalneVia.Windows.Media.Imaging.RenderTargetBitmapEx;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

@@ -19,8 +19,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.PressureTestConfiguration.Models.CalibrationProcedure;
-using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels.CalibrationProcedure;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.ComponentModel.Composition;

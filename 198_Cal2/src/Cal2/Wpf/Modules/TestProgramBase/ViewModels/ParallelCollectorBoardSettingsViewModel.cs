@@ -2,7 +2,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.MetrologyBase;
-using Cal2.UserPlugin.ConfigSettings;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;

@@ -3,14 +3,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.DataAccess;
     using Cal2.DataAccess.Config;
     using Cal2.DataAccess.DataClass;
-    using Cal2.DataAccess.Util;
     using Cal2.DomainModel;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.TestConfiguration.TestProgram;
     using Cal2.DomainModel.TestConfiguration.ViewModels;
-    using Cal2.Metrology.Services;
     using Cal2.MetrologyBase;
-    using Cal2.MetrologyBase.Communication.Bussiness;
     using Cal2.MetrologyBase.Scanner;
     using Cal2.Util;
     using Cal2.Windows.Interfaces;
@@ -18,10 +15,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.Wpf.Business.Base;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Controls;
-    using Cal2.Wpf.Modules.BaseData.Controller;
     using Cal2.Wpf.Modules.BaseData.Views;
     using Cal2.Wpf.Modules.LabDevices.ViewModels;
-    using Cal2.Wpf.Modules.PressureTestConfiguration.Messages;
     using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
     using System;
     using System.Collections.Generic;

@@ -9,7 +9,6 @@ using Cal2.Wpf.Modules.LabDevices.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.ViewModels;
-using Cal2.Wpf.Modules.LabDevices.Services;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -8,7 +8,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
-using TDAP.Functional.Sample.Service;
 using Cal2.DomainModel.Common;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

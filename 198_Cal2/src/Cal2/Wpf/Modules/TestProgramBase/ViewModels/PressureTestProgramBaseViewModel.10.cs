@@ -27,33 +27,22 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Metro.Controls;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.Base.ViewModels;
-using Cal2.Wpf.Business.TestSolution;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
 using Cal2.Device.Base.InstrumentRecognizer;
-using Cal2.Dongles.Client.Interfaces.Domain;
 
 
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Business.TestSolution.ViewModels;
-using Cal2.Wpf.Business.Advanced;
 using AForge.Imaging;
-using Cal2.Wpf.Modules.DataProgramBase.Service;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using System.ComponentModel.Composition;
 using Selbera.Comm;
-using Cal2.DataAccess.Utils;
 using Cal2.Util;
-using Cal2.Net02.Helper;
 using Cal2.Wpf.Modules.LabDevices.Views;
-using Cal2.Wpf.Business.TestSolution.Views.PressureTestConfiguration;
-using Cal2.Wpf.Converters;
 
-using Selbera.Devices.Core.UnifiedDACL;
-using Selbera.Devices.Core.UnifiedDevice;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 #endregion
 

@@ -9,9 +9,7 @@ using System.Windows;
 using System.Windows.Input;
 using Cal2.Core;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Helper;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.TestProgramBase.TestSolutions;
 using Cal2.Device.Communications;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Interfaces.Base;
@@ -23,20 +21,14 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Device.Base;
-using Cal2.Wpf.Modules.TestProgramBase.Communications;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase.Camera;
-using Cal2.Wpf.Modules.TestProgramBase.TestExecutor;
 using Cal2.UserPlugin;
-using Cal2.Wpf.Modules.TestProgramBase.CurrentTest;
 using Cal2.Device.Interfaces.Others;
 using Cal2.DataAccess;
-using Cal2.Wpf.Modules.TestProgramBase.Dongle;
 using System.Collections.Concurrent;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Modules.TestProgramBase.TestTasks;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.Tasks;
 #endregion
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {

@@ -18,7 +18,6 @@ using Cal2.DataAccess.Config;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Pressure;
 using CalneVia.Windows.Drawing;
-using Cal2.Net02.Helper;
 using Cal2.UserPlugin;
 using Cal2.Device.Base;
 using Cal2.Core.Extensions;

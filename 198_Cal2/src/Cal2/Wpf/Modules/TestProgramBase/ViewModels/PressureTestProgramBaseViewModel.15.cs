@@ -11,7 +11,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.DataValidate;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.Wpf.ModuleBase;
 using Cal2.MetrologyBase.MeasureValue;

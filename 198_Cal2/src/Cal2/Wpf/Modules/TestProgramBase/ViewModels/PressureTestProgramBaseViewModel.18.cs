@@ -9,7 +9,6 @@ using System.Windows;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
-using Cal2.Wpf.Modules.TestSolutions.ViewModels.SwitchTestSolutions;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Base;

@@ -7,7 +7,6 @@ using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using CalneVia.Windows.Communication;
 using Microsoft.Win32;
 using System;
 using System.Collections.ObjectModel;

@@ -16,20 +16,13 @@ using Cal2.Device.Interfaces.Pressure;
 
 using Cal2.Util ;
 using Cal2.Dongles.Client.Interfaces;
-using Cal2.Misc;
 
 using Cal2.Metro;
 using Cal2.Wpf.Helpers;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.CommonResx;
-using Cal2.DAO.BaseData;
 using Cal2.DataAccess;
-using Cal2.DataAccess.SchemeSolutionDataAccess;
-using Cal2.DataAccess.VentConfigDataAccess;
-using Cal2.DataAccess.DeviceNetworkViewDataAccess;
-using Cal2.DataAccess.CertificateHistoryDataAccess;
-using Cal2.DataAccess.CalibrationScheme;
 
 using Cal2.DomainModel ;
 using Cal2.DomainModel.Common;
@@ -41,20 +34,10 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 
 
-using Cal2.Wpf.Business.Interactions;
-using Cal2.Wpf.Business.Services;
-using Cal2.Wpf.Business.Certificate;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Business.Profile;
-using Cal2.Wpf.Business.Proofread;
-using Cal2.Wpf.Business.ControlAlgorithm;
-using Cal2.Wpf.Business.Resx.Entities;
-using Cal2.Wpf.Business.Shedules;
-using Cal2.Wpf.Business.WorkFlowActions.DataRecords;
 
 
 
-using Cal2.Net02.Helper;
 using Cal2.UserPlugin;
 using Cal2.Wpf.Modules.BaseData;
 using Cal2.Wpf.Modules.LabDevices;

@@ -11,10 +11,8 @@ using Cal2.Wpf.ModuleBase.ViewModels;
 
 using Cal2.Core;
 using Cal2.DataAccess;
-using TDAP.Logger;
 
 using Cal2.DataAccess.Config;
-using Cal2.DataAccess.Calibration;
 
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;

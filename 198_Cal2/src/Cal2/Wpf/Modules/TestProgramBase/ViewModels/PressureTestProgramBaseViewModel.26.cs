@@ -30,8 +30,6 @@ using Cal2.Device;
 using System.Threading;
 using Selbera.Domain.Electricity;
 using Cal2.Device.TDAPDevice;
-using Cal2.Wpf.Modules.TestProgramBase.ViewModels.RemoteCalibrationViewModels;
-using Cal2.Misc;
 using Cal2.Device.Interfaces.Base;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

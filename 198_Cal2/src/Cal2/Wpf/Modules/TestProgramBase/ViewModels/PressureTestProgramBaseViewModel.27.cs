@@ -15,16 +15,13 @@ using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.TestProgramBase.Helpers;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.Device.Base;
 using Cal2.Wpf.Modules.TestSolutions;
-using Cal2.DataAccess.Config.Dongles;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.Wpf.Helpers;
-using Cal2.DataAccess.Schema.Metrology.Pressure;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {

@@ -15,28 +15,16 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.BaseData.Views.UUTSelector;
-using Cal2.Wpf.Views.Calibration;
-using Cal2.Wpf.Views.Calibration.PointDetail;
-using Cal2.Wpf.Views.TestProgram;
 using Cal2.DataAccess;
-using Cal2.Metrology.Interfaces;
-using Cal2.Net02.Helper;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Util;
-using Cal2.Wpf.ViewModels;
-using Cal2.Wpf.Views.Reading;
 using Selbera.Common.Constants;
 using Selbera.Comm.Interfaces;
 using Selbera.Comm.Result;
-using Selbera.Device.TDAP.Device;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Devices;
 using Cal2.Wpf.Modules.PressureTestConfiguration;
-using Cal2.Wpf.Modules.PressureTestConfiguration.ModalViews;
-using Cal2.Wpf.Util;
-using Cal2.Wpf.Views.Calibration.Pressure;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {

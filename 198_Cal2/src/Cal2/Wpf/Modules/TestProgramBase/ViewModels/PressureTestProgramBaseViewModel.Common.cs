@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Input;
 using Cal2.Core.Extensions;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DtoConverters;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -16,10 +15,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Wpf.Business.Base.DomainModel.Standards;
-using Cal2.Wpf.Business.Base.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base.UserPlugin;
-using Cal2.Wpf.Business.Station;
 using Cal2.Wpf.Business.Uncertainty;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
@@ -28,7 +24,6 @@ using Cal2.Wpf.ModuleBase.Messaging;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
-using Cal2.Wpf.Modules.TestSolutions.ViewModels.Station;
 using Newtonsoft.Json;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

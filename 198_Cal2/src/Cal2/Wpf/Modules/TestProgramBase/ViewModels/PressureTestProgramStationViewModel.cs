@@ -32,17 +32,12 @@ using Cal2FileProcess = Cal2.Wpf.ModuleBase.Cal2FileSystem;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.UserPlugin;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Business.Helper.TDAP;
-using Cal2.Wpf.Business.CameraRecognizer;
-using Cal2.Wpf.Business.ApiHelper.DriverHost;
 using Newtonsoft.Json;
 using Cal2.Util;
 using System.Text;
-using Cal2.Wpf.Business.BaseDataManage;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using System.Data.Entity;
-using Cal2.DataAccess.Common;
 using Cal2.Core.Extensions;
 using Cal2.DomainModel.Common;
 using Cal2.Core;
@@ -54,8 +49,6 @@ using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.UserPlugs.UserPlugsBase.Entities;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TestProgramBase.Properties;
-using Cal2.Wpf.Business.ApiHelper;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

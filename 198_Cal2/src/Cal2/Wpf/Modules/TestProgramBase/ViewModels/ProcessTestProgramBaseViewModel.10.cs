@@ -11,15 +11,11 @@ using System.Xml.Serialization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ViewModels;
-using Cal2.Wpf.Modules.BaseData.Services;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
-using Cal2.Wpf.Modules.LabDevices.Services;
-using Cal2.Wpf.Modules.PressureTestConfiguration.Services;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 
-using Cal2.RegKit;
 using Cal2.Core;
 using Cal2.Core.Extensions;
 using Cal2.Core.Services;
@@ -39,16 +35,12 @@ using Cal2.Device.Base.Multimeters;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.MetrologyBase.Base;
-using Cal2.MetrologyBase.Conversion;
-using Cal2.MetrologyBase.Conversion.ThermoCouples;
 using Cal2.UserPlugin;
 using Cal2.UserPlugs.UserPlugsBase;
 using System.ComponentModel.Composition;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Wpf.Business.Base.UserPlugin;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
-using Cal2.Dongles.Net02;
 using Selbera.Comm.Core;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels {

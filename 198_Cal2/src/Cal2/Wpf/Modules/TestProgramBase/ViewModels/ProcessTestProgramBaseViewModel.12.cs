@@ -17,9 +17,6 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.Base;
 
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Standards;
-using Cal2.MetrologyBase.Utils;
-using Cal2.MetrologyBase.SMBus;
 using Cal2.MetrologyBase.Scanner;
 
 using Cal2.DomainModel;
@@ -32,23 +29,18 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Uncertainty;
 
-using Cal2.DataAccess.Qc;
 using Cal2.DataAccess.DataClass;
 
 using Cal2.Windows.Interfaces;
 
-using Cal2.Wpf.Business.Base.Calibration;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Business.Helper.Databinding;
-using Cal2.Wpf.Modules.TestSolutions.WarrantyManagement;
 using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.Wpf.Modules.BaseData;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Modules.TestProgramBase.Helper;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 
 using Cal2.UserPlugin;

@@ -28,12 +28,10 @@ using Cal2.Wpf.Business.Base.InstrumentRecognizer;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.DataProgramBase.Models;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
 using Newtonsoft.Json;
 using UUT = Cal2.DomainModel.UUT;
-using Cal2.Wpf.Business.Base.New;
 using Cal2.MetrologyBase;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

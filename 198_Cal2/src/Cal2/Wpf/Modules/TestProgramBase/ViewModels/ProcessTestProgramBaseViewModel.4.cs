@@ -21,13 +21,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.TestConfiguration.TestProgram;
     using Cal2.MetrologyBase;
-    using Cal2.UserPlugin.Common;
     using Cal2.Util;
     using Cal2.Wpf.Business.Base;
     using Cal2.Wpf.Business.Base.ViewModels;
     using Cal2.Wpf.Business.Helper;
-    using Cal2.Wpf.Modules.TestSolutions.Controls;
-    using Cal2.Wpf.Modules.TestSolutions.NavigationRequests;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.ModuleBase.Localization;

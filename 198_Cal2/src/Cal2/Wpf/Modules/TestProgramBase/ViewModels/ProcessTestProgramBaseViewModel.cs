@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Business.Advanced;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using System;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2.Wpf.Modules.TestProgramBase.Presenters;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.Views
 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Input;
-using Cal2.Wpf.Modules.TestProgramBase.Presenters;
 using Cal2.Windows.UI;
 using Cal2.Metro.Controls;
 namespace Cal2.Wpf.Modules.TestProgramBase.Views

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Windows.UI;
-using Cal2.Wpf.Modules.TestProgramBase.Presenters;
 using Cal2.Metro.Controls;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.Views

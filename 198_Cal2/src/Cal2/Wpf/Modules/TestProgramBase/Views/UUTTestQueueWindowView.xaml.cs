@@ -1,4 +1,3 @@
-using Cal2.Wpf.Modules.TestProgramBase.Presenters;
 using Cal2.Windows.UI;
 using System.Windows;
 using System.Windows.Controls;

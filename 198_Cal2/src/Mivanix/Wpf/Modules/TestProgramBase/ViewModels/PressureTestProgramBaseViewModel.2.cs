@@ -18,9 +18,6 @@ using System.IO;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.Wpf.Modules.TestSolutions.CalibrationControllers;
-using Cal2.UserPlugs.UserPlugsBase.DialogConfig;
-using Cal2.UserPlugs.UserPlugsBase.MES;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {

@@ -28,7 +28,6 @@ using Cal2.Core.Services;
 using Cal2.Windows.Interfaces;
 using Cal2Chart.Helper;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Converter;
 using Cal2.Device.Base.InstrumentRecognizer;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration;

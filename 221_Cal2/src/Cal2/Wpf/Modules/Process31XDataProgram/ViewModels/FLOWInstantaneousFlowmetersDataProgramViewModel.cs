@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
-using Cal2.Wpf.Modules.DataProgramBase.Event;
 
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;

@@ -5,7 +5,6 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels {
     using System.ComponentModel.Composition;
     using System.Linq;
 
-    using Cal2.Wpf.Modules.DataProgramBase.Validator;
     using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 
     using Cal2.DataAccess;

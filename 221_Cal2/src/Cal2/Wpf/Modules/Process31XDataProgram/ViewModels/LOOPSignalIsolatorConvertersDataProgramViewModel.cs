@@ -14,7 +14,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
-using Cal2.Wpf.Modules.DataProgramBase.Interfaces;
 using Cal2.Wpf.Business.Helper;
 using Selbera.Domain;
 using Cal2.DomainModel;

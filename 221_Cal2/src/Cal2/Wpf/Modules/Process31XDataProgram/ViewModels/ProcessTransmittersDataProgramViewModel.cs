@@ -40,7 +40,6 @@ using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.MetrologyBase.Pressure;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Modules.DataProgramBase.Views.Role_pressure;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {

@@ -25,7 +25,6 @@ using Cal2.DataAccess;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.Modules.DataProgramBase.UserCtrl;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Ctrls;

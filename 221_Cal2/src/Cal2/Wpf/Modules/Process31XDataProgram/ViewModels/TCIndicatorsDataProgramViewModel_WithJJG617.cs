@@ -16,7 +16,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.DataProgramBase.Events;
 
 using System.Windows;
 using Cal2.DomainModel.Calibration.TestData.Process;
@@ -36,11 +35,9 @@ using Cal2Chart.Helper;
 using Cal2.Wpf.Business.Helper;
 
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Modules.DataProgramBase.Dialogs;
 using Cal2;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.TestSetup;
 using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels

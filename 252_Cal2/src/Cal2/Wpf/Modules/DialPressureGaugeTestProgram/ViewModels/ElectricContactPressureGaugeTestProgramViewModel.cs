@@ -21,7 +21,6 @@ using Cal2.Wpf.Modules.Dialogs.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Entities;
-using Cal2.Wpf.Modules.TestProgramBase.Events;
 using Cal2.Wpf.Modules.TestProgramBase.Utils;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.Wpf.Modules.UUT.Entities;

@@ -21,7 +21,6 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Modules;
 using Cal2.UserPlugin;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.TestProgramBase.Modules;
 using Cal2.Wpf.Modules.BaseData.Modules;
 using Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Interfaces;
 using Cal2.DomainModel.Calibration.TestData;

@@ -6,8 +6,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Services.Interfaces;
-using Cal2.Wpf.Modules.TestProgramBase.Services.Interfaces;
-using Cal2.Wpf.Modules.TestProgramBase.Services;
 using Cal2.DomainModel;
 using Cal2.UserPlugIn.Calibration.TestInformations;
 using Cal2.DomainModel.Calibration.SetPointData;

@@ -12,7 +12,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System;
 using Cal2.Wpf.Modules.TestProgramBase.Utils;
 using System.Threading;
-using Cal2.Wpf.Modules.TestProgramBase.Helpers;
 
 using System.Collections.Generic;
 

@@ -19,7 +19,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.UUT.Models;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.Modules.TestProgramBase.Models;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.UserPlugin;
 using Cal2.Wpf.Modules.TestProgramBase;

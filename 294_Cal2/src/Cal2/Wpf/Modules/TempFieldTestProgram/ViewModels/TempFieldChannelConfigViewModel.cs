@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
 using System.Windows.Media;
-using Cal2.CommonModulesProgramBase.DUT.Dut;
 using Cal2.Core.Extensions;
 using Cal2.Core.Services;
 using Cal2.DomainModel;
@@ -19,9 +18,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.FieldModelConfig;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.DataCollectorChannel;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Serializer.Common;
 using Cal2.SpaceModel;
 using Cal2.Util;
 using Cal2.DataAccess.DataClass;
@@ -35,10 +32,8 @@ using Selbera.Comm.Data.Common;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.Wpf.ModuleBase;
 using System.Threading;
-using Cal2.Wpf.Modules.TestProgramBase.Model;
 using Cal2.Device.Interfaces.TempFieldTest;
 using Cal2.Device.Base.TempFieldTestDevice;
-using Cal2.Wpf.Modules.TempFieldTestProgram.Models;
 
 namespace Cal2.Wpf.Modules.TempFieldTestProgram.ViewModels
 {

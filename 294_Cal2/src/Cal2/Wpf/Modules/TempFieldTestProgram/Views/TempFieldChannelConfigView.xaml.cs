@@ -4,7 +4,6 @@ using System.Windows.Input;
 using System.ComponentModel.Composition;
 using Cal2.Windows.UI;
 using Cal2.Wpf.Modules.TempFieldTestProgram.ViewModels;
-using Selbera.Domain.Organization;
 using System.Timers;
 using Cal2.Metro.Controls;
 using System.Windows.Controls.Primitives;

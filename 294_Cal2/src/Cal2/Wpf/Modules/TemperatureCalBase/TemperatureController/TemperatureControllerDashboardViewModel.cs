@@ -1,12 +1,9 @@
 using System.Text;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
-using Cal2.UI;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
-using Cal2.DataAccess.Respository;
 using Cal2.DynamicDataDisplay;
-using Cal2.UserPlug;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.TemperatureController
 {

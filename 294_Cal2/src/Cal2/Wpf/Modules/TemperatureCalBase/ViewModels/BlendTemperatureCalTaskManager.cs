@@ -16,7 +16,6 @@ using Selbera.Comm.Data.Common;
 using System.Threading;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
-using Cal2LogHelper;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -17,7 +17,6 @@ using System;
 using Cal2.Wpf.Helpers;
 using Selbera.Comm.Data.Common;
 
-using Cal2.Wpf.Modules.ItemCollect.ViewModels;
 using Cal2.DataAccess.Config;
 using Cal2.Device.Base;
 using Cal2.Wpf.ModuleBase.Localization;

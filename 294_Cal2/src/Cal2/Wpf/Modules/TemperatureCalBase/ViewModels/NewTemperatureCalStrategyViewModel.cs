@@ -11,12 +11,10 @@ using System.Windows.Threading;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.Modules.TestSolutions.DataClass;
 using System.Windows;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel;
-using Cal2.Wpf.Modules.TemperatureCalBase.XInterfaces;
 using System.ComponentModel.Design;
 
 

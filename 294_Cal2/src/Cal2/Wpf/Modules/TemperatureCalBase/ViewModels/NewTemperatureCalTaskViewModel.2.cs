@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Cal2.Core.Extensions;
 using Cal2.Core.Services;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Autofac;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 using Cal2.Device.Base;
@@ -16,7 +15,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.MetrologyBase.Device;
 using Cal2.MetrologyBase.Scanner;
 using Cal2.UserPlugin;
 using Cal2.Wpf.Business.Base.ViewModels;
@@ -33,7 +31,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using MimeZo.Dto.Account;
 using MimeZo.Services;
-using PlatformService;
 using Cal2.Device.Interfaces.MultiMedia;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

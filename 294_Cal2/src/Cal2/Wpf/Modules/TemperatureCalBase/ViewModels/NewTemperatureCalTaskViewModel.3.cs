@@ -27,8 +27,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
-using Cal2.Wpf.Modules.TestSolutions.Service;
-using Cal2.Wpf.Business.Base.Metrologys;
 using Cal2.Dongles.Client.Interfaces;
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -10,16 +10,11 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Selbera.Domain;
-using Cal2.Wpf.Modules.TestSolutions.Temperature;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Wpf.Modules.TestProgramBase.Chart;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Modules.TemperatureCalBase.Workflow.Common;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.Chart;
-using Cal2.Wpf.Business.Base.ControlInterations;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -23,7 +23,6 @@ using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.MetrologyBase.TemperatureDevices;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;

@@ -23,7 +23,6 @@ using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using Cal2.Wpf.Business.Base.Helpers;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 

@@ -25,13 +25,11 @@ using Cal2.Core.Services;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using ALauncher;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Metro;
 using Cal2.Device.Base;
 using Selbera.Domain;
-using Cal2.DataAccess.DataClass.Calibration;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

@@ -6,7 +6,6 @@ using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2LogHelper;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -16,17 +16,13 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.Base.Controls;
-using Cal2.Wpf.Business.Base.LockSharingDevices;
 using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
-using Cal2.Wpf.Modules.TemperatureCalBase.Commands;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Windows;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 
 using Cal2.Util;
-using Cal2.Wpf.Modules.TemperatureCalBase.Setting.ViewModels;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
 #endregion

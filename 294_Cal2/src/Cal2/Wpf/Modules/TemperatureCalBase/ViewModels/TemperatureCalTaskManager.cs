@@ -22,7 +22,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.UserPlugin.Interface;
 
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

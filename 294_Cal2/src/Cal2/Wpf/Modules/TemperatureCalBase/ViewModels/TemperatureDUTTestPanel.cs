@@ -50,11 +50,9 @@ using Cal2Chart.Helper;
 using Selbera.Comm.Common;
 using Selbera.Domain.Thermology;
 using Cal2.DataAccess.DataClass;
-using Cal2.MetrologyBase.Pressures;
 using System.Windows.Threading;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Line;
-using Cal2.DynamicDataDisplay.Cal2Chart2D.Line.Group;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Point;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 

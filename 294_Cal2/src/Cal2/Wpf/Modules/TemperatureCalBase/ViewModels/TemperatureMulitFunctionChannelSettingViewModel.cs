@@ -19,7 +19,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Selbera.Comm.Data.Common;
-using Selbera.Domain.Measurement.DUT;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.Config;
 using System.Collections.ObjectModel;

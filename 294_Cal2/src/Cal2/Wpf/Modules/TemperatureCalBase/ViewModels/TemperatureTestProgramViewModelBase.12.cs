@@ -13,11 +13,9 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using System.Reflection;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.DomainModel.Calibration;
-using Cal2.Wpf.Modules.TestProgramBase.Notification;
 using Cal2.DomainModel;
 using System.Windows;
 using Cal2.Device.Interfaces.Temperatures;
-using Cal2.Intf;
 using Cal2.DomainModel.Common;
 using Cal2.Util;
 

@@ -6,19 +6,15 @@ using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DynamicDataDisplay;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.SpaceModel.Temperature.Calibrations;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.BaseData;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase;
-using Cal2.Wpf.Modules.TemperatureCalBase.Business;
 using Cal2.Wpf.Modules.TemperatureCalBase.Helper;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestSolutions;
-using Cal2.Wpf.Modules.UUT.UutStandardAdapter;
-using Cal2.Wpf.Modules.UUT.UutStandardAdapter.Dtos;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
@@ -29,7 +25,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Util;
 using System.Collections.ObjectModel;
 using System.Threading;
-using Cal2.UI.RunTestDataSource;
 using System.Windows;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

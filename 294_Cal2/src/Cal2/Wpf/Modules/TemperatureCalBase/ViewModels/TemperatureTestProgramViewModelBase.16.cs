@@ -16,7 +16,6 @@ using Cal2.Wpf.ModuleBase.Views;
 using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
 using Cal2.Wpf.Modules.TemperatureCalBase.Helper;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TestProgramBase.Dashboard.DataCollectorMethod;
 using Selbera.Domain;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 

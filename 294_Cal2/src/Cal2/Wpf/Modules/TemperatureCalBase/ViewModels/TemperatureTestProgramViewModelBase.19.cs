@@ -23,11 +23,9 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.MetrologyBase.RelativeHumidities;
 
 using System.Windows;
 
-using PlatformService;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

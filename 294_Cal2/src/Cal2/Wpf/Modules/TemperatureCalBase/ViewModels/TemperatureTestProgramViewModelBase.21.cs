@@ -12,7 +12,6 @@ using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.SpaceModel.Metric;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -1,6 +1,5 @@
 using System;
 using Cal2.DataAccess.Config;
-using Cal2.DataAccess.Dictionarys;
 using Cal2.Device.Base.Multimeters;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.Device.Interfaces;

@@ -18,8 +18,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
-using Cal2.Wpf.Business.Profile;
-using Cal2.Wpf.CalTask;
 using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestSolutions;

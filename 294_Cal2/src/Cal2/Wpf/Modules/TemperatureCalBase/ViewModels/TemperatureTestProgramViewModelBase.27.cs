@@ -23,8 +23,6 @@ using Cal2.DynamicDataDisplay.Cal2Chart2D.Point;
 using Cal2.Device.Base;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Helpers;
-using Cal2.MetrologyBase.Meter;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
@@ -32,7 +30,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.Helper;
 using Cal2.Wpf.Modules.TemperatureCalBase.Views;
 using Cal2.Wpf.Modules.BaseData;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TestSolutions.Helper;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
@@ -41,7 +38,6 @@ using Cal2.Device.Base.Communications;
 using Cal2.Wpf.Business.Base;
 using Selbera.Comm.Common.ServiceFramework.ESAM;
 using Selbera.Comm.Common.Caches;
-using Cal2.MetrologyBase.Helpers.PhysicalCalculation;
 using Cal2.Windows.Interfaces;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

@@ -16,25 +16,16 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.Base.Controls;
-using Cal2.Wpf.Business.Base.LockSharingDevices;
-using Cal2.Wpf.Business.Base.TestProgram;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
-using Cal2.Wpf.Modules.TemperatureCalBase.Setting.ViewModels;
-using Cal2.Wpf.Modules.TemperatureCalBase.UserControls;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.TemperatureCalBase.Commands;
-using Cal2.Wpf.Modules.TestSolutions.ViewModels.TestSolutions;
 
 using Selbera.Domain;
 using Selbera.Comm.Core.Data.DataDescriptor;
-using Cal2.Wpf.Modules.TestProgramBase.UserControls;
-using Cal2.Wpf.Modules.BaseData.Commands;
 using System.ComponentModel.Composition;
 using Selbera.Comm.Data.Common;
 

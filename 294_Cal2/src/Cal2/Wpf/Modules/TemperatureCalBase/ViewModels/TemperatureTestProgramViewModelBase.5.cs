@@ -15,7 +15,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Business.Base.Managers.Dialogs;
 using Cal2.Metro;
 using System.Windows.Controls;
 using Cal2.Device.Base.TemperatureMultipexSwitch;

@@ -16,8 +16,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.SpaceModel.Measurements;
-using Cal2.Wpf.Business.Base.Charsets;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase;
@@ -26,8 +24,6 @@ using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.DataAccess.BaseData.EquipmentsClass;
-using Cal2.MetrologyBase.Measurements;
 using Cal2.DataAccess.Config;
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

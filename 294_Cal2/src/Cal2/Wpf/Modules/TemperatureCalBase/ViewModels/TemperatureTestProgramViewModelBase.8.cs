@@ -14,7 +14,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
-using Cal2.Wpf.Business.Base.Controls.SelectionListPanel;
 using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
 using Cal2.Wpf.Modules.TemperatureCalBase.Helper;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram.Base;

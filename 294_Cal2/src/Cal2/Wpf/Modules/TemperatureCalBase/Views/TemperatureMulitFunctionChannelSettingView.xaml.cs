@@ -8,7 +8,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls.ViewModel;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
-using Cal2.Wpf.Modules.TestProgramBase.ViewModes;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

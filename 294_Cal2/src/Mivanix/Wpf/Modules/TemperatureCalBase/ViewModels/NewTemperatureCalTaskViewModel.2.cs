@@ -18,7 +18,6 @@ using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using TDAP;
 using Cal2.Wpf.Helpers;
 using System.Text;
-using Cal2.Wpf.Business.Base.Helper;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -1,11 +1,6 @@
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Devices.LabDevice;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Wpf.Modules.TemperatureCore.ViewModel;
-using Cal2.MetrologyBase.SpaceConverts;
 using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
-using Cal2.Wpf.Modules.TemperatureTestProgramBase.ViewModel;
-using Cal2.MetrologyBase.SpaceConverts.Conversions;
 using System.Windows;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

@@ -28,22 +28,17 @@ using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using System.Collections.Concurrent;
 using Cal2.Wpf.Modules.TestSolutions.Views;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.Wpf.Modules.TemperatureCalBase.Views.UserControlUI;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System.Threading;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.UserPlugs.UserPlugsBase;
-using Cal2.Wpf.Modules.TestProgramBase.ChartExt;
 using System.Windows.Controls;
 using Cal2.Device.Interfaces.MultiMedia;
 using System.ComponentModel.Composition;
-using Cal2.Wpf.Modules.TestSolutions.Helper;
 using Cal2.Wpf.Business.ViewModels;
 using System.Windows.Threading;
 using Cal2.Util;
-using Cal2.DataAccess.DataClass.Interception;
 using Cal2.DomainModel.Calibration.TCalTaskLog;
-using Cal2.MetrologyBase.Calibration;
 using System.Data.SqlTypes;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

@@ -34,7 +34,6 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using Cal2.Wpf.Modules.TestProgramBase.CalibrationStrategies.Pressure;
 using Cal2.DataAccess.Operation.PressureData;
 using Cal2.DataAccess.DTO.Calibration.CalibrationData;
 using Cal2.DataAccess.Operation;

@@ -15,7 +15,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.TestProgramBase.Calibrator.Control.PC.Configuration;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Business.Base;

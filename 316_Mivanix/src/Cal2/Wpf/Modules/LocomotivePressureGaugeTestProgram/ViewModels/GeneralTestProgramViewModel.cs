@@ -22,8 +22,6 @@ using Cal2.Wpf.Business.Calibration;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TestProgramBase.Common;
-using Cal2.Wpf.Modules.TestProgramBase.Services.Controls;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.Wpf.Modules.UUT.ViewModels;

@@ -9,10 +9,6 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views;
     using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.Converter;
     using Cal2.Wpf.Modules.TestProgramBase;
-    using Cal2.Wpf.Modules.TestProgramBase.Control;
-    using Cal2.Wpf.Modules.TestProgramBase.Converters;
-    using Cal2.Wpf.Modules.TestProgramBase.Models;
-    using Cal2.Wpf.Modules.TestProgramBase.StartMask;
     using Cal2.Wpf.Modules.UUT.Control;
     using Cal2.Wpf.Modules.UUT.ViewModels;
     using Cal2.Wpf.Modules.UUT.Views;
@@ -380,15 +376,6 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views;
     using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.Converter;
     using Cal2.Wpf.Modules.TestProgramBase;
-    using Cal2.Wpf.Modules.TestProgramBase.AutoCalibration.Control;
-    using Cal2.Wpf.Modules.TestProgramBase.AutoCalibration.Converter;
-    using Cal2.Wpf.Modules.TestProgramBase.AutoCalibration.Panel;
-    using Cal2.Wpf.Modules.TestProgramBase.Behavior;
-    using Cal2.Wpf.Modules.TestProgramBase.Column;
-    using Cal2.Wpf.Modules.TestProgramBase.Control;
-    using Cal2.Wpf.Modules.TestProgramBase.Converter;
-    using Cal2.Wpf.Modules.TestProgramBase.Models;
-    using Cal2.Wpf.Modules.TestProgramBase.StartMask;
     using Cal2.Wpf.Modules.UUT.Control;
     using Cal2.Wpf.Modules.UUT.ViewModels;
     using Cal2.Wpf.Modules.UUT.Views;

@@ -32,10 +32,8 @@ using System.Media;
 using System.Text;
 using System.Windows;
 using Cal2.Wpf.ModuleBase.ViewModels;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.Config;
 using Cal2.Wpf.Modules.DataProgramBase.Views;
 using System.Windows.Controls;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.UnitUnderTest;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {

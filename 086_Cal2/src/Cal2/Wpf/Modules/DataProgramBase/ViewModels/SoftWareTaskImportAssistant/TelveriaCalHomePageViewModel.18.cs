@@ -18,7 +18,6 @@ using Cal2.DomainModel;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Process;
-using Cal2.Wpf.Modules.DataProgramBase.Models;
 using Cal2.DomainModel.TestConfiguration;
 using System.Windows.Threading;
 using UserPlugsBase;

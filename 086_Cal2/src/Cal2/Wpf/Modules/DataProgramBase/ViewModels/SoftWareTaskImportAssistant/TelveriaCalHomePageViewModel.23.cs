@@ -30,8 +30,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.UUTFilePanel;
-using Cal2.Wpf.Modules.DataProgramBase.Views.MainWindow;
 using Newtonsoft.Json;
 using UserPlugsBase.ExchangeData;
 

@@ -21,7 +21,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.DataProgram.Helper;
 using Cal2.Wpf.Modules.DataProgram.Helper.TaskDataSelectTypeHelpers;
 using Cal2.Wpf.Modules.DataProgram.Helper.TaskDataSelectTypeHelpers.Externs;
-using Cal2.Wpf.Modules.DataProgramBase.Helper.TaskDataImport;
 using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;

@@ -25,8 +25,6 @@ using Telveria.FW.Common;
 using System.Data;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.DataProgramBase.Views.BackupAssistant;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.BackupAssistant;
 using Telveria.FW.BaseDAO;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.TestConfiguration;
@@ -36,7 +34,6 @@ using Telveria.FW.Machine.Base;
 
 using Cal2.DataAccess.Data;
 using Cal2.DomainModel.Calibration;
-using Cal2.Wpf.Modules.DataProgramBase.Models;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.UserPlugin;
 using Cal2.Wpf.Business.Helper;

@@ -21,7 +21,6 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Controls;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.DataProgramBase.GlobalSetting;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant;
 using Cal2.Wpf.Views;
 using Newtonsoft.Json;

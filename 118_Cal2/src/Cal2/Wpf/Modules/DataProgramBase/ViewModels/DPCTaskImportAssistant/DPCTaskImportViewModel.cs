@@ -1,4 +1,3 @@
-using Cal2.Wpf.Modules.DataProgramBase.Localization;
 using Selbera.Comm.Devices;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant;
 

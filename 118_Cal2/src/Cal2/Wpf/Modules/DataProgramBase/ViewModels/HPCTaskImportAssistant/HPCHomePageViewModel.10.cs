@@ -4,8 +4,6 @@ using System.Windows;
 
 using System.ComponentModel.Composition;
 
-using Cal2.Wpf.Modules.DataProgramBase.Resources;
-using Cal2.Wpf.Modules.DataProgramBase.EmbedTools;
 
 using Cal2.Wpf.ModuleBase.Localization;
 

@@ -21,8 +21,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
     using Selbera.Comm.Devices.HPCTask;
     using Selbera.Comm.Data.Common;
     using Cal2.DomainModel.Calibration.Profiles;
-    using Cal2.Wpf.Modules.BaseData.BusinessDelegates;
-    using Cal2.Wpf.Modules.BaseData.DataAccess;
     using Cal2.Wpf.ModuleBase.Configuration;
     using System.Windows.Controls;
     using DomainModel.TestConfiguration;

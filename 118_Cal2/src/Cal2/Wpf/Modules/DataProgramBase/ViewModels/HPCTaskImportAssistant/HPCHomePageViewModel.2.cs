@@ -10,7 +10,6 @@ using Cal2.Windows.Mvvm;
 
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
-using Cal2.Wpf.Modules.LabDevices.ScanDeviceImp;
 
 using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Devices;

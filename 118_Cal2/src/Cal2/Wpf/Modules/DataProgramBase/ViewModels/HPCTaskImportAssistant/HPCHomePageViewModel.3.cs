@@ -6,7 +6,6 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Windows;
-using Cal2.Assiatance.Model;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;

@@ -16,8 +16,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
     using Cal2.UserPlugin;
     using Cal2.UserPlugs.UserPlugsBase;
     using Cal2.Util;
-    using Cal2.Wpf.Modules.DataProgramBase.Models.PublicMethod;
-    using Cal2.Wpf.Modules.LabDevices.Models;
     using Cal2.Wpf.Modules.LabDevices.ViewModels;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.EmbedTools;

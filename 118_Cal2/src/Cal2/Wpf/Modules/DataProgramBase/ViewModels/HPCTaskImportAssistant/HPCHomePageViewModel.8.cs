@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataClass.TestConfiguration;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -26,7 +25,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Devices.HPCTask;
-using Cal2.Wpf.Modules.BaseData.Services;
 using System.Data;
 using System.Text;
 

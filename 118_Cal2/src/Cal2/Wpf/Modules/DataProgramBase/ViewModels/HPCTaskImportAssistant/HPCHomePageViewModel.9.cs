@@ -6,9 +6,7 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase;
 using System.Dynamic;
-using Cal2.Wpf.Modules.DataProgramBase.Wizard;
 using System.Windows;
-using Cal2.DataAccess.Settings;
 using Cal2.Util;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.ModuleBase.Controls;
@@ -20,7 +18,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.Managers.CalibrationRecord;
 using Cal2.DataAccess.Config;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant

@@ -13,7 +13,6 @@ using Selbera.Comm.Devices;
 using System.IO;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Comm.Devices.HPCTask;
-using Cal2.Wpf.Modules.BaseData.UserControls;
 using Cal2.Util;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant

@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.Wpf.Modules.BaseData.BaseDataEntities;
-using Cal2.Wpf.Modules.DataProgramBase.BaseDataEntities;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Util;
 using System.ComponentModel.Composition;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Behaviors;
-using Cal2.Xmpp;
 using System.Collections.ObjectModel;
 using Selbera.Comm.Devices;
 using System.Text;
@@ -27,11 +24,9 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.Common;
 using Selbera.Comm.Devices.HPCTask;
-using Cal2.Wpf.Modules.LabDevices.Views.DeviceManagement;
 using Cal2.MetrologyBase;
 using DDD = DynamicDataDisplay;
 using System.ComponentModel;
-using Cal2.Xmpp.Utils;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 {
     /// <summary>

@@ -10,8 +10,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
 
-using Cal2.Wpf.Modules.LabDevices.Models;
-using Cal2.Wpf.Modules.BaseData.Models;
 
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
@@ -19,7 +17,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
-using Cal2.DataAccess.LabDevice;
 using Cal2.Wpf.Helpers;
 
 

@@ -8,8 +8,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using System.Linq;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Comm.Devices.HPCTask.Pressure;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCImportDataSource;
-using Cal2.EventAggregation.Events;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.Common;
 using Cal2.DataAccess;

@@ -6,32 +6,25 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
-using Cal2.Wpf.Modules.DataProgramBase.Models.SoftWareTaskImportAssistant;
 using Microsoft.Win32;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.LabDevices;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Modules.BaseData.Models.Mystery.Query;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.Wpf.Modules.DataProgramBase.Models;
-using Cal2.Wpf.Modules.DataProgramBase.Models.SoftWareTaskImportAssistant.UUTInfos;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Controls;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
-using Cal2.Wpf.Modules.BaseData.Models;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Modules.DataProgramBase.Models.SoftWareTaskImportAssistant.TestData;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {

@@ -9,21 +9,17 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Windows.Mvvm;
 using System.Windows;
-using Cal2.Wpf.Business.Advanced.PressureGauge;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.Calibration;
 using Cal2.DataAccess.DataClass;
 using System.Resources;
 using System.Collections;
-using Cal2.DataAccess.Query;
 using System.Data.OleDb;
-using Cal2.Wpf.Ext.BehavePanelClass;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.Util;
-using Cal2.DataAccess.DataEntity;
 using System.Data.SqlClient;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant

@@ -1,5 +1,4 @@
 using Cal2.DataAccess;
-using Cal2.Wpf.Modules.DataProgramBase.Servers;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
@@ -15,7 +14,6 @@ using System.Collections.ObjectModel;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant;
 using System.Linq;
 using Cal2.Wpf.ModuleBase.Views;
-using Cal2.Base;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {

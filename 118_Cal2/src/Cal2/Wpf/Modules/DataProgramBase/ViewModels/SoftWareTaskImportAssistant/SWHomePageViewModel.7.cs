@@ -2,7 +2,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
-using Cal2.Wpf.Modules.DataProgramBase.Dialog;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

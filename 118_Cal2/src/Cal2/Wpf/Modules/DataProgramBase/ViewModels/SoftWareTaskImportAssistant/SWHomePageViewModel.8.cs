@@ -17,9 +17,7 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Instruments;
 using Cal2.MetrologyBase;
-using Cal2.Plugins.Calibration;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Helpers;
@@ -28,8 +26,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
-using Cal2.Wpf.Presentation;
-using Cal2.Wpf.Presentation.UUTInfo;
 
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant

@@ -19,7 +19,6 @@ using Cal2.DomainModel.TestConfiguration;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.Wpf.Business.Config;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Common;

@@ -2,12 +2,7 @@ using System;
 using System.Windows;
 using Cal2.DomainModel.Calibration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Common;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.DataProgramBase.Enums;
-using Cal2.Wpf.Modules.DataProgramBase.LabDevices.CalMap;
-using Cal2.Wpf.Modules.DataProgramBase.LabDevices.CalMap.CalibrationPointValue;
-using Cal2.Wpf.Modules.DataProgramBase.LabDevices.CalMap.CalRecord;
 using Selbera.Comm.Data.APC;
 
 

@@ -8,7 +8,6 @@ using System.Data.Entity;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.Config;
-using Cal2.DataAccess.Setting;
 using Cal2.Util;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
@@ -18,8 +17,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.Modules.LabDevices.Common;
-using Cal2.Wpf.Modules.DataProgram.ViewModels.ClientTaskFile;
 using Selbera.Comm.Data.Common;
 
 

@@ -9,13 +9,11 @@ using Selbera.Comm.Data.APC;
 
 using Cal2.DomainModel.Calibration;
 
-using Cal2.DataAccess.OperationSet;
 using Cal2.DataAccess;
 using System.Windows;
 
 
 using Cal2.Wpf.Modules.DataProgramBase.Views.TaskImportAssistant;
-using Cal2.Wpf.Modules.DataProgramBase.PartsViewModel;
 using Cal2.DomainModel;
 using System.Windows.Threading;
 

@@ -5,7 +5,6 @@ using Cal2.Core;
 using Cal2.Wpf.ModuleBase.Localization;
 using Microsoft.Win32;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.BaseData.ViewModels.CalibrationInterval;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Data;

@@ -14,7 +14,6 @@ using Selbera.Comm.Data.APC;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataCenterViewModels;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.Comm.Data;
@@ -28,11 +27,8 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.MetrologyBase.Enum;
-using Cal2.UserPlugins.DomainModel.Refurbishment;
 using Cal2.DomainModel.Common;
 using Cal2.UserPlugin;
-using Cal2.UserPlugin.UserPlugsBase;
 using Cal2.UserPlugs.UserPlugsBase;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant

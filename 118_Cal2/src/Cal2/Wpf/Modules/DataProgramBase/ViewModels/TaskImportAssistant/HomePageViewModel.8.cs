@@ -22,7 +22,6 @@ using Selbera.Comm.Common.Data.DevicesInfo.APC;
 
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.Repository.CalibrationManagement;
 using Cal2.DataAccess.Config;
 
 using Cal2.DomainModel;
@@ -38,10 +37,8 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
-using Cal2.Wpf.Windows.ViewModel.EmbedTools;
 
 using Cal2.Util;
-using Cal2.Wpf.Modules.BaseData.ViewModels.DeviceLog;
 
 using DomainModel_BC=Cal2.DomainModel.TestConfiguration;
 using System.Windows.Threading;
@@ -49,12 +46,8 @@ using System.Windows.Threading;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DataAccess.Config.ParameterSettings;
-using Cal2.DataAccess.DataCenter;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Wpf.Windows.Controls;
-using Cal2.Compensation;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.UserPlugin;
 using System.Collections.Concurrent;

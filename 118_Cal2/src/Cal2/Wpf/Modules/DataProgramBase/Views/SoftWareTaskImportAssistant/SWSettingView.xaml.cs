@@ -1,6 +1,5 @@
 using Cal2.DomainModel;
 using Cal2.Metro.Controls;
-using Cal2.Wpf.Business.Base.Manager;
 using Cal2.Windows.UI;
 using System.Windows;
 

@@ -1,5 +1,4 @@
 using Cal2.Metro.Controls;
-using Cal2.Wpf.Business.Base.Manager;
 using Cal2.Windows.UI;
 using System.Windows;
 using System.Windows.Controls;

@@ -29,7 +29,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2.Wpf.Modules.TestProgramBase.Views.CalibrationProfile.Process;
 
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;

@@ -21,7 +21,6 @@ using System.Threading;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TestProgramBase.Dialogs;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Util;
 using Cal2.DataAccess;

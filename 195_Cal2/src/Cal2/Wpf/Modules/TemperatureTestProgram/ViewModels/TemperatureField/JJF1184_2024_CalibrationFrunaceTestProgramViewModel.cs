@@ -30,7 +30,6 @@ using System.Windows.Controls;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.CalibratingFurnace;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Modules.TemperatureCalBase.UIStandardSensor;
 
 using Cal2.DomainModel;
 using Cal2.DataAccess;

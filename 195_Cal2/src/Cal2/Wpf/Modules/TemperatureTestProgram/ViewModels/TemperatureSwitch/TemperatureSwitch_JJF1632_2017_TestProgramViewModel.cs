@@ -13,8 +13,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.Util;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
-using Cal2.Wpf.Modules.TemperatureCalBase.Profiles.Temperature;
-using Cal2.Wpf.Modules.TemperatureCalBase.Resources;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;

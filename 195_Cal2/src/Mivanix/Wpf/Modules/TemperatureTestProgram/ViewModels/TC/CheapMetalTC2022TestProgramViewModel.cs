@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.TemperatureCalBase;
-using Cal2.Wpf.Modules.TemperatureCalBase.Behaviors;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram.Base;
 using Cal2.Wpf.ModuleBase;

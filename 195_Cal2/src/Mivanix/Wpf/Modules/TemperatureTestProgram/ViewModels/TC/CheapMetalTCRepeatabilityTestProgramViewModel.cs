@@ -9,24 +9,19 @@ using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.TemperatureCalBase;
-using Cal2.Wpf.Modules.TemperatureCalBase.Behaviors;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram.Base;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestItem;
-using Cal2.Wpf.Modules.TemperatureCalBase.Utils;
 using Cal2.Metrology.DeviceAdapter.Interface.Base;
 using Cal2.Metrology.DoubleSensors;
 using Cal2.Metrology.DoubleSensors.SensorEvent;
 using Cal2.Metrology.Signals;
 using Cal2.Metrology.DeviceAdapter.Interface;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TemperatureCalBase.Models.Markings;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.Auxiliary;
-using Cal2.Wpf.Modules.TemperatureCalBase.Utils.TestProgram.TemperatureAPTask;
 using Cal2.Windows.Mvvm;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TC

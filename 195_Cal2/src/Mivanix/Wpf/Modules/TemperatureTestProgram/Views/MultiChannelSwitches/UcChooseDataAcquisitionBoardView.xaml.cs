@@ -1,8 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.TemperatureCalBase.Base;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.Preparations;
 using Cal2.Wpf.Modules.TestProgramBase;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.MultiChannelSwitches

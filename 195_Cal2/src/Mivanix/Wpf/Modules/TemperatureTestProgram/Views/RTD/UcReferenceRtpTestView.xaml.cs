@@ -5,7 +5,6 @@ using System.Windows.Media.Animation;
 using System.ComponentModel.Composition;
 using System.Windows.Markup;
 using Cal2.Windows.UI;
-using Cal2.Wpf.Modules.TemperatureCalBase.Controls.Print;
 using Cal2.Metro.Controls;
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.RTD
 {

@@ -10,12 +10,8 @@ using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.STC;
 using Cal2.Interface.UI;
 using Dto.ThermalSimulation;
 using Cal2.Wpf.Modules.TemperatureCalBase;
-using Cal2.Wpf.Modules.TemperatureCalBase.Configs;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModel.Calibrator;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModelModule;
 using Container = Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.STC.Container;
-using Cal2.Wpf.Modules.TemperatureCalBase.DisplayModeBehaviors;
 using Cb.Common;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC

@@ -8,10 +8,7 @@ using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.STC;
 using Cal2.Interface.UI;
 using Dto.ThermalSimulation;
 using Cal2.Wpf.Modules.TemperatureCalBase;
-using Cal2.Wpf.Modules.TemperatureCalBase.Configs;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModel.Calibrator;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModelModule;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
 {

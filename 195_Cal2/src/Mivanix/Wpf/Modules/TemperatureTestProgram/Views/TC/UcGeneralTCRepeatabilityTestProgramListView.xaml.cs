@@ -7,10 +7,7 @@ using Cal2.Domain.Topic;
 using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TC;
 using Cal2.Interface.UI;
 using Cal2.Wpf.Modules.TemperatureCalBase;
-using Cal2.Wpf.Modules.TemperatureCalBase.Configs;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModel.Calibrator;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModelModule;
 using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.STC;
 using TC = Cal2.Wpf.Modules.TemperatureCalBase.Configs.TC;
 

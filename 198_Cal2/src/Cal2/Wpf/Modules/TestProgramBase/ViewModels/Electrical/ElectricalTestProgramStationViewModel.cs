@@ -25,7 +25,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.LabDevices.ViewModels.BarcodeReader;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 

@@ -15,7 +15,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.CalibratorBase.Controls;
 using Cal2.Windows.Mvvm;
 using Cal2.Server.Active;
 using Cal2.DomainModel;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls.ViewModel;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModel;
 using Cal2.MetrologyBase.Temperatures;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.Wpf.Business.Base.Var;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
 {

@@ -2,16 +2,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Diagnostics.CodeAnalysis;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.DataGroup;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using System.Windows.Threading;
 using Cal2.DomainModel.Calibration;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.RepeatabilityDataGroup;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.UncertaintyDataGroup;
 using Cal2.DynamicDataDisplay;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TemperatureTestProgram;
 using Cal2Chart;
-using Cal2.DynamicDataDisplay.DataSources;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationDataExpander
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TemperatureTestProgram;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationDataExpander

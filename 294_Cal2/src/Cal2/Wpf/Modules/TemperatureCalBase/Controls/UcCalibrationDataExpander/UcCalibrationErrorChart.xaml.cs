@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.DataGroup;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;

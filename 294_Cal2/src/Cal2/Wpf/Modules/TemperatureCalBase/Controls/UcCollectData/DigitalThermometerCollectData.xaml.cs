@@ -5,11 +5,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectData
     using System.Windows.Controls;
     using Cal2.Windows.Interfaces;
     using DomainModel.TestConfiguration;
-    using Business.Base.MeasureLevels;
-    using Business.Base.Base;
     using Cal2.DomainModel.Common;
     using Util;
-    using DomainModel.Common.Enums;
 
     public partial class DigitalThermometerCollectData : UserControl, INotifyPropertyChanged
     {

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.CalibrationPoint.Temperatures;
-using Cal2.Wpf.Modules.TemperatureCalBase.Controls.Base;
 
 #endregion
 

@@ -3,7 +3,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Wpf.Modules.TemperatureCalBase.Controls.Base;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint.Temperatures;
 

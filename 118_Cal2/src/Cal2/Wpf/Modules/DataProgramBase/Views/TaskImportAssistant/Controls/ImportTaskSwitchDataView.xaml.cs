@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Business.Advanced.Manager;
 namespace Cal2.Wpf.Modules.DataProgramBase.Views.TaskImportAssistant.Controls
 {
 	/// <summary>

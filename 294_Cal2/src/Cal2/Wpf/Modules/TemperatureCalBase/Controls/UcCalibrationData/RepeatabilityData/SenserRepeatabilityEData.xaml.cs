@@ -1,11 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using Cal2.Wpf.Business.Base.Common;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Wpf.Modules.BaseData.Controls.UcCalTaskInfosView.UcCalTaskPointInfo;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Windows;
 using Cal2.Windows.Mvvm;

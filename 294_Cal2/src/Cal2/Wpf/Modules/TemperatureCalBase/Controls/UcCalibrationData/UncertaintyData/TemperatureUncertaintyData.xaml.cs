@@ -12,9 +12,7 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Wpf.Modules.BaseData.Controls.UcCalTaskInfosView.UcCalTaskPointInfo;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Business.Base.Common;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData.UncertaintyData
 {
