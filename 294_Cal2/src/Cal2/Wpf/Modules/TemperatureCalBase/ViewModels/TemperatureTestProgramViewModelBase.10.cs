@@ -36,6 +36,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
     {
         #region [ Public Properties ]
 
+        private TemperatureCalibrationItem _CurrentCalibrationItem;
         public TemperatureCalibrationItem CurrentCalibrationItem
         {
             get { return _CurrentCalibrationItem; }
@@ -77,6 +78,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             get { return (CurrentCalibrationItem != null && CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Gear); }
         }
 
+        private GeneralTemperatureTaskCalPointInfo _CurrentSetPoint;
         public GeneralTemperatureTaskCalPointInfo CurrentSetPoint
         {
             get
@@ -106,6 +108,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private SetPointCalibrateProcess _CurrentPointCalibrateProcess;
         public SetPointCalibrateProcess CurrentPointCalibrateProcess
         {
             get {
@@ -235,6 +238,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private TemperatureCalibrationParameter _CurrentCalibrationParameter;
         public TemperatureCalibrationParameter CurrentCalibrationParameter
         {
             get { return _CurrentCalibrationParameter; }
@@ -247,12 +251,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _PointCalDelayBeginTime, value, "PointCalDelayBeginTime"); }
         }
 
+        private double _DelayMinutesBeforeJudgeBalance;
         public double DelayMinutesBeforeJudgeBalance
         {
             get { return _DelayMinutesBeforeJudgeBalance; }
             set { SetPropertyValue(ref _DelayMinutesBeforeJudgeBalance, value, "DelayMinutesBeforeJudgeBalance"); }
         }
 
+        private bool _IsKeepTemperatureStatus;
         public bool IsKeepTemperatureStatus
         {
             get { return _IsKeepTemperatureStatus; }
@@ -264,6 +270,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             get { return _BeginHeatPreservationTime; }
             set { SetPropertyValue(ref _BeginHeatPreservationTime, value, "BeginHeatPreservationTime"); }
         }
+        private TimeSpan _HeatPreservationTimeSpan;
         public TimeSpan HeatPreservationTimeSpan
         {
             get { return _HeatPreservationTimeSpan; }
@@ -275,6 +282,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _HeatPreservationExpandTimeSpan, value, "HeatPreservationExpandTimeSpan"); }
         }
 
+        private TimeSpan _HeatPreservationCountdown;
         public TimeSpan HeatPreservationCountdown
         {
             get { return _HeatPreservationCountdown; }
@@ -299,12 +307,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _CurrentTemperatureValueString, value, () => CurrentTemperatureValueString); }
         }
 
+        private string _CurrentTemperatureUnitString;
         public string CurrentTemperatureUnitString
         {
             get { return _CurrentTemperatureUnitString; }
             set { SetPropertyValue(ref _CurrentTemperatureUnitString, value, () => CurrentTemperatureUnitString); }
         }
 
+        private string _CoolendFixedCJCTypeBingString;
         public string CoolendFixedCJCTypeBingString
         {
             get { return _CoolendFixedCJCTypeBingString; }
@@ -324,6 +334,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private string _CoolendUnitString;
         public string CoolendUnitString
         {
             get { return _CoolendUnitString; }
@@ -331,6 +342,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         }
 
 
+        private Temperature _CurrentTemperature;
         public Temperature CurrentTemperature
         {
             get { return _CurrentTemperature; }
@@ -373,6 +385,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private Temperature _StandardTemperature;
         public Temperature StandardTemperature
         {
             get
@@ -390,6 +403,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private Temperature _CoolendTemperature;
         public Temperature CoolendTemperature
         {
             get { return _CoolendTemperature; }
@@ -407,12 +421,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private bool _IsShowCoolendTemperature;
         public bool IsShowCoolendTemperature
         {
             get { return _IsShowCoolendTemperature; }
             set { SetPropertyValue(ref _IsShowCoolendTemperature, value, "IsShowCoolendTemperature"); }
         }
 
+        private bool _IsAutoCollectingOneCycleData;
         public bool IsAutoCollectingOneCycleData
         {
             get { return _IsAutoCollectingOneCycleData; }
@@ -461,6 +477,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private MultiSwitchCalibrationData _SwitchCalibrationData;
         public MultiSwitchCalibrationData SwitchCalibrationData
         {
             get
@@ -473,6 +490,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private TemperatureRange _SwitchActionDetectionRange;
         public TemperatureRange SwitchActionDetectionRange
         {
             get
@@ -509,18 +527,21 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _CollectionTimesBinding, value, "CollectionTimesBinding"); }
         }
 
+        private bool _IsOpenDataCollectionPanel;
         public bool IsOpenDataCollectionPanel
         {
             get { return _IsOpenDataCollectionPanel; }
             set { SetPropertyValue(ref _IsOpenDataCollectionPanel, value, () => IsOpenDataCollectionPanel); }
         }
 
+        private bool _IsCollectionPanelClickOk;
         public bool IsCollectionPanelClickOk
         {
             get { return _IsCollectionPanelClickOk; }
             set { SetPropertyValue(ref _IsCollectionPanelClickOk, value, () => IsCollectionPanelClickOk); }
         }
 
+        private bool _IsCollectionPanelClickRedo;
         public bool IsCollectionPanelClickRedo
         {
             get { return _IsCollectionPanelClickRedo; }
@@ -533,12 +554,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _IsOriginalData, value, () => IsOriginalData); }
         }
 
+        private bool _IsAutoCollectDataFinished;
         public bool IsAutoCollectDataFinished
         {
             get { return _IsAutoCollectDataFinished; }
             set { SetPropertyValue(ref _IsAutoCollectDataFinished, value, () => IsAutoCollectDataFinished); }
         }
 
+        private bool _IsStartCollectDataFinishedCountDown;
         public bool IsStartCollectDataFinishedCountDown
         {
             get { return _IsStartCollectDataFinishedCountDown; }
@@ -596,6 +619,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private AlarmBeepHelper _AlarmHelper;
         public AlarmBeepHelper AlarmHelper
         {
             get

@@ -25,6 +25,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
     {
         #region 属性
 
+        private DateTime _StartStateTime;
         public DateTime StartStateTime
         {
             get 
@@ -37,6 +38,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private TimeSpan _StateTimeSpan;
         public TimeSpan StateTimeSpan
         {
             get

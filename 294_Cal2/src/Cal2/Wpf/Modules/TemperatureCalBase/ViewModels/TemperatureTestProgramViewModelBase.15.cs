@@ -531,6 +531,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         }
 
+        private int _CurrentSwtichCycleIndex;
         /// <summary>
         /// 当前切换序号 （整点、半点）
         /// </summary>
@@ -540,6 +541,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { this.SetPropertyValue(ref _CurrentSwtichCycleIndex, value, () => this.CurrentSwtichCycleIndex); }
         }
 
+        private int _MaxNumberOfSwitchDataAcquistion;
         public int MaxNumberOfSwitchDataAcquistion
         {
             get { return _MaxNumberOfSwitchDataAcquistion; }

@@ -126,6 +126,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { this.SetPropertyValue(ref this._ListViewLines, value, () => this.ListViewLines); }
         }
 
+        private Cal2Chart2DLine<Cal2Chart2DPoint> _RealTemperatureLine;
         /// <summary>
         /// 试验中心区域实时环境数据的表示线条
         /// </summary>
@@ -135,6 +136,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { this.SetPropertyValue(ref this._RealTemperatureLine, value, () => this.RealTemperatureLine); }
         }
 
+        private Cal2Chart2DLine<Cal2Chart2DPoint> _SecondaryTemperatureLine;
         /// <summary>
         /// 试验中心区域参考设备的实时监测线条
         /// </summary>
@@ -144,6 +146,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { this.SetPropertyValue(ref this._SecondaryTemperatureLine, value, () => this.SecondaryTemperatureLine); }
         }
 
+        private List<Cal2Chart2DLine<Cal2Chart2DPoint>> _SecondaryTemperatureLines;
         /// <summary>
         /// 多通道判稳使用
         /// </summary>
@@ -153,6 +156,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { this.SetPropertyValue(ref this._SecondaryTemperatureLines, value, () => this.SecondaryTemperatureLines); }
         }
 
+        private Cal2Chart2DLine<Cal2Chart2DPoint> _ListViewRealTemperatureLine;
         /// <summary>
         /// 历史曲线图区域实时环境数据的表示线条
         /// </summary>
@@ -162,6 +166,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { this.SetPropertyValue(ref this._ListViewRealTemperatureLine, value, () => this.ListViewRealTemperatureLine); }
         }
 
+        private Cal2Chart2DLine<Cal2Chart2DPoint> _ListViewSecondaryTemperatureLine;
         /// <summary>
         /// 历史曲线图区域参考设备的实时监测线条
         /// </summary>

@@ -167,6 +167,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         #endregion
         #region 通用
 
+        private string _LastSolutionID;
         /// <summary>
         /// 最后保存的方案ID
         /// </summary>
@@ -179,6 +180,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
 
         #region 方案
+        private NewTestSolution _WorkingTestSolution;
         /// <summary>
         /// 工作的方案
         /// </summary>
@@ -199,6 +201,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         #endregion
         #region 温度参考
 
+        private ConfigurableDevice _WorkingTemperatureReference;
         public ConfigurableDevice WorkingTemperatureReference
         {
             get { return _WorkingTemperatureReference; }
@@ -210,6 +213,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private bool _IsShowTemperatureStandardPanel;
         /// <summary>
         /// 电气温度参考启动开关
         /// </summary>
@@ -220,6 +224,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         }
         #endregion
         #region Multimeter
+        private ConfigurableDevice _WorkingMultimeter;
         /// <summary>
         /// Multimeter设备
         /// </summary>
@@ -244,6 +249,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _MultimeterState, value, () => MultimeterState); }
         }
 
+        private PhysicalQuantity _MultimeterCurrentValue;
         /// <summary>
         /// Multimeter当前值
         /// </summary>
@@ -256,6 +262,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         #endregion
         #region MultiChannelTemperatureCollector
 
+        private ConfigurableDevice _WorkingMultiChannelTemperatureCollector;
         public ConfigurableDevice WorkingMultiChannelTemperatureCollector
         {
             get { return _WorkingMultiChannelTemperatureCollector; }
@@ -277,6 +284,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _MultiChannelTemperatureCollectorState, value, () => MultiChannelTemperatureCollectorState); }
         }
 
+        private PhysicalQuantity _MultiChannelTemperatureCollectorCurrentValue;
         /// <summary>
         /// MultiChannelTemperatureCollector当前值
         /// </summary>
@@ -286,6 +294,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _MultiChannelTemperatureCollectorCurrentValue, value, () => MultiChannelTemperatureCollectorCurrentValue); }
         }
 
+        private LabDevice _ElectricalReference;
         /// <summary>
         /// 参考设备电气标准
         /// </summary>
@@ -307,6 +316,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         }
 
 
+        private ConfigurableDevice _WorkingTemperatureController;
         public ConfigurableDevice WorkingTemperatureController
         {
             get { return _WorkingTemperatureController; }
@@ -341,6 +351,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _ControllerMeasureTemperatureValueString, value, () => ControllerMeasureTemperatureValueString); }
         }
 
+        private double _CustomSetPointTemperature;
         public double CustomSetPointTemperature
         {
             get { return _CustomSetPointTemperature; }
@@ -352,6 +363,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private Temperature _ControllerSetTemperature;
         /// <summary>
         /// 当前校准点温度设定值
         /// </summary>
@@ -369,6 +381,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 }
             }
         }
+        private Temperature _ControllerMeasureTemperature;
         /// <summary>
         ///  当前校准点温度测量值
         /// </summary>
@@ -396,6 +409,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private string _ControllerMeasureTemperatureUnitString;
         /// <summary>
         ///  控温仪的测量温度值的显示的温度单位。
         /// </summary>
@@ -405,6 +419,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _ControllerMeasureTemperatureUnitString, value, () => ControllerMeasureTemperatureUnitString); }
         }
 
+        private bool _IsControllingOfTemperatureController;
         /// <summary>
         /// 控制温度正在调节OR热工设备正在加热或制冷，这是个联动的属性。只有温控仪设备的Profile中明确标明了具备InteractionBehavior.ControlTemperature时，这个值变化才有意义。
         /// </summary>
@@ -414,6 +429,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _IsControllingOfTemperatureController, value, "IsControllingOfTemperatureController"); }
         }
 
+        private bool _IsStableOfTemperatureController;
         /// <summary>
         /// 是否控到PV平衡？这是个联动属性。只有温控仪设备的Profile中明确标明了具备InteractionBehavior.ControlTemperature时，这个值变化才有意义。
         /// </summary>
@@ -432,6 +448,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         }
 
 
+        private TemperatureRange _ControlTemperatureRange;
         /// <summary>
         /// 温度控制范围，用户在温控仪上设置了ControlTemperatureRange属性，不需要UI编辑，这是个联动属性，只有温控仪设备的Profile中明确标明了具备InteractionBehavior.ControlTemperatureRange时，这个值变化才有意义。
         /// </summary>
@@ -441,12 +458,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _ControlTemperatureRange, value, () => ControlTemperatureRange); }
         }
 
+        private TemperatureRange _ControlSetPointTemperatureRange;
         public TemperatureRange ControlSetPointTemperatureRange
         {
             get { return _ControlSetPointTemperatureRange; }
             set { SetPropertyValue(ref _ControlSetPointTemperatureRange, value, () => ControlSetPointTemperatureRange); }
         }
 
+        private bool _IsShowTemperatureControllerPanel;
         /// <summary>
         /// 温度控制器面板启动开关
         /// </summary>
@@ -456,6 +475,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _IsShowTemperatureControllerPanel, value, () => IsShowTemperatureControllerPanel); }
         }
 
+        private bool _IsShowSetControlRatePanel;
         /// <summary>
         /// 显示设定谨防升降温速率控制面板
         /// </summary>
@@ -465,6 +485,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _IsShowSetControlRatePanel, value, () => IsShowSetControlRatePanel); }
         }
 
+        private bool _IsLimitingControlRate;
         /// <summary>
         /// 开关：启动对温度控制器升降温速率的控制。属性ControlTemperatureRate使用范围。
         /// </summary>
@@ -476,6 +497,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
 
 
+        private bool _IsControllingTemperature;
         /// <summary>
         /// 控制面板的开关
         /// </summary>
@@ -485,6 +507,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _IsControllingTemperature, value, "IsControllingTemperature"); }
         }
 
+        private bool _IsExternalControlMethod;
         /// <summary>
         /// 是否以外部方式控制温度仪？液槽温度计的校准需要以外部方式控制；当前功能没有实现。
         /// </summary>
@@ -494,6 +517,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _IsExternalControlMethod, value, "IsExternalControlMethod"); }
         }
 
+        private PhysicalQuantity _ControlTemperatureRate;
         /// <summary>
         /// 控温仪当前的升降温度速率
         /// </summary>
@@ -504,6 +528,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         }
 
 
+        private PhysicalQuantityRange _ControlTemperatureRate_Range;
         /// <summary>
         /// 温度控制器的升降温度速率的范围。
         /// </summary>
@@ -525,12 +550,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private double _ControlTemperatureRateRangeLowerValue;
         public double ControlTemperatureRateRangeLowerValue
         {
             get { return _ControlTemperatureRateRangeLowerValue; }
             set { SetPropertyValue(ref _ControlTemperatureRateRangeLowerValue, value, () => ControlTemperatureRateRangeLowerValue); }
         }
 
+        private double _ControlTemperatureRateRangeUpperValue;
         public double ControlTemperatureRateRangeUpperValue
         {
             get { return _ControlTemperatureRateRangeUpperValue; }
@@ -545,6 +572,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         #endregion
         #region MultiplexSwitch
 
+        private ConfigurableDevice _WorkingMultiplexChannelSwitch;
         /// <summary>
         ///用于温度校准使用的模拟多路通道开关
         /// </summary>
@@ -568,6 +596,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _MultiplexChannelSwitchState, value, () => MultiplexChannelSwitchState); }
         }
 
+        private string _MultiplexCurrentChannelInfo;
         /// <summary>
         /// 多路模拟通道开关的当前通道信息
         /// </summary>
@@ -585,6 +614,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         #endregion
 
         #region 
+        private ConfigurableDevice _WorkingThermostat;
         /// <summary>
         /// 校准仓的温度控制仪。
         /// </summary>
@@ -604,12 +634,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         public bool NeedRecoverCurrentSetPointRecognizer { get; set; }
 
+        private bool _EnableInstrumentRecognizer;
         public bool EnableInstrumentRecognizer
         {
             get { return _EnableInstrumentRecognizer; }
             set { SetPropertyValue(ref _EnableInstrumentRecognizer, value, () => EnableInstrumentRecognizer); }
         }
 
+        private ObservableCollection<RecognizerInfo> _WorkingInstrumentRecognizerList;
         public ObservableCollection<RecognizerInfo> WorkingInstrumentRecognizerList
         {
             get { return _WorkingInstrumentRecognizerList; }
@@ -643,6 +675,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         }
 
         #endregion
+        private int _SelectedDefaultViewTabIndex;
         /// <summary>
         /// 通过改变值，使DefaultView改变选项卡；当求测量值SolutionPointGroup编辑了新值时
         /// 或者新开始校准流程时，数值被改变, 指数化一些选项卡的index值。

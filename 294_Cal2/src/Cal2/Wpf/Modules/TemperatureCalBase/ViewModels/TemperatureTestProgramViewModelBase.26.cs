@@ -385,6 +385,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         #region 任务属性
 
+        private TemperatureCalTask _CalibrationTask;
         /// <summary>
         /// 校准任务
         /// </summary>
@@ -394,6 +395,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set => SetPropertyValue(ref _CalibrationTask, value);
         }
 
+        private string _SmartConnectionTaskName;
         /// <summary>
         /// 寄存当前活动正在进行的智能连接任务
         /// </summary>

@@ -381,6 +381,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             return SwitchCascadeChannelsInfo;
         }
         #region "验证数据"
+        private bool _IsVerifyCollectDataFinished;
         public bool IsVerifyCollectDataFinished
         {
             get

@@ -204,6 +204,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private TemperatureTaskLogHeader _CalibrationTaskLog;
         /// <summary>
         /// 校准任务日志头部
         /// </summary>
@@ -212,6 +213,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             get { return _CalibrationTaskLog; }
             set { SetPropertyValue(ref _CalibrationTaskLog, value, () => CalibrationTaskLog); }
         }
+        private TemperatureTaskCalProcessLogsViewModel _LogViewModel;
         /// <summary>
         /// 日志显示对象
         /// </summary>
@@ -220,6 +222,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             get { return _LogViewModel; }
             set { SetPropertyValue(ref _LogViewModel, value, () => LogViewModel); }
         }
+        private CalibrateProcessInfo _CurrentCalibrateProcessInfo;
         /// <summary>
         /// 当前校准过程日志信息
         /// </summary>
@@ -228,6 +231,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             get { return _CurrentCalibrateProcessInfo; }
             set { SetPropertyValue(ref _CurrentCalibrateProcessInfo, value, () => CurrentCalibrateProcessInfo); }
         }
+        private string _CalProcessLogInfo;
         /// <summary>
         /// 校准过程日志信息
         /// </summary>
@@ -243,6 +247,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         /// </summary>
         public string CalProcessLogsFileName => "CalInfo.log";
 
+        private bool _IsShowCollectingLogs;
         /// <summary>
         /// 是否显示数据采集日志(实时日志数据少,可以直接操作,暂时屏蔽不显示)
         /// </summary>
@@ -254,6 +259,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _IsShowCollectingLogs, value, () => IsShowCollectingLogs); }
         }
 
+        private ObservableCollection<TemperatureTaskLogProcessInfo> _CollectingLogs;
         /// <summary>
         /// 数据采集日志
         /// </summary>
@@ -263,6 +269,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _CollectingLogs, value, () => CollectingLogs); }
         }
 
+        private TemperatureTaskLogProcessInfo _SelectedCollectingLog;
         /// <summary>
         /// 当前选择的数据采集日志
         /// </summary>
@@ -271,6 +278,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             get { return _SelectedCollectingLog; }
             set { SetPropertyValue(ref _SelectedCollectingLog, value, () => SelectedCollectingLog); }
         }
+        private bool _IsExistCollectionUnusual;
         /// <summary>
         /// 是否存在异常采集数据
         /// </summary>
@@ -454,6 +462,16 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        /// <summary>
+        /// Adds a process entry built by one of the Create…ProcessInfo methods to the task log;
+        /// a null entry (the builder failed) or a missing log adds nothing.
+        /// </summary>
+        public void AddProcessInfo(TemperatureTaskLogProcessInfo info)
+        {
+            if (info == null || CalibrationTaskLog == null) return;
+            CalibrationTaskLog.AddInfo(info);
+        }
+
         protected string GetCollectionDescription(bool success, string name, int cycle)
         {
             // Cycle-numbered text only while collecting data with cycle > 0; otherwise the text
@@ -496,6 +514,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             SaveCalProcessLog();
         }
 
+        private string logCacheContent;
         /// <summary>
         /// 保存校准过程日志
         /// </summary>

@@ -9,6 +9,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     public abstract partial class TemperatureTestProgramViewModelBase
     {
+        private System.Threading.CancellationTokenSource _cts;
         /// <summary>
         /// 读取通讯的设备数据
         /// </summary>
@@ -388,6 +389,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         }
 
 
+        private bool _IsCalibrationMode;
         /// <summary>
         /// 是否处于校准模式
         /// </summary>

@@ -10,6 +10,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
     public abstract partial class TemperatureTestProgramViewModelBase
     {
         #region Property
+        private StandardDeviceTestPanel _StandardTestDataPanel;
         /// <summary>
         /// 标准温度设备数据Panel
         /// </summary>
@@ -25,6 +26,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private StandardDeviceTestPanel _StandardTestDataPanel2;
         /// <summary>
         /// 第二个标准温度设备数据Panel
         /// </summary>
@@ -70,6 +72,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private CoolDeviceTestPanel _CoolTestDataPanel;
         /// <summary>
         /// 冷却设备数据Panel
         /// </summary>
@@ -85,6 +88,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private TemperatureTestProgramStatus _ProgramStatus;
         /// <summary>
         /// 温度试业程序状态
         /// </summary>
@@ -176,6 +180,15 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         }
 
         /// <summary>
+        /// The verify-channel button shows while the program neither runs nor verifies channels;
+        /// programs that never verify channels override it with false.
+        /// </summary>
+        public virtual bool IsShowVerifyChannelButton
+        {
+            get { return !IsRunning && !IsVerifyingChannel; }
+        }
+
+        /// <summary>
         /// 是否正在自动校验通道
         /// </summary>
         public bool IsVerifyingChannel
@@ -191,6 +204,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private int _SelectedListViewTabIndex;
         /// <summary>
         /// 当前选中的ListView的Tab索引
         /// </summary>
@@ -269,6 +283,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private double _CurrentControlDeviationValue;
         /// <summary>
         /// 当前控制偏差值
         /// </summary>
@@ -299,6 +314,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private string _CurrentControlDeviationHistoryInfo;
         /// <summary>
         /// 当前控制偏差 距离最近5分钟内，默认取5个数据，最小值-最大值
         /// </summary>
@@ -314,6 +330,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private string _CurrentControlDeviationHistoryInfoHeader;
         /// <summary>
         /// 当前控制偏差标题
         /// </summary>
@@ -341,6 +358,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _IsShowControlDeviationInfo, value, () => IsShowControlDeviationInfo); }
         }
 
+        private bool _IsShowControlDeviationToggleButton;
         /// <summary>
         /// 是否显示显示或隐藏下端的控制偏差信息列表切换按钮
         /// </summary>
@@ -382,6 +400,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         }
 
+        private bool _IsShowAscTemperatureArrow;
         /// <summary>
         /// 显示校准温度状态为升温指示箭头
         /// </summary>
@@ -397,6 +416,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private bool _IsShowDescTemperatureArrow;
         /// <summary>
         /// 显示校准温度状态为降温指示箭头
         /// </summary>

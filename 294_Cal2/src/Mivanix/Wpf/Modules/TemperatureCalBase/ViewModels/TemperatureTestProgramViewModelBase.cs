@@ -31,6 +31,12 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     public abstract partial class TemperatureTestProgramViewModelBase : TestProgramViewModelBase, ILockSharingDeviceViewModel
     {
+        protected Thread calibrationMainThread;
+        protected Thread verifyChannelThread;
+        protected Thread getTemperatureThread;
+        protected System.Timers.Timer timerThread;
+        protected System.Timers.Timer taskTimerThread;
+
         protected virtual void InitializeCommand()
         {
             StartCalibrationCommand = new DelegateCommand(this.StartCalibration);
@@ -104,6 +110,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             get { return _EnableAutoCollectData; }
             set { SetPropertyValue(ref _EnableAutoCollectData, value, () => EnableAutoCollectData); }
         }
+        private bool _EnableVerifyCollecteData;
         public bool EnableVerifyCollecteData
         {
             get { return _EnableVerifyCollecteData; }
