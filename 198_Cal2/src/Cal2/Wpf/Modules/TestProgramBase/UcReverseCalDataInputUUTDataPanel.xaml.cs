@@ -3,6 +3,7 @@ using Cal2.Windows.Interfaces;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
 
 namespace Cal2.Wpf.Modules.TestProgramBase
 {

@@ -29,6 +29,8 @@ using Cal2.DataAccess;
 using System.Collections.Concurrent;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles;
+using UUTInfo = Cal2.DomainModel.Calibration.UUTInfo;
+using MeasureValue = Cal2.MetrologyBase.MeasureValue;
 #endregion
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {

@@ -20,6 +20,8 @@ using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2Chart;
 using CalneVia.Windows.Drawing;
+using MeasureValue = Cal2.MetrologyBase.MeasureValue;
+using InstrumentRecognizer = Cal2.Device.Base.InstrumentRecognizer;
 
 #endregion
 

@@ -25,6 +25,7 @@ using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using Newtonsoft.Json;
+using Cal2.DataAccess;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {

@@ -50,6 +50,10 @@ using Cal2.UserPlugs.UserPlugsBase.Entities;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
+using TestConfiguration = Cal2.DomainModel.TestConfiguration;
+using Scanner = Cal2.MetrologyBase.Scanner;
+using Cal2.Wpf.ModuleBase.Installer;
+using Cal2.Dongles.Client.Interfaces;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {

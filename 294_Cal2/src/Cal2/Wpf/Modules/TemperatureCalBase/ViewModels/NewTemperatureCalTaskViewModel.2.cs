@@ -32,6 +32,7 @@ using Cal2.Windows.Mvvm;
 using MimeZo.Dto.Account;
 using MimeZo.Services;
 using Cal2.Device.Interfaces.MultiMedia;
+using UUTInfo = Cal2.DomainModel.Calibration.UUTInfo;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

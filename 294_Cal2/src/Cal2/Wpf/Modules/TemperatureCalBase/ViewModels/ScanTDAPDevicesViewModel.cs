@@ -28,6 +28,7 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.Device;
 using Cal2.Device.Base;
 using Cal2.DomainModel.TestConfiguration;
+using TDAPDevice = Cal2.Device.TDAPDevice;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

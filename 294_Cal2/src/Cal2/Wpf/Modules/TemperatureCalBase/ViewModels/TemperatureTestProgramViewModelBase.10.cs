@@ -25,6 +25,7 @@ using Selbera.Domain.Thermology;
 using Cal2.Wpf.Business.Base;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

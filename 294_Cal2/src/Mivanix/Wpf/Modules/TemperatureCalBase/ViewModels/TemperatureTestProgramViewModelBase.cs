@@ -24,6 +24,7 @@ using ACalAPIService.DtoConverters;
 using System.Windows;
 using System.Runtime.CompilerServices;
 using Selbera.Domain;
+using TCalSettings = Cal2.DomainModel.Calibration.TCalSettings;
 
 
 

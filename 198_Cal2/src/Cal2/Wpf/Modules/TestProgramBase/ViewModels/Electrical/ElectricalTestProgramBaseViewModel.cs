@@ -84,6 +84,7 @@ using Cal2.Device.Interfaces;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using UnitConverter = Selbera.Domain.UnitConverter;
+using Electricity = Cal2.MetrologyBase.Electricity;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
 {

@@ -27,6 +27,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
+using UUTInfo = Cal2.DomainModel.Calibration.UUTInfo;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
 {

@@ -18,6 +18,7 @@ using Cal2.MetrologyBase.Temperatures.Conversions;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram
 {
