@@ -31,6 +31,7 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical;
 
 namespace Cal2.Wpf.Modules.TestProgramBase
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 启动校准帮助类
     /// </summary>

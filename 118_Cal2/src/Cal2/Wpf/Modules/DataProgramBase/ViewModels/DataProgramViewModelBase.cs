@@ -37,6 +37,7 @@ using System.Collections.ObjectModel;
 using Cal2Chart.Helper;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Shared base for screens where lab staff enter and calculate calibration data, then save or
     /// issue a record. Subclasses supply the view key, the test data set-up and the chart data. The

@@ -21,6 +21,7 @@ using Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public class AddUUTTestQueueViewModel : ModuleViewModel
     {
         

@@ -33,6 +33,7 @@ using PlatformSearchUUTViewModel = Cal2.Wpf.Modules.PlatformUUTSearch.ViewModels
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract partial class PressureTestProgramBaseViewModel : TestProgramViewModelBase
     {
         protected virtual bool ValidDynamicPressureHighSpeedAcquisitionModule()

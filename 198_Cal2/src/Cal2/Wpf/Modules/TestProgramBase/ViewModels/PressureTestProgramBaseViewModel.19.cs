@@ -22,6 +22,7 @@ using Cal2.Wpf.Modules.BaseData.ViewModels;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+	using UUT = Cal2.DomainModel.UUT;
 	public abstract partial class PressureTestProgramBaseViewModel : TestProgramViewModelBase
     {
         private double GetTheNearestOne(double from, List<double> targets)

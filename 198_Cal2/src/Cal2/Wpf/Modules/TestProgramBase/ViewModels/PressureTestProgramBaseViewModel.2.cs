@@ -29,6 +29,7 @@ using Cal2.DomainModel.Calibration.Profiles;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract partial class PressureTestProgramBaseViewModel : TestProgramViewModelBase
     {
         #region 属性

@@ -30,6 +30,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Pressure Office Test Program View Model
     /// </summary>

@@ -19,6 +19,7 @@ using Selbera.Comm.Core;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract partial class PressureTestProgramBaseViewModel : Cal2.DomainModel.TestConfiguration.TestProgram.TestProgramViewModelBase
     {
         /// <summary>

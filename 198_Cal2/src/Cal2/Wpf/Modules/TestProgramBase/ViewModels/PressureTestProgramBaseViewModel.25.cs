@@ -37,6 +37,7 @@ using Cal2.Wpf.Helpers;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 测压程序运行ViewModel的基类，继承自TestProgramViewModel抽象类
     /// </summary>

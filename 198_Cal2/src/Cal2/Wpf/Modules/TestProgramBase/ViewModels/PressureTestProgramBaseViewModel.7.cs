@@ -48,6 +48,7 @@ using Cal2.DataAccess.DataClass;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+	using UUT = Cal2.DomainModel.UUT;
 	/// <summary>
 	/// 压力测试程序ViewModel基类
 	/// </summary>

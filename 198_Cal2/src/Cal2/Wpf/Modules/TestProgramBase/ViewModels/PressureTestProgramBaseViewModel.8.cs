@@ -28,6 +28,7 @@ using Cal2.Wpf.Modules.PressureTestConfiguration;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 压力检试软件viewmodel
     /// </summary>

@@ -29,6 +29,7 @@ using Cal2.DataAccess;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// PressureTestProgramBaseViewModel 压力校准页面基类
     /// </summary>

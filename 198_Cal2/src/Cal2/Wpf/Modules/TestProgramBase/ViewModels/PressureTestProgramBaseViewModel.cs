@@ -33,6 +33,7 @@ using Cal2.DataAccess.Config;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 压力校准程序模板类，提供了压力校准常用操作实现
     /// 压力使用AutoReader识别DUT信息

@@ -57,6 +57,7 @@ using Cal2.Dongles.Client.Interfaces;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Station view model for one test station. It owns the station's working UUT copy, its test
     /// panel and an optional camera reader, and keeps them registered in the parent program's

@@ -28,6 +28,7 @@ using Cal2.Wpf.ModuleBase.Messaging;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract partial class ProcessTestProgramBaseViewModel : TestProgramViewModelBase
     {
         /// <summary>

@@ -61,6 +61,7 @@ using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract partial class ProcessTestProgramBaseViewModel : TestProgramViewModelBase
     {
         /// <summary>

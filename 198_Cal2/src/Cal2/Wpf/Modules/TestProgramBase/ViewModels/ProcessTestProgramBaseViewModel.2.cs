@@ -33,6 +33,7 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 测试流程ViewModel
     /// </summary>

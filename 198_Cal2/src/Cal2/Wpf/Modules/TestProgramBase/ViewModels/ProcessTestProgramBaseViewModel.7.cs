@@ -32,6 +32,7 @@ using System.Windows.Input;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract partial class ProcessTestProgramBaseViewModel : TestProgramViewModelBase
     {
         public bool IsCalibrationMode

@@ -35,6 +35,7 @@ using System.Threading.Tasks;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+	using UUT = Cal2.DomainModel.UUT;
 	public class ProcessTestProgramStationViewModel : ViewModel
 	{
 		private ProcessTestProgramBaseViewModel _TestProgramViewModel;

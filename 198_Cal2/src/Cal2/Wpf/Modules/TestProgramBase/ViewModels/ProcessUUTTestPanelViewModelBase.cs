@@ -52,6 +52,7 @@ using Cal2.UserPlugs.UserPlugsBase;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract class ProcessUUTTestPanelViewModelBase : UUTTestPanelViewModelBase
     {
         /// <summary>

@@ -29,6 +29,7 @@ using DDD = DynamicDataDisplay;
 using System.ComponentModel;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 数据库导入任务助手ViewModel类
     /// </summary>

@@ -88,6 +88,7 @@ using Electricity = Cal2.MetrologyBase.Electricity;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// View model type ElectricalTestProgramBaseViewModel
     /// </summary>

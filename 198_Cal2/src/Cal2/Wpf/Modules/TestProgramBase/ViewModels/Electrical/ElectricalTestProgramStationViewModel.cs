@@ -31,6 +31,7 @@ using UUTInfo = Cal2.DomainModel.Calibration.UUTInfo;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
 {
+    using UUT = Cal2.DomainModel.UUT;
     public class ElectricalTestProgramStationViewModel : ViewModel
     {
         [Import]
