@@ -31,6 +31,7 @@ using Cal2.Device.Interfaces.Thermohygrometer;
 using Cal2.Device.Base;
 using Selbera.Comm.Common;
 using Selbera.ACal.Dto;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
 {

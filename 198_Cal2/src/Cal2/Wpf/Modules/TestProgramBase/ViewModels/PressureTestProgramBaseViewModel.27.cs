@@ -10,7 +10,6 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Pressure;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.Wpf.ModuleBase;

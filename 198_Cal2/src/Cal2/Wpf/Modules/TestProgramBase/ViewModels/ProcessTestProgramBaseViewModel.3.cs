@@ -36,6 +36,7 @@ using Cal2.MetrologyBase;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
 
     public abstract partial class ProcessTestProgramBaseViewModel : TestProgramViewModelBase
     {

@@ -37,6 +37,7 @@ using Cal2.Device.Base.TempFieldTestDevice;
 
 namespace Cal2.Wpf.Modules.TempFieldTestProgram.ViewModels
 {
+    using SpaceModel = Cal2.SpaceModel.SpaceModel;
     public class TempFieldChannelConfigViewModel : ViewModel
     {
         #region 构造函数

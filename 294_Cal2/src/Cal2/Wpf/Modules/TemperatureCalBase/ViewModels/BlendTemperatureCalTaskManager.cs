@@ -8,7 +8,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration;
-using Cal2.MetrologyBase.Pressure;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Exceptions;
 using Cal2.Device.Base;
