@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// The stage of a test point.
+    /// </summary>
+    public enum DIPointStage
+    {
+        /// <summary>
+        /// No.
+        /// </summary>
+        No,
+        /// <summary>
+        /// Yes.
+        /// </summary>
+        Yes
+    }
+}

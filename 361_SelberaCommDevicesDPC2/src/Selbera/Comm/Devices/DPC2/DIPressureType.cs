@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// The kind of a pressure.
+    /// </summary>
+    public enum DIPressureType
+    {
+        /// <summary>
+        /// Gauge.
+        /// </summary>
+        Gauge,
+        /// <summary>
+        /// Gage.
+        /// </summary>
+        Gage,
+        /// <summary>
+        /// Absolute.
+        /// </summary>
+        Absolute,
+        /// <summary>
+        /// Differential.
+        /// </summary>
+        Differential,
+        /// <summary>
+        /// Diff.
+        /// </summary>
+        Diff
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// How the points of a process test are run.
+    /// </summary>
+    public enum DIStroke
+    {
+        /// <summary>
+        /// Single.
+        /// </summary>
+        Single,
+        /// <summary>
+        /// Once.
+        /// </summary>
+        once,
+        /// <summary>
+        /// Up.
+        /// </summary>
+        Up,
+        /// <summary>
+        /// One way.
+        /// </summary>
+        OneWay,
+        /// <summary>
+        /// One stroke.
+        /// </summary>
+        OneStroke,
+        /// <summary>
+        /// Forward.
+        /// </summary>
+        Forward,
+        /// <summary>
+        /// Double.
+        /// </summary>
+        Double,
+        /// <summary>
+        /// Two stroke.
+        /// </summary>
+        TwoStroke,
+        /// <summary>
+        /// Round trip.
+        /// </summary>
+        RoundTrip,
+        /// <summary>
+        /// Symmetric.
+        /// </summary>
+        Symmetric,
+        /// <summary>
+        /// Zero.
+        /// </summary>
+        Zero
+    }
+}

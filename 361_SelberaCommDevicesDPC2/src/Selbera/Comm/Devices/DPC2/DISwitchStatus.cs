@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// The state of a switch contact.
+    /// </summary>
+    public enum DISwitchStatus
+    {
+        /// <summary>
+        /// Normal.
+        /// </summary>
+        Normal,
+        /// <summary>
+        /// Abnormal.
+        /// </summary>
+        Abnormal,
+        /// <summary>
+        /// Open.
+        /// </summary>
+        Open,
+        /// <summary>
+        /// Close.
+        /// </summary>
+        Close
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// Process test settings of a dial gauge.
+    /// </summary>
+    public class DITDialGaugeProcessTestSettings : DITProcessTestSettings
+    {
+        /// <summary>
+        /// Gets or sets the readout format.
+        /// </summary>
+        public ReadoutFormatType ReadoutFormat { get; set; }
+
+        /// <summary>
+        /// Gets or sets the tap enable.
+        /// </summary>
+        public bool TapEnable { get; set; }
+    }
+}

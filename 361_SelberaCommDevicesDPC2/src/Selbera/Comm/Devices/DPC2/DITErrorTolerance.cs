@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// A tolerance.
+    /// </summary>
+    public class DITErrorTolerance
+    {
+        /// <summary>
+        /// Gets or sets the tolerance unit.
+        /// </summary>
+        public DIUnit ToleranceUnit { get; set; }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// A folder of tasks on the calibrator.
+    /// </summary>
+    public class DITGroup
+    {
+        /// <summary>
+        /// Gets or sets the id.
+        /// </summary>
+        public Guid ID { get; set; }
+
+        /// <summary>
+        /// Gets or sets the name.
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// Gets or sets the level.
+        /// </summary>
+        public int Level { get; set; }
+
+        /// <summary>
+        /// Gets or sets the child group count.
+        /// </summary>
+        public int ChildGroupCount { get; set; }
+    }
+}

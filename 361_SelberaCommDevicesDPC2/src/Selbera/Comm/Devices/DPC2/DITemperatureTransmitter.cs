@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// A temperature transmitter.
+    /// </summary>
+    public class DITemperatureTransmitter : DITemperatureInstrument
+    {
+        /// <summary>
+        /// Gets or sets the transmitter type.
+        /// </summary>
+        public TransmitterType TransmitterType { get; set; }
+
+        /// <summary>
+        /// Gets or sets the hart process type.
+        /// </summary>
+        public HARTProcessType HartProcessType { get; set; }
+    }
+}

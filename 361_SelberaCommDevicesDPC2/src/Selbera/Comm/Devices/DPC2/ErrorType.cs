@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// How a tolerance is given.
+    /// </summary>
+    public enum ErrorType
+    {
+        /// <summary>
+        /// Absolute.
+        /// </summary>
+        Absolute,
+        /// <summary>
+        /// Relative.
+        /// </summary>
+        Relative,
+        /// <summary>
+        /// Span.
+        /// </summary>
+        Span,
+        /// <summary>
+        /// Reading.
+        /// </summary>
+        Reading
+    }
+}

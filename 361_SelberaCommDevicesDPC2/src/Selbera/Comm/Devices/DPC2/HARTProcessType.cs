@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// The HART value a transmitter test reads.
+    /// </summary>
+    public enum HARTProcessType
+    {
+        /// <summary>
+        /// Normal.
+        /// </summary>
+        Normal,
+        /// <summary>
+        /// Pv.
+        /// </summary>
+        PV,
+        /// <summary>
+        /// Ao.
+        /// </summary>
+        AO,
+        /// <summary>
+        /// Percent.
+        /// </summary>
+        Percent,
+        /// <summary>
+        /// Loop.
+        /// </summary>
+        Loop,
+        /// <summary>
+        /// Loop.
+        /// </summary>
+        LOOP,
+        /// <summary>
+        /// Pv percent cfg.
+        /// </summary>
+        PVPercentCFG,
+        /// <summary>
+        /// Rplication.
+        /// </summary>
+        Rplication,
+        /// <summary>
+        /// Set.
+        /// </summary>
+        Set
+    }
+}

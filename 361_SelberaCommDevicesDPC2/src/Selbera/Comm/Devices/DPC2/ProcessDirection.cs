@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// The direction in which a point was approached.
+    /// </summary>
+    public enum ProcessDirection
+    {
+        /// <summary>
+        /// Up.
+        /// </summary>
+        Up,
+        /// <summary>
+        /// Upward.
+        /// </summary>
+        Upward,
+        /// <summary>
+        /// Ascending.
+        /// </summary>
+        Ascending,
+        /// <summary>
+        /// Up trip.
+        /// </summary>
+        UpTrip,
+        /// <summary>
+        /// Up load process point.
+        /// </summary>
+        UpLoadProcessPoint,
+        /// <summary>
+        /// To hight.
+        /// </summary>
+        ToHight,
+        /// <summary>
+        /// Positive.
+        /// </summary>
+        Positive,
+        /// <summary>
+        /// Down.
+        /// </summary>
+        Down,
+        /// <summary>
+        /// Downward.
+        /// </summary>
+        Downward,
+        /// <summary>
+        /// Descending.
+        /// </summary>
+        Descending,
+        /// <summary>
+        /// Down trip.
+        /// </summary>
+        DownTrip,
+        /// <summary>
+        /// Down load process point.
+        /// </summary>
+        DownLoadProcessPoint,
+        /// <summary>
+        /// To low.
+        /// </summary>
+        ToLow,
+        /// <summary>
+        /// Reverse.
+        /// </summary>
+        Reverse
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// How the reading of a dial gauge is given.
+    /// </summary>
+    public enum ReadoutFormatType
+    {
+        /// <summary>
+        /// Normarl.
+        /// </summary>
+        Normarl,
+        /// <summary>
+        /// Standard format.
+        /// </summary>
+        StandardFormat,
+        /// <summary>
+        /// Period.
+        /// </summary>
+        Period
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// The kind of a result.
+    /// </summary>
+    public enum ResultType
+    {
+        /// <summary>
+        /// As found.
+        /// </summary>
+        AsFound,
+        /// <summary>
+        /// As found data.
+        /// </summary>
+        AsFoundData,
+        /// <summary>
+        /// As left.
+        /// </summary>
+        AsLeft,
+        /// <summary>
+        /// As left data.
+        /// </summary>
+        AsLeftData,
+        /// <summary>
+        /// Verify.
+        /// </summary>
+        Verify
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// The supply of a loop.
+    /// </summary>
+    public enum SupplyType
+    {
+        /// <summary>
+        /// None.
+        /// </summary>
+        None,
+        /// <summary>
+        /// Null type.
+        /// </summary>
+        NullType,
+        /// <summary>
+        /// Disable.
+        /// </summary>
+        Disable,
+        /// <summary>
+        /// M a.
+        /// </summary>
+        mA,
+        /// <summary>
+        /// Current mili amp.
+        /// </summary>
+        CurrentMiliAmp,
+        /// <summary>
+        /// V.
+        /// </summary>
+        V,
+        /// <summary>
+        /// Volts.
+        /// </summary>
+        Volts,
+        /// <summary>
+        /// Voltage volt.
+        /// </summary>
+        VoltageVolt,
+        /// <summary>
+        /// Two with power suppluy.
+        /// </summary>
+        TwoWithPowerSuppluy,
+        /// <summary>
+        /// Two without power supply.
+        /// </summary>
+        TwoWithoutPowerSupply,
+        /// <summary>
+        /// Three.
+        /// </summary>
+        Three,
+        /// <summary>
+        /// Four.
+        /// </summary>
+        Four,
+        /// <summary>
+        /// Id.
+        /// </summary>
+        ID
+    }
+}

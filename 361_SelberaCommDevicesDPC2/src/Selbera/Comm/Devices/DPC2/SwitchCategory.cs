@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// The kind of a switch.
+    /// </summary>
+    public enum SwitchCategory
+    {
+        /// <summary>
+        /// Pressure.
+        /// </summary>
+        Pressure,
+        /// <summary>
+        /// Pressure switch.
+        /// </summary>
+        PressureSwitch,
+        /// <summary>
+        /// Temperature.
+        /// </summary>
+        Temperature,
+        /// <summary>
+        /// Flow.
+        /// </summary>
+        Flow
+    }
+}

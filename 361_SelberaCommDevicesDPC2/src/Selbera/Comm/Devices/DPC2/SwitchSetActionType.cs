@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// How a switch acts at its set point.
+    /// </summary>
+    public enum SwitchSetActionType
+    {
+        /// <summary>
+        /// High.
+        /// </summary>
+        High,
+        /// <summary>
+        /// Low.
+        /// </summary>
+        Low,
+        /// <summary>
+        /// Rise over.
+        /// </summary>
+        RiseOver,
+        /// <summary>
+        /// Fall under.
+        /// </summary>
+        FallUnder,
+        /// <summary>
+        /// Open.
+        /// </summary>
+        OPEN,
+        /// <summary>
+        /// Close.
+        /// </summary>
+        CLOSE,
+        /// <summary>
+        /// Keep.
+        /// </summary>
+        KEEP,
+        /// <summary>
+        /// Normally close.
+        /// </summary>
+        NormallyClose
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// The output of a transmitter.
+    /// </summary>
+    public enum TransmitterType
+    {
+        /// <summary>
+        /// Analog.
+        /// </summary>
+        Analog,
+        /// <summary>
+        /// Current.
+        /// </summary>
+        Current,
+        /// <summary>
+        /// Voltage.
+        /// </summary>
+        Voltage,
+        /// <summary>
+        /// Resistance.
+        /// </summary>
+        Resistance,
+        /// <summary>
+        /// Frequency.
+        /// </summary>
+        Frequency,
+        /// <summary>
+        /// Two wire.
+        /// </summary>
+        TwoWire,
+        /// <summary>
+        /// Hart.
+        /// </summary>
+        HART,
+        /// <summary>
+        /// Hart.
+        /// </summary>
+        Hart,
+        /// <summary>
+        /// Hart.
+        /// </summary>
+        hart,
+        /// <summary>
+        /// Field bus.
+        /// </summary>
+        FieldBus,
+        /// <summary>
+        /// Combined.
+        /// </summary>
+        Combined
+    }
+}
