@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
-using Selbera.Comm.Devices.APC2.Task.Serialization.XFerFunction;
-using Selbera.Comm.Devices.APC2.Task.Types;
+using Selbera.Comm.Devices.DPC2;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.Hart;
 using Cal2.Device.Base.Multimeters;

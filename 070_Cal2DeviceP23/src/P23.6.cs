@@ -27,13 +27,7 @@ using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.APC2.Config;
 using Selbera.Comm.Devices.APC2.Config.Enums;
 using Selbera.Comm.Devices.APC2.SensorConfigInfo;
-using Selbera.Comm.Devices.APC2.Task;
-using Selbera.Comm.Devices.APC2.Task.Enums;
-using Selbera.Comm.Devices.APC2.Task.Serialization;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
-using Selbera.Comm.Devices.APC2.Task.Serialization.XFerFunction;
-using Selbera.Comm.Devices.APC2.Task.Types;
+using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Devices.APC2.Utils;
 using Selbera.Comm.Domain;
 
@@ -68,7 +62,6 @@ using Cal2.DomainModel.CalibratorTask;
 using Cal2.DomainModel.ResetTask;
 using Cal2.DomainModel.UUTData.Enums;
 using Cal2.Device.Interfaces.Others.P23;
-using Selbera.Comm.Devices.APC2.Task.Info;
 #endregion
 
 namespace Cal2.Device.P23

@@ -42,13 +42,7 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.APC2.Data;
-using Selbera.Comm.Devices.APC2.Task.Serialization;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Error;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Search;
-using Selbera.Comm.Devices.APC2.Task.Serialization.XFerFunction;
-using Selbera.Comm.Devices.APC2.Task.Types;
+using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.HartProtocal;
 using Selbera.Drivers.DriverInstaller;
 

@@ -3,9 +3,7 @@ using System;
 using Selbera.Comm.Devices.Base;
 using System.Collections.Generic;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Devices.APC2.Task.Serialization;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
+using Selbera.Comm.Devices.DPC2;
 using Selbera.Domain.DataProcessing;
 using Selbera.IO;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using Cal2.Wpf.ModuleBase;
-using Selbera.Comm.Devices.APC2.Task.Types;
+using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Log;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant

@@ -32,11 +32,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
     using DomainModel.Calibration.TestData;
     using DomainModel.Calibration.UUTInfo;
 
-    using Selbera.Comm.Devices.APC2.Task.Serialization;
-    using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-    using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
-    using Selbera.Comm.Devices.APC2.Task.Serialization.ManualSource;
-    using Selbera.Comm.Devices.APC2.Task.Types;
+    using Selbera.Comm.Devices.DPC2;
     using Selbera.Domain;
     #endregion
     public partial class APC2TaskImportViewModel : TaskImportBaseViewModel

@@ -48,17 +48,7 @@ using Cal2.Wpf.Modules.CalibratorBase.ViewModels.UUTInfo;
 
 using Selbera.Comm.Devices.APC2.Config.BA.Configs;
 using Selbera.Comm.Devices.APC2.Config.BA.Processes;
-using Selbera.Comm.Devices.APC2.Task;
-using Selbera.Comm.Devices.APC2.Task.Catalog;
-using Selbera.Comm.Devices.APC2.Task.DataBlock;
-using Selbera.Comm.Devices.APC2.Task.Serialization;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Engineering;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Error;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Hart;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
-using Selbera.Comm.Devices.APC2.Task.Types;
-using Selbera.Comm.Devices.APC2.Task.Xfers;
+using Selbera.Comm.Devices.DPC2;
 using Selbera.Domain;
 using Selbera.Peripheral;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using Cal2.Wpf.Modules.UUTBase.ViewModels.TaskImportAssistant;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Selbera.Comm.Devices.APC2.Task.Serialization;
+using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Devices;
 using Cal2.Wpf.CommonResx.Treeview;
 using System.Windows;

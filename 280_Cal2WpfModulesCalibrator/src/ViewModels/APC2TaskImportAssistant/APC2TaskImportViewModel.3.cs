@@ -16,13 +16,9 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.APC2;
-using Selbera.Comm.Devices.APC2.Task;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
-using Selbera.Comm.Devices.APC2.Task.Types;
+using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Common;
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.APC2.Task.Serialization;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {

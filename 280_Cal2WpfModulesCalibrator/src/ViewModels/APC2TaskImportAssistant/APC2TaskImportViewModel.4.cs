@@ -14,9 +14,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
     using Cal2.Wpf.ModuleBase.Localization;
     using Selbera.Comm.Devices;
     using Selbera.Comm.Devices.APC2;
-    using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-    using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
-    using Selbera.Comm.Devices.APC2.Task.Types;
+    using Selbera.Comm.Devices.DPC2;
 
     public class APC2TaskImportViewModel : TaskImportBaseViewModel
     {

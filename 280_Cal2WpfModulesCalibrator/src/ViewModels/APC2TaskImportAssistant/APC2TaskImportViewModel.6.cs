@@ -11,13 +11,11 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
 using Cal2.DataAccess.DataClass.BaseData;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Data.DIStandard;
+using Selbera.Comm.Devices.DPC2;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Collections.ObjectModel;
-using Selbera.Comm.Devices.APC2.Task.Types;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {

@@ -21,8 +21,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.UUT;
-using Selbera.Comm.Devices.APC2.Task.Types;
-using Selbera.Comm.Devices.APC2.Task.Serialization;
+using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Devices;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant

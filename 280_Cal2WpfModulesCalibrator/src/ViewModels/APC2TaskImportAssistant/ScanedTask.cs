@@ -4,10 +4,8 @@ using Cal2.Windows.Interfaces;
 using Cal2.Core.Interfaces;
 using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
+using Selbera.Comm.Devices.DPC2;
 using Cal2.Wpf.ModuleBase.Localization;
-using Selbera.Comm.Devices.APC2.Task.Types;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {

@@ -5,7 +5,7 @@ using Cal2.DomainModel.Data;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Windows.UI;
-using Selbera.Comm.Devices.APC2.Task.Types;
+using Selbera.Comm.Devices.DPC2;
 
 namespace Cal2.Wpf.Modules.Calibrator.Views.APC2TaskImportAssistant
 {

@@ -16,6 +16,10 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Computer.
         /// </summary>
-        Computer
+        Computer,
+        /// <summary>
+        /// From device.
+        /// </summary>
+        FromDevice
     }
 }

@@ -28,6 +28,22 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Diff.
         /// </summary>
-        Diff
+        Diff,
+        /// <summary>
+        /// A.
+        /// </summary>
+        A,
+        /// <summary>
+        /// Abs.
+        /// </summary>
+        Abs,
+        /// <summary>
+        /// D.
+        /// </summary>
+        D,
+        /// <summary>
+        /// G.
+        /// </summary>
+        G
     }
 }

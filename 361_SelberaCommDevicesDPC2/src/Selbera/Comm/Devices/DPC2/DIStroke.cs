@@ -52,6 +52,34 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Zero.
         /// </summary>
-        Zero
+        Zero,
+        /// <summary>
+        /// Ascending.
+        /// </summary>
+        Ascending,
+        /// <summary>
+        /// Down up.
+        /// </summary>
+        DownUp,
+        /// <summary>
+        /// Dual.
+        /// </summary>
+        Dual,
+        /// <summary>
+        /// Tspd.
+        /// </summary>
+        TSPD,
+        /// <summary>
+        /// Type double.
+        /// </summary>
+        TYPE_DOUBLE,
+        /// <summary>
+        /// Type single.
+        /// </summary>
+        TYPE_SINGLE,
+        /// <summary>
+        /// Up down.
+        /// </summary>
+        UpDown
     }
 }

@@ -24,6 +24,14 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Close.
         /// </summary>
-        Close
+        Close,
+        /// <summary>
+        /// Sw off.
+        /// </summary>
+        SwOff,
+        /// <summary>
+        /// Sw on.
+        /// </summary>
+        SwOn
     }
 }

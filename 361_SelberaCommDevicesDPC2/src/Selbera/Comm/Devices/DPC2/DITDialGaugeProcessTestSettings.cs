@@ -9,14 +9,5 @@ namespace Selbera.Comm.Devices.DPC2
     /// </summary>
     public class DITDialGaugeProcessTestSettings : DITProcessTestSettings
     {
-        /// <summary>
-        /// Gets or sets the readout format.
-        /// </summary>
-        public ReadoutFormatType ReadoutFormat { get; set; }
-
-        /// <summary>
-        /// Gets or sets the tap enable.
-        /// </summary>
-        public bool TapEnable { get; set; }
     }
 }

@@ -10,6 +10,16 @@ namespace Selbera.Comm.Devices.DPC2
     public class DITProcessTestSettings
     {
         /// <summary>
+        /// Gets or sets the readout format.
+        /// </summary>
+        public ReadoutFormatType ReadoutFormat { get; set; }
+
+        /// <summary>
+        /// Gets or sets the tap enable.
+        /// </summary>
+        public bool TapEnable { get; set; }
+
+        /// <summary>
         /// Gets or sets the dwell time seconds.
         /// </summary>
         public int DwellTimeSeconds { get; set; }
@@ -38,5 +48,10 @@ namespace Selbera.Comm.Devices.DPC2
         /// Gets or sets the test point list.
         /// </summary>
         public List<DITPoint> TestPointList { get; set; }
+
+        /// <summary>
+        /// Gets or sets the tap enable.
+        /// </summary>
+        public bool TapEnable { get; set; }
     }
 }

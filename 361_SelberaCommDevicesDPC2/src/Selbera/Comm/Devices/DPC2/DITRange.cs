@@ -43,5 +43,15 @@ namespace Selbera.Comm.Devices.DPC2
         /// Gets or sets the accuracy.
         /// </summary>
         public string Accuracy { get; set; }
+
+        /// <summary>
+        /// Gets or sets the decimals.
+        /// </summary>
+        public int Decimals { get; set; }
+
+        /// <summary>
+        /// Gets or sets the setting.
+        /// </summary>
+        public DITRangeSetting Setting { get; set; }
     }
 }

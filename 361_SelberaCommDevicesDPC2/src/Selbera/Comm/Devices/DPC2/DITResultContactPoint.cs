@@ -73,5 +73,10 @@ namespace Selbera.Comm.Devices.DPC2
         /// Gets or sets the contact status.
         /// </summary>
         public int ContactStatus { get; set; }
+
+        /// <summary>
+        /// Gets or sets the process direction.
+        /// </summary>
+        public ProcessDirection ProcessDirection { get; set; }
     }
 }

@@ -63,5 +63,10 @@ namespace Selbera.Comm.Devices.DPC2
         /// Gets or sets the output standards.
         /// </summary>
         public DITStandardInfo[] OutputStandards { get; set; }
+
+        /// <summary>
+        /// Gets or sets the is passed.
+        /// </summary>
+        public bool IsPassed { get; set; }
     }
 }

@@ -18,5 +18,15 @@ namespace Selbera.Comm.Devices.DPC2
         /// Gets or sets the process setting.
         /// </summary>
         public DITProcessTestSettings ProcessSetting { get; set; }
+
+        /// <summary>
+        /// Gets or sets the contact enable.
+        /// </summary>
+        public bool ContactEnable { get; set; }
+
+        /// <summary>
+        /// Gets or sets the contact setting list.
+        /// </summary>
+        public List<DITContactTestSettings> ContactSettingList { get; set; }
     }
 }

@@ -9,5 +9,14 @@ namespace Selbera.Comm.Devices.DPC2
     /// </summary>
     public class DITTransmitterProcessTestSettings : DITProcessTestSettings
     {
+        /// <summary>
+        /// Gets or sets the running supply value.
+        /// </summary>
+        public double RunningSupplyValue { get; set; }
+
+        /// <summary>
+        /// Gets or sets the wire type.
+        /// </summary>
+        public TransmitterWireType WireType { get; set; }
     }
 }

@@ -14,6 +14,15 @@ namespace Selbera.Comm.Devices.DPC2
         /// </summary>
         public string Alias { get; set; }
 
+        /// <summary>
+        /// Gets or sets the id; another name of <see cref="ID"/>.
+        /// </summary>
+        public int Id
+        {
+            get { return ID; }
+            set { ID = value; }
+        }
+
         public DIUnit()
         {
         }

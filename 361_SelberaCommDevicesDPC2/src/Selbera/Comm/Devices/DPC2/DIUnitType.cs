@@ -30,6 +30,18 @@ namespace Selbera.Comm.Devices.DPC2
         /// </summary>
         PressureType,
         /// <summary>
+        /// Pressure unit.
+        /// </summary>
+        PressureUnit,
+        /// <summary>
+        /// Electrical unit.
+        /// </summary>
+        ElectricalUnit,
+        /// <summary>
+        /// Span.
+        /// </summary>
+        Span,
+        /// <summary>
         /// Voltage.
         /// </summary>
         Voltage,

@@ -16,6 +16,10 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Type b.
         /// </summary>
-        TypeB
+        TypeB,
+        /// <summary>
+        /// Span.
+        /// </summary>
+        Span
     }
 }

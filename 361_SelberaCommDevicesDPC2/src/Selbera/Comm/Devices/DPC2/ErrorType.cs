@@ -24,6 +24,22 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Reading.
         /// </summary>
-        Reading
+        Reading,
+        /// <summary>
+        /// Ae.
+        /// </summary>
+        AE,
+        /// <summary>
+        /// Rd.
+        /// </summary>
+        RD,
+        /// <summary>
+        /// Sp.
+        /// </summary>
+        SP,
+        /// <summary>
+        /// Segment error.
+        /// </summary>
+        SegmentError
     }
 }

@@ -44,6 +44,18 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Set.
         /// </summary>
-        Set
+        Set,
+        /// <summary>
+        /// Ao.
+        /// </summary>
+        Ao,
+        /// <summary>
+        /// Ma.
+        /// </summary>
+        Ma,
+        /// <summary>
+        /// Pv.
+        /// </summary>
+        Pv
     }
 }

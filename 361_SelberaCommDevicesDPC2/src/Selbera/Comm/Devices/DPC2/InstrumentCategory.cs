@@ -248,6 +248,146 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Vortex flowmeter.
         /// </summary>
-        VortexFlowmeter
+        VortexFlowmeter,
+        /// <summary>
+        /// Ac.
+        /// </summary>
+        AC,
+        /// <summary>
+        /// Contact.
+        /// </summary>
+        Contact,
+        /// <summary>
+        /// Contact gauge.
+        /// </summary>
+        ContactGauge,
+        /// <summary>
+        /// D.
+        /// </summary>
+        D,
+        /// <summary>
+        /// Dq.
+        /// </summary>
+        DQ,
+        /// <summary>
+        /// Dial.
+        /// </summary>
+        Dial,
+        /// <summary>
+        /// Digital.
+        /// </summary>
+        Digital,
+        /// <summary>
+        /// Ee.
+        /// </summary>
+        EE,
+        /// <summary>
+        /// Electric contact pressure gauge.
+        /// </summary>
+        ELECTRIC_CONTACT_PRESSURE_GAUGE,
+        /// <summary>
+        /// Elec contact pressure gauge.
+        /// </summary>
+        ElecContactPressureGauge,
+        /// <summary>
+        /// Electric contact gauge.
+        /// </summary>
+        ElectricContactGauge,
+        /// <summary>
+        /// Ground pressure sensor.
+        /// </summary>
+        GroundPressureSensor,
+        /// <summary>
+        /// Ii converter.
+        /// </summary>
+        IIConverter,
+        /// <summary>
+        /// Ip converts.
+        /// </summary>
+        IPConverts,
+        /// <summary>
+        /// I p converter.
+        /// </summary>
+        I_P_CONVERTER,
+        /// <summary>
+        /// Opening indicator.
+        /// </summary>
+        OpeningIndicator,
+        /// <summary>
+        /// Pressure dial gauge.
+        /// </summary>
+        PRESSURE_DIAL_GAUGE,
+        /// <summary>
+        /// Pressure digital gauge.
+        /// </summary>
+        PRESSURE_DIGITAL_GAUGE,
+        /// <summary>
+        /// Pressure switch.
+        /// </summary>
+        PRESSURE_SWITCH,
+        /// <summary>
+        /// Pressure transmitter.
+        /// </summary>
+        PRESSURE_TRANSMITTER,
+        /// <summary>
+        /// Pressure gauge.
+        /// </summary>
+        PressureGauge,
+        /// <summary>
+        /// Pressure transducer.
+        /// </summary>
+        PressureTransducer,
+        /// <summary>
+        /// Pressure transtimiter.
+        /// </summary>
+        PressureTranstimiter,
+        /// <summary>
+        /// Q.
+        /// </summary>
+        Q,
+        /// <summary>
+        /// Qz.
+        /// </summary>
+        QZ,
+        /// <summary>
+        /// Transducer.
+        /// </summary>
+        TRANSDUCER,
+        /// <summary>
+        /// Type dpg apg.
+        /// </summary>
+        TYPE_DPG_APG,
+        /// <summary>
+        /// Type pressure switch.
+        /// </summary>
+        TYPE_PRESSURE_SWITCH,
+        /// <summary>
+        /// Type pressure transducer.
+        /// </summary>
+        TYPE_PRESSURE_TRANSDUCER,
+        /// <summary>
+        /// Type pressure transmitter.
+        /// </summary>
+        TYPE_PRESSURE_TRANSMITTER,
+        /// <summary>
+        /// Transducer.
+        /// </summary>
+        Transducer,
+        /// <summary>
+        /// Valve gauge.
+        /// </summary>
+        ValveGauge,
+        /// <summary>
+        /// Valve opening meter.
+        /// </summary>
+        ValveOpeningMeter,
+        /// <summary>
+        /// Voltage converter.
+        /// </summary>
+        VoltageConverter,
+        /// <summary>
+        /// Z.
+        /// </summary>
+        Z
     }
 }

@@ -64,6 +64,38 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Reverse.
         /// </summary>
-        Reverse
+        Reverse,
+        /// <summary>
+        /// Backwards.
+        /// </summary>
+        Backwards,
+        /// <summary>
+        /// Downgoing.
+        /// </summary>
+        Downgoing,
+        /// <summary>
+        /// Forward.
+        /// </summary>
+        Forward,
+        /// <summary>
+        /// Upgoing.
+        /// </summary>
+        Upgoing,
+        /// <summary>
+        /// Actual.
+        /// </summary>
+        Actual,
+        /// <summary>
+        /// Auto divider.
+        /// </summary>
+        AutoDivider,
+        /// <summary>
+        /// Point pressure.
+        /// </summary>
+        PointPressure,
+        /// <summary>
+        /// Pressure.
+        /// </summary>
+        Pressure
     }
 }

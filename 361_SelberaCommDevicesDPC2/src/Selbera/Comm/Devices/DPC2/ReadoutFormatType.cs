@@ -20,6 +20,22 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Period.
         /// </summary>
-        Period
+        Period,
+        /// <summary>
+        /// Actual.
+        /// </summary>
+        Actual,
+        /// <summary>
+        /// Auto divider.
+        /// </summary>
+        AutoDivider,
+        /// <summary>
+        /// Point pressure.
+        /// </summary>
+        PointPressure,
+        /// <summary>
+        /// Pressure.
+        /// </summary>
+        Pressure
     }
 }

@@ -28,6 +28,14 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Verify.
         /// </summary>
-        Verify
+        Verify,
+        /// <summary>
+        /// Found.
+        /// </summary>
+        Found,
+        /// <summary>
+        /// Left.
+        /// </summary>
+        Left
     }
 }

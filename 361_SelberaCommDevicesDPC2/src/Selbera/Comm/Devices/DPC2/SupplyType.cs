@@ -60,6 +60,34 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Id.
         /// </summary>
-        ID
+        ID,
+        /// <summary>
+        /// Current.
+        /// </summary>
+        Current,
+        /// <summary>
+        /// Off.
+        /// </summary>
+        OFF,
+        /// <summary>
+        /// Type milliamperes.
+        /// </summary>
+        TYPE_MILLIAMPERES,
+        /// <summary>
+        /// Type none.
+        /// </summary>
+        TYPE_NONE,
+        /// <summary>
+        /// Type voltage.
+        /// </summary>
+        TYPE_VOLTAGE,
+        /// <summary>
+        /// Volt.
+        /// </summary>
+        Volt,
+        /// <summary>
+        /// Voltage.
+        /// </summary>
+        Voltage
     }
 }

@@ -24,6 +24,14 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Flow.
         /// </summary>
-        Flow
+        Flow,
+        /// <summary>
+        /// Closed.
+        /// </summary>
+        Closed,
+        /// <summary>
+        /// Normally open.
+        /// </summary>
+        NormallyOpen
     }
 }

@@ -40,6 +40,18 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Normally close.
         /// </summary>
-        NormallyClose
+        NormallyClose,
+        /// <summary>
+        /// Decrease.
+        /// </summary>
+        Decrease,
+        /// <summary>
+        /// Increase.
+        /// </summary>
+        Increase,
+        /// <summary>
+        /// Rising.
+        /// </summary>
+        Rising
     }
 }

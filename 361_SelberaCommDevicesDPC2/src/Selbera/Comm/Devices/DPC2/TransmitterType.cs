@@ -52,6 +52,34 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Combined.
         /// </summary>
-        Combined
+        Combined,
+        /// <summary>
+        /// Gauge.
+        /// </summary>
+        Gauge,
+        /// <summary>
+        /// Ii converter.
+        /// </summary>
+        IIConverter,
+        /// <summary>
+        /// Iii converter.
+        /// </summary>
+        IIIConverter,
+        /// <summary>
+        /// Iv converter.
+        /// </summary>
+        IVConverter,
+        /// <summary>
+        /// Profibus.
+        /// </summary>
+        Profibus,
+        /// <summary>
+        /// Transducer.
+        /// </summary>
+        Transducer,
+        /// <summary>
+        /// Transmitter.
+        /// </summary>
+        Transmitter
     }
 }

@@ -36,6 +36,14 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Custom.
         /// </summary>
-        Custom
+        Custom,
+        /// <summary>
+        /// Cubic.
+        /// </summary>
+        Cubic,
+        /// <summary>
+        /// Quadratic.
+        /// </summary>
+        Quadratic
     }
 }

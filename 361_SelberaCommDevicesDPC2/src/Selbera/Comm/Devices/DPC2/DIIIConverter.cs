@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// A current to current converter.
+    /// </summary>
+    public class DIIIConverter : DILoopInstrument
+    {
+    }
+}

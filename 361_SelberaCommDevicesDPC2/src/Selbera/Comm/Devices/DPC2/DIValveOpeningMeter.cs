@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// A valve opening meter.
+    /// </summary>
+    public class DIValveOpeningMeter : DIInstrument
+    {
+    }
+}

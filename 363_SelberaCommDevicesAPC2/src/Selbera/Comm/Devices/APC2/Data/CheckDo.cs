@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+using Selbera.Domain.Mechanics;
+
+namespace Selbera.Comm.Devices.APC2.Data
+{
+    /// <summary>
+    /// What a self check does.
+    /// </summary>
+    public enum CheckDo
+    {
+
+    }
+}

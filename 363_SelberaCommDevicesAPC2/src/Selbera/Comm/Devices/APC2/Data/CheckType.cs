@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+using Selbera.Domain.Mechanics;
+
+namespace Selbera.Comm.Devices.APC2.Data
+{
+    /// <summary>
+    /// A self check of the APC2.
+    /// </summary>
+    public enum CheckType
+    {
+
+    }
+}
