@@ -48,12 +48,12 @@ using ATCU.Documenting.Serialization.DITasks;
 using Selbera.Comm.Devices.ATCU.Data;
 using Selbera.Comm.Devices.ATCU;
 using ATCU.Documenting.Serialization.DIInstruments;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DITxFunctions;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIErrors;
-using Selbera.Comm.Devices.ATCU.Task.Serialization;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DITasks;
-using Selbera.Comm.Devices.ATCU.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DITxFunctions;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DITasks;
+using Selbera.Comm.Devices.ATC.Task.Types;
 using Cal2;
 using Cal2.Device.T01.ATCUInterfaceImplement;
 using Cal2.Device.Base.BaseInterfaceImplement;
@@ -1483,7 +1483,7 @@ namespace Cal2.Device.T01_U
 
             result.ErrorTolerances = new DITErrorTolerances();
             result.Category = TASK_TYPE_DICTIONARY[uut.UUTTypeID.Value];
-            result.ErrorMode = Selbera.Comm.Devices.ATCU.Task.Types.ErrorMode.PositiveNegative;
+            result.ErrorMode = Selbera.Comm.Devices.ATC.Task.Types.ErrorMode.PositiveNegative;
             result.Removable = true;
             result.SegmentMethod = ErrorSegmentMethod.OnePoint;
             result.SegmentPoints = new double[] { (double)uut.OutputSignalLRV, (double)uut.OutputSignalURV };
@@ -1507,7 +1507,7 @@ namespace Cal2.Device.T01_U
 
             result.ErrorTolerances = new DITErrorTolerances();
             result.Category = TASK_TYPE_DICTIONARY[uut.UUTTypeID.Value];
-            result.ErrorMode = Selbera.Comm.Devices.ATCU.Task.Types.ErrorMode.PositiveNegative;
+            result.ErrorMode = Selbera.Comm.Devices.ATC.Task.Types.ErrorMode.PositiveNegative;
             result.Removable = true;
             result.SegmentMethod = ErrorSegmentMethod.OnePoint;
             result.SegmentPoints = new double[] { (double)uut.InputSignalLRV, (double)uut.InputSignalURV };
@@ -1626,7 +1626,7 @@ namespace Cal2.Device.T01_U
                 {
                     List<InstrumentCategory> categoryFilters = new List<InstrumentCategory> { category };
                     // Categories are sent to the device as their int enum values.
-                    Selbera.Comm.Devices.ATCU.Task.Serialization.SearchCandition.DIInstrumentSearchCandition candition = new Selbera.Comm.Devices.ATCU.Task.Serialization.SearchCandition.DIInstrumentSearchCandition { Categorys = categoryFilters.Cast<int>().ToList() };
+                    Selbera.Comm.Devices.ATC.Task.Serialization.SearchCandition.DIInstrumentSearchCandition candition = new Selbera.Comm.Devices.ATC.Task.Serialization.SearchCandition.DIInstrumentSearchCandition { Categorys = categoryFilters.Cast<int>().ToList() };
                     iResponse<int> rsp = _DeviceCommInstance.GetInstrumentCount(candition);
                     if (rsp.IsCorrect)
                     {

@@ -20,14 +20,14 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Core;
 
 using Selbera.Comm.Devices.PCB.Data;
-using Selbera.Comm.Devices.PCB.Task;
-using Selbera.Comm.Devices.PCB.Task.Types;
-using Selbera.Comm.Devices.PCB.Task.Serialization;
-using Selbera.Comm.Devices.PCB.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.PCB.Task.Serialization.DIErrors;
-using Selbera.Comm.Devices.PCB.Task.Serialization.DITxFunctions;
-using Selbera.Comm.Devices.PCB.Task.Serialization.DITasks;
-using Selbera.Comm.Devices.PCB.Task.Serialization.SearchCandition;
+using Selbera.Comm.Devices.ATC.Task;
+using Selbera.Comm.Devices.ATC.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DITxFunctions;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DITasks;
+using Selbera.Comm.Devices.ATC.Task.Serialization.SearchCandition;
 
 using Cal2.Device.Base;
 using Cal2.Device.Base.DeviceInfo;
@@ -1491,20 +1491,20 @@ namespace Cal2.Device.PCB
         }
 
 
-        public static Selbera.Comm.Devices.PCB.Task.Types.Wire WireConvertBack(RTDWireType wire)
+        public static Selbera.Comm.Devices.ATC.Task.Types.Wire WireConvertBack(RTDWireType wire)
         {
-            Selbera.Comm.Devices.PCB.Task.Types.Wire wireType;
-            if (wire == RTDWireType.Wire4) wireType = Selbera.Comm.Devices.PCB.Task.Types.Wire.Four;
-            else if (wire == RTDWireType.Wire3) wireType = Selbera.Comm.Devices.PCB.Task.Types.Wire.Three;
-            else wireType = Selbera.Comm.Devices.PCB.Task.Types.Wire.Two;
+            Selbera.Comm.Devices.ATC.Task.Types.Wire wireType;
+            if (wire == RTDWireType.Wire4) wireType = Selbera.Comm.Devices.ATC.Task.Types.Wire.Four;
+            else if (wire == RTDWireType.Wire3) wireType = Selbera.Comm.Devices.ATC.Task.Types.Wire.Three;
+            else wireType = Selbera.Comm.Devices.ATC.Task.Types.Wire.Two;
             return wireType;
         }
 
-        public static RTDWireType WireConvert(Selbera.Comm.Devices.PCB.Task.Types.Wire wire)
+        public static RTDWireType WireConvert(Selbera.Comm.Devices.ATC.Task.Types.Wire wire)
         {
             RTDWireType wireType;
-            if (wire == Selbera.Comm.Devices.PCB.Task.Types.Wire.Four) wireType = RTDWireType.Wire4;
-            else if (wire == Selbera.Comm.Devices.PCB.Task.Types.Wire.Three) wireType = RTDWireType.Wire3;
+            if (wire == Selbera.Comm.Devices.ATC.Task.Types.Wire.Four) wireType = RTDWireType.Wire4;
+            else if (wire == Selbera.Comm.Devices.ATC.Task.Types.Wire.Three) wireType = RTDWireType.Wire3;
             else wireType = RTDWireType.Wire2;
             return wireType;
         }
@@ -1605,12 +1605,12 @@ namespace Cal2.Device.PCB
             dITErrorDataInfo.ErrorTolerances = new DITErrorTolerances();
 
             dITErrorDataInfo.Category = TASK_TYPE_DICTIONARY[uut.UUTTypeID.Value];
-            dITErrorDataInfo.ErrorMode = Selbera.Comm.Devices.PCB.Task.Types.ErrorMode.Preset;//可修改
+            dITErrorDataInfo.ErrorMode = Selbera.Comm.Devices.ATC.Task.Types.ErrorMode.Preset;//可修改
             dITErrorDataInfo.Removable = true;
-            dITErrorDataInfo.SegmentMethod = Selbera.Comm.Devices.PCB.Task.Types.ErrorSegmentMethod.Single;
+            dITErrorDataInfo.SegmentMethod = Selbera.Comm.Devices.ATC.Task.Types.ErrorSegmentMethod.Single;
             dITErrorDataInfo.SegmentPoints = new double[] { (double)uut.OutputSignalLRV.Value, (double)uut.OutputSignalURV.Value };
             dITErrorDataInfo.SegmentErrorStrs = new string[1];
-            dITErrorDataInfo.ResultErrorType = Selbera.Comm.Devices.PCB.Task.Types.ErrorType.Absolute;
+            dITErrorDataInfo.ResultErrorType = Selbera.Comm.Devices.ATC.Task.Types.ErrorType.Absolute;
 
             string errorStr = "± " + uut.ToleranceFullSpan2.ToString() + " " + uut.OutputSignalUnit;
 
@@ -1631,9 +1631,9 @@ namespace Cal2.Device.PCB
             dITErrorDataInfo.ErrorTolerances = new DITErrorTolerances();
 
             dITErrorDataInfo.Category = TASK_TYPE_DICTIONARY[uut.UUTTypeID.Value];
-            dITErrorDataInfo.ErrorMode = Selbera.Comm.Devices.PCB.Task.Types.ErrorMode.Preset; //可修改
+            dITErrorDataInfo.ErrorMode = Selbera.Comm.Devices.ATC.Task.Types.ErrorMode.Preset; //可修改
             dITErrorDataInfo.Removable = true;
-            dITErrorDataInfo.SegmentMethod = Selbera.Comm.Devices.PCB.Task.Types.ErrorSegmentMethod.Single;
+            dITErrorDataInfo.SegmentMethod = Selbera.Comm.Devices.ATC.Task.Types.ErrorSegmentMethod.Single;
             dITErrorDataInfo.SegmentPoints = new double[] { (double)uut.InputSignalLRV.Value, (double)uut.InputSignalURV.Value };
             dITErrorDataInfo.SegmentErrorStrs = new string[1];
             if (uut.SelectedTemperatureAccuracyType == TemperatureAccuracyType.Custom)
@@ -1642,7 +1642,7 @@ namespace Cal2.Device.PCB
                     return null;
                 // A custom tolerance with 2 or 3 segments is sent as linear segments; 1 segment
                 // stays single.
-                dITErrorDataInfo.SegmentMethod = uut.CustomTemperatureTolerance.Tolerances.Count > 1 ? Selbera.Comm.Devices.PCB.Task.Types.ErrorSegmentMethod.Linear : Selbera.Comm.Devices.PCB.Task.Types.ErrorSegmentMethod.Single;
+                dITErrorDataInfo.SegmentMethod = uut.CustomTemperatureTolerance.Tolerances.Count > 1 ? Selbera.Comm.Devices.ATC.Task.Types.ErrorSegmentMethod.Linear : Selbera.Comm.Devices.ATC.Task.Types.ErrorSegmentMethod.Single;
                 dITErrorDataInfo.SegmentPoints = new double[uut.CustomTemperatureTolerance.Tolerances.Count + 1];
                 dITErrorDataInfo.SegmentErrorStrs = new string[uut.CustomTemperatureTolerance.Tolerances.Count];
                 dITErrorDataInfo.SegmentPoints[0] = (double)uut.InputSignalLRV.Value;
@@ -1666,14 +1666,14 @@ namespace Cal2.Device.PCB
 
             if (uut.SelectedTemperatureAccuracyType == TemperatureAccuracyType.FixedValue)
             {
-                dITErrorDataInfo.ResultErrorType = Selbera.Comm.Devices.PCB.Task.Types.ErrorType.Absolute;
+                dITErrorDataInfo.ResultErrorType = Selbera.Comm.Devices.ATC.Task.Types.ErrorType.Absolute;
                 string typeStr = "± " + uut.ToleranceFullSpan.ToString() + " " + uut.TemperatureUnitObject.ToString();
                 dITErrorDataInfo.SegmentErrorStrs = new string[1] { typeStr };
                 dITErrorDataInfo.ErrorTolerances = GetDITErrorTolerances((double)(uut.ToleranceFullSpan ?? double.NaN));
             }
             else if (uut.SelectedTemperatureAccuracyType == TemperatureAccuracyType.FullSpan)
             {
-                dITErrorDataInfo.ResultErrorType = Selbera.Comm.Devices.PCB.Task.Types.ErrorType.Relative;
+                dITErrorDataInfo.ResultErrorType = Selbera.Comm.Devices.ATC.Task.Types.ErrorType.Relative;
                 string typeStr = "± " + uut.ToleranceFullSpan.ToString() + "%*FS " + uut.TemperatureUnitObject.ToString();
                 dITErrorDataInfo.SegmentErrorStrs = new string[1] { typeStr };
                 dITErrorDataInfo.ErrorTolerances = GetDITErrorTolerances((double)(uut.ToleranceFullSpan ?? double.NaN));
@@ -2625,7 +2625,7 @@ namespace Cal2.Device.PCB
         /// Maps application UUT type IDs to device instrument categories; both thermocouple types
         /// share TC_Precious.
         /// </summary>
-        public static readonly Dictionary<int, Selbera.Comm.Devices.PCB.Task.Types.InstrumentCategory> TASK_TYPE_DICTIONARY = new Dictionary<int, Selbera.Comm.Devices.PCB.Task.Types.InstrumentCategory>
+        public static readonly Dictionary<int, Selbera.Comm.Devices.ATC.Task.Types.InstrumentCategory> TASK_TYPE_DICTIONARY = new Dictionary<int, Selbera.Comm.Devices.ATC.Task.Types.InstrumentCategory>
         {
             {200200, InstrumentCategory.RTD},
             {200100, InstrumentCategory.TC_Precious},
@@ -2639,7 +2639,7 @@ namespace Cal2.Device.PCB
             {210040, InstrumentCategory.ElectronicThermometer},
             {220000, InstrumentCategory.TemperatureController},
         };
-        public static readonly Dictionary<int, Selbera.Comm.Devices.PCB.Task.Types.RTDSensorType> RTD_TYPE_DICTIONARY = new Dictionary<int, Selbera.Comm.Devices.PCB.Task.Types.RTDSensorType>
+        public static readonly Dictionary<int, Selbera.Comm.Devices.ATC.Task.Types.RTDSensorType> RTD_TYPE_DICTIONARY = new Dictionary<int, Selbera.Comm.Devices.ATC.Task.Types.RTDSensorType>
         {
             {20020000, RTDSensorType.CuW100},
             {20021010, RTDSensorType.CuW100},
@@ -2665,7 +2665,7 @@ namespace Cal2.Device.PCB
             {20023040, RTDSensorType.PtW100_385},
             {20029999, RTDSensorType.other},
         };
-        public static readonly Dictionary<int, Selbera.Comm.Devices.PCB.Task.Types.TCType> TC_TYPE_DICTIONARY = new Dictionary<int, Selbera.Comm.Devices.PCB.Task.Types.TCType>
+        public static readonly Dictionary<int, Selbera.Comm.Devices.ATC.Task.Types.TCType> TC_TYPE_DICTIONARY = new Dictionary<int, Selbera.Comm.Devices.ATC.Task.Types.TCType>
         {
             {20011001, TCType.B},
             {20000003, TCType.E},
@@ -2701,12 +2701,12 @@ namespace Cal2.Device.PCB
             {TCType.WRe3, 20010005},
             {TCType.CKS, 20011007}
         };
-        public static readonly Dictionary<int, Selbera.Comm.Devices.PCB.Task.Types.ThermistorType> THERMISTOR_TYPE_DICTIONARY = new Dictionary<int, Selbera.Comm.Devices.PCB.Task.Types.ThermistorType>
+        public static readonly Dictionary<int, Selbera.Comm.Devices.ATC.Task.Types.ThermistorType> THERMISTOR_TYPE_DICTIONARY = new Dictionary<int, Selbera.Comm.Devices.ATC.Task.Types.ThermistorType>
         {
             {20040010, ThermistorType.Hyperbolic},
             {20040020, ThermistorType.Single}
         };
-        public static readonly Dictionary<int, Selbera.Comm.Devices.PCB.Task.Types.SwitchCategory> SWITCH_CATEGORY_DICTIONARY = new Dictionary<int, Selbera.Comm.Devices.PCB.Task.Types.SwitchCategory>
+        public static readonly Dictionary<int, Selbera.Comm.Devices.ATC.Task.Types.SwitchCategory> SWITCH_CATEGORY_DICTIONARY = new Dictionary<int, Selbera.Comm.Devices.ATC.Task.Types.SwitchCategory>
         {
             {22000010, SwitchCategory.BattenType},
             {22000020, SwitchCategory.MutipleHoleGripingType},

@@ -5,9 +5,9 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.TestData;
 using Selbera.Comm.Devices.ATCU.Data;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.ATCU.Task.Types;
-using Selbera.Comm.Devices.ATCU.Documenting.Serialization.DIResults;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Types;
+using Selbera.Comm.Devices.ATC.Documenting.Serialization.DIResults;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {

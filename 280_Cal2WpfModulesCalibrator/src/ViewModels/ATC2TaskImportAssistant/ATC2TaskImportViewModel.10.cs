@@ -21,13 +21,13 @@ using Cal2.Wpf.LabDevices.Common.SystemDevice.Base;
 
 using Selbera.Comm.Devices.ATCU;
 using Selbera.Comm.Devices.ATCU.Data;
-using Selbera.Comm.Devices.ATCU.Task;
-using Selbera.Comm.Devices.ATCU.Task.Serialization;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.RTDInstruments;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.ThermistorInstruments;
-using Selbera.Comm.Devices.ATCU.Documenting.Serialization;
-using Selbera.Comm.Devices.ATCU.Documenting.Serialization.DIResults;
+using Selbera.Comm.Devices.ATC.Task;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization.RTDInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization.ThermistorInstruments;
+using Selbera.Comm.Devices.ATC.Documenting.Serialization;
+using Selbera.Comm.Devices.ATC.Documenting.Serialization.DIResults;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {

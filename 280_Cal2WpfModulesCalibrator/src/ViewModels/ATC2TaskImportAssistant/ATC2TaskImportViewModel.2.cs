@@ -38,8 +38,8 @@ using Cal2.Wpf.Business.TemperatureCalibrationAssistant.UI.ViewModels;
 #endif
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.ATCU.Data;
-using Selbera.Comm.Devices.ATCU.Task;
-using Selbera.Comm.Devices.ATCU.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
 #if DEBUG
 using Selbera.Comm.Devices.ATC2;
 #endif

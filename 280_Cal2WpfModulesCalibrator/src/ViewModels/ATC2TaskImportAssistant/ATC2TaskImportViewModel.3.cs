@@ -14,10 +14,10 @@ using M = Cal2.Metro.Resources.Strings;
 using Cal2.Metro.Windows;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Selbera.Comm.Devices.ATCU.Task.Serialization;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DITasks;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.ATCU.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DITasks;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Types;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {

@@ -20,10 +20,10 @@ using Cal2.Wpf.ModuleBase.Behaviors;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.Modules.UUT.SerializationDefinition;
 using Selbera.Comm.Devices.APC;
-using Selbera.Comm.Devices.ATCU.Documenting.Serialization.Extensions;
-using Selbera.Comm.Devices.ATCU.Documenting.Serialization.Options;
-using Selbera.Comm.Devices.ATCU.Documenting.Serialization.DIInstruments;
-using DIInstrument = Selbera.Comm.Devices.ATCU.Task.Serialization.DIInstruments.DIInstrument;
+using Selbera.Comm.Devices.ATC.Documenting.Serialization.Extensions;
+using Selbera.Comm.Devices.ATC.Documenting.Serialization.Options;
+using Selbera.Comm.Devices.ATC.Documenting.Serialization.DIInstruments;
+using DIInstrument = Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrument;
 using Cal2.Wpf.Modules.Calibrator.Properties;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.CalibratorBase.Scanning;
@@ -64,10 +64,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
             }
 
             // A switch instrument has a single set point, so exactly one point is added here.
-            if (dIInstrument is Selbera.Comm.Devices.ATCU.Documenting.Serialization.DIInstruments.DIInstrumentSwitch)
+            if (dIInstrument is Selbera.Comm.Devices.ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch)
             {
 
-                Selbera.Comm.Devices.ATCU.Documenting.Serialization.DIInstruments.DIInstrumentSwitch switchInstance = dIInstrument as Selbera.Comm.Devices.ATCU.Documenting.Serialization.DIInstruments.DIInstrumentSwitch;
+                Selbera.Comm.Devices.ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch switchInstance = dIInstrument as Selbera.Comm.Devices.ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch;
 
                 TemperatureSwitchCalPointInfo point = new TemperatureSwitchCalPointInfo(switchInstance.SetPoint, uut_unit_text);
                

@@ -20,10 +20,10 @@ using System.Linq;
 using System.Windows;
 using Selbera.Comm.Common;
 using Selbera.Comm.Devices.APC;
-using Selbera.Comm.Devices.ATCU.Task.Types;
-using Selbera.Comm.Devices.ATCU.Task.Serialization;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DITasks;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIResults;
+using Selbera.Comm.Devices.ATC.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DITasks;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 using ATCU.Documenting.Serialization.DIInstruments;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant

@@ -29,10 +29,10 @@ using Cal2.Wpf.Modules.Calibrator.Views.LabDevices.ATC2TaskImportAssistant;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Common;
 using Selbera.Comm.Devices.ATCU;
-using Selbera.Comm.Devices.ATCU.Task;
-using Selbera.Comm.Devices.ATCU.Task.Types;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIResults;
+using Selbera.Comm.Devices.ATC.Task;
+using Selbera.Comm.Devices.ATC.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {

@@ -9,10 +9,10 @@ using Cal2.MetrologyBase.Temperatures;
 using ATCU.Documenting.Serialization.DIInstruments;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.ATCU.Data;
-using Selbera.Comm.Devices.ATCU.Task.Serialization;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using Selbera.Domain;
-using Selbera.Comm.Devices.ATCU.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Types;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
@@ -310,13 +310,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                 //不同仪器特殊导入情况
                 switch (dIInstrument.Category)
                 {
-                    case Selbera.Comm.Devices.ATCU.Task.Types.InstrumentCategory.TC://TC
+                    case Selbera.Comm.Devices.ATC.Task.Types.InstrumentCategory.TC://TC
                         // The indexer throws KeyNotFoundException for a thermocouple type missing
                         // from the table.
                         result.UUTSubTypeID = TC_TYPE_ACL_DICTIONARY[((DIInstrumentTC)dIInstrument).TCType];
                         result.TCDiameter = 0.3;
                         break;
-                    case Selbera.Comm.Devices.ATCU.Task.Types.InstrumentCategory.RTD://RTD
+                    case Selbera.Comm.Devices.ATC.Task.Types.InstrumentCategory.RTD://RTD
                         // FirstOrDefault on a reverse lookup returns a pair with Key 0 when the
                         // sensor type is not in the table, so UUTSubTypeID becomes 0 rather than
                         // null and HasValue below is still true.
@@ -365,7 +365,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                         if (result.ToleranceCustomData2 == null)
                             RTDInfo.SetDefaultDeltaTCRTolerance(result);
                         break;
-                    case Selbera.Comm.Devices.ATCU.Task.Types.InstrumentCategory.Thermistor://热敏电阻
+                    case Selbera.Comm.Devices.ATC.Task.Types.InstrumentCategory.Thermistor://热敏电阻
 
                         result.RTDWireType = WireConvert(((DIInstrumentThermistor)dIInstrument).WiredType);
                         result.ThermistorThermometerTechnicalIndicator.Rtn = ((DIInstrumentThermistor)dIInstrument).Param1;
@@ -377,12 +377,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                         result.UUTSubTypeID = THERMISTOR_TYPE_DICTIONARY.FirstOrDefault(x => x.Value == ((DIInstrumentThermistor)dIInstrument).ThermistorType).Key;
 
                         break;
-                    case Selbera.Comm.Devices.ATCU.Task.Types.InstrumentCategory.ElectronGauge://数字压力表
+                    case Selbera.Comm.Devices.ATC.Task.Types.InstrumentCategory.ElectronGauge://数字压力表
                         result.UUTResolution = ((DIInstrumentGauge)dIInstrument).ScaleInterval;
                         break;
-                    case Selbera.Comm.Devices.ATCU.Task.Types.InstrumentCategory.Pressure://压力计
+                    case Selbera.Comm.Devices.ATC.Task.Types.InstrumentCategory.Pressure://压力计
                         break;
-                    case Selbera.Comm.Devices.ATCU.Task.Types.InstrumentCategory.U://液压计
+                    case Selbera.Comm.Devices.ATC.Task.Types.InstrumentCategory.U://液压计
                         break;
                     case InstrumentCategory.GaugeS://表面压力计
                         result.UUTResolution = ((DIInstrumentSurface)dIInstrument).ScaleInterval;
@@ -411,7 +411,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                             
                         }
                         break;
-                    case Selbera.Comm.Devices.ATCU.Task.Types.InstrumentCategory.Footswitch://脚踏开关
+                    case Selbera.Comm.Devices.ATC.Task.Types.InstrumentCategory.Footswitch://脚踏开关
                         result.SelectedTemperatureAccuracyType2 = TemperatureAccuracyType.Deadband;
                         // Footswitches get a fixed deadband of 4 to 8 instead of values from the
                         // instrument.

@@ -14,7 +14,7 @@ using Selbera.Comm.Devices.ATCU;
 using Selbera.Comm.Devices.ATCU.Data;
 using Cal2.Device.Interfaces.Temperatures;
 using Selbera.Domain;
-using Task = Selbera.Comm.Devices.ATCU.Task;
+using Task = Selbera.Comm.Devices.ATC.Task;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {
 
@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
             }
         }
 
-        public static Selbera.Comm.Devices.ATCU.Task.Types.InstrumentCategory GetT01InstrumentCategory(UUTType uutType)
+        public static Selbera.Comm.Devices.ATC.Task.Types.InstrumentCategory GetT01InstrumentCategory(UUTType uutType)
         {
             // This is the reverse of GetACalUUTType. Both 200000 and 200100 collapse to
             // Thermocouple, so a round trip through these two methods loses the noble/base

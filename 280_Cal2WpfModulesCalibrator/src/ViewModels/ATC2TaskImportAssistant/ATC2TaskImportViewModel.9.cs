@@ -9,8 +9,8 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIErrors;
-using Selbera.Comm.Devices.ATCU.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors;
+using Selbera.Comm.Devices.ATC.Task.Types;
 using Cal2.DomainModel.Temperatures;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant

@@ -7,10 +7,10 @@ using System.Threading;
 using System.Windows.Data;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.ATCU.Task.Serialization;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.SearchCandition;
-using Selbera.Comm.Devices.ATCU.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization.SearchCandition;
+using Selbera.Comm.Devices.ATC.Task.Types;
 using Selbera.Comm.Devices.HPC.Task.Documenting;
 using Selbera.Comm.Devices.ODCU.Documenting;
 using Selbera.Domain;
@@ -722,11 +722,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                 }
                 else if (searchVM.QueryAsFoundData)
                 {
-                    condition.ResultType = Selbera.Comm.Devices.ATCU.Task.Types.TResultType.AsFound;//表示AsFound数据
+                    condition.ResultType = Selbera.Comm.Devices.ATC.Task.Types.TResultType.AsFound;//表示AsFound数据
                 }
                 else if (searchVM.QueryAsLeftData)
                 {
-                    condition.ResultType = Selbera.Comm.Devices.ATCU.Task.Types.TResultType.AsLeft;//表示AsLeft数据
+                    condition.ResultType = Selbera.Comm.Devices.ATC.Task.Types.TResultType.AsLeft;//表示AsLeft数据
                 }
             }
             if (searchVM.IsEnableUpdateTime)

@@ -1,8 +1,8 @@
 using Cal2.Wpf.ModuleBase;
 using System;
 using System.Linq.Expressions;
-using Selbera.Comm.Devices.PCB.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.PCB.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Types;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
 {

@@ -29,8 +29,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
     using Cal2.Wpf.Business.Base.DataClass;
     using Selbera.Comm.Devices.PCB;
     using Selbera.Comm.Devices.PCB.Data;
-    using Selbera.Comm.Devices.PCB.Task.Serialization;
-    using Selbera.Comm.Devices.PCB.Task.Serialization.DIResults;
+    using Selbera.Comm.Devices.ATC.Task.Serialization;
+    using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 using System.Threading;
 
 

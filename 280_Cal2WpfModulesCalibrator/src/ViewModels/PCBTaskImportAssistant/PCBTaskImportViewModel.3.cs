@@ -4,7 +4,7 @@ using Cal2.DomainModel.Calibration.Profiles.Power;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Selbera.Comm.Devices.PCB.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +41,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                 var uutGuidList = result.DIResult.Task.UutIDs.Split(',').ToList();
                 string uutFirstGuid = uutGuidList.Count > 0 ? PCBDataBase.GetACalGUID(uutGuidList[0]) : string.Empty;
                 string uutSecondGuid = uutGuidList.Count > 1 ? PCBDataBase.GetACalGUID(uutGuidList[1]) : string.Empty;
-                List<Selbera.Comm.Devices.PCB.Task.Serialization.DIPoint> points = new List<Selbera.Comm.Devices.PCB.Task.Serialization.DIPoint>();
+                List<Selbera.Comm.Devices.ATC.Task.Serialization.DIPoint> points = new List<Selbera.Comm.Devices.ATC.Task.Serialization.DIPoint>();
                 // Only one point list drives the indicator points. The first list wins when it has
                 // any entries, and the second list is used only when the first is null or empty.
                 if (processTestSetting.FirstTestPoints != null && processTestSetting.FirstTestPoints.Count > 0)
@@ -51,7 +51,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
 
                 if (points.Count > 0)
                 {
-                    tItem.PointDivisionMethod = processTestSetting.ProcessMode == Selbera.Comm.Devices.PCB.Task.Types.ProcessMode.SingleTrip ? DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay : DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                    tItem.PointDivisionMethod = processTestSetting.ProcessMode == Selbera.Comm.Devices.ATC.Task.Types.ProcessMode.SingleTrip ? DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay : DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                     TemperatureIndicatorCalibrationItem taskItem = new TemperatureIndicatorCalibrationItem()
                     {
                         Type = TemperatureCalibrationItemType.Indicator,
@@ -77,7 +77,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                         // covers both directions unless the mode is single trip, the same rule
                         // that picks OneWay above.
                         for (int i = 0; i < taskItem.Groups; i++)
-                            taskCalPointInfo.TestGroupProgress.Add(new TestGroupProgress((byte)(i + 1), processTestSetting.ProcessMode != Selbera.Comm.Devices.PCB.Task.Types.ProcessMode.SingleTrip));
+                            taskCalPointInfo.TestGroupProgress.Add(new TestGroupProgress((byte)(i + 1), processTestSetting.ProcessMode != Selbera.Comm.Devices.ATC.Task.Types.ProcessMode.SingleTrip));
                         taskItem.Points.Add(taskCalPointInfo);
 
                         // A unit is linked to this point only if its own point list has a valid

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
-using Selbera.Comm.Devices.PCB.Task.Serialization;
-using Selbera.Comm.Devices.PCB.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using Cal2.Wpf.Modules.Calibrator.Views.PCBTaskImportAssistant;
 using Selbera.Comm.Devices.PCB;
 using System.Collections.Generic;

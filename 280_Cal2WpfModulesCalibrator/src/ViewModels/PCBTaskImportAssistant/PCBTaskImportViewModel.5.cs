@@ -19,10 +19,10 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTConfiguration;
 
-using Selbera.Comm.Devices.PCB.Task.Serialization;
-using Selbera.Comm.Devices.PCB.Task.Serialization.DIResults;
-using Selbera.Comm.Devices.PCB.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.PCB.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Types;
 
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Windows.Interfaces;

@@ -17,9 +17,9 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Selbera.Comm.Devices;
-using DIInstruments = Selbera.Comm.Devices.PCB.Task.Serialization.DIInstruments;
-using DIResults = Selbera.Comm.Devices.PCB.Task.Serialization.DIResults;
-using DITests = Selbera.Comm.Devices.PCB.Task.Serialization.DITests;
+using DIInstruments = Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using DIResults = Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
+using DITests = Selbera.Comm.Devices.ATC.Task.Serialization.DITests;
 using X1os = Cal2.DomainModel.Calibration.SetPointData;
 using JJF1632_2017_TestItems = Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Util = Cal2.Util;
@@ -67,7 +67,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                         // High switching values come from the rising (Up) pass and low ones from
                         // the falling (Down) pass, matched by repeat index; e.g. the second repeat
                         // (index 1) fills HighSwitchingValue[1].
-                        DIResults.DIContactResultPoint resultPoint = groupPoints.ResultPoints.FirstOrDefault(t => t.RepeatIndex == groupIndex && t.ProcessDirection == Selbera.Comm.Devices.PCB.Task.Types.ProcessDirection.Up);
+                        DIResults.DIContactResultPoint resultPoint = groupPoints.ResultPoints.FirstOrDefault(t => t.RepeatIndex == groupIndex && t.ProcessDirection == Selbera.Comm.Devices.ATC.Task.Types.ProcessDirection.Up);
 
                         // A missing point leaves the existing value unchanged instead of clearing
                         // it.
@@ -77,14 +77,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                         }
 
                         //结点判定
-                        if ((result.DIResult.DUTInstrument as DIInstruments.DIInstrumentSwitch).SwitchType == Selbera.Comm.Devices.PCB.Task.Types.SwitchType.NormalOpen
-                            && resultPoint != null && resultPoint.SWState == Selbera.Comm.Devices.PCB.Task.Types.SwitchStatus.OPENED)
+                        if ((result.DIResult.DUTInstrument as DIInstruments.DIInstrumentSwitch).SwitchType == Selbera.Comm.Devices.ATC.Task.Types.SwitchType.NormalOpen
+                            && resultPoint != null && resultPoint.SWState == Selbera.Comm.Devices.ATC.Task.Types.SwitchStatus.OPENED)
                         {
                             (setPointData.CalibrationPoint as TemperatureSwitchCalPointInfo).ControlType = TemperatureSwitchControlType.Low;
                         }
 
-                        if ((result.DIResult.DUTInstrument as DIInstruments.DIInstrumentSwitch).SwitchType == Selbera.Comm.Devices.PCB.Task.Types.SwitchType.NormalClose
-                            && resultPoint != null && resultPoint.SWState == Selbera.Comm.Devices.PCB.Task.Types.SwitchStatus.CLOSED)
+                        if ((result.DIResult.DUTInstrument as DIInstruments.DIInstrumentSwitch).SwitchType == Selbera.Comm.Devices.ATC.Task.Types.SwitchType.NormalClose
+                            && resultPoint != null && resultPoint.SWState == Selbera.Comm.Devices.ATC.Task.Types.SwitchStatus.CLOSED)
                         {
                             (setPointData.CalibrationPoint as TemperatureSwitchCalPointInfo).ControlType = TemperatureSwitchControlType.Low;
                         }
@@ -98,7 +98,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                 {
                     for (int groupIndex = 0; groupIndex < setPointData.LowSwitchingValue.Count; groupIndex++)
                     {
-                        DIResults.DIContactResultPoint resultPoint = groupPoints.ResultPoints.FirstOrDefault(t => t.RepeatIndex == groupIndex && t.ProcessDirection == Selbera.Comm.Devices.PCB.Task.Types.ProcessDirection.Down);
+                        DIResults.DIContactResultPoint resultPoint = groupPoints.ResultPoints.FirstOrDefault(t => t.RepeatIndex == groupIndex && t.ProcessDirection == Selbera.Comm.Devices.ATC.Task.Types.ProcessDirection.Down);
 
                         if (resultPoint != null)
                         {
@@ -106,14 +106,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                         }
 
                         //结点判定
-                        if ((result.DIResult.DUTInstrument as DIInstruments.DIInstrumentSwitch).SwitchType == Selbera.Comm.Devices.PCB.Task.Types.SwitchType.NormalClose
-                            && resultPoint != null && resultPoint.SWState == Selbera.Comm.Devices.PCB.Task.Types.SwitchStatus.CLOSED)
+                        if ((result.DIResult.DUTInstrument as DIInstruments.DIInstrumentSwitch).SwitchType == Selbera.Comm.Devices.ATC.Task.Types.SwitchType.NormalClose
+                            && resultPoint != null && resultPoint.SWState == Selbera.Comm.Devices.ATC.Task.Types.SwitchStatus.CLOSED)
                         {
                             (setPointData.CalibrationPoint as TemperatureSwitchCalPointInfo).ControlType = TemperatureSwitchControlType.High;
                         }
 
-                        if ((result.DIResult.DUTInstrument as DIInstruments.DIInstrumentSwitch).SwitchType == Selbera.Comm.Devices.PCB.Task.Types.SwitchType.NormalOpen
-                            && resultPoint != null && resultPoint.SWState == Selbera.Comm.Devices.PCB.Task.Types.SwitchStatus.OPENED)
+                        if ((result.DIResult.DUTInstrument as DIInstruments.DIInstrumentSwitch).SwitchType == Selbera.Comm.Devices.ATC.Task.Types.SwitchType.NormalOpen
+                            && resultPoint != null && resultPoint.SWState == Selbera.Comm.Devices.ATC.Task.Types.SwitchStatus.OPENED)
                         {
                             (setPointData.CalibrationPoint as TemperatureSwitchCalPointInfo).ControlType = TemperatureSwitchControlType.High;
                         }

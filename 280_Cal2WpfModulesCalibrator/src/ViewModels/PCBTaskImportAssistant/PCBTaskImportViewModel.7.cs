@@ -26,9 +26,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
     using System.Linq;
     using Selbera.Comm.Devices;
     using Selbera.Comm.Devices.PCB.Data;
-    using Selbera.Comm.Devices.PCB.Task.Serialization;
-    using Selbera.Comm.Devices.PCB.Task.Serialization.DIInstruments;
-    using Selbera.Comm.Devices.PCB.Task.Types;
+    using Selbera.Comm.Devices.ATC.Task.Serialization;
+    using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+    using Selbera.Comm.Devices.ATC.Task.Types;
     using Selbera.Domain;
 
     public partial class PCBTaskImportViewModel : TaskImportBaseViewModel

@@ -12,9 +12,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.PCB.Task;
-using Selbera.Comm.Devices.PCB.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.PCB.Task.Types;
+using Selbera.Comm.Devices.ATC.Task;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Types;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
 {
@@ -103,7 +103,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
             if (type.UUTTypeID == 200088) //温度仪表-热电偶
             {
                 //-12 -1 -11 是特殊情况
-                var tc = dIInstrument as Selbera.Comm.Devices.PCB.Task.Serialization.DIInstruments.DIInstrumentTC;
+                var tc = dIInstrument as Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentTC;
                 // S, R and B map to 200000. Any other TC type, or an instrument that is not a
                 // DIInstrumentTC, maps to 200100.
                 List<TCType> workNobleMetalTcTypes = new List<TCType>() { TCType.S, TCType.R, TCType.B};
@@ -588,7 +588,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
         /// <summary>
         /// Anything other than Four or Three, including any value added later, maps to two-wire.
         /// </summary>
-        public static Cal2.DomainModel.Temperatures.RTDWireType WireConvert(Selbera.Comm.Devices.PCB.Task.Types.Wire wire)
+        public static Cal2.DomainModel.Temperatures.RTDWireType WireConvert(Selbera.Comm.Devices.ATC.Task.Types.Wire wire)
         {
             Cal2.DomainModel.Temperatures.RTDWireType re_wire;
             if (wire == Wire.Four)

@@ -3,9 +3,9 @@ using System.Linq.Expressions;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Devices.PCB.Data;
-using Selbera.Comm.Devices.PCB.Task;
-using Selbera.Comm.Devices.PCB.Task.Serialization.DIResults;
-using Selbera.Comm.Devices.PCB.Task.Types;
+using Selbera.Comm.Devices.ATC.Task;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
+using Selbera.Comm.Devices.ATC.Task.Types;
 
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant

@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Devices.ATC.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DITasks;
+
+namespace Selbera.Comm.Devices.ATC.Task.Serialization.DIResults
+{
+    /// <summary>
+    /// The measured points of one set point.
+    /// </summary>
+    public class DIProcessResultPointList
+    {
+        /// <summary>
+        /// Gets or sets the result points.
+        /// </summary>
+        public List<DIProcessResultPoint> ResultPoints { get; set; }
+
+        /// <summary>
+        /// Gets or sets the cal date.
+        /// </summary>
+        public string CalDate { get; set; }
+
+        /// <summary>
+        /// Gets or sets the due date.
+        /// </summary>
+        public string DueDate { get; set; }
+
+        /// <summary>
+        /// Gets or sets the name.
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// Gets or sets the sn.
+        /// </summary>
+        public string Sn { get; set; }
+    }
+}
