@@ -28,6 +28,10 @@ using Selbera.Comm.Devices.DMM;
 using Selbera.Comm.Devices.TAU;
 using Selbera.Domain;
 using Selbera.Drivers.DriverInstaller;
+using RTDCVDSensor = Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
+using SPRTSensor = Selbera.Comm.Devices.TCB_P.SPRTSensor;
+using StandardTCType = Selbera.Comm.Devices.TCB_P.StandardTCType;
+using TemperatureSensorInfo = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo;
 
 
 namespace Cal2.Device.SOLTAFEN

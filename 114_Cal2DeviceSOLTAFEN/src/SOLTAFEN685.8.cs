@@ -33,6 +33,12 @@ using Cal2.Device.Interfaces.TempFieldTest;
 using Cal2.Device.Base.TempFieldTest;
 using Cal2.Device.Interfaces.Extends;
 using Cal2.MetrologyBase.TempFieldTest;
+using RTDCVDSensor = Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
+using SPRTSensor = Selbera.Comm.Devices.TCB_P.SPRTSensor;
+using StandardTCType = Selbera.Comm.Devices.TCB_P.StandardTCType;
+using TCBStandardSensor = Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
+using TCSStandardSensor = Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
+using TemperatureSensorInfoData = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData;
 
 
 namespace Cal2.Device.SOLTAFEN

@@ -65,6 +65,12 @@ using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
+using RTDCVDSensor = Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
+using SPRTSensor = Selbera.Comm.Devices.TCB_P.SPRTSensor;
+using StandardTCType = Selbera.Comm.Devices.TCB_P.StandardTCType;
+using TCBStandardSensor = Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
+using TCSStandardSensor = Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
+using TemperatureSensorInfoData = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData;
 
 namespace Cal2.Device.T01_U
 {

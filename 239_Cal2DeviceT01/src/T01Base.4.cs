@@ -32,6 +32,7 @@ using Cal2.Core;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.TCalSettings;
+using TemperatureSensorInfoData = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData;
 
 namespace Cal2.Device.T01
 {

@@ -6,6 +6,9 @@ using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Selbera.Comm.Devices.ATC.Data;
+using RTDCVDSensor = Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
+using SPRTSensor = Selbera.Comm.Devices.TCB_P.SPRTSensor;
+using TemperatureSensorInfoData = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData;
 
 namespace Cal2.Device.T01
 {
@@ -85,7 +88,7 @@ namespace Cal2.Device.T01
         /// Same mapping for the other device record form, whose Id is already a GUID and whose
         /// range unit is parsed from a unit ID.
         /// </summary>
-        public static Cal2.Device.Base.TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.ATC.Data.TemperatureSensorInfo xmasSensorInfo)
+        public static Cal2.Device.Base.TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo xmasSensorInfo)
         {
             Cal2.Device.Base.TemperatureSensorInfo sensor = new Cal2.Device.Base.TemperatureSensorInfo();
 
@@ -168,7 +171,7 @@ namespace Cal2.Device.T01
                 sensorExpand.C = indicator.c;
                 sensorExpand.TMin = range.Lower.Value;
                 sensorExpand.TMax = range.Upper.Value;
-                sensorExpand.Type = Selbera.Comm.Devices.ATC.Data.SensorType.RTDCVDSensor;
+                sensorExpand.Type = Selbera.Comm.Devices.TCB_P.SensorType.RTDCVDSensor;
 
                 dataType.MeasureRange = new Selbera.Domain.Thermology.TemperatureRange(range.Lower.Value, range.Upper.Value, range.Unit);
                 dataType.Base64Data = sensorExpand;
@@ -202,7 +205,7 @@ namespace Cal2.Device.T01
                 sensorExpand.b4 = indicator.b4;
                 sensorExpand.TMin = range.Lower.Value;
                 sensorExpand.TMax = range.Upper.Value;
-                sensorExpand.Type = Selbera.Comm.Devices.ATC.Data.SensorType.SPRTSensor;
+                sensorExpand.Type = Selbera.Comm.Devices.TCB_P.SensorType.SPRTSensor;
 
                 dataType.MeasureRange = new Selbera.Domain.Thermology.TemperatureRange(range.Lower.Value, range.Upper.Value, range.Unit);
                 dataType.Base64Data = sensorExpand;

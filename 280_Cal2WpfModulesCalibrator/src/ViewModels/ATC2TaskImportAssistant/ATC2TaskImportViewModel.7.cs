@@ -24,6 +24,7 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using System.Data.Entity;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.Calibration.Profiles;
+using TemperatureSensorInfo = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {

@@ -15,6 +15,11 @@ using Selbera.Comm.Devices.ATCU.Data;
 using Cal2.Device.Interfaces.Temperatures;
 using Selbera.Domain;
 using Task = Selbera.Comm.Devices.ATC.Task;
+using RTDCVDSensor = Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
+using SPRTSensor = Selbera.Comm.Devices.TCB_P.SPRTSensor;
+using StandardTCType = Selbera.Comm.Devices.TCB_P.StandardTCType;
+using TCBStandardSensor = Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
+using TCSStandardSensor = Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {
 

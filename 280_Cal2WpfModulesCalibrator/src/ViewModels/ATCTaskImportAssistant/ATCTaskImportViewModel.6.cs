@@ -467,7 +467,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
         /// </summary>
         private ImportResultType ImportTemperatureSensor(ATCDataBase sensor)
         {
-            Selbera.Comm.Devices.iResponse<Selbera.Comm.Devices.ATC.Data.TemperatureSensorInfo> response = null;
+            Selbera.Comm.Devices.iResponse<Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo> response = null;
             int i = 0;
             // The device read is tried up to three times. Only the third failure is logged, and if
             // every try fails, response stays null and the import fails.

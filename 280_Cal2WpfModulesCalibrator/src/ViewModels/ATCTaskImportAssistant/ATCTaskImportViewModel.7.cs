@@ -54,6 +54,7 @@ using Cal2.DomainModel.Company;
 using Cal2.Wpf.ModuleBase.Users;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors.DIErrorSegmentParameters;
 using Unit = Selbera.Domain.Unit;
+using TemperatureSensorInfo = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 {
@@ -629,9 +630,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             // The "N" format gives 32 hex digits with no hyphens.
             sensorInfo.Id = xmasSensorInfo.Id.ToString("N");
 
-            if (xmasSensorInfo is Selbera.Comm.Devices.ATC.Data.RTDCVDSensor)
+            if (xmasSensorInfo is Selbera.Comm.Devices.TCB_P.RTDCVDSensor)
             {
-                Selbera.Comm.Devices.ATC.Data.RTDCVDSensor cvdSensorInfo = xmasSensorInfo as Selbera.Comm.Devices.ATC.Data.RTDCVDSensor;
+                Selbera.Comm.Devices.TCB_P.RTDCVDSensor cvdSensorInfo = xmasSensorInfo as Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
                 RTDTechnicalIndicator tirtd = new RTDTechnicalIndicator();
                 tirtd.R0 = cvdSensorInfo.R0;
                 tirtd.a = cvdSensorInfo.A;
@@ -643,9 +644,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 
                 sensorInfo.TechnicalIndicator = tirtd;
             }
-            else if (xmasSensorInfo is Selbera.Comm.Devices.ATC.Data.SPRTSensor)
+            else if (xmasSensorInfo is Selbera.Comm.Devices.TCB_P.SPRTSensor)
             {
-                Selbera.Comm.Devices.ATC.Data.SPRTSensor sprtSensorInfo = xmasSensorInfo as Selbera.Comm.Devices.ATC.Data.SPRTSensor;
+                Selbera.Comm.Devices.TCB_P.SPRTSensor sprtSensorInfo = xmasSensorInfo as Selbera.Comm.Devices.TCB_P.SPRTSensor;
                 SPRTTechnicalIndicator techSPIRTd = new SPRTTechnicalIndicator();
 
                 techSPIRTd.Rtp = sprtSensorInfo.Rtp;

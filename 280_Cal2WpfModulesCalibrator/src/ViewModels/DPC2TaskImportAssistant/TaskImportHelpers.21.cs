@@ -372,7 +372,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                             // deserializing; a malformed string or a field list that is too short
                             // throws, and the catch below turns that into "no sensor matched"
                             // rather than failing the import.
-                            tempInfo.Base64Data = Selbera.Comm.Devices.DPC2.TemperatureSensorInfo.DeserializeTemperatureSensorInfo("TemperatureSensorInfo", data);
+                            tempInfo.Base64Data = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo.DeserializeTemperatureSensorInfo("TemperatureSensorInfo", data);
                             // The measuring range is set only when deserialization produced data.
                             // ConvertSensorInfo reads Base64Data without a null check, so it must
                             // not be reached with empty data.
