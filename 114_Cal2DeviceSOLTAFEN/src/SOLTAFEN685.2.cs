@@ -53,6 +53,10 @@ using LanguageHelper = Cal2.Wpf.ModuleBase.Localization.LanguageHelper;
 using Cal2.MetrologyBase.Enums;
 using Cal2.Device.Interfaces.Temperatures.StandardTC;
 using System.Collections.ObjectModel;
+using DIFunctionChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionChannelConfig;
+using DIFunctionResistanceChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionResistanceChannelConfig;
+using DIScanInfo = Selbera.Comm.Devices.DMM.Data.DIScanInfo;
+using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
 
 namespace Cal2.Device.SOLTAFEN
 {

@@ -5,6 +5,13 @@ using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.TAU;
+using DIFunctionChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionChannelConfig;
+using DIFunctionRTDChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionRTDChannelConfig;
+using DIFunctionResistanceChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionResistanceChannelConfig;
+using DIFunctionTCChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionTCChannelConfig;
+using DIFunctionThermistorChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionThermistorChannelConfig;
+using DIFunctionTransmitterConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionTransmitterConfig;
+using DIFunctionVoltageChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionVoltageChannelConfig;
 
 namespace Cal2.Device.SOLTAFEN
 {

@@ -5,6 +5,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Selbera.Comm.Core;
+using DIFunctionChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionChannelConfig;
+using DIFunctionFrontRTDChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionFrontRTDChannelConfig;
+using DIFunctionRTDChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionRTDChannelConfig;
+using DIFunctionTCChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionTCChannelConfig;
+using DIFunctionThermistorChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionThermistorChannelConfig;
+using DIScanInfo = Selbera.Comm.Devices.DMM.Data.DIScanInfo;
+using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
 
 namespace Cal2.Device.SOLTAFEN
 {

@@ -36,6 +36,15 @@ using Selbera.Domain.Thermology;
 using Cal2.Device.Base.Pressure;
 using Cal2.Device.Interfaces.TempFieldTest;
 using Cal2.MetrologyBase.Electricity.Switch;
+using DIFunctionChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionChannelConfig;
+using DIFunctionRTDChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionRTDChannelConfig;
+using DIFunctionTCChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionTCChannelConfig;
+using DIReading = Selbera.Comm.Devices.DMM.Data.DIReading;
+using DIScanInfo = Selbera.Comm.Devices.DMM.Data.DIScanInfo;
+using DISwitchRTDReading = Selbera.Comm.Devices.DMM.Data.DISwitchRTDReading;
+using DISwitchTCReading = Selbera.Comm.Devices.DMM.Data.DISwitchTCReading;
+using DITCReading = Selbera.Comm.Devices.DMM.Data.DITCReading;
+using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
 
 namespace Cal2.Device.SOLTAFEN
 {

@@ -32,6 +32,10 @@ using RTDCVDSensor = Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
 using SPRTSensor = Selbera.Comm.Devices.TCB_P.SPRTSensor;
 using StandardTCType = Selbera.Comm.Devices.TCB_P.StandardTCType;
 using TemperatureSensorInfo = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo;
+using DIReading = Selbera.Comm.Devices.DMM.Data.DIReading;
+using DISwitchRTDReading = Selbera.Comm.Devices.DMM.Data.DISwitchRTDReading;
+using DISwitchTCReading = Selbera.Comm.Devices.DMM.Data.DISwitchTCReading;
+using DITCReading = Selbera.Comm.Devices.DMM.Data.DITCReading;
 
 
 namespace Cal2.Device.SOLTAFEN

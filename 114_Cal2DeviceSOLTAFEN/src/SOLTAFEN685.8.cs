@@ -39,6 +39,12 @@ using StandardTCType = Selbera.Comm.Devices.TCB_P.StandardTCType;
 using TCBStandardSensor = Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
 using TCSStandardSensor = Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
 using TemperatureSensorInfoData = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData;
+using DIFunctionChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionChannelConfig;
+using DIReading = Selbera.Comm.Devices.DMM.Data.DIReading;
+using DIScanInfo = Selbera.Comm.Devices.DMM.Data.DIScanInfo;
+using DITemperatureReading = Selbera.Comm.Devices.DMM.Data.DITemperatureReading;
+using DITransmitterReading = Selbera.Comm.Devices.DMM.Data.DITransmitterReading;
+using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
 
 
 namespace Cal2.Device.SOLTAFEN

@@ -37,6 +37,11 @@ using Cal2.DomainModel.EquipmentInfo;
 using Cal2.DomainModel.TempFieldTest;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Device.Interfaces.TempFieldTest;
+using DIFunctionChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionChannelConfig;
+using DIFunctionRTDChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionRTDChannelConfig;
+using DIReading = Selbera.Comm.Devices.DMM.Data.DIReading;
+using DIScanInfo = Selbera.Comm.Devices.DMM.Data.DIScanInfo;
+using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
 namespace Cal2.Device.SOLTAFEN
 {
     /// <summary>
