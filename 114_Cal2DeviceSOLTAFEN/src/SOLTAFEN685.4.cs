@@ -50,7 +50,7 @@ namespace Cal2.Device.SOLTAFEN
         bool ISuperMeasurementMode.SetChannelProfile(List<DataAcquisitionChannelInfoBase> boardProfile, bool usingSqureRooting2Current, bool usingSuperMeasurement)
         {
             List<DIFunctionChannelConfig> tauConfig = new List<DIFunctionChannelConfig>();
-            Dictionary<Selbera.Comm.Devices.TAU.SensorType, List<Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo>> sensorConfigInfo = new Dictionary<Selbera.Comm.Devices.TAU.SensorType, List<Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo>>();
+            Dictionary<Selbera.Comm.Devices.TAU.SensorType, List<Selbera.Comm.Devices.TAU.TemperatureSensorInfo>> sensorConfigInfo = new Dictionary<Selbera.Comm.Devices.TAU.SensorType, List<Selbera.Comm.Devices.TAU.TemperatureSensorInfo>>();
             // Every channel in the profile becomes one entry in tauConfig, except switch channels
             // whose board type matches no branch; those are dropped. A super-measurement RTD
             // channel adds a second entry, REF2. The whole list is sent in one SetChannelConfig

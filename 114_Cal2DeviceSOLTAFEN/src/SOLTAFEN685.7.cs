@@ -25,14 +25,6 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.TAU;
 using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 using Unit = Selbera.Domain.Unit;
-using NTCSensor = Selbera.Comm.Devices.TCB_P.NTCSensor;
-using NTC_SH2Sensor = Selbera.Comm.Devices.TCB_P.NTC_SH2Sensor;
-using RTDCVDSensor = Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
-using RTDSensor = Selbera.Comm.Devices.TCB_P.RTDSensor;
-using SPRTSensor = Selbera.Comm.Devices.TCB_P.SPRTSensor;
-using StandardTCType = Selbera.Comm.Devices.TCB_P.StandardTCType;
-using TCBStandardSensor = Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
-using TCSStandardSensor = Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
 
 
 namespace Cal2.Device.SOLTAFEN
@@ -71,7 +63,7 @@ namespace Cal2.Device.SOLTAFEN
 		/// the sensor type with the sensor, or Unknow with null when the record has no indicator or
 		/// subtype.
 		/// </summary>
-		protected KeyValuePair<SensorType, Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo> ConvertToXmasCustomRTDSensorInfo(
+		protected KeyValuePair<SensorType, Selbera.Comm.Devices.TAU.TemperatureSensorInfo> ConvertToXmasCustomRTDSensorInfo(
 			RTDInfo rtd)
 		{
 			Guid id = Guid.Empty;
@@ -80,7 +72,7 @@ namespace Cal2.Device.SOLTAFEN
 			Guid.TryParse(rtd.UUTID, out id);
 			// Unknow paired with a null sensor means nothing was converted. This happens when the
 			// indicator or subtype is missing, and callers must check Value.
-			var result = new KeyValuePair<SensorType, Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo>(SensorType.Unknow, null);
+			var result = new KeyValuePair<SensorType, Selbera.Comm.Devices.TAU.TemperatureSensorInfo>(SensorType.Unknow, null);
 			RTDTechnicalIndicator indicator = rtd.RTDTechnicalIndicator;
 			if (indicator != null &&
 				rtd.SubUUTType != null)
@@ -90,7 +82,7 @@ namespace Cal2.Device.SOLTAFEN
 				if (rtd.SubUUTType.UUTTypeID == 20029999)
 				{
 					var xmasSensor = new RTDCVDSensor();
-					result = new KeyValuePair<SensorType, Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo>(SensorType.RTDCVD900, xmasSensor);
+					result = new KeyValuePair<SensorType, Selbera.Comm.Devices.TAU.TemperatureSensorInfo>(SensorType.RTDCVD900, xmasSensor);
 					xmasSensor.R0 = indicator.R0;
 					xmasSensor.A = indicator.a;
 					xmasSensor.B = indicator.b;
@@ -101,7 +93,7 @@ namespace Cal2.Device.SOLTAFEN
 				else
 				{
 					var xmasSensor = new RTDSensor();
-					result = new KeyValuePair<SensorType, Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo>(SensorType.RTDIEC751, xmasSensor);
+					result = new KeyValuePair<SensorType, Selbera.Comm.Devices.TAU.TemperatureSensorInfo>(SensorType.RTDIEC751, xmasSensor);
 					xmasSensor.R0 = indicator.R0;
 					xmasSensor.ElectricalUnitId = 1281;
 					xmasSensor.Type = SensorType.RTDIEC751;
@@ -111,7 +103,7 @@ namespace Cal2.Device.SOLTAFEN
 			// only after one was built.
 			if (result.Value != null)
 			{
-				Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo xmasSensor = result.Value;
+				Selbera.Comm.Devices.TAU.TemperatureSensorInfo xmasSensor = result.Value;
 				if (id != Guid.Empty)
 				{
 					xmasSensor.Id = id;
@@ -148,12 +140,12 @@ namespace Cal2.Device.SOLTAFEN
 		/// Same conversion for thermistors. Only the NTC subtype is accepted, and B, Rn and Tn are
 		/// copied only when present.
 		/// </summary>
-		protected KeyValuePair<SensorType, Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo> ConvertToXmasCustomThermistorInfo(
+		protected KeyValuePair<SensorType, Selbera.Comm.Devices.TAU.TemperatureSensorInfo> ConvertToXmasCustomThermistorInfo(
 			ThermistorThermometerInfo rtd)
 		{
 			Guid id = Guid.Empty;
 			Guid.TryParse(rtd.UUTID, out id);
-			var result = new KeyValuePair<SensorType, Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo>(SensorType.Unknow, null);
+			var result = new KeyValuePair<SensorType, Selbera.Comm.Devices.TAU.TemperatureSensorInfo>(SensorType.Unknow, null);
 			ThermistorThermometerIndicator indicator = rtd.TechnicalIndicator;
 			if (indicator != null &&
 				rtd.SubUUTType != null)
@@ -161,7 +153,7 @@ namespace Cal2.Device.SOLTAFEN
 				if (rtd.SubUUTType.UUTTypeID == 20040020)
 				{
 					var xmasSensor = new NTCSensor();
-					result = new KeyValuePair<SensorType, Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo>(SensorType.NTC, xmasSensor);
+					result = new KeyValuePair<SensorType, Selbera.Comm.Devices.TAU.TemperatureSensorInfo>(SensorType.NTC, xmasSensor);
 					if (indicator.Bp != null)
 						xmasSensor.B = indicator.Bp.Value;
 					if (indicator.Rtn != null)
@@ -180,7 +172,7 @@ namespace Cal2.Device.SOLTAFEN
 			}
 			if (result.Value != null)
 			{
-				Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo xmasSensor = result.Value;
+				Selbera.Comm.Devices.TAU.TemperatureSensorInfo xmasSensor = result.Value;
 				if (id != Guid.Empty)
 				{
 					xmasSensor.Id = id;
@@ -213,7 +205,7 @@ namespace Cal2.Device.SOLTAFEN
 		/// Converts a measuring unit's sensor back into a calibration record. It returns null for a
 		/// null input, an unsupported type, or thermocouple data that cannot be read.
 		/// </summary>
-		public static TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo xmasSensorInfo)
+		public static TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.TAU.TemperatureSensorInfo xmasSensorInfo)
 		{
 			if (xmasSensorInfo == null)
 				return null;

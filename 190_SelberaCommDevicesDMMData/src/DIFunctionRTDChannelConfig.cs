@@ -47,6 +47,17 @@ namespace Selbera.Comm.Devices.DMM.Data
                 isSqureRooting2Current = value;
             }
         }
+
+        /// <summary>
+        /// Gets or sets whether the excitation current is reversed between readings (current
+        /// commutation).
+        /// </summary>
+        public bool IsCurrentCommutation { get; set; }
+
+        /// <summary>
+        /// Gets or sets the time between two compensation readings, in milliseconds.
+        /// </summary>
+        public ushort CompensateInterval { get; set; }
         #endregion
     }
 }

@@ -513,7 +513,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                 // An exact name match is preferred. A name that only contains sensorName is used
                 // only when there is no exact match.
                 var info = search.Result.FirstOrDefault(t => t.Name == sensorName) ?? search.Result.FirstOrDefault(t => t.Name.Contains(sensorName));
-                var temperatureSensorInfo = TAUdeviceInstance.GetSensorInfo<Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo>(info.Id.ToString());
+                var temperatureSensorInfo = TAUdeviceInstance.GetSensorInfo<Selbera.Comm.Devices.TAU.TemperatureSensorInfo>(info.Id.ToString());
 
                 if (temperatureSensorInfo.IsCorrect)
                 {

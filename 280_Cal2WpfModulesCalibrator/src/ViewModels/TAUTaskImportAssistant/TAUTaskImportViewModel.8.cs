@@ -42,14 +42,6 @@ using Newtonsoft.Json;
 using ICVD = Selbera.Comm.Devices.TAU.ICVD;
 using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 using Convert = System.Convert;
-using NTCSensor = Selbera.Comm.Devices.TCB_P.NTCSensor;
-using NTC_SH2Sensor = Selbera.Comm.Devices.TCB_P.NTC_SH2Sensor;
-using RTDCVDSensor = Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
-using RTDSensor = Selbera.Comm.Devices.TCB_P.RTDSensor;
-using SPRTSensor = Selbera.Comm.Devices.TCB_P.SPRTSensor;
-using StandardTCType = Selbera.Comm.Devices.TCB_P.StandardTCType;
-using TCBStandardSensor = Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
-using TCSStandardSensor = Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 {
@@ -229,7 +221,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
         /// </summary>
         /// <param name="xmasSensorInfo"> SELBERA Comm的温度传感器信息 TemperatureSensorInfo </param>
         /// <returns> Cal2.Device.Base.TemperatureSensorInfo </returns>
-        public static TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo xmasSensorInfo)
+        public static TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.TAU.TemperatureSensorInfo xmasSensorInfo)
         {
             // A null input gives null, and so does any sensor type not handled below.
             if (xmasSensorInfo == null) return null;

@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+
+namespace Selbera.Comm.Devices.TAU
+{
+    /// <summary>
+    /// A resistance thermometer given by the Callendar-Van Dusen equation.
+    /// </summary>
+    public class RTDCVDSensor : TemperatureSensorInfo
+    {
+        /// <summary>
+        /// Gets or sets the r0.
+        /// </summary>
+        public double R0 { get; set; }
+
+        /// <summary>
+        /// Gets or sets the a.
+        /// </summary>
+        public double A { get; set; }
+
+        /// <summary>
+        /// Gets or sets the b.
+        /// </summary>
+        public double B { get; set; }
+
+        /// <summary>
+        /// Gets or sets the c.
+        /// </summary>
+        public double C { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+namespace Selbera.Comm.Devices.TAU
+{
+    /// <summary>
+    /// A standard type B thermocouple.
+    /// </summary>
+    public class TCBStandardSensor : TemperatureSensorInfo
+    {
+        /// <summary>
+        /// Gets or sets the base tc name.
+        /// </summary>
+        public string BaseTCName { get; set; }
+
+        /// <summary>
+        /// Gets or sets the sensor parameter.
+        /// </summary>
+        public Dictionary<double, double> SensorParameter { get; set; }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+
+namespace Selbera.Comm.Devices.TAU
+{
+    /// <summary>
+    /// A temperature sensor as the TAU lists it.
+    /// </summary>
+    public class TemperatureSensorInfoData
+    {
+        /// <summary>
+        /// Gets or sets the name.
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// Gets or sets the serial number.
+        /// </summary>
+        public string SerialNumber { get; set; }
+
+        /// <summary>
+        /// Gets or sets the base64 data.
+        /// </summary>
+        public TemperatureSensorInfo Base64Data { get; set; }
+
+        /// <summary>
+        /// Gets or sets the id.
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
+        /// Gets or sets the measure range.
+        /// </summary>
+        public TemperatureRange MeasureRange { get; set; }
+    }
+}
