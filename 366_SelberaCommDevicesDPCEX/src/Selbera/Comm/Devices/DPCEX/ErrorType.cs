@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace Selbera.Comm.Devices.DPCEX
+{
+    /// <summary>
+    /// How a tolerance is given.
+    /// </summary>
+    public enum ErrorType
+    {
+        /// <summary>
+        /// Full percent.
+        /// </summary>
+        FullPercent
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace Selbera.Comm.Devices.DPCEX
+{
+    /// <summary>
+    /// The kind of a gauge.
+    /// </summary>
+    public enum GaugeType
+    {
+        /// <summary>
+        /// Pressure.
+        /// </summary>
+        Pressure
+    }
+}

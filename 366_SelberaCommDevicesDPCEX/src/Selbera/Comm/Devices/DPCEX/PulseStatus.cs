@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+
+namespace Selbera.Comm.Devices.DPCEX
+{
+    /// <summary>
+    /// The state of the pulse output.
+    /// </summary>
+    public enum PulseStatus
+    {
+        /// <summary>
+        /// Iddle.
+        /// </summary>
+        Iddle,
+        /// <summary>
+        /// Iterative.
+        /// </summary>
+        Iterative
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+
+namespace Selbera.Comm.Devices.DPCEX
+{
+    /// <summary>
+    /// The thermocouple settings of a channel.
+    /// </summary>
+    public class TCConfigStruct
+    {
+        /// <summary>
+        /// Gets or sets the cjc type.
+        /// </summary>
+        public CJCType CJCType { get; set; }
+
+        /// <summary>
+        /// Gets or sets the cjc value.
+        /// </summary>
+        public double CJCValue { get; set; }
+
+        /// <summary>
+        /// Gets or sets the decimal digits.
+        /// </summary>
+        public int DecimalDigits { get; set; }
+
+        /// <summary>
+        /// Gets or sets the tc sensor types.
+        /// </summary>
+        public TCSensorTypes TCSensorTypes { get; set; }
+
+        /// <summary>
+        /// Gets or sets the tc uint.
+        /// </summary>
+        public Unit TCUint { get; set; }
+    }
+}

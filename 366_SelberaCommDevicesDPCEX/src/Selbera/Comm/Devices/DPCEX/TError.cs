@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+
+namespace Selbera.Comm.Devices.DPCEX
+{
+    /// <summary>
+    /// The tolerance settings of an instrument.
+    /// </summary>
+    public class TError
+    {
+        /// <summary>
+        /// Gets or sets the cal type.
+        /// </summary>
+        public ErrorCalType CalType { get; set; }
+
+        /// <summary>
+        /// Gets or sets the divide type.
+        /// </summary>
+        public ErrorDivideType DivideType { get; set; }
+
+        /// <summary>
+        /// Gets or sets the errors.
+        /// </summary>
+        public SegmentError[] Errors { get; set; }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+
+namespace Selbera.Comm.Devices.DPCEX
+{
+    /// <summary>
+    /// A range of a signal.
+    /// </summary>
+    public class TRange
+    {
+        /// <summary>
+        /// Gets or sets the l rv.
+        /// </summary>
+        public double lRV { get; set; }
+
+        /// <summary>
+        /// Gets or sets the u rv.
+        /// </summary>
+        public double uRV { get; set; }
+
+        /// <summary>
+        /// Gets or sets the unit.
+        /// </summary>
+        public string Unit { get; set; }
+
+        /// <summary>
+        /// Gets or sets the decimals.
+        /// </summary>
+        public int Decimals { get; set; }
+
+        /// <summary>
+        /// Gets or sets the decimals.
+        /// </summary>
+        public int Decimals { get; set; }
+
+        /// <summary>
+        /// Gets or sets the digits.
+        /// </summary>
+        public int Digits { get; set; }
+
+        /// <summary>
+        /// Gets or sets the unit.
+        /// </summary>
+        public int Unit { get; set; }
+
+        /// <summary>
+        /// Gets or sets the l rv.
+        /// </summary>
+        public float lRV { get; set; }
+
+        /// <summary>
+        /// Gets or sets the u rv.
+        /// </summary>
+        public float uRV { get; set; }
+    }
+}
