@@ -23,16 +23,16 @@ namespace Cal2.Device.P23
         {
             lock (_lock)
             {
-                Selbera.Comm.Devices.APC2.Data.HartProcessItem processType = Selbera.Comm.Devices.APC2.Data.HartProcessItem.HartSensorMeasure;
+                Selbera.Comm.HartProtocal.HartProcessItem processType = Selbera.Comm.HartProtocal.HartProcessItem.HartSensorMeasure;
 
                 if (hartProcessTypeID == DomainModel.HART.PV.ID)
-                    processType = Selbera.Comm.Devices.APC2.Data.HartProcessItem.HartPV;
+                    processType = Selbera.Comm.HartProtocal.HartProcessItem.HartPV;
                 else if (hartProcessTypeID == DomainModel.HART.AO.ID)
-                    processType = Selbera.Comm.Devices.APC2.Data.HartProcessItem.HartAO;
+                    processType = Selbera.Comm.HartProtocal.HartProcessItem.HartAO;
                 else if (hartProcessTypeID == DomainModel.HART.LOOP.ID)
-                    processType = Selbera.Comm.Devices.APC2.Data.HartProcessItem.HartLPV;
+                    processType = Selbera.Comm.HartProtocal.HartProcessItem.HartLPV;
                 else if (hartProcessTypeID == Cal2.DomainModel.HART.Percent.ID)
-                    processType = Selbera.Comm.Devices.APC2.Data.HartProcessItem.HartPercentOfRange;
+                    processType = Selbera.Comm.HartProtocal.HartProcessItem.HartPercentOfRange;
 
                 iResponse<ValueAndUnit> response = _DeviceCommInstance.GetHartDeviceProcessInfo(processType);
 
@@ -65,15 +65,15 @@ namespace Cal2.Device.P23
             {
                 iResponse response = null;
                 if (item == Selbera.Comm.Data.Common.HartProcessItem.HartAO)
-                    response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.APC2.Data.HartProcessItem.HartAO);
+                    response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.HartAO);
                 else if (item == Selbera.Comm.Data.Common.HartProcessItem.HartLPV)
-                    response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.APC2.Data.HartProcessItem.HartLPV);
+                    response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.HartLPV);
                 else if (item == Selbera.Comm.Data.Common.HartProcessItem.HartPercentOfRange)
-                    response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.APC2.Data.HartProcessItem.HartPercentOfRange);
+                    response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.HartPercentOfRange);
                 else if (item == Selbera.Comm.Data.Common.HartProcessItem.HartPV)
-                    response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.APC2.Data.HartProcessItem.HartPV);
+                    response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.HartPV);
                 else if (item == Selbera.Comm.Data.Common.HartProcessItem.HartSensor)
-                    response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.APC2.Data.HartProcessItem.HartSensorMeasure);
+                    response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.HartSensorMeasure);
 
                 return response != null && response.IsCorrect;
             }

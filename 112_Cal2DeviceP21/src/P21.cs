@@ -1649,15 +1649,15 @@ namespace Cal2.Device.P21
         {
             lock (_lock)
             {
-                global::Selbera.Comm.Devices.APC2.Data.HartProcessItem item = global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.None;
+                global::Selbera.Comm.HartProtocal.HartProcessItem item = global::Selbera.Comm.HartProtocal.HartProcessItem.None;
                 if (hartProcessTypeID == Cal2.DomainModel.HART.PV.ID)
-                    item = global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.PV;
+                    item = global::Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 else if (hartProcessTypeID == Cal2.DomainModel.HART.AO.ID)
-                    item = global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.AO;
+                    item = global::Selbera.Comm.HartProtocal.HartProcessItem.AO;
                 else if (hartProcessTypeID == Cal2.DomainModel.HART.LOOP.ID)
-                    item = global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.Current;
+                    item = global::Selbera.Comm.HartProtocal.HartProcessItem.Current;
                 else if (hartProcessTypeID == Cal2.DomainModel.HART.Percent.ID)
-                    item = global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.AOPercent;
+                    item = global::Selbera.Comm.HartProtocal.HartProcessItem.AOPercent;
                 var result = _DeviceCommInstance.GetHartDeviceProcessInfo(item);
                 if (result.IsCorrect)
                 {
@@ -1683,15 +1683,15 @@ namespace Cal2.Device.P21
             {
                 iResponse result = null;
                 if (item == global::Selbera.Comm.Data.Common.HartProcessItem.AO)
-                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.AO);
+                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.AO);
                 else if (item == global::Selbera.Comm.Data.Common.HartProcessItem.Loop)
-                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.Current);
+                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.Current);
                 else if (item == global::Selbera.Comm.Data.Common.HartProcessItem.AOPercent)
-                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.AOPercent);
+                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.AOPercent);
                 else if (item == global::Selbera.Comm.Data.Common.HartProcessItem.PV)
-                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.PV);
+                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.PV);
                 else if (item == global::Selbera.Comm.Data.Common.HartProcessItem.None)
-                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.None);
+                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.None);
                 return result != null && result.IsCorrect;
             }
         }

@@ -1982,15 +1982,15 @@ namespace Cal2.Device.P15
                     return PhysicalQuantity.Empty;
 
                 // An ID that matches none of the HART process items sends HartProcessItem.Null.
-                Selbera.Comm.Devices.DPC2.HartProcessItem item = Selbera.Comm.Devices.DPC2.HartProcessItem.Null;
+                Selbera.Comm.HartProtocal.HartProcessItem item = Selbera.Comm.HartProtocal.HartProcessItem.Null;
                 if (hartProcessTypeID == Cal2.DomainModel.HART.PV.ID)
-                    item = Selbera.Comm.Devices.DPC2.HartProcessItem.PV;
+                    item = Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 else if (hartProcessTypeID == Cal2.DomainModel.HART.AO.ID)
-                    item = Selbera.Comm.Devices.DPC2.HartProcessItem.AO;
+                    item = Selbera.Comm.HartProtocal.HartProcessItem.AO;
                 else if (hartProcessTypeID == Cal2.DomainModel.HART.LOOP.ID)
-                    item = Selbera.Comm.Devices.DPC2.HartProcessItem.LOOP;
+                    item = Selbera.Comm.HartProtocal.HartProcessItem.LOOP;
                 else if (hartProcessTypeID == Cal2.DomainModel.HART.Percent.ID)
-                    item = Selbera.Comm.Devices.DPC2.HartProcessItem.Percent;
+                    item = Selbera.Comm.HartProtocal.HartProcessItem.Percent;
 
                 var resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).GetHartDeviceProcessInfo(item);
                 if (resp.IsCorrect)
@@ -2020,15 +2020,15 @@ namespace Cal2.Device.P15
                 // false.
                 iResponse resp = null;
                 if (item == Selbera.Comm.Data.Common.HartProcessItem.AO)
-                    resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.AO);
+                    resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.AO);
                 else if (item == Selbera.Comm.Data.Common.HartProcessItem.Loop)
-                    resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.LOOP);
+                    resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.LOOP);
                 else if (item == Selbera.Comm.Data.Common.HartProcessItem.Percent)
-                    resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.Percent);
+                    resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.Percent);
                 else if (item == Selbera.Comm.Data.Common.HartProcessItem.PV)
-                    resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.PV);
+                    resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.PV);
                 else if (item == Selbera.Comm.Data.Common.HartProcessItem.Null)
-                    resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.Null);
+                    resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.Null);
                 return resp != null && resp.IsCorrect;
             }
         }

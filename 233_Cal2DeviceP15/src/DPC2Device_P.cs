@@ -1091,11 +1091,11 @@ namespace Cal2.Device.P15
             {
                 iResponse<bool> iResponseGetHartConnectStatus = this.DeviceCommInstance.GetHartConnectStatus();
                 if (!iResponseGetHartConnectStatus.Result) return PhysicalQuantity.Empty;
-                Selbera.Comm.Devices.DPC2.HartProcessItem item = Selbera.Comm.Devices.DPC2.HartProcessItem.Invalid;
-                if (hartProcessTypeID == HART.PV.ID) item = Selbera.Comm.Devices.DPC2.HartProcessItem.PV;
-                else if (hartProcessTypeID == HART.AO.ID) item = Selbera.Comm.Devices.DPC2.HartProcessItem.AO;
-                else if (hartProcessTypeID == HART.LOOP.ID) item = Selbera.Comm.Devices.DPC2.HartProcessItem.LOOP_CURRENT;
-                else if (hartProcessTypeID == HART.Percent.ID) item = Selbera.Comm.Devices.DPC2.HartProcessItem.PERCENT;
+                Selbera.Comm.HartProtocal.HartProcessItem item = Selbera.Comm.HartProtocal.HartProcessItem.Invalid;
+                if (hartProcessTypeID == HART.PV.ID) item = Selbera.Comm.HartProtocal.HartProcessItem.PV;
+                else if (hartProcessTypeID == HART.AO.ID) item = Selbera.Comm.HartProtocal.HartProcessItem.AO;
+                else if (hartProcessTypeID == HART.LOOP.ID) item = Selbera.Comm.HartProtocal.HartProcessItem.LOOP_CURRENT;
+                else if (hartProcessTypeID == HART.Percent.ID) item = Selbera.Comm.HartProtocal.HartProcessItem.PERCENT;
                 iResponse<ValueAndUnit> iResponseGetHartDeviceProcessInfo = this.DeviceCommInstance.GetHartDeviceProcessInfo(item);
                 if (iResponseGetHartDeviceProcessInfo.IsCorrect)
                 {
@@ -1126,15 +1126,15 @@ namespace Cal2.Device.P15
             {
                 iResponse iResponseSetHartDeviceOutPutUnitLoop = null;
                 if (item == Selbera.Comm.Data.Common.HartProcessItem.AO)
-                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.AO);
+                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.AO);
                 else if (item == Selbera.Comm.Data.Common.HartProcessItem.LOOP_CURRENT)
-                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.LOOP_CURRENT);
+                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.LOOP_CURRENT);
                 else if (item == Selbera.Comm.Data.Common.HartProcessItem.PERCENT)
-                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.PERCENT);
+                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.PERCENT);
                 else if (item == Selbera.Comm.Data.Common.HartProcessItem.PV)
-                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.PV);
+                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.PV);
                 else if (item == Selbera.Comm.Data.Common.HartProcessItem.Uninit)
-                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.Invalid);
+                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.Invalid);
                 return iResponseSetHartDeviceOutPutUnitLoop != null && iResponseSetHartDeviceOutPutUnitLoop.IsCorrect;
             }
         }

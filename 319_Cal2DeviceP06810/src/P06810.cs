@@ -1916,18 +1916,18 @@ namespace Cal2.Device.P06810
             {
                 PhysicalQuantity value = PhysicalQuantity.Empty;
 
-                Selbera.Comm.Data.HPC.HartProcessItem processItem = Selbera.Comm.Data.HPC.HartProcessItem.PV;
+                Selbera.Comm.HartProtocal.HartProcessItem processItem = Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 if (hartProcessTypeID == HART.PV.ID)
                 {
-                    processItem = Selbera.Comm.Data.HPC.HartProcessItem.PV;
+                    processItem = Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 }
                 else if (hartProcessTypeID == HART.AO.ID)
                 {
-                    processItem = Selbera.Comm.Data.HPC.HartProcessItem.AO;
+                    processItem = Selbera.Comm.HartProtocal.HartProcessItem.AO;
                 }
                 else if (hartProcessTypeID == HART.Percent.ID)
                 {
-                    processItem = Selbera.Comm.Data.HPC.HartProcessItem.PercentOfRange;
+                    processItem = Selbera.Comm.HartProtocal.HartProcessItem.PercentOfRange;
                 }
                 else if (hartProcessTypeID == HART.LOOP.ID)
                 {
