@@ -18,6 +18,7 @@ using Selbera.Comm.Common;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DPCEX;
+using ModuleInfo = Selbera.Comm.Devices.DPCEX.ModuleInfo;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {
     public partial class TaskImportHelpers : DPCEXTaskImportViewModel

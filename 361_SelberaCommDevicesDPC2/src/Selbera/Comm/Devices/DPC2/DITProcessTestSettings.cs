@@ -48,10 +48,5 @@ namespace Selbera.Comm.Devices.DPC2
         /// Gets or sets the test point list.
         /// </summary>
         public List<DITPoint> TestPointList { get; set; }
-
-        /// <summary>
-        /// Gets or sets the tap enable.
-        /// </summary>
-        public bool TapEnable { get; set; }
     }
 }

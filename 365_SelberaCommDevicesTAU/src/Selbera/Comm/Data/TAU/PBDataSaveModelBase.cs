@@ -15,11 +15,6 @@ namespace Selbera.Comm.Data.TAU
         public Guid FileGuid { get; set; }
 
         /// <summary>
-        /// Gets or sets the data.
-        /// </summary>
-        public List<var> Data { get; set; }
-
-        /// <summary>
         /// Gets or sets the last update time.
         /// </summary>
         public DateTime LastUpdateTime { get; set; }
@@ -32,6 +27,6 @@ namespace Selbera.Comm.Data.TAU
         /// <summary>
         /// Gets or sets the test name.
         /// </summary>
-        public string (?: ctx) TestName { get; set; }
+        public string TestName { get; set; }
     }
 }

@@ -10,6 +10,11 @@ namespace Selbera.Comm.Data.TAU
     public class PBDataSaveModel_ETF : PBDataSaveModelBase
     {
         /// <summary>
+        /// Gets or sets the readings, one item a reading cycle.
+        /// </summary>
+        public List<PBTestData> Data { get; set; }
+
+        /// <summary>
         /// Gets or sets the temperature channel name.
         /// </summary>
         public Dictionary<string, string> TemperatureChannelName { get; set; }

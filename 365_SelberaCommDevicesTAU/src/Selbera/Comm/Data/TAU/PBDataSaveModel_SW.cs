@@ -10,6 +10,11 @@ namespace Selbera.Comm.Data.TAU
     public class PBDataSaveModel_SW : PBDataSaveModelBase
     {
         /// <summary>
+        /// Gets or sets the switch actions, by test (record) id and then by cycle.
+        /// </summary>
+        public Dictionary<string, Dictionary<int, SwActionInfo>> Data { get; set; }
+
+        /// <summary>
         /// Gets or sets the decimals.
         /// </summary>
         public int Decimals { get; set; }

@@ -10,6 +10,11 @@ namespace Selbera.Comm.Data.TAU
     public class PBDataSaveModel_TF : PBDataSaveModelBase
     {
         /// <summary>
+        /// Gets or sets the reference readings, by set point and then by reading.
+        /// </summary>
+        public Dictionary<string, Dictionary<string, TFReferenceData>> Data { get; set; }
+
+        /// <summary>
         /// Gets or sets the ref1 sensor info.
         /// </summary>
         public string Ref1SensorInfo { get; set; }
@@ -22,7 +27,7 @@ namespace Selbera.Comm.Data.TAU
         /// <summary>
         /// Gets or sets the data items.
         /// </summary>
-        public List<var> DataItems { get; set; }
+        public List<PBDataPoint> DataItems { get; set; }
 
         /// <summary>
         /// Gets or sets the is stability test data.

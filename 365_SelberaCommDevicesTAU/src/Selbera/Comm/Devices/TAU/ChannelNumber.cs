@@ -39,7 +39,8 @@ namespace Selbera.Comm.Devices.TAU
         }
 
         /// <summary>
-        /// Gets or sets the channel name the TAU knows the channel by: the board number, the two digit\n        /// channel number and, for a sub-channel, a dot and the sub-channel number.
+        /// Gets or sets the channel name the TAU knows the channel by: the board number, the two digit
+        /// channel number and, for a sub-channel, a dot and the sub-channel number.
         /// </summary>
         public string TAUName { get; set; }
 

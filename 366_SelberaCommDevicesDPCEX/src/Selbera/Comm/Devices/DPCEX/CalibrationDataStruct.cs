@@ -47,10 +47,5 @@ namespace Selbera.Comm.Devices.DPCEX
         /// Gets or sets the stand value.
         /// </summary>
         public double? StandValue { get; set; }
-
-        /// <summary>
-        /// Gets or sets the year.
-        /// </summary>
-        public object Year { get; set; }
     }
 }

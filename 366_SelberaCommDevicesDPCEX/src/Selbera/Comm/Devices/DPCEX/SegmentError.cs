@@ -22,10 +22,5 @@ namespace Selbera.Comm.Devices.DPCEX
         /// Gets or sets the f upper.
         /// </summary>
         public float FUpper { get; set; }
-
-        /// <summary>
-        /// Gets or sets the tolerance.
-        /// </summary>
-        public Tolerance Tolerance { get; set; }
     }
 }

@@ -21,6 +21,6 @@ namespace Selbera.Comm.Devices.DPCEX
         /// <summary>
         /// Gets or sets the errors.
         /// </summary>
-        public SegmentError[] Errors { get; set; }
+        public List<SegmentError> Errors { get; set; }
     }
 }

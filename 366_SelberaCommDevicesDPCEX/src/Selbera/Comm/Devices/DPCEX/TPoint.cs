@@ -17,15 +17,5 @@ namespace Selbera.Comm.Devices.DPCEX
         /// Gets or sets the output.
         /// </summary>
         public double Output { get; set; }
-
-        /// <summary>
-        /// Gets or sets the input.
-        /// </summary>
-        public double Input { get; set; }
-
-        /// <summary>
-        /// Gets or sets the output.
-        /// </summary>
-        public double Output { get; set; }
     }
 }

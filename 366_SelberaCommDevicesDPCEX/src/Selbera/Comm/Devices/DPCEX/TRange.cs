@@ -29,28 +29,8 @@ namespace Selbera.Comm.Devices.DPCEX
         public int Decimals { get; set; }
 
         /// <summary>
-        /// Gets or sets the decimals.
-        /// </summary>
-        public int Decimals { get; set; }
-
-        /// <summary>
         /// Gets or sets the digits.
         /// </summary>
         public int Digits { get; set; }
-
-        /// <summary>
-        /// Gets or sets the unit.
-        /// </summary>
-        public int Unit { get; set; }
-
-        /// <summary>
-        /// Gets or sets the l rv.
-        /// </summary>
-        public float lRV { get; set; }
-
-        /// <summary>
-        /// Gets or sets the u rv.
-        /// </summary>
-        public float uRV { get; set; }
     }
 }

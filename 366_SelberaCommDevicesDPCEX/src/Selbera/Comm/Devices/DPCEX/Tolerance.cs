@@ -9,6 +9,11 @@ namespace Selbera.Comm.Devices.DPCEX
     public class Tolerance
     {
         /// <summary>
+        /// Gets or sets the count.
+        /// </summary>
+        public int Count { get; set; }
+
+        /// <summary>
         /// Gets or sets the error type.
         /// </summary>
         public ErrorType ErrorType { get; set; }

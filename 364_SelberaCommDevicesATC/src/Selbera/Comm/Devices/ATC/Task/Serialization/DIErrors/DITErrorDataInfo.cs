@@ -75,11 +75,6 @@ namespace Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors
         public DITErrorTolerances ErrorTolerances { get; set; }
 
         /// <summary>
-        /// Gets or sets the id.
-        /// </summary>
-        public string Id { get; set; }
-
-        /// <summary>
         /// Gets or sets the removable.
         /// </summary>
         public bool Removable { get; set; }

@@ -50,18 +50,8 @@ namespace Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments
         public int Repeats { get; set; }
 
         /// <summary>
-        /// Gets or sets the id.
-        /// </summary>
-        public Guid Id { get; set; }
-
-        /// <summary>
         /// Gets or sets the is valid.
         /// </summary>
         public bool IsValid { get; set; }
-
-        /// <summary>
-        /// Gets or sets the set value.
-        /// </summary>
-        public double SetValue { get; set; }
     }
 }

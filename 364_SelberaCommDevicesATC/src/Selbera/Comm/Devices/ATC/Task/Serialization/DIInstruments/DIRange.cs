@@ -81,11 +81,6 @@ namespace Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments
         public int Decimal { get; set; }
 
         /// <summary>
-        /// Gets or sets the decimals.
-        /// </summary>
-        public int Decimals { get; set; }
-
-        /// <summary>
         /// Gets or sets the IOType; another name of <see cref="Type"/>.
         /// </summary>
         public IOType IOType
