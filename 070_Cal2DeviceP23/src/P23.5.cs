@@ -11,7 +11,7 @@ namespace Cal2.Device.P23
             if (taskInfo == null) return;
             // A null result means the UUT type has no task builder, so the job is flagged as not
             // downloaded and nothing is sent to the device.
-            Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIInstrument instrument = ConvertToDIInstrument(taskInfo);
+            Selbera.Comm.Devices.DPC2.DIInstrument instrument = ConvertToDIInstrument(taskInfo);
             if (instrument == null)
             {
                 taskInfo.IsDownload = false;
@@ -42,9 +42,9 @@ namespace Cal2.Device.P23
             }
         }
 
-        private Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIInstrument ConvertToDIInstrument(Cal2.DomainModel.CalibratorTask.CalibratorTaskInfo calTask)
+        private Selbera.Comm.Devices.DPC2.DIInstrument ConvertToDIInstrument(Cal2.DomainModel.CalibratorTask.CalibratorTaskInfo calTask)
         {
-            Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIInstrument diInstance = null;
+            Selbera.Comm.Devices.DPC2.DIInstrument diInstance = null;
             // Type IDs not listed here leave the result null. 100100 and 100110 share the dial
             // gauge builder.
             switch (calTask.UUTType.UUTTypeID)
@@ -76,7 +76,7 @@ namespace Cal2.Device.P23
         }
         #region 属性类型创建
 
-        private void GetDITRange(double? lrv, double? urv, Selbera.Comm.Devices.APC2.Task.Serialization.DITRange range)
+        private void GetDITRange(double? lrv, double? urv, Selbera.Comm.Devices.DPC2.DITRange range)
         {
             range.Accuracy = string.Empty;
             range.Decimals = 2;
@@ -86,7 +86,7 @@ namespace Cal2.Device.P23
             range.URV = urv.Value;
             range.Name = string.Empty;
             // The limits span the full double range, so the range setting itself sets no bound.
-            range.Setting = new Selbera.Comm.Devices.APC2.Task.Serialization.DITRangeSetting()
+            range.Setting = new Selbera.Comm.Devices.DPC2.DITRangeSetting()
                                 {
                                     DigitsLower = 4,
                                     DigitsUpper = 6,
@@ -97,9 +97,9 @@ namespace Cal2.Device.P23
 
         // This always returns a DIPressureRange. When either bound is missing, the range keeps its
         // defaults and gets no unit or pressure type.
-        private Selbera.Comm.Devices.APC2.Task.Serialization.DIPressureRange GetInputDITRange(double? lrv, double? urv, Cal2.MetrologyBase.PressureSensorType ptype, string unit)
+        private Selbera.Comm.Devices.DPC2.DIPressureRange GetInputDITRange(double? lrv, double? urv, Cal2.MetrologyBase.PressureSensorType ptype, string unit)
         {
-            Selbera.Comm.Devices.APC2.Task.Serialization.DITRange range = new Selbera.Comm.Devices.APC2.Task.Serialization.DIPressureRange();
+            Selbera.Comm.Devices.DPC2.DITRange range = new Selbera.Comm.Devices.DPC2.DIPressureRange();
             if (lrv.HasValue && urv.HasValue)
             {
                 GetDITRange(lrv, urv, range);
@@ -111,48 +111,48 @@ namespace Cal2.Device.P23
                     switch (ptype.Value)
                     {
                         case "G":
-                            (range as Selbera.Comm.Devices.APC2.Task.Serialization.DIPressureRange).
+                            (range as Selbera.Comm.Devices.DPC2.DIPressureRange).
                                 PType = Selbera.Comm.Data.Common.PressureType.Gauge;
                             break;
                         case "A":
-                            (range as Selbera.Comm.Devices.APC2.Task.Serialization.DIPressureRange).
+                            (range as Selbera.Comm.Devices.DPC2.DIPressureRange).
                                 PType = Selbera.Comm.Data.Common.PressureType.Absolute;
                             break;
                         case "D":
-                            (range as Selbera.Comm.Devices.APC2.Task.Serialization.DIPressureRange).
+                            (range as Selbera.Comm.Devices.DPC2.DIPressureRange).
                                 PType = Selbera.Comm.Data.Common.PressureType.Dpt;
                             break;
                         default:
-                            (range as Selbera.Comm.Devices.APC2.Task.Serialization.DIPressureRange).
+                            (range as Selbera.Comm.Devices.DPC2.DIPressureRange).
                                 PType = Selbera.Comm.Data.Common.PressureType.Undefine;
                             break;
                     }
                     Selbera.Domain.Unit u= Selbera.Domain.Unit.Parse(unit);
-                    range.Unit = new Selbera.Comm.Devices.APC2.Task.Serialization.DIUnit()
+                    range.Unit = new Selbera.Comm.Devices.DPC2.DIUnit()
                                    {
                                        Id = u.Value,
                                        Name = u.Display,
-                                       UnitType = Selbera.Comm.Devices.APC2.Task.Types.DIUnitType.InputUnit
+                                       UnitType = Selbera.Comm.Devices.DPC2.DIUnitType.InputUnit
                                    };
                 }
             }
-            return range as Selbera.Comm.Devices.APC2.Task.Serialization.DIPressureRange;
+            return range as Selbera.Comm.Devices.DPC2.DIPressureRange;
         }
 
         // This returns null when either bound is missing. CreateDIInstrumentTask then reuses the
         // input range as the output range.
-        private Selbera.Comm.Devices.APC2.Task.Serialization.DITRange GetOutputDITRange(double? lrv, double? urv, string unit)
+        private Selbera.Comm.Devices.DPC2.DITRange GetOutputDITRange(double? lrv, double? urv, string unit)
         {
-            Selbera.Comm.Devices.APC2.Task.Serialization.DITRange range = new Selbera.Comm.Devices.APC2.Task.Serialization.DITRange();
+            Selbera.Comm.Devices.DPC2.DITRange range = new Selbera.Comm.Devices.DPC2.DITRange();
             if (lrv.HasValue && urv.HasValue)
             {
                 GetDITRange(lrv, urv, range);
                 Selbera.Domain.Unit u = Selbera.Domain.Unit.Parse(unit);
-                range.Unit = new Selbera.Comm.Devices.APC2.Task.Serialization.DIUnit()
+                range.Unit = new Selbera.Comm.Devices.DPC2.DIUnit()
                 {
                     Id = u.Value,
                     Name = u.Display,
-                    UnitType = Selbera.Comm.Devices.APC2.Task.Types.DIUnitType.OutputUnit
+                    UnitType = Selbera.Comm.Devices.DPC2.DIUnitType.OutputUnit
                 };
                 return range;
             }
@@ -182,15 +182,15 @@ namespace Cal2.Device.P23
         #endregion
 
         #region 任务
-        private Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIInstrument
-            CreateDIInstrumentTask(Cal2.DomainModel.CalibratorTask.CalibratorTaskInfo calTask, Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIInstrument instrument)
+        private Selbera.Comm.Devices.DPC2.DIInstrument
+            CreateDIInstrumentTask(Cal2.DomainModel.CalibratorTask.CalibratorTaskInfo calTask, Selbera.Comm.Devices.DPC2.DIInstrument instrument)
         {
             #region 基础设置(无条件赋值)
 
             // 创建时间
             instrument.CreateTime = DateTime.Now;
             // 创建方式
-            instrument.CreationFlag = Selbera.Comm.Devices.APC2.Task.Types.CreationFlag.Manual;
+            instrument.CreationFlag = Selbera.Comm.Devices.DPC2.CreationFlag.Manual;
             // A non-empty FolderID must be in GUID form, or the Guid constructor throws.
             instrument.GroupID = string.IsNullOrEmpty(FolderID) ? Guid.Empty : new Guid(FolderID);
             // 基础信息
@@ -206,7 +206,7 @@ namespace Cal2.Device.P23
             #region 量程
 
             // 输入量程
-            instrument.InputRange = (Selbera.Comm.Devices.APC2.Task.Serialization.DITRange)GetInputDITRange(calTask.UUT.InputSignalLRV, calTask.UUT.InputSignalURV, calTask.UUT.PressureSensorType, calTask.UUT.InputSignalUnit);
+            instrument.InputRange = (Selbera.Comm.Devices.DPC2.DITRange)GetInputDITRange(calTask.UUT.InputSignalLRV, calTask.UUT.InputSignalURV, calTask.UUT.PressureSensorType, calTask.UUT.InputSignalUnit);
             #endregion
             // Empty strings replace nulls so the search key built below gets the same values. Name
             // is not replaced and may stay null.
@@ -225,13 +225,13 @@ namespace Cal2.Device.P23
             // This must come after both ranges are set, because a standard transfer function
             // carries references to them.
             instrument.XferFunction = GetDIXferFunction(calTask.UUT.TransferFunctionObject);
-            if(instrument.XferFunction is Selbera.Comm.Devices.APC2.Task.Serialization.XFerFunction.DIStandardXferFunction)
+            if(instrument.XferFunction is Selbera.Comm.Devices.DPC2.DIStandardXferFunction)
             {
-                ((Selbera.Comm.Devices.APC2.Task.Serialization.XFerFunction.DIStandardXferFunction)instrument.XferFunction).InputInfo = instrument.InputRange;
-                ((Selbera.Comm.Devices.APC2.Task.Serialization.XFerFunction.DIStandardXferFunction)instrument.XferFunction).OutputInfo= instrument.OutputRange;
+                ((Selbera.Comm.Devices.DPC2.DIStandardXferFunction)instrument.XferFunction).InputInfo = instrument.InputRange;
+                ((Selbera.Comm.Devices.DPC2.DIStandardXferFunction)instrument.XferFunction).OutputInfo= instrument.OutputRange;
             }
             
-            instrument.SearchKey = new Selbera.Comm.Devices.APC2.Task.Serialization.Search.DITaskFuzzySearchKey()
+            instrument.SearchKey = new Selbera.Comm.Devices.DPC2.DITaskFuzzySearchKey()
             {
                 Location = instrument.Location,
                 Name = instrument.Name,
@@ -241,11 +241,11 @@ namespace Cal2.Device.P23
             };
             instrument.UpdateTime = instrument.CreateTime;
             // The array holds exactly one segment. It is filled in below.
-            instrument.TError = new Selbera.Comm.Devices.APC2.Task.Serialization.Error.DITError()
+            instrument.TError = new Selbera.Comm.Devices.DPC2.DITError()
             {
-                CalType = Selbera.Comm.Devices.APC2.Task.Types.ErrorCalType.ByCalibrator,
-                DivideType = Selbera.Comm.Devices.APC2.Task.Types.ErrorDivideType.Fixed,
-                Errors = new Selbera.Comm.Devices.APC2.Task.Serialization.Error.DISegmentError[1]
+                CalType = Selbera.Comm.Devices.DPC2.ErrorCalType.ByCalibrator,
+                DivideType = Selbera.Comm.Devices.DPC2.ErrorDivideType.Fixed,
+                Errors = new Selbera.Comm.Devices.DPC2.DISegmentError[1]
             };
 
             #region 误差定义
@@ -256,31 +256,31 @@ namespace Cal2.Device.P23
             Selbera.Domain.Unit u= Selbera.Domain.Unit.Parse(calTask.UUT.InputSignalUnit);
             // This needs InputSignalLRV, InputSignalURV and ToleranceSpan to have values; .Value
             // throws otherwise. The tolerance is a percentage of span over the whole input range.
-            instrument.TError.Errors[0] = new Selbera.Comm.Devices.APC2.Task.Serialization.Error.DISegmentError()
+            instrument.TError.Errors[0] = new Selbera.Comm.Devices.DPC2.DISegmentError()
             {
-                ErrorType = Selbera.Comm.Devices.APC2.Task.Types.ErrorType.Span,
-                SegmentInfo = new Selbera.Comm.Devices.APC2.Task.Serialization.Error.DISegmentInfo()
+                ErrorType = Selbera.Comm.Devices.DPC2.ErrorType.Span,
+                SegmentInfo = new Selbera.Comm.Devices.DPC2.DISegmentInfo()
                 {
                     Lower = calTask.UUT.InputSignalLRV.Value,
                     LowerDecimals = inputdecicomlen,
                     Upper = calTask.UUT.InputSignalURV.Value,
                     UpperDecimals = inputdecicomlen,
-                    Unit = new Selbera.Comm.Devices.APC2.Task.Serialization.DIUnit()
+                    Unit = new Selbera.Comm.Devices.DPC2.DIUnit()
                     {
                         Id = u.Value,
                         Name = u.Display,
-                        UnitType = Selbera.Comm.Devices.APC2.Task.Types.DIUnitType.InputUnit
+                        UnitType = Selbera.Comm.Devices.DPC2.DIUnitType.InputUnit
                     }
                 },
-                Tolerace = new Selbera.Comm.Devices.APC2.Task.Serialization.Error.DISpanErrorTolerance()
+                Tolerace = new Selbera.Comm.Devices.DPC2.DISpanErrorTolerance()
                 {
                     Accuracy = calTask.UUT.ToleranceSpan.Value,
                     AccuracyDecimals = 2 + Cal2.Util.DecimalDigitsRound.GetDataDigits(calTask.UUT.ToleranceSpan.Value),
-                    ToleranceUnit = new Selbera.Comm.Devices.APC2.Task.Serialization.DIUnit()
+                    ToleranceUnit = new Selbera.Comm.Devices.DPC2.DIUnit()
                     {
                         Id = Selbera.Domain.Unit.Parse("%").Value,
                         Name = Selbera.Domain.Unit.Parse("%").Display,
-                        UnitType = Selbera.Comm.Devices.APC2.Task.Types.DIUnitType.ErrorUnit
+                        UnitType = Selbera.Comm.Devices.DPC2.DIUnitType.ErrorUnit
                     }
                 }
             };
@@ -294,71 +294,71 @@ namespace Cal2.Device.P23
 
         // The function defaults to Linear. Unknow and Linear both give Linear, Square gives
         // Square, and any other ID also stays Linear.
-        private Selbera.Comm.Devices.APC2.Task.Serialization.XFerFunction.DIXferFunction GetDIXferFunction(Cal2.DomainModel.TransferFunction acalTransferFunction)
+        private Selbera.Comm.Devices.DPC2.DIXferFunction GetDIXferFunction(Cal2.DomainModel.TransferFunction acalTransferFunction)
         {
-            Selbera.Comm.Devices.APC2.Task.Serialization.XFerFunction.DIXferFunction dixferfunction = new Selbera.Comm.Devices.APC2.Task.Serialization.XFerFunction.DIStandardXferFunction() { FunType = Selbera.Comm.Devices.APC2.Task.Types.XferFunType.Linear };
+            Selbera.Comm.Devices.DPC2.DIXferFunction dixferfunction = new Selbera.Comm.Devices.DPC2.DIStandardXferFunction() { FunType = Selbera.Comm.Devices.DPC2.XferFunType.Linear };
             var fieldIndex = acalTransferFunction.ID;
             if (fieldIndex.Equals((int)Cal2.DomainModel.TransferFunction.Unknow.ID))
             {
-                dixferfunction.FunType = Selbera.Comm.Devices.APC2.Task.Types.XferFunType.Linear;
+                dixferfunction.FunType = Selbera.Comm.Devices.DPC2.XferFunType.Linear;
             }
             else
             {
                 fieldIndex = acalTransferFunction.ID;
                 if (fieldIndex.Equals((int)Cal2.DomainModel.TransferFunction.Linear.ID))
                 {
-                    dixferfunction.FunType = Selbera.Comm.Devices.APC2.Task.Types.XferFunType.Linear;
+                    dixferfunction.FunType = Selbera.Comm.Devices.DPC2.XferFunType.Linear;
                 }
                 else
                 {
                     fieldIndex = acalTransferFunction.ID;
                     if (fieldIndex.Equals((int)Cal2.DomainModel.TransferFunction.Square.ID))
                     {
-                        dixferfunction.FunType = Selbera.Comm.Devices.APC2.Task.Types.XferFunType.Square;
+                        dixferfunction.FunType = Selbera.Comm.Devices.DPC2.XferFunType.Square;
                     }
                 }
             }
             return dixferfunction;
         }
 
-        private Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIInstrument
-           CreateDIPressureInstrumentTask(Cal2.DomainModel.CalibratorTask.CalibratorTaskInfo calTask, Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIInstrument instrument)
+        private Selbera.Comm.Devices.DPC2.DIInstrument
+           CreateDIPressureInstrumentTask(Cal2.DomainModel.CalibratorTask.CalibratorTaskInfo calTask, Selbera.Comm.Devices.DPC2.DIInstrument instrument)
         {
             // The caller must pass a DIPressureInstrument subtype. Otherwise the "as" cast below
             // yields null and assigning PType throws.
             instrument = CreateDIInstrumentTask(calTask, instrument);
-            Selbera.Comm.Devices.APC2.Task.Types.DIPressureType ptype = Selbera.Comm.Devices.APC2.Task.Types.DIPressureType.Gauge;
+            Selbera.Comm.Devices.DPC2.DIPressureType ptype = Selbera.Comm.Devices.DPC2.DIPressureType.Gauge;
             // A sensor type other than "G", "A" or "D" leaves the instrument type at Gauge.
             switch (calTask.UUT.PressureSensorType.Value)
             {
                 case "G":
-                    ptype = Selbera.Comm.Devices.APC2.Task.Types.DIPressureType.Gauge;
+                    ptype = Selbera.Comm.Devices.DPC2.DIPressureType.Gauge;
                     break;
                 case "A":
-                    ptype = Selbera.Comm.Devices.APC2.Task.Types.DIPressureType.Absolute;
+                    ptype = Selbera.Comm.Devices.DPC2.DIPressureType.Absolute;
                     break;
                 case "D":
-                    ptype = Selbera.Comm.Devices.APC2.Task.Types.DIPressureType.Dpt;
+                    ptype = Selbera.Comm.Devices.DPC2.DIPressureType.Dpt;
                     break;
             }
-            (instrument as Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIPressureInstrument).PType = ptype;
+            (instrument as Selbera.Comm.Devices.DPC2.DIPressureInstrument).PType = ptype;
             return instrument;
         }
 
         #region 压力表（含数字压力计）
 
 
-        private void CreateDIPressureDialGaugeTask(Cal2.DomainModel.CalibratorTask.CalibratorTaskInfo calTask, out Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIInstrument instrument)
+        private void CreateDIPressureDialGaugeTask(Cal2.DomainModel.CalibratorTask.CalibratorTaskInfo calTask, out Selbera.Comm.Devices.DPC2.DIInstrument instrument)
         {
-            instrument = new Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIPressureDialGauge()
+            instrument = new Selbera.Comm.Devices.DPC2.DIPressureDialGauge()
             {
-                Category = Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureDigitalGauge
+                Category = Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureDigitalGauge
             };
             // UUTResolution must have a value; it becomes the scale division.
             instrument = CreateDIPressureInstrumentTask(calTask, instrument);
 
 
-            (instrument as Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIPressureDialGauge).ScaleDivision =
+            (instrument as Selbera.Comm.Devices.DPC2.DIPressureDialGauge).ScaleDivision =
                 (double)calTask.UUT.UUTResolution.Value;
 
             // The profile data must deserialize to a PressureCalibrationProfile. Otherwise profile
@@ -368,26 +368,26 @@ namespace Cal2.Device.P23
             int len = GetMaxDecimalLength(profile.Points);
 
             //给测试点赋值
-            List<Selbera.Comm.Devices.APC2.Task.Serialization.Base.DITPoint> points = new List<Selbera.Comm.Devices.APC2.Task.Serialization.Base.DITPoint>();
+            List<Selbera.Comm.Devices.DPC2.DITPoint> points = new List<Selbera.Comm.Devices.DPC2.DITPoint>();
             foreach (Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo item in profile.Points)
             {
-                points.Add(new Selbera.Comm.Devices.APC2.Task.Serialization.Base.DITPoint(item.SetPoint, len));
+                points.Add(new Selbera.Comm.Devices.DPC2.DITPoint(item.SetPoint, len));
             }
 
             // Only the indication test runs for a dial gauge. Each point gets one reading after a
             // fixed 5 s dwell, with readings 2 s apart. OneWay division gives a one-stroke run;
             // every other method gives two strokes.
-            instrument.TestInfo = new Selbera.Comm.Devices.APC2.Task.Serialization.Base.DITTestInfo()
+            instrument.TestInfo = new Selbera.Comm.Devices.DPC2.DITTestInfo()
             {
                 IndicationEnable = true,
                 ContactEnable = false,
-                ProcessSetting = new Selbera.Comm.Devices.APC2.Task.Serialization.Base.DITDialGaugeProcessTestSettings()
+                ProcessSetting = new Selbera.Comm.Devices.DPC2.DITDialGaugeProcessTestSettings()
                 {
-                    ReadoutFormat = Selbera.Comm.Devices.APC2.Task.Types.ReadoutFormatType.Normal,
+                    ReadoutFormat = Selbera.Comm.Devices.DPC2.ReadoutFormatType.Normal,
                     Repeats = (ushort)profile.Cycles,
                     ProcessMode = profile.DivisionMethod ==
                                   Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay ?
-                                  Selbera.Comm.Devices.APC2.Task.Types.DIStroke.One : Selbera.Comm.Devices.APC2.Task.Types.DIStroke.Two
+                                  Selbera.Comm.Devices.DPC2.DIStroke.One : Selbera.Comm.Devices.DPC2.DIStroke.Two
                     ,
                     TapEnable = profile.IsTapping,
                     ReadingTimes = 1,
@@ -401,16 +401,16 @@ namespace Cal2.Device.P23
 
         #region 电接点压力计
 
-        private void CreateDIPressureContactGaugeTask(Cal2.DomainModel.CalibratorTask.CalibratorTaskInfo calTask, out Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIInstrument instrument)
+        private void CreateDIPressureContactGaugeTask(Cal2.DomainModel.CalibratorTask.CalibratorTaskInfo calTask, out Selbera.Comm.Devices.DPC2.DIInstrument instrument)
         {
-            instrument = new Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIPressureContactGauge()
+            instrument = new Selbera.Comm.Devices.DPC2.DIPressureContactGauge()
             {
-                Category = Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureContactGauge
+                Category = Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureContactGauge
             };
             instrument = CreateDIPressureInstrumentTask(calTask, instrument);
 
 
-            (instrument as Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIPressureContactGauge).ScaleDivision =
+            (instrument as Selbera.Comm.Devices.DPC2.DIPressureContactGauge).ScaleDivision =
                 (double)calTask.UUT.UUTResolution.Value;
 
             //电接点压力计 设定额定值
@@ -420,7 +420,7 @@ namespace Cal2.Device.P23
             // Contact points are added only when the contact test item is enabled and the adjust
             // type is two- or three-point. In every other case the gauge gets an empty contact
             // array.
-            List<Selbera.Comm.Devices.APC2.Task.Serialization.Base.DIElectricContactPoint> points = new List<Selbera.Comm.Devices.APC2.Task.Serialization.Base.DIElectricContactPoint>();
+            List<Selbera.Comm.Devices.DPC2.DIElectricContactPoint> points = new List<Selbera.Comm.Devices.DPC2.DIElectricContactPoint>();
             Cal2.DomainModel.Calibration.Profiles.ElectricContactPressureGaugeCalibrationProfile profileEC = Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase.GetUUTCalibrationProfile(calTask.UUT.CalProfileData) as Cal2.DomainModel.Calibration.Profiles.ElectricContactPressureGaugeCalibrationProfile;
             Cal2.DomainModel.ElectricContactPressureGaugeAdjustType adjustType = profileEC.ElectricContactAdjustType;
             // Two-point adjustment makes the window symmetric about the set point. For example,
@@ -434,7 +434,7 @@ namespace Cal2.Device.P23
                     // have at least as many entries as ElectricContactSetPoints. A null upper
                     // limit throws at .Value.
                     elecCUperLimit = profileEC.ElectricContactUpperLimitSetPoints[i].SetPoint;
-                    points.Add(new Selbera.Comm.Devices.APC2.Task.Serialization.Base.DIElectricContactPoint()
+                    points.Add(new Selbera.Comm.Devices.DPC2.DIElectricContactPoint()
                                    {
                                        ContactValue = elecCSetPoint,
                                        ContactUpper = elecCUperLimit.Value,
@@ -457,7 +457,7 @@ namespace Cal2.Device.P23
                     // only once, with the window from the first pair that produced it.
                     if (points.Where(p => p.ContactValue == elecCSetPoint).FirstOrDefault() == null)
                     {
-                        points.Add(new Selbera.Comm.Devices.APC2.Task.Serialization.Base.DIElectricContactPoint()
+                        points.Add(new Selbera.Comm.Devices.DPC2.DIElectricContactPoint()
                         {
                             ContactValue = elecCSetPoint,
                             ContactUpper = elecCUperLimit.Value,
@@ -466,7 +466,7 @@ namespace Cal2.Device.P23
                     }
                     if (points.Where(p => p.ContactValue == elecCUperLimit.Value).FirstOrDefault() == null)
                     {
-                        points.Add(new Selbera.Comm.Devices.APC2.Task.Serialization.Base.DIElectricContactPoint()
+                        points.Add(new Selbera.Comm.Devices.DPC2.DIElectricContactPoint()
                         {
                             ContactValue = elecCUperLimit.Value,
                             ContactUpper = 2 * elecCUperLimit.Value - elecCSetPoint > calTask.UUT.InputSignalURV.Value ? calTask.UUT.InputSignalURV.Value : 2 * elecCUperLimit.Value - elecCSetPoint,
@@ -476,39 +476,39 @@ namespace Cal2.Device.P23
                 }
             }
 
-            (instrument as Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIPressureContactGauge).ContactPoints = points.ToArray();
+            (instrument as Selbera.Comm.Devices.DPC2.DIPressureContactGauge).ContactPoints = points.ToArray();
 
             // A null unit gives a slew rate of 0.1. Otherwise 0.1 is divided by the parsed unit
             // coefficient; a coefficient of "1000" gives 0.0001. double.Parse follows the current
             // culture and throws on text it cannot read.
             var unit = Cal2.MetrologyBase.Unit.GetUnit(calTask.UUT.InputSignalUnit);
             int len = GetMaxDecimalLength(profileEC.Points);
-            List<Selbera.Comm.Devices.APC2.Task.Serialization.Base.DITPoint> pointsDT = new List<Selbera.Comm.Devices.APC2.Task.Serialization.Base.DITPoint>();
-            List<Selbera.Comm.Devices.APC2.Task.Serialization.Base.DITContactTestSettings> pointsCT = new List<Selbera.Comm.Devices.APC2.Task.Serialization.Base.DITContactTestSettings>();
+            List<Selbera.Comm.Devices.DPC2.DITPoint> pointsDT = new List<Selbera.Comm.Devices.DPC2.DITPoint>();
+            List<Selbera.Comm.Devices.DPC2.DITContactTestSettings> pointsCT = new List<Selbera.Comm.Devices.DPC2.DITContactTestSettings>();
             foreach (Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo item in profileEC.Points)
             {
-                pointsDT.Add(new Selbera.Comm.Devices.APC2.Task.Serialization.Base.DITPoint(item.SetPoint, len));
+                pointsDT.Add(new Selbera.Comm.Devices.DPC2.DITPoint(item.SetPoint, len));
             }
             // There is one contact setting per contact point, in the same order, and each reuses
             // that point's window.
-            foreach (Selbera.Comm.Devices.APC2.Task.Serialization.Base.DIElectricContactPoint item in points)
+            foreach (Selbera.Comm.Devices.DPC2.DIElectricContactPoint item in points)
             {
-                pointsCT.Add(new Selbera.Comm.Devices.APC2.Task.Serialization.Base.DITContactTestSettings()
+                pointsCT.Add(new Selbera.Comm.Devices.DPC2.DITContactTestSettings()
                 { ContactPointLower = item.ContactLower, ContactPointUpper = item.ContactUpper, SlewRate = (unit == null ? 0.1 : (0.1 / double.Parse(unit.Coefficient))) });
             }
             // Unlike the dial gauge, both the indication and contact tests follow the profile's
             // enable flags.
-            instrument.TestInfo = new Selbera.Comm.Devices.APC2.Task.Serialization.Base.DITTestInfo()
+            instrument.TestInfo = new Selbera.Comm.Devices.DPC2.DITTestInfo()
             {
                 IndicationEnable = profileEC.EnablePressureTestItem,
                 ContactEnable = profileEC.EnableElectricContactPointTestItem,
-                ProcessSetting = new Selbera.Comm.Devices.APC2.Task.Serialization.Base.DITDialGaugeProcessTestSettings()
+                ProcessSetting = new Selbera.Comm.Devices.DPC2.DITDialGaugeProcessTestSettings()
                 {
-                    ReadoutFormat = Selbera.Comm.Devices.APC2.Task.Types.ReadoutFormatType.Normal,
+                    ReadoutFormat = Selbera.Comm.Devices.DPC2.ReadoutFormatType.Normal,
                     Repeats = (ushort)profileEC.Cycles,
                     ProcessMode = profileEC.DivisionMethod ==
                                   Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay ?
-                                  Selbera.Comm.Devices.APC2.Task.Types.DIStroke.One : Selbera.Comm.Devices.APC2.Task.Types.DIStroke.Two
+                                  Selbera.Comm.Devices.DPC2.DIStroke.One : Selbera.Comm.Devices.DPC2.DIStroke.Two
                     ,
                     TapEnable = profileEC.IsTapping,
                     ReadingTimes = 1,

@@ -208,7 +208,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 
                         switch (dIInstrument.Category)
                         {
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.DialPressureGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.DialPressureGauge:
                                 var dialGauge = dIInstrument as DIPressureDialGauge;
                                 // For dial gauges the scale division, rounded to 3 decimals,
                                 // replaces the tolerance-based resolution.
@@ -262,7 +262,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     }
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.DigitalPressureGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.DigitalPressureGauge:
                                 var digitalGauge = dIInstrument as DIPressureDigitalGauge;
                                 // A reading with zero decimals keeps the tolerance-based
                                 // resolution rather than using 1/10^0 = 1.
@@ -280,7 +280,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.DigitalPressureGauge.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "DigitalPressureGauge");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureTranstimiter:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureTranstimiter:
                                 var transmitter = dIInstrument as DIPressureTransmitter;
                                 uut.UUTSubTypeID = GetTransmitSubUUTTypeConstant(transmitter);
                                 try
@@ -292,7 +292,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.PressureTransmitter.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "PressureTransmitter");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureSwitch:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureSwitch:
                                 // Switch set point and deadband both start as UnRegulate. In the
                                 // full-span branch the switch accuracy is not checked against any
                                 // list.
@@ -307,7 +307,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.PressureSwitch.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "PressureSwitch");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.IPConverts:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.IPConverts:
                                 try
                                 {
                                     double toleranceLevelSelectedItem = GlobalParam.Instance.IPConverters.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - uut.ToleranceLevelSelectedItem) < 0.00001).First();
@@ -317,9 +317,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "IPConverters");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.VacuumGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.VacuumGauge:
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.ElecContactPressureGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.ElecContactPressureGauge:
                                 // Electric contact gauges are checked against, and saved into, the
                                 // dial gauge accuracy lists.
                                 try
@@ -331,11 +331,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "DialPressureGauge");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureBalance:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureBalance:
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.Unknown:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.Unknown:
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.GroundPressureSensor:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.GroundPressureSensor:
                                 try
                                 {
                                     double toleranceLevelSelectedItem = GlobalParam.Instance.PressureSensor.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - uut.ToleranceLevelSelectedItem) < 0.00001).First();
@@ -356,7 +356,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 
                         switch (dIInstrument.Category)
                         {
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.DialPressureGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.DialPressureGauge:
                                 var dialGauge = dIInstrument as DIPressureDialGauge;
                                 uut.Resolution = Math.Round(dialGauge.ScaleDivision, 3);
                                 try
@@ -368,7 +368,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "DialPressureGauge");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.DigitalPressureGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.DigitalPressureGauge:
                                 try
                                 {
                                     double toleranceLevelSelectedItem = GlobalParam.Instance.DigitalPressureGauge.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - uut.ToleranceLevelSelectedItem) < 0.00001).First();
@@ -378,7 +378,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.DigitalPressureGauge.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "DigitalPressureGauge");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureTranstimiter:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureTranstimiter:
                                 var transmitter = dIInstrument as DIPressureTransmitter;
                                 uut.UUTSubTypeID = GetTransmitSubUUTTypeConstant(transmitter);
                                 try
@@ -390,11 +390,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.PressureTransmitter.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "PressureTransmitter");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureSwitch:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureSwitch:
                                 uut.SwitchSetPointRegulateType = RegulateType.UnRegulate;
                                 uut.SwitchDeadbandRegulateType = RegulateType.UnRegulate;
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.IPConverts:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.IPConverts:
                                 try
                                 {
                                     double toleranceLevelSelectedItem = GlobalParam.Instance.IPConverters.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - uut.ToleranceLevelSelectedItem) < 0.00001).First();
@@ -404,9 +404,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "IPConverters");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.VacuumGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.VacuumGauge:
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.ElecContactPressureGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.ElecContactPressureGauge:
                                 try
                                 {
                                     double toleranceLevelSelectedItem = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - uut.ToleranceLevelSelectedItem) < 0.00001).First();
@@ -416,11 +416,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "DialPressureGauge");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureBalance:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureBalance:
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.Unknown:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.Unknown:
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.GroundPressureSensor:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.GroundPressureSensor:
                                 try
                                 {
                                     double toleranceLevelSelectedItem = GlobalParam.Instance.PressureSensor.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - uut.ToleranceLevelSelectedItem) < 0.00001).First();

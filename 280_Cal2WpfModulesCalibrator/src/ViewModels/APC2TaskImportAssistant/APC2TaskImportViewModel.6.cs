@@ -27,7 +27,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
         /// </summary>
         private bool ImportDUT(APC2DataBase dut)
         {
-            Selbera.Comm.Devices.iResponse<Selbera.Comm.Devices.APC2.Task.Serialization.Instruments.DIInstrument> iresponse = null;
+            Selbera.Comm.Devices.iResponse<Selbera.Comm.Devices.DPC2.DIInstrument> iresponse = null;
             int importDUTErrorCount = 0;
 
             // Up to three attempts are made. Only the third failure is logged, so brief

@@ -19,7 +19,6 @@ using System.Resources;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Domain;
-using DICGasType = Selbera.Comm.Devices.APC2.Task.Serialization.Base.DICGasType;
 using TestInfo = Cal2.DomainModel.Calibration.Generic.TestInfo;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
