@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Selbera.Comm.Data.Common;
+using Selbera.Domain;
+using Selbera.Domain.Mechanics;
 
 namespace Selbera.Comm.Devices.DPC2
 {
@@ -44,6 +46,10 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// G.
         /// </summary>
-        G
+        G,
+        /// <summary>
+        /// Dpt.
+        /// </summary>
+        Dpt
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Selbera.Comm.Data.Common;
+using Selbera.Domain;
+using Selbera.Domain.Mechanics;
 
 namespace Selbera.Comm.Devices.DPC2
 {
@@ -88,6 +90,18 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Custom de type.
         /// </summary>
-        CustomDeType
+        CustomDeType,
+        /// <summary>
+        /// Error unit.
+        /// </summary>
+        ErrorUnit,
+        /// <summary>
+        /// Input unit.
+        /// </summary>
+        InputUnit,
+        /// <summary>
+        /// Output unit.
+        /// </summary>
+        OutputUnit
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Selbera.Comm.Data.Common;
+using Selbera.Domain;
+using Selbera.Domain.Mechanics;
 
 namespace Selbera.Comm.Devices.DPC2
 {
@@ -20,6 +22,10 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Span.
         /// </summary>
-        Span
+        Span,
+        /// <summary>
+        /// By calibrator.
+        /// </summary>
+        ByCalibrator
     }
 }

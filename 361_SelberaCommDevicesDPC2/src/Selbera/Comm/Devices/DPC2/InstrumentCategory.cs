@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Selbera.Comm.Data.Common;
+using Selbera.Domain;
+using Selbera.Domain.Mechanics;
 
 namespace Selbera.Comm.Devices.DPC2
 {
@@ -388,6 +390,10 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Z.
         /// </summary>
-        Z
+        Z,
+        /// <summary>
+        /// Pressure contact gauge.
+        /// </summary>
+        PressureContactGauge
     }
 }
