@@ -45,11 +45,11 @@ namespace Selbera.Comm.Devices.HPCTask
         /// <summary>
         /// Gets or sets the deadband min.
         /// </summary>
-        public double DeadbandMin { get; set; }
+        public float DeadbandMin { get; set; }
 
         /// <summary>
         /// Gets or sets the deadband max.
         /// </summary>
-        public double DeadbandMax { get; set; }
+        public float DeadbandMax { get; set; }
     }
 }

@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Core;
+using Selbera.Comm.Data.Common;
+using Selbera.Comm.Data.HPC;
+using Selbera.Comm.HartProtocal;
+using Selbera.Domain;
+using Selbera.Domain.Electricity;
+using Selbera.Domain.Mechanics;
+
+namespace Selbera.Comm.Devices.HPCTask
+{
+    /// <summary>
+    /// The HPC hand-held pressure calibrator.
+    /// </summary>
+    public class HPC : HPCBase
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="HPC"/> class.
+        /// </summary>
+        public HPC(CommSettings settings)
+            : base(settings)
+        {
+        }
+    }
+}
