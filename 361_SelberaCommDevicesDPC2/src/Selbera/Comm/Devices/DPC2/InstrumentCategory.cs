@@ -16,6 +16,14 @@ namespace Selbera.Comm.Devices.DPC2
         /// </summary>
         Unknown,
         /// <summary>
+        /// Pressure balance.
+        /// </summary>
+        PressureBalance,
+        /// <summary>
+        /// Vacuum gauge.
+        /// </summary>
+        VacuumGauge,
+        /// <summary>
         /// Pressure transmitter.
         /// </summary>
         PressureTransmitter,

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain.Mechanics;
+using Selbera.Domain;
 
 namespace Selbera.Comm.Devices.APC2.Data
 {

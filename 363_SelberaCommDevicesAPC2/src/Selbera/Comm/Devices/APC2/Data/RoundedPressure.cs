@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain.Mechanics;
+using Selbera.Domain;
 
 namespace Selbera.Comm.Devices.APC2.Data
 {
@@ -15,18 +16,18 @@ namespace Selbera.Comm.Devices.APC2.Data
         /// </summary>
         public RoundedPressure(Pressure pressure, PressureType pressureType)
         {
-            Pressure = pressure;
-            PressureType = pressureType;
+            this.pressure = pressure;
+            this.pressureType = pressureType;
         }
 
         /// <summary>
         /// Gets or sets the pressure.
         /// </summary>
-        public Pressure Pressure { get; set; }
+        public Pressure pressure { get; set; }
 
         /// <summary>
         /// Gets or sets the pressure type.
         /// </summary>
-        public PressureType PressureType { get; set; }
+        public PressureType pressureType { get; set; }
     }
 }

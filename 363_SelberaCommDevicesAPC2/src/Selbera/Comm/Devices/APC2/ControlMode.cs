@@ -1,9 +1,4 @@
-using System;
-using System.Collections.Generic;
-using Selbera.Comm.Data.Common;
-using Selbera.Domain.Mechanics;
-
-namespace Selbera.Comm.Devices.APC2.Data
+namespace Selbera.Comm.Devices.APC2
 {
     /// <summary>
     /// A control mode of the APC2.
