@@ -16,6 +16,8 @@ using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Electricity;
 using Selbera.IO.USB;
+using AllElectricityData = Selbera.Comm.Devices.PCB.Data.AllElectricityData;
+using ChannelData = Selbera.Comm.Devices.PCB.Data.ChannelData;
 
 namespace Selbera.Comm.Devices
 {

@@ -23,6 +23,7 @@ using Cal2.Device.Interfaces.Base;
 using Selbera.Drivers.DriverInstaller;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel.HART;
+using AllElectricityData = Selbera.Comm.Devices.PCB.Data.AllElectricityData;
 
 namespace Cal2.Device.T01_U
 {

@@ -239,7 +239,7 @@ namespace Cal2.Device.T01_U
             return datas[0];
         }
 
-        private PhysicalQuantity GetSV(TemperatureMultipexSwitch.DataAcquisitionChannelInfo chInfo, List<Selbera.Comm.Devices.ATCU.Data.AllElectricityData> eDataList)
+        private PhysicalQuantity GetSV(TemperatureMultipexSwitch.DataAcquisitionChannelInfo chInfo, List<Selbera.Comm.Devices.PCB.Data.AllElectricityData> eDataList)
         {
             IEnumerable<double> values = null;
             Selbera.Domain.Unit unit = Selbera.Domain.Unit.unknown;
@@ -281,7 +281,7 @@ namespace Cal2.Device.T01_U
             return PhysicalQuantity.CreateRightInstance(filter.GetValue(), unit);
         }
 
-        public Temperature GetCJCTemperature(TemperatureMultipexSwitch.DataAcquisitionChannelInfo chInfo, List<Selbera.Comm.Devices.ATCU.Data.AllElectricityData> eDataList)
+        public Temperature GetCJCTemperature(TemperatureMultipexSwitch.DataAcquisitionChannelInfo chInfo, List<Selbera.Comm.Devices.PCB.Data.AllElectricityData> eDataList)
         {
             IEnumerable<double> values = null;
             if (chInfo.ChannelNumber == (int)ChannelEnum.CH1)

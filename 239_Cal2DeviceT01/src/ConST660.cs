@@ -25,6 +25,7 @@ using Selbera.Comm.Devices.Multimeters;
 using Selbera.Comm.Devices.TemperatureBases;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using AllElectricityData = Selbera.Comm.Devices.PCB.Data.AllElectricityData;
 
 
 namespace Cal2.Device.T01

@@ -57,11 +57,6 @@ using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureUnit = Selbera.Domain.Thermology.TemperatureUnit;
 using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
-using SPRTSensor = Selbera.Comm.Devices.TCB_P.SPRTSensor;
-using StandardTCType = Selbera.Comm.Devices.TCB_P.StandardTCType;
-using TCBStandardSensor = Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
-using TCSStandardSensor = Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
-using TemperatureSensorInfoData = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData;
 
 
 namespace Cal2.Device.PCB
@@ -2223,7 +2218,7 @@ namespace Cal2.Device.PCB
             return dITask;
         }
 
-        public static Cal2.Device.Base.TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData xmasSensor, bool isExternalSensor)
+        public static Cal2.Device.Base.TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.PCB.Data.TemperatureSensorInfoData xmasSensor, bool isExternalSensor)
         {
             Cal2.Device.Base.TemperatureSensorInfo sensor = new TemperatureSensorInfo();
             var xmasSensorInfo = xmasSensor.Base64Data;
@@ -2331,7 +2326,7 @@ namespace Cal2.Device.PCB
             return null;
         }
 
-        public static Cal2.Device.Base.TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo xmasSensorInfo)
+        public static Cal2.Device.Base.TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.PCB.Data.TemperatureSensorInfo xmasSensorInfo)
         {
             Cal2.Device.Base.TemperatureSensorInfo sensor = new TemperatureSensorInfo();
             sensor.DueDate = xmasSensorInfo.NextCalDate;
@@ -2342,9 +2337,9 @@ namespace Cal2.Device.PCB
 
             sensor.Id = xmasSensorInfo.Id.ToString("N");
 
-            if (xmasSensorInfo is Selbera.Comm.Devices.TCB_P.RTDCVDSensor)
+            if (xmasSensorInfo is Selbera.Comm.Devices.PCB.Data.RTDCVDSensor)
             {
-                Selbera.Comm.Devices.TCB_P.RTDCVDSensor cvdSensor = xmasSensorInfo as Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
+                Selbera.Comm.Devices.PCB.Data.RTDCVDSensor cvdSensor = xmasSensorInfo as Selbera.Comm.Devices.PCB.Data.RTDCVDSensor;
                 RTDTechnicalIndicator tim = new RTDTechnicalIndicator();
                 tim.R0 = cvdSensor.R0;
                 tim.a = cvdSensor.A;
@@ -2356,9 +2351,9 @@ namespace Cal2.Device.PCB
                 sensor.TechnicalIndicator.IsSmartSensor = xmasSensorInfo.IsReadOnly;
                 return sensor;
             }
-            else if (xmasSensorInfo is Selbera.Comm.Devices.TCB_P.SPRTSensor)
+            else if (xmasSensorInfo is Selbera.Comm.Devices.PCB.Data.SPRTSensor)
             {
-                Selbera.Comm.Devices.TCB_P.SPRTSensor sprtSensor = xmasSensorInfo as Selbera.Comm.Devices.TCB_P.SPRTSensor;
+                Selbera.Comm.Devices.PCB.Data.SPRTSensor sprtSensor = xmasSensorInfo as Selbera.Comm.Devices.PCB.Data.SPRTSensor;
                 SPRTTechnicalIndicator tim = new SPRTTechnicalIndicator();
                 tim.Rtp = sprtSensor.Rtp;
                 tim.a = sprtSensor.a;
@@ -2372,9 +2367,9 @@ namespace Cal2.Device.PCB
                 sensor.TechnicalIndicator.IsSmartSensor = xmasSensorInfo.IsReadOnly;
                 return sensor;
             }
-            else if (xmasSensorInfo is Selbera.Comm.Devices.TCB_P.TCSStandardSensor)
+            else if (xmasSensorInfo is Selbera.Comm.Devices.PCB.Data.TCSStandardSensor)
             {
-                TCSStandardSensor xmasSensorRaw = xmasSensorInfo as Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
+                TCSStandardSensor xmasSensorRaw = xmasSensorInfo as Selbera.Comm.Devices.PCB.Data.TCSStandardSensor;
                 STCTechnicalIndicator stci = new STCTechnicalIndicator();
                 if (xmasSensorRaw.ParamType == StandardTCType.TheRange168_1064)
                     return null;
@@ -2398,9 +2393,9 @@ namespace Cal2.Device.PCB
                 sensor.Name = xmasSensorRaw.Name;
                 return sensor;
             }
-            else if (xmasSensorInfo is Selbera.Comm.Devices.TCB_P.TCBStandardSensor)
+            else if (xmasSensorInfo is Selbera.Comm.Devices.PCB.Data.TCBStandardSensor)
             {
-                TCBStandardSensor xmasSensorRaw = xmasSensorInfo as Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
+                TCBStandardSensor xmasSensorRaw = xmasSensorInfo as Selbera.Comm.Devices.PCB.Data.TCBStandardSensor;
                 BTCTechnicalIndicator stci = new BTCTechnicalIndicator();
                 try
                 {
@@ -2430,16 +2425,16 @@ namespace Cal2.Device.PCB
         /// Celsius first. Returns null for polynomial thermocouple definitions and unsupported
         /// indicator kinds.
         /// </summary>
-        protected Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData ConvertSensorInfo(Cal2.Device.Base.TemperatureSensorInfo sensor)
+        protected Selbera.Comm.Devices.PCB.Data.TemperatureSensorInfoData ConvertSensorInfo(Cal2.Device.Base.TemperatureSensorInfo sensor)
         {
 
             Guid xmasSensorInfoId = Guid.Empty;
             Guid.TryParse(sensor.Id, out xmasSensorInfoId);
-            Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData xmasSensorData = new Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData();
+            Selbera.Comm.Devices.PCB.Data.TemperatureSensorInfoData xmasSensorData = new Selbera.Comm.Devices.PCB.Data.TemperatureSensorInfoData();
 
             if (sensor.TechnicalIndicator is RTDTechnicalIndicator)
             {
-                Selbera.Comm.Devices.TCB_P.RTDCVDSensor cvdSensor = new Selbera.Comm.Devices.TCB_P.RTDCVDSensor();
+                Selbera.Comm.Devices.PCB.Data.RTDCVDSensor cvdSensor = new Selbera.Comm.Devices.PCB.Data.RTDCVDSensor();
                 // An unparsable or empty Id leaves the device record's own default Id.
                 if (xmasSensorInfoId != Guid.Empty)
                 {
@@ -2466,7 +2461,7 @@ namespace Cal2.Device.PCB
             else if (sensor.TechnicalIndicator is SPRTTechnicalIndicator)
             {
                 #region 标准铂电阻
-                Selbera.Comm.Devices.TCB_P.SPRTSensor sprtSensor = new Selbera.Comm.Devices.TCB_P.SPRTSensor();
+                Selbera.Comm.Devices.PCB.Data.SPRTSensor sprtSensor = new Selbera.Comm.Devices.PCB.Data.SPRTSensor();
                 if (xmasSensorInfoId != Guid.Empty)
                 {
                     sprtSensor.Id = xmasSensorInfoId;
@@ -2501,7 +2496,7 @@ namespace Cal2.Device.PCB
                 if ((sensor.TechnicalIndicator as STCTechnicalIndicator).IsPolynomial) return null;
                 #region 铂铑合金标准热电偶
 
-                Selbera.Comm.Devices.TCB_P.TCSStandardSensor tcsStandardSensor = new Selbera.Comm.Devices.TCB_P.TCSStandardSensor();
+                Selbera.Comm.Devices.PCB.Data.TCSStandardSensor tcsStandardSensor = new Selbera.Comm.Devices.PCB.Data.TCSStandardSensor();
                 if (xmasSensorInfoId != Guid.Empty)
                 {
                     tcsStandardSensor.Id = xmasSensorInfoId;
@@ -2548,7 +2543,7 @@ namespace Cal2.Device.PCB
                 if ((sensor.TechnicalIndicator as BTCTechnicalIndicator).IsPolynomial) return null;
                 #region 铂铑合金标准热电偶
 
-                Selbera.Comm.Devices.TCB_P.TCBStandardSensor tcsStandardSensor = new Selbera.Comm.Devices.TCB_P.TCBStandardSensor();
+                Selbera.Comm.Devices.PCB.Data.TCBStandardSensor tcsStandardSensor = new Selbera.Comm.Devices.PCB.Data.TCBStandardSensor();
                 if (xmasSensorInfoId != Guid.Empty)
                 {
                     tcsStandardSensor.Id = xmasSensorInfoId;

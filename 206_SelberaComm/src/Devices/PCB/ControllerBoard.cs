@@ -16,6 +16,7 @@ using Selbera.Domain.Database.ceDataBaseModel;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain;
+using TypeOfUse = Selbera.Comm.Devices.TCB_P.Data.TypeOfUse;
 
 namespace Selbera.Comm.Devices.PCB
 {

@@ -30,7 +30,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
     using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
     using Selbera.Comm.Devices.ATC.Task.Types;
     using Selbera.Domain;
-    using TemperatureSensorInfo = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo;
 
     public partial class PCBTaskImportViewModel : TaskImportBaseViewModel
     {

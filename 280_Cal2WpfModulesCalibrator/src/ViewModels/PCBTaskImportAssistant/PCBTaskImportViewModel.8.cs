@@ -25,7 +25,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
         /// which. The context is disposed before returning, so nothing is saved here and the caller
         /// must persist the returned entity.
         /// </summary>
-        public LabDevice SensorInfoToLabDevice(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo sensorInfo, out bool isNew)
+        public LabDevice SensorInfoToLabDevice(Selbera.Comm.Devices.PCB.Data.TemperatureSensorInfo sensorInfo, out bool isNew)
         {
             using (Cal2Context c = Cal2Context.CreateInstance())
             {
@@ -477,7 +477,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
         /// Converts a calibrator sensor record into the ACal model. Returns null for unknown sensor
         /// subtypes and for thermocouple records whose parameters cannot be read.
         /// </summary>
-        public static TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo xmasSensorInfo)
+        public static TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.PCB.Data.TemperatureSensorInfo xmasSensorInfo)
         {
             TemperatureSensorInfo acalSensorInfo = new TemperatureSensorInfo();
             acalSensorInfo.DueDate = xmasSensorInfo.NextCalDate;
@@ -490,9 +490,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
             // Each branch fills a different technical indicator and sets the InterfaceID that
             // matches its sensor kind. Range and IsSmartSensor are set the same way in every
             // branch.
-            if (xmasSensorInfo is Selbera.Comm.Devices.TCB_P.RTDCVDSensor)
+            if (xmasSensorInfo is Selbera.Comm.Devices.PCB.Data.RTDCVDSensor)
             {
-                var tempSensor = xmasSensorInfo as Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
+                var tempSensor = xmasSensorInfo as Selbera.Comm.Devices.PCB.Data.RTDCVDSensor;
                 Cal2.MetrologyBase.TechnicalIndicator.RTDTechnicalIndicator ti = new Cal2.MetrologyBase.TechnicalIndicator.RTDTechnicalIndicator();
                 ti.R0 = tempSensor.R0;
                 ti.a = tempSensor.A;
@@ -506,9 +506,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                 acalSensorInfo.TechnicalIndicator.IsSmartSensor = xmasSensorInfo.IsReadOnly;
                 return acalSensorInfo;
             }
-            else if (xmasSensorInfo is Selbera.Comm.Devices.TCB_P.SPRTSensor)
+            else if (xmasSensorInfo is Selbera.Comm.Devices.PCB.Data.SPRTSensor)
             {
-                var tempSensor = xmasSensorInfo as Selbera.Comm.Devices.TCB_P.SPRTSensor;
+                var tempSensor = xmasSensorInfo as Selbera.Comm.Devices.PCB.Data.SPRTSensor;
                 SPRTTechnicalIndicator ti = new SPRTTechnicalIndicator();
                 ti.Rtp = tempSensor.Rtp;
                 ti.a = tempSensor.a;
@@ -522,12 +522,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                 acalSensorInfo.TechnicalIndicator.IsSmartSensor = xmasSensorInfo.IsReadOnly;
                 return acalSensorInfo;
             }
-            else if (xmasSensorInfo is Selbera.Comm.Devices.TCB_P.TCSStandardSensor)
+            else if (xmasSensorInfo is Selbera.Comm.Devices.PCB.Data.TCSStandardSensor)
             {
-                var tempSensor = xmasSensorInfo as Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
+                var tempSensor = xmasSensorInfo as Selbera.Comm.Devices.PCB.Data.TCSStandardSensor;
                 STCTechnicalIndicator ti = new STCTechnicalIndicator();
                 // This parameter type is rejected before any values are read.
-                if (tempSensor.ParamType == Selbera.Comm.Devices.TCB_P.StandardTCType.某热电偶偶丝不匹配)
+                if (tempSensor.ParamType == Selbera.Comm.Devices.PCB.Data.StandardTCType.某热电偶偶丝不匹配)
                     return null;
                 try
                 {
@@ -538,8 +538,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                     ti.Zinc = list[0].Value;
                     // The second value goes to exactly one of Aluminum or Antimony, chosen by
                     // ParamType, and the other is set to 0.
-                    ti.Aluminum = tempSensor.ParamType == Selbera.Comm.Devices.TCB_P.StandardTCType.某经复核合格的热电偶丝1套 ? list[1].Value : 0;
-                    ti.Antimony = tempSensor.ParamType == Selbera.Comm.Devices.TCB_P.StandardTCType.某经复核合格的热电偶丝1套 ? 0 : list[1].Value;
+                    ti.Aluminum = tempSensor.ParamType == Selbera.Comm.Devices.PCB.Data.StandardTCType.某经复核合格的热电偶丝1套 ? list[1].Value : 0;
+                    ti.Antimony = tempSensor.ParamType == Selbera.Comm.Devices.PCB.Data.StandardTCType.某经复核合格的热电偶丝1套 ? 0 : list[1].Value;
                     ti.Copper = list[2].Value;
                 }
                 catch
@@ -553,9 +553,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                 acalSensorInfo.Name = tempSensor.Name;
                 return acalSensorInfo;
             }
-            else if (xmasSensorInfo is Selbera.Comm.Devices.TCB_P.TCBStandardSensor)
+            else if (xmasSensorInfo is Selbera.Comm.Devices.PCB.Data.TCBStandardSensor)
             {
-                var tempSensor = xmasSensorInfo as Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
+                var tempSensor = xmasSensorInfo as Selbera.Comm.Devices.PCB.Data.TCBStandardSensor;
                 BTCTechnicalIndicator ti = new BTCTechnicalIndicator();
                 try
                 {

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using Selbera.Domain;
 
-namespace Selbera.Comm.Devices.ATC.Data
+namespace Selbera.Comm.Devices.PCB.Data
 {
     /// <summary>
     /// The readings of one channel.
@@ -9,19 +11,29 @@ namespace Selbera.Comm.Devices.ATC.Data
     public class ChannelData
     {
         /// <summary>
-        /// Gets or sets the pv.
+        /// Gets or sets the process value.
         /// </summary>
         public double? PV { get; set; }
 
         /// <summary>
-        /// Gets or sets the sv.
+        /// Gets or sets the pv unit.
+        /// </summary>
+        public Unit PVUnit { get; set; }
+
+        /// <summary>
+        /// Gets or sets the signal value.
         /// </summary>
         public double? SV { get; set; }
 
         /// <summary>
         /// Gets or sets the sv unit.
         /// </summary>
-        public Selbera.Domain.Unit SVUnit { get; set; }
+        public Unit SVUnit { get; set; }
+
+        /// <summary>
+        /// Gets or sets the tv.
+        /// </summary>
+        public double? TV { get; set; }
 
         /// <summary>
         /// Gets or sets the extra1.
