@@ -45,10 +45,11 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="APC2Base"/> class on a serial port.
+        /// Initializes a new instance of the <see cref="APC2Base"/> class on a serial port, with the serial
+        /// settings of the maker's DPC calibrators (the APC2's own are not in the code base).
         /// </summary>
         public APC2Base(string serialPortName)
-            : base(serialPortName)
+            : base(serialPortName, new DefaultDeviceCommSettings(false, false, true, 9600, 8, StopBits.Two, Parity.None))
         {
         }
 
@@ -655,7 +656,7 @@ namespace Selbera.Comm.Devices
         /// <summary>
         /// Checks that the calibrator answers: it does when its version can be read.
         /// </summary>
-        public bool Test()
+        public override bool Test()
         {
             return GetVersion().IsCorrect;
         }

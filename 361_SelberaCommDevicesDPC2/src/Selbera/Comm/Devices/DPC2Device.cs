@@ -19,7 +19,7 @@ namespace Selbera.Comm.Devices
         /// <summary>
         /// Checks that the calibrator answers: it does when its version can be read.
         /// </summary>
-        public bool Test()
+        public override bool Test()
         {
             return GetVersion().IsCorrect;
         }

@@ -12,6 +12,11 @@ namespace Selbera.Comm.Devices.DPC2
     public class DITGroup
     {
         /// <summary>
+        /// Gets or sets the update time.
+        /// </summary>
+        public DateTime UpdateTime { get; set; }
+
+        /// <summary>
         /// Gets or sets the id.
         /// </summary>
         public Guid ID { get; set; }

@@ -11,5 +11,9 @@ namespace Selbera.Comm.Devices.DPC2
     /// </summary>
     public class FFDeviceInfo
     {
+        /// <summary>
+        /// Gets or sets the address.
+        /// </summary>
+        public string Address { get; set; }
     }
 }

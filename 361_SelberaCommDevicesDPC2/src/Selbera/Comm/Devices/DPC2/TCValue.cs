@@ -12,6 +12,11 @@ namespace Selbera.Comm.Devices.DPC2
     public class TCValue
     {
         /// <summary>
+        /// Gets or sets the cjc unit.
+        /// </summary>
+        public Unit CJCUnit { get; set; }
+
+        /// <summary>
         /// Gets or sets the temperature.
         /// </summary>
         public double Temperature { get; set; }

@@ -9,6 +9,16 @@ namespace Selbera.Comm.Data.HPC
     public class AtmosUserCalData
     {
         /// <summary>
+        /// Gets or sets the list points.
+        /// </summary>
+        public double[] ListPoints { get; set; }
+
+        /// <summary>
+        /// Gets or sets the list stands.
+        /// </summary>
+        public double[] ListStands { get; set; }
+
+        /// <summary>
         /// Gets or sets the year.
         /// </summary>
         public int Year { get; set; }

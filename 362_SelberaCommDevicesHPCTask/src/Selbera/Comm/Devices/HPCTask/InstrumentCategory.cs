@@ -136,6 +136,14 @@ namespace Selbera.Comm.Devices.HPCTask
         /// <summary>
         /// Di converter instrument.
         /// </summary>
-        DIConverterInstrument
+        DIConverterInstrument,
+        /// <summary>
+        /// Switches.
+        /// </summary>
+        Switches,
+        /// <summary>
+        /// Unknown.
+        /// </summary>
+        UNKNOWN
     }
 }

@@ -12,6 +12,21 @@ namespace Selbera.Comm.Devices.APC2.Data
     public class PressureModuleInfo
     {
         /// <summary>
+        /// Gets or sets the lower value.
+        /// </summary>
+        public double LowerValue { get; set; }
+
+        /// <summary>
+        /// Gets or sets the upper value.
+        /// </summary>
+        public double UpperValue { get; set; }
+
+        /// <summary>
+        /// Gets or sets the unit.
+        /// </summary>
+        public Unit Unit { get; set; }
+
+        /// <summary>
         /// Gets or sets the is auto.
         /// </summary>
         public bool IsAuto { get; set; }

@@ -12,6 +12,46 @@ namespace Selbera.Comm.Devices.ATC.Task.Serialization.DIResults
     public class DIResult
     {
         /// <summary>
+        /// Gets or sets the category.
+        /// </summary>
+        public InstrumentCategory Category { get; set; }
+
+        /// <summary>
+        /// Gets or sets the dut id.
+        /// </summary>
+        public string DUTId { get; set; }
+
+        /// <summary>
+        /// Gets or sets the dut name.
+        /// </summary>
+        public string DUTName { get; set; }
+
+        /// <summary>
+        /// Gets or sets the dutsn.
+        /// </summary>
+        public string DUTSN { get; set; }
+
+        /// <summary>
+        /// Gets or sets the task name.
+        /// </summary>
+        public string TaskName { get; set; }
+
+        /// <summary>
+        /// Gets or sets the execute date time.
+        /// </summary>
+        public DateTime ExecuteDateTime { get; set; }
+
+        /// <summary>
+        /// Gets or sets the is passed.
+        /// </summary>
+        public bool IsPassed { get; set; }
+
+        /// <summary>
+        /// Gets or sets the result type.
+        /// </summary>
+        public ResultType ResultType { get; set; }
+
+        /// <summary>
         /// Gets or sets the result data.
         /// </summary>
         public DIResultData ResultData { get; set; }

@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Core;
+using Selbera.Comm.Data.Common;
+using Selbera.Comm.Devices.ATC.Data;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DITasks;
+using Selbera.Comm.Devices.ATC.Task.Serialization.SearchCandition;
+using Selbera.Comm.Devices.ATC.Task.Types;
+using AllElectricityData = Selbera.Comm.Devices.PCB.Data.AllElectricityData;
+using ChannelData = Selbera.Comm.Devices.PCB.Data.ChannelData;
+using ChannelEnum = Selbera.Comm.Devices.PCB.Data.ChannelEnum;
+using ElectricityItemType = Selbera.Comm.Devices.PCB.Data.ElectricityItemType;
+using Selbera.Comm.Devices.TCB_P;
+using Selbera.Comm.HartProtocal;
+using Selbera.Domain;
+using Selbera.Domain.Thermology;
+
+namespace Selbera.Comm.Devices.ATC
+{
+    /// <summary>
+    /// The ATC temperature calibrator, as the task import uses it.
+    /// </summary>
+    public class ATCDevice : ATC
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ATCDevice"/> class.
+        /// </summary>
+        public ATCDevice(CommSettings settings)
+            : base(settings)
+        {
+        }
+    }
+}
