@@ -18,6 +18,7 @@ using Selbera.Domain.Electricity;
 using Selbera.IO.USB;
 using AllElectricityData = Selbera.Comm.Devices.PCB.Data.AllElectricityData;
 using ChannelData = Selbera.Comm.Devices.PCB.Data.ChannelData;
+using VoltagePlusMinus = Selbera.Comm.Devices.PCB.Data.VoltagePlusMinus;
 
 namespace Selbera.Comm.Devices
 {

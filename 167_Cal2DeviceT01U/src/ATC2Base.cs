@@ -71,6 +71,7 @@ using StandardTCType = Selbera.Comm.Devices.TCB_P.StandardTCType;
 using TCBStandardSensor = Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
 using TCSStandardSensor = Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
 using TemperatureSensorInfoData = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData;
+using SensorType = Selbera.Comm.Devices.ATC.Data.SensorType;
 
 namespace Cal2.Device.T01_U
 {
@@ -2029,7 +2030,7 @@ namespace Cal2.Device.T01_U
         {
             TemperatureSensorInfo temperatureSensorInfo = new TemperatureSensorInfo();
 
-            Selbera.Comm.Devices.ATCU.Data.TemperatureSensorInfo xmasSensorInfo = xmasSensor.Base64Data;
+            Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo xmasSensorInfo = xmasSensor.Base64Data;
 
             #region General
 
@@ -2158,7 +2159,7 @@ namespace Cal2.Device.T01_U
         /// Same mapping for device sensor records without the wrapper; it also covers CVD RTD
         /// sensors and copies the calibration date.
         /// </summary>
-        public static TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.ATCU.Data.TemperatureSensorInfo xmasSensorInfo)
+        public static TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo xmasSensorInfo)
         {
             TemperatureSensorInfo temperatureSensorInfo = new TemperatureSensorInfo();
 

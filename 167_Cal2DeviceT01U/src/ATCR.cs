@@ -24,6 +24,9 @@ using Selbera.Drivers.DriverInstaller;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel.HART;
 using AllElectricityData = Selbera.Comm.Devices.PCB.Data.AllElectricityData;
+using ChannelEnum = Selbera.Comm.Devices.PCB.Data.ChannelEnum;
+using ElectricityItemType = Selbera.Comm.Devices.PCB.Data.ElectricityItemType;
+using VoltageType = Selbera.Comm.Devices.ATC.Data.VoltageType;
 
 namespace Cal2.Device.T01_U
 {
@@ -603,23 +606,23 @@ namespace Cal2.Device.T01_U
             lock (_lock)
             {
                 PhysicalQuantity pq = PhysicalQuantity.Empty;
-                Selbera.Comm.Devices.ATCU.Data.HartProcessItem item = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.PV;
+                Selbera.Comm.HartProtocal.HartProcessItem item = Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 // An unrecognised ID falls back to the primary variable (PV).
                 if (hartProcessTypeID == PV.ID)
                 {
-                    item = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.PV;
+                    item = Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 }
                 else if (hartProcessTypeID == AO.ID)
                 {
-                    item = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.AO;
+                    item = Selbera.Comm.HartProtocal.HartProcessItem.AO;
                 }
                 else if (hartProcessTypeID == Percent.ID)
                 {
-                    item = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.PercentRange;
+                    item = Selbera.Comm.HartProtocal.HartProcessItem.PercentRange;
                 }
                 else if (hartProcessTypeID == LOOP.ID)
                 {
-                    item = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.LoopCurrent;
+                    item = Selbera.Comm.HartProtocal.HartProcessItem.LoopCurrent;
                 }
 
                 // On a failed query the result stays PhysicalQuantity.Empty, not null.

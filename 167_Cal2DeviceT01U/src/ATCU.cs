@@ -16,6 +16,9 @@ using System.Linq;
 using System.Threading;
 using Selbera.Domain;
 using Cal2.DomainModel;
+using ChannelEnum = Selbera.Comm.Devices.PCB.Data.ChannelEnum;
+using ElectricityItemType = Selbera.Comm.Devices.PCB.Data.ElectricityItemType;
+using VoltageType = Selbera.Comm.Devices.ATC.Data.VoltageType;
 
 namespace Cal2.Device.T01_U
 {
@@ -480,24 +483,24 @@ namespace Cal2.Device.T01_U
             {
                 var returnValue = PhysicalQuantity.Empty;
 
-                var processItem = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.PV;
+                var processItem = Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 // An ID matching none of the HART items falls back to PV, so unknown IDs still
                 // read the primary value rather than failing.
                 if (hartProcessTypeID == HART.PV.ID)
                 {
-                    processItem = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.PV;
+                    processItem = Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 }
                 else if (hartProcessTypeID == HART.AO.ID)
                 {
-                    processItem = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.AO;
+                    processItem = Selbera.Comm.HartProtocal.HartProcessItem.AO;
                 }
                 else if (hartProcessTypeID == HART.Percent.ID)
                 {
-                    processItem = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.Percent;
+                    processItem = Selbera.Comm.HartProtocal.HartProcessItem.Percent;
                 }
                 else if (hartProcessTypeID == HART.LOOP.ID)
                 {
-                    processItem = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.LOOP;
+                    processItem = Selbera.Comm.HartProtocal.HartProcessItem.LOOP;
                 }
                 var response = _DeviceCommInstance.GetHartDeviceProcessInfo(processItem);
                 // On a failed read the method returns PhysicalQuantity.Empty, never null.

@@ -759,22 +759,22 @@ namespace Cal2.Device.T01
                 // Returns PhysicalQuantity.Empty when the device reply fails. An unknown process
                 // type ID falls back to PV.
                 PhysicalQuantity p = PhysicalQuantity.Empty;
-                Selbera.Comm.Devices.ATC.Data.HartProcessItem hp = Selbera.Comm.Devices.ATC.Data.HartProcessItem.PV;
+                Selbera.Comm.HartProtocal.HartProcessItem hp = Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 if (hartProcessTypeID == HART.PV.ID)
                 {
-                    hp = Selbera.Comm.Devices.ATC.Data.HartProcessItem.PV;
+                    hp = Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 }
                 else if (hartProcessTypeID == HART.AO.ID)
                 {
-                    hp = Selbera.Comm.Devices.ATC.Data.HartProcessItem.AO;
+                    hp = Selbera.Comm.HartProtocal.HartProcessItem.AO;
                 }
                 else if (hartProcessTypeID == HART.Percent.ID)
                 {
-                    hp = Selbera.Comm.Devices.ATC.Data.HartProcessItem.Persent;
+                    hp = Selbera.Comm.HartProtocal.HartProcessItem.Persent;
                 }
                 else if (hartProcessTypeID == HART.LOOP.ID)
                 {
-                    hp = Selbera.Comm.Devices.ATC.Data.HartProcessItem.Loop;
+                    hp = Selbera.Comm.HartProtocal.HartProcessItem.Loop;
                 }
                 var resp = _DeviceCommInstance.GetHartDeviceProcessInfo(hp);
                 if (resp.IsCorrect)

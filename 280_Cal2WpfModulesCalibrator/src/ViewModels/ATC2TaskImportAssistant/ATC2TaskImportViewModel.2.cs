@@ -42,6 +42,7 @@ using Selbera.Comm.Devices.ATC.Task;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
 #if DEBUG
 using Selbera.Comm.Devices.ATC2;
+using SensorType = Selbera.Comm.Devices.ATC.Data.SensorType;
 #endif
 
 

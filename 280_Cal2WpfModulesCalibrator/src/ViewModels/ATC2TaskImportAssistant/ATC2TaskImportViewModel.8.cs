@@ -26,7 +26,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
     public partial class ATC2TaskImportViewModel : TaskImportBaseViewModel
     {
         #region 方法
-        public DomainModel.TestConfiguration.LabDevice SensorInfoToLabDevice(Selbera.Comm.Devices.ATCU.Data.TemperatureSensorInfo sensorInfo, out bool isNew)
+        public DomainModel.TestConfiguration.LabDevice SensorInfoToLabDevice(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo sensorInfo, out bool isNew)
         {
             // The context is disposed before the entity is returned, so the caller gets a detached
             // LabDevice. The updates made here are not saved by this method, and isNew tells the
@@ -429,7 +429,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
         }
         #endregion
 
-        public static Cal2.Device.Base.TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.ATCU.Data.TemperatureSensorInfo xmasSensorInfo)
+        public static Cal2.Device.Base.TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo xmasSensorInfo)
         {
             Cal2.Device.Base.TemperatureSensorInfo calSensorInfo = new Cal2.Device.Base.TemperatureSensorInfo();
             calSensorInfo.DueDate = xmasSensorInfo.NextCalDate;

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO.Ports;
+using System.Net;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.ATC.Data;
@@ -28,10 +30,59 @@ namespace Selbera.Comm.Devices.ATC
     public class ATCBase : SCPIBaseDevice
     {
         /// <summary>
+        /// Initializes a new instance of the <see cref="ATCBase"/> class on a network connection.
+        /// </summary>
+        public ATCBase(IPAddress ipAddress, int port, bool isConnectionOriented)
+            : base(ipAddress, port, isConnectionOriented)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ATCBase"/> class on a network connection.
+        /// </summary>
+        public ATCBase(IPAddress ipAddress, int port)
+            : base(ipAddress, port)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ATCBase"/> class on a serial port.
+        /// </summary>
+        public ATCBase(string serialPortName, int baudrate, int databits, StopBits stopBits, Parity parity)
+            : base(serialPortName, baudrate, databits, stopBits, parity)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ATCBase"/> class on a serial port, with the serial
+        /// settings of the maker's DPC calibrators (this calibrator's own are not in the code base).
+        /// </summary>
+        public ATCBase(string serialPortName)
+            : base(serialPortName, new DefaultDeviceCommSettings(false, false, true, 9600, 8, StopBits.Two, Parity.None))
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ATCBase"/> class on a USB device.
+        /// </summary>
+        public ATCBase(ushort vid, ushort pid, string location)
+            : base(vid, pid, location)
+        {
+        }
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="ATCBase"/> class.
         /// </summary>
         public ATCBase(CommSettings settings)
             : base(settings)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ATCBase"/> class on a client that is already made.
+        /// </summary>
+        public ATCBase(ICommClient commInstance)
+            : base(commInstance)
         {
         }
 
