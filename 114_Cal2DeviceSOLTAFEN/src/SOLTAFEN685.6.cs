@@ -32,6 +32,7 @@ using DIReading = Selbera.Comm.Devices.DMM.Data.DIReading;
 using DISwitchRTDReading = Selbera.Comm.Devices.DMM.Data.DISwitchRTDReading;
 using DISwitchTCReading = Selbera.Comm.Devices.DMM.Data.DISwitchTCReading;
 using DITCReading = Selbera.Comm.Devices.DMM.Data.DITCReading;
+using UIFunctionType = Selbera.Comm.Devices.DMM.Data.UIFunctionType;
 
 
 namespace Cal2.Device.SOLTAFEN

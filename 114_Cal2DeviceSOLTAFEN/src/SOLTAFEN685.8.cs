@@ -39,6 +39,7 @@ using DIScanInfo = Selbera.Comm.Devices.DMM.Data.DIScanInfo;
 using DITemperatureReading = Selbera.Comm.Devices.DMM.Data.DITemperatureReading;
 using DITransmitterReading = Selbera.Comm.Devices.DMM.Data.DITransmitterReading;
 using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
+using UIFunctionType = Selbera.Comm.Devices.DMM.Data.UIFunctionType;
 
 
 namespace Cal2.Device.SOLTAFEN

@@ -34,6 +34,14 @@ namespace Selbera.Comm.Devices.DMM.Data
         /// 录入单号
         /// </summary>
         REC,
+        /// <summary>
+        /// Data acquisition (the TAU).
+        /// </summary>
+        DAQ,
+        /// <summary>
+        /// Smart sensor connection (the TAU).
+        /// </summary>
+        SmartConnect,
     }
 
     /// <summary>

@@ -12,7 +12,7 @@ namespace Selbera.Comm.Data.TAU
         /// <summary>
         /// Gets or sets the reference readings, by set point and then by reading.
         /// </summary>
-        public Dictionary<string, Dictionary<string, TFReferenceData>> Data { get; set; }
+        public Dictionary<int, Dictionary<int, TFReferenceData>> Data { get; set; }
 
         /// <summary>
         /// Gets or sets the ref1 sensor info.

@@ -5,17 +5,21 @@ using Selbera.Comm.Devices.DMM.Data;
 namespace Selbera.Comm.Data.TAU
 {
     /// <summary>
-    /// A function of the TAU's user interface.
+    /// The state of the data acquisition scan.
     /// </summary>
-    public enum UIFunctionType
+    public enum DAQScanState
     {
         /// <summary>
-        /// Daq.
+        /// Stop.
         /// </summary>
-        DAQ,
+        Stop,
         /// <summary>
-        /// Smart connect.
+        /// Start.
         /// </summary>
-        SmartConnect
+        Start,
+        /// <summary>
+        /// Pause.
+        /// </summary>
+        Pause
     }
 }
