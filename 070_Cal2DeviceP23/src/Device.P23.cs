@@ -33,6 +33,8 @@ using Selbera.Drivers.DriverInstaller;
 using Selbera.Comm.Devices;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
+using PressureModuleInfo = Selbera.Comm.Devices.APC2.Data.PressureModuleInfo;
+using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
 
 namespace Cal2.Device.P23
 {

@@ -33,6 +33,7 @@ using Selbera.Comm.Devices.APC2.Data;
 using Selbera.Comm.Devices.Profibus;
 using Selbera.Comm.HartProtocal.Data;
 using Selbera.Drivers.DriverInstaller;
+using PressureModuleInfo = Cal2.MetrologyBase.PressureModuleInfo;
 
 namespace Cal2.Device.P23
 {

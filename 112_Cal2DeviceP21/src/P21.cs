@@ -48,6 +48,7 @@ using Selbera.Drivers.DriverInstaller;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant;
+using PressureModuleInfo = Cal2.MetrologyBase.PressureModuleInfo;
 
 namespace Cal2.Device.P21
 {

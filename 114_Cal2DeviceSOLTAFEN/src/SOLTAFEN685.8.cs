@@ -40,6 +40,7 @@ using DITemperatureReading = Selbera.Comm.Devices.DMM.Data.DITemperatureReading;
 using DITransmitterReading = Selbera.Comm.Devices.DMM.Data.DITransmitterReading;
 using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
 using UIFunctionType = Selbera.Comm.Devices.DMM.Data.UIFunctionType;
+using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 
 
 namespace Cal2.Device.SOLTAFEN

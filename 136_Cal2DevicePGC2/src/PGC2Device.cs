@@ -25,6 +25,7 @@ using Selbera.Comm.Core;
 using System.Threading;
 using Selbera.Comm.Devices.Common;
 using HartProcessItem = Selbera.Comm.Data.Common.HartProcessItem;
+using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
 
 namespace Cal2.Device.PGC2
 {

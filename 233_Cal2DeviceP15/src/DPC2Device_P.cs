@@ -25,6 +25,7 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.HartProtocal;
 using Selbera.Drivers.DriverInstaller;
+using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
 
 namespace Cal2.Device.P15
 {

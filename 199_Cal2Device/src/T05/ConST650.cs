@@ -23,6 +23,7 @@ using Selbera.Comm.Devices.PCB.Data;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using System;
+using PCBBase = Cal2.Device.PCB.PCBBase;
 
 namespace Cal2.Device.T05
 {

@@ -5,6 +5,7 @@ using Cal2.Device.Base.Hart;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.Transmitter;
 using Selbera.Comm.HartProtocal;
+using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
 
 
 namespace Cal2.Device.Interfaces.Transmitter

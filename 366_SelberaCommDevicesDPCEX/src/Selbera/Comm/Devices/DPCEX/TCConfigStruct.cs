@@ -11,7 +11,7 @@ namespace Selbera.Comm.Devices.DPCEX
         /// <summary>
         /// Gets or sets the cjc type.
         /// </summary>
-        public CJCType CJCType { get; set; }
+        public Selbera.Comm.Data.Common.CJCType CJCType { get; set; }
 
         /// <summary>
         /// Gets or sets the cjc value.

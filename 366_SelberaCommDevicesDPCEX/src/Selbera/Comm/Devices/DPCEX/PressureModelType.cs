@@ -4,17 +4,17 @@ using System.Collections.Generic;
 namespace Selbera.Comm.Devices.DPCEX
 {
     /// <summary>
-    /// The cold junction compensation of a thermocouple.
+    /// A pressure module of the DPC-EX.
     /// </summary>
-    public enum CJCType
+    public enum PressureModelType
     {
         /// <summary>
-        /// Inner cjc.
+        /// Eng.
         /// </summary>
-        InnerCJC,
+        ENG,
         /// <summary>
-        /// Fix cjc.
+        /// Atm.
         /// </summary>
-        FixCJC
+        ATM
     }
 }

@@ -4,17 +4,13 @@ using System.Collections.Generic;
 namespace Selbera.Comm.Devices.DPCEX
 {
     /// <summary>
-    /// The edge a pulse is counted on.
+    /// The state of the pulse output.
     /// </summary>
-    public enum PulseEdge
+    public class PulseStatusInfo
     {
         /// <summary>
-        /// Rising.
+        /// Gets or sets the pulse status.
         /// </summary>
-        Rising,
-        /// <summary>
-        /// Falling.
-        /// </summary>
-        Falling
+        public PulseStatus PulseStatus { get; set; }
     }
 }

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace Selbera.Comm.Devices.DPCEX
+{
+    /// <summary>
+    /// The range of the current channel.
+    /// </summary>
+    public class ChannelRangeInfo
+    {
+        /// <summary>
+        /// Gets or sets the channel range.
+        /// </summary>
+        public ChannelRange ChannelRange { get; set; }
+    }
+}

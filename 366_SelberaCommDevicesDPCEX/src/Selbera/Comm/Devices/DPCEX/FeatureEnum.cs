@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace Selbera.Comm.Devices.DPCEX
+{
+    /// <summary>
+    /// A feature whose diagnosis can be read.
+    /// </summary>
+    public enum FeatureEnum
+    {
+        /// <summary>
+        /// Atmosph.
+        /// </summary>
+        Atmosph
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+
+namespace Selbera.Comm.Devices.DPCEX
+{
+    /// <summary>
+    /// A thermocouple measurement.
+    /// </summary>
+    public class TCMeasureValue
+    {
+        /// <summary>
+        /// Gets or sets the cjc value.
+        /// </summary>
+        public double CJCValue { get; set; }
+
+        /// <summary>
+        /// Gets or sets the electric value.
+        /// </summary>
+        public double ElectricValue { get; set; }
+
+        /// <summary>
+        /// Gets or sets the temperature unit.
+        /// </summary>
+        public Selbera.Domain.Unit TemperatureUnit { get; set; }
+    }
+}
