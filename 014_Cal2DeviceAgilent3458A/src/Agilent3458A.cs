@@ -20,12 +20,11 @@ using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.ErrorMessage;
 using System.Threading;
-using Cal2.Device.Base.Event;
 using System.Collections.ObjectModel;
-using Cal2.Device.Communications.ConnectionStringBuilders;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Temperatures;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Device.Agilent3458A
 {

@@ -2,7 +2,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.ErrorMessage;
-using Cal2.Device.Common;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
@@ -22,6 +21,9 @@ using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using DomainTemperature = Selbera.Domain.Thermology.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.ZoglabTM1000
 {

@@ -20,7 +20,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Base.ErrorMessage;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.Multimeters;
-using Cal2.Device.Base.IMessageAdapter;
 
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces;
@@ -30,6 +29,7 @@ using Cal2.Device.Interfaces.Electrics;
 using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
 using Current = Cal2.MetrologyBase.Electricity.Current;
 using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
+using VoltageRange = Cal2.MetrologyBase.Electricity.VoltageRange;
 
 
 namespace Cal2.Device.Fluke5700

@@ -33,6 +33,7 @@ using Selbera.Drivers.DriverInstaller;
 using Selbera.Comm.Devices;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
+using Unit = Selbera.Domain.Unit;
 using PressureModuleInfo = Selbera.Comm.Devices.APC2.Data.PressureModuleInfo;
 using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
 

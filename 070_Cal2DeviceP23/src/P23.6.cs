@@ -10,7 +10,6 @@ using Cal2.Device.Base.Multimeters;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Extends;
-using Cal2.Device.Interfaces.IPC.DAQMission;
 using Cal2.Device.Interfaces.Others;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Pressure.Transmitter;
@@ -31,17 +30,12 @@ using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Devices.APC2.Utils;
 using Selbera.Comm.Domain;
 
-using Cal2.Device.P23.Resources;
 
-using Cal2.Device.Base.Attributes;
 
-using Cal2.Device.Interfaces.Others;
 
-using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Context;
-using Cal2.DomainModel.Instrument;
 using Cal2.DomainModel.Line;
 using Cal2.DomainModel.Trace;
 using Cal2.DomainModel.UUTData;
@@ -61,7 +55,6 @@ using Cal2.Wpf.CommonResx;
 using Cal2.DomainModel.CalibratorTask;
 using Cal2.DomainModel.ResetTask;
 using Cal2.DomainModel.UUTData.Enums;
-using Cal2.Device.Interfaces.Others.P23;
 #endregion
 
 namespace Cal2.Device.P23

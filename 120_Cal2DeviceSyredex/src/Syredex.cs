@@ -28,11 +28,12 @@ using Selbera.Comm.Data.Common;
 using Cal2.DomainModel.HART;
 using Cal2.Exceptions;
 using System.Threading;
-using Cal2.Device.Communications.Protocol.WITTExtention.Dispatch.Entity;
 using Cal2;
 using Cal2.MetrologyBase.Electricity;
 using Pressure = Cal2.MetrologyBase.Pressure;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.Syredex
 {

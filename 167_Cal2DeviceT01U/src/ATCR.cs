@@ -23,6 +23,8 @@ using Cal2.Device.Interfaces.Base;
 using Selbera.Drivers.DriverInstaller;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel.HART;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 using AllElectricityData = Selbera.Comm.Devices.PCB.Data.AllElectricityData;
 using ChannelEnum = Selbera.Comm.Devices.PCB.Data.ChannelEnum;
 using ElectricityItemType = Selbera.Comm.Devices.PCB.Data.ElectricityItemType;

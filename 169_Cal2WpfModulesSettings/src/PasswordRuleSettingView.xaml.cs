@@ -3,13 +3,11 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Practices.Unity;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.Settings.ViewModels;
 using Cal2.Windows.UI;
 using System.Windows.Controls.Primitives;
-using Cal2.Windows.Infrastructure;
 using Cal2.Metro.Controls;
 
 #endregion

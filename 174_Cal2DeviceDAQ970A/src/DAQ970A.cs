@@ -29,6 +29,8 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DomainModel.Temperatures;
 using Selbera.Comm.Devices.DAQ970A;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.DAQ970A
 {
@@ -466,7 +468,7 @@ namespace Cal2.Device.DAQ970A
             }
             catch (Exception ex)
             {
-                Cal2.LogService.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
         }
 
@@ -567,7 +569,7 @@ namespace Cal2.Device.DAQ970A
             }
             catch (Exception ex)
             {
-                Cal2.LogService.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
                 return false;
             }
         }
@@ -613,7 +615,7 @@ namespace Cal2.Device.DAQ970A
             }
             catch (Exception ex)
             {
-                Cal2.LogService.Cal2Logger.Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
             finally
             {
@@ -1297,7 +1299,7 @@ namespace Cal2.Device.DAQ970A
                 }
                 catch (Exception ex)
                 {
-                    Cal2.LogService.Cal2Logger.Instance.Exception(ex);
+                    Cal2Logger.Instance.Exception(ex);
                 }
                 return null;
             }

@@ -1,7 +1,6 @@
 using System;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.Cyrivik.TELBEZO;
-using Cal2.Device.Interfaces.TemperatureTest;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Base.Attributes;
 using Cal2.DomainModel.TestConfiguration;
@@ -9,6 +8,7 @@ using Cal2.Device.CyrivikTemperatureController.Base;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain.Thermology;
 using Cal2.Device.Communications;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Device.CyrivikTemperatureController
 {

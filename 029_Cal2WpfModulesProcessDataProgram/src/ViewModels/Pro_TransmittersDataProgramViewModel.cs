@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
-using Cal2.Chart.Limit.DomainModel;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
@@ -24,7 +23,6 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.Msg;
 using Cal2.Util;
-using Cal2.Util.LogHelper;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;
@@ -35,9 +33,10 @@ using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {
@@ -1244,13 +1243,13 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             // / 0 and gives NaN.
             var uutAccuracy = Math.Abs((up - down)) * resolution * 0.01;
             var tolerance = Math.Abs(uutAccuracy / (up - down) * 100);
-            var verticalRange = new global::Cal2Chart.DynamicDataDisplay.Charts.Range<double>(-tolerance, tolerance);
+            var verticalRange = new global::Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(-tolerance, tolerance);
             // The visible, minimum and maximum vertical ranges are all set to 2.2 times the
             // tolerance. The error band then sits inside the chart with margin, and the axis stays
             // fixed at that size.
-            VerticalRange = new global::Cal2Chart.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
-            MinVerticalRange = new global::Cal2Chart.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
-            MaxVerticalRange = new global::Cal2Chart.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
+            VerticalRange = new global::Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
+            MinVerticalRange = new global::Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
+            MaxVerticalRange = new global::Microsoft.Research.DynamicDataDisplay.Charts.Range<double>(verticalRange.Min * 2.2, verticalRange.Max * 2.2);
         }
 
         public override void SetDefaultValue(TestDataBase testData)

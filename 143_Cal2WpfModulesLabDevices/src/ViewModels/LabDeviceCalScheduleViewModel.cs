@@ -19,7 +19,6 @@ using System.ComponentModel.Composition;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Services.Interfaces;
 using System.Windows.Input;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel;
@@ -29,7 +28,6 @@ using Cal2.SpreadSheet.CertificateTemplate;
 using CalroLix;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Common;
-using Cal2Logger = Selbera.Infrastructure.Cal2Logger;
 using Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels

@@ -1,13 +1,11 @@
 using System.Collections.ObjectModel;
 using System.Linq;
-using Cal2.Core.Context;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.Parameters;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Common.Parameters;
 using Cal2.LabelComponent;
-using Cal2.Logger;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 

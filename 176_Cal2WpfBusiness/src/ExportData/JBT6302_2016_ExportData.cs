@@ -25,12 +25,10 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.Metro.Business.Services;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.Service;
 using Cal2.UserPlugins.UIElements.CalProfileItems;
-using Cal2.Common.EnumHelper;
 using Cal2.DomainModel.TestConfiguration.SmallUnits;
 using Cal2.Wpf.CommonResx;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.Core.ObjectsManagement;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration;
@@ -17,6 +16,7 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.TestDataItemBase;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Business.ExportData
 {

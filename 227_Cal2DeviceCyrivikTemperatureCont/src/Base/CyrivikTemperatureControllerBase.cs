@@ -19,13 +19,9 @@ using Selbera.Domain.Thermology;
 
 
 using Cal2.Exceptions;
-using Cal2Logger;
-using Cal2.Common;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.Humiditys;
-using Cal2.Device.Interfaces.Describer;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Base;
 using Cal2.Device.Base.DeviceInfo;
@@ -40,6 +36,8 @@ using Cal2.MetrologyBase.Electrics;
 using Cal2.MetrologyBase.QualityIndicators;
 
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Device.CyrivikTemperatureController.Base
 {

@@ -7,13 +7,11 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metro.Independent;
 using Cal2.MetrologyBase;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Multimeters;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
-using Cal2.Device.Interfaces.Instrument;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Pressure.Transmitter;
 using Cal2.Device.Interfaces.Transmitter;
@@ -22,17 +20,16 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Selbera.Domain;
-using Cal2Logger = Cal2.Logger.Cal2Logger;
 using Cal2.Wpf.Modules.TestProgramBase.Commands;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Models;
-using Cal2.Metro.Interface;
-using Cal2.Device.Interfaces.Bases;
 using Selbera.Comm.Interfaces;
 using Cal2.DataAccess;
 using Cal2.MetrologyBase.PressureUnitSupport;
 using Cal2.Wpf.Modules.UUT.DataModels;
 using System.Threading;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 {

@@ -4,12 +4,10 @@ using Cal2.Wpf.Modules.HomePage.ShortCut;
 using Cal2.Wpf.Business.BusinessLogic;
 using Cal2.Wpf.Business.Base;
 using System.Collections.ObjectModel;
-using Cal2.Metro.Interfaces;
 using Cal2.Wpf.ModuleBase.Configuration;
 using System.Linq;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Metro.ViewModels;
 using Cal2.DomainModel.TestConfiguration;
 using System.Collections.Generic;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -17,11 +15,9 @@ using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain;
 using Cal2.DataAccess.Config;
 using Cal2.Core.Services;
-using Cal2.Core.Logger;
 using Cal2.Wpf.Business.Helper;
 using Cal2.DataAccess;
 using System.Windows;
-using Cal2.Core.List;
 using Cal2.DataAccess.Maintenance;
 
 namespace Cal2.Wpf.Modules.HomePage.ViewModels

@@ -1,13 +1,14 @@
 using System;
 using System.Text;
 using System.Collections.ObjectModel;
-using Cal2.Common;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase;
 using Selbera.Domain;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.Profiles
 {

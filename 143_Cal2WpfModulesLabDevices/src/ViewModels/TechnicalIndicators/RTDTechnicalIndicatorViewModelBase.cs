@@ -9,7 +9,6 @@ using System.Xml;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.Core;
-using Cal2.Device.Interfaces.Sensor;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
@@ -32,11 +31,12 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.PhysicalQuantity;
 using Cal2.MetrologyBase.PhysicalQuantity.World;
 
-using Cal2.Device.DeviceError;
 
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Helpers;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators {
     /// <summary>

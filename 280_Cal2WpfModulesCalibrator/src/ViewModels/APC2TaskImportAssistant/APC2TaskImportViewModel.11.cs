@@ -19,7 +19,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
     using Cal2.Metro;
     using Cal2.MetrologyBase;
     using Cal2.Util;
-    using Cal2.Util.ValidationRules;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.Modules.CalibratorBase;
@@ -34,6 +33,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 
     using Selbera.Comm.Devices.DPC2;
     using Selbera.Domain;
+    using Unit = Selbera.Domain.Unit;
     #endregion
     public partial class APC2TaskImportViewModel : TaskImportBaseViewModel
     {

@@ -8,13 +8,11 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTTest;
 using Selbera.Comm.Devices.DPC2;
 using Cal2.DomainModel.Calibration.Device;
-using Cal2.Device.Interfaces.MasterDeivce;
 using Cal2.MetrologyBase;
 using Cal2.Device.Base;
 using Selbera.Comm.Core.Device;
 using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Common;
-using Cal2.Device.Interfaces.StdDevice;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTTest.STS;
@@ -23,6 +21,7 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Settings;
 using Cal2.Util;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {

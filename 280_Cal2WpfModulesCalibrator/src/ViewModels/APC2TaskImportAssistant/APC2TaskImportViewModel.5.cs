@@ -11,7 +11,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.Util;
-using Cal2Logger;
 using Selbera.Comm.Devices.APC2;
 using Cal2.DomainModel.Calibration;
 using Cal2.MetrologyBase;
@@ -21,6 +20,8 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Selbera.Domain;
 using Cal2.Wpf.ModuleBase.Localization;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {

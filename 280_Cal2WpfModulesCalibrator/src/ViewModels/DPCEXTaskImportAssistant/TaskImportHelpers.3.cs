@@ -1,4 +1,3 @@
-using Cal2.Device.Base.Pressure;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -23,6 +22,7 @@ using Cal2.DataAccess.Config;
 using Selbera.Comm.Devices.DPCEX;
 
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {

@@ -10,7 +10,6 @@ using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Modules.Calibrator.Views.DPCTaskImportAssistantView;
-using Cal2.Wpf.Helpers.AppCore;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.DPCLockMessageBox;
 
 
@@ -18,18 +17,14 @@ using Cal2.DomainModel;
 using Cal2.MetrologyBase;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Device.Base.CalPoint;
 using Cal2.Device.Base;
 using Cal2.Exceptions;
-using Cal2.Metro.Devices.DPCScanTask;
-using Cal2.Metro.Devices.DPC;
 
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Newtonsoft.Json;
-using Cal2.Common;
 using Cal2.Util;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant

@@ -15,7 +15,6 @@ using Cal2.Device.Interfaces;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Device.Models;
 using System.Collections.ObjectModel;
 using Cal2.Util;
 using Cal2.MetrologyBase.Temperatures;
@@ -30,6 +29,9 @@ using Selbera.Comm.Data.Model;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.Pressure;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 {

@@ -16,7 +16,6 @@ using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.TaskProgram;
 using Cal2.DataAccess.UUT;
-using Cal2.Device.Interfaces.Pressures;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.SetPointData.Common;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
@@ -29,7 +28,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.Temperatures.SetPoint;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.Wpf.CommonResx.Converters;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant.Data;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant.Data.Task;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant.Data.UUT;
@@ -42,6 +40,8 @@ using Newtonsoft.Json;
 using ICVD = Selbera.Comm.Devices.TAU.ICVD;
 using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 using Convert = System.Convert;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 {

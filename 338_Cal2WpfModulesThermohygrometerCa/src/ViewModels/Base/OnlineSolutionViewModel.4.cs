@@ -6,14 +6,11 @@ using System.Text;
 using Cal2.DomainModel;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.Pressures;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Interfaces.Thermohygrometer;
-using Cal2.Device.Interfaces.Services;
 
 using Cal2.Metro;
 using Cal2.Util;
-using Cal2.Logger;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Base;
@@ -26,7 +23,6 @@ using Cal2.Presenter.ViewModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.FlowChart;
-using Cal2.Metro.Entity;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TestSolutions;
@@ -40,6 +36,7 @@ using Cal2.Wpf.ModuleBase.ViewModel;
 using Cal2.Wpf.ModuleBase.ViewModel.TestProgramBase;
 using Cal2.Wpf.ModuleBase.Service;
 using Cal2.Wpf.ModuleBase;
+using Unit = Selbera.Domain.Unit;
 
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base

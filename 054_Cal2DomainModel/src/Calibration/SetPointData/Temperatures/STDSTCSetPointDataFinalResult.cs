@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Cal2.Devices.Client.Interfaces.DataStructures;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.CalibrationPoint.Temperatures;
 using Cal2.DomainModel.Calibration.DataCollection;
@@ -15,6 +14,7 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Selbera.Domain.Thermology;
 using Cal2.Metrology;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -6,13 +6,11 @@ using System.Text;
 using System.Windows.Data;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Core.Services;
-using Cal2.Core.Helper;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Cal2.Device.Interfaces.Process;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Common;
@@ -1499,7 +1497,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                 cp.ErrorPercent = spdb.AscReadingErrorPercent;
                                 cp.Tolerance = testData.ToleranceOfReading;
                                 cp.DecimalDigits = testData.UUTDecimalDigits;
-                                cp.Stroke = Stroke.UpStroke;
+                                cp.Stroke = Stroke.Up;
                                 cps.Add(cp);
                             }
                         }
@@ -1527,7 +1525,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                                 cp.ErrorPercent = spdb.DescReadingErrorPencent;
                                 cp.Tolerance = testData.ToleranceOfReading;
                                 cp.DecimalDigits = testData.UUTDecimalDigits;
-                                cp.Stroke = Stroke.DownStroke;
+                                cp.Stroke = Stroke.Down;
                                 cps.Add(cp);
                             }
                         }

@@ -22,11 +22,9 @@ using CalroLix;
 using Cal2.Util;
 using Microsoft.Win32;
 using Selbera.Domain.Measurement;
-using Cal2.Device.Interfaces.Four_Wire_Multi;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Metro;
 using Selbera.Domain;
-using Cal2.Wpf.Helpers.ViewHelpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Helpers;
@@ -36,8 +34,7 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using System;
 using Selbera.Domain.Signal;
 using Cal2.Device.Interfaces;
-using Cal2.Device.Base.Utility;
-using Cal2.Devices.TDAP.Device;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

@@ -14,12 +14,12 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Client;
 using System.Xml.Serialization;
 using Cal2.Util;
-using Cal2.Util.IO;
 using Cal2.Client.Dongle;
 using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {

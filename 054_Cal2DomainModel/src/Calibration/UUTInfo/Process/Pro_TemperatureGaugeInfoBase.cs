@@ -1,4 +1,3 @@
-using Cal2.Core.Configuration.Profile;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Business.Test;
 using Cal2.MetrologyBase.Pressures;
@@ -11,7 +10,6 @@ using System;
 using System.Windows;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
-using Cal2.Device.Base.Gauges;
 using Selbera.Domain.Pressure;
 using Cal2.DomainModel.Configuration;
 using Cal2.MetrologyBase.Business.Test.Process;
@@ -21,6 +19,7 @@ using Cal2.DomainModel.Pressures;
 using Cal2.DomainModel.Temperatures.Thermometer;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Cal2.DomainModel.Calibration.Model;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 {

@@ -4,7 +4,6 @@ using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Pressures;
 using System.Collections.Generic;
 using System.Linq;
-using Selbera.ACal.Dto.Printing;
 using Selbera.ACal.Dto.Instruments.Pressures;
 using Selbera.ACal.Calculators.Pressures;
 using Selbera.ACal.Dto.Base.Rounds;
@@ -15,7 +14,7 @@ namespace Selbera.Metrology.Calculators.Pressures
     /// <summary>
     /// 压力变送器检定结果计算（JJG882-2019）
     /// </summary>
-    [TestDataCalculator(TestDataModel.PressureTransmitterJJG882_2019)]
+    [TestDataCalculator(TestDataModel.PressureTransmitter_JJG882_2004)]
     public class PressureTransmitterCalculator_JJG882_2019 : PressureTransmitterCalculator
     {
         #region ITestDataCalculator 成员
@@ -57,7 +56,7 @@ namespace Selbera.Metrology.Calculators.Pressures
 
                 // NaN compares false, so a missing error marks the item disqualified.
                 data.TestItemOfStaticPressure =
-                    Math.Abs(data.MaxStaticPressureError.ToDoubleOrNaN()) <= data.ToleranceOfStaticPressure ? TestItemState.Qualifyed : TestItemState.Disqualified;
+                    Math.Abs(data.MaxStaticPressureError.ToDoubleOrNaN()) <= data.ToleranceOfStaticPressure ? TestItemState.Pass : TestItemState.NoPass;
             }
 
             //绝缘检测
@@ -65,7 +64,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                 data.TestItemOfInsulationResistance =
                     (data.InsulationResistanceValue >= data.InsulationResistanceLimitValue) &&
                     data.InsulationResistanceValue != null && data.InsulationResistanceLimitValue != null
-                    ? TestItemState.Qualifyed : TestItemState.Disqualified;
+                    ? TestItemState.Pass : TestItemState.NoPass;
 
             //报告最终结果
             data.Result = new List<TestItemState>(){data.TestItemOfReadingError,
@@ -75,8 +74,8 @@ namespace Selbera.Metrology.Calculators.Pressures
                                      data.TestItemOfTightness,
                                      data.TestItemOfInsulationResistance,
                                      data.TestItemOfInsulationStrength}
-                                    .Any(t => t == TestItemState.Disqualified) ?
-                                                TestItemState.Disqualified : TestItemState.Qualifyed;
+                                    .Any(t => t == TestItemState.NoPass) ?
+                                                TestItemState.NoPass : TestItemState.Pass;
 
             // Items left at None never match Disqualified, so skipped items cannot fail the test.
             return result;

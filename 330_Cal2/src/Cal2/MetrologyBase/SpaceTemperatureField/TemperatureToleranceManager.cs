@@ -1,4 +1,3 @@
-using Cal2.Util.IO;
 using System;
 using System.Linq;
 using System.Text;
@@ -11,6 +10,9 @@ using Cal2.Windows.Mvvm;
 
 namespace Cal2.MetrologyBase.SpaceTemperatureField
 {
+    using Unit = Selbera.Domain.Unit;
+    using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+
     [Serializable]
     public class TemperatureToleranceManager : SimpleViewModel
     {

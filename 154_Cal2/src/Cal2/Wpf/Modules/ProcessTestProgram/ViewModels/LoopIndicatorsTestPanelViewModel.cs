@@ -19,14 +19,12 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.MetrologyBase;
 using Cal2.Device.Base;
-using Cal2.Device.Base.TemperatureBaths;
 using System.Windows.Threading;
 using Cal2.Util;
 using System.Threading;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Device.Interfaces.Electrics;
-using Cal2.Device.Interfaces.Electrics.Multimeters;
 using Cal2.DomainModel.Calibration.TestData.MultiPoints;
 using Cal2.DomainModel.Calibration.Profiles.TemperatureTransmitter;
 using Cal2.DomainModel.Calibration.ElectricMeasure;
@@ -35,7 +33,6 @@ using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.MetrologyBase.SetPoints.Electric;
 using Cal2.Wpf.Modules.TestProgramBase.Reports;
-using Cal2.Util.Expression;
 using Cal2.DataAccess;
 
 

@@ -19,7 +19,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Base.Multimeters;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.Communications;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.DomainModel;
 using Cal2.DomainModel.ACal;
@@ -58,9 +57,6 @@ using Cal2.Wpf.Modules.PressureTestCenter;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
-using Prism.Events;
-using Prism.Regions;
-using Expression.Controls;
 using CalneVia.Windows.Drawing;
 using Selbera.Comm.Core;
 using Selbera.Domain.Thermology;
@@ -75,11 +71,11 @@ using Cal2.Wpf.Modules.DatabaseUploadLog.ViewModels;
 using System.Timers;
 using System.Windows.Forms;
 using System.Windows.Threading;
-using Cal2.Wpf.Metro.Controls;
 using System.Net.NetworkInformation;
 using Cal2.Device.Base.Exceptions;
 using Cal2.Wpf.Modules.CalibrationCenter.ViewModels;
 using Cal2.Wpf.RightWindow;
+using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {

@@ -26,12 +26,13 @@ using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Chart.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.Thermology;
 using Unit = Selbera.Domain.Unit;
+using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {

@@ -12,7 +12,6 @@ using Cal2.DataAccess.Config;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.MultiMedia;
-using Cal2.Device.Interfaces.Humiture;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -35,13 +34,13 @@ using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.Views;
 using Cal2.Wpf.Modules.UUT.Views;
-using Cal2.Windows.Dialogs;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Selbera.Domain.Thermology;
 using Cal2.Wpf.Business.Helper;
 using Selbera.Domain;
+using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -24,11 +24,12 @@ using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2Logger;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

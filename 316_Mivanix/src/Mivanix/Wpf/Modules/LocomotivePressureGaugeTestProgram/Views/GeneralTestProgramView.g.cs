@@ -2,7 +2,6 @@
 
 namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     using Cal2.Metro.Controls;
-    using Cal2.Metro.Theming;
     using Cal2.Wpf.ModuleBase.AttachProperty;
     using Cal2.Wpf.ModuleBase.Controls;
     using Cal2.Wpf.ModuleBase.Converter;
@@ -22,7 +21,6 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     using Cal2.Wpf.Modules.UUT.Views.Converter;
     using Cal2.Wpf.Modules.UUT.Views.Setting;
     using Cal2.Windows.UI;
-    using Cal2.Windows.UI.Media;
     using System;
     using System.Diagnostics;
     using System.Diagnostics.CodeAnalysis;
@@ -376,7 +374,6 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
 
 namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     using Cal2.Metro.Controls;
-    using Cal2.Metro.Theming;
     using Cal2.Wpf.ModuleBase.AttachProperty;
     using Cal2.Wpf.ModuleBase.Controls;
     using Cal2.Wpf.ModuleBase.Converter;

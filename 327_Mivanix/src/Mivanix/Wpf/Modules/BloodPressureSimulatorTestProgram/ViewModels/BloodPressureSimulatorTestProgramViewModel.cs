@@ -12,7 +12,6 @@ using Cal2.MetrologyBase.MeasureValue;
 using Cal2.UserPlugin;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
-using Cal2.Windows.Mvvm.Messaging;
 using Cal2.Wpf.Helpers;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -26,7 +25,6 @@ using Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.Views;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.Messages;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2Logger;
 
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 {

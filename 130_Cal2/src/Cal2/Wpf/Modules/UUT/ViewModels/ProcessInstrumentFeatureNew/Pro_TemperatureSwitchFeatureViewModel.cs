@@ -44,7 +44,6 @@ using Cal2.Wpf.Modules.UUT.Views.ProcessInstrumentFeatures;
 
 using Cal2;
 using Cal2.Device;
-using Cal2.Common;
 using Cal2.SpreadSheet;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.Schedules;
@@ -52,6 +51,7 @@ using Cal2.Wpf.Modules.UUT.Views;
 using Cal2.Wpf.Modules.UUT.Views.Process;
 using System.Collections.ObjectModel;
 using Selbera.Domain;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
 {

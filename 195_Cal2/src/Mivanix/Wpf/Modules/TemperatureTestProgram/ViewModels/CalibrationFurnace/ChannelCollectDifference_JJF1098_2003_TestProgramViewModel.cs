@@ -14,7 +14,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Logger;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.Helpers;
@@ -28,6 +27,8 @@ using System.Collections.ObjectModel;
 using Cal2.Windows.Interfaces;
 using System.Threading;
 using Cal2.Windows.Mvvm;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurnace
 {
