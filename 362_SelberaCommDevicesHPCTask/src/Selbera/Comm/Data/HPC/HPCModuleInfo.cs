@@ -36,6 +36,6 @@ namespace Selbera.Comm.Data.HPC
         /// <summary>
         /// Gets or sets the unit.
         /// </summary>
-        public PressureUnit Unit { get; set; }
+        public Selbera.Domain.Unit Unit { get; set; }
     }
 }

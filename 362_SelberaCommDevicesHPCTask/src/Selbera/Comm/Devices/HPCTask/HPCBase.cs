@@ -179,15 +179,15 @@ namespace Selbera.Comm.Devices.HPCTask
         /// <summary>
         /// Reads the pressure unit of the internal module.
         /// </summary>
-        public iResponse<PressureUnit> GetPressureUnit_IPM()
+        public iResponse<Unit> GetPressureUnit_IPM()
         {
-            return UnknownCommand.Response<PressureUnit>();
+            return UnknownCommand.Response<Unit>();
         }
 
         /// <summary>
         /// Sets the pressure unit of the internal module.
         /// </summary>
-        public iResponse SetPressureUnit_IPM(PressureUnit unit)
+        public iResponse SetPressureUnit_IPM(Unit unit)
         {
             return UnknownCommand.Response();
         }

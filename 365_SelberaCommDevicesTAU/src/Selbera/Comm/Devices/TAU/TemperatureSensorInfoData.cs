@@ -31,6 +31,6 @@ namespace Selbera.Comm.Devices.TAU
         /// <summary>
         /// Gets or sets the measure range.
         /// </summary>
-        public TemperatureRange MeasureRange { get; set; }
+        public Selbera.Domain.Thermology.TemperatureRange MeasureRange { get; set; }
     }
 }

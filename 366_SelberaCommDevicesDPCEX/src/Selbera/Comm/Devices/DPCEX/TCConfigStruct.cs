@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Selbera.Domain;
 
 namespace Selbera.Comm.Devices.DPCEX
 {
