@@ -23,11 +23,7 @@ using Cal2.Util;
 using Selbera.Comm.Core.Devices;
 using Selbera.Comm.Core.Exceptions;
 using Selbera.Comm.Devices.APC2;
-using Selbera.Comm.Devices.APC2.Config;
-using Selbera.Comm.Devices.APC2.Config.Enums;
-using Selbera.Comm.Devices.APC2.SensorConfigInfo;
 using Selbera.Comm.Devices.DPC2;
-using Selbera.Comm.Devices.APC2.Utils;
 using Selbera.Comm.Domain;
 
 

@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.ModBus;
 using Selbera.Comm.Device.Interface;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;

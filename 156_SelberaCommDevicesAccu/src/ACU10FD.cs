@@ -2,8 +2,6 @@ using System;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices.Common;
-using Selbera.Comm.Devices.ModBus;
-using Selbera.Comm.Devices.ModBus.Common;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 using System.Linq;

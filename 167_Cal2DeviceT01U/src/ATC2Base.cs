@@ -42,10 +42,8 @@ using System.Collections.ObjectModel;
 using Cal2.Core;
 using Cal2.DomainModel.TestConfiguration;
 
-using ATCU.Documenting.Serialization.DITasks;
 using Selbera.Comm.Devices.ATCU.Data;
 using Selbera.Comm.Devices.ATCU;
-using ATCU.Documenting.Serialization.DIInstruments;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DITxFunctions;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors;

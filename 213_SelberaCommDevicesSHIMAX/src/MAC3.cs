@@ -5,7 +5,6 @@ using System.Text;
 using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Device.Interface;
-using Selbera.Comm.Devices.ModBus;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using System.Net;

@@ -6,7 +6,6 @@ using System.Text;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Device.Interface;
-using Selbera.Comm.Devices.ModBus;
 using Selbera.Comm.Devices.SHIMAX.Base;
 using Selbera.Comm.Devices.SHIMAX.Data;
 using Selbera.Domain;

@@ -17,7 +17,6 @@ using Selbera.Domain.Medium;
 using Selbera.Comm.Core;
 using Selbera.Comm.Utils;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Devices.ModBus;
 using Selbera.Comm.Data.Common;
 
 namespace Selbera.Comm.Devices.AnPuTeSWJ

@@ -3,7 +3,6 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Common;
 using System.Net;
 using System.IO.Ports;
-using Selbera.Comm.Devices.ModBus;
 using Selbera.Comm.Devices.EurothermSeries;
 
 namespace Selbera.Comm.Devices

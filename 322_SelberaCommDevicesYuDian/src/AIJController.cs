@@ -5,7 +5,6 @@ using System.Net;
 using System.Text;
 
 using Selbera.Comm.Commander;
-using Selbera.Comm.Devices.ModBus;
 using Selbera.Comm.Device.Interface;
 using Selbera.Comm.Core;
 

@@ -5,12 +5,9 @@ using System.IO.Ports;
 using System.Text;
 using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Devices.ModBus;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Selbera.Comm.Devices.YuDian.Data;
-using Selbera.Comm.Devices.ModBus.IModbus;
-using Selbera.Comm.Devices.ModBus.IModbus.Data;
 
 namespace Selbera.Comm.Devices.YuDian
 {

@@ -29,7 +29,6 @@ namespace Cal2.Device.P15EX
     using Selbera.Comm.Data.Common;
     using Selbera.Comm.Devices;
     using Selbera.Comm.Devices.DPCEX;
-    using Selbera.Comm.Devices.DPCEX.Data.Enums;
     using Selbera.Domain;
     using Selbera.Drivers.DriverInstaller;
 

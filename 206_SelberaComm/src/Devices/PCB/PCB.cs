@@ -17,7 +17,6 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.Electricity;
 
 using Selbera.Comm.Devices.PCB.Data;
-using Selbera.Comm.Devices.PCB.Data.File;
 
 using Selbera.Domain.DataProcessing;
 using Newtonsoft.Json;

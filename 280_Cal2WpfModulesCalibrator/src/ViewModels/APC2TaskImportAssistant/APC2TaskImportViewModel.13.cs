@@ -45,8 +45,6 @@ using Cal2.Wpf.Modules.UUT.Configuration;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels.UUTInfo;
 
-using Selbera.Comm.Devices.APC2.Config.BA.Configs;
-using Selbera.Comm.Devices.APC2.Config.BA.Processes;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Domain;
 using Selbera.Peripheral;

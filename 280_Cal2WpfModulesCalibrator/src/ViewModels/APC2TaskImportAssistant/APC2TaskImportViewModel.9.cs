@@ -21,7 +21,6 @@ using Cal2.Wpf.Business.Mapping;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Comm.Core.Communication.ScanDevices;
-using Selbera.Comm.Devices.APC;
 using Selbera.Comm.Devices.DPC2;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant

@@ -24,10 +24,6 @@ using Selbera.Comm.Devices.ATCU.Data;
 using Selbera.Comm.Devices.ATC.Task;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.ATC.Task.Serialization.RTDInstruments;
-using Selbera.Comm.Devices.ATC.Task.Serialization.ThermistorInstruments;
-using Selbera.Comm.Devices.ATC.Documenting.Serialization;
-using Selbera.Comm.Devices.ATC.Documenting.Serialization.DIResults;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {

@@ -1,4 +1,3 @@
-using ATCU.Documenting.Serialization.DIResults;
 using Cal2.Core;
 using Cal2.Core.Interfaces;
 using Cal2.DataAccess;
@@ -41,7 +40,6 @@ using Selbera.Comm.Devices.ATCU.Data;
 using Selbera.Comm.Devices.ATC.Task;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
 #if DEBUG
-using Selbera.Comm.Devices.ATC2;
 using SensorType = Selbera.Comm.Devices.ATC.Data.SensorType;
 #endif
 

@@ -17,12 +17,10 @@ using System;
 using System.Linq;
 using System.Windows;
 using Selbera.Comm.Common;
-using Selbera.Comm.Devices.APC;
 using Selbera.Comm.Devices.ATC.Task.Types;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DITasks;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
-using ATCU.Documenting.Serialization.DIInstruments;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {

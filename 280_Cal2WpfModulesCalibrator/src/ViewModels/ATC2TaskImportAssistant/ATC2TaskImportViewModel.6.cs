@@ -5,9 +5,6 @@ using Cal2.DomainModel;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.Business.Base.DUT;
 using Cal2.Wpf.Business.Base.DUT.ViewModels;
-using ATCU.Documenting.Serialization.CalibrationDocuments;
-using ATCU.Documenting.Serialization.DIInstruments;
-using ATCU.Documenting.Serialization.CalibrationCertificate;
 using Util;
 using Cal2.Util;
 

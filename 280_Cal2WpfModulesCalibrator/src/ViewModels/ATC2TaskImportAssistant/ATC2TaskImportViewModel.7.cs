@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.Temperatures;
-using ATCU.Documenting.Serialization.DIInstruments;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.ATCU.Data;
 using Selbera.Comm.Devices.ATC.Task.Serialization;

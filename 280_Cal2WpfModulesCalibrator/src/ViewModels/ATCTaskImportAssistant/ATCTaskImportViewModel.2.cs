@@ -8,8 +8,6 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Data;
-using ATC.Documenting.Serialization.DIResults;
-using ATC.Documenting.Serialization.DIResults.Smart;
 using Cal2.Core.Interfaces;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;

@@ -10,7 +10,6 @@ using System.ComponentModel.Composition;
 using Cal2.Wpf.UICommon.Interactivity;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
-using ATC.Documenting.Serialization;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 {

@@ -18,9 +18,6 @@ using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Modules.CalibratorBase.Interfaces;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Selbera.Comm.Devices.ATC.Bus;
-using Selbera.Comm.Devices.ATC.Documenting;
-using Selbera.Comm.Devices.ATC.Documenting.Serialization.DIInstruments;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 using Selbera.Comm.Devices.ATC.Task.Types;
 

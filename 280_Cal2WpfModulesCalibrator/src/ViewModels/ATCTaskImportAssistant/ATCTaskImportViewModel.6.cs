@@ -7,10 +7,8 @@ using System.Xml.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data.Entity;
-using ATC.Documenting.Serialization.DIInstruments;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.DataClass.Log;
-using ATC.Documenting.Serialization;
 using Cal2.Wpf.Modules.LabDevices.UI;
 using Cal2.Device.Base;
 
@@ -26,8 +24,6 @@ using Cal2.DataAccess.Common;
 using Cal2.Util;
 
 using Selbera.Comm.Devices.ATC.Data;
-using Selbera.Comm.Devices.DPC.Device;
-using Selbera.Comm.Devices.APC;
 using Selbera.Comm.Devices.ATC;
 using Selbera.Comm.Devices.ATC.Task;
 using Selbera.Comm.Devices.ATC.Task.Types;

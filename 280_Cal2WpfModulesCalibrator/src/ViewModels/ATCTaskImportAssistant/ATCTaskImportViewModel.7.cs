@@ -48,7 +48,6 @@ using Cal2.Wpf.Business.Base;
 using Cal2.DomainModel.UUTs;
 using Cal2.DomainModel.Company;
 using Cal2.Wpf.ModuleBase.Users;
-using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors.DIErrorSegmentParameters;
 using Unit = Selbera.Domain.Unit;
 using TemperatureSensorInfo = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo;
 

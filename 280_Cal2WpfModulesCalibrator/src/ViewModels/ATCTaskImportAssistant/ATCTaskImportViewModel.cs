@@ -8,7 +8,6 @@ using System.Threading;
 using System.Windows.Data;
 using System.Windows.Input;
 
-using ATC.Documenting.Serialization.DIResults;
 
 using Cal2;
 using Cal2.DataAccess;

@@ -1,8 +1,6 @@
-using Selbera.Comm.Devices.ATC.Task.Serialization.Devices;
 using Cal2.Wpf.ModuleBase;
 using System;
 using Cal2.DomainModel.Calibration.TestData;
-using ATC.Documenting.Serialization.DIResults;
 using Selbera.Comm.Devices.ATC.Task.Types;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant

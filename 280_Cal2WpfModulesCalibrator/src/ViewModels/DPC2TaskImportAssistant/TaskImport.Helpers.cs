@@ -18,7 +18,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Windows;
-    using Selbera.Comm.Devices.DPC;
     using Selbera.Comm.Devices.DPC2;
     using Selbera.Domain.InstrumentAdjustment;
     using Cal2.DomainModel.Calibration.TestData;

@@ -21,7 +21,6 @@ using Cal2.MetrologyBase.RT;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.DPC;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Objects;
 using Selbera.Comm.Objects.Data.Common;

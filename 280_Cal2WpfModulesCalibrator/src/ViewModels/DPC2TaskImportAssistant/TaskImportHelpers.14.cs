@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Selbera.IO.USB;
 using Selbera.Comm.Devices.DPC2;
-using Selbera.Comm.Devices.APC;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.TestData;
@@ -22,9 +21,7 @@ using Cal2.Wpf.Helpers;
 
 using Cal2.DomainModel.Calibration.CalibrationItems;
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Selbera.Comm.Devices.DPC2.EX;
 using Cal2.DomainModel.Calibration.TestData.Process.DITModuleW;
-using Selbera.Comm.Devices.DPC;
 using Cal2.DomainModel.Calibration.TestData.Process.DPCModule;
 using Cal2.Wpf.ModuleBase.Settings;
 

@@ -7,7 +7,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.DPC2;
-using Selbera.Comm.Devices.HPC;
 using Selbera.Domain;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;

@@ -12,7 +12,6 @@ using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 using Cal2.DataAccess;
 using Cal2;
-using Selbera.Comm.Devices.DPC2.Module.Group;
 using Cal2.DataAccess.Common;
 using Cal2.DomainModel.Firm;
 using Cal2.Util;

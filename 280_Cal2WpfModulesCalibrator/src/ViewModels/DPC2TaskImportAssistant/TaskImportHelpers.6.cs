@@ -14,8 +14,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.ModuleBase.Controls.Selectors.Sensors.DataViewModels;
     using Selbera.Comm.Devices.DPC2;
-    using Selbera.Comm.Devices.DPC2.CalTask;
-    using Selbera.Comm.Devices.DPCEX.CalTask;
     using Selbera.Domain;
 
     public partial class TaskImportHelpers : DPC2TaskImportViewModel

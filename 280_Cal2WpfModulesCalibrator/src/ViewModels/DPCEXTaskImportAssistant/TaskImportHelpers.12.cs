@@ -8,8 +8,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Selbera.Comm.Devices.DPCEX.ClosedLoopControler;
-using Selbera.Comm.Devices.TAU.APC;
 using Selbera.Domain;
 using DeviceUnit = Selbera.Comm.Devices.DPCEX.ClosedLoopControler.DeviceUnit;
 using Cal2.DataAccess.DataClass;

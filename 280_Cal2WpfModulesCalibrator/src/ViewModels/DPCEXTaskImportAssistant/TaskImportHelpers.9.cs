@@ -12,7 +12,6 @@ using Cal2.Util;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Selbera.Comm.Devices.DPC;
 using Selbera.Comm.Devices.DPCEX;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;

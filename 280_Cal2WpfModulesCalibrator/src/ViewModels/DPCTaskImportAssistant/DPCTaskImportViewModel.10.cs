@@ -16,8 +16,6 @@ using Cal2.Wpf.ModuleBase;
 using Microsoft.Win32;
 using Selbera.Comm.Data.APC;
 using Selbera.Comm.Data.DPC;
-using Selbera.Comm.Devices.ATC.Compitable;
-using Selbera.Comm.Devices.DPC.Compitable;
 using Selbera.Comm.Data.TAU;
 using Cal2.DomainModel.Calibration.AccessResult;
 using Cal2.DomainModel.Calibration.SetPointData;

@@ -35,7 +35,6 @@ using Cal2.Wpf.Modules.CalibratorBase.Calibrator.View;
 using Cal2.Wpf.Modules.LabDevices.Device;
 using Cal2.Wpf.Modules.UUT.View;
 using Cal2.Wpf.Modules.UUT.ViewModel;
-using Selbera.Comm.Data.APC2;
 using Selbera.Comm.Data.DPC;
 using Cal2.Device.Base;
 using System.Timers;

@@ -14,7 +14,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Selbera.Comm.Data;
-using Selbera.Comm.Data.DPCEX;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.Wpf.ModuleBase;

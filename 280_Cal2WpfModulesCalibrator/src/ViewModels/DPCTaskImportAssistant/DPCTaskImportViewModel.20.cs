@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Selbera.Domain;
-using Selbera.Comm.Devices.APC2.Data.DPC;
 using C = Cal2.DomainModel.Calibration;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant

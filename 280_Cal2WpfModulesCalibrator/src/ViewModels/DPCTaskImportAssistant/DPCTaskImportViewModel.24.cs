@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Collections.ObjectModel;
 
-using Selbera.Comm.Devices.DPC;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

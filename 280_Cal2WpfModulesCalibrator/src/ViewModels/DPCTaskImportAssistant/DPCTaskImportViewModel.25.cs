@@ -7,7 +7,6 @@ using Cal2.DomainModel.DAO;
 using Cal2.DomainModel.DBModel;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Selbera.Comm.Devices.DPC24A;
 using Cal2.DataAccess.Repository;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Helpers;

@@ -18,9 +18,6 @@ using Selbera.IO.LoggingService;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.Result.DPC;
 
-using Selbera.Comm.Devices.APC2.Device22X;
-using Selbera.Comm.Devices.APC2.Device22X.Record.Range;
-using Selbera.Comm.Devices.APC2.Device22X.Record.Point;
 using System.Collections.ObjectModel;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
@@ -31,7 +28,6 @@ using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.SetPointData.Process;
 using Cal2.Wpf.Business.Base.DataClass;
-using Selbera.Comm.Devices.DPC;
 using Cal2.DataAccess.DataClass;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

@@ -23,9 +23,7 @@ using Cal2.Wpf.Modules.Main;
 using Selbera.Comm.Common;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.DPC;
-using Selbera.Comm.Data.DPCEX;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Data.DPC2;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

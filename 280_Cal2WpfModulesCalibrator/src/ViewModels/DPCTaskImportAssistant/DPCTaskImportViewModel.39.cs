@@ -20,14 +20,12 @@ using System.Linq;
 using Selbera.Comm.Core.Pi.Base;
 using Selbera.Comm.Data.DPC;
 using Selbera.Comm.Devices.DPC2;
-using Selbera.Comm.Devices.HPC;
 using System.Reflection;
 using Selbera.Comm.Common;
 using System.Windows;
 using Cal2.Wpf.Business.Base;
 using Cal2.ClientServices.FunctionService.Calibrator;
 using Cal2.Wpf.ModuleBase.Settings;
-using Selbera.Comm.Devices.DPC;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

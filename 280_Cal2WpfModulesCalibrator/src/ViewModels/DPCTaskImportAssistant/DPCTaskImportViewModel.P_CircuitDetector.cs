@@ -4,7 +4,6 @@ using Cal2.Wpf.Business.Base.Wpf;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Prism;
-using Selbera.Comm.Devices.DPC;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Domain;
 using Cal2.DomainModel.Universal.UUTOper.Process;

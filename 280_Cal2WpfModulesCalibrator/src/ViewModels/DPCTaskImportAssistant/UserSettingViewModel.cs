@@ -9,7 +9,6 @@ using System.Windows;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DPCEX;
 using Selbera.Comm.Devices.DPC2;
-using Selbera.Comm.Devices.DPCEX.Config;
 using Selbera.Comm.Core;
 using System.IO;
 using Selbera.Comm.Common;
@@ -20,7 +19,6 @@ using Cal2.Util;
 using Cal2.Wpf.CommonResx.Treeview;
 using ProcedureExecutor = Selbera.Comm.Devices.DPCEX.ProcedureExecutor;
 using Cal2.Wpf.ModuleBase.DPCCalSector;
-using Selbera.Comm.Devices.DPCEX_8051;
 using Cal2.Wpf.ModuleBase.Localization.Common;
 using Cal2.Wpf.DataModels.Common;
 

@@ -34,7 +34,6 @@ using System.Windows.Controls.Primitives;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.ModuleBase.TpsGridControl;
 using Cal2.MetrologyBase;
-using Selbera.Comm.Devices.PCB21;
 using Cal2.DomainModel.Standard;
 using Cal2.DomainModel.Calibration.UncertaintyInfo;
 using Cal2.DomainModel.Calibration.SetPointData;

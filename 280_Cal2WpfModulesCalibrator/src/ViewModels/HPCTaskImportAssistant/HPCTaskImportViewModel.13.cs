@@ -8,7 +8,6 @@ using System.Windows;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Helpers;
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.HPC;
 using Selbera.Comm.Devices.APC2;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTConfiguration;
@@ -18,11 +17,9 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DataAccess;
-using Selbera.Comm.Devices.DPC;
 using Cal2.DomainModel.HighVacuumCalibrator;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.CommonResx;
-using Selbera.Comm.Devices.HPC.CDP;
 using Selbera.Comm.Devices.HPCTask;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {

@@ -17,7 +17,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Selbera.Comm.Common;
-using Selbera.Comm.Devices.HPC;
 using Selbera.Comm.Devices.HPCTask;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant

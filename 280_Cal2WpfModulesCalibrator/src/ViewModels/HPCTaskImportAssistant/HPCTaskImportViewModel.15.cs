@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.Calibrator.Views;
 using Cal2.Wpf.Modules.LabDevices;
-using Selbera.Comm.Devices.APC2.Channels;
 using Selbera.Comm.Devices.HPCTask;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.UUTInfo;

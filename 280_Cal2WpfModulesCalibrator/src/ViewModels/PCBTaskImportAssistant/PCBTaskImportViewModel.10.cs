@@ -37,8 +37,6 @@ using Cal2.Windows.Mvvm;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Selbera.Comm.Devices.PCB;
-using Selbera.Comm.Devices.PCB.DataInfo;
-using Selbera.Comm.Devices.PCB.Hardware;
 using Selbera.Comm.Devices.ATC.Task;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;

@@ -6,7 +6,6 @@ using Cal2.Wpf.Modules.Calibrator.Views.PCBTaskImportAssistant;
 using Selbera.Comm.Devices.PCB;
 using System.Collections.Generic;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using Selbera.Comm.Devices.PCB.Wrapper;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using System.Collections.ObjectModel;
 using Selbera.Domain;

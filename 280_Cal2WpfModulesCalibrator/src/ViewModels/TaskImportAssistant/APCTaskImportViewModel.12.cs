@@ -15,7 +15,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Comm.Common;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.APC;
 using Selbera.IO.USB;
 using Selbera.Comm.Devices.APC2;
 

@@ -8,7 +8,6 @@ using System.Data.Entity;
 using Cal2.MetrologyBase;
 
 using Cal2.Device.Base;
-using Selbera.Comm.Devices.APC;
 using Cal2.Wpf.ModuleBase.Enums;
 using Cal2.Metro.Controls;
 

@@ -29,13 +29,10 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Comm.Devices.APC2;
-using Selbera.Comm.Data.ATC;
 using Selbera.Comm.Data.APC;
-using Selbera.Comm.Data.ATCU;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.ATC;
 using Selbera.Comm.Devices.ATCU;
-using Selbera.Comm.Devices.APC;
 using Selbera.Comm.Devices.Common;
 using Selbera.Comm.Message;
 

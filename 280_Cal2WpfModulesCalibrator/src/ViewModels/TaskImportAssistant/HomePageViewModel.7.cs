@@ -39,7 +39,6 @@ using Selbera.Comm.Data.APC;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Common.Data;
 using Selbera.Comm.Common.Data.DataEnumeration;
-using Selbera.Comm.Devices.APC;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
     public partial class HomePageViewModel : Cal2.Wpf.ModuleBase.EmbedTools.EmbedToolViewModel

@@ -23,7 +23,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
     using Selbera.Comm.Data.APC;
     using Selbera.Comm.Data.Common;
     using Selbera.Comm.Devices;
-    using Selbera.Comm.Devices.APC;
     
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2_EmbedToolViewModel_APCTaskImport")]

@@ -22,7 +22,6 @@ using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Utilities;
 using Cal2.Util;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.HPCService;
 using Selbera.Comm.Devices.HPCTask;
 using Selbera.Comm.Devices.SME;
 using System.ComponentModel.Composition;

@@ -41,8 +41,6 @@ using Selbera.Comm.Core.Common;
 using Selbera.Comm.Core.Data;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.Common;
-using Selbera.Comm.Devices.DPC;
-using Selbera.Comm.Devices.HPC;
 using Selbera.Comm.Devices.HPCTask;
 using Selbera.IO.USB;
 

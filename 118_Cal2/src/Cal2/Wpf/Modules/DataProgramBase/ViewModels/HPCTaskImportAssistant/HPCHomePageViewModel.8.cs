@@ -22,7 +22,6 @@ using Cal2.Util;
 using Cal2.UserPlugin;
 using Selbera.Comm;
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.HPC;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Services;

@@ -16,9 +16,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Selbera.Comm.Devices.HPC;
 using Selbera.Comm.Devices.HPCTask;
-using Selbera.Comm.Devices.DPC;
 using Cal2.DomainModel.TestConfiguration.Descriptors;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant

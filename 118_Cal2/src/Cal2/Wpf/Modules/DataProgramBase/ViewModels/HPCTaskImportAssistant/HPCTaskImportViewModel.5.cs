@@ -25,14 +25,11 @@ using Cal2.Wpf.Helpers;
 
 
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.APC;
 using Selbera.IO.USB;
 
 using Cal2.Core;
-using Selbera.Comm.Devices.HPC;
 using System.Windows;
 using Cal2.DataAccess.DataClass;
-using Selbera.Comm.Devices.DPC;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.HPCTask;

@@ -32,8 +32,6 @@ using Cal2.DataProgramBase.Views;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.UserPlugin;
 using Cal2.Wpf.Business.Advanced.Service;
-using Selbera.Comm.Devices.HPC;
-using Selbera.Comm.Devices.DPC;
 using Selbera.Comm.Data.Common;
 using DCInstrumentControl;
 using Selbera.Comm.Core;

@@ -19,7 +19,6 @@ using Cal2.Util;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels.BaseDataAssistant;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.HPCTask;
-using Selbera.Comm.Devices.HPCEnum;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.LabDevices.PMC.ViewModels;

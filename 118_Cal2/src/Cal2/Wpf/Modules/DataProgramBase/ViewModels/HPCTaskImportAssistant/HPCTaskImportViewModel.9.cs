@@ -7,7 +7,6 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using System.Linq;
 using Cal2.DomainModel.TestConfiguration;
-using Selbera.Comm.Devices.HPCTask.Pressure;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCImportDataSource;
 using Cal2.EventAggregation.Events;
 using Cal2.DataAccess.Config;

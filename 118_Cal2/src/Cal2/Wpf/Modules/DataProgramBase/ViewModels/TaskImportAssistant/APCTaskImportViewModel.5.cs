@@ -42,16 +42,6 @@ using Selbera.Comm.Data;
 using Selbera.Comm.Data.APC;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.APC;
-using Selbera.Comm.Devices.APC.Commands;
-using Selbera.Comm.Devices.APC.Convert;
-using Selbera.Comm.Devices.APC.Datas;
-using Selbera.Comm.Devices.APC.Events;
-using Selbera.Comm.Devices.HPC;
-using Selbera.Comm.Devices.HPC.Convert;
-using Selbera.Comm.Devices.HPC.Data;
-using Selbera.Comm.Devices.HPC.Events;
-using Selbera.Comm.Devices.HPC.ValueType;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
 {

@@ -7,7 +7,6 @@ using Selbera.Comm.Data;
 using Selbera.Comm.API;
 using Selbera.Comm.Common;
 using Selbera.Comm.Devices.API;
-using Selbera.Comm.Devices.APC;
 using Selbera.Comm.Data.APC;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel;
