@@ -501,7 +501,7 @@ namespace Cal2.Device.P15
         /// Keeps input order and silently omits records that ConvertSensorInfo rejects, so the
         /// result can be shorter than the input.
         /// </summary>
-        public static List<TemperatureSensorInfo> ConvertSensorInfos(List<Flukedpc2.TemperatureSensorInfoData> xmasSensors)
+        public static List<TemperatureSensorInfo> ConvertSensorInfos(List<Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData> xmasSensors)
         {
             List<TemperatureSensorInfo> result = new List<TemperatureSensorInfo>();
             foreach (var item in xmasSensors)
@@ -513,7 +513,7 @@ namespace Cal2.Device.P15
             return result;
         }
 
-        public static TemperatureSensorInfo ConvertSensorInfo(Flukedpc2.TemperatureSensorInfoData xmasSensor)
+        public static TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData xmasSensor)
         {
             TemperatureSensorInfo sensor = new TemperatureSensorInfo();
             Flukedpc2.TemperatureSensorInfo rs = xmasSensor.Base64Data;

@@ -16,7 +16,6 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.IO.USB;
 using Cal2.Wpf.Modules.CalibratorBase.UUTs;
-using ATCStandard = Selbera.Comm.Devices.ATC.Task.Types.Standard;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Windows;

@@ -9,7 +9,6 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Domain;
-using DeviceUnit = Selbera.Comm.Devices.DPCEX.ClosedLoopControler.DeviceUnit;
 using Cal2.DataAccess.DataClass;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant

@@ -31,7 +31,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
         /// replacing the test configuration, UUT info and test data. The record passed in is also
         /// the one returned, except where helper calls hand back another instance.
         /// </summary>
-        private CalibrationRecord SetLoopTransmittersUUTInfo(CalibrationRecord calibrationRecord, Selbera.Comm.Data.DPC.Task22X scanedTask)
+        private CalibrationRecord SetLoopTransmittersUUTInfo(CalibrationRecord calibrationRecord, Task22X scanedTask)
         {
             calibrationRecord.TestConfiguration = new TestProgramConfiguration();
             calibrationRecord.TestConfiguration.Profile = new CalibrationProfileBase();

@@ -20,7 +20,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Windows;
-using Task22X = Selbera.Comm.Devices.DPC2.Task22X;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

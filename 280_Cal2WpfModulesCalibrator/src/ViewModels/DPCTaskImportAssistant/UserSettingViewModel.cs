@@ -17,7 +17,6 @@ using Cal2.Wpf.Modules.CalibratorBase;
 using Newtonsoft.Json;
 using Cal2.Util;
 using Cal2.Wpf.CommonResx.Treeview;
-using ProcedureExecutor = Selbera.Comm.Devices.DPCEX.ProcedureExecutor;
 using Cal2.Wpf.ModuleBase.DPCCalSector;
 using Cal2.Wpf.ModuleBase.Localization.Common;
 using Cal2.Wpf.DataModels.Common;

@@ -19,7 +19,6 @@ using System.Threading.Tasks;
 using Selbera.Comm.Devices;
 using DIInstruments = Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using DIResults = Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
-using DITests = Selbera.Comm.Devices.ATC.Task.Serialization.DITests;
 using X1os = Cal2.DomainModel.Calibration.SetPointData;
 using JJF1632_2017_TestItems = Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Util = Cal2.Util;

@@ -37,7 +37,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.CalibratorBase.PressureCal;
 using Cal2.Wpf.Modules.Datas;
 using Newtonsoft.Json;
-using ICVD = Selbera.Comm.Devices.TAU.ICVD;
 using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 using Convert = System.Convert;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
