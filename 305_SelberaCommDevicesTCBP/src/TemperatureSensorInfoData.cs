@@ -48,5 +48,10 @@ namespace Selbera.Comm.Devices.TCB_P
         /// crc16校验值
         /// </summary>
         public string  CRC16{ get; set; }
+
+        /// <summary>
+        /// Gets or sets the name of the channel the sensor is connected to.
+        /// </summary>
+        public string ChannelName { get; set; }
     }
 }

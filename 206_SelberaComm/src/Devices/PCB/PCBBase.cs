@@ -656,5 +656,84 @@ namespace Selbera.Comm.Devices
         {
             return UnknownCommand.Response<DeviceModel>();
         }
+
+        /// <summary>
+        /// Sets the default information of the device; the board drivers add theirs.
+        /// </summary>
+        protected virtual void ConstructDefaultInfo()
+        {
+        }
+
+        /// <summary>
+        /// Switches the 24 V loop supply.
+        /// </summary>
+        public iResponse Set24VState(Power24VState state)
+        {
+            return UnknownCommand.Response();
+        }
+
+        /// <summary>
+        /// Switches the 24 V loop supply on.
+        /// </summary>
+        public iResponse Open24V()
+        {
+            return UnknownCommand.Response();
+        }
+
+        /// <summary>
+        /// Checks that the 24 V loop supply is on.
+        /// </summary>
+        public iResponse Is24VOpen()
+        {
+            return UnknownCommand.Response();
+        }
+
+        /// <summary>
+        /// Starts the HART device search.
+        /// </summary>
+        public iResponse SearchHart(SearchState state)
+        {
+            return UnknownCommand.Response();
+        }
+
+        /// <summary>
+        /// Reads the addresses of the HART devices found.
+        /// </summary>
+        public iResponse<List<int>> GetHartDevices()
+        {
+            return UnknownCommand.Response<List<int>>();
+        }
+
+        /// <summary>
+        /// Connects a HART device.
+        /// </summary>
+        public iResponse ConnectHartDevice(int address)
+        {
+            return UnknownCommand.Response();
+        }
+
+        /// <summary>
+        /// Reads whether a HART device is connected.
+        /// </summary>
+        public iResponse<bool> IsHartDeviceConnected()
+        {
+            return UnknownCommand.Response<bool>();
+        }
+
+        /// <summary>
+        /// Reads all information of the connected HART device.
+        /// </summary>
+        public iResponse<string> GetHartDeviceAllInfo()
+        {
+            return UnknownCommand.Response<string>();
+        }
+
+        /// <summary>
+        /// Reads a process value of the connected HART device.
+        /// </summary>
+        public iResponse<ValueAndUnit> GetHartDeviceProcessInfo(Selbera.Comm.HartProtocal.HartProcessItem item)
+        {
+            return UnknownCommand.Response<ValueAndUnit>();
+        }
     }
 }
