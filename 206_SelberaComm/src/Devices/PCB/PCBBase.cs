@@ -691,7 +691,7 @@ namespace Selbera.Comm.Devices
         /// <summary>
         /// Starts the HART device search.
         /// </summary>
-        public iResponse SearchHart(SearchState state)
+        public iResponse SearchHart(Selbera.Comm.Devices.PCB.Data.SearchState state)
         {
             return UnknownCommand.Response();
         }
