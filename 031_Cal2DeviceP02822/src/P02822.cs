@@ -36,6 +36,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using PressureControlMode = Selbera.Comm.Data.Common.PressureControlMode;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 
 namespace Cal2.Device.P02822
 {

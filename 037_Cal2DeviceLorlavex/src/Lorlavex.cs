@@ -2386,7 +2386,7 @@ namespace Cal2.Device.Lorlavex
         {
             lock (_lock)
             {
-                var response = this._DeviceCommInstance.GetHartDeviceProcessInfo(Selbera.Comm.Data.Common.HartProcessItem.ALL);
+                var response = this._DeviceCommInstance.GetHartDeviceProcessInfo(Selbera.Comm.HartProtocal.HartProcessItem.ALL);
                 if (response.IsCorrect)
                 {
                     // AO and loop current are returned in mA and Percent in %. An unmatched ID or
@@ -2412,7 +2412,7 @@ namespace Cal2.Device.Lorlavex
             }
         }
 
-        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.Data.Common.HartProcessItem item)
+        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (_lock)
             {

@@ -36,6 +36,7 @@ using PressureRange = Cal2.MetrologyBase.PressureRange;
 using Unit = Selbera.Domain.Unit;
 using PressureModuleInfo = Selbera.Comm.Devices.APC2.Data.PressureModuleInfo;
 using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 
 namespace Cal2.Device.P23
 {

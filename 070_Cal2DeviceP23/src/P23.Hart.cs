@@ -59,20 +59,20 @@ namespace Cal2.Device.P23
         /// Translates between two enums that share the name HartProcessItem; HartSensor maps to
         /// HartSensorMeasure. Any other item sends nothing and returns false.
         /// </summary>
-        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.Data.Common.HartProcessItem item)
+        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (_lock)
             {
                 iResponse response = null;
-                if (item == Selbera.Comm.Data.Common.HartProcessItem.HartAO)
+                if (item == Selbera.Comm.HartProtocal.HartProcessItem.HartAO)
                     response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.HartAO);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.HartLPV)
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.HartLPV)
                     response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.HartLPV);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.HartPercentOfRange)
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.HartPercentOfRange)
                     response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.HartPercentOfRange);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.HartPV)
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.HartPV)
                     response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.HartPV);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.HartSensor)
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.HartSensor)
                     response = _DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.HartSensorMeasure);
 
                 return response != null && response.IsCorrect;

@@ -1675,20 +1675,20 @@ namespace Cal2.Device.P21
         }
 
         /// <inheritdoc/>
-        bool IHARTTransmitter.SetHartProcessDisplay(global::Selbera.Comm.Data.Common.HartProcessItem item)
+        bool IHARTTransmitter.SetHartProcessDisplay(global::Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (_lock)
             {
                 iResponse result = null;
-                if (item == global::Selbera.Comm.Data.Common.HartProcessItem.AO)
+                if (item == global::Selbera.Comm.HartProtocal.HartProcessItem.AO)
                     result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.AO);
-                else if (item == global::Selbera.Comm.Data.Common.HartProcessItem.Loop)
+                else if (item == global::Selbera.Comm.HartProtocal.HartProcessItem.Loop)
                     result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.Current);
-                else if (item == global::Selbera.Comm.Data.Common.HartProcessItem.AOPercent)
+                else if (item == global::Selbera.Comm.HartProtocal.HartProcessItem.AOPercent)
                     result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.AOPercent);
-                else if (item == global::Selbera.Comm.Data.Common.HartProcessItem.PV)
+                else if (item == global::Selbera.Comm.HartProtocal.HartProcessItem.PV)
                     result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.PV);
-                else if (item == global::Selbera.Comm.Data.Common.HartProcessItem.None)
+                else if (item == global::Selbera.Comm.HartProtocal.HartProcessItem.None)
                     result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.None);
                 return result != null && result.IsCorrect;
             }
@@ -3368,7 +3368,7 @@ namespace Cal2.Device.P21
         }
 
         /// <inheritdoc/>
-        PhysicalQuantity IHartTransmitterRemoteComm.GetHARTProcessValue(Selbera.Comm.HartProtocal.HartIdentifier identifier, global::Selbera.Comm.Data.Common.HartProcessItem item)
+        PhysicalQuantity IHartTransmitterRemoteComm.GetHARTProcessValue(Selbera.Comm.HartProtocal.HartIdentifier identifier, global::Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (_lock)
             {

@@ -23,7 +23,7 @@ using System.Collections.Generic;
 using Selbera.Comm.Core;
 using System.Threading;
 using Selbera.Comm.Devices.Common;
-using HartProcessItem = Selbera.Comm.Data.Common.HartProcessItem;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
 
 namespace Cal2.Device.PGC2

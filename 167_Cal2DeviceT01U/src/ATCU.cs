@@ -522,7 +522,7 @@ namespace Cal2.Device.T01_U
             }
         }
 
-        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.Data.Common.HartProcessItem item)
+        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (_lock)
             {

@@ -2010,22 +2010,22 @@ namespace Cal2.Device.P15
             }
         }
 
-        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.Data.Common.HartProcessItem item)
+        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (locker)
             {
                 // resp stays null for an item value not handled here, and the method then returns
                 // false.
                 iResponse resp = null;
-                if (item == Selbera.Comm.Data.Common.HartProcessItem.AO)
+                if (item == Selbera.Comm.HartProtocal.HartProcessItem.AO)
                     resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.AO);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.Loop)
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.Loop)
                     resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.LOOP);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.Percent)
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.Percent)
                     resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.Percent);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.PV)
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.PV)
                     resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.PV);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.Null)
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.Null)
                     resp = (DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.Null);
                 return resp != null && resp.IsCorrect;
             }
@@ -2771,7 +2771,7 @@ namespace Cal2.Device.P15
         /// <param name="identifier"></param>
         /// <param name="item"></param>
         /// <returns></returns>
-        PhysicalQuantity IHartTransmitterRemoteComm.GetHARTProcessValue(Selbera.Comm.HartProtocal.HartIdentifier identifier, Selbera.Comm.Data.Common.HartProcessItem item)
+        PhysicalQuantity IHartTransmitterRemoteComm.GetHARTProcessValue(Selbera.Comm.HartProtocal.HartIdentifier identifier, Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (locker)
             {

@@ -1120,20 +1120,20 @@ namespace Cal2.Device.P15
         /// Maps the common process item onto the DPC2 one, and `Uninit` onto `Invalid`. Any other
         /// item sends nothing and returns false.
         /// </summary>
-        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.Data.Common.HartProcessItem item)
+        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (locker)
             {
                 iResponse iResponseSetHartDeviceOutPutUnitLoop = null;
-                if (item == Selbera.Comm.Data.Common.HartProcessItem.AO)
+                if (item == Selbera.Comm.HartProtocal.HartProcessItem.AO)
                     iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.AO);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.LOOP_CURRENT)
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.LOOP_CURRENT)
                     iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.LOOP_CURRENT);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.PERCENT)
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.PERCENT)
                     iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.PERCENT);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.PV)
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.PV)
                     iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.PV);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.Uninit)
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.Uninit)
                     iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.Invalid);
                 return iResponseSetHartDeviceOutPutUnitLoop != null && iResponseSetHartDeviceOutPutUnitLoop.IsCorrect;
             }
@@ -1734,7 +1734,7 @@ namespace Cal2.Device.P15
         /// The unit is passed on as text, so the quantity type follows whatever unit name the
         /// device reports. An empty reading gives `Empty`.
         /// </summary>
-        PhysicalQuantity IHartTransmitterRemoteComm.GetHARTProcessValue(HartIdentifier identifier, Selbera.Comm.Data.Common.HartProcessItem item)
+        PhysicalQuantity IHartTransmitterRemoteComm.GetHARTProcessValue(HartIdentifier identifier, Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (locker)
             {

@@ -807,7 +807,7 @@ namespace Cal2.Device.T01
         /// </summary>
         /// <param name="item"></param>
         /// <returns></returns>
-        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.Data.Common.HartProcessItem item)
+        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (_lock)
             {

@@ -8,6 +8,7 @@ using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.APC2.Data;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.HartProtocal;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 

@@ -12,6 +12,7 @@ using System.Threading;
 using Selbera.Comm.HartProtocal;
 using Selbera.Comm.Devices.CDP;
 using PowerSupplyMode = Selbera.Comm.Data.Common.PowerSupplyMode;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 
 namespace Selbera.Comm.Devices
 {

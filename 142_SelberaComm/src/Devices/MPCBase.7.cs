@@ -11,6 +11,7 @@ using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.Mechanics;
 using Selbera.Comm.HartProtocal;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 
 namespace Selbera.Comm.Devices {
     /// <summary>

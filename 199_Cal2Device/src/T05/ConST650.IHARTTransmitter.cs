@@ -165,7 +165,7 @@ namespace Cal2.Device.T05
             }
         }
 
-        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.Data.Common.HartProcessItem item)
+        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (_lock)
             {

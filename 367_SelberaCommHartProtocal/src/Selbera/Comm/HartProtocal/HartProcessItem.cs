@@ -29,6 +29,10 @@ namespace Selbera.Comm.HartProtocal
         /// </summary>
         unknown,
         /// <summary>
+        /// All.
+        /// </summary>
+        ALL,
+        /// <summary>
         /// Pv.
         /// </summary>
         PV,

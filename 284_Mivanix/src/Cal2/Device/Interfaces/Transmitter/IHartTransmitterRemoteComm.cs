@@ -6,6 +6,7 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.Transmitter;
 using Selbera.Comm.HartProtocal;
 using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 
 
 namespace Cal2.Device.Interfaces.Transmitter

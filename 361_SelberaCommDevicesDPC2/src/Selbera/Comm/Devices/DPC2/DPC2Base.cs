@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.HartProtocal;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 

@@ -4,6 +4,7 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.HPC;
 using Selbera.Comm.HartProtocal;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Mechanics;

@@ -16,6 +16,7 @@ using ChannelEnum = Selbera.Comm.Devices.PCB.Data.ChannelEnum;
 using ElectricityItemType = Selbera.Comm.Devices.PCB.Data.ElectricityItemType;
 using Selbera.Comm.Devices.TCB_P;
 using Selbera.Comm.HartProtocal;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 
