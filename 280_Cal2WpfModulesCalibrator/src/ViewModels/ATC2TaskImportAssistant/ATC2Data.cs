@@ -7,6 +7,7 @@ using Cal2.DomainModel.Calibration.TestData;
 using Selbera.Comm.Devices.ATCU.Data;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using Selbera.Comm.Devices.ATC.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 using SensorType = Selbera.Comm.Devices.ATC.Data.SensorType;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant

@@ -2,6 +2,7 @@ using Cal2.Wpf.ModuleBase;
 using System;
 using Cal2.DomainModel.Calibration.TestData;
 using Selbera.Comm.Devices.ATC.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 {
