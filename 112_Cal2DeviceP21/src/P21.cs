@@ -39,18 +39,13 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.APC2.Data;
-using Selbera.Comm.Devices.APC2.Task.Serialization;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Error;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Search;
-using Selbera.Comm.Devices.APC2.Task.Serialization.XFerFunction;
-using Selbera.Comm.Devices.APC2.Task.Types;
+using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.HartProtocal;
 using Selbera.Drivers.DriverInstaller;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant;
+using PressureModuleInfo = Cal2.MetrologyBase.PressureModuleInfo;
 
 namespace Cal2.Device.P21
 {
@@ -1652,15 +1647,15 @@ namespace Cal2.Device.P21
         {
             lock (_lock)
             {
-                global::Selbera.Comm.Devices.APC2.Data.HartProcessItem item = global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.None;
+                global::Selbera.Comm.HartProtocal.HartProcessItem item = global::Selbera.Comm.HartProtocal.HartProcessItem.None;
                 if (hartProcessTypeID == Cal2.DomainModel.HART.PV.ID)
-                    item = global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.PV;
+                    item = global::Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 else if (hartProcessTypeID == Cal2.DomainModel.HART.AO.ID)
-                    item = global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.AO;
+                    item = global::Selbera.Comm.HartProtocal.HartProcessItem.AO;
                 else if (hartProcessTypeID == Cal2.DomainModel.HART.LOOP.ID)
-                    item = global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.Current;
+                    item = global::Selbera.Comm.HartProtocal.HartProcessItem.Current;
                 else if (hartProcessTypeID == Cal2.DomainModel.HART.Percent.ID)
-                    item = global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.AOPercent;
+                    item = global::Selbera.Comm.HartProtocal.HartProcessItem.AOPercent;
                 var result = _DeviceCommInstance.GetHartDeviceProcessInfo(item);
                 if (result.IsCorrect)
                 {
@@ -1680,21 +1675,21 @@ namespace Cal2.Device.P21
         }
 
         /// <inheritdoc/>
-        bool IHARTTransmitter.SetHartProcessDisplay(global::Selbera.Comm.Data.Common.HartProcessItem item)
+        bool IHARTTransmitter.SetHartProcessDisplay(global::Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (_lock)
             {
                 iResponse result = null;
-                if (item == global::Selbera.Comm.Data.Common.HartProcessItem.AO)
-                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.AO);
-                else if (item == global::Selbera.Comm.Data.Common.HartProcessItem.Loop)
-                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.Current);
-                else if (item == global::Selbera.Comm.Data.Common.HartProcessItem.AOPercent)
-                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.AOPercent);
-                else if (item == global::Selbera.Comm.Data.Common.HartProcessItem.PV)
-                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.PV);
-                else if (item == global::Selbera.Comm.Data.Common.HartProcessItem.None)
-                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.Devices.APC2.Data.HartProcessItem.None);
+                if (item == global::Selbera.Comm.HartProtocal.HartProcessItem.AO)
+                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.AO);
+                else if (item == global::Selbera.Comm.HartProtocal.HartProcessItem.Loop)
+                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.Current);
+                else if (item == global::Selbera.Comm.HartProtocal.HartProcessItem.AOPercent)
+                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.AOPercent);
+                else if (item == global::Selbera.Comm.HartProtocal.HartProcessItem.PV)
+                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.PV);
+                else if (item == global::Selbera.Comm.HartProtocal.HartProcessItem.None)
+                    result = _DeviceCommInstance.SetHartDeviceProcess(global::Selbera.Comm.HartProtocal.HartProcessItem.None);
                 return result != null && result.IsCorrect;
             }
         }
@@ -3373,7 +3368,7 @@ namespace Cal2.Device.P21
         }
 
         /// <inheritdoc/>
-        PhysicalQuantity IHartTransmitterRemoteComm.GetHARTProcessValue(Selbera.Comm.HartProtocal.HartIdentifier identifier, global::Selbera.Comm.Data.Common.HartProcessItem item)
+        PhysicalQuantity IHartTransmitterRemoteComm.GetHARTProcessValue(Selbera.Comm.HartProtocal.HartIdentifier identifier, global::Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (_lock)
             {

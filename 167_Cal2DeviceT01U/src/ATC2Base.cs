@@ -42,16 +42,14 @@ using System.Collections.ObjectModel;
 using Cal2.Core;
 using Cal2.DomainModel.TestConfiguration;
 
-using ATCU.Documenting.Serialization.DITasks;
 using Selbera.Comm.Devices.ATCU.Data;
 using Selbera.Comm.Devices.ATCU;
-using ATCU.Documenting.Serialization.DIInstruments;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DITxFunctions;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIErrors;
-using Selbera.Comm.Devices.ATCU.Task.Serialization;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DITasks;
-using Selbera.Comm.Devices.ATCU.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DITxFunctions;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DITasks;
+using Selbera.Comm.Devices.ATC.Task.Types;
 using Cal2;
 
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
@@ -61,6 +59,13 @@ using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.Temper
 using TemperatureMultipexSwitch = Cal2.Device.Base.TemperatureMultipexSwitch;
 using PhysicalQuantityRange = Cal2.MetrologyBase.PhysicalQuantityRange;
 using Unit = Selbera.Domain.Unit;
+using RTDCVDSensor = Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
+using SPRTSensor = Selbera.Comm.Devices.TCB_P.SPRTSensor;
+using StandardTCType = Selbera.Comm.Devices.TCB_P.StandardTCType;
+using TCBStandardSensor = Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
+using TCSStandardSensor = Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
+using TemperatureSensorInfoData = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData;
+using SensorType = Selbera.Comm.Devices.ATC.Data.SensorType;
 
 namespace Cal2.Device.T01_U
 {
@@ -1479,7 +1484,7 @@ namespace Cal2.Device.T01_U
 
             result.ErrorTolerances = new DITErrorTolerances();
             result.Category = TASK_TYPE_DICTIONARY[uut.UUTTypeID.Value];
-            result.ErrorMode = Selbera.Comm.Devices.ATCU.Task.Types.ErrorMode.PositiveNegative;
+            result.ErrorMode = Selbera.Comm.Devices.ATC.Task.Types.ErrorMode.PositiveNegative;
             result.Removable = true;
             result.SegmentMethod = ErrorSegmentMethod.OnePoint;
             result.SegmentPoints = new double[] { (double)uut.OutputSignalLRV, (double)uut.OutputSignalURV };
@@ -1503,7 +1508,7 @@ namespace Cal2.Device.T01_U
 
             result.ErrorTolerances = new DITErrorTolerances();
             result.Category = TASK_TYPE_DICTIONARY[uut.UUTTypeID.Value];
-            result.ErrorMode = Selbera.Comm.Devices.ATCU.Task.Types.ErrorMode.PositiveNegative;
+            result.ErrorMode = Selbera.Comm.Devices.ATC.Task.Types.ErrorMode.PositiveNegative;
             result.Removable = true;
             result.SegmentMethod = ErrorSegmentMethod.OnePoint;
             result.SegmentPoints = new double[] { (double)uut.InputSignalLRV, (double)uut.InputSignalURV };
@@ -1622,7 +1627,7 @@ namespace Cal2.Device.T01_U
                 {
                     List<InstrumentCategory> categoryFilters = new List<InstrumentCategory> { category };
                     // Categories are sent to the device as their int enum values.
-                    Selbera.Comm.Devices.ATCU.Task.Serialization.SearchCandition.DIInstrumentSearchCandition candition = new Selbera.Comm.Devices.ATCU.Task.Serialization.SearchCandition.DIInstrumentSearchCandition { Categorys = categoryFilters.Cast<int>().ToList() };
+                    Selbera.Comm.Devices.ATC.Task.Serialization.SearchCandition.DIInstrumentSearchCandition candition = new Selbera.Comm.Devices.ATC.Task.Serialization.SearchCandition.DIInstrumentSearchCandition { Categorys = categoryFilters.Cast<int>().ToList() };
                     iResponse<int> rsp = _DeviceCommInstance.GetInstrumentCount(candition);
                     if (rsp.IsCorrect)
                     {
@@ -2019,7 +2024,7 @@ namespace Cal2.Device.T01_U
         {
             TemperatureSensorInfo temperatureSensorInfo = new TemperatureSensorInfo();
 
-            Selbera.Comm.Devices.ATCU.Data.TemperatureSensorInfo xmasSensorInfo = xmasSensor.Base64Data;
+            Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo xmasSensorInfo = xmasSensor.Base64Data;
 
             #region General
 
@@ -2148,7 +2153,7 @@ namespace Cal2.Device.T01_U
         /// Same mapping for device sensor records without the wrapper; it also covers CVD RTD
         /// sensors and copies the calibration date.
         /// </summary>
-        public static TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.ATCU.Data.TemperatureSensorInfo xmasSensorInfo)
+        public static TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo xmasSensorInfo)
         {
             TemperatureSensorInfo temperatureSensorInfo = new TemperatureSensorInfo();
 

@@ -7,10 +7,8 @@ using System.Xml.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data.Entity;
-using ATC.Documenting.Serialization.DIInstruments;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.DataClass.Log;
-using ATC.Documenting.Serialization;
 using Cal2.Wpf.Modules.LabDevices.UI;
 using Cal2.Device.Base;
 
@@ -26,8 +24,6 @@ using Cal2.DataAccess.Common;
 using Cal2.Util;
 
 using Selbera.Comm.Devices.ATC.Data;
-using Selbera.Comm.Devices.DPC.Device;
-using Selbera.Comm.Devices.APC;
 using Selbera.Comm.Devices.ATC;
 using Selbera.Comm.Devices.ATC.Task;
 using Selbera.Comm.Devices.ATC.Task.Types;
@@ -451,7 +447,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
         /// </summary>
         private ImportResultType ImportTemperatureSensor(ATCDataBase sensor)
         {
-            Selbera.Comm.Devices.iResponse<Selbera.Comm.Devices.ATC.Data.TemperatureSensorInfo> response = null;
+            Selbera.Comm.Devices.iResponse<Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo> response = null;
             int i = 0;
             // The device read is tried up to three times. Only the third failure is logged, and if
             // every try fails, response stays null and the import fails.

@@ -30,7 +30,6 @@ using Cal2.Wpf.Modules.Calibrator.Views.PressureGaugeCalibrator;
 using Cal2.Wpf.Modules.LabDevices.Device;
 using Cal2.Wpf.Modules.UUT.View;
 using Cal2.Wpf.Modules.UUT.ViewModel;
-using Selbera.Comm.Data.APC2;
 using Selbera.Comm.Data.DPC;
 using Cal2.Device.Base;
 using System.Timers;

@@ -24,7 +24,6 @@ using Cal2.DataAccess.DataClass.DBQuery;
 using System.Windows.Controls.Primitives;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.MetrologyBase;
-using Selbera.Comm.Devices.PCB21;
 using Cal2.DomainModel.Calibration.SetPointData;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant

@@ -1,12 +1,11 @@
 using System;
 using System.Windows;
-using Selbera.Comm.Devices.PCB.Task.Serialization;
-using Selbera.Comm.Devices.PCB.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using Cal2.Wpf.Modules.Calibrator.Views.PCBTaskImportAssistant;
 using Selbera.Comm.Devices.PCB;
 using System.Collections.Generic;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using Selbera.Comm.Devices.PCB.Wrapper;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using System.Collections.ObjectModel;
 using Selbera.Domain;

@@ -20,7 +20,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Util;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.HPCService;
 using Selbera.Comm.Devices.HPCTask;
 using Selbera.Comm.Devices.SME;
 using System.ComponentModel.Composition;

@@ -19,7 +19,6 @@ using Cal2.Util;
 using Cal2.UserPlugin;
 using Selbera.Comm;
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.HPC;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;

@@ -23,8 +23,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.BaseData.Views;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.UserPlugin;
-using Selbera.Comm.Devices.HPC;
-using Selbera.Comm.Devices.DPC;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices.HPCTask;

@@ -14,7 +14,6 @@ using Cal2.UserPlugin;
 using Cal2.Util;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.HPCTask;
-using Selbera.Comm.Devices.HPCEnum;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.Helpers;
 using Cal2.DomainModel.Calibration.SetPointData;
