@@ -15,6 +15,7 @@ using System.Linq;
 using Cal2.MetrologyBase;
 using Selbera.Comm.Common.Data;
 using Selbera.Comm.Data.APC;
+using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Cal2.Wpf.Business.Base.DataClass;
 using Selbera.Comm.Data.Common;
 using Cal2.Wpf.ModuleBase.Configuration;

@@ -35,6 +35,7 @@ using Cal2.Wpf.Modules.UUT.ViewModels.RecordManage;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.APC;
+using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Common.Data.DataEnumeration;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant

@@ -32,6 +32,7 @@ using Cal2.Wpf.Windows.LogonService;
 using Cal2.Windows.Mvvm;
 using Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC;
+using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
 using Cal2.Wpf.Business.Base.DataClass;
 using System.Linq;

@@ -36,6 +36,7 @@ using Cal2.Wpf.Modules.LabDevices;
 using Cal2.Windows.Mvvm;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.APC;
+using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Common.Data;
 using Selbera.Comm.Common.Data.DataEnumeration;

@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.IO.Ports;
+using System.Net;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.HPC;
 using Selbera.Comm.HartProtocal;
 using Selbera.Comm.Devices.HPCTask;
 using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
+using Selbera.IO.USB;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Mechanics;
@@ -14,16 +17,60 @@ namespace Selbera.Comm.Devices
 {
     /// <summary>
     /// The HPC hand-held pressure calibrator: pressure modules, electrical measure and source,
-    /// HART and the task instruments and results stored in it. The command set of the HPC is not in
-    /// this code base, so every call is refused before anything is sent (<see cref="UnknownCommand"/>).
+    /// HART and the task instruments and results stored in it. It speaks the ConST protocol: the
+    /// calibrator scan finds it by sending the ConST read "OVER" and looking for "HPC" in the name, and
+    /// its address is the ConST broadcast 255. Apart from the version, the commands of the HPC are not
+    /// in this code base, so the other calls are refused before anything is sent
+    /// (<see cref="UnknownCommand"/>).
     /// </summary>
-    public class HPCBase : SCPIBaseDevice
+    public class HPCBase : ConSTBaseDevice
     {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="HPCBase"/> class on a network connection.
+        /// </summary>
+        public HPCBase(IPAddress ipAddress, int port)
+            : base(ipAddress, port)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="HPCBase"/> class on a network connection.
+        /// </summary>
+        public HPCBase(IPAddress ipAddress, int port, bool isConnectionOriented)
+            : base(ipAddress, port, isConnectionOriented)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="HPCBase"/> class on a serial port.
+        /// </summary>
+        public HPCBase(string serialPortName, int baudrate, int databits, StopBits stopBits, Parity parity)
+            : base(serialPortName, baudrate, databits, stopBits, parity)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="HPCBase"/> class on a USB device (the task import
+        /// opens the HPC by its USB location).
+        /// </summary>
+        public HPCBase(ushort vid, ushort pid, string location)
+            : base(vid, pid, location)
+        {
+        }
+
         /// <summary>
         /// Initializes a new instance of the <see cref="HPCBase"/> class.
         /// </summary>
         public HPCBase(CommSettings settings)
             : base(settings)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="HPCBase"/> class on a client that is already made.
+        /// </summary>
+        public HPCBase(ICommClient commInstance)
+            : base(commInstance)
         {
         }
 
@@ -43,11 +90,56 @@ namespace Selbera.Comm.Devices
         public HPCModule FW_EPM_B { get; set; }
 
         /// <summary>
-        /// Reads the version.
+        /// Reads the version: the ConST read "OVER", whose reply is the name and version text of the
+        /// calibrator (the scans look for "HPC" in it).
         /// </summary>
         public iResponse<string> GetVersion()
         {
-            return UnknownCommand.Response<string>();
+            return OnExecute("OVER", 4, 3);
+        }
+
+        /// <summary>
+        /// Gets or sets the USB vendor id <see cref="GetAllOnlineUSBDevices"/> looks for: the maker's id,
+
+        /// which the PCB driver and the calibrator scan use (the HPC's own ids are not in the code base).
+
+        /// </summary>
+
+        public static int USBVendorId { get; set; } = 0x2E19;
+
+        /// <summary>
+        /// Gets or sets the USB product id <see cref="GetAllOnlineUSBDevices"/> looks for: the default of
+        /// the calibrator scan's USB settings (the HPC's own id is not in the code base).
+
+        /// </summary>
+
+        public static int USBProductId { get; set; } = 0x02F8;
+
+        /// <summary>
+        /// Lists the USB devices with <see cref="USBVendorId"/> and <see cref="USBProductId"/> that are
+        /// connected.
+        /// </summary>
+        public static List<DeviceProperties> GetAllOnlineUSBDevices()
+        {
+            List<DeviceProperties> devices = new List<DeviceProperties>();
+            USBDevice.Find(USBVendorId, USBProductId, ref devices);
+            return devices;
+        }
+
+        /// <summary>
+        /// Reads one test result stored in the calibrator.
+        /// </summary>
+        public iResponse<DITestResultInfo> GetTaskAResult(Guid resultId)
+        {
+            return UnknownCommand.Response<DITestResultInfo>();
+        }
+
+        /// <summary>
+        /// Reads whether a function of the calibrator is granted (one state per function).
+        /// </summary>
+        public iResponse<List<bool>> GetFunctionState(FunctionType function)
+        {
+            return UnknownCommand.Response<List<bool>>();
         }
 
         /// <summary>

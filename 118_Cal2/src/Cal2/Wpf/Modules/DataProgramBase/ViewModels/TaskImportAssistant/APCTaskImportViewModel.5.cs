@@ -40,6 +40,7 @@ using Selbera.Comm.Common.Data.Interface;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.APC;
+using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 

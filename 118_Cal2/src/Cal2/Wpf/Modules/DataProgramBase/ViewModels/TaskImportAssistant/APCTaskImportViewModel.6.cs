@@ -23,6 +23,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.UserPlugs.UserPlugsBase;
 using Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC;
+using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
 
 

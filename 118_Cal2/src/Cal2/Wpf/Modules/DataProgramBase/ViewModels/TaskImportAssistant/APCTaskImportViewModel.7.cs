@@ -22,7 +22,9 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Common.Data;
+using DataEnumeration = Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC;
+using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 
 using Cal2.UserPlugs.UserPlugsBase;
 

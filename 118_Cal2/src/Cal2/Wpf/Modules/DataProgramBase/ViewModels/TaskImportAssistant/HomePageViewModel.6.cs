@@ -23,6 +23,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC;
+using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -9,6 +9,7 @@ using Selbera.Comm;
 using Selbera.Comm.Common;
 using Selbera.Comm.Common.Data;
 using Selbera.Comm.Data.APC;
+using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Serial;
 using Selbera.Comm.Serial.Eventargs;
