@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
-using Selbera.Comm.Devices.APC2.Task.Serialization.XFerFunction;
-using Selbera.Comm.Devices.APC2.Task.Types;
+using Selbera.Comm.Devices.DPC2;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.Hart;
 using Cal2.Device.Base.Multimeters;
@@ -37,6 +34,9 @@ using Selbera.Comm.Devices;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
 using Unit = Selbera.Domain.Unit;
+using PressureModuleInfo = Selbera.Comm.Devices.APC2.Data.PressureModuleInfo;
+using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 
 namespace Cal2.Device.P23
 {

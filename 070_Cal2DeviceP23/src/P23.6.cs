@@ -21,25 +21,12 @@ using Cal2.Util;
 using Selbera.Comm.Core.Devices;
 using Selbera.Comm.Core.Exceptions;
 using Selbera.Comm.Devices.APC2;
-using Selbera.Comm.Devices.APC2.Config;
-using Selbera.Comm.Devices.APC2.Config.Enums;
-using Selbera.Comm.Devices.APC2.SensorConfigInfo;
-using Selbera.Comm.Devices.APC2.Task;
-using Selbera.Comm.Devices.APC2.Task.Enums;
-using Selbera.Comm.Devices.APC2.Task.Serialization;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
-using Selbera.Comm.Devices.APC2.Task.Serialization.XFerFunction;
-using Selbera.Comm.Devices.APC2.Task.Types;
-using Selbera.Comm.Devices.APC2.Utils;
+using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Domain;
 
 
-using Cal2.Device.Base.Attributes;
 
-using Cal2.Device.Interfaces.Others;
 
-using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 
@@ -56,7 +43,6 @@ using Cal2.MetrologyBase.System.ModuleHelper;
 using Cal2.Wpf.CommonResx;
 
 using Cal2.DomainModel.CalibratorTask;
-using Selbera.Comm.Devices.APC2.Task.Info;
 #endregion
 
 namespace Cal2.Device.P23

@@ -12,7 +12,6 @@ using Selbera.Domain.Thermology;
 
 using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Devices.ModBus;
 using Selbera.Comm.Data.Common;
 
 namespace Selbera.Comm.Devices.AnPuTeSWJ

@@ -15,11 +15,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Resources;
 using Cal2.Wpf.ModuleBase;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
-using Selbera.Comm.Devices.APC2.Task.Types;
+using Selbera.Comm.Devices.DPC2;
 using Selbera.Domain;
-using DICGasType = Selbera.Comm.Devices.APC2.Task.Serialization.Base.DICGasType;
 using TestInfo = Cal2.DomainModel.Calibration.Generic.TestInfo;
 using Unit = Selbera.Domain.Unit;
 

@@ -1,4 +1,3 @@
-using ATCU.Documenting.Serialization.DIResults;
 using Cal2.Core;
 using Cal2.Core.Interfaces;
 using Cal2.DataAccess;
@@ -38,10 +37,10 @@ using Cal2.Wpf.Business.TemperatureCalibrationAssistant.UI.ViewModels;
 #endif
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.ATCU.Data;
-using Selbera.Comm.Devices.ATCU.Task;
-using Selbera.Comm.Devices.ATCU.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
 #if DEBUG
-using Selbera.Comm.Devices.ATC2;
+using SensorType = Selbera.Comm.Devices.ATC.Data.SensorType;
 #endif
 
 

@@ -7,11 +7,10 @@ using System.Threading;
 using System.Windows.Data;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.ATCU.Task.Serialization;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.SearchCandition;
-using Selbera.Comm.Devices.ATCU.Task.Types;
-using Selbera.Comm.Devices.HPC.Task.Documenting;
+using Selbera.Comm.Devices.ATC.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization.SearchCandition;
+using Selbera.Comm.Devices.ATC.Task.Types;
 using Selbera.Comm.Devices.ODCU.Documenting;
 using Selbera.Domain;
 using Cal2.DomainModel;
@@ -29,8 +28,6 @@ using DPC2 = Selbera.Comm.Devices.DPC2;
 using HPC = Selbera.Comm.Devices.HPC;
 using PCB = Selbera.Comm.Devices.PCB;
 using Cal2.DomainModel.Calibration.TestData;
-using ATCU.Documenting.Serialization.DIRtasks;
-using ATCU.Documenting.Serialization.DIResults;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.Calibrator.Interfaces;
 using System.Windows;
@@ -718,11 +715,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                 }
                 else if (searchVM.QueryAsFoundData)
                 {
-                    condition.ResultType = Selbera.Comm.Devices.ATCU.Task.Types.TResultType.AsFound;//表示AsFound数据
+                    condition.ResultType = Selbera.Comm.Devices.ATC.Task.Types.TResultType.AsFound;//表示AsFound数据
                 }
                 else if (searchVM.QueryAsLeftData)
                 {
-                    condition.ResultType = Selbera.Comm.Devices.ATCU.Task.Types.TResultType.AsLeft;//表示AsLeft数据
+                    condition.ResultType = Selbera.Comm.Devices.ATC.Task.Types.TResultType.AsLeft;//表示AsLeft数据
                 }
             }
             if (searchVM.IsEnableUpdateTime)

@@ -10,12 +10,9 @@ using ATCTemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 using Cal2.Core;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ViewBase;
-using Cal2.Wpf.Modules.CalibratorBase.ATCReports;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.IO.USB;
-using Cal2.Wpf.Modules.CalibratorBase.UUTs;
-using ATCStandard = Selbera.Comm.Devices.ATC.Task.Types.Standard;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Windows;
@@ -24,7 +21,6 @@ using ExceptionHelper = Cal2.Wpf.ModuleBase.ExceptionHelper;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Interfaces;
-using Cal2.Wpf.Modules.CalibratorBase.Temperatures;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess;
 using Cal2.Wpf.Import;
@@ -38,8 +34,8 @@ using System.Data;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Business.Base.SensorLibraryManage;
 using Cal2.Wpf.Business.Base;
-using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors.DIErrorSegmentParameters;
 using Unit = Selbera.Domain.Unit;
+using TemperatureSensorInfo = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 {
@@ -615,9 +611,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             // The "N" format gives 32 hex digits with no hyphens.
             sensorInfo.Id = xmasSensorInfo.Id.ToString("N");
 
-            if (xmasSensorInfo is Selbera.Comm.Devices.ATC.Data.RTDCVDSensor)
+            if (xmasSensorInfo is Selbera.Comm.Devices.TCB_P.RTDCVDSensor)
             {
-                Selbera.Comm.Devices.ATC.Data.RTDCVDSensor cvdSensorInfo = xmasSensorInfo as Selbera.Comm.Devices.ATC.Data.RTDCVDSensor;
+                Selbera.Comm.Devices.TCB_P.RTDCVDSensor cvdSensorInfo = xmasSensorInfo as Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
                 RTDTechnicalIndicator tirtd = new RTDTechnicalIndicator();
                 tirtd.R0 = cvdSensorInfo.R0;
                 tirtd.a = cvdSensorInfo.A;
@@ -629,9 +625,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 
                 sensorInfo.TechnicalIndicator = tirtd;
             }
-            else if (xmasSensorInfo is Selbera.Comm.Devices.ATC.Data.SPRTSensor)
+            else if (xmasSensorInfo is Selbera.Comm.Devices.TCB_P.SPRTSensor)
             {
-                Selbera.Comm.Devices.ATC.Data.SPRTSensor sprtSensorInfo = xmasSensorInfo as Selbera.Comm.Devices.ATC.Data.SPRTSensor;
+                Selbera.Comm.Devices.TCB_P.SPRTSensor sprtSensorInfo = xmasSensorInfo as Selbera.Comm.Devices.TCB_P.SPRTSensor;
                 SPRTTechnicalIndicator techSPIRTd = new SPRTTechnicalIndicator();
 
                 techSPIRTd.Rtp = sprtSensorInfo.Rtp;

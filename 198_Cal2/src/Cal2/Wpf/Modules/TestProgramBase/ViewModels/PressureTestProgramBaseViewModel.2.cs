@@ -15,16 +15,12 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.Device.Base.AutoCamera;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Business.Service;
 using System.Threading;
 using System.Collections.Concurrent;
-using Cal2.Wpf.Business.Service.ImageRecognition;
-using Cal2.Wpf.Business.ViewModels.Calibration.StationManagement;
 using Cal2.Device.Interfaces.InstrumentRecognizer;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Device.Base.InstrumentRecognizer;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.License.Manager.Service;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.DomainModel.Common;
@@ -33,6 +29,7 @@ using Cal2.DomainModel.Calibration.Profiles;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract partial class PressureTestProgramBaseViewModel : TestProgramViewModelBase
     {
         #region 属性

@@ -8,7 +8,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration;
-using Cal2.MetrologyBase.Pressure;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Exceptions;
 using Cal2.Device.Base;
@@ -16,7 +15,6 @@ using Selbera.Comm.Data.Common;
 using System.Threading;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
-using Cal2LogHelper;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

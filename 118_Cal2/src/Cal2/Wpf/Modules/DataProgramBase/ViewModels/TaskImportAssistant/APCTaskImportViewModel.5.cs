@@ -1,13 +1,7 @@
 using Cal2.Util;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Common.Exceptions;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.ReferenceData;
-using Cal2.DataAccess.Requests.Calibration;
-using Cal2.DataAccess.Requests.Calibration.DialPressureGauge;
-using Cal2.DataAccess.Requests.Calibration.PrecisePressureGauge;
-using Cal2.DataAccess.UUTData;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -22,7 +16,6 @@ using Cal2.UserPlugin;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.BaseData.Services;
 using System;
 using System.Collections.ObjectModel;
 using System.Data;
@@ -34,18 +27,9 @@ using Selbera.Comm.Common.Data.Interface;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.APC;
+using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.APC;
-using Selbera.Comm.Devices.APC.Commands;
-using Selbera.Comm.Devices.APC.Convert;
-using Selbera.Comm.Devices.APC.Datas;
-using Selbera.Comm.Devices.APC.Events;
-using Selbera.Comm.Devices.HPC;
-using Selbera.Comm.Devices.HPC.Convert;
-using Selbera.Comm.Devices.HPC.Data;
-using Selbera.Comm.Devices.HPC.Events;
-using Selbera.Comm.Devices.HPC.ValueType;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
 {
