@@ -1,8 +1,5 @@
 using Selbera.Comm.Common;
 using Selbera.Comm.Core;
-using Selbera.Comm.Core.Codecs.Hart.GenericCommands;
-using Selbera.Comm.Core.Interfaces;
-using Selbera.Comm.Core.Events;
 
 namespace Cal2.Device.Base
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Selbera.Comm.Core.Helpers;
 
 namespace Cal2.Device.Base
 {

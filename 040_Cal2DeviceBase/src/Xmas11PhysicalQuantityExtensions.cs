@@ -1,5 +1,4 @@
 using Cal2.MetrologyBase;
-using Selbera.Comm.Core.Codecs.Hart.GenericCommands;
 using Selbera.Domain.Mechanics;
 
 namespace Cal2.Device.Base

@@ -1,4 +1,3 @@
-using Cal2.TDAP.Device;
 using ProtoBuf;
 using System;
 using System.Collections.Generic;

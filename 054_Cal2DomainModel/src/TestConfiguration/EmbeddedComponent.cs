@@ -1,4 +1,3 @@
-using TDAP.Interfaces;
 
 namespace Cal2.DomainModel.TestConfiguration
 {

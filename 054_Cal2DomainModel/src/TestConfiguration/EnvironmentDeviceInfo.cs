@@ -15,13 +15,11 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Environment;
 using Cal2.Windows.Mvvm;
 using Selbera.Comm;
-using Selbera.Comm.I3;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.Thermology;
 using System.ComponentModel.DataAnnotations.Schema;
 using Cal2.Wpf.ModuleBase.Localization;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
-using Selbera.Comm.Ali;
 
 namespace Cal2.DomainModel.TestConfiguration
 {

@@ -42,7 +42,7 @@ namespace Cal2.DomainModel.TestProgram
         /// <summary>
         /// 被试检定信息。
         /// </summary>
-        public UUTInfo.UUTBaseInfo UUTInfo
+        public Calibration.UUTInfo.UUTBaseInfo UUTInfo
         {
             get;
             set;

@@ -19,6 +19,7 @@ using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Calibration.Uncertainty;
 using Cal2.DomainModel.HistoricalError;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Accuracy = Cal2.MetrologyBase.Accuracy;
 
 namespace Cal2.DomainModel.Calibration.TestData
 {

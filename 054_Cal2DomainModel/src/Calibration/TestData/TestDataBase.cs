@@ -55,12 +55,33 @@ namespace Cal2.DomainModel.Calibration.TestData
         public abstract bool IsValidData();
         public abstract bool Calculate();
         public abstract CalibrationRecordTestItemStatus IsPass();
-        public abstract string GetNoPassItem();
+        /// <summary>
+        /// The items that did not pass; by default the text gathered in NoPassContent.
+        /// </summary>
+        public virtual string GetNoPassItem()
+        {
+            return NoPassContent;
+        }
         public abstract void DataMapping();
-        public abstract double GetSingleSetPointTolerance(SetPointDataBase spData);
-        public abstract void InitialSingleSetPoint(SetPointDataBase spData);
-        public abstract bool ValidSingleSetPoint(SetPointDataBase spData);
-        public abstract bool CalculateSingleSetPoint(SetPointDataBase spData);
+        /// <summary>
+        /// The tolerance of one set point; NaN where the test data has no single set point tolerance.
+        /// </summary>
+        public virtual double GetSingleSetPointTolerance(SetPointDataBase spData)
+        {
+            return double.NaN;
+        }
+        public virtual void InitialSingleSetPoint(SetPointDataBase spData)
+        {
+
+        }
+        public virtual bool ValidSingleSetPoint(SetPointDataBase spData)
+        {
+            return true;
+        }
+        public virtual bool CalculateSingleSetPoint(SetPointDataBase spData)
+        {
+            return true;
+        }
 
 
         public TestDataBase()

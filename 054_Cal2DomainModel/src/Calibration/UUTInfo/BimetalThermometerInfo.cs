@@ -53,7 +53,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         /// </summary>
         /// <param name="t"></param>
         /// <returns></returns>
-        public override TemperatureRange GetTolerance(Temperature t)
+        public override TemperatureRange GetTolerance(Cal2.MetrologyBase.Temperatures.Temperature t)
         {
             if (this.Accuracy.Type == TemperatureAccuracyType.RegularLevel)
             {

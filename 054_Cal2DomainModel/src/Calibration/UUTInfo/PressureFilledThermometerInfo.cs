@@ -42,7 +42,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         /// For a regular accuracy level the tolerance is a percentage of the whole span, the same
         /// at every temperature; e.g. span 0 to 200 at level 1.5 gives ±3 in the range unit.
         /// </summary>
-        public override TemperatureRange GetTolerance(Temperature t)
+        public override TemperatureRange GetTolerance(Cal2.MetrologyBase.Temperatures.Temperature t)
         {
             TemperatureRange uutTolerance;
             if (Accuracy.Type == TemperatureAccuracyType.RegularLevel)

@@ -307,7 +307,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         /// Returns TemperatureRange.Empty when no custom tolerance exists or no tolerance applies
         /// to deltaT0; callers must treat Empty as "no limit found".
         /// </summary>
-        public TemperatureRange GetDeltaTCRTolerance(Temperature deltaT0)
+        public TemperatureRange GetDeltaTCRTolerance(Cal2.MetrologyBase.Temperatures.Temperature deltaT0)
         {
             if (this.Accuracy2.CustomTolerance != null)
             {

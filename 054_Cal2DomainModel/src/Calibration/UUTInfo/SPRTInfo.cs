@@ -9,7 +9,6 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
     using System.Collections.Generic;
     using System.Linq;
     using Cal2.Device.Base.TemperatureMultipexSwitch;
-    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
     using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
     /// <summary>
@@ -244,7 +243,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         /// 获取易失性=|测量值Rt-校准点温度下容差值|【mK】
         /// </summary>
         /// <returns></returns>
-        public TemperatureRange GetToleranceOfVolatility(Temperature t)
+        public TemperatureRange GetToleranceOfVolatility(Cal2.MetrologyBase.Temperatures.Temperature t)
         {
             var trange = new TemperatureRange();
             if (this.Accuracy.Level == null)
@@ -290,7 +289,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         /// </summary>
         /// <param name="t"></param>
         /// <returns></returns>
-        public TemperatureRange GetDefaultToleranceOfVolatility(Temperature t)
+        public TemperatureRange GetDefaultToleranceOfVolatility(Cal2.MetrologyBase.Temperatures.Temperature t)
         {
             var trange = GetToleranceOfVolatility(t);
             if (trange != null)
@@ -307,7 +306,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         /// </summary>
         /// <param name="t"></param>
         /// <returns></returns>
-        public TemperatureRange GetToleranceOfDifference(Temperature t)
+        public TemperatureRange GetToleranceOfDifference(Cal2.MetrologyBase.Temperatures.Temperature t)
         {
             var trange = new TemperatureRange();
             if (this.Accuracy.Level == null)
@@ -358,7 +357,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         /// </summary>
         /// <param name="t"></param>
         /// <returns></returns>
-        public double GetHydrostaticCorrectionParameter(Temperature t)
+        public double GetHydrostaticCorrectionParameter(Cal2.MetrologyBase.Temperatures.Temperature t)
         {
             double k = 0.0;
             // The coefficient is chosen by the band the temperature falls in. The 0.01 band covers
@@ -380,7 +379,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         /// </summary>
         /// <param name="t"></param>
         /// <returns></returns>
-        public int GetWDecimalDigits(Temperature t)
+        public int GetWDecimalDigits(Cal2.MetrologyBase.Temperatures.Temperature t)
         {
             int n = 0;
             // Accuracy.Level is not checked for null here, so it must be set before calling, or

@@ -15,9 +15,6 @@ using Cal2.Util;
 using Cal2.Device;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.Metro;
-using TDAP.Interfaces.MeasuringSession;
-using TDAP.Interfaces;
-using TDAP.Interfaces.Multimeters;
 using Cal2.DomainModel.Common;
 
 
@@ -217,7 +214,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         /// 输出信号ESV值转换成温度值
         /// </summary>
         /// <param name="e"></param>
-        public Temperature ESVToTemperature(double e)
+        public Cal2.MetrologyBase.Temperatures.Temperature ESVToTemperature(double e)
         {
             double temperature;
             // Linear: k is measuring span divided by signal span. For 4–20 mA over −20…80 °C, k =
@@ -238,7 +235,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                
             }
             // The result takes the unit of the measuring range, so it is not converted.
-            return new Temperature(temperature, TemperatureMeasureRange.Unit);
+            return new Cal2.MetrologyBase.Temperatures.Temperature(temperature, TemperatureMeasureRange.Unit);
         }
         public Humidity ESVToHumidity(double e)
         {

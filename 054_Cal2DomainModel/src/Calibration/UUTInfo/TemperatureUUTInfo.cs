@@ -432,7 +432,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         /// </summary>
         /// <param name="t">The t.</param>
         /// <returns></returns>
-        public virtual TemperatureRange GetTolerance(Temperature t)
+        public virtual TemperatureRange GetTolerance(Cal2.MetrologyBase.Temperatures.Temperature t)
         {
             // The thermistor B-value test is checked before the accuracy type, so when it is set
             // the type is ignored and the band is plus or minus ResistanceTolerance. Accuracy and
@@ -518,7 +518,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         /// </summary>
         /// <param name="t">The t.</param>
         /// <returns></returns>
-        public virtual TemperatureRange GetTolerance2(Temperature t)
+        public virtual TemperatureRange GetTolerance2(Cal2.MetrologyBase.Temperatures.Temperature t)
         {
             // Unlike GetTolerance, this has no thermistor branch and no RegularLevel branch, so a
             // RegularLevel type here returns Empty. Accuracy2 and MeasureRange must be non-null.

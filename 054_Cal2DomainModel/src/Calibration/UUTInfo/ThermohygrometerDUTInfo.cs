@@ -9,11 +9,7 @@ using Cal2.MetrologyBase.Humiditys;
 using Cal2.MetrologyBase.Temperatures;
 
 using Cal2.Metro;
-using TDAP.Interfaces;
-using TDAP.Interfaces.MeasuringSession;
-using TDAP.Interfaces.Thermohygrometer;
 using System.Xml.Serialization;
-using TDAP.Interfaces.Multimeters;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo
 {

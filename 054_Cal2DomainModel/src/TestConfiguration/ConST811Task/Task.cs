@@ -1245,7 +1245,7 @@ namespace Cal2.DomainModel.TestConfiguration.ConST811Task
         /// <summary>
         /// (调校前)升降方式  0 for Symmetric (升降对称) 和 1 for OneWay(输出一次方向) ;
         /// </summary>
-        public unsafe CalibrationPoint.CalibrationPointDivisionMethod AsFoundProcessMode
+        public unsafe Calibration.CalibrationPoint.CalibrationPointDivisionMethod AsFoundProcessMode
         {
             get
             {
@@ -1253,9 +1253,9 @@ namespace Cal2.DomainModel.TestConfiguration.ConST811Task
                 {
                     // Codes other than 0 and 1 return a freshly constructed default value rather
                     // than either named method.
-                    if (ptr_taskResult[0] == 0) return CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
-                    else if (ptr_taskResult[0] == 1) return CalibrationPoint.CalibrationPointDivisionMethod.OneWay;
-                    else return new CalibrationPoint.CalibrationPointDivisionMethod();
+                    if (ptr_taskResult[0] == 0) return Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                    else if (ptr_taskResult[0] == 1) return Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay;
+                    else return new Calibration.CalibrationPoint.CalibrationPointDivisionMethod();
                 }
             }
         }
@@ -1263,16 +1263,16 @@ namespace Cal2.DomainModel.TestConfiguration.ConST811Task
         /// <summary>
         /// (调校后)升降方式  0 for Symmetric (升降对称) 和 1 for OneWay(输出一次方向) ;
         /// </summary>
-        public unsafe CalibrationPoint.CalibrationPointDivisionMethod AsLeftProcessMode
+        public unsafe Calibration.CalibrationPoint.CalibrationPointDivisionMethod AsLeftProcessMode
         {
             get
             {
                 fixed (Byte* ptr_taskResult = _strockMode)
                 {
                     // As-left uses element 1 of the same two-byte array, with the same fallback.
-                    if (ptr_taskResult[1] == 0) return CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
-                    else if (ptr_taskResult[1] == 1) return CalibrationPoint.CalibrationPointDivisionMethod.OneWay;
-                    else return new CalibrationPoint.CalibrationPointDivisionMethod();
+                    if (ptr_taskResult[1] == 0) return Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                    else if (ptr_taskResult[1] == 1) return Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay;
+                    else return new Calibration.CalibrationPoint.CalibrationPointDivisionMethod();
                 }
             }
         }

@@ -3,6 +3,8 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
     using System.IO.Ports;
+    using Device.Communications;
+    using Windows.Mvvm;
     using Windows1 = System.Windows;
     using WindowsInput1 = System.Windows.Input;
 

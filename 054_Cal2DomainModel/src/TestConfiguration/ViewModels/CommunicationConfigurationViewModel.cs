@@ -10,6 +10,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Device.Communications;
+using SerialPortServerType = Cal2.Device.Communications.SerialPortServerType;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Temperatures.SolutionDevice;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -20,7 +20,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Selbera.Comm.Core;
 using Selbera.Comm.Core.Data;
-using Selbera.Comm.Core.Interfaces;
 using Selbera.Comm.Devices;
 using Selbera.IO.USB;
 using System.Xml;

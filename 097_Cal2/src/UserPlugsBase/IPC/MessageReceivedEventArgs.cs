@@ -1,3 +1,5 @@
+using BrasaVo.Common.IPC.ProcessCommunication;
+
 namespace UserPlugsBase.IPC
 {
     /// <summary>

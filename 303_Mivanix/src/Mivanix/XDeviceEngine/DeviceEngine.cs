@@ -9,7 +9,6 @@ using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
 using Cal2.XDeviceEngine.Core;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Domain;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using System.Reflection;

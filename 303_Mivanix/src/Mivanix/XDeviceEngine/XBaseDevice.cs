@@ -1,6 +1,5 @@
 using Selbera.Comm.Devices;
 using Selbera.Comm.Core;
-using Selbera.Comm.Domain;
 
 namespace Cal2.XDeviceEngine
 {

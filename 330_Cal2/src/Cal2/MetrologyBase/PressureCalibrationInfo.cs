@@ -6,7 +6,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Selbera.Comm.Common;
-using Selbera.Comm.Common.Extensions;
 using Cal2.Wpf.ModuleBase.Localization;
 
 

@@ -12,7 +12,6 @@ using Cal2.Util;
 using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase;
 
-using Resx = Cal2.DomainModel.Calibration.SetPointData.Resources.getTextResource;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 

@@ -8,7 +8,6 @@ using Selbera.Domain.Thermology;
 using Cal2.Util;
 using Cal2.Device.Interfaces;
 using System.Xml.Serialization;
-using Selbera.Comm.VICP;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -9,6 +9,7 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
+using Cal2.MetrologyBase.Accuracy;
 using Cal2.Util;
 using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;

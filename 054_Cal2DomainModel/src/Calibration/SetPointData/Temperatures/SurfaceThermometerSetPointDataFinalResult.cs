@@ -7,7 +7,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain.Thermology;
 using Cal2.Util;
 using Cal2.Device.Interfaces;
-using Selbera.Comm.VICP;
 using System.Xml.Serialization;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using TDAP.Interfaces;
 using Selbera.Domain.Thermology;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures

@@ -12,7 +12,6 @@ using Cal2.Util;
 using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase;
 
-using Resx = Cal2.DomainModel.Calibration.SetPointData.Resources.getTextResource;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

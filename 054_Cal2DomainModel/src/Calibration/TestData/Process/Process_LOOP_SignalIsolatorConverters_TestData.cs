@@ -44,7 +44,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
             Initialize();
         }
 
-        public Process_LOOP_SignalIsolatorConverters_TestData(UUTInfo.UUTBaseInfo uutInfo, Profiles.CalibrationProfileBase profile, Cal2.DomainModel.AccuracyGradesSetting accuracy)
+        public Process_LOOP_SignalIsolatorConverters_TestData(UUTInfo.UUTBaseInfo uutInfo, Profiles.CalibrationProfileBase profile, Cal2.DomainModel.Calibration.AccuracyGradesSetting accuracy)
             : base(uutInfo, profile, accuracy)
         {
             Initialize();

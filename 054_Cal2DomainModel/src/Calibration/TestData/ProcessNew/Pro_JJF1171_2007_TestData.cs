@@ -22,7 +22,6 @@ using System.Windows.Documents;
 using Cal2.DomainModel.Calibration.Profiles;
 using TDAP;
 using System.ComponentModel.Composition;
-using TDAP.Interfaces;
 using Selbera.Drivers.DriverInstaller;
 using Cal2.Dongles.Client.Interfaces;
 

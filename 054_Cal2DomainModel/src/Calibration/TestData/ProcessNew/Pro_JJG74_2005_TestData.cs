@@ -22,7 +22,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 using Cal2.DomainModel.Calibration.UUTInfo;
-using TDAP.Interfaces;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.Profiles.Process;

@@ -15,7 +15,7 @@ using Cal2.Util;
 namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
 {
     [Serializable]
-    public class Pro_TestDataBase : TestDataBase
+    public abstract class Pro_TestDataBase : TestDataBase
     {
 
         #region  温度校准四舍五入位数

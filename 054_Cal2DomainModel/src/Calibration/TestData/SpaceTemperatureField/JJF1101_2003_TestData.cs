@@ -6,6 +6,7 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.SpaceTemperatureField;
 using Cal2.DomainModel.Calibration.SetPointData.SpaceTemperatureField;
 using Cal2.DomainModel.Calibration.Profiles.SpaceTemperatureField;
+using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;

@@ -669,7 +669,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
         /// <summary>
         /// 示值重复性数据。
         /// </summary>
-        public override ObservableCollection<Uncertainty.Components.RepeatabilityData.SingleGroupRepeatabiletyData> GetIndicationRepeatabiletyData(double setpoint, string setpointUnit, string uncertaintyUnit, int setpointIndex, int dataSourceTypeID)
+        public override ObservableCollection<Cal2.DomainModel.Uncertainty.Components.RepeatabilityData.SingleGroupRepeatabiletyData> GetIndicationRepeatabiletyData(double setpoint, string setpointUnit, string uncertaintyUnit, int setpointIndex, int dataSourceTypeID)
         {
             return GetIndicationRepeatabiletyData(setpoint, setpointUnit, uncertaintyUnit, dataSourceTypeID, TestItemOfIndicator);
         }

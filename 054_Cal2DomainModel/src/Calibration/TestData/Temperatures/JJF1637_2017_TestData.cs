@@ -1,6 +1,7 @@
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Electrical;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;

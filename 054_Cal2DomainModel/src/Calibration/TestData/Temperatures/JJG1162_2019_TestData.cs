@@ -10,7 +10,6 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase;
 using Selbera.Domain;
-using Cal2.Wpf.ModuleBase.ModuleManager;
 using System.Data;
 using System.Windows;
 

@@ -20,8 +20,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.Util;
 using Cal2.DomainModel.HistoricalError;
 using Selbera.Domain;
-using TDAP.Interfaces.DeviceInterface;
-using TDAP.Common;
 using CalroLix;
 using PhysicalQuantity = Selbera.Domain.PhysicalQuantity;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;

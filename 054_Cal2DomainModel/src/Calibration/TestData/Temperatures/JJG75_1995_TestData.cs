@@ -20,7 +20,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.ExpressionCal;
-using Selbera.Comm.Common.Extentions;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Uncertainty;
 using Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;

@@ -124,7 +124,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
                 else
                     converter = TSensorConverterHelper.GetRTDConversion(InputSignalType.UUTTypeID);
 
-                result = DecimalDigitsRound.RoundDouble(converter.TtoE(new Temperature(Temperature, InputSignalUnit)), 4);
+                result = DecimalDigitsRound.RoundDouble(converter.TtoE(new Cal2.MetrologyBase.Temperatures.Temperature(Temperature, InputSignalUnit)), 4);
             }
             return result;
         }
@@ -158,7 +158,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
         /// Unlike TemperatureToEMF, the branch tests IsRTD, so any non-RTD type is treated as a
         /// thermocouple.
         /// </summary>
-        public virtual double GetDC(Temperature t)
+        public virtual double GetDC(Cal2.MetrologyBase.Temperatures.Temperature t)
         {
             if (InputSignalType == null) return double.NaN;
 
@@ -176,7 +176,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
         /// cold junction coolt, e.g. 4.096 - 0.798 = 3.298 mV, rounded to 7 decimals. No input type
         /// gives PhysicalQuantity.Empty.
         /// </summary>
-        public virtual PhysicalQuantity GetElectricalData(Temperature t, Temperature coolt)
+        public virtual PhysicalQuantity GetElectricalData(Cal2.MetrologyBase.Temperatures.Temperature t, Cal2.MetrologyBase.Temperatures.Temperature coolt)
         {
             if (InputSignalType != null)
             {

@@ -6,6 +6,8 @@ using Cal2.Wpf.ModuleBase.Localization;
 using System.IO;
 using System.Windows;
 using System.Windows.Media.Imaging;
+using ZXing;
+using ZXing.Common;
 
 namespace Cal2.DomainModel.ViewModels
 {

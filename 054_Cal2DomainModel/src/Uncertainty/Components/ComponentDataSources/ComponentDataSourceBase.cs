@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Cal2.DomainModel.Calibration;
 using Cal2.Windows.Mvvm;
-using TDAP.Devices;
 using Cal2.DomainModel.Uncertainty;
 namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
 {

@@ -66,7 +66,7 @@ namespace Cal2.DomainModel.Uncertainty.Components.ComponentDataSources
         /// identify the test point being evaluated, and unitString is passed by ref so the function
         /// can report its result unit.
         /// </summary>
-        public delegate Double GetDataValue(UUTInfo.UUTBaseInfo uutInfo, Double setpoint, string setpointunit, int setpointIndex,
+        public delegate Double GetDataValue(Calibration.UUTInfo.UUTBaseInfo uutInfo, Double setpoint, string setpointunit, int setpointIndex,
             ref String unitString);
 
         /// <summary>

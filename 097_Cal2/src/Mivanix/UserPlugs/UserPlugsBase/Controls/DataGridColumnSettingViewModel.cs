@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.UserPlugs.UserPlugsBase.Views;
 namespace Cal2.UserPlugs.UserPlugsBase.Controls
 {
     /// <summary>

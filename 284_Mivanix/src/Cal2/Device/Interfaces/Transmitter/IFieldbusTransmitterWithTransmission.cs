@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Cal2.DomainModel;
 using Cal2.Device.Base;
 using Cal2.MetrologyBase;
-using Selbera.Comm.Data.Transmitter;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.Hart;
 using Selbera.Comm.HartProtocal;

@@ -3,7 +3,6 @@ using Cal2.Device.Base;
 using Cal2.MetrologyBase;
 using Cal2.Device.Base.Hart;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Data.Transmitter;
 using Selbera.Comm.HartProtocal;
 
 

@@ -1,6 +1,5 @@
 using Cal2.Device.Base;
 using Cal2.MetrologyBase;
-using Selbera.Comm.Data.Transmitter;
 using Cal2.Device.Base.Attributes;
 
 namespace Cal2.Device.Interfaces.Transmitter
