@@ -659,7 +659,7 @@ namespace Cal2.UserPlugs.UserPlugsBase.Controls
                 {
                     // Recurses into every descendant and keeps going after a match, so every
                     // tagged element gets the text.
-                    IEnumerable<DependencyObject> allChildren = TreeHelper.FindChildren<DependencyObject>(control, recursively: true);
+                    IEnumerable<DependencyObject> allChildren = TreeHelper.FindChildren<DependencyObject>(control);
                     foreach (DependencyObject child in allChildren)
                     {
                         bool isContentOverridden = OverrideControlContent(child, contentToOverride);
