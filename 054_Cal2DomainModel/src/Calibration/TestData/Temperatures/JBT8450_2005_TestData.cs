@@ -19,7 +19,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain;
-using Selbera.ExpressionCal.interpreter;
 
 namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 {
