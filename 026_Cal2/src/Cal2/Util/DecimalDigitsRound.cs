@@ -7,7 +7,7 @@ namespace Cal2.Util
     /// to the even neighbour. The 45 methods round by formatting with "F", where halves go away
     /// from zero, so 2.5 gives 3.
     /// </summary>
-    public class DecimalDigitsRound
+    public static class DecimalDigitsRound
     {
         /// <summary>
         /// The text of a value that is not there: what <see cref="Round(double, int)"/> gives for
@@ -227,7 +227,7 @@ namespace Cal2.Util
             return resultStr;
         }
 
-        public static string Round(double gValue, int gDigits)
+        public static string Round(this double gValue, int gDigits)
         {
             string resultStr = "";
             // NaN gives "". Infinity fails the decimal conversion and also gives "".
@@ -322,7 +322,7 @@ namespace Cal2.Util
         /// gives 0.13. Printing and parsing both use the current culture, so they must stay in the
         /// same culture.
         /// </summary>
-        public static double RoundDouble45(double gValue, int gDigits)
+        public static double RoundDouble45(this double gValue, int gDigits)
         {
 
             double resultD = gValue;
@@ -401,7 +401,7 @@ namespace Cal2.Util
             return resultD;
         }
 
-        public static string Round45(double gValue, int gDigits)
+        public static string Round45(this double gValue, int gDigits)
         {
             string resultStr = "";
             if (double.IsNaN(gValue))
@@ -547,7 +547,7 @@ namespace Cal2.Util
         /// <param name="gFormatData">輸入數值格式(10乘後小數需為0)，寬容於D5和F6分別表示10乘後為整數</param>
         /// <param name="gMPL">數值格式(10乘後小數需為0)</param>
         /// <returns></returns>
-        public static string RoundDataByResolution(double gSourceData, 
+        public static string RoundDataByResolution(this double gSourceData, 
             double gFormatData, double gMPL)
         {
             string resultStr = "";
@@ -727,7 +727,7 @@ namespace Cal2.Util
         /// <param name="gFormatData"></param>
         /// <param name="gMPL"></param>
         /// <returns></returns>
-        public static double RoundDoubleDataByResolution(double gSourceData,
+        public static double RoundDoubleDataByResolution(this double gSourceData,
             double gFormatData, double gMPL)
         {
             // Uses the same rounding as RoundDataByResolution but returns a double. A NaN source,
@@ -812,12 +812,12 @@ namespace Cal2.Util
         /// <param name="numericValue">數值</param>
         /// <param name="roundDigits">格式字串轉換用整數，FU的小數位數寫這裡</param>
         /// <returns></returns>
-        public static string GetBindingValue(double numericValue, int roundDigits)
+        public static string GetBindingValue(this double numericValue, int roundDigits)
         {
             return GetBindingValue(numericValue, roundDigits, "", false);
         }
 
-        public static string GetBindingValue(double numericValue, int roundDigits, string unit)
+        public static string GetBindingValue(this double numericValue, int roundDigits, string unit)
         {
             return GetBindingValue(numericValue, roundDigits, unit, false);
         }
@@ -826,7 +826,7 @@ namespace Cal2.Util
         /// NaN gives "" without the unit. Otherwise the unit is appended even when rounding returns
         /// "".
         /// </summary>
-        public static string GetBindingValue(double numericValue, int roundDigits, string unit, bool symbolRound)
+        public static string GetBindingValue(this double numericValue, int roundDigits, string unit, bool symbolRound)
         {
             string returnValue = "";
 
@@ -848,7 +848,7 @@ namespace Cal2.Util
         /// <param name="numericValue"></param>
         /// <param name="roundDigits"></param>
         /// <returns></returns>
-        public static string TailComplementZeroToCertainDigits(double numericValue, int roundDigits)
+        public static string TailComplementZeroToCertainDigits(this double numericValue, int roundDigits)
         {
             string returnValue = "";
             // Pads with zeros only when the value has fewer decimals than roundDigits, so 1.5 with

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Cal2.MetrologyBase
 {
-    public class PressureDataCalculator
+    public static class PressureDataCalculator
     {
         /// <summary>
         /// Returns the signed deviation with the largest magnitude; example: reference 10 and
@@ -23,7 +23,7 @@ namespace Cal2.MetrologyBase
             return returnValue;
         }
 
-        public static double GetAbsMaxValue(List<double> values)
+        public static double GetAbsMaxValue(this List<double> values)
         {
             values = RemoveNaNValue(values);
             double returnValue = double.NaN;
@@ -115,7 +115,7 @@ namespace Cal2.MetrologyBase
         }
 
 
-        public static bool ContainNaN(List<double> values)
+        public static bool ContainNaN(this List<double> values)
         {
             for (int i = 0; i < values.Count; i++)
             {
