@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cal2.Util;
 
 namespace Cal2.MetrologyBase {
     /// <summary>

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.MetrologyBase
 {

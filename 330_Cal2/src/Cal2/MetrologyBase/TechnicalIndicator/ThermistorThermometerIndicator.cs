@@ -99,9 +99,9 @@ namespace Cal2.MetrologyBase.TechnicalIndicator
                 // Any value other than the localized Steinhart-Hart text, including null, selects
                 // the exponential formula.
                 IsSteinhartHart = value == SteinhartHartFormula;
-                // forceChanged raises a notification even when the string is unchanged, since the
+                // forceNotify raises a notification even when the string is unchanged, since the
                 // flag may have just flipped.
-                SetPropertyValue(ref _NTCFormulaType, value, "NTCFormulaType", forceChanged: true);
+                SetPropertyValue(ref _NTCFormulaType, value, "NTCFormulaType", forceNotify: true);
             }
         }
 
