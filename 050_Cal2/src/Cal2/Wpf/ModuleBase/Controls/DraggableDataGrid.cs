@@ -404,7 +404,7 @@ namespace Cal2.Wpf.ModuleBase.Controls
                         {
                             columnConfig.Width = DataGridLength.Auto;
                         }
-                        else if (Cal2.Util.DataConverter.ICStringToDouble(individalColumnConfigInfos[2], ref columnData))
+                        else if (Cal2.Util.DataConverter.ICStringToDouble(individalColumnConfigInfos[2], out columnData))
                         {
                             columnConfig.Width = columnData;
                         }

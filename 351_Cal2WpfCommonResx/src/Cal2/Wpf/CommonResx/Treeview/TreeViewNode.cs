@@ -191,22 +191,22 @@ namespace Cal2.Wpf.CommonResx.Treeview
         }
 
         /// <summary>
-        /// The nodes below this one, depth first (parents before their children).
+        /// The nodes below this one, depth first (parents before their children), as a list taken
+        /// at the time of the call.
         /// </summary>
         /// <param name="includeSelf">Whether the node itself comes first.</param>
-        public IEnumerable<TreeViewNode> GetChildrenDepthFirst(bool includeSelf)
+        public List<TreeViewNode> GetChildrenDepthFirst(bool includeSelf)
         {
+            List<TreeViewNode> nodes = new List<TreeViewNode>();
             if (includeSelf)
             {
-                yield return this;
+                nodes.Add(this);
             }
             foreach (TreeViewNode child in Nodes ?? new ObservableCollection<TreeViewNode>())
             {
-                foreach (TreeViewNode node in child.GetChildrenDepthFirst(true))
-                {
-                    yield return node;
-                }
+                nodes.AddRange(child.GetChildrenDepthFirst(true));
             }
+            return nodes;
         }
     }
 }
