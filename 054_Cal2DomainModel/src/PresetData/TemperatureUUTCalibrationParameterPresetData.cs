@@ -151,7 +151,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 2
             };
@@ -180,7 +180,7 @@ namespace Cal2.DomainModel.PresetData
                                {
                                    SetPointUnit = TemperatureUnit.C,
                                    IsContainTemperatureIndicatorTestItem = true,
-                                   PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                                   PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                                    NumberOfDataAcquistion = 4,
                                    TestGroupsOfIndicatorItem = 2,
                                    SelectedSTDCollectionMode = STDCollectionMode.Strengthen,
@@ -209,7 +209,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 2
             };
@@ -234,7 +234,7 @@ namespace Cal2.DomainModel.PresetData
                                {
                                    SetPointUnit = TemperatureUnit.C,
                                    IsContainTemperatureIndicatorTestItem = true,
-                                   PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                                   PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                                    NumberOfDataAcquistion = 4,
                                    TestGroupsOfIndicatorItem = 2,
                                    SelectedSTDCollectionMode = STDCollectionMode.Strengthen,
@@ -261,7 +261,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 2,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -284,7 +284,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -316,7 +316,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 2,
                 SelectedSTDCollectionMode = STDCollectionMode.Strengthen,
@@ -347,7 +347,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -374,7 +374,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -399,7 +399,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 2,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -428,7 +428,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -452,7 +452,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -477,7 +477,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -503,7 +503,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 6,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -530,7 +530,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
                 NumberOfDataAcquistion = 6,
                 TestGroupsOfIndicatorItem = 1,
                 DownTripTestGroupsOfIndicatorItem = 1,
@@ -558,7 +558,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 2
             };
@@ -596,7 +596,7 @@ namespace Cal2.DomainModel.PresetData
                                    SetPointUnit = TemperatureUnit.C,
                                    IsContainTemperatureIndicatorTestItem = true,
                                    PointDivisionMethod =
-                                       CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                                       Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                                    NumberOfDataAcquistion = 4,
                                    TestGroupsOfIndicatorItem = 2,
                                    AutoSortingSetPoint = false,
@@ -623,7 +623,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -650,7 +650,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 2,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -675,7 +675,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -702,7 +702,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
                 NumberOfDataAcquistion = 1,
                 TestGroupsOfIndicatorItem = 1,
                 DownTripTestGroupsOfIndicatorItem = 1,
@@ -734,7 +734,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
                 NumberOfDataAcquistion = 1,
                 TestGroupsOfIndicatorItem = 1,
                 DownTripTestGroupsOfIndicatorItem = 1,
@@ -780,7 +780,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
                 NumberOfDataAcquistion = 1,
                 TestGroupsOfIndicatorItem = 1,
                 DownTripTestGroupsOfIndicatorItem = 1,
@@ -809,7 +809,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
                 NumberOfDataAcquistion = 1,
                 TestGroupsOfIndicatorItem = 1,
                 DownTripTestGroupsOfIndicatorItem = 1,
@@ -852,7 +852,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 3,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -888,7 +888,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 1,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -912,7 +912,7 @@ namespace Cal2.DomainModel.PresetData
                                {
                                    SetPointUnit = TemperatureUnit.C,
                                    IsContainTemperatureIndicatorTestItem = true,
-                                   PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                                   PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                                    NumberOfDataAcquistion = 3,
                                    TestGroupsOfIndicatorItem = 1
                                };
@@ -934,7 +934,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -957,7 +957,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 1,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -981,7 +981,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 1,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -1006,7 +1006,7 @@ namespace Cal2.DomainModel.PresetData
                                    SetPointUnit = TemperatureUnit.C,
                                    IsContainTemperatureIndicatorTestItem = true,
                                    PointDivisionMethod =
-                                       CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
+                                       Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
                                    NumberOfDataAcquistion = 1,
                                    TestGroupsOfIndicatorItem = 3,
                                    DownTripTestGroupsOfIndicatorItem = 1,
@@ -1036,7 +1036,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
                 NumberOfDataAcquistion = 1,
                 TestGroupsOfIndicatorItem = 3,
                 DownTripTestGroupsOfIndicatorItem = 1,
@@ -1066,7 +1066,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
                 NumberOfDataAcquistion = 1,
                 TestGroupsOfIndicatorItem = 3,
                 DownTripTestGroupsOfIndicatorItem = 1,
@@ -1096,7 +1096,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 2,
                 TestGroupsOfIndicatorItem = 1,
                 IsContainTemperatureSwitchTestItem = true,
@@ -1122,7 +1122,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 2,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -1145,7 +1145,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 6,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -1169,7 +1169,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -1193,7 +1193,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 1
             };
@@ -1261,7 +1261,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 6,
                 TestGroupsOfIndicatorItem = 2,
                 ElectricalTolerance = PhysicalQuantity.CreateRightInstance(
@@ -1287,7 +1287,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 10,
                 TemperatureTolerance = new Temperature(
@@ -1320,7 +1320,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 6,
                 TestGroupsOfIndicatorItem = 1,
                 ElectricalTolerance = PhysicalQuantity.CreateRightInstance(
@@ -1349,7 +1349,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 10,
                 TemperatureTolerance = new Temperature(
@@ -1388,7 +1388,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 6,
                 TestGroupsOfIndicatorItem = 1,
                 TemperatureTolerance = new Temperature(int.MaxValue, TemperatureUnit.mK)
@@ -1413,7 +1413,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 10,
                 TemperatureTolerance = new Temperature(int.MaxValue, TemperatureUnit.mK)
@@ -1445,7 +1445,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 6,
                 TestGroupsOfIndicatorItem = 2,
                 ElectricalTolerance = PhysicalQuantity.CreateRightInstance(
@@ -1471,7 +1471,7 @@ namespace Cal2.DomainModel.PresetData
             {
                 SetPointUnit = TemperatureUnit.C,
                 IsContainTemperatureIndicatorTestItem = true,
-                PointDivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
+                PointDivisionMethod = Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay,
                 NumberOfDataAcquistion = 4,
                 TestGroupsOfIndicatorItem = 10,
                 TemperatureTolerance = new Temperature(

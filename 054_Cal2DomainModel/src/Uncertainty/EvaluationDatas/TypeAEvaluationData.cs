@@ -12,6 +12,7 @@ using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Calibration;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Uncertainty.Components;
+using ComponentDataSources = Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 
 namespace Cal2.DomainModel.Uncertainty.EvaluationDatas
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using System.Collections.ObjectModel;
 using Cal2.Util;

@@ -683,9 +683,9 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
         /// <param name="targetUnit"></param>
         protected override void GetUncertaintyRepTData(int dataSourceTypeID, TemperatureIndicatorSetPointDataBase setPointData, ObservableCollection<SetPointDataValue> Datas, Selbera.Domain.Unit targetUnit)
         {
-            var source = Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.Parse(dataSourceTypeID);
+            var source = Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.Parse(dataSourceTypeID);
 
-            if (source == Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromData)
+            if (source == Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromData)
             {
                 (setPointData as RTDSetPointData).UUTTemperatureData.All(t =>
                 {
@@ -704,7 +704,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                     return true;
                 });
             }
-            else if (source == Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromRefData)
+            else if (source == Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromRefData)
             {
                 (setPointData as RTDSetPointData).RefTemperatureData.All(t =>
                 {
@@ -731,9 +731,9 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
         /// <param name="targetUnit"></param>
         protected override void GetUncertaintyRepEData(int dataSourceTypeID, TemperatureIndicatorSetPointDataBase setPointData, ObservableCollection<SetPointDataValue> Datas, Selbera.Domain.Unit targetUnit)
         {
-            var source = Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.Parse(dataSourceTypeID);
+            var source = Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.Parse(dataSourceTypeID);
 
-            if (source == Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromData)
+            if (source == Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromData)
             {
                 (setPointData as RTDSetPointData).UUTData.All(t =>
                 {
@@ -751,7 +751,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                     return true;
                 });
             }
-            else if (source == Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromRefData)
+            else if (source == Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromRefData)
             {
                 (setPointData as RTDSetPointData).RefData.All(t =>
                 {

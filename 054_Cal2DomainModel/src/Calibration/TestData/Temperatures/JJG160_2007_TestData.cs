@@ -502,8 +502,8 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
         protected override void GetUncertaintyRepTData(int dataSourceTypeID, TemperatureIndicatorSetPointDataBase setPointData, ObservableCollection<SetPointDataValue> Datas, Unit targetUnit)
         {
             //UUTData or RefData
-            Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource type = Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.Parse(dataSourceTypeID);
-            if (type == Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromData)
+            Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource type = Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.Parse(dataSourceTypeID);
+            if (type == Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromData)
             {
                 ((SPRTSetPointDataBase)setPointData).UUTTemperatureData.All(t=> {
                     try
@@ -524,7 +524,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                     return true;
                 });
             }
-            else if (type == Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromRefData)
+            else if (type == Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromRefData)
             {
                 ((SPRTSetPointDataBase)setPointData).RefTemperatureData.All(t=> {
                     try
@@ -547,8 +547,8 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
         protected override void GetUncertaintyRepEData(int dataSourceTypeID, TemperatureIndicatorSetPointDataBase setPointData, ObservableCollection<SetPointDataValue> Datas, Unit targetUnit)
         {
             //UUTData or RefData
-            Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource type = Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.Parse(dataSourceTypeID);
-            if (type == Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromData)
+            Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource type = Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.Parse(dataSourceTypeID);
+            if (type == Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromData)
             {
                 ((SPRTSetPointDataBase)setPointData).UUTData.All(t => {
                     try
@@ -569,7 +569,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                     return true;
                 });
             }
-            else if (type == Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromRefData)
+            else if (type == Cal2.DomainModel.Uncertainty.Components.ComponentDataSources.TypeAComponentDataSource.FromRefData)
             {
                 ((SPRTSetPointDataBase)setPointData).RefData.All(t => {
                     try

@@ -54,6 +54,22 @@ namespace Cal2.MetrologyBase.Temperatures
             return base.ToOtherUnit(unit) as TemperatureRange;
         }
 
+        /// <summary>
+        /// Whether the range, read as a range of temperature differences (a tolerance), holds the
+        /// difference <paramref name="p"/>: p is brought to the range's unit as a span, without the
+        /// scale offset (1 K is 1.8 °F). Null when the range is empty, false for a null or empty p;
+        /// both bounds count as inside.
+        /// </summary>
+        public bool? Contains_Span(PhysicalQuantity p)
+        {
+            if (this.IsEmpty())
+                return null;
+            if (p == null || p.IsEmpty())
+                return false;
+            double value = p.ToOtherUnit_Span(this.Unit).Value;
+            return this.Lower.Value <= value && this.Upper.Value >= value;
+        }
+
         public override DomainUnitCollectionBase UnitCollection
         {
             get { return Temperature.UnitCollectionInstance; }
