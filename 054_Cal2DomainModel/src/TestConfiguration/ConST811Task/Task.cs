@@ -7,6 +7,7 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Selbera.Comm.Data.DPC;
 
 namespace Cal2.DomainModel.TestConfiguration.ConST811Task
 {

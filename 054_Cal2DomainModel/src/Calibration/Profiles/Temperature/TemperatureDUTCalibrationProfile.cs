@@ -271,7 +271,7 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
             {
                 for (int i = 0; i < values.Count; i++)
                 {
-                    rets.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(values[i], TemperatureUnit.C)));
+                    rets.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(values[i], Selbera.Domain.Thermology.TemperatureUnit.C)));
                 }
                 SequencingService.SetCollectionSequence(rets);
             }
@@ -373,7 +373,7 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
             {
                 for (int i = 0; i < values.Count; i++)
                 {
-                    rets.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(values[i], TemperatureUnit.C)));
+                    rets.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(values[i], Selbera.Domain.Thermology.TemperatureUnit.C)));
                 }
                 SequencingService.SetCollectionSequence(rets);
             }
@@ -490,7 +490,7 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
             {
                 for (int i = 0; i < values.Count; i++)
                 {
-                    rets.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(values[i], TemperatureUnit.C)));
+                    rets.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(values[i], Selbera.Domain.Thermology.TemperatureUnit.C)));
                 }
                 SequencingService.SetCollectionSequence(rets);
             }
@@ -673,17 +673,17 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
             {
                 // Points are stated in °C and converted into the range's unit, so a °F range gets
                 // converted values.
-                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(37, TemperatureUnit.C).ToUnit(range.Unit)));
-                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(41, TemperatureUnit.C).ToUnit(range.Unit)));
+                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(37, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
+                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(41, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
             }
             else
             {
-                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(35, TemperatureUnit.C).ToUnit(range.Unit)));
-                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(36, TemperatureUnit.C).ToUnit(range.Unit)));
-                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(37, TemperatureUnit.C).ToUnit(range.Unit)));
-                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(38, TemperatureUnit.C).ToUnit(range.Unit)));
-                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(40, TemperatureUnit.C).ToUnit(range.Unit)));
-                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(41.5, TemperatureUnit.C).ToUnit(range.Unit)));
+                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(35, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
+                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(36, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
+                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(37, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
+                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(38, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
+                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(40, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
+                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(41.5, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
             }
             ret.TestItems.Add(item);
             ret.SetPointNumber = item.Points.Count;
@@ -713,13 +713,13 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
             // 41.5.
             if (type == ServiceConditionType.InServiceCalibration)
             {
-                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(37, TemperatureUnit.C).ToUnit(range.Unit)));
+                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(37, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
             }
             else
             {
-                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(35, TemperatureUnit.C).ToUnit(range.Unit)));
-                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(37, TemperatureUnit.C).ToUnit(range.Unit)));
-                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(41.5, TemperatureUnit.C).ToUnit(range.Unit)));
+                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(35, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
+                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(37, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
+                item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(41.5, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
             }
             ret.TestItems.Add(item);
             ret.SetPointNumber = item.Points.Count;
@@ -747,8 +747,8 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
             item.IsEnable = true;
             // Each point is measured in 6 cycles.
             item.Cycles = 6;
-            item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(25, TemperatureUnit.C).ToUnit(range.Unit)));
-            item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(85, TemperatureUnit.C).ToUnit(range.Unit)));
+            item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(25, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
+            item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(85, Selbera.Domain.Thermology.TemperatureUnit.C).ToUnit(range.Unit)));
             ret.TestItems.Add(item);
             ret.SetPointNumber = item.Points.Count;
             SequencingService.SetCollectionSequence(item.Points);
@@ -784,9 +784,9 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
                 // Zero is added only for a Celsius range where IsDoubleRange holds. It goes in
                 // right after the lower limit, so the points stay in ascending order before
                 // sequencing.
-                if (range.Unit == TemperatureUnit.C && range.IsDoubleRange())
+                if (range.Unit == Selbera.Domain.Thermology.TemperatureUnit.C && range.IsDoubleRange())
                 {
-                    item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(0, TemperatureUnit.C)));
+                    item.Points.Add(new GeneralTemperatureTaskCalPointInfo(new Temperature(0, Selbera.Domain.Thermology.TemperatureUnit.C)));
                 }
                 if (type == ServiceConditionType.FirstCalibration)
                 {
@@ -918,7 +918,7 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
             }
             if (values.Count > 0)
             {
-                var certData = new TemperatureDUTCertificateData(TemperatureUnit.C, outputUnit);
+                var certData = new TemperatureDUTCertificateData(Selbera.Domain.Thermology.TemperatureUnit.C, outputUnit);
                 for (int i = 0; i < values.Count; i++)
                 {
                     certData.Points.Add(new TemperatureCertificateSetPointData(values[i]));

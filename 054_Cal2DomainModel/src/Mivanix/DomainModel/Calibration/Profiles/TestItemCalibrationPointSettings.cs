@@ -21,6 +21,18 @@ namespace Cal2.DomainModel.Calibration.Profiles
     [Serializable]
     public class TestItemCalibrationPointSettings : SimpleViewModel, ICheckedObject
     {
+        /// <summary>
+        /// The test items whose names serve as their TestItemID (and calibration item code).
+        /// </summary>
+        public enum EnumTestItemID
+        {
+            Stability,
+            ReadingError,
+            ControlStability,
+            OverUnderShoot,
+            StableDurationTime,
+        }
+
         private string _TestItemID;
         private string _TestItemName;
         private ObservableCollection<CalibrationPointInfo> _Points;
