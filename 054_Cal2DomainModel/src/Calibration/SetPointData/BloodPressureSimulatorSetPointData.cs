@@ -6,6 +6,7 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.Util;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 
 namespace Cal2.DomainModel.Calibration.SetPointData
 {

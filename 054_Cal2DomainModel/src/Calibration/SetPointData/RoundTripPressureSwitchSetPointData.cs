@@ -4,6 +4,7 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using System.ComponentModel.Composition;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Util;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 
 
 namespace Cal2.DomainModel.Calibration.SetPointData

@@ -12,6 +12,7 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Selbera.Comm.Core;
 using System.Windows.Data;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 
 namespace Cal2.DomainModel.Calibration.TestData
 {

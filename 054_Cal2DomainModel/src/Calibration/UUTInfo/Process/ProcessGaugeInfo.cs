@@ -1,6 +1,7 @@
 using System;
 using Cal2.MetrologyBase;
 using Cal2.Util;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 
 
 namespace Cal2.DomainModel.Calibration.UUTInfo.Process
