@@ -12,6 +12,14 @@ namespace Cal2.MetrologyBase
         /// <summary>
         /// 降压
         /// </summary>
-        Desc = 1
+        Desc = 1,
+        /// <summary>
+        /// The name some test data use for Asc.
+        /// </summary>
+        Up = Asc,
+        /// <summary>
+        /// The name some test data use for Desc.
+        /// </summary>
+        Down = Desc
     }
 }
