@@ -19,6 +19,7 @@ using Cal2.Wpf.ModuleBase;
 using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using Localization = Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 {

@@ -7,6 +7,7 @@ using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures.Repeatabil
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
 using Cal2.DomainModel.Uncertainty.Models;
 using System;
 using System.Collections.ObjectModel;

@@ -50,6 +50,14 @@ namespace Cal2.Windows.Mvvm
         this.PropertyChanged(this, new PropertyChangedEventArgs(propInfo.Name));
       }
 
+      /// <summary>
+      /// The name of the property in an expression such as () => Name.
+      /// </summary>
+      protected string GetPropertyName<T>(Expression<Func<T>> propExpr)
+      {
+        return ((MemberExpression)propExpr.Body).Member.Name;
+      }
+
       protected void RaisePropertyChanged(string propertyName)
       {
         Debug.Assert(!string.IsNullOrEmpty(propertyName) && (this.GetType().GetProperty(propertyName) != null));
