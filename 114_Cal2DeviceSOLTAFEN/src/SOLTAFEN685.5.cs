@@ -39,6 +39,15 @@ using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
 using Unit = Selbera.Domain.Unit;
+using DIFunctionChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionChannelConfig;
+using DIFunctionRTDChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionRTDChannelConfig;
+using DIFunctionTCChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionTCChannelConfig;
+using DIReading = Selbera.Comm.Devices.DMM.Data.DIReading;
+using DIScanInfo = Selbera.Comm.Devices.DMM.Data.DIScanInfo;
+using DISwitchRTDReading = Selbera.Comm.Devices.DMM.Data.DISwitchRTDReading;
+using DISwitchTCReading = Selbera.Comm.Devices.DMM.Data.DISwitchTCReading;
+using DITCReading = Selbera.Comm.Devices.DMM.Data.DITCReading;
+using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
 
 namespace Cal2.Device.SOLTAFEN
 {

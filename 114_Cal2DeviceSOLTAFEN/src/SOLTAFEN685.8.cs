@@ -29,6 +29,14 @@ using Cal2.Device.Interfaces.TempFieldTest;
 using Cal2.Device.Interfaces.Extends;
 using Cal2.MetrologyBase.TempFieldTest;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using DIFunctionChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionChannelConfig;
+using DIReading = Selbera.Comm.Devices.DMM.Data.DIReading;
+using DIScanInfo = Selbera.Comm.Devices.DMM.Data.DIScanInfo;
+using DITemperatureReading = Selbera.Comm.Devices.DMM.Data.DITemperatureReading;
+using DITransmitterReading = Selbera.Comm.Devices.DMM.Data.DITransmitterReading;
+using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
+using UIFunctionType = Selbera.Comm.Devices.DMM.Data.UIFunctionType;
+using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 
 
 namespace Cal2.Device.SOLTAFEN

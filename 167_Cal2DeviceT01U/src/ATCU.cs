@@ -17,6 +17,9 @@ using Selbera.Domain;
 using Cal2.DomainModel;
 using TemperatureMultipexSwitch = Cal2.Device.Base.TemperatureMultipexSwitch;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using ChannelEnum = Selbera.Comm.Devices.PCB.Data.ChannelEnum;
+using ElectricityItemType = Selbera.Comm.Devices.PCB.Data.ElectricityItemType;
+using VoltageType = Selbera.Comm.Devices.ATC.Data.VoltageType;
 
 namespace Cal2.Device.T01_U
 {
@@ -240,7 +243,7 @@ namespace Cal2.Device.T01_U
             return datas[0];
         }
 
-        private PhysicalQuantity GetSV(TemperatureMultipexSwitch.DataAcquisitionChannelInfo chInfo, List<Selbera.Comm.Devices.ATCU.Data.AllElectricityData> eDataList)
+        private PhysicalQuantity GetSV(TemperatureMultipexSwitch.DataAcquisitionChannelInfo chInfo, List<Selbera.Comm.Devices.PCB.Data.AllElectricityData> eDataList)
         {
             IEnumerable<double> values = null;
             Selbera.Domain.Unit unit = Selbera.Domain.Unit.unknown;
@@ -282,7 +285,7 @@ namespace Cal2.Device.T01_U
             return PhysicalQuantity.CreateRightInstance(filter.GetValue(), unit);
         }
 
-        public Temperature GetCJCTemperature(TemperatureMultipexSwitch.DataAcquisitionChannelInfo chInfo, List<Selbera.Comm.Devices.ATCU.Data.AllElectricityData> eDataList)
+        public Temperature GetCJCTemperature(TemperatureMultipexSwitch.DataAcquisitionChannelInfo chInfo, List<Selbera.Comm.Devices.PCB.Data.AllElectricityData> eDataList)
         {
             IEnumerable<double> values = null;
             if (chInfo.ChannelNumber == (int)ChannelEnum.CH1)
@@ -481,24 +484,24 @@ namespace Cal2.Device.T01_U
             {
                 var returnValue = PhysicalQuantity.Empty;
 
-                var processItem = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.PV;
+                var processItem = Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 // An ID matching none of the HART items falls back to PV, so unknown IDs still
                 // read the primary value rather than failing.
                 if (hartProcessTypeID == HART.PV.ID)
                 {
-                    processItem = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.PV;
+                    processItem = Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 }
                 else if (hartProcessTypeID == HART.AO.ID)
                 {
-                    processItem = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.AO;
+                    processItem = Selbera.Comm.HartProtocal.HartProcessItem.AO;
                 }
                 else if (hartProcessTypeID == HART.Percent.ID)
                 {
-                    processItem = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.Percent;
+                    processItem = Selbera.Comm.HartProtocal.HartProcessItem.Percent;
                 }
                 else if (hartProcessTypeID == HART.LOOP.ID)
                 {
-                    processItem = Selbera.Comm.Devices.ATCU.Data.HartProcessItem.LOOP;
+                    processItem = Selbera.Comm.HartProtocal.HartProcessItem.LOOP;
                 }
                 var response = _DeviceCommInstance.GetHartDeviceProcessInfo(processItem);
                 // On a failed read the method returns PhysicalQuantity.Empty, never null.
@@ -519,7 +522,7 @@ namespace Cal2.Device.T01_U
             }
         }
 
-        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.Data.Common.HartProcessItem item)
+        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (_lock)
             {

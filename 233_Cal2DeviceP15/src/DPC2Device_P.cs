@@ -24,6 +24,7 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.HartProtocal;
 using Selbera.Drivers.DriverInstaller;
+using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
 
 namespace Cal2.Device.P15
 {
@@ -1090,11 +1091,11 @@ namespace Cal2.Device.P15
             {
                 iResponse<bool> iResponseGetHartConnectStatus = this.DeviceCommInstance.GetHartConnectStatus();
                 if (!iResponseGetHartConnectStatus.Result) return PhysicalQuantity.Empty;
-                Selbera.Comm.Devices.DPC2.HartProcessItem item = Selbera.Comm.Devices.DPC2.HartProcessItem.Invalid;
-                if (hartProcessTypeID == HART.PV.ID) item = Selbera.Comm.Devices.DPC2.HartProcessItem.PV;
-                else if (hartProcessTypeID == HART.AO.ID) item = Selbera.Comm.Devices.DPC2.HartProcessItem.AO;
-                else if (hartProcessTypeID == HART.LOOP.ID) item = Selbera.Comm.Devices.DPC2.HartProcessItem.LOOP_CURRENT;
-                else if (hartProcessTypeID == HART.Percent.ID) item = Selbera.Comm.Devices.DPC2.HartProcessItem.PERCENT;
+                Selbera.Comm.HartProtocal.HartProcessItem item = Selbera.Comm.HartProtocal.HartProcessItem.Invalid;
+                if (hartProcessTypeID == HART.PV.ID) item = Selbera.Comm.HartProtocal.HartProcessItem.PV;
+                else if (hartProcessTypeID == HART.AO.ID) item = Selbera.Comm.HartProtocal.HartProcessItem.AO;
+                else if (hartProcessTypeID == HART.LOOP.ID) item = Selbera.Comm.HartProtocal.HartProcessItem.LOOP_CURRENT;
+                else if (hartProcessTypeID == HART.Percent.ID) item = Selbera.Comm.HartProtocal.HartProcessItem.PERCENT;
                 iResponse<ValueAndUnit> iResponseGetHartDeviceProcessInfo = this.DeviceCommInstance.GetHartDeviceProcessInfo(item);
                 if (iResponseGetHartDeviceProcessInfo.IsCorrect)
                 {
@@ -1119,21 +1120,21 @@ namespace Cal2.Device.P15
         /// Maps the common process item onto the DPC2 one, and `Uninit` onto `Invalid`. Any other
         /// item sends nothing and returns false.
         /// </summary>
-        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.Data.Common.HartProcessItem item)
+        bool IHARTTransmitter.SetHartProcessDisplay(Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (locker)
             {
                 iResponse iResponseSetHartDeviceOutPutUnitLoop = null;
-                if (item == Selbera.Comm.Data.Common.HartProcessItem.AO)
-                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.AO);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.LOOP_CURRENT)
-                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.LOOP_CURRENT);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.PERCENT)
-                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.PERCENT);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.PV)
-                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.PV);
-                else if (item == Selbera.Comm.Data.Common.HartProcessItem.Uninit)
-                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.Devices.DPC2.HartProcessItem.Invalid);
+                if (item == Selbera.Comm.HartProtocal.HartProcessItem.AO)
+                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.AO);
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.LOOP_CURRENT)
+                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.LOOP_CURRENT);
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.PERCENT)
+                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.PERCENT);
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.PV)
+                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.PV);
+                else if (item == Selbera.Comm.HartProtocal.HartProcessItem.Uninit)
+                    iResponseSetHartDeviceOutPutUnitLoop = DeviceCommInstance.SetHartDeviceProcess(Selbera.Comm.HartProtocal.HartProcessItem.Invalid);
                 return iResponseSetHartDeviceOutPutUnitLoop != null && iResponseSetHartDeviceOutPutUnitLoop.IsCorrect;
             }
         }
@@ -1733,7 +1734,7 @@ namespace Cal2.Device.P15
         /// The unit is passed on as text, so the quantity type follows whatever unit name the
         /// device reports. An empty reading gives `Empty`.
         /// </summary>
-        PhysicalQuantity IHartTransmitterRemoteComm.GetHARTProcessValue(HartIdentifier identifier, Selbera.Comm.Data.Common.HartProcessItem item)
+        PhysicalQuantity IHartTransmitterRemoteComm.GetHARTProcessValue(HartIdentifier identifier, Selbera.Comm.HartProtocal.HartProcessItem item)
         {
             lock (locker)
             {

@@ -10,15 +10,12 @@ using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DITasks;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DITxFunctions;
-using ATC.Documenting.Serialization.DIInstruments;
-using ATC.Documenting.Serialization.DITasks;
 using Cal2.DomainModel;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Util;
 using Selbera.Comm.Devices.ATC.Data;
 using Selbera.Domain;
-using Selbera.Comm.Devices.ATC.Task.Serialization.DIAlarms;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -31,6 +28,7 @@ using Cal2.Core;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.TCalSettings;
+using TemperatureSensorInfoData = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData;
 
 namespace Cal2.Device.T01
 {

@@ -19,8 +19,7 @@ using Cal2.AppManager;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
-using Selbera.Comm.Devices.APC2.Task.Types;
-using Selbera.Comm.Devices.APC2.Task.Serialization;
+using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Devices;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
@@ -35,8 +34,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
     {
         #region  ##### 常量声明区域 #####
 
-        public static String iconClosedUrl = "pack://application:,,,/Cal2.Wpf.Modules.DataProgramBase;component/Images/FolderClosed.png";
-        public static String iconOpenUrl = "pack://application:,,,/Cal2.Wpf.Modules.DataProgramBase;component/Images/FolderOpen.png";
+        public static String iconClosedUrl = "pack://application:,,,/Cal2;component/Images/FolderClosed.png";
+        public static String iconOpenUrl = "pack://application:,,,/Cal2;component/Images/FolderOpen.png";
 
         #endregion
 

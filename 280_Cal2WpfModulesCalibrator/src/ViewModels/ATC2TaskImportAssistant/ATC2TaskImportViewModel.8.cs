@@ -14,14 +14,19 @@ using Selbera.Comm.Devices.ATCU;
 using Selbera.Comm.Devices.ATCU.Data;
 using Cal2.Device.Interfaces.Temperatures;
 using Selbera.Domain;
-using Task = Selbera.Comm.Devices.ATCU.Task;
+using Task = Selbera.Comm.Devices.ATC.Task;
+using RTDCVDSensor = Selbera.Comm.Devices.TCB_P.RTDCVDSensor;
+using SPRTSensor = Selbera.Comm.Devices.TCB_P.SPRTSensor;
+using StandardTCType = Selbera.Comm.Devices.TCB_P.StandardTCType;
+using TCBStandardSensor = Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
+using TCSStandardSensor = Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {
 
     public partial class ATC2TaskImportViewModel : TaskImportBaseViewModel
     {
         #region 方法
-        public DomainModel.TestConfiguration.LabDevice SensorInfoToLabDevice(Selbera.Comm.Devices.ATCU.Data.TemperatureSensorInfo sensorInfo, out bool isNew)
+        public DomainModel.TestConfiguration.LabDevice SensorInfoToLabDevice(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo sensorInfo, out bool isNew)
         {
             // The context is disposed before the entity is returned, so the caller gets a detached
             // LabDevice. The updates made here are not saved by this method, and isNew tells the
@@ -57,7 +62,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
             }
         }
 
-        public static Selbera.Comm.Devices.ATCU.Task.Types.InstrumentCategory GetT01InstrumentCategory(UUTType uutType)
+        public static Selbera.Comm.Devices.ATC.Task.Types.InstrumentCategory GetT01InstrumentCategory(UUTType uutType)
         {
             // This is the reverse of GetACalUUTType. Both 200000 and 200100 collapse to
             // Thermocouple, so a round trip through these two methods loses the noble/base
@@ -424,7 +429,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
         }
         #endregion
 
-        public static Cal2.Device.Base.TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.ATCU.Data.TemperatureSensorInfo xmasSensorInfo)
+        public static Cal2.Device.Base.TemperatureSensorInfo ConvertSensorInfo(Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo xmasSensorInfo)
         {
             Cal2.Device.Base.TemperatureSensorInfo calSensorInfo = new Cal2.Device.Base.TemperatureSensorInfo();
             calSensorInfo.DueDate = xmasSensorInfo.NextCalDate;

@@ -17,9 +17,6 @@ using PointBlockItem = udp.points1.point_block_item;
 using Selbera.IO.LoggingService;
 using Cal2.Wpf.ModuleBase.Localization;
 
-using Selbera.Comm.Devices.APC2.Device22X;
-using Selbera.Comm.Devices.APC2.Device22X.Record.Range;
-using Selbera.Comm.Devices.APC2.Device22X.Record.Point;
 using System.Collections.ObjectModel;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
@@ -28,7 +25,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Wpf.Business.Base.DataClass;
-using Selbera.Comm.Devices.DPC;
 using Cal2.DataAccess.DataClass;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

@@ -20,13 +20,10 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.Wpf.Modules.DataProgramBase.StatisticalReport;
-using Cal2.Wpf.Modules.DataProgramBase.StatisticalReport.StatisticalCommon;
 using Cal2.DataAccess.DataClass.DBQuery;
 using System.Windows.Controls.Primitives;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.MetrologyBase;
-using Selbera.Comm.Devices.PCB21;
 using Cal2.DomainModel.Calibration.SetPointData;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant

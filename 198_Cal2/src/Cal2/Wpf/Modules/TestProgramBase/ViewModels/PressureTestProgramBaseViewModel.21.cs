@@ -7,7 +7,6 @@ using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using CalneVia.Windows.Communication;
 using Microsoft.Win32;
 using System;
 using System.Collections.ObjectModel;
@@ -20,6 +19,7 @@ using Selbera.Comm.Core;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract partial class PressureTestProgramBaseViewModel : Cal2.DomainModel.TestConfiguration.TestProgram.TestProgramViewModelBase
     {
         /// <summary>

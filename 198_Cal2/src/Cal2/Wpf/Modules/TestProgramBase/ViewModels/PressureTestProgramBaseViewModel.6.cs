@@ -9,16 +9,9 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
-using Cal2.MetrologyBase.Metrics;
-using Cal2.MetrologyBase.MetricUnit;
-using Cal2.Platform.Enums;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Business.Advanced;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Controls;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.ViewModels.Common;
-using Cal2.Wpf.ViewModels.TestConfiguration;
 using SizeConverter = Cal2.Wpf.ViewModels.Common.SizeConverter;
 using System;
 using System.Collections.Generic;
@@ -35,22 +28,10 @@ using System.Windows.Threading;
 using System.Xml.Serialization;
 using AForge.Video.DirectShow;
 using Selbera.Comm.Transport;
-using Selbera.ExpandParams;
-using STM32UsbHandlerProject;
 using Selbera.Comm.Protocol.Common.Identifier;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
-using ACal.Dto.Models.Test;
 using Cal2.Wpf.Modules.TestSolutions;
-using Selbera.Framework.AttributedConfigure;
-using Selbera.Framework.Convert;
-using Cal2.Wpf.Interfaces;
-using Cal2.Dongles.Client.Impl;
-using CYVORIX.Api.Entity;
-using CYVORIX.Api.Logic.Enum;
-using CYVORIX.Api.Models;
 using Cal2.Util;
-using Cal2.Wpf.Controls.DonutProgress;
-using Zenlarel.Framework.UnitedAdapter;
 using SuggestBox = Cal2.Wpf.Controls.SuggestBox;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
@@ -210,7 +191,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 		#region 属性
 
-		private bool _IsOpenSavePanel;
 		/// <summary>
 		/// 是否打开保存面板
 		/// </summary>
@@ -226,7 +206,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsSavePanelOpening;
 		/// <summary>
 		/// 是否保存面板正在打开
 		/// </summary>
@@ -272,7 +251,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsStopCalibration;
 		/// <summary>
 		/// 停止校准
 		/// </summary>
@@ -288,7 +266,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsPauseCalibration;
 		/// <summary>
 		/// 暂停校准
 		/// </summary>
@@ -304,7 +281,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsContinueCalibration;
 		/// <summary>
 		/// 继续校准
 		/// </summary>
@@ -541,7 +517,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsShowEndAscButton;
 		/// <summary>
 		/// 是否显示 “结束升压”/’结束降压‘按钮
 		/// </summary>
@@ -574,7 +549,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsOpenDataInputPanel;
 		/// <summary>
 		/// 显示手动输入数据面板
 		/// </summary>
@@ -596,7 +570,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsDisplayCameraPlayer;
 		/// <summary>
 		/// 控制是否显示视频流播放器
 		/// </summary>
@@ -745,30 +718,18 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		/// <summary>
-		/// 显示添加待测件测试队列试图
-		/// </summary>
-		private bool _IsShowAddUUTTestQueue;
 		public bool IsShowAddUUTTestQueue
 		{
 			get { return _IsShowAddUUTTestQueue; }
 			set { SetPropertyValue(ref _IsShowAddUUTTestQueue, value, "IsShowAddUUTTestQueue"); }
 		}
 
-		/// <summary>
-		/// 是否显示开始识别待测件信息的按钮
-		/// </summary>
-		private bool _IsShowStartWithAutoRecognizeDutInfo;
 		public bool IsShowStartWithAutoRecognizeDutInfo
 		{
 			get { return _IsShowStartWithAutoRecognizeDutInfo; }
 			set { SetPropertyValue(ref _IsShowStartWithAutoRecognizeDutInfo, value, "IsShowStartWithAutoRecognizeDutInfo"); }
 		}
 
-		/// <summary>
-		/// 开始识别待测件信息的按钮可用
-		/// </summary>
-		private bool _IsStartWithAutoRecognizeDutInfoEnabled;
 		public bool IsStartWithAutoRecognizeDutInfoEnabled
 		{
 			get { return _IsStartWithAutoRecognizeDutInfoEnabled; }
@@ -878,7 +839,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private bool _IsOpenTestProgramMainPanel;
 		/// <summary>
 		/// 打开testprogrampanel中MainPanelSelect
 		/// </summary>
@@ -888,10 +848,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			set { SetPropertyValue(ref _IsOpenTestProgramMainPanel, value, "IsOpenTestProgramMainPanel"); }
 		}
 
-		/// <summary>
-		/// 显示测试程序信息
-		/// </summary>
-		private bool _IsShowTestProgramInfo;
 		public bool IsShowTestProgramInfo
 		{
 			get
@@ -1048,7 +1004,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			}
 		}
 
-		private Pressure _RealReferencePressure;
 		/// <summary>
 		/// 当前实时参考压力值
 		/// </summary>

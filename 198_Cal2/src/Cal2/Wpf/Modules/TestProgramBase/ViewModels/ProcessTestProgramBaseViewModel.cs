@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Business.Advanced;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using System;
@@ -650,10 +649,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         private Window _MyWindow;
 
-        /// <summary>
-        /// View name, available to derived classes.
-        /// </summary>
-        protected string _View;
 
         private DateTime? _StartTestDate;
 
@@ -667,9 +662,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         private TestProgramStatus _ProgramStatus;
 
-        private bool _ProcessControllerRunState;
 
-        private int _CycleCount;
 
         private CalibrationPointInfo _CurrentSetPoint;
 
@@ -681,23 +674,16 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         private string _ProfileButtonCaption;
 
-        private bool _CanSelectReference;
 
-        private bool _CanSelectMeasurementStandard;
 
         private bool _CanSetCalibrationProfile;
 
-        private bool _CanExit;
 
-        private bool _CanAddUUT;
 
-        private bool _IsShowUUTToolbar;
 
-        private bool _IsShowScanUUTButton;
 
         private bool _IsOpenWizardSelectDUT;
 
-        private bool _IsShowTipButton;
 
         private bool _IsShowManualControlProcessButton;
 
@@ -709,7 +695,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         private bool _EnableCollection;
 
-        private bool _IsOpenAddUUTMenu;
 
         private UUTTestPanelViewModelBase _CurrentUUTTestPanel;
 

@@ -10,16 +10,11 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Selbera.Domain;
-using Cal2.Wpf.Modules.TestSolutions.Temperature;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Wpf.Modules.TestProgramBase.Chart;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Modules.TemperatureCalBase.Workflow.Common;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.Chart;
-using Cal2.Wpf.Business.Base.ControlInterations;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
@@ -568,11 +563,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         #region NumbersOfIndicatorSetPoint
         /// <summary>
-        /// Total number of indicator set-point groups. The rising and falling counts are held
-        /// separately below.
-        /// </summary>
-        int _NumbersOfIndicatorSetPoint;
-        /// <summary>
         /// 指示设置点组数
         /// </summary>
         public int NumbersOfIndicatorSetPoint
@@ -586,8 +576,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         #endregion
 
         #region PostiveNumbersOfIndicatorSetPoint
-        // 升程
-        int _PostiveNumbersOfIndicatorSetPoint;
         /// <summary>
         /// 升程
         /// </summary>
@@ -601,8 +589,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         #endregion
 
         #region NegativeNumbersOfIndicatorSetPoint
-        // 降程
-        int _NegativeNumbersOfIndicatorSetPoint;
         /// <summary>
         /// 降程
         /// </summary>

@@ -15,18 +15,16 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business;
-using Cal2.SpaceModel.Channel;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Cal2.Wpf.Business.Config;
 using Cal2.DomainModel;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Device.Interfaces.Base;
 using ACalAPIService.DtoConverters;
-using Cal2.Wpf.Controls;
 using System.Windows;
 using System.Runtime.CompilerServices;
 using Selbera.Domain;
+using TCalSettings = Cal2.DomainModel.Calibration.TCalSettings;
 
 
 
@@ -34,6 +32,12 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     public abstract partial class TemperatureTestProgramViewModelBase : TestProgramViewModelBase, ILockSharingDeviceViewModel
     {
+        protected Thread calibrationMainThread;
+        protected Thread verifyChannelThread;
+        protected Thread getTemperatureThread;
+        protected System.Timers.Timer timerThread;
+        protected System.Timers.Timer taskTimerThread;
+
         protected virtual void InitializeCommand()
         {
             StartCalibrationCommand = new DelegateCommand(this.StartCalibration);
@@ -107,6 +111,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             get { return _EnableAutoCollectData; }
             set { SetPropertyValue(ref _EnableAutoCollectData, value, () => EnableAutoCollectData); }
         }
+        private bool _EnableVerifyCollecteData;
         public bool EnableVerifyCollecteData
         {
             get { return _EnableVerifyCollecteData; }

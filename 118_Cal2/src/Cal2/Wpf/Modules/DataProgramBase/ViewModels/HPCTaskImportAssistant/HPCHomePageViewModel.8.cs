@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataClass.TestConfiguration;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -20,13 +19,11 @@ using Cal2.Util;
 using Cal2.UserPlugin;
 using Selbera.Comm;
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.HPC;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Devices.HPCTask;
-using Cal2.Wpf.Modules.BaseData.Services;
 using System.Data;
 using System.Text;
 
@@ -36,8 +33,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
     /// Embed Tool:HPC Task Import Assistant
     /// Task选择模块ViewModel
     /// </summary>
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2_EmbedToolViewModel_HPCTaskImport")]
     public partial class HPCHomePageViewModel : EmbedToolViewModel
     {
         /// <summary>

@@ -5,23 +5,17 @@ using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.DataOperation;
 using Cal2.DomainModel;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Common;
-using Cal2.DataCenter;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.LabDevices.HPC.ViewModels;
 using Cal2.UserPlugin;
 using Cal2.Util;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.BaseDataAssistant;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.HPCTask;
-using Selbera.Comm.Devices.HPCEnum;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.LabDevices.PMC.ViewModels;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -29,7 +23,7 @@ using Cal2.DomainModel.Calibration.TestData;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 {
     #region ViewModel
-    public class HPCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class HPCTaskImportViewModel : TaskImportBaseViewModel
     {
         #region BO
 

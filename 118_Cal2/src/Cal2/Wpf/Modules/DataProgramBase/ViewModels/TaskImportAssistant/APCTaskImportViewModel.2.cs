@@ -2,12 +2,7 @@ using System;
 using System.Windows;
 using Cal2.DomainModel.Calibration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Common;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.DataProgramBase.Enums;
-using Cal2.Wpf.Modules.DataProgramBase.LabDevices.CalMap;
-using Cal2.Wpf.Modules.DataProgramBase.LabDevices.CalMap.CalibrationPointValue;
-using Cal2.Wpf.Modules.DataProgramBase.LabDevices.CalMap.CalRecord;
 using Selbera.Comm.Data.APC;
 
 
@@ -17,7 +12,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
     /// View model for importing tasks read from the handheld calibrator. It turns the device's
     /// numeric records into the string rows and bindings that the import assistant shows.
     /// </summary>
-    public class APCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {
         #region 读取数据
         /// <summary>

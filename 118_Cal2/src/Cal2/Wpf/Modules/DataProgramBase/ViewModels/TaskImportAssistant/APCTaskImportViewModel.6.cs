@@ -23,12 +23,13 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.UserPlugs.UserPlugsBase;
 using Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC;
+using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
 
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
 {
-    public class APCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>
         /// Builds one digital pressure gauge calibration record from a scanned calibrator task and

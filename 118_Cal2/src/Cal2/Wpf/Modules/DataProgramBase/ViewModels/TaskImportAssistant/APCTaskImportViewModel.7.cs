@@ -22,7 +22,9 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Common.Data;
+using DataEnumeration = Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC;
+using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 
 using Cal2.UserPlugs.UserPlugsBase;
 
@@ -31,7 +33,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
     /// <summary>
     /// 压力控制器TASK导入视图模型
     /// </summary>
-    public class APCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>
         /// 导入IP转换器对应的数据
