@@ -12,13 +12,13 @@ namespace Telveria.FW.Machine.IXVOTRA
         /// <summary>
         /// 校准参数
         /// </summary>
-        private BRARANIX22XTaskCPPICalInfoStruct CalInfo;
+        private ADT22XTaskCPPICalInfoStruct CalInfo;
         /// <summary>
         /// 校准数据
         /// </summary>
-        private BRARANIX22XTaskCPPICalDataStruct CalData;
+        private ADT22XTaskCPPICalDataStruct CalData;
 
-        public BRARANIX22XTaskCPPICalInfoStruct TaskCalInfo
+        public ADT22XTaskCPPICalInfoStruct TaskCalInfo
         {
             get
             {
@@ -30,7 +30,7 @@ namespace Telveria.FW.Machine.IXVOTRA
             }
         }
 
-        public BRARANIX22XTaskCPPICalDataStruct TaskCalData
+        public ADT22XTaskCPPICalDataStruct TaskCalData
         {
             get
             {

@@ -756,7 +756,7 @@ namespace Telveria.FW.Machine.IXVOTRA
         /// <param name="taskCPPI"></param>
         /// <param name="taskNum"></param>
         /// <returns></returns>
-        private IXVOTRACalTask ParseIXVOTRATaskInfo(ADT22XTaskCPPIStruct taskCPPI, int taskNum)
+        private IXVOTRACalTask ParseIXVOTRATaskInfo(BRARANIX22XTaskCPPIStruct taskCPPI, int taskNum)
         {
             // This builds a new task from the device structure. Reference data is shared by
             // reference with this instance rather than copied, so changes to one are visible

@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using Telveria.FW.Machine.Base;
 using Telveria.FW.ApplicationData;
-using Telveria.FW.Common.CommonLibrary;
 namespace Telveria.FW.Machine.IXVOTRA
 {
     #region Structure

@@ -91,7 +91,7 @@ namespace Telveria.FW.Machine.ConST811
                 point = calibrationPoints[kk];
                 // Fraction of the calibration span, for example point 25 in 0..100 gives 0.25.
                 double tmpPoint1 = (point - calibrationRangeDownDouble) / (calibrationRangeUpDouble - calibrationRangeDownDouble); //小数
-                if (transferFun == TransferFunction.Sqrt)
+                if (transferFun == TransferFunction.SquareRoot)
                 {
                     // For a square-root transfer the fraction is rooted: 0.25 becomes 0.5, so on a
                     // 0..10 standard range the point lands at 5. The absolute value keeps a

@@ -292,7 +292,9 @@ namespace Telveria.FW.Common
     {
         Fixed,
         Custom,
-        HART
+        HART,
+        Unknown,
+        External
     }
     public enum CertificateType
     {
@@ -384,7 +386,9 @@ namespace Telveria.FW.Common
     {
         None=-1,
         APC,
-        DPC
+        DPC,
+        Internal,
+        External
     }
     public enum HartProcessType
     {

@@ -29,7 +29,7 @@ namespace Telveria.FW.Common
         public ItemStruct(int appNumber, ItemType iType, int sortNumber,
                                                 string itemName, string nickName, int dataBits, int decimals,
                                                 double rangeMinimum, double rangeMaximum, string rangeUnit,
-                                                ItemClassificationEnum itemClassification, InstrumentTypeEnum uutType)
+                                                ItemClassificationEnum itemClassification, InstrumentTypeEnum uutType = InstrumentTypeEnum.None)
         {
             AppNumber = appNumber;
             IType = iType;
