@@ -1,6 +1,5 @@
 using System;
 using Cal2.DomainModel;
-using Selbera.ACal.Dto.Common;
 using Selbera.ACal.Dto.Data;
 
 namespace ACalAPIService.DtoConverters

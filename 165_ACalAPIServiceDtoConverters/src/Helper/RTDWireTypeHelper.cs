@@ -11,17 +11,17 @@ namespace ACalAPIService.DtoConverters.Helper
             switch (rTDWireType.ID)
             {
                 case 0:
-                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.None;
+                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Unknown;
                 case 10:
-                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Two;
+                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Wire2;
                 case 15:
-                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Two_Four;
+                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Wire2To4;
                 case 20:
-                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Three;
+                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Wire3;
                 case 30:
-                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Four;
+                    return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Wire4;
             }
-            return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.None;
+            return Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Unknown;
         }
 
         /// <summary>
@@ -32,15 +32,15 @@ namespace ACalAPIService.DtoConverters.Helper
         {
             switch (rTDWireType)
             {
-                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.None:
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Unknown:
                     return Cal2.DomainModel.Temperatures.RTDWireType.Unknow;
-                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Two:
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Wire2:
                     return Cal2.DomainModel.Temperatures.RTDWireType.Wire2;
-                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Three:
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Wire3:
                     return Cal2.DomainModel.Temperatures.RTDWireType.Wire3;
-                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Four:
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Wire4:
                     return Cal2.DomainModel.Temperatures.RTDWireType.Wire4;
-                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Two_Four:
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Wire2To4:
                     return Cal2.DomainModel.Temperatures.RTDWireType.Wire2To4;
             }
             return Cal2.DomainModel.Temperatures.RTDWireType.Unknow;

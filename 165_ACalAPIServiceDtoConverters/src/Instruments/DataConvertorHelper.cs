@@ -40,8 +40,8 @@ namespace ACalAPIService.DtoConverters.Instruments
         }
 
         /// <summary>
-        /// The domain-to-DTO mapping is shifted by one name: domain SquareRoot becomes DTO Square,
-        /// and domain Square becomes DTO K. Any value not listed becomes Unknow.
+        /// Each domain transfer function becomes the DTO one of the same name. Any value not listed
+        /// becomes None.
         /// </summary>
         public Selbera.ACal.Dto.Data.TransferFunction ConvertTransferFunction(Cal2.DomainModel.TransferFunction transferFunction)
         {
@@ -52,20 +52,19 @@ namespace ACalAPIService.DtoConverters.Instruments
             }
             else if (transferFunction == Cal2.DomainModel.TransferFunction.SquareRoot)
             {
-                return Selbera.ACal.Dto.Data.TransferFunction.Square;
+                return Selbera.ACal.Dto.Data.TransferFunction.SquareRoot;
             }
             else if (transferFunction == Cal2.DomainModel.TransferFunction.Square)
             {
-                return Selbera.ACal.Dto.Data.TransferFunction.K;
+                return Selbera.ACal.Dto.Data.TransferFunction.Square;
             }
             else
-                return Selbera.ACal.Dto.Data.TransferFunction.Unknow;
+                return Selbera.ACal.Dto.Data.TransferFunction.None;
         }
 
         /// <summary>
-        /// This direction only recognizes DTO Linear and Square, so DTO Square comes back as domain
-        /// Square. As a result, a domain SquareRoot that goes out as DTO Square and back returns as
-        /// Square, and DTO K returns as Unknow.
+        /// Each DTO transfer function comes back as the domain one of the same name; any other value
+        /// becomes Unknow.
         /// </summary>
         public Cal2.DomainModel.TransferFunction ConvertTransferFunction(Selbera.ACal.Dto.Data.TransferFunction transferFunction)
         {
@@ -73,6 +72,10 @@ namespace ACalAPIService.DtoConverters.Instruments
             if (transferFunction == Selbera.ACal.Dto.Data.TransferFunction.Linear)
             {
                 return Cal2.DomainModel.TransferFunction.Linear;
+            }
+            else if (transferFunction == Selbera.ACal.Dto.Data.TransferFunction.SquareRoot)
+            {
+                return Cal2.DomainModel.TransferFunction.SquareRoot;
             }
             else if (transferFunction == Selbera.ACal.Dto.Data.TransferFunction.Square)
             {
@@ -97,7 +100,7 @@ namespace ACalAPIService.DtoConverters.Instruments
                 return Process_ElectricSignalProcessingType.NonLinear;
             }
             else
-                return Process_ElectricSignalProcessingType.Unknow;
+                return Process_ElectricSignalProcessingType.Unknown;
         }
         public ElectricSignalProcessingType ConvertElectricSignalProcessingType(Process_ElectricSignalProcessingType electricSignalProcessingType)
         {
@@ -123,17 +126,17 @@ namespace ACalAPIService.DtoConverters.Instruments
             switch (wireType.ID)
             {
                 case 0:
-                    return Process_WireType.Unknown;
+                    return Process_WireType.Unknow;
                 case 10:
-                    return Process_WireType.TWO;
+                    return Process_WireType.Wire2;
                 case 15:
-                    return Process_WireType.TWO_TO_FOUR;
+                    return Process_WireType.Wire2To4;
                 case 20:
-                    return Process_WireType.THREE;
+                    return Process_WireType.Wire3;
                 case 30:
-                    return Process_WireType.FOUR;
+                    return Process_WireType.Wire4;
                 default:
-                    return Process_WireType.Unknown;
+                    return Process_WireType.Unknow;
             }
         }
 
@@ -145,7 +148,7 @@ namespace ACalAPIService.DtoConverters.Instruments
         {
             switch (wireType)
             {
-                case Process_WireType.TWO:
+                case Process_WireType.Wire2:
                     // 转换为二线制的数据
                     return new RTDWireType
                     {
@@ -157,7 +160,7 @@ namespace ACalAPIService.DtoConverters.Instruments
                     };
                 // The Value is 4 even though the wire and RTD names are the two-wire ones. Only
                 // TestWireName marks this as the two-to-four case.
-                case Process_WireType.TWO_TO_FOUR:
+                case Process_WireType.Wire2To4:
                     // 转换为二线制转四线制的数据
                     return new RTDWireType
                     {
@@ -167,7 +170,7 @@ namespace ACalAPIService.DtoConverters.Instruments
                         RTDName = LanguageHelper.Instance.GetString("LANG_DOMAIN_RTDTYPE_RDZ2"),
                         TestWireName = LanguageHelper.Instance.GetString("LANG_DOMAIN_RTDTYPE_WIRE2TO4"),
                     };
-                case Process_WireType.THREE:
+                case Process_WireType.Wire3:
                     // 转换为三线制的数据
                     return new RTDWireType
                     {
@@ -179,7 +182,7 @@ namespace ACalAPIService.DtoConverters.Instruments
                     };
                 // The four-wire entry sets Value to 3, the same as three-wire. Code that reads
                 // Value cannot tell these two apart, so it should rely on ID instead.
-                case Process_WireType.FOUR:
+                case Process_WireType.Wire4:
                     // 转换为四线制的数据
                     return new RTDWireType
                     {
@@ -212,17 +215,17 @@ namespace ACalAPIService.DtoConverters.Instruments
         {
             if (Cal2.DomainModel.Calibration.Profiles.Process.CJCMode.CJCMode_Inner.Equals(cjcModeSelected))
             {
-                return DPCCJCMode.CJCMode_Inner;
+                return DPCCJCMode.Int_Ref;
             }
             else
-                return DPCCJCMode.CJCMode_Fixed;
+                return DPCCJCMode.Ext_Ref;
         }
         /// <summary>
         /// Every DTO mode other than Inner becomes Fixed.
         /// </summary>
         public Cal2.DomainModel.Calibration.Profiles.Process.CJCMode ConvertCJCModeType(DPCCJCMode cJCModeType)
         {
-            if (cJCModeType == DPCCJCMode.CJCMode_Inner)
+            if (cJCModeType == DPCCJCMode.Int_Ref)
             {
                 return Cal2.DomainModel.Calibration.Profiles.Process.CJCMode.CJCMode_Inner;
             }
@@ -238,12 +241,12 @@ namespace ACalAPIService.DtoConverters.Instruments
         {
             switch (switchState.State)
             {
-                case SwitchSettingStateEumu.AlwaysOpen:
-                    return Selbera.ACal.Dto.Profiles.SwitchSettingState.AlwaysOpen;
-                case SwitchSettingStateEumu.AlwaysClose:
-                    return Selbera.ACal.Dto.Profiles.SwitchSettingState.AlwaysClose;
+                case SwitchSettingStateEumu.AlwaysOpenState:
+                    return Selbera.ACal.Dto.Profiles.SwitchSettingState.AlwaysOpenState;
+                case SwitchSettingStateEumu.AlwaysCloseState:
+                    return Selbera.ACal.Dto.Profiles.SwitchSettingState.AlwaysCloseState;
                 default:
-                    return Selbera.ACal.Dto.Profiles.SwitchSettingState.AlwaysOpen;
+                    return Selbera.ACal.Dto.Profiles.SwitchSettingState.AlwaysOpenState;
             }
         }
 
@@ -251,9 +254,9 @@ namespace ACalAPIService.DtoConverters.Instruments
         {
             switch (switchState)
             {
-                case Selbera.ACal.Dto.Profiles.SwitchSettingState.AlwaysOpen:
+                case Selbera.ACal.Dto.Profiles.SwitchSettingState.AlwaysOpenState:
                     return Cal2.DomainModel.Calibration.CalibrationPoint.SwitchSettingState.AlwaysOpen;
-                case Selbera.ACal.Dto.Profiles.SwitchSettingState.AlwaysClose:
+                case Selbera.ACal.Dto.Profiles.SwitchSettingState.AlwaysCloseState:
                     return Cal2.DomainModel.Calibration.CalibrationPoint.SwitchSettingState.AlwaysClose;
                 default:
                     return Cal2.DomainModel.Calibration.CalibrationPoint.SwitchSettingState.AlwaysOpen;
@@ -287,7 +290,7 @@ namespace ACalAPIService.DtoConverters.Instruments
         {
             switch (controlType)
             {
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.PressureSwitchSetPointControlType.Unknow:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.PressureSwitchSetPointControlType.None:
                     return Cal2.DomainModel.PressureSwitchSetPointControlType.Unknow;
                 case Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.PressureSwitchSetPointControlType.High:
                     return Cal2.DomainModel.PressureSwitchSetPointControlType.High;
@@ -356,13 +359,13 @@ namespace ACalAPIService.DtoConverters.Instruments
             switch (baseErrorCalType.ID)
             {
                 case 10:
-                    return Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.WithAccurate;
+                    return Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.CalWithAccurate;
                 case 20:
-                    return Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.HasError;
+                    return Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.CalWithAccurateAndResolution;
                 case 30:
-                    return Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.WithFixedValue;
+                    return Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.CalWithFixedValue;
                 default:
-                    return Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.WithAccurate;
+                    return Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.CalWithAccurate;
             }
         }
 
@@ -374,13 +377,13 @@ namespace ACalAPIService.DtoConverters.Instruments
         {
             switch (baseErrorCalType)
             {
-                case Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.WithAccurate:
+                case Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.CalWithAccurate:
                     return new Cal2.MetrologyBase.Pro_BaseErrorCalType()
                     {
                         ID = 10,
                         LangRes = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_CALWITHACCURATE")
                     };
-                case Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.HasError:
+                case Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.CalWithAccurateAndResolution:
                     // HasError reuses the WithAccurate language key, so both show the same text
                     // and only the ID tells them apart.
                     return new Cal2.MetrologyBase.Pro_BaseErrorCalType()
@@ -388,7 +391,7 @@ namespace ACalAPIService.DtoConverters.Instruments
                         ID = 20,
                         LangRes = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_CALWITHACCURATE")
                     };
-                case Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.WithFixedValue:
+                case Selbera.ACal.Dto.Instruments.TemperatureProcess.Pro_BaseErrorCalType.CalWithFixedValue:
                     return new Cal2.MetrologyBase.Pro_BaseErrorCalType()
                     {
                         ID = 30,

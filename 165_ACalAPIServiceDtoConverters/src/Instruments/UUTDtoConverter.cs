@@ -17,6 +17,8 @@ using dtoIns = Selbera.ACal.Dto.Instruments;
 using dtoData = Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto;
 using Selbera.ACal.Dto.Profiles;
+using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
+using Unit = Selbera.ACal.Dto.Unit;
 
 namespace ACalAPIService.DtoConverters.Instruments
 {
@@ -206,7 +208,7 @@ namespace ACalAPIService.DtoConverters.Instruments
         /// insTypeID must be comparable with the attribute's ID type, or a runtime binder exception
         /// is thrown.
         /// </summary>
-        public static UUTDtoConverter CreateConverter(object insTypeID,bool isACal)
+        public static UUTDtoConverter CreateConverter(object insTypeID,bool isACal = true)
         {
             UUTDtoConverter converter = null;
             var all = typeof(InstrumentObjectConvertAttribute).Assembly.GetTypes();
@@ -368,19 +370,19 @@ namespace ACalAPIService.DtoConverters.Instruments
 
             if (sourceUUT.ServiceCondition == ServiceConditionType.FirstCalibration)
             {
-                ins.Condition = Selbera.ACal.Dto.Data.ServiceCondition.FirstCalibration;
+                ins.Condition = Selbera.ACal.Dto.Data.ServiceCondition.InitialVerfication;
             }
             else if (sourceUUT.ServiceCondition == ServiceConditionType.InServiceCalibration)
             {
-                ins.Condition = Selbera.ACal.Dto.Data.ServiceCondition.InServiceCalibration;
+                ins.Condition = Selbera.ACal.Dto.Data.ServiceCondition.InServiceTest;
             }
             else if (sourceUUT.ServiceCondition == ServiceConditionType.FollowUpCalibration)
             {
-                ins.Condition = Selbera.ACal.Dto.Data.ServiceCondition.FollowUpCalibration;
+                ins.Condition = Selbera.ACal.Dto.Data.ServiceCondition.SubsequentVerfication;
             }
             else
             {
-                ins.Condition = Selbera.ACal.Dto.Data.ServiceCondition.InServiceCalibration;
+                ins.Condition = Selbera.ACal.Dto.Data.ServiceCondition.InServiceTest;
             }
 
             #endregion
@@ -391,19 +393,19 @@ namespace ACalAPIService.DtoConverters.Instruments
             // Months, maps to Month.
             if (sourceUUT.CalInterval.HasValue)
             {
-                var unit = Selbera.ACal.Dto.Data.DateUnit.Month;
+                var unit = Selbera.ACal.Dto.Data.DateUnit.Months;
 
                 if (sourceUUT.CalIntervalDateType == CalibrationIntervalDateType.Days)
                 {
-                    unit = Selbera.ACal.Dto.Data.DateUnit.Day;
+                    unit = Selbera.ACal.Dto.Data.DateUnit.Days;
                 }
                 else if (sourceUUT.CalIntervalDateType == CalibrationIntervalDateType.Weeks)
                 {
-                    unit = Selbera.ACal.Dto.Data.DateUnit.Week;
+                    unit = Selbera.ACal.Dto.Data.DateUnit.Weeks;
                 }
                 else if (sourceUUT.CalIntervalDateType == CalibrationIntervalDateType.Year)
                 {
-                    unit = Selbera.ACal.Dto.Data.DateUnit.Year;
+                    unit = Selbera.ACal.Dto.Data.DateUnit.Years;
                 }
 
                 ins.CalCycle = new dtoData.TestCycle((float)sourceUUT.CalInterval.Value, unit, sourceUUT.IsCycleCal);
@@ -620,16 +622,16 @@ namespace ACalAPIService.DtoConverters.Instruments
 
             switch (dtoIns.Condition)
             {
-                case dtoData.ServiceCondition.Unknown:
+                case dtoData.ServiceCondition.None:
                     acalIns.ServiceCondition = ServiceConditionType.Unknown;
                     break;
-                case dtoData.ServiceCondition.FirstCalibration:
+                case dtoData.ServiceCondition.InitialVerfication:
                     acalIns.ServiceCondition = ServiceConditionType.FirstCalibration;
                     break;
-                case Selbera.ACal.Dto.Data.ServiceCondition.FollowUpCalibration:
+                case Selbera.ACal.Dto.Data.ServiceCondition.SubsequentVerfication:
                     acalIns.ServiceCondition = ServiceConditionType.FollowUpCalibration;
                     break;
-                case Selbera.ACal.Dto.Data.ServiceCondition.InServiceCalibration:
+                case Selbera.ACal.Dto.Data.ServiceCondition.InServiceTest:
                     acalIns.ServiceCondition = ServiceConditionType.InServiceCalibration;
                     break;
                 // Values outside the four known conditions become FirstCalibration on the way in.
@@ -676,13 +678,13 @@ namespace ACalAPIService.DtoConverters.Instruments
                 // value of 300 becomes 44, and 12.5 becomes 12.
                 acalIns.CalInterval = (byte)dtoIns.CalCycle.Value;
 
-                if (dtoIns.CalCycle.Unit == dtoData.DateUnit.Day)
+                if (dtoIns.CalCycle.Unit == dtoData.DateUnit.Days)
                     acalIns.CalIntervalDateType = CalibrationIntervalDateType.Days;
-                else if (dtoIns.CalCycle.Unit == dtoData.DateUnit.Month)
+                else if (dtoIns.CalCycle.Unit == dtoData.DateUnit.Months)
                     acalIns.CalIntervalDateType = CalibrationIntervalDateType.Months;
-                else if (dtoIns.CalCycle.Unit == dtoData.DateUnit.Week)
+                else if (dtoIns.CalCycle.Unit == dtoData.DateUnit.Weeks)
                     acalIns.CalIntervalDateType = CalibrationIntervalDateType.Weeks;
-                else if (dtoIns.CalCycle.Unit == dtoData.DateUnit.Year)
+                else if (dtoIns.CalCycle.Unit == dtoData.DateUnit.Years)
                     acalIns.CalIntervalDateType = CalibrationIntervalDateType.Year;
                 else
                     acalIns.CalIntervalDateType = CalibrationIntervalDateType.Months;

@@ -51,19 +51,19 @@ namespace ACalAPIService.DtoConverters.References
                 {
                     // Months is the default, so any interval type other than Days, Weeks or Year
                     // maps to the month unit.
-                    Selbera.ACal.Dto.Data.DateUnit enumVal = Selbera.ACal.Dto.Data.DateUnit.月;
+                    Selbera.ACal.Dto.Data.DateUnit enumVal = Selbera.ACal.Dto.Data.DateUnit.Months;
 
                     if (acalReference.CalIntervalDateTypeObject == CalibrationIntervalDateType.Days)
                     {
-                        enumVal = Selbera.ACal.Dto.Data.DateUnit.日;
+                        enumVal = Selbera.ACal.Dto.Data.DateUnit.Days;
                     }
                     else if (acalReference.CalIntervalDateTypeObject == CalibrationIntervalDateType.Weeks)
                     {
-                        enumVal = Selbera.ACal.Dto.Data.DateUnit.周;
+                        enumVal = Selbera.ACal.Dto.Data.DateUnit.Weeks;
                     }
                     else if (acalReference.CalIntervalDateTypeObject == CalibrationIntervalDateType.Year)
                     {
-                        enumVal = Selbera.ACal.Dto.Data.DateUnit.年;
+                        enumVal = Selbera.ACal.Dto.Data.DateUnit.Years;
                     }
 
                     // The integer interval is widened to float for the DTO, so 12 months becomes
@@ -128,15 +128,15 @@ namespace ACalAPIService.DtoConverters.References
                     // The float interval is truncated toward zero, so 1.9 becomes 1; the unit
                     // falls back to Months for anything not day, week or year.
                     acalReference.CalIntervalValue = (int)dtoReference.CalCycle.Value;
-                    if (dtoReference.CalCycle.Unit == Selbera.ACal.Dto.Data.DateUnit.日)
+                    if (dtoReference.CalCycle.Unit == Selbera.ACal.Dto.Data.DateUnit.Days)
                     {
                         acalReference.CalIntervalDateType = CalibrationIntervalDateType.Days.ID;
                     }
-                    else if (dtoReference.CalCycle.Unit == Selbera.ACal.Dto.Data.DateUnit.周)
+                    else if (dtoReference.CalCycle.Unit == Selbera.ACal.Dto.Data.DateUnit.Weeks)
                     {
                         acalReference.CalIntervalDateType = CalibrationIntervalDateType.Weeks.ID;
                     }
-                    else if (dtoReference.CalCycle.Unit == Selbera.ACal.Dto.Data.DateUnit.年)
+                    else if (dtoReference.CalCycle.Unit == Selbera.ACal.Dto.Data.DateUnit.Years)
                     {
                         acalReference.CalIntervalDateType = CalibrationIntervalDateType.Year.ID;
                     }

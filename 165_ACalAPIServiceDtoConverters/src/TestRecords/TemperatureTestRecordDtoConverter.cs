@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 
-using ACalAPIService.Contract;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -25,6 +24,7 @@ using ACalAPIService.DtoConverters.Instruments;
 using ACalAPIService.DtoConverters.Instruments.Temperatures;
 
 using Cal2.Core.Extensions;
+using TSetPointReferenceType = Selbera.ACal.Dto.Data.TSetPointReferenceType;
 #region temperature test record converters
 
 namespace ACalAPIService.DtoConverters.TestRecords
@@ -55,7 +55,7 @@ namespace ACalAPIService.DtoConverters.TestRecords
                         {
                             // In a symmetric stroke each point starts as a downward test; in a
                             // one-way stroke the flag is never set, so every group stays upward.
-                            if (dtoDUTProfile.Stroke == TestStroke.Symmetric)
+                            if (dtoDUTProfile.Stroke == TestStroke.RoundTrip)
                                 isDownwardTest = true;
 
                             // With the lower-point exclusion enabled, the first point of the item
@@ -122,7 +122,7 @@ namespace ACalAPIService.DtoConverters.TestRecords
                 }
 
                 // Every division method other than OneWay is reported as a symmetric stroke.
-                dtoDUTProfile.Stroke = dutProfile.PointDivisionMethod == CalibrationPointDivisionMethod.OneWay ? TestStroke.OneWay : TestStroke.Symmetric;
+                dtoDUTProfile.Stroke = dutProfile.PointDivisionMethod == CalibrationPointDivisionMethod.OneWay ? TestStroke.OneWay : TestStroke.RoundTrip;
 
                 dtoDUTProfile.EnabledExcludeDownTripLowerPoint = dutProfile.EnabledExcludeDownTripLowerPoint;
                 dtoDUTProfile.EnabledExcludeDownTripUpperPoint = dutProfile.EnabledExcludeDownTripUpperPoint;
@@ -276,7 +276,7 @@ Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureIndicatorSetPo
             ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).EReferenceID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).EReferenceID;
             ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).TemperatureControllerID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).TemperatureControllerID;
             ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).TemperatureFieldID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).TemperatureFieldID;
-            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).ReferenceType = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).ReferenceType;
+            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).ReferenceType = (Cal2.DomainModel.Calibration.SetPointData.Temperatures.TSetPointReferenceType)((byte)((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).ReferenceType);
         }
 
 
@@ -333,7 +333,7 @@ Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureSwitchSetPoint
             ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).EReferenceID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).EReferenceID;
             ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).TemperatureControllerID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).TemperatureControllerID;
             ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).TemperatureFieldID = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).TemperatureFieldID;
-            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).ReferenceType = ((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).ReferenceType;
+            ((Cal2.DomainModel.Calibration.SetPointData.Temperatures.TemperatureDUTSetPointDataBase)acalspd).ReferenceType = (Cal2.DomainModel.Calibration.SetPointData.Temperatures.TSetPointReferenceType)((byte)((Selbera.ACal.Dto.Reports.Temperatures.TemperatureDUTSetPointDataBase)dtospd).ReferenceType);
         }
 
         #endregion

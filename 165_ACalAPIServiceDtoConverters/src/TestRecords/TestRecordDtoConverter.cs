@@ -23,6 +23,9 @@ using Selbera.ACal.Dto.Reports.TestItem;
 using LabDevice = Cal2.DomainModel.TestConfiguration.LabDevice;
 using TestSpecification = Selbera.ACal.Dto.Data.TestSpecification;
 using UUTProfileDAO = Cal2.DataAccess.Config.UUTProfileDAO;
+using PhysicalQuantity = Selbera.ACal.Dto.PhysicalQuantity;
+using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
+using Unit = Selbera.ACal.Dto.Unit;
 
 namespace ACalAPIService.DtoConverters.TestRecords
 {
@@ -202,13 +205,13 @@ namespace ACalAPIService.DtoConverters.TestRecords
         {
             switch (status.StatusID)
             {
-                case 0: return TestItemState.Unknown;
-                case 255: return TestItemState.NotCalibration;
-                case 10: return TestItemState.InCalibration;
+                case 0: return TestItemState.None;
+                case 255: return TestItemState.NotTesting;
+                case 10: return TestItemState.Testing;
                 case 20: return TestItemState.Pass;
-                case 30: return TestItemState.UnPass;
+                case 30: return TestItemState.NoPass;
             }
-            return TestItemState.Unknown;
+            return TestItemState.None;
         }
 
 
@@ -430,16 +433,16 @@ namespace ACalAPIService.DtoConverters.TestRecords
             // DUTInfo.CalCycle must be set, or this throws. An unknown unit is treated as months.
             switch (report.DUTInfo.CalCycle.Unit)
             {
-                case DateUnit.Day:
+                case DateUnit.Days:
                     calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject = CalibrationIntervalDateType.Days;
                     break;
-                case DateUnit.Week:
+                case DateUnit.Weeks:
                     calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject = CalibrationIntervalDateType.Weeks;
                     break;
-                case DateUnit.Month:
+                case DateUnit.Months:
                     calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject = CalibrationIntervalDateType.Months;
                     break;
-                case DateUnit.Year:
+                case DateUnit.Years:
                     calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject = CalibrationIntervalDateType.Year;
                     break;
                 default:
@@ -479,11 +482,11 @@ namespace ACalAPIService.DtoConverters.TestRecords
         {
             switch (status)
             {
-                case TestItemState.Unknown: return CalibrationRecordTestItemStatus.Unknown;
-                case TestItemState.NotCalibration: return CalibrationRecordTestItemStatus.NotCalibration;
-                case TestItemState.InCalibration: return CalibrationRecordTestItemStatus.InCalibration;
+                case TestItemState.None: return CalibrationRecordTestItemStatus.Unknown;
+                case TestItemState.NotTesting: return CalibrationRecordTestItemStatus.NotCalibration;
+                case TestItemState.Testing: return CalibrationRecordTestItemStatus.InCalibration;
                 case TestItemState.Pass: return CalibrationRecordTestItemStatus.Pass;
-                case TestItemState.UnPass: return CalibrationRecordTestItemStatus.UnPass;
+                case TestItemState.NoPass: return CalibrationRecordTestItemStatus.UnPass;
                 default: return CalibrationRecordTestItemStatus.Unknown;
             }
         }
@@ -603,7 +606,7 @@ namespace ACalAPIService.DtoConverters.TestRecords
         /// Only calibration items whose service condition matches the test data's UUT are handed to
         /// the test data.
         /// </summary>
-        public static void InitialACalCalibrationItems(TestDataBase acalTestData, CalibrationRecord acalRecord)
+        public static void InitialACalCalibrationItems(Cal2.DomainModel.Calibration.TestData.TestDataBase acalTestData, CalibrationRecord acalRecord)
         {
 
             var serviceCondition = acalTestData.UUTInfo.ServiceCondition;

@@ -2,7 +2,7 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
-using UUTDtoConverter = ACalAPIService.DtoConverters.UUTDtoConverter;
+using UUTDtoConverter = ACalAPIService.DtoConverters.Instruments.UUTDtoConverter;
 using FlowProcessGaugeBase = Selbera.ACal.Dto.Instruments.FlowProcess.FlowProcessGaugeBase;
 using InstrumentTestProfileBase = Selbera.ACal.Dto.Profiles.InstrumentTestProfileBase;
 using FlowProcessInstrumentTestProfile = Selbera.ACal.Dto.Profiles.FlowProcess.FlowProcessInstrumentTestProfile;

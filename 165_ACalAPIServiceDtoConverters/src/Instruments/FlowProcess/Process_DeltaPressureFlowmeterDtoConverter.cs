@@ -10,14 +10,13 @@ using Selbera.ACal.Dto.Instruments.FlowProcess;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.FlowProcess;
-using Selbera.ACal.Dto.Profiles.Process;
-using Selbera.ACal.Dto.Profiles.Process.Range;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using ACalAPIService.DtoConverters.Instruments.FlowProcess;
 using ACalAPIService.DtoConverters.Attributes;
+using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
 
 namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
 {

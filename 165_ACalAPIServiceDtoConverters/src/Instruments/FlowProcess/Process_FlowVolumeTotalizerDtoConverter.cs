@@ -8,7 +8,7 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Configuration;
-using InstrumentObjectConvert = ACalAPIService.DtoConverters.Attributes.InstrumentObjectConvert;
+using InstrumentObjectConvert = ACalAPIService.DtoConverters.Attributes.InstrumentObjectConvertAttribute;
 using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Instruments.FlowProcess;
 using Selbera.ACal.Dto.Profiles;
@@ -20,7 +20,7 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
     /// Registered under type code 320030; the reverse conversion stamps the same code with
     /// classification 420.
     /// </summary>
-    [InstrumentObjectConvert(320030, InstrumentType.Flow_FlowVolumeTotalizer)]
+    [InstrumentObjectConvert(320030, InstrumentType.Process_FlowVolumeTotalizer)]
     public class Process_FlowVolumeTotalizerDtoConverter : FlowProcessGaugeDtoConverter
     {
         #region Overrides of UUTDtoConverterBase

@@ -17,7 +17,6 @@ using ACalAPIService.DtoConverters.Attributes;
 
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Selbera.ACal.Dto.Profiles.PressureMeasurement;
 using ACalAPIService.DtoConverters.Instruments.LoopProcess;
 
 namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
@@ -26,7 +25,7 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
     /// Registered for the limit-switch/alarm instrument type; the attribute pairs the domain UUT
     /// type with the transfer-object instrument type so both directions resolve to this converter.
     /// </summary>
-    [InstrumentObjectConvert((int)UUTType.LOOPLimitSwitchesAlarms, InstrumentType.LOOPLimitSwitchesAlarms)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_LOOP_LIMITSWITCH, InstrumentType.Process_LimitSwitchesAlarm)]
     public class Process_LimitSwitchesAlarmDtoConverter : LoopProcessGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -52,9 +51,9 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
 
             // The classification is always the general LOOP group, while the UUT type below names
             // the specific limit-switch/alarm kind.
-            instrumentInfo.UUTClassification = UUTTypeHelper.GetUUTClassification((int)InstrumentType.LOOP);
+            instrumentInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTClassificationConstant.LOOP_INSTRUMENTS);
 
-            instrumentInfo.UUTType = UUTTypeHelper.GetUUTType((int)Cal2.DomainModel.Calibration.UUTInfo.UUTType.LOOPLimitSwitchesAlarms);
+            instrumentInfo.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_LOOP_LIMITSWITCH);
 
             instrumentInfo.InputDownValue = instrument.InputRange.LowerValue;
             instrumentInfo.InputUpValue = instrument.InputRange.UpperValue;

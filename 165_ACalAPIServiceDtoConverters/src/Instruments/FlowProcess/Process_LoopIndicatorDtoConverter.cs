@@ -23,7 +23,7 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
     /// Registered for the loop indicator type; the attribute pairs the domain UUT type with the
     /// transfer-object instrument type.
     /// </summary>
-    [InstrumentObjectConvert((int)UUTType.LOOPIndicators, InstrumentType.LOOPIndicators)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_LOOP_INDICATOR, InstrumentType.Process_LoopIndicator)]
     public class Process_LoopIndicatorDtoConverter : LoopProcessGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -54,9 +54,9 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
             // instrument.
             this.Convert(dtoIns, instrumentInfo);
 
-            instrumentInfo.UUTClassification = UUTTypeHelper.GetUUTClassification((int)InstrumentType.LOOP);
+            instrumentInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTClassificationConstant.LOOP_INSTRUMENTS);
 
-            instrumentInfo.UUTType = UUTTypeHelper.GetUUTType((int)Cal2.DomainModel.Calibration.UUTInfo.UUTType.LOOPIndicators);
+            instrumentInfo.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_LOOP_INDICATOR);
 
             instrumentInfo.InputDownValue = instrument.InputRange.LowerValue;
             instrumentInfo.InputUpValue = instrument.InputRange.UpperValue;

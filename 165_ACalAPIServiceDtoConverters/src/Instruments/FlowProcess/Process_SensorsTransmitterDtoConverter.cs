@@ -23,7 +23,7 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
     /// Registered for the sensor/transmitter type; the attribute pairs the domain UUT type with the
     /// transfer-object instrument type.
     /// </summary>
-    [InstrumentObjectConvert((int)UUTType.LOOPSensorsTransmitters, InstrumentType.LOOPSensorsTransmitters)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_LOOP_TRANSMITTER, InstrumentType.Process_SensorsTransmitter)]
     public class Process_SensorsTransmitterDtoConverter : LoopProcessGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -55,10 +55,10 @@ namespace ACalAPIService.DtoConverters.Instruments.FlowProcess
 
             this.Convert(instrument, instrumentInfo);
 
-            instrumentInfo.UUTClassification = UUTTypeHelper.GetUUTClassification((int)InstrumentType.LOOP);
+            instrumentInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTClassificationConstant.LOOP_INSTRUMENTS);
 
             // TransMittersType and UUTType get the same value from one chained assignment.
-            instrumentInfo.TransMittersType = instrumentInfo.UUTType = UUTTypeHelper.GetUUTType((int)Cal2.DomainModel.Calibration.UUTInfo.UUTType.LOOPSensorsTransmitters);
+            instrumentInfo.TransMittersType = instrumentInfo.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_LOOP_TRANSMITTER);
 
             instrumentInfo.InputDownValue = instrument.InputRange.LowerValue;
             instrumentInfo.InputUpValue = instrument.InputRange.UpperValue;

@@ -1,7 +1,5 @@
 using ACalAPIService.DtoConverters.Attributes;
-using ACalAPIService.DtoConverters.Instruments.Common;
 using ACalAPIService.DtoConverters.Instruments.LoopProcess;
-using ACalAPIService.DtoConverters.Profiles.Common;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;

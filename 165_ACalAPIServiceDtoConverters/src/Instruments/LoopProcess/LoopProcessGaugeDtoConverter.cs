@@ -1,7 +1,7 @@
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
-using UUTDtoConverter = ACalAPIService.DtoConverters.UUTDtoConverter;
+using UUTDtoConverter = ACalAPIService.DtoConverters.Instruments.UUTDtoConverter;
 using LoopProcessGaugeBase = Selbera.ACal.Dto.Instruments.LoopProcess.LoopProcessGaugeBase;
 using InstrumentTestProfileBase = Selbera.ACal.Dto.Profiles.InstrumentTestProfileBase;
 using LoopProcessInstrumentTestProfile = Selbera.ACal.Dto.Profiles.LoopProcess.LoopProcessInstrumentTestProfile;

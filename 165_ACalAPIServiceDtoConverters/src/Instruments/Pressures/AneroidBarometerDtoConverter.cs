@@ -1,9 +1,7 @@
 using System;
-using Cal.Core.Ext;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.MetrologyBase.SubUUTType;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.ACal.Dto.Instruments.Pressures;
@@ -19,7 +17,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// Registered under type code 1001200, which must match the UUTType assigned when converting
     /// back to the domain model.
     /// </summary>
-    [InstrumentObjectConvert(1001200, Selbera.ACal.Dto.Instruments.InstrumentType.AneroidBarometer)]
+    [InstrumentObjectConvert(1001200, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_AneroidBarometer)]
     public class AneroidBarometerDtoConverter : PressureGaugeDtoConverter
     {
         protected override Selbera.ACal.Dto.Instruments.Instrument Convert(UUTBaseInfo uutInfo)
@@ -33,23 +31,23 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             {
                 case 100120015:
                     instrument.BarometerType = Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType
-                        .DailyRecording;
+                        .DiaryAneroidBarograph;
                     break;
                 case 100120020:
                     instrument.BarometerType = Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType
-                        .WeeklyRecording;
+                        .WeeklyAneroidBarograph;
                     break;
                 case 100120000:
                     instrument.BarometerType = Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType
-                        .GeneralBarometer;
+                        .GeneralAneroidBarometer;
                     break;
                 case 100120010:
                     instrument.BarometerType = Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType
-                        .AltimetricBarometer;
+                        .HighlandAneroidBarometer;
                     break;
                 case 100120005:
                     instrument.BarometerType = Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType
-                        .PrecisionBarometer;
+                        .PreciseAneroidBarometer;
                     break;
 
             }
@@ -69,24 +67,24 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             // sub-type is always set.
             switch (instrument.BarometerType)
             {
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.Unknow:
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.GeneralBarometer:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.None:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.GeneralAneroidBarometer:
                     uut.AneroidBarometerType = Cal2.DomainModel.SubDUTType.AneroidBarometerType
                         .GeneralAneroidBarometer; 
                     break;
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.PrecisionBarometer:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.PreciseAneroidBarometer:
                     uut.AneroidBarometerType = Cal2.DomainModel.SubDUTType.AneroidBarometerType
                         .PreciseAneroidBarometer; 
                     break;
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.AltimetricBarometer:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.HighlandAneroidBarometer:
                     uut.AneroidBarometerType = Cal2.DomainModel.SubDUTType.AneroidBarometerType
                         .HighlandAneroidBarometer;
                     break;
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.DailyRecording:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.DiaryAneroidBarograph:
                     uut.AneroidBarometerType = Cal2.DomainModel.SubDUTType.AneroidBarometerType
                         .DiaryAneroidBarograph;
                     break;
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.WeeklyRecording:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.WeeklyAneroidBarograph:
                     uut.AneroidBarometerType = Cal2.DomainModel.SubDUTType.AneroidBarometerType
                         .WeeklyAneroidBarograph;
                     break;
@@ -131,24 +129,24 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             ConvertProfile(barometerProfile, profile);
             switch (barometerProfile.BarometerType)
             {
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.Unknow:
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.GeneralBarometer:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.None:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.GeneralAneroidBarometer:
                     profile.AneroidBarometerType = Cal2.DomainModel.SubDUTType.AneroidBarometerType
                         .GeneralAneroidBarometer;
                     break;
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.PrecisionBarometer:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.PreciseAneroidBarometer:
                     profile.AneroidBarometerType = Cal2.DomainModel.SubDUTType.AneroidBarometerType
                         .PreciseAneroidBarometer;
                     break;
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.AltimetricBarometer:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.HighlandAneroidBarometer:
                     profile.AneroidBarometerType = Cal2.DomainModel.SubDUTType.AneroidBarometerType
                         .HighlandAneroidBarometer;
                     break;
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.DailyRecording:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.DiaryAneroidBarograph:
                     profile.AneroidBarometerType = Cal2.DomainModel.SubDUTType.AneroidBarometerType
                         .DiaryAneroidBarograph;
                     break;
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.WeeklyRecording:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.WeeklyAneroidBarograph:
                     profile.AneroidBarometerType = Cal2.DomainModel.SubDUTType.AneroidBarometerType
                         .WeeklyAneroidBarograph;
                     break;
@@ -228,27 +226,27 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             {
                 case 100120000:
                     dtoBarometerProfile.BarometerType =
-                        Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.GeneralBarometer;
+                        Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.GeneralAneroidBarometer;
                     break;
                 case 100120005:
                     dtoBarometerProfile.BarometerType =
-                        Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.PrecisionBarometer;
+                        Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.PreciseAneroidBarometer;
                     break;
                 case 100120010:
                     dtoBarometerProfile.BarometerType =
-                        Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.AltimetricBarometer;
+                        Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.HighlandAneroidBarometer;
                     break;
                 case 100120015:
                     dtoBarometerProfile.BarometerType =
-                        Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.DailyRecording;
+                        Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.DiaryAneroidBarograph;
                     break;
                 case 100120020:
                     dtoBarometerProfile.BarometerType =
-                        Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.WeeklyRecording;
+                        Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.WeeklyAneroidBarograph;
                     break;
                 default:
                     dtoBarometerProfile.BarometerType =
-                        Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.GeneralBarometer;
+                        Selbera.ACal.Dto.Instruments.Pressures.Data.AneroidBarometerType.GeneralAneroidBarometer;
                     break;
             }
      

@@ -17,7 +17,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// <summary>
     /// Pairs domain type 100100 with the service's dial gauge type.
     /// </summary>
-    [InstrumentObjectConvert(100100, Selbera.ACal.Dto.Instruments.InstrumentType.PressureGaugeDial)]
+    [InstrumentObjectConvert(100100, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_DialPressureGauge)]
     public class DialPressureGaugeDtoConverter : PressureGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -68,7 +68,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                 return null;
             }
             DialPressureGaugeCalibrationProfile p1 = null;
-            UUTCalibrationProfileHelper hp = new UUTCalibrationProfileHelper(_ACalUUTBaseInfo.UUT);
+            UUTCalibrationProfileHelper hp = new UUTCalibrationProfileHelper(_ACalUUTBaseInfo.UUT, null, false, false, null);
             p1 = hp.Profile as DialPressureGaugeCalibrationProfile;
             if (p1 == null)
             {

@@ -1,9 +1,7 @@
 using System;
-using Cal.Core.Ext;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.MetrologyBase.SubUUTType;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.ACal.Dto.Instruments.Pressures;
@@ -18,7 +16,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// Registered under type code 1001210, which must match the UUTType assigned when converting
     /// back to the domain model.
     /// </summary>
-    [InstrumentObjectConvert(1001210, Selbera.ACal.Dto.Instruments.InstrumentType.DigitalBarometer)]
+    [InstrumentObjectConvert(1001210, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_DigitalBarometer)]
     public class DigitalBarometerDtoConverter : PressureGaugeDtoConverter
     {
         /// <summary>

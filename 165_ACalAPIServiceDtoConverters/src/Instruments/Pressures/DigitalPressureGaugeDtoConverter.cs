@@ -18,7 +18,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// Registered for the digital pressure gauge sub-type. No digital-specific fields are exported
     /// beyond the shared pressure fields.
     /// </summary>
-    [InstrumentObjectConvert((int)UUTSubType.DigitalPressureGauge, Selbera.ACal.Dto.Instruments.InstrumentType.Digital_Pressure_Gauge)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_DigitalPressureGauge)]
     public class DigitalPressureGaugeDtoConverter : PressureGaugeDtoConverter
     {
         protected override Selbera.ACal.Dto.Instruments.Instrument Convert(UUTBaseInfo uutInfo)
@@ -37,7 +37,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             // Unlike the other pressure converters, this one also sets classification 100
             // explicitly, and does so before the base copy runs.
             uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(100);
-            uutInfo.UUTType = UUTTypeHelper.GetUUTType((int)UUTType.DigitalPressureGauge);
+            uutInfo.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE);
             Convert(dtoIns, uutInfo);
 
             //根据全局配置的精度列表，如果未填写精度或精度不存在于精度列表，则取精度列表第一个精度
@@ -79,7 +79,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             }
 
             PressureCalibrationProfile profile = null;
-            UUTCalibrationProfileHelper helper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT);
+            UUTCalibrationProfileHelper helper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT, null, false, false, null);
             profile = helper.Profile as PressureCalibrationProfile;
             if (profile == null)
             {

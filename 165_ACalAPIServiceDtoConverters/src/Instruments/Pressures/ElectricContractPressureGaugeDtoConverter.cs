@@ -9,10 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Selbera.ACal.Dto;
-using Selbera.ACal.Dto.Conclusions.Basic;
-using Selbera.ACal.Dto.Conclusions.Pressures;
 using Selbera.ACal.Dto.Instruments;
-using Selbera.ACal.Dto.Instruments.Accessories;
 using Selbera.ACal.Dto.Instruments.Pressures;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Pressures;
@@ -22,7 +19,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// <summary>
     /// 电接点压力表
     /// </summary>
-    [InstrumentObjectConvert((int)UUTType.ElectricContactPressureGauge, InstrumentType.PressureGauge)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE, InstrumentType.Pressure_ElectricContactDialPressureGauge)]
     public class ElectricContractPressureGaugeDtoConverter : PressureGaugeDtoConverter
     {
         /// <summary>
@@ -49,11 +46,11 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             // type value is left unmapped.
             if (p.ElectricContactAdjustType == ElectricContactPressureGaugeAdjustType.ThreeAdjustment)
             {
-                result.AdjustType = Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.ThreeAdjustment;
+                result.AdjustType = Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.Three;
             }
             else
             {
-                result.AdjustType = Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.TwoAdjustment;
+                result.AdjustType = Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.Two;
             }
 
             // Any gauge type other than direct-operated is exported as optimized magnetism.
@@ -78,15 +75,15 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
         {
             Selbera.ACal.Dto.Instruments.Pressures.ElectricContactDialPressureGauge dtoInsBase = dtoIns as Selbera.ACal.Dto.Instruments.Pressures.ElectricContactDialPressureGauge;
             ElectricContactPressureGaugeInfo p = new ElectricContactPressureGaugeInfo();
-            p.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTType.PressureUUT);
-            p.UUTType = UUTTypeHelper.GetUUTType((int)UUTType.ElectricContactPressureGauge);
+            p.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            p.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE);
 
             p.StopPin = dtoInsBase.Shotpin;
             // This copies the imported estimated accuracy, whereas export always writes the global
             // default.
             p.EstimatedAccuracy = dtoInsBase.EstimatedAccuracy;
             
-            if (dtoInsBase.AdjustType == Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.ThreeAdjustment)
+            if (dtoInsBase.AdjustType == Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.Three)
             {
                 p.ElectricContactAdjustType = Cal2.DomainModel.ElectricContactPressureGaugeAdjustType.ThreeAdjustment;
             }
@@ -124,7 +121,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
 
             ElectricContactPressureGaugeCalibrationProfile filledProfile = null;
 
-            var uutHelper = new UUTCalibrationProfileHelper(_ACalUUTBaseInfo.UUT, null);
+            var uutHelper = new UUTCalibrationProfileHelper(_ACalUUTBaseInfo.UUT, null, false, false, null);
             filledProfile = uutHelper.Profile as ElectricContactPressureGaugeCalibrationProfile;
 
             // The helper may yield another profile type, or none. A fresh profile is used in that
@@ -141,7 +138,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             // follow, so they take precedence.
             ConvertProfile(dtoPressureProfile, filledProfile);
             filledProfile.IsTapping = dtoPressureProfile.IsTapping;
-            if (dtoPressureProfile.AdjustType == Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.ThreeAdjustment)
+            if (dtoPressureProfile.AdjustType == Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.Three)
             {
                 filledProfile.ElectricContactAdjustType = ElectricContactPressureGaugeAdjustType.ThreeAdjustment;
             }
@@ -215,15 +212,15 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             // so that value does not round-trip.
             if (acalProfile.ElectricContactAdjustType == ElectricContactPressureGaugeAdjustType.TwoAdjustment)
             {
-                dtoProfile.AdjustType = Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.TwoAdjustment;
+                dtoProfile.AdjustType = Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.Two;
             }
             else if (acalProfile.ElectricContactAdjustType == ElectricContactPressureGaugeAdjustType.ThreeAdjustment)
             {
-                dtoProfile.AdjustType = Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.ThreeAdjustment;
+                dtoProfile.AdjustType = Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.Three;
             }
             else
             {
-                dtoProfile.AdjustType = Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.NoAdjustment;
+                dtoProfile.AdjustType = Selbera.ACal.Dto.Instruments.Pressures.Data.ElectricContactPressureGaugeAdjustType.None;
             }
 
             //示值

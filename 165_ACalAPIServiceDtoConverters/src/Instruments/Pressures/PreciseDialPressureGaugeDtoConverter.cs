@@ -19,7 +19,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// <summary>
     /// Registered for the precise dial gauge sub-type.
     /// </summary>
-    [InstrumentObjectConvert((int)UUTSubType.PreciseDialPressureGauge, Selbera.ACal.Dto.Instruments.InstrumentType.Precise_Dial_Pressure_Gauge)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_PreciseDialPressureGauge)]
     public class PreciseDialPressureGaugeDtoConverter : PressureGaugeDtoConverter
     {
         protected override Selbera.ACal.Dto.Instruments.Instrument Convert(UUTBaseInfo uutInfo)
@@ -41,13 +41,13 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             switch (pressurInfo.SubUUTType.UUTTypeID)  
             {
                 case 10011001:
-                    instrument.GuageType = PreciseDialPressureGaugesType.CommonPrecisionGauge;
+                    instrument.GuageType = PreciseDialPressureGaugesType.General;
                     break;
                 case 10011002:
-                    instrument.GuageType = PreciseDialPressureGaugesType.PrecisionGauge300Box;
+                    instrument.GuageType = PreciseDialPressureGaugesType.Grid300;
                     break;
                 default:
-                    instrument.GuageType = PreciseDialPressureGaugesType.CommonPrecisionGauge;
+                    instrument.GuageType = PreciseDialPressureGaugesType.General;
                     break;
             }
 
@@ -59,7 +59,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             Selbera.ACal.Dto.Instruments.Pressures.PreciseDialPressureGauge instrument = dtoIns as Selbera.ACal.Dto.Instruments.Pressures.PreciseDialPressureGauge;
             PrecisionPressureGaugeInfo uutInfo = new PrecisionPressureGaugeInfo()
             {
-                UUTType = UUTTypeHelper.GetUUTType((int)UUTType.PreciseDialPressureGauge)
+                UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)
             };
             Convert(dtoIns, uutInfo);
             uutInfo.StopPin = instrument.Shotpin;
@@ -69,11 +69,11 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             // unknown DTO type falls back to the common gauge.
             switch (instrument.GuageType)
             {
-                case PreciseDialPressureGaugesType.CommonPrecisionGauge:
+                case PreciseDialPressureGaugesType.General:
                     uutInfo.SubUUTType = UUTTypeHelper.GetUUTSubType(10011001);
                     uutInfo.PrecisionGaugeType = PrecisionPressureGaugeType.CommonPrecisionGauge;
                     break;
-                case PreciseDialPressureGaugesType.PrecisionGauge300Box:
+                case PreciseDialPressureGaugesType.Grid300:
                     uutInfo.SubUUTType = UUTTypeHelper.GetUUTSubType(10011002);
                     uutInfo.PrecisionGaugeType = PrecisionPressureGaugeType.PrecisionGauge300Box;
                     break;
@@ -120,7 +120,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             }
 
             PressureCalibrationProfile profile = null;
-            UUTCalibrationProfileHelper helper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT);
+            UUTCalibrationProfileHelper helper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT, null, false, false, null);
             profile = helper.Profile as PressureCalibrationProfile;
             if (profile == null)
             {

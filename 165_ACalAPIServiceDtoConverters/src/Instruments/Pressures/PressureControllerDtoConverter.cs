@@ -23,7 +23,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// type; the same code is passed to GetUUTType when building the model, so the two must stay
     /// equal.
     /// </summary>
-    [InstrumentObjectConvert(100700, InstrumentType.Pressure_Controller)]
+    [InstrumentObjectConvert(100700, InstrumentType.Pressure_PressureController)]
     public class PressureControllerDtoConverter : PressureGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)

@@ -9,10 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Selbera.ACal.Dto.Conclusions.Basic;
-using Selbera.ACal.Dto.Conclusions.Pressures;
 using Selbera.ACal.Dto.Instruments;
-using Selbera.ACal.Dto.Instruments.Accessories;
 using Selbera.ACal.Dto.Instruments.Pressures;
 using Selbera.ACal.Dto.Profiles.Pressures;
 
@@ -79,7 +76,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             base.Convert(dtoIns, acalIns);
             Selbera.ACal.Dto.Instruments.Pressures.PressureGauge dtoPressureGauge = dtoIns as Selbera.ACal.Dto.Instruments.Pressures.PressureGauge;
             PressureGaugeInfo acalPressureGauge = acalIns as PressureGaugeInfo;
-            acalPressureGauge.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTType.PressureUUT);
+            acalPressureGauge.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTClassificationConstant.PRESSURE_INSTRUMENTS);
 
             acalPressureGauge.Accuracy = PressureAccuracyConverter(dtoPressureGauge.Accuracy);
             // An unknown or missing accuracy falls back to verification level 2.5 %FS. Resolution
@@ -134,11 +131,11 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             // OneWay maps to Ascending, and every other division method maps to Both.
             if (acalProfile.DivisionMethod == Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay)
             {
-                dtoProfile.Stroke = Selbera.ACal.Dto.Data.TestStroke.Ascending;
+                dtoProfile.Stroke = Selbera.ACal.Dto.Data.TestStroke.OneWay;
             }
             else
             {
-                dtoProfile.Stroke = Selbera.ACal.Dto.Data.TestStroke.Both;
+                dtoProfile.Stroke = Selbera.ACal.Dto.Data.TestStroke.RoundTrip;
             }
             dtoProfile.Unit = u;
 
@@ -181,7 +178,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             }
 
             // Any stroke other than Ascending maps to Symmetric.
-            if (dtoProfile.Stroke == Selbera.ACal.Dto.Data.TestStroke.Ascending)
+            if (dtoProfile.Stroke == Selbera.ACal.Dto.Data.TestStroke.OneWay)
             {
                 acalProfile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay;
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ACalAPIService.DtoConverters.Attributes;
-using ACalAPIService.DtoConverters.ProfileConverts;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -15,14 +14,16 @@ using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.Instruments.Pressures;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Pressures;
-using Selbera.ACal.Dto.Result;
-using Selbera.Domain.Authentication;
 using LocomotivePressureGaugeType = Selbera.ACal.Dto.Instruments.Pressures.Data.LocomotivePressureGaugeType;
 using TransferFunction = Selbera.ACal.Dto.Data.TransferFunction;
+using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
+using SignalType = Cal2.DomainModel.SignalType;
+using TestStroke = Selbera.ACal.Dto.Data.TestStroke;
+using Unit = Selbera.ACal.Dto.Unit;
 
 namespace ACalAPIService.DtoConverters.Instruments.Pressures
 {
-    [InstrumentObjectConvert(1001000,InstrumentType.LocomotiveDialPressureGauge)]
+    [InstrumentObjectConvert(1001000,InstrumentType.Pressure_LocomotiveDialPressureGauge)]
     public class LocomotiveDialPressureGaugeDtoConverter : PressureGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -42,13 +43,13 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             switch (acalIns.SubUUTType.UUTTypeID)
             {
                 case 100100010:
-                    dtoIns.GaugeType= LocomotivePressureGaugeType.GeneralPressureGauge;
+                    dtoIns.GaugeType= LocomotivePressureGaugeType.Common;
                     break;
                 case 100100020:
-                    dtoIns.GaugeType = LocomotivePressureGaugeType.DoublePipePressureGauge;
+                    dtoIns.GaugeType = LocomotivePressureGaugeType.DoublePipe;
                     break;
                 default:
-                    dtoIns.GaugeType = LocomotivePressureGaugeType.GeneralPressureGauge;
+                    dtoIns.GaugeType = LocomotivePressureGaugeType.Common;
                     break;
             }
 
@@ -72,12 +73,12 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                     // An unset gauge type is treated as a general gauge. Any other unlisted value
                     // leaves the sub-type and instrument type unset.
                     case default(LocomotivePressureGaugeType):
-                    case LocomotivePressureGaugeType.GeneralPressureGauge:
+                    case LocomotivePressureGaugeType.Common:
                         acalLocoDialGau.SubUUTType =
                             UUTTypeHelper.GetUUTSubType(100100010);
                         acalLocoDialGau.LocomotivePressureInstrumentType= Cal2.DomainModel.LocomotivePressureGaugeType.GeneralGauge;
                     break;
-                    case LocomotivePressureGaugeType.DoublePipePressureGauge:
+                    case LocomotivePressureGaugeType.DoublePipe:
                     acalLocoDialGau.SubUUTType =
                         UUTTypeHelper.GetUUTSubType(100100020);
                     acalLocoDialGau.LocomotivePressureInstrumentType = Cal2.DomainModel.LocomotivePressureGaugeType.DoublePipe;
@@ -99,7 +100,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             if (UUTDtoConverter._ACalUUTBaseInfo.UUT == null)
                 return null;
             acalProfile = null;
-            var profileHelper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT);
+            var profileHelper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT, null, false, false, null);
             acalProfile = profileHelper.Profile as LocomotivePressureGaugeCalibrationProfile;
             if (acalProfile == null)
             {
@@ -161,7 +162,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
         #endregion
     }
 
-    [InstrumentObjectConvert(1001100,InstrumentType.TransmitterPressureConverter)]
+    [InstrumentObjectConvert(1001100,InstrumentType.Pressure_IPConverter)]
     public class IPConverterDtoConverter : PressureGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -190,7 +191,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                     dtoIns.Function = TransferFunction.Square;
                     break;
                 default:
-                    dtoIns.Function = TransferFunction.Unknow;
+                    dtoIns.Function = TransferFunction.None;
                     break;
             }
             return dtoIns;
@@ -207,7 +208,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                 ipConverterInfo.OutputSignal = new PressureRange(dtoIpconverter.OutputSignalRange.LowerValue, dtoIpconverter.OutputSignalRange.UpperValue, dtoIpconverter.OutputSignalRange.Unit.ToString());
                 switch (dtoIpconverter.Function)
                 {
-                    case TransferFunction.Unknow:
+                    case TransferFunction.None:
                         ipConverterInfo.TransferFunction = Cal2.DomainModel.TransferFunction.Unknow;
                         break;
                     case TransferFunction.Linear:
@@ -243,7 +244,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             if (UUTDtoConverter._ACalUUTBaseInfo.UUT == null)
                 return null;
             acalProfile = null;
-            var profileHelper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT);
+            var profileHelper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT, null, false, false, null);
             acalProfile = profileHelper.Profile as IPConvertersCalibrationProfile;
             if (acalProfile == null)
             {
@@ -312,7 +313,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             if(acalProfile.DivisionMethod==CalibrationPointDivisionMethod.OneWay)
             dtoProfile.Stroke = TestStroke.OneWay;
             else
-            dtoProfile.Stroke = TestStroke.Cycle;
+            dtoProfile.Stroke = TestStroke.RoundTrip;
             dtoProfile.Unit = unit;
             dtoProfile.SetPoints = new System.Collections.Generic.List<double>();
             // Points must be non-null; unlike the incoming direction there is no null or empty
@@ -329,7 +330,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
         #endregion
     }
 
-    [InstrumentObjectConvert(100800,InstrumentType.Sphygmomanometer)]
+    [InstrumentObjectConvert(100800,InstrumentType.Pressure_Sphygmomanometer)]
     public class SphygmomanometerDtoConverter : PressureGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -343,13 +344,13 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                 // Sub-type selection reads UUTType here, whereas the incoming direction writes
                 // SubUUTType. Any unknown ID is sent as Common.
                 case 10080001:
-                    dtoIns.Guagetype = Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.SphygmomanometerGaugesType.Common;
+                    dtoIns.Guagetype = Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.SphygmomanometerGaugesType.BloodPressureMeter;
                     break;
                 case 10080002:
-                    dtoIns.Guagetype = Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.SphygmomanometerGaugesType.Child;
+                    dtoIns.Guagetype = Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.SphygmomanometerGaugesType.BloodPressureGauge;
                     break;
                 default:
-                    dtoIns.Guagetype = Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.SphygmomanometerGaugesType.Common;
+                    dtoIns.Guagetype = Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.SphygmomanometerGaugesType.BloodPressureMeter;
                     break;
             }
             return dtoIns;
@@ -367,11 +368,11 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
 
             switch (dSphygmomanometer.Guagetype)
             {
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.SphygmomanometerGaugesType.Common:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.SphygmomanometerGaugesType.BloodPressureMeter:
                     aSphygmomanometer.SubUUTType =
                         UUTTypeHelper.GetUUTSubType(10080001);
                     break;
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.SphygmomanometerGaugesType.Child:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.SphygmomanometerGaugesType.BloodPressureGauge:
                     aSphygmomanometer.SubUUTType =
                         UUTTypeHelper.GetUUTSubType(10080002);
                     break;
@@ -392,7 +393,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             if (UUTDtoConverter._ACalUUTBaseInfo.UUT == null)
                 return null;
             PressureCalibrationProfile acalProfile = null;
-            var profileHelper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT);
+            var profileHelper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT, null, false, false, null);
             acalProfile = profileHelper.Profile as PressureCalibrationProfile;
             if (acalProfile == null)
             {

@@ -15,6 +15,9 @@ using Selbera.ACal.Dto.Instruments.Pressures;
 using Selbera.ACal.Dto.Instruments.Pressures.Data;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Pressures;
+using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
+using PressureSensorType = Cal2.MetrologyBase.PressureSensorType;
+using Unit = Selbera.ACal.Dto.Unit;
 
 namespace ACalAPIService.DtoConverters.Instruments.Pressures
 {
@@ -22,7 +25,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// Both conversion directions use the same instrument code passed to this attribute, and it
     /// also appears in GetUUTType below.
     /// </summary>
-    [InstrumentObjectConvert(100900, InstrumentType.PressureRegulator)]
+    [InstrumentObjectConvert(100900, InstrumentType.Pressure_PressureRegulator)]
     public class PressureRegulatorDtoConverter : UUTDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -216,7 +219,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             if (UUTDtoConverter._ACalUUTBaseInfo.UUT == null) return null;
 
             PressureRegulatorCalibrationProfile acalProfile = null;
-            var helper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT);
+            var helper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT, null, false, false, null);
             // The UUT's existing profile is reused when available, so any field the transfer
             // profile leaves empty keeps its stored value.
             acalProfile = helper.Profile as PressureRegulatorCalibrationProfile;

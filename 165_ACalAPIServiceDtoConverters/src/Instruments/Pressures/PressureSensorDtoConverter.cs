@@ -17,7 +17,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// Registered for the pressure sensor sub-type, so this converter handles instruments of that
     /// kind in both directions.
     /// </summary>
-    [InstrumentObjectConvert((int)UUTSubType.PressureSensor, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_Sensor)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_SENSOR, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_PressureSensor)]
     public class PressureSensorDtoConverter : PressureGaugeDtoConverter
     {
         /// <summary>
@@ -40,13 +40,13 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             switch (sensorInfo.SubUUTType.UUTTypeID)  
             {
                 case 10060010:
-                    instrument.SensorType = PressureSensorType.Absolute;
+                    instrument.SensorType = PressureSensorType.Common;
                     break;
                 case 10060020:
-                    instrument.SensorType = PressureSensorType.Gauge;
+                    instrument.SensorType = PressureSensorType.Piezoelectric;
                     break;
                 default:
-                    instrument.SensorType = PressureSensorType.Absolute;
+                    instrument.SensorType = PressureSensorType.Common;
                     break;
             }
             // Unknown linearity IDs go out as None, and None comes back as Linear, so a round trip
@@ -54,16 +54,16 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             switch (sensorInfo.SensorLinearType.ID)
             {
                 case 10: instrument.LinearType = Selbera.ACal.Dto.Instruments.Pressures.Data.SensorLinearType.Linear; break;
-                case 20: instrument.LinearType = Selbera.ACal.Dto.Instruments.Pressures.Data.SensorLinearType.FixedPointNonlinear; break;
-                case 30: instrument.LinearType = Selbera.ACal.Dto.Instruments.Pressures.Data.SensorLinearType.NonFixedPointNonlinear; break;
+                case 20: instrument.LinearType = Selbera.ACal.Dto.Instruments.Pressures.Data.SensorLinearType.Nonlinear_FixedPoint; break;
+                case 30: instrument.LinearType = Selbera.ACal.Dto.Instruments.Pressures.Data.SensorLinearType.NonlinearSensor_NonFixedPoint; break;
                 default: instrument.LinearType = Selbera.ACal.Dto.Instruments.Pressures.Data.SensorLinearType.None; break;
             }
             // Likewise, None comes back as the endpoint line, so an unknown work line does not
             // survive a round trip unchanged.
             switch (sensorInfo.SensorWorkLine.ID)
             {
-                case 10: instrument.WorkLineType = SensorWorkLineType.EndPointLine; break;
-                case 20: instrument.WorkLineType = SensorWorkLineType.LeastSquares; break;
+                case 10: instrument.WorkLineType = SensorWorkLineType.EndpointTranslationLine; break;
+                case 20: instrument.WorkLineType = SensorWorkLineType.LeastSquareLine; break;
                 default: instrument.WorkLineType = SensorWorkLineType.None; break;
             }
             // A missing power supply value is sent as 0, so an absent value and a real zero cannot
@@ -83,7 +83,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             Selbera.ACal.Dto.Instruments.Pressures.PressureSensor instrument = dtoIns as Selbera.ACal.Dto.Instruments.Pressures.PressureSensor;
             PressureSensorInfo uutInfo = new PressureSensorInfo()
             {
-                UUTType = UUTTypeHelper.GetUUTType((int)UUTType.PressureSensor)
+                UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_SENSOR)
             };
             Convert(dtoIns, uutInfo);
             uutInfo.OutputSignalUnit = instrument.OutputSignalUnit.ToString();
@@ -92,11 +92,11 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             switch (instrument.SensorType)
             {
                 case Selbera.ACal.Dto.Instruments.Pressures.Data.PressureSensorType.None:
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.PressureSensorType.Absolute:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.PressureSensorType.Common:
                     uutInfo.SubUUTType = UUTTypeHelper.GetUUTSubType(10060010);
 
                     break;
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.PressureSensorType.Gauge:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.PressureSensorType.Piezoelectric:
                     uutInfo.SubUUTType = UUTTypeHelper.GetUUTSubType(10060020);
                     break;
                 default:
@@ -108,10 +108,10 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                 case Selbera.ACal.Dto.Instruments.Pressures.Data.SensorLinearType.Linear:
                     uutInfo.SensorLinearType = Cal2.DomainModel.SensorLinearType.Linear;
                     break;
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.SensorLinearType.FixedPointNonlinear:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.SensorLinearType.Nonlinear_FixedPoint:
                     uutInfo.SensorLinearType = Cal2.DomainModel.SensorLinearType.FixedPointNonlinear;
                     break;
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.SensorLinearType.NonFixedPointNonlinear:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.SensorLinearType.NonlinearSensor_NonFixedPoint:
                     uutInfo.SensorLinearType = Cal2.DomainModel.SensorLinearType.NonFixedPointNonlinear;
                     break;
                 default:
@@ -120,10 +120,10 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             switch (instrument.WorkLineType)
             {
                 case Selbera.ACal.Dto.Instruments.Pressures.Data.SensorWorkLineType.None:
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.SensorWorkLineType.EndPointLine:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.SensorWorkLineType.EndpointTranslationLine:
                     uutInfo.SensorWorkLine = SensorWorkLine.EndpointTranslationLine;
                     break;
-                case Selbera.ACal.Dto.Instruments.Pressures.Data.SensorWorkLineType.LeastSquares:
+                case Selbera.ACal.Dto.Instruments.Pressures.Data.SensorWorkLineType.LeastSquareLine:
                     uutInfo.SensorWorkLine = SensorWorkLine.LeastSquareLine;
                     break;
                 default:
@@ -156,7 +156,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
 
             PressureCalibrationProfile profile = null;
 
-            UUTCalibrationProfileHelper helper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT);
+            UUTCalibrationProfileHelper helper = new UUTCalibrationProfileHelper(UUTDtoConverter._ACalUUTBaseInfo.UUT, null, false, false, null);
             profile = helper.Profile as PressureCalibrationProfile;
             if (profile == null)
             {

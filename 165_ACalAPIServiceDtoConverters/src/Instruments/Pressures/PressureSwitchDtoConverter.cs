@@ -5,7 +5,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Framework;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.ACal.Dto;
@@ -15,13 +14,12 @@ using Selbera.ACal.Dto.Instruments.Pressures.Data.Enum;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Pressures;
 using ACalAPIService.DtoConverters.Attributes;
-using ACalAPIService.DtoConverters.Factory;
 using Cal2.Util;
 using Cal2.DomainModel.TestConfiguration;
-using ACalAPIService.Helpers;
-using CalWebAPIService.Helpers;
 using DomainSetPointControlType = Cal2.DomainModel.PressureSwitchSetPointControlType;
 using DtoSetPointControlType = Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.PressureSwitchSetPointControlType;
+using PhysicalQuantityRange = Selbera.ACal.Dto.PhysicalQuantityRange;
+using Unit = Selbera.ACal.Dto.Unit;
 
 namespace ACalAPIService.DtoConverters.Instruments.Pressures
 {
@@ -29,7 +27,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// Registers this converter for the pressure switch main type, so the converter factory can
     /// select it for both directions of instrument conversion.
     /// </summary>
-    [InstrumentObjectConvert((int) UUTMainTypeValue.PressureSwitch, InstrumentType.PressureSwitch)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_SWITCHES, InstrumentType.Pressure_PressureSwitch)]
 	public class PressureSwitchDtoConverter : PressureGaugeDtoConverter
 	{        
 		#region overrider from PressureGaugeDtoConverter
@@ -52,23 +50,23 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             // into the source record, so the caller's object is changed by this conversion.
             if (pressureSwitch.SubUUTType == null)
             {
-                pressureSwitch.SubUUTType = UUTTypeHelper.GetUUTSubType((int) UUTSubTypeValue.PressureSwitch_Mechanic);
+                pressureSwitch.SubUUTType = UUTTypeHelper.GetUUTSubType(Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_SWITCH_MECH);
             }
 
             // Subtype IDs outside these three cases leave GaugeType at whatever the DTO defaults
             // to.
             switch (pressureSwitch.SubUUTType.UUTTypeID)
             {
-                case (int) UUTSubTypeValue.PressureSwitch_Mechanic:
-                    convertedInstrument.GaugeType = PressureSwitchGaugesType.Mechanical;
+                case Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_SWITCH_MECH:
+                    convertedInstrument.GaugeType = PressureSwitchGaugesType.Mechanic;
                     break;
-                case (int) UUTSubTypeValue.PressureSwitch_Electronic:
-                    convertedInstrument.GaugeType = PressureSwitchGaugesType.Electronic;
+                case Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_SWITCH_NPN:
+                    convertedInstrument.GaugeType = PressureSwitchGaugesType.NPN;
                     break;
                 // Digital-unit switches are reported as Electronic, so they return as the
                 // Electronic subtype, not DigitalUnit, after a round trip.
-                case (int) UUTSubTypeValue.PressureSwitch_DigitalUnit:
-                    convertedInstrument.GaugeType = PressureSwitchGaugesType.Electronic;
+                case Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_SWITCH_PNP:
+                    convertedInstrument.GaugeType = PressureSwitchGaugesType.NPN;
                     break;
             }
 
@@ -93,8 +91,8 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                 return null;
 
             var originUUT = new PressureSwitchInfo();
-            originUUT.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationValue.Pressure);
-            originUUT.UUTType = UUTTypeHelper.GetUUTType((int)UUTMainTypeValue.PressureSwitch);
+            originUUT.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            originUUT.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_SWITCHES);
             base.Convert(dtoInstrument, originUUT);
 
             // 设置校准默认等级
@@ -113,19 +111,19 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             originUUT.SwitchType = PressureSwitchType.BourdonTubeType;
             switch (dtoSwitchInstrument.GaugeType)
             {
-                case PressureSwitchGaugesType.Mechanical:
-                    originUUT.SubUUTType = UUTTypeHelper.GetUUTSubType((int) UUTSubTypeValue.PressureSwitch_Mechanic);
+                case PressureSwitchGaugesType.Mechanic:
+                    originUUT.SubUUTType = UUTTypeHelper.GetUUTSubType(Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_SWITCH_MECH);
                     break;
-                case PressureSwitchGaugesType.Electronic:
-                    originUUT.SubUUTType = UUTTypeHelper.GetUUTSubType((int) UUTSubTypeValue.PressureSwitch_Electronic);
+                case PressureSwitchGaugesType.NPN:
+                    originUUT.SubUUTType = UUTTypeHelper.GetUUTSubType(Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_SWITCH_NPN);
                     break;
-                case PressureSwitchGaugesType.ElectronicWithThreeOptions:
-                    originUUT.SubUUTType = UUTTypeHelper.GetUUTSubType((int) UUTSubTypeValue.PressureSwitch_DigitalUnit);
+                case PressureSwitchGaugesType.PNP:
+                    originUUT.SubUUTType = UUTTypeHelper.GetUUTSubType(Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_SWITCH_PNP);
                     break;
                 // Unknown gauge types fall back to the mechanical subtype, matching the
                 // null-subtype default in the other direction.
                 default:
-                    originUUT.SubUUTType = UUTTypeHelper.GetUUTSubType((int) UUTSubTypeValue.PressureSwitch_Mechanic);
+                    originUUT.SubUUTType = UUTTypeHelper.GetUUTSubType(Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_SWITCH_MECH);
                     break;
             }
 

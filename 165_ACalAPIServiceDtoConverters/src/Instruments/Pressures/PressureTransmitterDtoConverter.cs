@@ -20,7 +20,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
     /// PressureTransmitter type, so the two IDs must stay paired with the ones used in the Convert
     /// methods below.
     /// </summary>
-    [InstrumentObjectConvert(100300, Selbera.ACal.Dto.Instruments.InstrumentType.PressureTransmitter)]
+    [InstrumentObjectConvert(100300, Selbera.ACal.Dto.Instruments.InstrumentType.Pressure_PressureTransmitter)]
     public class PressureTransmitterDtoConverter : PressureGaugeDtoConverter
     {
         /// <summary>
@@ -43,22 +43,22 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             switch (pInfo.TransmitterType.UUTTypeID)
             {
                 case 10030010:
-                    p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.PressureTransmitter; break;
+                    p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.General; break;
                 case 10030020:
-                    p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.SmartPressureTransmitter; break;
+                    p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.HART; break;
                 case 10030030:
-                    p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.GaugePressureTransmitter; break;
+                    p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.Profibus; break;
                 case 10030040:
-                    p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.AbsolutePressureTransmitter; break;
+                    p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.FF; break;
                 default:
-                    p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.PressureTransmitter; break;
+                    p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.General; break;
             }
 
             // HART item IDs step by 10 (0, 10, 20, 30, 40); any other ID becomes UnKnown.
             switch (pInfo.HARTProcessItem.ID)
             {
                 case 0:
-                    p.HARTType = HARTProcessType.UnKnown; break;
+                    p.HARTType = HARTProcessType.None; break;
                 case 10:
                     p.HARTType = HARTProcessType.PV; break;
                 case 20:
@@ -66,9 +66,9 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                 case 30:
                     p.HARTType = HARTProcessType.Percent; break;
                 case 40:
-                    p.HARTType = HARTProcessType.LOOP; break;
+                    p.HARTType = HARTProcessType.Loop; break;
                 default:
-                    p.HARTType = HARTProcessType.UnKnown; break;
+                    p.HARTType = HARTProcessType.None; break;
             }
 
             // Transfer function IDs 1 to 3 map to Linear, SquareRoot and Square; anything else is
@@ -85,7 +85,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                     p.Function = Selbera.ACal.Dto.Data.TransferFunction.Linear; break;
             }
 
-            p.OutputSignalType = pInfo.IsElectricSignalData? Selbera.ACal.Dto.Data.SignalType.ElectricSignal : Selbera.ACal.Dto.Data.SignalType.Pressure;
+            p.OutputSignalType = pInfo.IsElectricSignalData? Selbera.ACal.Dto.Data.SignalType.Electricity : Selbera.ACal.Dto.Data.SignalType.Pressure;
             // The output unit string is parsed into the service unit type, so an unrecognised unit
             // string fails here rather than later.
             p.OutputSignalRange = new Selbera.ACal.Dto.PhysicalQuantityRange(pInfo.OutputSignal.LRV, pInfo.OutputSignal.URV, Selbera.ACal.Dto.Unit.Parse(pInfo.OutputSignal.Unit));
@@ -145,27 +145,27 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
 
             switch (dtoTransmitter.TransmitterType)
             {
-                case Selbera.ACal.Dto.Data.Enum.TransmitterType.PressureTransmitter:
+                case Selbera.ACal.Dto.Data.Enum.TransmitterType.General:
                     t.TransmitterType = UUTTypeHelper.GetUUTSubType(10030010);
                     break;
-                case Selbera.ACal.Dto.Data.Enum.TransmitterType.SmartPressureTransmitter:
+                case Selbera.ACal.Dto.Data.Enum.TransmitterType.HART:
                     t.TransmitterType = UUTTypeHelper.GetUUTSubType(10030020);
                     // The HART item is set only for smart transmitters; the other kinds keep
                     // whatever value the record already has.
                     switch (dtoTransmitter.HARTType)
                     {
-                        case HARTProcessType.UnKnown: t.HARTProcessItem = HART.UnKnown; break;
+                        case HARTProcessType.None: t.HARTProcessItem = HART.UnKnown; break;
                         case HARTProcessType.PV:t.HARTProcessItem = HART.PV; break;
                         case HARTProcessType.AO: t.HARTProcessItem = HART.AO; break;
                         case HARTProcessType.Percent: t.HARTProcessItem = HART.Percent; break;
-                        case HARTProcessType.LOOP: t.HARTProcessItem = HART.LOOP; break;
+                        case HARTProcessType.Loop: t.HARTProcessItem = HART.LOOP; break;
                         default: t.HARTProcessItem = HART.UnKnown; break;
                     }
                     break;
-                case Selbera.ACal.Dto.Data.Enum.TransmitterType.GaugePressureTransmitter:
+                case Selbera.ACal.Dto.Data.Enum.TransmitterType.Profibus:
                           t.TransmitterType = UUTTypeHelper.GetUUTSubType(10030030);
                           break;
-                case Selbera.ACal.Dto.Data.Enum.TransmitterType.AbsolutePressureTransmitter:
+                case Selbera.ACal.Dto.Data.Enum.TransmitterType.FF:
                       t.TransmitterType = UUTTypeHelper.GetUUTSubType(10030040);
                     break;
                 default:
@@ -201,7 +201,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                     {
                         case Selbera.ACal.Dto.Data.SignalType.Pressure:
                             return SignalType.Pressure;
-                        case Selbera.ACal.Dto.Data.SignalType.ElectricSignal:
+                        case Selbera.ACal.Dto.Data.SignalType.Electricity:
                             return SignalType.ElectricSignal;
                         default:
                             return SignalType.ElectricSignal;
@@ -269,9 +269,9 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                 switch (_proflie.PressureTransmitterType.UUTTypeID)
                 {
                     case 10030010:
-                        p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.PressureTransmitter; break;
+                        p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.General; break;
                     case 10030020:
-                        p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.SmartPressureTransmitter;
+                        p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.HART;
                         // With the smart type, an unmatched HART ID, including 0, is sent as LOOP
                         // rather than UnKnown.
                         switch (_proflie.SelectedHART.ID)
@@ -279,16 +279,16 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                             case 10: p.HARTType = HARTProcessType.PV; break;
                             case 20: p.HARTType = HARTProcessType.AO; break;
                             case 30: p.HARTType = HARTProcessType.Percent; break;
-                            case 40: p.HARTType = HARTProcessType.LOOP; break;
-                            default: p.HARTType = HARTProcessType.LOOP; break;
+                            case 40: p.HARTType = HARTProcessType.Loop; break;
+                            default: p.HARTType = HARTProcessType.Loop; break;
                         }
                         break;
                     case 10030030:
-                        p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.GaugePressureTransmitter; break;
+                        p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.Profibus; break;
                     case 10030040:
-                        p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.AbsolutePressureTransmitter; break;
+                        p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.FF; break;
                     default:
-                        p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.PressureTransmitter; break;
+                        p.TransmitterType = Selbera.ACal.Dto.Data.Enum.TransmitterType.General; break;
                 }
 
             }
@@ -309,7 +309,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                 return null;
             }
             PressureTransmitterCalibrationProfile p1 = null;
-            UUTCalibrationProfileHelper hp = new UUTCalibrationProfileHelper(_ACalUUTBaseInfo.UUT);
+            UUTCalibrationProfileHelper hp = new UUTCalibrationProfileHelper(_ACalUUTBaseInfo.UUT, null, false, false, null);
             p1 = hp.Profile as PressureTransmitterCalibrationProfile;
             if (p1 == null)
             {
@@ -325,10 +325,10 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
             ConvertProfile(p, p1);
             switch (p.TransmitterType)
             {
-                case Selbera.ACal.Dto.Data.Enum.TransmitterType.PressureTransmitter:
+                case Selbera.ACal.Dto.Data.Enum.TransmitterType.General:
                     p1.PressureTransmitterType = UUTTypeHelper.GetUUTSubType(10030010);
                     break;
-                case Selbera.ACal.Dto.Data.Enum.TransmitterType.SmartPressureTransmitter:
+                case Selbera.ACal.Dto.Data.Enum.TransmitterType.HART:
                     p1.PressureTransmitterType = UUTTypeHelper.GetUUTSubType(10030020);
                     // UnKnown and other HART values leave the selected HART of the existing
                     // profile unchanged.
@@ -337,13 +337,13 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures
                         case HARTProcessType.PV: p1.SelectedHART = Cal2.DomainModel.HART.PV; break;
                         case HARTProcessType.AO: p1.SelectedHART = Cal2.DomainModel.HART.AO; break;
                         case HARTProcessType.Percent: p1.SelectedHART = Cal2.DomainModel.HART.Percent; break;
-                        case HARTProcessType.LOOP: p1.SelectedHART = Cal2.DomainModel.HART.LOOP; break;
+                        case HARTProcessType.Loop: p1.SelectedHART = Cal2.DomainModel.HART.LOOP; break;
                     }
                     break;
-                case Selbera.ACal.Dto.Data.Enum.TransmitterType.GaugePressureTransmitter:
+                case Selbera.ACal.Dto.Data.Enum.TransmitterType.Profibus:
                     p1.PressureTransmitterType = UUTTypeHelper.GetUUTSubType(10030030);
                     break;
-                case Selbera.ACal.Dto.Data.Enum.TransmitterType.AbsolutePressureTransmitter:
+                case Selbera.ACal.Dto.Data.Enum.TransmitterType.FF:
                     p1.PressureTransmitterType = UUTTypeHelper.GetUUTSubType(10030040);
                     break;
             }

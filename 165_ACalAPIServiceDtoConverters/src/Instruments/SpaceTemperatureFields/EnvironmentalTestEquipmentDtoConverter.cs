@@ -9,7 +9,7 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
     /// <summary>
     /// EnvironmentalTestEquipment dto转换器
     /// </summary>
-    [InstrumentObjectConvert(500010, Selbera.ACal.Dto.Instruments.InstrumentType.EnvironmentalTestEquipment)]
+    [InstrumentObjectConvert(500010, Selbera.ACal.Dto.Instruments.InstrumentType.TemperatureFiled_EnvironmentalTestEquipment)]
     public class EnvironmentalTestEquipmentDtoConverter : SpaceTemperatureFieldDUTDtoConverter
     {
         /// <summary>
@@ -31,13 +31,13 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
                 switch (info.SubUUTType.UUTTypeID)
                 {
                     case 50001001:
-                        dtoInfo.GaugeType = EnvironmentalTestEquipmentType.DryBlockTemperatureCalibrator;
+                        dtoInfo.GaugeType = EnvironmentalTestEquipmentType.Temperature;
                         break;
                     case 50001002:
-                        dtoInfo.GaugeType = EnvironmentalTestEquipmentType.HumidityAndTemperatureTestChamber;
+                        dtoInfo.GaugeType = EnvironmentalTestEquipmentType.DampHeat;
                         break;
                     case 50001003:
-                        dtoInfo.GaugeType = EnvironmentalTestEquipmentType.TemperatureTestChamber;
+                        dtoInfo.GaugeType = EnvironmentalTestEquipmentType.AlternatingDampHeat;
                         break;
                     default:
                         break;
@@ -121,13 +121,13 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
             // A gauge type outside these three leaves SubUUTType unset.
             switch (info.GaugeType)
             {
-                case EnvironmentalTestEquipmentType.DryBlockTemperatureCalibrator:
+                case EnvironmentalTestEquipmentType.Temperature:
                     pmeInfo.SubUUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTSubType(50001001);
                     break;
-                case EnvironmentalTestEquipmentType.HumidityAndTemperatureTestChamber:
+                case EnvironmentalTestEquipmentType.DampHeat:
                     pmeInfo.SubUUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTSubType(50001002);
                     break;
-                case EnvironmentalTestEquipmentType.TemperatureTestChamber:
+                case EnvironmentalTestEquipmentType.AlternatingDampHeat:
                     pmeInfo.SubUUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTSubType(50001003);
                     break;
                 default:

@@ -4,7 +4,6 @@ using Cal2.DomainModel.Calibration.Profiles.SpaceTemperatureField;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.SpaceTemperatureField;
-using Cal2.MetrologyBase.SubUUTType;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Configuration;
 using System;
@@ -15,7 +14,6 @@ using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.SpaceTemperatureFields;
 using TemperatureAccuracyType = Cal2.DomainModel.Temperatures.TemperatureAccuracyType;
 using TemperatureAccuracyType1 = Selbera.ACal.Dto.Data.AccuracyType;
-using TemperatureType = Cal2.DomainModel.Temperatures.TemperatureType;
 using ThermalTreatmentFurnaceInfo = Cal2.DomainModel.Calibration.UUTInfo.ThermalTreatmentFurnaceInfo;
 using ThermalTreatmentFurnaceInfoDto = Selbera.ACal.Dto.Instruments.SpaceTemperatureFields.ThermalTreatmentFurnaceInfo;
 using ThermalTreatmentFurnaceCalibrationLevel = Cal2.MetrologyBase.SpaceTemperatureField.ThermalTreatmentFurnaceCalibrationLevel;
@@ -27,7 +25,7 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
     /// Registers this converter for the instrument type code 500020; the domain-to-DTO direction
     /// always stamps the same 500020 as the UUT type, so the two must stay equal.
     /// </summary>
-    [InstrumentObjectConvert(500020, InstrumentType.SpaceTemperatureField_ThermalTreatmentFurnace)]
+    [InstrumentObjectConvert(500020, InstrumentType.TemperatureFiled_HeatingTreatmentFurnace)]
     public class ThermalTreatmentFurnaceDtoConverter : SpaceTemperatureFieldDUTDtoConverter
     {
         /// <summary>
@@ -47,9 +45,9 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
                 // at its default value.
                 switch (thermalTreatmentFurnaceInfo.SubUUTType.UUTTypeID)
                 {
-                    case 50002001: instrument.GaugeType = ThermalTreatmentFurnaceType.Manganeseelectrode;
+                    case 50002001: instrument.GaugeType = ThermalTreatmentFurnaceType.Cycle;
                         break;
-                    case 50002002: instrument.GaugeType = ThermalTreatmentFurnaceType.Nickelchromium;
+                    case 50002002: instrument.GaugeType = ThermalTreatmentFurnaceType.Continuity;
                         break;
                 }
             }
@@ -63,7 +61,7 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
                 {
                     // An ID with no matching DTO member becomes Unknown rather than failing the
                     // conversion.
-                    thermalTreatmentFurnaceCalibrationLevel = ThermalTreatmentFurnaceCalibrationLevelDto.Unknown;
+                    thermalTreatmentFurnaceCalibrationLevel = ThermalTreatmentFurnaceCalibrationLevelDto.None;
                 }
                 instrument.CalibrationLevel = thermalTreatmentFurnaceCalibrationLevel;
             }
@@ -72,13 +70,13 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
             switch (thermalTreatmentFurnaceInfo.AccuracyType.ID)
             {
                 case 0:
-                    instrument.AccuracyType = TemperatureAccuracyType1.Unknown;
+                    instrument.AccuracyType = TemperatureAccuracyType1.None;
                     break;
                 case 10:
-                    instrument.AccuracyType = TemperatureAccuracyType1.ACalLevel;
+                    instrument.AccuracyType = TemperatureAccuracyType1.TemperatureSensorLevel;
                     break;
                 case 15:
-                    instrument.AccuracyType = TemperatureAccuracyType1.RegularLevel;
+                    instrument.AccuracyType = TemperatureAccuracyType1.NumericLevel;
                     break;
                 case 20:
                     instrument.AccuracyType = TemperatureAccuracyType1.FullSpan;
@@ -90,10 +88,10 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
                     instrument.AccuracyType = TemperatureAccuracyType1.Range;
                     break;
                 case 39:
-                    instrument.AccuracyType = TemperatureAccuracyType1.Deadband;
+                    instrument.AccuracyType = TemperatureAccuracyType1.DeadBand;
                     break;
                 case 40:
-                    instrument.AccuracyType = TemperatureAccuracyType1.Custom;
+                    instrument.AccuracyType = TemperatureAccuracyType1.CustomToleranceAccuracy;
                     break;
             }
             instrument.FixedToleranceValue = thermalTreatmentFurnaceInfo.FixedToleranceValue;
@@ -116,10 +114,10 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
             this.Convert(dtoInfo, thermalTreatmentFurnaceInfo);
             switch (instrument.GaugeType)
             {
-                case ThermalTreatmentFurnaceType.Manganeseelectrode:
+                case ThermalTreatmentFurnaceType.Cycle:
                     thermalTreatmentFurnaceInfo.SubUUTType = UUTTypeHelper.GetUUTSubType(50002001);
                     break;
-                case ThermalTreatmentFurnaceType.Nickelchromium:
+                case ThermalTreatmentFurnaceType.Continuity:
                     thermalTreatmentFurnaceInfo.SubUUTType = UUTTypeHelper.GetUUTSubType(50002002);
                     break;
             }
@@ -153,11 +151,11 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
             }
             switch (instrument.AccuracyType)
             {
-                case TemperatureAccuracyType1.Unknown:
+                case TemperatureAccuracyType1.None:
                     // The domain member is spelled Unknow, while the DTO member is Unknown.
                     thermalTreatmentFurnaceInfo.AccuracyType = TemperatureAccuracyType.Unknow;
                     break;
-                case TemperatureAccuracyType1.RegularLevel:
+                case TemperatureAccuracyType1.NumericLevel:
                     thermalTreatmentFurnaceInfo.AccuracyType = TemperatureAccuracyType.RegularLevel;
                     break;
                 case TemperatureAccuracyType1.FullSpan:
@@ -166,16 +164,16 @@ namespace ACalAPIService.DtoConverters.Instruments.SpaceTemperatureFields
                 case TemperatureAccuracyType1.FixedValue:
                     thermalTreatmentFurnaceInfo.AccuracyType = TemperatureAccuracyType.FixedValue;
                     break;
-                case TemperatureAccuracyType1.ACalLevel:
+                case TemperatureAccuracyType1.TemperatureSensorLevel:
                     thermalTreatmentFurnaceInfo.AccuracyType = TemperatureAccuracyType.ACalLevel;
                     break;
                 case TemperatureAccuracyType1.Range:
                     thermalTreatmentFurnaceInfo.AccuracyType = TemperatureAccuracyType.Range;
                     break;
-                case TemperatureAccuracyType1.Deadband:
+                case TemperatureAccuracyType1.DeadBand:
                     thermalTreatmentFurnaceInfo.AccuracyType = TemperatureAccuracyType.Deadband;
                     break;
-                case TemperatureAccuracyType1.Custom:
+                case TemperatureAccuracyType1.CustomToleranceAccuracy:
                     thermalTreatmentFurnaceInfo.AccuracyType = TemperatureAccuracyType.Custom;
                     break;
             }

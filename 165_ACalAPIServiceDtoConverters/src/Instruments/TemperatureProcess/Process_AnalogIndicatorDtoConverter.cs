@@ -13,7 +13,6 @@ using ACalAPIService.DtoConverters.Attributes;
 using Selbera.Domain;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using ACalAPIService.Common;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using System.Collections.Generic;
@@ -27,7 +26,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
     /// <summary>
     /// 工艺模拟显示表DtoConverter
     /// </summary>
-    [InstrumentObjectConvert((int)UUTType.Pro_AnalogIndicator, InstrumentType.ProcessAnalogIndicator)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_ANALOGUE_INDICATOR, InstrumentType.Process_AnalogIndicator)]
     public class Process_AnalogIndicatorDtoConverter : TemperatureProcessGaugeDtoConverter
     {
         /// <summary>
@@ -75,7 +74,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
 
             // Classification 400 and the analog indicator type are fixed, whatever the DTO says.
             uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(400);
-            uutInfo.UUTType = UUTTypeHelper.GetUUTType((int)UUTType.Pro_AnalogIndicator);
+            uutInfo.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_ANALOGUE_INDICATOR);
 
             uutInfo.SubUUTType = DataConvertorHelper.Instance.ConvertSubUUTType(dtoIns_2.SubUUTType);
             uutInfo.InputSignalLRV = dtoIns_2.InputRange.LowerValue;
@@ -85,7 +84,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
 
             // The incoming side checks only the deviation sub type. A DTO sent with a deviation
             // sub type but without the deviation simulation type still brings its bounds in.
-            if (dtoIns_2.SubUUTType == Selbera.ACal.Dto.Instruments.TemperatureProcess.Process_SubUUTType.Pro_AnalogIndicator_DeviationSimulation)
+            if (dtoIns_2.SubUUTType == Selbera.ACal.Dto.Instruments.TemperatureProcess.Process_SubDUTType.PRO_ANALOGINDICATOR_DEVIATION)
             {
                 uutInfo.NegativeDeviationValue = dtoIns_2.NegativeDeviationValue;
                 uutInfo.PositiveDeviationValue = dtoIns_2.PositiveDeviationValue;

@@ -24,7 +24,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
     /// <summary>
     /// 测量法记录仪表
     /// </summary>
-    [InstrumentObjectConvert((int)UUTType.Process_MeasurementRecorder, InstrumentType.Process_MeasurementRecorder)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_MEASUREMENTRECORDER, InstrumentType.Process_MeasurementRecorder)]
     public class Process_MeasurementRecorderDtoConverter : TemperatureProcessGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -58,8 +58,8 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
             // Classification and type are set here from fixed enum values, not from the DTO, so
             // the result is always tagged as a measurement recorder under the temperature-process
             // gauge classification.
-            uut.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTType.TemperatureProcess_Gauge);
-            uut.UUTType = UUTTypeHelper.GetUUTType((int)UUTType.Process_MeasurementRecorder);
+            uut.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS);
+            uut.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_MEASUREMENTRECORDER);
             uut.SubUUTType = DataConvertorHelper.Instance.ConvertSubUUTType(dInstrument.SubUUTType);
 
             uut.InputSignalLRV = dInstrument.InputRange.LowerValue;

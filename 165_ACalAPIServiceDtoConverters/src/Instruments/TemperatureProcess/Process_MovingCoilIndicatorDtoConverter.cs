@@ -24,7 +24,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
     /// <summary>
     /// 动圈指示仪表
     /// </summary>
-    [InstrumentObjectConvert((int)UUTType.Process_MovingCoilIndicator, InstrumentType.Process_MovingCoilIndicator)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_MOVINGCOIL_INDIATOR, InstrumentType.Process_MovingCoilIndicator)]
     public class Process_MovingCoilIndicatorDtoConverter : TemperatureProcessGaugeDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -51,8 +51,8 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
             // The base call fills the shared gauge fields, and the type-specific assignments below
             // run after it.
             base.Convert(dInstrument, uut);
-            uut.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTType.TemperatureProcess_Gauge);
-            uut.UUTType = UUTTypeHelper.GetUUTType((int)UUTType.Process_MovingCoilIndicator);
+            uut.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS);
+            uut.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_MOVINGCOIL_INDIATOR);
             // The converted sub-type is written to both SubUUTType and IndicatorGaugeType, so the
             // two always start equal after conversion.
             uut.SubUUTType = uut.IndicatorGaugeType = DataConvertorHelper.Instance.ConvertSubUUTType(dInstrument.SubUUTType);

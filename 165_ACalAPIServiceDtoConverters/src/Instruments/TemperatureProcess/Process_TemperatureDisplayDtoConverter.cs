@@ -12,7 +12,6 @@ using ACalAPIService.DtoConverters.Attributes;
 using Selbera.Domain;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using ACalAPIService.Common;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
@@ -23,7 +22,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
     /// <summary>
     /// 工艺数字显示表DtoConverter
     /// </summary>
-    [InstrumentObjectConvert((int)UUTType.Pro_TemperatureDisplay, InstrumentType.ProcessTemperatureDisplay)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_TEMPERATURE_DISPLAY, InstrumentType.Process_TemperatureDisplay)]
     public class Process_TemperatureDisplayDtoConverter : TemperatureProcessGaugeDtoConverter
     {
         /// <summary>
@@ -74,7 +73,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
             // Classification 400 is fixed for this gauge, so the domain object is never tagged
             // from the incoming DTO.
             uutInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(400);
-            uutInfo.UUTType = UUTTypeHelper.GetUUTType((int)UUTType.Pro_TemperatureDisplay);
+            uutInfo.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_TEMPERATURE_DISPLAY);
 
             uutInfo.SubUUTType = DataConvertorHelper.Instance.ConvertSubUUTType(dtoIns_2.SubUUTType);
             uutInfo.InputSignalLRV = dtoIns_2.InputRange.LowerValue;
@@ -86,7 +85,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
 
             // Mirrors the outgoing rule: the sub type and the simulation type must both say
             // deviation, or the domain deviation values stay at their defaults.
-            if (dtoIns_2.SubUUTType == Selbera.ACal.Dto.Instruments.TemperatureProcess.Process_SubUUTType.Pro_TemperatureDisplay_DeviationSimulation
+            if (dtoIns_2.SubUUTType == Selbera.ACal.Dto.Instruments.TemperatureProcess.Process_SubDUTType.PROCESS_TMPERATURE_DISPLAY_SIMULATION
                 && dtoIns_2.SimulationType == Process_SimulationType.Deviation)
             {
                 uutInfo.NegativeDeviationValue = dtoIns_2.NegativeDeviationValue;

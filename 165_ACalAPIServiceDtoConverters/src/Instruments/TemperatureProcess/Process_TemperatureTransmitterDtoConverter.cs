@@ -7,7 +7,7 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Configuration;
-using InstrumentObjectConvert = ACalAPIService.DtoConverters.Attributes.InstrumentObjectConvert;
+using InstrumentObjectConvert = ACalAPIService.DtoConverters.Attributes.InstrumentObjectConvertAttribute;
 using TemperatureTransmitterInfo = Cal2.DomainModel.Calibration.UUTInfo.Process.Pro_TemperatureTransmitterGaugeInfo;
 using Selbera.ACal.Dto;
 using Selbera.ACal.Dto.Instruments;
@@ -22,7 +22,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
     /// Registered under the numeric type code 400020; the reverse conversion writes the same code
     /// and its classification 400 onto the model, so these numbers must stay in step.
     /// </summary>
-    [InstrumentObjectConvert(400020, InstrumentType.Temperature_Transmitter)]
+    [InstrumentObjectConvert(400020, InstrumentType.Process_TemperatureTransmitter)]
     public class Process_TemperatureTransmitterDtoConverter : TemperatureProcessGaugeDtoConverter
     {
         #region Overrides of UUTDtoConverterBase

@@ -128,7 +128,7 @@ namespace ACalAPIService.DtoConverters.Instruments.TemperatureProcess
             base.Convert(source, acalIns);
             // The classification and type are fixed to ProcessElectrical and
             // Process_CircuitDetector regardless of the incoming object.
-            acalIns.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTType.ProcessElectrical);
+            acalIns.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS);
             acalIns.UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_TEMPERATURECIRCUITDETECTOR);
             acalIns.InputSignalLRV = source.InputRange.LowerValue;
             acalIns.InputSignalURV = source.InputRange.UpperValue;

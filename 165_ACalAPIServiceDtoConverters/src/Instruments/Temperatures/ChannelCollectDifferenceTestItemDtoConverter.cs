@@ -75,20 +75,20 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                 // leaves the DTO field at its default.
                 switch (source.AnalogTemperatureSensorType.UUTTypeID)
                 {
-                    case 200000: target.AnalogTemperatureSensorType = InstrumentType.温度_模拟温传器_热电偶; break;
-                    case 200100: target.AnalogTemperatureSensorType = InstrumentType.温度_模拟温传器_热电阻; break;
-                    case 200200: target.AnalogTemperatureSensorType = InstrumentType.温度_数字温传器_DS18B20遥控_本机测试; break;
-                    case 200300: target.AnalogTemperatureSensorType = InstrumentType.温度_数字温传器_DS18B20通信_本机测试; break;
-                    case 200400: target.AnalogTemperatureSensorType = InstrumentType.温度_数字温传器_DS18B20遥控_无条件体温传器检定系统专用测试; break;
-                    case 200500: target.AnalogTemperatureSensorType = InstrumentType.温度_数字温传器_DS18B20通信_无条件体温传器检定系统专用测试; break;
-                    case 210000: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_E型; break;
-                    case 210010: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_J型; break;
-                    case 210020: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_K型; break;
-                    case 210030: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_S型; break;
-                    case 210040: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_T型; break;
-                    case 210050: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_B型; break;
-                    case 210070: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_WREA分度; break;
-                    case 210080: target.AnalogTemperatureSensorType = InstrumentType.温度传感器_WREC分度; break;
+                    case 200000: target.AnalogTemperatureSensorType = InstrumentType.Temperature_NobleMetalTC; break;
+                    case 200100: target.AnalogTemperatureSensorType = InstrumentType.Temperature_CheapMetalTC; break;
+                    case 200200: target.AnalogTemperatureSensorType = InstrumentType.Temperature_RTD; break;
+                    case 200300: target.AnalogTemperatureSensorType = InstrumentType.Temperature_NobleMetalSTDS; break;
+                    case 200400: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_Thermistor; break;
+                    case 200500: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_SPRT; break;
+                    case 210000: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_GlassLiquidThermometer; break;
+                    case 210010: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_PressureFilledThermometer; break;
+                    case 210020: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_BimetalThermometer; break;
+                    case 210030: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_SurfaceThermometer; break;
+                    case 210040: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_DigitalThermometer; break;
+                    case 210050: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_GlassBodyThermometer; break;
+                    case 210070: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_InfraredThermometer; break;
+                    case 210080: target.AnalogTemperatureSensorType = InstrumentType.Temperarure_MedicalElectronicThermometer; break;
                     default: break;
                 }
             }
@@ -149,33 +149,33 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             //温度传感器类型
             switch (source.AnalogTemperatureSensorType)
             {
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度_模拟温传器_热电偶:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_NobleMetalTC:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200000); break;
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度_模拟温传器_热电阻:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_CheapMetalTC:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200100); break;
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度_数字温传器_DS18B20遥控_本机测试:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_RTD:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200200); break;
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度_数字温传器_DS18B20通信_本机测试:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_NobleMetalSTDS:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200300); break;
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度_数字温传器_DS18B20遥控_无条件体温传器检定系统专用测试:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_Thermistor:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200400); break;
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度_数字温传器_DS18B20通信_无条件体温传器检定系统专用测试:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_SPRT:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(200500); break;
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_E型:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_GlassLiquidThermometer:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210000); break;
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_J型:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_PressureFilledThermometer:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210010); break;
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_K型:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_BimetalThermometer:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210020); break;
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_S型:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_SurfaceThermometer:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210030); break;
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_T型:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_DigitalThermometer:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210040); break;
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_B型:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_GlassBodyThermometer:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210050); break;
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_WREA分度:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_InfraredThermometer:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210070); break;
-                case Selbera.ACal.Dto.Instruments.InstrumentType.温度传感器_WREC分度:
+                case Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_MedicalElectronicThermometer:
                     target.AnalogTemperatureSensorType = UUTTypeHelper.GetUUTType(210080); break;
                 default: break;
             }

@@ -1,5 +1,4 @@
 using ACalAPIService.DtoConverters.Attributes;
-using ACalAPIService.DtoConverters.Instruments.Common;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
@@ -36,7 +35,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             switch (uutInfoInConvert.CheapMetalType.ID)
             {
                 case 0:
-                    dtoInfoInBase.CheapMetalType = CheapMetalType.Unknow;
+                    dtoInfoInBase.CheapMetalType = CheapMetalType.Unknown;
                     break;
                 case 10:
                     dtoInfoInBase.CheapMetalType = CheapMetalType.BaseMetal;
@@ -66,7 +65,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             // back to BaseMetal, the same as above.
             switch (dtoInfoInBase.CheapMetalType)
             {
-                case CheapMetalType.Unknow:
+                case CheapMetalType.Unknown:
                     uutInfoInConvert.CheapMetalType = CheapMetalTCType.Unknow;
                     break;
                 case CheapMetalType.BaseMetal:

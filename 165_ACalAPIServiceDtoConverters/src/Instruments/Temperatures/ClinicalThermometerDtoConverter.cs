@@ -1,5 +1,4 @@
 using ACalAPIService.DtoConverters.Attributes;
-using ACalAPIService.DtoConverters.Instruments.Common;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.UUTInfo;
@@ -35,16 +34,16 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                 switch (info.SubUUTType.UUTTypeID)
                 {
                     case 21005010: //内科临床体温计
-                        dtoInfo.GaugeType = ClinicalThermometerType.InternalGaugeType;
+                        dtoInfo.GaugeType = ClinicalThermometerType.Adult;
                         break;
                     case 21005020:  //外科临床体温计
-                        dtoInfo.GaugeType = ClinicalThermometerType.SurgyGaugeType;
+                        dtoInfo.GaugeType = ClinicalThermometerType.Infant;
                         break;
                     case 21005030:  //妇产科临床体温计
-                        dtoInfo.GaugeType = ClinicalThermometerType.GyneGaugeType;
+                        dtoInfo.GaugeType = ClinicalThermometerType.Veterinary;
                         break;
                     default:
-                        dtoInfo.GaugeType = ClinicalThermometerType.InternalGaugeType;
+                        dtoInfo.GaugeType = ClinicalThermometerType.Adult;
                         break;
                 }
             }
@@ -66,13 +65,13 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             // the domain object always gets a SubUUTType. Unknown values give 21005010.
             switch (dtoInfo2.GaugeType)
             {
-                case ClinicalThermometerType.InternalGaugeType: //内科临床体温计
+                case ClinicalThermometerType.Adult: //内科临床体温计
                     info.SubUUTType = UUTTypeHelper.GetUUTSubType(21005010);
                     break;
-                case ClinicalThermometerType.SurgyGaugeType:  //外科临床体温计
+                case ClinicalThermometerType.Infant:  //外科临床体温计
                     info.SubUUTType = UUTTypeHelper.GetUUTSubType(21005020);
                     break;
-                case ClinicalThermometerType.GyneGaugeType:  //妇产科临床体温计
+                case ClinicalThermometerType.Veterinary:  //妇产科临床体温计
                     info.SubUUTType = UUTTypeHelper.GetUUTSubType(21005030);
                     break;
                 default:

@@ -1,5 +1,4 @@
 using ACalAPIService.DtoConverters.Attributes;
-using ACalAPIService.DtoConverters.Instruments.Common;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;

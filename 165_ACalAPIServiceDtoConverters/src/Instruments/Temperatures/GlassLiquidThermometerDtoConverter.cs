@@ -14,7 +14,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Registers this converter for the glass-liquid thermometer type id; the base converter
     /// classes pick a converter by this attribute.
     /// </summary>
-    [InstrumentObjectConvert((int)InstrumentTypeID.GlassLiquidThermometer, InstrumentType.GlassLiquidThermometer)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER, InstrumentType.Temperarure_GlassLiquidThermometer)]
     public class GlassLiquidThermometerDtoConverter : ThermometerDtoConverter
     {
         protected override Instrument Convert(Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo uutInfo)
@@ -31,24 +31,24 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                 switch (acalUUTInfo.SubUUTType.UUTTypeID)
                 {
                     case 21000010:
-                        dtoUUTInfo.GaugeType = GlassLiquidThermometerType.W69_3004;
+                        dtoUUTInfo.GaugeType = GlassLiquidThermometerType.General;
                         break;
                     case 21000020:
-                        dtoUUTInfo.GaugeType = GlassLiquidThermometerType.W69_3005;
+                        dtoUUTInfo.GaugeType = GlassLiquidThermometerType.Oil;
                         break;
                     case 21000030:
-                        dtoUUTInfo.GaugeType = GlassLiquidThermometerType.GlassLiquidThermometer;
+                        dtoUUTInfo.GaugeType = GlassLiquidThermometerType.Coking;
                         break;
                     // An unlisted sub-type id becomes W69_3004, the same sub-type the reverse
                     // direction uses for Unknown, so a round trip settles on 21000010.
                     default:
-                        dtoUUTInfo.GaugeType = GlassLiquidThermometerType.W69_3004;
+                        dtoUUTInfo.GaugeType = GlassLiquidThermometerType.General;
                         break;
                 }
             }
             if (acalUUTInfo.Grade == null)
             {
-                dtoUUTInfo.Grade = GlassLiquidThermometerCalibrationLevel.Unknow;
+                dtoUUTInfo.Grade = GlassLiquidThermometerCalibrationLevel.Unknown;
             }
             else
             {
@@ -69,7 +69,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             var index = list.FindIndex(t => t == acalUUTInfo.WorkMeidum);
             // DTO fluid values are list position plus one: the third entry (index 2) maps to value
             // 3, and a string not in the list maps to Unknown, assumed to be 0.
-            dtoUUTInfo.WorkMeidum = index != -1 ? (ThermalFluidType)(index + 1) : ThermalFluidType.Unknown;
+            dtoUUTInfo.WorkMeidum = index != -1 ? (ThermalFluidType)(index + 1) : ThermalFluidType.None;
 
             return dtoUUTInfo;
         }
@@ -82,21 +82,21 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             // domain object.
             var acalUUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.GlassLiquidThermometerInfo
             {
-                UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType((int)InstrumentTypeID.GlassLiquidThermometer)
+                UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER)
             };
             base.Convert(dtoInfo, acalUUTInfo);
 
             // Unknown and any unlisted gauge type both fall back to sub-type 21000010.
             switch (dtoUUTInfo.GaugeType)
             {
-                case GlassLiquidThermometerType.Unknown:
-                case GlassLiquidThermometerType.W69_3004:
+                case GlassLiquidThermometerType.None:
+                case GlassLiquidThermometerType.General:
                     acalUUTInfo.SubUUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTSubType(21000010);
                     break;
-                case GlassLiquidThermometerType.W69_3005:
+                case GlassLiquidThermometerType.Oil:
                     acalUUTInfo.SubUUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTSubType(21000020);
                     break;
-                case GlassLiquidThermometerType.GlassLiquidThermometer:
+                case GlassLiquidThermometerType.Coking:
                     acalUUTInfo.SubUUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTSubType(21000030);
                     break;
                 default:
@@ -108,7 +108,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             // unlisted grades become General.
             switch (dtoUUTInfo.Grade)
             {
-                case GlassLiquidThermometerCalibrationLevel.Unknow:
+                case GlassLiquidThermometerCalibrationLevel.Unknown:
                     acalUUTInfo.Grade = Cal2.MetrologyBase.Temperatures.GlassLiquidThermometerCalibrationLevel.Unknow;
                     break;
                 case GlassLiquidThermometerCalibrationLevel.General:

@@ -9,7 +9,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// <summary>
     /// Registers this converter for the infrared thermometer type id.
     /// </summary>
-    [InstrumentObjectConvert((int)InstrumentTypeID.InfraredThermometer, InstrumentType.InfraredThermometer)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_INFRARED_THERMOMETER, InstrumentType.Temperarure_InfraredThermometer)]
     public class InfraredThermometerDtoConverter : ThermometerDtoConverter
     {
         protected override Instrument Convert(Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo uutInfo)
@@ -34,7 +34,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             {
                 UUTType =
                         Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(
-                            (int)InstrumentTypeID.InfraredThermometer)
+                            Cal2.Wpf.ModuleBase.UUTTypeConstant.T_INFRARED_THERMOMETER)
             };
             base.Convert(dtoInfo, acalUUTInfo);
             acalUUTInfo.ProbeEmissivity = dtoUUTInfo.ProbeEmissivity;

@@ -10,7 +10,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Registers this converter for the medical electronic thermometer type id. This type adds no
     /// fields beyond the base thermometer ones.
     /// </summary>
-    [InstrumentObjectConvert((int)InstrumentTypeID.MedicalElectronicThermometer, InstrumentType.MedicalElectronicThermometer)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER, InstrumentType.Temperarure_MedicalElectronicThermometer)]
     public class MedicalElectronicThermometerDtoConverter : ThermometerDtoConverter
     {
         /// <summary>
@@ -33,7 +33,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             {
                 UUTType =
                         Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(
-                            (int)InstrumentTypeID.MedicalElectronicThermometer)
+                            Cal2.Wpf.ModuleBase.UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER)
             };
             base.Convert(dtoInfo, acalUUTInfo);
 

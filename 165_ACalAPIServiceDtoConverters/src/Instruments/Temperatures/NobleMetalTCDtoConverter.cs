@@ -10,7 +10,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Registers this converter under the Z_NobleMetalTC id, which is mapped to the DTO's
     /// NobleMetalTC type.
     /// </summary>
-    [InstrumentObjectConvert((int)InstrumentTypeID.Z_NobleMetalTC, InstrumentType.NobleMetalTC)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_NOBLE_METAL_TC, InstrumentType.Temperature_NobleMetalTC)]
     public class NobleMetalTCDtoConverter : TCDtoConverter
     {
         /// <summary>
@@ -33,7 +33,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                                   {
                                       UUTType =
                                           Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(
-                                              (int)InstrumentTypeID.Z_NobleMetalTC)
+                                              Cal2.Wpf.ModuleBase.UUTTypeConstant.T_NOBLE_METAL_TC)
                                   };
             base.Convert(dtoInfo, acalUUTInfo);
 

@@ -10,7 +10,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// <summary>
     /// Registers this converter for the pressure-filled thermometer type id.
     /// </summary>
-    [InstrumentObjectConvert((int)InstrumentTypeID.PressureFilledThermometer, InstrumentType.PressureFilledThermometer)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER, InstrumentType.Temperarure_PressureFilledThermometer)]
     public class PressureFilledThermometerDtoConverter : ThermometerDtoConverter
     {
         protected override Instrument Convert(Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo uutInfo)
@@ -27,13 +27,13 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                 switch (acalUUTInfo.SubUUTType.UUTTypeID)
                 {
                     case 21001010:
-                        dtoUUTInfo.GuageType = PressureFilledThermometerType.Mercury;
+                        dtoUUTInfo.GuageType = Selbera.ACal.Dto.Instruments.Temperatures.Data.PressureFilledThermometerType.Vapor;
                         break;
                     case 21001020:
-                        dtoUUTInfo.GuageType = PressureFilledThermometerType.Water;
+                        dtoUUTInfo.GuageType = Selbera.ACal.Dto.Instruments.Temperatures.Data.PressureFilledThermometerType.Gas;
                         break;
                     case 21001030:
-                        dtoUUTInfo.GuageType = PressureFilledThermometerType.CarbonicGasOilSpirit;
+                        dtoUUTInfo.GuageType = Selbera.ACal.Dto.Instruments.Temperatures.Data.PressureFilledThermometerType.FullCompensation;
                         break;
                 }
             }
@@ -48,7 +48,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             {
                 UUTType =
                         Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(
-                            (int)InstrumentTypeID.PressureFilledThermometer)
+                            Cal2.Wpf.ModuleBase.UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER)
             };
             base.Convert(dtoInfo, acalUUTInfo);
 
@@ -56,13 +56,13 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             // can lose the sub-type.
             switch (dtoUUTInfo.GuageType)
             {
-                case PressureFilledThermometerType.Mercury:
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.PressureFilledThermometerType.Vapor:
                     acalUUTInfo.SubUUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTSubType(21001010);
                     break;
-                case PressureFilledThermometerType.Water:
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.PressureFilledThermometerType.Gas:
                     acalUUTInfo.SubUUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTSubType(21001020);
                     break;
-                case PressureFilledThermometerType.CarbonicGasOilSpirit:
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.PressureFilledThermometerType.FullCompensation:
                     acalUUTInfo.SubUUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTSubType(21001030);
                     break;
             }

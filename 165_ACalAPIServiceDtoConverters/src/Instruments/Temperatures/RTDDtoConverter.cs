@@ -5,7 +5,6 @@ using Selbera.Domain;
 using Selbera.ACal.Dto.Instruments;
 using ACalAPIService.DtoConverters.Attributes;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Extensions;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Cal2.MetrologyBase.Temperatures.Conversions;
@@ -16,7 +15,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Registered for domain type code 200200; the reverse conversion stamps the same code through
     /// UUTTypeHelper, so both must change together.
     /// </summary>
-    [InstrumentObjectConvert(200200, Selbera.ACal.Dto.Instruments.InstrumentType.RTD)]
+    [InstrumentObjectConvert(200200, Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_RTD)]
     public class RTDDtoConverter : TemperatureSensorDtoConverter
     {
         /// <summary>
@@ -35,7 +34,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             switch (testUUT.WireType.ID)
             {
                 case 0:
-                    result.WireType = Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Unknow;
+                    result.WireType = Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Unknown;
                     break;
                 case 10:
                     result.WireType = Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Wire2;
@@ -54,7 +53,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             switch (testUUT.ComponentType.ID)
             {
                 case 0:
-                    result.ComponentType = Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDComponentType.Unknow;
+                    result.ComponentType = Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDComponentType.Unknown;
                     break;
                 case 10:
                     result.ComponentType = Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDComponentType.WireWound;
@@ -91,7 +90,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             // rather than staying at the default.
             switch (dtoInfo1.WireType)
             {
-                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Unknow:
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Unknown:
                     acalInfo.WireType = Cal2.DomainModel.Temperatures.RTDWireType.Unknow;
                     break;
                 case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Wire2:
@@ -114,7 +113,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             // initial state.
             switch (dtoInfo1.ComponentType)
             {
-                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDComponentType.Unknow:
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDComponentType.Unknown:
                     acalInfo.ComponentType = Cal2.DomainModel.Temperatures.RTDComponentType.Unknow;
                     break;
                 case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDComponentType.WireWound:
@@ -183,7 +182,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             result.Range = new Cal2.MetrologyBase.Temperatures.TemperatureRange(dtoDeltaA.Range.LowerValue, dtoDeltaA.Range.UpperValue, Selbera.Domain.Unit.Parse(dtoDeltaA.Range.Unit.Value));
             switch (dtoDeltaA.ValueType)
             {
-                case Selbera.ACal.Dto.Data.TemperatureToleranceType.Unknow:
+                case Selbera.ACal.Dto.Data.TemperatureToleranceType.Unkown:
                     result.Type = Cal2.DomainModel.Temperatures.TemperatureToleranceType.Unknow;
                     break;
                 case Selbera.ACal.Dto.Data.TemperatureToleranceType.Temperature:
@@ -213,7 +212,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             else
             {
                 result.FormulaType = Cal2.DomainModel.Temperatures.TemperatureToleranceFormulaType.Advanced;
-                result.IsDifferenceFormula = ((Selbera.ACal.Dto.Data.AdvancedToleranceFormula)dtoDeltaA).Engine == Selbera.ACal.Dto.Data.AdvancedToleranceFormulaEngine.Difference;
+                result.IsDifferenceFormula = ((Selbera.ACal.Dto.Data.AdvancedToleranceFormula)dtoDeltaA).Engine == Selbera.ACal.Dto.Data.AdvancedToleranceFormulaEngine.None;
                 result.DownToleranceFormula = ((Selbera.ACal.Dto.Data.AdvancedToleranceFormula)dtoDeltaA).LowerLimitFormula;
                 result.UpToleranceFormula = ((Selbera.ACal.Dto.Data.AdvancedToleranceFormula)dtoDeltaA).UpperLimitFormula;
             }
@@ -234,13 +233,13 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                 // range's own unit.
                 result.Range = new Selbera.ACal.Dto.PhysicalQuantityRange(acalDeltaA.Range.Lower.Value, acalDeltaA.Range.Upper.Value, Selbera.ACal.Dto.Unit.Parse(acalDeltaA.ToleranceUnit.Value));
                 // Standard formulas are always sent as Constant type with c fixed at 0.
-                result.FormulaType = Selbera.ACal.Dto.Data.StandardToleranceFormulaType.Constant;
+                result.FormulaType = Selbera.ACal.Dto.Data.StandardToleranceFormulaType.SensorLinearFormula;
                 // Tolerance type IDs 0, 10, 20, 30, 40 are mapped; any other leaves ValueType at
                 // its default.
                 switch (acalDeltaA.Type.ID)
                 {
                     case 0:
-                        result.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Unknow;
+                        result.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Unkown;
                         break;
                     case 10:
                         result.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Temperature;
@@ -266,11 +265,11 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                 result.Range = new Selbera.ACal.Dto.PhysicalQuantityRange(acalDeltaA.Range.Lower.Value, acalDeltaA.Range.Upper.Value, Selbera.ACal.Dto.Unit.Parse(acalDeltaA.ToleranceUnit.Value));
                 // A false IsDifferenceFormula is sent as the Threshold engine; inbound, any engine
                 // other than Difference maps back to false.
-                result.Engine = acalDeltaA.IsDifferenceFormula ? Selbera.ACal.Dto.Data.AdvancedToleranceFormulaEngine.Difference : Selbera.ACal.Dto.Data.AdvancedToleranceFormulaEngine.Threshold;
+                result.Engine = acalDeltaA.IsDifferenceFormula ? Selbera.ACal.Dto.Data.AdvancedToleranceFormulaEngine.None : Selbera.ACal.Dto.Data.AdvancedToleranceFormulaEngine.Xmas11ExpressionCal;
                 switch (acalDeltaA.Type.ID)
                 {
                     case 0:
-                        result.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Unknow;
+                        result.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Unkown;
                         break;
                     case 10:
                         result.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Temperature;

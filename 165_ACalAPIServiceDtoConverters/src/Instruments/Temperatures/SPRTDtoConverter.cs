@@ -4,7 +4,6 @@ using Selbera.Domain;
 using Selbera.ACal.Dto.Instruments;
 using ACalAPIService.DtoConverters.Attributes;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Extensions;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Cal2.MetrologyBase.Temperatures.Conversions;
@@ -15,7 +14,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Registered for domain type code 200500, which must match the code stamped in the
     /// DTO-to-domain method.
     /// </summary>
-    [InstrumentObjectConvert(200500, Selbera.ACal.Dto.Instruments.InstrumentType.SPRT)]
+    [InstrumentObjectConvert(200500, Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_SPRT)]
     public class SPRTDtoConverter : TemperatureSensorDtoConverter
     {
         protected override Selbera.ACal.Dto.Instruments.Instrument Convert(Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo uutInfo)
@@ -29,7 +28,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             switch (testUUT.WireType.ID)
             {
                 case 0:
-                    result.WireType = Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Unknow;
+                    result.WireType = Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Unknown;
                     break;
                 case 10:
                     result.WireType = Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Wire2;
@@ -50,14 +49,14 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             // back to Unknow.
             if (!Enum.TryParse(testUUT.LRType.ToString(), true, out lRType))
             {
-                lRType = Selbera.ACal.Dto.Instruments.Temperatures.Data.SPRT_LR_Type.Unknow;
+                lRType = Selbera.ACal.Dto.Instruments.Temperatures.Data.SPRT_LR_Type.None;
             }
             result.LRType = lRType;
 
             Selbera.ACal.Dto.Instruments.Temperatures.Data.SPRT_HR_Type hRType;
             if (!Enum.TryParse(testUUT.HRType.ToString(), true, out hRType))
             {
-                hRType = Selbera.ACal.Dto.Instruments.Temperatures.Data.SPRT_HR_Type.Unknow;
+                hRType = Selbera.ACal.Dto.Instruments.Temperatures.Data.SPRT_HR_Type.None;
             }
             result.HRType = hRType;
 
@@ -71,7 +70,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             // Unrecognised DTO wire types fall back to Wire4.
             switch (dtoInfo1.WireType)
             {
-                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Unknow:
+                case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Unknown:
                     acalInfo.WireType = Cal2.DomainModel.Temperatures.RTDWireType.Unknow;
                     break;
                 case Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Wire2:
@@ -95,14 +94,14 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             // becomes Unknow.
             if (!Enum.TryParse(dtoInfo1.LRType.ToString(), true, out lRType))
             {
-                lRType = Cal2.MetrologyBase.Temperatures.Conversions.SPRT_LR_Type.Unknow;
+                lRType = Cal2.MetrologyBase.Temperatures.Conversions.SPRT_LR_Type.None;
             }
             acalInfo.LRType = lRType;
 
             Cal2.MetrologyBase.Temperatures.Conversions.SPRT_HR_Type hRType;
             if (!Enum.TryParse(dtoInfo1.HRType.ToString(), true, out hRType))
             {
-                hRType = Cal2.MetrologyBase.Temperatures.Conversions.SPRT_HR_Type.Unknow;
+                hRType = Cal2.MetrologyBase.Temperatures.Conversions.SPRT_HR_Type.None;
             }
             acalInfo.HRType = hRType;
 

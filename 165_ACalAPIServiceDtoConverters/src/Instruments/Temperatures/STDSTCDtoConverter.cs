@@ -4,7 +4,6 @@ using Selbera.Domain;
 using Selbera.ACal.Dto.Instruments;
 using ACalAPIService.DtoConverters.Attributes;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Extensions;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
@@ -12,7 +11,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// <summary>
     /// Registered for domain type code 200300, also used to stamp UUTType when converting back.
     /// </summary>
-    [InstrumentObjectConvert(200300, Selbera.ACal.Dto.Instruments.InstrumentType.STDSTC)]
+    [InstrumentObjectConvert(200300, Selbera.ACal.Dto.Instruments.InstrumentType.Temperature_NobleMetalSTDS)]
     public class STDSTCDtoConverter : TCDtoConverter
     {
         /// <summary>

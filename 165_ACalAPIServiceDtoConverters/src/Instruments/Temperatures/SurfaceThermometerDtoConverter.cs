@@ -4,7 +4,6 @@ using Selbera.Domain;
 using Selbera.ACal.Dto.Instruments;
 using ACalAPIService.DtoConverters.Attributes;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Extensions;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures
@@ -12,7 +11,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// <summary>
     /// Registered for domain type code 210030, matching the code stamped below.
     /// </summary>
-    [InstrumentObjectConvert(210030, Selbera.ACal.Dto.Instruments.InstrumentType.SurfaceThermometer)]
+    [InstrumentObjectConvert(210030, Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_SurfaceThermometer)]
     public class SurfaceThermometerDtoConverter : ThermometerDtoConverter
     {
         /// <summary>

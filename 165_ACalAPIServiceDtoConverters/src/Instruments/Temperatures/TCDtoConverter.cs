@@ -4,7 +4,6 @@ using Selbera.Domain;
 using Selbera.ACal.Dto.Instruments;
 using ACalAPIService.DtoConverters.Attributes;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Extensions;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 
 namespace ACalAPIService.DtoConverters.Instruments.Temperatures

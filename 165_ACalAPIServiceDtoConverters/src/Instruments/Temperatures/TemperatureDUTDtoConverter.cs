@@ -192,14 +192,14 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                                 // Standard tolerances always become the ValueStandard form, with a
                                 // = down and b = up limit and c = 0. For example, "-0.5"/"0.5"
                                 // becomes a = -0.5, b = 0.5, c = 0.
-                                formula.FormulaType = StandardToleranceFormulaType.ValueStandard;
+                                formula.FormulaType = StandardToleranceFormulaType.SensorLinearFormula;
 
                                 // Domain and DTO tolerance types are matched by member name. An
                                 // unmatched ID leaves ValueType at its default.
                                 switch (tolerance.Type.ID)
                                 {
                                     case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Unknow:
-                                        formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Unknow;
+                                        formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Unkown;
                                         break;
                                     case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Temperature:
                                         formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Temperature;
@@ -230,12 +230,12 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                                 // Advanced tolerances keep their formula text unchanged.
                                 // IsDifferenceFormula chooses the evaluation engine, which the
                                 // reverse method maps back.
-                                formula.Engine = tolerance.IsDifferenceFormula ? AdvancedToleranceFormulaEngine.DifferenceCalculator : AdvancedToleranceFormulaEngine.MathFParser;
+                                formula.Engine = tolerance.IsDifferenceFormula ? AdvancedToleranceFormulaEngine.None : AdvancedToleranceFormulaEngine.Xmas11ExpressionCal;
 
                                 switch (tolerance.Type.ID)
                                 {
                                     case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Unknow:
-                                        formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Unknow;
+                                        formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Unkown;
                                         break;
                                     case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Temperature:
                                         formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Temperature;
@@ -346,7 +346,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                         tolerance.Range = new TemperatureRange(formula.Range.LowerValue, formula.Range.UpperValue, Selbera.Domain.Unit.Parse(formula.Range.Unit.Value));
                         switch (formula.ValueType)
                         {
-                            case Selbera.ACal.Dto.Data.TemperatureToleranceType.Unknow:
+                            case Selbera.ACal.Dto.Data.TemperatureToleranceType.Unkown:
                                 tolerance.Type = Cal2.DomainModel.Temperatures.TemperatureToleranceType.Unknow;
                                 break;
                             case Selbera.ACal.Dto.Data.TemperatureToleranceType.Temperature:
@@ -376,7 +376,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                         else
                         {
                             tolerance.FormulaType = TemperatureToleranceFormulaType.Advanced;
-                            tolerance.IsDifferenceFormula = (formula as AdvancedToleranceFormula).Engine == AdvancedToleranceFormulaEngine.DifferenceCalculator;
+                            tolerance.IsDifferenceFormula = (formula as AdvancedToleranceFormula).Engine == AdvancedToleranceFormulaEngine.None;
                             tolerance.DownToleranceFormula = (formula as AdvancedToleranceFormula).LowerLimitFormula;
                             tolerance.UpToleranceFormula = (formula as AdvancedToleranceFormula).UpperLimitFormula;
                         }

@@ -15,7 +15,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Registers this converter for UUT type 220000 and the TemperatureIndicationController DTO
     /// type. The reverse conversion sets the same type code.
     /// </summary>
-    [InstrumentObjectConvert(220000, InstrumentType.TemperatureIndicationController)]
+    [InstrumentObjectConvert(220000, InstrumentType.Temperarure_Indicator)]
     public class TemperatureIndicationControllerDtoConverter : TemperatureDUTDtoConverter
     {
         #region Convert between ACalObject and DTO
@@ -31,22 +31,22 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                 switch (sourceObject.SubUUTType.UUTTypeID)
             {
                     case 22000001:
-                        targetDto.GaugeType = TemperatureIndicationControllerType.ControlGauge;
+                        targetDto.GaugeType = TemperatureIndicationControllerType.DialIndicator;
                         break;
                     case 22000003:
-                        targetDto.GaugeType = TemperatureIndicationControllerType.FlatGauge;
+                        targetDto.GaugeType = TemperatureIndicationControllerType.DialIndicatorController;
                         break;
                     case 22000005:
-                        targetDto.GaugeType = TemperatureIndicationControllerType.FlatGaugeWithMechanisVibration;
+                        targetDto.GaugeType = TemperatureIndicationControllerType.DialController;
                         break;
                     case 22000007:
-                        targetDto.GaugeType = TemperatureIndicationControllerType.UprightGauge;
+                        targetDto.GaugeType = TemperatureIndicationControllerType.DigitalIndicator;
                         break;
                     case 22000009:
-                        targetDto.GaugeType = TemperatureIndicationControllerType.UprightGaugeWithMechanisVibration;
+                        targetDto.GaugeType = TemperatureIndicationControllerType.DigitalIndicatorController;
                         break;
                     case 22000011:
-                        targetDto.GaugeType = TemperatureIndicationControllerType.WaterGauge;
+                        targetDto.GaugeType = TemperatureIndicationControllerType.DigitalController;
                         break;
                     default:
                         break;
@@ -67,22 +67,22 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             // Inverse of the sub-type table above. A GaugeType outside it leaves SubUUTType unset.
             switch (sourceDto.GaugeType)
             {
-                case TemperatureIndicationControllerType.ControlGauge:
+                case TemperatureIndicationControllerType.DialIndicator:
                     targetObject.SubUUTType = UUTTypeHelper.GetUUTSubType(22000001);
                     break;
-                case TemperatureIndicationControllerType.FlatGauge:
+                case TemperatureIndicationControllerType.DialIndicatorController:
                     targetObject.SubUUTType = UUTTypeHelper.GetUUTSubType(22000003);
                     break;
-                case TemperatureIndicationControllerType.FlatGaugeWithMechanisVibration:
+                case TemperatureIndicationControllerType.DialController:
                     targetObject.SubUUTType = UUTTypeHelper.GetUUTSubType(22000005);
                     break;
-                case TemperatureIndicationControllerType.UprightGauge:
+                case TemperatureIndicationControllerType.DigitalIndicator:
                     targetObject.SubUUTType = UUTTypeHelper.GetUUTSubType(22000007);
                     break;
-                case TemperatureIndicationControllerType.UprightGaugeWithMechanisVibration:
+                case TemperatureIndicationControllerType.DigitalIndicatorController:
                     targetObject.SubUUTType = UUTTypeHelper.GetUUTSubType(22000009);
                     break;
-                case TemperatureIndicationControllerType.WaterGauge:
+                case TemperatureIndicationControllerType.DigitalController:
                     targetObject.SubUUTType = UUTTypeHelper.GetUUTSubType(22000011);
                     break;
                 default:

@@ -15,7 +15,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Registers this converter for instrument type code 220020, the same code the DTO-to-domain
     /// direction passes to UUTTypeHelper.GetUUTType, so both directions must change together.
     /// </summary>
-    [InstrumentObjectConvert(220020, InstrumentType.温度_温度开关)]
+    [InstrumentObjectConvert(220020, InstrumentType.Temperarure_Switches)]
     public class TemperatureSwitchDtoConverter : TemperatureDUTDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -36,16 +36,16 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                 switch (source.SubUUTType.UUTTypeID)
                 {
                     case 22000010:
-                        target.GaugeType = TemperatureSwitchType.船用浮子开关;
+                        target.GaugeType = TemperatureSwitchType.Dry;
                         break;
                     case 22000020:
-                        target.GaugeType = TemperatureSwitchType.船用双金属开关;
+                        target.GaugeType = TemperatureSwitchType.NPN;
                         break;
                     case 22000030:
-                        target.GaugeType = TemperatureSwitchType.热双金属式开关;
+                        target.GaugeType = TemperatureSwitchType.PNP;
                         break;
                     case 22000040:
-                        target.GaugeType = TemperatureSwitchType.双金属开关温控器;
+                        target.GaugeType = TemperatureSwitchType.Wet;
                         break;
                     default:
                         break;
@@ -69,16 +69,16 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             //温度开关类型分为：船用浮子开关、船用双金属开关、热双金属式开关、双金属开关温控器  4种
             switch (source.GaugeType)
             {
-                case TemperatureSwitchType.船用浮子开关:
+                case TemperatureSwitchType.Dry:
                     target.SubUUTType = UUTTypeHelper.GetUUTSubType(22000010);
                     break;
-                case TemperatureSwitchType.船用双金属开关:
+                case TemperatureSwitchType.NPN:
                     target.SubUUTType = UUTTypeHelper.GetUUTSubType(22000020);
                     break;
-                case TemperatureSwitchType.热双金属式开关:
+                case TemperatureSwitchType.PNP:
                     target.SubUUTType = UUTTypeHelper.GetUUTSubType(22000030);
                     break;
-                case TemperatureSwitchType.双金属开关温控器:
+                case TemperatureSwitchType.Wet:
                     target.SubUUTType = UUTTypeHelper.GetUUTSubType(22000040);
                     break;
                 default:

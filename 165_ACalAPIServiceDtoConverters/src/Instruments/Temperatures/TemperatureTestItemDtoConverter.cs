@@ -84,25 +84,25 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             Type subType = null;
             switch (type)
             {
-                case TemperatureCalibrationItemType.TemperatureIndicatorCalibrationItem:
+                case TemperatureCalibrationItemType.Indicator:
                     subType = typeof(TemperatureIndicatorTestItemDtoConverter);
                     break;
-                case TemperatureCalibrationItemType.TemperatureSwitchCalibrationItem:
+                case TemperatureCalibrationItemType.Switch:
                     subType = typeof(TemperatureSwitchTestItemDtoConverter);
                     break;
-                case TemperatureCalibrationItemType.ThermalSimulationCalibrationItem:
+                case TemperatureCalibrationItemType.ThermalSimulation:
                     subType = typeof(ThermalSimulationTestItemDtoConverter);
                     break;
-                case TemperatureCalibrationItemType.ThermostaticBathCalibrationItem:
+                case TemperatureCalibrationItemType.ThermostaticBath:
                     subType = typeof(ThermostaticBathTestItemDtoConverter);
                     break;
-                case TemperatureCalibrationItemType.CalibrationFurnaceCalibrationItem:
+                case TemperatureCalibrationItemType.CalibrationFurnace:
                     subType = typeof(CalibrationFurnaceTestItemDtoConverter);
                     break;
-                case TemperatureCalibrationItemType.ParasiticPotentialCalibrationItem:
+                case TemperatureCalibrationItemType.ParasiticPotential:
                     subType = typeof(ParasiticPotentialTestItemDtoConverter);
                     break;
-                case TemperatureCalibrationItemType.ChannelCollectDifferenceCalibrationItem:
+                case TemperatureCalibrationItemType.ChannelCollectDifference:
                     subType = typeof(ChannelCollectDifferenceTestItemDtoConverter);
                     break;
                 default:

@@ -24,7 +24,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Registered for the transmitter type on both sides so the converter lookup can find it in
     /// either direction.
     /// </summary>
-    [InstrumentObjectConvert(UUTType.TemperatureTransmitter, InstrumentType.TemperatureTransmitter)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_TRANSMITTER, InstrumentType.Temperarure_Transmitter)]
     public class TemperatureTransmitterDtoConverter : TemperatureDUTDtoConverter
     {
         /// <summary>
@@ -42,17 +42,17 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             {
                 switch (uutInfo.SubUUTType.UUTTypeID)
                 {
-                    case SubUUTType.TemperatureTransmitter:
-                        dtoTransmitterInfo.GaugeType = TemperatureTransmitterType.Temperature;
+                    case Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_TRANSMITTER_GENERAL:
+                        dtoTransmitterInfo.GaugeType = TemperatureTransmitterType.General;
                         break;
-                    case SubUUTType.TemperatureHARTTransmitter:
+                    case Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_TRANSMITTER_HART:
                         dtoTransmitterInfo.GaugeType = TemperatureTransmitterType.HART;
                         // HART IDs go in steps of ten; any unlisted ID becomes Loop, the same as
                         // 40.
                         switch (acalTranInfo.HARTProcessItem.ID)
                         {
                             case 0:
-                                dtoTransmitterInfo.HARTType = HARTProcessType.UnKnown;
+                                dtoTransmitterInfo.HARTType = HARTProcessType.None;
                                 break;
                             case 10:
                                 dtoTransmitterInfo.HARTType = HARTProcessType.PV;
@@ -71,21 +71,21 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                                 break;
                         }
                         break;
-                    case SubUUTType.StandardSensorA:
-                        dtoTransmitterInfo.GaugeType = TemperatureTransmitterType.StandardSensorA;
+                    case Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_TRANSMITTER_PROFIBUS:
+                        dtoTransmitterInfo.GaugeType = TemperatureTransmitterType.PROFIBUS;
                         break;
-                    case SubUUTType.StandardSensorB:
-                        dtoTransmitterInfo.GaugeType = TemperatureTransmitterType.StandardSensorB;
+                    case Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_TRANSMITTER_FF:
+                        dtoTransmitterInfo.GaugeType = TemperatureTransmitterType.FF;
                         break;
                     default:
-                        dtoTransmitterInfo.GaugeType = TemperatureTransmitterType.Temperature;
+                        dtoTransmitterInfo.GaugeType = TemperatureTransmitterType.General;
                         break;
                 }
             }
             dtoTransmitterInfo.IsTransmitterWithSensorInfo = acalTranInfo.IsTransmitterWithSensorInfo;
             // PT_25_85 is kept whenever the sensor type is missing or its ID does not parse as a
             // member name.
-            var sensorType = TemperatureSensorGraduation.PT_25_85;
+            var sensorType = TemperatureSensorGraduation.PT100_385;
             if (acalTranInfo.TransmitterSensorType != null)
             {
                 // The ID is matched by its text, so the domain and service enums must share member
@@ -101,7 +101,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             switch (acalTranInfo.TransferFunction.ID)
             {
                 case 0:
-                    dtoTransmitterInfo.TransferFunction = TransferFunction.UnKnow;
+                    dtoTransmitterInfo.TransferFunction = TransferFunction.None;
                     break;
                 case 1:
                     dtoTransmitterInfo.TransferFunction = TransferFunction.Linear;
@@ -123,10 +123,10 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                 switch (acalTranInfo.OutputSignal.Type.ID)
                 {
                     case 0:
-                        dtoTransmitterInfo.OutputSignalType = SignalType.Unknown;
+                        dtoTransmitterInfo.OutputSignalType = SignalType.None;
                         break;
                     case 10:
-                        dtoTransmitterInfo.OutputSignalType = SignalType.ElectricSignal;
+                        dtoTransmitterInfo.OutputSignalType = SignalType.Electricity;
                         break;
                     case 20:
                         dtoTransmitterInfo.OutputSignalType = SignalType.Pressure;
@@ -146,19 +146,19 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             switch (acalTranInfo.WireType.ID)
             {
                 case 0:
-                    dtoTransmitterInfo.WireType = RTDWireType.UnKnown;
+                    dtoTransmitterInfo.WireType = RTDWireType.Unknown;
                     break;
                 case 10:
-                    dtoTransmitterInfo.WireType = RTDWireType.TwoWire;
+                    dtoTransmitterInfo.WireType = RTDWireType.Wire2;
                     break;
                 case 15:
-                    dtoTransmitterInfo.WireType = RTDWireType.TwoToFourWire;
+                    dtoTransmitterInfo.WireType = RTDWireType.Wire2To4;
                     break;
                 case 20:
-                    dtoTransmitterInfo.WireType = RTDWireType.ThreeWire;
+                    dtoTransmitterInfo.WireType = RTDWireType.Wire3;
                     break;
                 case 30:
-                    dtoTransmitterInfo.WireType = RTDWireType.FourWire;
+                    dtoTransmitterInfo.WireType = RTDWireType.Wire4;
                     break;
                 default:
                     break;
@@ -175,18 +175,18 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
         protected override UUTBaseInfo Convert(Instrument dtoInfo)
         {
             var transmitterInfo = dtoInfo as Selbera.ACal.Dto.Instruments.Temperatures.TemperatureTransmitterInfo;
-            var uut = new TemperatureTransmitterInfo() { UUTType = UUTTypeHelper.GetUUTType(UUTType.TemperatureTransmitter) };
+            var uut = new TemperatureTransmitterInfo() { UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_TRANSMITTER) };
             Convert(dtoInfo, uut);
             switch (transmitterInfo.GaugeType)
             {
-                case TemperatureTransmitterType.Temperature:
-                    uut.SubUUTType = UUTTypeHelper.GetUUTSubType(SubUUTType.TemperatureTransmitter);
+                case TemperatureTransmitterType.General:
+                    uut.SubUUTType = UUTTypeHelper.GetUUTSubType(Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_TRANSMITTER_GENERAL);
                     break;
                 case TemperatureTransmitterType.HART:
-                    uut.SubUUTType = UUTTypeHelper.GetUUTSubType(SubUUTType.TemperatureHARTTransmitter);
+                    uut.SubUUTType = UUTTypeHelper.GetUUTSubType(Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_TRANSMITTER_HART);
                     switch (transmitterInfo.HARTType)
                     {
-                        case HARTProcessType.UnKnown:
+                        case HARTProcessType.None:
                             uut.HARTProcessItem = HART.UnKnown;
                             break;
                         case HARTProcessType.PV:
@@ -206,14 +206,14 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                             break;
                     }
                     break;
-                case TemperatureTransmitterType.StandardSensorA:
-                    uut.SubUUTType = UUTTypeHelper.GetUUTSubType(SubUUTType.StandardSensorA);
+                case TemperatureTransmitterType.PROFIBUS:
+                    uut.SubUUTType = UUTTypeHelper.GetUUTSubType(Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_TRANSMITTER_PROFIBUS);
                     break;
-                case TemperatureTransmitterType.StandardSensorB:
-                    uut.SubUUTType = UUTTypeHelper.GetUUTSubType(SubUUTType.StandardSensorB);
+                case TemperatureTransmitterType.FF:
+                    uut.SubUUTType = UUTTypeHelper.GetUUTSubType(Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_TRANSMITTER_FF);
                     break;
                 default:
-                    uut.SubUUTType = UUTTypeHelper.GetUUTSubType(SubUUTType.TemperatureTransmitter);
+                    uut.SubUUTType = UUTTypeHelper.GetUUTSubType(Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_TRANSMITTER_GENERAL);
                     break;
             }
             uut.IsTransmitterWithSensorInfo = transmitterInfo.IsTransmitterWithSensorInfo;
@@ -224,7 +224,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                 uut.TransmitterSensorLevel = TemperatureAccuracyConverter(transmitterInfo.TransmitterSensorLevel).Level;
             switch (transmitterInfo.TransferFunction)
             {
-                case TransferFunction.UnKnow:
+                case TransferFunction.None:
                     uut.TransferFunction = Cal2.DomainModel.TransferFunction.Unknow;
                     break;
                 case TransferFunction.Linear:
@@ -245,7 +245,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             Cal2.DomainModel.SignalType type = new Cal2.DomainModel.SignalType();
             switch (transmitterInfo.OutputSignalType)
             {
-                case SignalType.Unknown:
+                case SignalType.None:
                     type = Cal2.DomainModel.SignalType.Unknow;
                     break;
                 case SignalType.Pressure:
@@ -254,7 +254,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                 case SignalType.Temperature:
                     type = Cal2.DomainModel.SignalType.Temperature;
                     break;
-                case SignalType.ElectricSignal:
+                case SignalType.Electricity:
                     type = Cal2.DomainModel.SignalType.ElectricSignal;
                     break;
                 default:

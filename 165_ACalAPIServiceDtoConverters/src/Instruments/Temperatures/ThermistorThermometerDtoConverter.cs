@@ -21,7 +21,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// Maps thermistor thermometers, covering PT or NTC subtype, wiring and the NTC formula
     /// parameters.
     /// </summary>
-    [InstrumentObjectConvert(UUTType.ThermistorThermometer, InstrumentType.ThermistorThermometer)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_THERMISTOR, InstrumentType.Temperarure_Thermistor)]
     public class ThermistorThermometerDtoConverter : TemperatureSensorDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -34,10 +34,10 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             {
                 switch (acalInfo.SubUUTType.UUTTypeID)
                 {
-                    case SubUUTType.PT:
-                        dtoInfo.GaugeType = ThermistorThermometerType.PT;
+                    case Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_THERMISTOR_PTC:
+                        dtoInfo.GaugeType = ThermistorThermometerType.PTC;
                         break;
-                    case SubUUTType.NTC:
+                    case Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_THERMISTOR_NTC:
                         dtoInfo.GaugeType = ThermistorThermometerType.NTC;
                         break;
                     default:
@@ -48,19 +48,19 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             switch (acalInfo.WireType.ID)
             {
                 case 0:
-                    dtoInfo.WireType = RTDWireType.UnKnown;
+                    dtoInfo.WireType = RTDWireType.Unknown;
                     break;
                 case 10:
-                    dtoInfo.WireType = RTDWireType.TwoWire;
+                    dtoInfo.WireType = RTDWireType.Wire2;
                     break;
                 case 15:
-                    dtoInfo.WireType = RTDWireType.TwoToFourWire;
+                    dtoInfo.WireType = RTDWireType.Wire2To4;
                     break;
                 case 20:
-                    dtoInfo.WireType = RTDWireType.ThreeWire;
+                    dtoInfo.WireType = RTDWireType.Wire3;
                     break;
                 case 30:
-                    dtoInfo.WireType = RTDWireType.FourWire;
+                    dtoInfo.WireType = RTDWireType.Wire4;
                     break;
                 default:
                     break;
@@ -69,7 +69,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             {
                 // The formula choice is two-way: anything other than Steinhart-Hart is sent as
                 // StandardB.
-                dtoInfo.NTCFormulaType = acalInfo.TechnicalIndicator.IsSteinhartHart ? NTCFormulaType.SteinhartHart : NTCFormulaType.StandardB;
+                dtoInfo.NTCFormulaType = acalInfo.TechnicalIndicator.IsSteinhartHart ? NTCFormulaType.SteinhartHartFormula : NTCFormulaType.ExponentialFormula;
                 // Each nullable parameter is copied only when set, so a missing value keeps the
                 // service default rather than becoming zero.
                 if (acalInfo.TechnicalIndicator.ParameterA != null) dtoInfo.ParameterA = (double)acalInfo.TechnicalIndicator.ParameterA;
@@ -90,36 +90,36 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
         protected override UUTBaseInfo Convert(Instrument dtoInfo)
         {
             var acalInfo = dtoInfo as Selbera.ACal.Dto.Instruments.Temperatures.ThermistorThermometerInfo;
-            ThermistorThermometerInfo result = new ThermistorThermometerInfo() { UUTType = UUTTypeHelper.GetUUTType(UUTType.ThermistorThermometer) };
+            ThermistorThermometerInfo result = new ThermistorThermometerInfo() { UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_THERMISTOR) };
             base.Convert(dtoInfo, result);
             // An unlisted gauge type leaves SubUUTType unset, and line 474 then reads
             // SubUUTType.UUTTypeID.
             switch (acalInfo.GaugeType)
             {
-                case ThermistorThermometerType.PT:
-                    result.SubUUTType = UUTTypeHelper.GetUUTSubType(SubUUTType.PT);
+                case ThermistorThermometerType.PTC:
+                    result.SubUUTType = UUTTypeHelper.GetUUTSubType(Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_THERMISTOR_PTC);
                     break;
                 case ThermistorThermometerType.NTC:
-                    result.SubUUTType = UUTTypeHelper.GetUUTSubType(SubUUTType.NTC);
+                    result.SubUUTType = UUTTypeHelper.GetUUTSubType(Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_THERMISTOR_NTC);
                     break;
                 default:
                     break;
             }
             switch (acalInfo.WireType)
             {
-                case RTDWireType.UnKnown:
+                case RTDWireType.Unknown:
                     result.WireType = Cal2.DomainModel.Temperatures.RTDWireType.Unknow;
                     break;
-                case RTDWireType.TwoWire:
+                case RTDWireType.Wire2:
                     result.WireType = Cal2.DomainModel.Temperatures.RTDWireType.Wire2;
                     break;
-                case RTDWireType.ThreeWire:
+                case RTDWireType.Wire3:
                     result.WireType = Cal2.DomainModel.Temperatures.RTDWireType.Wire3;
                     break;
-                case RTDWireType.FourWire:
+                case RTDWireType.Wire4:
                     result.WireType = Cal2.DomainModel.Temperatures.RTDWireType.Wire4;
                     break;
-                case RTDWireType.TwoToFourWire:
+                case RTDWireType.Wire2To4:
                     result.WireType = Cal2.DomainModel.Temperatures.RTDWireType.Wire2To4;
                     break;
                 // Unlisted service wire values become four wire, matching the transmitter
@@ -130,8 +130,8 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             }
             result.TechnicalIndicator = new ThermistorThermometerIndicator();
             // IsNTC follows the subtype chosen above, not the formula type.
-            result.TechnicalIndicator.IsNTC = result.SubUUTType.UUTTypeID == SubUUTType.NTC;
-            result.TechnicalIndicator.IsSteinhartHart = acalInfo.NTCFormulaType == NTCFormulaType.SteinhartHart;
+            result.TechnicalIndicator.IsNTC = result.SubUUTType.UUTTypeID == Cal2.Wpf.ModuleBase.SubUUTTypeConstant.T_THERMISTOR_NTC;
+            result.TechnicalIndicator.IsSteinhartHart = acalInfo.NTCFormulaType == NTCFormulaType.SteinhartHartFormula;
             result.TechnicalIndicator.ParameterA = acalInfo.ParameterA;
             result.TechnicalIndicator.ParameterB = acalInfo.ParameterB;
             result.TechnicalIndicator.ParameterC = acalInfo.ParameterC;

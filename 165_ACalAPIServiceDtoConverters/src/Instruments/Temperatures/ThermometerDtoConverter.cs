@@ -1,9 +1,7 @@
 using System;
 using System.Text;
 using Selbera.ACal.Dto.Instruments;
-using Selbera.ACal.Dto.Instruments.Masses;
 using Selbera.ACal.Dto.Instruments.Temperatures.Data;
-using Selbera.ACal.Dto.Instruments.Volume.Data;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Temperatures;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -42,7 +40,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                     dtoInfo.ImmersionModel = ThermometerImmersionMode.FullThermometerAndPartialCal;
                     break;
                 default:
-                    dtoInfo.ImmersionModel = ThermometerImmersionMode.Unknow;
+                    dtoInfo.ImmersionModel = ThermometerImmersionMode.Unknown;
                     break;
             }
         }

@@ -23,7 +23,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
     /// <summary>
     /// Thermometer DTO转换器
     /// </summary>
-    [InstrumentObjectConvert(210060, Selbera.ACal.Dto.Instruments.InstrumentType.TransformerWindingThermometer)]
+    [InstrumentObjectConvert(210060, Selbera.ACal.Dto.Instruments.InstrumentType.Temperarure_TransformerWindingThermometer)]
     public class TransformerWindingThermometerDtoConverter : TemperatureDUTDtoConverter
     {
         #region 测温设备转换 --DomainDTO
@@ -63,7 +63,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                     temperatureUut.SignalInfo.RTDSubUUTType.UUTTypeID.ToString(),
                     out temperatureSensorGraduationUUTType))
                 {
-                    temperatureSensorGraduationUUTType = TemperatureSensorGraduation.Pt100;
+                    temperatureSensorGraduationUUTType = TemperatureSensorGraduation.PT100_385;
                 }
                 targetUut.SignalInfo.RTDSubUUTType = temperatureSensorGraduationUUTType;
                 targetUut.SignalInfo.OutputLRV = temperatureUut.SignalInfo.OutputLRV;
@@ -75,7 +75,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                 switch (temperatureUut.SignalInfo.RTDWire.ID)
                 {
                     case 0: //RTD类型没选的时候，设一个未知类型
-                        targetUut.SignalInfo.RTDWire = Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Unknow;
+                        targetUut.SignalInfo.RTDWire = Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Unknown;
                         break; 
                     case 10:
                         targetUut.SignalInfo.RTDWire = Selbera.ACal.Dto.Instruments.Temperatures.Data.RTDWireType.Wire2;

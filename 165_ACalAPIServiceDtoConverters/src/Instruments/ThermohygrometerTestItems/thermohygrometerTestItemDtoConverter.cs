@@ -109,16 +109,16 @@ namespace ACalAPIService.DtoConverters.Instruments.ThermohygrometerTestItems
             Type converterType = null;
             switch (type)
             {
-                case ThermohygrometerCalItemType.Transmit:
+                case ThermohygrometerCalItemType.None:
                     converterType = typeof(GeneralThermohygrometerTestItemDtoConverter);
                     break;
                 case ThermohygrometerCalItemType.Indicator:
                     converterType = typeof(ThermohygrometerIndicatorTestItemDtoConverter);
                     break;
-                case ThermohygrometerCalItemType.Mechanical:
+                case ThermohygrometerCalItemType.Hysterisis:
                     converterType = typeof(GeneralThermohygrometerTestItemDtoConverter);
                     break;
-                case ThermohygrometerCalItemType.Digital:
+                case ThermohygrometerCalItemType.Repeatability:
                     converterType = typeof(GeneralThermohygrometerTestItemDtoConverter);
                     break;
                 default:
@@ -177,7 +177,7 @@ namespace ACalAPIService.DtoConverters.Instruments.ThermohygrometerTestItems
             {
                 return value;
             }
-            return ThermohygrometerCalibrationItemType.Transmit;
+            return ThermohygrometerCalibrationItemType.None;
         }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace ACalAPIService.DtoConverters.Instruments.ThermohygrometerTestItems
             {
                 return value;
             }
-            return ThermohygrometerCalItemType.Transmit;
+            return ThermohygrometerCalItemType.None;
         }
 
         #region 温湿度测试点DTO与实体类型值转换
@@ -207,22 +207,22 @@ namespace ACalAPIService.DtoConverters.Instruments.ThermohygrometerTestItems
             SetPointTypeACalToDto(ThermohygroCalibrationPointType source)
         {
             ThermohygrometerCalibrationPointType dest =
-                ThermohygrometerCalibrationPointType.Normal;
+                ThermohygrometerCalibrationPointType.None;
             // Point types are matched on their numeric ID; any ID other than 10, 20, 30 or 40 maps
             // to Normal.
             switch (source.ID)
             {
                 case 10:
-                    dest = ThermohygrometerCalibrationPointType.TemperaturePoint;
+                    dest = ThermohygrometerCalibrationPointType.Temperature;
                     break;
                 case 20:
-                    dest = ThermohygrometerCalibrationPointType.HumidityPoint;
+                    dest = ThermohygrometerCalibrationPointType.TemperatureAndHumidity;
                     break;
                 case 30:
-                    dest = ThermohygrometerCalibrationPointType.SingleHumidityPoint;
+                    dest = ThermohygrometerCalibrationPointType.Humidity;
                     break;
                 case 40:
-                    dest = ThermohygrometerCalibrationPointType.DewpointPoint;
+                    dest = ThermohygrometerCalibrationPointType.Dewpoint;
                     break;
             }
 
@@ -242,18 +242,18 @@ namespace ACalAPIService.DtoConverters.Instruments.ThermohygrometerTestItems
             var dest = ThermohygroCalibrationPointType.HumidityPoint;
             switch (source)
             {
-                case ThermohygrometerCalibrationPointType.Normal:
+                case ThermohygrometerCalibrationPointType.None:
                     break;
-                case ThermohygrometerCalibrationPointType.HumidityPoint:
+                case ThermohygrometerCalibrationPointType.TemperatureAndHumidity:
                     dest = ThermohygroCalibrationPointType.HumidityPoint;
                     break;
-                case ThermohygrometerCalibrationPointType.TemperaturePoint:
+                case ThermohygrometerCalibrationPointType.Temperature:
                     dest = ThermohygroCalibrationPointType.TemperaturePoint;
                     break;
-                case ThermohygrometerCalibrationPointType.SingleHumidityPoint:
+                case ThermohygrometerCalibrationPointType.Humidity:
                     dest = ThermohygroCalibrationPointType.SingleHumidityPoint;
                     break;
-                case ThermohygrometerCalibrationPointType.DewpointPoint:
+                case ThermohygrometerCalibrationPointType.Dewpoint:
                     dest = ThermohygroCalibrationPointType.DewpointPoint;
                     break;
             }

@@ -8,7 +8,7 @@ using Cal2.Wpf.ModuleBase.Configuration;
 
 namespace ACalAPIService.DtoConverters.Instruments.Thermohygrometers
 {
-    [InstrumentObjectConvert((long)UUTListId.数显温湿度计,InstrumentType.数显温湿度计)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.TH_DIGITAL,InstrumentType.Thermohygrometer_Digital)]
     public class DigitalThermohygrometerDtoConverter : ThermohygrometerDUTDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -38,7 +38,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Thermohygrometers
 
             var dstInfo = new Cal2.DomainModel.Calibration.UUTInfo.DigitalThermohygrometerInfo
             {
-                UUTType = UUTTypeHelper.GetUUTType((long)UUTListId.数显温湿度计),
+                UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.TH_DIGITAL),
             };
             base.Convert(dtoInfo, dstInfo);
 

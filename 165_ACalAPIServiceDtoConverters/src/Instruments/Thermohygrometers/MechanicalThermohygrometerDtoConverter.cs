@@ -8,7 +8,7 @@ using Cal2.Wpf.ModuleBase.Configuration;
 
 namespace ACalAPIService.DtoConverters.Instruments.Thermohygrometers
 {
-    [InstrumentObjectConvert((long)UUTListId.机械温湿度计,InstrumentType.机械式温湿度计)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.TH_MECHANICAL,InstrumentType.Thermohygrometer_Mechanical)]
     public class MechanicalThermohygrometerDtoConverter : ThermohygrometerDUTDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -58,7 +58,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Thermohygrometers
 
             var dstInfo = new Cal2.DomainModel.Calibration.UUTInfo.MechanicalThermohygrometerInfo
             {
-                UUTType = UUTTypeHelper.GetUUTType((long)UUTListId.机械温湿度计),
+                UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.TH_MECHANICAL),
             };
             base.Convert(dtoInfo, dstInfo);
 

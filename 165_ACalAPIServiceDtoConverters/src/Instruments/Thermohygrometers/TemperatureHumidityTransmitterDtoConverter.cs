@@ -13,7 +13,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Thermohygrometers
     /// The attribute pairs the wireless transmitter list ID with the transmitter instrument type so
     /// this converter is selected for it.
     /// </summary>
-    [InstrumentObjectConvert((long)UUTListId.无线温湿度变送器, InstrumentType.温湿度变送器)]
+    [InstrumentObjectConvert(Cal2.Wpf.ModuleBase.UUTTypeConstant.TH_TRANSMITTER, InstrumentType.Thermohygrometer_Transmitter)]
     public class TemperatureHumidityTransmitterDtoConverter : ThermohygrometerDUTDtoConverter
     {
         protected override Instrument Convert(UUTBaseInfo uutInfo)
@@ -56,7 +56,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Thermohygrometers
             // the DTO.
             var dstInfo = new Cal2.DomainModel.Calibration.UUTInfo.TemperatureHumidityTransmitterInfo
             {
-                UUTType = UUTTypeHelper.GetUUTType((long)UUTListId.无线温湿度变送器),
+                UUTType = UUTTypeHelper.GetUUTType(Cal2.Wpf.ModuleBase.UUTTypeConstant.TH_TRANSMITTER),
             };
             base.Convert(dtoInfo, dstInfo);
             // An empty DTO range leaves the signal null, which mirrors the null check in the other

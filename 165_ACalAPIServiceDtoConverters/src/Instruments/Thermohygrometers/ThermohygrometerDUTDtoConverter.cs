@@ -12,7 +12,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Humiditys;
 using Selbera.ACal.Dto.Profiles.Thermohygrometers;
-using Selbera.ACal.Dto.Profiles.Thermohygrometers.Items;
 
 namespace ACalAPIService.DtoConverters.Instruments.Thermohygrometers
 {
@@ -61,7 +60,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Thermohygrometers
             var targetInstrument = targetUUT as Cal2.DomainModel.Calibration.UUTInfo.ThermohygrometerDUTInfo;
             // The classification is always forced to ThermoHygrometer, whatever the incoming
             // object says.
-            targetInstrument.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTType.ThermoHygrometer);
+            targetInstrument.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS);
             // Unlike the outgoing direction, there is no null check here, so both ranges must be
             // non-null on the incoming object.
             if (!sourceInstrument.TemperatureMeasureRange.IsEmpty())

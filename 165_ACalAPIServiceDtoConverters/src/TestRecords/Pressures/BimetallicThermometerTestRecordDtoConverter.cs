@@ -24,7 +24,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 	/// Registered for bimetallic thermometer specifications and maps the JJF1908_2021 test data in
 	/// both directions between CalibrationRecord and TestReport.
 	/// </summary>
-	[TestRecordConvert(TestSpecificationType.SpecificationOfBimetallicThermometer)]
+	[TestRecordConvert(TestSpecificationType.BimetallicThermometer_JJF1908_2021)]
     public class BimetallicThermometerTestRecordDtoConverter : TemperatureTestRecordDtoConverter
     {
         /// <summary>
@@ -243,7 +243,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 				// The new test data is built from the UUT info and profile, and the loops below
 				// fill its set point lists by index. They do not add entries, so a DTO list longer
 				// than the domain list throws ArgumentOutOfRangeException.
-				var temptestdata = new JJF1908_2021_TestData(uutinfo, profile);
+				var temptestdata = new JJF1908_2021_TestData(uutinfo, profile, acalRecord.UUTConfiguration.CalibrationItemList);
 				// Runs before the items are filled so the set point data hold a reference to this
 				// test data object.
 				temptestdata.UpdateAllSetPointDataReferenceToTestData();

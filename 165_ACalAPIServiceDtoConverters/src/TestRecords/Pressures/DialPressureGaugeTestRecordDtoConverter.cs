@@ -12,6 +12,7 @@ using Cal2.DomainModel.TestConfiguration;
 
 using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Pressures;
+using DialPressureGaugeSetPointData = Selbera.ACal.Dto.Reports.Pressures.DialPressureGaugeSetPointData;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
@@ -19,7 +20,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Converts dial pressure gauge test data between the calibration record and the report, in
     /// both directions; only AsFoundData and AsLeftData are carried.
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.DialPressureGauge)]
+    [TestRecordConvert(TestSpecificationType.Pressure_DialPressureGauge)]
     public class DialPressureGaugeTestRecordDtoConverter : TestRecordDtoConverter
     {
         /// <summary>
@@ -32,7 +33,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
             // As-found always comes before as-left, so the report list keeps that order whenever
             // both exist.
             var datas = new List<Cal2.DomainModel.Calibration.TestData.TestDataBase>() { acalRecord.AsFoundData, acalRecord.AsLeftData };
-            var uutConverter = UUTDtoConverter.CreateConverter(InstrumentEnum.DialPressureGauge, true);
+            var uutConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_DIAL_PRESSURE_GAUGE, true);
 
             foreach (var data in datas)
             {
@@ -124,7 +125,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
         /// </summary>
         public override void ConvertTestDatas(TestReport report, CalibrationRecord acalRecord)
         {
-            var uutConverter = UUTDtoConverter.CreateConverter(InstrumentEnum.DialPressureGauge, true);
+            var uutConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_DIAL_PRESSURE_GAUGE, true);
             var uutInfo = UUTDtoConverter.GetUUTInfo(report.DUTInfo);
 
             foreach (var data in report.TestDataList)

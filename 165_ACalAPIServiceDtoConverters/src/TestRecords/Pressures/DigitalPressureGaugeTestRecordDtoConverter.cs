@@ -12,6 +12,7 @@ using Cal2.DomainModel.TestConfiguration;
 
 using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Pressures;
+using DigitalPressureGaugeSetPointData = Selbera.ACal.Dto.Reports.Pressures.DigitalPressureGaugeSetPointData;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
@@ -19,7 +20,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Converts digital pressure gauge test data between the calibration record and the report, in
     /// both directions.
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.DigitalPressureGauge)]
+    [TestRecordConvert(TestSpecificationType.Pressure_DigitalPressureGauge)]
     public class DigitalPressureGaugeTestRecordDtoConverter : TestRecordDtoConverter
     {
         /// <summary>
@@ -31,7 +32,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
             report.TestDataList = new List<Selbera.ACal.Dto.Reports.TestDataBase>();
             // As-found is always processed before as-left.
             var datas = new List<Cal2.DomainModel.Calibration.TestData.TestDataBase>() { acalRecord.AsFoundData, acalRecord.AsLeftData };
-            var uutConverter = UUTDtoConverter.CreateConverter(InstrumentEnum.DigitalPressureGauge, true);
+            var uutConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE, true);
 
             foreach (var data in datas)
             {
@@ -100,7 +101,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
         /// </summary>
         public override void ConvertTestDatas(TestReport report, CalibrationRecord acalRecord)
         {
-            var uutConverter = UUTDtoConverter.CreateConverter(InstrumentEnum.DigitalPressureGauge, true);
+            var uutConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE, true);
             var uutInfo = UUTDtoConverter.GetUUTInfo(report.DUTInfo);
 
             foreach (var data in report.TestDataList)

@@ -20,7 +20,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Extends the dial pressure gauge conversion with the electric-contact switching readings;
     /// both directions delegate the shared dial data to that converter first.
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.Standard)]
+    [TestRecordConvert(TestSpecificationType.Pressure_ElectricContactPressureGauge)]
     public class ElectricContractPressureGaugeTestRecordDtoConverter : TestRecordDtoConverter
     {
         public override void ConvertTestDatas(CalibrationRecord acalRecord, TestReport report)

@@ -7,17 +7,19 @@ using ACalAPIService.DtoConverters.Instruments;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo;
+using TestDataBase = Selbera.ACal.Dto.Reports.TestDataBase;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
     /// <summary>
     /// 就地累积流量示值误差校准项的的试验数据转换器
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.FlowVolumeTotalizers)]
+    [TestRecordConvert(TestSpecificationType.Flow_FlowVolumeTotalizers)]
     public class FlowVolumeTotalizersTestRecordDtoConverter : TestRecordDtoConverter
     {
         /// <summary>
@@ -34,7 +36,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
             // As-found comes first, so it is added to the report before as-left; either slot may
             // be null and is then skipped.
-            var testDataList = new List<TestDataBase>() { acalRecord.AsFoundData, acalRecord.AsLeftData };
+            var testDataList = new List<Cal2.DomainModel.Calibration.TestData.TestDataBase>() { acalRecord.AsFoundData, acalRecord.AsLeftData };
 
             UUTDtoConverter uutConverter = UUTDtoConverter.CreateConverter(320030, true);
            

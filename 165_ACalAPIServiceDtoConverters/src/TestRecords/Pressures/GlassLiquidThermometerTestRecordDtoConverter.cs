@@ -13,7 +13,7 @@ using Selbera.ACal.Dto.Reports.Temperatures;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
-    [TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.JJG130_2011_GlassLiquidThermometer)]
+    [TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.GlassLiquidThermometer_JJG130_2011)]
     public class GlassLiquidThermometerTestRecordDtoConverter : TemperatureTestRecordDtoConverter
     {
         public override void ConvertTestDatas(CalibrationRecord acalRecord, TestReport report)
@@ -21,7 +21,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
             report.TestDataList = new List<TestDataBase>();
             var asfounds = new List<Cal2.DomainModel.Calibration.TestData.TestDataBase>(){acalRecord.AsFoundData,acalRecord.AsLeftData};
 
-            var converter = UUTDtoConverter.CreateConverter(UUTType.JJG130_2011_GlassLiquidThermometer, true);
+            var converter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER, true);
 
             // The list always holds as-found first, then as-left, so the report lists them in that
             // order; any entry that is not a JJG130_2011_TestData throws an invalid cast here.
@@ -180,7 +180,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
         public override void ConvertTestDatas(TestReport report, CalibrationRecord acalRecord)
         {
 
-            var converter = UUTDtoConverter.CreateConverter(UUTType.JJG130_2011_GlassLiquidThermometer, true);
+            var converter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER, true);
             // One instrument description is shared by every rebuilt data set.
             var uutInfo = UUTDtoConverter.GetUUTInfo(report.DUTInfo);
 
@@ -196,7 +196,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 // The new test data builds its own set-point layout from the profile; the loop
                 // below pairs transfer points with it by index, so the transfer data must not hold
                 // more points or round trips than the profile yields, or indexing throws.
-                var asfount = new JJG130_2011_TestData(uutInfo, profile);
+                var asfount = new JJG130_2011_TestData(uutInfo, profile, acalRecord.UUTConfiguration.CalibrationItemList);
                 // Links each set point back to this test data before values are copied in,
                 // presumably so the reference-device update below can reach it.
                 asfount.UpdateAllSetPointDataReferenceToTestData();

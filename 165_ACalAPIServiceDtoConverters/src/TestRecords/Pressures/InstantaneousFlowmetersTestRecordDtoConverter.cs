@@ -19,7 +19,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Selected by this attribute for instantaneous flowmeter test specifications; converts test
     /// data between the domain record and the report in both directions.
     /// </summary>
-    [ACalAPIService.DtoConverters.Attributes.TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.FLOWInstantaneousFlowmeters_cal)]
+    [ACalAPIService.DtoConverters.Attributes.TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.Flow_InstantaneousFlowmeters)]
     public class InstantaneousFlowmetersTestRecordDtoConverter : TestRecordDtoConverter
     {
 
@@ -30,7 +30,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
             // report lists them in that order and the as-found profile becomes the report's test
             // profile.
             List<Cal2.DomainModel.Calibration.TestData.TestDataBase> acaltestDataList = new List<Cal2.DomainModel.Calibration.TestData.TestDataBase>() { acalRecord.AsFoundData, acalRecord.AsLeftData };
-            UUTDtoConverter profileConverter = UUTDtoConverter.CreateConverter((int)Cal2.DomainModel.Calibration.UUTInfo.UUTType.InstantaneousFlowmeters, true);
+            UUTDtoConverter profileConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_FLOW_INSTANTANEOUS, true);
             // The foreach casts each entry to the flowmeter test data type; an entry of any other
             // non-null type throws an InvalidCastException here.
             foreach (Process_FLOW_InstantaneousFlowmeters_TestData acaltestData in acaltestDataList)
@@ -107,7 +107,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
         /// </summary>
         public override void ConvertTestDatas(TestReport report, CalibrationRecord acalRecord)
         {
-            UUTDtoConverter profileConverter = UUTDtoConverter.CreateConverter((int)Cal2.DomainModel.Calibration.UUTInfo.UUTType.InstantaneousFlowmeters, true);
+            UUTDtoConverter profileConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_FLOW_INSTANTANEOUS, true);
             UUTBaseInfo uutInfo = UUTDtoConverter.GetUUTInfo(report.DUTInfo);
             foreach (InstantaneousFlowmeterTestData testData in report.TestDataList)
             {

@@ -9,7 +9,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Registered for its specification, but both directions leave the report and the record
     /// unchanged.
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.JJF1171_2007)]
+    [TestRecordConvert(TestSpecificationType.Process_TemperatureItinerantDetectingIns_JJF1171_2007)]
     public class JJF1171_2007_TestRecordDtoConverter : TestRecordDtoConverter
     {
         public override void ConvertTestDatas(CalibrationRecord acalRecord, TestReport report)

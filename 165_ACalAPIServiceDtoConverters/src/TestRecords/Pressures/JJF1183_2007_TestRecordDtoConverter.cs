@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Selbera.ACal.Dto.Data.Transmitters;
 using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Process.Temperature;
 using ACalAPIService.DtoConverters.Attributes;
@@ -19,7 +18,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Converts JJF1183 pressure transmitter records between the calibration model and report DTOs,
     /// in both directions. Each direction recalculates results once its data is loaded.
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.PressureTransmitterConfigJJF1183)]
+    [TestRecordConvert(TestSpecificationType.Process_TemperatureTransmitter_JJF1183_2007)]
     public class JJF1183_2007_TestRecordDtoConverter:TestRecordDtoConverter
     {
         private const int PressureTransmitterSpecificationId = 400020;
@@ -113,7 +112,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 }
 
                 // 如果不是不予检测的--则装载绝缘
-                if (convertedData.TestItemOfInsulationResistance != Selbera.ACal.Dto.Data.TestItemState.NotCheck)
+                if (convertedData.TestItemOfInsulationResistance != Selbera.ACal.Dto.Data.TestItemState.NotTesting)
                 {
                     convertedData.FirstInsulationResistanceValue = data.FirstInsulationResistanceValue;
                     convertedData.SecondInsulationResistanceValue = data.SecondInsulationResistanceValue;
@@ -199,14 +198,14 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     setpointData.UUTRefMEFValue = setpoint.UUTRefMEFValue.ToDoubleOrNaN();
                     // The unit label comes from the UUT range, which requires the UUT info to be a
                     // PressureGaugeInfo. Any other type gives null and throws here.
-                    setpointData.CalibrationPoint = new CalibrationPoint.CalibrationPointInfo(setpointData.SetPoint, (uut as PressureGaugeInfo).Range.Unit.ToString());
+                    setpointData.CalibrationPoint = new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo(setpointData.SetPoint, (uut as PressureGaugeInfo).Range.Unit.ToString());
                     
                     data.SourceProcessData.Add(setpointData);
                 }
 
                 // Mirrors the report direction: insulation values are read back only when the
                 // resistance test item is not NotCheck.
-                if (item.TestItemOfInsulationResistance != Selbera.ACal.Dto.Data.TestItemState.NotCheck)
+                if (item.TestItemOfInsulationResistance != Selbera.ACal.Dto.Data.TestItemState.NotTesting)
                 {
                     data.FirstInsulationResistanceValue = item.FirstInsulationResistanceValue.ToDoubleOrNaN();
                     data.SecondInsulationResistanceValue = item.SecondInsulationResistanceValue.ToDoubleOrNaN();

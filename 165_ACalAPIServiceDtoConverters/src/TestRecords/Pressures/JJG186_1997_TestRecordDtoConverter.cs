@@ -11,7 +11,6 @@ using Cal2.Util;
 using Newtonsoft.Json;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using ACalAPIService.DtoConverters.Equipments;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
@@ -19,7 +18,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Registered so this specification resolves to a converter. Both directions are empty, so no
     /// test data is copied either way and the target keeps whatever it already held.
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.JJG186_1997)]
+    [TestRecordConvert(TestSpecificationType.Process_Movingcoil_JJG186_1997)]
     public class JJG186_1997_TestRecordDtoConverter : TestRecordDtoConverter
     {
         public override void ConvertTestDatas(CalibrationRecord acalRecord, TestReport report)

@@ -14,7 +14,7 @@ using Selbera.ACal.Dto.Reports;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
-    [TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.JJG23_1989)]
+    [TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.Pressure_IPConverter_JJG23_1989)]
     public class JJG23_1989_TestRecordDtoConverter : TestRecordDtoConverter
     {
         public override void ConvertTestDatas(Cal2.DomainModel.Calibration.CalibrationRecord acalRecord, TestReport report)
@@ -36,7 +36,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 testdataDto.RefDecimals = testdata.ReferenceDecimalDigits;
                 testdataDto.UUTDecimals = testdata.UUTDecimalDigits;
                 testdataDto.ErrorPercentDecimals = 2;
-                testdataDto.RefValueCalculating = testdata.CalculationMethod == Cal2.DomainModel.CalculationMethod.UnidirectionalTest;
+                testdataDto.RefValueCalculating = testdata.CalculationMethod == Cal2.DomainModel.CalculationMethod.WithReference;
 
                 if (testdata.DataType == TestDataType.AsFound)
                 {
@@ -95,7 +95,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                 // Insulation values go into the report only when that check item was not marked
                 // NA. Otherwise the limit and the value are left at their defaults.
-                if (testdataDto.TestItemOfInsulationResistance != Selbera.ACal.Dto.Data.TestItemState.NA)
+                if (testdataDto.TestItemOfInsulationResistance != Selbera.ACal.Dto.Data.TestItemState.NotTesting)
                 {
                     testdataDto.InsulationResistanceLimitValue = 20;
                     testdataDto.InsulationResistanceValue = testdata.InsulationResistanceValue;
@@ -187,7 +187,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                 // The insulation value is parsed only when that check item is not NA, matching the
                 // export side.
-                if (testdataDto.TestItemOfInsulationResistance != Selbera.ACal.Dto.Data.TestItemState.NA)
+                if (testdataDto.TestItemOfInsulationResistance != Selbera.ACal.Dto.Data.TestItemState.NotTesting)
                 {
                     testdata.InsulationResistanceValue = testdataDto.InsulationResistanceValue.ToDoubleOrNaN();
                 }

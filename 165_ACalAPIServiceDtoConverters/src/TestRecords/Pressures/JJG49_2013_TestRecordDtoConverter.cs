@@ -13,7 +13,7 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
-    [TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.PrecisionPressureGauge)]
+    [TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.Pressure_DialPressureGauge_JJG49_2013)]
     public class JJG49_2013_TestRecordDtoConverter : TestRecordDtoConverter
     {
         /// <summary>
@@ -52,9 +52,9 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 dto.EstimatedAccuracy = uutInfo.EstimatedAccuracy;
 
                 // True only for the betweenINandDE method. Every other method maps to false.
-                dto.RefValueCalculating = acalData.CalculationMethod == Cal2.DomainModel.CalculationMethod.betweenINandDE;
+                dto.RefValueCalculating = acalData.CalculationMethod == Cal2.DomainModel.CalculationMethod.WithReference;
                 dto.NotTappedValueCalculating = acalData.CalculationMethodAboutNotTappedValue
-                    == Cal2.DomainModel.CalculationMethodAboutNotTappedReadingError.betweenINandDE;
+                    == Cal2.DomainModel.CalculationMethodAboutNotTappedReadingError.AsJudgmentBasis;
 
                 if (acalData.DataType == Cal2.DomainModel.Calibration.TestData.TestDataType.AsFound)
                 {

@@ -10,10 +10,11 @@ using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.SetPointData;
 using ACalAPIService.DtoConverters.Instruments;
 using ACalAPIService.DtoConverters.Attributes;
+using DialPressureGaugeSetPointData = Selbera.ACal.Dto.Reports.Pressures.DialPressureGaugeSetPointData;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
-    [TestRecordConvert(TestSpecificationType.JJG52_2013)]
+    [TestRecordConvert(TestSpecificationType.Pressure_DialPressureGauge_JJG52_2013)]
     public class JJG52_2013_DialPressureGaugeTestRecordDtoConverter : TestRecordDtoConverter
     {
         public override void ConvertTestDatas(Cal2.DomainModel.Calibration.CalibrationRecord acalRecord, TestReport report)
@@ -22,7 +23,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
             // As Found comes first, so its profile is the one copied into DUTInfo.TestProfile when
             // that is still empty.
             var acalTestDataList = new List<Cal2.DomainModel.Calibration.TestData.TestDataBase>() { acalRecord.AsFoundData, acalRecord.AsLeftData };
-            var uutDtoConverter = UUTDtoConverter.CreateConverter(CalWare2Version.Version2_7, true);
+            var uutDtoConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_DIAL_PRESSURE_GAUGE, true);
             // The cast in the foreach assumes both entries are JJG52_2013_TestIemData when not
             // null; any other type throws InvalidCastException. Null entries are skipped below, so
             // a record holding only one of the two data sets still converts.
@@ -42,9 +43,9 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 dto_testData.ErrorPercentDecimals = 2;
                 dto_testData.EstimatedAccuracy = uutInfo.EstimatedAccuracy;
 
-                dto_testData.RefValueCalculating = acalTestData.CalculationMethod == CalculationMethod.Average;
-                dto_testData.NotTappedValueCalculating = acalTestData.CalculationMethodAboutNotTappedValue == CalculationMethodAboutNotTappedReadingError.Average;
-                dto_testData.CalculateWith90PercentRange = acalTestData.CalculationMethodOfDiffRange == CalculationMethodOfDifferentRanges.CalculateWith90PercentRange;
+                dto_testData.RefValueCalculating = acalTestData.CalculationMethod == CalculationMethod.WithReference;
+                dto_testData.NotTappedValueCalculating = acalTestData.CalculationMethodAboutNotTappedValue == CalculationMethodAboutNotTappedReadingError.AsJudgmentBasis;
+                dto_testData.CalculateWith90PercentRange = acalTestData.CalculationMethodOfDiffRange == CalculationMethodOfDifferentRanges.With90PercentOfRange;
                 if (acalTestData.DataType == TestDataType.AsFound)
                 {
                     dto_testData.IsAsLeftData = false;
@@ -131,7 +132,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
         public override void ConvertTestDatas(TestReport report, Cal2.DomainModel.Calibration.CalibrationRecord acalRecord)
         {
-            var uutDtoConverter = UUTDtoConverter.CreateConverter(CalWare2Version.Version2_7, true);
+            var uutDtoConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_DIAL_PRESSURE_GAUGE, true);
             var uutInfo = acalRecord.UUTInfo;
             // Falls back to the UUT info held in the report when the record has none, so the
             // profile and accuracy below always have a gauge to bind to.

@@ -1,5 +1,4 @@
 using ACalAPIService.DtoConverters.Attributes;
-using ACalAPIService.DtoConverters.Basic;
 using ACalAPIService.DtoConverters.Instruments;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -15,7 +14,7 @@ using Selbera.ACal.Dto.Reports.Pressures;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
-    [TestRecordConvert(TestSpecificationType.JJG52_2013_ElectricContractPressureGauge)]
+    [TestRecordConvert(TestSpecificationType.Pressure_ElectricContactPressureGauge_JJG52_2013)]
     public class JJG52_2013_ElectricContractTestRecordDtoConverter : TestRecordDtoConverter
     {
         public override void ConvertTestDatas(CalibrationRecord acalRecord, TestReport report)
@@ -27,7 +26,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
             baseConverter.ConvertTestDatas(acalRecord, report);
 
             var testDatas = new List<Cal2.DomainModel.Calibration.TestData.TestDataBase>() { acalRecord.AsFoundData, acalRecord.AsLeftData };
-            var uutConverter = UUTDtoConverter.CreateConverter((int)ACalAPIService.DtoConverters.Basic.UUTType.指针式精密压力表_电接点, true);
+            var uutConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE, true);
 
             // The foreach casts each element, so both AsFoundData and AsLeftData must be
             // JJG52_2013_TestIemData or null. A null passes the cast and is skipped on the next
@@ -105,7 +104,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
             // already in the record before the electric-contact data is added.
             baseConverter.ConvertTestDatas(report, acalRecord);
 
-            var uutConverter = UUTDtoConverter.CreateConverter((int)ACalAPIService.DtoConverters.Basic.UUTType.指针式精密压力表_电接点, true);
+            var uutConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE, true);
             var uutInfo = UUTDtoConverter.GetUUTInfo(report.DUTInfo);
 
             foreach (DialPressureGaugeTestData_JJG52_2013 currentData in report.TestDataList)

@@ -6,7 +6,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.ACal.Dto.Reports;
-using Selbera.ACal.Dto.Reports.Deviations;
 using Selbera.ACal.Dto.Reports.Pressures;
 using ACalTestResultItemWithValue = Cal2.DomainModel.Calibration.TestItem.TestResultItem.TestResultItemWithValue;
 using DtoTestItem = Selbera.ACal.Dto.Data.TestItemState;
@@ -16,7 +15,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// <summary>
     /// 差动式压力开关试验记录转换器
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.JJG544_2011)]
+    [TestRecordConvert(TestSpecificationType.Pressure_Switch_JJG544_2011)]
     public class JJG544_2011_TestRecordDtoConverter : TestRecordDtoConverter
     {
         public override void ConvertTestDatas(CalibrationRecord acalRecord, TestReport report)
@@ -102,25 +101,25 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 PressureSwitchInfo uutInfonew = ATestData.UUTInfo as PressureSwitchInfo;
                 // Tolerances are copied only for checked items; for DonotCheck items the report
                 // keeps the default values of its new object.
-                if (dtoData.TestItemOfPressureControlRange != DtoTestItem.DonotCheck)
+                if (dtoData.TestItemOfPressureControlRange != DtoTestItem.NotTesting)
                 {
                     dtoData.ToleranceOfPressureControlRangeLower = ATestData.ToleranceOfPressureControlRangeLower;
                     dtoData.ToleranceOfPressureControlRangeUpper = ATestData.ToleranceOfPressureControlRangeUpper;
                 }
-                if (dtoData.TestItemOfSetPointDeviation != DtoTestItem.DonotCheck)
+                if (dtoData.TestItemOfSetPointDeviation != DtoTestItem.NotTesting)
                 {
                     dtoData.ToleranceOfSetPoint = ATestData.ToleranceOfSetPoint;
                 }
-                if (dtoData.TestItemOfRepeatabilityError != DtoTestItem.DonotCheck)
+                if (dtoData.TestItemOfRepeatabilityError != DtoTestItem.NotTesting)
                 {
                     dtoData.ToleranceOfRepeatability = ATestData.ToleranceOfRepeatability;
                 }
-                if (dtoData.TestItemOfDifferentialGap != DtoTestItem.DonotCheck)
+                if (dtoData.TestItemOfDifferentialGap != DtoTestItem.NotTesting)
                 {
                     dtoData.ToleranceOfMinDifferentialGap = ATestData.ToleranceOfMinDifferentialGap;
                     dtoData.ToleranceOfMaxDifferentialGap = ATestData.ToleranceOfMaxDifferentialGap;
                 }
-                if (dtoData.TestItemOfInsulationResistance != DtoTestItem.DonotCheck)
+                if (dtoData.TestItemOfInsulationResistance != DtoTestItem.NotTesting)
                 {
                     // This limit of 20 MΩ must agree with the v > 20 pass rule below and the same
                     // rule in the reverse conversion.
@@ -233,7 +232,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 }
                 // Insulation readings are taken only when the item is checked, mirroring the
                 // forward conversion.
-                if (dtoData.TestItemOfInsulationResistance != DtoTestItem.DonotCheck)
+                if (dtoData.TestItemOfInsulationResistance != DtoTestItem.NotTesting)
                 {
                     data.InsulationResistanceFirstValue = dtoData.InsulationResistanceFirstValue;
                     data.InsulationResistanceSecondValue = dtoData.InsulationResistanceSecondValue;

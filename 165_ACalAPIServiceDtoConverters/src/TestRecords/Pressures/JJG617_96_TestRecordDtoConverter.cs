@@ -19,7 +19,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// <summary>
     /// 数字指示仪表数据转换器
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.JJG617_96)]
+    [TestRecordConvert(TestSpecificationType.Process_DigitalIndicator_JJG617_96)]
     public class JJG617_96_TestRecordDtoConverter : TestRecordDtoConverter
     {
         #region TestRecordDtoConverter 成员
@@ -121,7 +121,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                 // The on/off cycle data is gated on the set-point item state, not
                 // TestItemOfSwitch. When it is Ignore, SwitchDataResult is left unset.
-                if (data.TestItemOfSetPoint != TestItemState.Ignore)
+                if (data.TestItemOfSetPoint != TestItemState.NotTesting)
                 {
                     #region  开关机误差数据
                     // The on/off section reuses the cycle variable with the profile's SwitchCycle.
@@ -168,7 +168,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     #endregion
                 }
 
-                if (data.TestItemOfInsulationResistance != TestItemState.Ignore)
+                if (data.TestItemOfInsulationResistance != TestItemState.NotTesting)
                 {
                     // The lower limit is fixed at 20 MΩ and is only sent when the insulation
                     // resistance item is not ignored.
@@ -178,7 +178,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                 // Stability fluctuation and the seven shift values are copied only when stability
                 // is checked. They are not written back in the reverse conversion.
-                if (data.TestItemOfStability != TestItemState.Ignore)
+                if (data.TestItemOfStability != TestItemState.NotTesting)
                 {
                     data.IndicationFluValue = acalTestData.IndicationFluValue;
                     data.FirstShiftValue = acalTestData.FirstShiftValue;
@@ -287,7 +287,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                 // Mirrors the forward conversion: on/off data is rebuilt only when the set-point
                 // item is not ignored, and SwitchDataResult must then be present.
-                if (data.TestItemOfSetPoint != TestItemState.Ignore)
+                if (data.TestItemOfSetPoint != TestItemState.NotTesting)
                 {
                     #region  开关机误差数据
                     acalTestData.SwitchProcessData = new System.Collections.ObjectModel.ObservableCollection<ProSwitch_DigitalIndicator_SetPointData>();
@@ -331,7 +331,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                 // Only the measured resistance is read back. The 20 MΩ limit is not stored in the
                 // model.
-                if (data.TestItemOfInsulationResistance != TestItemState.Ignore)
+                if (data.TestItemOfInsulationResistance != TestItemState.NotTesting)
                 {
                     acalTestData.InsulationResistanceValue = data.InsulationResistanceValue.ToDoubleOrNaN();
                 }

@@ -12,7 +12,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Registered for the 2005 regulation, yet both directions do nothing, so records of that type
     /// convert to no test data.
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.JJG875_2005)]
+    [TestRecordConvert(TestSpecificationType.Pressure_DigitalPressureGauge_JJG875_2005)]
     public class JJG875_2005_TestRecordDtoConverter : TestRecordDtoConverter
     {
         /// <summary>

@@ -24,7 +24,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// maps digital pressure gauge test data both ways between the calibration record and the
     /// report DTO.
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.JJG875_2019)]
+    [TestRecordConvert(TestSpecificationType.Pressure_DigitalPressureGauge_JJG875_2019)]
     public class JJG875_2019_TestRecordDtoConverter : TestRecordDtoConverter
     {
         /// <summary>
@@ -56,7 +56,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 testDatum.ErrorPercentDecimals = 2;
 
                 testDatum.RefValueCalculating =
-                    localTestData.CalculationMethod == Cal2.DomainModel.CalculationMethod.Manual;
+                    localTestData.CalculationMethod == Cal2.DomainModel.CalculationMethod.WithReference;
 
                 if (localTestData.DataType == TestDataType.AsFound)
                     testDatum.IsAsLeftData = false;
@@ -137,7 +137,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     }
                 }
 
-                if (testDatum.TestItemOfZeroShift != TestItemState.NotTest)
+                if (testDatum.TestItemOfZeroShift != TestItemState.NotTesting)
                 {
                     testDatum.FirstZeroShiftValue = localTestData.FirstZeroShiftValue;
                     testDatum.SecondZeroShiftValue = localTestData.SecondZeroShiftValue;
@@ -146,14 +146,14 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     testDatum.FifthZeroShiftValue = localTestData.FifthZeroShiftValue;
                 }
 
-                if (testDatum.TestItemOfStaticPressureZero != TestItemState.NotTest)
+                if (testDatum.TestItemOfStaticPressureZero != TestItemState.NotTesting)
                 {
                     testDatum.FirstStaticPressureZeroValue = localTestData.FirstStaticPressureZeroValue;
                     testDatum.SecondStaticPressureZeroValue = localTestData.SecondStaticPressureZeroValue;
                     testDatum.ThirdStaticPressureZeroValue = localTestData.ThirdStaticPressureZeroValue;
                 }
 
-                if (testDatum.TestItemOfInsulationResistance != TestItemState.NotTest)
+                if (testDatum.TestItemOfInsulationResistance != TestItemState.NotTesting)
                 {
                     // The limit is set here as a fixed 20 rather than read from the domain data.
                     testDatum.InsulationResistanceLimitValue = 20;
@@ -271,7 +271,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     localTestData.PressureDataFinalResult.Add(localFinalResult);
                 }
 
-                if (testData.TestItemOfStability != TestItemState.NotTest)
+                if (testData.TestItemOfStability != TestItemState.NotTesting)
                 {
                     localTestData.StabilitySetPointDataList = new System.Collections.ObjectModel.ObservableCollection<RoundTripDigitalPressureGaugeSetPointData>();
                     // The stability list gets one entry per set point, built from the set-point
@@ -291,7 +291,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     }
                 }
 
-                if (testData.TestItemOfZeroShift != TestItemState.NotTest)
+                if (testData.TestItemOfZeroShift != TestItemState.NotTesting)
                 {
                     localTestData.FirstZeroShiftValue = testData.FirstZeroShiftValue;
                     localTestData.SecondZeroShiftValue = testData.SecondZeroShiftValue;
@@ -300,14 +300,14 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     localTestData.FifthZeroShiftValue = testData.FifthZeroShiftValue;
                 }
 
-                if (testData.TestItemOfStaticPressureZero != TestItemState.NotTest)
+                if (testData.TestItemOfStaticPressureZero != TestItemState.NotTesting)
                 {
                     localTestData.FirstStaticPressureZeroValue = testData.FirstStaticPressureZeroValue;
                     localTestData.SecondStaticPressureZeroValue = testData.SecondStaticPressureZeroValue;
                     localTestData.ThirdStaticPressureZeroValue = testData.ThirdStaticPressureZeroValue;
                 }
 
-                if (testData.TestItemOfInsulationResistance != TestItemState.NotTest)
+                if (testData.TestItemOfInsulationResistance != TestItemState.NotTesting)
                 {
                     localTestData.InsulationResistanceValue = testData.InsulationResistanceValue.ToDoubleOrNaN();
                 }

@@ -8,7 +8,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Registered for this specification so records of that type resolve to a converter, though
     /// neither direction copies any data.
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.AutoClosed882Standard2004)]
+    [TestRecordConvert(TestSpecificationType.Pressure_Transmitter_JJG882_2004)]
     public class JJG882_2004_TestRecordDtoConverter : TestRecordDtoConverter
     {
         public override void ConvertTestDatas(CalibrationRecord acalRecord, TestReport report)

@@ -12,10 +12,12 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
+using PhysicalQuantity = Selbera.ACal.Dto.PhysicalQuantity;
+using Unit = Selbera.ACal.Dto.Unit;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
-    [TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.JJG882_2019)]
+    [TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.Pressure_Transmitter_JJG882_2019)]
     public class JJG882_2019_TestRecordDtoConverter : TestRecordDtoConverter
     {
         public override void ConvertTestDatas(CalibrationRecord acalRecord, TestReport report)
@@ -36,7 +38,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 pdto.RefDecimals = tdata.ReferenceDecimalDigits;
                 pdto.UUTDecimals = tdata.UUTDecimalDigits;
                 pdto.ErrorPercentDecimals = 2;
-                pdto.RefValueCalculating = tdata.CalculationMethod == Cal2.DomainModel.CalculationMethod.OutSignal;
+                pdto.RefValueCalculating = tdata.CalculationMethod == Cal2.DomainModel.CalculationMethod.WithReference;
 
                 if (tdata.DataType == TestDataType.AsFound)
                 {
@@ -106,7 +108,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                 // Static pressure fields are copied only when the item is supported; otherwise
                 // they keep the DTO defaults.
-                if (pdto.TestItemOfStaticPressure != Selbera.ACal.Dto.Data.TestItemState.NotSupport)
+                if (pdto.TestItemOfStaticPressure != Selbera.ACal.Dto.Data.TestItemState.NotTesting)
                 {
                     pdto.StaticPressure = new PhysicalQuantity(tdata.StaticPressure.P, Unit.Parse(tdata.StaticPressure.Unit.Name));
                     pdto.LowerUnderAtmosphereValue = tdata.StaticPressureValue.LowerUnderAtmosphereValue;
@@ -114,7 +116,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     pdto.ToleranceOfStaticPressure = tdata.ToleranceOfStaticPressure;
                 }
 
-                if (pdto.TestItemOfInsulationResistance != Selbera.ACal.Dto.Data.TestItemState.NotSupport)
+                if (pdto.TestItemOfInsulationResistance != Selbera.ACal.Dto.Data.TestItemState.NotTesting)
                 {
                     // The report always shows a limit of 20 for insulation resistance, independent
                     // of the recorded data.
@@ -219,11 +221,11 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     pdata.PressureDataFinalResult.Add(fpdata);
                 }
 
-                if (pdto.TestItemOfStaticPressure != Selbera.ACal.Dto.Data.TestItemState.NotSupport)
+                if (pdto.TestItemOfStaticPressure != Selbera.ACal.Dto.Data.TestItemState.NotTesting)
                 {
                     // Only the lower-value-change static pressure type is rebuilt; the report does
                     // not carry the change type. ToleranceOfStaticPressure is not copied back.
-                    pdata.StaticPressure = new Pressure(pdto.StaticPressure.Value, pdto.StaticPressure.Unit.Discription);
+                    pdata.StaticPressure = new Pressure(pdto.StaticPressure.Value.Value, pdto.StaticPressure.Value.Unit.Discription);
                     pdata.StaticPressureValue = new StaticPressureSetPointData()
                     {
                         StaticPressureValueChangeType = Cal2.DomainModel.StaticPressureType.LowerValueChange,
@@ -232,7 +234,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                     };
                 }
 
-                if (pdto.TestItemOfInsulationResistance != Selbera.ACal.Dto.Data.TestItemState.NotSupport)
+                if (pdto.TestItemOfInsulationResistance != Selbera.ACal.Dto.Data.TestItemState.NotTesting)
                 {
                     pdata.InsulationResistanceValue = pdto.InsulationResistanceValue.ToDoubleOrNaN();
                 }

@@ -6,18 +6,16 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using DomainModel;
 using Selbera.ACal.Dto.Instruments.Pressures.Data.Enum;
 using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Process.Loop;
 using ACalAPIService.DtoConverters.Attributes;
 using ACalAPIService.DtoConverters.Instruments;
-using ACalAPIService.DtoConverters.MeasurementChains;
 using System.Collections.Generic;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
-    [TestRecordConvert(TestSpecificationType.LimitSwitchesAlarms)]
+    [TestRecordConvert(TestSpecificationType.Loop_LimitSwitchesAlarms)]
     public class LimitSwitchesAlarmsTestRecordDtoConverter : TestRecordDtoConverter
     {
         /// <summary>
@@ -38,7 +36,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
             };
 
             //从UUTDtoConverter工厂中，创建UUT相关的转换器
-            UUTDtoConverter uutConverter = UUTDtoConverter.CreateConverter(instrKind:  330040);
+            UUTDtoConverter uutConverter = UUTDtoConverter.CreateConverter(insTypeID:  330040);
             
             // Each non-null entry is cast to the limit-switch test data type, so an entry of
             // another type throws InvalidCastException here rather than being skipped.
@@ -150,7 +148,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
         {
             // Must use the same instrKind as the forward direction so that the profile converts
             // symmetrically.
-            UUTDtoConverter uutConverter = UUTDtoConverter.CreateConverter(instrKind: 330040);
+            UUTDtoConverter uutConverter = UUTDtoConverter.CreateConverter(insTypeID: 330040);
             UUTBaseInfo uutInfo = UUTDtoConverter.GetUUTInfo(report.DUTInfo);
             // Every entry must be a LimitSwitchesAlarmTestData, otherwise the cast throws
             // InvalidCastException.
@@ -237,7 +235,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 case 300:
                     return PressureSwitchSetPointControlType.HighAndLow;
                 default:
-                    return PressureSwitchSetPointControlType.Unknow;
+                    return PressureSwitchSetPointControlType.None;
             }
         }
 

@@ -20,7 +20,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Registered for the loop indicator specification, so the converter lookup picks this class
     /// for records of that type.
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.LOOPIndicatorJJF1220_2011)]  // 转为dto
+    [TestRecordConvert(TestSpecificationType.Loop_Indicators)]  // 转为dto
     public class LoopIndicatorsTestRecordDtoConverter : TestRecordDtoConverter
     {
         /// <summary>

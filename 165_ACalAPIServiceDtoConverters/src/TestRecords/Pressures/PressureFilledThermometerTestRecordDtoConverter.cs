@@ -1,21 +1,15 @@
 using System.Collections.Generic;
-using ACalAPIService.DtoConverters.Rounders;
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Temperatures;
-using Selbera.ACal.Dto.ResultItems;
-using Selbera.Domain.CloudConfigurations;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using ACalAPIService.DtoConverters.Attributes;
-using Selbera.ACal.Dto.Reports.TestRecordReports.Temperatures;
-using Selbera.ACal.Dto.Reports.Thermometers;
 using ACalAPIService.DtoConverters.Instruments;
-using Selbera.ACal.Dto.Instruments.DUTInfo;
-using Selbera.ACal.Dto.Reports.ThermometerPressures;
+using TestDataBase = Selbera.ACal.Dto.Reports.TestDataBase;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
@@ -23,7 +17,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Picked up by the test specification type in the attribute, so one converter exists per type;
     /// this one handles pressure-filled thermometers.
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.PressureFilledThermometer)]
+    [TestRecordConvert(TestSpecificationType.PressureFilledThermometer_JJF1909_2021)]
     public class PressureFilledThermometerTestRecordDtoConverter : TemperatureTestRecordDtoConverter
     {
         /// <summary>
@@ -38,7 +32,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
             List<Cal2.DomainModel.Calibration.TestData.TestDataBase> testDatas_temp = new List<Cal2.DomainModel.Calibration.TestData.TestDataBase> { acalRecord.AsFoundData, acalRecord.AsLeftData };
 
             //创建换所用的设备转换类：
-            UUTDtoConverter uutDtoConverter = UUTDtoConverter.CreateConverter(CloudConfigurationSchemaType_Code.JJF1909_2021_P_1009ThermometerWithPressure, true);
+            UUTDtoConverter uutDtoConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER, true);
 
             // The foreach casts each entry to JJF1909_2021_TestData, so a data set of any other
             // test data type throws an invalid cast instead of being skipped.
@@ -198,7 +192,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
         public override void ConvertTestDatas(TestReport report, Cal2.DomainModel.Calibration.CalibrationRecord acalRecord)
         {
             //创建换所用的设备转换类：
-            UUTDtoConverter uutDtoConverter = UUTDtoConverter.CreateConverter(CloudConfigurationSchemaType_Code.JJF1909_2021_P_1009ThermometerWithPressure, true);
+            UUTDtoConverter uutDtoConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER, true);
             var uutInfo = UUTDtoConverter.GetUUTInfo(report.DUTInfo);
 
             foreach (PressureFilledThermometerTestData_JJF1909_2021 reportTestData in report.TestDataList)

@@ -16,6 +16,7 @@ using Selbera.ACal.Dto.Profiles;
 using Selbera.ACal.Dto.Profiles.Pressures;
 using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Pressures;
+using PressureSwitchSetPointData = Selbera.ACal.Dto.Reports.Pressures.PressureSwitchSetPointData;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
@@ -23,7 +24,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Converts pressure switch test data between the calibration record and the report, both ways,
     /// and recalculates results after each conversion.
     /// </summary>
-    [TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.JJF1157_2006_压力式压力计检定装置)]
+    [TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.Pressure_Switch)]
     public  class PressureSwitchTestRecordDtoConverter:TestRecordDtoConverter
     {
         public override void ConvertTestDatas(Cal2.DomainModel.Calibration.CalibrationRecord acalRecord, Selbera.ACal.Dto.Reports.TestReport report)
@@ -32,7 +33,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
             // As-found comes before as-left, so the as-found profile is the one offered first to
             // the report's test profile.
             var testdatas = new System.Collections.Generic.List<Cal2.DomainModel.Calibration.TestData.TestDataBase>() { acalRecord.AsFoundData, acalRecord.AsLeftData };
-            var gaugeconverter = UUTDtoConverter.CreateConverter((object)(int)InstrumentType.Pressure_Switch, true);
+            var gaugeconverter = UUTDtoConverter.CreateConverter((object)Cal2.Wpf.ModuleBase.UUTTypeConstant.P_SWITCHES, true);
             foreach (var item in testdatas)
             {
                 if (item == null)
@@ -94,7 +95,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
         public override void ConvertTestDatas(Selbera.ACal.Dto.Reports.TestReport report, Cal2.DomainModel.Calibration.CalibrationRecord acalRecord)
         {
-            var gaugeconverter = UUTDtoConverter.CreateConverter((object)(int)InstrumentType.Pressure_Switch, true);
+            var gaugeconverter = UUTDtoConverter.CreateConverter((object)Cal2.Wpf.ModuleBase.UUTTypeConstant.P_SWITCHES, true);
             var uutinfo = UUTDtoConverter.GetUUTInfo(report.DUTInfo);
             foreach (var item in report.TestDataList)
             {
@@ -143,7 +144,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                             {
                                 switch (brre.ControlType)
                                 {
-                                    case Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.PressureSwitchSetPointControlType.Unknow:
+                                    case Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.PressureSwitchSetPointControlType.None:
                                         return PressureSwitchSetPointControlType.Unknow;
                                     case Selbera.ACal.Dto.Instruments.Pressures.Data.Enum.PressureSwitchSetPointControlType.High:
                                         return PressureSwitchSetPointControlType.High;

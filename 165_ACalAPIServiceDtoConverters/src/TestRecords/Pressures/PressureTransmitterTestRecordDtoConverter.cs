@@ -9,7 +9,6 @@ using Cal2.DomainModel.TestConfiguration;
 using ACalAPIService.DtoConverters.Attributes;
 using ACalAPIService.DtoConverters.Instruments;
 using Selbera.ACal.Dto.Data.Enum;
-using Selbera.ACal.Dto.Events;
 using Selbera.ACal.Dto.Profiles.Pressures;
 using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Pressures;
@@ -19,7 +18,7 @@ using System.Collections.ObjectModel;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
-    [TestRecordConvert(TestSpecificationType.TransmitterPressureCalibration)]
+    [TestRecordConvert(TestSpecificationType.Pressure_Transmitter)]
     public class PressureTransmitterTestRecordDtoConverter : TestRecordDtoConverter
     {
         #region TestData
@@ -34,7 +33,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
             List<Cal2.DomainModel.Calibration.TestData.TestDataBase> tds = new List<Cal2.DomainModel.Calibration.TestData.TestDataBase>() { acalRecord.AsFoundData, acalRecord.AsLeftData };
 
-            var uutConterver = UUTDtoConverter.CreateConverter(UUTTypeEnumValue.PressureTransmitter, true);
+            var uutConterver = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_TRANSMITTER, true);
 
             foreach (var item in tds)
             {
@@ -70,14 +69,14 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                 // profile leaves it Unknown. This assumes the profile is a
                 // PressureTransmitterTestProfile and the UUT info a PressureTransmitterInfo;
                 // otherwise the cast yields null and this throws.
-                if ((tdDto.Profile as PressureTransmitterTestProfile).TransmitterType == TransmitterType.Unknown)
+                if ((tdDto.Profile as PressureTransmitterTestProfile).TransmitterType == TransmitterType.None)
                 {
                     switch (uutInfo.TransmitterType.UUTTypeID)
                     {
-                        case UUTTypeEnumValue.GaugePressureTransmitter:
-                            (tdDto.Profile as PressureTransmitterTestProfile).TransmitterType = TransmitterType.Pressure;
+                        case Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_TRANSMITTER_GENERAL:
+                            (tdDto.Profile as PressureTransmitterTestProfile).TransmitterType = TransmitterType.General;
                             break;
-                        case UUTTypeEnumValue.HART:
+                        case Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_TRANSMITTER_HART:
                             (tdDto.Profile as PressureTransmitterTestProfile).TransmitterType = TransmitterType.HART;
 
                             // HART process item ids 10, 20, 30 and 40 select the output mode; any
@@ -85,32 +84,32 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
                             switch (uutInfo.HARTProcessItem.ID)
                             {
                                 case 10:
-                                    (tdDto.Profile as PressureTransmitterTestProfile).HARTType = HARTProcessType.HART4_20mA;
+                                    (tdDto.Profile as PressureTransmitterTestProfile).HARTType = HARTProcessType.PV;
                                     break;
                                 case 20:
-                                    (tdDto.Profile as PressureTransmitterTestProfile).HARTType = HARTProcessType.HART1_5V;
+                                    (tdDto.Profile as PressureTransmitterTestProfile).HARTType = HARTProcessType.AO;
                                     break;
                                 case 30:
-                                    (tdDto.Profile as PressureTransmitterTestProfile).HARTType = HARTProcessType.HART2_10V;
+                                    (tdDto.Profile as PressureTransmitterTestProfile).HARTType = HARTProcessType.Percent;
                                     break;
                                 case 40:
-                                    (tdDto.Profile as PressureTransmitterTestProfile).HARTType = HARTProcessType.HART1_5VManual;
+                                    (tdDto.Profile as PressureTransmitterTestProfile).HARTType = HARTProcessType.Loop;
                                     break;
                                 default:
-                                    (tdDto.Profile as PressureTransmitterTestProfile).HARTType = HARTProcessType.HART1_5VManual;
+                                    (tdDto.Profile as PressureTransmitterTestProfile).HARTType = HARTProcessType.Loop;
                                     break;
                             }
                             break;
-                        case UUTTypeEnumValue.DifferentialPressureTransmitter:
-                            (tdDto.Profile as PressureTransmitterTestProfile).TransmitterType = TransmitterType.Differential;
+                        case Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS:
+                            (tdDto.Profile as PressureTransmitterTestProfile).TransmitterType = TransmitterType.Profibus;
                             break;
-                        case UUTTypeEnumValue.AbsolutePressureTransmitter:
-                            (tdDto.Profile as PressureTransmitterTestProfile).TransmitterType = TransmitterType.Absolute;
+                        case Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_TRANSMITTER_FF:
+                            (tdDto.Profile as PressureTransmitterTestProfile).TransmitterType = TransmitterType.FF;
                             break;
                         // Transmitter types not listed here are reported as plain pressure
                         // transmitters.
                         default:
-                            (tdDto.Profile as PressureTransmitterTestProfile).TransmitterType = TransmitterType.Pressure;
+                            (tdDto.Profile as PressureTransmitterTestProfile).TransmitterType = TransmitterType.General;
                             break;
                     }
                 }
@@ -172,7 +171,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
         /// </summary>
         public override void ConvertTestDatas(TestReport report, CalibrationRecord acalRecord)
         {
-                        UUTDtoConverter uutConterver = UUTDtoConverter.CreateConverter(UUTTypeEnumValue.PressureTransmitter, true);
+                        UUTDtoConverter uutConterver = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_TRANSMITTER, true);
 
             UUTBaseInfo uutinfo = UUTDtoConverter.GetUUTInfo(report.DUTInfo);
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Cal2.DomainModel.Calibration;
 using Selbera.ACal.Dto.Reports;
 using ACalAPIService.DtoConverters.Attributes;
-using Selbera.ACal.Dto.Reports.Pressure;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Selbera.ACal.Dto.Reports.Process.Temperature;
@@ -13,7 +12,6 @@ using Selbera.ACal.Dto.Reports.Process;
 using Selbera.ACal.Dto.Data;
 using Cal2.Util;
 using ACalAPIService.DtoConverters.Instruments;
-using ACalAPIService.DtoConverters.Instruments.Tests;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
@@ -25,7 +23,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Registered for the Temperature_Switch test specification; the converter is chosen by this
     /// attribute, not by the class name.
     /// </summary>
-    [TestRecordConvertAttribute(TestSpecificationType.Temperature_Switch)]
+    [TestRecordConvertAttribute(TestSpecificationType.Process_TemperatureSwitch)]
     public class ProcessTemperatureSwitchTestRecordDtoConverter : TestRecordDtoConverter
     {
         public override void ConvertTestDatas(CalibrationRecord acalRecord, TestReport report)
@@ -132,7 +130,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                 // The insulation value is carried only when that test item was performed, in both
                 // directions.
-                if (data.TestItemOfInsulationResistance != TestItemState.NotTest)
+                if (data.TestItemOfInsulationResistance != TestItemState.NotTesting)
                 {
                     data.InsulationResistanceValue = item.InsulationResistanceValue;
                 }
@@ -234,7 +232,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
                 }
 
-                if (item.TestItemOfInsulationResistance != TestItemState.NotTest)
+                if (item.TestItemOfInsulationResistance != TestItemState.NotTesting)
                 {
                     testData.InsulationResistanceValue = item.InsulationResistanceValue.ToDoubleOrNaN();
                 }

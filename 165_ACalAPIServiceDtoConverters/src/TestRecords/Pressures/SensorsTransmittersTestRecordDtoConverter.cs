@@ -4,21 +4,19 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Process;
 
-using DomainModel;
 using System;
 using System.Collections.Generic;
 using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Process.Loop;
 using ACalAPIService.DtoConverters.Attributes;
 using ACalAPIService.DtoConverters.Instruments;
-using ACalAPIService.DtoConverters.MeasurementChains;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.Profiles;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 {
-    [TestRecordConvert(TestSpecificationType.SensorsTransmitters)]
+    [TestRecordConvert(TestSpecificationType.Loop_SensorsTransmitters)]
     public class SensorsTransmittersTestRecordDtoConverter : TestRecordDtoConverter
     {
         /// <summary>
@@ -39,7 +37,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
 
 
             //从UUTDtoConverter工厂中，创建UUT相关的转换器
-            UUTDtoConverter uutConverter = UUTDtoConverter.CreateConverter(instrKind: 330030);
+            UUTDtoConverter uutConverter = UUTDtoConverter.CreateConverter(insTypeID: 330030);
             
             // Each non-null entry is cast to the sensor/transmitter test data type, and an entry
             // of any other type throws InvalidCastException.
@@ -148,7 +146,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
         public override void ConvertTestDatas(TestReport report, CalibrationRecord acalRecord)
         {
             // Must match the forward instrKind so the profile converts the same way both ways.
-            UUTDtoConverter uutConverter = UUTDtoConverter.CreateConverter(instrKind: 330030);
+            UUTDtoConverter uutConverter = UUTDtoConverter.CreateConverter(insTypeID: 330030);
             UUTBaseInfo uutInfo = UUTDtoConverter.GetUUTInfo(report.DUTInfo);
 
             // Every entry must be a SensorsTransmitterTestData, otherwise the cast throws.

@@ -20,7 +20,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Registered for the signal isolator/converter specification, so the converter lookup picks
     /// this class for records of that type.
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.SignalIsolatorConvterJJF1220_2011)]  // 转为dto
+    [TestRecordConvert(TestSpecificationType.Loop_SignalIsolatorConverters)]  // 转为dto
     public class SignalIsolatorConvertersTestRecordDtoConverter : TestRecordDtoConverter
     {
         /// <summary>

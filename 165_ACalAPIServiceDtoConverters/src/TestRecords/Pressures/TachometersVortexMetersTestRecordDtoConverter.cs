@@ -11,7 +11,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Entry = Cal2.DomainModel.Pr.Entry;
 using Selbera.ACal.Dto.Reports;
 using System;
 using ACalAPIService.DtoConverters.Attributes;
@@ -19,13 +18,9 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Resources;
 using System.Xml.Serialization;
-using Cal2.DataAccess.BaseInformation;
-using Cal2.DataAccess.Model;
-using Cal2.DataAccess.TestConfiguration;
 using Cal2.DataAccess;
 using Cal2.Wpf.ModuleBase;
 using Selbera.ACal.Dto.Reports.Process.Flow;
-using Selbera.ACal.Dto.Reports.Process.Pressure;
 using Selbera.ACal.Dto.Reports.Pressures;
 using ACalAPIService.DtoConverters.Instruments;
 using System.Collections.ObjectModel;
@@ -36,7 +31,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
     /// Selected by this attribute for tachometer and vortex meter test specifications; apart from
     /// the types it mirrors the instantaneous flowmeter converter.
     /// </summary>
-    [ACalAPIService.DtoConverters.Attributes.TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.FLOWTachometersVortexMeters_cal)]
+    [ACalAPIService.DtoConverters.Attributes.TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.Flow_TachometersVortexMeters)]
     public class TachometersVortexMetersTestRecordDtoConverter : TestRecordDtoConverter
     {
 
@@ -46,7 +41,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
             // The as-found data comes first, so it supplies the report's test profile whenever
             // both are present.
             List<Cal2.DomainModel.Calibration.TestData.TestDataBase> acaltestDataList = new List<Cal2.DomainModel.Calibration.TestData.TestDataBase>() { acalRecord.AsFoundData, acalRecord.AsLeftData };
-            UUTDtoConverter profileConverter = UUTDtoConverter.CreateConverter((int)Cal2.DomainModel.Calibration.UUTInfo.UUTType.TachometersVortexMeters, true);
+            UUTDtoConverter profileConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_FLOW_TACHO, true);
             // Each entry is cast to the tachometer test data type in the foreach; any other
             // non-null type throws an InvalidCastException.
             foreach (Process_FLOW_TachometersVortexMeters_TestData testData1 in acaltestDataList)
@@ -119,7 +114,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Pressures
         /// </summary>
         public override void ConvertTestDatas(TestReport report, CalibrationRecord acalRecord)
         {
-            UUTDtoConverter profileConverter = UUTDtoConverter.CreateConverter((int)Cal2.DomainModel.Calibration.UUTInfo.UUTType.TachometersVortexMeters, true);
+            UUTDtoConverter profileConverter = UUTDtoConverter.CreateConverter(Cal2.Wpf.ModuleBase.UUTTypeConstant.PRO_FLOW_TACHO, true);
             UUTBaseInfo uutInfo = UUTDtoConverter.GetUUTInfo(report.DUTInfo);
             foreach (TachometersVortexMeterTestData testData in report.TestDataList)
             {

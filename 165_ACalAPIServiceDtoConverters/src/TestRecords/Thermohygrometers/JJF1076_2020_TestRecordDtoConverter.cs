@@ -1,6 +1,5 @@
 using ACalAPIService.DtoConverters.Attributes;
 using ACalAPIService.DtoConverters.Instruments;
-using ACalAPIService.DtoConverters.Reports.ReportEngines;
 using Cal2.Core.Services;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -18,7 +17,6 @@ using System.Linq;
 using Selbera.ACal.Dto.Reports;
 using Selbera.ACal.Dto.Reports.Thermohygrometers;
 using Selbera.Domain;
-using Selbera.Domain.LabResults;
 using Selbera.Domain.Thermology;
 
 namespace ACalAPIService.DtoConverters.TestRecords.Thermohygrometers
@@ -27,7 +25,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Thermohygrometers
     /// Selected by the TestRecordConvert attribute for records under the JJF1076_2020
     /// specification; handles both directions of conversion for that specification only.
     /// </summary>
-    [TestRecordConvert(TestSpecificationType.JJF1076_2020数字测温湿度计校准规范)]
+    [TestRecordConvert(TestSpecificationType.Thermohygrometer_Digital_JJF1076_2020)]
     public class JJF1076_2020_TestRecordDtoConverter : TestRecordDtoConverter
     {
 

@@ -25,7 +25,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Thermohygrometers
     /// report. Temperature points carry only temperature values. Humidity points carry temperature
     /// and humidity, and their standard readings may also carry a dew point.
     /// </summary>
-    [TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.JJG205_2005)]
+    [TestRecordConvert(Selbera.ACal.Dto.Reports.TestSpecificationType.Thermohygrometer_Mechanical_JJG205_2005)]
     public class JJG205_2005_TestRecordDtoConverter : TestRecordDtoConverter
     {
         /// <summary>
@@ -75,7 +75,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Thermohygrometers
                 {
                     Selbera.ACal.Dto.Reports.Thermohygrometers.IndicationPointData indicat = new Selbera.ACal.Dto.Reports.Thermohygrometers.IndicationPointData();
                     indicat.IndicationPoint = new Selbera.ACal.Dto.Reports.Thermohygrometers.ThermohygrometerSetPointData();
-                    indicat.IndicationPoint.PointType = ThermohygrometerCalibrationPointType.TemperaturePoint;
+                    indicat.IndicationPoint.PointType = ThermohygrometerCalibrationPointType.Temperature;
                     indicat.IndicationPoint.TemperatureSetPoint = ip.IndicationPoint.SetPoint;
                     // ToList takes a copy, so later edits to the report times do not reach the
                     // domain collection.
@@ -104,7 +104,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Thermohygrometers
                 {
                     Selbera.ACal.Dto.Reports.Thermohygrometers.IndicationPointData indicat = new Selbera.ACal.Dto.Reports.Thermohygrometers.IndicationPointData();
                     indicat.IndicationPoint = new Selbera.ACal.Dto.Reports.Thermohygrometers.ThermohygrometerSetPointData();
-                    indicat.IndicationPoint.PointType = ThermohygrometerCalibrationPointType.HumidityPoint;
+                    indicat.IndicationPoint.PointType = ThermohygrometerCalibrationPointType.TemperatureAndHumidity;
                     // A humidity point keeps both set points, the humidity one and the temperature
                     // it was taken at.
                     indicat.IndicationPoint.HumiditySetPoint = ip.IndicationPoint.HumiditySetPoint;
@@ -142,7 +142,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Thermohygrometers
                     // Ascending and descending legs are converted independently, each with its own
                     // readings, times and correction.
                     hysteresis.AscPoint = new Selbera.ACal.Dto.Reports.Thermohygrometers.ThermohygrometerSetPointData();
-                    hysteresis.AscPoint.PointType = ThermohygrometerCalibrationPointType.TemperaturePoint;
+                    hysteresis.AscPoint.PointType = ThermohygrometerCalibrationPointType.Temperature;
                     hysteresis.AscPoint.TemperatureSetPoint = ip.AscPoint.SetPoint;
                     hysteresis.AscPoint.DataCollectionTimes = ip.AscPoint.DataCollectionTimes.ToList();
                     hysteresis.AscPoint.UUTReadingValues = new List<ThermohygrometerSetpointValue>();
@@ -150,7 +150,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Thermohygrometers
                     hysteresis.AscPoint.StandardCorrectionValue = new ThermohygrometerSetpointValue();
                     hysteresis.AscPoint.StandardCorrectionValue.TemperatureValue = ip.AscPoint.StandardCorrectionValue.TemperatureValue.Value;
                     hysteresis.DescPoint = new Selbera.ACal.Dto.Reports.Thermohygrometers.ThermohygrometerSetPointData();
-                    hysteresis.DescPoint.PointType = ThermohygrometerCalibrationPointType.TemperaturePoint;
+                    hysteresis.DescPoint.PointType = ThermohygrometerCalibrationPointType.Temperature;
                     hysteresis.DescPoint.TemperatureSetPoint = ip.DescPoint.SetPoint;
                     hysteresis.DescPoint.DataCollectionTimes = ip.DescPoint.DataCollectionTimes.ToList();
                     hysteresis.DescPoint.UUTReadingValues = new List<ThermohygrometerSetpointValue>();
@@ -187,7 +187,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Thermohygrometers
                 {
                     Selbera.ACal.Dto.Reports.Thermohygrometers.HysteresisPointData hysteresis = new Selbera.ACal.Dto.Reports.Thermohygrometers.HysteresisPointData();
                     hysteresis.AscPoint = new Selbera.ACal.Dto.Reports.Thermohygrometers.ThermohygrometerSetPointData();
-                    hysteresis.AscPoint.PointType = ThermohygrometerCalibrationPointType.HumidityPoint;
+                    hysteresis.AscPoint.PointType = ThermohygrometerCalibrationPointType.TemperatureAndHumidity;
                     hysteresis.AscPoint.HumiditySetPoint = ip.AscPoint.HumiditySetPoint;
                     hysteresis.AscPoint.TemperatureSetPoint = ip.AscPoint.SetPoint;
                     hysteresis.AscPoint.DataCollectionTimes = ip.AscPoint.DataCollectionTimes.ToList();
@@ -197,7 +197,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Thermohygrometers
                     hysteresis.AscPoint.StandardCorrectionValue.TemperatureValue = ip.AscPoint.StandardCorrectionValue.TemperatureValue.Value;
                     hysteresis.AscPoint.StandardCorrectionValue.HumidityValue = ip.AscPoint.StandardCorrectionValue.HumidityValue.Value;
                     hysteresis.DescPoint = new Selbera.ACal.Dto.Reports.Thermohygrometers.ThermohygrometerSetPointData();
-                    hysteresis.DescPoint.PointType = ThermohygrometerCalibrationPointType.HumidityPoint;
+                    hysteresis.DescPoint.PointType = ThermohygrometerCalibrationPointType.TemperatureAndHumidity;
                     hysteresis.DescPoint.HumiditySetPoint = ip.DescPoint.HumiditySetPoint;
                     hysteresis.DescPoint.TemperatureSetPoint = ip.DescPoint.SetPoint;
                     hysteresis.DescPoint.DataCollectionTimes = ip.DescPoint.DataCollectionTimes.ToList();
@@ -245,7 +245,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Thermohygrometers
                     foreach (Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer.ThermohygrometerSetPointData spoint in ip.RepeatabilityPoints)
                     {
                         Selbera.ACal.Dto.Reports.Thermohygrometers.ThermohygrometerSetPointData p = new Selbera.ACal.Dto.Reports.Thermohygrometers.ThermohygrometerSetPointData();
-                        p.PointType = ThermohygrometerCalibrationPointType.TemperaturePoint;
+                        p.PointType = ThermohygrometerCalibrationPointType.Temperature;
                         p.TemperatureSetPoint = spoint.SetPoint;
                         p.DataCollectionTimes = spoint.DataCollectionTimes.ToList();
                         p.UUTReadingValues = new List<ThermohygrometerSetpointValue>();
@@ -276,7 +276,7 @@ namespace ACalAPIService.DtoConverters.TestRecords.Thermohygrometers
                     foreach (Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer.ThermohygrometerSetPointData spoint in ip.RepeatabilityPoints)
                     {
                         Selbera.ACal.Dto.Reports.Thermohygrometers.ThermohygrometerSetPointData p = new Selbera.ACal.Dto.Reports.Thermohygrometers.ThermohygrometerSetPointData();
-                        p.PointType = ThermohygrometerCalibrationPointType.HumidityPoint;
+                        p.PointType = ThermohygrometerCalibrationPointType.TemperatureAndHumidity;
                         p.HumiditySetPoint = spoint.HumiditySetPoint;
                         p.TemperatureSetPoint = spoint.SetPoint;
                         p.DataCollectionTimes = spoint.DataCollectionTimes.ToList();

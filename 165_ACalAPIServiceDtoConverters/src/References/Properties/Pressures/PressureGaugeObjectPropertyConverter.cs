@@ -9,7 +9,7 @@ namespace ACalAPIService.DtoConverters.References.Properties.Pressures
     /// Registered under a string key instead of an InterfaceList name. The InterfaceID set in the
     /// reverse conversion must equal this key.
     /// </summary>
-    [Attributes.ReferencePropertyConvert("NUMERIC_DATA_LANG_LABDEVICE_TECHNICALINDICATOR_PRESSUREGAUGE_ACCURACY", Selbera.ACal.Dto.References.Properties.StandardInstrumentPropertyType.PressureGaugeObject)]
+    [Attributes.ReferencePropertyConvert("NUMERIC_DATA_LANG_LABDEVICE_TECHNICALINDICATOR_PRESSUREGAUGE_ACCURACY", Selbera.ACal.Dto.References.Properties.StandardInstrumentPropertyType.PressureGauge_Object)]
     public class PressureGaugeObjectPropertyConverter : ReferencePropertyConverter
     {
         public override Selbera.ACal.Dto.References.Properties.StandardInstrumentProperty Convert(Cal2.MetrologyBase.TechnicalIndicatorBase acalti)

@@ -7,7 +7,7 @@ namespace ACalAPIService.DtoConverters.References.Properties.Pressures
     /// <summary>
     /// Pairs the IPressureGauge interface name with the PressureGauge text DTO type.
     /// </summary>
-    [Attributes.ReferencePropertyConvert(Cal2.MetrologyBase.InterfaceList.IPressureGauge.Name, Selbera.ACal.Dto.References.Properties.StandardInstrumentPropertyType.PressureGauge)]
+    [Attributes.ReferencePropertyConvert(Cal2.MetrologyBase.InterfaceList.IPressureGauge.Name, Selbera.ACal.Dto.References.Properties.StandardInstrumentPropertyType.PressureGauge_Text)]
     public class PressureGaugeTextPropertyConverter : ReferencePropertyConverter
     {
         public override Selbera.ACal.Dto.References.Properties.StandardInstrumentProperty Convert(Cal2.MetrologyBase.TechnicalIndicatorBase acalti)

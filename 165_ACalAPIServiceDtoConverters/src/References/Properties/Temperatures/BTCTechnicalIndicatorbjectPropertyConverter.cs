@@ -1,5 +1,4 @@
 using ACalAPIService.DtoConverters.Attributes;
-using Cal2.MetrologyBase.Convert;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.ACal.Dto.References.Properties;
 using Selbera.ACal.Dto.References.Properties.Temperatures;
@@ -9,7 +8,7 @@ using Selbera.Domain;
 
 namespace ACalAPIService.DtoConverters.References.Properties.Temperatures
 {
-    [ReferencePropertyConvert("IBThermocouple", StandardInstrumentPropertyType.BTC)]
+    [ReferencePropertyConvert("IBThermocouple", StandardInstrumentPropertyType.BTCTechnicalIndicator)]
     public class BTCTechnicalIndicatorbjectPropertyConverter : ReferencePropertyConverter
     {
         /// <summary>
@@ -23,7 +22,7 @@ namespace ACalAPIService.DtoConverters.References.Properties.Temperatures
 
             var dtoReference = new BThermocoupleProperty();
             CommonReferencePropertyConverter(obj, dtoReference);
-            dtoReference.Type = StandardInstrumentPropertyType.BTC;
+            dtoReference.Type = StandardInstrumentPropertyType.BTCTechnicalIndicator;
             return dtoReference;
         }
 

@@ -1,6 +1,5 @@
 using ACalAPIService.DtoConverters.Attributes;
 using ACalAPIService.DtoConverters.Helper;
-using Cal2.MetrologyBase.Convert;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
@@ -12,7 +11,7 @@ using Selbera.ACal.Dto;
 
 namespace ACalAPIService.DtoConverters.References.Properties.Temperatures
 {
-    [ReferencePropertyConvert("ICVDSensor", StandardInstrumentPropertyType.CVDSensor)]
+    [ReferencePropertyConvert("ICVDSensor", StandardInstrumentPropertyType.CVDTechnicalIndicator)]
     public class CVDTechnicalIndicatorbjectPropertyConverter : ReferencePropertyConverter
     {
         /// <summary>
@@ -28,7 +27,7 @@ namespace ACalAPIService.DtoConverters.References.Properties.Temperatures
             // Range is set again after the shared step with the same values, so the result matches
             // what CommonReferencePropertyConverter already set.
             dtoReference.Range = new Selbera.ACal.Dto.PhysicalQuantityRange(obj.Range.Lower.Value, obj.Range.Upper.Value, Selbera.ACal.Dto.Unit.Parse(obj.Range.Unit.Display));
-            dtoReference.Type = StandardInstrumentPropertyType.CVDSensor;
+            dtoReference.Type = StandardInstrumentPropertyType.CVDTechnicalIndicator;
             dtoReference.WireType = RTDWireTypeHelper.ACalToDto(obj.WireType);
             return dtoReference;
         }

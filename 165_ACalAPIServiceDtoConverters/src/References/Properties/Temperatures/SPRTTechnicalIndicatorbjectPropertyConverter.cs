@@ -1,6 +1,5 @@
 using ACalAPIService.DtoConverters.Attributes;
 using ACalAPIService.DtoConverters.Helper;
-using Cal2.MetrologyBase.Convert;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.ACal.Dto.References.Properties;
 using Selbera.ACal.Dto.References.Properties.Temperatures;
@@ -10,7 +9,7 @@ using Selbera.Domain;
 
 namespace ACalAPIService.DtoConverters.References.Properties.Temperatures
 {
-    [ReferencePropertyConvert("IPlatinumThermalResistance", StandardInstrumentPropertyType.SPRT)]
+    [ReferencePropertyConvert("IPlatinumThermalResistance", StandardInstrumentPropertyType.SPRTTechnicalIndicator)]
     public class SPRTTechnicalIndicatorbjectPropertyConverter : ReferencePropertyConverter
     {
         /// <summary>
@@ -24,7 +23,7 @@ namespace ACalAPIService.DtoConverters.References.Properties.Temperatures
 
             var dtoReference = new SPRTTechnicalIndicatorProperty();
             CommonReferencePropertyConverter(obj, dtoReference);
-            dtoReference.Type = StandardInstrumentPropertyType.SPRT;
+            dtoReference.Type = StandardInstrumentPropertyType.SPRTTechnicalIndicator;
             dtoReference.WireType = RTDWireTypeHelper.ACalToDto(obj.WireType);
             return dtoReference;
         }

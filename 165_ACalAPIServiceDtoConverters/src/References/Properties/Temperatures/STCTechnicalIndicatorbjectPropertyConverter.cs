@@ -1,5 +1,4 @@
 using ACalAPIService.DtoConverters.Attributes;
-using Cal2.MetrologyBase.Convert;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.ACal.Dto.References.Properties;
 using Selbera.ACal.Dto.References.Properties.Temperatures;
@@ -9,7 +8,7 @@ using Selbera.Domain;
 
 namespace ACalAPIService.DtoConverters.References.Properties.Temperatures
 {
-    [ReferencePropertyConvert("ISThermocouple", StandardInstrumentPropertyType.STC)]
+    [ReferencePropertyConvert("ISThermocouple", StandardInstrumentPropertyType.STCTechnicalIndicator)]
     public class STCTechnicalIndicatorbjectPropertyConverter : ReferencePropertyConverter
     {
         /// <summary>
@@ -23,7 +22,7 @@ namespace ACalAPIService.DtoConverters.References.Properties.Temperatures
 
             var dtoReference = new STCTechnicalIndicatorProperty();
             CommonReferencePropertyConverter(obj, dtoReference);
-            dtoReference.Type = StandardInstrumentPropertyType.STC;
+            dtoReference.Type = StandardInstrumentPropertyType.STCTechnicalIndicator;
             return dtoReference;
         }
 

@@ -1,5 +1,4 @@
 using System;
-using Cal2.MetrologyBase.Convert;
 using ACalAPIService.DtoConverters.Attributes;
 using Selbera.ACal.Dto.References.Properties;
 using Cal2.MetrologyBase.TechnicalIndicator;
@@ -12,7 +11,7 @@ namespace ACalAPIService.DtoConverters.References.Properties.Temperatures
     /// <summary>
     /// Generic temperature gauge converter, keyed to "ITemperatureGauge" and TemperatureGauge.
     /// </summary>
-    [ReferencePropertyConvert("ITemperatureGauge", StandardInstrumentPropertyType.TemperatureGauge)]
+    [ReferencePropertyConvert("ITemperatureGauge", StandardInstrumentPropertyType.TemperatureBaseIndicator)]
     public class TemperatureBaseIndicatorPropertyConverter : ReferencePropertyConverter
     {
         public override StandardInstrumentProperty Convert(global::Cal2.MetrologyBase.TechnicalIndicatorBase acalti)
@@ -22,7 +21,7 @@ namespace ACalAPIService.DtoConverters.References.Properties.Temperatures
             var obj = acalti as TTechnicalIndicatorBase;
             var dtoReference = new TemperaturesPropertyBase();
             CommonReferencePropertyConverter(obj, dtoReference);
-            dtoReference.Type = StandardInstrumentPropertyType.TemperatureGauge;
+            dtoReference.Type = StandardInstrumentPropertyType.TemperatureBaseIndicator;
             return dtoReference;
         }
 

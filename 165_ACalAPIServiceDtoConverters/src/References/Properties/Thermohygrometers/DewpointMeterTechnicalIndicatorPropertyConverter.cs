@@ -1,4 +1,3 @@
-using Cal2.MetrologyBase.Convert;
 using ACalAPIService.DtoConverters.Attributes;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using System;
@@ -11,7 +10,7 @@ namespace ACalAPIService.DtoConverters.References.Properties.Thermohygrometers
     /// <summary>
     /// 转换-露点仪技术指标属性
     /// </summary>
-    [ReferencePropertyConvert("IDewpointMeter", StandardInstrumentPropertyType.DewpointMeter)]
+    [ReferencePropertyConvert("IDewpointMeter", StandardInstrumentPropertyType.DewpointMeterTechnicalIndicator)]
     public class DewpointMeterTechnicalIndicatorPropertyConverter : ReferencePropertyConverter
     {
         /// <summary>
@@ -25,7 +24,7 @@ namespace ACalAPIService.DtoConverters.References.Properties.Thermohygrometers
             var dtoReference = new DewpointMeterTechnicalIndicatorProperty();
             dtoReference.MeasureRange = obj.MeasureRangeInfo;
             dtoReference.Accuracy = obj.AccuracyInfo;
-            dtoReference.Type = StandardInstrumentPropertyType.DewpointMeter;
+            dtoReference.Type = StandardInstrumentPropertyType.DewpointMeterTechnicalIndicator;
 
             return dtoReference;
         }
