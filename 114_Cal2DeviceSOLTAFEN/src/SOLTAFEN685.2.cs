@@ -41,6 +41,10 @@ using RTDWireType = Cal2.DomainModel.Temperatures.RTDWireType;
 using LanguageHelper = Cal2.Wpf.ModuleBase.Localization.LanguageHelper;
 using Cal2.MetrologyBase.Enums;
 using System.Collections.ObjectModel;
+using DIFunctionChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionChannelConfig;
+using DIFunctionResistanceChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionResistanceChannelConfig;
+using DIScanInfo = Selbera.Comm.Devices.DMM.Data.DIScanInfo;
+using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
 
 namespace Cal2.Device.SOLTAFEN
 {

@@ -4,16 +4,13 @@ using System.Linq;
 using System.Text;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.Modules.Calibrator.Utils;
-using Selbera.Comm.Devices.APC2.Task.Types;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
+using Selbera.Comm.Devices.DPC2;
 using System.Data.Entity;
 using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
-using Selbera.Comm.Devices.APC2.Task.Serialization;
 using Cal2.Util;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
 using Selbera.Comm.Devices.APC2;
 using Cal2.DomainModel.Calibration;
 using Cal2.MetrologyBase;
@@ -212,7 +209,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 
                         switch (dIInstrument.Category)
                         {
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.DialPressureGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.DialPressureGauge:
                                 var dialGauge = dIInstrument as DIPressureDialGauge;
                                 // For dial gauges the scale division, rounded to 3 decimals,
                                 // replaces the tolerance-based resolution.
@@ -266,7 +263,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     }
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.DigitalPressureGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.DigitalPressureGauge:
                                 var digitalGauge = dIInstrument as DIPressureDigitalGauge;
                                 // A reading with zero decimals keeps the tolerance-based
                                 // resolution rather than using 1/10^0 = 1.
@@ -284,7 +281,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.DigitalPressureGauge.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "DigitalPressureGauge");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureTranstimiter:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureTranstimiter:
                                 var transmitter = dIInstrument as DIPressureTransmitter;
                                 uut.UUTSubTypeID = GetTransmitSubUUTTypeConstant(transmitter);
                                 try
@@ -296,7 +293,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.PressureTransmitter.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "PressureTransmitter");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureSwitch:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureSwitch:
                                 // Switch set point and deadband both start as UnRegulate. In the
                                 // full-span branch the switch accuracy is not checked against any
                                 // list.
@@ -311,7 +308,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.PressureSwitch.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "PressureSwitch");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.IPConverts:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.IPConverts:
                                 try
                                 {
                                     double toleranceLevelSelectedItem = GlobalParam.Instance.IPConverters.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - uut.ToleranceLevelSelectedItem) < 0.00001).First();
@@ -321,9 +318,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "IPConverters");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.VacuumGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.VacuumGauge:
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.ElecContactPressureGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.ElecContactPressureGauge:
                                 // Electric contact gauges are checked against, and saved into, the
                                 // dial gauge accuracy lists.
                                 try
@@ -335,11 +332,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "DialPressureGauge");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureBalance:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureBalance:
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.Unknown:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.Unknown:
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.GroundPressureSensor:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.GroundPressureSensor:
                                 try
                                 {
                                     double toleranceLevelSelectedItem = GlobalParam.Instance.PressureSensor.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - uut.ToleranceLevelSelectedItem) < 0.00001).First();
@@ -360,7 +357,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 
                         switch (dIInstrument.Category)
                         {
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.DialPressureGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.DialPressureGauge:
                                 var dialGauge = dIInstrument as DIPressureDialGauge;
                                 uut.Resolution = Math.Round(dialGauge.ScaleDivision, 3);
                                 try
@@ -372,7 +369,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "DialPressureGauge");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.DigitalPressureGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.DigitalPressureGauge:
                                 try
                                 {
                                     double toleranceLevelSelectedItem = GlobalParam.Instance.DigitalPressureGauge.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - uut.ToleranceLevelSelectedItem) < 0.00001).First();
@@ -382,7 +379,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.DigitalPressureGauge.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "DigitalPressureGauge");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureTranstimiter:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureTranstimiter:
                                 var transmitter = dIInstrument as DIPressureTransmitter;
                                 uut.UUTSubTypeID = GetTransmitSubUUTTypeConstant(transmitter);
                                 try
@@ -394,11 +391,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.PressureTransmitter.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "PressureTransmitter");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureSwitch:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureSwitch:
                                 uut.SwitchSetPointRegulateType = RegulateType.UnRegulate;
                                 uut.SwitchDeadbandRegulateType = RegulateType.UnRegulate;
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.IPConverts:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.IPConverts:
                                 try
                                 {
                                     double toleranceLevelSelectedItem = GlobalParam.Instance.IPConverters.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - uut.ToleranceLevelSelectedItem) < 0.00001).First();
@@ -408,9 +405,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "IPConverters");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.VacuumGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.VacuumGauge:
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.ElecContactPressureGauge:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.ElecContactPressureGauge:
                                 try
                                 {
                                     double toleranceLevelSelectedItem = GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - uut.ToleranceLevelSelectedItem) < 0.00001).First();
@@ -420,11 +417,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                     SaveCustomAccuracy(GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "DialPressureGauge");
                                 }
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.PressureBalance:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.PressureBalance:
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.Unknown:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.Unknown:
                                 break;
-                            case Selbera.Comm.Devices.APC2.Task.Types.InstrumentCategory.GroundPressureSensor:
+                            case Selbera.Comm.Devices.DPC2.InstrumentCategory.GroundPressureSensor:
                                 try
                                 {
                                     double toleranceLevelSelectedItem = GlobalParam.Instance.PressureSensor.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - uut.ToleranceLevelSelectedItem) < 0.00001).First();

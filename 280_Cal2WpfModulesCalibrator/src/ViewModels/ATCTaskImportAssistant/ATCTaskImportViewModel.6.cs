@@ -7,10 +7,8 @@ using System.Xml.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data.Entity;
-using ATC.Documenting.Serialization.DIInstruments;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.DataClass.Log;
-using ATC.Documenting.Serialization;
 using Cal2.Wpf.Modules.LabDevices.UI;
 using Cal2.Device.Base;
 
@@ -26,25 +24,12 @@ using Cal2.DataAccess.Common;
 using Cal2.Util;
 
 using Selbera.Comm.Devices.ATC.Data;
-using Selbera.Comm.Devices.DPC.Device;
-using Selbera.Comm.Devices.APC;
 using Selbera.Comm.Devices.ATC;
 using Selbera.Comm.Devices.ATC.Task;
 using Selbera.Comm.Devices.ATC.Task.Types;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
-using Cal2.Wpf.Modules.CalibratorBase.UI.Panels;
-using Cal2.Wpf.Modules.CalibratorBase.UI.Calibration.UUTInfo;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Profile;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Profile.DUT.Indictor;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Profile.DUT.Real;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Profile.DUT.Switch;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Profile.Interfaces;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Result.DUT.Indictor;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Result.DUT.Real;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Result.DUT.Switch;
-using Cal2.Wpf.Modules.DataProgramBase.UI.DataCollection.Result.Interfaces;
 using System.Windows;
 
 using Cal2.Device.Interfaces;
@@ -462,7 +447,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
         /// </summary>
         private ImportResultType ImportTemperatureSensor(ATCDataBase sensor)
         {
-            Selbera.Comm.Devices.iResponse<Selbera.Comm.Devices.ATC.Data.TemperatureSensorInfo> response = null;
+            Selbera.Comm.Devices.iResponse<Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo> response = null;
             int i = 0;
             // The device read is tried up to three times. Only the third failure is logged, and if
             // every try fails, response stays null and the import fails.

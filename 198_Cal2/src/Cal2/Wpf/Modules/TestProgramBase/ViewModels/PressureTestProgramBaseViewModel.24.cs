@@ -25,42 +25,24 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract partial class PressureTestProgramBaseViewModel : TestProgramViewModelBase
     {
         [Import]
         protected IUIVisualizer _uiVisualizer = null;
         private UUTTestPanelViewModelBase _DialControlFocusUUTPanel;
         private int _CurrentNumericUpDownIndex;
-        private ACalAlarmAudioHelper AudioHelper;
         private bool _DisableDialControl = false;
-        private double _DialControlSetPoint = 0;
         private SlewRateMode _CurrentSlewRateMode = SlewRateMode.Fast;
         private UUTTestPanelViewModelBase _CurrentFocusUUTPanel;
 
-        public Window MyWindow { get; set; }
 
-        public bool IsTestProgramFinishedOrStoppingOrStopped
-        {
-            get { return IsFinished || IsNormalStopping || IsNormalStopped; }
-        }
 
-        public PressureSwitchTestStroke CurrentStroke { get; set; }
 
-        public CalibrationPointInfo CurrentSetPoint { get; set; }
 
-        public PressureCalibrationProfile CalibrationProfile { get; set; }
 
-        public bool IsSupportStation { get; set; }
 
-        public ObservableCollection<UUTTestPanelViewModelBase> UUTTestPanels { get; set; }
 
-        public bool IsConSTSoftware
-        {
-            get
-            {
-                return TestConfiguration.IsConSTSoftware;
-            }
-        }
 
         public ConfigurableDevice WorkingPressureController { get; set; }
 

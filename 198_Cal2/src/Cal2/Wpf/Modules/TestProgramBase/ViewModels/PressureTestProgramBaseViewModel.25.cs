@@ -11,10 +11,8 @@ using Cal2.Wpf.ModuleBase.ViewModels;
 
 using Cal2.Core;
 using Cal2.DataAccess;
-using TDAP.Logger;
 
 using Cal2.DataAccess.Config;
-using Cal2.DataAccess.Calibration;
 
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
@@ -39,6 +37,7 @@ using Cal2.Wpf.Helpers;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 测压程序运行ViewModel的基类，继承自TestProgramViewModel抽象类
     /// </summary>
@@ -85,11 +84,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 this.TestConfiguration.UUTObjects.Add(uutPanel.UUTInfo);
             }
         }
-        /// <summary>
-        /// 添加被校表
-        /// </summary>
-        /// <param name="uut"></param>
-        protected abstract void AddUUTPanel(UUTBaseInfo uut);
         #endregion
 
         #region 关于外部压力附加模块

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using AForge.Imaging;
-using Cal2.Configuration;
 using Cal2.Device.Base;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
@@ -16,17 +15,13 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
-using Cal2.Framework;
-using Cal2.Framework.MessageProvider;
-using Cal2.Framework.Mvvm;
-using Cal2.Framework.Navigation;
-using Cal2.Net02.Helper;
 using Cal2.UserPlugin;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
-using Cal2.Xaml.Converters;
 using Cal2Chart;
 using CalneVia.Windows.Drawing;
+using MeasureValue = Cal2.MetrologyBase.MeasureValue;
+using InstrumentRecognizer = Cal2.Device.Base.InstrumentRecognizer;
 
 #endregion
 

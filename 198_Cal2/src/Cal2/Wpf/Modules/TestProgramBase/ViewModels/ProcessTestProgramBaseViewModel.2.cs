@@ -9,12 +9,9 @@ using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.DeviceCheck;
-using Cal2.MetrologyBase.TestPoint;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.BaseData.Base;
 using Cal2.Windows.Mvvm;
 using System;
 using System.Collections.ObjectModel;
@@ -30,13 +27,13 @@ using Cal2.Device.Communications;
 using Cal2Chart;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.Device.Base.Communications;
-using Cal2.Net02.Helper;
 using Cal2.Windows;
 
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 测试流程ViewModel
     /// </summary>

@@ -13,7 +13,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.Net02.Helpers.MCal;
 using Cal2.UserPlugin;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.UserPlugs.UserPlugsBase.Entities;
@@ -23,7 +22,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.UserPlugin;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
@@ -37,6 +35,7 @@ using System.Threading.Tasks;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+	using UUT = Cal2.DomainModel.UUT;
 	public class ProcessTestProgramStationViewModel : ViewModel
 	{
 		private ProcessTestProgramBaseViewModel _TestProgramViewModel;

@@ -14,55 +14,27 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro;
-using Cal2.MetrologyBase.Devices;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.MetrologyBase.Temperatures.Devices;
-using Cal2.PlatformService;
-using Cal2.ACal.BusinessLogic;
 using Cal2.DataAccess;
-using Cal2.RecurrentDays;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.ViewModels;
-using Cal2.Wpf.Modules.BaseData.Servcie.Help;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.DataProgram;
-using Cal2.Wpf.Modules.Env.Data;
-using Cal2.Wpf.Modules.Env.Views;
-using Cal2.Wpf.Modules.Env.Views.BusinessModel;
-using Cal2.Wpf.Modules.Labdevice.Wbab.ViewModels;
-using Cal2.Wpf.Modules.LabDevices.Modules.Labdevice.Business;
-using Cal2.Wpf.Modules.TemperatureCalBase.Event.Definition;
 using Cal2.Wpf.Modules.TemperatureCalBase.Views;
-using Cal2.Wpf.Modules.TemperatureCalBase.Views.AddTempCalItem;
-using Cal2.Wpf.Modules.TestCenter.Profiles;
-using Cal2.Wpf.Modules.TestProgram.Profiles;
-using Cal2.Wpf.Modules.TestSolutions.Instruments;
-using Cal2.Wpf.Modules.TestSolutions.TestConfigurations;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Converters;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Views;
-using Cal2.Wpf.Types;
-using Cal2.Selbera.Domain;
 using Cal2Chart;
 using MimeZo.Dto;
-using UUTBase;
 using System.ComponentModel.Composition;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.ApplicationCommon.Messages.Instrument;
-using Cal2.Wpf.Types.Common;
-using Cal2.Wpf.Types.Interface;
-using Cal2.Wpf.Modules.SpaceModel;
-using Cal2.Wpf.Modules.SpaceModel.ViewModels;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     /// <summary>
     /// 3·1   新建温度计量任务
     /// </summary>
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("VM_Temperature_NewTemperatureCalTask")]
     public partial class NewTemperatureCalTaskViewModel : Cal2.Windows.Mvvm.ViewModel
     {
         /// <summary>

@@ -9,32 +9,23 @@ using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Wpf.Business.Base.Helper;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.Helper;
-using Cal2.Wpf.Modules.TestProgram;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.LabDevice;
-using Cal2.Wpf.Modules.LabDevice.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.DomainModel;
 using Cal2.Util;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
-using Cal2.Wpf.Modules.TemperatureCal.UI.Panel.UserControls;
 using Cal2.Wpf.Modules.TemperatureCalBase.Helper;
 using System.Collections.ObjectModel;
-using Cal2.MetrologyBase.TemperatureStandards;
-using Cal2.Wpf.Modules.Helper.UserControls;
-using Cal2.Wpf.Modules.WorkOperation;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Domain.Thermology;
-using Cal2.Wpf.Modules.Helper.Helpers;
 using Cal2.Wpf.Business.Base;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
@@ -46,6 +37,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
     {
         #region [ Public Properties ]
 
+        private TemperatureCalibrationItem _CurrentCalibrationItem;
         public TemperatureCalibrationItem CurrentCalibrationItem
         {
             get { return _CurrentCalibrationItem; }
@@ -87,6 +79,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             get { return (CurrentCalibrationItem != null && CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Gear); }
         }
 
+        private GeneralTemperatureTaskCalPointInfo _CurrentSetPoint;
         public GeneralTemperatureTaskCalPointInfo CurrentSetPoint
         {
             get
@@ -116,6 +109,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private SetPointCalibrateProcess _CurrentPointCalibrateProcess;
         public SetPointCalibrateProcess CurrentPointCalibrateProcess
         {
             get {
@@ -245,6 +239,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private TemperatureCalibrationParameter _CurrentCalibrationParameter;
         public TemperatureCalibrationParameter CurrentCalibrationParameter
         {
             get { return _CurrentCalibrationParameter; }
@@ -257,12 +252,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _PointCalDelayBeginTime, value, "PointCalDelayBeginTime"); }
         }
 
+        private double _DelayMinutesBeforeJudgeBalance;
         public double DelayMinutesBeforeJudgeBalance
         {
             get { return _DelayMinutesBeforeJudgeBalance; }
             set { SetPropertyValue(ref _DelayMinutesBeforeJudgeBalance, value, "DelayMinutesBeforeJudgeBalance"); }
         }
 
+        private bool _IsKeepTemperatureStatus;
         public bool IsKeepTemperatureStatus
         {
             get { return _IsKeepTemperatureStatus; }
@@ -274,6 +271,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             get { return _BeginHeatPreservationTime; }
             set { SetPropertyValue(ref _BeginHeatPreservationTime, value, "BeginHeatPreservationTime"); }
         }
+        private TimeSpan _HeatPreservationTimeSpan;
         public TimeSpan HeatPreservationTimeSpan
         {
             get { return _HeatPreservationTimeSpan; }
@@ -285,6 +283,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _HeatPreservationExpandTimeSpan, value, "HeatPreservationExpandTimeSpan"); }
         }
 
+        private TimeSpan _HeatPreservationCountdown;
         public TimeSpan HeatPreservationCountdown
         {
             get { return _HeatPreservationCountdown; }
@@ -309,12 +308,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _CurrentTemperatureValueString, value, () => CurrentTemperatureValueString); }
         }
 
+        private string _CurrentTemperatureUnitString;
         public string CurrentTemperatureUnitString
         {
             get { return _CurrentTemperatureUnitString; }
             set { SetPropertyValue(ref _CurrentTemperatureUnitString, value, () => CurrentTemperatureUnitString); }
         }
 
+        private string _CoolendFixedCJCTypeBingString;
         public string CoolendFixedCJCTypeBingString
         {
             get { return _CoolendFixedCJCTypeBingString; }
@@ -334,6 +335,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private string _CoolendUnitString;
         public string CoolendUnitString
         {
             get { return _CoolendUnitString; }
@@ -341,6 +343,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         }
 
 
+        private Temperature _CurrentTemperature;
         public Temperature CurrentTemperature
         {
             get { return _CurrentTemperature; }
@@ -383,6 +386,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private Temperature _StandardTemperature;
         public Temperature StandardTemperature
         {
             get
@@ -400,6 +404,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private Temperature _CoolendTemperature;
         public Temperature CoolendTemperature
         {
             get { return _CoolendTemperature; }
@@ -417,12 +422,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private bool _IsShowCoolendTemperature;
         public bool IsShowCoolendTemperature
         {
             get { return _IsShowCoolendTemperature; }
             set { SetPropertyValue(ref _IsShowCoolendTemperature, value, "IsShowCoolendTemperature"); }
         }
 
+        private bool _IsAutoCollectingOneCycleData;
         public bool IsAutoCollectingOneCycleData
         {
             get { return _IsAutoCollectingOneCycleData; }
@@ -471,6 +478,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private MultiSwitchCalibrationData _SwitchCalibrationData;
         public MultiSwitchCalibrationData SwitchCalibrationData
         {
             get
@@ -483,6 +491,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private TemperatureRange _SwitchActionDetectionRange;
         public TemperatureRange SwitchActionDetectionRange
         {
             get
@@ -519,18 +528,21 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _CollectionTimesBinding, value, "CollectionTimesBinding"); }
         }
 
+        private bool _IsOpenDataCollectionPanel;
         public bool IsOpenDataCollectionPanel
         {
             get { return _IsOpenDataCollectionPanel; }
             set { SetPropertyValue(ref _IsOpenDataCollectionPanel, value, () => IsOpenDataCollectionPanel); }
         }
 
+        private bool _IsCollectionPanelClickOk;
         public bool IsCollectionPanelClickOk
         {
             get { return _IsCollectionPanelClickOk; }
             set { SetPropertyValue(ref _IsCollectionPanelClickOk, value, () => IsCollectionPanelClickOk); }
         }
 
+        private bool _IsCollectionPanelClickRedo;
         public bool IsCollectionPanelClickRedo
         {
             get { return _IsCollectionPanelClickRedo; }
@@ -543,12 +555,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _IsOriginalData, value, () => IsOriginalData); }
         }
 
+        private bool _IsAutoCollectDataFinished;
         public bool IsAutoCollectDataFinished
         {
             get { return _IsAutoCollectDataFinished; }
             set { SetPropertyValue(ref _IsAutoCollectDataFinished, value, () => IsAutoCollectDataFinished); }
         }
 
+        private bool _IsStartCollectDataFinishedCountDown;
         public bool IsStartCollectDataFinishedCountDown
         {
             get { return _IsStartCollectDataFinishedCountDown; }
@@ -580,7 +594,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _IsCanManualCollectData, value, () => IsCanManualCollectData); }
         }
 
-        public virtual string SinglePointCollectProcessMethodOfIndicator => "";
 
         public virtual Type TestDataReflectionType => null;
 
@@ -607,6 +620,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private AlarmBeepHelper _AlarmHelper;
         public AlarmBeepHelper AlarmHelper
         {
             get

@@ -14,7 +14,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
-using Cal2.Wpf.Business.Base.Controls.SelectionListPanel;
 using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
 using Cal2.Wpf.Modules.TemperatureCalBase.Helper;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram.Base;
@@ -545,7 +544,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         #region Properties
 
-        public string CurrentFluctuationLimitStr { get; set; }
 
         #endregion
 
@@ -617,25 +615,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
-        protected List<SetPointCalibrateProcess> BeforeDataCollectionSyncCalPorcess
-        {
-            get
-            {
-                // A new list is built on every read, so callers may change it without affecting
-                // later reads.
-                return new List<SetPointCalibrateProcess>()
-                           {
-                               SetPointCalibrateProcess.CollectingData, SetPointCalibrateProcess.ForceCollectingData,
-                               SetPointCalibrateProcess.Over, SetPointCalibrateProcess.SaveData
-                           };
-            }
-        }
 
-        protected List<SetPointCalibrateProcess> AfterDataCollectionSyncCalPorcess
-        {
-            // After data collection only SaveData is synchronised.
-            get { return new List<SetPointCalibrateProcess>() { SetPointCalibrateProcess.SaveData }; }
-        }
 
     }
 }
