@@ -23,6 +23,7 @@ using System.Security.Policy;
 using System.ServiceProcess;
 using System.Threading;
 using Cal2.Util;
+using Cal2.SpreadSheet.Utils;
 
 namespace ACalAPIService
 {
@@ -41,7 +42,7 @@ namespace ACalAPIService
 
         public static string ACalCustomDBPath;
 
-        public static string LicenseServer = "https://license-cn.example/";
+        public static string LicenseServer = ConfigurationManager.AppSettings["LicenseServer"];
 
 
         public ACalAPIService(string[] args)
@@ -154,13 +155,13 @@ namespace ACalAPIService
                 {
                     if (isBuild == "1")
                     {
-                        LicenseServer = "http://buildapi.license-cn.example/";
+                        LicenseServer = ConfigurationManager.AppSettings["LicenseServerBuild"];
                     }
                 }
             }
             else
             {
-                LicenseServer = "https://license-intl.example/";
+                LicenseServer = ConfigurationManager.AppSettings["LicenseServerIntl"];
             }
 
             // The API host starts on a background thread; the 5 second sleep gives it time to come

@@ -8,7 +8,7 @@ namespace ACalAPIService.Json
     /// Packs an object as JSON, then Base64, and unpacks it in the reverse order, so both ends must
     /// use this same two-step format.
     /// </summary>
-    public class ObjectToBase64Converter
+    public static class ObjectToBase64Converter
     {
         /// <summary>
         /// 对象转换成base64的字节数组
@@ -16,7 +16,7 @@ namespace ACalAPIService.Json
         /// <typeparam name="T">要转换的对象类型</typeparam>
         /// <param name="obj">要转换的对象</param>
         /// <returns>base64的字节数组</returns>
-        public static byte[] ObjectToBase64Bytes<T>(T obj)
+        public static byte[] ObjectToBase64Bytes<T>(this T obj)
         {
             string jsonStr = JsonSerializerHelper.Serialize(obj);
             string jsonStrBase64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(jsonStr));
@@ -31,7 +31,7 @@ namespace ACalAPIService.Json
         /// <typeparam name="T">要转换的对象类型</typeparam>
         /// <param name="base64Bytes">base64的字节数组</param>
         /// <returns>转换后的对象</returns>
-        public static T Base64BytesToObject<T>(byte[] base64Bytes)
+        public static T Base64BytesToObject<T>(this byte[] base64Bytes)
         {
             string jsonStrBase64 = Encoding.UTF8.GetString(base64Bytes);
             // Undoes the steps in reverse order. Input that is not valid Base64 throws a

@@ -14,10 +14,8 @@ using MQTTnet;
 using System.IO;
 using System.Net.Http;
 using ACalAPIService.Json;
-using HandJetLump.Core.Ajax;
 using ACalAPIService.MAPServices;
 using Cal2.DomainModel.TestConfiguration;
-using AllKuaiXandV3Web.Others;
 using ACalAPIService.MAPServices.MqttBase;
 using ACalAPIService.MAPServices.MapModel;
 using Newtonsoft.Json;
@@ -193,11 +191,11 @@ namespace ACalAPIService.MAP
                 this.MqttContext.Publish(sendParm);
                 if (IsLocal)
                 {
-                    ServerStatus.LocalMqttChangeTime = DateTime.Now;
+                    ACalAPIService.ServerStatus.LocalMqttChangeTime = DateTime.Now;
                 }
                 else
                 {
-                    ServerStatus.CloudMqttChangeTime = DateTime.Now;
+                    ACalAPIService.ServerStatus.CloudMqttChangeTime = DateTime.Now;
                 }
             }
             catch (Exception ex)
@@ -209,11 +207,11 @@ namespace ACalAPIService.MAP
         {
             if (IsLocal)
             {
-                ServerStatus.LocalMqttChangeTime = DateTime.Now;
+                ACalAPIService.ServerStatus.LocalMqttChangeTime = DateTime.Now;
             }
             else
             {
-                ServerStatus.CloudMqttChangeTime = DateTime.Now;
+                ACalAPIService.ServerStatus.CloudMqttChangeTime = DateTime.Now;
             }
             Cal2Logger.Instance.Info( "DisConnectedAction");
         }

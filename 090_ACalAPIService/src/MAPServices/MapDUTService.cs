@@ -3,8 +3,8 @@ using ACalAPIService.DataContracts.DUT;
 using ACalAPIService.DataContracts.References;
 using ACalAPIService.DtoConverters.Instruments;
 using ACalAPIService.MAPServices.MapModel;
-using ACalAPIService.Result;
 using ACalAPIService.Services;
+using ACalAPIService.ServiceContracts.MAP;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using MQTTnet.Protocol;
@@ -62,10 +62,10 @@ namespace ACalAPIService.MAPServices
                     var deleteDatas = userContext.ReplyDataSet.Where(x => x.Topic == replyTopic).ToList();
                     foreach (var subscribe in deleteDatas)
                         userContext.ReplyDataSet.Remove(subscribe);
-                    userContext.Subscribe(new string[] { replyTopic }, new byte[] { (byte)MQTT_COMMON_MSG.QOS_1 });
+                    userContext.Subscribe(new string[] { replyTopic }, new byte[] { (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE });
                     var topic = "map/" + GlobalMemoryState.Version + "/" + appInfo.ProductKey + "/" + userContext.GroupId + "/" + appid + "/" + "dut" + "/" + "download";
                     MqttSendParm sendParam = new MqttSendParm(topic,
-                        base64, (byte)MQTT_COMMON_MSG.QOS_1, false);
+                        base64, (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
                     var sendTask = userContext.Publish(sendParam);
                     Stopwatch aTimer = new Stopwatch();
                     aTimer.Start();
@@ -122,7 +122,7 @@ namespace ACalAPIService.MAPServices
                     };
                     var base64 = Json.ObjectToBase64Converter.ObjectToBase64Bytes(request);
                     MqttSendParm sendParam = new MqttSendParm("map/v1/A05a/" + userContext.GroupId + "/0ce7d786059d40e5/dut/download",
-                        base64, (byte)MQTT_COMMON_MSG.QOS_1, false);
+                        base64, (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
                     var sendTask = userContext.Publish(sendParam);
                 }
                 return new { StatusCode = ResponseStatusCode.OK, Message = "" };

@@ -1,6 +1,7 @@
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
+using Cal2.SpreadSheet.Utils;
 using Cal2.Wpf.ModuleBase.Localization;
 using ACalAPIService.DataContracts;
 using SwaggerWcf.Attributes;

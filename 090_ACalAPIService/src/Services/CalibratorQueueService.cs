@@ -50,7 +50,7 @@ namespace ACalAPIService.Services
 
                 string failedIDs = "";
                 List<MyCalibratorTask> addedItems = null;
-                MyCalibratorTasksDAO.AddTasks(userId, ids, ref failedIDs, ref addedItems);
+                MyCalibratorTasksDAO.AddTasks(userId, ids, ref failedIDs, out addedItems);
                 ApiLogContext.WriteLogAction = () =>
                 {
                     CalibratorQueueSystemLogBuilder sysLogBuilder = new CalibratorQueueSystemLogBuilder();
@@ -205,7 +205,7 @@ namespace ACalAPIService.Services
 
                 string failedIDs = "";
                 List<MyCalibratorCalData> addedItems = null;
-                MyCalibratorCalDataDAO.AddTasks(userId, ids, ref failedIDs, ref addedItems);
+                MyCalibratorCalDataDAO.AddTasks(userId, ids, ref failedIDs, out addedItems);
                 ApiLogContext.WriteLogAction = () =>
                 {
                     CalibratorQueueSystemLogBuilder sysLogBuilder = new CalibratorQueueSystemLogBuilder();

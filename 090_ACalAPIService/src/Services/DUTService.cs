@@ -1,7 +1,6 @@
 using ACalAPIService.ApiLog;
 using ACalAPIService.DataContracts;
 using ACalAPIService.DataContracts.DUT;
-using ACalAPIService.DtoConverters.Common;
 using ACalAPIService.DtoConverters.Instruments;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
@@ -245,7 +244,7 @@ namespace ACalAPIService.Services
                     string forbiddenSN = "";
                     // forbiddenSN and addedItems are passed by ref and filled by the DAO. The log
                     // action below reads addedItems when it runs later.
-                    MyUUTTestQueueDAO.UpdateQueues(userId, serialNumber, ref forbiddenSN, ref addedItems);
+                    MyUUTTestQueueDAO.UpdateQueues(userId, serialNumber, ref forbiddenSN, out addedItems);
 
                     // The log action is set even when some serial numbers were forbidden, so
                     // partial additions are still logged.

@@ -1,5 +1,4 @@
 using ACalAPIService.DataContracts;
-using ACalAPIService.DataContracts.Filters;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 

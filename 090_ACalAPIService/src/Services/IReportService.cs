@@ -1,4 +1,3 @@
-using ACalAPIService.DataContracts.Printing;
 using ACalAPIService.DataContracts.Templates;
 using System.ServiceModel;
 using System.ServiceModel.Web;

@@ -1,6 +1,4 @@
-using ACalAPIService.DataContracts.Printing;
 using ACalAPIService.DataContracts.Templates;
-using ACalAPIService.Services.TemplateServices;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 

@@ -1,4 +1,3 @@
-using ACalAPIService.DataContracts.TaskRecords;
 using ACalAPIService.DataContracts.TestReports;
 using System.ServiceModel;
 using System.ServiceModel.Web;

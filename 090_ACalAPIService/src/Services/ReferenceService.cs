@@ -1,14 +1,12 @@
 using ACalAPIService.ApiLog;
 using ACalAPIService.DataContracts;
 using ACalAPIService.DataContracts.References;
-using ACalAPIService.DataContracts.Settings;
 using ACalAPIService.DtoConverters.Instruments;
 using ACalAPIService.DtoConverters.References;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business;
-using Cal2.Wpf.Business.ResultParse;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Localization;
 using SwaggerWcf.Attributes;

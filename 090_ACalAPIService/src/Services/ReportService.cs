@@ -11,8 +11,6 @@ using SwaggerWcf.Attributes;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using ACalAPIService.DtoConverters.References;
 using ACalAPIService.DataContracts.Templates;
-using Cal2.Wpf.Business.ResultParse;
-using Cal2.Wpf.Business.CalReport;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using System.Collections.ObjectModel;

@@ -26,9 +26,7 @@ using Cal2.Wpf.Business.Helper;
 using UserPlugsBase;
 
 using ACalAPIService.DataContracts;
-using ACalAPIService.DataContracts.Instruments;
 using ACalAPIService.DataContracts.Calibrators;
-using ACalAPIService.DataContracts.Configuration;
 using ACalAPIService.DataContracts.TestReports;
 using ACalAPIService.DataContracts.Templates;
 using ACalAPIService.DataContracts.DUT;

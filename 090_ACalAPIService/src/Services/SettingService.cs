@@ -1,6 +1,5 @@
 using ACalAPIService.ApiLog;
 using ACalAPIService.DataContracts;
-using ACalAPIService.DataContracts.Settings;
 using ACalAPIService.DataContracts.SettingService;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
@@ -9,7 +8,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
 using Cal2.Wpf.Business;
-using Cal2.Wpf.Business.Impl.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Localization;
 using ACalAPIService.DataContracts.References;

@@ -8,13 +8,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Localization = Cal2.Wpf.ModuleBase.Localization;
+using ACalAPIService.MAPServices;
 
 namespace ACalAPIService.MAP.Handler
 {
     public class AppInfoHandler : IHandlerBase
     {
         public Cal2.DomainModel.Common.MapServiceInfoConfig mapConfig { get; set; }
-        public byte MyMqttMsgBase => (byte)MQTT_COMMON_MSG.QOS_1;
+        public byte MyMqttMsgBase => (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE;
         public bool IsLocal { get; set; }
         public ACalMAPService ACalMAPService { get; set; }
         public string Topic { get; set; }
@@ -43,8 +44,8 @@ namespace ACalAPIService.MAP.Handler
                     return;
                 }
                 var topics = parm.Topic.Split('/');
-                if (!App.ServerStatus.OnlineAppIds.Contains(dto.DeviceId))
-                    App.ServerStatus.OnlineAppIds.Add(dto.DeviceId);
+                if (!ACalAPIService.ServerStatus.OnlineAppIds.Contains(dto.DeviceId))
+                    ACalAPIService.ServerStatus.OnlineAppIds.Add(dto.DeviceId);
                 MapAppClientInfo item = new MapAppClientInfo
                 {
                     Name = dto.Name,
@@ -64,7 +65,7 @@ namespace ACalAPIService.MAP.Handler
                     defaultState = int.Parse(defaultStateSettings);
                 }
                 bool isInsertToDB = false;
-                MapAppClientInfo mapappInfo = MapAppInfoDAO.SaveOrUpdate(item, out isInsertToDB, false, (MapAppClientInfoState)defaultState);
+                MapAppClientInfo mapappInfo = MapAppInfoDAO.SaveOrUpdate(item, ref isInsertToDB, false, (MapAppClientInfoState)defaultState);
                 if (isInsertToDB)
                 {
                     AddSystemLog("MODULE_SYSTEM_SYSTEMLOG_NEWRECORD", "MODULE_SYSTEM_SYSTEMTERMINALAPP"

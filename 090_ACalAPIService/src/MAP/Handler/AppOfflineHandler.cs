@@ -77,7 +77,7 @@ namespace ACalAPIService.MAP.Handler
                 var clientInfo = request.Content;
                 if (clientInfo != null)
                 {
-                    ServerStatus.OnlineAppIds.RemoveAll(x => x == clientInfo.DeviceId);
+                    ACalAPIService.ServerStatus.OnlineAppIds.RemoveAll(x => x == clientInfo.DeviceId);
                     Cal2Logger.Instance.Info("app_offline" + clientInfo.DeviceId + "&" + clientInfo.DeviceSN);
                 }
             }

@@ -105,8 +105,8 @@ namespace ACalAPIService.MAP.Handler
                     else
                     {
 
-                        if (!ServerStatus.OnlineAppIds.Contains(clientInfo.DeviceId))
-                            ServerStatus.OnlineAppIds.Add(clientInfo.DeviceId);
+                        if (!ACalAPIService.ServerStatus.OnlineAppIds.Contains(clientInfo.DeviceId))
+                            ACalAPIService.ServerStatus.OnlineAppIds.Add(clientInfo.DeviceId);
 
                         Cal2Logger.Instance.Info("app_online" + clientInfo.DeviceId + "&" + clientInfo.DeviceSN);
 
@@ -132,7 +132,7 @@ namespace ACalAPIService.MAP.Handler
                             DefaultState = int.Parse(defaultStateValue);
 
                         bool isNew = false;
-                        var mapappInfo = MapAppInfoDAO.SaveOrUpdate(MapAppInfo, out isNew, false, (MapAppClientInfoState)DefaultState);
+                        var mapappInfo = MapAppInfoDAO.SaveOrUpdate(MapAppInfo, ref isNew, false, (MapAppClientInfoState)DefaultState);
 
                         if (isNew)
                         {

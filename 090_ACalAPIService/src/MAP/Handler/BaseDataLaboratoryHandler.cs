@@ -47,7 +47,7 @@ namespace ACalAPIService.MAP.Handler
                 MqttRequest<object> request = ObjectToBase64Converter.Base64BytesToObject<MqttRequest<object>>(parm.Message);
                 MqttResult<List<MAPLabInfo>> mAPRequest = new MqttResult<List<MAPLabInfo>>();
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == request.Publisher);
-                if (appInfo == null || appInfo.State != MapAppClientInfoState.LoggedIn)
+                if (appInfo == null || appInfo.State != MapAppClientInfoState.Enable)
                 {
                     mAPRequest.Publisher = mapConfig.Id;
                     mAPRequest.RequestId = request.RequestId;

@@ -53,7 +53,7 @@ namespace ACalAPIService.MAP.Handler
                 MqttRequest<object> request = ObjectToBase64Converter.Base64BytesToObject<MqttRequest<object>>(parm.Message);
                 MqttResult<List<StandardInstrumentView>> mAPRequest = new MqttResult<List<StandardInstrumentView>>();
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == request.Publisher);
-                if (appInfo == null || appInfo.State != MapAppClientInfoState.LoggedIn)
+                if (appInfo == null || appInfo.State != MapAppClientInfoState.Enable)
                 {
                     mAPRequest.Publisher = mapConfig.Id;
                     mAPRequest.RequestId = request.RequestId;

@@ -56,7 +56,7 @@ namespace ACalAPIService.MAP.Handler
                 MqttRequest<TestReportSaveRequest> request = ObjectToBase64Converter.Base64BytesToObjectV2<MqttRequest<TestReportSaveRequest>>(parm.Message);
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == request.Publisher);
                 List<CalibrationRecordResult> results = new List<CalibrationRecordResult>();
-                if (appInfo == null || appInfo.State != MapAppClientInfoState.LoggedIn)
+                if (appInfo == null || appInfo.State != MapAppClientInfoState.Enable)
                 {
                     MqttResult<List<CalibrationRecordResult>> mAPRequest = new MqttResult<List<CalibrationRecordResult>>();
                     mAPRequest.Publisher = mapConfig.Id;

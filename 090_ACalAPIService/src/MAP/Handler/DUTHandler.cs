@@ -9,12 +9,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Selbera.ACal.Dto.Instruments;
+using ACalAPIService.MAPServices;
 
 namespace ACalAPIService.MAP.Handler
 {
     public class DUTHandler : IHandlerBase
     {
-        public byte MyMqttMsgBase => (byte)MQTT_COMMON_MSG.QOS_1;
+        public byte MyMqttMsgBase => (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE;
         public Cal2.DomainModel.Common.MapServiceInfoConfig mapConfig { get; set; }
         public ACalMAPService ACalMAPService { get; set; }
         public bool IsLocal { get; set; }
@@ -39,7 +40,7 @@ namespace ACalAPIService.MAP.Handler
             {
                 var request = Json.ObjectToBase64Converter.Base64BytesToObject<MqttRequest<DUTSaveRequest>>(parm.Message);
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == request.Publisher);
-                if (appInfo == null || appInfo.State != MapAppClientInfoState.Allowed)
+                if (appInfo == null || appInfo.State != MapAppClientInfoState.Enable)
                 {
                     MqttResult<string> mAPRequest = new MqttResult<string>()
                     {
@@ -50,7 +51,7 @@ namespace ACalAPIService.MAP.Handler
                         Msg = new System.UnauthorizedAccessException().Message + Environment.NewLine + new System.UnauthorizedAccessException().StackTrace
                     };
                     MqttSendParm sendParam = new MqttSendParm(parm.Topic.Replace("/0/", "/" + request.Publisher + "/") + "_reply",
-                        Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest), (byte)MQTT_COMMON_MSG.QOS_1, false);
+                        Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest), (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
                     await this.ACalMAPService.MqttContext.Publish(sendParam);
                     return;
                 };
@@ -58,7 +59,7 @@ namespace ACalAPIService.MAP.Handler
                 {
                     var dutSaveRequest = request.Content;
                     ServicesCommon.UpdateInstrument(dutSaveRequest);
-                    List<UUT> uutList = ACalAPIService.DtoConverters.Instruments.UUTDtoConverter.GetUUTList(dutSaveRequest.Instruments);
+                    List<UUT> uutList = global::ACalAPIService.DtoConverters.Instruments.UUTDtoConverter.GetUUTList(dutSaveRequest.Instruments);
 
                     if (UUTDAO.SaveOrUpdateImportedDuts(uutList, ServicesCommon.GetDUTUniqueNumberType(dutSaveRequest.IDType)))
                     {
@@ -70,7 +71,7 @@ namespace ACalAPIService.MAP.Handler
                             Code = MAPServices.MapModel.MqttResultCode.SUCCESS
                         };
                         MqttSendParm sendParam = new MqttSendParm(parm.Topic.Replace("/0/", "/" + request.Publisher + "/") + "_reply",
-                            Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest), (byte)MQTT_COMMON_MSG.QOS_1, false);
+                            Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest), (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
                         await this.ACalMAPService.MqttContext.Publish(sendParam);
                     }
                 }
@@ -86,7 +87,7 @@ namespace ACalAPIService.MAP.Handler
                         Msg = ex.Message + Environment.NewLine + ex.StackTrace
                     };
                     MqttSendParm sendParam = new MqttSendParm(parm.Topic.Replace("/0/", "/" + request.Publisher + "/") + "_reply",
-                        Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest), (byte)MQTT_COMMON_MSG.QOS_1, false);
+                        Json.ObjectToBase64Converter.ObjectToBase64Bytes(mAPRequest), (byte)uPLibrary.Networking.M2Mqtt.Messages.MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
                     await this.ACalMAPService.MqttContext.Publish(sendParam);
                 }
 

@@ -9,7 +9,6 @@ using Cal2.DomainModel;
 using System;
 using System.Linq;
 using ACalAPIService.DtoConverters.Instruments;
-using Selbera.ACal.Dto.Instrument;
 using Cal2.DomainModel.Common;
 using ACalAPIService.DtoConverters;
 
@@ -53,7 +52,7 @@ namespace ACalAPIService.MAP.Handler
 
                 MqttResult<DUTPageInfo> mAPRequest = new MqttResult<DUTPageInfo>();
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == mqttrequest.Publisher);
-                if (appInfo == null || appInfo.State != MapAppClientInfoState.LoggedIn)
+                if (appInfo == null || appInfo.State != MapAppClientInfoState.Enable)
                 {
                     mAPRequest.Publisher = mapConfig.Id;
                     mAPRequest.RequestId = mqttrequest.RequestId;

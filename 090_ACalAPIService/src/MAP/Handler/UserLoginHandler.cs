@@ -4,6 +4,7 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.Util;
+using Cal2.SpreadSheet.Utils;
 using System;
 using System.Linq;
 using ACalAPIService.MAPServices;
@@ -78,7 +79,7 @@ namespace ACalAPIService.MAP.Handler
                 var mAPRequest = new MqttResult<MapACalUser>();
 
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == request.Publisher);
-                if (appInfo != null && appInfo.State != MapAppClientInfoState.Normal)
+                if (appInfo != null && appInfo.State != MapAppClientInfoState.Enable)
                 {
                     mAPRequest.Publisher = mapConfig.Id;
                     mAPRequest.RequestId = request.RequestId;

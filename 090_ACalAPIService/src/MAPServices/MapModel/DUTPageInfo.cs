@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Selbera.ACal.Dto.Instruments;
-using Selbera.ACal.Dto.MapModels;
 
 namespace ACalAPIService.MAPServices.MapModel
 {

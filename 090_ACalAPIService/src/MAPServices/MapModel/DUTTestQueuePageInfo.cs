@@ -1,7 +1,6 @@
 using Cal2.DomainModel.TestConfiguration;
 using System.Collections.Generic;
 using Selbera.ACal.Dto.Instruments;
-using Selbera.ACal.Dto.MapModels;
 
 namespace ACalAPIService.MAPServices.MapModel
 {

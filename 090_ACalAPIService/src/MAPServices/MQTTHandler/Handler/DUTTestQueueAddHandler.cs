@@ -74,7 +74,7 @@ namespace ACalAPIService.MAPServices.MQTTHandler.Handler
                     return;
                 }
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == requestMessage.Publisher);
-                if (appInfo != null && appInfo.State != MapAppClientInfoState.Ready)
+                if (appInfo != null && appInfo.State != MapAppClientInfoState.Enable)
                 {
                     mapresponse.Publisher = mapConfig.Id;
                     mapresponse.RequestId = requestMessage.RequestId;
@@ -93,7 +93,7 @@ namespace ACalAPIService.MAPServices.MQTTHandler.Handler
                 }
                 string reMessage = "";
                 List<MyUUTTestQueueItem> addedItems = null;
-                MyUUTTestQueueDAO.UpdateQueues(userId, data, ref reMessage, ref addedItems);
+                MyUUTTestQueueDAO.UpdateQueues(userId, data, ref reMessage, out addedItems);
                 ApiLogContext.WriteLogAction = () =>
                 {
                     var toCalListSystemLog = new ToCalListSystemLogBuilder();

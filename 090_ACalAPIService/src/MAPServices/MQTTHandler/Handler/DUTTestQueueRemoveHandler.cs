@@ -5,7 +5,6 @@ using ACalAPIService.MAPServices.MapModel;
 using ACalAPIService.Services;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataClass.DUTControl;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
@@ -84,7 +83,7 @@ namespace ACalAPIService.MAPServices.MQTTHandler.Handler
                 var appInfo = GlobalMemoryState.AppInfo.FirstOrDefault(x => x.DeviceId == requestMessage.Publisher);
                 if (appInfo != null)
                 {
-                    if (appInfo.State != Cal2.DomainModel.MapAppClientInfoState.enable)
+                    if (appInfo.State != Cal2.DomainModel.MapAppClientInfoState.Enable)
                     {
                         mAPRequest.Publisher = mapConfig.Id;
                         mAPRequest.RequestId = requestMessage.RequestId;
