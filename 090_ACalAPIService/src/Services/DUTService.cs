@@ -15,8 +15,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UserPlugsBase;
 using Selbera.ACal.Dto.Instruments;
-using DUTType = ACalAPIService.DataContracts.DUT.DUTType;
-using OperationType = Cal2.DomainModel.TestConfiguration.OperationType;
 
 namespace ACalAPIService.Services
 {
@@ -285,7 +283,7 @@ namespace ACalAPIService.Services
                 // When the type is UndefinedType the node stays null, which means no type filter.
                 // Otherwise a type node is built under its classification node, because the DAO
                 // filters by tree node rather than by type.
-                if (request.DUTType != DUTType.UndefinedType)
+                if (request.DUTType != InstrumentType.Unknown)
                 {
                     var uutType = UUTDtoConverter.GetUUTType(request.DUTType);
                     var uutClasification = UUTTypeHelper.GetUUTClassification(uutType.ClassID);

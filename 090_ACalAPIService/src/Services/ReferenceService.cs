@@ -1,6 +1,7 @@
 using ACalAPIService.ApiLog;
 using ACalAPIService.DataContracts;
 using ACalAPIService.DataContracts.References;
+using ACalAPIService.DataContracts.Settings;
 using ACalAPIService.DtoConverters.Instruments;
 using ACalAPIService.DtoConverters.References;
 using Cal2.DataAccess.Config;

@@ -245,7 +245,7 @@ namespace ACalAPIService.Services
       {
         IDS.Add(item.ID);
       }
-      calibrationDatas = CalibrationDataDAO.GetCalibrationDatByIDType(IDS, (int)GUIDType.Data);
+      calibrationDatas = CalibrationDataDAO.GetCalibrationDatByIDType(IDS, (int)ReportIdentityType.ID);
 
       foreach (var calibrationData in calibrationDatas)
       {
@@ -460,7 +460,7 @@ namespace ACalAPIService.Services
         dataRows =  Cal2.DataAccess.DataClass.CalibrationDataViewDAO.GetCalibrationDataViewByCondition(calCondition, pageConfig, null,
            null, Cal2.MetrologyBase.CalibrationRecordTestItemStatus.Unknown, null, null,
                                     null, null, null, null, 
-                                    null, null, null, (int)request.DateType, request.StartDate, request.EndDate.AddDays(1).Date);
+                                    null, null, null, (int)request.DateType, request.StartDate, request.EndDate.AddDays(1).Date, 0, 0, false);
       }
 
       helper.GetReportJsonDatas(dataRows, out columns, out datas);

@@ -1,5 +1,6 @@
 using ACalAPIService.ApiLog;
 using ACalAPIService.DataContracts;
+using ACalAPIService.DataContracts.Settings;
 using ACalAPIService.DataContracts.SettingService;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;

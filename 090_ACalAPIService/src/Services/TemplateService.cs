@@ -33,7 +33,7 @@ namespace ACalAPIService.Services
                 var uutConfigurationList = from u in UUTProfileDAO.UUTConfigurationsCache where uutTypeID == u.UUTTypeID select u.ID;
                 // A document matches when its Encoding holds one of those configuration IDs and
                 // its FileType is "CertificateTemplates".
-                var data = DocumentDataViewDAO.SelectDocumentDataViewWhere(null, v => uutConfigurationList.Contains(v.Encoding) && v.FileType == "CertificateTemplates");
+                var data = DocumentDataViewDAO.SelectDocumentDataViewWhere(null, v => uutConfigurationList.Contains(v.Encoding) && v.FileType == "CertificateTemplates", false);
                 var result = new List<TemplateInfo>();
                 TemplateInfo info = null;
                 foreach (var item in data)

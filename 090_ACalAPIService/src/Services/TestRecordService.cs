@@ -40,7 +40,7 @@ namespace ACalAPIService.Services
             {
                 var count = CalibrationDataDAO.GetUnsyncCount(
                     UUTTypeDtoConverter.GetDUTType(request.DUTTypeID),
-                    request.DateType,
+                    (int)request.DateType,
                     request.StartDate,
                     request.EndDate,
                     request.AuditStatus,
@@ -67,7 +67,7 @@ namespace ACalAPIService.Services
                 var calDataList = CalibrationDataDAO.GetUnsyncList(
                     pageConfig,
                     UUTTypeDtoConverter.GetDUTType(request.DUTTypeID),
-                    request.DateType,
+                    (int)request.DateType,
                     request.StartDate,
                     request.EndDate,
                     request.AuditStatus,
@@ -95,7 +95,7 @@ namespace ACalAPIService.Services
                 var calDataList = CalibrationDataDAO.GetUnsyncCalDataList(
                     pageConfig,
                     UUTTypeDtoConverter.GetDUTType(request.DUTTypeID),
-                    request.DateType,
+                    (int)request.DateType,
                     request.StartDate,
                     request.EndDate,
                     request.AuditStatus,
@@ -187,7 +187,7 @@ namespace ACalAPIService.Services
                     request.Operator,
                     request.Customer,
                     request.Model,
-                    request.DateType,
+                    (int)request.DateType,
                     request.StartDate,
                     request.EndDate,
                     request.AuditStatus,
@@ -225,7 +225,7 @@ namespace ACalAPIService.Services
                     request.Operator,
                     request.Customer,
                     request.Model,
-                    request.DateType,
+                    (int)request.DateType,
                     request.StartDate,
                     request.EndDate,
                     request.AuditStatus,
@@ -267,7 +267,7 @@ namespace ACalAPIService.Services
                     request.Operator,
                     request.Customer,
                     request.Model,
-                    request.DateType,
+                    (int)request.DateType,
                     request.StartDate,
                     request.EndDate,
                     request.AuditStatus,
@@ -367,7 +367,7 @@ namespace ACalAPIService.Services
                     request.Operator,
                     request.Customer,
                     request.Model,
-                    request.DateType,
+                    (int)request.DateType,
                     request.StartDate,
                     request.EndDate,
                     request.AuditStatus,
@@ -446,7 +446,7 @@ namespace ACalAPIService.Services
                 // saved records carry that data source.
                 var acalRecords = new ObservableCollection<CalibrationRecord>(
                     TestRecordDtoConverter.GetACalRecords(request.Reports,
-                        CalRecordDataSource.FromACalAPIService));
+                        CalRecordDataSource.API));
                 // Each record number is set before Save, so any record number sent by the client
                 // is replaced rather than stored.
                 foreach (var calRecord in acalRecords)
@@ -576,7 +576,7 @@ namespace ACalAPIService.Services
                     null,
                     null,
                     filter.Model,
-                    filter.DateType,
+                    (int)filter.DateType,
                     filter.StartDate,
                     filter.EndDate,
                     filter.AuditStatus,
@@ -634,7 +634,7 @@ namespace ACalAPIService.Services
                     null,
                     null,
                     filter.Model,
-                    filter.DateType,
+                    (int)filter.DateType,
                     filter.StartDate,
                     filter.EndDate,
                     filter.AuditStatus,

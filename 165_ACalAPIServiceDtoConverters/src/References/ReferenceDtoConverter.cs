@@ -96,7 +96,7 @@ namespace ACalAPIService.DtoConverters.References
         /// <summary>
         /// Unlike GetDtoObjects, a null DTO list is not checked here and throws from All.
         /// </summary>
-        public static List<LabDevice> GetLabDeviceList(IEnumerable<Selbera.ACal.Dto.References.StandardInstrument> dtoReferenceList, bool isSave, List<LabDevice> dataBasedevices)
+        public static List<LabDevice> GetLabDeviceList(IEnumerable<Selbera.ACal.Dto.References.StandardInstrument> dtoReferenceList, bool isSave = false, List<LabDevice> dataBasedevices = null)
         {
             var instruments = new List<LabDevice>();
 

@@ -74,7 +74,7 @@ namespace ACalAPIService.MAP.Handler
                 {
                     var testReportSaveRequest = request.Content;
                     GlobalParamDAO.LoadCalibrationSettings();
-                    ObservableCollection<CalibrationRecord> acalRecords = new ObservableCollection<CalibrationRecord>(TestRecordDtoConverter.GetACalRecords(testReportSaveRequest.Reports, CalRecordDataSource.Local));
+                    ObservableCollection<CalibrationRecord> acalRecords = new ObservableCollection<CalibrationRecord>(TestRecordDtoConverter.GetACalRecords(testReportSaveRequest.Reports, CalRecordDataSource.ACalMobile));
                     foreach (CalibrationRecord cr in acalRecords)
                     {
                         SnHelper.SetRecordNo(cr, null);

@@ -107,9 +107,9 @@ namespace ACalAPIService.MAP.Handler
                 q.ModelValue = request.Model;
                 q.NameValue = request.Name;
                 q.customerText = request.Customer;
-                q.dutTypeID = request.DUTType.GetDUTType();
+                q.dutTypeID = UUTTypeDtoConverter.GetDUTType(request.DUTType);
                 q.nDateType = (int)request.DateType;
-                q.DUTTypes = request.DUTTypes.GetDUTTypeList();
+                q.DUTTypes = UUTTypeDtoConverter.GetDUTTypeList(request.DUTTypes);
                 q.InstallMode = request.InstallMode;
                 q.RangeLow = request.RangeLow;
                 q.RangeUp = request.RangeUp;
@@ -121,7 +121,7 @@ namespace ACalAPIService.MAP.Handler
                 var uutList = MyUUTTestQueueDAO.GetDataByConditionNew(q);
                 DUTTestQueuePageInfo dUTPageInfo = new DUTTestQueuePageInfo();
                 dUTPageInfo.Count = count;
-                dUTPageInfo.InstrumentList = uutList.ToList().GetUUTTestQueueView();
+                dUTPageInfo.InstrumentList = UUTDtoConverter.GetUUTTestQueueView(uutList.ToList());
                 //這里裝載返回數據
                 messageResult.Content = dUTPageInfo;
                 #endregion
@@ -223,7 +223,7 @@ namespace ACalAPIService.MAP.Handler
                    {
                        foreach (var uutViewModel in t.Value)
                        {
-                           Instrument instrument = uutViewModel.GetDtoObject();
+                           Instrument instrument = UUTDtoConverter.GetDtoObject(uutViewModel);
                            dtoInstruments.Add(instrument);
                        }
                        return true;
@@ -303,7 +303,7 @@ namespace ACalAPIService.MAP.Handler
                 var request = mqttrequest.Content;
                 int count = UUTViewDAO.GetDataCount(
                     (int)request.DateType,
-                    request.DUTType.GetDUTType(),
+                    UUTTypeDtoConverter.GetDUTType(request.DUTType),
                     request.Customer,
                     request.Name,
                     request.Model,
