@@ -2,6 +2,7 @@ using System;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices.Common;
+using Selbera.Comm.Devices.ModBus;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 using System.Linq;
