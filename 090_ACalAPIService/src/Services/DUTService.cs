@@ -1,7 +1,6 @@
 using ACalAPIService.ApiLog;
 using ACalAPIService.DataContracts;
 using ACalAPIService.DataContracts.DUT;
-using ACalAPIService.DtoConverters.Common;
 using ACalAPIService.DtoConverters.Instruments;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
@@ -16,8 +15,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UserPlugsBase;
 using Selbera.ACal.Dto.Instruments;
-using DUTType = ACalAPIService.DataContracts.DUT.DUTType;
-using OperationType = Cal2.DomainModel.TestConfiguration.OperationType;
 
 namespace ACalAPIService.Services
 {
@@ -245,7 +242,7 @@ namespace ACalAPIService.Services
                     string forbiddenSN = "";
                     // forbiddenSN and addedItems are passed by ref and filled by the DAO. The log
                     // action below reads addedItems when it runs later.
-                    MyUUTTestQueueDAO.UpdateQueues(userId, serialNumber, ref forbiddenSN, ref addedItems);
+                    MyUUTTestQueueDAO.UpdateQueues(userId, serialNumber, ref forbiddenSN, out addedItems);
 
                     // The log action is set even when some serial numbers were forbidden, so
                     // partial additions are still logged.
@@ -286,7 +283,7 @@ namespace ACalAPIService.Services
                 // When the type is UndefinedType the node stays null, which means no type filter.
                 // Otherwise a type node is built under its classification node, because the DAO
                 // filters by tree node rather than by type.
-                if (request.DUTType != DUTType.UndefinedType)
+                if (request.DUTType != InstrumentType.Unknown)
                 {
                     var uutType = UUTDtoConverter.GetUUTType(request.DUTType);
                     var uutClasification = UUTTypeHelper.GetUUTClassification(uutType.ClassID);
