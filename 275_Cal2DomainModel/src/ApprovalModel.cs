@@ -19,5 +19,9 @@ namespace Cal2.DomainModel
         /// 标准审核
         /// </summary>
         Standard = 2,
+        /// <summary>Same as <see cref="Default"/>.</summary>
+        None = Default,
+        /// <summary>Same as <see cref="Standard"/>.</summary>
+        OnlyAudit = Standard,
     }
 }

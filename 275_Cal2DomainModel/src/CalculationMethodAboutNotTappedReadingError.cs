@@ -19,5 +19,45 @@ namespace Cal2.DomainModel
         /// 不作为评定标准
         /// </summary>
         NotAsJudgmentBasis = 2,
+        /// <summary>Same as <see cref="Unknown"/>.</summary>
+        Unknow = Unknown,
+        /// <summary>Same as <see cref="Unknown"/>.</summary>
+        Null = Unknown,
+        /// <summary>Same as <see cref="Unknown"/>.</summary>
+        None = Unknown,
+        /// <summary>Same as <see cref="AsJudgmentBasis"/>.</summary>
+        TotalValue = AsJudgmentBasis,
+        /// <summary>Same as <see cref="AsJudgmentBasis"/>.</summary>
+        AverageErrors = AsJudgmentBasis,
+        /// <summary>Same as <see cref="AsJudgmentBasis"/>.</summary>
+        RelativeReadingError = AsJudgmentBasis,
+        /// <summary>Same as <see cref="AsJudgmentBasis"/>.</summary>
+        WithdrawReadingChanges = AsJudgmentBasis,
+        /// <summary>Same as <see cref="AsJudgmentBasis"/>.</summary>
+        CalibratorValue = AsJudgmentBasis,
+        /// <summary>Same as <see cref="AsJudgmentBasis"/>.</summary>
+        方式一 = AsJudgmentBasis,
+        /// <summary>Same as <see cref="AsJudgmentBasis"/>.</summary>
+        AscKeepNotTapped = AsJudgmentBasis,
+        /// <summary>Same as <see cref="AsJudgmentBasis"/>.</summary>
+        TestItemOfNotTappedReadingError = AsJudgmentBasis,
+        /// <summary>Same as <see cref="AsJudgmentBasis"/>.</summary>
+        SetPointCalMethod = AsJudgmentBasis,
+        /// <summary>Same as <see cref="AsJudgmentBasis"/>.</summary>
+        CalculationRuleOfPointsNotUsingTapping = AsJudgmentBasis,
+        /// <summary>Same as <see cref="AsJudgmentBasis"/>.</summary>
+        按照被检表点数均分 = AsJudgmentBasis,
+        /// <summary>Same as <see cref="AsJudgmentBasis"/>.</summary>
+        MaxReadingError = AsJudgmentBasis,
+        /// <summary>Same as <see cref="NotAsJudgmentBasis"/>.</summary>
+        Method2 = NotAsJudgmentBasis,
+        /// <summary>Same as <see cref="NotAsJudgmentBasis"/>.</summary>
+        TappedReadingError = NotAsJudgmentBasis,
+        /// <summary>Same as <see cref="NotAsJudgmentBasis"/>.</summary>
+        UsedTappedReadingError = NotAsJudgmentBasis,
+        /// <summary>Same as <see cref="NotAsJudgmentBasis"/>.</summary>
+        UsedAscDescAvg = NotAsJudgmentBasis,
+        /// <summary>Same as <see cref="NotAsJudgmentBasis"/>.</summary>
+        DoNotAcquisition = NotAsJudgmentBasis,
     }
 }

@@ -18,6 +18,8 @@ namespace Cal2.DomainModel
         /// <summary>
         ///     小于100%
         /// </summary>
-        With100PercentOfRange = 2
+        With100PercentOfRange = 2,
+        /// <summary>Same as <see cref="With90PercentOfRange"/>.</summary>
+        Method1 = With90PercentOfRange,
     }
 }

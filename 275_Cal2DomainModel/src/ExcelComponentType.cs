@@ -23,5 +23,9 @@ namespace Cal2.DomainModel
         /// OFFICE
         /// </summary>
         Office = 3,
+        /// <summary>Same as <see cref="Npoi"/>.</summary>
+        NPOI = Npoi,
+        /// <summary>Same as <see cref="Office"/>.</summary>
+        MicrosoftOffice = Office,
     }
 }

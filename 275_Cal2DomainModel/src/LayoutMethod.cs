@@ -14,5 +14,7 @@ namespace Cal2.DomainModel
         /// Vertical，竖向
         /// </summary>
         Vertical = 2,
+        /// <summary>Same as <see cref="Vertical"/>.</summary>
+        ColumnMajor = Vertical,
     }
 }

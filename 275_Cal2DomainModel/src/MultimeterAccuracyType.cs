@@ -17,6 +17,10 @@ namespace Cal2.DomainModel
         /// 读数读数(Reading + Full Scale)
         /// </summary>
         [Description("LANG_MULTIMETER_ACCURACY_TYPE_RDFS")]
-        RDG_FS = 1
+        RDG_FS = 1,
+        /// <summary>Same as <see cref="RDG_DGT"/>.</summary>
+        RDDigit = RDG_DGT,
+        /// <summary>Same as <see cref="RDG_DGT"/>.</summary>
+        TYPE1 = RDG_DGT,
     }
 }

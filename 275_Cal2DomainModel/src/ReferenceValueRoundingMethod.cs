@@ -19,5 +19,9 @@ namespace Cal2.DomainModel
         /// 被检数位+1
         /// </summary>
         OneMoreDigitThanThedDUT = 2,
+        /// <summary>Same as <see cref="OneMoreDigitThanThedDUT"/>.</summary>
+        修约到小数点后一位 = OneMoreDigitThanThedDUT,
+        /// <summary>Same as <see cref="MatchTheDigitCountOfTheReference"/>.</summary>
+        Four = MatchTheDigitCountOfTheReference,
     }
 }

@@ -20,6 +20,12 @@ namespace Cal2.DomainModel
         /// <summary>
         ///     手动
         /// </summary>
-        Manual = 3
+        Manual = 3,
+        /// <summary>Same as <see cref="FullyAutomatic"/>.</summary>
+        AutomationSolution = FullyAutomatic,
+        /// <summary>Same as <see cref="Manual"/>.</summary>
+        ManualAdapter = Manual,
+        /// <summary>A name the callers use; next free value.</summary>
+        AutoSimulateDevice = 4,
     }
 }

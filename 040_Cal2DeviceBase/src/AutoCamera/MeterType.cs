@@ -22,5 +22,7 @@ namespace Cal2.Device.Base.AutoCamera
         DigitalMultimeter=4,
 
         TemperatureController=5,
+        /// <summary>Same as <see cref="DialPressureGauge"/>.</summary>
+        Ordinary = DialPressureGauge,
     }
 }

@@ -14,5 +14,7 @@ namespace Cal2.DomainModel.Multimeter
         Manual = 2,
         [Description("LANG_MULTIMETER_DEVICE_CATEGORY_FULLAUTO")]
         FullAuto = 3,
+        /// <summary>A name the callers use; next free value.</summary>
+        Statistics = 4,
     }
 }

@@ -7,5 +7,7 @@ namespace Cal2.MetrologyBase
     {
         Replace = 0,
         Ask = 1,
+        /// <summary>A name the callers use; next free value.</summary>
+        UseAverage = 2,
     }
 }

@@ -7,5 +7,7 @@ namespace Cal2.MetrologyBase
     {
         KeepExisting = 0,
         ClearField = 1,
+        /// <summary>Same as <see cref="KeepExisting"/>.</summary>
+        Ignore = KeepExisting,
     }
 }

@@ -23,6 +23,60 @@ namespace Cal2.MetrologyBase
         /// 复合
         /// </summary>
         Compound = 8,
+        /// <summary>Same as <see cref="Positive"/>.</summary>
+        Gauge = Positive,
+        /// <summary>Same as <see cref="Positive"/>.</summary>
+        PositivePressure = Positive,
+        /// <summary>Same as <see cref="Positive"/>.</summary>
+        Number = Positive,
+        /// <summary>Same as <see cref="Negative"/>.</summary>
+        Vacuum = Negative,
+        /// <summary>Same as <see cref="Negative"/>.</summary>
+        Vac = Negative,
+        /// <summary>Same as <see cref="Negative"/>.</summary>
+        VacuumRange = Negative,
+        /// <summary>Same as <see cref="Negative"/>.</summary>
+        NegativeRange = Negative,
+        /// <summary>Same as <see cref="Negative"/>.</summary>
+        NegativePressure = Negative,
+        /// <summary>Same as <see cref="Negative"/>.</summary>
+        NegativeGuage = Negative,
+        /// <summary>Same as <see cref="Negative"/>.</summary>
+        AbsoluteType = Negative,
+        /// <summary>Same as <see cref="Negative"/>.</summary>
+        VariableAbsolute = Negative,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        Both = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        ComPressure = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        NegativeToPositive = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        NegativePositive = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        PositiveNegativePressure = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        PressureVacuum = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        PressureVacuumRange = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        VacuumAndPositive = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        VacuumAndPositivePressure = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        Bipolar = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        Bidirectional = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        Differential = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        A5 = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        FSP = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        Absolute = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        V负压表和压力真空表量程 = Compound,
     }
 
     /// <summary>
@@ -46,5 +100,17 @@ namespace Cal2.MetrologyBase
         /// 复合
         /// </summary>
         Compound = 8,
+        /// <summary>Same as <see cref="Unknown"/>.</summary>
+        Null = Unknown,
+        /// <summary>Same as <see cref="Positive"/>.</summary>
+        PositiveRange = Positive,
+        /// <summary>Same as <see cref="Positive"/>.</summary>
+        Positve = Positive,
+        /// <summary>Same as <see cref="Negative"/>.</summary>
+        NegativeRange = Negative,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        PositiveNegativeRange = Compound,
+        /// <summary>Same as <see cref="Compound"/>.</summary>
+        PositveNegative = Compound,
     }
 }

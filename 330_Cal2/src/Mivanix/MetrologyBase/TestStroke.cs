@@ -20,6 +20,14 @@ namespace Cal2.MetrologyBase
         /// <summary>
         /// The name some test data use for Desc.
         /// </summary>
-        Down = Desc
+        Down = Desc,
+        /// <summary>Same as <see cref="Asc"/>.</summary>
+        CH_UP = Asc,
+        /// <summary>Same as <see cref="Asc"/>.</summary>
+        Ascending = Asc,
+        /// <summary>Same as <see cref="Asc"/>.</summary>
+        AscStroke = Asc,
+        /// <summary>Same as <see cref="Asc"/>.</summary>
+        Pressure = Asc,
     }
 }

@@ -17,5 +17,13 @@ namespace Cal2.MetrologyBase
         /// 压力切换板
         /// </summary>
         PressureJunctionBoard,
+        /// <summary>Same as <see cref="None"/>.</summary>
+        Unknow = None,
+        /// <summary>Same as <see cref="None"/>.</summary>
+        Sth = None,
+        /// <summary>Same as <see cref="Controller"/>.</summary>
+        CPS = Controller,
+        /// <summary>Same as <see cref="PressureJunctionBoard"/>.</summary>
+        JunctionBoard = PressureJunctionBoard,
     }
 }

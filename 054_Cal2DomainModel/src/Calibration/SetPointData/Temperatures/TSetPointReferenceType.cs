@@ -11,6 +11,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
         None = 0,
         TC = 1,
         OtherTemperatureSensor = 2,
-        TemperatureGauge = 3
+        TemperatureGauge = 3,
+        /// <summary>Same as <see cref="TC"/>.</summary>
+        TCReference = TC,
+        /// <summary>Same as <see cref="OtherTemperatureSensor"/>.</summary>
+        Resistance = OtherTemperatureSensor,
     }
 }

@@ -38,6 +38,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
         /// <summary>
         ///  被检点温度值
         /// </summary>
-        H = 7
+        H = 7,
+        /// <summary>Same as <see cref="E"/>.</summary>
+        BBBM = E,
     }
 }
