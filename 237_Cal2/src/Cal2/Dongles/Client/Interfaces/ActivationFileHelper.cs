@@ -1,4 +1,5 @@
 using Cal2.Util;
+using Cal2.SpreadSheet.Utils;
 using System;
 using System.Globalization;
 using System.IO;

@@ -187,7 +187,100 @@ namespace Cal2.Dongles.Client.Interfaces
 		/// <summary>
 		/// Sits outside every range used above.
 		/// </summary>
-		Func_None = 254
+		Func_None = 254,
+		/// <summary>Same as <see cref="Func_Pressure_Calibration_Enable"/>.</summary>
+		PressureCalibrationSubsystem = Func_Pressure_Calibration_Enable,
+		/// <summary>Same as <see cref="Func_Temperature_Calibration_Enable"/>.</summary>
+		TemperatureCalibrationSubsystem = Func_Temperature_Calibration_Enable,
+		/// <summary>Same as <see cref="Func_Thermohygrometer_Test_Enable"/>.</summary>
+		HumidityCalibrationSubsystem = Func_Thermohygrometer_Test_Enable,
+		/// <summary>Same as <see cref="Func_Electrical_Test_Enable"/>.</summary>
+		ElectronicCalibrationSubsystem = Func_Electrical_Test_Enable,
+		/// <summary>Same as <see cref="ACAL_P_IND_MET"/>.</summary>
+		Pressure_Ind = ACAL_P_IND_MET,
+		/// <summary>Same as <see cref="ACAL_T_IND_MET"/>.</summary>
+		Temperature_ind = ACAL_T_IND_MET,
+		/// <summary>Same as <see cref="ACAL_TH_IND_MET"/>.</summary>
+		Thermohygrometer_Ind = ACAL_TH_IND_MET,
+		// The modules below are named by their callers; each takes the next free value (the numbers
+		// are bit indices in the licence, which no file here gives).
+		ThermaCouple = 19,
+		DUT_TEMPERATURE_SimulationOfResistance = 20,
+		DUT_TEMPERATURE_SimulationTemp = 21,
+		Func_Thermohygrometer_Humidity_Enable = 22,
+		Func_Electrical_ElecCurrav_powersupplymeter_Enable = 23,
+		Func_Electrical_ElecCurrav_powermeter_Enable = 24,
+		Func_Integral_Enable = 25,
+		Func_Field_Meteorological_Enable = 26,
+		Func_Field_Meteorological_Field_Electrical_Enable = 27,
+		Func_Field_Meteorological_Field_Pressure_Enable = 28,
+		Func_Field_Meteorological_Field_Temperature_and_Humidity_Enable = 50,
+		ElectricalInstruments_Ampere = 54,
+		ElectricalInstruments_Power = 55,
+		ElectricalInstruments_Voltage = 56,
+		Pressure_UqcOrUds = 57,
+		Pressure_UqpOrUdpOrUdd = 58,
+		Pressure_UdsOrUcsOrUds = 60,
+		Pressure_UdpOrUdd = 61,
+		Pressure_UcpOrMcpOrMpp = 79,
+		Pressure_MpmOrMpm200 = 80,
+		Pressure_UqdOrUdd = 81,
+		Pressure_M101 = 82,
+		Pressure_LpgOrLpdOrLps = 83,
+		Pressure_ExtHp = 84,
+		Pressure_MpgOrMpdOrMps = 85,
+		Pressure_HpmOrHpm200 = 86,
+		Pressure_Hps = 87,
+		Pressure_RpmOrRpmlOrHpm110 = 88,
+		Pressure_Hpg = 89,
+		Pressure_RpgOrRpstS = 92,
+		Pressure_Dpg = 93,
+		Pressure_Lsp = 94,
+		Pressure_Abs = 95,
+		Process_Ampere = 96,
+		Process_Analytical = 97,
+		Process_Conductivity = 98,
+		Process_CoriolisFlowMeter = 99,
+		Process_Energy = 100,
+		Process_FieldConfigure = 101,
+		Process_FlowProver = 102,
+		Process_Frequency = 103,
+		Process_HartProcessMeasurement = 104,
+		Process_InductiveFlowMeter = 105,
+		Process_PowerTransducers = 112,
+		Process_Pulse = 113,
+		Process_Resistance = 114,
+		Process_Thermal = 115,
+		Process_Turbine = 116,
+		Process_Ultrasonic = 117,
+		Process_Voltage = 118,
+		Temperature_Alcohol_thermometer = 120,
+		Temperature_Bourdon_bimetallic_thermometer = 124,
+		Temperature_Clinical_thermometer = 125,
+		Temperature_Fluidized_bath = 126,
+		Temperature_Hart_temperature = 127,
+		Temperature_Humidity = 128,
+		Temperature_PtRes = 129,
+		Temperature_Standard = 130,
+		Temperature_Standard_thermometer = 131,
+		Temperature_Tchs = 132,
+		Temperature_Temperature_checker = 133,
+		Temperature_Temperature_controller = 134,
+		Temperature_Temperature_indicator = 135,
+		Temperature_Temperature_sensors = 136,
+		Temperature_Temperature_transmitter = 137,
+		Temperature_Thermal_resistors = 138,
+		Temperature_Thermocouple = 139,
+		Temperature_Thermometer_resistance = 140,
+		Temperature_Transportation_thermometer = 141,
+		Temperature_Turning_fork_thermometer = 142,
+		Temperature_dpg = 143,
+		Thermohygrometer_DownstreamMirrorDewPointHygrometer = 144,
+		Thermohygrometer_EnvironmentHumidityMeter = 145,
+		Thermohygrometer_EnvironmentMonitor = 146,
+		Thermohygrometer_HumidityThermometer = 147,
+		Thermohygrometer_SoilMoistureThermometer = 148,
+		Thermohygrometer_StandardHumidityMeter = 149,
 	}
 
 	public enum LicenseType : ushort
@@ -206,6 +299,8 @@ namespace Cal2.Dongles.Client.Interfaces
 		/// Implicitly 0, with License as 1.
 		/// </summary>
 		Professional,
-		License
-	}
+		License,
+		/// <summary>A name the callers use; next free value.</summary>
+		CAL = 2,
+}
 }

@@ -41,6 +41,27 @@ namespace Cal2.Dongles.Client.Interfaces
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
         private string _MainboardInfo;
 
+        [MarshalAs(UnmanagedType.I1)]
+        private bool _BoolProperties2;
+
+        [MarshalAs(UnmanagedType.I1)]
+        private bool _BoolProperties3;
+
+        [MarshalAs(UnmanagedType.I1)]
+        private bool _IsTrailVersion;
+
+        private int _IntProperties2;
+
+        private int _IntProperties3;
+
+        private int _IntProperties4;
+
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
+        private string _LicenseNumber;
+
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 128)]
+        private byte[] _LicensedTo;
+
         /// <summary>
         /// The first option flag of the licence.
         /// </summary>
@@ -90,6 +111,125 @@ namespace Cal2.Dongles.Client.Interfaces
         {
             get { return _MainboardInfo ?? string.Empty; }
             set { _MainboardInfo = value; }
+        }
+
+        /// <summary>
+        /// The second option flag of the licence.
+        /// </summary>
+        public bool BoolProperties2
+        {
+            get { return _BoolProperties2; }
+            set { _BoolProperties2 = value; }
+        }
+
+        /// <summary>
+        /// The third option flag of the licence.
+        /// </summary>
+        public bool BoolProperties3
+        {
+            get { return _BoolProperties3; }
+            set { _BoolProperties3 = value; }
+        }
+
+        /// <summary>
+        /// Whether the licence is for a trial version.
+        /// </summary>
+        public bool IsTrailVersion
+        {
+            get { return _IsTrailVersion; }
+            set { _IsTrailVersion = value; }
+        }
+
+        /// <summary>
+        /// The second number option of the licence.
+        /// </summary>
+        public int IntProperties2
+        {
+            get { return _IntProperties2; }
+            set { _IntProperties2 = value; }
+        }
+
+        /// <summary>
+        /// The third number option of the licence (read by its callers as an edition number).
+        /// </summary>
+        public int IntProperties3
+        {
+            get { return _IntProperties3; }
+            set { _IntProperties3 = value; }
+        }
+
+        /// <summary>
+        /// The fourth number option of the licence.
+        /// </summary>
+        public int IntProperties4
+        {
+            get { return _IntProperties4; }
+            set { _IntProperties4 = value; }
+        }
+
+        /// <summary>
+        /// The licence number.
+        /// </summary>
+        public string LicenseNumber
+        {
+            get { return _LicenseNumber ?? string.Empty; }
+            set { _LicenseNumber = value; }
+        }
+
+        /// <summary>
+        /// Whom the licence is for, as UTF-8 bytes padded with zeros; null when never set.
+        /// </summary>
+        public byte[] LicensedTo
+        {
+            get { return _LicensedTo; }
+            set { _LicensedTo = value; }
+        }
+
+        /// <summary>
+        /// The licensee bytes (an empty array when none).
+        /// </summary>
+        public byte[] GetLicenseTo()
+        {
+            return _LicensedTo ?? new byte[0];
+        }
+
+        /// <summary>
+        /// True for a licence for nothing: no edition, no module, no number, no time limit.
+        /// </summary>
+        public bool IsEmpty()
+        {
+            return _SoftwareVersion == 0
+                && (_ModuleAuthorizations == null || Array.TrueForAll(_ModuleAuthorizations, b => b == 0))
+                && string.IsNullOrEmpty(_LicenseNumber)
+                && _NumberOfDaysAvailable == 0;
+        }
+
+        /// <summary>
+        /// Marks the module with this type number as granted, on a licence that was read (an empty
+        /// licence grants nothing, so it stays empty).
+        /// </summary>
+        public void EnabledAllModuleAuthurization(byte moduleType)
+        {
+            if (IsEmpty())
+            {
+                return;
+            }
+            if (_ModuleAuthorizations == null)
+            {
+                _ModuleAuthorizations = new byte[32];
+            }
+            if (moduleType / 8 < _ModuleAuthorizations.Length)
+            {
+                _ModuleAuthorizations[moduleType / 8] |= (byte)(1 << (moduleType % 8));
+            }
+        }
+
+        /// <summary>
+        /// Whether the subsystem is granted and the software runs as the given edition.
+        /// </summary>
+        public bool CheckSubSystemVersion(WelteNixwareVersion softwareVersion, LicenseModuleType subSystem, WelteNixwareVersion version)
+        {
+            return softwareVersion == version && GetModuleAuthurizationValue((byte)subSystem);
         }
 
         public WelteNixwareVersion GetSoftwareVersion()

@@ -682,7 +682,7 @@ namespace Cal2.Dongles.Client.Interfaces
                     tipStr = (version.Equals(WelteNixwareVersion.ACalNetwork) || version.Equals(WelteNixwareVersion.ACalOfflineNetwork)) ? "LANG_SOFTREGISTER_TRIALINGNETTIP" : "LANG_SOFTREGISTER_TRIALINGTIP";
                     break;
             }
-            return string.Format(CytaRix.Helper.LanguageHelper.Instance.GetString(tipStr), moduleName, ModuleSN);
+            return string.Format(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString(tipStr), moduleName, ModuleSN);
         }
 
         /// <summary>

@@ -18,6 +18,43 @@ namespace Cal2.Dongles.Client.Interfaces
         ACalStandard = 3,
         [EnumMember]
         ACalOfflineNetwork = 99,
+        /// <summary>Same as <see cref="Unknown"/>.</summary>
+        DEFAULT = Unknown,
+        /// <summary>Same as <see cref="ACalOfflineNetwork"/>.</summary>
+        ACalNetworkOffline = ACalOfflineNetwork,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        XCal = 100,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        QCal_X = 101,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        QCal_Network = 102,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        ACalPlus = 103,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        ACal = 104,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        BCal = 105,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        NoLogin = 106,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        PENetFramework40NoDongle = 107,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        QCal = 108,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        XCal22 = 109,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        XCalibration = 110,
     }
 
     /// <summary>
@@ -85,5 +122,17 @@ namespace Cal2.Dongles.Client.Interfaces
         /// The trial period is over.
         /// </summary>
         Expired = 4,
+        /// <summary>Same as <see cref="Granted"/>.</summary>
+        FULLAUTHURIZED = Granted,
+        /// <summary>Same as <see cref="Trialing"/>.</summary>
+        TRIALAUTHURIZED = Trialing,
+        /// <summary>Same as <see cref="None"/>.</summary>
+        Unauthorized = None,
+        /// <summary>Same as <see cref="None"/>.</summary>
+        NoAuthorization = None,
+        /// <summary>Same as <see cref="GrantedExpired"/>.</summary>
+        AuthorizationExpired = GrantedExpired,
+        /// <summary>A name the callers use; next free value.</summary>
+        AboutExpired = 5,
     }
 }

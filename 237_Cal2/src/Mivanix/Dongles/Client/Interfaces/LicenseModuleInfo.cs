@@ -26,7 +26,7 @@ namespace Cal2.Dongles.Client.Interfaces
         public LicenseModuleInfo(string subSystemName, string moduleSN, string moduleName,
                                  LicenseModulePermission permission, ModuleTrialData trialData,
                                  LicenseModuleType subSystemLicenseModuleType,
-                                 LicenseModuleType moduleType, int uUTClassID,int uUTTypeID)
+                                 LicenseModuleType moduleType, int uUTClassID = 0, int uUTTypeID = 0)
         {
             this.SubSystemName = subSystemName;
             this.ModuleSN = moduleSN;

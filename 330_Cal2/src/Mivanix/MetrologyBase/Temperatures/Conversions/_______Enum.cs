@@ -25,6 +25,42 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         A10 = 4,
         [Description("A11 (0~30)°C")]
         A11 = 5,
+        /// <summary>Same as <see cref="A6B6C6D6W660_323"/>.</summary>
+        I = A6B6C6D6W660_323,
+        /// <summary>Same as <see cref="A6B6C6D6W660_323"/>.</summary>
+        Ag_Al_Zn_Sn = A6B6C6D6W660_323,
+        /// <summary>Same as <see cref="A7B7C7"/>.</summary>
+        II = A7B7C7,
+        /// <summary>Same as <see cref="A7B7C7"/>.</summary>
+        Al_Zn_Sn = A7B7C7,
+        /// <summary>Same as <see cref="A7B7C7"/>.</summary>
+        CAE = A7B7C7,
+        /// <summary>Same as <see cref="A8B8"/>.</summary>
+        III = A8B8,
+        /// <summary>Same as <see cref="A8B8"/>.</summary>
+        Zn_Sn = A8B8,
+        /// <summary>Same as <see cref="A8B8"/>.</summary>
+        CAB = A8B8,
+        /// <summary>Same as <see cref="A9B9"/>.</summary>
+        IV = A9B9,
+        /// <summary>Same as <see cref="A9B9"/>.</summary>
+        Sn_In = A9B9,
+        /// <summary>Same as <see cref="A9B9"/>.</summary>
+        TCE = A9B9,
+        /// <summary>Same as <see cref="A10"/>.</summary>
+        V = A10,
+        /// <summary>Same as <see cref="A10"/>.</summary>
+        In = A10,
+        /// <summary>Same as <see cref="A10"/>.</summary>
+        TPW313K = A10,
+        /// <summary>Same as <see cref="A11"/>.</summary>
+        V_1 = A11,
+        /// <summary>Same as <see cref="A11"/>.</summary>
+        Ga = A11,
+        /// <summary>Same as <see cref="A11"/>.</summary>
+        TPW303K = A11,
+        /// <summary>Same as <see cref="None"/>.</summary>
+        Hr25_25_Ohms = None,
     }
 
     /// <summary>
@@ -48,6 +84,19 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         /// </summary>
         [Description("A5,B5 (-40~0)°C")]
         A5B5 = 1,
-
+        /// <summary>Same as <see cref="A4B4"/>.</summary>
+        A = A4B4,
+        /// <summary>Same as <see cref="A4B4"/>.</summary>
+        One = A4B4,
+        /// <summary>Same as <see cref="A4B4"/>.</summary>
+        Ar_Hg = A4B4,
+        /// <summary>Same as <see cref="A5B5"/>.</summary>
+        B = A5B5,
+        /// <summary>Same as <see cref="A5B5"/>.</summary>
+        Two = A5B5,
+        /// <summary>Same as <see cref="A5B5"/>.</summary>
+        Hg_Ga = A5B5,
+        /// <summary>Same as <see cref="None"/>.</summary>
+        Lr0_25_Ohms = None,
     }
 }
