@@ -18,6 +18,7 @@ namespace Cal2.DomainModel.Calibration.TestData
     {
 
         #region 示值误差
+        private CalibrationRecordTestItemStatus _TestItemOfReadingError;
         /// <summary>
         /// Status of the reading-error item. Setting it to NotCalibration also sets the tapping and
         /// return-travel items to NotCalibration. Those two items are therefore never left marked
@@ -45,6 +46,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
             }
         }
+        private TestResultItemWithBool _TestItemOfReadingErrorWithCode;
         /// <summary>
         /// Created on first read and kept after that. IsCheck and IsPass are copied once at
         /// creation, and TestItemStatusBinding keeps the item tied to TestItemOfReadingError from
@@ -65,6 +67,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
         #endregion
         #region 轻敲位移
+        private CalibrationRecordTestItemStatus _TestItemOfTappedChanges;
         public CalibrationRecordTestItemStatus TestItemOfTappedChanges
         {
             get
@@ -79,6 +82,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
 
 
+        private TestResultItemWithBool _TestItemOfTappedChangesWithCode;
         /// <summary>
         /// Built lazily like TestItemOfReadingErrorWithCode and bound to TestItemOfTappedChanges.
         /// It picks up the NotCalibration cascade through that status.
@@ -97,6 +101,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         #endregion
         #region 回程误差，正反接线适用
 
+        private CalibrationRecordTestItemStatus _TestItemOfHysteresisError;
         public CalibrationRecordTestItemStatus TestItemOfHysteresisError
         {
             get
@@ -108,6 +113,8 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _TestItemOfHysteresisError, value, "TestItemOfHysteresisError");
             }
         }
+        private TestResultItemWithBool _PressureData;
+        private TestResultItemWithBool _TestItemOfHysteresisErrorWithCode;
         /// <summary>
         /// Built lazily and bound to TestItemOfHysteresisError. It is reset along with the tapping
         /// item when reading error is set to NotCalibration.
@@ -145,6 +152,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private bool _HasVacuumDirectionCheckPoint;
         public bool HasVacuumDirectionCheckPoint
         {
             get { return _HasVacuumDirectionCheckPoint; }
@@ -152,6 +160,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
 
       
+        private ListCollectionView _GroupedTestDataList;
         /// <summary>
         /// A grouped view for the UI. Replacing it raises a change notice, so bindings pick up the
         /// new view.
@@ -162,6 +171,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             set { SetPropertyValue(ref _GroupedTestDataList, value, "GroupedTestDataList"); }
         }
 
+        private ObservableCollection<DialPressureGaugeSetPointFinalResult> _PressureDataFinalResult;
         /// <summary>
         /// The setter writes the field directly and raises no change notice. Bindings see a new
         /// collection only when they read the property again.
@@ -176,6 +186,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
 
         #region 最大允许误差
+        private double _MaxReadingError0;
         /// <summary>
         /// Largest reading error in the 0 set. Setting it rebuilds MaxReadingErrorStr0 (signed, no
         /// unit) and MaxReadingErrorPercentStr0 before storing the value. NaN stands for "no
@@ -217,6 +228,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _MaxReadingErrorStr0;
         public string MaxReadingErrorStr0
         {
             get
@@ -229,6 +241,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _MaxReadingErrorStr0, value, "MaxReadingErrorStr0");
             }
         }
+        private NumericWithSymbolHandler _MaxReadingError0SymbolHandler;
         /// <summary>
         /// Created on first read. It is tied to this object and to the two 0-set strings only once,
         /// while Source is still null. A handler assigned through the setter that already has a
@@ -260,6 +273,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
 
         //最大允许误差数据百分数格式
+        private string _MaxReadingErrorPercentStr0;
         public string MaxReadingErrorPercentStr0
         {
             get
@@ -273,6 +287,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
             }
         }
+        private double _MaxReadingError90;
         /// <summary>
         /// Same as MaxReadingError0, but for the 90 set, with its own strings and symbol handler.
         /// </summary>
@@ -304,6 +319,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _MaxReadingErrorStr90;
         public string MaxReadingErrorStr90
         {
             get
@@ -316,6 +332,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _MaxReadingErrorStr90, value, "MaxReadingErrorStr90");
             }
         }
+        private NumericWithSymbolHandler _MaxReadingError90SymbolHandler;
         /// <summary>
         /// Built lazily and tied to the two 90-set strings on first use. See
         /// MaxReadingError0SymbolHandler.
@@ -346,6 +363,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
 
         //最大允许误差数据百分数格式
+        private string _MaxReadingErrorPercentStr90;
         public string MaxReadingErrorPercentStr90
         {
             get
@@ -360,6 +378,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private double _MaxReadingError;
         /// <summary>
         /// Overall largest reading error. Three strings are derived: one with the range unit, one
         /// without, and one as percent of span. NaN sets all three to "/".
@@ -396,6 +415,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _MaxReadingErrorStr;
         public string MaxReadingErrorStr
         {
             get
@@ -409,6 +429,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
         //最大允许误差数据Symbol绑定
+        private NumericWithSymbolHandler _MaxReadingErrorSymbolHandler;
         public NumericWithSymbolHandler MaxReadingErrorSymbolHandler
         {
             get
@@ -435,6 +456,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _MaxReadingErrorStrNoUnit;
         public string MaxReadingErrorStrNoUnit
         {
             get
@@ -446,6 +468,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _MaxReadingErrorStrNoUnit, value, "MaxReadingErrorStrNoUnit");
             }
         }
+        private string _IndicationTolerance;
         /// <summary>
         /// A plain text field with no link to ToleranceOfReading. It is set separately and does not
         /// change when the numbers change.
@@ -463,6 +486,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
         //最大允许误差数据百分数格式
+        private string _MaxReadingErrorPercentStr;
         public string MaxReadingErrorPercentStr
         {
             get
@@ -479,6 +503,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
         #endregion
         #region 最大轻敲位移
+        private double _MaxTappedChanges0;
         /// <summary>
         /// Largest tapping change in the 0 set. Only a rounded string with no unit or percent is
         /// kept. NaN shows as "/". Unlike the reading errors, no plus sign is added and no symbol
@@ -510,6 +535,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _MaxTappedChangesStr0;
         public string MaxTappedChangesStr0
         {
             get
@@ -522,6 +548,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _MaxTappedChangesStr0, value, "MaxTappedChangesStr0");
             }
         }
+        private double _MaxTappedChanges90;
         /// <summary>
         /// Same as MaxTappedChanges0, for the 90 set.
         /// </summary>
@@ -549,6 +576,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _MaxTappedChangesStr90;
         public string MaxTappedChangesStr90
         {
             get
@@ -561,6 +589,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _MaxTappedChangesStr90, value, "MaxTappedChangesStr90");
             }
         }
+        private double _MaxTappedChanges;
         /// <summary>
         /// Overall largest tapping change, shown with the unit, without it, and as percent of span.
         /// GetBindingValue adds no sign, while the reading-error properties use
@@ -596,6 +625,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _MaxTappedChangesStr;
         public string MaxTappedChangesStr
         {
             get
@@ -609,6 +639,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _MaxTappedChangesStrNoUnit;
         public string MaxTappedChangesStrNoUnit
         {
             get
@@ -622,6 +653,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _MaxTappedChangesPercentStr;
         public string MaxTappedChangesPercentStr
         {
             get
@@ -637,6 +669,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
         #endregion
         #region 最大回程误差
+        private double _MaxHysteresisError0;
         /// <summary>
         /// Largest return-travel error in the 0 set. Only a rounded, unsigned string is kept, and
         /// NaN shows as "/".
@@ -663,6 +696,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _MaxHysteresisErrorStr0;
         public string MaxHysteresisErrorStr0
         {
             get
@@ -676,6 +710,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private double _MaxHysteresisError90;
         /// <summary>
         /// Same as MaxHysteresisError0, for the 90 set.
         /// </summary>
@@ -701,6 +736,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _MaxHysteresisErrorStr90;
         public string MaxHysteresisErrorStr90
         {
             get
@@ -714,6 +750,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private double _MaxHysteresisError;
         /// <summary>
         /// Overall largest return-travel error, shown with unit, without unit, and as percent of
         /// span. NaN gives "/" for all three.
@@ -743,6 +780,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _MaxHysteresisError, value, "MaxHysteresisError");
             }
         }
+        private string _MaxHysteresisErrorStr;
         public string MaxHysteresisErrorStr
         {
             get
@@ -755,6 +793,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _MaxHysteresisErrorStrNoUnit;
         public string MaxHysteresisErrorStrNoUnit
         {
             get
@@ -767,6 +806,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
         //最大回程误差数据百分数格式
+        private string _MaxHysteresisErrorPercentStr;
         public string MaxHysteresisErrorPercentStr
         {
             get
@@ -782,6 +822,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         #endregion
         #region 允许误差
         //示值误差
+        private double _ToleranceOfReading0;
         public double ToleranceOfReading0
         {
             get
@@ -807,6 +848,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _ToleranceOfReadingStr0NoUnit;
         public string ToleranceOfReadingStr0NoUnit
         {
             get
@@ -820,6 +862,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
 
         //最大示值误差数据百分数格式
+        private string _ToleranceOfReadingPercentStr0;
         public string ToleranceOfReadingPercentStr0
         {
             get
@@ -836,6 +879,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
 
 
+        private double _ToleranceOfReading90;
         /// <summary>
         /// Allowed reading error for the 90 set, built the same way as ToleranceOfReading0.
         /// </summary>
@@ -862,6 +906,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _ToleranceOfReadingStr90NoUnit;
         public string ToleranceOfReadingStr90NoUnit
         {
             get
@@ -875,6 +920,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
 
         //最大示值误差数据百分数格式
+        private string _ToleranceOfReadingPercentStr90;
         public string ToleranceOfReadingPercentStr90
         {
             get
@@ -888,6 +934,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private double _ToleranceOfReading;
         /// <summary>
         /// Overall allowed reading error. The string is ± followed by the zero-padded value and the
         /// unit. The percent string has no sign and no unit. NaN shows as "/" in both.
@@ -915,6 +962,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _ToleranceOfReadingStr;
         public string ToleranceOfReadingStr
         {
             get
@@ -928,6 +976,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
 
         //最大示值误差数据百分数格式
+        private string _ToleranceOfReadingPercentStr;
         public string ToleranceOfReadingPercentStr
         {
             get
@@ -942,6 +991,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
 
         //轻敲位移
+        private double _ToleranceOfTappedChanges0;
         public double ToleranceOfTappedChanges0
         {
             get
@@ -964,6 +1014,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _ToleranceOfTappedChangesStr0NoUnit;
         public string ToleranceOfTappedChangesStr0NoUnit
         {
             get
@@ -975,6 +1026,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _ToleranceOfTappedChangesStr0NoUnit, value, "ToleranceOfTappedChangesStr0NoUnit");
             }
         }
+        private double _ToleranceOfTappedChanges90;
         /// <summary>
         /// Same as ToleranceOfTappedChanges0, for the 90 set.
         /// </summary>
@@ -1000,6 +1052,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private string _ToleranceOfTappedChangesStr90NoUnit;
         public string ToleranceOfTappedChangesStr90NoUnit
         {
             get

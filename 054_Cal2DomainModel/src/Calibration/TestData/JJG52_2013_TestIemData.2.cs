@@ -21,6 +21,7 @@ namespace Cal2.DomainModel.Calibration.TestData
     {
         #region 属性
 
+        private string _ToleranceOfElectricContactSetPointDeviationStr;
         /// <summary>
         /// 电接点设定点示值误差最大允许基本误差(字符串型)
         /// </summary>
@@ -30,6 +31,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             set { this.SetPropertyValue(ref _ToleranceOfElectricContactSetPointDeviationStr, value, "ToleranceOfElectricContactSetPointDeviationStr"); }
         }
 
+        private string _ToleranceOfElectricContactDifferentialGapStr;
         /// <summary>
         /// 电接点差动间隙示值误差最大允许基本误差(字符串型)
         /// </summary>
@@ -39,6 +41,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             set { this.SetPropertyValue(ref _ToleranceOfElectricContactDifferentialGapStr, value, "ToleranceOfElectricContactDifferentialGapStr"); }
         }
 
+        private double _ToleranceOfElectricContactDifferentialGap;
         /// <summary>
         /// 电接点差动间隙示值误差最大允许基本误差(数值型（单位与测试点的单位相同）)
         /// </summary>
@@ -137,6 +140,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             return ElectricContactPressureData.All(ecpData => this.ValidSingleSetPoint(ecpData));
         }
 
+        private CalibrationRecordTestItemStatus _TestItemOfInsulationResistance;
         /// <summary>
         /// 辅助页 测试项结果
         /// </summary>
@@ -146,6 +150,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             set { this.SetPropertyValue(ref _TestItemOfInsulationResistance, value, "TestItemOfInsulationResistance"); }
         }
 
+        private TestResultItemWithValue _TestItemOfInsulationResistanceWithCode;
         /// <summary>
         /// 绝缘电阻-测试项结果(带编码)
         /// </summary>
@@ -185,6 +190,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private double _InsulationResistanceValue;
         /// <summary>
         /// 绝缘电阻 
         /// </summary>
@@ -200,6 +206,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             return value >= 20;
         }
 
+        private CalibrationRecordTestItemStatus _TestItemOfInsulationStrength;
         /// <summary>
         /// 辅助页 测试项结果
         /// </summary>
@@ -209,6 +216,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             set { this.SetPropertyValue(ref _TestItemOfInsulationStrength, value, "TestItemOfInsulationStrength"); }
         }
 
+        private TestResultItemWithBool _TestItemOfInsulationStrengthWithCode;
         /// <summary>
         /// 绝缘强度-测试项结果(带编码)
         /// </summary>
@@ -246,6 +254,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private List<OverPressureInfo> _OverPressureRecord;
         /// <summary>
         /// 记录超压值Id与对应页面Mapping关系
         /// </summary>

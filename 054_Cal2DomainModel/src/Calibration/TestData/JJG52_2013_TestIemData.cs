@@ -13,6 +13,7 @@ namespace Cal2.DomainModel.Calibration.TestData
     public partial class JJG52_2013_TestIemData : TestDataBase
     {
         #region 回程误差、轻敲位移数据
+        private double _ToleranceOfTappedChanges;
         public double ToleranceOfTappedChanges
         {
             get { return _ToleranceOfTappedChanges; }
@@ -41,6 +42,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _ToleranceOfTappedChanges, value, "ToleranceOfTappedChanges");
             }
         }
+        private string _ToleranceOfTappedChangesStr;
         /// <summary>
         /// 轻敲允差值
         /// </summary>
@@ -49,6 +51,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _ToleranceOfTappedChangesStr; }
             set { SetPropertyValue(ref _ToleranceOfTappedChangesStr, value, "ToleranceOfTappedChangesStr"); }
         }
+        private string _ToleranceOfTappedChangesPercentStr;
         /// <summary>
         /// 轻敲允差百分数
         /// </summary>
@@ -57,6 +60,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _ToleranceOfTappedChangesPercentStr; }
             set { SetPropertyValue(ref _ToleranceOfTappedChangesPercentStr, value, "ToleranceOfTappedChangesPercentStr"); }
         }
+        private double _ToleranceOfHysteresisError0;
         /// <summary>
         /// 0%级回程误差允差值
         /// </summary>
@@ -80,11 +84,13 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _ToleranceOfHysteresisError0, value, "ToleranceOfHysteresisError0");
             }
         }
+        private string _ToleranceOfHysteresisError0StrNoUnit;
         public string ToleranceOfHysteresisError0StrNoUnit
         {
             get { return _ToleranceOfHysteresisError0StrNoUnit; }
             set { SetPropertyValue(ref _ToleranceOfHysteresisError0StrNoUnit, value, "ToleranceOfHysteresisError0StrNoUnit"); }
         }
+        private double _ToleranceOfHysteresisError90;
         /// <summary>
         /// 90%级回程误差允差值
         /// </summary>
@@ -106,11 +112,13 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _ToleranceOfHysteresisError90, value, "ToleranceOfHysteresisError90");
             }
         }
+        private string _ToleranceOfHysteresisError90StrNoUnit;
         public string ToleranceOfHysteresisError90StrNoUnit
         {
             get { return _ToleranceOfHysteresisError90StrNoUnit; }
             set { SetPropertyValue(ref _ToleranceOfHysteresisError90StrNoUnit, value, "ToleranceOfHysteresisError90StrNoUnit"); }
         }
+        private double _ToleranceOfHysteresisError;
         /// <summary>
         /// 回程误差
         /// </summary>
@@ -135,6 +143,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _ToleranceOfHysteresisError, value, "ToleranceOfHysteresisError");
             }
         }
+        private string _ToleranceOfHysteresisErrorStr;
         /// <summary>
         /// 回程误差允差值
         /// </summary>
@@ -143,6 +152,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _ToleranceOfHysteresisErrorStr; }
             set { SetPropertyValue(ref _ToleranceOfHysteresisErrorStr, value, "ToleranceOfHysteresisErrorStr"); }
         }
+        private string _ToleranceOfHysteresisErrorPercentStr;
         /// <summary>
         /// 回程误差允差百分数
         /// </summary>
@@ -228,6 +238,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
         #endregion
         #region 其他检查
+        private CalibrationRecordTestItemStatus _TestItemOfOtherCheck;
         /// <summary>
         /// 其他检查项判定
         /// </summary>
@@ -242,6 +253,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _TestItemOfOtherCheck, value, "TestItemOfOtherCheck");
             }
         }
+        private TestResultItemWithBool _TestItemOfOtherCheckWithCode;
         public TestResultItemWithBool TestItemOfOtherCheckWithCode
         {
             get
@@ -293,6 +305,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             return TestItemOfOtherCheckWithCode.TestItemStatus == CalibrationRecordTestItemStatus.Pass;
         }
 
+        private CalibrationRecordTestItemStatus _IsPassOxygenPressureGaugeItem;
         public CalibrationRecordTestItemStatus IsPassOxygenPressureGaugeItem
         {
             get { return _IsPassOxygenPressureGaugeItem; }
@@ -305,6 +318,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
             }
         }
+        private TestResultItemWithBool _TestItemOfOxygenPressureGaugeWithCode;
         public TestResultItemWithBool TestItemOfOxygenPressureGaugeWithCode
         {
             get
@@ -324,6 +338,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
             }
         }
+        private CalibrationRecordTestItemStatus _IsPassTestIndicatorGaugeItem;
         public CalibrationRecordTestItemStatus IsPassTestIndicatorGaugeItem
         {
             get { return _IsPassTestIndicatorGaugeItem; }
@@ -336,6 +351,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
             }
         }
+        private TestResultItemWithBool _TestItemOfTestIndicatorGaugeWithCode;
         public TestResultItemWithBool TestItemOfTestIndicatorGaugeWithCode
         {
             get
@@ -355,6 +371,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
             }
         }
+        private CalibrationRecordTestItemStatus _IsPassDoubleIndicatorItem;
         public CalibrationRecordTestItemStatus IsPassDoubleIndicatorItem
         {
             get { return _IsPassDoubleIndicatorItem; }
@@ -367,6 +384,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
             }
         }
+        private TestResultItemWithBool _TestItemOfDoubleIndicatorWithCode;
         public TestResultItemWithBool TestItemOfDoubleIndicatorWithCode
         {
             get
@@ -388,6 +406,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
         #endregion
         #region 电接点
+        private bool _IsCheckElectricContactReadingError;
         /// <summary>
         /// 是否检查电接点示值误差
         /// </summary>
@@ -396,6 +415,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _IsCheckElectricContactReadingError; }
             set { SetPropertyValue(ref _IsCheckElectricContactReadingError, value, "IsCheckElectricContactReadingError"); }
         }
+        private CalibrationRecordTestItemStatus _TestItemOfElectricContactReadingError;
         /// <summary>
         /// 电接点判定项判定
         /// </summary>
@@ -411,6 +431,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private TestResultItemWithBool _TestItemOfElectricContactReadingErrorWithCode;
         public TestResultItemWithBool TestItemOfElectricContactReadingErrorWithCode
         {
             get
@@ -429,6 +450,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _TestItemOfElectricContactReadingErrorWithCode, value, () => TestItemOfElectricContactReadingErrorWithCode);
             }
         }
+        private CalibrationRecordTestItemStatus _TestItemOfElectricContactDifferentialGapError;
         public CalibrationRecordTestItemStatus TestItemOfElectricContactDifferentialGapError
         {
             get
@@ -441,6 +463,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
 
+        private TestResultItemWithBool _TestItemOfElectricContactDifferentialGapErrorWithCode;
         public TestResultItemWithBool TestItemOfElectricContactDifferentialGapErrorWithCode
         {
             get
@@ -457,6 +480,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _TestItemOfElectricContactDifferentialGapErrorWithCode, value, () => TestItemOfElectricContactDifferentialGapErrorWithCode);
             }
         }
+        private bool _IsDifferentiatedUpperOrLowerLimit;
         /// <summary>
         /// 是否需要区分设定点偏差的上下限
         /// </summary>
@@ -465,16 +489,19 @@ namespace Cal2.DomainModel.Calibration.TestData
             get { return _IsDifferentiatedUpperOrLowerLimit; }
             set { SetPropertyValue(ref _IsDifferentiatedUpperOrLowerLimit, value, () => IsDifferentiatedUpperOrLowerLimit); }
         }
+        private ObservableCollection<ElectricContactPressureGaugeSetPointData> _ElectricContactPressureData;
         public ObservableCollection<ElectricContactPressureGaugeSetPointData> ElectricContactPressureData
         {
             get { return _ElectricContactPressureData; }
             set { SetPropertyValue(ref _ElectricContactPressureData, value, "ElectricContactPressureData"); }
         }
+        private ElectricContactPressureGaugeSetPointData _SelectedElectricContactData;
         public ElectricContactPressureGaugeSetPointData SelectedElectricContactData
         {
             get { return _SelectedElectricContactData; }
             set { SetPropertyValue(ref _SelectedElectricContactData, value, "SelectedElectricContactData"); }
         }
+        private double _MaxElectricContactSetPointDeviation;
         public double MaxElectricContactSetPointDeviation
         {
             get { return _MaxElectricContactSetPointDeviation; }
@@ -497,16 +524,19 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _MaxElectricContactSetPointDeviation, value, "MaxElectricContactSetPointDeviation");
             }
         }
+        private string _MaxElectricContactSetPointDeviationStr;
         public string MaxElectricContactSetPointDeviationStr
         {
             get { return _MaxElectricContactSetPointDeviationStr; }
             set { SetPropertyValue(ref _MaxElectricContactSetPointDeviationStr, value, "MaxElectricContactSetPointDeviationStr"); }
         }
+        private string _MaxElectricContactSetPointDeviationPercentStr;
         public string MaxElectricContactSetPointDeviationPercentStr
         {
             get { return _MaxElectricContactSetPointDeviationPercentStr; }
             set { SetPropertyValue(ref _MaxElectricContactSetPointDeviationPercentStr, value, "MaxElectricContactSetPointDeviationPercentStr"); }
         }
+        private double _MaxElectricContactDifferentialGap;
         public double MaxElectricContactDifferentialGap
         {
             get { return _MaxElectricContactDifferentialGap; }
@@ -527,17 +557,20 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _MaxElectricContactDifferentialGap, value, "MaxElectricContactDifferentialGap");
             }
         }
+        private string _MaxElectricContactDifferentialGapStr;
         public string MaxElectricContactDifferentialGapStr
         {
             get { return _MaxElectricContactDifferentialGapStr; }
             set { SetPropertyValue(ref _MaxElectricContactDifferentialGapStr, value, "MaxElectricContactDifferentialGapStr"); }
         }
 
+        private string _MaxElectricContactDifferentialGapPercentStr;
         public string MaxElectricContactDifferentialGapPercentStr
         {
             get { return _MaxElectricContactDifferentialGapPercentStr; }
             set { SetPropertyValue(ref _MaxElectricContactDifferentialGapPercentStr, value, "MaxElectricContactDifferentialGapPercentStr"); }
         }
+        private double _ToleranceOfElectricContactSetPointDeviation;
         public double ToleranceOfElectricContactSetPointDeviation
         {
             get { return _ToleranceOfElectricContactSetPointDeviation; }
@@ -554,6 +587,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _ToleranceOfElectricContactSetPointDeviation, value, "ToleranceOfElectricContactSetPointDeviation");
             }
         }
+        private double _ToleranceOfElectricContactSetPointDeviationMegnetic;
         public double ToleranceOfElectricContactSetPointDeviationMegnetic
         {
             get { return _ToleranceOfElectricContactSetPointDeviationMegnetic; }
