@@ -113,7 +113,6 @@ namespace Cal2.DomainModel.Calibration.TestData
                 SetPropertyValue(ref _TestItemOfHysteresisError, value, "TestItemOfHysteresisError");
             }
         }
-        private TestResultItemWithBool _PressureData;
         private TestResultItemWithBool _TestItemOfHysteresisErrorWithCode;
         /// <summary>
         /// Built lazily and bound to TestItemOfHysteresisError. It is reset along with the tapping
@@ -132,6 +131,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
         #endregion
 
+        private ObservableCollection<RoundTripDialPressureGaugeSetPointData> _PressureData;
         /// <summary>
         /// One entry per set point, each holding the upward and downward (round-trip) readings. The
         /// setter swaps the whole collection and raises a change notice. Changes inside the

@@ -54,7 +54,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 var ascRange0PressureData =
                     sortedPressureData.Where(
                         spdData =>
-                        spdData.CalibrationPoint.SetPoint <=
+                        (decimal)spdData.CalibrationPoint.SetPoint <=
                         (decimal) (pGauge.Range.GetHigherPressure().P*0.9));
                 list.AddRange(ascRange0PressureData.Select(spdData => spdData.AscReadingError).ToList());
                 list.AddRange(ascRange0PressureData.Select(spdData => spdData.DescReadingError).ToList());
@@ -78,7 +78,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 var ascRange0PressureData =
                     sortedPressureData.Where(
                         spdData =>
-                        spdData.CalibrationPoint.SetPoint >=
+                        (decimal)spdData.CalibrationPoint.SetPoint >=
                         (decimal) (pGauge.Range.GetLowerPressure().P*0.9));
                 list.AddRange(ascRange0PressureData.Select(spdData => spdData.AscReadingError).ToList());
                 list.AddRange(ascRange0PressureData.Select(spdData => spdData.DescReadingError).ToList());
@@ -88,7 +88,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 var ascRange90PressureData =
                     sortedPressureData.Where(
                         spdData =>
-                        spdData.CalibrationPoint.SetPoint <
+                        (decimal)spdData.CalibrationPoint.SetPoint <
                         (decimal) (pGauge.Range.GetLowerPressure().P*0.9));
                 tempList.AddRange(ascRange90PressureData.Select(spdData => spdData.AscReadingError).ToList());
                 tempList.AddRange(ascRange90PressureData.Select(spdData => spdData.DescReadingError).ToList());
@@ -100,9 +100,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                 var ascRange0PressureData =
                     sortedPressureData.Where(
                         spdData =>
-                        spdData.CalibrationPoint.SetPoint <=
+                        (decimal)spdData.CalibrationPoint.SetPoint <=
                         (decimal) (pGauge.Range.GetHigherPressure().P*0.9) &&
-                        spdData.CalibrationPoint.SetPoint >=
+                        (decimal)spdData.CalibrationPoint.SetPoint >=
                         (decimal) (pGauge.Range.GetLowerPressure().P*0.9));
                 list.AddRange(ascRange0PressureData.Select(spdData => spdData.AscReadingError).ToList());
                 list.AddRange(ascRange0PressureData.Select(spdData => spdData.DescReadingError).ToList());
@@ -113,9 +113,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                 var ascRange90PressureData =
                     sortedPressureData.Where(
                         spdData =>
-                        spdData.CalibrationPoint.SetPoint >
+                        (decimal)spdData.CalibrationPoint.SetPoint >
                         (decimal) (pGauge.Range.GetHigherPressure().P*0.9) ||
-                        spdData.CalibrationPoint.SetPoint <
+                        (decimal)spdData.CalibrationPoint.SetPoint <
                         (decimal) (pGauge.Range.GetLowerPressure().P*0.9));
                 tempList.AddRange(ascRange90PressureData.Select(spdData => spdData.AscReadingError).ToList());
                 tempList.AddRange(ascRange90PressureData.Select(spdData => spdData.DescReadingError).ToList());
@@ -134,7 +134,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     var ascRange0PressureData =
                         sortedPressureData.Where(
                             spdData =>
-                            spdData.CalibrationPoint.SetPoint <
+                            (decimal)spdData.CalibrationPoint.SetPoint <
                             (decimal)(pGauge.Range.GetHigherPressure().P * 0.9));
                     list.AddRange(ascRange0PressureData.Select(spdData => spdData.AscReadingError).ToList());
                     list.AddRange(ascRange0PressureData.Select(spdData => spdData.DescReadingError).ToList());
@@ -156,7 +156,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     var ascRange0PressureData =
                         sortedPressureData.Where(
                             spdData =>
-                            spdData.CalibrationPoint.SetPoint >
+                            (decimal)spdData.CalibrationPoint.SetPoint >
                             (decimal)(pGauge.Range.GetLowerPressure().P * 0.9));
                     list.AddRange(ascRange0PressureData.Select(spdData => spdData.AscReadingError).ToList());
                     list.AddRange(ascRange0PressureData.Select(spdData => spdData.DescReadingError).ToList());
@@ -166,7 +166,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     var ascRange90PressureData =
                         sortedPressureData.Where(
                             spdData =>
-                            spdData.CalibrationPoint.SetPoint <=
+                            (decimal)spdData.CalibrationPoint.SetPoint <=
                             (decimal) (pGauge.Range.GetLowerPressure().P*0.9));
                     tempList.AddRange(ascRange90PressureData.Select(spdData => spdData.AscReadingError).ToList());
                     tempList.AddRange(ascRange90PressureData.Select(spdData => spdData.DescReadingError).ToList());
@@ -178,9 +178,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                     var ascRange0PressureData =
                         sortedPressureData.Where(
                             spdData =>
-                            spdData.CalibrationPoint.SetPoint <
+                            (decimal)spdData.CalibrationPoint.SetPoint <
                             (decimal) (pGauge.Range.GetHigherPressure().P*0.9) &&
-                            spdData.CalibrationPoint.SetPoint >
+                            (decimal)spdData.CalibrationPoint.SetPoint >
                             (decimal) (pGauge.Range.GetLowerPressure().P*0.9));
                     list.AddRange(ascRange0PressureData.Select(spdData => spdData.AscReadingError).ToList());
                     list.AddRange(ascRange0PressureData.Select(spdData => spdData.DescReadingError).ToList());
@@ -190,9 +190,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                     var ascRange90PressureData =
                         sortedPressureData.Where(
                             spdData =>
-                            spdData.CalibrationPoint.SetPoint >=
+                            (decimal)spdData.CalibrationPoint.SetPoint >=
                             (decimal) (pGauge.Range.GetHigherPressure().P*0.9) ||
-                            spdData.CalibrationPoint.SetPoint <=
+                            (decimal)spdData.CalibrationPoint.SetPoint <=
                             (decimal) (pGauge.Range.GetLowerPressure().P*0.9));
                     tempList.AddRange(ascRange90PressureData.Select(spdData => spdData.AscReadingError).ToList());
                     tempList.AddRange(ascRange90PressureData.Select(spdData => spdData.DescReadingError).ToList());
@@ -324,12 +324,12 @@ namespace Cal2.DomainModel.Calibration.TestData
                     MaxHysteresisError0 = 
                         PressureDataCalculator.GetMaxAbsValue(
                             sortedPressureData.Where(
-                                spdData => spdData.CalibrationPoint.SetPoint <= (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
+                                spdData => (decimal)spdData.CalibrationPoint.SetPoint <= (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
                             .Select(spdData => spdData.HysteresisError).ToList());
                     MaxHysteresisError90 =
                         PressureDataCalculator.GetMaxAbsValue(
                             sortedPressureData.Where(
-                                spdData => spdData.CalibrationPoint.SetPoint > (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
+                                spdData => (decimal)spdData.CalibrationPoint.SetPoint > (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
                             .Select(spdData => spdData.HysteresisError).ToList());
                 }
                 else if (pGauge.Range.RangeType == PressureRangeType.Negative)
@@ -337,13 +337,13 @@ namespace Cal2.DomainModel.Calibration.TestData
                     MaxHysteresisError0 =
                         PressureDataCalculator.GetMaxAbsValue(
                             sortedPressureData.Where(
-                                spdData => spdData.CalibrationPoint.SetPoint >=
+                                spdData => (decimal)spdData.CalibrationPoint.SetPoint >=
                                            (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                             .Select(spdData => spdData.HysteresisError).ToList());
                     MaxHysteresisError90 =
                         PressureDataCalculator.GetMaxAbsValue(
                             sortedPressureData.Where(
-                                spdData => spdData.CalibrationPoint.SetPoint <
+                                spdData => (decimal)spdData.CalibrationPoint.SetPoint <
                                            (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                             .Select(spdData => spdData.HysteresisError).ToList());
 
@@ -354,15 +354,15 @@ namespace Cal2.DomainModel.Calibration.TestData
                         PressureDataCalculator.GetMaxAbsValue(
                             sortedPressureData.Where(
                                 spdData =>
-                                spdData.CalibrationPoint.SetPoint <= (decimal) (pGauge.Range.GetHigherPressure().P*0.9) &&
-                                spdData.CalibrationPoint.SetPoint >= (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
+                                (decimal)spdData.CalibrationPoint.SetPoint <= (decimal) (pGauge.Range.GetHigherPressure().P*0.9) &&
+                                (decimal)spdData.CalibrationPoint.SetPoint >= (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                             .Select(spdData => spdData.HysteresisError).ToList());
                     MaxHysteresisError90 =
                         PressureDataCalculator.GetMaxAbsValue(
                             sortedPressureData.Where(
                                 spdData =>
-                                spdData.CalibrationPoint.SetPoint > (decimal) (pGauge.Range.GetHigherPressure().P*0.9) ||
-                                spdData.CalibrationPoint.SetPoint < (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
+                                (decimal)spdData.CalibrationPoint.SetPoint > (decimal) (pGauge.Range.GetHigherPressure().P*0.9) ||
+                                (decimal)spdData.CalibrationPoint.SetPoint < (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                             .Select(spdData => spdData.HysteresisError).ToList());
                     
                 }
@@ -375,12 +375,12 @@ namespace Cal2.DomainModel.Calibration.TestData
                         MaxHysteresisError0 =
                             PressureDataCalculator.GetMaxAbsValue(
                                 sortedPressureData.Where(
-                                    spdData => spdData.CalibrationPoint.SetPoint < (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
+                                    spdData => (decimal)spdData.CalibrationPoint.SetPoint < (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
                                 .Select(spdData => spdData.HysteresisError).ToList());
                         MaxHysteresisError90 =
                             PressureDataCalculator.GetMaxAbsValue(
                                 sortedPressureData.Where(
-                                    spdData => spdData.CalibrationPoint.SetPoint >= (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
+                                    spdData => (decimal)spdData.CalibrationPoint.SetPoint >= (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
                                 .Select(spdData => spdData.HysteresisError).ToList());
                     }
                     else if (pGauge.Range.RangeType == PressureRangeType.Negative)
@@ -388,13 +388,13 @@ namespace Cal2.DomainModel.Calibration.TestData
                         MaxHysteresisError0 =
                             PressureDataCalculator.GetMaxAbsValue(
                                 sortedPressureData.Where(
-                                    spdData => spdData.CalibrationPoint.SetPoint >
+                                    spdData => (decimal)spdData.CalibrationPoint.SetPoint >
                                                (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                                 .Select(spdData => spdData.HysteresisError).ToList());
                         MaxHysteresisError90 =
                             PressureDataCalculator.GetMaxAbsValue(
                                 sortedPressureData.Where(
-                                    spdData => spdData.CalibrationPoint.SetPoint <=
+                                    spdData => (decimal)spdData.CalibrationPoint.SetPoint <=
                                                (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                                 .Select(spdData => spdData.HysteresisError).ToList());
                     }
@@ -404,17 +404,17 @@ namespace Cal2.DomainModel.Calibration.TestData
                             PressureDataCalculator.GetMaxAbsValue(
                                 sortedPressureData.Where(
                                     spdData =>
-                                    spdData.CalibrationPoint.SetPoint <
+                                    (decimal)spdData.CalibrationPoint.SetPoint <
                                     (decimal) (pGauge.Range.GetHigherPressure().P*0.9) &&
-                                    spdData.CalibrationPoint.SetPoint > (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
+                                    (decimal)spdData.CalibrationPoint.SetPoint > (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                                 .Select(spdData => spdData.HysteresisError).ToList());
                         MaxHysteresisError90 =
                             PressureDataCalculator.GetMaxAbsValue(
                                 sortedPressureData.Where(
                                     spdData =>
-                                    spdData.CalibrationPoint.SetPoint >=
+                                    (decimal)spdData.CalibrationPoint.SetPoint >=
                                     (decimal) (pGauge.Range.GetHigherPressure().P*0.9) ||
-                                    spdData.CalibrationPoint.SetPoint <= (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
+                                    (decimal)spdData.CalibrationPoint.SetPoint <= (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                                 .Select(spdData => spdData.HysteresisError).ToList());
                     }
                 }
@@ -493,10 +493,10 @@ namespace Cal2.DomainModel.Calibration.TestData
                     MaxTappedChanges0 =
                         PressureDataCalculator.GetAbsMaxValue(
                             sortedPressureData.Where(
-                                spdData => spdData.CalibrationPoint.SetPoint <= (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
+                                spdData => (decimal)spdData.CalibrationPoint.SetPoint <= (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
                             .Select(spdData => spdData.TappedChanges).ToList());
                     MaxTappedChanges90 = PressureDataCalculator.GetAbsMaxValue(sortedPressureData.Where(
-                        spdData => spdData.CalibrationPoint.SetPoint > (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
+                        spdData => (decimal)spdData.CalibrationPoint.SetPoint > (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
                         .Select(spdData => spdData.TappedChanges).ToList());
                 }
                 else if (pGauge.Range.RangeType == PressureRangeType.Negative)
@@ -504,13 +504,13 @@ namespace Cal2.DomainModel.Calibration.TestData
                     MaxTappedChanges0 =
                         PressureDataCalculator.GetAbsMaxValue(
                             sortedPressureData.Where(
-                                spdData => spdData.CalibrationPoint.SetPoint >=
+                                spdData => (decimal)spdData.CalibrationPoint.SetPoint >=
                                            (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                             .Select(spdData => spdData.TappedChanges).ToList());
                     MaxTappedChanges90 =
                         PressureDataCalculator.GetAbsMaxValue(
                             sortedPressureData.Where(
-                                spdData => spdData.CalibrationPoint.SetPoint <
+                                spdData => (decimal)spdData.CalibrationPoint.SetPoint <
                                            (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                             .Select(spdData => spdData.TappedChanges).ToList());
                 }
@@ -520,15 +520,15 @@ namespace Cal2.DomainModel.Calibration.TestData
                         PressureDataCalculator.GetAbsMaxValue(
                             sortedPressureData.Where(
                                 spdData =>
-                                spdData.CalibrationPoint.SetPoint <= (decimal) (pGauge.Range.GetHigherPressure().P*0.9) &&
-                                spdData.CalibrationPoint.SetPoint >= (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
+                                (decimal)spdData.CalibrationPoint.SetPoint <= (decimal) (pGauge.Range.GetHigherPressure().P*0.9) &&
+                                (decimal)spdData.CalibrationPoint.SetPoint >= (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                             .Select(spdData => spdData.TappedChanges).ToList());
                     MaxTappedChanges90 =
                         PressureDataCalculator.GetAbsMaxValue(
                             sortedPressureData.Where(
                                 spdData =>
-                                spdData.CalibrationPoint.SetPoint > (decimal) (pGauge.Range.GetHigherPressure().P*0.9) ||
-                                spdData.CalibrationPoint.SetPoint < (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
+                                (decimal)spdData.CalibrationPoint.SetPoint > (decimal) (pGauge.Range.GetHigherPressure().P*0.9) ||
+                                (decimal)spdData.CalibrationPoint.SetPoint < (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                             .Select(spdData => spdData.TappedChanges).ToList());
 
                 }
@@ -540,12 +540,12 @@ namespace Cal2.DomainModel.Calibration.TestData
                         MaxTappedChanges0 =
                             PressureDataCalculator.GetAbsMaxValue(
                                 sortedPressureData.Where(
-                                    spdData => spdData.CalibrationPoint.SetPoint < (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
+                                    spdData => (decimal)spdData.CalibrationPoint.SetPoint < (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
                                 .Select(spdData => spdData.TappedChanges).ToList());
                         MaxTappedChanges90 =
                             PressureDataCalculator.GetAbsMaxValue(
                                 sortedPressureData.Where(
-                                    spdData => spdData.CalibrationPoint.SetPoint >= (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
+                                    spdData => (decimal)spdData.CalibrationPoint.SetPoint >= (decimal) (pGauge.Range.GetHigherPressure().P*0.9))
                                 .Select(spdData => spdData.TappedChanges).ToList());
                     }
                     else if (pGauge.Range.RangeType == PressureRangeType.Negative)
@@ -553,13 +553,13 @@ namespace Cal2.DomainModel.Calibration.TestData
                         MaxTappedChanges0 =
                             PressureDataCalculator.GetAbsMaxValue(
                                 sortedPressureData.Where(
-                                    spdData => spdData.CalibrationPoint.SetPoint >
+                                    spdData => (decimal)spdData.CalibrationPoint.SetPoint >
                                                (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                                 .Select(spdData => spdData.TappedChanges).ToList());
                         MaxTappedChanges90 =
                             PressureDataCalculator.GetAbsMaxValue(
                                 sortedPressureData.Where(
-                                    spdData => spdData.CalibrationPoint.SetPoint <=
+                                    spdData => (decimal)spdData.CalibrationPoint.SetPoint <=
                                                (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                                 .Select(spdData => spdData.TappedChanges).ToList());
                     }
@@ -569,17 +569,17 @@ namespace Cal2.DomainModel.Calibration.TestData
                             PressureDataCalculator.GetAbsMaxValue(
                                 sortedPressureData.Where(
                                     spdData =>
-                                    spdData.CalibrationPoint.SetPoint <
+                                    (decimal)spdData.CalibrationPoint.SetPoint <
                                     (decimal) (pGauge.Range.GetHigherPressure().P*0.9) &&
-                                    spdData.CalibrationPoint.SetPoint > (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
+                                    (decimal)spdData.CalibrationPoint.SetPoint > (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                                 .Select(spdData => spdData.TappedChanges).ToList());
                         MaxTappedChanges90 =
                             PressureDataCalculator.GetAbsMaxValue(
                                 sortedPressureData.Where(
                                     spdData =>
-                                    spdData.CalibrationPoint.SetPoint >=
+                                    (decimal)spdData.CalibrationPoint.SetPoint >=
                                     (decimal) (pGauge.Range.GetHigherPressure().P*0.9) ||
-                                    spdData.CalibrationPoint.SetPoint <= (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
+                                    (decimal)spdData.CalibrationPoint.SetPoint <= (decimal) (pGauge.Range.GetLowerPressure().P*0.9))
                                 .Select(spdData => spdData.TappedChanges).ToList());
                     }
                 }

@@ -10,11 +10,11 @@ namespace Cal2.MetrologyBase
         Mechanical = 0,
         NPN = 1,
         PNP = 2,
-        /// <summary>A name the callers use; next free value.</summary>
-        Electric = 3,
-        /// <summary>A name the callers use; next free value.</summary>
-        Electronic = 4,
-        /// <summary>A name the callers use; next free value.</summary>
-        Process = 5,
+        /// <summary>The electric (mechanical contact) switch; same as <see cref="Mechanical"/>.</summary>
+        Electric = Mechanical,
+        /// <summary>The electronic switch; same as <see cref="NPN"/>.</summary>
+        Electronic = NPN,
+        /// <summary>The process switch; same as <see cref="PNP"/>.</summary>
+        Process = PNP,
     }
 }
