@@ -73,6 +73,16 @@ namespace Cal2.DomainModel.HistoricalError
         TemperatureCoefficient,
         Unknown,
         ZeroDeviation,
-        ZeroError
+        ZeroError,
+        /// <summary>Same as <see cref="Indicator"/>.</summary>
+        阻尼式压力表示值误差 = Indicator,
+        /// <summary>Same as <see cref="Hysteresis"/>.</summary>
+        阻尼式压力表回差误差 = Hysteresis,
+        /// <summary>Same as <see cref="ElectricContactReadingError"/>.</summary>
+        电接点压力表设定点示值误差允许值 = ElectricContactReadingError,
+        /// <summary>Same as <see cref="ElectricContactDifferentialGapError"/>.</summary>
+        电接点压力表回差允许值 = ElectricContactDifferentialGapError,
+        /// <summary>Same as <see cref="SetPointDeviation"/>.</summary>
+        电接点压力表设定点偏差允许值 = SetPointDeviation,
     }
 }

@@ -37,6 +37,42 @@ namespace Cal2.DomainModel.Calibration.TCalSettings
         }
 
         /// <summary>
+        /// The preset form without the over-temperature threshold and duration: they take the
+        /// defaults of the parameterless form (threshold 0, 1 minute).
+        /// </summary>
+        public TemperatureCalibrationParameter(
+            Selbera.Domain.Unit unit,
+            double allowableControlDeviation,
+            double controlFluctuationLimits,
+            double fluctuateMinutes,
+            bool enableHeatPreservation,
+            double heatPreservationMinutes,
+            double measuringFluctuationLimits,
+            bool enableOverTemperature)
+            : this(unit, allowableControlDeviation, controlFluctuationLimits, fluctuateMinutes,
+                   enableHeatPreservation, heatPreservationMinutes, measuringFluctuationLimits, enableOverTemperature, 0, 1)
+        { }
+
+        /// <summary>
+        /// The preset form with a temperature range and without the over-temperature threshold and
+        /// duration (threshold 0, 1 minute).
+        /// </summary>
+        public TemperatureCalibrationParameter(
+            Selbera.Domain.Unit unit,
+            double rangeDown,
+            double rangeUp,
+            double allowableControlDeviation,
+            double controlFluctuationLimits,
+            double fluctuateMinutes,
+            bool enableHeatPreservation,
+            double heatPreservationMinutes,
+            double measuringFluctuationLimits,
+            bool enableOverTemperature)
+            : this(unit, rangeDown, rangeUp, allowableControlDeviation, controlFluctuationLimits, fluctuateMinutes,
+                   enableHeatPreservation, heatPreservationMinutes, measuringFluctuationLimits, enableOverTemperature, 0, 1)
+        { }
+
+        /// <summary>
         /// Delegates with a range of 0 to 0, for callers that set the range later. The switch
         /// settings stay unset, so they follow heat preservation.
         /// </summary>

@@ -646,7 +646,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         public CalibrationRecordTestItemStatus IsCalibrationDataPassStatus
         {
             get { return _isCalibrationDataPassStatus; }
-            set { this.SetPropertyValue<CalibrationRecordTestItemStatus>(ref _isCalibrationDataPassStatus, value, "IsCalibrationDataPassStatus", keepHistory: true); }
+            set { this.SetPropertyValue<CalibrationRecordTestItemStatus>(ref _isCalibrationDataPassStatus, value, "IsCalibrationDataPassStatus", true); }
         }
 
         /// <summary>
