@@ -75,5 +75,11 @@ namespace Cal2.DomainModel
         Rate = WithoutReference,
         /// <summary>Same as <see cref="WithoutReference"/>.</summary>
         跟随被检表过程点 = WithoutReference,
+        /// <summary>Same as <see cref="WithoutReference"/>.</summary>
+        GetBoundaryValue = WithoutReference,
+        /// <summary>Same as <see cref="WithoutReference"/>.</summary>
+        Method_b = WithoutReference,
+        /// <summary>Same as <see cref="Unknown"/>.</summary>
+        MaxReadingError = Unknown,
     }
 }

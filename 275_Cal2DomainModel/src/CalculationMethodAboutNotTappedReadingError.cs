@@ -59,5 +59,7 @@ namespace Cal2.DomainModel
         UsedAscDescAvg = NotAsJudgmentBasis,
         /// <summary>Same as <see cref="NotAsJudgmentBasis"/>.</summary>
         DoNotAcquisition = NotAsJudgmentBasis,
+        /// <summary>Same as <see cref="AsJudgmentBasis"/>.</summary>
+        SEV2Percentage = AsJudgmentBasis,
     }
 }

@@ -23,5 +23,7 @@ namespace Cal2.DomainModel
         修约到小数点后一位 = OneMoreDigitThanThedDUT,
         /// <summary>Same as <see cref="MatchTheDigitCountOfTheReference"/>.</summary>
         Four = MatchTheDigitCountOfTheReference,
+        /// <summary>Same as <see cref="OneMoreDigitThanThedDUT"/>.</summary>
+        Round = OneMoreDigitThanThedDUT,
     }
 }

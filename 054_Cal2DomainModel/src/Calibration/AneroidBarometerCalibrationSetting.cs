@@ -70,7 +70,7 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// Boundary-value calculation is the default.
         /// </summary>
-        CalculationMethod _CalculationMethod = Calibration.CalculationMethod.GetBoundaryValue;
+        CalculationMethod _CalculationMethod = DomainModel.CalculationMethod.GetBoundaryValue;
         /// <summary>
         /// 基值修约方式
         /// </summary>
@@ -82,7 +82,7 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// Normal rounding of the reference value is the default.
         /// </summary>
-        ReferenceValueRoundingMethod _ReferenceValueRoundMehtod = Calibration.ReferenceValueRoundingMethod.Round;
+        ReferenceValueRoundingMethod _ReferenceValueRoundMehtod = DomainModel.ReferenceValueRoundingMethod.Round;
        
     }
 }

@@ -34,7 +34,7 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// Boundary-value method unless overridden.
         /// </summary>
-        CalculationMethod _CalculationMethod = Calibration.CalculationMethod.GetBoundaryValue;
+        CalculationMethod _CalculationMethod = DomainModel.CalculationMethod.GetBoundaryValue;
         /// <summary>
         /// 基值修约方式
         /// </summary>
@@ -46,7 +46,7 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// Reference values round normally by default.
         /// </summary>
-        ReferenceValueRoundingMethod _ReferenceValueRoundMehtod = Calibration.ReferenceValueRoundingMethod.Round;
+        ReferenceValueRoundingMethod _ReferenceValueRoundMehtod = DomainModel.ReferenceValueRoundingMethod.Round;
         
         /// <summary>
         /// Base grade set; null until assigned, so consumers must check before reading its lists.

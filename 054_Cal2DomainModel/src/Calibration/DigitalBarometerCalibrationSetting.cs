@@ -46,7 +46,7 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// Defaults to the boundary-value method.
         /// </summary>
-        CalculationMethod _CalculationMethod = Calibration.CalculationMethod.GetBoundaryValue;
+        CalculationMethod _CalculationMethod = DomainModel.CalculationMethod.GetBoundaryValue;
         /// <summary>
         /// 基值修约方式
         /// </summary>
@@ -58,7 +58,7 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// Defaults to normal rounding.
         /// </summary>
-        ReferenceValueRoundingMethod _ReferenceValueRoundMehtod = Calibration.ReferenceValueRoundingMethod.Round;
+        ReferenceValueRoundingMethod _ReferenceValueRoundMehtod = DomainModel.ReferenceValueRoundingMethod.Round;
        
     }
 }

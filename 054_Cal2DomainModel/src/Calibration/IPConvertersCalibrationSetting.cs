@@ -42,7 +42,7 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// Boundary-value calculation is the default for new instances.
         /// </summary>
-        CalculationMethod _CalculationMethod = Calibration.CalculationMethod.GetBoundaryValue;
+        CalculationMethod _CalculationMethod = DomainModel.CalculationMethod.GetBoundaryValue;
         
         /// <summary>
         /// 基值修约方式
@@ -55,6 +55,6 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// Reference values are rounded normally unless changed.
         /// </summary>
-        ReferenceValueRoundingMethod _ReferenceValueRoundMehtod = Calibration.ReferenceValueRoundingMethod.Round;
+        ReferenceValueRoundingMethod _ReferenceValueRoundMehtod = DomainModel.ReferenceValueRoundingMethod.Round;
     }
 }

@@ -71,7 +71,7 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// New settings default to the boundary-value method unless a caller overrides it.
         /// </summary>
-        CalculationMethod _CalculationMethod = Calibration.CalculationMethod.GetBoundaryValue;
+        CalculationMethod _CalculationMethod = DomainModel.CalculationMethod.GetBoundaryValue;
         
         /// <summary>
         /// 未点按时的示值误差计算方式（0%设定值，100%设定值，SEV=0，SEV=2%）。
@@ -84,7 +84,7 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// Defaults to the SEV=2% variant when no choice has been saved.
         /// </summary>
-        CalculationMethodAboutNotTappedReadingError _CalculationMethodAboutNotTappedValue = Calibration.CalculationMethodAboutNotTappedReadingError.SEV2Percentage;
+        CalculationMethodAboutNotTappedReadingError _CalculationMethodAboutNotTappedValue = DomainModel.CalculationMethodAboutNotTappedReadingError.SEV2Percentage;
 
         /// <summary>
         /// 基值修约方式
@@ -99,7 +99,7 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// Ordinary rounding is the default for the reference value.
         /// </summary>
-        ReferenceValueRoundingMethod _ReferenceValueRoundMehtod = Calibration.ReferenceValueRoundingMethod.Round;
+        ReferenceValueRoundingMethod _ReferenceValueRoundMehtod = DomainModel.ReferenceValueRoundingMethod.Round;
 
         /// <summary> 智能识别引擎预估精度设置。</summary>
         public EstimatedAccuracySetting RecognizerEstimatedAccuracy

@@ -56,7 +56,7 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// Boundary-value method is the default.
         /// </summary>
-        CalculationMethod _CalculationMethod = Calibration.CalculationMethod.GetBoundaryValue;
+        CalculationMethod _CalculationMethod = DomainModel.CalculationMethod.GetBoundaryValue;
 
         /// <summary>
         /// Number of repeat cycles for the 0.05 class; zero until configured.
@@ -89,7 +89,7 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// Normal rounding of reference values is the default.
         /// </summary>
-        ReferenceValueRoundingMethod _ReferenceValueRoundMehtod = Calibration.ReferenceValueRoundingMethod.Round;
+        ReferenceValueRoundingMethod _ReferenceValueRoundMehtod = DomainModel.ReferenceValueRoundingMethod.Round;
        
     }
 }

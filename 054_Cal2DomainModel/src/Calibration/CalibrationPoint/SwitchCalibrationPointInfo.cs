@@ -251,7 +251,7 @@ namespace Cal2.DomainModel.Calibration.CalibrationPoint
         public List<PressureSwitchSetPointControlType> PressureSwitchSetPointControlTypeList
         {
             // A list is produced on every read, for binding the type choices.
-            get { return CalibrationPoint.PressureSwitchSetPointControlType.GetPressureSwitchSetPointControlTypetems(); }
+            get { return DomainModel.PressureSwitchSetPointControlType.GetPressureSwitchSetPointControlTypetems(); }
         }
 
         public override string ToString()

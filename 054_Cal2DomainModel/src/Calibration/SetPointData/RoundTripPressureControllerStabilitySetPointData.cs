@@ -130,7 +130,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 return false;
 
             bool calculationMethod_b = pcTestData.CalculationMethod
-                == DomainModel.Calibration.TestData.CalculationMethod.Method_b;
+                == DomainModel.CalculationMethod.Method_b;
 
             // With method b the nominal set point is the standard for both strokes; otherwise each
             // stroke uses its own reference reading.

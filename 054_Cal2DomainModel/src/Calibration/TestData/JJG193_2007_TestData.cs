@@ -86,7 +86,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         /// The default calculation method is maximum reading error until the profile or user
         /// changes it.
         /// </summary>
-        CalculationMethod _CalculationMethod = Cal2.DomainModel.Calibration.TestData.CalculationMethod.MaxReadingError;
+        CalculationMethod _CalculationMethod = DomainModel.CalculationMethod.MaxReadingError;
         /// <summary>
         /// 測試資料計算方式。
         /// </summary>

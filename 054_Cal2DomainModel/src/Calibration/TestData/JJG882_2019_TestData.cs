@@ -811,7 +811,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
             // A global calculation method overrides the transmitter-specific one unless the global
             // value is None.
-            CalculationMethod = GlobalParam.Instance.CalculationMethod == Cal2.DomainModel.TestConfiguration.CalculationMethod.None ?
+            CalculationMethod = GlobalParam.Instance.CalculationMethod == DomainModel.CalculationMethod.None ?
                 GlobalParam.Instance.PressureTransmitter.CalculationMethod : GlobalParam.Instance.CalculationMethod;
 
             // The profile is built before grouping, because grouping reads PressureData.

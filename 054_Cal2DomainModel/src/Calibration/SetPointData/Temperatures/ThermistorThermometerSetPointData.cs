@@ -18,7 +18,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
     {
         public ThermistorThermometerSetPointData(Cal2.DomainModel.Calibration.CalibrationPoint.GeneralTemperatureTaskCalPointInfo point, Cal2.DomainModel.Calibration.TestData.TestDataBase testData, SetPointDataTripType tripType) : base(point, testData, tripType)
         {
-            UUTData = new System.Collections.ObjectModel.ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.SetPointDataValue>();
+            UUTData = new System.Collections.ObjectModel.ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.Temperatures.SetPointDataValue>();
             UUTTemperatureData = new System.Collections.ObjectModel.ObservableCollection<SetPointDataValue>();
             // Both lists get one slot per cycle. Calculate indexes UUTTemperatureData by UUTData
             // positions, so the two counts must stay equal.
