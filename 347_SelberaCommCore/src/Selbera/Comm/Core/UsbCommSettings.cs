@@ -28,6 +28,11 @@ namespace Selbera.Comm.Core
 
         public string Location { get; set; }
 
+        /// <summary>
+        /// The serial number (or, for a camera, the moniker string) of the device meant.
+        /// </summary>
+        public string SerialNumber { get; set; }
+
         public override string ToString()
         {
             return string.Format("VID_{0:X4}&PID_{1:X4}{2}", Vid, Pid, string.IsNullOrEmpty(Location) ? "" : "@" + Location);

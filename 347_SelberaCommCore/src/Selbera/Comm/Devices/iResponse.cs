@@ -53,6 +53,27 @@ namespace Selbera.Comm.Devices
             return errorCode == null || errorCode.IsEmpty();
         }
 
+        /// <summary>
+        /// The exchanges of the call as text, one a line (for traces): the commands sent and/or the
+        /// replies received, and the error code when the call failed.
+        /// </summary>
+        public string GetContent(bool withCommands = true, bool withReplies = true)
+        {
+            var text = new System.Text.StringBuilder();
+            foreach (iResult result in Content)
+            {
+                if (withCommands && withReplies)
+                    text.AppendLine(result.ToString());
+                else if (withCommands)
+                    text.AppendLine(result.GetCommandString());
+                else if (withReplies)
+                    text.AppendLine(result.GetResultString());
+            }
+            if (!IsCorrect)
+                text.AppendLine(ErrorCode.ToString());
+            return text.ToString();
+        }
+
         public override string ToString()
         {
             return IsCorrect ? "OK" : ErrorCode.ToString();

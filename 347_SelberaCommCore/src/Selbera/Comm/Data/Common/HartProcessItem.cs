@@ -24,5 +24,7 @@ namespace Selbera.Comm.Data.Common
         PvPercentOfRange = Percent,
         /// <summary>Same as <see cref="LOOP"/>.</summary>
         Current = LOOP,
+        /// <summary>Same as <see cref="LOOP"/>.</summary>
+        LOOP_Current = LOOP,
     }
 }
