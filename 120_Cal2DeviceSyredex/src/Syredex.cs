@@ -25,6 +25,7 @@ using Cal2.Device.Base.ErrorMessage;
 using Cal2.Util;
 using Cal2.MetrologyBase.MeasureValue;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Cal2.Exceptions;
 using System.Threading;
 using Cal2;

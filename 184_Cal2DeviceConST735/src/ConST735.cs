@@ -25,6 +25,7 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Selbera.Comm.Device.ValsaRel.Data;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Data.ValsaRel;

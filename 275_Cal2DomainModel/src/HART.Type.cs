@@ -5,6 +5,7 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 
 namespace Cal2.DomainModel
 {

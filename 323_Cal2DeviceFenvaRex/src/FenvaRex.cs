@@ -19,6 +19,7 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Cal2.Wpf.ModuleBase;
 using System.Threading;
 using Cal2.Device.Interfaces.Extends;

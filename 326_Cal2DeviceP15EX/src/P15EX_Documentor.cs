@@ -22,6 +22,7 @@ using System.Text;
 using System.Threading;
 using Selbera.Comm.Common.Parameter;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DPCEX;
 using Selbera.Domain;

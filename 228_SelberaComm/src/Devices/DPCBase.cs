@@ -11,6 +11,7 @@ using Selbera.Comm.Commander.CPPI;
 using Selbera.Comm.Commander.ConST;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Selbera.Comm.Data.DPC;
 using Selbera.Comm.Devices.CDP;
 using Selbera.Comm.Devices.Interface;

@@ -24,6 +24,7 @@ using Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC;
 using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {

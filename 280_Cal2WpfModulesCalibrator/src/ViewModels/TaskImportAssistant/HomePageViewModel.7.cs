@@ -36,6 +36,7 @@ using Selbera.Comm.Data;
 using Selbera.Comm.Data.APC;
 using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Selbera.Comm.Common.Data;
 using Selbera.Comm.Common.Data.DataEnumeration;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant

@@ -1,6 +1,7 @@
 using Cal2.DomainModel;
 using Cal2.MetrologyBase;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 
 namespace Cal2.Device.Interfaces.Electrics
 {

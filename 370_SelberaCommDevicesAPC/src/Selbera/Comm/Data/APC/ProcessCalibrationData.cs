@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC.ChildData;
 using Selbera.Comm.Data.Common;
-using HartProcessItem = Selbera.Comm.Data.Common.HartProcessItem;
 using PressureType = Selbera.Comm.Data.Common.PressureType;
 
 namespace Selbera.Comm.Data.APC

@@ -16,6 +16,7 @@ using Selbera.Domain;
 
 using Selbera.Comm.Common;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 
 
 using Cal2.DomainModel.Calibration.Profiles.Process;

@@ -22,6 +22,7 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Cal2.Device.Base;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels

@@ -11,6 +11,7 @@ using Selbera.Comm.Common.Data;
 using Selbera.Comm.Data.APC;
 using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Selbera.Comm.Serial;
 using Selbera.Comm.Serial.Eventargs;
 using Selbera.Comm.Common.Data.DataEnumeration;

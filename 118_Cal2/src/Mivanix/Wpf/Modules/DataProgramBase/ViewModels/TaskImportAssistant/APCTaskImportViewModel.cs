@@ -23,6 +23,7 @@ using DataEnumeration = Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC;
 using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Cal2.UserPlugs.UserPlugsBase;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
