@@ -14,13 +14,13 @@ namespace Selbera.Domain.DataProcessing
         /// <summary>
         /// The number in invariant-culture text; NaN when the text holds none.
         /// </summary>
-        public static double ICStringToDouble(string icStr)
+        public static double ICStringToDouble(this string icStr)
         {
             double value;
             return ICStringToDouble(icStr, out value) ? value : double.NaN;
         }
 
-        public static bool ICStringToDouble(string icStr, out double value)
+        public static bool ICStringToDouble(this string icStr, out double value)
         {
             value = double.NaN;
             if (string.IsNullOrEmpty(icStr))
@@ -31,7 +31,7 @@ namespace Selbera.Domain.DataProcessing
         /// <summary>
         /// The integer in invariant-culture text; 0 when the text holds none.
         /// </summary>
-        public static int ICStringToInt32(string icStr)
+        public static int ICStringToInt32(this string icStr)
         {
             int value;
             if (string.IsNullOrEmpty(icStr) || !int.TryParse(icStr.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
@@ -60,9 +60,17 @@ namespace Selbera.Domain.DataProcessing
             return value;
         }
 
-        public static string DoubleToICString(double value)
+        public static string DoubleToICString(this double value)
         {
             return value.ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The number written with <paramref name="digits"/> decimals and '.' as the decimal point.
+        /// </summary>
+        public static string DoubleToICString(this double value, int digits)
+        {
+            return value.ToString("F" + digits, CultureInfo.InvariantCulture);
         }
 
         public static string DecimalToICString(decimal value)

@@ -87,5 +87,13 @@ namespace Selbera.Domain.Thermology
         {
             return value.ToUnit(unit);
         }
+
+        /// <summary>
+        /// The difference, a temperature in the left operand's unit.
+        /// </summary>
+        public static Temperature operator -(Temperature left, Temperature right)
+        {
+            return (Temperature)((PhysicalQuantity)left - right);
+        }
     }
 }

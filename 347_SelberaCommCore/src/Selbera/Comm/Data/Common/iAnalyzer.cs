@@ -36,6 +36,14 @@ namespace Selbera.Comm.Data.Common
         }
 
         /// <summary>
+        /// The bytes a hexadecimal text such as "A0" or "01 03 0A" stands for.
+        /// </summary>
+        public static byte[] HexStringToBytes(this string hex)
+        {
+            return Selbera.Comm.Devices.ModBus.SoftBasic.HexStringToBytes(hex);
+        }
+
+        /// <summary>
         /// The integer in the text, or <paramref name="defaultValue"/> when it is none.
         /// </summary>
         public static int GetIntValue(string text, int defaultValue)
