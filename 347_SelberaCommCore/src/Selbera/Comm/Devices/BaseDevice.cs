@@ -259,7 +259,7 @@ namespace Selbera.Comm.Devices
         /// come for <see cref="iPolicy.ReceiveIdleTimeOut"/> ms; no first byte within
         /// <see cref="iPolicy.RequestTimeOut"/> ms means no reply.
         /// </summary>
-        public iResult Execute(iCommand command, iPolicy policy)
+        public virtual iResult Execute(iCommand command, iPolicy policy)
         {
             if (policy == null)
                 policy = Policy ?? new iPolicy();
