@@ -1254,7 +1254,7 @@ namespace Selbera.Comm.Devices.Fluke6270A
                         {
                             result = new UncertaintyInfo()
                             {
-                                CombinationMethod = type == 1 ? CombinationMethodType.AbsoluteSum : CombinationMethodType.SumSquares,   //取反
+                                CombinationMethod = type == 1 ? CombinationMethodType.Add : CombinationMethodType.SumSquares,   //取反
                                 THReshold = Math.Round(threshold, 7),
                                 Relative = Math.Round(relative, 7),
                                 Zero = Math.Round(zero, 7)

@@ -3,7 +3,8 @@ namespace Selbera.Comm.Devices.Fluke6270A;
 public enum CombinationMethodType
 {
 		Add,
-		GreaterOf
+		GreaterOf,
+		SumSquares
 }
 
 public enum ModuleSlot

@@ -15,7 +15,7 @@ using System.IO.Ports;
 
 using Selbera.Comm.Core;
 
-using Selbera.Comm.Instrument;
+using Selbera.Comm.Devices.MensorCPG2500;
 
 using Selbera.Comm.Commander;
 

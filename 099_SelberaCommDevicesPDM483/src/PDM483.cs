@@ -6,16 +6,10 @@ using System.IO.Ports;
 using Selbera.Comm;
 using Selbera.Comm.Common;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Presentation;
 using Selbera.Domain;
-using Selbera.Utilities; 
 
-using Selbera.FunctionalBaseLibrary.Messages;
-using Selbera.Comm.Communication.Messages;
 using Selbera.Domain.Thermology;
-using IDevice = Selbera.Comm.Core.Controllers.IDevice;
 
-using Selbera.Comm.Devices.PDM483.Messages;
 
 namespace Selbera.Comm.Devices.PDM483
 {

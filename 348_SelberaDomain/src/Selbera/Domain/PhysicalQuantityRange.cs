@@ -67,19 +67,35 @@ namespace Selbera.Domain
             get { return _upper; }
         }
 
+        /// <summary>
+        /// The lower bound's number; setting it keeps the unit.
+        /// </summary>
         public double LowerValue
         {
             get { return _lower.Value; }
+            set { _lower = CreateQuantity(value, _lower.Unit); }
         }
 
+        /// <summary>
+        /// The upper bound's number; setting it keeps the unit.
+        /// </summary>
         public double UpperValue
         {
             get { return _upper.Value; }
+            set { _upper = CreateQuantity(value, _upper.Unit); }
         }
 
+        /// <summary>
+        /// The unit of both bounds; setting it keeps their numbers.
+        /// </summary>
         public Unit Unit
         {
             get { return _lower.Unit; }
+            set
+            {
+                _lower = CreateQuantity(_lower.Value, value);
+                _upper = CreateQuantity(_upper.Value, value);
+            }
         }
 
         public bool IsEmpty()

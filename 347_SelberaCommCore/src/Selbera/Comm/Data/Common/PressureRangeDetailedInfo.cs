@@ -1,4 +1,5 @@
 using System;
+using Selbera.Domain.Mathematics;
 using Selbera.Domain.Mechanics;
 
 namespace Selbera.Comm.Data.Common
@@ -20,6 +21,12 @@ namespace Selbera.Comm.Data.Common
             Type = type;
         }
 
+        public PressureRangeDetailedInfo(PressureRange range, PressureType type, Accuracy accuracy)
+            : this(range, type)
+        {
+            Accuracy = accuracy;
+        }
+
         /// <summary>
         /// No range.
         /// </summary>
@@ -31,5 +38,10 @@ namespace Selbera.Comm.Data.Common
         public PressureRange Range { get; set; }
 
         public PressureType Type { get; set; }
+
+        /// <summary>
+        /// The accuracy of the range.
+        /// </summary>
+        public Accuracy Accuracy { get; set; }
     }
 }
