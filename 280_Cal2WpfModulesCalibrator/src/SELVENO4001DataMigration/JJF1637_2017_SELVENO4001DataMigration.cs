@@ -17,7 +17,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.Wpf.Models.CalibratorControllerModel;
 using Cal2.Wpf.Modules.Calibrator.ViewModels;
 
 using Selbera.Domain.Thermology;

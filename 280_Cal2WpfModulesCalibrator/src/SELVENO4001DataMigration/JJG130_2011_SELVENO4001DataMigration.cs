@@ -13,7 +13,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant;
-using Cal2.Wpf.Modules.UUT.SoftWareTaskImportAssistant;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -18,7 +18,6 @@ using System.Reflection;
 using System.Windows;
 using Cal2.Core;
 using Cal2.DataAccess;
-using Cal2.DataAccess.TestData.Temperature;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.Util;

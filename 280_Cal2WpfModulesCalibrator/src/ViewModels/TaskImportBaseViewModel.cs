@@ -8,7 +8,6 @@ using Cal2.Wpf.Business.Helper;
 using Cal2.Device.Interfaces;
 using Cal2.MetrologyBase;
 using Cal2.DataAccess;
-using Cal2.LabDevices;
 using Cal2.Core.Services;
 using Cal2.Windows.Mvvm;
 using Entity = Cal2.DataAccess.Entity;

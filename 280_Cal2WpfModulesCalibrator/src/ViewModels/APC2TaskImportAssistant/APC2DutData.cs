@@ -2,7 +2,6 @@ using System;
 using System.Linq.Expressions;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Devices.DPC2;
-using Selbera.Comm.Log;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {

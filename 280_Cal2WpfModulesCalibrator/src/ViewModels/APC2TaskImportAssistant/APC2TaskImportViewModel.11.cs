@@ -22,13 +22,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.Modules.CalibratorBase;
 
-    using DomainModel.Calibration;
-    using DomainModel.Calibration.AccuracyCalculator;
-    using DomainModel.Calibration.CalibrationPoint;
-    using DomainModel.Calibration.Profiles;
-    using DomainModel.Calibration.SetPointData;
-    using DomainModel.Calibration.TestData;
-    using DomainModel.Calibration.UUTInfo;
 
     using Selbera.Comm.Devices.DPC2;
     using Selbera.Domain;

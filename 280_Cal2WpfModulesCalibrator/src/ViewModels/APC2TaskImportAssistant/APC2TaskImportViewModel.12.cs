@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Selbera.Comm.Devices.DPC2;
 using Cal2.MetrologyBase;
 using Cal2.Device.Base;
-using Selbera.Comm.Core.Device;
 using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Common;
 using Selbera.Domain;

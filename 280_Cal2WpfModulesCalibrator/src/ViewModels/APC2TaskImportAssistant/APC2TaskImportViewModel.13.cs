@@ -7,12 +7,9 @@ using System.Collections.ObjectModel;
 using Cal2.Core;
 using Cal2.Core.Services;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Interfaces;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.Calibrator.Interfaces;
-using Cal2.Wpf.Modules.Calibrator.Utils.TaskImportAssistant;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.Views;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
@@ -27,21 +24,16 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.MetrologyBase.ScaleConvert;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.LabDevices;
 using Cal2.Wpf.Modules.UUT;
-using Cal2.Wpf.Modules.UUT.Models;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.UUT.Views;
-using Cal2.Wpf.Modules.UUT.Configuration;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.Modules.CalibratorBase.ViewModels.UUTInfo;
 
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Domain;
-using Selbera.Peripheral;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.Wpf.Modules.UUTBase.ViewModels.TaskImportAssistant;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Selbera.Comm.Devices.DPC2;

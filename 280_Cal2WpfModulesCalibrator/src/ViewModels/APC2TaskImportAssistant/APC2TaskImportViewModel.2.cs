@@ -15,25 +15,17 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metrology.Pressure;
-using Cal2.Wpf.Business.UUT;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.Calibrator.Resx.ResxResult;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.DatumStandardViewModel.DialogViews;
-using Cal2.Wpf.Modules.ClassFilesInfo;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.LabDevices;
 using Cal2.Wpf.Modules.TemperatureCalBase;
-using Cal2.Wpf.Modules.UUT.Utilities.PI.Instrument;
-using Cal2.Wpf.Modules.UUT.ViewModels.DialogViews.PressureIndicator;
 using Xmas = Selbera.Comm.Devices;
 using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.DPC2;
 using String = System.String;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Helper;
 using System.Text;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant

@@ -16,93 +16,33 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
     using Selbera.Comm.Devices.APC2;
     using Selbera.Comm.Devices.DPC2;
 
-    public class APC2TaskImportViewModel : TaskImportBaseViewModel
+    public partial class APC2TaskImportViewModel : TaskImportBaseViewModel
     {
-        /// <summary>
-        /// Together with EndTime, this widens date-only filter values to cover the whole day.
-        /// </summary>
-        private const string StartTime = "0:0:0";
 
-        private const string EndTime = "23:59:59";
 
-        private bool _IsSelectedAsFound;
 
-        private bool _IsSelectedAsLeft;
 
-        /// <summary>
-        /// Keyed by instrument ID string and filled lazily in GetResultHeaderList.
-        /// </summary>
-        private readonly Dictionary<string, DIInstrument> _taskInstrumentCache;
 
-        //统计导入的失败情况
-        private List<string> importFailInfos;
 
         //统计导入成功的情况
         private int importSuccessedCount;
 
-        public APC2Device APC2deviceInstance { get; set; }
 
-        public ObservableCollection<ScanedTaskType> ScanedTaskTypeList { get; set; }
 
-        /// <summary>
-        /// 导入状态
-        /// </summary>
-        public int StatusFlag { get; set; }
 
-        public ScanedTask MySelectedTask { get; set; }
 
-        /// <summary>
-        /// 任务列表
-        /// </summary>
-        public ObservableCollection<APC2DutData> DeviceTaskList { get; set; }
 
-        /// <summary>
-        /// 分组机制显示机制表
-        /// </summary>
-        public ListCollectionView GroupedDeviceTaskList { get; set; }
 
-        /// <summary>
-        /// 可执行操作标志位
-        /// </summary>
-        public bool IsEnableOperatorTask { get; set; }
 
-        /// <summary>
-        /// 光标标志位
-        /// </summary>
-        public bool CoursorFlag { get; set; }
 
-        /// <summary>
-        /// 进度条最大值
-        /// </summary>
-        public int BarMaxValue { get; set; }
 
-        /// <summary>
-        /// 当前进度
-        /// </summary>
-        public int BarCurrentValue { get; set; }
 
-        /// <summary>
-        /// 进度条显示标志位
-        /// </summary>
-        public bool IsBarVisibleFlag { get; set; }
 
-        /// <summary>
-        /// 导入显示框简要信息
-        /// </summary>
-        public string ImportShowInfo { get; set; }
 
-        /// <summary>
-        /// 导入显示框详细信息
-        /// </summary>
-        public string ImportShowDetail { get; set; }
 
-        public List<DITRsultInfoHeader> ResultInfoHeaderList { get; set; }
 
-        public ObservableCollection<TreeViewNode> AllFolderNodeList { get; set; }
 
-        public ObservableCollection<ScanedTask> SeletedTaskListOfFloder { get; set; }
 
-        private TreeViewNode SeletedFolderNode { get; set; }
 
         #region Load ScanedTask
 

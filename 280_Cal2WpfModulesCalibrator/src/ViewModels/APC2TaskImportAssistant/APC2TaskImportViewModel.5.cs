@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Collections.ObjectModel;
-using Cal2.Wpf.Modules.Calibrator.Utils;
 using Selbera.Comm.Devices.DPC2;
 using System.Data.Entity;
 using Cal2.DomainModel;
@@ -25,6 +24,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class APC2TaskImportViewModel : TaskImportBaseViewModel
     {
         #region methods

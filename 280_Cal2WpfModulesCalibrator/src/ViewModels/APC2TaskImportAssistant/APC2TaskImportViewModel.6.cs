@@ -10,7 +10,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
-using Cal2.DataAccess.DataClass.BaseData;
 using Selbera.Comm.Devices.DPC2;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.DataClass;

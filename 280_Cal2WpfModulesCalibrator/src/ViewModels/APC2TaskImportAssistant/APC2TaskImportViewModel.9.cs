@@ -14,11 +14,8 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Wpf.Business.Facade;
-using Cal2.Wpf.Business.Mapping;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Selbera.Comm.Core.Communication.ScanDevices;
 using Selbera.Comm.Devices.DPC2;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant

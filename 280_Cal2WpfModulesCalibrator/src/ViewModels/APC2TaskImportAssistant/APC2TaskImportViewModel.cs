@@ -1,19 +1,11 @@
 using Cal2.DataAccess;
-using Cal2.DataAccessV2;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Common;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Cal2Extensions;
 using Cal2.Util;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.Calibrator.AutoCalibration.APC2Task.Calibration;
-using Cal2.Wpf.Modules.Calibrator.AutoCalibration.Class;
-using Cal2.Wpf.Modules.Calibrator.AutoCalibration.PC2Task.Calibration;
-using Cal2.Wpf.Modules.Calibrator.Calibrate.ViewModel;
-using Cal2.Wpf.Modules.Calibrator.Events;
-using Cal2.Wpf.Modules.Calibrator.Models;
 using Cal2.Wpf.Modules.Calibrator.Views.APC2TaskImportAssistant;
 using Cal2.Wpf.Modules.CalibratorBase;
 using Cal2.Wpf.Modules.DataProgramBase;
@@ -23,12 +15,8 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.Views;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Modules.TaskMgrBase;
 using Cal2.Wpf.Modules.UUT;
-using Cal2.Wpf.Modules.UUT.ViewModel;
 using Cal2.Wpf.Modules.UUT.Views;
-using Cal2.Wpf.Modules.UUT.Views.PC2Custom;
-using Cal2.Wpf.PartialViews.CustomizeControl;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Newtonsoft.Json;
@@ -51,9 +39,6 @@ using Selbera.Comm.Devices.PCB;
 using Selbera.Comm.Common;
 using Selbera.Comm.Data.Common;
 using System.ComponentModel.Composition;
-using Cal2.Wpf.Modules.TaskMgrBase.Views;
-using Cal2.Wpf.Modules.TaskMgrBase.ViewModels;
-using Selbera.Comm.Devices.FMU;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {
@@ -683,7 +668,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 
         List<string> importFailInfos = new List<string>();
 
-        int importSuccessedCount = 0;
 
         #endregion
 

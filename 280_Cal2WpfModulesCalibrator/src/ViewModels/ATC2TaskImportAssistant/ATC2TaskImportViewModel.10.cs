@@ -10,12 +10,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Business.Services;
-using Cal2.Wpf.Business.Util;
-using Cal2.Biz.Business.Common.CommonValidation;
-using Cal2.Biz.Business.Common;
-using Cal2.Wpf.DataProgramBase.Helpers;
-using Cal2.Wpf.LabDevices.Common.SystemDevice.Base;
 
 using Selbera.Comm.Devices.ATCU;
 using Selbera.Comm.Devices.ATCU.Data;

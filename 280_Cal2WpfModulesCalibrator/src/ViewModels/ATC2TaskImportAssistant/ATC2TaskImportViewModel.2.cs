@@ -4,7 +4,6 @@ using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 #if Verification
-using Cal2.DataAccess.FlukeDataBase;
 #endif
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
@@ -13,13 +12,11 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metrology.ThermalMetrology.Temperatures.RTDS;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Business.Helper;
 #if Verification
-using Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TemperatureVerificationAssistant;
 #endif
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -33,7 +30,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Data;
 #if Verification
-using Cal2.Wpf.Business.TemperatureCalibrationAssistant.UI.ViewModels;
 #endif
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.ATCU.Data;
@@ -46,6 +42,7 @@ using SensorType = Selbera.Comm.Devices.ATC.Data.SensorType;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// ATC2终端导入数据界面相关逻辑
     /// </summary>

@@ -7,18 +7,10 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Modules.Calibrator.Impl.DataProvider;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.ViewModels;
-using Cal2.Wpf.Modules.Calibrator.Impl.ExecutionControl;
-using Cal2.Wpf.Modules.Calibrator.Impl.ExecutionControl.Events;
-using Cal2.Wpf.Modules.Calibrator.Impl.ExecutionControl.Metadata;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.TemperatureCalibration;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.ThermocoupleSignalSimulation;
 using Cal2.Wpf.Modules.UUT;
-using Cal2.Wpf.Modules.UUT.SerializationDefinition;
 using DIInstrument = Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrument;
-using Cal2.Wpf.Modules.Calibrator.Properties;
 using Cal2.Wpf.Helpers;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant

@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Wpf.Modules.Business.Base;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using System;

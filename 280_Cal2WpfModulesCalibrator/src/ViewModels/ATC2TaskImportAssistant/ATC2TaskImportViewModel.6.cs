@@ -3,9 +3,6 @@ using System.Linq;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Wpf.Business.Base.DUT;
-using Cal2.Wpf.Business.Base.DUT.ViewModels;
-using Util;
 using Cal2.Util;
 
 using Cal2.DomainModel.TestConfiguration;
@@ -19,8 +16,6 @@ using Cal2.DataAccess;
 using Cal2.Core;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 
-using Cal2.Wpf.Modules.Calibrator.ViewModels.LabDevicesModel;
-using Cal2.Wpf.Modules.Calibrator.Views.LabDevices.ATC2TaskImportAssistant;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Common;
 using Selbera.Comm.Devices.ATCU;
@@ -31,6 +26,7 @@ using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// ATC2的任务DI文件导入ViewModel。
     /// </summary>

@@ -27,88 +27,27 @@ using TemperatureSensorInfo = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 任务导入界面VM
     /// </summary>
     public partial class ATC2TaskImportViewModel : TaskImportBaseViewModel
     {
-        /// <summary>
-        /// Rtd类型字典
-        /// </summary>
-        public static readonly Dictionary<int, RTDSensorType> RTD_TYPE_DICTIONARY = new Dictionary<int, RTDSensorType> {
-            { 20029512,RTDSensorType.Pt50_385 },
-            { 20020917,RTDSensorType.Pt100_385 },
-            { 20020915,RTDSensorType.Pt100_3916 },
-            { 20024521,RTDSensorType.Pt500_385 },
-            { 20021015,RTDSensorType.Pt1000_385 },
-            { 20029999,RTDSensorType.Unknown }
-        };
-
-        /// <summary>
-        /// TCACL类型字典
-        /// </summary>
-        public static readonly Dictionary<TCType, int> TC_TYPE_ACL_DICTIONARY = new Dictionary<TCType, int> {
-            { TCType.B,20025307 },
-            { TCType.E,20028822 },
-            { TCType.J,20027119 },
-            { TCType.K,20029827 },
-            { TCType.N,20023359 },
-            { TCType.R,20025533 },
-            { TCType.S,20022789 },
-            { TCType.T,20027074 }
-        };
-
-        /// <summary>
-        /// THermistor类型字典
-        /// </summary>
-        public  static readonly Dictionary<int, ThermistorType> THERMISTOR_TYPE_DICTIONARY = new Dictionary<int, ThermistorType> {
-            { 20021678, ThermistorType.Thermistor2_T2252 },
-            { 20023170, ThermistorType.Thermistor2_T3000  },
-            { 20022252, ThermistorType.Thermistor2_T5000 },
-            { 20023000, ThermistorType.Thermistor2_T10000 },
-            { 20028999, ThermistorType.Thermistor2_Unknown },
-            { 20024999, ThermistorType.Thermistor3_YSI_T2252 },
-            { 20021999, ThermistorType.Thermistor3_YSI_T5000 },
-            { 20026999, ThermistorType.Thermistor3_YSI_T10000 }
-
-        };
-
-        public static readonly Dictionary<int, SwitchCategory> SWITCH_CATEGORY_DICTIONARY = new Dictionary<int, SwitchCategory> {
-            {20020001,SwitchCategory.Unknown },
-            {20020004,SwitchCategory.ThermoSwitch},
-            {20020005,SwitchCategory.DangerSwitch},
-            {20020006,SwitchCategory.AlarmSwitch },
-            {20020007,SwitchCategory.PressureGuage}
-        };
 
 
 
-        ///<summary>
-        ///仪器实例
-        ///</summary>
-        public ATCUBase ATC2deviceInstance { get; set; }
 
 
-        ///<summary>
-        ///导入详情
-        ///</summary>
-        public string ImportShowDetail { get; set; }
+
+
+
 
 
 
 
         #region 已经存在的数据
 
-        ///<summary>
-        ///表示已经存在的数据
-        ///</summary>
-        public ObservableCollection<string> AlreadyExistingDataInfos { get; set; }
 
-
-        ///<summary>
-        ///表示已经存在的数据
-        ///</summary>
-        public ObservableCollection<object> AlreadyExistingResults { get; set; }
 
         #endregion
 

@@ -15,6 +15,7 @@ using Cal2.DomainModel.Temperatures;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// ATC2 Task Import ViewModel
     /// </summary>

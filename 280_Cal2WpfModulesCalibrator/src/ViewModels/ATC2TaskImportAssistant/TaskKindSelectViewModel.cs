@@ -2,8 +2,6 @@ using System;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.Calibrator.Business;
-using Cal2.Wpf.Modules.UUT.Models;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

@@ -20,9 +20,7 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metrology.Temperature.Thermometers.Standards.Serialization;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Temperature;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
@@ -33,12 +31,7 @@ using Selbera.Comm.Devices.ATC;
 using Selbera.Comm.Devices.ATC.Data;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
 using Selbera.Domain;
-using Cal2.Wpf.Business.Base.Calculate;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.Base.BusinessEntity;
-using Selbera.Comm.Devices.Data.TAU;
-using Selbera.Metrology.Temperature.Thermometers.Sensors;
-using Cal2.Metrology.Temperature.Thermometers.Standards;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant

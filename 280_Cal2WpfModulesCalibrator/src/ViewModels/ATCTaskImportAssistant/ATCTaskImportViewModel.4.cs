@@ -7,7 +7,6 @@ using Cal2.Metro;
 using Selbera.Comm.Devices.ATC;
 using Selbera.Comm.Device;
 using System.ComponentModel.Composition;
-using Cal2.Wpf.UICommon.Interactivity;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using Cal2.Core.Services;
-using Cal2.DataAccess.Databases.Core;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;

@@ -8,8 +8,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data.Entity;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataClass.Log;
-using Cal2.Wpf.Modules.LabDevices.UI;
 using Cal2.Device.Base;
 
 using Cal2.DataAccess;
@@ -20,7 +18,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.DataAccess.Common;
 using Cal2.Util;
 
 using Selbera.Comm.Devices.ATC.Data;
@@ -36,11 +33,11 @@ using Cal2.Device.Interfaces;
 using Cal2.DataAccess.Config;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
-using Cal2.MetrologyBase.Temperatures.Uncertainties.RTDs;
 
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     ///     ATC task import view model.
     /// </summary>

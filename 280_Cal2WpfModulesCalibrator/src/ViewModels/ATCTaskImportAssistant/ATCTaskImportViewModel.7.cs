@@ -9,7 +9,6 @@ using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using ATCTemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 using Cal2.Core;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ViewBase;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.IO.USB;
@@ -23,22 +22,20 @@ using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Interfaces;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess;
-using Cal2.Wpf.Import;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.DomainModel;
-using Cal2.MetrologyBase.Metrologies;
 using Cal2.DomainModel.Temperatures;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors;
 using Cal2.DomainModel.TestConfiguration;
 using System.Data;
 using Cal2.DomainModel.Common;
-using Cal2.Wpf.Business.Base.SensorLibraryManage;
 using Cal2.Wpf.Business.Base;
 using Unit = Selbera.Domain.Unit;
 using TemperatureSensorInfo = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfo;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class ATCTaskImportViewModel : TaskImportBaseViewModel
     {
         #region 温度传感器方法

@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.MeasureUnit;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.ModuleBase;

@@ -23,11 +23,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.UUT;
-using Cal2.Wpf.Modules.UUT.ViewModels.Views;
 using Cal2.Wpf.Modules.UUT.Views;
-using Cal2.Wpf.Modules.Vaules;
-using Cal2.Wpf.ViewModel.Services;
-using Cal2.Wpf.ViewModel.Services.UUTs;
 
 using Selbera.Comm.Common;
 using Selbera.Comm.Core;

@@ -10,8 +10,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.Modules.Calibrator.Views.TaskImportAssistant;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
-using Cal2.DataAccess.Factory;
-using Cal2.DataAccess.Repository;
 using Cal2.Wpf.Helpers;
 using AccuracyType = Cal2.MetrologyBase.AccuracyType;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -19,16 +17,15 @@ using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Views;
-using Cal2.Wpf.Modules.Calibrator.Common;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant;
 using Selbera.Comm.Devices.DPC2;
 using AccuracyGradesSetting = Cal2.DomainModel.Calibration.AccuracyGradesSetting;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TaskImportHelpers:DPC2TaskImportViewModel
     {
-        public static TaskImportHelpers Instance { get; }
 
 
         private void Initialize_LimitSwitchUUT(DIInstrument dIInstrument, ref UUT uut)

@@ -8,15 +8,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
     using Cal2.DomainModel.Calibration.UUTInfo.Process;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.Util;
-    using Cal2.Wpf.Modules.Calibrator.ViewModels.DPC.TaskImportAssistant;
-    using Cal2.Wpf.Modules.LabDevices.DeviceResources;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Windows;
     using Selbera.Comm.Devices.DPC2;
-    using Selbera.Domain.InstrumentAdjustment;
     using Cal2.DomainModel.Calibration.TestData;
 
     public partial class TaskImportHelpers : DPC2TaskImportViewModel

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Cal2.Business.Wpf.Controller;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
@@ -11,9 +10,7 @@ using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.Metrology;
 using Cal2.Util;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.CalibratorManage;
 using Selbera.Comm.Devices.DPC2;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant

@@ -16,7 +16,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Wpf.Modules.Calibrator.TaskExecution;
 using Selbera;
 using Selbera.Comm.Devices.DPC2;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant;

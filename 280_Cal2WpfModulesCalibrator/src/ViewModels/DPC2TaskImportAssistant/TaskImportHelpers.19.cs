@@ -1,4 +1,3 @@
-using Cal2.Business;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
@@ -14,23 +13,17 @@ using System.Linq;
 using System.Windows;
 using Selbera.Comm.Common;
 using Selbera.Comm.Devices.DPC2;
-using Cal2.Business.DataAccess.Config;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Selbera.Comm.Devices.TAU;
-using Selbera.Comm.Common.V2;
 using Selbera.Comm.Devices.APC2;
-using Selbera.Comm.Common.V2.D272;
-using Cal2.Wpf.Modules.Calibrator.UserControls;
-using Selbera.Comm.Common.V2.DQI;
-using Selbera.Comm.Common.V2.DMI;
 using VpcCommon = Selbera.Comm.Common.V2;
 using VpmCommon = Selbera.Comm.Common.V2.VPM;
-using Selbera.Comm.Common.V2.M925;
 using Cal2.Wpf.Modules.Calibrator.ViewModels;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TaskImportHelpers : DPC2TaskImportViewModel
     {
         #region 压力类型专用

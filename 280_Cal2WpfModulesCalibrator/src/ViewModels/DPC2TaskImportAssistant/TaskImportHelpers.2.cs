@@ -24,6 +24,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TaskImportHelpers : DPC2TaskImportViewModel
     {
         private void Initialize_IPConverterUUT(DIInstrument dIInstrument, ref UUT uut)

@@ -25,12 +25,8 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 
 using PressureCB = Cal2.Wpf.Modules.TransmitterCalBase.ViewModels.Devices.PressureControl;
-using Cal2.Wpf.Modules.TransmitterCalBase.ViewModels.Devices;
-using Cal2.Wpf.Modules.TransmitterCalBase.ViewModels.Devices.VirtualModels;
 
 
-using Selbera.Comm.Currents;
-using Selbera.Comm.Temperatures;
 
 
 using Selbera.Comm.Devices.DPC2;
@@ -39,6 +35,7 @@ using Cal2.Util;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TaskImportHelpers : DPC2TaskImportViewModel
     {
         internal void Initialize_UUTDetailInfo(string taskName, UUT tempUUT, CalibrationRecord calibrationRecord)

@@ -18,16 +18,13 @@ using System.Linq;
 using System.Windows;
 using Selbera.Domain;
 using Cal2.Device.Interfaces;
-using Cal2.MetrologyBase.Conversions;
-using Cal2.MetrologyBase.Factories;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.MetrologyBase.Measurings;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.Wpf.Common.Resources;
 using Unit = Cal2.MetrologyBase.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 校准工具导入说明：
     /// 1、任务与测量数据

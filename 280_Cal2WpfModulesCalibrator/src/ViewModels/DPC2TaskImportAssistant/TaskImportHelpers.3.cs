@@ -9,11 +9,9 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Pressures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.Calibrator.Helpers;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant;
 using Selbera.Comm.Common;
 using Selbera.Comm.Devices.Common;
@@ -27,6 +25,7 @@ using System.Linq;
 using Unit = Selbera.Domain.Unit;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
 /// <summary>
 /// 任务导入助手阶段二的所有转换实现
 /// </summary>

@@ -12,7 +12,6 @@ using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 using Cal2.DataAccess;
 using Cal2;
-using Cal2.DataAccess.Common;
 using Cal2.Util;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Business.ViewModels;

@@ -8,11 +8,8 @@ using Selbera.IO.USB;
 using Selbera.Domain;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Common;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DataAccess;
-using Cal2.DataAccess.DataEntity;
-using Cal2.Wpf.Business.Base.Interfaces;
 using Selbera.Comm.Devices.DPC2;
 using Cal2.MetrologyBase;
 

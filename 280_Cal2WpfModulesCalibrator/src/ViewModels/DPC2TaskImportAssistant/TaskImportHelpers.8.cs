@@ -23,7 +23,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Util;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.UUTInfo.Temperature;
-using Selbera.Domain.Helpers;
 using Cal2.DataAccess;
 using System.Windows;
 using Cal2.Wpf.Modules.Calibrator.Views.DPC2TaskImportAssistant;

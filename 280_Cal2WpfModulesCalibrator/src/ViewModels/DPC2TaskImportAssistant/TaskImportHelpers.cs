@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Selbera.Comm.Devices;
-using Cal2.DataAccess.Common;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Selbera.Comm.Devices.DPC2;
@@ -17,12 +16,12 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DataAccess.Config;
-using Cal2.Wpf.Modules.Calibrator.Properties;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.Profiles;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TaskImportHelpers:DPC2TaskImportViewModel
     {
         /// <summary>

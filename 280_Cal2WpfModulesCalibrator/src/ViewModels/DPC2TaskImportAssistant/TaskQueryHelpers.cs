@@ -18,6 +18,7 @@ using Selbera.Comm.Devices.DPC2;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 提供任务查询的相关方法
     /// </summary>

@@ -40,7 +40,6 @@ using System.ComponentModel.Composition;
 
 using System.Collections.ObjectModel;
 
-using Cal2.Wpf.Modules.Calibrator.Common;
 
 using Cal2.Wpf.Modules.Calibrator.Views.DPCEXTaskImportAssistant;
 

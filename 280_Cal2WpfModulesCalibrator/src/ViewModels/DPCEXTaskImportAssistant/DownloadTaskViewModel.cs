@@ -3,7 +3,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.Calibrator.Resources;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;

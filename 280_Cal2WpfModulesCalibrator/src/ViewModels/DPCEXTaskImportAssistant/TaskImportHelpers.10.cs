@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Wpf.Modules.Calibrator.ResxFiles;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DPCEX;
 using Selbera.Domain;
@@ -24,7 +23,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
     /// <summary>
     /// DPCEX’‚∆˜∑µªÿœ‡πÿ◊Èº˛¥¶¿Ì¿‡
     /// </summary>
-    public class TaskImportHelpers : DPCEXTaskImportViewModel
+    public partial class TaskImportHelpers : DPCEXTaskImportViewModel
     {
         /// <summary>
         /// œ‡πÿ¡øπÿµ„◊¥Ã¨¿‡–Õ◊ÈºÏ≤È ˝æ›∑µªÿ ˝æ›µƒ—È«È¥¶¿Ì

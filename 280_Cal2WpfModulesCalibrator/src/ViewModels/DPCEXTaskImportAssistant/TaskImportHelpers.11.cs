@@ -18,7 +18,6 @@ using Selbera.Comm.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DPCEX;
 using Selbera.Domain;
-using Selbera.Domain.Pressure;
 using Selbera.Domain.Thermology;
 using Cal2.Wpf.ModuleBase;
 using Unit = Selbera.Domain.Unit;
@@ -26,7 +25,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {
-    public class TaskImportHelpers : DPCEXTaskImportViewModel
+    public partial class TaskImportHelpers : DPCEXTaskImportViewModel
     {
         #region 转换记录信息
 

@@ -13,6 +13,7 @@ using Cal2.DataAccess.DataClass;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// DPCEXTaskImportViewModel的帮助操作类
     /// </summary>

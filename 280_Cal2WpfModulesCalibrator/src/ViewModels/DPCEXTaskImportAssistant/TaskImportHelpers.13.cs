@@ -7,7 +7,6 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Domain;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Luxtron;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
@@ -23,6 +22,7 @@ using UnitConverter = Selbera.Domain.UnitConverter;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TaskImportHelpers : DPCEXTaskImportViewModel
     {
         #region private

@@ -14,12 +14,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Selbera.Domain;
-using Selbera.Domain.Pneumatics;
 using Selbera.Domain.Thermology;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 导入任务辅助类
     /// </summary>

@@ -10,9 +10,6 @@ using Cal2.Util;
 using Cal2.Metro.Controls;
 
 using Cal2.Wpf.ModuleBase.ViewModels;
-using Cal2.Wpf.Modules.LabDevices.Models;
-using Cal2.Wpf.Modules.UUT.Models.AssemblyType;
-using Cal2.Wpf.Modules.UUT.ModuleViews.Common;
 
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.DomainModel;
@@ -26,11 +23,9 @@ using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DataAccess;
-using Cal2.DataAccess.ServiceServer;
 using Cal2.DataAccess.Config;
 using Cal2.MetrologyBase;
 
-using Cal2.MetrologyBase.Algorithms;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant {
     public partial class TaskImportHelpers : DPCEXTaskImportViewModel

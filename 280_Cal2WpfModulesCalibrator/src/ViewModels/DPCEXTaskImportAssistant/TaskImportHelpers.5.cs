@@ -10,8 +10,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Wpf.Modules.Calibrator.HtmlReport.PressureGauge;
-using Cal2.WpfHelpers;
 using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.DPCEX;
 using Selbera.Domain;

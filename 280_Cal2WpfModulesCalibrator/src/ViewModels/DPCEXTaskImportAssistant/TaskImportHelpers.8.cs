@@ -30,7 +30,7 @@ using UnitConverter = Selbera.Domain.UnitConverter;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {
-    public class TaskImportHelpers: DPCEXTaskImportViewModel
+    public partial class TaskImportHelpers: DPCEXTaskImportViewModel
     {
         internal Pro_TemperatureSwitch_TestData Initialize_TTemperatureSwitchTestData(ScanedTask scanedTask, TaskResultInfo resultData, CalibrationRecord calibrationRecord)
         {

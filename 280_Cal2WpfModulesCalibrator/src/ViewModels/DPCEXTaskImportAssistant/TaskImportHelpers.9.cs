@@ -23,7 +23,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
     /// isolators/converters and the other handles sensors/transmitters. The two methods differ only
     /// in their types and in which range feeds the profile unit.
     /// </summary>
-    public class TaskImportHelpers : DPCEXTaskImportViewModel
+    public partial class TaskImportHelpers : DPCEXTaskImportViewModel
     {
 
         /// <summary>

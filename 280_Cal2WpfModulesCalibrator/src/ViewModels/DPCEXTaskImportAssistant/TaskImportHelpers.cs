@@ -21,6 +21,7 @@ using Selbera.Comm.Devices.DPCEX;
 using ModuleInfo = Selbera.Comm.Devices.DPCEX.ModuleInfo;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TaskImportHelpers : DPCEXTaskImportViewModel
     {
         private static TaskImportHelpers _Instance;

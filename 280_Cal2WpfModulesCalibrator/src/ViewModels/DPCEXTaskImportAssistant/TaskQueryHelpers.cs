@@ -6,7 +6,6 @@ using System.Linq.Expressions;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.Wpf.UserControls;
 using Cal2.Core.Interfaces;
 using Cal2.Wpf.Helpers;
 using System.Windows.Data;

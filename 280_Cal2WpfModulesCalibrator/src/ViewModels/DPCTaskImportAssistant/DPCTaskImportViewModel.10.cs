@@ -19,19 +19,14 @@ using Selbera.Comm.Data.DPC;
 using Selbera.Comm.Data.TAU;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Business.Base.CalSequenceBusiness;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
     /// <summary>
     /// DPC任务导入ViewModel
     /// </summary>
-    public class DPCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
-        /// <summary>
-        /// 导入的任务数
-        /// </summary>
-        private int ImportTaskCount = 0;
 
         #region 导入压力任务
         /// <summary>

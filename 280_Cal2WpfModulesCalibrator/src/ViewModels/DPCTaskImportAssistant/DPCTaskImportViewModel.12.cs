@@ -15,7 +15,6 @@ using Selbera.Comm.Data.DPC;
 using System.Windows;
 using System.ComponentModel.Composition;
 using Cal2.Metro;
-using Selbera.Communication.Data;
 using Cal2.DomainModel.Common;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Helpers;
@@ -28,9 +27,8 @@ using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
-     public class DPCTaskImportViewModel : TaskImportBaseViewModel
+     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
-         int ImportTaskCount = 0;
 
         //开关类任务
          public void ImportP_SwitchData(Task22X scanedTask, CalibrationRecord calibrationRecord, ref string recordNos)

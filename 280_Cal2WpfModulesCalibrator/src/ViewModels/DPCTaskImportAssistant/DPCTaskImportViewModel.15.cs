@@ -16,11 +16,10 @@ using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant {
-    public class DPCTaskImportViewModel : TaskImportBaseViewModel {
+    using UUT = Cal2.DomainModel.UUT;
+    public partial class DPCTaskImportViewModel : TaskImportBaseViewModel {
         private System.Collections.ObjectModel.ObservableCollection<Cal2.Wpf.ModuleBase.UUTType> P_uutTypeList;
-        private bool IsNotMatchUUT;
 
-        public override string RecordNoPrefix { get; }
         
         /// <summary>
         /// Builds a loop indicator calibration record from a scanned task, with one cycle and

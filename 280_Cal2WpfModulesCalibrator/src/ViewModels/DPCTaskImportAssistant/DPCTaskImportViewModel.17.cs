@@ -19,7 +19,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Selbera.Comm.Data;
-using Selbera.Comm.Data.ADT31x;
 using Selbera.Comm.Data.DPC;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant

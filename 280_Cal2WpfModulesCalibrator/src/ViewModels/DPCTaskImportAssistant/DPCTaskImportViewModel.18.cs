@@ -15,6 +15,7 @@ using TestProgram = Cal2.DomainModel.TestConfiguration.TestProgram;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// DPC任务导入ViewModel
     /// </summary>

@@ -20,6 +20,7 @@ using Selbera.Comm.Data.DPC;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// DPC标签向导数据类
     /// </summary>

@@ -1,8 +1,6 @@
-using Cal2.Wpf.Business.Base.Host544x;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.UUT.Commands;
 using System.Linq;
 using System.Media;
 

@@ -23,6 +23,7 @@ using Cal2.Util;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
 

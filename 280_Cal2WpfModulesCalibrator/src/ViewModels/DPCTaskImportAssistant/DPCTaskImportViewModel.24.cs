@@ -8,8 +8,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Wpf.Modules.Calibrator.Views.DPCTaskImportAssistantView;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.DPCLockMessageBox;
 
 
 using Cal2.DomainModel;

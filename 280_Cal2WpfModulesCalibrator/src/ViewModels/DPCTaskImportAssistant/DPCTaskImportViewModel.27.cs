@@ -15,11 +15,9 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Wpf.Business.Base.DataClass.Converters;
 
 using Cal2.Wpf.CommonResx;
 
-using Cal2.Wpf.Modules.Calibrator.AddCalibrationStandardsAssistant;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

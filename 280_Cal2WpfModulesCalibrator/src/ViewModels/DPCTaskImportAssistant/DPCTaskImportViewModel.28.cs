@@ -14,7 +14,6 @@ using Cal2.Wpf.ModuleBase;
 using RangeBlock = udp.ranges1.range_block;
 using PointBlock = udp.points1.point_block;
 using PointBlockItem = udp.points1.point_block_item;
-using Selbera.IO.LoggingService;
 using Cal2.Wpf.ModuleBase.Localization;
 
 using System.Collections.ObjectModel;
@@ -28,14 +27,11 @@ using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.DataAccess.DataClass;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
-    public class DPCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         public DPCTaskImportViewModel()
         {
         }
-        int ImportTaskCount;
-        public override string RecordNoPrefix
-        { get; }
 
         #region 导入相关方法
         /// <summary>

@@ -17,33 +17,19 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Business.Base.ViewModels.Commands.ApplicationLifeCycle;
 using Cal2.Wpf.Modules.CalibratorBase;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.UUT;
-using IndustrySystem.DomainModel.CalibrationRecord.Test;
-using IndustrySystem.DomainModel.MonitorChannel;
-using IndustrySystem.DomainModel.MonitorChannel.Calibration;
 using Selbera.Comm.Data.DPC;
-using Cal2.Wpf.Operation;
 using Cal2.Wpf.Business.Base.ViewModels;
-using Cal2.Wpf.Business.Base.ViewModels.Commands.ContentNavigation;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Step1;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Resx;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Step2;
-using Cal2.Wpf.Modules.Calibrator.Views.Step1;
-using Cal2.Wpf.UI.Helpers;
-using Cal2.Wpf.UI.Views.Dialogs;
-using Cal2.Wpf.UI.Views.Windows;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Modules.LabDevices.VMs.CommSetting;
-using Cal2.Wpf.UI.Controls;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
 
     /// <summary>
     ///  DPC任务导入ViewModel

@@ -17,7 +17,6 @@ using System.Windows.Threading;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Device;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.Calibrator.Views;
 using Cal2.Util;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -35,12 +34,9 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
-    public class DPCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         #region 受校表设置获取
-
-        private ObservableCollection<UUTType> P_uutTypeList;
-        private bool IsNotMatchUUT = false;
 
         /// <summary>
         /// isTC picks the thermocouple signal tables when true and the RTD tables when false.

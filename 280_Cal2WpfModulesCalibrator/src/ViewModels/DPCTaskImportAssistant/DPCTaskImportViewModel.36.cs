@@ -12,11 +12,11 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Selbera.Comm.Data;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.Calibrator.Resources;
 using Cal2.DataAccess;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

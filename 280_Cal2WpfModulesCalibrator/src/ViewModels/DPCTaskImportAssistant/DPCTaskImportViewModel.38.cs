@@ -25,6 +25,7 @@ using Selbera.Comm.Devices.APC2;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         CalibrationRecord SetPro_AnalogueIndicatorUUTInfo(CalibrationRecord calibrationRecord, Task22X scanedTask, bool isTC)

@@ -1,30 +1,18 @@
-using Cal2.AppGlobal.AppGlobalVariable;
-using Cal2.ClientServices;
-using Cal2.ClientServices.FunctionService;
-using Cal2.DB.DataAccess.Model;
 using Cal2.DomainModel;
-using Cal2.Faults;
-using Cal2.Wpf.Modules.Calibrator.Models;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Interfaces;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.PropertyEditor.EditorProperty;
-using Cal2.Wpf.PropertyEditor.Models;
-using Cal2.Wpf.Wcf;
-using CLDWpfModulesCalibratorResources;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
-using Selbera.Comm.Core.Pi.Base;
 using Selbera.Comm.Data.DPC;
 using Selbera.Comm.Devices.DPC2;
 using System.Reflection;
 using Selbera.Comm.Common;
 using System.Windows;
 using Cal2.Wpf.Business.Base;
-using Cal2.ClientServices.FunctionService.Calibrator;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

@@ -13,14 +13,12 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.UnitConversion;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Newtonsoft.Json;
-using Cal2.DataAccess.AuthorityManage;
 using Selbera.Comm.Devices;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

@@ -19,7 +19,6 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Common;
-using Cal2.Wpf.Business.Controls;
 using System.Windows.Threading;
 using Selbera.Comm.Data.DPC;
 using System.Windows.Controls.Primitives;
@@ -27,6 +26,7 @@ using System.Security.Cryptography;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         private CalibrationRecord CommonTransmitterRecord(CalibrationRecord calibrationRecord, Task22X scanedTask)

@@ -1,9 +1,7 @@
 using Cal2.DomainModel;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Wpf.Business.Base.Wpf;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Prism;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Domain;
 using System;
@@ -15,7 +13,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Business.Base.DataClass.CalibrationPoint;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

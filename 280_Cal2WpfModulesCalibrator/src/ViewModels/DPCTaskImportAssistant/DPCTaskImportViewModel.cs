@@ -15,7 +15,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.ModuleBase.Localization;
-    using Cal2.Wpf.Modules.Calibrator.Models;
     using System.IO;
     using System.Collections.ObjectModel;
     using Selbera.Comm.Core;
@@ -413,7 +412,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
         }
 
 
-        private ObservableCollection<UUTType> P_uutTypeList = new ObservableCollection<UUTType>();
 
 
         //导入设备时是否导入为数字设备,  true为数字设备，false为模拟设备

@@ -1,6 +1,5 @@
 using Cal2.Windows.Interfaces;
 using System.Collections.ObjectModel;
-using Selbera.Comm.Core.Pi.Base;
 using Selbera.Comm.Data.DPC;
 using System.Windows.Controls;
 using System.Windows;

@@ -2,7 +2,6 @@ using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Interfaces;
 using Cal2.Wpf.ModuleBase.Localization;
-using CLCommResources;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

@@ -2,7 +2,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.Calibrator.Resources;
 using System;
 using System.Text;
 using System.Windows;
@@ -12,12 +11,10 @@ using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Core;
 using System.IO;
 using Selbera.Comm.Common;
-using Cal2.Wpf.TaskManager.ViewModel;
 using Cal2.Wpf.Modules.CalibratorBase;
 using Newtonsoft.Json;
 using Cal2.Util;
 using Cal2.Wpf.CommonResx.Treeview;
-using Cal2.Wpf.DataModels.Common;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

@@ -10,30 +10,18 @@ using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using System.Windows;
-using Cal2.Wpf.Business.Base.DataClass.Query;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Business.Base;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Comm.Devices;
-using Cal2.Wpf.Common;
 using Cal2.MetrologyBase;
 using System.ComponentModel.Composition;
-using Cal2.Wpf.Modules.Calibrator.Resources.Helpers;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.IPConverterCalibrator;
-using Cal2.Wpf.Modules.Calibrator.Resources;
 using System.Collections.ObjectModel;
-using Cal2.Wpf.Modules.Calibrator.Resources.Common;
 using System.Windows.Threading;
-using Cal2.MetrologyBase.VerifyBase;
 
-using Cal2.Wpf.Common.HPCTask;
-using Cal2.Wpf.Controls;
-using Cal2.Wpf.Modules.Calibrator.Resources.CalibrationHelpers;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.ElectricalStandardCalibrator;
 
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Common;
 using Cal2.Wpf.Modules.Calibrator;
 
 

@@ -12,7 +12,6 @@ using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Core;
-using Cal2.StaticStore;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.DataAccess.Config;
@@ -21,7 +20,6 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.HPCTask;
 using Cal2.Device.Interfaces;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Entity;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Util;
 

@@ -16,8 +16,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.DataAccess.CalibrationData;
-using Cal2.DataAccess.Calibration;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 using System.IO;
@@ -25,7 +23,6 @@ using Cal2.Util;
 using System.Threading;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.HPCTask;
-using Cal2.DataAccess.TestConfiguration;
 using Cal2.DataAccess;
 using System.ComponentModel.Composition;
 

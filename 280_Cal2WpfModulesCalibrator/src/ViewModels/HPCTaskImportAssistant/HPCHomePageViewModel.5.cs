@@ -23,34 +23,17 @@ using Selbera.Comm.Data.Common;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Metrology.Module;
 using Cal2.Windows.Mvvm;
 using Cal2.Device.Base;
-using Cal2.Wpf.Modules.Base;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.LabDevices.Views;
-using Cal2.Metrology.Module.Interaction;
-using Cal2.Metrology.Module.Data;
-using Cal2.Wpf.Controls.Calibration;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Calibrator.CalibrationRecord;
-using Cal2.Wpf.Controls.Calibration.CalibrationSet;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Modules.Calibrator.Views;
-using Cal2.Wpf.LogStatistics;
-using Cal2.Wpf.Controls.Calibration.TempratureCal;
 using Cal2.Wpf.Modules.TemperatureCalBase.Views;
-using Cal2.Metrology.Module.CalibrationStrategy.TemperatureCalibrationStrategy;
-using Cal2.Wpf.Controls.Calibration.CalibrationForm.ToolBox;
-using Cal2.Metrology.Module.DataProgram.Parameter;
-using Cal2.DataAccess.Common;
-using Cal2.Wpf.Controls.UUTInfos;
-using Cal2.Wpf.Controls.Calibration.CalibrationForm;
-using Cal2.Metrology.Module.Interaction.Export;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using System.Windows.Threading;
 using System.Windows.Controls;
-using Selbera.Comm.Common.Schema;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {

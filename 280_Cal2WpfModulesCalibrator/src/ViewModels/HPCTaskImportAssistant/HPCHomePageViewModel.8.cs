@@ -2,13 +2,11 @@ using System;
 using System.Text;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase.EmbedTools;
-using Cal2.Wpf.Views.EmbedTools;
 using System.ComponentModel.Composition;
 using Selbera.Comm.Devices.HPCTask;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Views;
 
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration;

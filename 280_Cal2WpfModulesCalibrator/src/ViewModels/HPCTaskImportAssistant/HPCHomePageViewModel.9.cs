@@ -3,7 +3,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
     using Cal2.DataAccess;
     using Cal2.DataAccess.Config;
     using Cal2.DataAccess.DataClass;
-    using Cal2.DataAccess.SAF;
     using Cal2.DomainModel;
     using Cal2.DomainModel.Common;
     using Cal2.DomainModel.Calibration;

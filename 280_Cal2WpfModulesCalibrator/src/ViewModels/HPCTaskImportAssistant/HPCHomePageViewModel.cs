@@ -18,9 +18,6 @@ using System.Windows.Controls;
 using Selbera.Comm.Common;
 using Selbera.Domain;
 using System.Collections.Generic;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Dialogs.InfoMessageBox;
-using Cal2.Wpf.Modules.Calibrator.Views.Dialogs.InfoMessageBoxWindow;
-using Cal2.DataAccess.SerializableClasses;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {

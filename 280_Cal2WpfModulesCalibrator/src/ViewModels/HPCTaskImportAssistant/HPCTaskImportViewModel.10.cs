@@ -19,7 +19,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.Wpf.Modules.Calibrator.Business;
 using Cal2.Wpf.Business.Base;
 using Cal2.DomainModel.Calibration.TestData;
 using Selbera.Comm.Data.Common;
@@ -27,6 +26,7 @@ using Selbera.Comm.Devices.HPCTask;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class HPCTaskImportViewModel : TaskImportBaseViewModel
     {
         #region 共用方法

@@ -3,8 +3,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Controls;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.SwitchControl;
 using Selbera.Comm.Core;
 using System;
 using System.Collections.ObjectModel;
@@ -13,11 +11,8 @@ using Selbera.Comm.Devices.HPCTask;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant;
-using Cal2.Wpf.ViewModel;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.CalibrationPoint;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.Wpf.View;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {

@@ -19,6 +19,7 @@ using Cal2.DataAccess.Config;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 导入气动任务单的记录
     /// </summary>

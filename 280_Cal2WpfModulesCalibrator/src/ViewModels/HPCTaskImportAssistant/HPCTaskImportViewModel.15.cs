@@ -17,8 +17,6 @@ using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Common;
 using Selbera.Domain;
 using Cal2.DomainModel.Common;
-using Cal2.MetrologyBase.UUTTypeInfo;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.UUT;
 using Cal2.Wpf.ModuleBase.Localization;
 using Newtonsoft.Json;
 

@@ -19,16 +19,8 @@ using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.Calibrator.Models.HPC;
-using Cal2.Wpf.Modules.Calibrator.Models.Temperature;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.ManualOperate;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.ProcessOperate;
-using Cal2.Wpf.Modules.Calibrator.Views.ManualOperate.Keithley2182;
-using Selbera.Comm.Core.Exceptions;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.HPCTask;
-using Selbera.Comm.Domain;
-using Selbera.Domain.Helpers;
 using Cal2.Wpf.Modules.UUT.Views;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant

@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.Calibrator.Views;
 using Cal2.Wpf.Modules.Calibrator.ViewModels;
-using Cal2.Wpf.Modules.Calibrator.ParameterDefiner;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel;

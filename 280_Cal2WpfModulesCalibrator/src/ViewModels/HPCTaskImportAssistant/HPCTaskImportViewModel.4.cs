@@ -1,35 +1,25 @@
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.Task.HART;
-using Cal2.DataAccess.Task.HCAL;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.UncertaintyExpression;
-using Cal2.MetrologyBase.UncertaintyExpression.Item;
 using Cal2.Util;
-using Cal2.Wpf.CommonResEx;
-using Cal2.Wpf.DataProgramBase;
-using Cal2.Wpf.DataProgramBase.Instruments;
-using Cal2.Wpf.DataProgramBase.Services;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.Calibrator.Messages;
 using Cal2.Wpf.Modules.Calibrator.ViewModels;
-using DataBase;
 using System;
 using System.Collections.ObjectModel;
 using System.Data.Entity;
 using System.Linq;
 using System.Transactions;
 using Selbera.Comm.Devices.HPCTask;
-using CalibrationLogger;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class HPCTaskImportViewModel : TaskImportBaseViewModel
     {
         #region 

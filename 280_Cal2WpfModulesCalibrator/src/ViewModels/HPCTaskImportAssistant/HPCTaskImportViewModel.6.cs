@@ -7,13 +7,11 @@ using System.Windows;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataClass.Calibration;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Wpf.Business.Base.Metrology;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.DataProgramBase;
@@ -30,16 +28,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
     /// <summary>
     /// HPC任务数据导入
     /// </summary>
-    public class HPCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class HPCTaskImportViewModel : TaskImportBaseViewModel
     {
-        private CalibrationRecord calibrationRecord;
-        private int TaskNameChoose = 0;
 
-        /// <summary>
-        /// true:保存记录时保存管理端
-        /// false:保存记录时保存本地DUT
-        /// </summary>
-        public bool SaveDUTWhileSaveRecord { get; set; }
 
         #region HPC任务数据拉取各功能接口
 

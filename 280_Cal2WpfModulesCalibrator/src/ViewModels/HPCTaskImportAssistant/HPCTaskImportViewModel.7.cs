@@ -26,6 +26,7 @@ using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class HPCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

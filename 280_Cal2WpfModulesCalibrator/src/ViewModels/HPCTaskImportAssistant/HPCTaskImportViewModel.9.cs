@@ -2,17 +2,14 @@ using System;
 using System.Windows;
 
 using Cal2.Util;
-using Selbera.Comm.Domain;
 using Selbera.Comm.Devices.HPCTask;
 using Cal2.DomainModel.Calibration;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.DataAccess.RespositoryImpl;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Base;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Base;
@@ -20,8 +17,6 @@ using Cal2.Core;
 using Cal2.Device.Base;
 using Selbera.Comm.Common;
 using Cal2.Device.Interfaces;
-using Cal2.Base.DynamicActivator;
-using Selbera.Comm.Devices.IO;
 using Selbera.IO.USB;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {

@@ -7,10 +7,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Modules.Calibrator.Events;
-using Cal2.Wpf.Modules.Calibrator.Properties;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Profiles.Temperature;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Tasks;
 using Cal2.Wpf.Modules.Calibrator.Views;
 using Cal2.Wpf.Modules.Calibrator.Views.TaskImportAssistant;
 using Cal2.Wpf.Modules.CalibratorBase;
@@ -25,12 +21,6 @@ using Selbera.Comm.Devices.ATC.Task;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 using Selbera.Comm.Devices.ATC.Task.Types;
-using Cal2.Wpf.Modules.Calibrator.Views.TaskImportAssistant.TaskSelector;
-using Cal2.Wpf.Modules.Calibrator.Views.TaskImportAssistant.PCBGeneralTempTask;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant.Models;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant.Common;
-using Cal2.Wpf.Modules.Calibrator.Views.TaskImportAssistant.PCBTempTask;
-using Cal2.Wpf.Modules.Calibrator.Views.TaskImportAssistant.TaskSelector.Sorter;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
 {

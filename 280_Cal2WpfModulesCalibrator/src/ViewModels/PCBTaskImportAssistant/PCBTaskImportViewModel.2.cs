@@ -12,7 +12,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
     using Cal2.Core.Interfaces;
     using Cal2.DataAccess;
     using Cal2.DataAccess.Config;
-    using Cal2.DataAccess.Calibration;
     using Cal2.DataAccess.DataClass;
     using Cal2.DomainModel;
     using Cal2.DomainModel.Common;

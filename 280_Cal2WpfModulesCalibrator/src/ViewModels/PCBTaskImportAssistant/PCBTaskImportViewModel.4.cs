@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using System.Collections.ObjectModel;
 using Selbera.Domain;
-using Cal2.CalibratorBase;
 using System.Windows.Markup;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using Cal2.DataAccess;
-using Cal2.DataAccess.TestData;
 
 using Cal2.MetrologyBase.Temperatures;
 

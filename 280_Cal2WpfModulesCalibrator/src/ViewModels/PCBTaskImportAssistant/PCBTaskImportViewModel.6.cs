@@ -7,11 +7,7 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Ioc;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Wpf.Model.Calibration.TestItem;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.ATTPCBManual;
-using Cal2.Wpf.Modules.UUT.Events;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -25,6 +21,7 @@ using Util = Cal2.Util;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class PCBTaskImportViewModel : TaskImportBaseViewModel
     {
         #region 导入数据-温度阈值项

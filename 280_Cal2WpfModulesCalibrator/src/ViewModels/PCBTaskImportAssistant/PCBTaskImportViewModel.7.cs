@@ -12,7 +12,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
     using Cal2.MetrologyBase.Temperatures.Conversions;
     using Cal2.MetrologyBase.TechnicalIndicator;
     using Cal2.Util;
-    using Cal2.Wpf.Business.Base.Text;
     using Cal2.Wpf.ModuleBase;
     using System;
     using System.Collections.Generic;

@@ -26,12 +26,10 @@ using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 using Selbera.Comm.Devices.ATC.Task.Serialization.SearchCandition;
 using Selbera.Comm.Devices.ATC.Task.Types;
-using Cal2.Metrology.Environment;
 using Cal2.DomainModel.Common;
 using Cal2.DataAccess;
 using Cal2.MetrologyBase;
 using System.Windows;
-using Selbera.Comm.Devices.Element;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
 {
@@ -60,7 +58,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
             set { SetPropertyValue(ref _DeviceInstance, value, () => DeviceInstance); }
         }
 
-        private LabDevice labDevice = null;
         CalibrationLabInfo labInfo;
 
         private TaskKindSelectViewModel queryConditionVM;

@@ -17,8 +17,6 @@ using Cal2.Wpf.ModuleBase.EmbedTools;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 {
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2_EmbedToolViewModel_SELVENO700SDataMigration")]
     public partial class SELVENO700SHomePageViewModel : EmbedToolViewModel
     {
         #region 数字表任务

@@ -20,8 +20,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Wpf.Business.Base.VMBase;
-using Cal2.Wpf.ICBLLInterface.CommonUIInterface;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EmbedTools;

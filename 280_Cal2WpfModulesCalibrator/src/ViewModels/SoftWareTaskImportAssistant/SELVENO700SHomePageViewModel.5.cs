@@ -9,29 +9,17 @@ using System.Xml.Serialization;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataClass.DeviceEducation;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestProgram;
-using Cal2.MetrologyBase.Calculation;
-using Cal2.MetrologyBase.DataProcess;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Common.DialogService;
-using Cal2.Wpf.Common.DialogService.Enum;
-using Cal2.Wpf.Common.DialogService.ViewModel;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels;
-using Cal2.Wpf.Modules.UUT.UUTHelpers;
-using Cal2.Resx;
-using Cal2.Wpf.Common.Cal2Utilities;
-using Cal2.Wpf.Common.DialogService.Helper;
-using Cal2.Wpf.Common.Globalization;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Windows;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.Calibrator.Resx;
 using Cal2.Wpf.ModuleBase;
 using Point = Cal2.Wpf.Modules.CalibratorBase.Core.Point;
 
@@ -39,8 +27,6 @@ using Point = Cal2.Wpf.Modules.CalibratorBase.Core.Point;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 {
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2_EmbedToolViewModel_SELVENO700SDataMigration")]
     public partial class SELVENO700SHomePageViewModel : EmbedToolViewModel
     {
         #region 导入变送器任务

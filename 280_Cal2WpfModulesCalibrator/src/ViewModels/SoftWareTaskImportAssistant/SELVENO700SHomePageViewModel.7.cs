@@ -8,7 +8,6 @@ using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DataAccess;
-using Cal2.Wpf.LaborDevices;
 using Cal2.Wpf.ModuleBase;
 using System.Windows;
 using Cal2.DomainModel.Common;
@@ -23,8 +22,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
     /// <summary>
     /// 首页
     /// </summary>
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2_EmbedToolViewModel_SELVENO700SDataMigration")]
     public partial class SELVENO700SHomePageViewModel : EmbedToolViewModel
     {
         /// <summary>

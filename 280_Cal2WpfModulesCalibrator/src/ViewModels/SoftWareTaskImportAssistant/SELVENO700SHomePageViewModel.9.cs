@@ -6,9 +6,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.Business;
-using Cal2.Wpf.Business.Business.CalibrationSession.Helpers;
-using Cal2.Wpf.Business.Business.Operator.Helpers;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.ModuleBase;
@@ -19,10 +16,8 @@ using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
-using Cal2.Wpf.Modules.LabDevices.Controls;
 using Cal2.Wpf.Modules.LabDevices;
 using Selbera.Comm.Devices.DPCEX;
-using Selbera.Comm.Exceptions;
 using Selbera.Comm.Devices.TAU;
 
 

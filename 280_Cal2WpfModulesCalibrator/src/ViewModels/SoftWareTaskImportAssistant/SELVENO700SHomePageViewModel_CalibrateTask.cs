@@ -15,10 +15,8 @@ using System.Linq;
 using Cal2.Device.Base;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.ModuleBase.EmbedTools;
-using Cal2.Wpf.Modules.Calibrator.Result;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Common;
-using Cal2.Wpf.Modules.Calibrator.CalibrateResult.Report;
 using Cal2.DomainModel.Calibration;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant

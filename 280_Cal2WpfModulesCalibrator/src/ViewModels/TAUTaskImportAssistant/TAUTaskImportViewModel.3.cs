@@ -18,11 +18,11 @@ using Cal2.DataAccess.DataClass;
 using Cal2.MetrologyBase.Humiditys;
 
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.Calibrator.Dlg;
 using Localization = Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TAUTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

@@ -9,22 +9,13 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using Cal2.Wpf.Modules.Calibrator.Common;
-using Cal2.Wpf.Modules.Calibrator.Events;
-using Cal2.Wpf.Modules.Calibrator.Support;
-using Cal2.Wpf.Business.Base.HelperCommand;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.Core;
-using Cal2.Wpf.Modules.Calibrator.Controls;
-using Cal2.Wpf.Modules.Calibrator.Controls.TaskImportAssistant;
 using Cal2.Device.Base;
-using Cal2.Wpf.Modules.LabDevices.Device;
-using Cal2.Wpf.Modules.LabDevices.Interfaces;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Selbera.Comm.Data.TAU;
-using Selbera.Domain.Ircal;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 {

@@ -8,7 +8,6 @@ using Cal2.Wpf.Helpers;
 using System.Linq;
 using System.Windows;
 using Selbera.Comm.Data.TAU;
-using Selbera.Domain.Calibration.TestData;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 {

@@ -9,7 +9,6 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Data;
-using Cal2.DataAccess.Calibration;
 using Cal2.DataAccess.Config;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration;

@@ -1,20 +1,16 @@
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 {
-    using Cal2.Wpf.Modules.Calibrator.ViewModels.CalibrationOnlineApplication.DataClass;
     using Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant.Data;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Wpf.Modules.Calibrator.ViewModels;
-    using Cal2.Wpf.Modules.Calibrator.ViewModels.CalibrationOnline.DataClass;
-    using Cal2.Wpf.Modules.Calibrator.ViewModels.SiteImportAssistant.Data;
     using Cal2.Windows.Mvvm;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using System.Text;
     using System.Windows;
-    using Selbera.Comm.Command.TAU;
     using Selbera.Comm.Data;
     using Selbera.Comm.Data.TAU;
     using Selbera.Comm.Devices;

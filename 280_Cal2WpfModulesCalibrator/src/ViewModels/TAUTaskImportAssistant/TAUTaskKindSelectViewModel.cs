@@ -8,7 +8,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Wpf.Modules.Calibrator.ViewModels;
-    using Cal2.Wpf.Modules.Calibrator.ViewModels.SiteImportAssistant.Types;
     using Cal2.Util;
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Mvvm;

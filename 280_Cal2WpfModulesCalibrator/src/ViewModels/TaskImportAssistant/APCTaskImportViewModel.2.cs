@@ -6,7 +6,6 @@ using Selbera.Comm.Core;
 using System.Windows.Threading;
 using Cal2.DomainModel;
 using Microsoft.Win32;
-using Selbera.Comm.Core.DebugTools;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Windows;

@@ -7,10 +7,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
     using Cal2.DomainModel.Calibration.TestData;
     using Cal2.DomainModel.Common;
     using Cal2.MetrologyBase;
-    using Cal2.MetrologyBase.DailyVerification;
-    using Cal2.MetrologyBase.TaskEvent;
-    using Cal2.MetrologyBase.TestPoint;
-    using Cal2.MetrologyBase.UUT;
     using Cal2.Util;
     using Cal2.Wpf.Business.Base;
     using Cal2.Wpf.Business.Base.ViewModels;
@@ -20,14 +16,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
     using Cal2.Wpf.Modules.CalibratorBase;
     using Cal2.Wpf.Modules.DataProgramBase;
     using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-    using Cal2.Wpf.Modules.LabDevices.Capa;
-    using Cal2.Wpf.Modules.LabDevices.DigitalMultimeter;
-    using Cal2.Wpf.Modules.LabDevices.LabJack;
-    using Cal2.Wpf.Modules.LabDevices.LPC;
-    using Cal2.Wpf.Modules.LabDevices.USB9481;
     using Cal2.Wpf.Modules.TemperatureCalBase;
     using Cal2.Wpf.Modules.UUT.ViewModels;
-    using LabDevices.HartModem;
 
     public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {

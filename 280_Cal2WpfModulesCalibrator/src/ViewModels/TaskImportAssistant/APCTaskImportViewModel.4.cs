@@ -20,6 +20,7 @@ using Selbera.Comm.Data.Common;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// APC任务导入模型
     /// </summary>

@@ -10,6 +10,7 @@ using System.Data.Entity;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

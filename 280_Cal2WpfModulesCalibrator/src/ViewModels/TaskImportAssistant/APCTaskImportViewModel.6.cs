@@ -1,20 +1,12 @@
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     using Cal2.MetrologyBase;
     using Cal2.Util;
     using Cal2.Wpf.Business.Base.DataClass;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Cal2.Wpf.ModuleBase.Localization;
-    using DomainModel;
-    using DomainModel.Calibration;
-    using DomainModel.Calibration.CalibrationPoint;
-    using DomainModel.Calibration.Profiles;
-    using DomainModel.Calibration.SetPointData;
-    using DomainModel.Calibration.TestData;
-    using DomainModel.Calibration.UUTInfo;
-    using DomainModel.Common;
-    using DomainModel.TestConfiguration;
     using System;
     using System.Collections.ObjectModel;
     using System.Linq;
@@ -22,7 +14,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
     using Cal2.DataAccess.Config;
     using Cal2.DataAccess.DataClass;
 
-    public class APCTaskImportViewModel : TaskImportBaseViewModel
+    public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {
         public void ImportDialData(ScanedTask scanedTask, CalibrationRecord calibrationRecord, ref string recordNos,
             ref UUT tempUUT)

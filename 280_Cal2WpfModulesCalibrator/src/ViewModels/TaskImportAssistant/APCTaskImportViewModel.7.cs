@@ -26,7 +26,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Metro;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Modules.UUT.ViewModels.RecordManage;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.APC;

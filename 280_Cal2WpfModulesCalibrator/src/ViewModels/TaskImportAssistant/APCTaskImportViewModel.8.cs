@@ -26,6 +26,7 @@ using Selbera.Comm.Data.Common;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

@@ -13,16 +13,9 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.Uncertainty;
 using Cal2.Core;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Logging;
-using Cal2.DataAccess.Calibration;
 using Cal2.Device;
-using Cal2.Public;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.EmbedTools;
-using Cal2.Wpf.Modules.Calibrator.Helpers;
-using Cal2.Wpf.Modules.Calibrator.UITask;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Uncertainty;
-using Cal2.Wpf.Modules.UUT.Devices;
 using Cal2.Wpf.CommonResx;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base;
@@ -33,7 +26,6 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.ATC;
 using Selbera.Comm.Devices.ATCU;
 using Selbera.Comm.Devices.Common;
-using Selbera.Comm.Message;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {

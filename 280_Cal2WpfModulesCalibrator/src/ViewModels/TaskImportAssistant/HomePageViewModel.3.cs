@@ -4,7 +4,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.Calibrator.Properties;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Microsoft.Win32;
 using System;

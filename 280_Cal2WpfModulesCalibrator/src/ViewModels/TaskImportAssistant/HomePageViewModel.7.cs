@@ -27,8 +27,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.Calibrator.ViewModels;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Main2to01;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.Report;
 using Cal2.Wpf.Modules.CalibratorBase;
 using Cal2.Wpf.Modules.LabDevices;
 using Cal2.Windows.Mvvm;

@@ -5,7 +5,6 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.UI;
-using Cal2.Infra;
 using Selbera.Comm.Core;
 using Selbera.Comm.Common;
 using Selbera.Comm.Devices.TAU;

@@ -7,7 +7,6 @@ using Selbera.Comm.Common;
 using Selbera.Comm.Devices.TAU;
 using Selbera.Comm.Devices.ATCU;
 using Cal2.Windows.UI;
-using Cal2.Infra;
 
 namespace Cal2.Wpf.Modules.Calibrator.Views.ATC2TaskImportAssistant
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.UI;
-using Cal2.Infra;
 
 namespace Cal2.Wpf.Modules.Calibrator.Views.ATCTaskImportAssistant
 {

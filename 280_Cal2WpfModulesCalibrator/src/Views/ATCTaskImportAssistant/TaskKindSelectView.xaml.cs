@@ -5,7 +5,6 @@ using Cal2.Metro.Controls;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.UI;
-using Cal2.Infra;
 
 namespace Cal2.Wpf.Modules.Calibrator.Views.ATCTaskImportAssistant
 {

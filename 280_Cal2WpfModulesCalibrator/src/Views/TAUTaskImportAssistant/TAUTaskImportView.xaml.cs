@@ -4,17 +4,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Cal2.DataAccess;
-using Cal2.DataImport;
 using Cal2.DomainModel;
 using Cal2.Windows.UI;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.Base.Common;
 using Cal2.Wpf.CommonResx;
-using Cal2.Wpf.Core.Events;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.Calibrator.PopWindow;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Uicontrols.ToastNotify;
 
 
 namespace Cal2.Wpf.Modules.Calibrator.Views.TAUTaskImportAssistant

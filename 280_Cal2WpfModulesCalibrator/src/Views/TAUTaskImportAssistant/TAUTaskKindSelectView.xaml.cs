@@ -1,17 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.DataAccess.Common;
 using Cal2.DomainModel;
 using Cal2.Windows.UI;
-using Cal2.Wpf.Business.Base.Common;
 using Cal2.Wpf.CommonResx;
-using Cal2.Wpf.DomainModel.ViewModels;
-using Cal2.Wpf.Core.Events;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.Calibrator.Vm;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Uicontrols.ToastNotify;
 
 namespace Cal2.Wpf.Modules.Calibrator.Views.TAUTaskImportAssistant
 {

@@ -3,10 +3,7 @@ using System.Windows.Controls;
 
 using Cal2.Windows.UI;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.Base.Common;
 using Cal2.Wpf.CommonResx;
-using Cal2.Wpf.DomainModel.ViewModels;
-using Cal2.Wpf.Uicontrols.ToastNotify;
 
 namespace Cal2.Wpf.Modules.Calibrator.Views.TaskImportAssistant
 {

@@ -2,12 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Windows.UI;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.Base.Common;
 using Cal2.Wpf.CommonResx;
-using Cal2.Wpf.DomainModel.ViewModels;
 using Cal2.Wpf.Helpers;
 using Selbera.IO;
-using Cal2.Wpf.Uicontrols.ToastNotify;
 
 namespace Cal2.Wpf.Modules.Calibrator.Views.TaskImportAssistant
 {

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Windows.Data;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.Service;
 using Selbera.Comm.Devices.DPC2;
 
 namespace Cal2.Wpf.Modules.Calibrator.Views.APC2TaskImportAssistant.Converts

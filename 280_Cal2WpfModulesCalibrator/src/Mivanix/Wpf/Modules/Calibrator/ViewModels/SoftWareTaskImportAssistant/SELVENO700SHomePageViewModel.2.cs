@@ -12,16 +12,10 @@ using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Windows.Mvvm;
 using System.ComponentModel.Composition;
 using Cal2.DomainModel.Common;
-using Cal2.DataAccess.Baseline;
 using System.Windows;
 using Cal2.Wpf.Modules.Calibrator;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskTransfer;
-using Cal2.Wpf.Modules.Calibrator.Views.SoftWareTaskTransfer;
 using System.Windows.Threading;
-using Cal2.Wpf.Business.Base.Common;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Wpf.Business.Base.Report;
-using Cal2.DataAccess.Reports;
 using Cal2.Util;
 using Selbera.Comm.Devices.TAU;
 

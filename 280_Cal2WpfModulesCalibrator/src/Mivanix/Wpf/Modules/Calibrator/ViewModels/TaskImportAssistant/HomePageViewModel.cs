@@ -4,9 +4,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using Selbera.Comm.Data;
-using Selbera.Comm.API;
 using Selbera.Comm.Common;
-using Selbera.Comm.Devices.API;
 using Selbera.Comm.Data.APC;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel;
@@ -24,7 +22,6 @@ using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.DataAccess.DataCenter;
 using Cal2.DataAccess;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
@@ -33,8 +30,6 @@ using Newtonsoft.Json;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase.EmbedTools;
-using Mivanix_PCCalV5_WPF.Service;
-using Cal2.Wpf.Business.Base.Data;
 using Cal2.Wpf.Business.Base.DataClass;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
