@@ -25,6 +25,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 
     using Selbera.Comm.Devices.DPC2;
     using Selbera.Domain;
+    using DomainModel.Calibration;
+    using DomainModel.Calibration.CalibrationPoint;
+    using DomainModel.Calibration.Profiles;
+    using DomainModel.Calibration.SetPointData;
+    using DomainModel.Calibration.TestData;
+    using DomainModel.Calibration.UUTInfo;
     using Unit = Selbera.Domain.Unit;
     #endregion
     public partial class APC2TaskImportViewModel : TaskImportBaseViewModel

@@ -18,6 +18,7 @@ using Selbera.Comm.Devices.ATC.Task.Types;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     public partial class ATC2TaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

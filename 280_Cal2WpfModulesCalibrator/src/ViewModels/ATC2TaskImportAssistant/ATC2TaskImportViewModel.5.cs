@@ -23,6 +23,7 @@ using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {
+    using SwitchStatus = Selbera.Comm.Devices.ATC.Task.Types.SwitchStatus;
     public partial class ATC2TaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

@@ -26,6 +26,7 @@ using Cal2.Windows.Mvvm;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
+    using Environment = System.Environment;
     using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Import assistant for the calibrator. It reads tasks, results and instrument records over the

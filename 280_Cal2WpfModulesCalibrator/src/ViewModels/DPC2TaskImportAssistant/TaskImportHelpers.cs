@@ -21,6 +21,7 @@ using Cal2.DomainModel.Calibration.Profiles;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     using UUT = Cal2.DomainModel.UUT;
     public partial class TaskImportHelpers:DPC2TaskImportViewModel
     {

@@ -18,6 +18,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     /// <summary>
     /// Builds calibration records from calibrator task results. One method handles loop signal
     /// isolators/converters and the other handles sensors/transmitters. The two methods differ only

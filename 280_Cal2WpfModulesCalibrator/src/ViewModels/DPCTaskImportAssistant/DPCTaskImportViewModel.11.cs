@@ -23,6 +23,7 @@ using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.ModuleBase.Controls;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant {
+    using SwitchTripType = Selbera.Comm.Data.DPC.SwitchTripType;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         private CalibrationRecord CommonP_SwitchRecord(CalibrationRecord calibrationRecord, Task22X scanedTask)

@@ -27,6 +27,7 @@ using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using SwitchTripType = Selbera.Comm.Data.DPC.SwitchTripType;
      public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
 

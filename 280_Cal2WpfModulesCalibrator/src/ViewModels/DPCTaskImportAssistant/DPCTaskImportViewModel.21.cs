@@ -29,6 +29,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using SwitchTripType = Selbera.Comm.Data.DPC.SwitchTripType;
     /// <summary>
     /// dpc靶机导入任务viewmodel
     /// </summary>

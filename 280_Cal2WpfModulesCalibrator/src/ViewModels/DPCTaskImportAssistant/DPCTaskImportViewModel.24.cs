@@ -26,6 +26,7 @@ using Cal2.Util;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using SetPointData = Cal2.DomainModel.Calibration.SetPointData;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

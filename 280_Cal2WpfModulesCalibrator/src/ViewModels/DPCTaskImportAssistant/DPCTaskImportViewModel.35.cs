@@ -282,10 +282,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     // A task stopped after the as-found pass keeps only its as-found data, and one
                     // run only as-left keeps only its as-left data. Later steps then calculate and
                     // save just the pass that exists, and any other state keeps both.
-                    case Selbera.Comm.Data.ExcuteState.AsFound:
+                    case ExcuteState.AsFound:
                         calibrationRecord.AsLeftData = null;
                         break;
-                    case Selbera.Comm.Data.ExcuteState.AsLeft:
+                    case ExcuteState.AsLeft:
                         calibrationRecord.AsFoundData = null;
                         break;
                     default:

@@ -25,6 +25,7 @@ using Selbera.Comm.Devices.APC2;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using SwitchTripType = Selbera.Comm.Data.DPC.SwitchTripType;
     using UUT = Cal2.DomainModel.UUT;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
@@ -206,11 +207,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 // Only the stage the task was run in is kept. An as-found task drops the as-left
                 // data. An as-left task drops the as-found data, except outside calibration mode
                 // under JJG, where the as-left data is dropped instead.
-                if (scanedTask.CalState == DomainModel.ExcuteState.AsFound)
+                if (scanedTask.CalState == ExcuteState.AsFound)
                 {
                     calibrationRecord.AsLeftData = null;
                 }
-                else if (scanedTask.CalState == DomainModel.ExcuteState.AsLeft)
+                else if (scanedTask.CalState == ExcuteState.AsLeft)
                 {
                     if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                     {

@@ -18,6 +18,7 @@ using Selbera.Comm.Devices.HPCTask;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     public partial class HPCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

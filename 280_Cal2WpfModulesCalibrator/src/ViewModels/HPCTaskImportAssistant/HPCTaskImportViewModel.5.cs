@@ -25,6 +25,7 @@ using Selbera.Comm.Devices.HPCTask;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {
+    using Environment = System.Environment;
     using UUT = Cal2.DomainModel.UUT;
     public partial class HPCTaskImportViewModel : TaskImportBaseViewModel
     {

@@ -43,6 +43,7 @@ using Cal2.Wpf.Modules.CalibratorBase.ViewModels;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
 {
+    using Environment = System.Environment;
     public partial class PCBTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

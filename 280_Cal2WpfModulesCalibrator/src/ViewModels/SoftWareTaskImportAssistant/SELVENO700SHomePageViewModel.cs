@@ -29,6 +29,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 {
+    using Environment = System.Environment;
     /// <summary>
     /// SELVENO700S首页
     /// </summary>

@@ -38,6 +38,7 @@ using Cal2.Windows.Interfaces;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 {
+    using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
     public partial class TAUTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

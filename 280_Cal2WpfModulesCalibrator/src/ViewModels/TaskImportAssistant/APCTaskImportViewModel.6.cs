@@ -13,6 +13,15 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
     using Cal2.DataAccess;
     using Cal2.DataAccess.Config;
     using Cal2.DataAccess.DataClass;
+    using DomainModel;
+    using DomainModel.Calibration;
+    using DomainModel.Calibration.CalibrationPoint;
+    using DomainModel.Calibration.Profiles;
+    using DomainModel.Calibration.SetPointData;
+    using DomainModel.Calibration.TestData;
+    using DomainModel.Calibration.UUTInfo;
+    using DomainModel.Common;
+    using DomainModel.TestConfiguration;
 
     public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {

@@ -25,6 +25,7 @@ using Cal2.MetrologyBase;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     public partial class HomePageViewModel : EmbedToolViewModel
     {
         public void Setting()

@@ -47,6 +47,7 @@ using Selbera.Comm.Devices.APC2;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 {
+    using Environment = System.Environment;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Mivanix_EmbedToolViewModel_SELVENO4001DataMigration")]
     public class SELVENO4001HomePageViewMode : EmbedToolViewModel
