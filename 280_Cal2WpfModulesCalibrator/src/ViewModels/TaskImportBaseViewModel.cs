@@ -10,7 +10,6 @@ using Cal2.MetrologyBase;
 using Cal2.DataAccess;
 using Cal2.Core.Services;
 using Cal2.Windows.Mvvm;
-using Entity = Cal2.DataAccess.Entity;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels
 {

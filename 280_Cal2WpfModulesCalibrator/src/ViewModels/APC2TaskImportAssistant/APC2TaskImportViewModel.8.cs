@@ -17,7 +17,6 @@ using System.Resources;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Domain;
-using TestInfo = Cal2.DomainModel.Calibration.Generic.TestInfo;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant

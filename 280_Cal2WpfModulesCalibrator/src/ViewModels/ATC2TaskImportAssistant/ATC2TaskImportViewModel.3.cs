@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using S = Cal2.Wpf.Modules.Calibrator.Resources.Strings;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Selbera.Comm.Devices.ATC.Task.Serialization;

@@ -19,7 +19,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using APC2 = Selbera.Comm.Devices.APC2;
 using TAU = Selbera.Comm.Devices.TAU;
-using APC = Selbera.Comm.Devices.APC;
 using ATC = Selbera.Comm.Devices.ATC;
 using DPC = Selbera.Comm.Devices.DPC2;
 using DPC2 = Selbera.Comm.Devices.DPC2;

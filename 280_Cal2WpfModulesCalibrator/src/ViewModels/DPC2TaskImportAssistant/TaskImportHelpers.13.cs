@@ -18,7 +18,6 @@ using Cal2.Util;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Res = Cal2.Wpf.Modules.Calibrator.Properties.Resources;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {

@@ -17,8 +17,6 @@ using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Selbera.Comm.Devices.TAU;
 using Selbera.Comm.Devices.APC2;
-using VpcCommon = Selbera.Comm.Common.V2;
-using VpmCommon = Selbera.Comm.Common.V2.VPM;
 using Cal2.Wpf.Modules.Calibrator.ViewModels;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant

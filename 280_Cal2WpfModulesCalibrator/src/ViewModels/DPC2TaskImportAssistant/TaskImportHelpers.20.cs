@@ -24,7 +24,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 
-using PressureCB = Cal2.Wpf.Modules.TransmitterCalBase.ViewModels.Devices.PressureControl;
 
 
 

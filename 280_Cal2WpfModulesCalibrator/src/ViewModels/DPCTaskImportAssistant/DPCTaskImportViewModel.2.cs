@@ -5,7 +5,6 @@ using System.Linq;
 using System.Media;
 
 
-using AsCalDomain = Cal2.Wpf.Modules.CalibratorBase.Modules.DPCAsCal.Domain;
 using Selbera.Comm.Data.DPC;
 using Selbera.Comm.Devices;
 

@@ -11,9 +11,6 @@ using Cal2.Util;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Wpf.ModuleBase;
-using RangeBlock = udp.ranges1.range_block;
-using PointBlock = udp.points1.point_block;
-using PointBlockItem = udp.points1.point_block_item;
 using Cal2.Wpf.ModuleBase.Localization;
 
 using System.Collections.ObjectModel;

@@ -21,7 +21,6 @@ using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Windows;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
-using Point = Cal2.Wpf.Modules.CalibratorBase.Core.Point;
 
 
 

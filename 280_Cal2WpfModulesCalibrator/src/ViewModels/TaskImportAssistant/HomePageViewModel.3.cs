@@ -10,8 +10,6 @@ using System;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using CalibrationData = Cal2.DomainModel.Calibration.TestData.CalibrationData;
-using CalibrationDataItem = Cal2.DomainModel.Calibration.TestData.CalibrationDataItem;
 using TestDataBase = Cal2.DomainModel.Calibration.TestData.TestDataBase;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
