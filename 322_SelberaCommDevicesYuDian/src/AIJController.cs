@@ -5,6 +5,7 @@ using System.Net;
 using System.Text;
 
 using Selbera.Comm.Commander;
+using Selbera.Comm.Devices.ModBus;
 using Selbera.Comm.Device.Interface;
 using Selbera.Comm.Core;
 
@@ -476,7 +477,7 @@ namespace Selbera.Comm.Devices.YuDian
 
                 Byte[] data = new Byte[0];
                 iErrorCode errorCode = new iErrorCode();
-                if (AnalyseResult(ref data, ref errorCode, ret))
+                if (AnalyseResult(out data, out errorCode, ret))
                 {
                     T result;
 
