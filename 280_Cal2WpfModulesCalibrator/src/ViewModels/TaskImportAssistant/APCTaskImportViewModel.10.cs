@@ -31,6 +31,7 @@ using Selbera.Comm.Common.Data.DataEnumeration;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using TestDataType = Selbera.Comm.Common.Data.DataEnumeration.TestDataType;
     public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {
         public void ImportSwitchData(ScanedTask scanedTask, CalibrationRecord calibrationRecord, ref string recordNos, ref Cal2.DomainModel.UUT tempUUT)

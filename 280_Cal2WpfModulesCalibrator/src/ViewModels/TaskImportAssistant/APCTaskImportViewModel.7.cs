@@ -34,6 +34,7 @@ using Selbera.Comm.Common.Data.DataEnumeration;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using TestDataType = Selbera.Comm.Common.Data.DataEnumeration.TestDataType;
     public partial class APCTaskImportViewModel:TaskImportBaseViewModel
     {
         public void ImportDigitalData(ScanedTask scanedTask,

@@ -27,6 +27,7 @@ using Selbera.Comm.Data.Common;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using TestDataType = Selbera.Comm.Common.Data.DataEnumeration.TestDataType;
     using UUT = Cal2.DomainModel.UUT;
     public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {

@@ -36,6 +36,7 @@ using System.Linq;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using TestDataType = Selbera.Comm.Common.Data.DataEnumeration.TestDataType;
     /// <summary>
     /// HomePageViewModel  home page display element view    
     /// </summary>

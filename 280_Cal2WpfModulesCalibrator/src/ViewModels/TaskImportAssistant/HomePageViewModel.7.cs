@@ -38,6 +38,7 @@ using Selbera.Comm.Common.Data;
 using Selbera.Comm.Common.Data.DataEnumeration;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using TestDataType = Selbera.Comm.Common.Data.DataEnumeration.TestDataType;
     public partial class HomePageViewModel : Cal2.Wpf.ModuleBase.EmbedTools.EmbedToolViewModel
     {
 
