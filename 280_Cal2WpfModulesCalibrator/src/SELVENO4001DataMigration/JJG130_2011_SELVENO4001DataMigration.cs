@@ -17,6 +17,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Selbera.Domain.Thermology;
+using Cal2.DomainModel.Temperatures;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration

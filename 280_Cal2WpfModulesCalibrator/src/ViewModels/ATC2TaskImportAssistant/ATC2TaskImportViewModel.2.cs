@@ -35,6 +35,8 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.ATCU.Data;
 using Selbera.Comm.Devices.ATC.Task;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
+using Selbera.Comm.Devices.ATC.Data;
 #if DEBUG
 using SensorType = Selbera.Comm.Devices.ATC.Data.SensorType;
 #endif
@@ -345,7 +347,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
         {
 
             ATC2TestResult atcResult = data as ATC2TestResult;
-            iResponse<ATCU.Documenting.Serialization.DIResults.DIResult> r = null;
+            iResponse<Selbera.Comm.Devices.ATC.Task.Serialization.DIResults.DIResult> r = null;
             int failCount = 0;
             do
             {

@@ -49,10 +49,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
             }
 
             // A switch instrument has a single set point, so exactly one point is added here.
-            if (dIInstrument is Selbera.Comm.Devices.ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch)
+            if (dIInstrument is Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch)
             {
 
-                Selbera.Comm.Devices.ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch switchInstance = dIInstrument as Selbera.Comm.Devices.ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch;
+                Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch switchInstance = dIInstrument as Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch;
 
                 TemperatureSwitchCalPointInfo point = new TemperatureSwitchCalPointInfo(switchInstance.SetPoint, uut_unit_text);
                

@@ -20,6 +20,7 @@ using Selbera.Comm.Devices.ATC.Task.Types;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DITasks;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {

@@ -31,6 +31,7 @@ using Cal2.Wpf.CommonResx.Treeview;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.Modules.Calibrator.Views.ATC2TaskImportAssistant;
 using Cal2.Windows.Mvvm;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {

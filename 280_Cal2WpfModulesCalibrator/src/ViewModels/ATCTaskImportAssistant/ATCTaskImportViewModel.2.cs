@@ -32,6 +32,7 @@ using Selbera.Comm.Devices.ATC.Data;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
 using Selbera.Domain;
 using Cal2.Wpf.Business.Base;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant

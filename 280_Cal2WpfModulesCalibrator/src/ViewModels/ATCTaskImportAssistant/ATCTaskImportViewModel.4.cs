@@ -28,9 +28,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             // but with no points and an empty link dictionary.
             if (!this.ATCdeviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), ref unitInfo)) return profile;
             var unitName = unitInfo.Display;
-            if (dIInstrument is ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch)
+            if (dIInstrument is Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch)
             {
-                var switchDIInstrument = dIInstrument as ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch;
+                var switchDIInstrument = dIInstrument as Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch;
                 var switchCalPoint = new DomainModel.Calibration.CalibrationPoint.TemperatureSwitchCalPointInfo(switchDIInstrument.SetPoint, unitName);
                 // The lower and upper detection limits are copied as given, with no check that
                 // lower is below upper.

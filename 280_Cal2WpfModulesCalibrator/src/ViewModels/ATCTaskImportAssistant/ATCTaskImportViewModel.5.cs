@@ -18,6 +18,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 using Selbera.Comm.Devices.ATC.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 {

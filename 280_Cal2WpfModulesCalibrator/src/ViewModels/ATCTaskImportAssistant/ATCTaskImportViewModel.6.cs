@@ -379,10 +379,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                     case InstrumentCategory.Switch:
                         // Switch deadband minimum and maximum are stored in the full-span and
                         // reading slots of the second tolerance set.
-                        yourUUT.UUTSubTypeID = SWITCH_CATEGORY_DICTIONARY.Where(x => x.Value == (dIInstrument as ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch).SwitchCategory).FirstOrDefault().Key;
+                        yourUUT.UUTSubTypeID = SWITCH_CATEGORY_DICTIONARY.Where(x => x.Value == (dIInstrument as Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch).SwitchCategory).FirstOrDefault().Key;
                         yourUUT.SelectedTemperatureAccuracyType2 = Cal2.DomainModel.Temperatures.TemperatureAccuracyType.Deadband;
-                        yourUUT.ToleranceFullSpan2 = (dIInstrument as ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch).DeadBandMin;
-                        yourUUT.ToleranceReading2 = (dIInstrument as ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch).DeadBandMax;
+                        yourUUT.ToleranceFullSpan2 = (dIInstrument as Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch).DeadBandMin;
+                        yourUUT.ToleranceReading2 = (dIInstrument as Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch).DeadBandMax;
                         break;
                 }
 

@@ -776,9 +776,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             {
                 if (iresponse.Result > 0)
                 {
-                    iResponse<System.Collections.Generic.List<ATC.Documenting.Serialization.DIResults.DIResult>> Results = ATCdeviceInstance.GetResultHeaders(dipCandition, 0, iresponse.Result);
+                    iResponse<System.Collections.Generic.List<Selbera.Comm.Devices.ATC.Task.Serialization.DIResults.DIResult>> Results = ATCdeviceInstance.GetResultHeaders(dipCandition, 0, iresponse.Result);
 
-                    foreach (ATC.Documenting.Serialization.DIResults.DIResult result in Results.Result)
+                    foreach (Selbera.Comm.Devices.ATC.Task.Serialization.DIResults.DIResult result in Results.Result)
                     {
                         ATCTestResult acalResult = new ATCTestResult();
 

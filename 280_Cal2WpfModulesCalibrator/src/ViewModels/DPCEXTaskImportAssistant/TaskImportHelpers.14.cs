@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Cal2.DomainModel.Temperatures;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant

@@ -13,6 +13,7 @@ using Selbera.Comm.Data;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DataAccess;
+using Cal2.DomainModel.Calibration.Profiles.Process;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {

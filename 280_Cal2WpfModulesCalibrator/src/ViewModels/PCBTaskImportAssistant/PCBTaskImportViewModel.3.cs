@@ -40,7 +40,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                 var uutGuidList = result.DIResult.Task.UutIDs.Split(',').ToList();
                 string uutFirstGuid = uutGuidList.Count > 0 ? PCBDataBase.GetACalGUID(uutGuidList[0]) : string.Empty;
                 string uutSecondGuid = uutGuidList.Count > 1 ? PCBDataBase.GetACalGUID(uutGuidList[1]) : string.Empty;
-                List<Selbera.Comm.Devices.ATC.Task.Serialization.DIPoint> points = new List<Selbera.Comm.Devices.ATC.Task.Serialization.DIPoint>();
+                List<Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIPoint> points = new List<Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIPoint>();
                 // Only one point list drives the indicator points. The first list wins when it has
                 // any entries, and the second list is used only when the first is null or empty.
                 if (processTestSetting.FirstTestPoints != null && processTestSetting.FirstTestPoints.Count > 0)
