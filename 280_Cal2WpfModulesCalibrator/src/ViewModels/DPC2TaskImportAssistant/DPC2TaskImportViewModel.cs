@@ -113,7 +113,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                 AsFoundTaskResultSelectedCommand = new DelegateCommand(AsFoundTaskResultSelected);
                 SelectTypeChangedCommand = new DelegateCommand(SelectTypeChanged);
                 // Settings are visible only in calibration mode or for that company value.
-                IsSettingVisible = (GlobalParam.Instance.IsCalibrationMode || ACalProductInfo.Company == ACalCompany.APPLIED) ? true : false;
+                IsSettingVisible = (GlobalParam.Instance.IsCalibrationMode || ACalProductInfo.Company == CompanyName.APPLIED) ? true : false;
             }
 
         public DPC2TaskImportViewModel(CommSettings comSetting, string deviceFolderName, bool isQueryDUT)
@@ -1555,7 +1555,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
         private void GetCalibratorTaskData(TaskKindSelectViewModel searchVM)
         {
             //更改设置模式
-            IsSettingVisible = (GlobalParam.Instance.IsCalibrationMode || ACalProductInfo.Company == ACalCompany.APPLIED)
+            IsSettingVisible = (GlobalParam.Instance.IsCalibrationMode || ACalProductInfo.Company == CompanyName.APPLIED)
                 ? true : false;
             // Setting mode is switched off whenever it cannot be shown, so hidden mode never
             // drives the selection or the import ids.

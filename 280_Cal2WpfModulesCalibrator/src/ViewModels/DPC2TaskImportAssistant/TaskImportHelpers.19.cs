@@ -400,7 +400,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 
             // Applied after the as-left/as-found branch, so for this product company the record
             // always ends in JJG calibration mode, even when neither result info is present.
-            if (ACalProductInfo.Company == Company.DORVILIN)
+            if (ACalProductInfo.Company == CompanyName.DORVILIN)
                 calibrationRecord.JJGCalibrationMode = true;
         }
 
@@ -483,7 +483,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 
             // Applied after the as-left/as-found branch, so for this product company the record
             // always ends in JJG calibration mode, even when neither result info is present.
-            if (ACalProductInfo.Company == Company.DORVILIN)
+            if (ACalProductInfo.Company == CompanyName.DORVILIN)
                 calibrationRecord.JJGCalibrationMode = true;
         }
         #endregion

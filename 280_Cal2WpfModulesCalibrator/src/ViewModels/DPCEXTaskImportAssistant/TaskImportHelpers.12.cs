@@ -10,6 +10,7 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Domain;
 using Cal2.DataAccess.DataClass;
+using Selbera.Comm.Devices.DPCEX;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {

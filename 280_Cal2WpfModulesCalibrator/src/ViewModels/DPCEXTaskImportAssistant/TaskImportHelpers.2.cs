@@ -272,7 +272,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant {
             // gauge. A smaller one, such as 0.25, goes to the precision gauge branch. When the
             // product's company setting equals the named enum value, the dial branch is always
             // used.
-            if (tolerance - 1d >= 0d || ACalProductInfo.Company == CalSoftCompany.velviza)
+            if (tolerance - 1d >= 0d || ACalProductInfo.Company == CompanyName.velviza)
             {
                 // Both branches run in the same order: UUT info first, then common info, which
                 // needs UUTInfo and tempUUT, then the test configuration, then the item tweaks,

@@ -21,6 +21,7 @@ using Selbera.Comm.Devices.DPC2;
 using Cal2.Core;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.ModuleBase.Controls;
+using Cal2.DataAccess;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant {
     using SwitchTripType = Selbera.Comm.Data.DPC.SwitchTripType;

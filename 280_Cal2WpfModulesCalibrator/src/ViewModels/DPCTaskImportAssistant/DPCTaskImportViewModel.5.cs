@@ -35,7 +35,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             // and so does this company setting whatever the error; an error below 1, such as 0.25,
             // makes a precision gauge.
             if(scanedTask.TaskCalInfo.UUTFSError - 1 >= 0f 
-                || ACalProductInfo.Company == Company.NIM_CHINA)
+                || ACalProductInfo.Company == CompanyName.NIM_CHINA)
             {
                 calibrationRecord.UUTInfo = new DialPressureGaugeInfo();
                 calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeID.DIAL).FirstOrDefault();

@@ -142,7 +142,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         // Dial gauges stay as one group when the company is Drareria or nothing
                         // was found; otherwise they are split by accuracy into normal and precise
                         // groups, each with its own UUT type ID.
-                        if (ACalProductInfo.Company == Company.Drareria || scanType.TaskCounts == 0)
+                        if (ACalProductInfo.Company == CompanyName.Drareria || scanType.TaskCounts == 0)
                         {
                             DispatcherInvoke((Action)(() =>
                             {

@@ -123,7 +123,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                 }
 
                                 //表压表和精密表仪表对象赋值
-                                if (hpcTempDialGauge.AccuracyFS >= 1 || ACalProductInfo.Company == Company.ValdeLio)
+                                if (hpcTempDialGauge.AccuracyFS >= 1 || ACalProductInfo.Company == CompanyName.ValdeLio)
                                 {
                                     #region 表压仪表对象赋值
                                     xmlTemp.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo();
@@ -1434,7 +1434,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 
                     // Same accuracy rule as in single mode: 1 % FS or coarser, or that one
                     // company, gives a dial-gauge record.
-                    if (hpcTempDialGauge.AccuracyFS >= 1 || ACalProductInfo.Company == Company.ValdeLio)
+                    if (hpcTempDialGauge.AccuracyFS >= 1 || ACalProductInfo.Company == CompanyName.ValdeLio)
                     {
                         #region 表压仪表对象赋值
                         xmlTemp.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo();

@@ -156,7 +156,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         // For this company value, or when nothing was found, dial gauges stay in
                         // one group. Otherwise they are split by accuracy class into a standard
                         // group and a precision group.
-                        if (ACalProductInfo.Company == Company.TALTERIO || scanType.TaskCounts == 0)
+                        if (ACalProductInfo.Company == CompanyName.TALTERIO || scanType.TaskCounts == 0)
                         {
                             DispatcherInvoke(new System.Action(() =>
                             {

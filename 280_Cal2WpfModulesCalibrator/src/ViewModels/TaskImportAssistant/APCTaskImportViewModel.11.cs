@@ -19,6 +19,9 @@ using Cal2.Wpf.Business.Base.DataClass;
 using Selbera.Comm.Data.Common;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.ModuleBase;
+using Cal2.DataAccess;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
