@@ -499,6 +499,114 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             else
                 return ImportResultType.Failed;
         }
+
+        /// <summary>
+        /// Imports one DUT: reads its instrument from the device (up to three tries) and saves it
+        /// as a UUT unless that UUT already exists.
+        /// </summary>
+        private ImportResultType ImportDUT(ATCDataBase dut)
+        {
+            Selbera.Comm.Devices.iResponse<DIInstrument> response = null;
+            int i = 0;
+            do
+            {
+                try
+                {
+                    response = ATCdeviceInstance.GetInstrument(dut.DeviceID);
+                }
+                catch (Exception ex)
+                {
+                    i++;
+                    if (i > 2)
+                    {
+                        Cal2Logger.Instance.Exception(ex);
+                    }
+
+                    continue;
+                }
+                break;
+            } while (i < 3);
+            if (response == null)
+            {
+                return ImportResultType.Failed;
+            }
+            if (!response.IsCorrect)
+            {
+                Cal2Logger.Instance.Exception(new Exception(ImportShowDetail + ":" + response.GetContent(true, true)));
+                return ImportResultType.Failed;
+            }
+
+            bool isnew;
+            UUT uut = DIInstrumentToUUT(response.Result, out isnew);
+            if (isnew == false)
+            {
+                AlreadyExistingDataInfos.Add(dut.GetDeviceInfo());
+                AlreadyExistingResults.Add(uut);
+                return ImportResultType.AlreadyExisting;
+            }
+
+            if (UUTDAO.Save(uut, isnew))
+                return ImportResultType.Success;
+            else
+                return ImportResultType.Failed;
+        }
+
+        /// <summary>
+        /// Replaces the record's UUT info with one built from the result's DUT instrument.
+        /// </summary>
+        private void SetUUTBaseInfo(Cal2.DomainModel.Calibration.CalibrationRecord calibrationRecord, ATCTestResult atcResult)
+        {
+            bool isnew;
+            UUT uut = DIInstrumentToUUT(atcResult.DIResult.DUTInstrument, out isnew);
+            calibrationRecord.UUTInfo = UUTBaseInfo.CreateInstance(uut);
+        }
+
+        /// <summary>
+        /// Writes the device number into the UUT number field that the selected task-name setting
+        /// names; any other setting writes the factory number.
+        /// </summary>
+        private void SetUUTDeviceNo(string deviceNo, ref UUT uut)
+        {
+            switch (GlobalParam.Instance.SelectedTaskNameNoSetting.ID)
+            {
+                case 10:
+                    uut.ConsignationNo = deviceNo;
+                    break;
+                case 30:
+                    uut.SampleNo = deviceNo;
+                    break;
+                case 40:
+                    uut.ReserveNoOne = deviceNo;
+                    break;
+                case 50:
+                    uut.ReserveNoTwo = deviceNo;
+                    break;
+                default:
+                    uut.FactoryNo = deviceNo;
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Thermocouples, RTDs and type 220010 keep a digit count (one more than the instrument's
+        /// resolution has, and a resolution of 2 when none is set); other types take the
+        /// instrument's resolution.
+        /// </summary>
+        private void SetUUTResolution(DIInstrument dIInstrument, ref UUT uut)
+        {
+            if (uut.CurrentUUTType.IsTC() || uut.CurrentUUTType.IsRTD() || uut.CurrentUUTType.UUTTypeID == 220010)
+            {
+                uut.Resolution2 = Util.DecimalDigitsRound.GetDataDigits(dIInstrument.Resolution) + 1;
+                if (!uut.Resolution.HasValue)
+                {
+                    uut.Resolution = 2;
+                }
+            }
+            else
+            {
+                uut.Resolution = dIInstrument.Resolution;
+            }
+        }
         #endregion
     }
 }

@@ -22,6 +22,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
     public partial class TAUTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>
+        /// The entries importApplicationData goes through; it keeps only the selected ones.
+        /// </summary>
+        private List<TAUApplicationDataInfo> dataList;
+
+        /// <summary>
+        /// Imports one entry for importApplicationData and tells how it went.
+        /// </summary>
+        private Func<TAUApplicationDataInfo, ImportResultType> importDataFunction;
+
+        /// <summary>
         /// Runs on a worker thread; every change to bound text and every message box goes through
         /// DispatcherInvoke so the UI thread does it.
         /// </summary>
