@@ -473,7 +473,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
             return type;
         }
 
-        private void RefreshData(ListCollectionView lcv, string groupingPropertyName, string orderPropertyName, IValueConverter converter)
+        private void RefreshData(ListCollectionView lcv, string groupingPropertyName, string orderPropertyName, IValueConverter converter = null)
         {
             // Clearing the current position and then moving to the first item makes numbering
             // start at the first item in sorted and grouped order.

@@ -425,7 +425,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
         /// <param name="lcv"></param>
         /// <param name="groupingPropertyName"></param>
         /// <param name="converter"></param>
-        public void RefreshData(ListCollectionView lcv, String groupingPropertyName, IValueConverter converter)
+        public void RefreshData(ListCollectionView lcv, String groupingPropertyName, IValueConverter converter = null)
         {
             // Moving to position -1 clears the current item before grouping is applied, so the
             // walk afterwards starts from the first item in grouped order.

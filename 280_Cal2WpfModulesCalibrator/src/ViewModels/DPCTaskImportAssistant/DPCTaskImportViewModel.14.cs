@@ -65,7 +65,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             }
             else
             {
-                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, out foundUut);
+                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, ref foundUut);
 
             }
             // The cast is taken after the customer and UUT lookups because either of them can hand
@@ -246,7 +246,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             }
             else
             {
-                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, out foundUut);
+                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, ref foundUut);
 
             }
             // The cast comes after the lookups so that it reads the UUTInfo those calls left on

@@ -67,7 +67,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             }
             else
             {
-                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, out uut);
+                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, ref uut);
             }
             // This is null if UUTInfo is no longer a TCSwitchesGaugeInfo, and every baseInfo
             // access below depends on it.

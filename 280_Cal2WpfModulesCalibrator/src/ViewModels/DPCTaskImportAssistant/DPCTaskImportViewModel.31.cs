@@ -66,7 +66,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             }
             else
             {
-                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, out uutDetail);
+                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, ref uutDetail);
             }
             // The cast yields null unless the UUT info is still a Pro_CircuitDetectorInfo after
             // the calls above, and the lines below would then throw.

@@ -48,7 +48,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             else
             {
                 UUT uut = null;
-                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, out uut);
+                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, ref uut);
             }
 
             // The as-cast yields null if GetUUTDetailInfo replaced UUTInfo with another gauge

@@ -35,7 +35,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
         /// <param name="lcv"></param>
         /// <param name="groupingPropertyName"></param>
         /// <param name="orderPropertyName"></param>
-        private void RefreshData(ListCollectionView lcv, string groupingPropertyName, string orderPropertyName, IValueConverter converter)
+        private void RefreshData(ListCollectionView lcv, string groupingPropertyName, string orderPropertyName, IValueConverter converter = null)
         {
             // The current position is cleared before sorting and grouping, so that
             // MoveCurrentToFirst afterwards lands on the first item in the new order.

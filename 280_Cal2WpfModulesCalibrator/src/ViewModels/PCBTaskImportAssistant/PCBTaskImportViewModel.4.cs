@@ -33,10 +33,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
             ret.Points = new ObservableCollection<GeneralTemperatureTaskCalPointInfo>();
             ret.SetPointConfigDicts = new Dictionary<string, List<string>>();
 
-            Unit uut;
+            Unit uut = null;
             // The unit id is matched as a string. The display text of the found unit becomes the
             // unit of every point.
-            if (!DeviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), out uut))
+            if (!DeviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), ref uut))
             {
                 return ret;
             }

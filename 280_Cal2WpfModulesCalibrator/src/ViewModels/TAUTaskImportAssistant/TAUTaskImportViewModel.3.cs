@@ -511,7 +511,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                                 ImportShowInfo = ImportShowInfo + " " + Localization.LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTDATASUCESS");
                                 break;
                             case ImportResultType.Failed:
-                                importFailInfos.Add(string.Format("{0}:{1}", v.ApplicationTypeDescription, v.TaskName));
+                                importFailInfos.Add(string.Format("{0}:{1}", v.ApplicationName, v.TaskName));
                                 ImportShowInfo = ImportShowInfo + " " + Localization.LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTDATAFAIL");
                                 break;
                             case ImportResultType.Repeat:
