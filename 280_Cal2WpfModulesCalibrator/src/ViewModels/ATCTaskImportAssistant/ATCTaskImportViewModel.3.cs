@@ -15,6 +15,7 @@ using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     public partial class ATCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

@@ -538,6 +538,36 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
         }
 
         /// <summary>
+        /// 选择的任务名称
+        /// </summary>
+        private void SelectedTaskName()
+        {
+            if (MySelectedTask != null)
+            {
+                if (IsEnableEdit)
+                {
+                    // The first click after a row is selected only clears IsFirstCheckFlag. The
+                    // checkbox toggles only from the second click onward.
+                    if (!MySelectedTask.IsFirstCheckFlag)
+                    {
+                        MySelectedTask.IsSelected = !MySelectedTask.IsSelected;
+                        // IsAllSelected becomes true only when every task in the group is checked.
+                        // The first unchecked task sets it to false and stops the loop.
+                        for (int i = 0; i < SelectedTaskType.ScanedTaskList.Count; i++)
+                        {
+                            if (!SelectedTaskType.ScanedTaskList[i].IsSelected)
+                            {
+                                SelectedTaskType.IsAllSelected = false;
+                                return;
+                            }
+                        }
+                        SelectedTaskType.IsAllSelected = true;
+                    }
+                    MySelectedTask.IsFirstCheckFlag = false;
+                }
+            }
+        }
+        /// <summary>
         /// 传入SelectionChangedEventArgs-e,复制选择项集合
         /// </summary>
         /// <param name="e"></param>
