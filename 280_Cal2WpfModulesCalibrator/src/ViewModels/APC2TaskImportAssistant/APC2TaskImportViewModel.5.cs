@@ -97,7 +97,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                         isNew = true;
                         uut = new UUT()
                         {
-                            UUTClassID = (int)UUTClassificationType.Pressure,
+                            UUTClassID = (int)UUTClassificationConstant.PRESSURE_INSTRUMENTS,
                             CurrentUUTType = GetACalUUTType(dIInstrument.Category),
                             IsCycleCal = true,
                             UUTID = atcDeviceIDStr,
@@ -223,7 +223,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                 {
                                     uut.CurrentUUTType = new UUTType()
                                     {
-                                        ClassID = (int)UUTClassificationType.Pressure,
+                                        ClassID = (int)UUTClassificationConstant.PRESSURE_INSTRUMENTS,
                                         Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRECISEDIALPRESSUREGAUGE"),
                                         UUTTypeID = 100110,
                                     };
@@ -692,7 +692,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                         uut.CalIntervalObject = calPeriodDefinition.Value;
                     }
 
-                    var uuttypes = new ObservableCollection<int>() { (int)UUTClassificationType.Pressure };
+                    var uuttypes = new ObservableCollection<int>() { (int)UUTClassificationConstant.PRESSURE_INSTRUMENTS };
                     // The serial number query uses the current type, which may be the re-typed
                     // precise gauge.
                     var serialnumbers = SerialNumberDAO.GetUUTSerialNumber(uuttypes, (uut.CurrentUUTClassification.ClassID), uut.CurrentUUTType.UUTTypeID, uut.Name, false);

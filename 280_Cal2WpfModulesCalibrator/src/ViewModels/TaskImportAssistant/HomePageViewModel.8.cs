@@ -41,7 +41,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 calibrationRecord.UUTInfo.UUTType = (from t in uutTypeList.AsEnumerable()
                                                      where t.UUTTypeID == 100400
                                                      select t).FirstOrDefault<UUTType>();
-                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationType.PressureManometerType);
+                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                 // This relies on the UUT type lookup above having found an entry.
                 calibrationRecord.UUTInfo.UUTName = calibrationRecord.UUTInfo.UUTType.Name;
                 // The calibrator task name doubles as the device's factory number.
