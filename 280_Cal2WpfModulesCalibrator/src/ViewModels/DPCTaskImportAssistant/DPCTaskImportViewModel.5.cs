@@ -209,7 +209,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             else
             {
                 calibrationRecord.UUTInfo = new PrecisionPressureGaugeInfo();
-                calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeID.PRECISE).FirstOrDefault();
+                calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE).FirstOrDefault();
                 calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTType.PressureGauge);
                 calibrationRecord.UUTInfo.UUTName = scanedTask.TaskCalInfo.UUTName;
                 calibrationRecord = phaseUUTCustomer(calibrationRecord, scanedTask.TaskCalInfo.UUTCustomer);
