@@ -5,7 +5,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.MetrologyBase.Resource.Localization;
 
 
 namespace Cal2.Wpf.Modules.DataCenter.Controls

@@ -10,14 +10,10 @@ using System.ComponentModel.Composition;
 using Cal2.Core.Services;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.MetrologyBase.Common;
 using Cal2.DomainModel.Calibration;
-using PerformanceMeter = Cal2.DomainModel.PerformanceMeter;
 using Cal2.Device.Interfaces;
-using PressureGauge = Cal2.DomainModel.PressureGauge;
 using UUT = Cal2.DomainModel.UUT;
 using Signal = Cal2.DomainModel.Signal;
-using ExtenderCard = Cal2.DomainModel.ExtenderCard;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel;
 

@@ -5,7 +5,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.UI;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.Controls.MsgBox;
 using Cal2.Wpf.Modules.DataCenter;
 using Cal2.DomainModel.Calibration;
 using Cal2.Metro.Controls;

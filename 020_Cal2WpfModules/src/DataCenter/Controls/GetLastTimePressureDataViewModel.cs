@@ -20,7 +20,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.Core.Services;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Controls.MsgBox;
 using Cal2.Wpf.Business.Base;
 namespace Cal2.Wpf.Modules.DataCenter.Controls
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.Winform.Controls;
 using Cal2.DomainModel.Common;
 
 namespace Cal2.Wpf.Modules.DataCenter.Controls

@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration;
-using Cal2.Winform.Controls;
 using Cal2.DomainModel.Common;
 using Cal2.DataAccess;
 using Cal2.Wpf.ModuleBase;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Controls.MsgBox;
 using Cal2.Windows.UI;
 using Cal2.Metro.Controls;
 

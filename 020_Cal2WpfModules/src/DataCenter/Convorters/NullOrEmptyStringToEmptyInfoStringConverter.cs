@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Data;
-using Cal2.Wpf.Modules.DataCenter.Resource;
 using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.DataCenter.Convorters

@@ -3,7 +3,6 @@ using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.MetrologyBase.Resource.Localization;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Wpf.Modules.DataProgramBase.Views;
 using System.ComponentModel.Composition;

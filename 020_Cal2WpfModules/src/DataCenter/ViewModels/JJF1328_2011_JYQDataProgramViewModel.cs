@@ -16,7 +16,6 @@ using Cal2.UserPlugin;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Business.Advanced;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.DataCenter.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
@@ -34,6 +33,7 @@ using System.Windows.Data;
 
 namespace Cal2.Wpf.Modules.DataCenter.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [ExportViewModel("Cal2DataProgram_JJF1328_2011_JYQDataProgramViewModel")]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class JJF1328_2011_JYQDataProgramViewModel : DataProgramViewModelBase

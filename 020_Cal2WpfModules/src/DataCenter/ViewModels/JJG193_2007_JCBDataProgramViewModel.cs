@@ -18,7 +18,6 @@ using Cal2.MetrologyBase;
 using Cal2.UserPlugin;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Util;
-using Cal2.Wpf.Business.Advanced;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.DataCenter.DataStruct;
 using Cal2.Windows.Mvvm;
@@ -31,6 +30,7 @@ using Cal2.Wpf.Business.Base;
 
 namespace Cal2.Wpf.Modules.DataCenter.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 压力表检定记录ViewModel
     /// </summary>

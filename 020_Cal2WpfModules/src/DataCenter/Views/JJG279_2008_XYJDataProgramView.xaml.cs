@@ -4,17 +4,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Resources;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Business.Advanced;
-using Cal2.Wpf.Modules.UUT.Events;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Business.Base;
 using Cal2.Windows.UI;
-using Cal2.Wpf.Modules.DataCenter.Events;
-using Cal2.UserPlugin.Model;
 using System.Windows.Controls.Primitives;
-using Cal2.Wpf.Commands;
 using Cal2.Util;
-using Cal2.Wpf.Modules.PressureTestConfiguration.Events;
 using Cal2.Metro.Controls;
 using Cal2.Device.Base;
 

@@ -31,6 +31,7 @@ using Cal2.UserPlugin;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// This is the export name under which the data program is looked up. A new instance is created
     /// for each record screen.

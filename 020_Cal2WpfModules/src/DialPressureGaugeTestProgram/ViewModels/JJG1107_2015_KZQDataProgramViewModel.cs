@@ -43,6 +43,7 @@ using Cal2.Wpf.Modules.CertificateBuilder;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 压力控制器（JJG1107-2015）数据程序。
     /// </summary>

@@ -23,7 +23,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.Wpf.Business.Advanced;
 using Cal2.Wpf.Business.Helper;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;

@@ -31,6 +31,7 @@ using Cal2.MetrologyBase;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2DataProgram_JJG49_2013_JMBDataProgramViewModel")]
     public class JJG49_2013_JMBDataProgramViewModel : DataProgramViewModelBase

@@ -29,6 +29,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using System.ComponentModel.Composition;
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2DataProgram_JJG52_2013_PTBDataProgramViewModel")]
     /// <summary>

@@ -22,19 +22,12 @@ using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Services;
-using Cal2.Wpf.Business.Works.ConstantSpeedVibration;
-using Cal2.Wpf.BusinessFactory;
 using Cal2.Wpf.Modules.DataCenter.DataStruct;
-using Cal2.WpfHelpers;
-using Cal2.Wpf.Business.Works;
-using Cal2.Wpf.Modules.DataCenter.ViewModels.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ViewModels;
-using Cal2.MetrologyBase.EnumType;
-using Cal2.UserPlugin.Data.Filiter;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {

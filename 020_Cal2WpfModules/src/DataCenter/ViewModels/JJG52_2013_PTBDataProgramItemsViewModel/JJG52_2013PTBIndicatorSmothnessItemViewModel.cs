@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 
-using Cal2.Wpf.Modules.DataCenter.Models;
 
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration;

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.ComponentModel.Composition;
-using Cal2.Wpf.Modules.DataCenter.Models;
 using System.Collections.ObjectModel;
 using System.Windows.Data;
 using Cal2.Windows.Mvvm;
@@ -19,7 +18,6 @@ using Cal2.Core;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Wpf.Modules.DataCenter.Controls;
-using Cal2.Wpf.Modules.DataCenter.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 

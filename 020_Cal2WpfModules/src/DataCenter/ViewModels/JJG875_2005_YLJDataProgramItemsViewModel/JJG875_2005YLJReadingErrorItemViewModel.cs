@@ -10,7 +10,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Interfaces;
 using Cal2.Wpf.Modules.DataProgramBase;
-using Cal2.Wpf.Modules.LabDevices.Controls;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.Helpers;
 

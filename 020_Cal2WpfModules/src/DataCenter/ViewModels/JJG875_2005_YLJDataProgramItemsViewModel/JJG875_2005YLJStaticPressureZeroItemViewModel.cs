@@ -15,7 +15,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Util;
 using Cal2.Metro.Controls;
 using System.Windows;
-using Cal2.Wpf.Modules.DataCenter.ViewModels.DynamicDataDisplayViewModel;
 using Cal2.DomainModel.Calibration.TestData;
 using Microsoft.Win32;
 

@@ -26,7 +26,6 @@ using Cal2.Core.Services;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess.Config;
-using Cal2.DataAccess.Config.File;
 using Cal2.Device.Interfaces.Extends;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;

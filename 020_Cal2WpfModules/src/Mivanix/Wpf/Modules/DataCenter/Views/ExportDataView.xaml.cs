@@ -1,7 +1,6 @@
 namespace Cal2.Wpf.Modules.DataCenter.Views
 {
     using Cal2.Metro.Controls;
-    using Cal2.Wpf.Modules.DataCenter.Resources;
     using Cal2.Wpf.Modules.DataCenter.ViewModels;
     using System.Windows;
     using System.Windows.Controls;

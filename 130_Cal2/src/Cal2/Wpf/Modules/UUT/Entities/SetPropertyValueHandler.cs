@@ -1,10 +1,8 @@
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.UUT.Helper;
 using Cal2.Dongles.Client;
 using Cal2.Wpf.Helpers;
-using Cal2.Helpers;
 using Selbera.Domain;
 using Cal2.DomainModel.Common;
 

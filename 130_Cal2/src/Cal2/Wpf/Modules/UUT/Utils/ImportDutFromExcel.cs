@@ -20,6 +20,7 @@ using System.Windows;
 
 namespace Cal2.Wpf.Modules.UUT.Utils
 {
+    using UUT = Cal2.DomainModel.UUT;
     public class ImportDutFromExcel : ImportDutFromSomewhere
     {
         #region props

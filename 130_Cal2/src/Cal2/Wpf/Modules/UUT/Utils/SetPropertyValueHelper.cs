@@ -18,6 +18,7 @@ using System.Text.RegularExpressions;
 
 namespace Cal2.Wpf.Modules.UUT.Utils
 {
+    using UUT = Cal2.DomainModel.UUT;
     public class SetPropertyValueHelper
     {
         public const string TRUE_VALUE = "1";

@@ -16,8 +16,6 @@ using System.Net.Http;
 using Cal2.DomainModel;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Util;
-using Cal2.Wpf.Modules.BaseData.DataManagements.UUT.ViewModels;
-using Cal2.Wpf.Modules.BaseData.Windows;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.DataAccess;
@@ -25,6 +23,7 @@ using Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public class SystemMultimeterModelManagementViewModel : ModuleViewModel
     {
         #region Constructors

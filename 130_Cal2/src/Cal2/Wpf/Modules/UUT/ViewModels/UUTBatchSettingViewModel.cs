@@ -1,5 +1,4 @@
 using Cal2.DomainModel;
-using Cal2.Metrology;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;

@@ -21,10 +21,8 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using NPOI.SS.UserModel;
 using Cal2.Util;
-using Cal2.DataAccess.Repositories;
 using Cal2.DomainModel.Calibration;
 using Cal2.Core;
-using Cal2.DataAccess.DbContexts;
 using Cal2.DomainModel.TestConfiguration;
 
 

@@ -19,7 +19,6 @@ using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.UUT.Views;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Business.Services.Dialogs;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Views;
 

@@ -15,6 +15,7 @@ using Cal2.MetrologyBase;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchNewProcessUUTFeature
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Batch view model for analog process indicators; each new row gets default unit, sub-type,
     /// tolerance, accuracy, input signal and resolution.

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.UUT.ViewModels.UUTFeature;
 using Cal2.Wpf.ModuleBase.Localization;
-using Selbera.IO.Communication;
 using System.Linq;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature

@@ -7,8 +7,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Modules.BaseData;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.UUT.Helpers;
-using Cal2.Wpf.Modules.UUT.Models;
 using Selbera.Domain.Thermology;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature

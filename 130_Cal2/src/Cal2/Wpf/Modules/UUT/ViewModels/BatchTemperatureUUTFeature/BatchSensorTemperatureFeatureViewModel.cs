@@ -8,7 +8,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.UUT.ViewModels.TemperatureUUTFeature;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Windows.Interfaces;
@@ -16,6 +15,7 @@ using Cal2.Windows.Mvvm;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Batch view model for temperature sensors, whose calibration levels are kept per graduation
     /// type so each row's dropdown only offers levels for its own sub-type.

@@ -8,12 +8,8 @@ using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Views.BatchTemperatureUUTFeature;
 using System.Linq.Expressions;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.UUT.Business.BusProp;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.UUT.BusProp;
-using Cal2.Wpf.Modules.UUT.ModuleHelp;
-using Cal2.Wpf.Modules.UUT.Business;
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
 {
     /// <summary>

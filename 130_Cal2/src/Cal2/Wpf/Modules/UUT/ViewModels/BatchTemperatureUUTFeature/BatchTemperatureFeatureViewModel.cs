@@ -7,12 +7,12 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.UUT.ViewModels.TemperatureUUTFeature;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Temperatures;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Batch view model for temperature instruments without graduation types: one level list from
     /// the data source is shared by every row.

@@ -11,8 +11,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.BaseData;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.UUT.Helpers;
-using Cal2.Wpf.Modules.UUT.Models;
 using Selbera.Domain.Thermology;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature

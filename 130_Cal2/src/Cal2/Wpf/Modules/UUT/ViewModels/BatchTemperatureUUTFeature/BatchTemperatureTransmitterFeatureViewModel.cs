@@ -15,8 +15,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.BaseData;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.UUT.Helpers;
-using Cal2.Wpf.Modules.UUT.Models;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;

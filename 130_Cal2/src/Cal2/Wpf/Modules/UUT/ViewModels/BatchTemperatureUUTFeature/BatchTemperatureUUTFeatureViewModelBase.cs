@@ -13,12 +13,10 @@ using Cal2.DataAccess.DataClass;
 using Cal2.Core.Extensions;
 using Selbera.Domain.Thermology;
 using Selbera.Domain;
-using Selbera.Domain.Thermology.Temperatures;
 
 using Cal2.Wpf.Business.Helper;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base.ViewModels;
-using TemperatureCalibrationIndicatorData = Cal2.DomainModel.Calibration.TemperatureCalibrationIndicatorData;
 using System.Text;
 using Cal2.Core.Services;
 using Cal2.Util;

@@ -1,4 +1,3 @@
-using Cal2.Metrologies.Temperatures;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.Temperatures;

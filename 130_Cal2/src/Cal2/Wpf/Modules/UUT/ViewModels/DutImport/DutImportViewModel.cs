@@ -6,7 +6,6 @@ using Cal2.Util;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Modules.UUT.Entities;
-using Cal2.Wpf.Modules.UUT.Resx;
 using Cal2.Wpf.Modules.UUT.Utils;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

@@ -6,18 +6,13 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.PressureRegulator;
-using Cal2.MetrologyBase.ValueGenerators;
-using Cal2.UserPlugin.UI.Interfaces;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Modules.UUT;
-using Cal2.Wpf.Modules.UUT.Helper;
-using Cal2.Wpf.ModuleUUT;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using ValueTolerance = Cal2.MetrologyBase.ValueGenerators.ValueTolerance;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 {

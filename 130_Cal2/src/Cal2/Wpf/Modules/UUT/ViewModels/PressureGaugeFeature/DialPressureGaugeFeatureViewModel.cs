@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
-using Cal2.WorkManager.Patterns;
 using Cal2.Windows.Mvvm;
-using Cal2.Helper;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration;

@@ -1,6 +1,4 @@
 using System.Windows;
-using Cal2.WorkManager.Patterns;
-using Cal2.Helper;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.Business;

@@ -7,6 +7,7 @@ using Cal2.MetrologyBase;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Feature view model for digital gauges; it adds only the accuracy grade list and uses base
     /// validation unchanged.

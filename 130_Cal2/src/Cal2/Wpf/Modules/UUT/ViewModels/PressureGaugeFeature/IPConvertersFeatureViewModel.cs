@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Cal2.WorkManager.Patterns;
-using Cal2.Helper;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.Business;

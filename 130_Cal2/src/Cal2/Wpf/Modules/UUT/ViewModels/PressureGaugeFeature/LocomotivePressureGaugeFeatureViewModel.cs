@@ -1,11 +1,9 @@
 using System;
 using System.Windows;
-using Cal2.WorkManager.Patterns;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.Helper;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 {

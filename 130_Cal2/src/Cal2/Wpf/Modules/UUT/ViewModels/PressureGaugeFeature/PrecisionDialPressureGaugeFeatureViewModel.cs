@@ -9,6 +9,7 @@ using Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Feature view model for precision dial gauges; the accuracy grade list depends on the
     /// subtype.

@@ -7,6 +7,7 @@ using Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Feature view model for pressure controllers; uses the JJG accuracy types and the controller
     /// grade list.

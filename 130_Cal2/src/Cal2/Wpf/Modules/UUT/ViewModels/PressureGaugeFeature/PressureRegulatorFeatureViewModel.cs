@@ -15,6 +15,7 @@ using Cal2.Windows.Interfaces;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Feature view model for pressure regulators; the "2" members describe the second
     /// (outlet-side) gauge alongside the base class's first range and accuracy.

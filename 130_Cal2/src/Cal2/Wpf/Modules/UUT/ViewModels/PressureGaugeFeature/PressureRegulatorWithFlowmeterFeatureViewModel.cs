@@ -11,19 +11,18 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Flow.Standard;
 using Cal2.MetrologyBase.VolFlow;
 using Cal2.MetrologyBase.VolFlow.Flowmeter;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base.ViewModels;
-using Cal2.Wpf.Business.Helpers;
 using Selbera.Domain;
 
 #endregion
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 压力调轮器+流量计
     /// </summary>

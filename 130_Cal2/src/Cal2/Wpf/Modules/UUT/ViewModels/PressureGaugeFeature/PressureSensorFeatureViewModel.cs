@@ -8,6 +8,7 @@ using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Feature view model for pressure sensors, including output signal, power supply and linearity
     /// settings.

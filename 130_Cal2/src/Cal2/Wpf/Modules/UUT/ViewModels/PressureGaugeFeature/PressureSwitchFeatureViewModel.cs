@@ -11,6 +11,7 @@ using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Feature view model for pressure switches; the second tolerance pair holds switch-specific
     /// defaults.

@@ -12,6 +12,7 @@ using Cal2.Util;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Feature view model for pressure transmitters; it manages the output signal, power supply,
     /// HART process value and resolution unit.

@@ -6,6 +6,7 @@ using Cal2.DomainModel;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Feature view model for sphygmomanometers; sets kPa defaults on new entries and swaps range
     /// and resolution when unit or subtype changes.

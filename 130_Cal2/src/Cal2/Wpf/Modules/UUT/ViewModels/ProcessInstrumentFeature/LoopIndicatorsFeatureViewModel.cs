@@ -1,15 +1,12 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Cal2.DAO;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Business.ConfigService;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Cal2.Wpf.Modules.UUT.Windows;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;

@@ -4,7 +4,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.UUT.Windows;
 using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeature

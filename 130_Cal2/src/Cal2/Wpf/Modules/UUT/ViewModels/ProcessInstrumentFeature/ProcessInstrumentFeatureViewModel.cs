@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Modules.UUT.Windows;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Windows.Interfaces;

@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.UUT.Windows;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;

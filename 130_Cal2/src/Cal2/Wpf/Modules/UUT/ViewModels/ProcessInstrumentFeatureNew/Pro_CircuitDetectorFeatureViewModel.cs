@@ -15,15 +15,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.Common;
-using Cal2.Wpf.CalibrateDevice.ViewModels.TC_RTD_VM;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Metrology;
-using Cal2.Wpf.Metrology.Helper;
-using Cal2.Wpf.Metrology.Helper.SOLTAFEN;
-using Cal2.Wpf.Metrology.TC_RTD;
-using Cal2.Wpf.Metrology.TC_RTD.Module.SOLTAFEN;
-using Cal2.Wpf.Metrology.TC_RTD.Module.Z0177;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
@@ -31,7 +23,6 @@ using Cal2.Wpf.Modules.TestProgramBase.Views;
 
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Modules.UUT.Views.ProcessInstrumentFeatures;
 
 using Cal2;
 using Cal2.Device;
@@ -39,7 +30,6 @@ using Cal2.SpreadSheet;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.Schedules;
 using Cal2.Wpf.Modules.UUT.Views;
-using Cal2.Wpf.Modules.UUT.Views.Process;
 using System.Collections.ObjectModel;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew

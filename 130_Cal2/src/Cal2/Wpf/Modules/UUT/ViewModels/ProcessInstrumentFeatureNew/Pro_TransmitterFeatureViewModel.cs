@@ -5,7 +5,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.Modules.UUT.Resx;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
 {

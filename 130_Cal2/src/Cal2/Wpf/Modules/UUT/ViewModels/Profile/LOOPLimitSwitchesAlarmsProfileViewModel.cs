@@ -1,12 +1,10 @@
 using Cal2.DataAccess.Config;
-using Cal2.DataAccess.Setting;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.SpaceModel.Conditions;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -1,5 +1,4 @@
 using Cal2.DataAccess.Config;
-using Cal2.DataAccess.Setting;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;

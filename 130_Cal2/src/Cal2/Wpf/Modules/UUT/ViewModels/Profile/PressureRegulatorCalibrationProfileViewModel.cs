@@ -21,6 +21,7 @@ using System.Windows.Controls;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using UUT = Cal2.DomainModel.UUT;
 	/// <summary>
 	/// View model for editing a pressure regulator calibration profile: the high (inlet) gauge uses
 	/// Range/Points and the low (outlet) gauge uses Range2/Points2, and both are validated and

@@ -15,7 +15,6 @@ using Cal2.DomainModel.Calibration.CalibrationPointProfile.PressureRegulatorWith
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Mass;
 using Cal2.MetrologyBase.VolFlow;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;

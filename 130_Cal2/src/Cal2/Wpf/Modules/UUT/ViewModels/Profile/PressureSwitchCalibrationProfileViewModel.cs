@@ -7,7 +7,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.UUT.Interface;
 using Cal2.Wpf.Modules.UUT.Views.Profile;
 using System;
 using System.Collections.Generic;

@@ -12,7 +12,6 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Selbera.Domain.Abstraction;
 using System.Linq;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile

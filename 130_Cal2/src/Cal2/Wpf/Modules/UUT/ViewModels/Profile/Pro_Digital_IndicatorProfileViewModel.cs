@@ -17,6 +17,7 @@ using System.Windows;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class Pro_Digital_IndicatorProfileViewModel : Pro_ProfileViewModeBasel, ICJCChanged
     {
         private bool _IsTCType;

@@ -14,6 +14,7 @@ using Cal2.DataAccess.Config;
 using Cal2.DomainModel.Calibration.CalibrationPointProfile;
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class Pro_Display_ProfileViewModel : Pro_ProfileViewModeBasel
     {
         public Pro_Display_ProfileViewModel(CalibrationProfileBase profile)

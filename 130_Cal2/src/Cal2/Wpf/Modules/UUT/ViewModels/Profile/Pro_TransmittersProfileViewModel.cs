@@ -8,8 +8,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Modules.UUT.TranResultListView;
-using Cal2.Wpf.Modules.UUT.ViewModels.Certificate;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DataAccess.Config;
 using Cal2.Wpf.ModuleBase;
@@ -18,6 +16,7 @@ using Cal2.Windows.Interfaces;
 using System.Windows;
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class Pro_TransmittersProfileViewModel : Pro_ProfileViewModeBasel, ICJCChanged
     {
 

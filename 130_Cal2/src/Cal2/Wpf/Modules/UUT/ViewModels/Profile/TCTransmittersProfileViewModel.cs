@@ -20,6 +20,7 @@ using Cal2.DomainModel;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 热电偶校准参数 ViewModel 类
     /// </summary>

@@ -13,7 +13,6 @@ using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature;
-using Cal2.Wpf.Modules.UUT.Views.FeatureTest;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using System;

@@ -19,6 +19,7 @@ using Cal2.DomainModel;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 温度变送器校准参数 ViewModel 类
     /// </summary>

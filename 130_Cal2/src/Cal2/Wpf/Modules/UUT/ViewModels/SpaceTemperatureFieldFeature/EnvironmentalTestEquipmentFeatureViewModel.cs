@@ -7,7 +7,6 @@ using Cal2.Util;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.UUT.Views.SpaceTemperatureField;
 using Cal2.Wpf.Business.ViewModels.SpaceTemperatureField;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;

@@ -18,7 +18,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
-using Cal2.Wpf.Modules.UUT.Views.SpaceTemperatureField;
 using DelegateCommand = Cal2.Windows.Mvvm.DelegateCommand;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.SpaceTemperatureFieldFeature

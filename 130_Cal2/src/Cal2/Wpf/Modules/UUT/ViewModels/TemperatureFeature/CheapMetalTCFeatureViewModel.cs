@@ -1,6 +1,5 @@
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.GUIBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Windows.Interfaces;

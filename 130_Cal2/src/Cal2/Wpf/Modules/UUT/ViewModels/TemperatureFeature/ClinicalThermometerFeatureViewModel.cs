@@ -14,7 +14,6 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.UUT.Helpers.Temperatures;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Metro;

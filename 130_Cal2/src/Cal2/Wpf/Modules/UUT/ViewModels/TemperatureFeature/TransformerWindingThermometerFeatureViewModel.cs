@@ -3,7 +3,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Wpf.GUIBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -9,7 +9,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.UUT.Models;
 using Cal2.Wpf.Modules.UUT.Views.UUTWizard;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard

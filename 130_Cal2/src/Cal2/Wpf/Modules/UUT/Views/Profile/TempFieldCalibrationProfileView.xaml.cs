@@ -2,17 +2,10 @@
 
 using Cal2.Metro;
 using Cal2.Metro.Controls;
-using Cal2.Platform;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Helper;
 using Cal2.DomainModel;
 using Cal2.Windows.UI;
-using Cal2.Wpf.Business.Base.Controllers;
-using Cal2.Wpf.Business.Base.Controllers.Base;
 using Cal2.Wpf.Business.Base.ViewModels;
-using Cal2.Wpf.Business.Base.ViewModels.Common;
-using Cal2.Wpf.Business.Base.ViewModels.Equipment;
-using Cal2.Wpf.Modules.UUT.EventAggregation;
 using Newtonsoft.Json;
 using System.CodeDom.Compiler;
 using System.Windows;

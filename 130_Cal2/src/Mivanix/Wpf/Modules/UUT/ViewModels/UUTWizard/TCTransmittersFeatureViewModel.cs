@@ -9,6 +9,7 @@ using System.Windows;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Feature page for temperature transmitters: picks input and output signal types, units and
     /// ranges, and copies them onto the UUT once they validate.

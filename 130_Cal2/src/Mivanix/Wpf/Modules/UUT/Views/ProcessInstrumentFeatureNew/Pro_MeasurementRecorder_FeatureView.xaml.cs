@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.Wpf.Modules.UUT.ViewModels.Features.ProcessInstrumentFeatureNew;
 
 namespace Cal2.Wpf.Modules.UUT.Views.ProcessInstrumentFeatureNew
 {

@@ -1,4 +1,3 @@
-using Cal2.Wpf.Modules.UUT.ViewModels.Features.ProcessInstrumentFeatureNew;
 using System.Windows;
 using System.Windows.Controls;
 
