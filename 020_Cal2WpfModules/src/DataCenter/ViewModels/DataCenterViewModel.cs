@@ -18,6 +18,7 @@ using Cal2.Wpf.Business;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.DataCenter.ViewModels
@@ -1521,6 +1522,69 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
         {
             get { return _IsShowBackupColumn; }
             set { SetPropertyValue(ref _IsShowBackupColumn, value, "IsShowBackupColumn"); }
+        }
+
+        private bool _IsSpecifyUUTDataCenter;
+        /// <summary>
+        /// The data center is restricted to one instrument type (SpecifyUUTDataCenterViewModel).
+        /// </summary>
+        public bool IsSpecifyUUTDataCenter
+        {
+            get { return _IsSpecifyUUTDataCenter; }
+            set { SetPropertyValue(ref _IsSpecifyUUTDataCenter, value, "IsSpecifyUUTDataCenter"); }
+        }
+
+        private bool _IsShowClose;
+        public bool IsShowClose
+        {
+            get { return _IsShowClose; }
+            set { SetPropertyValue(ref _IsShowClose, value, "IsShowClose"); }
+        }
+
+        private bool _IsSupportCopy;
+        public bool IsSupportCopy
+        {
+            get { return _IsSupportCopy; }
+            set { SetPropertyValue(ref _IsSupportCopy, value, "IsSupportCopy"); }
+        }
+
+        private bool _IsShowUUTTypeSearchCondition;
+        public bool IsShowUUTTypeSearchCondition
+        {
+            get { return _IsShowUUTTypeSearchCondition; }
+            set { SetPropertyValue(ref _IsShowUUTTypeSearchCondition, value, "IsShowUUTTypeSearchCondition"); }
+        }
+
+        private bool _IsUploadMode;
+        public bool IsUploadMode
+        {
+            get { return _IsUploadMode; }
+            set { SetPropertyValue(ref _IsUploadMode, value, "IsUploadMode"); }
+        }
+
+        /// <summary>
+        /// The page settings of the record list, kept by PagingConfigManager under this property's key.
+        /// </summary>
+        public PagingConfig PagingInfo
+        {
+            get
+            {
+                if (_PagingInfo == null)
+                {
+                    string key = PagingConfigManager.Instance.GeneratePagingConfigKey<PagingConfig>(() => PagingInfo);
+                    _PagingInfo = PagingConfigManager.Instance.GetPagingConfig(key);
+                }
+                return _PagingInfo;
+            }
+            set { SetPropertyValue(ref _PagingInfo, value, () => PagingInfo); }
+        }
+        protected PagingConfig _PagingInfo;
+
+        /// <summary>
+        /// Refreshes the tool bar; the views restricted to one instrument type hide buttons here.
+        /// </summary>
+        public virtual void RefreshToolBar()
+        {
         }
 
         /// <summary>

@@ -18,6 +18,7 @@ using Cal2.Wpf.Business.Entity;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.Modules.DataCenter.Enumeration;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Messaging;

@@ -14,32 +14,24 @@ using System.Linq.Expressions;
 using System.ComponentModel.DataAnnotations;
 
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.UserSerialNumberFactory;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel;
-using Cal2.Wpf.Modules.Help;
 using Cal2.DomainModel.Calibration;
-using Cal2.Wpf.Modules.CommonDialogs.ViewModels;
-using Cal2.UserPlugs.DraroNo;
 using Cal2.Wpf.Business.Helper;
 using Cal2.DataAccess;
 using Cal2.Wpf.Modules.DataCenter.DataStruct;
-using Cal2.Wpf.Business.Calculation;
-using Cal2.Wpf.Business.Calculation.Transducer;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.CurveFit;
-using Cal2.UserPlugController.Interfaces;
-using Cal2.UserPlugController;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Device.Interfaces;
 using Cal2.Core;
-using Cal2.GlobalTrace;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;
-using Cal2.Wpf.Modules.CertificateBuilder;
+using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {

@@ -34,6 +34,7 @@ using Cal2.Wpf.ModuleBase.ViewModels;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
+    using Environment = System.Environment;
     using UUT = Cal2.DomainModel.UUT;
     [ExportViewModel("Cal2DataProgram_JJG544_2011_YLKDataProgramViewModel"), PartCreationPolicy(CreationPolicy.NonShared)]
     public class JJG544_2011_YLKDataProgramViewModel : DataProgramViewModelBase

@@ -33,6 +33,7 @@ using System.Linq;
 using System.Windows.Data;
 using System.Windows.Threading;
 using Visibility = System.Windows.Visibility;
+using TestConfiguration = Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {

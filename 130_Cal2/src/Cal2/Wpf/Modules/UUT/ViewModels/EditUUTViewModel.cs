@@ -41,6 +41,7 @@ using Cal2.Wpf.Modules.UUT.Entities.UtmBarcode;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
+    using Environment = System.Environment;
     /// <summary>
     /// 编辑UUT页面逻辑
     /// </summary>

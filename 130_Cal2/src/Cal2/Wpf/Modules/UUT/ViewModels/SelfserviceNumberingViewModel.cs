@@ -17,6 +17,7 @@ using Cal2.Util;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
+    using Environment = System.Environment;
     public class SelfserviceNumberingViewModel : ViewModel
     {
         string _WindowTitle;

@@ -12,6 +12,7 @@ using System.Linq;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
+    using Environment = System.Environment;
     [ExportViewModel("Cal2_BatchSettingViewModel")]
     class BatchSettingViewModel : ViewModel
     {

@@ -33,6 +33,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchNewProcessUUTFeature
 {
+    using Environment = System.Environment;
     /// <summary>
     /// 批量新流程UUT录入ViewModel
     /// </summary>

@@ -23,6 +23,7 @@ using Selbera.Domain.Thermology;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
 {
+    using Environment = System.Environment;
     using UUT = global::Cal2.DomainModel.UUT;
 
     /// <summary>

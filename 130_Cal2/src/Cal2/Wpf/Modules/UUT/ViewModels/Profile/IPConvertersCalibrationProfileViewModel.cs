@@ -20,6 +20,7 @@ using System.Windows.Controls;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using Environment = System.Environment;
     /// <summary>
     /// View model for the current-to-pressure converter profile screen; set points are checked
     /// against the electric input range before saving.

@@ -21,6 +21,7 @@ using System.ComponentModel.Composition;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using Environment = System.Environment;
     public class LocomotivePressureCalibrationProfileViewModel : CalibrationProfileBaseViewModel
     {
         private LocomotivePressureCalibrationPointProfileViewModel _LocomotivePointProfileVM;

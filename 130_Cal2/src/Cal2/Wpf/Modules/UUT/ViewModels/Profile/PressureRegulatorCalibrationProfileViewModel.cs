@@ -21,6 +21,7 @@ using System.Windows.Controls;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using Environment = System.Environment;
     using UUT = Cal2.DomainModel.UUT;
 	/// <summary>
 	/// View model for editing a pressure regulator calibration profile: the high (inlet) gauge uses

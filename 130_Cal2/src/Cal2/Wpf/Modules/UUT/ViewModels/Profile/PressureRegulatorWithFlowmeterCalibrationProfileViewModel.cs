@@ -25,6 +25,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using Environment = System.Environment;
     public class PressureRegulatorWithFlowmeterCalibrationProfileViewModel :
         CalibrationProfileBaseViewModel
     {

@@ -18,6 +18,7 @@ using Cal2.Core.Services;
 using Cal2.Wpf.ModuleBase;
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using Environment = System.Environment;
     using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     ///     压力扫描阀

@@ -16,6 +16,7 @@ using System.Windows.Controls;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using Environment = System.Environment;
     public class PressureSwitchCalibrationProfileViewModel : CalibrationProfileBaseViewModel
     {
         #region Fields

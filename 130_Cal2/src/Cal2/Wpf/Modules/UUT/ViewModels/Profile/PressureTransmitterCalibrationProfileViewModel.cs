@@ -16,6 +16,7 @@ using System.Linq;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using Environment = System.Environment;
     /// <summary>
     /// View model for editing a pressure transmitter calibration profile; it picks the set point
     /// count, industry standard, range and communication mode from the UUT before the points are

@@ -32,6 +32,7 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using Environment = System.Environment;
     /// <summary>
     /// Base editor for process-instrument profiles: loads and deletes point templates, copies the
     /// edited points back into Profile, and saves only after every set point parses as a number.

@@ -22,6 +22,7 @@ using System.Windows.Controls;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using Environment = System.Environment;
     /// <summary>
     /// 新定义的一个Profile,用于处理血压计外部通用页面ViewModel
     /// </summary>
