@@ -9,6 +9,8 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using CalroLix;
+using NPOIValue = CalroLix.NPOIValue;
+using NpoiCellReference = CalroLix.NpoiCellReference;
 using System;
 using System.Collections.Generic;
 using System.IO;
