@@ -30,7 +30,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.TestData.Process;
-using Cal2.Wpf.Modules.UUT.ViewModels.UUTItems;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2Chart.Helper;

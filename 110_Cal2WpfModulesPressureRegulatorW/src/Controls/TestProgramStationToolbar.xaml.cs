@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.EntityBase;
-using Cal2.Wpf.Modules.DataCenter.LocalDialog;
 using Cal2.Wpf.Modules.PressureTestConfiguration;
 using Cal2.Wpf.Modules.PressureTestConfiguration.PressureConfiguration;
 using Cal2.Wpf.Modules.TestProgramBase;

@@ -31,9 +31,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.DataCenter.ClientProcess.QualityAssurance;
-using Cal2.Wpf.Modules.DataCenter.ClientProcess.SystemManagement;
-using Cal2.Wpf.Modules.DataCenter.ClientProcess.UUTManagement;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels.TestConfiguration.TestProgram;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 

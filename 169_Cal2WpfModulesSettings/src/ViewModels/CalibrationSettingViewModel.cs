@@ -12,7 +12,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Modules.Settings.Core.Utility;
-using Cal2.Wpf.Modules.UUTProfiles.Models;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.Settings.Core.Enum;

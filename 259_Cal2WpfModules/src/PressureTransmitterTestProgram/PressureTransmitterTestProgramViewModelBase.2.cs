@@ -23,7 +23,6 @@ using Cal2.Wpf.Modules.UUT.ViewModels;
 using Selbera.Comm.Interfaces;
 using Cal2.DataAccess;
 using Cal2.MetrologyBase.PressureUnitSupport;
-using Cal2.Wpf.Modules.UUT.DataModels;
 using System.Threading;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;

@@ -1,5 +1,3 @@
-using Cal2.Metrology.MetrologyLine;
-using Cal2.UserPlugs.Module.Common;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;
@@ -8,7 +6,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.DataCenter.Util;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

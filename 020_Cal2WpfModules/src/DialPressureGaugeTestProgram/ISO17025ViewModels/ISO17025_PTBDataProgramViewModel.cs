@@ -3,6 +3,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
+using Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
 {

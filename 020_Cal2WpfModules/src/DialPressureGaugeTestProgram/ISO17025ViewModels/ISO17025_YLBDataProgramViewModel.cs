@@ -35,6 +35,7 @@ using Cal2.DataAccess;
 using Cal2Chart.Helper;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
 {

@@ -10,7 +10,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Cal2.Core.Services;
-using Cal2.Data.Interfaces;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Extends;

@@ -7,7 +7,6 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
     using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
-    using Cal2.Wpf.Modules.UUT.ViewModels.UUTVMs;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.ComponentModel.Composition;

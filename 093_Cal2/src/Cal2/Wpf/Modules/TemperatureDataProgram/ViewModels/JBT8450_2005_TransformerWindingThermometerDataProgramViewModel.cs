@@ -17,7 +17,6 @@ using Cal2.MetrologyBase.Metro;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.LabDevices.DeviceSelector;
 using Cal2.Wpf.Modules.TemperatureCalBase;
-using Cal2.Wpf.Modules.UUT.TemperatureUUTSelector;
 
 using Cal2.Windows.Mvvm;
 using Cal2.Windows;

@@ -13,7 +13,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.Wpf.Modules.UUT.Misc;
 using System.Windows;
 using Cal2.DataAccess;
 using Cal2.DomainModel.TestConfiguration;

@@ -23,7 +23,6 @@ using Cal2.Wpf.Modules.LabDevices;
 using Cal2.Wpf.Modules.LabDevices.LabDevice;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.UncertaintyCenter;
-using Cal2.Wpf.Modules.UUT.DeviceManual;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.DatabaseAccess;
 using Cal2.Wpf.Modules.DataProgramBase;

@@ -12,7 +12,6 @@ using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.Metrology.PressureScanner.ViewModel;
 using Cal2.Util;
-using Cal2.Wpf.Modules.DataCenter.Calibration;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System.Threading;

@@ -31,7 +31,6 @@ using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.BaseData.ViewPresenter;
 using Cal2.Wpf.Modules.BaseData.Views;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;
-using Cal2.Wpf.Modules.DataCenter.ViewPresenter;
 using Cal2.Wpf.Modules.PressureScannerTestProgram.Domain;
 using Cal2.Wpf.Modules.PressureScannerTestProgram.Views;
 using Cal2.Wpf.Modules.TestProgramBase;

@@ -3,7 +3,6 @@ using Cal2.Core.Services;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Framework;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;

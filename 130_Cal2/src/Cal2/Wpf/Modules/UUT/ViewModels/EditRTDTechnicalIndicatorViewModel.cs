@@ -8,10 +8,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
     using MetrologyBase.Temperatures.Conversions;
     using MetrologyBase.Temperatures;
     using Windows.Mvvm;
-    using DomainModel.Measurements;
     using Windows.Interfaces;
     using Wpf.ModuleBase;
-    using Localization;
     using Wpf.ModuleBase.Localization;
 
     /// <summary>

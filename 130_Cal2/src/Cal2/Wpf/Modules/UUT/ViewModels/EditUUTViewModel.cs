@@ -1,5 +1,4 @@
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataClass.ServerAgent;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -7,7 +6,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature;
-using Cal2.Wpf.Modules.UUT.ViewModels.UUTFeature;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -15,7 +13,6 @@ using System.Windows;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.UUT.ViewModels.TemperatureMeasureModule;
 using System.Text;
 using Cal2.Core;
 using Cal2.Core.Extensions;
@@ -27,8 +24,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System.Collections.ObjectModel;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Data.Cloud.Azure;
-using Cal2.Wpf.Context;
 using Cal2.Wpf.Business.Helper;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Temperatures;
@@ -37,7 +32,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Modules.BaseData;
-using Cal2.Wpf.Modules.UUT.Entities.UtmBarcode;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {

@@ -11,18 +11,13 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Newtonsoft.Json;
-using Cal2.Wpf.Modules.BaseData.Business.Dictionary;
 using System.Net.Http;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Domain;
-using Selbera.Domain.Utilities;
-using Selbera.IO;
 using Cal2.Util;
 using System.Runtime.Serialization.Formatters;
 using System.ComponentModel.DataAnnotations;
 using Cal2.Wpf.Modules.DataProgramBase;
-using Cal2.Wpf.Modules.UUT.Helpers;
-using Cal2.Wpf.Modules.UUT.Modules.UUTValidator;
 
 namespace Cal2.Wpf.Modules.UUT.Utils
 {

@@ -11,8 +11,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Business.Base;
 using Cal2.Windows.Mvvm;
-using SpaceModel;
-using MetrologyBase;
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
     /// <summary>

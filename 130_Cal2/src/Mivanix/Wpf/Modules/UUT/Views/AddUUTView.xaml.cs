@@ -1,7 +1,5 @@
 using Cal2.DomainModel;
 using Cal2.Metro.Controls;
-using Cal2.Wpf.Controls;
-using Cal2.Wpf.Controls.Interface;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase.Controls;
 using System;
@@ -10,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Cal2.Windows.UI;
+using Cal2.Wpf.ModuleBase.Configuration;
 
 namespace Cal2.Wpf.Modules.UUT.Views
 {

@@ -28,7 +28,6 @@ using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Pro_ViewModels;
-using Cal2.Wpf.Modules.DataCenter.Classes;
 using Selbera.Domain;
 using System.Windows;
 

@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.DataCenter.Entities;
 using Cal2.Wpf.Modules.ProcessTestProgram.Model;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Entities;

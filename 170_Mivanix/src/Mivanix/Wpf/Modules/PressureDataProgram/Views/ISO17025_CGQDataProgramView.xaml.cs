@@ -10,7 +10,6 @@ using Cal2.Wpf.Business.Base.BaseVms.TestConfigurationVms;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.PressureDataProgram.ViewModels;
-using Cal2.Wpf.Modules.UUT.Models;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.UncertaintyCenter.Models;
 using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;

@@ -17,7 +17,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
-using Cal2.Wpf.Modules.UUT.Base;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Selbera.Comm.Devices;
 using Cal2.Wpf.Modules.UUT;

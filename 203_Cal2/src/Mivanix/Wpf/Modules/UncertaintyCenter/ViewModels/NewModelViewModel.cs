@@ -17,7 +17,6 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Windows.Interfaces;
     using Cal2.Windows.Mvvm;
-    using Cal2.Wpf.Modules.UUT.ViewModel;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition;

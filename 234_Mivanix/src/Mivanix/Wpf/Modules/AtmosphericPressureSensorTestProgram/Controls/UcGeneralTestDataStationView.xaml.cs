@@ -5,8 +5,6 @@ using Cal2.UUT.Basic.Domain;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.BaseData.Views;
-using Cal2.Wpf.Modules.UUT.Domain;
-using Cal2.Wpf.Modules.UUT.Interfaces;
 using User.Modules.UUT;
 using Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Domain;
 

@@ -11,7 +11,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.DataCenter.Services;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;

@@ -20,7 +20,6 @@ using System.ComponentModel.Composition;
 using Cal2.UserPlugin;
 using System.Collections.ObjectModel;
 using System.Windows;
-using Cal2.Wpf.Modules.UUT.UUTConfiguration.ViewModels;
 using Cal2.DomainModel.Calibration.UUTInfo;
 
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.WorkManager.Patterns;
-using Cal2.Helper;
 using Cal2.Util;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase;
@@ -77,7 +75,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
         {
             // This product-specific switch is read once here; changing the company later does not
             // update it.
-            this.IsTelveria = ACalProductInfo.Company == CompanyType.Telveria;
+            this.IsTelveria = ACalProductInfo.Company == CompanyName.Telveria;
 
             AccuracyGradeCN = GlobalParam.Instance.AtmosphericPressureSensor.Accuracy.AccuracyList;
 

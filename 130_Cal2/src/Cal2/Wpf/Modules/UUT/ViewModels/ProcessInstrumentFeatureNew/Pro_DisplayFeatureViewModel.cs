@@ -15,15 +15,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.Common;
-using Cal2.Wpf.CalibrateDevice.ViewModels.TC_RTD_VM;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Metrology;
-using Cal2.Wpf.Metrology.Helper;
-using Cal2.Wpf.Metrology.Helper.SOLTAFEN;
-using Cal2.Wpf.Metrology.TC_RTD;
-using Cal2.Wpf.Metrology.TC_RTD.Module.SOLTAFEN;
-using Cal2.Wpf.Metrology.TC_RTD.Module.Z0177;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
@@ -40,8 +32,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.Modules.Schedules;
 using Cal2.Wpf.Modules.UUT.Views;
-using Cal2.Wpf.Modules.UUT.Views.ProcessInstrumentFeatures;
-using Cal2.Wpf.Modules.UUT.Views.Process;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
 {

@@ -3,15 +3,12 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.MetrologyBase;
 using System.ComponentModel.DataAnnotations;
-using Cal2.Wpf.Modules.UUT.Models;
-using Cal2.Wpf.Modules.UUT.DataCorrection.Tool;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.UUT.OldTranResultListView;
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Cal2.Wpf.Modules.UUT.ViewModels.Certificate;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.Calibration.CalibrationPointProfile;
+using Cal2.Wpf.ModuleBase;
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
     using UUT = Cal2.DomainModel.UUT;

@@ -5,7 +5,6 @@ using Cal2.MetrologyBase;
 using Cal2.UserPlugin;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
-using PlatformService.Security;
 using Cal2.Windows.Interfaces;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

@@ -6,11 +6,9 @@ using System.Text;
 using Cal2.Windows.Mvvm;
 using System.ComponentModel.Composition;
 using Cal2.Windows.Interfaces;
-using Cal2.Metrology.UUTs;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Proxies;
 using Cal2.Device.Interfaces;
-using Cal2.Wpf.Modules.Calibrators.Info;
 using Cal2.DomainModel;
 using Cal2.Windows;
 using Cal2.DataAccess;
@@ -18,6 +16,9 @@ using Cal2.DataAccess.DataClass;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.UUT.Views.UUTWizard;
+using Localization = Cal2.Wpf.ModuleBase.Localization;
+using Messaging = Cal2.Wpf.ModuleBase.Messaging;
+using Cal2.Wpf.Modules.UUT.Constants;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
 {
