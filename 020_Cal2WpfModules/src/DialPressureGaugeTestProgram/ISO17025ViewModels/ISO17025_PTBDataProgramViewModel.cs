@@ -16,7 +16,6 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.MetrologyBase;
     using Cal2.Util;
-    using Cal2.Wpf.Business.Advanced.Controller;
     using Cal2.Wpf.Business.Helper;
     using Cal2.Wpf.Helpers;
     using Cal2.Wpf.Modules.DataCenter.DataStruct;
@@ -33,9 +32,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
     using Cal2.DomainModel.Calibration.UUTInfo;
     using Cal2.DomainModel.Calibration.TestData;
     using Cal2.DomainModel.Calibration.SetPointData;
-    using Cal2.Wpf.Business.WPF;
     using System.Collections.ObjectModel;
-    using Cal2.Wpf.Modules.UUT.Views.UUTControls.ViewModels;
 
     /// <summary>
     /// Created per import (NonShared), so each open record gets its own view model and its own

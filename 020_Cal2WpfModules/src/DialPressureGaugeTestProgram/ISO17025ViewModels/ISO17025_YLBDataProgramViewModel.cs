@@ -6,9 +6,6 @@ using System.ComponentModel.Composition;
 
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Base;
-using Cal2.Wpf.Forms;
-using Cal2.Wpf.Controls;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
@@ -22,7 +19,6 @@ using Cal2.Wpf.Modules.DataCenter.DataStruct;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.DataCenter.Business.MetrologyBase;
 using System.Windows.Data;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

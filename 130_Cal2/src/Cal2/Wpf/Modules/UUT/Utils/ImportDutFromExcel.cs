@@ -19,6 +19,7 @@ using System.Linq.Expressions;
 using System.Reflection;
 using System.Text;
 using System.Windows;
+using Cal2.Wpf.Modules.UUT.Constants;
 
 namespace Cal2.Wpf.Modules.UUT.Utils
 {

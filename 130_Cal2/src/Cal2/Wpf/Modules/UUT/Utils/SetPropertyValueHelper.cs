@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Cal2.Wpf.Modules.UUT.Constants;
 
 namespace Cal2.Wpf.Modules.UUT.Utils
 {

@@ -25,6 +25,7 @@ using UserPlugsBase;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.UserPlugin;
+using Cal2.Wpf.Modules.UUT.Constants;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {

@@ -34,6 +34,7 @@ using static Cal2.Util.CloneHelper;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
+    using CsvHelper = Cal2.Util.CsvHelper;
     using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 批量添加(带型号/复制器号)向导视图模型类

@@ -18,6 +18,7 @@ using Cal2.Util;
 using System.Runtime.Serialization.Formatters;
 using System.ComponentModel.DataAnnotations;
 using Cal2.Wpf.Modules.DataProgramBase;
+using Cal2.Wpf.Modules.UUT.Constants;
 
 namespace Cal2.Wpf.Modules.UUT.Utils
 {

@@ -8,13 +8,10 @@ using Cal2.Wpf.Modules.UUT.Constants;
 using Cal2.Wpf.Modules.UUT.Utils;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.UUT.Modules.DUTManagementTools.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Controls;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.UUT.Modules.BatchCreateDutWithModel.ViewModels;
-using Cal2.Wpf.Modules.UUT.Modules.DUTManagementTools.Helpers;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {

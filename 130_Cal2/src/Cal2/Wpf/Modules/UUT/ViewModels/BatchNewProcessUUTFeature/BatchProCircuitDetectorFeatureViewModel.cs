@@ -8,6 +8,7 @@ using Cal2.Windows.Mvvm;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Services = Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchNewProcessUUTFeature
 {

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using Services = Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchNewProcessUUTFeature
 {

@@ -6,6 +6,7 @@ using Cal2.Wpf.ModuleBase;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Services = Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchNewProcessUUTFeature
 {

@@ -18,6 +18,7 @@ using Cal2.Windows.Interfaces;
 using System.Windows;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Windows.Mvvm;
+using Cal2.Wpf.Modules.UUT.Constants;
 
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature

@@ -112,7 +112,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // The default configuration for the UUT type replaces whatever configuration the
             // profile carried.
             profile.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(UUT.CurrentUUTType);
-            this.IsBRARANIXMode = ACalProductInfo.Company == CalCompany.BRARANIX;
+            this.IsBRARANIXMode = ACalProductInfo.Company == CompanyName.Telveria;
 
             // Profile is assigned here; the CJC check below reads Profile, so this call must come
             // first.

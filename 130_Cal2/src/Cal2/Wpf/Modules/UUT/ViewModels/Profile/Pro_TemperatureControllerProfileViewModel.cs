@@ -64,7 +64,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // The input signal limits, type and unit are copied from the device after cloning, so
             // they always reflect the current device rather than the stored profile.
             p.UUTConfiguration = DataAccess.Config.UUTProfileDAO.GetDefaultUUTProfile(UUT.CurrentUUTType);
-            IsADTMode = (int)Wpf.ModuleBase.ACalProductInfo.Company == 200;
+            IsBRARANIXMode = (int)Wpf.ModuleBase.ACalProductInfo.Company == 200;
             (p as ProcessCalibrationProfile).InputSignalURV = (double)UUT.InputSignalURV;
             (p as ProcessCalibrationProfile).InputSignalLRV = (double)UUT.InputSignalLRV;
             (p as ProcessCalibrationProfile).InputSignalType = UUT.Pro_InputSignalTypeObject;

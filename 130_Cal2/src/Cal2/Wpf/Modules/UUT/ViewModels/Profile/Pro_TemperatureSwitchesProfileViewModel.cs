@@ -139,7 +139,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // existing profile.
             _profile.UUTConfiguration = UUTProfileDAO.GetDefaultUUTProfile(UUT.CurrentUUTType);
             // Company code 200 turns on ADT mode.
-            IsADTMode = (int)ACalProductInfo.Company == 200;
+            IsBRARANIXMode = (int)ACalProductInfo.Company == 200;
             (_profile as IPro_Range).ProRangeUp = (double)UUT.InputSignalURV.Value;
             (_profile as IPro_Range).ProRangeDown = (double)UUT.InputSignalLRV.Value;
             (_profile as IPro_Range).ProRangeUnit = UUT.TemperatureUnitObject.Display;

@@ -1,6 +1,7 @@
 using Cal2.DomainModel;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System.Text;
+using Temperatures = Cal2.DomainModel.Temperatures;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.ThermohygrometerFeature
 {

@@ -6,6 +6,7 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.Modules.UUT.Constants;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
 {

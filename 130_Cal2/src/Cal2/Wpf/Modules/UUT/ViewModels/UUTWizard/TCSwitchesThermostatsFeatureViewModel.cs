@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.Modules.UUT.Constants;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
 {
