@@ -236,10 +236,10 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.Temperatures.DataMerge
             SearchCalDateEnd = DateTime.Now;
 
             // The merge-type choice is shown only when type 200 has at least one UUT type;
-            // otherwise the wizard starts at the data-type step.
+            // otherwise the wizard starts at the as-found record step of a record merge.
             var uutTypeList = UUTTypeHelper.GetUUTClassification(200);
             var result = uutTypeList != null && uutTypeList.UUTTypeList != null && uutTypeList.UUTTypeList.Count > 0;
-            CurrentStep = result ? DataMergeStep.SelectMergeType : DataMergeStep.SelectDataType;
+            CurrentStep = result ? DataMergeStep.SelectMergeType : DataMergeStep.SelectAsFoundRecord;
         }
 
         public void Back()
