@@ -4,6 +4,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.BaseData.ViewModels;
 
 namespace Cal2.Wpf.Modules.DataCenter.DataStruct
 {

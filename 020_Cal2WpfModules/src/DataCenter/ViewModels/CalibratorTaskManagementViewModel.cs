@@ -27,10 +27,12 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant;
+using Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant;
+using Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant;
 using Cal2.Wpf.Modules.DataCenter.ViewModels.TaskManagement;
 using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.Wpf.Modules.Calibrator.ViewModels;
+using ScanedCalibrators = Cal2.Wpf.Modules.DataCenter.ViewModels.TaskManagement.ScanedCalibrators;
 
 namespace Cal2.Wpf.Modules.DataCenter.ViewModels
 {

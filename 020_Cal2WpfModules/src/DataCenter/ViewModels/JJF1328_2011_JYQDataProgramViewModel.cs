@@ -29,6 +29,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using Cal2.Windows.Mvvm;
 using System.Windows.Data;
+using DialPressureGaugeResolutionHelper = Cal2.DomainModel.DialPressureGaugeResolutionHelper;
 #endregion
 
 namespace Cal2.Wpf.Modules.DataCenter.ViewModels

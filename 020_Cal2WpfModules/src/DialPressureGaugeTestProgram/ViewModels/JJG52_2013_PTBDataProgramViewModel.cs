@@ -27,6 +27,7 @@ using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.ComponentModel.Composition;
+using DialPressureGaugeResolutionHelper = Cal2.DomainModel.DialPressureGaugeResolutionHelper;
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
     using UUT = Cal2.DomainModel.UUT;

@@ -26,6 +26,7 @@ using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.UserPlugin;
 using Cal2.Wpf.Modules.UUT.Constants;
+using UUTUniqueNumberType = UserPlugsBase.UUTUniqueNumberType;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {

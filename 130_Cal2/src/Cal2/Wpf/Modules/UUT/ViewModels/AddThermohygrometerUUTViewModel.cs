@@ -20,6 +20,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.ModuleBase.Controls;
 using Cal2.Wpf.CommonResx.Treeview;
+using UUTUniqueNumberType = UserPlugsBase.UUTUniqueNumberType;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
