@@ -9,7 +9,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
 using Cal2.Wpf.Business;
-using Cal2.Wpf.Business.Impl.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Localization;
 using ACalAPIService.DataContracts.References;
