@@ -15,9 +15,11 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Cal2.Wpf.Modules.UUT.Constants;
 
 namespace Cal2.Wpf.Modules.UUT.Utils
 {
+    using UUT = Cal2.DomainModel.UUT;
     public class SetPropertyValueHelper
     {
         public const string TRUE_VALUE = "1";

@@ -3,7 +3,6 @@ using Cal2.Core.Services;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Framework;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
@@ -26,6 +25,8 @@ using UserPlugsBase;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.UserPlugin;
+using Cal2.Wpf.Modules.UUT.Constants;
+using UUTUniqueNumberType = UserPlugsBase.UUTUniqueNumberType;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
