@@ -20,6 +20,7 @@ using Selbera.Domain;
 using Cal2.Device.Interfaces;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
+using Selbera.Comm.Devices.TCB_P;
 using Unit = Cal2.MetrologyBase.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
