@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using S = Cal2.Wpf.Modules.Calibrator.Resources.Strings;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
@@ -18,6 +17,7 @@ using Selbera.Comm.Devices.ATC.Task.Types;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     public partial class ATC2TaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

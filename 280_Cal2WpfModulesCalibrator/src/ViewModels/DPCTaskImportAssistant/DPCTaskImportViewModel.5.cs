@@ -13,14 +13,12 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.UnitConversion;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Newtonsoft.Json;
-using Cal2.DataAccess.AuthorityManage;
 using Selbera.Comm.Devices;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
@@ -37,7 +35,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             // and so does this company setting whatever the error; an error below 1, such as 0.25,
             // makes a precision gauge.
             if(scanedTask.TaskCalInfo.UUTFSError - 1 >= 0f 
-                || ACalProductInfo.Company == Company.NIM_CHINA)
+                || ACalProductInfo.Company == CompanyName.NIM_CHINA)
             {
                 calibrationRecord.UUTInfo = new DialPressureGaugeInfo();
                 calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeID.DIAL).FirstOrDefault();
@@ -211,7 +209,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             else
             {
                 calibrationRecord.UUTInfo = new PrecisionPressureGaugeInfo();
-                calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeID.PRECISE).FirstOrDefault();
+                calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE).FirstOrDefault();
                 calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTType.PressureGauge);
                 calibrationRecord.UUTInfo.UUTName = scanedTask.TaskCalInfo.UUTName;
                 calibrationRecord = phaseUUTCustomer(calibrationRecord, scanedTask.TaskCalInfo.UUTCustomer);

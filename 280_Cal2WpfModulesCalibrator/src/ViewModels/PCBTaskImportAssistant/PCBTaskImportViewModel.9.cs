@@ -9,35 +9,22 @@ using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Helpers;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.ObjectEqualComparer;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
-using Cal2.Wpf.Controls.BasedPages;
-using Cal2.Wpf.Modules.Base;
-using Cal2.Wpf.Modules.Base.Messaging;
-using Cal2.Wpf.Modules.Base.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Modules.LabDevices.ViewModels.LabDevice;
 using Cal2.Wpf.Modules.UUT;
-using Cal2.Wpf.Modules.UUT.ViewModels.UUT;
 using Selbera.Comm.Devices.ATC.Task;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIErrors;
 using Selbera.Comm.Devices.ATC.Task.Types;
-using Cal2.Wpf.Modules.Calibrator.Views.PCBTaskImport;
-using Selbera.Comm.Core.Instruments;
-using Cal2.MetrologyBase.Devices;
-using Selbera.Comm.UniDevice.LoadImpedance;
-using Selbera.Comm.UniDevice.Serialization.FormBuilder;
 using Newtonsoft.Json;
 using Cal2.Device.Interfaces;
-using Selbera.Comm.UniDevice;
 using System.IO.Compression;
 using System.Dynamic;
 using System.Collections;
@@ -46,28 +33,17 @@ using Cal2.DataAccess;
 using Cal2.DomainModel.Calibration.Profiles.Electrical;
 using Cal2.DomainModel.Uncertainty;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Wpf.Resx;
-using Selbera.Comm.Common.Utilities;
-using Selbera.Comm.Core.Messages;
-using Selbera.Comm.Core.ResponseBasedSender;
 using Selbera.Comm.Devices.TAU;
-using Selbera.Comm.Domain.ReferenceDevice;
-using Selbera.Comm.Instruments.Common.Structures;
-using Selbera.Comm.Instruments.Common.Types;
 using Selbera.Domain;
 using Cal2.Wpf.Modules.Calibrator.Views;
 using Cal2.Wpf.Modules.Calibrator.Views.TaskImportAssistant;
 using Selbera.Comm.Core;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels;
-using Cal2.Wpf.Modules.DataProgram.ViewModels.Temperature;
-using Cal2.Wpf.Modules.DataProgram.Views.Temperature;
-using Cal2.Wpf.Modules.TemperatureCal.ViewModels.Temperature;
-using Cal2.Wpf.Modules.TemperatureCal.Views.Temperature;
-using Selbera.Comm.Core.Hierarchy;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
 {
+    using Environment = System.Environment;
     public partial class PCBTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

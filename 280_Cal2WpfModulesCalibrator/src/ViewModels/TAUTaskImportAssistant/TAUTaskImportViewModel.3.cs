@@ -18,11 +18,11 @@ using Cal2.DataAccess.DataClass;
 using Cal2.MetrologyBase.Humiditys;
 
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.Calibrator.Dlg;
 using Localization = Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TAUTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>
@@ -511,7 +511,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                                 ImportShowInfo = ImportShowInfo + " " + Localization.LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTDATASUCESS");
                                 break;
                             case ImportResultType.Failed:
-                                importFailInfos.Add(string.Format("{0}:{1}", v.ApplicationTypeDescription, v.TaskName));
+                                importFailInfos.Add(string.Format("{0}:{1}", v.ApplicationName, v.TaskName));
                                 ImportShowInfo = ImportShowInfo + " " + Localization.LanguageHelper.Instance.GetString("TASKIMPORTASSISTANT_IMPORTDATAFAIL");
                                 break;
                             case ImportResultType.Repeat:

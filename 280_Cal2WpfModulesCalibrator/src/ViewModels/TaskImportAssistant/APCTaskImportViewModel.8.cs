@@ -28,6 +28,8 @@ using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using TestDataType = Selbera.Comm.Common.Data.DataEnumeration.TestDataType;
+    using UUT = Cal2.DomainModel.UUT;
     public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>
