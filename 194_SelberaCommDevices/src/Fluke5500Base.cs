@@ -11,6 +11,7 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Comm.Devices.Fluke5500;
+using CJCType = Selbera.Comm.Devices.Fluke5500.CJCType;
 using System.Threading;
 
 namespace Selbera.Comm.Devices

@@ -7,6 +7,7 @@ using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.Fluke5500;
+using CJCType = Selbera.Comm.Devices.Fluke5500.CJCType;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
 using System.IO.Ports;

@@ -11,6 +11,7 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DAQ970A.Data;
+using CJCType = Selbera.Comm.Devices.DAQ970A.Data.CJCType;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
