@@ -27,8 +27,10 @@ using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.ComponentModel.Composition;
+using DialPressureGaugeResolutionHelper = Cal2.DomainModel.DialPressureGaugeResolutionHelper;
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2DataProgram_JJG52_2013_PTBDataProgramViewModel")]
     /// <summary>

@@ -1,4 +1,3 @@
-using Cal2.Control.AutoRefresh;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
@@ -8,7 +7,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metrology.Services.Dial;
 using Cal2.MetrologyBase;
 using Cal2.UserPlugin;
 using Cal2.UserPlugs.UserPlugsBase;
@@ -16,11 +14,8 @@ using Cal2.Util;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Business.Services;
 using Cal2.Wpf.Modules.DataCenter.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Model;
-using Cal2.Wpf.Modules.LabDevices.Components.UUTInfo;
 using Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
@@ -33,6 +28,7 @@ using System.Linq;
 using System.Windows.Data;
 using System.Windows.Threading;
 using Visibility = System.Windows.Visibility;
+using TestConfiguration = Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {

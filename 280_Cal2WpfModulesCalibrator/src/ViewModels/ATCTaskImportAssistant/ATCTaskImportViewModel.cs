@@ -23,11 +23,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.UUT;
-using Cal2.Wpf.Modules.UUT.ViewModels.Views;
 using Cal2.Wpf.Modules.UUT.Views;
-using Cal2.Wpf.Modules.Vaules;
-using Cal2.Wpf.ViewModel.Services;
-using Cal2.Wpf.ViewModel.Services.UUTs;
 
 using Selbera.Comm.Common;
 using Selbera.Comm.Core;
@@ -780,9 +776,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             {
                 if (iresponse.Result > 0)
                 {
-                    iResponse<System.Collections.Generic.List<ATC.Documenting.Serialization.DIResults.DIResult>> Results = ATCdeviceInstance.GetResultHeaders(dipCandition, 0, iresponse.Result);
+                    iResponse<System.Collections.Generic.List<Selbera.Comm.Devices.ATC.Task.Serialization.DIResults.DIResult>> Results = ATCdeviceInstance.GetResultHeaders(dipCandition, 0, iresponse.Result);
 
-                    foreach (ATC.Documenting.Serialization.DIResults.DIResult result in Results.Result)
+                    foreach (Selbera.Comm.Devices.ATC.Task.Serialization.DIResults.DIResult result in Results.Result)
                     {
                         ATCTestResult acalResult = new ATCTestResult();
 

@@ -10,22 +10,14 @@ using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
-using Cal2.Wpf.Modules.Calibrator.Resx;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.ProcessCalibrators;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2.Wpf.Modules.SMCalibration.Profiles;
-using Cal2.Wpf.Modules.SMCalibration.TestData;
-using Cal2.Wpf.Modules.SMCalibration.ViewModels.DataPrograms;
-using Cal2.Wpf.Modules.SMCalibration.ViewModels.DataPrograms.RoundTrip;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
-using Cal2.Wpf.Modules.UUT.Resx;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
-using Temperature = Cal2.DomainModel.Calibration.TestData.Temperatures.Temperature;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {

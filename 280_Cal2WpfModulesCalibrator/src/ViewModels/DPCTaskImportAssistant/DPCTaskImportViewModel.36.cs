@@ -12,11 +12,13 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Selbera.Comm.Data;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.Calibrator.Resources;
 using Cal2.DataAccess;
+using Cal2.DomainModel.Calibration.Profiles.Process;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>
@@ -46,7 +48,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             else
             {
                 UUT uut = null;
-                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, out uut);
+                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, ref uut);
             }
 
             // The as-cast yields null if GetUUTDetailInfo replaced UUTInfo with another gauge

@@ -26,7 +26,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Metro;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Modules.UUT.ViewModels.RecordManage;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.APC;
@@ -35,6 +34,7 @@ using Selbera.Comm.Common.Data.DataEnumeration;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using TestDataType = Selbera.Comm.Common.Data.DataEnumeration.TestDataType;
     public partial class APCTaskImportViewModel:TaskImportBaseViewModel
     {
         public void ImportDigitalData(ScanedTask scanedTask,

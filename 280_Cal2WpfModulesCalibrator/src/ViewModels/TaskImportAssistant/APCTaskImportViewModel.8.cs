@@ -24,9 +24,12 @@ using Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC;
 using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using TestDataType = Selbera.Comm.Common.Data.DataEnumeration.TestDataType;
+    using UUT = Cal2.DomainModel.UUT;
     public partial class APCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

@@ -4,15 +4,12 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.Calibrator.Properties;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Microsoft.Win32;
 using System;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
-using CalibrationData = Cal2.DomainModel.Calibration.TestData.CalibrationData;
-using CalibrationDataItem = Cal2.DomainModel.Calibration.TestData.CalibrationDataItem;
 using TestDataBase = Cal2.DomainModel.Calibration.TestData.TestDataBase;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant

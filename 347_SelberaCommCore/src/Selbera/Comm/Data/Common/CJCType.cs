@@ -3,16 +3,27 @@ using System;
 namespace Selbera.Comm.Data.Common
 {
     /// <summary>
-    /// How the cold junction of a thermocouple channel is compensated.
+    /// How the cold junction of a thermocouple is compensated. The number is what the
+    /// calibrators' boards take as the compensation byte (0: none).
     /// </summary>
     [Serializable]
     public enum CJCType
     {
-        /// <summary>A fixed cold-junction temperature.</summary>
-        Fixed,
-        /// <summary>Measured automatically by the instrument's inner sensor.</summary>
-        Auto_Inner,
-        /// <summary>Measured automatically by an external sensor.</summary>
-        Auto_Ext,
+        /// <summary>No compensation.</summary>
+        None,
+        /// <summary>Automatic, with the instrument's own cold-junction sensor.</summary>
+        InnerCJC,
+        /// <summary>Automatic, with an external cold-junction sensor.</summary>
+        OuterCJC,
+        /// <summary>With a fixed cold-junction temperature.</summary>
+        FixCJC,
+        /// <summary>Same as <see cref="InnerCJC"/>.</summary>
+        Internal = InnerCJC,
+        /// <summary>Same as <see cref="InnerCJC"/>.</summary>
+        Auto_Inner = InnerCJC,
+        /// <summary>Same as <see cref="OuterCJC"/>.</summary>
+        Auto_Ext = OuterCJC,
+        /// <summary>Same as <see cref="FixCJC"/>.</summary>
+        Fixed = FixCJC,
     }
 }

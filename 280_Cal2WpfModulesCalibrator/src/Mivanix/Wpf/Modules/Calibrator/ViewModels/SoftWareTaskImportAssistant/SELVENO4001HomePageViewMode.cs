@@ -30,7 +30,6 @@ using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Wpf.Business.Base.Entity;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
@@ -38,8 +37,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration;
-using Cal2.Wpf.Modules.Calibrator.Property;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant.ItemJson.Common;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Services;
@@ -50,6 +47,7 @@ using Selbera.Comm.Devices.APC2;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 {
+    using Environment = System.Environment;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Mivanix_EmbedToolViewModel_SELVENO4001DataMigration")]
     public class SELVENO4001HomePageViewMode : EmbedToolViewModel
