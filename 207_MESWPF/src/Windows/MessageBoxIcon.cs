@@ -1,7 +1,7 @@
 using System.Drawing;
 
 using MES.WPF.Binding;
-using MES.WPF.Properties;
+using Selbera.UserControls.Properties;
 
 using Icon = System.Drawing.Icon;
 

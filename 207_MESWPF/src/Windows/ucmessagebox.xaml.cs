@@ -4,6 +4,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
+using MessageBox = Selbera.UserControls.Messages.MessageBox;
+using MessageBoxArgs = Selbera.UserControls.Messages.MessageBoxArgs;
 
 namespace MES.WPF.Windows
 {
