@@ -50,6 +50,15 @@ namespace Aspose.Cells
             Worksheets = new WorksheetCollection(this);
         }
 
+        /// <summary>
+        /// Opens the workbook from a stream (.xls or .xlsx, told apart by its content).
+        /// </summary>
+        public Workbook(Stream stream)
+        {
+            Book = WorkbookFactory.Create(stream);
+            Worksheets = new WorksheetCollection(this);
+        }
+
         internal IWorkbook Book { get; }
 
         /// <summary>
@@ -120,6 +129,20 @@ namespace Aspose.Cells
                 throw new NotSupportedException("Rendering a workbook to PDF is not available.");
             }
             Save(fileName);
+        }
+
+        /// <summary>
+        /// Saves the workbook to a stream in its own format (.xls as Excel97To2003, .xlsx as
+        /// Xlsx); converting between the two is not available here.
+        /// </summary>
+        public void Save(Stream stream, SaveFormat saveFormat)
+        {
+            SaveFormat own = Book is HSSFWorkbook ? SaveFormat.Excel97To2003 : SaveFormat.Xlsx;
+            if (saveFormat != own)
+            {
+                throw new NotSupportedException("Saving a workbook in another format than its own is not available.");
+            }
+            Book.Write(stream);
         }
 
         private string ToCsv(Worksheet sheet, TxtSaveOptions options)
