@@ -1,4 +1,3 @@
-using Selbera.CommTool.ADATool.Models;
 
 namespace Selbera.CommTool.ADATool
 {

@@ -8,8 +8,6 @@ using Selbera.CommTool.ADATool.Profile.ViewModel;
 using Selbera.CommTool.ADATool.DeviceComm.ViewModel;
 using System.Windows.Threading;
 using System.Net.Sockets;
-using Selbera.CommTool.ADATool.Profile.Page;
-using Selbera.CommTool.ADATool.DeviceComm.ViewInterface;
 using Xceed.Wpf.AvalonDock.Layout;
 
 namespace Selbera.CommTool.ADATool.DeviceComm.View

@@ -8,7 +8,6 @@ using System.Windows;
 using Selbera.IO.USB;
 using Selbera.CommTool.ADATool.Command;
 using Selbera.CommTool.ADATool.Profile.ViewModel;
-using Selbera.CommTool.ADATool.Profile.Page;
 
 namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
 {

@@ -5,7 +5,6 @@ using System.Windows;
 using Selbera.CommTool.ADATool.Command;
 using Selbera.CommTool.ADATool.DeviceComm.View;
 using System.Windows.Controls;
-using Selbera.CommTool.ADATool.Profile.Page;
 
 namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
 {

@@ -1,5 +1,4 @@
 using Xceed.Wpf.AvalonDock.Layout;
-using Selbera.CommTool.ADATool.Models;
 using Selbera.CommTool.ADATool.Profile.ViewModel;
 using Selbera.Comm.Core;
 using System.Windows;

@@ -9,8 +9,6 @@ using Selbera.CommTool.ADATool.Command;
 using System.Windows.Input;
 using Selbera.CommTool.ADATool.DeviceComm.View;
 using System.Windows.Controls;
-using Selbera.CommTool.ADATool.Profile.Page;
-using Selbera.CommTool.ADATool.DeviceComm.ViewInterface;
 
 namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
 {

@@ -1,5 +1,4 @@
 using Xceed.Wpf.AvalonDock.Layout;
-using Selbera.CommTool.ADATool.Models;
 using Selbera.CommTool.ADATool.Profile.ViewModel;
 using Selbera.Comm.Core;
 using Selbera.IO.USB;
@@ -10,7 +9,6 @@ using System.Windows.Forms;
 using System.Windows;
 using System.Collections.Generic;
 using System.Globalization;
-using Selbera.CommTool.ADATool.DeviceComm.Model;
 
 namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
 {

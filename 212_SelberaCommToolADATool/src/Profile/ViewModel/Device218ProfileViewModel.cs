@@ -5,7 +5,6 @@ using System.Text;
 using Selbera.CommTool.ADATool.Command;
 using System.Collections.ObjectModel;
 using Selbera.IO.USB;
-using Selbera.CommTool.Core;
 using System.Windows.Input;
 
 namespace Selbera.CommTool.ADATool.Profile.ViewModel

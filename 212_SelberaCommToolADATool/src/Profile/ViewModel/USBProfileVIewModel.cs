@@ -5,7 +5,6 @@ using System.Text;
 using System.Collections.ObjectModel;
 using Selbera.CommTool.ADATool.Command;
 using Selbera.IO.USB;
-using RXData;
 using System.Windows.Input;
 using System.Windows.Forms;
 using System.Xml;
