@@ -30,6 +30,11 @@ using Selbera.Domain;
 using Selbera.Drivers.DriverInstaller;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using DIReading = Selbera.Comm.Devices.DMM.Data.DIReading;
+using DISwitchRTDReading = Selbera.Comm.Devices.DMM.Data.DISwitchRTDReading;
+using DISwitchTCReading = Selbera.Comm.Devices.DMM.Data.DISwitchTCReading;
+using DITCReading = Selbera.Comm.Devices.DMM.Data.DITCReading;
+using UIFunctionType = Selbera.Comm.Devices.DMM.Data.UIFunctionType;
 
 
 namespace Cal2.Device.SOLTAFEN

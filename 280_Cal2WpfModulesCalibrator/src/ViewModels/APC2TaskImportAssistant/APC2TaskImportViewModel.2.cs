@@ -31,13 +31,8 @@ using Cal2.Wpf.Modules.UUT.Utilities.PI.Instrument;
 using Cal2.Wpf.Modules.UUT.ViewModels.DialogViews.PressureIndicator;
 using Xmas = Selbera.Comm.Devices;
 using Selbera.Comm.Devices.APC2;
-using Selbera.Comm.Devices.APC2.Code.InnerCode;
-using Selbera.Comm.Devices.APC2.DataClass;
-using Selbera.Comm.Devices.APC2.DeviceTask;
-using Selbera.Comm.Devices.APC2.Task;
-using Selbera.Comm.Devices.APC2.Task.PriceFormat;
+using Selbera.Comm.Devices.DPC2;
 using String = System.String;
-using Selbera.Comm.Devices.APC2.Task.Types;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.Helper;
 using System.Text;
 

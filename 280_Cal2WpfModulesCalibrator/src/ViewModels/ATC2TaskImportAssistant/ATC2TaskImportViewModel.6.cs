@@ -5,9 +5,6 @@ using Cal2.DomainModel;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.Business.Base.DUT;
 using Cal2.Wpf.Business.Base.DUT.ViewModels;
-using ATCU.Documenting.Serialization.CalibrationDocuments;
-using ATCU.Documenting.Serialization.DIInstruments;
-using ATCU.Documenting.Serialization.CalibrationCertificate;
 using Util;
 using Cal2.Util;
 
@@ -27,10 +24,10 @@ using Cal2.Wpf.Modules.Calibrator.Views.LabDevices.ATC2TaskImportAssistant;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Common;
 using Selbera.Comm.Devices.ATCU;
-using Selbera.Comm.Devices.ATCU.Task;
-using Selbera.Comm.Devices.ATCU.Task.Types;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIInstruments;
-using Selbera.Comm.Devices.ATCU.Task.Serialization.DIResults;
+using Selbera.Comm.Devices.ATC.Task;
+using Selbera.Comm.Devices.ATC.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {

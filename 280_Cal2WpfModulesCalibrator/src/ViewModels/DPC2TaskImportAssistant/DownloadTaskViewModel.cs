@@ -7,7 +7,6 @@ using System.Windows;
 using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.DataProgramBase.Module;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Selbera.Comm.Devices;
@@ -24,8 +23,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
     [ExportViewModel("Cal2_DPC2DownloadTaskViewModel")]
     public class DownloadTaskViewModel : ViewModel
     {
-        public static string iconClosedUrl = @"pack://application:,,,/Cal2.Wpf.Modules.DataProgramBase;component/Images/FolderClosed.png";
-        public static string iconOpenUrl = @"pack://application:,,,/Cal2.Wpf.Modules.DataProgramBase;component/Images/FolderOpen.png";
+        public static string iconClosedUrl = @"pack://application:,,,/Cal2;component/Images/FolderClosed.png";
+        public static string iconOpenUrl = @"pack://application:,,,/Cal2;component/Images/FolderOpen.png";
 
         private int FoldersCount;
 

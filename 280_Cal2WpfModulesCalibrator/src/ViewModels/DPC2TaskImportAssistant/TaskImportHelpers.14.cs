@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Selbera.IO.USB;
 using Selbera.Comm.Devices.DPC2;
-using Selbera.Comm.Devices.APC;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.TestData;
@@ -20,8 +19,6 @@ using Cal2.Util;
 using Cal2.Wpf.Helpers;
 
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Selbera.Comm.Devices.DPC2.EX;
-using Selbera.Comm.Devices.DPC;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {

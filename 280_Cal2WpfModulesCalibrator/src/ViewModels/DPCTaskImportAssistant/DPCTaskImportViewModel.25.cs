@@ -5,7 +5,6 @@ using Cal2.Core;
 using Cal2.DomainModel.Common;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Selbera.Comm.Devices.DPC24A;
 using Cal2.DataAccess.Repository;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Helpers;

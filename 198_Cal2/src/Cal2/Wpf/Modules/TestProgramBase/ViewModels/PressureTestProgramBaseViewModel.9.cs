@@ -8,7 +8,6 @@ using System.Windows;
 using Cal2.Core.Extensions;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataInterface;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -20,15 +19,8 @@ using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Device;
-using Cal2.Wpf.DynamicThermometer;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.DataProgramBase.Services;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Modules.LabDevices.Recognizers;
-using Cal2.Wpf.Modules.LabDevices.Services;
-using Cal2.Wpf.Modules.TestProgramBase.Helper;
-using Cal2.Wpf.Modules.TestProgramBase.Resource;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
@@ -37,23 +29,13 @@ using Cal2.Wpf.ModuleBase.Localization;
 using System.Windows.Input;
 using Microsoft.Win32;
 using System.Windows.Controls;
-using Cal2.Wpf.PressureTestConfiguration.ViewModels;
 using Cal2.Windows.Interfaces;
-using Cal2.MetrologyBase.Helper;
-using Cal2.Net02.Helper.Models;
 using Cal2.Wpf.Business;
-using Cal2.Wpf.AdditionalWorkMedium.ViewModels;
-using Cal2.Wpf.AdditionalWorkMedium.Helper;
-using Cal2.Wpf.TemperatureMeasurement.ViewModels;
-using Cal2.Wpf.CalPlace.Helper;
-using Cal2.Business.Common;
-using Cal2.Business.Contract;
-using Cal2.Business.Help;
 using ICommand = System.Windows.Input.ICommand;
-using ACal.DomainModel.SoftPlatform;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract partial class PressureTestProgramBaseViewModel : TestProgramViewModelBase
     {
         #region Methods

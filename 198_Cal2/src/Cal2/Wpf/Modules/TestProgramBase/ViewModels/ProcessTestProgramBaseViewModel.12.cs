@@ -17,9 +17,6 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.Base;
 
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Standards;
-using Cal2.MetrologyBase.Utils;
-using Cal2.MetrologyBase.SMBus;
 using Cal2.MetrologyBase.Scanner;
 
 using Cal2.DomainModel;
@@ -32,23 +29,18 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Uncertainty;
 
-using Cal2.DataAccess.Qc;
 using Cal2.DataAccess.DataClass;
 
 using Cal2.Windows.Interfaces;
 
-using Cal2.Wpf.Business.Base.Calibration;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Business.Helper.Databinding;
-using Cal2.Wpf.Modules.TestSolutions.WarrantyManagement;
 using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.Wpf.Modules.BaseData;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Modules.TestProgramBase.Helper;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 
 using Cal2.UserPlugin;
@@ -69,6 +61,7 @@ using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract partial class ProcessTestProgramBaseViewModel : TestProgramViewModelBase
     {
         /// <summary>
@@ -121,7 +114,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
         }
 
-        protected abstract void AddUUTPanel(UUTBaseInfo uut);
 
         void RefreshUUTPanelWidth()
         {
@@ -159,17 +151,13 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         private int _ChannelIndex = -1;
         private int _ChannelCount = -1;
 
-        private Visibility _CycleInfoVisibility = Visibility.Collapsed;
 
         private bool _IsShowSource = true;
 
-        private Visibility _StartButtonVisibility = Visibility.Visible;
 
-        private Visibility _StopButtonVisibility = Visibility.Hidden;
 
         protected Visibility _PauseButtonVisibility = Visibility.Hidden;
 
-        private Visibility _ContinueButtonVisibility = Visibility.Hidden;
 
         private bool _IsOpenSavePanel = false;
 
@@ -181,14 +169,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         #region Parameter-ManualControlProcessInterval setting
 
-        private bool _IsShowEndAscButton = false;
 
-        private bool _IsShowOpenDataInputPanelButton = false;
 
-        /// <summary>
-        /// Manual control interval, in seconds when used as an interval.
-        /// </summary>
-        private double _ManualControlProcessInterval = 0.1;
 
         private bool _IsOpenDataInputPanel = false;
 

@@ -19,8 +19,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
     public abstract partial class TemperatureTestProgramViewModelBase : TestProgramViewModelBase, ILockSharingDeviceViewModel
     {
-        public bool IsRunning { get; set; }
-        public bool IsEnabledDeviceSharingMode { get; }
 
         /// <summary>
         /// 设置受试设备开关状态
@@ -387,6 +385,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         #region 任务属性
 
+        private TemperatureCalTask _CalibrationTask;
         /// <summary>
         /// 校准任务
         /// </summary>
@@ -396,6 +395,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set => SetPropertyValue(ref _CalibrationTask, value);
         }
 
+        private string _SmartConnectionTaskName;
         /// <summary>
         /// 寄存当前活动正在进行的智能连接任务
         /// </summary>

@@ -4,28 +4,21 @@ using Cal2.MetrologyBase;
 using System.ComponentModel.Composition;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.Electricity;
-using Cal2.Wpf.Modules.TemperatureTestProgramBase.ViewModel;
 using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
-using Cal2.MetrologyBase.SpaceConverts.Conversions;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Selbera.Domain;
 using System.Windows;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using Cal2.MetrologyBase.Electricity.Measures.SingleInstance;
 using System.Windows.Threading;
 using System.Windows.Controls;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Modules.TemperatureCore.ViewModel;
-using Cal2.CoreHelper;
-using Cal2.Wpf.Modules.TemperatureCore.AdditionalPanel.Thermocouple;
-using Cal2.MetrologyBase.SpaceConverts;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.View_TC;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram
 {
