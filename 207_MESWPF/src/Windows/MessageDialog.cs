@@ -12,7 +12,6 @@ using MessageBox = System.Windows.MessageBox;
 
 using MES.WPF.Binding;
 using MES.WPF.Controls;
-using MES.WPF.Model;
 using System.Windows.Threading;
 
 
