@@ -3,14 +3,14 @@ using System.Reflection;
 
 namespace MimeZo.Utils
 {
-    public class CloneHelper
+    public static class CloneHelper
     {
         /// <summary>   
         /// 复制对象实体
         /// </summary>   
         /// <param name="o"></param>
         /// <returns></returns>   
-        public static object CloneObject(object o)
+        public static object CloneObject(this object o)
         {
             if (o == null)
                 return null;

@@ -1,3 +1,5 @@
+using Cal2.UserPlugs.UserPlugsBase;
+
 namespace MimeZo.Utils
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Linq;
+using Cal2.UserPlugs.UserPlugsBase;
 
 namespace MimeZo.Utils
 {

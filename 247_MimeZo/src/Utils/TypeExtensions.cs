@@ -50,7 +50,7 @@ namespace MimeZo.Utils
         /// Convert.ChangeType does not accept Nullable&lt;T&gt; targets, so T is unwrapped first.
         /// For example, "5" to int? gives 5, and null to any nullable type gives null.
         /// </summary>
-        public static object ChangeType(object value, Type conversionType)
+        public static object ChangeType(this object value, Type conversionType)
         {
             var t = conversionType;
             if (t.IsGenericType && t.GetGenericTypeDefinition().Equals(typeof(Nullable<>)))

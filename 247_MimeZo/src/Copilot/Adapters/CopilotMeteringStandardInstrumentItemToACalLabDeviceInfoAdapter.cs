@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto.References;
-using Selbera.ACal.Dto.References.Classify;
 using MimeZo.Utils;
 using Selbera.ACal.Dto.Instruments;
 using Newtonsoft.Json.Linq;
@@ -160,7 +159,7 @@ namespace MimeZo.Copilot.Adapters
 				{
 					// A unit that TryParse does not recognise leaves calCycleType null, yet the
 					// method still returns true.
-					CalibrationIntervalDateType.TryParse(res_symbolString, ref calCycleType);
+					CalibrationIntervalDateType.TryParse(res_symbolString, out calCycleType);
 				}
 				return true;
 			}
@@ -180,23 +179,23 @@ namespace MimeZo.Copilot.Adapters
 		public DateUnit CalibrationIntervalDateTypeToDateUnit(CalibrationIntervalDateType calCycleType)
 		{
 			// Any type not listed, including null, maps to Month.
-			DateUnit dateUnit = DateUnit.Month;
+			DateUnit dateUnit = DateUnit.Months;
 
 			if (calCycleType == CalibrationIntervalDateType.Months)
 			{
-				dateUnit = DateUnit.Month;
+				dateUnit = DateUnit.Months;
 			}
 			else if (calCycleType == CalibrationIntervalDateType.Year)
 			{
-				dateUnit = DateUnit.Year;
+				dateUnit = DateUnit.Years;
 			}
 			else if (calCycleType == CalibrationIntervalDateType.Days)
 			{
-				dateUnit = DateUnit.Day;
+				dateUnit = DateUnit.Days;
 			}
 			else if (calCycleType == CalibrationIntervalDateType.Weeks)
 			{
-				dateUnit = DateUnit.Week;
+				dateUnit = DateUnit.Weeks;
 			}
 
 			return dateUnit;

@@ -12,9 +12,9 @@ using System.Text;
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto.Instruments;
 using Selbera.ACal.Dto.References;
-using Selbera.ACal.Dto.References.Classify;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
+using Cal2.DomainModel;
 namespace MimeZo.Copilot.Adapters
 {
 	/// <summary>
@@ -45,12 +45,12 @@ namespace MimeZo.Copilot.Adapters
 				// A non-empty actual name takes precedence over the equipment name.
 				target.Name = source.EquipmentActualName;
 			}
-			target.ObbetiaCheckType = source.CertificateType;
+			target.JishiCheckType = source.CertificateType;
 			target.Model = source.Model;		//型号规格
 			target.Manufacturer = source.Manufacturer; //制造厂
 			target.FactoryNo = source.SerialNum;	//出厂编号
-			target.ObbetiaOrderNo = source.OrderNo;	//平台委托单号
-			target.ObbetiaOrderSingleNo = source.OrderSingleNo;	//平台委托单单号
+			target.JishiOrderNo = source.OrderNo;	//平台委托单号
+			target.JishiOrderSingleNo = source.OrderSingleNo;	//平台委托单单号
 			List<object> list = new List<object>();
 			if (!string.IsNullOrEmpty(source.TaskId)) 
 			{ 
@@ -64,7 +64,7 @@ namespace MimeZo.Copilot.Adapters
 			{
 				// This joins the non-empty parts only, e.g. TaskId "T1" and SampleId "S9" give
 				// "T1-S9", and "T1" alone gives "T1".
-				target.ObbetiaRegistrationNoSampleNo = string.Join("-", list); 	//平台操作号(登记号-样品编号)
+				target.JishiRegistrationNoSampleNo = string.Join("-", list); 	//平台操作号(登记号-样品编号)
 			}
 			target.CalFee = source.CalibrationFee;	//检定/校准费
 			DateTime dt;

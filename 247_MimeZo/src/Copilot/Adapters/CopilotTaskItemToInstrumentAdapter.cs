@@ -124,13 +124,13 @@ namespace MimeZo.Copilot.Adapters
 			switch (paramString)
 			{
 				case "first_verification":
-					inst.Condition = ServiceCondition.Received; //(首次)检定
+					inst.Condition = ServiceCondition.InitialVerfication; //(首次)检定
 					break;
 				case "subsequent_verification":
-					inst.Condition = ServiceCondition.Check;    //后续(周期)检定
+					inst.Condition = ServiceCondition.SubsequentVerfication;    //后续(周期)检定
 					break;
 				case "in_use_check":
-					inst.Condition = ServiceCondition.Calibrated;
+					inst.Condition = ServiceCondition.InServiceTest;
 					break;
 				default:
 					break;

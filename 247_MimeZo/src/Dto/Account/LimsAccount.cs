@@ -1,6 +1,7 @@
 using Cal2.Windows.Mvvm;
 
 using MimeZo.Utils;
+using Cal2.UserPlugs.UserPlugsBase;
 
 namespace MimeZo.Dto.Account
 {

@@ -1,3 +1,4 @@
+using Cal2.UserPlugs.UserPlugsBase;
 
 namespace MimeZo.Utils.Utils
 {

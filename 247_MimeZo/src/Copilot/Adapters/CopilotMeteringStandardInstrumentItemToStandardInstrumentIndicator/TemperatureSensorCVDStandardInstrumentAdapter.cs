@@ -44,16 +44,16 @@ namespace MimeZo.Copilot.Adapters.CopilotMeteringStandardInstrumentItemToStandar
             switch (json)
             {
                 case "four_wire":
-                    property.WireType = RTDWireType.Wire_Type_4;
+                    property.WireType = RTDWireType.Wire4;
                     break;
                 case "three_wire":
-                    property.WireType = RTDWireType.Wire_Type_3;
+                    property.WireType = RTDWireType.Wire3;
                     break;
                 case "two_wire":
-                    property.WireType = RTDWireType.Wire_Type_2;
+                    property.WireType = RTDWireType.Wire2;
                     break;
                 default:
-                    property.WireType = RTDWireType.Wire_Type_4;
+                    property.WireType = RTDWireType.Wire4;
                     break;
             };
 

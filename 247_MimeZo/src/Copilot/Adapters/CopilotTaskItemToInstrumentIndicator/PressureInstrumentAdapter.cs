@@ -5,7 +5,6 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
     using System;
     using System.Text;
     using Selbera.ACal.Dto;
-    using Selbera.ACal.Dto.ConfigGroups;
     using Selbera.ACal.Dto.Data;
     using Selbera.ACal.Dto.Instruments;
     using Selbera.ACal.Dto.Instruments.Pressures;
@@ -63,7 +62,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
                     // Despite the name, this variable holds the pressure unit parsed from the
                     // range. It stays default(Unit) if parsing fails.
                     Unit temperatureUnit = default(Unit);
-                    Unit.TryParse(unit, ref temperatureUnit);
+                    Unit.TryParse(unit, out temperatureUnit);
                     info.Range = new PhysicalQuantityRange()
                     {
                         LowerValue = start ?? double.NaN,

@@ -6,7 +6,6 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
     using System.Collections.Generic;
     using System.Text;
     using Selbera.ACal.Dto;
-    using Selbera.ACal.Dto.ConfigGroups;
     using Selbera.ACal.Dto.Instruments;
     using Selbera.ACal.Dto.Instruments.Pressures;
     using Selbera.ACal.Dto.Instruments.Pressures.Data;
@@ -45,7 +44,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
                     var end = (double?)measuringRangeArray.SelectToken("$[0].end");
                     var unit = measuringRangeArray.SelectToken("$[0].unit").ToString();
                     Unit temperatureUnit = default(Unit);
-                    Unit.TryParse(unit, ref temperatureUnit);
+                    Unit.TryParse(unit, out temperatureUnit);
                     temperatureDUTInfo.MeasureRange = new PhysicalQuantityRange()
                     {
                         LowerValue = start ?? double.NaN,
@@ -65,7 +64,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
                 profile.Range = temperatureDUTInfo.MeasureRange; 
                 // Only DeviceType.TemperatureSwitch gets switch test items. Every other type is
                 // treated as an indicator.
-                if (temperatureDUTInfo.InstrumentType == DeviceType.TemperatureSwitch)
+                if (temperatureDUTInfo.InstrumentType == InstrumentType.Temperarure_Switches)
                 {
                     // temperature switch
                     var item = new TemperatureSwitchTestItem()
@@ -87,7 +86,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
                         // of 110 and a URV of 130.
                         var point = new TemperatureSwitchTestPoint()
                         {
-                            ControlType = TemperatureSwitchControlType.Increase,
+                            ControlType = TemperatureSwitchControlType.High,
                             ActionRecognizationLRV = value - 10,  // The LRV and URV of action recognization are value -10 degree and value + 10
                             ActionRecognizationURV = value + 10,
                             SetPoint = value,

@@ -5,7 +5,6 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
     using System.Linq;
     using System.Text.RegularExpressions;
     using Selbera.ACal.Dto;
-    using Selbera.ACal.Dto.ConfigGroups;
     using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 
     /// <summary>

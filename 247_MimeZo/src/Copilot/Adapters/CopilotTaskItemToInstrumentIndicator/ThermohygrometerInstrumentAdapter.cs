@@ -7,9 +7,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
     using System.Collections.Generic;
     using System.Text;
     using Selbera.ACal.Dto;
-    using Selbera.ACal.Dto.ConfigGroups;
     using Selbera.ACal.Dto.Instruments;
-    using Selbera.ACal.Dto.Instruments.Manometers;
     using Selbera.ACal.Dto.Instruments.Pressures;
     using Selbera.ACal.Dto.Instruments.Pressures.Data;
     using Selbera.ACal.Dto.Instruments.Temperatures;
@@ -19,7 +17,6 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
     using Selbera.ACal.Dto.Profiles.Pressures;
     using Selbera.ACal.Dto.Profiles.Temperatures;
     using Selbera.ACal.Dto.Profiles.Thermohygrometers;
-    using Selbera.ACal.Dto.Temperatures;
 
     /// <summary>
     /// Adapter for thermohygrometer task items. Fills temperature and humidity ranges, data digits
@@ -57,7 +54,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
                     var tempUnit = measuringRangeArray.SelectToken("$[?(@.type == 'temperature')].unit").ToString();
                     Unit tempUnitObj = default(Unit);
                     // If the unit text does not parse, tempUnitObj stays default(Unit).
-                    Unit.TryParse(tempUnit, ref tempUnitObj);
+                    Unit.TryParse(tempUnit, out tempUnitObj);
                     thermohygrometerDUT.TemperatureMeasureRange = new PhysicalQuantityRange()
                     {
                         LowerValue = tempStart ?? double.NaN,
@@ -74,7 +71,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
                     var humidEnd = (double?)measuringRangeArray.SelectToken("$[?(@.type == 'humidity')].end");
                     var humidUnit = measuringRangeArray.SelectToken("$[?(@.type == 'humidity')].unit").ToString();
                     Unit humidUnitObj = default(Unit);
-                    Unit.TryParse(humidUnit, ref humidUnitObj);
+                    Unit.TryParse(humidUnit, out humidUnitObj);
                     thermohygrometerDUT.HumidityMeasureRange = new PhysicalQuantityRange()
                     {
                         LowerValue = humidStart ?? double.NaN,
@@ -106,7 +103,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
                 profile.TestItems = new List<ThermohygrometerTestItem>();
                 var item = new ThermohygrometerTestItem()
                 {
-                    Type = ThermohygrometerCalibrationItemType.HumiditySensorAccuracy,
+                    Type = ThermohygrometerCalibrationItemType.Indicator,
                 };
                 profile.TestItems.Add(item);
 
@@ -124,7 +121,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator
                 {
                     var point = new ThermohygrometerTestPoint()
                     {
-                        Type = ThermohygrometerCalibrationPointType.HumiditySensor,
+                        Type = ThermohygrometerCalibrationPointType.Humidity,
                         HumiditySetPoint = value,
                         HumidityUnit = humidityUnit,
                     };

@@ -8,7 +8,6 @@ using MimeZo.Copilot.Messages;
 using Selbera.ACal.Dto.Profiles.Pressures;
 using Cal2.Util;
 using System.IO;
-using static MimeZo.Copilot.Adapters.InstrumentAdapterBehaviorHelper;
 
 namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureInstrument
 {
@@ -19,7 +18,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
     {
         public override ACalIndicator ACalIndicator { get; protected set; } = new ACalIndicator(TaskType.Pressure_ElectricContactDialPressureGauge);
 
-        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.ElectricContactDialPressureGauge;
+        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.Pressure_ElectricContactDialPressureGauge;
 
         public override void Convert(CopilotTaskItem source, ref Instrument target)
         {
@@ -53,17 +52,17 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
             tmpString = ((dynamic)source.Indicator.SelectToken("ext_electric_contact_type"))?.ToString();//电接点类型
             switch (tmpString)
             {
-                case "direct_action": targetAs.GaugeType = ElectricContactPressureGaugeType.Direct; break;
-                case "magnetic_assisted": targetAs.GaugeType = ElectricContactPressureGaugeType.MagneticAssisted; break;
-                default: targetAs.GaugeType = ElectricContactPressureGaugeType.Direct; break;
+                case "direct_action": targetAs.GaugeType = ElectricContactPressureGaugeType.DirectOperated; break;
+                case "magnetic_assisted": targetAs.GaugeType = ElectricContactPressureGaugeType.OptimizedMagnetism; break;
+                default: targetAs.GaugeType = ElectricContactPressureGaugeType.DirectOperated; break;
             }
 
             tmpString = ((dynamic)source.Indicator.SelectToken("ext_adjustment_type"))?.ToString();//调整类型
             switch (tmpString)
             {
-                case "two_position": targetAs.AdjustType = ElectricContactPressureGaugeAdjustType.TwoPosition; break;
-                case "three_position": targetAs.AdjustType = ElectricContactPressureGaugeAdjustType.ThreePosition; break;
-                default: targetAs.AdjustType = ElectricContactPressureGaugeAdjustType.TwoPosition; break;
+                case "two_position": targetAs.AdjustType = ElectricContactPressureGaugeAdjustType.Two; break;
+                case "three_position": targetAs.AdjustType = ElectricContactPressureGaugeAdjustType.Three; break;
+                default: targetAs.AdjustType = ElectricContactPressureGaugeAdjustType.Two; break;
             }
 
         }

@@ -23,7 +23,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
             );
 
         public override InstrumentType InstrumentType { get; protected set; } =
-            InstrumentType.PreciseDialPressureGauge;
+            InstrumentType.Pressure_PreciseDialPressureGauge;
 
         public override void Convert(CopilotTaskItem source, ref Selbera.ACal.Dto.Instruments.Instrument target)
         {
@@ -60,13 +60,13 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
             json = source.Indicator.SelectToken("ext_precision_instrument_subtype")?.ToString();
             switch (json) {
                 case "general_precision":
-                    instrument.GuageType = PreciseDialPressureGaugesType.Precise;
+                    instrument.GuageType = PreciseDialPressureGaugesType.General;
                     break;
                 case "300_division":
-                    instrument.GuageType = PreciseDialPressureGaugesType.Precision300;
+                    instrument.GuageType = PreciseDialPressureGaugesType.Grid300;
                     break;
                 default:
-                    instrument.GuageType = PreciseDialPressureGaugesType.Precise;
+                    instrument.GuageType = PreciseDialPressureGaugesType.General;
                     break;
             }
         }
@@ -83,7 +83,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
             );
 
         public override InstrumentType InstrumentType { get; protected set; } =
-            InstrumentType.DigitalPressureGauge;
+            InstrumentType.Pressure_DigitalPressureGauge;
 
         public override void Convert(CopilotTaskItem source, ref Selbera.ACal.Dto.Instruments.Instrument target)
         {
@@ -121,7 +121,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
             );
 
         public override InstrumentType InstrumentType { get; protected set; } =
-            InstrumentType.PressureTransmitter;
+            InstrumentType.Pressure_PressureTransmitter;
 
         public override void Convert(CopilotTaskItem source, ref Selbera.ACal.Dto.Instruments.Instrument target)
         {
@@ -144,10 +144,10 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
             json = source.Indicator.SelectToken("ext_transmitter_type")?.ToString();
             switch (json) {
                 case "standard":
-                    instrument.TransmitterType = TransmitterType.Standard;
+                    instrument.TransmitterType = TransmitterType.General;
                     break;
                 case "hart":
-                    instrument.TransmitterType = TransmitterType.Hart;
+                    instrument.TransmitterType = TransmitterType.HART;
                     break;
                 case "profibus":
                     instrument.TransmitterType = TransmitterType.Profibus;
@@ -156,20 +156,20 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
                     instrument.TransmitterType = TransmitterType.FF;
                     break;
                 default:
-                    instrument.TransmitterType = TransmitterType.Standard;
+                    instrument.TransmitterType = TransmitterType.General;
                     break;
             }
             // Unknown or missing signal types fall back to the electrical signal type.
             json = source.Indicator.SelectToken("ext_output_signal_type")?.ToString();
             switch (json) {
                 case "electrical":
-                    instrument.OutputSignalType = SignalType.Electronics;
+                    instrument.OutputSignalType = SignalType.Electricity;
                     break;
                 case "pressure":
                     instrument.OutputSignalType = SignalType.Pressure;
                     break;
                 default:
-                    instrument.OutputSignalType = SignalType.Electronics;
+                    instrument.OutputSignalType = SignalType.Electricity;
                     break;
             }
             // The output range is always rebuilt. Each missing or unparsable bound falls back on
@@ -214,7 +214,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
             );
 
         public override InstrumentType InstrumentType { get; protected set; } =
-            InstrumentType.PressureSwitch;
+            InstrumentType.Pressure_PressureSwitch;
 
         public override void Convert(CopilotTaskItem source, ref Selbera.ACal.Dto.Instruments.Instrument target)
         {
@@ -246,16 +246,16 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
             json = source.Indicator.SelectToken("ext_switch_subtype")?.ToString();
             switch (json) {
                 case "mechanical_switch":
-                    instrument.GaugeType = PressureSwitchGaugesType.Mechanical;
+                    instrument.GaugeType = PressureSwitchGaugesType.Mechanic;
                     break;
                 case "npn_switch":
-                    instrument.GaugeType = PressureSwitchGaugesType.Npn;
+                    instrument.GaugeType = PressureSwitchGaugesType.NPN;
                     break;
                 case "pnp_switch":
-                    instrument.GaugeType = PressureSwitchGaugesType.Pnp;
+                    instrument.GaugeType = PressureSwitchGaugesType.PNP;
                     break;
                 default:
-                    instrument.GaugeType = PressureSwitchGaugesType.Mechanical;
+                    instrument.GaugeType = PressureSwitchGaugesType.Mechanic;
                     break;
             }
             if (TryGetIndicatorStringToDouble(source, "ext_resolution", out var PressureResolution)) {
@@ -310,7 +310,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
             );
 
         public override InstrumentType InstrumentType { get; protected set; } =
-            InstrumentType.DialPressureGauge;
+            InstrumentType.Pressure_DialPressureGauge;
 
         public override void Convert(CopilotTaskItem source, ref Selbera.ACal.Dto.Instruments.Instrument target)
         {
@@ -349,7 +349,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.PressureI
             );
 
         public override InstrumentType InstrumentType { get; protected set; } =
-            InstrumentType.PressureRegulator;
+            InstrumentType.Pressure_PressureRegulator;
 
         public override void Convert(CopilotTaskItem source, ref Selbera.ACal.Dto.Instruments.Instrument target)
         {

@@ -37,45 +37,45 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             switch (graduation)
             {
                 case "K": // 分度號:K
-                    cheapMetal.Graduation = TemperatureSensorGraduation.NiCrNiSi_K;
+                    cheapMetal.Graduation = TemperatureSensorGraduation.K;
                     break;
                 case "N": // 分度號:N
-                    cheapMetal.Graduation = TemperatureSensorGraduation.NicrosilNisil_N;
+                    cheapMetal.Graduation = TemperatureSensorGraduation.N;
                     break;
                 case "E": // 分度號:E
-                    cheapMetal.Graduation = TemperatureSensorGraduation.NiCrCuNi_E;
+                    cheapMetal.Graduation = TemperatureSensorGraduation.E;
                     break;
                 case "J": // 分度號:J
-                    cheapMetal.Graduation = TemperatureSensorGraduation.IronCuNi_J;
+                    cheapMetal.Graduation = TemperatureSensorGraduation.J;
                     break;
                 case "T": // 分度號:T
-                    cheapMetal.Graduation = TemperatureSensorGraduation.CuCuNi_T;
+                    cheapMetal.Graduation = TemperatureSensorGraduation.T;
                     break;
                 case "A": // 分度號:A
-                    cheapMetal.Graduation = TemperatureSensorGraduation.WReTungstenRhenium_A;
+                    cheapMetal.Graduation = TemperatureSensorGraduation.A;
                     break;
                 case "C": // 分度號:C
-                    cheapMetal.Graduation = TemperatureSensorGraduation.WReTungstenRhenium_C;
+                    cheapMetal.Graduation = TemperatureSensorGraduation.C;
                     break;
                 case "D": // 分度號:D
-                    cheapMetal.Graduation = TemperatureSensorGraduation.WReTungstenRhenium_D;
+                    cheapMetal.Graduation = TemperatureSensorGraduation.D;
                     break;
                 case "G": // 分度號:G
-                    cheapMetal.Graduation = TemperatureSensorGraduation.WWo_WoreODFormulaA_G;
+                    cheapMetal.Graduation = TemperatureSensorGraduation.G;
                     break;
                 case "L": // 分度號:L
-                    cheapMetal.Graduation = TemperatureSensorGraduation.FeCuNi_L;
+                    cheapMetal.Graduation = TemperatureSensorGraduation.L;
                     break;
                 // LR is a two-letter code and is matched as a whole string, separately from L.
                 case "LR": // 分度號:LR
-                    cheapMetal.Graduation = TemperatureSensorGraduation.FeCuNi_LR;
+                    cheapMetal.Graduation = TemperatureSensorGraduation.LR;
                     break;
                 case "U": // 分度號:U
-                    cheapMetal.Graduation = TemperatureSensorGraduation.CuCuNi_U;
+                    cheapMetal.Graduation = TemperatureSensorGraduation.U;
                     break;
                 // Unknown or missing graduation codes default to K so Graduation is always set.
                 default:
-                    cheapMetal.Graduation = TemperatureSensorGraduation.NiCrNiSi_K;
+                    cheapMetal.Graduation = TemperatureSensorGraduation.K;
                     break;
             }
 
@@ -146,13 +146,13 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
                 // Standard electrodes are exposed and sheathed ones are jacketed; any other or
                 // missing value is treated as exposed.
                 case "standard":
-                    cheapMetal.CheapMetalType = CheapMetalType.Exposed;
+                    cheapMetal.CheapMetalType = CheapMetalType.BaseMetal;
                     break;
                 case "sheathed":
-                    cheapMetal.CheapMetalType = CheapMetalType.Jacket;
+                    cheapMetal.CheapMetalType = CheapMetalType.Sheathed;
                     break;
                 default:
-                    cheapMetal.CheapMetalType = CheapMetalType.Exposed;
+                    cheapMetal.CheapMetalType = CheapMetalType.BaseMetal;
                     break;
             }
 

@@ -18,7 +18,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
                 TaskType.Temperarure_BimetalThermometer);
 
         public override InstrumentType InstrumentType { get; protected set; } =
-            InstrumentType.Temperature_BimetalThermometer;
+            InstrumentType.Temperarure_BimetalThermometer;
 
         public override void Convert(Copilot.Messages.CopilotTaskItem source, ref Instrument target)
         {

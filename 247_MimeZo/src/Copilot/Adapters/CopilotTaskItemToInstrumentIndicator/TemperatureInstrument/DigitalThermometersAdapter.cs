@@ -72,7 +72,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
                         this.TryGetIndicatorStringToDouble(source, "ext_digital_therm_analog_out_upper", out convertedDoubleValue) ? convertedDoubleValue : 20.0,
                     Unit =
                         this.TryGetIndicatorString(source, "ext_digital_therm_analog_out_unit", out string stringValue)
-                        ? (Unit.TryParse(stringValue, ref tempUnit) ? tempUnit : Unit.Parse("mA"))
+                        ? (Unit.TryParse(stringValue, out tempUnit) ? tempUnit : Unit.Parse("mA"))
                         : Unit.Parse("mA")
                 };
 
@@ -98,6 +98,6 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
 
         public override ACalIndicator ACalIndicator { get; protected set; } = new ACalIndicator(TaskType.Temperarure_DigitalThermometer);
 
-        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.DigitalThermometer;
+        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.Temperarure_DigitalThermometer;
     }
 }

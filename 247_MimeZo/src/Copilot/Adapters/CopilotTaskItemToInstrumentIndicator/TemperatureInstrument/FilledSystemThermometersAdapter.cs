@@ -7,8 +7,6 @@ using Selbera.ACal.Dto.Instruments;
 using MimeZo.Copilot.Messages;
 using System.IO;
 using Selbera.ACal.Dto;
-using static MimeZo.Copilot.Adapters.InstrumentAdapterBehaviorHelper;
-using MimeZo.Struts;
 
 namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.TemperatureInstrument
 {
@@ -19,7 +17,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
     {
         public override ACalIndicator ACalIndicator { get; protected set; } = new ACalIndicator(TaskType.Temperarure_PressureFilledThermometer);
 
-        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.PressureFilledThermometer;
+        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.Temperarure_PressureFilledThermometer;
 
         public override void Convert(CopilotTaskItem source, ref Instrument target)
         {
@@ -41,7 +39,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             {
                 case "vapor": targetAs.GuageType = PressureFilledThermometerType.Vapor; break;
                 case "gas": targetAs.GuageType = PressureFilledThermometerType.Gas; break;
-                case "liquid": targetAs.GuageType = PressureFilledThermometerType.Liquid; break;
+                case "liquid": targetAs.GuageType = PressureFilledThermometerType.FullCompensation; break;
                 default: targetAs.GuageType = PressureFilledThermometerType.Vapor; break;
             }
 

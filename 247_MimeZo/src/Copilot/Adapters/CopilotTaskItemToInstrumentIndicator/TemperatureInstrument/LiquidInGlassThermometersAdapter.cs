@@ -7,11 +7,8 @@ using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto.Instruments; 
 using MimeZo.Copilot.Messages;
-using MimeZo.Util;
 using System.IO;
 using Selbera.ACal.Dto;
-using static MimeZo.Copilot.Adapters.InstrumentAdapterBehaviorHelper;
-using MimeZo.Struts;
 
 namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.TemperatureInstrument
 {
@@ -22,7 +19,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
     {
         public override ACalIndicator ACalIndicator { get; protected set; } = new ACalIndicator(TaskType.Temperarure_GlassLiquidThermometer);
 
-        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.GlassLiquidThermometer;
+        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.Temperarure_GlassLiquidThermometer;
 
         public override void Convert(CopilotTaskItem source, ref Instrument target)
         {
@@ -42,10 +39,10 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             tmpString = ((dynamic)source.Indicator.SelectToken("ext_glass_thermometer_subtype"))?.ToString(); //仪表类型
             switch (tmpString)
             {
-                case "general": targetAs.GaugeType = GlassLiquidThermometerType.Ordinary; break;
-                case "petroleum": targetAs.GaugeType = GlassLiquidThermometerType.Petroleum; break;
+                case "general": targetAs.GaugeType = GlassLiquidThermometerType.General; break;
+                case "petroleum": targetAs.GaugeType = GlassLiquidThermometerType.Oil; break;
                 case "coking": targetAs.GaugeType = GlassLiquidThermometerType.Coking; break;
-                default: targetAs.GaugeType = GlassLiquidThermometerType.Ordinary; break;
+                default: targetAs.GaugeType = GlassLiquidThermometerType.General; break;
             }
 
             // Allowed error is a fixed value and is only set when the field parses, so an existing
@@ -65,18 +62,18 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             tmpString = ((dynamic)source.Indicator.SelectToken("ext_glass_thermometer_accuracy_grade"))?.ToString();//准确度等级
             switch (tmpString)
             {
-                case "ordinary": targetAs.Grade = GlassLiquidThermometerCalibrationLevel.Ordinary_glass_thermometer; break;
-                case "precision": targetAs.Grade = GlassLiquidThermometerCalibrationLevel.Precision_glass_thermometer; break;
-                default: targetAs.Grade = GlassLiquidThermometerCalibrationLevel.Ordinary_glass_thermometer; break;
+                case "ordinary": targetAs.Grade = GlassLiquidThermometerCalibrationLevel.General; break;
+                case "precision": targetAs.Grade = GlassLiquidThermometerCalibrationLevel.Precision; break;
+                default: targetAs.Grade = GlassLiquidThermometerCalibrationLevel.General; break;
             }
 
             tmpString = ((dynamic)source.Indicator.SelectToken("ext_immersion_type"))?.ToString(); //浸入方式
             switch (tmpString)
             {
-                case "full_immersion": targetAs.ImmersionModel = ThermometerImmersionMode.TotalImmersion; break;
-                case "partial_immersion": targetAs.ImmersionModel = ThermometerImmersionMode.PartialImmersion; break;
-                case "full_immersion_partial_calibration": targetAs.ImmersionModel = ThermometerImmersionMode.TotalImmersionPartialCalibration; break;
-                default: targetAs.ImmersionModel = ThermometerImmersionMode.TotalImmersion; break;
+                case "full_immersion": targetAs.ImmersionModel = ThermometerImmersionMode.FullThermometer; break;
+                case "partial_immersion": targetAs.ImmersionModel = ThermometerImmersionMode.PartialThermometer; break;
+                case "full_immersion_partial_calibration": targetAs.ImmersionModel = ThermometerImmersionMode.FullThermometerAndPartialCal; break;
+                default: targetAs.ImmersionModel = ThermometerImmersionMode.FullThermometer; break;
             }
 
             // Unrecognized liquids default to mercury; note "ethanol" maps to the AlcoholicSodium
@@ -85,11 +82,11 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             switch (tmpString)
             {
                 case "mercury": targetAs.WorkMeidum = ThermalFluidType.Mercury; break;
-                case "mercury_borosilicate": targetAs.WorkMeidum = ThermalFluidType.MercuBoronSilicates; break;
+                case "mercury_borosilicate": targetAs.WorkMeidum = ThermalFluidType.BorosilicateGlassMercury; break;
                 case "mercury_alloy": targetAs.WorkMeidum = ThermalFluidType.MercuryAlloy; break;
                 case "pentane": targetAs.WorkMeidum = ThermalFluidType.Pentane; break;
                 case "toluene": targetAs.WorkMeidum = ThermalFluidType.Toluene; break;
-                case "ethanol": targetAs.WorkMeidum = ThermalFluidType.AlcoholicSodium; break;
+                case "ethanol": targetAs.WorkMeidum = ThermalFluidType.Alcohol; break;
                 case "kerosene": targetAs.WorkMeidum = ThermalFluidType.Kerosene; break;
                 case "kerosene_mixture": targetAs.WorkMeidum = ThermalFluidType.KeroseneMixture; break;
                 default: targetAs.WorkMeidum = ThermalFluidType.Mercury; break;

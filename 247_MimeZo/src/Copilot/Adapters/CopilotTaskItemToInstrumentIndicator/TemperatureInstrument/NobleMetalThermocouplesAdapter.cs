@@ -42,20 +42,20 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             {
                 case "S": // 分度號:S
                     nobleMetalTC.Graduation =
-                        TemperatureSensorGraduation.Platinum_PtRh10Pt_S;
+                        TemperatureSensorGraduation.S;
                     break;
                 case "R": // 分度號:R
                     nobleMetalTC.Graduation =
-                        TemperatureSensorGraduation.Platinum_PtRh13Pt_R;
+                        TemperatureSensorGraduation.R;
                     break;
                 case "B": // 分度號:B
                     nobleMetalTC.Graduation =
-                        TemperatureSensorGraduation.Platinum_PtRh30PtRh6_B;
+                        TemperatureSensorGraduation.B;
                     break;
                 // Unknown or absent graduations are treated as S so Graduation is always set.
                 default:
                     nobleMetalTC.Graduation =
-                        TemperatureSensorGraduation.Platinum_PtRh10Pt_S;
+                        TemperatureSensorGraduation.S;
                     break;
             }
 

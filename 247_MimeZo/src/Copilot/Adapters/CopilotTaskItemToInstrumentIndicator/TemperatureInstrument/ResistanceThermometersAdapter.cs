@@ -53,81 +53,81 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             switch (temperatureGraduation)
             {
                 case "Pt100(385)":
-                    info.Graduation = TemperatureSensorGraduation.Pt100Ω385;
+                    info.Graduation = TemperatureSensorGraduation.PT100_385;
                     break;
                 case "Pt100(3910)":
-                    info.Graduation = TemperatureSensorGraduation.Pt100Ω3910;
+                    info.Graduation = TemperatureSensorGraduation.PT100_3910;
                     break;
                 case "Pt100(3911)":
-                    info.Graduation = TemperatureSensorGraduation.Pt100Ω3911;
+                    info.Graduation = TemperatureSensorGraduation.PT100_3911;
                     break;
                 case "Pt100(3916)":
-                    info.Graduation = TemperatureSensorGraduation.Pt100Ω3916;
+                    info.Graduation = TemperatureSensorGraduation.PT100_3916;
                     break;
                 case "Pt100(3926)":
-                    info.Graduation = TemperatureSensorGraduation.Pt100Ω3926;
+                    info.Graduation = TemperatureSensorGraduation.PT100_3926;
                     break;
                 case "Pt10(385)":
-                    info.Graduation = TemperatureSensorGraduation.Pt10Ω385;
+                    info.Graduation = TemperatureSensorGraduation.PT10;
                     break;
                 case "Pt25(385)":
-                    info.Graduation = TemperatureSensorGraduation.Pt25Ω385;
+                    info.Graduation = TemperatureSensorGraduation.PT25;
                     break;
                 case "Pt50(385)":
-                    info.Graduation = TemperatureSensorGraduation.Pt50Ω385;
+                    info.Graduation = TemperatureSensorGraduation.PT50;
                     break;
                 case "Pt200(385)":
-                    info.Graduation = TemperatureSensorGraduation.Pt200Ω385;
+                    info.Graduation = TemperatureSensorGraduation.PT200;
                     break;
                 case "Pt300(385)":
-                    info.Graduation = TemperatureSensorGraduation.Pt300Ω385;
+                    info.Graduation = TemperatureSensorGraduation.PT300;
                     break;
                 case "Pt400(385)":
-                    info.Graduation = TemperatureSensorGraduation.Pt400Ω385;
+                    info.Graduation = TemperatureSensorGraduation.PT400;
                     break;
                 case "Pt500(385)":
-                    info.Graduation = TemperatureSensorGraduation.Pt500Ω385;
+                    info.Graduation = TemperatureSensorGraduation.PT500;
                     break;
                 case "Pt1000(385)":
-                    info.Graduation = TemperatureSensorGraduation.Pt1000Ω385;
+                    info.Graduation = TemperatureSensorGraduation.PT1000;
                     break;
                 case "Pt2000(385)":
-                    info.Graduation = TemperatureSensorGraduation.Pt2000Ω385;
+                    info.Graduation = TemperatureSensorGraduation.PT2000;
                     break;
                 case "Cu50(426)":
-                    info.Graduation = TemperatureSensorGraduation.Cu50Ω426;
+                    info.Graduation = TemperatureSensorGraduation.CU50_426;
                     break;
                 // Cu50(428) is mapped to the same enum value as Cu50(426).
                 case "Cu50(428)":
-                    info.Graduation = TemperatureSensorGraduation.Cu50Ω426;
+                    info.Graduation = TemperatureSensorGraduation.CU50_426;
                     break;
                 case "Cu100(428)":
-                    info.Graduation = TemperatureSensorGraduation.Cu100Ω428;
+                    info.Graduation = TemperatureSensorGraduation.CU100;
                     break;
                 case "Cu10(427)":
-                    info.Graduation = TemperatureSensorGraduation.Cu10Ω427;
+                    info.Graduation = TemperatureSensorGraduation.CU10;
                     break;
                 case "Ni90":
-                    info.Graduation = TemperatureSensorGraduation.Ni90Ω;
+                    info.Graduation = TemperatureSensorGraduation.NI90;
                     break;
                 // Ni100(617) is mapped to the same enum value as Ni90.
                 case "Ni100(617)":
-                    info.Graduation = TemperatureSensorGraduation.Ni90Ω;
+                    info.Graduation = TemperatureSensorGraduation.NI90;
                     break;
                 case "Ni100(618)":
-                    info.Graduation = TemperatureSensorGraduation.Ni100Ω618;
+                    info.Graduation = TemperatureSensorGraduation.NI100_618;
                     break;
                 case "Ni120(672)":
-                    info.Graduation = TemperatureSensorGraduation.Ni120Ω672;
+                    info.Graduation = TemperatureSensorGraduation.NI120_672;
                     break;
                 case "Ni1000":
-                    info.Graduation = TemperatureSensorGraduation.Ni1000Ω;
+                    info.Graduation = TemperatureSensorGraduation.NI1000;
                     break;
                 case "CVD":
                     info.Graduation = TemperatureSensorGraduation.CVD;
                     break;
                 default:
-                    info.Graduation = TemperatureSensorGraduation.Pt100Ω385;
+                    info.Graduation = TemperatureSensorGraduation.PT100_385;
                     break;
             }
 
@@ -201,7 +201,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
                     info.ComponentType = RTDComponentType.WireWound;
                     break;
                 case "film":
-                    info.ComponentType = RTDComponentType.Film;
+                    info.ComponentType = RTDComponentType.Membrane;
                     break;
                 default:
                     info.ComponentType = RTDComponentType.WireWound;
@@ -213,19 +213,19 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             switch (temperatureGraduation)
             {
                 case "four_wire":
-                    info.WireType = RTDWireType.FourWire;
+                    info.WireType = RTDWireType.Wire4;
                     break;
                 case "three_wire":
-                    info.WireType = RTDWireType.ThreeWire;
+                    info.WireType = RTDWireType.Wire3;
                     break;
                 case "two_wire":
-                    info.WireType = RTDWireType.TwoWire;
+                    info.WireType = RTDWireType.Wire2;
                     break;
                 case "two_wire_to_four":
-                    info.WireType = RTDWireType.TwoWireToFour;
+                    info.WireType = RTDWireType.Wire2To4;
                     break;
                 default:
-                    info.WireType = RTDWireType.FourWire;
+                    info.WireType = RTDWireType.Wire4;
                     break;
             }
 
@@ -234,6 +234,6 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
 
         public override ACalIndicator ACalIndicator { get; protected set; } = new ACalIndicator(TaskType.Temperature_RTD);
 
-        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.RTD;
+        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.Temperature_RTD;
     }
 }

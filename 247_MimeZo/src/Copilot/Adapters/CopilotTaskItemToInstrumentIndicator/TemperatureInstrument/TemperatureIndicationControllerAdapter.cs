@@ -48,25 +48,25 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             switch (tempCommandValue)
             {
                 case "pointer_indicator":
-                    info.GaugeType = TemperatureIndicationControllerType.PointerIndicator;
+                    info.GaugeType = TemperatureIndicationControllerType.DialIndicator;
                     break;
                 case "pointer_indicator_control":
-                    info.GaugeType = TemperatureIndicationControllerType.PointerIndicatorControl;
+                    info.GaugeType = TemperatureIndicationControllerType.DialIndicatorController;
                     break;
                 case "pointer_control":
-                    info.GaugeType = TemperatureIndicationControllerType.PointerControl;
+                    info.GaugeType = TemperatureIndicationControllerType.DialController;
                     break;
                 case "digital_indicator":
                     info.GaugeType = TemperatureIndicationControllerType.DigitalIndicator;
                     break;
                 case "digital_indicator_control":
-                    info.GaugeType = TemperatureIndicationControllerType.DigitalIndicatorControl;
+                    info.GaugeType = TemperatureIndicationControllerType.DigitalIndicatorController;
                     break;
                 case "digital_control":
-                    info.GaugeType = TemperatureIndicationControllerType.DigitalControl;
+                    info.GaugeType = TemperatureIndicationControllerType.DigitalController;
                     break;
                 default:
-                    info.GaugeType = TemperatureIndicationControllerType.PointerIndicator;
+                    info.GaugeType = TemperatureIndicationControllerType.DialIndicator;
                     break;
             }
 
@@ -86,8 +86,8 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             // types read ext_tc_resolution with a default of 1.0, pointer types read
             // ext_scale_division with a default of 10.0.
             if ((info.GaugeType == TemperatureIndicationControllerType.DigitalIndicator)
-                || (info.GaugeType == TemperatureIndicationControllerType.DigitalIndicatorControl)
-                || (info.GaugeType == TemperatureIndicationControllerType.DigitalControl))
+                || (info.GaugeType == TemperatureIndicationControllerType.DigitalIndicatorController)
+                || (info.GaugeType == TemperatureIndicationControllerType.DigitalController))
             {
                 if (this.TryGetIndicatorStringToDouble(source, "ext_tc_resolution", out tempResult))
                 {
@@ -113,6 +113,6 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
 
         public override ACalIndicator ACalIndicator { get; protected set; } = new ACalIndicator(TaskType.Temperarure_Indicator);
 
-        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.TempIndicationController;
+        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.Temperarure_Indicator;
     }
 }

@@ -10,8 +10,6 @@ using Selbera.ACal.Dto.Instruments;
 using MimeZo.Copilot.Messages;
 using System.IO;
 using Selbera.ACal.Dto;
-using static MimeZo.Copilot.Adapters.InstrumentAdapterBehaviorHelper;
-using MimeZo.Struts;
 
 namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.TemperatureInstrument
 {
@@ -22,7 +20,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
     {
         public override ACalIndicator ACalIndicator { get; protected set; } = new ACalIndicator(TaskType.Temperarure_Switches);
 
-        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.TemperatureSwitch;
+        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.Temperarure_Switches;
 
         public override void Convert(CopilotTaskItem source, ref Instrument target)
         {
@@ -42,11 +40,11 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             tmpString = ((dynamic)source.Indicator.SelectToken("ext_temp_switch_subtype"))?.ToString();//仪表类型
             switch (tmpString)
             {
-                case "dry_contact": targetAs.GaugeType = TemperatureSwitchType.DryContact; break;
-                case "npn": targetAs.GaugeType = TemperatureSwitchType.Npn; break;
-                case "pnp": targetAs.GaugeType = TemperatureSwitchType.Pnp; break;
-                case "wet_contact": targetAs.GaugeType = TemperatureSwitchType.WetContact; break;
-                default: targetAs.GaugeType = TemperatureSwitchType.DryContact; break;
+                case "dry_contact": targetAs.GaugeType = TemperatureSwitchType.Dry; break;
+                case "npn": targetAs.GaugeType = TemperatureSwitchType.NPN; break;
+                case "pnp": targetAs.GaugeType = TemperatureSwitchType.PNP; break;
+                case "wet_contact": targetAs.GaugeType = TemperatureSwitchType.Wet; break;
+                default: targetAs.GaugeType = TemperatureSwitchType.Dry; break;
             }
 
             // Setpoint and hysteresis tolerances are fixed values, not percentages of span, and

@@ -4,15 +4,11 @@ using MimeZo.Services;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Text;
-using Selbera.ACal.Dto.Instruments.Data;
 using Selbera.ACal.Dto.Instruments.Temperatures;
 using Selbera.ACal.Dto.Instruments.Temperatures.Data;
 using Selbera.ACal.Dto.Data;
 using Selbera.ACal.Dto;
 using Selbera.ACal.Dto.Instruments;
-using static MimeZo.Copilot.Adapters.InstrumentAdapterBehaviorHelper;
-using MimeZo.Struts;
-using MimeZo.Util;
 using Cal2.Util;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -30,7 +26,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
     {
         public override ACalIndicator ACalIndicator { get; protected set; } = new ACalIndicator(TaskType.Temperarure_Transmitter);
 
-        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.TemperatureTransmitter;
+        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.Temperarure_Transmitter;
 
         public override void Convert(CopilotTaskItem source, ref Instrument target)
         {
@@ -57,11 +53,11 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             tmpString = ((dynamic)source.Indicator.SelectToken("ext_temp_transmitter_instrument_subtype"))?.ToString();
             switch (tmpString)
             {
-                case "standard": targetAs.GaugeType = TemperatureTransmitterType.Electronic; break;
-                case "hart": targetAs.GaugeType = TemperatureTransmitterType.Hart; break;
-                case "profibus": targetAs.GaugeType = TemperatureTransmitterType.Profibus; break;
-                case "ff": targetAs.GaugeType = TemperatureTransmitterType.Fieldbus; break;
-                default: targetAs.GaugeType = TemperatureTransmitterType.Electronic; break;
+                case "standard": targetAs.GaugeType = TemperatureTransmitterType.General; break;
+                case "hart": targetAs.GaugeType = TemperatureTransmitterType.HART; break;
+                case "profibus": targetAs.GaugeType = TemperatureTransmitterType.PROFIBUS; break;
+                case "ff": targetAs.GaugeType = TemperatureTransmitterType.FF; break;
+                default: targetAs.GaugeType = TemperatureTransmitterType.General; break;
             }
 
             // Accuracy and resolution are only overwritten when the key parses, so values already
@@ -74,9 +70,9 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             tmpString = ((dynamic)source.Indicator.SelectToken("ext_temp_output_signal_type"))?.ToString(); //输出信号类型
             switch (tmpString)
             {
-                case "electrical": targetAs.OutputSignalType = SignalType.Electrical; break;
+                case "electrical": targetAs.OutputSignalType = SignalType.Electricity; break;
                 case "temperature": targetAs.OutputSignalType = SignalType.Temperature; break;
-                default: targetAs.OutputSignalType = SignalType.Electrical; break;
+                default: targetAs.OutputSignalType = SignalType.Electricity; break;
             }
             // Each bound falls back on its own, so a record with only an upper of 10 yields the
             // range 4 to 10 mA.
@@ -84,7 +80,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             {
                 LowerValue = TryGetIndicatorStringToDouble(source, "ext_output_signal_lower", out tmpDouble) ? tmpDouble : 4,
                 UpperValue = TryGetIndicatorStringToDouble(source, "ext_output_signal_upper", out tmpDouble) ? tmpDouble : 20,
-                Unit = TryGetIndicatorString(source, "ext_wd_output_signal_unit", out tmpStr) ? (Unit.TryParse(tmpStr, ref tmpUnit) ? tmpUnit : Unit.Parse("mA")) : Unit.Parse("mA")   //电流单位
+                Unit = TryGetIndicatorString(source, "ext_wd_output_signal_unit", out tmpStr) ? (Unit.TryParse(tmpStr, out tmpUnit) ? tmpUnit : Unit.Parse("mA")) : Unit.Parse("mA")   //电流单位
             };
 
             if (TryGetIndicatorStringToDouble(source, "ext_decimal_places_electrical", out tmpDouble))
@@ -98,50 +94,50 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             string tmpTransmitterSensorType = tmpString;
             switch (tmpString)
             {
-                case "Pt100(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt100_385; break;
-                case "Pt100(3910)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt100_3910; break;
-                case "Pt100(3911)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt100_3911; break;
-                case "Pt100(3916)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt100_3916; break;
-                case "Pt100(3926)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt100_3926; break;
-                case "Pt10(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt10_385; break;
-                case "Pt25(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt25_385; break;
-                case "Pt50(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt50_385; break;
-                case "Pt200(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt200_385; break;
-                case "Pt300(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt300_385; break;
-                case "Pt400(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt400_385; break;
-                case "Pt500(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt500_385; break;
-                case "Pt1000(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt1000_385; break;
-                case "Pt2000(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt2000_385; break;
-                case "Cu50(426)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Cu50_426; break;
+                case "Pt100(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT100_385; break;
+                case "Pt100(3910)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT100_3910; break;
+                case "Pt100(3911)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT100_3911; break;
+                case "Pt100(3916)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT100_3916; break;
+                case "Pt100(3926)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT100_3926; break;
+                case "Pt10(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT10; break;
+                case "Pt25(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT25; break;
+                case "Pt50(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT50; break;
+                case "Pt200(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT200; break;
+                case "Pt300(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT300; break;
+                case "Pt400(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT400; break;
+                case "Pt500(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT500; break;
+                case "Pt1000(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT1000; break;
+                case "Pt2000(385)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT2000; break;
+                case "Cu50(426)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.CU50_426; break;
                 // Both Cu50 variants map to the same Cu50_426 graduation.
-                case "Cu50(428)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Cu50_426; break;
-                case "Cu100(428)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Cu100_428; break;
-                case "Cu10(427)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Cu10_427; break;
-                case "Ni90": targetAs.TransmitterSensorType = TemperatureSensorGraduation.TCR_Ni90; break;
+                case "Cu50(428)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.CU50_426; break;
+                case "Cu100(428)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.CU100; break;
+                case "Cu10(427)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.CU10; break;
+                case "Ni90": targetAs.TransmitterSensorType = TemperatureSensorGraduation.NI90; break;
                 // Ni100(617) is treated as the same graduation as Ni90.
-                case "Ni100(617)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.TCR_Ni90; break; //Ni100(617) 映射成ni90,因为Ni100(617)就是以前的ni90
-                case "Ni100(618)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.TCR_Ni100_618; break;
-                case "Ni120(672)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.TCR_Ni120; break;
-                case "Ni1000": targetAs.TransmitterSensorType = TemperatureSensorGraduation.TCR_Ni1000; break;
-                case "CVD": targetAs.TransmitterSensorType = TemperatureSensorGraduation.TRD_CVD; break;
-                case "K": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_K; break;
-                case "N": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_N; break;
-                case "E": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_E; break;
-                case "J": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_J; break;
-                case "T": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_T; break;
-                case "A": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_A; break;
-                case "C": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_C; break;
-                case "D": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_D; break;
-                case "G": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_G; break;
-                case "L": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_L; break;
-                case "LR": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_LR; break;
-                case "U": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_U; break;
-                case "S": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_S; break;
-                case "R": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_R; break;
-                case "B": targetAs.TransmitterSensorType = TemperatureSensorGraduation.Thermocouple_B; break;
+                case "Ni100(617)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.NI90; break; //Ni100(617) 映射成ni90,因为Ni100(617)就是以前的ni90
+                case "Ni100(618)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.NI100_618; break;
+                case "Ni120(672)": targetAs.TransmitterSensorType = TemperatureSensorGraduation.NI120_672; break;
+                case "Ni1000": targetAs.TransmitterSensorType = TemperatureSensorGraduation.NI1000; break;
+                case "CVD": targetAs.TransmitterSensorType = TemperatureSensorGraduation.CVD; break;
+                case "K": targetAs.TransmitterSensorType = TemperatureSensorGraduation.K; break;
+                case "N": targetAs.TransmitterSensorType = TemperatureSensorGraduation.N; break;
+                case "E": targetAs.TransmitterSensorType = TemperatureSensorGraduation.E; break;
+                case "J": targetAs.TransmitterSensorType = TemperatureSensorGraduation.J; break;
+                case "T": targetAs.TransmitterSensorType = TemperatureSensorGraduation.T; break;
+                case "A": targetAs.TransmitterSensorType = TemperatureSensorGraduation.A; break;
+                case "C": targetAs.TransmitterSensorType = TemperatureSensorGraduation.C; break;
+                case "D": targetAs.TransmitterSensorType = TemperatureSensorGraduation.D; break;
+                case "G": targetAs.TransmitterSensorType = TemperatureSensorGraduation.G; break;
+                case "L": targetAs.TransmitterSensorType = TemperatureSensorGraduation.L; break;
+                case "LR": targetAs.TransmitterSensorType = TemperatureSensorGraduation.LR; break;
+                case "U": targetAs.TransmitterSensorType = TemperatureSensorGraduation.U; break;
+                case "S": targetAs.TransmitterSensorType = TemperatureSensorGraduation.S; break;
+                case "R": targetAs.TransmitterSensorType = TemperatureSensorGraduation.R; break;
+                case "B": targetAs.TransmitterSensorType = TemperatureSensorGraduation.B; break;
                 // Unknown or missing sensor strings become Pt100(385), while the grade lookup
                 // below still receives the raw string.
-                default: targetAs.TransmitterSensorType = TemperatureSensorGraduation.Pt100_385; break;
+                default: targetAs.TransmitterSensorType = TemperatureSensorGraduation.PT100_385; break;
             }
 
             //补充传感器精度等级
@@ -185,10 +181,10 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             tmpString = ((dynamic)source.Indicator.SelectToken("ext_wd_wire_system"))?.ToString(); //热电阻接线制
             switch (tmpString)
             {
-                case "four_wire": targetAs.WireType = RTDWireType.Four; break;
-                case "three_wire": targetAs.WireType = RTDWireType.Three; break;
-                case "two_wire": targetAs.WireType = RTDWireType.Two; break;
-                default: targetAs.WireType = RTDWireType.Four; break;
+                case "four_wire": targetAs.WireType = RTDWireType.Wire4; break;
+                case "three_wire": targetAs.WireType = RTDWireType.Wire3; break;
+                case "two_wire": targetAs.WireType = RTDWireType.Wire2; break;
+                default: targetAs.WireType = RTDWireType.Wire4; break;
             }
         }
     }

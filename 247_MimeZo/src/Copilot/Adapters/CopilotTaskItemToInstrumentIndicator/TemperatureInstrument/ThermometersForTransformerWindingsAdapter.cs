@@ -86,7 +86,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
                 OutputURV = this.TryGetIndicatorStringToDouble(source, "ext_output_signal_upper", out result) ? result : 20.0,
                 OutputUnit =
                     this.TryGetIndicatorString(source, "ext_wd_output_signal_unit", out string stringValue)
-                    ? (Unit.TryParse(stringValue, ref tempUnit) ? tempUnit : Unit.Parse("mA"))
+                    ? (Unit.TryParse(stringValue, out tempUnit) ? tempUnit : Unit.Parse("mA"))
                     : Unit.Parse("mA")
             };
 
@@ -104,7 +104,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
                     info.SignalInfo.SignalType = TeletransmissionSignalType.Transmitter;
                     break;
                 case "multi_channel":
-                    info.SignalInfo.SignalType = TeletransmissionSignalType.MultiChannel;
+                    info.SignalInfo.SignalType = TeletransmissionSignalType.Multiplexed;
                     break;
                 default:
                     info.SignalInfo.SignalType = TeletransmissionSignalType.Thermometer;
@@ -117,16 +117,16 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             switch (tempCommandValue)
             {
                 case "four_wire":
-                    info.SignalInfo.RTDWire = RTDWireType.FourWire;
+                    info.SignalInfo.RTDWire = RTDWireType.Wire4;
                     break;
                 case "three_wire":
-                    info.SignalInfo.RTDWire = RTDWireType.ThreeWire;
+                    info.SignalInfo.RTDWire = RTDWireType.Wire3;
                     break;
                 case "two_wire":
-                    info.SignalInfo.RTDWire = RTDWireType.TwoWire;
+                    info.SignalInfo.RTDWire = RTDWireType.Wire2;
                     break;
                 default:
-                    info.SignalInfo.RTDWire = RTDWireType.FourWire;
+                    info.SignalInfo.RTDWire = RTDWireType.Wire4;
                     break;
             }
 
@@ -136,81 +136,81 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
             switch (tempCommandValue)
             {
                 case "Pt100(385)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt100Ω385;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT100_385;
                     break;
                 case "Pt100(3910)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt100Ω3910;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT100_3910;
                     break;
                 case "Pt100(3911)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt100Ω3911;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT100_3911;
                     break;
                 case "Pt100(3916)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt100Ω3916;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT100_3916;
                     break;
                 case "Pt100(3926)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt100Ω3926;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT100_3926;
                     break;
                 case "Pt10(385)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt10Ω385;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT10;
                     break;
                 case "Pt25(385)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt25Ω385;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT25;
                     break;
                 case "Pt50(385)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt50Ω385;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT50;
                     break;
                 case "Pt200(385)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt200Ω385;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT200;
                     break;
                 case "Pt300(385)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt300Ω385;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT300;
                     break;
                 case "Pt400(385)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt400Ω385;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT400;
                     break;
                 case "Pt500(385)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt500Ω385;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT500;
                     break;
                 case "Pt1000(385)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt1000Ω385;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT1000;
                     break;
                 case "Pt2000(385)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt2000Ω385;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT2000;
                     break;
                 case "Cu50(426)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Cu50Ω426;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.CU50_426;
                     break;
                 // Cu50(428) is mapped to the same enum value as Cu50(426).
                 case "Cu50(428)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Cu50Ω426;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.CU50_426;
                     break;
                 case "Cu100(428)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Cu100Ω428;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.CU100;
                     break;
                 case "Cu10(427)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Cu10Ω427;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.CU10;
                     break;
                 case "Ni90":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Ni90Ω;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.NI90;
                     break;
                 // Ni100(617) is mapped to the same enum value as Ni90.
                 case "Ni100(617)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Ni90Ω;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.NI90;
                     break;
                 case "Ni100(618)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Ni100Ω618;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.NI100_618;
                     break;
                 case "Ni120(672)":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Ni120Ω672;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.NI120_672;
                     break;
                 case "Ni1000":
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Ni1000Ω;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.NI1000;
                     break;
                 case "CVD":
                     info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.CVD;
                     break;
                 default:
-                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.Pt100Ω385;
+                    info.SignalInfo.RTDSubUUTType = TemperatureSensorGraduation.PT100_385;
                     break;
             }
 
@@ -219,6 +219,6 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Temperatu
 
         public override ACalIndicator ACalIndicator { get; protected set; } = new ACalIndicator(TaskType.Temperarure_TransformerWindingThermometer);
 
-        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.TransformerWindingThermometer;
+        public override InstrumentType InstrumentType { get; protected set; } = InstrumentType.Temperarure_TransformerWindingThermometer;
     }
 }

@@ -17,7 +17,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Thermohyg
             new ACalIndicator(TaskType.Humidity_Digital);
 
         public override InstrumentType InstrumentType { get; protected set; } =
-            InstrumentType.Humidity_Digital;
+            InstrumentType.Thermohygrometer_Digital;
 
         public override void Convert(Copilot.Messages.CopilotTaskItem source, ref Instrument target)
         {

@@ -17,7 +17,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Thermohyg
             new ACalIndicator(TaskType.Humidity_Mechanical);
 
         public override InstrumentType InstrumentType { get; protected set; } =
-            InstrumentType.Humidity_Mechanical;
+            InstrumentType.Thermohygrometer_Mechanical;
 
         public override void Convert(Copilot.Messages.CopilotTaskItem source, ref Instrument target)
         {

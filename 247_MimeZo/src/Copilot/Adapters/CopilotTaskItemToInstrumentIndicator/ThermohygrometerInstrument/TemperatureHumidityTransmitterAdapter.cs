@@ -18,7 +18,7 @@ namespace MimeZo.Copilot.Adapters.CopilotTaskItemToInstrumentIndicator.Thermohyg
             new ACalIndicator(TaskType.Humidity_Transmitter);
 
         public override InstrumentType InstrumentType { get; protected set; } =
-            InstrumentType.Humidity_Transmitter;
+            InstrumentType.Thermohygrometer_Transmitter;
 
         public override void Convert(Copilot.Messages.CopilotTaskItem source, ref Instrument target)
         {
