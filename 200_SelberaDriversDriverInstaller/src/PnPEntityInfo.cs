@@ -3,32 +3,18 @@ using System;
 namespace Selbera.Drivers.DriverInstaller
 {
     /// <summary>
-    ///     The WMI Win32_PnPEntity data of one USB device, as USBQuery reads it.
+    /// One Plug and Play device as Win32_PnPEntity reports it, with the vendor and product IDs
+    /// read from its device ID.
     /// </summary>
-    public class PnPEntityInfo
+    public struct PnPEntityInfo
     {
-        /// <summary>The PnP device ID.</summary>
-        public string PNPDeviceID { get; set; }
-
-        /// <summary>The device name.</summary>
-        public string Name { get; set; }
-
-        /// <summary>The device description.</summary>
-        public string Description { get; set; }
-
-        /// <summary>The name of the service (driver) of the device.</summary>
-        public string Service { get; set; }
-
-        /// <summary>The device status ("OK" when it works).</summary>
-        public string Status { get; set; }
-
-        /// <summary>The USB vendor ID.</summary>
-        public ushort VendorID { get; set; }
-
-        /// <summary>The USB product ID.</summary>
-        public ushort ProductID { get; set; }
-
-        /// <summary>The device setup class GUID; Guid.Empty when no driver is installed.</summary>
-        public Guid ClassGuid { get; set; }
+        public string PNPDeviceID;
+        public string Name;
+        public string Description;
+        public string Service;
+        public string Status;
+        public ushort VendorID;
+        public ushort ProductID;
+        public Guid ClassGuid;
     }
 }

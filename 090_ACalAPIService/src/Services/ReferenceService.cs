@@ -8,7 +8,6 @@ using Cal2.DataAccess.Config;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business;
-using Cal2.Wpf.Business.ResultParse;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Localization;
 using SwaggerWcf.Attributes;
