@@ -1,4 +1,5 @@
 using System;
+using Selbera.Comm.Commander;
 using System.Collections.Generic;
 
 namespace Selbera.Comm.Core
@@ -111,6 +112,16 @@ namespace Selbera.Comm.Core
             {
                 _received.Clear();
             }
+        }
+
+        /// <summary>
+        /// Writes the command's data; nothing for a command without data.
+        /// </summary>
+        public void ExetuteNonQuery(iCommand command)
+        {
+            if (command == null || command.Data == null)
+                return;
+            Write(command.Data);
         }
 
         public void Dispose()

@@ -1,4 +1,5 @@
 using System;
+using Selbera.Comm.Commander;
 
 namespace Selbera.Comm.Core
 {
@@ -8,5 +9,9 @@ namespace Selbera.Comm.Core
     /// </summary>
     public interface ICommClient : IClient, IDisposable
     {
+        /// <summary>
+        /// Sends a command that expects no reply.
+        /// </summary>
+        void ExetuteNonQuery(iCommand command);
     }
 }

@@ -25,6 +25,14 @@ namespace Selbera.Comm.Core
             Handshake = Handshake.None;
         }
 
+        public SerialPortCommSettings(string portName, int baudrate, int dataBits, StopBits stopBits, Parity parity, bool dtrEnable, bool rtsEnable, Handshake handshake)
+            : this(portName, baudrate, dataBits, stopBits, parity)
+        {
+            DtrEnable = dtrEnable;
+            RtsEnable = rtsEnable;
+            Handshake = handshake;
+        }
+
         /// <summary>
         /// Name of the port, e.g. COM3 or /dev/ttyUSB0.
         /// </summary>

@@ -67,7 +67,7 @@ namespace Selbera.Comm.Devices
         /// A device on the link the settings describe.
         /// </summary>
         public BaseDevice(CommSettings settings)
-            : this(CommClientFactory.Create(settings))
+            : this(CommBuilder.CreateClient(settings))
         {
         }
 

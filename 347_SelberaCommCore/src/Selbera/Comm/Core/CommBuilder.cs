@@ -5,13 +5,13 @@ namespace Selbera.Comm.Core
     /// <summary>
     /// Makes the client a settings object asks for.
     /// </summary>
-    public static class CommClientFactory
+    public static class CommBuilder
     {
         /// <summary>
         /// A serial, socket, USB or GPIB client for <paramref name="settings"/>; links with no
         /// transport on this host raise <see cref="NotSupportedException"/>.
         /// </summary>
-        public static ICommClient Create(CommSettings settings)
+        public static ICommClient CreateClient(CommSettings settings)
         {
             if (settings == null)
                 throw new ArgumentNullException("settings");
