@@ -136,12 +136,12 @@ namespace TemperatureSensorConversion.ViewModels.ReferenceSensorInfoViewModels
                 // Only the HR types listed here show coefficient a; its label follows the type,
                 // e.g. HR12 shows "a9:".
                 var result = new Dictionary<SPRT_HR_Type, string>();
-                result.Add(SPRT_HR_Type.HR100, "a6:");
-                result.Add(SPRT_HR_Type.HR50, "a7:");
-                result.Add(SPRT_HR_Type.HR25, "a8:");
-                result.Add(SPRT_HR_Type.HR12, "a9:");
-                result.Add(SPRT_HR_Type.HR6, "a10:");
-                result.Add(SPRT_HR_Type.HR2, "a11:");
+                result.Add(SPRT_HR_Type.A6B6C6D6W660_323, "a6:");
+                result.Add(SPRT_HR_Type.A7B7C7, "a7:");
+                result.Add(SPRT_HR_Type.A8B8, "a8:");
+                result.Add(SPRT_HR_Type.A9B9, "a9:");
+                result.Add(SPRT_HR_Type.A10, "a10:");
+                result.Add(SPRT_HR_Type.A11, "a11:");
                 return result;
             }
         }
@@ -174,10 +174,10 @@ namespace TemperatureSensorConversion.ViewModels.ReferenceSensorInfoViewModels
             {
                 // b has entries for only the first four HR types, so it is hidden for HR6 and HR2.
                 var result = new Dictionary<SPRT_HR_Type, string>();
-                result.Add(SPRT_HR_Type.HR100, "b6:");
-                result.Add(SPRT_HR_Type.HR50, "b7:");
-                result.Add(SPRT_HR_Type.HR25, "b8:");
-                result.Add(SPRT_HR_Type.HR12, "b9:");
+                result.Add(SPRT_HR_Type.A6B6C6D6W660_323, "b6:");
+                result.Add(SPRT_HR_Type.A7B7C7, "b7:");
+                result.Add(SPRT_HR_Type.A8B8, "b8:");
+                result.Add(SPRT_HR_Type.A9B9, "b9:");
                 return result;
             }
         }
@@ -210,8 +210,8 @@ namespace TemperatureSensorConversion.ViewModels.ReferenceSensorInfoViewModels
             {
                 // c appears only for HR100 and HR50.
                 var result = new Dictionary<SPRT_HR_Type, string>();
-                result.Add(SPRT_HR_Type.HR100, "c6:");
-                result.Add(SPRT_HR_Type.HR50, "c7:");
+                result.Add(SPRT_HR_Type.A6B6C6D6W660_323, "c6:");
+                result.Add(SPRT_HR_Type.A7B7C7, "c7:");
                 return result;
             }
         }
@@ -244,7 +244,7 @@ namespace TemperatureSensorConversion.ViewModels.ReferenceSensorInfoViewModels
             {
                 // d appears only for HR100, as does W660 below.
                 var result = new Dictionary<SPRT_HR_Type, string>();
-                result.Add(SPRT_HR_Type.HR100, "d6:");
+                result.Add(SPRT_HR_Type.A6B6C6D6W660_323, "d6:");
                 return result;
             }
         }
@@ -276,7 +276,7 @@ namespace TemperatureSensorConversion.ViewModels.ReferenceSensorInfoViewModels
             get
             {
                 var result = new Dictionary<SPRT_HR_Type, string>();
-                result.Add(SPRT_HR_Type.HR100, "W660:");
+                result.Add(SPRT_HR_Type.A6B6C6D6W660_323, "W660:");
                 return result;
             }
         }
@@ -310,8 +310,8 @@ namespace TemperatureSensorConversion.ViewModels.ReferenceSensorInfoViewModels
                 // The LR type selects the label for a4: Rx10 shows "a4:", Rx100 shows "a5:"; a
                 // type missing here hides the field.
                 var result = new Dictionary<SPRT_LR_Type, string>();
-                result.Add(SPRT_LR_Type.Rx10, "a4:");
-                result.Add(SPRT_LR_Type.Rx100, "a5:");
+                result.Add(SPRT_LR_Type.A4B4, "a4:");
+                result.Add(SPRT_LR_Type.A5B5, "a5:");
                 return result;
             }
         }
@@ -343,8 +343,8 @@ namespace TemperatureSensorConversion.ViewModels.ReferenceSensorInfoViewModels
             get
             {
                 var result = new Dictionary<SPRT_LR_Type, string>();
-                result.Add(SPRT_LR_Type.Rx10, "b4:");
-                result.Add(SPRT_LR_Type.Rx100, "b5:");
+                result.Add(SPRT_LR_Type.A4B4, "b4:");
+                result.Add(SPRT_LR_Type.A5B5, "b5:");
                 return result;
             }
         }
