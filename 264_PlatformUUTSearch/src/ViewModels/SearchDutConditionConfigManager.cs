@@ -1,4 +1,3 @@
-using Cal2.DataAccess.Domain;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.UserPlugs.UserPlugsBase.Mvvm;
 using Cal2.Util;
