@@ -11,7 +11,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DataAccess.DataClass;
 using Cal2.DataAccess;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.DataAccess.Config.UutClass;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
