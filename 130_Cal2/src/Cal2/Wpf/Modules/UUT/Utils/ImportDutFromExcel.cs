@@ -9,6 +9,8 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using CalroLix;
+using NPOIValue = Cal2.SpreadSheet.CertificateTemplate.NPOIValue;
+using NpoiCellReference = Cal2.SpreadSheet.CertificateTemplate.NpoiCellReference;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,9 +19,11 @@ using System.Linq.Expressions;
 using System.Reflection;
 using System.Text;
 using System.Windows;
+using Cal2.Wpf.Modules.UUT.Constants;
 
 namespace Cal2.Wpf.Modules.UUT.Utils
 {
+    using UUT = Cal2.DomainModel.UUT;
     public class ImportDutFromExcel : ImportDutFromSomewhere
     {
         #region props

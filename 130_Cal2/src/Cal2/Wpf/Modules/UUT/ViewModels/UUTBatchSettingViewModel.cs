@@ -1,5 +1,4 @@
 using Cal2.DomainModel;
-using Cal2.Metrology;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
@@ -13,6 +12,7 @@ using System.Linq;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels
 {
+    using Environment = System.Environment;
     [ExportViewModel("Cal2_BatchSettingViewModel")]
     class BatchSettingViewModel : ViewModel
     {
