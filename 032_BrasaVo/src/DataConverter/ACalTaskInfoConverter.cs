@@ -63,16 +63,16 @@ namespace BrasaVo.DataConverter {
             acalIns.CreateDate = acalIns.UpdateDate = DateTime.Now;
             acalIns.Operator = GlobalParam.Instance.LoginUserName;
             switch (todoTask.Condition) {
-                case ServiceCondition.未知:
+                case ServiceCondition.None:
                     acalIns.ServiceCondition = ServiceConditionType.Unknown;
                     break;
-                case ServiceCondition.首校:
+                case ServiceCondition.InitialVerfication:
                     acalIns.ServiceCondition = ServiceConditionType.FirstCalibration;
                     break;
-                case ServiceCondition.后续检定或校准:
+                case ServiceCondition.SubsequentVerfication:
                     acalIns.ServiceCondition = ServiceConditionType.FollowUpCalibration;
                     break;
-                case ServiceCondition.在用检定或校准:
+                case ServiceCondition.InServiceTest:
                     acalIns.ServiceCondition = ServiceConditionType.InServiceCalibration;
                     break;
                 // Unmapped conditions are treated as first calibration rather than unknown.
@@ -81,20 +81,20 @@ namespace BrasaVo.DataConverter {
                     break;
             }
             switch (todoTask.BusinessType) {
-                case BrasaVo.Common.BusinessType.Empty:
+                case BrasaVo.Common.BusinessType.Unknow:
                     acalIns.BusinessType = Cal2.DomainModel.TestConfiguration.BusinessType.Unknow;
                     break;
                 // The mapping goes by the enum names as written: 校准 becomes Verification and 维修
                 // becomes Calibration.
-                case BrasaVo.Common.BusinessType.校准:
+                case BrasaVo.Common.BusinessType.Verification:
                     acalIns.BusinessType = Cal2.DomainModel.TestConfiguration.BusinessType.Verification;
                     break;
-                case BrasaVo.Common.BusinessType.维修:
+                case BrasaVo.Common.BusinessType.Calibration:
                     acalIns.BusinessType = Cal2.DomainModel.TestConfiguration.BusinessType.Calibration;
                     break;
                 // This case matches only the exact combination of both flags; any other
                 // combination falls to default.
-                case BrasaVo.Common.BusinessType.校准 | BrasaVo.Common.BusinessType.维修:
+                case BrasaVo.Common.BusinessType.Verification | BrasaVo.Common.BusinessType.Calibration:
                     acalIns.BusinessType = Cal2.DomainModel.TestConfiguration.BusinessType.Test;
                     break;
                 default:

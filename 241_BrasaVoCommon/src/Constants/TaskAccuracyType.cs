@@ -31,6 +31,11 @@ namespace BrasaVo.Common.Constants
         FixedValue = 4,
 
         /// <summary>
+        /// 按检定等级精度
+        /// </summary>
+        VerificationLevel = 5,
+
+        /// <summary>
         /// 自定义
         /// </summary>
         Custom = 99

@@ -17,8 +17,14 @@ using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.Humiditys;
 using Cal2.DomainModel.Common;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
-using PhysicalQuantityRange = Cal2.MetrologyBase.PhysicalQuantityRange;
+using PhysicalQuantityRange = Selbera.Domain.PhysicalQuantityRange;
 using Unit = Selbera.Domain.Unit;
+using RTDWireType = Cal2.DomainModel.Temperatures.RTDWireType;
+using RTDComponentType = Cal2.DomainModel.Temperatures.RTDComponentType;
+using SPRT_HR_Type = Cal2.MetrologyBase.Temperatures.Conversions.SPRT_HR_Type;
+using SPRT_LR_Type = Cal2.MetrologyBase.Temperatures.Conversions.SPRT_LR_Type;
+using SignalType = Cal2.DomainModel.SignalType;
+using TransferFunction = Cal2.DomainModel.TransferFunction;
 
 namespace BrasaVo.Converter.TaskPropertyParsers
 {
@@ -194,7 +200,7 @@ namespace BrasaVo.Converter.TaskPropertyParsers
                             // If the unit text is not recognised, calCycleType keeps whatever
                             // value TryParse leaves in it, which may be null, and the method still
                             // returns true.
-                            CalibrationIntervalDateType.TryParse(type, ref calCycleType);
+                            CalibrationIntervalDateType.TryParse(type, out calCycleType);
                         }
                         return true;
                     }
@@ -259,7 +265,7 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             Enum.TryParse<TaskAccuracyType>(sType, out accuracyType);
             switch (accuracyType)
             {
-                case TaskAccuracyType.Grade:
+                case TaskAccuracyType.Level:
                     accuracy.Type = AccuracyType.Grade;
                     break;
                 case TaskAccuracyType.Custom:
@@ -277,7 +283,7 @@ namespace BrasaVo.Converter.TaskPropertyParsers
                 default:
                     // The fallback accuracy type depends on the product company: full span for one
                     // company and the verification level for the others.
-                    accuracy.Type = ACalProductInfo.Company == ACalProductCompany.BRANEVIO ? AccuracyType.FullSpan : AccuracyType.VerificationLevel;       
+                    accuracy.Type = ACalProductInfo.Company == CompanyName.Telveria ? AccuracyType.FullSpan : AccuracyType.VerificationLevel;       
                     break;
             }
 
@@ -921,36 +927,36 @@ namespace BrasaVo.Converter.TaskPropertyParsers
 
         internal static SPRT_LR_Type ParseSPRTLRType(ACalTaskInfo task)
         {
-            var type = SPRT_LR_Type.ITS90;
+            var type = SPRT_LR_Type.A4B4;
             if (task.TestProperties.ContainsKey("SPRT_LR_Type"))
             {
                 string value = task.TestProperties["SPRT_LR_Type"];
                 if (value.Equals(((int)0).ToString()))
-                    type = SPRT_LR_Type.ITS90;
+                    type = SPRT_LR_Type.A4B4;
                 else if (value.Equals(((int)1).ToString()))     
-                    type = SPRT_LR_Type.IPTS68_1;
+                    type = SPRT_LR_Type.A5B5;
             }
             return type;
         }
 
         internal static SPRT_HR_Type ParseSPRTHRType(ACalTaskInfo task)
         {
-            var type = SPRT_HR_Type.IPTS68_64;
+            var type = SPRT_HR_Type.A11;
             if (task.TestProperties.ContainsKey("SPRT_HR_Type"))
             {
                 string value = task.TestProperties["SPRT_HR_Type"];
                 if (value.Equals(((int)0).ToString()))
-                    type = SPRT_HR_Type.IPTS68_64;
+                    type = SPRT_HR_Type.A11;
                 else if (value.Equals(((int)1).ToString()))     
-                    type = SPRT_HR_Type.IPTS69_1;
+                    type = SPRT_HR_Type.A10;
                 else if (value.Equals(((int)2).ToString()))
-                    type = SPRT_HR_Type.IPTS70_2;
+                    type = SPRT_HR_Type.A9B9;
                 else if (value.Equals(((int)3).ToString()))
-                    type = SPRT_HR_Type.IPTS73_3;
+                    type = SPRT_HR_Type.A8B8;
                 else if (value.Equals(((int)4).ToString()))
-                    type = SPRT_HR_Type.IPTS76_4;
+                    type = SPRT_HR_Type.A7B7C7;
                 else if (value.Equals(((int)5).ToString()))
-                    type = SPRT_HR_Type.ITS90;
+                    type = SPRT_HR_Type.A6B6C6D6W660_323;
             }
             return type;
         }

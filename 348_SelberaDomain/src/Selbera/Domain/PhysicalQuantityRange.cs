@@ -20,6 +20,14 @@ namespace Selbera.Domain
             _upper = CreateQuantity(double.NaN, Unit.unknown);
         }
 
+        /// <summary>
+        /// A new empty range (both bounds unknown).
+        /// </summary>
+        public static PhysicalQuantityRange Empty
+        {
+            get { return new PhysicalQuantityRange(); }
+        }
+
         public PhysicalQuantityRange(double lower, double upper, Unit unit)
         {
             _lower = CreateQuantity(lower, unit);

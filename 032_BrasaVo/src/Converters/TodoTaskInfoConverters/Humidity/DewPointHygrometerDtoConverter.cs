@@ -5,6 +5,7 @@ using BrasaVo.DataConverter;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Humidity
 {
@@ -12,15 +13,15 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Humidity
     /// Registers this converter for dew-point hygrometer tasks under the humidity classification,
     /// not the pressure one.
     /// </summary>
-    [TodoTaskConvert((int)TaskType.DewPointHygrometer, TaskType.DewPointHygrometer)]
+    [TodoTaskConvert((int)TaskType.Humidity_DewPointmeter, TaskType.Humidity_DewPointmeter)]
     public class DewPointHygrometerDtoConverter : ACalTaskInfoConverter
     {
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var uutInfo = new DewPointHygrometerInfo
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationID.Humidity),
-                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.DewPointHygrometer)
+                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS),
+                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Humidity_DewPointmeter)
             };
             return uutInfo;
         }

@@ -4,11 +4,12 @@ using BrasaVo.Common;
 using BrasaVo.Converter.Attributes;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Humidity
 {
     ///<summary> 数字温湿度计任务转换器 </summary>
-    [TodoTaskConvert(UUTTypeID.DigitalThermohygrometer, TaskType.DigitalThermohygrometer)]
+    [TodoTaskConvert(UUTTypeConstant.TH_DIGITAL, TaskType.Humidity_Digital)]
     public class DigitalThermohygrometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -18,8 +19,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Humidity
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var obj = new DigitalThermohygrometerInfo();
-            obj.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassifyID.Humidity);
-            obj.UUTType = UUTTypeHelper.GetUUTType(UUTTypeID.DigitalThermohygrometer);
+            obj.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS);
+            obj.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.TH_DIGITAL);
             return obj;
         }
 

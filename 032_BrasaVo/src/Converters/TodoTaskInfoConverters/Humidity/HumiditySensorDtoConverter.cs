@@ -5,11 +5,12 @@ using BrasaVo.Common;
 using BrasaVo.Converter.Attributes;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Humidity
 {
     ///<summary>  湿度传感器任务转换器 </summary>
-    [TodoTaskConvert(UUTTypeID.HumiditySensor, TaskType.HumiditySensor)]
+    [TodoTaskConvert(UUTTypeConstant.TH_SENSOR, TaskType.Humidity_Sensor)]
     public class HumiditySensorDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -19,8 +20,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Humidity
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var obj = new HumiditySensorInfo();
-            obj.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassifyID.Humidity);
-            obj.UUTType = UUTTypeHelper.GetUUTType(UUTTypeID.HumiditySensor);
+            obj.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS);
+            obj.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.TH_SENSOR);
             return obj;
         }
 

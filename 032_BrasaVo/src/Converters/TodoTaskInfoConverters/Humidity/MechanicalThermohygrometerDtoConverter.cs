@@ -5,11 +5,12 @@ using BrasaVo.Common;
 using BrasaVo.Converter.Attributes;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Humidity
 {
     /// <summary> 机械式温湿度计任务转换器 </summary>
-    [TodoTaskConvert(UUTTypeID.MechanicalThermohygrometer, TaskType.MechanicalThermohygrometer)]
+    [TodoTaskConvert(UUTTypeConstant.TH_MECHANICAL, TaskType.Humidity_Mechanical)]
     public class MechanicalThermohygrometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -19,8 +20,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Humidity
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var obj = new MechanicalThermohygrometerInfo();
-            obj.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassifyID.Humidity);
-            obj.UUTType = UUTTypeHelper.GetUUTType(UUTTypeID.MechanicalThermohygrometer);
+            obj.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS);
+            obj.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.TH_MECHANICAL);
             return obj;
         }
 

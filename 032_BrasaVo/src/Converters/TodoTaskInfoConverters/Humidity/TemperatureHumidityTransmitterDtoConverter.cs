@@ -4,11 +4,12 @@ using BrasaVo.Common;
 using BrasaVo.Converter.Attributes;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Humidity
 {
     /// <summary> 温湿度变送器任务转换器 </summary>
-    [TodoTaskConvert(UUTTypeID.TemperatureHumidityTransmitter, TaskType.TemperatureHumidityTransmitter)]
+    [TodoTaskConvert(UUTTypeConstant.TH_TRANSMITTER, TaskType.Humidity_Transmitter)]
     public class TemperatureHumidityTransmitterDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -18,8 +19,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Humidity
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var obj = new TemperatureHumidityTransmitterInfo();
-            obj.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassifyID.Humidity);
-            obj.UUTType = UUTTypeHelper.GetUUTType(UUTTypeID.TemperatureHumidityTransmitter);
+            obj.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS);
+            obj.UUTType = UUTTypeHelper.GetUUTType(UUTTypeConstant.TH_TRANSMITTER);
             return obj;
         }
 

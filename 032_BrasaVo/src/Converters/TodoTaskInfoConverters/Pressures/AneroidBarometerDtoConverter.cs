@@ -6,12 +6,13 @@ using Cal2.DomainModel.TestConfiguration;
 using BrasaVo.Common;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
 {
     /// <summary>
     /// The attribute maps task type 1001200 to the aneroid barometer instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UutType.AneroidBarometerID, (TaskType)1001200)]
+    [TodoTaskConvert((int)UUTTypeConstant.P_ANEROID_BAROMETER, (TaskType)1001200)]
     public class AneroidBarometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -20,8 +21,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new AneroidBarometerInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)ServiceType.PressureCalibration);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UutType.AneroidBarometerID);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.P_ANEROID_BAROMETER);
             return info;
         }
 

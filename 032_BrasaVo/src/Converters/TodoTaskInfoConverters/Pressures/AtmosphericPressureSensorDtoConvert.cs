@@ -6,12 +6,13 @@ using Cal2.DomainModel.TestConfiguration;
 using BrasaVo.Common;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
 {
     /// <summary>
     /// The attribute routes task type 1001400 to the atmospheric pressure sensor type.
     /// </summary>
-    [TodoTaskConvert((int)UutType.AtmosphericPressureSensorID, (TaskType)1001400)]
+    [TodoTaskConvert((int)UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR, (TaskType)1001400)]
     public class AtmosphericPressureSensorDtoConvert : ACalTaskInfoConverter
     {
         /// <summary>
@@ -20,8 +21,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new AtmosphericPressureSensorInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)ServiceType.PressureCalibration);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UutType.AtmosphericPressureSensorID);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR);
             return info;
         }
 

@@ -6,12 +6,13 @@ using Cal2.DomainModel.TestConfiguration;
 using BrasaVo.Common;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
 {
     /// <summary>
     /// The attribute maps task type 1001210 to the digital barometer instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UutType.DigitalBarometer, (TaskType)1001210)]
+    [TodoTaskConvert((int)UUTTypeConstant.P_DIGITAL_BAROMETER, (TaskType)1001210)]
     public class DigitalBarometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -20,8 +21,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new DigitalBarometerInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)ServiceType.PressureCalibration);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UutType.DigitalBarometer);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.P_DIGITAL_BAROMETER);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

@@ -6,12 +6,13 @@ using Cal2.DomainModel.TestConfiguration;
 using BrasaVo.Common;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
 {
     /// <summary>
     /// The attribute routes task type 100200 to the digital pressure gauge instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UutType.DigitalPressureGauge, (TaskType)100200)]
+    [TodoTaskConvert((int)UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE, (TaskType)100200)]
     public class DigitalPressureGaugeDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -20,8 +21,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new DigitalPressureGaugeInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)ServiceType.PressureCalibration);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UutType.DigitalPressureGauge);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

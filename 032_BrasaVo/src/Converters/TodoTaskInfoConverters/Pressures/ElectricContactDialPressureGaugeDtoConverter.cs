@@ -4,6 +4,7 @@ using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
 {
@@ -11,7 +12,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
     /// Registers this converter for electric-contact dial gauge tasks. The task type supplies both
     /// the numeric key and the enum value.
     /// </summary>
-    [TodoTaskConvert((int)TaskType.ElectricContactDialPressureGauge, TaskType.ElectricContactDialPressureGauge)]
+    [TodoTaskConvert((int)TaskType.Pressure_ElectricContactDialPressureGauge, TaskType.Pressure_ElectricContactDialPressureGauge)]
     public class ElectricContactDialPressureGaugeDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -22,8 +23,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
         {
             var uutInfo = new ElectricContactPressureGaugeInfo
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationID.Pressure),
-                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.ElectricContactDialPressureGauge)
+                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS),
+                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Pressure_ElectricContactDialPressureGauge)
             };
             return uutInfo;
         }

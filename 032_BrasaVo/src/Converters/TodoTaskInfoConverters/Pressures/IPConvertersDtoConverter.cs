@@ -4,6 +4,7 @@ using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
 {
@@ -11,15 +12,15 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
     /// Registers this converter for I/P converter tasks, keyed by the TaskType member as it is
     /// named.
     /// </summary>
-    [TodoTaskConvert((int)TaskType.IPConvenders, TaskType.IPConvenders)]
+    [TodoTaskConvert((int)TaskType.Pressure_IPConverter, TaskType.Pressure_IPConverter)]
     public class IPConvertersDtoConverter : ACalTaskInfoConverter
     {
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var uutInfo = new IPConvertersInfo
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationID.Pressure),
-                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.IPConvenders)
+                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS),
+                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Pressure_IPConverter)
             };
 
             return uutInfo;

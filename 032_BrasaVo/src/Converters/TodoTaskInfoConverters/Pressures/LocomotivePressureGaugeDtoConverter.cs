@@ -4,21 +4,22 @@ using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
 {
     /// <summary>
     /// Registers this converter for locomotive pressure gauge tasks.
     /// </summary>
-    [TodoTaskConvert((int)TaskType.LocomotivePressureGauge, TaskType.LocomotivePressureGauge)]
+    [TodoTaskConvert((int)TaskType.Pressure_LocomotiveDialPressureGauge, TaskType.Pressure_LocomotiveDialPressureGauge)]
     public class LocomotivePressureGaugeDtoConverter : ACalTaskInfoConverter
     {
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var uutInfo = new LocomotivePressureGaugeInfo
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationID.Pressure),
-                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.LocomotivePressureGauge)
+                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS),
+                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Pressure_LocomotiveDialPressureGauge)
             };
             return uutInfo;
         }

@@ -4,21 +4,22 @@ using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
 {
     /// <summary>
     /// Registers this converter for precision pressure gauge tasks.
     /// </summary>
-    [TodoTaskConvert((int)TaskType.PrecisionPressureGauge, TaskType.PrecisionPressureGauge)]
+    [TodoTaskConvert((int)TaskType.Pressure_PreciseDialPressureGauge, TaskType.Pressure_PreciseDialPressureGauge)]
     public class PrecisionPressureGaugeDtoConverter : ACalTaskInfoConverter
     {
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var uutInfo = new PrecisionPressureGaugeInfo()
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationID.Pressure),
-                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.PrecisionPressureGauge)
+                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS),
+                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Pressure_PreciseDialPressureGauge)
             };
             return uutInfo;
         }

@@ -4,6 +4,7 @@ using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
 {
@@ -11,15 +12,15 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
     /// Registers this converter for pressure controller tasks. Unlike the gauges, it sets no stop
     /// pin.
     /// </summary>
-    [TodoTaskConvert((int)TaskType.PressureController, TaskType.PressureController)]
+    [TodoTaskConvert((int)TaskType.Pressure_PressureController, TaskType.Pressure_PressureController)]
     public class PressureControllerDtoConverter : ACalTaskInfoConverter
     {
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var uutInfo = new PressureControllerInfo()
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationID.Pressure),
-                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.PressureController)
+                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS),
+                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Pressure_PressureController)
             };
             return uutInfo;
         }

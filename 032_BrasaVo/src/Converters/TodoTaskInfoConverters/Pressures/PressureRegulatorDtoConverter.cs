@@ -4,6 +4,7 @@ using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
 {
@@ -11,15 +12,15 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
     /// Registers this converter for pressure regulator tasks, which carry two independent
     /// range/accuracy/resolution/stop-pin sets.
     /// </summary>
-    [TodoTaskConvert((int)TaskType.PressureRegulator, TaskType.PressureRegulator)]
+    [TodoTaskConvert((int)TaskType.Pressure_PressureRegulator, TaskType.Pressure_PressureRegulator)]
     public class PressureRegulatorDtoConverter : ACalTaskInfoConverter
     {
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var uutInfo = new PressureRegulatorInfo
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationID.Pressure),
-                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.PressureRegulator)
+                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS),
+                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Pressure_PressureRegulator)
             };
             return uutInfo;
         }

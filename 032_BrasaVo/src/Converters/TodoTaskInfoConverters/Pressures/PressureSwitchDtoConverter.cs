@@ -4,21 +4,22 @@ using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
 {
     /// <summary>
     /// Registers this converter for pressure switch tasks.
     /// </summary>
-    [TodoTaskConvert((int)TaskType.PressureSwitch, TaskType.PressureSwitch)]
+    [TodoTaskConvert((int)TaskType.Pressure_PressureSwitch, TaskType.Pressure_PressureSwitch)]
     public class PressureSwitchDtoConverter : ACalTaskInfoConverter
     {
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var uutInfo = new PressureSwitchInfo()
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationID.Pressure),
-                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.PressureSwitch),
+                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS),
+                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Pressure_PressureSwitch),
             };
             return uutInfo;
         }

@@ -4,21 +4,22 @@ using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase;
 
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
 {
     /// <summary>
     /// Registers this converter for sphygmomanometer tasks.
     /// </summary>
-    [TodoTaskConvert((int)TaskType.Sphygmomanometer, TaskType.Sphygmomanometer)]
+    [TodoTaskConvert((int)TaskType.Pressure_Sphygmomanometer, TaskType.Pressure_Sphygmomanometer)]
     public class SphygmomanometerDtoConverter : ACalTaskInfoConverter
     {
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var uutInfo = new SphygmomanometerInfo()
             {
-                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationID.Pressure),
-                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Sphygmomanometer)
+                UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.PRESSURE_INSTRUMENTS),
+                UUTType = UUTTypeHelper.GetUUTType((int)TaskType.Pressure_Sphygmomanometer)
             };
             return uutInfo;
         }

@@ -8,7 +8,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 双金属温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(210020, Common.TaskType.BimetalThermometerDto)]
+    [TodoTaskConvert(210020, Common.TaskType.Temperarure_BimetalThermometer)]
     public class BimetalThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -41,7 +41,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 普通金属温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(200100, Common.TaskType.CheapMetalTCDto)]
+    [TodoTaskConvert(200100, Common.TaskType.Temperature_CheapMetalTC)]
     public class CheapMetalTCDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -76,7 +76,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 数字温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(210040, Common.TaskType.DigitalThermometerDto)]
+    [TodoTaskConvert(210040, Common.TaskType.Temperarure_DigitalThermometer)]
     public class DigitalThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -106,7 +106,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
             realInfo.OutputResolution = TaskPropertyParser.ParseStringToDouble(task, "OutputResolution");
             // The output accuracy is always stored as a full-span type, whatever the task says;
             // only its value comes from the task.
-            realInfo.DigitalThermometerAccuracy = new Cal2.MetrologyBase.Temperatures.TemperatureAccuracy()
+            realInfo.DigitalThermometerAccuracy = new Cal2.DomainModel.Temperatures.TemperatureAccuracy()
             {
                 Type = Cal2.DomainModel.Temperatures.TemperatureAccuracyType.FullSpan,
                 Value = TaskPropertyParser.ParseStringToDouble(task, "DigitalThermometerAccuracy"),
@@ -119,7 +119,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 玻璃体温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(210050, Common.TaskType.GlassBodyThermometerDto)]
+    [TodoTaskConvert(210050, Common.TaskType.Temperarure_GlassBodyThermometer)]
     public class GlassBodyThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -150,7 +150,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 玻璃液体温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(210000, Common.TaskType.GlassLiquidThermometerDto)]
+    [TodoTaskConvert(210000, Common.TaskType.Temperarure_GlassLiquidThermometer)]
     public class GlassLiquidThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -183,7 +183,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 红外温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(210070, Common.TaskType.InfraredThermometerDto)]
+    [TodoTaskConvert(210070, Common.TaskType.Temperarure_InfraredThermometer)]
     public class InfraredThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -213,7 +213,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 医用电子体温表数据转换类
     /// </summary>
-    [TodoTaskConvert(210080, Common.TaskType.MedicalElectronicThermometerDto)]
+    [TodoTaskConvert(210080, Common.TaskType.Temperarure_MedicalElectronicThermometer)]
     public class MedicalElectronicThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -240,7 +240,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 贵金属标准温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(200300, Common.TaskType.NobleMetalSTDSDto)]
+    [TodoTaskConvert(200300, Common.TaskType.Temperature_NobleMetalSTDS)]
     public class NobleMetalSTDSDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -271,7 +271,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 贵金属热电偶数据转换类
     /// </summary>
-    [TodoTaskConvert(200000, Common.TaskType.NobleMetalTCDto)]
+    [TodoTaskConvert(200000, Common.TaskType.Temperature_NobleMetalTC)]
     public class NobleMetalTCDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -305,7 +305,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
     /// <summary>
     /// 压力式温度计数据转换类
     /// </summary>
-    [TodoTaskConvert(210010, Common.TaskType.PressureFilledThermometerDto)]
+    [TodoTaskConvert(210010, Common.TaskType.Temperarure_PressureFilledThermometer)]
     public class PressureFilledThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>

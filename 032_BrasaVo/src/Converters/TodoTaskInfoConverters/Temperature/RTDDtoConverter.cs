@@ -6,13 +6,14 @@ using Cal2.DomainModel.TestConfiguration;
 using BrasaVo.Common;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
 {
     /// <summary>
     /// The attribute pairs this converter with the RTD instrument type and task type 200200. Tasks
     /// of that type are routed here, so changing either value changes which tasks reach this class.
     /// </summary>
-    [TodoTaskConvert((int)UutType.RtdTypeID, (TaskType)200200)]
+    [TodoTaskConvert((int)UUTTypeConstant.T_RTD, (TaskType)200200)]
     public class RTDDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -22,8 +23,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new RTDInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)ServiceType.TemperatureCalibration);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UutType.RtdTypeID);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.T_RTD);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

@@ -9,13 +9,14 @@ using BrasaVo.Converter.Attributes;
 using BrasaVo.Common;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
 {
     /// <summary>
     /// The attribute maps task type 200500 to the SPRT instrument type. The dispatcher relies on
     /// this pairing to pick this converter.
     /// </summary>
-    [TodoTaskConvert((int)UutType.SprtTypeID, (TaskType)200500)]
+    [TodoTaskConvert((int)UUTTypeConstant.T_SPRT, (TaskType)200500)]
     public class SPRTDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -25,8 +26,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new SPRTInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)ServiceType.TemperatureCalibration);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UutType.SprtTypeID);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.T_SPRT);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

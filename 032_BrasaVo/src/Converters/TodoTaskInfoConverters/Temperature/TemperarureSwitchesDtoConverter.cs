@@ -6,12 +6,13 @@ using Cal2.DomainModel.TestConfiguration;
 using BrasaVo.Common;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
 {
     /// <summary>
     /// The attribute routes task type 220020 to the temperature switch instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UutType.TemperatureSwitchTypeID, (TaskType)220020)]
+    [TodoTaskConvert((int)UUTTypeConstant.T_SWITCHES, (TaskType)220020)]
     public class TemperarureSwitchesDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -20,8 +21,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new TemperatureSwitchInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)ServiceType.TemperatureCalibration);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UutType.TemperatureSwitchTypeID);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.T_SWITCHES);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

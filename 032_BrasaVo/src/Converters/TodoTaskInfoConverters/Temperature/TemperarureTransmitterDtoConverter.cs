@@ -6,12 +6,13 @@ using Cal2.DomainModel.TestConfiguration;
 using BrasaVo.Common;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
 {
     /// <summary>
     /// The attribute maps task type 220010 to the temperature transmitter instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UutType.TemperatureTransmitterTypeID, (TaskType)220010)]
+    [TodoTaskConvert((int)UUTTypeConstant.T_TRANSMITTER, (TaskType)220010)]
     public class TemperarureTransmitterDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -21,8 +22,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new TemperatureTransmitterInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)ServiceType.TemperatureCalibration);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UutType.TemperatureTransmitterTypeID);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.T_TRANSMITTER);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

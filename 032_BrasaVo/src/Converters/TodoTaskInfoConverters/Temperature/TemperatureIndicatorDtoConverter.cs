@@ -6,12 +6,13 @@ using Cal2.DomainModel.TestConfiguration;
 using BrasaVo.Common;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
 {
     /// <summary>
     /// The attribute routes task type 220000 to the temperature indication instrument type.
     /// </summary>
-    [TodoTaskConvert((int)UutType.TemperatureIndication, (TaskType)220000)]
+    [TodoTaskConvert((int)UUTTypeConstant.T_INDICATOR, (TaskType)220000)]
     public class TemperatureIndicatorDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -20,8 +21,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new TemperatureIndicationController();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)ServiceType.TemperatureCalibration);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UutType.TemperatureIndication);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.T_INDICATOR);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

@@ -6,13 +6,14 @@ using Cal2.DomainModel.TestConfiguration;
 using BrasaVo.Common;
 using BrasaVo.Converter.TaskPropertyParsers;
 using BrasaVo.DataConverter;
+using Cal2.Wpf.ModuleBase;
 namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
 {
     /// <summary>
     /// The attribute routes task type 210060 to the transformer winding thermometer instrument
     /// type.
     /// </summary>
-    [TodoTaskConvert((int)UutType.TransformerWindingThermometerTypeID, (TaskType)210060)]
+    [TodoTaskConvert((int)UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER, (TaskType)210060)]
     public class TransformerWindingThermometerDtoConverter : ACalTaskInfoConverter
     {
         /// <summary>
@@ -22,8 +23,8 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Temperature
         public override UUTBaseInfo CreateUUTInfoObject(ACalTaskInfo todoTask)
         {
             var info = new TransformerWindingThermometerInfo();
-            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)ServiceType.TemperatureCalibration);
-            info.UUTType = UUTTypeHelper.GetUUTType((int)UutType.TransformerWindingThermometerTypeID);
+            info.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
+            info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER);
             return info;
         }
         public override void ConvertProperties(UUTBaseInfo uutInfo, ACalTaskInfo task)

@@ -11,7 +11,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures {
     /// This ID must stay equal to the one passed to GetUUTType below, because CreateTaskConverter
     /// matches the task type against it.
     /// </summary>
-    [TodoTaskConvert (100100, TaskType.PressureGauge)]
+    [TodoTaskConvert (100100, TaskType.Pressure_DialPressureGauge)]
     public class DialPressureGaugeTaskConverter : ACalTaskInfoConverter {
         public override UUTBaseInfo CreateUUTInfoObject (ACalTaskInfo todoTask) {
             var uutInfo = new DialPressureGaugeInfo ();

@@ -6,12 +6,12 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase.Configuration;
 
-namespace ACalAPIService.DtoConverters.Instruments.Pressures {
+namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures {
     /// <summary>
     /// The first attribute argument must match the type ID given to GetUUTType below, because
     /// CreateTaskConverter selects this class by comparing it with the task's TaskType.
     /// </summary>
-    [TodoTaskConvert (100300, TaskType.PressureTransmitter)]
+    [TodoTaskConvert (100300, TaskType.Pressure_PressureTransmitter)]
     public class PressureTransmitterDtoConverter : ACalTaskInfoConverter {
         public override UUTBaseInfo CreateUUTInfoObject (ACalTaskInfo todoTask) {
             var uutInfo = new PressureTransmitterInfo ();
@@ -31,7 +31,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Pressures {
             ins.Resolution = TaskPropertyParser.ParsePressureTransmitterResolution (task ,  ins.Range ,  ins.OutputSignal ,  ins.Accuracy ,  "Resolution" );
             ins.TransferFunction = TaskPropertyParser.ParseTransferFunction (task);
             // The HART process item is always LOOP here, whatever the task contains.
-            ins.HARTProcessItem = HARTProcessItem.LOOP;
+            ins.HARTProcessItem = HART.LOOP;
         }
     }
 }
