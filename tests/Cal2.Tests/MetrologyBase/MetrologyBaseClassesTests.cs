@@ -54,8 +54,8 @@ namespace Cal2.Tests.MetrologyBase
             // A unit that does not convert, or no unit, gives NaN.
             Unit fixedUnit = PressureUnitOf(4, "mmH2O", "9.80665", pa);
             fixedUnit.SupportConvert = 0;
-            Assert.True(double.IsNaN(UnitConverter.TransferUnit(1, fixedUnit, pa)));
-            Assert.True(double.IsNaN(UnitConverter.TransferUnit(1, null, pa)));
+            Assert.True(double.IsNaN(UnitConverter.TransferUnit(1.0, fixedUnit, pa)));
+            Assert.True(double.IsNaN(UnitConverter.TransferUnit(1.0, null, pa)));
         }
 
         [Fact]
