@@ -432,7 +432,7 @@ namespace Cal2.Util
             return resultStr;
         }
 
-        public static string RoundDeviation45(double gValue, int gDigits)
+        public static string RoundDeviation45(this double gValue, int gDigits)
         {
             string resultStr = "";
             if (double.IsNaN(gValue))
@@ -513,10 +513,18 @@ namespace Cal2.Util
             return resultStr;
         }
         /// <summary>
+        /// True for a finite number (neither NaN nor an infinity).
+        /// </summary>
+        public static bool IsValidNumber(this double value)
+        {
+            return !double.IsNaN(value) && !double.IsInfinity(value);
+        }
+
+        /// <summary>
         /// Returns the fewest decimals, from 0 to 14, whose printed and re-parsed value matches
         /// data within 1e-15, or 15 when none does. So 1.25 gives 2 and 3.0 gives 0.
         /// </summary>
-        public static int GetDataDigits(double data)
+        public static int GetDataDigits(this double data)
         {
             const int MaxFDigits = 15;
             int fixDigits = 0;
@@ -637,7 +645,7 @@ namespace Cal2.Util
         /// <param name="gFormatData"></param>
         /// <param name="gMPL"></param>
         /// <returns></returns>
-        public static string RoundDeviationByResolution(double gSourceData,
+        public static string RoundDeviationByResolution(this double gSourceData,
             double gFormatData, double gMPL)
         {
             string resultStr = "";

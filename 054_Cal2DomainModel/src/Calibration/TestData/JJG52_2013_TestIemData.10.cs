@@ -162,7 +162,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     {
                         tvFrom = -ToleranceOfElectricContactSetPointDeviation;
                         tvTo = ToleranceOfElectricContactSetPointDeviation;
-                        tolerance.SetSingleToleranceValue(tvFrom, tvTo, 15);
+                        tolerance.SetSingleToleranceValue(tvFrom, tvTo);
                     }
 
                     break;
@@ -173,13 +173,13 @@ namespace Cal2.DomainModel.Calibration.TestData
                     {
                         tvFrom = calTpd.DeadBandMin;
                         tvTo = calTpd.DeadBandMax;
-                        tolerance.SetSingleToleranceValue(tvFrom, tvTo, 15);
+                        tolerance.SetSingleToleranceValue(tvFrom, tvTo);
                     }
                     else if (!double.IsNaN(ToleranceOfElectricContactDifferentialGap))
                     {
                         tvFrom = -ToleranceOfElectricContactDifferentialGap;
                         tvTo = ToleranceOfElectricContactDifferentialGap;
-                        tolerance.SetSingleToleranceValue(tvFrom, tvTo, 15);
+                        tolerance.SetSingleToleranceValue(tvFrom, tvTo);
                     }
                     break;
                 // Set-point deviation allows a one-sided band from 0 to the tolerance. The
@@ -190,7 +190,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     {
                         tvFrom = 0;
                         tvTo = ToleranceOfElectricContactSetPointDeviation;
-                        tolerance.SetSingleToleranceValue(tvFrom, tvTo, 15);
+                        tolerance.SetSingleToleranceValue(tvFrom, tvTo);
                     }
                     break;
                 default:

@@ -92,5 +92,18 @@ namespace Cal2.DomainModel.Utils.TestData
         {
 
         }
+
+        /// <summary>
+        /// The checks and the processing without a parameter, as the test data call them.
+        /// </summary>
+        public bool CanProcess()
+        {
+            return CanProcess(null);
+        }
+
+        public void Process()
+        {
+            Process(null);
+        }
     }
 }

@@ -36,7 +36,7 @@ namespace Cal2.MetrologyBase
         }
 
 
-        public static double GetAbsMaxValue(List<double> values, ref bool isMinAndMaxEqual)
+        public static double GetAbsMaxValue(this List<double> values, ref bool isMinAndMaxEqual)
         {
             values = RemoveNaNValue(values);
             if (values == null || values.Count == 0)
@@ -56,7 +56,7 @@ namespace Cal2.MetrologyBase
                 return minValue;
         }
 
-        public static double GetAbsMinValue(List<double> values)
+        public static double GetAbsMinValue(this List<double> values)
         {
             values = RemoveNaNValue(values);
             double returnValue = double.NaN;
@@ -101,7 +101,7 @@ namespace Cal2.MetrologyBase
                 return positiveMinValue;
         }
 
-        public static double GetMaxAbsValue(List<double> values)
+        public static double GetMaxAbsValue(this List<double> values)
         {
             values = RemoveNaNValue(values);
             double result = double.NaN; double tmpValue;

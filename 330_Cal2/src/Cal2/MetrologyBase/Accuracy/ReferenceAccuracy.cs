@@ -514,6 +514,15 @@ namespace Cal2.MetrologyBase.Accuracy
 
         }
 
+        /// <summary>
+        /// The band from lower to upper, kept as computed (15 decimal digits, as its kin callers
+        /// pass).
+        /// </summary>
+        public void SetSingleToleranceValue(double lower, double upper)
+        {
+            SetValue(lower, upper, 15);
+        }
+
         public void SetSingleToleranceValue(double lower, double upper, int minDecimalDigits)
         {
             SetValue(lower,upper, minDecimalDigits);
