@@ -205,7 +205,7 @@ namespace Cal2.DomainModel.Calibration
             if (!Unit.TryParse(targetTemperatureUnitString, out targetTemperatureUnit))
                 return false;
             Temperature sourceTemperature = default(Temperature);
-            if (!Selbera.Domain.Thermology.Temperature.TryParse(sourceTemperatureValue, sourceTemperatureUnit, ref sourceTemperature))
+            if (!Selbera.Domain.Thermology.Temperature.TryParse(sourceTemperatureValue, sourceTemperatureUnit, out sourceTemperature))
                 return false;
 
             Temperature targetTemperature = sourceTemperature.ToUnit(targetTemperatureUnit);

@@ -811,7 +811,7 @@ namespace Cal2.DomainModel.ViewModels
                 string checkInfo = null;
                 // The device fills checkInfo with readable text for the user, while the returned
                 // bytes are kept in CommandInfo once the dialog closes.
-                CommandInfo = adaptiveCommandDevice.AutoMatchCommandInfo(ref checkInfo);
+                CommandInfo = adaptiveCommandDevice.AutoMatchCommandInfo(out checkInfo);
                 MatchInfo += checkInfo;
                 MatchInfo += "\r\n";
             }

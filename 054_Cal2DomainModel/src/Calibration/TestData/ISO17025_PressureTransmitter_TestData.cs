@@ -772,14 +772,14 @@ namespace Cal2.DomainModel.Calibration.TestData
             bool hasError = false;
             // hasError reports mixed-sign extremes of equal magnitude. In that case the displayed
             // sign is replaced with ±.
-            MaxReadingError = PressureDataCalculator.GetAbsMaxValue(PressureDataFinalResult.Select(spData => spData.MaxReadingError).ToList(), out hasError);
+            MaxReadingError = PressureDataCalculator.GetAbsMaxValue(PressureDataFinalResult.Select(spData => spData.MaxReadingError).ToList(), ref hasError);
             // MaxReadingError has already been assigned, so MaxReadingErrorStr holds the new text
             // before its sign is replaced.
             if (hasError)
                 MaxReadingErrorStr = ReplaceLeftSymbolWithPlusMinus(MaxReadingErrorStr);
             if(isElectricSignalData)
             {
-                MaxPressureReadingError = PressureDataCalculator.GetAbsMaxValue(asList, out hasError);
+                MaxPressureReadingError = PressureDataCalculator.GetAbsMaxValue(asList, ref hasError);
                 if (hasError)
                     MaxPressureReadingErrorStr = ReplaceLeftSymbolWithPlusMinus(MaxPressureReadingErrorStr);
             }

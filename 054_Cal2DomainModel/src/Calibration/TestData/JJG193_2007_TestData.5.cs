@@ -63,9 +63,9 @@ namespace Cal2.DomainModel.Calibration.TestData
             bool isAvailable90 = false;
             // The out flags report per group whether the symbol handler should run. Only the
             // common flag and the flag of the group that gets chosen are acted on.
-            MaxReadingErrorCommon = PressureDataCalculator.GetAbsMaxValue(dataCommonList.Select(spdData => (double)spdData.MaxReadingError).ToList(),out isAvailable);
-            MaxReadingError0 = PressureDataCalculator.GetAbsMaxValue(data0List.Select(spdData => (double)spdData.MaxReadingError).ToList(), out isAvailable0);
-            MaxReadingError90 = PressureDataCalculator.GetAbsMaxValue(data90List.Select(spdData => (double)spdData.MaxReadingError).ToList(), out isAvailable90);
+            MaxReadingErrorCommon = PressureDataCalculator.GetAbsMaxValue(dataCommonList.Select(spdData => (double)spdData.MaxReadingError).ToList(),ref isAvailable);
+            MaxReadingError0 = PressureDataCalculator.GetAbsMaxValue(data0List.Select(spdData => (double)spdData.MaxReadingError).ToList(), ref isAvailable0);
+            MaxReadingError90 = PressureDataCalculator.GetAbsMaxValue(data90List.Select(spdData => (double)spdData.MaxReadingError).ToList(), ref isAvailable90);
             if (isAvailable == true)
             {
                 MaxReadingErrorCommonSymbolHandler.IsAvailable = true;
@@ -330,9 +330,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                     bool isavailable = false;
                     bool isavailable0 = false;
                     bool isavailable90 = false;
-                    MaxTwoPointerReadingErrorCommon = PressureDataCalculator.GetAbsMaxValue(dataCommonList.Select(spdData => (double)spdData.MaxTwoPointerReadingError).ToList(),out isavailable);
-                    MaxTwoPointerReadingError0 = PressureDataCalculator.GetAbsMaxValue(data0List.Select(spdData => (double)spdData.MaxTwoPointerReadingError).ToList(), out isavailable0);
-                    MaxTwoPointerReadingError90 = PressureDataCalculator.GetAbsMaxValue(data90List.Select(spdData => (double)spdData.MaxTwoPointerReadingError).ToList(), out isavailable90);
+                    MaxTwoPointerReadingErrorCommon = PressureDataCalculator.GetAbsMaxValue(dataCommonList.Select(spdData => (double)spdData.MaxTwoPointerReadingError).ToList(),ref isavailable);
+                    MaxTwoPointerReadingError0 = PressureDataCalculator.GetAbsMaxValue(data0List.Select(spdData => (double)spdData.MaxTwoPointerReadingError).ToList(), ref isavailable0);
+                    MaxTwoPointerReadingError90 = PressureDataCalculator.GetAbsMaxValue(data90List.Select(spdData => (double)spdData.MaxTwoPointerReadingError).ToList(), ref isavailable90);
                     if (Math.Abs(MaxTwoPointerReadingError90) > Math.Abs(MaxTwoPointerReadingError0))
                     {
                         // The 90 group is kept when it is out of tolerance, or when both groups

@@ -974,7 +974,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 // InitilizeProfile.
                 this.Profile.RoundSetPoint(this.PressureDataFinalResult.Select(t => t.CalibrationPoint), this);
                 bool isHasAvailableData = false;
-                this.MaxReadingError = PressureDataCalculator.GetAbsMaxValue(PressureDataFinalResult.Select((spData) => spData.MaxReadingError).ToList(), out isHasAvailableData);
+                this.MaxReadingError = PressureDataCalculator.GetAbsMaxValue(PressureDataFinalResult.Select((spData) => spData.MaxReadingError).ToList(), ref isHasAvailableData);
                 // The symbol handler is enabled only when at least one final result gave a usable
                 // maximum. The MaxReadingError setter above always disables it first.
                 if (isHasAvailableData)

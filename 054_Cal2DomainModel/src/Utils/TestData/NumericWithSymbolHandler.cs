@@ -33,7 +33,7 @@ namespace Cal2.DomainModel.Utils.TestData
                 if (currentType.Equals(default(NumericalSymbolType)))
                 {
                     NumericalSymbolType symbolType = default(NumericalSymbolType);
-                    if (NumericalSymbolType.TryParseByID(_SymbolTypeID, ref symbolType))
+                    if (NumericalSymbolType.TryParseByID(_SymbolTypeID, out symbolType))
                     {
                         _SymbolType = symbolType;
                     }

@@ -273,7 +273,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             // The expansion coefficient is looked up in °C at the reference average for the
             // working medium. The lookup is by ref, so if it sets nothing the coefficient stays 0
             // and there is no stem correction.
-            CoefficientOfExpansion.GetCoefficientOfExpansion(avgOfExt.ToOtherUnit(Selbera.Domain.Thermology.TemperatureUnit.C).Value, TestData.UUTInfo.WorkMeidum, ref coefficientOfExpansion);
+            CoefficientOfExpansion.GetCoefficientOfExpansion(avgOfExt.ToOtherUnit(Selbera.Domain.Thermology.TemperatureUnit.C).Value, TestData.UUTInfo.WorkMeidum, out coefficientOfExpansion);
             if (TemperatureSetPoint.Unit == Selbera.Domain.Thermology.TemperatureUnit.F)
             {
                 // The coefficient is per °C. Dividing by 1.8 makes it per °F.

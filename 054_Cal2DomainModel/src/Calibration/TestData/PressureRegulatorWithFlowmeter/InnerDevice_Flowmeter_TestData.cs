@@ -1057,7 +1057,7 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
             this.MaxReadingError = PressureDataCalculator.GetAbsMaxValue(this.SetPointResult.Select(spdData =>
             {
                 return spdData.MaxReadingError;
-            }).ToList(), out hasValue);
+            }).ToList(), ref hasValue);
             if (hasValue)
             {
                 // The symbol handler is enabled only after a real value exists. The

@@ -490,7 +490,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
 
                 // The fit depends on the sensor type ID; when it reports failure the coefficients
                 // become NaN so stale values from an earlier run are never displayed.
-                if (PtRTDConverterBase.GetCoefficients(CVDCoefRegressionIn, PR100, this.UUTInfo.SubUUTType.UUTTypeID, ref coefficient))
+                if (PtRTDConverterBase.GetCoefficients(CVDCoefRegressionIn, PR100, this.UUTInfo.SubUUTType.UUTTypeID, out coefficient))
                 {
                     R0 = coefficient.R0;
                     ParameterA = coefficient.ParamA;

@@ -490,7 +490,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                 }
                 // The sub-type ID decides which converter fits the data; a false return means no
                 // usable fit, and all four coefficients are then set to NaN.
-                if (PtRTDConverterBase.GetCoefficients(values, ice, this.UUTInfo.SubUUTType.UUTTypeID, ref coefficient))
+                if (PtRTDConverterBase.GetCoefficients(values, ice, this.UUTInfo.SubUUTType.UUTTypeID, out coefficient))
                 {
                     this.R0 = coefficient.R0;
                     this.ParameterA = coefficient.ParamA;
