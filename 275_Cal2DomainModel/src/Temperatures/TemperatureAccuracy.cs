@@ -47,6 +47,26 @@ namespace Cal2.DomainModel.Temperatures
         public CustomTemperatureTolerance CustomTolerance { get; set; }
 
         /// <summary>
+        /// The UUT type the accuracy belongs to; null until set from the UUT.
+        /// </summary>
+        public int? UUTTypeID { get; set; }
+
+        /// <summary>
+        /// For a thermistor: whether its B value is tested too.
+        /// </summary>
+        public bool IsThermistorTestBValue { get; set; }
+
+        /// <summary>
+        /// For a thermistor: the resistance tolerance.
+        /// </summary>
+        public double ResistanceTolerance { get; set; }
+
+        /// <summary>
+        /// For a thermistor: the B value tolerance, in percent.
+        /// </summary>
+        public double BValueTolerance { get; set; }
+
+        /// <summary>
         /// The accuracy as shown to the user, e.g. "±0.5%FS", "-1~1℃"; empty while nothing is set.
         /// </summary>
         public override string ToString()
