@@ -14,7 +14,17 @@ namespace Selbera.Drivers.DriverInstaller
         ///<summary>The device is online and not install device driver.</summary>
         OnlineAndUninstallDriver = 3,
         ///<summary>The device is online and found device driver load exception.</summary>
-        OnlineAndException = 4
+        OnlineAndException = 4,
+        /// <summary>Same as <see cref="OnlineAndInstalledDriver"/>.</summary>
+        Normal = OnlineAndInstalledDriver,
+        /// <summary>Same as <see cref="OnlineAndInstalledDriver"/>.</summary>
+        Installed = OnlineAndInstalledDriver,
+        /// <summary>Same as <see cref="OnlineAndUninstallDriver"/>.</summary>
+        UnInstalled = OnlineAndUninstallDriver,
+        /// <summary>Same as <see cref="OnlineAndException"/>.</summary>
+        Exception = OnlineAndException,
+        /// <summary>A name the callers use; next free value.</summary>
+        NeedUpdate = 5,
     }
 
     /// <summary>

@@ -38,7 +38,7 @@ namespace Cal2.DomainModel.TestConfiguration
         public EmbeddedComponent(string type, string entryPoint)
         {
             _EntryPoint = entryPoint;
-            _InstrumentType = TdapInstrumentType.TdapUnknown;
+            _InstrumentType = TdapInstrumentType.InstrumentTypeUnknown;
             if (!string.IsNullOrEmpty(type))
             {
                 TdapInstrumentType instrumentType;

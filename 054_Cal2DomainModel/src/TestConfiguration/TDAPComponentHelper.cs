@@ -540,25 +540,25 @@ namespace Cal2.DomainModel.TestConfiguration
             switch (dutTypeID)
             {
                 case 100300:
-                    return TdapInstrumentType.TdapPressureGauge;
+                    return TdapInstrumentType.PressureTransmitter;
 
                 case 100200:
-                    return TdapInstrumentType.TdapMultimeter;
+                    return TdapInstrumentType.DigitalPrssureGauge;
 
                 case 1001210:
-                    return TdapInstrumentType.TdapSoundMeter;
+                    return TdapInstrumentType.DigitalBarometer;
 
                 case 100600:
-                    return TdapInstrumentType.TdapClamp;
+                    return TdapInstrumentType.PressureSensor;
 
                 case 220010:
-                    return TdapInstrumentType.TdapRTC;
+                    return TdapInstrumentType.TemperatureTransmitter;
 
                 case 400010:
                 case 400060:
-                    return TdapInstrumentType.TdapTachometer;
+                    return TdapInstrumentType.DigitalTemperatureIndicator;
             }
-            return TdapInstrumentType.TdapUnknown;
+            return TdapInstrumentType.InstrumentTypeUnknown;
         }
         #endregion
 
