@@ -75,6 +75,14 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             set { SetPropertyValue(ref _UUTDisplayValueError, value, "UUTDisplayValueError"); }
         }
 
+        /// <summary>
+        /// The first cycle; null when it has not been recorded.
+        /// </summary>
+        public ProcessTransmitters_SingleCyclePointData DataCycle1
+        {
+            get { return SetPointDataList != null && SetPointDataList.Count > 0 ? SetPointDataList[0] : null; }
+        }
+
         public ProcessTransmitters_SetPointData(TestDataBase testdata)
         {
             TestData = testdata;

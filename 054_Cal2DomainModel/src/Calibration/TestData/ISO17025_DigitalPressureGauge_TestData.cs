@@ -1151,7 +1151,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             if (this.PressureData == null) return;
             // Records are grouped by cycle for display. This view is not serialised and must be
             // rebuilt after loading.
-            this.GroupedTestDataList = CreateGroupedTestDataList<RoundTripDigitalPressureGaugeSetPointData>(this.PressureData, "CycleNumber");
+            this.GroupedTestDataList = CreateGroupedTestDataList(this.PressureData, "CycleNumber");
         }
 
         public override void Clear()

@@ -206,7 +206,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         public CalibrationRecordTestItemStatus TestItemOfAppearanceCheck
         {
             get { return this._TestItemOfAppearanceCheck; }
-            set { SetPropertyValue(ref _TestItemOfAppearanceCheck, value, "TestItemOfAppearanceCheck", isSendPropertyChanged: true); }
+            set { SetPropertyValue(ref _TestItemOfAppearanceCheck, value, "TestItemOfAppearanceCheck", true); }
         }
 
         public TestResultItemWithBool TestItemOfAppearanceCheckWithCode
@@ -240,7 +240,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         public CalibrationRecordTestItemStatus TestItemOfInsulationResistance
         {
             get { return this._TestItemOfInsulationResistance; }
-            set { SetPropertyValue(ref _TestItemOfInsulationResistance, value, "TestItemOfInsulationResistance", isSendPropertyChanged: true); }
+            set { SetPropertyValue(ref _TestItemOfInsulationResistance, value, "TestItemOfInsulationResistance", true); }
         }
 
         public TestResultItemWithValue TestItemOfInsulationResistanceWithCode
@@ -357,7 +357,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 // Setting reading error to NotCalibration also turns off hysteresis, because
                 // hysteresis is only computed inside the reading calculation.
-                if (this.SetPropertyValue(ref this._TestItemOfReadingError, value, "TestItemOfReadingError", isSendPropertyChanged: true))
+                if (this.SetPropertyValue(ref this._TestItemOfReadingError, value, "TestItemOfReadingError", true))
                 {
                     if (this._TestItemOfReadingError == CalibrationRecordTestItemStatus.NotCalibration)
                     {
@@ -387,7 +387,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
             set
             {
-                this.SetPropertyValue(ref this._TestItemOfHysteresisError, value, "TestItemOfHysteresisError", isSendPropertyChanged: true);
+                this.SetPropertyValue(ref this._TestItemOfHysteresisError, value, "TestItemOfHysteresisError", true);
             }
         }
 
@@ -722,7 +722,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         public CalibrationRecordTestItemStatus TestItemOfAirPressureChange
         {
             get { return this._TestItemOfAirPressureChange; }
-            set { SetPropertyValue(ref _TestItemOfAirPressureChange, value, "TestItemOfAirPressureChange", isSendPropertyChanged: true); }
+            set { SetPropertyValue(ref _TestItemOfAirPressureChange, value, "TestItemOfAirPressureChange", true); }
         }
 
         public bool DoIsPassAirPressureChange()

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Data;
 using Cal2.Core.Services;
+using Cal2.Core.Extensions;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;

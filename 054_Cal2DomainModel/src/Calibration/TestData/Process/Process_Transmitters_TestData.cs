@@ -1053,7 +1053,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                 return;
             // The view groups cycle rows by their CycleNumber. It is rebuilt from
             // SourceProcessData, so it must run after the profile has filled that collection.
-            this.GroupedTestDataList = TestDataBase.CreateGroupedTestDataList<ProcessTransmitters_SetPointData>(this.SourceProcessData, "CycleNumber");
+            this.GroupedTestDataList = TestDataBase.CreateGroupedTestDataList(this.SourceProcessData, "CycleNumber");
         }
 
         /// <summary>

@@ -480,7 +480,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
             if (SetPointDatasToCal == null || SetPointDatasToCal.Count == 0)
                 return;
 
-            GroupedTestDataList = TestDataBase.CreateGroupedTestDataList<Pro_Display_ChannelData>(SetPointDatasToCal, "ChannelNumber");
+            GroupedTestDataList = TestDataBase.CreateGroupedTestDataList(SetPointDatasToCal, "ChannelNumber");
         }
         #endregion
         /// <summary>
