@@ -1,4 +1,3 @@
-using Cal2.DataAccess.Mapping;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.TCalTaskLog;
 using Cal2.DomainModel.Mapping;

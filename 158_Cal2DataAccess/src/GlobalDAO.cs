@@ -1,7 +1,6 @@
 namespace Cal2.DataAccess
 {
     using Cal2.DataAccess.Config;
-    using Cal2.DataAccess.Log;
     using Cal2.DataAccess.DataClass;
     using System;
     using System.Collections.Generic;
@@ -12,10 +11,7 @@ namespace Cal2.DataAccess
     using Cal2.DomainModel;
     using Cal2.DomainModel.TestConfiguration;
     using System.Collections.ObjectModel;
-    using Cal2.FileSystem;
-    using Selbera.Domain.Measurements;
     using Selbera.Domain.Electricity;
-    using Selbera.Domain.Switching;
     using System.Data.Entity;
     using System.Data;
     using System.Windows;
@@ -44,7 +40,6 @@ namespace Cal2.DataAccess
     using System.Data.Entity;
     using Cal2.Wpf.ModuleBase;
     using Cal2.DomainModel.TestConfiguration;
-    using Cal2.DataAccess.Log;
     using Cal2.DataAccess.Config;
     using Cal2.DomainModel;
     using Selbera.Domain.Thermology;
@@ -54,7 +49,6 @@ namespace Cal2.DataAccess
     using Cal2.DomainModel.Calibration;
     using Cal2.MetrologyBase;
     using Cal2.Device.Base;
-    using Cal2.DataAccess.Log;
     using System.Data;
     using System.Data.Entity;
     using System.Linq;

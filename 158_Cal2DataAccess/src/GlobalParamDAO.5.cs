@@ -7,7 +7,6 @@ using Cal2.Wpf.ModuleBase;
 using System;
 using System.Linq;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DataAccess.Common;
 
 namespace Cal2.DataAccess
 {

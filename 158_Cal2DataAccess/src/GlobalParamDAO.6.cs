@@ -11,7 +11,7 @@ using Cal2.Dongles.Client.Interfaces;
 using Cal2.MetrologyBase.Scanner;
 namespace Cal2.DataAccess
 {
-    public class GlobalParamDAO
+    public partial class GlobalParamDAO
     {
         public static bool LoadMySettings()
         {

@@ -2,7 +2,6 @@ using Cal2.Core;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.LabelComponent.PrintSettings;
-using Cal2.MetrologyBase.MetrologyMgr;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using System;

@@ -10,15 +10,12 @@ namespace Cal2.DataAccess.Config
     /// Builds the default check item lists for humidity sensors and dew point hygrometers. Each
     /// list repeats one full set of items for every service condition type.
     /// </summary>
-    public class CalibrationItemHelper
+    public partial class CalibrationItemHelper
     {
         /// <summary>
         /// These codes are shared by both instrument lists, so items can be matched by Code
         /// whichever list they come from.
         /// </summary>
-        public const string READINGERROR_CHECK = "ReadingError";
-        public const string APPEARANCE_CHECK = "AppearanceCheck";
-        public const string REPEATABILITY_ERROR = "RepeatabilityError";
         /// <summary>
         /// Returns two items (appearance, reading error) per service condition type, so the count
         /// is twice the number of types. Each item is created new on every call, so callers may

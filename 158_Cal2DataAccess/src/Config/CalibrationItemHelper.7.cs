@@ -13,68 +13,56 @@ namespace Cal2.DataAccess.Config
     /// items are added in a fixed order, and that is the order in which they appear in the
     /// collection.
     /// </summary>
-    public class CalibrationItemHelper
+    public partial class CalibrationItemHelper
     {
         #region 检定项目Code
         /// <summary>
         /// Item codes are the keys the default-mode overrides filter on. Renaming a value changes
         /// which items those filters match.
         /// </summary>
-        public const string READINGERROR_CHECK = "ReadingError";
         /// <summary>
         /// 外观检查
         /// </summary>
-        public const string APPEARANCE_CHECK = "AppearanceCheck";
 
         /// <summary>
         /// 指针偏转平稳性
         /// </summary>
-        public const string INDICATOR_SMOTHNESS = "IndicatorSmothness";
 
         /// <summary>
         /// 零位误差
         /// </summary>
-        public const string ZERO_ERROR = "ZeroError";
 
         /// <summary>
         /// 轻敲位移
         /// </summary>
-        public const string TAPPED_CHANGES = "TappedChanges";
 
         /// <summary>
         /// 回程误差
         /// </summary>
-        public const string HYSTERESIS_ERROR = "HysteresisError";
 
         /// <summary>
         ///  密封性
         /// </summary>
-        public const string TIGHTNESS = "Tightness";
 
         /// <summary>
         /// 灵敏度
         /// </summary>
-        public const string SENSITIVITY = "Sensitivity";
 
         /// <summary>
         /// 安全阀
         /// </summary>
-        public const string SAFETY_VALVE = "SafetyValve";
 
         /// <summary>
         ///   附加功能
         /// </summary>
-        public const string ADDITIONAL_FUNCTION = "AdditionalFunction";
 
         /// <summary>
         /// 两管连通性
         /// </summary>
-        public const string TUBECONNECTIVITY = "TubeConnectivity";
 
         /// <summary>
         /// 振动耐久性
         /// </summary>
-        public const string VIBRATION_DURABILITY = "VibrationDurability";
         #endregion
 
         /// <summary>

@@ -10,26 +10,16 @@ namespace Cal2.DataAccess.Config
     /// item code for every service condition, so a list holds (items per condition) × (number of
     /// conditions) entries. Every call returns new instances that callers may change freely.
     /// </summary>
-    public class CalibrationItemHelper
+    public partial class CalibrationItemHelper
     {
         /// <summary>
         /// Item codes identify an item across lists and are matched by the override passes.
         /// Changing a value breaks those matches and any stored configuration keyed on it.
         /// </summary>
-        public const string READINGERROR_CHECK = "ReadingError";
-        public const string APPEARANCE_CHECK = "AppearanceCheck";
-        public const string STABILITY_CHECK = "Stability";
-        public const string INSULATION_RESISTANCE = "InsulationResistance";
-        public const string HYSTERESIS_ERROR = "HysteresisError";
         /// <summary>
         /// The casing of this value differs from the other codes. Comparisons elsewhere in this
         /// class use ==, which is case-sensitive.
         /// </summary>
-        public const string AIR_PRESSURE_CHANGE = "Airpressurechange";
-        public const string TEMPERATURE_COEFFICIENT = "TemperatureCoefficient";
-        public const string BAROMETER_SUPPLEMENTARY_CORRECTED_VALUE = "BarometerSupplementaryCorrectedValue";
-        public const string FUNCTION_CHECK = "FunctionCheck";
-        public const string OTHER_CHECK = "OtherCheck";
 
         /// <summary>
         /// 获取 IP气体流量转换器 计算项目列表

@@ -7,7 +7,7 @@ namespace Cal2.DataAccess.Config
     /// <summary>
     /// Declares no members and is not used by the other data-access classes.
     /// </summary>
-    public class ComponentHelper
+    public partial class ComponentHelper
     {
     }
 }

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Data.Entity;
 using System.Linq;
 using Cal2.DomainModel;
-using Selbera.Domain.DataModels;
 using System.Data;
 using Cal2.Device.Base;
 using Selbera.Domain.DataModels.Security;

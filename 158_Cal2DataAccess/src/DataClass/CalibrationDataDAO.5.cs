@@ -1,5 +1,4 @@
 using Cal2.Core;
-using Cal2.DataAccess.Common;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;

@@ -8,7 +8,6 @@ using System.Data.Entity;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Scanner;
-using Cal2.DataAccess.Utility;
 
 
 namespace Cal2.DataAccess.DataClass

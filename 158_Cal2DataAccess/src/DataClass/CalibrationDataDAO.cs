@@ -22,7 +22,6 @@ using IsolationLevel = Cal2.DataAccess.UnitOfWork.IsolationLevel;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Device.Base;
 using Cal2.Wpf.CommonResx.Treeview;
-using Cal2.DataAccess.SingleEvaluate;
 
 namespace Cal2.DataAccess.DataClass
 {

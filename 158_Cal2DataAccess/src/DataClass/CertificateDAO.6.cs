@@ -7,7 +7,6 @@ using Cal2.DomainModel.Common;
 using System.CodeDom.Compiler;
 using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.SpreadSheet.Drawing;
 using NPOI.HSSF.Util;
 
 namespace Cal2.DataAccess.DataClass

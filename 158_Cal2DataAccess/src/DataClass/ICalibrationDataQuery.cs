@@ -12,7 +12,6 @@ using Selbera.Comm.Common;
 using Cal2.Util;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Scanner;
-using Cal2.MetrologyBase.MetrologyUUT;
 
 namespace Cal2.DataAccess.DataClass
 {

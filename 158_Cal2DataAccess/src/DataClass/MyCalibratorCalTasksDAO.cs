@@ -7,7 +7,6 @@ using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.DataAccess.Result;
 using Cal2.DataAccess;
 using System.Data.Entity;
 using Cal2.DomainModel.TestConfiguration;

@@ -13,7 +13,6 @@ using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using System.Data.Entity;
-using Selbera.Domain.UnitOfWork;
 using System.Linq.Expressions;
 
 namespace Cal2.DataAccess.DataClass

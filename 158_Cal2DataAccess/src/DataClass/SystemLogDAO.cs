@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.Data.Entity;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.Core.Services;
-using Cal2.Dongles.Client.Interfaces.Values;
 using Cal2.DomainModel.Views;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;

@@ -7,7 +7,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.PresetData;
 using System.Data.Entity;
-using Cal2.DataAccess.ServiceReference;
 using Cal2.Core;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

@@ -16,11 +16,9 @@ using Selbera.Domain;
 
 namespace Cal2.DataAccess.DataClass
 {
-    public class UUTDAO
+    public partial class UUTDAO
     {
         #region 变量字段
-        private const int ITEMS_COUNT_PER_PAGE = 500;
-        private static IApp _App;
         #endregion
 
         /// <summary>

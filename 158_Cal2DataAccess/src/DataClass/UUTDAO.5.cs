@@ -19,9 +19,8 @@ using Cal2.Util;
 
 namespace Cal2.DataAccess.DataClass
 {
-    public class UUTDAO
+    public partial class UUTDAO
     {
-        private const int ITEMS_COUNT_PER_PAGE = 500;
 
         /// <summary>
         /// Saves one batch in a single context and a single SaveChanges. An item whose unique

@@ -19,9 +19,8 @@ using Cal2.Device.Interfaces;
 
 namespace Cal2.DataAccess.DataClass
 {
-    public class UUTDAO
+    public partial class UUTDAO
     {
-        const int ITEMS_COUNT_PER_PAGE = 500;
 
         /// <summary>
         /// 查询自动校准网络所用的被测件。

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.DataAccess.Helper;
 using Cal2.MetrologyBase;
 using Cal2.Device.Interfaces;
 using System.Data.Entity;

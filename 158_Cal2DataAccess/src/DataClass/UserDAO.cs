@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Cal2.DataAccess.Helper;
 using Cal2.DomainModel;
 using Cal2.Core;
 using System.Collections.ObjectModel;
