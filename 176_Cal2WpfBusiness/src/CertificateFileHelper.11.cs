@@ -20,7 +20,6 @@ using Cal2.MetrologyBase;
 using Cal2.SpreadSheet.Utils;
 using Cal2.Util;
 using Cal2.Wpf.Business.ExportData;
-using Cal2.Wpf.Business.ViewModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;

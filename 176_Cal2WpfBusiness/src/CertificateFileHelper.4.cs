@@ -6,11 +6,9 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.SpellCode;
 using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Util;
-using Cal2.Wpf.DataAccess.CoreDataService;
 using Cal2.Wpf.ModuleBase;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -26,7 +24,6 @@ using System.Windows.Forms;
 using MessageBoxButton = System.Windows.MessageBoxButton;
 using MessageBoxImage = System.Windows.MessageBoxImage;
 using Microsoft.Win32;
-using Cal2.ServiceRef.eSignatureService;
 
 namespace Cal2.Wpf.Business
 {

@@ -2,17 +2,13 @@
 
 using System.Windows.Controls;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Datasets.CalibrationTableAdapters;
-using Cal2.DataAccess.Datasets.SharedProceduresTableAdapters;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase;
 
-using NINOPOI;
 using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
 using NPOI.SS.UserModel;
-using Cal2.Wpf.Common;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Helpers;
 using Cal2.Util;

@@ -1,4 +1,3 @@
-using Cal2.Container.Tools;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.SpreadSheet.CertificateTemplate;

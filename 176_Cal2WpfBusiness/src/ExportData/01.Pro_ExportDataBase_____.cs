@@ -1,14 +1,3 @@
-using Cal2.DataAccess.DAO.UserSettingDAO;
-using Cal2.DataAccess.DAO.UUTInfoDAO;
-using Cal2.DataAccess.DAO.UUTInfoDAO.DAO_GaugeHolderType;
-using Cal2.DataAccess.DAO.UUTInfoDAO.DAO_GaugeStdHolderType;
-using Cal2.DataAccess.DAO.UUTInfoDAO.DAO_PressureGaugeType;
-using Cal2.DataAccess.DAO.UUTInfoDAO.DAO_PressureMeterType;
-using Cal2.DataAccess.DAO.UUTInfoDAO.DAO_SwitchType;
-using Cal2.DataAccess.DAO.UUTInfoDAO.DAO_TemperatureGaugeType;
-using Cal2.DataAccess.DAO.UUTInfoDAO.DAO_TemperatureUnitType;
-using Cal2.DataAccess.DAO.UUTInfoDAO.DAO_WeightGaugeType;
-using Cal2.DataAccess.DAO.UUTInfoDAO.DAO_WeightUnitType;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData;

@@ -14,7 +14,6 @@ namespace Cal2.Wpf.Business.ExportData
     using Cal2.DomainModel.Calibration.TestItem;
     using Cal2.MetrologyBase.TechnicalIndicator;
 
-    using Selbera.ExpressionCal;
     using Cal2.DomainModel.Calibration.Profiles.SpaceTemperatureField;
     using Cal2.DomainModel.Calibration.Profiles;
     using Cal2.DomainModel.Calibration.TestData;

@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Resource.Language.PublicResx;
 
 namespace Cal2.Wpf.Business.ExportData
 {

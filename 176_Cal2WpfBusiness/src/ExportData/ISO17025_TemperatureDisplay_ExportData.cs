@@ -14,7 +14,6 @@
 
 using System;
 using System.Collections.Generic;
-using Cal2.Wpf.Business.CalibrationProfileManager;
 using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.DomainModel.Calibration.TestData;
@@ -25,7 +24,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Wpf.ModuleBase;
 
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Cal2.Wpf.Business.TestDataCollection.ProcessCalibration;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 

@@ -8,9 +8,7 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
-using Cal2.EnumHelperNamespace;
 using Cal2.Util;
-using Cal2.Wpf.Business.Process;
 using Cal2.Wpf.ModuleBase;
 using System;
 using System.Collections.Generic;
@@ -18,8 +16,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Selbera.Domain;
-using Selbera.Domain.Unitary;
-using EnumHelperNamespace;
 using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Business.ExportData

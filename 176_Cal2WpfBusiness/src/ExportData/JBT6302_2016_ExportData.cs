@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Cal2.Wpf.Business.Helper;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.Wpf.Business.Helpers;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.SpreadSheet.FontStyle;
 using Cal2.SpreadSheet;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -19,8 +17,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestItem;
-using Cal2.Service;
-using Cal2.UserPlugins.UIElements.CalProfileItems;
 using Cal2.Wpf.CommonResx;
 
 namespace Cal2.Wpf.Business.ExportData

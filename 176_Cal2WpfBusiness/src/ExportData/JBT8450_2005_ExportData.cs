@@ -4,7 +4,6 @@ using System.Linq;
 
 using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.SpreadSheet.CertificateTemplate.ExportDataNPOIUsingManager;
 using Cal2.Util;
 using Cal2.MetrologyBase;
 

@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Selbera.Domain;
-using Cal2.UAIgcUnit;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase;

@@ -4,7 +4,6 @@ using System.Linq;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Selbera.Domain;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Extend;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.DomainModel.Calibration.UUTInfo;

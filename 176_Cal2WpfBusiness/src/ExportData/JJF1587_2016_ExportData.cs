@@ -5,7 +5,6 @@ using Cal2.MetrologyBase;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ViewModel.TestDataValidation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,23 +3,15 @@
 namespace Cal2.Wpf.Business.ExportData
 {
     using System.Collections.Generic;
-    using Cal2.Database;
-    using Cal2.Wpf.Business.Common;
     using Cal2.DomainModel.Calibration;
     using Cal2.SpreadSheet.CertificateTemplate;
     using Cal2.DomainModel.Common;
     using Cal2.DomainModel.Calibration.TestData;
     using Cal2.SpreadSheet;
     using Cal2.MetrologyBase;
-    using Cal2.SpaceModel.Core;
     using Cal2.DomainModel.Calibration.UUTInfo.Process;
     using Cal2.DomainModel.Calibration.SetPointData;
-    using Cal2.SpaceModel.TestPoints;
     using Cal2.Wpf.Business.Helper;
-    using Cal2.SpaceModel.Controlers;
-    using Cal2.SpaceModel.ExpendBase;
-    using Cal2.SpaceModel.Extensions;
-    using Cal2.SpaceModel.TestPointBase;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.DomainModel.Calibration.Profiles;
     using Cal2.DomainModel.Calibration.TestData.ProcessNew;

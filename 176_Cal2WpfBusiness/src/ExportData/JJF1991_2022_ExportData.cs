@@ -5,13 +5,11 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Util;
-using Cal2.Wpf.Business.Template.Certificate;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static Cal2.DomainModel.Calibration.TestData.Temperatures.JJF1991_TestData;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.SpreadSheet.Util;
 using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.DomainModel.Calibration;
@@ -10,13 +9,10 @@ using Cal2.Util;
 using Cal2.Wpf.Business.Helper;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.Wpf.Business.SampleData.Profiles;
-using Cal2.Wpf.Business.Resources;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Business.SampleData.UUTInfo;
 
 namespace Cal2.Wpf.Business.ExportData
 {

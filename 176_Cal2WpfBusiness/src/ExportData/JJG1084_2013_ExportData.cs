@@ -11,7 +11,6 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Selbera.ExpressionCal;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -1,6 +1,5 @@
 using Cal2.Metro;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.Wpf.Business.ExpressionChecking;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -18,7 +17,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Business.MetrologyInstrument;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DataAccess;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.SpreadSheet.Domain;
-using Cal2.SpreadSheet.NPOI;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;

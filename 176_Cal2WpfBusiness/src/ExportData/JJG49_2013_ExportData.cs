@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ACalTrialExtensions;
 
 using Cal2.Wpf.Business.Helper;
-using Cal2.SpaceModel.Helpers;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.TestData;

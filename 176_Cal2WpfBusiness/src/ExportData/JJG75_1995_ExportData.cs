@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Base;
 using Cal2.MetrologyBase.Temperatures;
 
 using Cal2.DomainModel.Calibration;

@@ -6,8 +6,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Humidities;
-using Cal2.MetrologyBase.Humidities.DewPoint;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Core;

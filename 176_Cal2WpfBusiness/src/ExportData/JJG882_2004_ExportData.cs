@@ -4,11 +4,8 @@ using Cal2.DataAccess;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.SpaceModel.Report;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.Wpf.Business.ExportData.ExportDataConfigurationProfile;
 using CalroLix.Excel;
-using ExpressionCalculation;
 
 namespace Cal2.Wpf.Business.ExportData
 {

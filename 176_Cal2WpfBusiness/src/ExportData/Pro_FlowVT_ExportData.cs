@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Selbera.Domain.Common;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Business.Helper;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DataAccess.Repository;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel;
@@ -14,7 +12,6 @@ using Cal2.DataAccess;
 using Cal2.Metro;
 using Cal2.DomainModel.Calibration;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.UserPlugin.Common.Interfaces;
 using Cal2.MetrologyBase;
 using System.ServiceModel;
 using Cal2.ServiceRef;
@@ -25,7 +22,6 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.DataAccess.Repository.ViewEntity;
 using Cal2.UserPlugin;
 
 using Cal2.DomainModel.Calibration.TestData.Process;
@@ -37,7 +33,6 @@ using System.Collections.ObjectModel;
 
 using System.Data;
 
-using Cal2.Wpf.Business.Import;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -6,7 +6,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.ServiceRef.Calibration.TestData;
 using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Business.ExportData

@@ -1,4 +1,3 @@
-using Cal2.DataAccess.Strings.Lang;
 using Cal2.DomainModel;
 
 using Cal2.DomainModel.Calibration.Profiles.Process;

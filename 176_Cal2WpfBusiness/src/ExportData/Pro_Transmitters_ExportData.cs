@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using Selbera.Domain.Common;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Business.Helper;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DataAccess.Repository;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel;
@@ -11,7 +9,6 @@ using Cal2.DataAccess;
 using Cal2.Metro;
 using Cal2.DomainModel.Calibration;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.UserPlugin.Common.Interfaces;
 using Cal2.MetrologyBase;
 using System.ServiceModel;
 using Cal2.ServiceRef;
@@ -22,9 +19,7 @@ using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.DataAccess.Repository.ViewEntity;
 using Cal2.UserPlugin;
-using Cal2.Wpf.Business.Import;
 
 namespace Cal2.Wpf.Business.ExportData
 {

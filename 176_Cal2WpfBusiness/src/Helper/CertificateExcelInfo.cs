@@ -1,13 +1,8 @@
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.Business.ExportData;
-using Cal2.Wpf.Business.Base.SameCert;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Util;
-using Cal2.Wpf.Util.Base;
-using Cal2.Wpf.Util.Popup;
 using CalroLix;
-using Cal2.SpreadSheet.Office2003.Excel;
 using Cal2.SpreadSheet.Compatible.NPOI.SS.Util;
 using Cal2.SpreadSheet.Utils;
 using NPOI.HSSF.UserModel;

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.Composition;
-using Cal2.UserPlugin.Extensions;
 using Cal2.Wpf.ModuleBase.Messaging;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Interfaces;

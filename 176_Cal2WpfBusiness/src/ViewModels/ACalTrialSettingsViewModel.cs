@@ -1,6 +1,5 @@
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
-using Cal2.Resx;
 using Cal2.Wpf.Business.Helper;
 
 namespace Cal2.Wpf.Business.ViewModels

@@ -8,8 +8,6 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.ModuleServices;
-using Cal2.Wpf.ModuleServices.UniqueData;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,11 +1,9 @@
 using Cal2.DataAccess;
-using Cal2.DataAccess.Product.Project;
 using Cal2.DomainModel;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Helpers;
-using Cal2.DataAccess.MetrologyRoom;
 using Cal2.UserPlugin;
 
 namespace Cal2.Wpf.Business.ViewModels

@@ -18,13 +18,8 @@ using Cal2.DomainModel;
 using Cal2.Core;
 using Cal2.Util;
 using System.Threading;
-using Selbera.Domain.Enum;
 using Cal2.Wpf.Business.DataSync;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Business.REPORT;
-using Cal2.Wpf.Business.UUTProcessor.UUTLogger;
-using Cal2.Wpf.Business.UUTProcessor.Measurement;
-using Selbera.Domain.Modle.Enum;
 
 namespace Cal2.Wpf.Business.ViewModels
 {

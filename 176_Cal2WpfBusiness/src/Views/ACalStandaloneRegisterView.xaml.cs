@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.CommonResx;
-using Selbera.IO.USB;
 namespace Cal2.Wpf.Business.Views
 {
 	public partial class ACalStandaloneRegisterView

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.CommonResx;
-using Selbera.ExpressionCal;
 namespace Cal2.Wpf.Business.Views
 {
 	[Cal2.Windows.UI.ExportUIVisualizer("Cal2UI_SoftwareBusiness_AltitudeDifferenceCorrectionView")]

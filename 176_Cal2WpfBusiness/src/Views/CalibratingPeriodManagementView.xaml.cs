@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Cal2.Windows.UI;
 
 using Cal2.Metro.Controls;
-using Cal2.Wpf.Business.Core;
 
 namespace Cal2.Wpf.Business.Views
 {

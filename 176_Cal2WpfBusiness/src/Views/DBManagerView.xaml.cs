@@ -1,9 +1,7 @@
 using System.Windows;
 using Cal2.SpreadSheet;
-using Cal2.Wpf.Filter;
 using Microsoft.Win32;
 using System.Windows.Controls;
-using Selbera.IO.Database;
 namespace Cal2.Wpf.Business.Views
 {
 	[Cal2.Windows.UI.ExportUIVisualizer("Cal2UI_SoftwareBusiness_DBManagerView")]

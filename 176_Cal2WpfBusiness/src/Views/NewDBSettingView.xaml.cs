@@ -1,4 +1,3 @@
-using Selbera.IO.Database;
 using System.Windows.Controls;
 using System.Windows;
 namespace Cal2.Wpf.Business.Views

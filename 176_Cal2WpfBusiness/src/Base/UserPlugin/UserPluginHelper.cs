@@ -38,7 +38,6 @@ using Microsoft.Win32;
 using BrasaVo.Common;
 using BrasaVo.Common.IPC.ProcessCommunication;
 using BrasaVo.Common.Utils;
-using BrasaVo.Common.Defines;
 using BrasaVo.Common.Models;
 using System.Runtime.CompilerServices;
 using System.Reflection;

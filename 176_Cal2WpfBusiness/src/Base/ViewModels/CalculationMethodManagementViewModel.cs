@@ -1,9 +1,7 @@
 using Cal2.Core;
 using Cal2.Core.Interfaces;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Repositories.Interface;
 using Cal2.DomainModel;
-using Cal2.Wpf.Business.Base.Properties;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Text;
-using Cal2.Wpf.Business.Base.Views.ConfigViews;
-using Cal2.Wpf.Business.Base.Resources;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Cal2.DataAccess.DataClass;

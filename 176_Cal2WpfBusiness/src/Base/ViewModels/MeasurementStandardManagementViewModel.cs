@@ -1,11 +1,9 @@
 using Cal2.Core.Services;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.LocalDefaultInfo;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.UserPlugin;
 using Cal2.UserPlugs.UserPlugsBase;
-using Cal2.UserPlugs.UserPlugsInterface;
 using Cal2.Wpf.Business.Base.UserPlugin;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Installer;

@@ -4,7 +4,6 @@ using System.Windows.Input;
 
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
-using Cal2.Resources.Properties;
 using Cal2.Wpf.ModuleBase;
 using System.Collections.ObjectModel;
 using Cal2.MetrologyBase;

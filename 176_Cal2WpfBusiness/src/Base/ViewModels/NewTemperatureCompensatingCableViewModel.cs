@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Windows.Interfaces;
-using Cal2.Resources.Properties;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase;
 using System.Linq;

@@ -12,7 +12,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.TCalSettings;
-using Selbera.Domain.Humidity;
 using System.Linq;
 
 namespace Cal2.Wpf.Business.Base.ViewModels

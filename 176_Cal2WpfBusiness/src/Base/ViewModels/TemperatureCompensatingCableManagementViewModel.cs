@@ -9,7 +9,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DataAccess.DataClass;
 using Cal2.Windows.Interfaces;
-using Cal2.Resources.Properties;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;

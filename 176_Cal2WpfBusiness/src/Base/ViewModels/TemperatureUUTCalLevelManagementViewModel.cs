@@ -2,7 +2,6 @@ using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Business.Base.Dialogs;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System;
@@ -14,7 +13,6 @@ using Cal2.DomainModel.Temperatures;
 using System.Windows.Input;
 using Cal2.Util;
 using System.Collections.ObjectModel;
-using Cal2.DataAccess.QueryServer;
 
 
 namespace Cal2.Wpf.Business.Base.ViewModels

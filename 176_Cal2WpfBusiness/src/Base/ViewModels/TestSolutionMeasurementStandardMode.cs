@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Input;
 using Cal2.Core.Services;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.Services;
 using Cal2.Device.Base;
 using Cal2.DomainModel;
 using Cal2.SpaceModel;

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Metro.Controls;
 using Cal2.Windows.UI;
-using ACal.Metrology;
-using ACal.Wpf;
 
 namespace Cal2.Wpf.Business.Base.Views
 {

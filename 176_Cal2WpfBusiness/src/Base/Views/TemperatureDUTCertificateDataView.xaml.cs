@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Metro.Controls;
 using Cal2.Windows.UI;
-using Cal2.Temperatures.Objects.Calibrator;
-using Cal2.Temperatures;
 
 namespace Cal2.Wpf.Business.Base.Views
 {

@@ -1,6 +1,5 @@
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Verify;
 using Cal2.MetrologyBase.SpaceTemperatureField;
 using Cal2.ServiceRef;
 using Cal2.Wpf.ModuleBase;

@@ -1,9 +1,6 @@
 using System.Windows;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Business.ViewModels.CoreServiceManagement;
-using Cal2.Wpf.Business.Views.Module;
 using Cal2.Metro.Controls;
-using ACal.Wpf.Base.Contants.Const;
 
 namespace Cal2.Wpf.Business.Views.DBManager
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using Cal2.Metro.Controls;
-using Cal2.Wpf.Business.Views.Module;
 using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Business.Views.SpaceTemperatureField

@@ -1,10 +1,7 @@
 using System.Windows;
-using Cal2.Space.Model;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Business.ViewModels.SpaceTemperatureField;
-using Cal2.Wpf.Business.Views.Module;
 using Cal2.Metro.Controls;
-using ACal.Wpf.Base.Contants.Const;
 
 namespace Cal2.Wpf.Business.Views.SpaceTemperatureField
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.Space.Model;
 
 namespace Cal2.Wpf.Business.Views.SpaceTemperatureField
 {

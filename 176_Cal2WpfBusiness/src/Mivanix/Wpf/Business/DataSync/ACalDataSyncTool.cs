@@ -2,7 +2,6 @@ using Cal2.DataAccess;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Common;
 using NPOI.SS.UserModel;
 using System;
 using System.Collections.Generic;

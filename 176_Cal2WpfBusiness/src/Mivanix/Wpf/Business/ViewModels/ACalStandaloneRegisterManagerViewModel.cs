@@ -19,9 +19,6 @@ using Cal2.Wpf.Business.Views;
 using System.ComponentModel.Composition;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Business.NetSvrComponent;
-using Cal2.Wpf.Business.Service;
-using Cal2.Dongles.Client.Interfaces.LicenseModule;
 namespace Cal2.Wpf.Business.ViewModels
 {
     public class ACalStandaloneRegisterManagerViewModel : ViewModel
