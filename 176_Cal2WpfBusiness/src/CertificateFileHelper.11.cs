@@ -603,10 +603,10 @@ namespace Cal2.Wpf.Business
             {
                 // Seals are added only when the certificate has reached the stage the policy
                 // names, for example BeforeAudit requires cert.IsAudit().
-                if (GlobalParam.Instance.SealPolicy != ESealPolicy.None &&
-                    (GlobalParam.Instance.SealPolicy == ESealPolicy.BeforeProofread && cert.IsTestResult() ||
-                      GlobalParam.Instance.SealPolicy == ESealPolicy.BeforeAudit && cert.IsAudit() ||
-                      GlobalParam.Instance.SealPolicy == ESealPolicy.BeforeApproval && cert.IsApproval()))
+                if (GlobalParam.Instance.SealPolicy != ESealPolicy.Disable &&
+                    (GlobalParam.Instance.SealPolicy == ESealPolicy.AfterTest && cert.IsTestResult() ||
+                      GlobalParam.Instance.SealPolicy == ESealPolicy.AfterAudit && cert.IsAudit() ||
+                      GlobalParam.Instance.SealPolicy == ESealPolicy.AfterApproval && cert.IsApproval()))
                 {
                     foreach (var sheetName in hintConfiguration.Keys)
                     {

@@ -451,13 +451,13 @@ namespace Cal2.Wpf.Business
                 }
             }
 
-            if(GlobalParam.Instance.SealPolicy != ESealPolicy.None)//由策略决定是否打印章
+            if(GlobalParam.Instance.SealPolicy != ESealPolicy.Disable)//由策略决定是否打印章
             {
                 // A seal is added only when the policy names a stage and the certificate has
                 // reached that stage: test result, audit or approval.
-                if ((GlobalParam.Instance.SealPolicy == ESealPolicy.TestResult && cert.IsTestResult()) ||
-                  (GlobalParam.Instance.SealPolicy == ESealPolicy.Audit && cert.IsAudit()) ||
-                  (GlobalParam.Instance.SealPolicy == ESealPolicy.Approval && cert.IsApproval()))
+                if ((GlobalParam.Instance.SealPolicy == ESealPolicy.AfterTest && cert.IsTestResult()) ||
+                  (GlobalParam.Instance.SealPolicy == ESealPolicy.AfterAudit && cert.IsAudit()) ||
+                  (GlobalParam.Instance.SealPolicy == ESealPolicy.AfterApproval && cert.IsApproval()))
                 {
                     foreach (var commentRule in commentRules.Keys)
                     {

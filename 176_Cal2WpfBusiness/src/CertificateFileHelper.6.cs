@@ -420,13 +420,13 @@ namespace Cal2.Wpf.Business
             }
 
             //9:InsertESealPicture
-            if (GlobalParam.Instance.SealPolicy != ESealPolicy.NoSeal)
+            if (GlobalParam.Instance.SealPolicy != ESealPolicy.Disable)
             {
                 // A seal is inserted only when the certificate has reached the stage the seal
                 // policy names.
-                if ((GlobalParam.Instance.SealPolicy == ESealPolicy.Seal_TestResult && cert.IsTestResult()) ||
-                    (GlobalParam.Instance.SealPolicy == ESealPolicy.Seal_Audit && cert.IsAudit()) ||
-                    (GlobalParam.Instance.SealPolicy == ESealPolicy.Seal_Approval && cert.IsApproval())
+                if ((GlobalParam.Instance.SealPolicy == ESealPolicy.AfterTest && cert.IsTestResult()) ||
+                    (GlobalParam.Instance.SealPolicy == ESealPolicy.AfterAudit && cert.IsAudit()) ||
+                    (GlobalParam.Instance.SealPolicy == ESealPolicy.AfterApproval && cert.IsApproval())
                     )
                 {
                     foreach (string sheetName in commentRules.Keys)

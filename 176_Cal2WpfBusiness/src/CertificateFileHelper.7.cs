@@ -442,13 +442,13 @@ namespace Cal2.Wpf.Business
                 }
             }
 
-            if(GlobalParam.Instance.SealPolicy != ESealPolicy.NoSeal)
+            if(GlobalParam.Instance.SealPolicy != ESealPolicy.Disable)
             {
                 // Seals are added only when every certificate has reached the stage the policy
                 // asks for.
-                if ((GlobalParam.Instance.SealPolicy == ESealPolicy.TestSeal && certList.All(t => t.IsTestResult())) ||
-                    (GlobalParam.Instance.SealPolicy == ESealPolicy.AuditSeal && certList.All(t => t.IsAudit())) ||
-                    (GlobalParam.Instance.SealPolicy == ESealPolicy.ApprovalSeal && certList.All(t => t.IsApproval())))
+                if ((GlobalParam.Instance.SealPolicy == ESealPolicy.AfterTest && certList.All(t => t.IsTestResult())) ||
+                    (GlobalParam.Instance.SealPolicy == ESealPolicy.AfterAudit && certList.All(t => t.IsAudit())) ||
+                    (GlobalParam.Instance.SealPolicy == ESealPolicy.AfterApproval && certList.All(t => t.IsApproval())))
                 {
                     foreach (var item in commentMappings.Keys)
                     {

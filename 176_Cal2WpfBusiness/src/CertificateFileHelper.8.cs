@@ -426,10 +426,10 @@ namespace Cal2.Wpf.Business
 
             // Seals are added only when every certificate has reached the stage the seal policy
             // asks for.
-            if (GlobalParam.Instance.SealPolicy != ESealPolicy.NONE &&
-                ((GlobalParam.Instance.SealPolicy == ESealPolicy.SELF && certList.All(t => t.IsTestResult())) ||
-                 (GlobalParam.Instance.SealPolicy == ESealPolicy.EXAMINE && certList.All(t => t.IsAudit())) ||
-                 (GlobalParam.Instance.SealPolicy == ESealPolicy.AUTHORIZE && certList.All(t => t.IsApproval()))
+            if (GlobalParam.Instance.SealPolicy != ESealPolicy.Disable &&
+                ((GlobalParam.Instance.SealPolicy == ESealPolicy.AfterTest && certList.All(t => t.IsTestResult())) ||
+                 (GlobalParam.Instance.SealPolicy == ESealPolicy.AfterAudit && certList.All(t => t.IsAudit())) ||
+                 (GlobalParam.Instance.SealPolicy == ESealPolicy.AfterApproval && certList.All(t => t.IsApproval()))
                  ))
             {
                 foreach (string sheetName in commentsMap.Keys)

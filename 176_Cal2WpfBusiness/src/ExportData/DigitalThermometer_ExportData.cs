@@ -604,7 +604,7 @@ namespace Cal2.Wpf.Business.ExportData
 
             // The correction shown depends on the reference type. A Reference type uses
             // RefCorrectionValue, and any other type uses ERefCorrectionValue.
-            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, sp.ReferenceType == TSetPointReferenceType.Reference ? sp.RefCorrectionValue : sp.ERefCorrectionValue));
+            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, sp.ReferenceType == TSetPointReferenceType.TemperatureGauge ? sp.RefCorrectionValue : sp.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, sp.RefDataUnitString));
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, sp.StartTestDate?.ToString()));
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 1, sp.FinishTestDate?.ToString()));

@@ -472,7 +472,7 @@ namespace Cal2.Wpf.Business.ExportData
 
             // A TEV reference shows its numeric correction value. Any other reference type shows
             // the electric reference correction string.
-            data.Add(new NPOIValue(sheetName, startRow + 20, startColumn, sp.ReferenceType == TSetPointReferenceType.TEV ? sp.RefCorrectionValue.ToString() : sp.ERefCorrectionValueString));
+            data.Add(new NPOIValue(sheetName, startRow + 20, startColumn, sp.ReferenceType == TSetPointReferenceType.TemperatureGauge ? sp.RefCorrectionValue.ToString() : sp.ERefCorrectionValueString));
             data.Add(new NPOIValue(sheetName, startRow + 20, startColumn + 2, sp.RefDataUnitString));
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, sp.EUUTCorrectionValueString));
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn + 2, (sp.TestData as TemperatureTestData).DUTOutputSingalUnitString));

@@ -794,7 +794,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName,
                                    startRow + 21,
                                    startColumn,
-                                   spData.ReferenceType == TSetPointReferenceType.Temperature ? spData.RefCorrectionValue.ToString() : spData.ERefCorrectionValueString));
+                                   spData.ReferenceType == TSetPointReferenceType.TemperatureGauge ? spData.RefCorrectionValue.ToString() : spData.ERefCorrectionValueString));
             data.Add(new NPOIValue(sheetName,
                                    startRow + 21,
                                    startColumn + 2,

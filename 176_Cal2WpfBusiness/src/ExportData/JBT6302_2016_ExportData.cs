@@ -516,7 +516,7 @@ namespace Cal2.Wpf.Business.ExportData
 
                     // The reported correction depends on the reference type. A single thermometer
                     // uses RefCorrectionValue and any other type uses ERefCorrectionValue.
-                    data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, tmpData.ReferenceType == TSetPointReferenceType.SingleThermometer ? tmpData.RefCorrectionValue : tmpData.ERefCorrectionValue));//标准温度计结果修正值
+                    data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, tmpData.ReferenceType == TSetPointReferenceType.TemperatureGauge ? tmpData.RefCorrectionValue : tmpData.ERefCorrectionValue));//标准温度计结果修正值
                     data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, tmpData.RefDataUnitString));
                     data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, tmpData.TeletransmissionSignalToleranceValue.BindingString));//交连信号允许误差
                     data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 2, tmpData.TemperatureSetPoint.Unit));

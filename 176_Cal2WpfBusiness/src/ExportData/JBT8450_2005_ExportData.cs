@@ -527,7 +527,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 13, startColumn + 2, sP.TemperatureSetPoint.Unit));
             // The correction value depends on the reference type. Resistance references use
             // RefCorrectionValue, and any other type uses ERefCorrectionValue.
-            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, sP.ReferenceType == Cal2.DomainModel.Calibration.SetPointData.Temperatures.TSetPointReferenceType.Resistance ? sP.RefCorrectionValue : sP.ERefCorrectionValue));
+            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, sP.ReferenceType == Cal2.DomainModel.Calibration.SetPointData.Temperatures.TSetPointReferenceType.TemperatureGauge ? sP.RefCorrectionValue : sP.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, sP.RefDataUnitString));
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, sP.StartTestDate?.ToString()));
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 1, sP.FinishTestDate?.ToString()));

@@ -740,7 +740,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 13, startColumn + 2, sP.TemperatureSetPoint.Unit));
             // The correction shown depends on the reference type. SensorAndE uses
             // RefCorrectionValue and any other type uses ERefCorrectionValue.
-            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, sP.ReferenceType == TSetPointReferenceType.SensorAndE ? sP.RefCorrectionValue : sP.ERefCorrectionValue));
+            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, sP.ReferenceType == TSetPointReferenceType.TemperatureGauge ? sP.RefCorrectionValue : sP.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, sP.RefDataUnitString));
 
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, sP.TeletransmissionSignalToleranceValue.BindingString));

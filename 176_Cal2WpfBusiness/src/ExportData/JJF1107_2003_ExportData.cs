@@ -295,7 +295,7 @@ namespace Cal2.Wpf.Business.ExportData {
             data.Add(new NPOIValue(sheetName, startRow + 13, startColumn + 2, setPoint.TemperatureSetPoint.Unit));
             // The correction shown depends on the reference type. A reference-type point shows
             // RefCorrectionValue; any other type shows ERefCorrectionValue.
-            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, setPoint.ReferenceType == TSetPointReferenceType.Reference ? setPoint.RefCorrectionValue : setPoint.ERefCorrectionValue));
+            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, setPoint.ReferenceType == TSetPointReferenceType.TemperatureGauge ? setPoint.RefCorrectionValue : setPoint.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, setPoint.RefDataUnitString));
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, (setPoint.CalibrationPoint as GeneralTemperatureTaskCalPointInfo).BlackbodyEmissivity));
             data.Add(new NPOIValue(sheetName, startRow + 18, startColumn, setPoint.MaxLabErrorStr));

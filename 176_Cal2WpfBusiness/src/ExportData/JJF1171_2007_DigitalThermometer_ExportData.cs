@@ -516,7 +516,7 @@ namespace Cal2.Wpf.Business.ExportData
             // The reference type selects which correction value is written. RefCorrectionValue is
             // used only for TSetPointReferenceType.标准铂电阻温度计, and ERefCorrectionValue is used for
             // every other type.
-            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, (digitalThermometerSetPointData.ReferenceType == TSetPointReferenceType.标准铂电阻温度计) ? digitalThermometerSetPointData.RefCorrectionValue : digitalThermometerSetPointData.ERefCorrectionValue));
+            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, (digitalThermometerSetPointData.ReferenceType == TSetPointReferenceType.TemperatureGauge) ? digitalThermometerSetPointData.RefCorrectionValue : digitalThermometerSetPointData.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, digitalThermometerSetPointData.RefDataUnitString));
             // Null-conditional access on the dates and elapsed time leaves these cells null when a
             // test did not record them.

@@ -438,7 +438,7 @@ namespace Cal2.Wpf.Business.ExportData
 
             // The Pt-PtRh reference type takes its correction from Reference. Any other type takes
             // it from the E reference.
-            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, sDatas.ReferenceType == TSetPointReferenceType.PlatinumToPlatinumRhodium ? sDatas.RefCorrectionValue : sDatas.ERefCorrectionValue));    //基准偶的修正值
+            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, sDatas.ReferenceType == TSetPointReferenceType.TemperatureGauge ? sDatas.RefCorrectionValue : sDatas.ERefCorrectionValue));    //基准偶的修正值
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn + 2, sDatas.RefDataUnitString));    //基准偶的单位
 
             data.Add(new NPOIValue(sheetName, startRow + 22, startColumn, sDatas.EUUTCorrectionValue));    //被检偶的热电动势修正值

@@ -379,7 +379,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 20, startColumn + 3, setData.CompensatingCableSpecification));
             // For a standard-output reference the plain correction value is written; any other
             // reference type writes the electrical reference correction string.
-            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, setData.ReferenceType == TSetPointReferenceType.标准器输出 ? setData.RefCorrectionValue.ToString() : setData.ERefCorrectionValueString));
+            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, setData.ReferenceType == TSetPointReferenceType.TemperatureGauge ? setData.RefCorrectionValue.ToString() : setData.ERefCorrectionValueString));
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn + 2, setData.RefDataUnitString));
             data.Add(new NPOIValue(sheetName, startRow + 22, startColumn, setData.EUUTCorrectionValueString));
             data.Add(new NPOIValue(sheetName, startRow + 22, startColumn + 2, (setData.TestData as TemperatureTestData).DUTOutputSingalUnitString));

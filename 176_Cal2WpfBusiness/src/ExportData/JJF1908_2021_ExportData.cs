@@ -505,7 +505,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 13, startColumn + 2 , pData.TemperatureSetPoint.Unit));
             // The correction value shown depends on the reference type. A reference-value type
             // uses RefCorrectionValue; any other type uses ERefCorrectionValue.
-            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn , pData.ReferenceType == TSetPointReferenceType.ReferenceValue ? pData.RefCorrectionValue : pData.ERefCorrectionValue));
+            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn , pData.ReferenceType == TSetPointReferenceType.TemperatureGauge ? pData.RefCorrectionValue : pData.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2 , pData.RefDataUnitString));
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn , pData.StartTestDate == null ? null : pData.StartTestDate.ToString()));
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 1 , pData.FinishTestDate == null ? null : pData.FinishTestDate.ToString()));

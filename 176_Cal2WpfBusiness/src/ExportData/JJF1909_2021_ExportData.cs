@@ -467,7 +467,7 @@ namespace Cal2.Wpf.Business.ExportData
 
             // The correction value comes from the reference readings or from the electrical
             // reference, depending on ReferenceType.
-            data.Add(new SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 16, startColumn, sp.ReferenceType == TSetPointReferenceType.Ref ? sp.RefCorrectionValue : sp.ERefCorrectionValue));
+            data.Add(new SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 16, startColumn, sp.ReferenceType == TSetPointReferenceType.TemperatureGauge ? sp.RefCorrectionValue : sp.ERefCorrectionValue));
             data.Add(new SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 16, startColumn + 2, sp.RefDataUnitString));
 
             data.Add(new SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 17, startColumn, sp.StartTestDate?.ToString()));

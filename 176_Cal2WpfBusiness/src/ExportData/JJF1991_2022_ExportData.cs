@@ -362,7 +362,7 @@ namespace Cal2.Wpf.Business.ExportData
 
             // The reference correction comes from the temperature reference when compared against
             // the device record, and from the electrical reference otherwise.
-            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, spData.ReferenceType == TSetPointReferenceType.StandardVsDeviceRecord ? spData.RefCorrectionValue.ToString() : spData.ERefCorrectionValueString));
+            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, spData.ReferenceType == TSetPointReferenceType.TemperatureGauge ? spData.RefCorrectionValue.ToString() : spData.ERefCorrectionValueString));
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn + 2, spData.RefDataUnitString));
 
             data.Add(new NPOIValue(sheetName, startRow + 22, startColumn, spData.EUUTCorrectionValueString));

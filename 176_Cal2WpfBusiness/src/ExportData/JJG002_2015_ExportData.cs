@@ -409,7 +409,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, spData.eTDeviationString));//电偏差
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 2, (TestData as TemperatureTestData).DUTOutputSingalUnitString));
             //参考修正值
-            data.Add(new NPOIValue(sheetName, startRow + 20, startColumn, spData.ReferenceType == TSetPointReferenceType.RTD ? (spData as TemperatureIndicatorSetPointDataBase).RefCorrectionValue.ToString() : (spData as TemperatureIndicatorSetPointDataBase).ERefCorrectionValueString));
+            data.Add(new NPOIValue(sheetName, startRow + 20, startColumn, spData.ReferenceType == TSetPointReferenceType.TC ? (spData as TemperatureIndicatorSetPointDataBase).RefCorrectionValue.ToString() : (spData as TemperatureIndicatorSetPointDataBase).ERefCorrectionValueString));
             data.Add(new NPOIValue(sheetName, startRow + 20, startColumn + 2, spData.RefDataUnitString));
             //被检表
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, spData.EUUTCorrectionValueString));

@@ -317,7 +317,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 11, startColumn + 2, tsd.TemperatureSetPoint.Unit));  //温度单位
             data.Add(new NPOIValue(sheetName, startRow + 13, startColumn, tsd.Corrected_tString));  //误差修正值
             data.Add(new NPOIValue(sheetName, startRow + 13, startColumn + 2, tsd.TemperatureSetPoint.Unit));  //温度单位
-            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, tsd.ReferenceType == TSetPointReferenceType.ERefThermometer ? tsd.RefCorrectionValue : tsd.ERefCorrectionValue));  //修正值
+            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, tsd.ReferenceType == TSetPointReferenceType.TemperatureGauge ? tsd.RefCorrectionValue : tsd.ERefCorrectionValue));  //修正值
             data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, tsd.RefDataUnitString));  //修正值单位
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, tsd.StartTestDate?.ToString()));  //检定时间(天)
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 1, tsd.FinishTestDate?.ToString()));  //检定时间(天)

@@ -336,7 +336,7 @@ namespace Cal2.Wpf.Business.ExportData
 			data.Add(new NPOIValue(sheetName, startRow + 13, startColumn + 2, sP.TemperatureSetPoint.Unit));
 			// Picks the plain correction for wSPRTRMD references and the E-based correction for
 			// every other reference type.
-			data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, sP.ReferenceType == TSetPointReferenceType.wSPRTRMD ? sP.RefCorrectionValue: sP.ERefCorrectionValue));
+			data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, sP.ReferenceType == TSetPointReferenceType.TemperatureGauge ? sP.RefCorrectionValue: sP.ERefCorrectionValue));
 			data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, sP.RefDataUnitString));
 			data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, sP.StartTestDate?.ToString()));
 			data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 1, sP.FinishTestDate?.ToString()));

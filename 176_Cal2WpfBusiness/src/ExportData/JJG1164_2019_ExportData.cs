@@ -339,7 +339,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 13, startColumn + 2, operateSetPoint.TemperatureSetPoint.Unit));                  //修正后被校仪表示值
             // The correction written depends on the reference type: a temperature calibrator gets
             // the temperature correction, and any other reference gets the emissivity correction.
-            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, operateSetPoint.ReferenceType == TSetPointReferenceType.TemperatusCalibrator ? operateSetPoint.RefCorrectionValue : operateSetPoint.ERefCorrectionValue));     //温度标准器温度修正值/黑体辐射率修正值 
+            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, operateSetPoint.ReferenceType == TSetPointReferenceType.TemperatureGauge ? operateSetPoint.RefCorrectionValue : operateSetPoint.ERefCorrectionValue));     //温度标准器温度修正值/黑体辐射率修正值 
             data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, operateSetPoint.RefDataUnitString));                      //温度标准器温度修正值/黑体辐射率修正值 
             // This assumes the calibration point is a GeneralTemperatureTaskCalPointInfo; any
             // other type makes the cast yield null before BlackbodyEmissivity is read.

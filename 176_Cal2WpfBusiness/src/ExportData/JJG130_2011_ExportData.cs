@@ -377,7 +377,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 15, startColumn + 2, setPoint.TemperatureSetPoint.Unit));
             // Indirect references report RefCorrectionValue. Every other reference type reports
             // ERefCorrectionValue.
-            data.Add(new NPOIValue(sheetName, startRow + 18, startColumn, setPoint.ReferenceType == TSetPointReferenceType.Indirect ? setPoint.RefCorrectionValue : setPoint.ERefCorrectionValue));
+            data.Add(new NPOIValue(sheetName, startRow + 18, startColumn, setPoint.ReferenceType == TSetPointReferenceType.TemperatureGauge ? setPoint.RefCorrectionValue : setPoint.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 18, startColumn + 2, setPoint.RefDataUnitString));
             data.Add(new NPOIValue(sheetName, startRow + 19, startColumn, (setPoint.StartTestDate)?.ToString()));
             data.Add(new NPOIValue(sheetName, startRow + 19, startColumn + 1, (setPoint.FinishTestDate)?.ToString()));

@@ -376,7 +376,7 @@ namespace Cal2.Wpf.Business.ExportData
             // An electric reference writes RefCorrectionValue. Any other reference type writes the
             // string from the separate E-reference correction.
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn,
-                (tCSetPointData.ReferenceType == TSetPointReferenceType.Electric ? tCSetPointData.RefCorrectionValue.ToString() : tCSetPointData.ERefCorrectionValueString)));
+                (tCSetPointData.ReferenceType == TSetPointReferenceType.TemperatureGauge ? tCSetPointData.RefCorrectionValue.ToString() : tCSetPointData.ERefCorrectionValueString)));
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn + 2,
                  tCSetPointData.RefDataUnitString));
             data.Add(new NPOIValue(sheetName, startRow + 22, startColumn,

@@ -413,7 +413,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 13, startColumn + 2, sp.TemperatureSetPoint.Unit));
 
             data.Add(new NPOIValue(sheetName, startRow + 16, startColumn,
-                sp.ReferenceType == TSetPointReferenceType.Thermometer ? sp.RefCorrectionValue : sp.ERefCorrectionValue));
+                sp.ReferenceType == TSetPointReferenceType.TemperatureGauge ? sp.RefCorrectionValue : sp.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, sp.RefDataUnitString));
 
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, sp.StartTestDate == null ? (string) null : sp.StartTestDate.ToString()));

@@ -416,7 +416,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 17, startColumn + 2, (TestData as TemperatureTestData).DUTOutputSingalUnitString));
             // For a temperature reference the raw correction value is written. Otherwise the
             // formatted electrical correction string is used.
-            data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 20, startColumn, spv.ReferenceType == TSetPointReferenceType.Temperature ? spv.RefCorrectionValue.ToString() : spv.ERefCorrectionValueString));
+            data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 20, startColumn, spv.ReferenceType == TSetPointReferenceType.TemperatureGauge ? spv.RefCorrectionValue.ToString() : spv.ERefCorrectionValueString));
             data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 20, startColumn + 2, spv.RefDataUnitString));
             data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 21, startColumn, spv.EUUTCorrectionValueString));
             data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 21, startColumn + 2, (spv.TestData as TemperatureTestData).DUTOutputSingalUnitString));

@@ -492,7 +492,7 @@ namespace Cal2.Wpf.Business.ExportData
 
             // A PRT100 reference reports its correction in temperature. Any other reference type
             // uses the EMF-based correction value.
-            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, setPointData.ReferenceType == TSetPointReferenceType.PRT100 ? setPointData.RefCorrectionValue : setPointData.ERefCorrectionValue));
+            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, setPointData.ReferenceType == TSetPointReferenceType.TemperatureGauge ? setPointData.RefCorrectionValue : setPointData.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, setPointData.RefDataUnitString));
 
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, setPointData.StartTestDate?.ToString()));

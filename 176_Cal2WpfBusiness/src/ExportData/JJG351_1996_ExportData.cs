@@ -381,7 +381,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 20, startColumn + 3, sp.CompensatingCableSpecification));
             // The correction shown depends on the reference type: the compensation box correction
             // for CompensationBox, otherwise the other reference correction.
-            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, (sp.ReferenceType == TSetPointReferenceType.CompensationBox) ? sp.RefCorrectionValue : sp.ERefCorrectionValue));
+            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, (sp.ReferenceType == TSetPointReferenceType.TemperatureGauge) ? sp.RefCorrectionValue : sp.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn + 2, sp.RefDataUnitString));
             data.Add(new NPOIValue(sheetName, startRow + 22, startColumn, sp.EUUTCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 22, startColumn + 2, (sp.TestData as TemperatureTestData).DUTOutputSingalUnitString));

@@ -353,7 +353,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 20, startColumn + 3, heat.CompensatingCableSpecification));
             // The correction shown comes from the standard reference when the point is set up as
             // standard_configuration. Otherwise it comes from the electrical reference.
-            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, heat.ReferenceType == DomainModel.Calibration.SetPointData.Temperatures.TSetPointReferenceType.standard_configuration ? heat.RefCorrectionValue : heat.ERefCorrectionValue));
+            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, heat.ReferenceType == DomainModel.Calibration.SetPointData.Temperatures.TSetPointReferenceType.TemperatureGauge ? heat.RefCorrectionValue : heat.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn + 2, heat.RefDataUnitString));
             data.Add(new NPOIValue(sheetName, startRow + 22, startColumn, heat.EUUTCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 22, startColumn + 2, (heat.TestData as TemperatureTestData).DUTOutputSingalUnitString));

@@ -373,7 +373,7 @@ namespace Cal2.Wpf.Business.ExportData{
             data.Add(new NPOIValue(sheetName, startRow + 14, startColumn + 2, ((TemperatureTestData)point.TestData).DUTOutputSingalUnitString));
             // The platinum-resistance reference takes its own correction value; every other
             // reference type takes the correction from the electrical reference.
-            data.Add(new NPOIValue(sheetName, startRow + 18, startColumn, point.ReferenceType == TSetPointReferenceType.RefPlatinumResistance ? point.RefCorrectionValue : point.ERefCorrectionValue));
+            data.Add(new NPOIValue(sheetName, startRow + 18, startColumn, point.ReferenceType == TSetPointReferenceType.TemperatureGauge ? point.RefCorrectionValue : point.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 18, startColumn + 2, point.RefDataUnitString));
             data.Add(new NPOIValue(sheetName, startRow + 19, startColumn, point.EUUTCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 19, startColumn + 2, ((TemperatureTestData)point.TestData).DUTOutputSingalUnitString));

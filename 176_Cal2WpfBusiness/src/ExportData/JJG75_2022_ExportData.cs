@@ -548,7 +548,7 @@ namespace Cal2.Wpf.Business.ExportData
             // The reference correction comes from the electric reference when the reference type
             // is an electric thermometer, and from the temperature reference otherwise. The unit
             // written beside it is the reference data unit in both cases.
-            data.Add(new NPOIValue(sheetName, startRow + 18, startColumn, sP.ReferenceType == TSetPointReferenceType.ElectricThermometer ? sP.ERefCorrectionValue : sP.RefCorrectionValue));
+            data.Add(new NPOIValue(sheetName, startRow + 18, startColumn, sP.ReferenceType == TSetPointReferenceType.TC ? sP.ERefCorrectionValue : sP.RefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 18, startColumn + 2, sP.RefDataUnitString));
 
             data.Add(new NPOIValue(sheetName, startRow + 19, startColumn, sP.EUUTCorrectionValue));

@@ -464,7 +464,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new NPOIValue(sheetName, startRow + 13, startColumn + 2, indicationSetPointData.TemperatureSetPoint.Unit));
             // A tolerance-accuracy reference writes RefCorrectionValue. Every other reference type
             // writes ERefCorrectionValue.
-            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, indicationSetPointData.ReferenceType == TSetPointReferenceType.ToleranceAccuracy ? indicationSetPointData.RefCorrectionValue : indicationSetPointData.ERefCorrectionValue));
+            data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, indicationSetPointData.ReferenceType == TSetPointReferenceType.TemperatureGauge ? indicationSetPointData.RefCorrectionValue : indicationSetPointData.ERefCorrectionValue));
             data.Add(new NPOIValue(sheetName, startRow + 16, startColumn+2, indicationSetPointData.RefDataUnitString));
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, indicationSetPointData.StartTestDate.HasValue ? indicationSetPointData.StartTestDate.Value.ToString() : null));
             data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 1, indicationSetPointData.FinishTestDate.HasValue ? indicationSetPointData.FinishTestDate.Value.ToString() : null));

@@ -7,6 +7,7 @@ namespace Cal2.Wpf.Business.ExportData
     using Cal2.DomainModel.Calibration.TestData.Process;
     using Cal2.DomainModel.Calibration.UUTInfo.Process;
     using Cal2.SpreadSheet;
+    using CertificateTemplate = Cal2.SpreadSheet.CertificateTemplate;
     using Cal2.Util;
     using Cal2.Wpf.Business.CalibrationProcess.Process;
     using Cal2.Wpf.Business.DAL;

@@ -464,7 +464,7 @@ namespace Cal2.Wpf.Business.ExportData
 
             // A Normal reference reports its numeric correction value. Any other reference type
             // reports the electrical reference's correction string.
-            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, (sP.ReferenceType == TSetPointReferenceType.Normal) ? sP.RefCorrectionValue.ToString() : sP.ERefCorrectionValueString));     //标温仪-示值
+            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, (sP.ReferenceType == TSetPointReferenceType.TemperatureGauge) ? sP.RefCorrectionValue.ToString() : sP.ERefCorrectionValueString));     //标温仪-示值
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn + 2, sP.RefDataUnitString));  //标温仪-单位
 
             data.Add(new NPOIValue(sheetName, startRow + 22, startColumn, sP.EUUTCorrectionValueString));   //被转换-示值

@@ -844,13 +844,14 @@ namespace Cal2.Wpf.Business.Helper
         public static string GetDatabaseManagerButtonName()
         {
             bool isOfflineVersion = false;
-            // Offline and Demo builds, or an installer set to Offline, get the offline label.
-            if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.Offline ||
-                    ACalProductInfo.SoftwareVersion == WelteNixwareVersion.Demo)
+            // Offline builds and those with no licensed edition (Unknown), or an installer set to
+            // Offline, get the offline label.
+            if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.ACalOfflineNetwork ||
+                    ACalProductInfo.SoftwareVersion == WelteNixwareVersion.Unknown)
             {
                 isOfflineVersion = true;
             }
-            else if (ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.Offline)
+            else if (ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalOfflineNetwork)
             {
                 isOfflineVersion = true;
             }

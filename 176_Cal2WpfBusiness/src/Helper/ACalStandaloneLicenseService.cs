@@ -265,7 +265,7 @@ namespace Cal2.Wpf.Business.Helper
 
                         var licenseOffline = aiOffline.GetLicense();
 
-                        licenseOffline.IntProperties3 = (int)WelteNixwareVersion.NetworkAccess;
+                        licenseOffline.IntProperties3 = (int)WelteNixwareVersion.ACalOfflineNetwork;
 
                         ACalProductInfo.SetLicenseInfo(licenseOffline);
                         ACalProductInfo.OfflineActivateDate=aiOffline.ActivateDate;
@@ -811,10 +811,10 @@ namespace Cal2.Wpf.Business.Helper
                     return false;
                 }
 
-                if (signatureLicense.GetSoftwareVersion() == WelteNixwareVersion.Professional)
+                if (signatureLicense.GetSoftwareVersion() == WelteNixwareVersion.ACalProfessional)
                 {
                     signatureLicense.ProfileVersion = 2;
-                    signatureLicense.IntProperties3 = (int)WelteNixwareVersion.StandaloneAccess;
+                    signatureLicense.IntProperties3 = (int)WelteNixwareVersion.ACalProfessional;
 
                     decryptBytes = StructureHelper.StructToBytes(signatureLicense, 1024);
                 }
@@ -957,9 +957,9 @@ namespace Cal2.Wpf.Business.Helper
                 LicenseInfo license = dongle.License;
 
 
-                if (license.GetSoftwareVersion() == WelteNixwareVersion.Professional)
+                if (license.GetSoftwareVersion() == WelteNixwareVersion.ACalProfessional)
                 {
-                    license.IntProperties3 = (int)WelteNixwareVersion.StandaloneAccess;
+                    license.IntProperties3 = (int)WelteNixwareVersion.ACalProfessional;
                 }
 
                 if (IsTrialExpiredLicense(license))

@@ -424,7 +424,7 @@ namespace Cal2.Wpf.Business.Helper
             {
                 if (uutType.ClassID == 500 
                     && ACalProductInfo.SoftLicense.CheckSubSystemVersion(ACalProductInfo.SoftwareVersion, LicenseModuleType.ACal500Family_CT2_Series,
-                        WelteNixwareVersion.Standard))
+                        WelteNixwareVersion.ACalStandard))
                 {
                     // A type of class 500 with a group path is dropped entirely, not added flat,
                     // when this licence check passes. This happens before any group nodes are

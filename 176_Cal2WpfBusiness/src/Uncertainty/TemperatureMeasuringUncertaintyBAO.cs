@@ -1363,10 +1363,10 @@ namespace Cal2.Wpf.Business.Uncertainty
             UncertaintyModel model = null;
             string tag1 = string.Empty;
             string tag2 = string.Empty;
-            // Reference types map to model Tag1 values. RTD maps to "TC", temperature sensor to
-            // "OtherTemperatureSensor", and everything else to "TemperatureGauge".
-            if (referenceType == TSetPointReferenceType.RTD) tag1 = "TC";
-            else if (referenceType == TSetPointReferenceType.TemperatureSensor) tag1 = "OtherTemperatureSensor";
+            // Reference types map to model Tag1 values by name: TC, OtherTemperatureSensor, and
+            // everything else to "TemperatureGauge".
+            if (referenceType == TSetPointReferenceType.TC) tag1 = "TC";
+            else if (referenceType == TSetPointReferenceType.OtherTemperatureSensor) tag1 = "OtherTemperatureSensor";
             else tag1 = "TemperatureGauge";
 
             // For 220010, Tag2 separates temperature output models from electrical output models,

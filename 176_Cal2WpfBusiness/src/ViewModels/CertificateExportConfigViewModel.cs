@@ -324,20 +324,20 @@ namespace Cal2.Wpf.Business.ViewModels
                 SelectTemplateMode mode = GlobalParam.Instance.SelectCertificateTemplateMode;
                 switch (mode)
                 {
-                    case SelectTemplateMode.AllCertificates:
-                        // Under AllCertificates the dialog is skipped when no group has more than
+                    case SelectTemplateMode.Intelligent:
+                        // Under Intelligent the dialog is skipped when no group has more than
                         // one custom template to choose from.
                         if (this._UserTemplateInfos.Values.All(t => t == null || t.Count <= 1))
                         { NeedToShowView = false; }
                         else { NeedToShowView = true; }
                         break;
-                    case SelectTemplateMode.ManyCertificates:
+                    case SelectTemplateMode.Multitemplate:
                         NeedToShowView = true;
                         break;
-                    case SelectTemplateMode.CertificatesWithTheSameModel:
+                    case SelectTemplateMode.Singletemplate:
                         NeedToShowView = false;
                         break;
-                    case SelectTemplateMode.Disabled:
+                    case SelectTemplateMode.Unknown:
                         break;
                 }
             }

@@ -141,7 +141,7 @@ namespace Cal2.Wpf.Business.ViewModels
         {
             // The upgrade button is hidden only for the ACalPro edition; every other edition shows
             // it.
-            IsShowUpgradeNetwork = ACalInstallerProfile.Current.InstallerParameter.SoftVersion != WelteNixwareVersion.ACalPro;
+            IsShowUpgradeNetwork = ACalInstallerProfile.Current.InstallerParameter.SoftVersion != WelteNixwareVersion.ACalProfessional;
 
             IsShowInMainForm = isShowInMainForm;
 
@@ -190,8 +190,8 @@ namespace Cal2.Wpf.Business.ViewModels
             }
             // ACalPro always shows move and remove; other editions show them only when the
             // matching global flag is true.
-            IsShowMoveDB = ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalPro || GlobalParam.Instance.EnableMoveDB == true;
-            IsShowRemoveDB = ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalPro || GlobalParam.Instance.EnableRemoveDB == true;
+            IsShowMoveDB = ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalProfessional || GlobalParam.Instance.EnableMoveDB == true;
+            IsShowRemoveDB = ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalProfessional || GlobalParam.Instance.EnableRemoveDB == true;
 
         }
 
@@ -733,7 +733,7 @@ namespace Cal2.Wpf.Business.ViewModels
         void Merge()
         {
             // The last argument is true for the two network editions.
-            ACalDataMigrationViewModel modelview = new ACalDataMigrationViewModel(SelectedDB, IsShowInMainForm, ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalProNetwork || ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalNetwork);
+            ACalDataMigrationViewModel modelview = new ACalDataMigrationViewModel(SelectedDB, IsShowInMainForm, ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalOfflineNetwork || ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalNetwork);
             bool? b = _uiVisualizer.ShowDialog("Cal2UI_ACalDataMigrationView", modelview, MyViewWindow);
             if (b.HasValue && b.Value)
             {

@@ -351,8 +351,8 @@ namespace Cal2.Wpf.Business.ViewModels
             SelectTemplateMode selectMode = GlobalParam.Instance.SelectCertificateTemplateMode;
             switch (selectMode)
             {
-                case SelectTemplateMode.Default:
-                    // In Default mode the view is skipped only when no template group offers a
+                case SelectTemplateMode.Intelligent:
+                    // In Intelligent mode the view is skipped only when no template group offers a
                     // real choice. That means every record group has no custom template or exactly
                     // one. A single group with two or more custom templates forces the dialog to
                     // show.
@@ -365,10 +365,10 @@ namespace Cal2.Wpf.Business.ViewModels
                         NeedToShowView = true;
                     }
                     break;
-                case SelectTemplateMode.SetOnSelecting:
+                case SelectTemplateMode.Multitemplate:
                     NeedToShowView = true;
                     break;
-                case SelectTemplateMode.Batch:
+                case SelectTemplateMode.Singletemplate:
                     NeedToShowView = false;
                     break;
             }

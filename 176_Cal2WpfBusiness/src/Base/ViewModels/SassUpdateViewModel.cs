@@ -377,7 +377,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             // If X-Cal mode is already active, its option must stay visible so that the user can
             // see the current selection.
             if (IsChangeToXCal) { IsHideXCal = false; }
-            IsChangeToNetwork = ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalNetworkVersion;
+            IsChangeToNetwork = ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalNetwork;
 
             // 都沒有則是單機
             if (IsChangeToXCal == false && IsChangeToNetwork == false) { IsNone = true; }
@@ -413,9 +413,9 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 // profile is currently X-Cal or network; otherwise all three flags are cleared so
                 // that nothing changes.
                 if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.ACalXCalVersion ||
-                    ACalProductInfo.SoftwareVersion == WelteNixwareVersion.ACalNetworkVersion ||
+                    ACalProductInfo.SoftwareVersion == WelteNixwareVersion.ACalNetwork ||
                     ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalXCalVersion ||
-                    ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalNetworkVersion)
+                    ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalNetwork)
                 {
                     INIFile.WriteINIValue(Cal2FileSystem.Instance.MySettingsFile, "Installer", "UpgradeNetworkVersion", "0");
                     INIFile.WriteINIValue(Cal2FileSystem.Instance.MySettingsFile, "Installer", "UpgradeStandLoneVersion", "1");

@@ -89,17 +89,17 @@ namespace Cal2.Wpf.Business.ViewModels.Templates
             var selectCertificateTemplateMode = GlobalParam.Instance.SelectCertificateTemplateMode;
             switch (selectCertificateTemplateMode)
             {
-                case SelectTemplateMode.NeedUserSelect:
+                case SelectTemplateMode.Intelligent:
                     // With zero or one template the dialog is skipped.
                     NeedToShowView = TemplateList?.Count > 1 ? true : false;
                     break;
-                case SelectTemplateMode.AlwaysShowView:
+                case SelectTemplateMode.Multitemplate:
                     NeedToShowView = true;
                     break;
-                case SelectTemplateMode.DefaultSelection:
+                case SelectTemplateMode.Singletemplate:
                     NeedToShowView = false;
                     break;
-                case SelectTemplateMode.None:
+                case SelectTemplateMode.Unknown:
 
                 default:
                     break;

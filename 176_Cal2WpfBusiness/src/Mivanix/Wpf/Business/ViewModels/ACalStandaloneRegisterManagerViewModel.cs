@@ -316,7 +316,7 @@ namespace Cal2.Wpf.Business.ViewModels
                 // different edition than the main licence. It is also never offered when the
                 // product's own edition is Standard.
                 if ((SoftwareVersion != LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_VERSION_ACALPROFESSIONAL") || IsShowSubVersion) && (ProTrialData == null || ProTrialData.IsEmpty()))
-                    if (ACalProductInfo.SoftwareVersion != WelteNixwareVersion.Standard)
+                    if (ACalProductInfo.SoftwareVersion != WelteNixwareVersion.ACalStandard)
                         IsTrialPro = true;
                 IsShowProTrialData = !(ProTrialData == null || ProTrialData.IsEmpty());
 
