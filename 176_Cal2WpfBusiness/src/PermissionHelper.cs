@@ -29,7 +29,7 @@ namespace Cal2.Wpf.Business
             {
                 if (!UserHelper.IsLoginUserAuditor && !GetRepeatPringRecordPermission)
                 {
-                    var model = new PermissionValidationViewModel(PermissionCategory.Auditor, PermissionFunction.RepeatPrintRecord, true);
+                    var model = new PermissionValidationViewModel(PermissionCategory.Auditor, PermissionFunction.REPEAT_PRINTING_RECORD, true);
                     if (owner != null)
                         visualizer.ShowDialog("Cal2UI_SoftwareBusiness_PermissionValidationView", model, owner);
                     else visualizer.ShowDialog("Cal2UI_SoftwareBusiness_PermissionValidationView", model);
@@ -41,7 +41,7 @@ namespace Cal2.Wpf.Business
                         // so the next reprint asks again.
                         if (!model.IsAutoVerification)//如果不是默认验证ID，清空验证ID
                         {
-                            GlobalParam.Instance.PermissionDicts[PermissionFunction.RepeatPrintRecord] = null;
+                            GlobalParam.Instance.PermissionDicts[PermissionFunction.REPEAT_PRINTING_RECORD] = null;
                         }
                         return true;
                     }
@@ -55,7 +55,7 @@ namespace Cal2.Wpf.Business
         {
             get
             {
-                return GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.RepeatPrintRecord) && GlobalParam.Instance.PermissionDicts[PermissionFunction.RepeatPrintRecord] != null && GlobalParam.Instance.PermissionDicts[PermissionFunction.RepeatPrintRecord].IsLoginUserAuditor;
+                return GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.REPEAT_PRINTING_RECORD) && GlobalParam.Instance.PermissionDicts[PermissionFunction.REPEAT_PRINTING_RECORD] != null && GlobalParam.Instance.PermissionDicts[PermissionFunction.REPEAT_PRINTING_RECORD].IsLoginUserAuditor;
             }
         }
 
@@ -70,7 +70,7 @@ namespace Cal2.Wpf.Business
             {
                 if (!UserHelper.IsLoginUserApprover && !GetRepeatPringCertPermission)
                 {
-                    var model = new PermissionValidationViewModel(PermissionCategory.Approver, PermissionFunction.RepeatPrintCert, true);
+                    var model = new PermissionValidationViewModel(PermissionCategory.Approver, PermissionFunction.REPEAT_PRINTING_CERTIFICATE, true);
                     if (obj != null)
                         visualizer.ShowDialog("Cal2UI_SoftwareBusiness_PermissionValidationView", model, obj);
                     else visualizer.ShowDialog("Cal2UI_SoftwareBusiness_PermissionValidationView", model);
@@ -78,7 +78,7 @@ namespace Cal2.Wpf.Business
                     {
                         if (!model.IsAutoVerification)//如果不是默认验证ID，清空验证ID
                         {
-                            GlobalParam.Instance.PermissionDicts[PermissionFunction.RepeatPrintCert] = null;
+                            GlobalParam.Instance.PermissionDicts[PermissionFunction.REPEAT_PRINTING_CERTIFICATE] = null;
                         }
                         return true;
                     }
@@ -92,7 +92,7 @@ namespace Cal2.Wpf.Business
         {
             get
             {
-                return GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.RepeatPrintCert) && GlobalParam.Instance.PermissionDicts[PermissionFunction.RepeatPrintCert] != null && GlobalParam.Instance.PermissionDicts[PermissionFunction.RepeatPrintCert].IsLoginUserApprover;
+                return GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.REPEAT_PRINTING_CERTIFICATE) && GlobalParam.Instance.PermissionDicts[PermissionFunction.REPEAT_PRINTING_CERTIFICATE] != null && GlobalParam.Instance.PermissionDicts[PermissionFunction.REPEAT_PRINTING_CERTIFICATE].IsLoginUserApprover;
             }
         }
 
@@ -105,7 +105,7 @@ namespace Cal2.Wpf.Business
         {
             // Passing ApproverOrAuditorRecordsPermission as temporaryPermissions skips the dialog
             // when a stored approver entry already holds either role.
-            return PermissionValidation(ref user, PermissionCategory.AuditorAndApprover, ApproverOrAuditorRecordsPermission, false, null);
+            return PermissionValidation(ref user, PermissionCategory.Auditor | PermissionCategory.Approver, ApproverOrAuditorRecordsPermission, false, null);
         }
 
         /// <summary>
@@ -130,18 +130,18 @@ namespace Cal2.Wpf.Business
             if (isWork && !temporaryPermissions)
             {
                 var visualizer = ServiceLocator.Instance.Resolve<IUIVisualizer>();
-                var model = new PermissionValidationViewModel(permissionCategory, PermissionFunction.Approver, isFull);
+                var model = new PermissionValidationViewModel(permissionCategory, PermissionFunction.AUDIT_RECORDS, isFull);
                 var viewResult = visualizer.ShowDialog("Cal2UI_SoftwareBusiness_PermissionValidationView", model, wnd);
                 if (viewResult.HasValue && viewResult.Value)
                 {
                     // The user is cloned before the entry may be removed below, so the caller
                     // keeps a copy that survives the removal.
-                    user = CloneHelper.CloneObject(GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver]) as User;
+                    user = CloneHelper.CloneObject(GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS]) as User;
                     // The verified user is kept only when the dialog marked it as automatic and
                     // remember-password is on; otherwise the entry is dropped.
                     if(!model.IsAutoVerification||((GlobalParam.Instance.ShowRememberPassword==false)))//如果验证ID只用于验证，不记住ID，清空验证ID
                     {
-                        GlobalParam.Instance.PermissionDicts.Remove(PermissionFunction.Approver);
+                        GlobalParam.Instance.PermissionDicts.Remove(PermissionFunction.AUDIT_RECORDS);
                     }
                 }
 
@@ -156,8 +156,8 @@ namespace Cal2.Wpf.Business
             // returned.
             if (user == null)
             {
-                if (GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.Approver))
-                    user = CloneHelper.CloneObject(GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver]) as User;//常用权限
+                if (GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.AUDIT_RECORDS))
+                    user = CloneHelper.CloneObject(GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS]) as User;//常用权限
                 else user = CloneHelper.CloneObject(GlobalParam.Instance.LoginUser) as User;
             }
 
@@ -172,7 +172,7 @@ namespace Cal2.Wpf.Business
         public static bool PermissionValidation(string windowName, MetroWindow wnd = null)
         {
             var visualizer = ServiceLocator.Instance.Resolve<IUIVisualizer>();
-            var model = new PermissionValidationViewModel(PermissionCategory.None, PermissionFunction.None, false, windowName);
+            var model = new PermissionValidationViewModel(PermissionCategory.None, PermissionFunction.NONE, false, windowName);
             var result = visualizer.ShowDialog("Cal2UI_SoftwareBusiness_PermissionValidationView", model, wnd);
             if (result.HasValue && result.Value)
             {
@@ -208,14 +208,14 @@ namespace Cal2.Wpf.Business
                 // The result can still be null if the clone is not a User.
                 if (String.IsNullOrEmpty(auditor))
                 {
-                    if (GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.Approver))
-                        auditor = (CloneHelper.CloneObject(GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver]) as User)?.FullName;//常用权限
+                    if (GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.AUDIT_RECORDS))
+                        auditor = (CloneHelper.CloneObject(GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS]) as User)?.FullName;//常用权限
                     else auditor = (CloneHelper.CloneObject(GlobalParam.Instance.LoginUser) as User)?.FullName;
                 }
                 if (String.IsNullOrEmpty(approver))
                 {
-                    if (GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.Approver))
-                        approver = (CloneHelper.CloneObject(GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver]) as User)?.FullName;//常用权限
+                    if (GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.AUDIT_RECORDS))
+                        approver = (CloneHelper.CloneObject(GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS]) as User)?.FullName;//常用权限
                     else approver = (CloneHelper.CloneObject(GlobalParam.Instance.LoginUser) as User)?.FullName;
                 }
 
@@ -232,7 +232,7 @@ namespace Cal2.Wpf.Business
         {
             get
             {
-                return GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.Approver) && GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver] != null && GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver].IsLoginUserAuditor;
+                return GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.AUDIT_RECORDS) && GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS] != null && GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS].IsLoginUserAuditor;
             }
         }
 
@@ -244,7 +244,7 @@ namespace Cal2.Wpf.Business
         {
             get
             {
-                return GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.Approver) && GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver] != null && GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver].IsLoginUserApprover;
+                return GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.AUDIT_RECORDS) && GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS] != null && GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS].IsLoginUserApprover;
             }
         }
 
@@ -256,7 +256,7 @@ namespace Cal2.Wpf.Business
         {
             get
             {
-                return GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.Approver) && GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver] != null && (GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver].IsLoginUserApprover || GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver].IsLoginUserAuditor);
+                return GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.AUDIT_RECORDS) && GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS] != null && (GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS].IsLoginUserApprover || GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS].IsLoginUserAuditor);
             }
         }
 
@@ -268,7 +268,7 @@ namespace Cal2.Wpf.Business
         {
             get
             {
-                return GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.Approver) && GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver] != null && (GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver].IsLoginUserApprover && GlobalParam.Instance.PermissionDicts[PermissionFunction.Approver].IsLoginUserAuditor);
+                return GlobalParam.Instance.PermissionDicts.ContainsKey(PermissionFunction.AUDIT_RECORDS) && GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS] != null && (GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS].IsLoginUserApprover && GlobalParam.Instance.PermissionDicts[PermissionFunction.AUDIT_RECORDS].IsLoginUserAuditor);
             }
         }
     }

@@ -404,9 +404,9 @@ namespace Cal2.Wpf.Business.Helper
                         break;
                     case ActivationFileDetectionStatus.Tampered:
                     case ActivationFileDetectionStatus.LicenseExpired:
-                        LicenseModuleHelper.SoftModules.Where(t => t.Permission == LicenseModulePermission.Access).ForEach(t =>
+                        LicenseModuleHelper.SoftModules.Where(t => t.Permission == LicenseModulePermission.Granted).ForEach(t =>
                                                                                                                           {
-                                                                                                                              t.Permission = LicenseModulePermission.UnAccess;
+                                                                                                                              t.Permission = LicenseModulePermission.None;
                                                                                                                           });
 
                         license = ai.GetLicense();

@@ -241,44 +241,44 @@ namespace Cal2.Wpf.Business.Helper
                     continue;
                 }
 
-                if (templateOption == TestSolutionTemplateOptions.VOMCH)
+                if (templateOption == TestSolutionTemplateOptions.MultiChannelSwitchAndMultimeter)
                 {
                     if (item.InterfaceID == typeof(IMultiplexChannelSwitch).Name || item.InterfaceID == typeof(IMultimeter).Name)
                         continue;
                 }
-                else if (templateOption == TestSolutionTemplateOptions.TemperatureCH)
+                else if (templateOption == TestSolutionTemplateOptions.MultiChannelTemperatureCollector)
                 {
                     if (item.InterfaceID == typeof(IMultiChannelTemperatureCollector).Name)
                         continue;
                 }
-                else if (templateOption == TestSolutionTemplateOptions.PressureCH)
+                else if (templateOption == TestSolutionTemplateOptions.PressureMultiplexSwitchAndMultimeter)
                 {
                     if (item.InterfaceID == typeof(IPressureMultiplexSwitch).Name || item.InterfaceID == typeof(IMultimeter).Name)
                         continue;
                 }
-                else if (templateOption == TestSolutionTemplateOptions.VoltageParallel)
+                else if (templateOption == TestSolutionTemplateOptions.ParallelPressureCollector)
                 {
                     if (item.InterfaceID == typeof(IParallelCollector).Name)
                         continue;
                 }
-                else if (templateOption == TestSolutionTemplateOptions.ThermohyDrewpointSource)
+                else if (templateOption == TestSolutionTemplateOptions.DewpointGenerator)
                 {
-                    // This option keeps only the dewpoint interfaces. ThermohyNormal below does
+                    // This option keeps only the dewpoint interfaces. HumidityGenerator below does
                     // the reverse and drops exactly those two.
                     if (item.InterfaceID != typeof(IDewpointReference).Name && item.InterfaceID != typeof(IDewpointController).Name)
                         continue;
                 }
-                else if (templateOption == TestSolutionTemplateOptions.ThermohyNormal)
+                else if (templateOption == TestSolutionTemplateOptions.HumidityGenerator)
                 {
                     if (item.InterfaceID == typeof(IDewpointReference).Name || item.InterfaceID == typeof(IDewpointController).Name)
                         continue;
                 }
                 // The flowmeter interface is offered only when both the PF module license and the
-                // SolleVo company setting are present.
+                // ConST company setting are present.
                 if (item.InterfaceID == typeof(IFlowmeter).Name)
                 {
                     bool isContainPFLic = LicenseModuleHelper.SoftModules.Any(e => e.ModuleType ==  LicenseModuleType.PFModule);
-                    bool isSolleVo = ACalProductInfo.Company == CompanyName.SolleVo;
+                    bool isSolleVo = ACalProductInfo.Company == CompanyName.ConST;
                     if (!(isContainPFLic && isSolleVo))
                     {
                         continue;

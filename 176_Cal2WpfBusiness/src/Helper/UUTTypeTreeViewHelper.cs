@@ -60,7 +60,7 @@ namespace Cal2.Wpf.Business.Helper
                     {
                         switch (permission)
                         {
-                            case LicenseModulePermission.NeedActivate:
+                            case LicenseModulePermission.Trialing:
                                 uutTypeNode.IsExpired = false;
                                 uutTypeNode.PrefixVisibility = isTelveriaLicenseValid ? Visibility.Hidden : Visibility.Visible; ;
                                 uutTypeNode.TrialStateText = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_TRIEDISTATE");
@@ -71,22 +71,22 @@ namespace Cal2.Wpf.Business.Helper
                                 isPlayYearLicensePrefixVisibility = !isTelveriaLicenseValid ;
                                 break;
                             case LicenseModulePermission.Expired:
-                            case LicenseModulePermission.TrialExpired:
+                            case LicenseModulePermission.GrantedExpired:
                                 uutTypeNode.IsExpired = true;
                                 uutTypeNode.PrefixVisibility = isTelveriaLicenseValid ? Visibility.Hidden : Visibility.Visible;
                                 uutTypeNode.TrialStateText = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_EXPIREDSTATE");
                                 uutTypeNode.ForegroundColor = "#F94430";
                                 isPlayYearLicensePrefixVisibility = !isTelveriaLicenseValid;
                                 break;
-                            case LicenseModulePermission.OK:
-                            case LicenseModulePermission.Full:
+                            case LicenseModulePermission.Granted:
+                            case LicenseModulePermission.None:
                                 uutTypeNode.PrefixVisibility = isTelveriaLicenseValid ? Visibility.Hidden : Visibility.Hidden;
                                 break;
                         }
                     }
 
                     // 添加过滤
-                    if (level == UUTTypePermissionLevel.CalBase)
+                    if (level == UUTTypePermissionLevel.Calibration)
                     {
                         // In the base list, calibration support counts only when the product is
                         // not limited to task management. Types that support calibration tasks are
@@ -99,21 +99,21 @@ namespace Cal2.Wpf.Business.Helper
                             AddUUTTypeNode(uutTypeNode, categoryNode, level);
                         }
                     }
-                    else if (level == UUTTypePermissionLevel.CalTask)
+                    else if (level == UUTTypePermissionLevel.TaskManagement)
                     {
                         if (uutType.SupportTaskManagement)
                         {
                             AddUUTTypeNode(uutTypeNode, categoryNode, level);
                         }
                     }
-                    else if (level == UUTTypePermissionLevel.CalData)
+                    else if (level == UUTTypePermissionLevel.DataManagement)
                     {
                         if (uutType.SupportTestDataManagement)
                         {
                             AddUUTTypeNode(uutTypeNode, categoryNode, level);
                         }
                     }
-                    else if (level == UUTTypePermissionLevel.CalDevice)
+                    else if (level == UUTTypePermissionLevel.UUTManagement)
                     {
                         if (uutType.SupportUUTManagement)
                         {
@@ -199,7 +199,7 @@ namespace Cal2.Wpf.Business.Helper
                     #endregion
 
                     // 添加过滤
-                    if (level == UUTTypePermissionLevel.CalBase)
+                    if (level == UUTTypePermissionLevel.Calibration)
                     {
                         if ((uutType.SupportCalibration
                             && !ACalProductInfo.OnlyAccessTaskManagement)
@@ -209,21 +209,21 @@ namespace Cal2.Wpf.Business.Helper
                             AddUUTTypeNode(uutTypeNode, categoryNode, level);
                         }
                     }
-                    else if (level == UUTTypePermissionLevel.CalTask)
+                    else if (level == UUTTypePermissionLevel.TaskManagement)
                     {
                         if (uutType.SupportTaskManagement)
                         {
                             AddUUTTypeNode(uutTypeNode, categoryNode, level);
                         }
                     }
-                    else if (level == UUTTypePermissionLevel.CalData)
+                    else if (level == UUTTypePermissionLevel.DataManagement)
                     {
                         if (uutType.SupportTestDataManagement)
                         {
                             AddUUTTypeNode(uutTypeNode, categoryNode, level);
                         }
                     }
-                    else if (level == UUTTypePermissionLevel.CalDevice)
+                    else if (level == UUTTypePermissionLevel.UUTManagement)
                     {
                         if (uutType.SupportUUTManagement)
                         {
@@ -281,7 +281,7 @@ namespace Cal2.Wpf.Business.Helper
                         continue;
                     }
                     uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                    AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                    AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
                 }
 
                 if (categoryNode.Nodes.Count > 0)
@@ -320,7 +320,7 @@ namespace Cal2.Wpf.Business.Helper
                         continue;
                     }
                     uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                    AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                    AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
                 }
 
                 if (categoryNode.Nodes.Count > 0)
@@ -348,7 +348,7 @@ namespace Cal2.Wpf.Business.Helper
                     continue;
                 }
                 UUTTypeTreeviewNode uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
             }
 
             if (categoryNode.Nodes.Count > 0)
@@ -400,7 +400,7 @@ namespace Cal2.Wpf.Business.Helper
                     continue;
                 }
                 UUTTypeTreeviewNode uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
             }
 
             if (categoryNode.Nodes.Count > 0)
@@ -811,7 +811,7 @@ namespace Cal2.Wpf.Business.Helper
                         if (uutType.SupportTestDataManagement)
                         {
                             UUTTypeTreeviewNode uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                            AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                            AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
                         }
                     }
                 }
@@ -823,7 +823,7 @@ namespace Cal2.Wpf.Business.Helper
                             && !uutType.IsLabDeviceTemperatureUUTType())
                         {
                             UUTTypeTreeviewNode uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                            AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                            AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
                         }
                     }
                 }
@@ -834,7 +834,7 @@ namespace Cal2.Wpf.Business.Helper
                         if (uutType.SupportTestDataManagement)
                         {
                             UUTTypeTreeviewNode uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                            AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                            AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
                         }
                     }
                 }

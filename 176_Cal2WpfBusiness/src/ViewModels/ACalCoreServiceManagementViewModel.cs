@@ -324,12 +324,12 @@ namespace Cal2.Wpf.Business.ViewModels
             string settingPath = Cal2FileSystem.Instance.MySettingsFile;
             string strTmp = INIFile.ReadINIValue(settingPath, "Settings", "ACalServiceSendingPort");
 
-            if (string.IsNullOrEmpty(strTmp)) return (ACalProductInfo.Company == CompanyName.Xmas) ? 8402 : 8502;
+            if (string.IsNullOrEmpty(strTmp)) return (ACalProductInfo.Company == CompanyName.ConST) ? 8402 : 8502;
 
             int port;
             if (!int.TryParse(strTmp, out port))
             {
-                return (ACalProductInfo.Company == CompanyName.Xmas) ? 8402 : 8502;
+                return (ACalProductInfo.Company == CompanyName.ConST) ? 8402 : 8502;
             }
             return port;
         }
@@ -343,12 +343,12 @@ namespace Cal2.Wpf.Business.ViewModels
             string settingPath = Cal2FileSystem.Instance.MySettingsFile;
             string strTmp = INIFile.ReadINIValue(settingPath, "Settings", "ACalServiceListeningPort");
 
-            if (string.IsNullOrEmpty(strTmp)) return (ACalProductInfo.Company == CompanyName.Xmas) ? 8401 : 8501;
+            if (string.IsNullOrEmpty(strTmp)) return (ACalProductInfo.Company == CompanyName.ConST) ? 8401 : 8501;
 
             int port;
             if (!int.TryParse(strTmp, out port))
             {
-                return (ACalProductInfo.Company == CompanyName.Xmas) ? 8401 : 8501;
+                return (ACalProductInfo.Company == CompanyName.ConST) ? 8401 : 8501;
             }
             return port;
         }
@@ -359,7 +359,7 @@ namespace Cal2.Wpf.Business.ViewModels
             string strTmp = INIFile.ReadINIValue(settingPath, "Settings", "ACalServicePort");
 
             if (string.IsNullOrEmpty(strTmp)) 
-                return (ACalProductInfo.Company == CompanyName.Xmas) ? "8400" : "8500";
+                return (ACalProductInfo.Company == CompanyName.ConST) ? "8400" : "8500";
 
             return strTmp;
         }

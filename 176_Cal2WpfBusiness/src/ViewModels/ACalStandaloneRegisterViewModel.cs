@@ -52,7 +52,7 @@ namespace Cal2.Wpf.Business.ViewModels
             // The trial button starts a local trial only for the ACal company when the preset
             // licence flag file exists. In every other case the same button opens licence
             // management. This is the same condition that IsFullFunction checks.
-            if (ACalProductInfo.Company == CompanyName.ACal && File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile))
+            if (ACalProductInfo.Company == CompanyName.Telveria && File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile))
                 Continue2TrialACalCommand = new DelegateCommand(Continue2TrialACal);
             else
                 Continue2TrialACalCommand = new DelegateCommand(LicenseManger);
@@ -99,10 +99,10 @@ namespace Cal2.Wpf.Business.ViewModels
             int days = ext.Days;
             if (IsTrialChange)
             {
-                // Only modules in Trial or Trial_forExtensionModule state get the new end date.
+                // Only modules in their trial, running or run out, get the new end date.
                 // Modules that are already licensed are left untouched.
-                LicenseModuleHelper.SoftModules.Where(t => t.Permission.Equals(Dongles.Client.Interfaces.LicenseModulePermission.Trial)
-                        || t.Permission.Equals(Dongles.Client.Interfaces.LicenseModulePermission.Trial_forExtensionModule))
+                LicenseModuleHelper.SoftModules.Where(t => t.Permission.Equals(Dongles.Client.Interfaces.LicenseModulePermission.Trialing)
+                        || t.Permission.Equals(Dongles.Client.Interfaces.LicenseModulePermission.Expired))
                         .ForEach(u =>
                         {
                             // The new end date counts from now, not from the old end date. For
@@ -354,7 +354,7 @@ namespace Cal2.Wpf.Business.ViewModels
         {
             get
             {
-                return ACalProductInfo.Company == CompanyName.ACal 
+                return ACalProductInfo.Company == CompanyName.Telveria 
                     && File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile);
             }
         }
@@ -443,7 +443,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     // licence authorises it. For other companies only authorised modules do.
                     // ModuleType None is always skipped.
                     if (license.GetModuleAuthurizationValue((byte)t.ModuleType)
-                        || ACalProductInfo.Company == CompanyName.ACal)
+                        || ACalProductInfo.Company == CompanyName.Telveria)
                         if (!(t.ModuleType == LicenseModuleType.None))
                         {
                             LicenseModuleHelper.UpdateModuleTrialData(t,

@@ -47,7 +47,7 @@ namespace Cal2.Wpf.Business.ViewModels
         {
             get
             {
-                return ACalProductInfo.Company == CompanyName.XMAS;
+                return ACalProductInfo.Company == CompanyName.ConST;
             }
         }
 
@@ -109,8 +109,8 @@ namespace Cal2.Wpf.Business.ViewModels
 
             OKCommand = new DelegateCommand(OK);
             string name = CurrentUser.FullName;
-            IsShowAudit = permissionCategory.HasFlag(PermissionCategory.Audit);
-            IsShowApproval = permissionCategory.HasFlag(PermissionCategory.Approval);
+            IsShowAudit = permissionCategory.HasFlag(PermissionCategory.Auditor);
+            IsShowApproval = permissionCategory.HasFlag(PermissionCategory.Approver);
             Auditors = new ObservableCollection<string>(UserHelper.Auditors);
             SelectedAuditor = Auditors.Contains(name) ? name : Auditors.FirstOrDefault();
             Approvers = new ObservableCollection<string>(UserHelper.Apporovers);

@@ -67,7 +67,7 @@ namespace Cal2.Wpf.Business.ViewModels
         /// </summary>
         public static void Initialize()
         {
-            UUTTypeNodeList = UUTTypeTreeViewHelper.GetUUTTypeNodeList(UUTTypePermissionLevel.FollowFunction, false);
+            UUTTypeNodeList = UUTTypeTreeViewHelper.GetUUTTypeNodeList(UUTTypePermissionLevel.All, false);
             List<string> unFollowResourceIDs = GetUnFollowFunction();
             // The settings file stores the unchecked IDs; everything else is left checked.
             UUTTypeTreeViewHelper.SetIsUnCheckedUUTTypeIDList(UUTTypeNodeList, unFollowResourceIDs);

@@ -87,7 +87,7 @@ namespace Cal2.Wpf.Business.ViewModels
         /// <summary>
         /// True only for builds whose product company is CONST.
         /// </summary>
-        public bool IsConSTSoftware => ACalProductInfo.Company == CompanyName.CONST;
+        public bool IsConSTSoftware => ACalProductInfo.Company == CompanyName.ConST;
 
         /// <summary>
         /// Each gauge section is shown only when its device type code is present; Save validates

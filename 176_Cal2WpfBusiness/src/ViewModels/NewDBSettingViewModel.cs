@@ -263,7 +263,7 @@ namespace Cal2.Wpf.Business.ViewModels
 
             IsNew = isNew;
             createDb = isCreateDb;
-            DBTypeVisibility = IsNew && createDb && ACalProductInfo.Company == CompanyName.XMAS;
+            DBTypeVisibility = IsNew && createDb && ACalProductInfo.Company == CompanyName.ConST;
 
             BackUpUnitList = BackUpUnit.BackUpUnitList;
             BoolStrList = BoolStr.BoolStrList;

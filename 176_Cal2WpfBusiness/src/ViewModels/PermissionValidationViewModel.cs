@@ -58,7 +58,7 @@ namespace Cal2.Wpf.Business.ViewModels
             _PermissionFunction = permissionFunction;
             PromptText = LanguageHelper.Instance.GetString(_PermissionFunction.GetDescription());
 
-            if (PermissionFunction == PermissionFunction.None)
+            if (PermissionFunction == PermissionFunction.NONE)
             {
                 IsUserNameComBoxEnabled = false;
                 IsShowRememberPassword = false;
@@ -72,15 +72,15 @@ namespace Cal2.Wpf.Business.ViewModels
             SubOperationType = subOperationType;
             if (string.IsNullOrEmpty(SubOperationType))
             {
-                if (permissionCategory.HasFlag(PermissionCategory.Audit) && permissionCategory.HasFlag(PermissionCategory.Auth))
+                if (permissionCategory.HasFlag(PermissionCategory.Auditor) && permissionCategory.HasFlag(PermissionCategory.Approver))
                 {
                     SubOperationType = LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_MYSETTING_AUDITANDAPPROVAL"); //审核/批准
                 }
-                else if (permissionCategory.HasFlag(PermissionCategory.Audit))
+                else if (permissionCategory.HasFlag(PermissionCategory.Auditor))
                 {
                     SubOperationType = LanguageHelper.Instance.GetString("LANG_BUTTON_AUDIT");
                 }
-                else if (permissionCategory.HasFlag(PermissionCategory.Auth))
+                else if (permissionCategory.HasFlag(PermissionCategory.Approver))
                 {
                     SubOperationType = LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_MYSETTING_APPROVAL");
                 }
@@ -258,16 +258,16 @@ namespace Cal2.Wpf.Business.ViewModels
             if (User != null && (User.Password == MD5_16Encrypt(Password) || UseFaceLogin))
             {
                 #region verification operation
-                if (PermissionCategory.HasFlag(PermissionCategory.Audit) && PermissionCategory.HasFlag(PermissionCategory.Auth))//审核/批准
+                if (PermissionCategory.HasFlag(PermissionCategory.Auditor) && PermissionCategory.HasFlag(PermissionCategory.Approver))//审核/批准
                 {
                     if (isFull) { canConnect = User.IsLoginUserAuditor && User.IsLoginUserApprover; }
                     else { canConnect = User.IsLoginUserAuditor || User.IsLoginUserApprover; }
                 }
-                else if (PermissionCategory.HasFlag(PermissionCategory.Audit))
+                else if (PermissionCategory.HasFlag(PermissionCategory.Auditor))
                 {
                     canConnect = User.IsLoginUserAuditor;
                 }
-                else if (PermissionCategory.HasFlag(PermissionCategory.Auth))
+                else if (PermissionCategory.HasFlag(PermissionCategory.Approver))
                 {
                     canConnect = User.IsLoginUserApprover;
                 }

@@ -625,7 +625,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             OpenUUTTypesMenuCommand = new DelegateCommand(OpenUUTTypesMenu);
             // The first device-type node starts checked, so the default input passes the
             // device-type check in ValidInput. First throws if the helper returns an empty list.
-            UUTTypeNodeList = UUTTypeTreeViewHelper.GetUUTTypeNodeList(UUTTypePermissionLevel.UnLock);
+            UUTTypeNodeList = UUTTypeTreeViewHelper.GetUUTTypeNodeList(UUTTypePermissionLevel.All);
             UUTTypeTreeViewHelper.ExpandAllNodes(UUTTypeNodeList);
             UUTTypeNodeList.First().IsChecked = true;
             // The XCAL edition only offers standalone-to-standalone and hides the server-to-server

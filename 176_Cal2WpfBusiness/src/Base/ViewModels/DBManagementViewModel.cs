@@ -601,7 +601,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             var port = Cal2.Util.INIFile.ReadINIValue(userConfigFile, "Settings", "ACalServicePort");
             if (string.IsNullOrEmpty(port))
             {
-                if (ACalProductInfo.Company == CompanyName.OBRIREN)
+                if (ACalProductInfo.Company == CompanyName.ConST)
                     return "8400";
                 else
                     return "8500";

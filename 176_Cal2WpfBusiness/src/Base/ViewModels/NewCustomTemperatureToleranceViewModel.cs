@@ -114,7 +114,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 // The common-tolerance button is shown only for this company and only for the two
                 // type IDs that CommonTolerance handles. For any other type, the command would do
                 // nothing.
-                if (ACalProductInfo.Company == CompanyName.CAL)
+                if (ACalProductInfo.Company == CompanyName.Telveria)
                 {
                     if (this.DUT.UUTTypeID == 210070 || this.DUT.UUTTypeID == 210080)
                     {

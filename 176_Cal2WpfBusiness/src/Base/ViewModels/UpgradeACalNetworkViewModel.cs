@@ -245,7 +245,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             string siValue = INIFile.ReadINIValue(settingsFile, "Settings", "ACalServicePort");
             if (string.IsNullOrEmpty(siValue))
             {
-                if (ACalProductInfo.Company == CompanyName.SyneNia) return "8400";
+                if (ACalProductInfo.Company == CompanyName.ConST) return "8400";
                 else return "8500";
             }
             else return siValue;

@@ -297,7 +297,7 @@ namespace Cal2.Wpf.Business.ViewModels
             TrialProCommand = new DelegateCommand<object>(TrialPro);
             OKCommand = new DelegateCommand(Exit);
             IsConSTVersion = ACalProductInfo.Company == CompanyName.ConST;
-            _IsFullFunction = ACalProductInfo.Company == CompanyName.CAL && File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile);
+            _IsFullFunction = ACalProductInfo.Company == CompanyName.Telveria && File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile);
             // The licence service must be initialized with the application data folder before
             // LoadActivationInfo uses it.
             ACalStandaloneLicenseService.Initialize(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
@@ -322,7 +322,7 @@ namespace Cal2.Wpf.Business.ViewModels
 
                 //已授权专业版时屏蔽临时专业版提示框
                 LicenseModuleInfo lastOrDefault = LicenseModuleHelper.SoftModules.Where(t => t.ModuleSN == "Professional").LastOrDefault();
-                if (lastOrDefault != null && lastOrDefault.Permission == LicenseModulePermission.Authorized)
+                if (lastOrDefault != null && lastOrDefault.Permission == LicenseModulePermission.Granted)
                 {
                     IsShowProTrialData = false;
                 }
@@ -481,15 +481,15 @@ namespace Cal2.Wpf.Business.ViewModels
                 // stay in the trialed list; any other permission value is dropped.
                 switch (t.Permission)
                 {
-                    case LicenseModulePermission.Authorized:
-                    case LicenseModulePermission.AuthorizedAndExpired:
+                    case LicenseModulePermission.Granted:
+                    case LicenseModulePermission.GrantedExpired:
                         AuthorizedModuleInfos.Add(new LicenseModuleInfoBind(t));
                         break;
                     case LicenseModulePermission.Trialing:
                     case LicenseModulePermission.Expired:
                         TrialedModuleInfos.Add(new LicenseModuleInfoBind(t));
                         break;
-                    case LicenseModulePermission.Not:
+                    case LicenseModulePermission.None:
                         ProbableModuleInfos.Add(new LicenseModuleInfoBind(t));
                         break;
                     default:
@@ -717,19 +717,19 @@ namespace Cal2.Wpf.Business.ViewModels
                 Checked = false;
                 switch (Permission)
                 {
-                    case LicenseModulePermission.Not:
+                    case LicenseModulePermission.None:
                         PermissionString = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_PROBABLEITEMS");
                         break;
                     case LicenseModulePermission.Trialing:
                         PermissionString = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_TRIALING");
                         break;
-                    case LicenseModulePermission.Authorized:
+                    case LicenseModulePermission.Granted:
                         PermissionString = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_AUTHORIZEDITEMS");
                         break;
                     case LicenseModulePermission.Expired:
                         PermissionString = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_EXPIRED");
                         break;
-                    case LicenseModulePermission.AuthorizedAndExpired:
+                    case LicenseModulePermission.GrantedExpired:
                         PermissionString = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_AUTHORIZEDEXPIRE");
                         break;
                     default:
