@@ -179,12 +179,12 @@ namespace Cal2.Wpf.Business.Helper
             if (!referenceDevice.CreateCommInstance())
                 return tf;
             if (referenceDevice.CommInstance is IExternalReferenceTemperatureSensor)
-                tf |= TemperatureReferenceFeature.External;
+                tf |= TemperatureReferenceFeature.ExternalReferenceTemperatureSensor;
             if (referenceDevice.CommInstance is IGeneralTemperatureSensor)
-                tf |= TemperatureReferenceFeature.Reading;
+                tf |= TemperatureReferenceFeature.GeneralTemperatureSensor;
             if (referenceDevice.CommInstance is ITemperatureGauge)
             {
-                tf |= TemperatureReferenceFeature.Standlone;
+                tf |= TemperatureReferenceFeature.TemperatureGauge;
             }
             return tf;
         }

@@ -28,7 +28,7 @@ namespace Cal2.Wpf.Business.Helper
         public static ObservableCollection<TreeViewNode> GetUUTTypeNodeList(UUTTypePermissionLevel level,bool addRootNode)
         {
             TreeViewNode node = new TreeViewNode(LanguageHelper.Instance.GetString("LANG_MODULE_UUT_ALLINSTRUMENT"), null, null);
-            node.Icon = UUTTypeHelper.GetUUTTypeIconString(UUTClassificationConstant.All);
+            node.Icon = UUTTypeHelper.GetUUTTypeIconString(0);
 
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
             if (addRootNode)
@@ -171,7 +171,7 @@ namespace Cal2.Wpf.Business.Helper
         public static ObservableCollection<TreeViewNode> GetUUTTypeNodeListWithSubUUTType(UUTTypePermissionLevel level,bool addRootNode = true)
         {
             TreeViewNode node = new TreeViewNode(LanguageHelper.Instance.GetString("LANG_MODULE_UUT_ALLINSTRUMENT"), null, null);
-            node.Icon = UUTTypeHelper.GetUUTTypeIconString(UUTClassificationConstant.All);
+            node.Icon = UUTTypeHelper.GetUUTTypeIconString(0);
 
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
             if (addRootNode)
@@ -260,7 +260,7 @@ namespace Cal2.Wpf.Business.Helper
         {
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
             TreeViewNode node = new TreeViewNode(LanguageHelper.Instance.GetString("LANG_MODULE_UUT_ALLINSTRUMENT"), null, null);
-            node.Icon = UUTTypeHelper.GetUUTTypeIconString(UUTClassificationConstant.All);
+            node.Icon = UUTTypeHelper.GetUUTTypeIconString(0);
 
             newTreeViewNodes.Add(node);
 
@@ -301,7 +301,7 @@ namespace Cal2.Wpf.Business.Helper
         {
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
             TreeViewNode node = new TreeViewNode(LanguageHelper.Instance.GetString("LANG_MODULE_UUT_ALLINSTRUMENT"), null, null);
-            node.Icon = UUTTypeHelper.GetUUTTypeIconString(UUTClassificationConstant.All);
+            node.Icon = UUTTypeHelper.GetUUTTypeIconString(0);
 
             newTreeViewNodes.Add(node);
 
@@ -339,7 +339,7 @@ namespace Cal2.Wpf.Business.Helper
         public static ObservableCollection<TreeViewNode> GetT01CalibratorCalTaskUUTTypeNodeList()
         {
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
-            var category = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.Temperature);
+            var category = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
             UUTClassificationsTreeviewNode categoryNode = new UUTClassificationsTreeviewNode(category, null);
             foreach (var uutType in category.UUTTypeList)
             {
@@ -366,7 +366,7 @@ namespace Cal2.Wpf.Business.Helper
         public static ObservableCollection<TreeViewNode> GetATC2CalibratorCalTaskUUTTypeNodeList(bool isUTC)
         {
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
-            var category = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.Temperature);
+            var category = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
             UUTClassificationsTreeviewNode categoryNode = new UUTClassificationsTreeviewNode(category, null);
 
             // A fixed whitelist of type IDs within the temperature category. Types not in it are
@@ -796,7 +796,7 @@ namespace Cal2.Wpf.Business.Helper
         public static ObservableCollection<TreeViewNode> GetUncertaintyUUTTypeNodeList()
         {
             TreeViewNode node = new TreeViewNode(LanguageHelper.Instance.GetString("LANG_MODULE_UUT_ALLINSTRUMENT"), null, null);
-            node.Icon = UUTTypeHelper.GetUUTTypeIconString(UUTClassificationConstant.All);
+            node.Icon = UUTTypeHelper.GetUUTTypeIconString(0);
 
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
             newTreeViewNodes.Add(node);
@@ -804,7 +804,7 @@ namespace Cal2.Wpf.Business.Helper
             foreach (var category in UUTTypeHelper.UUTClassificationList)
             {
                 UUTClassificationsTreeviewNode categoryNode = new UUTClassificationsTreeviewNode(category, node);
-                if (category.ClassID == UUTClassificationConstant.MeterAndPowerSupply)
+                if (category.ClassID == UUTClassificationConstant.ELECTRICAL_INSTRUMENTS)
                 {
                     foreach (UUTType uutType in category.UUTTypeList)
                     {
@@ -815,7 +815,7 @@ namespace Cal2.Wpf.Business.Helper
                         }
                     }
                 }
-                else if (category.ClassID == UUTClassificationConstant.Temperature)
+                else if (category.ClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
                 {
                     foreach (UUTType uutType in category.UUTTypeList)
                     {
@@ -827,7 +827,7 @@ namespace Cal2.Wpf.Business.Helper
                         }
                     }
                 }
-                else if (category.ClassID == UUTClassificationConstant.DynamicQuantity)
+                else if (category.ClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
                 {
                     foreach (UUTType uutType in category.UUTTypeList)
                     {

@@ -520,7 +520,7 @@ namespace Cal2.Wpf.Business.Uncertainty
                     var rtData = item.Select(t => t).FirstOrDefault(t => t != null);
                     if (rtData != null)
                     {
-                        var spUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(testData.UUTInfo as TemperatureUUTInfo, rtData, TemperatureCalibrationItemType.IndicationError);
+                        var spUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(testData.UUTInfo as TemperatureUUTInfo, rtData, TemperatureCalibrationItemType.Indicator);
                         if (spUncertainty != null)
                         {
                             if (spUncertainty.Uncertainty == null)
@@ -547,8 +547,8 @@ namespace Cal2.Wpf.Business.Uncertainty
                 foreach (var item in tswitch.SetPointDatas)
                 {
                     if (item == null) continue;
-                    item.SetPointErrorUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(item.TestData.UUTInfo as TemperatureUUTInfo, item, TemperatureCalibrationItemType.SetPointDeviation);
-                    item.DifferentialGapUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(item.TestData.UUTInfo as TemperatureUUTInfo, item, TemperatureCalibrationItemType.DifferentialGap);
+                    item.SetPointErrorUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(item.TestData.UUTInfo as TemperatureUUTInfo, item, TemperatureCalibrationItemType.Switch);
+                    item.DifferentialGapUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(item.TestData.UUTInfo as TemperatureUUTInfo, item, TemperatureCalibrationItemType.Switch);
                 }
             }
         }
@@ -1587,7 +1587,7 @@ namespace Cal2.Wpf.Business.Uncertainty
             if (spResult == null || sp == null) return;
             var uncertaintyBAO = new TemperatureMeasuringUncertaintyBAO(uutConfigurationID);
             // Called per set point, so it reloads settings on each call.
-            spResult.Uncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(sp.TestData.UUTInfo as TemperatureUUTInfo, sp, TemperatureCalibrationItemType.IndicationError);
+            spResult.Uncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(sp.TestData.UUTInfo as TemperatureUUTInfo, sp, TemperatureCalibrationItemType.Indicator);
             spResult.TestData?.Calculate();
         }
 
@@ -1598,8 +1598,8 @@ namespace Cal2.Wpf.Business.Uncertainty
         {
             if (spData == null) return;
             var uncertaintyBAO = new TemperatureMeasuringUncertaintyBAO(uutConfigurationID);
-            spData.SetPointErrorUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(spData.TestData.UUTInfo as TemperatureUUTInfo, spData, TemperatureCalibrationItemType.SetPointDeviation);
-            spData.DifferentialGapUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(spData.TestData.UUTInfo as TemperatureUUTInfo, spData, TemperatureCalibrationItemType.DifferentialGap);
+            spData.SetPointErrorUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(spData.TestData.UUTInfo as TemperatureUUTInfo, spData, TemperatureCalibrationItemType.Switch);
+            spData.DifferentialGapUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(spData.TestData.UUTInfo as TemperatureUUTInfo, spData, TemperatureCalibrationItemType.Switch);
             spData.TestData?.Calculate();
         }
     }

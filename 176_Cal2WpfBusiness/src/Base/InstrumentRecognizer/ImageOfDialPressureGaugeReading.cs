@@ -46,7 +46,7 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
         public override string ToString()
         {
             string strStroke = "";
-            if (TestStroke == TestStroke.Upper)
+            if (TestStroke == TestStroke.Asc)
             {
                 if (IsTapped != null)
                 {
@@ -59,7 +59,7 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
                     strStroke = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ASC");
 
             }
-            else if (TestStroke == TestStroke.Down)
+            else if (TestStroke == TestStroke.Desc)
             {
                 if (IsTapped != null)
                 {

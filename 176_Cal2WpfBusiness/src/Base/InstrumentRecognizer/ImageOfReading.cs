@@ -1196,7 +1196,7 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
             {
                 strokeInfo = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ASC");
             }
-            else if (TestStroke == TestStroke.Des)
+            else if (TestStroke == TestStroke.Desc)
             {
                 strokeInfo = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_DESC");
             }
