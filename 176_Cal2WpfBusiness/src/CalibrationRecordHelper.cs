@@ -222,7 +222,7 @@ namespace Cal2.Wpf.Business
                 if (GlobalParam.Instance.RecordBackupServerType == DocumentBackupServerType.ACalServer.TypeID)
                 {
                     CoreServiceResponseStatus downloadStatus = fileService.DownLoadFile(GlobalParam.Instance.SessionID, fileName, directory, localFile);
-                    return downloadStatus == CoreServiceResponseStatus.Success;
+                    return downloadStatus == CoreServiceResponseStatus.OK;
                 }
                 else if (GlobalParam.Instance.RecordBackupServerType == DocumentBackupServerType.SMB.TypeID)
                 {
@@ -350,7 +350,7 @@ namespace Cal2.Wpf.Business
                         {
                             FileUploadResult result = fileService.UploadFile(GlobalParam.Instance.SessionID, uploadFile, fileName, localuploadPath);
                             crList[i].RecordBackupPath = result.FilePath;
-                            success = result.Status == CoreServiceResponseStatus.Success;
+                            success = result.Status == CoreServiceResponseStatus.OK;
                         }
                         else if (GlobalParam.Instance.RecordBackupServerType == DocumentBackupServerType.SMB.TypeID)
                         {

@@ -145,7 +145,7 @@ namespace Cal2.Wpf.Business
                         // The path returned by the server is written back whatever the status.
                         // Only a Success status counts the file as uploaded.
                         cdvList[i].CertBackupPath = itCertificate.CertBackupPath = result.FilePath;
-                        replacedConfiguredPath = result.Status == FileServiceReference.CoreServiceResponseStatus.Success;
+                        replacedConfiguredPath = result.Status == FileServiceReference.CoreServiceResponseStatus.OK;
                     }
                     else if (GlobalParam.Instance.CertificateBackupServerType == DocumentBackupServerType.SMB.TypeID)
                     {
@@ -266,7 +266,7 @@ namespace Cal2.Wpf.Business
                     // For the file service the stored path is split into remote folder and file
                     // name, e.g. "Cert\A\x.xls" becomes folder "Cert\A" and name "x.xls".
                     var result = fileService.DownLoadFile(GlobalParam.Instance.SessionID, fileName, remoteFilePath, localFile);
-                    return result == FileServiceReference.CoreServiceResponseStatus.Success;
+                    return result == FileServiceReference.CoreServiceResponseStatus.OK;
                 }
                 else if (GlobalParam.Instance.CertificateBackupServerType == DocumentBackupServerType.SMB.TypeID)
                 {

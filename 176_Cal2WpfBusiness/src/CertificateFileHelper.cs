@@ -217,7 +217,7 @@ namespace Cal2.Wpf.Business
             try
             {
                 CertificateFileHelper helper = new CertificateFileHelper();
-                if (GlobalParam.Instance.SelectedCertificateMsgFormat == CertficateMessageFormat.XML)
+                if (GlobalParam.Instance.SelectedCertificateMsgFormat == CertficateMessageFormat.Hybrid)
                 {
                     List<Certificate> unsupportCertList = new List<Certificate>();
                     List<Certificate> supportCertList = new List<Certificate>();

@@ -206,7 +206,7 @@ namespace Cal2.Wpf.Business
                     // A non-success response is logged at Info level and returned as false,
                     // whereas transport failures reach the catch block and are logged as
                     // exceptions.
-                    if (result.Status != CoreServiceResponseStatus.Success)
+                    if (result.Status != CoreServiceResponseStatus.OK)
                     {
                         Cal2Logger.Instance.Info(result.ErrorMessage);
                         return false;
@@ -333,7 +333,7 @@ namespace Cal2.Wpf.Business
                                 Path.GetFileName(file),
                                 serverPath,
                                 Path.Combine(fileDirectory, file));
-                            if (downloadResult != CoreServiceResponseStatus.Success)
+                            if (downloadResult != CoreServiceResponseStatus.OK)
                             {
                                 Cal2Logger.Instance.Info(downloadResult.ToString());
                                 result = false;

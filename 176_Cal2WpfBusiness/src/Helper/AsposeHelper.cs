@@ -153,7 +153,7 @@ namespace Cal2.Wpf.Business.Helper
             {
                 var excel = new AsposeExcel(sourceFilePath);
                 var fileFormatType = excel._workbook.FileFormat;
-                ExcelFormat format = fileFormatType == FileFormatType.Excel97To2003 ? ExcelFormat.Xls : ExcelFormat.Xlsx;
+                ExcelFormat format = fileFormatType == FileFormatType.Excel97To2003 ? ExcelFormat.Excel2003 : ExcelFormat.Excel2007;
                 using (Stream stream = new MemoryStream())
                 {
                     excel.Write(stream);
@@ -167,7 +167,7 @@ namespace Cal2.Wpf.Business.Helper
                 var labelMapPath = CertificateFileHelper.BuildLabelTempFilePath(fileName);
                 var excel = new AsposeExcel(sourceFilePath);
                 var fileFormatType = excel._workbook.FileFormat;
-                ExcelFormat format = fileFormatType == FileFormatType.Excel97To2003 ? ExcelFormat.Xls : ExcelFormat.Xlsx;
+                ExcelFormat format = fileFormatType == FileFormatType.Excel97To2003 ? ExcelFormat.Excel2003 : ExcelFormat.Excel2007;
                 excel.WriteToFile(labelMapPath);
                 npoiBuilder.InitializeWorkbook(labelMapPath, format);
             }

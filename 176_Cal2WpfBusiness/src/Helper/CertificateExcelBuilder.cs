@@ -1270,10 +1270,10 @@ namespace Cal2.Wpf.Business.Helper
                     // empty.
                     switch (operationType)
                     {
-                        case Cal2.DomainModel.ReportOperationType.ExportReport:
+                        case Cal2.DomainModel.ReportOperationType.Export:
                             operationTypeStr = "Export";
                             break;
-                        case Cal2.DomainModel.ReportOperationType.PreviewReport:
+                        case Cal2.DomainModel.ReportOperationType.Print:
                             operationTypeStr = "Print";
                             break;
                         default:

@@ -201,10 +201,10 @@ namespace Cal2.Wpf.Business.Helper
             bool result = false;
             switch (checkMode)
             {
-                case PasswordCheckMode.EveryMatch:
+                case PasswordCheckMode.MustContain:
                     result = results.All(t => t);
                     break;
-                case PasswordCheckMode.MatchAtLease:
+                case PasswordCheckMode.AtLeastContain:
                 // Any unrecognised mode falls back to the at-least-count rule.
                 default:
                     result = results.Where(t => t).Count() >= count;
@@ -302,15 +302,15 @@ namespace Cal2.Wpf.Business.Helper
                         // The lead-in text is chosen by CheckMode. A mode that is neither
                         // EveryMatch nor MatchAtLease gets no lead-in but still has its kinds
                         // listed.
-                        if (passwordSecurity.CheckMode == PasswordCheckMode.EveryMatch)
+                        if (passwordSecurity.CheckMode == PasswordCheckMode.MustContain)
                         {
                             sb.Append(LanguageHelper.Instance.GetString("LANG_MODULE_USER_PASSWORDSHOULDCONTAIN"));
                         }
-                        else if (passwordSecurity.CheckMode == PasswordCheckMode.MatchAtLease)
+                        else if (passwordSecurity.CheckMode == PasswordCheckMode.AtLeastContain)
                         {
                             sb.Append(LanguageHelper.Instance.GetString("LANG_MODULE_USER_PASSWORDATLEASTCONTAIN"));
                         }
-                        if (passwordSecurity.CheckMode == PasswordCheckMode.MatchAtLease)
+                        if (passwordSecurity.CheckMode == PasswordCheckMode.AtLeastContain)
                         {
                             // The format receives the joined kind names as {0} and the required
                             // count as {1}.

@@ -351,12 +351,12 @@ namespace Cal2.Wpf.Business.ViewModels
             {
                 new RecognizerDifferentResultActionOption
                 {
-                    Value = FieldDifferentResultAction.ReplaceDirectly,
+                    Value = FieldDifferentResultAction.Replace,
                     DisplayName = LanguageHelper.Instance.GetString("LANG_AUTOMATICCOLLECTION_REPLACE_DIRECTLY")
                 },
                 new RecognizerDifferentResultActionOption
                 {
-                    Value = FieldDifferentResultAction.AskBeforeReplace,
+                    Value = FieldDifferentResultAction.Ask,
                     DisplayName = LanguageHelper.Instance.GetString("LANG_AUTOMATICCOLLECTION_ASK_BEFORE_REPLACE")
                 }
             };
@@ -393,11 +393,11 @@ namespace Cal2.Wpf.Business.ViewModels
                     return LanguageHelper.Instance.GetString("LANG_UUT_MANUFACTURER");
                 case RecognizerDutInfoField.UUTName:
                     return LanguageHelper.Instance.GetString("LANG_UUT_UUTNAME");
-                case RecognizerDutInfoField.SerialNumber:
+                case RecognizerDutInfoField.FactoryNo:
                     return GlobalParam.Instance.FactoryNoSetting.Name;
                 case RecognizerDutInfoField.Accuracy:
                     return LanguageHelper.Instance.GetString("LANG_UUT_ACCURACY");
-                case RecognizerDutInfoField.Division:
+                case RecognizerDutInfoField.Resolution:
                     return LanguageHelper.Instance.GetString("LANG_UUT_DIVISION");
                 default:
                     return field.ToString();

@@ -104,7 +104,7 @@ namespace Cal2.Wpf.Business.ViewModels
                 SetPropertyValue(ref _IsCapturingVideo, value, () => IsCapturingVideo);
                 if (value)
                 {
-                    _WebCamScanner.DecodeMode = WebCamScanner.DecodModeType.FromVideo;
+                    _WebCamScanner.DecodeMode = WebCamScanner.DecodModeType.FirstValid;
                     _WebCamScanner.StartCaptureVideo();
                 }
                 else
@@ -251,7 +251,7 @@ namespace Cal2.Wpf.Business.ViewModels
             }
             _WebCamScanner.CaptureSnapshot();
 
-            _WebCamScanner.DecodeMode = WebCamScanner.DecodModeType.FromSnapshot;
+            _WebCamScanner.DecodeMode = WebCamScanner.DecodModeType.Snapshot;
 
             if (IsDecoding)
             {

@@ -189,15 +189,15 @@ namespace Cal2.Wpf.Business.Views
 
             if (Object.ReferenceEquals(sender, rdoPageAll))
             {
-                this.PrintSettings.PrintRangeOption = PrintRangeOption.All;
+                this.PrintSettings.PrintRangeOption = PrintRangeOption.AllPages;
             }
             else if (Object.ReferenceEquals(sender, rdoPageOdd))
             {
-                this.PrintSettings.PrintRangeOption = PrintRangeOption.Odd;
+                this.PrintSettings.PrintRangeOption = PrintRangeOption.OddPages;
             }
             else if (Object.ReferenceEquals(sender, rdoPageEven))
             {
-                this.PrintSettings.PrintRangeOption = PrintRangeOption.Even;
+                this.PrintSettings.PrintRangeOption = PrintRangeOption.EvenPages;
             }
             else if (Object.ReferenceEquals(sender, rdoPageNumber))
             {
@@ -205,7 +205,7 @@ namespace Cal2.Wpf.Business.Views
             }
             else
             {
-                this.PrintSettings.PrintRangeOption = PrintRangeOption.All;
+                this.PrintSettings.PrintRangeOption = PrintRangeOption.AllPages;
             }
         }
 
@@ -339,17 +339,17 @@ namespace Cal2.Wpf.Business.Views
 
             switch (printRangeOption)
             {
-                case PrintRangeOption.All:
+                case PrintRangeOption.AllPages:
                     rdoPageAll.IsChecked = true;
                     break;
                 case PrintRangeOption.SomePages:
                     rdoPageNumber.IsChecked = true;
                     txtPageNumber.Text = PrintPageRange.ToString(printSettings.SomePages);
                     break;
-                case PrintRangeOption.Odd:
+                case PrintRangeOption.OddPages:
                     rdoPageOdd.IsChecked = true;
                     break;
-                case PrintRangeOption.Even:
+                case PrintRangeOption.EvenPages:
                     rdoPageEven.IsChecked = true;
                     break;
                 default:

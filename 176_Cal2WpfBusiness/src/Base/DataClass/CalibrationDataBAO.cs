@@ -151,8 +151,8 @@ namespace Cal2.Wpf.Business.Base.DataClass
                 var certificate = CalibrationRecordHelper.ConvertRecord2Certificate(new ObservableCollection<CalibrationRecord> { record });
 
                 // Builds JSON for the JSON format and XML for every other format, before the
-                // JSONAndXml split below runs.
-                if (GlobalParam.Instance.SelectedCertificateMsgFormat == CertficateMessageFormat.JSON)
+                // Hybrid split below runs.
+                if (GlobalParam.Instance.SelectedCertificateMsgFormat == CertficateMessageFormat.Json)
                 {
                     helper.BuildCertificateJson(certificate, false);
                 }
@@ -160,7 +160,7 @@ namespace Cal2.Wpf.Business.Base.DataClass
                 {
                     helper.BuildCertificateXml(certificate);
                 }
-                if (GlobalParam.Instance.SelectedCertificateMsgFormat == CertficateMessageFormat.JSONAndXml)
+                if (GlobalParam.Instance.SelectedCertificateMsgFormat == CertficateMessageFormat.Hybrid)
                 {
                     List<Certificate> certificateForXML = new List<Certificate>();
                     List<Certificate> certificateForJson = new List<Certificate>();

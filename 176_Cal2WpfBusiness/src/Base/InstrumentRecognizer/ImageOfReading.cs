@@ -383,7 +383,7 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
                     foreach (string file in files)
                     {
                         FileUploadResult uploadedResult = fileHelper.UploadFile(GlobalParam.Instance.SessionID, file, Path.GetFileName(file), saveDirectory);
-                        if (uploadedResult.Status != CoreServiceResponseStatus.Success)
+                        if (uploadedResult.Status != CoreServiceResponseStatus.OK)
                         {
                             isSuccess = false;
                             //可以继续循环上传
@@ -556,7 +556,7 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
                         // The name is passed through Path.GetFileName for the service, while the
                         // full returned name is used for the local target path.
                         CoreServiceResponseStatus status = fileHelper.DownLoadFile(GlobalParam.Instance.SessionID, Path.GetFileName(fileName), serverPath, Path.Combine(fileDirectory, fileName));
-                        if (status != CoreServiceResponseStatus.Success)
+                        if (status != CoreServiceResponseStatus.OK)
                         {
                             Cal2Logger.Instance.Info(status.ToString());
                             isSuccess = false;
@@ -651,14 +651,14 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
                     CoreServiceResponseStatus status = fileHelper.DownLoadFile(GlobalParam.Instance.SessionID, fileName, serverPath, filePath);
                     // Only NotFound triggers the retry under the older layout. Other failures
                     // return false straight away.
-                    if (status == CoreServiceResponseStatus.NotFound)
+                    if (status == CoreServiceResponseStatus.DOWNLOADFILE_NOFOUND_FILE)
                     {
                         //服务器按照原始方式存放
                         serverPath = GetServerPathOld(record.RecordID);
                         status = fileHelper.DownLoadFile(GlobalParam.Instance.SessionID, fileName, serverPath, filePath);
                     }
 
-                    if (status == CoreServiceResponseStatus.Success)
+                    if (status == CoreServiceResponseStatus.OK)
                     {
                         return true;
                     }
@@ -734,12 +734,12 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
                     DeleteFileResult deleteResult = fileHelper.DeleteFile(GlobalParam.Instance.SessionID, fileDirectory, fileName, false);
                     // Only DirectoryNotFoundException falls back to the older server layout. A
                     // missing file in an existing directory is reported as it is.
-                    if (deleteResult.Status == CoreServiceResponseStatus.DirectoryNotFoundException)
+                    if (deleteResult.Status == CoreServiceResponseStatus.DeleteFILE_NOFOUND_PATH)
                     {
                         fileDirectory = GetServerPathOld(Path.GetFileName(fileDirectory));
                         deleteResult = fileHelper.DeleteFile(GlobalParam.Instance.SessionID, fileDirectory, fileName, false);
                     }
-                    return deleteResult.Status == CoreServiceResponseStatus.Success;
+                    return deleteResult.Status == CoreServiceResponseStatus.OK;
                 }
                 else
                 {
@@ -796,13 +796,13 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
                             // Passed an empty file name and true, so the request addresses the
                             // record's whole directory and not a single file.
                             DeleteFileResult deleteResult = fileHelper.DeleteFile(GlobalParam.Instance.SessionID, fileDirectory, string.Empty, true);
-                            if (deleteResult.Status == CoreServiceResponseStatus.DirectoryNotFoundException)
+                            if (deleteResult.Status == CoreServiceResponseStatus.DeleteFILE_NOFOUND_PATH)
                             {
                                 fileDirectory = GetServerPathOld(calibrationData.DataID);
                                 deleteResult = fileHelper.DeleteFile(GlobalParam.Instance.SessionID, fileDirectory, string.Empty, true);
                             }
 
-                            if (deleteResult.Status != CoreServiceResponseStatus.Success)
+                            if (deleteResult.Status != CoreServiceResponseStatus.OK)
                             {
                                 isSuccess = false;
                                 Cal2Logger.Instance.Info(deleteResult.ErrorMessage);
@@ -863,13 +863,13 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
                         //删除操作目录和服务图片
                         string fileDirectory = GetServerPath(serverConfiguration.Database, calibrationData.DataID, calibrationData.CreateDate, serverConfiguration.DbSystemType.ToString());
                         DeleteFileResult deleteResult = fileHelper.DeleteFile(GlobalParam.Instance.SessionID, fileDirectory, string.Empty, true);
-                        if (deleteResult.Status == CoreServiceResponseStatus.DirectoryNotFoundException)
+                        if (deleteResult.Status == CoreServiceResponseStatus.DeleteFILE_NOFOUND_PATH)
                         {
                             fileDirectory = GetServerPathOld(calibrationData.DataID);
                             deleteResult = fileHelper.DeleteFile(GlobalParam.Instance.SessionID, fileDirectory, string.Empty, true);
                         }
 
-                        if (deleteResult.Status != CoreServiceResponseStatus.Success)
+                        if (deleteResult.Status != CoreServiceResponseStatus.OK)
                         {
                             isSuccess = false;
                             Cal2Logger.Instance.Info(deleteResult.ErrorMessage);

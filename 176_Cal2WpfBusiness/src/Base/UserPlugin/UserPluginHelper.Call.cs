@@ -100,7 +100,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 Task.Factory.StartNew(() => {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = "Login",
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientOnly
+                        CallingMethod = ACalPluginFunctionCallingMethod.Request
                     };
                     CallUserPluginApp(functionInfo
                        , UserPluginProfile.ACalSessionID
@@ -120,7 +120,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 if (UserPluginProfile.EnabledExitApplication) {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = "ExitApplication",
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientOnly
+                        CallingMethod = ACalPluginFunctionCallingMethod.Request
                     };
                     CallUserPluginApp(functionInfo
                        , UserPluginProfile.ACalSessionID

@@ -107,7 +107,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
             if (!UserPluginProfile.Enabled_Preset_SearchUUT_Window) {
                 var functionInfo = new ACalPluginFunctionInfo() {
                     FuncCode = UserPluginProfile.SearchUUT_Interface_Name,
-                    CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                    CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                     ResponseFilePath = UserPluginProfile.SearchUUT_Interface_NewResponseFileName
                 };
                 // The last argument is only non-empty when supplementary information is not
@@ -200,7 +200,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
             var functionInfo = new ACalPluginFunctionInfo() {
                 FuncCode = UserPluginProfile.GetUUTByBarcode_Interface_Name,
-                CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                 ResponseFilePath = UserPluginProfile.GetUUTByBarcode_Interface_NewResponseFileName
             };
             CallUserPluginApp(functionInfo
@@ -255,8 +255,8 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
             // In XML or both-formats mode, records whose type supports XML go as XML and all
             // others as JSON; the two counts are added together.
             if (
-                UserPluginProfile.MessageFormat == UserPluginMessageFormat.XmlFormat ||
-                UserPluginProfile.MessageFormat == UserPluginMessageFormat.BothFormat
+                UserPluginProfile.MessageFormat == UserPluginMessageFormat.Hybrid ||
+                UserPluginProfile.MessageFormat == UserPluginMessageFormat.Hybrid
                 ) {
                 dynamic j = SplitSupportXmlCalRecord(recordList);
                 // Each upload is skipped when its list is empty, so no empty request reaches the
@@ -293,7 +293,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 if (BuildCalibrationDataXml(recordList)) {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = UserPluginProfile.UploadRecord_Interface_Name,
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                        CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                         RequestFilePath = UserPluginProfile.UploadRecord_Interface_RequestFileName,
                         RequestFileContentText = File.ReadAllText(UserPluginProfile.UploadRecord_Interface_RequestFileName),
                         ResponseFilePath = UserPluginProfile.UploadRecord_Interface_ResponseFileName
@@ -645,7 +645,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 if (BuildCalRecordJson(recordList)) {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = UserPluginProfile.UploadRecord_Interface_Name,
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                        CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                         RequestFilePath = UserPluginProfile.UploadRecord_Interface_JsonRequestFileName,
                         RequestFileContentText = File.ReadAllText(UserPluginProfile.UploadRecord_Interface_JsonRequestFileName),
                         ResponseFilePath = UserPluginProfile.UploadRecord_Interface_ResponseFileName
@@ -764,8 +764,8 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 return 0;
 
             if (
-                UserPluginProfile.MessageFormat == UserPluginMessageFormat.XmlFormat ||
-                UserPluginProfile.MessageFormat == UserPluginMessageFormat.BothFormat
+                UserPluginProfile.MessageFormat == UserPluginMessageFormat.Hybrid ||
+                UserPluginProfile.MessageFormat == UserPluginMessageFormat.Hybrid
                 ) {
                 dynamic j = SplitSupportXmlCertificate(certList);
                 // Either part can return -1, which lowers the total sum.
@@ -791,7 +791,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 if (BuildCertificateXml(certList)) {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = UserPluginProfile.BuildCertificate_Interface_Name,
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                        CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                         RequestFilePath = UserPluginProfile.BuildCertificate_Interface_RequestFileName,
                         RequestFileContentText = File.ReadAllText(UserPluginProfile.BuildCertificate_Interface_RequestFileName),
                         ResponseFilePath = UserPluginProfile.BuildCertificate_Interface_ResponseFileName
@@ -965,7 +965,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 if (BuildCertificateJson(certList)) {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = UserPluginProfile.BuildCertificate_Interface_Name,
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                        CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                         RequestFilePath = UserPluginProfile.BuildCertificate_Interface_JsonRequestFileName,
                         RequestFileContentText = File.ReadAllText(UserPluginProfile.BuildCertificate_Interface_JsonRequestFileName),
                         ResponseFilePath = UserPluginProfile.BuildCertificate_Interface_ResponseFileName
@@ -1119,7 +1119,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
             // Only one response file name is used here, unlike SearchUUT.
             var functionInfo = new ACalPluginFunctionInfo() {
                 FuncCode = UserPluginProfile.GetRecordNo_Interface_Name,
-                CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                 ResponseFilePath = UserPluginProfile.GetRecordNo_Interface_ResponseFileName
             };
 
@@ -1151,7 +1151,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
             var functionInfo = new ACalPluginFunctionInfo() {
                 FuncCode = UserPluginProfile.GetRecordNo_Interface_Name,
-                CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                 ResponseFilePath = UserPluginProfile.GetRecordNo_Interface_ResponseFileName
             };
 
@@ -1358,7 +1358,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = "SearchUUTByCondition",
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                        CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                         RequestFilePath = requestFilePath,
                         RequestFileContentText = jsonString,
                         ResponseFilePath = responseFilePath
@@ -1389,7 +1389,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 if (BuildSearchConditionJson(uutType, queryCondition)) {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = "SearchUUTByCondition",
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                        CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                         RequestFilePath = UserPluginProfile.SearchUUTByCondition_Interface_JsonRequestFileName,
                         RequestFileContentText = File.ReadAllText(UserPluginProfile.SearchUUTByCondition_Interface_JsonRequestFileName),
                         ResponseFilePath = UserPluginProfile.SearchUUTByCondition_Interface_ResponseFileName
@@ -1437,7 +1437,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
                 var functionInfo = new ACalPluginFunctionInfo() {
                     FuncCode = "SearchOrderInfo",
-                    CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                    CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                     ResponseFilePath = UserPluginProfile.SearchOrderInfo_Interface_ResponseFileName
                 };
                 var res = CallUserPluginApp(functionInfo
@@ -1470,7 +1470,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
                 var functionInfo = new ACalPluginFunctionInfo() {
                     FuncCode = UserPluginProfile.GetCertQRCodeLink_Interface_Name,
-                    CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                    CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                     RequestFilePath = UserPluginProfile.GetCertQRCodeLink_Interface_JsonRequestFileName,
                     RequestFileContentText = File.ReadAllText(UserPluginProfile.GetCertQRCodeLink_Interface_JsonRequestFileName),
                     ResponseFilePath = UserPluginProfile.GetCertQRCodeLink_Interface_ResponseFileName
@@ -1580,7 +1580,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
             var functionInfo = new ACalPluginFunctionInfo() {
                 FuncCode = "BindingAccount",
-                CallingMethod = ACalPluginFunctionCallingMethod.ClientServer
+                CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse
             };
             // 打开第三方处理界面，让用户选择账号
             var res = CallUserPluginApp(functionInfo
@@ -1619,7 +1619,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
                 var functionInfo = new ACalPluginFunctionInfo() {
                     FuncCode = UserPluginProfile.GetLabDevice_Interface_Name,
-                    CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                    CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                     RequestFilePath = UserPluginProfile.GetLabDevice_Interface_JsonRequestFileName,
                     RequestFileContentText = File.ReadAllText(UserPluginProfile.GetLabDevice_Interface_JsonRequestFileName),
                     ResponseFilePath = UserPluginProfile.GetLabDevice_Interface_ResponseFileName
@@ -1666,7 +1666,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
                 var functionInfo = new ACalPluginFunctionInfo() {
                     FuncCode = UserPluginProfile.GetMeasurementStandard_Interface_Name,
-                    CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                    CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                     RequestFilePath = UserPluginProfile.GetMeasurementStandard_Interface_JsonRequestFileName,
                     RequestFileContentText = File.ReadAllText(UserPluginProfile.GetMeasurementStandard_Interface_JsonRequestFileName),
                     ResponseFilePath = UserPluginProfile.GetMeasurementStandard_Interface_ResponseFileName

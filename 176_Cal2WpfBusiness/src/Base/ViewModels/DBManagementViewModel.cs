@@ -261,7 +261,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 IsShowManageLocalServerButton = true;
             }
             this.GetServerList();
-            this.DBTypeList = new ObservableCollection<DatabaseSystemType> { DatabaseSystemType.MsSqlServer, DatabaseSystemType.MySql };
+            this.DBTypeList = new ObservableCollection<DatabaseSystemType> { DatabaseSystemType.MSSQLServer, DatabaseSystemType.MySQL };
         }
         public DBManagementViewModel(bool showSelect) : this()
         {
@@ -402,7 +402,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                         // A tenant database is always taken as SQL Server on the same host as the
                         // application server.
                         this.ServerConfig.DbServer = serviceUri;
-                        this.ServerConfig.DbSystemType = DatabaseSystemType.MsSqlServer;
+                        this.ServerConfig.DbSystemType = DatabaseSystemType.MSSQLServer;
                         this.ServerConfig.Database = tenant.Config.DbName;
                         this.ServerConfig.UserID = tenant.Config.DbAccount;
                         this.ServerConfig.Password = tenant.Config.DbPassword;
@@ -446,7 +446,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                             // below. Only the instance name after the last '$' is kept. For
                             // example, "MSSQL$SQLEXPRESS" or "SQLEXPRESS" on host "srv" both
                             // become "srv\SQLEXPRESS".
-                            if (this.ServerConfig.DbSystemType == DatabaseSystemType.MsSqlServer)
+                            if (this.ServerConfig.DbSystemType == DatabaseSystemType.MSSQLServer)
                             {
                                 this.ServerConfig.DbServer = $@"{serviceUri}\{this.ServerConfig.DbServer.Split('$').LastOrDefault()}";
                             }

@@ -156,7 +156,7 @@ namespace Cal2.Wpf.Business.Views.SpaceTemperatureField
                     }
                     else
                     {
-                        model.SetSpaceModel(SpaceModelType.Cube, viewModel.LayerNumber, 3, 3, null);
+                        model.SetSpaceModel(SpaceModelType.Cube1, viewModel.LayerNumber, 3, 3, null);
                     }
                 }
                 else if (type == ModelShapeType.Cylinder)
@@ -171,7 +171,7 @@ namespace Cal2.Wpf.Business.Views.SpaceTemperatureField
                     }
                     else
                     {
-                        model.SetSpaceModel(SpaceModelType.Cylinder, viewModel.LayerNumber, 3, 3, ConceptualFieldModelDiagramHelper.GetCurrentCylindricalSectionConfig(sectionConfig));
+                        model.SetSpaceModel(SpaceModelType.Cylinder1, viewModel.LayerNumber, 3, 3, ConceptualFieldModelDiagramHelper.GetCurrentCylindricalSectionConfig(sectionConfig));
                     }
                 }
             }
@@ -200,11 +200,11 @@ namespace Cal2.Wpf.Business.Views.SpaceTemperatureField
                 {
                     if (cmbShape.SelectedItem != null && (ModelShapeType)cmbShape.SelectedItem == ModelShapeType.Cylinder)
                     {
-                        model.SetSpaceModelType(SpaceModelType.Cylinder);
+                        model.SetSpaceModelType(SpaceModelType.Cylinder1);
                     }
                     else
                     {
-                        model.SetSpaceModelType(SpaceModelType.Cube);
+                        model.SetSpaceModelType(SpaceModelType.Cube1);
                     }
                 }
                 else if (type == ModelStyleType.Style2)
