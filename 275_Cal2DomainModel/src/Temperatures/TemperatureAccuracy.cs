@@ -65,5 +65,13 @@ namespace Cal2.DomainModel.Temperatures
                 return string.Format(CultureInfo.InvariantCulture, "{0}~{1}{2}", Value, Value2, RangeUnit);
             return Value.ToString(CultureInfo.InvariantCulture);
         }
+
+        /// <summary>
+        /// The accuracy text that views and certificates show (<see cref="ToString"/>).
+        /// </summary>
+        public string BindingAccuracy
+        {
+            get { return ToString(); }
+        }
     }
 }
