@@ -268,6 +268,18 @@ namespace Cal2.DomainModel.TestConfiguration
         }
 
         /// <summary>
+        /// 获取电测技术要求: the first indicator that carries a multimeter's range and accuracy
+        /// (multimeter, multi-channel collector, multifunction source...).
+        /// </summary>
+        /// <returns></returns>
+        public TechnicalIndicatorBase GetElectricTechnicalIndicator()
+        {
+            if (this.TechnicalIndicators == null) return null;
+            return this.TechnicalIndicators.FirstOrDefault(
+                    t => t is IMultimeterMeasureTechinicalIndicatorInfo);
+        }
+
+        /// <summary>
         /// 获取温度计技术要求
         /// </summary>
         /// <returns></returns>

@@ -320,7 +320,7 @@ namespace Cal2.Wpf.Business.ExportData
                         sp.TemperaturePositionPointDatas[i].Sensor.DueDate));//有效期
                     // The probe indicator may be absent. In that case accuracy, uncertainty and K
                     // stay blank while the other sensor details are still written.
-                    var p = sp.TemperaturePositionPointDatas[i].Sensor.TechnicalIndicatorManager.GetTempFieldProbeIndicator();
+                    var p = sp.TemperaturePositionPointDatas[i].Sensor.TechnicalIndicatorManager.GetTempFieldTestDeviceTechnicalIndicator();
 
                     if (p != null)
                     {

@@ -418,7 +418,7 @@ namespace Cal2.Wpf.Business.ExportData
                     data.Add(new NPOIValue(sheetName, startRow + 61, startColumn + p * 2, setPointResult.TemperaturePositionPointDatas[p].Sensor.Model));
                     data.Add(new NPOIValue(sheetName, startRow + 62, startColumn + p * 2, setPointResult.TemperaturePositionPointDatas[p].Sensor.Manufacturer));
                     data.Add(new NPOIValue(sheetName, startRow + 63, startColumn + p * 2, setPointResult.TemperaturePositionPointDatas[p].Sensor.DueDate));
-                    var t2 = setPointResult.TemperaturePositionPointDatas[p].Sensor.TechnicalIndicatorManager.GetTempFieldProbeIndicator();
+                    var t2 = setPointResult.TemperaturePositionPointDatas[p].Sensor.TechnicalIndicatorManager.GetTempFieldTestDeviceTechnicalIndicator();
                     if (t2 != null)
                     {
                         data.Add(new NPOIValue(sheetName, startRow + 64, startColumn + p * 2, t2.AccuracyString));
@@ -470,7 +470,7 @@ namespace Cal2.Wpf.Business.ExportData
                     data.Add(new NPOIValue(sheetName, startRow + 61, startColumn + 1 + p * 2, setPointResult.HumidityPositionPointDatas[p].Sensor.Model));
                     data.Add(new NPOIValue(sheetName, startRow + 62, startColumn + 1 + p * 2, setPointResult.HumidityPositionPointDatas[p].Sensor.Manufacturer));
                     data.Add(new NPOIValue(sheetName, startRow + 63, startColumn + 1 + p * 2, setPointResult.HumidityPositionPointDatas[p].Sensor.DueDate));
-                    var t2 = setPointResult.HumidityPositionPointDatas[p].Sensor.TechnicalIndicatorManager.GetTempFieldProbeIndicator();
+                    var t2 = setPointResult.HumidityPositionPointDatas[p].Sensor.TechnicalIndicatorManager.GetTempFieldTestDeviceTechnicalIndicator();
                     if (t2 != null)
                     {
                         data.Add(new NPOIValue(sheetName, startRow + 64, startColumn + 1 + p * 2, t2.AccuracyString));
