@@ -158,7 +158,7 @@ namespace Cal2.Wpf.Business
            var excelInstance = new ExcelBuilderAdapter();
            switch (excelFileReadComponentType)
            {
-               case ExcelComponentType.NPOI:
+               case ExcelComponentType.Npoi:
                    {
                        excelInstance.InitializeWorkbook(excelFilePath);
                        break;

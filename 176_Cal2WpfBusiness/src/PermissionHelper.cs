@@ -119,7 +119,7 @@ namespace Cal2.Wpf.Business
             bool result = true;
             user = null;
 
-            if (GlobalParam.Instance.ApprovalModel == ApprovalModel.Manual)
+            if (GlobalParam.Instance.ApprovalModel == ApprovalModel.Standard)
             {
                 isWork = true;
             }
@@ -189,7 +189,7 @@ namespace Cal2.Wpf.Business
             auditor = String.Empty;
             approver = String.Empty;
 
-            if (GlobalParam.Instance.ApprovalModel != ApprovalModel.Manual)
+            if (GlobalParam.Instance.ApprovalModel != ApprovalModel.Standard)
             {
                 var visualizer = ServiceLocator.Instance.Resolve<IUIVisualizer>();
                 var model = new AuditUserSelectViewModel(permissionCategory);

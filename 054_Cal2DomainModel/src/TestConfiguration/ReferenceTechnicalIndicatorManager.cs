@@ -302,6 +302,17 @@ namespace Cal2.DomainModel.TestConfiguration
         }
 
         /// <summary>
+        /// 获取温度场探头技术要求 (wired, temperature and RTD probes)
+        /// </summary>
+        /// <returns></returns>
+        public ProbeTechnicalIndicatorBase GetTempFieldProbeIndicator()
+        {
+            if (this.TechnicalIndicators == null) return null;
+            return this.TechnicalIndicators.FirstOrDefault(
+                    t => t is ProbeTechnicalIndicatorBase) as ProbeTechnicalIndicatorBase;
+        }
+
+        /// <summary>
         /// 获取湿度计技术要求
         /// </summary>
         /// <returns></returns>

@@ -20,7 +20,7 @@ namespace Cal2.Wpf.Business.Base
         /// Every debug run asks the provider for this engine type, so changing it switches which
         /// script engine runs the test.
         /// </summary>
-        private ScriptEngineType engineType = ScriptEngineType.IronPython;
+        private ScriptEngineType engineType = ScriptEngineType.Python;
         private string _ScriptFile;
         private string _DeviceModel;
 

@@ -320,7 +320,7 @@ namespace Cal2.Wpf.Business.ExportData
                         sp.TemperaturePositionPointDatas[i].Sensor.DueDate));//有效期
                     // The probe indicator may be absent. In that case accuracy, uncertainty and K
                     // stay blank while the other sensor details are still written.
-                    var p = sp.TemperaturePositionPointDatas[i].Sensor.TechnicalIndicatorManager.GetTempFieldTestDeviceTechnicalIndicator();
+                    var p = sp.TemperaturePositionPointDatas[i].Sensor.TechnicalIndicatorManager.GetTempFieldProbeIndicator();
 
                     if (p != null)
                     {
@@ -358,7 +358,7 @@ namespace Cal2.Wpf.Business.ExportData
                 data.Add(new NPOIValue(sheetName, startRow + 63, startColumn - 2,
                   sp.EReference.DueDate));//有效期
 
-                var p = sp.EReference.TechnicalIndicatorManager.GetTempFieldTestDeviceTechnicalIndicator();
+                var p = sp.EReference.TechnicalIndicatorManager.GetTempFieldProbeIndicator();
                 if (p != null)
                     data.Add(new NPOIValue(sheetName, startRow + 64, startColumn - 2,
                     p.MeasureTechnicalIndicator));//测量技术指标

@@ -418,7 +418,7 @@ namespace Cal2.Wpf.Business.ExportData
                     data.Add(new NPOIValue(sheetName, startRow + 61, startColumn + p * 2, setPointResult.TemperaturePositionPointDatas[p].Sensor.Model));
                     data.Add(new NPOIValue(sheetName, startRow + 62, startColumn + p * 2, setPointResult.TemperaturePositionPointDatas[p].Sensor.Manufacturer));
                     data.Add(new NPOIValue(sheetName, startRow + 63, startColumn + p * 2, setPointResult.TemperaturePositionPointDatas[p].Sensor.DueDate));
-                    var t2 = setPointResult.TemperaturePositionPointDatas[p].Sensor.TechnicalIndicatorManager.GetTempFieldTestDeviceTechnicalIndicator();
+                    var t2 = setPointResult.TemperaturePositionPointDatas[p].Sensor.TechnicalIndicatorManager.GetTempFieldProbeIndicator();
                     if (t2 != null)
                     {
                         data.Add(new NPOIValue(sheetName, startRow + 64, startColumn + p * 2, t2.AccuracyString));
@@ -470,7 +470,7 @@ namespace Cal2.Wpf.Business.ExportData
                     data.Add(new NPOIValue(sheetName, startRow + 61, startColumn + 1 + p * 2, setPointResult.HumidityPositionPointDatas[p].Sensor.Model));
                     data.Add(new NPOIValue(sheetName, startRow + 62, startColumn + 1 + p * 2, setPointResult.HumidityPositionPointDatas[p].Sensor.Manufacturer));
                     data.Add(new NPOIValue(sheetName, startRow + 63, startColumn + 1 + p * 2, setPointResult.HumidityPositionPointDatas[p].Sensor.DueDate));
-                    var t2 = setPointResult.HumidityPositionPointDatas[p].Sensor.TechnicalIndicatorManager.GetTempFieldTestDeviceTechnicalIndicator();
+                    var t2 = setPointResult.HumidityPositionPointDatas[p].Sensor.TechnicalIndicatorManager.GetTempFieldProbeIndicator();
                     if (t2 != null)
                     {
                         data.Add(new NPOIValue(sheetName, startRow + 64, startColumn + 1 + p * 2, t2.AccuracyString));
@@ -504,7 +504,7 @@ namespace Cal2.Wpf.Business.ExportData
                 data.Add(new NPOIValue(sheetName, startRow + 62, startColumn - 2, setPointResult.EReference.Manufacturer));
                 data.Add(new NPOIValue(sheetName, startRow + 63, startColumn - 2, setPointResult.EReference.DueDate));
 
-                var t = setPointResult.EReference.TechnicalIndicatorManager.GetTempFieldTestDeviceTechnicalIndicator();
+                var t = setPointResult.EReference.TechnicalIndicatorManager.GetTempFieldProbeIndicator();
                 if (t != null)
                     data.Add(new NPOIValue(sheetName, startRow + 64, startColumn - 2, t.MeasureTechnicalIndicator));
             }

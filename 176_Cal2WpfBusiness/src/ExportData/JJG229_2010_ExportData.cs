@@ -433,7 +433,7 @@ namespace Cal2.Wpf.Business.ExportData
             {
                 data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 23, startColumn, technicalIndicator.Rtp));
                 data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 23, startColumn + 2, spv.Reference.ElectricUnitString));
-                if (spv.ActualRtp != PhysicalQuantity.Null && !spv.ActualRtp.IsEmpty())
+                if (spv.ActualRtp != null && !spv.ActualRtp.IsEmpty())
                 {
                     data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 24, startColumn, spv.ActualRtp.Value.ToString()));
                     data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 24, startColumn + 2, spv.Reference.ElectricUnitString));

@@ -797,7 +797,7 @@ namespace Cal2.Wpf.Business.Helper
                 {
                     signatureLicense = (LicenseInfo)StructureHelper.ByteToStruct(decryptBytes, typeof(LicenseInfo));
 
-                    if (!(signatureLicense.LicenseType == LicenseType.Standalone))
+                    if (!(signatureLicense.LicenseType == LicenseType.License))
                         isLicenseValid = false;
                 }
                 catch

@@ -182,7 +182,7 @@ namespace Cal2.Wpf.Business.Helper
             // One entry is added per enabled kind, so for EveryMatch the list is never empty here,
             // because the None case has already returned.
             List<bool> results = new List<bool>();
-            if (checkType.HasFlag(PasswordCheckType.Numbers))
+            if (checkType.HasFlag(PasswordCheckType.Number))
             {
                 results.Add(HasNumber(password));
             }

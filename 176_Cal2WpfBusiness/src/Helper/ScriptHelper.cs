@@ -78,7 +78,7 @@ namespace Cal2.Wpf.Business.Helper
         public static void CheckAndInstallScriptEnvironment(Window parentWindow)
         {
             // 只有 IronPython 的时候才检查环境
-            var engine = ScriptEngineProvider.GetEngine(ScriptEngineType.IronPython);
+            var engine = ScriptEngineProvider.GetEngine(ScriptEngineType.Python);
             if (engine.CheckEnvironment()) return;
 
             bool isInstalled = false;

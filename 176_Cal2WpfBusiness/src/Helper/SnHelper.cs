@@ -143,7 +143,7 @@ namespace Cal2.Wpf.Business.Helper
                     {
                         // An empty consignation number leaves the record number empty.
                         if (!string.IsNullOrEmpty(uutBaseInfo.ConsignationNo))
-                            calibrationInfo.RecordNo = SnGeneratorDAO.Generate(SnGeneratorType.BatchNo, uutBaseInfo.ConsignationNo);
+                            calibrationInfo.RecordNo = SnGeneratorDAO.Generate(SnGeneratorType.CalRecord, uutBaseInfo.ConsignationNo);
                     }
                     else if (GlobalParam.Instance.IsUseSpecificFieldAsRecordNo)
                     {

@@ -205,7 +205,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     }
                     if (!IsXCal && UserPluginProfile.EnabledUploadExcelRecordFile)
                     {
-                        if (UserPluginProfile.EnabledUploadExcelRecordFile && UserPluginProfile.RecordFileUploadModel == ExcelFileUploadMode.UploadModel)
+                        if (UserPluginProfile.EnabledUploadExcelRecordFile && UserPluginProfile.RecordFileUploadModel == ExcelFileUploadMode.ACalServer)
                         {
                             BackupSuccessCount = CalibrationRecordHelper.UploadRecordFile(records);
                         }
@@ -355,7 +355,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     }
                     if (UserPluginProfile.EnabledUploadExcelCertFile)
                     {
-                        if (UserPluginProfile.CertificateFileUploadModel == ExcelFileUploadMode.UploadModel)
+                        if (UserPluginProfile.CertificateFileUploadModel == ExcelFileUploadMode.ACalServer)
                         {
                             BackupSuccessCount = backupHelper.UploadCertificateFile(this.certViewList);
                         }

@@ -144,7 +144,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     }
                     if (UserPluginProfile.EnabledUploadExcelCertFile)
                     {
-                        if (UserPluginProfile.CertificateFileUploadModel == ExcelFileUploadMode.UploadModel)
+                        if (UserPluginProfile.CertificateFileUploadModel == ExcelFileUploadMode.ACalServer)
                         {
                             BackupSuccessCount = backupHelper.UploadCertificateFile(certViewList, this.CertificateExportConfig);
                         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Cal2.Wpf.ModuleBase;
+using Localization = Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;

@@ -20,6 +20,7 @@ using Cal2.Util.Broadcast;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Business.Views;
 using Cal2.Wpf.ModuleBase;
+using Localization = Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
