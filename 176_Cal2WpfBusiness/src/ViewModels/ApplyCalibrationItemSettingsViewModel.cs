@@ -300,7 +300,7 @@ namespace Cal2.Wpf.Business.ViewModels
                 // to that class. AllConfigurationList must be set before the view reads these
                 // properties.
                 return (from t in this.AllConfigurationList
-                        where t.UUTClassID == (int)UUTClassEnum.Pressure
+                        where t.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS
                         select t).Count() > 0;
 
             }
@@ -329,7 +329,7 @@ namespace Cal2.Wpf.Business.ViewModels
             get
             {
                 return (from t in this.AllConfigurationList
-                        where t.UUTClassID == (int)UUTClassEnum.Tempreture
+                        where t.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS
                         select t).Count() > 0;
 
             }
@@ -358,7 +358,7 @@ namespace Cal2.Wpf.Business.ViewModels
             get
             {
                 return (from t in this.AllConfigurationList
-                        where t.UUTClassID == (int)UUTClassEnum._31X
+                        where t.UUTClassID == UUTClassificationConstant.PROCESS_INSTRUMENTS
                         select t).Count() > 0;
 
             }
@@ -387,7 +387,7 @@ namespace Cal2.Wpf.Business.ViewModels
             get
             {
                 return (from t in this.AllConfigurationList
-                        where t.UUTClassID == (int)UUTClassEnum.Process
+                        where t.UUTClassID == UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS
                         select t).Count() > 0;
 
             }
@@ -554,14 +554,14 @@ namespace Cal2.Wpf.Business.ViewModels
                         // row for the current BizID is changed, so wording set for testing leaves
                         // calibration and verification rows as they were.
                         tempCalibrationItemSetting.ResultSettings
-                          .Where(t => t.StatusID == (int)TestResultEnum.Pass && t.BizID == BizID)
+                          .Where(t => t.StatusID == CalibrationRecordTestItemStatus.Pass.StatusID && t.BizID == BizID)
                           .FirstOrDefault().Txt = ResultSettingPass.Txt;
 
                         tempCalibrationItemSetting.ResultSettings
-                          .Where(t => t.StatusID == (int)TestResultEnum.UnPass && t.BizID == BizID)
+                          .Where(t => t.StatusID == CalibrationRecordTestItemStatus.UnPass.StatusID && t.BizID == BizID)
                           .FirstOrDefault().Txt = ResultSettingUnPass.Txt;
                         tempCalibrationItemSetting.ResultSettings
-                            .Where(t => t.StatusID == (int)TestResultEnum.NotCal && t.BizID == BizID)
+                            .Where(t => t.StatusID == CalibrationRecordTestItemStatus.NotCalibration.StatusID && t.BizID == BizID)
                             .FirstOrDefault().Txt = ResultSettingNotCal.Txt;
                     }
                 }
@@ -601,19 +601,19 @@ namespace Cal2.Wpf.Business.ViewModels
                         if (tempCalibrationItemSetting != null)
                         {
                             tempCalibrationItemSetting.ResultSettings
-                                .Where(t => t.StatusID == (int)TestResultEnum.Pass && t.BizID == BizID)
+                                .Where(t => t.StatusID == CalibrationRecordTestItemStatus.Pass.StatusID && t.BizID == BizID)
                                 .FirstOrDefault().Txt = ResultSettingPass.Txt;
                             tempCalibrationItemSetting.ResultSettings
-                                .Where(t => t.StatusID == (int)TestResultEnum.UnPass && t.BizID == BizID)
+                                .Where(t => t.StatusID == CalibrationRecordTestItemStatus.UnPass.StatusID && t.BizID == BizID)
                                 .FirstOrDefault().Txt = ResultSettingUnPass.Txt;
 
                             // Descriptions are copied only for the pass and fail rows. The
                             // not-calibrated row keeps its description here.
                             tempCalibrationItemSetting.ResultSettings
-                                .Where(t => t.StatusID == (int)TestResultEnum.Pass && t.BizID == BizID)
+                                .Where(t => t.StatusID == CalibrationRecordTestItemStatus.Pass.StatusID && t.BizID == BizID)
                                 .FirstOrDefault().Description = ResultSettingPass.Description;
                             tempCalibrationItemSetting.ResultSettings
-                                .Where(t => t.StatusID == (int)TestResultEnum.UnPass && t.BizID == BizID)
+                                .Where(t => t.StatusID == CalibrationRecordTestItemStatus.UnPass.StatusID && t.BizID == BizID)
                                 .FirstOrDefault().Description = ResultSettingUnPass.Description;
 
                         }
@@ -629,13 +629,13 @@ namespace Cal2.Wpf.Business.ViewModels
                             if (tempAllCalibrationItemSetting.ResultSettings != null)
                             {
                                 tempAllCalibrationItemSetting.ResultSettings
-                                .Where(t => t.StatusID == (int)TestResultEnum.Pass && t.BizID == BizID)
+                                .Where(t => t.StatusID == CalibrationRecordTestItemStatus.Pass.StatusID && t.BizID == BizID)
                                 .FirstOrDefault().Txt = ResultSettingPass.Txt;
                                 tempAllCalibrationItemSetting.ResultSettings
-                                        .Where(t => t.StatusID == (int)TestResultEnum.UnPass && t.BizID == BizID)
+                                        .Where(t => t.StatusID == CalibrationRecordTestItemStatus.UnPass.StatusID && t.BizID == BizID)
                                         .FirstOrDefault().Txt = ResultSettingUnPass.Txt;
                                 tempAllCalibrationItemSetting.ResultSettings
-                                        .Where(t => t.StatusID == (int)TestResultEnum.NotCal && t.BizID == BizID)
+                                        .Where(t => t.StatusID == CalibrationRecordTestItemStatus.NotCalibration.StatusID && t.BizID == BizID)
                                         .FirstOrDefault().Txt = ResultSettingNotCal.Txt;
                             }
                         }
@@ -698,28 +698,28 @@ namespace Cal2.Wpf.Business.ViewModels
             {
                 if (ConclusionDescriptionApplicableToAllPressure)
                 {
-                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == (int)UUTClassEnum.Pressure))
+                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS))
                     {
                         SaveConfig(item, IsConclusionMode);
                     }
                 }
                 if (ConclusionDescriptionApplicableToAllTemprature)
                 {
-                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == (int)UUTClassEnum.Tempreture))
+                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS))
                     {
                         SaveConfig(item, IsConclusionMode);
                     }
                 }
                 if (ConclusionDescriptionApplicableToAll31X)
                 {
-                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == (int)UUTClassEnum._31X))
+                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == UUTClassificationConstant.PROCESS_INSTRUMENTS))
                     {
                         SaveConfig(item, IsConclusionMode);
                     }
                 }
                 if (ConclusionDescriptionApplicableToAllProcess)
                 {
-                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == (int)UUTClassEnum.Process))
+                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS))
                     {
                         SaveConfig(item, IsConclusionMode);
                     }
@@ -857,9 +857,9 @@ namespace Cal2.Wpf.Business.ViewModels
             string descriptionLocation = string.Empty;
             // The helper builds example conclusion texts for the selected configuration's device
             // class. It reads UUTClassID directly, so SelectedConfiguration must not be null here.
-            switch ((UUTClassEnum)this.SelectedConfiguration.UUTClassID)
+            switch (this.SelectedConfiguration.UUTClassID)
             {
-                case UUTClassEnum.Pressure:
+                case UUTClassificationConstant.PRESSURE_INSTRUMENTS:
                     // The "#...#" pieces are placeholder tokens kept verbatim in the text. The
                     // pass and fail samples differ only in the localized status word.
                     passDescription = string.Format("{0}{1}{2}"
@@ -874,7 +874,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     // description appears. Pressure and process share the same one.
                     descriptionLocation = "#RBG29#";
                     break;
-                case UUTClassEnum.Tempreture:
+                case UUTClassificationConstant.TEMPERATURE_INSTRUMENTS:
                     passDescription = string.Format("{0}{1}"
                        , LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_QUALIFIED_S")
                        , "#RID14#");
@@ -883,7 +883,7 @@ namespace Cal2.Wpf.Business.ViewModels
                        , "#RID14#");
                     descriptionLocation = "#RIN43#";
                     break;
-                case UUTClassEnum._31X:
+                case UUTClassificationConstant.PROCESS_INSTRUMENTS:
                     passDescription = string.Format("{0}{1}{2}"
                        , LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_QUALIFIED_S")
                        , "#BD8#"
@@ -894,7 +894,7 @@ namespace Cal2.Wpf.Business.ViewModels
                        , LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_LEVEL"));
                     descriptionLocation = "#RBM9#";
                     break;
-                case UUTClassEnum.Process:
+                case UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS:
                     passDescription = string.Format("{0}{1}{2}"
                       , LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_QUALIFIED_S")
                       , "#BD6#"
