@@ -27,6 +27,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using CalroLix;
 using Cal2.Windows.Interfaces;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
+using FileSysHelper = Cal2.Util.FileSysHelper;
 
 namespace Cal2.Wpf.Business
 {

@@ -26,6 +26,7 @@ using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Helpers;
 using CalroLix;
 using FileServiceReference = Cal2.ServiceRef.FileServiceReference;
+using FileSysHelper = Cal2.Util.FileSysHelper;
 
 #endregion
 

@@ -27,6 +27,7 @@ using Cal2.UserPlugin;
 using Cal2.Wpf.Business.Base.UserPlugin;
 using Cal2.Wpf.Business.TemplateScripts;
 using System.Xml.Serialization;
+using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
 
 namespace Cal2.Wpf.Business
 {

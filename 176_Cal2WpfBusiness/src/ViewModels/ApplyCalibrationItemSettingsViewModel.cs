@@ -465,17 +465,18 @@ namespace Cal2.Wpf.Business.ViewModels
             set
             {
                 base.SetPropertyValue<int>(ref this._BizID, value, () => this.BizID);
+                // BizID is a BusinessType.TypeID (100 test, 200 verification, 300 calibration);
                 // Business holds the localized name of the business type for display. A BizID
                 // outside the three known types leaves Business at its previous value.
-                switch ((BusinessType)value)
+                switch (value)
                 {
-                    case BusinessType.Test://测试
+                    case 100://测试
                         Business = Test;
                         break;
-                    case BusinessType.Calibration://校准
+                    case 300://校准
                         Business = Calibration;
                         break;
-                    case BusinessType.Verification://校验
+                    case 200://校验
                         Business = Verification;
                         break;
                 }
@@ -780,15 +781,15 @@ namespace Cal2.Wpf.Business.ViewModels
                 // The defaults depend on the business type: test and calibration use the
                 // QUALIFIED/UNQUALIFIED pair, while verification uses PASS/UNPASS. Any other BizID
                 // leaves the wording as it is but still clears the descriptions below.
-                switch ((BusinessType)BizID)
+                switch (BizID)
                 {
-                    case BusinessType.Test:
-                    case BusinessType.Calibration:
+                    case 100:
+                    case 300:
                         ResultSettingPass.Txt = DefaultDescription.QUALIFIED;
                         ResultSettingUnPass.Txt = DefaultDescription.UNQUALIFIED;
                         ResultSettingNotCal.Txt = DefaultDescription.NOTCAL;
                         break;
-                    case BusinessType.Verification:
+                    case 200:
                         ResultSettingPass.Txt = DefaultDescription.PASS;
                         ResultSettingUnPass.Txt = DefaultDescription.UNPASS;
                         ResultSettingNotCal.Txt = DefaultDescription.NOTCAL;

@@ -12,7 +12,7 @@ namespace Cal2.Util
     /// <summary>
     /// 文件系统助手
     /// </summary>
-    public class FileSysHelper
+    public static class FileSysHelper
     {
         /// <summary>
         /// 拷贝文件夹
@@ -305,7 +305,7 @@ namespace Cal2.Util
         /// <param name="str">字符串源</param>  
         /// <param name="replaceChar">替换字符</param>  
         /// <returns></returns>  
-        public static string ReplaceInvalidChar(string str, string replaceChar)
+        public static string ReplaceInvalidChar(this string str, string replaceChar)
         {
             //获取到非法字符  
             string invalidChar = new string(Path.GetInvalidFileNameChars()) + new string(Path.GetInvalidPathChars());

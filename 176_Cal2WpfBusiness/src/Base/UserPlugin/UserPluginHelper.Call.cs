@@ -20,6 +20,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
     using Microsoft.CSharp.RuntimeBinder;
     using INIFile = Cal2.Util.INIFile;
     using LogHelper = BrasaVo.Common.Utils.LogHelper;
+    using FileSysHelper = Cal2.Util.FileSysHelper;
 
     public partial class UserPluginHelper
     {

@@ -50,6 +50,8 @@ using Newtonsoft.Json.Linq;
 using Cal2.DataAccess;
 
 using INIFile = Cal2.Util.INIFile;
+using BusinessType = Cal2.DomainModel.TestConfiguration.BusinessType;
+using FileSysHelper = Cal2.Util.FileSysHelper;
 
 namespace Cal2.Wpf.Business.Base.UserPlugin
 {

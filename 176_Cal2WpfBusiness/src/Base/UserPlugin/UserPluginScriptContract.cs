@@ -15,6 +15,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Scripts;
 using Cal2.Util;
 using Cal2.UserPlugs.UserPlugsBase;
+using FileSysHelper = Cal2.Util.FileSysHelper;
 
 namespace Cal2.Wpf.Business.Base.UserPlugin
 {

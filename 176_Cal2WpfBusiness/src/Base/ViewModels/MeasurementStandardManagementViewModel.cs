@@ -20,6 +20,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using MimeZo.Dto.Account;
 using MimeZo.Services;
+using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
 
 namespace Cal2.Wpf.Business.Base.ViewModels
 {
