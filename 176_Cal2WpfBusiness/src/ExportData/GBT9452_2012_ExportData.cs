@@ -358,7 +358,7 @@ namespace Cal2.Wpf.Business.ExportData
                 data.Add(new NPOIValue(sheetName, startRow + 63, startColumn - 2,
                   sp.EReference.DueDate));//有效期
 
-                var p = sp.EReference.TechnicalIndicatorManager.GetTempFieldProbeIndicator();
+                var p = sp.EReference.TechnicalIndicatorManager.GetTempFieldTestDeviceTechnicalIndicator();
                 if (p != null)
                     data.Add(new NPOIValue(sheetName, startRow + 64, startColumn - 2,
                     p.MeasureTechnicalIndicator));//测量技术指标

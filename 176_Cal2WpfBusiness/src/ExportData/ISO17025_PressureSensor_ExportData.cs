@@ -36,7 +36,7 @@ namespace Cal2.Wpf.Business.ExportData
                 valueList.Add(new NPOIValue(InfoSheetName, 33, 3, psinfo.OutputSignalLRV));
                 // A missing transfer function leaves the description cell at row 35 empty rather
                 // than failing.
-                valueList.Add(new NPOIValue(InfoSheetName, INTERVALSROWNUMBER, 3, psinfo.TransferFunction?.Description));
+                valueList.Add(new NPOIValue(InfoSheetName, INTERVALSROWNUMBER, 3, psinfo.TransferFunction.Description));
             }
             return valueList;
 

@@ -504,7 +504,7 @@ namespace Cal2.Wpf.Business.ExportData
                 data.Add(new NPOIValue(sheetName, startRow + 62, startColumn - 2, setPointResult.EReference.Manufacturer));
                 data.Add(new NPOIValue(sheetName, startRow + 63, startColumn - 2, setPointResult.EReference.DueDate));
 
-                var t = setPointResult.EReference.TechnicalIndicatorManager.GetTempFieldProbeIndicator();
+                var t = setPointResult.EReference.TechnicalIndicatorManager.GetTempFieldTestDeviceTechnicalIndicator();
                 if (t != null)
                     data.Add(new NPOIValue(sheetName, startRow + 64, startColumn - 2, t.MeasureTechnicalIndicator));
             }

@@ -12,7 +12,7 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel;
-using Cal2.Wpf.Business.Common;
+using Cal2.DomainModel.TestConfiguration;
 using Cal2.DataAccess;
 
 namespace Cal2.Wpf.Business.ExportData
