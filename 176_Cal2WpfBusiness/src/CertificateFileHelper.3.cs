@@ -36,6 +36,7 @@ using Cal2.DomainModel.Calibration.TestData;
 
 using Cal2.Wpf.ModuleBase.Localization;
 using System.ComponentModel;
+using UUTInfo = Cal2.DomainModel.Calibration.UUTInfo;
 
 namespace Cal2.Wpf.Business
 {

@@ -438,7 +438,7 @@ namespace Cal2.Wpf.Business
                 }
             }
 
-            if (firstCert.CalRecord.UUTInfo.UUTType.ClassID == (int)UUTClass.Humidity)
+            if (firstCert.CalRecord.UUTInfo.UUTType.ClassID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
             {
                 foreach (var sheetName in commentsMap.Keys)
                 {

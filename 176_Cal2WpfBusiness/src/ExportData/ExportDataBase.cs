@@ -130,7 +130,7 @@ namespace Cal2.Wpf.Business.ExportData
         {
             // For the Telveria company the notice cover uses the same sheet name as the certificate
             // cover.
-            get { return (ACalProductInfo.Company == Company.Telveria) ? LanguageHelper.Instance.GetString("LANG_TEMPLATES_SHEETNAME_COVER_CERTIFICATE") : LanguageHelper.Instance.GetString("LANG_TEMPLATES_SHEETNAME_COVER_NOTICE"); }
+            get { return (ACalProductInfo.Company == CompanyName.Telveria) ? LanguageHelper.Instance.GetString("LANG_TEMPLATES_SHEETNAME_COVER_CERTIFICATE") : LanguageHelper.Instance.GetString("LANG_TEMPLATES_SHEETNAME_COVER_NOTICE"); }
         }
 
         /// <summary>
@@ -1445,7 +1445,7 @@ namespace Cal2.Wpf.Business.ExportData
         {
             // Result rows are exported only when the instance implements ITelveria and the product
             // company is Telveria; otherwise nothing is added.
-            if ((this is ITelveria) && (ACalProductInfo.Company == Company.Telveria))
+            if ((this is ITelveria) && (ACalProductInfo.Company == CompanyName.Telveria))
             {
                 // startRow is shared by GetCoverParamResult and GetCoverResultOtherInfo; it is
                 // reset here so the as-left pass starts writing at row 3. The as-found pass

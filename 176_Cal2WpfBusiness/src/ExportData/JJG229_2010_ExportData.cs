@@ -20,6 +20,7 @@ using System.Linq;
 using Selbera.Domain.Thermology;
 using Selbera.ExpressionCal;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using Cal2.DomainModel.Calibration.TestData;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -16,6 +16,7 @@ using System.Linq;
 using System.Windows;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestData;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -16,6 +16,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Threading;
+using Cal2.SpreadSheet.Utils;
 
 namespace Cal2.Wpf.Business.Helper
 {

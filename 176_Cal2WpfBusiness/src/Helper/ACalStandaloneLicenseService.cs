@@ -233,7 +233,7 @@ namespace Cal2.Wpf.Business.Helper
 
             bool retFlag;
 
-            bool isPreseting = (ACalProductInfo.Company == Company.TELVERIA) && (File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile));
+            bool isPreseting = (ACalProductInfo.Company == CompanyName.Telveria) && (File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile));
 
             try
             {

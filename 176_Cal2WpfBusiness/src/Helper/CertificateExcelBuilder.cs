@@ -614,7 +614,7 @@ namespace Cal2.Wpf.Business.Helper
         {
             List<CommentRuleBase> orderComments = null;
 
-            if (cert == null || cert.CalRecord.UUTInfo.UUTType.ClassID != (int)ClassRegion.FIELD) return;
+            if (cert == null || cert.CalRecord.UUTInfo.UUTType.ClassID != UUTClassificationConstant.TEMP_FEILD_TEST) return;
             if (comments.TryGetValue(sheetName, out orderComments))
             {
                 List<CommentRuleSignature> sigComments = orderComments.FindAll(r => r is CommentRuleSignature && !string.IsNullOrEmpty(r.Value)).ConvertAll(r => r as CommentRuleSignature);

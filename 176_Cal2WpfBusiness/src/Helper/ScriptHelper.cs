@@ -15,6 +15,7 @@ using Cal2.Util;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Base;
 using Cal2.Device.Communications;
+using Cal2.SpreadSheet.Utils;
 
 namespace Cal2.Wpf.Business.Helper
 {

@@ -29,6 +29,7 @@ using CalroLix;
 using CalroLix.Examinations;
 using CalroLix.Examinations.Interfaces;
 using Selbera.Aspose;
+using Cal2.SpreadSheet.Utils;
 
 namespace Cal2.Wpf.Business.Helper
 {

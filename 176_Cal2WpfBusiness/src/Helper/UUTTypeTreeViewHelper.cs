@@ -51,7 +51,7 @@ namespace Cal2.Wpf.Business.Helper
 
                     // The preset flag file counts only when the company is Telveria. In that case
                     // the licence prefix stays hidden for every permission state.
-                    bool isTelveriaLicenseValid = ACalProductInfo.Company == UUTManufacturer.Telveria && System.IO.File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile);
+                    bool isTelveriaLicenseValid = ACalProductInfo.Company == CompanyName.Telveria && System.IO.File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile);
 
 
                     // Sales demo builds skip the licence marking entirely, so their nodes keep the

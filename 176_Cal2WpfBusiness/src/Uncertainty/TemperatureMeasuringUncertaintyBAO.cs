@@ -28,6 +28,7 @@ using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Uncertainty.Configurations;
 using Selbera.Domain.Thermology;
+using ComponentDataSources = Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 
 namespace Cal2.Wpf.Business.Uncertainty
 {

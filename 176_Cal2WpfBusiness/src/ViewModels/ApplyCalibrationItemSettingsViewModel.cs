@@ -17,6 +17,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration;
 using System.ComponentModel.Composition;
+using Cal2.MetrologyBase;
 
 
 namespace Cal2.Wpf.Business.ViewModels

@@ -20,6 +20,7 @@ using ACalTrialExtensions;
 using Cal2.Wpf.Business.DataAnalysis;
 using Cal2.Wpf.Business.Properties;
 using System.ComponentModel.Composition.Hosting;
+using Configuration = Cal2.Wpf.ModuleBase.Configuration;
 
 namespace Cal2.Wpf.Business.ViewModels
 {

@@ -5,6 +5,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.Text;
+using Cal2.Windows.Interfaces;
 
 namespace Cal2.Wpf.Business.ViewModels
 {

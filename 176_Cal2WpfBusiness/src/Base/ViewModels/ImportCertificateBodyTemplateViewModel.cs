@@ -294,7 +294,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
         {
             get
             {
-                return ACalProductInfo.Company == Company.Telveria;
+                return ACalProductInfo.Company == CompanyName.Telveria;
             }
         }
 

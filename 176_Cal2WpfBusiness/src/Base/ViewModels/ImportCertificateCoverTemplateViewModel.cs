@@ -118,7 +118,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 }
                 , t => t.UUTClassID.ToString(), false, true);//generate item list for GUI
 
-            if (ACalProductInfo.Company == Company.TELVERIA)
+            if (ACalProductInfo.Company == CompanyName.Telveria)
             {
                 // For this company, calibration is cleared first and then the last business type
                 // is chosen. The business setter only restores a calibration type when the current
@@ -261,7 +261,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             }
         }
 
-        public bool IsTelveria { get { return ACalProductInfo.Company == Company.TELVERIA; } }
+        public bool IsTelveria { get { return ACalProductInfo.Company == CompanyName.Telveria; } }
 
         public bool ShowDUTType
         {

@@ -377,9 +377,9 @@ namespace Cal2.Wpf.Business.Base.ViewModels {
         }
 
         private void OpenImportMenu() {
-            // CUSTOM builds go straight to a local file import. Other builds toggle the menu that
+            // ConST builds go straight to a local file import. Other builds toggle the menu that
             // offers the online list.
-            if (ACalProductInfo.Company == Company.CUSTOM)
+            if (ACalProductInfo.Company == CompanyName.ConST)
             {
                 IsOpenImportMenu = false;
                 Import();
