@@ -55,7 +55,7 @@ namespace Cal2.Wpf.Business
 
 
         #region Contructor
-        public InitialConfig(System.Collections.Generic.List<CalroLix.CommentData> commentDataList)
+        public InitialConfig(System.Collections.Generic.List<Cal2.SpreadSheet.CertificateTemplate.CommentData> commentDataList)
         {
             this.AsFoundDataRow = new System.Collections.Generic.List<int>();
             // StartsWith "AFD" also catches "AFD1S", "AFDE" and the rest, so one filter feeds
@@ -128,7 +128,7 @@ namespace Cal2.Wpf.Business
         /// Returns the row of the first comment whose text equals the marker exactly, or 0 when
         /// none matches; later duplicates are ignored.
         /// </summary>
-        private int InitialFoldCommentRowInfo(System.Collections.Generic.IEnumerable<CalroLix.CommentData> commentDatas, string commentContent)
+        private int InitialFoldCommentRowInfo(System.Collections.Generic.IEnumerable<Cal2.SpreadSheet.CertificateTemplate.CommentData> commentDatas, string commentContent)
         {
             var tmpItem = commentDatas.Where(t => t.CommentContent == commentContent).FirstOrDefault();
             if (tmpItem != null)

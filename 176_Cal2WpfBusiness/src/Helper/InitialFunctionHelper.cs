@@ -16,7 +16,6 @@ using System.Windows;
 using Cal2.Wpf.AsyncTask;
 using Cal2.Core;
 using Cal2.SpreadSheet.Utils;
-using Cal2.SpreadSheet.CertificateTemplate.CommentRules;
 using Cal2.Device.Interfaces;
 using System.Data.SqlClient;
 using Cal2.DataAccess;

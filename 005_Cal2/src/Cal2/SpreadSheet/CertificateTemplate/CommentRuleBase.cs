@@ -35,6 +35,8 @@ namespace Cal2.SpreadSheet.CertificateTemplate
                         CommentRuleSetValue.TypeInstance,
                         CommentRuleSource.TypeInstance,
                         CommentRulePictureBarcode.TypeInstance,
+                        CommentRuleFoldAll.TypeInstance,
+                        CommentRuleFoldPartial.TypeInstance,
                     };
                 }
                 return _RuleTypes;

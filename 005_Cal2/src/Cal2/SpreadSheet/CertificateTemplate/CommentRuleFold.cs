@@ -1,7 +1,7 @@
 using NPOI.SS.UserModel;
 using System;
 
-namespace CalroLix.Excel
+namespace Cal2.SpreadSheet.CertificateTemplate
 {
     /// <summary>
     /// 折叠

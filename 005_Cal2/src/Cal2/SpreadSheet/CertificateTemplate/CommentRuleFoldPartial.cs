@@ -2,7 +2,7 @@ using NPOI.SS.UserModel;
 using System;
 using System.Linq;
 
-namespace CalroLix.Excel
+namespace Cal2.SpreadSheet.CertificateTemplate
 {
     /// <summary>
     /// 折叠
