@@ -687,12 +687,12 @@ namespace Cal2.Wpf.Business.Helper
         /// Copies the format, height, width and margin of the rule's writer settings into a new
         /// writer. Other settings stay at the writer's defaults.
         /// </summary>
-        private static Selbera.Barcode.BarcodeWriter CommentBarcodeWriterToBarcodeWriter(CommentBarcodeWriter source)
+        private static ZXing.BarcodeWriter CommentBarcodeWriterToBarcodeWriter(CommentBarcodeWriter source)
         {
-            Selbera.Barcode.BarcodeFormat format = source.Format;
-            Selbera.Barcode.Common.EncodingOptions options = new Selbera.Barcode.Common.EncodingOptions() { Height = source.Options.Height, Width = source.Options.Width, Margin = source.Options.Margin };
+            ZXing.BarcodeFormat format = (ZXing.BarcodeFormat)source.Format;
+            ZXing.Common.EncodingOptions options = new ZXing.Common.EncodingOptions() { Height = source.Options.Height, Width = source.Options.Width, Margin = source.Options.Margin };
 
-            Selbera.Barcode.BarcodeWriter writer = new Selbera.Barcode.BarcodeWriter() { Format = format, Options = options };
+            ZXing.BarcodeWriter writer = new ZXing.BarcodeWriter() { Format = format, Options = options };
 
             return writer;
         }
