@@ -12,10 +12,7 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.ValsaRel;
 using Selbera.Comm.Device.ValsaRel.Data;
 using Selbera.Comm.Commander.ConST;
-using Selbera.Comm.Commander.Serial.ST;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Commander.TCPIP.ST;
-using Selbera.Comm.Device.Common;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices.Interface;
 

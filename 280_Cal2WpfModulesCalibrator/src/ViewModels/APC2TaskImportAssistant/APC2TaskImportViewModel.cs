@@ -20,7 +20,6 @@ using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.DataProgramBase.Models;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.Views;
 using Cal2.Wpf.Modules.LabDevices;
@@ -47,13 +46,7 @@ using System.Threading;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.APC2;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Base;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Instruments;
-using Selbera.Comm.Devices.APC2.Task.Serialization.Results;
-using Selbera.Comm.Devices.DPC;
-using Selbera.Comm.Devices.DPCEx;
 using Selbera.Comm.Devices.DPC2;
-using Selbera.Comm.Devices.HPC;
 using Selbera.Comm.Devices.PCB;
 using Selbera.Comm.Common;
 using Selbera.Comm.Data.Common;
@@ -112,7 +105,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
         #endregion Private Fields
 
         #region Const Field
-        private readonly string checkedUrl = "pack://application:,,,/Cal2.Wpf.Modules.DataProgramBase;component/Images/checkon.png";
+        private readonly string checkedUrl = "pack://application:,,,/Cal2;component/Images/checkon.png";
         private readonly string unCheckUrl = string.Empty;
         private bool _IsSelectedAsFound = false;
         private bool _IsSelectedAsLeft = false;

@@ -13,8 +13,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
     using Selbera.Comm.Devices.DPC2;
-    using Selbera.Comm.Devices.DPC2.CalTask;
-    using Selbera.Comm.Devices.DPCEX.CalTask;
     using Selbera.Domain;
 
     public partial class TaskImportHelpers : DPC2TaskImportViewModel

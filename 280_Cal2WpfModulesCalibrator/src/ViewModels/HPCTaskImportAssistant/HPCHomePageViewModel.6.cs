@@ -23,11 +23,7 @@ using Cal2.Wpf.Modules.Calibrator.ViewModels;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.ScaleCompare;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.ScaleTest;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TestPoint;
-using Cal2.Wpf.Modules.CalibratorBase.ContextMenu;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels;
-using Cal2.Wpf.Modules.CalibratorBase.ViewModels.TestPoint;
-using Cal2.Wpf.Modules.DataProgramBase.RecentDataView;
-using Cal2.Wpf.Modules.DataProgramBase.ViewModels.RecentDataView;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.UUT.Views;
@@ -42,20 +38,15 @@ using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.DPCEX;
 using Selbera.Comm.Devices.HPCTask;
 using Selbera.Comm.Devices.TAU;
-using Selbera.Comm.Devices.TAU.Supports;
 using Selbera.Core.Logger;
 using Selbera.Domain.Communication;
 using Selbera.IO.USB;
 using NlogManager;
-using Selbera.Comm.Devices.HPC;
-using Selbera.Comm.Devices.APC;
 using Selbera.Comm.Devices.DPC2;
-using Selbera.Comm.Devices.HPC.Supports;
 using Cal2.Wpf.Modules.AutoFlowData;
 using Cal2.Wpf.Modules.AutoFlowData.ViewModels;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant;
 using Cal2.Wpf.Business.AccountManage.Share;
-using Cal2.Wpf.Modules.DataProgramBase.AccessAuthority;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
 {

@@ -19,51 +19,36 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
-using Cal2.TestSolutions.Cal2FlowChart;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.Base.DataContext;
-using Cal2.Wpf.Business.Base.Domain_Entity;
-using Cal2.Wpf.Business.Base.Helper;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.BaseData.Entities;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Modules.LabDevices.BusinessLogics;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
-using Cal2.Wpf.Modules.TestProgramBase.Logics;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.DataAccess;
-using Cal2.DataAccess.QueryConditionBusiness;
 using Cal2.Dongles.Client.Interfaces;
-using Cal2.Wpf.Modules.TestProgramBase.Sql;
 using Selbera.Domain;
 using PlatformService = Cal2.DataAccess.PlatformService;
 using System.Collections.Concurrent;
-using Cal2.Dongles.Client.Interfaces.Communication;
 using Selbera.Comm.Device;
 using ExceptionHelper = Cal2.Wpf.ModuleBase.ExceptionHelper;
 using Cal2;
 using Cal2.DomainModel.Calibration.TestItem;
-using Cal2.Wpf.Modules.Pressure.ViewModels;
-using Cal2.Wpf.Modules.PressureTestConfiguration.Models;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views;
-using Cal2.Wpf.Modules.Translation;
-using Cal2.Wpf.Modules.LabDevices.Services.Contract;
-using Metrology;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.Models;
 #endregion
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
+	using UUT = Cal2.DomainModel.UUT;
 	/// <summary>
 	/// 压力测试程序ViewModel基类
 	/// </summary>

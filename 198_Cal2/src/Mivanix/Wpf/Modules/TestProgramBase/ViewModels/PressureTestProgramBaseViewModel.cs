@@ -14,26 +14,14 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Metrology.Helper;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
-using Cal2.Net02.Gen2UI.AutoReader;
 using Cal2.UserPlugin;
-using Cal2.UserPlugin.CertificateTextPreprocessor;
-using Cal2.UserPlugin.Param;
-using Cal2.UserPlugin.TAR;
 using Cal2.Util;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.BaseData.Process;
-using Cal2.Wpf.Modules.BaseData.Validator;
-using Cal2.Wpf.Modules.BaseData.ViewModels.HelpScreen;
-using Cal2.Wpf.Modules.LabDevices.Helper;
-using Cal2.Wpf.Modules.TestProgramBase.Helper;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2.Wpf.Modules.TestSolutions.Validator;
-using Cal2.Wpf.Modules.TestSolutions.Views.Wizard;
 using Cal2.Device.Base;
 using Cal2.Device.Base.AutoCamera;
 using Cal2.Device.Base.InstrumentRecognizer;
@@ -41,16 +29,12 @@ using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Others;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.Metrology;
 using Cal2.Wpf.Modules.TestProgramBase.Camera;
-using Cal2.Wpf.Modules.TestProgramBase.Validator;
-using Cal2.Wpf.Modules.TestSolutions.Views.BaseData;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.ACal.Dto;
 using Cal2.Core.Extensions;
 
 
-using Cal2.Wpf.Modules.TestProgramBase.Events;
 using System.Threading.Tasks;
 using System.Threading;
 using Cal2.Windows.Interfaces;
@@ -58,9 +42,7 @@ using System.Windows.Controls;
 using System.ComponentModel.Composition;
 using System.Drawing;
 using Cal2.Net02.Helper;
-using Cal2.UserPlugin.Text;
 using System.Drawing.Imaging;
-using Cal2.UserPlugin.Param.ResolutionParam;
 using Cal2.Device.Base.Communications;
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
@@ -113,21 +95,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         private string _BarometricPressure;
         private PressureCalibrationProfile _CalibrationProfile;
         private string _ProfileButtonCaption;
-        private bool _CanSelectReference;
-        private bool _CanSelectMeasurementStandard;
-        private bool _CanSetCalibrationProfile;
-        private bool _CanExit;
-        private bool _CanAddUUT;
-        private bool _IsStationCanQueryUUTByUUTModule;
-        private bool _IsShowUUTToolbar;
-        private bool _IsShowScanUUTButton;
-        private bool _IsOpenWizardSelectDUT;
-        private bool _IsShowSetPointControlToolbar;
-        private bool _EnableCollection;
-        private bool _IsOpenAddUUTMenu;
-        private bool _DefaultDescEqualAsc;
-        private bool _IsShowBarCode;
-        private bool _IsPrintBarCodeVisible;
         private bool _IsAsFoundSaveOption;
         private bool _IsAsLeftSaveOption;
         private bool _IsAsFoundAsLeftSaveOption;
@@ -138,13 +105,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         protected Thread readLiveDataThread;
         protected Thread uutLiveDataThread;
         private Cal2.MetrologyBase.Pressure _RealReferencePressure;
-        private PressureControllerMeasureValue _RealControllerValue;
-        private bool _IsUnknownRealControllerValueTargetPressurePressureStringValue;
-        private ObservableCollection<ConfigurableDevice> _AllPressureControllers;
-        private ObservableCollection<ConfigurableDevice> _AllPressureReferences;
         private ObservableCollection<ConfigurableDevice> _AllMultimeters;
         private ObservableCollection<ConfigurableDevice> _AllParallelCollector;
-        private ObservableCollection<ConfigurableDevice> _UsingReferences;
         private string _MeasurementReferenceDeviceID;
         private CalibrationPointInfo _CurrentExerciseSetPoint;
         private bool _CanSkipExercise;
@@ -228,20 +190,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         private string _ReferenceDeviceName;
         private string _ReferenceRange;
         private string _ReferenceAccuracy;
-        private bool _IsVirtualReference;
-        private ObservableCollection<ParallelCollectorBoardParameterViewModel> _ParallelCollectorBoardParameters;
         private bool _IsShowNormalMultimeterValuePanel;
-        private bool _EnabledParallelCollector;
-        private bool _IsVirtualParallelCollector;
-        private string _DynamicPressureHighSpeedAcquisitionModuleName;
-        private BitmapImage _DynamicPressureHighSpeedAcquisitionModuleLogoPicture;
-        private string _DynamicPressureHighSpeedAcquisitionModuleRange;
-        private ConfigurableDevice _WorkingDynamicPressureHighSpeedAcquisitionModule;
         private ObservableCollection<CalibrationRecord> _CalRecordList;
-        private DialControl _DialControlInstance;
-        private UUTTestPanelViewModelBase _DialControlFocusUUTPanel;
-        private int _CurrentNumericUpDownIndex;
-        private UUTTestPanelViewModelBase _CurrentFocusUUTPanel;
         private bool _IsShowDUTPressureControllerToolbar;
         private Thread thrStepController;
 
@@ -260,10 +210,6 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         /// </summary>
         public abstract UUTTestPanelViewModelBase CreateUUTTestPanel(UUTBaseInfo uutInfo);
 
-        /// <summary>
-        /// 添加被检表面板
-        /// </summary>
-        protected abstract void AddUUTPanel(UUTBaseInfo uut);
 
         #endregion
 

@@ -13,11 +13,9 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using System.Reflection;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.DomainModel.Calibration;
-using Cal2.Wpf.Modules.TestProgramBase.Notification;
 using Cal2.DomainModel;
 using System.Windows;
 using Cal2.Device.Interfaces.Temperatures;
-using Cal2.Intf;
 using Cal2.DomainModel.Common;
 using Cal2.Util;
 
@@ -27,6 +25,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
     {
         #region 属性
 
+        private DateTime _StartStateTime;
         public DateTime StartStateTime
         {
             get 
@@ -39,6 +38,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
+        private TimeSpan _StateTimeSpan;
         public TimeSpan StateTimeSpan
         {
             get

@@ -3,22 +3,15 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.SpaceModel;
 using Cal2.Util;
-using Cal2.UserPlugin.Common;
-using Cal2.UserPlugin.StandardDevice;
-using Cal2.UserPlugin.TemperatureCal;
-using Cal2.UserPlugin.UUTDevice;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.ModuleBase.Views;
-using Cal2.Wpf.Modules.TemperatureCalBase.Helpers;
 using Cal2.Wpf.Modules.TemperatureCalBase.Views;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.DomainModel.Calibration.TCalSettings;
-using Cal2.MetrologyBase.Parameters;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Concrete;
 using System;
 using System.Linq;
 using System.Windows;
@@ -26,20 +19,13 @@ using System.Xml.Serialization;
 using Cal2Chart;
 using System.Windows.Threading;
 using Microsoft.Win32;
-using Cal2.Wpf.Modules.TemperatureCalBase.Camera.Views;
-using Cal2.Wpf.Modules.TemperatureCalBase.Camera.ImagePlay.Views;
-using Cal2.Wpf.Modules.TemperatureCalBase.Camera.ViewModels;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Device.Interfaces;
 using NPOI.XSSF.UserModel;
-using Cal2.Wpf.Modules.TemperatureCalBase.Helpers.CustomTemperatureProgram;
 using System.Text;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.DomainModel.Calibration;
-using Cal2.ACalAPIService.DtoConverters;
 using Cal2.DomainModel;
-using Selbera.ACal.Dto.Messages.ResultMessages;
-using Selbera.ACal.Dto.Objects;
 using Cal2.Dongles.Client.Interfaces;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
@@ -545,6 +531,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         }
 
+        private int _CurrentSwtichCycleIndex;
         /// <summary>
         /// 当前切换序号 （整点、半点）
         /// </summary>
@@ -554,6 +541,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { this.SetPropertyValue(ref _CurrentSwtichCycleIndex, value, () => this.CurrentSwtichCycleIndex); }
         }
 
+        private int _MaxNumberOfSwitchDataAcquistion;
         public int MaxNumberOfSwitchDataAcquistion
         {
             get { return _MaxNumberOfSwitchDataAcquistion; }

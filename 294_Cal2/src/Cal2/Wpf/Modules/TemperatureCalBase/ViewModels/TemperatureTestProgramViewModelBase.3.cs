@@ -8,10 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Resources;
 using System.Windows.Threading;
-using Cal2.Base;
-using Cal2.Calculation;
 using Cal2.DataAccess;
-using Cal2.DataAccess.DtoConverters;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Multimeters;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
@@ -27,46 +24,20 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Metro;
-using Cal2.MetroConfigure.Utils.Collections;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.SpaceModel;
 using Cal2.UserPlugin;
 using Cal2.Util;
-using Cal2.Wpf.BusinessBase.Entities;
-using Cal2.Wpf.BusinessBase.UserDefinedColumn;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Logic.Base;
 using Cal2.Wpf.Modules;
 using Cal2.Wpf.Modules.BaseData;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
-using Cal2.Wpf.Modules.TemperatureCalBase.Models.Temperatures.Settings;
-using Cal2.Wpf.Modules.TemperatureCalBase.Temperature.EditorViewModels.ControlPanel;
-using Cal2.Wpf.Modules.TemperatureCalBase.Temperature.EditorViewModels.ManualCollectPoint;
-using Cal2.Wpf.Modules.TemperatureCalBase.Temperature.EditorViewModels.ResultErrorDetailChart;
-using Cal2.Wpf.Modules.TemperatureCalBase.Temperature.EditorViewModels.StartUp;
-using Cal2.Wpf.Modules.TemperatureCalBase.Temperature.EditorViewModels.TemperatureCalProcessShow;
-using Cal2.Wpf.Modules.TemperatureCalBase.Temperature.ResultModels;
-using Cal2.Wpf.Modules.TemperatureCalBase.Temperature.VerifyModels;
-using Cal2.Wpf.Modules.TemperatureCalBase.Temperature.VerifyModels.Chart;
-using Cal2.Wpf.Modules.TemperatureCalBase.Views.PartialViews;
-using Cal2.Wpf.Modules.TemperatureCalBase.Views.PartialViews.ControlPanel;
-using Cal2.Wpf.Modules.TemperatureCalBase.Views.PartialViews.ManualCollectPoint;
-using Cal2.Wpf.Modules.TemperatureCalBase.Views.PartialViews.StartUp;
-using Cal2.Wpf.Modules.TemperatureCalBase.Views.PartialViews.TemperatureCalProcessShow;
-using Cal2.Wpf.Modules.TemperatureCalBase.Views.PartialViews.TemperatureControlCalibrationTask;
-using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.RemoteAssistance;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TestProgramBase.CommunicationSettings;
-using Cal2.Wpf.Modules.TestProgramBase.ConfigChannel;
-using Cal2.Wpf.Modules.TestProgramBase.SettingController;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.UserControls;
-using Cal2.Wpf.Windows.Helpers;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Windows.ViewModels.TaskInterAction;
 using Cal2Chart;
 using Microsoft.Win32;
 
@@ -410,6 +381,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             return SwitchCascadeChannelsInfo;
         }
         #region "验证数据"
+        private bool _IsVerifyCollectDataFinished;
         public bool IsVerifyCollectDataFinished
         {
             get

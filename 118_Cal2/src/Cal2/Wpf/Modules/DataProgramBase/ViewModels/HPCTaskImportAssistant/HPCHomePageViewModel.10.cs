@@ -4,8 +4,6 @@ using System.Windows;
 
 using System.ComponentModel.Composition;
 
-using Cal2.Wpf.Modules.DataProgramBase.Resources;
-using Cal2.Wpf.Modules.DataProgramBase.EmbedTools;
 
 using Cal2.Wpf.ModuleBase.Localization;
 
@@ -34,8 +32,6 @@ using Selbera.IO.USB;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
 {
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2_EmbedToolViewModel_HPCTaskImport")]
     public partial class HPCHomePageViewModel : EmbedToolViewModel
     {
         #region private method

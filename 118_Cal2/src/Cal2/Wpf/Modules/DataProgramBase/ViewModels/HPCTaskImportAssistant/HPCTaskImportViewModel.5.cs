@@ -10,8 +10,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
 
-using Cal2.Wpf.Modules.LabDevices.Models;
-using Cal2.Wpf.Modules.BaseData.Models;
 
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
@@ -19,19 +17,15 @@ using Cal2.Wpf.ModuleBase.Configuration;
 
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
-using Cal2.DataAccess.LabDevice;
 using Cal2.Wpf.Helpers;
 
 
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.APC;
 using Selbera.IO.USB;
 
 using Cal2.Core;
-using Selbera.Comm.Devices.HPC;
 using System.Windows;
 using Cal2.DataAccess.DataClass;
-using Selbera.Comm.Devices.DPC;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.HPCTask;

@@ -16,14 +16,12 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.UserPlugin;
 using Cal2.Util;
-using Cal2.Wpf.Modules.DataProgramBase.CalibrationMenu;
-using Cal2.Wpf.Modules.DataProgramBase.UserControls;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.DataProgramBase.UserControls.APC;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using DataEnumeration = Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC;
+using TaskProcessMode = Selbera.Comm.Data.APC.TaskProcessMode;
 using Selbera.Comm.Data.Common;
 using Cal2.UserPlugs.UserPlugsBase;
 

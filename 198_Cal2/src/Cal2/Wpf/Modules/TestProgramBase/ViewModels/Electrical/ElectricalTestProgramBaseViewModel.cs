@@ -84,9 +84,11 @@ using Cal2.Device.Interfaces;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using UnitConverter = Selbera.Domain.UnitConverter;
+using Electricity = Cal2.MetrologyBase.Electricity;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// View model type ElectricalTestProgramBaseViewModel
     /// </summary>

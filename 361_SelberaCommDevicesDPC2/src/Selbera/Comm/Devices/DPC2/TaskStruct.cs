@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using Selbera.Comm.Data.Common;
+using Selbera.Domain;
+using Selbera.Domain.Mechanics;
+
+namespace Selbera.Comm.Devices.DPC2
+{
+    /// <summary>
+    /// The parts of a task.
+    /// </summary>
+    public enum TaskStruct
+    {
+
+    }
+}
