@@ -19,8 +19,6 @@ using CalroLix;
 using Selbera.Aspose.Excel;
 using Cal2.Wpf.Business.ExportData;
 
-using ACalTrialExtensions.Interfaces;
-using ACalTrialExtensions.Common;
 
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;

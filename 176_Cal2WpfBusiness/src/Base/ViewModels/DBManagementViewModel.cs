@@ -25,6 +25,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using System.Threading;
+using BroadcastLibrary;
 
 namespace Cal2.Wpf.Business.Base.ViewModels
 {
