@@ -8,12 +8,12 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.ModuleBase
 {
-    public class ExceptionHelper
+    public static class ExceptionHelper
     {
         /// <summary>
         /// Logs and always shows a message box; a null exception is ignored without logging.
         /// </summary>
-        public static void HandleException(Exception exception)
+        public static void HandleException(this Exception exception)
         {
             if (exception == null)
                 return;
@@ -27,7 +27,7 @@ namespace Cal2.Wpf.ModuleBase
         /// Logs always; the message box is optional, for callers that report the failure
         /// themselves.
         /// </summary>
-        public static void HandleException(Exception exception, bool isShowMessageBox)
+        public static void HandleException(this Exception exception, bool isShowMessageBox)
         {
             if (exception == null)
                 return;
@@ -42,7 +42,7 @@ namespace Cal2.Wpf.ModuleBase
         /// Both logging and the message box are optional; with both flags false the call does
         /// nothing.
         /// </summary>
-        public static void HandleException(Exception exception, bool isShowMessageBox, bool isSaveLog)
+        public static void HandleException(this Exception exception, bool isShowMessageBox, bool isSaveLog)
         {
             if (exception == null)
                 return;
