@@ -909,7 +909,7 @@ namespace Cal2.Wpf.Business.ExportData
         /// <param name="code"></param>
         /// <param name="isGetTxt"> true 获取Txt 值，false获取Description值 </param>
         /// <returns></returns>
-        public string  GetCalItemSettingTxt(CalibrationRecordTestItemStatus calItemStatus,string code, bool isGetTxt)
+        public string  GetCalItemSettingTxt(CalibrationRecordTestItemStatus calItemStatus,string code, bool isGetTxt = true)
         {
             var returnTxt =string.Empty;
 

@@ -85,6 +85,24 @@ namespace Cal2.Wpf.Business.ExportData
             return tmp;
         }
 
+        /// <summary>
+        /// The as-found data (the first data sheet); each kind of process instrument writes its
+        /// own, the base writes none.
+        /// </summary>
+        public virtual IEnumerable<NPOIValue> GetData1()
+        {
+            return new List<NPOIValue>();
+        }
+
+        /// <summary>
+        /// The as-left data (the second data sheet); each kind of process instrument writes its
+        /// own, the base writes none.
+        /// </summary>
+        public virtual IEnumerable<NPOIValue> GetData2()
+        {
+            return new List<NPOIValue>();
+        }
+
         #region 导出BaseInfo工作表
 
         /// <summary>
