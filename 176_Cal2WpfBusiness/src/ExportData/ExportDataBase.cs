@@ -15,9 +15,6 @@ using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.DomainModel.Uncertainty.Models;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Counts;
-using Cal2.MetrologyBase.Humidities;
-using Cal2.MetrologyBase.Lengths;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.SpreadSheet.CertificateTemplate;
@@ -1058,7 +1055,7 @@ namespace Cal2.Wpf.Business.ExportData
                     var setPointDatumFinalResult = indicatorTestDataItemBase.SetPointDatas.FirstOrDefault(p => p.CalibrationPoint.SetPoint == setpoint);
                     if (setPointDatumFinalResult != null)
                     {
-                        setPointDatumFinalResult.GetReferences(ref equipList, ref list);
+                        setPointDatumFinalResult.GetReferences(out equipList, out list);
                     }
                 }
                 else if (switchTestDataItemBase != null && (list == null || list.Count <= 0))
@@ -1066,7 +1063,7 @@ namespace Cal2.Wpf.Business.ExportData
                     var sPointDatumFinalResult = switchTestDataItemBase.SetPointDatas.FirstOrDefault(p => p.CalibrationPoint.SetPoint == setpoint);
                     if (sPointDatumFinalResult != null)
                     {
-                        sPointDatumFinalResult.GetReferences(ref equipList, ref list);
+                        sPointDatumFinalResult.GetReferences(out equipList, out list);
                     }
                 }
                 else if (switchActionRecoveryTestDataItemBase != null && (list == null || list.Count <= 0))
@@ -1074,7 +1071,7 @@ namespace Cal2.Wpf.Business.ExportData
                     var sPointDatumFinalResult = switchActionRecoveryTestDataItemBase.SetPointDatas.FirstOrDefault(p => p.CalibrationPoint.SetPoint == setpoint);
                     if (sPointDatumFinalResult != null)
                     {
-                        sPointDatumFinalResult.GetReferences(ref equipList, ref list);
+                        sPointDatumFinalResult.GetReferences(out equipList, out list);
                     }
                 }
 
@@ -1277,7 +1274,7 @@ namespace Cal2.Wpf.Business.ExportData
                 returnList.Add(new NPOIValue(this.UncertaintySheetName, columnIndex + 6, 9 + i, evaluationData.ResultWithSensitivity));
                 // Type A components have no distribution type, so "/" is written in its place.
                 var enum_btype = "/";
-                if (evaluationData.Component.EvaluationBaseType != DomainModel.Uncertainty.EvaluationTypeEnum.A类)
+                if (evaluationData.Component.EvaluationBaseType != DomainModel.Uncertainty.EvaluationTypeEnum.TypeA)
                 {
                     enum_btype = DistributionTypeEnumHelper.ConvertEnumToString(evaluationData.Component.DistributionType);
                 }

@@ -9,9 +9,6 @@ namespace Cal2.Wpf.Business.ExportData
     using Cal2.SpreadSheet;
     using CertificateTemplate = Cal2.SpreadSheet.CertificateTemplate;
     using Cal2.Util;
-    using Cal2.Wpf.Business.CalibrationProcess.Process;
-    using Cal2.Wpf.Business.DAL;
-    using Cal2.Wpf.ControlsLibrary.MessageBox;
     using System.Windows;
 
     public class Pro_RTDIndicator_ExportData

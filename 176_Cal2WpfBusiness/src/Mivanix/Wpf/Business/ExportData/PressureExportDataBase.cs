@@ -970,11 +970,10 @@ namespace Cal2.Wpf.Business.ExportData
             if (info.Record.UUTConfiguration.StandardType == IndustryStandardType.JJG)//非ADT，则移除多余sheets
             {
                 // Under JJG, ADT sheets are left out of the delete list, so only JJG sheets that
-                // were not kept get deleted. needExisted limits the result to names the workbook
-                // really has.
+                // were not kept get deleted. isJJG keeps the names without their "_T" variants.
                 return this.ConvertLanguageResourceToSheetName(
                     this.AllSheetNames.Where(t => !this.AllSheetNames_ADT.Contains(t)).Where(t => !remainingSheeNames.Contains(t)).ToList(),
-                    needExisted: true);
+                    isJJG: true);
             }
             else
             {
@@ -982,7 +981,7 @@ namespace Cal2.Wpf.Business.ExportData
                 // JJG sheets stay out of the list.
                 return this.ConvertLanguageResourceToSheetName(
                     this.AllSheetNames.Where(t => !this.AllSheetNames_JJG.Contains(t)).Where(t => !remainingSheeNames.Contains(t)).ToList(),
-                    needExisted: true);
+                    isJJG: true);
             }
         }
 
