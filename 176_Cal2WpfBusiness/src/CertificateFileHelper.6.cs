@@ -11,7 +11,6 @@ using Cal2.MetrologyBase;
 using CalroLix;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DataModel;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ExportData;
 using Cal2.Device.Interfaces;

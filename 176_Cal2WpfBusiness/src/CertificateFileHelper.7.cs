@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Business.Chart;
 using Cal2.Wpf.Business.TemplateScripts;
 
 using Cal2.DomainModel;

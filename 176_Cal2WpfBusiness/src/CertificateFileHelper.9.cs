@@ -7,8 +7,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Cal2.MetrologyBase;
 using Cal2.SpreadSheet;
-using Cal2.SpreadSheet.ExportStrategy;
-using Cal2.SpreadSheet.GenerateExcel;
 using Cal2.Util;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.ModuleBase;
@@ -19,11 +17,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows;
-using DateTimeExtension = Cal2.DomainModel.Common.DateTimeExtension;
-using DoubleExtension = Cal2.DomainModel.Common.DoubleExtension;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2Chart.Helper;
-using Cal2.Wpf.Business.ExcelWrapper;
 using Selbera.Domain;
 
 namespace Cal2.Wpf.Business

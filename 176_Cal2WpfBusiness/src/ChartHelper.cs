@@ -13,7 +13,6 @@ using Microsoft.Research.DynamicDataDisplay.Charts;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
 using Microsoft.Research.DynamicDataDisplay.PointMarkers;
 using Cal2Chart.Helper;
-using Plotter2DExtensions = Microsoft.Research.DynamicDataDisplay.Plotter2DExtensions;
 using TCInfo = Cal2.DomainModel.Calibration.UUTInfo.TCInfo;
 using System.Drawing.Imaging;
 using Cal2.DomainModel.Temperatures;

@@ -14,7 +14,6 @@
 
 using System;
 using System.Collections.Generic;
-using Cal2.Wpf.Business.CalibrationProfileManager;
 using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.DomainModel.Calibration.TestData;
@@ -24,7 +23,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Wpf.ModuleBase;
 using System.Windows;
-using Cal2.Wpf.Business.TestDataCollection.ProcessCalibration;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.Profiles.Process;

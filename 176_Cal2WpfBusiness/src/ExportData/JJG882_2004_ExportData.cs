@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.SpreadSheet.CertificateTemplate;
-using CalroLix.Excel;
 
 namespace Cal2.Wpf.Business.ExportData
 {

@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using Cal2.Wpf.Business.Helper;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
-using Cal2.UserPlugin.UUTInfoCheckHelper;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Enums;
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.MetrologyBase.DeviceRelated.ProcessDevice.WarmTubeStandard;
 
 namespace Cal2.Wpf.Business.ExportData
 {

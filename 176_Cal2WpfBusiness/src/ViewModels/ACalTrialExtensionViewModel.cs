@@ -7,7 +7,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using MimeZo.Dto.PressureRegulatorModule;
 using MimeZo.Services;
 using System;
 using System.Collections.Generic;

@@ -1,13 +1,10 @@
 using Cal2.Core;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Entities;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.UserPlugin.Comm.Shared;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Business.Base.Helper;
 using Cal2.Wpf.Business.Base.Views;
 using Cal2.Wpf.Business.DataSync;
 using Cal2.Wpf.Business.Helper;

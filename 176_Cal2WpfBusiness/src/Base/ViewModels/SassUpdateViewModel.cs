@@ -1,6 +1,5 @@
 using Cal2.DomainModel;
 using Cal2.Util;
-using Cal2.Wpf.Business.Base.Services;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Installer;
@@ -11,7 +10,6 @@ using System;
 using System.Diagnostics;
 using System.Text;
 using System.Windows;
-using Cal2.Wpf.Business.Helper.Model;
 using System.Security.Cryptography;
 using Cal2.Dongles.Client.Interfaces;
 using System.Windows.Controls;
