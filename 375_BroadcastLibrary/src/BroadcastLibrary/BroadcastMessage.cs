@@ -19,6 +19,11 @@ namespace BroadcastLibrary
         public string PCName { get; set; }
 
         /// <summary>
+        /// Name of the service, as it is shown in the list.
+        /// </summary>
+        public string ServerName { get; set; }
+
+        /// <summary>
         /// Address of the service, e.g. "http://192.168.1.5:8500".
         /// </summary>
         public string ServerAddress { get; set; }
