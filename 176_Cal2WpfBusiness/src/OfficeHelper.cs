@@ -546,6 +546,22 @@ namespace Cal2.Wpf.Business
             return IsConvertableExtension(targetExtension);
         }
 
+        /// <summary>
+        /// Whether <paramref name="filePath"/> names a file that exists.
+        /// </summary>
+        private static bool IsValidFilePath(string filePath)
+        {
+            return !string.IsNullOrWhiteSpace(filePath) && File.Exists(filePath);
+        }
+
+        /// <summary>
+        /// Whether the file is an Office document (Word, Excel, PowerPoint), by its extension.
+        /// </summary>
+        private static bool IsConvertableFilePath(string filePath)
+        {
+            return IsConvertableExtension(Path.GetExtension(filePath).ToLower());
+        }
+
         public static bool IsConvertableExtension(string extension)
         {
             return wordExtensions.Contains(extension) ||

@@ -23,6 +23,7 @@ using System.Data;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Dongles.Client.Interfaces.Common;
 using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Business.Helper
 {
@@ -48,9 +49,9 @@ namespace Cal2.Wpf.Business.Helper
             /// </summary>
             public static string CERTIFICATE_COVER
             {
-                // The code depends on the current company's language: JP_JP uses
+                // The code depends on the current language: Japanese (ja-JP) uses
                 // CertificateCover2, all others CertificateCover.
-                get { return ACalProductInfo.Company == Cal2.ServiceRef.Language.LanCode.JP_JP ? "CertificateCover2" : "CertificateCover"; }
+                get { return LanguageHelper.Instance.CurrentCulture == "ja-JP" ? "CertificateCover2" : "CertificateCover"; }
             }
 
             /// <summary>

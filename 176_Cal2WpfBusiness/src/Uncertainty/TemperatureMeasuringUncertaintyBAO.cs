@@ -1268,7 +1268,7 @@ namespace Cal2.Wpf.Business.Uncertainty
                 }
                 else
                 {
-                    var test = (data.Profile as Cal2.DomainModel.Calibration.Profiles.CalibrationProfile).Points.All(t =>
+                    var test = (data.Profile as Cal2.DomainModel.Calibration.Profiles.PressureCalibrationProfile).Points.All(t =>
                               {
                                   uRecord.Profile.SetPoints.Add(new EvaluationPoint(t.SequenceNumber, t.SetPoint, model));
                                   return true;

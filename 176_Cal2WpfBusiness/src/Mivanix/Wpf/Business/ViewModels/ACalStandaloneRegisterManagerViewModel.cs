@@ -616,7 +616,7 @@ namespace Cal2.Wpf.Business.ViewModels
                 currentActivationInfo = null;
                 licenseService.DeleteAllActivationFile();
 
-                SoftwareVersion = LicenseModuleHelper.VerifySoftwareVersion(ACalInstallerProfile.Current.InstallerParameter.SoftVersion).GetSoftwareVersionName();
+                SoftwareVersion = ACalProductInfo.GetSoftwareVersionName(LicenseModuleHelper.VerifySoftwareVersion(ACalInstallerProfile.Current.InstallerParameter.SoftVersion));
 
                 if (ACalInstallerProfile.Current.InstallerParameter.EvaluationVersionType == EvaluationVersionTypeOfACalInstaller.Trial
                    && licenseService.GetTrialData().IsEmpty())
@@ -631,7 +631,7 @@ namespace Cal2.Wpf.Business.ViewModels
             // has passed.
             if (license.IsEmpty()) return;
 
-            SoftwareVersion = LicenseModuleHelper.VerifySoftwareVersion(license.GetSoftwareVersion()).GetSoftwareVersionName();
+            SoftwareVersion = ACalProductInfo.GetSoftwareVersionName(LicenseModuleHelper.VerifySoftwareVersion(license.GetSoftwareVersion()));
 
             if (currentActivationInfo.ActivationType.ToString() == "Dongle")
             {
@@ -682,7 +682,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     var s = license.GetSubSystemVersionFunctionIndex(info.SubSystemId);
                     if (s != null)
                     {
-                        sb.AppendLine(LanguageHelper.Instance.GetString(s.Name) + ": " + version.GetSoftwareVersionName());
+                        sb.AppendLine(LanguageHelper.Instance.GetString(s.Name) + ": " + ACalProductInfo.GetSoftwareVersionName(version));
                     }
                     if (version != LicenseModuleHelper.VerifySoftwareVersion(license.GetSoftwareVersion()))
                     {
