@@ -99,7 +99,7 @@ namespace Cal2.Wpf.Business
                 if (sheetNames.Count > 0)//说明是组合模板
                 {
                     List<string> hiddenSheetNames = dataBase.HiddenSystemSheetNames;
-                    excel.SetSheetState(hiddenSheetNames, NPOI.SS.UserModel.SheetState.VeryHidden);
+                    excel.SetSheetState(hiddenSheetNames, (int)NPOI.SS.UserModel.SheetState.VeryHidden);
 
                     List<string> removeSheets = dataBase.GetDeletingTemplateSheetNames(info);
                     IEnumerable<string> keepSheets = initialFunctionArgs.Where(a => a.FunctionCode == "KeepSheet" && a.Enable == "1").Select(a => a.SheetName);
@@ -111,7 +111,7 @@ namespace Cal2.Wpf.Business
                         // from the deleting list. Only the leftover names are then made visible.
                         removeSheets.Remove(sheetName);
                     }
-                    excel.SetSheetState(removeSheets, NPOI.SS.UserModel.SheetState.Visible);
+                    excel.SetSheetState(removeSheets, (int)NPOI.SS.UserModel.SheetState.Visible);
 
                     firstVisibleSheetName = string.Empty;
                     string calibrationCoverSheetName = LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_COVER");
@@ -200,7 +200,7 @@ namespace Cal2.Wpf.Business
                     // reused as the list of sheets to keep.
                     sheetNames = GetHiddenSheetNames(fileCongig, cert);
 
-                    excel.SetSheetState(sheetNames, NPOI.SS.UserModel.SheetState.VeryHidden);
+                    excel.SetSheetState(sheetNames, (int)NPOI.SS.UserModel.SheetState.VeryHidden);
 
                     firstVisibleSheetName = string.Empty;
                     // The configured sheet is used only if it exists in the workbook. Otherwise
@@ -330,7 +330,7 @@ namespace Cal2.Wpf.Business
                         graph = ShowErrorGraph(cert, "AsFoundData");
                         if (graph != null)
                         {
-                            excel.InsertPicture(errorGraphSheetName, 0, 0, 0, 0, 0, 0, colCount, colSpan, graph);
+                            excel.InsertPicture(errorGraphSheetName, 0, 0, 0, 0, 0, 0, colCount, colSpan, graph, false);
                             // With an as-found graph present, the as-left graph is placed from row
                             // 25, below it. Without one, the as-left graph starts at row 0. Its
                             // bottom row is colSpan plus that offset, so 18 or 43.
@@ -342,7 +342,7 @@ namespace Cal2.Wpf.Business
                         graph = ShowErrorGraph(cert, "AsLeftData");
                         if (graph != null)
                         {
-                            excel.InsertPicture(errorGraphSheetName, 0, 0, 0, 0, 0, startRow, colCount, colSpan + startRow, graph);
+                            excel.InsertPicture(errorGraphSheetName, 0, 0, 0, 0, 0, startRow, colCount, colSpan + startRow, graph, false);
                         }
                     }
                     if (excel.IsExistSheet(errorGraphSheetName))

@@ -33,6 +33,7 @@ namespace Cal2.Wpf.Business
         public bool IsShowMinorTicks
         {
             get { return _IsShowMinorTicks; }
+            set { _IsShowMinorTicks = value; }
         }
         private Range<double>? _HorizontalRange;
 

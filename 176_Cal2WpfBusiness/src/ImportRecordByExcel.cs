@@ -674,7 +674,7 @@ namespace Cal2.Wpf.Business
             // Rows without a record number get one generated for a manually created record.
             if (string.IsNullOrEmpty(record.CalibrationInfo.RecordNo))
                 SnHelper.SetRecordNoForManualNewRecord(record);
-            record.DataSource = CalRecordDataSource.HistoryData;
+            record.DataSource = CalRecordDataSource.DataFiles;
             DateTime calDate;
             if (!DateTime.TryParse(GetRecordFieldValue(sheetName, KEY_CALDATE, row), out calDate))
                 calDate = DateTime.Now;

@@ -5,6 +5,7 @@ using Cal2.Dongles.Client.Interfaces;
 using Cal2.ServiceRef.DongleServiceReference;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
+using ClientSession = Cal2.ServiceRef.DongleServiceReference.ClientSession;
 
 namespace Cal2.Wpf.Business.ViewModels
 {

@@ -26,6 +26,8 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using System.Threading;
 using BroadcastLibrary;
+using ClientSession = Cal2.ServiceRef.DongleServiceReference.ClientSession;
+using CoreServiceResponseStatus = Cal2.ServiceRef.BaseServiceReference.CoreServiceResponseStatus;
 
 namespace Cal2.Wpf.Business.Base.ViewModels
 {
@@ -624,7 +626,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 if (bRes)
                 {
 
-                    bRes = Cal2Context.Test(out error);
+                    bRes = Cal2Context.Test(ref error);
                 }
                 if (bRes)
                 {
@@ -656,7 +658,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                                     {
                                         return;
                                     }
-                                    bRes = Cal2Context.Test(out error);
+                                    bRes = Cal2Context.Test(ref error);
                                     if (bRes)
                                     {
                                         ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_USER_LOGIN_DBCONFIG_CONNECTION"));
@@ -908,7 +910,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 try
                 {
                     var res = baseServiceHelper.GetDbConnectionString();
-                    if (res.Status == CoreServiceResponseStatus.Success)
+                    if (res.Status == CoreServiceResponseStatus.OK)
                     {
                         var local = serverConfig.FirstOrDefault(t => t.ServerUri.Equals(srvUri));
                         if (local == null)

@@ -232,6 +232,15 @@ namespace Cal2.Wpf.ModuleBase
         public string CurrentModuleActivatedViewKey { get; set; }
 
         /// <summary>
+        /// Modal show from the view that is active now; the active key is set back to it when the
+        /// dialog closes.
+        /// </summary>
+        public bool? ShowView(IUIVisualizer _uiVisualizer, string viewKey, object viewModel)
+        {
+            return ShowView(_uiVisualizer, viewKey, viewModel, CurrentModuleActivatedViewKey);
+        }
+
+        /// <summary>
         /// Modal show; the active key points at the dialog while it is open and is set back to
         /// parentViewKey even if showing throws, in which case the result is false.
         /// </summary>
