@@ -298,7 +298,7 @@ namespace Cal2.Wpf.Business
         /// </summary>
         /// <returns>True, if everything is ok.
         /// false, if the machine doesn't install the office components</returns>
-        public static bool CheckOfficeComponents(bool checkExcelComponenet, bool checkXls2PDFComponent)
+        public static bool CheckOfficeComponents(bool checkExcelComponenet, bool checkXls2PDFComponent = false)
         {
             // Aspose needs no Office install, so every check is skipped while the preview flag is
             // on.
@@ -552,14 +552,6 @@ namespace Cal2.Wpf.Business
         private static bool IsValidFilePath(string filePath)
         {
             return !string.IsNullOrWhiteSpace(filePath) && File.Exists(filePath);
-        }
-
-        /// <summary>
-        /// Whether the file is an Office document (Word, Excel, PowerPoint), by its extension.
-        /// </summary>
-        private static bool IsConvertableFilePath(string filePath)
-        {
-            return IsConvertableExtension(Path.GetExtension(filePath).ToLower());
         }
 
         public static bool IsConvertableExtension(string extension)

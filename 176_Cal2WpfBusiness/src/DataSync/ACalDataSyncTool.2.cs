@@ -35,7 +35,7 @@ namespace Cal2.Wpf.Business.DataSync
                 {
                     // Only rows with a non-null NormID are read, newest-last by CreateDate, one
                     // page at a time; totalCount is filled by reference and drives the page count.
-                    sourceNorms = ctx.GetPagingData(t => t.NormID != null, t => t.CreateDate, pageIndex, pageSize, ref totalCount);
+                    sourceNorms = ctx.GetPagingData<IndustryNorm, DateTime>(t => t.NormID != null, t => t.CreateDate, pageIndex, pageSize, out totalCount);
                     // The page count is recomputed after every fetch, so rows added to or removed
                     // from the source during the sync change how many pages are read.
                     pageTotalCount = GetPageCount(totalCount, pageSize);
@@ -130,7 +130,7 @@ namespace Cal2.Wpf.Business.DataSync
                 {
                     // Only custom parameters (IsCustom) are copied; built-in ones are left as they
                     // are in the target.
-                    sourceParameters = ctx.GetPagingData(t => t.ParameterID != null && t.IsCustom, t => t.CreateDate, pageIndex, pageSize, ref totalCount);
+                    sourceParameters = ctx.GetPagingData<TemperatureUUTCalibrationParameter, DateTime>(t => t.ParameterID != null && t.IsCustom, t => t.CreateDate, pageIndex, pageSize, out totalCount);
                     pageTotalCount = GetPageCount(totalCount, pageSize);
                     // The total is set again on every page, so the progress bar follows the latest
                     // count the source reports.
@@ -188,7 +188,7 @@ namespace Cal2.Wpf.Business.DataSync
                 using (var ctx = Cal2Context.CreateInstance(SourceDbConnectString, sourceDbIsSQLite))
                 {
                     // As with parameters, only custom levels with a non-null LevelID are copied.
-                    sourceLevels = ctx.GetPagingData(t => t.LevelID != null && t.IsCustom, t => t.CreateDate, pageIndex, pageSize, ref totalCount);
+                    sourceLevels = ctx.GetPagingData<TemperatureUUTCalibrationLevel, DateTime>(t => t.LevelID != null && t.IsCustom, t => t.CreateDate, pageIndex, pageSize, out totalCount);
                     pageTotalCount = GetPageCount(totalCount, pageSize);
                     this.CurrntChildItemCount = totalCount;
                     SetProgressInfo("LANG_UUT_CALLEVEL", this.CurrntChildItemNum, this.CurrntChildItemCount);

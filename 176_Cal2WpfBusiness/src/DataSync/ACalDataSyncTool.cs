@@ -268,7 +268,7 @@ namespace Cal2.Wpf.Business.DataSync
                     int totalRecord;
                     // Paging orders by CreateDate. If rows are added to the source during the run,
                     // or dates tie, a row can move between pages and be missed or copied twice.
-                    sourceCategorys = sourceDb.GetPagingData(t => t.NewCategoryID != null, t => t.CreateDate, index, pageSize, out totalRecord);
+                    sourceCategorys = sourceDb.GetPagingData<UUTCategory, DateTime?>(t => t.NewCategoryID != null, t => t.CreateDate, index, pageSize, out totalRecord);
                     //CalculatePageCount
                     pageCount = GetPageCount(totalRecord, pageSize);
                 }
@@ -307,7 +307,7 @@ namespace Cal2.Wpf.Business.DataSync
                 using (var sourceDb = Cal2Context.CreateInstance(SourceDbConnectString, sourceDbIsSQLite))
                 {
                     int totalRecord;
-                    sourceCategorys = sourceDb.GetPagingData(t => t.NewCategoryID != null, t => t.CreateDate, index, pageSize, out totalRecord);
+                    sourceCategorys = sourceDb.GetPagingData<UUTCategory, DateTime?>(t => t.NewCategoryID != null, t => t.CreateDate, index, pageSize, out totalRecord);
                     //CalculatePageCount
                     pageCount = GetPageCount(totalRecord, pageSize);
                 }
@@ -341,7 +341,7 @@ namespace Cal2.Wpf.Business.DataSync
                 using (var sourceDb = Cal2Context.CreateInstance(SourceDbConnectString, sourceDbIsSQLite))
                 {
                     int totalRecord;
-                    sourceCustomers = sourceDb.GetPagingData(t => t.NewCustomerID != null, t => t.CreateDate, index, pageSize, out totalRecord);
+                    sourceCustomers = sourceDb.GetPagingData<Customer, DateTime?>(t => t.NewCustomerID != null, t => t.CreateDate, index, pageSize, out totalRecord);
                     // 计算 CalculatePageCount
                     pageCount = GetPageCount(totalRecord, pageSize); CurrntChildItemCount = totalRecord;
                     SetProgressInfo("LANG_UUT_CUSTOMER", CurrntChildItemNum, CurrntChildItemCount);
@@ -378,7 +378,7 @@ namespace Cal2.Wpf.Business.DataSync
                 using (var sourceDb = Cal2Context.CreateInstance(SourceDbConnectString, sourceDbIsSQLite))
                 {
                     int totalRecord;
-                    sourceSystemDictionaries = sourceDb.GetPagingData(t => t.ID != null, t => t.CreateDate, index, pageSize, out totalRecord);
+                    sourceSystemDictionaries = sourceDb.GetPagingData<DomainModel.SystemDictionary, DateTime?>(t => t.ID != null, t => t.CreateDate, index, pageSize, out totalRecord);
                     // 计算 CalculatePageCount
                     pageCount = GetPageCount(totalRecord, pageSize); CurrntChildItemCount = totalRecord;
                     SetProgressInfo("MODULE_SYSTEM_DICTIONARY_LIST", CurrntChildItemNum, CurrntChildItemCount);
@@ -440,7 +440,7 @@ namespace Cal2.Wpf.Business.DataSync
                 using (var sourceDb = Cal2Context.CreateInstance(SourceDbConnectString, sourceDbIsSQLite))
                 {
                     int totalRecord;
-                    sourceLabInfoes = sourceDb.GetPagingData(t => t.NewLabID != null, t => t.CreateDate, index, pageSize, out totalRecord);
+                    sourceLabInfoes = sourceDb.GetPagingData<CalibrationLabInfo, DateTime?>(t => t.NewLabID != null, t => t.CreateDate, index, pageSize, out totalRecord);
                     //CalculatePageCount
                     pageCount = GetPageCount(totalRecord, pageSize);
                 }
@@ -473,7 +473,7 @@ namespace Cal2.Wpf.Business.DataSync
                 using (var sourceDb = Cal2Context.CreateInstance(SourceDbConnectString, sourceDbIsSQLite))
                 {
                     int totalRecord;
-                    sourceDocuments = sourceDb.GetPagingData(t => t.FileID != null, t => t.CreateDate, index, pageSize, out totalRecord);
+                    sourceDocuments = sourceDb.GetPagingData<DocumentData, DateTime>(t => t.FileID != null, t => t.CreateDate, index, pageSize, out totalRecord);
                     //CalculatePageCount
                     pageCount = GetPageCount(totalRecord, pageSize);
                 }
@@ -507,7 +507,7 @@ namespace Cal2.Wpf.Business.DataSync
                     int totalRecord;
                     // Unlike the other tables, settings are paged in Type order rather than by
                     // CreateDate.
-                    sourceSystemSets = sourceDb.GetPagingData(t => t.NewID != null, t => t.Type, index, pageSize, out totalRecord);
+                    sourceSystemSets = sourceDb.GetPagingData<SystemSet, string>(t => t.NewID != null, t => t.Type, index, pageSize, out totalRecord);
                     //CalculatePageCount
                     pageCount = GetPageCount(totalRecord, pageSize);
                     CurrntChildItemCount = totalRecord; SetProgressInfo("MODULE_SETTINGS_SYSTEM", CurrntChildItemNum, CurrntChildItemCount);
@@ -548,7 +548,7 @@ namespace Cal2.Wpf.Business.DataSync
                     // preloaded, while the page query below is not filtered on IsDelete.
                     sourceDb.UUTConfigurations.Include(t => t.IndustryNorms).Where(t => t.IsDelete == false).Load();
                     int totalRecord;
-                    sourceUUTConfigurations = sourceDb.GetPagingData(t => t.ID != null, t => t.CreateDate, index, pageSize, out totalRecord);
+                    sourceUUTConfigurations = sourceDb.GetPagingData<UUTConfiguration, DateTime>(t => t.ID != null, t => t.CreateDate, index, pageSize, out totalRecord);
                     //CalculatePageCount
                     pageCount = GetPageCount(totalRecord, pageSize);
                 }

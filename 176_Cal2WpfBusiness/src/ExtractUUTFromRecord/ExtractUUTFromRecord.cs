@@ -32,7 +32,7 @@ namespace Cal2.Wpf.Business.ExtractUUTFromRecord
                 {
                     // rowcount is the total number of matching rows, so the page count is taken
                     // again on every page and follows rows added or removed while scanning.
-                    calData = context.GetPagingData(t => t.IsDelete == false && t.IsCertificateData == false,t=>t.CalDate,pageIndex,pageSize, out rowcount);
+                    calData = context.GetPagingData<CalibrationData, DateTime?>(t => t.IsDelete == false && t.IsCertificateData == false,t=>t.CalDate,pageIndex,pageSize, out rowcount);
                     pageCount = GetPageCount(rowcount, pageSize);
 
                     if (calData != null)

@@ -30,6 +30,7 @@ using CalroLix.Examinations;
 using CalroLix.Examinations.Interfaces;
 using Selbera.Aspose;
 using Cal2.SpreadSheet.Utils;
+using MakerType = Cal2.MetrologyBase.BarcodeMaker.MakerType;
 
 namespace Cal2.Wpf.Business.Helper
 {
@@ -696,7 +697,7 @@ namespace Cal2.Wpf.Business.Helper
                 }
                 //取默认
                 string systemTemplateFilePath = null;
-                bool exists = template.TryGetAlternateSystemTemplateFilePath(filename, ref systemTemplateFilePath);
+                bool exists = template.TryGetAlternateSystemTemplateFilePath(filename, out systemTemplateFilePath);
                 // A missing system file throws instead of returning null. Only an unknown node
                 // returns null.
                 if (!exists) throw new FileNotFoundException("System template file not found: " + systemTemplateFilePath, systemTemplateFilePath);
@@ -762,7 +763,7 @@ namespace Cal2.Wpf.Business.Helper
                 }
                 //取默认
                 string systemTemplateFilePath = null;
-                bool exists = template.TryGetAlternateSystemTemplateFilePath(filename, ref systemTemplateFilePath);
+                bool exists = template.TryGetAlternateSystemTemplateFilePath(filename, out systemTemplateFilePath);
                 if (!exists) throw new FileNotFoundException("System template file not found: " + systemTemplateFilePath, systemTemplateFilePath);
                 return systemTemplateFilePath;
 
@@ -1402,7 +1403,7 @@ namespace Cal2.Wpf.Business.Helper
             if (template != null)
             {
                 //取默认
-                bool exists = template.TryGetAlternateSystemTemplateFilePath(defaultTemplateFileName, ref systemTemplateFilePath);
+                bool exists = template.TryGetAlternateSystemTemplateFilePath(defaultTemplateFileName, out systemTemplateFilePath);
                 // The system path is set only when the alternate file exists. Otherwise null lets
                 // the caller tell "no template" apart.
                 if (!exists) systemTemplateFilePath = null;

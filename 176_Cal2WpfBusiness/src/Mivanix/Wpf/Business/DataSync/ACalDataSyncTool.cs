@@ -154,7 +154,7 @@ namespace Cal2.Wpf.Business.DataSync
                     // totalcount is refreshed on every page, so pageCount follows the source if
                     // rows change during the copy. For example, 2,500 rows at a page size of 1000
                     // gives 3 pages.
-                    sourceDevices = sourceDbContext.GetPagingData(t => t.ID != null, t => t.CreateDate, pageIndex, pageSize, ref totalcount);
+                    sourceDevices = sourceDbContext.GetPagingData<ConfigurableDevice, DateTime>(t => t.ID != null, t => t.CreateDate, pageIndex, pageSize, out totalcount);
                     pageCount = GetPageCount(totalcount, pageSize);
                     CurrntChildItemCount= totalcount;
                     SetProgressInfo("MODULE_SYSTEMPROFILES_SYSTEMDEVICE", CurrntChildItemNum, CurrntChildItemCount);
@@ -202,7 +202,7 @@ namespace Cal2.Wpf.Business.DataSync
                 List<NewTestSolution> sourceTss = null;
                 using (var sourceDbContext = Cal2Context.CreateInstance(this.SourceDbConnectString, sourceDbIsSQLite))
                 {
-                    sourceTss = sourceDbContext.GetPagingData(t => t.ID != null, t => t.CreateDate, pageIndex, pageSize, ref totalcount);
+                    sourceTss = sourceDbContext.GetPagingData<NewTestSolution, DateTime>(t => t.ID != null, t => t.CreateDate, pageIndex, pageSize, out totalcount);
                     pageCount = GetPageCount(totalcount, pageSize);
                     CurrntChildItemCount= totalcount;
                     SetProgressInfo("MODULE_LABPROFILES_LABSOLUTIONS", CurrntChildItemNum, CurrntChildItemCount);
@@ -246,7 +246,7 @@ namespace Cal2.Wpf.Business.DataSync
                 List<TestSolutionSubScription> sourceTss = null;
                 using (var sourceDbContext = Cal2Context.CreateInstance(this.SourceDbConnectString, sourceDbIsSQLite))
                 {
-                    sourceTss = sourceDbContext.GetPagingData(t => t.ID != null, t => t.CreateDate, pageIndex, pageSize, ref totalcount);
+                    sourceTss = sourceDbContext.GetPagingData<TestSolutionSubScription, DateTime>(t => t.ID != null, t => t.CreateDate, pageIndex, pageSize, out totalcount);
                     pageCount = GetPageCount(totalcount, pageSize);
                     CurrntChildItemCount= totalcount;
                     SetProgressInfo("LANGS_SOFTWAREMODULES_TESTSOLUTIONS_SYSSOLUTIONS", CurrntChildItemNum, CurrntChildItemCount);
@@ -288,7 +288,7 @@ namespace Cal2.Wpf.Business.DataSync
                 List<LabDevice> sourceDevices = null;
                 using (var sourceDbContext = Cal2Context.CreateInstance(this.SourceDbConnectString, sourceDbIsSQLite))
                 {
-                    sourceDevices = sourceDbContext.GetPagingData(t => t.DeviceID != null, t => t.CreateDate, pageIndex, pageSize, ref totalcount);
+                    sourceDevices = sourceDbContext.GetPagingData<LabDevice, DateTime>(t => t.DeviceID != null, t => t.CreateDate, pageIndex, pageSize, out totalcount);
                     pageCount = GetPageCount(totalcount, pageSize);
                     CurrntChildItemCount= totalcount;
                     SetProgressInfo("LANG_PROFILE_PRESSUREREFERENCE", CurrntChildItemNum, CurrntChildItemCount);
@@ -335,7 +335,7 @@ namespace Cal2.Wpf.Business.DataSync
                 List<LabDeviceCalibrationRecord> sourceDevices = null;
                 using (var sourceDbContext = Cal2Context.CreateInstance(this.SourceDbConnectString, sourceDbIsSQLite))
                 {
-                    sourceDevices = sourceDbContext.GetPagingData(t => t.CalibrationID != null, t => t.CreateDate, pageIndex, pageSize, ref totalcount);
+                    sourceDevices = sourceDbContext.GetPagingData<LabDeviceCalibrationRecord, DateTime>(t => t.CalibrationID != null, t => t.CreateDate, pageIndex, pageSize, out totalcount);
                     pageCount = GetPageCount(totalcount, pageSize);
                     CurrntChildItemCount= totalcount;
                     SetProgressInfo("LANG_MODULE_RDEVICE_CALIBRATIONRECORDHISTORY", CurrntChildItemNum, CurrntChildItemCount);
@@ -378,7 +378,7 @@ namespace Cal2.Wpf.Business.DataSync
                 {
                     // Only schedules that are not closed are paged; a null Status counts as open,
                     // so it is copied too.
-                    sourceDevices = sourceDbContext.GetPagingData(t => t.ScheduleID != null && (t.Status == null || t.Status != ScheduleStatus.Close.ID), t => t.CreateDate, pageIndex, pageSize, ref totalcount);
+                    sourceDevices = sourceDbContext.GetPagingData<LabDeviceSchedule, DateTime?>(t => t.ScheduleID != null && (t.Status == null || t.Status != ScheduleStatus.Close.ID), t => t.CreateDate, pageIndex, pageSize, out totalcount);
                     pageCount = GetPageCount(totalcount, pageSize);
                     CurrntChildItemCount= totalcount;
                     SetProgressInfo("LANG_SOFTWAREMODULES_SERIALNUMBER_SCHEDULE", CurrntChildItemNum, CurrntChildItemCount);
