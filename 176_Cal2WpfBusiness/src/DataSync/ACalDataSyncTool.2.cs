@@ -6,6 +6,7 @@ using Cal2.DataAccess;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
+using System;
 
 #endregion
 

@@ -1,18 +1,10 @@
 using Cal2.Wpf.Business;
-using Cal2.Wpf.Business.Model;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataClass.Trade;
-using Cal2.DataAccess.DataClass.Equipment;
-using Cal2.DataAccess.UnitOfWork;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.UnitOfMetrologyBase;
-using Cal2.MetrologyBase.VaribleIdentity;
-using Cal2.MetrologyBase.VaribleType;
-using Cal2.MetrologyBase.VaribleState;
 using Cal2.UserPlugin;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
@@ -410,7 +402,7 @@ namespace Cal2.Wpf.Business.DataSync
             // The matching DataIDs are read once, before paging starts. Pages are then cut from
             // this fixed list, so rows added to the source during the run are not picked up.
             dataIds = Cal2.DataAccess.DataClass.CalibrationDataQueryHelper.GetCalibrationDataQueryByConnectString(SourceDbConnectString, sourceDbIsSQLite)
-                  .GetIds(SourceDbConnectString, sourceDbIsSQLite, isDateRange, migrationStartDate, migrationEndDate, migrationUUTTypeIDs, isMigrationAllUUTTypes);
+                  .GetIds(SourceDbConnectString, sourceDbIsSQLite, isDateRange, migrationStartDate, migrationEndDate, migrationUUTTypeIDs, isMigrationAllUUTTypes, false);
             try
             {
                 List<CalibrationData> calibrationDatas;
@@ -473,21 +465,21 @@ namespace Cal2.Wpf.Business.DataSync
                                     // number is blank. Records that already have a number keep it.
                                     if (GlobalParam.Instance.AllowEmptyRecordNumber && sourceTs.BusinessTypeID.HasValue && string.IsNullOrEmpty(sourceTs.DataNumber))
                                     {
-                                        // 500 is the general number type. The three automatic,
-                                        // manual and download calibration types each have their
-                                        // own type; any other business type keeps 500.
+                                        // 500 is the general number type. The test, verification
+                                        // and calibration business types (BusinessType.TypeID 100,
+                                        // 200, 300) each have their own; any other keeps 500.
                                         int serialNumberTypeId = 500;
                                         try
                                         {
                                             switch (sourceTs.BusinessTypeID)
                                             {
-                                                case ((int)CalibrationDataType.UUTAutomaticCalibration):
+                                                case 100:
                                                     serialNumberTypeId = 500100;
                                                     break;
-                                                case ((int)CalibrationDataType.UUTManaulCalibration):
+                                                case 200:
                                                     serialNumberTypeId = 500200;
                                                     break;
-                                                case ((int)CalibrationDataType.UUTDownloadCalibration):
+                                                case 300:
                                                     serialNumberTypeId = 500300;
                                                     break;
                                                 default:
