@@ -1,7 +1,8 @@
-using System.Diagnostics;
-using System.Linq;
 using System.Windows;
-using Cal2.Wpf.ModuleBase;
+using Cal2.Core.Services;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Windows.Interfaces;
+using Cal2.Wpf.Business.ViewModels.DBManager;
 
 namespace Cal2.Wpf.Business.Helper
 {
@@ -11,19 +12,18 @@ namespace Cal2.Wpf.Business.Helper
     public static class DBManageHelper
     {
         /// <summary>
-        /// Whether the database may be configured now: not while another copy of the program runs
-        /// on it (the user is told so).
+        /// Whether the database may be configured now: always when the database configuration is
+        /// not protected, else only after the protection password is entered in the verify dialog.
         /// </summary>
         public static bool CanConfigDB(Window owner)
         {
-            Process current = Process.GetCurrentProcess();
-            bool otherRunning = Process.GetProcessesByName(current.ProcessName).Any(p => p.Id != current.Id);
-            if (otherRunning)
+            if (!GlobalParam.Instance.IsDBConfigProtectEnabled)
             {
-                ACalMessageBox.ShowResxError("LANG_USER_LOGIN_DBCONFIG_CLOSEOTHERPROGRAMS");
-                return false;
+                return true;
             }
-            return true;
+            DBConfigVerifyViewModel viewModel = new DBConfigVerifyViewModel();
+            bool? result = ServiceLocator.Instance.Resolve<IUIVisualizer>().ShowDialog(viewModel.View, viewModel, owner);
+            return result == true && viewModel.IsVerifyPass;
         }
     }
 }
