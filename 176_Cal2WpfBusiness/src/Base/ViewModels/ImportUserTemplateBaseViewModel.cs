@@ -157,7 +157,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             Func<T, string> getDBValue,
             Func<T, string> getTypeRelationValue,
             bool insertEmpty,
-            bool insertAll)
+            bool insertAll = false)
         {
             return GenerateTemplateTypeItems(itemsDataContext, getNameString, getDBValue, getTypeRelationValue, null, insertEmpty, insertAll);
         }
@@ -173,7 +173,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             Func<T, string> getTypeRelationValue,
             Func<T, string> getValidTemplateFileName,
             bool insertEmpty,
-            bool insertAll)
+            bool insertAll = false)
         {
             ObservableCollection<TemplateTypeListItem> items = null;
             if (itemsDataContext != null)
