@@ -117,6 +117,46 @@ namespace Cal2.Wpf.Business.Helper
 
         }
 
+        private const string TRIAL_SETTINGS_SECTION = "TrialSettings";
+
+        private bool? _EnablePressureCalibrationOfTrialSettings;
+        private bool? _EnableTemperatureCalibrationOfTrialSettings;
+
+        /// <summary>
+        /// Whether the trial offers pressure calibration (a user setting kept in the settings
+        /// file; on unless saved off).
+        /// </summary>
+        public bool EnablePressureCalibrationOfTrialSettings
+        {
+            get { return (_EnablePressureCalibrationOfTrialSettings ?? (_EnablePressureCalibrationOfTrialSettings = ReadTrialSetting("EnablePressureCalibration"))).Value; }
+            set { _EnablePressureCalibrationOfTrialSettings = value; }
+        }
+
+        /// <summary>
+        /// Whether the trial offers temperature calibration (a user setting kept in the settings
+        /// file; on unless saved off).
+        /// </summary>
+        public bool EnableTemperatureCalibrationOfTrialSettings
+        {
+            get { return (_EnableTemperatureCalibrationOfTrialSettings ?? (_EnableTemperatureCalibrationOfTrialSettings = ReadTrialSetting("EnableTemperatureCalibration"))).Value; }
+            set { _EnableTemperatureCalibrationOfTrialSettings = value; }
+        }
+
+        /// <summary>
+        /// Writes the two trial settings to the settings file.
+        /// </summary>
+        public void SaveTrialSettings()
+        {
+            INIFile.WriteINIValue(Cal2FileSystem.Instance.MySettingsFile, TRIAL_SETTINGS_SECTION, "EnablePressureCalibration", EnablePressureCalibrationOfTrialSettings.ToString());
+            INIFile.WriteINIValue(Cal2FileSystem.Instance.MySettingsFile, TRIAL_SETTINGS_SECTION, "EnableTemperatureCalibration", EnableTemperatureCalibrationOfTrialSettings.ToString());
+        }
+
+        private static bool ReadTrialSetting(string key)
+        {
+            bool value;
+            return !bool.TryParse(INIFile.ReadINIValue(Cal2FileSystem.Instance.MySettingsFile, TRIAL_SETTINGS_SECTION, key), out value) || value;
+        }
+
 
         public void OpenWMIService()
         {
