@@ -117,6 +117,11 @@ namespace Microsoft.Research.DynamicDataDisplay
         /// </summary>
         public Collection<IPointsFilter> Filters { get; private set; }
 
+        /// <summary>
+        /// Whether the filters are applied; when false every point is drawn.
+        /// </summary>
+        public bool FilteringEnabled { get; set; } = true;
+
         public override DataRect ContentBounds
         {
             get
@@ -154,7 +159,7 @@ namespace Microsoft.Research.DynamicDataDisplay
                     points.Add(p);
                 }
             }
-            foreach (var filter in Filters)
+            foreach (var filter in FilteringEnabled ? Filters : new Collection<IPointsFilter>())
             {
                 points = filter.Filter(points);
             }

@@ -60,6 +60,17 @@ namespace Microsoft.Research.DynamicDataDisplay
             item.OnPlotterAttached(_plotter);
         }
 
+        /// <summary>
+        /// Removes every element that is of the given type (or derives from it).
+        /// </summary>
+        public void RemoveAll(Type type)
+        {
+            foreach (var item in this.Where(type.IsInstanceOfType).ToList())
+            {
+                Remove(item);
+            }
+        }
+
         protected override void ClearItems()
         {
             foreach (var item in this.ToList())
@@ -197,6 +208,24 @@ namespace Microsoft.Research.DynamicDataDisplay
         {
             get { return _mainVerticalAxis; }
             set { ReplaceAxis(ref _mainVerticalAxis, value); }
+        }
+
+        /// <summary>
+        /// The vertical axis (the main one); null takes it away.
+        /// </summary>
+        public GeneralAxis VerticalAxis
+        {
+            get { return MainVerticalAxis; }
+            set { MainVerticalAxis = value; }
+        }
+
+        /// <summary>
+        /// The horizontal axis (the main one); null takes it away.
+        /// </summary>
+        public GeneralAxis HorizontalAxis
+        {
+            get { return MainHorizontalAxis; }
+            set { MainHorizontalAxis = value; }
         }
 
         public Legend Legend { get; private set; }

@@ -80,6 +80,14 @@ namespace Microsoft.Research.DynamicDataDisplay.DataSources
             RaiseDataChanged();
         }
 
+        /// <summary>
+        /// The point an item maps to (through the X and Y mappings).
+        /// </summary>
+        public Point TransformToPoint(T item)
+        {
+            return new Point(_xMapping(item), _yMapping(item));
+        }
+
         public void SetYMapping(Func<T, double> mapping)
         {
             _yMapping = mapping;

@@ -24,7 +24,7 @@ namespace Microsoft.Research.DynamicDataDisplay.PointMarkers
         /// <summary>
         /// The plotter the marker's graph is in, while attached.
         /// </summary>
-        public Plotter Plotter { get; private set; }
+        public Plotter Plotter { get; set; }
 
         public abstract void Render(DrawingContext dc, Point screenPoint);
 
