@@ -52,6 +52,12 @@ namespace Microsoft.Research.DynamicDataDisplay
 
         public double XMax { get { return _xMin + _width; } }
 
+        /// <summary>The lower Y bound, as Rect.Top is the lower Y of a Rect.</summary>
+        public double Top { get { return _yMin; } }
+
+        /// <summary>The upper Y bound, as Rect.Bottom is the upper Y of a Rect.</summary>
+        public double Bottom { get { return _yMin + _height; } }
+
         public double YMax { get { return _yMin + _height; } }
 
         public bool IsEmpty

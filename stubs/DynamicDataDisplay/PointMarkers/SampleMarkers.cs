@@ -20,8 +20,9 @@ namespace Microsoft.Research.DynamicDataDisplay.PointMarkers
         /// <summary>The data point the text belongs to.</summary>
         public Point realPoint;
 
-        /// <summary>Whether the point was reached going up (the text is then above it).</summary>
-        public bool IsAscPoint { get; set; }
+        /// <summary>Whether the point was reached going up (the text is then above it); null
+        /// when the direction is not known (the text is above).</summary>
+        public bool? IsAscPoint { get; set; }
 
         public double FontSize { get; set; } = 11;
 
@@ -34,17 +35,18 @@ namespace Microsoft.Research.DynamicDataDisplay.PointMarkers
             FormattedText text = new FormattedText(Text, CultureInfo.CurrentCulture, FlowDirection.LeftToRight,
                 new Typeface("Segoe UI"), FontSize, Foreground);
             double x = screenPoint.X - text.Width / 2;
-            double y = IsAscPoint ? screenPoint.Y - text.Height - 8 : screenPoint.Y + 8;
+            double y = IsAscPoint != false ? screenPoint.Y - text.Height - 8 : screenPoint.Y + 8;
             dc.DrawText(text, new Point(x, y));
         }
     }
 
     /// <summary>
-    /// A small triangle at the point, pointing up for an ascending point and down otherwise.
+    /// A small triangle at the point, pointing up for an ascending point and down for a
+    /// descending one; nothing when the direction is not known.
     /// </summary>
     public class SampleMarker : ShapePointMarker
     {
-        public SampleMarker(double size, bool isAsc)
+        public SampleMarker(double size, bool? isAsc)
         {
             Size = size;
             IsAsc = isAsc;
@@ -52,13 +54,15 @@ namespace Microsoft.Research.DynamicDataDisplay.PointMarkers
             Pen = new Pen(Brushes.Black, 1);
         }
 
-        public bool IsAsc { get; set; }
+        public bool? IsAsc { get; set; }
 
         public override void Render(DrawingContext dc, Point screenPoint)
         {
+            if (IsAsc == null)
+                return;
             double half = Size / 2;
-            double tipY = IsAsc ? screenPoint.Y - Size : screenPoint.Y + Size;
-            double baseY = IsAsc ? screenPoint.Y - half / 2 : screenPoint.Y + half / 2;
+            double tipY = IsAsc == true ? screenPoint.Y - Size : screenPoint.Y + Size;
+            double baseY = IsAsc == true ? screenPoint.Y - half / 2 : screenPoint.Y + half / 2;
             StreamGeometry triangle = new StreamGeometry();
             using (StreamGeometryContext ctx = triangle.Open())
             {
