@@ -518,7 +518,7 @@ namespace Cal2.Wpf.Business.Uncertainty
                     if (item == null) continue;
 
                     //计算显示误差的不确定度
-                    var rtData = item.Select(t => t).FirstOrDefault(t => t != null);
+                    var rtData = item.Select<TemperatureDUTSetPointDataBase, TemperatureDUTSetPointDataBase>(t => t).FirstOrDefault(t => t != null);
                     if (rtData != null)
                     {
                         var spUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(testData.UUTInfo as TemperatureUUTInfo, rtData, TemperatureCalibrationItemType.Indicator);
@@ -1098,7 +1098,7 @@ namespace Cal2.Wpf.Business.Uncertainty
                         var test = indicator.SetPointDatas.All(t =>
                                    {
                                        //预校准模式下走系统分配即可
-                                       var rtData = t.Select(p => p).FirstOrDefault(p => p != null);
+                                       var rtData = t.Select<TemperatureDUTSetPointDataBase, TemperatureDUTSetPointDataBase>(p => p).FirstOrDefault(p => p != null);
                                        if (!string.IsNullOrEmpty(rtData?.UncertaintyModelID)) model = UncertaintyModelDAO.GetDataByID(rtData?.UncertaintyModelID);
 
                                        //自定义分配

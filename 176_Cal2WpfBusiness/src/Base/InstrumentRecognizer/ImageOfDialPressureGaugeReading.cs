@@ -26,7 +26,7 @@ namespace Cal2.Wpf.Business.Base.InstrumentRecognizer
             }
             set
             {
-                this.SetPropertyValue(ref _IsTapped, () => this.IsTapped, value);
+                this.SetPropertyValue(ref _IsTapped, value, () => this.IsTapped);
             }
         }
 
