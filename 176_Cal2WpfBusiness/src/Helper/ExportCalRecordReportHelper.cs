@@ -610,7 +610,7 @@ namespace Cal2.Wpf.Business.Helper
                 List<string> rowDataList = strList;
 
                 rowDataList.Insert(0, cdv.CurrentUUTType.Name);
-                rowDataList.Insert(0, DtoInstrumentHelper.ConvertToInstrumentID(cdv.CurrentUUTType).ToString());
+                rowDataList.Insert(0, ((int)ACalAPIService.DtoConverters.Instruments.UUTTypeDtoConverter.GetDtoType((int)cdv.CurrentUUTType.UUTTypeID)).ToString());
                 rowDataList.Insert(0, (++rowNumber).ToString());
 
                 string briefReport = cdv.BriefReport;
