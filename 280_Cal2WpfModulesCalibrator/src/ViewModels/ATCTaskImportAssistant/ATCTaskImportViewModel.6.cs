@@ -8,8 +8,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data.Entity;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataClass.Log;
-using Cal2.Wpf.Modules.LabDevices.UI;
 using Cal2.Device.Base;
 
 using Cal2.DataAccess;
@@ -20,7 +18,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.DataAccess.Common;
 using Cal2.Util;
 
 using Selbera.Comm.Devices.ATC.Data;
@@ -36,11 +33,11 @@ using Cal2.Device.Interfaces;
 using Cal2.DataAccess.Config;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
-using Cal2.MetrologyBase.Temperatures.Uncertainties.RTDs;
 
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     ///     ATC task import view model.
     /// </summary>
@@ -382,10 +379,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                     case InstrumentCategory.Switch:
                         // Switch deadband minimum and maximum are stored in the full-span and
                         // reading slots of the second tolerance set.
-                        yourUUT.UUTSubTypeID = SWITCH_CATEGORY_DICTIONARY.Where(x => x.Value == (dIInstrument as ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch).SwitchCategory).FirstOrDefault().Key;
+                        yourUUT.UUTSubTypeID = SWITCH_CATEGORY_DICTIONARY.Where(x => x.Value == (dIInstrument as Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch).SwitchCategory).FirstOrDefault().Key;
                         yourUUT.SelectedTemperatureAccuracyType2 = Cal2.DomainModel.Temperatures.TemperatureAccuracyType.Deadband;
-                        yourUUT.ToleranceFullSpan2 = (dIInstrument as ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch).DeadBandMin;
-                        yourUUT.ToleranceReading2 = (dIInstrument as ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch).DeadBandMax;
+                        yourUUT.ToleranceFullSpan2 = (dIInstrument as Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch).DeadBandMin;
+                        yourUUT.ToleranceReading2 = (dIInstrument as Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch).DeadBandMax;
                         break;
                 }
 
@@ -501,6 +498,114 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                 return ImportResultType.Success;
             else
                 return ImportResultType.Failed;
+        }
+
+        /// <summary>
+        /// Imports one DUT: reads its instrument from the device (up to three tries) and saves it
+        /// as a UUT unless that UUT already exists.
+        /// </summary>
+        private ImportResultType ImportDUT(ATCDataBase dut)
+        {
+            Selbera.Comm.Devices.iResponse<DIInstrument> response = null;
+            int i = 0;
+            do
+            {
+                try
+                {
+                    response = ATCdeviceInstance.GetInstrument(dut.DeviceID);
+                }
+                catch (Exception ex)
+                {
+                    i++;
+                    if (i > 2)
+                    {
+                        Cal2Logger.Instance.Exception(ex);
+                    }
+
+                    continue;
+                }
+                break;
+            } while (i < 3);
+            if (response == null)
+            {
+                return ImportResultType.Failed;
+            }
+            if (!response.IsCorrect)
+            {
+                Cal2Logger.Instance.Exception(new Exception(ImportShowDetail + ":" + response.GetContent(true, true)));
+                return ImportResultType.Failed;
+            }
+
+            bool isnew;
+            UUT uut = DIInstrumentToUUT(response.Result, out isnew);
+            if (isnew == false)
+            {
+                AlreadyExistingDataInfos.Add(dut.GetDeviceInfo());
+                AlreadyExistingResults.Add(uut);
+                return ImportResultType.AlreadyExisting;
+            }
+
+            if (UUTDAO.Save(uut, isnew))
+                return ImportResultType.Success;
+            else
+                return ImportResultType.Failed;
+        }
+
+        /// <summary>
+        /// Replaces the record's UUT info with one built from the result's DUT instrument.
+        /// </summary>
+        private void SetUUTBaseInfo(Cal2.DomainModel.Calibration.CalibrationRecord calibrationRecord, ATCTestResult atcResult)
+        {
+            bool isnew;
+            UUT uut = DIInstrumentToUUT(atcResult.DIResult.DUTInstrument, out isnew);
+            calibrationRecord.UUTInfo = UUTBaseInfo.CreateInstance(uut);
+        }
+
+        /// <summary>
+        /// Writes the device number into the UUT number field that the selected task-name setting
+        /// names; any other setting writes the factory number.
+        /// </summary>
+        private void SetUUTDeviceNo(string deviceNo, ref UUT uut)
+        {
+            switch (GlobalParam.Instance.SelectedTaskNameNoSetting.ID)
+            {
+                case 10:
+                    uut.ConsignationNo = deviceNo;
+                    break;
+                case 30:
+                    uut.SampleNo = deviceNo;
+                    break;
+                case 40:
+                    uut.ReserveNoOne = deviceNo;
+                    break;
+                case 50:
+                    uut.ReserveNoTwo = deviceNo;
+                    break;
+                default:
+                    uut.FactoryNo = deviceNo;
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Thermocouples, RTDs and type 220010 keep a digit count (one more than the instrument's
+        /// resolution has, and a resolution of 2 when none is set); other types take the
+        /// instrument's resolution.
+        /// </summary>
+        private void SetUUTResolution(DIInstrument dIInstrument, ref UUT uut)
+        {
+            if (uut.CurrentUUTType.IsTC() || uut.CurrentUUTType.IsRTD() || uut.CurrentUUTType.UUTTypeID == 220010)
+            {
+                uut.Resolution2 = Util.DecimalDigitsRound.GetDataDigits(dIInstrument.Resolution) + 1;
+                if (!uut.Resolution.HasValue)
+                {
+                    uut.Resolution = 2;
+                }
+            }
+            else
+            {
+                uut.Resolution = dIInstrument.Resolution;
+            }
         }
         #endregion
     }

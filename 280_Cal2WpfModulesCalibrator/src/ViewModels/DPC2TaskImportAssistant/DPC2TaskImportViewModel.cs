@@ -26,6 +26,8 @@ using Cal2.Windows.Mvvm;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
+    using Environment = System.Environment;
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Import assistant for the calibrator. It reads tasks, results and instrument records over the
     /// device connection on background threads, then marshals the collection and tree updates back
@@ -111,7 +113,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                 AsFoundTaskResultSelectedCommand = new DelegateCommand(AsFoundTaskResultSelected);
                 SelectTypeChangedCommand = new DelegateCommand(SelectTypeChanged);
                 // Settings are visible only in calibration mode or for that company value.
-                IsSettingVisible = (GlobalParam.Instance.IsCalibrationMode || ACalProductInfo.Company == ACalCompany.APPLIED) ? true : false;
+                IsSettingVisible = (GlobalParam.Instance.IsCalibrationMode || ACalProductInfo.Company == CompanyName.APPLIED) ? true : false;
             }
 
         public DPC2TaskImportViewModel(CommSettings comSetting, string deviceFolderName, bool isQueryDUT)
@@ -1553,7 +1555,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
         private void GetCalibratorTaskData(TaskKindSelectViewModel searchVM)
         {
             //更改设置模式
-            IsSettingVisible = (GlobalParam.Instance.IsCalibrationMode || ACalProductInfo.Company == ACalCompany.APPLIED)
+            IsSettingVisible = (GlobalParam.Instance.IsCalibrationMode || ACalProductInfo.Company == CompanyName.APPLIED)
                 ? true : false;
             // Setting mode is switched off whenever it cannot be shown, so hidden mode never
             // drives the selection or the import ids.

@@ -10,9 +10,6 @@ using Cal2.Util;
 using Cal2.Metro.Controls;
 
 using Cal2.Wpf.ModuleBase.ViewModels;
-using Cal2.Wpf.Modules.LabDevices.Models;
-using Cal2.Wpf.Modules.UUT.Models.AssemblyType;
-using Cal2.Wpf.Modules.UUT.ModuleViews.Common;
 
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.DomainModel;
@@ -26,11 +23,9 @@ using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DataAccess;
-using Cal2.DataAccess.ServiceServer;
 using Cal2.DataAccess.Config;
 using Cal2.MetrologyBase;
 
-using Cal2.MetrologyBase.Algorithms;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant {
     public partial class TaskImportHelpers : DPCEXTaskImportViewModel
@@ -277,7 +272,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant {
             // gauge. A smaller one, such as 0.25, goes to the precision gauge branch. When the
             // product's company setting equals the named enum value, the dial branch is always
             // used.
-            if (tolerance - 1d >= 0d || ACalProductInfo.Company == CalSoftCompany.velviza)
+            if (tolerance - 1d >= 0d || ACalProductInfo.Company == CompanyName.velviza)
             {
                 // Both branches run in the same order: UUT info first, then common info, which
                 // needs UUTInfo and tempUUT, then the test configuration, then the item tweaks,

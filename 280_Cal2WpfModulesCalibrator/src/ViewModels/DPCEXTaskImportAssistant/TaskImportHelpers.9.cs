@@ -18,12 +18,13 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     /// <summary>
     /// Builds calibration records from calibrator task results. One method handles loop signal
     /// isolators/converters and the other handles sensors/transmitters. The two methods differ only
     /// in their types and in which range feeds the profile unit.
     /// </summary>
-    public class TaskImportHelpers : DPCEXTaskImportViewModel
+    public partial class TaskImportHelpers : DPCEXTaskImportViewModel
     {
 
         /// <summary>

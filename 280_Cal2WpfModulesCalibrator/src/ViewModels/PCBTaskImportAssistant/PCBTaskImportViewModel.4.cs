@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using System.Collections.ObjectModel;
 using Selbera.Domain;
-using Cal2.CalibratorBase;
 using System.Windows.Markup;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
@@ -34,10 +33,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
             ret.Points = new ObservableCollection<GeneralTemperatureTaskCalPointInfo>();
             ret.SetPointConfigDicts = new Dictionary<string, List<string>>();
 
-            Unit uut;
+            Unit uut = null;
             // The unit id is matched as a string. The display text of the found unit becomes the
             // unit of every point.
-            if (!DeviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), out uut))
+            if (!DeviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), ref uut))
             {
                 return ret;
             }

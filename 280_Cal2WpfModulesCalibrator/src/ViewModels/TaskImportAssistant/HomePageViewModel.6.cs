@@ -6,7 +6,6 @@ using System.Windows.Threading;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataClass.User;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel;
@@ -26,9 +25,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.Calibrator.ExportImport.APC;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Windows.LogonService;
 using Cal2.Windows.Mvvm;
 using Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.APC;
@@ -39,6 +36,7 @@ using System.Linq;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
+    using TestDataType = Selbera.Comm.Common.Data.DataEnumeration.TestDataType;
     /// <summary>
     /// HomePageViewModel  home page display element view    
     /// </summary>

@@ -12,11 +12,11 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Selbera.Domain.Abstraction;
 using System.Linq;
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 {
+    using Environment = System.Environment;
     /// <summary>
     /// View model for editing a pressure transmitter calibration profile; it picks the set point
     /// count, industry standard, range and communication mode from the UUT before the points are
