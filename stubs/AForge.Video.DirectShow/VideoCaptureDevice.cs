@@ -84,6 +84,28 @@ namespace AForge.Video.DirectShow
             }
             throw new ApplicationException("Failed creating device object for moniker.");
         }
+
+        /// <summary>
+        /// Whether the device has a crossbar (a video input switch). The device behind the
+        /// moniker cannot be created here, so it has none.
+        /// </summary>
+        public bool CheckIfCrossbarAvailable()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Shows the crossbar's settings dialog. The device behind the moniker cannot be
+        /// created here.
+        /// </summary>
+        public void DisplayCrossbarPropertyPage(IntPtr parentWindow)
+        {
+            if (string.IsNullOrEmpty(_deviceMoniker))
+            {
+                throw new ArgumentException("Video source is not specified.");
+            }
+            throw new ApplicationException("Failed creating device object for moniker.");
+        }
     }
 
     /// <summary>
