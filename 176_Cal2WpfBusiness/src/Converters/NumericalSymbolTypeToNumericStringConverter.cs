@@ -21,7 +21,7 @@ namespace Cal2.Wpf.Business.Converters
                   NumericWithSymbolHandler handler=(NumericWithSymbolHandler)values[1];
                   string propertyName=(string)values[2];
                   object propertyValue=null;
-                   if (handler.TryGetPropertyValue(propertyName, ref propertyValue))
+                   if (handler.TryGetPropertyValue(propertyName, out propertyValue))
                    {
                        // Assumes the handler property holds a string; another type throws
                        // InvalidCastException.

@@ -307,7 +307,7 @@ namespace Cal2.Wpf.Business.DataSync
                 using (var sourceDb = Cal2Context.CreateInstance(SourceDbConnectString, sourceDbIsSQLite))
                 {
                     int totalRecord;
-                    sourceCategorys = sourceDb.GetPagingData<UUTCategory, DateTime?>(t => t.NewCategoryID != null, t => t.CreateDate, index, pageSize, out totalRecord);
+                    sourceCategorys = sourceDb.GetPagingData<ReferenceCategory, DateTime?>(t => t.NewCategoryID != null, t => t.CreateDate, index, pageSize, out totalRecord);
                     //CalculatePageCount
                     pageCount = GetPageCount(totalRecord, pageSize);
                 }

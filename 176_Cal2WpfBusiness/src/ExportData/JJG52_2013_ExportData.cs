@@ -103,7 +103,7 @@ namespace Cal2.Wpf.Business.ExportData
 
         // i counts only non-null entries, so null items do not leave blank rows.
         int i = 0;
-                List<RoundTripDialPressureGaugeSetPointData> pressureData = testDataTemp.PressureData;
+                IList<RoundTripDialPressureGaugeSetPointData> pressureData = testDataTemp.PressureData;
                 if (pressureData != null && pressureData.Count > 0)
                 {
                     foreach (RoundTripDialPressureGaugeSetPointData  x in pressureData )

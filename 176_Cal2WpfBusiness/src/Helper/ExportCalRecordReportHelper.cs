@@ -17,6 +17,7 @@ using System.Windows;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration;
+using Cal2.Util;
 
 namespace Cal2.Wpf.Business.Helper
 {
@@ -610,7 +611,7 @@ namespace Cal2.Wpf.Business.Helper
                 List<string> rowDataList = strList;
 
                 rowDataList.Insert(0, cdv.CurrentUUTType.Name);
-                rowDataList.Insert(0, ((int)ACalAPIService.DtoConverters.Instruments.UUTTypeDtoConverter.GetDtoType((int)cdv.CurrentUUTType.UUTTypeID)).ToString());
+                rowDataList.Insert(0, ((int)EnumHelper<Selbera.ACal.Dto.Instruments.InstrumentType>.GetValue(((int)cdv.CurrentUUTType.UUTTypeID).ToString())).ToString());
                 rowDataList.Insert(0, (++rowNumber).ToString());
 
                 string briefReport = cdv.BriefReport;

@@ -93,12 +93,22 @@ namespace Cal2.Wpf.Business.ViewModels
 
             if (this.ToBeRepairedExaminations != null && this.ToBeRepairedExaminations.Count > 0)
             {
-                if (this.ToBeRepairedExaminations.Any(e => e.IsCheckPassed == false))
+                if (this.ToBeRepairedExaminations.Any(e => HasPassed(e) == false))
                 {
                     isAllPassed = false;
                 }
             }
             return isAllPassed;
+        }
+
+        /// <summary>
+        /// A repairable examination that keeps its last result (the print-area one does) is
+        /// judged by that result; any other one is checked again.
+        /// </summary>
+        private static bool HasPassed(IRepairExaminationDefect examination)
+        {
+            PrintAreaWorkbookExamination printArea = examination as PrintAreaWorkbookExamination;
+            return printArea != null ? printArea.IsCheckPassed : examination.Check();
         }
 
         public IDelegateCommand IgnoreCommand { get; private set; }

@@ -555,7 +555,7 @@ namespace Cal2.Wpf.Business.ViewModels
         /// </summary>
         private void LoadEnvironmentDevice()
         {
-            if (MyEnvironmentMonitorService.Instance.LoadEnvironmentDeviceFromConfigFile(ref EnvironmentDeviceInfos))
+            if (MyEnvironmentMonitorService.Instance.LoadEnvironmentDeviceFromConfigFile(out EnvironmentDeviceInfos))
             {
                 if (EnvironmentDeviceInfos.ContainsKey(ShowEnvironmentDeviceType.ID))
                 {

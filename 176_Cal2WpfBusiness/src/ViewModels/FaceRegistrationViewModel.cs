@@ -426,8 +426,8 @@ namespace Cal2.Wpf.Business.ViewModels
                         var processedFrame = recognitionProcessor.ProcessFrame(
                             faceEngine,
                             frameCopy,
-                            saveDetectionImage: false,
-                            drawRectangle: false,
+                            recognizeMode: false,
+                            tipRecognizing: false,
                             out int faceCount,
                             out Cal2.DomainModel.User matchedUser,
                             out Rect? detectedRect,

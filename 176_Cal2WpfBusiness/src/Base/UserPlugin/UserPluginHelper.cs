@@ -851,7 +851,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 var mainNode = doc.CreateElement("Certificate");
                 // The result goes into mainNode only when the error flag is set; otherwise
                 // mainNode stays empty and the select below returns null.
-                var child = CertificateDAO.BuildCertificateXmlElement("CertificateID", cert.CertID, cert, ref isCertDataError);
+                var child = CertificateDAO.BuildCertificateXmlElement("CertificateID", cert.CertID, cert, ref isCertDataError, false);
                 if (isCertDataError)
                     mainNode.InnerXml = child.OuterXml;
 

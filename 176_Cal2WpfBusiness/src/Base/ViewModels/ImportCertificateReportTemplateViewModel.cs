@@ -35,12 +35,13 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 
             calibratingTypesDataContext.Remove(TemplateTagCalibration.DPCProcess);
 
-            // The display text is NameString and the selection key is Tag. TypeRelationValue is
+            // The display text is NameString and the selection key (saved as the document's Tag3)
+            // is the tag's Tag3. TypeRelationValue is
             // Tag3 of the matching database tag, or "UNKNOWN" when there is none. No Empty or All
             // entries are inserted.
             this.CalibrationTypes = GenerateTemplateTypeItems(calibratingTypesDataContext,
                  t => t.NameString,
-                 t => t.Tag,
+                 t => t.Tag3,
                  t => { var temp = TemplateTagManager.FitTagForDBFields<TemplateTagCalibration>(new object[] { t.UUTClassID }); return temp != null ? temp.Tag3 : "UNKNOWN"; },
                  t => t.UUTClassID.ToString(),
                  false,

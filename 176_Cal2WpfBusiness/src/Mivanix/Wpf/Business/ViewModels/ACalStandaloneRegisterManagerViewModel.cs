@@ -428,7 +428,7 @@ namespace Cal2.Wpf.Business.ViewModels
                 TrialStartDate = DateTime.Now,
                 TrialUpdateDate = DateTime.Now
             };
-            LicenseModuleHelper.UpdateSysTrialData(proTrialData, type: SysTrialDataType.Professional);
+            LicenseModuleHelper.UpdateSysTrialData(proTrialData, sysTrialDataType: SysTrialDataType.Professional);
             LoadActivationInfo();
             ProTrialData = proTrialData;
             // The offer is withdrawn so the trial cannot be started twice from the same window.
@@ -454,7 +454,7 @@ namespace Cal2.Wpf.Business.ViewModels
             foreach (var t in bindeds)
             {
                 // Entries with module type 0xfe are never shown in any list.
-                if (t.ModuleType == 0xfe)
+                if ((byte)t.ModuleType == 0xfe)
                 {
                     continue;
                 }
