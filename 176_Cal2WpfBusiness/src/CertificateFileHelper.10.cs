@@ -290,20 +290,20 @@ namespace Cal2.Wpf.Business
         /// </summary>
         public static bool CopySheetToWorkbook(ExcelBuilderAdapter report, ExcelBuilderAdapter coverReport, string coverSheetName)
         {
-            AsposeExcel coverLibrary = null;
+            Selbera.Aspose.Excel.AsposeExcel coverLibrary = null;
             // Each Aspose workbook is loaded before its stream is disposed, and the loading is
             // what keeps the copy alive afterwards.
             using (Stream excelStream = new MemoryStream())
             {
                 coverReport.Write(excelStream);
-                coverLibrary = new AsposeExcel(excelStream);
+                coverLibrary = new Selbera.Aspose.Excel.AsposeExcel(excelStream);
             }
 
-            AsposeExcel reportLibrary = null;
+            Selbera.Aspose.Excel.AsposeExcel reportLibrary = null;
             using (Stream excelStream = new MemoryStream())
             {
                 report.Write(excelStream);
-                reportLibrary = new AsposeExcel(excelStream);
+                reportLibrary = new Selbera.Aspose.Excel.AsposeExcel(excelStream);
             }
 
             reportLibrary.CopySheetToWorkbook(coverLibrary, coverSheetName);

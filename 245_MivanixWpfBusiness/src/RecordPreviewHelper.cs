@@ -39,7 +39,7 @@ namespace Cal2.Wpf.Business
                 return;
 
             string recordFileName = "";
-            if (!CalibrationRecordHelper.ExportRecordWithConfigTemplate(new List<CalibrationRecord> { record }, ExcelOperationType.Preview))
+            if (!CalibrationRecordHelper.ExportRecordWithConfigTemplate(new List<CalibrationRecord> { record }, ExcelOperationType.Preview, null))
                 return;
             // RecordFilePath is read only after a successful export. An empty value shows the
             // export-error message instead of a preview.

@@ -50,6 +50,15 @@ namespace Aspose.Cells
             Worksheets = new WorksheetCollection(this);
         }
 
+        /// <summary>
+        /// Opens the workbook from a stream (.xls or .xlsx, told apart by its content).
+        /// </summary>
+        public Workbook(Stream stream)
+        {
+            Book = WorkbookFactory.Create(stream);
+            Worksheets = new WorksheetCollection(this);
+        }
+
         internal IWorkbook Book { get; }
 
         /// <summary>
@@ -122,6 +131,20 @@ namespace Aspose.Cells
             Save(fileName);
         }
 
+        /// <summary>
+        /// Saves the workbook to a stream in its own format (.xls as Excel97To2003, .xlsx as
+        /// Xlsx); converting between the two is not available here.
+        /// </summary>
+        public void Save(Stream stream, SaveFormat saveFormat)
+        {
+            SaveFormat own = Book is HSSFWorkbook ? SaveFormat.Excel97To2003 : SaveFormat.Xlsx;
+            if (saveFormat != own)
+            {
+                throw new NotSupportedException("Saving a workbook in another format than its own is not available.");
+            }
+            Book.Write(stream);
+        }
+
         private string ToCsv(Worksheet sheet, TxtSaveOptions options)
         {
             IFormulaEvaluator evaluator = Book.GetCreationHelper().CreateFormulaEvaluator();
@@ -174,6 +197,33 @@ namespace Aspose.Cells
         public Worksheet this[int index]
         {
             get { return new Worksheet(_workbook, _workbook.Book.GetSheetAt(index)); }
+        }
+
+        /// <summary>
+        /// The worksheet with this name (case ignored, as Excel does); null when there is none.
+        /// </summary>
+        public Worksheet this[string sheetName]
+        {
+            get
+            {
+                for (int i = 0; i < Count; i++)
+                {
+                    if (string.Equals(_workbook.Book.GetSheetName(i), sheetName, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return this[i];
+                    }
+                }
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Adds an empty worksheet with this name at the end and returns its index.
+        /// </summary>
+        public int Add(string sheetName)
+        {
+            _workbook.Book.CreateSheet(sheetName);
+            return Count - 1;
         }
 
         /// <summary>

@@ -141,7 +141,7 @@ namespace Cal2.Wpf.Business.Helper
             ExcelBuilderAdapter npoiBuilder = new ExcelBuilderAdapter();
             try
             {
-                var excel = new AsposeExcel(sourceFilePath);
+                var excel = new Selbera.Aspose.Excel.AsposeExcel(sourceFilePath);
                 using (Stream stream = new MemoryStream())
                 {
                     excel.Write(stream);
@@ -151,7 +151,7 @@ namespace Cal2.Wpf.Business.Helper
             }
             catch (ArgumentException)
             {
-                var excel = new AsposeExcel(sourceFilePath);
+                var excel = new Selbera.Aspose.Excel.AsposeExcel(sourceFilePath);
                 var fileFormatType = excel._workbook.FileFormat;
                 ExcelFormat format = fileFormatType == FileFormatType.Excel97To2003 ? ExcelFormat.Excel2003 : ExcelFormat.Excel2007;
                 using (Stream stream = new MemoryStream())
@@ -165,7 +165,7 @@ namespace Cal2.Wpf.Business.Helper
                 // Last resort: write a temporary copy to disk and let the builder open it by path.
                 var fileName = Path.GetFileName(sourceFilePath);
                 var labelMapPath = CertificateFileHelper.BuildLabelTempFilePath(fileName);
-                var excel = new AsposeExcel(sourceFilePath);
+                var excel = new Selbera.Aspose.Excel.AsposeExcel(sourceFilePath);
                 var fileFormatType = excel._workbook.FileFormat;
                 ExcelFormat format = fileFormatType == FileFormatType.Excel97To2003 ? ExcelFormat.Excel2003 : ExcelFormat.Excel2007;
                 excel.WriteToFile(labelMapPath);
@@ -191,7 +191,7 @@ namespace Cal2.Wpf.Business.Helper
             bool isFound = false;
             sheetName_CellRangeReferenceString_Pairs = null;
 
-            var asposeExcel = new AsposeExcel(sourceFilePath);
+            var asposeExcel = new Selbera.Aspose.Excel.AsposeExcel(sourceFilePath);
             var workbook = asposeExcel._workbook;
 
             // Null sheetNames means all sheets; otherwise only sheets whose names are listed, with
@@ -231,7 +231,7 @@ namespace Cal2.Wpf.Business.Helper
             string sourceFilePath,
             IEnumerable<string> sheetNames)
         {
-            var asposeExcel = new AsposeExcel(sourceFilePath);
+            var asposeExcel = new Selbera.Aspose.Excel.AsposeExcel(sourceFilePath);
             var workbook = asposeExcel._workbook;
 
             var worksheets = (IEnumerable<Worksheet>)workbook.Worksheets;

@@ -26,6 +26,12 @@ namespace Cal2.Wpf.Business.ViewModels
 {
     public class DataAnalysisViewModel : Windows.Mvvm.ViewModel
     {
+        /// <summary>
+        /// The record queries' date type that filters on the calibration date (CalDate); 1 and 2
+        /// are the record's creation and update dates, 4 the due date, 5 the audit date.
+        /// </summary>
+        private const int CalDateSearchType = 3;
+
         public Windows.Interfaces.IDelegateCommand AnalysisCommand { get; private set; }
 
         DataAnalysisBase _DA;
@@ -166,7 +172,6 @@ namespace Cal2.Wpf.Business.ViewModels
             };
 
             // 分页取得指定日期范围内的校准记录，分析结果
-            string orderBy = string.Empty;
             // End is moved to midnight of the next day so that records from any time on the End
             // day are included. Example: End 2024-05-20 14:30 gives 2024-05-21 00:00.
             DateTime searchEndDate = End.AddDays(1).Date;
@@ -178,30 +183,10 @@ namespace Cal2.Wpf.Business.ViewModels
                 if (!IsAnalyzing) break;
 
                 PagingInfo.QueryPageNumber = PageIndex;
-                calDatas = CalibrationDataDAO.GetCalibrationDatasByCondition(
-                searchInfo: serachInfo,
-                pagingInfo: PagingInfo,
-                selectedUUTArea: null,
-                uutNameContent: string.Empty,
-                testItemStatus: CalibrationRecordTestItemStatus.Unknown,
-                calRecAddedUserNameContent: string.Empty,
-                calRecTestEnduserNameContent: string.Empty,
-                uutEndUserNameContent: string.Empty,
-                fileNumberContent: string.Empty,
-                calTechBigClassContent: string.Empty,
-                calTechSmallClassContent: string.Empty,
-                uutModelContent: string.Empty,
-                isCleared: null,
-                rightNameContent: string.Empty,
-                querySearchType: CalibrationDataSearchTypeEnum.CalDate,
-                calDateBegin: Begin,
-                calDateEnd: searchEndDate,
-                calRecordResult: 0,
-                isUnqualifiedTestItemOption: 0,
-                isTestDatetimeOrder: false,
-                specialNote: 0,
-                powerUserExpandCondition: string.Empty,
-                drpOrderBy: orderBy);
+                calDatas = CalibrationDataDAO.GetCalibrationDatasByCondition(serachInfo, PagingInfo, null,
+                string.Empty, CalibrationRecordTestItemStatus.Unknown, string.Empty, string.Empty, string.Empty, string.Empty,
+                string.Empty, string.Empty, string.Empty, null, string.Empty,
+                CalDateSearchType, Begin, searchEndDate, 0, 0, false);
 
                 if (calDatas != null)
                 {
@@ -226,30 +211,10 @@ namespace Cal2.Wpf.Business.ViewModels
             // This second query reuses PagingInfo after the loop, so QueryPageNumber still holds
             // the last page fetched. It groups by UUTFactoryNo and keeps only groups with more
             // than one record, since the late check needs an earlier record to compare against.
-            var groupByUutFn = from d in CalibrationDataViewDAO.GetCalibrationDataViewByCondition(
-            searchInfo: serachInfo,
-                pagingInfo: PagingInfo,
-                selectedUUTArea: null,
-                uutNameContent: string.Empty,
-                testItemStatus: CalibrationRecordTestItemStatus.Unknown,
-                calRecAddedUserNameContent: string.Empty,
-                calRecTestEnduserNameContent: string.Empty,
-                uutEndUserNameContent: string.Empty,
-                fileNumberContent: string.Empty,
-                calTechBigClassContent: string.Empty,
-                calTechSmallClassContent: string.Empty,
-                uutModelContent: string.Empty,
-                isCleared: null,
-                rightNameContent: string.Empty,
-                querySearchType: CalibrationDataSearchTypeEnum.CalDate,
-                calDateBegin: Begin,
-                calDateEnd: searchEndDate,
-                calRecordResult: 0,
-                isUnqualifiedTestItemOption: 0,
-                isTestDatetimeOrder: false,
-                specialNote: 0,
-                powerUserExpandCondition: string.Empty,
-                drpOrderBy: orderBy)
+            var groupByUutFn = from d in CalibrationDataViewDAO.GetCalibrationDataViewByCondition(serachInfo, PagingInfo, null,
+                string.Empty, CalibrationRecordTestItemStatus.Unknown, string.Empty, string.Empty, string.Empty, string.Empty,
+                string.Empty, string.Empty, string.Empty, null, string.Empty,
+                CalDateSearchType, Begin, searchEndDate, 0, 0, false)
             group d by d.UUTFactoryNo
                    into DataGroup
                    where DataGroup.Count() > 1
@@ -310,7 +275,6 @@ namespace Cal2.Wpf.Business.ViewModels
             PagingInfo.ItemsCountPerPage = PageSize;
 
             DateTime searchEndDate = End.AddDays(1).Date;
-            string orderBy = string.Empty;
 
             List<long> AanlysisUUTTypeIDList = UUTNameAnalysis.GetAnalysisUUTTypeIDList();
             // An empty type list means nothing is analysed. IsAnalyzing is cleared so the command
@@ -336,30 +300,10 @@ namespace Cal2.Wpf.Business.ViewModels
                 if (!IsAnalyzing) break;
 
                 PagingInfo.QueryPageNumber = PageIndex;
-                calDatas = CalibrationDataDAO.GetCalibrationDatasByCondition(
-                searchInfo: serachInfo,
-                pagingInfo: PagingInfo,
-                selectedUUTArea: null,
-                uutNameContent: string.Empty,
-                testItemStatus: CalibrationRecordTestItemStatus.Unknown,
-                calRecAddedUserNameContent: string.Empty,
-                calRecTestEnduserNameContent: string.Empty,
-                uutEndUserNameContent: string.Empty,
-                fileNumberContent: string.Empty,
-                calTechBigClassContent: string.Empty,
-                calTechSmallClassContent: string.Empty,
-                uutModelContent: string.Empty,
-                isCleared: null,
-                rightNameContent: string.Empty,
-                querySearchType: CalibrationDataSearchTypeEnum.CalDate,
-                calDateBegin: Begin,
-                calDateEnd: searchEndDate,
-                calRecordResult: 0,
-                isUnqualifiedTestItemOption: 0,
-                isTestDatetimeOrder: false,
-                specialNote: 0,
-                powerUserExpandCondition: string.Empty,
-                drpOrderBy: orderBy);
+                calDatas = CalibrationDataDAO.GetCalibrationDatasByCondition(serachInfo, PagingInfo, null,
+                string.Empty, CalibrationRecordTestItemStatus.Unknown, string.Empty, string.Empty, string.Empty, string.Empty,
+                string.Empty, string.Empty, string.Empty, null, string.Empty,
+                CalDateSearchType, Begin, searchEndDate, 0, 0, false);
 
                 if (calDatas != null)
                 {

@@ -861,16 +861,16 @@ namespace Cal2.Wpf.Business.Base.ViewModels
 				// References are loaded only for classes 100 and 200. Any other class gets no
 				// cache entry, and its reference combo box is not rebuilt.
 				if (SelectedUUTType.ClassID == 100)
-					CacheReferences.Add(SelectedUUTType.ClassID, LabDeviceViewDAO.GetLabDeviceViews(DeviceType.DigitalPressureGauge, DeviceType.PressureCalibrator, DeviceType.PistonGauge));
+					CacheReferences.Add(SelectedUUTType.ClassID, LabDeviceViewDAO.GetLabDeviceViews(new[] { DeviceType.DigitalPressureGauge, DeviceType.PressureCalibrator, DeviceType.PistonGauge }));
 				else if (SelectedUUTType.ClassID == 200)
-					CacheReferences.Add(SelectedUUTType.ClassID, LabDeviceViewDAO.GetLabDeviceViews(DeviceType.TemperatureSensor, DeviceType.TemperatureGauge));
+					CacheReferences.Add(SelectedUUTType.ClassID, LabDeviceViewDAO.GetLabDeviceViews(new[] { DeviceType.TemperatureSensor, DeviceType.TemperatureGauge }));
 			}
 
 			if (CacheMultimeters == null)
 				CacheMultimeters = new Dictionary<int, ObservableCollection<LabDeviceView>>();
 			if (!CacheMultimeters.ContainsKey(SelectedUUTType.ClassID))
 			{
-				CacheMultimeters.Add(SelectedUUTType.ClassID, LabDeviceViewDAO.GetLabDeviceViews(DeviceType.Multimeter, DeviceType.MultiChannelTemperatureCollector, DeviceType.ProcessCalibrator));
+				CacheMultimeters.Add(SelectedUUTType.ClassID, LabDeviceViewDAO.GetLabDeviceViews(new[] { DeviceType.Multimeter, DeviceType.MultiChannelTemperatureCollector, DeviceType.ProcessCalibrator }));
 			}
 
 			// _MatchingArgsClassID starts at 0, so the saved test solution, reference and
