@@ -12,18 +12,6 @@ namespace Cal2.DomainModel.Calibration.TestData
 {
     public partial class JJG52_2013_TestIemData : TestDataBase
     {
-        /// <summary>
-        /// Conclusion texts of the reading, hysteresis, tapping and electric-contact reading
-        /// errors, as the certificate shows them (as JJG49_2013_TestData keeps them).
-        /// </summary>
-        public string ReadingErrorResultMessage { get; set; }
-
-        public string HysteresisErrorResultMessage { get; set; }
-
-        public string TappedChangesResultMessage { get; set; }
-
-        public string ElectricContactReadingErrorResultMessage { get; set; }
-
         #region 回程误差、轻敲位移数据
         public double ToleranceOfTappedChanges
         {
