@@ -298,7 +298,7 @@ namespace Cal2.Wpf.Business
         /// </summary>
         /// <returns>True, if everything is ok.
         /// false, if the machine doesn't install the office components</returns>
-        public static bool CheckOfficeComponents(bool checkExcelComponenet, bool checkXls2PDFComponent)
+        public static bool CheckOfficeComponents(bool checkExcelComponenet, bool checkXls2PDFComponent = false)
         {
             // Aspose needs no Office install, so every check is skipped while the preview flag is
             // on.
@@ -544,6 +544,14 @@ namespace Cal2.Wpf.Business
         {
             string targetExtension = Path.GetExtension(sourceFilePath).ToLower();
             return IsConvertableExtension(targetExtension);
+        }
+
+        /// <summary>
+        /// Whether <paramref name="filePath"/> names a file that exists.
+        /// </summary>
+        private static bool IsValidFilePath(string filePath)
+        {
+            return !string.IsNullOrWhiteSpace(filePath) && File.Exists(filePath);
         }
 
         public static bool IsConvertableExtension(string extension)

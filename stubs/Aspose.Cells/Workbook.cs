@@ -200,6 +200,33 @@ namespace Aspose.Cells
         }
 
         /// <summary>
+        /// The worksheet with this name (case ignored, as Excel does); null when there is none.
+        /// </summary>
+        public Worksheet this[string sheetName]
+        {
+            get
+            {
+                for (int i = 0; i < Count; i++)
+                {
+                    if (string.Equals(_workbook.Book.GetSheetName(i), sheetName, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return this[i];
+                    }
+                }
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Adds an empty worksheet with this name at the end and returns its index.
+        /// </summary>
+        public int Add(string sheetName)
+        {
+            _workbook.Book.CreateSheet(sheetName);
+            return Count - 1;
+        }
+
+        /// <summary>
         /// The worksheets in order.
         /// </summary>
         public IEnumerator<Worksheet> GetEnumerator()

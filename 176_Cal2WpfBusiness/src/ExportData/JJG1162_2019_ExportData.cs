@@ -1,6 +1,5 @@
 using Cal2.Metro;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.Wpf.Business.ExpressionChecking;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -18,7 +17,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Business.MetrologyInstrument;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DataAccess;
 
@@ -338,7 +336,7 @@ namespace Cal2.Wpf.Business.ExportData
 			data.Add(new NPOIValue(sheetName, startRow + 13, startColumn + 2, sP.TemperatureSetPoint.Unit));
 			// Picks the plain correction for wSPRTRMD references and the E-based correction for
 			// every other reference type.
-			data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, sP.ReferenceType == TSetPointReferenceType.wSPRTRMD ? sP.RefCorrectionValue: sP.ERefCorrectionValue));
+			data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, sP.ReferenceType == TSetPointReferenceType.TemperatureGauge ? sP.RefCorrectionValue: sP.ERefCorrectionValue));
 			data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, sP.RefDataUnitString));
 			data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, sP.StartTestDate?.ToString()));
 			data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 1, sP.FinishTestDate?.ToString()));

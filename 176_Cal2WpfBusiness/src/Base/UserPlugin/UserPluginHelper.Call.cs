@@ -20,6 +20,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
     using Microsoft.CSharp.RuntimeBinder;
     using INIFile = Cal2.Util.INIFile;
     using LogHelper = BrasaVo.Common.Utils.LogHelper;
+    using FileSysHelper = Cal2.Util.FileSysHelper;
 
     public partial class UserPluginHelper
     {
@@ -100,7 +101,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 Task.Factory.StartNew(() => {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = "Login",
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientOnly
+                        CallingMethod = ACalPluginFunctionCallingMethod.Request
                     };
                     CallUserPluginApp(functionInfo
                        , UserPluginProfile.ACalSessionID
@@ -120,7 +121,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 if (UserPluginProfile.EnabledExitApplication) {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = "ExitApplication",
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientOnly
+                        CallingMethod = ACalPluginFunctionCallingMethod.Request
                     };
                     CallUserPluginApp(functionInfo
                        , UserPluginProfile.ACalSessionID

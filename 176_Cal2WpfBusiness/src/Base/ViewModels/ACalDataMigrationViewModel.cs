@@ -1,13 +1,10 @@
 using Cal2.Core;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Entities;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.UserPlugin.Comm.Shared;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Business.Base.Helper;
 using Cal2.Wpf.Business.Base.Views;
 using Cal2.Wpf.Business.DataSync;
 using Cal2.Wpf.Business.Helper;
@@ -625,7 +622,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             OpenUUTTypesMenuCommand = new DelegateCommand(OpenUUTTypesMenu);
             // The first device-type node starts checked, so the default input passes the
             // device-type check in ValidInput. First throws if the helper returns an empty list.
-            UUTTypeNodeList = UUTTypeTreeViewHelper.GetUUTTypeNodeList(UUTTypePermissionLevel.UnLock);
+            UUTTypeNodeList = UUTTypeTreeViewHelper.GetUUTTypeNodeList(UUTTypePermissionLevel.All);
             UUTTypeTreeViewHelper.ExpandAllNodes(UUTTypeNodeList);
             UUTTypeNodeList.First().IsChecked = true;
             // The XCAL edition only offers standalone-to-standalone and hides the server-to-server
