@@ -730,7 +730,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 // min 0.2 and max 0.5, a dead band of 0.1 gives -0.1, 0.35 gives 0 and 0.7 gives
                 // +0.2.
                 if (deadbandvalue >= scpInfo.DeadBandMin && deadbandvalue <= scpInfo.DeadBandMax)
-                    result = Math.Round(0, ReferenceDecimalDigits);
+                    result = Math.Round(0d, ReferenceDecimalDigits);
                 else if (deadbandvalue < scpInfo.DeadBandMin)
                     result = Math.Round(deadbandvalue - scpInfo.DeadBandMin, ReferenceDecimalDigits);
                 else if (deadbandvalue > scpInfo.DeadBandMax)

@@ -325,6 +325,14 @@ namespace Cal2.MetrologyBase
         }
         #endregion
 
+        /// <summary>
+        /// This pressure in another unit (the instance form of ConvertTo(p, unit)).
+        /// </summary>
+        public Pressure ConvertTo(Unit unit)
+        {
+            return ConvertTo(this, unit);
+        }
+
         public static Pressure ConvertTo(Pressure p, Unit unit)
         {
             double result = UnitConverter.TransferUnit(p.P, p.Unit, unit);

@@ -20,6 +20,13 @@ namespace Cal2.Wpf.ModuleBase
 [Serializable]
 public class UUTType : SimpleViewModel, ISequencedObject
 {
+    /// <summary>
+    /// Type IDs the pressure profiles and infos compare with (the values of UUTTypeConstant).
+    /// </summary>
+    public const int PressureController = UUTTypeConstant.P_CONTROLLER;
+    public const int PressureRegulator = UUTTypeConstant.P_PRESSURE_REGULATOR;
+    public const int PressureSwitch = UUTTypeConstant.P_SWITCHES;
+
     private int _UUTTypeID;
     private int _ClassID;
     private string _ResxName;

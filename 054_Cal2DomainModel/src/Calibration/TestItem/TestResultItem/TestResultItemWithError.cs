@@ -55,6 +55,13 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestResultItem
         public TestResultItemWithError(string code)
             : base(code)
         { }
+
+        /// <summary>
+        /// An item without a code, as the test data items create theirs.
+        /// </summary>
+        public TestResultItemWithError()
+            : this(string.Empty)
+        { }
         /// <summary>
         /// Check flag follows whether the selected status is InCalibration; any previous result is
         /// then cleared.
