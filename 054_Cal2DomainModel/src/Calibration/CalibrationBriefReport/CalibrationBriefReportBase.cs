@@ -16,6 +16,11 @@ namespace Cal2.DomainModel.Calibration.CalibrationBriefReport
         /// </summary>
         protected const string SEPARATORONE = "┋";
         protected const string SEPARATORTWO = "═";
+        /// <summary>
+        /// The entry separator as the temperature briefs name it when they join the base report to
+        /// their own (the same as <see cref="SEPARATORONE"/>).
+        /// </summary>
+        protected const string GST_SPLIT_TOKEN = SEPARATORONE;
         public const string VERSION = "Version";
         public const string UUT_SERVICECONDITION_ID = "ServiceConditionID";
 
