@@ -123,7 +123,7 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
                     {
                         IsCheck = true,
                         IsPass = TestResultItemWithBool.TestItemStatusToIsPass(CommonTestItemOfSealing),
-                    }.TestItemStatusBinding(() => CommonTestItemOfSealing)) as TestResultItemWithBool;
+                    }.TestItemStatusBinding(() => CommonTestItemOfSealing) as TestResultItemWithBool);
             }
             set
             {
@@ -158,7 +158,7 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
                     {
                         IsCheck = true,
                         IsPass = TestResultItemWithBool.TestItemStatusToIsPass(CommonTestItemOfSafetyValve),
-                    }.TestItemStatusBinding(() => CommonTestItemOfSafetyValve)) as TestResultItemWithBool;
+                    }.TestItemStatusBinding(() => CommonTestItemOfSafetyValve) as TestResultItemWithBool);
             }
             set
             {
@@ -191,7 +191,7 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
                     {
                         IsCheck = true,
                         IsPass = TestResultItemWithBool.TestItemStatusToIsPass(CommonTestItemOfAdditional),
-                    }.TestItemStatusBinding(() => CommonTestItemOfAdditional)) as TestResultItemWithBool;
+                    }.TestItemStatusBinding(() => CommonTestItemOfAdditional) as TestResultItemWithBool);
             }
             set
             {
@@ -654,13 +654,13 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
             // PressureRegulatorWithFlowmeterInfo whenever a gauge has an uncertainty.
             if (u1 != null)
             {
-                ((UUTInfo as PressureRegulatorWithFlowmeterInfo).Uncertainty1 = u1.UncertaintyString);
-                ((UUTInfo as PressureRegulatorWithFlowmeterInfo).EUncertainty1 = u1.EUncertaintyString);
+                (UUTInfo as PressureRegulatorWithFlowmeterInfo).Uncertainty1 = u1.UncertaintyString;
+                (UUTInfo as PressureRegulatorWithFlowmeterInfo).EUncertainty1 = u1.EUncertaintyString;
             }
             if (u2 != null)
             {
-                ((UUTInfo as PressureRegulatorWithFlowmeterInfo).Uncertainty2 = u2.UncertaintyString);
-                ((UUTInfo as PressureRegulatorWithFlowmeterInfo).EUncertainty2 = u2.EUncertaintyString);
+                (UUTInfo as PressureRegulatorWithFlowmeterInfo).Uncertainty2 = u2.UncertaintyString;
+                (UUTInfo as PressureRegulatorWithFlowmeterInfo).EUncertainty2 = u2.EUncertaintyString;
             }
             // When neither gauge has an uncertainty, the existing UUT values stay as they are.
             if (u != null)
