@@ -140,7 +140,7 @@ namespace Cal2.DomainModel.Calibration.CalibrationPoint
                     return Temperature.Empty;
 
                 Temperature calPointTemperature = new Temperature(inputValue,
-                    (Selbera.Domain.Thermology.TemperatureUnit)Selbera.Domain.Thermology.TemperatureUnit.Parse(Unit));
+                    Selbera.Domain.Thermology.TemperatureUnit.Parse(Unit));
 
                 return calPointTemperature;
             }
@@ -158,7 +158,7 @@ namespace Cal2.DomainModel.Calibration.CalibrationPoint
                 if (!double.TryParse(BindingHumiditySetPoint, out inputValue))
                     return Humidity.Empty;
 
-                Humidity calPointHumidity = new Humidity(inputValue, (Selbera.Domain.Thermology.HumidityUnit)Selbera.Domain.Thermology.HumidityUnit.Parse(HumidityUnit));
+                Humidity calPointHumidity = new Humidity(inputValue, Selbera.Domain.Thermology.HumidityUnit.Parse(HumidityUnit));
 
                 return calPointHumidity;
             }

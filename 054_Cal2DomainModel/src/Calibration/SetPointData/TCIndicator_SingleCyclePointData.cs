@@ -243,7 +243,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                  var resolution = Math.Abs(gauge.Resolution);
                  // A missing compensating-wire value counts as 0, which drops the correction term.
                  var UUTWireResistance20C = gauge.CompensatingWire20CValue.HasValue ? gauge.CompensatingWire20CValue.Value : 0;
-                    var ccs= MetrologyBase.Temperatures.Conversions.TSensorConverterHelper.GetTCConversion(gauge.TCSignalTypeSeleted.UUTTypeID);
+                    var ccs= MetrologyBase.Temperatures.Conversions.TSensorConverterHelper.GetTCConversion((int)gauge.TCSignalTypeSeleted.UUTTypeID);
                     var dcValue = ccs.DC(new MetrologyBase.Temperatures.Temperature(SetPoint, gauge.UnitSelected));
 
                     double resAsc = 0;

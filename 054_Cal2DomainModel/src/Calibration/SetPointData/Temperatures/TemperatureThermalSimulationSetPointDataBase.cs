@@ -408,7 +408,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 return false;
             }
 
-            UUTInfoBase currentUut = TestData.UUTInfo;
+            UUTBaseInfo currentUut = TestData.UUTInfo;
             // Assumes a temperature UUT; any other UUT type gives null and GetTolerance throws.
             var uut = currentUut as TemperatureUUTInfo;
             var setPoint = new Temperature(CalibrationPoint.SetPoint, TemperatureUnit.Parse(CalibrationPoint.Unit));
