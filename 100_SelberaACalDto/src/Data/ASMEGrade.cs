@@ -40,6 +40,22 @@ namespace Selbera.ACal.Dto.Data
     /// <summary>
     /// 1.5级
     /// </summary>
-    D = 80
+    D = 80,
+    /// <summary>Same as <see cref="A4"/>.</summary>
+    Grade0 = A4,
+    /// <summary>Same as <see cref="A3"/>.</summary>
+    Grade1 = A3,
+    /// <summary>Same as <see cref="A2"/>.</summary>
+    Grade2 = A2,
+    /// <summary>Same as <see cref="A1"/>.</summary>
+    Grade3 = A1,
+    /// <summary>Same as <see cref="A"/>.</summary>
+    Grade4 = A,
+    /// <summary>Same as <see cref="B"/>.</summary>
+    Grade5 = B,
+    /// <summary>Same as <see cref="C"/>.</summary>
+    Grade6 = C,
+    /// <summary>Same as <see cref="D"/>.</summary>
+    Grade7 = D,
   }
 }

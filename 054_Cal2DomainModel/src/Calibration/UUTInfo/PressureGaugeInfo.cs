@@ -3,6 +3,7 @@ using System.Linq;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.DomainModel.TestConfiguration;
+using ASMEGrade = Selbera.ACal.Dto.Data.ASMEGrade;
 
 namespace Cal2.DomainModel.Calibration.UUTInfo
 {
