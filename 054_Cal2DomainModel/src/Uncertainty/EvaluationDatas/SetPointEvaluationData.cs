@@ -15,7 +15,7 @@ using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
-using Pressure = Cal2.MetrologyBase.Pressure;
+using Pressure = Selbera.Domain.Mechanics.Pressure;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 using UnitConverter = Selbera.Domain.UnitConverter;

@@ -11,9 +11,9 @@ using Cal2.Core.Services;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Domain.Mechanics;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Pressure = Cal2.MetrologyBase.Pressure;
+using Pressure = Selbera.Domain.Mechanics.Pressure;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
-using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
+using PressureUnit = Cal2.MetrologyBase.PressureUnit;
 using UnitConverter = Selbera.Domain.UnitConverter;
 
 namespace Cal2.DomainModel.Uncertainty.EvaluationDatas
