@@ -453,7 +453,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                     NTCCoefficientParams param = new NTCCoefficientParams();
                     // Coefficient is set only when the converter reports success, so after a
                     // failure it stays null from ClearResultData.
-                    if (NTC_Converter.GetCoefficients(NTCCoefficientCalculator, datas, ref param, (UUTInfo as ThermistorThermometerInfo).Accuracy.IsThermistorTestBValue))
+                    if (NTC_Converter.GetCoefficients(NTCCoefficientCalculator, datas, out param, (UUTInfo as ThermistorThermometerInfo).Accuracy.IsThermistorTestBValue))
                     {
                         Coefficient = param;
                     }                    

@@ -248,7 +248,7 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures {
                     standardMachineRtData.Add(new KeyValuePair<double, double>(t.RealTemperature,t.UUTAverage*1000));
                 }
                 NTCCoefficientParams coefficients = new NTCCoefficientParams();
-                Cal2.MetrologyBase.Temperatures.Conversions.NTC_Converter.GetCoefficients(ncalc, standardMachineRtData, ref coefficients);
+                Cal2.MetrologyBase.Temperatures.Conversions.NTC_Converter.GetCoefficients(ncalc, standardMachineRtData, out coefficients, (TestData.UUTInfo as TemperatureUUTInfo).Accuracy.IsThermistorTestBValue);
                
                 // The fitted Beta must lie within ±BValueTolerance percent of Bp, with the limits
                 // themselves allowed. For example, Bp 3950 and tolerance 1 give an accepted range
