@@ -42,10 +42,10 @@ namespace Selbera.Comm.Devices
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ATCUBase"/> class on a serial port, with the serial
-        /// settings of the maker's DPC calibrators (this calibrator's own are not in the code base).
+        /// settings of <see cref="ATCBase"/>.
         /// </summary>
         public ATCUBase(string serialPortName)
-            : base(serialPortName, new DefaultDeviceCommSettings(false, false, true, 9600, 8, StopBits.Two, Parity.None))
+            : base(serialPortName)
         {
         }
 
