@@ -159,7 +159,7 @@ namespace Selbera.Comm.Devices.CF610
             string sql = "SYSTem:STATe?";
 
             AnalyseReturnValueHandler<OpenCloseState> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out OpenCloseState result) =>
                 {
                     string value = returnValue[0];
                     // -1 is the marker for an unparsed state and is returned together with false,
@@ -187,7 +187,7 @@ namespace Selbera.Comm.Devices.CF610
         public iResponse<bool> IsSupportedCommand(string commandRegx)
         {
             string sql = string.Format("*HELP? {0}", commandRegx);
-            AnalyseReturnValueHandler<bool> analyse = (returnValue, out result) =>
+            AnalyseReturnValueHandler<bool> analyse = (string[] returnValue, out bool result) =>
             {
                 result = false;
 
@@ -225,7 +225,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "MEASure:SCALar:HUMiture?";
             AnalyseReturnValueHandler<LiveData> analyse
-                = (returnValue, out livedata) =>
+                = (string[] returnValue, out LiveData livedata) =>
                 {
                     livedata = new LiveData();
                     string[] values = returnValue[0].Split(',');
@@ -247,7 +247,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "MEASure:SCALar:CONTrol?";
             AnalyseReturnValueHandler<LiveData> analyse
-                = (returnValue, out live) =>
+                = (string[] returnValue, out LiveData live) =>
                 {
                     live = new LiveData();
                     string[] values = returnValue[0].Split(',');
@@ -280,7 +280,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "MEASure:SCALar:HUMiture?";
             AnalyseReturnValueHandler<double> analyse
-                = (returnValue, out t) =>
+                = (string[] returnValue, out double t) =>
                 {
                     t = 0;
                     string[] values = returnValue[0].Split(',');
@@ -313,7 +313,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "SOURce:HUMiture:TARGet?";
             AnalyseReturnValueHandler<double[]> analyse
-                = (returnValue, out t) =>
+                = (string[] returnValue, out double[] t) =>
                 {
                     t = new double[2];
                     string[] values = returnValue[0].Split(',');
@@ -338,7 +338,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "SOURce:HUMiture:ExtCTRL?";
             AnalyseReturnValueHandler<int[]> analyse
-                = (returnValue, out t) =>
+                = (string[] returnValue, out int[] t) =>
                 {
                     t = new int[2];
                     string[] values = returnValue[0].Split(',');
@@ -366,7 +366,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "SOURce:TEMPerature:STABility?";
             AnalyseReturnValueHandler<double> analyse
-                = (returnValue, out t) =>
+                = (string[] returnValue, out double t) =>
                 {
                     t = 0;
                     string[] values = returnValue[0].Split(',');
@@ -406,7 +406,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = string.Format("HUMiture:RANGe?");
             AnalyseReturnValueHandler<HumitureRange> analyse
-                = (returnValue, out t) =>
+                = (string[] returnValue, out HumitureRange t) =>
                 {
                     t = new HumitureRange();
                     string[] values = returnValue[0].Split(',');
@@ -441,7 +441,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "MEASure:SCALar:HUMiture?";
             AnalyseReturnValueHandler<double> analyse
-                = (returnValue, out t) =>
+                = (string[] returnValue, out double t) =>
                 {
                     t = 0;
                     string[] values = returnValue[0].Split(',');
@@ -492,7 +492,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "CALibration:CONTroller:DATA:TEMPerature?";
             AnalyseReturnValueHandler<ControllerCalibrationData> analyse
-                = (returnValue, out data) =>
+                = (string[] returnValue, out ControllerCalibrationData data) =>
                 {
                     data = ControllerCalibrationData.Parse(returnValue[0]);
                     if (data == null)
@@ -585,7 +585,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "SYSTem:DATE?";
             AnalyseReturnValueHandler<DateTime> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out DateTime result) =>
                 {
                     // The device returns the date as year,month,day; the commas become slashes so
                     // DateTime.TryParse can read it with the current culture.
@@ -617,7 +617,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "SYSTem:TIME?";
             AnalyseReturnValueHandler<DateTime> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out DateTime result) =>
                 {
                     // The time comes as hour,minute,second, and the commas become colons.
                     string time = returnValue[0].Replace(",", ":");
@@ -650,7 +650,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "DIAGnostic:HOST? MfrDate";
             AnalyseReturnValueHandler<DateTime> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out DateTime result) =>
                 {
                     // The value is reset by TryParse, which leaves DateTime.MinValue when parsing
                     // fails.
@@ -672,7 +672,7 @@ namespace Selbera.Comm.Devices.CF610
             string sql1 = "SYSTem:DATE?";
             string sql2 = "SYSTem:TIME?";
             AnalyseReturnValueHandler<DateTime> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out DateTime result) =>
                 {
                     // Two queries are sent in one exchange; returnValue[0] is the date and
                     // returnValue[1] the time, in the order of sql1 and sql2.
@@ -1102,7 +1102,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "SYSTem:COMMunicate:SOCKet:WLAN:DBM?";
             AnalyseReturnValueHandler<int> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out int result) =>
                 {
                     if (int.TryParse(returnValue[0], out result))
                     {
@@ -1210,7 +1210,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "SYSTem:COMMunicate:BLUEtooth:STATe?";
             AnalyseReturnValueHandler<OpenCloseState> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out OpenCloseState result) =>
                 {
                     int s;
                     // Any integer other than 1, including 2 or -1, is read as Close.
@@ -1337,7 +1337,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "TRACe:CATalog?";
             AnalyseReturnValueHandler<string[]> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out string[] result) =>
                 {
                     // An empty reply means no logs and returns null with failure; otherwise
                     // entries are split on commas.
@@ -1417,7 +1417,7 @@ namespace Selbera.Comm.Devices.CF610
             string sql = "DISPlay:HOME?";
 
             AnalyseReturnValueHandler<bool> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out bool result) =>
                 {
                     if (returnValue[0].Equals("0"))
                     {
@@ -1479,7 +1479,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "MMEMory:FREE:ALL?";
             AnalyseReturnValueHandler<int[]> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out int[] result) =>
                 {
                     string[] s = returnValue[0].Split(',');
                     result = new int[2];
@@ -1507,7 +1507,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = string.Format("MMEMory:DISK:FREE? {0}", diskName);
             AnalyseReturnValueHandler<int[]> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out int[] result) =>
                 {
                     string[] s = returnValue[0].Split(',');
                     result = new int[2];
@@ -1543,7 +1543,7 @@ namespace Selbera.Comm.Devices.CF610
             }
 
             AnalyseReturnValueHandler<string[]> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out string[] result) =>
                 {
                     string[] content = returnValue[0].Split(',');
                     // Entries are read as triples starting at index 1, so field 0 is a leading
@@ -1577,7 +1577,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = string.Format("MMEMory:EXISt:FILE? \"{0}\"", filename);
             AnalyseReturnValueHandler<bool> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out bool result) =>
                 {
                     if (returnValue[0].Length > 0)
                     {
@@ -1608,7 +1608,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = string.Format("MMEMory:EXISt:DIREctory? \"{0}\"", directoryName);
             AnalyseReturnValueHandler<bool> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out bool result) =>
                 {
                     if (returnValue[0].Length > 0)
                     {
@@ -1734,7 +1734,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "DIAGnostic:IDN?";
             AnalyseReturnValueHandler<string> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out string result) =>
                 {
                     string[] type = returnValue[0].Split(',');
                     // Split always returns at least one element, so this branch is always taken;
@@ -1870,7 +1870,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = string.Format("DIAGnostic:RANGe?");
             AnalyseReturnValueHandler<HumitureRange> analyse
-                = (returnValue, out t) =>
+                = (string[] returnValue, out HumitureRange t) =>
                 {
                     t = new HumitureRange();
                     string[] values = returnValue[0].Split(',');
@@ -1937,7 +1937,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "DIAGnostic:VERSion? ALL";
             AnalyseReturnValueHandler<string[]> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out string[] result) =>
                 {
                     result = null;
                     if (returnValue[0].Length > 0)
@@ -1960,7 +1960,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = string.Format("DIAGnostic:VERSion? {0}", fileName);
             AnalyseReturnValueHandler<iVersion> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out iVersion result) =>
                 {
                     // Any reply is accepted here without the CF610 prefix check that
                     // InnerGetiVersion does.
@@ -2011,7 +2011,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "DIAGnostic:SYSTem:VPID?";
             AnalyseReturnValueHandler<List<string>> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out List<string> result) =>
                 {
                     result = new List<string>();
                     string[] values = returnValue[0].Split(',');
@@ -2078,7 +2078,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "MMEMory:EXISt:DIREctory? \"\\Storage_Card\"";
             AnalyseReturnValueHandler<bool> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out bool result) =>
                 {
                     if (returnValue[0].Length > 0)
                     {
@@ -2107,7 +2107,7 @@ namespace Selbera.Comm.Devices.CF610
         {
             string sql = "MMEMory:EXISt:DIREctory? \"\\Hard Disk\"";
             AnalyseReturnValueHandler<bool> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out bool result) =>
                 {
                     if (returnValue[0].Length > 0)
                     {
@@ -2250,7 +2250,7 @@ namespace Selbera.Comm.Devices.CF610
         private iResponse<int> InnerGetInt32(params string[] cmd)
         {
             AnalyseReturnValueHandler<int> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out int result) =>
                 {
                     if (returnValue[0].Length > 0)
                     {
@@ -2270,7 +2270,7 @@ namespace Selbera.Comm.Devices.CF610
         private iResponse<double> InnerGetDouble(params string[] cmd)
         {
             AnalyseReturnValueHandler<double> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out double result) =>
                 {
                     if (returnValue[0].Length > 0)
                     {
@@ -2289,7 +2289,7 @@ namespace Selbera.Comm.Devices.CF610
         private iResponse<bool> InnerGetBoolean(params string[] cmd)
         {
             AnalyseReturnValueHandler<bool> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out bool result) =>
                 {
                     if (returnValue[0].Length > 0)
                     {
@@ -2308,7 +2308,7 @@ namespace Selbera.Comm.Devices.CF610
 
         private iResponse<iVersion> InnerGetiVersion(string cmd)
         {
-            AnalyseReturnValueHandler<iVersion> analyse = (returnValue, out result) =>
+            AnalyseReturnValueHandler<iVersion> analyse = (string[] returnValue, out iVersion result) =>
             {
                 result = iAnalyzer.SELVENOVersionToiVersion(returnValue[0]);
                 // A parsed version is accepted only when its prefix passes IsCF610, so versions
@@ -2334,7 +2334,7 @@ namespace Selbera.Comm.Devices.CF610
         private iResponse<OpenCloseState> InnerGetOpenCloseState(string cmd)
         {
             AnalyseReturnValueHandler<OpenCloseState> analyse
-                = (returnValue, out result) =>
+                = (string[] returnValue, out OpenCloseState result) =>
                 {
                     // Device replies use several spellings; 1/ON/RUNNING map to Open and
                     // 0/OFF/EXITED to Close, compared without regard to case except for the

@@ -286,7 +286,7 @@ namespace Selbera.Comm.Devices.FRS4
                 // The reply is compared in upper case with the full words CONTROL, MEASURE and
                 // VENT. Anything else, including abbreviated forms, gives NAN and the read fails.
                 result = ParsePressureControlMode(returnValue[0].ToUpper());
-                return result != PressureControlMode.NAN;
+                return result != PressureControlMode.UnKnown;
             };
 
             return this.OnExecute(analyseReturnValue, cmdString);
@@ -300,13 +300,13 @@ namespace Selbera.Comm.Devices.FRS4
         public iResponse SetPressureControlMode(PressureControlMode mode)
         {
             string containedString = string.Empty;
-            if (mode == PressureControlMode.MEAS)
+            if (mode == PressureControlMode.Measure)
             {
                 // These mixed-case forms contain the short and long spellings of each mode
                 // keyword.
                 containedString = "MEASure";
             }
-            else if (mode == PressureControlMode.CTRL)
+            else if (mode == PressureControlMode.Control)
             {
                 containedString = "CONTrol";
             }
@@ -329,7 +329,7 @@ namespace Selbera.Comm.Devices.FRS4
         /// <returns></returns>
         public iResponse ChangeToPressureControl()
         {
-            return SetPressureControlMode(PressureControlMode.CTRL);
+            return SetPressureControlMode(PressureControlMode.Control);
         }
 
         /// <summary>
@@ -338,7 +338,7 @@ namespace Selbera.Comm.Devices.FRS4
         /// <returns></returns>
         public iResponse ChangeToPressureMeasure()
         {
-            return SetPressureControlMode(PressureControlMode.MEAS);
+            return SetPressureControlMode(PressureControlMode.Measure);
         }
         #endregion
 
@@ -481,10 +481,10 @@ namespace Selbera.Comm.Devices.FRS4
                 // Only GAUGE is recognised. Any other reported type gives NAN and the read fails.
                 if (text.Equals("GAUGE"))
                 {
-                    result = PressureType.GAUGE;
+                    result = PressureType.Gauge;
                     return true;
                 }
-                result = PressureType.NAN;
+                result = PressureType.UnKnown;
                 return false;
             };
             return this.OnExecute(analyseReturnValue, cmdString);
@@ -493,7 +493,7 @@ namespace Selbera.Comm.Devices.FRS4
         public iResponse SetPressureType(PressureType type)
         {
             string containedString = string.Empty;
-            if (type == PressureType.GAUGE)
+            if (type == PressureType.Gauge)
             {
                 containedString = "GAUGe";
             }
@@ -514,7 +514,7 @@ namespace Selbera.Comm.Devices.FRS4
             AnalyseReturnValueHandler<PressureStableState> analyzeUpsideReturnValue = (string[] returnValue, out PressureStableState result) =>
             {
                 result = this.ParsePressureStableState(returnValue[0]);
-                return result != PressureStableState.NAN;
+                return result != PressureStableState.UnKnown;
             };
             return this.OnExecute(analyzeUpsideReturnValue, cmdString);
         }
@@ -526,7 +526,7 @@ namespace Selbera.Comm.Devices.FRS4
             {
                 // A successful read that reports NO becomes Fault3003, so callers can tell "not
                 // stable" apart from a communication failure.
-                if (getStableStateResult.Result == PressureStableState.YES)
+                if (getStableStateResult.Result == PressureStableState.Stable)
                 {
                     return new iResponse(getStableStateResult.Content);
                 }
@@ -773,14 +773,14 @@ namespace Selbera.Comm.Devices.FRS4
         /// <returns></returns>
         private PressureControlMode ParsePressureControlMode(string pressureControlMode)
         {
-            PressureControlMode mode = PressureControlMode.NAN;
+            PressureControlMode mode = PressureControlMode.UnKnown;
             if (pressureControlMode.ToUpper().Equals("CONTROL"))
             {
-                mode = PressureControlMode.CTRL;
+                mode = PressureControlMode.Control;
             }
             else if (pressureControlMode.ToUpper().Equals("MEASURE"))
             {
-                mode = PressureControlMode.MEAS;
+                mode = PressureControlMode.Measure;
             }
             else if (pressureControlMode.ToUpper().Equals("VENT"))
             {
@@ -796,7 +796,7 @@ namespace Selbera.Comm.Devices.FRS4
         /// <returns></returns>
         private PressureStableState ParsePressureStableState(string pressureStableState)
         {
-            PressureStableState state = PressureStableState.NAN;
+            PressureStableState state = PressureStableState.UnKnown;
             int num;
             // A reply that does not parse leaves num at 0. That gives the binary string "0", which
             // is too short, so the result is NAN rather than a wrong YES or NO.
@@ -815,10 +815,10 @@ namespace Selbera.Comm.Devices.FRS4
             switch (text)
             {
                 case "0":
-                    state = PressureStableState.NO;
+                    state = PressureStableState.Unstable;
                     break;
                 case "1":
-                    state = PressureStableState.YES;
+                    state = PressureStableState.Stable;
                     break;
             }
             return state;

@@ -6,7 +6,7 @@ using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.MensorCPC;
-using Selbera.Comm.DataContracts;
+using Selbera.Domain.Mechanics;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Domain;
 using LightThermology = Selbera.Domain.Thermology;
@@ -749,10 +749,10 @@ namespace Selbera.Comm.Devices
                 switch (code)
                 {
                     case "0":
-                        result = PressureStableState.Undone;
+                        result = PressureStableState.Unstable;
                         return true;
                     case "1":
-                        result = PressureStableState.Done;
+                        result = PressureStableState.Stable;
                         return true;
                     default:
                         return false;
@@ -771,7 +771,7 @@ namespace Selbera.Comm.Devices
             iResponse<PressureStableState> result = this.GetPressureStableState();
             if (result.IsCorrect)
             {
-                if (result.Result == PressureStableState.Done)
+                if (result.Result == PressureStableState.Stable)
                     return new iResponse(result.Content);
                 return new iResponse(result.Content, iErrorCode.Fault3003);
             }
@@ -922,9 +922,9 @@ namespace Selbera.Comm.Devices
                 code = returnValue[1].Replace(" ", "");
                 // Stable state and mode fall back to Unknown instead of failing the whole read.
                 if (code == "0")
-                    result.StableState = PressureStableState.Undone;
+                    result.StableState = PressureStableState.Unstable;
                 else if (code == "1")
-                    result.StableState = PressureStableState.Done;
+                    result.StableState = PressureStableState.Stable;
                 else
                     result.StableState = PressureStableState.Unknown;
 
@@ -1843,7 +1843,7 @@ namespace Selbera.Comm.Devices
                 }
                 else
                 {
-                    result = OpenCloseState.Null;
+                    result = OpenCloseState.UnKnown;
                     return false;
                 }
             };
@@ -1978,7 +1978,7 @@ namespace Selbera.Comm.Devices
                 }
                 else
                 {
-                    result = OpenCloseState.Null;
+                    result = OpenCloseState.UnKnown;
                     return false;
                 }
             };

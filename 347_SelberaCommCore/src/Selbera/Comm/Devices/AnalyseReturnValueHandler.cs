@@ -28,6 +28,11 @@ namespace Selbera.Comm.Devices
     public delegate bool AnalyseReturnValueHandler_Fluke<T>(string returnValue, out T result, out iErrorCode errorCode);
 
     /// <summary>
+    /// Checks the reply text of a command; the error tells why it is not accepted.
+    /// </summary>
+    public delegate bool AnalyseReturnValueHandler_Fluke(string returnValue, out iErrorCode errorCode);
+
+    /// <summary>
     /// Checks the reply text of a command against the parameter it was sent with; the error
     /// tells why it does not match.
     /// </summary>

@@ -135,6 +135,21 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// Sends a command and checks its reply with <paramref name="analyseReturnValue"/>; up to
+        /// RetryCount + 1 tries.
+        /// </summary>
+        public iResponse OnExecute(AnalyseReturnValueHandler_Fluke analyseReturnValue, string command)
+        {
+            AnalyseReturnValueHandler_Fluke<bool> check = (string text, out bool accepted, out iErrorCode errorCode) =>
+            {
+                accepted = analyseReturnValue(text, out errorCode);
+                return accepted;
+            };
+            iResponse<bool> response = OnExecute(check, command, Policy);
+            return new iResponse(response.Content, response.IsCorrect, response.ErrorCode);
+        }
+
+        /// <summary>
         /// Sends a setting command whose reply reports the new state, and checks that reply
         /// against <paramref name="parameter"/> with <paramref name="analyseReturnValue"/>; up to
         /// RetryCount + 1 tries.

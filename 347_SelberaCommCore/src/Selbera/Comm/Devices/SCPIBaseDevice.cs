@@ -223,6 +223,11 @@ namespace Selbera.Comm.Devices
             return OnExecute(analyseReturnValue, parameter, Policy, count, commands);
         }
 
+        public iResponse OnExecute<T>(AnalyseReturnValueHandler_Check<T> analyseReturnValue, T parameter, iPolicy policy, params string[] commands)
+        {
+            return OnExecute(analyseReturnValue, parameter, policy, 1, commands);
+        }
+
         public iResponse OnExecute<T>(AnalyseReturnValueHandler_Check<T> analyseReturnValue, T parameter, iPolicy policy, int count, params string[] commands)
         {
             AnalyseReturnValueHandler<bool> check = (string[] fields, out bool matched) =>
