@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Data.DeviceInfo;
 using Selbera.Comm.Devices.FlukeTemperatureController.Base;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.DataProcessing;

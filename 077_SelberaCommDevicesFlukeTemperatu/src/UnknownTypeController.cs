@@ -284,7 +284,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
         /// 构造函数——以串口通讯对象信息构造
         /// </summary>
         public UnknownTypeController(string serialPortName)
-                : base(serialPortName, new DefaultDeviceCommSettings(isUseSerialPort: false, isUseNetProtocol: false, isUseTcpProtocol: true, baudRate: 9600, dataBits: 8, stopBits: StopBits.One, parity: Parity.None))
+                : base(serialPortName, new DefaultDeviceCommSettings(false, false, true, 9600, 8, StopBits.One, Parity.None))
         {
             ConstructDefaultInfo();
         }
@@ -313,7 +313,7 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController
         protected void ConstructDefaultInfo()
         {
             //设置设备通讯设置项的默认值(在公共项目环境下上位机通讯设置未传入值时，则采用该项设置)
-            SetDefaultDeviceCommSettings(new DefaultDeviceCommSettings(isUseSerialPort: false, isUseNetProtocol: false, isUseTcpProtocol: true, baudRate: 9600, dataBits: 8, stopBits: StopBits.One, parity: Parity.None));
+            SetDefaultDeviceCommSettings(new DefaultDeviceCommSettings(false, false, true, 9600, 8, StopBits.One, Parity.None));
 
             Name = "FlukeX";
             SN = string.Empty;

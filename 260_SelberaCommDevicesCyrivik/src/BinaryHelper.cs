@@ -33,7 +33,7 @@ namespace Selbera.Comm.Devices.Cyrivik
         /// <param name="cmd"></param>
         /// <param name="data"></param>
         /// <returns></returns>
-        public static byte[] GetCommandBuffer(ushort cmd, byte[] data)
+        public static byte[] GetCommandBuffer(ushort cmd, params byte[] data)
         {
             // Frame layout before escaping is a 2-byte big-endian command, then the data, then a
             // 2-byte big-endian CRC over both. data must not be null.

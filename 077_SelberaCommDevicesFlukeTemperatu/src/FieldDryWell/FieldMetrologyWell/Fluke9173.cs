@@ -7,7 +7,6 @@ using Selbera.Comm.Core;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Selbera.Comm.Commander;
-using Selbera.Comm.Exceptions;
 using Selbera.Comm.Devices.FlukeTemperatureController.Interface;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.FlukeTemperatureController;
@@ -27,6 +26,12 @@ namespace Selbera.Comm.Devices.FlukeTemperatureController.FieldDryWell.FieldMetr
         public Fluke9173(CommSettings settings) : base(settings) { }
 
         public Fluke9173(ICommClient commInstance) : base(commInstance) { }
+
+        /// <summary>
+        /// The passcode that Initialize sends (SYST:PASS:CEN) to enable the protected settings;
+        /// the factory passcode of the well unless the owner changed it.
+        /// </summary>
+        public string Password { get; set; } = "1234";
 
         protected override void ConstructDefaultInfo()
         {

@@ -79,21 +79,21 @@ namespace Selbera.Comm.Devices.Cyrivik.Xml.RTC
             {
                 // Paths are rooted at ItemName. A missing element falls back to the given default,
                 // such as "0" or an empty serial.
-                this.Value.Serial = Selbera.Comm.Protocol.XmlHelper.GetValue(responseXmlPart, string.Format("{0}/Value/Serial", ItemName), "");
-                this.Value.ProtocolVersion = uint.Parse(Selbera.Comm.Protocol.XmlHelper.GetValue(responseXmlPart, string.Format("{0}/Value/ProtocolVersion", ItemName), "0"));
-                this.Value.ModelId = uint.Parse(Selbera.Comm.Protocol.XmlHelper.GetValue(responseXmlPart, string.Format("{0}/Value/ModelId", ItemName), "0"));
-                this.Value.CBSWVersion = Selbera.Comm.Protocol.XmlHelper.GetValue(responseXmlPart, string.Format("{0}/Value/CBSWVersion", ItemName), "0");
-                this.Value.CBHWVersion = Selbera.Comm.Protocol.XmlHelper.GetValue(responseXmlPart, string.Format("{0}/Value/CBHWVersion", ItemName), "0");
-                this.Value.InstrumentType = int.Parse(Selbera.Comm.Protocol.XmlHelper.GetValue(responseXmlPart, string.Format("{0}/Value/InstrumentType", ItemName), "0"));
+                this.Value.Serial = XmlHelper.GetValue(responseXmlPart, string.Format("{0}/Value/Serial", ItemName), "");
+                this.Value.ProtocolVersion = uint.Parse(XmlHelper.GetValue(responseXmlPart, string.Format("{0}/Value/ProtocolVersion", ItemName), "0"));
+                this.Value.ModelId = uint.Parse(XmlHelper.GetValue(responseXmlPart, string.Format("{0}/Value/ModelId", ItemName), "0"));
+                this.Value.CBSWVersion = XmlHelper.GetValue(responseXmlPart, string.Format("{0}/Value/CBSWVersion", ItemName), "0");
+                this.Value.CBHWVersion = XmlHelper.GetValue(responseXmlPart, string.Format("{0}/Value/CBHWVersion", ItemName), "0");
+                this.Value.InstrumentType = int.Parse(XmlHelper.GetValue(responseXmlPart, string.Format("{0}/Value/InstrumentType", ItemName), "0"));
                 // The limits are read from nested element attributes. The sample response above
                 // has them as flat attributes of Value, and when they are missing the infinity
                 // defaults take effect.
-                this.Value.FactoryMinMaxSetTemperature_MaxTemperatureKelvin = double.Parse(Selbera.Comm.Protocol.XmlHelper.GetAttributesVal(responseXmlPart, string.Format("{0}/Value/FactoryMinMaxSetTemperature/MaxTemperature", ItemName), double.PositiveInfinity.ToString()));
-                this.Value.FactoryMinMaxSetTemperature_MinTemperatureKelvin = double.Parse(Selbera.Comm.Protocol.XmlHelper.GetAttributesVal(responseXmlPart, string.Format("{0}/Value/FactoryMinMaxSetTemperature/MinTemperature", ItemName), double.NegativeInfinity.ToString()));
-                this.Value.MinMaxSetTemperature_MaxTemperatureKelvin = double.Parse(Selbera.Comm.Protocol.XmlHelper.GetAttributesVal(responseXmlPart, string.Format("{0}/Value/MinMaxSetTemperature/MaxTemperature", ItemName), double.PositiveInfinity.ToString()));
+                this.Value.FactoryMinMaxSetTemperature_MaxTemperatureKelvin = double.Parse(XmlHelper.GetAttributesVal(responseXmlPart, string.Format("{0}/Value/FactoryMinMaxSetTemperature/MaxTemperature", ItemName), double.PositiveInfinity.ToString()));
+                this.Value.FactoryMinMaxSetTemperature_MinTemperatureKelvin = double.Parse(XmlHelper.GetAttributesVal(responseXmlPart, string.Format("{0}/Value/FactoryMinMaxSetTemperature/MinTemperature", ItemName), double.NegativeInfinity.ToString()));
+                this.Value.MinMaxSetTemperature_MaxTemperatureKelvin = double.Parse(XmlHelper.GetAttributesVal(responseXmlPart, string.Format("{0}/Value/MinMaxSetTemperature/MaxTemperature", ItemName), double.PositiveInfinity.ToString()));
                 // The infinity defaults go through ToString and double.Parse under the current
                 // culture. A parse failure anywhere makes the whole Resolve return false.
-                this.Value.MinMaxSetTemperature_MinTemperatureKelvin = double.Parse(Selbera.Comm.Protocol.XmlHelper.GetAttributesVal(responseXmlPart, string.Format("{0}/Value/MinMaxSetTemperature/MinTemperature", ItemName), double.NegativeInfinity.ToString()));
+                this.Value.MinMaxSetTemperature_MinTemperatureKelvin = double.Parse(XmlHelper.GetAttributesVal(responseXmlPart, string.Format("{0}/Value/MinMaxSetTemperature/MinTemperature", ItemName), double.NegativeInfinity.ToString()));
                 return true;
             }
             catch
