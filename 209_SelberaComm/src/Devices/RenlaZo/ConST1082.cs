@@ -11,6 +11,9 @@ using Selbera.Domain.Mechanics;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.DataProcessing;
 using Selbera.Comm.Devices.RenlaZo.Data;
+using HartFunctionValue = Selbera.Comm.Data.ValsaRel.HartFunctionValue;
+using SwitchTriggerValue = Selbera.Comm.Data.ValsaRel.SwitchTriggerValue;
+using UnitIDConverter = Selbera.Comm.Data.ValsaRel.UnitIDConverter;
 using RWMark = Selbera.Comm.Commander.ConST.RWMark;
 
 namespace Selbera.Comm.Devices.RenlaZo
@@ -557,7 +560,7 @@ namespace Selbera.Comm.Devices.RenlaZo
                 {
                     switch (str)
                     {
-                        case "0": return new iResponse<PressureStableState>(results, PressureStableState.Vibrating); 
+                        case "0": return new iResponse<PressureStableState>(results, PressureStableState.Unstable); 
                         case "1": return new iResponse<PressureStableState>(results, PressureStableState.Stable);
                         default: errcode = iErrorCode.Fault3001; break;
                     }
@@ -846,7 +849,7 @@ namespace Selbera.Comm.Devices.RenlaZo
                     // An unrecognised stable-state field is stored as -1 but does not clear
                     // `flag`, so the data is still returned as correct.
                     if (ps[7] == "0")
-                        data.StableState = PressureStableState.Vibrating;
+                        data.StableState = PressureStableState.Unstable;
                     else if (ps[7] == "1")
                         data.StableState = PressureStableState.Stable;
                     else

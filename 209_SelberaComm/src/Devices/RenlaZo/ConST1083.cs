@@ -10,6 +10,9 @@ using Selbera.Domain.Mechanics;
 using Selbera.Domain.Electricity;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Comm.Device.RenlaZo.Data;
+using HartFunctionValue = Selbera.Comm.Data.ValsaRel.HartFunctionValue;
+using SwitchTriggerValue = Selbera.Comm.Data.ValsaRel.SwitchTriggerValue;
+using UnitIDConverter = Selbera.Comm.Data.ValsaRel.UnitIDConverter;
 
 namespace Selbera.Comm.Devices.RenlaZo
 {
@@ -787,7 +790,7 @@ namespace Selbera.Comm.Devices.RenlaZo
                     {
                         case "0":
                             return new iResponse<PressureControlMode>(result,
-                                PressureControlMode.HolderPressure);
+                                PressureControlMode.Measure);
                         case "1":
                             return new iResponse<PressureControlMode>(result,
                                 PressureControlMode.Control);
@@ -860,7 +863,7 @@ namespace Selbera.Comm.Devices.RenlaZo
         public iResponse ChangeToPressureMeasure()
         {
             return this.SetPressureControlMode(
-                PressureControlMode.HolderPressure);
+                PressureControlMode.Measure);
         }
 
         public iResponse<Domain.Electricity.Voltage> GetMeasureValue_mV()
@@ -1107,7 +1110,7 @@ namespace Selbera.Comm.Devices.RenlaZo
 
                     //获取压力控制模式
                     if (parseStr[8] == "0")
-                        data.ControlMode = PressureControlMode.HolderPressure;
+                        data.ControlMode = PressureControlMode.Measure;
                     else if (parseStr[8] == "1")
                         data.ControlMode = PressureControlMode.Control;
                     else

@@ -11,6 +11,9 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Device.RenlaZo.Data;
 using Selbera.Comm.Devices.RenlaZo.Data;
+using HartFunctionValue = Selbera.Comm.Data.ValsaRel.HartFunctionValue;
+using SwitchTriggerValue = Selbera.Comm.Data.ValsaRel.SwitchTriggerValue;
+using UnitIDConverter = Selbera.Comm.Data.ValsaRel.UnitIDConverter;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
@@ -648,9 +651,9 @@ namespace Selbera.Comm.Devices.RenlaZo
                     switch (content)
                     {
                         case "0":
-                            return new iResponse<PressureStableState>(history, PressureStableState.UndefinedOrBusy);
+                            return new iResponse<PressureStableState>(history, PressureStableState.Unstable);
                         case "1":
-                            return new iResponse<PressureStableState>(history, PressureStableState.Stabled);
+                            return new iResponse<PressureStableState>(history, PressureStableState.Stable);
                         default:
                             error = iErrorCode.Fault3001;
                             break;
@@ -660,7 +663,7 @@ namespace Selbera.Comm.Devices.RenlaZo
                     break;
                 Thread.Sleep(RetryTimeSpan);
             }
-            return new iResponse<PressureStableState>(history, error, PressureStableState.undefined);
+            return new iResponse<PressureStableState>(history, error, PressureStableState.UnKnown);
         }
         /// <summary>
         /// 是否压力稳定
@@ -672,7 +675,7 @@ namespace Selbera.Comm.Devices.RenlaZo
             // A correct read that is not Stabled is reported as Fault3003, so callers can tell
             // "not stable yet" apart from a communication error.
             if (content.IsCorrect)
-                if (content.Result == PressureStableState.Stabled)
+                if (content.Result == PressureStableState.Stable)
                     return new iResponse(content.Content);
                 else//Fault3003
                     return new iResponse(content.Content, iErrorCode.Fault3003);
@@ -716,7 +719,7 @@ namespace Selbera.Comm.Devices.RenlaZo
                     break;
                 Thread.Sleep(RetryTimeSpan);
             }
-            return new iResponse<PressureControlMode>(history, error, PressureControlMode.undefined);
+            return new iResponse<PressureControlMode>(history, error, PressureControlMode.UnKnown);
         }
 
         /// <summary>
@@ -977,18 +980,18 @@ namespace Selbera.Comm.Devices.RenlaZo
                     // Unrecognised stable-state or mode flags map to undefined instead of failing
                     // the whole read. Only the numeric and unit fields clear isCorrect.
                     if (content[7] == "0")
-                        data.StableState = PressureStableState.UndefinedOrBusy;
+                        data.StableState = PressureStableState.Unstable;
                     else if (content[7] == "1")
-                        data.StableState = PressureStableState.Stabled;
+                        data.StableState = PressureStableState.Stable;
                     else
-                        data.StableState = PressureStableState.undefined;
+                        data.StableState = PressureStableState.UnKnown;
 
                     if (content[8] == "0")
                         data.ControlMode = PressureControlMode.Measure;
                     else if (content[8] == "1")
                         data.ControlMode = PressureControlMode.Control;
                     else
-                        data.ControlMode = PressureControlMode.undefined;
+                        data.ControlMode = PressureControlMode.UnKnown;
 
                     // IsError is always false here. Any content[11] other than "0" counts as busy,
                     // so an unexpected flag fails towards busy.

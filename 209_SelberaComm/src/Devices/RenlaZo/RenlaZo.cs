@@ -13,6 +13,9 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Comm.Device.RenlaZo.Data;
 using Selbera.Comm.Devices.RenlaZo.Data;
+using HartFunctionValue = Selbera.Comm.Data.ValsaRel.HartFunctionValue;
+using SwitchTriggerValue = Selbera.Comm.Data.ValsaRel.SwitchTriggerValue;
+using UnitIDConverter = Selbera.Comm.Data.ValsaRel.UnitIDConverter;
 
 namespace Selbera.Comm.Devices.RenlaZo
 {
@@ -613,7 +616,7 @@ namespace Selbera.Comm.Devices.RenlaZo
                     // Fault3001 and a retry.
                     switch (content)
                     {
-                        case "0": return new iResponse<PressureStableState>(resultList, PressureStableState.Inching);
+                        case "0": return new iResponse<PressureStableState>(resultList, PressureStableState.Unstable);
                         case "1": return new iResponse<PressureStableState>(resultList, PressureStableState.Stable);
                         default: err = iErrorCode.Fault3001; break;
                     }
@@ -949,7 +952,7 @@ namespace Selbera.Comm.Devices.RenlaZo
                     // Unrecognised stable-state or control-mode codes do not reject the record.
                     // They are stored as the -1 cast.
                     if (contents[7] == "0")
-                        data.StableState = PressureStableState.Inching;
+                        data.StableState = PressureStableState.Unstable;
                     else if (contents[7] == "1")
                         data.StableState = PressureStableState.Stable;
                     else
@@ -1181,12 +1184,12 @@ namespace Selbera.Comm.Devices.RenlaZo
 
         public iResponse Open24V()
         {
-            return this.Set24VState(Power24VState.On);
+            return this.Set24VState(Power24VState.Open);
         }
 
         public iResponse Close24V()
         {
-            return this.Set24VState(Power24VState.Off);
+            return this.Set24VState(Power24VState.Close);
         }
 
         public iResponse SetHartFunctionItem(HartFunctionItem item)

@@ -11,6 +11,9 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Device.RenlaZo.Data;
 using Selbera.Comm.Devices.RenlaZo.Data;
+using HartFunctionValue = Selbera.Comm.Data.ValsaRel.HartFunctionValue;
+using SwitchTriggerValue = Selbera.Comm.Data.ValsaRel.SwitchTriggerValue;
+using UnitIDConverter = Selbera.Comm.Data.ValsaRel.UnitIDConverter;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
@@ -628,7 +631,7 @@ namespace Selbera.Comm.Devices.RenlaZo
                 if (AnalyseResult(out returnStr, out errorCode, ir, markstr, 14, 10))
                 {
                     // Only "0" (unstable) and "1" (stable) are valid. Any other text is Fault3001,
-                    // and a final failure returns PressureStableState.Error.
+                    // and a final failure returns PressureStableState.UnKnown.
                     switch (returnStr)
                     {
                         case "0":
@@ -645,7 +648,7 @@ namespace Selbera.Comm.Devices.RenlaZo
                     break;
                 Thread.Sleep(RetryTimeSpan);
             }
-            return new iResponse<PressureStableState>(results, errorCode, PressureStableState.Error);
+            return new iResponse<PressureStableState>(results, errorCode, PressureStableState.UnKnown);
         }
         /// <summary>
         /// 检查压力是否已经稳定
@@ -682,13 +685,13 @@ namespace Selbera.Comm.Devices.RenlaZo
                 if (AnalyseResult(out returnStr, out errorCode, ir, markstr, 14, 11))
                 {
                     // Only "0" (measure) and "1" (control) are valid. Unknown text retries, and a
-                    // final failure returns PressureControlMode.Error.
+                    // final failure returns PressureControlMode.UnKnown.
                     switch (returnStr)
                     {
                         case "0":
-                            return new iResponse<PressureControlMode>(results, PressureControlMode.MeasureMode);
+                            return new iResponse<PressureControlMode>(results, PressureControlMode.Measure);
                         case "1":
-                            return new iResponse<PressureControlMode>(results, PressureControlMode.ControlMode);
+                            return new iResponse<PressureControlMode>(results, PressureControlMode.Control);
                         default:
                             break;
                     }
@@ -699,7 +702,7 @@ namespace Selbera.Comm.Devices.RenlaZo
                     break;
                 Thread.Sleep(RetryTimeSpan);
             }
-            return new iResponse<PressureControlMode>(results, errorCode, PressureControlMode.Error);
+            return new iResponse<PressureControlMode>(results, errorCode, PressureControlMode.UnKnown);
         }
         /// <summary>
         /// 设置压力的控制模式
@@ -744,7 +747,7 @@ namespace Selbera.Comm.Devices.RenlaZo
         {
             // This is the same as SetPressureControlMode(ControlMode), with the same retry
             // behaviour.
-            return SetPressureControlMode(PressureControlMode.ControlMode);
+            return SetPressureControlMode(PressureControlMode.Control);
         }
         /// <summary>
         /// 切换至压力显示模式
@@ -753,7 +756,7 @@ namespace Selbera.Comm.Devices.RenlaZo
         public iResponse ChangeToPressureMeasure()
         {
             // This is the same as SetPressureControlMode(MeasureMode).
-            return SetPressureControlMode(PressureControlMode.MeasureMode);
+            return SetPressureControlMode(PressureControlMode.Measure);
         }
 
         #endregion
@@ -979,14 +982,14 @@ namespace Selbera.Comm.Devices.RenlaZo
                     else if (returnStrs[7] == "1")
                         returnData.StableState = PressureStableState.Stable;
                     else
-                        returnData.StableState = PressureStableState.Error;
+                        returnData.StableState = PressureStableState.UnKnown;
 
                     if (returnStrs[8] == "0")
-                        returnData.ControlMode = PressureControlMode.MeasureMode;
+                        returnData.ControlMode = PressureControlMode.Measure;
                     else if (returnStrs[8] == "1")
-                        returnData.ControlMode = PressureControlMode.ControlMode;
+                        returnData.ControlMode = PressureControlMode.Control;
                     else
-                        returnData.ControlMode = PressureControlMode.Error;
+                        returnData.ControlMode = PressureControlMode.UnKnown;
 
                     // IsError is always false on a successful read.
                     returnData.IsError =false ;
@@ -1223,13 +1226,13 @@ namespace Selbera.Comm.Devices.RenlaZo
         public iResponse Open24V()
         {
             // This sends the On value of Power24VState through Set24VState.
-            return Set24VState(Power24VState.On);
+            return Set24VState(Power24VState.Open);
         }
 
         public iResponse Close24V()
         {
             // This sends the Off value of Power24VState.
-            return Set24VState(Power24VState.Off);
+            return Set24VState(Power24VState.Close);
         }
 
         #endregion
