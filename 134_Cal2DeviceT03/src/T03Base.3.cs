@@ -98,7 +98,7 @@ namespace Cal2.Device.T03
                         _DeviceCommInstance.Close();
                     // A new comm instance is built each time, so a handler registered on the old
                     // one is not carried over.
-                    _DeviceCommInstance = new TCBBase(((IDevice)ISolutionDeviceInterface).CommSettings);
+                    _DeviceCommInstance = new TCBBase_P(((IDevice)ISolutionDeviceInterface).CommSettings);
                     _DeviceCommInstance.RetryCount = 2;
                     // Any exception while connecting is logged and reported as false.
                     return _DeviceCommInstance.Open();

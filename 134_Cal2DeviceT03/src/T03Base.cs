@@ -31,7 +31,7 @@ namespace Cal2.Device.T03
         protected object _lock = new object();
 
         //interface operation object
-        protected TCBBase _DeviceCommInstance = null;
+        protected TCBBase_P _DeviceCommInstance = null;
         protected ISolutionDevice ISolutionDeviceInterface;
 
         //device information

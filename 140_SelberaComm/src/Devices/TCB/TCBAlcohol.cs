@@ -6,10 +6,10 @@ using System.IO.Ports;
 namespace Selbera.Comm.Devices.TCB
 {
     /// <summary>
-    /// Adds no behaviour of its own, so presence detection is whatever TCBBase.IsExist does; each
+    /// Adds no behaviour of its own, so presence detection is whatever TCBBase_P.IsExist does; each
     /// constructor only forwards to the matching base transport.
     /// </summary>
-    public class TCBAlcohol : TCBBase
+    public class TCBAlcohol : TCBBase_P
     {
         public TCBAlcohol(IPAddress ipAddress, int port, bool isConnectionOriented)
             : base(ipAddress, port, isConnectionOriented) { }

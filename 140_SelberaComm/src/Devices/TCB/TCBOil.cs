@@ -11,7 +11,7 @@ namespace Selbera.Comm.Devices.TCB
     /// Board variant recognised by its controller hardware version; constructors only forward to
     /// the matching base transport.
     /// </summary>
-    public class TCBOil : TCBBase
+    public class TCBOil : TCBBase_P
     {
         public TCBOil(IPAddress ipAddress, int port, bool isConnectionOriented)
             : base(ipAddress, port, isConnectionOriented) { }

@@ -10,7 +10,7 @@ namespace Selbera.Comm.Devices.TCB
     /// Board variant recognised by its controller hardware version; constructors only forward to
     /// the matching base transport.
     /// </summary>
-    public class TCBTube : TCBBase
+    public class TCBTube : TCBBase_P
     {
         public TCBTube(IPAddress ipAddress, int port, bool isConnectionOriented)
             : base(ipAddress, port, isConnectionOriented) { }
