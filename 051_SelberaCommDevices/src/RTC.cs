@@ -4,14 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text;
-using Selbera.Comm.Common.TransactionProcessing;
 using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Commander.CPPI;
-using Selbera.Comm.Commander.CPPI.Instruction;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.ATCU.Data;
-using Selbera.Comm.Devices.Enums;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Electricity;
@@ -19,6 +16,7 @@ using Selbera.IO.USB;
 using AllElectricityData = Selbera.Comm.Devices.PCB.Data.AllElectricityData;
 using ChannelData = Selbera.Comm.Devices.PCB.Data.ChannelData;
 using VoltagePlusMinus = Selbera.Comm.Devices.PCB.Data.VoltagePlusMinus;
+using TestProjectCode = Selbera.Comm.Devices.PCB.Data.TestProjectCode;
 
 namespace Selbera.Comm.Devices
 {

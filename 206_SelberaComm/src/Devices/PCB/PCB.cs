@@ -14,9 +14,9 @@ using Selbera.Comm.Commander;
 using Selbera.Comm.Commander.CPPI;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Data.Electricity;
 
 using Selbera.Comm.Devices.PCB.Data;
+using EnumDescription = Selbera.Comm.Devices.TCB_P.EnumDescription;
 
 using Selbera.Domain.DataProcessing;
 using Newtonsoft.Json;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Net;
+using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.ATC.Data;
@@ -257,6 +258,36 @@ namespace Selbera.Comm.Devices
         public virtual iResponse<double> GetHeatingPower()
         {
             return UnknownCommand.Response<double>();
+        }
+
+        /// <summary>
+        /// Sends a CPPI command to the electrical board: the frame goes Base64-encoded in
+        /// DIAGnostic:ElECtricity:COMMand, and the error queue tells whether it was taken.
+        /// </summary>
+        protected iResponse ElectricalTransmissionInstruction(iCPPICommand command)
+        {
+            string cmd = string.Format("DIAGnostic:ElECtricity:COMMand \"{0}\"", Convert.ToBase64String(command.Data));
+            return OnExecuteCheckError(cmd);
+        }
+
+        /// <summary>
+        /// Sends a CPPI command to the electrical board and reads its answer, the reply frame in
+        /// Base64, with <paramref name="handler"/>.
+        /// </summary>
+        protected iResponse<T> ElectricalTransmissionInstruction<T>(iCPPICommand command, AnalyseReturnValueHandler<T> handler)
+        {
+            string cmd = string.Format("DIAGnostic:ElECtricity:COMMand \"{0}\"", Convert.ToBase64String(command.Data));
+            return OnExecute(handler, new iPolicy(3000, 600, 5), cmd);
+        }
+
+        /// <summary>
+        /// Reads the reply of the all-channel query into the channel readings. The board drivers
+        /// know the layout of their reply and override it; here no reply is understood.
+        /// </summary>
+        protected virtual bool ValidAllChangelDataString(string str, out AllElectricityData result)
+        {
+            result = null;
+            return false;
         }
 
         /// <summary>
@@ -639,10 +670,11 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
-        /// Gives the unit of a unit id the calibrator sends; false when the id is not a number.
+        /// Gives the unit of a unit id the calibrator sends; false (and no unit) when the id is not a number.
         /// </summary>
-        public bool GetUnitByID(string unitID, ref Unit unit)
+        public bool GetUnitByID(string unitID, out Unit unit)
         {
+            unit = Unit.unknown;
             int id;
             if (!int.TryParse(unitID, out id)) return false;
             unit = Unit.Parse(id);

@@ -524,7 +524,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 
             calRecord.CalibrationInfo.Temperature = atcResult.DIResult.Task.TestInfo.Temperature.ToString();
             Selbera.Domain.Unit temperatureUnit = default(Selbera.Domain.Unit);
-            if (ATC2deviceInstance.GetUnitByID(atcResult.DIResult.Task.TestInfo.TemperatureUnitId.ToString(), ref temperatureUnit))
+            if (ATC2deviceInstance.GetUnitByID(atcResult.DIResult.Task.TestInfo.TemperatureUnitId.ToString(), out temperatureUnit))
                 calRecord.CalibrationInfo.TemperatureUnit = temperatureUnit.Display;
             calRecord.CalibrationInfo.Humidity = atcResult.DIResult.Task.TestInfo.Humidity.ToString();
             calRecord.CalibrationInfo.Atmosphere = GlobalDAO.GetAtmosphereValue();

@@ -38,7 +38,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
             String uut_unit_text = "";
             // An unknown unit returns the item with no points, since a set point cannot be built
             // without its unit text.
-            if (!ATC2deviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), ref value))
+            if (!ATC2deviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), out value))
             {
                
                 return item;

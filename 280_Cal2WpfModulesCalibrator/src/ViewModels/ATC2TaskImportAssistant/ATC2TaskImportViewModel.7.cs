@@ -176,7 +176,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                     result.InputSignalLRV = dIInstrument.InputInfo.Lrv;
                     result.InputSignalURV = dIInstrument.InputInfo.Urv;
                     Unit unit = new Unit();
-                    if (ATC2deviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), ref unit))
+                    if (ATC2deviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), out unit))
                     {
                         result.InputSignalUnit = unit.Display;
                     }
@@ -190,7 +190,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                     result.OutputSignalLRV = dIInstrument.OutputInfo.Lrv;
                     result.OutputSignalURV = dIInstrument.OutputInfo.Urv;
                     Unit unit = new Unit();
-                    if (ATC2deviceInstance.GetUnitByID(dIInstrument.OutputInfo.Unit.Id.ToString(), ref unit))
+                    if (ATC2deviceInstance.GetUnitByID(dIInstrument.OutputInfo.Unit.Id.ToString(), out unit))
                     {
                         result.OutputSignalUnit = unit.Display;
                     }
@@ -335,7 +335,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                             result.OutputSignalLRV = digitOutputRang.Lrv;
                             result.OutputSignalURV = digitOutputRang.Urv;
                             Unit unit = new Unit();
-                            if (ATC2deviceInstance.GetUnitByID(digitOutputRang.Unit.Id.ToString(), ref unit))
+                            if (ATC2deviceInstance.GetUnitByID(digitOutputRang.Unit.Id.ToString(), out unit))
                             {
                                 result.OutputSignalUnit = unit.Display;
                             }

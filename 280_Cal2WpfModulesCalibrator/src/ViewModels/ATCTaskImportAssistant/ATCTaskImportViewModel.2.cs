@@ -571,7 +571,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             calRecord.CalibrationInfo.CalIntervalValue = calRecord.UUTInfo.CalInterval;
             calRecord.CalibrationInfo.CalIntervalDateType = calRecord.UUTInfo.CalIntervalDateType.ID;
             calRecord.CalibrationInfo.Temperature = atcResult.DIResult.Task.TestInfo.Temperature.ToString();
-            if (ATCdeviceInstance.GetUnitByID(atcResult.DIResult.Task.TestInfo.TemperatureUnitId.ToString(), ref temperatureUnit))
+            if (ATCdeviceInstance.GetUnitByID(atcResult.DIResult.Task.TestInfo.TemperatureUnitId.ToString(), out temperatureUnit))
             {
                 calRecord.CalibrationInfo.TemperatureUnit = temperatureUnit.Display;
             }

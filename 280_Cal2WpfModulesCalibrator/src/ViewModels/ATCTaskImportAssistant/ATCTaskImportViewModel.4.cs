@@ -26,7 +26,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             Unit unitInfo = default(Unit);
             // If the instrument's unit ID is unknown to the device, the profile comes back enabled
             // but with no points and an empty link dictionary.
-            if (!this.ATCdeviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), ref unitInfo)) return profile;
+            if (!this.ATCdeviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), out unitInfo)) return profile;
             var unitName = unitInfo.Display;
             if (dIInstrument is Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch)
             {

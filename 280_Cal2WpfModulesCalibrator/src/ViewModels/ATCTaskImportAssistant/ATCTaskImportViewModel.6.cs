@@ -155,7 +155,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                     // If the unit ID is not known to the device, the earlier unit text is kept.
                     // The range string is still rebuilt, e.g. Lrv 0, Urv 100 and unit °C give
                     // "(0~100)°C".
-                    if (ATCdeviceInstance.GetUnitByID(inputInfo.Unit.Id.ToString(), ref unitType))
+                    if (ATCdeviceInstance.GetUnitByID(inputInfo.Unit.Id.ToString(), out unitType))
                     {
                         yourUUT.InputSignalUnit = unitType.Display;
                     }
@@ -167,7 +167,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                     yourUUT.OutputSignalLRV = outputInfo.Lrv;
                     yourUUT.OutputSignalURV = outputInfo.Urv;
                     Selbera.Domain.Unit unitType = default(Selbera.Domain.Unit);
-                    if (ATCdeviceInstance.GetUnitByID(outputInfo.Unit.Id.ToString(), ref unitType))
+                    if (ATCdeviceInstance.GetUnitByID(outputInfo.Unit.Id.ToString(), out unitType))
                     {
                         yourUUT.OutputSignalUnit = unitType.Display;
                     }
@@ -298,7 +298,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                             yourUUT.OutputSignalLRV = analogOutputInfo.Lrv;
                             yourUUT.OutputSignalURV = analogOutputInfo.Urv;
                             Selbera.Domain.Unit analogUnit = default(Selbera.Domain.Unit);
-                            if (ATCdeviceInstance.GetUnitByID(analogOutputInfo.Unit.Id.ToString(), ref analogUnit))
+                            if (ATCdeviceInstance.GetUnitByID(analogOutputInfo.Unit.Id.ToString(), out analogUnit))
                             {
                                 yourUUT.OutputSignalUnit = analogUnit.Display;
                             }

@@ -564,7 +564,7 @@ using System.Threading;
 
 
             calRecord.CalibrationInfo.Temperature = atcResult.DIResult.Task.TestInfo.Temperature.ToString();
-            if (DeviceInstance.GetUnitByID(atcResult.DIResult.Task.TestInfo.TemperatureUnitId.ToString(), ref unit))
+            if (DeviceInstance.GetUnitByID(atcResult.DIResult.Task.TestInfo.TemperatureUnitId.ToString(), out unit))
                 calRecord.CalibrationInfo.TemperatureUnit = unit.Display;
             calRecord.CalibrationInfo.Humidity = atcResult.DIResult.Task.TestInfo.Humidity.ToString();
             calRecord.CalibrationInfo.Atmosphere = GlobalDAO.GetAtmosphereValue();

@@ -36,7 +36,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
             Unit uut = null;
             // The unit id is matched as a string. The display text of the found unit becomes the
             // unit of every point.
-            if (!DeviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), ref uut))
+            if (!DeviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), out uut))
             {
                 return ret;
             }

@@ -127,7 +127,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                     // The unit display is set only when the device knows the unit ID. Otherwise
                     // the previous unit text stays and appears in the range string, such as
                     // "(0~100)°C".
-                    if (DeviceInstance.GetUnitByID(ioInfo.Unit.Id.ToString(), ref unit)) result.InputSignalUnit = unit.Display;
+                    if (DeviceInstance.GetUnitByID(ioInfo.Unit.Id.ToString(), out unit)) result.InputSignalUnit = unit.Display;
                     result.InputSignalString = string.Format("({0}~{1}){2}", result.InputSignalLRV, result.InputSignalURV, result.InputSignalUnit);
                 }
                 var outIOInfo = dIInstrument.OutputInfo;
@@ -136,7 +136,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                     result.OutputSignalLRV = outIOInfo.Lrv;
                     result.OutputSignalURV = outIOInfo.Urv;
                     Selbera.Domain.Unit unit = null;
-                    if (DeviceInstance.GetUnitByID(outIOInfo.Unit.Id.ToString(), ref unit)) result.OutputSignalUnit = unit.Display;
+                    if (DeviceInstance.GetUnitByID(outIOInfo.Unit.Id.ToString(), out unit)) result.OutputSignalUnit = unit.Display;
                     result.OutputSignalString = string.Format("({0}~{1}){2}", result.OutputSignalLRV.Value, result.OutputSignalURV.Value, result.OutputSignalUnit);
                     if (outIOInfo.Type == IOType.ElectricSignal) result.OutputSignalTypeID = SignalType.ElectricSignal.ID;
                     else if (outIOInfo.Type == IOType.Temperature) result.OutputSignalTypeID = SignalType.Temperature.ID;
@@ -251,7 +251,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                             result.OutputSignalLRV = analogInfo.Lrv;
                             result.OutputSignalURV = analogInfo.Urv;
                             Selbera.Domain.Unit unit = null;
-                            if (DeviceInstance.GetUnitByID(analogInfo.Unit.Id.ToString(), ref unit)) result.OutputSignalUnit = unit.Display;
+                            if (DeviceInstance.GetUnitByID(analogInfo.Unit.Id.ToString(), out unit)) result.OutputSignalUnit = unit.Display;
                             result.OutputSignalString = string.Format("({0}~{1}){2}", result.OutputSignalLRV.Value, result.OutputSignalURV.Value, result.OutputSignalUnit);
                             if (analogInfo.Type == IOType.ElectricSignal) result.OutputSignalTypeID = SignalType.ElectricSignal.ID;
                             else if (analogInfo.Type == IOType.Temperature) result.OutputSignalTypeID = SignalType.Temperature.ID;

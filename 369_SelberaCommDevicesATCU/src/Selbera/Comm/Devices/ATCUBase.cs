@@ -11,8 +11,8 @@ namespace Selbera.Comm.Devices
 {
     /// <summary>
     /// The ATCU (second generation ATC) temperature calibrator. Besides the ATC calls it forwards
-    /// CPPI commands to its electrical and controller boards; how it frames them is not in the code
-    /// base, so those are refused before anything is sent (<see cref="UnknownCommand"/>).
+    /// CPPI commands to its electrical and controller boards, Base64-encoded in the diagnostic
+    /// commands the RTC driver shows.
     /// </summary>
     public class ATCUBase : ATCBase
     {
@@ -105,27 +105,33 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
-        /// Sends a CPPI command to the electrical board.
+        /// Sends a CPPI command to the electrical board: the frame goes Base64-encoded in
+        /// DIAGnostic:ElECtricity:COMMand, and the error queue tells whether it was taken.
         /// </summary>
         protected iResponse ElectricalTransmissionInstruction(iCPPICommand command)
         {
-            return UnknownCommand.Response();
+            string cmd = string.Format("DIAGnostic:ElECtricity:COMMand \"{0}\"", Convert.ToBase64String(command.Data));
+            return OnExecuteCheckError(cmd);
         }
 
         /// <summary>
-        /// Sends a CPPI command to the electrical board and reads its answer.
+        /// Sends a CPPI command to the electrical board and reads its answer, the reply frame in
+        /// Base64, with <paramref name="handler"/>.
         /// </summary>
         protected iResponse<T> ElectricalTransmissionInstruction<T>(iCPPICommand command, AnalyseReturnValueHandler<T> handler)
         {
-            return UnknownCommand.Response<T>();
+            string cmd = string.Format("DIAGnostic:ElECtricity:COMMand \"{0}\"", Convert.ToBase64String(command.Data));
+            return OnExecute(handler, new iPolicy(3000, 600, 5), cmd);
         }
 
         /// <summary>
-        /// Sends a CPPI command to the controller board and reads its answer.
+        /// Sends a CPPI command to the controller board (DIAGnostic:CONTroller:COMMand, the frame
+        /// in Base64) and reads its answer with <paramref name="handler"/>.
         /// </summary>
         protected iResponse<T> ControlTransmissionInstruction<T>(iCPPICommand command, AnalyseReturnValueHandler<T> handler)
         {
-            return UnknownCommand.Response<T>();
+            string cmd = string.Format("DIAGnostic:CONTroller:COMMand \"{0}\"", Convert.ToBase64String(command.Data));
+            return OnExecute(handler, new iPolicy(3000, 600, 5), cmd);
         }
     }
 }

@@ -41,6 +41,11 @@ namespace Selbera.Comm.Data.Common
         public double HeatingPower { get; set; } = double.NaN;
 
         /// <summary>
+        /// The fan output in percent.
+        /// </summary>
+        public double FanPower { get; set; } = double.NaN;
+
+        /// <summary>
         /// Whether the compressor runs; null when the controller has none or does not say.
         /// </summary>
         public bool? IsCompressor { get; set; }

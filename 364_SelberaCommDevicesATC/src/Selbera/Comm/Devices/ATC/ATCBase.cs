@@ -320,6 +320,16 @@ namespace Selbera.Comm.Devices.ATC
         }
 
         /// <summary>
+        /// Reads the reply of the all-channel query into the channel readings. The board drivers
+        /// know the layout of their reply and override it; here no reply is understood.
+        /// </summary>
+        protected virtual bool ValidAllChangelDataString(string str, out AllElectricityData result)
+        {
+            result = null;
+            return false;
+        }
+
+        /// <summary>
         /// Reads one channel.
         /// </summary>
         public iResponse<ChannelData> GetChannelData(int channel)
@@ -579,10 +589,11 @@ namespace Selbera.Comm.Devices.ATC
         }
 
         /// <summary>
-        /// Gives the unit of a unit id the calibrator sends; false when the id is not a number.
+        /// Gives the unit of a unit id the calibrator sends; false (and no unit) when the id is not a number.
         /// </summary>
-        public bool GetUnitByID(string unitID, ref Unit unit)
+        public bool GetUnitByID(string unitID, out Unit unit)
         {
+            unit = Unit.unknown;
             int id;
             if (!int.TryParse(unitID, out id)) return false;
             unit = Unit.Parse(id);

@@ -1,54 +1,55 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
+using EnumDescription = Selbera.Comm.Devices.TCB_P.EnumDescription;
 using Selbera.Domain;
 
 namespace Selbera.Comm.Devices.PCB.Data
 {
     /// <summary>
-    /// A thermocouple type of the measuring board; the description is the name sent.
+    /// A thermocouple type of the measuring board; the description is the name sent
+    /// (<see cref="Selbera.Comm.Devices.TCB_P.EnumDescription.GetEnumDescription"/>).
     /// </summary>
     public enum TCSensorTypeList
     {
         /// <summary>
         /// K.
         /// </summary>
-        [Description("Type K")]
+        [EnumDescription("Type K")]
         K,
         /// <summary>
         /// J.
         /// </summary>
-        [Description("Type J")]
+        [EnumDescription("Type J")]
         J,
         /// <summary>
         /// N.
         /// </summary>
-        [Description("Type N")]
+        [EnumDescription("Type N")]
         N,
         /// <summary>
         /// E.
         /// </summary>
-        [Description("Type E")]
+        [EnumDescription("Type E")]
         E,
         /// <summary>
         /// T.
         /// </summary>
-        [Description("Type T")]
+        [EnumDescription("Type T")]
         T,
         /// <summary>
         /// R.
         /// </summary>
-        [Description("Type R")]
+        [EnumDescription("Type R")]
         R,
         /// <summary>
         /// S.
         /// </summary>
-        [Description("Type S")]
+        [EnumDescription("Type S")]
         S,
         /// <summary>
         /// B.
         /// </summary>
-        [Description("Type B")]
+        [EnumDescription("Type B")]
         B
     }
 }
