@@ -436,7 +436,7 @@ namespace Selbera.Comm.Devices
                     result = OpenCloseState.Close;
                     return true;
                 }
-                result = OpenCloseState.UnChecked;
+                result = OpenCloseState.UnKnown;
                 return false;
             }, "MVAL", 5, 4, new string[0]);
         }
@@ -543,12 +543,12 @@ namespace Selbera.Comm.Devices
 
         public iResponse Open24V()
         {
-            return this.Set24VState(Power24VState.On);
+            return this.Set24VState(Power24VState.Open);
         }
 
         public iResponse Close24V()
         {
-            return this.Set24VState(Power24VState.Off);
+            return this.Set24VState(Power24VState.Close);
         }
 
         public iResponse<string> GetCode()
@@ -628,15 +628,15 @@ namespace Selbera.Comm.Devices
                 switch (returnValue[0])
                 {
                     case "0":
-                        result = DateFormat.yyyymmdd;
+                        result = DateFormat.YYYYMMDD;
                         return true;
 
                     case "1":
-                        result = DateFormat.mmddyyyy;
+                        result = DateFormat.MMDDYYYY;
                         return true;
 
                     case "2":
-                        result = DateFormat.ddmmyyyy;
+                        result = DateFormat.DDMMYYYY;
                         return true;
                 }
                 result = DateFormat.UnKnown;
@@ -665,47 +665,47 @@ namespace Selbera.Comm.Devices
                 switch (returnValue[0])
                 {
                     case "0":
-                        result = BackLightLevel.N0;
+                        result = BackLightLevel.BackLight_0;
                         return true;
 
                     case "10":
-                        result = BackLightLevel.N10;
+                        result = BackLightLevel.BackLight_10;
                         return true;
 
                     case "20":
-                        result = BackLightLevel.N20;
+                        result = BackLightLevel.BackLight_20;
                         return true;
 
                     case "30":
-                        result = BackLightLevel.N30;
+                        result = BackLightLevel.BackLight_30;
                         return true;
 
                     case "40":
-                        result = BackLightLevel.N40;
+                        result = BackLightLevel.BackLight_40;
                         return true;
 
                     case "50":
-                        result = BackLightLevel.N50;
+                        result = BackLightLevel.BackLight_50;
                         return true;
 
                     case "60":
-                        result = BackLightLevel.N60;
+                        result = BackLightLevel.BackLight_60;
                         return true;
 
                     case "70":
-                        result = BackLightLevel.N70;
+                        result = BackLightLevel.BackLight_70;
                         return true;
 
                     case "80":
-                        result = BackLightLevel.N80;
+                        result = BackLightLevel.BackLight_80;
                         return true;
 
                     case "90":
-                        result = BackLightLevel.N90;
+                        result = BackLightLevel.BackLight_90;
                         return true;
 
                     case "100":
-                        result = BackLightLevel.N100;
+                        result = BackLightLevel.BackLight_100;
                         return true;
                 }
                 result = BackLightLevel.UnKnown;
@@ -789,7 +789,7 @@ namespace Selbera.Comm.Devices
                         result = OpenCloseState.Open;
                         return true;
                 }
-                result = OpenCloseState.UnChecked;
+                result = OpenCloseState.UnKnown;
                 return false;
             }, "OMVBEEP", 4);
         }
@@ -1323,11 +1323,11 @@ namespace Selbera.Comm.Devices
             string extPower = ":";
             switch (parameterValue)
             {
-                case PowerSupplyMode.InnerPower:
+                case PowerSupplyMode.Inner:
                     extPower = "0";
                     break;
 
-                case PowerSupplyMode.ExternalPower:
+                case PowerSupplyMode.External:
                     extPower = "1";
                     break;
 
@@ -1437,11 +1437,11 @@ namespace Selbera.Comm.Devices
                 switch (returnValue[0])
                 {
                     case "0":
-                        result = Power24VState.Off;
+                        result = Power24VState.Close;
                         return true;
 
                     case "1":
-                        result = Power24VState.On;
+                        result = Power24VState.Open;
                         return true;
 
                     case "2":

@@ -130,6 +130,15 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// The value field (the fourth) of a reply that needs at least
+        /// <paramref name="cmdWordsCount_ID"/> fields.
+        /// </summary>
+        public bool AnalyseResult(out string response, out iErrorCode errorCode, iResult result, string command, int cmdWordsCount_ID)
+        {
+            return AnalyseResult(out response, out errorCode, result, command, cmdWordsCount_ID, 3);
+        }
+
+        /// <summary>
         /// As <see cref="AnalyseResult(out string, out iErrorCode, iResult, string, int, int)"/>,
         /// taking <paramref name="contentStartIndex"/> fields from <paramref name="statusIndex"/>
         /// on (e.g. value and unit).
@@ -226,9 +235,33 @@ namespace Selbera.Comm.Devices
             return OnExecute(analyseReturnValue, RWMark.Read, command, cmdWordsCount_ID, startIndex, valueCount, arguments);
         }
 
+        /// <summary>
+        /// Sends the command with <paramref name="mark"/> and turns the fields from the fourth on
+        /// into the value.
+        /// </summary>
+        public iResponse<T> OnExecute<T>(AnalyseReturnValueHandler<T> analyseReturnValue, RWMark mark, string command, int cmdWordsCount_ID)
+        {
+            return OnExecute(analyseReturnValue, mark, command, cmdWordsCount_ID, 3, -1);
+        }
+
         public iResponse<T> OnExecute<T>(AnalyseReturnValueHandler<T> analyseReturnValue, RWMark mark, string command, int cmdWordsCount_ID, int startIndex, params string[] arguments)
         {
             return OnExecute(analyseReturnValue, mark, command, cmdWordsCount_ID, startIndex, -1, arguments);
+        }
+
+        /// <summary>
+        /// Sends the command with <paramref name="mark"/> and checks the values from
+        /// <paramref name="startIndex"/> on with <paramref name="analyseReturnValue"/> (Fault3001
+        /// when it rejects them); up to RetryCount + 1 tries.
+        /// </summary>
+        public iResponse OnExecute(AnalyseReturnValueHandler analyseReturnValue, RWMark mark, string command, int cmdWordsCount_ID, int startIndex, params string[] arguments)
+        {
+            AnalyseReturnValueHandler<bool> check = (string[] values, out bool accepted) =>
+            {
+                accepted = analyseReturnValue(values);
+                return accepted;
+            };
+            return OnExecute(check, mark, command, cmdWordsCount_ID, startIndex, -1, arguments);
         }
 
         /// <summary>

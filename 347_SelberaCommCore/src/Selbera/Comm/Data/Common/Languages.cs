@@ -10,5 +10,7 @@ namespace Selbera.Comm.Data.Common
     {
         Chinese,
         English,
+        /// <summary>Not read.</summary>
+        UnKnown,
     }
 }

@@ -14,5 +14,9 @@ namespace Selbera.Comm.Data.Common
         Close,
         /// <summary>Powered from the bus.</summary>
         Bus,
+        /// <summary>Switched off by an overload.</summary>
+        OverLoad,
+        /// <summary>Not read.</summary>
+        UnChecked,
     }
 }
