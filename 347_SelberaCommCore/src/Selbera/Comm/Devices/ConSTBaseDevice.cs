@@ -329,7 +329,7 @@ namespace Selbera.Comm.Devices
                 }
                 offset = 1;
             }
-            if (fields.Length < Math.Max(wordsCount, startIndex + Math.Max(1, valueCount)) || fields.Length < offset + 3)
+            if (fields.Length < offset + 3)
             {
                 errorCode = iErrorCode.Fault2001;
                 return false;
@@ -349,6 +349,13 @@ namespace Selbera.Comm.Devices
             if (flag != "F")
             {
                 errorCode = text == (result.Command == null ? null : result.Command.ToString()) ? iErrorCode.Fault2004 : iErrorCode.Fault2005;
+                return false;
+            }
+            // The field count is checked once the reply is known to carry values: an "E" reply
+            // holds only its error code.
+            if (fields.Length < Math.Max(wordsCount, startIndex + Math.Max(1, valueCount)))
+            {
+                errorCode = iErrorCode.Fault2001;
                 return false;
             }
             if (fields[startIndex].Length == 0)

@@ -1,0 +1,83 @@
+using System.Net;
+using System.Text;
+using Selbera.Comm.Commander;
+using Selbera.Comm.Data.Common;
+using Selbera.Comm.Devices;
+using Selbera.Comm.Devices.FRS4;
+using Selbera.Domain.Mechanics;
+using Xunit;
+
+namespace Cal2.Tests.Comm
+{
+    /// <summary>
+    /// The FRS4 pressure controller driver (SCPI lines ended by CR) against a stand-in.
+    /// </summary>
+    public class PressureControllerOverTcpTests
+    {
+        private static FRS4 Connect(StandInInstrument instrument)
+        {
+            FRS4 controller = new FRS4(IPAddress.Loopback, instrument.Port);
+            controller.Policy = new iPolicy(1000, 50, 1, '\r');
+            return controller;
+        }
+
+        [Fact]
+        public void PressureIsReadInTheUnitTheControllerReports()
+        {
+            using (StandInInstrument instrument = StandInInstrument.Text('\r', Encoding.UTF8, request =>
+            {
+                switch (request)
+                {
+                    case "UNIT?":
+                        return "kpa\r";
+                    case "SENSe?":
+                        return "101.32541234\r";
+                    default:
+                        return null;
+                }
+            }))
+            {
+                FRS4 controller = Connect(instrument);
+                try
+                {
+                    iResponse<Pressure> pressure = controller.GetPressure();
+
+                    Assert.True(pressure.IsCorrect);
+                    Assert.Equal(101.3254123, pressure.Result.Value, 9);
+                    Assert.Equal(PressureUnit.kPa, pressure.Result.Unit);
+                    Assert.Equal(new[] { "UNIT?", "SENSe?" }, instrument.TextRequests(Encoding.UTF8).ToArray());
+                }
+                finally
+                {
+                    controller.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void ControlModeTakesOnlyTheFullWords()
+        {
+            string reply = "control\r";
+            using (StandInInstrument instrument = StandInInstrument.Text('\r', Encoding.UTF8,
+                request => request == "OUTPut:MODE?" ? reply : null))
+            {
+                FRS4 controller = Connect(instrument);
+                try
+                {
+                    iResponse<PressureControlMode> mode = controller.GetPressureControlMode();
+                    Assert.True(mode.IsCorrect);
+                    Assert.Equal(PressureControlMode.Control, mode.Result);
+
+                    reply = "CONT\r";
+                    iResponse<PressureControlMode> abbreviated = controller.GetPressureControlMode();
+                    Assert.False(abbreviated.IsCorrect);
+                    Assert.Equal(iErrorCode.Fault3001, abbreviated.ErrorCode);
+                }
+                finally
+                {
+                    controller.Close();
+                }
+            }
+        }
+    }
+}
