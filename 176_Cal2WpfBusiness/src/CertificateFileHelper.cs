@@ -24,10 +24,8 @@ using Cal2.Wpf.Business.Base.UserPlugin;
 using Cal2.Wpf.Business.Enums;
 using Cal2.Wpf.Business.ExportData;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Business.Model;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.CommonResx;
-using Cal2.Wpf.Controls;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using CalroLix;
@@ -219,7 +217,7 @@ namespace Cal2.Wpf.Business
             try
             {
                 CertificateFileHelper helper = new CertificateFileHelper();
-                if (GlobalParam.Instance.SelectedCertificateMsgFormat == CertficateMessageFormat.XML)
+                if (GlobalParam.Instance.SelectedCertificateMsgFormat == CertficateMessageFormat.Hybrid)
                 {
                     List<Certificate> unsupportCertList = new List<Certificate>();
                     List<Certificate> supportCertList = new List<Certificate>();
