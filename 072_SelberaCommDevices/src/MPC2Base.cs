@@ -21,6 +21,8 @@ using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Mechanics;
 using Models = Selbera.Comm.Devices.MPC2.Models;
+using PressureType = Selbera.Comm.Data.Common.PressureType;
+using SwitchValue = Selbera.Comm.Data.Common.SwitchValue;
 
 namespace Selbera.Comm.Devices
 {
@@ -1625,7 +1627,7 @@ namespace Selbera.Comm.Devices
 					{
 						// Field 0 set to "1" means limited. Anything else means maximum, and in
 						// that case the value field is not read.
-						result.Mode = arr[ 0 ] == "1" ? ControlSlewrateMode.Limit : ControlSlewrateMode.Max;
+						result.Mode = arr[ 0 ] == "1" ? ControlSlewrateMode.Limit : ControlSlewrateMode.NoLimit;
 						if ( result.Mode == ControlSlewrateMode.Limit )
 						{
 							double value = 0;
@@ -1823,7 +1825,7 @@ namespace Selbera.Comm.Devices
 
 			AnalyseReturnValueHandler<OpenCloseState> handler = delegate ( String[] returnValue, out OpenCloseState result )
 			{
-				result = OpenCloseState.Unknow;
+				result = OpenCloseState.UnKnown;
 
 				if ( !string.IsNullOrEmpty( returnValue[ 0 ] ) )
 				{
@@ -1858,7 +1860,7 @@ namespace Selbera.Comm.Devices
 
 			AnalyseReturnValueHandler<PressureType> handler = delegate ( String[] returnValue, out PressureType result )
 			{
-				result = PressureType.UnKnow;
+				result = PressureType.UnKnown;
 
 				if ( !string.IsNullOrEmpty( returnValue[ 0 ] ) )
 				{
@@ -1995,7 +1997,7 @@ namespace Selbera.Comm.Devices
 				String[] arr = returnValue[ 0 ].Split ( ';' );
 				if ( arr.Length == 2 )
 				{
-					OpenCloseState currentStatus = OpenCloseState.Unknow;
+					OpenCloseState currentStatus = OpenCloseState.UnKnown;
 					if ( !string.IsNullOrEmpty( arr[ 0 ] ) )
 					{
 						String[] strState = arr[ 0 ].Split ( ',' );
@@ -2094,7 +2096,7 @@ namespace Selbera.Comm.Devices
 
 			AnalyseReturnValueHandler<OpenCloseState> handler = delegate ( String[] returnValue, out OpenCloseState result )
 			{
-				result = OpenCloseState.Unknow;
+				result = OpenCloseState.UnKnown;
 
 				if ( !string.IsNullOrEmpty( returnValue[ 0 ] ) )
 				{
@@ -3462,7 +3464,7 @@ namespace Selbera.Comm.Devices
 					else if ( result.ToUpper ( ).Contains( "MEASURE" ) )
 						return new iResponse<PressureControlMode> ( results, PressureControlMode.Measure );
 					else if ( result.ToUpper ( ).Contains( "ZEROSET" ) )
-						return new iResponse<PressureControlMode> ( results, PressureControlMode.Zeroset );
+						return new iResponse<PressureControlMode> ( results, PressureControlMode.Zero );
 					else
 					{
 						err = iErrorCode.Fault3001;
@@ -3495,7 +3497,7 @@ namespace Selbera.Comm.Devices
 			{
 				// Zeroing is started only if the standard is not already zeroing. If it already
 				// is, Fault3002 is returned.
-				if ( response.Result != PressureControlMode.Zeroset )
+				if ( response.Result != PressureControlMode.Zero )
 				{
 					iResult cmdResult;
 
@@ -3517,7 +3519,7 @@ namespace Selbera.Comm.Devices
 					if ( response1.IsCorrect )
 					{
 
-						if ( response1.Result == PressureControlMode.Zeroset )
+						if ( response1.Result == PressureControlMode.Zero )
 							return new iResponse ( results );
 						else
 							return new iResponse(results, iErrorCode.Fault3002);
@@ -3571,7 +3573,7 @@ namespace Selbera.Comm.Devices
 						errnum = 0;
 						// Zeroing counts as finished as soon as the mode is anything other than
 						// ZEROSET.
-						if ( response1.Result != PressureControlMode.Zeroset )
+						if ( response1.Result != PressureControlMode.Zero )
 							return new iResponse ( results );
 					}
 					else
@@ -4510,7 +4512,7 @@ namespace Selbera.Comm.Devices
 				}
 				else
 				{
-					result = OpenCloseState.Unknow;
+					result = OpenCloseState.UnKnown;
 					return false;
 				}
 			};
@@ -4534,7 +4536,7 @@ namespace Selbera.Comm.Devices
 				}
 				else
 				{
-					result = OnOFFLineState.UnKnow;
+					result = OnOFFLineState.UnKnown;
 					return false;
 				}
 			};
@@ -4572,23 +4574,23 @@ namespace Selbera.Comm.Devices
 				switch ( strType.ToUpper( ) )
 				{
 					case "G":
-						return PressureType.表压;
+						return PressureType.Gauge;
 
 					case "A":
-						return PressureType.绝压;
+						return PressureType.Absolute;
 
 					case "D":
-						return PressureType.差压;
+						return PressureType.Differential;
 
 					case "S":
-						return PressureType.密封;
+						return PressureType.Sealed;
 
 					case "V":
-						return PressureType.真空;
+						return PressureType.Vacuum;
 				}
 			}
 
-			return PressureType.UnKnow;
+			return PressureType.UnKnown;
 		}
 
 		/// <summary>

@@ -7,6 +7,7 @@ using Selbera.Comm.Commander;
 using Selbera.Comm.Devices.MPC2;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain;
+using XBitConverter = Selbera.Domain.DataProcessing.DataConverter;
 
 namespace Selbera.Comm.Devices
 {
@@ -318,12 +319,12 @@ namespace Selbera.Comm.Devices.MPC2
         {
             if (calLiveData != null)
             {
-                calLiveData.IPMHRaw_kPa = Domain.XBitConverter.ToSingle(block, startIndex, false);
-                calLiveData.IPMLRaw_kPa = Domain.XBitConverter.ToSingle(block, startIndex + 4, false);
-                calLiveData.BPMRaw_kPa = Domain.XBitConverter.ToSingle(block, startIndex + 8, false);
-                calLiveData.PSupplyRaw_kPa = Domain.XBitConverter.ToSingle(block, startIndex + 12, false);
-                calLiveData.VSupplyRaw_kPa = Domain.XBitConverter.ToSingle(block, startIndex + 16, false);
-                calLiveData.EPMRaw_kPa = Domain.XBitConverter.ToSingle(block, startIndex + 20, false);
+                calLiveData.IPMHRaw_kPa = XBitConverter.ToSingle(block, startIndex, false);
+                calLiveData.IPMLRaw_kPa = XBitConverter.ToSingle(block, startIndex + 4, false);
+                calLiveData.BPMRaw_kPa = XBitConverter.ToSingle(block, startIndex + 8, false);
+                calLiveData.PSupplyRaw_kPa = XBitConverter.ToSingle(block, startIndex + 12, false);
+                calLiveData.VSupplyRaw_kPa = XBitConverter.ToSingle(block, startIndex + 16, false);
+                calLiveData.EPMRaw_kPa = XBitConverter.ToSingle(block, startIndex + 20, false);
             }
         }
     }
@@ -1042,7 +1043,7 @@ namespace Selbera.Comm.Devices.MPC2
             if (liveData != null)
             {
                 liveData._PumpRPM = XBitConverter.ToSingle(block, startIndex, false);
-                liveData.SensorValveTerminalTemperature = Domain.XBitConverter.ToSingle(block, startIndex + 4, false);
+                liveData.SensorValveTerminalTemperature = XBitConverter.ToSingle(block, startIndex + 4, false);
             }
         }
     }
@@ -1137,16 +1138,16 @@ namespace Selbera.Comm.Devices.MPC2
         {
             if (liveData != null)
             {
-                liveData.VCC_D24V = Domain.XBitConverter.ToSingle(block, startIndex, false);
-                liveData.VCC_D12V = Domain.XBitConverter.ToSingle(block, startIndex + 4, false);
-                liveData.VCC_D12V_ADJ = Domain.XBitConverter.ToSingle(block, startIndex + 8, false);
-                liveData.VCC_D7V = Domain.XBitConverter.ToSingle(block, startIndex + 12, false);
-                liveData.VCC_SOURCE_CDP7V = Domain.XBitConverter.ToSingle(block, startIndex + 16, false);
-                liveData.VCC_SOURCE_CDP7V1 = Domain.XBitConverter.ToSingle(block, startIndex + 20, false);
-                liveData.VCC_CDP7V = Domain.XBitConverter.ToSingle(block, startIndex + 24, false);
-                liveData.VCC_EX_CDP7V = Domain.XBitConverter.ToSingle(block, startIndex + 28, false);
-                liveData.VCC_D5V = Domain.XBitConverter.ToSingle(block, startIndex + 32, false);
-                liveData.A_3V3 = Domain.XBitConverter.ToSingle(block, startIndex + 36, false);
+                liveData.VCC_D24V = XBitConverter.ToSingle(block, startIndex, false);
+                liveData.VCC_D12V = XBitConverter.ToSingle(block, startIndex + 4, false);
+                liveData.VCC_D12V_ADJ = XBitConverter.ToSingle(block, startIndex + 8, false);
+                liveData.VCC_D7V = XBitConverter.ToSingle(block, startIndex + 12, false);
+                liveData.VCC_SOURCE_CDP7V = XBitConverter.ToSingle(block, startIndex + 16, false);
+                liveData.VCC_SOURCE_CDP7V1 = XBitConverter.ToSingle(block, startIndex + 20, false);
+                liveData.VCC_CDP7V = XBitConverter.ToSingle(block, startIndex + 24, false);
+                liveData.VCC_EX_CDP7V = XBitConverter.ToSingle(block, startIndex + 28, false);
+                liveData.VCC_D5V = XBitConverter.ToSingle(block, startIndex + 32, false);
+                liveData.A_3V3 = XBitConverter.ToSingle(block, startIndex + 36, false);
             }
         }
     }

@@ -18,6 +18,10 @@ namespace Selbera.Comm.Data.Common
         NotGauge,
         /// <summary>Not known.</summary>
         UnKnown,
+        /// <summary>Sealed: against a sealed reference.</summary>
+        Sealed,
+        /// <summary>Vacuum: below atmosphere.</summary>
+        Vacuum,
         /// <summary>Same as <see cref="Gauge"/>.</summary>
         Gage = Gauge,
         /// <summary>Same as <see cref="Gauge"/>.</summary>
