@@ -7,18 +7,10 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Modules.Calibrator.Impl.DataProvider;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.ViewModels;
-using Cal2.Wpf.Modules.Calibrator.Impl.ExecutionControl;
-using Cal2.Wpf.Modules.Calibrator.Impl.ExecutionControl.Events;
-using Cal2.Wpf.Modules.Calibrator.Impl.ExecutionControl.Metadata;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.TemperatureCalibration;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.ThermocoupleSignalSimulation;
 using Cal2.Wpf.Modules.UUT;
-using Cal2.Wpf.Modules.UUT.SerializationDefinition;
 using DIInstrument = Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrument;
-using Cal2.Wpf.Modules.Calibrator.Properties;
 using Cal2.Wpf.Helpers;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
@@ -46,7 +38,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
             String uut_unit_text = "";
             // An unknown unit returns the item with no points, since a set point cannot be built
             // without its unit text.
-            if (!ATC2deviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), out value))
+            if (!ATC2deviceInstance.GetUnitByID(dIInstrument.InputInfo.Unit.Id.ToString(), ref value))
             {
                
                 return item;
@@ -57,10 +49,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
             }
 
             // A switch instrument has a single set point, so exactly one point is added here.
-            if (dIInstrument is Selbera.Comm.Devices.ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch)
+            if (dIInstrument is Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch)
             {
 
-                Selbera.Comm.Devices.ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch switchInstance = dIInstrument as Selbera.Comm.Devices.ATC.Documenting.Serialization.DIInstruments.DIInstrumentSwitch;
+                Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch switchInstance = dIInstrument as Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments.DIInstrumentSwitch;
 
                 TemperatureSwitchCalPointInfo point = new TemperatureSwitchCalPointInfo(switchInstance.SetPoint, uut_unit_text);
                

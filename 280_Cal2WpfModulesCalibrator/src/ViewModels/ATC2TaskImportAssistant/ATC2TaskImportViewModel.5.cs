@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Wpf.Modules.Business.Base;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using System;
@@ -21,9 +20,11 @@ using Selbera.Comm.Devices.ATC.Task.Types;
 using Selbera.Comm.Devices.ATC.Task.Serialization;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DITasks;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {
+    using SwitchStatus = Selbera.Comm.Devices.ATC.Task.Types.SwitchStatus;
     public partial class ATC2TaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

@@ -11,17 +11,14 @@ using Selbera.Comm.Devices.ATC.Task.Serialization;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 using Selbera.Comm.Devices.ATC.Task.Serialization.SearchCandition;
 using Selbera.Comm.Devices.ATC.Task.Types;
-using Selbera.Comm.Devices.ODCU.Documenting;
 using Selbera.Domain;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.MeasureService.DataAccess.MeasurementData;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using APC2 = Selbera.Comm.Devices.APC2;
 using TAU = Selbera.Comm.Devices.TAU;
-using APC = Selbera.Comm.Devices.APC;
 using ATC = Selbera.Comm.Devices.ATC;
 using DPC = Selbera.Comm.Devices.DPC2;
 using DPC2 = Selbera.Comm.Devices.DPC2;
@@ -29,12 +26,12 @@ using HPC = Selbera.Comm.Devices.HPC;
 using PCB = Selbera.Comm.Devices.PCB;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.Calibrator.Interfaces;
 using System.Windows;
 using Cal2.Wpf.CommonResx.Treeview;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.Modules.Calibrator.Views.ATC2TaskImportAssistant;
 using Cal2.Windows.Mvvm;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 {

@@ -9,20 +9,15 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.MetrologyBase.RT;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DPC2;
-using Selbera.Comm.Objects;
-using Selbera.Comm.Objects.Data.Common;
-using Cal2.Lang;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Res = Cal2.Wpf.Modules.Calibrator.Properties.Resources;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {

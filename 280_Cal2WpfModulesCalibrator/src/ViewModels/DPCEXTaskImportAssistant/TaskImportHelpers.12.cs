@@ -10,9 +10,11 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Selbera.Domain;
 using Cal2.DataAccess.DataClass;
+using Selbera.Comm.Devices.DPCEX;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// DPCEXTaskImportViewModel的帮助操作类
     /// </summary>

@@ -8,8 +8,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Wpf.Modules.Calibrator.Views.DPCTaskImportAssistantView;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.DPCLockMessageBox;
 
 
 using Cal2.DomainModel;
@@ -28,6 +26,7 @@ using Cal2.Util;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using SetPointData = Cal2.DomainModel.Calibration.SetPointData;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

@@ -19,16 +19,8 @@ using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.Calibrator.Models.HPC;
-using Cal2.Wpf.Modules.Calibrator.Models.Temperature;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.ManualOperate;
-using Cal2.Wpf.Modules.Calibrator.ViewModels.ProcessOperate;
-using Cal2.Wpf.Modules.Calibrator.Views.ManualOperate.Keithley2182;
-using Selbera.Comm.Core.Exceptions;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.HPCTask;
-using Selbera.Comm.Domain;
-using Selbera.Domain.Helpers;
 using Cal2.Wpf.Modules.UUT.Views;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
@@ -43,7 +35,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
         /// <param name="lcv"></param>
         /// <param name="groupingPropertyName"></param>
         /// <param name="orderPropertyName"></param>
-        private void RefreshData(ListCollectionView lcv, string groupingPropertyName, string orderPropertyName, IValueConverter converter)
+        private void RefreshData(ListCollectionView lcv, string groupingPropertyName, string orderPropertyName, IValueConverter converter = null)
         {
             // The current position is cleared before sorting and grouping, so that
             // MoveCurrentToFirst afterwards lands on the first item in the new order.
@@ -164,7 +156,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         // For this company value, or when nothing was found, dial gauges stay in
                         // one group. Otherwise they are split by accuracy class into a standard
                         // group and a precision group.
-                        if (ACalProductInfo.Company == Company.TALTERIO || scanType.TaskCounts == 0)
+                        if (ACalProductInfo.Company == CompanyName.TALTERIO || scanType.TaskCounts == 0)
                         {
                             DispatcherInvoke(new System.Action(() =>
                             {
@@ -545,6 +537,36 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             return new ObservableCollection<ScanedTask>(mytaskList);
         }
 
+        /// <summary>
+        /// 选择的任务名称
+        /// </summary>
+        private void SelectedTaskName()
+        {
+            if (MySelectedTask != null)
+            {
+                if (IsEnableEdit)
+                {
+                    // The first click after a row is selected only clears IsFirstCheckFlag. The
+                    // checkbox toggles only from the second click onward.
+                    if (!MySelectedTask.IsFirstCheckFlag)
+                    {
+                        MySelectedTask.IsSelected = !MySelectedTask.IsSelected;
+                        // IsAllSelected becomes true only when every task in the group is checked.
+                        // The first unchecked task sets it to false and stops the loop.
+                        for (int i = 0; i < SelectedTaskType.ScanedTaskList.Count; i++)
+                        {
+                            if (!SelectedTaskType.ScanedTaskList[i].IsSelected)
+                            {
+                                SelectedTaskType.IsAllSelected = false;
+                                return;
+                            }
+                        }
+                        SelectedTaskType.IsAllSelected = true;
+                    }
+                    MySelectedTask.IsFirstCheckFlag = false;
+                }
+            }
+        }
         /// <summary>
         /// 传入SelectionChangedEventArgs-e,复制选择项集合
         /// </summary>
