@@ -15,9 +15,6 @@ using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.DomainModel.Uncertainty.Models;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Counts;
-using Cal2.MetrologyBase.Humidities;
-using Cal2.MetrologyBase.Lengths;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.SpreadSheet.CertificateTemplate;
@@ -130,7 +127,7 @@ namespace Cal2.Wpf.Business.ExportData
         {
             // For the Telveria company the notice cover uses the same sheet name as the certificate
             // cover.
-            get { return (ACalProductInfo.Company == Company.Telveria) ? LanguageHelper.Instance.GetString("LANG_TEMPLATES_SHEETNAME_COVER_CERTIFICATE") : LanguageHelper.Instance.GetString("LANG_TEMPLATES_SHEETNAME_COVER_NOTICE"); }
+            get { return (ACalProductInfo.Company == CompanyName.Telveria) ? LanguageHelper.Instance.GetString("LANG_TEMPLATES_SHEETNAME_COVER_CERTIFICATE") : LanguageHelper.Instance.GetString("LANG_TEMPLATES_SHEETNAME_COVER_NOTICE"); }
         }
 
         /// <summary>
@@ -909,7 +906,7 @@ namespace Cal2.Wpf.Business.ExportData
         /// <param name="code"></param>
         /// <param name="isGetTxt"> true 获取Txt 值，false获取Description值 </param>
         /// <returns></returns>
-        public string  GetCalItemSettingTxt(CalibrationRecordTestItemStatus calItemStatus,string code, bool isGetTxt)
+        public string  GetCalItemSettingTxt(CalibrationRecordTestItemStatus calItemStatus,string code, bool isGetTxt = true)
         {
             var returnTxt =string.Empty;
 
@@ -1058,7 +1055,7 @@ namespace Cal2.Wpf.Business.ExportData
                     var setPointDatumFinalResult = indicatorTestDataItemBase.SetPointDatas.FirstOrDefault(p => p.CalibrationPoint.SetPoint == setpoint);
                     if (setPointDatumFinalResult != null)
                     {
-                        setPointDatumFinalResult.GetReferences(ref equipList, ref list);
+                        setPointDatumFinalResult.GetReferences(out equipList, out list);
                     }
                 }
                 else if (switchTestDataItemBase != null && (list == null || list.Count <= 0))
@@ -1066,7 +1063,7 @@ namespace Cal2.Wpf.Business.ExportData
                     var sPointDatumFinalResult = switchTestDataItemBase.SetPointDatas.FirstOrDefault(p => p.CalibrationPoint.SetPoint == setpoint);
                     if (sPointDatumFinalResult != null)
                     {
-                        sPointDatumFinalResult.GetReferences(ref equipList, ref list);
+                        sPointDatumFinalResult.GetReferences(out equipList, out list);
                     }
                 }
                 else if (switchActionRecoveryTestDataItemBase != null && (list == null || list.Count <= 0))
@@ -1074,7 +1071,7 @@ namespace Cal2.Wpf.Business.ExportData
                     var sPointDatumFinalResult = switchActionRecoveryTestDataItemBase.SetPointDatas.FirstOrDefault(p => p.CalibrationPoint.SetPoint == setpoint);
                     if (sPointDatumFinalResult != null)
                     {
-                        sPointDatumFinalResult.GetReferences(ref equipList, ref list);
+                        sPointDatumFinalResult.GetReferences(out equipList, out list);
                     }
                 }
 
@@ -1277,7 +1274,7 @@ namespace Cal2.Wpf.Business.ExportData
                 returnList.Add(new NPOIValue(this.UncertaintySheetName, columnIndex + 6, 9 + i, evaluationData.ResultWithSensitivity));
                 // Type A components have no distribution type, so "/" is written in its place.
                 var enum_btype = "/";
-                if (evaluationData.Component.EvaluationBaseType != DomainModel.Uncertainty.EvaluationTypeEnum.A类)
+                if (evaluationData.Component.EvaluationBaseType != DomainModel.Uncertainty.EvaluationTypeEnum.TypeA)
                 {
                     enum_btype = DistributionTypeEnumHelper.ConvertEnumToString(evaluationData.Component.DistributionType);
                 }
@@ -1445,7 +1442,7 @@ namespace Cal2.Wpf.Business.ExportData
         {
             // Result rows are exported only when the instance implements ITelveria and the product
             // company is Telveria; otherwise nothing is added.
-            if ((this is ITelveria) && (ACalProductInfo.Company == Company.Telveria))
+            if ((this is ITelveria) && (ACalProductInfo.Company == CompanyName.Telveria))
             {
                 // startRow is shared by GetCoverParamResult and GetCoverResultOtherInfo; it is
                 // reset here so the as-left pass starts writing at row 3. The as-found pass

@@ -5,20 +5,12 @@ using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.TemplateScripts;
-using Cal2.Wpf.Controls;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.TestDataConfigModule.Customization;
-using Cal2.Wpf.TestPoint;
-using Cal2.REF;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.SpreadSheet.Compatible.NPOI.HSSF.UserModel;
 using Cal2.SpreadSheet.Compatible.NPOI.SS.UserModel;
 using Cal2.SpreadSheet.Compatible.NPOI.SS.Util;
 using Cal2.SpreadSheet.Components;
-using Cal2.SpreadSheet.Extensions;
-using Cal2.SpaceModel.Extemsions;
 using Cal2.SpreadSheet.Utils;
-using Cal2.SpaceModel.BlockEntity;
 using Cal2.DataAccess.DataClass;
 using CalroLix;
 using System;
@@ -32,10 +24,8 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Drawing.Imaging;
 using System.ComponentModel;
-using Selbera.Comm.Common;
 using Cal2.Wpf.Business.ExportData;
 using Cal2.SpreadSheet.Interfaces;
-using Cal2.DataAccess.Print;
 
 using System.Drawing;
 
@@ -614,7 +604,7 @@ namespace Cal2.Wpf.Business.Helper
         {
             List<CommentRuleBase> orderComments = null;
 
-            if (cert == null || cert.CalRecord.UUTInfo.UUTType.ClassID != (int)ClassRegion.FIELD) return;
+            if (cert == null || cert.CalRecord.UUTInfo.UUTType.ClassID != UUTClassificationConstant.TEMP_FEILD_TEST) return;
             if (comments.TryGetValue(sheetName, out orderComments))
             {
                 List<CommentRuleSignature> sigComments = orderComments.FindAll(r => r is CommentRuleSignature && !string.IsNullOrEmpty(r.Value)).ConvertAll(r => r as CommentRuleSignature);
@@ -687,12 +677,12 @@ namespace Cal2.Wpf.Business.Helper
         /// Copies the format, height, width and margin of the rule's writer settings into a new
         /// writer. Other settings stay at the writer's defaults.
         /// </summary>
-        private static Selbera.Barcode.BarcodeWriter CommentBarcodeWriterToBarcodeWriter(CommentBarcodeWriter source)
+        private static ZXing.BarcodeWriter CommentBarcodeWriterToBarcodeWriter(CommentBarcodeWriter source)
         {
-            Selbera.Barcode.BarcodeFormat format = source.Format;
-            Selbera.Barcode.Common.EncodingOptions options = new Selbera.Barcode.Common.EncodingOptions() { Height = source.Options.Height, Width = source.Options.Width, Margin = source.Options.Margin };
+            ZXing.BarcodeFormat format = (ZXing.BarcodeFormat)source.Format;
+            ZXing.Common.EncodingOptions options = new ZXing.Common.EncodingOptions() { Height = source.Options.Height, Width = source.Options.Width, Margin = source.Options.Margin };
 
-            Selbera.Barcode.BarcodeWriter writer = new Selbera.Barcode.BarcodeWriter() { Format = format, Options = options };
+            ZXing.BarcodeWriter writer = new ZXing.BarcodeWriter() { Format = format, Options = options };
 
             return writer;
         }
@@ -1270,10 +1260,10 @@ namespace Cal2.Wpf.Business.Helper
                     // empty.
                     switch (operationType)
                     {
-                        case Cal2.DomainModel.ReportOperationType.ExportReport:
+                        case Cal2.DomainModel.ReportOperationType.Export:
                             operationTypeStr = "Export";
                             break;
-                        case Cal2.DomainModel.ReportOperationType.PreviewReport:
+                        case Cal2.DomainModel.ReportOperationType.Print:
                             operationTypeStr = "Print";
                             break;
                         default:

@@ -15,6 +15,7 @@ using Cal2.Util;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Base;
 using Cal2.Device.Communications;
+using Cal2.SpreadSheet.Utils;
 
 namespace Cal2.Wpf.Business.Helper
 {
@@ -78,7 +79,7 @@ namespace Cal2.Wpf.Business.Helper
         public static void CheckAndInstallScriptEnvironment(Window parentWindow)
         {
             // 只有 IronPython 的时候才检查环境
-            var engine = ScriptEngineProvider.GetEngine(ScriptEngineType.IronPython);
+            var engine = ScriptEngineProvider.GetEngine(ScriptEngineType.Python);
             if (engine.CheckEnvironment()) return;
 
             bool isInstalled = false;
