@@ -15,5 +15,17 @@ namespace Selbera.ACal.Dto.References.Properties.Temperatures
         }
 
         public RTDWireType WireType { get; set; }
+
+        /// <summary>Resistance at 0 °C, in ohms.</summary>
+        public double R0 { get; set; }
+
+        /// <summary>Callendar-Van Dusen coefficient a.</summary>
+        public double a { get; set; }
+
+        /// <summary>Callendar-Van Dusen coefficient b.</summary>
+        public double b { get; set; }
+
+        /// <summary>Callendar-Van Dusen coefficient c.</summary>
+        public double c { get; set; }
     }
 }

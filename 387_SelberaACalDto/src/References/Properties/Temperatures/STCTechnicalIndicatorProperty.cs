@@ -12,5 +12,17 @@ namespace Selbera.ACal.Dto.References.Properties.Temperatures
         {
             Type = StandardInstrumentPropertyType.STCTechnicalIndicator;
         }
+
+        /// <summary>Thermoelectric emf at the zinc fixed point, in mV.</summary>
+        public double Zinc { get; set; }
+
+        /// <summary>Thermoelectric emf at the aluminum fixed point, in mV.</summary>
+        public double Aluminum { get; set; }
+
+        /// <summary>Thermoelectric emf at the antimony fixed point, in mV.</summary>
+        public double Antimony { get; set; }
+
+        /// <summary>Thermoelectric emf at the copper fixed point, in mV.</summary>
+        public double Copper { get; set; }
     }
 }
