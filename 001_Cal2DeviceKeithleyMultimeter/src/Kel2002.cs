@@ -25,7 +25,6 @@ using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Interfaces.Base;
 using System.Threading;
-using Selbera.Comm.Data.Keithley.UnitInformation;
 using System.Net;
 using Selbera.Comm.Devices.Keithley20XX;
 using Selbera.Comm.Devices.Keithley20XX.Data;

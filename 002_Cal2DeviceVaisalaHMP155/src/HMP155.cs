@@ -11,7 +11,6 @@ using Cal2.Device.Base.DeviceInfo;
 using Cal2.MetrologyBase.Humiditys;
 using Cal2.Device.Base.ErrorMessage;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.VaisalaHMP155;
 using Selbera.Comm.Core;
 using Cal2.Exceptions;
 

@@ -23,7 +23,6 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.Agilent3458A;
-using Selbera.Comm.Devices.HP344XXA;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using CommSettings = Selbera.Comm.Core.CommSettings;

@@ -11,7 +11,6 @@ using Cal2.MetrologyBase.MeasureValue;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.Device.Communications;
 using System.Net;
-using Cal2.MetrologyBase.Range;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.ErrorMessage;

@@ -8,7 +8,6 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Exceptions;
-using Cal2.Infrastructure.ExtensionMethods;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using System;
@@ -24,7 +23,6 @@ using Selbera.Comm.Devices.Fluke5500;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
-using Selbera.Infrastructure.UnitConverters;
 using Unit = Selbera.Domain.Unit;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 

@@ -31,7 +31,6 @@ using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
-using Selbera.Domain.DeviceConfigItems;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using VoltageRange = Cal2.MetrologyBase.Electricity.VoltageRange;
 

@@ -16,7 +16,6 @@ using System.Collections.ObjectModel;
 using System.Net;
 using System.Threading;
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.Zoglab;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;

@@ -15,15 +15,12 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Util;
-using Cal2.Base.Utils.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.APC2.Data;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.TransmitterProtocal.Hart;
 using Selbera.Comm.Core;
 using Cal2.Device.Interfaces.Transmitter;
-using Selbera.Comm.TransmitterProtocal.Fieldbus;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
 namespace Cal2.Device.P23

@@ -23,7 +23,6 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.APC2.Data;
-using Selbera.Comm.Devices.Profibus;
 using Selbera.Drivers.DriverInstaller;
 using PressureModuleInfo = Cal2.MetrologyBase.PressureModuleInfo;
 

@@ -15,14 +15,10 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Pressure.Transmitter;
 using Cal2.Device.Interfaces.Transmitter;
 using Cal2.DomainModel;
-using Cal2.Resources;
 using Cal2.Util;
 
-using Selbera.Comm.Core.Devices;
-using Selbera.Comm.Core.Exceptions;
 using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.DPC2;
-using Selbera.Comm.Domain;
 
 
 
@@ -32,14 +28,10 @@ using Cal2.DomainModel.Calibration.Profiles;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Prompts;
 
 using Selbera.Drivers.DriverInstaller;
 
-using Cal2.Wpf.Modules.Calibrator.ModuleResx;
 
-using Cal2.MetrologyBase.Interface.Service;
-using Cal2.MetrologyBase.System.ModuleHelper;
 using Cal2.Wpf.CommonResx;
 
 using Cal2.DomainModel.CalibratorTask;

@@ -8,7 +8,6 @@ using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Transmitter;
 using DomainModel_Unit = Cal2.MetrologyBase.Unit;
 using Cal2.DomainModel;
-using Cal2.MetrologyBase.PressureTransmitter;
 using Selbera.Comm.Data.Common;
 using Cal2.Device.Interfaces.Pressure.Transmitter;
 

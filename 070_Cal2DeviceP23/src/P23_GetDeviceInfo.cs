@@ -10,7 +10,6 @@ using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
-using Cal2.MetrologyBase.PressureTransmitter;
 using Cal2.DomainModel;
 using Cal2.Device.Interfaces.Pressure.Transmitter;
 using Cal2.Device.Interfaces.Transmitter;

@@ -13,8 +13,6 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Temperatures;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
-using Selbera.Domain.ErrorLog;
-using Selbera.Comm.DataBuffers.ConSt;
 using Selbera.Domain.Thermology;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 

@@ -14,7 +14,6 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.Accu;
 using Selbera.Domain;
 using Cal2.Exceptions;
-using Selbera.Comm.Messages;
 
 namespace Cal2.Device.ACU10FD
 {

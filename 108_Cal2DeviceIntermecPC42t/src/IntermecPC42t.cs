@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.BarCodeMaker;
 using Selbera.Comm.Core;
-using Cal2.MetrologyBase.ConfigDetail;
 using Cal2.Device.Interfaces;
 using Cal2.Util;
 using Cal2.MetrologyBase.BarcodeMaker;

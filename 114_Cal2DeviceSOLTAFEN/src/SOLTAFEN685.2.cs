@@ -27,7 +27,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Selbera.Comm.Devices.TAU;
 using Selbera.Comm.Data.TAU;
 using Selbera.Comm.Devices;
-using Cal2.MetrologyBase.PressureBase;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.MetrologyBase;
 
@@ -39,7 +38,6 @@ using DataAcquisitionSubChannelInfo = Cal2.Device.Base.TemperatureMultipexSwitch
 using DataAcquisitionBoardType = Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionBoardType;
 using RTDWireType = Cal2.DomainModel.Temperatures.RTDWireType;
 using LanguageHelper = Cal2.Wpf.ModuleBase.Localization.LanguageHelper;
-using Cal2.MetrologyBase.Enums;
 using System.Collections.ObjectModel;
 using DIFunctionChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionChannelConfig;
 using DIFunctionResistanceChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionResistanceChannelConfig;

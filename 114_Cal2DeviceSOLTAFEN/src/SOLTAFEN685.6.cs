@@ -18,7 +18,6 @@ using Cal2.Device.Interfaces.TempFieldTest;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.MetrologyBase.Electricity.Switch;
-using Cal2.MetrologyBase.Numeric;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Selbera.Comm;

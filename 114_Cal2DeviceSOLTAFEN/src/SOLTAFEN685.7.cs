@@ -15,7 +15,6 @@ using Cal2.Device.Interfaces.TempFieldTest;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Electrics;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.TechnicalIndicator;

@@ -19,7 +19,6 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.SHIMADEN.Data;
 using Selbera.Domain;
 using Cal2.MetrologyBase.Temperatures;
-using Selbera.Comm.Ports.Gpib;
 using Temperature = Selbera.Domain.Thermology.Temperature;
 
 namespace Cal2.Device.SHIMADEN

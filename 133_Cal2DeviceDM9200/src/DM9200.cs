@@ -17,7 +17,6 @@ using Cal2.MetrologyBase.Humiditys;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.DM9200;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;

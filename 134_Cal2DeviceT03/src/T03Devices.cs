@@ -1,6 +1,5 @@
 using Selbera.Domain.Thermology;
 using Selbera.Drivers.DriverInstaller;
-using Selbera.Drivers.TCB;
 
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;

@@ -13,7 +13,6 @@ namespace Cal2.Device.PGC2
     using Cal2.Device.Base.ErrorMessage;
     using Cal2.Wpf.ModuleBase;
     using Cal2.MetrologyBase.MeasureValue;
-    using Selbera.Drivers.DriverInstaller.Common;
     using Selbera.Drivers.DriverInstaller;
     using System.Collections.ObjectModel;
     using Cal2.Device.Communications;

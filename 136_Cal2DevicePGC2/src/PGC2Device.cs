@@ -16,8 +16,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.DPSEX;
-using Selbera.Comm.Devices.PGC2;
 using Selbera.Comm.HartProtocal;
 using System.Collections.Generic;
 using Selbera.Comm.Core;

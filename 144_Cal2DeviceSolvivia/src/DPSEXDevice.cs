@@ -11,7 +11,6 @@ using Cal2.MetrologyBase.MeasureValue;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Data.DPSEX;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

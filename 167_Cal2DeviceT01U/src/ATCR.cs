@@ -5,7 +5,6 @@ using System.Text;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.ATCU.Data;
-using Cal2.MetrologyBase.Thermologys;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Base.Multimeters;

@@ -16,8 +16,6 @@ using Cal2.Device.Base.Attributes;
 using Cal2.Device.Communications;
 using Cal2.Exceptions;
 using System.Threading;
-using Selbera.Comm.Devices.TorraniaWDXS5;
-using Cal2.MetrologyBase.Pressures;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;

@@ -27,7 +27,6 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Data.QYP100WX;
 using Selbera.Domain;
-using Selbera.Domain.Electrics;
 
 using Cal2.Wpf.ModuleBase;
 

@@ -1,10 +1,7 @@
 using System;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
-using Selbera.Comm.Exceptions;
-using Selbera.Comm.Devices.Commands;
 using Selbera.Comm.Common;
-using Selbera.Comm.Message;
 using Cal2.MetrologyBase.Scanner;
 using Cal2.MetrologyBase.BarcodeMaker;
 using Cal2.Device.Interfaces.BarCodeMaker;

@@ -9,7 +9,6 @@ using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
-using Cal2.MetrologyBase.Standard;
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -21,7 +20,6 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 using Selbera;
-using Selbera.Comm.Devices.Electrics;
 
 namespace Cal2.Device.Fluke6270A
 {

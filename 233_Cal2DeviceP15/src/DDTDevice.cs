@@ -21,7 +21,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.Exceptions;
 using Cal2.Device.Base.ErrorMessage;
-using Cal2.MetrologyBase.Pressures;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
 using Cal2.Device.Base;

@@ -17,7 +17,6 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
-using Cal2.MetrologyBase.Pressures;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;

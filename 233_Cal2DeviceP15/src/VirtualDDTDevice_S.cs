@@ -24,7 +24,6 @@ using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Communications;
 using Selbera.Comm.Core;
-using Selbera.Comm.Core.Messages;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Selbera.Comm.Devices;
 using Cal2.Device.Interfaces;

@@ -21,8 +21,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.ATC.Data;
-using Selbera.Comm.Devices.Multimeters;
-using Selbera.Comm.Devices.TemperatureBases;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;

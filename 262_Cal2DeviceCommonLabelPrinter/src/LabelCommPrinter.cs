@@ -1,7 +1,6 @@
 using Cal2.Device.Interfaces.BarCodeMaker;
 using Cal2.LabelComponent;
 using Cal2.MetrologyBase.BarcodeMaker;
-using Cal2.MetrologyBase.Models;
 using Cal2.MetrologyBase.Scanner;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;

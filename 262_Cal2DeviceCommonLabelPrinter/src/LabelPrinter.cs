@@ -1,12 +1,9 @@
 using Cal2.Device.Interfaces.BarCodeMaker;
 using Cal2.Device.Interfaces.Base;
 using Cal2.MetrologyBase.BarcodeMaker;
-using Cal2.MetrologyBase.Containers;
-using Cal2.MetrologyBase.Models;
 using Cal2.MetrologyBase.Scanner;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ViewModels;
-using Cal2.Wpf.Business.ViewModels.SocketECalAcceptContainer;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,8 +12,6 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Cal2.LabelComponent;
 using Cal2.LabelComponent.PrintSettings;
-using Cal2.Wpf.Business.Handler;
-using Cal2.Wpf.Business.GlobalSettingsManagement.BLL;
 namespace Cal2.Device.CommonLabelPrinter
 {
     /// <summary>

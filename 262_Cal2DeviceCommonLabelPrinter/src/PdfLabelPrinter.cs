@@ -1,12 +1,9 @@
 using Cal2.Device.Interfaces.BarCodeMaker;
 using Cal2.Device.Interfaces.Base;
 using Cal2.MetrologyBase.BarcodeMaker;
-using Cal2.MetrologyBase.Containers;
-using Cal2.MetrologyBase.Models;
 using Cal2.MetrologyBase.Scanner;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ViewModels;
-using Cal2.Wpf.Business.ViewModels.SocketECalAcceptContainer;
 using System;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
@@ -14,9 +11,6 @@ using Cal2.LabelComponent;
 using Cal2.LabelComponent.PrintSettings;
 using System.IO;
 using Cal2.Wpf.Business.Views;
-using Cal2.Wpf.Business.Handler;
-using Cal2.Wpf.Business.GlobalSettingsManagement.BLL;
-using Selbera.Comm.Status;
 namespace Cal2.Device.CommonLabelPrinter
 {
     /// <summary>

@@ -10,14 +10,9 @@ using Cal2.Device.Interfaces.Thermohygrometer;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase.Humiditys;
-using Cal2.MetrologyBase.Temperature;
 
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Utility;
-using Selbera.Comm.Comparison;
-using Selbera.Comm.Calibration.VRTemperature;
-using Selbera.Comm.Instrument;
 
 namespace Cal2.Device.DordeRia
 {

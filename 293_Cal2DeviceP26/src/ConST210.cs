@@ -6,7 +6,6 @@ using Cal2.Exceptions;
 using System;
 using System.Collections.ObjectModel;
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.DPG2.DPG4;
 using Selbera.Comm.Data.Common;
 #pragma warning disable 1591
  

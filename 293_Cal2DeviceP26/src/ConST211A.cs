@@ -7,8 +7,6 @@ using Cal2.MetrologyBase;
 using System;
 using System.Collections.Generic;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Devices.DPG2;
-using Selbera.Comm.Devices.DPG2.DPG4;
 using Selbera.Drivers.DriverInstaller;
 #pragma warning disable 1591
 namespace Cal2.Device.P26

@@ -7,7 +7,6 @@ using Cal2.Device.Interfaces.Base;
 using Cal2.Device.P26.Base;
 using Cal2.Exceptions;
 using Selbera.Comm.Core;
-using Selbera.Comm.Devices.DPG2.DPG4;
 using Selbera.Comm.Data.Common;
 #pragma warning disable 1591
  

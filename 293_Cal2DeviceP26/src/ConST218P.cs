@@ -3,7 +3,6 @@ using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Exceptions;
 using System;
-using Selbera.Comm.Devices.DPG2.DPG4;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 

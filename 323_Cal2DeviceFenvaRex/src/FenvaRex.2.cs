@@ -21,7 +21,6 @@ namespace Cal2.Device.FenvaRex
     using Selbera.Comm.Core;
     using System.Net;
     using Cal2.Exceptions;
-    using Cal2.Type;
     using System.Threading;
     using Cal2.Device.Interfaces.Electrics;
     using Selbera.Comm.Data.DPC;

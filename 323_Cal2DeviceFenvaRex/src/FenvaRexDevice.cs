@@ -20,7 +20,6 @@ namespace Cal2.Device.FenvaRex
     using Cal2.DomainModel.Temperatures;
     using Cal2.MetrologyBase;
     using Cal2.Wpf.ModuleBase;
-    using Selbera.Comm.Base;
     using Selbera.Comm.Data.Common;
     using Selbera.Comm.Data.DPC;
     using Selbera.Comm.Devices;

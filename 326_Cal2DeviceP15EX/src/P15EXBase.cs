@@ -22,7 +22,6 @@ namespace Cal2.Device.P15EX
     using Cal2.Exceptions;
     using Cal2.MetrologyBase;
     using Cal2.MetrologyBase.Electricity.Switch;
-    using Cal2.MetrologyBase.Pressures;
     using Cal2.MetrologyBase.Temperatures;
     using Cal2.Util;
     using Selbera.Comm.Core;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Selbera.Comm.Data;
-using Selbera.Comm.Data.Model;
 using Selbera.Domain;
 
 namespace Cal2.Device.P15EX

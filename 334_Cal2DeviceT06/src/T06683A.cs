@@ -14,16 +14,12 @@ using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Temperatures;
 
 
-using Cal2.Enviroment;
-using Cal2.Gauge;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Commands.BaseInterfaces;
 
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.Basic;
 using Selbera.Comm.Devices.TCF;
 
 using Selbera.Drivers.DriverInstaller;

@@ -1,6 +1,5 @@
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
-using Selbera.Domain.Common;
 using System;
 using System.Collections.Generic;
 using Cal2.Device.Base;

@@ -9,7 +9,6 @@ using System.Data;
 
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Utils;
 
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;

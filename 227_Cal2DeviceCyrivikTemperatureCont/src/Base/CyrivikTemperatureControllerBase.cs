@@ -14,7 +14,6 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.Cyrivik;
 using Selbera.Domain;
-using Selbera.Domain.Security;
 using Selbera.Domain.Thermology;
 
 
@@ -30,10 +29,7 @@ using Cal2.DomainModel.TestConfiguration;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.MetrologyBase.Pressures;
 using Cal2.MetrologyBase.Humiditys;
-using Cal2.MetrologyBase.Electrics;
-using Cal2.MetrologyBase.QualityIndicators;
 
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;

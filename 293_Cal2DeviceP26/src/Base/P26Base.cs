@@ -12,9 +12,6 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Data.DPSEX;
-using Selbera.Comm.Devices.DPG2;
-using Selbera.Comm.Devices.DPSEX;
 using Selbera.Drivers.DriverInstaller;
 
 using Selbera.Domain;

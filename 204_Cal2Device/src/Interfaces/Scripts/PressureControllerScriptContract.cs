@@ -2,7 +2,6 @@ using Cal2.Device.Base;
 using Cal2.MetrologyBase;
 using Selbera.Domain;
 using Selbera.Domain.Mechanics;
-using Selbera.Logger;
 using System.Linq.Expressions;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.MetrologyBase.MeasureValue;

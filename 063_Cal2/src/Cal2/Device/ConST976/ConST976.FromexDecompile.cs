@@ -11,7 +11,6 @@ using Cal2.Device.Interfaces.Electrics;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
-using Cal2.MetrologyBase.Utils;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using MES.ECal;

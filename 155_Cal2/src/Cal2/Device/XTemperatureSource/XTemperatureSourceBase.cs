@@ -8,7 +8,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Communications;
 using Cal2.MetrologyBase.Temperatures;
-using Selbera.Comm.TemperatureControllers.ICS;
 using Selbera.Domain;
 using System.Diagnostics;
 using System.Collections.ObjectModel;
@@ -23,7 +22,6 @@ using Cal2.Wpf.ModuleBase.Scripts;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
-using Selbera.Comm.TemperatureControllers.Fluke;
 using Cal2;
 using Unit = Cal2.MetrologyBase.Unit;
 

@@ -1,11 +1,8 @@
 using Selbera.Comm.Devices.AIR.Data.P24;
-using Selbera.Comm.Devices.AIR.Instruments;
 using Cal2.Device.Base;
 using Cal2.MetrologyBase;
 using Cal2.Device.Base.Attributes;
 using System;
-using Selbera.Comm.Devices.AIR.Configuration;
-using Selbera.Comm.Devices.AIR.Collections;
 
 namespace Cal2.Device.AutoCamera.Gen2
 {

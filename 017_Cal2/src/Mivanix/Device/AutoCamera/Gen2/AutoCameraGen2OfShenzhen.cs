@@ -15,7 +15,6 @@ using System.Collections.ObjectModel;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Cal2.Device.Base.ErrorMessage;
-using Cal2.AppCommon;
 using Cal2.Device.Communications;
 
 
