@@ -3,6 +3,8 @@ using Cal2.Device.Base.Attributes;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Data.Common;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 namespace Cal2.Device.Interfaces.Temperatures
 {
