@@ -36,6 +36,7 @@ using VoltageRange = Selbera.Comm.Devices.Keithley20XX.Data.VoltageRange;
 using CurrentRange = Selbera.Comm.Devices.Keithley20XX.Data.CurrentRange;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.KeithleyMultimeter
 {

@@ -32,6 +32,7 @@ using Current = Cal2.MetrologyBase.Electricity.Current;
 using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
 using VoltageRange = Cal2.MetrologyBase.Electricity.VoltageRange;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.KeithleyMultimeter
 {

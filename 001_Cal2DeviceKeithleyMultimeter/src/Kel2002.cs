@@ -31,6 +31,7 @@ using Selbera.Comm.Devices.Keithley20XX.Data;
 using Cal2.Device.Base.ErrorMessage;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 
 namespace Cal2.Device.KeithleyMultimeter

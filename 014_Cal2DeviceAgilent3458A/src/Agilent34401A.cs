@@ -31,6 +31,7 @@ using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
 using Current = Cal2.MetrologyBase.Electricity.Current;
 using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 #endregion
 

@@ -18,6 +18,7 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Data.Common;
 using System.Collections.ObjectModel;
 using Cal2.Device.Communications;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.Agilent3458A
 {

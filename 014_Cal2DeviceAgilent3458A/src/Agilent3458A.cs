@@ -25,6 +25,7 @@ using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Temperatures;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.Agilent3458A
 {

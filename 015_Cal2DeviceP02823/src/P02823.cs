@@ -23,6 +23,7 @@ namespace Cal2.Device.P02823
 	using Selbera.Comm.Data.Common;
 	using Selbera.Comm.Devices;
 	using Selbera.Comm.Devices.BELLEMEX;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 	/// <summary>
 	/// Device adapter for the pressure junction board. It implements many capability interfaces

@@ -26,6 +26,8 @@ using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase.Temperatures;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 namespace Cal2.Device.EvraRio
 {

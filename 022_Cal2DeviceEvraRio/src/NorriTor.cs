@@ -21,6 +21,8 @@ using Selbera.Comm.Devices.CF610;
 using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 #endregion
 
 namespace Cal2.Device.EvraRio

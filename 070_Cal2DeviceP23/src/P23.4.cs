@@ -25,6 +25,7 @@ using Selbera.Comm.Devices.APC2;
 using Selbera.Comm.Devices.APC2.Data;
 using Selbera.Drivers.DriverInstaller;
 using PressureModuleInfo = Cal2.MetrologyBase.PressureModuleInfo;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.P23
 {

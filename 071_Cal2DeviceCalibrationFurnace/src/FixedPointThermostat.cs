@@ -15,6 +15,8 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Data.Common;
 using Cal2.Device.Base.ErrorMessage;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 #endregion // using
 

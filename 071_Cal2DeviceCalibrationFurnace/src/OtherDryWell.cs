@@ -13,6 +13,8 @@ using Cal2.Device.Base.ErrorMessage;
 using Cal2.Device.Base;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 namespace Cal2.Device.CalibrationFurnace
 {

@@ -13,6 +13,8 @@ using Cal2.Device.Communications;
 using Selbera.Comm.Devices;
 using Cal2.Device.Interfaces.Temperatures;
 using Selbera.Comm.Data.Common;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 namespace Cal2.Device.CalibrationFurnace
 {

@@ -30,6 +30,7 @@ using Selbera.Domain.Electricity;
 using Selbera.Comm.Data.Fluke7526;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.Fluke7526A
 {

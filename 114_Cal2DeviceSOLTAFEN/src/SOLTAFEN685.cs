@@ -37,6 +37,7 @@ using DIFunctionRTDChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionRTDCh
 using DIReading = Selbera.Comm.Devices.DMM.Data.DIReading;
 using DIScanInfo = Selbera.Comm.Devices.DMM.Data.DIScanInfo;
 using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 namespace Cal2.Device.SOLTAFEN
 {
     /// <summary>

@@ -33,6 +33,7 @@ using Pressure = Cal2.MetrologyBase.Pressure;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.Syredex
 {

@@ -20,6 +20,8 @@ using Selbera.Comm.Devices.SHIMADEN.Data;
 using Selbera.Domain;
 using Cal2.MetrologyBase.Temperatures;
 using Temperature = Selbera.Domain.Thermology.Temperature;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 namespace Cal2.Device.SHIMADEN
 {

@@ -23,6 +23,7 @@ using Selbera.Comm.Data.Common;
 using Unit = Selbera.Domain.Unit;
 using Selbera.Comm.Devices.SHIMADEN.Data;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 namespace Cal2.Device.SHIMADEN
 {

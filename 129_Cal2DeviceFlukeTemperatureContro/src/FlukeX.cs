@@ -20,6 +20,7 @@ using Selbera.Comm.Devices.FlukeTemperatureController.Interface;
 using Selbera.Domain.Thermology;
 using Selbera.Comm.Data.Common;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 namespace Cal2.Device.FlukeTemperatureController
 {
     /// <summary>

@@ -23,6 +23,7 @@ using System.Threading;
 using Selbera.Comm.Devices.Common;
 using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.PGC2
 {

@@ -62,6 +62,7 @@ using TCBStandardSensor = Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
 using TCSStandardSensor = Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
 using TemperatureSensorInfoData = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData;
 using SensorType = Selbera.Comm.Devices.ATC.Data.SensorType;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
 
 namespace Cal2.Device.T01_U
 {

@@ -31,6 +31,7 @@ using Cal2.DomainModel.Temperatures;
 using Selbera.Comm.Devices.DAQ970A;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.DAQ970A
 {

@@ -23,6 +23,8 @@ using Selbera.Domain.Thermology;
 using TemperatureUnit = Selbera.Domain.Thermology.TemperatureUnit;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using System.Threading;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 
 #endregion

@@ -28,6 +28,7 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Device.ValsaRel.Data;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Data.ValsaRel;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.ConST735
 {

@@ -16,6 +16,8 @@ using Selbera.Comm.Devices;
 using System.Collections.ObjectModel;
 using System.Threading;
 using Selbera.Comm.Data.Common;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 namespace Cal2.Device.BELTETIA
 {

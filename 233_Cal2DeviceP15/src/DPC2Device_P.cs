@@ -24,6 +24,7 @@ using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.HartProtocal;
 using Selbera.Drivers.DriverInstaller;
 using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.P15
 {

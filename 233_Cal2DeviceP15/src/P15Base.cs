@@ -26,6 +26,7 @@ using Selbera.Comm.Core;
 using System.Threading;
 using Cal2.Exceptions;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 
 namespace Cal2.Device.P15

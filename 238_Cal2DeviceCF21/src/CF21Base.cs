@@ -16,6 +16,7 @@ using Cal2.Device.Base.ErrorMessage;
 using System.Collections.ObjectModel;
 using Cal2.Device.Base;
 using Cal2.Exceptions;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
 
 namespace Cal2.Device.CF21
 {

@@ -7,6 +7,7 @@ using Cal2.MetrologyBase;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 using Cal2.DomainModel;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
 
 namespace Cal2.Device.T01
 {

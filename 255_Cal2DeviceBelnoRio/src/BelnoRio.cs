@@ -23,6 +23,8 @@ namespace Cal2.Device.BelnoRio
     using Selbera.Domain.Thermology;
     using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
     using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
     [ConfigurableDevice("6530")]
     public class BelnoRio : ISolutionDevice, IDevice, IDisposable, ITemperatureController, ITemperatureGauge, ITemperatureField, ITemperatureReference

@@ -22,6 +22,7 @@ using Selbera.Comm.Data.Common;
 using Cal2.Wpf.ModuleBase;
 using System.Threading;
 using Cal2.Device.Interfaces.Extends;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.FenvaRex
 {

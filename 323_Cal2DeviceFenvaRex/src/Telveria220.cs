@@ -25,6 +25,7 @@ namespace Cal2.Device.FenvaRex {
     using Cal2.DomainModel;
     using Cal2.Exceptions;
     using Cal2.Device.Base.Attributes;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
     #region Device
 

@@ -24,6 +24,7 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Domain;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.Fluke8508A
 {

@@ -17,6 +17,7 @@ using Cal2.MetrologyBase;
 using Selbera.Comm.Data.Common;
 using Pressure = Cal2.MetrologyBase.Pressure;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.P15EX
 {

@@ -32,6 +32,7 @@ using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
 using Frequency = Cal2.MetrologyBase.Electricity.Frequency;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.P15EX
 {

@@ -28,6 +28,8 @@ using CommControl = Selbera.Comm.Devices.Control;
 using CommData = Selbera.Comm.Data.Common;
 using CommDevice = Selbera.Comm.Devices;
 using CommTCF_Data = Selbera.Comm.Devices.TCF.Data;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 namespace Cal2.Device.T06
 {

@@ -20,6 +20,8 @@ using Selbera.Domain;
 using Selbera.Comm.Data.Common;
 using Cal2.MetrologyBase;
 using CommControllerBase = Selbera.Comm.Devices.FlukeTemperatureController.Base.FlukeTemperatureControllerBase;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 namespace Cal2.Device.FlukeTemperatureController.Base
 {

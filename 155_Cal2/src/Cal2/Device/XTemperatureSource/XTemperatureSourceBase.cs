@@ -24,6 +24,8 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2;
 using Unit = Cal2.MetrologyBase.Unit;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 namespace Cal2.Device.XTemperatureSource
 {
