@@ -39,7 +39,7 @@ namespace Cal2.Device.Agilent3458A
 {
     #region device
     [ConfigurableDevice("6000")]
-    public class Agilent34401A : MultimeterBase, ISetNPLC, IDataAcquisitionRate,ISharingDevice,IMultimeterAccuracyInfo, IMultimeterPortLine, IMultimeterRangeGear
+    public class Agilent34401A : MultimeterBase, ISetNPLC, IDataAcquisitionRate,ISharingDevice,IMultimeterAccuracyInfo, IMultimeterPortLine, IMultimeterRangeGear, ISolutionDevice, IDevice, IDisposable, IMultimeter, IMeasuringCapability
     {
         #region field
 

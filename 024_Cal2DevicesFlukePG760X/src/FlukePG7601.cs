@@ -30,7 +30,7 @@ namespace Cal2.Devices.FlukePG760X
     /// three interfaces, so the role list and that method must change together.
     /// </summary>
     [ConfigurableDevice("2000")]
-    public class FlukePG7601 :  IPressureSource, IPressureController, IPressureGauge
+    public class FlukePG7601 :  IPressureSource, IPressureController, IPressureGauge, IMeasuringCapability
     {
         /// <summary>
         /// Holds this object typed as ISolutionDevice so that explicitly implemented interface

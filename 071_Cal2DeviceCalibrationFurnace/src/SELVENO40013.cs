@@ -24,7 +24,7 @@ namespace Cal2.Device.CalibrationFurnace
     /// </summary>
     [ConfigurableDevice("6530")]
     public class SELVENO40013
-        : ITemperatureField
+        : ITemperatureField, IMeasuringCapability
     {
         #region public
         private DeviceInfoBase _DeviceInfo = new DeviceInfoBase("SELVENO40013");

@@ -25,7 +25,7 @@ namespace Cal2.Device.SOLTAFEN
 {
 
     [ConfigurableDevice("6000")]
-    public class SOLTAFEN380 : MultimeterBase, ISolutionDevice, IMultimeter, IMultiZero, ISetNPLC, IDataAcquisitionRate, Cal2.Device.Interfaces.Temperatures.ISharingDevice, IMultimeterAccuracyInfo, IMultiDataFilter
+    public class SOLTAFEN380 : MultimeterBase, ISolutionDevice, IMultimeter, IMultiZero, ISetNPLC, IDataAcquisitionRate, Cal2.Device.Interfaces.Temperatures.ISharingDevice, IMultimeterAccuracyInfo, IMultiDataFilter, IMeasuringCapability, IInstallDriver
     {
         /// <summary>
         /// Holds this instance as ISolutionDevice, so explicit interface members such as

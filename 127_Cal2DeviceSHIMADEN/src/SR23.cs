@@ -31,7 +31,7 @@ namespace Cal2.Device.SHIMADEN
     /// SR23炉温控制器
     /// </summary>
     [ConfigurableDevice("6540")]
-    public class SR23 : ISolutionDevice, ITemperatureSlewratePWM
+    public class SR23 : ISolutionDevice, ITemperatureSlewratePWM, ITemperatureController, ITemperatureGauge
     {
         #region 内部实现变量
 

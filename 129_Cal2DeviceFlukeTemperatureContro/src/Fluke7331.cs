@@ -15,7 +15,7 @@ namespace Cal2.Device.FlukeTemperatureController
     /// Fluke 7331
     /// </summary>
     [ConfigurableDevice("6530")]
-    public class Fluke7331 : FlukeTemperatureControllerBase, Interfaces.Temperatures.ITemperatureSlewrateValue
+    public class Fluke7331 : FlukeTemperatureControllerBase, Interfaces.Temperatures.ITemperatureSlewrateValue, ITemperatureField
     {
         /// <summary>
         /// Used by the base class as this device's configuration key.

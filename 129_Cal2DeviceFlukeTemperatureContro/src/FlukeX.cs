@@ -28,7 +28,7 @@ namespace Cal2.Device.FlukeTemperatureController
     /// Most calls go through _DeviceCommInstance, which exists only after Open succeeds.
     /// </summary>
     [ConfigurableDevice("6530")]
-    public class FlukeX : ISolutionDevice,ITemperatureController ,IAdaptiveCommandDevice
+    public class FlukeX : ISolutionDevice,ITemperatureController ,IAdaptiveCommandDevice, ITemperatureField, ITemperatureGauge, IMeasuringCapability
     {
         /// <summary>
         /// Holds this object as ISolutionDevice so that explicitly implemented members such as

@@ -30,7 +30,7 @@ namespace Cal2.Device.DM9200
     /// 冷镜式露点仪
     /// </summary>
     [ConfigurableDevice("6920")]
-    public class DM9200 : ISolutionDevice, IDewpointMeter,ITemperatureReference,IHumidityReference
+    public class DM9200 : ISolutionDevice, IDewpointMeter,ITemperatureReference,IHumidityReference, ITemperatureGauge
     {
         protected ISolutionDevice ISolutionDeviceInterface;
 

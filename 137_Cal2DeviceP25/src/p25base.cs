@@ -45,7 +45,7 @@ namespace Cal2.Device.P25
     [ConfigurableDevice("3000")]
     public class P25Base : IPressureController, IMultimeter, IDigitalBarometer, I24VPower,
         ISwitchPressureModule, IDriveCPS,
-        IExternalMultimeter, IMultimeterWithLoopPower
+        IExternalMultimeter, IMultimeterWithLoopPower, IGetInnerPressureModuleInfo, IPressureSwitchAutoMeasure, IMultiPressureRange, IManualSwitchControlPressureModule, IMultiControlModuleOrRange, IManualSwitchPressureControllerRangeMode, IDriveSolenoidValve, IMeasuringCapability, IMultiZero, IPressureGauge
     {
         ISolutionDevice ISolutionDeviceInterface;
 

@@ -23,7 +23,7 @@ using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 
 namespace Cal2.Device.ScannerLibraries
 {
-    public class CIMM_PSV16S_DSA_Device : ISolutionDevice, IPressureScanner, IPressureScannerCalibration, ISavingProgress
+    public class CIMM_PSV16S_DSA_Device : ISolutionDevice, IPressureScanner, IPressureScannerCalibration, ISavingProgress, IMeasuringCapability
     {
         CIMM_PSV16S_DSA _DeviceCommInstance = null;
         ISolutionDevice ISolutionDeviceInterface;

@@ -26,7 +26,7 @@ namespace Cal2.Device.Paroscientific745
     /// Paroscientific745
     /// </summary>  
     [ConfigurableDevice("4000")]
-    public class Paroscientific745 : ISolutionDevice, IDigitalBarometer, IFastReadingPressure
+    public class Paroscientific745 : ISolutionDevice, IDigitalBarometer, IFastReadingPressure, IMeasuringCapability, IPressureGauge
     {
         private ISolutionDevice ISolutionDeviceInterface;
 

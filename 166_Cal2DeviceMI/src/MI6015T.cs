@@ -19,7 +19,7 @@ using Selbera.Comm.Devices;
 namespace Cal2.Device.MI
 {
     [ConfigurableDevice("6600")]
-    public class MI6015T : ISolutionDevice, ITemperatureGauge, ITemperatureReference
+    public class MI6015T : ISolutionDevice, ITemperatureGauge, ITemperatureReference, IMeasuringCapability
     {
         #region ISolutionDevice Members
 

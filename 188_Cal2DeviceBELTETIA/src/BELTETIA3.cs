@@ -22,7 +22,7 @@ namespace Cal2.Device.BELTETIA
     /// 恒温槽BELTETIA
     /// </summary>
     [ConfigurableDevice("6531")]
-    public class BELTETIA3 : ISolutionDevice, ITemperatureSlewratePWM, IMeasuringCapability, ITemperatureField, ITemperatureReference, ITemperatureGauge
+    public class BELTETIA3 : ISolutionDevice, ITemperatureSlewratePWM, IMeasuringCapability, ITemperatureField, ITemperatureReference, ITemperatureGauge, ITemperatureController
     {
         #region 变量
         /// <summary>

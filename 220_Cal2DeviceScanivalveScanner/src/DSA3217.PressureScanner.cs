@@ -24,7 +24,7 @@ namespace Cal2.Device.ScanivalveScanner
     /// scanner interfaces. Most capabilities are fixed answers; only connection, pressure, ranges,
     /// version and serial number go to the hardware.
     /// </summary>
-    public class DSA3217Device : ISolutionDevice, IPressureScanner
+    public class DSA3217Device : ISolutionDevice, IPressureScanner, IMeasuringCapability
     {
         #region Private Field
 

@@ -39,7 +39,7 @@ namespace Cal2.Device.P15
     public class DPC2Device_P : P15Base,
         IInstallDriver,
         IPressureGauge, IMultimeter, IMultiZero, I24VPower, IHARTTransmitter, IFieldbusTransmitter, IProfibusTransmitter, IFFTransmitter,
-        IFieldbusTransmitterWithTransmission, IHartTransmitterRemoteComm,IPressureTransmitterAdditionalPowerSupply
+        IFieldbusTransmitterWithTransmission, IHartTransmitterRemoteComm,IPressureTransmitterAdditionalPowerSupply, IMultimeterAccuracyInfo
     {
         /// <summary>
         /// Created lazily on first use of `DriverInstaller`, so building the device object never

@@ -21,7 +21,7 @@ using System.Collections.ObjectModel;
 namespace Cal2.Device.SHINYEIDewStar
 {
     [ConfigurableDevice("6920")]
-    public class SHINYEIDewStar : ISolutionDevice, IDewpointMeter, ITemperatureReference, IHumidityReference
+    public class SHINYEIDewStar : ISolutionDevice, IDewpointMeter, ITemperatureReference, IHumidityReference, ITemperatureGauge
     {
         #region - 子機常規信息 -
 

@@ -29,7 +29,7 @@ namespace Cal2.Device.ZoglabDM2000
     /// 仪器的IDN可以任意填写
     /// </summary>
     [ConfigurableDevice("6920")]
-    public class DM2000 : ISolutionDevice, IDewpointMeter, ITemperatureReference, IHumidityReference
+    public class DM2000 : ISolutionDevice, IDewpointMeter, ITemperatureReference, IHumidityReference, ITemperatureGauge
     {
         public DM2000()
         {

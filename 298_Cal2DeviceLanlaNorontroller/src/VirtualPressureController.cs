@@ -17,7 +17,7 @@ using Selbera.Comm.Devices;
 namespace Cal2.Device.LanlaNorontroller
 {
     [ConfigurableDevice("3000")]
-    public class VirtualPressureController : IPressureController
+    public class VirtualPressureController : IPressureController, IPressureGauge, IMeasuringCapability
     {
         /// <summary>
         /// The only state that commands change. SetControlMode sets it; SetMeasureMode and Vent

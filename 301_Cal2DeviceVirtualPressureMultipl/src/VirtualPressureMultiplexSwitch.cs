@@ -20,7 +20,7 @@ using Selbera.Comm.Devices;
 namespace Cal2.Device.VirtualPressureMultiplexSwitch
 {
     [ConfigurableDevice( "1500" )]
-    public class VirtualPressureMultiplexSwitch : ISolutionDevice, IPressureMultiplexSwitch
+    public class VirtualPressureMultiplexSwitch : ISolutionDevice, IPressureMultiplexSwitch, IPressureSwitchOfChannelCount, IPressureSwitchOfSetChannel, IPressureSwitchOfMainCircuit
     {
         private DeviceInfoBase _DeviceInfo = new DeviceInfoBase( "VirtualPressureMultiplexSwitch" );
 

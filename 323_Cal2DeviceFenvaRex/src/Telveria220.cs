@@ -35,7 +35,7 @@ using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
         , I24VPower
         , IMultiSource
         , IMultiZero
-        , IMultimeterAccuracyInfo {
+        , IMultimeterAccuracyInfo, IMultimeter {
         ISolutionDevice ISolutionDeviceInterface;
 
         private LPC _DeviceCommInstance = null;

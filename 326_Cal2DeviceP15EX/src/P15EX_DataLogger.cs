@@ -29,7 +29,7 @@ namespace Cal2.Device.P15EX
     [ConfigurableDevice("5000")]
     public class P15EX_DataLogger : P15EXBase, IMultimeter
                                                 , IPressureGauge
-                                                , IMultimeterAccuracyInfo
+                                                , IMultimeterAccuracyInfo, IMeasuringCapability
     {
 
         private readonly object locker = new object();

@@ -28,7 +28,7 @@ namespace Cal2.Device.BRILALIO.Pressures
     using Selbera.Comm.Devices.Cspmk.Pressure.Data;
 
     [ConfigurableDevice("3000")]
-    public class Jaldatro2000PressureSystem : MultimeterBase, IPressureSource, IPressureController, IPressureGauge
+    public class Jaldatro2000PressureSystem : MultimeterBase, IPressureSource, IPressureController, IPressureGauge, IMultimeter, IMeasuringCapability
     {
         #region Fileds
 

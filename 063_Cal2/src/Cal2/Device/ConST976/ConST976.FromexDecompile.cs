@@ -28,7 +28,7 @@ using Selbera.Comm.Devices;
 namespace Cal2.Device.ConST976
 {
     [ConfigurableDevice("6500")]  // 6500
-    public class ConST976 : IParallelCollector
+    public class ConST976 : IParallelCollector, IMeasuringCapability
     {
         private ISolutionDevice ISolutionDeviceInterface;
         private List<ISolutionDevice> _ISubDevices;
