@@ -22,7 +22,6 @@ using Cal2.MetrologyBase.Electricity;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.Agilent3458A;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using CommSettings = Selbera.Comm.Core.CommSettings;

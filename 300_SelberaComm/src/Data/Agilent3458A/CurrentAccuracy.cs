@@ -15,6 +15,14 @@ namespace Selbera.Comm.Data.Agilent3458A
         _1mA,
         _10mA,
         _100mA,
-        _1A
+        _1A,
+        /// <summary>The name the adapter gives to <see cref="Autorange"/>.</summary>
+        CurrentSixBitsAccuracy = Autorange,
+        /// <summary>The name the adapter gives to <see cref="_10mA"/>.</summary>
+        CurrentFourAndHalfBitsAccuracy = _10mA,
+        /// <summary>The name the adapter gives to <see cref="_100mA"/>.</summary>
+        CurrentFiveBitsAccuracy = _100mA,
+        /// <summary>The name the adapter gives to <see cref="_1A"/>.</summary>
+        CurrentFiveAndHalfBitsAccuracy = _1A,
     }
 }

@@ -15,6 +15,16 @@ namespace Selbera.Comm.Data.Agilent3458A
         _1Mohm,
         _10Mohm,
         _100Mohm,
-        _1Gohm
+        _1Gohm,
+        /// <summary>The name the adapter gives to <see cref="Autorange"/>.</summary>
+        ResistanceEightBitsAccuracy = Autorange,
+        /// <summary>The name the adapter gives to <see cref="_100ohm"/>.</summary>
+        ResistanceSevenBitsAccuracy = _100ohm,
+        /// <summary>The name the adapter gives to <see cref="_1kohm"/>.</summary>
+        ResistanceSixAndHalfBitsAccuracy = _1kohm,
+        /// <summary>The name the adapter gives to <see cref="_10kohm"/>.</summary>
+        ResistanceSixBitsAccuracy = _10kohm,
+        /// <summary>The name the adapter gives to <see cref="_100kohm"/>.</summary>
+        ResistanceFiveAndHalfBitsAccuracy = _100kohm,
     }
 }

@@ -14,6 +14,14 @@ namespace Selbera.Comm.Core
             Address = address;
         }
 
+        /// <summary>
+        /// The address as the communication configuration keeps it, as text (e.g. "22").
+        /// </summary>
+        public GPIBCommSettings(string address)
+            : this(int.Parse(address.Trim()))
+        {
+        }
+
         public int Address { get; set; }
 
         public override string ToString()
