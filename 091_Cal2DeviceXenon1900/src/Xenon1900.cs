@@ -37,7 +37,9 @@ namespace Cal2.Device.Xenon1900
             get { return 255; }
         }
 
-        bool IDevice.CanWriteAddress
+        bool IDevice.SupportConfigUsbLocation => false;
+
+        bool IDevice.SupportDeviceAddress
         {
             get { return false; }
         }

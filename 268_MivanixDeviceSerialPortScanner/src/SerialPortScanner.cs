@@ -36,11 +36,13 @@ namespace Cal2.Device.SerialPortScanner
 
         int IDevice.DeviceAddress
         {
-            // Fixed address. CanWriteAddress is false, so SetDeviceAddress does nothing.
+            // Fixed address. SupportDeviceAddress is false, so SetDeviceAddress does nothing.
             get { return 255; }
         }
 
-        bool IDevice.CanWriteAddress
+        bool IDevice.SupportConfigUsbLocation => false;
+
+        bool IDevice.SupportDeviceAddress
         {
             get { return false; }
         }

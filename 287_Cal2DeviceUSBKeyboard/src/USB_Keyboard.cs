@@ -156,7 +156,9 @@ namespace Cal2.Device.USBKeyboard
         /// <summary>
         /// 實作IDevice 能否寫入位址
         /// </summary>
-        bool IDevice.CanWriteAddress
+        bool IDevice.SupportConfigUsbLocation => false;
+
+        bool IDevice.SupportDeviceAddress
         {
             get { throw new NotSupportedException(); }
         }

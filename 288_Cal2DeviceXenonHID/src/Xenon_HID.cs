@@ -284,7 +284,9 @@ namespace Cal2.Device.XenonHID
             get { throw new NotImplementedException(); }
         }
 
-        bool IDevice.CanWriteAddress
+        bool IDevice.SupportConfigUsbLocation => false;
+
+        bool IDevice.SupportDeviceAddress
         {
             get { throw new NotImplementedException(); }
         }
