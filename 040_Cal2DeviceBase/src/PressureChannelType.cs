@@ -24,6 +24,16 @@ namespace Cal2.Device.Base
         /// <summary>
         /// 外设压力仪表
         /// </summary>
-        Extenal = 0x83
+        Extenal = 0x83,
+        Undefined = 256,
+        G = 257,
+        AUX_INDICATOR = 258,
+        Unknown = 259,
+        Any = 260,
+        None = 261,
+        Invalid = 262,
+        GetPressure = 263,
+        /// <summary>Same as <see cref="Inner"/>.</summary>
+        Internal = Inner,
     }
 }

@@ -18,7 +18,13 @@ namespace Cal2.Device.Base
         /// <summary>
         /// 切换到校零通道,即进行检定的状态(气路从此穿过计量系统) 
         /// </summary>
-        Cal = 0x02
+        Cal = 0x02,
+        Closed = 3,
+        Open = 4,
+        /// <summary>Same as <see cref="Unknow"/>.</summary>
+        None = Unknow,
+        /// <summary>Same as <see cref="Closed"/>.</summary>
+        CLOSE = Closed,
     }
 
     #endregion

@@ -22,5 +22,13 @@ namespace Cal2.Device.Base.AutoCamera
         DigitalMultimeter=4,
 
         TemperatureController=5,
+        PressureGauge = 6,
+        DialDigitalPressureGauge = 7,
+        PressureController = 8,
+        Industrial = 9,
+        Precision = 10,
+        Number = 11,
+        /// <summary>Same as <see cref="None"/>.</summary>
+        Unknow = None,
     }
 }

@@ -14,6 +14,11 @@ namespace Cal2.Device.Base.AutoCamera
         /// <summary>
         /// 后续检查
         /// </summary>
-        FollowUpCalibration
+        FollowUpCalibration,
+        None = 4,
+        Verification = 5,
+        Calibration = 6,
+        /// <summary>Same as <see cref="Unknown"/>.</summary>
+        Unknow = Unknown,
     }
 }

@@ -6,5 +6,8 @@ namespace Cal2.Device.Base.InstrumentRecognizer
         Starting,
         Testing,
         Stopping,
+        NoTestTask = 4,
+        PreviewTest = 5,
+        EntryValueTest = 6,
     }
 }

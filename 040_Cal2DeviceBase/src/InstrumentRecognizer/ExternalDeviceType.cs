@@ -6,5 +6,10 @@ namespace Cal2.Device.Base.InstrumentRecognizer
         None = 0,
         CPS = 1,
         PressureSwitch = 2,
+        VentValve = 3,
+        PressureSwitchValve = 4,
+        Tapper = 5,
+        /// <summary>Same as <see cref="Unkonwn"/>.</summary>
+        Unkonw = Unkonwn,
     }
 }

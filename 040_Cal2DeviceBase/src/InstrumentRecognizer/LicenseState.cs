@@ -8,6 +8,10 @@ namespace Cal2.Device.Base.InstrumentRecognizer
         Unknow,
         OK,
         Expired,
-        Invalid
+        Invalid,
+        CommunicationsException = 4,
+        Abnormal = 5,
+        /// <summary>Same as <see cref="OK"/>.</summary>
+        Normal = OK,
     }
 }

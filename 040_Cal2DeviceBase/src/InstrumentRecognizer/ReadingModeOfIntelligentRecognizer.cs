@@ -3,6 +3,8 @@ namespace Cal2.Device.Base.InstrumentRecognizer
     public enum ReadingModeOfIntelligentRecognizer
     {
         Preview,
-        Analysis
+        Analysis,
+        Normalize = 2,
+        Normal = 3,
     }
 }

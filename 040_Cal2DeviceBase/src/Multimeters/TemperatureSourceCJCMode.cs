@@ -13,6 +13,15 @@ namespace Cal2.Device.Base.Multimeters
         /// <summary>
         /// 固定值
         /// </summary>
-        Fix
+        Fix,
+        Uncompensated = 2,
+        Compensated = 3,
+        Rang = 4,
+        /// <summary>Same as <see cref="Fix"/>.</summary>
+        FixCompensation = Fix,
+        /// <summary>Same as <see cref="Auto"/>.</summary>
+        InternalCompensation = Auto,
+        /// <summary>Same as <see cref="Auto"/>.</summary>
+        ICJC = Auto,
     }
 }

@@ -17,6 +17,9 @@ namespace Cal2.Device.Base.Multimeters
         /// 热电阻 (Resistance Temperature Detector)
         /// </summary>
         RTD,
-      
+        Read = 3,
+        Source = 4,
+        /// <summary>Same as <see cref="TC"/>.</summary>
+        Tc = TC,
     }
 }

@@ -68,7 +68,115 @@ namespace Cal2.Exceptions
             [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
             BeyondSetPointRange,
             [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_COMMUNICATION")]
-            Communication
+            Communication,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            TargetPressureOutofControllerRange = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            OverRanage = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            OutOfSetPointRange = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            OutOfLimitRange = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            OverRange = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            PressureRange = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            PressureValueIsOutOfRange = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            ExceedMaxRange = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            SetPointOutOfRange = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            SetPointNotInInputRange = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            SetPointNotInSetPointRange = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            OutOfRange = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            NotInSetRange = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            DeviceWissensRange = BeyondSetPointRange,
+            /// <summary>Same as <see cref="BeyondSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_BEYONDSETPOINTRANGE")]
+            NotOnWorkingPoint = BeyondSetPointRange,
+            /// <summary>Same as <see cref="ReadSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_READSETPOINTRANGE")]
+            GetControllerRangeFailure = ReadSetPointRange,
+            /// <summary>Same as <see cref="ReadSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_READSETPOINTRANGE")]
+            CannotGetValidRange = ReadSetPointRange,
+            /// <summary>Same as <see cref="ReadSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_READSETPOINTRANGE")]
+            SetPointRangeIsNotFound = ReadSetPointRange,
+            /// <summary>Same as <see cref="ReadSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_READSETPOINTRANGE")]
+            CantGetMaxRange = ReadSetPointRange,
+            /// <summary>Same as <see cref="ReadSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_READSETPOINTRANGE")]
+            PRESSURECONTROLLER_GET_RANGE_FAILED = ReadSetPointRange,
+            /// <summary>Same as <see cref="ReadSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_READSETPOINTRANGE")]
+            SetPointRangeCouldNotAquire = ReadSetPointRange,
+            /// <summary>Same as <see cref="ReadSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_READSETPOINTRANGE")]
+            SetPointRangeIsNull = ReadSetPointRange,
+            /// <summary>Same as <see cref="ReadSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_READSETPOINTRANGE")]
+            GetRangeFail = ReadSetPointRange,
+            /// <summary>Same as <see cref="ReadSetPointRange"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_READSETPOINTRANGE")]
+            UnknowSetPointRange = ReadSetPointRange,
+            /// <summary>Same as <see cref="SetDeadZeroPressure"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_SETDEADZEROPRESSURE")]
+            InvaildPressure = SetDeadZeroPressure,
+            /// <summary>Same as <see cref="SetDeadZeroPressure"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_SETDEADZEROPRESSURE")]
+            OutOfInvalidRange = SetDeadZeroPressure,
+            /// <summary>Same as <see cref="SetDeadZeroPressure"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_SETDEADZEROPRESSURE")]
+            InvalidRange = SetDeadZeroPressure,
+            /// <summary>Same as <see cref="SetDeadZeroPressure"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_SETDEADZEROPRESSURE")]
+            DeviceForbiddenValue = SetDeadZeroPressure,
+            /// <summary>Same as <see cref="SetDeadZeroPressure"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_SETDEADZEROPRESSURE")]
+            WithInProhibition = SetDeadZeroPressure,
+            /// <summary>Same as <see cref="SetDeadZeroPressure"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_SETDEADZEROPRESSURE")]
+            PressureValueInInvalidRange = SetDeadZeroPressure,
+            /// <summary>Same as <see cref="SetDeadZeroPressure"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_SETDEADZEROPRESSURE")]
+            PointInvalidRange = SetDeadZeroPressure,
+            /// <summary>Same as <see cref="SetDeadZeroPressure"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_SETDEADZEROPRESSURE")]
+            PRESSURECONTROLLER_INVALID_RANGE = SetDeadZeroPressure,
+            /// <summary>Same as <see cref="SetDeadZeroPressure"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_SETDEADZEROPRESSURE")]
+            SetPointInForbiddenRange = SetDeadZeroPressure,
+            /// <summary>Same as <see cref="SetDeadZeroPressure"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_SETDEADZEROPRESSURE")]
+            InvalidPoint = SetDeadZeroPressure,
+            /// <summary>Same as <see cref="Communication"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_COMMUNICATION")]
+            DeviceException = Communication,
+            /// <summary>Same as <see cref="Communication"/>.</summary>
+            [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_COMMUNICATION")]
+            PRESSURECONTROLLER_SET_FAILED = Communication,
         }
 
         public ControlExceptionType ExceptionType { get; set; }

@@ -13,5 +13,6 @@ namespace Cal2.MetrologyBase
         Radial = 1,
         [Description("LANG_AUTOMATICCOLLECTION_GAUGECONNECTORSTYPEAXIAL")]
         Axial = 2,
+        Unknow = 3,
     }
 }

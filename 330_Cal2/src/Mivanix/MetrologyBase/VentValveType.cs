@@ -17,5 +17,9 @@ namespace Cal2.MetrologyBase
         /// 液压阀
         /// </summary>
         Liquid,
+        Internal = 3,
+        External = 4,
+        valve1 = 5,
+        valve2 = 6,
     }
 }

@@ -36,6 +36,31 @@ namespace Cal2.MetrologyBase
         High = 1,
         Middle = 2,
         Low = 3,
+        Max = 4,
+        Min = 5,
+        Slow = 6,
+        Normal = 7,
+        Fast = 8,
+        SetMax = 9,
+        SlowRate = 10,
+        FastRate = 11,
+        MaxRate = 12,
+        FastReaction = 13,
+        SlowReaction = 14,
+        MaxSlewRate = 15,
+        MinSlewRate = 16,
+        Upper = 17,
+        Lower = 18,
+        /// <summary>Same as <see cref="High"/>.</summary>
+        HIGH = High,
+        /// <summary>Same as <see cref="Middle"/>.</summary>
+        MEDIUM = Middle,
+        /// <summary>Same as <see cref="Low"/>.</summary>
+        LOW = Low,
+        /// <summary>Same as <see cref="Middle"/>.</summary>
+        Medium = Middle,
+        /// <summary>Same as <see cref="Middle"/>.</summary>
+        MiddleSlewRate = Middle,
     }
 
      
@@ -55,7 +80,21 @@ namespace Cal2.MetrologyBase
         /// <summary>
         /// 转速档位
         /// </summary>
-        Level=2
+        Level=2,
+        SpecifiedSlewRate = 3,
+        Percent = 4,
+        Pressure = 5,
+        Partial = 6,
+        Max = 7,
+        Actual = 8,
+        Controllable = 9,
+        HAVE_SLEWRATE_VALUE_AND_RANGE = 10,
+        Hidden = 11,
+        Automatic = 12,
+        OnlyNumber = 13,
+        PressureOutput = 14,
+        PhysicalValueMode = 15,
+        FixedRate = 16,
     }
 
     /// <summary>

@@ -29,5 +29,55 @@ namespace Cal2.MetrologyBase.MeasureValue
         /// 调零模式
         /// </summary>
         Zero = 3,
+        InValid = 4,
+        None = 5,
+        Pumping = 6,
+        Pumping_Vent = 7,
+        RangeChanging = 8,
+        META_NULL = 9,
+        Hold = 10,
+        NoneZero = 11,
+        PauseControl = 12,
+        PauseVent = 13,
+        Slow = 14,
+        LinerSlowest = 15,
+        QUIT_SHUNT = 16,
+        SHUNT = 17,
+        STOP = 18,
+        AntiVacuum = 19,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        Unknown = UnKnown,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        Unknow = UnKnown,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        UNKONW = UnKnown,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        UNKOWN = UnKnown,
+        /// <summary>Same as <see cref="Control"/>.</summary>
+        CONTROL = Control,
+        /// <summary>Same as <see cref="Vent"/>.</summary>
+        VENT = Vent,
+        /// <summary>Same as <see cref="Zero"/>.</summary>
+        ZERO = Zero,
+        /// <summary>Same as <see cref="Standby_Measure"/>.</summary>
+        Measure = Standby_Measure,
+        /// <summary>Same as <see cref="Standby_Measure"/>.</summary>
+        MEASURE = Standby_Measure,
+        /// <summary>Same as <see cref="Standby_Measure"/>.</summary>
+        PressureMeasurement = Standby_Measure,
+        /// <summary>Same as <see cref="Standby_Measure"/>.</summary>
+        StandbyMode = Standby_Measure,
+        /// <summary>Same as <see cref="Control"/>.</summary>
+        PressureControl = Control,
+        /// <summary>Same as <see cref="Control"/>.</summary>
+        SetPoint = Control,
+        /// <summary>Same as <see cref="Control"/>.</summary>
+        SET = Control,
+        /// <summary>Same as <see cref="Control"/>.</summary>
+        On = Control,
+        /// <summary>Same as <see cref="Vent"/>.</summary>
+        VentToAtmosphere = Vent,
+        /// <summary>Same as <see cref="InValid"/>.</summary>
+        Invalid = InValid,
     }
 }

@@ -25,6 +25,8 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         A10 = 4,
         [Description("A11 (0~30)°C")]
         A11 = 5,
+        /// <summary>Same as <see cref="None"/>.</summary>
+        Undefined = None,
     }
 
     /// <summary>
@@ -48,6 +50,8 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         /// </summary>
         [Description("A5,B5 (-40~0)°C")]
         A5B5 = 1,
-
+        Custom = 2,
+        /// <summary>Same as <see cref="None"/>.</summary>
+        Undefined = None,
     }
 }

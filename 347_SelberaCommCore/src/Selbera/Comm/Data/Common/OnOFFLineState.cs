@@ -24,5 +24,7 @@ namespace Selbera.Comm.Data.Common
         Offline = OffLine,
         /// <summary>Same as <see cref="UnKnown"/>.</summary>
         Unknown = UnKnown,
+        /// <summary>Same as <see cref="OnLine"/>.</summary>
+        On = OnLine,
     }
 }

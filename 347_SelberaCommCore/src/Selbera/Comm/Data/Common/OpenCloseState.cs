@@ -36,5 +36,10 @@ namespace Selbera.Comm.Data.Common
         Unkonwn = UnKnown,
         /// <summary>Same as <see cref="UnKnown"/>.</summary>
         Empty = UnKnown,
+        IllegalValue = 4,
+        On = 5,
+        Off = 6,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        Unknow = UnKnown,
     }
 }

@@ -14,5 +14,22 @@ namespace Selbera.Comm.Data.Common
         Close,
         /// <summary>Powered from the bus.</summary>
         Bus,
+        Power = 3,
+        Normal = 4,
+        OffAndCharge = 5,
+        /// <summary>Same as <see cref="Open"/>.</summary>
+        OPEN = Open,
+        /// <summary>Same as <see cref="Close"/>.</summary>
+        CLOSE = Close,
+        /// <summary>Same as <see cref="Close"/>.</summary>
+        close = Close,
+        /// <summary>Same as <see cref="Open"/>.</summary>
+        Open24V = Open,
+        /// <summary>Same as <see cref="Close"/>.</summary>
+        Close24V = Close,
+        /// <summary>Same as <see cref="Open"/>.</summary>
+        On = Open,
+        /// <summary>Same as <see cref="Close"/>.</summary>
+        Off = Close,
     }
 }

@@ -10,5 +10,16 @@ namespace Selbera.Comm.Data.Common
     {
         Inner,
         External,
+        APPARENT = 2,
+        SupplyTransmitterCircuit = 3,
+        Fridge = 4,
+        /// <summary>Same as <see cref="Inner"/>.</summary>
+        InnerPower = Inner,
+        /// <summary>Same as <see cref="Inner"/>.</summary>
+        Internal = Inner,
+        /// <summary>Same as <see cref="External"/>.</summary>
+        ExternalPower = External,
+        /// <summary>Same as <see cref="External"/>.</summary>
+        Extern = External,
     }
 }

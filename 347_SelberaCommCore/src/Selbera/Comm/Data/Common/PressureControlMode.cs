@@ -58,5 +58,30 @@ namespace Selbera.Comm.Data.Common
         TotalVent = Vent,
         /// <summary>Same as <see cref="UnKnown"/>: the reply gave no mode.</summary>
         Unavailable = UnKnown,
+        StandbyMode = 8,
+        Pumping = 9,
+        Pumping_Vent = 10,
+        RANGE = 11,
+        NULL = 12,
+        MeasureAndVent = 13,
+        NoneZero = 14,
+        PauseControl = 15,
+        PauseVent = 16,
+        Slow = 17,
+        Linear = 18,
+        QUIT_SHUNT = 19,
+        SHUNT = 20,
+        STOP = 21,
+        AntiVacuum = 22,
+        /// <summary>Same as <see cref="Control"/>.</summary>
+        CONTROL = Control,
+        /// <summary>Same as <see cref="Control"/>.</summary>
+        ControlMode = Control,
+        /// <summary>Same as <see cref="Control"/>.</summary>
+        On = Control,
+        /// <summary>Same as <see cref="Measure"/>.</summary>
+        MeasureMode = Measure,
+        /// <summary>Same as <see cref="Vent"/>.</summary>
+        VentMode = Vent,
     }
 }

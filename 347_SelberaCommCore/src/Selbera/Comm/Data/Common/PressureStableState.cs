@@ -42,5 +42,9 @@ namespace Selbera.Comm.Data.Common
         NoStable = Unstable,
         /// <summary>Same as <see cref="UnKnown"/>: the reply gave no state.</summary>
         Unavailable = UnKnown,
+        /// <summary>Same as <see cref="Stable"/>.</summary>
+        STABLE = Stable,
+        /// <summary>Same as <see cref="Stable"/>.</summary>
+        STABLED = Stable,
     }
 }
