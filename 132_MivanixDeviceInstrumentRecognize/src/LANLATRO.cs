@@ -15,6 +15,7 @@ using System;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.AutoCameraFirstBase;
+using Cal2.Net02.Helper;
 using Cal2.Device.Base.InstrumentRecognizer;
 using Cal2.Device.Base.AutoCamera;
 using System.IO;
