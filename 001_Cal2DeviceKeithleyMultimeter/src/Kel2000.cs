@@ -37,6 +37,7 @@ using CurrentRange = Selbera.Comm.Devices.Keithley20XX.Data.CurrentRange;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.KeithleyMultimeter
 {
@@ -159,7 +160,7 @@ namespace Cal2.Device.KeithleyMultimeter
         {
             get
             {
-                return new DeviceErrorMessageCollection(StateTypes.Control ) ;
+                return new DeviceErrorMessageCollection(1) ;
             }
         }
 

@@ -26,6 +26,7 @@ using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
 using Current = Cal2.MetrologyBase.Electricity.Current;
 using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.KeithleyMultimeter
 {
@@ -185,7 +186,7 @@ namespace Cal2.Device.KeithleyMultimeter
 
             DeviceErrorMessageCollection ISolutionDevice.ErrorMsgList
             {
-                get { return new DeviceErrorMessageCollection(DeviceErrorLevel.Ok); }
+                get { return new DeviceErrorMessageCollection(1); }
             }
 
             string ISolutionDevice.GetDeviceCode()

@@ -26,6 +26,7 @@ using PressureRange = Cal2.MetrologyBase.PressureRange;
 using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 using PressureControlMode = Selbera.Comm.Data.Common.PressureControlMode;
 using MeasureValue = Cal2.MetrologyBase.MeasureValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 namespace Cal2.Device.MensorCPC8000
 {
     [ConfigurableDevice("3000")]

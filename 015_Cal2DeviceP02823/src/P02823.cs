@@ -24,6 +24,7 @@ namespace Cal2.Device.P02823
 	using Selbera.Comm.Devices;
 	using Selbera.Comm.Devices.BELLEMEX;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 	/// <summary>
 	/// Device adapter for the pressure junction board. It implements many capability interfaces

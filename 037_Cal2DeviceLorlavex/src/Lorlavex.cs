@@ -46,6 +46,7 @@ using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.Lorlavex
 {

@@ -19,6 +19,7 @@ using Cal2.Device.Interfaces.Others;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Util;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.P23
 {

@@ -31,6 +31,7 @@ using Selbera.Comm.Data.Fluke7526;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.Fluke7526A
 {

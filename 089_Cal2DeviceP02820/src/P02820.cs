@@ -26,6 +26,7 @@ using Cal2.Device.Base.Exceptions;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using PressureControlMode = Cal2.MetrologyBase.MeasureValue.PressureControlMode;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.P02820
 {

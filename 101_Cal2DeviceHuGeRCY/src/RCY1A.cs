@@ -426,7 +426,7 @@ namespace Cal2.Device.HuGeRCY
         Cal2.MetrologyBase.Temperatures.TemperatureRange ITemperatureGauge.GetTemperatureRange()
         {
             // The range is fixed at -60 to 100 in Celsius and is not read from the device.
-            return new MetrologyBase.Temperatures.TemperatureRange(-60, 100, Unit.Parse(Unit.PrimaryUnit.Celsius));
+            return new MetrologyBase.Temperatures.TemperatureRange(-60, 100, Unit.Parse("Celsius"));
         }
 
         bool ITemperatureGauge.SetTemperatureUnit(Selbera.Domain.Unit unit)

@@ -121,7 +121,7 @@ namespace Cal2.Device.Michell
         {
             get
             {
-                DeviceErrorMessageCollection msgs = new DeviceErrorMessageCollection();
+                DeviceErrorMessageCollection msgs = new DeviceErrorMessageCollection(1);
                 return msgs;
             }
         }

@@ -38,6 +38,7 @@ using DIReading = Selbera.Comm.Devices.DMM.Data.DIReading;
 using DIScanInfo = Selbera.Comm.Devices.DMM.Data.DIScanInfo;
 using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 namespace Cal2.Device.SOLTAFEN
 {
     /// <summary>

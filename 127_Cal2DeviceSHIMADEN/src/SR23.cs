@@ -24,6 +24,7 @@ using Unit = Selbera.Domain.Unit;
 using Selbera.Comm.Devices.SHIMADEN.Data;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
 
 namespace Cal2.Device.SHIMADEN
 {

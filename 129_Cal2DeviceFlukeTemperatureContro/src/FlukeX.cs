@@ -21,6 +21,7 @@ using Selbera.Domain.Thermology;
 using Selbera.Comm.Data.Common;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
 namespace Cal2.Device.FlukeTemperatureController
 {
     /// <summary>
@@ -303,7 +304,7 @@ namespace Cal2.Device.FlukeTemperatureController
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, (byte)_SerialPortConfig.DataBits, (byte)_SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, (byte)_SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
                 // The address is stored, but SupportDeviceAddress reports false.
                 _DeviceAddress = config.DeviceAddress;
 

@@ -24,6 +24,7 @@ using Selbera.Comm.Devices.Common;
 using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.PGC2
 {

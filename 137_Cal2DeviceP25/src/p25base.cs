@@ -34,6 +34,7 @@ using SlewRateType = Cal2.MetrologyBase.SlewRateType;
 using PressureModuleInfo = Selbera.Comm.Devices.MPC2.PressureModuleInfo;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.P25
 {

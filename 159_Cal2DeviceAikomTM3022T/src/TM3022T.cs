@@ -86,7 +86,7 @@ namespace Cal2.Device.AikomTM3022T
 
         DeviceErrorMessageCollection ISolutionDevice.ErrorMsgList
         {
-            get { return new DeviceErrorMessageCollection(eDeviceErrorLevel.Success); }
+            get { return new DeviceErrorMessageCollection(1); }
         }
 
         string ISolutionDevice.GetDeviceCode()

@@ -344,6 +344,8 @@ namespace Selbera.Comm.Devices.CUS02A
     public enum ImageDataType
     {
         Preview = 0,
-        Analysis = 1
+        Analysis = 1,
+        /// <summary>Same as <see cref="Analysis"/>.</summary>
+        ResultImage = Analysis,
     }
 }

@@ -29,6 +29,7 @@ using Selbera.Comm.Device.ValsaRel.Data;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Data.ValsaRel;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.ConST735
 {

@@ -30,6 +30,7 @@ namespace Cal2.Device.P02821
     using System.Net;
     using System.Threading;
     using Cal2.DomainModel;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
     [ConfigurableDevice("3000")]
     public class P02821S : MultimeterBase, IPressureSource, ISolutionDevice, IDevice, IDisposable, IPressureController, IPressureGauge, IFastReadingPressure, IAutoApplyExternalPressureModuleForMeasure, IGetInnerPressureModuleInfo, ISwitchPressureModule, IMeasuringCapability, IPressureBlowdown, IDigitalBarometer

@@ -372,7 +372,7 @@ namespace Cal2.Device.ScanivalveScanner
             // Modes other than serial port and network leave CommSettings unchanged.
             switch (config.CommunicationMode)
             {
-                case CommunicationMode.SerialPort:
+                case var mode when mode == CommunicationMode.SerialPort:
                     // A configuration without serial parameters falls back to the settings loaded
                     // in the constructor or set by an earlier call.
                     if (config.SerialPortConfig != null)
@@ -388,7 +388,7 @@ namespace Cal2.Device.ScanivalveScanner
                                                    , _SerialPortConfig.Parity);
                     break;
 
-                case CommunicationMode.Network:
+                case var mode when mode == CommunicationMode.Network:
                     ((IDevice)this.ISolutionDeviceInterface).CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 2500);
 
                     break;

@@ -32,6 +32,7 @@ using Cal2.Device.Interfaces.Pressure.Transmitter;
 using OhmWires = Selbera.Comm.Data.Common.OhmWires;
 using OpenCloseState = Selbera.Comm.Data.Common.OpenCloseState;
 using ValueAndUnit = Selbera.Comm.Data.Common.ValueAndUnit;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.P15
 {

@@ -25,6 +25,7 @@ using Selbera.Comm.HartProtocal;
 using Selbera.Drivers.DriverInstaller;
 using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.P15
 {

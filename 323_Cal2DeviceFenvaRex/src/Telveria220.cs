@@ -26,6 +26,7 @@ namespace Cal2.Device.FenvaRex {
     using Cal2.Exceptions;
     using Cal2.Device.Base.Attributes;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
     #region Device
 

@@ -33,6 +33,7 @@ using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
 using Frequency = Cal2.MetrologyBase.Electricity.Frequency;
 using Unit = Selbera.Domain.Unit;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.P15EX
 {

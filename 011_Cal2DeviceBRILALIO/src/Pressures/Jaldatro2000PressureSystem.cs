@@ -26,6 +26,7 @@ namespace Cal2.Device.BRILALIO.Pressures
     using Selbera.Comm.Devices;
     using Selbera.Comm.Devices.Cspmk;
     using Selbera.Comm.Devices.Cspmk.Pressure.Data;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
     [ConfigurableDevice("3000")]
     public class Jaldatro2000PressureSystem : MultimeterBase, IPressureSource, IPressureController, IPressureGauge, IMultimeter, IMeasuringCapability

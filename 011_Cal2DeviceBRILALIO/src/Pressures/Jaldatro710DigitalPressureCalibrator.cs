@@ -25,6 +25,7 @@ using Selbera.Comm.Devices;
 
 using Cal2.Device.Interfaces.Electrics;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.BRILALIO.Pressures
 {
