@@ -18,6 +18,7 @@ using System.Threading;
 using Selbera.Comm.Core;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Selbera.Comm.Devices.Zoglab;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using DomainTemperature = Selbera.Domain.Thermology.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;

@@ -15,6 +15,7 @@ using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.ErrorMessage;
 using Cal2.Device.Communications;
 using System.Collections.ObjectModel;
+using Selbera.Comm.Devices.PSIScanner;
 
 namespace Cal2.Device.PSIScanner
 {

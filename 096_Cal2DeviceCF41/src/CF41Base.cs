@@ -26,6 +26,7 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2;
 using Cal2.Exceptions;
 using Unit = Selbera.Domain.Unit;
+using DataReceivedEventHandler = Selbera.Comm.Core.DataReceivedEventHandler;
 
 #endregion
 
@@ -491,7 +492,7 @@ namespace Cal2.Device.CF41
             {
                 this._IsHandlingAsyncMessage = true;
             }
-            catch (Exception e) { Cal2Logger.Instance.Exception(e); }
+            catch (Exception ex) { Cal2Logger.Instance.Exception(ex); }
             finally
             {
                 // Cleared in finally so a throwing handler cannot leave every later message
@@ -552,7 +553,7 @@ namespace Cal2.Device.CF41
                     // retries.
                     if (_SetPointRange == null)
                     {
-                        var ret = _DeviceCommInstance.GetSetTemperatureRange(ref tr);
+                        var ret = _DeviceCommInstance.GetSetTemperatureRange(out tr);
                         if (ret.IsCorrect && ret.Result)
                         {
                             _SetPointRange = new TemperatureRange(tr.LowerValue, tr.UpperValue, tr.Unit);

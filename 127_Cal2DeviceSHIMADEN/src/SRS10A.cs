@@ -676,7 +676,7 @@ namespace Cal2.Device.SHIMADEN
                     TemperatureControllerProcessValue _value = new TemperatureControllerProcessValue();
                     // The comm-layer control mode is cast straight to the controller state enum,
                     // so the two enums must keep matching numeric values.
-                    _value.ControlState =(ControllingTemperatureState)ControlMode.Constant;
+                    _value.ControlState =(ControllingTemperatureState)ControlModel.Constant;
                     _value.MeasureTemperature = new Temperature(response.Result.Value, response.Result.Unit);
                     _value.IsStable = false;
                     return _value;

@@ -19,6 +19,7 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Selbera.Comm.Devices.DM9200;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;

@@ -19,6 +19,7 @@ using System.Text;
 using System.Threading;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Common.Data.DataEnumeration;
+using Selbera.Comm.Data.DPSEX;
 
 namespace Cal2.Device.Solvivia
 {

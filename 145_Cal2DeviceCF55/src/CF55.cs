@@ -431,7 +431,7 @@ namespace Cal2.Device.CF55
                 // One device query returns both the reference temperature (through the ref
                 // argument) and every channel's switch data, so the reference and the switch
                 // readings come from the same exchange.
-                iResponse<List<SwitchChannelData>> iRsp = _DeviceCommInstance.GetAllChannelDatas(ref stdTemperature);
+                iResponse<List<SwitchChannelData>> iRsp = _DeviceCommInstance.GetAllChannelDatas(out stdTemperature);
                 // When the query fails, the returned data carries no reference temperature and no
                 // switch channels rather than throwing, so callers must check for an empty result.
                 if (iRsp.IsCorrect)
@@ -506,7 +506,7 @@ namespace Cal2.Device.CF55
         MetrologyBase.Temperatures.Temperature ITemperatureGauge.GetTemperature()
         {
             Selbera.Domain.Thermology.Temperature stdTemperature = Selbera.Domain.Thermology.Temperature.Empty;
-            iResponse<List<SwitchChannelData>> iRsp = _DeviceCommInstance.GetAllChannelDatas(ref stdTemperature);
+            iResponse<List<SwitchChannelData>> iRsp = _DeviceCommInstance.GetAllChannelDatas(out stdTemperature);
             if (iRsp.IsCorrect)
             {
                 // An empty reference temperature from a successful query is reported the same way

@@ -22,7 +22,7 @@ namespace Cal2.Device.ElteNoDYG1
     /// <summary>
     /// DYG2数字压力计
     /// </summary>
-    public class ElteNoDYG2 : ISolutionDevice, IDigitalBarometer//无通道, IMeasuringCapability
+    public class ElteNoDYG2 : ISolutionDevice, IDigitalBarometer, IMeasuringCapability//无通道
     {
         private ISolutionDevice ISolutionDeviceInterface;
 

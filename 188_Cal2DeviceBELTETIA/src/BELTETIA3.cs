@@ -127,7 +127,7 @@ namespace Cal2.Device.BELTETIA
             {
                 // A new collection is created on each access, so errors are never kept between
                 // reads.
-                return new DeviceErrorMessageCollection((uint)1);
+                return new DeviceErrorMessageCollection(1);
             }
         }
 

@@ -31,6 +31,7 @@ using Flukedpc2 = Selbera.Comm.Devices.DPC2;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Unit = Selbera.Domain.Unit;
+using DataReceivedEventHandler = Selbera.Comm.Core.DataReceivedEventHandler;
 
 namespace Cal2.Device.P15
 {

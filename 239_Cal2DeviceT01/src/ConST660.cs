@@ -23,6 +23,8 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.ATC.Data;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Selbera.Comm.Devices.Multimeters;
+using Selbera.Comm.Devices.TemperatureBases;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;

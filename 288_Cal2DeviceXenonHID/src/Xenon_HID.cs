@@ -14,6 +14,7 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
+using Selbera.HID;
 
 namespace Cal2.Device.XenonHID
 {

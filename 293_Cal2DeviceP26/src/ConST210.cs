@@ -7,6 +7,7 @@ using System;
 using System.Collections.ObjectModel;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
+using Selbera.Comm.Devices.DPG2.DPG4;
 #pragma warning disable 1591
  
 namespace Cal2.Device.P26

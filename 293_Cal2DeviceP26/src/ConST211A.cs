@@ -8,6 +8,8 @@ using System;
 using System.Collections.Generic;
 using Selbera.Comm.Data.Common;
 using Selbera.Drivers.DriverInstaller;
+using Selbera.Comm.Devices.DPG2;
+using Selbera.Comm.Devices.DPG2.DPG4;
 #pragma warning disable 1591
 namespace Cal2.Device.P26
 {

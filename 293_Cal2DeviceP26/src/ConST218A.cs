@@ -8,6 +8,7 @@ using Cal2.Device.P26.Base;
 using Cal2.Exceptions;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
+using Selbera.Comm.Devices.DPG2.DPG4;
 #pragma warning disable 1591
  
 namespace Cal2.Device.P26

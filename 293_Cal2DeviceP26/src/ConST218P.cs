@@ -5,6 +5,7 @@ using Cal2.Exceptions;
 using System;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
+using Selbera.Comm.Devices.DPG2.DPG4;
 
 #pragma warning disable 1591
 namespace Cal2.Device.P26

@@ -17,6 +17,14 @@ namespace Selbera.Comm.Devices.SHIMADEN.Data
         /// <summary>
         /// 待机
         /// </summary>
-        Standby = 2
+        Standby = 2,
+        /// <summary>Same as <see cref="Manual"/>.</summary>
+        ManualControlWithPTCRLoad = Manual,
+        /// <summary>Same as <see cref="Manual"/>.</summary>
+        MANUAL_CONTROL_OFFSET = Manual,
+        /// <summary>Same as <see cref="Manual"/>.</summary>
+        MANUAL = Manual,
+        /// <summary>Same as <see cref="Auto"/>.</summary>
+        Constant = Auto,
     }
 }

@@ -16,6 +16,8 @@ namespace Selbera.Comm.Devices.SHIMAX.Data
         /// <summary>
         /// StandBy
         /// </summary>
-        Standby = 2
+        Standby = 2,
+        /// <summary>Same as <see cref="Auto"/>.</summary>
+        PID = Auto,
     }
 }

@@ -28,6 +28,9 @@ using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Pressure;
 
 using Cal2.Device.Base;
+using Selbera.Comm.Data.DPSEX;
+using Selbera.Comm.Devices.DPG2;
+using Selbera.Comm.Devices.DPSEX;
 
 namespace Cal2.Device.P26.Base
 {

@@ -11,6 +11,12 @@ namespace Selbera.Comm.Data.MensorCPC
         UnKnown = -1,
         High = 0,
         Middle = 1,
-        Low = 2
+        Low = 2,
+        /// <summary>Same as <see cref="Low"/>.</summary>
+        Slow = Low,
+        /// <summary>Same as <see cref="Middle"/>.</summary>
+        Normal = Middle,
+        /// <summary>Same as <see cref="High"/>.</summary>
+        Fast = High,
     }
 }

@@ -11,11 +11,11 @@ using Newtonsoft.Json;
 using Binder = Microsoft.CSharp.RuntimeBinder.Binder;
 using Unit = Selbera.Domain.Unit;
 using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
-using Pressure = Cal2.MetrologyBase.Pressure;
-using PressureRange = Cal2.MetrologyBase.PressureRange;
 
 namespace Cal2.Device.Interfaces.Scripts
 {
+    using Pressure = Cal2.MetrologyBase.Pressure;
+    using PressureRange = Cal2.MetrologyBase.PressureRange;
     /// <summary>
     /// Wraps a pressure controller's device script. Every call holds the engine lock for the whole
     /// script round trip, and a function the script lacks gives a fixed fallback instead of an
@@ -131,7 +131,7 @@ namespace Cal2.Device.Interfaces.Scripts
                 var mode = (PressureControlMode)(-1);
                 if (isControl)
                     mode = PressureControlMode.Control;
-                var result = new PressureControllerMeasureValue(pressureSetPoint, pressureMeasure, null, null, isStable, mode);
+                var result = new PressureControllerMeasureValue(pressureSetPoint, pressureMeasure, null, null, isStable, mode, false, false);
                 return result;
             }
         }

@@ -5,12 +5,12 @@ using Cal2.Wpf.ModuleBase.Scripts;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
 using Selbera.Domain.Mechanics;
-using Pressure = Cal2.MetrologyBase.Pressure;
-using PressureRange = Cal2.MetrologyBase.PressureRange;
 
 // ReSharper disable once CheckNamespace
 namespace Cal2.Device.Interfaces.Scripts
 {
+	using Pressure = Cal2.MetrologyBase.Pressure;
+	using PressureRange = Cal2.MetrologyBase.PressureRange;
 	/// <summary>
 	/// Exposes device-script functions to calibration code; every call holds the engine lock for
 	/// the device's engine type, and a script lacking a function gets a default instead of an

@@ -23,9 +23,10 @@ using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2;
-using Unit = Cal2.MetrologyBase.Unit;
+using Unit = Selbera.Domain.Unit;
 using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
 using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
+using DataReceivedEventHandler = Selbera.Comm.Core.DataReceivedEventHandler;
 
 namespace Cal2.Device.XTemperatureSource
 {

@@ -74,6 +74,8 @@ namespace Cal2.MetrologyBase.Temperatures
         Control = AutoControl,
         /// <summary>Same as <see cref="AutoControl"/>.</summary>
         Controlling = AutoControl,
+        /// <summary>Same as <see cref="AutoControl"/>.</summary>
+        Temperature = AutoControl,
     }
 
 }

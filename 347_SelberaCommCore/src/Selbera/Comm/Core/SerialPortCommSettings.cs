@@ -28,6 +28,17 @@ namespace Selbera.Comm.Core
         /// <summary>
         /// Name of the port, e.g. COM3 or /dev/ttyUSB0.
         /// </summary>
+        /// <summary>
+        /// The port with its DTR and RTS lines and its handshake as well.
+        /// </summary>
+        public SerialPortCommSettings(string portName, int baudrate, int dataBits, StopBits stopBits, Parity parity, bool dtrEnable, bool rtsEnable, Handshake handshake)
+            : this(portName, baudrate, dataBits, stopBits, parity)
+        {
+            DtrEnable = dtrEnable;
+            RtsEnable = rtsEnable;
+            Handshake = handshake;
+        }
+
         public string PortName { get; set; }
 
         public int Baudrate { get; set; }
