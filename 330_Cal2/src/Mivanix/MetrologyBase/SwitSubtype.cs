@@ -10,9 +10,9 @@ namespace Cal2.MetrologyBase
         Mechanical = 0,
         NPN = 1,
         PNP = 2,
-        NormallyClosed = 3,
-        Dual = 4,
-        NormallyOpen = 5,
-        Passive = 6,
+        NormallyClosed = 6,
+        Dual = 7,
+        NormallyOpen = 8,
+        Passive = 9,
     }
 }
