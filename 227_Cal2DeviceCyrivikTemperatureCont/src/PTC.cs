@@ -9,6 +9,7 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Communications;
 using Cal2.Device.CyrivikTemperatureController.Base;
+using TemperatureUnit = Selbera.Domain.Thermology.TemperatureUnit;
 
 namespace Cal2.Device.CyrivikTemperatureController
 {

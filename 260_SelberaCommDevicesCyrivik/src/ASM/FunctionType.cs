@@ -30,5 +30,15 @@ namespace Selbera.Comm.Devices.Cyrivik.ASM
         /// 4000欧电阻
         /// </summary>
         R4000 = 6,
+        /// <summary>Same as <see cref="MV"/>.</summary>
+        TC = MV,
+        /// <summary>Same as <see cref="R400"/>.</summary>
+        RTD = R400,
+        /// <summary>Same as <see cref="R4000"/>.</summary>
+        HighRTD = R4000,
+        /// <summary>Same as <see cref="MA"/>.</summary>
+        ISENSE = MA,
+        /// <summary>Same as <see cref="SWITCH"/>.</summary>
+        BUILT_IN_SELF_TEST = SWITCH,
     }
 }
