@@ -22,7 +22,7 @@ using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 using Unit = Selbera.Domain.Unit;
 
-namespace Cal2.Devices.FlukePG760X
+namespace Cal2.Device.FlukePG760X
 {
     /// <summary>
     /// Driver class that exposes a single piston-gauge unit through three roles at once: pressure

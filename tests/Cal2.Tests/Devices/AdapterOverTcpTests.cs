@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Cal2.Device.Base;
+using Cal2.Device.Base.Attributes;
+using Cal2.Device.Communications;
+using Cal2.Device.Interfaces.Base;
+using Cal2.Device.Interfaces.BarCodeMaker;
+using Cal2.Device.Interfaces.Pressure;
+using Cal2.Device.Interfaces.Temperatures;
+using Cal2.MetrologyBase.BarcodeMaker;
+using Cal2.Util;
+using Selbera.Comm.Core;
+using Xunit;
+
+namespace Cal2.Tests.Devices
+{
+    /// <summary>
+    /// One adapter of each family, created the way the program creates a configured device (its
+    /// type from the assembly entry the database keeps, through TypeLoader, then
+    /// Activator.CreateInstance, InitializeCommunication and Open), reading through its
+    /// Selbera.Comm driver from a stand-in instrument on 127.0.0.1.
+    /// </summary>
+    public class AdapterOverTcpTests
+    {
+        /// <summary>
+        /// What the device pages do: the type named by the device's assembly entry (the old
+        /// per-part assembly names resolve to this library), created without arguments and
+        /// pointed at the instrument over the network.
+        /// </summary>
+        private static ISolutionDevice CreateAndOpen(string assemblyEntry, int port)
+        {
+            Type type = TypeLoader.GetTypeWithCache(assemblyEntry);
+            Assert.NotNull(type);
+            ISolutionDevice device = Activator.CreateInstance(type) as ISolutionDevice;
+            Assert.NotNull(device);
+            device.InitializeCommunication(new CommunicationConfiguration
+            {
+                CommunicationMode = CommunicationMode.Network,
+                IPAddress = "127.0.0.1",
+                Port = port.ToString(),
+            });
+            Assert.True(((IDevice)device).Open());
+            return device;
+        }
+
+        private static DeviceType BelongDeviceType(Type type)
+        {
+            ConfigurableDeviceAttribute attribute = type.GetCustomAttributes(typeof(ConfigurableDeviceAttribute), false)
+                .OfType<ConfigurableDeviceAttribute>().Single();
+            return attribute.BelongDeviceType;
+        }
+
+        [Fact]
+        public void PressureGaugeReadsThroughTheParoscientificDriver()
+        {
+            // The barometer answers its unit (1 = psi) and its reading after the address prefix.
+            using (StandInInstrument instrument = new StandInInstrument(c =>
+                c == "*0100UN" ? "*0001UN=1" : c == "*0100P3" ? "*000114.6959" : null))
+            {
+                ISolutionDevice device = CreateAndOpen("Cal2.Device.Paroscientific745.Paroscientific745, Cal2.Device.Paroscientific745", instrument.Port);
+                try
+                {
+                    Assert.Equal(DeviceType.DigitalPressureGauge, BelongDeviceType(device.GetType()));
+                    Cal2.MetrologyBase.Pressure pressure = ((IPressureGauge)device).GetPressure();
+                    Assert.Equal(14.6959, pressure.P, 6);
+                    Assert.Equal("psi", pressure.SUnit);
+                }
+                finally
+                {
+                    ((IDevice)device).Close();
+                }
+                Assert.Contains("*0100P3", instrument.Received);
+            }
+        }
+
+        [Fact]
+        public void PressureControllerReadsThroughTheFlukePG7000Driver()
+        {
+            // "PR" is answered as flag, value and unit.
+            using (StandInInstrument instrument = new StandInInstrument(c => c == "PR" ? "R 100.0250 kPa" : null))
+            {
+                ISolutionDevice device = CreateAndOpen("Cal2.Device.FlukePG760X.FlukePG7601, Cal2.Device.FlukePG760X", instrument.Port);
+                try
+                {
+                    Assert.Equal(DeviceType.PistonGauge, BelongDeviceType(device.GetType()));
+                    var live = ((IPressureController)device).GetPressureControllerLiveData();
+                    Assert.Equal(100.025, live.TargetPressure.P, 6);
+                    Assert.Equal("kPa", live.TargetPressure.SUnit);
+                }
+                finally
+                {
+                    ((IDevice)device).Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void ThermometerReadsWhatTheMIDriverReceives()
+        {
+            // The 6015T sends its reading unprompted; the value stands between the first two of
+            // three unit letters.
+            using (StandInInstrument instrument = new StandInInstrument(c => null) { Streamed = "C+23.456C0C" })
+            {
+                ISolutionDevice device = CreateAndOpen("Cal2.Device.MI.MI6015T, Cal2.Device.MI", instrument.Port);
+                try
+                {
+                    Assert.Equal(DeviceType.TemperatureGauge, BelongDeviceType(device.GetType()));
+                    var temperature = ((ITemperatureGauge)device).GetTemperature();
+                    Assert.Equal(23.456, temperature.Value, 6);
+                }
+                finally
+                {
+                    ((IDevice)device).Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void TemperatureControllerReadsAndSetsThroughTheBelnoRioDriver()
+        {
+            using (StandInInstrument instrument = new StandInInstrument(c =>
+                c == "FETC? (@tc)" ? "TC=36.52" : c.StartsWith("TARGET:TC=") ? "OK" : null))
+            {
+                ISolutionDevice device = CreateAndOpen("Cal2.Device.BelnoRio.BelnoRio, Cal2.Device.BelnoRio", instrument.Port);
+                try
+                {
+                    Assert.Equal(DeviceType.ThermostaticBath, BelongDeviceType(device.GetType()));
+                    ITemperatureController controller = (ITemperatureController)device;
+                    var process = controller.GetProcessTemperature();
+                    Assert.NotNull(process);
+                    Assert.Equal(36.52, process.MeasureTemperature.Value, 6);
+                    Assert.True(controller.SetTargetTemperature(new Cal2.MetrologyBase.Temperatures.Temperature(50, Selbera.Domain.Thermology.TemperatureUnit.C)));
+                }
+                finally
+                {
+                    ((IDevice)device).Close();
+                }
+                Assert.Contains("TARGET:TC=50", instrument.Received);
+            }
+        }
+
+        [Fact]
+        public void LabelPrinterChecksAndPrintsThroughTheIntermecDriver()
+        {
+            // The printer answers its status query with a number and takes the label silently.
+            using (StandInInstrument instrument = new StandInInstrument(c => c == "^D" ? "0" : null))
+            {
+                // The settings page creates the printer by its class and hands it its link.
+                IMaker maker = new Cal2.Device.IntermecPC43t.IntermecPC43t();
+                ((IDevice)maker).CommSettings = new SocketCommSettings(System.Net.IPAddress.Loopback, instrument.Port, true, 2500);
+                Assert.True(((IDevice)maker).Open());
+                try
+                {
+                    Assert.True(maker.IsExist());
+                    var label = new Dictionary<string, string> { { "BarcodeData", "SN-0042" }, { "TextData", "Gauge 0042" } };
+                    Assert.True(maker.Print(new BarCodePrintData { BarcodeData = new List<Dictionary<string, string>> { label } }));
+                }
+                finally
+                {
+                    ((IDevice)maker).Close();
+                }
+                System.Threading.Thread.Sleep(200);
+                Assert.Contains("b70,25,Q,3,SN-0042", instrument.Received);
+                Assert.Contains("A0,0,0,2,1,1,N,Gauge 0042", instrument.Received);
+            }
+        }
+    }
+}
