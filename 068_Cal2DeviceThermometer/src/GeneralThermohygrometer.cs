@@ -14,9 +14,6 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
-using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
-using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
-using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
 
 namespace Cal2.Device.Thermometer
 {
@@ -35,6 +32,9 @@ namespace Cal2.Device.Thermometer
     using Cal2.MetrologyBase.Humiditys;
     using Cal2.Device.Interfaces;
     using Selbera.Comm.Core;
+    using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+    using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+    using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
 
     /// <summary>
     /// 温度计，此类用于6940及其他类型
