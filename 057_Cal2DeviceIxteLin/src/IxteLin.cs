@@ -1,7 +1,10 @@
 using System.Collections.ObjectModel;
+using System.Collections.Generic;
 using System.Net;
 using Cal2.Exceptions;
 using Cal2.Device.Base;
+using Cal2.Device.Base.ErrorMessage;
+using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Environment;
@@ -322,6 +325,38 @@ namespace Cal2.Device.IxteLin
         string ISolutionDevice.DeviceID
         {
             get { return "IxteLin"; }
+        }
+
+        private List<ISolutionDevice> _ISubDevices;
+        List<ISolutionDevice> ISolutionDevice.ISubDevices
+        {
+            get { return _ISubDevices; }
+            set { _ISubDevices = value; }
+        }
+
+        private ISolutionDevice _HostDevice;
+        ISolutionDevice ISolutionDevice.HostDevice
+        {
+            get { return _HostDevice; }
+            set { _HostDevice = value; }
+        }
+
+        DeviceInfoBase _DeviceInfo = new DeviceInfoBase("IxteLin");
+        DeviceInfoBase ISolutionDevice.DeviceInfo
+        {
+            get { return _DeviceInfo; }
+            set { _DeviceInfo = value; }
+        }
+
+        bool ISolutionDevice.HasError
+        {
+            get { return false; }
+        }
+
+        DeviceErrorMessageCollection ISolutionDevice.ErrorMsgList
+        {
+            // No errors are kept, in line with HasError always being false.
+            get { return new DeviceErrorMessageCollection(1); }
         }
 
         int ISolutionDevice.SyncReceiveInterval

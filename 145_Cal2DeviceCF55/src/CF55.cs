@@ -27,7 +27,7 @@ using Selbera.Domain.Thermology;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
-using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
+using SwitchStatus = Selbera.Comm.Devices.CF55.SwitchStatus;
 
 
 namespace Cal2.Device.CF55

@@ -5,6 +5,7 @@ namespace Cal2.MetrologyBase.Electricity.Switch
     using System;
     using Cal2.Wpf.ModuleBase.Localization;
     using Selbera.Domain;
+    using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
     /// <summary>
     /// 开关
