@@ -33,6 +33,8 @@ using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using VoltageRange = Cal2.MetrologyBase.Electricity.VoltageRange;
+using ResistanceRange = Cal2.MetrologyBase.Electricity.ResistanceRange;
+using CurrentRange = Cal2.MetrologyBase.Electricity.CurrentRange;
 
 
 namespace Cal2.Device.Fluke5500

@@ -30,6 +30,8 @@ using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
 using Current = Cal2.MetrologyBase.Electricity.Current;
 using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
 using VoltageRange = Cal2.MetrologyBase.Electricity.VoltageRange;
+using ResistanceRange = Cal2.MetrologyBase.Electricity.ResistanceRange;
+using CurrentRange = Cal2.MetrologyBase.Electricity.CurrentRange;
 
 
 namespace Cal2.Device.Fluke5700

@@ -33,6 +33,7 @@ using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
+using ResistanceRange = Cal2.MetrologyBase.Electricity.ResistanceRange;
 
 namespace Cal2.Device.DAQ970A
 {
