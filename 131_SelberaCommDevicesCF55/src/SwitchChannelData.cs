@@ -13,7 +13,9 @@ namespace Selbera.Comm.Devices.CF55
         /// </summary>
         Unknown = -999,
         Open = 0,
-        Closed = 1
+        Closed = 1,
+        /// <summary>Same as <see cref="Closed"/>.</summary>
+        Close = Closed,
     }
 
     /// <summary>

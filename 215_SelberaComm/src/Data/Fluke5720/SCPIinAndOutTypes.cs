@@ -28,7 +28,8 @@ namespace Selbera.Comm.Data.Fluke5720
         /// this one keeps the existing numeric values unchanged, which matters for any stored or
         /// serialized data that holds them as numbers.
         /// </summary>
-        IB5725
+        IB5725,
+        _NULL = 3,
     }
 
     /// <summary>
