@@ -230,7 +230,7 @@ namespace Selbera.Comm.Devices
         /// <param name="currentRange">电流量程</param>
         /// <param name="nplc">积分时间设置</param>
         /// <returns></returns>
-        public iResponse<bool> ChangeToMeasure_Current(CurrentRange currentRange, double nplc)
+        public iResponse<bool> ChangeToMeasure_Current(Keithley20XX.Data.CurrentRange currentRange, double nplc)
         {
             var rss = new List<iResult>();
             var ec = new iErrorCode();
@@ -241,7 +241,7 @@ namespace Selbera.Comm.Devices
                                     ":CONFigure:CURRent:DC",     //设为测量直流电流
                                     ":INITiate:CONTinuous 0",    //关闭连续方式
                                     ":TRIGger:Count INF",        //无穷
-                                    String.Format(":CURRent:RANGe{0}",RangeInfo.CurrentRangeDictionary[currentRange]),       //电流量程
+                                    String.Format(":CURRent:RANGe{0}",Keithley20XX.Data.RangeInfo.CurrentRangeDictionary[currentRange]),       //电流量程
                                     ":CURRent:DC:AVERage:STATe 1",  //打开平均滤波
                                     ":CURRent:DC:AVERage:TCONtrol MOV",   //滤波方式设置为 MOVing
                                     ":CURRent:DC:AVERage:COUNT 10",        //滤波个数为10个
@@ -286,7 +286,7 @@ namespace Selbera.Comm.Devices
         /// <param name="currentRange">电流量程</param>
         /// <param name="nplc">积分时间设置</param>
         /// <returns></returns>
-        public iResponse<bool> ChangeToMeasure_AC_Current(CurrentRange currentRange, double nplc)
+        public iResponse<bool> ChangeToMeasure_AC_Current(Keithley20XX.Data.CurrentRange currentRange, double nplc)
         {
             var rss = new List<iResult>();
             var ec = new iErrorCode();
@@ -297,7 +297,7 @@ namespace Selbera.Comm.Devices
                                     ":CONFigure:CURRent:AC",     //设为测量交流电流
                                     ":INITiate:CONTinuous 0",    //关闭连续方式
                                     ":TRIGger:Count INF",        //无穷
-                                    String.Format(":CURRent:RANGe{0}",RangeInfo.CurrentRangeDictionary[currentRange]),       //电流量程
+                                    String.Format(":CURRent:RANGe{0}",Keithley20XX.Data.RangeInfo.CurrentRangeDictionary[currentRange]),       //电流量程
                                     ":CURRent:AC:AVERage:STATe 1",  //打开平均滤波
                                     ":CURRent:AC:AVERage:TCONtrol MOV",   //滤波方式设置为 MOVing
                                     ":CURRent:AC:AVERage:COUNT 10"        //滤波个数为10个
@@ -354,7 +354,7 @@ namespace Selbera.Comm.Devices
         /// <param name="voltageRange">电压量程</param>
         /// <param name="nplc">积分时间设置</param>
         /// <returns></returns>
-        public iResponse<bool> ChangeToMeasure_Voltage(VoltageRange voltageRange, double nplc)
+        public iResponse<bool> ChangeToMeasure_Voltage(Keithley20XX.Data.VoltageRange voltageRange, double nplc)
         {
             var rss = new List<iResult>();
             var ec = new iErrorCode();
@@ -365,7 +365,7 @@ namespace Selbera.Comm.Devices
                                     ":INITiate:CONTinuous 0",   //关闭连续方式
                                     ":TRIGger:Count INF",      //无穷
                                     ":UNIT:VOLTage:DC V",      //V 单位
-                                    String.Format(":VOLTage:RANGe{0}",RangeInfo.VoltageRangeDictionary[voltageRange]),   //电压量程
+                                    String.Format(":VOLTage:RANGe{0}",Keithley20XX.Data.RangeInfo.VoltageRangeDictionary[voltageRange]),   //电压量程
                                     ":VOLTage:DC:AVERage:STATe 1",  //打开平均滤波
                                     ":VOLTage:DC:AVERage:TCONtrol MOV",   //滤波方式设置为 MOVing
                                     ":VOLTage:DC:AVERage:COUNT 10",        //滤波个数为10个
@@ -401,7 +401,7 @@ namespace Selbera.Comm.Devices
         /// <param name="voltageRange">电压量程</param>
         /// <param name="nplc">积分时间设置</param>
         /// <returns></returns>
-        public iResponse<bool> ChangeToMeasure_AC_Voltage(VoltageRange voltageRange, double nplc)
+        public iResponse<bool> ChangeToMeasure_AC_Voltage(Keithley20XX.Data.VoltageRange voltageRange, double nplc)
         {
             var rss = new List<iResult>();
             var ec = new iErrorCode();
@@ -412,7 +412,7 @@ namespace Selbera.Comm.Devices
                                     ":INITiate:CONTinuous 0",   //关闭连续方式
                                     ":TRIGger:Count INF",      //无穷
                                     ":UNIT:VOLTage:AC V",      //V 单位
-                                    String.Format(":VOLTage:RANGe{0}",RangeInfo.VoltageRangeDictionary[voltageRange]),       //电压量程
+                                    String.Format(":VOLTage:RANGe{0}",Keithley20XX.Data.RangeInfo.VoltageRangeDictionary[voltageRange]),       //电压量程
                                     ":VOLTage:AC:AVERage:STATe 1",  //打开平均滤波
                                     ":VOLTage:AC:AVERage:TCONtrol MOV",   //滤波方式设置为 MOVing
                                     ":VOLTage:AC:AVERage:COUNT 10"        //滤波个数为10个
@@ -459,7 +459,7 @@ namespace Selbera.Comm.Devices
         /// <param name="resistanceRange">电阻量程（2线制时使用）</param>
         /// <param name="nplc">积分时间设置</param>
         /// <returns></returns>
-        public iResponse<bool> ChangeToMeasure_Resistance(OhmWires wires, ResistanceRange resistanceRange, double nplc)
+        public iResponse<bool> ChangeToMeasure_Resistance(OhmWires wires, Keithley20XX.Data.ResistanceRange resistanceRange, double nplc)
         {
             var rss = new List<iResult>();
             var ec = new iErrorCode();
@@ -489,7 +489,7 @@ namespace Selbera.Comm.Devices
                                ":CONFigure:RESistance",   //设为测量2线制电阻
                                ":INITiate:CONTinuous OFF", //关闭连续方式
                                ":TRIGger:Count INF",       //无穷
-                               String.Format(":RESistance:RANGe{0}",RangeInfo.ResistanceRangeDictionary[resistanceRange]), //电阻量程
+                               String.Format(":RESistance:RANGe{0}",Keithley20XX.Data.RangeInfo.ResistanceRangeDictionary[resistanceRange]), //电阻量程
                                String.Format(":RESistance:NPLCycles {0}",nplc), //积分时间设置
                                ":RESistance:AVERage:STATe 0"//关闭平均值
                            };

@@ -222,7 +222,7 @@ namespace Selbera.Comm.Devices
         /// </summary>
         /// <param name="currentRange">电流量程</param>
         /// <returns></returns>
-        public iResponse<bool> ChangeToMeasure_Current(CurrentRange currentRange)
+        public iResponse<bool> ChangeToMeasure_Current(Keithley20XX.Data.CurrentRange currentRange)
         {
             var rss = new List<iResult>();
             var ec = new iErrorCode();
@@ -231,7 +231,7 @@ namespace Selbera.Comm.Devices
             string[] cmds = new[]
                                 {
                                     ":SYST:KEY 15;KEY 30:*IDN?",     //设为测量直流电流 DC method
-                                    String.Format(":CURRent:RANGe{0}:*IDN?",RangeInfo.CurrentRangeDictionary[currentRange]),       //电流量程
+                                    String.Format(":CURRent:RANGe{0}:*IDN?",Keithley20XX.Data.RangeInfo.CurrentRangeDictionary[currentRange]),       //电流量程
                                     ":FORM:ELEM READ:*IDN?",
                                     ":Fetch?"
                                 };
@@ -269,7 +269,7 @@ namespace Selbera.Comm.Devices
         /// </summary>
         /// <param name="currentRange">电流量程</param>
         /// <returns></returns>
-        public iResponse<bool> ChangeToMeasure_AC_Current(CurrentRange currentRange)
+        public iResponse<bool> ChangeToMeasure_AC_Current(Keithley20XX.Data.CurrentRange currentRange)
         {
             var rss = new List<iResult>();
             var ec = new iErrorCode();
@@ -278,7 +278,7 @@ namespace Selbera.Comm.Devices
             string[] cmds = new[]
                                 {
                                     ":SYST:KEY 15;KEY 30:*IDN?",     //设为测量交流电流
-                                    String.Format(":CURRent:AC:RANGe{0}:*IDN?",RangeInfo.CurrentRangeDictionary[currentRange]),       //电流量程
+                                    String.Format(":CURRent:AC:RANGe{0}:*IDN?",Keithley20XX.Data.RangeInfo.CurrentRangeDictionary[currentRange]),       //电流量程
                                      ":FORM:ELEM READ:*IDN?",
                                     ":Fetch?"
                                 };
@@ -315,7 +315,7 @@ namespace Selbera.Comm.Devices
         /// </summary>
         /// <param name="voltageRange">电压量程</param>
         /// <returns></returns>
-        public iResponse<bool> ChangeToMeasure_Voltage(VoltageRange voltageRange)
+        public iResponse<bool> ChangeToMeasure_Voltage(Keithley20XX.Data.VoltageRange voltageRange)
         {
             var rss = new List<iResult>();
             var ec = new iErrorCode();
@@ -324,7 +324,7 @@ namespace Selbera.Comm.Devices
             string[] cmds = new[]
                                 {
                                     ":SYST:KEY 15;KEY 30:*IDN?",         //设为测量直流电压 DC method
-                                    String.Format(":VOLTage:RANGe{0}:*IDN?",RangeInfo.VoltageRangeDictionary[voltageRange]),   //电压量程
+                                    String.Format(":VOLTage:RANGe{0}:*IDN?",Keithley20XX.Data.RangeInfo.VoltageRangeDictionary[voltageRange]),   //电压量程
                                      ":FORM:ELEM READ:*IDN?",
                                     ":Fetch?"
                                 };
@@ -357,7 +357,7 @@ namespace Selbera.Comm.Devices
         /// </summary>
         /// <param name="voltageRange">电压量程</param>
         /// <returns></returns>
-        public iResponse<bool> ChangeToMeasure_AC_Voltage(VoltageRange voltageRange)
+        public iResponse<bool> ChangeToMeasure_AC_Voltage(Keithley20XX.Data.VoltageRange voltageRange)
         {
             var rss = new List<iResult>();
             var ec = new iErrorCode();
@@ -365,7 +365,7 @@ namespace Selbera.Comm.Devices
             string[] cmds = new[]
                                 {
                                      ":SYST:KEY 15;KEY 30:*IDN?",         //设为测量交流电压
-                                    String.Format(":VOLTage:AC:RANGe{0}:*IDN?",RangeInfo.VoltageRangeDictionary[voltageRange]),       //电压量程
+                                    String.Format(":VOLTage:AC:RANGe{0}:*IDN?",Keithley20XX.Data.RangeInfo.VoltageRangeDictionary[voltageRange]),       //电压量程
                                     ":FORM:ELEM READ:*IDN?",
                                     ":Fetch?"
                                 };
@@ -398,7 +398,7 @@ namespace Selbera.Comm.Devices
         /// <param name="wires">接线方式，4线制或2线制</param>
         /// <param name="resistanceRange">电阻量程</param>
         /// <returns></returns>
-        public iResponse<bool> ChangeToMeasure_Resistance(OhmWires wires, ResistanceRange resistanceRange)
+        public iResponse<bool> ChangeToMeasure_Resistance(OhmWires wires, Keithley20XX.Data.ResistanceRange resistanceRange)
         {
             var rss = new List<iResult>();
             var ec = new iErrorCode();
@@ -409,7 +409,7 @@ namespace Selbera.Comm.Devices
                 cmds = new[]
                             {
                                 ":SYST:KEY 19;KEY 30:*IDN?", //设为测量4线制电阻
-                                String.Format(":FRESistance:RANGe{0}:*IDN?",RangeInfo.ResistanceRangeDictionary[resistanceRange]), //电阻量程
+                                String.Format(":FRESistance:RANGe{0}:*IDN?",Keithley20XX.Data.RangeInfo.ResistanceRangeDictionary[resistanceRange]), //电阻量程
                                 ":FORM:ELEM READ:*IDN?",
                                 ":Fetch?"
                             };
@@ -419,7 +419,7 @@ namespace Selbera.Comm.Devices
                 cmds = new[]
                            {
                                ":SYST:KEY 12;KEY 30:*IDN?", //设为测量2线制电阻
-                               String.Format(":RESistance:RANGe {0}:*IDN?",RangeInfo.ResistanceRangeDictionary[resistanceRange]), //电阻量程
+                               String.Format(":RESistance:RANGe {0}:*IDN?",Keithley20XX.Data.RangeInfo.ResistanceRangeDictionary[resistanceRange]), //电阻量程
                                 ":FORM:ELEM READ:*IDN?",
                                 ":Fetch?"
                            };
