@@ -35,6 +35,7 @@ using Selbera.Drivers.DriverInstaller;
 using Cal2.Wpf.CommonResx;
 
 using Cal2.DomainModel.CalibratorTask;
+using UUTSubTypes = Selbera.Comm.Devices.APC2.Data.UUTSubTypes;
 #endregion
 
 namespace Cal2.Device.P23

@@ -10,6 +10,7 @@ using Cal2.Device.Interfaces.Transmitter;
 using DomainModel_Unit = Cal2.MetrologyBase.Unit;
 using Cal2.DomainModel;
 using Selbera.Comm.Data.Common;
+using ResistancePowerSupplyMode = Selbera.Comm.Devices.DPC2.ResistancePowerSupplyMode;
 
 namespace Cal2.Device.P23
 {

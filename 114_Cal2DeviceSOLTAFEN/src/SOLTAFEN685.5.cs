@@ -48,6 +48,7 @@ using DISwitchRTDReading = Selbera.Comm.Devices.DMM.Data.DISwitchRTDReading;
 using DISwitchTCReading = Selbera.Comm.Devices.DMM.Data.DISwitchTCReading;
 using DITCReading = Selbera.Comm.Devices.DMM.Data.DITCReading;
 using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
+using ChannelNumber = Selbera.Comm.Devices.TAU.ChannelNumber;
 
 namespace Cal2.Device.SOLTAFEN
 {

@@ -39,6 +39,7 @@ using DIScanInfo = Selbera.Comm.Devices.DMM.Data.DIScanInfo;
 using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
+using DeviceInitializationArgument = Cal2.Device.Base.DeviceInitializationArgument;
 namespace Cal2.Device.SOLTAFEN
 {
     /// <summary>

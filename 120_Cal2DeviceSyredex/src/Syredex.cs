@@ -35,6 +35,8 @@ using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
+using HartFunctionValue = Selbera.Comm.Data.ValsaRel.HartFunctionValue;
+using UUT = Cal2.DomainModel.UUT;
 
 namespace Cal2.Device.Syredex
 {

@@ -28,6 +28,9 @@ namespace Cal2.Device.Solvivia
     using PressureUnit = Cal2.MetrologyBase.PressureUnit;
     using Unit = Cal2.MetrologyBase.Unit;
     using UnitConverter = Cal2.MetrologyBase.UnitConverter;
+using DPC2Base = Selbera.Comm.Devices.DPC2.DPC2Base;
+using PressureCalData = Selbera.Comm.Data.DPGW.PressureCalData;
+using ZeroType = Selbera.Comm.Data.ConST976.ZeroType;
 
     [ConfigurableDevice("4000")]
     public class CDPDevice : DigitalPressureModuleBase, IPressureGauge, ISolutionDevice, IDevice, IDisposable, IMultiPressureRange, IPressureModuleUserCalibration, IFastReadingPressure, Interfaces.IMeasuringCapability, Interfaces.Pressure.IDigitalBarometer, Interfaces.Pressure.IDynamicPressureHighSpeedAcquisitionModule

@@ -20,6 +20,7 @@ using System.Threading;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Common.Data.DataEnumeration;
 using Selbera.Comm.Data.DPSEX;
+using PressureCalData = Selbera.Comm.Data.DPGW.PressureCalData;
 
 namespace Cal2.Device.Solvivia
 {

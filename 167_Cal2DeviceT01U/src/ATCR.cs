@@ -27,6 +27,8 @@ using AllElectricityData = Selbera.Comm.Devices.PCB.Data.AllElectricityData;
 using ChannelEnum = Selbera.Comm.Devices.PCB.Data.ChannelEnum;
 using ElectricityItemType = Selbera.Comm.Devices.PCB.Data.ElectricityItemType;
 using VoltageType = Selbera.Comm.Devices.ATC.Data.VoltageType;
+using Percent = Cal2.MetrologyBase.Percents.Percent;
+using Wire = Selbera.Comm.Devices.ATC.Task.Types.Wire;
 
 namespace Cal2.Device.T01_U
 {

@@ -34,6 +34,7 @@ using Unit = Selbera.Domain.Unit;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using ResistanceRange = Cal2.MetrologyBase.Electricity.ResistanceRange;
+using ResistanceUnit = Selbera.Domain.Electricity.ResistanceUnit;
 
 namespace Cal2.Device.DAQ970A
 {

@@ -30,6 +30,7 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Data.ValsaRel;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
+using iErrorCode = Selbera.Comm.Commander.iErrorCode;
 
 namespace Cal2.Device.ConST735
 {

@@ -29,6 +29,9 @@ using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
 using AllElectricityData = Selbera.Comm.Devices.PCB.Data.AllElectricityData;
+using ChannelEnum = Selbera.Comm.Devices.PCB.Data.ChannelEnum;
+using ElectricityItemType = Selbera.Comm.Devices.PCB.Data.ElectricityItemType;
+using Wire = Selbera.Comm.Devices.ATC.Task.Types.Wire;
 
 
 namespace Cal2.Device.T01

@@ -29,6 +29,7 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using TemperatureSensorInfoData = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData;
+using DIInstrumentSearchCandition = Selbera.Comm.Devices.ATC.Task.Serialization.SearchCandition.DIInstrumentSearchCandition;
 
 namespace Cal2.Device.T01
 {

@@ -12,6 +12,7 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Cal2.LabelComponent;
 using Cal2.LabelComponent.PrintSettings;
+using ScannerDataReceivedHandler = Cal2.Device.Interfaces.ScannerDataReceivedHandler;
 namespace Cal2.Device.CommonLabelPrinter
 {
     /// <summary>

@@ -11,6 +11,7 @@ using Cal2.LabelComponent;
 using Cal2.LabelComponent.PrintSettings;
 using System.IO;
 using Cal2.Wpf.Business.Views;
+using ScannerDataReceivedHandler = Cal2.Device.Interfaces.ScannerDataReceivedHandler;
 namespace Cal2.Device.CommonLabelPrinter
 {
     /// <summary>

@@ -10,6 +10,8 @@ using Selbera.Comm.Data.Common;
 using Selbera.Drivers.DriverInstaller;
 using Selbera.Comm.Devices.DPG2;
 using Selbera.Comm.Devices.DPG2.DPG4;
+using UserCalibrationData = Selbera.Comm.Devices.DPC2.UserCalibrationData;
+using UserCalibrationPoint = Selbera.Comm.Devices.DPC2.UserCalibrationPoint;
 #pragma warning disable 1591
 namespace Cal2.Device.P26
 {

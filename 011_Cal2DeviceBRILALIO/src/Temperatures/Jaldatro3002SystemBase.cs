@@ -16,6 +16,7 @@ using System.Collections.ObjectModel;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Exceptions;
 using Cal2.Device.Interfaces.Electrics;
+using DeviceDataReceivedHandler = Cal2.Device.Interfaces.DeviceDataReceivedHandler;
 
 
 namespace Cal2.Device.BRILALIO.Temperatures

@@ -60,6 +60,7 @@ using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 using TemperatureMultipexSwitch = Cal2.Device.Base.TemperatureMultipexSwitch;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using ExternalSensorState = Selbera.Comm.Devices.TCB_P.ExternalSensorState;
 
 
 namespace Cal2.Device.PCB

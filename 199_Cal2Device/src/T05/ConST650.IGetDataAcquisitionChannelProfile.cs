@@ -27,6 +27,9 @@ using Cal2.Device;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using RTDSensorTypeList = Selbera.Comm.Devices.ATCU.Data.RTDSensorTypeList;
+using VoltageType = Selbera.Comm.Devices.ATC.Data.VoltageType;
+using Wire = Selbera.Comm.Devices.ATC.Task.Types.Wire;
 
 namespace Cal2.Device.T05
 {

@@ -15,6 +15,7 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.PCB.Data;
 using Selbera.Domain.Thermology;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using IAutoMeasuringWire3RTD = Cal2.Device.Interfaces.Temperatures.IAutoMeasuringWire3RTD;
 
 namespace Cal2.Device.T05
 {

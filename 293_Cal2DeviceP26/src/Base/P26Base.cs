@@ -31,6 +31,7 @@ using Cal2.Device.Base;
 using Selbera.Comm.Data.DPSEX;
 using Selbera.Comm.Devices.DPG2;
 using Selbera.Comm.Devices.DPSEX;
+using PressureCalData = Selbera.Comm.Data.DPGW.PressureCalData;
 
 namespace Cal2.Device.P26.Base
 {

@@ -30,6 +30,7 @@ using AccuracyType = Cal2.MetrologyBase.AccuracyType;
 using ExternalDeviceType = Cal2.Device.Base.InstrumentRecognizer.ExternalDeviceType;
 using LicenseInfo = Cal2.Device.Base.InstrumentRecognizer.LicenseInfo;
 using LicenseState = Cal2.Device.Base.InstrumentRecognizer.LicenseState;
+using DeviceInitializationArgument = Cal2.Device.Base.DeviceInitializationArgument;
 namespace Cal2.Device.AutoCamera.Gen2
 {
 	/// <summary>
