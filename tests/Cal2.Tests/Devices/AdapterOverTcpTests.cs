@@ -52,6 +52,38 @@ namespace Cal2.Tests.Devices
         }
 
         [Fact]
+        public void MultimeterReadsThroughTheHP34401ADriver()
+        {
+            // SCPI: the meter answers its identity and each READ?; settings get no reply.
+            using (StandInInstrument instrument = new StandInInstrument(c =>
+                c == "*IDN?" ? "HEWLETT-PACKARD,34401A,3146A12345,11-5-2" : c == "READ?" ? "+1.25000000E-02" : null))
+            {
+                Type type = TypeLoader.GetTypeWithCache("Cal2.Device.Agilent3458A.Agilent34401A, Cal2.Device.Agilent3458A");
+                Assert.NotNull(type);
+                Assert.Equal(DeviceType.Multimeter, BelongDeviceType(type));
+                ISolutionDevice device = (ISolutionDevice)Activator.CreateInstance(type);
+                // Its InitializeCommunication sets serial and GPIB links only, so the network link
+                // is handed over through IDevice, as the settings it keeps are.
+                ((IDevice)device).CommSettings = new SocketCommSettings(System.Net.IPAddress.Loopback, instrument.Port, true, 2500);
+                Assert.True(((IDevice)device).Open());
+                try
+                {
+                    Cal2.Device.Interfaces.Electrics.IMultimeter meter = (Cal2.Device.Interfaces.Electrics.IMultimeter)device;
+                    Assert.True(meter.SetMeasureGear(Cal2.Device.Base.Multimeters.VoltageMeasuringGear.AutoRange, Cal2.DomainModel.Temperatures.RTDWireType.Wire4));
+                    var reading = meter.GetMeasurementValue();
+                    // The meter reads volts; the adapter gives millivolts.
+                    Assert.Equal(12.5, reading.Value, 6);
+                }
+                finally
+                {
+                    ((IDevice)device).Close();
+                }
+                Assert.Contains("CONFigure:VOLTage:DC DEF,DEF", instrument.Received);
+                Assert.Contains("READ?", instrument.Received);
+            }
+        }
+
+        [Fact]
         public void PressureGaugeReadsThroughTheParoscientificDriver()
         {
             // The barometer answers its unit (1 = psi) and its reading after the address prefix.
