@@ -30,9 +30,11 @@ using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
 using Current = Cal2.MetrologyBase.Electricity.Current;
 using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
-using VoltageRange = Cal2.MetrologyBase.Electricity.VoltageRange;
+using VoltageRange = Selbera.Comm.Devices.Keithley20XX.Data.VoltageRange;
 using Unit = Selbera.Domain.Unit;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using ResistanceRange = Selbera.Comm.Devices.Keithley20XX.Data.ResistanceRange;
+using CurrentRange = Selbera.Comm.Devices.Keithley20XX.Data.CurrentRange;
 
 namespace Cal2.Device.KeithleyMultimeter
 {

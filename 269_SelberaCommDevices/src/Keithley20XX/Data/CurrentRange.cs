@@ -9,6 +9,18 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
         _10mA,
         _100mA,
         _1A,
-        _3A
+        _3A,
+        /// <summary>Same as <see cref="_AutoRange"/>.</summary>
+        A = _AutoRange,
+        /// <summary>Same as <see cref="_AutoRange"/>.</summary>
+        AutoRange = _AutoRange,
+        /// <summary>Same as <see cref="_10mA"/>.</summary>
+        R10mA = _10mA,
+        /// <summary>Same as <see cref="_100mA"/>.</summary>
+        R100mA = _100mA,
+        /// <summary>Same as <see cref="_1A"/>.</summary>
+        R1000mA = _1A,
+        /// <summary>Same as <see cref="_3A"/>.</summary>
+        R3A = _3A,
     }
 }

@@ -14,6 +14,16 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
         _2Mohm,
         _20Mohm,
         _200Mohm,
-        _1050Mohm
+        _1050Mohm,
+        /// <summary>Same as <see cref="_AutoRange"/>.</summary>
+        Auto = _AutoRange,
+        /// <summary>Same as <see cref="_200ohm"/>.</summary>
+        R100ohm = _200ohm,
+        /// <summary>Same as <see cref="_2Kohm"/>.</summary>
+        R1Kohm = _2Kohm,
+        /// <summary>Same as <see cref="_20Kohm"/>.</summary>
+        R10Kohm = _20Kohm,
+        /// <summary>Same as <see cref="_200Kohm"/>.</summary>
+        R100Kohm = _200Kohm,
     }
 }

@@ -13,6 +13,32 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
         _1V,
         _10V,
         _100V,
-        _1000V
+        _1000V,
+        /// <summary>Same as <see cref="_AutoRange"/>.</summary>
+        A = _AutoRange,
+        /// <summary>Same as <see cref="_AutoRange"/>.</summary>
+        AutoRange = _AutoRange,
+        /// <summary>Same as <see cref="_AutoRange"/>.</summary>
+        Auto = _AutoRange,
+        /// <summary>Same as <see cref="_100mV"/>.</summary>
+        R100mV = _100mV,
+        /// <summary>Same as <see cref="_100mV"/>.</summary>
+        U100mV = _100mV,
+        /// <summary>Same as <see cref="_1V"/>.</summary>
+        R1V = _1V,
+        /// <summary>Same as <see cref="_1V"/>.</summary>
+        U1V = _1V,
+        /// <summary>Same as <see cref="_10V"/>.</summary>
+        R10V = _10V,
+        /// <summary>Same as <see cref="_10V"/>.</summary>
+        U10V = _10V,
+        /// <summary>Same as <see cref="_100V"/>.</summary>
+        R100V = _100V,
+        /// <summary>Same as <see cref="_100V"/>.</summary>
+        U100V = _100V,
+        /// <summary>Same as <see cref="_1000V"/>.</summary>
+        R1000V = _1000V,
+        /// <summary>Same as <see cref="_1000V"/>.</summary>
+        U1000V = _1000V,
     }
 }
