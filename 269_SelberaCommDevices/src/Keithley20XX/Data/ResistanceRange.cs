@@ -36,5 +36,7 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
         R10Mohm = _10Mohm,
         /// <summary>Same as <see cref="_100Mohm"/>.</summary>
         R100Mohm = _100Mohm,
+        /// <summary>Same as <see cref="_AutoRange"/>.</summary>
+        Auto = _AutoRange,
     }
 }
