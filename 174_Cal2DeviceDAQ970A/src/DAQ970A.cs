@@ -465,7 +465,7 @@ namespace Cal2.Device.DAQ970A
                     // Both the IP address and the port are parsed here. A malformed value is
                     // logged, and CommSettings is left unchanged, so the next Open throws
                     // MissingCommSettingException if no settings were ever set.
-                    SocketCommSettings socketSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), synchronous: true, ReceiveTimeout: 2500);
+                    SocketCommSettings socketSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 2500);
                     socketSettings.MaxConnectRetryCount = 4;
                     ISolutionDeviceInterface.CommSettings = socketSettings;
                 }

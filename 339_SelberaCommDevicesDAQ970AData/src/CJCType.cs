@@ -9,6 +9,8 @@ namespace Selbera.Comm.Devices.DAQ970A.Data
     {
         [Description("INTernal")] INT = 0,
         [Description("EXTernal")] EXT = 1,
-        [Description("FIXed")] FIX = 2
+        [Description("FIXed")] FIX = 2,
+        /// <summary>Same as <see cref="FIX"/>.</summary>
+        Fixed = FIX,
     }
 }

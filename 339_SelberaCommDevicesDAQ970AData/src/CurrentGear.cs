@@ -14,6 +14,10 @@ namespace Selbera.Comm.Devices.DAQ970A.Data
         [Description("0.001")] I1mA = 4,
         [Description("0.01")] I10mA = 5,
         [Description("0.1")] I100mA = 6,
-        [Description("1")] I1A = 7
+        [Description("1")] I1A = 7,
+        /// <summary>Same as <see cref="AUTO"/>.</summary>
+        Auto = AUTO,
+        /// <summary>Same as <see cref="I100μA"/>.</summary>
+        I100uA = I100μA,
     }
 }

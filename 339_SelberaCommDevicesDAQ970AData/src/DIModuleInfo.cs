@@ -12,7 +12,7 @@ namespace Selbera.Comm.Devices.DAQ970A.Data
 
         public String Manufacturer { get; set; }
 
-        public byte Category { get; set; }
+        public ModuleCategory Category { get; set; }
 
         public String SerialNumber { get; set; }
 

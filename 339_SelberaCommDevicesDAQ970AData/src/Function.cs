@@ -15,6 +15,10 @@ namespace Selbera.Comm.Devices.DAQ970A.Data
         [Description("RESistance")] RES = 4,
         [Description("TEMPerature")] TEMP = 5,
         [Description("VOLTage")] VOLT = 6,
-        [Description("FREQuency")] FREQ = 7
+        [Description("FREQuency")] FREQ = 7,
+        /// <summary>Same as <see cref="RES"/>.</summary>
+        ResistanceM2 = RES,
+        /// <summary>Same as <see cref="FRES"/>.</summary>
+        ResistanceM3 = FRES,
     }
 }

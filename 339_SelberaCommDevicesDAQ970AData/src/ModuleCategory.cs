@@ -15,6 +15,9 @@ namespace Selbera.Comm.Devices.DAQ970A.Data
         DAQM905A = 6,
         DAQM907A = 7,
         DAQM908A = 8,
-        DAQM909A = 9
+        DAQM909A = 9,
+        InformationAboutHost = 10,
+        /// <summary>Same as <see cref="DAQM901A"/>.</summary>
+        DAQM901A0 = DAQM901A,
     }
 }

@@ -9,6 +9,12 @@ namespace Selbera.Comm.Devices.DAQ970A.Data
     {
         [Description("0.01")] Fast = 100,
         [Description("0.1")] Medium = 101,
-        [Description("0.5")] Slow = 102
+        [Description("0.5")] Slow = 102,
+        /// <summary>Same as <see cref="Fast"/>.</summary>
+        R60Hz = Fast,
+        /// <summary>Same as <see cref="Medium"/>.</summary>
+        R50Hz = Medium,
+        /// <summary>Same as <see cref="Slow"/>.</summary>
+        R10Hz = Slow,
     }
 }

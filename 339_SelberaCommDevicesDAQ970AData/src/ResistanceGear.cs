@@ -16,6 +16,22 @@ namespace Selbera.Comm.Devices.DAQ970A.Data
         [Description("1000000")] R1MΩ = 5,
         [Description("10000000")] R10MΩ = 6,
         [Description("100000000")] R100MΩ = 7,
-        [Description("1000000000")] R1GΩ = 8
+        [Description("1000000000")] R1GΩ = 8,
+        /// <summary>Same as <see cref="AUTO"/>.</summary>
+        Auto = AUTO,
+        /// <summary>Same as <see cref="R100Ω"/>.</summary>
+        R100ohm = R100Ω,
+        /// <summary>Same as <see cref="R1kΩ"/>.</summary>
+        R1Kohm = R1kΩ,
+        /// <summary>Same as <see cref="R10kΩ"/>.</summary>
+        R10Kohm = R10kΩ,
+        /// <summary>Same as <see cref="R100kΩ"/>.</summary>
+        R100Kohm = R100kΩ,
+        /// <summary>Same as <see cref="R1MΩ"/>.</summary>
+        R1Mohm = R1MΩ,
+        /// <summary>Same as <see cref="R10MΩ"/>.</summary>
+        R10Mohm = R10MΩ,
+        /// <summary>Same as <see cref="R100MΩ"/>.</summary>
+        R100Mohm = R100MΩ,
     }
 }

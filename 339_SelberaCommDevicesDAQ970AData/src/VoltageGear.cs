@@ -12,6 +12,8 @@ namespace Selbera.Comm.Devices.DAQ970A.Data
         [Description("1")] U1V = 2,
         [Description("10")] U10V = 3,
         [Description("100")] U100V = 4,
-        [Description("300")] U300V = 5
+        [Description("300")] U300V = 5,
+        /// <summary>Same as <see cref="AUTO"/>.</summary>
+        Auto = AUTO,
     }
 }

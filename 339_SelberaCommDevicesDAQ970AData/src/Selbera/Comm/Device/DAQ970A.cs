@@ -217,7 +217,7 @@ namespace Selbera.Comm.Device
                                                 Index = (byte)(i+1),
                                                 Describtion = tmp[1],
                                                 Manufacturer = tmp[0],
-                                                Category = inttype,
+                                                Category = (ModuleCategory)inttype,
                                                 SerialNumber = tmp[2],
                                                 Version = tmp[3],
                                             };
