@@ -15,7 +15,13 @@ namespace Selbera.Comm.Data.MPC
         Calibrator = 2,
         Apps = 3,
         Setup = 4,
-        Info = 5
+        Info = 5,
+        TargetPanel = 6,
+        CyclePanel = 7,
+        Cal_Start = 8,
+        SCREEN_HOME = 9,
+        /// <summary>Same as <see cref="Info"/>.</summary>
+        SCREEN_INFO = Info,
     }
 
     /// <summary>
@@ -26,7 +32,13 @@ namespace Selbera.Comm.Data.MPC
     {
         UnKnown = -1,
         AUTO = 0,
-        MANual = 1
+        MANual = 1,
+        /// <summary>Same as <see cref="MANual"/>.</summary>
+        CPC = MANual,
+        /// <summary>Same as <see cref="MANual"/>.</summary>
+        DO3_CONTROL = MANual,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        DO3_UNINVALID = UnKnown,
     }
 
     /// <summary>
@@ -44,7 +56,15 @@ namespace Selbera.Comm.Data.MPC
         VACuum,
         OVERrange,
         ON,
-        ONDrive
+        ONDrive,
+        /// <summary>Same as <see cref="ONDrive"/>.</summary>
+        Hold = ONDrive,
+        /// <summary>Same as <see cref="ONDrive"/>.</summary>
+        DO_DRIVE = ONDrive,
+        /// <summary>Same as <see cref="OFF"/>.</summary>
+        Normal = OFF,
+        /// <summary>Same as <see cref="OFF"/>.</summary>
+        DO_OFF = OFF,
     }
 
     /// <summary>
@@ -64,7 +84,9 @@ namespace Selbera.Comm.Data.MPC
     {
         UnKnown = -1,
         PA = 1,
-        Normal = 2
+        Normal = 2,
+        /// <summary>Same as <see cref="PA"/>.</summary>
+        APPARENT = PA,
     }
 
     [Serializable]
@@ -86,7 +108,11 @@ namespace Selbera.Comm.Data.MPC
     {
         UnKnown = -1,
         High = 0,
-        Low = 1
+        Low = 1,
+        /// <summary>Same as <see cref="High"/>.</summary>
+        HPM = High,
+        /// <summary>Same as <see cref="Low"/>.</summary>
+        LPM = Low,
     }
 
     [Serializable]
@@ -94,7 +120,11 @@ namespace Selbera.Comm.Data.MPC
     {
         UnKnown,
         Max,
-        Custom
+        Custom,
+        /// <summary>Same as <see cref="Max"/>.</summary>
+        MAX_SPEED = Max,
+        /// <summary>Same as <see cref="Max"/>.</summary>
+        SETMAX = Max,
     }
 
     [Serializable]
@@ -112,7 +142,9 @@ namespace Selbera.Comm.Data.MPC
     public enum PressureSwitchAutoCalibrationMode
     {
         UnKnown = -1,
-        Mode1 = 1
+        Mode1 = 1,
+        /// <summary>Same as <see cref="Mode1"/>.</summary>
+        FIXED = Mode1,
     }
 
     [Serializable]
@@ -121,7 +153,13 @@ namespace Selbera.Comm.Data.MPC
         UnKnown = -1,
         Stop = 0,
         Start = 1,
-        StopNarrow = 2
+        StopNarrow = 2,
+        /// <summary>Same as <see cref="Start"/>.</summary>
+        START = Start,
+        /// <summary>Same as <see cref="Stop"/>.</summary>
+        STOP = Stop,
+        /// <summary>Same as <see cref="StopNarrow"/>.</summary>
+        STOP_FIND = StopNarrow,
     }
 
     [Serializable]
@@ -129,7 +167,9 @@ namespace Selbera.Comm.Data.MPC
     {
         Start,
         Stop,
-        Zero
+        Zero,
+        /// <summary>Same as <see cref="Start"/>.</summary>
+        START = Start,
     }
 
     [Serializable]
@@ -184,7 +224,27 @@ namespace Selbera.Comm.Data.MPC
         SPMH_820,
         IPLD_770S,
         IPLL_770S,
-        IPM_770S
+        IPM_770S,
+        ATMOS = 16,
+        Host = 17,
+        HostWith2ExternalPressureModule = 18,
+        HostWithAtmosModule = 19,
+        HostWithAtmosModuleAnd1ExternalPressureModule = 20,
+        HostWithAtmosModuleAnd2ExternalPressureModule = 21,
+        IDRDMS_INCOMPATIBLE_SN = 22,
+        IDRDMS_INVALID_SN = 23,
+        IDRDMS_NO_INSIDE_MODULE = 24,
+        P6230_6230 = 25,
+        UCAL_170P4 = 26,
+        UCAL_170P6 = 27,
+        UCAL_236P1 = 28,
+        UCAL_236P10 = 29,
+        UCAL_236P11 = 30,
+        UCAL_236P12 = 31,
+        UCAL_236P2 = 32,
+        UCAL_236P3 = 33,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        Unknown = UnKnown,
     }
 
     /// <summary>
@@ -198,7 +258,15 @@ namespace Selbera.Comm.Data.MPC
         mA = 1,
         V = 2,
         mV = 3,
-        Switch = 100
+        Switch = 100,
+        /// <summary>Same as <see cref="mA"/>.</summary>
+        CURR = mA,
+        /// <summary>Same as <see cref="V"/>.</summary>
+        VOLT = V,
+        /// <summary>Same as <see cref="mV"/>.</summary>
+        VOLT_100mV = mV,
+        /// <summary>Same as <see cref="Switch"/>.</summary>
+        SWITCH = Switch,
     }
 
     [Serializable]
@@ -209,7 +277,19 @@ namespace Selbera.Comm.Data.MPC
         TRANS1_SECONDARY_VALUE_1,
         TRANS1_TRIMMED_VALUE,
         TRANS1_SECONDARY_VALUE_2,
-        TRANS1_STATIC_PRESS_VALUE
+        TRANS1_STATIC_PRESS_VALUE,
+        /// <summary>Same as <see cref="TRANS1_PRIMARY_VALUE"/>.</summary>
+        PRIMARY = TRANS1_PRIMARY_VALUE,
+        /// <summary>Same as <see cref="TRANS1_SENSOR_VALUE"/>.</summary>
+        SENSOR = TRANS1_SENSOR_VALUE,
+        /// <summary>Same as <see cref="TRANS1_SECONDARY_VALUE_1"/>.</summary>
+        SECONDARY1 = TRANS1_SECONDARY_VALUE_1,
+        /// <summary>Same as <see cref="TRANS1_SECONDARY_VALUE_2"/>.</summary>
+        SECONDARY2 = TRANS1_SECONDARY_VALUE_2,
+        /// <summary>Same as <see cref="TRANS1_TRIMMED_VALUE"/>.</summary>
+        TRIM = TRANS1_TRIMMED_VALUE,
+        /// <summary>Same as <see cref="TRANS1_STATIC_PRESS_VALUE"/>.</summary>
+        STATIC = TRANS1_STATIC_PRESS_VALUE,
     }
 
     [Serializable]

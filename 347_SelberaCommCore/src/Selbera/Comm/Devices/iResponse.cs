@@ -57,6 +57,18 @@ namespace Selbera.Comm.Devices
         {
             return IsCorrect ? "OK" : ErrorCode.ToString();
         }
+
+        /// <summary>
+        /// Every exchange of the call as text, one line each (what was sent and what came back),
+        /// for the log.
+        /// </summary>
+        public string GetContent()
+        {
+            List<string> lines = new List<string>();
+            foreach (iResult result in Content)
+                lines.Add(result == null ? string.Empty : result.ToString());
+            return string.Join(Environment.NewLine, lines);
+        }
     }
 
     /// <summary>
