@@ -31,6 +31,7 @@ using Selbera.Comm.Data.ValsaRel;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using iErrorCode = Selbera.Comm.Commander.iErrorCode;
+using InchingInfo = Cal2.MetrologyBase.InchingInfo;
 
 namespace Cal2.Device.ConST735
 {
@@ -1254,7 +1255,7 @@ namespace Cal2.Device.ConST735
                 {
                     // The first read only confirms the device answers. The function item is then
                     // switched to HART for PV or to mA for AO, and the value is read again.
-                    if (hartProcessTypeID == PV.ID)
+                    if (hartProcessTypeID == HART.PV.ID)
                     {
                         iResponse sRet = _DeviceCommInstance.SetHartFunctionItem(HartFunctionItem.HART);
                         if (sRet.IsCorrect)
@@ -1264,7 +1265,7 @@ namespace Cal2.Device.ConST735
                             // process ID falls through to Empty.
                             return PhysicalQuantity.CreateRightInstance(fRet.Result.Transmitter.Value, fRet.Result.Transmitter.Unit);
                         }
-                    }else if(hartProcessTypeID == AO.ID)
+                    }else if(hartProcessTypeID == HART.AO.ID)
                     {
                         iResponse sRet = _DeviceCommInstance.SetHartFunctionItem(HartFunctionItem.mA);
                         if (sRet.IsCorrect)

@@ -16,7 +16,17 @@ namespace Selbera.Comm.Data.ValsaRel
         I = 2,//电流值
         T = 3,//温度值
         S = 4,//电阻值
-        H = 5,//压强值
+        H = 5,//压强值,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        Off = UnKnown,
+        /// <summary>Same as <see cref="V"/>.</summary>
+        DC_mV = V,
+        /// <summary>Same as <see cref="I"/>.</summary>
+        DC_mA = I,
+        /// <summary>Same as <see cref="S"/>.</summary>
+        Switch = S,
+        /// <summary>Same as <see cref="H"/>.</summary>
+        HART = H,
     }
 
     /// <summary>
@@ -31,7 +41,11 @@ namespace Selbera.Comm.Data.ValsaRel
         /// </summary>
         PV_MP = 4,
         AO_MP = 5,
-        AO_MI = 6
+        AO_MI = 6,
+        /// <summary>Same as <see cref="PV_MP"/>.</summary>
+        HART = PV_MP,
+        /// <summary>Same as <see cref="AO_MI"/>.</summary>
+        mA = AO_MI,
     }
 
     /// <summary>

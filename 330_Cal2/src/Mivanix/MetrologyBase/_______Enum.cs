@@ -129,8 +129,21 @@ namespace Cal2.MetrologyBase
         /// <summary>
         /// 无提示(用于"点动"完成时)
         /// </summary>
-        None =1025
-          
+        None =1025,
+        /// <summary>Same as <see cref="CannotInching"/>.</summary>
+        CANNOT_INCHING = CannotInching,
+        /// <summary>Same as <see cref="OverrunMaxPressure"/>.</summary>
+        BIG_PISTON_OVERRUN_UPPER = OverrunMaxPressure,
+        /// <summary>Same as <see cref="OverrunMinPressure"/>.</summary>
+        BIG_PISTON_OVERRUN_LOWER = OverrunMinPressure,
+        /// <summary>Same as <see cref="PistonAtMaxPressure"/>.</summary>
+        SMALL_PISTON_OVERRUN_UPPER = PistonAtMaxPressure,
+        /// <summary>Same as <see cref="PistonAtMinPressure"/>.</summary>
+        SMALL_PISTON_OVERRUN_LOWER = PistonAtMinPressure,
+        /// <summary>Same as <see cref="Err"/>.</summary>
+        INCHING_ERROR = Err,
+        /// <summary>Same as <see cref="None"/>.</summary>
+        PISTON_INVALID = None,
     }
 
 
