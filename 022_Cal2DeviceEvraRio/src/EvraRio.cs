@@ -20,8 +20,6 @@ using Ws = System.Threading.WaitHandle;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Temperatures;
 using DomainUnit = Selbera.Domain.Unit;
-using MetroQuantity = Cal2.MetrologyBase.TemperatureQuantity;
-using MetroUnit = Cal2.MetrologyBase.TemperatureUnit;
 using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase.Temperatures;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
@@ -435,7 +433,7 @@ namespace Cal2.Device.EvraRio
         /// target is set.
         /// </summary>
         private double temperatureValue = 25;
-        private Selbera.Domain.Unit temperatureUnit = Thermology.TemperatureUnit.C;
+        private Selbera.Domain.Unit temperatureUnit = Selbera.Domain.Thermology.TemperatureUnit.C;
         Temperature ITemperatureGauge.GetTemperature()
         {
             lock (_lock)
@@ -542,7 +540,7 @@ namespace Cal2.Device.EvraRio
             {
                 // The controller only accepts °C, so any other unit is converted before sending:
                 // 77 °F goes out as 25.
-                var result = _DeviceCommInstance.SetTargetTemperature(temperature.ToUnit(Thermology.TemperatureUnit.C).Value);
+                var result = _DeviceCommInstance.SetTargetTemperature(temperature.ToUnit(Selbera.Domain.Thermology.TemperatureUnit.C).Value);
                 if (result.IsCorrect)
                 {
                     // The controller switches to temperature control only after the target is

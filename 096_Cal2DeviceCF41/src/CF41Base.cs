@@ -480,7 +480,7 @@ namespace Cal2.Device.CF41
             ((ISolutionDeviceInterface as IDevice).DeviceCommInstance.CommInstance as IClient).DataReceived += new DataReceivedEventHandler(CommInstance_DataReceived);
         }
 
-        private void CommInstance_DataReceived(object sender, DataReceivedEventArgs e)
+        private void CommInstance_DataReceived()
         {
             // The event is ignored while disabled, after unregistering, or while a previous
             // message is still being handled, so a message arriving during handling is dropped,
