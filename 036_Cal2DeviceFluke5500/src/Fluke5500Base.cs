@@ -166,16 +166,16 @@ namespace Cal2.Device.Fluke5500
                         if (Wpf.ModuleBase.SubUUTTypeConstant.IsTc(argument.SubUUTType.UUTTypeID))
                         {
                             var cjcType = argument.CJCType == Selbera.Comm.Data.Common.CJCType.External
-                                    ? Selbera.Comm.Devices.Fluke5500.CJCType.External
-                                    : Selbera.Comm.Devices.Fluke5500.CJCType.Internal;
+                                    ? Selbera.Comm.Devices.Fluke5500.CJCType.EXT
+                                    : Selbera.Comm.Devices.Fluke5500.CJCType.INT;
 
                             var fixValue = argument.FixedValue;
 
                             // Celsius is the default; any temperature unit other than F is sent as
                             // C.
-                            var unitType = Selbera.Comm.Devices.Fluke5500.Unit.C;
+                            var unitType = Selbera.Comm.Devices.Fluke5500.Unit.CEL;
                             if (argument.Unit == Selbera.Domain.Thermology.TemperatureUnit.F)
-                                unitType = Selbera.Comm.Devices.Fluke5500.Unit.F;
+                                unitType = Selbera.Comm.Devices.Fluke5500.Unit.FAR;
                             var r1 = _DeviceCommInstance.SetCJCType_TC(cjcType, fixValue, unitType);
                             if (!r1.IsCorrect)
                             {

@@ -35,6 +35,7 @@ using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using VoltageRange = Cal2.MetrologyBase.Electricity.VoltageRange;
 using ResistanceRange = Cal2.MetrologyBase.Electricity.ResistanceRange;
 using CurrentRange = Cal2.MetrologyBase.Electricity.CurrentRange;
+using CJCType = Selbera.Comm.Devices.Fluke5500.CJCType;
 
 
 namespace Cal2.Device.Fluke5500

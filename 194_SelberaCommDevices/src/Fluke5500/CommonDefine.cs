@@ -30,6 +30,10 @@ namespace Selbera.Comm.Devices.Fluke5500
         /// 外部
         /// </summary>
         EXT = 1,
+        /// <summary>Same as <see cref="EXT"/>.</summary>
+        FIX = EXT,
+        /// <summary>Same as <see cref="EXT"/>.</summary>
+        UNCOMP = EXT,
     }
     /// <summary>
     /// 传感器类型
@@ -126,5 +130,9 @@ namespace Selbera.Comm.Devices.Fluke5500
         /// 四线制
         /// </summary>
         WIRE4 = 2,
+        /// <summary>Same as <see cref="WIRE2"/>.</summary>
+        TWO = WIRE2,
+        /// <summary>Same as <see cref="WIRE4"/>.</summary>
+        FOUR = WIRE4,
     }
 }

@@ -13,6 +13,16 @@ namespace Selbera.Comm.Devices.CC30.Enum
         Ch_meas_mA_SINK,
         Ch_meas_mA_SRC,
         Ch_meas_HART_0,
-        Ch_meas_HART_1
+        Ch_meas_HART_1,
+        /// <summary>Same as <see cref="Ch_meas_V_1V"/>.</summary>
+        U1 = Ch_meas_V_1V,
+        /// <summary>Same as <see cref="Ch_meas_V_10V"/>.</summary>
+        U10 = Ch_meas_V_10V,
+        /// <summary>Same as <see cref="Ch_meas_V_100mV"/>.</summary>
+        U100 = Ch_meas_V_100mV,
+        /// <summary>Same as <see cref="Ch_meas_mA_SINK"/>.</summary>
+        I = Ch_meas_mA_SINK,
+        /// <summary>Same as <see cref="Ch_meas_mA_SRC"/>.</summary>
+        LoopPower = Ch_meas_mA_SRC,
     }
 }
