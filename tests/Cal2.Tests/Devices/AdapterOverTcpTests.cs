@@ -52,6 +52,19 @@ namespace Cal2.Tests.Devices
         }
 
         [Fact]
+        public void ScriptDeviceTypesNameAdaptersOfTheLibrary()
+        {
+            // The script-driven device kinds name their adapter by the old per-part assembly.
+            foreach (XDeviceType kind in XDeviceType.GetAvailableModes())
+            {
+                Type type = TypeLoader.GetTypeWithCache(kind.AssemblyInfo);
+                Assert.True(type != null, kind.AssemblyInfo);
+                Assert.Same(typeof(DeviceType).Assembly, type.Assembly);
+                Assert.True(typeof(ISolutionDevice).IsAssignableFrom(type), kind.AssemblyInfo);
+            }
+        }
+
+        [Fact]
         public void MultimeterReadsThroughTheHP34401ADriver()
         {
             // SCPI: the meter answers its identity and each READ?; settings get no reply.
