@@ -24,6 +24,21 @@ namespace Cal2.Tests.Devices
     public class AdapterOverTcpTests
     {
         /// <summary>
+        /// The adapters read their serial defaults from the program's Configs\Devices\
+        /// SerialPortConfig.xml beside the library, which the installed program ships; the tests
+        /// put an empty one there (every device then takes its built-in defaults).
+        /// </summary>
+        public AdapterOverTcpTests()
+        {
+            string file = Cal2.Wpf.ModuleBase.Cal2FileSystem.Instance.DevicesSerialPortFile.Replace('\\', System.IO.Path.DirectorySeparatorChar);
+            if (!System.IO.File.Exists(file))
+            {
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
+                System.IO.File.WriteAllText(file, "<SerialPortConfig />");
+            }
+        }
+
+        /// <summary>
         /// What the device pages do: the type named by the device's assembly entry (the old
         /// per-part assembly names resolve to this library), created without arguments and
         /// pointed at the instrument over the network.
