@@ -18,6 +18,9 @@ using Cal2.DomainModel.Temperatures;
 using System.Threading;
 using Selbera.Comm.Core;
 using Cal2.MetrologyBase.Electricity;
+using VoltageRange = Selbera.Comm.Devices.VoltageRange;
+using ResistanceRange = Selbera.Comm.Devices.ResistanceRange;
+using CurrentRange = Selbera.Comm.Devices.CurrentRange;
 namespace Cal2.Device.Fluke8508A
 {
     /// <summary>
@@ -641,25 +644,25 @@ namespace Cal2.Device.Fluke8508A
         {
             if (_PresentRate == DataAcquisitionRate.Slow)
             {
-                return VoltageReslution.ReslutionWhenRateSlow;//8;
+                return VoltageReslution._8;//8;
             }
             else if (_PresentRate == DataAcquisitionRate.Medium)
             {
-                return VoltageReslution.ReslutionWhenRateMedium;//7;
+                return VoltageReslution._7;//7;
             }
-            return VoltageReslution.ReslutionWhenRateFast;//6;
+            return VoltageReslution._6;//6;
         }
         private ResistanceReslution GetResistanceReslutionByRate()
         {
             if (_PresentRate == DataAcquisitionRate.Slow)
             {
-                return ResistanceReslution.ReslutionWhenRateSlow;//8;
+                return ResistanceReslution._8;//8;
             }
             else if (_PresentRate == DataAcquisitionRate.Medium)
             {
-                return ResistanceReslution.ReslutionWhenRateMedium;//7;
+                return ResistanceReslution._7;//7;
             }
-            return ResistanceReslution.ReslutionWhenRateFast;//6;
+            return ResistanceReslution._6;//6;
         }
         /// <summary>
         /// Current has only two resolution steps, so Slow and Medium both get the medium
@@ -669,9 +672,9 @@ namespace Cal2.Device.Fluke8508A
         {
             if (_PresentRate == DataAcquisitionRate.Slow || _PresentRate == DataAcquisitionRate.Medium)
             {
-                return CurrentReslution.ReslutionWhenRateMedium;//7;
+                return CurrentReslution._7;//7;
             }
-            return CurrentReslution.ReslutionWhenRateFast;//6;
+            return CurrentReslution._6;//6;
         }
 
         /// <summary>

@@ -15,6 +15,16 @@ namespace Selbera.Comm.Devices
         _20V,
         _200V,
         _1KV,
+        /// <summary>Same as <see cref="_200mV"/>.</summary>
+        U100mV = _200mV,
+        /// <summary>Same as <see cref="_2V"/>.</summary>
+        U1V = _2V,
+        /// <summary>Same as <see cref="_20V"/>.</summary>
+        U10V = _20V,
+        /// <summary>Same as <see cref="_200V"/>.</summary>
+        U100V = _200V,
+        /// <summary>Same as <see cref="_1KV"/>.</summary>
+        U1000V = _1KV,
     }
 
     /// <summary>
@@ -47,6 +57,20 @@ namespace Selbera.Comm.Devices
         _20Mohm,
         _200Mohm,
         _2Gohm,
+        /// <summary>Same as <see cref="_200ohm"/>.</summary>
+        R100ohm = _200ohm,
+        /// <summary>Same as <see cref="_2Kohm"/>.</summary>
+        R1Kohm = _2Kohm,
+        /// <summary>Same as <see cref="_20Kohm"/>.</summary>
+        R10Kohm = _20Kohm,
+        /// <summary>Same as <see cref="_200Kohm"/>.</summary>
+        R100Kohm = _200Kohm,
+        /// <summary>Same as <see cref="_2Mohm"/>.</summary>
+        R1Mohm = _2Mohm,
+        /// <summary>Same as <see cref="_20Mohm"/>.</summary>
+        R10Mohm = _20Mohm,
+        /// <summary>Same as <see cref="_200Mohm"/>.</summary>
+        R100Mohm = _200Mohm,
     }
 
     /// <summary>
@@ -74,6 +98,18 @@ namespace Selbera.Comm.Devices
         _200mA,
         _2A,
         _20A,
+        /// <summary>Same as <see cref="_200μA"/>.</summary>
+        I100uA = _200μA,
+        /// <summary>Same as <see cref="_2mA"/>.</summary>
+        I1mA = _2mA,
+        /// <summary>Same as <see cref="_20mA"/>.</summary>
+        I10mA = _20mA,
+        /// <summary>Same as <see cref="_200mA"/>.</summary>
+        I100mA = _200mA,
+        /// <summary>Same as <see cref="_2A"/>.</summary>
+        I1A = _2A,
+        /// <summary>Same as <see cref="_20A"/>.</summary>
+        I3A = _20A,
     }
 
     /// <summary>

@@ -144,7 +144,23 @@ namespace Selbera.Comm.Devices
         /// <summary>
         /// 30A，仅直流
         /// </summary>
-        _30A
+        _30A,
+        /// <summary>Same as <see cref="_Auto"/>.</summary>
+        AutoRange = _Auto,
+        /// <summary>Same as <see cref="_100μA"/>.</summary>
+        I100uA = _100μA,
+        /// <summary>Same as <see cref="_1mA"/>.</summary>
+        I1mA = _1mA,
+        /// <summary>Same as <see cref="_10mA"/>.</summary>
+        I10mA = _10mA,
+        /// <summary>Same as <see cref="_100mA"/>.</summary>
+        I100mA = _100mA,
+        /// <summary>Same as <see cref="_1A"/>.</summary>
+        I1A = _1A,
+        /// <summary>Same as <see cref="_10A"/>.</summary>
+        I3A = _10A,
+        /// <summary>Same as <see cref="_30A"/>.</summary>
+        I20A = _30A,
     }
 
     /// <summary>
@@ -205,7 +221,19 @@ namespace Selbera.Comm.Devices
         /// <summary>
         /// 1KV
         /// </summary>
-        _1KV
+        _1KV,
+        /// <summary>Same as <see cref="_Auto"/>.</summary>
+        AutoRange = _Auto,
+        /// <summary>Same as <see cref="_100mV"/>.</summary>
+        R100mV = _100mV,
+        /// <summary>Same as <see cref="_1V"/>.</summary>
+        R1V = _1V,
+        /// <summary>Same as <see cref="_10V"/>.</summary>
+        R10V = _10V,
+        /// <summary>Same as <see cref="_100V"/>.</summary>
+        R100V = _100V,
+        /// <summary>Same as <see cref="_1KV"/>.</summary>
+        R1000V = _1KV,
     }
     /// <summary>
     /// FLUKE8588A的直流电压(DCV)量程精度,小技巧：可以强制转换成int来获得数值
@@ -295,7 +323,23 @@ namespace Selbera.Comm.Devices
         /// <summary>
         /// 1Gohm
         /// </summary>
-        _1Gohm
+        _1Gohm,
+        /// <summary>Same as <see cref="_Auto"/>.</summary>
+        AutoRange = _Auto,
+        /// <summary>Same as <see cref="_100ohm"/>.</summary>
+        R100ohm = _100ohm,
+        /// <summary>Same as <see cref="_1Kohm"/>.</summary>
+        R1Kohm = _1Kohm,
+        /// <summary>Same as <see cref="_10Kohm"/>.</summary>
+        R10Kohm = _10Kohm,
+        /// <summary>Same as <see cref="_100Kohm"/>.</summary>
+        R100Kohm = _100Kohm,
+        /// <summary>Same as <see cref="_1Mohm"/>.</summary>
+        R1Mohm = _1Mohm,
+        /// <summary>Same as <see cref="_10Mohm"/>.</summary>
+        R10Mohm = _10Mohm,
+        /// <summary>Same as <see cref="_100Mohm"/>.</summary>
+        R100Mohm = _100Mohm,
     }
     /// <summary>
     /// FLUKE8588A的电阻(OHM)量程精度
