@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Business.Chart;
 using Cal2.Wpf.Business.TemplateScripts;
 
 using Cal2.DomainModel;
@@ -19,8 +18,6 @@ using CalroLix;
 using Selbera.Aspose.Excel;
 using Cal2.Wpf.Business.ExportData;
 
-using ACalTrialExtensions.Interfaces;
-using ACalTrialExtensions.Common;
 
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
@@ -442,13 +439,13 @@ namespace Cal2.Wpf.Business
                 }
             }
 
-            if(GlobalParam.Instance.SealPolicy != ESealPolicy.NoSeal)
+            if(GlobalParam.Instance.SealPolicy != ESealPolicy.Disable)
             {
                 // Seals are added only when every certificate has reached the stage the policy
                 // asks for.
-                if ((GlobalParam.Instance.SealPolicy == ESealPolicy.TestSeal && certList.All(t => t.IsTestResult())) ||
-                    (GlobalParam.Instance.SealPolicy == ESealPolicy.AuditSeal && certList.All(t => t.IsAudit())) ||
-                    (GlobalParam.Instance.SealPolicy == ESealPolicy.ApprovalSeal && certList.All(t => t.IsApproval())))
+                if ((GlobalParam.Instance.SealPolicy == ESealPolicy.AfterTest && certList.All(t => t.IsTestResult())) ||
+                    (GlobalParam.Instance.SealPolicy == ESealPolicy.AfterAudit && certList.All(t => t.IsAudit())) ||
+                    (GlobalParam.Instance.SealPolicy == ESealPolicy.AfterApproval && certList.All(t => t.IsApproval())))
                 {
                     foreach (var item in commentMappings.Keys)
                     {

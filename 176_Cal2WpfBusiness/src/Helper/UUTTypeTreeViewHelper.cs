@@ -28,7 +28,7 @@ namespace Cal2.Wpf.Business.Helper
         public static ObservableCollection<TreeViewNode> GetUUTTypeNodeList(UUTTypePermissionLevel level,bool addRootNode)
         {
             TreeViewNode node = new TreeViewNode(LanguageHelper.Instance.GetString("LANG_MODULE_UUT_ALLINSTRUMENT"), null, null);
-            node.Icon = UUTTypeHelper.GetUUTTypeIconString(UUTClassificationConstant.All);
+            node.Icon = UUTTypeHelper.GetUUTTypeIconString(0);
 
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
             if (addRootNode)
@@ -51,7 +51,7 @@ namespace Cal2.Wpf.Business.Helper
 
                     // The preset flag file counts only when the company is Telveria. In that case
                     // the licence prefix stays hidden for every permission state.
-                    bool isTelveriaLicenseValid = ACalProductInfo.Company == UUTManufacturer.Telveria && System.IO.File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile);
+                    bool isTelveriaLicenseValid = ACalProductInfo.Company == CompanyName.Telveria && System.IO.File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile);
 
 
                     // Sales demo builds skip the licence marking entirely, so their nodes keep the
@@ -60,7 +60,7 @@ namespace Cal2.Wpf.Business.Helper
                     {
                         switch (permission)
                         {
-                            case LicenseModulePermission.NeedActivate:
+                            case LicenseModulePermission.Trialing:
                                 uutTypeNode.IsExpired = false;
                                 uutTypeNode.PrefixVisibility = isTelveriaLicenseValid ? Visibility.Hidden : Visibility.Visible; ;
                                 uutTypeNode.TrialStateText = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_TRIEDISTATE");
@@ -71,22 +71,22 @@ namespace Cal2.Wpf.Business.Helper
                                 isPlayYearLicensePrefixVisibility = !isTelveriaLicenseValid ;
                                 break;
                             case LicenseModulePermission.Expired:
-                            case LicenseModulePermission.TrialExpired:
+                            case LicenseModulePermission.GrantedExpired:
                                 uutTypeNode.IsExpired = true;
                                 uutTypeNode.PrefixVisibility = isTelveriaLicenseValid ? Visibility.Hidden : Visibility.Visible;
                                 uutTypeNode.TrialStateText = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_EXPIREDSTATE");
                                 uutTypeNode.ForegroundColor = "#F94430";
                                 isPlayYearLicensePrefixVisibility = !isTelveriaLicenseValid;
                                 break;
-                            case LicenseModulePermission.OK:
-                            case LicenseModulePermission.Full:
+                            case LicenseModulePermission.Granted:
+                            case LicenseModulePermission.None:
                                 uutTypeNode.PrefixVisibility = isTelveriaLicenseValid ? Visibility.Hidden : Visibility.Hidden;
                                 break;
                         }
                     }
 
                     // 添加过滤
-                    if (level == UUTTypePermissionLevel.CalBase)
+                    if (level == UUTTypePermissionLevel.Calibration)
                     {
                         // In the base list, calibration support counts only when the product is
                         // not limited to task management. Types that support calibration tasks are
@@ -99,21 +99,21 @@ namespace Cal2.Wpf.Business.Helper
                             AddUUTTypeNode(uutTypeNode, categoryNode, level);
                         }
                     }
-                    else if (level == UUTTypePermissionLevel.CalTask)
+                    else if (level == UUTTypePermissionLevel.TaskManagement)
                     {
                         if (uutType.SupportTaskManagement)
                         {
                             AddUUTTypeNode(uutTypeNode, categoryNode, level);
                         }
                     }
-                    else if (level == UUTTypePermissionLevel.CalData)
+                    else if (level == UUTTypePermissionLevel.DataManagement)
                     {
                         if (uutType.SupportTestDataManagement)
                         {
                             AddUUTTypeNode(uutTypeNode, categoryNode, level);
                         }
                     }
-                    else if (level == UUTTypePermissionLevel.CalDevice)
+                    else if (level == UUTTypePermissionLevel.UUTManagement)
                     {
                         if (uutType.SupportUUTManagement)
                         {
@@ -171,7 +171,7 @@ namespace Cal2.Wpf.Business.Helper
         public static ObservableCollection<TreeViewNode> GetUUTTypeNodeListWithSubUUTType(UUTTypePermissionLevel level,bool addRootNode = true)
         {
             TreeViewNode node = new TreeViewNode(LanguageHelper.Instance.GetString("LANG_MODULE_UUT_ALLINSTRUMENT"), null, null);
-            node.Icon = UUTTypeHelper.GetUUTTypeIconString(UUTClassificationConstant.All);
+            node.Icon = UUTTypeHelper.GetUUTTypeIconString(0);
 
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
             if (addRootNode)
@@ -199,7 +199,7 @@ namespace Cal2.Wpf.Business.Helper
                     #endregion
 
                     // 添加过滤
-                    if (level == UUTTypePermissionLevel.CalBase)
+                    if (level == UUTTypePermissionLevel.Calibration)
                     {
                         if ((uutType.SupportCalibration
                             && !ACalProductInfo.OnlyAccessTaskManagement)
@@ -209,21 +209,21 @@ namespace Cal2.Wpf.Business.Helper
                             AddUUTTypeNode(uutTypeNode, categoryNode, level);
                         }
                     }
-                    else if (level == UUTTypePermissionLevel.CalTask)
+                    else if (level == UUTTypePermissionLevel.TaskManagement)
                     {
                         if (uutType.SupportTaskManagement)
                         {
                             AddUUTTypeNode(uutTypeNode, categoryNode, level);
                         }
                     }
-                    else if (level == UUTTypePermissionLevel.CalData)
+                    else if (level == UUTTypePermissionLevel.DataManagement)
                     {
                         if (uutType.SupportTestDataManagement)
                         {
                             AddUUTTypeNode(uutTypeNode, categoryNode, level);
                         }
                     }
-                    else if (level == UUTTypePermissionLevel.CalDevice)
+                    else if (level == UUTTypePermissionLevel.UUTManagement)
                     {
                         if (uutType.SupportUUTManagement)
                         {
@@ -260,7 +260,7 @@ namespace Cal2.Wpf.Business.Helper
         {
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
             TreeViewNode node = new TreeViewNode(LanguageHelper.Instance.GetString("LANG_MODULE_UUT_ALLINSTRUMENT"), null, null);
-            node.Icon = UUTTypeHelper.GetUUTTypeIconString(UUTClassificationConstant.All);
+            node.Icon = UUTTypeHelper.GetUUTTypeIconString(0);
 
             newTreeViewNodes.Add(node);
 
@@ -281,7 +281,7 @@ namespace Cal2.Wpf.Business.Helper
                         continue;
                     }
                     uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                    AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                    AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
                 }
 
                 if (categoryNode.Nodes.Count > 0)
@@ -301,7 +301,7 @@ namespace Cal2.Wpf.Business.Helper
         {
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
             TreeViewNode node = new TreeViewNode(LanguageHelper.Instance.GetString("LANG_MODULE_UUT_ALLINSTRUMENT"), null, null);
-            node.Icon = UUTTypeHelper.GetUUTTypeIconString(UUTClassificationConstant.All);
+            node.Icon = UUTTypeHelper.GetUUTTypeIconString(0);
 
             newTreeViewNodes.Add(node);
 
@@ -320,7 +320,7 @@ namespace Cal2.Wpf.Business.Helper
                         continue;
                     }
                     uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                    AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                    AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
                 }
 
                 if (categoryNode.Nodes.Count > 0)
@@ -339,7 +339,7 @@ namespace Cal2.Wpf.Business.Helper
         public static ObservableCollection<TreeViewNode> GetT01CalibratorCalTaskUUTTypeNodeList()
         {
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
-            var category = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.Temperature);
+            var category = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
             UUTClassificationsTreeviewNode categoryNode = new UUTClassificationsTreeviewNode(category, null);
             foreach (var uutType in category.UUTTypeList)
             {
@@ -348,7 +348,7 @@ namespace Cal2.Wpf.Business.Helper
                     continue;
                 }
                 UUTTypeTreeviewNode uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
             }
 
             if (categoryNode.Nodes.Count > 0)
@@ -366,7 +366,7 @@ namespace Cal2.Wpf.Business.Helper
         public static ObservableCollection<TreeViewNode> GetATC2CalibratorCalTaskUUTTypeNodeList(bool isUTC)
         {
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
-            var category = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.Temperature);
+            var category = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
             UUTClassificationsTreeviewNode categoryNode = new UUTClassificationsTreeviewNode(category, null);
 
             // A fixed whitelist of type IDs within the temperature category. Types not in it are
@@ -400,7 +400,7 @@ namespace Cal2.Wpf.Business.Helper
                     continue;
                 }
                 UUTTypeTreeviewNode uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
             }
 
             if (categoryNode.Nodes.Count > 0)
@@ -424,7 +424,7 @@ namespace Cal2.Wpf.Business.Helper
             {
                 if (uutType.ClassID == 500 
                     && ACalProductInfo.SoftLicense.CheckSubSystemVersion(ACalProductInfo.SoftwareVersion, LicenseModuleType.ACal500Family_CT2_Series,
-                        WelteNixwareVersion.Standard))
+                        WelteNixwareVersion.ACalStandard))
                 {
                     // A type of class 500 with a group path is dropped entirely, not added flat,
                     // when this licence check passes. This happens before any group nodes are
@@ -796,7 +796,7 @@ namespace Cal2.Wpf.Business.Helper
         public static ObservableCollection<TreeViewNode> GetUncertaintyUUTTypeNodeList()
         {
             TreeViewNode node = new TreeViewNode(LanguageHelper.Instance.GetString("LANG_MODULE_UUT_ALLINSTRUMENT"), null, null);
-            node.Icon = UUTTypeHelper.GetUUTTypeIconString(UUTClassificationConstant.All);
+            node.Icon = UUTTypeHelper.GetUUTTypeIconString(0);
 
             ObservableCollection<TreeViewNode> newTreeViewNodes = new ObservableCollection<TreeViewNode>();
             newTreeViewNodes.Add(node);
@@ -804,18 +804,18 @@ namespace Cal2.Wpf.Business.Helper
             foreach (var category in UUTTypeHelper.UUTClassificationList)
             {
                 UUTClassificationsTreeviewNode categoryNode = new UUTClassificationsTreeviewNode(category, node);
-                if (category.ClassID == UUTClassificationConstant.MeterAndPowerSupply)
+                if (category.ClassID == UUTClassificationConstant.ELECTRICAL_INSTRUMENTS)
                 {
                     foreach (UUTType uutType in category.UUTTypeList)
                     {
                         if (uutType.SupportTestDataManagement)
                         {
                             UUTTypeTreeviewNode uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                            AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                            AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
                         }
                     }
                 }
-                else if (category.ClassID == UUTClassificationConstant.Temperature)
+                else if (category.ClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
                 {
                     foreach (UUTType uutType in category.UUTTypeList)
                     {
@@ -823,18 +823,18 @@ namespace Cal2.Wpf.Business.Helper
                             && !uutType.IsLabDeviceTemperatureUUTType())
                         {
                             UUTTypeTreeviewNode uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                            AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                            AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
                         }
                     }
                 }
-                else if (category.ClassID == UUTClassificationConstant.DynamicQuantity)
+                else if (category.ClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
                 {
                     foreach (UUTType uutType in category.UUTTypeList)
                     {
                         if (uutType.SupportTestDataManagement)
                         {
                             UUTTypeTreeviewNode uutTypeNode = new UUTTypeTreeviewNode(uutType, categoryNode);
-                            AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.CalBase);
+                            AddUUTTypeNode(uutTypeNode, categoryNode, UUTTypePermissionLevel.Calibration);
                         }
                     }
                 }

@@ -28,6 +28,7 @@ using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Uncertainty.Configurations;
 using Selbera.Domain.Thermology;
+using ComponentDataSources = Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 
 namespace Cal2.Wpf.Business.Uncertainty
 {
@@ -517,10 +518,10 @@ namespace Cal2.Wpf.Business.Uncertainty
                     if (item == null) continue;
 
                     //计算显示误差的不确定度
-                    var rtData = item.Select(t => t).FirstOrDefault(t => t != null);
+                    var rtData = item.Select<TemperatureDUTSetPointDataBase, TemperatureDUTSetPointDataBase>(t => t).FirstOrDefault(t => t != null);
                     if (rtData != null)
                     {
-                        var spUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(testData.UUTInfo as TemperatureUUTInfo, rtData, TemperatureCalibrationItemType.IndicationError);
+                        var spUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(testData.UUTInfo as TemperatureUUTInfo, rtData, TemperatureCalibrationItemType.Indicator);
                         if (spUncertainty != null)
                         {
                             if (spUncertainty.Uncertainty == null)
@@ -547,8 +548,8 @@ namespace Cal2.Wpf.Business.Uncertainty
                 foreach (var item in tswitch.SetPointDatas)
                 {
                     if (item == null) continue;
-                    item.SetPointErrorUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(item.TestData.UUTInfo as TemperatureUUTInfo, item, TemperatureCalibrationItemType.SetPointDeviation);
-                    item.DifferentialGapUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(item.TestData.UUTInfo as TemperatureUUTInfo, item, TemperatureCalibrationItemType.DifferentialGap);
+                    item.SetPointErrorUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(item.TestData.UUTInfo as TemperatureUUTInfo, item, TemperatureCalibrationItemType.Switch);
+                    item.DifferentialGapUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(item.TestData.UUTInfo as TemperatureUUTInfo, item, TemperatureCalibrationItemType.Switch);
                 }
             }
         }
@@ -1097,7 +1098,7 @@ namespace Cal2.Wpf.Business.Uncertainty
                         var test = indicator.SetPointDatas.All(t =>
                                    {
                                        //预校准模式下走系统分配即可
-                                       var rtData = t.Select(p => p).FirstOrDefault(p => p != null);
+                                       var rtData = t.Select<TemperatureDUTSetPointDataBase, TemperatureDUTSetPointDataBase>(p => p).FirstOrDefault(p => p != null);
                                        if (!string.IsNullOrEmpty(rtData?.UncertaintyModelID)) model = UncertaintyModelDAO.GetDataByID(rtData?.UncertaintyModelID);
 
                                        //自定义分配
@@ -1267,7 +1268,7 @@ namespace Cal2.Wpf.Business.Uncertainty
                 }
                 else
                 {
-                    var test = (data.Profile as Cal2.DomainModel.Calibration.Profiles.CalibrationProfile).Points.All(t =>
+                    var test = (data.Profile as Cal2.DomainModel.Calibration.Profiles.PressureCalibrationProfile).Points.All(t =>
                               {
                                   uRecord.Profile.SetPoints.Add(new EvaluationPoint(t.SequenceNumber, t.SetPoint, model));
                                   return true;
@@ -1363,10 +1364,10 @@ namespace Cal2.Wpf.Business.Uncertainty
             UncertaintyModel model = null;
             string tag1 = string.Empty;
             string tag2 = string.Empty;
-            // Reference types map to model Tag1 values. RTD maps to "TC", temperature sensor to
-            // "OtherTemperatureSensor", and everything else to "TemperatureGauge".
-            if (referenceType == TSetPointReferenceType.RTD) tag1 = "TC";
-            else if (referenceType == TSetPointReferenceType.TemperatureSensor) tag1 = "OtherTemperatureSensor";
+            // Reference types map to model Tag1 values by name: TC, OtherTemperatureSensor, and
+            // everything else to "TemperatureGauge".
+            if (referenceType == TSetPointReferenceType.TC) tag1 = "TC";
+            else if (referenceType == TSetPointReferenceType.OtherTemperatureSensor) tag1 = "OtherTemperatureSensor";
             else tag1 = "TemperatureGauge";
 
             // For 220010, Tag2 separates temperature output models from electrical output models,
@@ -1587,7 +1588,7 @@ namespace Cal2.Wpf.Business.Uncertainty
             if (spResult == null || sp == null) return;
             var uncertaintyBAO = new TemperatureMeasuringUncertaintyBAO(uutConfigurationID);
             // Called per set point, so it reloads settings on each call.
-            spResult.Uncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(sp.TestData.UUTInfo as TemperatureUUTInfo, sp, TemperatureCalibrationItemType.IndicationError);
+            spResult.Uncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(sp.TestData.UUTInfo as TemperatureUUTInfo, sp, TemperatureCalibrationItemType.Indicator);
             spResult.TestData?.Calculate();
         }
 
@@ -1598,8 +1599,8 @@ namespace Cal2.Wpf.Business.Uncertainty
         {
             if (spData == null) return;
             var uncertaintyBAO = new TemperatureMeasuringUncertaintyBAO(uutConfigurationID);
-            spData.SetPointErrorUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(spData.TestData.UUTInfo as TemperatureUUTInfo, spData, TemperatureCalibrationItemType.SetPointDeviation);
-            spData.DifferentialGapUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(spData.TestData.UUTInfo as TemperatureUUTInfo, spData, TemperatureCalibrationItemType.DifferentialGap);
+            spData.SetPointErrorUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(spData.TestData.UUTInfo as TemperatureUUTInfo, spData, TemperatureCalibrationItemType.Switch);
+            spData.DifferentialGapUncertainty = uncertaintyBAO.GetTemperatureSetPointUncertainty(spData.TestData.UUTInfo as TemperatureUUTInfo, spData, TemperatureCalibrationItemType.Switch);
             spData.TestData?.Calculate();
         }
     }

@@ -38,7 +38,6 @@ using Microsoft.Win32;
 using BrasaVo.Common;
 using BrasaVo.Common.IPC.ProcessCommunication;
 using BrasaVo.Common.Utils;
-using BrasaVo.Common.Defines;
 using BrasaVo.Common.Models;
 using System.Runtime.CompilerServices;
 using System.Reflection;
@@ -51,6 +50,8 @@ using Newtonsoft.Json.Linq;
 using Cal2.DataAccess;
 
 using INIFile = Cal2.Util.INIFile;
+using BusinessType = Cal2.DomainModel.TestConfiguration.BusinessType;
+using FileSysHelper = Cal2.Util.FileSysHelper;
 
 namespace Cal2.Wpf.Business.Base.UserPlugin
 {
@@ -108,7 +109,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
             if (!UserPluginProfile.Enabled_Preset_SearchUUT_Window) {
                 var functionInfo = new ACalPluginFunctionInfo() {
                     FuncCode = UserPluginProfile.SearchUUT_Interface_Name,
-                    CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                    CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                     ResponseFilePath = UserPluginProfile.SearchUUT_Interface_NewResponseFileName
                 };
                 // The last argument is only non-empty when supplementary information is not
@@ -201,7 +202,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
             var functionInfo = new ACalPluginFunctionInfo() {
                 FuncCode = UserPluginProfile.GetUUTByBarcode_Interface_Name,
-                CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                 ResponseFilePath = UserPluginProfile.GetUUTByBarcode_Interface_NewResponseFileName
             };
             CallUserPluginApp(functionInfo
@@ -256,8 +257,8 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
             // In XML or both-formats mode, records whose type supports XML go as XML and all
             // others as JSON; the two counts are added together.
             if (
-                UserPluginProfile.MessageFormat == UserPluginMessageFormat.XmlFormat ||
-                UserPluginProfile.MessageFormat == UserPluginMessageFormat.BothFormat
+                UserPluginProfile.MessageFormat == UserPluginMessageFormat.Hybrid ||
+                UserPluginProfile.MessageFormat == UserPluginMessageFormat.Hybrid
                 ) {
                 dynamic j = SplitSupportXmlCalRecord(recordList);
                 // Each upload is skipped when its list is empty, so no empty request reaches the
@@ -294,7 +295,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 if (BuildCalibrationDataXml(recordList)) {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = UserPluginProfile.UploadRecord_Interface_Name,
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                        CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                         RequestFilePath = UserPluginProfile.UploadRecord_Interface_RequestFileName,
                         RequestFileContentText = File.ReadAllText(UserPluginProfile.UploadRecord_Interface_RequestFileName),
                         ResponseFilePath = UserPluginProfile.UploadRecord_Interface_ResponseFileName
@@ -646,7 +647,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 if (BuildCalRecordJson(recordList)) {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = UserPluginProfile.UploadRecord_Interface_Name,
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                        CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                         RequestFilePath = UserPluginProfile.UploadRecord_Interface_JsonRequestFileName,
                         RequestFileContentText = File.ReadAllText(UserPluginProfile.UploadRecord_Interface_JsonRequestFileName),
                         ResponseFilePath = UserPluginProfile.UploadRecord_Interface_ResponseFileName
@@ -765,8 +766,8 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 return 0;
 
             if (
-                UserPluginProfile.MessageFormat == UserPluginMessageFormat.XmlFormat ||
-                UserPluginProfile.MessageFormat == UserPluginMessageFormat.BothFormat
+                UserPluginProfile.MessageFormat == UserPluginMessageFormat.Hybrid ||
+                UserPluginProfile.MessageFormat == UserPluginMessageFormat.Hybrid
                 ) {
                 dynamic j = SplitSupportXmlCertificate(certList);
                 // Either part can return -1, which lowers the total sum.
@@ -792,7 +793,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 if (BuildCertificateXml(certList)) {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = UserPluginProfile.BuildCertificate_Interface_Name,
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                        CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                         RequestFilePath = UserPluginProfile.BuildCertificate_Interface_RequestFileName,
                         RequestFileContentText = File.ReadAllText(UserPluginProfile.BuildCertificate_Interface_RequestFileName),
                         ResponseFilePath = UserPluginProfile.BuildCertificate_Interface_ResponseFileName
@@ -850,7 +851,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 var mainNode = doc.CreateElement("Certificate");
                 // The result goes into mainNode only when the error flag is set; otherwise
                 // mainNode stays empty and the select below returns null.
-                var child = CertificateDAO.BuildCertificateXmlElement("CertificateID", cert.CertID, cert, ref isCertDataError);
+                var child = CertificateDAO.BuildCertificateXmlElement("CertificateID", cert.CertID, cert, ref isCertDataError, false);
                 if (isCertDataError)
                     mainNode.InnerXml = child.OuterXml;
 
@@ -966,7 +967,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 if (BuildCertificateJson(certList)) {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = UserPluginProfile.BuildCertificate_Interface_Name,
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                        CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                         RequestFilePath = UserPluginProfile.BuildCertificate_Interface_JsonRequestFileName,
                         RequestFileContentText = File.ReadAllText(UserPluginProfile.BuildCertificate_Interface_JsonRequestFileName),
                         ResponseFilePath = UserPluginProfile.BuildCertificate_Interface_ResponseFileName
@@ -1120,7 +1121,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
             // Only one response file name is used here, unlike SearchUUT.
             var functionInfo = new ACalPluginFunctionInfo() {
                 FuncCode = UserPluginProfile.GetRecordNo_Interface_Name,
-                CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                 ResponseFilePath = UserPluginProfile.GetRecordNo_Interface_ResponseFileName
             };
 
@@ -1152,7 +1153,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
             var functionInfo = new ACalPluginFunctionInfo() {
                 FuncCode = UserPluginProfile.GetRecordNo_Interface_Name,
-                CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                 ResponseFilePath = UserPluginProfile.GetRecordNo_Interface_ResponseFileName
             };
 
@@ -1359,7 +1360,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = "SearchUUTByCondition",
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                        CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                         RequestFilePath = requestFilePath,
                         RequestFileContentText = jsonString,
                         ResponseFilePath = responseFilePath
@@ -1390,7 +1391,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
                 if (BuildSearchConditionJson(uutType, queryCondition)) {
                     var functionInfo = new ACalPluginFunctionInfo() {
                         FuncCode = "SearchUUTByCondition",
-                        CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                        CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                         RequestFilePath = UserPluginProfile.SearchUUTByCondition_Interface_JsonRequestFileName,
                         RequestFileContentText = File.ReadAllText(UserPluginProfile.SearchUUTByCondition_Interface_JsonRequestFileName),
                         ResponseFilePath = UserPluginProfile.SearchUUTByCondition_Interface_ResponseFileName
@@ -1438,7 +1439,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
                 var functionInfo = new ACalPluginFunctionInfo() {
                     FuncCode = "SearchOrderInfo",
-                    CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                    CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                     ResponseFilePath = UserPluginProfile.SearchOrderInfo_Interface_ResponseFileName
                 };
                 var res = CallUserPluginApp(functionInfo
@@ -1471,7 +1472,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
                 var functionInfo = new ACalPluginFunctionInfo() {
                     FuncCode = UserPluginProfile.GetCertQRCodeLink_Interface_Name,
-                    CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                    CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                     RequestFilePath = UserPluginProfile.GetCertQRCodeLink_Interface_JsonRequestFileName,
                     RequestFileContentText = File.ReadAllText(UserPluginProfile.GetCertQRCodeLink_Interface_JsonRequestFileName),
                     ResponseFilePath = UserPluginProfile.GetCertQRCodeLink_Interface_ResponseFileName
@@ -1581,7 +1582,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
             var functionInfo = new ACalPluginFunctionInfo() {
                 FuncCode = "BindingAccount",
-                CallingMethod = ACalPluginFunctionCallingMethod.ClientServer
+                CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse
             };
             // 打开第三方处理界面，让用户选择账号
             var res = CallUserPluginApp(functionInfo
@@ -1620,7 +1621,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
                 var functionInfo = new ACalPluginFunctionInfo() {
                     FuncCode = UserPluginProfile.GetLabDevice_Interface_Name,
-                    CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                    CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                     RequestFilePath = UserPluginProfile.GetLabDevice_Interface_JsonRequestFileName,
                     RequestFileContentText = File.ReadAllText(UserPluginProfile.GetLabDevice_Interface_JsonRequestFileName),
                     ResponseFilePath = UserPluginProfile.GetLabDevice_Interface_ResponseFileName
@@ -1667,7 +1668,7 @@ namespace Cal2.Wpf.Business.Base.UserPlugin
 
                 var functionInfo = new ACalPluginFunctionInfo() {
                     FuncCode = UserPluginProfile.GetMeasurementStandard_Interface_Name,
-                    CallingMethod = ACalPluginFunctionCallingMethod.ClientServer,
+                    CallingMethod = ACalPluginFunctionCallingMethod.RequestResponse,
                     RequestFilePath = UserPluginProfile.GetMeasurementStandard_Interface_JsonRequestFileName,
                     RequestFileContentText = File.ReadAllText(UserPluginProfile.GetMeasurementStandard_Interface_JsonRequestFileName),
                     ResponseFilePath = UserPluginProfile.GetMeasurementStandard_Interface_ResponseFileName

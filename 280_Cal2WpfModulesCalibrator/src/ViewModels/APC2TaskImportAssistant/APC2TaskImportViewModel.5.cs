@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Collections.ObjectModel;
-using Cal2.Wpf.Modules.Calibrator.Utils;
 using Selbera.Comm.Devices.DPC2;
 using System.Data.Entity;
 using Cal2.DomainModel;
@@ -25,6 +24,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class APC2TaskImportViewModel : TaskImportBaseViewModel
     {
         #region methods
@@ -97,7 +97,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                         isNew = true;
                         uut = new UUT()
                         {
-                            UUTClassID = (int)UUTClassificationType.Pressure,
+                            UUTClassID = (int)UUTClassificationConstant.PRESSURE_INSTRUMENTS,
                             CurrentUUTType = GetACalUUTType(dIInstrument.Category),
                             IsCycleCal = true,
                             UUTID = atcDeviceIDStr,
@@ -223,7 +223,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                                 {
                                     uut.CurrentUUTType = new UUTType()
                                     {
-                                        ClassID = (int)UUTClassificationType.Pressure,
+                                        ClassID = (int)UUTClassificationConstant.PRESSURE_INSTRUMENTS,
                                         Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRECISEDIALPRESSUREGAUGE"),
                                         UUTTypeID = 100110,
                                     };
@@ -692,7 +692,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                         uut.CalIntervalObject = calPeriodDefinition.Value;
                     }
 
-                    var uuttypes = new ObservableCollection<int>() { (int)UUTClassificationType.Pressure };
+                    var uuttypes = new ObservableCollection<int>() { (int)UUTClassificationConstant.PRESSURE_INSTRUMENTS };
                     // The serial number query uses the current type, which may be the re-typed
                     // precise gauge.
                     var serialnumbers = SerialNumberDAO.GetUUTSerialNumber(uuttypes, (uut.CurrentUUTClassification.ClassID), uut.CurrentUUTType.UUTTypeID, uut.Name, false);

@@ -11,17 +11,12 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Devices.DataProgram;
-using Cal2.MetrologyBase.Devices.DataProgram.DPCDevice;
-using Cal2.MetrologyBase.Pressure;
-using Cal2.MetrologyBase.Temperature;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Diagnostics;
 using Cal2.Wpf.Helpers;
-using Cal2.MetrologyBase.Helpers;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Process;
@@ -34,6 +29,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using SwitchTripType = Selbera.Comm.Data.DPC.SwitchTripType;
     /// <summary>
     /// dpc靶机导入任务viewmodel
     /// </summary>
@@ -71,7 +67,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             }
             else
             {
-                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, out uut);
+                calibrationRecord = GetUUTDetailInfo(calibrationRecord, scanedTask.TaskCalInfo.UUTID, ref uut);
             }
             // This is null if UUTInfo is no longer a TCSwitchesGaugeInfo, and every baseInfo
             // access below depends on it.

@@ -19,9 +19,6 @@ using Cal2.Wpf.Business.Views;
 using System.ComponentModel.Composition;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Business.NetSvrComponent;
-using Cal2.Wpf.Business.Service;
-using Cal2.Dongles.Client.Interfaces.LicenseModule;
 namespace Cal2.Wpf.Business.ViewModels
 {
     public class ACalStandaloneRegisterManagerViewModel : ViewModel
@@ -300,7 +297,7 @@ namespace Cal2.Wpf.Business.ViewModels
             TrialProCommand = new DelegateCommand<object>(TrialPro);
             OKCommand = new DelegateCommand(Exit);
             IsConSTVersion = ACalProductInfo.Company == CompanyName.ConST;
-            _IsFullFunction = ACalProductInfo.Company == CompanyName.CAL && File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile);
+            _IsFullFunction = ACalProductInfo.Company == CompanyName.Telveria && File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile);
             // The licence service must be initialized with the application data folder before
             // LoadActivationInfo uses it.
             ACalStandaloneLicenseService.Initialize(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
@@ -319,13 +316,13 @@ namespace Cal2.Wpf.Business.ViewModels
                 // different edition than the main licence. It is also never offered when the
                 // product's own edition is Standard.
                 if ((SoftwareVersion != LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_VERSION_ACALPROFESSIONAL") || IsShowSubVersion) && (ProTrialData == null || ProTrialData.IsEmpty()))
-                    if (ACalProductInfo.SoftwareVersion != WelteNixwareVersion.Standard)
+                    if (ACalProductInfo.SoftwareVersion != WelteNixwareVersion.ACalStandard)
                         IsTrialPro = true;
                 IsShowProTrialData = !(ProTrialData == null || ProTrialData.IsEmpty());
 
                 //已授权专业版时屏蔽临时专业版提示框
                 LicenseModuleInfo lastOrDefault = LicenseModuleHelper.SoftModules.Where(t => t.ModuleSN == "Professional").LastOrDefault();
-                if (lastOrDefault != null && lastOrDefault.Permission == LicenseModulePermission.Authorized)
+                if (lastOrDefault != null && lastOrDefault.Permission == LicenseModulePermission.Granted)
                 {
                     IsShowProTrialData = false;
                 }
@@ -431,7 +428,7 @@ namespace Cal2.Wpf.Business.ViewModels
                 TrialStartDate = DateTime.Now,
                 TrialUpdateDate = DateTime.Now
             };
-            LicenseModuleHelper.UpdateSysTrialData(proTrialData, type: SysTrialDataType.Professional);
+            LicenseModuleHelper.UpdateSysTrialData(proTrialData, sysTrialDataType: SysTrialDataType.Professional);
             LoadActivationInfo();
             ProTrialData = proTrialData;
             // The offer is withdrawn so the trial cannot be started twice from the same window.
@@ -457,7 +454,7 @@ namespace Cal2.Wpf.Business.ViewModels
             foreach (var t in bindeds)
             {
                 // Entries with module type 0xfe are never shown in any list.
-                if (t.ModuleType == 0xfe)
+                if ((byte)t.ModuleType == 0xfe)
                 {
                     continue;
                 }
@@ -484,15 +481,15 @@ namespace Cal2.Wpf.Business.ViewModels
                 // stay in the trialed list; any other permission value is dropped.
                 switch (t.Permission)
                 {
-                    case LicenseModulePermission.Authorized:
-                    case LicenseModulePermission.AuthorizedAndExpired:
+                    case LicenseModulePermission.Granted:
+                    case LicenseModulePermission.GrantedExpired:
                         AuthorizedModuleInfos.Add(new LicenseModuleInfoBind(t));
                         break;
                     case LicenseModulePermission.Trialing:
                     case LicenseModulePermission.Expired:
                         TrialedModuleInfos.Add(new LicenseModuleInfoBind(t));
                         break;
-                    case LicenseModulePermission.Not:
+                    case LicenseModulePermission.None:
                         ProbableModuleInfos.Add(new LicenseModuleInfoBind(t));
                         break;
                     default:
@@ -619,7 +616,7 @@ namespace Cal2.Wpf.Business.ViewModels
                 currentActivationInfo = null;
                 licenseService.DeleteAllActivationFile();
 
-                SoftwareVersion = LicenseModuleHelper.VerifySoftwareVersion(ACalInstallerProfile.Current.InstallerParameter.SoftVersion).GetSoftwareVersionName();
+                SoftwareVersion = ACalProductInfo.GetSoftwareVersionName(LicenseModuleHelper.VerifySoftwareVersion(ACalInstallerProfile.Current.InstallerParameter.SoftVersion));
 
                 if (ACalInstallerProfile.Current.InstallerParameter.EvaluationVersionType == EvaluationVersionTypeOfACalInstaller.Trial
                    && licenseService.GetTrialData().IsEmpty())
@@ -634,7 +631,7 @@ namespace Cal2.Wpf.Business.ViewModels
             // has passed.
             if (license.IsEmpty()) return;
 
-            SoftwareVersion = LicenseModuleHelper.VerifySoftwareVersion(license.GetSoftwareVersion()).GetSoftwareVersionName();
+            SoftwareVersion = ACalProductInfo.GetSoftwareVersionName(LicenseModuleHelper.VerifySoftwareVersion(license.GetSoftwareVersion()));
 
             if (currentActivationInfo.ActivationType.ToString() == "Dongle")
             {
@@ -685,7 +682,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     var s = license.GetSubSystemVersionFunctionIndex(info.SubSystemId);
                     if (s != null)
                     {
-                        sb.AppendLine(LanguageHelper.Instance.GetString(s.Name) + ": " + version.GetSoftwareVersionName());
+                        sb.AppendLine(LanguageHelper.Instance.GetString(s.Name) + ": " + ACalProductInfo.GetSoftwareVersionName(version));
                     }
                     if (version != LicenseModuleHelper.VerifySoftwareVersion(license.GetSoftwareVersion()))
                     {
@@ -720,19 +717,19 @@ namespace Cal2.Wpf.Business.ViewModels
                 Checked = false;
                 switch (Permission)
                 {
-                    case LicenseModulePermission.Not:
+                    case LicenseModulePermission.None:
                         PermissionString = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_PROBABLEITEMS");
                         break;
                     case LicenseModulePermission.Trialing:
                         PermissionString = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_TRIALING");
                         break;
-                    case LicenseModulePermission.Authorized:
+                    case LicenseModulePermission.Granted:
                         PermissionString = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_AUTHORIZEDITEMS");
                         break;
                     case LicenseModulePermission.Expired:
                         PermissionString = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_EXPIRED");
                         break;
-                    case LicenseModulePermission.AuthorizedAndExpired:
+                    case LicenseModulePermission.GrantedExpired:
                         PermissionString = LanguageHelper.Instance.GetString("LANG_SOFTREGISTER_AUTHORIZEDEXPIRE");
                         break;
                     default:
