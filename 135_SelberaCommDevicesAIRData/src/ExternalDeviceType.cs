@@ -12,5 +12,9 @@ namespace Selbera.Comm.Devices.AIR.Data
         None,
         Cps,
         Valve,
+        PressureSwitchValve = 4,
+        Tapper = 5,
+        /// <summary>Same as <see cref="Valve"/>.</summary>
+        VentValve = Valve,
     }
 }

@@ -40,5 +40,9 @@ namespace Selbera.Comm.Devices.AIR.Data
         /// 本地时间校验失败
         /// </summary>
         TimeVerifyFailedOnLocal,
+        Inexistence = 7,
+        Exception = 8,
+        /// <summary>Same as <see cref="OK"/>.</summary>
+        Normal = OK,
     }
 }

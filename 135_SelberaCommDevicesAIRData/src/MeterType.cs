@@ -13,5 +13,8 @@ namespace Selbera.Comm.Devices.AIR.Data
         DigitalMultimeter,
         TemperatureController,
         PressureRegulator,
+        PressureGauge = 7,
+        DialDigitalPressureGauge = 8,
+        PressureController = 9,
     }
 }

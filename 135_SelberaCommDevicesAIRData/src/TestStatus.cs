@@ -21,5 +21,9 @@ namespace Selbera.Comm.Devices.AIR.Data
         /// 停止中
         /// </summary>
         Stopping,
+        None = 4,
+        PreviewTest = 5,
+        EntryValueTest = 6,
+        NoTestTask = 7,
     }
 }

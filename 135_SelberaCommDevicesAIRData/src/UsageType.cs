@@ -13,5 +13,10 @@ namespace Selbera.Comm.Devices.AIR.Data
         FirstCalibration,
         InServiceCalibration,
         FollowUpCalibration,
+        None = 4,
+        Verification = 5,
+        Calibration = 6,
+        /// <summary>Same as <see cref="Unknown"/>.</summary>
+        Unknow = Unknown,
     }
 }

@@ -21,5 +21,6 @@ namespace Cal2.MetrologyBase
         External = 4,
         valve1 = 5,
         valve2 = 6,
+        Up = 7,
     }
 }

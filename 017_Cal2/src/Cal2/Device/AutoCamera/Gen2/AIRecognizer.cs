@@ -3,6 +3,7 @@ using Cal2.Device.Base;
 using Cal2.MetrologyBase;
 using Cal2.Device.Base.Attributes;
 using System;
+using VentValveType = Cal2.MetrologyBase.VentValveType;
 
 namespace Cal2.Device.AutoCamera.Gen2
 {

@@ -22,5 +22,9 @@ namespace Cal2.Device.AutoCamera.Gen2
         U2D034UM = 8,
         U2D030UC = 9,
         U2D030UM = 10,
+        /// <summary>Same as <see cref="U2D130UC"/>.</summary>
+        DEV_COLOR_VIDEO1 = U2D130UC,
+        /// <summary>Same as <see cref="U2D130UM"/>.</summary>
+        DEV_MONO_VIDEO1 = U2D130UM,
     }
 }

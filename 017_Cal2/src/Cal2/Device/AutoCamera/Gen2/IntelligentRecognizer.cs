@@ -31,6 +31,7 @@ using ExternalDeviceType = Cal2.Device.Base.InstrumentRecognizer.ExternalDeviceT
 using LicenseInfo = Cal2.Device.Base.InstrumentRecognizer.LicenseInfo;
 using LicenseState = Cal2.Device.Base.InstrumentRecognizer.LicenseState;
 using DeviceInitializationArgument = Cal2.Device.Base.DeviceInitializationArgument;
+using VentValveType = Cal2.MetrologyBase.VentValveType;
 namespace Cal2.Device.AutoCamera.Gen2
 {
 	/// <summary>
