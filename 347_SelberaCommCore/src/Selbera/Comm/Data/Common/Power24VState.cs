@@ -14,9 +14,9 @@ namespace Selbera.Comm.Data.Common
         Close,
         /// <summary>Powered from the bus.</summary>
         Bus,
-        Power = 3,
-        Normal = 4,
-        OffAndCharge = 5,
+        Power = 5,
+        Normal = 6,
+        OffAndCharge = 7,
         /// <summary>Same as <see cref="Open"/>.</summary>
         OPEN = Open,
         /// <summary>Same as <see cref="Close"/>.</summary>
