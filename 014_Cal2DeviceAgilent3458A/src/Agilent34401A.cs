@@ -22,8 +22,6 @@ using Cal2.MetrologyBase.Electricity;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.Agilent3458A;
-using Selbera.Comm.Devices.HP344XXA;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using CommSettings = Selbera.Comm.Core.CommSettings;
@@ -32,6 +30,7 @@ using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
 using Current = Cal2.MetrologyBase.Electricity.Current;
 using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 #endregion
 
@@ -39,7 +38,7 @@ namespace Cal2.Device.Agilent3458A
 {
     #region device
     [ConfigurableDevice("6000")]
-    public class Agilent34401A : MultimeterBase, ISetNPLC, IDataAcquisitionRate,ISharingDevice,IMultimeterAccuracyInfo, IMultimeterPortLine, IMultimeterRangeGear
+    public class Agilent34401A : MultimeterBase, ISetNPLC, IDataAcquisitionRate,ISharingDevice,IMultimeterAccuracyInfo, IMultimeterPortLine, IMultimeterRangeGear, ISolutionDevice, IDevice, IDisposable, IMultimeter, IMeasuringCapability
     {
         #region field
 

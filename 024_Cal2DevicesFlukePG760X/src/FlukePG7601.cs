@@ -11,7 +11,6 @@ using Cal2.MetrologyBase.MeasureValue;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.Device.Communications;
 using System.Net;
-using Cal2.MetrologyBase.Range;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Base.ErrorMessage;
@@ -23,7 +22,7 @@ using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 using Unit = Selbera.Domain.Unit;
 
-namespace Cal2.Devices.FlukePG760X
+namespace Cal2.Device.FlukePG760X
 {
     /// <summary>
     /// Driver class that exposes a single piston-gauge unit through three roles at once: pressure
@@ -31,7 +30,7 @@ namespace Cal2.Devices.FlukePG760X
     /// three interfaces, so the role list and that method must change together.
     /// </summary>
     [ConfigurableDevice("2000")]
-    public class FlukePG7601 :  IPressureSource, IPressureController, IPressureGauge
+    public class FlukePG7601 :  IPressureSource, IPressureController, IPressureGauge, IMeasuringCapability
     {
         /// <summary>
         /// Holds this object typed as ISolutionDevice so that explicitly implemented interface

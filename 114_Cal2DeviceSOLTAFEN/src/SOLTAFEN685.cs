@@ -16,11 +16,8 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Interfaces.Temperatures.Function;
 using Cal2.Exceptions;
-using Cal2.Message.DialogMsg;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
-using Cal2.MetrologyBase.PressureCollections;
-using Cal2.Resource;
 using Cal2.DomainModel.Temperatures;
 using Cal2.Device.Base.Multimeters;
 using Selbera.Comm.Core;
@@ -40,6 +37,9 @@ using DIFunctionRTDChannelConfig = Selbera.Comm.Devices.DMM.Data.DIFunctionRTDCh
 using DIReading = Selbera.Comm.Devices.DMM.Data.DIReading;
 using DIScanInfo = Selbera.Comm.Devices.DMM.Data.DIScanInfo;
 using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
+using DeviceInitializationArgument = Cal2.Device.Base.DeviceInitializationArgument;
 namespace Cal2.Device.SOLTAFEN
 {
     /// <summary>

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Exceptions;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
-using Cal2.Base.Linearization;
 using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Base.ErrorMessage;
 using Cal2.Device.Interfaces;
@@ -17,7 +15,6 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.Exceptions;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Temperatures;
-using Cal2.MetrologyBase.Indicators;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
@@ -33,7 +30,6 @@ using Selbera.Comm.Core;
 using System.Net;
 using System.Threading;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Communications;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DataAccess.DataClass;
 using Cal2.Util;
@@ -66,6 +62,7 @@ using TCBStandardSensor = Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
 using TCSStandardSensor = Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
 using TemperatureSensorInfoData = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData;
 using SensorType = Selbera.Comm.Devices.ATC.Data.SensorType;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
 
 namespace Cal2.Device.T01_U
 {

@@ -23,6 +23,7 @@ using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Cal2.Wpf.ModuleBase;
 using System.Threading;
 using Cal2.Device.Interfaces.Extends;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.FenvaRex
 {

@@ -16,5 +16,9 @@ namespace Cal2.MetrologyBase
         Electronic = NPN,
         /// <summary>The process switch; same as <see cref="PNP"/>.</summary>
         Process = PNP,
+        NormallyClosed = 6,
+        Dual = 7,
+        NormallyOpen = 8,
+        Passive = 9,
     }
 }

@@ -1,11 +1,9 @@
 using Selbera.Comm.Devices.AIR.Data.P24;
-using Selbera.Comm.Devices.AIR.Instruments;
 using Cal2.Device.Base;
 using Cal2.MetrologyBase;
 using Cal2.Device.Base.Attributes;
 using System;
-using Selbera.Comm.Devices.AIR.Configuration;
-using Selbera.Comm.Devices.AIR.Collections;
+using VentValveType = Cal2.MetrologyBase.VentValveType;
 
 namespace Cal2.Device.AutoCamera.Gen2
 {

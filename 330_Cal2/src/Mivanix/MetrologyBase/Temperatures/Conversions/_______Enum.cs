@@ -61,6 +61,7 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         TPW303K = A11,
         /// <summary>Same as <see cref="None"/>.</summary>
         Hr25_25_Ohms = None,
+        Undefined = None,
     }
 
     /// <summary>
@@ -98,5 +99,7 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         Hg_Ga = A5B5,
         /// <summary>Same as <see cref="None"/>.</summary>
         Lr0_25_Ohms = None,
+        Custom = 2,
+        Undefined = None,
     }
 }

@@ -18,5 +18,22 @@ namespace Selbera.Comm.Data.Common
         OverLoad,
         /// <summary>Not read.</summary>
         UnChecked,
+        Power = 5,
+        Normal = 6,
+        OffAndCharge = 7,
+        /// <summary>Same as <see cref="Open"/>.</summary>
+        OPEN = Open,
+        /// <summary>Same as <see cref="Close"/>.</summary>
+        CLOSE = Close,
+        /// <summary>Same as <see cref="Close"/>.</summary>
+        close = Close,
+        /// <summary>Same as <see cref="Open"/>.</summary>
+        Open24V = Open,
+        /// <summary>Same as <see cref="Close"/>.</summary>
+        Close24V = Close,
+        /// <summary>Same as <see cref="Open"/>.</summary>
+        On = Open,
+        /// <summary>Same as <see cref="Close"/>.</summary>
+        Off = Close,
     }
 }
