@@ -6,7 +6,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Wpf.Modules.PressureTestConfiguration;
-using Cal2.Wpf.Modules.PressureTestConfiguration.PressureConfiguration;
 using System.Windows.Threading;
 namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.Controls
 {

@@ -3,15 +3,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.MetrologyBase.EntityBase;
-using Cal2.Wpf.Modules.DataCenter.LocalDialog;
 using Cal2.Wpf.Modules.PressureTestConfiguration;
-using Cal2.Wpf.Modules.PressureTestConfiguration.PressureConfiguration;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT;
 using System.Windows.Controls.Primitives;
-using Cal2.Wpf.Controls;
 using Cal2.Wpf.Modules.TestProgramBase.Controls;
 
 namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.Controls

@@ -1,4 +1,3 @@
-using Cal2.MetrologyBase.EntityBase;
 namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
 {
     /// <summary>

@@ -6,7 +6,6 @@ using Cal2.DomainModel.Calibration.SetPointData.PressureRegulatorWithFlowmeter;
 using Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Wpf.Modules.UUT;
-using Cal2.UserPlug.Base;
 using Cal2.Exceptions;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Base;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Threading;
-using Cal.Resources;
 using Cal2.Core.Extensions;
 using Cal2.DataAccess;
 using Cal2.Device.Interfaces.Pressure;

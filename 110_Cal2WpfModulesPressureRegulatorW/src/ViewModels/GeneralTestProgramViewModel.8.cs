@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Generic;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.UserPlugin;
 using Cal2.Util;

@@ -20,7 +20,6 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
     using Cal2.DomainModel;
     using Cal2.Util;
     using System.Windows.Controls;
-    using Cal2.MetrologyBase.Resolution;
     using Cal2.MetrologyBase.VolFlow;
     using Type = System.Type;
     using System.Windows.Threading;

@@ -7,7 +7,6 @@ using System.Windows.Media.Animation;
 using System.ComponentModel.Composition;   
 using System.Windows.Threading;
 
-using Cal2.Enums;
 using Cal2.Util;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestProgram;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
 using System.Windows.Threading;
-using Cal2.Enums;
 
 namespace Cal2.Wpf.Modules.SphygmomanometerTestProgram.Views
 {

@@ -23,7 +23,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Metro.Controls;
 using Cal2.MetrologyBase;
-using Cal2.UserPlugin.Pressure;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
@@ -33,7 +32,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using UserPlugins.Base.TapperBaseParam;
 using Selbera.Comm.HartProtocal;
 
 namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram

@@ -10,20 +10,15 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
-using Cal2.UserPlugin.ServiceLocating;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.Modules.UUT.Models;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using DomainModel.Calibration.TestData;
 using Cal2.DomainModel;
 using System.Threading;
 namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 {
-    using XMAS;
-    using XmasUtil;
 
     public abstract partial class PressureTransmitterTestProgramViewModelBase : PressureTestProgramBaseViewModel
     {

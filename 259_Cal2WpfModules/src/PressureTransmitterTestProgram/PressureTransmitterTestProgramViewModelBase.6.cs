@@ -21,7 +21,6 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Selbera.Domain.Util;
 
 namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 {

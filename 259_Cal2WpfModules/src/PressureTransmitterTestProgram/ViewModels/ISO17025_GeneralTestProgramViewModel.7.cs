@@ -38,8 +38,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.UUT;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration;
-using Cal2.Process;
-using Cal2.Process.ISO17025;
 
 
 namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels

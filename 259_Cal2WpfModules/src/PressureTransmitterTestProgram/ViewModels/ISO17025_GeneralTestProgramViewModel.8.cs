@@ -26,11 +26,8 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.HartProtocal.DeviceManager;
 using Cal2.Wpf.Modules.PressureTransmitterTestProgram.Views;
 using Selbera.Comm.Devices.BeetechBS922;
-using Cal2.GeneralTestProgram.Resources;
-using Cal2.GeneralTestProgram.Utils;
 
 
 

@@ -22,7 +22,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.Profiles;
 using System.Windows;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2.Resources;
 using System.Xml.Serialization;
 using Cal2.Wpf.Modules.PressureTransmitterTestProgram.Views;
 using Cal2.Wpf.Modules.BaseData.ViewModels;

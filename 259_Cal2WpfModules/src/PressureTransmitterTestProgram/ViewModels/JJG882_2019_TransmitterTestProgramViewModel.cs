@@ -24,7 +24,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2.Resources;
 using System.IO;
 using Cal2.Util;
 using Cal2.MetrologyBase;

@@ -12,7 +12,6 @@ using Cal2.Core.Extensions;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Hellper;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using Cal2.Wpf.Modules.UUT.Entities;

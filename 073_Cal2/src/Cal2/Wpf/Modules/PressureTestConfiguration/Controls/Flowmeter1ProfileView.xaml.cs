@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
-using Cal2.Wpf.Modules.PressureTestConfiguration.Models;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.Controls
 {

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Cal2.Wpf.Business.Base.DataGridOperation;
 using Cal2.DomainModel.Calibration.Profiles;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.Controls

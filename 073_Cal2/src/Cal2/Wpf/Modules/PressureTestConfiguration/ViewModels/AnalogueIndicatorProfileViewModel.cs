@@ -14,7 +14,6 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Business.Base.Instrument;
 using Cal2.DomainModel.Calibration.CalibrationPointProfile;
 using Cal2.DomainModel.Calibration.Profiles.ProcessNew;
 using Cal2.MetrologyBase;

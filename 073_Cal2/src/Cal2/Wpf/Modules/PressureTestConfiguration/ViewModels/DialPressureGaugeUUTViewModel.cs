@@ -9,7 +9,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.BaseData.Util;
 using Cal2.Util;
 
 using UUTBase = Cal2.DomainModel.Calibration.UUTInfo;

@@ -13,7 +13,6 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.LabDevices.ViewModel;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

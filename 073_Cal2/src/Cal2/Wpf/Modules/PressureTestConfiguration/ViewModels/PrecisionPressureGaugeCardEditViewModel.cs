@@ -11,14 +11,11 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Metrology;
-using Cal2.Resources.Properties;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.BaseData.Resources.Properties;
 
 using System.Windows;
 

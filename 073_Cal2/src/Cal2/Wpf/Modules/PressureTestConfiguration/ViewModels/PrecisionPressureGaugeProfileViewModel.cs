@@ -17,7 +17,6 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Wpf.Common.ViewModels;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Controls;
 using System.Windows;
 using System.Linq.Expressions;

@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views;
-using Cal2.Wpf.Modules.PressureTestConfiguration.Views.ProfileWindowPages;
 using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels

@@ -8,8 +8,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.ViewModels;
-using Cal2.Wpf.Context.Business;
-using Cal2.Wpf.Core.Service;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Controls;
 using Cal2.Windows.Interfaces;
@@ -22,7 +20,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.CalibrationPointProfile;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Context;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 

@@ -14,9 +14,7 @@ using Cal2.Util;
 using Cal2.DataAccess.DataClass;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Collections;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DataAccess.ConfigurationAccess;
 using Cal2.MetrologyBase;
 
 

@@ -13,7 +13,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.LineFit;
 using Cal2.Util;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.ModuleBase;

@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using Cal2.Core.Services;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.FileStructure;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -17,7 +17,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Business.Base.BLL;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels

@@ -12,7 +12,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Windows;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using System.Windows.Controls;

@@ -4,7 +4,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Modules.PressureTestConfiguration.Common;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 {

@@ -1,11 +1,9 @@
 using System.Windows.Controls;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Windows.UI;
-using Cal2.Wpf.Modules.PressureTestConfiguration.UI.Event;
 using System.Windows;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Modules.PressureTestConfiguration.Common;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views
 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Cal2.Windows.UI;
 using Cal2.Metro.Controls;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
-using Cal2.Wpf.Modules.PressureTestConfiguration.Common;
 using Cal2.DomainModel;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views

@@ -1,7 +1,5 @@
 using System.Windows.Controls;
 using Cal2.Metro.Controls;
-using Cal2.Passeggiata.Ulities;
-using Cal2.Wpf.Helper;
 using Cal2.Windows.UI;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views

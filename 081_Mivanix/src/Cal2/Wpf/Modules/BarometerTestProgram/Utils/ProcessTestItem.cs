@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Cal2.DataAccess.DataIntegrityCenter;
-using Cal2.DataAccess.DataTransferCenter;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
 

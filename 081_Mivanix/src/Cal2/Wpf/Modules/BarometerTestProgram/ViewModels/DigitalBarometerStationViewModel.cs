@@ -20,13 +20,7 @@ using Cal2.DomainModel;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Common;
 using Cal2.Device.Base;
-using Cal2.Wpf.Modules.BaseData.Domain.BaseOperator;
-using TDAP.Device;
-using Cal2.DataAccess.Logistics;
 using System;
-using UserPlugins.Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.DigitalTestProgram.ViewModels;
-using Cal2.DataAccess.DataTransferCenter;
 
 namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
 {

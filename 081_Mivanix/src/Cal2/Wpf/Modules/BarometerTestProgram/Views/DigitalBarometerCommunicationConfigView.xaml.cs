@@ -10,7 +10,6 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.Views
     using Cal2.Metro.Controls;
     using Cal2.Windows.UI;
     using Cal2.Util;
-    using Cal2.Wpf.Modules.ViewModels.TestProgram;
     using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
     using Cal2.Wpf.Helpers;
     using Cal2.Device.Base;

@@ -16,7 +16,6 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.Views
     using Cal2.DomainModel.Calibration;
     using Cal2.Windows.UI;
     using Cal2.Wpf.Modules.BarometerTestProgram.ViewModels;
-    using Cal2.Wpf.ViewModelBase.Data;
 
     using Cal2.Wpf.Modules.TestProgramBase;
     using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

@@ -10,7 +10,6 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
     using System.Windows.Media;
     using Cal2.DataAccess;
     using Cal2.DataAccess.DataClass;
-    using Cal2.DataAccess.DataClass.Standard;
     using Cal2.Device.Base;
     using Cal2.Device.Communications;
     using Cal2.Device.Interfaces.Pressure;

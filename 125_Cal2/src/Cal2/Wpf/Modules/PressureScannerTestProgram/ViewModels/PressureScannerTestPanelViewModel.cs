@@ -10,13 +10,10 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
-using Cal2.Metrology.PressureScanner.ViewModel;
 using Cal2.Util;
-using Cal2.Wpf.Modules.DataCenter.Calibration;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System.Threading;
-using Cal2.Wpf.Modules.PressureScannerTestProgram.Model;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Wpf.ModuleBase.Configuration;
@@ -25,7 +22,6 @@ using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Pressure;
 using ISolutionDevice = Cal2.Device.Interfaces.Base.ISolutionDevice;
 using Cal2.Device.Interfaces;
-using Cal2.Wpf.Modules.TestProgramBase.TestProgramLogic;
 
 namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 {

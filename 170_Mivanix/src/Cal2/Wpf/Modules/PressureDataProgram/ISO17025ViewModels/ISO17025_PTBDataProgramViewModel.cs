@@ -12,13 +12,10 @@ using Cal2.Wpf.Modules.PressureDataProgram;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels;
-using Cal2.Wpf.Modules.PressureDataProgram.ISOViews;
 using Cal2.Wpf.Business.Helper;
 
-using Cal2.Wpf.Business.Base.ImportMasterData;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Business.Base.InstrumentRecognizer;
-using Cal2.Wpf.Business.Base.UUTCheck;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -38,10 +35,8 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Flows;
 
 using Cal2.Util;
-using Cal2.Platform.Log;
 
 using Cal2.Metro;
 

@@ -28,9 +28,7 @@ using Cal2.DataAccess;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
-using Cal2.Wpf.Modules.PressureDataProgram.Helper;
 using Cal2.Wpf.Modules.PressureDataProgram.Views;
-using Cal2.Wpf.Business.Base.Interface;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Metro;
 

@@ -36,24 +36,18 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.ViewModels;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Extensions;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Business.Helper.ModelTree;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.PressureDataProgram.DataStruct;
-using Cal2.Wpf.Modules.UUT.Models;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Cal2.Wpf.Modules.UUT.ViewModels.GeneralCertificate;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
-using Cal2.Wpf.Modules.UUT.ViewModels.Profile.TestData;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Wpf.Business.Helper.SelectableItem;
 namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]

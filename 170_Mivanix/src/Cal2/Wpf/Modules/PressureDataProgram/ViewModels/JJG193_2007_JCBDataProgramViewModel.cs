@@ -20,7 +20,6 @@ using System.Text;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ViewModels;
-using Cal2.Wpf.Business.Views.Report;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

@@ -20,7 +20,6 @@ using Cal2.Util;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
-using Cal2.Wpf.Modules.UUT.ViewModels.UUT;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

@@ -25,7 +25,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.PressureDataProgram.DataStruct;
 using Cal2.Wpf.Modules.PressureDataProgram.Views;
-using Cal2.Wpf.Modules.UncertaintyCenter.Views;
 using Cal2.Wpf.Modules.DataProgramBase.Controls;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 

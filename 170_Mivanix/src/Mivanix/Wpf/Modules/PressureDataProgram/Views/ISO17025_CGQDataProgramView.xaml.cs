@@ -5,14 +5,10 @@ using System.Windows.Input;
 using Cal2.DomainModel;
 using Cal2.Util;
 using Cal2.Windows.UI;
-using Cal2.Wpf.Business.Base.BaseVms;
-using Cal2.Wpf.Business.Base.BaseVms.TestConfigurationVms;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.PressureDataProgram.ViewModels;
-using Cal2.Wpf.Modules.UUT.Models;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Cal2.Wpf.Modules.UncertaintyCenter.Models;
 using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 

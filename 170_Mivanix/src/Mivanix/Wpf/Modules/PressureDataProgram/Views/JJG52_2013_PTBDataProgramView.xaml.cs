@@ -8,7 +8,7 @@ using System.Windows.Input;
 
 using Cal2.Util;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views;
-using Mivanix;
+using Cal2;
 using Cal2.Wpf.Business.Base;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.Views

@@ -6,7 +6,7 @@ using Cal2.Windows.UI;
 using System.Windows;
 using System.Windows.Input;
 using Cal2.Util;
-using Mivanix;
+using Cal2;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.Views
 {

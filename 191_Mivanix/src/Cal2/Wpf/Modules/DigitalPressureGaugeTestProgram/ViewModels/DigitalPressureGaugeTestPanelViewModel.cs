@@ -10,7 +10,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.Modules.DataProgramBase.Controls;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Windows.Mvvm;
-using Selbera.Comm.Core.Replsonder;
 using Selbera.Comm.Devices.DPGW.GENERAL;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration;

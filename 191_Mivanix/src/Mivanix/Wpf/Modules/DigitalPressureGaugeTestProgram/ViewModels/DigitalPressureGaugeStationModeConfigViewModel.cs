@@ -11,7 +11,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Util;
-using Cal2.Wpf.Modules.BaseData.BusinessServices;
 using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Entities;

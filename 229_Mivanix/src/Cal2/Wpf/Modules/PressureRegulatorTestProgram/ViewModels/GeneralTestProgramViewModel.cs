@@ -23,8 +23,6 @@ using Cal2.Core;
 using Cal2.Core.Extensions;
 using Cal2.Wpf.ModuleBase;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.DockingSection;
-using Cal2.CalculateBase;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Wpf.ModuleBase.Localization;

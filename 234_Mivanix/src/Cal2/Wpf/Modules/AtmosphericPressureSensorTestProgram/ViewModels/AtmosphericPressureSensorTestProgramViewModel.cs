@@ -29,7 +29,6 @@ using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.BaseData.ViewModels.Comparers;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
@@ -52,7 +51,6 @@ using Cal2.DataAccess;
 using Cal2.Util;
 
 using Cal2.UserPlugin;
-using Cal2.UserPlugins.Base;
 
 using Cal2.Exceptions;
 

@@ -1,13 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.UUT;
-using Cal2.UUT.Basic.Domain;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.BaseData.Views;
-using Cal2.Wpf.Modules.UUT.Domain;
-using Cal2.Wpf.Modules.UUT.Interfaces;
-using User.Modules.UUT;
 using Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Domain;
 
 namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.Controls

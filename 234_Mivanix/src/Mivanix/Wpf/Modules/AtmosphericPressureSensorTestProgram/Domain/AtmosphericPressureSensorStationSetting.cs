@@ -1,8 +1,5 @@
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.UUT.Domain;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.BaseData.Domain;
-using Cal2.Wpf.Modules.UUT.Domain;
 using Cal2.Wpf.Modules.UUT.Views;
 
 

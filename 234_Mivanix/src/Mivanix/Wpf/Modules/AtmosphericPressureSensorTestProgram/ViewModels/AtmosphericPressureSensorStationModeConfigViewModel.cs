@@ -10,7 +10,6 @@ using System.ComponentModel.Composition;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.Wpf.Business.ViewModels;
 using System.IO;
-using Cal2.Wpf.Modules.UUT.Public;
 using Cal2.Wpf.Modules.TestProgramBase;
 
 namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels

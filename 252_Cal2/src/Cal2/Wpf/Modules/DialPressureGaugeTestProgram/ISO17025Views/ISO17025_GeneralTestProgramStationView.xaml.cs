@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Cal2.Wpf.ModuleBase;
-using Cal2.UserPlugBase;
 using Cal2.Windows.UI;
 using Cal2.Wpf.Modules.TestProgramBase;
 

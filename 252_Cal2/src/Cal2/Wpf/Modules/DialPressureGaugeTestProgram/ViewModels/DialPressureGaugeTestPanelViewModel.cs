@@ -25,7 +25,6 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
     using Cal2.UserPlugin;
     using Cal2.Util;
     using Cal2.Wpf.Helpers;
-    using Cal2.Wpf.Modules.BaseData.Models;
     using Cal2.Wpf.Modules.TestProgramBase;
     using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
     using Cal2.Wpf.Modules.UUT.ViewModels;

@@ -17,13 +17,10 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
-using Cal2.UserPlugin.ExtendMethod;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.SetPoint;
-using Cal2.Wpf.Modules.DialPressureGaugeTestProgram.CustomEventArgs;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {

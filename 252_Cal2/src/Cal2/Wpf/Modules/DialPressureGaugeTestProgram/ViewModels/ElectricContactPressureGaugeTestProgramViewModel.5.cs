@@ -11,7 +11,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.DataCenter.Services;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
@@ -28,23 +27,8 @@ using System.Threading;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2ElectricContactDialPressureTestProgramVM")]
-    public class ElectricContactPressureGaugeTestProgramViewModel : PressureTestProgramBaseViewModel
+    public partial class ElectricContactPressureGaugeTestProgramViewModel : PressureTestProgramBaseViewModel
     {
-        public override string View
-        {
-            get { return "Cal2ElectricContactDialPressureTestProgramView"; }
-        }
-
-        private Pressure ZERO_PRESSURE { get; set; }
-
-        public int SelectedTestItemIndex { get; set; }
-
-        public bool IsPressureTestItem { get; set; }
-
-        public bool IsElectricContactPointTestItem { get; set; }
-
         #region Automatic annotation
 
         /// <summary>

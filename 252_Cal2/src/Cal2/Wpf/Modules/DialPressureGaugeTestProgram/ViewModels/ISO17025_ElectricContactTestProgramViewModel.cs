@@ -5,7 +5,6 @@ using Cal2.MetrologyBase;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Modules.BaseData.Entities;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.Entities;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

@@ -31,7 +31,6 @@ using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Wpf.Modules.BaseData.BusinessLogicLayer;
 using Cal2.Device.Interfaces.InstrumentRecognizer;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.TestConfiguration;

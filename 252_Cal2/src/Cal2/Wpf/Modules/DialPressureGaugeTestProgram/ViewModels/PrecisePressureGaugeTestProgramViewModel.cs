@@ -11,7 +11,6 @@ using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Util;
-using Cal2.Wpf.Business.Base.Interfaces;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;

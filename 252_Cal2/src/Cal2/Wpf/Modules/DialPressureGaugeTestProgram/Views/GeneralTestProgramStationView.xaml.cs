@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Input;
-using Cal2.UserPlugBase;
-using Cal2.UserPlugBase.Domin;
 using Cal2.Windows.UI;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Views

@@ -7,7 +7,6 @@ using Cal2.Wpf.ModuleBase.Controls;
 using Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.UserPlugBase;
 using Cal2.Windows.UI;
 using Cal2.Util;
 

@@ -25,8 +25,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("ISO17025_Cal2ElectricContactPressureTestProgramVM")]
     public partial class ISO17025_ElectricContactTestProgramViewModel : PressureTestProgramBaseViewModel
     {
         #region Methods

@@ -12,7 +12,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Communication;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.UserPlugin;
 using Cal2.Util;

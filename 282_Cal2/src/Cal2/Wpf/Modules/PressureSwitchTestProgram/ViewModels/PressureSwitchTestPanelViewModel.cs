@@ -25,11 +25,9 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.TestConfiguration;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Cal2.Wpf.UI;
 
 using System.Windows.Controls;
 using System.Windows.Media;

@@ -22,8 +22,6 @@ using Cal2.Wpf.Modules.TestProgramBase.Utils;
 
 namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 {
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2PressureSwitchTestProgramVM")]
     public partial class GeneralTestProgramViewModel : PressureTestProgramBaseViewModel
     {
         #region 成员变量

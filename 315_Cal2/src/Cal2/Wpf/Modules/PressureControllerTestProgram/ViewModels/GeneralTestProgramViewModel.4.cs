@@ -8,10 +8,6 @@ using Cal2.Windows;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.PressureTestConfiguration.ModuleOption;
-using Cal2.Wpf.Modules.PressureTestConfiguration.ProfileEditor.ItemControl;
-using Cal2.Wpf.Modules.TestProgramBase.UserPlug;
-using Cal2.Wpf.Modules.UUT.Plug;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -24,150 +20,27 @@ using System.Windows.Threading;
 using System.Xml.Serialization;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TestProgramBase.UserPlug.ViewModels;
 using Cal2.Exceptions;
-using Cal2.MetrologyBase.Accessory;
-using Cal2.Wpf.Memento;
 using Cal2.DataAccess;
-using Cal2.Wpf.Modules.UUT.ModuleOption;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.MetrologyBase;
-using Cal2.Wpf.Modules.TestProgramBase.UserPlug.Views;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.MetrologyBase.Uncertainty;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.Wpf.Business.Base;
-using Cal2.MetrologyBase.Tolerance;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Cal2.Exceptions.Event;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Wpf.Helpers;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 {
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2JJG11072015PControllerTestProgramVM")]
-    public class GeneralTestProgramViewModel : PressureTestProgramBaseViewModel
+    public partial class GeneralTestProgramViewModel : PressureTestProgramBaseViewModel
     {
-        #region Field
-
-        private UcChart chartInstance;
-        private DataCollector balanceInstance;
-        private TimeSpanDataCollector controlStabilityCollector;
-
-        /// <summary> 暂时用来存储时间戳和时间周期 </summary>
-        private List<Pressure> tmpReferencePressureList;
-        private double targetPressureValue;
-        private bool IsControlResponseTimeTestItemControlling;
-        private bool IsFastReadingConfiging;
-
-        /// <summary>
-        /// 过程数据文件夹的绝对路径
-        /// </summary>
-        private string ProcessDataFolderPath;
-        private string DUTUnit;
-
-        #endregion
-
-        #region Property
-
-        /// <summary> 被检测压力表的测试面板 </summary>
-        [ClosureProperty]
-        public PressureControllerTestPanelViewModel DUTTestPanel { get; set; }
-
-        /// <summary> 被检测压力控制器压力是否已稳定（稳定标志） </summary>
-        [ClosureProperty]
-        public bool DUTPressureControllerStableState { get; set; }
-
-        public string ChartLineName
-        {
-            get
-            {
-                return DUTTestPanel.Header;
-            }
-        }
-
-        /// <summary> 图表的基准时间(这是初始起始时间，用于计算点的横坐标用的) </summary>
-        [ClosureProperty]
-        public DateTime? ChartStartTime { get; set; }
-
-        /// <summary> 被检测压力表校准控制功能计时开始时间 </summary>
-        [ClosureProperty]
-        public DateTime DUTControlStartTime { get; set; }
-
-        /// <summary> 被检测压力表校准控制时间控件：已用时间 </summary>
-        [ClosureProperty]
-        public TimeSpan DUTControlElapsedTime { get; set; }
-
-        /// <summary> 被检测压力表校准压力控制稳定性开始时间 </summary>
-        [ClosureProperty]
-        public DateTime DUTStableStartTime { get; set; }
-
-        /// <summary> 被检测压力表校准压力控制稳定性控件：已用时间 </summary>
-        [ClosureProperty]
-        public TimeSpan DUTStableElapsedTime { get; set; }
-
-        /// <summary> 当前测试描述是否为校准控制功能 </summary>
-        [ClosureProperty]
-        public bool IsCalibrationControlFunction { get; set; }
-
-        /// <summary> 启动判稳 </summary>
-        [ClosureProperty]
-        public bool StartCheckStability { get; set; }
-
-        /// <summary> 启动计时取数判稳 </summary>
-        [ClosureProperty]
-        public bool StartControlStabilityReadingData { get; set; }
-
-        /// <summary> 判稳最小值 </summary>
-        [ClosureProperty]
-        public double MinPressureValue { get; set; }
-
-        /// <summary> 判稳最大值 </summary>
-        [ClosureProperty]
-        public double MaxPressureValue { get; set; }
-
-        [ClosureProperty]
-        public string StabilityMinPressureValueString { get; set; }
-
-        [ClosureProperty]
-        public string StabilityMaxPressureValueString { get; set; }
-
-        [ClosureProperty]
-        public string StabilityAveragePressureValueString { get; set; }
-
-        /// <summary> 当前压力回程 </summary>
-        [ClosureProperty]
-        public TestStroke CurrStroke { get; set; }
-
-        /// <summary> 延时时间计算起始时间 </summary>
-        [ClosureProperty]
-        public DateTime DelayCollectStartTime { get; set; }
-
-        /// <summary> 延时时间计算已用时间 </summary>
-        [ClosureProperty]
-        public TimeSpan DelayCollectElapsedTime { get; set; }
-
-        /// <summary> 是否到达设定点 </summary>
-        [ClosureProperty]
-        public bool IsReachedSetpoint { get; set; }
-
-        /// <summary> 当前压力点测量的校准点信息，控制功能测试专用 </summary>
-        [ClosureProperty]
-        public TestItemCalibrationPointSettings CurrentControlTestItem { get; set; }
-
-        /// <summary> 是否为快速读数模式 </summary>
-        [ClosureProperty]
-        public bool IsFastReadingMode { get; set; }
-
-        #endregion
         #region Method
-
         /// <summary>
         /// 读取压力校准器的数据
         /// </summary>

@@ -1,4 +1,3 @@
-using Cal2.DataAccess.Implement.CalibrationData;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -7,7 +6,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DataAccess.Operation.Calibration;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Pressure;
@@ -16,7 +14,6 @@ using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Util;
-using Cal2.Wpf.Business.Functions;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
@@ -34,15 +31,10 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using Cal2.DataAccess.Operation.PressureData;
-using Cal2.DataAccess.DTO.Calibration.CalibrationData;
-using Cal2.DataAccess.Operation;
 using Cal2.Core;
 using Cal2.Wpf.Modules.PressureControllerTestProgram.Views;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using System.Windows;
-using Cal2.Wpf.Modules.PressureControllerTestProgram.Controls;
-using Cal2.Solution.Template.ModuleConfiguration;
 using System.Windows.Controls;
 namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 {

@@ -18,7 +18,6 @@ using Cal2.DomainModel.TestConfiguration;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.Base.Serial;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ModuleInfo;

@@ -15,7 +15,6 @@ using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
 using System.Windows;
-using Cal2.Wpf.Business.Commands;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;

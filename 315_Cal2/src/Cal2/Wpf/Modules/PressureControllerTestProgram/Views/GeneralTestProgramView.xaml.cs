@@ -9,8 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Device;
-using Cal2.DataAccess.UUT;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;

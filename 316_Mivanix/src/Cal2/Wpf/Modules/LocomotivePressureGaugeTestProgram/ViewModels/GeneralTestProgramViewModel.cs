@@ -18,7 +18,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Business.Calibration;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;

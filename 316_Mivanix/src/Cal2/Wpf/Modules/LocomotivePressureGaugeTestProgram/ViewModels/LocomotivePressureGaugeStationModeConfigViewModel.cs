@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.CalculateEngine;
 using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Domain;
 using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

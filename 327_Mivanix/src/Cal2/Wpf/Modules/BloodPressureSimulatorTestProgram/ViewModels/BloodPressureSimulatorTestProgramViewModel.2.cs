@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel;
-using Cal2.Wpf.Modules.BaseData.BaseDataViewModels.DeviceAssembly;
 using Cal2.Core;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
@@ -20,7 +19,6 @@ using System.ComponentModel.Composition;
 using Cal2.UserPlugin;
 using System.Collections.ObjectModel;
 using System.Windows;
-using Cal2.Wpf.Modules.UUT.UUTConfiguration.ViewModels;
 using Cal2.DomainModel.Calibration.UUTInfo;
 
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels

@@ -24,12 +24,7 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Measure;
-using Cal2.MetrologyBase.Measure.MeasureValue;
-using Cal2.MetrologyBase.Standard;
-using Cal2.MetrologyBase.Standard.Pressure;
 using Cal2.UserPlugs.UserPlugsBase.Mvvm;
-using Cal2.Wpf.Controls;
 using Cal2.Metro;
 
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels

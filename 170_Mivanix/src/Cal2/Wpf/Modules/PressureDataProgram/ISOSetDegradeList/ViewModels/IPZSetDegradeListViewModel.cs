@@ -12,7 +12,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.ComponentModel;
 using Cal2.DomainModel.Calibration;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
