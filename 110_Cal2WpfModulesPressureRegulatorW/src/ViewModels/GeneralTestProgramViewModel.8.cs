@@ -182,7 +182,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
 
             string rangeMsg = null;
             // A message supplied by IsAllSameRange takes priority over the generic range message.
-            if (!this.IsAllSameRange(range, ref rangeMsg))
+            if (!this.IsAllSameRange(range, out rangeMsg))
             {
 
                 if (!string.IsNullOrEmpty(rangeMsg))

@@ -844,7 +844,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 // If the stored text does not parse, StabilityParameter keeps its current value.
                 // Neither the 0.5 default nor NaN is assigned in that case, because the default
                 // applies only to an empty or missing key.
-                if (DataConverter.ICStringToDouble(text, ref dValue))
+                if (DataConverter.ICStringToDouble(text, out dValue))
                     StabilityParameter = dValue;
             }
             else
@@ -860,7 +860,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 double dValue = Double.NaN;
                 // As with StabilityParameter, unparsable text leaves AllowDeviationParameter
                 // unchanged. The default of 1 applies only when the key is empty.
-                if (DataConverter.ICStringToDouble(text, ref dValue))
+                if (DataConverter.ICStringToDouble(text, out dValue))
                     AllowDeviationParameter = dValue;
             }
             else
@@ -883,7 +883,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 double dValue = Double.NaN;
                 // Unparsable text leaves NegativeAllowDeviationParameter unchanged. The default of
                 // 0.5 applies only when the key is empty.
-                if (DataConverter.ICStringToDouble(text, ref dValue))
+                if (DataConverter.ICStringToDouble(text, out dValue))
                     NegativeAllowDeviationParameter = dValue;
             }
             else

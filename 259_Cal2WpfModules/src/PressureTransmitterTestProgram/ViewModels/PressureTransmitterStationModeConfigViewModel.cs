@@ -502,7 +502,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
             if (!string.IsNullOrEmpty(val))
             {
                 double mydbl = double.NaN;
-                if (DataConverter.ICStringToDouble(val, ref mydbl))
+                if (DataConverter.ICStringToDouble(val, out mydbl))
                     this.StabilityParameter = mydbl;
             }
             else
@@ -515,7 +515,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
             if (!string.IsNullOrEmpty(val))
             {
                 double mydbl = double.NaN;
-                if (DataConverter.ICStringToDouble(val, ref mydbl))
+                if (DataConverter.ICStringToDouble(val, out mydbl))
                     this.AllowDeviationParameter = mydbl;
             }
             else
@@ -534,7 +534,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
             if (!string.IsNullOrEmpty(val))
             {
                 double mydbl = double.NaN;
-                if (DataConverter.ICStringToDouble(val, ref mydbl))
+                if (DataConverter.ICStringToDouble(val, out mydbl))
                     this.NegativeAllowDeviationParameter = mydbl;
             }
             else
@@ -600,7 +600,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
             if (!string.IsNullOrEmpty(val))
             {
                 double data = double.NaN;
-                if (DataConverter.ICStringToDouble(val, ref data))
+                if (DataConverter.ICStringToDouble(val, out data))
                     PowerSupplyValue = data;
             }
 

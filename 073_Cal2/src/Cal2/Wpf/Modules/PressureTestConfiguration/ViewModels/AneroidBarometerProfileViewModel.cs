@@ -293,7 +293,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(judgeStableSetting))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(judgeStableSetting, ref result))
+                if (DataConverter.ICStringToDouble(judgeStableSetting, out result))
                     profile.StabilityParameter = result;
             }
             else
@@ -305,7 +305,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(judgeStableSetting))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(judgeStableSetting, ref result))
+                if (DataConverter.ICStringToDouble(judgeStableSetting, out result))
                     profile.AllowDeviationParameter = result;
             }
             else
@@ -323,7 +323,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(judgeStableSetting))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(judgeStableSetting, ref result))
+                if (DataConverter.ICStringToDouble(judgeStableSetting, out result))
                     profile.NegativeAllowDeviationParameter = result;
             }
             else
@@ -365,7 +365,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(judgeStableSetting))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(judgeStableSetting, ref result))
+                if (DataConverter.ICStringToDouble(judgeStableSetting, out result))
                     profile.AtmosphereAlarmLower = result;
             }
             else
@@ -377,7 +377,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(judgeStableSetting))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(judgeStableSetting, ref result))
+                if (DataConverter.ICStringToDouble(judgeStableSetting, out result))
                     profile.AtmosphereAlarmUpper = result;
             }
             else
@@ -389,7 +389,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(judgeStableSetting))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(judgeStableSetting, ref result))
+                if (DataConverter.ICStringToDouble(judgeStableSetting, out result))
                     profile.HumidityAlarmLower = result;
             }
             else
@@ -401,7 +401,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(judgeStableSetting))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(judgeStableSetting, ref result))
+                if (DataConverter.ICStringToDouble(judgeStableSetting, out result))
                     profile.HumidityAlarmUpper = result;
             }
             else
@@ -413,7 +413,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(judgeStableSetting))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(judgeStableSetting, ref result))
+                if (DataConverter.ICStringToDouble(judgeStableSetting, out result))
                     profile.TemperatureAlarmLower = result;
             }
             else
@@ -425,7 +425,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(judgeStableSetting))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(judgeStableSetting, ref result))
+                if (DataConverter.ICStringToDouble(judgeStableSetting, out result))
                     profile.TemperatureAlarmUpper = result;
             }
             else
@@ -437,7 +437,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(judgeStableSetting))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(judgeStableSetting, ref result))
+                if (DataConverter.ICStringToDouble(judgeStableSetting, out result))
                     profile.TemperatureStableLimit = result;
             }
             else
@@ -449,7 +449,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(judgeStableSetting))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(judgeStableSetting, ref result))
+                if (DataConverter.ICStringToDouble(judgeStableSetting, out result))
                     profile.TemperatureStableLong = result;
             }
             else
@@ -466,7 +466,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(judgeStableSetting))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(judgeStableSetting, ref result))
+                if (DataConverter.ICStringToDouble(judgeStableSetting, out result))
                     profile.PressureRefValueAverageLong = result;
             }
             else

@@ -180,7 +180,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double OverDuration_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref OverDuration_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out OverDuration_Val))
                             prgConfig.OverDuration = OverDuration_Val;
                     }
                     judgestr = INIFile.ReadINIValue(CalibrationConfigSavePath, "CalibritionProcessParam",
@@ -188,21 +188,21 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double OverDuration_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref OverDuration_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out OverDuration_Val))
                             prgConfig.OverDuration2 = OverDuration_Val;
                     }
                     judgestr = INIFile.ReadINIValue(CalibrationConfigSavePath, "CalibritionProcessParam", "OverPercent");
                     if (!String.IsNullOrEmpty(judgestr))
                     {
                         double OverPercent_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref OverPercent_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out OverPercent_Val))
                             prgConfig.OverPercent = OverPercent_Val;
                     }
                     judgestr = INIFile.ReadINIValue(CalibrationConfigSavePath, "CalibritionProcessParam", "OverPercent2");
                     if (!String.IsNullOrEmpty(judgestr))
                     {
                         double OverPercent_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref OverPercent_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out OverPercent_Val))
                             prgConfig.OverPercent2 = OverPercent_Val;
                     }
                     judgestr = INIFile.ReadINIValue(CalibrationConfigSavePath, "CalibritionProcessParam",
@@ -235,7 +235,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         // are missing: 0.01, 1.0, false, 0.01, 9 and 3. A key that is present but
                         // unparsable keeps the current value rather than using the default.
                         double StabilityParameter_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref StabilityParameter_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out StabilityParameter_Val))
                             prgConfig.StabilityParameter = StabilityParameter_Val;
                     }
                     else
@@ -247,7 +247,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double AllowDeviationParameter_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref AllowDeviationParameter_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out AllowDeviationParameter_Val))
                             prgConfig.AllowDeviationParameter = AllowDeviationParameter_Val;
                     }
                     else
@@ -265,7 +265,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double NegativeAllowDeviationParameter_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref NegativeAllowDeviationParameter_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out NegativeAllowDeviationParameter_Val))
                             prgConfig.NegativeAllowDeviationParameter = NegativeAllowDeviationParameter_Val;
                     }
                     else
@@ -308,7 +308,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double DeltaH_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref DeltaH_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out DeltaH_Val))
                             prgConfig.DeltaH = DeltaH_Val;
                     }
                     judgestr = INIFile.ReadINIValue(CalibrationConfigSavePath, "AltitudeCorrection",
@@ -316,14 +316,14 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double GravityAcceleration_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref GravityAcceleration_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out GravityAcceleration_Val))
                             prgConfig.GravityAcceleration = GravityAcceleration_Val;
                     }
                     judgestr = INIFile.ReadINIValue(CalibrationConfigSavePath, "AltitudeCorrection", "MediumDensity");
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double MediumDensity_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref MediumDensity_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out MediumDensity_Val))
                             prgConfig.MediumDensity = MediumDensity_Val;
                     }
                     judgestr = INIFile.ReadINIValue(CalibrationConfigSavePath, "AltitudeCorrection",
@@ -379,7 +379,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out Val))
                             prgConfig.AtmosphereAlarmLower = Val;
                     }
                     else
@@ -393,7 +393,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out Val))
                             prgConfig.AtmosphereAlarmUpper = Val;
                     }
                     else
@@ -405,7 +405,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out Val))
                             prgConfig.HumidityAlarmLower = Val;
                     }
                     else
@@ -417,7 +417,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out Val))
                             prgConfig.HumidityAlarmUpper = Val;
                     }
                     else
@@ -429,7 +429,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out Val))
                             prgConfig.TemperatureAlarmLower = Val;
                     }
                     else
@@ -441,7 +441,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out Val))
                             prgConfig.TemperatureAlarmUpper = Val;
                     }
                     else
@@ -492,7 +492,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double OverDuration_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref OverDuration_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out OverDuration_Val))
                             prgConfig.OverDuration = OverDuration_Val;
                     }
                     judgestr = INIFile.ReadINIValue(CalibrationConfigSavePath, "CalibritionProcessParam",
@@ -500,7 +500,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double OverDuration_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref OverDuration_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out OverDuration_Val))
                             prgConfig.OverDuration2 = OverDuration_Val;
                     }
 
@@ -508,7 +508,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(judgestr))
                     {
                         double OverPercent_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref OverPercent_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out OverPercent_Val))
                             prgConfig.OverPercent = OverPercent_Val;
 
                     }
@@ -516,7 +516,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(judgestr))
                     {
                         double OverPercent_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref OverPercent_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out OverPercent_Val))
                             prgConfig.OverPercent2 = OverPercent_Val;
 
                     }
@@ -550,7 +550,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double StabilityParameter_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref StabilityParameter_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out StabilityParameter_Val))
                             prgConfig.StabilityParameter = StabilityParameter_Val;
                     }
                     else
@@ -562,7 +562,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double AllowDeviationParameter_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref AllowDeviationParameter_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out AllowDeviationParameter_Val))
                             prgConfig.AllowDeviationParameter = AllowDeviationParameter_Val;
                     }
                     else
@@ -580,7 +580,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double NegativeAllowDeviationParameter_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref NegativeAllowDeviationParameter_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out NegativeAllowDeviationParameter_Val))
                             prgConfig.NegativeAllowDeviationParameter = NegativeAllowDeviationParameter_Val;
                     }
                     else
@@ -621,7 +621,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double DeltaH_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref DeltaH_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out DeltaH_Val))
                             prgConfig.DeltaH = DeltaH_Val;
                     }
                     judgestr = INIFile.ReadINIValue(CalibrationConfigSavePath, "AltitudeCorrection",
@@ -629,14 +629,14 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double GravityAcceleration_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref GravityAcceleration_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out GravityAcceleration_Val))
                             prgConfig.GravityAcceleration = GravityAcceleration_Val;
                     }
                     judgestr = INIFile.ReadINIValue(CalibrationConfigSavePath, "AltitudeCorrection", "MediumDensity");
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double MediumDensity_Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref MediumDensity_Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out MediumDensity_Val))
                             prgConfig.MediumDensity = MediumDensity_Val;
                     }
                     judgestr = INIFile.ReadINIValue(CalibrationConfigSavePath, "AltitudeCorrection",
@@ -691,7 +691,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out Val))
                             prgConfig.AtmosphereAlarmLower = Val;
                     }
                     else
@@ -703,7 +703,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out Val))
                             prgConfig.AtmosphereAlarmUpper = Val;
                     }
                     else
@@ -715,7 +715,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out Val))
                             prgConfig.HumidityAlarmLower = Val;
                     }
                     else
@@ -727,7 +727,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out Val))
                             prgConfig.HumidityAlarmUpper = Val;
                     }
                     else
@@ -739,7 +739,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out Val))
                             prgConfig.TemperatureAlarmLower = Val;
                     }
                     else
@@ -752,7 +752,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(judgestr))
                     {
                         double Val = double.NaN;
-                        if (DataConverter.ICStringToDouble(judgestr, ref Val))
+                        if (DataConverter.ICStringToDouble(judgestr, out Val))
                             prgConfig.TemperatureAlarmUpper = Val;
                     }
                     else

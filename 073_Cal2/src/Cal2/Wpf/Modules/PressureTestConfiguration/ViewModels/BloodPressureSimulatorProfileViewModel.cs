@@ -146,7 +146,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         double overDuration = double.NaN;
                         // The NaN start value is never stored. The profile changes only when the
                         // conversion reports success.
-                        if (DataConverter.ICStringToDouble(value, ref overDuration))
+                        if (DataConverter.ICStringToDouble(value, out overDuration))
                         {
                             bloodPressureSimulatorCalibrationProfile.OverDuration = overDuration;
                         }
@@ -155,7 +155,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overDuration2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overDuration2))
+                        if (DataConverter.ICStringToDouble(value, out overDuration2))
                         {
                             bloodPressureSimulatorCalibrationProfile.OverDuration2 = overDuration2;
                         }
@@ -164,7 +164,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overPercent = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overPercent))
+                        if (DataConverter.ICStringToDouble(value, out overPercent))
                         {
                             bloodPressureSimulatorCalibrationProfile.OverPercent = overPercent;
                         }
@@ -173,7 +173,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overPercent2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overPercent2))
+                        if (DataConverter.ICStringToDouble(value, out overPercent2))
                         {
                             bloodPressureSimulatorCalibrationProfile.OverPercent2 = overPercent2;
                         }
@@ -247,7 +247,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double stabilityParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref stabilityParameter))
+                        if (DataConverter.ICStringToDouble(value, out stabilityParameter))
                         {
                             bloodPressureSimulatorCalibrationProfile.StabilityParameter = stabilityParameter;
                         }
@@ -263,7 +263,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double allowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref allowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(value, out allowDeviationParameter))
                         {
                             bloodPressureSimulatorCalibrationProfile.AllowDeviationParameter = allowDeviationParameter;
                         }
@@ -285,7 +285,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double negativeAllowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref negativeAllowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(value, out negativeAllowDeviationParameter))
                         {
                             bloodPressureSimulatorCalibrationProfile.NegativeAllowDeviationParameter = negativeAllowDeviationParameter;
                         }
@@ -480,7 +480,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double deltaH = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref deltaH))
+                        if (DataConverter.ICStringToDouble(value, out deltaH))
                         {
                             bloodPressureSimulatorCalibrationProfile.DeltaH = deltaH;
                         }
@@ -489,7 +489,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double gravityAcceleration = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref gravityAcceleration))
+                        if (DataConverter.ICStringToDouble(value, out gravityAcceleration))
                         {
                             bloodPressureSimulatorCalibrationProfile.GravityAcceleration = gravityAcceleration;
                         }
@@ -498,7 +498,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double mediumDensity = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref mediumDensity))
+                        if (DataConverter.ICStringToDouble(value, out mediumDensity))
                         {
                             bloodPressureSimulatorCalibrationProfile.MediumDensity = mediumDensity;
                         }
@@ -533,7 +533,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double atmosphereAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref atmosphereAlarmLower))
+                        if (DataConverter.ICStringToDouble(value, out atmosphereAlarmLower))
                         {
                             bloodPressureSimulatorCalibrationProfile.AtmosphereAlarmLower = atmosphereAlarmLower;
                         }
@@ -546,7 +546,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double atmosphereAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref atmosphereAlarmUpper))
+                        if (DataConverter.ICStringToDouble(value, out atmosphereAlarmUpper))
                         {
                             bloodPressureSimulatorCalibrationProfile.AtmosphereAlarmUpper = atmosphereAlarmUpper;
                         }
@@ -559,7 +559,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double humidityAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref humidityAlarmLower))
+                        if (DataConverter.ICStringToDouble(value, out humidityAlarmLower))
                         {
                             bloodPressureSimulatorCalibrationProfile.HumidityAlarmLower = humidityAlarmLower;
                         }
@@ -572,7 +572,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double humidityAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref humidityAlarmUpper))
+                        if (DataConverter.ICStringToDouble(value, out humidityAlarmUpper))
                         {
                             bloodPressureSimulatorCalibrationProfile.HumidityAlarmUpper = humidityAlarmUpper;
                         }
@@ -585,7 +585,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double temperatureAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref temperatureAlarmLower))
+                        if (DataConverter.ICStringToDouble(value, out temperatureAlarmLower))
                         {
                             bloodPressureSimulatorCalibrationProfile.TemperatureAlarmLower = temperatureAlarmLower;
                         }
@@ -598,7 +598,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double temperatureAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref temperatureAlarmUpper))
+                        if (DataConverter.ICStringToDouble(value, out temperatureAlarmUpper))
                         {
                             bloodPressureSimulatorCalibrationProfile.TemperatureAlarmUpper = temperatureAlarmUpper;
                         }
@@ -663,7 +663,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overDuration3 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overDuration3))
+                        if (DataConverter.ICStringToDouble(value, out overDuration3))
                         {
                             bloodPressureSimulatorCalibrationProfile.OverDuration = overDuration3;
                         }
@@ -672,7 +672,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overDuration4 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overDuration4))
+                        if (DataConverter.ICStringToDouble(value, out overDuration4))
                         {
                             bloodPressureSimulatorCalibrationProfile.OverDuration2 = overDuration4;
                         }
@@ -681,7 +681,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overPercent3 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overPercent3))
+                        if (DataConverter.ICStringToDouble(value, out overPercent3))
                         {
                             bloodPressureSimulatorCalibrationProfile.OverPercent = overPercent3;
                         }
@@ -690,7 +690,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overPercent4 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overPercent4))
+                        if (DataConverter.ICStringToDouble(value, out overPercent4))
                         {
                             bloodPressureSimulatorCalibrationProfile.OverPercent2 = overPercent4;
                         }
@@ -765,7 +765,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double stabilityParameter2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref stabilityParameter2))
+                        if (DataConverter.ICStringToDouble(value, out stabilityParameter2))
                         {
                             bloodPressureSimulatorCalibrationProfile.StabilityParameter = stabilityParameter2;
                         }
@@ -778,7 +778,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double allowDeviationParameter2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref allowDeviationParameter2))
+                        if (DataConverter.ICStringToDouble(value, out allowDeviationParameter2))
                         {
                             bloodPressureSimulatorCalibrationProfile.AllowDeviationParameter = allowDeviationParameter2;
                         }
@@ -800,7 +800,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double negativeAllowDeviationParameter2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref negativeAllowDeviationParameter2))
+                        if (DataConverter.ICStringToDouble(value, out negativeAllowDeviationParameter2))
                         {
                             bloodPressureSimulatorCalibrationProfile.NegativeAllowDeviationParameter = negativeAllowDeviationParameter2;
                         }
@@ -982,7 +982,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double deltaH2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref deltaH2))
+                        if (DataConverter.ICStringToDouble(value, out deltaH2))
                         {
                             bloodPressureSimulatorCalibrationProfile.DeltaH = deltaH2;
                         }
@@ -991,7 +991,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double gravityAcceleration2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref gravityAcceleration2))
+                        if (DataConverter.ICStringToDouble(value, out gravityAcceleration2))
                         {
                             bloodPressureSimulatorCalibrationProfile.GravityAcceleration = gravityAcceleration2;
                         }
@@ -1000,7 +1000,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double mediumDensity2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref mediumDensity2))
+                        if (DataConverter.ICStringToDouble(value, out mediumDensity2))
                         {
                             bloodPressureSimulatorCalibrationProfile.MediumDensity = mediumDensity2;
                         }
@@ -1030,7 +1030,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double atmosphereAlarmLower2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref atmosphereAlarmLower2))
+                        if (DataConverter.ICStringToDouble(value, out atmosphereAlarmLower2))
                         {
                             bloodPressureSimulatorCalibrationProfile.AtmosphereAlarmLower = atmosphereAlarmLower2;
                         }
@@ -1043,7 +1043,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double atmosphereAlarmUpper2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref atmosphereAlarmUpper2))
+                        if (DataConverter.ICStringToDouble(value, out atmosphereAlarmUpper2))
                         {
                             bloodPressureSimulatorCalibrationProfile.AtmosphereAlarmUpper = atmosphereAlarmUpper2;
                         }
@@ -1056,7 +1056,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double humidityAlarmLower2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref humidityAlarmLower2))
+                        if (DataConverter.ICStringToDouble(value, out humidityAlarmLower2))
                         {
                             bloodPressureSimulatorCalibrationProfile.HumidityAlarmLower = humidityAlarmLower2;
                         }
@@ -1069,7 +1069,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double humidityAlarmUpper2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref humidityAlarmUpper2))
+                        if (DataConverter.ICStringToDouble(value, out humidityAlarmUpper2))
                         {
                             bloodPressureSimulatorCalibrationProfile.HumidityAlarmUpper = humidityAlarmUpper2;
                         }
@@ -1082,7 +1082,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double temperatureAlarmLower2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref temperatureAlarmLower2))
+                        if (DataConverter.ICStringToDouble(value, out temperatureAlarmLower2))
                         {
                             bloodPressureSimulatorCalibrationProfile.TemperatureAlarmLower = temperatureAlarmLower2;
                         }
@@ -1095,7 +1095,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double temperatureAlarmUpper2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref temperatureAlarmUpper2))
+                        if (DataConverter.ICStringToDouble(value, out temperatureAlarmUpper2))
                         {
                             bloodPressureSimulatorCalibrationProfile.TemperatureAlarmUpper = temperatureAlarmUpper2;
                         }

@@ -474,7 +474,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.OverDuration = iValue;
                         }
 
@@ -483,7 +483,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.OverDuration2 = iValue;
                         }
 
@@ -493,7 +493,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.OverPercent = iValue;
                         }
                         strValue = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "DialPressureGaugeCalibrationConfig.ini",
@@ -501,7 +501,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.OverPercent2 = iValue;
                         }
 
@@ -592,7 +592,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var dValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref dValue))
+                            if (DataConverter.ICStringToDouble(strValue, out dValue))
                                 profile.StabilityParameter = dValue;
                         }
                         else
@@ -604,7 +604,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var dValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref dValue))
+                            if (DataConverter.ICStringToDouble(strValue, out dValue))
                                 profile.AllowDeviationParameter = dValue;
                         }
                         else
@@ -629,7 +629,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var dValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref dValue))
+                            if (DataConverter.ICStringToDouble(strValue, out dValue))
                                 profile.NegativeAllowDeviationParameter = dValue;
                         }
                         else
@@ -693,7 +693,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.DeltaH = iValue;
                         }
 
@@ -702,7 +702,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.GravityAcceleration = iValue;
                         }
                         strValue = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "DialPressureGaugeCalibrationConfig.ini",
@@ -710,7 +710,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.MediumDensity = iValue;
                         }
                         strValue = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "DialPressureGaugeCalibrationConfig.ini",
@@ -743,7 +743,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.AtmosphereAlarmLower = iValue;
                         }
                         else
@@ -755,7 +755,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.AtmosphereAlarmUpper = iValue;
                         }
                         else
@@ -767,7 +767,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.HumidityAlarmLower = iValue;
                         }
                         else
@@ -779,7 +779,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.HumidityAlarmUpper = iValue;
                         }
                         else
@@ -791,7 +791,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.TemperatureAlarmLower = iValue;
                         }
                         else
@@ -803,7 +803,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.TemperatureAlarmUpper = iValue;
                         }
                         else
@@ -863,7 +863,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.OverDuration = iValue;
                         }
 
@@ -872,7 +872,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.OverDuration2 = iValue;
                         }
 
@@ -882,7 +882,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.OverPercent = iValue;
                         }
                         strValue = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "DialPressureGaugeCalibrationConfig.ini",
@@ -890,7 +890,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.OverPercent2 = iValue;
                         }
 
@@ -966,7 +966,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var dValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref dValue))
+                            if (DataConverter.ICStringToDouble(strValue, out dValue))
                                 profile.StabilityParameter = dValue;
                         }
                         else
@@ -979,7 +979,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var dValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref dValue))
+                            if (DataConverter.ICStringToDouble(strValue, out dValue))
                                 profile.AllowDeviationParameter = dValue;
                         }
                         else
@@ -1004,7 +1004,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var dValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref dValue))
+                            if (DataConverter.ICStringToDouble(strValue, out dValue))
                                 profile.NegativeAllowDeviationParameter = dValue;
                         }
                         else
@@ -1063,7 +1063,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.DeltaH = iValue;
                         }
 
@@ -1072,7 +1072,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.GravityAcceleration = iValue;
                         }
                         strValue = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "DialPressureGaugeCalibrationConfig.ini",
@@ -1080,7 +1080,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.MediumDensity = iValue;
                         }
                         strValue = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "DialPressureGaugeCalibrationConfig.ini",
@@ -1108,7 +1108,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.AtmosphereAlarmLower = iValue;
                         }
                         else
@@ -1120,7 +1120,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.AtmosphereAlarmUpper = iValue;
                         }
                         else
@@ -1132,7 +1132,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.HumidityAlarmLower = iValue;
                         }
                         else
@@ -1144,7 +1144,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.HumidityAlarmUpper = iValue;
                         }
                         else
@@ -1156,7 +1156,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.TemperatureAlarmLower = iValue;
                         }
                         else
@@ -1168,7 +1168,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(strValue))
                         {
                             var iValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(strValue, ref iValue))
+                            if (DataConverter.ICStringToDouble(strValue, out iValue))
                                 profile.TemperatureAlarmUpper = iValue;
                         }
                         else

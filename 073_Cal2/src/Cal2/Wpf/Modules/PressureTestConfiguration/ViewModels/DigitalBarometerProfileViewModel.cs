@@ -162,7 +162,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.OverDuration = dValue;
                     }
 
@@ -170,7 +170,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.OverDuration2 = dValue;
                     }
 
@@ -178,7 +178,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.OverPercent = dValue;
                     }
 
@@ -186,7 +186,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.OverPercent2 = dValue;
                     }
 
@@ -227,7 +227,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.StabilityParameter = dValue;
                     }
                     else
@@ -241,7 +241,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.AllowDeviationParameter = dValue;
                     }
                     else
@@ -264,7 +264,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.NegativeAllowDeviationParameter = dValue;
                     }
                     else
@@ -319,7 +319,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.DeltaH = dValue;
                     }
 
@@ -329,7 +329,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.GravityAcceleration = dValue;
                     }
 
@@ -339,7 +339,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.MediumDensity = dValue;
                     }
 
@@ -388,7 +388,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.AtmosphereAlarmLower = dValue;
                     }
                     else
@@ -403,7 +403,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.AtmosphereAlarmUpper = dValue;
                     }
                     else
@@ -418,7 +418,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.HumidityAlarmLower = dValue;
                     }
                     else
@@ -433,7 +433,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.HumidityAlarmUpper = dValue;
                     }
                     else
@@ -448,7 +448,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.TemperatureAlarmLower = dValue;
                     }
                     else
@@ -463,7 +463,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.TemperatureAlarmUpper = dValue;
                     }
                     else
@@ -523,7 +523,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.OverDuration = dValue;
                     }
 
@@ -531,7 +531,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.OverDuration2 = dValue;
                     }
 
@@ -539,7 +539,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.OverPercent = dValue;
                     }
 
@@ -547,7 +547,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.OverPercent2 = dValue;
                     }
 
@@ -582,7 +582,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.StabilityParameter = dValue;
                     }
                     else
@@ -596,7 +596,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.AllowDeviationParameter = dValue;
                     }
                     else
@@ -618,7 +618,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.NegativeAllowDeviationParameter = dValue;
                     }
                     else
@@ -672,7 +672,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.DeltaH = dValue;
                     }
 
@@ -682,7 +682,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.GravityAcceleration = dValue;
                     }
 
@@ -692,7 +692,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.MediumDensity = dValue;
                     }
 
@@ -736,7 +736,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.AtmosphereAlarmLower = dValue;
                     }
                     else
@@ -751,7 +751,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.AtmosphereAlarmUpper = dValue;
                     }
                     else
@@ -766,7 +766,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.HumidityAlarmLower = dValue;
                     }
                     else
@@ -781,7 +781,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.HumidityAlarmUpper = dValue;
                     }
                     else
@@ -796,7 +796,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.TemperatureAlarmLower = dValue;
                     }
                     else
@@ -811,7 +811,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double dValue = Double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref dValue))
+                        if (DataConverter.ICStringToDouble(value, out dValue))
                             baroProfie.TemperatureAlarmUpper = dValue;
                     }
                     else

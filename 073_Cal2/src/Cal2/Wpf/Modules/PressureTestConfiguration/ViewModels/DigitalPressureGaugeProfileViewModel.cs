@@ -223,7 +223,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var overDuration = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref overDuration))
+                        if (DataConverter.ICStringToDouble(businessValue, out overDuration))
                             profiterationInfo.OverDuration = overDuration;
                     }
 
@@ -235,7 +235,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var overDuration = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref overDuration))
+                        if (DataConverter.ICStringToDouble(businessValue, out overDuration))
                             profiterationInfo.OverDuration2 = overDuration;
                     }
 
@@ -247,7 +247,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var overpercent = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref overpercent))
+                        if (DataConverter.ICStringToDouble(businessValue, out overpercent))
                             profiterationInfo.OverPercent = overpercent;
                     }
 
@@ -259,7 +259,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var overpercent = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref overpercent))
+                        if (DataConverter.ICStringToDouble(businessValue, out overpercent))
                             profiterationInfo.OverPercent2 = overpercent;
                     }
 
@@ -323,7 +323,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var stabilityParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref stabilityParameter))
+                        if (DataConverter.ICStringToDouble(businessValue, out stabilityParameter))
                             profiterationInfo.StabilityParameter = stabilityParameter;
                     }
                     else
@@ -340,7 +340,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var allowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref allowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(businessValue, out allowDeviationParameter))
                             profiterationInfo.AllowDeviationParameter = allowDeviationParameter;
                     }
                     else
@@ -364,7 +364,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var allowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref allowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(businessValue, out allowDeviationParameter))
                             profiterationInfo.NegativeAllowDeviationParameter = allowDeviationParameter;
                     }
                     else
@@ -417,7 +417,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var deltaH = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref deltaH))
+                        if (DataConverter.ICStringToDouble(businessValue, out deltaH))
                             profiterationInfo.DeltaH = deltaH;
                     }
 
@@ -428,7 +428,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var gravityAcceleration = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref gravityAcceleration))
+                        if (DataConverter.ICStringToDouble(businessValue, out gravityAcceleration))
                             profiterationInfo.GravityAcceleration = gravityAcceleration;
                     }
 
@@ -439,7 +439,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var mediumDensity = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref mediumDensity))
+                        if (DataConverter.ICStringToDouble(businessValue, out mediumDensity))
                             profiterationInfo.MediumDensity = mediumDensity;
                     }
 
@@ -492,7 +492,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var atmosphereAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref atmosphereAlarmLower))
+                        if (DataConverter.ICStringToDouble(businessValue, out atmosphereAlarmLower))
                             profiterationInfo.AtmosphereAlarmLower = atmosphereAlarmLower;
                     }
                     else
@@ -505,7 +505,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var atmosphereAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref atmosphereAlarmUpper))
+                        if (DataConverter.ICStringToDouble(businessValue, out atmosphereAlarmUpper))
                             profiterationInfo.AtmosphereAlarmUpper = atmosphereAlarmUpper;
                     }
                     else
@@ -518,7 +518,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var humidityAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref humidityAlarmLower))
+                        if (DataConverter.ICStringToDouble(businessValue, out humidityAlarmLower))
                             profiterationInfo.HumidityAlarmLower = humidityAlarmLower;
                     }
                     else
@@ -531,7 +531,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var humidityAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref humidityAlarmUpper))
+                        if (DataConverter.ICStringToDouble(businessValue, out humidityAlarmUpper))
                             profiterationInfo.HumidityAlarmUpper = humidityAlarmUpper;
                     }
                     else
@@ -544,7 +544,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var temperatureAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref temperatureAlarmLower))
+                        if (DataConverter.ICStringToDouble(businessValue, out temperatureAlarmLower))
                             profiterationInfo.TemperatureAlarmLower = temperatureAlarmLower;
                     }
                     else
@@ -557,7 +557,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var temperatureAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref temperatureAlarmUpper))
+                        if (DataConverter.ICStringToDouble(businessValue, out temperatureAlarmUpper))
                             profiterationInfo.TemperatureAlarmUpper = temperatureAlarmUpper;
                     }
                     else
@@ -663,7 +663,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var overDuration = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref overDuration))
+                        if (DataConverter.ICStringToDouble(businessValue, out overDuration))
                             profiterationInfo.OverDuration = overDuration;
                     }
 
@@ -675,7 +675,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var overDuration = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref overDuration))
+                        if (DataConverter.ICStringToDouble(businessValue, out overDuration))
                             profiterationInfo.OverDuration2 = overDuration;
                     }
 
@@ -687,7 +687,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var overpercent = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref overpercent))
+                        if (DataConverter.ICStringToDouble(businessValue, out overpercent))
                             profiterationInfo.OverPercent = overpercent;
                     }
 
@@ -699,7 +699,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var overpercent = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref overpercent))
+                        if (DataConverter.ICStringToDouble(businessValue, out overpercent))
                             profiterationInfo.OverPercent2 = overpercent;
                     }
 
@@ -763,7 +763,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var stabilityParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref stabilityParameter))
+                        if (DataConverter.ICStringToDouble(businessValue, out stabilityParameter))
                             profiterationInfo.StabilityParameter = stabilityParameter;
                     }
                     else
@@ -780,7 +780,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var allowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref allowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(businessValue, out allowDeviationParameter))
                             profiterationInfo.AllowDeviationParameter = allowDeviationParameter;
                     }
                     else
@@ -804,7 +804,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var allowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref allowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(businessValue, out allowDeviationParameter))
                             profiterationInfo.NegativeAllowDeviationParameter = allowDeviationParameter;
                     }
                     else
@@ -857,7 +857,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var deltaH = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref deltaH))
+                        if (DataConverter.ICStringToDouble(businessValue, out deltaH))
                             profiterationInfo.DeltaH = deltaH;
                     }
 
@@ -868,7 +868,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var gravityAcceleration = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref gravityAcceleration))
+                        if (DataConverter.ICStringToDouble(businessValue, out gravityAcceleration))
                             profiterationInfo.GravityAcceleration = gravityAcceleration;
                     }
 
@@ -879,7 +879,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var mediumDensity = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref mediumDensity))
+                        if (DataConverter.ICStringToDouble(businessValue, out mediumDensity))
                             profiterationInfo.MediumDensity = mediumDensity;
                     }
 
@@ -932,7 +932,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var atmosphereAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref atmosphereAlarmLower))
+                        if (DataConverter.ICStringToDouble(businessValue, out atmosphereAlarmLower))
                             profiterationInfo.AtmosphereAlarmLower = atmosphereAlarmLower;
                     }
                     else
@@ -945,7 +945,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var atmosphereAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref atmosphereAlarmUpper))
+                        if (DataConverter.ICStringToDouble(businessValue, out atmosphereAlarmUpper))
                             profiterationInfo.AtmosphereAlarmUpper = atmosphereAlarmUpper;
                     }
                     else
@@ -958,7 +958,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var humidityAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref humidityAlarmLower))
+                        if (DataConverter.ICStringToDouble(businessValue, out humidityAlarmLower))
                             profiterationInfo.HumidityAlarmLower = humidityAlarmLower;
                     }
                     else
@@ -971,7 +971,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var humidityAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref humidityAlarmUpper))
+                        if (DataConverter.ICStringToDouble(businessValue, out humidityAlarmUpper))
                             profiterationInfo.HumidityAlarmUpper = humidityAlarmUpper;
                     }
                     else
@@ -984,7 +984,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var temperatureAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref temperatureAlarmLower))
+                        if (DataConverter.ICStringToDouble(businessValue, out temperatureAlarmLower))
                             profiterationInfo.TemperatureAlarmLower = temperatureAlarmLower;
                     }
                     else
@@ -997,7 +997,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(businessValue))
                     {
                         var temperatureAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(businessValue, ref temperatureAlarmUpper))
+                        if (DataConverter.ICStringToDouble(businessValue, out temperatureAlarmUpper))
                             profiterationInfo.TemperatureAlarmUpper = temperatureAlarmUpper;
                     }
                     else

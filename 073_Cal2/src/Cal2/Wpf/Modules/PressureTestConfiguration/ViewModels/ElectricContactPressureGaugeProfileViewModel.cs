@@ -390,7 +390,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overDuration = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overDuration))
+                        if (DataConverter.ICStringToDouble(value, out overDuration))
                             p.OverDuration = overDuration;
                     }
 
@@ -398,7 +398,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overDuration2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overDuration2))
+                        if (DataConverter.ICStringToDouble(value, out overDuration2))
                             p.OverDuration2 = overDuration2;
                     }
 
@@ -406,7 +406,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overPercent = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overPercent))
+                        if (DataConverter.ICStringToDouble(value, out overPercent))
                             p.OverPercent = overPercent;
                     }
 
@@ -414,7 +414,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overPercent2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overPercent2))
+                        if (DataConverter.ICStringToDouble(value, out overPercent2))
                             p.OverPercent2 = overPercent2;
                     }
 
@@ -471,7 +471,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double stabilityParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref stabilityParameter))
+                        if (DataConverter.ICStringToDouble(value, out stabilityParameter))
                             p.StabilityParameter = stabilityParameter;
                     }
                     else
@@ -483,7 +483,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double allowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref allowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(value, out allowDeviationParameter))
                             p.AllowDeviationParameter = allowDeviationParameter;
                     }
                     else
@@ -501,7 +501,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double negativelAllowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref negativelAllowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(value, out negativelAllowDeviationParameter))
                             p.NegativeAllowDeviationParameter = negativelAllowDeviationParameter;
                     }
                     else
@@ -547,7 +547,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double monitorValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref monitorValue))
+                        if (DataConverter.ICStringToDouble(value, out monitorValue))
                             p.AtmosphereAlarmLower = monitorValue;
                     }
                     else
@@ -559,7 +559,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double monitorValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref monitorValue))
+                        if (DataConverter.ICStringToDouble(value, out monitorValue))
                             p.AtmosphereAlarmUpper = monitorValue;
                     }
                     else
@@ -571,7 +571,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double monitorValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref monitorValue))
+                        if (DataConverter.ICStringToDouble(value, out monitorValue))
                             p.HumidityAlarmLower = monitorValue;
                     }
                     else
@@ -583,7 +583,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double monitorValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref monitorValue))
+                        if (DataConverter.ICStringToDouble(value, out monitorValue))
                             p.HumidityAlarmUpper = monitorValue;
                     }
                     else
@@ -595,7 +595,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double monitorValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref monitorValue))
+                        if (DataConverter.ICStringToDouble(value, out monitorValue))
                             p.TemperatureAlarmLower = monitorValue;
                     }
                     else
@@ -607,7 +607,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double monitorValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref monitorValue))
+                        if (DataConverter.ICStringToDouble(value, out monitorValue))
                             p.TemperatureAlarmUpper = monitorValue;
                     }
                     else
@@ -649,7 +649,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double controllerAutoCalibrationSwitchToleranceDivide = 0;
-                        if (DataConverter.ICStringToDouble(value, ref controllerAutoCalibrationSwitchToleranceDivide))
+                        if (DataConverter.ICStringToDouble(value, out controllerAutoCalibrationSwitchToleranceDivide))
                             p.ControllerAutoCalibrationSwitchToleranceDivide = controllerAutoCalibrationSwitchToleranceDivide;
                     }
 
@@ -715,7 +715,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overDuration = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overDuration))
+                        if (DataConverter.ICStringToDouble(value, out overDuration))
                             p.OverDuration = overDuration;
                     }
 
@@ -723,7 +723,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overDuration = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overDuration))
+                        if (DataConverter.ICStringToDouble(value, out overDuration))
                             p.OverDuration2 = overDuration;
                     }
 
@@ -731,7 +731,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overPercent = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overPercent))
+                        if (DataConverter.ICStringToDouble(value, out overPercent))
                             p.OverPercent = overPercent;
                     }
 
@@ -739,7 +739,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double overPercent = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref overPercent))
+                        if (DataConverter.ICStringToDouble(value, out overPercent))
                             p.OverPercent2 = overPercent;
                     }
 
@@ -788,7 +788,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double stabilityParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref stabilityParameter))
+                        if (DataConverter.ICStringToDouble(value, out stabilityParameter))
                             p.StabilityParameter = stabilityParameter;
                     }
                     else
@@ -800,7 +800,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double allowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref allowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(value, out allowDeviationParameter))
                             p.AllowDeviationParameter = allowDeviationParameter;
                     }
                     else
@@ -818,7 +818,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double negativelAllowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref negativelAllowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(value, out negativelAllowDeviationParameter))
                             p.NegativeAllowDeviationParameter = negativelAllowDeviationParameter;
                     }
                     else
@@ -861,7 +861,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double monitorValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref monitorValue))
+                        if (DataConverter.ICStringToDouble(value, out monitorValue))
                             p.AtmosphereAlarmLower = monitorValue;
                     }
                     else
@@ -873,7 +873,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double monitorValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref monitorValue))
+                        if (DataConverter.ICStringToDouble(value, out monitorValue))
                             p.AtmosphereAlarmUpper = monitorValue;
                     }
                     else
@@ -885,7 +885,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double monitorValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref monitorValue))
+                        if (DataConverter.ICStringToDouble(value, out monitorValue))
                             p.HumidityAlarmLower = monitorValue;
                     }
                     else
@@ -897,7 +897,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double monitorValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref monitorValue))
+                        if (DataConverter.ICStringToDouble(value, out monitorValue))
                             p.HumidityAlarmUpper = monitorValue;
                     }
                     else
@@ -909,7 +909,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double monitorValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref monitorValue))
+                        if (DataConverter.ICStringToDouble(value, out monitorValue))
                             p.TemperatureAlarmLower = monitorValue;
                     }
                     else
@@ -921,7 +921,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double monitorValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(value, ref monitorValue))
+                        if (DataConverter.ICStringToDouble(value, out monitorValue))
                             p.TemperatureAlarmUpper = monitorValue;
                     }
                     else
@@ -957,7 +957,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(value))
                     {
                         double controllerAutoCalibrationSwitchToleranceDivide = 0;
-                        if (DataConverter.ICStringToDouble(value, ref controllerAutoCalibrationSwitchToleranceDivide))
+                        if (DataConverter.ICStringToDouble(value, out controllerAutoCalibrationSwitchToleranceDivide))
                             p.ControllerAutoCalibrationSwitchToleranceDivide = controllerAutoCalibrationSwitchToleranceDivide;
                     }
 

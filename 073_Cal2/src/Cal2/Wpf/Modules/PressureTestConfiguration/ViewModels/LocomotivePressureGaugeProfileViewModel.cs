@@ -343,7 +343,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                             // A number that fails to parse leaves the existing value unchanged. No
                             // default is applied here, unlike the stability and alarm keys, which
                             // get one only when the key is empty.
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.OverDuration = val;
                         }
 
@@ -353,7 +353,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.OverDuration2 = val;
                         }
 
@@ -364,7 +364,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.OverPercent = val;
                         }
 
@@ -374,7 +374,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.OverPercent2 = val;
                         }
 
@@ -459,7 +459,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.StabilityParameter = val;
                         }
                         else
@@ -474,7 +474,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.AllowDeviationParameter = val;
                         }
                         else
@@ -498,7 +498,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.NegativeAllowDeviationParameter = val;
                         }
                         else
@@ -550,7 +550,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.AtmosphereAlarmLower = val;
                         }
                         else
@@ -567,7 +567,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.AtmosphereAlarmUpper = val;
                         }
                         else
@@ -582,7 +582,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.HumidityAlarmLower = val;
                         }
                         else
@@ -597,7 +597,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.HumidityAlarmUpper = val;
                         }
                         else
@@ -612,7 +612,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.TemperatureAlarmLower = val;
                         }
                         else
@@ -627,7 +627,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.TemperatureAlarmUpper = val;
                         }
                         else
@@ -668,7 +668,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.DeltaH = val;
                         }
 
@@ -678,7 +678,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.GravityAcceleration = val;
                         }
 
@@ -688,7 +688,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.MediumDensity = val;
                         }
 
@@ -783,7 +783,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.OverDuration = val;
                         }
 
@@ -794,7 +794,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.OverDuration2 = val;
                         }
 
@@ -805,7 +805,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.OverPercent = val;
                         }
 
@@ -816,7 +816,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.OverPercent2 = val;
                         }
 
@@ -898,7 +898,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.StabilityParameter = val;
                         }
                         else
@@ -913,7 +913,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.AllowDeviationParameter = val;
                         }
                         else
@@ -937,7 +937,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.NegativeAllowDeviationParameter = val;
                         }
                         else
@@ -988,7 +988,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.AtmosphereAlarmLower = val;
                         }
                         else
@@ -1002,7 +1002,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.AtmosphereAlarmUpper = val;
                         }
                         else
@@ -1017,7 +1017,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.HumidityAlarmLower = val;
                         }
                         else
@@ -1032,7 +1032,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.HumidityAlarmUpper = val;
                         }
                         else
@@ -1047,7 +1047,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.TemperatureAlarmLower = val;
                         }
                         else
@@ -1062,7 +1062,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.TemperatureAlarmUpper = val;
                         }
                         else
@@ -1100,7 +1100,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.DeltaH = val;
                         }
 
@@ -1110,7 +1110,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.GravityAcceleration = val;
                         }
 
@@ -1120,7 +1120,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(str))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(str, ref val))
+                            if (DataConverter.ICStringToDouble(str, out val))
                                 mprofile.MediumDensity = val;
                         }
 

@@ -240,28 +240,28 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         Double overPressureDuration = Double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref overPressureDuration))
+                        if (DataConverter.ICStringToDouble(calProfileData, out overPressureDuration))
                             currentProfile.OverDuration = overPressureDuration;
                     }
                     calProfileData = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PrecisePressureGaugeCalibrationConfig.ini", "CalibritionProcessParam", "OverDuration2");
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         Double overPressureDuration2 = Double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref overPressureDuration2))
+                        if (DataConverter.ICStringToDouble(calProfileData, out overPressureDuration2))
                             currentProfile.OverDuration2 = overPressureDuration2;
                     }
                     calProfileData = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PrecisePressureGaugeCalibrationConfig.ini", "CalibritionProcessParam", "OverPercent");
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double overPressurePercentage = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref overPressurePercentage))
+                        if (DataConverter.ICStringToDouble(calProfileData, out overPressurePercentage))
                             currentProfile.OverPercent = overPressurePercentage;
                     }
                     calProfileData = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PrecisePressureGaugeCalibrationConfig.ini", "CalibritionProcessParam", "OverPercent2");
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double overPressurePercentage2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref overPressurePercentage2))
+                        if (DataConverter.ICStringToDouble(calProfileData, out overPressurePercentage2))
                             currentProfile.OverPercent2 = overPressurePercentage2;
                     }
                   
@@ -318,7 +318,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double stabilityParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref stabilityParameter))
+                        if (DataConverter.ICStringToDouble(calProfileData, out stabilityParameter))
                             currentProfile.StabilityParameter = stabilityParameter;
                     }
                     else
@@ -333,7 +333,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double allowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref allowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(calProfileData, out allowDeviationParameter))
                             currentProfile.AllowDeviationParameter = allowDeviationParameter;
                     }
                     else
@@ -349,7 +349,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double negativeAllowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref negativeAllowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(calProfileData, out negativeAllowDeviationParameter))
                             currentProfile.NegativeAllowDeviationParameter = negativeAllowDeviationParameter;
                     }
                     else
@@ -394,21 +394,21 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double deltaH = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref deltaH))
+                        if (DataConverter.ICStringToDouble(calProfileData, out deltaH))
                             currentProfile.DeltaH = deltaH;
                     }
                     calProfileData = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PrecisePressureGaugeCalibrationConfig.ini", "AltitudeCorrection", "GravityAcceleration");
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double gravityAcceleration = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref gravityAcceleration))
+                        if (DataConverter.ICStringToDouble(calProfileData, out gravityAcceleration))
                             currentProfile.GravityAcceleration = gravityAcceleration;
                     }
                     calProfileData = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PrecisePressureGaugeCalibrationConfig.ini", "AltitudeCorrection", "MediumDensity");
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double mediumDensity = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref mediumDensity))
+                        if (DataConverter.ICStringToDouble(calProfileData, out mediumDensity))
                             currentProfile.MediumDensity = mediumDensity;
                     }
                     calProfileData = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PrecisePressureGaugeCalibrationConfig.ini", "AltitudeCorrection", "RelativeMolecularMass");
@@ -439,7 +439,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double atmAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref atmAlarmLower))
+                        if (DataConverter.ICStringToDouble(calProfileData, out atmAlarmLower))
                             currentProfile.AtmosphereAlarmLower = atmAlarmLower;
                     }
                     else
@@ -453,7 +453,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double atmAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref atmAlarmUpper))
+                        if (DataConverter.ICStringToDouble(calProfileData, out atmAlarmUpper))
                             currentProfile.AtmosphereAlarmUpper = atmAlarmUpper;
                     }
                     else
@@ -465,7 +465,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double humidityAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref humidityAlarmLower))
+                        if (DataConverter.ICStringToDouble(calProfileData, out humidityAlarmLower))
                             currentProfile.HumidityAlarmLower = humidityAlarmLower;
                     }
                     else
@@ -477,7 +477,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double humidityAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref humidityAlarmUpper))
+                        if (DataConverter.ICStringToDouble(calProfileData, out humidityAlarmUpper))
                             currentProfile.HumidityAlarmUpper = humidityAlarmUpper;
                     }
                     else
@@ -489,7 +489,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double temperatureAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref temperatureAlarmLower))
+                        if (DataConverter.ICStringToDouble(calProfileData, out temperatureAlarmLower))
                             currentProfile.TemperatureAlarmLower = temperatureAlarmLower;
                     }
                     else
@@ -501,7 +501,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double temperatureAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref temperatureAlarmUpper))
+                        if (DataConverter.ICStringToDouble(calProfileData, out temperatureAlarmUpper))
                             currentProfile.TemperatureAlarmUpper = temperatureAlarmUpper;
                     }
                     else
@@ -540,28 +540,28 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         Double overPressureDuration = Double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref overPressureDuration))
+                        if (DataConverter.ICStringToDouble(calProfileData, out overPressureDuration))
                             currentProfile.OverDuration = overPressureDuration;
                     }
                     calProfileData = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PrecisePressureGaugeCalibrationConfig.ini", "CalibritionProcessParam", "OverDuration2");
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         Double overPressureDuration2 = Double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref overPressureDuration2))
+                        if (DataConverter.ICStringToDouble(calProfileData, out overPressureDuration2))
                             currentProfile.OverDuration2 = overPressureDuration2;
                     }
                     calProfileData = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PrecisePressureGaugeCalibrationConfig.ini", "CalibritionProcessParam", "OverPercent");
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double overPressurePercentage = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref overPressurePercentage))
+                        if (DataConverter.ICStringToDouble(calProfileData, out overPressurePercentage))
                             currentProfile.OverPercent = overPressurePercentage;
                     }
                     calProfileData = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PrecisePressureGaugeCalibrationConfig.ini", "CalibritionProcessParam", "OverPercent2");
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double overPressurePercentage2 = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref overPressurePercentage2))
+                        if (DataConverter.ICStringToDouble(calProfileData, out overPressurePercentage2))
                             currentProfile.OverPercent2 = overPressurePercentage2;
                     }
                     bool isContainReverseCalibrationDevice = TestConfiguration.TestSolution.IsContainReverseCalibrationDevice();
@@ -608,7 +608,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double stabilityParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref stabilityParameter))
+                        if (DataConverter.ICStringToDouble(calProfileData, out stabilityParameter))
                             currentProfile.StabilityParameter = stabilityParameter;
                     }
                     else
@@ -620,7 +620,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double allowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref allowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(calProfileData, out allowDeviationParameter))
                             currentProfile.AllowDeviationParameter = allowDeviationParameter;
                     }
                     else
@@ -636,7 +636,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double negativeAllowDeviationParameter = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref negativeAllowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(calProfileData, out negativeAllowDeviationParameter))
                             currentProfile.NegativeAllowDeviationParameter = negativeAllowDeviationParameter;
                     }
                     else
@@ -678,21 +678,21 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double deltaH = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref deltaH))
+                        if (DataConverter.ICStringToDouble(calProfileData, out deltaH))
                             currentProfile.DeltaH = deltaH;
                     }
                     calProfileData = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PrecisePressureGaugeCalibrationConfig.ini", "AltitudeCorrection", "GravityAcceleration");
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double gravityAcceleration = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref gravityAcceleration))
+                        if (DataConverter.ICStringToDouble(calProfileData, out gravityAcceleration))
                             currentProfile.GravityAcceleration = gravityAcceleration;
                     }
                     calProfileData = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PrecisePressureGaugeCalibrationConfig.ini", "AltitudeCorrection", "MediumDensity");
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double mediumDensity = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref mediumDensity))
+                        if (DataConverter.ICStringToDouble(calProfileData, out mediumDensity))
                             currentProfile.MediumDensity = mediumDensity;
                     }
                     calProfileData = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PrecisePressureGaugeCalibrationConfig.ini", "AltitudeCorrection", "RelativeMolecularMass");
@@ -732,7 +732,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double atmAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref atmAlarmLower))
+                        if (DataConverter.ICStringToDouble(calProfileData, out atmAlarmLower))
                             currentProfile.AtmosphereAlarmLower = atmAlarmLower;
                     }
                     else
@@ -744,7 +744,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double atmAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref atmAlarmUpper))
+                        if (DataConverter.ICStringToDouble(calProfileData, out atmAlarmUpper))
                             currentProfile.AtmosphereAlarmUpper = atmAlarmUpper;
                     }
                     else
@@ -756,7 +756,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double humidityAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref humidityAlarmLower))
+                        if (DataConverter.ICStringToDouble(calProfileData, out humidityAlarmLower))
                             currentProfile.HumidityAlarmLower = humidityAlarmLower;
                     }
                     else
@@ -768,7 +768,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double humidityAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref humidityAlarmUpper))
+                        if (DataConverter.ICStringToDouble(calProfileData, out humidityAlarmUpper))
                             currentProfile.HumidityAlarmUpper = humidityAlarmUpper;
                     }
                     else
@@ -780,7 +780,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double temperatureAlarmLower = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref temperatureAlarmLower))
+                        if (DataConverter.ICStringToDouble(calProfileData, out temperatureAlarmLower))
                             currentProfile.TemperatureAlarmLower = temperatureAlarmLower;
                     }
                     else
@@ -792,7 +792,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!String.IsNullOrEmpty(calProfileData))
                     {
                         double temperatureAlarmUpper = double.NaN;
-                        if (DataConverter.ICStringToDouble(calProfileData, ref temperatureAlarmUpper))
+                        if (DataConverter.ICStringToDouble(calProfileData, out temperatureAlarmUpper))
                             currentProfile.TemperatureAlarmUpper = temperatureAlarmUpper;
                     }
                     else

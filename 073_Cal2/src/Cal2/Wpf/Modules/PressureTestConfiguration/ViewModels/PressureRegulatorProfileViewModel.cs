@@ -196,7 +196,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.OverDuration = value;
                     }
                     paramString = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PressureRegulatorCalibrationConfig.ini",
@@ -204,7 +204,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.OverPercent = value;
                     }
                     // A reverse-calibration device in the test solution forces
@@ -259,7 +259,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.StabilityParameter = value;
                     }
                     else
@@ -271,7 +271,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.AllowDeviationParameter = value;
                     }
                     else
@@ -289,7 +289,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.NegativeAllowDeviationParameter = value;
                     }
                     else
@@ -329,7 +329,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.AtmosphereAlarmLower = value;
                     }
                     else
@@ -341,7 +341,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.AtmosphereAlarmUpper = value;
                     }
                     else
@@ -353,7 +353,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.HumidityAlarmLower = value;
                     }
                     else
@@ -365,7 +365,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.HumidityAlarmUpper = value;
                     }
                     else
@@ -377,7 +377,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.TemperatureAlarmLower = value;
                     }
                     else
@@ -389,7 +389,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.TemperatureAlarmUpper = value;
                     }
                     else
@@ -475,7 +475,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.OverDuration = value;
                     }
                     paramString = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PressureRegulatorCalibrationConfig.ini",
@@ -483,7 +483,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.OverPercent = value;
                     }
                     // A reverse-calibration device in the test solution forces
@@ -533,7 +533,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.StabilityParameter = value;
                     }
                     else
@@ -545,7 +545,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.AllowDeviationParameter = value;
                     }
                     else
@@ -563,7 +563,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.NegativeAllowDeviationParameter = value;
                     }
                     else
@@ -603,7 +603,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.AtmosphereAlarmLower = value;
                     }
                     else
@@ -615,7 +615,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.AtmosphereAlarmUpper = value;
                     }
                     else
@@ -627,7 +627,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.HumidityAlarmLower = value;
                     }
                     else
@@ -639,7 +639,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.HumidityAlarmUpper = value;
                     }
                     else
@@ -651,7 +651,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.TemperatureAlarmLower = value;
                     }
                     else
@@ -663,7 +663,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.TemperatureAlarmUpper = value;
                     }
                     else

@@ -291,14 +291,14 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(strValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(strValue, ref value)) profile.OverDuration = value;
+                if (DataConverter.ICStringToDouble(strValue, out value)) profile.OverDuration = value;
             }
 
             strValue = INIFile.ReadINIValue(pressureScannerCalConfigPath, "CalibritionProcessParam", "OverPercent");
             if (!string.IsNullOrEmpty(strValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(strValue, ref value)) profile.OverPercent = value;
+                if (DataConverter.ICStringToDouble(strValue, out value)) profile.OverPercent = value;
             }
 
             strValue = INIFile.ReadINIValue(pressureScannerCalConfigPath, "CalibritionProcessParam", "IsDefaultDescEqualAsc");
@@ -332,7 +332,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(strValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(strValue, ref value)) profile.StabilityParameter = value;
+                if (DataConverter.ICStringToDouble(strValue, out value)) profile.StabilityParameter = value;
             }
             else
             {
@@ -343,7 +343,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(strValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(strValue, ref value)) profile.AllowDeviationParameter = value;
+                if (DataConverter.ICStringToDouble(strValue, out value)) profile.AllowDeviationParameter = value;
             }
             else
             {
@@ -358,7 +358,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(strValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(strValue, ref value)) profile.NegativeAllowDeviationParameter = value;
+                if (DataConverter.ICStringToDouble(strValue, out value)) profile.NegativeAllowDeviationParameter = value;
             }
             else
             {
@@ -405,19 +405,19 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             if (!string.IsNullOrEmpty(strValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(strValue, ref value)) profile.DeltaH = value;
+                if (DataConverter.ICStringToDouble(strValue, out value)) profile.DeltaH = value;
             }
             strValue = INIFile.ReadINIValue(pressureScannerCalConfigPath, "AltitudeCorrection", "GravityAcceleration");
             if (!string.IsNullOrEmpty(strValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(strValue, ref value)) profile.GravityAcceleration = value;
+                if (DataConverter.ICStringToDouble(strValue, out value)) profile.GravityAcceleration = value;
             }
             strValue = INIFile.ReadINIValue(pressureScannerCalConfigPath, "AltitudeCorrection", "MediumDensity");
             if (!string.IsNullOrEmpty(strValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(strValue, ref value)) profile.MediumDensity = value;
+                if (DataConverter.ICStringToDouble(strValue, out value)) profile.MediumDensity = value;
             }
             strValue = INIFile.ReadINIValue(pressureScannerCalConfigPath, "AltitudeCorrection", "RelativeMolecularMass");
             if (!string.IsNullOrEmpty(strValue))

@@ -169,7 +169,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double overDuration = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref overDuration))
+                        if (DataConverter.ICStringToDouble(result, out overDuration))
                             tempProfile.OverDuration = overDuration;
                     }
 
@@ -177,7 +177,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double overPercent = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref overPercent))
+                        if (DataConverter.ICStringToDouble(result, out overPercent))
                             tempProfile.OverPercent = overPercent;
                     }
 
@@ -213,7 +213,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double stabilityParameter = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref stabilityParameter))
+                        if (DataConverter.ICStringToDouble(result, out stabilityParameter))
                             tempProfile.StabilityParameter = stabilityParameter;
                     }
                     else
@@ -225,7 +225,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double allowDeviationParameter = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref allowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(result, out allowDeviationParameter))
                             tempProfile.AllowDeviationParameter = allowDeviationParameter;
                     }
                     else
@@ -243,7 +243,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double negativeAllowDeviationParameter = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref negativeAllowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(result, out negativeAllowDeviationParameter))
                             tempProfile.NegativeAllowDeviationParameter = negativeAllowDeviationParameter;
                     }
                     else
@@ -287,7 +287,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double atomsphereAlarmLower = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref atomsphereAlarmLower))
+                        if (DataConverter.ICStringToDouble(result, out atomsphereAlarmLower))
                             tempProfile.AtmosphereAlarmLower = atomsphereAlarmLower;
                     }
                     else
@@ -303,7 +303,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double atomsphereAlarmUpper = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref atomsphereAlarmUpper))
+                        if (DataConverter.ICStringToDouble(result, out atomsphereAlarmUpper))
                             tempProfile.AtmosphereAlarmUpper = atomsphereAlarmUpper;
                     }
                     else
@@ -315,7 +315,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double humidityAlarmLower = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref humidityAlarmLower))
+                        if (DataConverter.ICStringToDouble(result, out humidityAlarmLower))
                             tempProfile.HumidityAlarmLower = humidityAlarmLower;
                     }
                     else
@@ -327,7 +327,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double humidityAlarmUpper = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref humidityAlarmUpper))
+                        if (DataConverter.ICStringToDouble(result, out humidityAlarmUpper))
                             tempProfile.HumidityAlarmUpper = humidityAlarmUpper;
                     }
                     else
@@ -339,7 +339,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double temperatureAlarmLower = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref temperatureAlarmLower))
+                        if (DataConverter.ICStringToDouble(result, out temperatureAlarmLower))
                             tempProfile.TemperatureAlarmLower = temperatureAlarmLower;
                     }
                     else
@@ -351,7 +351,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double temperatureAlarmUpper = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref temperatureAlarmUpper))
+                        if (DataConverter.ICStringToDouble(result, out temperatureAlarmUpper))
                             tempProfile.TemperatureAlarmUpper = temperatureAlarmUpper;
                     }
                     else
@@ -427,7 +427,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double overDuration = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref overDuration))
+                        if (DataConverter.ICStringToDouble(result, out overDuration))
                             tempProfile.OverDuration = overDuration;
                     }
 
@@ -435,7 +435,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double overPercent = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref overPercent))
+                        if (DataConverter.ICStringToDouble(result, out overPercent))
                             tempProfile.OverPercent = overPercent;
                     }
 
@@ -466,7 +466,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double stabilityParameter = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref stabilityParameter))
+                        if (DataConverter.ICStringToDouble(result, out stabilityParameter))
                             tempProfile.StabilityParameter = stabilityParameter;
                     }
                     else
@@ -478,7 +478,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double allowDeviationParameter = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref allowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(result, out allowDeviationParameter))
                             tempProfile.AllowDeviationParameter = allowDeviationParameter;
                     }
                     else
@@ -496,7 +496,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double negativeAllowDeviationParameter = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref negativeAllowDeviationParameter))
+                        if (DataConverter.ICStringToDouble(result, out negativeAllowDeviationParameter))
                             tempProfile.NegativeAllowDeviationParameter = negativeAllowDeviationParameter;
                     }
                     else
@@ -536,7 +536,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double atomsphereAlarmLower = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref atomsphereAlarmLower))
+                        if (DataConverter.ICStringToDouble(result, out atomsphereAlarmLower))
                             tempProfile.AtmosphereAlarmLower = atomsphereAlarmLower;
                     }
                     else
@@ -548,7 +548,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double atomsphereAlarmUpper = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref atomsphereAlarmUpper))
+                        if (DataConverter.ICStringToDouble(result, out atomsphereAlarmUpper))
                             tempProfile.AtmosphereAlarmUpper = atomsphereAlarmUpper;
                     }
                     else
@@ -560,7 +560,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double humidityAlarmLower = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref humidityAlarmLower))
+                        if (DataConverter.ICStringToDouble(result, out humidityAlarmLower))
                             tempProfile.HumidityAlarmLower = humidityAlarmLower;
                     }
                     else
@@ -572,7 +572,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double humidityAlarmUpper = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref humidityAlarmUpper))
+                        if (DataConverter.ICStringToDouble(result, out humidityAlarmUpper))
                             tempProfile.HumidityAlarmUpper = humidityAlarmUpper;
                     }
                     else
@@ -584,7 +584,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double temperatureAlarmLower = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref temperatureAlarmLower))
+                        if (DataConverter.ICStringToDouble(result, out temperatureAlarmLower))
                             tempProfile.TemperatureAlarmLower = temperatureAlarmLower;
                     }
                     else
@@ -596,7 +596,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     double temperatureAlarmUpper = double.NaN;
                     if (!string.IsNullOrEmpty(result))
                     {
-                        if (DataConverter.ICStringToDouble(result, ref temperatureAlarmUpper))
+                        if (DataConverter.ICStringToDouble(result, out temperatureAlarmUpper))
                             tempProfile.TemperatureAlarmUpper = temperatureAlarmUpper;
                     }
                     else

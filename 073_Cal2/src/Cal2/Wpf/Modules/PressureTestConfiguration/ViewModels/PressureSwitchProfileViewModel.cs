@@ -277,7 +277,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                             // val stays NaN unless ICStringToDouble succeeds, and it is assigned
                             // only on success.
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.AtmosphereAlarmLower = val;
                         }
                         else
@@ -289,7 +289,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.AtmosphereAlarmUpper = val;
                         }
                         else
@@ -301,7 +301,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.HumidityAlarmLower = val;
                         }
                         else
@@ -313,7 +313,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.HumidityAlarmUpper = val;
                         }
                         else
@@ -325,7 +325,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.TemperatureAlarmLower = val;
                         }
                         else
@@ -337,7 +337,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.TemperatureAlarmUpper = val;
                         }
                         else
@@ -420,7 +420,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.AtmosphereAlarmLower = val;
                         }
                         else
@@ -432,7 +432,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.AtmosphereAlarmUpper = val;
                         }
                         else
@@ -444,7 +444,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.HumidityAlarmLower = val;
                         }
                         else
@@ -456,7 +456,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.HumidityAlarmUpper = val;
                         }
                         else
@@ -468,7 +468,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.TemperatureAlarmLower = val;
                         }
                         else
@@ -480,7 +480,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.TemperatureAlarmUpper = val;
                         }
                         else

@@ -274,7 +274,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.OverDuration = newValue;
                     }
 
@@ -284,7 +284,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.OverPercent = newValue;
                     }
 
@@ -325,7 +325,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.StabilityParameter = newValue;
                     }
                     else
@@ -340,7 +340,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.AllowDeviationParameter = newValue;
                     }
                     else
@@ -362,7 +362,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.NegativeAllowDeviationParameter = newValue;
                     }
                     else
@@ -416,7 +416,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.DeltaH = newValue;
                     }
 
@@ -426,7 +426,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.GravityAcceleration = newValue;
                     }
 
@@ -436,7 +436,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.MediumDensity = newValue;
                     }
 
@@ -497,7 +497,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.AtmosphereAlarmLower = newValue;
                     }
                     else
@@ -511,7 +511,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.AtmosphereAlarmUpper = newValue;
                     }
                     else
@@ -525,7 +525,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.HumidityAlarmLower = newValue;
                     }
                     else
@@ -539,7 +539,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.HumidityAlarmUpper = newValue;
                     }
                     else
@@ -553,7 +553,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.TemperatureAlarmLower = newValue;
                     }
                     else
@@ -567,7 +567,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.TemperatureAlarmUpper = newValue;
                     }
                     else
@@ -607,7 +607,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(iniValue))
                         {
                             double newValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                            if (DataConverter.ICStringToDouble(iniValue, out newValue))
                                 profileData2.PowerSupplyValue = newValue;
                         }
                     }
@@ -668,7 +668,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.OverDuration = newValue;
                     }
 
@@ -678,7 +678,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.OverPercent = newValue;
                     }
 
@@ -714,7 +714,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.StabilityParameter = newValue;
                     }
                     else
@@ -729,7 +729,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.AllowDeviationParameter = newValue;
                     }
                     else
@@ -751,7 +751,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.NegativeAllowDeviationParameter = newValue;
                     }
                     else
@@ -801,7 +801,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.AtmosphereAlarmLower = newValue;
                     }
                     else
@@ -815,7 +815,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.AtmosphereAlarmUpper = newValue;
                     }
                     else
@@ -829,7 +829,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.HumidityAlarmLower = newValue;
                     }
                     else
@@ -843,7 +843,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.HumidityAlarmUpper = newValue;
                     }
                     else
@@ -857,7 +857,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.TemperatureAlarmLower = newValue;
                     }
                     else
@@ -871,7 +871,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(iniValue))
                     {
                         double newValue = double.NaN;
-                        if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                        if (DataConverter.ICStringToDouble(iniValue, out newValue))
                             profileData.TemperatureAlarmUpper = newValue;
                     }
                     else
@@ -934,7 +934,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!string.IsNullOrEmpty(iniValue))
                         {
                             double newValue = double.NaN;
-                            if (DataConverter.ICStringToDouble(iniValue, ref newValue))
+                            if (DataConverter.ICStringToDouble(iniValue, out newValue))
                                 profileData2.PowerSupplyValue = newValue;
                         }
                     }

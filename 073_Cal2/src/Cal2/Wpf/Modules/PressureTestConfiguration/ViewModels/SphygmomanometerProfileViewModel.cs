@@ -148,7 +148,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         // Keep duration has no fallback default either. A value that
                         // ICStringToDouble rejects leaves the profile's duration unchanged.
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.KeepDuration = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.KeepDuration = value; }
                     }
 
                     //应用参考通道稳定性判断条件压力控制器能否稳定
@@ -177,7 +177,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.StabilityParameter = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.StabilityParameter = value; }
                     }
                     else
                     {
@@ -189,7 +189,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.AllowDeviationParameter = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.AllowDeviationParameter = value; }
                     }
                     else
                     {
@@ -204,7 +204,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.NegativeAllowDeviationParameter = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.NegativeAllowDeviationParameter = value; }
                     }
                     else
                     {
@@ -245,7 +245,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.AtmosphereAlarmLower = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.AtmosphereAlarmLower = value; }
                     }
                     else
                     {
@@ -256,7 +256,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.AtmosphereAlarmUpper = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.AtmosphereAlarmUpper = value; }
                     }
                     else
                     {
@@ -267,7 +267,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.HumidityAlarmLower = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.HumidityAlarmLower = value; }
                     }
                     else
                     {
@@ -278,7 +278,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.HumidityAlarmUpper = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.HumidityAlarmUpper = value; }
                     }
                     else
                     {
@@ -289,7 +289,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.TemperatureAlarmLower = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.TemperatureAlarmLower = value; }
                     }
                     else
                     {
@@ -300,7 +300,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.TemperatureAlarmUpper = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.TemperatureAlarmUpper = value; }
                     }
                     else
                     {
@@ -377,7 +377,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.KeepDuration = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.KeepDuration = value; }
                     }
                     //应用参考通道稳定性判断条件压力控制器能否稳定
                     if (CanPressureControllerGetStable)
@@ -402,7 +402,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.StabilityParameter = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.StabilityParameter = value; }
                     }
                     else
                     {
@@ -414,7 +414,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.AllowDeviationParameter = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.AllowDeviationParameter = value; }
                     }
                     else
                     {
@@ -429,7 +429,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.NegativeAllowDeviationParameter = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.NegativeAllowDeviationParameter = value; }
                     }
                     else
                     {
@@ -467,7 +467,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.AtmosphereAlarmLower = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.AtmosphereAlarmLower = value; }
                     }
                     else
                     {
@@ -478,7 +478,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.AtmosphereAlarmUpper = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.AtmosphereAlarmUpper = value; }
                     }
                     else
                     {
@@ -489,7 +489,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.HumidityAlarmLower = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.HumidityAlarmLower = value; }
                     }
                     else
                     {
@@ -500,7 +500,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.HumidityAlarmUpper = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.HumidityAlarmUpper = value; }
                     }
                     else
                     {
@@ -511,7 +511,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.TemperatureAlarmLower = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.TemperatureAlarmLower = value; }
                     }
                     else
                     {
@@ -522,7 +522,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.TemperatureAlarmUpper = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.TemperatureAlarmUpper = value; }
                     }
                     else
                     {

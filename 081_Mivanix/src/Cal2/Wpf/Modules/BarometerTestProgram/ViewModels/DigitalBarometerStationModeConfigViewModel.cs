@@ -500,7 +500,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
             if (!string.IsNullOrEmpty(tempAESValue))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(tempAESValue, ref result))
+                if (DataConverter.ICStringToDouble(tempAESValue, out result))
                     StabilityParameter = result;
             }
             else
@@ -513,7 +513,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
             if (!string.IsNullOrEmpty(tempAESValue))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(tempAESValue, ref result))
+                if (DataConverter.ICStringToDouble(tempAESValue, out result))
                     AllowDeviationParameter = result;
             }
             else
@@ -531,7 +531,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
             if (!string.IsNullOrEmpty(tempAESValue))
             {
                 double result = double.NaN;
-                if (DataConverter.ICStringToDouble(tempAESValue, ref result))
+                if (DataConverter.ICStringToDouble(tempAESValue, out result))
                     NegativeAllowDeviationParameter = result;
             }
             else

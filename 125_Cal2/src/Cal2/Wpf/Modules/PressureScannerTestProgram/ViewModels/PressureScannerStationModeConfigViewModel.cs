@@ -234,7 +234,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 // A value that fails to parse leaves StabilityParameter unchanged (no default is
                 // applied); only an empty or missing entry falls back to 0.01. ICStringToDouble is
                 // used so decimal values such as "0.005" are accepted.
-                if (DataConverter.ICStringToDouble(returnData, ref dblTemp)) StabilityParameter = dblTemp;
+                if (DataConverter.ICStringToDouble(returnData, out dblTemp)) StabilityParameter = dblTemp;
             }
             else
             {
@@ -247,7 +247,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 double dblTemp = double.NaN;
                 // As with StabilityParameter, an unparseable value keeps the previous
                 // AllowDeviationParameter; only an empty entry resets it to 1.0.
-                if (DataConverter.ICStringToDouble(returnData, ref dblTemp)) AllowDeviationParameter = dblTemp;
+                if (DataConverter.ICStringToDouble(returnData, out dblTemp)) AllowDeviationParameter = dblTemp;
             }
             else
             {
@@ -261,7 +261,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
             {
                 // 不再使用int.TryParse方式，因为无法解析含有小数点的数字
                 double dblTemp = double.NaN;
-                if (DataConverter.ICStringToDouble(returnData, ref dblTemp)) NegativeAllowDeviationParameter = dblTemp;
+                if (DataConverter.ICStringToDouble(returnData, out dblTemp)) NegativeAllowDeviationParameter = dblTemp;
             }
             else
             {

@@ -443,7 +443,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (CalRecord.AsFoundData != null)
             {
                 CalRecord.AsFoundData.UUTInfo = CalRecord.UUTInfo;
-                CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG875_2005_TransformTestData(CalRecord.AsFoundData, CalRecord.UUTConfiguration, ref stringCheck);
+                CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG875_2005_TransformTestData(CalRecord.AsFoundData, CalRecord.UUTConfiguration, out stringCheck);
                 CalRecord.CalibrationInfo.IsCalculation = true;
                 var jjg875testdata = CalRecord.AsFoundData as JJG875_2019_TestData;
                 if (jjg875testdata.TestItemOfStaticPressureZero != CalibrationRecordTestItemStatus.NotCalibration ||
@@ -502,7 +502,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (CalRecord.AsLeftData != null)
             {
                 CalRecord.AsLeftData.UUTInfo = CalRecord.UUTInfo;
-                CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG875_2005_TransformTestData(CalRecord.AsLeftData, CalRecord.UUTConfiguration, ref asLeftStringCheck);
+                CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG875_2005_TransformTestData(CalRecord.AsLeftData, CalRecord.UUTConfiguration, out asLeftStringCheck);
                 CalRecord.CalibrationInfo.IsCalculation = true;
                 var jjg875testdata = CalRecord.AsLeftData as JJG875_2019_TestData;
                 if (jjg875testdata.TestItemOfStaticPressureZero != CalibrationRecordTestItemStatus.NotCalibration ||

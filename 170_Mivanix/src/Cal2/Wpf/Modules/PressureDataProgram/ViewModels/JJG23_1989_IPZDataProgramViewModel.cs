@@ -603,7 +603,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 string message = null;
                 // Saved test data is passed through the transform provider before use, and the
                 // record is marked as calculated.
-                CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG882_2004_TransformTestData(CalRecord.AsFoundData, CalRecord.UUTConfiguration, ref message);
+                CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG882_2004_TransformTestData(CalRecord.AsFoundData, CalRecord.UUTConfiguration, out message);
                 CalRecord.CalibrationInfo.IsCalculation = true;
             }
             if (CalRecord.AsLeftData != null)
@@ -612,7 +612,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 CalRecord.AsLeftData.UUTInfo = CalRecord.UUTInfo;
 
                 string message = null;
-                CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG882_2004_TransformTestData(CalRecord.AsLeftData, CalRecord.UUTConfiguration, ref message);
+                CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG882_2004_TransformTestData(CalRecord.AsLeftData, CalRecord.UUTConfiguration, out message);
                 CalRecord.CalibrationInfo.IsCalculation = true;
             }
             //初始化绑定界面显示

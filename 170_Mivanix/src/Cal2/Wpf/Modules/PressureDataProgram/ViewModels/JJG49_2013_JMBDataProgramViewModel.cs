@@ -348,14 +348,14 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 // Saved data is converted into the current JJG49_2013 test data form. The record
                 // is then marked as calculated, which locks point editing in
                 // NewCalibrationProfile.
-                this.CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG49_2013_TransformTestData(this.CalRecord.AsFoundData, CalRecord.UUTConfiguration, ref desc);
+                this.CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG49_2013_TransformTestData(this.CalRecord.AsFoundData, CalRecord.UUTConfiguration, out desc);
                 CalRecord.CalibrationInfo.IsCalculation = true;
             }
             if (this.CalRecord.AsLeftData != null)
             {
                 this.CalRecord.AsLeftData.UUTInfo = CalRecord.UUTInfo;
                 string desc = null;
-                this.CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG49_2013_TransformTestData(this.CalRecord.AsLeftData, CalRecord.UUTConfiguration, ref desc);
+                this.CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG49_2013_TransformTestData(this.CalRecord.AsLeftData, CalRecord.UUTConfiguration, out desc);
                 CalRecord.CalibrationInfo.IsCalculation = true;
             }
 

@@ -757,7 +757,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                     // Older stored data is converted to the current structure first. Data that
                     // still fails IsValidData is then repaired in place, and the record is marked
                     // as calculated.
-                    CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG554_2011_TransformTestData(CalRecord.AsFoundData, CalRecord.UUTConfiguration, ref info);
+                    CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG554_2011_TransformTestData(CalRecord.AsFoundData, CalRecord.UUTConfiguration, out info);
                     if (!CalRecord.AsFoundData.IsValidData())
                     {
                         (CalRecord.AsFoundData as JJG544_2011_TestData).TryMakeDataValid();
@@ -768,7 +768,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 if (CalRecord.AsLeftData != null)
                 {
                     CalRecord.AsLeftData.UUTInfo = CalRecord.UUTInfo;
-                    CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG554_2011_TransformTestData(CalRecord.AsLeftData, CalRecord.UUTConfiguration, ref info);
+                    CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG554_2011_TransformTestData(CalRecord.AsLeftData, CalRecord.UUTConfiguration, out info);
                     if (!CalRecord.AsLeftData.IsValidData())
                     {
                         (CalRecord.AsLeftData as JJG544_2011_TestData).TryMakeDataValid();

@@ -532,7 +532,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 string message = string.Empty;
                 // Stored test data is converted through the shared provider before use, and the
                 // record is marked as already calculated.
-                CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG882_2004_TransformTestData(CalRecord.AsFoundData, CalRecord.UUTConfiguration, ref message);
+                CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG882_2004_TransformTestData(CalRecord.AsFoundData, CalRecord.UUTConfiguration, out message);
                 CalRecord.CalibrationInfo.IsCalculation = true;
                 JJG882_2004_TestData testdata = CalRecord.AsFoundData as JJG882_2004_TestData;
                 // When both data sets exist, the As-left HART process item wins because it is
@@ -543,7 +543,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             {
                 CalRecord.AsLeftData.UUTInfo = CalRecord.UUTInfo;
                 string message = string.Empty;
-                CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG882_2004_TransformTestData(CalRecord.AsLeftData, CalRecord.UUTConfiguration, ref message);
+                CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG882_2004_TransformTestData(CalRecord.AsLeftData, CalRecord.UUTConfiguration, out message);
                 CalRecord.CalibrationInfo.IsCalculation = true;
                 JJG882_2004_TestData testdata = CalRecord.AsLeftData as JJG882_2004_TestData;
                 HARTProcessItem = testdata.SelectedHARTProcessItem;

@@ -40,85 +40,85 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
     {
         #region 属性
 
-        public String[] UUTRangeUnit { get { return _UUTRangeUnit; } set { SetPropertyValue(value, ref _UUTRangeUnit); } }
+        public String[] UUTRangeUnit { get { return _UUTRangeUnit; } set { SetPropertyValue(ref _UUTRangeUnit, value); } }
         private String[] _UUTRangeUnit;
 
-        public List<ServiceConditionType> ServiceConditionList { get { return _ServiceConditionList; } set { SetPropertyValue(value, ref _ServiceConditionList); } }
+        public List<ServiceConditionType> ServiceConditionList { get { return _ServiceConditionList; } set { SetPropertyValue(ref _ServiceConditionList, value); } }
         private List<ServiceConditionType> _ServiceConditionList;
 
-        public ObservableCollection<PressureAccuracy> AccuracyList { get { return _AccuracyList; } set { SetPropertyValue(value, ref _AccuracyList); } }
+        public ObservableCollection<PressureAccuracy> AccuracyList { get { return _AccuracyList; } set { SetPropertyValue(ref _AccuracyList, value); } }
         private ObservableCollection<PressureAccuracy> _AccuracyList;
 
-        public ObservableCollection<String> WorkMediumList { get { return _WorkMediumList; } set { SetPropertyValue(value, ref _WorkMediumList); } }
+        public ObservableCollection<String> WorkMediumList { get { return _WorkMediumList; } set { SetPropertyValue(ref _WorkMediumList, value); } }
         private ObservableCollection<String> _WorkMediumList;
 
-        public List<PressureSensorType> PressureSensorTypeList { get { return _PressureSensorTypeList; } set { SetPropertyValue(value, ref _PressureSensorTypeList); } }
+        public List<PressureSensorType> PressureSensorTypeList { get { return _PressureSensorTypeList; } set { SetPropertyValue(ref _PressureSensorTypeList, value); } }
         private List<PressureSensorType> _PressureSensorTypeList;
 
-        public ObservableCollection<UUTType> TransmitterTypeList { get { return _TransmitterTypeList; } set { SetPropertyValue(value, ref _TransmitterTypeList); } }
+        public ObservableCollection<UUTType> TransmitterTypeList { get { return _TransmitterTypeList; } set { SetPropertyValue(ref _TransmitterTypeList, value); } }
         private ObservableCollection<UUTType> _TransmitterTypeList;
 
-        public List<SignalType> SignalTypeList { get { return _SignalTypeList; } set { SetPropertyValue(value, ref _SignalTypeList); } }
+        public List<SignalType> SignalTypeList { get { return _SignalTypeList; } set { SetPropertyValue(ref _SignalTypeList, value); } }
         private List<SignalType> _SignalTypeList;
 
-        public List<ElectricSignalUnit> ElectricSingalUnitList { get { return _ElectricSingalUnitList; } set { SetPropertyValue(value, ref _ElectricSingalUnitList); } }
+        public List<ElectricSignalUnit> ElectricSingalUnitList { get { return _ElectricSingalUnitList; } set { SetPropertyValue(ref _ElectricSingalUnitList, value); } }
         private List<ElectricSignalUnit> _ElectricSingalUnitList;
 
-        public List<String> ElectricSingalUnitStrList { get { return _ElectricSingalUnitStrList; } set { SetPropertyValue(value, ref _ElectricSingalUnitStrList); } }
+        public List<String> ElectricSingalUnitStrList { get { return _ElectricSingalUnitStrList; } set { SetPropertyValue(ref _ElectricSingalUnitStrList, value); } }
         private List<String> _ElectricSingalUnitStrList;
 
-        public List<TransferFunction> TransferFunctionList { get { return _TransferFunctionList; } set { SetPropertyValue(value, ref _TransferFunctionList); } }
+        public List<TransferFunction> TransferFunctionList { get { return _TransferFunctionList; } set { SetPropertyValue(ref _TransferFunctionList, value); } }
         private List<TransferFunction> _TransferFunctionList;
 
-        public ObservableCollection<HART> HARTProcessItemList { get { return _HARTProcessItemList; } set { SetPropertyValue(value, ref _HARTProcessItemList); } }
+        public ObservableCollection<HART> HARTProcessItemList { get { return _HARTProcessItemList; } set { SetPropertyValue(ref _HARTProcessItemList, value); } }
         private ObservableCollection<HART> _HARTProcessItemList;
 
-        public HART HARTProcessItem { get { return _HARTProcessItem; } set { SetPropertyValue(value, ref _HARTProcessItem); } }
+        public HART HARTProcessItem { get { return _HARTProcessItem; } set { SetPropertyValue(ref _HARTProcessItem, value); } }
         private HART _HARTProcessItem;
 
         /// <summary>
         /// 分辨力
         /// </summary>
-        public ObservableCollection<Double> ResolutionList { get { return _ResolutionList; } set { SetPropertyValue(value, ref _ResolutionList); } }
+        public ObservableCollection<Double> ResolutionList { get { return _ResolutionList; } set { SetPropertyValue(ref _ResolutionList, value); } }
         private ObservableCollection<Double> _ResolutionList;
 
-        public List<StaticPressureType> StaticPressureTypeList { get { return _StaticPressureTypeList; } set { SetPropertyValue(value, ref _StaticPressureTypeList); } }
+        public List<StaticPressureType> StaticPressureTypeList { get { return _StaticPressureTypeList; } set { SetPropertyValue(ref _StaticPressureTypeList, value); } }
         private List<StaticPressureType> _StaticPressureTypeList;
 
-        public List<PressureTransmitterSupplyType> SupplyTypeList { get { return _SupplyTypeList; } set { SetPropertyValue(value, ref _SupplyTypeList); } }
+        public List<PressureTransmitterSupplyType> SupplyTypeList { get { return _SupplyTypeList; } set { SetPropertyValue(ref _SupplyTypeList, value); } }
         private List<PressureTransmitterSupplyType> _SupplyTypeList;
 
         public ObservableCollection<CalibrationItem> CalibrationItemList
         {
             get { return _CalibrationItemList; }
-            set { SetPropertyValue(value, ref _CalibrationItemList); }
+            set { SetPropertyValue(ref _CalibrationItemList, value); }
         }
         private ObservableCollection<CalibrationItem> _CalibrationItemList = new ObservableCollection<CalibrationItem>();
 
-        public Boolean IsShowNoPassContent { get { return _IsShowNoPassContent; } set { SetPropertyValue(value, ref _IsShowNoPassContent); } }
+        public Boolean IsShowNoPassContent { get { return _IsShowNoPassContent; } set { SetPropertyValue(ref _IsShowNoPassContent, value); } }
         private Boolean _IsShowNoPassContent;
         /// <summary>
         /// 不合格描述栏是否可用
         /// </summary>
-        public Boolean IsShowNoPassExpander { get { return _IsShowNoPassExpander; } set { SetPropertyValue(value, ref _IsShowNoPassExpander); } }
+        public Boolean IsShowNoPassExpander { get { return _IsShowNoPassExpander; } set { SetPropertyValue(ref _IsShowNoPassExpander, value); } }
         private Boolean _IsShowNoPassExpander;
 
-        public Boolean IsElectricSingal { get { return _IsElectricSingal; } set { SetPropertyValue(value, ref _IsElectricSingal); } }
+        public Boolean IsElectricSingal { get { return _IsElectricSingal; } set { SetPropertyValue(ref _IsElectricSingal, value); } }
         private Boolean _IsElectricSingal = true;
 
-        public Boolean IsCommonTransmitter { get { return _IsCommonTransmitter; } set { SetPropertyValue(value, ref _IsCommonTransmitter); } }
+        public Boolean IsCommonTransmitter { get { return _IsCommonTransmitter; } set { SetPropertyValue(ref _IsCommonTransmitter, value); } }
         private Boolean _IsCommonTransmitter = true;
 
-        public Boolean IsHARTDevice { get { return _IsHARTDevice; } set { SetPropertyValue(value, ref _IsHARTDevice); } }
+        public Boolean IsHARTDevice { get { return _IsHARTDevice; } set { SetPropertyValue(ref _IsHARTDevice, value); } }
         private Boolean _IsHARTDevice;
 
-        public Boolean IsShowAsFoundUpperRangeValue { get { return _IsShowAsFoundUpperRangeValue; } set { SetPropertyValue(value, ref _IsShowAsFoundUpperRangeValue); } }
+        public Boolean IsShowAsFoundUpperRangeValue { get { return _IsShowAsFoundUpperRangeValue; } set { SetPropertyValue(ref _IsShowAsFoundUpperRangeValue, value); } }
         private Boolean _IsShowAsFoundUpperRangeValue;
 
-        public Boolean IsShowAsLeftUpperRangeValue { get { return _IsShowAsLeftUpperRangeValue; } set { SetPropertyValue(value, ref _IsShowAsLeftUpperRangeValue); } }
+        public Boolean IsShowAsLeftUpperRangeValue { get { return _IsShowAsLeftUpperRangeValue; } set { SetPropertyValue(ref _IsShowAsLeftUpperRangeValue, value); } }
         private Boolean _IsShowAsLeftUpperRangeValue;
 
-        public Boolean IsEnabledChangePowerValue { get { return _IsEnabledChangePowerValue; } set { SetPropertyValue(value, ref _IsEnabledChangePowerValue); } }
+        public Boolean IsEnabledChangePowerValue { get { return _IsEnabledChangePowerValue; } set { SetPropertyValue(ref _IsEnabledChangePowerValue, value); } }
         private Boolean _IsEnabledChangePowerValue;
 
         #endregion
@@ -516,7 +516,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 // Stored test data is converted through the provider before use. impactMessage is
                 // received but not used here.
                 this.CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG882_2019_TransformTestData(
-                    this.CalRecord.AsFoundData, this.CalRecord.UUTConfiguration, ref impactMessage);
+                    this.CalRecord.AsFoundData, this.CalRecord.UUTConfiguration, out impactMessage);
                 this.CalRecord.CalibrationInfo.IsCalculation = true;
                 var obj = this.CalRecord.AsFoundData as JJG882_2019_TestData;
                 // When both data sets exist, the HART selection comes from AsLeft, because it is
@@ -529,7 +529,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 this.CalRecord.AsLeftData.UUTInfo = this.CalRecord.UUTInfo;
                 string impactMessage = null;
                 this.CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG882_2019_TransformTestData(
-                    this.CalRecord.AsLeftData, this.CalRecord.UUTConfiguration, ref impactMessage);
+                    this.CalRecord.AsLeftData, this.CalRecord.UUTConfiguration, out impactMessage);
                 this.CalRecord.CalibrationInfo.IsCalculation = true;
                 JJG882_2019_TestData obj = this.CalRecord.AsLeftData as JJG882_2019_TestData;
                 this.HARTProcessItem = obj.SelectedHARTProcessItem;

@@ -646,7 +646,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
             if (!string.IsNullOrEmpty(tempValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(tempValue, ref value))
+                if (DataConverter.ICStringToDouble(tempValue, out value))
                     StabilityParameter = value;
             }
             else
@@ -659,7 +659,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
             if (!string.IsNullOrEmpty(tempValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(tempValue, ref value))
+                if (DataConverter.ICStringToDouble(tempValue, out value))
                     AllowDeviationParameter =value;
             }
             else
@@ -679,7 +679,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
             if (!string.IsNullOrEmpty(tempValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(tempValue, ref value))
+                if (DataConverter.ICStringToDouble(tempValue, out value))
                     NegativeAllowDeviationParameter = value;
             }
             else

@@ -264,7 +264,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
             if (!string.IsNullOrEmpty(tempstr))
             {
                 double tempvalue = Double.NaN;
-                if (DataConverter.ICStringToDouble(tempstr, ref tempvalue))
+                if (DataConverter.ICStringToDouble(tempstr, out tempvalue))
                     this.StabilityParameter = tempvalue;
             }
             else
@@ -278,7 +278,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
             if (!string.IsNullOrEmpty(tempstr))
             {
                 double tempvalue = Double.NaN;
-                if (DataConverter.ICStringToDouble(tempstr, ref tempvalue))
+                if (DataConverter.ICStringToDouble(tempstr, out tempvalue))
                     this.AllowDeviationParameter = tempvalue;
             }
             else
@@ -299,7 +299,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
             if (!string.IsNullOrEmpty(tempstr))
             {
                 double tempvalue = Double.NaN;
-                if (DataConverter.ICStringToDouble(tempstr, ref tempvalue))
+                if (DataConverter.ICStringToDouble(tempstr, out tempvalue))
                     this.NegativeAllowDeviationParameter = tempvalue;
             }
             else

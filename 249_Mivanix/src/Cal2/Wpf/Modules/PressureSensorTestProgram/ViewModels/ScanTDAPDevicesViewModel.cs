@@ -525,7 +525,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
             Thread.Sleep(500);
         }
 
-        void TDAPDevice_LiveDatasChanged(object sender, TDAPDevice.LiveDataChangedEventArgs e)
+        void TDAPDevice_LiveDatasChanged(object sender, Cal2.Device.TDAPDevice.LiveDataChangedEventArgs e)
         {
             try
             {

@@ -391,7 +391,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (!String.IsNullOrEmpty(iniValue))
             {
                 double value = Double.NaN;
-                if (DataConverter.ICStringToDouble(iniValue, ref value))
+                if (DataConverter.ICStringToDouble(iniValue, out value))
                     StabilityParameter = value;
             }
             else
@@ -404,7 +404,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (!String.IsNullOrEmpty(iniValue))
             {
                 double value = Double.NaN;
-                if (DataConverter.ICStringToDouble(iniValue, ref value))
+                if (DataConverter.ICStringToDouble(iniValue, out value))
                     AllowDeviationParameter = value;
             }
             else
@@ -423,7 +423,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (!String.IsNullOrEmpty(iniValue))
             {
                 double value = Double.NaN;
-                if (DataConverter.ICStringToDouble(iniValue, ref value))
+                if (DataConverter.ICStringToDouble(iniValue, out value))
                     NegativeAllowDeviationParameter = value;
             }
             else

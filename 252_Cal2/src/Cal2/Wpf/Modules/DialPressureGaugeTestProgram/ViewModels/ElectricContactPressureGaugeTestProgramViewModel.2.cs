@@ -561,7 +561,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         // The near target lies within 2*maxTolerance of the set
                                         // point on the approach side, so the switch should not act
                                         // during the fast approach.
-                                        _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke, CurrentSetPoint.SetPoint, maxTolerance * 2, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke, CurrentSetPoint.SetPoint, maxTolerance * 2, CalibrationProfile.Range);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         SetTargetPressure(targetPressure);
@@ -652,7 +652,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         {
                                             Pressure middlePressure = new Pressure((eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint + eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint) / 2, eCalProfile.ElectricContactSetPoints[pointIndex].Unit);
                                             List<double> pointList = new List<double> { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, middlePressure.P };
-                                            _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, RealReferencePressure.P, pointList, CalibrationProfile.Range.Unit.Name);
+                                            _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, pointList, CalibrationProfile.Range.Unit.Name);
                                         }
                                         // Vacuum and zero handling is applied after every target
                                         // calculation, so the controller is never sent the raw
@@ -774,7 +774,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         return;
                                     else
                                     {
-                                        _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke, CurrentSetPoint.SetPoint, maxTolerance * 2, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke, CurrentSetPoint.SetPoint, maxTolerance * 2, CalibrationProfile.Range);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         SetTargetPressure(targetPressure);
@@ -847,7 +847,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         //设定上限低于合格滞环接点的目标压力
                                         Pressure upperTargetPressure = PressureRangeUpperTargetPressureHandle();
                                         var pointList1 = new List<double> { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, upperTargetPressure.P };
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, RealReferencePressure.P, pointList1, CalibrationProfile.Range.Unit.Name);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, pointList1, CalibrationProfile.Range.Unit.Name);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         fromPressure = RealReferencePressure;
@@ -1019,7 +1019,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         {
                                             Pressure middlePressure = new Pressure((setPoint + upperLimitSetPoint) / 2, eCalProfile.ElectricContactSetPoints[pointIndex].Unit);
                                             List<double> pointList = new List<double> { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, middlePressure.P };
-                                            _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, RealReferencePressure.P, pointList, CalibrationProfile.Range.Unit.Name);
+                                            _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, pointList, CalibrationProfile.Range.Unit.Name);
                                         }
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
@@ -1167,7 +1167,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         if (!SetSlewrate(SlewRateMode.Slow))
                                             return;
                                         //设定上升合格瞬时接点靠近之后的目标压力
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, RealReferencePressure.P, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, CalibrationProfile.Range);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         fromPressure = RealReferencePressure;
@@ -1365,7 +1365,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         return;
                                     else
                                     {
-                                        _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke, CurrentSetPoint.SetPoint, maxTolerance * 2, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke, CurrentSetPoint.SetPoint, maxTolerance * 2, CalibrationProfile.Range);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         SetTargetPressure(targetPressure);
@@ -1410,7 +1410,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         //设定上升合格滞环接点靠近之后的目标压力
                                         Pressure upperTargetPressure = PressureRangeUpperTargetPressureHandle();
                                         var pointList1 = new List<double> { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, upperTargetPressure.P };
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, RealReferencePressure.P, pointList1, CalibrationProfile.Range.Unit.Name);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, pointList1, CalibrationProfile.Range.Unit.Name);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         fromPressure = RealReferencePressure;
@@ -1535,7 +1535,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         if (!SetSlewrate(SlewRateMode.Slow))
                                             return;
                                         //设定上升合格滞环接点靠近之后的目标压力
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, RealReferencePressure.P, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, CalibrationProfile.Range);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         fromPressure = RealReferencePressure;

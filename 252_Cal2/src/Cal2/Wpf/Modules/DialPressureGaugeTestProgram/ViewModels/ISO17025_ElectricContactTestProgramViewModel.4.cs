@@ -28,6 +28,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
     using Cal2.Device.Interfaces.Electrics;
     using Cal2.MetrologyBase.Electricity;
     using Cal2.Wpf.ModuleBase;
+    using Cal2.UserPlugin;
 
     /// <summary>
     /// ISO17025 dial pressure gauge electric contact pressure test program view model.

@@ -244,7 +244,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 double d_strValue = double.NaN;
                 // ICStringToDouble reports success through its return value. On failure
                 // StabilityParameter keeps its earlier value.
-                if (DataConverter.ICStringToDouble(strValue, ref d_strValue)) StabilityParameter = d_strValue;
+                if (DataConverter.ICStringToDouble(strValue, out d_strValue)) StabilityParameter = d_strValue;
             }
             else
             {
@@ -255,7 +255,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (!string.IsNullOrEmpty(strValue))
             {
                 double d_strValue = double.NaN;
-                if (DataConverter.ICStringToDouble(strValue, ref d_strValue)) AllowDeviationParameter = d_strValue;
+                if (DataConverter.ICStringToDouble(strValue, out d_strValue)) AllowDeviationParameter = d_strValue;
             }
             else
             {
@@ -271,7 +271,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (!string.IsNullOrEmpty(strValue))
             {
                 double d_strValue = double.NaN;
-                if (DataConverter.ICStringToDouble(strValue, ref d_strValue)) NegativeAllowDeviationParameter = d_strValue;
+                if (DataConverter.ICStringToDouble(strValue, out d_strValue)) NegativeAllowDeviationParameter = d_strValue;
             }
             else
             {

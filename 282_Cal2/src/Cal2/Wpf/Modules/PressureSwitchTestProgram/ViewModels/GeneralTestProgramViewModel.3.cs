@@ -116,7 +116,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
 
                     // The fast approach stops short of the setpoint by twice the tolerance, so the
                     // switch is not reached at fast rate.
-                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, stroke, highSetpoint, controlDiff * 2.0, CalibrationProfile.Range);
+                    _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, stroke, highSetpoint, controlDiff * 2.0, CalibrationProfile.Range);
 
                     {
                         //如果开关支持自定义特殊的速率变化范围，则重新获取
@@ -126,7 +126,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                             var range = pointInfo.HighSetPointChangeRateRange;
                             var targetPressure2 = MetrologyBase.Pressure.Empty;
 
-                            if (_StrokeHelper.TryGetStrokeNearEndPressure(ref targetPressure2, stroke, range)) {
+                            if (_StrokeHelper.TryGetStrokeNearEndPressure(out targetPressure2, stroke, range)) {
                                 targetPressure = targetPressure2;
                             }
                         }
@@ -161,7 +161,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
 
                     // The slow target lies beyond the setpoint on the stroke's far side; the
                     // lowerBounds candidates limit how far it can go.
-                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref targetPressure, stroke, RealReferencePressure.P, lowerBounds, controlUnit, controlDiff * 0.1);
+                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out targetPressure, stroke, RealReferencePressure.P, lowerBounds, controlUnit, controlDiff * 0.1);
 
                     {
                         //如果开关支持自定义特殊的速率变化范围，则重新获取
@@ -169,7 +169,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                             var range = pointInfo.HighSetPointChangeRateRange;
                             var targetPressure2 = MetrologyBase.Pressure.Empty;
 
-                            if (_StrokeHelper.TryGetStrokeFarEndPressure(ref targetPressure2, stroke, range)) {
+                            if (_StrokeHelper.TryGetStrokeFarEndPressure(out targetPressure2, stroke, range)) {
                                 targetPressure = targetPressure2;
                             }
                         }
@@ -243,7 +243,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                     if (!SetSlewrate(SlewRateMode.Fast))
                         return false;
 
-                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, stroke, lowSetpoint, controlDiff * 2.0, CalibrationProfile.Range);
+                    _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, stroke, lowSetpoint, controlDiff * 2.0, CalibrationProfile.Range);
 
                     {
                         //如果开关支持自定义特殊的速率变化范围，则重新获取
@@ -251,7 +251,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                             var range = pointInfo.LowSetPointChangeRateRange;
                             var targetPressure2 = MetrologyBase.Pressure.Empty;
 
-                            if (_StrokeHelper.TryGetStrokeNearEndPressure(ref targetPressure2, stroke, range)) {
+                            if (_StrokeHelper.TryGetStrokeNearEndPressure(out targetPressure2, stroke, range)) {
                                 targetPressure = targetPressure2;
                             }
                         }
@@ -280,7 +280,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                     if (!SetSlewrate(SlewRateMode.Middle))
                         return false;
 
-                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref targetPressure, stroke, RealReferencePressure.P, lowerBounds, controlUnit, controlDiff * 0.1);
+                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out targetPressure, stroke, RealReferencePressure.P, lowerBounds, controlUnit, controlDiff * 0.1);
 
                     {
                         //如果开关支持自定义特殊的速率变化范围，则重新获取
@@ -288,7 +288,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                             var range = pointInfo.LowSetPointChangeRateRange;
                             var targetPressure2 = MetrologyBase.Pressure.Empty;
 
-                            if (_StrokeHelper.TryGetStrokeFarEndPressure(ref targetPressure2, stroke, range)) {
+                            if (_StrokeHelper.TryGetStrokeFarEndPressure(out targetPressure2, stroke, range)) {
                                 targetPressure = targetPressure2;
                             }
                         }

@@ -220,7 +220,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 // The near-side target is placed within twice the set-point
                                 // tolerance of the set point. The controller can run at low rate
                                 // close to the switch without overshooting it.
-                                _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure,
+                                _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure,
                                     currentStroke,
                                     CurrentSetPoint.SetPoint,
                                     controlDiff * 2,
@@ -238,7 +238,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         // With a custom change-rate range, that range's near end
                                         // replaces the computed target. If it cannot be resolved
                                         // for this stroke, the tolerance-based target stays.
-                                        if (_StrokeHelper.TryGetStrokeNearEndPressure(ref temp, currentStroke, pRange))
+                                        if (_StrokeHelper.TryGetStrokeNearEndPressure(out temp, currentStroke, pRange))
                                         {
                                             targetPressure = temp;
                                         }
@@ -308,7 +308,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         // The far target is chosen from the range ends and the
                                         // limit, moving away from the current reference by at
                                         // least 10% of the tolerance.
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref targetPressure,
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out targetPressure,
                                             currentStroke, RealReferencePressure.P, setPList,
                                             CalibrationProfile.Range.Unit.Name, controlDiff * 0.1);
                                         // The far target is passed through the vacuum handling
@@ -333,7 +333,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         // 1、此设定值不能远离设定切换范围;
                                         // 2、切换接近的时候也不能远离设定切换范围。
                                         // 那么就应该取两个所需动作点之间的作为极限点。
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref targetPressure,
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out targetPressure,
                                             currentStroke, RealReferencePressure.P, setPList,
                                             CalibrationProfile.Range.Unit.Name, controlDiff * 0.1);
                                     }
@@ -352,7 +352,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             // With a custom change-rate range, its far end
                                             // replaces the target for the sweep.
                                             if (
-                                                _StrokeHelper.TryGetStrokeFarEndPressure(ref temp, currentStroke, pRange)
+                                                _StrokeHelper.TryGetStrokeFarEndPressure(out temp, currentStroke, pRange)
                                                 )
                                             {
                                                 targetPressure = temp;
@@ -693,7 +693,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     CalibrationProfile.Range.Up.P, 
                                     tempP.P
                                 };
-                                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref targetPressure,
+                                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out targetPressure,
                                         currentStroke, RealReferencePressure.P, setPList,
                                         CalibrationProfile.Range.Unit.Name, controlDiff*0.1);
                                     targetPressure = VacuumTargetPressureHandle(targetPressure);
@@ -716,7 +716,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     // 1、此设定值不能远离设定切换范围;
                                     // 2、切换接近的时候也不能远离设定切换范围。
                                     // 那么就应该取两个所需动作点之间的作为极限点。
-                                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref targetPressure,
+                                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out targetPressure,
                                         currentStroke, RealReferencePressure.P, setPList,
                                         CalibrationProfile.Range.Unit.Name, controlDiff*0.1);
                                 }
@@ -732,7 +732,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             setPointInfo.ChangeRateHigh,
                                             pUnit);
                                         var temp = Pressure.Empty;
-                                        if (_StrokeHelper.TryGetStrokeFarEndPressure(ref temp, currentStroke, pRange))
+                                        if (_StrokeHelper.TryGetStrokeFarEndPressure(out temp, currentStroke, pRange))
                                         {
                                             targetPressure = temp;
                                         }

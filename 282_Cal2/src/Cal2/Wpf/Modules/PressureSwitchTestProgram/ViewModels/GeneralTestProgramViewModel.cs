@@ -185,7 +185,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                     // Picks an intermediate target tolerance*2 short of the upper set point, so
                     // the fast approach stops before the switch region.
-                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref controlRangeSlowRate, stroke, CurrentSetPoint.SetPoint, tolerance * 2, CalibrationProfile.Range);
+                    _StrokeHelper.TryGetSlewRateLowNearPressure(out controlRangeSlowRate, stroke, CurrentSetPoint.SetPoint, tolerance * 2, CalibrationProfile.Range);
 
                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                     {
@@ -231,7 +231,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         // Slow ramp target beyond the set point, chosen from the range ends and
                         // the handled upper limit so the ramp can run past where the switch should
                         // act.
-                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref controlRangeSlowRate, stroke, RealReferencePressure.P,
+                        _StrokeHelper.TryGetSlewRateLowFarPressure(out controlRangeSlowRate, stroke, RealReferencePressure.P,
                                 new List<double> { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, rangeUpPressure.P },
                                 CalibrationProfile.Range.Unit.Name);
 
@@ -329,7 +329,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         channel.OriginalStatus = Cal2.MetrologyBase.Electricity.SwitchStatus.Unknown;
                     }
 
-                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref controlRangeSlowRate, stroke, CurrentSetPoint.SetPoint, tolerance * 2, CalibrationProfile.Range);
+                    _StrokeHelper.TryGetSlewRateLowNearPressure(out controlRangeSlowRate, stroke, CurrentSetPoint.SetPoint, tolerance * 2, CalibrationProfile.Range);
 
                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                     {
@@ -367,7 +367,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                         // This overload takes only the profile range, unlike the positive stroke
                         // which also passes the handled upper limit.
-                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref controlRangeSlowRate, stroke, RealReferencePressure.P,
+                        _StrokeHelper.TryGetSlewRateLowFarPressure(out controlRangeSlowRate, stroke, RealReferencePressure.P,
                             CalibrationProfile.Range);
 
                         //如果是真空压力开关，进入量程以下时，将压控设备转换为零点

@@ -574,7 +574,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     // The approach target is taken 2 × diff short of the set point
                                     // on the current stroke side. diff is the largest panel
                                     // tolerance; with diff 0.5 that is 1.0 short.
-                                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke0, CurrentSetPoint.SetPoint, diff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
+                                    _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, CurrentSetPoint.SetPoint, diff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
 
                                     if (CalibrationProfile is PressureSwitchCalibrationProfile)
                                     {
@@ -585,7 +585,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             {
                                                 var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unit);
                                                 Pressure changeRateNearPressure = Pressure.Empty;
-                                                if (_StrokeHelper.TryGetStrokeNearEndPressure(ref changeRateNearPressure, currentStroke0, customRange))
+                                                if (_StrokeHelper.TryGetStrokeNearEndPressure(out changeRateNearPressure, currentStroke0, customRange))
                                                 {
                                                     targetPressure = changeRateNearPressure;
                                                 }
@@ -649,7 +649,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     {
                                         var higherPressure = PressureRangeUpperTargetPressureHandle();
                                         var diagnoseCalibratePoint = new List<double>() { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, higherPressure.P };
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                     }
                                     else
@@ -659,7 +659,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         // Midpoint example: set points 10 and 20 give a diagnostic
                                         // target of 15.
                                         var diagnoseCalibratePoint = new List<double>() { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, setPressure.P };
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
                                     }
 
                                     if (CalibrationProfile is PressureSwitchCalibrationProfile)
@@ -671,7 +671,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             {
                                                 var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unit);
                                                 Pressure changeRateFaraway = Pressure.Empty;
-                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(ref changeRateFaraway, currentStroke0, customRange))
+                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(out changeRateFaraway, currentStroke0, customRange))
                                                 {
                                                     targetPressure = changeRateFaraway;
                                                 }
@@ -907,7 +907,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     {
                                         var higherPressure = PressureRangeUpperTargetPressureHandle();
                                         var diagnoseCalibratePoint = new List<double>() { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, higherPressure.P };
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                     }
                                     else
@@ -917,7 +917,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         // Midpoint example: set points 20 and 10 give a diagnostic
                                         // target of 15 when descending to 20.
                                         var diagnoseCalibratePoint = new List<double>() { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, setPressure.P };
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
                                     }
                                     if (CalibrationProfile is PressureSwitchCalibrationProfile)
                                     {
@@ -929,7 +929,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             {
                                                 var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unit);
                                                 Pressure changeRateFaraway = Pressure.Empty;
-                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(ref changeRateFaraway, currentStroke0, customRange))
+                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(out changeRateFaraway, currentStroke0, customRange))
                                                     targetPressure = changeRateFaraway;
                                             }
                                         }
@@ -1126,7 +1126,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                             if (!SetSlewrate(SlewRateMode.Normal))
                                 return false;
 
-                            _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
+                            _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
                             if (CalibrationProfile is PressureSwitchCalibrationProfile)
                             {
                                 var psCalibProfile = CalibrationProfile as PressureSwitchCalibrationProfile;
@@ -1136,7 +1136,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     {
                                         var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unitString);
                                         Pressure changeRateNearPressure = Pressure.Empty;
-                                        if (_StrokeHelper.TryGetStrokeNearEndPressure(ref changeRateNearPressure, currentStroke0, customRange))
+                                        if (_StrokeHelper.TryGetStrokeNearEndPressure(out changeRateNearPressure, currentStroke0, customRange))
                                         {
                                             targetPressure = changeRateNearPressure;
                                         }
@@ -1210,7 +1210,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     // point.
                                     var higherPressure = PressureRangeUpperTargetPressureHandle();
                                     var diagnoseCalibratePoint = new List<double>() { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, higherPressure.P };
-                                    _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, unitString);
+                                    _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, unitString);
                                     targetPressure = VacuumTargetPressureHandle(targetPressure);
 
                                     if (CalibrationProfile is PressureSwitchCalibrationProfile)
@@ -1223,7 +1223,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             {
                                                 var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unitString);
                                                 Pressure changeRateFaraway = Pressure.Empty;
-                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(ref changeRateFaraway, currentStroke0, customRange))
+                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(out changeRateFaraway, currentStroke0, customRange))
                                                 {
                                                     targetPressure = changeRateFaraway;
                                                 }
@@ -1286,7 +1286,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     {
                                         if (!SetSlewrate(SlewRateMode.Normal))
                                             return false;
-                                        _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
                                         if (CalibrationProfile is PressureSwitchCalibrationProfile)
                                         {
                                             var psCalibProfile = CalibrationProfile as PressureSwitchCalibrationProfile;
@@ -1296,7 +1296,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                                 {
                                                     var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unitString);
                                                     Pressure changeRateNearPressure = Pressure.Empty;
-                                                    if (_StrokeHelper.TryGetStrokeNearEndPressure(ref changeRateNearPressure, currentStroke0, customRange))
+                                                    if (_StrokeHelper.TryGetStrokeNearEndPressure(out changeRateNearPressure, currentStroke0, customRange))
                                                     {
                                                         targetPressure = changeRateNearPressure;
                                                     }
@@ -1391,7 +1391,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         return false;
                                     // The descent target is chosen only from the profile range,
                                     // without an intermediate point.
-                                    _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, CalibrationProfile.Range);
+                                    _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, CalibrationProfile.Range);
                                     targetPressure = VacuumTargetPressureHandle(targetPressure);
                                     if (CalibrationProfile is PressureSwitchCalibrationProfile)
                                     {
@@ -1403,7 +1403,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             {
                                                 var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unitString);
                                                 Pressure changeRateFaraway = Pressure.Empty;
-                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(ref changeRateFaraway, currentStroke0, customRange))
+                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(out changeRateFaraway, currentStroke0, customRange))
                                                 {
                                                     targetPressure = changeRateFaraway;
                                                 }
@@ -1464,7 +1464,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     {
                                         if (!SetSlewrate(SlewRateMode.Normal))
                                             return false;
-                                        _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
                                         if (CalibrationProfile is PressureSwitchCalibrationProfile)
                                         {
                                             var psCalibProfile = CalibrationProfile as PressureSwitchCalibrationProfile;
@@ -1474,7 +1474,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                                 {
                                                     var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unitString);
                                                     Pressure changeRateNearPressure = Pressure.Empty;
-                                                    if (_StrokeHelper.TryGetStrokeNearEndPressure(ref changeRateNearPressure, currentStroke0, customRange))
+                                                    if (_StrokeHelper.TryGetStrokeNearEndPressure(out changeRateNearPressure, currentStroke0, customRange))
                                                     {
                                                         targetPressure = changeRateNearPressure;
                                                     }
@@ -1709,12 +1709,12 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         return false;
                     // Approaches the high set point on the rise, with controlDiff taken from
                     // HighSetPointTolerance.
-                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke0, highSetPoint, controlDiff * THRESHOLD_COEFFICIENT, pressureRange);
+                    _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, highSetPoint, controlDiff * THRESHOLD_COEFFICIENT, pressureRange);
                     if (s.IsCustomChangeRateRange)
                     {
                         var customRange = pointInfo.HighSetPointChangeRateRange;
                         Pressure changeRateNearPressure = Pressure.Empty;
-                        if (_StrokeHelper.TryGetStrokeNearEndPressure(ref changeRateNearPressure, currentStroke0, customRange))
+                        if (_StrokeHelper.TryGetStrokeNearEndPressure(out changeRateNearPressure, currentStroke0, customRange))
                         {
                             targetPressure = changeRateNearPressure;
                         }
@@ -1735,12 +1735,12 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     if (!SetSlewrate(SlewRateMode.Low))
                         return false;
 
-                    _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalbratePoint, unit);
+                    _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalbratePoint, unit);
                     if (s.IsCustomChangeRateRange)
                     {
                         var customRange = pointInfo.HighSetPointChangeRateRange;
                         Pressure changeRateFaraway = Pressure.Empty;
-                        if (_StrokeHelper.TryGetStrokeFarEndPressure(ref changeRateFaraway, currentStroke0, customRange))
+                        if (_StrokeHelper.TryGetStrokeFarEndPressure(out changeRateFaraway, currentStroke0, customRange))
                         {
                             targetPressure = changeRateFaraway;
                         }
@@ -1801,12 +1801,12 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     if (!SetSlewrate(SlewRateMode.Normal))
                         return false;
 
-                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke0, lowSetPoint, controlDiff * THRESHOLD_COEFFICIENT, pressureRange);
+                    _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, lowSetPoint, controlDiff * THRESHOLD_COEFFICIENT, pressureRange);
                     if (s.IsCustomChangeRateRange)
                     {
                         var customRange = pointInfo.LowSetPointChangeRateRange;
                         Pressure changeRateNearPressure = Pressure.Empty;
-                        if (_StrokeHelper.TryGetStrokeNearEndPressure(ref changeRateNearPressure, currentStroke0, customRange))
+                        if (_StrokeHelper.TryGetStrokeNearEndPressure(out changeRateNearPressure, currentStroke0, customRange))
                         {
                             targetPressure = changeRateNearPressure;
                         }
@@ -1826,12 +1826,12 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         return false;
                     if (!SetSlewrate(SlewRateMode.Low))
                         return false;
-                    _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalbratePoint, unit);
+                    _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalbratePoint, unit);
                     if (s.IsCustomChangeRateRange)
                     {
                         var customRange = pointInfo.LowSetPointChangeRateRange;
                         Pressure changeRateFaraway = Pressure.Empty;
-                        if (_StrokeHelper.TryGetStrokeFarEndPressure(ref changeRateFaraway, currentStroke0, customRange))
+                        if (_StrokeHelper.TryGetStrokeFarEndPressure(out changeRateFaraway, currentStroke0, customRange))
                         {
                             targetPressure = changeRateFaraway;
                         }

@@ -178,7 +178,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     // The approach target is put near the set point, at about twice the tolerance
                     // away on the approach side. This lets the later low-speed stroke cross the
                     // switch point with room to spare.
-                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref realTargetPressure, _upDownTestPressureRange, CurrentSetPoint.SetPoint, controlDiff * 2, calibrationRange);
+                    _StrokeHelper.TryGetSlewRateLowNearPressure(out realTargetPressure, _upDownTestPressureRange, CurrentSetPoint.SetPoint, controlDiff * 2, calibrationRange);
                     //设定值变化速率定制
                     if (CalibrationProfile is PressureSwitchCalibrationProfile)
                     {
@@ -190,7 +190,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         {
                             var realChangingRateRangeLocal = new PressureRange(setpoint.ChangeRateLow, setpoint.ChangeRateHigh, calibratedUnit);
                             Pressure fromPressureLocal = Pressure.Empty;
-                            if (_StrokeHelper.TryGetStrokeNearEndPressure(ref fromPressureLocal, _upDownTestPressureRange, realChangingRateRangeLocal))
+                            if (_StrokeHelper.TryGetStrokeNearEndPressure(out fromPressureLocal, _upDownTestPressureRange, realChangingRateRangeLocal))
                             {
                                 realTargetPressure = fromPressureLocal;
                             }
@@ -280,7 +280,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                             var comparedPressures = new List<double> { calibrationRange.Down.P, calibrationRange.Up.P, maxRatedPressureLocal.P };
 
-                            _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref realTargetPressure, _upDownTestPressureRange, RealReferencePressure.P, comparedPressures, calibratedUnit, controlDiff * 0.1);
+                            _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out realTargetPressure, _upDownTestPressureRange, RealReferencePressure.P, comparedPressures, calibratedUnit, controlDiff * 0.1);
                             // The vacuum handling, then the custom rate range, then the zero
                             // handling adjust the target in that order. The later steps act on the
                             // result of the earlier ones, so reordering them changes the final
@@ -294,7 +294,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 {
                                     var realChangingRateRangeLocal = new PressureRange(setpoint.ChangeRateLow, setpoint.ChangeRateHigh, calibratedUnit);
                                     Pressure fromPressureLocal = Pressure.Empty;
-                                    if (_StrokeHelper.TryGetStrokeFarEndPressure(ref fromPressureLocal, _upDownTestPressureRange, realChangingRateRangeLocal))
+                                    if (_StrokeHelper.TryGetStrokeFarEndPressure(out fromPressureLocal, _upDownTestPressureRange, realChangingRateRangeLocal))
                                     {
                                         realTargetPressure = fromPressureLocal;
                                     }
@@ -374,7 +374,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 if (!SetSlewrate(SlewRateMode.Low))
                                     return false;
 
-                                _StrokeHelper.TryGetSlewRateLowNearPressure(ref realTargetPressure, _upDownTestPressureRange, CurrentSetPoint.SetPoint, controlDiff * 2, calibrationRange);
+                                _StrokeHelper.TryGetSlewRateLowNearPressure(out realTargetPressure, _upDownTestPressureRange, CurrentSetPoint.SetPoint, controlDiff * 2, calibrationRange);
                                 //设定值变化速率定制(下降行程)
                                 if (CalibrationProfile is PressureSwitchCalibrationProfile)
                                 {
@@ -383,7 +383,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     {
                                         var realChangingRateRangeLocal = new PressureRange(setpoint.ChangeRateLow, setpoint.ChangeRateHigh, calibratedUnit);
                                         Pressure fromPressureLocal = Pressure.Empty;
-                                        if (_StrokeHelper.TryGetStrokeNearEndPressure(ref fromPressureLocal, _upDownTestPressureRange, realChangingRateRangeLocal))
+                                        if (_StrokeHelper.TryGetStrokeNearEndPressure(out fromPressureLocal, _upDownTestPressureRange, realChangingRateRangeLocal))
                                         {
                                             realTargetPressure = fromPressureLocal;
                                         }
@@ -498,7 +498,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                             var comparedPressures = new List<double> { calibrationRange.Down.P, calibrationRange.Up.P, maxRatedPressureLocal.P };
 
-                            _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref realTargetPressure, _upDownTestPressureRange, RealReferencePressure.P, comparedPressures, calibratedUnit, controlDiff * 0.1);
+                            _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out realTargetPressure, _upDownTestPressureRange, RealReferencePressure.P, comparedPressures, calibratedUnit, controlDiff * 0.1);
                             realTargetPressure = VacuumTargetPressureHandle(realTargetPressure);
                             //设定值变化速率定制(下降行程)
                             if (CalibrationProfile is PressureSwitchCalibrationProfile)
@@ -508,7 +508,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 {
                                     var realChangingRateRangeLocal = new PressureRange(setpoint.ChangeRateLow, setpoint.ChangeRateHigh, calibratedUnit);
                                     Pressure fromPressureLocal = Pressure.Empty;
-                                    if (_StrokeHelper.TryGetStrokeFarEndPressure(ref fromPressureLocal, _upDownTestPressureRange, realChangingRateRangeLocal))
+                                    if (_StrokeHelper.TryGetStrokeFarEndPressure(out fromPressureLocal, _upDownTestPressureRange, realChangingRateRangeLocal))
                                     {
                                         realTargetPressure = fromPressureLocal;
                                     }
@@ -564,7 +564,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 if (!SetSlewrate(SlewRateMode.Low))
                                     return false;
 
-                                _StrokeHelper.TryGetSlewRateLowNearPressure(ref realTargetPressure, _upDownTestPressureRange, CurrentSetPoint.SetPoint, controlDiff * 2, calibrationRange);
+                                _StrokeHelper.TryGetSlewRateLowNearPressure(out realTargetPressure, _upDownTestPressureRange, CurrentSetPoint.SetPoint, controlDiff * 2, calibrationRange);
                                 //设定值变化速率定制(下降行程)
                                 if (CalibrationProfile is PressureSwitchCalibrationProfile)
                                 {
@@ -573,7 +573,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     {
                                         var realChangingRateRangeLocal = new PressureRange(setpoint.ChangeRateLow, setpoint.ChangeRateHigh, calibratedUnit);
                                         Pressure fromPressureLocal = Pressure.Empty;
-                                        if (_StrokeHelper.TryGetStrokeNearEndPressure(ref fromPressureLocal, _upDownTestPressureRange, realChangingRateRangeLocal))
+                                        if (_StrokeHelper.TryGetStrokeNearEndPressure(out fromPressureLocal, _upDownTestPressureRange, realChangingRateRangeLocal))
                                         {
                                             realTargetPressure = fromPressureLocal;
                                         }

@@ -567,28 +567,28 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.OverDuration = d;
 			}
 			n = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverDuration2");
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.OverDuration2 = d;
 			}
 			n = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverPercent");
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.OverPercent = d;
 			}
 			n = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverPercent2");
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.OverPercent2 = d;
 			}
 			// Unlike the keys above, JudgeStable keys fall back to fixed defaults when blank. A
@@ -602,7 +602,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.StabilityParameter = d;
 			}
 			else
@@ -611,7 +611,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.AllowDeviationParameter = d;
 			}
 			else
@@ -625,7 +625,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.NegativeAllowDeviationParameter = d;
 			}
 			else
@@ -688,7 +688,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.AtmosphereAlarmLower = d;
 			}
 			else
@@ -697,7 +697,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.AtmosphereAlarmUpper = d;
 			}
 			else
@@ -706,7 +706,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.HumidityAlarmLower = d;
 			}
 			else
@@ -715,7 +715,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.HumidityAlarmUpper = d;
 			}
 			else
@@ -724,7 +724,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.TemperatureAlarmLower = d;
 			}
 			else
@@ -733,7 +733,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.TemperatureAlarmUpper = d;
 			}
 			else

@@ -168,7 +168,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 // whatever value it already had; the default of 0.5 applies only when the key is
                 // missing or empty.
                 double stabilityParameter = double.NaN;
-                if (DataConverter.ICStringToDouble(temValue, ref stabilityParameter)) this.StabilityParameter = stabilityParameter;
+                if (DataConverter.ICStringToDouble(temValue, out stabilityParameter)) this.StabilityParameter = stabilityParameter;
             }
             else
             {
@@ -181,7 +181,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 double allowDeviationParameter = double.NaN;
                 // A value that cannot be parsed leaves AllowDeviationParameter unchanged instead
                 // of falling back to 1.
-                if (DataConverter.ICStringToDouble(temValue, ref allowDeviationParameter)) this.AllowDeviationParameter = allowDeviationParameter;
+                if (DataConverter.ICStringToDouble(temValue, out allowDeviationParameter)) this.AllowDeviationParameter = allowDeviationParameter;
             }
             else
             {
@@ -206,7 +206,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 double negativeAllowDeviationParameter = double.NaN;
                 // A value that cannot be parsed leaves NegativeAllowDeviationParameter unchanged;
                 // 0.5 is used only for a missing key.
-                if (DataConverter.ICStringToDouble(temValue, ref negativeAllowDeviationParameter)) this.NegativeAllowDeviationParameter = negativeAllowDeviationParameter;
+                if (DataConverter.ICStringToDouble(temValue, out negativeAllowDeviationParameter)) this.NegativeAllowDeviationParameter = negativeAllowDeviationParameter;
             }
             else
             {
