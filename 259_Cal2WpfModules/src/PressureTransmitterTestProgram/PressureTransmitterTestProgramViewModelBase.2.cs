@@ -145,7 +145,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     {
                         this.DispatcherBeginInvoke(() =>
                         {
-                            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + Environment.NewLine + base.WorkingMultimeter.DeviceNameWithSequenceNumber);
+                            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + System.Environment.NewLine + base.WorkingMultimeter.DeviceNameWithSequenceNumber);
                         });
                         return false;
                     }
@@ -161,7 +161,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     {
                         this.DispatcherBeginInvoke(() =>
                         {
-                            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + Environment.NewLine + base.WorkingMultimeter.DeviceNameWithSequenceNumber);
+                            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + System.Environment.NewLine + base.WorkingMultimeter.DeviceNameWithSequenceNumber);
                         });
                         return false;
                     }
@@ -462,7 +462,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                         var panelNameList = UUTTestPanels.Where(t => string.IsNullOrEmpty((t as PressureTransmitterTestPanelViewModelBase).CommAddress)).Select(t => t.PanelName);
                         this.DispatcherBeginInvoke(() =>
                         {
-                            ACalMessageBox.ShowError(string.Format("{0}:{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_TRAN_ADDRESS_EMPTY"), Environment.NewLine,
+                            ACalMessageBox.ShowError(string.Format("{0}:{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_TRAN_ADDRESS_EMPTY"), System.Environment.NewLine,
                             string.Join(",", panelNameList)));
                         });
                         return false;
@@ -478,7 +478,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 
                         this.DispatcherBeginInvoke(() =>
                         {
-                            ACalMessageBox.ShowError(string.Format("{0}:{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CONNECT_HART_FAILED"), Environment.NewLine,
+                            ACalMessageBox.ShowError(string.Format("{0}:{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CONNECT_HART_FAILED"), System.Environment.NewLine,
                             string.Join(",", panelNameList)));
                         });
                         return false;

@@ -155,7 +155,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                     {
                         base.DispatcherBeginInvoke(() =>
                         {
-                            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + Environment.NewLine + base.WorkingMultimeter.DeviceNameWithSequenceNumber);
+                            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + System.Environment.NewLine + base.WorkingMultimeter.DeviceNameWithSequenceNumber);
                         });
                         return false;
                     }
@@ -171,7 +171,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                     {
                         base.DispatcherBeginInvoke(() =>
                         {
-                            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + Environment.NewLine + base.WorkingMultimeter.DeviceNameWithSequenceNumber);
+                            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + System.Environment.NewLine + base.WorkingMultimeter.DeviceNameWithSequenceNumber);
                         });
                         return false;
                     }
@@ -478,7 +478,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         var panelNameList = UUTTestPanels.Where(t => string.IsNullOrEmpty((t as ISO17025_PressureTransmitterTestPanelViewModel).CommAddress)).Select(t => t.PanelName);
                         base.DispatcherBeginInvoke(() =>
                         {
-                            ACalMessageBox.ShowError(string.Format("{0}:{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_TRAN_ADDRESS_EMPTY"), Environment.NewLine, string.Join(",", panelNameList)));
+                            ACalMessageBox.ShowError(string.Format("{0}:{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_TRAN_ADDRESS_EMPTY"), System.Environment.NewLine, string.Join(",", panelNameList)));
                         });
                         return false;
                     }
@@ -492,7 +492,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         var panelNameList = UUTTestPanels.Where(t => (t as ISO17025_PressureTransmitterTestPanelViewModel).HartIdentifier == null).Select(t => t.PanelName);
                         base.DispatcherBeginInvoke(() =>
                         {
-                            ACalMessageBox.ShowError(string.Format("{0}:{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CONNECT_HART_FAILED"), Environment.NewLine, string.Join(",", panelNameList)));
+                            ACalMessageBox.ShowError(string.Format("{0}:{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CONNECT_HART_FAILED"), System.Environment.NewLine, string.Join(",", panelNameList)));
                         });
                         return false;
                     }

@@ -353,12 +353,12 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
         private void ShowFirmwareUpgradeError()
         {
-            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + Environment.NewLine + this.WorkingMultimeter.DeviceNameWithSequenceNumber);
+            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + System.Environment.NewLine + this.WorkingMultimeter.DeviceNameWithSequenceNumber);
         }
 
         private void ShowMultimeterFirmwareUpgradeError()
         {
-            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + Environment.NewLine + this.WorkingMultimeter.DeviceNameWithSequenceNumber);
+            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + System.Environment.NewLine + this.WorkingMultimeter.DeviceNameWithSequenceNumber);
         }
 
     }

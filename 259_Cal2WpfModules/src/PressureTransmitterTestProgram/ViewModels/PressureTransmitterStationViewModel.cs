@@ -137,7 +137,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
         #endregion
 
-        protected override void InitializeUUTDefaultValue(UUT uut)
+        protected override void InitializeUUTDefaultValue(Cal2.DomainModel.UUT uut)
         {
             base.InitializeUUTDefaultValue(uut);
             if(uut.TransferFunctionObject == TransferFunction.Unknow)
@@ -180,7 +180,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
             UUTSubTypeSelectionChanged();
         }
 
-        protected override void ReplaceHiddenFields(UUT queryUUT)
+        protected override void ReplaceHiddenFields(Cal2.DomainModel.UUT queryUUT)
         {
             base.ReplaceHiddenFields(queryUUT);
             this.UUT.PressureSensorType = queryUUT.PressureSensorType;
@@ -193,7 +193,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
             this.UUT.HARTProcessItem = queryUUT.HARTProcessItem;
         }
 
-        public override void UpdateUUTInfo(UUT uut, bool checkDutInfo, bool copyOtherInfo, bool isAutoGenerateModel = true, bool isVerifyFieldAllowCopy = false)
+        public override void UpdateUUTInfo(Cal2.DomainModel.UUT uut, bool checkDutInfo, bool copyOtherInfo, bool isAutoGenerateModel = true, bool isVerifyFieldAllowCopy = false)
         {
             if(uut != null)
             {
@@ -252,7 +252,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
             base.UpdateUUTInfo(uut, checkDutInfo, copyOtherInfo, isAutoGenerateModel, isVerifyFieldAllowCopy);
         }
 
-        protected override bool IsUUTFeatureChanged(PressureTestProgramStationViewModel station, UUT newUUT)
+        protected override bool IsUUTFeatureChanged(PressureTestProgramStationViewModel station, Cal2.DomainModel.UUT newUUT)
         {
             // A change of pressure sensor type also counts as a feature change, on top of the base
             // checks.
@@ -440,7 +440,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                 {
                     // The converted UUT is cloned before it is applied, so the scanned info object
                     // is not shared with the station.
-                    UUT uut = ((UUTBaseInfo)pressureTransmitterInfo).ConvertToUUT().Clone();
+                    Cal2.DomainModel.UUT uut = ((UUTBaseInfo)pressureTransmitterInfo).ConvertToUUT().Clone();
                     ApplyQueryDutInfo(uut, this.TestProgramViewModel.GetQueryFieldSettings(),false);
                     UUTFeatureInfoChanged(true);
                     this.UpdateTDAPInfo(pressureTransmitterInfo);

@@ -604,7 +604,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
             if (listErrorSetPointStrings.Count > 0)
             {
-                ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + Environment.NewLine + string.Join(",", listErrorSetPointStrings));
+                ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + System.Environment.NewLine + string.Join(",", listErrorSetPointStrings));
                 return false;
             }
 

@@ -55,7 +55,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 			UUTCardList.Add(addcard);
 		}
 
-		public override UUTCardEditViewModel GetCardEditViewModel(UUT.UUTBaseInfo newuut)
+		public override UUTCardEditViewModel GetCardEditViewModel(UUTBase.UUTBaseInfo newuut)
 		{
 			DialPressureGaugeInfo uut = newuut as DialPressureGaugeInfo;
 			// Each call creates a new edit view model, which sets up defaults from the gauge's
@@ -65,7 +65,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 			return editvm;
 		}
 
-		public override UUTCardViewModel GetCardView(UUT.UUTBaseInfo newuut)
+		public override UUTCardViewModel GetCardView(UUTBase.UUTBaseInfo newuut)
 		{
 			return new DialPressureGaugeCardViewModel(newuut as DialPressureGaugeInfo);
 		}

@@ -1063,7 +1063,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 // rather than one at a time.
                 if (ElePoints.Count > 0)
                 {
-                    ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + Environment.NewLine + string.Join(",", ElePoints));
+                    ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + System.Environment.NewLine + string.Join(",", ElePoints));
                     return false;
                 }
 
@@ -1089,7 +1089,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 // which list is out of range.
                 if (ElePoints2.Count > 0)
                 {
-                    ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_ELECSETPOINTLISTOUTRANGE") + Environment.NewLine + string.Join(",", ElePoints2));
+                    ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_ELECSETPOINTLISTOUTRANGE") + System.Environment.NewLine + string.Join(",", ElePoints2));
                     return false;
                 }
             }

@@ -142,7 +142,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             // The default button is No, so the database row and the list entry are removed only on
             // an explicit Yes. The database is deleted first, so a failing delete leaves the list
             // unchanged.
-            if (ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), string.Format("{0}{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_DELECTDATA"), Environment.NewLine, msg), MessageBoxResult.No) == MessageBoxResult.Yes)
+            if (ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), string.Format("{0}{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_DELECTDATA"), System.Environment.NewLine, msg), MessageBoxResult.No) == MessageBoxResult.Yes)
             {
                 CalibrationPointProfileDAO.Delete(this.PointProfileVM.SelectedPointProfile.ID);
 

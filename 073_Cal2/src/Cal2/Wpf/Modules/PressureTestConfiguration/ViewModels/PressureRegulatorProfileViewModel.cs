@@ -928,7 +928,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
             if (valueError.Count > 0)
             {
-                ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_HIGHGAUGESETPOINTLISTOUTRANGE") + Environment.NewLine + string.Join(",", valueError));
+                ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_HIGHGAUGESETPOINTLISTOUTRANGE") + System.Environment.NewLine + string.Join(",", valueError));
                 return false;
             }
 
@@ -961,7 +961,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
             if (valueError.Count > 0)
             {
-                ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_LOWGAUGESETPOINTLISTOUTRANGE") + Environment.NewLine + string.Join(",", valueError));
+                ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_LOWGAUGESETPOINTLISTOUTRANGE") + System.Environment.NewLine + string.Join(",", valueError));
                 return false;
             }
             #endregion

@@ -791,7 +791,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 }
                 if (outSetPoints.Count > 0)
                 {
-                    ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + Environment.NewLine + string.Join(",", outSetPoints));
+                    ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + System.Environment.NewLine + string.Join(",", outSetPoints));
                     return false;
                 }
             }

@@ -386,7 +386,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 pointvalue += item.BindingSetPoint + " ";
             }
             if (ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
-                                            string.Format("{0}{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_DELECTDATA"), Environment.NewLine, pointvalue),
+                                            string.Format("{0}{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_DELECTDATA"), System.Environment.NewLine, pointvalue),
                                             MessageBoxResult.No) == MessageBoxResult.Yes)
             {
                 // The record is deleted from the database before it is removed from the list.

@@ -498,7 +498,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 			{
 				str += p.BindingSetPoint + " ";
 			}
-			var result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_DELECTDATA") + Environment.NewLine + str, MessageBoxResult.No);
+			var result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_DELECTDATA") + System.Environment.NewLine + str, MessageBoxResult.No);
 			// The database row is deleted before the in-memory entry, and both happen only on an
 			// explicit Yes.
 			if (result == MessageBoxResult.Yes)
@@ -1107,7 +1107,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 			if (t.Count > 0)
 			{
 				// 超出量程。
-				ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + Environment.NewLine + string.Join(",", t));
+				ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + System.Environment.NewLine + string.Join(",", t));
 				return false;
 			}
 			else

@@ -110,7 +110,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             }
         }
 
-        public void AddSearchUUT(UUT searchUUT)
+        public void AddSearchUUT(Cal2.DomainModel.UUT searchUUT)
         {
             UUTBaseInfo uut = InitUUT();
             uut.ParseUUT(searchUUT);

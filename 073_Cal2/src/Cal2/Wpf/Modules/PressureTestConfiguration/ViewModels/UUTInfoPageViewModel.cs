@@ -97,7 +97,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 // the chosen instruments.
                 if (result != null && (bool)result)
                 {
-                    foreach (UUT UUTInstrument in UUTSearchVM.SelectedUUTInstrumentList)
+                    foreach (Cal2.DomainModel.UUT UUTInstrument in UUTSearchVM.SelectedUUTInstrumentList)
                     {
                         UUTInfoData.AddSearchUUT(UUTInstrument);
                     }

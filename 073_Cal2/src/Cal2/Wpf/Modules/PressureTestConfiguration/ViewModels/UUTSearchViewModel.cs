@@ -210,8 +210,8 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         /// <summary>
         /// UUT仪器列表
         /// </summary>
-        private ObservableCollection<UUT> _UUTInstrumentList;
-        public ObservableCollection<UUT> UUTInstrumentList
+        private ObservableCollection<Cal2.DomainModel.UUT> _UUTInstrumentList;
+        public ObservableCollection<Cal2.DomainModel.UUT> UUTInstrumentList
         {
             get { return _UUTInstrumentList; }
             set { SetPropertyValue(ref _UUTInstrumentList, value, () => UUTInstrumentList); }
@@ -220,8 +220,8 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         /// <summary>
         /// UUT仪器选择
         /// </summary>
-        private UUT _UUTInstrumentSelectedItem;
-        public UUT UUTInstrumentSelectedItem
+        private Cal2.DomainModel.UUT _UUTInstrumentSelectedItem;
+        public Cal2.DomainModel.UUT UUTInstrumentSelectedItem
         {
             get { return _UUTInstrumentSelectedItem; }
             set { SetPropertyValue(ref _UUTInstrumentSelectedItem, value, () => UUTInstrumentSelectedItem); }
@@ -230,11 +230,11 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         /// <summary>
         /// UUT仪器选择List
         /// </summary>
-        private List<UUT> _SelectedUUTInstrumentList;
+        private List<Cal2.DomainModel.UUT> _SelectedUUTInstrumentList;
         /// <summary>
         /// UUT仪器选择List
         /// </summary>
-        public List<UUT> SelectedUUTInstrumentList
+        public List<Cal2.DomainModel.UUT> SelectedUUTInstrumentList
         {
             get { return _SelectedUUTInstrumentList; }
             set { SetPropertyValue(ref _SelectedUUTInstrumentList, value, () => SelectedUUTInstrumentList); }
@@ -274,7 +274,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             IsEnable = false;
             // Starts empty rather than null so callers can enumerate it even when the dialog is
             // cancelled.
-            SelectedUUTInstrumentList = new List<UUT>();
+            SelectedUUTInstrumentList = new List<Cal2.DomainModel.UUT>();
 
 
             //初始化设备条件
@@ -368,7 +368,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             // The result of Where is never null, so an empty selection is caught by the count
             // check below.
-            IEnumerable<UUT> uutSelList = UUTInstrumentList.Where(t => t.IsChecked == true);
+            IEnumerable<Cal2.DomainModel.UUT> uutSelList = UUTInstrumentList.Where(t => t.IsChecked == true);
             if (uutSelList == null)
                 return;
 
@@ -450,7 +450,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 return;
             }
 
-            IEnumerable<UUT> uutSelList = UUTInstrumentList.Where(t => t.IsChecked == true);
+            IEnumerable<Cal2.DomainModel.UUT> uutSelList = UUTInstrumentList.Where(t => t.IsChecked == true);
             if (uutSelList == null)
             {
                 IsAllChecked = false;

@@ -1490,7 +1490,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                                         // broadcast reply.
                                         string sn = IsManualConfig ? tmpCommInstance.GetDeviceCode() : SelectDevice?.SN;
 
-                                        UUT tmpUUT = InitUUT(sn, scanner.GetChannelCount(), scanner.GetPressureType(), scanner.GetPressureRange());
+                                        Cal2.DomainModel.UUT tmpUUT = InitUUT(sn, scanner.GetChannelCount(), scanner.GetPressureType(), scanner.GetPressureRange());
                                         var device = new PressureScannerDeviceInfo()
                                         {
                                             Logo = SelectedCommunicatibleDeviceModel.Logo,
@@ -1543,9 +1543,9 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
         /// Builds the UUT from what the device reports, starting from fixed defaults (resolution
         /// 0.001, tolerance 0.05, psi) that the reported range and resolution may then override.
         /// </summary>
-        private UUT InitUUT(string sn, int channelCount, PressureSensorType pressureType, List<PressureRange> ranges)
+        private Cal2.DomainModel.UUT InitUUT(string sn, int channelCount, PressureSensorType pressureType, List<PressureRange> ranges)
         {
-            UUT tmpUUT = new UUT();
+            Cal2.DomainModel.UUT tmpUUT = new Cal2.DomainModel.UUT();
             // The UUT type and classification are only filled when this fixed type ID resolves;
             // otherwise the UUT keeps its default type.
             var tmpUUTType = UUTTypeHelper.GetUUTType(1001500);
@@ -1823,7 +1823,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
             }
         }
 
-        public bool IsValidUUT(UUT uut)
+        public bool IsValidUUT(Cal2.DomainModel.UUT uut)
         {
             if (uut.PressureScannerExtendInfo == null || uut.ChannelCount == null || uut.ChannelCount == 0)
                 return false;

@@ -38,6 +38,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using Binding = System.Windows.Data.Binding;
 using System.Windows.Media;
+using Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant;
 
 namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 {

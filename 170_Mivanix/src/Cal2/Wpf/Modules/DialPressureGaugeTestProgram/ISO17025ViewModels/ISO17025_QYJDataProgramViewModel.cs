@@ -710,7 +710,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
             }
 
             if (CalRecord.UUTInfo == null) return;
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
 
             // The helper is told the calibration is unfinished unless the record already has a
             // Pass or UnPass result.

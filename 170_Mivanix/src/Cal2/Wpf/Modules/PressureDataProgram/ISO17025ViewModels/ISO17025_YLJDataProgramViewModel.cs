@@ -836,7 +836,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             if (base.CalRecord.UUTInfo == null)
                 return;
 
-            UUT uut = base.CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = base.CalRecord.UUTInfo.ConvertToUUT();
             bool isCanSaveRangePoint = true;
             // Once a result is Pass or UnPass, the helper is told it cannot save range points.
             if (base.CalRecord.CalibrationInfo != null)

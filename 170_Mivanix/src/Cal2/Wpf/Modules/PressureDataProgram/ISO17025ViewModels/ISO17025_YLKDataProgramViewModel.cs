@@ -839,7 +839,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
                 profile = CalRecord.AsFoundData.Profile.Clone() as PressureSwitchCalibrationProfile;
             }
             if (CalRecord.UUTInfo == null) return;
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
             bool isUpdateProfile = true;
             // A record that already has a pass or fail result opens the profile helper without
             // updating the stored profile.

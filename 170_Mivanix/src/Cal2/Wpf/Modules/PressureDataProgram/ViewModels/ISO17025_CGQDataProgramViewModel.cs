@@ -716,7 +716,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
             if (CalRecord.UUTInfo == null)
                 return;
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
 
             bool isCheckUUTInfoSame = true;
             if (CalRecord.CalibrationInfo != null

@@ -707,7 +707,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 CalibrationProfileBase = (CalRecord.AsFoundData.Profile.Clone()) as PressureCalibrationProfile;
             }
             if (CalRecord.UUTInfo == null) return;
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
             bool isEnable = true;
             if (CalRecord.CalibrationInfo != null)
             {

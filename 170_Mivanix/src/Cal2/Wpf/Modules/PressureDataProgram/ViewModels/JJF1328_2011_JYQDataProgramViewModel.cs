@@ -760,7 +760,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             //需要用自动化的计量器具实体类进行判断
             if (CalRecord.UUTInfo == null)
                 return;
-            UUT myUUT = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT myUUT = CalRecord.UUTInfo.ConvertToUUT();
             bool used = true;
             if (CalRecord.CalibrationInfo != null && (CalRecord.CalibrationInfo.CalibrationResult == CalibrationRecordTestItemStatus.Pass || CalRecord.CalibrationInfo.CalibrationResult == CalibrationRecordTestItemStatus.UnPass) && CalRecord.CalibrationInfo.IsCalculation)
                 used = false;

@@ -791,7 +791,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             PressureScannerCalibrationProfile profile = this.CalRecord.TestData.Profile.Clone() as PressureScannerCalibrationProfile;
 
             if (this.CalRecord.UUTInfo == null) return;
-            UUT uut = this.CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = this.CalRecord.UUTInfo.ConvertToUUT();
 
             bool powerEn = true;
             if (this.CalRecord.CalibrationInfo != null)

@@ -774,7 +774,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 			// both data sets with the new profile.
 			if (CalRecord.TestData == null) return;
 			CalibrationProfileBase newProfile = CalRecord.TestData.Profile.Clone() as PressureControllerCalibrationProfile;
-			UUT Uut;
+			Cal2.DomainModel.UUT Uut;
 			if (CalRecord.UUTInfo == null) return; else Uut = CalRecord.UUTInfo.ConvertToUUT();
 
             bool isAllowNotSetProfile = true;

@@ -573,7 +573,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             CalibrationProfileBase profile = (this.CalRecord.TestData.Profile.Clone() as LocomotivePressureGaugeCalibrationProfile);
             if (CalRecord.UUTInfo == null)
                 return;
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
             bool isCalculationFlag = true;
             // Records already calculated to Pass or UnPass open the profile editor with the
             // calculation flag set to false.

@@ -470,7 +470,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 			CalibrationProfileBase pofileToUpdate = CalRecord.TestData.Profile.Clone() as AneroidBarometerCalibrationProfile;
 			if (CalRecord.UUTInfo == null) return;
 
-			UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+			Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
 
 			// 是否允许修改计量点
 			bool isAllowedChangeSetPoints = true;
@@ -529,7 +529,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
             AneroidBarometerCalibrationProfile profile = CalRecord.TestData.Profile as AneroidBarometerCalibrationProfile;
 
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
 
             // 是否允许修改计量点
             bool isAllowedChangeSetPoints = true;
@@ -885,7 +885,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 		/// 设置默认检定周期
 		/// </summary>
 		/// <param name="uut"></param>
-		public virtual void SetDefaultCalInterval(UUT uut)
+		public virtual void SetDefaultCalInterval(Cal2.DomainModel.UUT uut)
 		{
 			CalibratingPeriodDefinition def = CalibratingPeriodDAO.GetData(uut);
 			if (def != null)

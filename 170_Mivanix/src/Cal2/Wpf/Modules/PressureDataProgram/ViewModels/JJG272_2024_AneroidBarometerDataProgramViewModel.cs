@@ -469,7 +469,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             CalibrationProfileBase profile = CalRecord.TestData.Profile.Clone() as AneroidBarometerCalibrationProfile;
             if (CalRecord.UUTInfo == null)
                 return;
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
             bool isKeepTimePoints = true;
             bool isCalculated = false;
             if (CalRecord.CalibrationInfo != null)
@@ -530,7 +530,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             if (CalRecord.TestData == null)
                 return;
             AneroidBarometerCalibrationProfile profile = CalRecord.TestData.Profile as AneroidBarometerCalibrationProfile;
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
             bool isUserMediumDensity = true;
             if (CalRecord.CalibrationInfo != null)
             {
@@ -840,7 +840,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
         /// <summary>
         /// 设置默认检定周期
         /// </summary>
-        public virtual void SetDefaultCalInterval(UUT uut)
+        public virtual void SetDefaultCalInterval(Cal2.DomainModel.UUT uut)
         {
             CalibratingPeriodDefinition cp = CalibratingPeriodDAO.GetData(uut);
             if (cp != null)

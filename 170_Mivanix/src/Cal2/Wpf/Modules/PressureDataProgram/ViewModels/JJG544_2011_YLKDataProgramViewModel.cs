@@ -980,7 +980,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             //获取UUT
             if (CalRecord.UUTInfo == null)
                 return;
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
 
             bool isNeedAutoDividePoint = true;
             bool isCalculated = false;

@@ -17,6 +17,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Text;
+using Cal2.DomainModel.Calibration.TestData;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels {
 
@@ -696,7 +697,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels {
             // unchanged.
             CalibrationProfileBase profile = CalRecord.TestData.Profile.Clone() as PressureCalibrationProfile;
             if (CalRecord.UUTInfo == null) return;
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
 
             bool isIgnoreWarning = true;
             // The profile editor warns about discarding results only when the record has a

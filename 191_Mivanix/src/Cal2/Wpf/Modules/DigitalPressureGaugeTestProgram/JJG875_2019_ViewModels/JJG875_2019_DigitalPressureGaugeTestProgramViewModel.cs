@@ -214,14 +214,14 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModel
             // hint.
             if (stabilityMessageList.Count > 0)
             {
-                messageStability = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_STABILITYTESTRESULT") + Environment.NewLine + Environment.NewLine;
+                messageStability = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_STABILITYTESTRESULT") + System.Environment.NewLine + System.Environment.NewLine;
 
                 foreach (string message in stabilityMessageList)
                 {
-                    messageStability += message + Environment.NewLine;
+                    messageStability += message + System.Environment.NewLine;
                 }
 
-                messageStability += Environment.NewLine + LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CHECKREADINGANDADJUSTMENT");
+                messageStability += System.Environment.NewLine + LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CHECKREADINGANDADJUSTMENT");
             }
 
             return messageStability;

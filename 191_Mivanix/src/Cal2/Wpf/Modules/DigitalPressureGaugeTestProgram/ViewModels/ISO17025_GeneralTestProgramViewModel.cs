@@ -1921,8 +1921,8 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                 }
                 if (!allValid && errorNames.Count > 0)
                 {
-                    string names = string.Join(Environment.NewLine, errorNames);
-                    ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DIGITALGAUGEATMINFOERROR") + Environment.NewLine + names);
+                    string names = string.Join(System.Environment.NewLine, errorNames);
+                    ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DIGITALGAUGEATMINFOERROR") + System.Environment.NewLine + names);
                     return false;
                 }
             }
@@ -1981,7 +1981,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         }
                         else
                         {
-                            ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DUTADJUSTMENTDATEUPDATED") + Environment.NewLine + string.Join(",", successfulUUTList));
+                            ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DUTADJUSTMENTDATEUPDATED") + System.Environment.NewLine + string.Join(",", successfulUUTList));
                         }
                     }
                 }
@@ -2494,7 +2494,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
             if (invalidPanelNames.Count == 0)
                 return true;
 
-            string names = string.Join(Environment.NewLine, invalidPanelNames);
+            string names = string.Join(System.Environment.NewLine, invalidPanelNames);
             List<ACalMessageBoxButton> btns = new List<ACalMessageBoxButton>() 
                     {
                         new ACalMessageBoxButton()
@@ -2509,7 +2509,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         }
 
                     };
-            MessageBoxResult result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRESOLUTIONWITHWRITEANDREC") + Environment.NewLine + names, btns,MessageBoxResult.No);
+            MessageBoxResult result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRESOLUTIONWITHWRITEANDREC") + System.Environment.NewLine + names, btns,MessageBoxResult.No);
             // Testing goes ahead unless the operator answers No.
             return !(result == MessageBoxResult.No);
         }

@@ -37,6 +37,7 @@ using Selbera.Comm.Devices;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Core.Services;
+using Selbera.Comm.Commander.ConST;
 
 namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 {

@@ -21,6 +21,7 @@ using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {

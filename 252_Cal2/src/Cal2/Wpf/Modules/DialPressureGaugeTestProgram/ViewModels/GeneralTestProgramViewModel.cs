@@ -2505,7 +2505,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         DispatcherInvoke(() =>
                         {
                             ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"),
-                                string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DUTTARGETING_RECOGNIZER_VERSION_NOTSUPPORT"), Environment.NewLine, testPanel.PanelName));
+                                string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DUTTARGETING_RECOGNIZER_VERSION_NOTSUPPORT"), System.Environment.NewLine, testPanel.PanelName));
                         });
                         StopCalibration(false);
                         return false;
@@ -3497,14 +3497,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             if (ls.Count == 0)
                 return true;
-            string content = string.Join(Environment.NewLine, ls);
+            string content = string.Join(System.Environment.NewLine, ls);
             var buttons = new List<ACalMessageBoxButton>()
             {
                 new ACalMessageBoxButton(){Content = LanguageHelper.Instance.GetString("LANG_UICOMMAND_YES"),ClickResult = MessageBoxResult.Yes},
                 new ACalMessageBoxButton(){Content = LanguageHelper.Instance.GetString("LANG_UICOMMAND_NO"),ClickResult = MessageBoxResult.No},
             };
             MessageBoxResult result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
-                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + Environment.NewLine + content, buttons, MessageBoxResult.No);
+                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + content, buttons, MessageBoxResult.No);
             return result != MessageBoxResult.No;
         }
 

@@ -307,13 +307,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (notMeetNames.Count == 0)
                 return true;
 
-            string message = string.Join(Environment.NewLine, notMeetNames);
+            string message = string.Join(System.Environment.NewLine, notMeetNames);
             var buttons = new List<ACalMessageBoxButton>{
                                                             new ACalMessageBoxButton { Content=LanguageHelper.Instance.GetString("LANG_UICOMMAND_YES"),ClickResult=MessageBoxResult.Yes},
                                                             new ACalMessageBoxButton { Content=LanguageHelper.Instance.GetString("LANG_UICOMMAND_NO"),ClickResult=MessageBoxResult.No}
                                                         };
             var msgResult = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION")
-                , LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + Environment.NewLine + message, buttons, MessageBoxResult.No);
+                , LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + message, buttons, MessageBoxResult.No);
 
             // Only an explicit No stops the test. Closing the dialog otherwise counts as
             // continuing.
@@ -2571,7 +2571,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     {
                         DispatcherInvoke(() =>
                         {
-                            ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DUTTARGETING_RECOGNIZER_VERSION_NOTSUPPORT"), Environment.NewLine, testPanel.PanelName));
+                            ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DUTTARGETING_RECOGNIZER_VERSION_NOTSUPPORT"), System.Environment.NewLine, testPanel.PanelName));
                         });
                         StopCalibration(false);
                         return false;

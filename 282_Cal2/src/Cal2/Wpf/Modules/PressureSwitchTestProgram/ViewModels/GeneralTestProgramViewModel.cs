@@ -490,7 +490,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             }
         }
 
-        protected override void BatchNewUUT(ObservableCollection<UUT> uutList)
+        protected override void BatchNewUUT(ObservableCollection<Cal2.DomainModel.UUT> uutList)
         {
             try
             {
@@ -527,7 +527,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             }
         }
 
-        public override bool AddUUT(UUT uut)
+        public override bool AddUUT(Cal2.DomainModel.UUT uut)
         {
             // The edit dialog calls back into AddUUTPanel, so panels may also be added from inside
             // the dialog.
@@ -558,7 +558,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     // null list adds nothing yet still returns true.
                     if (editUUTViewModel.BatchUUTList != null && editUUTViewModel.BatchUUTList.Count > 0)
                     {
-                        foreach (UUT addedUUT in editUUTViewModel.BatchUUTList)
+                        foreach (Cal2.DomainModel.UUT addedUUT in editUUTViewModel.BatchUUTList)
                         {
                             AddUUTPanel(addedUUT);
                         }

@@ -2859,7 +2859,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             }
         }
 
-        protected override void BatchNewUUT(ObservableCollection<UUT> uutList)
+        protected override void BatchNewUUT(ObservableCollection<Cal2.DomainModel.UUT> uutList)
         {
             try
             {
@@ -2900,7 +2900,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         /// <summary>
         /// Called by Add UUT button to Add UUT into List.
         /// </summary>
-        public override bool AddUUT(UUT uut)
+        public override bool AddUUT(Cal2.DomainModel.UUT uut)
         {
             RefreshUUTHandler refreshUUTHandler =
                 new RefreshUUTHandler(AddUUTPanel);
@@ -2937,7 +2937,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     if (someValue.BatchUUTList != null
                         && someValue.BatchUUTList.Count > 0)
                     {
-                        foreach (UUT uutInfo in someValue.BatchUUTList)
+                        foreach (Cal2.DomainModel.UUT uutInfo in someValue.BatchUUTList)
                         {
                             AddUUTPanel(uutInfo);
                         }

@@ -617,7 +617,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                 ExceptionHelper.HandleException(ex);
             }
         }
-        protected override void BatchNewUUT(ObservableCollection<UUT> uutList)
+        protected override void BatchNewUUT(ObservableCollection<Cal2.DomainModel.UUT> uutList)
         {
             try
             {
@@ -679,7 +679,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
             }
         }
 
-        public override bool AddUUT(UUT uut)
+        public override bool AddUUT(Cal2.DomainModel.UUT uut)
         {
             RefreshUUTHandler handler = this.AddUUTPanel;
             EditUUTViewModel vm = new EditUUTViewModel(uut, handler, TestConfiguration.Configuration, false)
@@ -703,7 +703,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                 {
                     if (vm.BatchUUTList != null && vm.BatchUUTList.Count > 0)
                     {
-                        foreach (UUT uutInfo in vm.BatchUUTList)
+                        foreach (Cal2.DomainModel.UUT uutInfo in vm.BatchUUTList)
                         {
                             AddUUTPanel(uutInfo);
                         }

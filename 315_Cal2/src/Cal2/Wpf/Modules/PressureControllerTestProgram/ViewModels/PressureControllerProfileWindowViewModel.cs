@@ -899,7 +899,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 							// Only the first item with errors is reported. The save stops there.
 							if (errors.Count > 0)
 							{
-								ACalMessageBox.ShowError(string.Format(LanguageHelper.Instance.GetString("LANG_PROFILE_TESTITEMSETPOINTERROR"), t.TestItemName) + Environment.NewLine + string.Join(",", errors));
+								ACalMessageBox.ShowError(string.Format(LanguageHelper.Instance.GetString("LANG_PROFILE_TESTITEMSETPOINTERROR"), t.TestItemName) + System.Environment.NewLine + string.Join(",", errors));
 								return;
 							}
 						}

@@ -36,6 +36,7 @@ using System.Data;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Commander;
 using System.ComponentModel;
+using Selbera.Comm.Commander.ConST;
 
 namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 {

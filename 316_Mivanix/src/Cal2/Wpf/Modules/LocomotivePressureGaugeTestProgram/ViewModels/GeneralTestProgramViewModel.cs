@@ -1707,7 +1707,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 ExceptionHelper.HandleException(ex);
             }
         }
-        protected override void BatchNewUUT(ObservableCollection<UUT> uutList)
+        protected override void BatchNewUUT(ObservableCollection<Cal2.DomainModel.UUT> uutList)
         {
             try
             {
@@ -1746,7 +1746,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
         /// </summary>
         /// <param name="uut"></param>
         /// <returns></returns>
-        public override bool AddUUT(UUT uut)
+        public override bool AddUUT(Cal2.DomainModel.UUT uut)
         {
             RefreshUUTHandler refreshUUTHandler = new RefreshUUTHandler(AddUUTPanel);
             EditUUTViewModel vm = new EditUUTViewModel(uut, refreshUUTHandler, base.TestConfiguration.Configuration, false)
@@ -1771,7 +1771,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 {
                     if (vm.BatchUUTList != null && vm.BatchUUTList.Count > 0)
                     {
-                        foreach (UUT uutItem in vm.BatchUUTList)
+                        foreach (Cal2.DomainModel.UUT uutItem in vm.BatchUUTList)
                         {
                             this.AddUUTPanel(uutItem);
                         }
@@ -2316,7 +2316,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
             if (abnormalNames.Count == 0)
                 return true;
 
-            var namesString = string.Join(Environment.NewLine, abnormalNames);
+            var namesString = string.Join(System.Environment.NewLine, abnormalNames);
             var buttons = new List<ACalMessageBoxButton> {new ACalMessageBoxButton
             {
                 Content = LanguageHelper.Instance.GetString("LANG_UICOMMAND_YES"),
@@ -2327,7 +2327,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 ClickResult = MessageBoxResult.No,
             } };
             var ret = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
-                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + Environment.NewLine + namesString, buttons, MessageBoxResult.No);
+                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + namesString, buttons, MessageBoxResult.No);
             return ret != MessageBoxResult.No;
         }
        

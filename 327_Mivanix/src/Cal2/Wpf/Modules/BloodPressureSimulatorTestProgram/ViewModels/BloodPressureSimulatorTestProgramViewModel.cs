@@ -19,6 +19,7 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.DomainModel.Calibration.Profiles;
 
 // ReSharper disable once CheckNamespace
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
