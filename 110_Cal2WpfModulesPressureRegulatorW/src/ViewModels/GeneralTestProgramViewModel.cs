@@ -67,7 +67,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
         }
 
 
-        private TestStroke _CurrStroke = TestStroke.ASC;
+        private TestStroke _CurrStroke = TestStroke.Asc;
 
         public TestStroke CurrStroke
         {
@@ -146,7 +146,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                     // Previous means back along the current stroke: on ASC the index falls toward
                     // 0, on the other stroke it rises toward PointCount - 1. With PointCount 5 on
                     // ASC, index 0 disables it; on the other stroke, index 4 does.
-                    return CurrStroke == TestStroke.ASC ? PointIndex > 0 : PointIndex < PointCount - 1;
+                    return CurrStroke == TestStroke.Asc ? PointIndex > 0 : PointIndex < PointCount - 1;
                 }
                 return false;
             }
@@ -163,7 +163,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                     // On ASC this allows index PointCount itself, one past the last point, so
                     // stepping on from the last point stays enabled; on the other stroke any index
                     // from 0 upward allows it, including 0.
-                    return CurrStroke == TestStroke.ASC ? PointIndex < PointCount : PointIndex >= 0;
+                    return CurrStroke == TestStroke.Asc ? PointIndex < PointCount : PointIndex >= 0;
                 }
                 return false;
             }

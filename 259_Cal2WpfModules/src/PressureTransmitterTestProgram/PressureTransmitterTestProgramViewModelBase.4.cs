@@ -49,14 +49,14 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 
             // A null point list ends the cycle without doing anything.
             if (orderedSetPoints == null) return;
-            TestStroke[] courseArray = new TestStroke[] { TestStroke.Asc, TestStroke.Des };
+            TestStroke[] courseArray = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             for (int courseIndex = 0; courseIndex < courseArray.Length; courseIndex++)
             {
                 TestStroke course = courseArray[courseIndex];
                 CurrStroke = course;
                 int ct = 0;
                 int pointIndex = -1;
-                if (course == TestStroke.Des)
+                if (course == TestStroke.Desc)
                 {
                     // Starting one past the end makes the first decrement land on the last point,
                     // Count - 1.
@@ -96,7 +96,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     PointIndex = startPointIndex > endpointIndex ? startPointIndex - pointIndex : pointIndex + startPointIndex;
 
                     //未检定过压力点时，下行首点直接取上行的值
-                    if (course == TestStroke.Des && ct == 1 && 
+                    if (course == TestStroke.Desc && ct == 1 && 
                         (!profile.IsOverPressure && !profile.IsComRange 
                         || (profile.IsComRange && (!profile.IsOverPressure2 && isNegative || !profile.IsOverPressure && !isNegative))) 
                         && (ProgramStatus != TestProgramStatus.CalPreviousPoint))
@@ -575,7 +575,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 
                             // On the descending zero point a zero step runs before readings are
                             // taken. The auto-reader path does the same below.
-                            if (course == TestStroke.Des && (CurrentSetPoint != null && CurrentSetPoint.SetPoint == 0) && !EnabledInstrumentReconginer)
+                            if (course == TestStroke.Desc && (CurrentSetPoint != null && CurrentSetPoint.SetPoint == 0) && !EnabledInstrumentReconginer)
                             {
                                 IsZero();
                             }
@@ -716,7 +716,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                 // collecting.
                                 if (IsAutoReaderOnLine())
                                 {
-                                    if (course == TestStroke.Des && (CurrentSetPoint != null && CurrentSetPoint.SetPoint == 0))
+                                    if (course == TestStroke.Desc && (CurrentSetPoint != null && CurrentSetPoint.SetPoint == 0))
                                     {
                                         IsZero();
                                     }

@@ -388,7 +388,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                             // set, it also copies them into Desc, so a later descending read
                             // overwrites that copy. The descending stroke fills only the Desc
                             // fields.
-                            if (currStroke == TestStroke.ASC)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 dpgData.AscRefValue = this.RealReferencePressure.P;
                                 dpgData.AscRefEMF = UUTInfo.PressureToEMF(dpgData.AscRefValue);

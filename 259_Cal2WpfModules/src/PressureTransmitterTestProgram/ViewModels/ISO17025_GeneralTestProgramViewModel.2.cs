@@ -49,7 +49,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
             }
             else
             {
-                testStrokes = new TestStroke[] { TestStroke.Ascending, TestStroke.Descending };
+                testStrokes = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             }
             for (int j = 0; j < testStrokes.Length; j++)
             {
@@ -62,14 +62,14 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                 // A descending stroke starts one past the last index, so the first decrement lands
                 // on Count - 1. An ascending stroke starts at -1, so the first increment lands on
                 // 0.
-                if (stroke == TestStroke.Descending) p_index = testPoints.Count;
+                if (stroke == TestStroke.Desc) p_index = testPoints.Count;
 
                 // i counts the points handled in this stroke and runs from 1 to testPoints.Count.
                 // Any step that rewinds p_index also lowers i, so the two stay in step and the
                 // loop still ends after Count points.
                 while ((i = i + 1) <= testPoints.Count)
                 {
-                    if (stroke == TestStroke.Ascending)
+                    if (stroke == TestStroke.Asc)
                     {
                         p_index++;
                         _CanCalPreviousPoint = p_index > 0;
@@ -97,7 +97,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                     // side for a compound range), the ascending readings are copied in and the
                     // point is not driven again. The copy is skipped when the operator stepped
                     // back here.
-                    if (stroke == TestStroke.Descending
+                    if (stroke == TestStroke.Desc
                         && i == 1
                         && (!calProfile.IsOverPressure && !calProfile.IsComRange || calProfile.IsComRange && ((!calProfile.IsOverPressure2 && isNegative) || (!calProfile.IsOverPressure && !isNegative)))
                         && ProgramStatus != TestProgramStatus.CalPreviousPoint)
@@ -230,7 +230,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         // The start time is set only on the ascending stroke, so a point's test
                         // time spans both strokes. FinishTestDate is cleared until the point is
                         // stored again.
-                        if (stroke == TestStroke.Ascending)
+                        if (stroke == TestStroke.Asc)
                         {
                             UUTTestPanels[j1].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
                             UUTTestPanels[j1].SelectedPressureSetPointData.FinishTestDate = null;
@@ -537,7 +537,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                     // this same point.
                     if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (stroke == TestStroke.Ascending) p_index--; else p_index++;
+                        if (stroke == TestStroke.Asc) p_index--; else p_index++;
                         i--;
                     }
                     else
@@ -546,7 +546,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         { }
                         else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (stroke == TestStroke.Ascending)
+                            if (stroke == TestStroke.Asc)
                             {
                                 if (p_index > 0)
                                 {
@@ -586,7 +586,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         ProgramStatus = TestProgramStatus.CollectingData;
 
                         // “标零”
-                        if (stroke == TestStroke.Descending &&
+                        if (stroke == TestStroke.Desc &&
                             CurrentSetPoint != null &&
                             CurrentSetPoint.SetPoint == 0.0 &&
                             !this.EnabledInstrumentReconginer)
@@ -647,7 +647,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                         testPanel.UUTUnitString = info.OutputSignal.Unit;
                                     }
 
-                                    if (stroke == TestStroke.Ascending)
+                                    if (stroke == TestStroke.Asc)
                                     {
                                         if (WorkingReference != null && WorkingReference.CommInstance != null && WorkingReference.CommInstance.IsVirtualed)
                                         {
@@ -724,7 +724,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         {
                             if (IsAutoReaderOnLine())
                             {
-                                if (stroke == TestStroke.Descending && CurrentSetPoint != null && CurrentSetPoint.SetPoint == 0.0)
+                                if (stroke == TestStroke.Desc && CurrentSetPoint != null && CurrentSetPoint.SetPoint == 0.0)
                                 {
                                     // “标零”
                                     IsZero();
@@ -819,7 +819,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         // operator may act while values are being entered.
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (stroke == TestStroke.Ascending) p_index--; else p_index++;
+                            if (stroke == TestStroke.Asc) p_index--; else p_index++;
                             i--;
                         }
                         else
@@ -830,7 +830,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                             }
                             else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                             {
-                                if (stroke == TestStroke.Ascending)
+                                if (stroke == TestStroke.Asc)
                                 {
                                     if (p_index > 0)
                                     {
@@ -855,7 +855,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                 RoundTripPressureTransmitterSetPointData iSO17025_PressureTransmitter_SetPointData =
                                     (this.UUTTestPanels[j1].UUTTestData as ISO17025_PressureTransmitter_TestData).PressureData[PointIndex * CycleCount + CycleIndex - 1];
 
-                                if (stroke == TestStroke.Ascending)
+                                if (stroke == TestStroke.Asc)
                                 {
                                     // RealReferencePressure is shared by all devices. Each
                                     // device's reference is converted to its own output signal
@@ -891,7 +891,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                             }
 
                             //判断自动标记过压的点名称
-                            if (stroke == TestStroke.Ascending && calProfile.DivisionMethod != CalibrationPointDivisionMethod.OneWay)
+                            if (stroke == TestStroke.Asc && calProfile.DivisionMethod != CalibrationPointDivisionMethod.OneWay)
                             {
                                 if (calProfile.RequiredExecuteOverPressureOfJJG(PointIndex))
                                 {

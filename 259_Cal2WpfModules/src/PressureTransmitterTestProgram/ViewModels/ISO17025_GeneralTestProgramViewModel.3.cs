@@ -56,7 +56,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                     // A value already recorded for this point takes precedence over the expected
                     // value filled in above, so a reading entered earlier is shown again rather
                     // than overwritten by the computed one.
-                    if (currStroke == TestStroke.Ascending)
+                    if (currStroke == TestStroke.Asc)
                     {
                         if (!double.IsNaN(spData.AscUUTValue))
                         {

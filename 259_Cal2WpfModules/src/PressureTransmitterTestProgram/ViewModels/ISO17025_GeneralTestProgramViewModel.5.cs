@@ -591,7 +591,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
             // Only AscStroke0 is written as ascending. Every other stroke value is stored as
             // descending.
-            if (currStroke == TestStroke.AscStroke0)
+            if (currStroke == TestStroke.Asc)
             {
                 dpgData.AscRefValue = this.RealReferencePressure.P; //Refer to PG.
                 // The reference EMF is derived from the stored reference pressure, so the two

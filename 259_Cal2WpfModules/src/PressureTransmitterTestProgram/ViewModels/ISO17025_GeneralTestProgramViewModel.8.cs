@@ -130,7 +130,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                             // count as done because the walk has already passed them. Example:
                             // with PointIndex 2 of 5, indices 3 and 4 are complete, 2 is active,
                             // and 0 and 1 are open.
-                            if (this.CurrStroke == TestStroke.Negative)
+                            if (this.CurrStroke == TestStroke.Desc)
                             {
                                 if (i > PointIndex)
                                 {
@@ -141,7 +141,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                     td.PressureDataFinalResult[i].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                 }
                             }
-                            else if (this.CurrStroke == TestStroke.Positive)
+                            else if (this.CurrStroke == TestStroke.Asc)
                             {
                                 // With isNegative true but a Positive stroke, the rule flips: only
                                 // indices below PointIndex count as done.
@@ -190,7 +190,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                             }
 
 
-                            if (this.CurrStroke == TestStroke.Negative)
+                            if (this.CurrStroke == TestStroke.Desc)
                             {
                                 // Here the Negative stroke marks indices below PointIndex as done.
                                 // With PointIndex 2 of 5, indices 0 and 1 are complete.
@@ -203,7 +203,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                     td.PressureDataFinalResult[i].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                 }
                             }
-                            else if (this.CurrStroke == TestStroke.Positive)
+                            else if (this.CurrStroke == TestStroke.Asc)
                             {
                                 // Here the Positive stroke marks indices above PointIndex as done,
                                 // which is the reverse of the forward Negative rule.

@@ -23,7 +23,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
     public partial class ISO17025_GeneralTestProgramViewModel : PressureTestProgramBaseViewModel
     {
         string _View = "Cal2UI_PressureTestProgram_ISO17025_PressureTransmitterTestProgramView";
-        MetrologyBase.TestStroke _CurrStroke = MetrologyBase.TestStroke.forward;
+        MetrologyBase.TestStroke _CurrStroke = MetrologyBase.TestStroke.Asc;
         int _PointCount = 0;
 
         public override string View
@@ -222,7 +222,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         // entry 6. PointIndex must already be at least 0 here, or the index goes
                         // out of range.
                         RoundTripPressureTransmitterSetPointData setPointData = ((ISO17025_PressureTransmitter_TestData)this.UUTTestPanels[uutTestPanelIndex].UUTTestData).PressureData[PointIndex * CycleCount + CycleIndex - 1];
-                        if (this.CurrStroke == MetrologyBase.TestStroke.forward)
+                        if (this.CurrStroke == MetrologyBase.TestStroke.Asc)
                         {
                             if (!double.IsNaN(setPointData.AscUUTValue))
                             {

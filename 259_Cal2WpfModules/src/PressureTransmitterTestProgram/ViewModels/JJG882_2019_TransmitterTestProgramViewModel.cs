@@ -244,7 +244,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                             td.PressureDataFinalResult[j].IsCalibrating = false;
                         }
 
-                        if (CurrStroke == TestStroke.PositiveStroke)        //测试正程
+                        if (CurrStroke == TestStroke.Asc)        //测试正程
                         {
                             // In a negative run on the up stroke, points with a higher index than
                             // PointIndex count as already done; example: PointIndex 2 of 5 marks
@@ -258,7 +258,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                 td.PressureDataFinalResult[j].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                             }
                         }
-                        else if (CurrStroke == TestStroke.ReverseStroke)    //测试反程
+                        else if (CurrStroke == TestStroke.Desc)    //测试反程
                         {
                             // In a negative run on the down stroke, points below PointIndex count
                             // as done.
@@ -303,7 +303,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                             td.PressureDataFinalResult[j].IsCalibrating = false;
                         }
 
-                        if (CurrStroke == TestStroke.PositiveStroke)        //测试正程
+                        if (CurrStroke == TestStroke.Asc)        //测试正程
                         {
                             // In a positive run on the up stroke, points below PointIndex are
                             // done; example: PointIndex 2 marks indexes 0 and 1 done.
@@ -316,7 +316,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                 td.PressureDataFinalResult[j].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                             }
                         }
-                        else if (CurrStroke == TestStroke.ReverseStroke)    //测试反程
+                        else if (CurrStroke == TestStroke.Desc)    //测试反程
                         {
                             // In a positive run on the down stroke, points above PointIndex are
                             // done, since the down stroke runs from the top point back to the

@@ -391,7 +391,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
         /// <summary>
         /// 当前测试冲程
         /// </summary>
-        private TestStroke _CurrStroke = TestStroke.Ascending;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         public TestStroke CurrStroke
         {
             get { return _CurrStroke; }
@@ -1642,7 +1642,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
             // Without pressure set points this item records nothing.
             if (pointList == null) return;
 
-            var testStrokeList = new TestStroke[] { TestStroke.Ascending, TestStroke.Descending };
+            var testStrokeList = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
 
             //进行循环测试
             foreach (var testStroke in testStrokeList)
@@ -1650,7 +1650,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                 this.CurrStroke = testStroke;// 第几个测试周期
                 int index = 0;
                 int setPointNumber = -1;
-                if (testStroke == TestStroke.Descending)
+                if (testStroke == TestStroke.Desc)
                 {
                     // The descending stroke starts one past the last index, because the decrement
                     // at the top of the loop brings it to Count - 1 before the first use. With 5
@@ -1664,7 +1664,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     // setPointNumber walks the row being controlled. index only counts iterations,
                     // so the two must be adjusted together whenever a point is repeated or skipped
                     // back.
-                    if (testStroke == TestStroke.Ascending) setPointNumber++;
+                    if (testStroke == TestStroke.Asc) setPointNumber++;
                     else setPointNumber--;
 
                     PointIndex = setPointNumber;  // 控制点跳转到第几行
@@ -1685,7 +1685,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                         //设置当前选中的行
                         UUTTestPanels[i].SelectedPressureSetPointData = setPointData;
 
-                        if (testStroke == TestStroke.Ascending)
+                        if (testStroke == TestStroke.Asc)
                         {
                             //开始时间
                             UUTTestPanels[i].SelectedPressureSetPointData.StartTestDate = startTestDate;
@@ -1896,7 +1896,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                         SetPauseStatus();
                         // Undoing the step in the stroke's own direction, together with index--,
                         // makes the next iteration control the same row again.
-                        if (testStroke == TestStroke.Ascending) setPointNumber--;
+                        if (testStroke == TestStroke.Asc) setPointNumber--;
                         else setPointNumber++;
                         index--;
                         continue;
@@ -1913,7 +1913,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     #region 如果重新校准当前点
                     if (ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (testStroke == TestStroke.Ascending) setPointNumber--;
+                        if (testStroke == TestStroke.Asc) setPointNumber--;
                         else setPointNumber++;
                         index--;
                         continue;
@@ -1931,7 +1931,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     #region 如果设置上一行
                     if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (testStroke == TestStroke.Ascending)
+                        if (testStroke == TestStroke.Asc)
                         {
                             if (setPointNumber > 0)
                             {
@@ -2070,7 +2070,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     if (ProgramStatus == TestProgramStatus.Pausing)
                     {
                         SetPauseStatus();
-                        if (testStroke == TestStroke.Ascending) setPointNumber--;
+                        if (testStroke == TestStroke.Asc) setPointNumber--;
                         else setPointNumber++;
                         index--;
                     }
@@ -2078,7 +2078,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     #region 如果重新校准当前点
                     else if (ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (testStroke == TestStroke.Ascending) setPointNumber--;
+                        if (testStroke == TestStroke.Asc) setPointNumber--;
                         else setPointNumber++;
                         index--;
                     }
@@ -2095,7 +2095,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                         #region 如果设置上一行
                         if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (testStroke == TestStroke.Ascending)
+                            if (testStroke == TestStroke.Asc)
                             {
                                 if (setPointNumber > 0)
                                 {
@@ -2137,7 +2137,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                             var roundTripData = dataItem.CycleData1;
 
                             //大气压
-                            if (testStroke == TestStroke.Ascending)
+                            if (testStroke == TestStroke.Asc)
                             {
                                 roundTripData.AscSetPointData.RefIndication = refPressure;
                                 roundTripData.AscSetPointData.TemperatureValue = temperatureValue;
@@ -2158,7 +2158,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                             roundTripData.FinishTestDate = currentDate;
                         }
 
-                        if (testStroke == TestStroke.Ascending)
+                        if (testStroke == TestStroke.Asc)
                         {
                             // Overpressure runs only on the ascending stroke and only after the
                             // rows the profile asks for.

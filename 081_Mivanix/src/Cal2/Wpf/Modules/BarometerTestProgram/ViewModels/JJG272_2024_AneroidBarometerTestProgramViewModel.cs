@@ -81,7 +81,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
         private bool _IsShowTemperatureTimer;
         private TimeSpan _PressureStableTimeSpanRequired;
         private string _PressureStableTimeSpanRequiredString;
-        private TestStroke _CurrStroke = TestStroke.Ascending;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         private ObservableCollection<CalibrationPointInfo> _PressureSetPoints;
         private PressureControlStatus _PressureControlStatusInfo = PressureControlStatus.Unknown;
         private bool _IsPressureStatusVent;
@@ -1343,13 +1343,13 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
             ObservableCollection<CalibrationPointInfo> setPoints = PressureSetPoints;
             if (setPoints == null) return;
 
-            TestStroke[] strokes = new TestStroke[] { TestStroke.Ascending, TestStroke.Descending };
+            TestStroke[] strokes = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             for (int strokeIndex = 0; strokeIndex < strokes.Length; strokeIndex++)
             {
                 TestStroke stroke = strokes[strokeIndex];
                 CurrStroke = stroke;
                 int setPointIndex = -1;
-                if (stroke == TestStroke.Descending)
+                if (stroke == TestStroke.Desc)
                 {
                     setPointIndex = setPoints.Count;
                 }
@@ -1359,7 +1359,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     // Descending starts from Count and Ascending from -1, so the first step lands
                     // on the last or the first set point. For 5 points, Descending visits 4, 3, 2,
                     // 1, 0.
-                    if (stroke == TestStroke.Ascending) setPointIndex++; else setPointIndex--;
+                    if (stroke == TestStroke.Asc) setPointIndex++; else setPointIndex--;
                     PointIndex = setPointIndex;
                     ProgramStatus = TestProgramStatus.Calibrating;
                     PressureControllerControlState = false;
@@ -1375,7 +1375,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                         // Start dates are set only on the ascending pass, because both strokes
                         // share one set point result and its start time must remain that of the
                         // first visit.
-                        if (stroke == TestStroke.Ascending)
+                        if (stroke == TestStroke.Asc)
                         {
                             UUTTestPanels[i].SelectedPressureSetPointData.StartTestDate = testDate;
                             UUTTestPanels[i].SelectedPressureSetPointData.FinishTestDate = null;
@@ -1480,21 +1480,21 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                         SetPauseStatus();
                         // Undoing the index move and the step together makes the loop revisit the
                         // same set point in either stroke direction.
-                        if (stroke == TestStroke.Ascending) setPointIndex--; else setPointIndex++;
+                        if (stroke == TestStroke.Asc) setPointIndex--; else setPointIndex++;
                         step--;
                         continue;
                     }
                     if (ProgramStatus == TestProgramStatus.Stopping) return;
                     if (ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (stroke == TestStroke.Ascending) setPointIndex--; else setPointIndex++;
+                        if (stroke == TestStroke.Asc) setPointIndex--; else setPointIndex++;
                         step--;
                         continue;
                     }
                     if (ProgramStatus == TestProgramStatus.CalNextPoint) continue;
                     if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (stroke == TestStroke.Ascending)
+                        if (stroke == TestStroke.Asc)
                         {
                             // At the first point of a stroke there is no previous point, so
                             // CalPreviousPoint falls through and the point is collected as usual.
@@ -1574,20 +1574,20 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     if (ProgramStatus == TestProgramStatus.Pausing)
                     {
                         SetPauseStatus();
-                        if (stroke == TestStroke.Ascending) setPointIndex--; else setPointIndex++;
+                        if (stroke == TestStroke.Asc) setPointIndex--; else setPointIndex++;
                         step--;
                         continue;
                     }
                     if (ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (stroke == TestStroke.Ascending) setPointIndex--; else setPointIndex++;
+                        if (stroke == TestStroke.Asc) setPointIndex--; else setPointIndex++;
                         step--;
                         continue;
                     }
                     if (ProgramStatus == TestProgramStatus.CalNextPoint) continue;
                     if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (stroke == TestStroke.Ascending)
+                        if (stroke == TestStroke.Asc)
                         {
                             if (setPointIndex > 0)
                             {
@@ -1618,7 +1618,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                         // Only one cycle is recorded. Ascending and descending readings fill the
                         // two halves of CycleData1, and Calculate is called after each half.
                         RoundTripAneroidBarometerSetPointData cycleData = setPointResult.CycleData1;
-                        if (stroke == TestStroke.Ascending)
+                        if (stroke == TestStroke.Asc)
                         {
                             cycleData.AscSetPointData.RefIndication = referencePressure;
                             cycleData.AscSetPointData.TemperatureValue = referenceTemperature;
@@ -1635,7 +1635,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                         cycleData.Calculate();
                         cycleData.FinishTestDate = testDate;
                     }
-                    if (stroke == TestStroke.Ascending)
+                    if (stroke == TestStroke.Asc)
                     {
                         // Overpressure follows only ascending points selected by the profile and
                         // uses PointIndex, which equals setPointIndex here.

@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
     {
         private string _View;
 
-        private TestStroke _CurrStroke = TestStroke.Forward;
+        private TestStroke _CurrStroke = TestStroke.Asc;
 
         private int _PointCount = 0;
 
@@ -543,7 +543,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
             ObservableCollection<CalibrationPointInfo> calibrationPoints = profile.GetPoints(startPointIndex, endpointIndex);
             // A null point list leaves the cycle without doing anything.
             if (calibrationPoints == null) return;
-            TestStroke[] strokes = new TestStroke[] { TestStroke.Forward, TestStroke.Backward };
+            TestStroke[] strokes = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             for (int t = 0; t < strokes.Length; t++)
             {
                 TestStroke stroke = strokes[t];
@@ -553,7 +553,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 // the first increment or decrement in the loop lands on the first point of the
                 // stroke.
                 int s = -1;
-                if (stroke == TestStroke.Backward)
+                if (stroke == TestStroke.Desc)
                 {
                     s = calibrationPoints.Count;
                 }
@@ -561,7 +561,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 // same amount it moves s, so the loop always ends after Count points.
                 while (++n <= calibrationPoints.Count)
                 {
-                    if (stroke == TestStroke.Forward)
+                    if (stroke == TestStroke.Asc)
                     {
                         s += 1;
                         // The previous and next flags are set from the position just reached:
@@ -577,7 +577,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                         _CanCalNextPoint = (s >= 0);
                     }
 
-                    if (stroke == TestStroke.Forward)
+                    if (stroke == TestStroke.Asc)
                     {
                         PointIndex = startPointIndex + s;
                     }
@@ -593,7 +593,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     // its data is copied from PointIndex - 1 and it is not measured again. It is
                     // measured again only when the profile over-pressures at a non-negative top
                     // point, or when the operator has stepped back onto it.
-                    if (stroke == TestStroke.Backward && n == 1 && (!CalibrationProfile.IsOverPressure || calibrationPoints[s].SetPoint < 0) &&
+                    if (stroke == TestStroke.Desc && n == 1 && (!CalibrationProfile.IsOverPressure || calibrationPoints[s].SetPoint < 0) &&
                         ProgramStatus != TestProgramStatus.CalPreviousPoint)
                     {
                         for (int i = 0; i < UUTTestPanels.Count; i++)
@@ -679,7 +679,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     for (int i = 0; i < UUTTestPanels.Count; i++)
                     {
                         (UUTTestPanels[i].UUTTestData as JJF329_2022_TestData).TestDataGroup[groupIndex].SelectedPressureSetPointData = GetSingleSetPointData((UUTTestPanels[i].UUTTestData as JJF329_2022_TestData).TestDataGroup[groupIndex], PointIndex, CycleIndex);
-                        if (stroke == TestStroke.Forward)
+                        if (stroke == TestStroke.Asc)
                         {
                             (UUTTestPanels[i].UUTTestData as JJF329_2022_TestData).TestDataGroup[groupIndex].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
                             (UUTTestPanels[i].UUTTestData as JJF329_2022_TestData).TestDataGroup[groupIndex].SelectedPressureSetPointData.FinishTestDate = null;
@@ -698,7 +698,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     {
                         // Pausing here undoes this step's advance of s and n, so the next pass
                         // through the loop repeats the same point.
-                        if (stroke == TestStroke.Forward) s -= 1; else s += 1;
+                        if (stroke == TestStroke.Asc) s -= 1; else s += 1;
                         n -= 1;
                         continue;
                     }
@@ -1000,7 +1000,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
                     if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (stroke == TestStroke.Forward) s -= 1; else s += 1;
+                        if (stroke == TestStroke.Asc) s -= 1; else s += 1;
                         n -= 1;
                         continue;
                     }
@@ -1010,7 +1010,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     }
                     else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (stroke == TestStroke.Forward)
+                        if (stroke == TestStroke.Asc)
                         {
                             // Stepping back subtracts 2 because the top of the loop adds 1 back.
                             // The net result is one point back, and nothing moves when s is
@@ -1039,7 +1039,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
                     // For a zero point on the backward stroke, the scanner zero step runs before
                     // the readings are taken, unless the instrument recognizer is enabled.
-                    if (stroke == TestStroke.Backward && CurrentSetPoint?.SetPoint == 0 && !EnabledInstrumentReconginer)
+                    if (stroke == TestStroke.Desc && CurrentSetPoint?.SetPoint == 0 && !EnabledInstrumentReconginer)
                     {
                         IsZero();
                     }
@@ -1069,7 +1069,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                             allIsReal = false;
                         }
 
-                        if (stroke == TestStroke.Forward || stroke == TestStroke.Backward)
+                        if (stroke == TestStroke.Asc || stroke == TestStroke.Desc)
                         {
                             if (WorkingReference != null && WorkingReference.CommInstance != null && WorkingReference.CommInstance.IsVirtualed)
                             {
@@ -1159,7 +1159,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
                     if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (stroke == TestStroke.Forward) s -= 1; else s += 1;
+                        if (stroke == TestStroke.Asc) s -= 1; else s += 1;
                         n -= 1;
                         continue;
                     }
@@ -1171,7 +1171,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     }
                     else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (stroke == TestStroke.Forward)
+                        if (stroke == TestStroke.Asc)
                         {
                             if (s > 0) { s -= 2; n -= 2; continue; }
                         }
@@ -1184,7 +1184,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     {
                         PressureScannerSetPointData singleSetPointData = GetSingleSetPointData((UUTTestPanels[i].UUTTestData as JJF329_2022_TestData).TestDataGroup[groupIndex], PointIndex, CycleIndex);
 
-                        if (stroke == TestStroke.Forward || stroke == TestStroke.Backward)
+                        if (stroke == TestStroke.Asc || stroke == TestStroke.Desc)
                         {
                             singleSetPointData.RefValue = RealReferencePressure.P;
                             // The reference and channel strings are rounded to the decimals stored
@@ -1211,13 +1211,13 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
                     // Over-pressure is applied only on the forward stroke, at the points the
                     // profile marks for it.
-                    if (stroke == TestStroke.Forward && profile.RequiredExecuteOverPressureOfJJG(PointIndex))
+                    if (stroke == TestStroke.Asc && profile.RequiredExecuteOverPressureOfJJG(PointIndex))
                     {
                         OverPressureInfo overPressureInfo = ExecuteOverPressure();
                         // 自动超压后暂停 进度回滚一步 结束暂停时再次检测更新
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (stroke == TestStroke.Forward) s -= 1; else s += 1;
+                            if (stroke == TestStroke.Asc) s -= 1; else s += 1;
                             n -= 1;
                         }
                         else
@@ -1228,7 +1228,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                             }
                             else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                             {
-                                if (stroke == TestStroke.Forward)
+                                if (stroke == TestStroke.Asc)
                                 {
                                     if (s > 0) { s -= 2; n -= 2; continue; }
                                 }

@@ -1589,11 +1589,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // setPointData must not be null. The list has at most two images, ascending first.
             if (!string.IsNullOrEmpty(setPointData.AscImageFileID))
             {
-                rv.Add(new ImageOfReading(record, setPointData.AscImageFileID, setPointData.AscUUTValueString, TestStroke.CE_Asc));
+                rv.Add(new ImageOfReading(record, setPointData.AscImageFileID, setPointData.AscUUTValueString, TestStroke.Asc));
             }
             if (!string.IsNullOrEmpty(setPointData.DescImageFileID))
             {
-                rv.Add(new ImageOfReading(record, setPointData.DescImageFileID, setPointData.DescUUTValueString, TestStroke.CE_Desc));
+                rv.Add(new ImageOfReading(record, setPointData.DescImageFileID, setPointData.DescUUTValueString, TestStroke.Desc));
             }
 
             return rv;

@@ -1854,19 +1854,19 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
 
             if (!string.IsNullOrEmpty(setPointData.AscNotTappedImageFileID))
             {
-                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.AscNotTappedImageFileID, setPointData.AscNotTappedValueString, TestStroke.Ascending, false));
+                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.AscNotTappedImageFileID, setPointData.AscNotTappedValueString, TestStroke.Asc, false));
             }
             if (!string.IsNullOrEmpty(setPointData.AscTappedImageFileID))
             {
-                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.AscTappedImageFileID, setPointData.AscTappedValueString, TestStroke.Ascending, true));
+                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.AscTappedImageFileID, setPointData.AscTappedValueString, TestStroke.Asc, true));
             }
             if (!string.IsNullOrEmpty(setPointData.DescNotTappedImageFileID))
             {
-                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.DescNotTappedImageFileID, setPointData.DescNotTappedValueString, TestStroke.Descending, false));
+                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.DescNotTappedImageFileID, setPointData.DescNotTappedValueString, TestStroke.Desc, false));
             }
             if (!string.IsNullOrEmpty(setPointData.DescTappedImageFileID))
             {
-                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.DescTappedImageFileID, setPointData.DescTappedValueString, TestStroke.Descending, true));
+                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.DescTappedImageFileID, setPointData.DescTappedValueString, TestStroke.Desc, true));
             }
 
             return imageOfReading;

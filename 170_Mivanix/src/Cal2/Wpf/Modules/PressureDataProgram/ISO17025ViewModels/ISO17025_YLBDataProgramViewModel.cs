@@ -1730,12 +1730,12 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
 
             if (!String.IsNullOrEmpty(setPointData.AscImageFileID))
             {
-                readingImageInfos.Add(new ImageOfReading(record, setPointData.AscImageFileID, setPointData.AscUUTValueString, TestStroke.Ascending));
+                readingImageInfos.Add(new ImageOfReading(record, setPointData.AscImageFileID, setPointData.AscUUTValueString, TestStroke.Asc));
             }
 
             if (!String.IsNullOrEmpty(setPointData.DescImageFileID))
             {
-                readingImageInfos.Add(new ImageOfReading(record, setPointData.DescImageFileID, setPointData.DescUUTValueString, TestStroke.Descending));
+                readingImageInfos.Add(new ImageOfReading(record, setPointData.DescImageFileID, setPointData.DescUUTValueString, TestStroke.Desc));
             }
 
             return readingImageInfos;

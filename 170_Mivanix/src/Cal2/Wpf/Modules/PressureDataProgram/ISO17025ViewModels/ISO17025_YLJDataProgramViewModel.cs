@@ -1431,12 +1431,12 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             if (!string.IsNullOrEmpty(setPointData.AscImageFileID))
             {
                 readingImages.Add(new ImageOfReading(record, setPointData.AscImageFileID,
-                    setPointData.AscUUTValueString, TestStroke.Ascending));
+                    setPointData.AscUUTValueString, TestStroke.Asc));
             }
             if (!string.IsNullOrEmpty(setPointData.DescImageFileID))
             {
                 readingImages.Add(new ImageOfReading(record, setPointData.DescImageFileID, 
-                    setPointData.DescUUTValueString, TestStroke.Descending));
+                    setPointData.DescUUTValueString, TestStroke.Desc));
             }
             return readingImages;
         }

@@ -1667,7 +1667,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 imageList.Add(new ImageOfDialPressureGaugeReading(record,
                     setPointData.AscNotTappedImageFileID,
                     setPointData.AscNotTappedValueString,
-                    TestStroke.Ascending,
+                    TestStroke.Asc,
                     false));
             }
             if (!string.IsNullOrEmpty(setPointData.AscTappedImageFileID))
@@ -1675,7 +1675,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 imageList.Add(new ImageOfDialPressureGaugeReading(record,
                     setPointData.AscTappedImageFileID,
                     setPointData.AscTappedValueString,
-                    TestStroke.Ascending,
+                    TestStroke.Asc,
                     true));
             }
             if (!string.IsNullOrEmpty(setPointData.DescNotTappedImageFileID))
@@ -1683,7 +1683,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 imageList.Add(new ImageOfDialPressureGaugeReading(record,
                     setPointData.DescNotTappedImageFileID,
                     setPointData.DescNotTappedValueString,
-                    TestStroke.Descending,
+                    TestStroke.Desc,
                     false));
             }
             if (!string.IsNullOrEmpty(setPointData.DescTappedImageFileID))
@@ -1691,7 +1691,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 imageList.Add(new ImageOfDialPressureGaugeReading(record,
                     setPointData.DescTappedImageFileID,
                     setPointData.DescTappedValueString,
-                    TestStroke.Descending,
+                    TestStroke.Desc,
                     true));
             }
             return imageList;

@@ -1701,12 +1701,12 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             if (!string.IsNullOrEmpty(setPointData.AscImageFileID))
             {
                 Images.Add(new ImageOfReading(record, setPointData.AscImageFileID,
-                    setPointData.AscUUTValueString, TestStroke.Ascending));
+                    setPointData.AscUUTValueString, TestStroke.Asc));
             }
             if (!string.IsNullOrEmpty(setPointData.DescImageFileID))
             {
                 Images.Add(new ImageOfReading(record, setPointData.DescImageFileID,
-                    setPointData.DescUUTValueString, TestStroke.Descending));
+                    setPointData.DescUUTValueString, TestStroke.Desc));
             }
             return Images;
         }

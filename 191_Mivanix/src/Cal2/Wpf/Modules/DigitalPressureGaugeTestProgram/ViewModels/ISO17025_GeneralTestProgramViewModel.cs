@@ -176,7 +176,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         ISO17025_DigitalPressureGauge_TestData td = this.UUTTestPanels[i].UUTTestData as ISO17025_DigitalPressureGauge_TestData;
                         RoundTripDigitalPressureGaugeSetPointData pd = td.PressureData[PointIndex * this.CycleCount + this.CycleIndex - 1];
 
-                        if (this.CurrStroke == TestStroke.Ascent)
+                        if (this.CurrStroke == TestStroke.Asc)
                         {
                             if (!double.IsNaN(pd.AscUUTValue))
                                 uutPanelVM.UUTValue = pd.AscUUTValue;
@@ -203,7 +203,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
         /// <summary>
         /// 当前测试压力状态（升压测试或降压测试）
         /// </summary>
-        private TestStroke _CurrStroke = TestStroke.Ascent;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         public TestStroke CurrStroke
         {
             get { return this._CurrStroke; }
@@ -444,11 +444,11 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
             TestStroke[] strokes = null;
             if (profile.DivisionMethod == CalibrationPointDivisionMethod.OneWay)
             {
-                strokes = new TestStroke[] { TestStroke.Ascent };
+                strokes = new TestStroke[] { TestStroke.Asc };
             }
             else
             {
-                strokes = new TestStroke[] { TestStroke.Ascent, TestStroke.Descent };
+                strokes = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             }
 
             for (int j = 0; j < strokes.Length; j++)
@@ -457,7 +457,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                 CurrStroke = currStroke;
                 int i = 0;
                 int pointIndex = -1;
-                if (currStroke == TestStroke.Descent)
+                if (currStroke == TestStroke.Desc)
                 {
                     // Starting one past the end lets the first decrement below land on the last
                     // point, so the descent walks the list in reverse.
@@ -470,7 +470,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                 // step lands on the intended point.
                 while ((i = i + 1) <= points.Count)
                 {
-                    if (currStroke == TestStroke.Ascent)
+                    if (currStroke == TestStroke.Asc)
                     {
                         #region 升压测试
 
@@ -534,7 +534,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                      * 下降过程的第一个压力点即上升过程的最后一个压力点，
                      * 则下降过程使用上升过程的基准数据和被检表示值
                     */
-                    if (currStroke == TestStroke.Descent && i == 1 &&
+                    if (currStroke == TestStroke.Desc && i == 1 &&
                         ((!profile.IsOverPressure && !profile.IsComRange) ||
                          (profile.IsComRange && ((!profile.IsOverPressure2 && isNegative) || (!profile.IsOverPressure && !isNegative)))) &&
                         this.ProgramStatus != TestProgramStatus.CalPreviousPoint)
@@ -677,7 +677,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                         {
                                             td.PressureDataFinalResult[i2].IsCalibrating = false;
                                         }
-                                        if (this.CurrStroke == TestStroke.Ascent)
+                                        if (this.CurrStroke == TestStroke.Asc)
                                         {
                                             if (i2 > this.PointIndex)
                                             {
@@ -688,7 +688,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                                 td.PressureDataFinalResult[i2].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                             }
                                         }
-                                        else if (this.CurrStroke == TestStroke.Descent)
+                                        else if (this.CurrStroke == TestStroke.Desc)
                                         {
                                             if (i2 < this.PointIndex)
                                             {
@@ -736,7 +736,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                         {
                                             td.PressureDataFinalResult[i2].IsCalibrating = false;
                                         }
-                                        if (this.CurrStroke == TestStroke.Ascent)
+                                        if (this.CurrStroke == TestStroke.Asc)
                                         {
                                             if (i2 < this.PointIndex)
                                             {
@@ -747,7 +747,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                                 td.PressureDataFinalResult[i2].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                             }
                                         }
-                                        else if (this.CurrStroke == TestStroke.Descent)
+                                        else if (this.CurrStroke == TestStroke.Desc)
                                         {
                                             if (i2 > this.PointIndex)
                                             {
@@ -770,7 +770,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                             // panel shows the entry being filled. The start time is stamped only
                             // on ascent, because descent fills the same slot that ascent opened.
                             this.UUTTestPanels[uutPanelIndex].SelectedPressureSetPointData = (SetPointDataBase)(td.PressureData[PointIndex * this.CycleCount + this.CycleIndex - 1]);
-                            if (currStroke == TestStroke.Ascent)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 this.UUTTestPanels[uutPanelIndex].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
                                 this.UUTTestPanels[uutPanelIndex].SelectedPressureSetPointData.FinishTestDate = null;
@@ -1132,7 +1132,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Ascent) pointIndex--;
+                            if (currStroke == TestStroke.Asc) pointIndex--;
                             else pointIndex++;
                             i--;
                             continue;
@@ -1142,7 +1142,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Ascent)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 // Stepping 2 back lets the single forward step at the top land on
                                 // the previous point. At the first point of the stroke there is
@@ -1184,7 +1184,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         // At the zero point on descent the program waits for the controller to
                         // reach zero before reading. With recognition enabled, this wait happens
                         // later, inside the auto-read branch.
-                        if (currStroke == TestStroke.Descent &&
+                        if (currStroke == TestStroke.Desc &&
                             (this.CurrentSetPoint == null ? false : (this.CurrentSetPoint.SetPoint == 0)))
                         {
                             if (!this.EnabledInstrumentReconginer)
@@ -1214,7 +1214,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                             ISO17025_DigitalPressureGauge_TestData td = this.UUTTestPanels[k].UUTTestData as ISO17025_DigitalPressureGauge_TestData;
                             RoundTripDigitalPressureGaugeSetPointData pd = td.PressureData[PointIndex * this.CycleCount + this.CycleIndex - 1];
 
-                            if (currStroke == TestStroke.Ascent)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 // With a virtual reference, the reference is prefilled from the
                                 // stored value of this stroke, or from the set point when nothing
@@ -1271,7 +1271,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                             // paused instead of collecting values it cannot read.
                             if (this.IsAutoReaderOnLine())
                             {
-                                if (currStroke == TestStroke.Descent && (this.CurrentSetPoint == null ? false : (this.CurrentSetPoint.SetPoint == 0)))
+                                if (currStroke == TestStroke.Desc && (this.CurrentSetPoint == null ? false : (this.CurrentSetPoint.SetPoint == 0)))
                                 {
                                     IsZero();
                                 }
@@ -1352,7 +1352,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
 
                         if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Ascent)
+                            if (currStroke == TestStroke.Asc)
                                 pointIndex--;
                             else
                                 pointIndex++;
@@ -1368,7 +1368,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Ascent)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1402,7 +1402,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                             ISO17025_DigitalPressureGauge_TestData td = this.UUTTestPanels[p].UUTTestData as ISO17025_DigitalPressureGauge_TestData;
                             RoundTripDigitalPressureGaugeSetPointData pd = td.PressureData[PointIndex * this.CycleCount + this.CycleIndex - 1];
 
-                            if (currStroke == TestStroke.Ascent)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 pd.AscRefValue = this.RealReferencePressure.P;
                                 pd.AscUUTValue = (this.UUTTestPanels[p] as ISO17025_DigitalPressureGaugeTestPanelViewModel).UUTValue;
@@ -1446,7 +1446,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
 
                     // The overpressure check runs after each ascent point, and only for round-trip
                     // profiles. The profile decides at which point index it is required.
-                    if (currStroke == TestStroke.Ascent && profile.DivisionMethod != CalibrationPointDivisionMethod.OneWay)
+                    if (currStroke == TestStroke.Asc && profile.DivisionMethod != CalibrationPointDivisionMethod.OneWay)
                     {
                         if (this.CalibrationProfile.RequiredExecuteOverPressureOfJJG(this.PointIndex))
                         {
@@ -1483,7 +1483,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                     ISO17025_DigitalPressureGauge_TestData td = this.UUTTestPanels[p].UUTTestData as ISO17025_DigitalPressureGauge_TestData;
                     RoundTripDigitalPressureGaugeSetPointData pd = td.PressureData[PointIndex * this.CycleCount + this.CycleIndex - 1];
 
-                    if (currStroke == TestStroke.Ascent)
+                    if (currStroke == TestStroke.Asc)
                     {
                         if (!double.IsNaN(pd.AscUUTValue))
                             uutPanelVM.UUTValue = pd.AscUUTValue;

@@ -72,7 +72,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
         /// <summary>
         /// 正在校准的行程
         /// </summary>
-        private TestStroke _CurrStroke = TestStroke.Ascending;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         /// <summary>
         /// 获取设置正在校准的行程
         /// </summary>
@@ -712,7 +712,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
             else
             {
                 //将影响到 CalibrationPointDivisionMethod枚举添加项的顺序
-                strokes = new TestStroke[] { TestStroke.Ascending, TestStroke.Descending };
+                strokes = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             }
 
             //两个方向 升压--负压力--调回0、降压--负压力
@@ -724,7 +724,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
                 int j = 0;
                 int pointIndex = -1;
-                if (stroke == TestStroke.Descending)
+                if (stroke == TestStroke.Desc)
                 {
                     // Descending starts one past the last point so the first decrement lands on
                     // points.Count - 1.
@@ -736,7 +736,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                 // points.Count.
                 while ((++j) <= points.Count)//遍历所有点
                 {
-                    if (stroke == TestStroke.Ascending)
+                    if (stroke == TestStroke.Asc)
                     {
                         pointIndex++;
                         _CanCalPreviousPoint = pointIndex > 0;
@@ -759,7 +759,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
                     //一个循环降压平均读数误差相同时 采集直接复制升压
                     //第二次进行降压时 并且 没有超压点 并且 不是上下点重检
-                    if (stroke == TestStroke.Descending && j == 1 && (!pgCalibrationProfile.IsOverPressure || points[pointIndex].SetPoint < 0) &&
+                    if (stroke == TestStroke.Desc && j == 1 && (!pgCalibrationProfile.IsOverPressure || points[pointIndex].SetPoint < 0) &&
                         this.ProgramStatus != TestProgramStatus.CalPreviousPoint)
                     {
                         for (int z = 0; z < UUTTestPanels.Count; z++)
@@ -867,14 +867,14 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                                     else
                                         testData.SetPointResult[testResultIndex].IsCalibrating = false;
 
-                                    if (CurrStroke == TestStroke.Ascending)
+                                    if (CurrStroke == TestStroke.Asc)
                                     {
                                         if (testResultIndex < PointIndex)
                                             testData.SetPointResult[testResultIndex].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = true;
                                         else
                                             testData.SetPointResult[testResultIndex].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                     }
-                                    else if (CurrStroke == TestStroke.Descending)
+                                    else if (CurrStroke == TestStroke.Desc)
                                     {
                                         if (testResultIndex > PointIndex)
                                             testData.SetPointResult[testResultIndex].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = true;
@@ -889,7 +889,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                                 UUTTestPanels[testPanelIndex].UUTTestData = testData;
                             }
                             UUTTestPanels[testPanelIndex].SelectedPressureSetPointData = testData.SetPointResult[PointIndex] as RoundTripAtmosphericPressureSensorSetPointData;
-                            if (stroke == TestStroke.Ascending)
+                            if (stroke == TestStroke.Asc)
                             {
                                 UUTTestPanels[testPanelIndex].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
                                 UUTTestPanels[testPanelIndex].SelectedPressureSetPointData.FinishTestDate = null;
@@ -1170,7 +1170,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                         {
                             // Pause or redo steps the cursor and j back one so the same point is
                             // visited again on the next pass.
-                            if (stroke == TestStroke.Ascending) pointIndex--; else pointIndex++;
+                            if (stroke == TestStroke.Asc) pointIndex--; else pointIndex++;
                             j--; continue;
                         }
                         else if (ProgramStatus == TestProgramStatus.CalNextPoint)//下一点重检
@@ -1179,7 +1179,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                         else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)//前一点重检
                         {
                             //往降压方向的前一个点进行检查
-                            if (stroke == TestStroke.Ascending)
+                            if (stroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1219,7 +1219,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
                         // Zero wait is only done on the descending stroke at a set point of
                         // exactly 0.
-                        if (stroke == TestStroke.Descending && CurrentSetPoint?.SetPoint == 0d)
+                        if (stroke == TestStroke.Desc && CurrentSetPoint?.SetPoint == 0d)
                         {
                             IsZero();
                         }
@@ -1261,7 +1261,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                                 }
 
                                 //参考表为调压器等是否自动获取读数
-                                if (stroke == TestStroke.Ascending)
+                                if (stroke == TestStroke.Asc)
                                 {
                                     if (WorkingReference != null && WorkingReference.CommInstance != null && WorkingReference.CommInstance.IsVirtualed == true)
                                     {
@@ -1370,7 +1370,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (stroke == TestStroke.Ascending) pointIndex--; else pointIndex++;
+                            if (stroke == TestStroke.Asc) pointIndex--; else pointIndex++;
                             j--; continue;
                         }
                         else if (ProgramStatus == TestProgramStatus.CalNextPoint)
@@ -1380,7 +1380,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
                             //往降压方向的前一个点进行检查
-                            if (stroke == TestStroke.Ascending)
+                            if (stroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1405,7 +1405,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
                             RoundTripAtmosphericPressureSensorSetPointData spgData = GetRoundTripSetPointData(testPanelViewModel.UUTTestData, PointIndex);
 
-                            if (stroke == TestStroke.Ascending)
+                            if (stroke == TestStroke.Asc)
                             {
                                 // An existing reference value is kept; the live reference is used
                                 // only when the stored one is NaN.
@@ -1432,7 +1432,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                         }
 
                         //升压开启过超压校准 set过超压数据
-                        if (stroke == TestStroke.Ascending)
+                        if (stroke == TestStroke.Asc)
                         {
                             // Over pressure is applied only on the ascending stroke, after this
                             // point's data is stored.
@@ -1878,7 +1878,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
             // Reference and sensor values are stored even when the multimeter gave no reading, so
             // the previous panel value is used.
-            if (currStroke == TestStroke.Ascending)
+            if (currStroke == TestStroke.Asc)
             {
                 dpgData.AscRefValue = RealReferencePressure.P;
                 dpgData.AscRefEMF = uutInfo.PressureToEMF(dpgData.AscRefValue);

@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
         /// <summary>
         /// 当前精度检验
         /// </summary>
-        private TestStroke _CurrStroke = TestStroke.Ascending;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         public TestStroke CurrStroke
         {
             get
@@ -374,13 +374,13 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
             if (currentPoints == null)
                 return;
 
-            var Strokes = new[] { TestStroke.Ascending, TestStroke.Descending };
+            var Strokes = new[] { TestStroke.Asc, TestStroke.Desc };
             foreach (var currStroke in Strokes)            //依次升压、降压
             {
                 CurrStroke = currStroke;
                 int i = 0;
                 int index = -1;
-                if (currStroke == TestStroke.Descending)
+                if (currStroke == TestStroke.Desc)
                 {
                     index = currentPoints.Count;
                 }
@@ -392,7 +392,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                 while (++i <= currentPoints.Count)
                 {
                     //升压
-                    if (currStroke == TestStroke.Ascending)
+                    if (currStroke == TestStroke.Asc)
                     {
                         index = index + 1;
                         // Stepping back is allowed once past the first ascending position. The
@@ -429,7 +429,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                     // record is copied instead of re-controlling pressure. IsOverPressure2 governs
                     // the negative pass of a compound range and IsOverPressure governs the rest. A
                     // step back onto this point skips the copy so the point is measured again.
-                    if (currStroke == TestStroke.Descending && i == 1 && (!profile.IsOverPressure && !profile.IsComRange ||
+                    if (currStroke == TestStroke.Desc && i == 1 && (!profile.IsOverPressure && !profile.IsComRange ||
                         (profile.IsComRange && ((!profile.IsOverPressure2 && isNegative) || (!profile.IsOverPressure && !isNegative))))
                         && this.ProgramStatus != TestProgramStatus.CalPreviousPoint)                //降压的第一点直接将升压的记录数据赋值给降压点数据
                     {
@@ -522,7 +522,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                         this.UUTTestPanels[i2].SelectedPressureSetPointData = testData.SetPointResult[this.PointIndex][this.CycleIndex - 1];
                         // Start and finish dates are stamped only on the ascending stroke, so a
                         // point's start time is when its first reading began.
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                         {
                             this.UUTTestPanels[i2].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
                             this.UUTTestPanels[i2].SelectedPressureSetPointData.FinishTestDate = null;
@@ -776,7 +776,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                     //采数环节中接收到程序暂停或者重新检定时，指针重新退回
                     if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                             index--;
                         else
                             index++;
@@ -791,7 +791,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                     }
                     else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                         {
                             if (index > 0)
                             {
@@ -829,7 +829,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                     this.ProgramStatus = TestProgramStatus.CollectingData;
                     // Returning to zero on the way down waits through IsZero for the reference to
                     // settle near zero before reading.
-                    if (currStroke == TestStroke.Descending && this.CurrentSetPoint?.SetPoint == 0)
+                    if (currStroke == TestStroke.Desc && this.CurrentSetPoint?.SetPoint == 0)
                     {
                         IsZero();
                     }
@@ -874,7 +874,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                         }
 
 
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                         {
                             if (this.WorkingReference != null && this.WorkingReference.CommInstance != null && this.WorkingReference.CommInstance.IsVirtualed)
                             {
@@ -997,7 +997,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                     //采集环节为什么退出：如果是暂停，则重新开始的返回点记住，并执行自减操作
                     if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                             index--;
                         else
                             index++;
@@ -1012,7 +1012,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                     //逻辑上一点
                     else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                         {
                             if (index > 0)
                             {
@@ -1040,7 +1040,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
 
                         // The reference value is the single shared RealReferencePressure, so every
                         // panel records the same reference for this point.
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                         {
                             spData.AscRefValue = this.RealReferencePressure.P;
                             spData.AscRefValueString = DecimalDigitsRound.Round(spData.AscRefValue, spData.TestData.ReferenceDecimalDigits);
@@ -1080,14 +1080,14 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
 
                     // Overpressure is checked only after an ascending reading, and only at points
                     // the profile marks for it.
-                    if (currStroke == TestStroke.Ascending && profile.RequiredExecuteOverPressureOfJJG(this.PointIndex))          //判断是否需要执行超压
+                    if (currStroke == TestStroke.Asc && profile.RequiredExecuteOverPressureOfJJG(this.PointIndex))          //判断是否需要执行超压
                     {
                         OverPressureInfo overPressureInfo = this.ExecuteOverPressure();
 
                         //1-- 超压引起的中断解析
                         if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                                 index--;
                             else
                                 index++;
@@ -1103,7 +1103,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (index > 0)
                                 {
@@ -1584,7 +1584,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                             panel.UUTValue = uutValue;
                             panel.UUTValueString = uutValue.ToString();
 
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 dpgData.AscRefValue = temp;
                                 dpgData.AscUUTValue = panel.UUTValue;
@@ -1699,7 +1699,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                     }
 
                     //读完之后更新数据并赋值给记录结果
-                    if (currStroke == TestStroke.Ascending)
+                    if (currStroke == TestStroke.Asc)
                     {
                         // The reference is also stored as the expected output, through
                         // PressureToEMF, for error calculation.

@@ -491,7 +491,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                 // The stroke direction is worked out from the current reference
                                 // pressure toward the lower and upper set points of this point.
-                                var currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.DownStroke, pressure.P, new List<double> { eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint, eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint });
+                                var currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, pressure.P, new List<double> { eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint, eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint });
                                 if (ProgramStatus == TestProgramStatus.Pausing)
                                 {
                                     SetPauseStatus();
@@ -543,7 +543,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                 //下限电接点瞬时接点行程的计算
                                 GetWorkingSolutionDevice(CurrentSetPoint);
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.DownStroke, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke);
                                 // Lower-contact down stroke: approach fast to just outside the set
                                 // point, then move slowly through it until the switch acts. The
                                 // pass repeats when the operator asks to change the rate range.
@@ -762,7 +762,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                 //下限电接点滞环接点行程的计算
                                 GetWorkingSolutionDevice(CurrentSetPoint);
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.DownStroke, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke);
                                 do
                                 {
                                     isNeedToContinueWorking = false;
@@ -938,7 +938,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                 //上限电接点滞环接点行程的计算
                                 GetWorkingSolutionDevice(CurrentSetPoint);
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.UpStroke, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke);
                                 do
                                 {
                                     isNeedToContinueWorking = false;
@@ -1111,7 +1111,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 // Last pass: the lower contact on the up stroke, started from the
                                 // lower switching point found on the down stroke plus the same
                                 // offset as above.
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.UpStroke, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke);
                                 do
                                 {
                                     isNeedToContinueWorking = false;
@@ -1318,7 +1318,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 Pressure pressure = RealReferencePressure;
                                 // Only the lower set point decides the stroke direction here.
                                 // There is no upper set point in this method.
-                                var currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.DownStroke, pressure.P, eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint);
+                                var currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, pressure.P, eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint);
                                 if (ProgramStatus == TestProgramStatus.Pausing)
                                 {
                                     SetPauseStatus();
@@ -1351,7 +1351,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 double actualValue = double.NaN;
 
                                 bool isNeedToContinueWorking = false;
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.DownStroke, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke);
 
                                 do
                                 {
@@ -1473,7 +1473,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 // up-stroke restart target.
                                 GetMaxActionOccuredVlaue(currentStroke, isThreeAdjustment, isUpper, out actualValue);
 
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.UpStroke, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke);
 
                                 do
                                 {

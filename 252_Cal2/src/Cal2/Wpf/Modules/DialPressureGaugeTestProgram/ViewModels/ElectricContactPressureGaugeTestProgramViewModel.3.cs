@@ -44,7 +44,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     else
                         electeicContactPressureData = uutDiaLPreeGaugeTestData.ElectricContactPressureData[pointIndex * 2];
  
-                    if (currentStroke.Stroke == TestStroke.上升)
+                    if (currentStroke.Stroke == TestStroke.Asc)
                     {
                         m_pressure = Pressure.ConvertTo(pstpvm.SwitchValue.ActionPressure2, (this.UUTTestPanels[i].UUTInfo as ElectricContactPressureGaugeInfo).Range.Unit);
                         // With the multiplexed switch the upper contact's pressure comes from
@@ -78,7 +78,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // by pointIndex.
                     electeicContactPressureData = uutDiaLPreeGaugeTestData.ElectricContactPressureData[pointIndex];
                     m_pressure = Pressure.ConvertTo(pstpvm.SwitchValue.ActionPressure2, (this.UUTTestPanels[i].UUTInfo as ElectricContactPressureGaugeInfo).Range.Unit);
-                    if (currentStroke.Stroke == TestStroke.上升)
+                    if (currentStroke.Stroke == TestStroke.Asc)
                     {
                         electeicContactPressureData.AscSwitchingValue = m_pressure.P;
                         electeicContactPressureData.AscSwitchingValueStr = DecimalDigitsRound.Round(electeicContactPressureData.AscSwitchingValue, uutDiaLPreeGaugeTestData.ReferenceDecimalDigits);
@@ -115,7 +115,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 else
                     electeicContactPressureData = uutDiaLPreeGaugeTestData.ElectricContactPressureData[pointIndex * 2];
 
-                if (currentStroke == TestStroke.上升)
+                if (currentStroke == TestStroke.Asc)
                 {
                     m_pressure = Pressure.ConvertTo(pstpvm.SwitchValue.ActionPressure2, (pstpvm.UUTInfo as ElectricContactPressureGaugeInfo).Range.Unit);
                     if (isUpper && EnabledPressureMultiplexSwitch) m_pressure = Pressure.ConvertTo(pstpvm.SwitchValue.ActionPressure2L, (pstpvm.UUTInfo as ElectricContactPressureGaugeInfo).Range.Unit);
@@ -149,7 +149,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // reads SwitchValue.
                 m_pressure = Pressure.ConvertTo(pstpvm.OccurringSwitchValue.ActionPressure2, (pstpvm.UUTInfo as ElectricContactPressureGaugeInfo).Range.Unit);
 
-                if (currentStroke == TestStroke.上升)
+                if (currentStroke == TestStroke.Asc)
                 {
                     if (!double.IsNaN(electeicContactPressureData.AscSwitchingValue))
                         return;
@@ -186,7 +186,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // panels using different units are compared in their own units.
                 if (isThreeAdjustment)
                 {
-                    if (currentStroke.Stroke == TestStroke.上升)
+                    if (currentStroke.Stroke == TestStroke.Asc)
                     {
                         m_pressure = Pressure.ConvertTo(pstpvm.SwitchValue.ActionPressure2, (this.UUTTestPanels[i].UUTInfo as ElectricContactPressureGaugeInfo).Range.Unit);
                         if (isUpper && EnabledPressureMultiplexSwitch) m_pressure = Pressure.ConvertTo(pstpvm.SwitchValue.ActionPressure2L, (this.UUTTestPanels[i].UUTInfo as ElectricContactPressureGaugeInfo).Range.Unit);
@@ -201,7 +201,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // conversion, so the maximum is in whatever unit each panel reports.
                     m_pressure = pstpvm.OccurringSwitchValue.ActionPressure2;
 
-                    if (currentStroke.Stroke == TestStroke.上升)
+                    if (currentStroke.Stroke == TestStroke.Asc)
                         if (double.IsNaN(maxOccurredValue) || m_pressure.P > maxOccurredValue)
                             maxOccurredValue = m_pressure.P;
                 }

@@ -71,7 +71,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             // Ascending must run before descending. The descending stroke falls back to ascending
             // values that only exist once the ascending stroke has run.
-            TestStroke[] tests = new TestStroke[] { TestStroke.Ascending, TestStroke.Descending };
+            TestStroke[] tests = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             foreach (TestStroke test in tests)
             {
                 CurrStroke = test;
@@ -81,7 +81,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // For example, with 4 points, ascending i goes 0..3 and descending i goes 3..0.
                 int j = 0;
                 int i = -1;
-                if (test == TestStroke.Descending)
+                if (test == TestStroke.Desc)
                 {
                     // The descending stroke starts one past the end so that the first i-- lands on
                     // the last point.
@@ -91,7 +91,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // the loop runs extra passes for them.
                 while (!((++j) > calPoints.Count))
                 {
-                    if (test == TestStroke.Ascending)//Asending
+                    if (test == TestStroke.Asc)//Asending
                     {
                         i++;
                         // These flags enable the previous and next navigation for the point about
@@ -124,7 +124,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // copy is skipped when the user navigated back to redo it. For a compound
                     // range, isNegative selects the flag for the negative side (IsOverPressure2)
                     // or the positive side (IsOverPressure).
-                    if (test == TestStroke.Descending && j == 1 &&
+                    if (test == TestStroke.Desc && j == 1 &&
                          ((!profile.IsOverPressure && !profile.IsComRange) || (profile.IsComRange
                            && ((!profile.IsOverPressure2 && isNegative) || (!profile.IsOverPressure && !isNegative))))
                         && ProgramStatus != TestProgramStatus.CalPreviousPoint)
@@ -240,7 +240,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // Only the ascending stroke stamps the start date and clears the
                             // finish date. The descending stroke reuses the same cell and keeps
                             // its start date.
-                            if (test == TestStroke.Ascending)
+                            if (test == TestStroke.Asc)
                             {
                                 UUTTestPanels[t].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
                                 UUTTestPanels[t].SelectedPressureSetPointData.FinishTestDate = null;
@@ -555,7 +555,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         if (ProgramStatus == TestProgramStatus.Pausing ||
                             ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (test == TestStroke.Ascending)
+                            if (test == TestStroke.Asc)
                                 i--;
                             else
                                 i++;
@@ -567,7 +567,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // Previous point: i and j are moved back by two, because the loop top
                             // moves i one step forward again. At the first point of the stroke the
                             // request falls through and the current point is collected.
-                            if (test == TestStroke.Ascending)
+                            if (test == TestStroke.Asc)
                             {
                                 if (i > 0)
                                 {
@@ -617,7 +617,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // a revisited point shows its earlier readings. With a virtual
                             // reference, the first gauge's stored reference value is used, or the
                             // set point when none is stored.
-                            if (test == TestStroke.Ascending)
+                            if (test == TestStroke.Asc)
                             {
                                 if (WorkingReference != null && WorkingReference.CommInstance != null && WorkingReference.CommInstance.IsVirtualed)
                                 {
@@ -703,7 +703,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             {
                                 // The descending zero point also runs IsZero before the automatic
                                 // reading.
-                                if (test == TestStroke.Descending && (CurrentSetPoint != null && CurrentSetPoint.SetPoint == 0))
+                                if (test == TestStroke.Desc && (CurrentSetPoint != null && CurrentSetPoint.SetPoint == 0))
                                 {
                                     IsZero();
                                 }
@@ -788,7 +788,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         if (ProgramStatus == TestProgramStatus.Pausing ||
                             ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (test == TestStroke.Ascending)
+                            if (test == TestStroke.Asc)
                                 i--;
                             else
                                 i++;
@@ -803,7 +803,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 GoNextPointConfirmDataInput(test);
                             else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                             {
-                                if (test == TestStroke.Ascending)
+                                if (test == TestStroke.Asc)
                                 {
                                     if (i > 0)
                                     {
@@ -827,7 +827,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             for (int k = 0; k < UUTTestPanels.Count; k++)
                             {
                                 RoundTripDialPressureGaugeSetPointData data = (UUTTestPanels[k].UUTTestData as JJG52_2013_TestIemData).PressureDataFinalResult[PointIndex][CycleIndex - 1];
-                                if (test == TestStroke.Ascending)
+                                if (test == TestStroke.Asc)
                                 {
                                     // With DUTTargetingWithFix, the set point itself is recorded
                                     // as the reference. Otherwise the measured reference pressure
@@ -892,7 +892,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // The overpressure test runs only on the ascending stroke, and only at
                             // the points the profile requires. It runs after the point results are
                             // saved.
-                            if (test == TestStroke.Ascending && CalibrationProfile.RequiredExecuteOverPressureOfJJG(PointIndex))
+                            if (test == TestStroke.Asc && CalibrationProfile.RequiredExecuteOverPressureOfJJG(PointIndex))
                             {
                                 OverPressureInfo currentOverPressure = ExecuteOverPressure();
 
@@ -906,7 +906,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                 if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                                 {
-                                    if (test == TestStroke.Ascending)
+                                    if (test == TestStroke.Asc)
                                         i--;
                                     else
                                         i++;
@@ -916,7 +916,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 {
                                     if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                                     {
-                                        if (test == TestStroke.Ascending)
+                                        if (test == TestStroke.Asc)
                                         {
                                             if (i > 0)
                                             {

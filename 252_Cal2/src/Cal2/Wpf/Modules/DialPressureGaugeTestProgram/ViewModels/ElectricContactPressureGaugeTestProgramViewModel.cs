@@ -54,7 +54,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
         #region Public Properties
 
-        private TestStroke _CurrStroke = TestStroke.Advance;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         public TestStroke CurrStroke { get { return _CurrStroke; } set { SetPropertyValue(ref _CurrStroke, value); } }
 
         /// <summary>

@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         /// <summary>
         /// 当前行程0上行（升程），1下行（降程）
         /// </summary>
-        private TestStroke _CurrStroke = TestStroke.Ascending;
+        private TestStroke _CurrStroke = TestStroke.Asc;
 
         /// <summary>当前的检定行程</summary>
         public TestStroke CurrStroke { get { return _CurrStroke; } set { SetPropertyValue(ref _CurrStroke, value, "CurrStroke"); } }
@@ -321,7 +321,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (currentCalPoints == null)
                 return;
 
-            var strokes = new TestStroke[] { TestStroke.Ascending, TestStroke.Descending };
+            var strokes = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             for (int i = 0; i < strokes.Length; i++)
             {
                 var currStroke = strokes[i];
@@ -334,7 +334,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                 var pointIndex = -1; //检定点索引并初始化
 
-                if (currStroke == TestStroke.Descending)
+                if (currStroke == TestStroke.Desc)
                 {
                     // Descending starts one past the last point because the body decrements before
                     // use. With 5 points the first descending pointIndex is 4.
@@ -350,7 +350,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 while ((strokeIndex = strokeIndex + 1) <= currentCalPoints.Count)
                 {
                     // 当前索引比较  根据检测方向判断
-                    if (currStroke == TestStroke.Ascending)
+                    if (currStroke == TestStroke.Asc)
                     {
                         pointIndex += 1;
                         _CanCalPreviousPoint = (pointIndex > 0);
@@ -367,7 +367,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             this.IsShowRightDirectionArrow = true;
                         }
                     }
-                    else if (currStroke == TestStroke.Descending)
+                    else if (currStroke == TestStroke.Desc)
                     {
                         if (this.DefaultDescEqualAsc)
                         {
@@ -392,7 +392,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // 根据方向获取列表实际的点索引( 负方向 定点从检定定点最大值开始到检定定点最小值  负方向根据正负定点分开判断 , 正方向 从0 开始)
                     this.PointIndex = startPointIndex > endpointIndex ? startPointIndex - pointIndex : pointIndex + startPointIndex;
                     // 如果在降程时检定点与升程相同且在读取端正在读取的话不用控制
-                    if (currStroke == TestStroke.Descending && strokeIndex == 1
+                    if (currStroke == TestStroke.Desc && strokeIndex == 1
                         && (!calibrationProfile.IsOverPressure && !calibrationProfile.IsComRange
                         || calibrationProfile.IsComRange && ((!calibrationProfile.IsOverPressure2 && isNegative)
                         || (!calibrationProfile.IsOverPressure && !isNegative)))
@@ -510,7 +510,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         testData.PressureDataFinalResult[p].IsCalibrating = false;
                                     }
-                                    if (CurrStroke == TestStroke.Ascending)
+                                    if (CurrStroke == TestStroke.Asc)
                                     {
                                         if (p > this.PointIndex)
                                         {
@@ -521,7 +521,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                             testData.PressureDataFinalResult[p].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                         }
                                     }
-                                    else if (CurrStroke == TestStroke.Descending)
+                                    else if (CurrStroke == TestStroke.Desc)
                                     {
                                         if (p < this.PointIndex)
                                         {
@@ -564,7 +564,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         testData.PressureDataFinalResult[p].IsCalibrating = false;
                                     }
-                                    if (CurrStroke == TestStroke.Ascending)
+                                    if (CurrStroke == TestStroke.Asc)
                                     {
                                         if (p < this.PointIndex)
                                         {
@@ -575,7 +575,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                             testData.PressureDataFinalResult[p].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                         }
                                     }
-                                    else if (CurrStroke == TestStroke.Descending)
+                                    else if (CurrStroke == TestStroke.Desc)
                                     {
                                         if (p > this.PointIndex)
                                         {
@@ -596,7 +596,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         // Assumes testData is a JJG52 record. A null here would throw, and the
                         // outer handler would end the run.
                         this.UUTTestPanels[j].SelectedPressureSetPointData = testData.PressureDataFinalResult[this.PointIndex][this.CycleIndex - 1];
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                         {
                             // A new ascending attempt restarts timing, even if an earlier try at
                             // this point did not finish.
@@ -605,7 +605,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                     }
                     // 跳过零点检定状态判断 自动检定程序自动计算零点检定结果记录
-                    if (calibrationProfile.IsZeroPointCalSkipped && (CurrStroke == TestStroke.Ascending || !calibrationProfile.IsZeroPointParticipateDESCCal) && CurrentSetPoint.SetPoint == 0)
+                    if (calibrationProfile.IsZeroPointCalSkipped && (CurrStroke == TestStroke.Asc || !calibrationProfile.IsZeroPointParticipateDESCCal) && CurrentSetPoint.SetPoint == 0)
                     {
                         for (int j = 0; j < UUTTestPanels.Count; j++)
                         {
@@ -616,7 +616,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // The value is converted into the gauge's own unit, because result
                             // rows are stored per gauge unit.
                             var value = PointUnitTransfer(CurrentSetPoint.SetPoint, CalibrationProfile.Range.Unit, currentUut, out _);
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 uutData.AscRefValue = value;
                                 uutData.AscNotTappedRefValue = value;
@@ -729,7 +729,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         {
                             // Redo or pause: undo both the point step and the stroke count, so the
                             // next pass of the loop lands on the same point again.
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                                 pointIndex -= 1;
                             else
                                 pointIndex += 1;
@@ -746,7 +746,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -781,7 +781,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // Only the current stroke's fields are written, except when
                             // DefaultDescEqualAsc also fills the descending fields from the
                             // ascending values.
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 // 当前表头值
                                 if (calibrationProfile.CalibrationMethod == PressureCalibrationMethod.DUTTargeting)
@@ -849,7 +849,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 }
 
                             }
-                            else if (currStroke == TestStroke.Descending)
+                            else if (currStroke == TestStroke.Desc)
                             {
                                 // 当前表头值
                                 if (calibrationProfile.CalibrationMethod == PressureCalibrationMethod.DUTTargeting)
@@ -901,7 +901,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
 
                         //超压控制
-                        if (currStroke == TestStroke.Ascending
+                        if (currStroke == TestStroke.Asc
                             && calibrationProfile.RequiredExecuteOverPressureOfJJG(this.PointIndex))
                         {
                             var overPressureInfo = ExecuteOverPressure();
@@ -909,7 +909,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // collection, because the user may act during overpressure.
                             if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                             {
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                     pointIndex -= 1;
                                 else
                                     pointIndex += 1;
@@ -922,7 +922,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                             {
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                 {
                                     if (pointIndex > 0)
                                     {
@@ -1247,7 +1247,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
             {
-                if (currStroke == TestStroke.Ascending)
+                if (currStroke == TestStroke.Asc)
                     pointIndex -= 1;
                 else
                     pointIndex += 1;
@@ -1262,7 +1262,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
             {
-                if (currStroke == TestStroke.Ascending)
+                if (currStroke == TestStroke.Asc)
                 {
                     if (pointIndex > 0)
                     {
@@ -1307,7 +1307,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 (this.UUTTestPanels[j] as DialPressureGaugeTestPanelViewModel).UUTValue = UUtDefualtValue;
                 (this.UUTTestPanels[j] as DialPressureGaugeTestPanelViewModel).NotTappedUUTValue = UUtDefualtValue;
                 (this.UUTTestPanels[j] as DialPressureGaugeTestPanelViewModel).TappedUUTValue = UUtDefualtValue;
-                if (currStroke == TestStroke.Ascending)
+                if (currStroke == TestStroke.Asc)
                 {
                     if (this.WorkingReference != null && this.WorkingReference.CommInstance != null && this.WorkingReference.CommInstance.IsVirtualed)
                     {
@@ -1402,7 +1402,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 if (IsAutoReaderOnLine())  //采集准备
                 {
                     // The zero point on the descending stroke calls IsZero before reading.
-                    if (currStroke == TestStroke.Descending && CurrentSetPoint?.SetPoint == 0 )
+                    if (currStroke == TestStroke.Desc && CurrentSetPoint?.SetPoint == 0 )
                     {
                         IsZero();
                     }
@@ -1505,7 +1505,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 if (!this.IsAutoReaderOnLine())
                 {
                     this.PauseCalibration();
-                    if (currStroke == TestStroke.Ascending)
+                    if (currStroke == TestStroke.Asc)
                         pointIndex -= 1;
                     else
                         pointIndex += 1;
@@ -1548,7 +1548,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                                 pointIndex -= 1;
                             else
                                 pointIndex += 1;
@@ -1564,7 +1564,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1601,7 +1601,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     }
                     if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                             pointIndex -= 1;
                         else
                             pointIndex += 1;
@@ -1615,7 +1615,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     }
                     else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                         {
                             if (pointIndex > 0)
                             {
@@ -1668,7 +1668,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                                 pointIndex -= 1;
                             else
                                 pointIndex += 1;
@@ -1682,7 +1682,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1716,7 +1716,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                             {
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                     pointIndex -= 1;
                                 else
                                     pointIndex += 1;
@@ -1730,7 +1730,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                             {
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                 {
                                     if (pointIndex > 0)
                                     {
@@ -2012,7 +2012,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // 根据检定方向选择相邻点：
             // 升程(Ascending)取前一个检定点
             // 降程(Descending)取后一个检定点
-            int adjacentPointIndex = (currStroke == TestStroke.Ascending)
+            int adjacentPointIndex = (currStroke == TestStroke.Asc)
                 ? PointIndex - 1
                 : PointIndex + 1;
 
@@ -2106,7 +2106,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 return CurrentSetPoint.SetPoint;
 
             // 获取前一个点的控制点
-            var adjacentPointIndex = currStroke == TestStroke.Ascending ? PointIndex - 1 : PointIndex + 1;
+            var adjacentPointIndex = currStroke == TestStroke.Asc ? PointIndex - 1 : PointIndex + 1;
             if (adjacentPointIndex < 0 || adjacentPointIndex >= PointCount)
             {
                 // Without a usable neighbour, the set point is scaled by Kp. Example: 1.0 x 1.02 =
@@ -2117,7 +2117,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             var uutData = uutPanel.UUTTestData as UUTTestData.JJG52_2013_TestIemData;
             var adjacentResult = uutData.PressureDataFinalResult[adjacentPointIndex][CycleIndex - 1];
 
-            var adjacentRefValue = currStroke == TestStroke.Ascending ? adjacentResult.AscRefValue : adjacentResult.DescRefValue;
+            var adjacentRefValue = currStroke == TestStroke.Asc ? adjacentResult.AscRefValue : adjacentResult.DescRefValue;
             if (double.IsNaN(adjacentRefValue))
             {
                 // 没有参考值则按设定值估算
@@ -2147,7 +2147,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
 
             double adjacentSetPoint = 0;
-            var adjacentPointIndex = currStroke == TestStroke.Ascending ? PointIndex - 1 : PointIndex + 1;
+            var adjacentPointIndex = currStroke == TestStroke.Asc ? PointIndex - 1 : PointIndex + 1;
             // If there is no neighbour, adjacentSetPoint stays 0, so the step is measured from
             // zero.
             if (adjacentPointIndex >= 0 && adjacentPointIndex < calibrationProfile.Points.Count)
@@ -2564,7 +2564,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 && (UUTTestPanels[uutIndex].OtherItemTestData as UUTTestData.JJG52_2013_TestIemData).TestItemOfIndicatorSmothness != CalibrationRecordTestItemStatus.NotCalibration
                 && (UUTTestPanels[uutIndex].OtherItemTestData as UUTTestData.JJG52_2013_TestIemData).TestItemOfIndicatorSmothness != CalibrationRecordTestItemStatus.UnPass)
             {
-                var currTapped = currStroke == TestStroke.Ascending ? dpgData.AscTappedValue : dpgData.DescTappedValue;
+                var currTapped = currStroke == TestStroke.Asc ? dpgData.AscTappedValue : dpgData.DescTappedValue;
                 RoundTripDialPressureGaugeSetPointData beforeData = null, afterData = null;
                 if (PointIndex > 0)
                     beforeData = (UUTTestPanels[uutIndex].UUTTestData as UUTTestData.JJG52_2013_TestIemData).PressureDataFinalResult[PointIndex - 1][CycleIndex - 1];
@@ -2573,8 +2573,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                 if (beforeData != null)
                 {
-                    var beforeRef = currStroke == TestStroke.Ascending ? beforeData.AscRefValue : beforeData.DescRefValue;
-                    var beforeTapped = currStroke == TestStroke.Ascending ? beforeData.AscTappedValue : beforeData.DescTappedValue;
+                    var beforeRef = currStroke == TestStroke.Asc ? beforeData.AscRefValue : beforeData.DescRefValue;
+                    var beforeTapped = currStroke == TestStroke.Asc ? beforeData.AscTappedValue : beforeData.DescTappedValue;
                     if (!double.IsNaN(beforeRef) && !double.IsNaN(beforeTapped) && !double.IsNaN(currTapped))
                     {
                         // If the neighbour has the higher set point, it is treated as the
@@ -2605,8 +2605,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 if (afterData != null)
                 {
-                    var afterRef = currStroke == TestStroke.Ascending ? afterData.AscRefValue : afterData.DescRefValue;
-                    var afterTapped = currStroke == TestStroke.Ascending ? afterData.AscTappedValue : afterData.DescTappedValue;
+                    var afterRef = currStroke == TestStroke.Asc ? afterData.AscRefValue : afterData.DescRefValue;
+                    var afterTapped = currStroke == TestStroke.Asc ? afterData.AscTappedValue : afterData.DescTappedValue;
                     if (!double.IsNaN(afterRef) && !double.IsNaN(afterTapped) && !double.IsNaN(currTapped))
                     {
                         if (dpgData.SetPoint < afterData.SetPoint)// 基于降程
@@ -2995,18 +2995,18 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     {
                         if (!double.IsNaN(finalResult.DescNotTappedValue))
                             panel.NotTappedUUTValue = finalResult.DescNotTappedValue;
-                        else if (!double.IsNaN(finalResult.AscNotTappedValue) && currStroke == TestStroke.Descending)
+                        else if (!double.IsNaN(finalResult.AscNotTappedValue) && currStroke == TestStroke.Desc)
                             panel.NotTappedUUTValue = finalResult.AscNotTappedValue;
                         if (!double.IsNaN(finalResult.DescTappedValue))
                             panel.TappedUUTValue = finalResult.DescTappedValue;
-                        else if (!double.IsNaN(finalResult.AscTappedValue) && currStroke == TestStroke.Descending)
+                        else if (!double.IsNaN(finalResult.AscTappedValue) && currStroke == TestStroke.Desc)
                             panel.TappedUUTValue = finalResult.AscTappedValue;
                     }
                     else
                     {
                         if (!double.IsNaN(finalResult.DescTappedValue))
                             panel.UUTValue = finalResult.DescTappedValue;
-                        else if (!double.IsNaN(finalResult.AscTappedValue) && currStroke == TestStroke.Descending)
+                        else if (!double.IsNaN(finalResult.AscTappedValue) && currStroke == TestStroke.Desc)
                             panel.UUTValue = finalResult.AscTappedValue;
                     }
                 }

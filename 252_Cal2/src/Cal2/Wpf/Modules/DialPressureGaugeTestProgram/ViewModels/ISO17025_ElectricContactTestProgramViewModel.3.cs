@@ -50,7 +50,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     else
                         setPoint = testData.ElectricContactPressureData[pointIndex * 2];
 
-                    if (currentStroke.Stroke == TestStroke.Rise)
+                    if (currentStroke.Stroke == TestStroke.Asc)
                     {
                         // The reading is converted to the gauge range unit before storing, so
                         // every stored switching value and the maximum are in each gauge's own
@@ -96,7 +96,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                     Pressure tmpActionPressureValue = Pressure.ConvertTo(pstpViewModel.SwitchValue.ActionPressure2, (this.UUTTestPanels[i].UUTInfo as 
                         ElectricContactPressureGaugeInfo).Range.Unit);
-                    if (currentStroke.Stroke == TestStroke.Rise)
+                    if (currentStroke.Stroke == TestStroke.Asc)
                     {
                         setPoint.AscSwitchingValue = tmpActionPressureValue.P;
                         setPoint.AscSwitchingValueStr = DecimalDigitsRound.Round(setPoint.AscSwitchingValue, testData.ReferenceDecimalDigits);
@@ -136,7 +136,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 else
                     setPoint = testData.ElectricContactPressureData[pointIndex * 2];
 
-                if (currentStroke == TestStroke.Rise)
+                if (currentStroke == TestStroke.Asc)
                 {
                     Pressure tmpActionPressureValue = Pressure.ConvertTo(pstpvm.SwitchValue.ActionPressure2, (pstpvm.UUTInfo as
                                                      ElectricContactPressureGaugeInfo).Range.Unit);
@@ -177,7 +177,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // reads SwitchValue.
                 Pressure tmpActionPressureValue = Pressure.ConvertTo(pstpvm.OccurringSwitchValue.ActionPressure2, (pstpvm.UUTInfo as
                     ElectricContactPressureGaugeInfo).Range.Unit);
-                if (currentStroke == TestStroke.Rise)
+                if (currentStroke == TestStroke.Asc)
                 {
                     if (!double.IsNaN(setPoint.AscSwitchingValue))
                         return;
@@ -209,7 +209,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 Pressure tmpActionPressureValue;
                 if (isThreeAdjustment)
                 {
-                    if (currentStroke.Stroke == TestStroke.Rise)
+                    if (currentStroke.Stroke == TestStroke.Asc)
                     {
                         tmpActionPressureValue = Pressure.ConvertTo(pstpViewModel.SwitchValue.ActionPressure2, (this.UUTTestPanels[i].UUTInfo as
                                                          ElectricContactPressureGaugeInfo).Range.Unit);
@@ -226,7 +226,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // Unlike the three-stage branch, this value is compared without unit
                     // conversion, so the maximum is in whatever unit OccurringSwitchValue holds.
                     tmpActionPressureValue = pstpViewModel.OccurringSwitchValue.ActionPressure2;
-                    if (currentStroke.Stroke == TestStroke.Rise)
+                    if (currentStroke.Stroke == TestStroke.Asc)
                         if (double.IsNaN(maxOccurredValue) || tmpActionPressureValue.P > maxOccurredValue)
                             maxOccurredValue = tmpActionPressureValue.P;
                 }

@@ -85,13 +85,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     {
                         if (!double.IsNaN(currPointPressure.DescNotTappedValue))
                             ((ISO17025_ElectricContactTestPanelViewModel)this.UUTTestPanels[i]).NotTappedUUTValue = currPointPressure.DescNotTappedValue;
-                        else if (currStroke == TestStroke.Descending
+                        else if (currStroke == TestStroke.Desc
                             && !double.IsNaN(currPointPressure.AscNotTappedValue))
                             ((ISO17025_ElectricContactTestPanelViewModel)this.UUTTestPanels[i]).NotTappedUUTValue = currPointPressure.AscNotTappedValue;
 
                         if (!double.IsNaN(currPointPressure.DescTappedValue))
                             ((ISO17025_ElectricContactTestPanelViewModel)this.UUTTestPanels[i]).TappedUUTValue = currPointPressure.DescTappedValue;
-                        else if (currStroke == TestStroke.Descending
+                        else if (currStroke == TestStroke.Desc
                             && !double.IsNaN(currPointPressure.AscTappedValue))
                             ((ISO17025_ElectricContactTestPanelViewModel)this.UUTTestPanels[i]).TappedUUTValue = currPointPressure.AscTappedValue;
                     }
@@ -99,7 +99,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     {
                         if (!double.IsNaN(currPointPressure.DescTappedValue))
                             ((ISO17025_ElectricContactTestPanelViewModel)this.UUTTestPanels[i]).UUTValue = currPointPressure.DescTappedValue;
-                        else if (currStroke == TestStroke.Descending
+                        else if (currStroke == TestStroke.Desc
                             && !double.IsNaN(currPointPressure.AscTappedValue))
                             ((ISO17025_ElectricContactTestPanelViewModel)this.UUTTestPanels[i]).UUTValue = currPointPressure.AscTappedValue;
                     }

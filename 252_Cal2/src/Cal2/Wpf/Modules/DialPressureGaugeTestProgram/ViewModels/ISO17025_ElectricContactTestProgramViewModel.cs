@@ -76,7 +76,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         
         #region CurrStroke
 
-        private TestStroke _CurrStroke = TestStroke.None;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         public  TestStroke CurrStroke
         {
             get { return _CurrStroke; }

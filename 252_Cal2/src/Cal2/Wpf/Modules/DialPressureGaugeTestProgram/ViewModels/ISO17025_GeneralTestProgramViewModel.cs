@@ -55,7 +55,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
         #region Properties
 
-        private TestStroke _CurrStroke = TestStroke.Ascending;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         public TestStroke CurrStroke
         {
             get
@@ -449,16 +449,16 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 TestStroke[] testStrokes = null;
                 if (profile.DivisionMethod == Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay)
                 {
-                    testStrokes = new TestStroke[] { TestStroke.Ascending };
+                    testStrokes = new TestStroke[] { TestStroke.Asc };
                 }
                 else
-                    testStrokes = new TestStroke[] { TestStroke.Ascending, TestStroke.Descending };
+                    testStrokes = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
                 foreach (TestStroke currStroke in testStrokes)
                 {
                     CurrStroke = currStroke;
                     int pointCount = 0; // 记录点的个数
                     int pointIndex = -1; //记录点的索引
-                    if (currStroke == TestStroke.Descending)
+                    if (currStroke == TestStroke.Desc)
                     {
                         // Descending starts one past the end, because the loop decrements before
                         // use. The first descending point is therefore the last element.
@@ -469,7 +469,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // "repeat" path subtracts from pointCount.
                     while (++pointCount <= currentCalPoints.Count)
                     {
-                        if (currStroke == TestStroke.Ascending)// 升序
+                        if (currStroke == TestStroke.Asc)// 升序
                         {
                             pointIndex++;
 
@@ -520,7 +520,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         // to this segment or the operator stepped back into it. Compound ranges
                         // check over-pressure per side: IsOverPressure2 for the negative side and
                         // IsOverPressure for the positive side.
-                        if (currStroke == TestStroke.Descending && pointCount == 1 &&
+                        if (currStroke == TestStroke.Desc && pointCount == 1 &&
                             ((!profile.IsOverPressure && !profile.IsComRange) ||
                              (profile.IsComRange && ((!profile.IsOverPressure2 && isNegative) || (!profile.IsOverPressure && !isNegative))))
                             && ProgramStatus != TestProgramStatus.CalPreviousPoint)
@@ -645,7 +645,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                                 td.PressureDataFinalResult[i].IsCalibrating = false;
                                             }
 
-                                            if (CurrStroke == TestStroke.Ascending)
+                                            if (CurrStroke == TestStroke.Asc)
                                             {
                                                 if (i > PointIndex)
                                                 {
@@ -656,7 +656,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                                     td.PressureDataFinalResult[i].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                                 }
                                             }
-                                            else if (CurrStroke == TestStroke.Descending)
+                                            else if (CurrStroke == TestStroke.Desc)
                                             {
                                                 if (i < PointIndex)
                                                 {
@@ -693,7 +693,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                                 td.PressureDataFinalResult[i].IsCalibrating = false;
                                             }
 
-                                            if (CurrStroke == TestStroke.Ascending)
+                                            if (CurrStroke == TestStroke.Asc)
                                             {
                                                 if (i < PointIndex)
                                                 {
@@ -704,7 +704,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                                     td.PressureDataFinalResult[i].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                                 }
                                             }
-                                            else if (CurrStroke == TestStroke.Descending)
+                                            else if (CurrStroke == TestStroke.Desc)
                                             {
                                                 if (i > PointIndex)
                                                 {
@@ -737,7 +737,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 }
                             }
                             UUTTestPanels[selecctUUTIndex].SelectedPressureSetPointData = td.PressureDataFinalResult[PointIndex][CycleIndex - 1];
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 // The start time is stamped only on the ascending pass. The
                                 // descending pass keeps it so one point spans both strokes.
@@ -749,13 +749,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         // A skipped zero point is recorded as the exact set point with no image.
                         // When descending, this applies only if zero is also excluded from the
                         // descending calibration.
-                        if (profile.IsZeroPointCalSkipped && (currStroke == TestStroke.Ascending || !profile.IsZeroPointParticipateDESCCal) && CurrentSetPoint.SetPoint == 0)
+                        if (profile.IsZeroPointCalSkipped && (currStroke == TestStroke.Asc || !profile.IsZeroPointParticipateDESCCal) && CurrentSetPoint.SetPoint == 0)
                         {
                             //点为0且跳过零点
                             for (int selecctUUTIndex = 0; selecctUUTIndex < UUTTestPanels.Count; selecctUUTIndex++)
                             {
                                 RoundTripDialPressureGaugeSetPointData testData = (UUTTestPanels[selecctUUTIndex].UUTTestData as ISO17025_DialPressureGauge_TestData).PressureDataFinalResult[PointIndex][CycleIndex - 1];
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                 {
                                     testData.AscRefValue = CurrentSetPoint.SetPoint;
                                     testData.AscNotTappedRefValue = CurrentSetPoint.SetPoint;
@@ -868,7 +868,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                             {
                                 //往回走一个点，并设置校准点
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                     --pointIndex;
                                 else
                                     ++pointIndex;
@@ -882,7 +882,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)//单向或者双向（首先计算正常校准正行要点，跳过逆程要点）
                             {
-                                if (currStroke == TestStroke.Ascending)//升序
+                                if (currStroke == TestStroke.Asc)//升序
                                 {
                                     // Stepping back two in both counters, followed by the loop's
                                     // pre-increment, nets one point back. At the first point there
@@ -909,7 +909,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             for (int selecctUUTIndex = 0; selecctUUTIndex < UUTTestPanels.Count; selecctUUTIndex++)
                             {
                                 RoundTripDialPressureGaugeSetPointData testData = (UUTTestPanels[selecctUUTIndex].UUTTestData as ISO17025_DialPressureGauge_TestData).PressureDataFinalResult[PointIndex][CycleIndex - 1];
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                 {
                                     // Under DUT targeting the pointer is held at the set point and
                                     // the reference reading is the result. With the fixed variant,
@@ -1022,7 +1022,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // Over-pressure applies only after an ascending point in two-way
                             // profiles, and only where the profile rules call for it at this
                             // index.
-                            if (currStroke == TestStroke.Ascending && profile.DivisionMethod != Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay)
+                            if (currStroke == TestStroke.Asc && profile.DivisionMethod != Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay)
                             {
                                 if (base.CalibrationProfile.RequiredExecuteOverPressureOfJJG(PointIndex))
                                 {
@@ -1258,7 +1258,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
             {
                 //往回走一个点，并设置校准点
-                if (currStroke == TestStroke.Ascending) --pointIndex;
+                if (currStroke == TestStroke.Asc) --pointIndex;
                 else ++pointIndex;
                 --pointCount;
                 return true; //continue
@@ -1269,7 +1269,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)//单向或者双向（首先计算正常校准正行要点，跳过逆程要点）
             {
-                if (currStroke == TestStroke.Ascending)//升序
+                if (currStroke == TestStroke.Asc)//升序
                 {
                     if (pointIndex > 0)// 0,1,2,3,4
                     {
@@ -1312,7 +1312,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).TappedUUTValue = rUUTValue;
 
                 RoundTripDialPressureGaugeSetPointData testData = (UUTTestPanels[selecctUUTIndex].UUTTestData as ISO17025_DialPressureGauge_TestData).PressureDataFinalResult[PointIndex][CycleIndex - 1];
-                if (currStroke == TestStroke.Ascending)
+                if (currStroke == TestStroke.Asc)
                 {
                     if (this.WorkingReference != null && this.WorkingReference.CommInstance != null && this.WorkingReference.CommInstance.IsVirtualed)
                     {
@@ -1495,7 +1495,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     this.PauseCalibration();
                     // Stepping back one and returning true means the caller's pre-increment lands
                     // on the same point again.
-                    if (currStroke == TestStroke.Ascending)
+                    if (currStroke == TestStroke.Asc)
                         --pointIndex;
                     else
                         ++pointIndex;
@@ -1538,7 +1538,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                                 --pointIndex;
                             else
                                 ++pointIndex;
@@ -1558,7 +1558,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // For "previous point" the indices move back two so the caller's
                             // pre-increment lands one point back. Both checks stop at the first
                             // point of the stroke, which then falls through to return false.
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1596,7 +1596,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     }
                     if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                             --pointIndex;
                         else
                             ++pointIndex;
@@ -1610,7 +1610,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     }
                     if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                         {
                             if (pointIndex > 0)
                             {
@@ -1656,7 +1656,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                                 --pointIndex;
                             else
                                 ++pointIndex;
@@ -1672,7 +1672,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1707,7 +1707,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                             {
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                     --pointIndex;
                                 else
                                     ++pointIndex;
@@ -1721,7 +1721,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                             {
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                 {
                                     if (pointIndex > 0)
                                     {
@@ -1976,7 +1976,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // This uses the same stroke-relative neighbour as
             // GetInitialReverseControlTargetPressure. The two must stay in step, or the primed
             // step and the starting target disagree.
-            int previousPointIndex = currStroke == TestStroke.Ascending ? PointIndex - 1 : PointIndex + 1;
+            int previousPointIndex = currStroke == TestStroke.Asc ? PointIndex - 1 : PointIndex + 1;
             if (previousPointIndex < 0 || previousPointIndex >= PointCount)
                 return 0;
 
@@ -2044,7 +2044,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             // "Previous" follows the stroke: index - 1 when ascending, index + 1 when descending.
             // Both are checked against PointCount, the number of profile points.
-            int previousPointIndex = currStroke == TestStroke.Ascending ? PointIndex - 1 : PointIndex + 1;
+            int previousPointIndex = currStroke == TestStroke.Asc ? PointIndex - 1 : PointIndex + 1;
             if (previousPointIndex < 0 || previousPointIndex >= PointCount)
             {
                 // With no previous point in stroke order, the target is only the set point scaled
@@ -2054,7 +2054,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             ISO17025_DialPressureGauge_TestData testData = testPanel.UUTTestData as ISO17025_DialPressureGauge_TestData;
             RoundTripDialPressureGaugeSetPointData previousPointData = testData.PressureDataFinalResult[previousPointIndex][CycleIndex - 1];
-            double previousStandardPressureValue = currStroke == TestStroke.Ascending ? previousPointData.AscRefValue : previousPointData.DescRefValue;
+            double previousStandardPressureValue = currStroke == TestStroke.Asc ? previousPointData.AscRefValue : previousPointData.DescRefValue;
 
             //DUT Targeting 校验还是需要标准压力
             if (double.IsNaN(previousStandardPressureValue))
@@ -2088,7 +2088,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // last descending point, the neighbour counts as 0. The gap is then measured from zero
             // pressure.
             double previousCalibrationPointSetPoint = 0;
-            int previousCalibrationPointIndex = currStroke == TestStroke.Ascending ? PointIndex - 1 : PointIndex + 1;
+            int previousCalibrationPointIndex = currStroke == TestStroke.Asc ? PointIndex - 1 : PointIndex + 1;
             if (previousCalibrationPointIndex >= 0 && previousCalibrationPointIndex < profile.Points.Count)
             {
                 previousCalibrationPointSetPoint = profile.Points[previousCalibrationPointIndex].SetPoint;
@@ -2482,19 +2482,19 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     {
                         if (!double.IsNaN(testData.DescNotTappedValue))
                             (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).NotTappedUUTValue = testData.DescNotTappedValue;
-                        else if (currStroke == TestStroke.Descending && !double.IsNaN(testData.AscNotTappedValue))
+                        else if (currStroke == TestStroke.Desc && !double.IsNaN(testData.AscNotTappedValue))
                             (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).NotTappedUUTValue = testData.AscNotTappedValue;
 
                         if (!double.IsNaN(testData.DescTappedValue))
                             (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).TappedUUTValue = testData.DescTappedValue;
-                        else if (currStroke == TestStroke.Descending && !double.IsNaN(testData.AscTappedValue))
+                        else if (currStroke == TestStroke.Desc && !double.IsNaN(testData.AscTappedValue))
                             (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).TappedUUTValue = testData.AscTappedValue;
                     }
                     else
                     {
                         if (!double.IsNaN(testData.DescTappedValue))
                             (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).UUTValue = testData.DescTappedValue;
-                        else if (currStroke == TestStroke.Descending && !double.IsNaN(testData.AscTappedValue))
+                        else if (currStroke == TestStroke.Desc && !double.IsNaN(testData.AscTappedValue))
                             (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).UUTValue = testData.AscTappedValue;
                     }
                 }

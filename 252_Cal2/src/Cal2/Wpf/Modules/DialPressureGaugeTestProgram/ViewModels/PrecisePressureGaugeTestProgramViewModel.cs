@@ -44,7 +44,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         {
             get { return _View; }
         }
-        private TestStroke _CurrStroke = TestStroke.Positive;
+        private TestStroke _CurrStroke = TestStroke.Asc;
 
         public TestStroke CurrStroke
         {
@@ -376,12 +376,12 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             var calibrationProfile = CalibrationProfile;
             var p = calibrationProfile.GetPoints(startPointIndex, endpointIndex);
             if (p == null) return;
-            foreach (TestStroke currStroke in new TestStroke[] { TestStroke.Positive, TestStroke.Negative })
+            foreach (TestStroke currStroke in new TestStroke[] { TestStroke.Asc, TestStroke.Desc })
             {
                 CurrStroke = currStroke;
                 int i = 0;
                 int currPointIndex = -1;
-                if (currStroke == TestStroke.Negative)
+                if (currStroke == TestStroke.Desc)
                 {
                     // The descending stroke starts one past the end so that the first decrement
                     // lands on the last point of the segment.
@@ -394,7 +394,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // steps, so a redo or a step back does not use up a visit.
                     if ((++i) > p.Count) break;
                     #region
-                    if (currStroke == TestStroke.Positive)
+                    if (currStroke == TestStroke.Asc)
                     {
                         // The pre-increment moves from -1 to 0 on the first ascending visit.
                         currPointIndex++;
@@ -456,7 +456,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // onto this point. For a compound range the overpressure flag is taken per
                     // side: IsOverPressure2 for the negative segment and IsOverPressure for the
                     // positive one.
-                    if (currStroke == TestStroke.Negative && i == 1 && ((!calibrationProfile.IsOverPressure && !calibrationProfile.IsComRange) || (calibrationProfile.IsComRange && (!calibrationProfile.IsOverPressure2 && isNegative || !calibrationProfile.IsOverPressure && !isNegative))) && !(ProgramStatus == TestProgramStatus.CalPreviousPoint))
+                    if (currStroke == TestStroke.Desc && i == 1 && ((!calibrationProfile.IsOverPressure && !calibrationProfile.IsComRange) || (calibrationProfile.IsComRange && (!calibrationProfile.IsOverPressure2 && isNegative || !calibrationProfile.IsOverPressure && !isNegative))) && !(ProgramStatus == TestProgramStatus.CalPreviousPoint))
                     {
                         for (int j = 0; j < UUTTestPanels.Count; j++)
                         {
@@ -593,14 +593,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                             td.PressureDataFinalResult[k].IsCalibrating = true;
                                         else
                                             td.PressureDataFinalResult[k].IsCalibrating = false;
-                                        if (CurrStroke == TestStroke.Positive)
+                                        if (CurrStroke == TestStroke.Asc)
                                         {
                                             if (k > PointIndex)
                                                 td.PressureDataFinalResult[k].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = true;
                                             else
                                                 td.PressureDataFinalResult[k].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                         }
-                                        else if (CurrStroke == TestStroke.Negative)
+                                        else if (CurrStroke == TestStroke.Desc)
                                         {
                                             if (k < PointIndex)
                                                 td.PressureDataFinalResult[k].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = true;
@@ -632,14 +632,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                             td.PressureDataFinalResult[k].IsCalibrating = true;
                                         else
                                             td.PressureDataFinalResult[k].IsCalibrating = false;
-                                        if (CurrStroke == TestStroke.Positive)
+                                        if (CurrStroke == TestStroke.Asc)
                                         {
                                             if (k < PointIndex)
                                                 td.PressureDataFinalResult[k].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = true;
                                             else
                                                 td.PressureDataFinalResult[k].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                         }
-                                        else if (CurrStroke == TestStroke.Negative)
+                                        else if (CurrStroke == TestStroke.Desc)
                                         {
                                             if (k > PointIndex)
                                                 td.PressureDataFinalResult[k].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = true;
@@ -656,7 +656,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // on the ascending stroke, so a descending visit keeps the start of
                             // the ascending one.
                             UUTTestPanels[j].SelectedPressureSetPointData = td.PressureDataFinalResult[PointIndex][CycleIndex - 1];
-                            if (currStroke == TestStroke.Positive)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 UUTTestPanels[j].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
                                 UUTTestPanels[j].SelectedPressureSetPointData.FinishTestDate = null;
@@ -971,7 +971,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         if (ProgramStatus == TestProgramStatus.Pausing ||
                             ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Positive)
+                            if (currStroke == TestStroke.Asc)
                                 currPointIndex--;
                             else
                                 currPointIndex++;
@@ -988,7 +988,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // Stepping back moves two positions because the loop moves one forward
                             // again. On the first point of a stroke there is nothing before it,
                             // and the request falls through to normal collection.
-                            if (currStroke == TestStroke.Positive)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (currPointIndex > 0)
                                 {
@@ -1036,7 +1036,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             (UUTTestPanels[j] as PrecisePressureGaugeTestPanelViewModel).UUTValue = value;
                             (UUTTestPanels[j] as PrecisePressureGaugeTestPanelViewModel).NotTappedUUTValue = value;
                             (UUTTestPanels[j] as PrecisePressureGaugeTestPanelViewModel).TappedUUTValue = value;
-                            if (currStroke == TestStroke.Positive)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (WorkingReference != null && WorkingReference.CommInstance != null && WorkingReference.CommInstance.IsVirtualed)
                                 {
@@ -1123,7 +1123,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // the automatic read.
                             if (IsAutoReaderOnLine())
                             {
-                                if (currStroke == TestStroke.Negative && this.CurrentSetPoint?.SetPoint == 0)
+                                if (currStroke == TestStroke.Desc && this.CurrentSetPoint?.SetPoint == 0)
                                 {
                                     IsZero();
                                 }
@@ -1193,7 +1193,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         #region Exception Status - Pause
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Positive)
+                            if (currStroke == TestStroke.Asc)
                                 currPointIndex--;
                             else
                                 currPointIndex++;
@@ -1210,7 +1210,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Positive)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (currPointIndex > 0)
                                 {
@@ -1234,7 +1234,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         for (int j = 0; j < UUTTestPanels.Count; j++)
                         {
                             RoundTripDialPressureGaugeSetPointData reportData = (UUTTestPanels[j].UUTTestData as JJG49_2013_TestData).PressureDataFinalResult[PointIndex][CycleIndex - 1];
-                            if (currStroke == TestStroke.Positive)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 // The reference value is the measured reference pressure, except
                                 // for DUT targeting with fix without Gen2, where the set point
@@ -1310,13 +1310,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
 
                         //**********超压
-                        if (currStroke == TestStroke.Positive && this.CalibrationProfile.RequiredExecuteOverPressureOfJJG(PointIndex))
+                        if (currStroke == TestStroke.Asc && this.CalibrationProfile.RequiredExecuteOverPressureOfJJG(PointIndex))
                         {
                             OverPressureInfo overPressureInfo = ExecuteOverPressure();
                             if (ProgramStatus == TestProgramStatus.Pausing
                                  ||ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                             {
-                                if (currStroke == TestStroke.Positive)
+                                if (currStroke == TestStroke.Asc)
                                     currPointIndex--;
                                 else
                                     currPointIndex++;
@@ -1328,7 +1328,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                             {
-                                if (currStroke == TestStroke.Positive)
+                                if (currStroke == TestStroke.Asc)
                                 {
                                     if (currPointIndex > 0)
                                     {
@@ -1442,19 +1442,19 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     {
                         if (!Double.IsNaN(pressureData.DescNotTappedValue))
                             (UUTTestPanels[j] as PrecisePressureGaugeTestPanelViewModel).NotTappedUUTValue = pressureData.DescNotTappedValue;
-                        else if (currStroke == TestStroke.Negative && !Double.IsNaN(pressureData.AscNotTappedValue))
+                        else if (currStroke == TestStroke.Desc && !Double.IsNaN(pressureData.AscNotTappedValue))
                             (UUTTestPanels[j] as PrecisePressureGaugeTestPanelViewModel).NotTappedUUTValue = pressureData.AscNotTappedValue;
 
                         if (!Double.IsNaN(pressureData.DescTappedValue))
                             (UUTTestPanels[j] as PrecisePressureGaugeTestPanelViewModel).TappedUUTValue = pressureData.DescTappedValue;
-                        else if (currStroke == TestStroke.Negative && !Double.IsNaN(pressureData.AscTappedValue))
+                        else if (currStroke == TestStroke.Desc && !Double.IsNaN(pressureData.AscTappedValue))
                             (UUTTestPanels[j] as PrecisePressureGaugeTestPanelViewModel).TappedUUTValue = pressureData.AscTappedValue;
                     }
                     else
                     {
                         if (!Double.IsNaN(pressureData.DescTappedValue))
                             (UUTTestPanels[j] as PrecisePressureGaugeTestPanelViewModel).UUTValue = pressureData.DescTappedValue;
-                        else if (currStroke == TestStroke.Negative && !Double.IsNaN(pressureData.AscTappedValue))
+                        else if (currStroke == TestStroke.Desc && !Double.IsNaN(pressureData.AscTappedValue))
                             (UUTTestPanels[j] as PrecisePressureGaugeTestPanelViewModel).UUTValue = pressureData.AscTappedValue;
                     }
                 }

@@ -73,7 +73,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else
             {
-                tss = new TestStroke[] { TestStroke.Positive, TestStroke.Negative };
+                tss = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             }
 
             for (int testStrokeIndex = 0; testStrokeIndex < tss.Length; testStrokeIndex++)
@@ -86,7 +86,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                 //设置点的循环
                 int stpi = -1;
-                if (ts == TestStroke.Negative)
+                if (ts == TestStroke.Desc)
                 {
                     // Starts one past the last index because stpi is decremented before use. The
                     // first descending point is therefore points[Count - 1].
@@ -97,7 +97,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // a repeated or earlier point does not use up an iteration.
                 while ((++pointLoopCount) <= points.Count)
                 {
-                    if (ts == TestStroke.Positive)
+                    if (ts == TestStroke.Asc)
                     {
                         stpi++;
                         // Updates navigation availability before the point runs. On the descending
@@ -127,7 +127,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     PointIndex = startPointIndex > endpointIndex ? startPointIndex - stpi : stpi + startPointIndex;
 
                         //降压第一点（满量程点）直接沿用升压数据
-                        if (ts == TestStroke.Negative && pointLoopCount == 1 &&
+                        if (ts == TestStroke.Desc && pointLoopCount == 1 &&
                             ((!calProfile.IsOverPressure && !calProfile.IsComRange) ||
                              (calProfile.IsComRange &&
                               ((!calProfile.IsOverPressure2 && isNegative) || (!calProfile.IsOverPressure && !isNegative)))) && (ProgramStatus!=TestProgramStatus.CalPreviousPoint))
@@ -261,7 +261,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             UUTTestPanels[i].SelectedPressureSetPointData = dpgTestData.PressureDataFinalResult[PointIndex][CycleIndex - 1];
 
                             //记录开始时间
-                            if (ts == TestStroke.Positive)
+                            if (ts == TestStroke.Asc)
                             {
                                 // The start time is set only on the ascending stroke, so a point
                                 // keeps the time of its first visit. FinishTestDate is cleared
@@ -614,7 +614,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         {
                             // Pause or redo: stpi and pointLoopCount both step back, so the next
                             // pass repeats this point without using up an iteration.
-                            if (ts == TestStroke.Positive)  stpi--;
+                            if (ts == TestStroke.Asc)  stpi--;
                             else stpi++;
                             pointLoopCount--;
                             continue;
@@ -623,7 +623,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         { }
                         else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (ts == TestStroke.Positive)
+                            if (ts == TestStroke.Asc)
                             {
                                 if (stpi > 0)
                                 {
@@ -685,7 +685,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             (UUTTestPanels[i] as ISO17025_ElectricContactTestPanelViewModel).UUTValue = v;
                             (UUTTestPanels[i] as ISO17025_ElectricContactTestPanelViewModel).NotTappedUUTValue = v;
                             (UUTTestPanels[i] as ISO17025_ElectricContactTestPanelViewModel).TappedUUTValue = v;
-                            if (ts == TestStroke.Positive)
+                            if (ts == TestStroke.Asc)
                             {
                                 if ((WorkingReference != null && WorkingReference.CommInstance != null &&
                                      WorkingReference.CommInstance.IsVirtualed))
@@ -861,7 +861,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         if (ProgramStatus == TestProgramStatus.Pausing
                                 || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (ts == TestStroke.Positive) stpi--;
+                            if (ts == TestStroke.Asc) stpi--;
                             else stpi++;
                             pointLoopCount--;
                             continue;
@@ -874,7 +874,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (ts == TestStroke.Positive)
+                            if (ts == TestStroke.Asc)
                             {
                                 if (stpi > 0)
                                 {
@@ -899,7 +899,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             var pgTestData = UUTTestPanels[i].UUTTestData as ISO17025_DialPressureGauge_TestData;
                             var setpointData = pgTestData.PressureDataFinalResult[PointIndex][CycleIndex - 1];
 
-                            if (ts == TestStroke.Positive)
+                            if (ts == TestStroke.Asc)
                             {
                                 // With DUTTargetingWithFix, the set point itself is recorded as
                                 // the reference value instead of the measured reference pressure.
@@ -984,7 +984,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                         // The over-pressure step is checked only after an ascending point of a
                         // two-way run. The profile decides for which point index it applies.
-                        if ((ts == TestStroke.Positive) && (calProfile.DivisionMethod != CalibrationPointDivisionMethod.OneWay))
+                        if ((ts == TestStroke.Asc) && (calProfile.DivisionMethod != CalibrationPointDivisionMethod.OneWay))
                         {
                             //如果设置了起始压力则在上升点前且是第一级那么要执行起始压力切换
                             if (CalibrationProfile.RequiredExecuteOverPressureOfJJG(PointIndex))

@@ -59,8 +59,8 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             /// 记录测试值。
             var actions = new Dictionary<TestStroke, List<Pressure>>
             {
-                {TestStroke.Ascending, null},
-                {TestStroke.Descending, null}
+                {TestStroke.Asc, null},
+                {TestStroke.Desc, null}
             };
 
             for (int c_index = 0; c_index < CycleCount; c_index++)
@@ -79,7 +79,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     // The first cycle has no recorded Ascending trips, so the set points are used
                     // instead. Later cycles use the previous cycle's trip pressures to bound the
                     // band that must be cleared.
-                    if (actions.TryGetValue(TestStroke.Ascending, out datalist) && datalist != null)
+                    if (actions.TryGetValue(TestStroke.Asc, out datalist) && datalist != null)
                     {
                         pTempList.AddRange(datalist.Select(p => p.P));
                     }
@@ -113,7 +113,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     // reference pressure. It is then advanced once more to the Ascending stroke
                     // below.
                     var setPoints = new List<double>() { _StrokeHelper.GetTheNearestOne(realPressure.P, pTempList) };
-                    PressureSwitchTestStroke currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Ascending, realPressure.P, setPoints);
+                    PressureSwitchTestStroke currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, realPressure.P, setPoints);
                     CurrentStroke = currentStroke;
 
                     // 暂停处理。
@@ -132,7 +132,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         asc_diffList.Add(double.NaN);
                     }
 
-                    currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Ascending, currentStroke);
+                    currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke);
                     CurrentStroke = currentStroke;
 
 
@@ -460,7 +460,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         var switchActionPressures = GetSwitchActionPressures();
                         // Only the latest point's trips are kept per stroke. The next cycle's
                         // venting band is built from the last ascending point.
-                        actions[TestStroke.Ascending] = switchActionPressures;
+                        actions[TestStroke.Asc] = switchActionPressures;
                         // 平均值差值。
                         asc_diffList[i_set] =
                             PressureDataCalculator.GetAbsMaxValue(switchActionPressures.Select(p => p.P).ToList());
@@ -483,7 +483,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     // 计算开始的变量。
                     var currentStroke = CurrentStroke;
                     // Descent starts from the stroke state left by the final ascending point.
-                    currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Descending, currentStroke);
+                    currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke);
                     CurrentStroke = currentStroke;
 
                     // Points are visited from highest to lowest index, mirroring the ascending
@@ -553,7 +553,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 // The stroke is temporarily marked Ascending while pressure rises
                                 // to the work pressure, then restored to Descending after it
                                 // settles.
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Ascending, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke);
                                 CurrentStroke = currentStroke;
                                 // 默认的动作之前压力值。
                                 targetPressure =
@@ -603,7 +603,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 }
 
                                 // 调压完毕，开始试验时的流程。
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Descending, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke);
                                 CurrentStroke = currentStroke;
                             }
                         }
@@ -815,7 +815,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                         // 获取切换前和切换后的压力值。
                         var switchActionPressures = GetSwitchActionPressures();
-                        actions[TestStroke.Descending] = switchActionPressures;
+                        actions[TestStroke.Desc] = switchActionPressures;
 
                         // 暂停处理。
                         if (ProgramStatus == TestProgramStatus.Pausing)

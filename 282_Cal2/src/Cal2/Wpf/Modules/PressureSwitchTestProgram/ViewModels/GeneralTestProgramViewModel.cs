@@ -149,7 +149,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     }
 
                     Pressure atPressure = RealReferencePressure;
-                    var stroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.POSITIVE, atPressure.P, psInfo.SetPointRange.Up.P);
+                    var stroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, atPressure.P, psInfo.SetPointRange.Up.P);
                     CurrentSetPoint = new CalibrationPointInfo(psInfo.SetPointRange.Up);
 
                     // Old switch state is cleared before the stroke, otherwise an event from the
@@ -313,7 +313,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                     //      --2-- calibrate TestStroke.NEGATIVE : Go to low point, it should be switch occurring. If no, end this calibration.
                     atPressure = RealReferencePressure;
-                    stroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.NEGATIVE, atPressure.P, psInfo.SetPointRange.Down.P);
+                    stroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, atPressure.P, psInfo.SetPointRange.Down.P);
                     CurrentSetPoint = new CalibrationPointInfo(psInfo.SetPointRange.Down);
                     // Unlike the positive stroke, SwitchValue is cleared only when a multimeter is
                     // used; with only the collector it is not cleared here.

@@ -483,7 +483,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                         #region 首先上升压力到最高压力
                         var realRefPressure0 = RealReferencePressure;
-                        var currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, realRefPressure0.P, powerCalPoints);
+                        var currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, realRefPressure0.P, powerCalPoints);
                         // The first stroke depends on the pressure at the start of the run and on
                         // the set points.
                         CurrentStroke = currentStroke0;
@@ -508,7 +508,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         }
 
                         #region 修改CurrentStroke为Pos
-                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, currentStroke0);
+                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                         CurrentStroke = currentStroke0;
                         #endregion
                         #endregion
@@ -740,7 +740,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         #endregion
 
                         #region 缓慢下降压力
-                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Neg, currentStroke0);
+                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke0);
                         CurrentStroke = currentStroke0;
 
                         for (var index = CalibrationProfile.TestProgramPoints.Count - 1;
@@ -792,7 +792,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     {
                                         if (!SetSlewrate(SlewRateMode.Normal))
                                             return false;
-                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, currentStroke0);
+                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                                         CurrentStroke = currentStroke0;
 
                                         targetPressure = new Pressure((CalibrationProfile.TestProgramPoints[index] as SwitchCalibrationPointInfo).WorkPressure, CalibrationProfile.Range.Unit.Name);
@@ -828,7 +828,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             }
                                             Thread.Sleep(100);
                                         }
-                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Neg, currentStroke0);
+                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke0);
                                         CurrentStroke = currentStroke0;
                                     }
                                 }
@@ -1029,7 +1029,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         }
                     }
                     var realRefPressure = RealReferencePressure;
-                    var currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, realRefPressure.P, calPoints);
+                    var currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, realRefPressure.P, calPoints);
                     CurrentStroke = currentStroke0;
                     if (ProgramStatus == TestProgramStatus.Pausing)
                     {
@@ -1109,7 +1109,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         Pressure targetPressure = Pressure.Empty;
                         bool isRetryControl = false;
 
-                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, currentStroke0);
+                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                         CurrentStroke = currentStroke0;
 
                         #region 根据设定点计算压力值
@@ -1190,7 +1190,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                             GetWorkingSolutionDevice(CurrentSetPoint);
                             isRetryControl = false;
-                            currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, currentStroke0);
+                            currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                             CurrentStroke = currentStroke0;
                             ResetAllSwitchStatus(currentStroke0);
                             do
@@ -1335,7 +1335,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     {
                                         if (!SetSlewrate(SlewRateMode.Normal))
                                             return false;
-                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, currentStroke0);
+                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                                         CurrentStroke = currentStroke0;
 
                                         targetPressure = new Pressure(DecimalDigitsRound.RoundDouble((CalibrationProfile.TestProgramPoints[pointIndex] as SwitchCalibrationPointInfo).WorkPressure, PressureControllerDigitDecimals), unitString);
@@ -1352,7 +1352,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             return false;
                                         }
 
-                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Neg, currentStroke0);
+                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke0);
                                         CurrentStroke = currentStroke0;
 
                                         targetPressure = actionedPressure;
@@ -1376,7 +1376,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                             #region 缓慢下降压力到开关复位
                             // The stroke is reversed to Neg and the switches are re-armed before
                             // the slow fall to the reset point.
-                            currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Neg, currentStroke0);
+                            currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke0);
                             CurrentStroke = currentStroke0;
                             ResetAllSwitchStatus(currentStroke0);
 
@@ -1684,7 +1684,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             var refPressure = RealReferencePressure;
             // The first stroke is judged from the start pressure against the low and high set
             // points.
-            var currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, refPressure.P, new List<double>() { lowSetPoint, highSetPoint });
+            var currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, refPressure.P, new List<double>() { lowSetPoint, highSetPoint });
             CurrentStroke = currentStroke0;
             for (int cycle = 0; cycle < CycleCount; cycle++)
             {
@@ -1697,7 +1697,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                 #region 一次上拉对高设定值点单独测试
                 bool isCurrentCycleActioned = false;
-                currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, currentStroke0);
+                currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                 CurrentStroke = currentStroke0;
                 controlDiff = pointInfo.HighSetPointTolerance;
                 ResetAllSwitchStatus(currentStroke0);
@@ -1791,7 +1791,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 #region 一次下拉对低设定值点单独测试
                 // The stroke is reversed for the low set point. Its tolerance and change-rate
                 // range then replace the high ones.
-                currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Neg, currentStroke0);
+                currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke0);
                 CurrentStroke = currentStroke0;
                 controlDiff = pointInfo.LowSetPointTolerance;
                 ResetAllSwitchStatus(currentStroke0);
@@ -2266,14 +2266,14 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 double diffScale = 1.5;
                 // Only the range that belongs to the stroke just run is widened. A stroke that is
                 // neither Pos nor Neg still sets isRetryControl but leaves both ranges unchanged.
-                if (currentStroke.Stroke == TestStroke.Pos)
+                if (currentStroke.Stroke == TestStroke.Asc)
                 {
                     var v1 = pointInfo.HighSetPoint - pointInfo.HighSetPointChangeRateRange.Up.P;
                     var v2 = pointInfo.HighSetPoint - pointInfo.HighSetPointChangeRateRange.Down.P;
                     pointInfo.HighSetPointChangeRateRange.Up.P = (pointInfo.HighSetPoint - v1 * diffScale);
                     pointInfo.HighSetPointChangeRateRange.Down.P = (pointInfo.HighSetPoint - v2 * diffScale);
                 }
-                else if (currentStroke.Stroke == TestStroke.Neg)
+                else if (currentStroke.Stroke == TestStroke.Desc)
                 {
                     var v1 = pointInfo.LowSetPoint - pointInfo.LowSetPointChangeRateRange.Up.P;
                     var v2 = pointInfo.LowSetPoint - pointInfo.LowSetPointChangeRateRange.Down.P;

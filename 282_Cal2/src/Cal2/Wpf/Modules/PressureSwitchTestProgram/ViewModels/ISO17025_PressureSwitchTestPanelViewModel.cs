@@ -515,7 +515,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             // Rising pressure trips a High-type point off its reset side and a Low-type point onto
             // its set side; falling pressure does the opposite, so the stroke and the point type
             // together choose the field.
-            if (currentStroke.Stroke == TestStroke.UP)
+            if (currentStroke.Stroke == TestStroke.Asc)
             {
                 if ((spData.CalibrationPoint as SwitchCalibrationPointInfo).Type == PressureSwitchSetPointControlType.High)
                 {
@@ -526,7 +526,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     spData.SetValue = actionValue;
                 }
             }
-            else if (currentStroke.Stroke == TestStroke.DOWN)
+            else if (currentStroke.Stroke == TestStroke.Desc)
             {
                 if ((spData.CalibrationPoint as SwitchCalibrationPointInfo).Type == PressureSwitchSetPointControlType.High)
                 {

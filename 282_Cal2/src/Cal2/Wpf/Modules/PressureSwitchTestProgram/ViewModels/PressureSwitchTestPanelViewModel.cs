@@ -804,7 +804,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 // Falling pressure writes the low switching value and rising pressure writes the
                 // high one. IsRunningMaxDifferentialGapProcess chooses between the maximum and
                 // minimum differential-gap fields. Any other stroke writes nothing.
-                if (currentStroke.Stroke == TestStroke.从高到低)
+                if (currentStroke.Stroke == TestStroke.Desc)
                 {
                     if (IsRunningMaxDifferentialGapProcess)
                     {
@@ -815,7 +815,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         spData.LowSwitchingValueOfMinDifferentialGap = pressureVal;
                     }
                 }
-                else if (currentStroke.Stroke == TestStroke.从低到高)
+                else if (currentStroke.Stroke == TestStroke.Asc)
                 {
                     if (IsRunningMaxDifferentialGapProcess)
                     {

@@ -399,7 +399,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             {
                 isRetryControl = true;
                 double ratio = 1.5;
-                if (currentStroke.Stroke == TestStroke.High)
+                if (currentStroke.Stroke == TestStroke.Asc)
                 {
                     // Widening keeps each bound's side of the setpoint and scales its distance by
                     // ratio. Example: setpoint 10, Up.P 9, Down.P 11 gives distances 1 and -1, so
@@ -409,7 +409,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     pointInfo.HighSetPointChangeRateRange.Up.P = pointInfo.HighSetPoint - maxDVector * ratio;
                     pointInfo.HighSetPointChangeRateRange.Down.P = pointInfo.HighSetPoint - minDVector * ratio;
                 }
-                else if (currentStroke.Stroke == TestStroke.Low)
+                else if (currentStroke.Stroke == TestStroke.Desc)
                 {
                     double maxDVector = pointInfo.LowSetPoint - pointInfo.LowSetPointChangeRateRange.Up.P;
                     double minDVector = pointInfo.LowSetPoint - pointInfo.LowSetPointChangeRateRange.Down.P;

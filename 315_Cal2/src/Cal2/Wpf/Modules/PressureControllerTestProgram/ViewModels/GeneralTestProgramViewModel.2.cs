@@ -101,7 +101,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
             // The fixed order matters. The descending pass reuses ascending results for its first
             // point, so ascending must run first.
-            TestStroke[] strokeArray = new TestStroke[] { TestStroke.Ascending, TestStroke.Descending };
+            TestStroke[] strokeArray = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
 
             for (int i = 0; i < strokeArray.Length; i++)
             {
@@ -120,7 +120,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                 int pointIndex = -1;
               
                 // Starting at data.Count lets the first decrement land on the last point.
-                if (currentStroke == TestStroke.Descending)
+                if (currentStroke == TestStroke.Desc)
                 {
                     //降程时，先移动到最后一个点
                     pointIndex = data.Count;
@@ -130,7 +130,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                 while (++counter <= data.Count)
                 {
                     //升程
-                    if (currentStroke == TestStroke.Ascending)
+                    if (currentStroke == TestStroke.Asc)
                     {                        
                         // During ascent, "previous" means a lower index. During descent the
                         // meaning is mirrored (see below).
@@ -176,7 +176,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                     // The first descending point is the same physical point as the last ascending
                     // one. Without overpressure it is not controlled again; its ascending max/min
                     // are copied into the descending fields for every panel.
-                    if (currentStroke == TestStroke.Descending && counter == 1 && !controllerProfile.IsOverPressure)                   
+                    if (currentStroke == TestStroke.Desc && counter == 1 && !controllerProfile.IsOverPressure)                   
                     {
                         //此次为下行第一点的
                         if (controllerProfile.TestItemOfControlStability.IsShowTestItem)
@@ -380,7 +380,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         {
                             // Undo this point's step and its count, so the next iteration lands on
                             // the same point again.
-                            if (currentStroke == TestStroke.Ascending)
+                            if (currentStroke == TestStroke.Asc)
                                 pointIndex--;
                             else
                                 pointIndex++;
@@ -400,7 +400,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             // reaches the previous point. At the first point no step back is
                             // possible, and control falls through to the end of the iteration,
                             // which acts like moving on.
-                            if (currentStroke == TestStroke.Ascending)
+                            if (currentStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -456,7 +456,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             }
                             else if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                             {
-                                if (currentStroke == TestStroke.Ascending)
+                                if (currentStroke == TestStroke.Asc)
                                     pointIndex--;
                                 else
                                     pointIndex++;
@@ -470,7 +470,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             //重新校准上一个点
                             else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                             {
-                                if (currentStroke == TestStroke.Ascending)
+                                if (currentStroke == TestStroke.Asc)
                                 {
                                     if (pointIndex > 0)
                                     {
@@ -499,7 +499,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                     // start of the stroke.
                                     RoundTripPCControlStabilitySetPointData controlStabilitySetPointData = DUTtestData.ControlStabilitySetPointResult[this.PointIndex].GetSetPointData(this.CycleIndex - 1);
 
-                                    if (currentStroke == TestStroke.Ascending)
+                                    if (currentStroke == TestStroke.Asc)
                                     {
                                         controlStabilitySetPointData.AscMaxUUTValue = this.controlStabilityCollector.Max;
                                         controlStabilitySetPointData.AscMaxUUTValueString = DecimalDigitsRound.Round(controlStabilitySetPointData.AscMaxUUTValue, controlStabilitySetPointData.TestData.ReferenceDecimalDigits);
@@ -538,7 +538,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                         // The first ascending point uses the collector's own
                                         // extreme, while later points use the tracked
                                         // MaxPressureValue and MinPressureValue.
-                                        if (counter == 1 && currentStroke == TestStroke.Ascending)
+                                        if (counter == 1 && currentStroke == TestStroke.Asc)
                                         {
                                             overUnderShootSetPointData.AscOutputMaxValue = preValueisMaxValue ? this.controlStabilityCollector.Max : this.controlStabilityCollector.Min;
                                             overUnderShootSetPointData.AscOutputMaxValueString = DecimalDigitsRound.Round(overUnderShootSetPointData.AscOutputMaxValue, overUnderShootSetPointData.TestData.ReferenceDecimalDigits);
@@ -549,7 +549,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                         }
                                         else
                                         {
-                                            if (currentStroke == TestStroke.Ascending)
+                                            if (currentStroke == TestStroke.Asc)
                                             {
                                                 overUnderShootSetPointData.AscOutputMaxValue = preValueisMaxValue ? this.MaxPressureValue : this.MinPressureValue;
                                                 overUnderShootSetPointData.AscOutputMaxValueString = DecimalDigitsRound.Round(overUnderShootSetPointData.AscOutputMaxValue, overUnderShootSetPointData.TestData.ReferenceDecimalDigits);
@@ -586,7 +586,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                     }
                                     else
                                     {
-                                        if (currentStroke == TestStroke.Ascending)
+                                        if (currentStroke == TestStroke.Asc)
                                         {
                                             overUnderShootSetPointData.AscOutputMaxValue = this.MaxPressureValue;
                                             overUnderShootSetPointData.AscOutputMaxValueString = DecimalDigitsRound.Round(overUnderShootSetPointData.AscOutputMaxValue, overUnderShootSetPointData.TestData.ReferenceDecimalDigits);
@@ -620,7 +620,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                 //过压控制  此操作，必须在控制稳定性和过冲测试项目的赋值语句下面
                                 //NotExecuteOverPressure,OnlyExecuteFirstSetPointOverPressure 是否执行过压，都在这里进行判断
                                 //要先激发稳定性结束并开始下一个测试项目事件结束后，由客户端进行激发过压执行命令
-                                if (currentStroke == TestStroke.Ascending)
+                                if (currentStroke == TestStroke.Asc)
                                 {
                                     // Overpressure must come after the results above are written,
                                     // because reinitialising the test items resets the status the

@@ -45,19 +45,19 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
             PressureControllerCalibrationProfile profile = CalibrationProfile as PressureControllerCalibrationProfile;
             var pointList = profile.GetPoints(profile.TestItemOfStableDurationTime, startPointIndex, endpointIndex);
             if (pointList == null) return;
-            TestStroke[] strokeList = new TestStroke[]{ TestStroke.UpStroke, TestStroke.DownStroke };
+            TestStroke[] strokeList = new TestStroke[]{ TestStroke.Asc, TestStroke.Desc };
             foreach (TestStroke stroke in strokeList)
             {
                 CurrStroke = stroke;
                 int i = 0;
                 int index = -1;
-                if (stroke == TestStroke.DownStroke)
+                if (stroke == TestStroke.Desc)
                 {
                     index = pointList.Count;
                 }
                 while (++i <= pointList.Count) //控制压力，压力到点、稳定、判断是否稳定......C&D
                 {
-                    if (stroke == TestStroke.UpStroke)
+                    if (stroke == TestStroke.Asc)
                     {
                         index++;
                         _CanCalPreviousPoint = index > 0;
@@ -80,7 +80,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         return;
                     }
                     ProgramStatus = TestProgramStatus.Calibrating;
-                    if (stroke == TestStroke.DownStroke && i == 1 && !profile.IsOverPressure)
+                    if (stroke == TestStroke.Desc && i == 1 && !profile.IsOverPressure)
                     {
                         if (profile.TestItemOfStableDurationTime.IsShowTestItem)
                         {
@@ -188,7 +188,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         }
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (stroke == TestStroke.UpStroke) index--; else index++;
+                            if (stroke == TestStroke.Asc) index--; else index++;
                             i--;
                         }
                         else if (ProgramStatus == TestProgramStatus.CalNextPoint)
@@ -197,7 +197,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         }
                         else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (stroke == TestStroke.UpStroke)
+                            if (stroke == TestStroke.Asc)
                             {
                                 if (index > 0)
                                 {
@@ -254,7 +254,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         }
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (stroke == TestStroke.UpStroke) index--; else index++;
+                            if (stroke == TestStroke.Asc) index--; else index++;
                             i--;
                         }
                         else if (ProgramStatus == TestProgramStatus.CalNextPoint)
@@ -263,7 +263,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         }
                         else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (stroke == TestStroke.UpStroke)
+                            if (stroke == TestStroke.Asc)
                             {
                                 if (index > 0)
                                 {
@@ -287,7 +287,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         if (profile.TestItemOfStableDurationTime.IsShowTestItem)
                         {
                             PCStableDurationTimeSetPointData setPointData = uutTestData.StableDurationTimeSetPointDataList[PointIndex];
-                            if (stroke == TestStroke.UpStroke)
+                            if (stroke == TestStroke.Asc)
                             {
                                 setPointData.AscStableDurationTime = controlStabilityCollector.CurrentTimeCapacity.TotalMinutes >= 2 ? 2 : Math.Round(controlStabilityCollector.CurrentTimeCapacity.TotalMinutes, 2);
                                 setPointData.AscStableDurationTimeString = DecimalDigitsRound.Round(setPointData.AscStableDurationTime, 2);
@@ -299,7 +299,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             }
                         }
 
-                        if (stroke == TestStroke.UpStroke)//上升点才做一次过压测试即可
+                        if (stroke == TestStroke.Asc)//上升点才做一次过压测试即可
                         {
                             if (profile.RequiredExecuteOverPressureOfIndicatorItem(profile.TestItemOfStableDurationTime, PointIndex))
                             {
@@ -333,20 +333,20 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
             PressureControllerCalibrationProfile profile = CalibrationProfile as PressureControllerCalibrationProfile;
             var pointList = profile.GetPoints(profile.TestItemOfControlResponseTime, startPointIndex, endpointIndex);
             if (pointList == null) return;
-            TestStroke[] strokeList = new TestStroke[]{ TestStroke.UpStroke, TestStroke.DownStroke };
+            TestStroke[] strokeList = new TestStroke[]{ TestStroke.Asc, TestStroke.Desc };
             foreach (TestStroke stroke in strokeList)
             {
                 CurrStroke = stroke;
                 int i = 0;
                 int index = -1;
-                if (stroke == TestStroke.DownStroke)
+                if (stroke == TestStroke.Desc)
                 {
                     index = pointList.Count;
                 }
                 while (++i <= pointList.Count) //控制压力，压力到点、稳定、判断是否稳定......C&D
                 {
                     IsControlResponseTimeTestItemControlling = false;//压力发生工作没有执行
-                    if (stroke == TestStroke.UpStroke)
+                    if (stroke == TestStroke.Asc)
                     {
                         index++;
                         _CanCalPreviousPoint = index > 0;
@@ -383,7 +383,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                     {
                         // 获取当前点的压力值
                         Double currStepPoint = double.NaN;
-                        if (stroke == TestStroke.UpStroke)
+                        if (stroke == TestStroke.Asc)
                         {
                             currStepPoint = (CurrentSetPoint as StepRangeCalbrationPointInfo).StepRangeDown;
                         }
@@ -447,7 +447,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                     {
                         // 获取当前点的压力值
                         targetPressureValue = double.NaN;
-                        if (stroke == TestStroke.UpStroke)
+                        if (stroke == TestStroke.Asc)
                         {
                             targetPressureValue = (CurrentSetPoint as StepRangeCalbrationPointInfo).StepRangeUp;
                         }
@@ -539,7 +539,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                     }
                     if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (stroke == TestStroke.UpStroke) index--; else index++;
+                        if (stroke == TestStroke.Asc) index--; else index++;
                         i--;
                     }
                     else if (ProgramStatus == TestProgramStatus.CalNextPoint)
@@ -548,7 +548,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                     }
                     else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (stroke == TestStroke.UpStroke)
+                        if (stroke == TestStroke.Asc)
                         {
                             if (index > 0)
                             {
@@ -569,7 +569,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                     }
 
                     setPointData = uutTestData.ControlResponseTimeSetPointDataList[PointIndex];
-                    if (stroke == TestStroke.UpStroke)
+                    if (stroke == TestStroke.Asc)
                     {
                         setPointData.AscControlResponseTime = Math.Round(DUTControlElapsedTime.TotalSeconds, 2);
                         setPointData.AscControlResponseTimeString = DecimalDigitsRound.Round(setPointData.AscControlResponseTime, 2);
@@ -579,7 +579,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         setPointData.DescControlResponseTime = Math.Round(DUTControlElapsedTime.TotalSeconds, 2);
                         setPointData.DescControlResponseTimeString = DecimalDigitsRound.Round(setPointData.DescControlResponseTime, 2);
                     }
-                    if (stroke == TestStroke.UpStroke)//上升点才做一次过压测试即可
+                    if (stroke == TestStroke.Asc)//上升点才做一次过压测试即可
                     {
                         if (profile.RequiredExecuteOverPressureOfIndicatorItem(profile.TestItemOfControlResponseTime, PointIndex))
                         {

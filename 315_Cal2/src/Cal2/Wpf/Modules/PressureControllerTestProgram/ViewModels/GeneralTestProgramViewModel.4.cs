@@ -598,7 +598,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                 StepRangeCalbrationPointInfo stepCPInfo = this.CurrentSetPoint as StepRangeCalbrationPointInfo;
                                 if (stepCPInfo != null)
                                 {
-                                    string setPointValue = this.CurrStroke == TestStroke.BackStroke ? stepCPInfo.StepRangeDown.ToString() : stepCPInfo.StepRangeUp.ToString();
+                                    string setPointValue = this.CurrStroke == TestStroke.Desc ? stepCPInfo.StepRangeDown.ToString() : stepCPInfo.StepRangeUp.ToString();
                                     foreach (var pd in pressureDatas)
                                     {
                                         writeDictList.Add

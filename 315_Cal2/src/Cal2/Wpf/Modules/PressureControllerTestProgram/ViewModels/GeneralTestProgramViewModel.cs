@@ -121,7 +121,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
         /// <summary>
         /// Tests start on the rising stroke.
         /// </summary>
-        private TestStroke _CurrStroke = TestStroke.Rising;
+        private TestStroke _CurrStroke = TestStroke.Asc;
 
         /// <summary>
         /// Collection starts after a 20 second delay unless this is changed.

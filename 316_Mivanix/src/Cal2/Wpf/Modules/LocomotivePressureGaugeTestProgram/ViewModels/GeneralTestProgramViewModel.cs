@@ -89,7 +89,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
         #region Public
 
         #region 属性
-        private TestStroke _CurrStroke = TestStroke.ASC;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         public TestStroke CurrStroke
         {
             get
@@ -414,7 +414,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
             if (points == null) return;
 
             //NOTE 两个循环，一个是ASC一个是DESC
-            TestStroke[] strokeList = new TestStroke[] { TestStroke.ASC, TestStroke.DESC };
+            TestStroke[] strokeList = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             for (int stroke = 0; stroke < strokeList.Length; stroke++)
             {
                 TestStroke currStroke = strokeList[stroke];
@@ -423,7 +423,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 // ASC starts at -1 and DESC starts at points.Count, so the first pre-increment or
                 // pre-decrement lands on the first or the last entry.
                 int pointNum = 0, pointIndex = -1;
-                if (currStroke == TestStroke.DESC)
+                if (currStroke == TestStroke.Desc)
                 {
                     pointIndex = points.Count;
                 }
@@ -432,7 +432,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 while (++pointNum <= points.Count)
                 {
                     #region 向前指点
-                    if (currStroke == TestStroke.ASC)
+                    if (currStroke == TestStroke.Asc)
                     {
                         ++pointIndex;
                         this._CanCalPreviousPoint = pointIndex > 0 ? true : false;
@@ -486,7 +486,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     // descending data is copied from the ascending data instead of being measured
                     // again. This does not happen for a positive top point when the profile runs
                     // an overpressure step, or when the user is stepping back to a previous point.
-                    if (currStroke == TestStroke.DESC && pointNum == 1 &&
+                    if (currStroke == TestStroke.Desc && pointNum == 1 &&
                        (!profile.IsOverPressure || points[pointIndex].SetPoint < 0) &&
                        this.ProgramStatus != TestProgramStatus.CalPreviousPoint)
                     {
@@ -618,9 +618,9 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                                     if (points.FirstOrDefault(t => t.SetPoint == finalResult.SetPoint) != null)
                                     {
                                         finalResult.IsCalibrating = i == this.PointIndex;
-                                        if (this.CurrStroke == TestStroke.ASC)
+                                        if (this.CurrStroke == TestStroke.Asc)
                                             finalResult.IsCompletedCalibrationInCurrentCycleAndCurrentStroke = i > this.PointIndex;
-                                        else if (this.CurrStroke == TestStroke.DESC)
+                                        else if (this.CurrStroke == TestStroke.Desc)
                                             finalResult.IsCompletedCalibrationInCurrentCycleAndCurrentStroke = i < this.PointIndex;
                                         else
                                             finalResult.IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
@@ -647,9 +647,9 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                                     else
                                     {
                                         finalResult.IsCalibrating = i == this.PointIndex;
-                                        if (this.CurrStroke == TestStroke.ASC)
+                                        if (this.CurrStroke == TestStroke.Asc)
                                             finalResult.IsCompletedCalibrationInCurrentCycleAndCurrentStroke = i < this.PointIndex;
-                                        else if (this.CurrStroke == TestStroke.DESC)
+                                        else if (this.CurrStroke == TestStroke.Desc)
                                             finalResult.IsCompletedCalibrationInCurrentCycleAndCurrentStroke = i > this.PointIndex;
                                         else
                                             finalResult.IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
@@ -663,7 +663,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                         this.UUTTestPanels[p].SelectedPressureSetPointData = testData.SetPointResult[this.PointIndex][this.CycleIndex - 1];
                         // The start time is stamped only on ASC, so a point's recorded duration
                         // runs from its first ascending visit.
-                        if (currStroke == TestStroke.ASC)
+                        if (currStroke == TestStroke.Asc)
                         {
                             this.UUTTestPanels[p].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
                             this.UUTTestPanels[p].SelectedPressureSetPointData.FinishTestDate = null;
@@ -673,14 +673,14 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
 
                     //NOTE 跳过零点校准时，直接以设定值记录
                     if (profile.IsZeroPointCalSkipped &&
-                        (this.CurrStroke == TestStroke.ASC || !profile.IsZeroPointParticipateDESCCal) &&
+                        (this.CurrStroke == TestStroke.Asc || !profile.IsZeroPointParticipateDESCCal) &&
                         this.CurrentSetPoint.SetPoint == 0)
                     {
                         for (int p = 0; p < this.UUTTestPanels.Count; p++)
                         {
                             RoundTripLocomotivePressureGaugeSetPointData sp = (this.UUTTestPanels[p].UUTTestData as JJG193_2007_TestData).SetPointResult[this.PointIndex][this.CycleIndex - 1];
                             LocomotivePressureGaugeTestPanelViewModel gaugePanel = this.UUTTestPanels[p] as LocomotivePressureGaugeTestPanelViewModel;
-                            if (currStroke == TestStroke.ASC)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 sp.AscRefValue = this.CurrentSetPoint.SetPoint;
                                 if (base.CalibrationProfile.IsTapping)
@@ -1042,7 +1042,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     {
                         // Pause or redo: the index step and the loop counter are undone, so the
                         // same point is calibrated again on the next pass.
-                        if (currStroke == TestStroke.ASC) --pointIndex;
+                        if (currStroke == TestStroke.Asc) --pointIndex;
                         else ++pointIndex;
                         --pointNum;
                         continue;
@@ -1053,7 +1053,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     }
                     else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (currStroke == TestStroke.ASC)
+                        if (currStroke == TestStroke.Asc)
                         {
                             // Stepping back moves two places, because the loop top adds one back.
                             // For example, pointIndex 3 becomes 1 here and then 2 at the top. On
@@ -1103,7 +1103,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                         gaugePanel.UUTValueBlack = realSetPointValue;
 
                         //NOTE 将已录入的仪表示值再次显示
-                        if (currStroke == TestStroke.ASC)
+                        if (currStroke == TestStroke.Asc)
                         {
                             // With a virtual reference, the reference shown is the stored value if
                             // one exists, otherwise the set point. It is set only once, for the
@@ -1188,7 +1188,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                         if (this.IsAutoReaderOnLine())
                         {
                             //校0
-                            if (currStroke == TestStroke.DESC && this.CurrentSetPoint?.SetPoint == 0)
+                            if (currStroke == TestStroke.Desc && this.CurrentSetPoint?.SetPoint == 0)
                             {
                                 this.IsZero();
                             }
@@ -1263,7 +1263,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     if (this.ProgramStatus == TestProgramStatus.Pausing ||
                         this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (currStroke == TestStroke.ASC) --pointIndex;
+                        if (currStroke == TestStroke.Asc) --pointIndex;
                         else ++pointIndex;
                         --pointNum;
                         continue;
@@ -1276,7 +1276,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     }
                     else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (currStroke == TestStroke.ASC)
+                        if (currStroke == TestStroke.Asc)
                         {
                             if (pointIndex > 0)
                             {
@@ -1300,7 +1300,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     for (int p = 0; p < this.UUTTestPanels.Count; p++)
                     {
                         RoundTripLocomotivePressureGaugeSetPointData sp = (this.UUTTestPanels[p].UUTTestData as JJG193_2007_TestData).SetPointResult[this.PointIndex][this.CycleIndex - 1];
-                        if (currStroke == TestStroke.ASC)
+                        if (currStroke == TestStroke.Asc)
                         {
                             // With reverse calibration without the Gen2 recognizer, the gauge is
                             // set to the nominal value and the reference is read. The nominal set
@@ -1388,13 +1388,13 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     #endregion
 
                     //NOTE 执行过载保护
-                    if (currStroke == TestStroke.ASC && profile.RequiredExecuteOverPressureOfJJG(this.PointIndex))
+                    if (currStroke == TestStroke.Asc && profile.RequiredExecuteOverPressureOfJJG(this.PointIndex))
                     {
                         OverPressureInfo record = this.ExecuteOverPressure();
                         if (this.ProgramStatus == TestProgramStatus.Pausing ||
                         this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.ASC) --pointIndex;
+                            if (currStroke == TestStroke.Asc) --pointIndex;
                             else ++pointIndex;
                             --pointNum;
                             continue;
@@ -1405,7 +1405,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.ASC)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1553,7 +1553,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     (this.UUTTestPanels[uutIndex].OtherItemTestData as JJG193_2007_TestData).TestItemOfIndicatorSmothness
                     != CalibrationRecordTestItemStatus.UnPass)
                 {
-                    double value = currStroke == TestStroke.ASC ? dpgData.AscTappedValue : dpgData.DescTappedValue;
+                    double value = currStroke == TestStroke.Asc ? dpgData.AscTappedValue : dpgData.DescTappedValue;
                     RoundTripLocomotivePressureGaugeSetPointData previousFinalResult = null;
                     RoundTripLocomotivePressureGaugeSetPointData nextFinalResult = null;
                     if (this.PointIndex > 0)
@@ -1563,8 +1563,8 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
 
                     if (previousFinalResult != null)
                     {
-                        double ppv = currStroke == TestStroke.ASC ? previousFinalResult.AscRefValue : previousFinalResult.DescRefValue;
-                        double ppvValue = currStroke == TestStroke.ASC ? previousFinalResult.AscTappedValue : previousFinalResult.DescTappedValue;
+                        double ppv = currStroke == TestStroke.Asc ? previousFinalResult.AscRefValue : previousFinalResult.DescRefValue;
+                        double ppvValue = currStroke == TestStroke.Asc ? previousFinalResult.AscTappedValue : previousFinalResult.DescTappedValue;
                         if (!double.IsNaN(ppv) && !double.IsNaN(ppvValue) && !double.IsNaN(value))
                         {
                             // When this point lies below the previous one, it fails if both the
@@ -1593,8 +1593,8 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     }
                     if (nextFinalResult != null)
                     {
-                        double pnv = currStroke == TestStroke.ASC ? nextFinalResult.AscRefValue : nextFinalResult.DescRefValue;
-                        double pnvValue = currStroke == TestStroke.ASC ? nextFinalResult.AscTappedValue : nextFinalResult.DescTappedValue;
+                        double pnv = currStroke == TestStroke.Asc ? nextFinalResult.AscRefValue : nextFinalResult.DescRefValue;
+                        double pnvValue = currStroke == TestStroke.Asc ? nextFinalResult.AscTappedValue : nextFinalResult.DescTappedValue;
                         if (!double.IsNaN(pnv) && !double.IsNaN(pnvValue) && !double.IsNaN(value))
                         {
                             // The same rule is applied against the following point. The item stays

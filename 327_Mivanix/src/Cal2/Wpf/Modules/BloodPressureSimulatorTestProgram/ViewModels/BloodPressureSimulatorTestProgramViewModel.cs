@@ -43,7 +43,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 
         #region 属性
 
-        private TestStroke _CurrStroke = TestStroke.Stroke_IncreasePressure;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         public TestStroke CurrStroke
         {
             get { return _CurrStroke; }

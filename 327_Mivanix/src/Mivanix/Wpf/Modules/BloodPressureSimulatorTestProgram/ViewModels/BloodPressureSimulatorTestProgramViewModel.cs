@@ -54,7 +54,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 return;
             }
 
-            var strokes = new[] { TestStroke.Forward, TestStroke.Backward };
+            var strokes = new[] { TestStroke.Asc, TestStroke.Desc };
 
             for (int strokeIndex = 0; strokeIndex < strokes.Length; strokeIndex++)
             {
@@ -65,7 +65,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 // The index starts one step outside the list (-1 going up, Count coming down), so
                 // the first step lands on index 0 or on Count-1.
                 int pointIndex = -1;
-                if (stroke == TestStroke.Backward)
+                if (stroke == TestStroke.Desc)
                 {
                     // 对于DescendingStroke，从后向前把所有点测完
                     pointIndex = pointInfos.Count;
@@ -76,7 +76,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 // stroke early.
                 while ((pointCount = pointCount + 1) <= pointInfos.Count)
                 {
-                    if (stroke == TestStroke.Forward)
+                    if (stroke == TestStroke.Asc)
                     {
                         pointIndex++;
                         // Going up, "previous" means a lower index and "next" a higher one.
@@ -98,7 +98,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                         "", "", "", false, "", true, pointInfos[pointIndex].BindingSetPoint);
 
                     // 如果是过亚量程的情况下，到第二个下行点，且在第一个上行点采集之后，自动为下行点赋值。
-                    if (stroke == TestStroke.Backward && pointCount == 1 && !calibrationProfile.IsOverPressure && ProgramStatus != TestProgramStatus.CalPreviousPoint)
+                    if (stroke == TestStroke.Desc && pointCount == 1 && !calibrationProfile.IsOverPressure && ProgramStatus != TestProgramStatus.CalPreviousPoint)
                     {
                         for (var j = 0; j < UUTTestPanels.Count; j++)
                         {
@@ -187,7 +187,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                         {
                             UUTTestPanels[j].SelectedPressureSetPointData = GetRoundTripSetPointData(UUTTestPanels[j].UUTTestData, PointIndex * CycleCount + CycleIndex - 1);
                             
-                            if (stroke == TestStroke.Forward)
+                            if (stroke == TestStroke.Asc)
                             {
                                 // Only the upward stroke starts the timing of a record. The
                                 // downward stroke finishes the same record.
@@ -448,7 +448,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
                             //退回当前检测点
-                            if (stroke == TestStroke.Forward)
+                            if (stroke == TestStroke.Asc)
                                 pointIndex--;
                             else pointIndex++;
 
@@ -465,7 +465,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                         if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
                             //采集当前数据，上一个点
-                            if (stroke == TestStroke.Forward)
+                            if (stroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -511,7 +511,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                             // This is always false here, so the input panel is always opened
                             // below.
                             isAllUUTInputed = false;
-                            if (stroke == TestStroke.Forward)
+                            if (stroke == TestStroke.Asc)
                             {
                                 if (WorkingReference != null && WorkingReference.CommInstance != null && WorkingReference.CommInstance.IsVirtualed)
                                 {
@@ -635,7 +635,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
                             //退回当前检测点
-                            if (stroke == TestStroke.Forward)
+                            if (stroke == TestStroke.Asc)
                                 pointIndex--;
                             else pointIndex++;
 
@@ -650,7 +650,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                         if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
                             //采集当前数据，上一个点
-                            if (stroke == TestStroke.Forward)
+                            if (stroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -671,7 +671,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                         {
                             var roundTripSetPointData = GetRoundTripSetPointData(UUTTestPanels[j].UUTTestData, PointIndex * CycleCount + CycleIndex - 1); 
 
-                            if (stroke == TestStroke.Forward)
+                            if (stroke == TestStroke.Asc)
                             {
                                 // The same reference pressure goes to every unit. Going up fills
                                 // the ascending side and coming down fills the descending side of
