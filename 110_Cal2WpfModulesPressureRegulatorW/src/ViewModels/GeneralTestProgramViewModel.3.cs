@@ -439,8 +439,8 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                             {
                                                 continue;
                                             }
-                                            if (RealControllerValue.ControlMode == PressureControlMode.TargetPressureControl
-                                                 || RealControllerValue.ControlMode == PressureControlMode.TargetPressureControlWait)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                                 || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 PressureControllerControlState = true;
                                             }
@@ -557,8 +557,8 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                             {
                                                 continue;
                                             }
-                                            if (RealControllerValue.ControlMode == PressureControlMode.TargetPressureControl
-                                                 || RealControllerValue.ControlMode == PressureControlMode.TargetPressureControlWait)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                                 || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 PressureControllerControlState = true;
                                             }
@@ -947,7 +947,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                     {
                                         // Unlike the stability wait, only TargetPressureControl
                                         // counts here; TargetPressureControlWait does not.
-                                        if (RealControllerValue.ControlMode == PressureControlMode.TargetPressureControl)
+                                        if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             PressureControllerControlState = true;
                                         }

@@ -271,7 +271,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                         simulatePressureChange = Math.Round(cp.SetPoint + rdValue.NextDouble() * 0.0001, 4);
                                     }
                                 }
-                                pcmv = new PressureControllerMeasureValue(new Pressure(cp.SetPoint, cp.Unit), new Pressure(simulatePressureChange, cp.Unit) { PressureStringValue = simulatePressureChange.ToString() }, null, null, isStable, PressureControlMode.Measure, false, false);
+                                pcmv = new PressureControllerMeasureValue(new Pressure(cp.SetPoint, cp.Unit), new Pressure(simulatePressureChange, cp.Unit) { PressureStringValue = simulatePressureChange.ToString() }, null, null, isStable, PressureControlMode.Control, false, false);
                             }
                         }
 
@@ -290,7 +290,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                             pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, currentRange.Unit), currentRange.Unit.Name);
                             base.RealControllerValue = pcmv;
                             base.RealReferencePressure = base.RealControllerValue.CurrentPressure;
-                            base.PressureControllerControlState = pcmv.ControlMode == PressureControlMode.FastVent || pcmv.ControlMode == PressureControlMode.Vent;
+                            base.PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Vent;
                         }
                         if (this.BalanceInstance != null)
                            this.BalanceInstance.Add(base.RealReferencePressure.P);
@@ -321,7 +321,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                         {
                                             pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, currentRange.Unit), currentRange.Unit.Name);
                                             base.RealControllerValue = pcmv;
-                                            base.PressureControllerControlState = pcmv.ControlMode == PressureControlMode.FastVent || pcmv.ControlMode == PressureControlMode.Vent;
+                                            base.PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Vent;
                                         }
                                 }));
                             }

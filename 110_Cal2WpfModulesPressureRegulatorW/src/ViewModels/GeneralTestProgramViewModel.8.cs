@@ -343,7 +343,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                     // range so that both are shown in the same unit.
                     pcmv.CurrentPressure = new Pressure(Cal2.MetrologyBase.UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
                     this.RealControllerValue = pcmv;
-                    this.PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Normal || pcmv.ControlMode == PressureControlMode.Extend;
+                    this.PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
                 }
             }
         }

@@ -378,9 +378,9 @@ namespace Cal2.Wpf.Modules.SphygmomanometerTestProgram.ViewModels
                                                 continue;
 
                                             if (RealControllerValue.ControlMode ==
-                                                PressureControlMode.Raise_Control ||
+                                                PressureControlMode.Control ||
                                                 RealControllerValue.ControlMode ==
-                                                PressureControlMode.Fall_Control)
+                                                PressureControlMode.Control)
                                                 PressureControllerControlState = true;
 
                                             if (!RealControllerValue.StableState)
@@ -433,9 +433,9 @@ namespace Cal2.Wpf.Modules.SphygmomanometerTestProgram.ViewModels
                                                 continue;
 
                                             if (RealControllerValue.ControlMode ==
-                                                PressureControlMode.Raise_Control ||
+                                                PressureControlMode.Control ||
                                                 RealControllerValue.ControlMode ==
-                                                PressureControlMode.Fall_Control)
+                                                PressureControlMode.Control)
                                                 PressureControllerControlState = true;
 
                                             PressureControllerStableState = IsStableByReferenceJudge(minMPE);
@@ -635,7 +635,7 @@ namespace Cal2.Wpf.Modules.SphygmomanometerTestProgram.ViewModels
                                         && !RealControllerValue.IsFault)
                                     {
                                         //更新控压状态
-                                        if (RealControllerValue.ControlMode == PressureControlMode.Raise_Control)
+                                        if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                             PressureControllerControlState = true;
                                     }
                                 }
@@ -997,8 +997,8 @@ namespace Cal2.Wpf.Modules.SphygmomanometerTestProgram.ViewModels
                         if (RealControllerValue != null && !RealControllerValue.IsFault)
                         {
                             // 有些控压设备出现控压后，目标压力为0，实际有大压力输出，这时测试程序已经判定达到压力，停止刷新界面，直到100秒后出现控压错误提示，
-                            if (RealControllerValue.ControlMode == PressureControlMode.Raise_Control ||
-                                RealControllerValue.ControlMode == PressureControlMode.Fall_Control)
+                            if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                RealControllerValue.ControlMode == PressureControlMode.Control)
                                 PressureControllerControlState = true;
                             //如果标准器压力为空，继续等待
                             try

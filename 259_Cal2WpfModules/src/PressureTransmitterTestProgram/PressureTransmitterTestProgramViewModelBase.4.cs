@@ -360,8 +360,8 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                                 continue;
                                             if (RealControllerValue.IsFault)
                                                 continue;
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Controlling
-                                                || RealControllerValue.ControlMode == PressureControlMode.FastestController)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                                || RealControllerValue.ControlMode == PressureControlMode.Control)
                                                 PressureControllerControlState = true;
 
                                             if (!RealControllerValue.StableState)
@@ -400,8 +400,8 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                                 continue;
                                             if (RealControllerValue.IsFault)
                                                 continue;
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Controlling
-                                                || RealControllerValue.ControlMode == PressureControlMode.FastestController)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                                || RealControllerValue.ControlMode == PressureControlMode.Control)
                                                 PressureControllerControlState = true;
 
                                             // Under the reference judge, the pressure must be
@@ -761,7 +761,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                 {
                                     if (RealControllerValue != null && !RealControllerValue.IsFault)
                                     {
-                                        if (RealControllerValue.ControlMode == PressureControlMode.Controlling)
+                                        if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                             PressureControllerControlState = true;
                                     }
                                 }

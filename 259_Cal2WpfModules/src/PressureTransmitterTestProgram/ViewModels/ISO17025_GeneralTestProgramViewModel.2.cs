@@ -350,8 +350,8 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
                                     if (RealControllerValue.IsFault) continue;
 
-                                    if (RealControllerValue.ControlMode == PressureControlMode.OnControl ||
-                                                  RealControllerValue.ControlMode == PressureControlMode.Exhausted)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                                  RealControllerValue.ControlMode == PressureControlMode.Control)
                                         this.PressureControllerControlState = true;
 
                                     if (RealControllerValue.StableState == false) stateCount = 0;
@@ -388,8 +388,8 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
                                     if (RealControllerValue.IsFault) continue;
 
-                                    if (RealControllerValue.ControlMode == PressureControlMode.OnControl ||
-                                            RealControllerValue.ControlMode == PressureControlMode.Exhausted)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                            RealControllerValue.ControlMode == PressureControlMode.Control)
                                         this.PressureControllerControlState = true;
 
                                     this.PressureControllerStableState = false;
@@ -424,8 +424,8 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
                                     if (RealControllerValue.IsFault) continue;
 
-                                    if (RealControllerValue.ControlMode == PressureControlMode.OnControl ||
-                                            RealControllerValue.ControlMode == PressureControlMode.Exhausted)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                            RealControllerValue.ControlMode == PressureControlMode.Control)
                                         this.PressureControllerControlState = true;
 
                                     // The second phase treats the point as stable only when the
@@ -777,7 +777,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                             {
                                 if (RealControllerValue != null && RealControllerValue.IsFault == false)
                                 {
-                                    if (RealControllerValue.ControlMode == PressureControlMode.OnControl)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                         this.PressureControllerControlState = true;
                                 }
                             }

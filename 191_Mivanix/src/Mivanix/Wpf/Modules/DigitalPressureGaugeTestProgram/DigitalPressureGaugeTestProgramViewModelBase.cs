@@ -906,7 +906,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                                             continue;
 
                                         if (RealControllerValue.ControlMode == PressureControlMode.Control
-                                            || RealControllerValue.ControlMode == PressureControlMode.AbsVacuumSealing)
+                                            || RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             this.PressureControllerControlState = true;
                                         }
@@ -960,7 +960,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                                             continue;
 
                                         if (RealControllerValue.ControlMode == PressureControlMode.Control
-                                            || RealControllerValue.ControlMode == PressureControlMode.AbsVacuumSealing)
+                                            || RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             this.PressureControllerControlState = true;
                                         }
@@ -2891,7 +2891,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
 
                     // Reads RealControllerValue without a null check, so the reader thread must
                     // already have supplied a value.
-                    PressureControllerControlState = RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.AbsVacuumSealing;
+                    PressureControllerControlState = RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control;
                     PressureControllerStableState = RealControllerValue.StableState;
 
                     if (this.ProgramStatus == TestProgramStatus.CalNextPoint)

@@ -1759,7 +1759,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
 
                                     //判断控压表状态，如果控压表出现故障，跳过本次判断。
                                     if (RealControllerValue.IsFault) continue;
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Controlled) PressureControllerControlState = true;  //参考压力设备已经在进入控制状态并输出控制压力
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control) PressureControllerControlState = true;  //参考压力设备已经在进入控制状态并输出控制压力
                                     // Stability is accepted only after three consecutive stable
                                     // reports, about 0.3 s at this polling rate. Any unstable
                                     // report resets the count.
@@ -1810,7 +1810,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                                         continue;
                                     }
                                     if (RealControllerValue.IsFault) continue;
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Controlled) PressureControllerControlState = true;
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control) PressureControllerControlState = true;
                                     PressureControllerStableState = IsStableByReferenceJudge(PRESSURE_STABLE_TOLERANCE);
                                     //虚拟模式下，不需要稳定
                                     if (IsVirtualPressureController) PressureControllerStableState = true;
@@ -3042,7 +3042,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
 
                     if (RealControllerValue == null || RealControllerValue.IsFault) continue;
 
-                    if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Controlled) PressureControllerControlState = true;  //参考压力设备已经在进入控制状态并输出控制压力
+                    if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control) PressureControllerControlState = true;  //参考压力设备已经在进入控制状态并输出控制压力
 
                     try
                     {
@@ -3472,7 +3472,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
 
                         //判断控压表状态，如果控压表出现故障，跳过本次判断。
                         if (RealControllerValue.IsFault) continue;
-                        if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Controlled) PressureControllerControlState = true;  //参考压力设备已经在进入控制状态并输出控制压力
+                        if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control) PressureControllerControlState = true;  //参考压力设备已经在进入控制状态并输出控制压力
                         if (RealControllerValue.StableState == false) countStable = 0;
                         else countStable += 1;
                         PressureControllerStableState = RealControllerValue.StableState;
@@ -3522,7 +3522,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
 
                         //判断控压表状态，如果控压表出现故障，跳过本次判断。
                         if (RealControllerValue.IsFault) continue;
-                        if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Controlled) PressureControllerControlState = true;  //参考压力设备已经在进入控制状态并输出控制压力
+                        if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control) PressureControllerControlState = true;  //参考压力设备已经在进入控制状态并输出控制压力
 
                         PressureControllerStableState = IsStableByReferenceJudge(PRESSURE_STABLE_TOLERANCE);
                         //虚拟模式下，不需要稳定

@@ -1410,7 +1410,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                                     DispatcherSleeper.Sleep(0.1);
                                     if (RealControllerValue != null && !RealControllerValue.IsFault)
                                     {
-                                        if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Hold) PressureControllerControlState = true;
+                                        if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control) PressureControllerControlState = true;
                                         // Three consecutive stable samples, about 0.3 s apart, are
                                         // required so that one stable flag cannot end the wait.
                                         if (!RealControllerValue.StableState) stableCount = 0; else stableCount++;
@@ -1435,7 +1435,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                                     DispatcherSleeper.Sleep(0.1);
                                     if (RealControllerValue != null && !RealControllerValue.IsFault)
                                     {
-                                        if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Hold) PressureControllerControlState = true;
+                                        if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control) PressureControllerControlState = true;
                                         PressureControllerStableState = IsStableByReferenceJudge(PRESSURE_STABLE_TOLERANCE);
                                         if (IsVirtualPressureController) PressureControllerStableState = true;
                                     }
@@ -2284,7 +2284,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint || ProgramStatus == TestProgramStatus.CalPreviousPoint || ProgramStatus == TestProgramStatus.CalNextPoint || ProgramStatus == TestProgramStatus.CollectingData) break;
                     DispatcherSleeper.Sleep(0.2);
                     if (RealControllerValue == null || RealControllerValue.IsFault) continue;
-                    if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Hold)
+                    if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                     {
                         PressureControllerControlState = true;
                     }

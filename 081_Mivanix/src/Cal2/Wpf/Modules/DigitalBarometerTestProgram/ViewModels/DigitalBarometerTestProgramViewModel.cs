@@ -798,7 +798,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                                         if (RealControllerValue == null) continue;
                                         if (RealControllerValue.IsFault) continue;
 
-                                        if (RealControllerValue.ControlMode == PressureControlMode.SetPointControl || RealControllerValue.ControlMode == PressureControlMode.PressureControl)
+                                        if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             this.PressureControllerControlState = true;
                                         // Any unstable reading resets the counter. The loop exits
                                         // only after at least three stable readings in a row,
@@ -835,7 +835,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                                         if (RealControllerValue == null) continue;
                                         if (RealControllerValue.IsFault) continue;
 
-                                        if (RealControllerValue.ControlMode == PressureControlMode.SetPointControl || RealControllerValue.ControlMode == PressureControlMode.PressureControl)
+                                        if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             this.PressureControllerControlState = true;
 
                                         this.PressureControllerStableState = IsStableByReferenceJudge(minTolerance);
@@ -1068,7 +1068,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                                 {
                                     if (this.RealControllerValue != null && !this.RealControllerValue.IsFault)
                                     {
-                                        if (this.RealControllerValue.ControlMode == PressureControlMode.SetPointControl)
+                                        if (this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             this.PressureControllerControlState = true;
                                         }
@@ -2149,7 +2149,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                     if (this.ProgramStatus == TestProgramStatus.Finished) break;
                     // Assumes RealControllerValue is already set by the reference live-data
                     // thread.
-                    this.PressureControllerControlState = (this.RealControllerValue.ControlMode == PressureControlMode.SetPointControl || this.RealControllerValue.ControlMode == PressureControlMode.PressureControl);
+                    this.PressureControllerControlState = (this.RealControllerValue.ControlMode == PressureControlMode.Control || this.RealControllerValue.ControlMode == PressureControlMode.Control);
                     this.PressureControllerStableState = this.RealControllerValue.StableState;
                     //準備下一點或上一點
                     if (this.ProgramStatus == TestProgramStatus.CalNextPoint)

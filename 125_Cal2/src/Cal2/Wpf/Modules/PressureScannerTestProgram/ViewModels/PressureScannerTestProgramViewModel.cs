@@ -799,8 +799,8 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                                         }
                                         if (!RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Measure ||
-                                                RealControllerValue.ControlMode == PressureControlMode.VentHold)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                                RealControllerValue.ControlMode == PressureControlMode.Control)
                                                 PressureControllerControlState = true;
 
                                             if (!RealControllerValue.StableState)
@@ -855,8 +855,8 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                                         }
                                         if (!RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Measure ||
-                                                RealControllerValue.ControlMode == PressureControlMode.VentHold)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                                RealControllerValue.ControlMode == PressureControlMode.Control)
                                                 PressureControllerControlState = true;
                                             PressureControllerStableState = IsStableByReferenceJudge(minTolerance);
                                         }
@@ -1121,7 +1121,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                             {
                                 if (RealControllerValue != null && !RealControllerValue.IsFault)
                                 {
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Measure)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                         PressureControllerControlState = true;
                                 }
                             }
@@ -2270,7 +2270,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                         break;
                     if (ProgramStatus == TestProgramStatus.Finished)
                         break;
-                    PressureControllerControlState = (RealControllerValue.ControlMode == PressureControlMode.Measure || RealControllerValue.ControlMode == PressureControlMode.VentHold);
+                    PressureControllerControlState = (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control);
                     PressureControllerStableState = RealControllerValue.StableState;
 
                     if (ProgramStatus == TestProgramStatus.CalNextPoint)

@@ -746,7 +746,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                             continue;
                         }
                         if (TestProgramViewModel.RealControllerValue.ControlMode == PressureControlMode.Control 
-                            || TestProgramViewModel.RealControllerValue.ControlMode == PressureControlMode.Solution)
+                            || TestProgramViewModel.RealControllerValue.ControlMode == PressureControlMode.Control)
                         {
                             TestProgramViewModel.PressureControllerControlState = true;
                         }

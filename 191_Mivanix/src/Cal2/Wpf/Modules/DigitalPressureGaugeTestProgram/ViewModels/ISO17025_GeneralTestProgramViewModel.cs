@@ -922,7 +922,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                                 continue;
                                             }
 
-                                            if (this.RealControllerValue.ControlMode == PressureControlMode.Brake || this.RealControllerValue.ControlMode == PressureControlMode.Control)
+                                            if (this.RealControllerValue.ControlMode == PressureControlMode.Control || this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 this.PressureControllerControlState = true;
                                             }
@@ -968,7 +968,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                                 continue;
                                             }
 
-                                            if (this.RealControllerValue.ControlMode == PressureControlMode.Brake || this.RealControllerValue.ControlMode == PressureControlMode.Control)
+                                            if (this.RealControllerValue.ControlMode == PressureControlMode.Control || this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 this.PressureControllerControlState = true;
                                             }
@@ -1007,7 +1007,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                                 continue;
                                             }
 
-                                            if (this.RealControllerValue.ControlMode == PressureControlMode.Brake || this.RealControllerValue.ControlMode == PressureControlMode.Control)
+                                            if (this.RealControllerValue.ControlMode == PressureControlMode.Control || this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 this.PressureControllerControlState = true;
                                             }
@@ -1309,7 +1309,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                             {
                                 if (this.RealControllerValue != null && !this.RealControllerValue.IsFault)
                                 {
-                                    if (this.RealControllerValue.ControlMode == PressureControlMode.Brake)
+                                    if (this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                     {
                                         this.PressureControllerControlState = true;
                                     }
@@ -3164,7 +3164,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                     if (this.ProgramStatus == TestProgramStatus.Finished)
                         break;
 
-                    this.PressureControllerControlState = this.RealControllerValue.ControlMode == PressureControlMode.Brake || this.RealControllerValue.ControlMode == PressureControlMode.Control;
+                    this.PressureControllerControlState = this.RealControllerValue.ControlMode == PressureControlMode.Control || this.RealControllerValue.ControlMode == PressureControlMode.Control;
                     this.PressureControllerStableState = this.RealControllerValue.StableState;
 
                     if (this.ProgramStatus == TestProgramStatus.CalNextPoint)

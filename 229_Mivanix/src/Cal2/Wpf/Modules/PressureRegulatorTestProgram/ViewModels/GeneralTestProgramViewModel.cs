@@ -1345,7 +1345,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
 
                                         if (RealControllerValue != null && !RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Normal || RealControllerValue.ControlMode == PressureControlMode.Tracking)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 PressureControllerControlState = true;
                                             }
@@ -1444,7 +1444,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
 
                                         if (RealControllerValue != null && !RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Normal || RealControllerValue.ControlMode == PressureControlMode.Tracking)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 PressureControllerControlState = true;
                                             }
@@ -1772,7 +1772,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                             {
                                 if (RealControllerValue != null && !RealControllerValue.IsFault)
                                 {
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Normal)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                     {
                                         PressureControllerControlState = true;
                                     }
@@ -2292,7 +2292,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                                     if (testPointCount % 4 == 0) testValue = Math.Round(setPointInfo.SetPoint + random.NextDouble() * 0.0001, 4);   //不稳定依据实际情况
                                 }
 
-                                pcmv = new PressureControllerMeasureValue(new Pressure(setPointInfo.SetPoint, setPointInfo.Unit), new Pressure(testValue, setPointInfo.Unit) { PressureStringValue = testValue.ToString() }, null, null, faultState, PressureControlMode.Normal, false, false);
+                                pcmv = new PressureControllerMeasureValue(new Pressure(setPointInfo.SetPoint, setPointInfo.Unit), new Pressure(testValue, setPointInfo.Unit) { PressureStringValue = testValue.ToString() }, null, null, faultState, PressureControlMode.Control, false, false);
                             }
                         }
 
@@ -2307,7 +2307,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                         RealControllerValue = pcmv;
                         RealReferencePressure = RealControllerValue.CurrentPressure;
 
-                        PressureControllerControlState = (pcmv.ControlMode == PressureControlMode.Normal || pcmv.ControlMode == PressureControlMode.Tracking);
+                        PressureControllerControlState = (pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control);
 
                         if (BalanceInstance != null)
                             BalanceInstance.Add(RealReferencePressure.P);
@@ -2336,7 +2336,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
 
                                     pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
                                     RealControllerValue = pcmv;
-                                    PressureControllerControlState = (pcmv.ControlMode == PressureControlMode.Normal || pcmv.ControlMode == PressureControlMode.Tracking);
+                                    PressureControllerControlState = (pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control);
                                 }));
                             }
 

@@ -1017,7 +1017,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                                             else
                                             {
                                                 if (RealControllerValue.IsFault) continue;
-                                                if (RealControllerValue.ControlMode == PressureControlMode.Controlling || RealControllerValue.ControlMode == PressureControlMode.Pumping)
+                                                if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                                 {
                                                     PressureControllerControlState = true;
                                                 }
@@ -1058,7 +1058,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                                             else
                                             {
                                                 if (RealControllerValue.IsFault) continue;
-                                                if (RealControllerValue.ControlMode == PressureControlMode.Controlling || RealControllerValue.ControlMode == PressureControlMode.Pumping)
+                                                if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                                 {
                                                     PressureControllerControlState = true;
                                                 }
@@ -1330,7 +1330,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                             {
                                 if (RealControllerValue != null && !RealControllerValue.IsFault)
                                 {
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Controlling)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                     {
                                         PressureControllerControlState = true;
                                     }

@@ -611,7 +611,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                                     DispatcherSleeper.Sleep(0.1);       //界面刷新时间100ms
                                     if (this.RealControllerValue != null && !this.RealControllerValue.IsFault)
                                     {
-                                        if (this.RealControllerValue.ControlMode == PressureControlMode.Ascending || this.RealControllerValue.ControlMode == PressureControlMode.Descending)
+                                        if (this.RealControllerValue.ControlMode == PressureControlMode.Control || this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             this.PressureControllerControlState = true;
                                         }
@@ -656,7 +656,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
 
                                     if (this.RealControllerValue != null && !this.RealControllerValue.IsFault)
                                     {
-                                        if (this.RealControllerValue.ControlMode == PressureControlMode.Ascending || this.RealControllerValue.ControlMode == PressureControlMode.Descending)
+                                        if (this.RealControllerValue.ControlMode == PressureControlMode.Control || this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             this.PressureControllerControlState = true;
                                         }
@@ -955,7 +955,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                             {
                                 if (this.RealControllerValue != null && !this.RealControllerValue.IsFault)
                                 {
-                                    if (this.RealControllerValue.ControlMode == PressureControlMode.Ascending)
+                                    if (this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                     {
                                         this.PressureControllerControlState = true;
                                     }

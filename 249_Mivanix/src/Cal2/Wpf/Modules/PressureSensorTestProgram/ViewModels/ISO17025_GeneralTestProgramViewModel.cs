@@ -604,8 +604,8 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                                         if (RealControllerValue != null
                                             && !RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Pressuring
-                                                || RealControllerValue.ControlMode == PressureControlMode.Exhausting)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                                || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 this.PressureControllerControlState = true;
                                             }
@@ -638,8 +638,8 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                                         if (RealControllerValue != null
                                             && !RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Pressuring
-                                                || RealControllerValue.ControlMode == PressureControlMode.Exhausting)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                                || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 this.PressureControllerControlState = true;
                                             }
@@ -672,8 +672,8 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                                         if (RealControllerValue != null
                                             && !RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Pressuring
-                                                || RealControllerValue.ControlMode == PressureControlMode.Exhausting)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                                || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 this.PressureControllerControlState = true;
                                             }
@@ -943,7 +943,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                                 {
                                     if (RealControllerValue != null && !RealControllerValue.IsFault)
                                     {
-                                        if (RealControllerValue.ControlMode == PressureControlMode.Pressuring)
+                                        if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             PressureControllerControlState = true;
                                         }

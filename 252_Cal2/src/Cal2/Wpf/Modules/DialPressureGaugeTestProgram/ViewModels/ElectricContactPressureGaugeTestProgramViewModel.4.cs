@@ -389,7 +389,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         }
 
                                         #region 获取压力控制器的控制状态和稳定状态
-                                        if (RealControllerValue.ControlMode == PressureControlMode.Closed || RealControllerValue.ControlMode == PressureControlMode.Open)
+                                        if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             PressureControllerControlState = true;
                                         }
@@ -439,7 +439,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         }
 
                                         #region 获取压力控制器的控制状态和稳定状态
-                                        if (RealControllerValue.ControlMode == PressureControlMode.Closed || RealControllerValue.ControlMode == PressureControlMode.Open)
+                                        if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             PressureControllerControlState = true;
                                         }
@@ -741,7 +741,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             {
                                 if (RealControllerValue != null && !RealControllerValue.IsFault)
                                 {
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Closed)//闭环控制状态下
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control)//闭环控制状态下
                                     {
                                         PressureControllerControlState = true;
                                     }

@@ -1103,8 +1103,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 continue;
                             if (RealControllerValue.IsFault)
                                 continue;
-                            if (RealControllerValue.ControlMode == PressureControlMode.Local ||
-                                RealControllerValue.ControlMode == PressureControlMode.Remote)
+                            if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                RealControllerValue.ControlMode == PressureControlMode.Control)
                             {
                                 this.PressureControllerControlState = true;
                             }
@@ -1145,8 +1145,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 continue;
                             if (RealControllerValue.IsFault)
                                 continue;
-                            if (RealControllerValue.ControlMode == PressureControlMode.Local ||
-                                RealControllerValue.ControlMode == PressureControlMode.Remote)
+                            if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                RealControllerValue.ControlMode == PressureControlMode.Control)
                             {
                                 this.PressureControllerControlState = true;
                             }
@@ -1438,7 +1438,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     if (RealControllerValue != null && !RealControllerValue.IsFault)
                     {
                         // 设置压控控制标志
-                        if (RealControllerValue.ControlMode == PressureControlMode.Local)
+                        if (RealControllerValue.ControlMode == PressureControlMode.Control)
                         {
                             this.PressureControllerControlState = true;
                         }
@@ -2268,7 +2268,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     continue;
                 }
 
-                if (RealControllerValue.ControlMode == PressureControlMode.Local || RealControllerValue.ControlMode == PressureControlMode.Remote)
+                if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                     this.PressureControllerControlState = true;
                 this.PressureControllerStableState = RealControllerValue.StableState;
 

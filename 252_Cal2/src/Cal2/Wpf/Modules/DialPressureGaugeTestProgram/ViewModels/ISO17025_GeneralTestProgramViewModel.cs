@@ -1128,8 +1128,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             DispatcherSleeper.Sleep(0.1);
                             if (RealControllerValue != null && !RealControllerValue.IsFault)
                             {
-                                if (RealControllerValue.ControlMode == PressureControlMode.ClosedLoop_Control
-                                    || RealControllerValue.ControlMode == PressureControlMode.Pressure_Control)
+                                if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                    || RealControllerValue.ControlMode == PressureControlMode.Control)
                                 {
                                     this.PressureControllerControlState = true;
                                 }
@@ -1166,8 +1166,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             DispatcherSleeper.Sleep(0.1);
                             if (RealControllerValue != null && !RealControllerValue.IsFault)
                             {
-                                if (RealControllerValue.ControlMode == PressureControlMode.ClosedLoop_Control
-                                     || RealControllerValue.ControlMode == PressureControlMode.Pressure_Control)
+                                if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                     || RealControllerValue.ControlMode == PressureControlMode.Control)
                                 {
                                     this.PressureControllerControlState = true;
                                 }
@@ -1438,7 +1438,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 {
                     if (RealControllerValue != null && !RealControllerValue.IsFault)
                     {
-                        if (RealControllerValue.ControlMode == PressureControlMode.ClosedLoop_Control)
+                        if (RealControllerValue.ControlMode == PressureControlMode.Control)
                         {
                             this.PressureControllerControlState = true;
                         }
@@ -2205,8 +2205,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     stableCount = 0;
                     continue;
                 }
-                if (RealControllerValue.ControlMode == PressureControlMode.ClosedLoop_Control
-                    || RealControllerValue.ControlMode == PressureControlMode.Pressure_Control)
+                if (RealControllerValue.ControlMode == PressureControlMode.Control
+                    || RealControllerValue.ControlMode == PressureControlMode.Control)
                 {
                     PressureControllerControlState = true;
                 }

@@ -795,7 +795,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         {
                                             if (RealControllerValue.IsFault)
                                                 continue;
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.NoControl)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 PressureControllerControlState = true;
                                             }
@@ -845,7 +845,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         {
                                             if (RealControllerValue.IsFault)
                                                 continue;
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.NoControl)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 PressureControllerControlState = true;
                                             }

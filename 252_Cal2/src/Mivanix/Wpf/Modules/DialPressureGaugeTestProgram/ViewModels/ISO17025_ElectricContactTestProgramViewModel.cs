@@ -412,8 +412,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                                 continue;
                                             }
 
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Fast ||
-                                                RealControllerValue.ControlMode == PressureControlMode.Slow)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                                RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 PressureControllerControlState = true;
                                             }
@@ -462,8 +462,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                                 continue;
                                             }
 
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Fast ||
-                                                RealControllerValue.ControlMode == PressureControlMode.Slow)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                                RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 PressureControllerControlState = true;
                                             }
@@ -507,8 +507,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                                 continue;
                                             }
 
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Fast ||
-                                                RealControllerValue.ControlMode == PressureControlMode.Slow)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                                RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 PressureControllerControlState = true;
                                             }
@@ -824,7 +824,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 //如果仍然稳定则改变为已控制状态
                                 if (RealControllerValue != null && !RealControllerValue.IsFault)
                                 {
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Fast)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                     {
                                         PressureControllerControlState = true;
                                     }

@@ -1567,7 +1567,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 if (ProgramStatus == TestProgramStatus.Stopping)
                     break;
                 // The control state is true only in Normal or Slow control mode.
-                if ((RealControllerValue.ControlMode == PressureControlMode.Normal) || (RealControllerValue.ControlMode == PressureControlMode.Slow))
+                if ((RealControllerValue.ControlMode == PressureControlMode.Control) || (RealControllerValue.ControlMode == PressureControlMode.Control))
                 {
                     PressureControllerControlState = true;
                 }

@@ -47,8 +47,8 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     break;
                 }
                 //判定压力动态控制器在控制状态
-                if (this.RealControllerValue.ControlMode == Cal2.MetrologyBase.MeasureValue.PressureControlMode.HydraulicPumpSetPressure
-                    || this.RealControllerValue.ControlMode == Cal2.MetrologyBase.MeasureValue.PressureControlMode.StepverPumpSetPressure)
+                if (this.RealControllerValue.ControlMode == Cal2.MetrologyBase.MeasureValue.PressureControlMode.Control
+                    || this.RealControllerValue.ControlMode == Cal2.MetrologyBase.MeasureValue.PressureControlMode.Control)
                 {
                     this.PressureControllerControlState = true;
                 }

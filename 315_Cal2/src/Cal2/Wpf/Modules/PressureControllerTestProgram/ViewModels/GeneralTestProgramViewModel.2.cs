@@ -319,7 +319,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                     }
                                     else
                                     {
-                                        if (DUTRealControllerValue.ControlMode == PressureControlMode.Controlling || DUTRealControllerValue.ControlMode == PressureControlMode.Stop)
+                                        if (DUTRealControllerValue.ControlMode == PressureControlMode.Control || DUTRealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             DUTPressureControllerControlState = true;
                                         }

@@ -152,8 +152,8 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                 DispatcherSleeper.Sleep(0.1);
                                 if (DUTRealControllerValue == null) continue;
                                 if (DUTRealControllerValue.IsFault) continue;//忽略压控器故障影响
-                                if (DUTRealControllerValue.ControlMode == PressureControlMode.FixedOutput 
-                                    || DUTRealControllerValue.ControlMode == PressureControlMode.PressureControl)
+                                if (DUTRealControllerValue.ControlMode == PressureControlMode.Control 
+                                    || DUTRealControllerValue.ControlMode == PressureControlMode.Control)
                                 {
                                     DUTPressureControllerControlState = true;
                                 }
@@ -424,8 +424,8 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                 DispatcherSleeper.Sleep(0.1);
                                 if (DUTRealControllerValue == null) continue;
                                 if (DUTRealControllerValue.IsFault) continue;//忽略压控器故障影响
-                                if (DUTRealControllerValue.ControlMode == PressureControlMode.FixedOutput 
-                                    || DUTRealControllerValue.ControlMode == PressureControlMode.PressureControl)
+                                if (DUTRealControllerValue.ControlMode == PressureControlMode.Control 
+                                    || DUTRealControllerValue.ControlMode == PressureControlMode.Control)
                                 {
                                     DUTPressureControllerControlState = true;
                                 }
@@ -510,8 +510,8 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             DispatcherSleeper.Sleep(0.1);
                             if (DUTRealControllerValue == null) continue;
                             if (DUTRealControllerValue.IsFault) continue;//忽略压控器故障影响
-                            if (DUTRealControllerValue.ControlMode == PressureControlMode.FixedOutput 
-                                || DUTRealControllerValue.ControlMode == PressureControlMode.PressureControl)
+                            if (DUTRealControllerValue.ControlMode == PressureControlMode.Control 
+                                || DUTRealControllerValue.ControlMode == PressureControlMode.Control)
                             {
                                 DUTPressureControllerControlState = true;
                             }

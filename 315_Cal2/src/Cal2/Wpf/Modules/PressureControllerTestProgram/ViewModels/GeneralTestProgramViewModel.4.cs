@@ -381,7 +381,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                     BalanceInstance.Add(this.RealReferencePressure.P);
 
                                 this.PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control
-                                    || pcmv.ControlMode == PressureControlMode.Pneumatic;
+                                    || pcmv.ControlMode == PressureControlMode.Control;
                             }
                             else  // 压力校准器工作实例是压力表
                             {
@@ -412,7 +412,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                               this.RealControllerValue = pcmv;
 
                                               this.PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control
-                                                  || pcmv.ControlMode == PressureControlMode.Pneumatic;
+                                                  || pcmv.ControlMode == PressureControlMode.Control;
                                           })
                                           );
                                     }

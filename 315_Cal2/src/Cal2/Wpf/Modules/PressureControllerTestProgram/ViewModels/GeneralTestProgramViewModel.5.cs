@@ -106,7 +106,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                             }
                                             res = new PressureControllerMeasureValue(new Pressure(CurrentSetPoint.SetPoint, CurrentSetPoint.Unit),
                                                 new Pressure(pressureValue, CurrentSetPoint.Unit) { PressureStringValue = pressureValue.ToString() },
-                                                            null, null, reachPointSteady, PressureControlMode.MeasureMode, false, false);
+                                                            null, null, reachPointSteady, PressureControlMode.Control, false, false);
                                         }
                                         // A missing or invalid reply clears the live value instead
                                         // of keeping the previous one, so stale data is never

@@ -420,8 +420,8 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
                         if (this.DUTRealControllerValue == null || this.DUTRealControllerValue.IsFault) continue;
 
-                        if (this.DUTRealControllerValue.ControlMode == PressureControlMode.ControlMode
-                            || this.DUTRealControllerValue.ControlMode == PressureControlMode.SealedControlMode)
+                        if (this.DUTRealControllerValue.ControlMode == PressureControlMode.Control
+                            || this.DUTRealControllerValue.ControlMode == PressureControlMode.Control)
                         {
                             this.DUTPressureControllerControlState = true;
                         }

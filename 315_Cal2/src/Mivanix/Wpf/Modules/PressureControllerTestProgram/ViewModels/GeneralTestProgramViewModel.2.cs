@@ -290,7 +290,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
                                     if (RealControllerValue.IsFault)
                                         continue;
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Measuring || RealControllerValue.ControlMode == PressureControlMode.Controlling)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                         PressureControllerControlState = true;
 
                                     if (RealControllerValue.StableState == false) stablityCountFirst = 0;
@@ -331,7 +331,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
                                     if (RealControllerValue.IsFault)
                                         continue;
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Measuring || RealControllerValue.ControlMode == PressureControlMode.Controlling)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                         PressureControllerControlState = true;
 
                                     PressureControllerStableState = IsStableByReferenceJudge(min_tol);
@@ -522,7 +522,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         {
                             if (RealControllerValue != null && !RealControllerValue.IsFault)
                             {
-                                if (RealControllerValue.ControlMode == PressureControlMode.Measuring)
+                                if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                     PressureControllerControlState = true;
                             }
                         }

@@ -868,8 +868,8 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
 
                                     if (this.RealControllerValue != null && !this.RealControllerValue.IsFault)
                                     {
-                                        if (this.RealControllerValue.ControlMode == PressureControlMode.Local ||
-                                            this.RealControllerValue.ControlMode == PressureControlMode.Remote)
+                                        if (this.RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                            this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             this.PressureControllerControlState = true;
                                         }
@@ -917,8 +917,8 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
 
                                     if (this.RealControllerValue != null && !this.RealControllerValue.IsFault)
                                     {
-                                        if (this.RealControllerValue.ControlMode == PressureControlMode.Local ||
-                                            this.RealControllerValue.ControlMode == PressureControlMode.Remote)
+                                        if (this.RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                            this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             this.PressureControllerControlState = true;
                                         }
@@ -1223,7 +1223,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                             {
                                 if (this.RealControllerValue != null && !this.RealControllerValue.IsFault)
                                 {
-                                    if (this.RealControllerValue.ControlMode == PressureControlMode.Local)
+                                    if (this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                     {
                                         this.PressureControllerControlState = true;
                                     }

@@ -298,8 +298,8 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                 {
                                     pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
                                     RealControllerValue = (PressureControllerMeasureValue)pcmv;
-                                    PressureControllerControlState = pcmv.ControlMode == PressureControlMode.ConstOutput || pcmv.ControlMode == PressureControlMode.QuickAdjust;
-                                    PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Measure;
+                                    PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
+                                    PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Standby_Measure;
                                 }
                             }
                             else
@@ -323,8 +323,8 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                             {
                                                 pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
                                                 RealControllerValue = (PressureControllerMeasureValue)pcmv;
-                                                PressureControllerControlState = pcmv.ControlMode == PressureControlMode.ConstOutput || pcmv.ControlMode == PressureControlMode.QuickAdjust;
-                                                PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Measure;
+                                                PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
+                                                PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Standby_Measure;
                                             }
                                         }));
                                     }
@@ -401,7 +401,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                             null,
                                             null,
                                             isReachedTime,
-                                            PressureControlMode.ConstOutput);
+                                            PressureControlMode.Control);
                                     }
                                 }
 
@@ -423,8 +423,8 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                     // in the range unit.
                                     if (BalanceInstance != null)
                                         BalanceInstance.Add(RealReferencePressure.P);
-                                    PressureControllerControlState = pcmv.ControlMode == PressureControlMode.ConstOutput || pcmv.ControlMode == PressureControlMode.QuickAdjust;
-                                    PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Measure;
+                                    PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
+                                    PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Standby_Measure;
                                 }
                             }
                             else
@@ -446,8 +446,8 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                             {
                                                 pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
                                                 RealControllerValue = (PressureControllerMeasureValue)pcmv;
-                                                PressureControllerControlState = pcmv.ControlMode == PressureControlMode.ConstOutput || pcmv.ControlMode == PressureControlMode.QuickAdjust;
-                                                PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Measure;
+                                                PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
+                                                PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Standby_Measure;
                                             }
                                         }));
                                     }

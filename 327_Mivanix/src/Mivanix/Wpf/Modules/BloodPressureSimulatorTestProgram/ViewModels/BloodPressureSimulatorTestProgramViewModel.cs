@@ -287,7 +287,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                         }
                                         // 如果实际为输出模式，将界面的标志为设置为输出模式，否则只能控制一次。
                                         if (realControllerValue.ControlMode == PressureControlMode.Control ||
-                                            realControllerValue.ControlMode == PressureControlMode.Ventilate)
+                                            realControllerValue.ControlMode == PressureControlMode.Vent)
                                         {
                                             // A reading in control or vent mode marks the
                                             // controller as controlling, so it is not commanded
@@ -347,7 +347,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                         }
                                         // 如果实际为输出模式，将界面的标志为设置为输出模式，否则只能控制一次。
                                         if (realControllerValue.ControlMode == PressureControlMode.Control ||
-                                            realControllerValue.ControlMode == PressureControlMode.Ventilate)
+                                            realControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             PressureControllerControlState = true;
                                         }
