@@ -89,7 +89,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                     CurrStroke = strokeType;
                     // The End Asc button is only offered on the descending stroke of a partial
                     // (Low/High) calibration.
-                    if (strokeType == TestStroke.Desc && CurrentCal != CalibrationType.All)
+                    if (strokeType == TestStroke.Desc && CurrentCal != CalibrationType.High)
                         IsShowEndAscButton = true;
                     else
                         IsShowEndAscButton = false;
@@ -155,7 +155,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                 // This copies them into the Desc* fields for the shared turning
                                 // point.
                                 spData.DescRefValue = spData.AscRefValue;
-                                if (CurrentCal == CalibrationType.All || CurrentCal == CalibrationType.Low)
+                                if (CurrentCal == CalibrationType.High || CurrentCal == CalibrationType.Low)
                                 {
                                     if (CalibrationProfile.IsTapping)
                                     {
@@ -304,9 +304,9 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                             {
                                 //下达设定值
                                 PressureRange uutRange = null;
-                                // A full calibration uses the main range; Low/High use Range2. The
+                                // The high check uses the main range; the others use Range2. The
                                 // set point is sent in that range's unit.
-                                if (CurrentCal == CalibrationType.All)
+                                if (CurrentCal == CalibrationType.High)
                                     uutRange = caliProfile.Range;
                                 else
                                     uutRange = caliProfile.Range2;
@@ -362,7 +362,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                             }
 
                             //取得标气需要的大气压
-                            if (strokeType == TestStroke.Desc && CurrentCal != CalibrationType.All
+                            if (strokeType == TestStroke.Desc && CurrentCal != CalibrationType.High
                                 && !IsNotTips)
                             {
                                 // At the start of each descending point of a partial calibration,
@@ -385,7 +385,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                     UUTTestPanels[i].UUTInfo as PressureRegulatorWithFlowmeterInfo;
                                 // inRange ends up as the last unit's range and sets the stability
                                 // band below, so all units are expected to share a range.
-                                inRange = CurrentCal == CalibrationType.All ? uutInfo.Range : uutInfo.Range2;
+                                inRange = CurrentCal == CalibrationType.High ? uutInfo.Range : uutInfo.Range2;
                                 double deviceTolerance = uutInfo.GetInnerDeviceTolerance(true, CurrentCal == CalibrationType.High);
                                 if (Double.IsNaN(inDeviceTorelance) || inDeviceTorelance > deviceTolerance)
                                     inDeviceTorelance = deviceTolerance;
@@ -454,7 +454,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                             // shortfall must exceed 5.
                                             if (CurrentSetPoint.SetPoint != 0 //不判断零点
                                                 && strokeType == TestStroke.Desc  //只有下行在判断，上行目前有问题
-                                                && CurrentCal != CalibrationType.All
+                                                && CurrentCal != CalibrationType.High
                                                 && PressureControllerControlState //保证是控制状态的时候才进行判断，避免控制时可能出现的波动
                                                 && !IsNotTips
                                                 && SafeValveInstance != null
@@ -482,7 +482,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                                         for (int uutIndex = 0; uutIndex < UUTTestPanels.Count; uutIndex++)
                                                         {
                                                             InnerDevice_PressureGauge_TestData deviceTestData =
-                                                                CurrentCal == CalibrationType.All
+                                                                CurrentCal == CalibrationType.High
                                                                     ? (UUTTestPanels[uutIndex].UUTTestData as JJF1328_2011_WithFlowmeter_TestData).
                                                                         HighTestData
                                                                     : (UUTTestPanels[uutIndex].UUTTestData as JJF1328_2011_WithFlowmeter_TestData).
@@ -565,7 +565,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
 
                                             if (CurrentSetPoint.SetPoint != 0 //不判断零点
                                                 && strokeType == TestStroke.Desc  //只有下行在判断，上行目前有问题
-                                                && CurrentCal != CalibrationType.All
+                                                && CurrentCal != CalibrationType.High
                                                 && PressureControllerControlState //保证是控制状态的时候才进行判断，避免控制时可能出现的波动
                                                 && !IsNotTips
                                                 && SafeValveInstance != null
@@ -585,7 +585,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                                         for (int uutIndex = 0; uutIndex < UUTTestPanels.Count; uutIndex++)
                                                         {
                                                             InnerDevice_PressureGauge_TestData deviceTestData =
-                                                                CurrentCal == CalibrationType.All
+                                                                CurrentCal == CalibrationType.High
                                                                     ? (UUTTestPanels[uutIndex].UUTTestData as JJF1328_2011_WithFlowmeter_TestData).
                                                                         HighTestData
                                                                     : (UUTTestPanels[uutIndex].UUTTestData as JJF1328_2011_WithFlowmeter_TestData).
@@ -786,7 +786,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                 for (int uutIndex = 0; uutIndex < UUTTestPanels.Count; uutIndex++)
                                 {
                                     InnerDevice_PressureGauge_TestData deviceTestData =
-                                        CurrentCal == CalibrationType.All
+                                        CurrentCal == CalibrationType.High
                                             ? (UUTTestPanels[uutIndex].UUTTestData as JJF1328_2011_WithFlowmeter_TestData).
                                                 HighTestData
                                             : (UUTTestPanels[uutIndex].UUTTestData as JJF1328_2011_WithFlowmeter_TestData).
@@ -1020,7 +1020,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                     // This limit comes from the profile point count rather than
                                     // currPointCount, so in a retest it can go beyond the
                                     // shortened stroke.
-                                    if (savedPointIndex < (CurrentCal == CalibrationType.All ? caliProfile.Points.Count - 1 : caliProfile.Points2.Count - 1))
+                                    if (savedPointIndex < (CurrentCal == CalibrationType.High ? caliProfile.Points.Count - 1 : caliProfile.Points2.Count - 1))
                                     {
                                         savedPointIndex += 2;
                                         pointIndex -= 2;
@@ -1034,7 +1034,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                 for (int uutIndex = 0; uutIndex < UUTTestPanels.Count; uutIndex++)
                                 {
                                     InnerDevice_PressureGauge_TestData deviceTestData =
-                                        CurrentCal == CalibrationType.All
+                                        CurrentCal == CalibrationType.High
                                             ? (UUTTestPanels[uutIndex].UUTTestData as JJF1328_2011_WithFlowmeter_TestData).
                                                 HighTestData
                                             : (UUTTestPanels[uutIndex].UUTTestData as JJF1328_2011_WithFlowmeter_TestData).
@@ -1056,7 +1056,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                             for (int uutDeviceIndex = 0; uutDeviceIndex < UUTTestPanels.Count; uutDeviceIndex++)
                             {
                                 InnerDevice_PressureGauge_TestData innerDevice_PressureGauge_TestData =
-                                CurrentCal == CalibrationType.All
+                                CurrentCal == CalibrationType.High
                                     ? (UUTTestPanels[uutDeviceIndex].UUTTestData as
                                        JJF1328_2011_WithFlowmeter_TestData).HighTestData
                                     : (UUTTestPanels[uutDeviceIndex].UUTTestData as
@@ -1127,7 +1127,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                             }
 
                             //超压判断
-                            if (strokeType == TestStroke.Desc && (CurrentCal == CalibrationType.All
+                            if (strokeType == TestStroke.Desc && (CurrentCal == CalibrationType.High
                                                                       ? caliProfile.RequiredExecuteOverPressure(PointIndex)
                                                                       : caliProfile.RequiredExecuteOverPressureLow
                                                                         (PointIndex)))
@@ -1167,7 +1167,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                     }
                                     else
                                     {
-                                        if (savedPointIndex < (CurrentCal == CalibrationType.All ? caliProfile.Points.Count - 1 : caliProfile.Points2.Count - 1))
+                                        if (savedPointIndex < (CurrentCal == CalibrationType.High ? caliProfile.Points.Count - 1 : caliProfile.Points2.Count - 1))
                                         {
                                             savedPointIndex += 2;
                                             pointIndex -= 2;
@@ -1183,7 +1183,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                     for (int k = 0; k < UUTTestPanels.Count; k++)
                                     {
                                         InnerDevice_PressureGauge_TestData testData =
-                                            (CurrentCal == CalibrationType.All)
+                                            (CurrentCal == CalibrationType.High)
                                                 ? (UUTTestPanels[k].UUTTestData as JJF1328_2011_WithFlowmeter_TestData).HighTestData
                                                 : (UUTTestPanels[k].UUTTestData as JJF1328_2011_WithFlowmeter_TestData).LowTestData;
                                         if (testData.OverPressureRecord == null)

@@ -380,10 +380,10 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             }
             else
             {
-                // Zero-point-only calibration shows the high-pressure reference and other modes
+                // The high check shows the high-pressure reference and the other checks
                 // show the low-pressure one; the passed device is used only when the matching
                 // reference is null.
-                if (this.CurrentCal == CalibrationType.ZeroPointOnly && this.highPressureReference != null)
+                if (this.CurrentCal == CalibrationType.High && this.highPressureReference != null)
                 {
                     this.ReferenceDeviceName = this.highPressureReference.DeviceName;
                     this.ReferenceLogoPicture = this.highPressureReference.LogoPicture;
@@ -394,7 +394,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                         this.ReferenceAccuracy = this.highPressureReference.LabDeviceInfo.PressureGauge_Accuracy;
                     }
                 }
-                else if (this.CurrentCal != CalibrationType.ZeroPointOnly && this.lowPressureReference != null)
+                else if (this.CurrentCal != CalibrationType.High && this.lowPressureReference != null)
                 {
                     this.ReferenceDeviceName = this.lowPressureReference.DeviceName;
                     this.ReferenceLogoPicture = this.lowPressureReference.LogoPicture;

@@ -307,11 +307,11 @@ namespace Cal2.Wpf.Modules.SphygmomanometerTestProgram.ViewModels
                             ControlPressureStatus status = ExecuteControlPressure(patNewSetPoint,200);
                             // A failed pressure control moves on to the next point. This point's
                             // data is left as initialised above and still counts as done.
-                            if (status == ControlPressureStatus.Fail)
+                            if (status == ControlPressureStatus.Skip)
                             {
                                 continue;
                             }
-                            else if (status == ControlPressureStatus.Stopping)
+                            else if (status == ControlPressureStatus.Error)
                                 return;
                             //遍历Uut，判断最小MPE，决定计算稳定性的容量域可调值
                             double minMPE = double.NaN, maxMPE = double.NaN;

@@ -1710,8 +1710,8 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     // Over moves on to the next row without recording. Stop leaves the item.
                     ControlPressureStatus status = ExecuteControlPressure(pressureSetPoint, 200);
                     // Rows skipped because of overpressure keep their earlier data.
-                    if (status == ControlPressureStatus.Over) continue;
-                    if (status == ControlPressureStatus.Stop) return;
+                    if (status == ControlPressureStatus.Skip) continue;
+                    if (status == ControlPressureStatus.Error) return;
                     #endregion			
 
                     #region  开始控压稳定过程，如果设定了持续保持控压阶段，则完成稳定过程
@@ -3431,7 +3431,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
 
             #region 控制压力
             ControlPressureStatus status = ExecuteControlPressure(pressureSetPoint, 200);
-            if (status == ControlPressureStatus.Stop || status == ControlPressureStatus.Over) return;
+            if (status == ControlPressureStatus.Error || status == ControlPressureStatus.Skip) return;
             #endregion
 
             #region 开始控压稳定过程

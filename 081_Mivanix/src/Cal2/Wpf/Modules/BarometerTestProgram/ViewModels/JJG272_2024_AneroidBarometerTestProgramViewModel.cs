@@ -1390,8 +1390,8 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                     ControlPressureStatus controlStatus = ExecuteControlPressure(targetPressure, 200);
                     // A skipped control moves to the next step with no data written for this
                     // point.
-                    if (controlStatus == ControlPressureStatus.Skipped) continue;
-                    if (controlStatus == ControlPressureStatus.Stopped) return;
+                    if (controlStatus == ControlPressureStatus.Skip) continue;
+                    if (controlStatus == ControlPressureStatus.Error) return;
                     PressureStableTimeSpanRequired = pressureStableTime;
 
                     bool isUnstable = false;

@@ -548,11 +548,11 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                     ControlPressureStatus status = this.ExecuteControlPressure(controlPressure, 200);
                     // NoControl skips collection for this point entirely and goes on to the next
                     // position. Stopped ends the whole pass.
-                    if (status == ControlPressureStatus.NoControl)      //无压力控制器的情况
+                    if (status == ControlPressureStatus.Skip)      //无压力控制器的情况
                     {
                         continue;
                     }
-                    else if (status == ControlPressureStatus.Stopped)                    //控制压力点失败的情况
+                    else if (status == ControlPressureStatus.Error)                    //控制压力点失败的情况
                     {
                         return;
                     }

@@ -552,9 +552,9 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                         // Continue skips this point without saving anything. False ends the whole
                         // stroke and, through the caller, the cycle.
                         var controlState = ExecuteControlPressure(p, 200);
-                        if (controlState == ControlPressureStatus.Continue)//当前压力点跳过
+                        if (controlState == ControlPressureStatus.Skip)//当前压力点跳过
                             continue;
-                        else if (controlState == ControlPressureStatus.False)
+                        else if (controlState == ControlPressureStatus.Error)
                             return;
                         //计算公差范围，对上下限进行比较，取较小范围为检定判断依据
                         double toleranceAbsLower = double.NaN;

@@ -424,7 +424,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 {
                                     PressureControllerStableState = PressureControllerControlState = false;
                                 }
-                                else if (!SetSlewrate(SlewRateMode.Normal))
+                                else if (!SetSlewrate(SlewRateMode.Middle))
                                     return;
                                 else
                                 {
@@ -555,7 +555,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         PressureControllerStableState = PressureControllerControlState = false;
                                     }
-                                    else if (!SetSlewrate(SlewRateMode.Normal))
+                                    else if (!SetSlewrate(SlewRateMode.Middle))
                                         return;
                                     else
                                     {
@@ -638,7 +638,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     }
                                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Slow))
+                                        if (!SetSlewrate(SlewRateMode.Low))
                                             return;
                                         //设定下降合格瞬时接点靠近之前的目标压力
                                         if (eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint < 0 && eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint > 0)
@@ -771,7 +771,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         PressureControllerStableState = PressureControllerControlState = false;
                                     }
-                                    else if (!SetSlewrate(SlewRateMode.Normal))
+                                    else if (!SetSlewrate(SlewRateMode.Middle))
                                         return;
                                     else
                                     {
@@ -843,7 +843,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     }
                                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Slow))
+                                        if (!SetSlewrate(SlewRateMode.Low))
                                             return;
                                         //设定上限低于合格滞环接点的目标压力
                                         Pressure upperTargetPressure = PressureRangeUpperTargetPressureHandle();
@@ -947,7 +947,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         PressureControllerStableState = PressureControllerControlState = false;
                                     }
-                                    else if (!SetSlewrate(SlewRateMode.Normal))
+                                    else if (!SetSlewrate(SlewRateMode.Middle))
                                         return;
                                     else
                                     {
@@ -1002,7 +1002,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     }
                                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Slow))
+                                        if (!SetSlewrate(SlewRateMode.Low))
                                             return;
                                         double setPoint = eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint;
                                         double upperLimitSetPoint = eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint;
@@ -1120,7 +1120,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         PressureControllerStableState = PressureControllerControlState = false;
                                     }
-                                    else if (!SetSlewrate(SlewRateMode.Normal))
+                                    else if (!SetSlewrate(SlewRateMode.Middle))
                                         return;
                                     else
                                     {
@@ -1165,7 +1165,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     }
                                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Slow))
+                                        if (!SetSlewrate(SlewRateMode.Low))
                                             return;
                                         //设定上升合格瞬时接点靠近之后的目标压力
                                         _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, CalibrationProfile.Range);
@@ -1269,7 +1269,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 {
                                     PressureControllerStableState = PressureControllerControlState = false;
                                 }
-                                else if (!SetSlewrate(SlewRateMode.Normal))
+                                else if (!SetSlewrate(SlewRateMode.Middle))
                                     return;
                                 else
                                 {
@@ -1362,7 +1362,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         PressureControllerStableState = PressureControllerControlState = false;
                                     }
-                                    else if (!SetSlewrate(SlewRateMode.Normal))
+                                    else if (!SetSlewrate(SlewRateMode.Middle))
                                         return;
                                     else
                                     {
@@ -1406,7 +1406,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     ResetAllSwitchStatus(isUpper);
                                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Slow))
+                                        if (!SetSlewrate(SlewRateMode.Low))
                                             return;
                                         //设定上升合格滞环接点靠近之后的目标压力
                                         Pressure upperTargetPressure = PressureRangeUpperTargetPressureHandle();
@@ -1483,7 +1483,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         PressureControllerStableState = PressureControllerControlState = false;
                                     }
-                                    else if (!SetSlewrate(SlewRateMode.Normal))
+                                    else if (!SetSlewrate(SlewRateMode.Middle))
                                         return;
                                     else
                                     {
@@ -1533,7 +1533,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     ResetAllSwitchStatus(isUpper);
                                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Slow))
+                                        if (!SetSlewrate(SlewRateMode.Low))
                                             return;
                                         //设定上升合格滞环接点靠近之后的目标压力
                                         _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, CalibrationProfile.Range);

@@ -507,7 +507,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         {
             // Any failure to set the slew rate or target pressure stops this point before any data
             // is written.
-            if (!SetSlewrate(SlewRateMode.Http, null))
+            if (!SetSlewrate(SlewRateMode.High, null))
                 return false;
 
             Pressure destination = ZERO_PRESSURE;

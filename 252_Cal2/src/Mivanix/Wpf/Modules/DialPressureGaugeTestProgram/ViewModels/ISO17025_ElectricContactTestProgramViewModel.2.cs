@@ -419,7 +419,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         private bool BeforeGetControlerCalActionValue(CalibrationEventArgs e, ISO17025_ElectricContactTestPanelViewModel pstpvm, int pointIndex)
         {
             #region 设置控制器的压力变化速度
-            if (!SetSlewrate(SlewRateMode.FisrtExact, null))
+            if (!SetSlewrate(SlewRateMode.High, null))
             {
                 return false;
             }

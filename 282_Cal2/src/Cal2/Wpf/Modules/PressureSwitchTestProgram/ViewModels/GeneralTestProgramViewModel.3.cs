@@ -71,7 +71,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
             // first driven fast toward zero until it leaves that range. This way the first stroke
             // starts outside the band and approaches the setpoint from one side.
             if (calibRange.Contains(RealReferencePressure)) {
-                if (!SetSlewrate(SlewRateMode.Fast))
+                if (!SetSlewrate(SlewRateMode.High))
                     return false;
 
                 targetPressure = ZERO_PRESSURE;
@@ -111,7 +111,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                 do {
                     shouldRetryCurrentPoint = false;
 
-                    if (!SetSlewrate(SlewRateMode.Fast))
+                    if (!SetSlewrate(SlewRateMode.High))
                         return false;
 
                     // The fast approach stops short of the setpoint by twice the tolerance, so the
@@ -240,7 +240,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                 do {
                     shouldRetryCurrentPoint = false;
 
-                    if (!SetSlewrate(SlewRateMode.Fast))
+                    if (!SetSlewrate(SlewRateMode.High))
                         return false;
 
                     _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, stroke, lowSetpoint, controlDiff * 2.0, CalibrationProfile.Range);

@@ -103,7 +103,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     }
                     else
                     {
-                        if (!SetSlewrate(SlewRateMode.HIGH, null)) return false;
+                        if (!SetSlewrate(SlewRateMode.High, null)) return false;
 
                         // The positive stroke starts from zero; when zero lies outside the profile
                         // range the nearer range end is used, e.g. range 0.2..1.0 gives a start of
@@ -189,7 +189,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                     {
-                        if (!SetSlewrate(SlewRateMode.HIGH, null)) return false;
+                        if (!SetSlewrate(SlewRateMode.High, null)) return false;
                         SetTargetPressure(controlRangeSlowRate);
                     }
 
@@ -224,7 +224,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     var zero = Pressure.Empty;
                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                     {
-                        if (!SetSlewrate(SlewRateMode.LOW, null)) return false;
+                        if (!SetSlewrate(SlewRateMode.Low, null)) return false;
                         // set working presure controller to slow rate
                         var rangeUpPressure = PressureRangeUpperTargetPressureHandle();
 
@@ -333,7 +333,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                     {
-                        if (!SetSlewrate(SlewRateMode.HIGH, null)) return false;
+                        if (!SetSlewrate(SlewRateMode.High, null)) return false;
                         SetTargetPressure(controlRangeSlowRate);
                     }
 
@@ -363,7 +363,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                     {
-                        if (!SetSlewrate(SlewRateMode.LOW, null)) return false;
+                        if (!SetSlewrate(SlewRateMode.Low, null)) return false;
 
                         // This overload takes only the profile range, unlike the positive stroke
                         // which also passes the handled upper limit.

@@ -467,7 +467,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         // every point from below.
                         if (activeRange.Contains(RealReferencePressure))
                         {
-                            if (!SetSlewrate(SlewRateMode.Normal))
+                            if (!SetSlewrate(SlewRateMode.Middle))
                                 return false;
                             var targetPressure = ZERO_PRESSURE;
                             if (!SetTargetPressure(targetPressure))
@@ -568,7 +568,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 {
                                     #region 控制压力到设定点附近
 
-                                    if (!SetSlewrate(SlewRateMode.Normal))
+                                    if (!SetSlewrate(SlewRateMode.Middle))
                                         return false;
 
                                     // The approach target is taken 2 × diff short of the set point
@@ -790,7 +790,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         !WorkingPressureController.CommInstance.
                                              IsVirtualed && !isManualSwitch)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Normal))
+                                        if (!SetSlewrate(SlewRateMode.Middle))
                                             return false;
                                         currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                                         CurrentStroke = currentStroke0;
@@ -848,7 +848,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 {
                                     #region 控制压力到上行时的开关动作值
 
-                                    if (!SetSlewrate(SlewRateMode.Normal))
+                                    if (!SetSlewrate(SlewRateMode.Middle))
                                         return false;
 
                                     // The target is rounded to the controller's decimal places so
@@ -1017,7 +1017,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     var activeRange = new PressureRange(calPoints.Min(), calPoints.Max(), unitString);
                     if (activeRange.Contains(RealReferencePressure))
                     {
-                        if (!SetSlewrate(SlewRateMode.Normal))
+                        if (!SetSlewrate(SlewRateMode.Middle))
                             return false;
                         var targetPressure = ZERO_PRESSURE;
                         if (!SetTargetPressure(targetPressure))
@@ -1123,7 +1123,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         {
                             #region 控制压力到设定点附近
 
-                            if (!SetSlewrate(SlewRateMode.Normal))
+                            if (!SetSlewrate(SlewRateMode.Middle))
                                 return false;
 
                             _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
@@ -1284,7 +1284,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     }
                                     else
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Normal))
+                                        if (!SetSlewrate(SlewRateMode.Middle))
                                             return false;
                                         _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
                                         if (CalibrationProfile is PressureSwitchCalibrationProfile)
@@ -1333,7 +1333,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         !WorkingPressureController.CommInstance.
                                              IsVirtualed && !isManualSwitch)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Normal))
+                                        if (!SetSlewrate(SlewRateMode.Middle))
                                             return false;
                                         currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                                         CurrentStroke = currentStroke0;
@@ -1462,7 +1462,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     }
                                     else
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Normal))
+                                        if (!SetSlewrate(SlewRateMode.Middle))
                                             return false;
                                         _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
                                         if (CalibrationProfile is PressureSwitchCalibrationProfile)
@@ -1665,7 +1665,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             var activeRange = new PressureRange(highSetPoint, lowSetPoint, unit);
             if (activeRange.Contains(RealReferencePressure))
             {
-                if (!SetSlewrate(SlewRateMode.Normal))
+                if (!SetSlewrate(SlewRateMode.Middle))
                     return false;
                 targetPressure = ZERO_PRESSURE;
                 if (!SetTargetPressure(targetPressure))
@@ -1705,7 +1705,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 do
                 {
                     isCurrentCycleActioned = false;
-                    if (!SetSlewrate(SlewRateMode.Normal))
+                    if (!SetSlewrate(SlewRateMode.Middle))
                         return false;
                     // Approaches the high set point on the rise, with controlDiff taken from
                     // HighSetPointTolerance.
@@ -1798,7 +1798,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 do
                 {
                     isCurrentCycleActioned = false;
-                    if (!SetSlewrate(SlewRateMode.Normal))
+                    if (!SetSlewrate(SlewRateMode.Middle))
                         return false;
 
                     _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, lowSetPoint, controlDiff * THRESHOLD_COEFFICIENT, pressureRange);

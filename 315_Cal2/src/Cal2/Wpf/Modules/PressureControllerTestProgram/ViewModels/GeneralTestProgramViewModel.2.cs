@@ -241,12 +241,12 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             // On failure the status is set and the loop moves on to the next point
                             // without measuring. The counter has already advanced, so this point
                             // is skipped.
-                            if (status == ControlPressureStatus.Failure)
+                            if (status == ControlPressureStatus.Skip)
                             {
                                 this.ProgramStatus = TestProgramStatus.Failure;
                                 continue;
                             }
-                            else if (status == ControlPressureStatus.Stop)
+                            else if (status == ControlPressureStatus.Error)
                             {
                                 return;
                             }

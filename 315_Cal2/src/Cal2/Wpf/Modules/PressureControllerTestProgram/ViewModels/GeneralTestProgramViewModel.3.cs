@@ -105,11 +105,11 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         if (DUTPressureController != null && DUTPressureController.CommInstance != null && !DUTPressureController.CommInstance.IsVirtualed)
                         {
                             var status = DUTControlPressure(setpointPress, 1000);
-                            if (status == ControlPressureStatus.Faulted)
+                            if (status == ControlPressureStatus.Skip)
                             {
                                 continue;
                             }
-                            if (status == ControlPressureStatus.Stopped) return;
+                            if (status == ControlPressureStatus.Error) return;
                             DUTPressureControllerControlState = true;
                         }
                         else
@@ -397,11 +397,11 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             currStepPoint = Math.Round(currStepPoint, 4);
                             Pressure setpointPress = new Pressure(currStepPoint, CurrentSetPoint.Unit);
                             var status = DUTControlPressure(setpointPress, 1000);
-                            if (status == ControlPressureStatus.Faulted)
+                            if (status == ControlPressureStatus.Skip)
                             {
                                 continue;
                             }
-                            if (status == ControlPressureStatus.Stopped) return;
+                            if (status == ControlPressureStatus.Error) return;
                             DUTPressureControllerControlState = true;
 
                             //随着压力值越大，需要更加误差量，才可以认为当前压力点稳定到已经
@@ -461,11 +461,11 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         DUTControlStartTime = DateTime.Now;
 
                         var status = DUTControlPressure(setpointPress, 1000);
-                        if (status == ControlPressureStatus.Faulted)
+                        if (status == ControlPressureStatus.Skip)
                         {
                             continue;
                         }
-                        if (status == ControlPressureStatus.Stopped) return;
+                        if (status == ControlPressureStatus.Error) return;
                         DUTPressureControllerControlState = true;
                     }
                     else

@@ -295,9 +295,9 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             result = ACalMessageBox.ShowQuestion(ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), promptInfo);
                         });
                         if (result == MessageBoxResult.Yes)
-                            return ControlPressureStatus.ControlOutError;
+                            return ControlPressureStatus.Skip;
                         else
-                            return ControlPressureStatus.Fail;
+                            return ControlPressureStatus.Error;
                     }
                     else
                         throw ex;
@@ -308,9 +308,9 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                 var pcmv = (DUTPressureController.CommInstance as IPressureController).GetPressureControllerLiveData();
                 pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, CalibrationProfile.Range.Unit),CalibrationProfile.Range.Unit.Name);
                 DUTRealControllerValue = pcmv;
-                return ControlPressureStatus.Success;
+                return ControlPressureStatus.OK;
             }
-            return ControlPressureStatus.Success;
+            return ControlPressureStatus.OK;
         }
 
         /// <summary>

@@ -232,9 +232,9 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
                     #region "Pause" and 復件 使用者界面狀態
 
-                    if (result == ControlPressureStatus.Rechecked)//re-start get target pressure point
+                    if (result == ControlPressureStatus.Skip)//re-start get target pressure point
                         continue;
-                    if (result == ControlPressureStatus.Stopped)//return to let app to view 選別UUT, and program to IDLE 
+                    if (result == ControlPressureStatus.Error)//return to let app to view 選別UUT, and program to IDLE 
                         return;
                     #endregion
 

@@ -127,7 +127,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 }
                 // The approach to the start pressure runs at the maximum slew rate. The slower
                 // custom rate is only used later, while the sweep is measured.
-                if (!SetSlewrate(SlewRateMode.MaxSlewrate, null))
+                if (!SetSlewrate(SlewRateMode.High, null))
                 {
                     return false;
                 }
@@ -198,7 +198,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 maxSlewrate = UnitConverter.TransferUnit(maxSlewrate, PressureUnit.kPa, DUTUnit);
                 maxSlewrate = Math.Round((double)maxSlewrate, 7);
 
-                if (!SetSlewrate(SlewRateMode.Custom, maxSlewrate))
+                if (!SetSlewrate(SlewRateMode.Low, maxSlewrate))
                 {
                     return false;
                 }
@@ -319,7 +319,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 testData?.CalculateSimulateBloodPressureRangeItemResult(new StringBuilder());
             }
             // The maximum slew rate is restored for whatever runs next.
-            if (!SetSlewrate(SlewRateMode.MaxSlewrate, null))
+            if (!SetSlewrate(SlewRateMode.High, null))
                 return false;
             // The controller control and measure states are both cleared on a normal exit.
             PressureControllerControlState = PressureControllerMeasureState = false;

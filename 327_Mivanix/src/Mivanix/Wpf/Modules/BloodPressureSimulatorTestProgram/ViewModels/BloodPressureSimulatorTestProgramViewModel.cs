@@ -212,11 +212,11 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 
                         // CalPrevious from the control step skips measuring this point and goes on
                         // to the next pass of the loop.
-                        if (controlStatus == ControlPressureStatus.CalPrevious)
+                        if (controlStatus == ControlPressureStatus.Skip)
                         {
                             continue;
                         }
-                        if (controlStatus == ControlPressureStatus.Stop)
+                        if (controlStatus == ControlPressureStatus.Error)
                         {
                             return;
                         }
