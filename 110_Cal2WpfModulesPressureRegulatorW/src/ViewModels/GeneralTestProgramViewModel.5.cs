@@ -71,9 +71,9 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                         // unit of Range2.Down, e.g. -1 when that unit is bar. Every minimum below
                         // is raised to this floor if it would fall under it.
                         Pressure minPState = new Pressure(UnitConverter.TransferUnit(-100d,PressureUnit.kPa, twoRange.Down.Unit) , twoRange.Down.SUnit);
-                        if (twoRange.RangeType == PressureRangeType.Double)
+                        if (twoRange.RangeType == PressureRangeType.Positive)
                         {
-                            // Double range, no adjustment yet: the minimum is 5% of the upper
+                            // Positive range, no adjustment yet: the minimum is 5% of the upper
                             // limit below zero, held at the floor. With Up = 10 bar, p1 = -0.5
                             // bar, which is above -1 bar and is kept. With Up = 40 bar, p1 = -2
                             // bar is replaced by -1 bar.
@@ -89,9 +89,9 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                             // The maximum is 5% above the upper limit, e.g. 10 bar gives 10.5.
                             ManualControlPressureMaximum2 = twoRange.Up.P * 1.05;
                         }
-                        else if (twoRange.RangeType == PressureRangeType.Gauge)
+                        else if (twoRange.RangeType == PressureRangeType.Negative)
                         {
-                            // Gauge ranges can be stored in either direction. This branch handles
+                            // Negative ranges can be stored in either direction. This branch handles
                             // Down <= Up, so the scaling is based on Down.
                             if (twoRange.Down.P <= twoRange.Up.P)
                             {
@@ -126,9 +126,9 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
 
                             }
                         }
-                        else if (twoRange.RangeType == PressureRangeType.Sealed)
+                        else if (twoRange.RangeType == PressureRangeType.Compound)
                         {
-                            // Sealed range: the minimum is Down scaled by 1.05 and held at the
+                            // Compound range: the minimum is Down scaled by 1.05 and held at the
                             // floor. The maximum is Up scaled by 1.05.
                             Pressure p1 = new Pressure(twoRange.Down.P * 1.05, twoRange.Down.SUnit);
                             if (p1 < minPState)
@@ -148,14 +148,14 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                         // Same floor as above, used by the branch that runs during adjustment or
                         // when there is no profile.
                         Pressure minPState = new Pressure(UnitConverter.TransferUnit(-100d, PressureUnit.kPa, twoRange.Down.Unit), twoRange.Down.SUnit);
-                        if (twoRange.RangeType == PressureRangeType.Double)
+                        if (twoRange.RangeType == PressureRangeType.Positive)
                         {
 
-                            // In this branch a double range is limited to 0 .. 1.05 * Up.
+                            // In this branch a positive range is limited to 0 .. 1.05 * Up.
                             ManualControlPressureMinimum2 = 0;
                             ManualControlPressureMaximum2 = twoRange.Up.P * 1.05;
                         }
-                        else if (twoRange.RangeType == PressureRangeType.Gauge)
+                        else if (twoRange.RangeType == PressureRangeType.Negative)
                         {
                             // The lower end is whichever of Down and Up is smaller, so the range
                             // direction does not matter. For example, Down = 0 and Up = -80 gives
@@ -174,10 +174,10 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                             {
                                 ManualControlPressureMinimum2 = p1.P;
                             }
-                            // In this branch a gauge range never has a maximum above zero.
+                            // In this branch a negative range never has a maximum above zero.
                             ManualControlPressureMaximum2 = 0;
                         }
-                        else if (twoRange.RangeType == PressureRangeType.Sealed)
+                        else if (twoRange.RangeType == PressureRangeType.Compound)
                         {
                             Pressure p1 = new Pressure(twoRange.Down.P * 1.05, twoRange.Down.SUnit);
                             if (p1 < minPState)

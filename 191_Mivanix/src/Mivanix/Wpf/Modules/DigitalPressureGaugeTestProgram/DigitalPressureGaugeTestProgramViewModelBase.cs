@@ -333,7 +333,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                             CycleIndex = i + 1;
                             PointIndex = -1;
 
-                            if (profile.Range.RangeType == PressureRangeType.Composite)
+                            if (profile.Range.RangeType == PressureRangeType.Compound)
                             {
                                 // For a compound range with ascending points and at least two
                                 // negative points, the negative segment runs first from the point
@@ -452,7 +452,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                     CycleIndex = i + 1;
                     PointIndex = -1;
 
-                    if (profile.Range.RangeType == PressureRangeType.Composite)
+                    if (profile.Range.RangeType == PressureRangeType.Compound)
                     {
                         if (profile.isPointsInAscOrder() && profile.NegativeSetPointNumber > 1)
                         {

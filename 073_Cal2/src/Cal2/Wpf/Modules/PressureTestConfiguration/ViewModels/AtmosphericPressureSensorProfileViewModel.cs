@@ -786,7 +786,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
             // The mirrored handling applies only to a symmetric division over a range that spans
             // both negative and positive pressure. All other ranges use the base behaviour.
-            if (profile.Range.RangeType == PressureRangeType.PressureNegativeAndPositive)
+            if (profile.Range.RangeType == PressureRangeType.Compound)
             {
                 if (profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric)
                 {

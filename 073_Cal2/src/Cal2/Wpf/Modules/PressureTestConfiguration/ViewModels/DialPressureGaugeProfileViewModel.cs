@@ -1193,7 +1193,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             var profile = Profile as PressureCalibrationProfile;
             // Profile is cast with "as" and used straight away, so this handler assumes the
             // profile is a PressureCalibrationProfile with a non-null Range.
-            if (profile.Range.RangeType == PressureRangeType.CompoundVacuumAndPressure)
+            if (profile.Range.RangeType == PressureRangeType.Compound)
             {
                 if (profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric)
                 {

@@ -852,9 +852,9 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             PressureCalibrationProfile profile = Profile as PressureCalibrationProfile;
 
-            // Only combined-gauge ranges get the mirrored update; every other range type keeps the
+            // Only compound ranges get the mirrored update; every other range type keeps the
             // base behaviour, even with symmetric division.
-            if (profile.Range.RangeType == PressureRangeType.CombinedGauge)
+            if (profile.Range.RangeType == PressureRangeType.Compound)
             {
                 if (profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric)
                 {

@@ -1030,10 +1030,10 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         internal override void OnSetPointChanged(SelectionChangedEventArgs e)
         {
             PressureCalibrationProfile profile = this.Profile as PressureCalibrationProfile;
-            // Only vacuum ranges use the mirrored handling. Every other range type goes to the
-            // base behaviour, including vacuum ranges that are not symmetric, which do nothing
+            // Only compound ranges use the mirrored handling. Every other range type goes to the
+            // base behaviour, including compound ranges that are not symmetric, which do nothing
             // here.
-            if (profile.Range.RangeType == PressureRangeType.Vacuum)
+            if (profile.Range.RangeType == PressureRangeType.Compound)
             {
                 if (this.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric)
                 {

@@ -989,7 +989,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         internal override void OnSetPointChanged(System.Windows.Controls.SelectionChangedEventArgs e)
         {
             var p = this.Profile as ElectricContactPressureGaugeCalibrationProfile;
-            if (p.Range.RangeType == PressureRangeType.BipolarAbsolute) //双极绝压
+            if (p.Range.RangeType == PressureRangeType.Compound) //双极绝压
             {
                 if (p.DivisionMethod == CalibrationPointDivisionMethod.Symmetric)
                 {

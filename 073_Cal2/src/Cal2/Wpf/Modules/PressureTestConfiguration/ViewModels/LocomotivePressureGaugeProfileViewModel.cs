@@ -1160,7 +1160,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             LocomotivePressureGaugeCalibrationProfile profile = this.Profile as LocomotivePressureGaugeCalibrationProfile;
             // Only a range with both positive and negative pressure under symmetric division keeps
             // paired points in step. Every other range falls back to the base handling.
-            if (profile.Range.RangeType == PressureRangeType.PositiveAndNegativePressure)
+            if (profile.Range.RangeType == PressureRangeType.Compound)
             {
                 if (profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric)
                 {

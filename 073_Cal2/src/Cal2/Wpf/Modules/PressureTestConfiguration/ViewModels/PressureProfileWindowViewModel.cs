@@ -167,9 +167,9 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (this.ProfileData.TestConfiguration.Configuration.StandardType == IndustryStandardType.JJG)
                     {
                         PressureRange range = this.ProfileData.GetProfileRange();
-                        if (range.RangeType == PressureRangeType.CrossZero)
+                        if (range.RangeType == PressureRangeType.Compound)
                         {
-                            // For a cross-zero range, the negative points and the points from zero
+                            // For a compound range, the negative points and the points from zero
                             // up each get their own out-and-back run. A SetPoint of exactly 0 goes
                             // with the non-negative group.
                             ObservableCollection<DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo> metricPoints1 = new ObservableCollection<DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo>();
@@ -226,7 +226,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (this.ProfileData.Profile.DivisionMethod == DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric)
                         {
                             PressureRange range = this.ProfileData.GetProfileRange();
-                            if (range.RangeType == PressureRangeType.CrossZero)
+                            if (range.RangeType == PressureRangeType.Compound)
                             {
                                 ObservableCollection<DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo> metricPoints1 = new ObservableCollection<DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo>();
                                 ObservableCollection<DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo> instPoints1 = new ObservableCollection<DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo>();

@@ -729,11 +729,11 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 //显示低压表相关检定项
                 IsShowLowPressureGuageTestItem = !profile.IsIgnoreLowPressureGauge;
 
-                // Both a compound range and a negative range treated as positive show the negative
+                // Both a compound range and a negative range show the negative
                 // set-point inputs.
-                IsNegRangeAndPosRangeExist = profile.Range.RangeType == PressureRangeType.NegativeRangeAsPositiveRange 
+                IsNegRangeAndPosRangeExist = profile.Range.RangeType == PressureRangeType.Negative 
                     || profile.Range.RangeType == PressureRangeType.Compound;
-                IsNegRangeAndPosRangeExistLow = profile.Range2.RangeType == PressureRangeType.NegativeRangeAsPositiveRange
+                IsNegRangeAndPosRangeExistLow = profile.Range2.RangeType == PressureRangeType.Negative
                     || profile.Range2.RangeType == PressureRangeType.Compound;
 
             }

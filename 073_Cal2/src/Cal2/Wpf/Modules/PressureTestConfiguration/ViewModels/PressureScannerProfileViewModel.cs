@@ -433,9 +433,9 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             PressureCalibrationProfile profile = Profile as PressureCalibrationProfile;
 
-            // Only Absolute801Range profiles keep the mirrored point in step here. All other range
+            // Only compound-range profiles keep the mirrored point in step here. All other range
             // types fall through to the base handling.
-            if (profile.Range.RangeType == PressureRangeType.Absolute801Range)
+            if (profile.Range.RangeType == PressureRangeType.Compound)
             {
                 if (profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric)
                 {

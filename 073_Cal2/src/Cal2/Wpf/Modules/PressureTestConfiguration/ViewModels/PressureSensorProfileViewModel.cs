@@ -646,7 +646,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             PressureCalibrationProfile profile = Profile as PressureCalibrationProfile;
             // Only ZeroPointZeroThreeDecimal ranges use this mirror logic. Every other range type
             // goes to the base handling.
-            if (profile.Range.RangeType == PressureRangeType.ZeroPointZeroThreeDecimal)
+            if (profile.Range.RangeType == PressureRangeType.Compound)
             {
                 #region 同程处理下行点对称第一个点触发
                 if (profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric)

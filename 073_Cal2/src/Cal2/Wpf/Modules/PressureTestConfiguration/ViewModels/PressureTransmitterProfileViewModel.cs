@@ -956,10 +956,10 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         internal override void OnSetPointChanged(System.Windows.Controls.SelectionChangedEventArgs e)
         {
             PressureCalibrationProfile profile = this.Profile as PressureCalibrationProfile;
-            // Only a bidirectional range with symmetric division skips the base handling. Every
-            // other range type goes to the base class, and a bidirectional range with another
+            // Only a compound range with symmetric division skips the base handling. Every
+            // other range type goes to the base class, and a compound range with another
             // division method does nothing here.
-            if (profile.Range.RangeType == PressureRangeType.Bidirectional)
+            if (profile.Range.RangeType == PressureRangeType.Compound)
             {
                 if (profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric)
                 {

@@ -790,7 +790,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					// Positive-and-negative ranges use both counts. Positive ranges use the
 					// positive count. Any other range type treats SetPointNumber as the negative
 					// count.
-					if (profile.Range.RangeType == PressureRangeType.PositiveAndNegative)
+					if (profile.Range.RangeType == PressureRangeType.Compound)
 					{
 						IsNegRangeAndPosRangeExist = true;
 						positiveOrAbsolutePointCount = profile.SetPointNumber;
@@ -1052,7 +1052,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 			// regenerated points take effect.
 			int positiveOrAbsolutePointCount = 0;
 			int negativePointCount = 0;
-			if (profile.Range.RangeType == PressureRangeType.PositiveAndNegative)
+			if (profile.Range.RangeType == PressureRangeType.Compound)
 			{
 				IsNegRangeAndPosRangeExist = true;
 				positiveOrAbsolutePointCount = profile.SetPointNumber;

@@ -221,10 +221,10 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
             UUTTypeID = uutTypeID;
 
-            // A composite range shares a point between its negative and positive sides, so the
+            // A compound range shares a point between its negative and positive sides, so the
             // total is one less than the sum; for example, 3 negative and 5 positive points give
             // 7.
-            if (range.RangeType == PressureRangeType.Composite)
+            if (range.RangeType == PressureRangeType.Compound)
             {
                 IsRangePosiNega = true;
                 SetPointCount = negaPointCount + posiPointCount-1;
@@ -282,13 +282,13 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
             if (!IsIgnoreNega)
             {
-                // For composite ranges the positive and negative counts are searched separately. A
-                // pure pressure range puts the whole count on the positive side, and any other
+                // For compound ranges the positive and negative counts are searched separately. A
+                // positive range puts the whole count on the positive side, and any other
                 // range type puts it on the negative side.
                 if (IsRangePosiNega)
                     this.PointProfileList = CalibrationPointProfileDAO.GetCalibrationPointProfileListByCondition(Range, 
                         PositiveSetPointCount, NegativeSetPointCount, IndustryStandardTypeID,DivisionMethodID, UUTTypeID);
-                else if (Range.RangeType == PressureRangeType.Pressure)
+                else if (Range.RangeType == PressureRangeType.Positive)
                     this.PointProfileList = CalibrationPointProfileDAO.GetCalibrationPointProfileListByCondition(Range, 
                         SetPointCount, 0, IndustryStandardTypeID, DivisionMethodID, UUTTypeID);
                 else

@@ -567,7 +567,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             // Only bar-type ranges with symmetric division get the mirrored-point handling here;
             // every other range type goes to the base handler, while a bar range with another
             // division method does nothing at all.
-            if (SphygmomanometerProfile.Range.RangeType == PressureRangeType.bar)
+            if (SphygmomanometerProfile.Range.RangeType == PressureRangeType.Compound)
             {
                 if (SphygmomanometerProfile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric)
                 {

@@ -449,7 +449,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                     this.CycleIndex = cycleIndex + 1;
                     this.PointIndex = -1;
 
-                    if (profile.Range.RangeType == PressureRangeType.Negative_0 && profile.isPointsInAscOrder() && profile.NegativeSetPointNumber > 1)
+                    if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder() && profile.NegativeSetPointNumber > 1)
                     {
                         // For a negative-only range whose points are stored in ascending order, a
                         // cycle is split in two. The first call passes start > end, so it walks

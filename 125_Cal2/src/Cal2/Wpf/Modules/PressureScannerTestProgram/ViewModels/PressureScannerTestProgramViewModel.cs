@@ -1390,14 +1390,14 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     DispatcherInvoke(new Action(() =>
                     {
                         ExercisePoints = new ObservableCollection<CalibrationPointInfo>();
-                        // The exercise order follows the range type: upper then lower for an up
-                        // range, lower then upper for a drop range. A compound range ends at zero.
-                        if (CurrentProfile.Range.RangeType == PressureRangeType.UpRange)
+                        // The exercise order follows the range type: upper then lower for a positive
+                        // range, lower then upper for a negative range. A compound range ends at zero.
+                        if (CurrentProfile.Range.RangeType == PressureRangeType.Positive)
                         {
                             ExercisePoints.Add(new CalibrationPointInfo(CurrentProfile.Range.Up));
                             ExercisePoints.Add(new CalibrationPointInfo(CurrentProfile.Range.Down));
                         }
-                        else if (CurrentProfile.Range.RangeType == PressureRangeType.DropRange)
+                        else if (CurrentProfile.Range.RangeType == PressureRangeType.Negative)
                         {
                             ExercisePoints.Add(new CalibrationPointInfo(CurrentProfile.Range.Down));
                             ExercisePoints.Add(new CalibrationPointInfo(CurrentProfile.Range.Up));

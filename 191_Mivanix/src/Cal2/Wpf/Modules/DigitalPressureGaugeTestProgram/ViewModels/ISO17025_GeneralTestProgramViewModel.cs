@@ -350,7 +350,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         // With 5 points and NegativeSetPointNumber = 3, the first call covers
                         // profile indexes 1..0 and the second covers 2..4. A value of 1 or less
                         // has no separate negative segment, so the whole profile runs as one.
-                        if (profile.Range.RangeType == PressureRangeType.NormalNegative && profile.isPointsInAscOrder() && profile.NegativeSetPointNumber > 1)
+                        if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder() && profile.NegativeSetPointNumber > 1)
                         {
                             this.CalibratePointsForCurrentCycle(profile.NegativeSetPointNumber - 2, 0, isNegative: true);
                             this.CalibratePointsForCurrentCycle(profile.NegativeSetPointNumber - 1, profile.Points.Count - 1);

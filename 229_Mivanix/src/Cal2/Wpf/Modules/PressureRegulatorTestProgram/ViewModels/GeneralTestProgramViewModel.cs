@@ -2114,9 +2114,9 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                     // setting can go below.
                     Pressure maxRangePressure = new Pressure(UnitConverter.TransferUnit(-100, PressureUnit.kPa, pressureRange.Down.Unit), pressureRange.Down.SUnit);
 
-                    if (pressureRange.RangeType == PressureRangeType.Bipolar)
+                    if (pressureRange.RangeType == PressureRangeType.Positive)
                     {
-                        // For a bipolar range, the limit is 5% of the upper value on the negative
+                        // For a positive range, the limit is 5% of the upper value on the negative
                         // side, clamped to the floor, and up to 105% of Up.
                         Pressure negativeBorderPressure = new Pressure(-pressureRange.Up.P * 0.05, pressureRange.Up.SUnit);
                         if (negativeBorderPressure < maxRangePressure)
@@ -2161,7 +2161,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                             ManualControlPressureMaximum2 = Math.Abs(pressureRange.Up.P) * 0.05;
                         }
                     }
-                    else if (pressureRange.RangeType == PressureRangeType.NegativeToPositive)
+                    else if (pressureRange.RangeType == PressureRangeType.Compound)
                     {
                         Pressure negativeBorderPressure = new Pressure(pressureRange.Down.P * 1.05, pressureRange.Down.SUnit);
                         if (negativeBorderPressure < maxRangePressure)
@@ -2179,9 +2179,9 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                 {
                     Pressure maxRangePressure = new Pressure(UnitConverter.TransferUnit(-100, PressureUnit.kPa, pressureRange.Down.Unit), pressureRange.Down.SUnit);
 
-                    if (pressureRange.RangeType == PressureRangeType.Bipolar)
+                    if (pressureRange.RangeType == PressureRangeType.Positive)
                     {
-                        // While adjusting, limits are kept to one sign: a bipolar range starts at
+                        // While adjusting, limits are kept to one sign: a positive range starts at
                         // 0 and a negative range ends at 0.
                         ManualControlPressureMinimum2 = 0;
                         ManualControlPressureMaximum2 = pressureRange.Up.P * 1.05;
@@ -2205,7 +2205,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                         }
                         ManualControlPressureMaximum2 = 0;
                     }
-                    else if (pressureRange.RangeType == PressureRangeType.NegativeToPositive)
+                    else if (pressureRange.RangeType == PressureRangeType.Compound)
                     {
                         Pressure negativeBorderPressure = new Pressure(pressureRange.Down.P * 1.05, pressureRange.Down.SUnit);
                         if (negativeBorderPressure < maxRangePressure)
@@ -2971,7 +2971,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
 
                 // The exercise points are ordered by range type, and each set includes the rated
                 // inlet pressure and the range's lower end.
-                if (CalibrationProfile.Range.RangeType == PressureRangeType.Bipolar)
+                if (CalibrationProfile.Range.RangeType == PressureRangeType.Positive)
                 {
                     ExercisePoints.Add(new CalibrationPointInfo(new Pressure(profile.RatedInletPressure, profile.Range.Unit.Name)) { });
                     ExercisePoints.Add(new CalibrationPointInfo(CalibrationProfile.Range.Down) { });

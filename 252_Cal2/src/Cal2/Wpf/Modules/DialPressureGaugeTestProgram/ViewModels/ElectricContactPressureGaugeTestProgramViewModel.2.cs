@@ -217,12 +217,12 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         CycleIndex = ii + 1;
                         PointIndex = -1;
-                        // For a both-direction range with ascending points and more than one
+                        // For a compound range with ascending points and more than one
                         // negative point, the negative points run first from index
                         // NegativeSetPointNumber-2 down to 0. The remaining points then run upward
                         // from NegativeSetPointNumber-1. For example, with 3 negative points out
                         // of 8, the first pass covers 1 down to 0 and the second covers 2 up to 7.
-                        if (eCalProfile.Range.RangeType == PressureRangeType.BothTorr && eCalProfile.isPointsInAscOrder() && eCalProfile.NegativeSetPointNumber > 1)
+                        if (eCalProfile.Range.RangeType == PressureRangeType.Compound && eCalProfile.isPointsInAscOrder() && eCalProfile.NegativeSetPointNumber > 1)
                         {
                             CalibratePointsForCurrentCycle(eCalProfile.NegativeSetPointNumber - 2, 0, true);
                             CalibratePointsForCurrentCycle(eCalProfile.NegativeSetPointNumber - 1, eCalProfile.Points.Count - 1);

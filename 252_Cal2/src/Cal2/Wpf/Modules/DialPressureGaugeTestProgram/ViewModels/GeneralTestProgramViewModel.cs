@@ -235,7 +235,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // 点索引需要和界面显示保持联系，界面显示编号基于1开始,点索引负，设置点为零。点索引从0开始
                     this.PointIndex = -1;
 
-                    if (calibrationProfile.Range.RangeType == PressureRangeType.Combine &&
+                    if (calibrationProfile.Range.RangeType == PressureRangeType.Compound &&
                         calibrationProfile.isPointsInAscOrder() &&
                         calibrationProfile.Points.Any(t => t.SetPoint < 0))
                     {
@@ -2411,9 +2411,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             var minPressure = new Pressure(calibrationProfile.Range.Down.P, calibrationProfile.Range.Unit.Name);
             var maxPressure = new Pressure(calibrationProfile.Range.Up.P, calibrationProfile.Range.Unit.Name);
 
-            if (calibrationProfile.Range.RangeType == PressureRangeType.Vacuum)
+            if (calibrationProfile.Range.RangeType == PressureRangeType.Positive)
             {
-                // For vacuum ranges the floor is fixed at -20 kPa and the ceiling is Up x 1.1.
+                // For positive ranges the floor is fixed at -20 kPa and the ceiling is Up x 1.1.
                 minPressure = new Pressure(-20, "kPa");
                 maxPressure = new Pressure(calibrationProfile.Range.Up.P * 1.1, calibrationProfile.Range.Unit.Name);
             }
@@ -2426,7 +2426,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 minPressure = adjustedMin > safeFloor ? adjustedMin : safeFloor;
                 maxPressure = new Pressure(0, calibrationProfile.Range.Unit.Name);
             }
-            else if (calibrationProfile.Range.RangeType == PressureRangeType.Combine)
+            else if (calibrationProfile.Range.RangeType == PressureRangeType.Compound)
             {
                 var adjustedMin = new Pressure(calibrationProfile.Range.Down.P * 1.1, calibrationProfile.Range.Unit.Name);
                 var safeFloor = new Pressure(-95, "kPa");

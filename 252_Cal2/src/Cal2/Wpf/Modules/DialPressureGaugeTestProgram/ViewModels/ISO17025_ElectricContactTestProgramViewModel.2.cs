@@ -202,12 +202,12 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         #region 双向
                         else
                         {
-                            // A full-scale range with ascending points and more than one negative
+                            // A compound range with ascending points and more than one negative
                             // point is run in two passes. The first pass goes from index
                             // NegativeSetPointNumber-2 down to 0 in reverse; the second goes from
                             // NegativeSetPointNumber-1 up to the last point. For example, with 3
                             // negative points out of 8, the passes are 1→0 and then 2→7.
-                            if (eCalProfile.Range.RangeType == PressureRangeType.FullScale && eCalProfile.isPointsInAscOrder() && eCalProfile.NegativeSetPointNumber > 1)
+                            if (eCalProfile.Range.RangeType == PressureRangeType.Compound && eCalProfile.isPointsInAscOrder() && eCalProfile.NegativeSetPointNumber > 1)
                             {
                                 this.CalibratePointsForCurrentCycle(eCalProfile.NegativeSetPointNumber - 2, 0, true);
                                 this.CalibratePointsForCurrentCycle(eCalProfile.NegativeSetPointNumber - 1, eCalProfile.Points.Count - 1);//实际校准

@@ -381,11 +381,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     }
                     else
                     {
-                        // A standard range with sorted points and more than one negative point is
+                        // A compound range with sorted points and more than one negative point is
                         // done in two parts. The negative points run from the one next to zero
                         // outwards, then the rest run upwards from the last negative point. For
                         // example, NegativeSetPointNumber 3 gives segments 1..0 and 2..end.
-                        if (profile.Range.RangeType == PressureRangeType.Standard && profile.isPointsInAscOrder() && profile.NegativeSetPointNumber > 1)
+                        if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder() && profile.NegativeSetPointNumber > 1)
                         {
                             CalibratePointsForCurrentCycle(profile.NegativeSetPointNumber - 2, 0, true);
                             CalibratePointsForCurrentCycle(profile.NegativeSetPointNumber - 1, profile.Points.Count - 1);
@@ -2376,9 +2376,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 lowerLimit = negativeLowerLimit > minNegativeLowerLimit ? negativeLowerLimit : minNegativeLowerLimit;
                 upperLimit = new Pressure(0, profile.Range.Unit.Name);
             }
-            else if (profile.Range.RangeType == PressureRangeType.Standard)
+            else if (profile.Range.RangeType == PressureRangeType.Compound)
             {
-                // For a standard range, the floor is 110% of the lower end, capped at -95 kPa. A
+                // For a compound range, the floor is 110% of the lower end, capped at -95 kPa. A
                 // range starting at 0 therefore gets floor 0 and ceiling at 110% of full scale,
                 // for example 1.76 for 0 to 1.6. Comparisons rely on Pressure comparing across the
                 // kPa and profile units.

@@ -302,7 +302,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // NegativeSetPointNumber-2 down to 0 with isNegative = true. The second runs
                     // from NegativeSetPointNumber-1 up to the last point. Every other profile runs
                     // one segment from 0 to the last point.
-                    if (calibrationProfile.Range.RangeType == PressureRangeType.Com && calibrationProfile.isPointsInAscOrder() && calibrationProfile.NegativeSetPointNumber > 1)
+                    if (calibrationProfile.Range.RangeType == PressureRangeType.Compound && calibrationProfile.isPointsInAscOrder() && calibrationProfile.NegativeSetPointNumber > 1)
                     {
                         // Clears the calibrating and completed flags on every point before the two
                         // segments run, so marks from the previous cycle do not carry over.

@@ -137,7 +137,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         // NegativeSetPointNumber = 3 and 8 points, the order is indices 2, 1, 0,
                         // then 3 to 7. This branch needs more than one negative point; otherwise
                         // all points run from 0 upward.
-                        if (profile.Range.RangeType == PressureRangeType.DoubleDirection && profile.isPointsInAscOrder(profile.TestItemOfIndicatorError) && profile.TestItemOfIndicatorError.NegativeSetPointNumber > 1)
+                        if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder(profile.TestItemOfIndicatorError) && profile.TestItemOfIndicatorError.NegativeSetPointNumber > 1)
                         {
                             CalibrateIndicatorErrorPointsForCurrentCycle(profile.TestItemOfIndicatorError.NegativeSetPointNumber - 1, 0);
                             CalibrateIndicatorErrorPointsForCurrentCycle(profile.TestItemOfIndicatorError.NegativeSetPointNumber, profile.TestItemOfIndicatorError.Points.Count - 1);
@@ -311,7 +311,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
                         // Same negative-first ordering as the indication-error pass, here without
                         // a minimum count of negative points.
-                        if (profile.Range.RangeType == PressureRangeType.DoubleDirection && profile.isPointsInAscOrder(profile.TestItemOfControlStability))
+                        if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder(profile.TestItemOfControlStability))
                         {
                             CalibrateControlStabilityAndOverUnderShootPointsForCurrentCycle(profile.TestItemOfControlStability.NegativeSetPointNumber - 1, 0);
                             CalibrateControlStabilityAndOverUnderShootPointsForCurrentCycle(profile.TestItemOfControlStability.NegativeSetPointNumber, profile.TestItemOfControlStability.Points.Count - 1);
@@ -367,7 +367,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         return;
 
 
-                    if (profile.Range.RangeType == PressureRangeType.DoubleDirection && profile.isPointsInAscOrder(profile.TestItemOfStableDurationTime))
+                    if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder(profile.TestItemOfStableDurationTime))
                     {
                         CalibrateStableDurationTimePointsForCurrentCycle(profile.TestItemOfStableDurationTime.NegativeSetPointNumber - 1, 0);
                         CalibrateStableDurationTimePointsForCurrentCycle(profile.TestItemOfStableDurationTime.NegativeSetPointNumber, profile.TestItemOfStableDurationTime.Points.Count - 1);
@@ -452,7 +452,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         return;
 
 
-                    if (profile.Range.RangeType == PressureRangeType.DoubleDirection && profile.isPointsInAscOrder(profile.TestItemOfControlResponseTime))
+                    if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder(profile.TestItemOfControlResponseTime))
                     {
                         CalibrateControlResponseTimePointsForCurrentCycle(profile.TestItemOfControlResponseTime.NegativeSetPointNumber - 1, 0);
                         CalibrateControlResponseTimePointsForCurrentCycle(profile.TestItemOfControlResponseTime.NegativeSetPointNumber, profile.TestItemOfControlResponseTime.Points.Count - 1);

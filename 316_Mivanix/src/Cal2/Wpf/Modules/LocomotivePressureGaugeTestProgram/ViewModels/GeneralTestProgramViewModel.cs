@@ -323,7 +323,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     // NegativeSetPointNumber - 1 up to the last point. For example, with
                     // NegativeSetPointNumber 3 and 6 points, the runs are 1..0 and then 2..5. A
                     // NegativeSetPointNumber of 1 or less takes the single full-range run instead.
-                    if (profile.Range.RangeType == PressureRangeType.VacuumBoth && profile.isPointsInAscOrder() &&
+                    if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder() &&
                         profile.NegativeSetPointNumber > 1)
                     {
                         // Clears the calibrating and completed flags on every set point before the
