@@ -321,7 +321,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                                     // flow, the operator chooses: Yes skips this point (its data
                                     // stays untouched), and any other answer ends the run. Other
                                     // controller errors are rethrown.
-                                    if (exp.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.FlowPressureNotMatch)
+                                    if (exp.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                     {
                                         MessageBoxResult result = MessageBoxResult.None;
                                         // The question is shown on the UI thread; result is read

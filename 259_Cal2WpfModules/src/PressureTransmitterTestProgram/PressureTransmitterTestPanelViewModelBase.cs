@@ -495,8 +495,8 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                 // read is kept, which may be NaN or out of range.
                 while (retryIndex < 3)
                 {
-                    readValue = AutoReaderValueOptimizer.GetRecognizeValue(instumentRecognizer, UUTInfo, MeterType.P_MB102, true,
-                        ReadingModeOfIntelligentRecognizer.PRESSURESTA, TestConfiguration.IntegratedTapperProfile.CollectCount, TestProgramViewModel.CurrentSetPoint.SetPoint);
+                    readValue = AutoReaderValueOptimizer.GetRecognizeValue(instumentRecognizer, UUTInfo, MeterType.DialPressureGauge, true,
+                        ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount, TestProgramViewModel.CurrentSetPoint.SetPoint);
                     uutString = DataConverter.DoubleToICString(readValue);
                     if (DataConverter.GetPointPlaces(uutString) == uutDataPlaces &&
                         readValue >= (TestProgramViewModel.CurrentSetPoint.SetPoint - minStep)

@@ -278,7 +278,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                             }
                             catch (PressureControllerSetPressureException ex)
                             {
-                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetPressureOut)
+                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                 {
                                     MessageBoxResult result = MessageBoxResult.None;
                                     DispatcherInvoke(new Action(() =>

@@ -263,7 +263,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                             // Only an out-of-range set point is handled. The operator chooses to
                             // skip the point (continue) or end the cycle (return). Any other
                             // controller error is re-thrown.
-                            if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.PressureOutOfRange)
+                            if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                             {
                                 var msg = "";
                                 MessageBoxResult messageBoxResult = MessageBoxResult.None;

@@ -556,8 +556,8 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                 // 若识别对应的表针值在误差范围之内且其小数点位数也符合分辨率要求，则认为识别值有效，否则重试
                 while (retryCount < 3)
                 {
-                    recoginzeValue = AutoReaderValueOptimizer.GetRecognizeValue(recognizer, UUTInfo, Device.Base.AutoCamera.MeterType.RoundGaugeMeter,
-                    true, Device.Base.InstrumentRecognizer.ReadingModeOfIntelligentRecognizer.AccurateMode, base.TestConfiguration.IntegratedTapperProfile.CollectCount,
+                    recoginzeValue = AutoReaderValueOptimizer.GetRecognizeValue(recognizer, UUTInfo, Device.Base.AutoCamera.MeterType.DialPressureGauge,
+                    true, Device.Base.InstrumentRecognizer.ReadingModeOfIntelligentRecognizer.Analysis, base.TestConfiguration.IntegratedTapperProfile.CollectCount,
                     this.TestProgramViewModel.CurrentSetPoint.SetPoint);
                     recognizeValueString = DataConverter.DoubleToICString(recoginzeValue);
 

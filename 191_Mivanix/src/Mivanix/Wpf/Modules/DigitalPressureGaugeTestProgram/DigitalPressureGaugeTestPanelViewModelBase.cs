@@ -486,7 +486,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                 // accepted.
                 for (int readIndex = 0; readIndex < 3; readIndex++)
                 {
-                    sourceRecognizeValue = Wpf.Modules.TestProgramBase.AutoReaderValueOptimizer.GetRecognizeValue(cameraInstance, UUTInfo, Device.Base.AutoCamera.MeterType.DigitalPressureGauge, true, Device.Base.InstrumentRecognizer.ReadingModeOfIntelligentRecognizer.Normal, TestConfiguration.IntegratedTapperProfile.CollectCount, setPoint);
+                    sourceRecognizeValue = Wpf.Modules.TestProgramBase.AutoReaderValueOptimizer.GetRecognizeValue(cameraInstance, UUTInfo, Device.Base.AutoCamera.MeterType.DigitalPressureGauge, true, Device.Base.InstrumentRecognizer.ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount, setPoint);
                     if (!double.IsNaN(sourceRecognizeValue))
                     {
                         double optimizedValue = sourceRecognizeValue;

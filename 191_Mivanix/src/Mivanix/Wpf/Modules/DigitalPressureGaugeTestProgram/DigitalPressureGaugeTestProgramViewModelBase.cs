@@ -815,7 +815,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                                 }
                                 catch (PressureControllerSetPressureException ex)
                                 {
-                                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetPointOrFlowOutOfSkip)
+                                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                     {
                                         MessageBoxResult result = MessageBoxResult.None;
 
@@ -2966,7 +2966,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                 }
                 catch (PressureControllerSetPressureException ex)
                 {
-                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetPointOrFlowOutOfSkip)
+                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                     {
                         MessageBoxResult result = MessageBoxResult.None;
 

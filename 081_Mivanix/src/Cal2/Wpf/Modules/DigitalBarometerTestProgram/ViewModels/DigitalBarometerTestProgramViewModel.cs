@@ -725,7 +725,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                             {
                                 switch (ex.ExceptionType)
                                 {
-                                    case PressureControllerSetPressureException.ControlExceptionType.SetPointFlowOutRange:
+                                    case PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange:
                                         MessageBoxResult result = MessageBoxResult.None;
                                         base.DispatcherInvoke(new Action(() =>
                                        {
@@ -2201,7 +2201,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
                 {
                     switch (ex.ExceptionType)
                     {
-                        case PressureControllerSetPressureException.ControlExceptionType.SetPointFlowOutRange:
+                        case PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange:
                             MessageBoxResult result = MessageBoxResult.None;
                             base.DispatcherInvoke(new Action(() =>
                            {

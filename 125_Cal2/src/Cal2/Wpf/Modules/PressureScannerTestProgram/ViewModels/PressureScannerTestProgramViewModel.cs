@@ -716,7 +716,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                         }
                         catch (PressureControllerSetPressureException ex)
                         {
-                            if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.gas_is_going_out_of)
+                            if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                             {
                                 MessageBoxResult result = MessageBoxResult.None;
                                 DispatcherInvoke(new Action(() =>
@@ -2343,7 +2343,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     }
                     catch (PressureControllerSetPressureException ex)
                     {
-                        if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.gas_is_going_out_of)
+                        if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                         {
                             MessageBoxResult result = MessageBoxResult.None;
                             DispatcherInvoke(new Action(() =>

@@ -609,8 +609,8 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                 // five times the gauge tolerance of the set point.
                 for (int i = 0; i < 3; i++)
                 {
-                    recogValue = AutoReaderValueOptimizer.GetRecognizeValue(recognizer, this.UUTInfo, MeterType.PressureGauge_DPI705Sindicator,
-                        true, ReadingModeOfIntelligentRecognizer.SpecialCorrect,
+                    recogValue = AutoReaderValueOptimizer.GetRecognizeValue(recognizer, this.UUTInfo, MeterType.DigitalPressureGauge,
+                        true, ReadingModeOfIntelligentRecognizer.Analysis,
                         this.TestConfiguration.IntegratedTapperProfile.CollectCount, setPoint);
 
                     if (!double.IsNaN(recogValue))

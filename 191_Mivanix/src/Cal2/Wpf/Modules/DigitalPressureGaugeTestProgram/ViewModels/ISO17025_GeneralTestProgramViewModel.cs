@@ -821,7 +821,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                 // the operator chooses. Yes skips this point and nothing is stored
                                 // for it. No ends this segment. Any other controller error is
                                 // rethrown to CalibrationProcess.
-                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetPointFlowOut)
+                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                 {
                                     MessageBoxResult result = MessageBoxResult.None;
 
@@ -3236,7 +3236,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                 }
                 catch (PressureControllerSetPressureException ex)
                 {
-                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetPointFlowOut)
+                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                     {
                         MessageBoxResult result = MessageBoxResult.None;
 

@@ -1257,7 +1257,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                             }
                             catch (PressureControllerSetPressureException ex)
                             {
-                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.OutOfRange)
+                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                 {
                                     MessageBoxResult result = MessageBoxResult.None;
                                     DispatcherInvoke(new Action(() =>

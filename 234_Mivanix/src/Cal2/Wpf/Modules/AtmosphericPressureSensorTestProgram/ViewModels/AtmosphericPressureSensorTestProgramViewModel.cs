@@ -927,7 +927,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                             catch (PressureControllerSetPressureException ex)
                             {
                                 //有可能设置的值会引起压力控制器的不稳定，询问是否跳过校准此点
-                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetPointFlowOut)
+                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                 {
                                     MessageBoxResult result = MessageBoxResult.None;
                                     this.DispatcherInvoke(new Action(() =>

@@ -845,8 +845,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // value.
             for (int i = 0; i < 3; i++)
             {
-                setPoint_ = AutoReaderValueOptimizer.GetRecognizeValue(recognizer, UUTInfo, MeterType.PressureGauge, true,
-                  ReadingModeOfIntelligentRecognizer.ReaderReadAtOnce,
+                setPoint_ = AutoReaderValueOptimizer.GetRecognizeValue(recognizer, UUTInfo, MeterType.DialPressureGauge, true,
+                  ReadingModeOfIntelligentRecognizer.Analysis,
                   TestConfiguration.IntegratedTapperProfile.CollectCount);
                 if (!double.IsNaN(setPoint_))
                 {
@@ -920,8 +920,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             int i = 0;
             while (i < 3)
             {
-                var result = AutoReaderValueOptimizer.GetRecognizeResult(ir, UUTInfo, MeterType.PressureGauge, true,
-                    ReadingModeOfIntelligentRecognizer.ReaderReadAtOnce, TestConfiguration.IntegratedTapperProfile.CollectCount);
+                var result = AutoReaderValueOptimizer.GetRecognizeResult(ir, UUTInfo, MeterType.DialPressureGauge, true,
+                    ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount);
                 var curTimestamp = new DateTime?(result.TimeStamp);
                 // A result whose timestamp is not newer than the previous one is a repeated frame;
                 // it is skipped without counting toward the three attempts, so this loop ends only

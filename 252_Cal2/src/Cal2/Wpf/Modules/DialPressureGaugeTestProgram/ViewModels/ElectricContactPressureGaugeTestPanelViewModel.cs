@@ -976,7 +976,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // The tapped value is corrected against tolerance first, and is then
                             // reconciled with the already-stored not-tapped value. Both values may
                             // change.
-                            TappedUUTValue = GetRecognizerCorrectionValue(AutoReaderValueOptimizer.GetRecognizeValue(camera, UUTInfo, MeterType.UUT, true, ReadingModeOfIntelligentRecognizer.AccurateMode, TestConfiguration.IntegratedTapperProfile.CollectCount), TestProgramViewModel.CurrentSetPoint.SetPoint);
+                            TappedUUTValue = GetRecognizerCorrectionValue(AutoReaderValueOptimizer.GetRecognizeValue(camera, UUTInfo, MeterType.DialPressureGauge, true, ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount), TestProgramViewModel.CurrentSetPoint.SetPoint);
                             TappedUUTValueImageFileID = SaveCameraImage(camera);
 
                             var notTappedValue = NotTappedUUTValue;
@@ -997,7 +997,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     {
                         if (camera != null && camera.IsStartReading)
                         {
-                            NotTappedUUTValue = GetRecognizerCorrectionValue(AutoReaderValueOptimizer.GetRecognizeValue(camera, UUTInfo, MeterType.UUT, true, ReadingModeOfIntelligentRecognizer.AccurateMode, TestConfiguration.IntegratedTapperProfile.CollectCount), TestProgramViewModel.CurrentSetPoint.SetPoint);
+                            NotTappedUUTValue = GetRecognizerCorrectionValue(AutoReaderValueOptimizer.GetRecognizeValue(camera, UUTInfo, MeterType.DialPressureGauge, true, ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount), TestProgramViewModel.CurrentSetPoint.SetPoint);
                             NotTappedUUTValueImageFileID = SaveCameraImage(camera);
                         }
                         else
@@ -1009,7 +1009,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 else
                 {
                     // Without tapping, the camera is not checked for null or IsStartReading here.
-                    UUTValue = GetRecognizerCorrectionValue(AutoReaderValueOptimizer.GetRecognizeValue(camera, UUTInfo, MeterType.UUT, true, ReadingModeOfIntelligentRecognizer.AccurateMode, TestConfiguration.IntegratedTapperProfile.CollectCount), TestProgramViewModel.CurrentSetPoint.SetPoint);
+                    UUTValue = GetRecognizerCorrectionValue(AutoReaderValueOptimizer.GetRecognizeValue(camera, UUTInfo, MeterType.DialPressureGauge, true, ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount), TestProgramViewModel.CurrentSetPoint.SetPoint);
                     NotTappedUUTValueImageFileID = SaveCameraImage(camera);
                     IsConfirmUUTValue = true;
                 }

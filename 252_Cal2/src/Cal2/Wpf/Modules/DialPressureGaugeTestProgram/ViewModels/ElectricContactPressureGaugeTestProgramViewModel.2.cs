@@ -335,12 +335,12 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                     }
 
-                    // Real particular-type controllers are put into normal work mode before they
+                    // Real particular-type controllers are put into high-stability work mode before they
                     // are driven. Virtual controllers are left as they are.
                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed
                         && WorkingPressureController.CommInstance is IParticularPressureController)
                     {
-                        ((WorkingPressureController.CommInstance as IParticularPressureController)).SetWorkMode(WorkMode.Normal);
+                        ((WorkingPressureController.CommInstance as IParticularPressureController)).SetWorkMode(WorkMode.HSTable);
                     }
                     //自动启停控制器进行电接点检定
                     if (eCalProfile.IsControllerAutoCalibration)

@@ -287,7 +287,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 // When the set point is over range or overflows, the user chooses:
                                 // Yes skips this point and No ends the whole cycle. Any other
                                 // controller failure is re-thrown.
-                                if (e.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.OverRangeOrOverFlow)
+                                if (e.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                 {
                                     MessageBoxResult result = MessageBoxResult.None;
                                     // The message box must be shown on the UI thread. This method

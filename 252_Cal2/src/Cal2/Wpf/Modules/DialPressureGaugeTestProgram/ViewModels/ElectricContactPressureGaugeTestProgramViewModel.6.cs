@@ -78,12 +78,12 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         protected override void RestoreWorkingPressureControllerRate()
         {
             // Base rate restoring runs first, and then controllers that support it are switched
-            // back to measure mode.
+            // back to fast mode.
             base.RestoreWorkingPressureControllerRate();
 
             if (this.WorkingPressureController.CommInstance is IParticularPressureController)
             {
-                (this.WorkingPressureController.CommInstance as IParticularPressureController).SetWorkMode(WorkMode.Measure);
+                (this.WorkingPressureController.CommInstance as IParticularPressureController).SetWorkMode(WorkMode.FAST);
             }
         }
 

@@ -1008,7 +1008,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 catch (PressureControllerSetPressureException ex)
                 {
-                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.OutFlow)
+                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                     {
                         var result = System.Windows.MessageBoxResult.None;
                         DispatcherInvoke(new System.Action(() =>
@@ -2218,7 +2218,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             catch (PressureControllerSetPressureException ex)
             {
-                if (ex.ExceptionType != PressureControllerSetPressureException.ControlExceptionType.OutFlow)
+                if (ex.ExceptionType != PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                     throw;
                 MessageBoxResult msgResult = MessageBoxResult.None;
                 DispatcherInvoke(() =>
@@ -2342,7 +2342,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // timestamp are fed to the collector, so a repeated frame is not counted twice.
                 var recognizeResult = AutoReaderValueOptimizer.GetRecognizeResult(recognizer, testPanel?.UUTInfo,
                     AutoCamera.MeterType.DialPressureGauge,
-                    true, ReadingModeOfIntelligentRecognizer.Multiple, TestConfiguration.IntegratedTapperProfile.CollectCount, CurrentSetPoint?.SetPoint);
+                    true, ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount, CurrentSetPoint?.SetPoint);
                 double value = double.NaN;
                 var isNewTimeStamp = false;
                 if (recognizeResult != null)

@@ -685,7 +685,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // Up to three recognition attempts; the first non-NaN value ends the loop.
             for (int i = 0; i < 3; i++)
             {
-                value = AutoReaderValueOptimizer.GetRecognizeValue(ir, UUTInfo, MeterType.Analog, true, ReadingModeOfIntelligentRecognizer.ReadAverage, TestConfiguration.IntegratedTapperProfile.CollectCount);
+                value = AutoReaderValueOptimizer.GetRecognizeValue(ir, UUTInfo, MeterType.DialPressureGauge, true, ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount);
                 if (!double.IsNaN(value))
                 {
                     break;
@@ -756,7 +756,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // not end.
             while (i < 3)
             {
-                var result = AutoReaderValueOptimizer.GetRecognizeResult(ir, UUTInfo, MeterType.Analog, true, ReadingModeOfIntelligentRecognizer.ReadAverage, TestConfiguration.IntegratedTapperProfile.CollectCount);
+                var result = AutoReaderValueOptimizer.GetRecognizeResult(ir, UUTInfo, MeterType.DialPressureGauge, true, ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount);
                 DateTime? newTime = result.TimeStamp;
                 if (newTime != null && timeStamp != null && newTime <= timeStamp)
                     continue;

@@ -337,13 +337,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     }
                     #endregion
                     #region 初始化ISI模式
-                    // Isolated-system mode is set only on real controllers of the particular type.
+                    // High-stability mode is set only on real controllers of the particular type.
                     // Virtual controllers skip it.
                     if (this.WorkingPressureController != null && (!this.WorkingPressureController.CommInstance.IsVirtualed))
                     {
                         if (this.WorkingPressureController.CommInstance is IParticularPressureController)
                         {
-                            (this.WorkingPressureController.CommInstance as IParticularPressureController).SetWorkMode(WorkMode.IsolatedSystem);
+                            (this.WorkingPressureController.CommInstance as IParticularPressureController).SetWorkMode(WorkMode.HSTable);
                         }
                     }
                     #endregion

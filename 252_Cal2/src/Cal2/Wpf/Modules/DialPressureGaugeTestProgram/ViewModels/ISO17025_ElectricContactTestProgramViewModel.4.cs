@@ -699,9 +699,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         protected override void RestoreWorkingPressureControllerRate()
         {
             // After the base restore, a controller that supports work modes is set back to
-            // single-point mode. Other controllers are left alone.
+            // fast mode. Other controllers are left alone.
             base.RestoreWorkingPressureControllerRate();
-            (this.WorkingPressureController.CommInstance as IParticularPressureController)?.SetWorkMode(Cal2.MetrologyBase.WorkMode.Singlepoint);
+            (this.WorkingPressureController.CommInstance as IParticularPressureController)?.SetWorkMode(Cal2.MetrologyBase.WorkMode.FAST);
         }
 
         private bool WaitRealReferencePressureUntil(

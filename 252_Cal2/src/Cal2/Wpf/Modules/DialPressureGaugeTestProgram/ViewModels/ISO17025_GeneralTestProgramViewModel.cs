@@ -1055,7 +1055,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 {
                     // Out-of-flow targets are left to the operator. Yes skips the point, No stops
                     // the stroke, and any other controller error propagates.
-                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.PressureController_FlowOut)
+                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                     {
                         MessageBoxResult msgResult = MessageBoxResult.None;
                         base.DispatcherInvoke(new Action(() =>
@@ -2156,7 +2156,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             catch (PressureControllerSetPressureException ex)
             {
-                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.PressureController_FlowOut)
+                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                 {
                     MessageBoxResult msgResult = MessageBoxResult.None;
                     DispatcherInvoke(new Action(() =>
@@ -2287,9 +2287,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 RecognizeResult recognizeResult = AutoReaderValueOptimizer.GetRecognizeResult(
                     recognizer,
                     testPanel?.UUTInfo,
-                    MeterType.AnalogMeter,
+                    MeterType.DialPressureGauge,
                     true,
-                    ReadingModeOfIntelligentRecognizer.FixedCollectCount,
+                    ReadingModeOfIntelligentRecognizer.Analysis,
                     TestConfiguration.IntegratedTapperProfile.CollectCount,
                     CurrentSetPoint.SetPoint);
 

@@ -567,8 +567,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             for (int i = 0; i < 3; i++)
             {
-                first = AutoReaderValueOptimizer.GetRecognizeValue(ir, UUTInfo, MeterType.Pressure, true,
-                    ReadingModeOfIntelligentRecognizer.Continuous, //分表程识别取值改为连续值取读数方式 NBUG-0000036 
+                first = AutoReaderValueOptimizer.GetRecognizeValue(ir, UUTInfo, MeterType.PrecisionPressureGauge, true,
+                    ReadingModeOfIntelligentRecognizer.Analysis, //分表程识别取值改为连续值取读数方式 NBUG-0000036 
                     TestConfiguration.IntegratedTapperProfile.CollectCount);
 
                 if (double.IsNaN(first))

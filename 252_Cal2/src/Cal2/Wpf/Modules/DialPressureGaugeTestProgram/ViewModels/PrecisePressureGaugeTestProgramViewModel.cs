@@ -701,7 +701,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             catch (PressureControllerSetPressureException spEx)
                             {
-                                if (spEx.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetpointFlow)
+                                if (spEx.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                 {
                                     MessageBoxResult result = MessageBoxResult.None;
                                     DispatcherInvoke(() =>

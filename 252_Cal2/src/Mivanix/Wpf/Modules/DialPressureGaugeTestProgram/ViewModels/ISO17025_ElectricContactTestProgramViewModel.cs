@@ -310,9 +310,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             catch (PressureControllerSetPressureException ex)
                             {
-                                // Only the Low control failure offers to skip the point. Answering
+                                // Only the out-of-range control failure offers to skip the point. Answering
                                 // No ends the cycle, and any other failure type propagates.
-                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.Low)
+                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                 {
                                     var res = MessageBoxResult.None;
                                     // The question box runs on the dispatcher thread. res is read

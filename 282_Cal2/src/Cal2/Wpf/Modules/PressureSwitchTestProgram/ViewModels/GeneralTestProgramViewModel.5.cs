@@ -411,7 +411,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         protected override void RestoreWorkingPressureControllerRate()
         {
             base.RestoreWorkingPressureControllerRate();
-            (WorkingPressureController.CommInstance as IParticularPressureController)?.SetWorkMode(WorkMode.Null);
+            (WorkingPressureController.CommInstance as IParticularPressureController)?.SetWorkMode(WorkMode.FAST);
         }
 
         #region Read UUT Live Data

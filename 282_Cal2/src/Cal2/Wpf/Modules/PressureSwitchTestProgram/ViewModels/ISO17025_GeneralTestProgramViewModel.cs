@@ -3301,7 +3301,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         protected override void RestoreWorkingPressureControllerRate()
         {
             base.RestoreWorkingPressureControllerRate();
-            (WorkingPressureController.CommInstance as IParticularPressureController)?.SetWorkMode(WorkMode.Normal);
+            (WorkingPressureController.CommInstance as IParticularPressureController)?.SetWorkMode(WorkMode.FAST);
         }
         #region new ParallelCollectorMultiplexSwitchTestProgram
 

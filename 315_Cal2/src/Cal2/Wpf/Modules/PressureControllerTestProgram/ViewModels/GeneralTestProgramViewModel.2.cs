@@ -243,7 +243,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             // is skipped.
                             if (status == ControlPressureStatus.Skip)
                             {
-                                this.ProgramStatus = TestProgramStatus.Failure;
+                                this.ProgramStatus = TestProgramStatus.ProgramException;
                                 continue;
                             }
                             else if (status == ControlPressureStatus.Error)
@@ -312,10 +312,10 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                 {
                                     if (DUTRealControllerValue.IsFault)
                                     {
-                                        // A controller fault marks the status as Failure but does
+                                        // A controller fault marks the status as ProgramException but does
                                         // not end this loop. The loop keeps polling until
                                         // stability or a user action.
-                                        this.ProgramStatus = TestProgramStatus.Failure;
+                                        this.ProgramStatus = TestProgramStatus.ProgramException;
                                     }
                                     else
                                     {

@@ -286,7 +286,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                 }
                 catch (PressureControllerSetPressureException ex)
                 {
-                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.ControllerOutSet)
+                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                     {
                         MessageBoxResult result = System.Windows.MessageBoxResult.None;
                         DispatcherInvoke(() =>
@@ -331,7 +331,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                     {
                         if (!(DUTPressureController.CommInstance as IPressureController).SetTargetPressure(targetPressure))
                         {
-                            throw new PressureControllerSetPressureException(PressureControllerSetPressureException.ControlExceptionType.SetPoint);
+                            throw new PressureControllerSetPressureException(PressureControllerSetPressureException.ControlExceptionType.Communication);
                         }
                         else
                         {
@@ -342,7 +342,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                     {
                         if (!IsTestProgramFinishedOrStoppingOrStopped)
                         {
-                            if (pcEx.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetPoint)
+                            if (pcEx.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.Communication)
                             {
                                 MessageBoxResult result = System.Windows.MessageBoxResult.None;
                                 DispatcherInvoke(() =>
@@ -358,7 +358,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             }
                             else
                             {
-                                if (pcEx.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.ControllerOutSet)
+                                if (pcEx.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                 {
                                     throw pcEx;
                                 }

@@ -786,7 +786,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                             // An out-of-range target asks the user whether to skip. Yes moves on
                             // to the next point. Any other answer ends this run of points, and
                             // CalibrationProcess then goes on to its next cycle.
-                            if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.OutOfRange)
+                            if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                             {
                                 MessageBoxResult result = MessageBoxResult.None;
                                 this.DispatcherInvoke(() =>

@@ -771,8 +771,8 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
             for (int i = 0; i < 3; i++)
             {
                 value1 = AutoReaderValueOptimizer.GetRecognizeValue(ir, this.UUTInfo
-                    , MeterType.EIndication, true
-                    , ReadingModeOfIntelligentRecognizer.BestReading, this.TestConfiguration.IntegratedTapperProfile.CollectCount);
+                    , MeterType.DialPressureGauge, true
+                    , ReadingModeOfIntelligentRecognizer.Analysis, this.TestConfiguration.IntegratedTapperProfile.CollectCount);
 
                 if (double.IsNaN(value1))
                 {
