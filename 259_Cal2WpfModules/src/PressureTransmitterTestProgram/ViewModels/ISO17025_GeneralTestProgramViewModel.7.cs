@@ -570,8 +570,8 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                 if (!double.IsNaN(panel.RefValue)) panel.RefValueString = panel.RefValue.ToString(string.Format("F{0}", digits + 1));
 
                 // Outputs in V or mA pick the voltage or current channel. Any other output type or
-                // unit falls back to FreeGoods.
-                TdapDataType type = TdapDataType.FreeGoods;
+                // unit falls back to DataTypeUnknown.
+                TdapDataType type = TdapDataType.DataTypeUnknown;
                 if (info.OutputSignal.Type == SignalType.ElectricSignal)
                 {
                     if (info.OutputSignal.Unit == "V") type = TdapDataType.Voltage;

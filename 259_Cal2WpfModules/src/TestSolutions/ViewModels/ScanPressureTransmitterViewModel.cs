@@ -790,7 +790,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                     uut.SampleNo = SelectedScanedDevice.UUTInfo.SampleNo;
                     uut.ManufacturerName = SelectedScanedDevice.UUTInfo.Manufacturer;
 
-                    Cal2.DomainModel.UUT lastUpdateUUT = UUTDAO.GetLastUpdateUUT((int)UUTCategory.PressureTransmitter);
+                    Cal2.DomainModel.UUT lastUpdateUUT = UUTDAO.GetLastUpdateUUT((int)UUTTypeConstant.P_TRANSMITTER);
                     if ((SelectedScanedDevice.UUTInfo as PressureTransmitterInfo).Range != null)
                     {
                         // A NaN bound means the scan gave no range limit. The last UUT's bound is
@@ -832,14 +832,14 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                         uut.ToleranceSpan = lastUpdateUUT?.ToleranceSpan ?? default(double?);
                     }
 
-                    uut.CompareUUTTypeID = (int)UUTCategory.PressureTransmitter;
+                    uut.CompareUUTTypeID = (int)UUTTypeConstant.P_TRANSMITTER;
                     uut.TransferFunctionObject = (SelectedScanedDevice.UUTInfo as PressureTransmitterInfo).TransferFunction;
                     uut.Resolution = (SelectedScanedDevice.UUTInfo as PressureTransmitterInfo).Resolution;
                     uut.PressureTransimitterOutputSignalTypeObject = (SelectedScanedDevice.UUTInfo as PressureTransmitterInfo).OutputSignal.Type;
                 }
 
                 uut.IsScanEdit = true;
-                uut.CurrentUUTType = UUTTypeHelper.GetUUTType((int)UUTCategory.PressureTransmitter);
+                uut.CurrentUUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.P_TRANSMITTER);
                 // The subtype is set only for HART, PROFIBUS and FF. For A11 and TDAP, the UUT
                 // keeps whatever subtype it already has.
                 if (this.SelectedInstrumentType == PressureTransmitterCommType.HART)
@@ -2073,7 +2073,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 Cal2.DomainModel.UUT uut = Cal2.DataAccess.DataClass.UUTDAO.GetUUTByFactoryNo(dut.SerialNumber);
                 // A stored UUT is used only when its category is pressure transmitter. Otherwise a
                 // new info is built from the live data.
-                if (uut != null && uut.UUTTypeID == (int)UUTCategory.PressureTransmitter)
+                if (uut != null && uut.UUTTypeID == (int)UUTTypeConstant.P_TRANSMITTER)
                 {
                     scanedDevice.UUTInfo = UUTBaseInfo.CreateInstance(uut);
                     scanedDevice.UUTInfo.IsTDAPDevice = true;
@@ -2085,7 +2085,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 {
                     //创建UUT类
                     PressureTransmitterInfo info = PressureTransmitterInfo.CreateInstance(_UUTProfile);
-                    info.UUTType = UUTTypeHelper.GetUUTType((int)UUTCategory.PressureTransmitter);
+                    info.UUTType = UUTTypeHelper.GetUUTType((int)UUTTypeConstant.P_TRANSMITTER);
                     info.FactoryNo = dut.SerialNumber;
                     info.DeviceAddress = dut.DeviceAddress;
                     info.TdapDCInfo = deviceLiveData.DCInfo;
@@ -2094,9 +2094,9 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                     info.UUTName = dut.Name;
                     // mA output maps to 4–20 mA and V output to 1–5 V. Pressure output takes its
                     // unit from the range.
-                    if (dut.OutputType == TdapDataType.mA)
+                    if (dut.OutputType == TdapDataType.Current)
                         info.OutputSignal = new Signal() { LRV = 4, URV = 20, Unit = "mA", Type = SignalType.ElectricSignal };
-                    else if (dut.OutputType == TdapDataType.V)
+                    else if (dut.OutputType == TdapDataType.Voltage)
                         info.OutputSignal = new Signal() { LRV = 1, URV = 5, Unit = "V", Type = SignalType.ElectricSignal };
                     else if (dut.OutputType == TdapDataType.Pressure)
                         info.OutputSignal = new Signal() { Type = SignalType.Pressure, Unit = Selbera.Domain.Unit.Parse(dut.Range.UnitId).ToString() };

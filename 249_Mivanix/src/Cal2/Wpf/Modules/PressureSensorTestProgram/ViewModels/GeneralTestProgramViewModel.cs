@@ -2193,17 +2193,17 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                     return;
                 var info = p.UUTInfo as PressureSensorInfo;
                 int pointsNum = DecimalDigitsRound.GetDataDigits(info.Resolution);
-                TdapDataType dt = TdapDataType.MilliAmpere;
+                TdapDataType dt = TdapDataType.Current;
                 // The output unit picks the live data channel. V and mV both map to the millivolt
                 // channel, and any other unit falls back to milliampere.
                 if (info.OutputSignalUnit.ToUpper() == "V" || info.OutputSignalUnit.ToUpper() == "MV")
-                    dt = TdapDataType.MilliVolt;
+                    dt = TdapDataType.Voltage;
                 else if (info.OutputSignalUnit.ToUpper() == "MA")
-                    dt = TdapDataType.MilliAmpere;
+                    dt = TdapDataType.Current;
                 else if (info.OutputSignalUnit.ToUpper() == "HZ")
-                    dt = TdapDataType.Hertz;
+                    dt = TdapDataType.Frequency;
                 else if (info.OutputSignalUnit.ToUpper() == "OHM" || info.OutputSignalUnit.ToUpper() == "Ω")
-                    dt = TdapDataType.Omh;
+                    dt = TdapDataType.Resistance;
                 var item = e.DUT.LiveData.Channels.Where(t => t.Type == dt).FirstOrDefault();
                 if (item != null)
                 {

@@ -2069,9 +2069,9 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                 else if (uutInfo.OutputSignalUnit.ToUpper() == "MA")
                     tdapDataType = TdapDataType.Current;
                 else if (uutInfo.OutputSignalUnit.ToUpper() == "HZ")
-                    tdapDataType = TdapDataType.Frequecy;
+                    tdapDataType = TdapDataType.Frequency;
                 else if (uutInfo.OutputSignalUnit.ToUpper() == "OHM" || uutInfo.OutputSignalUnit.ToUpper() == "Ω")
-                    tdapDataType = TdapDataType.Resister;
+                    tdapDataType = TdapDataType.Resistance;
 
                 var channel = e.DUT.LiveData.Channels.Where(t => t.Type == tdapDataType).FirstOrDefault();
                 if (channel != null)
