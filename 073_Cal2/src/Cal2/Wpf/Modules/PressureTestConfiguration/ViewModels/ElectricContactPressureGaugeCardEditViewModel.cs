@@ -286,7 +286,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
           
             // Resolution must be a finite positive number; NaN is the unset marker, so it is
             // tested explicitly.
-            if (pgi.UUTType == null || pgi.UUTType.UUTTypeID == UUTTypeID.Unknow || !pgi.Range.IsValidRange() || !pgi.Accuracy.IsValidAccuracy() || double.IsNaN(pgi.Resolution ) || pgi.Resolution <= 0)
+            if (pgi.UUTType == null || pgi.UUTType.UUTTypeID == 0 || !pgi.Range.IsValidRange() || !pgi.Accuracy.IsValidAccuracy() || double.IsNaN(pgi.Resolution ) || pgi.Resolution <= 0)
             {
                 return false;
             }

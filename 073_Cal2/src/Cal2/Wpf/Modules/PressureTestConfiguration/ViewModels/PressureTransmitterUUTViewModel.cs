@@ -10,7 +10,6 @@ using Cal2.Device.Interfaces;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.MetrologyBase.Pressure;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;

@@ -613,7 +613,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             // Combined.
             switch (TestConfiguration.UUTType.UUTTypeID)
             {
-                case DomainModel.UUTTypeID.TEMPERATURETRANSMITTER:
+                case UUTTypeConstant.PRO_TRANSMITTER:
                     return (Profile as Pro_TransmittersCalibrationProfile).RangeType;
             }
             return Pro_RangeType.Combined;
@@ -627,7 +627,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             switch (TestConfiguration.UUTType.UUTTypeID)
             {
-                case DomainModel.UUTTypeID.TEMPERATURETRANSMITTER:
+                case UUTTypeConstant.PRO_TRANSMITTER:
                     (Profile as Pro_TransmittersCalibrationProfile).NegativeSetPointNumber = Profile.Points.Count - Profile.SetPointNumber + 1;
                     break;
             }
@@ -741,49 +741,49 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             // [BusinessType] Type. Other types write only the environment data.
             switch (TestConfiguration.UUTType.UUTTypeID)
             {
-                case DomainModel.UUTTypeID.TEMPERATURETRANSMITTER:
+                case UUTTypeConstant.PRO_TRANSMITTER:
                     filename = "Pro_TemperatureTransmitterCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.PRESSURETRANSMITTER:
+                case UUTTypeConstant.PRO_DIGITAL_INDICATOR:
                     filename = "Pro_DigitalIndicatorCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.TEMPERATURESWITCH:
+                case UUTTypeConstant.PRO_TEMPERATURE_SWITCH:
                     filename = "Pro_TemperatureSwitchCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.TEMPERATURECIRCUITDETECTOR:
+                case UUTTypeConstant.PRO_TEMPERATURECIRCUITDETECTOR:
                     filename = "Pro_TemperatureCircuitdetectorCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.TEMPERATURERECORDING:
+                case UUTTypeConstant.PRO_MEASUREMENTRECORDER:
                     filename = "Pro_MeasurementRecorderCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.TEMPERATUREDISPLAY:
+                case UUTTypeConstant.PRO_TEMPERATURE_DISPLAY:
                     filename = "Pro_TemperatureDisplayCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.MOVEMENTCOIL:
+                case UUTTypeConstant.PRO_MOVINGCOIL_INDIATOR:
                     filename = "Pro_MovingCoilIndiatorCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.MAGNETICLEVELGAUGES:
+                case UUTTypeConstant.PRO_ANALOGUE_INDICATOR:
                     filename = "Pro_AnalogueIndicatorCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());

@@ -952,41 +952,41 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 			// null, and so does a profile of a different class, because the "as" cast yields null.
 			switch (TestConfiguration.UUTType.UUTTypeID)
 			{
-				case UUTTypes.DialPressure:
-				case UUTTypes.PreciseDialPressure:
+				case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
+				case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:
 					return (Profile as PressureCalibrationProfile).Range;
 
-				case UUTTypes.ElectricContactDialPressure:
+				case UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE:
 					return (Profile as ElectricContactPressureGaugeCalibrationProfile).Range;
 
-				case UUTTypes.DigitalPressure:
+				case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
 					return (Profile as PressureCalibrationProfile).Range;
 
-				case UUTTypes.PressureSwitch:
+				case UUTTypeConstant.P_SWITCHES:
 					return (Profile as PressureSwitchCalibrationProfile).Range;
 
-				case UUTTypes.PressureTransmitter:
+				case UUTTypeConstant.P_TRANSMITTER:
 					return (Profile as PressureCalibrationProfile).Range;
 
-				case UUTTypes.PressureSensor:
+				case UUTTypeConstant.P_SENSOR:
 					return (Profile as PressureCalibrationProfile).Range;
 
-				case UUTTypes.Sphygmomanometer:
+				case UUTTypeConstant.P_SPHYGMOMANOMETER:
 					return (Profile as SphygmomanometerCalibrationProfile).Range;
 
-				case UUTTypes.PressureRegulator:
+				case UUTTypeConstant.P_PRESSURE_REGULATOR:
 					return (Profile as PressureRegulatorCalibrationProfile).Range;
 
-				case UUTTypes.LocomotivePressureGauge:
+				case UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE:
 					return (Profile as LocomotivePressureGaugeCalibrationProfile).Range;
 
-				case UUTTypes.DigitalBarometer:
+				case UUTTypeConstant.P_DIGITAL_BAROMETER:
 					return (Profile as PressureCalibrationProfile).Range;
 
-				case UUTTypes.AtmosphericPressureSensor:
+				case UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR:
 					return (Profile as PressureCalibrationProfile).Range;
 
-				case UUTTypes.PressureScanner:
+				case UUTTypeConstant.P_PRESSURE_SCANNER:
 					return (Profile as PressureScannerCalibrationProfile).Range;
 			}
 			return null;
@@ -999,44 +999,44 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 		{
 			switch (TestConfiguration.UUTType.UUTTypeID)
 			{
-				case UUTTypes.DialPressure:
-				case UUTTypes.PreciseDialPressure:
+				case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
+				case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:
 					(Profile as PressureCalibrationProfile).NegativeSetPointNumber = Profile.Points.Count - Profile.SetPointNumber + 1;
 					break;
 
-				case UUTTypes.ElectricContactDialPressure:
+				case UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE:
 					(Profile as ElectricContactPressureGaugeCalibrationProfile).NegativeSetPointNumber = Profile.Points.Count - Profile.SetPointNumber + 1;
 					break;
 
-				case UUTTypes.DigitalPressure:
+				case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
 					(Profile as PressureCalibrationProfile).NegativeSetPointNumber = Profile.Points.Count - Profile.SetPointNumber + 1;
 					break;
 
-				case UUTTypes.PressureSwitch:
+				case UUTTypeConstant.P_SWITCHES:
 					(Profile as PressureSwitchCalibrationProfile).NegativeSetPointNumber = Profile.Points.Count - Profile.SetPointNumber + 1;
 					break;
 
-				case UUTTypes.PressureTransmitter:
+				case UUTTypeConstant.P_TRANSMITTER:
 					(Profile as PressureCalibrationProfile).NegativeSetPointNumber = Profile.Points.Count - Profile.SetPointNumber + 1;
 					break;
 
-				case UUTTypes.PressureSensor:
+				case UUTTypeConstant.P_SENSOR:
 					(Profile as PressureCalibrationProfile).NegativeSetPointNumber = Profile.Points.Count - Profile.SetPointNumber + 1;
 					break;
 
-				case UUTTypes.PressureRegulator:
+				case UUTTypeConstant.P_PRESSURE_REGULATOR:
 					(Profile as PressureRegulatorCalibrationProfile).NegativeSetPointNumber = Profile.Points.Count - Profile.SetPointNumber + 1;
 					break;
 
-				case UUTTypes.DigitalBarometer:
+				case UUTTypeConstant.P_DIGITAL_BAROMETER:
 					(Profile as PressureCalibrationProfile).NegativeSetPointNumber = Profile.Points.Count - Profile.SetPointNumber + 1;
 					break;
 
-				case UUTTypes.AtmosphericPressureSensor:
+				case UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR:
 					(Profile as PressureCalibrationProfile).NegativeSetPointNumber = Profile.Points.Count - Profile.SetPointNumber + 1;
 					break;
 
-				case UUTTypes.PressureScanner:
+				case UUTTypeConstant.P_PRESSURE_SCANNER:
 					(Profile as PressureCalibrationProfile).NegativeSetPointNumber = Profile.Points.Count - Profile.SetPointNumber + 1;
 					break;
 			}
@@ -1154,7 +1154,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 			// only the environment file.
 			switch (TestConfiguration.UUTType.UUTTypeID)
 			{
-				case UUTTypes.DialPressure:
+				case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
 					fileName = "DialPressureGaugeCalibrationConfig.ini";
 					string iniPath = Path.Combine(iniFilePath, fileName);
 
@@ -1219,7 +1219,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath, "EnvironmentOverRangeAlarm", "TemperatureAlarmUpper", (Profile as PressureCalibrationProfile).TemperatureAlarmUpper.ToString());//温度上限
 					break;
 				
-				case UUTTypes.ElectricContactDialPressure:
+				case UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE:
 					fileName = "ElectricContactPressureGaugeCalibrationConfig.ini";
 					var iniPath8 = Path.Combine(iniFilePath, fileName);
 					// Electric-contact gauges also record the number of contact points and the
@@ -1259,7 +1259,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath8, "EnvironmentOverRangeAlarm", "TemperatureAlarmLower", (Profile as PressureCalibrationProfile).TemperatureAlarmLower.ToString());//温度下限
 					INIFile.WriteINIValue(iniPath8, "EnvironmentOverRangeAlarm", "TemperatureAlarmUpper", (Profile as PressureCalibrationProfile).TemperatureAlarmUpper.ToString());//温度上限
 					break;
-				case UUTTypes.PreciseDialPressure:// 添加精密压力表配置文件。标准器规范的配置略去。
+				case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:// 添加精密压力表配置文件。标准器规范的配置略去。
 					fileName = "PrecisePressureGaugeCalibrationConfig.ini";
 					var iniPath2 = Path.Combine(iniFilePath, fileName);
 
@@ -1303,7 +1303,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath2, "EnvironmentOverRangeAlarm", "TemperatureAlarmUpper", (Profile as PressureCalibrationProfile).TemperatureAlarmUpper.ToString());//温度上限
 					break;
 
-				case UUTTypes.DigitalPressure:
+				case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
 					fileName = "DigitalPressureGaugeCalibrationConfig.ini";
 					var iniPath3 = Path.Combine(iniFilePath, fileName);
 
@@ -1339,7 +1339,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath3, "EnvironmentOverRangeAlarm", "TemperatureAlarmUpper", (Profile as PressureCalibrationProfile).TemperatureAlarmUpper.ToString());//温度上限
 					break;
 
-				case UUTTypes.PressureTransmitter:
+				case UUTTypeConstant.P_TRANSMITTER:
 					fileName = "PressureTransmitterCalibrationConfig.ini";
 					var iniPath4 = Path.Combine(iniFilePath, fileName);
 
@@ -1388,7 +1388,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					}
 					break;
 
-				case UUTTypes.PressureSwitch:
+				case UUTTypeConstant.P_SWITCHES:
 					fileName = "PressureSwitchCalibrationConfig.ini";
 					var iniPath5 = Path.Combine(iniFilePath, fileName);
 
@@ -1416,7 +1416,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath5, "EnvironmentOverRangeAlarm", "TemperatureAlarmUpper", (Profile as PressureCalibrationProfile).TemperatureAlarmUpper.ToString());//温度上限
 					break;
 
-				case UUTTypes.PressureSensor:
+				case UUTTypeConstant.P_SENSOR:
 					fileName = "PressureSensorCalibrationConfig.ini";
 					var iniPath6 = Path.Combine(iniFilePath, fileName);
 
@@ -1451,7 +1451,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath6, "EnvironmentOverRangeAlarm", "TemperatureAlarmUpper", (Profile as PressureCalibrationProfile).TemperatureAlarmUpper.ToString());//温度上限
 					break;
 
-				case UUTTypes.Sphygmomanometer:
+				case UUTTypeConstant.P_SPHYGMOMANOMETER:
 					fileName = "SphygmomanometerCalibrationConfig.ini";
 					var iniPath7 = Path.Combine(iniFilePath, fileName);
 					// Sphygmomanometers write no negative count and have their own
@@ -1479,7 +1479,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath7, "EnvironmentOverRangeAlarm", "TemperatureAlarmUpper", (Profile as PressureCalibrationProfile).TemperatureAlarmUpper.ToString());//温度上限
 					break;
 
-				case UUTTypes.PressureRegulator:
+				case UUTTypeConstant.P_PRESSURE_REGULATOR:
 					fileName = "PressureRegulatorCalibrationConfig.ini";
 					var iniPath9 = Path.Combine(iniFilePath, fileName);
 
@@ -1523,7 +1523,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath9, "EnvironmentOverRangeAlarm", "TemperatureAlarmLower", (Profile as PressureCalibrationProfile).TemperatureAlarmLower.ToString());//温度下限
 					INIFile.WriteINIValue(iniPath9, "EnvironmentOverRangeAlarm", "TemperatureAlarmUpper", (Profile as PressureCalibrationProfile).TemperatureAlarmUpper.ToString());//温度上限
 					break;
-				case UUTTypes.LocomotivePressureGauge:
+				case UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE:
 					fileName = "LocomotivePressureGaugeCalibrationConfig.ini";
 					var iniPath10 = Path.Combine(iniFilePath, fileName);
 
@@ -1560,7 +1560,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath10, "EnvironmentOverRangeAlarm", "TemperatureAlarmLower", (Profile as PressureCalibrationProfile).TemperatureAlarmLower.ToString());//温度下限
 					INIFile.WriteINIValue(iniPath10, "EnvironmentOverRangeAlarm", "TemperatureAlarmUpper", (Profile as PressureCalibrationProfile).TemperatureAlarmUpper.ToString());//温度上限
 					break;
-				case UUTTypes.DigitalBarometer:
+				case UUTTypeConstant.P_DIGITAL_BAROMETER:
 					fileName = "DigitalBarometerCalibrationConfig.ini";
 					var iniPath11 = Path.Combine(iniFilePath, fileName);
 
@@ -1593,7 +1593,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath11, "EnvironmentOverRangeAlarm", "TemperatureAlarmLower", (Profile as PressureCalibrationProfile).TemperatureAlarmLower.ToString());//温度下限
 					INIFile.WriteINIValue(iniPath11, "EnvironmentOverRangeAlarm", "TemperatureAlarmUpper", (Profile as PressureCalibrationProfile).TemperatureAlarmUpper.ToString());//温度上限
 					break;
-				case UUTTypes.AtmosphericPressureSensor:
+				case UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR:
 					fileName = "AtmosphericPressureSensorCalibrationConfig.ini";
 					var iniPath12 = Path.Combine(iniFilePath, fileName);
 
@@ -1628,7 +1628,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					break;
 				// Pressure scanners write only the first over-pressure stage and no environment
 				// alarm section.
-				case UUTTypes.PressureScanner:
+				case UUTTypeConstant.P_PRESSURE_SCANNER:
 					fileName = "PressureScannerCalibrationConfig.ini";
 					var iniPath13 = Path.Combine(iniFilePath, fileName);
 
@@ -1650,7 +1650,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 					INIFile.WriteINIValue(iniPath13, "JudgeStable", "LimitCollectionTime", (Profile as PressureCalibrationProfile).LimitCollectionTime.ToString());
 
 					break;
-				case UUTTypes.BloodPressureSimulator:
+				case UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR:
 					fileName = "BloodPressureSimulatorCalibrationConfig.ini";
 					var iniPath14 = Path.Combine(iniFilePath, fileName);
 

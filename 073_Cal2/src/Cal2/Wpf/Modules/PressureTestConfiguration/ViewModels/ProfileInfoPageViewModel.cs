@@ -5,7 +5,7 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.MetrologyBase.Pressure;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 {
@@ -95,17 +95,17 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             // that type.
             switch (TestConfig.UUTType.UUTTypeID)
             {
-                case (int)UUTType.MechanicalPressureGaugeDial:
+                case (int)UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
                     return new DialPressureGaugeProfileViewModel(TestConfig);
-                case (int)UUTType.MechanicalPressureGaugePrecision:
+                case (int)UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:
                     return new PrecisionPressureGaugeProfileViewModel(TestConfig);
-                case (int)UUTType.MechanicalPressureGaugeElectricContact:
+                case (int)UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE:
                     return new ElectricContactPressureGaugeProfileViewModel(TestConfig);
-                case (int)UUTType.DigitalPressureGauge:
+                case (int)UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
                     return new DigitalPressureGaugeProfileViewModel(TestConfig);
-                case (int)UUTType.PressureSwitch:
+                case (int)UUTTypeConstant.P_SWITCHES:
                     return new PressureSwitchProfileViewModel(TestConfig);
-                case (int)UUTType.PressureTransmitter:
+                case (int)UUTTypeConstant.P_TRANSMITTER:
                     return new PressureTransmitterProfileViewModel(TestConfig);
             }
             return null;

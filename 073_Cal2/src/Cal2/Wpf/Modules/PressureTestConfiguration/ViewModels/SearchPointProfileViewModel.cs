@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Core.Services;
 using System.Windows.Controls;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Pressure;
 using System.Windows;
 
 namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels

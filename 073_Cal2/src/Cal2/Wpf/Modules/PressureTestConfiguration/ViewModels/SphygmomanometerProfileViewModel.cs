@@ -10,6 +10,7 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Controls;
+using Cal2.Wpf.Modules.PressureTestConfiguration.Models;
 using System.Linq;
 using System.Text;
 using System.Windows.Controls;

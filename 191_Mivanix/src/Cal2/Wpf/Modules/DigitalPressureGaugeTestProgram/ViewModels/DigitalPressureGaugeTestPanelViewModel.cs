@@ -10,11 +10,9 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Wpf.Modules.DataProgramBase.Controls;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Windows.Mvvm;
-using Selbera.Comm.Devices.DPGW.GENERAL;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration;
 using Selbera.Comm.Common;
-using Selbera.Comm.Devices.DPGW;
 using System.Collections.ObjectModel;
 
 namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels

@@ -20,7 +20,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.ModuleInfo;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
