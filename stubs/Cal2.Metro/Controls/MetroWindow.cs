@@ -103,6 +103,15 @@ namespace Cal2.Metro.Controls
             set { SetValue(ButtonsRegionProperty, value); }
         }
 
+        /// <summary>
+        /// Brings the window to the front; a window that keeps a focus element overrides this to
+        /// put the keyboard focus there.
+        /// </summary>
+        public virtual void SetWindowFocus()
+        {
+            Activate();
+        }
+
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
