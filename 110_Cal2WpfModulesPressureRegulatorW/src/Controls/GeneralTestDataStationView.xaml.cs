@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.Metro.Controls;
+using Cal2.UserPlugs.UserPlugsBase;
 
 namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.Controls
 {

@@ -29,6 +29,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
     using Cal2.MetrologyBase.Electricity;
     using Cal2.Wpf.ModuleBase;
     using Cal2.UserPlugin;
+    using Cal2.Wpf.Modules.TestProgramBase;
 
     /// <summary>
     /// ISO17025 dial pressure gauge electric contact pressure test program view model.
@@ -204,7 +205,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 switchThr = new Thread(new ThreadStart(this.ReadSwitchValueLiveData));
                 switchThr.IsBackground = true;
                 switchThr.Name = "MultiplexReadSwitchValue";
-                Localization.LanguageHelper.Instance.SetNonUIThreadCulture(switchThr);
+                ModuleBase.Localization.LanguageHelper.Instance.SetNonUIThreadCulture(switchThr);
                 switchThr.Start();
             }
             else
@@ -220,7 +221,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // The panel's UUT number goes into the thread name so each reader can be told
                     // apart.
                     switchThr.Name = "ReadSwitchValue" + uutPanel.UUTNumber;
-                    Localization.LanguageHelper.Instance.SetNonUIThreadCulture(switchThr);
+                    ModuleBase.Localization.LanguageHelper.Instance.SetNonUIThreadCulture(switchThr);
                     theThreadsReadSwitchValue.Add(switchThr);
                     switchThr.Start(uutPanel);
                 }
@@ -499,7 +500,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             RefreshUUTHandler refreshHandler = new RefreshUUTHandler(this.AddUUTPanel);
             EditUUTViewModel editUUTViewModel = new EditUUTViewModel(uut, refreshHandler, this.TestConfiguration.Configuration, false)
             {
-                Title = Localization.LanguageHelper.Instance.GetString("LANG_UUT_NEWUUT"),
+                Title = ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_UUT_NEWUUT"),
                 IsShowOnlyAddBtn = true,
                 IsTestProgramEntry = true,
                 IsEnableEditUUTType = false
@@ -510,8 +511,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             {
                 // A missing resolution only raises a warning. The UUT is still added.
                 if (!editUUTViewModel.UUT.Resolution.HasValue)
-                    ACalMessageBox.ShowWarning(Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), 
-                        Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_RESOULATIONISNULL"));
+                    ACalMessageBox.ShowWarning(ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), 
+                        ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_RESOULATIONISNULL"));
                 // In batch mode each UUT in the batch list gets its own panel. An empty or null
                 // list adds nothing but still returns true.
                 if (!editUUTViewModel.IsBatchMode)
@@ -588,7 +589,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         else
                         {
-                            uutTestPanel.NoSupportMultimeterPrompt = Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOSUPPORTSWITCHMEASURE");
+                            uutTestPanel.NoSupportMultimeterPrompt = ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOSUPPORTSWITCHMEASURE");
                         }
                     }
                     else
@@ -598,7 +599,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         if (this.EnabledPressureMultiplexSwitch)
                             continue;
 
-                        uutTestPanel.NoSupportMultimeterPrompt = Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOSUPPORTSWITCHMEASURE");
+                        uutTestPanel.NoSupportMultimeterPrompt = ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOSUPPORTSWITCHMEASURE");
                     }
                 }
 

@@ -26,6 +26,7 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DataAccess.DataClass;
 using System.Windows.Controls;
 using System.Windows;
+using Cal2.Wpf.Modules.TestProgramBase;
 
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 {
