@@ -644,14 +644,14 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
         {
             // Accuracy and range fields are neither flagged nor replaced from another DUT, so this
             // station's gauge and rating settings are kept.
-            if (field == DutInfoReplaceField.AccuracyClass || field == DutInfoReplaceField.Range || field == DutInfoReplaceField.PressureRange || field == DutInfoReplaceField.PressureRange2)
+            if (field == DutInfoReplaceField.Accuracy || field == DutInfoReplaceField.Range || field == DutInfoReplaceField.Range || field == DutInfoReplaceField.Range)
                 return;
             base.MarkDutInfoFieldDifferent(field, value);
         }
 
         protected override void ReplaceDutInfoField(Cal2.DomainModel.UUT sourceUUT, DutInfoReplaceField field)
         {
-            if (field == DutInfoReplaceField.AccuracyClass || field == DutInfoReplaceField.Range || field == DutInfoReplaceField.PressureRange || field == DutInfoReplaceField.PressureRange2)
+            if (field == DutInfoReplaceField.Accuracy || field == DutInfoReplaceField.Range || field == DutInfoReplaceField.Range || field == DutInfoReplaceField.Range)
                 return;
             base.ReplaceDutInfoField(sourceUUT, field);
         }

@@ -762,7 +762,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 var vm = TestProgramViewModel as GeneralTestProgramViewModel;
                 // Reference digits are only overridden in self-adaption rounding mode. In every
                 // other mode the test data keeps its own digits.
-                if (vm != null && GlobalParam.Instance.PressureRegulatorWithFlowmeter.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.SelfAdaption)
+                if (vm != null && GlobalParam.Instance.PressureRegulatorWithFlowmeter.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.MatchTheDigitCountOfTheReference)
                 {
                     if (testData.HighTestData != null)
                     {

@@ -44,7 +44,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
             else if (base.EnabledParallelCollector)
             {
                 // In parallel-collector mode only the transmitter type decides validity.
-                // SupportLCD and DCollector panels are marked readable and all others are not,
+                // General and HART panels are marked readable and all others are not,
                 // with no device queried and no power or range set.
                 foreach (UUTTestPanelViewModelBase item in base.UUTTestPanels)
                 {
@@ -53,7 +53,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     // exception is not caught inside this branch.
                     var testPanelViewModel = item as PressureTransmitterTestPanelViewModelBase;
                     var uutInfo = item.UUTInfo as PressureTransmitterInfo;
-                    if (uutInfo.TransmitterType.UUTTypeID == (int)UUTType.SupportLCD || uutInfo.TransmitterType.UUTTypeID == (int)UUTType.DCollector)
+                    if (uutInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL || uutInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_HART)
                     {
                         testPanelViewModel.IsValidMultimeter = true;
                     }
@@ -231,7 +231,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                 // skips gear setup, connection, power and the keyboard lock.
                                 if (SystemTestDevice.IsTestMode)
                                     continue;
-                                if (transmitterInfo.TransmitterType.UUTTypeID == (int)UUTType.SupportLCD)
+                                if (transmitterInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL)
                                 {
                                     if (testPanelViewModel.TransmitterCommType != PressureTransmitterCommType.A11)
                                     {
@@ -270,7 +270,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                             }
                                             else
                                             {
-                                                // An LCD transmitter without an electric output
+                                                // A general transmitter without an electric output
                                                 // signal cannot be read automatically, even though
                                                 // the meter passed the requirement check.
                                                 testPanelViewModel.IsValidMultimeter = false;
@@ -290,7 +290,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                 }
                                 else
                                 {
-                                    if (transmitterInfo.TransmitterType.UUTTypeID == (int)UUTType.PROFIBUS)
+                                    if (transmitterInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS)
                                     {
                                         var profibusModule = testPanelViewModel.WorkingMultimeter.CommInstance as IProfibusTransmitter;
                                         // A meter without the Profibus interface is not rejected
@@ -307,7 +307,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                                         }
 
                                     }
-                                    else if (transmitterInfo.TransmitterType.UUTTypeID == (int)UUTType.FF)
+                                    else if (transmitterInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_FF)
                                     {
                                         var ffModule = testPanelViewModel.WorkingMultimeter.CommInstance as IFFTransmitter;
                                         if (ffModule != null)
@@ -485,14 +485,14 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                     }
                 }
                 // A switch that sets measuring gears per channel gets one batch covering every
-                // SupportLCD panel that has a channel name. Other panels are left out.
+                // general transmitter panel that has a channel name. Other panels are left out.
                 if (this.WorkingPressureMultiplexSwitch?.CommInstance is IMultiSwitchOfMeasuringGear && (this.WorkingPressureMultiplexSwitch?.CommInstance as IMultiSwitchOfMeasuringGear).IsNeedSetMeasuringGear)
                 {
                     List<MeasuringGearConfig> measuringGearList = new List<MeasuringGearConfig>();
                     foreach (var item in this.UUTTestPanels)
                     {
                         var transmitterInfo = item.UUTInfo as PressureTransmitterInfo;
-                        if (transmitterInfo.TransmitterType.UUTTypeID != (int)UUTType.SupportLCD || string.IsNullOrEmpty(item.ChannelName))
+                        if (transmitterInfo.TransmitterType.UUTTypeID != (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL || string.IsNullOrEmpty(item.ChannelName))
                         {
                             continue;
                         }

@@ -2048,7 +2048,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 if (deviceLiveData == null || this.SelectedInstrumentType != PressureTransmitterCommType.TDAP) return;
                 TdapDUTInfo dut = deviceLiveData.DUTInfo;
                 // Only transmitter-type entries with a serial number become devices.
-                if (dut == null || string.IsNullOrEmpty(dut.SerialNumber) || dut.Type != TdapInstrumentType.Transmitter) return;
+                if (dut == null || string.IsNullOrEmpty(dut.SerialNumber) || dut.Type != TdapInstrumentType.PressureTransmitter) return;
 
                 ScanedDevice scanedDevice = null;
                 bool isNotExist = false;
@@ -2106,7 +2106,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                     info.Resolution = dut.Resolution;
                     // The accuracy type depends on the product's company setting. The accuracy
                     // value is the same in both cases.
-                    if (ACalProductInfo.Company == CompanyName.LORVOZO)
+                    if (ACalProductInfo.Company == CompanyName.ConST)
                         info.Accuracy = new PressureAccuracy() { FSPercent = dut.Accuracy, Type = AccuracyType.VerificationLevel };
                     else
                         info.Accuracy = new PressureAccuracy() { FSPercent = dut.Accuracy, Type = AccuracyType.FullSpan };

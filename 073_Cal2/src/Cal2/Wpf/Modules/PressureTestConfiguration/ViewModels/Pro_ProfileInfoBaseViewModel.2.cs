@@ -530,13 +530,13 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     int negativeSetPointNumber = 0;
                     // Only a bidirectional range shows both the negative and positive inputs. A
                     // negative-only range uses SetPointNumber as its negative count.
-                    if (profile.RangeType == Pro_RangeType.BiDirectional)
+                    if (profile.RangeType == Pro_RangeType.Compound)
                     {
                         IsNegRangeAndPosRangeExist = true;
                         setPointNumber = profile.SetPointNumber;
                         negativeSetPointNumber = profile.NegativeSetPointNumber;
                     }
-                    else if (profile.RangeType == Pro_RangeType.PositiveRange)
+                    else if (profile.RangeType == Pro_RangeType.Positive)
                     {
                         IsNegRangeAndPosRangeExist = false;
                         setPointNumber = profile.SetPointNumber;
@@ -616,7 +616,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 case UUTTypeConstant.PRO_TRANSMITTER:
                     return (Profile as Pro_TransmittersCalibrationProfile).RangeType;
             }
-            return Pro_RangeType.Combined;
+            return Pro_RangeType.Compound;
         }
 
         #endregion
@@ -639,13 +639,13 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             int setPointNumber = 0;
             int negativeSetPointNumber = 0;
-            if (profile.RangeType == Pro_RangeType.BiDirectional)
+            if (profile.RangeType == Pro_RangeType.Compound)
             {
                 IsNegRangeAndPosRangeExist = true;
                 setPointNumber = profile.SetPointNumber;
                 negativeSetPointNumber = profile.NegativeSetPointNumber;
             }
-            else if (profile.RangeType == Pro_RangeType.PositiveRange)
+            else if (profile.RangeType == Pro_RangeType.Positive)
             {
                 IsNegRangeAndPosRangeExist = false;
                 setPointNumber = profile.SetPointNumber;

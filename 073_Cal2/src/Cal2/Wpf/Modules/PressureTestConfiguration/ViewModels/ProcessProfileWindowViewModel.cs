@@ -94,7 +94,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 						Pro_RangeType rangeType = ProfileData.GetRangeType();
 						// With points on both sides of zero, each side runs out from zero and
 						// back. Example: points -2, -1, 1, 2 give -1, -2, -2, -1, then 1, 2, 2, 1.
-						if (rangeType == Pro_RangeType.DoubleSideAllSign)
+						if (rangeType == Pro_RangeType.Compound)
 						{
 							ObservableCollection<CalibrationPointInfo> pointNegative = new ObservableCollection<CalibrationPointInfo>();
 							ObservableCollection<CalibrationPointInfo> pointPositive = new ObservableCollection<CalibrationPointInfo>();
@@ -150,7 +150,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (ProfileData.Profile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric)
                         {
                             Pro_RangeType rangeType = ProfileData.GetRangeType();
-                            if (rangeType == Pro_RangeType.DoubleSideAllSign)
+                            if (rangeType == Pro_RangeType.Compound)
                             {
                                 ObservableCollection<CalibrationPointInfo> pointNegative = new ObservableCollection<CalibrationPointInfo>();
                                 ObservableCollection<CalibrationPointInfo> pointPositive = new ObservableCollection<CalibrationPointInfo>();

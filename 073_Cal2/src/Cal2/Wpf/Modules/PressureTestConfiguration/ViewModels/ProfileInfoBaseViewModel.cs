@@ -406,7 +406,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 		public bool IsShowAltitudeDifferenceCorrection
 		{
 			// The altitude correction option is shown only for one specific product company value.
-			get => Wpf.ModuleBase.ACalProductInfo.Company == CompanyName.GARRIVEL;
+			get => Wpf.ModuleBase.ACalProductInfo.Company == CompanyName.ConST;
 		}
 		#endregion
 

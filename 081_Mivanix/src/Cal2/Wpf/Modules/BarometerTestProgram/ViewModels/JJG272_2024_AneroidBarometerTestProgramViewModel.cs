@@ -2406,10 +2406,10 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
         public override void OnActivatedWindow()
         {
             if (TestConfiguration == null || UUTTestPanels == null || UUTTestPanels.Count == 0) return;
-            // Only the first activation counts. The flag stays set for UUT-management and plugin
+            // Only the first activation counts. The flag stays set for UUT and shortcut
             // entries, so those entries run this check again on later activations.
             if (!firstActivated) return;
-            if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.UUTManagement && TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.UserPlugin)
+            if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.UUT && TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.MyShortcut)
             {
                 firstActivated = false;
             }

@@ -66,7 +66,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 this.SetPropertyValue(ref _CurrentValveState, value, () => CurrentValveState);
             }
         }
-        private PressureScannerCalibrationValveState _CurrentValveState = PressureScannerCalibrationValveState.NotKnown;
+        private PressureScannerCalibrationValveState _CurrentValveState = PressureScannerCalibrationValveState.Unknow;
 
         /// <summary>
         /// 是否检定阀
@@ -207,7 +207,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     // Sends the change notice each cycle, because online status changes without
                     // any setter being called.
                     this.RaisePropertyChanged(() => IsPressureScannerOnline);
-                    PressureScannerCalibrationValveState state = PressureScannerCalibrationValveState.NotKnown;
+                    PressureScannerCalibrationValveState state = PressureScannerCalibrationValveState.Unknow;
                     if (IsPressureScannerOnline)
                     {
                         state = (_WorkingPressureScanner.CommInstance as IPressureScanner).GetCalibrationValveState();
@@ -231,9 +231,9 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 || _WorkingPressureScanner.CommInstance.IsVirtualed) return;
             PressureScannerCalibrationValveState newState;
             if (IsPushValveToCal)
-                newState = PressureScannerCalibrationValveState.Calibration;
+                newState = PressureScannerCalibrationValveState.Cal;
             else
-                newState = PressureScannerCalibrationValveState.PressureRelief;
+                newState = PressureScannerCalibrationValveState.Run;
             PushValveMethod(newState);
         }
 

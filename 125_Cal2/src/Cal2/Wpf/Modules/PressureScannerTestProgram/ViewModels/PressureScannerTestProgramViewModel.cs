@@ -370,7 +370,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                         // In the specified-range rounding mode, each group keeps its own reference
                         // decimals. The value is captured here, after any adjustment for this
                         // group.
-                        if (GlobalParam.Instance.PressureScanner.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.SpecifiedRange)
+                        if (GlobalParam.Instance.PressureScanner.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.MatchTheDigitCountOfTheReference)
                         {
                             foreach (PressureScannerStationViewModel station in TestProgramStations)
                             {
@@ -1858,9 +1858,9 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
         {
             if (TestConfiguration != null)
             {
-                // The scanner program always uses the station layout with six stations.
+                // The scanner program always uses the horizontal station layout.
                 TestConfiguration.UsingTraditionalModel = false;
-                TestConfiguration.StationLayoutMethod = LayoutMethod.SixStation;
+                TestConfiguration.StationLayoutMethod = LayoutMethod.Horizontal;
             }
             IsSupportStation = true;
             StationSetting = new PressureScannerStationModeConfigViewModel(IsGen2Recognizer, TestConfiguration);
@@ -2046,11 +2046,11 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
         public override void OnActivatedWindow()
         {
             if (TestConfiguration == null || UUTTestPanels == null || UUTTestPanels.Count == 0) return;
-            // Initialization on activation runs only once. Entries from the domain or from a group
-            // task keep the flag set, so they run it again on the next activation.
+            // Initialization on activation runs only once. Entries from the UUT type or from the test
+            // queue keep the flag set, so they run it again on the next activation.
             if (!firstActivated) return;
 
-            if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.DomainToTestProgram && TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.OpenGroupTask)
+            if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.UUTType && TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.MyUUTTestQueue)
             {
                 firstActivated = false;
             }

@@ -766,7 +766,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                         // If the valve state cannot be set, the operator can retry. A retry goes
                         // back through the whole outer loop, so the target pressure is set again
                         // and stability is awaited again.
-                        if(!SetCalDeviceValveState(PressureScannerCalibrationValveState.Pressurized))
+                        if(!SetCalDeviceValveState(PressureScannerCalibrationValveState.Cal))
                         {
                             var result = MessageBoxResult.None;
                             DispatcherInvoke(() =>
@@ -814,7 +814,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     }
                     if (AllowedSetValve)
                     {
-                        if (!SetCalDeviceValveState(PressureScannerCalibrationValveState.Pressurized))
+                        if (!SetCalDeviceValveState(PressureScannerCalibrationValveState.Cal))
                         {
                             var result = MessageBoxResult.None;
                             DispatcherInvoke(() =>
@@ -934,7 +934,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 {
                     CurrentCalDeviceStatus = PushValveSubStep.CalDevive_ValveReset;
                 });
-                SetCalDeviceValveState(PressureScannerCalibrationValveState.Vented);
+                SetCalDeviceValveState(PressureScannerCalibrationValveState.Run);
             }
             DispatcherInvoke(() =>
             {
@@ -1027,7 +1027,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     }
                     // If the valve cannot be set, the operator can retry. Only an explicit No
                     // aborts.
-                    if (!SetCalDeviceValveState(PressureScannerCalibrationValveState.Pressurized))
+                    if (!SetCalDeviceValveState(PressureScannerCalibrationValveState.Cal))
                     {
                         var result = MessageBoxResult.None;
                         DispatcherInvoke(() =>
@@ -1064,7 +1064,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 {
                     CurrentCalDeviceStatus = PushValveSubStep.TwoGasSource_ValveReset;
                 });
-                SetCalDeviceValveState(PressureScannerCalibrationValveState.Vented);
+                SetCalDeviceValveState(PressureScannerCalibrationValveState.Run);
             }
             DispatcherInvoke(() =>
             {
@@ -1122,7 +1122,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     {
                         return false;
                     }
-                    if (!SetCalDeviceValveState(PressureScannerCalibrationValveState.Pressurized))
+                    if (!SetCalDeviceValveState(PressureScannerCalibrationValveState.Cal))
                     {
                         var result = MessageBoxResult.None;
                         DispatcherInvoke(() =>
@@ -1172,7 +1172,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 {
                     CurrentCalDeviceStatus = PushValveSubStep.SingleGasSource_ValveReset;
                 });
-                SetCalDeviceValveState(PressureScannerCalibrationValveState.Vented);
+                SetCalDeviceValveState(PressureScannerCalibrationValveState.Run);
             }
             DispatcherInvoke(() =>
             {

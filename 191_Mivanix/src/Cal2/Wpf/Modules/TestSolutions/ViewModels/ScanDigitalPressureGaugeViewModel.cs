@@ -1828,13 +1828,13 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                                     Selbera.Comm.Data.DPGW.NetworkState nstate = commInstance.GetNetworkState().Result;
                                     switch (nstate)
                                     {
-                                        case Selbera.Comm.Data.DPGW.NetworkState.IsJoinNetworking:
-                                        case Selbera.Comm.Data.DPGW.NetworkState.IsCreating:
-                                        case Selbera.Comm.Data.DPGW.NetworkState.IsScaning:
-                                        case Selbera.Comm.Data.DPGW.NetworkState.IsJoinGroup:
+                                        case Selbera.Comm.Data.DPGW.NetworkState.JOINING:
+                                        case Selbera.Comm.Data.DPGW.NetworkState.START_NET:
+                                        case Selbera.Comm.Data.DPGW.NetworkState.INIT:
+                                        case Selbera.Comm.Data.DPGW.NetworkState.CLEAR_OPT:
                                             System.Threading.Thread.Sleep(50);
                                             break;
-                                        case Selbera.Comm.Data.DPGW.NetworkState.HasJoinNetwork:
+                                        case Selbera.Comm.Data.DPGW.NetworkState.JOINED:
                                             hasJoined = true;
                                             break;
                                         default:

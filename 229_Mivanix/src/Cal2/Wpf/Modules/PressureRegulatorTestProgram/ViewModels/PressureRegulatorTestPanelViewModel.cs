@@ -230,7 +230,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
         {
             // Reference digits are set only when flush-value rounding is chosen; under any other
             // rounding method the test data keeps the digits it already has.
-            if (UUTTestData is JJF1328_2011_TestData && TestProgramViewModel is GeneralTestProgramViewModel && GlobalParam.Instance.PressureRegulator.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.FlushValue)
+            if (UUTTestData is JJF1328_2011_TestData && TestProgramViewModel is GeneralTestProgramViewModel && GlobalParam.Instance.PressureRegulator.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.MatchTheDigitCountOfTheReference)
             {
                 var data = UUTTestData as JJF1328_2011_TestData;
                 var viewModel = TestProgramViewModel as GeneralTestProgramViewModel;

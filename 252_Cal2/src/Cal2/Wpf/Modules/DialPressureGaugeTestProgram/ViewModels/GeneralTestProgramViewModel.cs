@@ -3256,7 +3256,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 if (i == 0)
                 {
                     firstRangeSpan = currentPanelRangeSpan;
-                    if (GlobalParam.Instance.DialPressureGauge.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.SameAccuracy)
+                    if (GlobalParam.Instance.DialPressureGauge.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.MatchTheDigitCountOfTheReference)
                     {
                         uutTestPanel.UUTTestData.ReferenceDecimalDigits = this.PressureReferenceDigitDecimals;
                     }
@@ -3264,7 +3264,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 else
                 {
-                    if (GlobalParam.Instance.DialPressureGauge.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.SameAccuracy)
+                    if (GlobalParam.Instance.DialPressureGauge.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.MatchTheDigitCountOfTheReference)
                     {
                         if (currentPanelRangeSpan == firstRangeSpan)
                         {

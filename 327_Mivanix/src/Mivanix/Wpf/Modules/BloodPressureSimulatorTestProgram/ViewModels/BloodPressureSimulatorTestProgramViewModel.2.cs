@@ -439,7 +439,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 // These configuration values are set before the base initialization, which then
                 // reads them.
                 TestConfiguration.UsingTraditionalModel = false;
-                TestConfiguration.StationLayoutMethod = LayoutMethod.SingleStation;
+                TestConfiguration.StationLayoutMethod = LayoutMethod.Horizontal;
             }
             IsSupportStation = true;
             // StationSetting is created without an owner here. CreatePressureStationModeConfigVm
@@ -530,9 +530,9 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             if (!firstActivated) return;
 
             // firstActivated is cleared only when the program was not entered from the data center
-            // or by rapid entry.
+            // or from a shortcut.
             if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.DataCenter && 
-                TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.RapidEntry)
+                TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.MyShortcut)
             {
                 firstActivated = false;
             }
