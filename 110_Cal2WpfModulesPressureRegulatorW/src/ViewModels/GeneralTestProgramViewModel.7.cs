@@ -392,7 +392,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                             PressureGaugeInfo pinfo = uutTestPanel.UUTInfo as PressureGaugeInfo;
                             // The tolerance is taken as an absolute value, so a negative tolerance
                             // from the gauge info still gives a usable band.
-                            double tolerenct = Math.Abs(pinfo.GetTolerance(CurrentSetPoint.SetPoint));
+                            double tolerenct = Math.Abs(pinfo.GetTolerance(CurrentSetPoint.SetPoint, CurrentSetPoint.SetPoint));
                             //计算tapping时三点间的误差
                             double vaccumSetpointInnoteRefe1 = RealReferencePressure.P - CurrentSetPoint.SetPoint;
                             double vaccumInnoteRefeSp1 = CurrentSetPoint.SetPoint - vaccumSetpointInnoteRefe1;

@@ -364,7 +364,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 var stopBtn = new ACalMessageBoxButton() { Content = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_BUTTON_STOP"), ClickResult = MessageBoxResult.Cancel, IsDefault = true };
                 buttons.Add(retryBtn);
                 buttons.Add(stopBtn);
-                result = ACalMessageBox.ShowQuestion(title, text, buttons, MessageBoxResult.Cancel);
+                result = ACalMessageBox.ShowQuestion(title, text, buttons, MessageBoxResult.Cancel, 0);
             }
             return result == MessageBoxResult.Yes;
         }

@@ -539,7 +539,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                 PressureTransmitterInfo pressureTransmitterInfo = UUTInfo as PressureTransmitterInfo;
                 if (pressureTransmitterInfo != null)
                 {
-                    var tolerance = pressureTransmitterInfo.GetTolerance(setPoint);
+                    var tolerance = pressureTransmitterInfo.GetTolerance(setPoint, setPoint);
                     result = IsWithinTolerance(value, setPoint, tolerance, toleranceMultiple);
                 }
                 else

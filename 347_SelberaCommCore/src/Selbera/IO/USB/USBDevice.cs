@@ -58,6 +58,33 @@ namespace Selbera.IO.USB
             return found;
         }
 
+        /// <summary>
+        /// Fills <paramref name="devices"/> with the devices of the given vendor and product ids,
+        /// grouped by id; true when any was found.
+        /// </summary>
+        public static bool Find(IEnumerable<USBVidPid> vidPids, ref Dictionary<USBVidPid, List<DeviceProperties>> devices)
+        {
+            if (devices == null)
+                devices = new Dictionary<USBVidPid, List<DeviceProperties>>();
+            HashSet<USBVidPid> wanted = new HashSet<USBVidPid>(vidPids ?? new USBVidPid[0]);
+            bool found = false;
+            foreach (DeviceProperties device in Enumerate())
+            {
+                USBVidPid key = new USBVidPid(device.VID, device.PID);
+                if (!wanted.Contains(key))
+                    continue;
+                List<DeviceProperties> list;
+                if (!devices.TryGetValue(key, out list))
+                {
+                    list = new List<DeviceProperties>();
+                    devices.Add(key, list);
+                }
+                list.Add(device);
+                found = true;
+            }
+            return found;
+        }
+
         private static List<DeviceProperties> Enumerate()
         {
             List<DeviceProperties> result = new List<DeviceProperties>();

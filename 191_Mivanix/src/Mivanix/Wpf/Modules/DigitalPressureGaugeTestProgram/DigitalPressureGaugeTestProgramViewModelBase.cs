@@ -3573,7 +3573,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                                                           new ACalMessageBoxButton { Content = LanguageHelper.Instance.GetString("LANG_UICOMMAND_NO"), ClickResult = MessageBoxResult.No }};
 
             MessageBoxResult result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
-                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRESOLUTIONWITHWRITEANDREC") + System.Environment.NewLine + str, buttons, MessageBoxResult.No);
+                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRESOLUTIONWITHWRITEANDREC") + System.Environment.NewLine + str, buttons, MessageBoxResult.No, 0);
 
 
             return result != MessageBoxResult.No;

@@ -1587,7 +1587,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                             uint pid = 0;
                             uint.TryParse(item.Attributes["Pid"].Value.Substring(2).ToUpper(), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out pid);
 
-                            USBVidPid vidpid = new USBVidPid(vid, pid);
+                            USBVidPid vidpid = new USBVidPid((ushort)vid, (ushort)pid);
                             if (!listPVid.Any(vp => vp.VID == vidpid.VID && vp.PID == vidpid.PID))
                             {
                                 listPVid.Add(vidpid);

@@ -2134,7 +2134,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
                 };
                 //更新扩展UUT默认特征
-                ApplyQueryDutInfo(connectDeviceViewModel.DeviceInfo.UUT, TestProgramViewModel.GetQueryFieldSettings());
+                ApplyQueryDutInfo(connectDeviceViewModel.DeviceInfo.UUT, TestProgramViewModel.GetQueryFieldSettings(), false);
                 // The device info queried from the scanner is applied first, then the scanner
                 // instance is recreated and the setting is saved per station.
                 RaisePropertyChanged("UUT");

@@ -673,7 +673,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
 
                 if (uutInfo != null)
                 {
-                    double tol = uutInfo.GetTolerance(setPoint);
+                    double tol = uutInfo.GetTolerance(setPoint, setPoint);
                     ret = this.IsWithinTolerance(value, setPoint, tol, toleranceMultiple);
                 }
                 else

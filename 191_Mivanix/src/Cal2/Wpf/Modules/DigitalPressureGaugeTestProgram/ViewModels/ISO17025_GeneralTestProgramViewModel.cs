@@ -2509,7 +2509,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         }
 
                     };
-            MessageBoxResult result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRESOLUTIONWITHWRITEANDREC") + System.Environment.NewLine + names, btns,MessageBoxResult.No);
+            MessageBoxResult result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRESOLUTIONWITHWRITEANDREC") + System.Environment.NewLine + names, btns,MessageBoxResult.No, 0);
             // Testing goes ahead unless the operator answers No.
             return !(result == MessageBoxResult.No);
         }

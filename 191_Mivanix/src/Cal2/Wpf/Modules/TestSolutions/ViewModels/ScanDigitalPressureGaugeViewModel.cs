@@ -1021,7 +1021,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                             ACalMessageBoxButton btnCancel = new ACalMessageBoxButton { Content = LanguageHelper.Instance.GetString("LANG_BUTTON_CANCEL"), ClickResult = System.Windows.MessageBoxResult.No };
                             List<ACalMessageBoxButton> btns = new List<ACalMessageBoxButton>() { btnYes, btnCancel };
 
-                            System.Windows.MessageBoxResult result = ACalMessageBox.ShowQuestion(msg, msgbox, btns, System.Windows.MessageBoxResult.Cancel);
+                            System.Windows.MessageBoxResult result = ACalMessageBox.ShowQuestion(msg, msgbox, btns, System.Windows.MessageBoxResult.Cancel, 0);
                             if (result == System.Windows.MessageBoxResult.Yes)
                             {
                                 SelectedScanedDevice = device;
@@ -1451,7 +1451,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                             uint pid;
                             uint.TryParse(node.Attributes["Pid"].Value.Substring(2).ToUpper(), System.Globalization.NumberStyles.AllowHexSpecifier, System.Globalization.CultureInfo.InvariantCulture, out pid);
 
-                            var vidpid = new Selbera.IO.USB.USBVidPid(vid, pid);
+                            var vidpid = new Selbera.IO.USB.USBVidPid((ushort)vid, (ushort)pid);
                             // Duplicate VID/PID pairs are listed only once.
                             if (!vidpids.Any(vp => vp.VID == vidpid.VID && vp.PID == vidpid.PID))
                             {
@@ -1471,7 +1471,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                             uint pid;
                             uint.TryParse(node.Attributes["Pid"].Value.Substring(2).ToUpper(), System.Globalization.NumberStyles.AllowHexSpecifier, System.Globalization.CultureInfo.InvariantCulture, out pid);
 
-                            var vidpid = new Selbera.IO.USB.USBVidPid(vid, pid);
+                            var vidpid = new Selbera.IO.USB.USBVidPid((ushort)vid, (ushort)pid);
                             if (!vidpids.Any(vp => vp.VID == vidpid.VID && vp.PID == vidpid.PID))
                             {
                                 vidpids.Add(vidpid);

@@ -309,7 +309,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels {
 						// scanned info object itself is not changed.
 						UUT uut = dpgInfo.ConvertToUUT().Clone();
 						//应用查询信息
-						ApplyQueryDutInfo(uut, TestProgramViewModel.GetQueryFieldSettings());
+						ApplyQueryDutInfo(uut, TestProgramViewModel.GetQueryFieldSettings(), false);
 						UUTFeatureInfoChanged(true);
 
 						// The communication config is set on the device info object right after it
@@ -339,7 +339,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels {
 						}
 						UUT uut = dpgInfo.ConvertToUUT().Clone();
 						//应用查询信息
-						ApplyQueryDutInfo(uut, TestProgramViewModel.GetQueryFieldSettings());
+						ApplyQueryDutInfo(uut, TestProgramViewModel.GetQueryFieldSettings(), false);
 						UUTFeatureInfoChanged(true);
 
 						iso17025_dpgPanel.WorkingDigitalPressureGauge = scanedDevice.DeviceInfo;

@@ -2410,7 +2410,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                                 string title = LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION");
                                 string display = String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DEVICEDISCONNECTEDRRETRY"), WorkingReference.DeviceModel);
                                 var buttons = new List<ACalMessageBoxButton> { new ACalMessageBoxButton { Content = LanguageHelper.Instance.GetString("LANG_BUTTON_RETRY"), ClickResult = MessageBoxResult.Yes }, new ACalMessageBoxButton { Content = LanguageHelper.Instance.GetString("LANG_BUTTON_STOP"), ClickResult = MessageBoxResult.Cancel, IsDefault = true } };
-                                result = ACalMessageBox.ShowQuestion(title, display, buttons, MessageBoxResult.Cancel);
+                                result = ACalMessageBox.ShowQuestion(title, display, buttons, MessageBoxResult.Cancel, 0);
                             }));
 
                             switch (result)

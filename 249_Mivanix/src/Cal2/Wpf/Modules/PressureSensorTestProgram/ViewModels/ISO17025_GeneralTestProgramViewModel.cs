@@ -562,7 +562,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                         for (int i = 0; i < UUTTestPanels.Count; i++)
                         {
                             PressureSensorInfo spInfo = UUTTestPanels[i].UUTInfo as PressureSensorInfo;
-                            double v = spInfo.GetTolerance(CurrentSetPoint.SetPoint);
+                            double v = spInfo.GetTolerance(CurrentSetPoint.SetPoint, CurrentSetPoint.SetPoint);
                             // Each panel may have a different tolerance at this pressure. The
                             // smallest value drives the stability threshold and the largest drives
                             // the "close to set point" test. If there are no panels, both stay
@@ -1981,7 +1981,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                         for (int i = 0; i < UUTTestPanels.Count; i++)
                         {
                             PressureSensorInfo spInfo = UUTTestPanels[i].UUTInfo as PressureSensorInfo;
-                            double v = spInfo.GetTolerance(CurrentSetPoint.SetPoint);
+                            double v = spInfo.GetTolerance(CurrentSetPoint.SetPoint, CurrentSetPoint.SetPoint);
                             // The smallest tolerance among the panels at the current set point is
                             // used.
                             if (double.IsNaN(tolerance) || tolerance > v)

@@ -1043,7 +1043,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 var info = UUTInfo as DialPressureGaugeInfo;
                 if (info != null)
                 {
-                    double tolerance = info.GetTolerance(setPoint);
+                    double tolerance = info.GetTolerance(setPoint, setPoint);
                     // Readings already within tolerance are returned unchanged; correction is
                     // applied only when the estimated-accuracy setting is enabled.
                     if (!IsWithinTolerance(value, setPoint, tolerance))
@@ -1076,7 +1076,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 var info = UUTInfo as DialPressureGaugeInfo;
                 if (info != null)
                 {
-                    double tolerance = info.GetTolerance(setPoint);
+                    double tolerance = info.GetTolerance(setPoint, setPoint);
                     isTrue = IsWithinTolerance(value, setPoint, tolerance, toleranceMultiple);
                     // A value outside tolerance may be corrected by the recognizer's estimated
                     // step and rechecked; the corrected value is written back through the ref

@@ -1057,7 +1057,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // profile unit. This keeps the stability span in the profile unit.
                 if (!IsSameRangeDifferentUnit || (uutInfo?.Range?.Unit != null && uutInfo.Range.Unit.Equals(CalibrationProfile.Range.Unit)))
                     pressureRange = uutInfo.Range;
-                var fluctuateValue = uutInfo.GetTolerance(setPoint);
+                var fluctuateValue = uutInfo.GetTolerance(setPoint, setPoint);
                 if (isUnitTransfer)
                 {
                     fluctuateValue = Math.Round(UnitConverter.TransferUnit(fluctuateValue, uutInfo?.Range?.Unit, CalibrationProfile.Range.Unit), 7);
@@ -3088,7 +3088,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         {
                             var uutInfo = item.UUTInfo as DPG.DialPressureGaugeInfo;
                             var setPoint = PointUnitTransfer(CurrentSetPoint.SetPoint, CalibrationProfile.Range.Unit, uutInfo?.Range?.Unit, out var isUnitTransfer);
-                            var limit = Math.Abs(uutInfo.GetTolerance(setPoint));
+                            var limit = Math.Abs(uutInfo.GetTolerance(setPoint, setPoint));
                             if (isUnitTransfer)
                             {
                                 limit = Math.Round(UnitConverter.TransferUnit(limit, uutInfo?.Range?.Unit, CalibrationProfile.Range.Unit), 7);
@@ -3153,7 +3153,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             {
                 for (int uutIndex = 0; uutIndex < uutPanelList.Count; uutIndex++)
                 {
-                    (uutPanelList[uutIndex] as DialPressureGaugeTestPanelViewModel).AutoReadValue(CalibrationProfile.IsTapping);
+                    (uutPanelList[uutIndex] as DialPressureGaugeTestPanelViewModel).AutoReadValue(CalibrationProfile.IsTapping, true);
                 }
             }
         }
@@ -3164,7 +3164,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             dialPressureGaugeTestPanelViewModel.AutoReadValue(CalibrationProfile.IsTapping,false);
             dialPressureGaugeTestPanelViewModel.AutoTapping();
             Thread.Sleep(TestConfiguration.IntegratedTapperProfile.ReadingDelay * 1000);
-            dialPressureGaugeTestPanelViewModel.AutoReadValue(CalibrationProfile.IsTapping);
+            dialPressureGaugeTestPanelViewModel.AutoReadValue(CalibrationProfile.IsTapping, true);
         }
 
         protected override bool IsUUTValid(Cal2.DomainModel.UUT uut, out string messageresxName, out ObservableCollection<string> unValidString)
@@ -3504,7 +3504,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 new ACalMessageBoxButton(){Content = LanguageHelper.Instance.GetString("LANG_UICOMMAND_NO"),ClickResult = MessageBoxResult.No},
             };
             MessageBoxResult result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
-                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + content, buttons, MessageBoxResult.No);
+                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + content, buttons, MessageBoxResult.No, 0);
             return result != MessageBoxResult.No;
         }
 

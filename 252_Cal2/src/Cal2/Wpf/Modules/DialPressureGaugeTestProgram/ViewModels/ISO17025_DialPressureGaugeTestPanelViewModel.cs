@@ -863,7 +863,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 DialPressureGaugeInfo uutInfo = UUTInfo as DialPressureGaugeInfo;
                 if (uutInfo != null)
                 {
-                    double tolerance = uutInfo.GetTolerance(setPoint);
+                    double tolerance = uutInfo.GetTolerance(setPoint, setPoint);
                     // Correction is applied only when the raw value is out of tolerance and
                     // recognizer estimated accuracy is enabled. The step passed in is estimated
                     // accuracy times resolution.
@@ -888,7 +888,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 DialPressureGaugeInfo uutInfo = UUTInfo as DialPressureGaugeInfo;
                 if (uutInfo != null)
                 {
-                    double tolerance = uutInfo.GetTolerance(setPoint);
+                    double tolerance = uutInfo.GetTolerance(setPoint, setPoint);
                     ret = IsWithinTolerance(value, setPoint, tolerance, toleranceMultiple);
                     // After correction the tolerance test is run again with the corrected value,
                     // which is also returned through the ref parameter.
@@ -924,7 +924,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // 0.2.
             if (double.IsNaN(toleranceOfTapped))
             {
-                double tolerance = uutInfo.GetTolerance(setPoint);
+                double tolerance = uutInfo.GetTolerance(setPoint, setPoint);
                 toleranceOfTapped = Math.Round(Math.Abs(tolerance) / 2d, 8);
             }
 

@@ -313,7 +313,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                                             new ACalMessageBoxButton { Content=LanguageHelper.Instance.GetString("LANG_UICOMMAND_NO"),ClickResult=MessageBoxResult.No}
                                                         };
             var msgResult = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION")
-                , LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + message, buttons, MessageBoxResult.No);
+                , LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + message, buttons, MessageBoxResult.No, 0);
 
             // Only an explicit No stops the test. Closing the dialog otherwise counts as
             // continuing.

@@ -696,7 +696,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // toward the set point, and only when that correction is enabled in settings.
                     // A reading already inside the tolerance is returned as is, and NaN input is
                     // returned unchanged.
-                    double tole = precionInfo.GetTolerance(setPoint);
+                    double tole = precionInfo.GetTolerance(setPoint, setPoint);
                     if (!IsWithinTolerance(value, setPoint, tole))
                     {
                         if (GlobalParam.Instance.PrecisionPressureGauge.RecognizerEstimatedAccuracy.IsEnabled)
@@ -728,7 +728,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 var info = UUTInfo as PrecisionPressureGaugeInfo;
                 if (info != null)
                 {
-                    double tole = info.GetTolerance(setPoint);
+                    double tole = info.GetTolerance(setPoint, setPoint);
                     is_w = IsWithinTolerance(value, setPoint, tole, toleranceMultiple);
                     if (!is_w)
                     {

@@ -1802,7 +1802,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         ClickResult=MessageBoxResult.No
                     }
                 };
-                var result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + str, buttons, MessageBoxResult.No);
+                var result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + str, buttons, MessageBoxResult.No, 0);
                 // Any result other than No, including closing the box, lets the test go ahead.
                 return (result != MessageBoxResult.No);
             }

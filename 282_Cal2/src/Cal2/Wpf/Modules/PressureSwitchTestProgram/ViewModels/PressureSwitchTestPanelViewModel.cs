@@ -472,7 +472,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 IsShowEditBatchButton=false
             };
 
-            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", vm,vShow:TestProgramViewModel.View,parent: TestProgramViewModel.MyWindow);
+            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", vm,parentViewKey:TestProgramViewModel.View,owner: TestProgramViewModel.MyWindow);
 
             if (result.HasValue && result.Value)
             {

@@ -538,7 +538,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                         message,
                                         messageBoxButtons,
                                         MessageBoxResult.Cancel
-                                        );
+                                        , 0);
                                 });
                                 switch (result)
                                 {

@@ -1236,7 +1236,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         uint.TryParse(node.Attributes["Vid"].Value.Substring(2).ToUpper(), System.Globalization.NumberStyles.AllowHexSpecifier, System.Globalization.CultureInfo.InvariantCulture, out VID);
                         uint PID;
                         uint.TryParse(node.Attributes["Pid"].Value.Substring(2).ToUpper(), System.Globalization.NumberStyles.AllowHexSpecifier, System.Globalization.CultureInfo.InvariantCulture, out PID);
-                        USBVidPid vidpid = new USBVidPid(VID, PID);
+                        USBVidPid vidpid = new USBVidPid((ushort)VID, (ushort)PID);
                         if (!USBVIDPIDList.Any(vp => vp.VID == vidpid.VID && vp.PID == vidpid.PID))
                         {
                             USBVIDPIDList.Add(vidpid);

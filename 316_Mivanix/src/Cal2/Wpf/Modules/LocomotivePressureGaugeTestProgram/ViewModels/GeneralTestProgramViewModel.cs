@@ -204,7 +204,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 // reader source was chosen above.
                 for (int i = 0; i < this.UUTTestPanels.Count; i++)
                 {
-                    (this.UUTTestPanels[i] as LocomotivePressureGaugeTestPanelViewModel).AutoReadValue(this.CalibrationProfile.IsTapping);
+                    (this.UUTTestPanels[i] as LocomotivePressureGaugeTestPanelViewModel).AutoReadValue(this.CalibrationProfile.IsTapping, true);
                 }
             }
         }
@@ -215,10 +215,10 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
         /// </summary>
         private void ReadingAndTapping(LocomotivePressureGaugeTestPanelViewModel locomotivePressureGaugeTestPanelViewModel) 
         {
-            locomotivePressureGaugeTestPanelViewModel.AutoReadValue(this.CalibrationProfile.IsTapping, takeSaveData:false);
+            locomotivePressureGaugeTestPanelViewModel.AutoReadValue(this.CalibrationProfile.IsTapping, isTappedValue:false);
             locomotivePressureGaugeTestPanelViewModel.AutoTapping();
             Thread.Sleep(base.TestConfiguration.IntegratedTapperProfile.ReadingDelay * 1000);
-            locomotivePressureGaugeTestPanelViewModel.AutoReadValue(this.CalibrationProfile.IsTapping);
+            locomotivePressureGaugeTestPanelViewModel.AutoReadValue(this.CalibrationProfile.IsTapping, true);
         }
 
         /// <summary>
@@ -824,7 +824,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     {
                         LocomotivePressureGaugeInfo uutInfo = this.UUTTestPanels[p].UUTInfo as LocomotivePressureGaugeInfo;
                         currRange = uutInfo.Range;
-                        double tol = uutInfo.GetTolerance(this.CurrentSetPoint.SetPoint);
+                        double tol = uutInfo.GetTolerance(this.CurrentSetPoint.SetPoint, this.CurrentSetPoint.SetPoint);
                         if (double.IsNaN(tolMin) || tolMin > tol)
                             tolMin = tol;
                         if (double.IsNaN(tolMax) || tolMax < tol)
@@ -1728,7 +1728,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
         {
             try
             {
-                AddUUTViewModel vm = new AddUUTViewModel(uutMsg.UUTList, uutMsg.UniqueNoList, isSatisfedOnlyFieldThenAdd: true);
+                AddUUTViewModel vm = new AddUUTViewModel(uutMsg.UUTList, uutMsg.UniqueNoList, isTestProgramEntry: true);
                 bool? dialogResult = this._uiVisualizer.ShowDialog("Cal2UI_UUT_AddUUTView", vm);
                 if (dialogResult.HasValue && dialogResult.Value)
                 {
@@ -1871,7 +1871,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
 
                                 // ReSharper disable once PossibleInvalidCastException
                                 LocomotivePressureGaugeInfo info = panel.UUTInfo as LocomotivePressureGaugeInfo;
-                                double tolerance = Math.Abs(info.GetTolerance(base.CurrentSetPoint.SetPoint));
+                                double tolerance = Math.Abs(info.GetTolerance(base.CurrentSetPoint.SetPoint, base.CurrentSetPoint.SetPoint));
                                 double realErrorValue = base.RealReferencePressure.P - base.CurrentSetPoint.SetPoint;
                                 double indicationValue = base.CurrentSetPoint.SetPoint - realErrorValue;
 
@@ -2327,7 +2327,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 ClickResult = MessageBoxResult.No,
             } };
             var ret = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
-                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + namesString, buttons, MessageBoxResult.No);
+                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + namesString, buttons, MessageBoxResult.No, 0);
             return ret != MessageBoxResult.No;
         }
        

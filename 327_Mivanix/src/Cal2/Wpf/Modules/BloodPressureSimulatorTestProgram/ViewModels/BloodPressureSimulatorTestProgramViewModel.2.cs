@@ -150,7 +150,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                 
                 // The start pressure is passed through GetTargetPressure again with mode 0 to get
                 // the value actually sent to the controller.
-                currentUseTargetPressure = isSimulationRisePressure ? GetTargetPressure((double)currentTargetPressure, (double)pressureOffset, 0) : GetTargetPressure((double)currentTargetPressure, (double)pressureOffset, 0);
+                currentUseTargetPressure = isSimulationRisePressure ? GetTargetPressure((double)currentTargetPressure, (double)pressureOffset, 0, false) : GetTargetPressure((double)currentTargetPressure, (double)pressureOffset, 0, true);
                 if (!SetTargetPressure(new Pressure((double)currentUseTargetPressure, DUTUnit.ToString())))
                 {
                     return false;
@@ -418,7 +418,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 
                 // The static set point includes the station offset, converted from kPa and rounded
                 // to 7 decimals.
-                var currentTargetPressure = GetTargetPressure((double)setPoint, (double)pressureOffset, 0);
+                var currentTargetPressure = GetTargetPressure((double)setPoint, (double)pressureOffset, 0, true);
 
                 // Control mode drives the pressure to the set point. Measure mode, used later,
                 // only reads.

@@ -580,7 +580,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                         IsDefault = true
                                     };
                                     List<ACalMessageBoxButton> buttons = new List<ACalMessageBoxButton>() { yesButton, cancelButton };
-                                    result = ACalMessageBox.ShowQuestion(caption, content, buttons, MessageBoxResult.Cancel);
+                                    result = ACalMessageBox.ShowQuestion(caption, content, buttons, MessageBoxResult.Cancel, 0);
                                 }));
 
                                 // Retry simply lets the loop continue. Any other answer, including
