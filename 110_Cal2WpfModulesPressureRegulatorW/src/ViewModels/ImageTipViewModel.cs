@@ -61,12 +61,12 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 {
                     // With two gauges and open, the flowmeter steps are the single-gauge ones with
                     // STEPADD put in front, four lines in all.
-                    LoadTipImage("pack://application:,,,/Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram;component/Images/TwoGaugesOpen.png");
+                    LoadTipImage("pack://application:,,,/Cal2;component/Images/TwoGaugesOpen.png");
                     PushStep = FlowmeterPushStep.GetFlowmeterDoubleGaugeStep();
                 }
                 else
                 {
-                    LoadTipImage("pack://application:,,,/Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram;component/Images/TwoGaugesClose.png");
+                    LoadTipImage("pack://application:,,,/Cal2;component/Images/TwoGaugesClose.png");
                     if (isLow)
                     {
                         PushStep = FlowmeterPushStep.GetLowPressureGaugeStep();
@@ -79,12 +79,12 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             {
                 if (isOpen)
                 {
-                    LoadTipImage("pack://application:,,,/Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram;component/Images/OneGaugeOpen.png");
+                    LoadTipImage("pack://application:,,,/Cal2;component/Images/OneGaugeOpen.png");
                     PushStep = FlowmeterPushStep.GetFlowmeterSingleGaugeStep();
                 }
                 else
                 {
-                    LoadTipImage("pack://application:,,,/Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram;component/Images/OneGaugeClose.png");
+                    LoadTipImage("pack://application:,,,/Cal2;component/Images/OneGaugeClose.png");
                     PushStep = FlowmeterPushStep.GetSinglePressureGaugeStep();
                 }
             }
@@ -101,12 +101,12 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             CancelCommand = new DelegateCommand(OnCancel);
             if (isTwoGauge)
             {
-                LoadTipImage("pack://application:,,,/Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram;component/Images/TwoGaugesClose.png");
+                LoadTipImage("pack://application:,,,/Cal2;component/Images/TwoGaugesClose.png");
                 PushStep = FlowmeterPushStep.GetTwoPressureGaugeOverStep();
             }
             else
             {
-                LoadTipImage("pack://application:,,,/Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram;component/Images/OneGaugeClose.png");
+                LoadTipImage("pack://application:,,,/Cal2;component/Images/OneGaugeClose.png");
                 PushStep = FlowmeterPushStep.GetSinglePressureGaugeOverStep();
             }
         }
@@ -129,12 +129,12 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
         {
             if (isTwoGauge)
             {
-                LoadTipImage("pack://application:,,,/Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram;component/Images/TwoGaugesClose.png");
+                LoadTipImage("pack://application:,,,/Cal2;component/Images/TwoGaugesClose.png");
                 PushStep = FlowmeterPushStep.GetTwoPressureGaugeExerciseStep();
             }
             else
             {
-                LoadTipImage("pack://application:,,,/Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram;component/Images/OneGaugeClose.png");
+                LoadTipImage("pack://application:,,,/Cal2;component/Images/OneGaugeClose.png");
                 PushStep = FlowmeterPushStep.GetSinglePressureGaugeExerciseStep();
             }
         }

@@ -74,9 +74,9 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.Domain
             return new List<PushValveWay>() { TwoGasSources, SingleGasSource };
         }
            #region 属性
-         static readonly PushValveWay _CalibrationDevice = new PushValveWay(10, "推阀装置", "LANG_MODULE_TESTPROGRAME_CALIBRATIONDEVICE","软件引导，开始测试后，您需根据软件提示，拨动推阀装置上的旋钮完成气路切换与推阀。", "pack://application:,,,/Cal2.Wpf.Modules.PressureScannerTestProgram;component/Images/Instructions/CalDevicePushValve.png");
-        static readonly  PushValveWay _TwoGasSources = new PushValveWay(20, "专用推阀气源（独立气源）", "", "开始测试后，软件将引导您控制专用气源提供推阀压力进行推阀，并在整个测试过程中持续保持该压力。", "pack://application:,,,/Cal2.Wpf.Modules.PressureScannerTestProgram;component/Images/Instructions/TwoGasSourcePushValve.png");
-        static PushValveWay _SingleGasSource = new PushValveWay(30, "共享气源（气路切换）","","开始测试后，软件将引导您先将气源接入推阀端提供压力；推阀完成后，再将气源切换至测试端。", "pack://application:,,,/Cal2.Wpf.Modules.PressureScannerTestProgram;component/Images/Instructions/SingleGasSourcePushValve.png");
+         static readonly PushValveWay _CalibrationDevice = new PushValveWay(10, "推阀装置", "LANG_MODULE_TESTPROGRAME_CALIBRATIONDEVICE","软件引导，开始测试后，您需根据软件提示，拨动推阀装置上的旋钮完成气路切换与推阀。", "pack://application:,,,/Cal2;component/Images/Instructions/CalDevicePushValve.png");
+        static readonly  PushValveWay _TwoGasSources = new PushValveWay(20, "专用推阀气源（独立气源）", "", "开始测试后，软件将引导您控制专用气源提供推阀压力进行推阀，并在整个测试过程中持续保持该压力。", "pack://application:,,,/Cal2;component/Images/Instructions/TwoGasSourcePushValve.png");
+        static PushValveWay _SingleGasSource = new PushValveWay(30, "共享气源（气路切换）","","开始测试后，软件将引导您先将气源接入推阀端提供压力；推阀完成后，再将气源切换至测试端。", "pack://application:,,,/Cal2;component/Images/Instructions/SingleGasSourcePushValve.png");
 
         public static  PushValveWay CalibrationDevice
         {

@@ -271,7 +271,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram;component/views/generaltestpr" +
+            System.Uri resourceLocater = new System.Uri("/Cal2;component/views/generaltestpr" +
                     "ogramstationview.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\Views\GeneralTestProgramStationView.xaml"
@@ -699,7 +699,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram;component/views/generaltestpr" +
+            System.Uri resourceLocater = new System.Uri("/Cal2;component/views/generaltestpr" +
                     "ogramview.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\Views\GeneralTestProgramView.xaml"
