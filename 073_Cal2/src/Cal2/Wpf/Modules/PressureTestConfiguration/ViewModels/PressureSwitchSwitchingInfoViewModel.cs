@@ -3,6 +3,7 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;

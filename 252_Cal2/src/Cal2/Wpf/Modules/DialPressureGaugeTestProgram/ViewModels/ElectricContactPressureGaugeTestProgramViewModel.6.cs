@@ -13,6 +13,7 @@ using Cal2.MetrologyBase.MeasureValue;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase.Electricity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Pressure;
 using System.ComponentModel.Composition;

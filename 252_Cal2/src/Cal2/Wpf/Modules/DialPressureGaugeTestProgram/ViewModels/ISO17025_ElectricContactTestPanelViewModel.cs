@@ -14,6 +14,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

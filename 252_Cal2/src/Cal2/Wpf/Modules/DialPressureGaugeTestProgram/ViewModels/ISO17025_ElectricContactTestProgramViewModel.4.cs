@@ -27,6 +27,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
     using Cal2.Device.Base.Multimeters;
     using Cal2.Device.Interfaces.Electrics;
     using Cal2.MetrologyBase.Electricity;
+    using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
     using Cal2.Wpf.ModuleBase;
     using Cal2.UserPlugin;
     using Cal2.Wpf.Modules.TestProgramBase;

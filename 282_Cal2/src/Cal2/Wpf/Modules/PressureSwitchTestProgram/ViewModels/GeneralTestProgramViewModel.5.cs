@@ -18,6 +18,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;

@@ -23,6 +23,7 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.UserPlugin;
 using Cal2.Util;

@@ -7,6 +7,7 @@ using System.ComponentModel.Composition;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 using Cal2.Windows.Mvvm;
 
