@@ -13,11 +13,11 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant;
-using Cal2.Wpf.Modules.UUT.SoftWareTaskImportAssistant;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Selbera.Domain.Thermology;
+using Cal2.DomainModel.Temperatures;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration

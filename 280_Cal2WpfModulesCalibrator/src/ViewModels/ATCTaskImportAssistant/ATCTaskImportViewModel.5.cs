@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using Cal2.Core.Services;
-using Cal2.DataAccess.Databases.Core;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
@@ -19,6 +18,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 using Selbera.Comm.Devices.ATC.Task.Types;
+using Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 {

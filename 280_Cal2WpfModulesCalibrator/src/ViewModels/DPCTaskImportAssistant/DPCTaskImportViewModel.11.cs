@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.Logging.Command;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
@@ -10,29 +9,22 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using QuadaTo.Dictionary;
 using Cal2.DomainModel.Calibration;
-using QuadaTo.Log;
 using Selbera.Comm.Data;
 using Microsoft.Win32;
 using Selbera.Comm.Data.DPC;
-using Selbera.Comm.Data.DefaultTest;
 using System.Collections.ObjectModel;
 using Selbera.Comm.Data.PCB;
-using Cal2.Wpf.Modules.Calibrator.Business.devices;
 using Selbera.Comm.Devices.DPCEX;
 using Selbera.Comm.Devices.TAU;
 using Selbera.Comm.Devices.DPC2;
 using Cal2.Core;
-using Cal2.Wpf.Business.Base.BatchHelpers;
-using Cal2.Wpf.Business.Base.BatchHelpers.CALRALTestHelpers;
 using Cal2.Wpf.CommonResx;
-using Cal2.Wpf.Modules.Calibrator.Calibration;
-using Cal2.MetrologyBase.IntelliCalibrationItem;
-using Cal2.Wpf.Modules.Calibrator.Intelli;
 using Cal2.Wpf.ModuleBase.Controls;
+using Cal2.DataAccess;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant {
+    using SwitchTripType = Selbera.Comm.Data.DPC.SwitchTripType;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         private CalibrationRecord CommonP_SwitchRecord(CalibrationRecord calibrationRecord, Task22X scanedTask)

@@ -7,24 +7,18 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Interface;
 using Cal2.MetrologyBase;
-using Cal2.Security;
 using Cal2.Util;
-using Cal2.Wpf.Business.Dialog;
-using Cal2.Wpf.Business.Events;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase.Controls;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard;
-using Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard.UUTFeatureCalibrationConfigPanel;
 using Cal2.Wpf.Modules.UUT.Views.UUTWizard;
-using Cal2.Wpf.Modules.UUT.Views.UUTWizard.PressureGaugeFeature;
-using Cal2.Wpf.ViewModelsBase.Util;
 using Cal2.Windows.Interfaces;
 using System.Windows;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Windows.Mvvm;
+using Cal2.Wpf.Modules.UUT.Constants;
 
 
 namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
