@@ -46,6 +46,14 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram
             set { SetPropertyValue(ref _IsPart1Focused, value, () => IsPart1Focused); }
         }
 
+        /// <summary>
+        /// True when the four parts make a valid IPv4 address.
+        /// </summary>
+        public bool IsFormatCorrect()
+        {
+            return IPAddressValidateHelper.IsValidIPv4(ToString());
+        }
+
         public override string ToString()
         {
             return string.Join(".", Part1, Part2, Part3, Part4);

@@ -1650,7 +1650,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
             // New groups cover all channels with no range set and take the first sensor type in
             // the list; only the first group added is selected automatically.
-            PressureScannerChannelGroup newGroup = InitGroup(PressureSensorTypeList?.FirstOrDefault(), null, null, PressureUnit.psi, uut.ChannelCount);
+            PressureScannerChannelGroup newGroup = InitGroup(PressureSensorTypeList?.FirstOrDefault() ?? default(PressureSensorType), null, null, PressureUnit.psi, uut.ChannelCount);
             uut.PressureScannerExtendInfo.ChannelGroups.Add(newGroup);
             //选中新增的group
             if (SelectedChannelGroup == null) SelectedChannelGroup = newGroup;
