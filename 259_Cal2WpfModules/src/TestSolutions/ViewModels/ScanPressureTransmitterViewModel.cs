@@ -2106,7 +2106,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                     info.Resolution = dut.Resolution;
                     // The accuracy type depends on the product's company setting. The accuracy
                     // value is the same in both cases.
-                    if (ACalProductInfo.Company == CompanyName.ConST)
+                    if (ACalProductInfo.Company == CompanyName.LORVOZO)
                         info.Accuracy = new PressureAccuracy() { FSPercent = dut.Accuracy, Type = AccuracyType.VerificationLevel };
                     else
                         info.Accuracy = new PressureAccuracy() { FSPercent = dut.Accuracy, Type = AccuracyType.FullSpan };

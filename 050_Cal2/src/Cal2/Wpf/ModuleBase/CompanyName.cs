@@ -3,5 +3,30 @@ namespace Cal2.Wpf.ModuleBase
     /// <summary>
     /// Explicit values, so they must stay fixed wherever they are stored or compared.
     /// </summary>
-    public enum CompanyName { ConST = 100, Telveria = 200 }
+    public enum CompanyName { ConST = 100, Telveria = 200,
+        /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
+        Army = 1000,
+        /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
+        BJ = 1100,
+        /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
+        BRIMEVIO = 1200,
+        /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
+        Bravavel_Enterprise = 1300,
+        /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
+        DORVEVAN = 1400,
+        /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
+        DorteniaCompany = 1500,
+        /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
+        GARRIVEL = 1600,
+        /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
+        IxraVel = 1700,
+        /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
+        LORVOZO = 1800,
+        /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
+        System_M = 1900,
+        /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
+        tortafen = 2000,
+        /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
+        中文 = 2100,
+    }
 }

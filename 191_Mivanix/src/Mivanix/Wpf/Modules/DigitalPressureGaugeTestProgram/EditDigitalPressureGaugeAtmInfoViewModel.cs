@@ -183,7 +183,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
 
             // Only this company setting offers VerificationLevel; otherwise FullSpan is the only
             // accuracy type that can be chosen.
-            if (ACalProductInfo.Company == CompanyName.ConST)
+            if (ACalProductInfo.Company == CompanyName.中文)
                 AccuracyTypeList = new List<AccuracyType>() { AccuracyType.VerificationLevel, AccuracyType.FullSpan };
             else
                 AccuracyTypeList = new List<AccuracyType>() { AccuracyType.FullSpan };

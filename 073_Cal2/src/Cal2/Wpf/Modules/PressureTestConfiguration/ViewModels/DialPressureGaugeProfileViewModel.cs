@@ -122,7 +122,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             // This company gets only the two targeting methods. Every other build lists every
             // method.
-            if (ACalProductInfo.Company == ACalCompany.Army)
+            if (ACalProductInfo.Company == CompanyName.Army)
             {
                 CalibrationMethodList = new ObservableCollection<PressureCalibrationMethod>
                      {

@@ -574,7 +574,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         // Cycles are only replaced for CompanyName.BJ. Other companies keep
                         // whatever Cycles the profile already has, which is 1 when it was built by
                         // the constructor.
-                        if (ACalProductInfo.Company == CompanyName.ConST)
+                        if (ACalProductInfo.Company == CompanyName.BJ)
                         {
                             profiterationInfo.Cycles = GlobalParam.Instance.DigitalPressureGauge.ZeroPointOneAccuracyCycles;
                         }
@@ -582,7 +582,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     else
                     {
                         profiterationInfo.SetPointNumber = GlobalParam.Instance.DigitalPressureGauge.ZeroPointZeroFiveAccuracySetPointNumber;
-                        if (ACalProductInfo.Company == CompanyName.ConST)
+                        if (ACalProductInfo.Company == CompanyName.BJ)
                         {
                             profiterationInfo.Cycles = GlobalParam.Instance.DigitalPressureGauge.ZeroPointZeroFiveAccuracyCycles;
                         }

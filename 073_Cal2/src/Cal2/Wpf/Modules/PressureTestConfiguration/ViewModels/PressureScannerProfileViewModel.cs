@@ -196,7 +196,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     {
                         profiles.SetPointNumber = 
                             GlobalParam.Instance.PressureScanner.ZeroPointOneAccuracySetPointNumber;
-                        if (ACalProductInfo.Company == CompanyName.ConST)
+                        if (ACalProductInfo.Company == CompanyName.System_M)
                         {
                             profiles.Cycles = 
                                 GlobalParam.Instance.PressureScanner.ZeroPointOneAccuracyCycles;
@@ -206,7 +206,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     {
                         profiles.SetPointNumber = 
                             GlobalParam.Instance.PressureScanner.ZeroPointZeroFiveAccuracySetPointNumber;
-                        if (ACalProductInfo.Company == CompanyName.ConST)
+                        if (ACalProductInfo.Company == CompanyName.System_M)
                         {
                             profiles.Cycles = 
                                 GlobalParam.Instance.PressureScanner.ZeroPointZeroFiveAccuracyCycles;

@@ -245,7 +245,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             // InitialUI must run after the lists above are filled, because it looks up the
             // switch's saved choices in them.
             InitialUI(uut.IsNew);
-            if (ACalProductInfo.Company == CompanyName.ConST)
+            if (ACalProductInfo.Company == CompanyName.BRIMEVIO)
             {
                 SwitchSetPointRegulateVisible = System.Windows.Visibility.Visible;
                 SwitchDeadbandRegulateVisible = System.Windows.Visibility.Visible;

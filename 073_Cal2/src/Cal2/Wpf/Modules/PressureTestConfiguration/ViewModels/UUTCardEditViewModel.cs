@@ -93,7 +93,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
         public bool IsConSTSoftware
         {
-            get { return (ACalProductInfo.Company == CompanyName.ConST); }
+            get { return (ACalProductInfo.Company == CompanyName.Bravavel_Enterprise); }
         }
 
         private List<ServiceConditionType> _ServiceConditionTypeList;

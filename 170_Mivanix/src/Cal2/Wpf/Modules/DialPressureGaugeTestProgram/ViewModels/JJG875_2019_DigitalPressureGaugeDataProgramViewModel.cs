@@ -981,7 +981,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (pInfo.Accuracy.FSPercent >= 0.1)
             {
                 tempProfile.SetPointNumber = GlobalParam.Instance.DigitalPressureGauge.ZeroPointOneAccuracySetPointNumber;
-                if (ACalProductInfo.Company == CompanyName.ConST)
+                if (ACalProductInfo.Company == CompanyName.DorteniaCompany)
                 {
                     tempProfile.Cycles = GlobalParam.Instance.DigitalPressureGauge.ZeroPointOneAccuracyCycles;
                 }
@@ -989,7 +989,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 tempProfile.SetPointNumber = GlobalParam.Instance.DigitalPressureGauge.ZeroPointZeroFiveAccuracySetPointNumber;
-                if (ACalProductInfo.Company == CompanyName.ConST)
+                if (ACalProductInfo.Company == CompanyName.DorteniaCompany)
                 {
                     tempProfile.Cycles = GlobalParam.Instance.DigitalPressureGauge.ZeroPointZeroFiveAccuracyCycles;
                 }

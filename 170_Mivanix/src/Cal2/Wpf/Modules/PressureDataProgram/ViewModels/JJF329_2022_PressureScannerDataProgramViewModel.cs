@@ -1011,7 +1011,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             if (pInfo.Accuracy.FSPercent >= 0.1)
             {
                 profile.SetPointNumber = GlobalParam.Instance.PressureScanner.ZeroPointOneAccuracySetPointNumber;
-                if (ACalProductInfo.Company == CompanyName.ConST)
+                if (ACalProductInfo.Company == CompanyName.DORVEVAN)
                 {
                     profile.Cycles = GlobalParam.Instance.PressureScanner.ZeroPointOneAccuracyCycles;
                 }
@@ -1019,7 +1019,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             else
             {
                 profile.SetPointNumber = GlobalParam.Instance.PressureScanner.ZeroPointZeroFiveAccuracySetPointNumber;
-                if (ACalProductInfo.Company == CompanyName.ConST)
+                if (ACalProductInfo.Company == CompanyName.DORVEVAN)
                 {
                     profile.Cycles = GlobalParam.Instance.PressureScanner.ZeroPointZeroFiveAccuracyCycles;
                 }

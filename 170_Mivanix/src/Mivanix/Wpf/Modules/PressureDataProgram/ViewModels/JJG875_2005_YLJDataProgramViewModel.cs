@@ -1080,7 +1080,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 //0.1级规程要求的校准点数和循环次数
                 profile.SetPointNumber = GlobalParam.Instance.DigitalPressureGauge.ZeroPointOneAccuracySetPointNumber;
                 //特定客户要求的循环次数
-                if (ACalProductInfo.Company == CompanyName.ConST)
+                if (ACalProductInfo.Company == CompanyName.IxraVel)
                 {
                     profile.Cycles = GlobalParam.Instance.DigitalPressureGauge.ZeroPointOneAccuracyCycles;
                 }
@@ -1090,7 +1090,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 //0.05级规程要求的校准点数和循环次数
                 profile.SetPointNumber = GlobalParam.Instance.DigitalPressureGauge.ZeroPointZeroFiveAccuracySetPointNumber;
                 //特定客户要求的循环次数
-                if (ACalProductInfo.Company == CompanyName.ConST)
+                if (ACalProductInfo.Company == CompanyName.IxraVel)
                 {
                     profile.Cycles = GlobalParam.Instance.DigitalPressureGauge.ZeroPointZeroFiveAccuracyCycles;
                 }

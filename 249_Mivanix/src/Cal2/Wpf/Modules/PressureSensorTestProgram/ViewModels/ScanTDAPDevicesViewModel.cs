@@ -577,7 +577,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                 uutInfo.UUTName = dutInfo.Name;
                 uutInfo.Range = new PressureRange(dutInfo.Range.Lrv, dutInfo.Range.Urv, Selbera.Domain.Unit.Parse(dutInfo.Range.UnitId).ToString());
                 uutInfo.Resolution = dutInfo.Resolution;
-                if (ACalProductInfo.Company == CompanyName.ConST)
+                if (ACalProductInfo.Company == CompanyName.tortafen)
                     uutInfo.Accuracy = new PressureAccuracy { FSPercent = dutInfo.Accuracy, Type = AccuracyType.VerificationLevel };
                 else
                     uutInfo.Accuracy = new PressureAccuracy { FSPercent = dutInfo.Accuracy, Type = AccuracyType.FullSpan };
