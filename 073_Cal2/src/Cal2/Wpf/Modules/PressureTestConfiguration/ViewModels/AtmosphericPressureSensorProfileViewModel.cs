@@ -366,7 +366,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     // gives null, not false, so the value is kept.
                     if (BusinessTypeList?.Contains(BusinessType) == false)
                     {
-                        BusinessType = BusinessTypeList?.FirstOrDefault();
+                        BusinessType = BusinessTypeList.FirstOrDefault();
                     }
 
 
@@ -680,7 +680,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
                     if (BusinessTypeList?.Contains(BusinessType) == false)
                     {
-                        BusinessType = BusinessTypeList?.FirstOrDefault();
+                        BusinessType = BusinessTypeList.FirstOrDefault();
                     }
 
                     judgestr = INIFile.ReadINIValue(CalibrationConfigSavePath, "EnvironmentOverRangeAlarm", "IsEnableEnvironmentInfoOverRangeAlarm");

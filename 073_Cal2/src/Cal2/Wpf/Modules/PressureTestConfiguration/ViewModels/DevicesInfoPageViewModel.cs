@@ -129,7 +129,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 bool? result = _uiVisualizer.ShowDialog("Cal2UI_Modules_LabDevices_LabDeviceBrowserView", viewModel);
                 if (result != null && (bool)result)
                 {
-                    var selectedDevices = LabDeviceDAO.GetConfigurableDevices(viewModel.GetSelectedItems());
+                    var selectedDevices = LabDeviceDAO.GetConfigurableDevices(viewModel.StandardDeviceList);
                     for (int i = 0; i < selectedDevices.Count; i++)
                     {
                         // The count lambda fills in a missing LabDeviceInfo for existing entries

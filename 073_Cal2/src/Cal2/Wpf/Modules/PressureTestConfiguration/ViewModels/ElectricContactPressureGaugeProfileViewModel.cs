@@ -199,7 +199,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     && TestConfiguration.UUTObjects.Count > 0
                     && TestConfiguration.UUTObjects[0] is ElectricContactPressureGaugeInfo)
                 {
-                    ((this.Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactAdjustType = (TestConfiguration.UUTObjects[0] as ElectricContactPressureGaugeInfo).ElectricContactAdjustType);
+                    (this.Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactAdjustType = (TestConfiguration.UUTObjects[0] as ElectricContactPressureGaugeInfo).ElectricContactAdjustType;
                 }
             }
 

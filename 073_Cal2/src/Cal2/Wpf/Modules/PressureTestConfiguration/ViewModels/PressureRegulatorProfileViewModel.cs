@@ -50,7 +50,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             {
                 // The title is always built from the current high-gauge range unit, so it follows
                 // changes to the range.
-                string unitName = Profile.ToPressureRegulatorCalibrationProfile().Range.Unit.Name;
+                string unitName = (Profile as PressureRegulatorCalibrationProfile).Range.Unit.Name;
                 return String.Format("{0} ({1})", LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINT"), unitName);
             }
 
@@ -697,7 +697,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         profile.Range2 = uutInfo.Range2;
                         // Range2 must be assigned before dividing, because the low-gauge points
                         // are divided over Range2.
-                        profile.Points2 = Profile.ToPressureRegulatorCalibrationProfile().AutoDivideLowPressureGaugeSetPoints(TestConfiguration.Configuration);
+                        profile.Points2 = (Profile as PressureRegulatorCalibrationProfile).AutoDivideLowPressureGaugeSetPoints(TestConfiguration.Configuration);
                     }
 
                     // The rated pressures are set after the ranges. CheckPointValue compares the

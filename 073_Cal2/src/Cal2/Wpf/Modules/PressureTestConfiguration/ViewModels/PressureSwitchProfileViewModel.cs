@@ -591,7 +591,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 PressureSwitchInfo uut = (PressureSwitchInfo)TestConfiguration.UUTObjects.FirstOrDefault() as PressureSwitchInfo;
                 PressureRange range = uut.Range;
                 Pressure pMax = new Pressure(0, range.Unit.Name);
-                Pressure pMin = new Pressure(UnitConverter.TransferUnit(-85, PressureUnit.kPa, range.Unit), range.Unit.Name);
+                Pressure pMin = new Pressure(UnitConverter.TransferUnit(-85d, PressureUnit.kPa, range.Unit), range.Unit.Name);
                 PressureSwitchCalibrationProfile spProfile = profile as PressureSwitchCalibrationProfile;
                 if (spProfile != null && spProfile.Points != null)
                 {

@@ -480,7 +480,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     // is not false, so the chosen type is kept.
                     if (this.BusinessTypeList?.Contains(this.BusinessType) == false)
                     {
-                        this.BusinessType = this.BusinessTypeList?.FirstOrDefault();
+                        this.BusinessType = this.BusinessTypeList.FirstOrDefault();
                     }
                     #endregion
 
@@ -903,7 +903,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
                     if (this.BusinessTypeList?.Contains(this.BusinessType) == false)
                     {
-                        this.BusinessType = this.BusinessTypeList?.FirstOrDefault();
+                        this.BusinessType = this.BusinessTypeList.FirstOrDefault();
                     }
                     #endregion
 

@@ -294,18 +294,17 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
             BusinessTypeList = BusinessType.GetAllTypes();
 
-            switch (testConfiguration.Configuration.StandardType)
+            if (testConfiguration.Configuration.StandardType == IndustryStandardType.JJG)
             {
-                case IndustryStandardType.JJG:
-                    // The selector is shown only when more than one type exists. A null list makes
-                    // the comparison false, which collapses it.
-                    BizTypeVisibility = BusinessTypeList?.Count > 1 ? Visibility.Visible : Visibility.Collapsed;
-                    BusinessType = BusinessType.Verification;
-                    break;
-                default:
-                    BizTypeVisibility = Visibility.Collapsed;
-                    BusinessType = BusinessType.Calibration;
-                    break;
+                // The selector is shown only when more than one type exists. A null list makes
+                // the comparison false, which collapses it.
+                BizTypeVisibility = BusinessTypeList?.Count > 1 ? Visibility.Visible : Visibility.Collapsed;
+                BusinessType = BusinessType.Verification;
+            }
+            else
+            {
+                BizTypeVisibility = Visibility.Collapsed;
+                BusinessType = BusinessType.Calibration;
             }
 
             // A business type stored on the configuration overrides the default picked from the

@@ -54,6 +54,13 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         public IDelegateCommand OKCommand { get; private set; }
 
         /// <summary>
+        /// Does nothing, as the pressure profile window's search.
+        /// </summary>
+        public void SearchProfile()
+        {
+        }
+
+        /// <summary>
         /// Saves the edited profile, then rebuilds the ordered test program from its points and
         /// hands the profile to the configuration; any exception is handled here and the dialog
         /// stays open.

@@ -94,7 +94,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 			// configuration file. An empty list yields null.
 			if (BusinessTypeList?.Contains(BusinessType) == false)
 			{//为了规避配置文件中切换流程校准和检定配置项后，总配置项不对的问题，不能设置为Any。
-				BusinessType = BusinessTypeList?.FirstOrDefault();//直接显示为第一个业务类型可选值。
+				BusinessType = BusinessTypeList.FirstOrDefault();//直接显示为第一个业务类型可选值。
 			}
 			// An empty stored medium falls back to the first known medium, which is null if the
 			// list is empty.
@@ -406,7 +406,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 		public bool IsShowAltitudeDifferenceCorrection
 		{
 			// The altitude correction option is shown only for one specific product company value.
-			get => Wpf.ModuleBase.ACalProductInfo.Company == CompanyName.ConST;
+			get => Wpf.ModuleBase.ACalProductInfo.Company == CompanyName.GARRIVEL;
 		}
 		#endregion
 
