@@ -307,8 +307,8 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                         return false;
                     }
 
-                    var isAllSwitchActioned = new DomainModel.Calibration.Profiles.ReferenceTuple<IsAllSwitchActionedWithSwitchValueAntiShakeHandleHandle, bool>(this.IsAllSwitchActionedAntiShake, false);
-                    var isRealPressureWentThroughTarget = new DomainModel.Calibration.Profiles.ReferenceTuple<Func<MetrologyBase.Pressure, MetrologyBase.Pressure, bool>, bool>(this._SwitchHelper.IsRealReferencePressureWentThroughTarget, false);
+                    var isAllSwitchActioned = new DomainModel.Calibration.CalibrationPoint.ReferenceTuple<IsAllSwitchActionedWithSwitchValueAntiShakeHandleHandle, bool>(this.IsAllSwitchActionedAntiShake, false);
+                    var isRealPressureWentThroughTarget = new DomainModel.Calibration.CalibrationPoint.ReferenceTuple<Func<MetrologyBase.Pressure, MetrologyBase.Pressure, bool>, bool>(this._SwitchHelper.IsRealReferencePressureWentThroughTarget, false);
 
                     // Same stop rule as the ascending stroke; the debounced values go to the
                     // descending result set.

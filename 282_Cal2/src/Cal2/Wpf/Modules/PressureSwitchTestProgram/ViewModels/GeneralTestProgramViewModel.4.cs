@@ -106,6 +106,13 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     }
                 }
 
+                // 第一次爬坡的运动目标更改为设定值，第二次爬坡运动使用改值进行控制。
+                var asc_diffList = new List<double>();
+                for (int i = 0; i < CalibrationProfile.TestProgramPoints.Count; i++)
+                {
+                    asc_diffList.Add(double.NaN);
+                }
+
                 {
                     // 计算开始的变量。
                     var realPressure = RealReferencePressure;
@@ -124,12 +131,6 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     if (ProgramStatus == TestProgramStatus.Stopping)
                     {
                         return false;
-                    }
-                    // 第一次爬坡的运动目标更改为设定值，第二次爬坡运动使用改值进行控制。
-                    var asc_diffList = new List<double>();
-                    for (int i = 0; i < CalibrationProfile.TestProgramPoints.Count; i++)
-                    {
-                        asc_diffList.Add(double.NaN);
                     }
 
                     currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke);

@@ -547,7 +547,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 {
                     // One background thread per valid panel, named with the UUT number, with the
                     // UI culture copied so localized text matches.
-                    Thread GetSwitchValueThread = new Thread(ReadSwitchValueLiveData);
+                    Thread GetSwitchValueThread = new Thread(new ParameterizedThreadStart(ReadSwitchValueLiveData));
                     GetSwitchValueThread.IsBackground = true;
                     GetSwitchValueThread.Name = "ReadSwitchValue" + panel.UUTNumber;
                     uutDataThreadList.Add(GetSwitchValueThread);

@@ -38,6 +38,23 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
     {
         #region Private Method
 
+        /// <summary>
+        /// Whether the panel stands in the window's measurement column: the window lists every
+        /// panel of UUTTestPanels there.
+        /// </summary>
+        private bool IsUUTTestPanelInMeasurementColumn(UUTTestPanelViewModelBase panel)
+        {
+            return UUTTestPanels.Contains(panel);
+        }
+
+        /// <summary>
+        /// Shows the chart of the panel under test. Each panel of this window draws its own chart
+        /// in its own place, so there is no shared chart to switch over.
+        /// </summary>
+        private void SwitchUUTChartDisplayer(UUTTestPanelViewModelBase panel)
+        {
+        }
+
         private bool ControlRangeCalibrationProcess()
         {
             // Shared across all panels and both strokes: each TryGetSlewRate call overwrites it
@@ -252,7 +269,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                             RealReferencePressure >= zero)
                         {
                             DispatcherInvoke(() =>
-                                ACalMessageBox.ShowInformation(LanguageHelper.Instance.GetString("LANG_MESSAGE_UUT_PressureSwitchPCRanit")));
+                                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_UUT_PressureSwitchPCRanit")));
 
                             return false;
                         }
@@ -391,7 +408,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         if (RealReferencePressure != null && RealReferencePressure <= zero)
                         {
                             DispatcherInvoke(() =>
-                                ACalMessageBox.ShowInformation(LanguageHelper.Instance.GetString("LANG_MESSAGE_UUT_PressureSwitchPCRanit")));
+                                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_UUT_PressureSwitchPCRanit")));
 
                             return false;
                         }

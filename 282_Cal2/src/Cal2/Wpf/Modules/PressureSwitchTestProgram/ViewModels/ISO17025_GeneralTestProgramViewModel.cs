@@ -2345,7 +2345,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 // the dialog. These may differ from the ones proposed.
                 ISO17025_PressureSwitchSetPointData switchSetPointData = testData.SourcePressureData[pointInfo.PointIndex * CycleCount + pointInfo.CycleIndex];
                 double inputValue = pointInfo.SwitchingValue.ActionPressure2.P;
-                if (pointInfo.PressureSwitchValueIndex == PressureSwitchValueIndex.Set)
+                if (pointInfo.PressureSwitchValueIndex == 0) // index 0: the set pressure, the first entry of the dialog's list
                 {
                     switchSetPointData.SetValue = inputValue;
                 }
@@ -2496,26 +2496,18 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     value.CurrentStatus = SwitchStatus.On;
                 }
 
-                switch (temp.OriginalStatus)
+                // The first known status becomes the channel's original status. Status2 is
+                // latched only once a reading differs from it.
+                if (temp.OriginalStatus == SwitchStatus.Unknown)
                 {
-                    // The first known status becomes the channel's original status. Status2 is
-                    // latched only once a reading differs from it.
-                    case SwitchStatus.Unknown:
-                        temp.OriginalStatus = value.CurrentStatus;
-                        break;
-                    default:
-                        break;
+                    temp.OriginalStatus = value.CurrentStatus;
                 }
-                switch (value.Status2)
+                if (value.Status2 == SwitchStatus.Unknown)
                 {
-                    case SwitchStatus.Unknown:
-                        if (temp.OriginalStatus != SwitchStatus.Unknown && value.CurrentStatus != temp.OriginalStatus)
-                        {
-                            value.Status2 = value.CurrentStatus;
-                        }
-                        break;
-                    default:
-                        break;
+                    if (temp.OriginalStatus != SwitchStatus.Unknown && value.CurrentStatus != temp.OriginalStatus)
+                    {
+                        value.Status2 = value.CurrentStatus;
+                    }
                 }
 
                 if (value.Status2 != SwitchStatus.Unknown)
@@ -3051,7 +3043,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             ZERO_PRESSURE = new Pressure(0, CalibrationProfile.Range.Unit.Name);
             // Vacuum limit: −85 kPa converted to the profile unit and rounded to the controller's
             // decimal places.
-            VACUUM_PRESSURE = new Pressure(DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(-85, PressureUnit.kPa,
+            VACUUM_PRESSURE = new Pressure(DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(-85d, PressureUnit.kPa,
                 CalibrationProfile.Range.Unit), PressureControllerDigitDecimals), CalibrationProfile.Range.Unit.Name);
             SetPressureMultiplexSwitchTestMode();
             return true;

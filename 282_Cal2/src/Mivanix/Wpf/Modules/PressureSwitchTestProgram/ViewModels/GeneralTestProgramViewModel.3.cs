@@ -61,7 +61,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 var fromPressure = ZERO_PRESSURE;
                 if (!SetTargetPressure(fromPressure))
                     return false;
-                if (!WaitRealReferencePressureUntil(pressure => activeRange.IsOutsideRange(pressure)))
+                if (!WaitRealReferencePressureUntil(pressure => !activeRange.Contains(pressure)))
                 {
                     return false;
                 }
@@ -121,13 +121,13 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 {
                     DispatcherInvoke(new Action(() =>
                     {
-                        if (IsSwitching)
+                        if (IsSwitch)
                         {
-                            // IsSwitching is checked on the UI dispatcher and cleared there, so
+                            // IsSwitch is checked on the UI dispatcher and cleared there, so
                             // the binding only changes on the UI thread.
                             DispatcherInvoke(new Action(() =>
                             {
-                                IsSwitching = false;
+                                IsSwitch = false;
                             }));
                         }
                     }));

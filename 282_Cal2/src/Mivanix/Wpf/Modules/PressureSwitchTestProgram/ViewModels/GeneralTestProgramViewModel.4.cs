@@ -75,7 +75,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         {
             Thread multiplexSwitchReadSwitchValue = null;
 
-            multiplexSwitchReadSwitchValue = new Thread(this.ReadSwitchValueLiveData);
+            multiplexSwitchReadSwitchValue = new Thread(new ThreadStart(this.ReadSwitchValueLiveData));
             multiplexSwitchReadSwitchValue.IsBackground = true;
             multiplexSwitchReadSwitchValue.Name = "MultiplexReadSwitchValue";
             // The reader thread is given the UI culture so that localized text formats the same as
