@@ -357,6 +357,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                             null,
                                             isControlStable,
                                             PressureControlMode.Control,
+                                            false,
                                             false);
                                     }
                                 }
@@ -640,7 +641,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             // The final argument true is passed on to CsvHelper.WriteCsv with each
                             // batch.
                             if (writeDictList.Count > 0)
-                                CsvHelper.WriteCsv(processDataFilePath, writeDictList, true);
+                                Cal2.Util.CsvHelper.WriteCsv(processDataFilePath, writeDictList, true);
                         }
                     }
                     ));

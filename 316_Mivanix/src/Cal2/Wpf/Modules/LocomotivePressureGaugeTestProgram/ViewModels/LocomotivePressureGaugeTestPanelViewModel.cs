@@ -537,7 +537,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
         {
             // PointIndex is zero-based, but CycleIndex is one-based, hence the "- 1". A CycleIndex
             // of 0 would index out of range.
-            SetPointResult<RoundTripLocomotivePressureGaugeSetPointData> tmpSetPointResult = (this.UUTTestData as JJG193_2007_TestData).SetPointResult[this.TestProgramViewModel.PointIndex];
+            LocomotivePressureGaugeSetPointFinalResult tmpSetPointResult = (this.UUTTestData as JJG193_2007_TestData).SetPointResult[this.TestProgramViewModel.PointIndex];
             RoundTripLocomotivePressureGaugeSetPointData sp = tmpSetPointResult.SetPointDataList[this.TestProgramViewModel.CycleIndex - 1];
             //得到示值误差
             double errorValue = this.TestProgramViewModel.RealReferencePressure.P - sp.SetPoint;
@@ -567,7 +567,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
         /// </summary>
         public void CollectTappedUUTValue()
         {
-            SetPointResult<RoundTripLocomotivePressureGaugeSetPointData> tmpSetPointResult = (this.UUTTestData as JJG193_2007_TestData).SetPointResult[this.TestProgramViewModel.PointIndex];
+            LocomotivePressureGaugeSetPointFinalResult tmpSetPointResult = (this.UUTTestData as JJG193_2007_TestData).SetPointResult[this.TestProgramViewModel.PointIndex];
             RoundTripLocomotivePressureGaugeSetPointData sp = tmpSetPointResult.SetPointDataList[this.TestProgramViewModel.CycleIndex - 1];
             //得到示值误差
             double errorValue = this.TestProgramViewModel.RealReferencePressure.P - sp.SetPoint;

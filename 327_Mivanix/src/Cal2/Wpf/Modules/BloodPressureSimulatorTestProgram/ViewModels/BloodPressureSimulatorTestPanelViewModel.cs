@@ -647,6 +647,14 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
         #region 继承UUTTestPanelViewModelBase状态测试数据实现方法
 
         /// <summary>
+        /// Creates the simulator's test data (JJF1626-2017) for the UUT, profile and accuracy.
+        /// </summary>
+        protected TestDataBase CreateTestData(UUTBaseInfo uutInfo, CalibrationProfileBase profile, AccuracyGradesSetting accuracy)
+        {
+            return new JJF1626_2017_TestData(uutInfo as BloodPressureSimulatorInfo, profile, accuracy);
+        }
+
+        /// <summary>
         /// 外部导入的其他测试通道的数据赋值
         /// </summary>
         public override void ImportOtherItemTestData()
@@ -698,7 +706,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                     // UUT
                     this.UUTTestData = new JJF1626_2017_TestData(
                         UUTInfo as PressureGaugeInfo,
-                        this.TestProgramViewModel.CalibrationProfile);
+                        this.TestProgramViewModel.CalibrationProfile, null);
                 }
                 else
                 {
@@ -738,7 +746,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 // UUT
                 this.OtherItemTestData = new JJF1626_2017_TestData(
                     pressureGaugeInfo,
-                    this.TestProgramViewModel.CalibrationProfile);
+                    this.TestProgramViewModel.CalibrationProfile, null);
             }
             else
             {

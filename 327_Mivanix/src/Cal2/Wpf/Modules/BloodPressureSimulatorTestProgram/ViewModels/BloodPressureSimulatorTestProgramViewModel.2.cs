@@ -44,7 +44,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             // Switches every unit panel to the range tab before any point runs.
             DispatcherInvoke(() =>
             {
-                foreach (var uutPanel in UUTTestPanels)
+                foreach (BloodPressureSimulatorTestPanelViewModel uutPanel in UUTTestPanels)
                 {
                     uutPanel.SelectTabIndex = 1;
                 }
@@ -340,7 +340,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             ProgramStatus = TestProgramStatus.Calibrating;
             DispatcherInvoke(() =>
             {
-                foreach (var uutPanel in UUTTestPanels)
+                foreach (BloodPressureSimulatorTestPanelViewModel uutPanel in UUTTestPanels)
                 {
                     uutPanel.SelectTabIndex = 2;
                 }

@@ -22,6 +22,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using MeasureValue = Cal2.MetrologyBase.MeasureValue;
 
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels {
     public partial class BloodPressureSimulatorTestProgramViewModel : PressureTestProgramBaseViewModel {
@@ -303,7 +304,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels {
                         if (RealControllerValue.IsFault) {
                             continue;
                         }
-                        if (RealControllerValue.ControlMode == MeasureValue.PressureControlMode.Fixed || RealControllerValue.ControlMode == MeasureValue.PressureControlMode.Adaptive) {
+                        if (RealControllerValue.ControlMode == MeasureValue.PressureControlMode.Control) {
                             PressureControllerControlState = true;
                         }
                         if (RealControllerValue.StableState) {
@@ -337,7 +338,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels {
                         if (RealControllerValue.IsFault) {
                             continue;
                         }
-                        if (RealControllerValue.ControlMode == MeasureValue.PressureControlMode.Fixed || RealControllerValue.ControlMode == MeasureValue.PressureControlMode.Adaptive) {
+                        if (RealControllerValue.ControlMode == MeasureValue.PressureControlMode.Control) {
                             PressureControllerControlState = true;
                         }
                         PressureControllerStableState = IsStableByReferenceJudge(stableJudgeVal);

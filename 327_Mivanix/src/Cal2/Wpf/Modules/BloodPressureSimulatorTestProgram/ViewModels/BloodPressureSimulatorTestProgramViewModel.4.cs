@@ -402,7 +402,9 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                             null,
                                             null,
                                             isReachedTime,
-                                            PressureControlMode.Control);
+                                            PressureControlMode.Control,
+                                            false,
+                                            false);
                                     }
                                 }
 

@@ -20,6 +20,7 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.TestItem;
 
 // ReSharper disable once CheckNamespace
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
@@ -143,7 +144,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                     // For the static pressure indication error item, moving to the next point
                     // needs at least two profile points; with zero or one point there is nowhere
                     // to step to.
-                    if (CurrentControlTestItem.TestItemID == PressureBloodTestItem.StaticPressureIndicationError.ToString())
+                    if (CurrentControlTestItem.TestItemID == TestItemCodeConstant.BLOODPRESSURESIMULATOR_STATICPRESSUREERROR)
                     {
                         if (CalibrationProfile.Points == null || CalibrationProfile.Points.Count < 2)
                             return false;
