@@ -258,7 +258,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                 IsEnableEditUUTType=false
             };
 
-            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", model, base.View, MyWindow);
+            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", model, this.View, MyWindow);
             if (result.HasValue && result.Value)
             {
                 // A missing resolution only raises a warning; the unit is still added.
@@ -437,7 +437,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 
                 scanViewModel.IsStationMode = true;
             }
-            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_TestProgram_ScanPressureTransmitterView", scanViewModel, base.View, MyWindow);
+            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_TestProgram_ScanPressureTransmitterView", scanViewModel, this.View, MyWindow);
             if (result.HasValue && result.Value)
             {
                 // Walk panels from the end so RemoveAt(i) does not shift the indices still to be

@@ -180,7 +180,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
         {
             SpecifyUUTDataCenterViewModel dataCenterViewModel = new SpecifyUUTDataCenterViewModel(TestConfiguration.UUTType);
 
-            ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_DataProgram_SpecifyUUTDataCenterView", dataCenterViewModel, base.View, this.MyWindow);
+            ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_DataProgram_SpecifyUUTDataCenterView", dataCenterViewModel, this.View, this.MyWindow);
         }
 
         public override StationSelectionDUTFieldVisibilityState GetDUTFieldVisibility()
@@ -344,7 +344,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                 IsEnableEditUUTType = false
             };
 
-            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", addUUTViewModel, base.View, this.MyWindow);
+            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", addUUTViewModel, this.View, this.MyWindow);
 
             if (result.HasValue && result.Value)
             {
@@ -888,7 +888,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                                 }
                                 UUTTestPanels[testPanelIndex].UUTTestData = testData;
                             }
-                            UUTTestPanels[testPanelIndex].SelectedPressureSetPointData = testData.SetPointResult[PointIndex] as RoundTripAtmosphericPressureSensorSetPointData;
+                            UUTTestPanels[testPanelIndex].SelectedPressureSetPointData = GetRoundTripSetPointData(testData, PointIndex);
                             if (stroke == TestStroke.Asc)
                             {
                                 UUTTestPanels[testPanelIndex].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
@@ -1900,6 +1900,30 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
             dpgData.AssignmentData();
             dpgData.FinishTestDate = DateTime.Now;
+        }
+
+        /// <summary>
+        /// Reads one sensor behind the pressure multiplex switch into dpgData for the stroke, as
+        /// the other pressure programs do: its channel is switched, the collect delay waited, and
+        /// its multimeter read. TDAP panels, and panels whose multimeter is missing or virtual,
+        /// are left alone; a failed switch, a stop or a next-point request ends the read.
+        /// </summary>
+        private void ReadPressureMultiplexSwitchUUTData(AtmosphericPressureSensorTestPanelViewModel panel,
+            RoundTripAtmosphericPressureSensorSetPointData dpgData, TestStroke currStroke)
+        {
+            if (panel.IsTDAPDevice)
+                return;
+            if (panel.WorkingMultimeter == null || panel.WorkingMultimeter.CommInstance == null || panel.WorkingMultimeter.CommInstance.IsVirtualed)
+                return;
+            if (!SetPressureMultiplexSwitchChannel(panel))
+                return;
+
+            DelayedDataCollection(currStroke);
+            if (ProgramStatus == TestProgramStatus.Stopping || ProgramStatus == TestProgramStatus.CalNextPoint)
+                return;
+
+            GetMultimeterCollectedDataWithFilter(panel, dpgData, currStroke);
+            panel.IsConfirmUUTValue = true;
         }
 
         private void DelayedDataCollection(TestStroke currStroke)

@@ -216,7 +216,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
             // hand.
             bool isTDAPDevice = uut.IsTDAPDevice;
             string address = uut.DeviceAddress;
-            Cal2.Device.Interfaces.TDAP.TdapDCInfo tdapDcInfo = uut.TdapDCInfo;
+            TdapDCInfo tdapDcInfo = uut.TdapDCInfo;
             // This is the baseline that IsIndictorInfoChange compares against after the edit. It
             // is taken before the dialog can modify anything.
             _tempUUTBaseInfo = UUTBaseInfo.LoadUUTInfo(uut.BuildInfo());
