@@ -3656,8 +3656,8 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                             }
                             else
                             {
-                                RealCalibrationBoxValue.CurrentTemperature = Temperature.Empty;
-                                RealCalibrationBoxValue.TargetTemperature = Temperature.Empty;
+                                RealCalibrationBoxValue.CurrentTemperature = Cal2.MetrologyBase.Temperatures.Temperature.Empty;
+                                RealCalibrationBoxValue.TargetTemperature = Cal2.MetrologyBase.Temperatures.Temperature.Empty;
                             }
 
                             // Every sample from a real box feeds the stability collector once a

@@ -2620,8 +2620,8 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
                             }
                             else
                             {
-                                RealCalibrationBoxValue.CurrentTemperature = Temperature.Empty;
-                                RealCalibrationBoxValue.TargetTemperature = Temperature.Empty;
+                                RealCalibrationBoxValue.CurrentTemperature = Cal2.MetrologyBase.Temperatures.Temperature.Empty;
+                                RealCalibrationBoxValue.TargetTemperature = Cal2.MetrologyBase.Temperatures.Temperature.Empty;
                             }
                             // The sample fed to the stability collector comes from
                             // GetReferenceTemperatureValue, so NaN readings also enter the
