@@ -596,10 +596,10 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                         if (!model.InterfaceSolutionDevices.Contains(highPressureReference) ||
                        !model.InterfaceSolutionDevices.Contains(lowPressureReference))
                             InitializeWorkingPressureReferencesDic(model.InterfaceSolutionDevices[0], model.InterfaceSolutionDevices[1]);
-                        // As Found uses the high-pressure reference. Any other calibration type
-                        // uses the low-pressure reference.
+                        // The high stage uses the high-pressure reference. Any other calibration
+                        // type uses the low-pressure reference.
                         if (highPressureReference != null && lowPressureReference != null)
-                            return CurrentCal == CalTypeEnum.As_Found
+                            return CurrentCal == CalibrationType.High
                                        ? highPressureReference
                                        : lowPressureReference;
                         

@@ -306,7 +306,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             this.DialControlFocusUUTPanel = this.UUTTestPanels[0];
             var refUUTPanel = this.DialControlFocusUUTPanel as PressureRegulatorWithFlowmeterTestPanelViewModel;
             // In tapping mode the dial starts on the blank option rather than the test point.
-            base.CurrentNumericUpDownIndex = this.CalibrationProfile.IsTapping ? NumericUpDownOption.Blank : NumericUpDownOption.TestPoint;
+            base.CurrentNumericUpDownIndex = this.CalibrationProfile.IsTapping ? 0 : 2;
             ((UIElement)this.DialControlInstance).Focus();
             this.DialControlInstance.StartDialControl();
         }

@@ -248,7 +248,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             }
         }
 
-        private void ApplyRatedPressureConstraintToPoints(ObservableCollection<CalibrationPoint.CalibrationPointInfo> points, double ratedPressure, string pointUnit)
+        private void ApplyRatedPressureConstraintToPoints(ObservableCollection<Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo> points, double ratedPressure, string pointUnit)
         {
             // A NaN rated pressure leaves the points untouched. A rated pressure of 0 (the
             // fallback when the gauge has none) removes every positive set point and adds a point
@@ -279,7 +279,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 // Trimming and renumbering still happen.
                 if (!string.IsNullOrWhiteSpace(unit))
                 {
-                    var ratedPoint = new CalibrationPoint.CalibrationPointInfo(ratedPressure, unit);
+                    var ratedPoint = new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo(ratedPressure, unit);
                     // This ordering dereferences every element, so it assumes no null entries even
                     // though the other lambdas here skip nulls. An empty list gives 0, so the new
                     // point starts at 1.

@@ -141,6 +141,15 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 SetPropertyValue<int>(ref _CurrentDataTabIndex, value, () => CurrentDataTabIndex);
             }
         }
+
+        /// <summary>
+        /// Shows the data tab of the pressure gauge under test: Low (1) while the low stage is
+        /// calibrated, otherwise High (0).
+        /// </summary>
+        public void SetPressureSelectedIndex()
+        {
+            CurrentDataTabIndex = (TestProgramViewModel as GeneralTestProgramViewModel)?.CurrentCal == CalibrationType.Low ? 1 : 0;
+        }
         #endregion
         /// <summary>
         /// 实际点数据输入项的背景

@@ -19,7 +19,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.Views
     // <summary>
     // GeneralTestProgramView.xaml 的交互逻辑
     // </summary>
-    [ExportUIVisualizer("Cal2UI_PressureTestProgram_PressureRegulatorWithFlowmeterTestProgramStationView")]
+    [ExportUIVisualizer("Cal2UI_PressureTestProgram_PressureRegulatorWithFlowmeterTestProgramView")]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class GeneralTestProgramView : MetroWindow
     {
@@ -30,7 +30,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.Views
         public GeneralTestProgramView()
         {
             InitializeComponent();
-            (App.Current as IApp).Messager.Register(this);
+            (Application.Current as IApp).Messager.Register(this);
             this.Loaded += new RoutedEventHandler(GeneralTestProgramView_Loaded);
         }
 

@@ -92,6 +92,18 @@ namespace Cal2.Windows.Mvvm
         }
 
         /// <summary>
+        /// Runs the function on the UI thread, waits for it and returns its result; it runs
+        /// directly when called on the UI thread or when there is no application.
+        /// </summary>
+        protected T DispatcherInvoke<T>(Func<T> func)
+        {
+            var dispatcher = Application.Current != null ? Application.Current.Dispatcher : null;
+            if (dispatcher == null || dispatcher.CheckAccess())
+                return func();
+            return dispatcher.Invoke(func);
+        }
+
+        /// <summary>
         /// Queues the action on the UI thread without waiting; it runs directly when there is no
         /// application.
         /// </summary>

@@ -1388,7 +1388,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             else
             {
                 profile.Range = pInfo.Range;
-                profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                 profile.SetPointNumber = GlobalParam.Instance.PressureTransmitter.ZeroPointOneAccuracySetPointNumber;
                 profile.NegativeSetPointNumber = 0;
                 profile.Points = profile.AutoDivideSetPoints();

@@ -862,7 +862,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
 
             // Hysteresis error is shown only for symmetric division, where ascending and
             // descending points match up.
-            IsShowHysteresisError = profile.DivisionMethod == CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+            IsShowHysteresisError = profile.DivisionMethod == Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
 
             //初始化数据
             if (base.CalRecord.AsLeftData != null)
@@ -1018,7 +1018,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             else
             {
                 profile.Range = pInfo.Range;
-                profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                 // New profiles use the symmetric method, positive points only, and the global
                 // set-point count.
                 profile.SetPointNumber = GlobalParam.Instance.DigitalPressureGauge.ZeroPointZeroFiveAccuracySetPointNumber;

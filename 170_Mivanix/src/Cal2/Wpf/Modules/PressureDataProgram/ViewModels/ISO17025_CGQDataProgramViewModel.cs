@@ -884,7 +884,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             else
             {
                 profile.Range = pInfo.Range;
-                profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                 profile.SetPointNumber = GlobalParam.Instance.PressureTransmitter.ZeroPointOneAccuracySetPointNumber;
                 profile.NegativeSetPointNumber = 0;
                 profile.Points = profile.AutoDivideSetPoints();

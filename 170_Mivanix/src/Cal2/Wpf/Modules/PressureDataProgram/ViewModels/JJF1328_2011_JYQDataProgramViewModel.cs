@@ -265,7 +265,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 Cycles = 1,
                 SetPointNumber = GlobalParam.Instance.PressureRegulator.SetPointNumber,
                 Range = pressureRange,
-                DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
+                DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
                 Cycles2 = 1,
                 SetPointNumber2 = GlobalParam.Instance.PressureRegulator.SetPointNumber,
                 Range2 = pressureRange2,
@@ -1104,7 +1104,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 profile.Range2 = uut.Range2;
                 profile.RatedInletPressure = uut.GetRatedInletPressure();
                 profile.RatedOutletPressure = uut.GetRatedOutletPressure();
-                profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                 profile.SetPointNumber = GlobalParam.Instance.PressureRegulator.SetPointNumber;
                 profile.SetPointNumber2 = GlobalParam.Instance.PressureRegulator.SetPointNumber;
                 profile.NegativeSetPointNumber = 3;

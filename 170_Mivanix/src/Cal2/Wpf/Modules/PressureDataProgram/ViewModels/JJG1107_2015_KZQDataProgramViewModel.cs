@@ -1018,7 +1018,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 		{
 			PressureControllerCalibrationProfile profile = new PressureControllerCalibrationProfile();
 			profile.Range = pInfo.Range;
-			profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+			profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
 			if (CalRecord.TestData != null && CalRecord.TestData.Profile != null && CalRecord.TestData.Profile is PressureControllerCalibrationProfile)
 			{
 				profile = CalRecord.TestData.Profile as PressureControllerCalibrationProfile;

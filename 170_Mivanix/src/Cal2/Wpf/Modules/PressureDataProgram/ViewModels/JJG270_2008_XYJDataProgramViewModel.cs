@@ -241,7 +241,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                 Cycles = 2,                
                 SetPointNumber = GlobalParam.Instance.Sphygmomanometer.SetPointNumber,
                 Range = range,
-                DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric
+                DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric
             };
             // Set points are only divided automatically when a range is known; an empty range
             // leaves the profile without set points.

@@ -2407,7 +2407,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                             Device.AtmResolution = DataLengthRound.GetResolution(DataLengthRound.GetDigits(Device.AtmPressureRange.Up.P, 5));
                             // The tolerance is 55 Pa in the barometer's unit, rounded to 7
                             // decimals. For example, a kPa range gives 0.055.
-                            Device.AtmTolerance = Math.Round(MetrologyBase.UnitConverter.TransferUnit(55, PressureUnit.Pa, Device.AtmPressureRange.Unit), 7);
+                            Device.AtmTolerance = Math.Round(MetrologyBase.UnitConverter.TransferUnit(55d, PressureUnit.Pa, Device.AtmPressureRange.Unit), 7);
                         }
                         else
                         {

@@ -105,7 +105,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels {
 			if (dpgProfile != null) {
 				if (calProfile == null) {
 					dpgProfile.Range = PressureRange.Empty;
-					dpgProfile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+					dpgProfile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
 					dpgProfile.SetPointNumber = GlobalParam.Instance.DigitalPressureGauge.ZeroPointOneAccuracySetPointNumber;
 					dpgProfile.NegativeSetPointNumber = 2;
 					dpgProfile.Cycles = 1;

@@ -2112,7 +2112,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                 {
                     // This is the floor for manual control: -100 kPa in the range's unit, which no
                     // setting can go below.
-                    Pressure maxRangePressure = new Pressure(UnitConverter.TransferUnit(-100, PressureUnit.kPa, pressureRange.Down.Unit), pressureRange.Down.SUnit);
+                    Pressure maxRangePressure = new Pressure(UnitConverter.TransferUnit(-100d, PressureUnit.kPa, pressureRange.Down.Unit), pressureRange.Down.SUnit);
 
                     if (pressureRange.RangeType == PressureRangeType.Positive)
                     {
@@ -2177,7 +2177,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                 }
                 else
                 {
-                    Pressure maxRangePressure = new Pressure(UnitConverter.TransferUnit(-100, PressureUnit.kPa, pressureRange.Down.Unit), pressureRange.Down.SUnit);
+                    Pressure maxRangePressure = new Pressure(UnitConverter.TransferUnit(-100d, PressureUnit.kPa, pressureRange.Down.Unit), pressureRange.Down.SUnit);
 
                     if (pressureRange.RangeType == PressureRangeType.Positive)
                     {

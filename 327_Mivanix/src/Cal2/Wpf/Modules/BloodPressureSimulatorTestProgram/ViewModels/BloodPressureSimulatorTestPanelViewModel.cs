@@ -649,7 +649,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
         /// <summary>
         /// Creates the simulator's test data (JJF1626-2017) for the UUT, profile and accuracy.
         /// </summary>
-        protected TestDataBase CreateTestData(UUTBaseInfo uutInfo, CalibrationProfileBase profile, AccuracyGradesSetting accuracy)
+        protected TestDataBase CreateTestData(UUTBaseInfo uutInfo, CalibrationProfileBase profile, Cal2.DomainModel.Calibration.AccuracyGradesSetting accuracy)
         {
             return new JJF1626_2017_TestData(uutInfo as BloodPressureSimulatorInfo, profile, accuracy);
         }
