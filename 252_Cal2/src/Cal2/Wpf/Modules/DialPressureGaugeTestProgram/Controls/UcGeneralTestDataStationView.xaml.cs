@@ -5,6 +5,7 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Controls;
 using Cal2.Metro.Controls;
+using Cal2.UserPlugs.UserPlugsBase;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Controls
 {

@@ -42,7 +42,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             get
             {
                 //0.4级精密压力表在量程为0～1.0MPa ，记录点1.0just和1.0abs压力下不支持自动测试，提示标记“手动”。
-                if (ACalProductInfo.Company == 200 && this.TestProgramViewModel.IsGen2Recognizer)
+                if ((int)ACalProductInfo.Company == 200 && this.TestProgramViewModel.IsGen2Recognizer)
                 {
                     // The warning is shown only for UUT type 100100 with a full span tolerance
                     // below 1, and only under the company and recognizer conditions checked above.

@@ -777,9 +777,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         while (!isConfirmDataInput);
                         #endregion
 
-                        // The environment is read before the results are saved. envInfo is not
-                        // used later in this method.
-                        EnvironmentRealInfo envInfo = GlobalDAO.GetEnvironmentRealInfo(CalibrationProfile);//获取当前空间环境的温湿度信息
+                        // The environment is read into the profile before the results are saved.
+                        GlobalDAO.GetEnvironmentRealInfo(CalibrationProfile);//获取当前空间环境的温湿度信息
 
                         #region 记录校准结果
                         // Pause or redo discards the collected values. The stepped-back indices

@@ -1045,7 +1045,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // 计算稳定值区间\计算参考源稳定参考值稳定判定对象
             double allowMaxFluctuateValue = double.NaN;
             double allowMinFluctuateValue = double.NaN;
-            Pressure pressureRange = Pressure.Empty;
+            PressureRange pressureRange = PressureRange.Empty;
 
             // Gathers the tolerance band over all gauges at this set point. When units differ,
             // each tolerance is converted back to the profile unit.
@@ -2341,7 +2341,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // Every poll requests a multiple-reading recognition. Only results with a newer
                 // timestamp are fed to the collector, so a repeated frame is not counted twice.
                 var recognizeResult = AutoReaderValueOptimizer.GetRecognizeResult(recognizer, testPanel?.UUTInfo,
-                    AutoCamera.MeterType.DialPressureGauge,
+                    Cal2.Device.Base.AutoCamera.MeterType.DialPressureGauge,
                     true, ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount, CurrentSetPoint?.SetPoint);
                 double value = double.NaN;
                 var isNewTimeStamp = false;

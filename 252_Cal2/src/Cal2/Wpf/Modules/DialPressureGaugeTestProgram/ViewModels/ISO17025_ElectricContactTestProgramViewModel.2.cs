@@ -26,6 +26,7 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.SetPointData;
+using MeasureValue = Cal2.MetrologyBase.MeasureValue;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
@@ -330,7 +331,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             ObservableCollection<ElectricContactPressureGaugeSetPointData> curRoundTripData = (this.UUTTestPanels[ui].UUTTestData as ISO17025_DialPressureGauge_TestData).ElectricContactPressureData;
                             for (int pp = 0; pp <curRoundTripData.Count; pp++)
                             {
-                                double tolerance = ((UUTInfo.PressureGaugeInfo)uutInfo).GetTolerance(curRoundTripData[pp].SetPoint, curRoundTripData[pp].SetPoint);
+                                double tolerance = ((PressureGaugeInfo)uutInfo).GetTolerance(curRoundTripData[pp].SetPoint, curRoundTripData[pp].SetPoint);
                                 if (tolerance > electricContactDetectAreaMargin) electricContactDetectAreaMargin = tolerance;
                             }
                         }
@@ -459,7 +460,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         // In test mode the stabilisation wait is skipped.
                                         if (SystemTestDevice.IsTestMode) break;
-                                        DispatcherSleeper.Sleep(TimeSpan.FromMilliseconds(100));
+                                        DispatcherSleeper.Sleep(TimeSpan.FromMilliseconds(100).TotalSeconds);
                                         // The wait also ends once the pressure is within 5 % of
                                         // span of the target. On a 0–100 range that window is 5.
                                         if (this._SwitchHelper.IsRealControllerStable() || this._SwitchHelper.IsRealReferencePressureCloseToTarget(firstStabilizedPressure, this.CalibrationProfile.Range.GetSpan() * 0.05))
@@ -500,7 +501,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 // towards both settings of this point.
                                 Pressure startPressure = this.RealReferencePressure;
                                 //1 负向判定
-                                Cal2.DomainModel.Calibration.Profiles.StrokeInfo currentStroke = this._StrokeHelper.CalculateStrokeInfo(TestStroke.Down, startPressure.P, new List<double>() { eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint, eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint });
+                                Cal2.MetrologyBase.PressureSwitchTestStroke currentStroke = this._StrokeHelper.CalculateStrokeInfo(TestStroke.Down, startPressure.P, new List<double>() { eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint, eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint });
                                 #endregion
 
                                 if (this.ProgramStatus == Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Pausing)
@@ -706,7 +707,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         // through the return below.
                                         bool isStableOfGetAutoTimeout = this.WaitRealReferencePressureUntil(x =>
                                         {
-                                            isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.TestStroke, isThreeAdjustment, isUpper);
+                                            isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.Stroke, isThreeAdjustment, isUpper);
                                             return this.isStable || isAllSwitchActioned.Item2 || isRealPressureWentThroughTarget.Item2;
                                         }, waitTimeUsingTestMode, stepInterval);
 
@@ -891,7 +892,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                         bool isStableOfGetAutoTimeout1 = this.WaitRealReferencePressureUntil(x =>
                                         {
-                                            isAllSwitchActioned1.Item2 = isAllSwitchActioned1.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.TestStroke, isThreeAdjustment, isUpper);
+                                            isAllSwitchActioned1.Item2 = isAllSwitchActioned1.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.Stroke, isThreeAdjustment, isUpper);
                                             return this.isStable || isAllSwitchActioned1.Item2 || isRealPressureWentThroughTarget1.Item2;
                                         }, waitTimeUsingTestMode, stepInterval);
 
@@ -1041,7 +1042,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                         bool isStableOfGetAutoTimeout = this.WaitRealReferencePressureUntil(x =>
                                         {
-                                            isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.TestStroke, isThreeAdjustment, isUpper);
+                                            isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.Stroke, isThreeAdjustment, isUpper);
                                             return this.isStable || isAllSwitchActioned.Item2 || isRealPressureWentThroughTarget.Item2;
                                         }, waitTimeUsingTestMode, stepInterval);
 
@@ -1187,7 +1188,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                         bool isStableOfGetAutoTimeout = this.WaitRealReferencePressureUntil(x =>
                                         {
-                                            isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.TestStroke, isThreeAdjustment, isUpper);
+                                            isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.Stroke, isThreeAdjustment, isUpper);
                                             return this.isStable || isAllSwitchActioned.Item2 || isRealPressureWentThroughTarget.Item2;
                                         }, waitTimeUsingTestMode, stepInterval);
 
@@ -1291,7 +1292,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     while (true)
                                     {
                                         if (SystemTestDevice.IsTestMode) break;
-                                        DispatcherSleeper.Sleep(TimeSpan.FromMilliseconds(100));
+                                        DispatcherSleeper.Sleep(TimeSpan.FromMilliseconds(100).TotalSeconds);
                                         if (this._SwitchHelper.IsRealControllerStable() || this._SwitchHelper.IsRealReferencePressureCloseToTarget(firstStabilizedPressure, this.CalibrationProfile.Range.GetSpan() * 0.05))
                                         {
                                             (this.WorkingPressureController.CommInstance as IPressureController).SetMeasureMode();
@@ -1317,7 +1318,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 Pressure startPressure = this.RealReferencePressure;
                                 
                                 //1 负向判定
-                                Cal2.DomainModel.Calibration.Profiles.StrokeInfo currentStroke = this._StrokeHelper.CalculateStrokeInfo(TestStroke.Down, startPressure.P, eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint);
+                                Cal2.MetrologyBase.PressureSwitchTestStroke currentStroke = this._StrokeHelper.CalculateStrokeInfo(TestStroke.Down, startPressure.P, eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint);
 
                                 #endregion
 
@@ -1451,7 +1452,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                     bool isStableOfGetAutoTimeout = this.WaitRealReferencePressureUntil(x =>
                                     {
-                                        isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.TestStroke, isThreeAdjustment, isUpper);
+                                        isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.Stroke, isThreeAdjustment, isUpper);
                                         return this.isStable || isAllSwitchActioned.Item2 || isRealPressureWentThroughTarget.Item2;
                                     }, waitTimeUsingTestMode, stepInterval);
 
@@ -1576,7 +1577,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                     bool isStableOfGetAutoTimeout = this.WaitRealReferencePressureUntil(x =>
                                     {
-                                        isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.TestStroke, isThreeAdjustment, isUpper);
+                                        isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.Stroke, isThreeAdjustment, isUpper);
                                         return this.isStable || isAllSwitchActioned.Item2 || isRealPressureWentThroughTarget.Item2;
                                     }, waitTimeUsingTestMode, stepInterval);
 

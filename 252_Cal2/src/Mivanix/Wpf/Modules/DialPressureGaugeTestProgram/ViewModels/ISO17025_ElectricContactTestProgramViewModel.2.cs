@@ -448,7 +448,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
 
             Thread.Sleep(100);
-            ControllerReturnData reLiveData = (WorkingPressureController.CommInstance as IPressureController).GetPressureControllerLiveData();
+            PressureControllerMeasureValue reLiveData = (WorkingPressureController.CommInstance as IPressureController).GetPressureControllerLiveData();
             reLiveData.CurrentPressure = new Pressure(UnitConverter.TransferUnit(
                 reLiveData.CurrentPressure.P,
                 reLiveData.CurrentPressure.Unit,
