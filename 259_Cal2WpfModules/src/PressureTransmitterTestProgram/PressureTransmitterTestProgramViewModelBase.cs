@@ -12,6 +12,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.TestData;
 using Selbera.Comm.Core;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
@@ -43,6 +44,74 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
         protected System.Timers.Timer updateUUTLiveDataValidityTimerThread;
         private DateTime liveDataLimitTime;
         #endregion
+
+        /// <summary>
+        /// Runs on the validity timer: a TDAP panel's reading is valid only when its live data is
+        /// newer than the point's start (liveDataLimitTime), as in the sibling pressure programs.
+        /// A valid reading is confirmed unless the pressure controller is virtual; an invalid one
+        /// is unconfirmed and shows how long the panel has waited.
+        /// </summary>
+        private void UpdateUUTLiveDataValidityTimerThread_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            foreach (var item in UUTTestPanels)
+            {
+                if (item.IsTDAPDevice)
+                {
+                    item.IsLiveDataValid = item.LiveDataTime > liveDataLimitTime;
+                    if (item.IsLiveDataValid)
+                    {
+                        if (!IsVirtualPressureController) item.IsConfirmUUTValue = true;
+                    }
+                    else
+                    {
+                        item.IsConfirmUUTValue = false;
+                        item.WaiteForTime = DateTime.Now - liveDataLimitTime;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the UUTs at the current points through the auto reader, as the ISO 17025
+        /// program does: the Gen2 recognizer's panels, otherwise every panel with its camera
+        /// player shown.
+        /// </summary>
+        public void AutoReadUUTValue(ObservableCollection<Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo> currentCalPoints)
+        {
+            Thread.Sleep(200);
+            IsDisplayCameraPlayer = false;
+
+            List<UUTTestPanelViewModelBase> testpanelList;
+            if (IsGen2Recognizer)
+            {
+                testpanelList = AutoReaderVmList.Select(t => t.UUTPanel).Where(t => t != null).ToList();
+            }
+            else
+            {
+                testpanelList = UUTTestPanels.ToList();
+                IsDisplayCameraPlayer = true;
+            }
+
+            for (int i = 0; i < testpanelList.Count; i++)
+            {
+                (testpanelList[i] as PressureTransmitterTestPanelViewModelBase).AutoReadValue(currentCalPoints);
+            }
+        }
+
+        /// <summary>
+        /// Sets the per-point state of a panel's test data; done by the derived programs (as the
+        /// digital pressure gauge programs' base leaves it).
+        /// </summary>
+        protected virtual void SetTestDataStatus(TestDataBase uUTTestData, ObservableCollection<Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo> currentCalPoints, bool isNegative)
+        {
+        }
+
+        /// <summary>
+        /// Clears the per-point state of the test data; done by the derived programs.
+        /// </summary>
+        protected virtual void ClearTestDataStatus()
+        {
+        }
 
         #region Property
         /// <summary>

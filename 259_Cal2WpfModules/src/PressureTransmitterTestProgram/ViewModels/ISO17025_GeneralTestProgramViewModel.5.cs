@@ -20,7 +20,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 
 using Cal2.DomainModel.TestConfiguration;
 
-using DataProvider = Cal2.DomainModel.Data.DataProvider;
 using Cal2.Wpf.Modules.TestProgramBase;
 
 using Cal2.Wpf.ModuleBase;
@@ -65,7 +64,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
             testPanel.IsCollectingData = true;
             switch (uutInfo.TransmitterType.UUTTypeID)
             {
-                case (int)PressureTransmitterTypes.DP_4_20mA:
+                case (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL:
                     {
                         if (testPanel.WorkingMultimeter.CommInstance is IMultimeter)
                         {
@@ -116,7 +115,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         }
                     }
                     break;
-                case (int)PressureTransmitterTypes.DP_HART_Analog:
+                case (int)SubUUTTypeConstant.P_TRANSMITTER_HART:
                     {
                         // The direct HART instance is used only when no multiplex switch is
                         // sharing the bus. Otherwise the remote-comm or serial stator path in the
@@ -334,7 +333,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         }
                     }
                     break;
-                case (int)PressureTransmitterTypes.Profibus_Setpoint:
+                case (int)SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS:
                     // With the fieldbus remote comm enabled, the value is read through the
                     // transmission interface by type ID and CommAddress. The direct Profibus
                     // instance is used only when a single UUT is connected.
@@ -496,7 +495,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                         }
                     }
                     break;
-                case (int)PressureTransmitterTypes.Profibus_PA_RawValue:
+                case (int)SubUUTTypeConstant.P_TRANSMITTER_FF:
                     // Raw PA values are read as the primary value; the comparison is made in
                     // pressure units.
                     if (this.EnabledPressureMultiplexSwitch_FieldbusRemoteComm)
@@ -701,7 +700,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                 }
                 else
                 {
-                    if (ptransmitterInfo.TransmitterType.UUTTypeID == (int)PressureTransmitterTypes.DP_4_20mA)
+                    if (ptransmitterInfo.TransmitterType.UUTTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL)
                     {
                         // A 4-20 mA panel without electric signal data is left without a meter.
                         if (!(this.UUTTestPanels[i] as ISO17025_PressureTransmitterTestPanelViewModel).IsElectricSignalData)

@@ -350,7 +350,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                             // connection.
                                             fieldbusTransmitter.DisconnectTransmitter(tranUUTInfo.TransmitterType.UUTTypeID);
                                             Thread.Sleep(500);
-                                            var state = fieldbusTransmitter.ConnectTransmitter(tranUUTInfo.TransmitterType.UUTTypeID, true);
+                                            var state = fieldbusTransmitter.ConnectTransmitter(tranUUTInfo.TransmitterType.UUTTypeID, true, null);
                                             if (state)
                                             {
                                                 // hasConneceted only stops the power block below

@@ -37,6 +37,14 @@ namespace Cal2.Wpf.ModuleBase
         /// 压力变送器FF
         /// </summary>
         public const int P_TRANSMITTER_FF = 10030040;
+        /// <summary>
+        /// 压力变送器: read locally, with a 4-20 mA output (the next free ID in the steps of 10)
+        /// </summary>
+        public const int P_TRANSMITTER_LOCALREAD_4_20MA = 10030050;
+        /// <summary>
+        /// 压力变送器: raising pressure standard (the next free ID in the steps of 10)
+        /// </summary>
+        public const int P_TRANSMITTER_RAISING_PRESSURE_STANDARD = 10030060;
         public const int P_SWITCH_MECH = 10040010;
         public const int P_SWITCH_NPN = 10040020;
         public const int P_SWITCH_PNP = 10040030;
