@@ -18,12 +18,10 @@ using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.Data.PressureContract;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Utils;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Wpf.Business.Base.Helper;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Util;
@@ -598,10 +596,10 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                         if (!model.InterfaceSolutionDevices.Contains(highPressureReference) ||
                        !model.InterfaceSolutionDevices.Contains(lowPressureReference))
                             InitializeWorkingPressureReferencesDic(model.InterfaceSolutionDevices[0], model.InterfaceSolutionDevices[1]);
-                        // As Found uses the high-pressure reference. Any other calibration type
-                        // uses the low-pressure reference.
+                        // The high stage uses the high-pressure reference. Any other calibration
+                        // type uses the low-pressure reference.
                         if (highPressureReference != null && lowPressureReference != null)
-                            return CurrentCal == CalTypeEnum.As_Found
+                            return CurrentCal == CalibrationType.High
                                        ? highPressureReference
                                        : lowPressureReference;
                         

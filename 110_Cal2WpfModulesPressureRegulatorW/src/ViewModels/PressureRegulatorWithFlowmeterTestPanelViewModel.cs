@@ -19,11 +19,9 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Business.BaseData.ViewModels.Management;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.Edit.Views;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Interfaces;
@@ -142,6 +140,15 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             {
                 SetPropertyValue<int>(ref _CurrentDataTabIndex, value, () => CurrentDataTabIndex);
             }
+        }
+
+        /// <summary>
+        /// Shows the data tab of the pressure gauge under test: Low (1) while the low stage is
+        /// calibrated, otherwise High (0).
+        /// </summary>
+        public void SetPressureSelectedIndex()
+        {
+            CurrentDataTabIndex = (TestProgramViewModel as GeneralTestProgramViewModel)?.CurrentCal == CalibrationType.Low ? 1 : 0;
         }
         #endregion
         /// <summary>
@@ -764,7 +771,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 var vm = TestProgramViewModel as GeneralTestProgramViewModel;
                 // Reference digits are only overridden in self-adaption rounding mode. In every
                 // other mode the test data keeps its own digits.
-                if (vm != null && GlobalParam.Instance.PressureRegulatorWithFlowmeter.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.SelfAdaption)
+                if (vm != null && GlobalParam.Instance.PressureRegulatorWithFlowmeter.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.MatchTheDigitCountOfTheReference)
                 {
                     if (testData.HighTestData != null)
                     {

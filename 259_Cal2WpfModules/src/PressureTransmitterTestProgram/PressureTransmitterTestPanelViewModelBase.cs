@@ -23,7 +23,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Metro.Controls;
 using Cal2.MetrologyBase;
-using Cal2.UserPlugin.Pressure;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
@@ -33,7 +32,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using UserPlugins.Base.TapperBaseParam;
 using Selbera.Comm.HartProtocal;
 
 namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
@@ -497,8 +495,8 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                 // read is kept, which may be NaN or out of range.
                 while (retryIndex < 3)
                 {
-                    readValue = AutoReaderValueOptimizer.GetRecognizeValue(instumentRecognizer, UUTInfo, MeterType.P_MB102, true,
-                        ReadingModeOfIntelligentRecognizer.PRESSURESTA, TestConfiguration.IntegratedTapperProfile.CollectCount, TestProgramViewModel.CurrentSetPoint.SetPoint);
+                    readValue = AutoReaderValueOptimizer.GetRecognizeValue(instumentRecognizer, UUTInfo, MeterType.DialPressureGauge, true,
+                        ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount, TestProgramViewModel.CurrentSetPoint.SetPoint);
                     uutString = DataConverter.DoubleToICString(readValue);
                     if (DataConverter.GetPointPlaces(uutString) == uutDataPlaces &&
                         readValue >= (TestProgramViewModel.CurrentSetPoint.SetPoint - minStep)
@@ -541,7 +539,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                 PressureTransmitterInfo pressureTransmitterInfo = UUTInfo as PressureTransmitterInfo;
                 if (pressureTransmitterInfo != null)
                 {
-                    var tolerance = pressureTransmitterInfo.GetTolerance(setPoint);
+                    var tolerance = pressureTransmitterInfo.GetTolerance(setPoint, setPoint);
                     result = IsWithinTolerance(value, setPoint, tolerance, toleranceMultiple);
                 }
                 else

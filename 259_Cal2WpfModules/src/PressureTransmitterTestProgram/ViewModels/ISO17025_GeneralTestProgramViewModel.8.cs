@@ -26,11 +26,8 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration.Profiles;
-using Cal2.HartProtocal.DeviceManager;
 using Cal2.Wpf.Modules.PressureTransmitterTestProgram.Views;
 using Selbera.Comm.Devices.BeetechBS922;
-using Cal2.GeneralTestProgram.Resources;
-using Cal2.GeneralTestProgram.Utils;
 
 
 
@@ -133,7 +130,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                             // count as done because the walk has already passed them. Example:
                             // with PointIndex 2 of 5, indices 3 and 4 are complete, 2 is active,
                             // and 0 and 1 are open.
-                            if (this.CurrStroke == TestStroke.Negative)
+                            if (this.CurrStroke == TestStroke.Desc)
                             {
                                 if (i > PointIndex)
                                 {
@@ -144,7 +141,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                     td.PressureDataFinalResult[i].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                 }
                             }
-                            else if (this.CurrStroke == TestStroke.Positive)
+                            else if (this.CurrStroke == TestStroke.Asc)
                             {
                                 // With isNegative true but a Positive stroke, the rule flips: only
                                 // indices below PointIndex count as done.
@@ -193,7 +190,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                             }
 
 
-                            if (this.CurrStroke == TestStroke.Negative)
+                            if (this.CurrStroke == TestStroke.Desc)
                             {
                                 // Here the Negative stroke marks indices below PointIndex as done.
                                 // With PointIndex 2 of 5, indices 0 and 1 are complete.
@@ -206,7 +203,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
                                     td.PressureDataFinalResult[i].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                 }
                             }
-                            else if (this.CurrStroke == TestStroke.Positive)
+                            else if (this.CurrStroke == TestStroke.Asc)
                             {
                                 // Here the Positive stroke marks indices above PointIndex as done,
                                 // which is the reverse of the forward Negative rule.
@@ -356,12 +353,12 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram.ViewModels
 
         private void ShowFirmwareUpgradeError()
         {
-            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + Environment.NewLine + this.WorkingMultimeter.DeviceNameWithSequenceNumber);
+            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + System.Environment.NewLine + this.WorkingMultimeter.DeviceNameWithSequenceNumber);
         }
 
         private void ShowMultimeterFirmwareUpgradeError()
         {
-            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + Environment.NewLine + this.WorkingMultimeter.DeviceNameWithSequenceNumber);
+            ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_PLEASEUPGRADETHEFIRMWAREVERSION") + System.Environment.NewLine + this.WorkingMultimeter.DeviceNameWithSequenceNumber);
         }
 
     }

@@ -8,8 +8,6 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.ViewModels;
-using Cal2.Wpf.Context.Business;
-using Cal2.Wpf.Core.Service;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Controls;
 using Cal2.Windows.Interfaces;
@@ -22,7 +20,6 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.CalibrationPointProfile;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Context;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 
@@ -53,7 +50,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             {
                 // The title is always built from the current high-gauge range unit, so it follows
                 // changes to the range.
-                string unitName = Profile.ToPressureRegulatorCalibrationProfile().Range.Unit.Name;
+                string unitName = (Profile as PressureRegulatorCalibrationProfile).Range.Unit.Name;
                 return String.Format("{0} ({1})", LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINT"), unitName);
             }
 
@@ -199,7 +196,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.OverDuration = value;
                     }
                     paramString = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PressureRegulatorCalibrationConfig.ini",
@@ -207,7 +204,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.OverPercent = value;
                     }
                     // A reverse-calibration device in the test solution forces
@@ -262,7 +259,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.StabilityParameter = value;
                     }
                     else
@@ -274,7 +271,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.AllowDeviationParameter = value;
                     }
                     else
@@ -292,7 +289,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.NegativeAllowDeviationParameter = value;
                     }
                     else
@@ -332,7 +329,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.AtmosphereAlarmLower = value;
                     }
                     else
@@ -344,7 +341,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.AtmosphereAlarmUpper = value;
                     }
                     else
@@ -356,7 +353,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.HumidityAlarmLower = value;
                     }
                     else
@@ -368,7 +365,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.HumidityAlarmUpper = value;
                     }
                     else
@@ -380,7 +377,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.TemperatureAlarmLower = value;
                     }
                     else
@@ -392,7 +389,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.TemperatureAlarmUpper = value;
                     }
                     else
@@ -478,7 +475,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.OverDuration = value;
                     }
                     paramString = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "PressureRegulatorCalibrationConfig.ini",
@@ -486,7 +483,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.OverPercent = value;
                     }
                     // A reverse-calibration device in the test solution forces
@@ -536,7 +533,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.StabilityParameter = value;
                     }
                     else
@@ -548,7 +545,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.AllowDeviationParameter = value;
                     }
                     else
@@ -566,7 +563,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.NegativeAllowDeviationParameter = value;
                     }
                     else
@@ -606,7 +603,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.AtmosphereAlarmLower = value;
                     }
                     else
@@ -618,7 +615,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.AtmosphereAlarmUpper = value;
                     }
                     else
@@ -630,7 +627,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.HumidityAlarmLower = value;
                     }
                     else
@@ -642,7 +639,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.HumidityAlarmUpper = value;
                     }
                     else
@@ -654,7 +651,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.TemperatureAlarmLower = value;
                     }
                     else
@@ -666,7 +663,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(paramString))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(paramString, ref value))
+                        if (DataConverter.ICStringToDouble(paramString, out value))
                             profile.TemperatureAlarmUpper = value;
                     }
                     else
@@ -700,7 +697,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         profile.Range2 = uutInfo.Range2;
                         // Range2 must be assigned before dividing, because the low-gauge points
                         // are divided over Range2.
-                        profile.Points2 = Profile.ToPressureRegulatorCalibrationProfile().AutoDivideLowPressureGaugeSetPoints(TestConfiguration.Configuration);
+                        profile.Points2 = (Profile as PressureRegulatorCalibrationProfile).AutoDivideLowPressureGaugeSetPoints(TestConfiguration.Configuration);
                     }
 
                     // The rated pressures are set after the ranges. CheckPointValue compares the
@@ -732,11 +729,11 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 //显示低压表相关检定项
                 IsShowLowPressureGuageTestItem = !profile.IsIgnoreLowPressureGauge;
 
-                // Both a compound range and a negative range treated as positive show the negative
+                // Both a compound range and a negative range show the negative
                 // set-point inputs.
-                IsNegRangeAndPosRangeExist = profile.Range.RangeType == PressureRangeType.NegativeRangeAsPositiveRange 
+                IsNegRangeAndPosRangeExist = profile.Range.RangeType == PressureRangeType.Negative 
                     || profile.Range.RangeType == PressureRangeType.Compound;
-                IsNegRangeAndPosRangeExistLow = profile.Range2.RangeType == PressureRangeType.NegativeRangeAsPositiveRange
+                IsNegRangeAndPosRangeExistLow = profile.Range2.RangeType == PressureRangeType.Negative
                     || profile.Range2.RangeType == PressureRangeType.Compound;
 
             }
@@ -931,7 +928,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
             if (valueError.Count > 0)
             {
-                ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_HIGHGAUGESETPOINTLISTOUTRANGE") + Environment.NewLine + string.Join(",", valueError));
+                ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_HIGHGAUGESETPOINTLISTOUTRANGE") + System.Environment.NewLine + string.Join(",", valueError));
                 return false;
             }
 
@@ -964,7 +961,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
             if (valueError.Count > 0)
             {
-                ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_LOWGAUGESETPOINTLISTOUTRANGE") + Environment.NewLine + string.Join(",", valueError));
+                ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_LOWGAUGESETPOINTLISTOUTRANGE") + System.Environment.NewLine + string.Join(",", valueError));
                 return false;
             }
             #endregion

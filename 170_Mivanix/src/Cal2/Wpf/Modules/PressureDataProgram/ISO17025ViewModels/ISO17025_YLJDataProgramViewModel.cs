@@ -15,7 +15,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base.InstrumentRecognizer;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Business.MessageBarTemplates;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Business.Uncertainty;
 using Cal2.Wpf.Helpers;
@@ -25,7 +24,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels;
-using Cal2.Wpf.Modules.PressureDataProgram.ISOViewModels;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
 using Cal2Chart.Helper;
@@ -838,7 +836,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             if (base.CalRecord.UUTInfo == null)
                 return;
 
-            UUT uut = base.CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = base.CalRecord.UUTInfo.ConvertToUUT();
             bool isCanSaveRangePoint = true;
             // Once a result is Pass or UnPass, the helper is told it cannot save range points.
             if (base.CalRecord.CalibrationInfo != null)
@@ -864,7 +862,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
 
             // Hysteresis error is shown only for symmetric division, where ascending and
             // descending points match up.
-            IsShowHysteresisError = profile.DivisionMethod == CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+            IsShowHysteresisError = profile.DivisionMethod == Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
 
             //初始化数据
             if (base.CalRecord.AsLeftData != null)
@@ -1020,7 +1018,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             else
             {
                 profile.Range = pInfo.Range;
-                profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                 // New profiles use the symmetric method, positive points only, and the global
                 // set-point count.
                 profile.SetPointNumber = GlobalParam.Instance.DigitalPressureGauge.ZeroPointZeroFiveAccuracySetPointNumber;
@@ -1433,12 +1431,12 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             if (!string.IsNullOrEmpty(setPointData.AscImageFileID))
             {
                 readingImages.Add(new ImageOfReading(record, setPointData.AscImageFileID,
-                    setPointData.AscUUTValueString, TestStroke.Ascending));
+                    setPointData.AscUUTValueString, TestStroke.Asc));
             }
             if (!string.IsNullOrEmpty(setPointData.DescImageFileID))
             {
                 readingImages.Add(new ImageOfReading(record, setPointData.DescImageFileID, 
-                    setPointData.DescUUTValueString, TestStroke.Descending));
+                    setPointData.DescUUTValueString, TestStroke.Desc));
             }
             return readingImages;
         }

@@ -11,7 +11,6 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Util;
-using Cal2.Wpf.Modules.BaseData.BusinessServices;
 using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Entities;
@@ -647,7 +646,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
             if (!string.IsNullOrEmpty(tempValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(tempValue, ref value))
+                if (DataConverter.ICStringToDouble(tempValue, out value))
                     StabilityParameter = value;
             }
             else
@@ -660,7 +659,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
             if (!string.IsNullOrEmpty(tempValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(tempValue, ref value))
+                if (DataConverter.ICStringToDouble(tempValue, out value))
                     AllowDeviationParameter =value;
             }
             else
@@ -680,7 +679,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
             if (!string.IsNullOrEmpty(tempValue))
             {
                 double value = double.NaN;
-                if (DataConverter.ICStringToDouble(tempValue, ref value))
+                if (DataConverter.ICStringToDouble(tempValue, out value))
                     NegativeAllowDeviationParameter = value;
             }
             else

@@ -18,17 +18,15 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Modules;
 using Cal2.UserPlugin;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.BaseData.Modules;
-using Cal2.Wpf.Modules.DialPressureGaugeTestProgram.Interfaces;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.SetPointData;
+using MeasureValue = Cal2.MetrologyBase.MeasureValue;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
@@ -205,12 +203,12 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         #region 双向
                         else
                         {
-                            // A full-scale range with ascending points and more than one negative
+                            // A compound range with ascending points and more than one negative
                             // point is run in two passes. The first pass goes from index
                             // NegativeSetPointNumber-2 down to 0 in reverse; the second goes from
                             // NegativeSetPointNumber-1 up to the last point. For example, with 3
                             // negative points out of 8, the passes are 1→0 and then 2→7.
-                            if (eCalProfile.Range.RangeType == PressureRangeType.FullScale && eCalProfile.isPointsInAscOrder() && eCalProfile.NegativeSetPointNumber > 1)
+                            if (eCalProfile.Range.RangeType == PressureRangeType.Compound && eCalProfile.isPointsInAscOrder() && eCalProfile.NegativeSetPointNumber > 1)
                             {
                                 this.CalibratePointsForCurrentCycle(eCalProfile.NegativeSetPointNumber - 2, 0, true);
                                 this.CalibratePointsForCurrentCycle(eCalProfile.NegativeSetPointNumber - 1, eCalProfile.Points.Count - 1);//实际校准
@@ -333,20 +331,20 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             ObservableCollection<ElectricContactPressureGaugeSetPointData> curRoundTripData = (this.UUTTestPanels[ui].UUTTestData as ISO17025_DialPressureGauge_TestData).ElectricContactPressureData;
                             for (int pp = 0; pp <curRoundTripData.Count; pp++)
                             {
-                                double tolerance = ((UUTInfo.PressureGaugeInfo)uutInfo).GetTolerance(curRoundTripData[pp].SetPoint, curRoundTripData[pp].SetPoint);
+                                double tolerance = ((PressureGaugeInfo)uutInfo).GetTolerance(curRoundTripData[pp].SetPoint, curRoundTripData[pp].SetPoint);
                                 if (tolerance > electricContactDetectAreaMargin) electricContactDetectAreaMargin = tolerance;
                             }
                         }
                     }
                     #endregion
                     #region 初始化ISI模式
-                    // Isolated-system mode is set only on real controllers of the particular type.
+                    // High-stability mode is set only on real controllers of the particular type.
                     // Virtual controllers skip it.
                     if (this.WorkingPressureController != null && (!this.WorkingPressureController.CommInstance.IsVirtualed))
                     {
                         if (this.WorkingPressureController.CommInstance is IParticularPressureController)
                         {
-                            (this.WorkingPressureController.CommInstance as IParticularPressureController).SetWorkMode(WorkMode.IsolatedSystem);
+                            (this.WorkingPressureController.CommInstance as IParticularPressureController).SetWorkMode(WorkMode.HSTable);
                         }
                     }
                     #endregion
@@ -462,7 +460,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         // In test mode the stabilisation wait is skipped.
                                         if (SystemTestDevice.IsTestMode) break;
-                                        DispatcherSleeper.Sleep(TimeSpan.FromMilliseconds(100));
+                                        DispatcherSleeper.Sleep(TimeSpan.FromMilliseconds(100).TotalSeconds);
                                         // The wait also ends once the pressure is within 5 % of
                                         // span of the target. On a 0–100 range that window is 5.
                                         if (this._SwitchHelper.IsRealControllerStable() || this._SwitchHelper.IsRealReferencePressureCloseToTarget(firstStabilizedPressure, this.CalibrationProfile.Range.GetSpan() * 0.05))
@@ -503,7 +501,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 // towards both settings of this point.
                                 Pressure startPressure = this.RealReferencePressure;
                                 //1 负向判定
-                                Cal2.DomainModel.Calibration.Profiles.StrokeInfo currentStroke = this._StrokeHelper.CalculateStrokeInfo(TestStroke.Down, startPressure.P, new List<double>() { eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint, eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint });
+                                Cal2.MetrologyBase.PressureSwitchTestStroke currentStroke = this._StrokeHelper.CalculateStrokeInfo(TestStroke.Down, startPressure.P, new List<double>() { eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint, eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint });
                                 #endregion
 
                                 if (this.ProgramStatus == Cal2.Wpf.Modules.TestProgramBase.TestProgramStatus.Pausing)
@@ -709,7 +707,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         // through the return below.
                                         bool isStableOfGetAutoTimeout = this.WaitRealReferencePressureUntil(x =>
                                         {
-                                            isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.TestStroke, isThreeAdjustment, isUpper);
+                                            isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.Stroke, isThreeAdjustment, isUpper);
                                             return this.isStable || isAllSwitchActioned.Item2 || isRealPressureWentThroughTarget.Item2;
                                         }, waitTimeUsingTestMode, stepInterval);
 
@@ -894,7 +892,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                         bool isStableOfGetAutoTimeout1 = this.WaitRealReferencePressureUntil(x =>
                                         {
-                                            isAllSwitchActioned1.Item2 = isAllSwitchActioned1.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.TestStroke, isThreeAdjustment, isUpper);
+                                            isAllSwitchActioned1.Item2 = isAllSwitchActioned1.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.Stroke, isThreeAdjustment, isUpper);
                                             return this.isStable || isAllSwitchActioned1.Item2 || isRealPressureWentThroughTarget1.Item2;
                                         }, waitTimeUsingTestMode, stepInterval);
 
@@ -1044,7 +1042,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                         bool isStableOfGetAutoTimeout = this.WaitRealReferencePressureUntil(x =>
                                         {
-                                            isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.TestStroke, isThreeAdjustment, isUpper);
+                                            isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.Stroke, isThreeAdjustment, isUpper);
                                             return this.isStable || isAllSwitchActioned.Item2 || isRealPressureWentThroughTarget.Item2;
                                         }, waitTimeUsingTestMode, stepInterval);
 
@@ -1190,7 +1188,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                         bool isStableOfGetAutoTimeout = this.WaitRealReferencePressureUntil(x =>
                                         {
-                                            isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.TestStroke, isThreeAdjustment, isUpper);
+                                            isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.Stroke, isThreeAdjustment, isUpper);
                                             return this.isStable || isAllSwitchActioned.Item2 || isRealPressureWentThroughTarget.Item2;
                                         }, waitTimeUsingTestMode, stepInterval);
 
@@ -1294,7 +1292,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     while (true)
                                     {
                                         if (SystemTestDevice.IsTestMode) break;
-                                        DispatcherSleeper.Sleep(TimeSpan.FromMilliseconds(100));
+                                        DispatcherSleeper.Sleep(TimeSpan.FromMilliseconds(100).TotalSeconds);
                                         if (this._SwitchHelper.IsRealControllerStable() || this._SwitchHelper.IsRealReferencePressureCloseToTarget(firstStabilizedPressure, this.CalibrationProfile.Range.GetSpan() * 0.05))
                                         {
                                             (this.WorkingPressureController.CommInstance as IPressureController).SetMeasureMode();
@@ -1320,7 +1318,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 Pressure startPressure = this.RealReferencePressure;
                                 
                                 //1 负向判定
-                                Cal2.DomainModel.Calibration.Profiles.StrokeInfo currentStroke = this._StrokeHelper.CalculateStrokeInfo(TestStroke.Down, startPressure.P, eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint);
+                                Cal2.MetrologyBase.PressureSwitchTestStroke currentStroke = this._StrokeHelper.CalculateStrokeInfo(TestStroke.Down, startPressure.P, eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint);
 
                                 #endregion
 
@@ -1454,7 +1452,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                     bool isStableOfGetAutoTimeout = this.WaitRealReferencePressureUntil(x =>
                                     {
-                                        isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.TestStroke, isThreeAdjustment, isUpper);
+                                        isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.Stroke, isThreeAdjustment, isUpper);
                                         return this.isStable || isAllSwitchActioned.Item2 || isRealPressureWentThroughTarget.Item2;
                                     }, waitTimeUsingTestMode, stepInterval);
 
@@ -1579,7 +1577,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                     bool isStableOfGetAutoTimeout = this.WaitRealReferencePressureUntil(x =>
                                     {
-                                        isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.TestStroke, isThreeAdjustment, isUpper);
+                                        isAllSwitchActioned.Item2 = isAllSwitchActioned.Item1(pressureController, checkShakeTimes, checkShakePeriod, 1, currentStroke.Stroke, isThreeAdjustment, isUpper);
                                         return this.isStable || isAllSwitchActioned.Item2 || isRealPressureWentThroughTarget.Item2;
                                     }, waitTimeUsingTestMode, stepInterval);
 

@@ -31,7 +31,6 @@ using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Wpf.Modules.BaseData.BusinessLogicLayer;
 using Cal2.Device.Interfaces.InstrumentRecognizer;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.TestConfiguration;
@@ -56,7 +55,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
         #region Properties
 
-        private TestStroke _CurrStroke = TestStroke.Ascending;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         public TestStroke CurrStroke
         {
             get
@@ -308,13 +307,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (notMeetNames.Count == 0)
                 return true;
 
-            string message = string.Join(Environment.NewLine, notMeetNames);
+            string message = string.Join(System.Environment.NewLine, notMeetNames);
             var buttons = new List<ACalMessageBoxButton>{
                                                             new ACalMessageBoxButton { Content=LanguageHelper.Instance.GetString("LANG_UICOMMAND_YES"),ClickResult=MessageBoxResult.Yes},
                                                             new ACalMessageBoxButton { Content=LanguageHelper.Instance.GetString("LANG_UICOMMAND_NO"),ClickResult=MessageBoxResult.No}
                                                         };
             var msgResult = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION")
-                , LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + Environment.NewLine + message, buttons, MessageBoxResult.No);
+                , LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + message, buttons, MessageBoxResult.No, 0);
 
             // Only an explicit No stops the test. Closing the dialog otherwise counts as
             // continuing.
@@ -382,11 +381,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     }
                     else
                     {
-                        // A standard range with sorted points and more than one negative point is
+                        // A compound range with sorted points and more than one negative point is
                         // done in two parts. The negative points run from the one next to zero
                         // outwards, then the rest run upwards from the last negative point. For
                         // example, NegativeSetPointNumber 3 gives segments 1..0 and 2..end.
-                        if (profile.Range.RangeType == PressureRangeType.Standard && profile.isPointsInAscOrder() && profile.NegativeSetPointNumber > 1)
+                        if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder() && profile.NegativeSetPointNumber > 1)
                         {
                             CalibratePointsForCurrentCycle(profile.NegativeSetPointNumber - 2, 0, true);
                             CalibratePointsForCurrentCycle(profile.NegativeSetPointNumber - 1, profile.Points.Count - 1);
@@ -450,16 +449,16 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 TestStroke[] testStrokes = null;
                 if (profile.DivisionMethod == Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay)
                 {
-                    testStrokes = new TestStroke[] { TestStroke.Ascending };
+                    testStrokes = new TestStroke[] { TestStroke.Asc };
                 }
                 else
-                    testStrokes = new TestStroke[] { TestStroke.Ascending, TestStroke.Descending };
+                    testStrokes = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
                 foreach (TestStroke currStroke in testStrokes)
                 {
                     CurrStroke = currStroke;
                     int pointCount = 0; // 记录点的个数
                     int pointIndex = -1; //记录点的索引
-                    if (currStroke == TestStroke.Descending)
+                    if (currStroke == TestStroke.Desc)
                     {
                         // Descending starts one past the end, because the loop decrements before
                         // use. The first descending point is therefore the last element.
@@ -470,7 +469,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // "repeat" path subtracts from pointCount.
                     while (++pointCount <= currentCalPoints.Count)
                     {
-                        if (currStroke == TestStroke.Ascending)// 升序
+                        if (currStroke == TestStroke.Asc)// 升序
                         {
                             pointIndex++;
 
@@ -521,7 +520,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         // to this segment or the operator stepped back into it. Compound ranges
                         // check over-pressure per side: IsOverPressure2 for the negative side and
                         // IsOverPressure for the positive side.
-                        if (currStroke == TestStroke.Descending && pointCount == 1 &&
+                        if (currStroke == TestStroke.Desc && pointCount == 1 &&
                             ((!profile.IsOverPressure && !profile.IsComRange) ||
                              (profile.IsComRange && ((!profile.IsOverPressure2 && isNegative) || (!profile.IsOverPressure && !isNegative))))
                             && ProgramStatus != TestProgramStatus.CalPreviousPoint)
@@ -646,7 +645,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                                 td.PressureDataFinalResult[i].IsCalibrating = false;
                                             }
 
-                                            if (CurrStroke == TestStroke.Ascending)
+                                            if (CurrStroke == TestStroke.Asc)
                                             {
                                                 if (i > PointIndex)
                                                 {
@@ -657,7 +656,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                                     td.PressureDataFinalResult[i].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                                 }
                                             }
-                                            else if (CurrStroke == TestStroke.Descending)
+                                            else if (CurrStroke == TestStroke.Desc)
                                             {
                                                 if (i < PointIndex)
                                                 {
@@ -694,7 +693,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                                 td.PressureDataFinalResult[i].IsCalibrating = false;
                                             }
 
-                                            if (CurrStroke == TestStroke.Ascending)
+                                            if (CurrStroke == TestStroke.Asc)
                                             {
                                                 if (i < PointIndex)
                                                 {
@@ -705,7 +704,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                                     td.PressureDataFinalResult[i].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                                 }
                                             }
-                                            else if (CurrStroke == TestStroke.Descending)
+                                            else if (CurrStroke == TestStroke.Desc)
                                             {
                                                 if (i > PointIndex)
                                                 {
@@ -738,7 +737,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 }
                             }
                             UUTTestPanels[selecctUUTIndex].SelectedPressureSetPointData = td.PressureDataFinalResult[PointIndex][CycleIndex - 1];
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 // The start time is stamped only on the ascending pass. The
                                 // descending pass keeps it so one point spans both strokes.
@@ -750,13 +749,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         // A skipped zero point is recorded as the exact set point with no image.
                         // When descending, this applies only if zero is also excluded from the
                         // descending calibration.
-                        if (profile.IsZeroPointCalSkipped && (currStroke == TestStroke.Ascending || !profile.IsZeroPointParticipateDESCCal) && CurrentSetPoint.SetPoint == 0)
+                        if (profile.IsZeroPointCalSkipped && (currStroke == TestStroke.Asc || !profile.IsZeroPointParticipateDESCCal) && CurrentSetPoint.SetPoint == 0)
                         {
                             //点为0且跳过零点
                             for (int selecctUUTIndex = 0; selecctUUTIndex < UUTTestPanels.Count; selecctUUTIndex++)
                             {
                                 RoundTripDialPressureGaugeSetPointData testData = (UUTTestPanels[selecctUUTIndex].UUTTestData as ISO17025_DialPressureGauge_TestData).PressureDataFinalResult[PointIndex][CycleIndex - 1];
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                 {
                                     testData.AscRefValue = CurrentSetPoint.SetPoint;
                                     testData.AscNotTappedRefValue = CurrentSetPoint.SetPoint;
@@ -869,7 +868,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                             {
                                 //往回走一个点，并设置校准点
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                     --pointIndex;
                                 else
                                     ++pointIndex;
@@ -883,7 +882,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)//单向或者双向（首先计算正常校准正行要点，跳过逆程要点）
                             {
-                                if (currStroke == TestStroke.Ascending)//升序
+                                if (currStroke == TestStroke.Asc)//升序
                                 {
                                     // Stepping back two in both counters, followed by the loop's
                                     // pre-increment, nets one point back. At the first point there
@@ -910,7 +909,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             for (int selecctUUTIndex = 0; selecctUUTIndex < UUTTestPanels.Count; selecctUUTIndex++)
                             {
                                 RoundTripDialPressureGaugeSetPointData testData = (UUTTestPanels[selecctUUTIndex].UUTTestData as ISO17025_DialPressureGauge_TestData).PressureDataFinalResult[PointIndex][CycleIndex - 1];
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                 {
                                     // Under DUT targeting the pointer is held at the set point and
                                     // the reference reading is the result. With the fixed variant,
@@ -1023,7 +1022,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // Over-pressure applies only after an ascending point in two-way
                             // profiles, and only where the profile rules call for it at this
                             // index.
-                            if (currStroke == TestStroke.Ascending && profile.DivisionMethod != Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay)
+                            if (currStroke == TestStroke.Asc && profile.DivisionMethod != Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay)
                             {
                                 if (base.CalibrationProfile.RequiredExecuteOverPressureOfJJG(PointIndex))
                                 {
@@ -1056,7 +1055,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 {
                     // Out-of-flow targets are left to the operator. Yes skips the point, No stops
                     // the stroke, and any other controller error propagates.
-                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.PressureController_FlowOut)
+                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                     {
                         MessageBoxResult msgResult = MessageBoxResult.None;
                         base.DispatcherInvoke(new Action(() =>
@@ -1129,8 +1128,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             DispatcherSleeper.Sleep(0.1);
                             if (RealControllerValue != null && !RealControllerValue.IsFault)
                             {
-                                if (RealControllerValue.ControlMode == PressureControlMode.ClosedLoop_Control
-                                    || RealControllerValue.ControlMode == PressureControlMode.Pressure_Control)
+                                if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                    || RealControllerValue.ControlMode == PressureControlMode.Control)
                                 {
                                     this.PressureControllerControlState = true;
                                 }
@@ -1167,8 +1166,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             DispatcherSleeper.Sleep(0.1);
                             if (RealControllerValue != null && !RealControllerValue.IsFault)
                             {
-                                if (RealControllerValue.ControlMode == PressureControlMode.ClosedLoop_Control
-                                     || RealControllerValue.ControlMode == PressureControlMode.Pressure_Control)
+                                if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                     || RealControllerValue.ControlMode == PressureControlMode.Control)
                                 {
                                     this.PressureControllerControlState = true;
                                 }
@@ -1259,7 +1258,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
             {
                 //往回走一个点，并设置校准点
-                if (currStroke == TestStroke.Ascending) --pointIndex;
+                if (currStroke == TestStroke.Asc) --pointIndex;
                 else ++pointIndex;
                 --pointCount;
                 return true; //continue
@@ -1270,7 +1269,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)//单向或者双向（首先计算正常校准正行要点，跳过逆程要点）
             {
-                if (currStroke == TestStroke.Ascending)//升序
+                if (currStroke == TestStroke.Asc)//升序
                 {
                     if (pointIndex > 0)// 0,1,2,3,4
                     {
@@ -1313,7 +1312,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).TappedUUTValue = rUUTValue;
 
                 RoundTripDialPressureGaugeSetPointData testData = (UUTTestPanels[selecctUUTIndex].UUTTestData as ISO17025_DialPressureGauge_TestData).PressureDataFinalResult[PointIndex][CycleIndex - 1];
-                if (currStroke == TestStroke.Ascending)
+                if (currStroke == TestStroke.Asc)
                 {
                     if (this.WorkingReference != null && this.WorkingReference.CommInstance != null && this.WorkingReference.CommInstance.IsVirtualed)
                     {
@@ -1439,7 +1438,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 {
                     if (RealControllerValue != null && !RealControllerValue.IsFault)
                     {
-                        if (RealControllerValue.ControlMode == PressureControlMode.ClosedLoop_Control)
+                        if (RealControllerValue.ControlMode == PressureControlMode.Control)
                         {
                             this.PressureControllerControlState = true;
                         }
@@ -1496,7 +1495,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     this.PauseCalibration();
                     // Stepping back one and returning true means the caller's pre-increment lands
                     // on the same point again.
-                    if (currStroke == TestStroke.Ascending)
+                    if (currStroke == TestStroke.Asc)
                         --pointIndex;
                     else
                         ++pointIndex;
@@ -1539,7 +1538,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                                 --pointIndex;
                             else
                                 ++pointIndex;
@@ -1559,7 +1558,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // For "previous point" the indices move back two so the caller's
                             // pre-increment lands one point back. Both checks stop at the first
                             // point of the stroke, which then falls through to return false.
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1597,7 +1596,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     }
                     if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                             --pointIndex;
                         else
                             ++pointIndex;
@@ -1611,7 +1610,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     }
                     if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                         {
                             if (pointIndex > 0)
                             {
@@ -1657,7 +1656,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                                 --pointIndex;
                             else
                                 ++pointIndex;
@@ -1673,7 +1672,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1708,7 +1707,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                             {
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                     --pointIndex;
                                 else
                                     ++pointIndex;
@@ -1722,7 +1721,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                             {
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                 {
                                     if (pointIndex > 0)
                                     {
@@ -1977,7 +1976,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // This uses the same stroke-relative neighbour as
             // GetInitialReverseControlTargetPressure. The two must stay in step, or the primed
             // step and the starting target disagree.
-            int previousPointIndex = currStroke == TestStroke.Ascending ? PointIndex - 1 : PointIndex + 1;
+            int previousPointIndex = currStroke == TestStroke.Asc ? PointIndex - 1 : PointIndex + 1;
             if (previousPointIndex < 0 || previousPointIndex >= PointCount)
                 return 0;
 
@@ -2045,7 +2044,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             // "Previous" follows the stroke: index - 1 when ascending, index + 1 when descending.
             // Both are checked against PointCount, the number of profile points.
-            int previousPointIndex = currStroke == TestStroke.Ascending ? PointIndex - 1 : PointIndex + 1;
+            int previousPointIndex = currStroke == TestStroke.Asc ? PointIndex - 1 : PointIndex + 1;
             if (previousPointIndex < 0 || previousPointIndex >= PointCount)
             {
                 // With no previous point in stroke order, the target is only the set point scaled
@@ -2055,7 +2054,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             ISO17025_DialPressureGauge_TestData testData = testPanel.UUTTestData as ISO17025_DialPressureGauge_TestData;
             RoundTripDialPressureGaugeSetPointData previousPointData = testData.PressureDataFinalResult[previousPointIndex][CycleIndex - 1];
-            double previousStandardPressureValue = currStroke == TestStroke.Ascending ? previousPointData.AscRefValue : previousPointData.DescRefValue;
+            double previousStandardPressureValue = currStroke == TestStroke.Asc ? previousPointData.AscRefValue : previousPointData.DescRefValue;
 
             //DUT Targeting 校验还是需要标准压力
             if (double.IsNaN(previousStandardPressureValue))
@@ -2089,7 +2088,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // last descending point, the neighbour counts as 0. The gap is then measured from zero
             // pressure.
             double previousCalibrationPointSetPoint = 0;
-            int previousCalibrationPointIndex = currStroke == TestStroke.Ascending ? PointIndex - 1 : PointIndex + 1;
+            int previousCalibrationPointIndex = currStroke == TestStroke.Asc ? PointIndex - 1 : PointIndex + 1;
             if (previousCalibrationPointIndex >= 0 && previousCalibrationPointIndex < profile.Points.Count)
             {
                 previousCalibrationPointSetPoint = profile.Points[previousCalibrationPointIndex].SetPoint;
@@ -2157,7 +2156,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             catch (PressureControllerSetPressureException ex)
             {
-                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.PressureController_FlowOut)
+                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                 {
                     MessageBoxResult msgResult = MessageBoxResult.None;
                     DispatcherInvoke(new Action(() =>
@@ -2206,8 +2205,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     stableCount = 0;
                     continue;
                 }
-                if (RealControllerValue.ControlMode == PressureControlMode.ClosedLoop_Control
-                    || RealControllerValue.ControlMode == PressureControlMode.Pressure_Control)
+                if (RealControllerValue.ControlMode == PressureControlMode.Control
+                    || RealControllerValue.ControlMode == PressureControlMode.Control)
                 {
                     PressureControllerControlState = true;
                 }
@@ -2288,9 +2287,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 RecognizeResult recognizeResult = AutoReaderValueOptimizer.GetRecognizeResult(
                     recognizer,
                     testPanel?.UUTInfo,
-                    MeterType.AnalogMeter,
+                    MeterType.DialPressureGauge,
                     true,
-                    ReadingModeOfIntelligentRecognizer.FixedCollectCount,
+                    ReadingModeOfIntelligentRecognizer.Analysis,
                     TestConfiguration.IntegratedTapperProfile.CollectCount,
                     CurrentSetPoint.SetPoint);
 
@@ -2377,9 +2376,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 lowerLimit = negativeLowerLimit > minNegativeLowerLimit ? negativeLowerLimit : minNegativeLowerLimit;
                 upperLimit = new Pressure(0, profile.Range.Unit.Name);
             }
-            else if (profile.Range.RangeType == PressureRangeType.Standard)
+            else if (profile.Range.RangeType == PressureRangeType.Compound)
             {
-                // For a standard range, the floor is 110% of the lower end, capped at -95 kPa. A
+                // For a compound range, the floor is 110% of the lower end, capped at -95 kPa. A
                 // range starting at 0 therefore gets floor 0 and ceiling at 110% of full scale,
                 // for example 1.76 for 0 to 1.6. Comparisons rely on Pressure comparing across the
                 // kPa and profile units.
@@ -2483,19 +2482,19 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     {
                         if (!double.IsNaN(testData.DescNotTappedValue))
                             (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).NotTappedUUTValue = testData.DescNotTappedValue;
-                        else if (currStroke == TestStroke.Descending && !double.IsNaN(testData.AscNotTappedValue))
+                        else if (currStroke == TestStroke.Desc && !double.IsNaN(testData.AscNotTappedValue))
                             (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).NotTappedUUTValue = testData.AscNotTappedValue;
 
                         if (!double.IsNaN(testData.DescTappedValue))
                             (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).TappedUUTValue = testData.DescTappedValue;
-                        else if (currStroke == TestStroke.Descending && !double.IsNaN(testData.AscTappedValue))
+                        else if (currStroke == TestStroke.Desc && !double.IsNaN(testData.AscTappedValue))
                             (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).TappedUUTValue = testData.AscTappedValue;
                     }
                     else
                     {
                         if (!double.IsNaN(testData.DescTappedValue))
                             (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).UUTValue = testData.DescTappedValue;
-                        else if (currStroke == TestStroke.Descending && !double.IsNaN(testData.AscTappedValue))
+                        else if (currStroke == TestStroke.Desc && !double.IsNaN(testData.AscTappedValue))
                             (UUTTestPanels[selecctUUTIndex] as ISO17025_DialPressureGaugeTestPanelViewModel).UUTValue = testData.AscTappedValue;
                     }
                 }
@@ -2572,7 +2571,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     {
                         DispatcherInvoke(() =>
                         {
-                            ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DUTTARGETING_RECOGNIZER_VERSION_NOTSUPPORT"), Environment.NewLine, testPanel.PanelName));
+                            ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DUTTARGETING_RECOGNIZER_VERSION_NOTSUPPORT"), System.Environment.NewLine, testPanel.PanelName));
                         });
                         StopCalibration(false);
                         return false;

@@ -18,6 +18,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
@@ -411,7 +412,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         protected override void RestoreWorkingPressureControllerRate()
         {
             base.RestoreWorkingPressureControllerRate();
-            (WorkingPressureController.CommInstance as IParticularPressureController)?.SetWorkMode(WorkMode.Null);
+            (WorkingPressureController.CommInstance as IParticularPressureController)?.SetWorkMode(WorkMode.FAST);
         }
 
         #region Read UUT Live Data
@@ -546,7 +547,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 {
                     // One background thread per valid panel, named with the UUT number, with the
                     // UI culture copied so localized text matches.
-                    Thread GetSwitchValueThread = new Thread(ReadSwitchValueLiveData);
+                    Thread GetSwitchValueThread = new Thread(new ParameterizedThreadStart(ReadSwitchValueLiveData));
                     GetSwitchValueThread.IsBackground = true;
                     GetSwitchValueThread.Name = "ReadSwitchValue" + panel.UUTNumber;
                     uutDataThreadList.Add(GetSwitchValueThread);

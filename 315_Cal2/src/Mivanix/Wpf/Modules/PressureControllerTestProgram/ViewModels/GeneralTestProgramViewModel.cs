@@ -13,24 +13,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
-using Cal2.MetrologyBase.Status;
-using Cal2.MetrologyBase.UncertaintyModel;
-using Cal2.MetrologyBase.UncertaintyPolicy;
-using Cal2.UserPlugin.TestProgram.Criterion;
-using Cal2.UserPlugin.TestProgram.Criterion.EA_514_334_1802_108_001;
-using Cal2.UserPlugin.TestProgram.Criterion.JJF_1315_2011;
-using Cal2.UserPlugin.TestProgram.Criterion.JJG_1103_2015;
-using Cal2.UserPlugin.TestProgram.Criterion.JJG_1107_2015;
-using Cal2.UserPlugin.TestProgram.Criterion.JJG_1165_2007;
-using Cal2.UserPlugin.TestProgram.Criterion.JJG_52_2013;
-using Cal2.UserPlugin.TestProgram.Criterion.JJG_52_2013_FloatingBall;
-using Cal2.UserPlugin.TestProgram.Criterion.JJG_52_2013_Liquid;
-using Cal2.UserPlugin.TestProgram.Criterion.JJG_770_2012;
-using Cal2.UserPlugin.TestProgram.Criterion.JJG_770_2012_A;
-using Cal2.UserPlugin.TestProgram.Criterion.JJG_770_2012_B;
-using Cal2.UserPlugin.TestProgram.Criterion.JJG_875_2017;
-using Cal2.UserPlugin.TestProgram.Criterion.JJG_96_2011;
-using Cal2.UserPlugin.TestProgram.Criterion.JJP_144_2014;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -155,7 +137,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         // NegativeSetPointNumber = 3 and 8 points, the order is indices 2, 1, 0,
                         // then 3 to 7. This branch needs more than one negative point; otherwise
                         // all points run from 0 upward.
-                        if (profile.Range.RangeType == PressureRangeType.DoubleDirection && profile.isPointsInAscOrder(profile.TestItemOfIndicatorError) && profile.TestItemOfIndicatorError.NegativeSetPointNumber > 1)
+                        if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder(profile.TestItemOfIndicatorError) && profile.TestItemOfIndicatorError.NegativeSetPointNumber > 1)
                         {
                             CalibrateIndicatorErrorPointsForCurrentCycle(profile.TestItemOfIndicatorError.NegativeSetPointNumber - 1, 0);
                             CalibrateIndicatorErrorPointsForCurrentCycle(profile.TestItemOfIndicatorError.NegativeSetPointNumber, profile.TestItemOfIndicatorError.Points.Count - 1);
@@ -329,7 +311,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
                         // Same negative-first ordering as the indication-error pass, here without
                         // a minimum count of negative points.
-                        if (profile.Range.RangeType == PressureRangeType.DoubleDirection && profile.isPointsInAscOrder(profile.TestItemOfControlStability))
+                        if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder(profile.TestItemOfControlStability))
                         {
                             CalibrateControlStabilityAndOverUnderShootPointsForCurrentCycle(profile.TestItemOfControlStability.NegativeSetPointNumber - 1, 0);
                             CalibrateControlStabilityAndOverUnderShootPointsForCurrentCycle(profile.TestItemOfControlStability.NegativeSetPointNumber, profile.TestItemOfControlStability.Points.Count - 1);
@@ -385,7 +367,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         return;
 
 
-                    if (profile.Range.RangeType == PressureRangeType.DoubleDirection && profile.isPointsInAscOrder(profile.TestItemOfStableDurationTime))
+                    if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder(profile.TestItemOfStableDurationTime))
                     {
                         CalibrateStableDurationTimePointsForCurrentCycle(profile.TestItemOfStableDurationTime.NegativeSetPointNumber - 1, 0);
                         CalibrateStableDurationTimePointsForCurrentCycle(profile.TestItemOfStableDurationTime.NegativeSetPointNumber, profile.TestItemOfStableDurationTime.Points.Count - 1);
@@ -470,7 +452,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         return;
 
 
-                    if (profile.Range.RangeType == PressureRangeType.DoubleDirection && profile.isPointsInAscOrder(profile.TestItemOfControlResponseTime))
+                    if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder(profile.TestItemOfControlResponseTime))
                     {
                         CalibrateControlResponseTimePointsForCurrentCycle(profile.TestItemOfControlResponseTime.NegativeSetPointNumber - 1, 0);
                         CalibrateControlResponseTimePointsForCurrentCycle(profile.TestItemOfControlResponseTime.NegativeSetPointNumber, profile.TestItemOfControlResponseTime.Points.Count - 1);
