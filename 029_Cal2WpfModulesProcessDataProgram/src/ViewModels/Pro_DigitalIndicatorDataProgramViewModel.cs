@@ -7,9 +7,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Cal2.Business.ReportTemplateEditor;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Common;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
@@ -33,7 +31,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
-using Cal2.Wpf.Modules.DataProgramBase.Helper;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.Views;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
@@ -42,8 +39,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.ProcessDataProgram.ViewModels;
 using Selbera.Domain;
-using Cal2.Wpf.Modules.ProcessDataProgram.Helper;
-using Cal2.Business.Calibration;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {

@@ -28,7 +28,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Util;
 using Selbera.Domain;
-using Selbera.Domain.Pressure;
 using Selbera.Domain.Thermology;
 using Unit = Selbera.Domain.Unit;
 

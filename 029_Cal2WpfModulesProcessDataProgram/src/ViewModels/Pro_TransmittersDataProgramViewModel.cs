@@ -20,7 +20,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
-using Cal2.Msg;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

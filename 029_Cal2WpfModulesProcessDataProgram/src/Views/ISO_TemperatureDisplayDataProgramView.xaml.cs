@@ -3,13 +3,11 @@ using Cal2.Windows.UI;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Cal2.Patterns;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.ProcessDataProgram.ViewModels;
 using System.Windows.Controls.Primitives;
 using Cal2.Util;
 using Cal2.Metro.Controls;
-using Cal2.Base;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.Views
 {

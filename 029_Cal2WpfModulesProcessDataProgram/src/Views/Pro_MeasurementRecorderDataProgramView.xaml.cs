@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using Cal2.Patterns;
 using Cal2.Windows.UI;
 using Cal2.Wpf.Modules.ProcessDataProgram.ViewModels;
 using System.Windows;

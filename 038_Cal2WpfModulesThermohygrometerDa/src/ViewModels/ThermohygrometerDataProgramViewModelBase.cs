@@ -18,7 +18,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.MetrologyBase.Humiditys;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.MetrologyBase.Units;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;

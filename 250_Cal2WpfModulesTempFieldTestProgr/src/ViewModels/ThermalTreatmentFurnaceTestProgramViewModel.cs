@@ -2,7 +2,6 @@ using System;
 using System.Windows.Controls;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration;
-using Cal2.WorkFlowItemTypes;
 using Cal2.DomainModel.Calibration.TestData.SpaceTemperatureField;
 using Cal2.Windows.Mvvm;
 using System.ComponentModel.Composition;

@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items;
-using Cal2.Resources.Helper.Calibration;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;
 using System.Linq;

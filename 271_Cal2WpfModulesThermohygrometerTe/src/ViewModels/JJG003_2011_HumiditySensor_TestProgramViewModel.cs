@@ -10,8 +10,6 @@ using Cal2.DomainModel.Calibration.TestData.Thermohygrometer;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer;
-using Cal2.Resources.Helper;
-using Cal2.Resources.Helper.Calibration;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base;

@@ -11,7 +11,6 @@ using Cal2.DomainModel.Calibration.TestData.Thermohygrometer;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Base;
-using Cal2.EquipCalibration.TestSolution.Thermohygrometer;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase;

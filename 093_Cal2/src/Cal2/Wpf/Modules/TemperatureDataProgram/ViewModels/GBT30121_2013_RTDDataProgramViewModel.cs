@@ -21,7 +21,6 @@ using System.Collections.ObjectModel;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using System.Windows;
 using System.ComponentModel.Composition;
-using Cal2.Wpf.Modules.TemperatureDataProgram.Helper;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData;

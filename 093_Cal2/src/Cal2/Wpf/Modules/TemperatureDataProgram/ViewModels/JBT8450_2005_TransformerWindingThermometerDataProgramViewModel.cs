@@ -12,10 +12,7 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.ErrorHandling;
-using Cal2.MetrologyBase.Metro;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.LabDevices.DeviceSelector;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 
 using Cal2.Windows.Mvvm;

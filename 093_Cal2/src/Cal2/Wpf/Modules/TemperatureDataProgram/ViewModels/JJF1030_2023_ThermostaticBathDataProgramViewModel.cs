@@ -3,7 +3,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
-using Cal2.Wpf.Model;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using System;
 using System.Collections.ObjectModel;

@@ -11,34 +11,22 @@ using Cal2.Windows.Mvvm;
 
 using Cal2.Core.Extensions;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.ElectricityUnits;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DataAccess.Config;
-using Cal2.Kernel.Support;
-using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels.Uncertaintys;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Controls;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
 
 
 using Cal2.Core;
-using Cal2.MetrologyBase.Common;
-using Cal2.Wpf.Modules.TestConfigurationDesigner.ViewModels.ConvergenceVariable;
-using Cal2.Wpf.Modules.TestConfigurationDesigner.ViewModels.UserFormula;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Common;
-using Cal2.Wpf.Modules.TestConfigurationDesigner.ViewModels;
 using Selbera.Domain;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.Wpf.Business;
 
-using Selbera.DataAccess.NHibernate;
-using Cal2.DataAccess.Da1;
-using Cal2.Wpf.Advances.ChartSupport;
-using Cal2.Wpf.Advances.ChartSupport.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;

@@ -19,11 +19,7 @@ using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2.Wpf.Modules.Temperature.ViewModels;
 using Cal2.Wpf.Business;
-using Cal2.Wpf.Business.Advanced;
-using Cal2.Wpf.Business.DapperDataAccess;
-using Cal2.Wpf.Common;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
  
 using Microsoft.Research.DynamicDataDisplay.Charts;

@@ -5,7 +5,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.Wpf.Controls.Interfaces;
 using Cal2.Windows.Mvvm;
 using System;
 using System.Collections.Generic;
@@ -13,8 +12,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.TemperatureDataProgram.Validate;
-using Cal2.Wpf.Modules.TemperatureDataProgram.Common;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 

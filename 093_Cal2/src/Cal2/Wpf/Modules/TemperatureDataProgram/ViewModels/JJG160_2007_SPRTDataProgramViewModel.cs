@@ -12,7 +12,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Modules.LabDevices.DeviceEditor;
 using System.ComponentModel.Composition;
 using System.Collections.ObjectModel;
 using System.Windows;

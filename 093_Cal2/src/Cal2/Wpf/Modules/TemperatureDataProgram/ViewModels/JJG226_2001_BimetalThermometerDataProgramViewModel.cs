@@ -16,7 +16,6 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.Windows.Mvvm;
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-    using Selbera.DataProgramBase;
 
     /// <summary>
     /// 双金属温度计检定程序页ViewModel

@@ -15,16 +15,12 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
     using Cal2.DomainModel.Calibration.UUTInfo;
     using Cal2.DomainModel.TestConfiguration;
-    using Cal2.Wpf.Business.Advanced;
     using Cal2.Wpf.Modules.DataProgramBase;
     using Cal2.Wpf.ModuleBase.Localization;
     using Cal2.Windows.Mvvm;
-    using Cal2.Wpf.Modules.Temperature.ViewModels;
     using Cal2.DomainModel.Calibration;
     using Cal2.Device.Base;
     using Cal2.DomainModel;
-    using Cal2.Wpf.Modules.LabDevices.TemperatureLabDevices.ViewModels;
-    using Cal2.Wpf.Modules.LabDevices.Modules;
     using Cal2.Wpf.Modules.TestProgramBase;
     using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
     using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;

@@ -14,12 +14,8 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.Device.Base;
-    using Cal2.Wpf.Business.Advanced;
     using Cal2.Wpf.Modules.DataProgramBase;
     using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
-    using Cal2.Wpf.Modules.LabDevices.Modules;
-    using Cal2.Wpf.Modules.LabDevices.TemperatureLabDevices.ViewModels;
-    using Cal2.Wpf.Modules.Temperature.ViewModels;
     using Cal2.Wpf.Modules.TemperatureCalBase;
     using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
     using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;

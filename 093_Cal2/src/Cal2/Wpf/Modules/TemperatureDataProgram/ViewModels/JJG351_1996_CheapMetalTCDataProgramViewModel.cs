@@ -19,7 +19,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using System.Text;
 using Cal2.Wpf.Business;
-using Cal2.Wpf.Business.Misc;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
 

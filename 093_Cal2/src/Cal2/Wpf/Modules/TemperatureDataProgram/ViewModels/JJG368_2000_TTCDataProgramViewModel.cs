@@ -12,7 +12,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.ProgramBase.ViewModels.DataProgram;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.TestConfiguration;

@@ -17,7 +17,6 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 
-using Cal2.DevLib.Temperature;
 using Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels

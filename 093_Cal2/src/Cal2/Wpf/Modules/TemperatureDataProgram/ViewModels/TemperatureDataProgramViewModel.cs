@@ -16,23 +16,16 @@ using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Metro;
 using Cal2.Util;
-using Cal2.Wpf.Business.Base.DataAccess;
-using Cal2.Wpf.Business.Base.ModuleNavigation.Phases;
-using Cal2.Wpf.Business.Base.ModuleNavigation.Tags;
 using Cal2.Wpf.Modules.LabDevices;
-using Cal2.Wpf.Modules.LabDevices.LabDevice;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.UncertaintyCenter;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.DatabaseAccess;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Windows.Mvvm;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Business.Advanced;
 using Cal2.Wpf.Helpers;
 using Cal2Chart;
-using Cal2.Wpf.Business.Advanced.MeasurePoints.Temperatures;
 
 
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels

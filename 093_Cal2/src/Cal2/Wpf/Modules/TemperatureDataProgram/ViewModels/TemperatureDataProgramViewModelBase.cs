@@ -17,7 +17,6 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.Core.Services;
     using Cal2.Core.Extensions;
     using Cal2.Util;
-    using Cal2.Convert;
     
     using Cal2.MetrologyBase;
     using Cal2.MetrologyBase.Temperatures;

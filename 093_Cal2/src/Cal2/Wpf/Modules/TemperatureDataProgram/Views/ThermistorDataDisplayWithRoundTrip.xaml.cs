@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Cal2.Metrology.Temperature.Interfaces;
 
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {

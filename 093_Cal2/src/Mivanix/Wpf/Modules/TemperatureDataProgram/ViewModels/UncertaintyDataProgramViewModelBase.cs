@@ -4,7 +4,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
-using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ItemSummaryViewModel;
 using Cal2.Util;
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 {

@@ -4,12 +4,6 @@ using System.Windows.Controls;
 using Cal2.DomainModel.Calibration;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
-using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.DataMain;
-using Cal2.Wpf.Business.Advanced.Temperatures;
-using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.DataMain.BimetalThermometerView;
-using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ItemSummaryViewModel;
-using Cal2.Model.Document.Temperatures;
-using Cal2.Wpf.Business.Advanced.Temperatures.Config;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 

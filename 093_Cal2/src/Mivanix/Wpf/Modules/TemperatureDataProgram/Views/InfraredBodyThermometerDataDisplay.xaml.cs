@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
-using Cal2.UserControls;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
 using Microsoft.Win32;
 using Cal2.Wpf.Helpers;
 

@@ -2,10 +2,8 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.DomainModel.Common;
-using Cal2.UserControls;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
 using Microsoft.Win32;
 
 

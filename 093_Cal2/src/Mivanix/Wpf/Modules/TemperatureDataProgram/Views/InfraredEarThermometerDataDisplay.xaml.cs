@@ -3,9 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
 using Microsoft.Win32;
-using Cal2.UserControls;
 using Cal2.DomainModel.Common;
 
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views

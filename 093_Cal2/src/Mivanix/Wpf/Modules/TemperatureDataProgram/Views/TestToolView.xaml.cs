@@ -7,17 +7,13 @@ using System.Windows.Threading;
 using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.DomainModel.Calibration.TestData;
-using Cal2.DataAccess.Resource;
 using Cal2.DomainModel.Calibration;
 using Cal2.Device.Base;
 using Cal2.Util;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
-using Cal2.Wpf.Business.Advanced.Temperatures;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ItemSummaryViewModel;
-using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.DataMain;
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {
     /// <summary>

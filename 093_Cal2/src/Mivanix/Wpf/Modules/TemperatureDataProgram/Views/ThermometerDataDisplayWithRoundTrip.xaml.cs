@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.ToolViewModels;
 using Cal2.Wpf.Helpers;
-using Cal2.UserControls;
 
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 {

@@ -9,7 +9,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Cal2.Wpf.Modules.Temperature.Eight.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.MetrologyBase;
@@ -19,7 +18,6 @@ using System.Windows;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2.Wpf.Modules.PressureTestConfiguration.Pro_ViewModels;
 using System.Threading;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels

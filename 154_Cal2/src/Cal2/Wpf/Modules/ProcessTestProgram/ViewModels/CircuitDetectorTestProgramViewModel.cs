@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Text;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.Modules.Temperature.Eight.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Wpf.ModuleBase;
@@ -27,7 +26,6 @@ using Selbera.Comm.Common;
 using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
-using Cal2.Wpf.Modules.PressureTestConfiguration.Pro_ViewModels;
 using Selbera.Domain;
 using System.Windows;
 

@@ -4,7 +4,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
     using System.ComponentModel.Composition;
     using System.Windows;
     using System.Windows.Controls;
-    using Selbera.Domain.Test;
 
     using Cal2;
     using Cal2.Windows.Mvvm;
@@ -12,8 +11,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
     using Cal2.Device.Base;
     using Cal2.Device.Base.Multimeters;
     using Cal2.Device.Interfaces.Electrics;
-    using Cal2.DataAccess.Common;
-    using Cal2.DataAccess.Metrology;
     using Cal2.DomainModel;
     using Cal2.DomainModel.Common;
     using Cal2.DomainModel.Calibration.Profiles;       
@@ -29,7 +26,6 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
     using Cal2.Wpf.Modules.UUT.ViewModels;
     using Cal2.Wpf.Modules.TestProgramBase;
     using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-    using Cal2.DataAccess.Product;
      
 
     /// <summary>

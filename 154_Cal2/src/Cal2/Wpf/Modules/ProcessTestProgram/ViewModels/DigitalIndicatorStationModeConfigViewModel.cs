@@ -8,7 +8,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.ProcessTestProgram.Model;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Entities;
-using Selbera.Domain.Enum;
 using Cal2.Util;
 using Cal2.Device.Base;
 

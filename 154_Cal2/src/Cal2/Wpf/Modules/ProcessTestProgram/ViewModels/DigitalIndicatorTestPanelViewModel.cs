@@ -19,7 +19,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.ProcessNew;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Exceptions;
-using Cal2.Metrology;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Device.Base;
@@ -37,8 +36,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DataAccess;
 using Cal2.Metro;
 using Timer = System.Timers.Timer;
-using TDAP.Communication.Data;
-using Cal2.Exceptions.Services;
 using UserPlugsBase;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels

@@ -27,7 +27,6 @@ using Cal2.Device.Interfaces.Electrics;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
-using Cal2.MetrologyBase.SetPoints.Electric;
 using Cal2.DataAccess;
 
 

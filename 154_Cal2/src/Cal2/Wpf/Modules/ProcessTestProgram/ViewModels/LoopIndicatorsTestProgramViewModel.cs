@@ -15,7 +15,6 @@ using Cal2.Device.Base.Multimeters;
 using Cal2.DomainModel.Calibration.TestData;
 using System.Windows.Threading;
 using Cal2.DomainModel.Calibration.Profiles.Process;
-using Cal2.Wpf.Modules.Reports;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.Device.Interfaces.Electrics;

@@ -7,7 +7,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 
-using Dorderix.CommonServices.Interface;
 using System.ComponentModel.Composition;
 
 using Selbera.Domain;

@@ -9,7 +9,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 
-using Dorderix.CommonServices.Interface;
 using System.ComponentModel.Composition;
 
 using Selbera.Domain;

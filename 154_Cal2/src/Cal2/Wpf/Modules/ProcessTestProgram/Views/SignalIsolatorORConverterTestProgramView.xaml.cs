@@ -7,14 +7,11 @@ using Cal2.Metro.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
 using Cal2.Wpf.Modules.ProcessTestProgram.ViewModels;
-using Cal2.Wpf.Modules.ProcessTestProgram.ViewModels.Visualizer;
 using Cal2.Windows.UI;
 using Cal2.DomainModel.Calibration.SetPointData;
-using Cal2.Wpf.Modules.ProcessTestProgram.ViewModels.UUTTestPanel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.ProcessTestProgram.ViewModels.LoopInstruments.SignalIsolatorOrConverter;
 using Cal2.Util;
 
 

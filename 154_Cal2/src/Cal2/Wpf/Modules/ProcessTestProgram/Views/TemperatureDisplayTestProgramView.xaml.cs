@@ -12,7 +12,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System.Diagnostics;
 using Cal2.Windows.UI;
 using Cal2.Util;
-using Cal2.Wpf.Modules.ProcessTestProgram.Windows;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.Modules.UUT.ViewModels;

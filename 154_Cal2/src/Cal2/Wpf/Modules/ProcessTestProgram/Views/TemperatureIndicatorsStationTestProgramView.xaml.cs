@@ -10,11 +10,9 @@ using Cal2.Util;
 using Cal2.Windows.UI;
 using Cal2.Windows.Services;
 using Cal2.Metro.Controls;
-using Cal2.Wpf.TestPlug;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.Modules.ProcessTestProgram.Windows;
 using Cal2.DomainModel.Calibration;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.Views

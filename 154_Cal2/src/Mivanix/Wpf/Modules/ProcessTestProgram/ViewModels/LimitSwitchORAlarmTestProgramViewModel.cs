@@ -8,7 +8,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.ProcessTestProgram.Views.UserControls;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase;

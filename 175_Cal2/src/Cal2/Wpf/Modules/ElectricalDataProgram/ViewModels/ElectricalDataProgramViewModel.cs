@@ -7,9 +7,7 @@ using Cal2.Wpf.Modules.DataProgramBase.Views;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.ElectricalDataProgram.Views;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Controls;
 
 namespace Cal2.Wpf.Modules.ElectricalDataProgram.ViewModels
 {

@@ -11,7 +11,6 @@ using Cal2.Util;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.MetrologyBase;
-using Cal2.Resources.UI;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels

@@ -15,7 +15,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.TestRunner.TestProgramEngine;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Helpers;

@@ -1,4 +1,3 @@
-using Cal2.DataAccess.CalibrationRecorder;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
@@ -7,11 +6,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Wpf.CommandsView.Temperature;
-using Cal2.Wpf.CommandViews.Base;
-using Cal2.Wpf.Core;
-using Cal2.Wpf.Core.Base;
-using Cal2.Wpf.Core.MVVMCore;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Windows.Mvvm;

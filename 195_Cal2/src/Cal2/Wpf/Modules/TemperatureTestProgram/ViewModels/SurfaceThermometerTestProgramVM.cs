@@ -1,6 +1,5 @@
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
 {
-    using Cal2.CalibrationBusiness;
     using Cal2.Device.Interfaces;
     using Cal2.DomainModel.Calibration;
     using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -9,7 +8,6 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
     using Cal2.DomainModel.Calibration.TestData;
     using Cal2.DomainModel.Calibration.TestData.Temperatures;
     using Cal2.DomainModel.Calibration.UUTInfo;
-    using Cal2.PhysicalQuantityCaculation;
     using Cal2.Util;
     using Cal2.Wpf.Helpers;
     using Cal2.Wpf.Modules.TemperatureCalBase;

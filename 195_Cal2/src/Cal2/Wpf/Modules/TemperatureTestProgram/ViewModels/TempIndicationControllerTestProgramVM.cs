@@ -1,6 +1,5 @@
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
 {
-    using Cal2.CalibrationBusiness;
     using Cal2.Device.Interfaces;
     using Cal2.DomainModel.Calibration;
     using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
 using Cal2.Windows.UI;
-using Cal2.WPF.Controls;
-using Selbera.Domain.Controllers;
 using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views

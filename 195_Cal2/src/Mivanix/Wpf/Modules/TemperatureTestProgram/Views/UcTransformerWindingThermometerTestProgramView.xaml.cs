@@ -2,15 +2,9 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Cal2.Domain.Topic;
-using Cal2.Dto.Entities.General;
-using Cal2.Interface.UI;
-using Cal2.Platform.Interface;
 using Cal2.Windows.UI;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
-using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Transformer;
-using Transformer;
 using Container = Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Transformer.Container;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views

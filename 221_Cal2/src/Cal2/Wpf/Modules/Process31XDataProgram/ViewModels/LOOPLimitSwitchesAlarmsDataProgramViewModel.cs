@@ -16,7 +16,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.MemberShip.UserManager.Interface;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;

@@ -16,7 +16,6 @@ using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Business.Base;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
-using Cal2.MetrologyBase.Points;
 using ReferenceStandard = Cal2.DomainModel.ReferenceStandard;
 using System.Collections.ObjectModel;
 using Cal2.Util;

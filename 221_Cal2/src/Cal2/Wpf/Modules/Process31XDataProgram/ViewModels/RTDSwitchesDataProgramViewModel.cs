@@ -27,7 +27,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Ctrls;
 using Cal2.DataAccess.DataClass;
 using System.Windows;
 using Cal2.DomainModel.TestConfiguration.TestProgram;

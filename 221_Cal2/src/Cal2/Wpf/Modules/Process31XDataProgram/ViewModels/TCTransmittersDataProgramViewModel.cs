@@ -15,15 +15,11 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Metrology.Util;
-using Cal2.UI;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Services;
-using Cal2.Wpf.Business.Business;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.DialogService;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
@@ -41,11 +37,9 @@ using Cal2.MetrologyBase;
 using System.Collections.ObjectModel;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 
-using Cal2.MetrologyBase.Mathematics;
 using System.Diagnostics;
 using Cal2Chart.Helper;
 using Selbera.Domain;
-using Cal2.Interfaces;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {

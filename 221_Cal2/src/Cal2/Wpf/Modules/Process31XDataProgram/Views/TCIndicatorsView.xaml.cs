@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2.Wpf.Business.Base.Controllers;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.Views
 {

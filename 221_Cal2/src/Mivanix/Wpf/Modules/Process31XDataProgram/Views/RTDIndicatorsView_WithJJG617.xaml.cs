@@ -4,7 +4,6 @@ using Cal2.Util;
 using System.Windows.Input;
 using System.ComponentModel.Composition;
 using Cal2.Windows.UI;
-using Cal2.MetrologyBase.TestConfiguration;
 using Cal2.Wpf.Modules.DataProgramBase;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.Views

@@ -38,32 +38,9 @@ using Cal2.Windows.Mvvm;
 
 using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Business.SetPointData;
-using Cal2.Wpf.Business.SpacePressureField;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.DataClass;
-using Cal2.Wpf.Business.CommandAndAction;
-using Cal2.Wpf.Business.CommandAndAction.SpaceTemperatureFieldDataProgram;
-using Cal2.Wpf.Business.Datas;
-using Cal2.Wpf.Business.InSlopingAssessmentProgramPointsTable;
-using Cal2.Wpf.Business.OutSlopingAssessmentProgramPointsTable;
-using Cal2.Wpf.Business.Online;
-using Cal2.Wpf.Business.Modules;
-using Cal2.Wpf.Business.Modules.Base;
-using Cal2.Wpf.Business.Modules.Base.EvaluateMethodControl;
-using Cal2.Wpf.Business.SetPointData.SpaceTemperatureField;
-using Cal2.Wpf.Business.SetPointData.SpacePressureField;
-using Cal2.Wpf.Business.Reports;
-using Cal2.Wpf.Business.SetPointData.OnlyInSpace;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.Common.CalibrationStandards;
-using Cal2.DataAccess.Common.TestSolutions;
-using Cal2.DataAccess.Common.ResolutionTables;
-using Cal2.DataAccess.Common.UUTTypes;
-using Cal2.DataAccess.DataClass.ExportFiles;
-using Cal2.DataAccess.DataClass.UUTRepeatability;
-using Cal2.DataAccess.DataClass.UUTReproducibility;
-using Cal2.DataAccess.DataClass.UUTEvaluateMethods;
 
 
 using Cal2.Wpf.Helpers;
@@ -72,28 +49,15 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 
 
-using Cal2.Wpf.Modules.BaseData.Models;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.BaseData.ViewModels.OnlyInSpaceViewModels;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.DataProgramBase.Controls;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
-using Cal2.Wpf.Modules.Environments;
-using Cal2.Wpf.Modules.Environments.ViewModels;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
-using Cal2.Wpf.Modules.SpaceModelDiagram.DiagramSets;
 
-using Cal2.Wpf.Behaviors;
-using Cal2.Wpf.Converter;
 
-using Cal2.Wpf.HierarchicalWizard.Behavior;
-using Cal2.Wpf.HierarchicalWizard.Interface;
-using Cal2.Wpf.HierarchicalWizard.Model.Base;
-using Cal2.Wpf.HierarchicalWizard.Models ;
-using Cal2.Wpf.HierarchicalWizard.ViewModels;
-using Cal2.Wpf.HierarchicalWizard.Views;
 
 using Cal2.SpaceModel;
 

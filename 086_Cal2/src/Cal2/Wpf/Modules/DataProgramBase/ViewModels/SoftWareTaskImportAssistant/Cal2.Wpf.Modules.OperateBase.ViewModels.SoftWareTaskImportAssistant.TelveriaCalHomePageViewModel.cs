@@ -16,7 +16,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metrology.Calculation;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;

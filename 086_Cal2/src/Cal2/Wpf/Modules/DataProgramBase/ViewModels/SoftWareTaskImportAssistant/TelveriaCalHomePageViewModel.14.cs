@@ -3,7 +3,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
     using Cal2.DataAccess;
     using Cal2.DataAccess.Config;
     using Cal2.DataAccess.DataClass;
-    using Cal2.DataAccess.DataClass.Common;
     using Cal2.DomainModel;
     using Cal2.DomainModel.Calibration;
     using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -25,7 +25,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
     using Telveria.FW.BaseDAO;
     using Telveria.FW.DAO;
     using DataAccess;
-    using PubEvent;
     using System;
     using System.ComponentModel.Composition;
     using System.Linq;

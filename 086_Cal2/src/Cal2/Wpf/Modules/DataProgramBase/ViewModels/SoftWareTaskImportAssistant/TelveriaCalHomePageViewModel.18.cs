@@ -25,7 +25,6 @@ using Microsoft.Win32.SafeHandles;
 using System.Security.Cryptography.X509Certificates;
 using Cal2.DataAccess.DataClass;
 using Telveria.FW.ApplicationData;
-using Cal2.Wpf.UIModel;
 using System.Data;
 using System.Diagnostics;
 using Telveria.FW.Machine.IXVOTRA;
@@ -37,8 +36,6 @@ using Cal2.Util;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Telveria.FW.Common;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Wpf.DAL;
-using Cal2.DataAccess.ReportTemplateBase;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {

@@ -7,12 +7,9 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using Telveria.FW.Common;
-using Telveria.FW.Common.Logger;
 using Telveria.FW.DAO;
-using Telveria.FW.DAO.Helper;
 using Telveria.FW.Machine.IXVOTRA;
 using Telveria.FW.Machine.Base;
-using Telveria.FW.Machine.Base.Util;
 using Telveria.FW.Machine.ConST811;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
@@ -36,7 +33,6 @@ using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Newtonsoft.Json;
-using UserPlugInsBase;
 using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant

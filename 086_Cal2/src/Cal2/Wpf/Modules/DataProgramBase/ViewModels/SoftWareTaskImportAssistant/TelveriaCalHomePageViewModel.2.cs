@@ -6,24 +6,16 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
     using Telveria.FW.Controller;
     using Telveria.FW.Machine.IXVOTRA;
     using Telveria.FW.Machine.Base;
-    using LorlaVex.DAO;
-    using LorlaVex.DAO.History;
-    using LorlaVex.DAO.User;
     using Cal2.DataAccess.DataClass;
     using Cal2.DomainModel;
     using Cal2.DomainModel.Common;
     using Cal2.DomainModel.TestConfiguration;
     using Cal2.MetrologyBase;
     using Cal2.Util;
-    using Cal2.Wpf.Business.Base.Converter;
     using Cal2.Wpf.Helpers;
     using Cal2.Wpf.ModuleBase.EmbedTools;
-    using Cal2.Wpf.ModuleDataProgramBase.Views;
-    using Cal2.Wpf.ModuleDataProgramBase.Views.UCControl;
-    using Cal2.Wpf.ModuleDataProgramBase.Views.UCControl.Result;
     using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
     using Cal2.Wpf.Modules.DataProgramBase.Views;
-    using CalDataTypeMigration.HistoryDAO;
     using Newtonsoft.Json;
     using Microsoft.Win32;
     using System;
@@ -42,8 +34,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
     using Selbera.Domain;
     using Selbera.Domain.Thermology;
     using System.Collections.ObjectModel;
-    using Selbera.Domain.Barometric;
-    using Selbera.Domain.Pressure;
     using Cal2.Windows.Mvvm;
     using Unit = Selbera.Domain.Unit;
 

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using Telveria.FW.ApplicationData.DataContector;
 using Telveria.FW.Common;
 using Telveria.FW.Machine.IXVOTRA;
 using Telveria.FW.Machine.ConST811;

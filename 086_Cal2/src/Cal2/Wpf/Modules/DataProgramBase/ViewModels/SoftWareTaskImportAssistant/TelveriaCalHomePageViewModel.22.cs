@@ -8,12 +8,10 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using Telveria.FW.ApplicationData.DataModel.TEST;
 using Telveria.FW.Common;
 using Telveria.FW.Machine.IXVOTRA;
 using Telveria.FW.Machine.Base;
 using Telveria.FW.Machine.ConST811;
-using Telveria.FW.Machine.UnifyDataInterFace700;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
@@ -35,9 +33,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.DataMigrationModule;
 using Newtonsoft.Json;
-using Selbera.Domain.Model;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {

@@ -14,7 +14,6 @@ using Telveria.FW.Machine.Base;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.Translate.ICUConvert;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -24,14 +23,12 @@ using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Plug.Business;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Newtonsoft.Json;
-using UserPlugsBase.ExchangeData;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {

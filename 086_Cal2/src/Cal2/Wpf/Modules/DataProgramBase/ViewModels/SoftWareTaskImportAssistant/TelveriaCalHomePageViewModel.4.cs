@@ -1,5 +1,4 @@
 using Telveria.FW.Common;
-using Telveria.FW.Common.CommonLibrary.Exceptions;
 using Telveria.FW.Machine.IXVOTRA;
 using Telveria.FW.Machine.Base;
 using Telveria.FW.Machine.ConST811;
@@ -18,9 +17,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.DataProgram.Helper;
-using Cal2.Wpf.Modules.DataProgram.Helper.TaskDataSelectTypeHelpers;
-using Cal2.Wpf.Modules.DataProgram.Helper.TaskDataSelectTypeHelpers.Externs;
 using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;

@@ -29,7 +29,6 @@ using System;
 
 using Telveria.FW.Machine.ConST811;
 using Telveria.FW.DAO;
-using Telveria.FW.Cal;
 using Telveria.FW.BaseDAO;
 using Telveria.FW.Common;
 

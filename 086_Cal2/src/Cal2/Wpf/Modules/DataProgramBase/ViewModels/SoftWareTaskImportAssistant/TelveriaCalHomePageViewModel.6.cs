@@ -1,13 +1,9 @@
-using Cal2.Business.Instrument;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.Report.ReportConfigure;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Plugin;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ViewModels;
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
@@ -17,26 +13,20 @@ using Telveria.FW.Common;
 using Telveria.FW.DAO;
 using Telveria.FW.Machine.Base;
 using System.Data;
-using Telveria.ApplicationData;
 using System.Windows;
 using System.Windows.Controls;
 
 using Telveria.FW.Machine.ConST811;
 using Telveria.FW.Machine.IXVOTRA;
-using Cal2.Services;
 using Cal2.Util;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Report.ReportTemplate;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration;
-using Cal2.Wpf.Controls;
 using System.Collections.ObjectModel;
 using Telveria.FW.ApplicationData;
-using Cal2.DataAccess.Report;
-using Cal2.Cal.GenerateReport;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel

@@ -11,7 +11,6 @@ using Cal2.Util;
 using System.Windows;
 using System.IO;
 
-using LorlaVex.DAO;
 using LorlaVex.ViewModels;
 using Cal2.DataAccess.DataClass;
 
@@ -32,12 +31,10 @@ using Cal2.DomainModel.Common;
 using Cal2.MetrologyBase;
 using Telveria.FW.Machine.Base;
 
-using Cal2.DataAccess.Data;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.UserPlugin;
 using Cal2.Wpf.Business.Helper;
-using Cal2.DataAccess.QueryCriteria;
 using Cal2.UserPlugs.UserPlugsBase;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant

@@ -25,10 +25,8 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Telveria.FW.Common;
-using ADTTaskManage;
 using Telveria.FW.Machine.IXVOTRA;
 using Telveria.FW.Machine.Base;
-using TelveriaMeasurementData;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
     public partial class TelveriaCalHomePageViewModel : Cal2.Wpf.ModuleBase.EmbedTools.EmbedToolViewModel

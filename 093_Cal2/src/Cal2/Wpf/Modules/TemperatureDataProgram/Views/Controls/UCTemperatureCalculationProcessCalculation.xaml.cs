@@ -10,7 +10,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
-using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels.SetPointData.Temperatures;
 
 
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.Controls

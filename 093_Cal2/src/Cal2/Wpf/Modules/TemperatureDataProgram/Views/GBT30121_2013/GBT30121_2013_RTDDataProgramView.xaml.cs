@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Cal2.Metro.Controls;
 using System.Windows.Input;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Cal2.Wpf.Business.Advanced;
 using Cal2.Util;
 
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.GBT30121_2013

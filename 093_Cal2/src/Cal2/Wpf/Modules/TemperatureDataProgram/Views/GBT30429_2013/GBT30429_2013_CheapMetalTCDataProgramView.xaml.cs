@@ -1,7 +1,6 @@
 using Cal2.Util;
 using Cal2.Windows.UI;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Cal2.Wpf.ViewModels;
 using Cal2Chart;
 using System.Windows;
 using System.Windows.Controls;

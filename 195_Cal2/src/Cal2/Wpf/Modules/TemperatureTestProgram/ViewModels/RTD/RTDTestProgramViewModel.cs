@@ -32,7 +32,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.DataAccess.DataClass;
 
 using System.Threading;
-using Cal2.MetrologyBase.Electricity.Conversions;
 using System.ComponentModel.Composition;
 using Cal2.DomainModel.TestConfiguration;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;

@@ -17,7 +17,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
-using Cal2.Wpf.Common;
 
 using Cal2.Util;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;

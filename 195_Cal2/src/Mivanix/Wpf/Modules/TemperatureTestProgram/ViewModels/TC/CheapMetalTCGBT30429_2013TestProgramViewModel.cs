@@ -14,7 +14,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram.Base;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Mvvm;
-using Cal2.Metrology.DeviceAdapter.Interface;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Modules.TestProgramBase;
 

@@ -5,14 +5,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Cal2.Windows.UI;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Domain.Topic;
-using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.STC;
-using Cal2.Interface.UI;
-using Dto.ThermalSimulation;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
 using Container = Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.STC.Container;
-using Cb.Common;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
 {

@@ -3,10 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Windows.UI;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Domain.Topic;
-using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.STC;
-using Cal2.Interface.UI;
-using Dto.ThermalSimulation;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
 

@@ -3,12 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Windows.UI;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Domain.Topic;
 using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TC;
-using Cal2.Interface.UI;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
-using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.STC;
 using TC = Cal2.Wpf.Modules.TemperatureCalBase.Configs.TC;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
