@@ -140,26 +140,26 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                         // once as a temperature reference, once as an electrical reference and
                         // once as peripheral equipment, but never twice under one type across all
                         // set points.
-                        if (CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.ReferenceTemperatureInstrument))
+                        if (CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.T_Reference))
                         {
                             continue;
                         }
                         CalibrationDeviceInfo calDevice = new CalibrationDeviceInfo();
                         calDevice.Device = device;
-                        calDevice.DeviceType = TemperatureCalibrationDeviceType.ReferenceTemperatureInstrument;
+                        calDevice.DeviceType = TemperatureCalibrationDeviceType.T_Reference;
                         calDevice.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TEMPERATURE_REFERENCE");
                         CalibrationDeviceList.Add(calDevice);
                     }
 
                     foreach (LabDevice device in refB)
                     {
-                        if (CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.ReferenceElectricityInstrument))
+                        if (CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.E_Reference))
                         {
                             continue;
                         }
                         CalibrationDeviceInfo calDevice = new CalibrationDeviceInfo();
                         calDevice.Device = device;
-                        calDevice.DeviceType = TemperatureCalibrationDeviceType.ReferenceElectricityInstrument;
+                        calDevice.DeviceType = TemperatureCalibrationDeviceType.E_Reference;
                         calDevice.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ELECTRICAL_REFERENCE");
                         CalibrationDeviceList.Add(calDevice);
                     }
@@ -172,13 +172,13 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             {
                 foreach (LabDevice device in CalRecord.CalibrationInfo.CalibrationDeviceList)
                 {
-                    if (CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.Other))
+                    if (CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.OtherDevice))
                     {
                         continue;
                     }
                     CalibrationDeviceInfo calDevice = new CalibrationDeviceInfo();
                     calDevice.Device = device;
-                    calDevice.DeviceType = TemperatureCalibrationDeviceType.Other;
+                    calDevice.DeviceType = TemperatureCalibrationDeviceType.OtherDevice;
                     calDevice.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_PERIPHERAL_EQUIPMENT");
                     CalibrationDeviceList.Add(calDevice);
                 }

@@ -131,11 +131,11 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                         // The duplicate check is per device and per role, so one instrument used
                         // as both temperature and electrical reference appears once under each
                         // heading.
-                        if (!(from t in CalibrationDeviceList where t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.TemperatureReference select t).Any())
+                        if (!(from t in CalibrationDeviceList where t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.T_Reference select t).Any())
                         {
                             CalibrationDeviceInfo info = new CalibrationDeviceInfo();
                             info.Device = device;
-                            info.DeviceType = TemperatureCalibrationDeviceType.TemperatureReference;
+                            info.DeviceType = TemperatureCalibrationDeviceType.T_Reference;
                             info.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TEMPERATURE_REFERENCE");
                             CalibrationDeviceList.Add(info);
                         }
@@ -143,11 +143,11 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
                     foreach (var device in references2)
                     {
-                        if (!(from t in CalibrationDeviceList where t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.ElectricityReference select t).Any())
+                        if (!(from t in CalibrationDeviceList where t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.E_Reference select t).Any())
                         {
                             CalibrationDeviceInfo info = new CalibrationDeviceInfo();
                             info.Device = device;
-                            info.DeviceType = TemperatureCalibrationDeviceType.ElectricityReference;
+                            info.DeviceType = TemperatureCalibrationDeviceType.E_Reference;
                             info.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ELECTRICAL_REFERENCE");
                             CalibrationDeviceList.Add(info);
                         }
@@ -167,11 +167,11 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                 {
                     // Peripheral equipment comes from the calibration info, not the set points,
                     // and is added after the references so those headings come first.
-                    if (!(from t in CalibrationDeviceList where t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.PeripheralEquipment select t).Any())
+                    if (!(from t in CalibrationDeviceList where t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.OtherDevice select t).Any())
                     {
                         CalibrationDeviceInfo info = new CalibrationDeviceInfo();
                         info.Device = device;
-                        info.DeviceType = TemperatureCalibrationDeviceType.PeripheralEquipment;
+                        info.DeviceType = TemperatureCalibrationDeviceType.OtherDevice;
                         info.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_PERIPHERAL_EQUIPMENT");
                         CalibrationDeviceList.Add(info);
                     }

@@ -457,6 +457,14 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
+        /// 单条记录按只含这一条记录的集合打开
+        /// </summary>
+        public override void CreateByCalibrationRecord(CalibrationRecord record)
+        {
+            CreateByCalibrationRecord(new ObservableCollection<CalibrationRecord> { record });
+        }
+
+        /// <summary>
         /// 记录集合
         /// </summary>
         public override void CreateByCalibrationRecord(ObservableCollection<CalibrationRecord> records)
@@ -1593,22 +1601,22 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
                         foreach (LabDevice device in references)
                         {
-                            if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.Reference))
+                            if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.T_Reference))
                             {
                                 CalibrationDeviceInfo calibrationDeviceInfo = new CalibrationDeviceInfo();
                                 calibrationDeviceInfo.Device = device;
-                                calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.Reference;
+                                calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.T_Reference;
                                 calibrationDeviceInfo.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TEMPERATURE_REFERENCE");
                                 CalibrationDeviceList.Add(calibrationDeviceInfo);
                             }
                         }
                         foreach (LabDevice device in eReferences)
                         {
-                            if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.EReference))
+                            if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.E_Reference))
                             {
                                 CalibrationDeviceInfo calibrationDeviceInfo = new CalibrationDeviceInfo();
                                 calibrationDeviceInfo.Device = device;
-                                calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.EReference;
+                                calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.E_Reference;
                                 calibrationDeviceInfo.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ELECTRICAL_REFERENCE");
                                 CalibrationDeviceList.Add(calibrationDeviceInfo);
                             }

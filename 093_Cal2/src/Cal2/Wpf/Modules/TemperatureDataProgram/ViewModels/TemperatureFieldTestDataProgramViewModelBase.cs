@@ -104,10 +104,10 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels {
                         // Dedup key is device ID plus role, so one device used both as temperature
                         // reference and as electrical reference is listed once under each role,
                         // but only once per role across all set points.
-                        if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.Reference)) {
+                        if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.T_Reference)) {
                             CalibrationDeviceInfo calibrationDeviceInfo = new CalibrationDeviceInfo();
                             calibrationDeviceInfo.Device = device;
-                            calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.Reference;
+                            calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.T_Reference;
                             calibrationDeviceInfo.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TEMPERATURE_REFERENCE");
                             CalibrationDeviceList.Add(calibrationDeviceInfo);
                         }
@@ -115,10 +115,10 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels {
 
                     //温度电测参考设备
                     foreach (LabDevice device in refSensorList2) {
-                        if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.ReferenceElectricity)) {
+                        if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.E_Reference)) {
                             CalibrationDeviceInfo calibrationDeviceInfo = new CalibrationDeviceInfo();
                             calibrationDeviceInfo.Device = device;
-                            calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.ReferenceElectricity;
+                            calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.E_Reference;
                             calibrationDeviceInfo.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ELECTRICAL_REFERENCE");
                             CalibrationDeviceList.Add(calibrationDeviceInfo);
                         }
@@ -126,10 +126,10 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels {
 
                     //作业介质及其他设备
                     foreach (LabDevice device in tempList) {
-                        if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.Additional)) {
+                        if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.OtherDevice)) {
                             CalibrationDeviceInfo calibrationDeviceInfo = new CalibrationDeviceInfo();
                             calibrationDeviceInfo.Device = device;
-                            calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.Additional;
+                            calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.OtherDevice;
                             calibrationDeviceInfo.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_PERIPHERAL_EQUIPMENT");
                             CalibrationDeviceList.Add(calibrationDeviceInfo);
                         }
@@ -144,10 +144,10 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels {
                 foreach (LabDevice device in CalRecord.CalibrationInfo.CalibrationDeviceList) {
 
                     //作业介质及其他设备
-                    if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.Additional)) {
+                    if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.OtherDevice)) {
                         CalibrationDeviceInfo calibrationDeviceInfo = new CalibrationDeviceInfo();
                         calibrationDeviceInfo.Device = device;
-                        calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.Additional;
+                        calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.OtherDevice;
                         calibrationDeviceInfo.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_PERIPHERAL_EQUIPMENT");
                         CalibrationDeviceList.Add(calibrationDeviceInfo);
                     }

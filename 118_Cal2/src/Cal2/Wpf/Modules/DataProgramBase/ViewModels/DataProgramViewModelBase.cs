@@ -35,6 +35,14 @@ using Cal2.MetrologyBase.Scanner;
 using System.Windows;
 using System.Collections.ObjectModel;
 using Cal2Chart.Helper;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
+using Cal2.DomainModel.Temperatures;
+using Cal2.Dongles.Client.Interfaces;
+using Cal2.Wpf.Business.Base.InstrumentRecognizer;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase.Installer;
+using Microsoft.Research.DynamicDataDisplay.Charts;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 {
     using UUT = Cal2.DomainModel.UUT;
@@ -48,7 +56,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
     {
         #region 成员
         [Import]
-        private IUIVisualizer _uiVisualizer = null;
+        protected IUIVisualizer _uiVisualizer = null;
 
         private bool _IsNew = true;
         private bool _IsEnableEdit = true;
@@ -208,7 +216,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
             // Double-click editing of a reference device follows IsEnableEdit, so it is refused
             // once a calculated record has locked the screen.
-            this.DoubleEditCalibrationReferenceCommand = new DelegateCommand<LabDevice>((device) => { DoubleEditCalibrationReference(device); }, (device) => { return IsEnableEdit; });
+            this.DoubleEditCalibrationReferenceCommand = new DelegateCommand<object>((device) => { DoubleEditCalibrationReference(device); }, (device) => { return IsEnableEdit; });
             CertPreviewCommand = new DelegateCommand(PreviewCert, () => { return CanBuildCertificate; });
             #endregion
 
@@ -392,7 +400,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         /// <summary>
         /// 是否可以生成证书
         /// </summary>
-        public bool CanBuildCertificate
+        public virtual bool CanBuildCertificate
         {
             // A certificate needs a record that has been calculated and whose result has moved
             // past InCalibration. NewCalibration resets both conditions, which disables the
@@ -687,6 +695,18 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
             // Reference devices are required unless the global setting allows them to be left out.
             // A null list and an empty list are treated the same.
+            if (!ValidCalibrationDevice(ref errorMessage))
+                flag = false;
+
+            return flag;
+        }
+
+        /// <summary>
+        /// 校验计量设备：参考设备未被设置为可不选时，记录至少要有一台计量设备
+        /// </summary>
+        protected virtual bool ValidCalibrationDevice(ref string errorMessage)
+        {
+            bool flag = true;
             if (!GlobalParam.Instance.IsEnableReferenceUnnecessary)
             {
                 if (this.CalRecord.CalibrationInfo.CalibrationDeviceList == null || this.CalRecord.CalibrationInfo.CalibrationDeviceList.Count == 0)
@@ -695,7 +715,6 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
                     errorMessage += LanguageHelper.Instance.GetString("LANG_DEVICE_STANDARD") + LanguageHelper.Instance.GetString("LANG_VALIDRULE_NOTEMPTY") + "！\r\n";
                 }
             }
-
             return flag;
         }
         #endregion
@@ -705,7 +724,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         /// <summary>
         /// 检定时间被改变
         /// </summary>
-        protected void CalibrationDataChanged()
+        protected virtual void CalibrationDataChanged()
         {
             DateTime dt = this.CalRecord.CalibrationInfo.CalibrationDate;
 
@@ -763,8 +782,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         /// 双击计量设备 编辑设备
         /// </summary>
         /// <param name="device"></param>
-        protected void DoubleEditCalibrationReference(LabDevice device)
+        protected virtual void DoubleEditCalibrationReference(object obj)
         {
+            LabDevice device = obj as LabDevice;
             if (CalRecord.CalibrationInfo.CalibrationDeviceList == null || CalRecord.CalibrationInfo.CalibrationDeviceList.Count == 0)
                 return;
 
@@ -872,7 +892,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         /// <summary>
         /// 计算数据
         /// </summary>
-        protected void Calculate()
+        protected virtual void Calculate()
         {
             Calculate(true);
         }
@@ -1053,7 +1073,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         /// <summary>
         /// 保存计量数据
         /// </summary>
-        private bool Save(bool isShowMessage)
+        protected virtual bool Save(bool isShowMessage)
         {
             try
             {
@@ -1153,7 +1173,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         /// <summary>
         /// 预览
         /// </summary>
-        protected void Preview()
+        protected virtual void Preview()
         {
             // The preview is shown only after a successful save, because it reads the stored
             // record.
@@ -1191,7 +1211,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         /// <summary>
         /// 导出
         /// </summary>
-        protected void Export()
+        protected virtual void Export()
         {
             // Export and print both work from the saved record, so a failed save cancels them.
             if (!Save(false))
@@ -1203,7 +1223,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         /// <summary>
         /// 打印
         /// </summary>
-        protected void Print()
+        protected virtual void Print()
         {
             if (!Save(false))
                 return;
@@ -1217,7 +1237,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         /// record file is uploaded directly. In either route, the screen closes only after a
         /// successful upload.
         /// </summary>
-        private void UploadRecord()
+        protected virtual void UploadRecord()
         {
             try
             {
@@ -1314,7 +1334,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         /// <summary>
         /// 预览证书
         /// </summary>
-        protected void PreviewCert()
+        protected virtual void PreviewCert()
         {
             // The certificate is built from the saved record, so the preview matches what is
             // stored.
@@ -1368,7 +1388,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         /// <summary>
         /// 计算并生成证书
         /// </summary>
-        protected void BuildCert()
+        protected virtual void BuildCert()
         {
             try
             {
@@ -1662,6 +1682,329 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
         #endregion
 
+        #region 数据程序的公共成员
+        /// <summary>
+        /// 测试数据的类型；导入任务时按此类型创建测试数据，不指定时为 null
+        /// </summary>
+        public virtual Type TestDataReflectionType
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// 是否按 JJG 规程计量
+        /// </summary>
+        public virtual bool IsJJGStandardType
+        {
+            get { return CalRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG; }
+        }
+
+        /// <summary>
+        /// 设置测试数据的默认值；由具体的数据程序填写
+        /// </summary>
+        public virtual void SetDefaultValue(TestDataBase testData)
+        {
+        }
+
+        /// <summary>
+        /// 打开一组记录；只处理单条记录的数据程序打开其中的第一条
+        /// </summary>
+        public virtual void CreateByCalibrationRecord(ObservableCollection<CalibrationRecord> records)
+        {
+            CreateByCalibrationRecord(records.FirstOrDefault());
+        }
+
+        /// <summary>
+        /// 根据温度校准任务初始化记录；不支持由任务创建记录的数据程序返回 false
+        /// </summary>
+        public virtual bool InitializeCalibrationRecordByCalTask(CalibrationRecord record, TemperatureCalTask task)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// 根据温场校准任务初始化记录；不支持由任务创建记录的数据程序返回 false
+        /// </summary>
+        public virtual bool InitializeCalibrationRecordByCalTask(CalibrationRecord record, TempFieldCalTask task)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// 显示不确定度；没有不确定度评定的数据程序不显示
+        /// </summary>
+        public virtual void ShowUncertianty(string title = "")
+        {
+        }
+
+        private bool _CanSavedReacord = true;
+        /// <summary>
+        /// 是否可以保存记录
+        /// </summary>
+        public bool CanSavedReacord
+        {
+            get { return _CanSavedReacord; }
+            set { SetPropertyValue(ref _CanSavedReacord, value, () => this.CanSavedReacord); }
+        }
+
+        /// <summary>
+        /// 窗体是否已加载
+        /// </summary>
+        public bool IsFormLoaded { get; set; }
+
+        /// <summary>
+        /// 是否保存过记录；退出模块时，记录列表据此刷新数据
+        /// </summary>
+        public bool IsSavedOperation { get; set; }
+
+        /// <summary>
+        /// 是否需要重新计算不确定度
+        /// </summary>
+        public bool IsNeedCalclulateUncertainty { get; set; }
+
+        /// <summary>
+        /// 是否为 XCal 版本
+        /// </summary>
+        public bool IsXCal
+        {
+            get { return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.XCal; }
+        }
+
+        private bool _IsShowSwitchDataModelButton;
+        /// <summary>
+        /// 是否显示切换数据模式按钮
+        /// </summary>
+        public bool IsShowSwitchDataModelButton
+        {
+            get { return _IsShowSwitchDataModelButton; }
+            set { SetPropertyValue(ref _IsShowSwitchDataModelButton, value, () => this.IsShowSwitchDataModelButton); }
+        }
+
+        private DateTime? _CalDateStartSelect;
+        /// <summary>
+        /// 校准日期可选的起始日期
+        /// </summary>
+        public DateTime? CalDateStartSelect
+        {
+            get { return _CalDateStartSelect; }
+            set { SetPropertyValue(ref _CalDateStartSelect, value, () => this.CalDateStartSelect); }
+        }
+
+        private List<string> _UUTManufacturerNameList;
+        /// <summary>
+        /// 制造厂列表
+        /// </summary>
+        public List<string> UUTManufacturerNameList
+        {
+            get
+            {
+                if (_UUTManufacturerNameList == null)
+                {
+                    ObservableCollection<string> list;
+                    UUTDAO.GetUUTManufacturerNameList(out list);
+                    _UUTManufacturerNameList = list == null ? new List<string>() : new List<string>(list);
+                }
+                return _UUTManufacturerNameList;
+            }
+            set { SetPropertyValue(ref _UUTManufacturerNameList, value, () => this.UUTManufacturerNameList); }
+        }
+
+        private List<string> _UUTInstallLocationList;
+        /// <summary>
+        /// 安装地点列表
+        /// </summary>
+        public List<string> UUTInstallLocationList
+        {
+            get
+            {
+                if (_UUTInstallLocationList == null)
+                {
+                    ObservableCollection<string> list;
+                    UUTDAO.GetInstallLocationList(out list);
+                    _UUTInstallLocationList = list == null ? new List<string>() : new List<string>(list);
+                }
+                return _UUTInstallLocationList;
+            }
+            set { SetPropertyValue(ref _UUTInstallLocationList, value, () => this.UUTInstallLocationList); }
+        }
+
+        private ManageMeasurementStandardInfoCommandTM _ManageMeasurementStandarInfoCommand;
+        /// <summary>
+        /// 管理参校套件
+        /// </summary>
+        public ManageMeasurementStandardInfoCommandTM ManageMeasurementStandarInfoCommand
+        {
+            get { return _ManageMeasurementStandarInfoCommand; }
+            set { SetPropertyValue(ref _ManageMeasurementStandarInfoCommand, value, () => this.ManageMeasurementStandarInfoCommand); }
+        }
+
+        /// <summary>
+        /// 按登录用户的权限设置记录的预览、打印、导出、上传及审核按钮
+        /// </summary>
+        protected void InitializeAuthoritys()
+        {
+            var app = Application.Current as IApp;
+            IsShowAudit = app.HasAuthority("Auth_Module_Class_DataCenter_Audit") && ACalProductInfo.Company == CompanyName.EVNONEX;
+            IsShowPreviewRecord = app.HasAuthority("Auth_Module_Class_DataCenter_PreviewRecord");
+            IsShowPrintRecord = app.HasAuthority("Auth_Module_Class_DataCenter_PrintRecord");
+            IsShowExportRecord = app.HasAuthority("Auth_Module_Class_DataCenter_ExportRecord");
+            IsShowUploadRecord = UserPluginProfile.Enabled && UserPluginProfile.EnabledUploadRecord;
+        }
+
+        /// <summary>
+        /// 设置记录号（已有记录号时不变）
+        /// </summary>
+        protected void SetRecordNo(CalibrationInfo calibrationInfo, UUTBaseInfo uutInfo)
+        {
+            SnHelper.SetRecordNo(new CalibrationRecord { CalibrationInfo = calibrationInfo, UUTInfo = uutInfo, UUTConfiguration = CalRecord?.UUTConfiguration });
+        }
+
+        /// <summary>
+        /// 设置当前记录的检定周期
+        /// </summary>
+        protected void InitializeCalibrationInterval()
+        {
+            InitializeCalibrationInterval(CalRecord.CalibrationInfo, CalRecord.UUTInfo);
+        }
+
+        /// <summary>
+        /// 设置检定周期：被校器具有自己的周期时用它，否则用该器具类型定义的周期，都没有时为 12 个月
+        /// </summary>
+        protected void InitializeCalibrationInterval(CalibrationInfo calibrationInfo, UUTBaseInfo uutInfo)
+        {
+            calibrationInfo.IsCycleCal = uutInfo.IsCycleCal;
+            if (uutInfo.CalInterval.HasValue && uutInfo.CalIntervalDateType != null && uutInfo.CalIntervalDateType != CalibrationIntervalDateType.None)
+            {
+                calibrationInfo.CalIntervalValue = uutInfo.CalInterval;
+                calibrationInfo.CalIntervalDateTypeObject = uutInfo.CalIntervalDateType;
+                return;
+            }
+            CalibratingPeriodDefinition definition = CalibratingPeriodDAO.GetData(uutInfo);
+            if (definition != null)
+            {
+                calibrationInfo.CalIntervalValue = definition.Value;
+                calibrationInfo.CalIntervalDateType = definition.DateType.ID;
+            }
+            else
+            {
+                calibrationInfo.CalIntervalValue = 12;
+                calibrationInfo.CalIntervalDateTypeObject = CalibrationIntervalDateType.Months;
+            }
+        }
+
+        /// <summary>
+        /// 预览窗口关闭后重新读取记录的审核人、审核日期及审核状态
+        /// </summary>
+        protected void ReloadRecord(object sender, EventArgs e)
+        {
+            if (CalRecord == null || string.IsNullOrEmpty(CalRecord.RecordID))
+                return;
+            using (Cal2Context context = Cal2Context.CreateInstance(false))
+            {
+                CalibrationData cdata = context.CalibrationDatas.FirstOrDefault(t => t.DataID.Equals(CalRecord.RecordID));
+                if (cdata != null)
+                {
+                    CalibrationInfo cinfo = CalibrationInfo.LoadInfo(cdata.CalInfo);
+                    CalRecord.CalibrationInfo.Auditor = cinfo.Auditor;
+                    CalRecord.CalibrationInfo.VerificationDate = cinfo.VerificationDate;
+                    CalRecord.CalibrationInfo.AuditStatus = cinfo.AuditStatus;
+                }
+            }
+        }
+        #endregion
+
+        #region 读数图片
+        private bool _IsShowAsFoundReadingImage;
+        /// <summary>
+        /// 是否显示所选 AsFound 测量点的读数图片按钮
+        /// </summary>
+        public bool IsShowAsFoundReadingImage
+        {
+            get { return _IsShowAsFoundReadingImage; }
+            set { SetPropertyValue(ref _IsShowAsFoundReadingImage, value, () => this.IsShowAsFoundReadingImage); }
+        }
+
+        private bool _IsShowAsLeftReadingImage;
+        /// <summary>
+        /// 是否显示所选 AsLeft 测量点的读数图片按钮
+        /// </summary>
+        public bool IsShowAsLeftReadingImage
+        {
+            get { return _IsShowAsLeftReadingImage; }
+            set { SetPropertyValue(ref _IsShowAsLeftReadingImage, value, () => this.IsShowAsLeftReadingImage); }
+        }
+
+        private bool _IsShowAsFoundExportReadingImage;
+        /// <summary>
+        /// 是否显示导出 AsFound 读数图片按钮
+        /// </summary>
+        public bool IsShowAsFoundExportReadingImage
+        {
+            get { return _IsShowAsFoundExportReadingImage; }
+            set { SetPropertyValue(ref _IsShowAsFoundExportReadingImage, value, () => this.IsShowAsFoundExportReadingImage); }
+        }
+
+        private bool _IsShowAsLeftExportReadingImage;
+        /// <summary>
+        /// 是否显示导出 AsLeft 读数图片按钮
+        /// </summary>
+        public bool IsShowAsLeftExportReadingImage
+        {
+            get { return _IsShowAsLeftExportReadingImage; }
+            set { SetPropertyValue(ref _IsShowAsLeftExportReadingImage, value, () => this.IsShowAsLeftExportReadingImage); }
+        }
+
+        /// <summary>
+        /// 所选 AsFound 测量点的读数图片；没有读数图片的数据程序为空
+        /// </summary>
+        public virtual List<ImageOfReading> PrepareAsFoundShowReadingImage()
+        {
+            return new List<ImageOfReading>();
+        }
+
+        /// <summary>
+        /// 所选 AsLeft 测量点的读数图片；没有读数图片的数据程序为空
+        /// </summary>
+        public virtual List<ImageOfReading> PrepareAsLeftShowReadingImage()
+        {
+            return new List<ImageOfReading>();
+        }
+
+        /// <summary>
+        /// 把测试数据的读数图片导出到目录；没有读数图片的数据程序不导出，返回 false
+        /// </summary>
+        protected virtual bool DoExportReadingImage(string dataSaveFolder, TestDataBase testDataBase)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// 让用户选择导出目录，并在其中建立以记录号（及数据类型）命名的记录目录；取消或建立失败时返回 null
+        /// </summary>
+        protected string CreateCalRecordFolder(TestDataType dataType)
+        {
+            using (var dialog = new System.Windows.Forms.FolderBrowserDialog())
+            {
+                if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK || string.IsNullOrEmpty(dialog.SelectedPath))
+                    return null;
+                string name = string.IsNullOrEmpty(CalRecord.CalibrationInfo.RecordNo) ? DateTime.Now.ToString("yyyyMMddHHmmss") : CalRecord.CalibrationInfo.RecordNo;
+                if (dataType != TestDataType.Unknown)
+                    name += "_" + dataType;
+                foreach (char c in System.IO.Path.GetInvalidFileNameChars())
+                    name = name.Replace(c, '_');
+                try
+                {
+                    return System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dialog.SelectedPath, name)).FullName;
+                }
+                catch (Exception ex)
+                {
+                    ExceptionHelper.HandleException(ex);
+                    return null;
+                }
+            }
+        }
+        #endregion
+
         #region 绑定曲线图的基础数据
         private bool _IsShowErrorGraphButton;
         /// <summary>
@@ -1776,6 +2119,163 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         {
             get { return _AsLeftChartVerTitle; }
             set { SetPropertyValue<string>(ref _AsLeftChartVerTitle, value, "AsLeftChartVerTitle"); }
+        }
+
+        private bool _IsShowErrorLineDataLable;
+        /// <summary>
+        /// 误差曲线是否显示数据标签
+        /// </summary>
+        public bool IsShowErrorLineDataLable
+        {
+            get { return _IsShowErrorLineDataLable; }
+            set { SetPropertyValue(ref _IsShowErrorLineDataLable, value, () => this.IsShowErrorLineDataLable); }
+        }
+
+        private VerticalAxisType _ChartVerticalAxisType = VerticalAxisType.Percent;
+        /// <summary>
+        /// 纵坐标类型
+        /// </summary>
+        public VerticalAxisType ChartVerticalAxisType
+        {
+            get { return _ChartVerticalAxisType; }
+            set { SetPropertyValue(ref _ChartVerticalAxisType, value, () => this.ChartVerticalAxisType); }
+        }
+
+        private Range<double>? _HorizontalRange;
+        public Range<double>? HorizontalRange
+        {
+            get { return _HorizontalRange; }
+            set { SetPropertyValue(ref _HorizontalRange, value, () => this.HorizontalRange); }
+        }
+
+        private Range<double>? _VerticalRange;
+        public Range<double>? VerticalRange
+        {
+            get { return _VerticalRange; }
+            set { SetPropertyValue(ref _VerticalRange, value, () => this.VerticalRange); }
+        }
+
+        private Range<double>? _MinVerticalRange;
+        public Range<double>? MinVerticalRange
+        {
+            get { return _MinVerticalRange; }
+            set { SetPropertyValue(ref _MinVerticalRange, value, () => this.MinVerticalRange); }
+        }
+
+        private Range<double>? _MaxVerticalRange;
+        public Range<double>? MaxVerticalRange
+        {
+            get { return _MaxVerticalRange; }
+            set { SetPropertyValue(ref _MaxVerticalRange, value, () => this.MaxVerticalRange); }
+        }
+
+        /// <summary>
+        /// 组合图表纵坐标标题：按值显示时用设定点单位，按百分比显示时用 %
+        /// </summary>
+        public virtual string CombineVerticalHeader(string unitString)
+        {
+            string resultUnitString = null;
+            switch (ChartVerticalAxisType)
+            {
+                case VerticalAxisType.Value:
+                    resultUnitString = string.Format(LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), unitString);
+                    break;
+                case VerticalAxisType.Percent:
+                    resultUnitString = string.Format(LanguageHelper.Instance.GetString("LANG_CHART_VERTICALHEADER"), "%");
+                    break;
+            }
+            return resultUnitString;
+        }
+
+        /// <summary>
+        /// 按输入信号范围设置横坐标范围，两端各留出范围的 10%
+        /// </summary>
+        public void SetHorizontalByRange(double up, double down)
+        {
+            double space = Math.Abs((up - down) * 0.1);
+            if (down <= up)
+                HorizontalRange = new Range<double>(down - space, up + space);
+            else
+                HorizontalRange = new Range<double>(up - space, down + space);
+        }
+
+        /// <summary>
+        /// 按温度设定点范围设置横坐标范围，两端各留出范围的 10%
+        /// </summary>
+        public void SetTemperatureHorizontalByRange(double up, double down)
+        {
+            SetHorizontalByRange(up, down);
+        }
+
+        /// <summary>
+        /// 按温度计的测量范围设置横坐标范围
+        /// </summary>
+        public void SetHorizontalByTemperatureGaugeRange(TemperatureUUTInfo temperatureGaugeInfo)
+        {
+            if (temperatureGaugeInfo == null || temperatureGaugeInfo.MeasureRange == null)
+                return;
+            SetTemperatureHorizontalByRange(temperatureGaugeInfo.MeasureRange.Upper.Value, temperatureGaugeInfo.MeasureRange.Lower.Value);
+        }
+
+        /// <summary>
+        /// 根据准确度设置纵坐标范围
+        /// </summary>
+        public virtual void SetTemperatureVerticalRangeByAccuracy(TemperatureUUTInfo temperatureGaugeInfo, TestDataBase data)
+        {
+            if (temperatureGaugeInfo is TCInfo || temperatureGaugeInfo is RTDInfo)
+            {
+                ChartVerticalAxisType = VerticalAxisType.Value;
+                var tempIndItem = (data as TemperatureTestData).TestItems.FirstOrDefault(t => t is TemperatureIndicatorTestDataItemBase) as TemperatureIndicatorTestDataItemBase;
+                double maxUUT = double.NaN;
+                var minuut = tempIndItem.SetPointDatas.OrderByDescending(t => Math.Abs(t.ToleranceOfMaxReadingError.Upper)).FirstOrDefault();
+                if (double.IsNaN(minuut.ToleranceOfMaxReadingError.Upper))
+                {
+                    List<double> list = new List<double>();
+                    foreach (var temp in tempIndItem.SetPointDatas)
+                    {
+                        list.Add(temperatureGaugeInfo.GetTolerance(temp.TemperatureSetPoint).Upper.Value);
+                    }
+                    maxUUT = list.Max();
+                }
+                else
+                    maxUUT = Math.Abs(minuut.ToleranceOfMaxReadingError.Upper);
+                Range<double> r = new Range<double>(-maxUUT, maxUUT);
+                VerticalRange = new Range<double>(r.Min * 1.1, r.Max * 1.1);
+                MinVerticalRange = new Range<double>(r.Min * 1.1, r.Max * 1.1);
+                MaxVerticalRange = new Range<double>(r.Min * 1.1, r.Max * 1.1);
+            }
+            else
+            {
+                if (temperatureGaugeInfo.Accuracy.Type == TemperatureAccuracyType.FixedValue ||
+                    temperatureGaugeInfo.Accuracy.Type == TemperatureAccuracyType.FullSpan)
+                {
+                    if (temperatureGaugeInfo.Accuracy.Type == TemperatureAccuracyType.FullSpan)
+                        ChartVerticalAxisType = VerticalAxisType.Percent;
+                    else ChartVerticalAxisType = VerticalAxisType.Value;
+                    double arValue = temperatureGaugeInfo.Accuracy.Value;
+                    Range<double> r = new Range<double>(-(arValue), arValue);
+                    VerticalRange = new Range<double>(r.Min * 1.15, r.Max * 1.15);
+                    MinVerticalRange = new Range<double>(r.Min * 1.15, r.Max * 1.15);
+                    MaxVerticalRange = new Range<double>(r.Min * 1.15, r.Max * 1.15);
+                }
+                else if (temperatureGaugeInfo.Accuracy.Type == TemperatureAccuracyType.Range)
+                {
+                    ChartVerticalAxisType = VerticalAxisType.Value;
+                    Range<double> result = new Range<double>(temperatureGaugeInfo.Accuracy.Value, temperatureGaugeInfo.Accuracy.Value2);
+                    double arMin = result.Min < 0 ? result.Min * 1.15 : result.Min / 1.15;
+                    double arMax = result.Max < 0 ? result.Max / 1.15 : result.Max * 1.15;
+                    VerticalRange = new Range<double>(arMin, arMax);
+                    MinVerticalRange = new Range<double>(arMin, arMax);
+                    MaxVerticalRange = new Range<double>(arMin, arMax);
+                }
+                else if (temperatureGaugeInfo.Accuracy.Type == TemperatureAccuracyType.Custom)
+                {
+                    ChartVerticalAxisType = VerticalAxisType.Percent;
+                    VerticalRange = new Range<double>(-1, 1);
+                    MinVerticalRange = null;
+                    MaxVerticalRange = null;
+                }
+            }
         }
         #endregion
 

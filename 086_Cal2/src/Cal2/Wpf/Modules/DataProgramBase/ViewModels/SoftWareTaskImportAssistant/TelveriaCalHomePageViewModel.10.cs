@@ -30,13 +30,7 @@ using Telveria.FW.Machine.IXVOTRA;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
-    /// <summary>
-    /// NonShared creation gives every import of this view model its own instance, so conversion
-    /// state is never shared between hosts.
-    /// </summary>
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2_EmbedToolViewModel_LorlaVex")]
-    public class TelveriaCalHomePageViewModel: EmbedToolViewModel
+    public partial class TelveriaCalHomePageViewModel: EmbedToolViewModel
     {
         /// <summary>
         /// Converts one handheld calibrator task for a current-to-pressure converter into a

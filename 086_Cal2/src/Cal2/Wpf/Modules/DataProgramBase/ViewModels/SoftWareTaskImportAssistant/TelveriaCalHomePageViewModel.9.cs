@@ -26,7 +26,6 @@ using System.Linq;
 using System.Windows;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
-    [ExportViewModel("Cal2_EmbedToolViewModel_LorlaVex"), PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
         /// <summary>
