@@ -121,12 +121,12 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
         public override void SelectTemperatureFieldTestReference(TemperatureFieldTestSetPointDataBase spData)
         {
-            SelectTemperatureReference(spData, false, isEvaluation: true);
+            SelectTemperatureReference(spData, false);
         }
 
         public override void SelectTemperatureFieldTestReference2(TemperatureFieldTestSetPointDataBase spData)
         {
-            SelectTemperatureReference(spData, true, isEvaluation: true);
+            SelectTemperatureReference(spData, true);
         }
     }
 }

@@ -166,12 +166,12 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         {
             // The first reference thermometer is picked with the flag false; the second reference,
             // below, passes true.
-            SelectTemperatureReference(spData, false, isEvaluation: true);
+            SelectTemperatureReference(spData, false);
         }
 
         public override void SelectTemperatureFieldTestReference2(TemperatureFieldTestSetPointDataBase spData)
         {
-            SelectTemperatureReference(spData, true, isEvaluation: true);
+            SelectTemperatureReference(spData, true);
         }
     }
 }

@@ -9,6 +9,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.SetPointData;
  
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;

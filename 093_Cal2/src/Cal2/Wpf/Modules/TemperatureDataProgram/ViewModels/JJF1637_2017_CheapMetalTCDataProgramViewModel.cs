@@ -6,6 +6,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using SetPointData = Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;

@@ -68,6 +68,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.Wpf.Business.Base.ViewModels;
     using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
     using Unit = Selbera.Domain.Unit;
+    using OfficeHelper = Cal2.Wpf.Business.OfficeHelper;
 
 
     public abstract class TemperatureDataProgramViewModelBase : DataProgramViewModelBase
@@ -2374,7 +2375,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             {
                 foreach (var sp in Spdatas)
                 {
-                    var setpointDataBase = sp.Select(t => t).FirstOrDefault(t => t != null);
+                    var setpointDataBase = sp.Select<TemperatureDUTSetPointDataBase, TemperatureDUTSetPointDataBase>(t => t).FirstOrDefault(t => t != null);
                     TemperatureMeasuringUncertaintyBAO.CalculateTemperatureTestDataUncertainty(sp, setpointDataBase, CalRecord.UUTConfiguration.ID);
                 }
                 // The uncertainty panel shows when any set point has both an uncertainty and a

@@ -95,7 +95,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels {
                     List<LabDevice> workdMediumList = new List<LabDevice>(), additionalList = new List<LabDevice>();
                     // Working-medium and additional devices are merged here because both are
                     // listed under the same peripheral-equipment role below.
-                    setPointData.GetOtherDevices(ref workdMediumList, ref additionalList);
+                    setPointData.GetOtherDevices(out workdMediumList, out additionalList);
                     List<LabDevice> tempList = new List<LabDevice>(workdMediumList);
                     tempList.AddRange(additionalList);
 

@@ -904,7 +904,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                     // long, or the indexer throws.
                     for (int i = 0; i < setPointData.RefTemperatureData.Count; i++)
                     {
-                        if (setPointData.ReferenceType == TSetPointReferenceType.Thermocouple)
+                        if (setPointData.ReferenceType == TSetPointReferenceType.TC)
                         {
                             SetPointDataValue t37 = setPointData.CoolEndRefTemperatureData[i];
                             if (t37 != null) t37.Value = s;
@@ -918,7 +918,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                         {
                             SetPointDataValue t1 = setPointData.RefData1.RefElectricityData[i];
                             if (t1 != null) t1.Value = refValue1;
-                            if (setPointData.ReferenceType == TSetPointReferenceType.Thermocouple)
+                            if (setPointData.ReferenceType == TSetPointReferenceType.TC)
                             {
                                 SetPointDataValue t37 = setPointData.RefData1.CoolEndRefTemperatureData[i];
                                 if (t37 != null) t37.Value = s;
@@ -928,7 +928,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                         {
                             SetPointDataValue t2 = setPointData.RefData2.RefElectricityData[i];
                             if (t2 != null) t2.Value = refValue2;
-                            if (setPointData.ReferenceType == TSetPointReferenceType.Thermocouple)
+                            if (setPointData.ReferenceType == TSetPointReferenceType.TC)
                             {
                                 SetPointDataValue t37 = setPointData.RefData2.CoolEndRefTemperatureData[i];
                                 if (t37 != null) t37.Value = s;

@@ -6,6 +6,7 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.UUTInfo;

@@ -66,13 +66,13 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
         public void RefreshRefDataVisibility()
         {
             // The electrical panel shows only with a set point, outside the simplified calibration
-            // mode, and a Fixed or Temperature reference type. Every other case, including a null
-            // set point, shows the gauge panel. For example, a Temperature reference in simplified
+            // mode, and a TC or OtherTemperatureSensor reference type. Every other case, including a null
+            // set point, shows the gauge panel. For example, a TC reference in simplified
             // mode still shows the gauge panel.
             if (SetPointData != null 
                 && !GlobalParam.Instance.IsFoolCalibrationMode
-                &&(SetPointData.ReferenceType == TSetPointReferenceType.Fixed
-                    || SetPointData.ReferenceType == TSetPointReferenceType.Temperature))
+                &&(SetPointData.ReferenceType == TSetPointReferenceType.TC
+                    || SetPointData.ReferenceType == TSetPointReferenceType.OtherTemperatureSensor))
             {
                 RefElectricityData.Visibility = System.Windows.Visibility.Visible;
                 TemperatureGaugeRefData.Visibility = System.Windows.Visibility.Collapsed;

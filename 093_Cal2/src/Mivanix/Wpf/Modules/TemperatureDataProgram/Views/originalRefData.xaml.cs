@@ -67,21 +67,21 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
 		
 		/// <summary>
 		/// Exactly one of the three panels is visible after each call. TCRefData shows only for
-		/// TcWithCJ and OtherSensorRefData only for OtherSensor, and only when input is not with
+		/// TC and OtherSensorRefData only for OtherTemperatureSensor, and only when input is not with
 		/// temperature. Every other case, including a null SetPointData, falls back to
 		/// TemperatureGaugeRefData.
 		/// </summary>
 		public void RefreshRefDataVisibility()
 		{
 			if (SetPointData != null && !IsInputWithTemperature &&
-				SetPointData.ReferenceType == TSetPointReferenceType.TcWithCJ)
+				SetPointData.ReferenceType == TSetPointReferenceType.TC)
 			{
 				TCRefData.Visibility = Visibility.Visible;
 				OtherSensorRefData.Visibility = Visibility.Collapsed;
 				TemperatureGaugeRefData.Visibility = Visibility.Collapsed;
 			}
 			else if (SetPointData != null && !IsInputWithTemperature &&
-					SetPointData.ReferenceType == TSetPointReferenceType.OtherSensor)
+					SetPointData.ReferenceType == TSetPointReferenceType.OtherTemperatureSensor)
 			{
 				TCRefData.Visibility = Visibility.Collapsed;
 				OtherSensorRefData.Visibility = Visibility.Visible;
