@@ -37,6 +37,7 @@ using UUTType = Cal2.Wpf.ModuleBase.UUTType;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     ///     温度数显表信息ViewModel
     /// </summary>
@@ -434,7 +435,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             {
                 dialInfo.UUTType = uutConfiguration.CurrentUUTType;
             }
-            dialInfo.CallEntry = TestProgramConfiguration.TestProgramCallEntry.Manual;
+            dialInfo.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             dialInfo.UUTObjects = new ObservableCollection<UUTBaseInfo>()
                                   { uutBaseInfo };
             return dialInfo;

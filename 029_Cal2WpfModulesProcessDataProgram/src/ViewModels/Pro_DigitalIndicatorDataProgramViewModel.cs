@@ -42,6 +42,7 @@ using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
 	[PartCreationPolicy(CreationPolicy.NonShared)]
 	[ExportViewModel("Cal2DataProgram_ProcessDigitalIndicatorVM")]
 	public class Pro_DigitalIndicatorDataProgramViewModel : DataProgramViewModelBase
@@ -454,7 +455,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 				testProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
 			}
 
-			testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.Detail;
+			testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
 			testProgramConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo> { uutBaseInfo };
 			return testProgramConfiguration;
 		}

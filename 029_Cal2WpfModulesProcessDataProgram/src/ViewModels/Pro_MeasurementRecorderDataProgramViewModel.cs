@@ -33,6 +33,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Measurement Recorder
     /// </summary>
@@ -444,7 +445,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             {
                 testProgramConfigurationReal.UUTType = uutConfiguration.CurrentUUTType;
             }
-            testProgramConfigurationReal.CallEntry = TestProgramConfiguration.TestProgramCallEntry.ManageCalibrationInfo;
+            testProgramConfigurationReal.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             testProgramConfigurationReal.UUTObjects = new ObservableCollection<UUTBaseInfo> { uutBaseInfo };
 
             return testProgramConfigurationReal;

@@ -501,7 +501,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             {
                 _TestProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
-            _TestProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.CreateNewData;
+            _TestProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             _TestProgramConfiguration.UUTObjects = new ObservableCollection<Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo>();
             _TestProgramConfiguration.UUTObjects.Add(uutBaseInfo);
             return _TestProgramConfiguration;

@@ -450,7 +450,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             {
                 _TestProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
-            _TestProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.NewCalibration;
+            _TestProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             _TestProgramConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo> { uutBaseInfo };
 
             return _TestProgramConfiguration;

@@ -44,6 +44,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2DataProgram_TemperatureDisplay_DataProgramViewModel")]
     public class Pro_TemperatureDisplayDataProgramViewModel : DataProgramViewModelBase
@@ -1387,12 +1388,12 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
                 //添加上行
                 if (!string.IsNullOrEmpty(setPointData.DataCycle1.AscImageFileID))
                 {
-                    images.Add(new ImageOfReading(record, setPointData.DataCycle1.AscImageFileID, string.Format("ch{0}_{1}{2}", index, cycleSubStr, setPointData.DataCycle1.AscUUTValueStr), TestStroke.Ascending));
+                    images.Add(new ImageOfReading(record, setPointData.DataCycle1.AscImageFileID, string.Format("ch{0}_{1}{2}", index, cycleSubStr, setPointData.DataCycle1.AscUUTValueStr), TestStroke.Asc));
                 }
 
                 if (!string.IsNullOrEmpty(setPointData.DataCycle1.DescImageFileID))
                 {
-                    images.Add(new ImageOfReading(record, setPointData.DataCycle1.DescImageFileID, string.Format("ch{0}_{1}{2}", index, cycleSubStr, setPointData.DataCycle1.DescUUTValueStr), TestStroke.Descending));
+                    images.Add(new ImageOfReading(record, setPointData.DataCycle1.DescImageFileID, string.Format("ch{0}_{1}{2}", index, cycleSubStr, setPointData.DataCycle1.DescUUTValueStr), TestStroke.Desc));
                 }
             }
 
@@ -1402,12 +1403,12 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
                 //添加上行
                 if (!string.IsNullOrEmpty(setPointData.DataCycle2.AscImageFileID))
                 {
-                    images.Add(new ImageOfReading(record, setPointData.DataCycle2.AscImageFileID, string.Format("ch{0}_{1}{2}", index, cycleSubStr, setPointData.DataCycle2.AscUUTValueStr), TestStroke.Ascending));
+                    images.Add(new ImageOfReading(record, setPointData.DataCycle2.AscImageFileID, string.Format("ch{0}_{1}{2}", index, cycleSubStr, setPointData.DataCycle2.AscUUTValueStr), TestStroke.Asc));
                 }
 
                 if (!string.IsNullOrEmpty(setPointData.DataCycle2.DescImageFileID))
                 {
-                    images.Add(new ImageOfReading(record, setPointData.DataCycle2.DescImageFileID, string.Format("ch{0}_{1}{2}", index, cycleSubStr, setPointData.DataCycle2.DescUUTValueStr), TestStroke.Descending));
+                    images.Add(new ImageOfReading(record, setPointData.DataCycle2.DescImageFileID, string.Format("ch{0}_{1}{2}", index, cycleSubStr, setPointData.DataCycle2.DescUUTValueStr), TestStroke.Desc));
                 }
             }
 
@@ -1417,12 +1418,12 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
                 //添加上行
                 if (!string.IsNullOrEmpty(setPointData.DataCycle3.AscImageFileID))
                 {
-                    images.Add(new ImageOfReading(record, setPointData.DataCycle3.AscImageFileID, string.Format("ch{0}_{1}{2}", index, cycleSubStr, setPointData.DataCycle3.AscUUTValueStr), TestStroke.Ascending));
+                    images.Add(new ImageOfReading(record, setPointData.DataCycle3.AscImageFileID, string.Format("ch{0}_{1}{2}", index, cycleSubStr, setPointData.DataCycle3.AscUUTValueStr), TestStroke.Asc));
                 }
 
                 if (!string.IsNullOrEmpty(setPointData.DataCycle3.DescImageFileID))
                 {
-                    images.Add(new ImageOfReading(record, setPointData.DataCycle3.DescImageFileID, string.Format("ch{0}_{1}{2}", index, cycleSubStr, setPointData.DataCycle3.DescUUTValueStr), TestStroke.Descending));
+                    images.Add(new ImageOfReading(record, setPointData.DataCycle3.DescImageFileID, string.Format("ch{0}_{1}{2}", index, cycleSubStr, setPointData.DataCycle3.DescUUTValueStr), TestStroke.Desc));
                 }
             }
 

@@ -306,7 +306,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
                 tPConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
 
-            tPConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataManage;
+            tPConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             tPConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo> { uutBaseInfo };
 
             return tPConfiguration;

@@ -515,7 +515,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             {
                 tInfo.UUTType = uutConfiguration.CurrentUUTType;
             }
-            tInfo.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataEntry;
+            tInfo.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             tInfo.UUTObjects = new ObservableCollection<UUTBaseInfo>() { uutBaseInfo };
             return tInfo;
         }

@@ -38,6 +38,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract class ThermohygrometerDataProgramViewModelBase : DataProgramViewModelBase
     {
         [Import]

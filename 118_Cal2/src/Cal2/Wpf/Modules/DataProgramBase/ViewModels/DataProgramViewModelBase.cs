@@ -561,7 +561,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
             this.CalRecord.TestConfiguration.UUTType = this.CalRecord.UUTConfiguration.CurrentUUTType;
             this.CalRecord.TestConfiguration.Profile = new Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase();
 
-            this.CalRecord.TestConfiguration.CallEntry = Cal2.DomainModel.TestConfiguration.TestProgram.TestProgramConfiguration.TestProgramCallEntry.Collect;
+            this.CalRecord.TestConfiguration.CallEntry = Cal2.DomainModel.TestConfiguration.TestProgram.TestProgramConfiguration.TestProgramCallEntry.DataCenter;
 
             this.CalRecord.TestConfiguration.UUTObjects = new System.Collections.ObjectModel.ObservableCollection<UUTBaseInfo>();
             this.CalRecord.TestConfiguration.UUTObjects.Add(this.CalRecord.UUTInfo);

@@ -161,7 +161,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // and would take 2, 1, 0 when descending.
                     int d = 0;
                     int j = -1;
-                    if (item == TestStroke.Descending)
+                    if (item == TestStroke.Desc)
                     {
                         j = calProfile.Points.Count;
                     }

@@ -40,6 +40,7 @@ using UserPlugsBase;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 数字式指示仪表校准试验面板视图模型
     /// </summary>

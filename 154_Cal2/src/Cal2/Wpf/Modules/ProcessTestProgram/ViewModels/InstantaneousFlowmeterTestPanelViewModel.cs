@@ -116,7 +116,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 PROTestProgramViewModel.CycleIndex = CycleIndex = i + 1;
                 PointIndex = -1;
 
-                var strokes = new[] { TestStroke.UpScale, TestStroke.DownScale };
+                var strokes = new[] { TestStroke.Asc, TestStroke.Desc };
                 foreach (var type in strokes)
                 {
                     CurrentTestStroke = type;
@@ -125,14 +125,14 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     int pointIndex = -1;
                     // Downscale starts one past the last point because the loop decrements before
                     // use. With 3 points, upscale visits 0,1,2 and downscale visits 2,1,0.
-                    if (type == TestStroke.DownScale)
+                    if (type == TestStroke.Desc)
                     {
                         pointIndex = profile.Points.Count;
                     }
 
                     while ((++index) <= profile.Points.Count)
                     {
-                        if (type == TestStroke.UpScale)
+                        if (type == TestStroke.Asc)
                         {
                             pointIndex++;
                         }
@@ -187,7 +187,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             FLOWInstantaneousFlowmeters_SingleCyclePointData spdata =
                 (UUTTestData as Process_FLOW_InstantaneousFlowmeters_TestData).SourceProcessData[PointIndex].GetSetPointData(CycleIndex - 1);
 
-            bool isAsc = CurrentTestStroke == TestStroke.UpScale;
+            bool isAsc = CurrentTestStroke == TestStroke.Asc;
 
             PROTestProgramViewModel.ProgramStatus = TestProgramStatus.CollectingData;
             var spPoint = PROTestProgramViewModel.CurrentSetPoint.SetPoint;
@@ -217,7 +217,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 
             DispatcherInvoke(new Action(() =>
             {
-                if (CurrentTestStroke == TestStroke.UpScale)
+                if (CurrentTestStroke == TestStroke.Asc)
                 {
                     // A value already entered for this point and stroke is kept. Only a NaN slot
                     // is filled, using the manual process value in the conversely mode or the
@@ -269,7 +269,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 else
                     UUTDisplayValue = spPoint;
 
-                bool isAsc = CurrentTestStroke == TestStroke.UpScale;
+                bool isAsc = CurrentTestStroke == TestStroke.Asc;
                 PROTestProgramViewModel.ProgramStatus = TestProgramStatus.CollectingData;
                 spdata.IsAscCollecting = isAsc;
                 spdata.IsDescCollecting = !isAsc;
@@ -290,7 +290,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // An empty or missing real output leaves the stored value as it was.
                     if (PROTestProgramViewModel.RealOutputSource != null && !PROTestProgramViewModel.RealOutputSource.IsEmpty())
                     {
-                        if (CurrentTestStroke == TestStroke.UpScale)
+                        if (CurrentTestStroke == TestStroke.Asc)
                             spdata.AscUUTValue = PROTestProgramViewModel.RealOutputSource.Value;
                         else
                             spdata.DescUUTValue = PROTestProgramViewModel.RealOutputSource.Value;
@@ -397,7 +397,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             double r = 0d;
             var data = (UUTTestData as Process_FLOW_InstantaneousFlowmeters_TestData).SourceProcessData[PointIndex].GetSetPointData(CycleIndex - 1);
 
-            if (CurrentTestStroke == TestStroke.UpScale)
+            if (CurrentTestStroke == TestStroke.Asc)
             {
                 // Text that does not parse leaves the value unchanged and does not release the
                 // wait.

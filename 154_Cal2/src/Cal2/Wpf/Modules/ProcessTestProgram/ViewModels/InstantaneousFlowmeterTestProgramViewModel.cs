@@ -10,6 +10,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// NonShared makes MEF create a new instance for each import, so each opened program has its
     /// own panels and state.

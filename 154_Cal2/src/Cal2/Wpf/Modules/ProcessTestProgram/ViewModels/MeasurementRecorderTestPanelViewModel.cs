@@ -156,7 +156,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
             bool isAsc;
             double setPoint = PROTestProgramViewModel.CurrentSetPoint.SetPoint;
 
-            isAsc = CurrentTestStroke == TestStroke.Ascending;
+            isAsc = CurrentTestStroke == TestStroke.Asc;
 
             PROTestProgramViewModel.ProgramStatus = TestProgramStatus.CollectingData;
 
@@ -224,7 +224,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
                     value = UUTDisplayValue;
                 }
 
-                if (CurrentTestStroke == TestStroke.Ascending) {
+                if (CurrentTestStroke == TestStroke.Asc) {
                     spdata.AscUUTValue = value;
 
                     // The last point is the turning point of the cycle, so its rising reading also
@@ -268,7 +268,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
             bool isAsc;
             double setPoint = PROTestProgramViewModel.CurrentSetPoint.SetPoint;
 
-            isAsc = CurrentTestStroke == TestStroke.Ascending;
+            isAsc = CurrentTestStroke == TestStroke.Asc;
 
             PROTestProgramViewModel.ProgramStatus = TestProgramStatus.CollectingData;
 
@@ -314,7 +314,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
                     value = UUTDisplayValue;
                 }
 
-                if (CurrentTestStroke == TestStroke.Ascending) {
+                if (CurrentTestStroke == TestStroke.Asc) {
                     spdata.AscRecordedValue = value;//数据采集
 
                     if (PointIndex == profile.Points.Count - 1) {
@@ -344,7 +344,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
             try {
                 ProSwitch_SingleCyclePointData_Base spdata = ((UUTTestData as Pro_JJG74_2005_TestData).SwitchProcessData[PointIndex] as ProSwitch_SetPointData_Base).GetSetPointData(CycleIndex - 1) as ProSwitch_SingleCyclePointData_Base;
                 Pro_MeasurementRecorderInfo uutInfo = UUTInfo as Pro_MeasurementRecorderInfo;
-                bool isAsc = CurrentTestStroke == TestStroke.Ascending;
+                bool isAsc = CurrentTestStroke == TestStroke.Asc;
 
                 spdata.IsAscCollecting = isAsc;
                 spdata.IsDescCollecting = !isAsc;
@@ -494,7 +494,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
                 Pro_SingleCyclePointData_Base spdata = (((UUTTestData as Pro_JJG74_2005_TestData).SetPointDatas[PointIndex].ChannelDataList[ChannelIndex - 1]).GetSetPointData(CycleIndex - 1));
 
                 double data;
-                if (CurrentTestStroke == TestStroke.Ascending) {
+                if (CurrentTestStroke == TestStroke.Asc) {
                     if (!double.TryParse(spdata.AscUUTValueStr, out data)) {
                         return;
                     }
@@ -523,7 +523,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels {
                 Pro_MeasurementRecorder_SingleCyclePointData spdata = (((UUTTestData as Pro_JJG74_2005_TestData).SetPointDatas[PointIndex].ChannelDataList[ChannelIndex - 1]).GetSetPointData(CycleIndex - 1) as Pro_MeasurementRecorder_SingleCyclePointData);
 
                 double data;
-                if (CurrentTestStroke == TestStroke.Ascending) {
+                if (CurrentTestStroke == TestStroke.Asc) {
                     if (IsRecordDataCalibrating) {
                         // A parse failure leaves data at 0, which is then shown as the displayed
                         // value.

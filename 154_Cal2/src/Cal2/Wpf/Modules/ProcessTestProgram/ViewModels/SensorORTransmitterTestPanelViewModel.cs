@@ -116,14 +116,14 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 // the collect methods index SourceProcessData with it.
                 this.PointIndex = -1;
 
-                TestStroke[] testStrokes = new[] { TestStroke.Ascending, TestStroke.Descending };
+                TestStroke[] testStrokes = new[] { TestStroke.Asc, TestStroke.Desc };
                 foreach (var testStroke in testStrokes)
                 {
                     CurrentTestStroke = testStroke;
                     int k = 0;
                     // Starting at -1 lets the first j++ land on index 0 for the ascending stroke.
                     int j = -1;
-                    if (testStroke == TestStroke.Descending)
+                    if (testStroke == TestStroke.Desc)
                     {
                         // Starting one past the last index lets the first j-- land on Points.Count
                         // - 1, so the descending stroke visits every point in reverse.
@@ -134,7 +134,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // points: ascending visits 0,1,2 and descending visits 2,1,0.
                     while ((k += 1) <= cp.Points.Count)
                     {
-                        if (testStroke == TestStroke.Ascending)
+                        if (testStroke == TestStroke.Asc)
                         {
                             j++;//按点升序排列
                         }
@@ -199,7 +199,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             LOOPSensorsTransmittersGaugeInfo uutInfo = UUTInfo as LOOPSensorsTransmittersGaugeInfo;
             LOOPSensorsTransmittersCalibrationProfile profile = this.PROTestProgramViewModel.CalibrationProfile as LOOPSensorsTransmittersCalibrationProfile;
             LOOPSensorsTransmitters_SingleCyclePointData spdata = (this.UUTTestData as Process_LOOP_SensorsTransmitters_TestData).SourceProcessData[this.PointIndex].GetSetPointData(this.CycleIndex - 1);
-            bool isAsc = this.CurrentTestStroke == TestStroke.Ascending;
+            bool isAsc = this.CurrentTestStroke == TestStroke.Asc;
             this.PROTestProgramViewModel.ProgramStatus = TestProgramStatus.CollectingData;
 
             double setValue = this.PROTestProgramViewModel.CurrentSetPoint.SetPoint;
@@ -240,7 +240,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             WaitForManualDataCollection();
             DispatcherInvoke(() =>
             {
-                if (this.CurrentTestStroke == TestStroke.Ascending)
+                if (this.CurrentTestStroke == TestStroke.Asc)
                 {
                     // Only fills the value when it is still NaN, so a value already saved through
                     // NextCalPoint is not overwritten by the display value.
@@ -374,7 +374,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 
             double val = 0;
             LOOPSensorsTransmitters_SingleCyclePointData spdata = (this.UUTTestData as Process_LOOP_SensorsTransmitters_TestData).SourceProcessData[this.PointIndex].GetSetPointData(this.CycleIndex - 1);
-            if (CurrentTestStroke == TestStroke.Ascending)
+            if (CurrentTestStroke == TestStroke.Asc)
             {
                 // Invalid text leaves IsClickSaveValueCommand false, so the wait loop keeps
                 // waiting until a parsable value is saved.
@@ -440,7 +440,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     this.UUTDisplayValue = setValue;
                 }
 
-                bool isAsc = CurrentTestStroke == TestStroke.Ascending;
+                bool isAsc = CurrentTestStroke == TestStroke.Asc;
                 this.PROTestProgramViewModel.ProgramStatus = TestProgramStatus.CollectingData;
                 spdata.IsAscCollecting = isAsc;
                 spdata.IsDescCollecting = !isAsc;
@@ -457,7 +457,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // value is null or empty, the point keeps its previous value.
                     if (this.PROTestProgramViewModel.RealOutputSource != null && !this.PROTestProgramViewModel.RealOutputSource.IsEmpty())
                     {
-                        if (this.CurrentTestStroke == TestStroke.Ascending)
+                        if (this.CurrentTestStroke == TestStroke.Asc)
                         {
                                     spdata.AscUUTValue = this.PROTestProgramViewModel.RealOutputSource.Value;
                         }

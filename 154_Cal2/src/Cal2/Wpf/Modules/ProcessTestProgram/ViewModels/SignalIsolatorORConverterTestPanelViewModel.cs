@@ -124,7 +124,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 this.PROTestProgramViewModel.CycleIndex = this.CycleIndex = i + 1;
 
                 this.PointIndex = -1;
-                TestStroke[] teststrokes = new TestStroke[] { TestStroke.UP, TestStroke.DOWN };
+                TestStroke[] teststrokes = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
                 foreach (TestStroke strokeitem in teststrokes)
                 {
                     this.CurrentTestStroke = strokeitem;
@@ -136,13 +136,13 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // so the step in the loop lands on the first point to test. With 4 points, UP
                     // visits 0,1,2,3 and DOWN visits 3,2,1,0, so the top point is read twice in a
                     // row.
-                    if (strokeitem == TestStroke.DOWN)
+                    if (strokeitem == TestStroke.Desc)
                     {
                         pointIndex = ConvertersCalibrationProfile.Points.Count;
                     }
                     while ((++index) <= ConvertersCalibrationProfile.Points.Count)
                     {
-                        if (strokeitem == TestStroke.UP)
+                        if (strokeitem == TestStroke.Asc)
                         {
                             pointIndex++;
                         }
@@ -202,7 +202,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             LOOPSignalIsolatorConvertersCalibrationProfile profile = this.PROTestProgramViewModel.CalibrationProfile as LOOPSignalIsolatorConvertersCalibrationProfile;
             // Reads the slot for the current point and the current 1-based cycle.
             LOOPSignalIsolatorConverters_SingleCyclePointData spdata = (this.UUTTestData as Process_LOOP_SignalIsolatorConverters_TestData).SourceProcessData[this.PointIndex].GetSetPointData(CycleIndex - 1);
-            Boolean isAsc = this.CurrentTestStroke == TestStroke.UP;
+            Boolean isAsc = this.CurrentTestStroke == TestStroke.Asc;
             this.PROTestProgramViewModel.ProgramStatus = TestProgramStatus.CollectingData;
             double res = this.PROTestProgramViewModel.CurrentSetPoint.SetPoint;
             //控制设备相应的输出档位
@@ -234,7 +234,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             WaitForManualDataCollection();
             DispatcherInvoke((Action)(() =>
             {
-                if (this.CurrentTestStroke == TestStroke.UP)
+                if (this.CurrentTestStroke == TestStroke.Asc)
                 {
                     // Stores a value only while the slot is still NaN. A value entered by hand
                     // during the wait, through NextCalPoint, is kept and not overwritten by the
@@ -354,7 +354,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             if (this.PROTestProgramViewModel.IsConverselyCalibration) return;
             double value = 0;
             LOOPSignalIsolatorConverters_SingleCyclePointData spdata = (this.UUTTestData as Process_LOOP_SignalIsolatorConverters_TestData).SourceProcessData[this.PointIndex].GetSetPointData(CycleIndex - 1);
-            if (this.CurrentTestStroke == TestStroke.UP)
+            if (this.CurrentTestStroke == TestStroke.Asc)
             {
                 // If the typed text does not parse, the flag stays false and the collection wait
                 // continues.
@@ -408,7 +408,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     this.PROTestProgramViewModel.ManualControlProcessValue = res;
                 else
                     this.UUTDisplayValue = res;
-                Boolean isAsc = this.CurrentTestStroke == TestStroke.UP;
+                Boolean isAsc = this.CurrentTestStroke == TestStroke.Asc;
                 this.PROTestProgramViewModel.ProgramStatus = TestProgramStatus.CollectingData;
                 spdata.IsAscCollecting = isAsc;
                 spdata.IsDescCollecting = !isAsc;
@@ -425,7 +425,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // the slot keeps whatever it already held.
                     if (this.PROTestProgramViewModel.RealOutputSource != null && !this.PROTestProgramViewModel.RealOutputSource.IsEmpty())
                     {
-                        if (this.CurrentTestStroke == TestStroke.UP)
+                        if (this.CurrentTestStroke == TestStroke.Asc)
                             spdata.AscUUTValue = this.PROTestProgramViewModel.RealOutputSource.Value;
                         else
                             spdata.DescUUTValue = this.PROTestProgramViewModel.RealOutputSource.Value;

@@ -114,7 +114,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 // "cyc2_" for the second cycle.
                 cycleTitle = string.Format("cyc{0}_", CycleIndex);
             }
-            bool isAscCollecting = CurrentTestStroke == TestStroke.Ascending;
+            bool isAscCollecting = CurrentTestStroke == TestStroke.Asc;
             double setPoint = CurrentSetPoint.SetPoint;
             this.UUTDisplayUnit = pGaugeInfo.InputSignalUnit.ToString();
             // NaN marks "no reading yet", so a timed-out automatic read stores NaN for this point.
@@ -170,7 +170,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             }
             #endregion
 
-            if (CurrentTestStroke == TestStroke.Ascending)
+            if (CurrentTestStroke == TestStroke.Asc)
             {
                 setPointData.AscUUTValue = UUTDisplayValue;
                 setPointData.AscImageFileID = NotTappedUUTValueImageFileID;
@@ -278,7 +278,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 return;
             var spData = ((Pro_TemperatureController_TestData)UUTTestData).SourceProcessData[PointIndex].GetSetPointData(CycleIndex - 1);
             double uutValue;
-            if (CurrentTestStroke == TestStroke.Ascending)
+            if (CurrentTestStroke == TestStroke.Asc)
             {
                 // Text that does not parse leaves the stored value and the save flag unchanged.
                 if (!double.TryParse(spData.AscUUTValueStr, out uutValue))

@@ -156,14 +156,14 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     PROTestProgramViewModel.CycleIndex = (CycleIndex = j + 1);
                     PointIndex = -1;
 
-                    var steps = new[] { TestStroke.Ascending, TestStroke.Descending };
+                    var steps = new[] { TestStroke.Asc, TestStroke.Desc };
                     foreach (var st in steps)
                     {
                         CurrentTestStroke = st;
 
                         int index = 0;
                         int pointIndex = -1;
-                        if (st == TestStroke.Descending)
+                        if (st == TestStroke.Desc)
                         {
                             // The descending stroke starts one past the last point, so the first
                             // decrement lands on PointsCount - 1 and the last on 0. Ascending
@@ -175,7 +175,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                         // the body never runs.
                         while ((index = index + 1) <= PointsCount)
                         {
-                            if (st == TestStroke.Ascending)
+                            if (st == TestStroke.Asc)
                             {
                                 pointIndex++;
                             }
@@ -195,7 +195,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                             GlobalDAO.GetEnvironmentRealInfo(profile);
                             // A point's channel data is computed only after its descending
                             // reading, because both strokes of that cycle are then filled.
-                            if (st == TestStroke.Descending)
+                            if (st == TestStroke.Desc)
                             {
                                 Pro_Display_ChannelData cd = ((UUTTestData as Pro_JJF1664_2017_TestData).SetPointDatas[pointIndex].GetChannelData(i) as Pro_Display_ChannelData);
                                 cd.Calculate();
@@ -235,7 +235,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // Same flat channel-major index as the loop uses; CycleIndex is one-based, so
             // CycleIndex - 1 picks the cycle slot inside that set point.
             var spdata = ((UUTTestData as Pro_JJF1664_2017_TestData).SetPointDatasToCal[ChannelIndex * PointsCount + PointIndex] as Pro_SetPointData_Base).GetSetPointData(CycleIndex - 1);//自动控制源
-            bool isAscending = CurrentTestStroke == TestStroke.Ascending;
+            bool isAscending = CurrentTestStroke == TestStroke.Asc;
             // A digital thermometer takes the source output as the standard. The full-range gauge
             // takes only the zero point, and the analogue gauge also takes deviation points.
             if (uutInfo.IsDigitalGauge == true)//数字温度计以采集源输出值为标准
@@ -297,7 +297,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     cycPointData.IsDescNegativeDeviationCollecting = true; spdata.IsAscCollecting = false; spdata.IsDescCollecting = false; cycPointData.IsAscPositiveDeviationCollecting = false;
                     break;
                 case "Zero":
-                    spdata.IsAscCollecting = (CurrentTestStroke == TestStroke.Ascending); spdata.IsDescCollecting = (CurrentTestStroke == TestStroke.Descending);
+                    spdata.IsAscCollecting = (CurrentTestStroke == TestStroke.Asc); spdata.IsDescCollecting = (CurrentTestStroke == TestStroke.Desc);
                     break;
                 case "Positive":
                     cycPointData.IsDescNegativeDeviationCollecting = false; spdata.IsAscCollecting = false; spdata.IsDescCollecting = false; cycPointData.IsAscPositiveDeviationCollecting = true;
@@ -308,7 +308,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             WaitForManualDataCollection();
             DispatcherInvoke(new Action(() =>
             {
-                if (CurrentTestStroke == TestStroke.Ascending)
+                if (CurrentTestStroke == TestStroke.Asc)
                 {
                     if(SystemTestDevice.IsTestMode)
                     {
@@ -362,7 +362,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
         {
             var uutInfo = UUTInfo as Pro_TemperatureDisplayGaugeInfo;
             var setPoint = PROTestProgramViewModel.CurrentSetPoint.SetPoint;
-            var isAscending = CurrentTestStroke == TestStroke.Ascending;
+            var isAscending = CurrentTestStroke == TestStroke.Asc;
             PROTestProgramViewModel.ProgramStatus = TestProgramStatus.CollectingData;
             PROTestProgramViewModel.AutoControlSourceOutput(UUTInfo, PROTestProgramViewModel.CurrentSetPoint);
             spdata.IsAscCollecting = isAscending;
@@ -395,7 +395,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     {
                         return;
                     }
-                    if (CurrentTestStroke == TestStroke.Ascending)
+                    if (CurrentTestStroke == TestStroke.Asc)
                     {
                         spdata.AscUUTValue = UUTLiveData;
                     }
@@ -650,19 +650,19 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     {
                         CycleIndex = j + 1;
                         PointIndex = 0;
-                        var steps = new[] { TestStroke.Ascending, TestStroke.Descending };
+                        var steps = new[] { TestStroke.Asc, TestStroke.Desc };
                         foreach (var st in steps)
                         {
                             CurrentTestStroke = st;
                             int index = 0;
                             int pointIndex = -1;
-                            if (st == TestStroke.Descending)
+                            if (st == TestStroke.Desc)
                             {
                                 pointIndex = PointsCount;
                             }
                             while ((index = index + 1) <= PointsCount)
                             {
-                                if (st == TestStroke.Ascending)
+                                if (st == TestStroke.Asc)
                                     pointIndex++;
                                 else
                                     pointIndex--;
@@ -676,7 +676,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                                 AutoStationCalibration();
 
                                 GlobalDAO.GetEnvironmentRealInfo(profile);
-                                if (st == TestStroke.Descending)
+                                if (st == TestStroke.Desc)
                                 {
                                     Pro_Display_ChannelData cd = ((UUTTestData as Pro_JJF1664_2017_TestData).SetPointDatas[pointIndex].GetChannelData(i) as Pro_Display_ChannelData);
                                     cd.Calculate();
@@ -773,8 +773,8 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // pumping UI events until save is pressed or the run is stopped.
             if (AutoReader == null)
             {
-                spdata.IsAscCollecting = CurrentTestStroke == TestStroke.Ascending;
-                spdata.IsDescCollecting = CurrentTestStroke == TestStroke.Descending;
+                spdata.IsAscCollecting = CurrentTestStroke == TestStroke.Asc;
+                spdata.IsDescCollecting = CurrentTestStroke == TestStroke.Desc;
                 ProgramStatus = TestProgramStatus.WaitForManualCollectingData;
                 IsClickSaveValueCommand = false;
                 do
@@ -871,7 +871,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 Thread.Sleep(200);
                 // The value and camera image go to the ascending or descending slot of this cycle,
                 // according to the current stroke.
-                if (CurrentTestStroke == TestStroke.Ascending)
+                if (CurrentTestStroke == TestStroke.Asc)
                 {
                     spdata.AscUUTValue = UUTDisplayValue;
                     spdata.AscImageFileID = NotTappedUUTValueImageFileID;

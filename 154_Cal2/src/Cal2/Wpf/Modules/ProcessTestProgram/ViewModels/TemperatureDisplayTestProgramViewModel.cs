@@ -33,6 +33,7 @@ using Selbera.Comm.Common;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2ProcessTemperatureDisplayTestProgramVM")]
     public class TemperatureDisplayTestProgramViewModel : ProcessTestProgramViewModel

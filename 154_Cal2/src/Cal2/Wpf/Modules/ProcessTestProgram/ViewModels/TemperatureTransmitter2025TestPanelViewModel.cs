@@ -145,7 +145,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             this.IsShowDisplayValueCollentionPanel = calProfile.IsCheckDisplayValue;
 
             //去/归路校验 
-            TestStroke[] testStrokeItems = new[] { TestStroke.Close, TestStroke.Open };
+            TestStroke[] testStrokeItems = new[] { TestStroke.Asc, TestStroke.Desc };
 
             // Each cycle runs a full Close stroke and then a full Open stroke over the profile
             // points.
@@ -161,7 +161,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // Starting one step outside the range lets the first increment or decrement
                     // land on the first point of the stroke.
                     int pointIndex = -1;//正序i=-1，逆序i=Count
-                    if (nextStroke == TestStroke.Open)
+                    if (nextStroke == TestStroke.Desc)
                     {
                         pointIndex = calProfile.Points.Count;
                     }
@@ -171,7 +171,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // used, which is why it starts one outside the range.
                     while (++index <= calProfile.Points.Count)
                     {
-                        if (nextStroke == TestStroke.Close)
+                        if (nextStroke == TestStroke.Asc)
                         {
                             pointIndex++;
                         }

@@ -177,7 +177,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             PROTestProgramViewModel.UUTTestPanels.All(t => { (t as ProcessUUTTestPanelViewModelBase).CanStartAutoCalibration = false; return true; });
             var cKData = PROTestProgramViewModel.CalibrationProfile as Pro_TransmittersCalibrationProfile;
             IsShowDisplayValueCollentionPanel = cKData.IsCheckDisplayValue;
-            TestStroke[] teststroke = { TestStroke.FlowstrokeTest, TestStroke.ReflowstrokeTest };
+            TestStroke[] teststroke = { TestStroke.Asc, TestStroke.Desc };
 
             for (int cycleCount = 0; cycleCount < cKData.Cycles; cycleCount++)
             {
@@ -192,7 +192,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     CurrentTestStroke = stroke;
                     var pointCount = 0;
                     var setPointIndex = -1;
-                    if (stroke == TestStroke.ReflowstrokeTest)
+                    if (stroke == TestStroke.Desc)
                     {
                         // The descending stroke starts one past the last index so that the first
                         // decrement lands on the last point. With 5 points, ascending visits
@@ -203,7 +203,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // stroke. The stroke only moves the index up or down.
                     while ((pointCount += 1) <= cKData.Points.Count)
                     {
-                        if (stroke == TestStroke.FlowstrokeTest)
+                        if (stroke == TestStroke.Asc)
                         {
                             setPointIndex += 1;
                         }
@@ -271,7 +271,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             var spdata = ((UUTTestData as Pro_Transmitter_TestData).SourceProcessData[PointIndex].GetSetPointData(CycleIndex-1) as Pro_Transmitters_SingleCyclePointData);
             var uutInfo = UUTInfo as Pro_TemperatureTransmitterGaugeInfo;
 
-            var isAscCollecting = (CurrentTestStroke == TestStroke.FlowstrokeTest);
+            var isAscCollecting = (CurrentTestStroke == TestStroke.Asc);
             spdata.IsAscCollecting = isAscCollecting;
             spdata.IsDescCollecting = !isAscCollecting;
             PROTestProgramViewModel.ButtonEvent();
@@ -297,7 +297,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     WaitForManualDataCollection();
                     DispatcherInvoke(new Action(() =>
                     {
-                        if (CurrentTestStroke == TestStroke.FlowstrokeTest)
+                        if (CurrentTestStroke == TestStroke.Asc)
                         {
                             // A NaN display value means nothing was entered, so the set point
                             // itself is stored as the display value.
@@ -319,7 +319,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 {
                     DispatcherInvoke(new Action(() =>
                     {
-                        if (CurrentTestStroke == TestStroke.FlowstrokeTest)
+                        if (CurrentTestStroke == TestStroke.Asc)
                         {
                             // Without manual entry, the display value is calculated from the
                             // averaged output signal through the gauge's own conversion, so the
@@ -347,7 +347,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
         {
             var tmpValue = (double)0;
             var spdata = ((UUTTestData as Pro_Transmitter_TestData).SourceProcessData[PointIndex].GetSetPointData(CycleIndex-1) as Pro_Transmitters_SingleCyclePointData);
-            if (CurrentTestStroke == TestStroke.FlowstrokeTest)
+            if (CurrentTestStroke == TestStroke.Asc)
             {
                 // Text that cannot be parsed leaves the stored value unchanged and does not set
                 // the save flag.

@@ -141,7 +141,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                                 profile.Points[pointIndex]));
                     });
 
-                    TestStroke[] strokes = new[] { TestStroke.Ascending, TestStroke.Descending };
+                    TestStroke[] strokes = new[] { TestStroke.Asc, TestStroke.Desc };
 
                     for (int cycleIndex = 0; cycleIndex < profile.Cycles; cycleIndex++)
                     {
@@ -301,7 +301,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             double setPoint = 0;
             // CycleIndex is 1-based, while the per-cycle set-point data is indexed from 0.
             var tempdata = (UUTTestData as Process_LOOP_LimitSwitchesAlarms_TestData).SourceProcessData[this.PointIndex].GetSetPointData(this.CycleIndex - 1);
-            if (CurrentTestStroke == TestStroke.Ascending)
+            if (CurrentTestStroke == TestStroke.Asc)
             {
                 // Text that does not parse leaves the stored value unchanged and does not flag a
                 // save.
@@ -342,7 +342,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // Reads PointIndex and CycleIndex as set by AutoCalibration just before this call.
             var tempSwitchPointData =
                             (UUTTestData as Process_LOOP_LimitSwitchesAlarms_TestData).SourceProcessData[PointIndex].GetSetPointData(CycleIndex - 1);
-            bool isAsc = (CurrentTestStroke == TestStroke.Ascending);
+            bool isAsc = (CurrentTestStroke == TestStroke.Asc);
             tempSwitchPointData.IsAscCollecting = isAsc;
             tempSwitchPointData.IsDescCollecting = !isAsc;
 

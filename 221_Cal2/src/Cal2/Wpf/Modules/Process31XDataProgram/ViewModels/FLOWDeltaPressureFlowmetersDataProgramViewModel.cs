@@ -560,7 +560,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             {
                 testProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
-            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.CallByTestProgramMgmtForComponentTest;
+            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             testProgramConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo> { uutBaseInfo };
             return testProgramConfiguration;
         }

@@ -33,6 +33,7 @@ using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// NonShared gives each import its own view model, so records opened together never share
     /// state.
@@ -540,7 +541,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 tempTestProgram.UUTType = uutConfiguration.CurrentUUTType;
             }
 
-            tempTestProgram.CallEntry = TestProgramConfiguration.TestProgramCallEntry.RecordOfDataCenter;//数据中心
+            tempTestProgram.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;//数据中心
             tempTestProgram.UUTObjects = new ObservableCollection<UUTBaseInfo>() { uutBaseInfo };
 
             return tempTestProgram;

@@ -35,6 +35,7 @@ using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2DataProgram_FLOWTachometersVortexMetersVM")]
     internal class FLOWTachometersVortexMetersDataProgramViewModel : DataProgramViewModelBase
@@ -651,7 +652,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             {
                 TestProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
-            TestProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.CalRecord;
+            TestProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             TestProgramConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { uutBaseInfo };
 
             return TestProgramConfiguration;

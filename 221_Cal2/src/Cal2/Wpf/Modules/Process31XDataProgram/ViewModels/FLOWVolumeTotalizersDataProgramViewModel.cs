@@ -345,7 +345,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels {
             if (uutConfiguration.CurrentUUTType != null) {
                 testProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
-            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.MainEntry;
+            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             testProgramConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo> { uutBaseInfo };
             return testProgramConfiguration;
         }

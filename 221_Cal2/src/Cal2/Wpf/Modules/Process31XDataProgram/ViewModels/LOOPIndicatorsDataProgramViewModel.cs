@@ -36,6 +36,7 @@ using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
   [PartCreationPolicy(CreationPolicy.NonShared)]
   [ExportViewModel("Cal2DataProgram_LOOPIndicatorsVM")]
 
@@ -417,7 +418,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
       {
         testProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
       }
-      testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.Calibration;
+      testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
       testProgramConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { uutBaseInfo };
       return testProgramConfiguration;
     }

@@ -552,7 +552,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 testProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
 
-            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.two;
+            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             testProgramConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { uutBaseInfo };
             return testProgramConfiguration;
         }

@@ -34,6 +34,7 @@ using Cal2.Windows.Mvvm;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// LOOP传感器变送器校准记录
     /// </summary>
@@ -965,7 +966,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             {
                 testProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
-            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.EditCal;
+            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             testProgramConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { uutBaseInfo };
             return testProgramConfiguration;
         }

@@ -34,6 +34,7 @@ using Cal2.Util;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Exported under a fixed contract name, so views must resolve it by that string. NonShared
     /// gives each screen its own instance and its own record state.
@@ -924,7 +925,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             {
                 calTestConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
-            calTestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.AddCalRecord;
+            calTestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calTestConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>()
             {
                 uutBaseInfo

@@ -477,7 +477,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 testProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
 
-            testProgramConfiguration.CallEntry = Cal2.DomainModel.TestConfiguration.TestProgram.TestProgramConfiguration.TestProgramCallEntry.SingleFullNew;
+            testProgramConfiguration.CallEntry = Cal2.DomainModel.TestConfiguration.TestProgram.TestProgramConfiguration.TestProgramCallEntry.DataCenter;
 
             testProgramConfiguration.UUTObjects = new System.Collections.ObjectModel.ObservableCollection<UUTBaseInfo>() { uutBaseInfo };
 

@@ -38,6 +38,7 @@ using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// A new instance is created for each import, so every opened record gets its own view model
     /// state.
@@ -792,7 +793,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             {
                 programConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
-            programConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.Workbench;
+            programConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             programConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>()
             {
                 uutBaseInfo

@@ -36,6 +36,7 @@ using UUTInfo = Cal2.DomainModel.Calibration.UUTInfo;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2DataProgram_RTDSwitchesVM")]
     public class RTDSwitchesDataProgramViewModel : DataProgramViewModelBase
@@ -636,7 +637,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             {
                 x.UUTType = uutConfiguration.CurrentUUTType;
             }
-            x.CallEntry = TestProgramConfiguration.TestProgramCallEntry.Main;
+            x.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             x.UUTObjects = new ObservableCollection<UUTInfo.UUTBaseInfo>(){ uutBaseInfo};
             return x;
         }

@@ -36,6 +36,7 @@ using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModelAttribute("Cal2DataProgram_RTDTransmittersVM")]
     public class RTDTransmittersDataProgramViewModel : DataProgramViewModelBase
@@ -393,7 +394,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             {
                 itestProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
-            itestProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.CalibrationAndVerification;
+            itestProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             
             itestProgramConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { uutBaseInfo };
             return itestProgramConfiguration;

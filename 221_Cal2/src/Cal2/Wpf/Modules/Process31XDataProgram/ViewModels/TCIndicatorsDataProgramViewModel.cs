@@ -36,6 +36,7 @@ using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [PartCreationPolicy(CreationPolicy.NonShared), ExportViewModel("Cal2DataProgram_TCIndicatorsVM")]
     class TCIndicatorsDataProgramViewModel : DataProgramViewModelBase
     {
@@ -443,7 +444,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 testProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
             
-            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataProgram;
+            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             testProgramConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { uutBaseInfo };
 
             return testProgramConfiguration;

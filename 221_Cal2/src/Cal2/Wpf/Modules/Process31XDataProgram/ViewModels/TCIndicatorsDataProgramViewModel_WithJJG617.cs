@@ -42,6 +42,7 @@ using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2DataProgram_TCIndicatorsVM_WithJJG617")]
     public class TCIndicatorsDataProgramViewModel_WithJJG617 : DataProgramViewModelBase
@@ -571,7 +572,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             {
                 testProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
-            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.ManualCalibration;
+            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             testProgramConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo> { uutBaseInfo };
             return testProgramConfiguration;
         }

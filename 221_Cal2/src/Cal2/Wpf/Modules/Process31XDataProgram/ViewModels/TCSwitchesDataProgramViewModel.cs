@@ -31,6 +31,7 @@ using Cal2.DataAccess;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 热电偶温度开关校准数据录入VM
     /// </summary>
@@ -612,7 +613,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 testProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
 
-            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.ManualCreate;
+            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             testProgramConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { uutBaseInfo };
 
             return testProgramConfiguration;

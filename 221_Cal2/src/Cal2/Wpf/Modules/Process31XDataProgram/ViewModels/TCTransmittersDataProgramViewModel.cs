@@ -43,6 +43,7 @@ using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2DataProgram_TCTransmittersVM")]
     public class TCTransmittersDataProgramViewModel : DataProgramViewModelBase
@@ -536,7 +537,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 retVal.UUTType = uutConfiguration.CurrentUUTType;
             }
 
-            retVal.CallEntry = TestProgramConfiguration.TestProgramCallEntry.OutsideCall;
+            retVal.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             retVal.UUTObjects = new ObservableCollection<UUTBaseInfo>();
             retVal.UUTObjects.Add(uutBaseInfo);
 

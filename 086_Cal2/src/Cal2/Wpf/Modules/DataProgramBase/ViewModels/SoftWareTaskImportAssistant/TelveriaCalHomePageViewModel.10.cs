@@ -30,6 +30,7 @@ using Telveria.FW.Machine.IXVOTRA;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel: EmbedToolViewModel
     {
         /// <summary>

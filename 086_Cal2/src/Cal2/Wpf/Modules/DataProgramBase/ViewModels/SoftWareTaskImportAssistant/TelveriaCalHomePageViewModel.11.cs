@@ -32,6 +32,7 @@ using Newtonsoft.Json;
 
 namespace  Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
         private CalibrationRecord ConvertConST31XRTDInditorTaskData(IXVOTRACalTask task, UUT u)

@@ -35,6 +35,7 @@ using System.Windows;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
         private CalibrationRecord ConvertConST31XTCIndicatorTaskData(IXVOTRACalTask task, UUT u)

@@ -29,6 +29,7 @@ using Newtonsoft.Json;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// 任务导入首页
     /// </summary>

@@ -25,6 +25,7 @@ using System.Text;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     #region Process
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {

@@ -39,6 +39,7 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
 

@@ -37,6 +37,7 @@ using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
         #region TaskImportWizard2023/07/31 ConST3×—Loop

@@ -36,6 +36,7 @@ using Telveria.FW.Common;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// EmbedTool的HomePage管理器
     /// </summary>

@@ -35,6 +35,7 @@ using PointInfoModels = Cal2.DataAccess.QuickMsg.PointInfoModels;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
         private CalibrationRecord ConvertConST811IPConverterTaskData(ConST811IPConverterTaskInfo task, UUT u)

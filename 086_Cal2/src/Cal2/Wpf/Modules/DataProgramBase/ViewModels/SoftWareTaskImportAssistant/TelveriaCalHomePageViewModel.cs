@@ -39,6 +39,7 @@ using Cal2.UserPlugs.UserPlugsBase;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     [Cal2.Windows.Mvvm.ExportViewModel("Cal2_EmbedToolViewModel_LorlaVex")]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel

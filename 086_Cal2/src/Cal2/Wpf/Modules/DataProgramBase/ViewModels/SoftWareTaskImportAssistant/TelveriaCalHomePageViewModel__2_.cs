@@ -29,6 +29,7 @@ using Telveria.FW.Machine.IXVOTRA;
 using Telveria.FW.Machine.Base;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : Cal2.Wpf.ModuleBase.EmbedTools.EmbedToolViewModel
     {   
         /// <summary>
