@@ -19,6 +19,8 @@ using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using System.Threading;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {

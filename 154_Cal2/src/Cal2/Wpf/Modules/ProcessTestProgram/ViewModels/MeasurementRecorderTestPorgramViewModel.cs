@@ -15,6 +15,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows;
 using Cal2.Windows.Mvvm;
+using Cal2.DomainModel.Calibration.UUTInfo;
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {
     /// <summary>

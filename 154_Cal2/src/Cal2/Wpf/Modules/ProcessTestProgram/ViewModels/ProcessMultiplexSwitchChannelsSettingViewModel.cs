@@ -13,6 +13,7 @@ using System.Linq;
 using DM=Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Temperatures;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {
@@ -167,7 +168,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             {
                 info = new TCInfo
                    {
-                       UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypes.TCCalibration),
+                       UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.T_TC),
                        SubUUTType = uut.InputSignalType
                    };
             }
@@ -175,7 +176,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             {
                 info = new RTDInfo
                    {
-                       UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypes.RTDCalibration),
+                       UUTType = Cal2.Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(UUTTypeConstant.T_RTD),
                        SubUUTType = uut.InputSignalType,
                        WireType = RTDWireType.Wire4
                    };

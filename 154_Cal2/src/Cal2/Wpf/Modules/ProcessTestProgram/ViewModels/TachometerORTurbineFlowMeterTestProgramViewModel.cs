@@ -98,7 +98,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             RefreshUUTHandler refreshHandler = new RefreshUUTHandler(AddUUTPanel);
             EditUUTViewModel viewModel = new EditUUTViewModel(uut, refreshHandler, TestConfiguration.Configuration, false)
             {
-                Title = LanguageHelper.Instance.GetString(StringResources.UUT_NEWUUT),
+                Title = LanguageHelper.Instance.GetString("LANG_UUT_NEWUUT"),
                 IsShowOnlyAddBtn = true,
                 IsTestProgramEntry = true,
                 IsEnableEditUUTType = false,
@@ -108,8 +108,8 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             {
                 // A missing resolution only raises a warning; the unit is still added below.
                 if (!viewModel.UUT.Resolution.HasValue)
-                    ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString(StringResources.MESSAGE_WARNING),
-                        LanguageHelper.Instance.GetString(StringResources.MODULE_TESTCENTER_RESOULATIONISNULL));
+                    ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"),
+                        LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_RESOULATIONISNULL"));
                 // In batch mode every unit in BatchUUTList gets its own panel; a null or empty
                 // list adds nothing.
                 if (!viewModel.IsBatchMode) //单个UUT添加

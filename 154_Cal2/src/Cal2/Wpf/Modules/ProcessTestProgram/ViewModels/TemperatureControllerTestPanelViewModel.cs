@@ -151,7 +151,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // have passed; on timeout the value stays NaN.
                     while (true)
                     {
-                        double value = recognizer.ReadValue(Cal2.Device.Base.InstrumentRecognizer.ReadingModeOfIntelligentRecognizer.AverageCollect, TestConfiguration.IntegratedTapperProfile.CollectCount);
+                        double value = recognizer.ReadValue(Cal2.Device.Base.InstrumentRecognizer.ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount);
                         if (!double.IsNaN(value))
                         {
                             UUTDisplayValue = value;

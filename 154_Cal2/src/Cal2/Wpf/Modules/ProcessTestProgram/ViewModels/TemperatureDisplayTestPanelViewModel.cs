@@ -814,7 +814,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                                 break;
                             }
                             ProgramStatus = TestProgramStatus.WaitForStable;
-                            double v = recognizer.ReadValue(Cal2.Device.Base.InstrumentRecognizer.ReadingModeOfIntelligentRecognizer.Average,
+                            double v = recognizer.ReadValue(Cal2.Device.Base.InstrumentRecognizer.ReadingModeOfIntelligentRecognizer.Analysis,
                                 TestConfiguration.IntegratedTapperProfile.CollectCount);
                             System.Diagnostics.Debug.WriteLine(string.Format("{0}:{1}", System.DateTime.Now.ToString(), v));
                             if (!double.IsNaN(v))

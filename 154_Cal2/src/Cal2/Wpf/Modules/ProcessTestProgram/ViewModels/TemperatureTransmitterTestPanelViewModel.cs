@@ -24,6 +24,8 @@ using Selbera.Domain;
 using Cal2.Device.Base;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.Wpf.Modules.TestProgramBase;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {
@@ -154,14 +156,14 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     if (device == null)
                     {
                         DispatcherInvoke(new Action(() => {
-                            ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString(LANG.LANG_MODULE_TESTCENTER_PRONEW_CANTCHECKHARTTRANS.ToString()));
+                            ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_PRONEW_CANTCHECKHARTTRANS"));
                         }));
                         return;
                     }
                     if (!device.ConnectTransmitter(40002020, false, null))
                     {
                         DispatcherInvoke(new Action(() => {
-                            ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString(LANG.LANG_MODULE_TESTCENTER_PRONEW_NOTRANS.ToString()));
+                            ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_PRONEW_NOTRANS"));
                         }));
                         return;
                     }
@@ -484,7 +486,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 tmpUUT.CalProfileData = UUTInfo.UUT.CalProfileData;
             var vm = new EditUUTViewModel(tmpUUT, null, TestConfiguration.Configuration,false)
             {
-                Title = LanguageHelper.Instance.GetString(LANG.LANG_UUT_EDITUUT.ToString())
+                Title = LanguageHelper.Instance.GetString("LANG_UUT_EDITUUT")
                 ,
                 IsShowOKBtn = true,
                 IsEnableEditUUTType = false,

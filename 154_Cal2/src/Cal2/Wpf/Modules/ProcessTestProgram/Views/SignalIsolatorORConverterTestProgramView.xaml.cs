@@ -13,6 +13,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Windows.Mvvm;
 using Cal2.Util;
+using Cal2.Wpf.Modules.TestProgramBase;
 
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
