@@ -458,7 +458,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// 单条记录按只含这一条记录的集合打开
+        /// A single record opens as a group of that one record
         /// </summary>
         public override void CreateByCalibrationRecord(CalibrationRecord record)
         {

@@ -9,8 +9,8 @@ using Cal2.Windows.Mvvm;
 namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 {
     /// <summary>
-    /// 一个检定点在各被校器具上的数据（检定数据表的一行）：每台器具一项，没有该检定点的器具为
-    /// NullSetPointData 占位
+    /// One set point across the UUT columns (one row of the test data grid): one entry per UUT, a
+    /// NullSetPointData placeholder for a UUT without the point
     /// </summary>
     public class TemperatureSetPointDataViewModel : SimpleViewModel
     {
@@ -21,7 +21,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         private SetPointDataBase _SetPointSummaryInfo;
 
         /// <summary>
-        /// 可选的循环序号（1 到循环次数）
+        /// The cycle numbers to choose from (1 to the cycle count)
         /// </summary>
         public List<int> SequenceNumberList
         {
@@ -30,7 +30,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// 是否显示第二参考（加强采集模式）
+        /// Whether the second reference is shown (strengthened collection mode)
         /// </summary>
         public bool IsShowSecondRef
         {
@@ -39,7 +39,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// 是否显示设定点的不确定度信息
+        /// Whether the set point's uncertainty information is shown
         /// </summary>
         public bool IsShowSetPointUncertaintInfo
         {
@@ -48,7 +48,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// 各被校器具在该检定点的数据，顺序同器具列
+        /// Each UUT's data at the point, in the order of the UUT columns
         /// </summary>
         public ObservableCollection<SetPointDataBase> UUTSetPointDataList
         {
@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// 代表该检定点的数据：第一项有效的器具数据，没有时为第一项器具数据
+        /// The data that stands for the point: the first valid UUT entry, else the first UUT entry
         /// </summary>
         public SetPointDataBase SetPointSummaryInfo
         {
@@ -66,7 +66,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// 各器具的温度设定点数据（不含占位项）
+        /// The UUTs' temperature set-point data (placeholders left out)
         /// </summary>
         private IEnumerable<TemperatureSetPointDataBase> TemperatureSetPointDatas
         {
@@ -74,7 +74,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// 计算后重新选出代表数据，并刷新不确定度信息的显示
+        /// After a calculation, picks the data that stands for the point again and refreshes the uncertainty display
         /// </summary>
         public void InitializeSetPointDataViewModel()
         {
@@ -90,7 +90,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// 取得各器具数据的温度参考及电测参考（按设备号去重）
+        /// The temperature and electrical references of the UUTs' data (one per device ID)
         /// </summary>
         public void GetReferences(out List<LabDevice> devices_T, out List<LabDevice> devices_E)
         {
@@ -106,7 +106,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// 取得各器具数据的其他设备（按设备号去重）
+        /// The other devices of the UUTs' data (one per device ID)
         /// </summary>
         public void GetOtherDevices(out List<LabDevice> devices_C, out List<LabDevice> devices_F)
         {
@@ -122,7 +122,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// 各器具数据的参考均有效时为 true
+        /// True when the references of every UUT's data are valid
         /// </summary>
         public bool IsValidReference()
         {
@@ -130,7 +130,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// 按新的温度参考更新各器具的数据
+        /// Updates each UUT's data with the new temperature reference
         /// </summary>
         public void RefreshSetPointDatasReference(LabDevice device)
         {
@@ -139,7 +139,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// 按新的其他设备更新各器具的数据
+        /// Updates each UUT's data with the new other devices
         /// </summary>
         public void RefreshSetPointDatasOtherDevices(List<LabDevice> devices)
         {

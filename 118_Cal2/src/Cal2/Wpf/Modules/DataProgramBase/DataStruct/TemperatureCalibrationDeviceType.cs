@@ -1,24 +1,24 @@
 namespace Cal2.Wpf.Modules.DataProgramBase.DataStruct
 {
     /// <summary>
-    /// 温度记录中计量设备的类别
+    /// The role of a calibration device in a temperature record
     /// </summary>
     public enum TemperatureCalibrationDeviceType
     {
         /// <summary>
-        /// 温度标准器
+        /// Temperature reference
         /// </summary>
         T_Reference,
         /// <summary>
-        /// 电测标准器
+        /// Electrical reference
         /// </summary>
         E_Reference,
         /// <summary>
-        /// 湿度标准器
+        /// Humidity reference
         /// </summary>
         H_Reference,
         /// <summary>
-        /// 配套设备
+        /// Peripheral equipment
         /// </summary>
         OtherDevice,
     }

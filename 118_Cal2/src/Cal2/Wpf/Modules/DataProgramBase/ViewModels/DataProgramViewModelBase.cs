@@ -702,7 +702,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 校验计量设备：参考设备未被设置为可不选时，记录至少要有一台计量设备
+        /// Checks the calibration devices: unless references are set as optional, the record needs at least one
         /// </summary>
         protected virtual bool ValidCalibrationDevice(ref string errorMessage)
         {
@@ -1682,9 +1682,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
         #endregion
 
-        #region 数据程序的公共成员
+        #region Data program members
         /// <summary>
-        /// 测试数据的类型；导入任务时按此类型创建测试数据，不指定时为 null
+        /// The type of the test data, which task imports create; null when the program names none
         /// </summary>
         public virtual Type TestDataReflectionType
         {
@@ -1692,7 +1692,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 是否按 JJG 规程计量
+        /// Whether the record is calibrated by a JJG regulation
         /// </summary>
         public virtual bool IsJJGStandardType
         {
@@ -1700,14 +1700,14 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 设置测试数据的默认值；由具体的数据程序填写
+        /// Sets the default values of the test data; the programs fill them in
         /// </summary>
         public virtual void SetDefaultValue(TestDataBase testData)
         {
         }
 
         /// <summary>
-        /// 打开一组记录；只处理单条记录的数据程序打开其中的第一条
+        /// Opens a group of records; a program that handles one record opens the first
         /// </summary>
         public virtual void CreateByCalibrationRecord(ObservableCollection<CalibrationRecord> records)
         {
@@ -1715,7 +1715,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 根据温度校准任务初始化记录；不支持由任务创建记录的数据程序返回 false
+        /// Initializes the record from a temperature task; programs that cannot build a record from a task return false
         /// </summary>
         public virtual bool InitializeCalibrationRecordByCalTask(CalibrationRecord record, TemperatureCalTask task)
         {
@@ -1723,7 +1723,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 根据温场校准任务初始化记录；不支持由任务创建记录的数据程序返回 false
+        /// Initializes the record from a temperature-field task; programs that cannot build a record from a task return false
         /// </summary>
         public virtual bool InitializeCalibrationRecordByCalTask(CalibrationRecord record, TempFieldCalTask task)
         {
@@ -1731,7 +1731,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 显示不确定度；没有不确定度评定的数据程序不显示
+        /// Shows the uncertainty; programs without an uncertainty evaluation show nothing
         /// </summary>
         public virtual void ShowUncertianty(string title = "")
         {
@@ -1739,7 +1739,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
         private bool _CanSavedReacord = true;
         /// <summary>
-        /// 是否可以保存记录
+        /// Whether the record may be saved
         /// </summary>
         public bool CanSavedReacord
         {
@@ -1748,22 +1748,22 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 窗体是否已加载
+        /// Whether the window has loaded
         /// </summary>
         public bool IsFormLoaded { get; set; }
 
         /// <summary>
-        /// 是否保存过记录；退出模块时，记录列表据此刷新数据
+        /// Whether a record was saved; the record list refreshes on leaving the module when it was
         /// </summary>
         public bool IsSavedOperation { get; set; }
 
         /// <summary>
-        /// 是否需要重新计算不确定度
+        /// Whether the uncertainty has to be calculated again
         /// </summary>
         public bool IsNeedCalclulateUncertainty { get; set; }
 
         /// <summary>
-        /// 是否为 XCal 版本
+        /// Whether this is the XCal edition
         /// </summary>
         public bool IsXCal
         {
@@ -1772,7 +1772,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
         private bool _IsShowSwitchDataModelButton;
         /// <summary>
-        /// 是否显示切换数据模式按钮
+        /// Whether the switch-data-mode button is shown
         /// </summary>
         public bool IsShowSwitchDataModelButton
         {
@@ -1782,7 +1782,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
         private DateTime? _CalDateStartSelect;
         /// <summary>
-        /// 校准日期可选的起始日期
+        /// The earliest calibration date that may be chosen
         /// </summary>
         public DateTime? CalDateStartSelect
         {
@@ -1792,7 +1792,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
         private List<string> _UUTManufacturerNameList;
         /// <summary>
-        /// 制造厂列表
+        /// Manufacturer names offered for the UUTs
         /// </summary>
         public List<string> UUTManufacturerNameList
         {
@@ -1811,7 +1811,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
         private List<string> _UUTInstallLocationList;
         /// <summary>
-        /// 安装地点列表
+        /// Install locations offered for the UUTs
         /// </summary>
         public List<string> UUTInstallLocationList
         {
@@ -1830,7 +1830,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
         private ManageMeasurementStandardInfoCommandTM _ManageMeasurementStandarInfoCommand;
         /// <summary>
-        /// 管理参校套件
+        /// Manages the measurement standards of the record
         /// </summary>
         public ManageMeasurementStandardInfoCommandTM ManageMeasurementStandarInfoCommand
         {
@@ -1839,7 +1839,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 按登录用户的权限设置记录的预览、打印、导出、上传及审核按钮
+        /// Shows the record preview, print, export, upload and audit buttons by the logged-in user's authorities
         /// </summary>
         protected void InitializeAuthoritys()
         {
@@ -1852,7 +1852,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 设置记录号（已有记录号时不变）
+        /// Sets the record number (an existing number stays)
         /// </summary>
         protected void SetRecordNo(CalibrationInfo calibrationInfo, UUTBaseInfo uutInfo)
         {
@@ -1860,7 +1860,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 设置当前记录的检定周期
+        /// Sets the calibration interval of the current record
         /// </summary>
         protected void InitializeCalibrationInterval()
         {
@@ -1868,7 +1868,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 设置检定周期：被校器具有自己的周期时用它，否则用该器具类型定义的周期，都没有时为 12 个月
+        /// Sets the calibration interval: the UUT's own, else the period defined for its type, else 12 months
         /// </summary>
         protected void InitializeCalibrationInterval(CalibrationInfo calibrationInfo, UUTBaseInfo uutInfo)
         {
@@ -1893,7 +1893,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 预览窗口关闭后重新读取记录的审核人、审核日期及审核状态
+        /// Reloads the record's auditor, audit date and audit state after the preview window closes
         /// </summary>
         protected void ReloadRecord(object sender, EventArgs e)
         {
@@ -1913,10 +1913,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
         #endregion
 
-        #region 读数图片
+        #region Reading images
         private bool _IsShowAsFoundReadingImage;
         /// <summary>
-        /// 是否显示所选 AsFound 测量点的读数图片按钮
+        /// Whether the reading-image button of the selected as-found point is shown
         /// </summary>
         public bool IsShowAsFoundReadingImage
         {
@@ -1926,7 +1926,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
         private bool _IsShowAsLeftReadingImage;
         /// <summary>
-        /// 是否显示所选 AsLeft 测量点的读数图片按钮
+        /// Whether the reading-image button of the selected as-left point is shown
         /// </summary>
         public bool IsShowAsLeftReadingImage
         {
@@ -1936,7 +1936,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
         private bool _IsShowAsFoundExportReadingImage;
         /// <summary>
-        /// 是否显示导出 AsFound 读数图片按钮
+        /// Whether the export-as-found-reading-images button is shown
         /// </summary>
         public bool IsShowAsFoundExportReadingImage
         {
@@ -1946,7 +1946,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
         private bool _IsShowAsLeftExportReadingImage;
         /// <summary>
-        /// 是否显示导出 AsLeft 读数图片按钮
+        /// Whether the export-as-left-reading-images button is shown
         /// </summary>
         public bool IsShowAsLeftExportReadingImage
         {
@@ -1955,7 +1955,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 所选 AsFound 测量点的读数图片；没有读数图片的数据程序为空
+        /// The reading images of the selected as-found point; empty for programs without reading images
         /// </summary>
         public virtual List<ImageOfReading> PrepareAsFoundShowReadingImage()
         {
@@ -1963,7 +1963,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 所选 AsLeft 测量点的读数图片；没有读数图片的数据程序为空
+        /// The reading images of the selected as-left point; empty for programs without reading images
         /// </summary>
         public virtual List<ImageOfReading> PrepareAsLeftShowReadingImage()
         {
@@ -1971,7 +1971,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 把测试数据的读数图片导出到目录；没有读数图片的数据程序不导出，返回 false
+        /// Exports the reading images of the test data to the folder; programs without reading images export nothing and return false
         /// </summary>
         protected virtual bool DoExportReadingImage(string dataSaveFolder, TestDataBase testDataBase)
         {
@@ -1979,7 +1979,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 让用户选择导出目录，并在其中建立以记录号（及数据类型）命名的记录目录；取消或建立失败时返回 null
+        /// Lets the user choose an export folder and creates in it a folder named after the record number (and data type); null when cancelled or when it cannot be created
         /// </summary>
         protected string CreateCalRecordFolder(TestDataType dataType)
         {
@@ -2123,7 +2123,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
         private bool _IsShowErrorLineDataLable;
         /// <summary>
-        /// 误差曲线是否显示数据标签
+        /// Whether the error line shows data labels
         /// </summary>
         public bool IsShowErrorLineDataLable
         {
@@ -2133,7 +2133,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
         private VerticalAxisType _ChartVerticalAxisType = VerticalAxisType.Percent;
         /// <summary>
-        /// 纵坐标类型
+        /// The vertical axis type
         /// </summary>
         public VerticalAxisType ChartVerticalAxisType
         {
@@ -2170,7 +2170,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 组合图表纵坐标标题：按值显示时用设定点单位，按百分比显示时用 %
+        /// Builds the vertical axis title: the set-point unit for values, % for percentages
         /// </summary>
         public virtual string CombineVerticalHeader(string unitString)
         {
@@ -2188,7 +2188,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 按输入信号范围设置横坐标范围，两端各留出范围的 10%
+        /// Sets the horizontal range from the input signal range, with 10% of the span added at each end
         /// </summary>
         public void SetHorizontalByRange(double up, double down)
         {
@@ -2200,7 +2200,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 按温度设定点范围设置横坐标范围，两端各留出范围的 10%
+        /// Sets the horizontal range from the temperature set points, with 10% of the span added at each end
         /// </summary>
         public void SetTemperatureHorizontalByRange(double up, double down)
         {
@@ -2208,7 +2208,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 按温度计的测量范围设置横坐标范围
+        /// Sets the horizontal range from the thermometer's measuring range
         /// </summary>
         public void SetHorizontalByTemperatureGaugeRange(TemperatureUUTInfo temperatureGaugeInfo)
         {
@@ -2218,7 +2218,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// 根据准确度设置纵坐标范围
+        /// Sets the vertical range from the accuracy
         /// </summary>
         public virtual void SetTemperatureVerticalRangeByAccuracy(TemperatureUUTInfo temperatureGaugeInfo, TestDataBase data)
         {

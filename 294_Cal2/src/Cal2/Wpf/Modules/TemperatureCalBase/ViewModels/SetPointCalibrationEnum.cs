@@ -24,6 +24,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         /// 停止
         /// </summary>
         Stop,
+        /// <summary>
+        /// The point needs to be tested again.
+        /// </summary>
+        NeedRetest,
+        /// <summary>
+        /// No request; keep waiting.
+        /// </summary>
+        NoRequestContinueWaiting,
     }
     /// <summary>
     /// 校准流程
@@ -115,5 +123,117 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         /// 反恒温控温合格后采集数据判稳
         /// </summary>
         JudgingStableBeforeCollectingData,
+        /// <summary>
+        /// After the displacement has been raised.
+        /// </summary>
+        AfterTheDisplacementRaised,
+        /// <summary>
+        /// Showing the balance data.
+        /// </summary>
+        BalanceDisplayData,
+        /// <summary>
+        /// Calibrating.
+        /// </summary>
+        Calibrating,
+        /// <summary>
+        /// Calibration completed.
+        /// </summary>
+        CalibratingCompleted,
+        /// <summary>
+        /// Checking the result.
+        /// </summary>
+        CheckResult,
+        /// <summary>
+        /// Controlling the temperature.
+        /// </summary>
+        ControllingTemperature,
+        /// <summary>
+        /// Cooling to the target temperature.
+        /// </summary>
+        CoolTargetTemperature,
+        /// <summary>
+        /// Cooling.
+        /// </summary>
+        CoolingTask,
+        /// <summary>
+        /// Collecting data.
+        /// </summary>
+        DataCollect,
+        /// <summary>
+        /// Data collection over.
+        /// </summary>
+        DataCollectOver,
+        /// <summary>
+        /// Collecting the DUT data.
+        /// </summary>
+        DutCollectDataActive,
+        /// <summary>
+        /// Correcting the error datum.
+        /// </summary>
+        HealingErrorDatum,
+        /// <summary>
+        /// Normal stop.
+        /// </summary>
+        NormalStop,
+        /// <summary>
+        /// Handling an over-temperature.
+        /// </summary>
+        OverTemperatureTask,
+        /// <summary>
+        /// Heated up to temperature after power-on.
+        /// </summary>
+        PowerOnProgressTempAch,
+        /// <summary>
+        /// Asking for a manual reset.
+        /// </summary>
+        ShowInfoForManualReset,
+        /// <summary>
+        /// Starting the heating source.
+        /// </summary>
+        StartUpHeatingSource,
+        /// <summary>
+        /// Collecting the standard data.
+        /// </summary>
+        StdCollectDataActive,
+        /// <summary>
+        /// Collecting after the adjustment of the first stroke.
+        /// </summary>
+        Stroke1Adjust2Collect,
+        /// <summary>
+        /// Collecting after the adjustment of the second stroke.
+        /// </summary>
+        Stroke2Adjust3Collect,
+        /// <summary>
+        /// Temperature control settling.
+        /// </summary>
+        TemperatureControlValing,
+        /// <summary>
+        /// Waiting at the test point.
+        /// </summary>
+        TestPoint_Wait,
+        /// <summary>
+        /// Thermal simulation collecting.
+        /// </summary>
+        ThermalSimulationCollecting,
+        /// <summary>
+        /// Undoing the deflection.
+        /// </summary>
+        Undeflection,
+        /// <summary>
+        /// Uniformity test.
+        /// </summary>
+        UniformityTest,
+        /// <summary>
+        /// Stopped by the user.
+        /// </summary>
+        UserStop,
+        /// <summary>
+        /// Waiting for the pre-test.
+        /// </summary>
+        WaitingPreTest,
+        /// <summary>
+        /// Waiting for a process event.
+        /// </summary>
+        WaitingProcessEvent,
     }
 }
