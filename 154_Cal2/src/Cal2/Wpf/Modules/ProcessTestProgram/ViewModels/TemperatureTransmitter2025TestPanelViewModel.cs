@@ -113,7 +113,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     }
 
                     var status = fieldbusTransmitter.ConnectTransmitter(
-                        (int)SubUUTTypeConstant.PROCESS_TRANSMITTER_HART, false);
+                        (int)SubUUTTypeConstant.PROCESS_TRANSMITTER_HART, false, null);
                     if (!status)
                     {
                         this.DispatcherInvoke(() =>

@@ -26,6 +26,7 @@ using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
 {
+    using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
     [Cal2.Windows.Mvvm.ExportViewModel("Cal2Temperature_TransformerOilThermometerTestProgramVM")]
     [System.ComponentModel.Composition.PartCreationPolicy(System.ComponentModel.Composition.CreationPolicy.NonShared)]
     public class TransformerOilThermometerTestProgramVM : TemperatureTestProgramViewModelBase

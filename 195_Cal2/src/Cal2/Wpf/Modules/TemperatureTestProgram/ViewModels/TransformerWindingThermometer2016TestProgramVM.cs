@@ -38,6 +38,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
 {
+    using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
     /// <summary>
     /// 变压器绕组测温装置校验作业视窗ViewModel
     /// </summary>

@@ -25,6 +25,7 @@ using System.Threading;
 using System.Timers;
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
 {
+    using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2Temperature_TransformerWindingThermometerTestProgramVM")]
     public class TransformerWindingThermometerTestProgramVM : TemperatureTestProgramViewModelBase

@@ -50,7 +50,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                 var t = this.CalibrationTask.UUTList.FirstOrDefault() as TemperatureTransmitterInfo;
                 if (t != null && t.IsTDAPDevice)
                     return "AutoCollectDataProcessOfIndicator";
-                else if (t != null && t.SubUUTType.UUTTypeID == SubUUTTypeCollection.ThermocoupleTransmitter && t.OutputSignal.Type == SignalType.Temperature)
+                else if (t != null && t.SubUUTType.UUTTypeID == SubUUTTypeConstant.T_TRANSMITTER_GENERAL && t.OutputSignal.Type == SignalType.Temperature)
                     return "ManualCollectDataProcessOfIndicator";
                 else
                     return "AutoCollectDataProcessOfIndicator";
@@ -96,7 +96,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                 {
                     // If the connection fails, the error is queued to the UI thread without
                     // waiting, and false stops the run before the first set point.
-                    if (!fd.ConnectTransmitter(tuut.SubUUTType.UUTTypeID))
+                    if (!fd.ConnectTransmitter(tuut.SubUUTType.UUTTypeID, false, null))
                     {
                         DispatcherBeginInvoke(new Action(() =>
                         {
@@ -143,7 +143,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                 // A thermocouple transmitter is read through the measuring channel. The
                 // acquisition device returns either raw channel data or a PhysicalQuantity, and
                 // both are handled the same way.
-                if (dutPanel.UUTInfo.SubUUTType.UUTTypeID == SubUUTTypeCollection.ThermocoupleTransmitter)//热电偶输入的信号，先由热电偶转器件转换成mv，采集器件采集到调理器直接得到温度值
+                if (dutPanel.UUTInfo.SubUUTType.UUTTypeID == SubUUTTypeConstant.T_TRANSMITTER_GENERAL)//热电偶输入的信号，先由热电偶转器件转换成mv，采集器件采集到调理器直接得到温度值
                 {
                     if (dutPanel.ChannelInfo != null)//如果非控制模式，那么控制参数总是为null
                     {
@@ -165,7 +165,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                         }
                     }
                 }
-                else if (dutPanel.UUTInfo.SubUUTType.UUTTypeID == SubUUTTypeCollection.TemperatureFieldbusTransmitterHART)
+                else if (dutPanel.UUTInfo.SubUUTType.UUTTypeID == SubUUTTypeConstant.T_TRANSMITTER_HART)
                 {
                     if (dutPanel.ChannelInfo != null)//如果非控制模式，那么控制参数总是为null
                     {
@@ -231,7 +231,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                         }
                     }
                 }
-                else if (dutPanel.UUTInfo.SubUUTType.UUTTypeID == SubUUTTypeCollection.TemperatureFoundationFieldbusTransmitterFF)
+                else if (dutPanel.UUTInfo.SubUUTType.UUTTypeID == SubUUTTypeConstant.T_TRANSMITTER_FF)
                 {
                     if (dutPanel.ChannelInfo != null)//如果非控制模式，那么控制参数总是为null
                     {
@@ -291,7 +291,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                         }
                     }
                 }
-                else if (dutPanel.UUTInfo.SubUUTType.UUTTypeID == SubUUTTypeCollection.TemperatureProfibusTransmitterPA)
+                else if (dutPanel.UUTInfo.SubUUTType.UUTTypeID == SubUUTTypeConstant.T_TRANSMITTER_PROFIBUS)
                 {
                     if (dutPanel.ChannelInfo != null)//如果非控制模式，那么控制参数总是为null
                     {

@@ -566,7 +566,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurnace
                 {
                     if (ShowModalQuestion(
                             firstcp.SubscribedTestSolution.Name,
-                            LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_CONFIG_SOLUTION_BEFORE_CAL")
+                            LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_CONFIG_SOLUTION_BEFORE_CAL"), 0
                         ) == MessageBoxResult.Yes)
                     {
                         DispatcherInvoke(
@@ -818,7 +818,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurnace
                                 ShowModalQuestion(
                                     LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
                                     LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_ParasiticPotential_ZERO_ERROR1"),
-                                    MessageBoxResult.Yes
+                                    MessageBoxResult.Yes, 0
                                 ) != MessageBoxResult.Yes
                             )
                             {
@@ -826,7 +826,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.CalibrationFurnace
                                     ShowModalQuestion(
                                         LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
                                         LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_ParasiticPotential_ZERO_ERROR2"),
-                                        MessageBoxResult.No
+                                        MessageBoxResult.No, 0
                                     ) != MessageBoxResult.Yes
                                 )
                                 {

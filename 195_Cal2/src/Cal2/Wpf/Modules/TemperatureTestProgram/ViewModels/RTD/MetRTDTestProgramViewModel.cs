@@ -21,6 +21,7 @@ using Selbera.Domain.Electricity;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
 {
+    using Configuration = Cal2.Wpf.ModuleBase.Configuration;
 	/// <summary>
 	/// <para>****RTD温度设备测试方案ViewModel****。</para>
 	/// </summary>

@@ -244,7 +244,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
 
         public override TemperatureTestType TemperatureTestType
         {
-            get { return TemperatureTestType.RTD重复性检定; }
+            get { return TemperatureTestType.Repeatability; }
         }
         #endregion
 

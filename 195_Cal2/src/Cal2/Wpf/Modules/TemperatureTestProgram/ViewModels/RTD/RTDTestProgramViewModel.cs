@@ -36,6 +36,7 @@ using System.ComponentModel.Composition;
 using Cal2.DomainModel.TestConfiguration;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
 {
     /// <summary>

@@ -58,7 +58,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
         {
             get
             {
-                return TemperatureTestType.不确定度测试;
+                return TemperatureTestType.Uncertainty;
             }
         }
 

@@ -399,7 +399,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
                 bool xOk = false;
                 DispatcherInvoke(() =>
                 {
-                    xOk = ConfigDataAcquisitionChannel(false, ref isExitingSmartConnection);
+                    xOk = ConfigDataAcquisitionChannel(false, out isExitingSmartConnection);
                 });
                 if (xOk == false)
                     return false;

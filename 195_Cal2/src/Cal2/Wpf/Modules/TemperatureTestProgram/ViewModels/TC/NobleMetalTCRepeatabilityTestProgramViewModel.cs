@@ -25,7 +25,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TC
 
         public override Type TestDataReflectionType { get { return typeof(NobleMetalTC_RepeatabilityTestData); } }
 
-        public override TemperatureTestType TemperatureTestType { get { return TemperatureTestType.重复性测试; } }
+        public override TemperatureTestType TemperatureTestType { get { return TemperatureTestType.Repeatability; } }
 
         public override void WriteCurrentSetPointDataToTestData(TemperatureDUTTestPanel dutPanel, TestDataType dataType)
         {

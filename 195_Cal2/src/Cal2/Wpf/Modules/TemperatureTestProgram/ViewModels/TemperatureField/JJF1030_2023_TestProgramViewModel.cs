@@ -665,9 +665,9 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                 // The parameter set is chosen by the point's bound temperature. Interval, duration
                 // and holding times below all come from it.
                 CurrentCalibrationParameter = CalibrationTask.CalSetting.GetParameter(point.BindingCalPointTemperature);
-                MinimumOfFluctuation = new CollectionDataBase(DecimalDigits, DecimalDigits_T);
-                MaximumOfFluctuation = new CollectionDataBase(DecimalDigits, DecimalDigits_T);
-                DifferenceOfFluctuation = new CollectionDataBase(DecimalDigits, DecimalDigits_T);
+                MinimumOfFluctuation = new CollectionDataBase(DecimalDigits, DecimalDigits_T, 0);
+                MaximumOfFluctuation = new CollectionDataBase(DecimalDigits, DecimalDigits_T, 0);
+                DifferenceOfFluctuation = new CollectionDataBase(DecimalDigits, DecimalDigits_T, 0);
 
                 IsFluctuationTestCompleted = false;
                 InitFluctuationCollectionData();
@@ -680,8 +680,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                 EnableCollingRateTest = point.EnableDescControlTemperatureRate;
                 HeatingRateCollectionData = new CollectionDataMuster(StandardTestDataPanel, count);
 
-                MaxHeatingRate = new CollectionDataBase(DecimalDigits, DecimalDigits_T);
-                HeatingRateDeviation = new CollectionDataBase(DecimalDigits, DecimalDigits_T);
+                MaxHeatingRate = new CollectionDataBase(DecimalDigits, DecimalDigits_T, 0);
+                HeatingRateDeviation = new CollectionDataBase(DecimalDigits, DecimalDigits_T, 0);
 
                 IsHeatingRateTestCompleted = false;
                 #endregion
@@ -690,8 +690,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                 EnableHeatingRateTest = point.EnableAscControlTemperatureRate;
                 CollingRateCollectionData = new CollectionDataMuster(StandardTestDataPanel, count);
 
-                MaxCollingRate = new CollectionDataBase(DecimalDigits, DecimalDigits_T);
-                CollingRateDeviation = new CollectionDataBase(DecimalDigits, DecimalDigits_T);
+                MaxCollingRate = new CollectionDataBase(DecimalDigits, DecimalDigits_T, 0);
+                CollingRateDeviation = new CollectionDataBase(DecimalDigits, DecimalDigits_T, 0);
 
                 IsCollingRateTestCompleted = false;
                 #endregion
