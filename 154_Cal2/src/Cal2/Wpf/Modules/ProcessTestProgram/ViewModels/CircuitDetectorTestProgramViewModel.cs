@@ -18,7 +18,6 @@ using Cal2.DomainModel.Calibration.Profiles.Process;
 using Microsoft.Win32;
 using System.Windows.Threading;
 using Cal2.MetrologyBase;
-using ValueConverter = Cal2.Wpf.Modules.TestProgramBase.Converter.ValueConverter;
 using Cal2.Core;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData.Process;

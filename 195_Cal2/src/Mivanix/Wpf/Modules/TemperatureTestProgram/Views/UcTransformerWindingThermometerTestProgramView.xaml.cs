@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Cal2.Windows.UI;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
-using Container = Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Transformer.Container;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views
 {

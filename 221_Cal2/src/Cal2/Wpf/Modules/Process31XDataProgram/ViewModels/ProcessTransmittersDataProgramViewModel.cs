@@ -16,7 +16,6 @@ using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Business.Base;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 using Cal2Chart.Helper;
-using ReferenceStandard = Cal2.DomainModel.ReferenceStandard;
 using System.Collections.ObjectModel;
 using Cal2.Util;
 using System.Linq;
@@ -37,7 +36,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
-using Cal2.MetrologyBase.Pressure;
 using Cal2.Wpf.Business.Helper;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels

@@ -114,6 +114,38 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             return false;
         }
 
+        /// <summary>
+        /// Prepares the channels for the current set point: when the channel setting does not fit,
+        /// the user configures the channels once (and the setting is checked again), then the
+        /// channel profile is written to the device.
+        /// </summary>
+        public virtual bool InitializeCurrentSetPointChannelProfile()
+        {
+            if (!VerifyChannelSetting())
+            {
+                bool isExitingSmartConnection = false;
+                bool configured = false;
+                DispatcherInvoke(() =>
+                {
+                    configured = ConfigDataAcquisitionChannel(false, out isExitingSmartConnection);
+                });
+                if (!configured)
+                    return false;
+
+                if (!VerifyChannelSetting())
+                {
+                    ShowModalError(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_FAILED_VERIFY_CHANNEL_CONFIG"));
+                    return false;
+                }
+
+                // The device needs a moment after leaving a smart connection before it takes a
+                // profile.
+                if (isExitingSmartConnection)
+                    Thread.Sleep(2000);
+            }
+            return WriteChannelProfile();
+        }
+
         public virtual bool WriteChannelProfile()
         {
             List<DataAcquisitionChannelInfoBase> channelConfigs;

@@ -18,7 +18,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;

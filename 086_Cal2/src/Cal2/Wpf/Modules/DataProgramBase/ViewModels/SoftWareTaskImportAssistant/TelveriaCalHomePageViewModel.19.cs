@@ -31,7 +31,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Newtonsoft.Json;
 using Selbera.Domain;
 

@@ -8,7 +8,6 @@ using System;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Threading;
-using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Telveria.FW.Common;
 using Telveria.FW.DAO;
 using Telveria.FW.Machine.Base;

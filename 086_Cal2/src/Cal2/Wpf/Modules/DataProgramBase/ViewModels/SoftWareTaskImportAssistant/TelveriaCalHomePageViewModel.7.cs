@@ -30,8 +30,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Threading;
-using EquipmentType = Cal2.DomainModel.Calibration.EquipmentType;
-using PointInfoModels = Cal2.DataAccess.QuickMsg.PointInfoModels;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {

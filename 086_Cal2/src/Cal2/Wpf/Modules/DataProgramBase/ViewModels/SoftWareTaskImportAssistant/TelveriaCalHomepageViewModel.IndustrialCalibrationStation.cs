@@ -21,7 +21,6 @@ using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Device = Cal2.DomainModel.TestConfiguration.Device;
 using LabDevice = Cal2.DomainModel.TestConfiguration.LabDevice;
 using Cal2.MetrologyBase;
 

@@ -17,7 +17,6 @@ using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Helpers;
-using Cal2.UserInterfaceCommons.Resources;  //资源
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureSwitch
 {

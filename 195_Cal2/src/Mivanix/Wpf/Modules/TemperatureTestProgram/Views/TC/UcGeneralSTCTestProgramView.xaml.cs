@@ -7,7 +7,6 @@ using Cal2.Windows.UI;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
-using Container = Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.STC.Container;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
 {

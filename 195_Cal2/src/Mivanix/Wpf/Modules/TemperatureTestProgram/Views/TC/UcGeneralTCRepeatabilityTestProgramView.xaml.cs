@@ -7,7 +7,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TC;
 using Cal2.Wpf.Modules.TemperatureCalBase;
 using Cal2.Wpf.Modules.TemperatureCalBase.Controls;
-using TC = Cal2.Wpf.Modules.TemperatureCalBase.Configs.TC;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.Views.TC
 {
