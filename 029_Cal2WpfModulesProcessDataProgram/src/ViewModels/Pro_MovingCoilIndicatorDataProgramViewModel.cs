@@ -301,7 +301,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             this.RangeTextChangedCommand = new Cal2.Windows.Mvvm.DelegateCommand(new Action(this.RangeTextChanged));
 
 
-            IsConST = ACalProductInfo.Company == CompanyName.CONST;
+            IsConST = ACalProductInfo.Company == CompanyName.ConST;
             
             //测试项::根据不同产品决定变送器仪表测试项v
             ServiceConditionList = ServiceConditionType.GetServiceConditionType();

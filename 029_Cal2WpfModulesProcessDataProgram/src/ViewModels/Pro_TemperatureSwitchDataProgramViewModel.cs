@@ -593,7 +593,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
                     isAllowEditStandardValue = false;
                 }
             }
-            UUTCalProfileHelper h = new UUTCalProfileHelper(uut, profile, true, isAllowEditStandardValue, View, string.Empty);
+            UUTCalProfileHelper h = new UUTCalProfileHelper(uut, profile, true, isAllowEditStandardValue, MyViewWindow, string.Empty);
             // If the dialog is cancelled, nothing changes. On OK, the same new profile object is
             // given to both data sets and the calculated flag is cleared.
             if (!h.IsOK) return;

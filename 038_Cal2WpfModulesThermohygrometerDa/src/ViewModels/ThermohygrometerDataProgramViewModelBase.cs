@@ -108,7 +108,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerDataProgram.ViewModels
                 isNew = false;
             Cal2.Wpf.Business.Helper.UUTCalProfileHelper helper = new Cal2.Wpf.Business.Helper.UUTCalProfileHelper(uut, profile, true, isNew, MyViewWindow);
             if (!helper.IsOK) return;
-            profile = helper.Profile;
+            profile = helper.Profile as ThermohygrometerCalibrationProfile;
             // Changing the profile makes any earlier results stale, so the calculated flag is
             // cleared before the test data is rebuilt from the new profile.
             this.CalRecord.CalibrationInfo.IsCalculation = false;

@@ -1,6 +1,7 @@
 using Cal2.Metro.Controls;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Controls;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerDataProgram.Views
 {

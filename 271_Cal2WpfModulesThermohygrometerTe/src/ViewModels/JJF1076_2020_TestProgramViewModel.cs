@@ -52,7 +52,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerTestProgram.ViewModels
             JJF1076_2020_TestData testData = dutPanel.TestData as JJF1076_2020_TestData;
             var onlineSolutionVM = OnlineSolutionsManager.Instance.GetExistedOnlineSolutionViewModel(this.CalibrationTask.CalProfile.TestSolutionID);
 
-            if (this.CurrentItem.Type == ThermohygrometerCalItemType.TemperatureHumidityIndication)
+            if (this.CurrentItem.Type == ThermohygrometerCalItemType.Indicator)
             {
                 if (this.CurrentSetPoint.PointType == ThermohygroCalibrationPointType.HumidityPoint)
                 {

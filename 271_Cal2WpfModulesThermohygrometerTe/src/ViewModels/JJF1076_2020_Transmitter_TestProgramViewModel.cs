@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerTestProgram.ViewModels
 
             // Only the temperature and humidity indication item writes points; for any other item
             // the record is still updated below with unchanged test data.
-            if (this.CurrentItem.Type == ThermohygrometerCalItemType.TemperatureHumidityIndication)
+            if (this.CurrentItem.Type == ThermohygrometerCalItemType.Indicator)
             {
                 if (this.CurrentSetPoint.PointType == ThermohygroCalibrationPointType.HumidityPoint)
                 {

@@ -64,7 +64,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerTestProgram.ViewModels
             // Solution of the current calibration profile; the hysteresis and repeatability
             // branches read its direction and group from it.
             var solution = OnlineSolutionsManager.Instance.GetExistedOnlineSolutionViewModel(this.CalibrationTask.CalProfile.TestSolutionID); //当前测试方案
-            if (this.CurrentItem.Type == ThermohygrometerCalItemType.Indication) //indication
+            if (this.CurrentItem.Type == ThermohygrometerCalItemType.Indicator) //indication
             {
                 if (this.CurrentSetPoint.PointType == ThermohygroCalibrationPointType.HumidityPoint)  //湿度资料
                 {
@@ -83,7 +83,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerTestProgram.ViewModels
                     this.WritePointsToTestData(datas, dutPanel, false);
                 }
             }
-            else if (this.CurrentItem.Type == ThermohygrometerCalItemType.Hysteresis)//类型是迟滞
+            else if (this.CurrentItem.Type == ThermohygrometerCalItemType.Hysterisis)//类型是迟滞
             {
                 if (this.CurrentSetPoint.PointType == ThermohygroCalibrationPointType.HumidityPoint)
                 {

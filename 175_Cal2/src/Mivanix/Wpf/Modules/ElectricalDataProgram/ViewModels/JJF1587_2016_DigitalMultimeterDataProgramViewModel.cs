@@ -24,6 +24,7 @@ using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using Cal2.DomainModel.Calibration.UUTInfo;
 
 namespace Cal2.Wpf.Modules.ElectricalDataProgram.ViewModels
 {

@@ -935,7 +935,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             // symmetric points. Any earlier profile settings are overwritten on each rebuild.
             profile.Cycles = 1;
             profile.SetPointNumber = 5;
-            profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+            profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
             profile.Points = profile.AutoDivideSetPoints(CalRecord.UUTConfiguration);
 
             return profile;

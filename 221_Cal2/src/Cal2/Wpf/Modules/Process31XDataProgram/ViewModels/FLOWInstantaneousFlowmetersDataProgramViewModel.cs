@@ -33,6 +33,7 @@ using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using Environment = System.Environment;
     using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// NonShared gives each import its own view model, so records opened together never share
@@ -952,7 +953,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             // replaced here.
             profile.Cycles = 1;
             profile.SetPointNumber = 5;
-            profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+            profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
             // The points are derived from the values set just above, so they must be assigned
             // last.
             profile.Points = profile.AutoDivideSetPoints(CalRecord.UUTConfiguration);

@@ -572,7 +572,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 uutBaseInfo = new LOOPLimitSwitchesAlarmsGaugeInfo();
                 var gaugeInfo = uutBaseInfo as LOOPLimitSwitchesAlarmsGaugeInfo;
                 uutBaseInfo.UUTType = uutConfiguration.CurrentUUTType;
-                uutBaseInfo.SubUUTType = UUTTypeHelper.GetUUTSubType((long)10060010);
+                uutBaseInfo.SubUUTType = UUTTypeHelper.GetUUTSubType((int)10060010);
                 uutBaseInfo.UUTName = string.Empty;
                 uutBaseInfo.FactoryNo = string.Empty;
                 var pressureGaugeInfo = uutBaseInfo as LOOPLimitSwitchesAlarmsGaugeInfo;
@@ -992,7 +992,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             // There is always one cycle with one set point, so after this only cycle 1 is shown.
             profile.Cycles = 1;
             profile.SetPointNumber = 1;           
-            profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+            profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
             profile.Points = profile.AutoDivideSetPoints(CalRecord.UUTConfiguration);
             return profile;
         }

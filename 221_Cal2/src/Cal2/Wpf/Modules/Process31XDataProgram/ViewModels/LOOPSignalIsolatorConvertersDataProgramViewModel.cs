@@ -1010,7 +1010,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             profile.ValueUnit = pInfo.OutputUnitStr;
             profile.Cycles = 1;
             profile.SetPointNumber = 5;
-            profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+            profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
 
             profile.Points = profile.AutoDivideSetPoints(this.CalRecord.UUTConfiguration);
             return profile;

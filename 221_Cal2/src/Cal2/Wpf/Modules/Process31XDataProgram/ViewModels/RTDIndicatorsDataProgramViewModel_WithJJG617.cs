@@ -750,7 +750,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             information.CalIntervalTypes = CalibrationIntervalDateType.GetData();
             // The due date is derived from the calibration date set just above, so the order of
             // these two lines matters.
-            information.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(information.CalibrationDate, (double)information.CalIntervalValue, information.CalIntervalDateTypeObject);
+            information.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(information.CalibrationDate, (int)information.CalIntervalValue, information.CalIntervalDateTypeObject);
             information.VerificationDate = null;
             information.ReceivedDate = uutBaseInfo.ReceivedDate;
             GlobalDAO.GetEnvironmentInfo(information);

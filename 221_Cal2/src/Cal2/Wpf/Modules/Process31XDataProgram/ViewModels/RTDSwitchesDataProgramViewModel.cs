@@ -1121,7 +1121,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             // initialization changes Cycles afterwards.
             x.Cycles = 1;
             x.SetPointNumber = 1;//设置点数
-            x.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;  //设置方法为对称
+            x.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;  //设置方法为对称
             x.Points = x.AutoDivideSetPoints(CalRecord.UUTConfiguration);//设置对称设定点
             return x;
         }

@@ -1124,7 +1124,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             // here each time.
             profile.Cycles = 1;
             profile.SetPointNumber = 1;
-            profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+            profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
             profile.Points = profile.AutoDivideSetPoints(CalRecord.UUTConfiguration);
             // AutoDivideSetPoints runs after Range, Cycles, SetPointNumber and DivisionMethod are
             // assigned, so the points come from the new range and count. Moving it above those

@@ -936,7 +936,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             profile.ValueUnit = pInfo.UnitSelected.Display;
             profile.Cycles = 1;
             profile.SetPointNumber = 5;
-            profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+            profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
             // Set points are regenerated from the new range. Any earlier points are replaced.
             profile.Points = profile.AutoDivideSetPoints(CalRecord.UUTConfiguration);
             return profile;

@@ -336,21 +336,21 @@ namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.ViewModels
         public ObservableCollection<CalibrationDeviceInfo> CalibrationDeviceList
         {
             get { return _CalibrationDeviceList; }
-            set { SetPropertyValue(ref _CalibrationDeviceList, () => CalibrationDeviceList, value); }
+            set { SetPropertyValue(ref _CalibrationDeviceList, value, () => CalibrationDeviceList); }
         }
 
         private ListCollectionView _GroupedCalibrationDeviceList;
         public ListCollectionView GroupedCalibrationDeviceList
         {
             get { return _GroupedCalibrationDeviceList; }
-            set { SetPropertyValue(ref _GroupedCalibrationDeviceList, () => GroupedCalibrationDeviceList, value); }
+            set { SetPropertyValue(ref _GroupedCalibrationDeviceList, value, () => GroupedCalibrationDeviceList); }
         }
 
         private Cal2.SpaceModel.SpaceModel _SpaceModel;
         public Cal2.SpaceModel.SpaceModel SpaceModel
         {
             get { return _SpaceModel; }
-            set { SetPropertyValue(ref _SpaceModel, () => this.SpaceModel, value); }
+            set { SetPropertyValue(ref _SpaceModel, value, () => this.SpaceModel); }
         }
 
 
@@ -1268,7 +1268,7 @@ namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.ViewModels
             List<LabDevice> temperatureDevices = new List<LabDevice>();
             List<LabDevice> humidityDevices = new List<LabDevice>();
             List<LabDevice> electricityDevices = new List<LabDevice>();
-            testData.GetAllLabDevices(ref temperatureDevices, ref humidityDevices, ref electricityDevices);
+            testData.GetAllLabDevices(out temperatureDevices, out humidityDevices, out electricityDevices);
             foreach (LabDevice labDevice in temperatureDevices)
             {
                 if (labDevice != null
