@@ -8,8 +8,6 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Metro;
-using Cal2.MetroHelper;
-using Cal2.Resx;
 using Cal2.Util;
 using System.Xml;
 using System.Data;
@@ -27,15 +25,13 @@ using Cal2.Wpf.Business.ExportData;
 using Cal2.SpreadSheet.CertificateTemplate;
 using CalroLix;
 using Cal2.Wpf.Business.TemplateScripts;
-using Cal2.DataAccess.Procedures;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.Business.Helper.ISO17025;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Business.ExportData.ISO17025;
 using Cal2.DomainModel.Calibration.TestData;
 
 using Cal2.Wpf.ModuleBase.Localization;
 using System.ComponentModel;
+using UUTInfo = Cal2.DomainModel.Calibration.UUTInfo;
 
 namespace Cal2.Wpf.Business
 {
@@ -451,13 +447,13 @@ namespace Cal2.Wpf.Business
                 }
             }
 
-            if(GlobalParam.Instance.SealPolicy != ESealPolicy.None)//由策略决定是否打印章
+            if(GlobalParam.Instance.SealPolicy != ESealPolicy.Disable)//由策略决定是否打印章
             {
                 // A seal is added only when the policy names a stage and the certificate has
                 // reached that stage: test result, audit or approval.
-                if ((GlobalParam.Instance.SealPolicy == ESealPolicy.TestResult && cert.IsTestResult()) ||
-                  (GlobalParam.Instance.SealPolicy == ESealPolicy.Audit && cert.IsAudit()) ||
-                  (GlobalParam.Instance.SealPolicy == ESealPolicy.Approval && cert.IsApproval()))
+                if ((GlobalParam.Instance.SealPolicy == ESealPolicy.AfterTest && cert.IsTestResult()) ||
+                  (GlobalParam.Instance.SealPolicy == ESealPolicy.AfterAudit && cert.IsAudit()) ||
+                  (GlobalParam.Instance.SealPolicy == ESealPolicy.AfterApproval && cert.IsApproval()))
                 {
                     foreach (var commentRule in commentRules.Keys)
                     {

@@ -5,13 +5,11 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Util;
-using Cal2.Wpf.Business.Template.Certificate;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static Cal2.DomainModel.Calibration.TestData.Temperatures.JJF1991_TestData;
 
 namespace Cal2.Wpf.Business.ExportData
 {
@@ -364,7 +362,7 @@ namespace Cal2.Wpf.Business.ExportData
 
             // The reference correction comes from the temperature reference when compared against
             // the device record, and from the electrical reference otherwise.
-            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, spData.ReferenceType == TSetPointReferenceType.StandardVsDeviceRecord ? spData.RefCorrectionValue.ToString() : spData.ERefCorrectionValueString));
+            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, spData.ReferenceType == TSetPointReferenceType.TemperatureGauge ? spData.RefCorrectionValue.ToString() : spData.ERefCorrectionValueString));
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn + 2, spData.RefDataUnitString));
 
             data.Add(new NPOIValue(sheetName, startRow + 22, startColumn, spData.EUUTCorrectionValueString));

@@ -16,6 +16,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Threading;
+using Cal2.SpreadSheet.Utils;
 
 namespace Cal2.Wpf.Business.Helper
 {
@@ -844,13 +845,14 @@ namespace Cal2.Wpf.Business.Helper
         public static string GetDatabaseManagerButtonName()
         {
             bool isOfflineVersion = false;
-            // Offline and Demo builds, or an installer set to Offline, get the offline label.
-            if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.Offline ||
-                    ACalProductInfo.SoftwareVersion == WelteNixwareVersion.Demo)
+            // Offline builds and those with no licensed edition (Unknown), or an installer set to
+            // Offline, get the offline label.
+            if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.ACalOfflineNetwork ||
+                    ACalProductInfo.SoftwareVersion == WelteNixwareVersion.Unknown)
             {
                 isOfflineVersion = true;
             }
-            else if (ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.Offline)
+            else if (ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalOfflineNetwork)
             {
                 isOfflineVersion = true;
             }

@@ -20,10 +20,14 @@ using Cal2.Util.Broadcast;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Business.Views;
 using Cal2.Wpf.ModuleBase;
+using Localization = Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using System.Threading;
+using BroadcastLibrary;
+using ClientSession = Cal2.ServiceRef.DongleServiceReference.ClientSession;
+using CoreServiceResponseStatus = Cal2.ServiceRef.BaseServiceReference.CoreServiceResponseStatus;
 
 namespace Cal2.Wpf.Business.Base.ViewModels
 {
@@ -261,7 +265,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 IsShowManageLocalServerButton = true;
             }
             this.GetServerList();
-            this.DBTypeList = new ObservableCollection<DatabaseSystemType> { DatabaseSystemType.MsSqlServer, DatabaseSystemType.MySql };
+            this.DBTypeList = new ObservableCollection<DatabaseSystemType> { DatabaseSystemType.MSSQLServer, DatabaseSystemType.MySQL };
         }
         public DBManagementViewModel(bool showSelect) : this()
         {
@@ -402,7 +406,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                         // A tenant database is always taken as SQL Server on the same host as the
                         // application server.
                         this.ServerConfig.DbServer = serviceUri;
-                        this.ServerConfig.DbSystemType = DatabaseSystemType.MsSqlServer;
+                        this.ServerConfig.DbSystemType = DatabaseSystemType.MSSQLServer;
                         this.ServerConfig.Database = tenant.Config.DbName;
                         this.ServerConfig.UserID = tenant.Config.DbAccount;
                         this.ServerConfig.Password = tenant.Config.DbPassword;
@@ -446,7 +450,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                             // below. Only the instance name after the last '$' is kept. For
                             // example, "MSSQL$SQLEXPRESS" or "SQLEXPRESS" on host "srv" both
                             // become "srv\SQLEXPRESS".
-                            if (this.ServerConfig.DbSystemType == DatabaseSystemType.MsSqlServer)
+                            if (this.ServerConfig.DbSystemType == DatabaseSystemType.MSSQLServer)
                             {
                                 this.ServerConfig.DbServer = $@"{serviceUri}\{this.ServerConfig.DbServer.Split('$').LastOrDefault()}";
                             }
@@ -601,7 +605,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             var port = Cal2.Util.INIFile.ReadINIValue(userConfigFile, "Settings", "ACalServicePort");
             if (string.IsNullOrEmpty(port))
             {
-                if (ACalProductInfo.Company == CompanyName.OBRIREN)
+                if (ACalProductInfo.Company == CompanyName.ConST)
                     return "8400";
                 else
                     return "8500";
@@ -622,7 +626,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 if (bRes)
                 {
 
-                    bRes = Cal2Context.Test(out error);
+                    bRes = Cal2Context.Test(ref error);
                 }
                 if (bRes)
                 {
@@ -654,7 +658,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                                     {
                                         return;
                                     }
-                                    bRes = Cal2Context.Test(out error);
+                                    bRes = Cal2Context.Test(ref error);
                                     if (bRes)
                                     {
                                         ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_USER_LOGIN_DBCONFIG_CONNECTION"));
@@ -906,7 +910,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 try
                 {
                     var res = baseServiceHelper.GetDbConnectionString();
-                    if (res.Status == CoreServiceResponseStatus.Success)
+                    if (res.Status == CoreServiceResponseStatus.OK)
                     {
                         var local = serverConfig.FirstOrDefault(t => t.ServerUri.Equals(srvUri));
                         if (local == null)
