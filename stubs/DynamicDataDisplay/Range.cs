@@ -2,7 +2,7 @@
 // chart's horizontal or vertical extent).
 using System;
 
-namespace Microsoft.Research.DynamicDataDisplay
+namespace Microsoft.Research.DynamicDataDisplay.Charts
 {
     /// <summary>
     /// The values from Min to Max.
@@ -40,7 +40,10 @@ namespace Microsoft.Research.DynamicDataDisplay
             return string.Format("[{0}, {1}]", Min, Max);
         }
     }
+}
 
+namespace Microsoft.Research.DynamicDataDisplay
+{
     /// <summary>
     /// The data values an axis shows, from Start to End.
     /// </summary>
