@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.Views
         {
             try
             {
-                ((Application.Current as ModuleBase.IApp).Messager.Unregister(this));
+                (Application.Current as ModuleBase.IApp).Messager.Unregister(this);
             }
             catch
             {

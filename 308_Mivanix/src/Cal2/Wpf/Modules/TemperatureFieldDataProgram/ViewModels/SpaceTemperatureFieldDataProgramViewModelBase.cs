@@ -25,7 +25,7 @@ using Selbera.Domain.Thermology;
 using Cal2.Util;
 using System.Linq;
 using Cal2.DomainModel.Calibration.UUTInfo;
-using Cal2.Wpf.Modules.DataCenter.Controls;
+using ManageStandardViewModel = Cal2.Wpf.Modules.DataCenter.Controls.ManageStandardViewModel;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using Unit = Selbera.Domain.Unit;
 

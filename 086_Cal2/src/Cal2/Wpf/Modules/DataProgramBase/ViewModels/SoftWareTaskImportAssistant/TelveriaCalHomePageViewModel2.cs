@@ -334,7 +334,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         record.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                         for (var acyIndex = 0; acyIndex < asFoundSourcePressureDataList.Count; acyIndex++)
                         {
-                            ((record.AsFoundData as DigitalPressureGauge_TestData).SourcePressureData.Add(asFoundSourcePressureDataList[acyIndex]));
+                            (record.AsFoundData as DigitalPressureGauge_TestData).SourcePressureData.Add(asFoundSourcePressureDataList[acyIndex]);
                         }
 
                         if (!onlyUpOrDownData)
@@ -345,7 +345,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             // method.
                             for (int descIndex = asFoundSourcePressureDataList_Sup.Count - 1; descIndex > -1; descIndex--)
                             {
-                                ((record.AsFoundData as DigitalPressureGauge_TestData).SourcePressureData.Add(asFoundSourcePressureDataList_Sup[descIndex]));
+                                (record.AsFoundData as DigitalPressureGauge_TestData).SourcePressureData.Add(asFoundSourcePressureDataList_Sup[descIndex]);
                             }
                         }
                     }
@@ -409,7 +409,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         record.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                         for (var acyIndex = 0; acyIndex < asLeftSourcePressureDataList.Count; acyIndex++)
                         {
-                            ((record.AsLeftData as DigitalPressureGauge_TestData).SourcePressureData.Add(asLeftSourcePressureDataList[acyIndex]));
+                            (record.AsLeftData as DigitalPressureGauge_TestData).SourcePressureData.Add(asLeftSourcePressureDataList[acyIndex]);
                         }
 
                         if (!onlyUpOrDownData)
@@ -417,7 +417,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             record.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.Symmetric;
                             for (int descIndex = asLeftSourcePressureDataList_Sup.Count - 1; descIndex > -1; descIndex--)
                             {
-                                ((record.AsLeftData as DigitalPressureGauge_TestData).SourcePressureData.Add(asLeftSourcePressureDataList_Sup[descIndex]));
+                                (record.AsLeftData as DigitalPressureGauge_TestData).SourcePressureData.Add(asLeftSourcePressureDataList_Sup[descIndex]);
                             }
                         }
                     }
