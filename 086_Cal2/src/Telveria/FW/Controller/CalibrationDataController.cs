@@ -80,7 +80,7 @@ namespace Telveria.FW.Controller
                                     break;
                                 }
 
-                            case ReferenceTypeEnum.NONE:
+                            case ReferenceTypeEnum.None:
                                 {
                                     // Instrument types without a case here leave bParse false, so
                                     // their records are dropped silently.

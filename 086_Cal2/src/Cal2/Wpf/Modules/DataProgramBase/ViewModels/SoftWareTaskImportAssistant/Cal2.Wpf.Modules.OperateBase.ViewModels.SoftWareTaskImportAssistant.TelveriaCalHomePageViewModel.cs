@@ -50,7 +50,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             {
                 CalibrationRecord calibrationRecord = new CalibrationRecord();
                 calibrationRecord.UUTInfo = new DialPressureGaugeInfo(u);
-                calibrationRecord.DataSource = CalRecordDataSource.Local;
+                calibrationRecord.DataSource = CalRecordDataSource.Calibrator;
 
                 #region//交流信息
                 calibrationRecord.CalibrationInfo = new CalibrationInfo();
@@ -213,7 +213,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     // the profile keeps its default range.
                     profile.Range = new PressureRange((double)u.InputSignalLRV, (double)u.InputSignalURV, Unit.GetUnit(u.InputSignalUnit));
                 }
-                profile.IsTapping = task.Tapped == Tapping.True ? true : false;
+                profile.IsTapping = task.Tapped == Tapping.Enable ? true : false;
                 // Non-negative and negative set points are counted separately, so a compound range
                 // splits into its positive and vacuum parts.
                 profile.SetPointNumber = task.CalPointsList.Where(t => t >= 0).Count();
@@ -240,10 +240,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 calibrationRecord.AsLeftData = new DialPressureGauge_TestData((calibrationRecord.UUTInfo as DialPressureGaugeInfo), profile, GlobalParam.Instance.DialPressureGauge.Accuracy);
 
                 //判断任务类型 As Found数据、As Left数据
-                bool isAsFound = task.IsCalibratedAsFound == TaskExecuteState.Finished;
+                bool isAsFound = task.IsCalibratedAsFound == TaskExecuteState.Executed;
                 // Finished is the only state that counts as run. Any other state drops that run's
                 // data.
-                bool isAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.Finished;
+                bool isAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
                 //设备数据中是否包含升降压力标准设备值信息
                 bool hasStandardValue = false;
                 if (isAsFound)
@@ -274,7 +274,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 // Data counts as two-way only when both an up and a down reference exist in the
                 // first point. Otherwise only the up readings are put into the source data.
                 bool isOneWay = !hasStandardValue || !hasStandardDownValue;
-                bool isTapping = task.Tapped == Tapping.True ? true : false;
+                bool isTapping = task.Tapped == Tapping.Enable ? true : false;
                 ObservableCollection<DialPressureGaugeSetPointData> asFoundSetPointDataUpCollection = new ObservableCollection<DialPressureGaugeSetPointData>();
                 ObservableCollection<DialPressureGaugeSetPointData> asFoundSetPointDataDownCollection = new ObservableCollection<DialPressureGaugeSetPointData>();
 

@@ -44,7 +44,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             {
                 CalibrationRecord ccr = new CalibrationRecord();
                 ccr.UUTInfo = new IPConvertersInfo(u);
-                ccr.DataSource = CalRecordDataSource.Telveria;
+                ccr.DataSource = CalRecordDataSource.Calibrator;
                 ccr.CalibrationInfo = new CalibrationInfo();
 
                 // The calibration date is derived from both the as-found and the as-left date of
@@ -270,8 +270,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 // A phase only contributes data when the calibrator marked it Completed. Phases in
                 // any other state end up with null test data further down.
-                bool asFound = task.IsCalibratedAsFound == Telveria.FW.Common.TaskExecuteState.Completed;
-                bool asLeft = task.IsCalibratedAsLeft == Telveria.FW.Common.TaskExecuteState.Completed;
+                bool asFound = task.IsCalibratedAsFound == Telveria.FW.Common.TaskExecuteState.Executed;
+                bool asLeft = task.IsCalibratedAsLeft == Telveria.FW.Common.TaskExecuteState.Executed;
                 // A direction counts as measured when the first process reading of that direction
                 // is non-empty. The as-found lists decide this whenever as-found is complete, and
                 // the result is then also applied to the as-left data.

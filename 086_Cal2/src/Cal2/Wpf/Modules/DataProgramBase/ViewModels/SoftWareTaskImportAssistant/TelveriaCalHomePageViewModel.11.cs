@@ -50,7 +50,7 @@ namespace  Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssista
             {
                 CalibrationRecord cr = new CalibrationRecord();
                 cr.UUTInfo = new RTDIndicatorGaugeInfo(u);
-                cr.DataSource = CalRecordDataSource.STS755;
+                cr.DataSource = CalRecordDataSource.Calibrator;
                 cr.CalibrationInfo = new CalibrationInfo();
                 cr.CalibrationInfo.CalibrationDate = SetDatetimeValueValid(task.CalDateAsFound, task.CalDateAsLeft);
                 cr.CalibrationInfo.Temperature = task.TemperatureValue.ToString();
@@ -190,8 +190,8 @@ namespace  Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssista
                 }
                 #endregion
 
-                var isCalAsFound = task.IsCalibratedAsFound == TaskExecuteState.Execute;
-                var isCalAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.Execute;
+                var isCalAsFound = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                var isCalAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
 
                 bool bUpDataExit = false;
                 if (isCalAsFound)

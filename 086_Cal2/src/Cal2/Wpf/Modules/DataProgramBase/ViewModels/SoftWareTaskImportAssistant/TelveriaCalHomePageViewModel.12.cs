@@ -53,7 +53,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             {
                 CalibrationRecord record = new CalibrationRecord();
                 record.UUTInfo = new TCIndicatorGaugeInfo(u);
-                record.DataSource = CalRecordDataSource.Test_ST31X_TaskData;
+                record.DataSource = CalRecordDataSource.Calibrator;
                 record.CalibrationInfo = new CalibrationInfo();
                 record.CalibrationInfo.CalibrationDate = SetDatetimeValueValid(task.CalDateAsFound, task.CalDateAsLeft);
                 record.CalibrationInfo.Temperature = task.TemperatureValue.ToString();
@@ -101,7 +101,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     profile.UpValue = (double)u.InputSignalURV.Value;
                     profile.DownValue = (double)u.InputSignalLRV.Value;
                     profile.ValueUnit = u.InputSignalUnit;
-                    profile.CJCModeSelected = task.CJCMode == CJCModeEnum.External ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed; ;
+                    profile.CJCModeSelected = task.CJCMode == CJCModeEnum.Int_Ref ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed; ;
                     profile.CJCValue = DataConverter.ToFloat(task.CJCNativeValue);
                 }
 

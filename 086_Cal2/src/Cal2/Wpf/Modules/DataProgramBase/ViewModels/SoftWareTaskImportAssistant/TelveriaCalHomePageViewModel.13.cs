@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 var uut = new CalibrationRecord();
                 uut.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.Process.LOOPIndicatorsGaugeInfo(u);
                
-                uut.DataSource = CalRecordDataSource.ModuleImport;
+                uut.DataSource = CalRecordDataSource.Calibrator;
                 uut.CalibrationInfo = new CalibrationInfo();
                 uut.CalibrationInfo.CalibrationDate = SetDatetimeValueValid(task.CalDateAsFound,task.CalDateAsLeft);
                 uut.CalibrationInfo.Temperature = task.TemperatureValue.ToString();
@@ -208,8 +208,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 // Only a complete state counts. Any other state leaves that stage out of the
                 // record.
-                var ra = task.IsCalibratedAsFound == TaskExecuteState.complete;
-                var rb = task.IsCalibratedAsLeft == TaskExecuteState.complete;
+                var ra = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                var rb = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
 
                 var u1Valid = false;//首次校验检测点 增压值 非空
                 var d1Valid = false;//首次校验检测点 减压值 非空

@@ -60,7 +60,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             {
                 var calRecord = new CalibrationRecord();
                 calRecord.UUTInfo = new DomainModel.Calibration.UUTInfo.Process.LOOPSignalIsolatorConvertersGaugeInfo(u);
-                calRecord.DataSource = CalRecordDataSource.IXVOTRA;
+                calRecord.DataSource = CalRecordDataSource.Calibrator;
                 calRecord.CalibrationInfo = new CalibrationInfo();
                 // The calibration date comes from both the as-found and as-left dates, so a task
                 // with only one phase still gets a date.
@@ -222,8 +222,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 // A phase is built only when its execute state is NORMAL. Any other state drops
                 // that phase from the record further down.
-                bool isNeedAsFound = task.IsCalibratedAsFound == TaskExecuteState.NORMAL;
-                bool isNeedAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.NORMAL;
+                bool isNeedAsFound = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                bool isNeedAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
 
                 bool haveUpData = false;
                 if (isNeedAsFound)

@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 //参数设置
                 returnValue.UUTInfo = new TCTransmittersGaugeInfo(u);
 
-                returnValue.DataSource = CalRecordDataSource.CalTinyTool_Tcsending;
+                returnValue.DataSource = CalRecordDataSource.Calibrator;
                 returnValue.CalibrationInfo = new Cal2.DomainModel.Calibration.CalibrationInfo();
                 // The date comes from both the as-found and as-left dates, so a task calibrated in
                 // only one phase still gets a date.
@@ -126,7 +126,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     profile.ValueUnit = u.TemperatureUnitObject.Display;
 
                     // Every cold-junction mode other than inner maps to fixed.
-                    profile.CJCModeSelected = task.CJCMode == CJCModeEnum.CJCMode_Inner ? DomainModel.Calibration.Profiles.Process.CJCMode.CJCMode_Inner : DomainModel.Calibration.Profiles.Process.CJCMode.CJCMode_Fixed;
+                    profile.CJCModeSelected = task.CJCMode == CJCModeEnum.Int_Ref ? DomainModel.Calibration.Profiles.Process.CJCMode.CJCMode_Inner : DomainModel.Calibration.Profiles.Process.CJCMode.CJCMode_Fixed;
                     profile.CJCValue = Cal2.Util.DataConverter.ToFloat(task.CJCNativeValue);
                 }
                 //校准点数设置
@@ -252,8 +252,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 // Only tasks whose state is Finished count as calibrated. Any other state drops
                 // that phase's data further down.
-                bool Is_As_Found_Calibrated = task.IsCalibratedAsFound == TaskExecuteState.Finished;
-                bool Is_As_Left_Calibrated = task.IsCalibratedAsLeft == TaskExecuteState.Finished;
+                bool Is_As_Found_Calibrated = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                bool Is_As_Left_Calibrated = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
                 bool NoUpList = false;
                 if (Is_As_Found_Calibrated)
                 {

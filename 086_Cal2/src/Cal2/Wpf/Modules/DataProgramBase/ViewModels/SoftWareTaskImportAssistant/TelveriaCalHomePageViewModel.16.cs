@@ -54,7 +54,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             {
                 CalibrationRecord model = new CalibrationRecord();
                 model.UUTInfo = new FLOWDeltaPressureFlowmetersGaugeInfo(u);
-                model.DataSource = CalRecordDataSource.XMASster;
+                model.DataSource = CalRecordDataSource.Calibrator;
                 model.CalibrationInfo = new CalibrationInfo();
                 // SetDatetimeValueValid picks the record date from the as-found and as-left dates
                 // of the task.
@@ -204,8 +204,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 // A side counts only when the task reports it as HasCalibrated; a side that was
                 // not run is still filled in below and then dropped, so the record carries only
                 // the sides that were actually measured.
-                var f1 = task.IsCalibratedAsFound == TaskExecuteState.HasCalibrated;
-                var f2 = task.IsCalibratedAsLeft == TaskExecuteState.HasCalibrated;
+                var f1 = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                var f2 = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
                 bool f_hasUp = false;
                 // Only index 0 of the up and down process lists is checked, and as-found wins over
                 // as-left when both were run. An empty list here throws, which is caught by the

@@ -58,7 +58,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 CalibrationRecord record = new CalibrationRecord();
 
                 record.UUTInfo = new FLOWInstantaneousFlowmetersGaugeInfo(u);
-                record.DataSource = CalRecordDataSource.IXVOTRATask;
+                record.DataSource = CalRecordDataSource.Calibrator;
                 record.CalibrationInfo = new CalibrationInfo();
                 // The calibration date is derived from both stage dates by SetDatetimeValueValid,
                 // which picks a valid value when one of them is unset.
@@ -230,8 +230,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 #region 将原始数据存储到CalibrationRecord中
                 //检测设备是否校准过程，校准管道流量计时，有些只做正行程或者反行程。
-                bool IsAsFoundDataCalibration = task.IsCalibratedAsFound == TaskExecuteState.Success;
-                bool IsAsLeftDataCalibration = task.IsCalibratedAsLeft == TaskExecuteState.Success;
+                bool IsAsFoundDataCalibration = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                bool IsAsLeftDataCalibration = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
 
                 //检测任务的正行程和反行程是否存在数据。
                 bool hasupFlowmeterClick = false;

@@ -60,7 +60,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             {
                 CalibrationRecord calRecord = new CalibrationRecord();
                 calRecord.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.Process.FLOWTachometersVortexMetersGaugeInfo(u);
-                calRecord.DataSource = CalRecordDataSource.IXVOTRA;
+                calRecord.DataSource = CalRecordDataSource.Calibrator;
 
                 #region calibration info
 

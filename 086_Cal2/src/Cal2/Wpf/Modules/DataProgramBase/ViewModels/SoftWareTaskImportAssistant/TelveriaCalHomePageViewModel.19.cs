@@ -60,7 +60,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 var record = new CalibrationRecord();
                 // 送检对象信息
                 record.UUTInfo = new LOOPSensorsTransmittersGaugeInfo(u);
-                record.DataSource = CalRecordDataSource.Other;
+                record.DataSource = CalRecordDataSource.Calibrator;
                 // 校准信息
                 record.CalibrationInfo = new CalibrationInfo();
                 // 校准时间

@@ -55,7 +55,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 registeredData.UUTInfo = new RTDSwitchesGaugeInfo(u);
                 //1. 填充CalibrationRecord的Header部分信息
                 //设置CalibrationRecord的DataSource属性
-                registeredData.DataSource = CalRecordDataSource.SoftWare;
+                registeredData.DataSource = CalRecordDataSource.Calibrator;
                 //设置CalibrationRecord的CalibrationInfo属性
                 //设置CalibrationInfo 的CalibrationDate属性
                 registeredData.CalibrationInfo = new CalibrationInfo();
@@ -130,8 +130,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 // Only phases marked Complete contribute readings. A phase in any other state is
                 // left out of the point count, never filled, and set to null further down.
-                bool aFd = task.IsCalibratedAsFound == TaskExecuteState.Complete;
-                bool aLeft = task.IsCalibratedAsLeft == TaskExecuteState.Complete;
+                bool aFd = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                bool aLeft = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
                 //每组数据的数量有肯能不同，我们取每组数居数量的值，取所有组里面数量值最大的那个
                 int count = 0;
                 var calPointCount = new List<int>();

@@ -61,7 +61,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 #region 1.校准记录
                 calRecord = new CalibrationRecord();
                 calRecord.UUTInfo = new TCSwitchesGaugeInfo(u);
-                calRecord.DataSource = Cal2.DomainModel.Calibration.CalRecordDataSource.SoftwareTaskImportAssistant;
+                calRecord.DataSource = Cal2.DomainModel.Calibration.CalRecordDataSource.Calibrator;
 
                 calRecord.CalibrationInfo = new CalibrationInfo();
                 // The calibration date must be set before the due date is computed from it below.
@@ -133,7 +133,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 }
 
                 // Any cold junction mode other than inner maps to fixed.
-                calProfile.CJCModeSelected = task.CJCMode == CJCModeEnum.INNER ? Cal2.DomainModel.Calibration.Profiles.Process.CJCMode.CJCMode_Inner : Cal2.DomainModel.Calibration.Profiles.Process.CJCMode.CJCMode_Fixed;
+                calProfile.CJCModeSelected = task.CJCMode == CJCModeEnum.Int_Ref ? Cal2.DomainModel.Calibration.Profiles.Process.CJCMode.CJCMode_Inner : Cal2.DomainModel.Calibration.Profiles.Process.CJCMode.CJCMode_Fixed;
                 calProfile.CJCValue = DataConverter.ToFloat(task.CJCNativeValue);
 
                 // A single cycle and a single set point match the one-cycle loops that fill the
@@ -144,8 +144,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 calProfile.DivisionMethod = CalibrationPointDivisionMethod.Symmetric;
                 ObservableCollection<CalibrationPointInfo> points = new ObservableCollection<CalibrationPointInfo>();
 
-                bool asFound_enableCal = task.IsCalibratedAsFound == TaskExecuteState.TASK_PASS;
-                bool asLeft_enalbeCal = task.IsCalibratedAsLeft == TaskExecuteState.TASK_PASS;
+                bool asFound_enableCal = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                bool asLeft_enalbeCal = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
 
                 int max_pointCount = 0;
                 List<int> countValue_list = new List<int>();
@@ -196,8 +196,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         Unit = task.UUTData.InputUnitName,
                         DeadBandMin = DecimalDigitsRound.RoundDouble45((double)task.SwitchDeadbandMin, task.ToleranceDecimals),
                         DeadBandMax = DecimalDigitsRound.RoundDouble45((double)task.SwitchDeadbandMax, task.ToleranceDecimals),
-                        Type = task.SwitchTripType == ADT22XSwitchTripType.HIGH ? Cal2.DomainModel.PressureSwitchSetPointControlType.High : Cal2.DomainModel.PressureSwitchSetPointControlType.Low,
-                        SwitchState = task.SwitchSetState == SwitchState.OPEN ? SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose,
+                        Type = task.SwitchTripType == ADT22XSwitchTripType.High ? Cal2.DomainModel.PressureSwitchSetPointControlType.High : Cal2.DomainModel.PressureSwitchSetPointControlType.Low,
+                        SwitchState = task.SwitchSetState == SwitchState.Open ? SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose,
 
                     });
                 }

@@ -60,7 +60,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             {
                 CalibrationRecord cr = new CalibrationRecord();
                 cr.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.Process.LOOPLimitSwitchesAlarmsGaugeInfo(u);
-                cr.DataSource = CalRecordDataSource.ConST311;
+                cr.DataSource = CalRecordDataSource.Calibrator;
                 cr.CalibrationInfo = new CalibrationInfo();
                 cr.CalibrationInfo.CalibrationDate = SetDatetimeValueValid(task.CalDateAsFound, task.CalDateAsLeft);
                 cr.CalibrationInfo.Temperature = task.TemperatureValue.ToString();
@@ -111,8 +111,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 // As-found and as-left are each usable only when the calibrator reports Success;
                 // every later branch keys off these two flags.
-                bool isAsFoundValid = task.IsCalibratedAsFound == TaskExecuteState.Success;
-                bool isAsLeftValid = task.IsCalibratedAsLeft == TaskExecuteState.Success;
+                bool isAsFoundValid = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                bool isAsLeftValid = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
 
                 ObservableCollection<CalibrationPointInfo> points = new ObservableCollection<CalibrationPointInfo>();
                 int maxPoints = 0;
@@ -153,8 +153,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         Unit = task.UUTData.InputUnitName,
                         DeadBandMin = DecimalDigitsRound.RoundDouble45(task.SwitchDeadbandMin, (int)task.ToleranceDecimals),
                         DeadBandMax = DecimalDigitsRound.RoundDouble45(task.SwitchDeadbandMax, (int)task.ToleranceDecimals),
-                        Type = task.SwitchTripType == ADT22XSwitchTripType.MaxDetect ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low,
-                        SwitchState = task.SwitchSetState == SwitchState.Close ? SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose
+                        Type = task.SwitchTripType == ADT22XSwitchTripType.High ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low,
+                        SwitchState = task.SwitchSetState == SwitchState.Open ? SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose
                     });
                 }
                 // The profile points must exist before the test data is built, because each cycle

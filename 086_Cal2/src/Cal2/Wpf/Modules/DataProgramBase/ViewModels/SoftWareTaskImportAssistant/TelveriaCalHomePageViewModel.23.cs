@@ -78,7 +78,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 // Kept as the concrete type so the pulse frequency, K factor, total and output
                 // item can be set on the same object the record holds.
                 var uutinfo = calrecord.UUTInfo as FLOWVolumeTotalizersGaugeInfo;
-                calrecord.DataSource = CalRecordDataSource.TelveriaCalDataTaking;
+                calrecord.DataSource = CalRecordDataSource.Calibrator;
                 #region 记录信息
                 calrecord.CalibrationInfo = new Cal2.DomainModel.Calibration.CalibrationInfo();
                 //校准日期
@@ -168,8 +168,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 profile.Cycles = 1;
                 // Provisional value; replaced below by the largest count of valid readings.
                 profile.SetPointNumber = task.CalPoints;
-                bool IsCalibratedAsFound = task.IsCalibratedAsFound == TaskExecuteState.Finish;
-                bool IsCalibratedAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.Finish;
+                bool IsCalibratedAsFound = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                bool IsCalibratedAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
                 int validPointValue = 0;
                 List<int> validCountLst = new List<int>();
                 // When both stages finished, the larger of the two valid-point counts is used so

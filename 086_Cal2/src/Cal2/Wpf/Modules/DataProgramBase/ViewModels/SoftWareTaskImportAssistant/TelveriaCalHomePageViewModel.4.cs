@@ -67,7 +67,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     udPrs.AccuracyStr = udPrs.Accuracy.ToString();
                 }
 
-                cr.DataSource = CalRecordDataSource.DataImport_Cert;
+                cr.DataSource = CalRecordDataSource.Calibrator;
 
                 cr.CalibrationInfo = new CalibrationInfo();
 
@@ -124,7 +124,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     pt.Range = new PressureRange((double)u.InputSignalLRV.Value, (double)u.InputSignalURV.Value, Unit.GetUnit(u.InputSignalUnit));
                 }
 
-                pt.IsTapping = task.Tapped == Tapping.On ? true : false;
+                pt.IsTapping = task.Tapped == Tapping.Enable ? true : false;
                 // Points at zero or above count as positive set points, and points below zero
                 // count as negative ones. For example, points -10, 0, 50 and 100 give 3 positive
                 // and 1 negative.
@@ -212,8 +212,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 // Only tasks whose as-found or as-left run Succeeded are imported for that pass.
                 // The other pass is set to null further down.
-                bool blFound = task.IsCalibratedAsFound == TaskExecuteState.Succeeded ? true : false;
-                bool blLeft = task.IsCalibratedAsLeft == TaskExecuteState.Succeeded ? true : false;
+                bool blFound = task.IsCalibratedAsFound == TaskExecuteState.Executed ? true : false;
+                bool blLeft = task.IsCalibratedAsLeft == TaskExecuteState.Executed ? true : false;
 
                 //as found数据是否导入  
                 bool bIsExistAsFound = false;

@@ -62,7 +62,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 //初始化UUT
                 calibrationRecord.UUTInfo = new PressureTransmitterInfo(u);
                 //登记记录时，记录作业标签状态，标记为校准数据
-                calibrationRecord.DataSource = CalRecordDataSource.DATA_IMPORT_CALIBRATION;
+                calibrationRecord.DataSource = CalRecordDataSource.Calibrator;
 
                 //初始化记录中的环境参数
                 calibrationRecord.CalibrationInfo = new CalibrationInfo();
@@ -274,7 +274,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 #endregion
 
-                caiProfile.IsTapping = task.Tapped == Tapping.Yes;
+                caiProfile.IsTapping = task.Tapped == Tapping.Enable;
 
                 // Points are split by sign, and zero counts as non-negative. For the list {-10, 0,
                 // 50, 100}, this gives 3 non-negative points and 1 negative point.

@@ -78,7 +78,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 // on.
                 ret.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.PressureSwitchInfo(u);
 
-                ret.DataSource = CalRecordDataSource.CONST_SOFTWARE_IMPORT;
+                ret.DataSource = CalRecordDataSource.Calibrator;
 
                 ret.CalibrationInfo = new DomainModel.Calibration.CalibrationInfo();
                 ret.CalibrationInfo.CalibrationDate = SetDatetimeValueValid(task.CalDateAsFound, task.CalDateAsLeft);
@@ -274,7 +274,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 }
 
                 // Tapping is on only for an open tap state.
-                profile.IsTapping = task.Tapped == Tapping.open ? true : false;
+                profile.IsTapping = task.Tapped == Tapping.Enable ? true : false;
 
                 // A single positive set point is used, matching the single calPoint added below.
                 profile.SetPointNumber = 1;
@@ -288,8 +288,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 ret.AsLeftData = new Cal2.DomainModel.Calibration.TestData.ISO17025_PressureSwitch_TestData(ret.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureSwitchInfo, profile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
 
                 // Only the Pass state counts as a run having been carried out.
-                bool isAsFound = task.IsCalibratedAsFound == TaskExecuteState.Pass ? true : false;
-                bool isAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.Pass ? true : false;
+                bool isAsFound = task.IsCalibratedAsFound == TaskExecuteState.Executed ? true : false;
+                bool isAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.Executed ? true : false;
 
                 //添加Source pressure
                 ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.PressureSwitchSetPointData> setPointDataAsFound = new ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.PressureSwitchSetPointData>();

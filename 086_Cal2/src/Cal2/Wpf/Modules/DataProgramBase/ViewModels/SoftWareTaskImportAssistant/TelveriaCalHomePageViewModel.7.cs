@@ -46,7 +46,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 // that type.
                 calRecord.UUTInfo = new IPConvertersInfo(u);
 
-                calRecord.DataSource = CalRecordDataSource.ADT;
+                calRecord.DataSource = CalRecordDataSource.Calibrator;
 
                 // 校准信息
                 calRecord.CalibrationInfo = new CalibrationInfo();
@@ -253,8 +253,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 // Only a Succeeded state counts as having data. Any other state leads to that data
                 // set being cleared further down.
-                var UpAsFoundHave = task.IsCalibratedAsFound == TaskExecuteState.Succeeded;
-                var UpAsLeftHave = task.IsCalibratedAsLeft == TaskExecuteState.Succeeded;
+                var UpAsFoundHave = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                var UpAsLeftHave = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
 
                 var upHave = false;
 

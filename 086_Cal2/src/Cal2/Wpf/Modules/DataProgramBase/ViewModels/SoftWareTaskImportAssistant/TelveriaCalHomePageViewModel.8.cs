@@ -33,43 +33,43 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
         {
             switch (insType)
             {
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Dial_Pressure_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.P_DialPressureGauges:
                     return ConvertConST31XDialPressureGaugeTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Digital_Pressure_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.P_DigitalPressureGauges:
                     return ConvertConST31XDigitalPressureGaugeTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Pressure_Transmitter_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.P_PressureTransmitters:
                     return ConvertConST31XPressureTransmitterTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Pressure_Switch_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.P_PressureSwitches:
                     return ConvertConST31XPressureSwitchTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_IP_Convert_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.P_IPConverters:
                     return ConvertConST31XIPConverterTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_RTD_Indicator_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.RTD_IndicatorsRecorders:
                     return ConvertConST31XRTDInditorTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_RTD_Transmitter_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.RTD_Transmitters:
                     return ConvertConST31XRTDTransmittersTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_RTD_Switch_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.RTD_SwitchesThermostats:
                     return ConvertConST31XRTDSwitchesTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Thermocouple_Indicator_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.TC_IndicatorsRecorders:
                     return ConvertConST31XTCIndicatorTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Thermocouple_Transmitter_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.TC_Transmitters:
                     return ConvertConST31XTCTransmittersTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Thermocouple_Switch_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.TC_SwitchesThermostats:
                     return ConvertConST31XTCSwitchesTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Flow_Delta_Pressure_Flowmeters_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.Flow_Delta_PressureFlowmeters:
                     return ConvertConST31XFlow_Delta_PressureFlowmetersTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Flow_Instantaneous_Flowmeters_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.Flow_InstantaneousFlowmeters:
                     return ConvertConST31XFlow_InstantaneousFlowmetersTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Flow_Flow_Volume_Totalizers_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.Flow_FlowVolumeTotalizers:
                     return ConvertConST31XFlow_FlowVolumeTotalizersTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Flow_Tachometers_Vortex_Meters_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.Flow_TachometersVortexMeters:
                     return ConvertConST31XFlow_TachometersVortexMetersTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Loop_Indicators_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.Loop_LoopIndicators:
                     return ConvertConST31XLOOPIndicatorsTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Loop_Signal_Isolator_Converters_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.Loop_SignalIsolatorConverters:
                     return ConvertConST31XLOOPSignalIsolatorConvertersTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Loop_Sensors_Transmitters_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.Loop_SensorsTransmitters:
                     return ConvertConST31XLoop_SensorsTransmittersTaskData(task, u);
-                case Telveria.FW.Common.InstrumentTypeEnum.ConST31X_Loop_Limit_Switches_Alarms_UUT:
+                case Telveria.FW.Common.InstrumentTypeEnum.Loop_LimitSwitchesAlarms:
                     return ConvertConST31XLoopLimitSwitchesAlarmsTaskData(task, u);
                 default:
                     break;
@@ -92,7 +92,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 CalibrationRecord calibrationRecord = new CalibrationRecord();
                 // 转化Uut标定信息
                 calibrationRecord.UUTInfo = new DialPressureGaugeInfo(u);
-                calibrationRecord.DataSource = CalRecordDataSource.StandardDataUpload;
+                calibrationRecord.DataSource = CalRecordDataSource.Calibrator;
                 calibrationRecord.CalibrationInfo = new CalibrationInfo();
                 calibrationRecord.CalibrationInfo.CalibrationDate = SetDatetimeValueValid(task.CalDateAsFound, task.CalDateAsLeft);
                 calibrationRecord.CalibrationInfo.Temperature = task.TemperatureValue.ToString();
@@ -261,8 +261,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 calibrationRecord.AsFoundData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, profile, GlobalParam.Instance.DialPressureGauge.Accuracy);
 
                 calibrationRecord.AsLeftData = new DialPressureGauge_TestData(calibrationRecord.UUTInfo as DialPressureGaugeInfo, profile, GlobalParam.Instance.DialPressureGauge.Accuracy);
-                bool isCalibratedAsFound = task.IsCalibratedAsFound == Telveria.FW.Common.TaskExecuteState.Completed;
-                bool isCalibratedAsLeft = task.IsCalibratedAsLeft == Telveria.FW.Common.TaskExecuteState.Completed;
+                bool isCalibratedAsFound = task.IsCalibratedAsFound == Telveria.FW.Common.TaskExecuteState.Executed;
+                bool isCalibratedAsLeft = task.IsCalibratedAsLeft == Telveria.FW.Common.TaskExecuteState.Executed;
                 bool alloUp = false;
                 // Whether upscale data exists is judged only from the first standard reading.
                 // As-found is used if it was completed, otherwise as-left. An empty list throws

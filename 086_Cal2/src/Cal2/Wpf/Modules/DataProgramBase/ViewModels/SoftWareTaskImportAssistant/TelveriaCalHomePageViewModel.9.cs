@@ -71,7 +71,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 CalibrationRecord calibrationRecord = new CalibrationRecord();
                 calibrationRecord.UUTInfo = new PressureSwitchInfo(u);
-                calibrationRecord.DataSource = CalRecordDataSource.TelveriaCal;
+                calibrationRecord.DataSource = CalRecordDataSource.Calibrator;
                 
                 #region Instruments Setting
 
@@ -264,8 +264,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 calibrationRecord.AsFoundData = new ISO17025_PressureSwitch_TestData(calibrationRecord.UUTInfo as PressureSwitchInfo, profile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
                 calibrationRecord.AsLeftData = new ISO17025_PressureSwitch_TestData(calibrationRecord.UUTInfo as PressureSwitchInfo, profile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
 
-                bool IsASFoundChecked = (task.IsCalibratedAsFound == TaskExecuteState.Finished);//是否进行了asfound校准
-                bool IsASLeftChecked = (task.IsCalibratedAsLeft == TaskExecuteState.Finished);//是否进行了asleft校准
+                bool IsASFoundChecked = (task.IsCalibratedAsFound == TaskExecuteState.Executed);//是否进行了asfound校准
+                bool IsASLeftChecked = (task.IsCalibratedAsLeft == TaskExecuteState.Executed);//是否进行了asleft校准
 
                 var asFoundPointList = new ObservableCollection<PressureSwitchSetPointData>();
                 var asLeftPointList = new ObservableCollection<PressureSwitchSetPointData>();

@@ -74,7 +74,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 }
                 #endregion
 
-                record.DataSource = Cal2.DomainModel.Calibration.CalRecordDataSource.ImportFromMigrationTool;
+                record.DataSource = Cal2.DomainModel.Calibration.CalRecordDataSource.Calibrator;
 
                 record.CalibrationInfo = new Cal2.DomainModel.Calibration.CalibrationInfo();
                 // The calibration date is picked from the as-found and as-left dates, and the due
@@ -231,9 +231,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 #region 校准数据导入
 
                 //是否记录了As-Found环节数据
-                bool hasAsFoundData = task.IsCalibratedAsFound == TaskExecuteState.Completed;
+                bool hasAsFoundData = task.IsCalibratedAsFound == TaskExecuteState.Executed;
                 //是否记录了As-Left环节数据
-                bool hasAsLeftData = task.IsCalibratedAsLeft == TaskExecuteState.Completed;
+                bool hasAsLeftData = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
 
                 //是否包含升数据
                 bool hasUpData = false;

@@ -52,7 +52,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 CalibrationRecord cr = new CalibrationRecord();
                 cr.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.Process.RTDTransmittersGaugeInfo(u);
 
-                cr.DataSource = CalRecordDataSource.DataMigration;
+                cr.DataSource = CalRecordDataSource.Calibrator;
 
                 cr.CalibrationInfo = new CalibrationInfo();
                 // The calibration date is derived from both the as-found and the as-left dates, so
@@ -202,10 +202,10 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     cr.CalibrationInfo.CalibrationDeviceList.Add(labDevice);
                 }
 
-                // Only TaskExecuteState.Completed counts as calibrated. Any other state leaves
+                // Only TaskExecuteState.Executed counts as calibrated. Any other state leaves
                 // that stage's readings unimported and its data set null.
-                bool IsCalibratedAsFound = task.IsCalibratedAsFound == TaskExecuteState.Completed;
-                bool IsCalibratedAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.Completed;
+                bool IsCalibratedAsFound = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                bool IsCalibratedAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
 
 
                 bool AsFoundUpProcessList_HaveNotNull = false;

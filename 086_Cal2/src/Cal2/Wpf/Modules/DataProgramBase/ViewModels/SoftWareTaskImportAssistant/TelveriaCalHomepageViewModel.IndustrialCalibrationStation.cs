@@ -43,7 +43,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 #region 标定数据来源
 
-                newRecord.DataSource = CalRecordDataSource.TelveriaCal;
+                newRecord.DataSource = CalRecordDataSource.Calibrator;
 
                 #endregion
 
@@ -216,8 +216,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 profile.Cycles = 1;
 
                 (newRecord.UUTInfo as PressureTransmitterInfo).TransmitterType = newRecord.UUTInfo.UUTType.SubUUTTypeList.Where((Func<UUTType, bool>)(t => (int)t.UUTTypeID == 10030010)).FirstOrDefault<UUTType>();
-                bool isAsFoundUnit = task.IsCalibratedAsFound == TaskExecuteState.Completed;
-                bool isAsLeftUnit = task.IsCalibratedAsLeft == TaskExecuteState.Completed;
+                bool isAsFoundUnit = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                bool isAsLeftUnit = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
 
                 // 定义向上和向下行程
                 bool hasUp = false;
