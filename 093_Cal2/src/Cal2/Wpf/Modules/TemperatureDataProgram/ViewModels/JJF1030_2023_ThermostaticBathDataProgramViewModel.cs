@@ -3,7 +3,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
-using Cal2.Wpf.Model;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using System;
 using System.Collections.ObjectModel;
@@ -167,12 +166,12 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
         {
             // The first reference thermometer is picked with the flag false; the second reference,
             // below, passes true.
-            SelectTemperatureReference(spData, false, isEvaluation: true);
+            SelectTemperatureReference(spData, false);
         }
 
         public override void SelectTemperatureFieldTestReference2(TemperatureFieldTestSetPointDataBase spData)
         {
-            SelectTemperatureReference(spData, true, isEvaluation: true);
+            SelectTemperatureReference(spData, true);
         }
     }
 }

@@ -25,7 +25,6 @@ using Microsoft.Win32.SafeHandles;
 using System.Security.Cryptography.X509Certificates;
 using Cal2.DataAccess.DataClass;
 using Telveria.FW.ApplicationData;
-using Cal2.Wpf.UIModel;
 using System.Data;
 using System.Diagnostics;
 using Telveria.FW.Machine.IXVOTRA;
@@ -37,11 +36,10 @@ using Cal2.Util;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Telveria.FW.Common;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Wpf.DAL;
-using Cal2.DataAccess.ReportTemplateBase;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
 
@@ -62,7 +60,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             {
                 CalibrationRecord calRecord = new CalibrationRecord();
                 calRecord.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.Process.FLOWTachometersVortexMetersGaugeInfo(u);
-                calRecord.DataSource = CalRecordDataSource.IXVOTRA;
+                calRecord.DataSource = CalRecordDataSource.Calibrator;
 
                 #region calibration info
 

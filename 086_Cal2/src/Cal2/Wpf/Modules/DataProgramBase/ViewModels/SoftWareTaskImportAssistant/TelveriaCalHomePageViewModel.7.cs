@@ -1,28 +1,10 @@
 using Telveria.FW.ApplicationData;
 using Telveria.FW.Common;
-using Telveria.FW.DAO.COMMData;
-using Telveria.FW.DAO.DataCache;
-using Telveria.FW.DAO.DataOperation;
-using Telveria.FW.Machine.ADT115;
-using Telveria.FW.Machine.ADT211;
-using Telveria.FW.Machine.ADT211.Task;
 using Telveria.FW.Machine.Base;
-using Telveria.FW.Machine.BaseCal;
 using Telveria.FW.Machine.ConST811;
-using Telveria.FW.Machine.ConST811.Device.Model;
-using Telveria.FW.Machine.ConST811.Model;
-using Telveria.FW.Machine.ConST812;
-using Telveria.FW.Machine.Handler;
-using Telveria.FW.Machine.Handler.ADT116;
-using Telveria.FW.Machine.MDT111;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Catch;
 using Cal2.DataAccess.Config;
-using Cal2.DataAccess.Const;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataClass.Tasks;
-using Cal2.DataAccess.QuickMsg;
-using Cal2.DataAccess.TaskImporterItems;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -36,11 +18,9 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.CalibrationBase.Models;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.PressureSafety;
 using Newtonsoft.Json;
 using System;
 using System.Collections.ObjectModel;
@@ -50,11 +30,10 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Threading;
-using EquipmentType = Cal2.DomainModel.Calibration.EquipmentType;
-using PointInfoModels = Cal2.DataAccess.QuickMsg.PointInfoModels;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
         private CalibrationRecord ConvertConST811IPConverterTaskData(ConST811IPConverterTaskInfo task, UUT u)
@@ -67,7 +46,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 // that type.
                 calRecord.UUTInfo = new IPConvertersInfo(u);
 
-                calRecord.DataSource = CalRecordDataSource.ADT;
+                calRecord.DataSource = CalRecordDataSource.Calibrator;
 
                 // 校准信息
                 calRecord.CalibrationInfo = new CalibrationInfo();
@@ -274,8 +253,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 // Only a Succeeded state counts as having data. Any other state leads to that data
                 // set being cleared further down.
-                var UpAsFoundHave = task.IsCalibratedAsFound == TaskExecuteState.Succeeded;
-                var UpAsLeftHave = task.IsCalibratedAsLeft == TaskExecuteState.Succeeded;
+                var UpAsFoundHave = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                var UpAsLeftHave = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
 
                 var upHave = false;
 
