@@ -142,6 +142,19 @@ namespace Cal2.Wpf.Modules.TestCenter.ViewModels
             set { SetPropertyValue(ref _SelectTestSolutionPrompt, value, () => SelectTestSolutionPrompt); }
         }
 
+        /// <summary>
+        /// The instrument class of the selected tree node: a classification node's own class, a
+        /// type node's class; 0 when no such node is selected.
+        /// </summary>
+        private int GetUUTClassID()
+        {
+            if (SelectedUUTTypeNode is UUTClassificationsTreeviewNode && SelectedUUTTypeNode.DataContext is UUTClassification)
+                return (SelectedUUTTypeNode.DataContext as UUTClassification).ClassID;
+            if (SelectedUUTTypeNode is UUTTypeTreeviewNode && SelectedUUTTypeNode.DataContext is UUTType)
+                return (SelectedUUTTypeNode.DataContext as UUTType).ClassID;
+            return 0;
+        }
+
         public TreeViewNode SelectedUUTTypeNode
         {
             get { return _SelectedUUTTypeNode; }
@@ -2392,7 +2405,7 @@ namespace Cal2.Wpf.Modules.TestCenter.ViewModels
             PressureCalShortcut shortcut = new PressureCalShortcut();
 
             //设置Shortcut信息
-            shortcut.ShortcutType = ShortcutType.CalibrationConfiguration;
+            shortcut.ShortcutType = ShortcutType.CalDUT;
             shortcut.TestSolution = SelectedCalibrationSolution;
             // The profile is read again from the database, so the shortcut stores the saved
             // version rather than the list copy.
@@ -2418,7 +2431,7 @@ namespace Cal2.Wpf.Modules.TestCenter.ViewModels
             TemperatureCalShortcut shortcut = new TemperatureCalShortcut();
 
             //设置Shortcut信息
-            shortcut.ShortcutType = ShortcutType.CalibrationConfiguration;
+            shortcut.ShortcutType = ShortcutType.CalDUT;
             shortcut.DUTType = shortcutDutType;
 
             //设置校准任务
@@ -2443,7 +2456,7 @@ namespace Cal2.Wpf.Modules.TestCenter.ViewModels
             NewTemperatureCalTaskViewModel vm = new NewTemperatureCalTaskViewModel(shortcut.CalTask, false);
             // The task dialog opens in shortcut mode, and the task name is filled with the
             // shortcut's default title.
-            vm.ShortcutInit(init: true, name: "");
+            vm.ShortcutInit(isNew: true, remark: "");
             vm.Task.TaskName = shortcut.GetDefaultTitle;
             var ret = ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UINewTemperatureCalTaskView", vm);
             if (ret.HasValue && ret.Value)
@@ -2467,7 +2480,7 @@ namespace Cal2.Wpf.Modules.TestCenter.ViewModels
             ThermohygrometerCalShortcut shortcut = new ThermohygrometerCalShortcut();
 
             //设置Shortcut信息
-            shortcut.ShortcutType = ShortcutType.CalibrationConfiguration;
+            shortcut.ShortcutType = ShortcutType.CalDUT;
             shortcut.TestSolution = SelectedCalibrationSolution;
             shortcut.DUTType = shortcutDutType;
 

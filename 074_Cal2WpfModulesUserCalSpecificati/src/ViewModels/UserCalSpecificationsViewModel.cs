@@ -29,6 +29,7 @@ using MessageBoxButton = Cal2.Wpf.ModuleBase.ACalMessageBoxButton;
 
 namespace Cal2.Wpf.Modules.UserCalSpecifications.ViewModels
 {
+    using Environment = System.Environment;
     /// <summary>
     /// 用户校准规范模块的ViewModel类。
     /// </summary>
@@ -478,7 +479,7 @@ namespace Cal2.Wpf.Modules.UserCalSpecifications.ViewModels
             TemplateTypeManager.IsShowUncertainty = GlobalParam.Instance.IsEnableNewUncertaintySystem && GlobalParam.GetTrialUncertaintyLevel() == 1;
             // The list always holds exactly one root node, the full template type tree including
             // system templates.
-            TemplateTypeTreeviewNode rootNode = TemplateTypeManager.LoadUserTemplateTypeTree(isShowSystemTemplate: true);
+            TemplateTypeTreeviewNode rootNode = TemplateTypeManager.LoadUserTemplateTypeTree(reload: true);
             nodeList.Add(rootNode);
 
             return nodeList;
@@ -506,7 +507,7 @@ namespace Cal2.Wpf.Modules.UserCalSpecifications.ViewModels
 
             //系统自带模板nodeList
             TemplateTypeManager.IsShowUncertainty = GlobalParam.Instance.IsEnableNewUncertaintySystem && GlobalParam.GetTrialUncertaintyLevel() == 1;
-            TemplateTypeTreeviewNode systemRootNode = TemplateTypeManager.LoadUserTemplateTypeTree(isShowSystemTemplate: true);
+            TemplateTypeTreeviewNode systemRootNode = TemplateTypeManager.LoadUserTemplateTypeTree(reload: true);
             // The system templates are taken as the first child of the root; this depends on the
             // tree loader placing them at index 0.
             TemplateTypeTreeviewNode systemTemplateNode = systemRootNode.Nodes[0] as TemplateTypeTreeviewNode;

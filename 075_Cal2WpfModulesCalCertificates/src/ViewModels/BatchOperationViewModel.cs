@@ -18,6 +18,7 @@ using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
+using OfficeHelper = Cal2.Wpf.Business.OfficeHelper;
 
 namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
 {

@@ -13,6 +13,7 @@ using Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.Wpf.Modules.Schedules.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public class UUTBuildScheduleViewModel : ViewModel
     {
         #region Properties

@@ -26,6 +26,7 @@ using System.Diagnostics;
 
 namespace Cal2.Wpf.Modules.Schedules.ViewModels
 {
+    using NPOIValue = Cal2.SpreadSheet.CertificateTemplate.NPOIValue;
     /// <summary>
     /// Lists calibration schedules, and the instruments of the selected schedule, for the schedule
     /// module. Each action is gated by the IsShow* flags set in SetAuthoritys, and each completed

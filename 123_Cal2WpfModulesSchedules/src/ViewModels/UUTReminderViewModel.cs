@@ -31,6 +31,9 @@ using Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.Schedules.ViewModels
 {
+    using NPOIValue = Cal2.SpreadSheet.CertificateTemplate.NPOIValue;
+    using UUT = Cal2.DomainModel.UUT;
+    using UUTSearchViewModel = Cal2.Wpf.Modules.BaseData.ViewModels.UUTSearchViewModel;
     /// <summary>
     /// 系统重构的UUT提醒计划ViewModel
     /// </summary>

@@ -8,7 +8,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.DomainModel;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.LabDevices.Events;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Device.Base;
@@ -22,7 +21,6 @@ using Cal2.Device.Interfaces.Base;
 using System.Xml;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
-using Cal2.Wpf.Modules.LabDevices.DeviceNormStruct;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 {

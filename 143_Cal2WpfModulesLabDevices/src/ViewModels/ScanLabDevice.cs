@@ -7,10 +7,10 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Device.Communications;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.MetrologyBase.Pressures;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 {
+    using Environment = System.Environment;
     /// <summary>
     /// Row model for one instrument found by a scan; IsChecked and SequenceNumber satisfy
     /// ICheckedObject and ISequencedObject so lists can select and order rows.

@@ -7,7 +7,6 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.LabDevices.CodeBehind;
 using Cal2.Wpf.Modules.LabDevices.Views;
 using CalroLix;
 using System;

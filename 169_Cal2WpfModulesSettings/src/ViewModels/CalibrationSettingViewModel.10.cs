@@ -13,11 +13,9 @@ using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.Settings.Dialogs;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Views;
-using Cal2.Wpf.Modules.LabDevices.WprViewModels;
 
 
 namespace Cal2.Wpf.Modules.Settings.ViewModels

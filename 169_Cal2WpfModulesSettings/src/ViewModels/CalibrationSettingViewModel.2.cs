@@ -19,7 +19,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Views;
-using Cal2.Wpf.Modules.Settings.Properties;
 using Cal2.Wpf.Modules.Settings.Views;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;

@@ -10,7 +10,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Selbera.Domain.Certificate;
 using System.Collections.ObjectModel;
 using Cal2.MetrologyBase;
 

@@ -14,7 +14,6 @@ using System;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.DataAccess.Repositories;
 
 namespace Cal2.Wpf.Modules.Settings.ViewModels {
     public partial class CalibrationSettingViewModel : ModuleViewModel {

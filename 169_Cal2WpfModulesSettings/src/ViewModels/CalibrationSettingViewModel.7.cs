@@ -9,7 +9,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.Settings.Utilities;
 
 namespace Cal2.Wpf.Modules.Settings.ViewModels
 {

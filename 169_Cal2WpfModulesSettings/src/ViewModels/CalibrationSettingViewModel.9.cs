@@ -1,6 +1,5 @@
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Wpf.Business.Base.Models;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;

@@ -11,19 +11,13 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Modules.Settings.Core.Utility;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.Settings.Core.Enum;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Util;
 using Selbera.Domain;
 using System.Windows.Threading;
-using Selbera.Business;
-using Cal2.Wpf.Modules.Settings.Core.Core.Views.Models;
-using Cal2.Wpf.Business.Base.Helpers;
-using Cal2.MetrologyBase.Common;
 
 namespace Cal2.Wpf.Modules.Settings.ViewModels
 {

@@ -6,7 +6,6 @@ using Cal2.DomainModel;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.Settings.ViewModels.LabDeviceWizard;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

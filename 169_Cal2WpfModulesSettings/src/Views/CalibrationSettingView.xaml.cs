@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 
-using Cal2.Models;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Modules.Settings.ViewModels;
 using Cal2.Wpf.ModuleBase;

@@ -16,11 +16,8 @@ using System.Windows;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Microsoft.Win32;
-using Cal2.DataAccess.Cal2AUWLink;
 using Cal2.Wpf.Business.Helper;
-using AUW.API;
 using System.Data.Entity;
-using Cal2.WCF.DataAccess;
 
 namespace Cal2.Wpf.Modules.Users.ViewModels
 {

@@ -3,6 +3,7 @@ using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.Wpf.Modules.Users.ViewModels
 {
+    using Environment = System.Environment;
     public class ACalServerConfig
     {
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Cal2.Localization.Windows.Mvvm;
 using System.ComponentModel.DataAnnotations;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;

@@ -16,14 +16,11 @@ using System.Windows.Input;
 using Cal2.Util;
 using Microsoft.Win32;
 using System.IO;
-using Cal2.Wpf.Business.Base.Controls;
 using Cal2.Wpf.Business.FaceRecognition;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Business.TestResultCheck;
 using System.Windows;
 using Cal2.DataAccess;
-using Cal2.DataAccess.DataClass.SPC.Read;
 using Cal2.Wpf.Business.Base.UserPlugin;
 using System.Windows.Markup;
 

@@ -16,12 +16,12 @@ using Cal2.Dongles.Client.Interfaces;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business;
 using Cal2.DomainModel.TestConfiguration;
-using ACalSalesConfiguration.Base;
 using System.Xml.Serialization;
 using Cal2.Wpf.Helpers;
 
 namespace Cal2.Wpf.Modules.Users.ViewModels
 {
+    using Environment = System.Environment;
     [ExportViewModel("Cal2ModuleSalesLimitedInputValueVM")]
     public class SalesLimitedInputValueViewModel : ViewModel
     {

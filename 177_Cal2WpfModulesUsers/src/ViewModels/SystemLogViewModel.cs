@@ -9,7 +9,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.Users.ViewModels.SystemLogSettingAndSearch;
 using Cal2.Wpf.Modules.Users.Views;
 using Cal2.Wpf.Modules.Users.Views.SystemLogSettingAndSearch;
-using Cal2.Wpf.ViewModelBase;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using System;

@@ -40,7 +40,6 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
     using Cal2.Wpf.Business.Base.ViewModels;
     using Cal2.Wpf.Business.Base.Views;
     using Cal2.ServiceRef.DongleServiceReference;
-    using Cal2.Wpf.Business.IntegrateSet;
     using MimeZo.Dto.Account;
     using MimeZo.Services;
 

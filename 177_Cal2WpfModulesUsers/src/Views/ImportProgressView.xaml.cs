@@ -1,6 +1,5 @@
 using System.Windows;
 using Cal2.Windows.UI;using Cal2.Metro.Controls;
-using Cal2.Wpf.Modules.Users.ViewModes;
 using System.Windows.Controls;
 
 namespace Cal2.Wpf.Modules.Users.Views

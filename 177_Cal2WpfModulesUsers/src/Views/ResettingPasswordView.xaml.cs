@@ -3,7 +3,6 @@ using Cal2.Windows.UI;using Cal2.Metro.Controls;
 using System.Windows.Controls;
 using Cal2.Wpf.Modules.Users.ViewModels;
 using System.Windows.Forms;
-using Cal2.Wpf.Modules.Users.ViewModes;
 
 namespace Cal2.Wpf.Modules.Users.Views
 {

@@ -18,6 +18,7 @@ using System.Collections.ObjectModel;
 
 namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
 {
+    using Environment = System.Environment;
     /// <summary>
     /// Backs the certificate backup settings dialog. It loads values from the shared SubSpec
     /// configuration, lets the user edit them with a live file-name preview, and writes every value

@@ -17,7 +17,6 @@ using Cal2.Wpf.Business.Helper;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Services;
-using Cal2.Wpf.Controls.UserControls;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration.UserTemplate;
@@ -31,6 +30,7 @@ using System.Diagnostics;
 
 namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
 {
+    using Environment = System.Environment;
     [ExportViewModel("Cal2ModuleCustomTemplateViewModel")]
     public class CustomTemplateViewModel : ModuleViewModel
     {

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Windows.Forms;
 using Cal2.DataAccess.Config;
-using Cal2.DataAccess.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration.UserTemplate;

@@ -10,9 +10,6 @@ using Cal2.Core.Services;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.TestConfiguration;
-using Cal2.DataAccess.TestConfiguration.TestResult;
-using Cal2.DataAccess.UtilityClass;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase;
@@ -25,13 +22,12 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Controls;
 using Cal2.Dongles.Client.Interfaces;
 using System.Windows.Data;
-using Cal2.DataAccess.Administration;
-using Cal2.Wpf.Business.CommonViewModels;
 using Cal2.Wpf.ModuleBase.Configuration;
 using System.Windows.Interop;
 using Cal2.Wpf.Helpers;
 namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
 {
+    using Environment = System.Environment;
     /// <summary>
     /// Exported for MEF under this name; the constructor loads all data at once, so creating the
     /// view model hits the data store.

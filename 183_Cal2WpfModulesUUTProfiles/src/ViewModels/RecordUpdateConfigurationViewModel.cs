@@ -19,6 +19,7 @@ using System.Windows;
 
 namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
 {
+    using Environment = System.Environment;
     public class RecordUpdateConfigurationViewModel : ViewModel
     {
         private ExportFileNameFieldsCalibrationRecord _ExportFileNameFields;

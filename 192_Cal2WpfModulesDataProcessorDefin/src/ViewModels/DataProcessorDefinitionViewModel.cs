@@ -84,7 +84,7 @@ namespace Cal2.Wpf.Modules.DataProcessorDefinitions.ViewModels
                     IsWaittingStatus = true;
                     // Replaces the whole collection, so bindings pick up the new instance via the
                     // property change rather than item changes.
-                    DataProcessorDefinitionList = DataProcessorDefinitionDAO.GetAllTestPrograms();
+                    DataProcessorDefinitionList = DataProcessorDefinitionDAO.GetAllDataProcessors();
                     SequencingService.SetCollectionSequence(DataProcessorDefinitionList);
                     // An empty or null result leaves the previous selection in place.
                     if (DataProcessorDefinitionList != null && DataProcessorDefinitionList.Count > 0)

@@ -3,12 +3,10 @@ using System.ComponentModel.Composition;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Modules.HomePage.ShortCut;
-using Cal2.Wpf.Business.BusinessLogic;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Maintenance;
 
 using System.Windows;
 using System.Windows.Controls;

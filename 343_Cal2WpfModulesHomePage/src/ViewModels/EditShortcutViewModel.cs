@@ -1,7 +1,6 @@
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.HomePage.ShortCut;
-using Cal2.Wpf.Business.BusinessLogic;
 using Cal2.Wpf.Business.Base;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.ModuleBase.Configuration;
@@ -18,7 +17,6 @@ using Cal2.Core.Services;
 using Cal2.Wpf.Business.Helper;
 using Cal2.DataAccess;
 using System.Windows;
-using Cal2.DataAccess.Maintenance;
 
 namespace Cal2.Wpf.Modules.HomePage.ViewModels
 {

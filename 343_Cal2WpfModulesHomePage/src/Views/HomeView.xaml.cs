@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using Cal2.Collections;
 using Cal2.Core.Services;
 using Cal2.Core.Interfaces;
 using Cal2.DomainModel;

@@ -12,7 +12,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 
 using Selbera.Domain;
-using Selbera.Domain.Length;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;

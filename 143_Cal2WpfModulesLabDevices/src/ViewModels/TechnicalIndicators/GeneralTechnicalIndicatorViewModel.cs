@@ -5,7 +5,6 @@ using System.Xml;
 using Cal2.DataAccess;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase;
-using Cal2.BrasaVo.Contracts;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
 {

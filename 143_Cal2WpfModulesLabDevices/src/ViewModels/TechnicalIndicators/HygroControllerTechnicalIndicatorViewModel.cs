@@ -4,11 +4,9 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Windows;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.Modules.LabDevices.Models.TechnicalIndicators;
 using Cal2.DomainModel.TestConfiguration;
 using System.ComponentModel.Composition;
 using Cal2.Device.Base.Attributes;
-using Cal2.Infrastructure.Services;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 

@@ -14,19 +14,15 @@ using Cal2.MetrologyBase;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Selbera.Domain;
-using Cal2.Wpf.Modules.LabDevices.LabDeviceProcessInfo;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.Wpf.Modules.LabDevices.Contracts;
-using Cal2.Wpf.Modules.LabDevices.View;
 using Cal2.MetrologyBase.Accuracy;
-using Selbera.Domain.IntRange;
-using Selbera.Domain.Pressure;
 using System.Windows;
 using Cal2.Core;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
 {
+    using Environment = System.Environment;
     /// <summary>
     /// 压力计技术指标
     /// </summary>

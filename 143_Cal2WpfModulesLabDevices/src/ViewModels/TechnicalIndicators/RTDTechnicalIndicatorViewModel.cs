@@ -9,11 +9,8 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.LabDevices.LabDeviceProcessInfo;
 using Cal2.Core;
-using Cal2.Wpf.Modules.LabDevices.View;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.Wpf.Modules.LabDevices.Contracts;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
 {

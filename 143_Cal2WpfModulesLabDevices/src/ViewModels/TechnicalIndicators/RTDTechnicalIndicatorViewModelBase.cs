@@ -18,11 +18,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 
 using Selbera.Domain;
-using Selbera.Domain.Electrics;
-using Selbera.Domain.Length;
-using Selbera.Domain.Pressure;
 using Selbera.Domain.Thermology;
-using Selbera.Domain.Time;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;

@@ -13,11 +13,7 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 
 using Selbera.Domain;
-using Selbera.Domain.Electrics;
-using Selbera.Domain.Length;
-using Selbera.Domain.Pressure;
 using Selbera.Domain.Thermology;
-using Selbera.Domain.Time;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.TechnicalIndicator;

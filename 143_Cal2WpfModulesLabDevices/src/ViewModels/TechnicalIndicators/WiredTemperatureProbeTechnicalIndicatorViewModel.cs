@@ -10,16 +10,13 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.Wpf.Modules.LabDevices.Models.TechnicalIndicators;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Cal2.DomainModel.Temperatures;
-using Cal2.MetrologyBase.Temperatures.TemperatureProbe;
 using Cal2.Wpf.Modules.LabDevices.ViewModels.TempFieldProbe;
 using Cal2.DomainModel.TestConfiguration;
 using System.ComponentModel.Composition;
 using Cal2.Device.Base.Attributes;
-using Cal2.Infrastructure.Services;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators

@@ -1,5 +1,4 @@
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.STC;
 using System.Windows.Controls;
 
 namespace Cal2.Wpf.Modules.LabDevices.Views.TechnicalIndicators

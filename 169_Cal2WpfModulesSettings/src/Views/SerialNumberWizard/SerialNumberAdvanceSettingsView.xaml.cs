@@ -4,11 +4,8 @@ using System.ComponentModel.Composition;
 
 using Cal2.Wpf.Modules.Settings.ViewModels;
 using Cal2.Windows.UI;
-using Cal2.Wpf.Modules.Settings.Model;
 using Cal2.Metro.Controls;
 using System.Windows.Controls.Primitives;
-using Cal2.Wpf.Modules.Settings.ViewModel.SerialNumberWizardpage;
-using Cal2.Wpf.Modules.Settings.ViewModels.SerialNumberWizardpage;
 
 namespace Cal2.Wpf.Modules.Settings.Views.SerialNumberWizard
 {

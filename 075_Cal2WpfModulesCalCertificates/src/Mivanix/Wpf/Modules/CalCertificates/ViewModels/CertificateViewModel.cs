@@ -41,6 +41,8 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Scanner;
 using Cal2.MetrologyBase.BarcodeMaker;
 using System.Data.Entity;
+using FileSysHelper = Cal2.Util.FileSysHelper;
+using MakerType = Cal2.MetrologyBase.BarcodeMaker.MakerType;
 
 namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
 {
@@ -677,7 +679,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
         {
             if (certDataViewList == null) return;
             if (certDataViewList.Count <= 0) return;
-            certHelper.ExportCertificate(certDataViewList);
+            certHelper.ExportCertificate(certDataViewList, ExcelOperationType.Export);
         }
 
         /// <summary>
@@ -836,7 +838,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                     PdfPrintDialog printDialog = Business.Helper.PrintHelper.ShowCertificatePrintSettingsDialog();
                     // The print settings are asked for after the downloads. Cancelling prints
                     // nothing, and every file uses the same settings.
-                    if (!printDialog.PrintDialogResult.HasFlag(PrintDialogResult.Ok)) return;
+                    if (!printDialog.PrintDialogResult.HasFlag(PrintDialogResult.OK)) return;
                     foreach(var backupFile in backupFileList)
                     {
                         Cal2.Wpf.Business.Helper.PrintHelper.PrintPDF(backupFile, printDialog);
@@ -1311,9 +1313,9 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
 
             // Batch audit depends on the login user's audit flag and a company check, not on an
             // authority key.
-            IsShowBatchAudit = UserHelper.IsLoginUserAuditCert && ACalProductInfo.Company == CompanyName.DalreRex;
+            IsShowBatchAudit = UserHelper.IsLoginUserAuditCert && ACalProductInfo.Company == CompanyName.DALREREX;
 
-            IsShowBizTypeColumn = ACalProductInfo.Company == CompanyName.DalreRex;
+            IsShowBizTypeColumn = ACalProductInfo.Company == CompanyName.DALREREX;
 
             IsShowBackupColumn = ACalProductInfo.IsACalNetworkVersion;
         }
@@ -1376,7 +1378,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             // For this maker type the print data is a label job carrying the full certificate rows
             // as label data sources. For every other maker type a plain BarCodePrintData is used.
             // Both then get the per-row field dictionaries below.
-            if (MakerProvider.MakerInstance.MakerType == MakerType.DalreRexLabelPlus)
+            if (MakerProvider.MakerInstance.MakerType == MakerType.ACalLabelPlus)
             {
                 LabelPrintJob<CertificateExcelInfo> labelPrintJob = new LabelPrintJob<CertificateExcelInfo>();
                 ObservableCollection<Certificate> certificates = CertificateDAO.GetCertificateByCertificateDataViewList(SelectedCertList);
@@ -1729,7 +1731,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
 
                 // The new file's schema is upgraded before any rows are archived into it. If the
                 // upgrade fails, the file stays on disk with no rows in it.
-                var updateflag = DalreRexStandaloneDbService.UpdateDatabaseFile(exportFile);
+                var updateflag = ACalStandaloneDbService.UpdateDatabaseFile(exportFile);
                 if (!updateflag)
                 {
                     ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_SQLITEDB_UPGRADE_SCRIPTS_FAIL"));
@@ -1774,7 +1776,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
             }
             else
             {
-                var updateflag = DalreRexStandaloneDbService.UpdateDatabaseFile(backupPath);
+                var updateflag = ACalStandaloneDbService.UpdateDatabaseFile(backupPath);
                 if (!updateflag)
                 {
                     ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_SQLITEDB_UPGRADE_SCRIPTS_FAIL"));
@@ -1803,7 +1805,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
         {
             // Import goes through the data sync tool for this module, and the file picker accepts
             // only .aedf files.
-            DalreRexDataSyncTool.MigrateByDalreRexModuleIDAndShowProgressView(this.ModuleInfo.ModuleID, MyViewWindow, "DalreRex Data File|*.aedf");
+            ACalDataSyncTool.MigrateByACalModuleIDAndShowProgressView(this.ModuleInfo.ModuleID, MyViewWindow, "DalreRex Data File|*.aedf");
             return;
         }
 
@@ -1864,7 +1866,7 @@ namespace Cal2.Wpf.Modules.CalCertificates.ViewModels
                                     // at least once, which is safe because the list is known to be
                                     // non-empty here.
                                     int skip = 1;
-                                    int count = DalreRexDataSyncTool.GetPageCount(totalcount, pagesize);
+                                    int count = ACalDataSyncTool.GetPageCount(totalcount, pagesize);
                                     do
                                     {
                                         List<CertificateData> certList = new List<CertificateData>();

@@ -29,6 +29,7 @@ using Cal2.Windows.Mvvm;
 
 namespace Cal2.Wpf.Modules.BaseData.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// AddUUTTestQueueViewModel.
     /// </summary>

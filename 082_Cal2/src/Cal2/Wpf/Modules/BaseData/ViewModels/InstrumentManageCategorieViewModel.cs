@@ -11,7 +11,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.BaseData.Views;
-using Cal2.Wpf.Windows;
 using System.ComponentModel.Composition;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;

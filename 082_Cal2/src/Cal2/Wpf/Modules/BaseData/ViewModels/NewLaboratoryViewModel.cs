@@ -16,7 +16,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Cal2.Util;
-using Cal2.DataAccess.Practices;
 
 namespace Cal2.Wpf.Modules.BaseData.ViewModels
 {

@@ -11,6 +11,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Modules.BaseData.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public class SelectUUTFromUUTListViewModel : ViewModel
     {
         [Import]

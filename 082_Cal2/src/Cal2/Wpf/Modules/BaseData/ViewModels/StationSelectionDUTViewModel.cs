@@ -25,6 +25,8 @@ using System.Windows.Threading;
 
 namespace Cal2.Wpf.Modules.BaseData.ViewModels
 {
+	using Environment = System.Environment;
+	using UUT = Cal2.DomainModel.UUT;
 	public class StationSelectionDUTViewModel : ModuleViewModel
 	{
 		[Import]

@@ -10,7 +10,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Util;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Behaviors;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

@@ -12,7 +12,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.TestSolutions.Device;
 using Cal2.Windows.Interfaces;
 using ExceptionHelper = Cal2.Wpf.ModuleBase.ExceptionHelper;
 using System.Windows;

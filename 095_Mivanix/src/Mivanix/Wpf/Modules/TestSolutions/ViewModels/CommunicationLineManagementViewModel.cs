@@ -8,10 +8,8 @@ using System.Windows.Controls;
 
 using Cal2.Core.Extensions;
 using Cal2.Core.Services;
-using Cal2.DataAccess.MakerProvider;
 using Cal2.Device.Base.Communications;
 using Cal2.Device.Communications;
-using Cal2.Events;
 using Cal2.MetrologyBase.BarcodeMaker;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Cal2.Windows.UI;
 using Cal2.Metro.Controls;
 
-using Cal2.Wpf.Modules.TestSolutions.Presenters;
 using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Windows;

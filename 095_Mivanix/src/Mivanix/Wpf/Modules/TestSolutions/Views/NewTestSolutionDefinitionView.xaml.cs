@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Cal2.Windows.UI;
 using Cal2.Metro.Controls;
 using Cal2.Metro.Controls.Dialogs;
-using Cal2.Wpf.Modules.TestSolutions.Presenters;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.ViewModels;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.Metro.Controls;
 using Cal2.Windows.UI;
-using Cal2.Wpf.Modules.TestSolutions.Presenters;
 
 namespace Cal2.Wpf.Modules.TestSolutions.Views
 {

@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.Wpf.Modules.LabDevices.CL.Devices;
-using Cal2.Wpf.Modules.LabDevices.CL.Devices.Common;
 using Cal2.Metro.Controls;
 using Selbera.Comm.Core;
 using Selbera.Comm.Common;

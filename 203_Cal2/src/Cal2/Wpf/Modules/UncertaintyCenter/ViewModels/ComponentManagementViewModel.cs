@@ -12,7 +12,6 @@ using Cal2.Wpf.CommonResx.Treeview;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.UncertaintyCenter.Views;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -14,7 +14,6 @@ using Cal2.DomainModel.Uncertainty.Models;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Common.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Controls;

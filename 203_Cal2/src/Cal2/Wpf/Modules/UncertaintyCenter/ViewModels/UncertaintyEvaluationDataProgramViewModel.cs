@@ -8,7 +8,6 @@ using Cal2.MetrologyBase;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataClass.Advanced;
 using Cal2.DomainModel.Uncertainty.Models;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.DomainModel.Uncertainty.Components;

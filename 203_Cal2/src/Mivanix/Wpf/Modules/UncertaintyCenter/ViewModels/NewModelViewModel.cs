@@ -10,7 +10,6 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
     using Cal2.DomainModel.Uncertainty.Components;
     using Cal2.DomainModel.Uncertainty.Models;
     using Cal2.MetrologyBase;
-    using Cal2.ProgressManagement;
     using Cal2.Util;
     using Cal2.Wpf.ModuleBase;
     using Cal2.Wpf.ModuleBase.Configuration;
@@ -24,7 +23,6 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
     using System.Collections.ObjectModel;
     using System.Windows;
     using Selbera.Domain.Electricity;
-    using Selbera.Domain.Temperature;
     using Selbera.Domain.Thermology;
     using Selbera.Domain;
 
