@@ -330,7 +330,7 @@ namespace Cal2.Wpf.Modules.Schedules.ViewModels
             ObservableCollection<string> ManufactureNameList = new ObservableCollection<string>();
             // Only the location and manufacturer lists are used. The first output is filled but
             // then ignored.
-            UUTDAO.GetUUTInstallModeAndManufacturerNameList(ref categoriesList, ref LocationList, ref ManufactureNameList);
+            UUTDAO.GetUUTInstallModeAndManufacturerNameList(out categoriesList, out LocationList, out ManufactureNameList);
             NowUUTLocationList = GetmyDesignedList(LocationList);
             NowUUTManufactureList = GetmyDesignedList(ManufactureNameList);
 

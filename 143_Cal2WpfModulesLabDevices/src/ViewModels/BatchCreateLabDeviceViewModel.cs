@@ -544,7 +544,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                         // Neither a lower bound nor a unit is required. A missing bound becomes 0
                         // and a missing or unknown unit becomes MPa. For example, an upper bound
                         // of 1.6 with no unit gives a range of 0 to 1.6 MPa.
-                        bool success = PraseUserUUTHelper.TryParseRange(certificateRange, option, ref parsedRange);
+                        bool success = PraseUserUUTHelper.TryParseRange(certificateRange, option, out parsedRange);
                         if (success)
                         {
                             var downValue = parsedRange.RangeDown.GetValueOrDefault();
@@ -579,7 +579,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                     if (!string.IsNullOrEmpty(certificateAccuracy))
                     {
                         double accuracyOutput = 0;
-                        bool success = PraseUserUUTHelper.TryParseAccuracy(certificateAccuracy, ref accuracyOutput);
+                        bool success = PraseUserUUTHelper.TryParseAccuracy(certificateAccuracy, out accuracyOutput);
                         if (success)
                         {
                             // The accuracy is written only if the manager already holds the
@@ -655,7 +655,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                         };
 
                         ParsedRange parsedRange = new ParsedRange();
-                        bool success = PraseUserUUTHelper.TryParseRange(certificateRange, option, ref parsedRange);
+                        bool success = PraseUserUUTHelper.TryParseRange(certificateRange, option, out parsedRange);
                         if (success)
                         {
                             var downValue = parsedRange.RangeDown.GetValueOrDefault();

@@ -29,6 +29,7 @@ using Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 {
+    using NPOIValue = Cal2.SpreadSheet.CertificateTemplate.NPOIValue;
     [ExportViewModel("Cal2LabDeviceModuleScheduleVM")]
     public class LabDeviceCalScheduleViewModel : ModuleViewModel
     {

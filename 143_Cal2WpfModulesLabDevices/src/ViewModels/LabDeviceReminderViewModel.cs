@@ -31,6 +31,7 @@ using System.Windows;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 {
+    using NPOIValue = Cal2.SpreadSheet.CertificateTemplate.NPOIValue;
     /// <summary>
     /// 实验室提醒管理界面的ViewModel
     /// </summary>

@@ -245,7 +245,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
   
             System.Collections.ObjectModel.ObservableCollection<string> listManufacturers;
             listManufacturers = new System.Collections.ObjectModel.ObservableCollection<string>();
-            LabDeviceDAO.GetLabDevManufacturerNameList(ref listManufacturers);
+            LabDeviceDAO.GetLabDevManufacturerNameList(out listManufacturers);
             NowRefDevManufactureList = GetmyDesignedList(listManufacturers);
 
 

@@ -21,6 +21,7 @@ using Cal2.Device.Interfaces.Base;
 using System.Xml;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
+using Cal2.Wpf.Modules.LabDevices.DeviceNormStruct;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 {
@@ -477,7 +478,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                             refAccuracy = new ReferenceAccuracy();
                             refAccuracy.InsRange = range;
                             refAccuracy.AccuracyItems = new ObservableCollection<MetrologyBase.SegmentAccuracyItem>();
-                            refAccuracy.AccuracyItems.Add(new MetrologyBase.SegmentAccuracyItem(range.Down.P, range.Up.P, 0, 0, range.Down.SUnit));
+                            refAccuracy.AccuracyItems.Add(new MetrologyBase.SegmentAccuracyItem(range.Down.P, range.Up.P, 0, 0, 0, range.Down.SUnit));
                             norm.NumericData = refAccuracy;
                         }
                         norm.NormContent = viewModel.SelectedScanedDevice.PressureGauge_Range.ToString();

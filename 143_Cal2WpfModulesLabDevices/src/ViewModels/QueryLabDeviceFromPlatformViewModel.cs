@@ -22,6 +22,8 @@ using MimeZo.Services;
 using MimeZo.Dto.Account;
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 {
+    using QueryPagingInfo = BrasaVo.Common.Models.QueryPagingInfo;
+    using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
     /// <summary>
     /// Dialog for searching instruments on the lab platform (V4 installs) or through the user
     /// add-in, with paged results and multi-select.

@@ -35,6 +35,12 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
         public List<PressureRange> PressureGauge_Ranges { get { return _PressureGauge_Ranges; } set { SetPropertyValue(ref _PressureGauge_Ranges, value, "PressureGauge_Ranges"); RaisePropertyChanged("RangeString"); } }
 
         /// <summary>
+        /// The first scanned pressure range, Empty when none was read (the lab device editor
+        /// takes one range).
+        /// </summary>
+        public PressureRange PressureGauge_Range { get { return PressureGauge_Ranges.FirstOrDefault() ?? PressureRange.Empty; } }
+
+        /// <summary>
         /// Starts as Empty rather than null so RangeString can call IsEmpty without a null check.
         /// </summary>
         private TemperatureRange _TemperatureController_Range = TemperatureRange.Empty;

@@ -30,6 +30,8 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
+using Selbera.Comm.Core.CommClient.GPIB;
+using Selbera.Comm.Core.Data;
 using Selbera.Comm.Devices;
 using Selbera.Drivers.DriverInstaller;
 using Selbera.IO.USB;

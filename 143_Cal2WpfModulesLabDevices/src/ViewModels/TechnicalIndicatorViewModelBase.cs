@@ -3,6 +3,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.ViewModels;
+using Cal2.Wpf.Modules.LabDevices.DeviceNormStruct;
 using Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;

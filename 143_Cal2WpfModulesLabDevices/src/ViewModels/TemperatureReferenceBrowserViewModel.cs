@@ -21,6 +21,7 @@ using Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 {
+    using LabDeviceView = Cal2.DomainModel.TestConfiguration.LabDeviceView;
     /// <summary>
     /// Browser for temperature reference devices that can add, edit and pick devices, optionally
     /// checking a set point against the sensor range.

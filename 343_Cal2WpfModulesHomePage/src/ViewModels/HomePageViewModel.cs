@@ -47,6 +47,7 @@ using Cal2.Wpf.Modules.TemperatureCalBase;
 
 namespace Cal2.Wpf.Modules.HomePage.ViewModels
 {
+    using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
     [ExportViewModel("Cal2ModuleHomePage")]
     public class HomePageViewModel : ModuleViewModel
     {

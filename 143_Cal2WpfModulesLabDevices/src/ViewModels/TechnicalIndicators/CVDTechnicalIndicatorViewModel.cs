@@ -17,7 +17,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.MetrologyBase.PhysicalQuantity;
 
 
 using Selbera.Domain.Thermology;

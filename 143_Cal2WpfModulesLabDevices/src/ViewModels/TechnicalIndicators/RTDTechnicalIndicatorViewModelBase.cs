@@ -24,8 +24,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.MetrologyBase.PhysicalQuantity;
-using Cal2.MetrologyBase.PhysicalQuantity.World;
 
 
 using Cal2.Wpf.ModuleBase.Localization;

@@ -17,7 +17,6 @@ using Selbera.Domain.Thermology;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.MetrologyBase.PhysicalQuantity.World;
 
 
 using Cal2.Device.Interfaces.Temperatures;

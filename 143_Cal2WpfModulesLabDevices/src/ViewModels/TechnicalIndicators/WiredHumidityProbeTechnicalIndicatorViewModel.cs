@@ -27,7 +27,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
     /// View model for a wired humidity probe's specifications, keyed to the "IHumidityProbe" device
     /// interface.
     /// </summary>
-    [Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators.TechnicalIndicator("IHumidityProbe")]
+    [Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicator("IHumidityProbe")]
     public class WiredHumidityProbeTechnicalIndicatorViewModel : TechnicalIndicatorViewModelBase
     {
         #region fields

@@ -31,7 +31,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
     /// View model for a wired resistance-thermometer probe's specifications, keyed to the
     /// "IRTDProbe" device interface.
     /// </summary>
-    [Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators.TechnicalIndicator("IRTDProbe")]
+    [Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicator("IRTDProbe")]
     public class WiredRTDProbeTechnicalIndicatorViewModel : TechnicalIndicatorViewModelBase
     {
         #region fields

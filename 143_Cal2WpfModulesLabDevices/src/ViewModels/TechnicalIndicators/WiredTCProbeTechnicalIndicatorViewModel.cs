@@ -30,7 +30,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
     /// View model for a wired thermocouple probe's specifications; the attribute key ties it to the
     /// "ITCProbe" device interface.
     /// </summary>
-    [Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators.TechnicalIndicator("ITCProbe")]
+    [Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicator("ITCProbe")]
     public class WiredTCProbeTechnicalIndicatorViewModel : TechnicalIndicatorViewModelBase
     {
         #region fields

@@ -50,6 +50,7 @@ using System.Windows.Forms;
 
 namespace Cal2.Wpf.Modules.DeviceManagement.ViewModels
 {
+    using MakerType = Cal2.MetrologyBase.BarcodeMaker.MakerType;
     /// <summary>
     /// 实验室设备管理ViewModel
     /// </summary>
