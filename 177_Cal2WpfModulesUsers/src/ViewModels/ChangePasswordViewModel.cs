@@ -24,7 +24,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
         private PasswordPolicyHelper PasswordPolicy = null;
         private bool _IsPasswordVerifySuccess = true;
         private string _PasswordSecurityInfo = string.Empty;
-        private PasswordStrength _PasswordStrength = PasswordStrength.Free;
+        private PasswordStrength _PasswordStrength = PasswordStrength.None;
         public DelegateCommand OKCommand { get; private set; }
 
         public string Title
@@ -228,7 +228,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
             else
             {
                 IsPasswordVerifySuccess = true;
-                PasswordStrength = PasswordStrength.Free;
+                PasswordStrength = PasswordStrength.None;
             }
         }
 

@@ -15,6 +15,7 @@ using Cal2.ServiceRef;
 using Cal2.Util;
 using System.Linq;
 using System.Diagnostics;
+using BaseServiceReference = Cal2.ServiceRef.BaseServiceReference;
 
 namespace Cal2.Wpf.Modules.Users.ViewModels
 {

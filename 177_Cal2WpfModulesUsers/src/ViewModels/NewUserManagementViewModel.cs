@@ -23,6 +23,7 @@ using System.Windows;
 using Cal2.DataAccess;
 using Cal2.Wpf.Business.Base.UserPlugin;
 using System.Windows.Markup;
+using Cal2.SpreadSheet.Utils;
 
 namespace Cal2.Wpf.Modules.Users.ViewModels
 {

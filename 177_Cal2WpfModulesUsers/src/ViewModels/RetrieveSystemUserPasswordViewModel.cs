@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
+using Cal2.SpreadSheet.Utils;
 
 namespace Cal2.Wpf.Modules.Users.ViewModels
 {
@@ -25,7 +26,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
         private PasswordPolicyHelper PasswordPolicy = null;
         private bool _IsPasswordVerifySuccess = true;
         private string _PasswordSecurityInfo = string.Empty;
-        private PasswordStrength _PasswordStrength = PasswordStrength.Free;
+        private PasswordStrength _PasswordStrength = PasswordStrength.None;
         private string _NewPassword;
         /// <summary>
         /// 用户新密码

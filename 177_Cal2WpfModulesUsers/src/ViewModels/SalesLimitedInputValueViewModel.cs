@@ -18,6 +18,7 @@ using Cal2.Wpf.Business;
 using Cal2.DomainModel.TestConfiguration;
 using System.Xml.Serialization;
 using Cal2.Wpf.Helpers;
+using Cal2.Windows.Interfaces;
 
 namespace Cal2.Wpf.Modules.Users.ViewModels
 {

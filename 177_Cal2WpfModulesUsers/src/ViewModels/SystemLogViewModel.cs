@@ -521,7 +521,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                         MaskOperation(true);
                         string sheetName = GetSheetName();
                         ExcelBuilderAdapter builder = new ExcelBuilderAdapter();
-                        builder.InitializeWorkbook(Cal2.SpreadSheet.CertificateTemplate.ExcelFormat.Xlsx);
+                        builder.InitializeWorkbook(Cal2.SpreadSheet.CertificateTemplate.ExcelFormat.Excel2007);
                         builder.InsertSheet(sheetName, 0);
 
                         DataTable dt = new DataTable(sheetName);

@@ -14,6 +14,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.DomainModel;
+using Cal2.Windows.Interfaces;
 
 namespace Cal2.Wpf.Modules.Users.ViewModels
 {

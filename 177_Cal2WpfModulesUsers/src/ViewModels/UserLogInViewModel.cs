@@ -1,5 +1,9 @@
 namespace Cal2.Wpf.Modules.Users.ViewModels
 {
+    using ACalIndustryVersion = Cal2.Dongles.Client.Interfaces.ACalIndustryVersion;
+    using ACalInstallerParameter = Cal2.Dongles.Client.Interfaces.ACalInstallerParameter;
+    using ClientSession = Cal2.ServiceRef.DongleServiceReference.ClientSession;
+    using WelteNixwareVersion = Cal2.Dongles.Client.Interfaces.WelteNixwareVersion;
     using Cal2.Core;
     using Cal2.Core.Extensions;
     using Cal2.Core.Services;
@@ -42,6 +46,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
     using Cal2.ServiceRef.DongleServiceReference;
     using MimeZo.Dto.Account;
     using MimeZo.Services;
+    using Cal2.SpreadSheet.Utils;
 
     public class UserLogInViewModel : ViewModel
     {

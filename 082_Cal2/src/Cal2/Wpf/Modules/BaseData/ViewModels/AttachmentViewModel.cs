@@ -218,7 +218,7 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                 FileServiceHelper fileServiceHelper = new FileServiceHelper(Cal2Context.ServerConfiguration.ServerUri);
                 FileServiceReference.FileUploadResult FileResult = fileServiceHelper.UploadFile(GlobalParam.Instance.SessionID, filepath, fi.Name, TargetFold);
 
-                if (FileResult.Status == FileServiceReference.CoreServiceResponseStatus.Success)
+                if (FileResult.Status == FileServiceReference.CoreServiceResponseStatus.OK)
                 {
                     Attachment Attachment = new Attachment();
                     Attachment.ID = Cal2Guid.NewGuid();
@@ -272,7 +272,7 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                 FileInfo fi = new FileInfo(path);
                 FileServiceHelper fileServiceHelper = new FileServiceHelper(Cal2Context.ServerConfiguration.ServerUri);
                 FileServiceReference.FileUploadResult FileResult = fileServiceHelper.UploadFile(GlobalParam.Instance.SessionID, path, fi.Name, TargetFold);
-                if (FileResult.Status == FileServiceReference.CoreServiceResponseStatus.Success)
+                if (FileResult.Status == FileServiceReference.CoreServiceResponseStatus.OK)
                 {
                     // Updates the selected row in place, keeping its ID, so existing references to
                     // the attachment stay valid.
@@ -459,7 +459,7 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                 // moment, so a change in selection before it starts affects which file is fetched.
                 FileServiceReference.CoreServiceResponseStatus status = fileServiceHelper.DownLoadFile(GlobalParam.Instance.SessionID, SelectedAttachment.FileName, TargetFold, Filepath);
 
-                if (status == FileServiceReference.CoreServiceResponseStatus.Success)
+                if (status == FileServiceReference.CoreServiceResponseStatus.OK)
                 {
                     IsDownloaded = true;
                     // The abort is queued to the UI thread and ends this worker once the result
