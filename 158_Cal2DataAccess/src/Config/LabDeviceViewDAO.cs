@@ -38,7 +38,7 @@ namespace Cal2.DataAccess.Config
             }
         }
 
-        public static ObservableCollection<LabDeviceView> GetLabDeviceViews(DeviceType[] typeList)
+        public static ObservableCollection<LabDeviceView> GetLabDeviceViews(params DeviceType[] typeList)
         {
             using (Cal2Context c = Cal2Context.CreateInstance())
             {

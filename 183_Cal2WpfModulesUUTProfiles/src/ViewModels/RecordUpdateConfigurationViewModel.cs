@@ -16,6 +16,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
 using System.Windows;
+using Cal2.DomainModel;
 
 namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
 {
@@ -84,14 +85,14 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
         public bool IsAutoUploadRecordAfterCalibration
         {
             get { return _IsAutoUploadRecordAfterCalibration; }
-            set { SetPropertyValue(ref _IsAutoUploadRecordAfterCalibration, () => IsAutoUploadRecordAfterCalibration, value); }
+            set { SetPropertyValue(ref _IsAutoUploadRecordAfterCalibration, value, () => IsAutoUploadRecordAfterCalibration); }
         }
 
         private ObservableCollection<ExportFileNameField> _SerialNumberList;
         public ObservableCollection<ExportFileNameField> SerialNumberList
         {
             get { return _SerialNumberList; }
-            set { SetPropertyValue(ref _SerialNumberList, () => SerialNumberList, value); }
+            set { SetPropertyValue(ref _SerialNumberList, value, () => SerialNumberList); }
         }
 
         private ExportFileNameField _SelectedSerialNumberOne;
@@ -102,7 +103,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
             {
                 // SetPropertyValue returns true only when the value changed, so the preview is
                 // rebuilt only on a real change.
-                if (SetPropertyValue(ref _SelectedSerialNumberOne, () => SelectedSerialNumberOne, value))
+                if (SetPropertyValue(ref _SelectedSerialNumberOne, value, () => SelectedSerialNumberOne))
                 {
                     RefreshPreviewString();
                 }
@@ -115,7 +116,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
             get { return _SelectedSerialNumberTwo; }
             set
             {
-                if (SetPropertyValue(ref _SelectedSerialNumberTwo, () => SelectedSerialNumberTwo, value))
+                if (SetPropertyValue(ref _SelectedSerialNumberTwo, value, () => SelectedSerialNumberTwo))
                 {
                     RefreshPreviewString();
                 }
@@ -128,7 +129,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
             get { return _SelectedSerialNumberThree; }
             set
             {
-                if (SetPropertyValue(ref _SelectedSerialNumberThree, () => SelectedSerialNumberThree, value))
+                if (SetPropertyValue(ref _SelectedSerialNumberThree, value, () => SelectedSerialNumberThree))
                 {
                     RefreshPreviewString();
                 }
@@ -168,7 +169,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
             get { return _FieldSeparator; }
             set
             {
-                if (SetPropertyValue(ref _FieldSeparator, () => FieldSeparator, value))
+                if (SetPropertyValue(ref _FieldSeparator, value, () => FieldSeparator))
                 {
                     RefreshPreviewString();
                 }
@@ -184,7 +185,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
         public List<string> SystemDateTimeFormatStrings
         {
             get { return _SystemDateTimeFormatStrings; }
-            set { SetPropertyValue(ref _SystemDateTimeFormatStrings, () => SystemDateTimeFormatStrings, value); }
+            set { SetPropertyValue(ref _SystemDateTimeFormatStrings, value, () => SystemDateTimeFormatStrings); }
         }
 
         private string _SelectedDateTimeFormatString;
@@ -193,7 +194,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
             get { return _SelectedDateTimeFormatString; }
             set
             {
-                if (SetPropertyValue(ref _SelectedDateTimeFormatString, () => SelectedDateTimeFormatString, value))
+                if (SetPropertyValue(ref _SelectedDateTimeFormatString, value, () => SelectedDateTimeFormatString))
                 {
                     RefreshPreviewString();
                 }
@@ -204,7 +205,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
         public string PreviewString
         {
             get { return _PreviewString; }
-            set { SetPropertyValue(ref _PreviewString, () => PreviewString, value); }
+            set { SetPropertyValue(ref _PreviewString, value, () => PreviewString); }
         } 
 
         private ObservableCollection<string> _FolderModeList;

@@ -170,7 +170,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels.UserTemplateCenter
         #endregion
 
         #region Private Fields
-        private SelectTemplateMode _SelectCertificateTemplateMode = SelectTemplateMode.UserTemplate;
+        private SelectTemplateMode _SelectCertificateTemplateMode = SelectTemplateMode.Multitemplate;
         private ESealPolicy _SelectedSealPolicy = ESealPolicy.DefaultUsingBothESealAndEStampPicture;
         private bool _IsPrintQuailiedCertLabelOnly;
         private bool _IsEnableCertCenterESignature;

@@ -503,7 +503,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                             // Only ManualPreview settings that carry a RecordID are used, keyed by
                             // that RecordID. ToDictionary throws if two settings share a RecordID,
                             // and the outer catch then abandons the refresh.
-                            var dictionary = uncertaintyConfigurations?.Where(p => p.SettingType == (int)UncertaintySettingType.ManualPreview && !string.IsNullOrEmpty(p.RecordID))?.ToDictionary(p => p.RecordID, p => p);
+                            var dictionary = uncertaintyConfigurations?.Where(p => p.SettingType == UncertaintySettingType.ManualPreview.TypeID && !string.IsNullOrEmpty(p.RecordID))?.ToDictionary(p => p.RecordID, p => p);
                             foreach (var item in UncertaintyList)
                             {
                                 // If no settings were returned, dictionary is null and this line
@@ -556,7 +556,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                                     //获取全部不确定度设置
                                     var uncertaintyConfigurations = UncertaintyConfigurationDAO.GetDataByCondition(PagingConfig.NoPaging, SelectedUUTTypeNode);
                                     //过滤出评估数据预览设置
-                                    var dictionary = uncertaintyConfigurations?.Where(p => p.SettingType == (int)UncertaintySettingType.ModelPreview && !string.IsNullOrEmpty(p.RecordID))?.ToDictionary(p => p.RecordID, p => p);
+                                    var dictionary = uncertaintyConfigurations?.Where(p => p.SettingType == UncertaintySettingType.ModelPreview.TypeID && !string.IsNullOrEmpty(p.RecordID))?.ToDictionary(p => p.RecordID, p => p);
                                     foreach (var item in UncertaintyAccessDatas)
                                     {
                                         if (dictionary.Keys.Contains(item.ID))
@@ -1079,7 +1079,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                 DispatcherInvoke(() =>
                 {
                     ExportProgressShowViewModel<UncertaintyAccessData> viewmodel = new ExportProgressShowViewModel<UncertaintyAccessData>(targetDbConnectString, dataViewList, ArchiveCalibrationData);
-                    result = ServiceLocator.Instance.Resolve<Cal2.Windows.Interfaces.IUIVisualizer>().ShowDialog("Cal2UI_SoftwareBusiness_ProgressShowView", viewModel: viewmodel, owner: MyViewWindow);
+                    result = ServiceLocator.Instance.Resolve<Cal2.Windows.Interfaces.IUIVisualizer>().ShowDialog("Cal2UI_SoftwareBusiness_ProgressShowView", state: viewmodel, owner: MyViewWindow);
                 });
                 // A dialog that was cancelled or closed without a result counts as a failed
                 // export.

@@ -30,6 +30,7 @@ using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Util;
+using Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 {

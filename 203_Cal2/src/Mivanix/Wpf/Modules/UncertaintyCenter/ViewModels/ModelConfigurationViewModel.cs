@@ -30,7 +30,6 @@ using Cal2.Wpf.Business.DataSync;
 using System.Windows.Controls;
 using System.Threading;
 using System.Windows.Forms;
-using Survey = Selbera.Domain.Data.Survey;
 using Cal2.Util;
 using System.Data.Entity;
 

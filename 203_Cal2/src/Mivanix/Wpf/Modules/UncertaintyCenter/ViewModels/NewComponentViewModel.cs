@@ -26,6 +26,7 @@ using Cal2.DomainModel.Uncertainty;
 using Cal2.Core.Services;
 using Cal2.Core.Extensions;
 using Cal2.MetrologyBase;
+using Expression = Selbera.ExpressionCal.Expression;
 
 namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 {
@@ -42,7 +43,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 
         private List<EvaluationTypeEnum> _ComponentEvaluationTypeList = new List<EvaluationTypeEnum>()
         {
-            EvaluationTypeEnum.RepeatabilityAnalysis,EvaluationTypeEnum.AnotherSource,EvaluationTypeEnum.Compound
+            EvaluationTypeEnum.TypeA,EvaluationTypeEnum.TypeB,EvaluationTypeEnum.TypeCompound
         };
 
         private List<DistributionTypeEnum> _DistributionTypeEnumList = new List<DistributionTypeEnum>()
@@ -388,7 +389,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 
             _ComponentEvaluationTypeList = new List<EvaluationTypeEnum>()
             {
-                EvaluationTypeEnum.RepeatabilityAnalysis,EvaluationTypeEnum.AnotherSource,EvaluationTypeEnum.Compound
+                EvaluationTypeEnum.TypeA,EvaluationTypeEnum.TypeB,EvaluationTypeEnum.TypeCompound
             };
 
             _DistributionTypeEnumList = new List<DistributionTypeEnum>()
@@ -535,7 +536,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
         /// </summary>
         public void InitializeComponent()
         {
-            Component = new UncertaintyComponent(EvaluationTypeEnum.AnotherSource);
+            Component = new UncertaintyComponent(EvaluationTypeEnum.TypeB);
             Component.DistributionType = DistributionTypeEnum.Normal;
             Component.UUTClassificationType = UUTClassificationList.FirstOrDefault();
             Component.Sensitivity = new SensitivityInfo()
@@ -586,7 +587,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
         {
             // The formula is checked only when there is more than one parameter. A single
             // parameter needs no combining formula.
-            if (Component.EvaluationBaseType == EvaluationTypeEnum.AnotherSource)
+            if (Component.EvaluationBaseType == EvaluationTypeEnum.TypeB)
             {
                 if ((Component.ComponentDatas as TypeBComponentData).Parameters != null && (Component.ComponentDatas as TypeBComponentData).Parameters.Count > 1)
                 {
@@ -651,18 +652,18 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             if (Component == null)
                 return;
 
-            if (Component.EvaluationBaseType == EvaluationTypeEnum.RepeatabilityAnalysis)
+            if (Component.EvaluationBaseType == EvaluationTypeEnum.TypeA)
             {
                 // Changing the evaluation type replaces ComponentDatas with a fresh object, so all
                 // data entered for the previous type is dropped.
                 Component.ComponentDatas = new TypeAComponentData();
                 (Component.ComponentDatas as TypeAComponentData).DataSource = TypeAComponentDataSource.FromData;
             }
-            else if (Component.EvaluationBaseType == EvaluationTypeEnum.AnotherSource)
+            else if (Component.EvaluationBaseType == EvaluationTypeEnum.TypeB)
             {
                 Component.ComponentDatas = new TypeBComponentData();
             }
-            else if (Component.EvaluationBaseType == EvaluationTypeEnum.Compound)
+            else if (Component.EvaluationBaseType == EvaluationTypeEnum.TypeCompound)
             {
                 Component.ComponentDatas = new TypeCompoundComponentData();
             }
@@ -670,7 +671,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 
         public void SelectedTypeBDataSourceChanged()
         {
-            if (Component.EvaluationBaseType == EvaluationTypeEnum.AnotherSource)
+            if (Component.EvaluationBaseType == EvaluationTypeEnum.TypeB)
             {
                 (Component.ComponentDatas as TypeBComponentData).IsFixedValue = SelectedTypeBDataSource == TypeBDataSource.FixedValue;
                 // Fixed value clears the data source, so the block below runs only for system
@@ -784,7 +785,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             if (Component == null)
                 return;
 
-            if (Component.EvaluationBaseType == EvaluationTypeEnum.RepeatabilityAnalysis)
+            if (Component.EvaluationBaseType == EvaluationTypeEnum.TypeA)
             {
                 TypeAComponentData data = Component.ComponentDatas as TypeAComponentData;
                 // The new set point inherits the test group, collection time and decimal digits of
@@ -999,7 +1000,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
         /// </summary>
         public void QueryComponent()
         {
-            if (Component.EvaluationBaseType != EvaluationTypeEnum.Compound)
+            if (Component.EvaluationBaseType != EvaluationTypeEnum.TypeCompound)
                 return;
 
             // The query dialog receives the current sub-component IDs, the selected UUT types and

@@ -388,7 +388,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                 // this grouped order. Components of any other evaluation type are dropped.
                 List<UncertaintyComponent> comList = vmQueryComponent.SelectedComponentIDlList.Where(t => t.EvaluationBaseType == EvaluationTypeEnum.TypeA).ToList();
                 comList.AddRange(vmQueryComponent.SelectedComponentIDlList.Where(t => t.EvaluationBaseType == EvaluationTypeEnum.TypeB));
-                comList.AddRange(vmQueryComponent.SelectedComponentIDlList.Where(t => t.EvaluationBaseType == EvaluationTypeEnum.VirtualB));
+                comList.AddRange(vmQueryComponent.SelectedComponentIDlList.Where(t => t.EvaluationBaseType == EvaluationTypeEnum.TypeCompound));
 
                 comList.SetCollectionSequence();
                 // The collection is replaced rather than edited, so anything bound to the old

@@ -57,14 +57,14 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
             }
             set
             {
-                SetPropertyValue(ref _Title, value, lambdaExpression: () => Title);
+                SetPropertyValue(ref _Title, value, () => Title);
             }
         }
 
         public UncertaintyEvaluationRecord EvaluationRecord
         {
             get { return _EvaluationRecord; }
-            set { SetPropertyValue(ref _EvaluationRecord, value, lambdaExpression: () => EvaluationRecord); }
+            set { SetPropertyValue(ref _EvaluationRecord, value, () => EvaluationRecord); }
         }
 
         public ObservableCollection<UncertaintyCalibrationItemType> CalItemTypeList
