@@ -251,7 +251,7 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
                         // The IsShow flags are read from the background thread. They are set by
                         // SetAuthoritys, so counts fetched before that runs use the default false
                         // flags.
-                        GlobalDAO.GetToDoCount(IsShowMyUUTTestQueue, IsShowUUTReminder, IsShowUUTSchedule, IsShowLabDeviceReminder, IsShowLabDeviceSchedule, IsShowDataCenter, IsShowCertificateCanter, IsShowTemperatureCalibrationCenter, IsShowTempFieldTestCenter, IsShowThermohygrometerTestCenter, IsShowToAuditRecord, IsShowToApproveCertificate, ref myTestQueueCount, ref uutReminderCount, ref uutScheduleCount, ref referenceReminderCount, ref referenceScheduleCount, ref dataCenterCount, ref certificateCenterCount, ref calTaskCount, ref tempFieldTaskCount, ref toAuditRecordCount, ref toApproveCertificateCount);
+                        GlobalDAO.GetToDoCount(IsShowMyUUTTestQueue, IsShowUUTReminder, IsShowUUTSchedule, IsShowLabDeviceReminder, IsShowLabDeviceSchedule, IsShowDataCenter, IsShowCertificateCanter, IsShowTemperatureCalibrationCenter, IsShowTempFieldTestCenter, IsShowThermohygrometerTestCenter, IsShowToAuditRecord, IsShowToApproveCertificate, out myTestQueueCount, out uutReminderCount, out uutScheduleCount, out referenceReminderCount, out referenceScheduleCount, out dataCenterCount, out certificateCenterCount, out calTaskCount, out tempFieldTaskCount, out toAuditRecordCount, out toApproveCertificateCount);
 
                         // Counts above 99 show as "99+" with a smaller font, 8 instead of 10, so
                         // the text fits the badge. For example, 150 shows "99+" at size 8, 42
@@ -1958,16 +1958,16 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
                 // on them.
                 if (this._RealTemperature.IsEmpty() || value.IsEmpty())
                 {
-                    this.TemperatureVariationOrientation = EnvironmentDataVariationOrientation.None;
+                    this.TemperatureVariationOrientation = EnvironmentDataVariationOrientation.Unknown;
                     this._RealTemperature = value;
                     this.RaisePropertyChanged("RealTemperature");
                 }
                 else
                 {
                     if (this._RealTemperature < value)
-                        this.TemperatureVariationOrientation = EnvironmentDataVariationOrientation.Up;
+                        this.TemperatureVariationOrientation = EnvironmentDataVariationOrientation.Ascend;
                     else if (this._RealTemperature > value)
-                        this.TemperatureVariationOrientation = EnvironmentDataVariationOrientation.Down;
+                        this.TemperatureVariationOrientation = EnvironmentDataVariationOrientation.Descend;
 
                     SetPropertyValue(ref _RealTemperature, value, "RealTemperature");
                 }
@@ -1988,15 +1988,15 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
                 if (this._RealHumidity.IsEmpty() || value.IsEmpty())
                 {
                     this._RealHumidity = value;
-                    this.HumidityVariationOrientation = EnvironmentDataVariationOrientation.None;
+                    this.HumidityVariationOrientation = EnvironmentDataVariationOrientation.Unknown;
                     this.RaisePropertyChanged("RealHumidity");
                 }
                 else
                 {
                     if (this._RealHumidity < value)
-                        this.HumidityVariationOrientation = EnvironmentDataVariationOrientation.Up;
+                        this.HumidityVariationOrientation = EnvironmentDataVariationOrientation.Ascend;
                     else if (this._RealHumidity > value)
-                        this.HumidityVariationOrientation = EnvironmentDataVariationOrientation.Down;
+                        this.HumidityVariationOrientation = EnvironmentDataVariationOrientation.Descend;
 
                     SetPropertyValue(ref _RealHumidity, value, "RealHumidity");
                 }
@@ -2018,15 +2018,15 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
                 if (this._RealBarometricPressure.IsEmpty() || value.IsEmpty())
                 {
                     this._RealBarometricPressure = value;
-                    this.BarometricPressureOrientation = EnvironmentDataVariationOrientation.None;
+                    this.BarometricPressureOrientation = EnvironmentDataVariationOrientation.Unknown;
                     this.RaisePropertyChanged("RealBarometricPressure");
                 }
                 else
                 {
                     if (this._RealBarometricPressure < value)
-                        this.BarometricPressureOrientation = EnvironmentDataVariationOrientation.Up;
+                        this.BarometricPressureOrientation = EnvironmentDataVariationOrientation.Ascend;
                     else if (this._RealBarometricPressure > value)
-                        this.BarometricPressureOrientation = EnvironmentDataVariationOrientation.Down;
+                        this.BarometricPressureOrientation = EnvironmentDataVariationOrientation.Descend;
 
                     SetPropertyValue(ref _RealBarometricPressure, value, "RealBarometricPressure");
                 }
