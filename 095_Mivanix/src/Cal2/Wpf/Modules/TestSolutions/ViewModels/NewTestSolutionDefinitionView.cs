@@ -321,7 +321,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                     // Comment nodes are skipped; a repeated element name throws in Dictionary.Add
                     // and ends sorting for all devices.
                     if (item.NodeType == XmlNodeType.Comment) continue;// 非指定标签,跳出当前循环,进行下一次循环
-                    sortDic.Add(item.Name, item.GetAttributeIntValue("SortIndex"));
+                    sortDic.Add(item.Name, XmlHelper.GetAttributeIntValue(item, "SortIndex"));
                 }
 
                 foreach (var device in AllDeviceList)
@@ -387,26 +387,26 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 if (testSolutionType == TestSolutionType.Temperature)//温度
                 {
                     IsTemperatureSolution = true;
-                    asd = new ObservableCollection<DeviceInterfaceAttribute>(TestSolutionAuthorityHelper.GetSolutionTemplateInterfaces(testSolutionType.TypeName, TestSolutionTemplateOptions.使用温度采集模块));
+                    asd = new ObservableCollection<DeviceInterfaceAttribute>(TestSolutionAuthorityHelper.GetSolutionTemplateInterfaces(testSolutionType.TypeName, TestSolutionTemplateOptions.MultiChannelTemperatureCollector));
                 }
                 else if (testSolutionType == TestSolutionType.Pressure)//压力
                 {
                     IsPressureSolution = true;
-                    asd = new ObservableCollection<DeviceInterfaceAttribute>(TestSolutionAuthorityHelper.GetSolutionTemplateInterfaces(testSolutionType.TypeName, TestSolutionTemplateOptions.使用压力_气压通道切换));
+                    asd = new ObservableCollection<DeviceInterfaceAttribute>(TestSolutionAuthorityHelper.GetSolutionTemplateInterfaces(testSolutionType.TypeName, TestSolutionTemplateOptions.ParallelPressureCollector));
                 }
                 else if (testSolutionType == TestSolutionType.Thermohygrometer)//温湿度
                 {
                     IsThermohygrometer = true;
-                    asd = new ObservableCollection<DeviceInterfaceAttribute>(TestSolutionAuthorityHelper.GetSolutionTemplateInterfaces(testSolutionType.TypeName, TestSolutionTemplateOptions.使用温湿度_湿度发生器));
+                    asd = new ObservableCollection<DeviceInterfaceAttribute>(TestSolutionAuthorityHelper.GetSolutionTemplateInterfaces(testSolutionType.TypeName, TestSolutionTemplateOptions.HumidityGenerator));
                 }
                 else if (testSolutionType == TestSolutionType.Electrical)//电学
                 {
                     IsElectrical = true;
-                    asd = new ObservableCollection<DeviceInterfaceAttribute>(TestSolutionAuthorityHelper.GetSolutionTemplateInterfaces(testSolutionType.TypeName, TestSolutionTemplateOptions.无));
+                    asd = new ObservableCollection<DeviceInterfaceAttribute>(TestSolutionAuthorityHelper.GetSolutionTemplateInterfaces(testSolutionType.TypeName, TestSolutionTemplateOptions.None));
                 }
                 else
                 {
-                    asd = new ObservableCollection<DeviceInterfaceAttribute>(TestSolutionAuthorityHelper.GetSolutionTemplateInterfaces(testSolutionType.TypeName, TestSolutionTemplateOptions.无));
+                    asd = new ObservableCollection<DeviceInterfaceAttribute>(TestSolutionAuthorityHelper.GetSolutionTemplateInterfaces(testSolutionType.TypeName, TestSolutionTemplateOptions.None));
 
                 }
                 for (int i = 0; i < asd.Count; i++)
@@ -441,7 +441,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                     // Setups stored without a template option get one inferred from their devices:
                     // a collector without a multimeter, or both or neither, gives the collector
                     // template; a multimeter alone gives the switch template.
-                    if (solution.TemplateOption == TestSolutionTemplateOptions.无)
+                    if (solution.TemplateOption == TestSolutionTemplateOptions.None)
                     {
 
                         var m1 = TestSolutionAuthorityHelper.GetFirstInterfaceDevice(_TestSolution,
@@ -450,17 +450,17 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                                 typeof(IMultimeter));
                         if (m1 != null && m2 == null)
                         {
-                            solution.TemplateOption = TestSolutionTemplateOptions.使用温度采集模块;
+                            solution.TemplateOption = TestSolutionTemplateOptions.MultiChannelTemperatureCollector;
                             IsTemperatureCollectorSolution = true;
                         }
                         else if (m1 == null && m2 != null)
                         {
-                            solution.TemplateOption = TestSolutionTemplateOptions.使用温度开关;
+                            solution.TemplateOption = TestSolutionTemplateOptions.MultiChannelSwitchAndMultimeter;
                             IsTemperatureCollectorSolution = false;
                         }
                         else
                         {
-                            solution.TemplateOption = TestSolutionTemplateOptions.使用温度采集模块;
+                            solution.TemplateOption = TestSolutionTemplateOptions.MultiChannelTemperatureCollector;
                             IsTemperatureCollectorSolution = true;
                         }
                     }
@@ -474,14 +474,14 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                         {
                             // Interfaces that belong to the other template are removed, so only
                             // the chosen template's interfaces are edited.
-                            if (solution.TemplateOption == TestSolutionTemplateOptions.使用温度采集模块)
+                            if (solution.TemplateOption == TestSolutionTemplateOptions.MultiChannelTemperatureCollector)
                             {
                                 if (vm.InterfaceInfo.InterfaceID == typeof(IMultiplexChannelSwitch).Name || vm.InterfaceInfo.InterfaceID == typeof(IMultimeter).Name)
                                 {
                                     solution.SolutionConfigs.Remove(vm);
                                 }
                             }
-                            else if (solution.TemplateOption == TestSolutionTemplateOptions.使用温度开关)
+                            else if (solution.TemplateOption == TestSolutionTemplateOptions.MultiChannelSwitchAndMultimeter)
                             {
                                 if (vm.InterfaceInfo.InterfaceID == typeof(IMultiChannelTemperatureCollector).Name)
                                 {
@@ -495,7 +495,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 {
                     // A parallel collector without a multimeter gives the voltage-switch template;
                     // every other combination gives channel switching.
-                    if (solution.TemplateOption == TestSolutionTemplateOptions.无)
+                    if (solution.TemplateOption == TestSolutionTemplateOptions.None)
                     {
 
                         var m1 = TestSolutionAuthorityHelper.GetFirstInterfaceDevice(_TestSolution,
@@ -504,17 +504,17 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                                typeof(IMultimeter));
                         if (m1 != null && m2 == null)
                         {
-                            solution.TemplateOption = TestSolutionTemplateOptions.使用压力_电压开关;
+                            solution.TemplateOption = TestSolutionTemplateOptions.PressureMultiplexSwitchAndMultimeter;
                             IsPressureMultiplexSwitchSolution = false;
                         }
                         else if (m1 == null && m2 != null)
                         {
-                            solution.TemplateOption = TestSolutionTemplateOptions.使用压力_气压通道切换;
+                            solution.TemplateOption = TestSolutionTemplateOptions.ParallelPressureCollector;
                             IsPressureMultiplexSwitchSolution = true;
                         }
                         else
                         {
-                            solution.TemplateOption = TestSolutionTemplateOptions.使用压力_气压通道切换;
+                            solution.TemplateOption = TestSolutionTemplateOptions.ParallelPressureCollector;
                             IsPressureMultiplexSwitchSolution = true;
                         }
                     }
@@ -524,14 +524,14 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                         var vm = solution.SolutionConfigs[i];
                         if (vm != null && vm.InterfaceInfo != null)
                         {
-                            if (solution.TemplateOption == TestSolutionTemplateOptions.使用压力_电压开关)
+                            if (solution.TemplateOption == TestSolutionTemplateOptions.PressureMultiplexSwitchAndMultimeter)
                             {
                                 if (vm.InterfaceInfo.InterfaceID == typeof(IPressureMultiplexSwitch).Name || vm.InterfaceInfo.InterfaceID == typeof(IMultimeter).Name)
                                 {
                                     solution.SolutionConfigs.Remove(vm);
                                 }
                             }
-                            else if (solution.TemplateOption == TestSolutionTemplateOptions.使用压力_气压通道切换)
+                            else if (solution.TemplateOption == TestSolutionTemplateOptions.ParallelPressureCollector)
                             {
                                 if (vm.InterfaceInfo.InterfaceID == typeof(IParallelCollector).Name)
                                 {
@@ -546,18 +546,18 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 {
                     // A stored dewpoint controller means the dewpoint template; without one, the
                     // humidity generator template is used.
-                    if (solution.TemplateOption == TestSolutionTemplateOptions.无)
+                    if (solution.TemplateOption == TestSolutionTemplateOptions.None)
                     {
                         var m1 = TestSolutionAuthorityHelper.GetFirstInterfaceDevice(_TestSolution,
                                 typeof(IDewpointController));
                         if (m1 == null)
                         {
-                            solution.TemplateOption = TestSolutionTemplateOptions.使用温湿度_湿度发生器;
+                            solution.TemplateOption = TestSolutionTemplateOptions.HumidityGenerator;
                             IsHumidityGeneratorSolution = true;
                         }
                         else
                         {
-                            solution.TemplateOption = TestSolutionTemplateOptions.使用温湿度_露点仪;
+                            solution.TemplateOption = TestSolutionTemplateOptions.DewpointGenerator;
                             IsHumidityGeneratorSolution = false;
                         }
 
@@ -568,14 +568,14 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                         var vm = solution.SolutionConfigs[i];
                         if (vm != null && vm.InterfaceInfo != null)
                         {
-                            if (solution.TemplateOption == TestSolutionTemplateOptions.使用温湿度_湿度发生器)
+                            if (solution.TemplateOption == TestSolutionTemplateOptions.HumidityGenerator)
                             {
                                 if (vm.InterfaceInfo.InterfaceID == typeof(IDewpointReference).Name || vm.InterfaceInfo.InterfaceID == typeof(IDewpointController).Name)
                                 {
                                     solution.SolutionConfigs.Remove(vm);
                                 }
                             }
-                            else if (solution.TemplateOption == TestSolutionTemplateOptions.使用温湿度_露点仪)
+                            else if (solution.TemplateOption == TestSolutionTemplateOptions.DewpointGenerator)
                             {
                                 // In the dewpoint template only the two dewpoint interfaces are
                                 // kept, and every other config is removed.
@@ -822,7 +822,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 // save time; the other domains keep the option set when the editor was opened.
                 if (_TestSolution.CurrentSolutionType == TestSolutionType.Temperature)
                 {
-                    _TestSolution.TemplateOption = IsTemperatureCollectorSolution ? TestSolutionTemplateOptions.使用温度采集模块 : TestSolutionTemplateOptions.使用温度开关;
+                    _TestSolution.TemplateOption = IsTemperatureCollectorSolution ? TestSolutionTemplateOptions.MultiChannelTemperatureCollector : TestSolutionTemplateOptions.MultiChannelSwitchAndMultimeter;
                 }
 
                 _TestSolution.SaveConfig();
@@ -918,18 +918,18 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
         /// </summary>
         private void OnTestSolutionTemplateOptionChanged(object args)
         {
-            TestSolutionTemplateOptions currentOption = TestSolutionTemplateOptions.无;
+            TestSolutionTemplateOptions currentOption = TestSolutionTemplateOptions.None;
             if (_TestSolution.CurrentSolutionType == TestSolutionType.Temperature)
             {
-                currentOption = IsTemperatureCollectorSolution ? TestSolutionTemplateOptions.使用温度采集模块 : TestSolutionTemplateOptions.使用温度开关;
+                currentOption = IsTemperatureCollectorSolution ? TestSolutionTemplateOptions.MultiChannelTemperatureCollector : TestSolutionTemplateOptions.MultiChannelSwitchAndMultimeter;
             }
             else if (_TestSolution.CurrentSolutionType == TestSolutionType.Pressure)
             {
-                currentOption = IsPressureMultiplexSwitchSolution ? TestSolutionTemplateOptions.使用压力_气压通道切换 : TestSolutionTemplateOptions.使用压力_电压开关;
+                currentOption = IsPressureMultiplexSwitchSolution ? TestSolutionTemplateOptions.ParallelPressureCollector : TestSolutionTemplateOptions.PressureMultiplexSwitchAndMultimeter;
             }
             else if (_TestSolution.CurrentSolutionType == TestSolutionType.Thermohygrometer)
             {
-                currentOption = IsHumidityGeneratorSolution ? TestSolutionTemplateOptions.使用温湿度_湿度发生器 : TestSolutionTemplateOptions.使用温湿度_露点仪;
+                currentOption = IsHumidityGeneratorSolution ? TestSolutionTemplateOptions.HumidityGenerator : TestSolutionTemplateOptions.DewpointGenerator;
             }
 
             // A new collection is assigned rather than cleared, so bindings are notified through

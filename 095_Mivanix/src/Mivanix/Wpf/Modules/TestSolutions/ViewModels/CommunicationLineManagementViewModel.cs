@@ -19,6 +19,8 @@ using Cal2.Wpf.Modules.TestSolutions.Views;
 
 namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 {
+    using Scanner = Cal2.MetrologyBase.Scanner;
+    using Localization = Cal2.Wpf.ModuleBase.Localization;
     /// <summary>
     /// View model behind the communication line dialog; edits happen in place on
     /// SelectedCommunicationLine while IsOpenedEditView is true, and the caller learns the outcome

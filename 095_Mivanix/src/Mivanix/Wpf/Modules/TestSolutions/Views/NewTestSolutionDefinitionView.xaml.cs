@@ -16,6 +16,8 @@ using Cal2.Windows;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces;
 using Cal2.Util;
+using Cal2.Wpf.Modules.TestSolutions.Presenters;
+using Cal2.UserPlugs.UserPlugsBase;
 
 namespace Cal2.Wpf.Modules.TestSolutions.Views
 {
