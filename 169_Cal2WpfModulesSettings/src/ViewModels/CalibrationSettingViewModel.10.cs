@@ -20,7 +20,6 @@ using Cal2.Wpf.ModuleBase.Views;
 
 namespace Cal2.Wpf.Modules.Settings.ViewModels
 {
-    [ExportViewModel("Cal2ModuleCalSettingsVM")]
     public partial class CalibrationSettingViewModel : ModuleViewModel
     {
         #region 快速校准设置
