@@ -27,6 +27,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using CalroLix;
 using Cal2.Windows.Interfaces;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
+using FileSysHelper = Cal2.Util.FileSysHelper;
 
 namespace Cal2.Wpf.Business
 {
@@ -222,7 +223,7 @@ namespace Cal2.Wpf.Business
                 if (GlobalParam.Instance.RecordBackupServerType == DocumentBackupServerType.ACalServer.TypeID)
                 {
                     CoreServiceResponseStatus downloadStatus = fileService.DownLoadFile(GlobalParam.Instance.SessionID, fileName, directory, localFile);
-                    return downloadStatus == CoreServiceResponseStatus.Success;
+                    return downloadStatus == CoreServiceResponseStatus.OK;
                 }
                 else if (GlobalParam.Instance.RecordBackupServerType == DocumentBackupServerType.SMB.TypeID)
                 {
@@ -350,7 +351,7 @@ namespace Cal2.Wpf.Business
                         {
                             FileUploadResult result = fileService.UploadFile(GlobalParam.Instance.SessionID, uploadFile, fileName, localuploadPath);
                             crList[i].RecordBackupPath = result.FilePath;
-                            success = result.Status == CoreServiceResponseStatus.Success;
+                            success = result.Status == CoreServiceResponseStatus.OK;
                         }
                         else if (GlobalParam.Instance.RecordBackupServerType == DocumentBackupServerType.SMB.TypeID)
                         {

@@ -3,7 +3,6 @@ using Cal2.Device.Base;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.SpreadSheet.Formula.User;
 using Cal2.Util;
 using CalroLix;
 using Newtonsoft.Json;
@@ -13,17 +12,15 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Cal2.MetrologyBase;
 using System.Windows;
-using Cal2.Wpf.AsyncTask;
 using Cal2.Core;
 using Cal2.SpreadSheet.Utils;
-using Cal2.SpreadSheet.CertificateTemplate.CommentRules;
 using Cal2.Device.Interfaces;
 using System.Data.SqlClient;
 using Cal2.DataAccess;
 using System.Data;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Dongles.Client.Interfaces.Common;
 using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Localization;
 
 namespace Cal2.Wpf.Business.Helper
 {
@@ -49,9 +46,9 @@ namespace Cal2.Wpf.Business.Helper
             /// </summary>
             public static string CERTIFICATE_COVER
             {
-                // The code depends on the current company's language: JP_JP uses
+                // The code depends on the current language: Japanese (ja-JP) uses
                 // CertificateCover2, all others CertificateCover.
-                get { return ACalProductInfo.Company == Cal2.ServiceRef.Language.LanCode.JP_JP ? "CertificateCover2" : "CertificateCover"; }
+                get { return LanguageHelper.Instance.CurrentCulture == "ja-JP" ? "CertificateCover2" : "CertificateCover"; }
             }
 
             /// <summary>
