@@ -14,6 +14,7 @@ using System.Windows;
 using Cal2.Core;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.Business.Base.ViewModels;
 
 namespace Cal2.Wpf.Modules.Users.ViewModels
 {
