@@ -8,7 +8,6 @@ using Cal2.Wpf.Helpers;
 using Cal2.DomainModel;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
-using Cal2.Wpf.Modules.LabDevices.Events;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Device.Base;
@@ -479,7 +478,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                             refAccuracy = new ReferenceAccuracy();
                             refAccuracy.InsRange = range;
                             refAccuracy.AccuracyItems = new ObservableCollection<MetrologyBase.SegmentAccuracyItem>();
-                            refAccuracy.AccuracyItems.Add(new MetrologyBase.SegmentAccuracyItem(range.Down.P, range.Up.P, 0, 0, range.Down.SUnit));
+                            refAccuracy.AccuracyItems.Add(new MetrologyBase.SegmentAccuracyItem(range.Down.P, range.Up.P, 0, 0, 0, range.Down.SUnit));
                             norm.NumericData = refAccuracy;
                         }
                         norm.NormContent = viewModel.SelectedScanedDevice.PressureGauge_Range.ToString();
