@@ -9,7 +9,6 @@ using Selbera.Domain.DataProcessing;
 using Selbera.Comm.Commander;
 using ConST = Selbera.Comm.Commander.ConST;
 using Selbera.Comm.Devices.Interface;
-using Selbera.Comm.Devices.CDP;
 
 namespace Selbera.Comm.Devices
 {

@@ -5,19 +5,11 @@ using System.Linq;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Data.CommonType;
 using Selbera.Comm.Devices.Interface;
-using Selbera.Comm.DeviceServices;
-using Selbera.Comm.DeviceServices.Services;
 using Selbera.Domain.Mechanics;
-using Selbera.Domain.Measurement;
 using Selbera.Comm.Data.MPC;
-using Selbera.Domain.General;
 using Selbera.Domain.DataProcessing;
 
-using Selbera.Comm.Devices.CDP;
-using Selbera.Comm.Devices.DPS;
-using Selbera.Comm.Devices.DPSEX;
 
 namespace Selbera.Comm.Devices
 {

@@ -4,13 +4,10 @@ using System.Linq;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain.Electricity;
-using Selbera.Domain.Pressure;
-using Selbera.Domain.Temperature;
 using Selbera.Comm.Data.MPC;
 using Selbera.Comm.Devices.Interface;
 using System.Threading;
 using Selbera.Comm.HartProtocal;
-using Selbera.Comm.Devices.CDP;
 using PowerSupplyMode = Selbera.Comm.Data.Common.PowerSupplyMode;
 using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 

@@ -13,7 +13,6 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Selbera.Comm.Data.DPC;
-using Selbera.Comm.Devices.CDP;
 using Selbera.Comm.Devices.Interface;
 using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
