@@ -6,7 +6,6 @@ using System.Text;
 using Selbera.Comm.Core;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.SerialPort;
 using Selbera.Comm.Data;
 using Selbera.Domain;
 using Selbera.Comm.Devices.Interface;
@@ -19,7 +18,6 @@ using System.Net;
 using Selbera.Comm.Data.DPGW;
 using System.Globalization;
 using System.Threading;
-using Selbera.Comm.Devices.DPS;
 
 namespace Selbera.Comm.Devices
 {
