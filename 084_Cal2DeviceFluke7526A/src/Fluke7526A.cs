@@ -21,18 +21,17 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading;
 using Selbera.Comm.Core;
-using Selbera.Comm.Data.CalibrationOrders;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.Fluke7526;
 using Selbera.Comm.Devices.Fluke7526.Data;
-using Selbera.Comm.Devices.Fluke7526.Enums;
-using Selbera.Comm.Exceptions;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Selbera.Comm.Data.Fluke7526;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.Fluke7526A
 {

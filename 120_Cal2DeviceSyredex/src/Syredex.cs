@@ -34,6 +34,10 @@ using Pressure = Cal2.MetrologyBase.Pressure;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
+using HartFunctionValue = Selbera.Comm.Data.ValsaRel.HartFunctionValue;
+using UUT = Cal2.DomainModel.UUT;
 
 namespace Cal2.Device.Syredex
 {

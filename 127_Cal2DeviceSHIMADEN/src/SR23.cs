@@ -23,6 +23,8 @@ using Selbera.Comm.Data.Common;
 using Unit = Selbera.Domain.Unit;
 using Selbera.Comm.Devices.SHIMADEN.Data;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
 
 namespace Cal2.Device.SHIMADEN
 {
@@ -30,7 +32,7 @@ namespace Cal2.Device.SHIMADEN
     /// SR23炉温控制器
     /// </summary>
     [ConfigurableDevice("6540")]
-    public class SR23 : ISolutionDevice, ITemperatureSlewratePWM
+    public class SR23 : ISolutionDevice, ITemperatureSlewratePWM, ITemperatureController, ITemperatureGauge
     {
         #region 内部实现变量
 

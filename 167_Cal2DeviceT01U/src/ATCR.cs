@@ -5,7 +5,6 @@ using System.Text;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.ATCU.Data;
-using Cal2.MetrologyBase.Thermologys;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Base.Multimeters;
@@ -28,6 +27,8 @@ using AllElectricityData = Selbera.Comm.Devices.PCB.Data.AllElectricityData;
 using ChannelEnum = Selbera.Comm.Devices.PCB.Data.ChannelEnum;
 using ElectricityItemType = Selbera.Comm.Devices.PCB.Data.ElectricityItemType;
 using VoltageType = Selbera.Comm.Devices.ATC.Data.VoltageType;
+using Percent = Cal2.MetrologyBase.Percents.Percent;
+using Wire = Selbera.Comm.Devices.ATC.Task.Types.Wire;
 
 namespace Cal2.Device.T01_U
 {

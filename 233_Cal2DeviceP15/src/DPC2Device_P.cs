@@ -17,7 +17,6 @@ using Cal2.DomainModel.Temperatures;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
-using Cal2.MetrologyBase.Pressures;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
@@ -25,6 +24,8 @@ using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.HartProtocal;
 using Selbera.Drivers.DriverInstaller;
 using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.P15
 {
@@ -39,7 +40,7 @@ namespace Cal2.Device.P15
     public class DPC2Device_P : P15Base,
         IInstallDriver,
         IPressureGauge, IMultimeter, IMultiZero, I24VPower, IHARTTransmitter, IFieldbusTransmitter, IProfibusTransmitter, IFFTransmitter,
-        IFieldbusTransmitterWithTransmission, IHartTransmitterRemoteComm,IPressureTransmitterAdditionalPowerSupply
+        IFieldbusTransmitterWithTransmission, IHartTransmitterRemoteComm,IPressureTransmitterAdditionalPowerSupply, IMultimeterAccuracyInfo
     {
         /// <summary>
         /// Created lazily on first use of `DriverInstaller`, so building the device object never

@@ -18,6 +18,8 @@ using Selbera.Comm.Data.Common;
 using Pressure = Cal2.MetrologyBase.Pressure;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
 using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.P15EX
 {
@@ -28,7 +30,7 @@ namespace Cal2.Device.P15EX
     [ConfigurableDevice("5000")]
     public class P15EX_DataLogger : P15EXBase, IMultimeter
                                                 , IPressureGauge
-                                                , IMultimeterAccuracyInfo
+                                                , IMultimeterAccuracyInfo, IMeasuringCapability
     {
 
         private readonly object locker = new object();

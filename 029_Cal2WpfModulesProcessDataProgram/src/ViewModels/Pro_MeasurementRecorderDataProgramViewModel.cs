@@ -28,12 +28,12 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Util;
 using Selbera.Domain;
-using Selbera.Domain.Pressure;
 using Selbera.Domain.Thermology;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// Measurement Recorder
     /// </summary>
@@ -445,7 +445,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             {
                 testProgramConfigurationReal.UUTType = uutConfiguration.CurrentUUTType;
             }
-            testProgramConfigurationReal.CallEntry = TestProgramConfiguration.TestProgramCallEntry.ManageCalibrationInfo;
+            testProgramConfigurationReal.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             testProgramConfigurationReal.UUTObjects = new ObservableCollection<UUTBaseInfo> { uutBaseInfo };
 
             return testProgramConfigurationReal;

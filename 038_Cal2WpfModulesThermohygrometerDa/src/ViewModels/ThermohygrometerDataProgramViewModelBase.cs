@@ -18,7 +18,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.MetrologyBase.Humiditys;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.MetrologyBase.Units;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
@@ -39,6 +38,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     public abstract class ThermohygrometerDataProgramViewModelBase : DataProgramViewModelBase
     {
         [Import]
@@ -108,7 +108,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerDataProgram.ViewModels
                 isNew = false;
             Cal2.Wpf.Business.Helper.UUTCalProfileHelper helper = new Cal2.Wpf.Business.Helper.UUTCalProfileHelper(uut, profile, true, isNew, MyViewWindow);
             if (!helper.IsOK) return;
-            profile = helper.Profile;
+            profile = helper.Profile as ThermohygrometerCalibrationProfile;
             // Changing the profile makes any earlier results stale, so the calculated flag is
             // cleared before the test data is rebuilt from the new profile.
             this.CalRecord.CalibrationInfo.IsCalculation = false;

@@ -7,7 +7,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.LabDevices.CodeBehind;
 using CalroLix;
 using System;
 using System.Collections.Generic;
@@ -16,15 +15,15 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
-using BrasaVo.Common.Utilities;
 using ACalAPIService.DtoConverters.References;
 using System.Threading.Tasks;
 using BrasaVo.Common.Models;
-using MimeZo.Dto.Extensions;
 using MimeZo.Services;
 using MimeZo.Dto.Account;
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 {
+    using QueryPagingInfo = BrasaVo.Common.Models.QueryPagingInfo;
+    using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
     /// <summary>
     /// Dialog for searching instruments on the lab platform (V4 installs) or through the user
     /// add-in, with paged results and multi-select.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Cal2.Localization.Windows.Mvvm;
 using System.ComponentModel.DataAnnotations;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
@@ -16,6 +15,7 @@ using Cal2.ServiceRef;
 using Cal2.Util;
 using System.Linq;
 using System.Diagnostics;
+using BaseServiceReference = Cal2.ServiceRef.BaseServiceReference;
 
 namespace Cal2.Wpf.Modules.Users.ViewModels
 {

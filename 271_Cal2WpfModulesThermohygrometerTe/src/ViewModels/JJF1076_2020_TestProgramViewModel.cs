@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program;
 using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items;
-using Cal2.Resources.Helper.Calibration;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;
 using System.Linq;
@@ -53,7 +52,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerTestProgram.ViewModels
             JJF1076_2020_TestData testData = dutPanel.TestData as JJF1076_2020_TestData;
             var onlineSolutionVM = OnlineSolutionsManager.Instance.GetExistedOnlineSolutionViewModel(this.CalibrationTask.CalProfile.TestSolutionID);
 
-            if (this.CurrentItem.Type == ThermohygrometerCalItemType.TemperatureHumidityIndication)
+            if (this.CurrentItem.Type == ThermohygrometerCalItemType.Indicator)
             {
                 if (this.CurrentSetPoint.PointType == ThermohygroCalibrationPointType.HumidityPoint)
                 {

@@ -12,13 +12,11 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 
 using Selbera.Domain;
-using Selbera.Domain.Length;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.MetrologyBase.PhysicalQuantity;
 
 
 using Selbera.Domain.Thermology;

@@ -11,7 +11,6 @@ using Cal2.Device.Interfaces.Electrics;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
-using Cal2.MetrologyBase.Utils;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
 using MES.ECal;
@@ -29,7 +28,7 @@ using Selbera.Comm.Devices;
 namespace Cal2.Device.ConST976
 {
     [ConfigurableDevice("6500")]  // 6500
-    public class ConST976 : IParallelCollector
+    public class ConST976 : IParallelCollector, IMeasuringCapability
     {
         private ISolutionDevice ISolutionDeviceInterface;
         private List<ISolutionDevice> _ISubDevices;

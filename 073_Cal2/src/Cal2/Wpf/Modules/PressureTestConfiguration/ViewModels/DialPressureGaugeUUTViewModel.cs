@@ -9,7 +9,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Localization;
 using System.ComponentModel.Composition;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.BaseData.Util;
 using Cal2.Util;
 
 using UUTBase = Cal2.DomainModel.Calibration.UUTInfo;
@@ -56,7 +55,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 			UUTCardList.Add(addcard);
 		}
 
-		public override UUTCardEditViewModel GetCardEditViewModel(UUT.UUTBaseInfo newuut)
+		public override UUTCardEditViewModel GetCardEditViewModel(UUTBase.UUTBaseInfo newuut)
 		{
 			DialPressureGaugeInfo uut = newuut as DialPressureGaugeInfo;
 			// Each call creates a new edit view model, which sets up defaults from the gauge's
@@ -66,7 +65,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 			return editvm;
 		}
 
-		public override UUTCardViewModel GetCardView(UUT.UUTBaseInfo newuut)
+		public override UUTCardViewModel GetCardView(UUTBase.UUTBaseInfo newuut)
 		{
 			return new DialPressureGaugeCardViewModel(newuut as DialPressureGaugeInfo);
 		}

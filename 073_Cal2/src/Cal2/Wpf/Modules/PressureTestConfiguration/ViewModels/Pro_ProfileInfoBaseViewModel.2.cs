@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using Cal2.Core.Services;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.FileStructure;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -295,18 +294,17 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
 
             BusinessTypeList = BusinessType.GetAllTypes();
 
-            switch (testConfiguration.Configuration.StandardType)
+            if (testConfiguration.Configuration.StandardType == IndustryStandardType.JJG)
             {
-                case IndustryStandardType.JJG:
-                    // The selector is shown only when more than one type exists. A null list makes
-                    // the comparison false, which collapses it.
-                    BizTypeVisibility = BusinessTypeList?.Count > 1 ? Visibility.Visible : Visibility.Collapsed;
-                    BusinessType = BusinessType.Verification;
-                    break;
-                default:
-                    BizTypeVisibility = Visibility.Collapsed;
-                    BusinessType = BusinessType.Calibration;
-                    break;
+                // The selector is shown only when more than one type exists. A null list makes
+                // the comparison false, which collapses it.
+                BizTypeVisibility = BusinessTypeList?.Count > 1 ? Visibility.Visible : Visibility.Collapsed;
+                BusinessType = BusinessType.Verification;
+            }
+            else
+            {
+                BizTypeVisibility = Visibility.Collapsed;
+                BusinessType = BusinessType.Calibration;
             }
 
             // A business type stored on the configuration overrides the default picked from the
@@ -387,7 +385,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 pointvalue += item.BindingSetPoint + " ";
             }
             if (ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
-                                            string.Format("{0}{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_DELECTDATA"), Environment.NewLine, pointvalue),
+                                            string.Format("{0}{1}{2}", LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_DELECTDATA"), System.Environment.NewLine, pointvalue),
                                             MessageBoxResult.No) == MessageBoxResult.Yes)
             {
                 // The record is deleted from the database before it is removed from the list.
@@ -531,13 +529,13 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     int negativeSetPointNumber = 0;
                     // Only a bidirectional range shows both the negative and positive inputs. A
                     // negative-only range uses SetPointNumber as its negative count.
-                    if (profile.RangeType == Pro_RangeType.BiDirectional)
+                    if (profile.RangeType == Pro_RangeType.Compound)
                     {
                         IsNegRangeAndPosRangeExist = true;
                         setPointNumber = profile.SetPointNumber;
                         negativeSetPointNumber = profile.NegativeSetPointNumber;
                     }
-                    else if (profile.RangeType == Pro_RangeType.PositiveRange)
+                    else if (profile.RangeType == Pro_RangeType.Positive)
                     {
                         IsNegRangeAndPosRangeExist = false;
                         setPointNumber = profile.SetPointNumber;
@@ -614,10 +612,10 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             // Combined.
             switch (TestConfiguration.UUTType.UUTTypeID)
             {
-                case DomainModel.UUTTypeID.TEMPERATURETRANSMITTER:
+                case UUTTypeConstant.PRO_TRANSMITTER:
                     return (Profile as Pro_TransmittersCalibrationProfile).RangeType;
             }
-            return Pro_RangeType.Combined;
+            return Pro_RangeType.Compound;
         }
 
         #endregion
@@ -628,7 +626,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             switch (TestConfiguration.UUTType.UUTTypeID)
             {
-                case DomainModel.UUTTypeID.TEMPERATURETRANSMITTER:
+                case UUTTypeConstant.PRO_TRANSMITTER:
                     (Profile as Pro_TransmittersCalibrationProfile).NegativeSetPointNumber = Profile.Points.Count - Profile.SetPointNumber + 1;
                     break;
             }
@@ -640,13 +638,13 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
         {
             int setPointNumber = 0;
             int negativeSetPointNumber = 0;
-            if (profile.RangeType == Pro_RangeType.BiDirectional)
+            if (profile.RangeType == Pro_RangeType.Compound)
             {
                 IsNegRangeAndPosRangeExist = true;
                 setPointNumber = profile.SetPointNumber;
                 negativeSetPointNumber = profile.NegativeSetPointNumber;
             }
-            else if (profile.RangeType == Pro_RangeType.PositiveRange)
+            else if (profile.RangeType == Pro_RangeType.Positive)
             {
                 IsNegRangeAndPosRangeExist = false;
                 setPointNumber = profile.SetPointNumber;
@@ -742,49 +740,49 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             // [BusinessType] Type. Other types write only the environment data.
             switch (TestConfiguration.UUTType.UUTTypeID)
             {
-                case DomainModel.UUTTypeID.TEMPERATURETRANSMITTER:
+                case UUTTypeConstant.PRO_TRANSMITTER:
                     filename = "Pro_TemperatureTransmitterCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.PRESSURETRANSMITTER:
+                case UUTTypeConstant.PRO_DIGITAL_INDICATOR:
                     filename = "Pro_DigitalIndicatorCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.TEMPERATURESWITCH:
+                case UUTTypeConstant.PRO_TEMPERATURE_SWITCH:
                     filename = "Pro_TemperatureSwitchCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.TEMPERATURECIRCUITDETECTOR:
+                case UUTTypeConstant.PRO_TEMPERATURECIRCUITDETECTOR:
                     filename = "Pro_TemperatureCircuitdetectorCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.TEMPERATURERECORDING:
+                case UUTTypeConstant.PRO_MEASUREMENTRECORDER:
                     filename = "Pro_MeasurementRecorderCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.TEMPERATUREDISPLAY:
+                case UUTTypeConstant.PRO_TEMPERATURE_DISPLAY:
                     filename = "Pro_TemperatureDisplayCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.MOVEMENTCOIL:
+                case UUTTypeConstant.PRO_MOVINGCOIL_INDIATOR:
                     filename = "Pro_MovingCoilIndiatorCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());
                     break;
 
-                case DomainModel.UUTTypeID.MAGNETICLEVELGAUGES:
+                case UUTTypeConstant.PRO_ANALOGUE_INDICATOR:
                     filename = "Pro_AnalogueIndicatorCalibrationConfig.ini";
                     strFile = Path.Combine(iniFilePath, filename);
                     INIFile.WriteINIValue(strFile, "BusinessType", "Type", BusinessType.TypeID.ToString());

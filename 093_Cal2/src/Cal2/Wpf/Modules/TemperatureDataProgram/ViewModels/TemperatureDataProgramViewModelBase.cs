@@ -17,7 +17,6 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.Core.Services;
     using Cal2.Core.Extensions;
     using Cal2.Util;
-    using Cal2.Convert;
     
     using Cal2.MetrologyBase;
     using Cal2.MetrologyBase.Temperatures;
@@ -69,6 +68,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
     using Cal2.Wpf.Business.Base.ViewModels;
     using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
     using Unit = Selbera.Domain.Unit;
+    using OfficeHelper = Cal2.Wpf.Business.OfficeHelper;
 
 
     public abstract class TemperatureDataProgramViewModelBase : DataProgramViewModelBase
@@ -455,6 +455,14 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             CalRecord.CalibrationInfo.Auditor = null;
             CalRecord.CalibrationInfo.LabInfo = LaboratoryDAO.GetDefaultLaboratoryByVerifier(GlobalParam.Instance.LoginUser.NewUserID);
             CalRecord.CalibrationInfo.CalibrationItemConfig = (CalRecord.UUTConfiguration.CalibrationItemList != null) ? new ObservableCollection<CalibrationItem>(CalRecord.UUTConfiguration.CalibrationItemList) : new ObservableCollection<CalibrationItem>();
+        }
+
+        /// <summary>
+        /// A single record opens as a group of that one record
+        /// </summary>
+        public override void CreateByCalibrationRecord(CalibrationRecord record)
+        {
+            CreateByCalibrationRecord(new ObservableCollection<CalibrationRecord> { record });
         }
 
         /// <summary>
@@ -1594,22 +1602,22 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
                         foreach (LabDevice device in references)
                         {
-                            if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.Reference))
+                            if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.T_Reference))
                             {
                                 CalibrationDeviceInfo calibrationDeviceInfo = new CalibrationDeviceInfo();
                                 calibrationDeviceInfo.Device = device;
-                                calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.Reference;
+                                calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.T_Reference;
                                 calibrationDeviceInfo.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TEMPERATURE_REFERENCE");
                                 CalibrationDeviceList.Add(calibrationDeviceInfo);
                             }
                         }
                         foreach (LabDevice device in eReferences)
                         {
-                            if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.EReference))
+                            if (!CalibrationDeviceList.Any(t => t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.E_Reference))
                             {
                                 CalibrationDeviceInfo calibrationDeviceInfo = new CalibrationDeviceInfo();
                                 calibrationDeviceInfo.Device = device;
-                                calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.EReference;
+                                calibrationDeviceInfo.DeviceType = TemperatureCalibrationDeviceType.E_Reference;
                                 calibrationDeviceInfo.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ELECTRICAL_REFERENCE");
                                 CalibrationDeviceList.Add(calibrationDeviceInfo);
                             }
@@ -2367,7 +2375,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             {
                 foreach (var sp in Spdatas)
                 {
-                    var setpointDataBase = sp.Select(t => t).FirstOrDefault(t => t != null);
+                    var setpointDataBase = sp.Select<TemperatureDUTSetPointDataBase, TemperatureDUTSetPointDataBase>(t => t).FirstOrDefault(t => t != null);
                     TemperatureMeasuringUncertaintyBAO.CalculateTemperatureTestDataUncertainty(sp, setpointDataBase, CalRecord.UUTConfiguration.ID);
                 }
                 // The uncertainty panel shows when any set point has both an uncertainty and a

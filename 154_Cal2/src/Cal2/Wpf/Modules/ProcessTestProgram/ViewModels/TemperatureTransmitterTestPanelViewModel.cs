@@ -13,7 +13,6 @@ using Cal2.DomainModel.Calibration.TestData.ProcessNew;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metrology;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -25,6 +24,8 @@ using Selbera.Domain;
 using Cal2.Device.Base;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.Wpf.Modules.TestProgramBase;
 
 namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
 {
@@ -155,14 +156,14 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     if (device == null)
                     {
                         DispatcherInvoke(new Action(() => {
-                            ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString(LANG.LANG_MODULE_TESTCENTER_PRONEW_CANTCHECKHARTTRANS.ToString()));
+                            ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_PRONEW_CANTCHECKHARTTRANS"));
                         }));
                         return;
                     }
                     if (!device.ConnectTransmitter(40002020, false, null))
                     {
                         DispatcherInvoke(new Action(() => {
-                            ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString(LANG.LANG_MODULE_TESTCENTER_PRONEW_NOTRANS.ToString()));
+                            ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_PRONEW_NOTRANS"));
                         }));
                         return;
                     }
@@ -178,7 +179,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             PROTestProgramViewModel.UUTTestPanels.All(t => { (t as ProcessUUTTestPanelViewModelBase).CanStartAutoCalibration = false; return true; });
             var cKData = PROTestProgramViewModel.CalibrationProfile as Pro_TransmittersCalibrationProfile;
             IsShowDisplayValueCollentionPanel = cKData.IsCheckDisplayValue;
-            TestStroke[] teststroke = { TestStroke.FlowstrokeTest, TestStroke.ReflowstrokeTest };
+            TestStroke[] teststroke = { TestStroke.Asc, TestStroke.Desc };
 
             for (int cycleCount = 0; cycleCount < cKData.Cycles; cycleCount++)
             {
@@ -193,7 +194,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     CurrentTestStroke = stroke;
                     var pointCount = 0;
                     var setPointIndex = -1;
-                    if (stroke == TestStroke.ReflowstrokeTest)
+                    if (stroke == TestStroke.Desc)
                     {
                         // The descending stroke starts one past the last index so that the first
                         // decrement lands on the last point. With 5 points, ascending visits
@@ -204,7 +205,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // stroke. The stroke only moves the index up or down.
                     while ((pointCount += 1) <= cKData.Points.Count)
                     {
-                        if (stroke == TestStroke.FlowstrokeTest)
+                        if (stroke == TestStroke.Asc)
                         {
                             setPointIndex += 1;
                         }
@@ -272,7 +273,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             var spdata = ((UUTTestData as Pro_Transmitter_TestData).SourceProcessData[PointIndex].GetSetPointData(CycleIndex-1) as Pro_Transmitters_SingleCyclePointData);
             var uutInfo = UUTInfo as Pro_TemperatureTransmitterGaugeInfo;
 
-            var isAscCollecting = (CurrentTestStroke == TestStroke.FlowstrokeTest);
+            var isAscCollecting = (CurrentTestStroke == TestStroke.Asc);
             spdata.IsAscCollecting = isAscCollecting;
             spdata.IsDescCollecting = !isAscCollecting;
             PROTestProgramViewModel.ButtonEvent();
@@ -298,7 +299,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     WaitForManualDataCollection();
                     DispatcherInvoke(new Action(() =>
                     {
-                        if (CurrentTestStroke == TestStroke.FlowstrokeTest)
+                        if (CurrentTestStroke == TestStroke.Asc)
                         {
                             // A NaN display value means nothing was entered, so the set point
                             // itself is stored as the display value.
@@ -320,7 +321,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 {
                     DispatcherInvoke(new Action(() =>
                     {
-                        if (CurrentTestStroke == TestStroke.FlowstrokeTest)
+                        if (CurrentTestStroke == TestStroke.Asc)
                         {
                             // Without manual entry, the display value is calculated from the
                             // averaged output signal through the gauge's own conversion, so the
@@ -348,7 +349,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
         {
             var tmpValue = (double)0;
             var spdata = ((UUTTestData as Pro_Transmitter_TestData).SourceProcessData[PointIndex].GetSetPointData(CycleIndex-1) as Pro_Transmitters_SingleCyclePointData);
-            if (CurrentTestStroke == TestStroke.FlowstrokeTest)
+            if (CurrentTestStroke == TestStroke.Asc)
             {
                 // Text that cannot be parsed leaves the stored value unchanged and does not set
                 // the save flag.
@@ -485,7 +486,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                 tmpUUT.CalProfileData = UUTInfo.UUT.CalProfileData;
             var vm = new EditUUTViewModel(tmpUUT, null, TestConfiguration.Configuration,false)
             {
-                Title = LanguageHelper.Instance.GetString(LANG.LANG_UUT_EDITUUT.ToString())
+                Title = LanguageHelper.Instance.GetString("LANG_UUT_EDITUUT")
                 ,
                 IsShowOKBtn = true,
                 IsEnableEditUUTType = false,

@@ -2,8 +2,6 @@ using Cal2.Core.Services;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DataClass.Device;
-using Cal2.DataAccess.DataClass.ProficiencyTesting;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Uncertainty;
@@ -13,7 +11,6 @@ using Cal2.Util;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.DataSync;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Business.Helper.Messaging;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.CommonResx;
 using Cal2.Wpf.CommonResx.Treeview;
@@ -506,7 +503,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                             // Only ManualPreview settings that carry a RecordID are used, keyed by
                             // that RecordID. ToDictionary throws if two settings share a RecordID,
                             // and the outer catch then abandons the refresh.
-                            var dictionary = uncertaintyConfigurations?.Where(p => p.SettingType == (int)UncertaintySettingType.ManualPreview && !string.IsNullOrEmpty(p.RecordID))?.ToDictionary(p => p.RecordID, p => p);
+                            var dictionary = uncertaintyConfigurations?.Where(p => p.SettingType == UncertaintySettingType.ManualPreview.TypeID && !string.IsNullOrEmpty(p.RecordID))?.ToDictionary(p => p.RecordID, p => p);
                             foreach (var item in UncertaintyList)
                             {
                                 // If no settings were returned, dictionary is null and this line
@@ -559,7 +556,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                                     //获取全部不确定度设置
                                     var uncertaintyConfigurations = UncertaintyConfigurationDAO.GetDataByCondition(PagingConfig.NoPaging, SelectedUUTTypeNode);
                                     //过滤出评估数据预览设置
-                                    var dictionary = uncertaintyConfigurations?.Where(p => p.SettingType == (int)UncertaintySettingType.ModelPreview && !string.IsNullOrEmpty(p.RecordID))?.ToDictionary(p => p.RecordID, p => p);
+                                    var dictionary = uncertaintyConfigurations?.Where(p => p.SettingType == UncertaintySettingType.ModelPreview.TypeID && !string.IsNullOrEmpty(p.RecordID))?.ToDictionary(p => p.RecordID, p => p);
                                     foreach (var item in UncertaintyAccessDatas)
                                     {
                                         if (dictionary.Keys.Contains(item.ID))
@@ -1082,7 +1079,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
                 DispatcherInvoke(() =>
                 {
                     ExportProgressShowViewModel<UncertaintyAccessData> viewmodel = new ExportProgressShowViewModel<UncertaintyAccessData>(targetDbConnectString, dataViewList, ArchiveCalibrationData);
-                    result = ServiceLocator.Instance.Resolve<Cal2.Windows.Interfaces.IUIVisualizer>().ShowDialog("Cal2UI_SoftwareBusiness_ProgressShowView", viewModel: viewmodel, owner: MyViewWindow);
+                    result = ServiceLocator.Instance.Resolve<Cal2.Windows.Interfaces.IUIVisualizer>().ShowDialog("Cal2UI_SoftwareBusiness_ProgressShowView", state: viewmodel, owner: MyViewWindow);
                 });
                 // A dialog that was cancelled or closed without a result counts as a failed
                 // export.

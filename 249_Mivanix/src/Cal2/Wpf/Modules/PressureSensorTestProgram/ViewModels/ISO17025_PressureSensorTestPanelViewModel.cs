@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Selbera.Domain;
-using TdapDC.Winform;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
@@ -217,7 +216,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
             // hand.
             bool isTDAPDevice = uut.IsTDAPDevice;
             string address = uut.DeviceAddress;
-            Cal2.Device.Interfaces.TDAP.TdapDCInfo tdapDcInfo = uut.TdapDCInfo;
+            TdapDCInfo tdapDcInfo = uut.TdapDCInfo;
             // This is the baseline that IsIndictorInfoChange compares against after the edit. It
             // is taken before the dialog can modify anything.
             _tempUUTBaseInfo = UUTBaseInfo.LoadUUTInfo(uut.BuildInfo());

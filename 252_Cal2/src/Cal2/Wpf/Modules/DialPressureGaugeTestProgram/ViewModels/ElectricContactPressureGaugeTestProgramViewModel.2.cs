@@ -17,13 +17,11 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
-using Cal2.UserPlugin.ExtendMethod;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
-using Cal2.Wpf.SetPoint;
-using Cal2.Wpf.Modules.DialPressureGaugeTestProgram.CustomEventArgs;
+using Cal2.DomainModel.Calibration.CalibrationPoint;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
@@ -219,12 +217,12 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         CycleIndex = ii + 1;
                         PointIndex = -1;
-                        // For a both-direction range with ascending points and more than one
+                        // For a compound range with ascending points and more than one
                         // negative point, the negative points run first from index
                         // NegativeSetPointNumber-2 down to 0. The remaining points then run upward
                         // from NegativeSetPointNumber-1. For example, with 3 negative points out
                         // of 8, the first pass covers 1 down to 0 and the second covers 2 up to 7.
-                        if (eCalProfile.Range.RangeType == PressureRangeType.BothTorr && eCalProfile.isPointsInAscOrder() && eCalProfile.NegativeSetPointNumber > 1)
+                        if (eCalProfile.Range.RangeType == PressureRangeType.Compound && eCalProfile.isPointsInAscOrder() && eCalProfile.NegativeSetPointNumber > 1)
                         {
                             CalibratePointsForCurrentCycle(eCalProfile.NegativeSetPointNumber - 2, 0, true);
                             CalibratePointsForCurrentCycle(eCalProfile.NegativeSetPointNumber - 1, eCalProfile.Points.Count - 1);
@@ -337,12 +335,12 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                     }
 
-                    // Real particular-type controllers are put into normal work mode before they
+                    // Real particular-type controllers are put into high-stability work mode before they
                     // are driven. Virtual controllers are left as they are.
                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed
                         && WorkingPressureController.CommInstance is IParticularPressureController)
                     {
-                        ((WorkingPressureController.CommInstance as IParticularPressureController)).SetWorkMode(WorkMode.Normal);
+                        ((WorkingPressureController.CommInstance as IParticularPressureController)).SetWorkMode(WorkMode.HSTable);
                     }
                     //自动启停控制器进行电接点检定
                     if (eCalProfile.IsControllerAutoCalibration)
@@ -426,7 +424,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 {
                                     PressureControllerStableState = PressureControllerControlState = false;
                                 }
-                                else if (!SetSlewrate(SlewRateMode.Normal))
+                                else if (!SetSlewrate(SlewRateMode.Middle))
                                     return;
                                 else
                                 {
@@ -493,7 +491,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                 // The stroke direction is worked out from the current reference
                                 // pressure toward the lower and upper set points of this point.
-                                var currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.DownStroke, pressure.P, new List<double> { eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint, eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint });
+                                var currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, pressure.P, new List<double> { eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint, eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint });
                                 if (ProgramStatus == TestProgramStatus.Pausing)
                                 {
                                     SetPauseStatus();
@@ -545,7 +543,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                 //下限电接点瞬时接点行程的计算
                                 GetWorkingSolutionDevice(CurrentSetPoint);
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.DownStroke, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke);
                                 // Lower-contact down stroke: approach fast to just outside the set
                                 // point, then move slowly through it until the switch acts. The
                                 // pass repeats when the operator asks to change the rate range.
@@ -557,14 +555,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         PressureControllerStableState = PressureControllerControlState = false;
                                     }
-                                    else if (!SetSlewrate(SlewRateMode.Normal))
+                                    else if (!SetSlewrate(SlewRateMode.Middle))
                                         return;
                                     else
                                     {
                                         // The near target lies within 2*maxTolerance of the set
                                         // point on the approach side, so the switch should not act
                                         // during the fast approach.
-                                        _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke, CurrentSetPoint.SetPoint, maxTolerance * 2, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke, CurrentSetPoint.SetPoint, maxTolerance * 2, CalibrationProfile.Range);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         SetTargetPressure(targetPressure);
@@ -640,7 +638,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     }
                                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Slow))
+                                        if (!SetSlewrate(SlewRateMode.Low))
                                             return;
                                         //设定下降合格瞬时接点靠近之前的目标压力
                                         if (eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint < 0 && eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint > 0)
@@ -655,7 +653,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         {
                                             Pressure middlePressure = new Pressure((eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint + eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint) / 2, eCalProfile.ElectricContactSetPoints[pointIndex].Unit);
                                             List<double> pointList = new List<double> { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, middlePressure.P };
-                                            _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, RealReferencePressure.P, pointList, CalibrationProfile.Range.Unit.Name);
+                                            _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, pointList, CalibrationProfile.Range.Unit.Name);
                                         }
                                         // Vacuum and zero handling is applied after every target
                                         // calculation, so the controller is never sent the raw
@@ -764,7 +762,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                 //下限电接点滞环接点行程的计算
                                 GetWorkingSolutionDevice(CurrentSetPoint);
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.DownStroke, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke);
                                 do
                                 {
                                     isNeedToContinueWorking = false;
@@ -773,11 +771,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         PressureControllerStableState = PressureControllerControlState = false;
                                     }
-                                    else if (!SetSlewrate(SlewRateMode.Normal))
+                                    else if (!SetSlewrate(SlewRateMode.Middle))
                                         return;
                                     else
                                     {
-                                        _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke, CurrentSetPoint.SetPoint, maxTolerance * 2, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke, CurrentSetPoint.SetPoint, maxTolerance * 2, CalibrationProfile.Range);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         SetTargetPressure(targetPressure);
@@ -845,12 +843,12 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     }
                                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Slow))
+                                        if (!SetSlewrate(SlewRateMode.Low))
                                             return;
                                         //设定上限低于合格滞环接点的目标压力
                                         Pressure upperTargetPressure = PressureRangeUpperTargetPressureHandle();
                                         var pointList1 = new List<double> { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, upperTargetPressure.P };
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, RealReferencePressure.P, pointList1, CalibrationProfile.Range.Unit.Name);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, pointList1, CalibrationProfile.Range.Unit.Name);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         fromPressure = RealReferencePressure;
@@ -940,7 +938,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                 //上限电接点滞环接点行程的计算
                                 GetWorkingSolutionDevice(CurrentSetPoint);
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.UpStroke, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke);
                                 do
                                 {
                                     isNeedToContinueWorking = false;
@@ -949,7 +947,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         PressureControllerStableState = PressureControllerControlState = false;
                                     }
-                                    else if (!SetSlewrate(SlewRateMode.Normal))
+                                    else if (!SetSlewrate(SlewRateMode.Middle))
                                         return;
                                     else
                                     {
@@ -1004,7 +1002,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     }
                                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Slow))
+                                        if (!SetSlewrate(SlewRateMode.Low))
                                             return;
                                         double setPoint = eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint;
                                         double upperLimitSetPoint = eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint;
@@ -1022,7 +1020,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         {
                                             Pressure middlePressure = new Pressure((setPoint + upperLimitSetPoint) / 2, eCalProfile.ElectricContactSetPoints[pointIndex].Unit);
                                             List<double> pointList = new List<double> { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, middlePressure.P };
-                                            _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, RealReferencePressure.P, pointList, CalibrationProfile.Range.Unit.Name);
+                                            _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, pointList, CalibrationProfile.Range.Unit.Name);
                                         }
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
@@ -1113,7 +1111,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 // Last pass: the lower contact on the up stroke, started from the
                                 // lower switching point found on the down stroke plus the same
                                 // offset as above.
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.UpStroke, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke);
                                 do
                                 {
                                     isNeedToContinueWorking = false;
@@ -1122,7 +1120,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         PressureControllerStableState = PressureControllerControlState = false;
                                     }
-                                    else if (!SetSlewrate(SlewRateMode.Normal))
+                                    else if (!SetSlewrate(SlewRateMode.Middle))
                                         return;
                                     else
                                     {
@@ -1167,10 +1165,10 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     }
                                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Slow))
+                                        if (!SetSlewrate(SlewRateMode.Low))
                                             return;
                                         //设定上升合格瞬时接点靠近之后的目标压力
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, RealReferencePressure.P, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, CalibrationProfile.Range);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         fromPressure = RealReferencePressure;
@@ -1271,7 +1269,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 {
                                     PressureControllerStableState = PressureControllerControlState = false;
                                 }
-                                else if (!SetSlewrate(SlewRateMode.Normal))
+                                else if (!SetSlewrate(SlewRateMode.Middle))
                                     return;
                                 else
                                 {
@@ -1320,7 +1318,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 Pressure pressure = RealReferencePressure;
                                 // Only the lower set point decides the stroke direction here.
                                 // There is no upper set point in this method.
-                                var currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.DownStroke, pressure.P, eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint);
+                                var currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, pressure.P, eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint);
                                 if (ProgramStatus == TestProgramStatus.Pausing)
                                 {
                                     SetPauseStatus();
@@ -1353,7 +1351,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 double actualValue = double.NaN;
 
                                 bool isNeedToContinueWorking = false;
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.DownStroke, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke);
 
                                 do
                                 {
@@ -1364,11 +1362,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         PressureControllerStableState = PressureControllerControlState = false;
                                     }
-                                    else if (!SetSlewrate(SlewRateMode.Normal))
+                                    else if (!SetSlewrate(SlewRateMode.Middle))
                                         return;
                                     else
                                     {
-                                        _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke, CurrentSetPoint.SetPoint, maxTolerance * 2, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke, CurrentSetPoint.SetPoint, maxTolerance * 2, CalibrationProfile.Range);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         SetTargetPressure(targetPressure);
@@ -1408,12 +1406,12 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     ResetAllSwitchStatus(isUpper);
                                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Slow))
+                                        if (!SetSlewrate(SlewRateMode.Low))
                                             return;
                                         //设定上升合格滞环接点靠近之后的目标压力
                                         Pressure upperTargetPressure = PressureRangeUpperTargetPressureHandle();
                                         var pointList1 = new List<double> { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, upperTargetPressure.P };
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, RealReferencePressure.P, pointList1, CalibrationProfile.Range.Unit.Name);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, pointList1, CalibrationProfile.Range.Unit.Name);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         fromPressure = RealReferencePressure;
@@ -1475,7 +1473,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 // up-stroke restart target.
                                 GetMaxActionOccuredVlaue(currentStroke, isThreeAdjustment, isUpper, out actualValue);
 
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.UpStroke, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke);
 
                                 do
                                 {
@@ -1485,7 +1483,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         PressureControllerStableState = PressureControllerControlState = false;
                                     }
-                                    else if (!SetSlewrate(SlewRateMode.Normal))
+                                    else if (!SetSlewrate(SlewRateMode.Middle))
                                         return;
                                     else
                                     {
@@ -1535,10 +1533,10 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     ResetAllSwitchStatus(isUpper);
                                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Slow))
+                                        if (!SetSlewrate(SlewRateMode.Low))
                                             return;
                                         //设定上升合格滞环接点靠近之后的目标压力
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, RealReferencePressure.P, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, RealReferencePressure.P, CalibrationProfile.Range);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = ZeroTargetPressureHandle(targetPressure);
                                         fromPressure = RealReferencePressure;

@@ -13,6 +13,7 @@ using Cal2.MetrologyBase.MeasureValue;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase.Electricity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Pressure;
 using System.ComponentModel.Composition;
@@ -78,12 +79,12 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         protected override void RestoreWorkingPressureControllerRate()
         {
             // Base rate restoring runs first, and then controllers that support it are switched
-            // back to measure mode.
+            // back to fast mode.
             base.RestoreWorkingPressureControllerRate();
 
             if (this.WorkingPressureController.CommInstance is IParticularPressureController)
             {
-                (this.WorkingPressureController.CommInstance as IParticularPressureController).SetWorkMode(WorkMode.Measure);
+                (this.WorkingPressureController.CommInstance as IParticularPressureController).SetWorkMode(WorkMode.FAST);
             }
         }
 
@@ -507,7 +508,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         {
             // Any failure to set the slew rate or target pressure stops this point before any data
             // is written.
-            if (!SetSlewrate(SlewRateMode.Http, null))
+            if (!SetSlewrate(SlewRateMode.High, null))
                 return false;
 
             Pressure destination = ZERO_PRESSURE;

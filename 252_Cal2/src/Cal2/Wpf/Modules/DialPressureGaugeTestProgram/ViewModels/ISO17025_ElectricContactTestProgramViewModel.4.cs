@@ -27,7 +27,10 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
     using Cal2.Device.Base.Multimeters;
     using Cal2.Device.Interfaces.Electrics;
     using Cal2.MetrologyBase.Electricity;
+    using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
     using Cal2.Wpf.ModuleBase;
+    using Cal2.UserPlugin;
+    using Cal2.Wpf.Modules.TestProgramBase;
 
     /// <summary>
     /// ISO17025 dial pressure gauge electric contact pressure test program view model.
@@ -84,13 +87,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     {
                         if (!double.IsNaN(currPointPressure.DescNotTappedValue))
                             ((ISO17025_ElectricContactTestPanelViewModel)this.UUTTestPanels[i]).NotTappedUUTValue = currPointPressure.DescNotTappedValue;
-                        else if (currStroke == TestStroke.Descending
+                        else if (currStroke == TestStroke.Desc
                             && !double.IsNaN(currPointPressure.AscNotTappedValue))
                             ((ISO17025_ElectricContactTestPanelViewModel)this.UUTTestPanels[i]).NotTappedUUTValue = currPointPressure.AscNotTappedValue;
 
                         if (!double.IsNaN(currPointPressure.DescTappedValue))
                             ((ISO17025_ElectricContactTestPanelViewModel)this.UUTTestPanels[i]).TappedUUTValue = currPointPressure.DescTappedValue;
-                        else if (currStroke == TestStroke.Descending
+                        else if (currStroke == TestStroke.Desc
                             && !double.IsNaN(currPointPressure.AscTappedValue))
                             ((ISO17025_ElectricContactTestPanelViewModel)this.UUTTestPanels[i]).TappedUUTValue = currPointPressure.AscTappedValue;
                     }
@@ -98,7 +101,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     {
                         if (!double.IsNaN(currPointPressure.DescTappedValue))
                             ((ISO17025_ElectricContactTestPanelViewModel)this.UUTTestPanels[i]).UUTValue = currPointPressure.DescTappedValue;
-                        else if (currStroke == TestStroke.Descending
+                        else if (currStroke == TestStroke.Desc
                             && !double.IsNaN(currPointPressure.AscTappedValue))
                             ((ISO17025_ElectricContactTestPanelViewModel)this.UUTTestPanels[i]).UUTValue = currPointPressure.AscTappedValue;
                     }
@@ -203,7 +206,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 switchThr = new Thread(new ThreadStart(this.ReadSwitchValueLiveData));
                 switchThr.IsBackground = true;
                 switchThr.Name = "MultiplexReadSwitchValue";
-                Localization.LanguageHelper.Instance.SetNonUIThreadCulture(switchThr);
+                ModuleBase.Localization.LanguageHelper.Instance.SetNonUIThreadCulture(switchThr);
                 switchThr.Start();
             }
             else
@@ -219,7 +222,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // The panel's UUT number goes into the thread name so each reader can be told
                     // apart.
                     switchThr.Name = "ReadSwitchValue" + uutPanel.UUTNumber;
-                    Localization.LanguageHelper.Instance.SetNonUIThreadCulture(switchThr);
+                    ModuleBase.Localization.LanguageHelper.Instance.SetNonUIThreadCulture(switchThr);
                     theThreadsReadSwitchValue.Add(switchThr);
                     switchThr.Start(uutPanel);
                 }
@@ -498,7 +501,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             RefreshUUTHandler refreshHandler = new RefreshUUTHandler(this.AddUUTPanel);
             EditUUTViewModel editUUTViewModel = new EditUUTViewModel(uut, refreshHandler, this.TestConfiguration.Configuration, false)
             {
-                Title = Localization.LanguageHelper.Instance.GetString("LANG_UUT_NEWUUT"),
+                Title = ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_UUT_NEWUUT"),
                 IsShowOnlyAddBtn = true,
                 IsTestProgramEntry = true,
                 IsEnableEditUUTType = false
@@ -509,8 +512,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             {
                 // A missing resolution only raises a warning. The UUT is still added.
                 if (!editUUTViewModel.UUT.Resolution.HasValue)
-                    ACalMessageBox.ShowWarning(Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), 
-                        Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_RESOULATIONISNULL"));
+                    ACalMessageBox.ShowWarning(ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), 
+                        ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_RESOULATIONISNULL"));
                 // In batch mode each UUT in the batch list gets its own panel. An empty or null
                 // list adds nothing but still returns true.
                 if (!editUUTViewModel.IsBatchMode)
@@ -587,7 +590,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         else
                         {
-                            uutTestPanel.NoSupportMultimeterPrompt = Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOSUPPORTSWITCHMEASURE");
+                            uutTestPanel.NoSupportMultimeterPrompt = ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOSUPPORTSWITCHMEASURE");
                         }
                     }
                     else
@@ -597,7 +600,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         if (this.EnabledPressureMultiplexSwitch)
                             continue;
 
-                        uutTestPanel.NoSupportMultimeterPrompt = Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOSUPPORTSWITCHMEASURE");
+                        uutTestPanel.NoSupportMultimeterPrompt = ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_NOSUPPORTSWITCHMEASURE");
                     }
                 }
 
@@ -698,9 +701,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         protected override void RestoreWorkingPressureControllerRate()
         {
             // After the base restore, a controller that supports work modes is set back to
-            // single-point mode. Other controllers are left alone.
+            // fast mode. Other controllers are left alone.
             base.RestoreWorkingPressureControllerRate();
-            (this.WorkingPressureController.CommInstance as IParticularPressureController)?.SetWorkMode(Cal2.MetrologyBase.WorkMode.Singlepoint);
+            (this.WorkingPressureController.CommInstance as IParticularPressureController)?.SetWorkMode(Cal2.MetrologyBase.WorkMode.FAST);
         }
 
         private bool WaitRealReferencePressureUntil(

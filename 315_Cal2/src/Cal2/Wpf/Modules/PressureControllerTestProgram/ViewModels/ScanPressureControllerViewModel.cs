@@ -16,7 +16,6 @@ using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.UserPlug;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
@@ -29,7 +28,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using System.IO;
 using Cal2.Wpf.Business.Base;
 using System.Threading;
-using Cal2.Service.ConST6100;
 using Selbera.Comm.Common;
 using Selbera.Comm.Core;
 using System.IO.Ports;
@@ -38,6 +36,7 @@ using System.Data;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Commander;
 using System.ComponentModel;
+using Selbera.Comm.Commander.ConST;
 
 namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 {
@@ -1237,7 +1236,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         uint.TryParse(node.Attributes["Vid"].Value.Substring(2).ToUpper(), System.Globalization.NumberStyles.AllowHexSpecifier, System.Globalization.CultureInfo.InvariantCulture, out VID);
                         uint PID;
                         uint.TryParse(node.Attributes["Pid"].Value.Substring(2).ToUpper(), System.Globalization.NumberStyles.AllowHexSpecifier, System.Globalization.CultureInfo.InvariantCulture, out PID);
-                        USBVidPid vidpid = new USBVidPid(VID, PID);
+                        USBVidPid vidpid = new USBVidPid((ushort)VID, (ushort)PID);
                         if (!USBVIDPIDList.Any(vp => vp.VID == vidpid.VID && vp.PID == vidpid.PID))
                         {
                             USBVIDPIDList.Add(vidpid);

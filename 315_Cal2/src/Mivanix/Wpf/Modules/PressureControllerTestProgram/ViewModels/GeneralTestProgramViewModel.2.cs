@@ -11,8 +11,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
-using Cal2.MetrologyBase.TestItem;
-using Cal2.Wpf.Modules.CalculateSetPointData;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
@@ -234,9 +232,9 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
                     #region "Pause" and 復件 使用者界面狀態
 
-                    if (result == ControlPressureStatus.Rechecked)//re-start get target pressure point
+                    if (result == ControlPressureStatus.Skip)//re-start get target pressure point
                         continue;
-                    if (result == ControlPressureStatus.Stopped)//return to let app to view 選別UUT, and program to IDLE 
+                    if (result == ControlPressureStatus.Error)//return to let app to view 選別UUT, and program to IDLE 
                         return;
                     #endregion
 
@@ -292,7 +290,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
                                     if (RealControllerValue.IsFault)
                                         continue;
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Measuring || RealControllerValue.ControlMode == PressureControlMode.Controlling)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                         PressureControllerControlState = true;
 
                                     if (RealControllerValue.StableState == false) stablityCountFirst = 0;
@@ -333,7 +331,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
                                     if (RealControllerValue.IsFault)
                                         continue;
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Measuring || RealControllerValue.ControlMode == PressureControlMode.Controlling)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                         PressureControllerControlState = true;
 
                                     PressureControllerStableState = IsStableByReferenceJudge(min_tol);
@@ -524,7 +522,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         {
                             if (RealControllerValue != null && !RealControllerValue.IsFault)
                             {
-                                if (RealControllerValue.ControlMode == PressureControlMode.Measuring)
+                                if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                     PressureControllerControlState = true;
                             }
                         }

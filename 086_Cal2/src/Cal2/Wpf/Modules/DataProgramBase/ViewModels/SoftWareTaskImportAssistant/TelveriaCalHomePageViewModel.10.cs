@@ -18,7 +18,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -30,13 +29,8 @@ using Telveria.FW.Machine.IXVOTRA;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
-    /// <summary>
-    /// NonShared creation gives every import of this view model its own instance, so conversion
-    /// state is never shared between hosts.
-    /// </summary>
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2_EmbedToolViewModel_LorlaVex")]
-    public class TelveriaCalHomePageViewModel: EmbedToolViewModel
+    using UUT = Cal2.DomainModel.UUT;
+    public partial class TelveriaCalHomePageViewModel: EmbedToolViewModel
     {
         /// <summary>
         /// Converts one handheld calibrator task for a current-to-pressure converter into a
@@ -50,7 +44,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             {
                 CalibrationRecord ccr = new CalibrationRecord();
                 ccr.UUTInfo = new IPConvertersInfo(u);
-                ccr.DataSource = CalRecordDataSource.Telveria;
+                ccr.DataSource = CalRecordDataSource.Calibrator;
                 ccr.CalibrationInfo = new CalibrationInfo();
 
                 // The calibration date is derived from both the as-found and the as-left date of
@@ -276,8 +270,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 // A phase only contributes data when the calibrator marked it Completed. Phases in
                 // any other state end up with null test data further down.
-                bool asFound = task.IsCalibratedAsFound == Telveria.FW.Common.TaskExecuteState.Completed;
-                bool asLeft = task.IsCalibratedAsLeft == Telveria.FW.Common.TaskExecuteState.Completed;
+                bool asFound = task.IsCalibratedAsFound == Telveria.FW.Common.TaskExecuteState.Executed;
+                bool asLeft = task.IsCalibratedAsLeft == Telveria.FW.Common.TaskExecuteState.Executed;
                 // A direction counts as measured when the first process reading of that direction
                 // is non-empty. The as-found lists decide this whenever as-found is complete, and
                 // the result is then also applied to the as-left data.

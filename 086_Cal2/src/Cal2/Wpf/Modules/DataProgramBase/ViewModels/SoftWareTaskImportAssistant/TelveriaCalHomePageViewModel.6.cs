@@ -1,44 +1,34 @@
-using Cal2.Business.Instrument;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.Report.ReportConfigure;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.Plugin;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ViewModels;
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Threading;
-using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Telveria.FW.Common;
 using Telveria.FW.DAO;
 using Telveria.FW.Machine.Base;
 using System.Data;
-using Telveria.ApplicationData;
 using System.Windows;
 using System.Windows.Controls;
 
 using Telveria.FW.Machine.ConST811;
 using Telveria.FW.Machine.IXVOTRA;
-using Cal2.Services;
 using Cal2.Util;
 using Cal2.DataAccess;
-using Cal2.DataAccess.Report.ReportTemplate;
 using Cal2.DataAccess.Config;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration;
-using Cal2.Wpf.Controls;
 using System.Collections.ObjectModel;
 using Telveria.FW.ApplicationData;
-using Cal2.DataAccess.Report;
-using Cal2.Cal.GenerateReport;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
         /// <summary>
@@ -88,7 +78,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 // on.
                 ret.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.PressureSwitchInfo(u);
 
-                ret.DataSource = CalRecordDataSource.CONST_SOFTWARE_IMPORT;
+                ret.DataSource = CalRecordDataSource.Calibrator;
 
                 ret.CalibrationInfo = new DomainModel.Calibration.CalibrationInfo();
                 ret.CalibrationInfo.CalibrationDate = SetDatetimeValueValid(task.CalDateAsFound, task.CalDateAsLeft);
@@ -284,7 +274,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 }
 
                 // Tapping is on only for an open tap state.
-                profile.IsTapping = task.Tapped == Tapping.open ? true : false;
+                profile.IsTapping = task.Tapped == Tapping.Enable ? true : false;
 
                 // A single positive set point is used, matching the single calPoint added below.
                 profile.SetPointNumber = 1;
@@ -298,8 +288,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 ret.AsLeftData = new Cal2.DomainModel.Calibration.TestData.ISO17025_PressureSwitch_TestData(ret.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureSwitchInfo, profile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
 
                 // Only the Pass state counts as a run having been carried out.
-                bool isAsFound = task.IsCalibratedAsFound == TaskExecuteState.Pass ? true : false;
-                bool isAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.Pass ? true : false;
+                bool isAsFound = task.IsCalibratedAsFound == TaskExecuteState.Executed ? true : false;
+                bool isAsLeft = task.IsCalibratedAsLeft == TaskExecuteState.Executed ? true : false;
 
                 //添加Source pressure
                 ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.PressureSwitchSetPointData> setPointDataAsFound = new ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.PressureSwitchSetPointData>();
