@@ -49,89 +49,89 @@ namespace Cal2.DomainModel
         /// here the hundreds of ID match ClassID, e.g. 101 in class 100.
         /// </summary>
         public static CalibratorType APC { get; } = new CalibratorType(101, 100,
-                                                                        ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO811") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT761"),
+                                                                        ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO811") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT761"),
                                                                        "/Cal2;component/Images/iAPC.png",
                                                                        "Cal2.Device.Lorlavex.Lorlavex, Cal2.Device.Lorlavex",
                                                                        CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
-                                                                       ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/811A.cshtml"
+                                                                       ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/811A.cshtml"
                                                                                                                             : "https://www.brand-a.example/product-detail.html/761-portable-automatic-pressure-calibrator/");
 
         public static CalibratorType APC2Gas { get; } = new CalibratorType(102, 100,
-                                                                           ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO811A") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT761A"),
+                                                                           ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO811A") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT761A"),
                                                                            "/Cal2;component/Images/iAPC2.png",
                                                                            "Cal2.Device.P21.P21, Cal2.Device.P21",
                                                                            CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
-                                                                           ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/811A.cshtml"
+                                                                           ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/811A.cshtml"
                                                                                                                             : "https://www.brand-a.example/product-detail.html/761A-portable-automatic-pressure-calibrator/");
 
         public static CalibratorType APC2Liquid { get; } = new CalibratorType(103, 100,
-                                                                               ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO811A_LIQUID") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT762"),
+                                                                               ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO811A_LIQUID") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT762"),
                                                                               "/Cal2;component/Images/iAPC2_L.png",
                                                                               "Cal2.Device.P23.P23, Cal2.Device.P23",
                                                                               CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
-                                                                              ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/811A_2.cshtml"
+                                                                              ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/811A_2.cshtml"
                                                                                                                             : "https://www.brand-a.example/product-detail.html/762-hydraulic-pressure-portable-automatic-calibrator/");
 
         public static CalibratorType HPC { get; } = new CalibratorType(104, 100,
-                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO810") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT760"),
+                                                                         ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO810") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT760"),
                                                                         "/Cal2;component/Images/iHPC.png",
                                                                         "Cal2.Device.P06810.P06810, Cal2.Device.P06810",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
-                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/810.cshtml"
+                                                                         ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/810.cshtml"
                                                                                                                             : "https://www.brand-a.example/product-detail.html/760-automatic-handheld-pressure-calibrator/");
 
         public static CalibratorType HPC_A { get; } = new CalibratorType(105, 100,
-                                                                          ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST810A") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT760A"),
+                                                                          ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST810A") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT760A"),
                                                                          "/Cal2;component/Images/iHPC.png",
                                                                          "Cal2.Device.P27.P27A_Device, Cal2.Device.P27",
                                                                          CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
-                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/810A.cshtml"
+                                                                         ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/810A.cshtml"
                                                                                                                             : "https://www.brand-a.example/product-detail.html/760A-760S-automatic-handheld-pressure-calibrator/");
         /// <summary>
         /// Same driver entry, logo and, on both branches, product page as HPC_A; the two differ in
         /// ID and TypeName.
         /// </summary>
         public static CalibratorType HPC_A_E { get; } = new CalibratorType(106, 100,
-                                                                            ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST810A_E") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT760S"),
+                                                                            ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST810A_E") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT760S"),
                                                                            "/Cal2;component/Images/iHPC.png",
                                                                            "Cal2.Device.P27.P27A_Device, Cal2.Device.P27",
                                                                            CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
-                                                                           ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/810A.cshtml"
+                                                                           ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/810A.cshtml"
                                                                                                                             : "https://www.brand-a.example/product-detail.html/760A-760S-automatic-handheld-pressure-calibrator/");
 
         public static CalibratorType ATC { get; } = new CalibratorType(201, 200,
-                                                                          ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST660") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT875"),
+                                                                          ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST660") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT875"),
                                                                         "/Cal2;component/Images/iATC.png",
                                                                         "Cal2.Device.T01.ConST660, Cal2.Device.T01",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.ReceiveReference | CalibratorCapabilities.SendDUT | CalibratorCapabilities.SendReference | CalibratorCapabilities.SendTestTask,
-                                                                        ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/660.cshtml"
+                                                                        ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/660.cshtml"
                                                                                                                             : "https://www.brand-a.example/product-detail.html/875-dry-well-temperature-calibrator/");
 
         public static CalibratorType UTC { get; } = new CalibratorType(202, 200,
-                                                                            ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST6701210") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_TELVERIA8751210PC"),
+                                                                            ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST6701210") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_TELVERIA8751210PC"),
                                                                         "/Cal2;component/Images/iATCU.png",
                                                                         "Cal2.Device.T01_U.ATCU, Cal2.Device.T01_U",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.ReceiveReference | CalibratorCapabilities.SendDUT | CalibratorCapabilities.SendReference | CalibratorCapabilities.SendTestTask,
-                                                                        ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/660_1210.cshtml"
+                                                                        ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/660_1210.cshtml"
                                                                                                                     : "https://www.brand-a.example/product-detail.html/875-dry-well-ultra-high-temperature-calibrator/");
         /// <summary>
         /// Shares the driver assembly and logo with UTC but loads a different type from it, ATCR
         /// rather than ATCU.
         /// </summary>
         public static CalibratorType RTC { get; } = new CalibratorType(203, 200,
-                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST670") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_TELVERIA875PC"),
+                                                                         ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST670") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_TELVERIA875PC"),
                                                                         "/Cal2;component/Images/iATCU.png",
                                                                         "Cal2.Device.T01_U.ATCR, Cal2.Device.T01_U",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.ReceiveReference | CalibratorCapabilities.SendDUT | CalibratorCapabilities.SendReference | CalibratorCapabilities.SendTestTask,
-                                                                        ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/670.cshtml"
+                                                                        ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/670.cshtml"
                                                                                                                     : "https://www.brand-a.example/product-detail.html/878-dry-well-temperature-calibrator/");
 
         public static CalibratorType PCB { get; } = new CalibratorType(204, 200,
-                                                                        ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST650") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT835PC"),
+                                                                        ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST650") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT835PC"),
                                                                        "/Cal2;component/Images/iPCB.png",
                                                                        "Cal2.Device.T05.ConST650, Cal2.Device.T05",
                                                                        CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.ReceiveReference | CalibratorCapabilities.SendDUT | CalibratorCapabilities.SendReference | CalibratorCapabilities.SendTestTask,
-                                                                       ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/650.cshtml"
+                                                                       ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/650.cshtml"
                                                                                                                    : "https://www.brand-a.example/product-detail.html/835-portable-calibration-bath/");
 
         /// <summary>
@@ -139,35 +139,35 @@ namespace Cal2.DomainModel
         /// includes SendDUT is false for it.
         /// </summary>
         public static CalibratorType TAU { get; } = new CalibratorType(205, 200,
-                                                                         ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST685") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_TELVERIAT02"),
+                                                                         ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_CONST685") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_TELVERIAT02"),
                                                                         "/Cal2;component/Images/iTAU.png",
                                                                         "Cal2.Device.SOLTAFEN.SOLTAFEN685, Cal2.Device.SOLTAFEN",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendReference,
-                                                                        ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/685.cshtml"
+                                                                        ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/685.cshtml"
                                                                                                                    : "https://www.brand-a.example/product-detail.html/286-multifunction-reference-thermometer-readout/");
 
         public static CalibratorType DPC2 { get; } = new CalibratorType(301, 300,
-                                                                          ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO32X") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT32X"),
+                                                                          ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO32X") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT32X"),
                                                                         "/Cal2;component/Images/iDPC2.png",
                                                                         "Cal2.Device.P15.DPC2Device, Cal2.Device.P15",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
-                                                                        ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/326.cshtml"
+                                                                        ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/326.cshtml"
                                                                                                                    : "https://www.brand-a.example/product-detail.html/227-documenting-multifunction-documenting-process-calibrator/");
 
         public static CalibratorType DPC2_EX { get; } = new CalibratorType(302, 300,
-                                                                          ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO32XEX") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT32XEX"),
+                                                                          ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO32XEX") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT32XEX"),
                                                                         "/Cal2;component/Images/iDPCEX.png",
                                                                         "Cal2.Device.P15EX.P15EX_Documentor, Cal2.Device.P15EX",
                                                                         CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
-                                                                        ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/326Ex.cshtml"
+                                                                        ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/326Ex.cshtml"
                                                                                                                    : "https://www.brand-a.example/product-detail.html/227-documenting-multifunction-documenting-process-calibrator/");
 
         public static CalibratorType DPC { get; } = new CalibratorType(303, 300, 
-                                                                        ACalProductInfo.Company == CompanyName.SELVENO ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO31XA") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT22X"),
+                                                                        ACalProductInfo.Company == CompanyName.ConST ? LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_SELVENO31XA") : LanguageHelper.Instance.GetString("LANG_SYSTEMDEVICES_ADT22X"),
                                                                        "/Cal2;component/Images/iDPC.png",
                                                                        "Cal2.Device.FenvaRex.FenvaRex, Cal2.Device.FenvaRex",
                                                                        CalibratorCapabilities.ReceiveRecord | CalibratorCapabilities.SendDUT,
-                                                                       ACalProductInfo.Company == CompanyName.SELVENO ? "https://www.brand-b.example/chanpin/326.cshtml"
+                                                                       ACalProductInfo.Company == CompanyName.ConST ? "https://www.brand-b.example/chanpin/326.cshtml"
                                                                                                                    : "https://www.brand-a.example/product-detail.html/227-documenting-multifunction-documenting-process-calibrator/");
 
         /// <summary>

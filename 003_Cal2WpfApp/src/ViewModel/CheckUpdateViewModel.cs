@@ -154,7 +154,7 @@ namespace Cal2.Wpf.App.ViewModel
         public bool IsConST
         {
             // True only for the partner build; this also decides which site is pinged and parsed.
-            get { return ACalProductInfo.Company == CompanyName.Const; }
+            get { return ACalProductInfo.Company == CompanyName.ConST; }
         }
         /// <summary>
         /// 网络版本

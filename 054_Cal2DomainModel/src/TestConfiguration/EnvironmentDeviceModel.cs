@@ -33,7 +33,7 @@ namespace Cal2.DomainModel.TestConfiguration
             dmList = new List<EnvironmentDeviceModel>() { _IxteLin, _IxteLinP };
             // ConST630R1 exists only for the Const company build; for any other company
             // _ConST630R1 stays null and Parse(3) returns null.
-            if (ACalProductInfo.Company == CompanyName.Const)
+            if (ACalProductInfo.Company == CompanyName.ConST)
             {
                 _ConST630R1 = new EnvironmentDeviceModel() { ID = 3, TypeID = 2, Name = "ConST630-R1", AssemblyType = "Cal2.Device.DAUR1.DAUR1,Cal2.Device.DAUR1" };
                 dmList.Insert(0, _ConST630R1);

@@ -59,7 +59,7 @@ namespace ACalMobileServer.ViewModel
         {
             SelectedTabIndex = 0;
             InitializeCommands();
-            if (ACalProductInfo.Company == CompanyName.Const)
+            if (ACalProductInfo.Company == CompanyName.ConST)
             {
                 string isBuildmMap = INIFile.ReadINIValue(Cal2FileSystem.Instance.APIServiceSettingsFile, "MAPSetting", "IsBuild");
                 if (!string.IsNullOrEmpty(isBuildmMap))
