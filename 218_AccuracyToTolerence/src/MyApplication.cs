@@ -45,7 +45,7 @@ namespace AccuracyToTolerence
             else
             {
                 gaugeList = Gauge.GetBRARANIXGaugeTypeValues();
-                accuracyList = AccuracyType.GetBRARANIXAccuracyTypeValues();
+                accuracyList = AccuracyType.GetADTAccuracyTypeValues();
             }
             Gauge.gaugeList= gaugeList;
             AccuracyType.accuracyList= accuracyList;
