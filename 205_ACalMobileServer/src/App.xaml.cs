@@ -9,6 +9,7 @@ using System.Threading;
 using System.Windows;
 using Cal2.Core;
 using Cal2.DomainModel.Common;
+using Cal2.SpreadSheet.Utils;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
@@ -116,7 +117,7 @@ public partial class App : Application
         {
         }
 
-        if (ACalProductInfo.Company == CompanyName.CONST)
+        if (ACalProductInfo.Company == CompanyName.ConST)
         {
             string isBuild = INIFile.ReadINIValue(Cal2FileSystem.Instance.APIServiceSettingsFile, "MAPSetting", "IsBuild");
             if (!string.IsNullOrEmpty(isBuild))

@@ -1,4 +1,5 @@
 using Cal2.DomainModel.Common;
+using Cal2.SpreadSheet.Utils;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Mvvm;

@@ -98,11 +98,11 @@ namespace ACalMobileServer.ViewModel
             // reporting.
             OldState = this.AppClientInfo.State;
 
-            if (AppClientInfo.State == MapAppClientInfoState.Enabled)
+            if (AppClientInfo.State == MapAppClientInfoState.Enable)
             {
                 this.StateType = StateTypeList.FirstOrDefault(x => x.BoolValue == true);
             }
-            else if (AppClientInfo.State == MapAppClientInfoState.Disabled)
+            else if (AppClientInfo.State == MapAppClientInfoState.Disable)
             {
                 this.StateType = StateTypeList.FirstOrDefault(x => x.BoolValue == false);
             }
@@ -123,18 +123,18 @@ namespace ACalMobileServer.ViewModel
             // a null value set later throws.
             if (this.StateType.BoolValue)
             {
-                this.AppClientInfo.State = MapAppClientInfoState.Enabled;
+                this.AppClientInfo.State = MapAppClientInfoState.Enable;
             }
             else
             {
-                this.AppClientInfo.State = MapAppClientInfoState.Disabled;
+                this.AppClientInfo.State = MapAppClientInfoState.Disable;
             }
      
             bool isInsert = false;
             
             // The local save runs before the report and is not inside the try, so a failure here
             // stops the report and leaves the dialog open.
-            MapAppInfoDAO.SaveOrUpdate(this.AppClientInfo, ref isInsert, true, MapAppClientInfoState.Disabled);
+            MapAppInfoDAO.SaveOrUpdate(this.AppClientInfo, ref isInsert, true, MapAppClientInfoState.Disable);
             //同步相关内容
             try
             {

@@ -1,11 +1,9 @@
-using ACalDatabaseTest.Base;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Dongles.Client.Interfaces;
-using Cal2.ServiceClient.Helper;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;
@@ -866,7 +864,7 @@ namespace ACalMobileServer.ViewModel
             }
             // Standalone editions take the name from the entry in the local database list marked
             // as current, and always show the SQLite label.
-            if (softVersion == WelteNixwareVersion.StandaloneInternational || softVersion == WelteNixwareVersion.StandaloneProfessional) {
+            if (softVersion == WelteNixwareVersion.ACalStandard || softVersion == WelteNixwareVersion.ACalProfessional) {
                 var dbInstanceList = ACalStandaloneDbService.ReadDbConfigs(Cal2FileSystem.Instance.DBManagerTotalConfigure);
                 var currentDbInstance = dbInstanceList.FirstOrDefault(x => x.IsCurrentDB == true);
                 DataBaseName = currentDbInstance.Name;
@@ -1645,13 +1643,13 @@ namespace ACalMobileServer.ViewModel
             var softVersion = ACalInstallerProfile.Current.InstallerParameter.SoftVersion;
             // The network edition checks the offline activation file, and every other edition
             // checks the standard one. If the check fails, the card shows "unregistered".
-            if (softVersion == WelteNixwareVersion.National)
+            if (softVersion == WelteNixwareVersion.ACalNetwork)
             {
                 // 网络版：使用离线激活文件
                 var offlineActivation = licenseService.GetOfflineActivationFile();
                 var offlineCheckStatus = licenseService.CheckActivationFile(offlineActivation);
 
-                if (offlineCheckStatus == ActivationFileDetectionStatus.ActivationFileInfoVaild)
+                if (offlineCheckStatus == ActivationFileDetectionStatus.Valided)
                 {
                     activationInfo = offlineActivation;
                 }
@@ -1662,7 +1660,7 @@ namespace ACalMobileServer.ViewModel
                 var activation = licenseService.ReadActivationFile();
                 var checkStatus = licenseService.CheckActivationFile(activation);
 
-                if (checkStatus == ActivationFileDetectionStatus.ActivationFileInfoVaild)
+                if (checkStatus == ActivationFileDetectionStatus.Valided)
                 {
                     activationInfo = activation;
                 }
@@ -1690,16 +1688,16 @@ namespace ACalMobileServer.ViewModel
             {
 
                
-                case WelteNixwareVersion.National:
+                case WelteNixwareVersion.ACalNetwork:
                     ACalInfoModel.VersionType = Localization.GetString("Status_NetworkVer");
                     break;
-                case WelteNixwareVersion.StandaloneProfessional:
+                case WelteNixwareVersion.ACalProfessional:
                     ACalInfoModel.VersionType = Localization.GetString("Status_ProfessionalVer");
                     break;
-                case WelteNixwareVersion.StandaloneInternational:
+                case WelteNixwareVersion.ACalStandard:
                     ACalInfoModel.VersionType = Localization.GetString("Status_StandardVer");
                     break;
-                case WelteNixwareVersion.Offline:
+                case WelteNixwareVersion.ACalOfflineNetwork:
                     ACalInfoModel.VersionType = Localization.GetString("Status_OfflineNetworkVer");
                     break;
                 default:
