@@ -8,8 +8,6 @@ using System.Windows;
 
 using Cal2.Exceptions;
 using Selbera.Comm.Core;
-using Selbera.Comm.Core.Container;
-using Selbera.Comm.Core.Kernel;
 using Selbera.Comm.Data;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
@@ -24,14 +22,10 @@ using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase;
 using Selbera.Comm.Devices.Keithley20XX.Data;
 using Selbera.Comm.Devices.Keithley20XX;
-using Selbera.Comm.Devices.Keithley20XX.Log;
 using Cal2.Device.Base.Multimeters;
-using Cal2.MetrologyBase.Virtuals;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
-using Cal2.MetrologyBase.DayCalibration;
 using Cal2.Device.Base.ErrorMessage;
-using Selbera.Comm.Core.Device;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.DomainModel.Temperatures;
 using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
@@ -42,6 +36,8 @@ using VoltageRange = Selbera.Comm.Devices.Keithley20XX.Data.VoltageRange;
 using CurrentRange = Selbera.Comm.Devices.Keithley20XX.Data.CurrentRange;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.KeithleyMultimeter
 {
@@ -164,7 +160,7 @@ namespace Cal2.Device.KeithleyMultimeter
         {
             get
             {
-                return new DeviceErrorMessageCollection(StateTypes.Control ) ;
+                return new DeviceErrorMessageCollection(1) ;
             }
         }
 

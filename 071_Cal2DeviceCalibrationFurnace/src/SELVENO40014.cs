@@ -13,8 +13,6 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Temperatures;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
-using Selbera.Domain.ErrorLog;
-using Selbera.Comm.DataBuffers.ConSt;
 using Selbera.Domain.Thermology;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 
@@ -26,7 +24,7 @@ namespace Cal2.Device.CalibrationFurnace
     /// </summary>
     [ConfigurableDevice("6530")]
     public class SELVENO40014
-        : ITemperatureField
+        : ITemperatureField, IMeasuringCapability
     {
         #region public
         private DeviceInfoBase _DeviceInfo = new DeviceInfoBase("SELVENO40014");

@@ -19,8 +19,9 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.SHIMADEN.Data;
 using Selbera.Domain;
 using Cal2.MetrologyBase.Temperatures;
-using Selbera.Comm.Ports.Gpib;
 using Temperature = Selbera.Domain.Thermology.Temperature;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 namespace Cal2.Device.SHIMADEN
 {

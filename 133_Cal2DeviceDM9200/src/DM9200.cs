@@ -17,9 +17,9 @@ using Cal2.MetrologyBase.Humiditys;
 using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.DM9200;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Selbera.Comm.Devices.DM9200;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
@@ -31,7 +31,7 @@ namespace Cal2.Device.DM9200
     /// 冷镜式露点仪
     /// </summary>
     [ConfigurableDevice("6920")]
-    public class DM9200 : ISolutionDevice, IDewpointMeter,ITemperatureReference,IHumidityReference
+    public class DM9200 : ISolutionDevice, IDewpointMeter,ITemperatureReference,IHumidityReference, ITemperatureGauge
     {
         protected ISolutionDevice ISolutionDeviceInterface;
 

@@ -11,7 +11,6 @@ using Cal2.MetrologyBase.MeasureValue;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Data.DPSEX;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -20,6 +19,8 @@ using System.Text;
 using System.Threading;
 using Selbera.Comm.Devices.DPC2;
 using Selbera.Comm.Common.Data.DataEnumeration;
+using Selbera.Comm.Data.DPSEX;
+using PressureCalData = Selbera.Comm.Data.DPGW.PressureCalData;
 
 namespace Cal2.Device.Solvivia
 {

@@ -31,6 +31,10 @@ using Cal2.DomainModel.Temperatures;
 using Selbera.Comm.Devices.DAQ970A;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
+using ResistanceRange = Cal2.MetrologyBase.Electricity.ResistanceRange;
+using ResistanceUnit = Selbera.Domain.Electricity.ResistanceUnit;
 
 namespace Cal2.Device.DAQ970A
 {
@@ -461,7 +465,7 @@ namespace Cal2.Device.DAQ970A
                     // Both the IP address and the port are parsed here. A malformed value is
                     // logged, and CommSettings is left unchanged, so the next Open throws
                     // MissingCommSettingException if no settings were ever set.
-                    SocketCommSettings socketSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), synchronous: true, ReceiveTimeout: 2500);
+                    SocketCommSettings socketSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 2500);
                     socketSettings.MaxConnectRetryCount = 4;
                     ISolutionDeviceInterface.CommSettings = socketSettings;
                 }

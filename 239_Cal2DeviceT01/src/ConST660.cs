@@ -21,14 +21,17 @@ using Cal2.MetrologyBase.Temperatures;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.ATC.Data;
-using Selbera.Comm.Devices.Multimeters;
-using Selbera.Comm.Devices.TemperatureBases;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
+using Selbera.Comm.Devices.Multimeters;
+using Selbera.Comm.Devices.TemperatureBases;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
 using AllElectricityData = Selbera.Comm.Devices.PCB.Data.AllElectricityData;
+using ChannelEnum = Selbera.Comm.Devices.PCB.Data.ChannelEnum;
+using ElectricityItemType = Selbera.Comm.Devices.PCB.Data.ElectricityItemType;
+using Wire = Selbera.Comm.Devices.ATC.Task.Types.Wire;
 
 
 namespace Cal2.Device.T01

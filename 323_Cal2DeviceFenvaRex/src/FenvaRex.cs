@@ -19,9 +19,11 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.MetrologyBase;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Cal2.Wpf.ModuleBase;
 using System.Threading;
 using Cal2.Device.Interfaces.Extends;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 namespace Cal2.Device.FenvaRex
 {

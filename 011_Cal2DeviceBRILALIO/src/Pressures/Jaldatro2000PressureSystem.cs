@@ -26,9 +26,10 @@ namespace Cal2.Device.BRILALIO.Pressures
     using Selbera.Comm.Devices;
     using Selbera.Comm.Devices.Cspmk;
     using Selbera.Comm.Devices.Cspmk.Pressure.Data;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
     [ConfigurableDevice("3000")]
-    public class Jaldatro2000PressureSystem : MultimeterBase, IPressureSource, IPressureController, IPressureGauge
+    public class Jaldatro2000PressureSystem : MultimeterBase, IPressureSource, IPressureController, IPressureGauge, IMultimeter, IMeasuringCapability
     {
         #region Fileds
 

@@ -11,8 +11,6 @@ using Cal2.DomainModel.Calibration.TestData.Thermohygrometer;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer;
-using Cal2.Resources.Helper;
-using Cal2.Resources.Helper.Calibration;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base;
@@ -59,7 +57,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerTestProgram.ViewModels
 
             // Only the temperature and humidity indication item writes points; for any other item
             // the record is still updated below with unchanged test data.
-            if (this.CurrentItem.Type == ThermohygrometerCalItemType.TemperatureHumidityIndication)
+            if (this.CurrentItem.Type == ThermohygrometerCalItemType.Indicator)
             {
                 if (this.CurrentSetPoint.PointType == ThermohygroCalibrationPointType.HumidityPoint)
                 {

@@ -11,7 +11,6 @@ using Cal2.DomainModel.Calibration.TestData.Thermohygrometer;
 using Cal2.DomainModel.Calibration.TestItem;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Base;
-using Cal2.EquipCalibration.TestSolution.Thermohygrometer;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase;
@@ -65,7 +64,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerTestProgram.ViewModels
             // Solution of the current calibration profile; the hysteresis and repeatability
             // branches read its direction and group from it.
             var solution = OnlineSolutionsManager.Instance.GetExistedOnlineSolutionViewModel(this.CalibrationTask.CalProfile.TestSolutionID); //当前测试方案
-            if (this.CurrentItem.Type == ThermohygrometerCalItemType.Indication) //indication
+            if (this.CurrentItem.Type == ThermohygrometerCalItemType.Indicator) //indication
             {
                 if (this.CurrentSetPoint.PointType == ThermohygroCalibrationPointType.HumidityPoint)  //湿度资料
                 {
@@ -84,7 +83,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerTestProgram.ViewModels
                     this.WritePointsToTestData(datas, dutPanel, false);
                 }
             }
-            else if (this.CurrentItem.Type == ThermohygrometerCalItemType.Hysteresis)//类型是迟滞
+            else if (this.CurrentItem.Type == ThermohygrometerCalItemType.Hysterisis)//类型是迟滞
             {
                 if (this.CurrentSetPoint.PointType == ThermohygroCalibrationPointType.HumidityPoint)
                 {

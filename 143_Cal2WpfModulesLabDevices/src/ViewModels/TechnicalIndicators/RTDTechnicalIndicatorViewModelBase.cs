@@ -18,18 +18,12 @@ using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 
 using Selbera.Domain;
-using Selbera.Domain.Electrics;
-using Selbera.Domain.Length;
-using Selbera.Domain.Pressure;
 using Selbera.Domain.Thermology;
-using Selbera.Domain.Time;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.MetrologyBase.PhysicalQuantity;
-using Cal2.MetrologyBase.PhysicalQuantity.World;
 
 
 using Cal2.Wpf.ModuleBase.Localization;

@@ -67,7 +67,7 @@ namespace Selbera.Comm.Devices
         /// A device on the link the settings describe.
         /// </summary>
         public BaseDevice(CommSettings settings)
-            : this(CommClientFactory.Create(settings))
+            : this(CommBuilder.CreateClient(settings))
         {
         }
 
@@ -259,7 +259,7 @@ namespace Selbera.Comm.Devices
         /// come for <see cref="iPolicy.ReceiveIdleTimeOut"/> ms; no first byte within
         /// <see cref="iPolicy.RequestTimeOut"/> ms means no reply.
         /// </summary>
-        public iResult Execute(iCommand command, iPolicy policy)
+        public virtual iResult Execute(iCommand command, iPolicy policy)
         {
             if (policy == null)
                 policy = Policy ?? new iPolicy();

@@ -333,7 +333,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                             CycleIndex = i + 1;
                             PointIndex = -1;
 
-                            if (profile.Range.RangeType == PressureRangeType.Composite)
+                            if (profile.Range.RangeType == PressureRangeType.Compound)
                             {
                                 // For a compound range with ascending points and at least two
                                 // negative points, the negative segment runs first from the point
@@ -452,7 +452,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                     CycleIndex = i + 1;
                     PointIndex = -1;
 
-                    if (profile.Range.RangeType == PressureRangeType.Composite)
+                    if (profile.Range.RangeType == PressureRangeType.Compound)
                     {
                         if (profile.isPointsInAscOrder() && profile.NegativeSetPointNumber > 1)
                         {
@@ -815,7 +815,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                                 }
                                 catch (PressureControllerSetPressureException ex)
                                 {
-                                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetPointOrFlowOutOfSkip)
+                                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                     {
                                         MessageBoxResult result = MessageBoxResult.None;
 
@@ -906,7 +906,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                                             continue;
 
                                         if (RealControllerValue.ControlMode == PressureControlMode.Control
-                                            || RealControllerValue.ControlMode == PressureControlMode.AbsVacuumSealing)
+                                            || RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             this.PressureControllerControlState = true;
                                         }
@@ -960,7 +960,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                                             continue;
 
                                         if (RealControllerValue.ControlMode == PressureControlMode.Control
-                                            || RealControllerValue.ControlMode == PressureControlMode.AbsVacuumSealing)
+                                            || RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             this.PressureControllerControlState = true;
                                         }
@@ -2891,7 +2891,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
 
                     // Reads RealControllerValue without a null check, so the reader thread must
                     // already have supplied a value.
-                    PressureControllerControlState = RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.AbsVacuumSealing;
+                    PressureControllerControlState = RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control;
                     PressureControllerStableState = RealControllerValue.StableState;
 
                     if (this.ProgramStatus == TestProgramStatus.CalNextPoint)
@@ -2966,7 +2966,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                 }
                 catch (PressureControllerSetPressureException ex)
                 {
-                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetPointOrFlowOutOfSkip)
+                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                     {
                         MessageBoxResult result = MessageBoxResult.None;
 
@@ -3573,7 +3573,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram
                                                           new ACalMessageBoxButton { Content = LanguageHelper.Instance.GetString("LANG_UICOMMAND_NO"), ClickResult = MessageBoxResult.No }};
 
             MessageBoxResult result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
-                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRESOLUTIONWITHWRITEANDREC") + System.Environment.NewLine + str, buttons, MessageBoxResult.No);
+                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRESOLUTIONWITHWRITEANDREC") + System.Environment.NewLine + str, buttons, MessageBoxResult.No, 0);
 
 
             return result != MessageBoxResult.No;

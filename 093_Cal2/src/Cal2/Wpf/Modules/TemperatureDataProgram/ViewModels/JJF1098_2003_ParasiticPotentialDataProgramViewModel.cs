@@ -11,34 +11,22 @@ using Cal2.Windows.Mvvm;
 
 using Cal2.Core.Extensions;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.ElectricityUnits;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DataAccess.Config;
-using Cal2.Kernel.Support;
-using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels.Uncertaintys;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Controls;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
 
 
 using Cal2.Core;
-using Cal2.MetrologyBase.Common;
-using Cal2.Wpf.Modules.TestConfigurationDesigner.ViewModels.ConvergenceVariable;
-using Cal2.Wpf.Modules.TestConfigurationDesigner.ViewModels.UserFormula;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Common;
-using Cal2.Wpf.Modules.TestConfigurationDesigner.ViewModels;
 using Selbera.Domain;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.Wpf.Business;
 
-using Selbera.DataAccess.NHibernate;
-using Cal2.DataAccess.Da1;
-using Cal2.Wpf.Advances.ChartSupport;
-using Cal2.Wpf.Advances.ChartSupport.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestData;
@@ -143,11 +131,11 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                         // The duplicate check is per device and per role, so one instrument used
                         // as both temperature and electrical reference appears once under each
                         // heading.
-                        if (!(from t in CalibrationDeviceList where t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.TemperatureReference select t).Any())
+                        if (!(from t in CalibrationDeviceList where t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.T_Reference select t).Any())
                         {
                             CalibrationDeviceInfo info = new CalibrationDeviceInfo();
                             info.Device = device;
-                            info.DeviceType = TemperatureCalibrationDeviceType.TemperatureReference;
+                            info.DeviceType = TemperatureCalibrationDeviceType.T_Reference;
                             info.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TEMPERATURE_REFERENCE");
                             CalibrationDeviceList.Add(info);
                         }
@@ -155,11 +143,11 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
                     foreach (var device in references2)
                     {
-                        if (!(from t in CalibrationDeviceList where t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.ElectricityReference select t).Any())
+                        if (!(from t in CalibrationDeviceList where t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.E_Reference select t).Any())
                         {
                             CalibrationDeviceInfo info = new CalibrationDeviceInfo();
                             info.Device = device;
-                            info.DeviceType = TemperatureCalibrationDeviceType.ElectricityReference;
+                            info.DeviceType = TemperatureCalibrationDeviceType.E_Reference;
                             info.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ELECTRICAL_REFERENCE");
                             CalibrationDeviceList.Add(info);
                         }
@@ -179,11 +167,11 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
                 {
                     // Peripheral equipment comes from the calibration info, not the set points,
                     // and is added after the references so those headings come first.
-                    if (!(from t in CalibrationDeviceList where t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.PeripheralEquipment select t).Any())
+                    if (!(from t in CalibrationDeviceList where t.DeviceID == device.DeviceID && t.DeviceType == TemperatureCalibrationDeviceType.OtherDevice select t).Any())
                     {
                         CalibrationDeviceInfo info = new CalibrationDeviceInfo();
                         info.Device = device;
-                        info.DeviceType = TemperatureCalibrationDeviceType.PeripheralEquipment;
+                        info.DeviceType = TemperatureCalibrationDeviceType.OtherDevice;
                         info.DeviceTypeStr = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_PERIPHERAL_EQUIPMENT");
                         CalibrationDeviceList.Add(info);
                     }

@@ -1490,7 +1490,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                                         // broadcast reply.
                                         string sn = IsManualConfig ? tmpCommInstance.GetDeviceCode() : SelectDevice?.SN;
 
-                                        UUT tmpUUT = InitUUT(sn, scanner.GetChannelCount(), scanner.GetPressureType(), scanner.GetPressureRange());
+                                        Cal2.DomainModel.UUT tmpUUT = InitUUT(sn, scanner.GetChannelCount(), scanner.GetPressureType(), scanner.GetPressureRange());
                                         var device = new PressureScannerDeviceInfo()
                                         {
                                             Logo = SelectedCommunicatibleDeviceModel.Logo,
@@ -1543,9 +1543,9 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
         /// Builds the UUT from what the device reports, starting from fixed defaults (resolution
         /// 0.001, tolerance 0.05, psi) that the reported range and resolution may then override.
         /// </summary>
-        private UUT InitUUT(string sn, int channelCount, PressureSensorType pressureType, List<PressureRange> ranges)
+        private Cal2.DomainModel.UUT InitUUT(string sn, int channelCount, PressureSensorType pressureType, List<PressureRange> ranges)
         {
-            UUT tmpUUT = new UUT();
+            Cal2.DomainModel.UUT tmpUUT = new Cal2.DomainModel.UUT();
             // The UUT type and classification are only filled when this fixed type ID resolves;
             // otherwise the UUT keeps its default type.
             var tmpUUTType = UUTTypeHelper.GetUUTType(1001500);
@@ -1650,7 +1650,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
             // New groups cover all channels with no range set and take the first sensor type in
             // the list; only the first group added is selected automatically.
-            PressureScannerChannelGroup newGroup = InitGroup(PressureSensorTypeList?.FirstOrDefault(), null, null, PressureUnit.psi, uut.ChannelCount);
+            PressureScannerChannelGroup newGroup = InitGroup(PressureSensorTypeList?.FirstOrDefault() ?? default(PressureSensorType), null, null, PressureUnit.psi, uut.ChannelCount);
             uut.PressureScannerExtendInfo.ChannelGroups.Add(newGroup);
             //选中新增的group
             if (SelectedChannelGroup == null) SelectedChannelGroup = newGroup;
@@ -1823,7 +1823,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
             }
         }
 
-        public bool IsValidUUT(UUT uut)
+        public bool IsValidUUT(Cal2.DomainModel.UUT uut)
         {
             if (uut.PressureScannerExtendInfo == null || uut.ChannelCount == null || uut.ChannelCount == 0)
                 return false;

@@ -1,4 +1,3 @@
-using Cal2.AutoMetrologyBase;
 using Cal2.Core;
 using Cal2.Core.Extensions;
 using Cal2.DomainModel;
@@ -23,14 +22,8 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.BaseData.Field;
-using Cal2.Wpf.Modules.BaseData.TestPlan;
-using Cal2.Wpf.Modules.BaseData.TestProgram;
-using Cal2.Wpf.Modules.BaseData.UUTDevice;
 using Cal2.Wpf.Modules.PressureScannerTestProgram.Domain;
-using Cal2.Wpf.Modules.PressureScannerTestProgram.Module;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TestProgramBase.Reports;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Newtonsoft.Json;
@@ -45,6 +38,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using Binding = System.Windows.Data.Binding;
 using System.Windows.Media;
+using Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant;
 
 namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 {
@@ -752,7 +746,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                             continue;
                         }
                         if (TestProgramViewModel.RealControllerValue.ControlMode == PressureControlMode.Control 
-                            || TestProgramViewModel.RealControllerValue.ControlMode == PressureControlMode.Solution)
+                            || TestProgramViewModel.RealControllerValue.ControlMode == PressureControlMode.Control)
                         {
                             TestProgramViewModel.PressureControllerControlState = true;
                         }
@@ -772,7 +766,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                         // If the valve state cannot be set, the operator can retry. A retry goes
                         // back through the whole outer loop, so the target pressure is set again
                         // and stability is awaited again.
-                        if(!SetCalDeviceValveState(PressureScannerCalibrationValveState.Pressurized))
+                        if(!SetCalDeviceValveState(PressureScannerCalibrationValveState.Cal))
                         {
                             var result = MessageBoxResult.None;
                             DispatcherInvoke(() =>
@@ -820,7 +814,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     }
                     if (AllowedSetValve)
                     {
-                        if (!SetCalDeviceValveState(PressureScannerCalibrationValveState.Pressurized))
+                        if (!SetCalDeviceValveState(PressureScannerCalibrationValveState.Cal))
                         {
                             var result = MessageBoxResult.None;
                             DispatcherInvoke(() =>
@@ -940,7 +934,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 {
                     CurrentCalDeviceStatus = PushValveSubStep.CalDevive_ValveReset;
                 });
-                SetCalDeviceValveState(PressureScannerCalibrationValveState.Vented);
+                SetCalDeviceValveState(PressureScannerCalibrationValveState.Run);
             }
             DispatcherInvoke(() =>
             {
@@ -1033,7 +1027,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     }
                     // If the valve cannot be set, the operator can retry. Only an explicit No
                     // aborts.
-                    if (!SetCalDeviceValveState(PressureScannerCalibrationValveState.Pressurized))
+                    if (!SetCalDeviceValveState(PressureScannerCalibrationValveState.Cal))
                     {
                         var result = MessageBoxResult.None;
                         DispatcherInvoke(() =>
@@ -1070,7 +1064,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 {
                     CurrentCalDeviceStatus = PushValveSubStep.TwoGasSource_ValveReset;
                 });
-                SetCalDeviceValveState(PressureScannerCalibrationValveState.Vented);
+                SetCalDeviceValveState(PressureScannerCalibrationValveState.Run);
             }
             DispatcherInvoke(() =>
             {
@@ -1128,7 +1122,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     {
                         return false;
                     }
-                    if (!SetCalDeviceValveState(PressureScannerCalibrationValveState.Pressurized))
+                    if (!SetCalDeviceValveState(PressureScannerCalibrationValveState.Cal))
                     {
                         var result = MessageBoxResult.None;
                         DispatcherInvoke(() =>
@@ -1178,7 +1172,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 {
                     CurrentCalDeviceStatus = PushValveSubStep.SingleGasSource_ValveReset;
                 });
-                SetCalDeviceValveState(PressureScannerCalibrationValveState.Vented);
+                SetCalDeviceValveState(PressureScannerCalibrationValveState.Run);
             }
             DispatcherInvoke(() =>
             {
@@ -2140,7 +2134,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
                 };
                 //更新扩展UUT默认特征
-                ApplyQueryDutInfo(connectDeviceViewModel.DeviceInfo.UUT, TestProgramViewModel.GetQueryFieldSettings());
+                ApplyQueryDutInfo(connectDeviceViewModel.DeviceInfo.UUT, TestProgramViewModel.GetQueryFieldSettings(), false);
                 // The device info queried from the scanner is applied first, then the scanner
                 // instance is recreated and the setting is saved per station.
                 RaisePropertyChanged("UUT");

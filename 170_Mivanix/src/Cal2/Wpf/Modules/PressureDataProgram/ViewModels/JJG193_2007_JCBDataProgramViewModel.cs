@@ -20,7 +20,6 @@ using System.Text;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ViewModels;
-using Cal2.Wpf.Business.Views.Report;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
@@ -574,7 +573,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             CalibrationProfileBase profile = (this.CalRecord.TestData.Profile.Clone() as LocomotivePressureGaugeCalibrationProfile);
             if (CalRecord.UUTInfo == null)
                 return;
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
             bool isCalculationFlag = true;
             // Records already calculated to Pass or UnPass open the profile editor with the
             // calculation flag set to false.

@@ -19,10 +19,8 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Resources;
 using Cal2.Util;
 using Cal2.Wpf.Business;
-using Cal2.Wpf.Business.Events;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Helpers;
@@ -471,7 +469,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             CalibrationProfileBase profile = CalRecord.TestData.Profile.Clone() as AneroidBarometerCalibrationProfile;
             if (CalRecord.UUTInfo == null)
                 return;
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
             bool isKeepTimePoints = true;
             bool isCalculated = false;
             if (CalRecord.CalibrationInfo != null)
@@ -532,7 +530,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             if (CalRecord.TestData == null)
                 return;
             AneroidBarometerCalibrationProfile profile = CalRecord.TestData.Profile as AneroidBarometerCalibrationProfile;
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
             bool isUserMediumDensity = true;
             if (CalRecord.CalibrationInfo != null)
             {
@@ -842,7 +840,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
         /// <summary>
         /// 设置默认检定周期
         /// </summary>
-        public virtual void SetDefaultCalInterval(UUT uut)
+        public virtual void SetDefaultCalInterval(Cal2.DomainModel.UUT uut)
         {
             CalibratingPeriodDefinition cp = CalibratingPeriodDAO.GetData(uut);
             if (cp != null)

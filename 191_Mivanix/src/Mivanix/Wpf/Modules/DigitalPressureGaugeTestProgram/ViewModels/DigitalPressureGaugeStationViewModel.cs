@@ -9,7 +9,6 @@ using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.Domain;
 using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModels;
-using Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.JJG875_2019_ViewModels.ViewModelFactory;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using Newtonsoft.Json;
@@ -106,7 +105,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels {
 			if (dpgProfile != null) {
 				if (calProfile == null) {
 					dpgProfile.Range = PressureRange.Empty;
-					dpgProfile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+					dpgProfile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
 					dpgProfile.SetPointNumber = GlobalParam.Instance.DigitalPressureGauge.ZeroPointOneAccuracySetPointNumber;
 					dpgProfile.NegativeSetPointNumber = 2;
 					dpgProfile.Cycles = 1;
@@ -310,7 +309,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels {
 						// scanned info object itself is not changed.
 						UUT uut = dpgInfo.ConvertToUUT().Clone();
 						//应用查询信息
-						ApplyQueryDutInfo(uut, TestProgramViewModel.GetQueryFieldSettings());
+						ApplyQueryDutInfo(uut, TestProgramViewModel.GetQueryFieldSettings(), false);
 						UUTFeatureInfoChanged(true);
 
 						// The communication config is set on the device info object right after it
@@ -340,7 +339,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels {
 						}
 						UUT uut = dpgInfo.ConvertToUUT().Clone();
 						//应用查询信息
-						ApplyQueryDutInfo(uut, TestProgramViewModel.GetQueryFieldSettings());
+						ApplyQueryDutInfo(uut, TestProgramViewModel.GetQueryFieldSettings(), false);
 						UUTFeatureInfoChanged(true);
 
 						iso17025_dpgPanel.WorkingDigitalPressureGauge = scanedDevice.DeviceInfo;

@@ -33,6 +33,8 @@ using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using Environment = System.Environment;
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// NonShared gives each import its own view model, so records opened together never share
     /// state.
@@ -540,7 +542,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 tempTestProgram.UUTType = uutConfiguration.CurrentUUTType;
             }
 
-            tempTestProgram.CallEntry = TestProgramConfiguration.TestProgramCallEntry.RecordOfDataCenter;//数据中心
+            tempTestProgram.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;//数据中心
             tempTestProgram.UUTObjects = new ObservableCollection<UUTBaseInfo>() { uutBaseInfo };
 
             return tempTestProgram;
@@ -951,7 +953,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             // replaced here.
             profile.Cycles = 1;
             profile.SetPointNumber = 5;
-            profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+            profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
             // The points are derived from the values set just above, so they must be assigned
             // last.
             profile.Points = profile.AutoDivideSetPoints(CalRecord.UUTConfiguration);

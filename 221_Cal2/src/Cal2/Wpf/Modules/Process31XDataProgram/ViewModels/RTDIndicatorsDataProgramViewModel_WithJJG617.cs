@@ -38,6 +38,7 @@ using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// A new instance is created for each import, so every opened record gets its own view model
     /// state.
@@ -749,7 +750,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             information.CalIntervalTypes = CalibrationIntervalDateType.GetData();
             // The due date is derived from the calibration date set just above, so the order of
             // these two lines matters.
-            information.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(information.CalibrationDate, (double)information.CalIntervalValue, information.CalIntervalDateTypeObject);
+            information.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(information.CalibrationDate, (int)information.CalIntervalValue, information.CalIntervalDateTypeObject);
             information.VerificationDate = null;
             information.ReceivedDate = uutBaseInfo.ReceivedDate;
             GlobalDAO.GetEnvironmentInfo(information);
@@ -792,7 +793,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             {
                 programConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
-            programConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.Workbench;
+            programConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             programConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>()
             {
                 uutBaseInfo

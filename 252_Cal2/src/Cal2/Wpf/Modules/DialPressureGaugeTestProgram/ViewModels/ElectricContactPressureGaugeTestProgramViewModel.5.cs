@@ -9,6 +9,7 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.TestProgramBase;
@@ -27,23 +28,8 @@ using System.Threading;
 
 namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 {
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2ElectricContactDialPressureTestProgramVM")]
-    public class ElectricContactPressureGaugeTestProgramViewModel : PressureTestProgramBaseViewModel
+    public partial class ElectricContactPressureGaugeTestProgramViewModel : PressureTestProgramBaseViewModel
     {
-        public override string View
-        {
-            get { return "Cal2ElectricContactDialPressureTestProgramView"; }
-        }
-
-        private Pressure ZERO_PRESSURE { get; set; }
-
-        public int SelectedTestItemIndex { get; set; }
-
-        public bool IsPressureTestItem { get; set; }
-
-        public bool IsElectricContactPointTestItem { get; set; }
-
         #region Automatic annotation
 
         /// <summary>

@@ -38,6 +38,23 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
     {
         #region Private Method
 
+        /// <summary>
+        /// Whether the panel stands in the window's measurement column: the window lists every
+        /// panel of UUTTestPanels there.
+        /// </summary>
+        private bool IsUUTTestPanelInMeasurementColumn(UUTTestPanelViewModelBase panel)
+        {
+            return UUTTestPanels.Contains(panel);
+        }
+
+        /// <summary>
+        /// Shows the chart of the panel under test. Each panel of this window draws its own chart
+        /// in its own place, so there is no shared chart to switch over.
+        /// </summary>
+        private void SwitchUUTChartDisplayer(UUTTestPanelViewModelBase panel)
+        {
+        }
+
         private bool ControlRangeCalibrationProcess()
         {
             // Shared across all panels and both strokes: each TryGetSlewRate call overwrites it
@@ -103,7 +120,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     }
                     else
                     {
-                        if (!SetSlewrate(SlewRateMode.HIGH, null)) return false;
+                        if (!SetSlewrate(SlewRateMode.High, null)) return false;
 
                         // The positive stroke starts from zero; when zero lies outside the profile
                         // range the nearer range end is used, e.g. range 0.2..1.0 gives a start of
@@ -149,7 +166,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     }
 
                     Pressure atPressure = RealReferencePressure;
-                    var stroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.POSITIVE, atPressure.P, psInfo.SetPointRange.Up.P);
+                    var stroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, atPressure.P, psInfo.SetPointRange.Up.P);
                     CurrentSetPoint = new CalibrationPointInfo(psInfo.SetPointRange.Up);
 
                     // Old switch state is cleared before the stroke, otherwise an event from the
@@ -185,11 +202,11 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                     // Picks an intermediate target tolerance*2 short of the upper set point, so
                     // the fast approach stops before the switch region.
-                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref controlRangeSlowRate, stroke, CurrentSetPoint.SetPoint, tolerance * 2, CalibrationProfile.Range);
+                    _StrokeHelper.TryGetSlewRateLowNearPressure(out controlRangeSlowRate, stroke, CurrentSetPoint.SetPoint, tolerance * 2, CalibrationProfile.Range);
 
                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                     {
-                        if (!SetSlewrate(SlewRateMode.HIGH, null)) return false;
+                        if (!SetSlewrate(SlewRateMode.High, null)) return false;
                         SetTargetPressure(controlRangeSlowRate);
                     }
 
@@ -224,14 +241,14 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     var zero = Pressure.Empty;
                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                     {
-                        if (!SetSlewrate(SlewRateMode.LOW, null)) return false;
+                        if (!SetSlewrate(SlewRateMode.Low, null)) return false;
                         // set working presure controller to slow rate
                         var rangeUpPressure = PressureRangeUpperTargetPressureHandle();
 
                         // Slow ramp target beyond the set point, chosen from the range ends and
                         // the handled upper limit so the ramp can run past where the switch should
                         // act.
-                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref controlRangeSlowRate, stroke, RealReferencePressure.P,
+                        _StrokeHelper.TryGetSlewRateLowFarPressure(out controlRangeSlowRate, stroke, RealReferencePressure.P,
                                 new List<double> { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, rangeUpPressure.P },
                                 CalibrationProfile.Range.Unit.Name);
 
@@ -252,7 +269,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                             RealReferencePressure >= zero)
                         {
                             DispatcherInvoke(() =>
-                                ACalMessageBox.ShowInformation(LanguageHelper.Instance.GetString("LANG_MESSAGE_UUT_PressureSwitchPCRanit")));
+                                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_UUT_PressureSwitchPCRanit")));
 
                             return false;
                         }
@@ -313,7 +330,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                     //      --2-- calibrate TestStroke.NEGATIVE : Go to low point, it should be switch occurring. If no, end this calibration.
                     atPressure = RealReferencePressure;
-                    stroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.NEGATIVE, atPressure.P, psInfo.SetPointRange.Down.P);
+                    stroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, atPressure.P, psInfo.SetPointRange.Down.P);
                     CurrentSetPoint = new CalibrationPointInfo(psInfo.SetPointRange.Down);
                     // Unlike the positive stroke, SwitchValue is cleared only when a multimeter is
                     // used; with only the collector it is not cleared here.
@@ -329,11 +346,11 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         channel.OriginalStatus = Cal2.MetrologyBase.Electricity.SwitchStatus.Unknown;
                     }
 
-                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref controlRangeSlowRate, stroke, CurrentSetPoint.SetPoint, tolerance * 2, CalibrationProfile.Range);
+                    _StrokeHelper.TryGetSlewRateLowNearPressure(out controlRangeSlowRate, stroke, CurrentSetPoint.SetPoint, tolerance * 2, CalibrationProfile.Range);
 
                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                     {
-                        if (!SetSlewrate(SlewRateMode.HIGH, null)) return false;
+                        if (!SetSlewrate(SlewRateMode.High, null)) return false;
                         SetTargetPressure(controlRangeSlowRate);
                     }
 
@@ -363,11 +380,11 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                     if (WorkingPressureController != null && !WorkingPressureController.CommInstance.IsVirtualed)
                     {
-                        if (!SetSlewrate(SlewRateMode.LOW, null)) return false;
+                        if (!SetSlewrate(SlewRateMode.Low, null)) return false;
 
                         // This overload takes only the profile range, unlike the positive stroke
                         // which also passes the handled upper limit.
-                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref controlRangeSlowRate, stroke, RealReferencePressure.P,
+                        _StrokeHelper.TryGetSlewRateLowFarPressure(out controlRangeSlowRate, stroke, RealReferencePressure.P,
                             CalibrationProfile.Range);
 
                         //如果是真空压力开关，进入量程以下时，将压控设备转换为零点
@@ -391,7 +408,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         if (RealReferencePressure != null && RealReferencePressure <= zero)
                         {
                             DispatcherInvoke(() =>
-                                ACalMessageBox.ShowInformation(LanguageHelper.Instance.GetString("LANG_MESSAGE_UUT_PressureSwitchPCRanit")));
+                                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_UUT_PressureSwitchPCRanit")));
 
                             return false;
                         }
@@ -490,7 +507,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             }
         }
 
-        protected override void BatchNewUUT(ObservableCollection<UUT> uutList)
+        protected override void BatchNewUUT(ObservableCollection<Cal2.DomainModel.UUT> uutList)
         {
             try
             {
@@ -527,7 +544,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             }
         }
 
-        public override bool AddUUT(UUT uut)
+        public override bool AddUUT(Cal2.DomainModel.UUT uut)
         {
             // The edit dialog calls back into AddUUTPanel, so panels may also be added from inside
             // the dialog.
@@ -558,7 +575,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     // null list adds nothing yet still returns true.
                     if (editUUTViewModel.BatchUUTList != null && editUUTViewModel.BatchUUTList.Count > 0)
                     {
-                        foreach (UUT addedUUT in editUUTViewModel.BatchUUTList)
+                        foreach (Cal2.DomainModel.UUT addedUUT in editUUTViewModel.BatchUUTList)
                         {
                             AddUUTPanel(addedUUT);
                         }

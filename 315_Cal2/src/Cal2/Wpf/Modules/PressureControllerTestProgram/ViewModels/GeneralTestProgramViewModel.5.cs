@@ -1,4 +1,3 @@
-using Cal2.DataAccess.Implement.CalibrationData;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -7,7 +6,6 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.DataAccess.Operation.Calibration;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Pressure;
@@ -16,7 +14,6 @@ using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Util;
-using Cal2.Wpf.Business.Functions;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
@@ -34,15 +31,10 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using Cal2.DataAccess.Operation.PressureData;
-using Cal2.DataAccess.DTO.Calibration.CalibrationData;
-using Cal2.DataAccess.Operation;
 using Cal2.Core;
 using Cal2.Wpf.Modules.PressureControllerTestProgram.Views;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using System.Windows;
-using Cal2.Wpf.Modules.PressureControllerTestProgram.Controls;
-using Cal2.Solution.Template.ModuleConfiguration;
 using System.Windows.Controls;
 namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 {
@@ -114,7 +106,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                             }
                                             res = new PressureControllerMeasureValue(new Pressure(CurrentSetPoint.SetPoint, CurrentSetPoint.Unit),
                                                 new Pressure(pressureValue, CurrentSetPoint.Unit) { PressureStringValue = pressureValue.ToString() },
-                                                            null, null, reachPointSteady, PressureControlMode.MeasureMode, false, false);
+                                                            null, null, reachPointSteady, PressureControlMode.Control, false, false);
                                         }
                                         // A missing or invalid reply clears the live value instead
                                         // of keeping the previous one, so stale data is never
@@ -625,7 +617,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                 ExceptionHelper.HandleException(ex);
             }
         }
-        protected override void BatchNewUUT(ObservableCollection<UUT> uutList)
+        protected override void BatchNewUUT(ObservableCollection<Cal2.DomainModel.UUT> uutList)
         {
             try
             {
@@ -687,7 +679,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
             }
         }
 
-        public override bool AddUUT(UUT uut)
+        public override bool AddUUT(Cal2.DomainModel.UUT uut)
         {
             RefreshUUTHandler handler = this.AddUUTPanel;
             EditUUTViewModel vm = new EditUUTViewModel(uut, handler, TestConfiguration.Configuration, false)
@@ -711,7 +703,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                 {
                     if (vm.BatchUUTList != null && vm.BatchUUTList.Count > 0)
                     {
-                        foreach (UUT uutInfo in vm.BatchUUTList)
+                        foreach (Cal2.DomainModel.UUT uutInfo in vm.BatchUUTList)
                         {
                             AddUUTPanel(uutInfo);
                         }

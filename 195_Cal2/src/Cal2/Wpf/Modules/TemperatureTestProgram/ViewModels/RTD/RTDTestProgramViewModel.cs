@@ -32,11 +32,11 @@ using Cal2.Windows.Interfaces;
 using Cal2.DataAccess.DataClass;
 
 using System.Threading;
-using Cal2.MetrologyBase.Electricity.Conversions;
 using System.ComponentModel.Composition;
 using Cal2.DomainModel.TestConfiguration;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
 {
     /// <summary>
