@@ -583,7 +583,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                             // The slow-approach target lies twice the margin away
                                             // from the setpoint on the approach side, clamped to
                                             // the range.
-                                            this._StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke, this.CurrentSetPoint.SetPoint, electricContactDetectAreaMargin * 2, this.CalibrationProfile.Range);
+                                            this._StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke, this.CurrentSetPoint.SetPoint, electricContactDetectAreaMargin * 2, this.CalibrationProfile.Range);
                                             //将有可能存在真空校验范围内的压力值结合真空判定偏移
                                             targetPressure = this.VacuumTargetPressureHandle(targetPressure);
                                             targetPressure = this.ZeroTargetPressureHandle(targetPressure);
@@ -659,7 +659,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                             // settings of 2 and 4, the candidate is 3.
                                             Pressure upTargetPressure = new Pressure((eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint + eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint) / 2d, eCalProfile.ElectricContactSetPoints[pointIndex].Unit);
                                             List<double> farPoints = new List<double>() { this.CalibrationProfile.Range.Down.P, this.CalibrationProfile.Range.Up.P, upTargetPressure.P };
-                                            this._StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, this.RealReferencePressure.P, farPoints, this.CalibrationProfile.Range.Unit.Name);
+                                            this._StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, this.RealReferencePressure.P, farPoints, this.CalibrationProfile.Range.Unit.Name);
                                             targetPressure = this.ZeroTargetPressureHandle(targetPressure);
 
                                             fromPressure = this.RealReferencePressure;
@@ -795,7 +795,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                             //压力控制器开启矩阵
                                             if (!this.SetSlewrate(SlewRateMode.Low)) return;
 
-                                            this._StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke, this.CurrentSetPoint.SetPoint, electricContactDetectAreaMargin * 2, this.CalibrationProfile.Range);
+                                            this._StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke, this.CurrentSetPoint.SetPoint, electricContactDetectAreaMargin * 2, this.CalibrationProfile.Range);
                                             //将有可能存在真空校验范围内的压力值结合真空判定偏移
                                             targetPressure = this.VacuumTargetPressureHandle(targetPressure);
                                             targetPressure = this.ZeroTargetPressureHandle(targetPressure);
@@ -857,7 +857,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                             //找寻远方目标值
                                             Pressure cvTarget = this.PressureRangeUpperTargetPressureHandle();
                                             List<double> farPoints = new List<double>() { this.CalibrationProfile.Range.Down.P, this.CalibrationProfile.Range.Up.P, cvTarget.P };
-                                            this._StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, this.RealReferencePressure.P, farPoints, this.CalibrationProfile.Range.Unit.Name);
+                                            this._StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, this.RealReferencePressure.P, farPoints, this.CalibrationProfile.Range.Unit.Name);
                                             targetPressure = this.VacuumTargetPressureHandle(targetPressure);
                                             targetPressure = this.ZeroTargetPressureHandle(targetPressure);
                                             fromPressure = this.RealReferencePressure;
@@ -1011,7 +1011,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                             // so that it does not run on into the upper contact.
                                             Pressure upTargetPressure = new Pressure((eCalProfile.ElectricContactSetPoints[pointIndex].SetPoint + eCalProfile.ElectricContactUpperLimitSetPoints[pointIndex].SetPoint) / 2d, eCalProfile.ElectricContactSetPoints[pointIndex].Unit);
                                             List<double> farPoints = new List<double>() { this.CalibrationProfile.Range.Down.P, this.CalibrationProfile.Range.Up.P, upTargetPressure.P };
-                                            this._StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, this.RealReferencePressure.P, farPoints, this.CalibrationProfile.Range.Unit.Name);
+                                            this._StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, this.RealReferencePressure.P, farPoints, this.CalibrationProfile.Range.Unit.Name);
                                             targetPressure = this.ZeroTargetPressureHandle(targetPressure);
                                             fromPressure = this.RealReferencePressure;
                                             if (this.WorkingPressureController.CommInstance is IStepPressureController)
@@ -1156,7 +1156,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                                             // The last rising stroke of a point is limited only by
                                             // the range, with no midpoint candidate.
-                                            this._StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, this.RealReferencePressure.P, this.CalibrationProfile.Range);
+                                            this._StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, this.RealReferencePressure.P, this.CalibrationProfile.Range);
                                             targetPressure = this.VacuumTargetPressureHandle(targetPressure);
                                             targetPressure = this.ZeroTargetPressureHandle(targetPressure);
                                             fromPressure = this.RealReferencePressure;
@@ -1378,7 +1378,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         //压力控制器开启矩阵
                                         if (!this.SetSlewrate(SlewRateMode.Low)) return;
 
-                                        this._StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke, this.CurrentSetPoint.SetPoint, electricContactDetectAreaMargin * 2, this.CalibrationProfile.Range);
+                                        this._StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke, this.CurrentSetPoint.SetPoint, electricContactDetectAreaMargin * 2, this.CalibrationProfile.Range);
                                         //将有可能存在真空校验范围内的压力值结合真空判定偏移
                                         targetPressure = this.VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = this.ZeroTargetPressureHandle(targetPressure);
@@ -1415,7 +1415,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                         if (!this.SetSlewrate(SlewRateMode.Middle)) return;
                                         Pressure cvTarget = this.PressureRangeUpperTargetPressureHandle();
                                         List<double> farPoints = new List<double>() { this.CalibrationProfile.Range.Down.P, this.CalibrationProfile.Range.Up.P, cvTarget.P };
-                                        this._StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, this.RealReferencePressure.P, farPoints, this.CalibrationProfile.Range.Unit.Name);
+                                        this._StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, this.RealReferencePressure.P, farPoints, this.CalibrationProfile.Range.Unit.Name);
                                         targetPressure = this.VacuumTargetPressureHandle(targetPressure);//将有可能存在真空校验范围内的压力值结合真空判定偏移
                                         targetPressure = this.ZeroTargetPressureHandle(targetPressure);
                                         fromPressure = this.RealReferencePressure;
@@ -1543,7 +1543,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     if (this.WorkingPressureController != null && (!this.WorkingPressureController.CommInstance.IsVirtualed))
                                     {
                                         if (!this.SetSlewrate(SlewRateMode.Middle)) return;
-                                        this._StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke, this.RealReferencePressure.P, this.CalibrationProfile.Range);
+                                        this._StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke, this.RealReferencePressure.P, this.CalibrationProfile.Range);
                                         targetPressure = this.VacuumTargetPressureHandle(targetPressure);
                                         targetPressure = this.ZeroTargetPressureHandle(targetPressure);
                                         fromPressure = this.RealReferencePressure;
