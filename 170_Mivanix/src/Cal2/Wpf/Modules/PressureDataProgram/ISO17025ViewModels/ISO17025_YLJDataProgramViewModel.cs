@@ -841,12 +841,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             // Once a result is Pass or UnPass, the helper is told it cannot save range points.
             if (base.CalRecord.CalibrationInfo != null)
             {
-                switch (base.CalRecord.CalibrationInfo.CalibrationResult)
+                if (base.CalRecord.CalibrationInfo.CalibrationResult == CalibrationRecordTestItemStatus.Pass || base.CalRecord.CalibrationInfo.CalibrationResult == CalibrationRecordTestItemStatus.UnPass)
                 {
-                    case CalibrationRecordTestItemStatus.Pass:
-                    case CalibrationRecordTestItemStatus.UnPass:
-                        isCanSaveRangePoint = false;
-                        break;
+                    isCanSaveRangePoint = false;
                 }
             }
 

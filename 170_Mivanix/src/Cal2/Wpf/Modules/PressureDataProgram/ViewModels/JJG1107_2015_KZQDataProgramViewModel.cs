@@ -28,6 +28,8 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Util;
 using System.IO;
+using TestConfiguration = Cal2.DomainModel.TestConfiguration;
+using TestProgram = Cal2.DomainModel.TestConfiguration.TestProgram;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 {

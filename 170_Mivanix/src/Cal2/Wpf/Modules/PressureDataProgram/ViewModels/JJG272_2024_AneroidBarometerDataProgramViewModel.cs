@@ -474,14 +474,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             bool isCalculated = false;
             if (CalRecord.CalibrationInfo != null)
             {
-                switch (CalRecord.CalibrationInfo.CalibrationResult)
+                if (CalRecord.CalibrationInfo.CalibrationResult == CalibrationRecordTestItemStatus.Pass || CalRecord.CalibrationInfo.CalibrationResult == CalibrationRecordTestItemStatus.UnPass)
                 {
-                    case CalibrationRecordTestItemStatus.Pass:
-                    case CalibrationRecordTestItemStatus.UnPass:
-                        isCalculated = CalRecord.CalibrationInfo.IsCalculation;
-                        break;
-                    default:
-                        break;
+                    isCalculated = CalRecord.CalibrationInfo.IsCalculation;
                 }
             }
             if (isCalculated)
@@ -534,16 +529,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             bool isUserMediumDensity = true;
             if (CalRecord.CalibrationInfo != null)
             {
-                switch (CalRecord.CalibrationInfo.CalibrationResult)
+                if (CalRecord.CalibrationInfo.CalibrationResult == CalibrationRecordTestItemStatus.Pass || CalRecord.CalibrationInfo.CalibrationResult == CalibrationRecordTestItemStatus.UnPass)
                 {
-                    case CalibrationRecordTestItemStatus.Pass:
-                    case CalibrationRecordTestItemStatus.UnPass:
-                        {
-                            isUserMediumDensity = false;
-                        }
-                        break;
-                    default:
-                        break;
+                    isUserMediumDensity = false;
                 }
             }
             AltitudeDifferenceCorrectionViewModel vm = new AltitudeDifferenceCorrectionViewModel(profile.IsEnableAltitudeCorrection, profile.DeltaH, profile.GravityAcceleration, profile.RelativeMolecularMass, true);

@@ -10,10 +10,11 @@ using Cal2.Wpf.Business.Uncertainty;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
 using Cal2.Windows.Interfaces;
-using DataStruct = Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 {
+    using DataStruct = Cal2.Wpf.Modules.DataProgramBase.DataStruct;
+
     /// <summary>
     ///  压力数据处理界面ViewModel
     /// </summary>

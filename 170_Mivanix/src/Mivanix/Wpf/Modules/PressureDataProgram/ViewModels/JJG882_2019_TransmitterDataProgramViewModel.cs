@@ -803,18 +803,10 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             {
                 // Editing the profile is disabled once the record has been calculated to a pass or
                 // fail result.
-                switch (this.CalRecord.CalibrationInfo.CalibrationResult)
+                if (this.CalRecord.CalibrationInfo.CalibrationResult == CalibrationRecordTestItemStatus.Pass || this.CalRecord.CalibrationInfo.CalibrationResult == CalibrationRecordTestItemStatus.UnPass)
                 {
-                    case CalibrationRecordTestItemStatus.Pass:
-                    case CalibrationRecordTestItemStatus.UnPass:
-                        {
-                            if (this.CalRecord.CalibrationInfo.IsCalculation)
-                                isEnableEdit = false;
-                            break;
-                        }
-
-                    default:
-                        break;
+                    if (this.CalRecord.CalibrationInfo.IsCalculation)
+                        isEnableEdit = false;
                 }
             }
 

@@ -65,7 +65,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.Views {
             if ( !( e.NewValue is bool ) )
                 return;
             var enable = ( bool )e.NewValue;
-            sender.SetUIElementChildrenEnable( enable );
+            UIHelper.SetUIElementChildrenEnable( sender, enable );
         }
 
         /// <summary>

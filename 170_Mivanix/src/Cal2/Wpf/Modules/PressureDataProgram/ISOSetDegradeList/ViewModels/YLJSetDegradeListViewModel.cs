@@ -13,6 +13,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration;
+using TestConfiguration = Cal2.DomainModel.TestConfiguration;
 
 namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
 {
