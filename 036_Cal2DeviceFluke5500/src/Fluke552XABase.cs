@@ -31,9 +31,11 @@ using Selbera.Comm.Data.Common;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
-using Selbera.Domain.DeviceConfigItems;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using VoltageRange = Cal2.MetrologyBase.Electricity.VoltageRange;
+using ResistanceRange = Cal2.MetrologyBase.Electricity.ResistanceRange;
+using CurrentRange = Cal2.MetrologyBase.Electricity.CurrentRange;
+using CJCType = Selbera.Comm.Devices.Fluke5500.CJCType;
 
 
 namespace Cal2.Device.Fluke5500

@@ -9,46 +9,24 @@ using System.IO.Compression;
 using System.Linq;
 using System.Windows;
 using Aspose.Cells;
-using Cal2.ACalTrialExtensions;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.ExcelUtility;
-using Cal2.ExcelUtility.Builder;
-using Cal2.ExcelUtility.Model.Sheet.Projection;
-using Cal2.ExcelUtility.Plot;
-using Cal2.ExcelUtility.Rendering;
-using Cal2.ExcelUtility.Rendering.Native.XlsCore;
-using Cal2.ExcelUtility.Stardust;
 using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
-using Cal2.ModuleBase.Controls.Chart;
-using Cal2.ModuleBase.Global;
-using Cal2.ModuleBase.Helper;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Plot;
-using Cal2.Rendering;
 using Cal2.ServiceRef;
-using Cal2.SpreadSheet.Impl.Aspose;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Util;
-using Cal2.Wpf.Business.Export.Common;
 using Cal2.Wpf.Business.ExportFileName;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.Business.Helper.CertificateAttachPrint;
-using Cal2.Wpf.Business.Helper.ExtendClass;
-using Cal2.Wpf.Business.Helper.PostScriptPrint;
-using Cal2.Wpf.Business.Helper.SimplePrint;
 using Cal2.Wpf.Business.ViewModels;
-using Cal2.Wpf.Business.Windows;
-using Cal2.Wpf.Controls.Controls;
 using Cal2.Wpf.Helpers;
 using CalroLix;
-using Selbera.Aspose.Drawing;
-using Selbera.Barcode;
 using FileServiceReference = Cal2.ServiceRef.FileServiceReference;
+using FileSysHelper = Cal2.Util.FileSysHelper;
 
 #endregion
 
@@ -168,7 +146,7 @@ namespace Cal2.Wpf.Business
                         // The path returned by the server is written back whatever the status.
                         // Only a Success status counts the file as uploaded.
                         cdvList[i].CertBackupPath = itCertificate.CertBackupPath = result.FilePath;
-                        replacedConfiguredPath = result.Status == FileServiceReference.CoreServiceResponseStatus.Success;
+                        replacedConfiguredPath = result.Status == FileServiceReference.CoreServiceResponseStatus.OK;
                     }
                     else if (GlobalParam.Instance.CertificateBackupServerType == DocumentBackupServerType.SMB.TypeID)
                     {
@@ -289,7 +267,7 @@ namespace Cal2.Wpf.Business
                     // For the file service the stored path is split into remote folder and file
                     // name, e.g. "Cert\A\x.xls" becomes folder "Cert\A" and name "x.xls".
                     var result = fileService.DownLoadFile(GlobalParam.Instance.SessionID, fileName, remoteFilePath, localFile);
-                    return result == FileServiceReference.CoreServiceResponseStatus.Success;
+                    return result == FileServiceReference.CoreServiceResponseStatus.OK;
                 }
                 else if (GlobalParam.Instance.CertificateBackupServerType == DocumentBackupServerType.SMB.TypeID)
                 {

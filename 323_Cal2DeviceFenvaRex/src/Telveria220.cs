@@ -25,6 +25,8 @@ namespace Cal2.Device.FenvaRex {
     using Cal2.DomainModel;
     using Cal2.Exceptions;
     using Cal2.Device.Base.Attributes;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
     #region Device
 
@@ -34,7 +36,7 @@ namespace Cal2.Device.FenvaRex {
         , I24VPower
         , IMultiSource
         , IMultiZero
-        , IMultimeterAccuracyInfo {
+        , IMultimeterAccuracyInfo, IMultimeter {
         ISolutionDevice ISolutionDeviceInterface;
 
         private LPC _DeviceCommInstance = null;

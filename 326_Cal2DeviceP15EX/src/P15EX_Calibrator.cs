@@ -17,6 +17,8 @@ using Cal2.MetrologyBase;
 using Selbera.Comm.Data.Common;
 using Pressure = Cal2.MetrologyBase.Pressure;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.P15EX
 {
@@ -28,7 +30,7 @@ namespace Cal2.Device.P15EX
     [ConfigurableDevice("5000")]
     public class P15EX_Calibrator : P15EXBase,  IMultimeter
                                                 , IPressureGauge
-                                                , IMultimeterAccuracyInfo
+                                                , IMultimeterAccuracyInfo, IMeasuringCapability
     {
 
         private readonly object locker = new object();

@@ -20,8 +20,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using Selbera.Comm.Common.Parameter;
 using Selbera.Comm.Data.Common;
+using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DPCEX;
 using Selbera.Domain;
@@ -33,6 +33,8 @@ using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
 using Frequency = Cal2.MetrologyBase.Electricity.Frequency;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.P15EX
 {

@@ -268,6 +268,18 @@ namespace Cal2.DomainModel.TestConfiguration
         }
 
         /// <summary>
+        /// 获取电测技术要求: the first indicator that carries a multimeter's range and accuracy
+        /// (multimeter, multi-channel collector, multifunction source...).
+        /// </summary>
+        /// <returns></returns>
+        public TechnicalIndicatorBase GetElectricTechnicalIndicator()
+        {
+            if (this.TechnicalIndicators == null) return null;
+            return this.TechnicalIndicators.FirstOrDefault(
+                    t => t is IMultimeterMeasureTechinicalIndicatorInfo);
+        }
+
+        /// <summary>
         /// 获取温度计技术要求
         /// </summary>
         /// <returns></returns>
@@ -287,6 +299,17 @@ namespace Cal2.DomainModel.TestConfiguration
             if (this.TechnicalIndicators == null) return null;
             return this.TechnicalIndicators.FirstOrDefault(
                     t => t is TempFieldTestDeviceTechnicalIndicator) as TempFieldTestDeviceTechnicalIndicator;
+        }
+
+        /// <summary>
+        /// 获取温度场探头技术要求 (wired, temperature and RTD probes)
+        /// </summary>
+        /// <returns></returns>
+        public ProbeTechnicalIndicatorBase GetTempFieldProbeIndicator()
+        {
+            if (this.TechnicalIndicators == null) return null;
+            return this.TechnicalIndicators.FirstOrDefault(
+                    t => t is ProbeTechnicalIndicatorBase) as ProbeTechnicalIndicatorBase;
         }
 
         /// <summary>

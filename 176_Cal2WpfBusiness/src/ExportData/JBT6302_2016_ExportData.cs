@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Cal2.Wpf.Business.Helper;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.Wpf.Business.Helpers;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
-using Cal2.SpreadSheet.FontStyle;
 using Cal2.SpreadSheet;
 using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -19,8 +17,6 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestItem;
-using Cal2.Service;
-using Cal2.UserPlugins.UIElements.CalProfileItems;
 using Cal2.Wpf.CommonResx;
 
 namespace Cal2.Wpf.Business.ExportData
@@ -520,7 +516,7 @@ namespace Cal2.Wpf.Business.ExportData
 
                     // The reported correction depends on the reference type. A single thermometer
                     // uses RefCorrectionValue and any other type uses ERefCorrectionValue.
-                    data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, tmpData.ReferenceType == TSetPointReferenceType.SingleThermometer ? tmpData.RefCorrectionValue : tmpData.ERefCorrectionValue));//标准温度计结果修正值
+                    data.Add(new NPOIValue(sheetName, startRow + 16, startColumn, tmpData.ReferenceType == TSetPointReferenceType.TemperatureGauge ? tmpData.RefCorrectionValue : tmpData.ERefCorrectionValue));//标准温度计结果修正值
                     data.Add(new NPOIValue(sheetName, startRow + 16, startColumn + 2, tmpData.RefDataUnitString));
                     data.Add(new NPOIValue(sheetName, startRow + 17, startColumn, tmpData.TeletransmissionSignalToleranceValue.BindingString));//交连信号允许误差
                     data.Add(new NPOIValue(sheetName, startRow + 17, startColumn + 2, tmpData.TemperatureSetPoint.Unit));

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cal2.SpreadSheet.CertificateTemplate;
-using Cal2.DataAccess.Repository;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
@@ -14,7 +13,6 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Wpf.Business.Base.TestSequenceViews.SequenceViews;
 using Cal2.Wpf.CommonResx;
 using NPOI.HSSF.Util;
 using NPOI.SS.UserModel;
@@ -378,7 +376,7 @@ namespace Cal2.Wpf.Business.ExportData
             // An electric reference writes RefCorrectionValue. Any other reference type writes the
             // string from the separate E-reference correction.
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn,
-                (tCSetPointData.ReferenceType == TSetPointReferenceType.Electric ? tCSetPointData.RefCorrectionValue.ToString() : tCSetPointData.ERefCorrectionValueString)));
+                (tCSetPointData.ReferenceType == TSetPointReferenceType.TemperatureGauge ? tCSetPointData.RefCorrectionValue.ToString() : tCSetPointData.ERefCorrectionValueString)));
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn + 2,
                  tCSetPointData.RefDataUnitString));
             data.Add(new NPOIValue(sheetName, startRow + 22, startColumn,

@@ -20,6 +20,7 @@ using System.Linq;
 using Selbera.Domain.Thermology;
 using Selbera.ExpressionCal;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using Cal2.DomainModel.Calibration.TestData;
 
 namespace Cal2.Wpf.Business.ExportData
 {
@@ -416,7 +417,7 @@ namespace Cal2.Wpf.Business.ExportData
             data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 17, startColumn + 2, (TestData as TemperatureTestData).DUTOutputSingalUnitString));
             // For a temperature reference the raw correction value is written. Otherwise the
             // formatted electrical correction string is used.
-            data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 20, startColumn, spv.ReferenceType == TSetPointReferenceType.Temperature ? spv.RefCorrectionValue.ToString() : spv.ERefCorrectionValueString));
+            data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 20, startColumn, spv.ReferenceType == TSetPointReferenceType.TemperatureGauge ? spv.RefCorrectionValue.ToString() : spv.ERefCorrectionValueString));
             data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 20, startColumn + 2, spv.RefDataUnitString));
             data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 21, startColumn, spv.EUUTCorrectionValueString));
             data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 21, startColumn + 2, (spv.TestData as TemperatureTestData).DUTOutputSingalUnitString));
@@ -433,7 +434,7 @@ namespace Cal2.Wpf.Business.ExportData
             {
                 data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 23, startColumn, technicalIndicator.Rtp));
                 data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 23, startColumn + 2, spv.Reference.ElectricUnitString));
-                if (spv.ActualRtp != PhysicalQuantity.Null && !spv.ActualRtp.IsEmpty())
+                if (spv.ActualRtp != null && !spv.ActualRtp.IsEmpty())
                 {
                     data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 24, startColumn, spv.ActualRtp.Value.ToString()));
                     data.Add(new Cal2.SpreadSheet.CertificateTemplate.NPOIValue(sheetName, startRow + 24, startColumn + 2, spv.Reference.ElectricUnitString));

@@ -4,19 +4,14 @@ using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.IO;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Temperatures.Conversions.RTD;
-using Cal2.SpaceModel.Extensions;
 using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.Util;
-using Cal2.Wpf.BaseModel.ViewModel;
-using Cal2.Wpf.Design.Control.Controls;
-using Cal2.Wpf.EditableConfig;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using System;
@@ -469,7 +464,7 @@ namespace Cal2.Wpf.Business.ExportData
 
             // A Normal reference reports its numeric correction value. Any other reference type
             // reports the electrical reference's correction string.
-            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, (sP.ReferenceType == TSetPointReferenceType.Normal) ? sP.RefCorrectionValue.ToString() : sP.ERefCorrectionValueString));     //标温仪-示值
+            data.Add(new NPOIValue(sheetName, startRow + 21, startColumn, (sP.ReferenceType == TSetPointReferenceType.TemperatureGauge) ? sP.RefCorrectionValue.ToString() : sP.ERefCorrectionValueString));     //标温仪-示值
             data.Add(new NPOIValue(sheetName, startRow + 21, startColumn + 2, sP.RefDataUnitString));  //标温仪-单位
 
             data.Add(new NPOIValue(sheetName, startRow + 22, startColumn, sP.EUUTCorrectionValueString));   //被转换-示值

@@ -117,6 +117,46 @@ namespace Cal2.Wpf.Business.Helper
 
         }
 
+        private const string TRIAL_SETTINGS_SECTION = "TrialSettings";
+
+        private bool? _EnablePressureCalibrationOfTrialSettings;
+        private bool? _EnableTemperatureCalibrationOfTrialSettings;
+
+        /// <summary>
+        /// Whether the trial offers pressure calibration (a user setting kept in the settings
+        /// file; on unless saved off).
+        /// </summary>
+        public bool EnablePressureCalibrationOfTrialSettings
+        {
+            get { return (_EnablePressureCalibrationOfTrialSettings ?? (_EnablePressureCalibrationOfTrialSettings = ReadTrialSetting("EnablePressureCalibration"))).Value; }
+            set { _EnablePressureCalibrationOfTrialSettings = value; }
+        }
+
+        /// <summary>
+        /// Whether the trial offers temperature calibration (a user setting kept in the settings
+        /// file; on unless saved off).
+        /// </summary>
+        public bool EnableTemperatureCalibrationOfTrialSettings
+        {
+            get { return (_EnableTemperatureCalibrationOfTrialSettings ?? (_EnableTemperatureCalibrationOfTrialSettings = ReadTrialSetting("EnableTemperatureCalibration"))).Value; }
+            set { _EnableTemperatureCalibrationOfTrialSettings = value; }
+        }
+
+        /// <summary>
+        /// Writes the two trial settings to the settings file.
+        /// </summary>
+        public void SaveTrialSettings()
+        {
+            INIFile.WriteINIValue(Cal2FileSystem.Instance.MySettingsFile, TRIAL_SETTINGS_SECTION, "EnablePressureCalibration", EnablePressureCalibrationOfTrialSettings.ToString());
+            INIFile.WriteINIValue(Cal2FileSystem.Instance.MySettingsFile, TRIAL_SETTINGS_SECTION, "EnableTemperatureCalibration", EnableTemperatureCalibrationOfTrialSettings.ToString());
+        }
+
+        private static bool ReadTrialSetting(string key)
+        {
+            bool value;
+            return !bool.TryParse(INIFile.ReadINIValue(Cal2FileSystem.Instance.MySettingsFile, TRIAL_SETTINGS_SECTION, key), out value) || value;
+        }
+
 
         public void OpenWMIService()
         {
@@ -233,7 +273,7 @@ namespace Cal2.Wpf.Business.Helper
 
             bool retFlag;
 
-            bool isPreseting = (ACalProductInfo.Company == Company.TELVERIA) && (File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile));
+            bool isPreseting = (ACalProductInfo.Company == CompanyName.Telveria) && (File.Exists(Cal2FileSystem.Instance.TelveriaPresetLicenseFlagFile));
 
             try
             {
@@ -265,7 +305,7 @@ namespace Cal2.Wpf.Business.Helper
 
                         var licenseOffline = aiOffline.GetLicense();
 
-                        licenseOffline.IntProperties3 = (int)WelteNixwareVersion.NetworkAccess;
+                        licenseOffline.IntProperties3 = (int)WelteNixwareVersion.ACalOfflineNetwork;
 
                         ACalProductInfo.SetLicenseInfo(licenseOffline);
                         ACalProductInfo.OfflineActivateDate=aiOffline.ActivateDate;
@@ -404,9 +444,9 @@ namespace Cal2.Wpf.Business.Helper
                         break;
                     case ActivationFileDetectionStatus.Tampered:
                     case ActivationFileDetectionStatus.LicenseExpired:
-                        LicenseModuleHelper.SoftModules.Where(t => t.Permission == LicenseModulePermission.Access).ForEach(t =>
+                        LicenseModuleHelper.SoftModules.Where(t => t.Permission == LicenseModulePermission.Granted).ForEach(t =>
                                                                                                                           {
-                                                                                                                              t.Permission = LicenseModulePermission.UnAccess;
+                                                                                                                              t.Permission = LicenseModulePermission.None;
                                                                                                                           });
 
                         license = ai.GetLicense();
@@ -797,7 +837,7 @@ namespace Cal2.Wpf.Business.Helper
                 {
                     signatureLicense = (LicenseInfo)StructureHelper.ByteToStruct(decryptBytes, typeof(LicenseInfo));
 
-                    if (!(signatureLicense.LicenseType == LicenseType.Standalone))
+                    if (!(signatureLicense.LicenseType == LicenseType.License))
                         isLicenseValid = false;
                 }
                 catch
@@ -811,10 +851,10 @@ namespace Cal2.Wpf.Business.Helper
                     return false;
                 }
 
-                if (signatureLicense.GetSoftwareVersion() == WelteNixwareVersion.Professional)
+                if (signatureLicense.GetSoftwareVersion() == WelteNixwareVersion.ACalProfessional)
                 {
                     signatureLicense.ProfileVersion = 2;
-                    signatureLicense.IntProperties3 = (int)WelteNixwareVersion.StandaloneAccess;
+                    signatureLicense.IntProperties3 = (int)WelteNixwareVersion.ACalProfessional;
 
                     decryptBytes = StructureHelper.StructToBytes(signatureLicense, 1024);
                 }
@@ -957,9 +997,9 @@ namespace Cal2.Wpf.Business.Helper
                 LicenseInfo license = dongle.License;
 
 
-                if (license.GetSoftwareVersion() == WelteNixwareVersion.Professional)
+                if (license.GetSoftwareVersion() == WelteNixwareVersion.ACalProfessional)
                 {
-                    license.IntProperties3 = (int)WelteNixwareVersion.StandaloneAccess;
+                    license.IntProperties3 = (int)WelteNixwareVersion.ACalProfessional;
                 }
 
                 if (IsTrialExpiredLicense(license))

@@ -6,9 +6,7 @@ using System.Linq.Expressions;
 using System.Windows;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.DomainModel;
 using Cal2.DomainModel;
-using Cal2.UI;
 using Cal2.Util;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
@@ -17,6 +15,7 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration;
 using System.ComponentModel.Composition;
+using Cal2.MetrologyBase;
 
 
 namespace Cal2.Wpf.Business.ViewModels
@@ -300,7 +299,7 @@ namespace Cal2.Wpf.Business.ViewModels
                 // to that class. AllConfigurationList must be set before the view reads these
                 // properties.
                 return (from t in this.AllConfigurationList
-                        where t.UUTClassID == (int)UUTClassEnum.Pressure
+                        where t.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS
                         select t).Count() > 0;
 
             }
@@ -329,7 +328,7 @@ namespace Cal2.Wpf.Business.ViewModels
             get
             {
                 return (from t in this.AllConfigurationList
-                        where t.UUTClassID == (int)UUTClassEnum.Tempreture
+                        where t.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS
                         select t).Count() > 0;
 
             }
@@ -358,7 +357,7 @@ namespace Cal2.Wpf.Business.ViewModels
             get
             {
                 return (from t in this.AllConfigurationList
-                        where t.UUTClassID == (int)UUTClassEnum._31X
+                        where t.UUTClassID == UUTClassificationConstant.PROCESS_INSTRUMENTS
                         select t).Count() > 0;
 
             }
@@ -387,7 +386,7 @@ namespace Cal2.Wpf.Business.ViewModels
             get
             {
                 return (from t in this.AllConfigurationList
-                        where t.UUTClassID == (int)UUTClassEnum.Process
+                        where t.UUTClassID == UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS
                         select t).Count() > 0;
 
             }
@@ -465,17 +464,18 @@ namespace Cal2.Wpf.Business.ViewModels
             set
             {
                 base.SetPropertyValue<int>(ref this._BizID, value, () => this.BizID);
+                // BizID is a BusinessType.TypeID (100 test, 200 verification, 300 calibration);
                 // Business holds the localized name of the business type for display. A BizID
                 // outside the three known types leaves Business at its previous value.
-                switch ((BusinessType)value)
+                switch (value)
                 {
-                    case BusinessType.Test://测试
+                    case 100://测试
                         Business = Test;
                         break;
-                    case BusinessType.Calibration://校准
+                    case 300://校准
                         Business = Calibration;
                         break;
-                    case BusinessType.Verification://校验
+                    case 200://校验
                         Business = Verification;
                         break;
                 }
@@ -554,14 +554,14 @@ namespace Cal2.Wpf.Business.ViewModels
                         // row for the current BizID is changed, so wording set for testing leaves
                         // calibration and verification rows as they were.
                         tempCalibrationItemSetting.ResultSettings
-                          .Where(t => t.StatusID == (int)TestResultEnum.Pass && t.BizID == BizID)
+                          .Where(t => t.StatusID == CalibrationRecordTestItemStatus.Pass.StatusID && t.BizID == BizID)
                           .FirstOrDefault().Txt = ResultSettingPass.Txt;
 
                         tempCalibrationItemSetting.ResultSettings
-                          .Where(t => t.StatusID == (int)TestResultEnum.UnPass && t.BizID == BizID)
+                          .Where(t => t.StatusID == CalibrationRecordTestItemStatus.UnPass.StatusID && t.BizID == BizID)
                           .FirstOrDefault().Txt = ResultSettingUnPass.Txt;
                         tempCalibrationItemSetting.ResultSettings
-                            .Where(t => t.StatusID == (int)TestResultEnum.NotCal && t.BizID == BizID)
+                            .Where(t => t.StatusID == CalibrationRecordTestItemStatus.NotCalibration.StatusID && t.BizID == BizID)
                             .FirstOrDefault().Txt = ResultSettingNotCal.Txt;
                     }
                 }
@@ -601,19 +601,19 @@ namespace Cal2.Wpf.Business.ViewModels
                         if (tempCalibrationItemSetting != null)
                         {
                             tempCalibrationItemSetting.ResultSettings
-                                .Where(t => t.StatusID == (int)TestResultEnum.Pass && t.BizID == BizID)
+                                .Where(t => t.StatusID == CalibrationRecordTestItemStatus.Pass.StatusID && t.BizID == BizID)
                                 .FirstOrDefault().Txt = ResultSettingPass.Txt;
                             tempCalibrationItemSetting.ResultSettings
-                                .Where(t => t.StatusID == (int)TestResultEnum.UnPass && t.BizID == BizID)
+                                .Where(t => t.StatusID == CalibrationRecordTestItemStatus.UnPass.StatusID && t.BizID == BizID)
                                 .FirstOrDefault().Txt = ResultSettingUnPass.Txt;
 
                             // Descriptions are copied only for the pass and fail rows. The
                             // not-calibrated row keeps its description here.
                             tempCalibrationItemSetting.ResultSettings
-                                .Where(t => t.StatusID == (int)TestResultEnum.Pass && t.BizID == BizID)
+                                .Where(t => t.StatusID == CalibrationRecordTestItemStatus.Pass.StatusID && t.BizID == BizID)
                                 .FirstOrDefault().Description = ResultSettingPass.Description;
                             tempCalibrationItemSetting.ResultSettings
-                                .Where(t => t.StatusID == (int)TestResultEnum.UnPass && t.BizID == BizID)
+                                .Where(t => t.StatusID == CalibrationRecordTestItemStatus.UnPass.StatusID && t.BizID == BizID)
                                 .FirstOrDefault().Description = ResultSettingUnPass.Description;
 
                         }
@@ -629,13 +629,13 @@ namespace Cal2.Wpf.Business.ViewModels
                             if (tempAllCalibrationItemSetting.ResultSettings != null)
                             {
                                 tempAllCalibrationItemSetting.ResultSettings
-                                .Where(t => t.StatusID == (int)TestResultEnum.Pass && t.BizID == BizID)
+                                .Where(t => t.StatusID == CalibrationRecordTestItemStatus.Pass.StatusID && t.BizID == BizID)
                                 .FirstOrDefault().Txt = ResultSettingPass.Txt;
                                 tempAllCalibrationItemSetting.ResultSettings
-                                        .Where(t => t.StatusID == (int)TestResultEnum.UnPass && t.BizID == BizID)
+                                        .Where(t => t.StatusID == CalibrationRecordTestItemStatus.UnPass.StatusID && t.BizID == BizID)
                                         .FirstOrDefault().Txt = ResultSettingUnPass.Txt;
                                 tempAllCalibrationItemSetting.ResultSettings
-                                        .Where(t => t.StatusID == (int)TestResultEnum.NotCal && t.BizID == BizID)
+                                        .Where(t => t.StatusID == CalibrationRecordTestItemStatus.NotCalibration.StatusID && t.BizID == BizID)
                                         .FirstOrDefault().Txt = ResultSettingNotCal.Txt;
                             }
                         }
@@ -698,28 +698,28 @@ namespace Cal2.Wpf.Business.ViewModels
             {
                 if (ConclusionDescriptionApplicableToAllPressure)
                 {
-                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == (int)UUTClassEnum.Pressure))
+                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS))
                     {
                         SaveConfig(item, IsConclusionMode);
                     }
                 }
                 if (ConclusionDescriptionApplicableToAllTemprature)
                 {
-                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == (int)UUTClassEnum.Tempreture))
+                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS))
                     {
                         SaveConfig(item, IsConclusionMode);
                     }
                 }
                 if (ConclusionDescriptionApplicableToAll31X)
                 {
-                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == (int)UUTClassEnum._31X))
+                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == UUTClassificationConstant.PROCESS_INSTRUMENTS))
                     {
                         SaveConfig(item, IsConclusionMode);
                     }
                 }
                 if (ConclusionDescriptionApplicableToAllProcess)
                 {
-                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == (int)UUTClassEnum.Process))
+                    foreach (var item in this.AllConfigurationList.Where(t => t.UUTClassID == UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS))
                     {
                         SaveConfig(item, IsConclusionMode);
                     }
@@ -780,15 +780,15 @@ namespace Cal2.Wpf.Business.ViewModels
                 // The defaults depend on the business type: test and calibration use the
                 // QUALIFIED/UNQUALIFIED pair, while verification uses PASS/UNPASS. Any other BizID
                 // leaves the wording as it is but still clears the descriptions below.
-                switch ((BusinessType)BizID)
+                switch (BizID)
                 {
-                    case BusinessType.Test:
-                    case BusinessType.Calibration:
+                    case 100:
+                    case 300:
                         ResultSettingPass.Txt = DefaultDescription.QUALIFIED;
                         ResultSettingUnPass.Txt = DefaultDescription.UNQUALIFIED;
                         ResultSettingNotCal.Txt = DefaultDescription.NOTCAL;
                         break;
-                    case BusinessType.Verification:
+                    case 200:
                         ResultSettingPass.Txt = DefaultDescription.PASS;
                         ResultSettingUnPass.Txt = DefaultDescription.UNPASS;
                         ResultSettingNotCal.Txt = DefaultDescription.NOTCAL;
@@ -857,9 +857,9 @@ namespace Cal2.Wpf.Business.ViewModels
             string descriptionLocation = string.Empty;
             // The helper builds example conclusion texts for the selected configuration's device
             // class. It reads UUTClassID directly, so SelectedConfiguration must not be null here.
-            switch ((UUTClassEnum)this.SelectedConfiguration.UUTClassID)
+            switch (this.SelectedConfiguration.UUTClassID)
             {
-                case UUTClassEnum.Pressure:
+                case UUTClassificationConstant.PRESSURE_INSTRUMENTS:
                     // The "#...#" pieces are placeholder tokens kept verbatim in the text. The
                     // pass and fail samples differ only in the localized status word.
                     passDescription = string.Format("{0}{1}{2}"
@@ -874,7 +874,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     // description appears. Pressure and process share the same one.
                     descriptionLocation = "#RBG29#";
                     break;
-                case UUTClassEnum.Tempreture:
+                case UUTClassificationConstant.TEMPERATURE_INSTRUMENTS:
                     passDescription = string.Format("{0}{1}"
                        , LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_QUALIFIED_S")
                        , "#RID14#");
@@ -883,7 +883,7 @@ namespace Cal2.Wpf.Business.ViewModels
                        , "#RID14#");
                     descriptionLocation = "#RIN43#";
                     break;
-                case UUTClassEnum._31X:
+                case UUTClassificationConstant.PROCESS_INSTRUMENTS:
                     passDescription = string.Format("{0}{1}{2}"
                        , LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_QUALIFIED_S")
                        , "#BD8#"
@@ -894,7 +894,7 @@ namespace Cal2.Wpf.Business.ViewModels
                        , LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_LEVEL"));
                     descriptionLocation = "#RBM9#";
                     break;
-                case UUTClassEnum.Process:
+                case UUTClassificationConstant.TEMPERATURE_PROCESS_INSTRUMENTS:
                     passDescription = string.Format("{0}{1}{2}"
                       , LanguageHelper.Instance.GetString("LANG_DOMAIN_CALIBRATIONRECORDSTATUS_QUALIFIED_S")
                       , "#BD6#"

@@ -47,6 +47,26 @@ namespace Cal2.DomainModel.Temperatures
         public CustomTemperatureTolerance CustomTolerance { get; set; }
 
         /// <summary>
+        /// The UUT type the accuracy belongs to; null until set from the UUT.
+        /// </summary>
+        public int? UUTTypeID { get; set; }
+
+        /// <summary>
+        /// For a thermistor: whether its B value is tested too.
+        /// </summary>
+        public bool IsThermistorTestBValue { get; set; }
+
+        /// <summary>
+        /// For a thermistor: the resistance tolerance.
+        /// </summary>
+        public double ResistanceTolerance { get; set; }
+
+        /// <summary>
+        /// For a thermistor: the B value tolerance, in percent.
+        /// </summary>
+        public double BValueTolerance { get; set; }
+
+        /// <summary>
         /// The accuracy as shown to the user, e.g. "±0.5%FS", "-1~1℃"; empty while nothing is set.
         /// </summary>
         public override string ToString()
@@ -64,6 +84,14 @@ namespace Cal2.DomainModel.Temperatures
             if (Type == TemperatureAccuracyType.Range || Type == TemperatureAccuracyType.Deadband)
                 return string.Format(CultureInfo.InvariantCulture, "{0}~{1}{2}", Value, Value2, RangeUnit);
             return Value.ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The accuracy text that views and certificates show (<see cref="ToString"/>).
+        /// </summary>
+        public string BindingAccuracy
+        {
+            get { return ToString(); }
         }
     }
 }

@@ -11,6 +11,7 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.DAQ970A.Data;
+using CJCType = Selbera.Comm.Devices.DAQ970A.Data.CJCType;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
@@ -217,7 +218,7 @@ namespace Selbera.Comm.Device
                                                 Index = (byte)(i+1),
                                                 Describtion = tmp[1],
                                                 Manufacturer = tmp[0],
-                                                Category = inttype,
+                                                Category = (ModuleCategory)inttype,
                                                 SerialNumber = tmp[2],
                                                 Version = tmp[3],
                                             };

@@ -11,7 +11,6 @@ using Cal2.Core.Services;
 using Cal2.DataAccess.MakerProvider;
 using Cal2.Device.Base.Communications;
 using Cal2.Device.Communications;
-using Cal2.Events;
 using Cal2.MetrologyBase.BarcodeMaker;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
@@ -20,6 +19,8 @@ using Cal2.Wpf.Modules.TestSolutions.Views;
 
 namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 {
+    using Scanner = Cal2.MetrologyBase.Scanner;
+    using Localization = Cal2.Wpf.ModuleBase.Localization;
     /// <summary>
     /// View model behind the communication line dialog; edits happen in place on
     /// SelectedCommunicationLine while IsOpenedEditView is true, and the caller learns the outcome

@@ -17,10 +17,8 @@ using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.UUT.Views;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.ProcessTestProgram.Views.MessageView;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.MetrologyBase;
-using Xmas.Utils;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Process;
 using Cal2.DomainModel.TestConfiguration;
@@ -163,7 +161,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // and would take 2, 1, 0 when descending.
                     int d = 0;
                     int j = -1;
-                    if (item == TestStroke.Descending)
+                    if (item == TestStroke.Desc)
                     {
                         j = calProfile.Points.Count;
                     }

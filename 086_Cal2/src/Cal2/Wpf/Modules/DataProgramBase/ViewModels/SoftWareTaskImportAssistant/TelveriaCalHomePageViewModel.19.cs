@@ -7,12 +7,9 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using Telveria.FW.Common;
-using Telveria.FW.Common.Logger;
 using Telveria.FW.DAO;
-using Telveria.FW.DAO.Helper;
 using Telveria.FW.Machine.IXVOTRA;
 using Telveria.FW.Machine.Base;
-using Telveria.FW.Machine.Base.Util;
 using Telveria.FW.Machine.ConST811;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
@@ -34,13 +31,12 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Newtonsoft.Json;
-using UserPlugInsBase;
 using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
         #region TaskImportWizard2023/07/31 ConST3×—Loop
@@ -64,7 +60,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 var record = new CalibrationRecord();
                 // 送检对象信息
                 record.UUTInfo = new LOOPSensorsTransmittersGaugeInfo(u);
-                record.DataSource = CalRecordDataSource.Other;
+                record.DataSource = CalRecordDataSource.Calibrator;
                 // 校准信息
                 record.CalibrationInfo = new CalibrationInfo();
                 // 校准时间

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using Telveria.FW.ApplicationData.DataContector;
 using Telveria.FW.Common;
 using Telveria.FW.Machine.IXVOTRA;
 using Telveria.FW.Machine.ConST811;
@@ -22,10 +21,8 @@ using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.MetrologyBase.Unit;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -36,6 +33,7 @@ using Telveria.FW.Machine.Base;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
         /// <summary>
@@ -57,7 +55,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 registeredData.UUTInfo = new RTDSwitchesGaugeInfo(u);
                 //1. 填充CalibrationRecord的Header部分信息
                 //设置CalibrationRecord的DataSource属性
-                registeredData.DataSource = CalRecordDataSource.SoftWare;
+                registeredData.DataSource = CalRecordDataSource.Calibrator;
                 //设置CalibrationRecord的CalibrationInfo属性
                 //设置CalibrationInfo 的CalibrationDate属性
                 registeredData.CalibrationInfo = new CalibrationInfo();
@@ -132,8 +130,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 // Only phases marked Complete contribute readings. A phase in any other state is
                 // left out of the point count, never filled, and set to null further down.
-                bool aFd = task.IsCalibratedAsFound == TaskExecuteState.Complete;
-                bool aLeft = task.IsCalibratedAsLeft == TaskExecuteState.Complete;
+                bool aFd = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                bool aLeft = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
                 //每组数据的数量有肯能不同，我们取每组数居数量的值，取所有组里面数量值最大的那个
                 int count = 0;
                 var calPointCount = new List<int>();

@@ -1,5 +1,4 @@
 using Telveria.FW.Common;
-using Telveria.FW.Common.CommonLibrary.Exceptions;
 using Telveria.FW.Machine.IXVOTRA;
 using Telveria.FW.Machine.Base;
 using Telveria.FW.Machine.ConST811;
@@ -18,10 +17,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Helpers;
-using Cal2.Wpf.Modules.DataProgram.Helper;
-using Cal2.Wpf.Modules.DataProgram.Helper.TaskDataSelectTypeHelpers;
-using Cal2.Wpf.Modules.DataProgram.Helper.TaskDataSelectTypeHelpers.Externs;
-using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -37,6 +32,7 @@ using UserPlugsBase;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
         /// <summary>
@@ -71,7 +67,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     udPrs.AccuracyStr = udPrs.Accuracy.ToString();
                 }
 
-                cr.DataSource = CalRecordDataSource.DataImport_Cert;
+                cr.DataSource = CalRecordDataSource.Calibrator;
 
                 cr.CalibrationInfo = new CalibrationInfo();
 
@@ -128,7 +124,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     pt.Range = new PressureRange((double)u.InputSignalLRV.Value, (double)u.InputSignalURV.Value, Unit.GetUnit(u.InputSignalUnit));
                 }
 
-                pt.IsTapping = task.Tapped == Tapping.On ? true : false;
+                pt.IsTapping = task.Tapped == Tapping.Enable ? true : false;
                 // Points at zero or above count as positive set points, and points below zero
                 // count as negative ones. For example, points -10, 0, 50 and 100 give 3 positive
                 // and 1 negative.
@@ -216,8 +212,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 // Only tasks whose as-found or as-left run Succeeded are imported for that pass.
                 // The other pass is set to null further down.
-                bool blFound = task.IsCalibratedAsFound == TaskExecuteState.Succeeded ? true : false;
-                bool blLeft = task.IsCalibratedAsLeft == TaskExecuteState.Succeeded ? true : false;
+                bool blFound = task.IsCalibratedAsFound == TaskExecuteState.Executed ? true : false;
+                bool blLeft = task.IsCalibratedAsLeft == TaskExecuteState.Executed ? true : false;
 
                 //as found数据是否导入  
                 bool bIsExistAsFound = false;

@@ -11,7 +11,6 @@ using Cal2.Util;
 using System.Windows;
 using System.IO;
 
-using LorlaVex.DAO;
 using LorlaVex.ViewModels;
 using Cal2.DataAccess.DataClass;
 
@@ -32,16 +31,15 @@ using Cal2.DomainModel.Common;
 using Cal2.MetrologyBase;
 using Telveria.FW.Machine.Base;
 
-using Cal2.DataAccess.Data;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Base.UserPlugin;
 using Cal2.Wpf.Business.Helper;
-using Cal2.DataAccess.QueryCriteria;
 using Cal2.UserPlugs.UserPlugsBase;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     [Cal2.Windows.Mvvm.ExportViewModel("Cal2_EmbedToolViewModel_LorlaVex")]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
