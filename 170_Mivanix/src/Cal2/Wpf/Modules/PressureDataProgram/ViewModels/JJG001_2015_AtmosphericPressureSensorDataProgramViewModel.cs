@@ -608,7 +608,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 			InitialTestItem(CalRecord.AsLeftData);
 
 			if (string.IsNullOrEmpty(((CalRecord.UUTInfo as AtmosphericPressureSensorInfo).WorkMeidum)))
-                ((CalRecord.UUTInfo as AtmosphericPressureSensorInfo).WorkMeidum = WorkMediumList[0]);
+                (CalRecord.UUTInfo as AtmosphericPressureSensorInfo).WorkMeidum = WorkMediumList[0];
 		}
 
 		protected override void Calculate()
