@@ -86,7 +86,7 @@ namespace Telveria.FW.Controller
                                     // their records are dropped silently.
                                     switch (uutType)
                                     {
-                                        case InstrumentTypeEnum.ST811DialPressureGauge:
+                                        case InstrumentTypeEnum.P_DialPressureGauges:
                                             {
                                                 calTask = new ConST811DialPressureGaugeTaskInfo();
                                                 calTask = calTask.BinaryDeserializeCalData<ConST811DialPressureGaugeTaskInfo>(dataNewStruct);
@@ -94,14 +94,14 @@ namespace Telveria.FW.Controller
                                                 break;
                                             }
 
-                                        case InstrumentTypeEnum.ST811DigitalPressureGauge:
+                                        case InstrumentTypeEnum.P_DigitalPressureGauges:
                                             {
                                                 calTask = new ConST811DigitalPressureGaugeTaskInfo();
                                                 calTask = calTask.BinaryDeserializeCalData<ConST811DigitalPressureGaugeTaskInfo>(dataNewStruct);
                                                 bParse = true;
                                                 break;
                                             }
-                                        case InstrumentTypeEnum.ST811PressureTransmitter:
+                                        case InstrumentTypeEnum.P_PressureTransmitters:
                                             {
                                                 calTask = new ConST811PressureTransmitterTaskInfo();
                                                 calTask = calTask.BinaryDeserializeCalData<ConST811PressureTransmitterTaskInfo>(dataNewStruct);
@@ -109,7 +109,7 @@ namespace Telveria.FW.Controller
                                                 break;
                                             }
 
-                                        case InstrumentTypeEnum.ST811IPConverter:
+                                        case InstrumentTypeEnum.P_IPConverters:
                                             {
                                                 calTask = new ConST811IPConverterTaskInfo();
                                                 calTask = calTask.BinaryDeserializeCalData<ConST811IPConverterTaskInfo>(dataNewStruct);
@@ -117,7 +117,7 @@ namespace Telveria.FW.Controller
                                                 break;
                                             }
 
-                                        case InstrumentTypeEnum.ST811PressureSwitch:
+                                        case InstrumentTypeEnum.P_PressureSwitches:
                                             {
                                                 calTask = new ConST811PressureSwitchTaskInfo();
                                                 calTask = calTask.BinaryDeserializeCalData<ConST811PressureSwitchTaskInfo>(dataNewStruct);

@@ -36,6 +36,7 @@ using System.Windows.Controls;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using PressureRange = Cal2.MetrologyBase.PressureRange;
     using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {

@@ -78,7 +78,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 var defaultLab = LaboratoryDAO.GetDefaultLaboratoryByVerifier(GlobalParam.Instance.LoginUser.NewUserID);
                 record.CalibrationInfo.LabInfo = defaultLab;
                 // 制作结果编号: 编号类别/授权机构编码/年月/5位流水号
-                this.SetRecordNo(record, task);
+                SetRecordNo(record, task);
                 // 校准间隔
                 record.CalibrationInfo.CalIntervalValue = u.CalInterval;
                 record.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType;

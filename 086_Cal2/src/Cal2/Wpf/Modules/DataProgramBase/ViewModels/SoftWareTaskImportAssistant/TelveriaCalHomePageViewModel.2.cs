@@ -1,5 +1,6 @@
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using TransferFunction = Cal2.DomainModel.TransferFunction;
     using Telveria.FW.BaseDAO;
 
     using Telveria.FW.Common;

@@ -35,6 +35,8 @@ using Telveria.FW.Common;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using TransferFunction = Cal2.DomainModel.TransferFunction;
+    using PressureRange = Cal2.MetrologyBase.PressureRange;
     using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// EmbedTool的HomePage管理器

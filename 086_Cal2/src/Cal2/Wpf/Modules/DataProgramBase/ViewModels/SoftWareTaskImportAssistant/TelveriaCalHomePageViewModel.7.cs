@@ -33,6 +33,7 @@ using System.Windows.Threading;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using PressureRange = Cal2.MetrologyBase.PressureRange;
     using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {

@@ -26,6 +26,7 @@ using System.Linq;
 using System.Windows;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using PressureRange = Cal2.MetrologyBase.PressureRange;
     using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
@@ -79,7 +80,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 calibrationRecord.CalibrationInfo = new CalibrationInfo();
                 // The calibration date is built from both the as-found and as-left task dates, and
                 // the due date is later calculated from it.
-                calibrationRecord.CalibrationInfo.CalibrationDate = this.SetDatetimeValueValid(task.CalDateAsFound, task.CalDateAsLeft);
+                calibrationRecord.CalibrationInfo.CalibrationDate = SetDatetimeValueValid(task.CalDateAsFound, task.CalDateAsLeft);
                 calibrationRecord.CalibrationInfo.Temperature = task.TemperatureValue.ToString();
                 calibrationRecord.CalibrationInfo.TemperatureUnit = CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                 calibrationRecord.CalibrationInfo.Humidity = task.Humidity.ToString();
@@ -192,7 +193,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 {
                     (calibrationRecord.UUTInfo as PressureSwitchInfo).Resolution = u.Resolution.Value;
                 }
-                this.SetRecordNo(calibrationRecord, task);//设置文件序列号
+                SetRecordNo(calibrationRecord, task);//设置文件序列号
                 calibrationRecord.CalibrationInfo.CalIntervalValue = u.CalInterval.HasValue == false ? null : (int?)u.CalInterval;
                 calibrationRecord.CalibrationInfo.CalIntervalDateType = u.CalIntervalDateType.HasValue == false ? null : (int?)u.CalIntervalDateType;
                 calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();

@@ -470,7 +470,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             #region Import DUT and Data
             // Called even when references only were chosen; the two flags decide what it actually
             // imports.
-            ImportDUTAndData(SettingViewModel.IsDUT, SettingViewModel.IsTaskData, out uutCount, out datasuccessCount, out datafailedCount);
+            ImportDUTAndData(SettingViewModel.IsDUT, SettingViewModel.IsTaskData, ref uutCount, ref datasuccessCount, ref datafailedCount);
             #endregion
 
 

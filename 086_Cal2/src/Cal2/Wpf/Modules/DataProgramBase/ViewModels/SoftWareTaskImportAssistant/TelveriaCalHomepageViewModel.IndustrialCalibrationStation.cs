@@ -26,6 +26,9 @@ using Cal2.MetrologyBase;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUTType = Cal2.Wpf.ModuleBase.UUTType;
+    using TransferFunction = Cal2.DomainModel.TransferFunction;
+    using PressureRange = Cal2.MetrologyBase.PressureRange;
     using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
