@@ -1515,7 +1515,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             if (p == null)
                 return;
 
-            var item = p.GetTestItem(TemperatureCalibrationItemType.ResistanceErrorCalibration);
+            var item = p.GetTestItem(TemperatureCalibrationItemType.Indicator);
 
             if (item == null || item.Points == null)
                 return;

@@ -378,7 +378,7 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
             // The cast to TemperatureCalibrationProfile is not null-checked: a Profile of another
             // type, or a profile with no Repeatability item, throws here instead of leaving
             // GroupTitles empty.
-            TemperatureCalibrationItem tti = (Profile as TemperatureCalibrationProfile).GetTestItem(TemperatureCalibrationItemType.Repeatability);
+            TemperatureCalibrationItem tti = (Profile as TemperatureCalibrationProfile).GetTestItem(TemperatureCalibrationItemType.Indicator);
             // Readings are shown in blocks of five, one title per block, numbered from 1. Groups
             // rounds up: 12 groups give 12 / 5 = 2 with remainder 2, so 3 titles (1, 2, 3); 10
             // groups give exactly 2 titles; 0 groups give none.

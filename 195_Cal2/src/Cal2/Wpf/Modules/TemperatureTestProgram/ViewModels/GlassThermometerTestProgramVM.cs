@@ -84,7 +84,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
             if (tdata == null)
                 return;
 
-            if (this.CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Uniformity)
+            if (this.CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Indicator)
             {
                 var sptemp = tdata.TestItemOfIndicator.SetPointDatas.FirstOrDefault(t => t.CalibrationPoint.InnerID == CurrentSetPoint.InnerID);
                 if (sptemp == null)

@@ -78,7 +78,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
             if (tdata == null)
                 return;
 
-            if (this.CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Uniformity)
+            if (this.CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Indicator)
             {
                 var sptemp = tdata.TestItemOfIndicator.SetPointDatas.FirstOrDefault(t => t.CalibrationPoint.InnerID == CurrentSetPoint.InnerID);
                 // A set point not yet in the item causes one sync with the task profile, then a

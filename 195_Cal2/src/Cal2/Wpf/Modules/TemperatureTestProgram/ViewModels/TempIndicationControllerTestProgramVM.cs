@@ -97,7 +97,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
             if (tdata == null)
                 return;
 
-            if (this.CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Uniformity)
+            if (this.CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Indicator)
             {
                 // Matching is by the set point's InnerID. If it is missing, the item is synced
                 // with the task profile once and the lookup is retried before giving up.

@@ -55,7 +55,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
         {
             var testData = dutPanel.TestData as TemperatureSwitchTestData;
             if (testData == null) return;
-            if(CurrentCalibrationItem.Type==TemperatureCalibrationItemType.Switching)
+            if(CurrentCalibrationItem.Type==TemperatureCalibrationItemType.Switch)
             {
                 //执行点
                 var statusOfSetPointData = testData.TestItemOfSwitch.SetPointDatas.FirstOrDefault(t => t.CalibrationPoint.InnerID == CurrentSetPoint.InnerID);

@@ -206,7 +206,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                 }
 
                 //如果当前Profile配置了透传信号，则默认选择
-                var teletransmissionSignalItem = CalibrationTask.CalProfile.TestItems.Where(t => t.Type == TemperatureCalibrationItemType.Oil_TestTeletransmissionSignal).FirstOrDefault();
+                var teletransmissionSignalItem = CalibrationTask.CalProfile.TestItems.Where(t => t.Type == TemperatureCalibrationItemType.TeletransmissionSignal).FirstOrDefault();
                 // When the profile has a remote signal item, automatic device reading is turned on
                 // only for panels whose enabled signal is not a resistance thermometer. Otherwise
                 // the remote signal test item is unchecked on every panel.
@@ -248,7 +248,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                 return;
             }
 
-            if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Temperature_TestIndicator)
+            if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Indicator)
             {
                 var data = dUTTestData.TestItemOfIndicator.SetPointDatas
                     .FirstOrDefault(t => t.CalibrationPoint.InnerID == CurrentSetPoint.InnerID);
@@ -280,7 +280,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                     return;
                 }
             }
-            else if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Temperature_TestSwitch)
+            else if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Switch)
             {
                 var data = dUTTestData.TestItemOfSwitch.SetPointDatas
                     .FirstOrDefault(t => t.CalibrationPoint.InnerID == CurrentSetPoint.InnerID);
@@ -427,8 +427,8 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                 {
                     continue;
                 }
-                if (item.Type == TemperatureCalibrationItemType.Temperature_TestSwitchDifference ||
-                    item.Type == TemperatureCalibrationItemType.Temperature_TestSwitch)
+                if (item.Type == TemperatureCalibrationItemType.Switch ||
+                    item.Type == TemperatureCalibrationItemType.Switch)
                 {
                     // A switch item needs a channel only when its set point configuration lists
                     // this device.
@@ -438,12 +438,12 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                         return true;
                     }
                 }
-                else if (item.Type == TemperatureCalibrationItemType.Temperature_TestIndicator)
+                else if (item.Type == TemperatureCalibrationItemType.Indicator)
                 {
                     // An indicator point needs a channel only when an enabled remote signal item
                     // exists and the device's signal is enabled and is not a resistance
                     // thermometer.
-                    if (CalibrationTask.CalProfile.TestItems.Any(t => t.Type == TemperatureCalibrationItemType.Oil_TestTeletransmissionSignal && t.IsEnable))
+                    if (CalibrationTask.CalProfile.TestItems.Any(t => t.Type == TemperatureCalibrationItemType.TeletransmissionSignal && t.IsEnable))
                     {
                         var item1 = uutInfo as TransformerWindingThermometerInfo;
                         if (item1.IsEnabledTeletransmissionSignal
@@ -480,7 +480,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                 {
                     continue;
                 }
-                else if (item.Type == TemperatureCalibrationItemType.Oil_TestTeletransmissionSignal)
+                else if (item.Type == TemperatureCalibrationItemType.TeletransmissionSignal)
                 {
                     var item1 = temperatureUUTInfo as TransformerWindingThermometerInfo;
                     return item1.IsEnabledTeletransmissionSignal
@@ -519,7 +519,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
             // Electrical readings in production mode are taken only when an enabled remote signal
             // test item exists in the profile. Without one, the whole cycle is a no-op.
             if (
-               !CalibrationTask.CalProfile.TestItems.Any(t => t.Type == TemperatureCalibrationItemType.Oil_TestTeletransmissionSignal && t.IsEnable)
+               !CalibrationTask.CalProfile.TestItems.Any(t => t.Type == TemperatureCalibrationItemType.TeletransmissionSignal && t.IsEnable)
                )
             {
                 return;

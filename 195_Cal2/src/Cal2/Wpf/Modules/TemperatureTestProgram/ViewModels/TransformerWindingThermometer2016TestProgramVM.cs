@@ -418,7 +418,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                 // Without an enabled-or-not line-point item in the profile, remote-signal checking
                 // is turned off for every device. When one exists, auto reading is enabled only
                 // for devices whose signal is not thermometer-type.
-                var tempItem = CalibrationTask.CalProfile.TestItems.Where(t => t.Type == TemperatureCalibrationItemType.GeneralLinePointCalibration).FirstOrDefault();
+                var tempItem = CalibrationTask.CalProfile.TestItems.Where(t => t.Type == TemperatureCalibrationItemType.Indicator).FirstOrDefault();
                 if (tempItem != null)
                 {
                     DUTTestPanelList.All(t =>
@@ -466,7 +466,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                     }
                     else
                     {
-                        if (CurrentCalibrationItem.Type != TemperatureCalibrationItemType.TimeConstant_ThermalSimulation)
+                        if (CurrentCalibrationItem.Type != TemperatureCalibrationItemType.ThermalSimulation)
                             IsOpenDataCollectionPanel = true;
                         else
                             SpaceWaitTime(null);
@@ -781,7 +781,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
             if (testData == null)
                 return;
 
-            if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Indicator_24HourReading)
+            if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Indicator)
             {
                 var currentSetpointData = testData.TestItemOfIndicator.SetPointDatas.FirstOrDefault(t => t.CalibrationPoint.InnerID == this.CurrentSetPoint.InnerID);
                 if (currentSetpointData == null)
@@ -804,7 +804,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                 //写入本次采集数据
                 SetIndicatorPointData(trimpData, indicatorSetPointData);
             }
-            else if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Switch_ActionValue)
+            else if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Switch)
             {
                 var setpointData = testData.TestItemOfSwitch.SetPointDatas.FirstOrDefault(t => t.CalibrationPoint.InnerID == this.CurrentSetPoint.InnerID);
                 if (setpointData == null)
@@ -844,7 +844,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
 
                 dutPanel.CurrentSetPointData = setpointData;
             }
-            else if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.TimeConstant_ThermalSimulation)
+            else if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.ThermalSimulation)
             {
                 var setpointData = testData.TestItemOfThermalSimulation.SetPointDatas.FirstOrDefault(t => t.CalibrationPoint.InnerID == this.CurrentSetPoint.InnerID);
                 if (setpointData == null)
@@ -949,16 +949,16 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                 if (!item.IsEnable || item.Points.FirstOrDefault(p => p.InnerID == currentPoint.InnerID) == null)
                     continue;
 
-                if (item.Type == TemperatureCalibrationItemType.Switch_SwitchingDifference || item.Type == TemperatureCalibrationItemType.Switch_ActionValue)
+                if (item.Type == TemperatureCalibrationItemType.Switch || item.Type == TemperatureCalibrationItemType.Switch)
                 {
                     if (item.SetPointConfigDicts != null && item.SetPointConfigDicts.Values != null &&
                         item.SetPointConfigDicts.Values.Any(p => p.Contains(uutInfo.UUTID)))
                         return true;
                 }
-                else if (item.Type == TemperatureCalibrationItemType.Indicator_24HourReading)
+                else if (item.Type == TemperatureCalibrationItemType.Indicator)
                 {
                     if (CalibrationTask.CalProfile.TestItems.Any(tt =>
-                            tt.Type == TemperatureCalibrationItemType.GeneralLinePointCalibration &&
+                            tt.Type == TemperatureCalibrationItemType.Indicator &&
                                 tt.IsEnable))
                     {
                         var windingInfo = uutInfo as TransformerWindingThermometerInfo;
@@ -990,7 +990,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                 {
                     if (i.IsEnable)
                     {
-                        if (i.Type == TemperatureCalibrationItemType.GeneralLinePointCalibration)
+                        if (i.Type == TemperatureCalibrationItemType.Indicator)
                         {
                             var currentInfo = temperatureUUTInfo as TransformerWindingThermometerInfo;
 
@@ -1022,7 +1022,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
             if (DUTTestPanelList.All(t => t.ChannelInfo == null && (t.ChannelInfos == null || t.ChannelInfos.Count == 0)))
                 return;
 
-            if (!CalibrationTask.CalProfile.TestItems.Any(t => t.Type == TemperatureCalibrationItemType.GeneralLinePointCalibration && t.IsEnable))
+            if (!CalibrationTask.CalProfile.TestItems.Any(t => t.Type == TemperatureCalibrationItemType.Indicator && t.IsEnable))
                 return;
 
             try

@@ -72,7 +72,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureSwitch
 
             // Only the switch item writes a set point; for any other item type the panel's record
             // is still refreshed below with the requested data type.
-            if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.温控开关动作值及恢复值)
+            if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Switch)
             {
                 // The set point is matched by InnerID, so the test data must hold an entry whose
                 // calibration point shares the current set point's InnerID.

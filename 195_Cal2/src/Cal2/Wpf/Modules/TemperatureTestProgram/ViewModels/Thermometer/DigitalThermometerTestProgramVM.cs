@@ -48,7 +48,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Thermometer
         {
             var thermometerTestData = dutPanel.TestData as DigitalThermometerTestData;
             if (thermometerTestData == null) return;
-            if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.ThermometerRationalMeasurementAccuracy)
+            if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Indicator)
             {
                 var spData =
                    thermometerTestData.TestItemOfIndicator.SetPointDatas.FirstOrDefault(
@@ -72,7 +72,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Thermometer
                 dutPanel.CurrentSetPointData = newDutSetPointIndicatorData;
                 SetIndicatorPointData(dutSpData, newDutSetPointIndicatorData);
             }
-            else if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.ThermometerRationalMeasurementSwitchFunction)
+            else if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Switch)
             {
                 {
                     var switchData =
@@ -355,7 +355,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Thermometer
             {
                 if (t.IsEnable)
                 {
-                    if (t.Type == TemperatureCalibrationItemType.ThermometerRationalMeasurementAnalogOutput)
+                    if (t.Type == TemperatureCalibrationItemType.TeletransmissionSignal)
                     {
                         return true;
                     }

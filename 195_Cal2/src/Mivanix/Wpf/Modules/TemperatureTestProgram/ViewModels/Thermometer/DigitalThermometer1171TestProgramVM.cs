@@ -141,7 +141,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Thermometer
                 return;
             //采集数据时，正反行程检定顺序为正行程数据采集--->反行程数据采集
             //中途切换检定项时，如果是反行程数据，按检定规程正行程数据采集次数
-            if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.ForwardBackwardRoundTrip)
+            if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Indicator)
             {
                 // Each set point is matched by InnerID. If no match is found, the indicator item
                 // is synced from the calibration profile once and the lookup is tried again.
