@@ -794,7 +794,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                     #endregion
 
                     //绘制温度点X轴
-                    if (CurrentTemperatureDataSource == TemperatureDataSource.单片机)
+                    if (CurrentTemperatureDataSource == TemperatureDataSource.Controller)
                         AddChartPoint();
                 }
             }

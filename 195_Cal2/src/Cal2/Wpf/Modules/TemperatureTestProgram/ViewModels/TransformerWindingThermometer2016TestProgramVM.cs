@@ -1207,7 +1207,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
 
                     AddCollectionDataInfo(refChannelData);
 
-                    if (CurrentTemperatureDataSource == TemperatureDataSource.ExternalDevice)
+                    if (CurrentTemperatureDataSource == TemperatureDataSource.Reference)
                         AddChartPoint();
                 }
             }

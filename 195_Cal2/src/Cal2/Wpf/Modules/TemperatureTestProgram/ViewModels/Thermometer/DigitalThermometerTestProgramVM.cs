@@ -334,7 +334,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Thermometer
                         AddCollectionDataInfo(refChannelData);
                         // A chart point is only added at the end of a descending cycle, when
                         // reference and devices have both been read for the pair.
-                        if (CurrentTemperatureDataSource == TemperatureDataSource.StandardAvg) AddChartPoint();
+                        if (CurrentTemperatureDataSource == TemperatureDataSource.Reference) AddChartPoint();
                     }
                 }
             }

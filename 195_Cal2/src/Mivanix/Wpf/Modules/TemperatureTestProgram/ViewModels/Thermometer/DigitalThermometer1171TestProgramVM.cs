@@ -489,7 +489,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.Thermometer
                         }
                         AddCollectionDataInfo(refChannelData);
                         //显示图表对应数据
-                        if (CurrentTemperatureDataSource == TemperatureDataSource.MeteorologicalDevice) AddChartPoint();
+                        if (CurrentTemperatureDataSource == TemperatureDataSource.Reference) AddChartPoint();
                     }
                 }
             }
