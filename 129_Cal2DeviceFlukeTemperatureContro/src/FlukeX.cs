@@ -20,6 +20,8 @@ using Selbera.Comm.Devices.FlukeTemperatureController.Interface;
 using Selbera.Domain.Thermology;
 using Selbera.Comm.Data.Common;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
+using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
 namespace Cal2.Device.FlukeTemperatureController
 {
     /// <summary>
@@ -27,7 +29,7 @@ namespace Cal2.Device.FlukeTemperatureController
     /// Most calls go through _DeviceCommInstance, which exists only after Open succeeds.
     /// </summary>
     [ConfigurableDevice("6530")]
-    public class FlukeX : ISolutionDevice,ITemperatureController ,IAdaptiveCommandDevice
+    public class FlukeX : ISolutionDevice,ITemperatureController ,IAdaptiveCommandDevice, ITemperatureField, ITemperatureGauge, IMeasuringCapability
     {
         /// <summary>
         /// Holds this object as ISolutionDevice so that explicitly implemented members such as
@@ -302,7 +304,7 @@ namespace Cal2.Device.FlukeTemperatureController
                 {
                     _SerialPortConfig = config.SerialPortConfig;
                 }
-                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, (byte)_SerialPortConfig.DataBits, (byte)_SerialPortConfig.StopBits, _SerialPortConfig.Parity);
+                ISolutionDeviceInterface.CommSettings = new SerialPortCommSettings(config.SerialPort, _SerialPortConfig.Baudrate, (byte)_SerialPortConfig.DataBits, _SerialPortConfig.StopBits, _SerialPortConfig.Parity);
                 // The address is stored, but SupportDeviceAddress reports false.
                 _DeviceAddress = config.DeviceAddress;
 

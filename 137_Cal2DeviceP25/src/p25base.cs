@@ -34,6 +34,7 @@ using SlewRateType = Cal2.MetrologyBase.SlewRateType;
 using PressureModuleInfo = Selbera.Comm.Devices.MPC2.PressureModuleInfo;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.P25
 {
@@ -45,7 +46,7 @@ namespace Cal2.Device.P25
     [ConfigurableDevice("3000")]
     public class P25Base : IPressureController, IMultimeter, IDigitalBarometer, I24VPower,
         ISwitchPressureModule, IDriveCPS,
-        IExternalMultimeter, IMultimeterWithLoopPower
+        IExternalMultimeter, IMultimeterWithLoopPower, IGetInnerPressureModuleInfo, IPressureSwitchAutoMeasure, IMultiPressureRange, IManualSwitchControlPressureModule, IMultiControlModuleOrRange, IManualSwitchPressureControllerRangeMode, IDriveSolenoidValve, IMeasuringCapability, IMultiZero, IPressureGauge
     {
         ISolutionDevice ISolutionDeviceInterface;
 

@@ -22,7 +22,7 @@ namespace Cal2.Device.BELTETIA
     /// 恒温槽BELTETIA
     /// </summary>
     [ConfigurableDevice("6531")]
-    public class BELTETIA3 : ISolutionDevice, ITemperatureSlewratePWM, IMeasuringCapability, ITemperatureField, ITemperatureReference, ITemperatureGauge
+    public class BELTETIA3 : ISolutionDevice, ITemperatureSlewratePWM, IMeasuringCapability, ITemperatureField, ITemperatureReference, ITemperatureGauge, ITemperatureController
     {
         #region 变量
         /// <summary>
@@ -127,7 +127,7 @@ namespace Cal2.Device.BELTETIA
             {
                 // A new collection is created on each access, so errors are never kept between
                 // reads.
-                return new DeviceErrorMessageCollection((uint)1);
+                return new DeviceErrorMessageCollection(1);
             }
         }
 

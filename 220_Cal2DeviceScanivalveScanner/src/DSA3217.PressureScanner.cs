@@ -24,7 +24,7 @@ namespace Cal2.Device.ScanivalveScanner
     /// scanner interfaces. Most capabilities are fixed answers; only connection, pressure, ranges,
     /// version and serial number go to the hardware.
     /// </summary>
-    public class DSA3217Device : ISolutionDevice, IPressureScanner
+    public class DSA3217Device : ISolutionDevice, IPressureScanner, IMeasuringCapability
     {
         #region Private Field
 
@@ -372,7 +372,7 @@ namespace Cal2.Device.ScanivalveScanner
             // Modes other than serial port and network leave CommSettings unchanged.
             switch (config.CommunicationMode)
             {
-                case CommunicationMode.SerialPort:
+                case var mode when mode == CommunicationMode.SerialPort:
                     // A configuration without serial parameters falls back to the settings loaded
                     // in the constructor or set by an earlier call.
                     if (config.SerialPortConfig != null)
@@ -388,7 +388,7 @@ namespace Cal2.Device.ScanivalveScanner
                                                    , _SerialPortConfig.Parity);
                     break;
 
-                case CommunicationMode.Network:
+                case var mode when mode == CommunicationMode.Network:
                     ((IDevice)this.ISolutionDeviceInterface).CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 2500);
 
                     break;

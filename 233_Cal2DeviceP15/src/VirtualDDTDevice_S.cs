@@ -24,7 +24,6 @@ using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Communications;
 using Selbera.Comm.Core;
-using Selbera.Comm.Core.Messages;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Selbera.Comm.Devices;
 using Cal2.Device.Interfaces;
@@ -32,6 +31,7 @@ using Flukedpc2 = Selbera.Comm.Devices.DPC2;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Unit = Selbera.Domain.Unit;
+using DataReceivedEventHandler = Selbera.Comm.Core.DataReceivedEventHandler;
 
 namespace Cal2.Device.P15
 {

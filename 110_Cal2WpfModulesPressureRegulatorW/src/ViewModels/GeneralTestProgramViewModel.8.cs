@@ -8,7 +8,6 @@ using Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Generic;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.UserPlugin;
 using Cal2.Util;
@@ -183,7 +182,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
 
             string rangeMsg = null;
             // A message supplied by IsAllSameRange takes priority over the generic range message.
-            if (!this.IsAllSameRange(range, ref rangeMsg))
+            if (!this.IsAllSameRange(range, out rangeMsg))
             {
 
                 if (!string.IsNullOrEmpty(rangeMsg))
@@ -307,7 +306,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             this.DialControlFocusUUTPanel = this.UUTTestPanels[0];
             var refUUTPanel = this.DialControlFocusUUTPanel as PressureRegulatorWithFlowmeterTestPanelViewModel;
             // In tapping mode the dial starts on the blank option rather than the test point.
-            base.CurrentNumericUpDownIndex = this.CalibrationProfile.IsTapping ? NumericUpDownOption.Blank : NumericUpDownOption.TestPoint;
+            base.CurrentNumericUpDownIndex = this.CalibrationProfile.IsTapping ? 0 : 2;
             ((UIElement)this.DialControlInstance).Focus();
             this.DialControlInstance.StartDialControl();
         }
@@ -344,7 +343,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                     // range so that both are shown in the same unit.
                     pcmv.CurrentPressure = new Pressure(Cal2.MetrologyBase.UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
                     this.RealControllerValue = pcmv;
-                    this.PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Normal || pcmv.ControlMode == PressureControlMode.Extend;
+                    this.PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
                 }
             }
         }
@@ -365,7 +364,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 var stopBtn = new ACalMessageBoxButton() { Content = Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_BUTTON_STOP"), ClickResult = MessageBoxResult.Cancel, IsDefault = true };
                 buttons.Add(retryBtn);
                 buttons.Add(stopBtn);
-                result = ACalMessageBox.ShowQuestion(title, text, buttons, MessageBoxResult.Cancel);
+                result = ACalMessageBox.ShowQuestion(title, text, buttons, MessageBoxResult.Cancel, 0);
             }
             return result == MessageBoxResult.Yes;
         }
@@ -381,10 +380,10 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             }
             else
             {
-                // Zero-point-only calibration shows the high-pressure reference and other modes
+                // The high check shows the high-pressure reference and the other checks
                 // show the low-pressure one; the passed device is used only when the matching
                 // reference is null.
-                if (this.CurrentCal == CalibrationType.ZeroPointOnly && this.highPressureReference != null)
+                if (this.CurrentCal == CalibrationType.High && this.highPressureReference != null)
                 {
                     this.ReferenceDeviceName = this.highPressureReference.DeviceName;
                     this.ReferenceLogoPicture = this.highPressureReference.LogoPicture;
@@ -395,7 +394,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                         this.ReferenceAccuracy = this.highPressureReference.LabDeviceInfo.PressureGauge_Accuracy;
                     }
                 }
-                else if (this.CurrentCal != CalibrationType.ZeroPointOnly && this.lowPressureReference != null)
+                else if (this.CurrentCal != CalibrationType.High && this.lowPressureReference != null)
                 {
                     this.ReferenceDeviceName = this.lowPressureReference.DeviceName;
                     this.ReferenceLogoPicture = this.lowPressureReference.LogoPicture;

@@ -12,9 +12,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using Cal2.DataAccess.Config;
-using Cal2.Wpf.Resources.CommonResx;
-using Cal2.Controls.Flyout.Model;
-using Cal2.Controls;
 using System.ComponentModel.Composition;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
@@ -32,6 +29,7 @@ using Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 {
+    using NPOIValue = Cal2.SpreadSheet.CertificateTemplate.NPOIValue;
     [ExportViewModel("Cal2LabDeviceModuleScheduleVM")]
     public class LabDeviceCalScheduleViewModel : ModuleViewModel
     {

@@ -7,10 +7,10 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Device.Communications;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
-using Cal2.MetrologyBase.Pressures;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 {
+    using Environment = System.Environment;
     /// <summary>
     /// Row model for one instrument found by a scan; IsChecked and SequenceNumber satisfy
     /// ICheckedObject and ISequencedObject so lists can select and order rows.
@@ -33,6 +33,12 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
         /// instead.
         /// </summary>
         public List<PressureRange> PressureGauge_Ranges { get { return _PressureGauge_Ranges; } set { SetPropertyValue(ref _PressureGauge_Ranges, value, "PressureGauge_Ranges"); RaisePropertyChanged("RangeString"); } }
+
+        /// <summary>
+        /// The first scanned pressure range, Empty when none was read (the lab device editor
+        /// takes one range).
+        /// </summary>
+        public PressureRange PressureGauge_Range { get { return PressureGauge_Ranges.FirstOrDefault() ?? PressureRange.Empty; } }
 
         /// <summary>
         /// Starts as Empty rather than null so RangeString can call IsEmpty without a null check.

@@ -7,7 +7,6 @@ using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.LabDevices.CodeBehind;
 using Cal2.Wpf.Modules.LabDevices.Views;
 using CalroLix;
 using System;
@@ -22,6 +21,7 @@ using Cal2.Core.Services;
 
 namespace Cal2.Wpf.Modules.LabDevices.ViewModels
 {
+    using LabDeviceView = Cal2.DomainModel.TestConfiguration.LabDeviceView;
     /// <summary>
     /// Browser for temperature reference devices that can add, edit and pick devices, optionally
     /// checking a set point against the sensor range.

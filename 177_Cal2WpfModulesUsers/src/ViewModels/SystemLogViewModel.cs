@@ -9,7 +9,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.Users.ViewModels.SystemLogSettingAndSearch;
 using Cal2.Wpf.Modules.Users.Views;
 using Cal2.Wpf.Modules.Users.Views.SystemLogSettingAndSearch;
-using Cal2.Wpf.ViewModelBase;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using System;
@@ -522,7 +521,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                         MaskOperation(true);
                         string sheetName = GetSheetName();
                         ExcelBuilderAdapter builder = new ExcelBuilderAdapter();
-                        builder.InitializeWorkbook(Cal2.SpreadSheet.CertificateTemplate.ExcelFormat.Xlsx);
+                        builder.InitializeWorkbook(Cal2.SpreadSheet.CertificateTemplate.ExcelFormat.Excel2007);
                         builder.InsertSheet(sheetName, 0);
 
                         DataTable dt = new DataTable(sheetName);

@@ -26,6 +26,17 @@ namespace Selbera.Comm.Core
         }
 
         /// <summary>
+        /// The port with its DTR and RTS lines and its handshake as well.
+        /// </summary>
+        public SerialPortCommSettings(string portName, int baudrate, int dataBits, StopBits stopBits, Parity parity, bool dtrEnable, bool rtsEnable, Handshake handshake)
+            : this(portName, baudrate, dataBits, stopBits, parity)
+        {
+            DtrEnable = dtrEnable;
+            RtsEnable = rtsEnable;
+            Handshake = handshake;
+        }
+
+        /// <summary>
         /// Name of the port, e.g. COM3 or /dev/ttyUSB0.
         /// </summary>
         public string PortName { get; set; }

@@ -18,6 +18,10 @@ namespace Selbera.Comm.Data.Common
         NotGauge,
         /// <summary>Not known.</summary>
         UnKnown,
+        /// <summary>Sealed: against a sealed reference.</summary>
+        Sealed,
+        /// <summary>Vacuum: below atmosphere.</summary>
+        Vacuum,
         /// <summary>Same as <see cref="Gauge"/>.</summary>
         Gage = Gauge,
         /// <summary>Same as <see cref="Gauge"/>.</summary>
@@ -34,5 +38,42 @@ namespace Selbera.Comm.Data.Common
         G = Gauge,
         /// <summary>Same as <see cref="Absolute"/>.</summary>
         A = Absolute,
+        Invalid = 5,
+        NullType = 6,
+        Anolicon = 8,
+        /// <summary>Same as <see cref="Gauge"/>.</summary>
+        GAUGE = Gauge,
+        /// <summary>Same as <see cref="Gauge"/>.</summary>
+        GaugePressure = Gauge,
+        /// <summary>Same as <see cref="Absolute"/>.</summary>
+        ABSOLUTE = Absolute,
+        /// <summary>Same as <see cref="Absolute"/>.</summary>
+        ABSOULTE = Absolute,
+        /// <summary>Same as <see cref="Absolute"/>.</summary>
+        Absolut = Absolute,
+        /// <summary>Same as <see cref="Absolute"/>.</summary>
+        ABS = Absolute,
+        /// <summary>Same as <see cref="Absolute"/>.</summary>
+        Abs = Absolute,
+        /// <summary>Same as <see cref="Absolute"/>.</summary>
+        AbsolutePressure = Absolute,
+        /// <summary>Same as <see cref="Differential"/>.</summary>
+        DIFF = Differential,
+        /// <summary>Same as <see cref="Differential"/>.</summary>
+        Diff = Differential,
+        /// <summary>Same as <see cref="Differential"/>.</summary>
+        Differnential = Differential,
+        /// <summary>Same as <see cref="Differential"/>.</summary>
+        DP = Differential,
+        /// <summary>Same as <see cref="Differential"/>.</summary>
+        D = Differential,
+        /// <summary>Same as <see cref="Differential"/>.</summary>
+        Dpt = Differential,
+        /// <summary>Same as <see cref="Differential"/>.</summary>
+        DifferentialPressure = Differential,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        Unknow = UnKnown,
+        /// <summary>Same as <see cref="UnKnown"/>.</summary>
+        Undefine = UnKnown,
     }
 }

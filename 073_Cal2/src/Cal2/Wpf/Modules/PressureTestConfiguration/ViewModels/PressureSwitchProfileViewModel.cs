@@ -13,7 +13,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.LineFit;
 using Cal2.Util;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.ModuleBase;
@@ -278,7 +277,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                             // val stays NaN unless ICStringToDouble succeeds, and it is assigned
                             // only on success.
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.AtmosphereAlarmLower = val;
                         }
                         else
@@ -290,7 +289,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.AtmosphereAlarmUpper = val;
                         }
                         else
@@ -302,7 +301,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.HumidityAlarmLower = val;
                         }
                         else
@@ -314,7 +313,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.HumidityAlarmUpper = val;
                         }
                         else
@@ -326,7 +325,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.TemperatureAlarmLower = val;
                         }
                         else
@@ -338,7 +337,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.TemperatureAlarmUpper = val;
                         }
                         else
@@ -421,7 +420,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.AtmosphereAlarmLower = val;
                         }
                         else
@@ -433,7 +432,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.AtmosphereAlarmUpper = val;
                         }
                         else
@@ -445,7 +444,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.HumidityAlarmLower = val;
                         }
                         else
@@ -457,7 +456,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.HumidityAlarmUpper = val;
                         }
                         else
@@ -469,7 +468,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.TemperatureAlarmLower = val;
                         }
                         else
@@ -481,7 +480,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         if (!String.IsNullOrEmpty(strTmp))
                         {
                             double val = double.NaN;
-                            if (DataConverter.ICStringToDouble(strTmp, ref val))
+                            if (DataConverter.ICStringToDouble(strTmp, out val))
                                 profile.TemperatureAlarmUpper = val;
                         }
                         else
@@ -592,7 +591,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 PressureSwitchInfo uut = (PressureSwitchInfo)TestConfiguration.UUTObjects.FirstOrDefault() as PressureSwitchInfo;
                 PressureRange range = uut.Range;
                 Pressure pMax = new Pressure(0, range.Unit.Name);
-                Pressure pMin = new Pressure(UnitConverter.TransferUnit(-85, PressureUnit.kPa, range.Unit), range.Unit.Name);
+                Pressure pMin = new Pressure(UnitConverter.TransferUnit(-85d, PressureUnit.kPa, range.Unit), range.Unit.Name);
                 PressureSwitchCalibrationProfile spProfile = profile as PressureSwitchCalibrationProfile;
                 if (spProfile != null && spProfile.Points != null)
                 {
@@ -792,7 +791,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                 }
                 if (outSetPoints.Count > 0)
                 {
-                    ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + Environment.NewLine + string.Join(",", outSetPoints));
+                    ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + System.Environment.NewLine + string.Join(",", outSetPoints));
                     return false;
                 }
             }

@@ -17,19 +17,14 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
-using Cal2.Metrology.EvaluatingComplexPressureUncertainty;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.Business.Base.InstrumentRecognizer;
-using Cal2.Wpf.Business.PasswordConfirm;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.Controls;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2.Wpf.Modules.Logger;
-using Cal2.Wpf.Modules.Pool2.ViewModels;
 using Cal2.Wpf.Modules.PressureDataProgram.DataStruct;
-using Cal2.Wpf.Modules.PressureDataProgram.UserControls;
 using Cal2.Wpf.Modules.PressureDataProgram.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 using Cal2.Wpf.ModuleBase;
@@ -448,7 +443,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (CalRecord.AsFoundData != null)
             {
                 CalRecord.AsFoundData.UUTInfo = CalRecord.UUTInfo;
-                CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG875_2005_TransformTestData(CalRecord.AsFoundData, CalRecord.UUTConfiguration, ref stringCheck);
+                CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG875_2005_TransformTestData(CalRecord.AsFoundData, CalRecord.UUTConfiguration, out stringCheck);
                 CalRecord.CalibrationInfo.IsCalculation = true;
                 var jjg875testdata = CalRecord.AsFoundData as JJG875_2019_TestData;
                 if (jjg875testdata.TestItemOfStaticPressureZero != CalibrationRecordTestItemStatus.NotCalibration ||
@@ -507,7 +502,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (CalRecord.AsLeftData != null)
             {
                 CalRecord.AsLeftData.UUTInfo = CalRecord.UUTInfo;
-                CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG875_2005_TransformTestData(CalRecord.AsLeftData, CalRecord.UUTConfiguration, ref asLeftStringCheck);
+                CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG875_2005_TransformTestData(CalRecord.AsLeftData, CalRecord.UUTConfiguration, out asLeftStringCheck);
                 CalRecord.CalibrationInfo.IsCalculation = true;
                 var jjg875testdata = CalRecord.AsLeftData as JJG875_2019_TestData;
                 if (jjg875testdata.TestItemOfStaticPressureZero != CalibrationRecordTestItemStatus.NotCalibration ||
@@ -1594,11 +1589,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // setPointData must not be null. The list has at most two images, ascending first.
             if (!string.IsNullOrEmpty(setPointData.AscImageFileID))
             {
-                rv.Add(new ImageOfReading(record, setPointData.AscImageFileID, setPointData.AscUUTValueString, TestStroke.CE_Asc));
+                rv.Add(new ImageOfReading(record, setPointData.AscImageFileID, setPointData.AscUUTValueString, TestStroke.Asc));
             }
             if (!string.IsNullOrEmpty(setPointData.DescImageFileID))
             {
-                rv.Add(new ImageOfReading(record, setPointData.DescImageFileID, setPointData.DescUUTValueString, TestStroke.CE_Desc));
+                rv.Add(new ImageOfReading(record, setPointData.DescImageFileID, setPointData.DescUUTValueString, TestStroke.Desc));
             }
 
             return rv;

@@ -774,7 +774,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 			// both data sets with the new profile.
 			if (CalRecord.TestData == null) return;
 			CalibrationProfileBase newProfile = CalRecord.TestData.Profile.Clone() as PressureControllerCalibrationProfile;
-			UUT Uut;
+			Cal2.DomainModel.UUT Uut;
 			if (CalRecord.UUTInfo == null) return; else Uut = CalRecord.UUTInfo.ConvertToUUT();
 
             bool isAllowNotSetProfile = true;
@@ -1018,7 +1018,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 		{
 			PressureControllerCalibrationProfile profile = new PressureControllerCalibrationProfile();
 			profile.Range = pInfo.Range;
-			profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+			profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
 			if (CalRecord.TestData != null && CalRecord.TestData.Profile != null && CalRecord.TestData.Profile is PressureControllerCalibrationProfile)
 			{
 				profile = CalRecord.TestData.Profile as PressureControllerCalibrationProfile;

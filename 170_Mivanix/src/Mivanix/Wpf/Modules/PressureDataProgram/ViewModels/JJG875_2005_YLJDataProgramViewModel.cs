@@ -25,7 +25,6 @@ using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.PressureDataProgram.DataStruct;
 using Cal2.Wpf.Modules.PressureDataProgram.Views;
-using Cal2.Wpf.Modules.UncertaintyCenter.Views;
 using Cal2.Wpf.Modules.DataProgramBase.Controls;
 using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 
@@ -1702,12 +1701,12 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             if (!string.IsNullOrEmpty(setPointData.AscImageFileID))
             {
                 Images.Add(new ImageOfReading(record, setPointData.AscImageFileID,
-                    setPointData.AscUUTValueString, TestStroke.Ascending));
+                    setPointData.AscUUTValueString, TestStroke.Asc));
             }
             if (!string.IsNullOrEmpty(setPointData.DescImageFileID))
             {
                 Images.Add(new ImageOfReading(record, setPointData.DescImageFileID,
-                    setPointData.DescUUTValueString, TestStroke.Descending));
+                    setPointData.DescUUTValueString, TestStroke.Desc));
             }
             return Images;
         }

@@ -29,7 +29,6 @@ using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.BaseData.ViewModels.Comparers;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
@@ -52,7 +51,6 @@ using Cal2.DataAccess;
 using Cal2.Util;
 
 using Cal2.UserPlugin;
-using Cal2.UserPlugins.Base;
 
 using Cal2.Exceptions;
 
@@ -74,7 +72,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
         /// <summary>
         /// 正在校准的行程
         /// </summary>
-        private TestStroke _CurrStroke = TestStroke.Ascending;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         /// <summary>
         /// 获取设置正在校准的行程
         /// </summary>
@@ -182,7 +180,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
         {
             SpecifyUUTDataCenterViewModel dataCenterViewModel = new SpecifyUUTDataCenterViewModel(TestConfiguration.UUTType);
 
-            ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_DataProgram_SpecifyUUTDataCenterView", dataCenterViewModel, base.View, this.MyWindow);
+            ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_DataProgram_SpecifyUUTDataCenterView", dataCenterViewModel, this.View, this.MyWindow);
         }
 
         public override StationSelectionDUTFieldVisibilityState GetDUTFieldVisibility()
@@ -346,7 +344,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                 IsEnableEditUUTType = false
             };
 
-            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", addUUTViewModel, base.View, this.MyWindow);
+            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", addUUTViewModel, this.View, this.MyWindow);
 
             if (result.HasValue && result.Value)
             {
@@ -714,7 +712,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
             else
             {
                 //将影响到 CalibrationPointDivisionMethod枚举添加项的顺序
-                strokes = new TestStroke[] { TestStroke.Ascending, TestStroke.Descending };
+                strokes = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             }
 
             //两个方向 升压--负压力--调回0、降压--负压力
@@ -726,7 +724,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
                 int j = 0;
                 int pointIndex = -1;
-                if (stroke == TestStroke.Descending)
+                if (stroke == TestStroke.Desc)
                 {
                     // Descending starts one past the last point so the first decrement lands on
                     // points.Count - 1.
@@ -738,7 +736,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                 // points.Count.
                 while ((++j) <= points.Count)//遍历所有点
                 {
-                    if (stroke == TestStroke.Ascending)
+                    if (stroke == TestStroke.Asc)
                     {
                         pointIndex++;
                         _CanCalPreviousPoint = pointIndex > 0;
@@ -761,7 +759,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
                     //一个循环降压平均读数误差相同时 采集直接复制升压
                     //第二次进行降压时 并且 没有超压点 并且 不是上下点重检
-                    if (stroke == TestStroke.Descending && j == 1 && (!pgCalibrationProfile.IsOverPressure || points[pointIndex].SetPoint < 0) &&
+                    if (stroke == TestStroke.Desc && j == 1 && (!pgCalibrationProfile.IsOverPressure || points[pointIndex].SetPoint < 0) &&
                         this.ProgramStatus != TestProgramStatus.CalPreviousPoint)
                     {
                         for (int z = 0; z < UUTTestPanels.Count; z++)
@@ -869,14 +867,14 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                                     else
                                         testData.SetPointResult[testResultIndex].IsCalibrating = false;
 
-                                    if (CurrStroke == TestStroke.Ascending)
+                                    if (CurrStroke == TestStroke.Asc)
                                     {
                                         if (testResultIndex < PointIndex)
                                             testData.SetPointResult[testResultIndex].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = true;
                                         else
                                             testData.SetPointResult[testResultIndex].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                     }
-                                    else if (CurrStroke == TestStroke.Descending)
+                                    else if (CurrStroke == TestStroke.Desc)
                                     {
                                         if (testResultIndex > PointIndex)
                                             testData.SetPointResult[testResultIndex].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = true;
@@ -890,8 +888,8 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                                 }
                                 UUTTestPanels[testPanelIndex].UUTTestData = testData;
                             }
-                            UUTTestPanels[testPanelIndex].SelectedPressureSetPointData = testData.SetPointResult[PointIndex] as RoundTripAtmosphericPressureSensorSetPointData;
-                            if (stroke == TestStroke.Ascending)
+                            UUTTestPanels[testPanelIndex].SelectedPressureSetPointData = GetRoundTripSetPointData(testData, PointIndex);
+                            if (stroke == TestStroke.Asc)
                             {
                                 UUTTestPanels[testPanelIndex].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
                                 UUTTestPanels[testPanelIndex].SelectedPressureSetPointData.FinishTestDate = null;
@@ -929,7 +927,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                             catch (PressureControllerSetPressureException ex)
                             {
                                 //有可能设置的值会引起压力控制器的不稳定，询问是否跳过校准此点
-                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetPointFlowOut)
+                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                 {
                                     MessageBoxResult result = MessageBoxResult.None;
                                     this.DispatcherInvoke(new Action(() =>
@@ -1019,7 +1017,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                                             else
                                             {
                                                 if (RealControllerValue.IsFault) continue;
-                                                if (RealControllerValue.ControlMode == PressureControlMode.Controlling || RealControllerValue.ControlMode == PressureControlMode.Pumping)
+                                                if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                                 {
                                                     PressureControllerControlState = true;
                                                 }
@@ -1060,7 +1058,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                                             else
                                             {
                                                 if (RealControllerValue.IsFault) continue;
-                                                if (RealControllerValue.ControlMode == PressureControlMode.Controlling || RealControllerValue.ControlMode == PressureControlMode.Pumping)
+                                                if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                                 {
                                                     PressureControllerControlState = true;
                                                 }
@@ -1172,7 +1170,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                         {
                             // Pause or redo steps the cursor and j back one so the same point is
                             // visited again on the next pass.
-                            if (stroke == TestStroke.Ascending) pointIndex--; else pointIndex++;
+                            if (stroke == TestStroke.Asc) pointIndex--; else pointIndex++;
                             j--; continue;
                         }
                         else if (ProgramStatus == TestProgramStatus.CalNextPoint)//下一点重检
@@ -1181,7 +1179,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                         else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)//前一点重检
                         {
                             //往降压方向的前一个点进行检查
-                            if (stroke == TestStroke.Ascending)
+                            if (stroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1221,7 +1219,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
                         // Zero wait is only done on the descending stroke at a set point of
                         // exactly 0.
-                        if (stroke == TestStroke.Descending && CurrentSetPoint?.SetPoint == 0d)
+                        if (stroke == TestStroke.Desc && CurrentSetPoint?.SetPoint == 0d)
                         {
                             IsZero();
                         }
@@ -1263,7 +1261,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                                 }
 
                                 //参考表为调压器等是否自动获取读数
-                                if (stroke == TestStroke.Ascending)
+                                if (stroke == TestStroke.Asc)
                                 {
                                     if (WorkingReference != null && WorkingReference.CommInstance != null && WorkingReference.CommInstance.IsVirtualed == true)
                                     {
@@ -1332,7 +1330,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                             {
                                 if (RealControllerValue != null && !RealControllerValue.IsFault)
                                 {
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Controlling)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                     {
                                         PressureControllerControlState = true;
                                     }
@@ -1372,7 +1370,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (stroke == TestStroke.Ascending) pointIndex--; else pointIndex++;
+                            if (stroke == TestStroke.Asc) pointIndex--; else pointIndex++;
                             j--; continue;
                         }
                         else if (ProgramStatus == TestProgramStatus.CalNextPoint)
@@ -1382,7 +1380,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
                             //往降压方向的前一个点进行检查
-                            if (stroke == TestStroke.Ascending)
+                            if (stroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1407,7 +1405,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
                             RoundTripAtmosphericPressureSensorSetPointData spgData = GetRoundTripSetPointData(testPanelViewModel.UUTTestData, PointIndex);
 
-                            if (stroke == TestStroke.Ascending)
+                            if (stroke == TestStroke.Asc)
                             {
                                 // An existing reference value is kept; the live reference is used
                                 // only when the stored one is NaN.
@@ -1434,7 +1432,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
                         }
 
                         //升压开启过超压校准 set过超压数据
-                        if (stroke == TestStroke.Ascending)
+                        if (stroke == TestStroke.Asc)
                         {
                             // Over pressure is applied only on the ascending stroke, after this
                             // point's data is stored.
@@ -1880,7 +1878,7 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
             // Reference and sensor values are stored even when the multimeter gave no reading, so
             // the previous panel value is used.
-            if (currStroke == TestStroke.Ascending)
+            if (currStroke == TestStroke.Asc)
             {
                 dpgData.AscRefValue = RealReferencePressure.P;
                 dpgData.AscRefEMF = uutInfo.PressureToEMF(dpgData.AscRefValue);
@@ -1902,6 +1900,30 @@ namespace Cal2.Wpf.Modules.AtmosphericPressureSensorTestProgram.ViewModels
 
             dpgData.AssignmentData();
             dpgData.FinishTestDate = DateTime.Now;
+        }
+
+        /// <summary>
+        /// Reads one sensor behind the pressure multiplex switch into dpgData for the stroke, as
+        /// the other pressure programs do: its channel is switched, the collect delay waited, and
+        /// its multimeter read. TDAP panels, and panels whose multimeter is missing or virtual,
+        /// are left alone; a failed switch, a stop or a next-point request ends the read.
+        /// </summary>
+        private void ReadPressureMultiplexSwitchUUTData(AtmosphericPressureSensorTestPanelViewModel panel,
+            RoundTripAtmosphericPressureSensorSetPointData dpgData, TestStroke currStroke)
+        {
+            if (panel.IsTDAPDevice)
+                return;
+            if (panel.WorkingMultimeter == null || panel.WorkingMultimeter.CommInstance == null || panel.WorkingMultimeter.CommInstance.IsVirtualed)
+                return;
+            if (!SetPressureMultiplexSwitchChannel(panel))
+                return;
+
+            DelayedDataCollection(currStroke);
+            if (ProgramStatus == TestProgramStatus.Stopping || ProgramStatus == TestProgramStatus.CalNextPoint)
+                return;
+
+            GetMultimeterCollectedDataWithFilter(panel, dpgData, currStroke);
+            panel.IsConfirmUUTValue = true;
         }
 
         private void DelayedDataCollection(TestStroke currStroke)

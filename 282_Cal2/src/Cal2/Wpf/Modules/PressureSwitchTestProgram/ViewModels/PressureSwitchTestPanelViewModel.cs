@@ -21,15 +21,14 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.TestConfiguration;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT;
 using Cal2.Wpf.Modules.UUT.ViewModels;
-using Cal2.Wpf.UI;
 
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -474,7 +473,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 IsShowEditBatchButton=false
             };
 
-            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", vm,vShow:TestProgramViewModel.View,parent: TestProgramViewModel.MyWindow);
+            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", vm,parentViewKey:TestProgramViewModel.View,owner: TestProgramViewModel.MyWindow);
 
             if (result.HasValue && result.Value)
             {
@@ -806,7 +805,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 // Falling pressure writes the low switching value and rising pressure writes the
                 // high one. IsRunningMaxDifferentialGapProcess chooses between the maximum and
                 // minimum differential-gap fields. Any other stroke writes nothing.
-                if (currentStroke.Stroke == TestStroke.从高到低)
+                if (currentStroke.Stroke == TestStroke.Desc)
                 {
                     if (IsRunningMaxDifferentialGapProcess)
                     {
@@ -817,7 +816,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         spData.LowSwitchingValueOfMinDifferentialGap = pressureVal;
                     }
                 }
-                else if (currentStroke.Stroke == TestStroke.从低到高)
+                else if (currentStroke.Stroke == TestStroke.Asc)
                 {
                     if (IsRunningMaxDifferentialGapProcess)
                     {

@@ -8,6 +8,7 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using Cal2.UserPlugin;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
@@ -74,7 +75,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         {
             Thread multiplexSwitchReadSwitchValue = null;
 
-            multiplexSwitchReadSwitchValue = new Thread(this.ReadSwitchValueLiveData);
+            multiplexSwitchReadSwitchValue = new Thread(new ThreadStart(this.ReadSwitchValueLiveData));
             multiplexSwitchReadSwitchValue.IsBackground = true;
             multiplexSwitchReadSwitchValue.Name = "MultiplexReadSwitchValue";
             // The reader thread is given the UI culture so that localized text formats the same as

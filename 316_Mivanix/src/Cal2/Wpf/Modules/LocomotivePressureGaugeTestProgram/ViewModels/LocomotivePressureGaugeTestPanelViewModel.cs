@@ -17,7 +17,6 @@ using Cal2.Wpf.ModuleBase.Messaging;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.Calibration;
 using Cal2.Device.Base.AutoCamera;
-using Cal2.Wpf.Modules.TestProgramBase.ViewModels.ResultExpression;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Cal2.DomainModel.TestConfiguration;
@@ -25,7 +24,6 @@ using Cal2.Util;
 using Cal2.DomainModel.Calibration.Profiles;
 using System.Windows;
 using Cal2.DataAccess;
-using Cal2.Wpf.Modules.TestProgramBase.ViewModels.ResultExpression.OutputCriterion;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Base.InstrumentRecognizer;
 using Cal2.Metro.Controls;
@@ -539,7 +537,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
         {
             // PointIndex is zero-based, but CycleIndex is one-based, hence the "- 1". A CycleIndex
             // of 0 would index out of range.
-            SetPointResult<RoundTripLocomotivePressureGaugeSetPointData> tmpSetPointResult = (this.UUTTestData as JJG193_2007_TestData).SetPointResult[this.TestProgramViewModel.PointIndex];
+            LocomotivePressureGaugeSetPointFinalResult tmpSetPointResult = (this.UUTTestData as JJG193_2007_TestData).SetPointResult[this.TestProgramViewModel.PointIndex];
             RoundTripLocomotivePressureGaugeSetPointData sp = tmpSetPointResult.SetPointDataList[this.TestProgramViewModel.CycleIndex - 1];
             //得到示值误差
             double errorValue = this.TestProgramViewModel.RealReferencePressure.P - sp.SetPoint;
@@ -569,7 +567,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
         /// </summary>
         public void CollectTappedUUTValue()
         {
-            SetPointResult<RoundTripLocomotivePressureGaugeSetPointData> tmpSetPointResult = (this.UUTTestData as JJG193_2007_TestData).SetPointResult[this.TestProgramViewModel.PointIndex];
+            LocomotivePressureGaugeSetPointFinalResult tmpSetPointResult = (this.UUTTestData as JJG193_2007_TestData).SetPointResult[this.TestProgramViewModel.PointIndex];
             RoundTripLocomotivePressureGaugeSetPointData sp = tmpSetPointResult.SetPointDataList[this.TestProgramViewModel.CycleIndex - 1];
             //得到示值误差
             double errorValue = this.TestProgramViewModel.RealReferencePressure.P - sp.SetPoint;
@@ -773,8 +771,8 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
             for (int i = 0; i < 3; i++)
             {
                 value1 = AutoReaderValueOptimizer.GetRecognizeValue(ir, this.UUTInfo
-                    , MeterType.EIndication, true
-                    , ReadingModeOfIntelligentRecognizer.BestReading, this.TestConfiguration.IntegratedTapperProfile.CollectCount);
+                    , MeterType.DialPressureGauge, true
+                    , ReadingModeOfIntelligentRecognizer.Analysis, this.TestConfiguration.IntegratedTapperProfile.CollectCount);
 
                 if (double.IsNaN(value1))
                 {

@@ -7,7 +7,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel;
-using Cal2.Wpf.Modules.BaseData.BaseDataViewModels.DeviceAssembly;
 using Cal2.Core;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
@@ -45,7 +44,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             // Switches every unit panel to the range tab before any point runs.
             DispatcherInvoke(() =>
             {
-                foreach (var uutPanel in UUTTestPanels)
+                foreach (BloodPressureSimulatorTestPanelViewModel uutPanel in UUTTestPanels)
                 {
                     uutPanel.SelectTabIndex = 1;
                 }
@@ -128,7 +127,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 }
                 // The approach to the start pressure runs at the maximum slew rate. The slower
                 // custom rate is only used later, while the sweep is measured.
-                if (!SetSlewrate(SlewRateMode.MaxSlewrate, null))
+                if (!SetSlewrate(SlewRateMode.High, null))
                 {
                     return false;
                 }
@@ -151,7 +150,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                 
                 // The start pressure is passed through GetTargetPressure again with mode 0 to get
                 // the value actually sent to the controller.
-                currentUseTargetPressure = isSimulationRisePressure ? GetTargetPressure((double)currentTargetPressure, (double)pressureOffset, 0) : GetTargetPressure((double)currentTargetPressure, (double)pressureOffset, 0);
+                currentUseTargetPressure = isSimulationRisePressure ? GetTargetPressure((double)currentTargetPressure, (double)pressureOffset, 0, false) : GetTargetPressure((double)currentTargetPressure, (double)pressureOffset, 0, true);
                 if (!SetTargetPressure(new Pressure((double)currentUseTargetPressure, DUTUnit.ToString())))
                 {
                     return false;
@@ -199,7 +198,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 maxSlewrate = UnitConverter.TransferUnit(maxSlewrate, PressureUnit.kPa, DUTUnit);
                 maxSlewrate = Math.Round((double)maxSlewrate, 7);
 
-                if (!SetSlewrate(SlewRateMode.Custom, maxSlewrate))
+                if (!SetSlewrate(SlewRateMode.Low, maxSlewrate))
                 {
                     return false;
                 }
@@ -320,7 +319,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 testData?.CalculateSimulateBloodPressureRangeItemResult(new StringBuilder());
             }
             // The maximum slew rate is restored for whatever runs next.
-            if (!SetSlewrate(SlewRateMode.MaxSlewrate, null))
+            if (!SetSlewrate(SlewRateMode.High, null))
                 return false;
             // The controller control and measure states are both cleared on a normal exit.
             PressureControllerControlState = PressureControllerMeasureState = false;
@@ -341,7 +340,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             ProgramStatus = TestProgramStatus.Calibrating;
             DispatcherInvoke(() =>
             {
-                foreach (var uutPanel in UUTTestPanels)
+                foreach (BloodPressureSimulatorTestPanelViewModel uutPanel in UUTTestPanels)
                 {
                     uutPanel.SelectTabIndex = 2;
                 }
@@ -419,7 +418,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 
                 // The static set point includes the station offset, converted from kPa and rounded
                 // to 7 decimals.
-                var currentTargetPressure = GetTargetPressure((double)setPoint, (double)pressureOffset, 0);
+                var currentTargetPressure = GetTargetPressure((double)setPoint, (double)pressureOffset, 0, true);
 
                 // Control mode drives the pressure to the set point. Measure mode, used later,
                 // only reads.

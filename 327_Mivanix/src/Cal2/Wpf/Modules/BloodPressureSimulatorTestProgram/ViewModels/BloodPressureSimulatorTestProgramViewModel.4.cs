@@ -26,6 +26,7 @@ using Cal2.DomainModel.Calibration;
 using Cal2.DataAccess.DataClass;
 using System.Windows.Controls;
 using System.Windows;
+using Cal2.Wpf.Modules.TestProgramBase;
 
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 {
@@ -298,8 +299,8 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                 {
                                     pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
                                     RealControllerValue = (PressureControllerMeasureValue)pcmv;
-                                    PressureControllerControlState = pcmv.ControlMode == PressureControlMode.ConstOutput || pcmv.ControlMode == PressureControlMode.QuickAdjust;
-                                    PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Measure;
+                                    PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
+                                    PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Standby_Measure;
                                 }
                             }
                             else
@@ -323,8 +324,8 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                             {
                                                 pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
                                                 RealControllerValue = (PressureControllerMeasureValue)pcmv;
-                                                PressureControllerControlState = pcmv.ControlMode == PressureControlMode.ConstOutput || pcmv.ControlMode == PressureControlMode.QuickAdjust;
-                                                PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Measure;
+                                                PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
+                                                PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Standby_Measure;
                                             }
                                         }));
                                     }
@@ -401,7 +402,9 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                             null,
                                             null,
                                             isReachedTime,
-                                            PressureControlMode.ConstOutput);
+                                            PressureControlMode.Control,
+                                            false,
+                                            false);
                                     }
                                 }
 
@@ -423,8 +426,8 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                     // in the range unit.
                                     if (BalanceInstance != null)
                                         BalanceInstance.Add(RealReferencePressure.P);
-                                    PressureControllerControlState = pcmv.ControlMode == PressureControlMode.ConstOutput || pcmv.ControlMode == PressureControlMode.QuickAdjust;
-                                    PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Measure;
+                                    PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
+                                    PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Standby_Measure;
                                 }
                             }
                             else
@@ -446,8 +449,8 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                             {
                                                 pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
                                                 RealControllerValue = (PressureControllerMeasureValue)pcmv;
-                                                PressureControllerControlState = pcmv.ControlMode == PressureControlMode.ConstOutput || pcmv.ControlMode == PressureControlMode.QuickAdjust;
-                                                PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Measure;
+                                                PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
+                                                PressureControllerMeasureState = pcmv.ControlMode == PressureControlMode.Standby_Measure;
                                             }
                                         }));
                                     }
@@ -579,7 +582,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                                         IsDefault = true
                                     };
                                     List<ACalMessageBoxButton> buttons = new List<ACalMessageBoxButton>() { yesButton, cancelButton };
-                                    result = ACalMessageBox.ShowQuestion(caption, content, buttons, MessageBoxResult.Cancel);
+                                    result = ACalMessageBox.ShowQuestion(caption, content, buttons, MessageBoxResult.Cancel, 0);
                                 }));
 
                                 // Retry simply lets the loop continue. Any other answer, including
