@@ -478,7 +478,7 @@ namespace Cal2.Wpf.Modules.DigitalMultimeterTestProgram.ViewModels
                 }
                 if (camera != null && camera.IsStartReading)
                 {
-                    UUTValue = camera.ReadValue(Device.Base.InstrumentRecognizer.ReadingModeOfIntelligentRecognizer.Value, TestConfiguration.IntegratedTapperProfile.CollectCount);
+                    UUTValue = camera.ReadValue(Device.Base.InstrumentRecognizer.ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount);
                     NotTappedUUTValueImageFileID = SaveCameraImage(camera);
                 }
             }
