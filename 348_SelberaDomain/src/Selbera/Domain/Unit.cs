@@ -117,6 +117,14 @@ namespace Selbera.Domain
         }
 
         /// <summary>
+        /// How many names the unit has (as Selbera.ACal.Dto.Unit counts them).
+        /// </summary>
+        public int NamesCount
+        {
+            get { return _names != null ? _names.Count : 0; }
+        }
+
+        /// <summary>
         /// True when the name is one of the unit's names, compared by <see cref="UnitStringToUpper"/>,
         /// so "KPA" matches "kPa" but "mbar" and "Mbar" stay apart.
         /// </summary>

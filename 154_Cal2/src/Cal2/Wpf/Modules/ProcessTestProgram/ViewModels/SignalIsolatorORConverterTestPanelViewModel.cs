@@ -11,7 +11,6 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Util;
 using Cal2.MetrologyBase;
 using Cal2.DataAccess;
-using Cal2.Devices;
 
 
 using Cal2.DomainModel;

@@ -20,7 +20,6 @@ using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
-using Cal2.Devices;
 using Cal2.Util;
 using Cal2.Core;
 using Cal2.Device.Base;

@@ -107,7 +107,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                     // For the PV process item, the transmitter's unit is set to the measuring
                     // range unit, so later process values arrive in the unit that
                     // OutputSignalToTemperature and the result use.
-                    if (tuut.HARTProcessItem == PV)
+                    if (tuut.HARTProcessItem == HART.PV)
                     {
                         IHARTTransmitter hart = this.GetMyWorkingMultimeter().CommInstance as IHARTTransmitter;
                         if (hart != null)
@@ -256,7 +256,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                                     Thread.Sleep((int)this.CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
                                     // FF transmitters always read the primary value, whatever
                                     // HARTProcessItem is set to.
-                                    var telectricalValue = ff.GetFFProcessValue(PRIMARY_VALUE.ID);
+                                    var telectricalValue = ff.GetFFProcessValue(FoundationFieldbus.PRIMARY_VALUE.ID);
                                     if (!telectricalValue.IsEmpty())
                                     {
                                         result = new CollectionDataBase(dutPanel);
@@ -315,7 +315,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                                 {
                                     Thread.Sleep((int)this.CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.ChannelReadingDealy);
                                     // PA transmitters always read the TRANS1 primary value.
-                                    var telectricalValue = pf.GetProfibusProcessValue(TRANS1_PRIMARY_VALUE.ID);
+                                    var telectricalValue = pf.GetProfibusProcessValue(Profibus.TRANS1_PRIMARY_VALUE.ID);
                                     if (!telectricalValue.IsEmpty())
                                     {
                                         result = new CollectionDataBase(dutPanel);

@@ -590,7 +590,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             // The sub type is looked up again by ID so the record holds the helper's instance. A
             // null sub type falls back to a fixed default.
             if (uutBaseInfo.SubUUTType == null)
-                uutBaseInfo.SubUUTType = UUTTypeHelper.GetUUTSubType((long)30002010);
+                uutBaseInfo.SubUUTType = UUTTypeHelper.GetUUTSubType(30002010);
             else
                 uutBaseInfo.SubUUTType = UUTTypeHelper.GetUUTSubType(uutBaseInfo.SubUUTType.UUTTypeID);
 

@@ -604,7 +604,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
 
                         // Constant control, active control and over target all count as the
                         // controller being in control.
-                        IsControllingOfTemperatureController = tempControllerProcessValue.ControlState == ControllingTemperatureState.ConstantlyControlling || tempControllerProcessValue.ControlState == ControllingTemperatureState.IsControlling || tempControllerProcessValue.ControlState == ControllingTemperatureState.OverTargetedTemperature;
+                        IsControllingOfTemperatureController = tempControllerProcessValue.ControlState == ControllingTemperatureState.ConstantControlling || tempControllerProcessValue.ControlState == ControllingTemperatureState.Controlling || tempControllerProcessValue.ControlState == ControllingTemperatureState.OverTemperatureControlling;
                     }
 
                     if (!IsEnabledDeviceSharingMode)
