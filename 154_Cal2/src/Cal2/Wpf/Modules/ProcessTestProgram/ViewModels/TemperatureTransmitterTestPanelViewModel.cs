@@ -446,7 +446,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             {
                 OtherItemTestData = new Pro_Transmitter_TestData(
                     pGaugeInfo,
-                    PROTestProgramViewModel.CalibrationProfile as Pro_ProcessCalibrationProfile,
+                    PROTestProgramViewModel.CalibrationProfile as ProcessCalibrationProfile,
                     GlobalParam.Instance.PressureTransmitter.Accuracy);
 
             }

@@ -70,7 +70,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 record.CalibrationInfo.Verifier = GlobalParam.Instance.LoginUser.UserName;
                 // The lab is the default lab of the logged-in verifier, and it is assigned before
                 // SetRecordNo in case the record number draws on it.
-                Laboratory defLab = LaboratoryDAO.GetDefaultLaboratoryByVerifier(GlobalParam.Instance.LoginUser.NewUserID);
+                CalibrationLabInfo defLab = LaboratoryDAO.GetDefaultLaboratoryByVerifier(GlobalParam.Instance.LoginUser.NewUserID);
                 record.CalibrationInfo.LabInfo = defLab;
                 //生成校准记录的记录号
                 SetRecordNo(record, task);

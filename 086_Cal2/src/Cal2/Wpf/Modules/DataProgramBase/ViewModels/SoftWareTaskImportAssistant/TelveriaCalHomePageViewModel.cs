@@ -357,7 +357,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             // without a device type or class gets no number at all.
             if (UserPluginProfile.EnabledGetRecordNo)
             {
-                UUTInfo.UUTBaseInfo uinfo = calibrationRecord.UUTInfo;
+                DomainModel.Calibration.UUTInfo.UUTBaseInfo uinfo = calibrationRecord.UUTInfo;
                 if (uinfo == null || uinfo.UUTType == null || uinfo.UUTType.ClassID == null)
                 {
                     return;
@@ -369,7 +369,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 }
                 else
                 {
-                    calibrationRecord.CalibrationInfo.RecordNo = TextFunctionAssist.EvaluateTextFunction(calibrationRecord, number.SerialNumberString);
+                    calibrationRecord.CalibrationInfo.RecordNo = TextFunctionAssist.EvaluateTextFunction(calibrationRecord, number.CurrentSerialNumberString);
                 }
             }
             else
