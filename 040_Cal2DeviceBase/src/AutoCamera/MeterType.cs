@@ -22,6 +22,8 @@ namespace Cal2.Device.Base.AutoCamera
         DigitalMultimeter=4,
 
         TemperatureController=5,
+        /// <summary>Same as <see cref="DialPressureGauge"/>.</summary>
+        Ordinary = DialPressureGauge,
         PressureGauge = 6,
         DialDigitalPressureGauge = 7,
         PressureController = 8,

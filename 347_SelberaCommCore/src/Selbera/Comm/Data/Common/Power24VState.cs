@@ -14,6 +14,10 @@ namespace Selbera.Comm.Data.Common
         Close,
         /// <summary>Powered from the bus.</summary>
         Bus,
+        /// <summary>Switched off by an overload.</summary>
+        OverLoad,
+        /// <summary>Not read.</summary>
+        UnChecked,
         Power = 5,
         Normal = 6,
         OffAndCharge = 7,

@@ -18,6 +18,10 @@ namespace Selbera.Comm.Data.Common
         NotGauge,
         /// <summary>Not known.</summary>
         UnKnown,
+        /// <summary>Sealed: against a sealed reference.</summary>
+        Sealed,
+        /// <summary>Vacuum: below atmosphere.</summary>
+        Vacuum,
         /// <summary>Same as <see cref="Gauge"/>.</summary>
         Gage = Gauge,
         /// <summary>Same as <see cref="Gauge"/>.</summary>
@@ -34,10 +38,9 @@ namespace Selbera.Comm.Data.Common
         G = Gauge,
         /// <summary>Same as <see cref="Absolute"/>.</summary>
         A = Absolute,
-        Invalid = 5,
-        NullType = 6,
-        Vacuum = 7,
-        Anolicon = 8,
+        Invalid = 7,
+        NullType = 8,
+        Anolicon = 9,
         /// <summary>Same as <see cref="Gauge"/>.</summary>
         GAUGE = Gauge,
         /// <summary>Same as <see cref="Gauge"/>.</summary>
