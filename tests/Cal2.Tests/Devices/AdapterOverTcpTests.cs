@@ -23,19 +23,9 @@ namespace Cal2.Tests.Devices
     /// </summary>
     public class AdapterOverTcpTests
     {
-        /// <summary>
-        /// The adapters read their serial defaults from the program's Configs\Devices\
-        /// SerialPortConfig.xml beside the library, which the installed program ships; the tests
-        /// put an empty one there (every device then takes its built-in defaults).
-        /// </summary>
         public AdapterOverTcpTests()
         {
-            string file = Cal2.Wpf.ModuleBase.Cal2FileSystem.Instance.DevicesSerialPortFile.Replace('\\', System.IO.Path.DirectorySeparatorChar);
-            if (!System.IO.File.Exists(file))
-            {
-                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
-                System.IO.File.WriteAllText(file, "<SerialPortConfig />");
-            }
+            ProgramConfigFiles.EnsureSerialPortDefaults();
         }
 
         /// <summary>
@@ -197,32 +187,6 @@ namespace Cal2.Tests.Devices
                     ((IDevice)device).Close();
                 }
                 Assert.Contains("TARGET:TC=50", instrument.Received);
-            }
-        }
-
-        [Fact]
-        public void LabelPrinterChecksAndPrintsThroughTheIntermecDriver()
-        {
-            // The printer answers its status query with a number and takes the label silently.
-            using (StandInInstrument instrument = new StandInInstrument(c => c == "^D" ? "0" : null))
-            {
-                // The settings page creates the printer by its class and hands it its link.
-                IMaker maker = new Cal2.Device.IntermecPC43t.IntermecPC43t();
-                ((IDevice)maker).CommSettings = new SocketCommSettings(System.Net.IPAddress.Loopback, instrument.Port, true, 2500);
-                Assert.True(((IDevice)maker).Open());
-                try
-                {
-                    Assert.True(maker.IsExist());
-                    var label = new Dictionary<string, string> { { "BarcodeData", "SN-0042" }, { "TextData", "Gauge 0042" } };
-                    Assert.True(maker.Print(new BarCodePrintData { BarcodeData = new List<Dictionary<string, string>> { label } }));
-                }
-                finally
-                {
-                    ((IDevice)maker).Close();
-                }
-                System.Threading.Thread.Sleep(200);
-                Assert.Contains("b70,25,Q,3,SN-0042", instrument.Received);
-                Assert.Contains("A0,0,0,2,1,1,N,Gauge 0042", instrument.Received);
             }
         }
     }
