@@ -148,9 +148,9 @@ namespace Cal2.Tests.Devices
         [Fact]
         public void ThermometerReadsWhatTheMIDriverReceives()
         {
-            // The 6015T sends its reading unprompted; the value stands between the first two of
-            // three unit letters.
-            using (StandInInstrument instrument = new StandInInstrument(c => null) { Streamed = "C+23.456C0C" })
+            // The 6015T sends its reading unprompted, once a second; the value stands between the
+            // first two of three unit letters.
+            using (StandInInstrument instrument = new StandInInstrument(c => null) { Streamed = "C+23.456C0C", StreamPeriod = 1000 })
             {
                 ISolutionDevice device = CreateAndOpen("Cal2.Device.MI.MI6015T, Cal2.Device.MI", instrument.Port);
                 try

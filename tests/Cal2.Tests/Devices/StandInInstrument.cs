@@ -12,7 +12,8 @@ namespace Cal2.Tests.Devices
     /// A plain instrument on 127.0.0.1 for the adapter tests: it takes one connection, reads
     /// commands ending in a line feed (a carriage return before it is dropped) and writes back
     /// what <see cref="Answer"/> gives for each, ended with CR LF; a null answer stays silent.
-    /// An instrument that talks unprompted sends <see cref="Streamed"/> every 100 ms instead.
+    /// An instrument that talks unprompted sends <see cref="Streamed"/> every
+    /// <see cref="StreamPeriod"/> milliseconds instead.
     /// </summary>
     public sealed class StandInInstrument : IDisposable
     {
@@ -39,6 +40,11 @@ namespace Cal2.Tests.Devices
         /// A line the instrument sends by itself, again and again; null for none.
         /// </summary>
         public string Streamed { get; set; }
+
+        /// <summary>
+        /// The time between two unprompted lines, in milliseconds.
+        /// </summary>
+        public int StreamPeriod { get; set; } = 100;
 
         public int Port
         {
@@ -67,10 +73,10 @@ namespace Cal2.Tests.Devices
                     if (Streamed != null)
                     {
                         byte[] line = Encoding.ASCII.GetBytes(Streamed + "\r\n");
-                        for (int i = 0; i < 100 && !_stopped; i++)
+                        for (int i = 0; i < 30 && !_stopped; i++)
                         {
                             stream.Write(line, 0, line.Length);
-                            Thread.Sleep(100);
+                            Thread.Sleep(StreamPeriod);
                         }
                         return;
                     }
