@@ -35,6 +35,7 @@ using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using ResistanceRange = Cal2.MetrologyBase.Electricity.ResistanceRange;
 using ResistanceUnit = Selbera.Domain.Electricity.ResistanceUnit;
+using CJCType = Selbera.Comm.Devices.DAQ970A.Data.CJCType;
 
 namespace Cal2.Device.DAQ970A
 {

@@ -25,5 +25,7 @@ namespace Selbera.Comm.Data.Common
         Auto_Ext = OuterCJC,
         /// <summary>Same as <see cref="FixCJC"/>.</summary>
         Fixed = FixCJC,
+        /// <summary>Same as <see cref="OuterCJC"/>.</summary>
+        External = OuterCJC,
     }
 }
