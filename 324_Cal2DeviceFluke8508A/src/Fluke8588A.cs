@@ -946,7 +946,7 @@ namespace Cal2.Device.Fluke8508A
                 // The wire count comes from the caller's RTDWireType value, cast to OhmWires
                 // through int, so the two enums must share numeric values. The DeviceInfo setting
                 // read by GetOhmMeasureWires is not used here.
-                var response = _DeviceCommInstance.ChangeToMeasure_Resistance_NoMeasure(resistanceRange, GetResistanceReslutionByRate(), GetNPLC(), false, (OhmWires)(int)wireType.Value, ResistanceWireMode._2);
+                var response = _DeviceCommInstance.ChangeToMeasure_Resistance_NoMeasure(resistanceRange, GetResistanceReslutionByRate(), GetNPLC(), false, (OhmWires)(int)wireType.Value, ResistanceWireMode.NORMal);
 
                 if (response.IsCorrect)
                 {
