@@ -20,7 +20,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Temperatures;
 using Cal2.MetrologyBase;
-using Cal2.Msg;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
@@ -516,7 +515,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             {
                 tInfo.UUTType = uutConfiguration.CurrentUUTType;
             }
-            tInfo.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataEntry;
+            tInfo.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             tInfo.UUTObjects = new ObservableCollection<UUTBaseInfo>() { uutBaseInfo };
             return tInfo;
         }

@@ -248,7 +248,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
             }
         }
 
-        private void ApplyRatedPressureConstraintToPoints(ObservableCollection<CalibrationPoint.CalibrationPointInfo> points, double ratedPressure, string pointUnit)
+        private void ApplyRatedPressureConstraintToPoints(ObservableCollection<Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo> points, double ratedPressure, string pointUnit)
         {
             // A NaN rated pressure leaves the points untouched. A rated pressure of 0 (the
             // fallback when the gauge has none) removes every positive set point and adds a point
@@ -279,7 +279,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 // Trimming and renumbering still happen.
                 if (!string.IsNullOrWhiteSpace(unit))
                 {
-                    var ratedPoint = new CalibrationPoint.CalibrationPointInfo(ratedPressure, unit);
+                    var ratedPoint = new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo(ratedPressure, unit);
                     // This ordering dereferences every element, so it assumes no null entries even
                     // though the other lambdas here skip nulls. An empty list gives 0, so the new
                     // point starts at 1.
@@ -644,14 +644,14 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
         {
             // Accuracy and range fields are neither flagged nor replaced from another DUT, so this
             // station's gauge and rating settings are kept.
-            if (field == DutInfoReplaceField.AccuracyClass || field == DutInfoReplaceField.Range || field == DutInfoReplaceField.PressureRange || field == DutInfoReplaceField.PressureRange2)
+            if (field == DutInfoReplaceField.Accuracy || field == DutInfoReplaceField.Range || field == DutInfoReplaceField.Range || field == DutInfoReplaceField.Range)
                 return;
             base.MarkDutInfoFieldDifferent(field, value);
         }
 
         protected override void ReplaceDutInfoField(Cal2.DomainModel.UUT sourceUUT, DutInfoReplaceField field)
         {
-            if (field == DutInfoReplaceField.AccuracyClass || field == DutInfoReplaceField.Range || field == DutInfoReplaceField.PressureRange || field == DutInfoReplaceField.PressureRange2)
+            if (field == DutInfoReplaceField.Accuracy || field == DutInfoReplaceField.Range || field == DutInfoReplaceField.Range || field == DutInfoReplaceField.Range)
                 return;
             base.ReplaceDutInfoField(sourceUUT, field);
         }

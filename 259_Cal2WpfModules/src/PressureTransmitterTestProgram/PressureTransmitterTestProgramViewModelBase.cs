@@ -7,16 +7,12 @@ using System.Threading;
 using System.Windows;
 using Cal2.Device;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Commons;
-using Cal2.MetrologyBase.PressureException;
-using Cal2.MetrologyBase.Static;
-using Cal2.MetrologyBase.Ranges;
-using Cal2.MetrologyBase.Calibrations.Profiles;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.TestData;
 using Selbera.Comm.Core;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
@@ -26,7 +22,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.ModuleBase.Views;
-using Cal2.Wpf.DataAccess;
 
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
 using Cal2.UserPlugin;
@@ -49,6 +44,74 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
         protected System.Timers.Timer updateUUTLiveDataValidityTimerThread;
         private DateTime liveDataLimitTime;
         #endregion
+
+        /// <summary>
+        /// Runs on the validity timer: a TDAP panel's reading is valid only when its live data is
+        /// newer than the point's start (liveDataLimitTime), as in the sibling pressure programs.
+        /// A valid reading is confirmed unless the pressure controller is virtual; an invalid one
+        /// is unconfirmed and shows how long the panel has waited.
+        /// </summary>
+        private void UpdateUUTLiveDataValidityTimerThread_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            foreach (var item in UUTTestPanels)
+            {
+                if (item.IsTDAPDevice)
+                {
+                    item.IsLiveDataValid = item.LiveDataTime > liveDataLimitTime;
+                    if (item.IsLiveDataValid)
+                    {
+                        if (!IsVirtualPressureController) item.IsConfirmUUTValue = true;
+                    }
+                    else
+                    {
+                        item.IsConfirmUUTValue = false;
+                        item.WaiteForTime = DateTime.Now - liveDataLimitTime;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the UUTs at the current points through the auto reader, as the ISO 17025
+        /// program does: the Gen2 recognizer's panels, otherwise every panel with its camera
+        /// player shown.
+        /// </summary>
+        public void AutoReadUUTValue(ObservableCollection<Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo> currentCalPoints)
+        {
+            Thread.Sleep(200);
+            IsDisplayCameraPlayer = false;
+
+            List<UUTTestPanelViewModelBase> testpanelList;
+            if (IsGen2Recognizer)
+            {
+                testpanelList = AutoReaderVmList.Select(t => t.UUTPanel).Where(t => t != null).ToList();
+            }
+            else
+            {
+                testpanelList = UUTTestPanels.ToList();
+                IsDisplayCameraPlayer = true;
+            }
+
+            for (int i = 0; i < testpanelList.Count; i++)
+            {
+                (testpanelList[i] as PressureTransmitterTestPanelViewModelBase).AutoReadValue(currentCalPoints);
+            }
+        }
+
+        /// <summary>
+        /// Sets the per-point state of a panel's test data; done by the derived programs (as the
+        /// digital pressure gauge programs' base leaves it).
+        /// </summary>
+        protected virtual void SetTestDataStatus(TestDataBase uUTTestData, ObservableCollection<Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo> currentCalPoints, bool isNegative)
+        {
+        }
+
+        /// <summary>
+        /// Clears the per-point state of the test data; done by the derived programs.
+        /// </summary>
+        protected virtual void ClearTestDataStatus()
+        {
+        }
 
         #region Property
         /// <summary>
@@ -264,7 +327,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
                 IsEnableEditUUTType=false
             };
 
-            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", model, base.View, MyWindow);
+            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "EditUUTView", model, this.View, MyWindow);
             if (result.HasValue && result.Value)
             {
                 // A missing resolution only raises a warning; the unit is still added.
@@ -443,7 +506,7 @@ namespace Cal2.Wpf.Modules.PressureTransmitterTestProgram
 
                 scanViewModel.IsStationMode = true;
             }
-            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_TestProgram_ScanPressureTransmitterView", scanViewModel, base.View, MyWindow);
+            bool? result = ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_TestProgram_ScanPressureTransmitterView", scanViewModel, this.View, MyWindow);
             if (result.HasValue && result.Value)
             {
                 // Walk panels from the end so RemoveAt(i) does not shift the indices still to be

@@ -13,15 +13,10 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 
 using Selbera.Domain;
-using Selbera.Domain.Electrics;
-using Selbera.Domain.Length;
-using Selbera.Domain.Pressure;
 using Selbera.Domain.Thermology;
-using Selbera.Domain.Time;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.TechnicalIndicator;
-using Cal2.MetrologyBase.PhysicalQuantity.World;
 
 
 using Cal2.Device.Interfaces.Temperatures;

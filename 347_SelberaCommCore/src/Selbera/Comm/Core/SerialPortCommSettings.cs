@@ -25,6 +25,9 @@ namespace Selbera.Comm.Core
             Handshake = Handshake.None;
         }
 
+        /// <summary>
+        /// The port with its DTR and RTS lines and its handshake as well.
+        /// </summary>
         public SerialPortCommSettings(string portName, int baudrate, int dataBits, StopBits stopBits, Parity parity, bool dtrEnable, bool rtsEnable, Handshake handshake)
             : this(portName, baudrate, dataBits, stopBits, parity)
         {

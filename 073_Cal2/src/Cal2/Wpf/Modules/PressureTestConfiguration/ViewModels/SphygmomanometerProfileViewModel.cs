@@ -149,7 +149,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                         // Keep duration has no fallback default either. A value that
                         // ICStringToDouble rejects leaves the profile's duration unchanged.
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.KeepDuration = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.KeepDuration = value; }
                     }
 
                     //应用参考通道稳定性判断条件压力控制器能否稳定
@@ -178,7 +178,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.StabilityParameter = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.StabilityParameter = value; }
                     }
                     else
                     {
@@ -190,7 +190,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.AllowDeviationParameter = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.AllowDeviationParameter = value; }
                     }
                     else
                     {
@@ -205,7 +205,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.NegativeAllowDeviationParameter = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.NegativeAllowDeviationParameter = value; }
                     }
                     else
                     {
@@ -246,7 +246,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.AtmosphereAlarmLower = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.AtmosphereAlarmLower = value; }
                     }
                     else
                     {
@@ -257,7 +257,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.AtmosphereAlarmUpper = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.AtmosphereAlarmUpper = value; }
                     }
                     else
                     {
@@ -268,7 +268,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.HumidityAlarmLower = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.HumidityAlarmLower = value; }
                     }
                     else
                     {
@@ -279,7 +279,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.HumidityAlarmUpper = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.HumidityAlarmUpper = value; }
                     }
                     else
                     {
@@ -290,7 +290,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.TemperatureAlarmLower = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.TemperatureAlarmLower = value; }
                     }
                     else
                     {
@@ -301,7 +301,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.TemperatureAlarmUpper = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.TemperatureAlarmUpper = value; }
                     }
                     else
                     {
@@ -378,7 +378,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.KeepDuration = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.KeepDuration = value; }
                     }
                     //应用参考通道稳定性判断条件压力控制器能否稳定
                     if (CanPressureControllerGetStable)
@@ -403,7 +403,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.StabilityParameter = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.StabilityParameter = value; }
                     }
                     else
                     {
@@ -415,7 +415,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.AllowDeviationParameter = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.AllowDeviationParameter = value; }
                     }
                     else
                     {
@@ -430,7 +430,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.NegativeAllowDeviationParameter = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.NegativeAllowDeviationParameter = value; }
                     }
                     else
                     {
@@ -468,7 +468,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.AtmosphereAlarmLower = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.AtmosphereAlarmLower = value; }
                     }
                     else
                     {
@@ -479,7 +479,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.AtmosphereAlarmUpper = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.AtmosphereAlarmUpper = value; }
                     }
                     else
                     {
@@ -490,7 +490,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.HumidityAlarmLower = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.HumidityAlarmLower = value; }
                     }
                     else
                     {
@@ -501,7 +501,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.HumidityAlarmUpper = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.HumidityAlarmUpper = value; }
                     }
                     else
                     {
@@ -512,7 +512,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.TemperatureAlarmLower = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.TemperatureAlarmLower = value; }
                     }
                     else
                     {
@@ -523,7 +523,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
                     if (!string.IsNullOrEmpty(str))
                     {
                         double value = double.NaN;
-                        if (DataConverter.ICStringToDouble(str, ref value)) { sphygmomanometerProfile.TemperatureAlarmUpper = value; }
+                        if (DataConverter.ICStringToDouble(str, out value)) { sphygmomanometerProfile.TemperatureAlarmUpper = value; }
                     }
                     else
                     {
@@ -568,7 +568,7 @@ namespace Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels
             // Only bar-type ranges with symmetric division get the mirrored-point handling here;
             // every other range type goes to the base handler, while a bar range with another
             // division method does nothing at all.
-            if (SphygmomanometerProfile.Range.RangeType == PressureRangeType.bar)
+            if (SphygmomanometerProfile.Range.RangeType == PressureRangeType.Compound)
             {
                 if (SphygmomanometerProfile.DivisionMethod == CalibrationPointDivisionMethod.Symmetric)
                 {

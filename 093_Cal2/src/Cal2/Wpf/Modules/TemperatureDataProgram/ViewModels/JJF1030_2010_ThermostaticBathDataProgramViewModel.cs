@@ -3,7 +3,6 @@ using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TCalSettings;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
-using Cal2.Wpf.Model;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using System;
 using System.Collections.ObjectModel;
@@ -122,12 +121,12 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels
 
         public override void SelectTemperatureFieldTestReference(TemperatureFieldTestSetPointDataBase spData)
         {
-            SelectTemperatureReference(spData, false, isEvaluation: true);
+            SelectTemperatureReference(spData, false);
         }
 
         public override void SelectTemperatureFieldTestReference2(TemperatureFieldTestSetPointDataBase spData)
         {
-            SelectTemperatureReference(spData, true, isEvaluation: true);
+            SelectTemperatureReference(spData, true);
         }
     }
 }

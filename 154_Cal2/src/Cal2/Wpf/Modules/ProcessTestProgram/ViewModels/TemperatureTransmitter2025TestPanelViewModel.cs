@@ -98,7 +98,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             // A HART transmitter must answer through the multimeter's fieldbus link before any
             // point is driven. If the multimeter cannot talk fieldbus, or the transmitter does not
             // connect, the run ends here and nothing is started.
-            if (this.UUTInfo.SubUUTType.UUTTypeID == (int)UUTTypeID.Transmitter_Hart)
+            if (this.UUTInfo.SubUUTType.UUTTypeID == (int)SubUUTTypeConstant.PROCESS_TRANSMITTER_HART)
             {
                 if (this.PROTestProgramViewModel.WorkingMultimeter != null)
                 {
@@ -113,7 +113,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     }
 
                     var status = fieldbusTransmitter.ConnectTransmitter(
-                        (int)UUTTypeID.Transmitter_Hart, false);
+                        (int)SubUUTTypeConstant.PROCESS_TRANSMITTER_HART, false, null);
                     if (!status)
                     {
                         this.DispatcherInvoke(() =>
@@ -145,7 +145,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
             this.IsShowDisplayValueCollentionPanel = calProfile.IsCheckDisplayValue;
 
             //去/归路校验 
-            TestStroke[] testStrokeItems = new[] { TestStroke.Close, TestStroke.Open };
+            TestStroke[] testStrokeItems = new[] { TestStroke.Asc, TestStroke.Desc };
 
             // Each cycle runs a full Close stroke and then a full Open stroke over the profile
             // points.
@@ -161,7 +161,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // Starting one step outside the range lets the first increment or decrement
                     // land on the first point of the stroke.
                     int pointIndex = -1;//正序i=-1，逆序i=Count
-                    if (nextStroke == TestStroke.Open)
+                    if (nextStroke == TestStroke.Desc)
                     {
                         pointIndex = calProfile.Points.Count;
                     }
@@ -171,7 +171,7 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
                     // used, which is why it starts one outside the range.
                     while (++index <= calProfile.Points.Count)
                     {
-                        if (nextStroke == TestStroke.Close)
+                        if (nextStroke == TestStroke.Asc)
                         {
                             pointIndex++;
                         }

@@ -28,9 +28,7 @@ using Cal2.DataAccess;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
-using Cal2.Wpf.Modules.PressureDataProgram.Helper;
 using Cal2.Wpf.Modules.PressureDataProgram.Views;
-using Cal2.Wpf.Business.Base.Interface;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Metro;
 
@@ -718,7 +716,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
             if (CalRecord.UUTInfo == null)
                 return;
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
 
             bool isCheckUUTInfoSame = true;
             if (CalRecord.CalibrationInfo != null
@@ -886,7 +884,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             else
             {
                 profile.Range = pInfo.Range;
-                profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                 profile.SetPointNumber = GlobalParam.Instance.PressureTransmitter.ZeroPointOneAccuracySetPointNumber;
                 profile.NegativeSetPointNumber = 0;
                 profile.Points = profile.AutoDivideSetPoints();

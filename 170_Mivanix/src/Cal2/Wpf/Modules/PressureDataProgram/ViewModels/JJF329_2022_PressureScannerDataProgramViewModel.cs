@@ -36,11 +36,9 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.DomainModel.ViewModels;
 using Cal2.Metro;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Extensions;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Business.Helper.ModelTree;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
@@ -50,7 +48,6 @@ using Cal2.Wpf.Modules.UUT.ViewModels.Profile;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Wpf.Business.Helper.SelectableItem;
 namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 {
     [PartCreationPolicy(CreationPolicy.NonShared)]
@@ -794,7 +791,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             PressureScannerCalibrationProfile profile = this.CalRecord.TestData.Profile.Clone() as PressureScannerCalibrationProfile;
 
             if (this.CalRecord.UUTInfo == null) return;
-            UUT uut = this.CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = this.CalRecord.UUTInfo.ConvertToUUT();
 
             bool powerEn = true;
             if (this.CalRecord.CalibrationInfo != null)

@@ -16,14 +16,12 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.SubDUTType;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.NotificationService;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2.Wpf.Modules.PressureDataProgram.Commands;
 using Cal2.Wpf.ModuleBase.Localization;
 using Selbera.Domain;
 using Cal2.MetrologyBase;
@@ -472,7 +470,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 			CalibrationProfileBase pofileToUpdate = CalRecord.TestData.Profile.Clone() as AneroidBarometerCalibrationProfile;
 			if (CalRecord.UUTInfo == null) return;
 
-			UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+			Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
 
 			// 是否允许修改计量点
 			bool isAllowedChangeSetPoints = true;
@@ -531,7 +529,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
             AneroidBarometerCalibrationProfile profile = CalRecord.TestData.Profile as AneroidBarometerCalibrationProfile;
 
-            UUT uut = CalRecord.UUTInfo.ConvertToUUT();
+            Cal2.DomainModel.UUT uut = CalRecord.UUTInfo.ConvertToUUT();
 
             // 是否允许修改计量点
             bool isAllowedChangeSetPoints = true;
@@ -887,7 +885,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 		/// 设置默认检定周期
 		/// </summary>
 		/// <param name="uut"></param>
-		public virtual void SetDefaultCalInterval(UUT uut)
+		public virtual void SetDefaultCalInterval(Cal2.DomainModel.UUT uut)
 		{
 			CalibratingPeriodDefinition def = CalibratingPeriodDAO.GetData(uut);
 			if (def != null)

@@ -33,11 +33,11 @@ using Cal2.Windows.Mvvm;
 using Selbera.Comm.Commander;
 using Selbera.IO.USB;
 using Selbera.Comm.Core;
-using Selbera.Comm.Core.Data;
 using Selbera.Comm.Devices;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Core.Services;
+using Selbera.Comm.Commander.ConST;
 
 namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 {
@@ -1021,7 +1021,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                             ACalMessageBoxButton btnCancel = new ACalMessageBoxButton { Content = LanguageHelper.Instance.GetString("LANG_BUTTON_CANCEL"), ClickResult = System.Windows.MessageBoxResult.No };
                             List<ACalMessageBoxButton> btns = new List<ACalMessageBoxButton>() { btnYes, btnCancel };
 
-                            System.Windows.MessageBoxResult result = ACalMessageBox.ShowQuestion(msg, msgbox, btns, System.Windows.MessageBoxResult.Cancel);
+                            System.Windows.MessageBoxResult result = ACalMessageBox.ShowQuestion(msg, msgbox, btns, System.Windows.MessageBoxResult.Cancel, 0);
                             if (result == System.Windows.MessageBoxResult.Yes)
                             {
                                 SelectedScanedDevice = device;
@@ -1451,7 +1451,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                             uint pid;
                             uint.TryParse(node.Attributes["Pid"].Value.Substring(2).ToUpper(), System.Globalization.NumberStyles.AllowHexSpecifier, System.Globalization.CultureInfo.InvariantCulture, out pid);
 
-                            var vidpid = new Selbera.IO.USB.USBVidPid(vid, pid);
+                            var vidpid = new Selbera.IO.USB.USBVidPid((ushort)vid, (ushort)pid);
                             // Duplicate VID/PID pairs are listed only once.
                             if (!vidpids.Any(vp => vp.VID == vidpid.VID && vp.PID == vidpid.PID))
                             {
@@ -1471,7 +1471,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                             uint pid;
                             uint.TryParse(node.Attributes["Pid"].Value.Substring(2).ToUpper(), System.Globalization.NumberStyles.AllowHexSpecifier, System.Globalization.CultureInfo.InvariantCulture, out pid);
 
-                            var vidpid = new Selbera.IO.USB.USBVidPid(vid, pid);
+                            var vidpid = new Selbera.IO.USB.USBVidPid((ushort)vid, (ushort)pid);
                             if (!vidpids.Any(vp => vp.VID == vidpid.VID && vp.PID == vidpid.PID))
                             {
                                 vidpids.Add(vidpid);
@@ -1828,13 +1828,13 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                                     Selbera.Comm.Data.DPGW.NetworkState nstate = commInstance.GetNetworkState().Result;
                                     switch (nstate)
                                     {
-                                        case Selbera.Comm.Data.DPGW.NetworkState.IsJoinNetworking:
-                                        case Selbera.Comm.Data.DPGW.NetworkState.IsCreating:
-                                        case Selbera.Comm.Data.DPGW.NetworkState.IsScaning:
-                                        case Selbera.Comm.Data.DPGW.NetworkState.IsJoinGroup:
+                                        case Selbera.Comm.Data.DPGW.NetworkState.JOINING:
+                                        case Selbera.Comm.Data.DPGW.NetworkState.START_NET:
+                                        case Selbera.Comm.Data.DPGW.NetworkState.INIT:
+                                        case Selbera.Comm.Data.DPGW.NetworkState.CLEAR_OPT:
                                             System.Threading.Thread.Sleep(50);
                                             break;
-                                        case Selbera.Comm.Data.DPGW.NetworkState.HasJoinNetwork:
+                                        case Selbera.Comm.Data.DPGW.NetworkState.JOINED:
                                             hasJoined = true;
                                             break;
                                         default:
@@ -2407,7 +2407,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                             Device.AtmResolution = DataLengthRound.GetResolution(DataLengthRound.GetDigits(Device.AtmPressureRange.Up.P, 5));
                             // The tolerance is 55 Pa in the barometer's unit, rounded to 7
                             // decimals. For example, a kPa range gives 0.055.
-                            Device.AtmTolerance = Math.Round(MetrologyBase.UnitConverter.TransferUnit(55, PressureUnit.Pa, Device.AtmPressureRange.Unit), 7);
+                            Device.AtmTolerance = Math.Round(MetrologyBase.UnitConverter.TransferUnit(55d, PressureUnit.Pa, Device.AtmPressureRange.Unit), 7);
                         }
                         else
                         {

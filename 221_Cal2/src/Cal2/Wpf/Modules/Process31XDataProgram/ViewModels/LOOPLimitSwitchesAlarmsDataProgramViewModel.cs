@@ -16,7 +16,6 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.MemberShip.UserManager.Interface;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
@@ -553,7 +552,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 testProgramConfiguration.UUTType = uutConfiguration.CurrentUUTType;
             }
 
-            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.two;
+            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             testProgramConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { uutBaseInfo };
             return testProgramConfiguration;
         }
@@ -573,7 +572,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 uutBaseInfo = new LOOPLimitSwitchesAlarmsGaugeInfo();
                 var gaugeInfo = uutBaseInfo as LOOPLimitSwitchesAlarmsGaugeInfo;
                 uutBaseInfo.UUTType = uutConfiguration.CurrentUUTType;
-                uutBaseInfo.SubUUTType = UUTTypeHelper.GetUUTSubType((long)10060010);
+                uutBaseInfo.SubUUTType = UUTTypeHelper.GetUUTSubType((int)10060010);
                 uutBaseInfo.UUTName = string.Empty;
                 uutBaseInfo.FactoryNo = string.Empty;
                 var pressureGaugeInfo = uutBaseInfo as LOOPLimitSwitchesAlarmsGaugeInfo;
@@ -993,7 +992,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             // There is always one cycle with one set point, so after this only cycle 1 is shown.
             profile.Cycles = 1;
             profile.SetPointNumber = 1;           
-            profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+            profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
             profile.Points = profile.AutoDivideSetPoints(CalRecord.UUTConfiguration);
             return profile;
         }

@@ -27,7 +27,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Windows;
 using Cal2.Windows.Interfaces;
-using Cal2.Wpf.Ctrls;
 using Cal2.DataAccess.DataClass;
 using System.Windows;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
@@ -37,6 +36,7 @@ using UUTInfo = Cal2.DomainModel.Calibration.UUTInfo;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2DataProgram_RTDSwitchesVM")]
     public class RTDSwitchesDataProgramViewModel : DataProgramViewModelBase
@@ -637,7 +637,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             {
                 x.UUTType = uutConfiguration.CurrentUUTType;
             }
-            x.CallEntry = TestProgramConfiguration.TestProgramCallEntry.Main;
+            x.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             x.UUTObjects = new ObservableCollection<UUTInfo.UUTBaseInfo>(){ uutBaseInfo};
             return x;
         }
@@ -1121,7 +1121,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             // initialization changes Cycles afterwards.
             x.Cycles = 1;
             x.SetPointNumber = 1;//设置点数
-            x.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;  //设置方法为对称
+            x.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;  //设置方法为对称
             x.Points = x.AutoDivideSetPoints(CalRecord.UUTConfiguration);//设置对称设定点
             return x;
         }

@@ -23,8 +23,6 @@ using Cal2.Core;
 using Cal2.Core.Extensions;
 using Cal2.Wpf.ModuleBase;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.DockingSection;
-using Cal2.CalculateBase;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -1259,7 +1257,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                             }
                             catch (PressureControllerSetPressureException ex)
                             {
-                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.OutOfRange)
+                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                 {
                                     MessageBoxResult result = MessageBoxResult.None;
                                     DispatcherInvoke(new Action(() =>
@@ -1347,7 +1345,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
 
                                         if (RealControllerValue != null && !RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Normal || RealControllerValue.ControlMode == PressureControlMode.Tracking)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 PressureControllerControlState = true;
                                             }
@@ -1446,7 +1444,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
 
                                         if (RealControllerValue != null && !RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Normal || RealControllerValue.ControlMode == PressureControlMode.Tracking)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 PressureControllerControlState = true;
                                             }
@@ -1774,7 +1772,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                             {
                                 if (RealControllerValue != null && !RealControllerValue.IsFault)
                                 {
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Normal)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                     {
                                         PressureControllerControlState = true;
                                     }
@@ -2114,11 +2112,11 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                 {
                     // This is the floor for manual control: -100 kPa in the range's unit, which no
                     // setting can go below.
-                    Pressure maxRangePressure = new Pressure(UnitConverter.TransferUnit(-100, PressureUnit.kPa, pressureRange.Down.Unit), pressureRange.Down.SUnit);
+                    Pressure maxRangePressure = new Pressure(UnitConverter.TransferUnit(-100d, PressureUnit.kPa, pressureRange.Down.Unit), pressureRange.Down.SUnit);
 
-                    if (pressureRange.RangeType == PressureRangeType.Bipolar)
+                    if (pressureRange.RangeType == PressureRangeType.Positive)
                     {
-                        // For a bipolar range, the limit is 5% of the upper value on the negative
+                        // For a positive range, the limit is 5% of the upper value on the negative
                         // side, clamped to the floor, and up to 105% of Up.
                         Pressure negativeBorderPressure = new Pressure(-pressureRange.Up.P * 0.05, pressureRange.Up.SUnit);
                         if (negativeBorderPressure < maxRangePressure)
@@ -2163,7 +2161,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                             ManualControlPressureMaximum2 = Math.Abs(pressureRange.Up.P) * 0.05;
                         }
                     }
-                    else if (pressureRange.RangeType == PressureRangeType.NegativeToPositive)
+                    else if (pressureRange.RangeType == PressureRangeType.Compound)
                     {
                         Pressure negativeBorderPressure = new Pressure(pressureRange.Down.P * 1.05, pressureRange.Down.SUnit);
                         if (negativeBorderPressure < maxRangePressure)
@@ -2179,11 +2177,11 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                 }
                 else
                 {
-                    Pressure maxRangePressure = new Pressure(UnitConverter.TransferUnit(-100, PressureUnit.kPa, pressureRange.Down.Unit), pressureRange.Down.SUnit);
+                    Pressure maxRangePressure = new Pressure(UnitConverter.TransferUnit(-100d, PressureUnit.kPa, pressureRange.Down.Unit), pressureRange.Down.SUnit);
 
-                    if (pressureRange.RangeType == PressureRangeType.Bipolar)
+                    if (pressureRange.RangeType == PressureRangeType.Positive)
                     {
-                        // While adjusting, limits are kept to one sign: a bipolar range starts at
+                        // While adjusting, limits are kept to one sign: a positive range starts at
                         // 0 and a negative range ends at 0.
                         ManualControlPressureMinimum2 = 0;
                         ManualControlPressureMaximum2 = pressureRange.Up.P * 1.05;
@@ -2207,7 +2205,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                         }
                         ManualControlPressureMaximum2 = 0;
                     }
-                    else if (pressureRange.RangeType == PressureRangeType.NegativeToPositive)
+                    else if (pressureRange.RangeType == PressureRangeType.Compound)
                     {
                         Pressure negativeBorderPressure = new Pressure(pressureRange.Down.P * 1.05, pressureRange.Down.SUnit);
                         if (negativeBorderPressure < maxRangePressure)
@@ -2294,7 +2292,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                                     if (testPointCount % 4 == 0) testValue = Math.Round(setPointInfo.SetPoint + random.NextDouble() * 0.0001, 4);   //不稳定依据实际情况
                                 }
 
-                                pcmv = new PressureControllerMeasureValue(new Pressure(setPointInfo.SetPoint, setPointInfo.Unit), new Pressure(testValue, setPointInfo.Unit) { PressureStringValue = testValue.ToString() }, null, null, faultState, PressureControlMode.Normal, false, false);
+                                pcmv = new PressureControllerMeasureValue(new Pressure(setPointInfo.SetPoint, setPointInfo.Unit), new Pressure(testValue, setPointInfo.Unit) { PressureStringValue = testValue.ToString() }, null, null, faultState, PressureControlMode.Control, false, false);
                             }
                         }
 
@@ -2309,7 +2307,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                         RealControllerValue = pcmv;
                         RealReferencePressure = RealControllerValue.CurrentPressure;
 
-                        PressureControllerControlState = (pcmv.ControlMode == PressureControlMode.Normal || pcmv.ControlMode == PressureControlMode.Tracking);
+                        PressureControllerControlState = (pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control);
 
                         if (BalanceInstance != null)
                             BalanceInstance.Add(RealReferencePressure.P);
@@ -2338,7 +2336,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
 
                                     pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
                                     RealControllerValue = pcmv;
-                                    PressureControllerControlState = (pcmv.ControlMode == PressureControlMode.Normal || pcmv.ControlMode == PressureControlMode.Tracking);
+                                    PressureControllerControlState = (pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control);
                                 }));
                             }
 
@@ -2412,7 +2410,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
                                 string title = LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION");
                                 string display = String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DEVICEDISCONNECTEDRRETRY"), WorkingReference.DeviceModel);
                                 var buttons = new List<ACalMessageBoxButton> { new ACalMessageBoxButton { Content = LanguageHelper.Instance.GetString("LANG_BUTTON_RETRY"), ClickResult = MessageBoxResult.Yes }, new ACalMessageBoxButton { Content = LanguageHelper.Instance.GetString("LANG_BUTTON_STOP"), ClickResult = MessageBoxResult.Cancel, IsDefault = true } };
-                                result = ACalMessageBox.ShowQuestion(title, display, buttons, MessageBoxResult.Cancel);
+                                result = ACalMessageBox.ShowQuestion(title, display, buttons, MessageBoxResult.Cancel, 0);
                             }));
 
                             switch (result)
@@ -2973,7 +2971,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorTestProgram.ViewModels
 
                 // The exercise points are ordered by range type, and each set includes the rated
                 // inlet pressure and the range's lower end.
-                if (CalibrationProfile.Range.RangeType == PressureRangeType.Bipolar)
+                if (CalibrationProfile.Range.RangeType == PressureRangeType.Positive)
                 {
                     ExercisePoints.Add(new CalibrationPointInfo(new Pressure(profile.RatedInletPressure, profile.Range.Unit.Name)) { });
                     ExercisePoints.Add(new CalibrationPointInfo(CalibrationProfile.Range.Down) { });

@@ -552,9 +552,9 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                         // Continue skips this point without saving anything. False ends the whole
                         // stroke and, through the caller, the cycle.
                         var controlState = ExecuteControlPressure(p, 200);
-                        if (controlState == ControlPressureStatus.Continue)//当前压力点跳过
+                        if (controlState == ControlPressureStatus.Skip)//当前压力点跳过
                             continue;
-                        else if (controlState == ControlPressureStatus.False)
+                        else if (controlState == ControlPressureStatus.Error)
                             return;
                         //计算公差范围，对上下限进行比较，取较小范围为检定判断依据
                         double toleranceAbsLower = double.NaN;
@@ -562,7 +562,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                         for (int i = 0; i < UUTTestPanels.Count; i++)
                         {
                             PressureSensorInfo spInfo = UUTTestPanels[i].UUTInfo as PressureSensorInfo;
-                            double v = spInfo.GetTolerance(CurrentSetPoint.SetPoint);
+                            double v = spInfo.GetTolerance(CurrentSetPoint.SetPoint, CurrentSetPoint.SetPoint);
                             // Each panel may have a different tolerance at this pressure. The
                             // smallest value drives the stability threshold and the largest drives
                             // the "close to set point" test. If there are no panels, both stay
@@ -604,8 +604,8 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                                         if (RealControllerValue != null
                                             && !RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Pressuring
-                                                || RealControllerValue.ControlMode == PressureControlMode.Exhausting)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                                || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 this.PressureControllerControlState = true;
                                             }
@@ -638,8 +638,8 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                                         if (RealControllerValue != null
                                             && !RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Pressuring
-                                                || RealControllerValue.ControlMode == PressureControlMode.Exhausting)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                                || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 this.PressureControllerControlState = true;
                                             }
@@ -672,8 +672,8 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                                         if (RealControllerValue != null
                                             && !RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Pressuring
-                                                || RealControllerValue.ControlMode == PressureControlMode.Exhausting)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control
+                                                || RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 this.PressureControllerControlState = true;
                                             }
@@ -943,7 +943,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                                 {
                                     if (RealControllerValue != null && !RealControllerValue.IsFault)
                                     {
-                                        if (RealControllerValue.ControlMode == PressureControlMode.Pressuring)
+                                        if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             PressureControllerControlState = true;
                                         }
@@ -1739,7 +1739,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                 IsTestProgramEntry = true,
                 IsEnableEditUUTType = false
             };
-            bool? result = base.MyCalAppServices.ModuleManager.ShowView(this._uiVisualizer, "EditUUTView", ac, base.View, base.MyWindow);
+            bool? result = base.MyCalAppServices.ModuleManager.ShowView(this._uiVisualizer, "EditUUTView", ac, this.View, base.MyWindow);
             if (result == true)
             {
                 //判断resolution是否为空。如果为空则直接提示用户
@@ -1981,7 +1981,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                         for (int i = 0; i < UUTTestPanels.Count; i++)
                         {
                             PressureSensorInfo spInfo = UUTTestPanels[i].UUTInfo as PressureSensorInfo;
-                            double v = spInfo.GetTolerance(CurrentSetPoint.SetPoint);
+                            double v = spInfo.GetTolerance(CurrentSetPoint.SetPoint, CurrentSetPoint.SetPoint);
                             // The smallest tolerance among the panels at the current set point is
                             // used.
                             if (double.IsNaN(tolerance) || tolerance > v)
@@ -2069,9 +2069,9 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                 else if (uutInfo.OutputSignalUnit.ToUpper() == "MA")
                     tdapDataType = TdapDataType.Current;
                 else if (uutInfo.OutputSignalUnit.ToUpper() == "HZ")
-                    tdapDataType = TdapDataType.Frequecy;
+                    tdapDataType = TdapDataType.Frequency;
                 else if (uutInfo.OutputSignalUnit.ToUpper() == "OHM" || uutInfo.OutputSignalUnit.ToUpper() == "Ω")
-                    tdapDataType = TdapDataType.Resister;
+                    tdapDataType = TdapDataType.Resistance;
 
                 var channel = e.DUT.LiveData.Channels.Where(t => t.Type == tdapDataType).FirstOrDefault();
                 if (channel != null)

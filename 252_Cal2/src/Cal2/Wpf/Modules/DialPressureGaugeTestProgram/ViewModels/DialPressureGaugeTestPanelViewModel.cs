@@ -25,7 +25,6 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
     using Cal2.UserPlugin;
     using Cal2.Util;
     using Cal2.Wpf.Helpers;
-    using Cal2.Wpf.Modules.BaseData.Models;
     using Cal2.Wpf.Modules.TestProgramBase;
     using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
     using Cal2.Wpf.Modules.UUT.ViewModels;
@@ -846,8 +845,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // value.
             for (int i = 0; i < 3; i++)
             {
-                setPoint_ = AutoReaderValueOptimizer.GetRecognizeValue(recognizer, UUTInfo, MeterType.PressureGauge, true,
-                  ReadingModeOfIntelligentRecognizer.ReaderReadAtOnce,
+                setPoint_ = AutoReaderValueOptimizer.GetRecognizeValue(recognizer, UUTInfo, MeterType.DialPressureGauge, true,
+                  ReadingModeOfIntelligentRecognizer.Analysis,
                   TestConfiguration.IntegratedTapperProfile.CollectCount);
                 if (!double.IsNaN(setPoint_))
                 {
@@ -921,8 +920,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             int i = 0;
             while (i < 3)
             {
-                var result = AutoReaderValueOptimizer.GetRecognizeResult(ir, UUTInfo, MeterType.PressureGauge, true,
-                    ReadingModeOfIntelligentRecognizer.ReaderReadAtOnce, TestConfiguration.IntegratedTapperProfile.CollectCount);
+                var result = AutoReaderValueOptimizer.GetRecognizeResult(ir, UUTInfo, MeterType.DialPressureGauge, true,
+                    ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount);
                 var curTimestamp = new DateTime?(result.TimeStamp);
                 // A result whose timestamp is not newer than the previous one is a repeated frame;
                 // it is skipped without counting toward the three attempts, so this loop ends only
@@ -1044,7 +1043,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 var info = UUTInfo as DialPressureGaugeInfo;
                 if (info != null)
                 {
-                    double tolerance = info.GetTolerance(setPoint);
+                    double tolerance = info.GetTolerance(setPoint, setPoint);
                     // Readings already within tolerance are returned unchanged; correction is
                     // applied only when the estimated-accuracy setting is enabled.
                     if (!IsWithinTolerance(value, setPoint, tolerance))
@@ -1077,7 +1076,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 var info = UUTInfo as DialPressureGaugeInfo;
                 if (info != null)
                 {
-                    double tolerance = info.GetTolerance(setPoint);
+                    double tolerance = info.GetTolerance(setPoint, setPoint);
                     isTrue = IsWithinTolerance(value, setPoint, tolerance, toleranceMultiple);
                     // A value outside tolerance may be corrected by the recognizer's estimated
                     // step and rechecked; the corrected value is written back through the ref

@@ -567,8 +567,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             for (int i = 0; i < 3; i++)
             {
-                first = AutoReaderValueOptimizer.GetRecognizeValue(ir, UUTInfo, MeterType.Pressure, true,
-                    ReadingModeOfIntelligentRecognizer.Continuous, //分表程识别取值改为连续值取读数方式 NBUG-0000036 
+                first = AutoReaderValueOptimizer.GetRecognizeValue(ir, UUTInfo, MeterType.PrecisionPressureGauge, true,
+                    ReadingModeOfIntelligentRecognizer.Analysis, //分表程识别取值改为连续值取读数方式 NBUG-0000036 
                     TestConfiguration.IntegratedTapperProfile.CollectCount);
 
                 if (double.IsNaN(first))
@@ -696,7 +696,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // toward the set point, and only when that correction is enabled in settings.
                     // A reading already inside the tolerance is returned as is, and NaN input is
                     // returned unchanged.
-                    double tole = precionInfo.GetTolerance(setPoint);
+                    double tole = precionInfo.GetTolerance(setPoint, setPoint);
                     if (!IsWithinTolerance(value, setPoint, tole))
                     {
                         if (GlobalParam.Instance.PrecisionPressureGauge.RecognizerEstimatedAccuracy.IsEnabled)
@@ -728,7 +728,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 var info = UUTInfo as PrecisionPressureGaugeInfo;
                 if (info != null)
                 {
-                    double tole = info.GetTolerance(setPoint);
+                    double tole = info.GetTolerance(setPoint, setPoint);
                     is_w = IsWithinTolerance(value, setPoint, tole, toleranceMultiple);
                     if (!is_w)
                     {

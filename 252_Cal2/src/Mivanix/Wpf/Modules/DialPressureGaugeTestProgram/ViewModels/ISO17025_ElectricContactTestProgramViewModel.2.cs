@@ -419,7 +419,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         private bool BeforeGetControlerCalActionValue(CalibrationEventArgs e, ISO17025_ElectricContactTestPanelViewModel pstpvm, int pointIndex)
         {
             #region 设置控制器的压力变化速度
-            if (!SetSlewrate(SlewRateMode.FisrtExact, null))
+            if (!SetSlewrate(SlewRateMode.High, null))
             {
                 return false;
             }
@@ -448,7 +448,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
 
             Thread.Sleep(100);
-            ControllerReturnData reLiveData = (WorkingPressureController.CommInstance as IPressureController).GetPressureControllerLiveData();
+            PressureControllerMeasureValue reLiveData = (WorkingPressureController.CommInstance as IPressureController).GetPressureControllerLiveData();
             reLiveData.CurrentPressure = new Pressure(UnitConverter.TransferUnit(
                 reLiveData.CurrentPressure.P,
                 reLiveData.CurrentPressure.Unit,

@@ -23,6 +23,7 @@ using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.Exceptions;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.UserPlugin;
 using Cal2.Util;
@@ -467,7 +468,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         // every point from below.
                         if (activeRange.Contains(RealReferencePressure))
                         {
-                            if (!SetSlewrate(SlewRateMode.Normal))
+                            if (!SetSlewrate(SlewRateMode.Middle))
                                 return false;
                             var targetPressure = ZERO_PRESSURE;
                             if (!SetTargetPressure(targetPressure))
@@ -483,7 +484,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                         #region 首先上升压力到最高压力
                         var realRefPressure0 = RealReferencePressure;
-                        var currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, realRefPressure0.P, powerCalPoints);
+                        var currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, realRefPressure0.P, powerCalPoints);
                         // The first stroke depends on the pressure at the start of the run and on
                         // the set points.
                         CurrentStroke = currentStroke0;
@@ -508,7 +509,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         }
 
                         #region 修改CurrentStroke为Pos
-                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, currentStroke0);
+                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                         CurrentStroke = currentStroke0;
                         #endregion
                         #endregion
@@ -568,13 +569,13 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 {
                                     #region 控制压力到设定点附近
 
-                                    if (!SetSlewrate(SlewRateMode.Normal))
+                                    if (!SetSlewrate(SlewRateMode.Middle))
                                         return false;
 
                                     // The approach target is taken 2 × diff short of the set point
                                     // on the current stroke side. diff is the largest panel
                                     // tolerance; with diff 0.5 that is 1.0 short.
-                                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke0, CurrentSetPoint.SetPoint, diff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
+                                    _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, CurrentSetPoint.SetPoint, diff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
 
                                     if (CalibrationProfile is PressureSwitchCalibrationProfile)
                                     {
@@ -585,7 +586,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             {
                                                 var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unit);
                                                 Pressure changeRateNearPressure = Pressure.Empty;
-                                                if (_StrokeHelper.TryGetStrokeNearEndPressure(ref changeRateNearPressure, currentStroke0, customRange))
+                                                if (_StrokeHelper.TryGetStrokeNearEndPressure(out changeRateNearPressure, currentStroke0, customRange))
                                                 {
                                                     targetPressure = changeRateNearPressure;
                                                 }
@@ -649,7 +650,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     {
                                         var higherPressure = PressureRangeUpperTargetPressureHandle();
                                         var diagnoseCalibratePoint = new List<double>() { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, higherPressure.P };
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                     }
                                     else
@@ -659,7 +660,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         // Midpoint example: set points 10 and 20 give a diagnostic
                                         // target of 15.
                                         var diagnoseCalibratePoint = new List<double>() { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, setPressure.P };
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
                                     }
 
                                     if (CalibrationProfile is PressureSwitchCalibrationProfile)
@@ -671,7 +672,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             {
                                                 var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unit);
                                                 Pressure changeRateFaraway = Pressure.Empty;
-                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(ref changeRateFaraway, currentStroke0, customRange))
+                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(out changeRateFaraway, currentStroke0, customRange))
                                                 {
                                                     targetPressure = changeRateFaraway;
                                                 }
@@ -740,7 +741,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         #endregion
 
                         #region 缓慢下降压力
-                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Neg, currentStroke0);
+                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke0);
                         CurrentStroke = currentStroke0;
 
                         for (var index = CalibrationProfile.TestProgramPoints.Count - 1;
@@ -790,9 +791,9 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         !WorkingPressureController.CommInstance.
                                              IsVirtualed && !isManualSwitch)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Normal))
+                                        if (!SetSlewrate(SlewRateMode.Middle))
                                             return false;
-                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, currentStroke0);
+                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                                         CurrentStroke = currentStroke0;
 
                                         targetPressure = new Pressure((CalibrationProfile.TestProgramPoints[index] as SwitchCalibrationPointInfo).WorkPressure, CalibrationProfile.Range.Unit.Name);
@@ -828,7 +829,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             }
                                             Thread.Sleep(100);
                                         }
-                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Neg, currentStroke0);
+                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke0);
                                         CurrentStroke = currentStroke0;
                                     }
                                 }
@@ -848,7 +849,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 {
                                     #region 控制压力到上行时的开关动作值
 
-                                    if (!SetSlewrate(SlewRateMode.Normal))
+                                    if (!SetSlewrate(SlewRateMode.Middle))
                                         return false;
 
                                     // The target is rounded to the controller's decimal places so
@@ -907,7 +908,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     {
                                         var higherPressure = PressureRangeUpperTargetPressureHandle();
                                         var diagnoseCalibratePoint = new List<double>() { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, higherPressure.P };
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
                                         targetPressure = VacuumTargetPressureHandle(targetPressure);
                                     }
                                     else
@@ -917,7 +918,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         // Midpoint example: set points 20 and 10 give a diagnostic
                                         // target of 15 when descending to 20.
                                         var diagnoseCalibratePoint = new List<double>() { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, setPressure.P };
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, CalibrationProfile.Range.Unit.Name);
                                     }
                                     if (CalibrationProfile is PressureSwitchCalibrationProfile)
                                     {
@@ -929,7 +930,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             {
                                                 var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unit);
                                                 Pressure changeRateFaraway = Pressure.Empty;
-                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(ref changeRateFaraway, currentStroke0, customRange))
+                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(out changeRateFaraway, currentStroke0, customRange))
                                                     targetPressure = changeRateFaraway;
                                             }
                                         }
@@ -1017,7 +1018,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     var activeRange = new PressureRange(calPoints.Min(), calPoints.Max(), unitString);
                     if (activeRange.Contains(RealReferencePressure))
                     {
-                        if (!SetSlewrate(SlewRateMode.Normal))
+                        if (!SetSlewrate(SlewRateMode.Middle))
                             return false;
                         var targetPressure = ZERO_PRESSURE;
                         if (!SetTargetPressure(targetPressure))
@@ -1029,7 +1030,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         }
                     }
                     var realRefPressure = RealReferencePressure;
-                    var currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, realRefPressure.P, calPoints);
+                    var currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, realRefPressure.P, calPoints);
                     CurrentStroke = currentStroke0;
                     if (ProgramStatus == TestProgramStatus.Pausing)
                     {
@@ -1109,7 +1110,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         Pressure targetPressure = Pressure.Empty;
                         bool isRetryControl = false;
 
-                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, currentStroke0);
+                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                         CurrentStroke = currentStroke0;
 
                         #region 根据设定点计算压力值
@@ -1123,10 +1124,10 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         {
                             #region 控制压力到设定点附近
 
-                            if (!SetSlewrate(SlewRateMode.Normal))
+                            if (!SetSlewrate(SlewRateMode.Middle))
                                 return false;
 
-                            _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
+                            _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
                             if (CalibrationProfile is PressureSwitchCalibrationProfile)
                             {
                                 var psCalibProfile = CalibrationProfile as PressureSwitchCalibrationProfile;
@@ -1136,7 +1137,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     {
                                         var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unitString);
                                         Pressure changeRateNearPressure = Pressure.Empty;
-                                        if (_StrokeHelper.TryGetStrokeNearEndPressure(ref changeRateNearPressure, currentStroke0, customRange))
+                                        if (_StrokeHelper.TryGetStrokeNearEndPressure(out changeRateNearPressure, currentStroke0, customRange))
                                         {
                                             targetPressure = changeRateNearPressure;
                                         }
@@ -1190,7 +1191,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                             GetWorkingSolutionDevice(CurrentSetPoint);
                             isRetryControl = false;
-                            currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, currentStroke0);
+                            currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                             CurrentStroke = currentStroke0;
                             ResetAllSwitchStatus(currentStroke0);
                             do
@@ -1210,7 +1211,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     // point.
                                     var higherPressure = PressureRangeUpperTargetPressureHandle();
                                     var diagnoseCalibratePoint = new List<double>() { CalibrationProfile.Range.Down.P, CalibrationProfile.Range.Up.P, higherPressure.P };
-                                    _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, unitString);
+                                    _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalibratePoint, unitString);
                                     targetPressure = VacuumTargetPressureHandle(targetPressure);
 
                                     if (CalibrationProfile is PressureSwitchCalibrationProfile)
@@ -1223,7 +1224,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             {
                                                 var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unitString);
                                                 Pressure changeRateFaraway = Pressure.Empty;
-                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(ref changeRateFaraway, currentStroke0, customRange))
+                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(out changeRateFaraway, currentStroke0, customRange))
                                                 {
                                                     targetPressure = changeRateFaraway;
                                                 }
@@ -1284,9 +1285,9 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     }
                                     else
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Normal))
+                                        if (!SetSlewrate(SlewRateMode.Middle))
                                             return false;
-                                        _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
                                         if (CalibrationProfile is PressureSwitchCalibrationProfile)
                                         {
                                             var psCalibProfile = CalibrationProfile as PressureSwitchCalibrationProfile;
@@ -1296,7 +1297,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                                 {
                                                     var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unitString);
                                                     Pressure changeRateNearPressure = Pressure.Empty;
-                                                    if (_StrokeHelper.TryGetStrokeNearEndPressure(ref changeRateNearPressure, currentStroke0, customRange))
+                                                    if (_StrokeHelper.TryGetStrokeNearEndPressure(out changeRateNearPressure, currentStroke0, customRange))
                                                     {
                                                         targetPressure = changeRateNearPressure;
                                                     }
@@ -1333,9 +1334,9 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         !WorkingPressureController.CommInstance.
                                              IsVirtualed && !isManualSwitch)
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Normal))
+                                        if (!SetSlewrate(SlewRateMode.Middle))
                                             return false;
-                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, currentStroke0);
+                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                                         CurrentStroke = currentStroke0;
 
                                         targetPressure = new Pressure(DecimalDigitsRound.RoundDouble((CalibrationProfile.TestProgramPoints[pointIndex] as SwitchCalibrationPointInfo).WorkPressure, PressureControllerDigitDecimals), unitString);
@@ -1352,7 +1353,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             return false;
                                         }
 
-                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Neg, currentStroke0);
+                                        currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke0);
                                         CurrentStroke = currentStroke0;
 
                                         targetPressure = actionedPressure;
@@ -1376,7 +1377,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                             #region 缓慢下降压力到开关复位
                             // The stroke is reversed to Neg and the switches are re-armed before
                             // the slow fall to the reset point.
-                            currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Neg, currentStroke0);
+                            currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke0);
                             CurrentStroke = currentStroke0;
                             ResetAllSwitchStatus(currentStroke0);
 
@@ -1391,7 +1392,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         return false;
                                     // The descent target is chosen only from the profile range,
                                     // without an intermediate point.
-                                    _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, CalibrationProfile.Range);
+                                    _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, CalibrationProfile.Range);
                                     targetPressure = VacuumTargetPressureHandle(targetPressure);
                                     if (CalibrationProfile is PressureSwitchCalibrationProfile)
                                     {
@@ -1403,7 +1404,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             {
                                                 var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unitString);
                                                 Pressure changeRateFaraway = Pressure.Empty;
-                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(ref changeRateFaraway, currentStroke0, customRange))
+                                                if (_StrokeHelper.TryGetStrokeFarEndPressure(out changeRateFaraway, currentStroke0, customRange))
                                                 {
                                                     targetPressure = changeRateFaraway;
                                                 }
@@ -1462,9 +1463,9 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     }
                                     else
                                     {
-                                        if (!SetSlewrate(SlewRateMode.Normal))
+                                        if (!SetSlewrate(SlewRateMode.Middle))
                                             return false;
-                                        _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
+                                        _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, CurrentSetPoint.SetPoint, controlDiff * THRESHOLD_COEFFICIENT, CalibrationProfile.Range);
                                         if (CalibrationProfile is PressureSwitchCalibrationProfile)
                                         {
                                             var psCalibProfile = CalibrationProfile as PressureSwitchCalibrationProfile;
@@ -1474,7 +1475,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                                 {
                                                     var customRange = new PressureRange(switchCalibrationPointInfo.ChangeRateLow, switchCalibrationPointInfo.ChangeRateHigh, unitString);
                                                     Pressure changeRateNearPressure = Pressure.Empty;
-                                                    if (_StrokeHelper.TryGetStrokeNearEndPressure(ref changeRateNearPressure, currentStroke0, customRange))
+                                                    if (_StrokeHelper.TryGetStrokeNearEndPressure(out changeRateNearPressure, currentStroke0, customRange))
                                                     {
                                                         targetPressure = changeRateNearPressure;
                                                     }
@@ -1567,7 +1568,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 if (ProgramStatus == TestProgramStatus.Stopping)
                     break;
                 // The control state is true only in Normal or Slow control mode.
-                if ((RealControllerValue.ControlMode == PressureControlMode.Normal) || (RealControllerValue.ControlMode == PressureControlMode.Slow))
+                if ((RealControllerValue.ControlMode == PressureControlMode.Control) || (RealControllerValue.ControlMode == PressureControlMode.Control))
                 {
                     PressureControllerControlState = true;
                 }
@@ -1665,7 +1666,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             var activeRange = new PressureRange(highSetPoint, lowSetPoint, unit);
             if (activeRange.Contains(RealReferencePressure))
             {
-                if (!SetSlewrate(SlewRateMode.Normal))
+                if (!SetSlewrate(SlewRateMode.Middle))
                     return false;
                 targetPressure = ZERO_PRESSURE;
                 if (!SetTargetPressure(targetPressure))
@@ -1684,7 +1685,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             var refPressure = RealReferencePressure;
             // The first stroke is judged from the start pressure against the low and high set
             // points.
-            var currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, refPressure.P, new List<double>() { lowSetPoint, highSetPoint });
+            var currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, refPressure.P, new List<double>() { lowSetPoint, highSetPoint });
             CurrentStroke = currentStroke0;
             for (int cycle = 0; cycle < CycleCount; cycle++)
             {
@@ -1697,7 +1698,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                 #region 一次上拉对高设定值点单独测试
                 bool isCurrentCycleActioned = false;
-                currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Pos, currentStroke0);
+                currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke0);
                 CurrentStroke = currentStroke0;
                 controlDiff = pointInfo.HighSetPointTolerance;
                 ResetAllSwitchStatus(currentStroke0);
@@ -1705,16 +1706,16 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 do
                 {
                     isCurrentCycleActioned = false;
-                    if (!SetSlewrate(SlewRateMode.Normal))
+                    if (!SetSlewrate(SlewRateMode.Middle))
                         return false;
                     // Approaches the high set point on the rise, with controlDiff taken from
                     // HighSetPointTolerance.
-                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke0, highSetPoint, controlDiff * THRESHOLD_COEFFICIENT, pressureRange);
+                    _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, highSetPoint, controlDiff * THRESHOLD_COEFFICIENT, pressureRange);
                     if (s.IsCustomChangeRateRange)
                     {
                         var customRange = pointInfo.HighSetPointChangeRateRange;
                         Pressure changeRateNearPressure = Pressure.Empty;
-                        if (_StrokeHelper.TryGetStrokeNearEndPressure(ref changeRateNearPressure, currentStroke0, customRange))
+                        if (_StrokeHelper.TryGetStrokeNearEndPressure(out changeRateNearPressure, currentStroke0, customRange))
                         {
                             targetPressure = changeRateNearPressure;
                         }
@@ -1735,12 +1736,12 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     if (!SetSlewrate(SlewRateMode.Low))
                         return false;
 
-                    _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalbratePoint, unit);
+                    _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalbratePoint, unit);
                     if (s.IsCustomChangeRateRange)
                     {
                         var customRange = pointInfo.HighSetPointChangeRateRange;
                         Pressure changeRateFaraway = Pressure.Empty;
-                        if (_StrokeHelper.TryGetStrokeFarEndPressure(ref changeRateFaraway, currentStroke0, customRange))
+                        if (_StrokeHelper.TryGetStrokeFarEndPressure(out changeRateFaraway, currentStroke0, customRange))
                         {
                             targetPressure = changeRateFaraway;
                         }
@@ -1791,22 +1792,22 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 #region 一次下拉对低设定值点单独测试
                 // The stroke is reversed for the low set point. Its tolerance and change-rate
                 // range then replace the high ones.
-                currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Neg, currentStroke0);
+                currentStroke0 = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke0);
                 CurrentStroke = currentStroke0;
                 controlDiff = pointInfo.LowSetPointTolerance;
                 ResetAllSwitchStatus(currentStroke0);
                 do
                 {
                     isCurrentCycleActioned = false;
-                    if (!SetSlewrate(SlewRateMode.Normal))
+                    if (!SetSlewrate(SlewRateMode.Middle))
                         return false;
 
-                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, currentStroke0, lowSetPoint, controlDiff * THRESHOLD_COEFFICIENT, pressureRange);
+                    _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, currentStroke0, lowSetPoint, controlDiff * THRESHOLD_COEFFICIENT, pressureRange);
                     if (s.IsCustomChangeRateRange)
                     {
                         var customRange = pointInfo.LowSetPointChangeRateRange;
                         Pressure changeRateNearPressure = Pressure.Empty;
-                        if (_StrokeHelper.TryGetStrokeNearEndPressure(ref changeRateNearPressure, currentStroke0, customRange))
+                        if (_StrokeHelper.TryGetStrokeNearEndPressure(out changeRateNearPressure, currentStroke0, customRange))
                         {
                             targetPressure = changeRateNearPressure;
                         }
@@ -1826,12 +1827,12 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         return false;
                     if (!SetSlewrate(SlewRateMode.Low))
                         return false;
-                    _StrokeHelper.TryGetSlewRateLowFarPressure(ref targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalbratePoint, unit);
+                    _StrokeHelper.TryGetSlewRateLowFarPressure(out targetPressure, currentStroke0, RealReferencePressure.P, diagnoseCalbratePoint, unit);
                     if (s.IsCustomChangeRateRange)
                     {
                         var customRange = pointInfo.LowSetPointChangeRateRange;
                         Pressure changeRateFaraway = Pressure.Empty;
-                        if (_StrokeHelper.TryGetStrokeFarEndPressure(ref changeRateFaraway, currentStroke0, customRange))
+                        if (_StrokeHelper.TryGetStrokeFarEndPressure(out changeRateFaraway, currentStroke0, customRange))
                         {
                             targetPressure = changeRateFaraway;
                         }
@@ -2266,14 +2267,14 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 double diffScale = 1.5;
                 // Only the range that belongs to the stroke just run is widened. A stroke that is
                 // neither Pos nor Neg still sets isRetryControl but leaves both ranges unchanged.
-                if (currentStroke.Stroke == TestStroke.Pos)
+                if (currentStroke.Stroke == TestStroke.Asc)
                 {
                     var v1 = pointInfo.HighSetPoint - pointInfo.HighSetPointChangeRateRange.Up.P;
                     var v2 = pointInfo.HighSetPoint - pointInfo.HighSetPointChangeRateRange.Down.P;
                     pointInfo.HighSetPointChangeRateRange.Up.P = (pointInfo.HighSetPoint - v1 * diffScale);
                     pointInfo.HighSetPointChangeRateRange.Down.P = (pointInfo.HighSetPoint - v2 * diffScale);
                 }
-                else if (currentStroke.Stroke == TestStroke.Neg)
+                else if (currentStroke.Stroke == TestStroke.Desc)
                 {
                     var v1 = pointInfo.LowSetPoint - pointInfo.LowSetPointChangeRateRange.Up.P;
                     var v2 = pointInfo.LowSetPoint - pointInfo.LowSetPointChangeRateRange.Down.P;
@@ -2344,7 +2345,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 // the dialog. These may differ from the ones proposed.
                 ISO17025_PressureSwitchSetPointData switchSetPointData = testData.SourcePressureData[pointInfo.PointIndex * CycleCount + pointInfo.CycleIndex];
                 double inputValue = pointInfo.SwitchingValue.ActionPressure2.P;
-                if (pointInfo.PressureSwitchValueIndex == PressureSwitchValueIndex.Set)
+                if (pointInfo.PressureSwitchValueIndex == 0) // index 0: the set pressure, the first entry of the dialog's list
                 {
                     switchSetPointData.SetValue = inputValue;
                 }
@@ -2495,26 +2496,18 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     value.CurrentStatus = SwitchStatus.On;
                 }
 
-                switch (temp.OriginalStatus)
+                // The first known status becomes the channel's original status. Status2 is
+                // latched only once a reading differs from it.
+                if (temp.OriginalStatus == SwitchStatus.Unknown)
                 {
-                    // The first known status becomes the channel's original status. Status2 is
-                    // latched only once a reading differs from it.
-                    case SwitchStatus.Unknown:
-                        temp.OriginalStatus = value.CurrentStatus;
-                        break;
-                    default:
-                        break;
+                    temp.OriginalStatus = value.CurrentStatus;
                 }
-                switch (value.Status2)
+                if (value.Status2 == SwitchStatus.Unknown)
                 {
-                    case SwitchStatus.Unknown:
-                        if (temp.OriginalStatus != SwitchStatus.Unknown && value.CurrentStatus != temp.OriginalStatus)
-                        {
-                            value.Status2 = value.CurrentStatus;
-                        }
-                        break;
-                    default:
-                        break;
+                    if (temp.OriginalStatus != SwitchStatus.Unknown && value.CurrentStatus != temp.OriginalStatus)
+                    {
+                        value.Status2 = value.CurrentStatus;
+                    }
                 }
 
                 if (value.Status2 != SwitchStatus.Unknown)
@@ -2859,7 +2852,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             }
         }
 
-        protected override void BatchNewUUT(ObservableCollection<UUT> uutList)
+        protected override void BatchNewUUT(ObservableCollection<Cal2.DomainModel.UUT> uutList)
         {
             try
             {
@@ -2900,7 +2893,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         /// <summary>
         /// Called by Add UUT button to Add UUT into List.
         /// </summary>
-        public override bool AddUUT(UUT uut)
+        public override bool AddUUT(Cal2.DomainModel.UUT uut)
         {
             RefreshUUTHandler refreshUUTHandler =
                 new RefreshUUTHandler(AddUUTPanel);
@@ -2937,7 +2930,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     if (someValue.BatchUUTList != null
                         && someValue.BatchUUTList.Count > 0)
                     {
-                        foreach (UUT uutInfo in someValue.BatchUUTList)
+                        foreach (Cal2.DomainModel.UUT uutInfo in someValue.BatchUUTList)
                         {
                             AddUUTPanel(uutInfo);
                         }
@@ -3050,7 +3043,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             ZERO_PRESSURE = new Pressure(0, CalibrationProfile.Range.Unit.Name);
             // Vacuum limit: −85 kPa converted to the profile unit and rounded to the controller's
             // decimal places.
-            VACUUM_PRESSURE = new Pressure(DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(-85, PressureUnit.kPa,
+            VACUUM_PRESSURE = new Pressure(DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(-85d, PressureUnit.kPa,
                 CalibrationProfile.Range.Unit), PressureControllerDigitDecimals), CalibrationProfile.Range.Unit.Name);
             SetPressureMultiplexSwitchTestMode();
             return true;
@@ -3301,7 +3294,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         protected override void RestoreWorkingPressureControllerRate()
         {
             base.RestoreWorkingPressureControllerRate();
-            (WorkingPressureController.CommInstance as IParticularPressureController)?.SetWorkMode(WorkMode.Normal);
+            (WorkingPressureController.CommInstance as IParticularPressureController)?.SetWorkMode(WorkMode.FAST);
         }
         #region new ParallelCollectorMultiplexSwitchTestProgram
 

@@ -7,7 +7,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
-using Cal2.Resources.Strings;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.TestData;
@@ -102,7 +101,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
             // The fixed order matters. The descending pass reuses ascending results for its first
             // point, so ascending must run first.
-            TestStroke[] strokeArray = new TestStroke[] { TestStroke.Ascending, TestStroke.Descending };
+            TestStroke[] strokeArray = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
 
             for (int i = 0; i < strokeArray.Length; i++)
             {
@@ -121,7 +120,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                 int pointIndex = -1;
               
                 // Starting at data.Count lets the first decrement land on the last point.
-                if (currentStroke == TestStroke.Descending)
+                if (currentStroke == TestStroke.Desc)
                 {
                     //降程时，先移动到最后一个点
                     pointIndex = data.Count;
@@ -131,7 +130,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                 while (++counter <= data.Count)
                 {
                     //升程
-                    if (currentStroke == TestStroke.Ascending)
+                    if (currentStroke == TestStroke.Asc)
                     {                        
                         // During ascent, "previous" means a lower index. During descent the
                         // meaning is mirrored (see below).
@@ -177,7 +176,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                     // The first descending point is the same physical point as the last ascending
                     // one. Without overpressure it is not controlled again; its ascending max/min
                     // are copied into the descending fields for every panel.
-                    if (currentStroke == TestStroke.Descending && counter == 1 && !controllerProfile.IsOverPressure)                   
+                    if (currentStroke == TestStroke.Desc && counter == 1 && !controllerProfile.IsOverPressure)                   
                     {
                         //此次为下行第一点的
                         if (controllerProfile.TestItemOfControlStability.IsShowTestItem)
@@ -242,12 +241,12 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             // On failure the status is set and the loop moves on to the next point
                             // without measuring. The counter has already advanced, so this point
                             // is skipped.
-                            if (status == ControlPressureStatus.Failure)
+                            if (status == ControlPressureStatus.Skip)
                             {
-                                this.ProgramStatus = TestProgramStatus.Failure;
+                                this.ProgramStatus = TestProgramStatus.ProgramException;
                                 continue;
                             }
-                            else if (status == ControlPressureStatus.Stop)
+                            else if (status == ControlPressureStatus.Error)
                             {
                                 return;
                             }
@@ -313,14 +312,14 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                 {
                                     if (DUTRealControllerValue.IsFault)
                                     {
-                                        // A controller fault marks the status as Failure but does
+                                        // A controller fault marks the status as ProgramException but does
                                         // not end this loop. The loop keeps polling until
                                         // stability or a user action.
-                                        this.ProgramStatus = TestProgramStatus.Failure;
+                                        this.ProgramStatus = TestProgramStatus.ProgramException;
                                     }
                                     else
                                     {
-                                        if (DUTRealControllerValue.ControlMode == PressureControlMode.Controlling || DUTRealControllerValue.ControlMode == PressureControlMode.Stop)
+                                        if (DUTRealControllerValue.ControlMode == PressureControlMode.Control || DUTRealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             DUTPressureControllerControlState = true;
                                         }
@@ -381,7 +380,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         {
                             // Undo this point's step and its count, so the next iteration lands on
                             // the same point again.
-                            if (currentStroke == TestStroke.Ascending)
+                            if (currentStroke == TestStroke.Asc)
                                 pointIndex--;
                             else
                                 pointIndex++;
@@ -401,7 +400,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             // reaches the previous point. At the first point no step back is
                             // possible, and control falls through to the end of the iteration,
                             // which acts like moving on.
-                            if (currentStroke == TestStroke.Ascending)
+                            if (currentStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -457,7 +456,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             }
                             else if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                             {
-                                if (currentStroke == TestStroke.Ascending)
+                                if (currentStroke == TestStroke.Asc)
                                     pointIndex--;
                                 else
                                     pointIndex++;
@@ -471,7 +470,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             //重新校准上一个点
                             else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                             {
-                                if (currentStroke == TestStroke.Ascending)
+                                if (currentStroke == TestStroke.Asc)
                                 {
                                     if (pointIndex > 0)
                                     {
@@ -500,7 +499,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                     // start of the stroke.
                                     RoundTripPCControlStabilitySetPointData controlStabilitySetPointData = DUTtestData.ControlStabilitySetPointResult[this.PointIndex].GetSetPointData(this.CycleIndex - 1);
 
-                                    if (currentStroke == TestStroke.Ascending)
+                                    if (currentStroke == TestStroke.Asc)
                                     {
                                         controlStabilitySetPointData.AscMaxUUTValue = this.controlStabilityCollector.Max;
                                         controlStabilitySetPointData.AscMaxUUTValueString = DecimalDigitsRound.Round(controlStabilitySetPointData.AscMaxUUTValue, controlStabilitySetPointData.TestData.ReferenceDecimalDigits);
@@ -539,7 +538,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                         // The first ascending point uses the collector's own
                                         // extreme, while later points use the tracked
                                         // MaxPressureValue and MinPressureValue.
-                                        if (counter == 1 && currentStroke == TestStroke.Ascending)
+                                        if (counter == 1 && currentStroke == TestStroke.Asc)
                                         {
                                             overUnderShootSetPointData.AscOutputMaxValue = preValueisMaxValue ? this.controlStabilityCollector.Max : this.controlStabilityCollector.Min;
                                             overUnderShootSetPointData.AscOutputMaxValueString = DecimalDigitsRound.Round(overUnderShootSetPointData.AscOutputMaxValue, overUnderShootSetPointData.TestData.ReferenceDecimalDigits);
@@ -550,7 +549,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                         }
                                         else
                                         {
-                                            if (currentStroke == TestStroke.Ascending)
+                                            if (currentStroke == TestStroke.Asc)
                                             {
                                                 overUnderShootSetPointData.AscOutputMaxValue = preValueisMaxValue ? this.MaxPressureValue : this.MinPressureValue;
                                                 overUnderShootSetPointData.AscOutputMaxValueString = DecimalDigitsRound.Round(overUnderShootSetPointData.AscOutputMaxValue, overUnderShootSetPointData.TestData.ReferenceDecimalDigits);
@@ -587,7 +586,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                     }
                                     else
                                     {
-                                        if (currentStroke == TestStroke.Ascending)
+                                        if (currentStroke == TestStroke.Asc)
                                         {
                                             overUnderShootSetPointData.AscOutputMaxValue = this.MaxPressureValue;
                                             overUnderShootSetPointData.AscOutputMaxValueString = DecimalDigitsRound.Round(overUnderShootSetPointData.AscOutputMaxValue, overUnderShootSetPointData.TestData.ReferenceDecimalDigits);
@@ -621,7 +620,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                 //过压控制  此操作，必须在控制稳定性和过冲测试项目的赋值语句下面
                                 //NotExecuteOverPressure,OnlyExecuteFirstSetPointOverPressure 是否执行过压，都在这里进行判断
                                 //要先激发稳定性结束并开始下一个测试项目事件结束后，由客户端进行激发过压执行命令
-                                if (currentStroke == TestStroke.Ascending)
+                                if (currentStroke == TestStroke.Asc)
                                 {
                                     // Overpressure must come after the results above are written,
                                     // because reinitialising the test items resets the status the

@@ -15,7 +15,6 @@ using Cal2.Util;
 using Cal2.Windows.Mvvm;
 using System.Collections.ObjectModel;
 using System.Windows;
-using Cal2.Wpf.Business.Commands;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
@@ -568,28 +567,28 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.OverDuration = d;
 			}
 			n = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverDuration2");
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.OverDuration2 = d;
 			}
 			n = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverPercent");
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.OverPercent = d;
 			}
 			n = INIFile.ReadINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "CalibritionProcessParam", "OverPercent2");
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.OverPercent2 = d;
 			}
 			// Unlike the keys above, JudgeStable keys fall back to fixed defaults when blank. A
@@ -603,7 +602,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.StabilityParameter = d;
 			}
 			else
@@ -612,7 +611,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.AllowDeviationParameter = d;
 			}
 			else
@@ -626,7 +625,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.NegativeAllowDeviationParameter = d;
 			}
 			else
@@ -689,7 +688,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.AtmosphereAlarmLower = d;
 			}
 			else
@@ -698,7 +697,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.AtmosphereAlarmUpper = d;
 			}
 			else
@@ -707,7 +706,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.HumidityAlarmLower = d;
 			}
 			else
@@ -716,7 +715,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.HumidityAlarmUpper = d;
 			}
 			else
@@ -725,7 +724,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.TemperatureAlarmLower = d;
 			}
 			else
@@ -734,7 +733,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 			if (!string.IsNullOrEmpty(n))
 			{
 				double d = double.NaN;
-				if (DataConverter.ICStringToDouble(n, ref d))
+				if (DataConverter.ICStringToDouble(n, out d))
 					profile.TemperatureAlarmUpper = d;
 			}
 			else
@@ -900,7 +899,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 							// Only the first item with errors is reported. The save stops there.
 							if (errors.Count > 0)
 							{
-								ACalMessageBox.ShowError(string.Format(LanguageHelper.Instance.GetString("LANG_PROFILE_TESTITEMSETPOINTERROR"), t.TestItemName) + Environment.NewLine + string.Join(",", errors));
+								ACalMessageBox.ShowError(string.Format(LanguageHelper.Instance.GetString("LANG_PROFILE_TESTITEMSETPOINTERROR"), t.TestItemName) + System.Environment.NewLine + string.Join(",", errors));
 								return;
 							}
 						}

@@ -7,13 +7,9 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     using Cal2.Wpf.Modules.DataCenter.Views;
     using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels;
     using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views;
-    using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.Converter;
     using Cal2.Wpf.Modules.TestProgramBase;
-    using Cal2.Wpf.Modules.UUT.Control;
     using Cal2.Wpf.Modules.UUT.ViewModels;
     using Cal2.Wpf.Modules.UUT.Views;
-    using Cal2.Wpf.Modules.UUT.Views.Converter;
-    using Cal2.Wpf.Modules.UUT.Views.Setting;
     using Cal2.Windows.UI;
     using System;
     using System.Diagnostics;
@@ -275,7 +271,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram;component/views/generaltestpr" +
+            System.Uri resourceLocater = new System.Uri("/Cal2;component/views/generaltestpr" +
                     "ogramstationview.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\Views\GeneralTestProgramStationView.xaml"
@@ -371,15 +367,11 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
     using Cal2.Wpf.ModuleBase.Controls;
     using Cal2.Wpf.Modules.DataCenter.ViewModels;
     using Cal2.Wpf.Modules.DataCenter.Views;
-    using Cal2.Wpf.Modules.DataCenter.Views.Converter;
     using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels;
     using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views;
-    using Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views.Converter;
     using Cal2.Wpf.Modules.TestProgramBase;
-    using Cal2.Wpf.Modules.UUT.Control;
     using Cal2.Wpf.Modules.UUT.ViewModels;
     using Cal2.Wpf.Modules.UUT.Views;
-    using Cal2.Wpf.Modules.UUT.Views.Converter;
     using Cal2.Windows.UI;
     using System;
     using System.Diagnostics;
@@ -707,7 +699,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.Views {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram;component/views/generaltestpr" +
+            System.Uri resourceLocater = new System.Uri("/Cal2;component/views/generaltestpr" +
                     "ogramview.xaml", System.UriKind.Relative);
             
             #line 1 "..\..\..\Views\GeneralTestProgramView.xaml"

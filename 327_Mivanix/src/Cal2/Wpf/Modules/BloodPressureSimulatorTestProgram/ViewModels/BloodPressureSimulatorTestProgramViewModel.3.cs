@@ -13,12 +13,6 @@ using Cal2.Util;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase.Interfaces;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.BaseData.Interfaces;
-using Cal2.Wpf.Modules.DynamicDataDisplay;
-using Cal2.Wpf.Modules.ProfileManager.ViewModels;
-using Cal2.Wpf.Modules.ProfileModelBase.ProfileItemsViewModel;
-using Cal2.Wpf.Modules.ReferenceManager.ReferenceBase;
-using Cal2.Wpf.Modules.ReferenceManager.ReferenceBase.ReferenceViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System;
@@ -28,6 +22,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using MeasureValue = Cal2.MetrologyBase.MeasureValue;
 
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels {
     public partial class BloodPressureSimulatorTestProgramViewModel : PressureTestProgramBaseViewModel {
@@ -309,7 +304,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels {
                         if (RealControllerValue.IsFault) {
                             continue;
                         }
-                        if (RealControllerValue.ControlMode == MeasureValue.PressureControlMode.Fixed || RealControllerValue.ControlMode == MeasureValue.PressureControlMode.Adaptive) {
+                        if (RealControllerValue.ControlMode == MeasureValue.PressureControlMode.Control) {
                             PressureControllerControlState = true;
                         }
                         if (RealControllerValue.StableState) {
@@ -343,7 +338,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels {
                         if (RealControllerValue.IsFault) {
                             continue;
                         }
-                        if (RealControllerValue.ControlMode == MeasureValue.PressureControlMode.Fixed || RealControllerValue.ControlMode == MeasureValue.PressureControlMode.Adaptive) {
+                        if (RealControllerValue.ControlMode == MeasureValue.PressureControlMode.Control) {
                             PressureControllerControlState = true;
                         }
                         PressureControllerStableState = IsStableByReferenceJudge(stableJudgeVal);

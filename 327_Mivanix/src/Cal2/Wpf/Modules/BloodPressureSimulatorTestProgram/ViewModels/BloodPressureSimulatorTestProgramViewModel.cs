@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.CFileHandle;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
@@ -20,6 +19,8 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.DomainModel.Calibration.Profiles;
+using Cal2.DomainModel.Calibration.TestItem;
 
 // ReSharper disable once CheckNamespace
 namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
@@ -43,7 +44,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 
         #region 属性
 
-        private TestStroke _CurrStroke = TestStroke.Stroke_IncreasePressure;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         public TestStroke CurrStroke
         {
             get { return _CurrStroke; }
@@ -143,7 +144,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                     // For the static pressure indication error item, moving to the next point
                     // needs at least two profile points; with zero or one point there is nowhere
                     // to step to.
-                    if (CurrentControlTestItem.TestItemID == PressureBloodTestItem.StaticPressureIndicationError.ToString())
+                    if (CurrentControlTestItem.TestItemID == TestItemCodeConstant.BLOODPRESSURESIMULATOR_STATICPRESSUREERROR)
                     {
                         if (CalibrationProfile.Points == null || CalibrationProfile.Points.Count < 2)
                             return false;

@@ -32,99 +32,8 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
     /// <summary>
     /// Test center view model.
     /// </summary>
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2BloodPressureSimulatorTestProgramVM")]
-    public class BloodPressureSimulatorTestProgramViewModel : PressureTestProgramBaseViewModel
+    public partial class BloodPressureSimulatorTestProgramViewModel : PressureTestProgramBaseViewModel
     {
-        public override string View
-        {
-            get
-            {
-                return "Cal2UI_BloodPressureSimulatorTestProgram_ViewPage";
-            }
-        }
-
-        public int PointCount { get; set; }
-        bool firstActivated;
-        /// <summary>
-        /// 记录重新配置的检定项
-        /// </summary>
-        public ObservableCollection<ReCalibrationTestItemStatus> ReTestTestItems { get; set; }
-
-        public TestItemCalibrationPointSettings CurrentControlTestItem { get; set; }
-
-        /// <summary>
-        /// 是否校准控制功能
-        /// </summary>
-        public bool IsCalibrationControlFunction { get; set; }
-
-        /// <summary>
-        /// 控制指定步骤
-        /// </summary>
-        public bool IsShowStepPromptInfo { get; set; }
-
-        /// <summary>
-        /// 操作步骤文本
-        /// </summary>
-        public string StepPromptInfo { get; set; }
-
-        /// <summary>
-        /// 读取模拟血压波形数据
-        /// </summary>
-        public bool IsReadingSimulatorBloodPressureWaveFormData { get; set; }
-
-        /// <summary>
-        /// 计算幅值
-        /// </summary>
-        public bool IsCalculateAmplitude { get; set; }
-
-        /// <summary>
-        /// 读取压力重复性波形数据
-        /// </summary>
-        public bool IsReadingPressureRepeatabilityWaveFormData { get; set; }
-
-        /// <summary>
-        /// 读取脉率误观察波形数据
-        /// </summary>
-        public bool IsReadingPulseRateErrorWaveFormData { get; set; }
-
-        /// <summary>
-        /// 读取密闭性测试项的实时数据
-        /// </summary>
-        public bool IsReadingLiveDataOfAirTightnessTestItem { get; set; }
-
-        /// <summary>
-        /// 保存密闭性测试项的实时数据
-        /// </summary>
-        public bool IsSavingLiveDataOfAirTightnessTestItem { get; set; }
-
-        /// <summary>
-        /// 显示手动确定的模拟血压范围试验
-        /// </summary>
-        public bool IsShowManuallyDeterminedSimulateBloodPressureRangeResult { get; set; }
-
-        /// <summary>
-        /// mm:ss
-        /// </summary>
-        public string PulseRateErrorTestTimeDisplay { get; set; }
-
-        public string PulseRateErrorWaveformCount { get; set; }
-
-        /// <summary>
-        /// 密闭性稳定时间mm:ss
-        /// </summary>
-        public string AirTightnessStableDurationDisplay { get; set; }
-
-        /// <summary>
-        /// 密闭性测试时间mm:ss
-        /// </summary>
-        public string AirTightnessTestDurationDisplay { get; set; }
-
-        /// <summary>
-        /// 打开密闭性数据输入面板
-        /// </summary>
-        public bool IsOpenAirTightnessDataInputPanel { get; set; }
-
         /// <summary>
         /// 得到该被检仪器(test data)检定状态
         /// 若检定通过则返TRUE,
@@ -530,7 +439,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                 // These configuration values are set before the base initialization, which then
                 // reads them.
                 TestConfiguration.UsingTraditionalModel = false;
-                TestConfiguration.StationLayoutMethod = LayoutMethod.SingleStation;
+                TestConfiguration.StationLayoutMethod = LayoutMethod.Horizontal;
             }
             IsSupportStation = true;
             // StationSetting is created without an owner here. CreatePressureStationModeConfigVm
@@ -621,9 +530,9 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             if (!firstActivated) return;
 
             // firstActivated is cleared only when the program was not entered from the data center
-            // or by rapid entry.
+            // or from a shortcut.
             if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.DataCenter && 
-                TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.RapidEntry)
+                TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.MyShortcut)
             {
                 firstActivated = false;
             }

@@ -35,6 +35,7 @@ using System.Windows;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
         private CalibrationRecord ConvertConST31XTCIndicatorTaskData(IXVOTRACalTask task, UUT u)
@@ -52,7 +53,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             {
                 CalibrationRecord record = new CalibrationRecord();
                 record.UUTInfo = new TCIndicatorGaugeInfo(u);
-                record.DataSource = CalRecordDataSource.Test_ST31X_TaskData;
+                record.DataSource = CalRecordDataSource.Calibrator;
                 record.CalibrationInfo = new CalibrationInfo();
                 record.CalibrationInfo.CalibrationDate = SetDatetimeValueValid(task.CalDateAsFound, task.CalDateAsLeft);
                 record.CalibrationInfo.Temperature = task.TemperatureValue.ToString();
@@ -100,7 +101,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                     profile.UpValue = (double)u.InputSignalURV.Value;
                     profile.DownValue = (double)u.InputSignalLRV.Value;
                     profile.ValueUnit = u.InputSignalUnit;
-                    profile.CJCModeSelected = task.CJCMode == CJCModeEnum.External ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed; ;
+                    profile.CJCModeSelected = task.CJCMode == CJCModeEnum.Int_Ref ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed; ;
                     profile.CJCValue = DataConverter.ToFloat(task.CJCNativeValue);
                 }
 

@@ -21,7 +21,6 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Cal2.Wpf.Modules.DataProgramBase.Views.SoftWareTaskImportAssistant;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -29,7 +28,6 @@ using System;
 
 using Telveria.FW.Machine.ConST811;
 using Telveria.FW.DAO;
-using Telveria.FW.Cal;
 using Telveria.FW.BaseDAO;
 using Telveria.FW.Common;
 
@@ -37,6 +35,7 @@ using Telveria.FW.Common;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// EmbedTool的HomePage管理器
     /// </summary>
@@ -63,7 +62,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 //初始化UUT
                 calibrationRecord.UUTInfo = new PressureTransmitterInfo(u);
                 //登记记录时，记录作业标签状态，标记为校准数据
-                calibrationRecord.DataSource = CalRecordDataSource.DATA_IMPORT_CALIBRATION;
+                calibrationRecord.DataSource = CalRecordDataSource.Calibrator;
 
                 //初始化记录中的环境参数
                 calibrationRecord.CalibrationInfo = new CalibrationInfo();
@@ -275,7 +274,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 #endregion
 
-                caiProfile.IsTapping = task.Tapped == Tapping.Yes;
+                caiProfile.IsTapping = task.Tapped == Tapping.Enable;
 
                 // Points are split by sign, and zero counts as non-negative. For the list {-10, 0,
                 // 50, 100}, this gives 3 non-negative points and 1 negative point.

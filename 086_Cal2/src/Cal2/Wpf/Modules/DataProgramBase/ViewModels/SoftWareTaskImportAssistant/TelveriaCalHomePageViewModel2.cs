@@ -1,7 +1,6 @@
 using Telveria.FW.Common;
 using Telveria.FW.Machine.IXVOTRA;
 using Telveria.FW.Machine.Base;
-using Cal2.ApplicationData.Module;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
@@ -14,15 +13,12 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
-using Cal2.Metrology.Sensor;
 using Cal2.MetrologyBase;
-using Cal2.Resources;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Controls;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant;
-using Cal2.Wpf.Views;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;
@@ -78,7 +74,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 }
                 #endregion
 
-                record.DataSource = Cal2.DomainModel.Calibration.CalRecordDataSource.ImportFromMigrationTool;
+                record.DataSource = Cal2.DomainModel.Calibration.CalRecordDataSource.Calibrator;
 
                 record.CalibrationInfo = new Cal2.DomainModel.Calibration.CalibrationInfo();
                 // The calibration date is picked from the as-found and as-left dates, and the due
@@ -235,9 +231,9 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 #region 校准数据导入
 
                 //是否记录了As-Found环节数据
-                bool hasAsFoundData = task.IsCalibratedAsFound == TaskExecuteState.Completed;
+                bool hasAsFoundData = task.IsCalibratedAsFound == TaskExecuteState.Executed;
                 //是否记录了As-Left环节数据
-                bool hasAsLeftData = task.IsCalibratedAsLeft == TaskExecuteState.Completed;
+                bool hasAsLeftData = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
 
                 //是否包含升数据
                 bool hasUpData = false;
@@ -338,7 +334,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         record.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                         for (var acyIndex = 0; acyIndex < asFoundSourcePressureDataList.Count; acyIndex++)
                         {
-                            ((record.AsFoundData as DigitalPressureGauge_TestData).SourcePressureData.Add(asFoundSourcePressureDataList[acyIndex]));
+                            (record.AsFoundData as DigitalPressureGauge_TestData).SourcePressureData.Add(asFoundSourcePressureDataList[acyIndex]);
                         }
 
                         if (!onlyUpOrDownData)
@@ -349,7 +345,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             // method.
                             for (int descIndex = asFoundSourcePressureDataList_Sup.Count - 1; descIndex > -1; descIndex--)
                             {
-                                ((record.AsFoundData as DigitalPressureGauge_TestData).SourcePressureData.Add(asFoundSourcePressureDataList_Sup[descIndex]));
+                                (record.AsFoundData as DigitalPressureGauge_TestData).SourcePressureData.Add(asFoundSourcePressureDataList_Sup[descIndex]);
                             }
                         }
                     }
@@ -413,7 +409,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         record.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                         for (var acyIndex = 0; acyIndex < asLeftSourcePressureDataList.Count; acyIndex++)
                         {
-                            ((record.AsLeftData as DigitalPressureGauge_TestData).SourcePressureData.Add(asLeftSourcePressureDataList[acyIndex]));
+                            (record.AsLeftData as DigitalPressureGauge_TestData).SourcePressureData.Add(asLeftSourcePressureDataList[acyIndex]);
                         }
 
                         if (!onlyUpOrDownData)
@@ -421,7 +417,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                             record.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.Symmetric;
                             for (int descIndex = asLeftSourcePressureDataList_Sup.Count - 1; descIndex > -1; descIndex--)
                             {
-                                ((record.AsLeftData as DigitalPressureGauge_TestData).SourcePressureData.Add(asLeftSourcePressureDataList_Sup[descIndex]));
+                                (record.AsLeftData as DigitalPressureGauge_TestData).SourcePressureData.Add(asLeftSourcePressureDataList_Sup[descIndex]);
                             }
                         }
                     }

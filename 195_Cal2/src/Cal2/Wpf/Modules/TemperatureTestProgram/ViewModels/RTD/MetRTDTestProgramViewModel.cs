@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading;
-using Selbera.Domain.Temperatures;
 using Cal2.Windows.Mvvm;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -22,6 +21,7 @@ using Selbera.Domain.Electricity;
 
 namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
 {
+    using Configuration = Cal2.Wpf.ModuleBase.Configuration;
 	/// <summary>
 	/// <para>****RTD温度设备测试方案ViewModel****。</para>
 	/// </summary>
