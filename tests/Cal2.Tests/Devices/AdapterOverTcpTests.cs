@@ -1,14 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Communications;
 using Cal2.Device.Interfaces.Base;
-using Cal2.Device.Interfaces.BarCodeMaker;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Temperatures;
-using Cal2.MetrologyBase.BarcodeMaker;
 using Cal2.Util;
 using Selbera.Comm.Core;
 using Xunit;
