@@ -61,6 +61,7 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         TPW303K = A11,
         /// <summary>Same as <see cref="None"/>.</summary>
         Hr25_25_Ohms = None,
+        /// <summary>Same as <see cref="None"/>.</summary>
         Undefined = None,
     }
 
@@ -100,6 +101,7 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         /// <summary>Same as <see cref="None"/>.</summary>
         Lr0_25_Ohms = None,
         Custom = 2,
+        /// <summary>Same as <see cref="None"/>.</summary>
         Undefined = None,
     }
 }
