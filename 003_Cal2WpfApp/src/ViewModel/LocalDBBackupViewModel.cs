@@ -71,7 +71,7 @@ namespace Cal2.Wpf.App.ViewModel
 
             try
             {
-                List<DBModelInstance> dbconfigs = DalreRexStandaloneDbService.ReadDbConfigs(Cal2FileSystem.Instance.DBManagerTotalConfigure);
+                List<DBModelInstance> dbconfigs = ACalStandaloneDbService.ReadDbConfigs(Cal2FileSystem.Instance.DBManagerTotalConfigure);
                 if (dbconfigs != null && dbconfigs.Count > 0)
                 {
                     for (int i = 0; i < dbconfigs.Count; i++)
@@ -83,7 +83,7 @@ namespace Cal2.Wpf.App.ViewModel
                                 dbconfigs[i].BackupLastDate = DateTime.Now;
                                 // The whole list is saved after each successful database, so a
                                 // later failure or cancel still keeps the dates already recorded.
-                                DalreRexStandaloneDbService.SaveDbConfigs(dbconfigs.ToList(), Cal2FileSystem.Instance.DBManagerTotalConfigure);
+                                ACalStandaloneDbService.SaveDbConfigs(dbconfigs.ToList(), Cal2FileSystem.Instance.DBManagerTotalConfigure);
                             }
                         }
                     }
@@ -157,7 +157,7 @@ namespace Cal2.Wpf.App.ViewModel
                 // into the temp folder.
                 List<DBModelInstance> sigConfigure = new List<DBModelInstance>() { sourceDB };
                 List<string> sigConfigureFile = new List<string>() { Path.Combine(Cal2FileSystem.Instance.DBTempDeCompressFolder, Cal2FileSystem.Instance.StandaloneDbConfigName) };
-                DalreRexStandaloneDbService.SaveDbConfigs(sigConfigure, sigConfigureFile);
+                ACalStandaloneDbService.SaveDbConfigs(sigConfigure, sigConfigureFile);
 
                 BackupInfo = LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_BACKUPDBNOW")
                                          + "\r\n" + LanguageHelper.Instance.GetString("LANG_USER_LOGIN_DBCONFIG_DATABASE")

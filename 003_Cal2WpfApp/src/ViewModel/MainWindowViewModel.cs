@@ -407,7 +407,7 @@ namespace Cal2.Wpf.App.ViewModel
             {
                 if (verClient == null)
                 {
-                    string version = GlobalParam.Instance.DalreRexVersion;
+                    string version = GlobalParam.Instance.ACalVersion;
 
                     verClient = new System.Version(version);
                 }
@@ -950,12 +950,12 @@ namespace Cal2.Wpf.App.ViewModel
                             MakerProvider.MakerInstance.MakerType = BarcodeMaker.MakerType.GodexEZ1100Plus;
                             IsShowMaker = true;
                         }
-                        else if (makerSet.Value == BarcodeMaker.MakerType.DalreRexLabelPlus.TypeName)
+                        else if (makerSet.Value == BarcodeMaker.MakerType.ACalLabelPlus.TypeName)
                         {
                             PdfLabelPrinter printer = new PdfLabelPrinter();
                             printer.SaveToPdfFile += CertificateFileHelper.LabelDataSourceToPdfFile;
                             MakerProvider.MakerInstance.Maker = printer;
-                            MakerProvider.MakerInstance.MakerType = BarcodeMaker.MakerType.DalreRexLabelPlus;
+                            MakerProvider.MakerInstance.MakerType = BarcodeMaker.MakerType.ACalLabelPlus;
                             IsShowMaker = true;
                         }
 
@@ -1137,7 +1137,7 @@ namespace Cal2.Wpf.App.ViewModel
                 bool isNeedReboot = false;
                 bool changeLicense = false;
 
-                DalreRexStandaloneLicenseService licenseService = new DalreRexStandaloneLicenseService();
+                ACalStandaloneLicenseService licenseService = new ACalStandaloneLicenseService();
 
                 licenseService.OpenActivationWindow(ref isNeedReboot, ref changeLicense, false);
 
@@ -1146,7 +1146,7 @@ namespace Cal2.Wpf.App.ViewModel
                 if (changeLicense || isNeedReboot)
                 {
                     isReboot = true;
-                    DalreRexApplicationHelper.Restart(false);
+                    ACalApplicationHelper.Restart(false);
                 }
             }
             catch (Exception ex)
@@ -1167,7 +1167,7 @@ namespace Cal2.Wpf.App.ViewModel
                 bool isNeedReboot = false;
                 bool changeLicense = false;
 
-                DalreRexStandaloneLicenseService licenseService = new DalreRexStandaloneLicenseService();
+                ACalStandaloneLicenseService licenseService = new ACalStandaloneLicenseService();
 
                 // This is the same flow as RegisterSoft, but passes the extra flags true and false
                 // to the activation window.
@@ -1176,7 +1176,7 @@ namespace Cal2.Wpf.App.ViewModel
                 if (changeLicense || isNeedReboot)
                 {
                     isReboot = true;
-                    DalreRexApplicationHelper.Restart(false);
+                    ACalApplicationHelper.Restart(false);
                 }
             }
             catch (Exception ex)
@@ -1213,14 +1213,14 @@ namespace Cal2.Wpf.App.ViewModel
         /// </summary>
         private void UpgradeNetworkVersion()
         {
-            var upgradeNetwork = new UpgradeDalreRexNetworkViewModel();
+            var upgradeNetwork = new UpgradeACalNetworkViewModel();
             var dialogResult = ModuleManager.Instance.ShowView(_uiVisualizer, upgradeNetwork.View, upgradeNetwork);
 
             if (dialogResult.HasValue&&dialogResult.Value)
             {
                 if (ACalMessageBox.ShowResxQuestion("LANG_MESSAGE_QUESTION", "LANG_MODULE_TOOLBOX_ACALDBMIGRATION_PROMPT") == MessageBoxResult.Yes)
                 {
-                    var vm = new DalreRexDataMigrationViewModel(
+                    var vm = new ACalDataMigrationViewModel(
                        upgradeNetwork.ServerConfig
                     );
                     dialogResult = ModuleManager.Instance.ShowView(_uiVisualizer, vm.View, vm);
@@ -1229,7 +1229,7 @@ namespace Cal2.Wpf.App.ViewModel
                 // The restart follows any confirmed upgrade. It happens whether the migration was
                 // declined or how its dialog ended.
                 isReboot = true;
-                DalreRexApplicationHelper.Restart(false);
+                ACalApplicationHelper.Restart(false);
             }
         }
 
@@ -1312,7 +1312,7 @@ namespace Cal2.Wpf.App.ViewModel
                         }
                         //调用RESTART方法,因为避免有部分界面未来的及更新语言标识,导致关闭再打开部分页面显示不正常
                         isReboot = true;
-                        DalreRexApplicationHelper.Restart(false);
+                        ACalApplicationHelper.Restart(false);
                     }
                 }
             }
@@ -1366,7 +1366,7 @@ namespace Cal2.Wpf.App.ViewModel
             // Failures in logout or profile reload are swallowed, so the restart always goes ahead
             // once the user has confirmed.
             isReboot = true;
-            DalreRexApplicationHelper.Restart(false);
+            ACalApplicationHelper.Restart(false);
         }
 
         /// <summary>
@@ -1461,7 +1461,7 @@ namespace Cal2.Wpf.App.ViewModel
             {
             }
             isReboot = true;
-            DalreRexApplicationHelper.Restart(false);
+            ACalApplicationHelper.Restart(false);
         }
 
         /// <summary>
@@ -1498,7 +1498,7 @@ namespace Cal2.Wpf.App.ViewModel
                     {
                     }
                     isReboot = true;
-                    DalreRexApplicationHelper.Restart(false);
+                    ACalApplicationHelper.Restart(false);
                 }
             }
             catch (Exception ex)
@@ -1699,7 +1699,7 @@ namespace Cal2.Wpf.App.ViewModel
                 return;
             }
 
-            // isReboot is set just before every DalreRexApplicationHelper.Restart call in this
+            // isReboot is set just before every ACalApplicationHelper.Restart call in this
             // class. When it is true the quit confirmation below is skipped, so a restart is not
             // stopped by a Yes/No prompt. Any new restart path must set it before calling Restart.
             if (!isReboot)

@@ -3,7 +3,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using System;
 using System.ComponentModel;
 using System.Windows;
-using Selbera.Barcode.WPF;
+using ZXing.Presentation;
 using Selbera.IO.USB;
 using System.Text;
 using Cal2.DomainModel;
@@ -149,8 +149,8 @@ namespace Cal2.Wpf.App.ViewModel
 
             var writer = new BarcodeWriter
             {
-                Format = Selbera.Barcode.BarcodeFormat.QR_CODE,
-                Options = new Selbera.Barcode.Common.EncodingOptions
+                Format = ZXing.BarcodeFormat.QR_CODE,
+                Options = new ZXing.Common.EncodingOptions
                 {
                     Height = 120,
                     Width = 120,

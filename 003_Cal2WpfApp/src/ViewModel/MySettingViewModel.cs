@@ -37,6 +37,7 @@ using Cal2.Wpf.Business.Views;
 using System.Xml;
 using System.Windows.Controls;
 using Cal2.MetrologyBase.BarcodeMaker;
+using MakerType = Cal2.MetrologyBase.BarcodeMaker.MakerType;
 using Cal2.Device.USBKeyboard;
 using Cal2.Device.XenonHID;
 using ComboBox = System.Windows.Controls.ComboBox;
@@ -412,7 +413,7 @@ namespace Cal2.Wpf.App.ViewModel
                 SetPropertyValue(ref _CurrectMakerType, value, "CurrectMakerType");
                 // Only these maker types have a print settings panel, and only Brother shows its
                 // own options.
-                if (value == MakerType.DalreRexLabelPlus
+                if (value == MakerType.ACalLabelPlus
                     || value == MakerType.IntermecPF8t || value == MakerType.IntermecPC43t)
                 {
                     LabelPrintSettingsVisibility = Visibility.Visible;
@@ -760,8 +761,8 @@ namespace Cal2.Wpf.App.ViewModel
         #endregion
 
         #region 声音设置
-        DalreRexAlarmAudioHelper _audioHelper;
-        public DalreRexAlarmAudioHelper AudioHelper
+        ACalAlarmAudioHelper _audioHelper;
+        public ACalAlarmAudioHelper AudioHelper
         {
             get
             {
@@ -979,7 +980,7 @@ namespace Cal2.Wpf.App.ViewModel
         public MySettingViewModel()
         {
             Title = LanguageHelper.Instance.GetString("LANG_SOFTWAREMODULES_HOMEPAGE_MYSETTINGS");
-            AudioHelper = new DalreRexAlarmAudioHelper();
+            AudioHelper = new ACalAlarmAudioHelper();
             AudioPathSelected = AudioHelper.GetAudioPathByBoolen();
             SaveCommand = new DelegateCommand(Save);
             CancelCommand=new DelegateCommand(Cancel);
@@ -1239,7 +1240,7 @@ namespace Cal2.Wpf.App.ViewModel
                 if (ACalMessageBox.ShowResxQuestion("LANG_MESSAGE_INFORMATION", "LANG_MESSAGE_RECOVERDB_REBOOT") ==
                     System.Windows.MessageBoxResult.Yes)
                 {
-                    DalreRexApplicationHelper.Restart(true);
+                    ACalApplicationHelper.Restart(true);
                 }
             }
         }
@@ -1522,14 +1523,14 @@ namespace Cal2.Wpf.App.ViewModel
                         makertypemessage = new MakerTypeMessage(false);
                     }
                 }
-                else if (CurrectMakerType == MakerType.DalreRexLabelPlus)
+                else if (CurrectMakerType == MakerType.ACalLabelPlus)
                 {
                     PdfLabelPrinter labelPlusPrinter = new PdfLabelPrinter();
                     // This printer writes labels to PDF through CertificateFileHelper, so the
                     // handler is attached before the printer is installed.
                     labelPlusPrinter.SaveToPdfFile += CertificateFileHelper.LabelDataSourceToPdfFile;
                     MakerProvider.MakerInstance.Maker = labelPlusPrinter;
-                    MakerProvider.MakerInstance.MakerType = MakerType.DalreRexLabelPlus;
+                    MakerProvider.MakerInstance.MakerType = MakerType.ACalLabelPlus;
                     if (MakerProvider.MakerInstance.Maker.AutoSearchMaker())
                     {
                         makertypemessage = new MakerTypeMessage(MakerProvider.MakerInstance.Maker.Online);
@@ -1669,12 +1670,12 @@ namespace Cal2.Wpf.App.ViewModel
             RaiseCloseRequest(false);
         }
         /// <summary>
-        /// Only DalreRexLabelPlus and the two Intermec printers have print settings here. Any other
+        /// Only ACalLabelPlus and the two Intermec printers have print settings here. Any other
         /// maker type does nothing.
         /// </summary>
         private void LabelPrintSettings()
         {
-            if (CurrectMakerType == MakerType.DalreRexLabelPlus)
+            if (CurrectMakerType == MakerType.ACalLabelPlus)
             {
                 PdfPrintDialog view = new PdfPrintDialog();
                 view.ImportPrintSettings(GlobalParam.Instance.LabelPrintSettings);
@@ -1807,12 +1808,12 @@ namespace Cal2.Wpf.App.ViewModel
                 {
                     if (File.Exists(dialog.FileName))
                     {
-                        using (var context = new Cal2Context("DalreRexStandalone"))
+                        using (var context = new Cal2Context("ACalStandalone"))
                         {
                             // The connection is pointed at the chosen file rather than the live
                             // database, so validation does not touch the current data.
                             context.Database.Connection.ConnectionString = "Data Source=" + dialog.FileName;
-                            DalreRexStandaloneDbService DBService = DalreRexStandaloneDbService.Instance;
+                            ACalStandaloneDbService DBService = ACalStandaloneDbService.Instance;
                             if (DBService.DetectDBIsValid(context.Database.Connection))
                             {
                                 File.Copy(dialog.FileName, Cal2FileSystem.Instance.RECOVER_DATABASE_PATH, true);
@@ -1842,10 +1843,10 @@ namespace Cal2.Wpf.App.ViewModel
         {
             try
             {
-                using (var context = new Cal2Context("DalreRexStandalone"))
+                using (var context = new Cal2Context("ACalStandalone"))
                 {
-                    context.Database.Connection.ConnectionString = Cal2Context.DalreRexStandaloneConnectionString;
-                    DalreRexStandaloneDbService DBService = DalreRexStandaloneDbService.Instance;
+                    context.Database.Connection.ConnectionString = Cal2Context.ACalStandaloneConnectionString;
+                    ACalStandaloneDbService DBService = ACalStandaloneDbService.Instance;
                     DBService.CompressDatabase(context.Database.Connection);
                 }
 

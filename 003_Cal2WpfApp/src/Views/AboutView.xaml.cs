@@ -1,13 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cal2.CultureInfo.Interface;
-using Cal2.DataAccess.Repositories;
-using Cal2.DataAccess.Repositories.Interface;
-using Cal2.DataAccess.UnitOfWorks;
-using Cal2.DataAccess.UnitOfWorks.Interface;
 using Cal2.DomainModel;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Controls.Mvvm;
 using Cal2.Windows.UI;
 using System.Windows.Controls.Primitives;
 using Cal2.Wpf.ModuleBase;

@@ -3,7 +3,6 @@ using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Cal2.DataAccess.DataBaseManagement;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.Users;
 using Cal2.Metro;

@@ -1,4 +1,3 @@
-using Cal2.CultureInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Wpf.ModuleBase;
 using Device = Cal2.Device.CommonLabelPrinter;

@@ -18,6 +18,7 @@ using Cal2.Wpf.Modules.ThermohygrometerCalBase;
 using Cal2.Wpf.Modules.Users.ViewModels;
 using Cal2.Wpf.Modules.Users.Views;
 using Selbera.Drivers.DriverInstaller;
+using FileSysHelper = Cal2.Util.FileSysHelper;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
