@@ -49,6 +49,7 @@ using Cal2.Device.BrotherLabelPrint;
 using Cal2.Device.IntermecPC43t;
 using Cal2.Device.GodexEZ1100Plus;
 using Cal2.Dongles.Client.Interfaces;
+using WelteNixwareVersion = Cal2.Dongles.Client.Interfaces.WelteNixwareVersion;
 
 using Cal2.UserPlugs.UserPlugsBase;
 

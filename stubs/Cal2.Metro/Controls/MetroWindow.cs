@@ -47,6 +47,7 @@ namespace Cal2.Metro.Controls
             CommandBindings.Add(new CommandBinding(SystemCommands.MinimizeWindowCommand, (s, e) => SystemCommands.MinimizeWindow(this)));
             CommandBindings.Add(new CommandBinding(SystemCommands.MaximizeWindowCommand, (s, e) =>
             {
+                SetUseNoneWindowMaxButtonImage();
                 if (WindowState == WindowState.Maximized)
                     SystemCommands.RestoreWindow(this);
                 else
@@ -104,6 +105,24 @@ namespace Cal2.Metro.Controls
         }
 
         /// <summary>
+        /// A window that draws its own title row: the template's title bar is not shown.
+        /// </summary>
+        public bool IsNoTitlebarWindow
+        {
+            get { return !ShowTitleBar; }
+            set { ShowTitleBar = !value; }
+        }
+
+        /// <summary>
+        /// Called just before the window switches itself between maximised and normal (the
+        /// maximise command, a double click on the title bar), in the state before the switch; a
+        /// window that draws its own maximise button overrides this to change the button's image.
+        /// </summary>
+        public virtual void SetUseNoneWindowMaxButtonImage()
+        {
+        }
+
+        /// <summary>
         /// Brings the window to the front; a window that keeps a focus element overrides this to
         /// put the keyboard focus there.
         /// </summary>
@@ -130,7 +149,10 @@ namespace Cal2.Metro.Controls
             if (e.ClickCount == 2)
             {
                 if (ShowMaxRestoreButton && ResizeMode != ResizeMode.NoResize)
+                {
+                    SetUseNoneWindowMaxButtonImage();
                     WindowState = WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
+                }
                 return;
             }
             DragMove();

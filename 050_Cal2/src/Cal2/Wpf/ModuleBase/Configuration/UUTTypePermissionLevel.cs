@@ -9,6 +9,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         Calibration,
         DataManagement,
         TaskManagement,
-        UUTManagement
+        UUTManagement,
+        ACalStandaloneAndOnlineNotOnlySinTranCal
     }
 }

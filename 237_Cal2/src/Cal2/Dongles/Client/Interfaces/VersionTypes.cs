@@ -55,6 +55,24 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>A name the callers use; next free value.</summary>
         [EnumMember]
         XCalibration = 110,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        XCalXTool = 111,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        XCalXToolLite = 112,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        XCalLite = 113,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        ServerOrUnityVersion = 114,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        AfterSale = 115,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        ACal_1902S = 116,
     }
 
     /// <summary>
