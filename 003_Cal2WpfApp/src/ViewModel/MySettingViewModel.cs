@@ -1007,7 +1007,7 @@ namespace Cal2.Wpf.App.ViewModel
             ConfigMyEnvironmentDeviceCommand = new DelegateCommand(ConfigMyEnvironmentDevice);
             HIDModeScannerTypeList = HIDScannerType.GetHIDModeScannerType_HIDList();
             MakerTypeList = MakerType.GetAllMakerType();
-            IsContainTemperature = UUTTypeHelper.IsContainClassification(ProductCategoryType.Temperature);
+            IsContainTemperature = UUTTypeHelper.IsContainClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
             //Load扫描枪配置
             _UsbScannerConfigs = LoadUsbScannerConfig();
 

@@ -251,7 +251,7 @@ namespace Cal2.Util
         /// </summary>  
         /// <param name="fileName">源文件名</param>  
         /// <returns>新文件名</returns>  
-        public static string ChangeConflictFileName(string fileName)
+        public static string ChangeConflictFileName(this string fileName)
         {
             //声明返回值  
             string tmpFileName = string.Empty;
