@@ -25,13 +25,13 @@ using Cal2.Device.Base.DeviceInfo;
 using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Interfaces.Base;
 using System.Threading;
-using Selbera.Comm.Data.Keithley.UnitInformation;
 using System.Net;
 using Selbera.Comm.Devices.Keithley20XX;
 using Selbera.Comm.Devices.Keithley20XX.Data;
 using Cal2.Device.Base.ErrorMessage;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 
 
 namespace Cal2.Device.KeithleyMultimeter

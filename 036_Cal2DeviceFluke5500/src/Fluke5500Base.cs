@@ -8,7 +8,6 @@ using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Exceptions;
-using Cal2.Infrastructure.ExtensionMethods;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using System;
@@ -24,7 +23,6 @@ using Selbera.Comm.Devices.Fluke5500;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
-using Selbera.Infrastructure.UnitConverters;
 using Unit = Selbera.Domain.Unit;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 
@@ -168,16 +166,16 @@ namespace Cal2.Device.Fluke5500
                         if (Wpf.ModuleBase.SubUUTTypeConstant.IsTc(argument.SubUUTType.UUTTypeID))
                         {
                             var cjcType = argument.CJCType == Selbera.Comm.Data.Common.CJCType.External
-                                    ? Selbera.Comm.Devices.Fluke5500.CJCType.External
-                                    : Selbera.Comm.Devices.Fluke5500.CJCType.Internal;
+                                    ? Selbera.Comm.Devices.Fluke5500.CJCType.EXT
+                                    : Selbera.Comm.Devices.Fluke5500.CJCType.INT;
 
                             var fixValue = argument.FixedValue;
 
                             // Celsius is the default; any temperature unit other than F is sent as
                             // C.
-                            var unitType = Selbera.Comm.Devices.Fluke5500.Unit.C;
+                            var unitType = Selbera.Comm.Devices.Fluke5500.Unit.CEL;
                             if (argument.Unit == Selbera.Domain.Thermology.TemperatureUnit.F)
-                                unitType = Selbera.Comm.Devices.Fluke5500.Unit.F;
+                                unitType = Selbera.Comm.Devices.Fluke5500.Unit.FAR;
                             var r1 = _DeviceCommInstance.SetCJCType_TC(cjcType, fixValue, unitType);
                             if (!r1.IsCorrect)
                             {

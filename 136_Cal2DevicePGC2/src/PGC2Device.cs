@@ -16,15 +16,17 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.DPSEX;
-using Selbera.Comm.Devices.PGC2;
 using Selbera.Comm.HartProtocal;
 using System.Collections.Generic;
 using Selbera.Comm.Core;
 using System.Threading;
 using Selbera.Comm.Devices.Common;
+using Selbera.Comm.Devices.DPSEX;
+using Selbera.Comm.Devices.PGC2;
 using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;
+using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Device.PGC2
 {

@@ -12,9 +12,6 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Common;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Data.Common;
-using Selbera.Comm.Data.DPSEX;
-using Selbera.Comm.Devices.DPG2;
-using Selbera.Comm.Devices.DPSEX;
 using Selbera.Drivers.DriverInstaller;
 
 using Selbera.Domain;
@@ -31,6 +28,10 @@ using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Pressure;
 
 using Cal2.Device.Base;
+using Selbera.Comm.Data.DPSEX;
+using Selbera.Comm.Devices.DPG2;
+using Selbera.Comm.Devices.DPSEX;
+using PressureCalData = Selbera.Comm.Data.DPGW.PressureCalData;
 
 namespace Cal2.Device.P26.Base
 {

@@ -26,15 +26,12 @@ using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.BaseData.Entities;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.BaseData.ViewPresenter;
 using Cal2.Wpf.Modules.BaseData.Views;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.Modules.PressureScannerTestProgram.Domain;
 using Cal2.Wpf.Modules.PressureScannerTestProgram.Views;
 using Cal2.Wpf.Modules.TestProgramBase;
-using Cal2.Wpf.Modules.TestProgramBase.Classes;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.Wpf.Modules.UUT.ViewModels;
@@ -60,7 +57,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
     {
         private string _View;
 
-        private TestStroke _CurrStroke = TestStroke.Forward;
+        private TestStroke _CurrStroke = TestStroke.Asc;
 
         private int _PointCount = 0;
 
@@ -373,7 +370,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                         // In the specified-range rounding mode, each group keeps its own reference
                         // decimals. The value is captured here, after any adjustment for this
                         // group.
-                        if (GlobalParam.Instance.PressureScanner.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.SpecifiedRange)
+                        if (GlobalParam.Instance.PressureScanner.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.MatchTheDigitCountOfTheReference)
                         {
                             foreach (PressureScannerStationViewModel station in TestProgramStations)
                             {
@@ -546,7 +543,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
             ObservableCollection<CalibrationPointInfo> calibrationPoints = profile.GetPoints(startPointIndex, endpointIndex);
             // A null point list leaves the cycle without doing anything.
             if (calibrationPoints == null) return;
-            TestStroke[] strokes = new TestStroke[] { TestStroke.Forward, TestStroke.Backward };
+            TestStroke[] strokes = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             for (int t = 0; t < strokes.Length; t++)
             {
                 TestStroke stroke = strokes[t];
@@ -556,7 +553,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 // the first increment or decrement in the loop lands on the first point of the
                 // stroke.
                 int s = -1;
-                if (stroke == TestStroke.Backward)
+                if (stroke == TestStroke.Desc)
                 {
                     s = calibrationPoints.Count;
                 }
@@ -564,7 +561,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                 // same amount it moves s, so the loop always ends after Count points.
                 while (++n <= calibrationPoints.Count)
                 {
-                    if (stroke == TestStroke.Forward)
+                    if (stroke == TestStroke.Asc)
                     {
                         s += 1;
                         // The previous and next flags are set from the position just reached:
@@ -580,7 +577,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                         _CanCalNextPoint = (s >= 0);
                     }
 
-                    if (stroke == TestStroke.Forward)
+                    if (stroke == TestStroke.Asc)
                     {
                         PointIndex = startPointIndex + s;
                     }
@@ -596,7 +593,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     // its data is copied from PointIndex - 1 and it is not measured again. It is
                     // measured again only when the profile over-pressures at a non-negative top
                     // point, or when the operator has stepped back onto it.
-                    if (stroke == TestStroke.Backward && n == 1 && (!CalibrationProfile.IsOverPressure || calibrationPoints[s].SetPoint < 0) &&
+                    if (stroke == TestStroke.Desc && n == 1 && (!CalibrationProfile.IsOverPressure || calibrationPoints[s].SetPoint < 0) &&
                         ProgramStatus != TestProgramStatus.CalPreviousPoint)
                     {
                         for (int i = 0; i < UUTTestPanels.Count; i++)
@@ -682,7 +679,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     for (int i = 0; i < UUTTestPanels.Count; i++)
                     {
                         (UUTTestPanels[i].UUTTestData as JJF329_2022_TestData).TestDataGroup[groupIndex].SelectedPressureSetPointData = GetSingleSetPointData((UUTTestPanels[i].UUTTestData as JJF329_2022_TestData).TestDataGroup[groupIndex], PointIndex, CycleIndex);
-                        if (stroke == TestStroke.Forward)
+                        if (stroke == TestStroke.Asc)
                         {
                             (UUTTestPanels[i].UUTTestData as JJF329_2022_TestData).TestDataGroup[groupIndex].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
                             (UUTTestPanels[i].UUTTestData as JJF329_2022_TestData).TestDataGroup[groupIndex].SelectedPressureSetPointData.FinishTestDate = null;
@@ -701,7 +698,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     {
                         // Pausing here undoes this step's advance of s and n, so the next pass
                         // through the loop repeats the same point.
-                        if (stroke == TestStroke.Forward) s -= 1; else s += 1;
+                        if (stroke == TestStroke.Asc) s -= 1; else s += 1;
                         n -= 1;
                         continue;
                     }
@@ -719,7 +716,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                         }
                         catch (PressureControllerSetPressureException ex)
                         {
-                            if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.gas_is_going_out_of)
+                            if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                             {
                                 MessageBoxResult result = MessageBoxResult.None;
                                 DispatcherInvoke(new Action(() =>
@@ -802,8 +799,8 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                                         }
                                         if (!RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Measure ||
-                                                RealControllerValue.ControlMode == PressureControlMode.VentHold)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                                RealControllerValue.ControlMode == PressureControlMode.Control)
                                                 PressureControllerControlState = true;
 
                                             if (!RealControllerValue.StableState)
@@ -858,8 +855,8 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                                         }
                                         if (!RealControllerValue.IsFault)
                                         {
-                                            if (RealControllerValue.ControlMode == PressureControlMode.Measure ||
-                                                RealControllerValue.ControlMode == PressureControlMode.VentHold)
+                                            if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                                RealControllerValue.ControlMode == PressureControlMode.Control)
                                                 PressureControllerControlState = true;
                                             PressureControllerStableState = IsStableByReferenceJudge(minTolerance);
                                         }
@@ -1003,7 +1000,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
                     if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (stroke == TestStroke.Forward) s -= 1; else s += 1;
+                        if (stroke == TestStroke.Asc) s -= 1; else s += 1;
                         n -= 1;
                         continue;
                     }
@@ -1013,7 +1010,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     }
                     else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (stroke == TestStroke.Forward)
+                        if (stroke == TestStroke.Asc)
                         {
                             // Stepping back subtracts 2 because the top of the loop adds 1 back.
                             // The net result is one point back, and nothing moves when s is
@@ -1042,7 +1039,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
                     // For a zero point on the backward stroke, the scanner zero step runs before
                     // the readings are taken, unless the instrument recognizer is enabled.
-                    if (stroke == TestStroke.Backward && CurrentSetPoint?.SetPoint == 0 && !EnabledInstrumentReconginer)
+                    if (stroke == TestStroke.Desc && CurrentSetPoint?.SetPoint == 0 && !EnabledInstrumentReconginer)
                     {
                         IsZero();
                     }
@@ -1072,7 +1069,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                             allIsReal = false;
                         }
 
-                        if (stroke == TestStroke.Forward || stroke == TestStroke.Backward)
+                        if (stroke == TestStroke.Asc || stroke == TestStroke.Desc)
                         {
                             if (WorkingReference != null && WorkingReference.CommInstance != null && WorkingReference.CommInstance.IsVirtualed)
                             {
@@ -1124,7 +1121,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                             {
                                 if (RealControllerValue != null && !RealControllerValue.IsFault)
                                 {
-                                    if (RealControllerValue.ControlMode == PressureControlMode.Measure)
+                                    if (RealControllerValue.ControlMode == PressureControlMode.Control)
                                         PressureControllerControlState = true;
                                 }
                             }
@@ -1162,7 +1159,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
                     if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (stroke == TestStroke.Forward) s -= 1; else s += 1;
+                        if (stroke == TestStroke.Asc) s -= 1; else s += 1;
                         n -= 1;
                         continue;
                     }
@@ -1174,7 +1171,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     }
                     else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (stroke == TestStroke.Forward)
+                        if (stroke == TestStroke.Asc)
                         {
                             if (s > 0) { s -= 2; n -= 2; continue; }
                         }
@@ -1187,7 +1184,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     {
                         PressureScannerSetPointData singleSetPointData = GetSingleSetPointData((UUTTestPanels[i].UUTTestData as JJF329_2022_TestData).TestDataGroup[groupIndex], PointIndex, CycleIndex);
 
-                        if (stroke == TestStroke.Forward || stroke == TestStroke.Backward)
+                        if (stroke == TestStroke.Asc || stroke == TestStroke.Desc)
                         {
                             singleSetPointData.RefValue = RealReferencePressure.P;
                             // The reference and channel strings are rounded to the decimals stored
@@ -1214,13 +1211,13 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
 
                     // Over-pressure is applied only on the forward stroke, at the points the
                     // profile marks for it.
-                    if (stroke == TestStroke.Forward && profile.RequiredExecuteOverPressureOfJJG(PointIndex))
+                    if (stroke == TestStroke.Asc && profile.RequiredExecuteOverPressureOfJJG(PointIndex))
                     {
                         OverPressureInfo overPressureInfo = ExecuteOverPressure();
                         // 自动超压后暂停 进度回滚一步 结束暂停时再次检测更新
                         if (ProgramStatus == TestProgramStatus.Pausing || ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (stroke == TestStroke.Forward) s -= 1; else s += 1;
+                            if (stroke == TestStroke.Asc) s -= 1; else s += 1;
                             n -= 1;
                         }
                         else
@@ -1231,7 +1228,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                             }
                             else if (ProgramStatus == TestProgramStatus.CalPreviousPoint)
                             {
-                                if (stroke == TestStroke.Forward)
+                                if (stroke == TestStroke.Asc)
                                 {
                                     if (s > 0) { s -= 2; n -= 2; continue; }
                                 }
@@ -1393,14 +1390,14 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     DispatcherInvoke(new Action(() =>
                     {
                         ExercisePoints = new ObservableCollection<CalibrationPointInfo>();
-                        // The exercise order follows the range type: upper then lower for an up
-                        // range, lower then upper for a drop range. A compound range ends at zero.
-                        if (CurrentProfile.Range.RangeType == PressureRangeType.UpRange)
+                        // The exercise order follows the range type: upper then lower for a positive
+                        // range, lower then upper for a negative range. A compound range ends at zero.
+                        if (CurrentProfile.Range.RangeType == PressureRangeType.Positive)
                         {
                             ExercisePoints.Add(new CalibrationPointInfo(CurrentProfile.Range.Up));
                             ExercisePoints.Add(new CalibrationPointInfo(CurrentProfile.Range.Down));
                         }
-                        else if (CurrentProfile.Range.RangeType == PressureRangeType.DropRange)
+                        else if (CurrentProfile.Range.RangeType == PressureRangeType.Negative)
                         {
                             ExercisePoints.Add(new CalibrationPointInfo(CurrentProfile.Range.Down));
                             ExercisePoints.Add(new CalibrationPointInfo(CurrentProfile.Range.Up));
@@ -1861,9 +1858,9 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
         {
             if (TestConfiguration != null)
             {
-                // The scanner program always uses the station layout with six stations.
+                // The scanner program always uses the horizontal station layout.
                 TestConfiguration.UsingTraditionalModel = false;
-                TestConfiguration.StationLayoutMethod = LayoutMethod.SixStation;
+                TestConfiguration.StationLayoutMethod = LayoutMethod.Horizontal;
             }
             IsSupportStation = true;
             StationSetting = new PressureScannerStationModeConfigViewModel(IsGen2Recognizer, TestConfiguration);
@@ -2049,11 +2046,11 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
         public override void OnActivatedWindow()
         {
             if (TestConfiguration == null || UUTTestPanels == null || UUTTestPanels.Count == 0) return;
-            // Initialization on activation runs only once. Entries from the domain or from a group
-            // task keep the flag set, so they run it again on the next activation.
+            // Initialization on activation runs only once. Entries from the UUT type or from the test
+            // queue keep the flag set, so they run it again on the next activation.
             if (!firstActivated) return;
 
-            if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.DomainToTestProgram && TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.OpenGroupTask)
+            if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.UUTType && TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.MyUUTTestQueue)
             {
                 firstActivated = false;
             }
@@ -2273,7 +2270,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                         break;
                     if (ProgramStatus == TestProgramStatus.Finished)
                         break;
-                    PressureControllerControlState = (RealControllerValue.ControlMode == PressureControlMode.Measure || RealControllerValue.ControlMode == PressureControlMode.VentHold);
+                    PressureControllerControlState = (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control);
                     PressureControllerStableState = RealControllerValue.StableState;
 
                     if (ProgramStatus == TestProgramStatus.CalNextPoint)
@@ -2346,7 +2343,7 @@ namespace Cal2.Wpf.Modules.PressureScannerTestProgram.ViewModels
                     }
                     catch (PressureControllerSetPressureException ex)
                     {
-                        if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.gas_is_going_out_of)
+                        if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                         {
                             MessageBoxResult result = MessageBoxResult.None;
                             DispatcherInvoke(new Action(() =>

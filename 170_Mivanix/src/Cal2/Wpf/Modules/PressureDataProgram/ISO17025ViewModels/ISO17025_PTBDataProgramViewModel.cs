@@ -12,13 +12,10 @@ using Cal2.Wpf.Modules.PressureDataProgram;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels;
-using Cal2.Wpf.Modules.PressureDataProgram.ISOViews;
 using Cal2.Wpf.Business.Helper;
 
-using Cal2.Wpf.Business.Base.ImportMasterData;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Business.Base.InstrumentRecognizer;
-using Cal2.Wpf.Business.Base.UUTCheck;
 
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
@@ -38,10 +35,8 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Flows;
 
 using Cal2.Util;
-using Cal2.Platform.Log;
 
 using Cal2.Metro;
 
@@ -1859,19 +1854,19 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
 
             if (!string.IsNullOrEmpty(setPointData.AscNotTappedImageFileID))
             {
-                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.AscNotTappedImageFileID, setPointData.AscNotTappedValueString, TestStroke.Ascending, false));
+                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.AscNotTappedImageFileID, setPointData.AscNotTappedValueString, TestStroke.Asc, false));
             }
             if (!string.IsNullOrEmpty(setPointData.AscTappedImageFileID))
             {
-                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.AscTappedImageFileID, setPointData.AscTappedValueString, TestStroke.Ascending, true));
+                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.AscTappedImageFileID, setPointData.AscTappedValueString, TestStroke.Asc, true));
             }
             if (!string.IsNullOrEmpty(setPointData.DescNotTappedImageFileID))
             {
-                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.DescNotTappedImageFileID, setPointData.DescNotTappedValueString, TestStroke.Descending, false));
+                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.DescNotTappedImageFileID, setPointData.DescNotTappedValueString, TestStroke.Desc, false));
             }
             if (!string.IsNullOrEmpty(setPointData.DescTappedImageFileID))
             {
-                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.DescTappedImageFileID, setPointData.DescTappedValueString, TestStroke.Descending, true));
+                imageOfReading.Add(new ImageOfDialPressureGaugeReading(record, setPointData.DescTappedImageFileID, setPointData.DescTappedValueString, TestStroke.Desc, true));
             }
 
             return imageOfReading;

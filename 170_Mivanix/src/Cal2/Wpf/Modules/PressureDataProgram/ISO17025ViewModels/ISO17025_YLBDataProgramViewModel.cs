@@ -8,9 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.DataAccess;
 using Cal2.DataAccess.DataClass;
-using Cal2.DataAccess.MstDataClass;
-using Cal2.DataAccess.MstDataClass.DataClass;
-using Cal2.DataAccess.TaskDataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
@@ -32,7 +29,6 @@ using Cal2.Wpf.Business.ViewModels;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Cal2.Wpf.Modules.PressureDataProgram.Business;
 using Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels;
 using Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels;
 using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
@@ -1392,7 +1388,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             else
             {
                 profile.Range = pInfo.Range;
-                profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                 profile.SetPointNumber = GlobalParam.Instance.PressureTransmitter.ZeroPointOneAccuracySetPointNumber;
                 profile.NegativeSetPointNumber = 0;
                 profile.Points = profile.AutoDivideSetPoints();
@@ -1734,12 +1730,12 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
 
             if (!String.IsNullOrEmpty(setPointData.AscImageFileID))
             {
-                readingImageInfos.Add(new ImageOfReading(record, setPointData.AscImageFileID, setPointData.AscUUTValueString, TestStroke.Ascending));
+                readingImageInfos.Add(new ImageOfReading(record, setPointData.AscImageFileID, setPointData.AscUUTValueString, TestStroke.Asc));
             }
 
             if (!String.IsNullOrEmpty(setPointData.DescImageFileID))
             {
-                readingImageInfos.Add(new ImageOfReading(record, setPointData.DescImageFileID, setPointData.DescUUTValueString, TestStroke.Descending));
+                readingImageInfos.Add(new ImageOfReading(record, setPointData.DescImageFileID, setPointData.DescUUTValueString, TestStroke.Desc));
             }
 
             return readingImageInfos;

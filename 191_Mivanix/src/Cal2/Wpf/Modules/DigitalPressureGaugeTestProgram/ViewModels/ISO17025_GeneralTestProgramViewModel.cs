@@ -176,7 +176,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         ISO17025_DigitalPressureGauge_TestData td = this.UUTTestPanels[i].UUTTestData as ISO17025_DigitalPressureGauge_TestData;
                         RoundTripDigitalPressureGaugeSetPointData pd = td.PressureData[PointIndex * this.CycleCount + this.CycleIndex - 1];
 
-                        if (this.CurrStroke == TestStroke.Ascent)
+                        if (this.CurrStroke == TestStroke.Asc)
                         {
                             if (!double.IsNaN(pd.AscUUTValue))
                                 uutPanelVM.UUTValue = pd.AscUUTValue;
@@ -203,7 +203,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
         /// <summary>
         /// 当前测试压力状态（升压测试或降压测试）
         /// </summary>
-        private TestStroke _CurrStroke = TestStroke.Ascent;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         public TestStroke CurrStroke
         {
             get { return this._CurrStroke; }
@@ -350,7 +350,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         // With 5 points and NegativeSetPointNumber = 3, the first call covers
                         // profile indexes 1..0 and the second covers 2..4. A value of 1 or less
                         // has no separate negative segment, so the whole profile runs as one.
-                        if (profile.Range.RangeType == PressureRangeType.NormalNegative && profile.isPointsInAscOrder() && profile.NegativeSetPointNumber > 1)
+                        if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder() && profile.NegativeSetPointNumber > 1)
                         {
                             this.CalibratePointsForCurrentCycle(profile.NegativeSetPointNumber - 2, 0, isNegative: true);
                             this.CalibratePointsForCurrentCycle(profile.NegativeSetPointNumber - 1, profile.Points.Count - 1);
@@ -444,11 +444,11 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
             TestStroke[] strokes = null;
             if (profile.DivisionMethod == CalibrationPointDivisionMethod.OneWay)
             {
-                strokes = new TestStroke[] { TestStroke.Ascent };
+                strokes = new TestStroke[] { TestStroke.Asc };
             }
             else
             {
-                strokes = new TestStroke[] { TestStroke.Ascent, TestStroke.Descent };
+                strokes = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             }
 
             for (int j = 0; j < strokes.Length; j++)
@@ -457,7 +457,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                 CurrStroke = currStroke;
                 int i = 0;
                 int pointIndex = -1;
-                if (currStroke == TestStroke.Descent)
+                if (currStroke == TestStroke.Desc)
                 {
                     // Starting one past the end lets the first decrement below land on the last
                     // point, so the descent walks the list in reverse.
@@ -470,7 +470,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                 // step lands on the intended point.
                 while ((i = i + 1) <= points.Count)
                 {
-                    if (currStroke == TestStroke.Ascent)
+                    if (currStroke == TestStroke.Asc)
                     {
                         #region 升压测试
 
@@ -534,7 +534,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                      * 下降过程的第一个压力点即上升过程的最后一个压力点，
                      * 则下降过程使用上升过程的基准数据和被检表示值
                     */
-                    if (currStroke == TestStroke.Descent && i == 1 &&
+                    if (currStroke == TestStroke.Desc && i == 1 &&
                         ((!profile.IsOverPressure && !profile.IsComRange) ||
                          (profile.IsComRange && ((!profile.IsOverPressure2 && isNegative) || (!profile.IsOverPressure && !isNegative)))) &&
                         this.ProgramStatus != TestProgramStatus.CalPreviousPoint)
@@ -677,7 +677,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                         {
                                             td.PressureDataFinalResult[i2].IsCalibrating = false;
                                         }
-                                        if (this.CurrStroke == TestStroke.Ascent)
+                                        if (this.CurrStroke == TestStroke.Asc)
                                         {
                                             if (i2 > this.PointIndex)
                                             {
@@ -688,7 +688,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                                 td.PressureDataFinalResult[i2].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                             }
                                         }
-                                        else if (this.CurrStroke == TestStroke.Descent)
+                                        else if (this.CurrStroke == TestStroke.Desc)
                                         {
                                             if (i2 < this.PointIndex)
                                             {
@@ -736,7 +736,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                         {
                                             td.PressureDataFinalResult[i2].IsCalibrating = false;
                                         }
-                                        if (this.CurrStroke == TestStroke.Ascent)
+                                        if (this.CurrStroke == TestStroke.Asc)
                                         {
                                             if (i2 < this.PointIndex)
                                             {
@@ -747,7 +747,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                                 td.PressureDataFinalResult[i2].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                             }
                                         }
-                                        else if (this.CurrStroke == TestStroke.Descent)
+                                        else if (this.CurrStroke == TestStroke.Desc)
                                         {
                                             if (i2 > this.PointIndex)
                                             {
@@ -770,7 +770,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                             // panel shows the entry being filled. The start time is stamped only
                             // on ascent, because descent fills the same slot that ascent opened.
                             this.UUTTestPanels[uutPanelIndex].SelectedPressureSetPointData = (SetPointDataBase)(td.PressureData[PointIndex * this.CycleCount + this.CycleIndex - 1]);
-                            if (currStroke == TestStroke.Ascent)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 this.UUTTestPanels[uutPanelIndex].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
                                 this.UUTTestPanels[uutPanelIndex].SelectedPressureSetPointData.FinishTestDate = null;
@@ -821,7 +821,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                 // the operator chooses. Yes skips this point and nothing is stored
                                 // for it. No ends this segment. Any other controller error is
                                 // rethrown to CalibrationProcess.
-                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetPointFlowOut)
+                                if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                 {
                                     MessageBoxResult result = MessageBoxResult.None;
 
@@ -922,7 +922,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                                 continue;
                                             }
 
-                                            if (this.RealControllerValue.ControlMode == PressureControlMode.Brake || this.RealControllerValue.ControlMode == PressureControlMode.Control)
+                                            if (this.RealControllerValue.ControlMode == PressureControlMode.Control || this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 this.PressureControllerControlState = true;
                                             }
@@ -968,7 +968,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                                 continue;
                                             }
 
-                                            if (this.RealControllerValue.ControlMode == PressureControlMode.Brake || this.RealControllerValue.ControlMode == PressureControlMode.Control)
+                                            if (this.RealControllerValue.ControlMode == PressureControlMode.Control || this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 this.PressureControllerControlState = true;
                                             }
@@ -1007,7 +1007,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                                                 continue;
                                             }
 
-                                            if (this.RealControllerValue.ControlMode == PressureControlMode.Brake || this.RealControllerValue.ControlMode == PressureControlMode.Control)
+                                            if (this.RealControllerValue.ControlMode == PressureControlMode.Control || this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                             {
                                                 this.PressureControllerControlState = true;
                                             }
@@ -1132,7 +1132,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Ascent) pointIndex--;
+                            if (currStroke == TestStroke.Asc) pointIndex--;
                             else pointIndex++;
                             i--;
                             continue;
@@ -1142,7 +1142,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Ascent)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 // Stepping 2 back lets the single forward step at the top land on
                                 // the previous point. At the first point of the stroke there is
@@ -1184,7 +1184,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         // At the zero point on descent the program waits for the controller to
                         // reach zero before reading. With recognition enabled, this wait happens
                         // later, inside the auto-read branch.
-                        if (currStroke == TestStroke.Descent &&
+                        if (currStroke == TestStroke.Desc &&
                             (this.CurrentSetPoint == null ? false : (this.CurrentSetPoint.SetPoint == 0)))
                         {
                             if (!this.EnabledInstrumentReconginer)
@@ -1214,7 +1214,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                             ISO17025_DigitalPressureGauge_TestData td = this.UUTTestPanels[k].UUTTestData as ISO17025_DigitalPressureGauge_TestData;
                             RoundTripDigitalPressureGaugeSetPointData pd = td.PressureData[PointIndex * this.CycleCount + this.CycleIndex - 1];
 
-                            if (currStroke == TestStroke.Ascent)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 // With a virtual reference, the reference is prefilled from the
                                 // stored value of this stroke, or from the set point when nothing
@@ -1271,7 +1271,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                             // paused instead of collecting values it cannot read.
                             if (this.IsAutoReaderOnLine())
                             {
-                                if (currStroke == TestStroke.Descent && (this.CurrentSetPoint == null ? false : (this.CurrentSetPoint.SetPoint == 0)))
+                                if (currStroke == TestStroke.Desc && (this.CurrentSetPoint == null ? false : (this.CurrentSetPoint.SetPoint == 0)))
                                 {
                                     IsZero();
                                 }
@@ -1309,7 +1309,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                             {
                                 if (this.RealControllerValue != null && !this.RealControllerValue.IsFault)
                                 {
-                                    if (this.RealControllerValue.ControlMode == PressureControlMode.Brake)
+                                    if (this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                     {
                                         this.PressureControllerControlState = true;
                                     }
@@ -1352,7 +1352,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
 
                         if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Ascent)
+                            if (currStroke == TestStroke.Asc)
                                 pointIndex--;
                             else
                                 pointIndex++;
@@ -1368,7 +1368,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Ascent)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1402,7 +1402,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                             ISO17025_DigitalPressureGauge_TestData td = this.UUTTestPanels[p].UUTTestData as ISO17025_DigitalPressureGauge_TestData;
                             RoundTripDigitalPressureGaugeSetPointData pd = td.PressureData[PointIndex * this.CycleCount + this.CycleIndex - 1];
 
-                            if (currStroke == TestStroke.Ascent)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 pd.AscRefValue = this.RealReferencePressure.P;
                                 pd.AscUUTValue = (this.UUTTestPanels[p] as ISO17025_DigitalPressureGaugeTestPanelViewModel).UUTValue;
@@ -1446,7 +1446,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
 
                     // The overpressure check runs after each ascent point, and only for round-trip
                     // profiles. The profile decides at which point index it is required.
-                    if (currStroke == TestStroke.Ascent && profile.DivisionMethod != CalibrationPointDivisionMethod.OneWay)
+                    if (currStroke == TestStroke.Asc && profile.DivisionMethod != CalibrationPointDivisionMethod.OneWay)
                     {
                         if (this.CalibrationProfile.RequiredExecuteOverPressureOfJJG(this.PointIndex))
                         {
@@ -1483,7 +1483,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                     ISO17025_DigitalPressureGauge_TestData td = this.UUTTestPanels[p].UUTTestData as ISO17025_DigitalPressureGauge_TestData;
                     RoundTripDigitalPressureGaugeSetPointData pd = td.PressureData[PointIndex * this.CycleCount + this.CycleIndex - 1];
 
-                    if (currStroke == TestStroke.Ascent)
+                    if (currStroke == TestStroke.Asc)
                     {
                         if (!double.IsNaN(pd.AscUUTValue))
                             uutPanelVM.UUTValue = pd.AscUUTValue;
@@ -1921,8 +1921,8 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                 }
                 if (!allValid && errorNames.Count > 0)
                 {
-                    string names = string.Join(Environment.NewLine, errorNames);
-                    ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DIGITALGAUGEATMINFOERROR") + Environment.NewLine + names);
+                    string names = string.Join(System.Environment.NewLine, errorNames);
+                    ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DIGITALGAUGEATMINFOERROR") + System.Environment.NewLine + names);
                     return false;
                 }
             }
@@ -1981,7 +1981,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         }
                         else
                         {
-                            ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DUTADJUSTMENTDATEUPDATED") + Environment.NewLine + string.Join(",", successfulUUTList));
+                            ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DUTADJUSTMENTDATEUPDATED") + System.Environment.NewLine + string.Join(",", successfulUUTList));
                         }
                     }
                 }
@@ -2494,7 +2494,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
             if (invalidPanelNames.Count == 0)
                 return true;
 
-            string names = string.Join(Environment.NewLine, invalidPanelNames);
+            string names = string.Join(System.Environment.NewLine, invalidPanelNames);
             List<ACalMessageBoxButton> btns = new List<ACalMessageBoxButton>() 
                     {
                         new ACalMessageBoxButton()
@@ -2509,7 +2509,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                         }
 
                     };
-            MessageBoxResult result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRESOLUTIONWITHWRITEANDREC") + Environment.NewLine + names, btns,MessageBoxResult.No);
+            MessageBoxResult result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRESOLUTIONWITHWRITEANDREC") + System.Environment.NewLine + names, btns,MessageBoxResult.No, 0);
             // Testing goes ahead unless the operator answers No.
             return !(result == MessageBoxResult.No);
         }
@@ -3164,7 +3164,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                     if (this.ProgramStatus == TestProgramStatus.Finished)
                         break;
 
-                    this.PressureControllerControlState = this.RealControllerValue.ControlMode == PressureControlMode.Brake || this.RealControllerValue.ControlMode == PressureControlMode.Control;
+                    this.PressureControllerControlState = this.RealControllerValue.ControlMode == PressureControlMode.Control || this.RealControllerValue.ControlMode == PressureControlMode.Control;
                     this.PressureControllerStableState = this.RealControllerValue.StableState;
 
                     if (this.ProgramStatus == TestProgramStatus.CalNextPoint)
@@ -3236,7 +3236,7 @@ namespace Cal2.Wpf.Modules.DigitalPressureGaugeTestProgram.ViewModels
                 }
                 catch (PressureControllerSetPressureException ex)
                 {
-                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetPointFlowOut)
+                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                     {
                         MessageBoxResult result = MessageBoxResult.None;
 

@@ -15,15 +15,11 @@ using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
-using Cal2.Metrology.Util;
-using Cal2.UI;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Windows.Services;
-using Cal2.Wpf.Business.Business;
 using Cal2.Wpf.Business.Helper;
-using Cal2.Wpf.DialogService;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.DataProgramBase.DataStruct;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
@@ -41,14 +37,13 @@ using Cal2.MetrologyBase;
 using System.Collections.ObjectModel;
 using Microsoft.Research.DynamicDataDisplay.Charts;
 
-using Cal2.MetrologyBase.Mathematics;
 using System.Diagnostics;
 using Cal2Chart.Helper;
 using Selbera.Domain;
-using Cal2.Interfaces;
 
 namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
 {
+    using UUT = Cal2.DomainModel.UUT;
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("Cal2DataProgram_TCTransmittersVM")]
     public class TCTransmittersDataProgramViewModel : DataProgramViewModelBase
@@ -542,7 +537,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
                 retVal.UUTType = uutConfiguration.CurrentUUTType;
             }
 
-            retVal.CallEntry = TestProgramConfiguration.TestProgramCallEntry.OutsideCall;
+            retVal.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             retVal.UUTObjects = new ObservableCollection<UUTBaseInfo>();
             retVal.UUTObjects.Add(uutBaseInfo);
 
@@ -941,7 +936,7 @@ namespace Cal2.Wpf.Modules.Process31XDataProgram.ViewModels
             profile.ValueUnit = pInfo.UnitSelected.Display;
             profile.Cycles = 1;
             profile.SetPointNumber = 5;
-            profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+            profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
             // Set points are regenerated from the new range. Any earlier points are replaced.
             profile.Points = profile.AutoDivideSetPoints(CalRecord.UUTConfiguration);
             return profile;

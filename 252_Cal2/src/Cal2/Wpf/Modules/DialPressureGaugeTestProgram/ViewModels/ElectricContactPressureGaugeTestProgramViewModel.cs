@@ -16,7 +16,6 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Modules.BaseData;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
-using Cal2.Wpf.Modules.Dialogs.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Entities;
@@ -26,7 +25,6 @@ using Cal2.Wpf.Modules.UUT.Entities;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using System.Threading.Tasks;
 using Cal2.Wpf.Modules.BaseData.Views;
-using Cal2.Wpf.Modules.Dialogs.Events;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
@@ -56,7 +54,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
         #region Public Properties
 
-        private TestStroke _CurrStroke = TestStroke.Advance;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         public TestStroke CurrStroke { get { return _CurrStroke; } set { SetPropertyValue(ref _CurrStroke, value); } }
 
         /// <summary>

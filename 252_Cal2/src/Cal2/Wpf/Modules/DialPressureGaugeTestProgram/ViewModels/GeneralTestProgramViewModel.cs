@@ -30,7 +30,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Util;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -58,7 +57,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
         /// <summary>
         /// 当前行程0上行（升程），1下行（降程）
         /// </summary>
-        private TestStroke _CurrStroke = TestStroke.Ascending;
+        private TestStroke _CurrStroke = TestStroke.Asc;
 
         /// <summary>当前的检定行程</summary>
         public TestStroke CurrStroke { get { return _CurrStroke; } set { SetPropertyValue(ref _CurrStroke, value, "CurrStroke"); } }
@@ -236,7 +235,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // 点索引需要和界面显示保持联系，界面显示编号基于1开始,点索引负，设置点为零。点索引从0开始
                     this.PointIndex = -1;
 
-                    if (calibrationProfile.Range.RangeType == PressureRangeType.Combine &&
+                    if (calibrationProfile.Range.RangeType == PressureRangeType.Compound &&
                         calibrationProfile.isPointsInAscOrder() &&
                         calibrationProfile.Points.Any(t => t.SetPoint < 0))
                     {
@@ -322,7 +321,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (currentCalPoints == null)
                 return;
 
-            var strokes = new TestStroke[] { TestStroke.Ascending, TestStroke.Descending };
+            var strokes = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             for (int i = 0; i < strokes.Length; i++)
             {
                 var currStroke = strokes[i];
@@ -335,7 +334,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                 var pointIndex = -1; //检定点索引并初始化
 
-                if (currStroke == TestStroke.Descending)
+                if (currStroke == TestStroke.Desc)
                 {
                     // Descending starts one past the last point because the body decrements before
                     // use. With 5 points the first descending pointIndex is 4.
@@ -351,7 +350,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 while ((strokeIndex = strokeIndex + 1) <= currentCalPoints.Count)
                 {
                     // 当前索引比较  根据检测方向判断
-                    if (currStroke == TestStroke.Ascending)
+                    if (currStroke == TestStroke.Asc)
                     {
                         pointIndex += 1;
                         _CanCalPreviousPoint = (pointIndex > 0);
@@ -368,7 +367,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             this.IsShowRightDirectionArrow = true;
                         }
                     }
-                    else if (currStroke == TestStroke.Descending)
+                    else if (currStroke == TestStroke.Desc)
                     {
                         if (this.DefaultDescEqualAsc)
                         {
@@ -393,7 +392,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // 根据方向获取列表实际的点索引( 负方向 定点从检定定点最大值开始到检定定点最小值  负方向根据正负定点分开判断 , 正方向 从0 开始)
                     this.PointIndex = startPointIndex > endpointIndex ? startPointIndex - pointIndex : pointIndex + startPointIndex;
                     // 如果在降程时检定点与升程相同且在读取端正在读取的话不用控制
-                    if (currStroke == TestStroke.Descending && strokeIndex == 1
+                    if (currStroke == TestStroke.Desc && strokeIndex == 1
                         && (!calibrationProfile.IsOverPressure && !calibrationProfile.IsComRange
                         || calibrationProfile.IsComRange && ((!calibrationProfile.IsOverPressure2 && isNegative)
                         || (!calibrationProfile.IsOverPressure && !isNegative)))
@@ -511,7 +510,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         testData.PressureDataFinalResult[p].IsCalibrating = false;
                                     }
-                                    if (CurrStroke == TestStroke.Ascending)
+                                    if (CurrStroke == TestStroke.Asc)
                                     {
                                         if (p > this.PointIndex)
                                         {
@@ -522,7 +521,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                             testData.PressureDataFinalResult[p].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                         }
                                     }
-                                    else if (CurrStroke == TestStroke.Descending)
+                                    else if (CurrStroke == TestStroke.Desc)
                                     {
                                         if (p < this.PointIndex)
                                         {
@@ -565,7 +564,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                     {
                                         testData.PressureDataFinalResult[p].IsCalibrating = false;
                                     }
-                                    if (CurrStroke == TestStroke.Ascending)
+                                    if (CurrStroke == TestStroke.Asc)
                                     {
                                         if (p < this.PointIndex)
                                         {
@@ -576,7 +575,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                             testData.PressureDataFinalResult[p].IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
                                         }
                                     }
-                                    else if (CurrStroke == TestStroke.Descending)
+                                    else if (CurrStroke == TestStroke.Desc)
                                     {
                                         if (p > this.PointIndex)
                                         {
@@ -597,7 +596,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         // Assumes testData is a JJG52 record. A null here would throw, and the
                         // outer handler would end the run.
                         this.UUTTestPanels[j].SelectedPressureSetPointData = testData.PressureDataFinalResult[this.PointIndex][this.CycleIndex - 1];
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                         {
                             // A new ascending attempt restarts timing, even if an earlier try at
                             // this point did not finish.
@@ -606,7 +605,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                     }
                     // 跳过零点检定状态判断 自动检定程序自动计算零点检定结果记录
-                    if (calibrationProfile.IsZeroPointCalSkipped && (CurrStroke == TestStroke.Ascending || !calibrationProfile.IsZeroPointParticipateDESCCal) && CurrentSetPoint.SetPoint == 0)
+                    if (calibrationProfile.IsZeroPointCalSkipped && (CurrStroke == TestStroke.Asc || !calibrationProfile.IsZeroPointParticipateDESCCal) && CurrentSetPoint.SetPoint == 0)
                     {
                         for (int j = 0; j < UUTTestPanels.Count; j++)
                         {
@@ -617,7 +616,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // The value is converted into the gauge's own unit, because result
                             // rows are stored per gauge unit.
                             var value = PointUnitTransfer(CurrentSetPoint.SetPoint, CalibrationProfile.Range.Unit, currentUut, out _);
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 uutData.AscRefValue = value;
                                 uutData.AscNotTappedRefValue = value;
@@ -730,7 +729,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         {
                             // Redo or pause: undo both the point step and the stroke count, so the
                             // next pass of the loop lands on the same point again.
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                                 pointIndex -= 1;
                             else
                                 pointIndex += 1;
@@ -747,7 +746,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -782,7 +781,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // Only the current stroke's fields are written, except when
                             // DefaultDescEqualAsc also fills the descending fields from the
                             // ascending values.
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 // 当前表头值
                                 if (calibrationProfile.CalibrationMethod == PressureCalibrationMethod.DUTTargeting)
@@ -850,7 +849,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 }
 
                             }
-                            else if (currStroke == TestStroke.Descending)
+                            else if (currStroke == TestStroke.Desc)
                             {
                                 // 当前表头值
                                 if (calibrationProfile.CalibrationMethod == PressureCalibrationMethod.DUTTargeting)
@@ -902,7 +901,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
 
                         //超压控制
-                        if (currStroke == TestStroke.Ascending
+                        if (currStroke == TestStroke.Asc
                             && calibrationProfile.RequiredExecuteOverPressureOfJJG(this.PointIndex))
                         {
                             var overPressureInfo = ExecuteOverPressure();
@@ -910,7 +909,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             // collection, because the user may act during overpressure.
                             if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                             {
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                     pointIndex -= 1;
                                 else
                                     pointIndex += 1;
@@ -923,7 +922,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                             {
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                 {
                                     if (pointIndex > 0)
                                     {
@@ -1009,7 +1008,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 catch (PressureControllerSetPressureException ex)
                 {
-                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.OutFlow)
+                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                     {
                         var result = System.Windows.MessageBoxResult.None;
                         DispatcherInvoke(new System.Action(() =>
@@ -1046,7 +1045,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // 计算稳定值区间\计算参考源稳定参考值稳定判定对象
             double allowMaxFluctuateValue = double.NaN;
             double allowMinFluctuateValue = double.NaN;
-            Pressure pressureRange = Pressure.Empty;
+            PressureRange pressureRange = PressureRange.Empty;
 
             // Gathers the tolerance band over all gauges at this set point. When units differ,
             // each tolerance is converted back to the profile unit.
@@ -1058,7 +1057,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // profile unit. This keeps the stability span in the profile unit.
                 if (!IsSameRangeDifferentUnit || (uutInfo?.Range?.Unit != null && uutInfo.Range.Unit.Equals(CalibrationProfile.Range.Unit)))
                     pressureRange = uutInfo.Range;
-                var fluctuateValue = uutInfo.GetTolerance(setPoint);
+                var fluctuateValue = uutInfo.GetTolerance(setPoint, setPoint);
                 if (isUnitTransfer)
                 {
                     fluctuateValue = Math.Round(UnitConverter.TransferUnit(fluctuateValue, uutInfo?.Range?.Unit, CalibrationProfile.Range.Unit), 7);
@@ -1104,8 +1103,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 continue;
                             if (RealControllerValue.IsFault)
                                 continue;
-                            if (RealControllerValue.ControlMode == PressureControlMode.Local ||
-                                RealControllerValue.ControlMode == PressureControlMode.Remote)
+                            if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                RealControllerValue.ControlMode == PressureControlMode.Control)
                             {
                                 this.PressureControllerControlState = true;
                             }
@@ -1146,8 +1145,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                                 continue;
                             if (RealControllerValue.IsFault)
                                 continue;
-                            if (RealControllerValue.ControlMode == PressureControlMode.Local ||
-                                RealControllerValue.ControlMode == PressureControlMode.Remote)
+                            if (RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                RealControllerValue.ControlMode == PressureControlMode.Control)
                             {
                                 this.PressureControllerControlState = true;
                             }
@@ -1248,7 +1247,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
             {
-                if (currStroke == TestStroke.Ascending)
+                if (currStroke == TestStroke.Asc)
                     pointIndex -= 1;
                 else
                     pointIndex += 1;
@@ -1263,7 +1262,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
             {
-                if (currStroke == TestStroke.Ascending)
+                if (currStroke == TestStroke.Asc)
                 {
                     if (pointIndex > 0)
                     {
@@ -1308,7 +1307,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 (this.UUTTestPanels[j] as DialPressureGaugeTestPanelViewModel).UUTValue = UUtDefualtValue;
                 (this.UUTTestPanels[j] as DialPressureGaugeTestPanelViewModel).NotTappedUUTValue = UUtDefualtValue;
                 (this.UUTTestPanels[j] as DialPressureGaugeTestPanelViewModel).TappedUUTValue = UUtDefualtValue;
-                if (currStroke == TestStroke.Ascending)
+                if (currStroke == TestStroke.Asc)
                 {
                     if (this.WorkingReference != null && this.WorkingReference.CommInstance != null && this.WorkingReference.CommInstance.IsVirtualed)
                     {
@@ -1403,7 +1402,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 if (IsAutoReaderOnLine())  //采集准备
                 {
                     // The zero point on the descending stroke calls IsZero before reading.
-                    if (currStroke == TestStroke.Descending && CurrentSetPoint?.SetPoint == 0 )
+                    if (currStroke == TestStroke.Desc && CurrentSetPoint?.SetPoint == 0 )
                     {
                         IsZero();
                     }
@@ -1439,7 +1438,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     if (RealControllerValue != null && !RealControllerValue.IsFault)
                     {
                         // 设置压控控制标志
-                        if (RealControllerValue.ControlMode == PressureControlMode.Local)
+                        if (RealControllerValue.ControlMode == PressureControlMode.Control)
                         {
                             this.PressureControllerControlState = true;
                         }
@@ -1506,7 +1505,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 if (!this.IsAutoReaderOnLine())
                 {
                     this.PauseCalibration();
-                    if (currStroke == TestStroke.Ascending)
+                    if (currStroke == TestStroke.Asc)
                         pointIndex -= 1;
                     else
                         pointIndex += 1;
@@ -1549,7 +1548,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                                 pointIndex -= 1;
                             else
                                 pointIndex += 1;
@@ -1565,7 +1564,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1602,7 +1601,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     }
                     if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                             pointIndex -= 1;
                         else
                             pointIndex += 1;
@@ -1616,7 +1615,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     }
                     else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (currStroke == TestStroke.Ascending)
+                        if (currStroke == TestStroke.Asc)
                         {
                             if (pointIndex > 0)
                             {
@@ -1669,7 +1668,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                                 pointIndex -= 1;
                             else
                                 pointIndex += 1;
@@ -1683,7 +1682,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.Ascending)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1717,7 +1716,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             if (this.ProgramStatus == TestProgramStatus.Pausing || this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                             {
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                     pointIndex -= 1;
                                 else
                                     pointIndex += 1;
@@ -1731,7 +1730,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                             }
                             else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                             {
-                                if (currStroke == TestStroke.Ascending)
+                                if (currStroke == TestStroke.Asc)
                                 {
                                     if (pointIndex > 0)
                                     {
@@ -2013,7 +2012,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // 根据检定方向选择相邻点：
             // 升程(Ascending)取前一个检定点
             // 降程(Descending)取后一个检定点
-            int adjacentPointIndex = (currStroke == TestStroke.Ascending)
+            int adjacentPointIndex = (currStroke == TestStroke.Asc)
                 ? PointIndex - 1
                 : PointIndex + 1;
 
@@ -2107,7 +2106,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 return CurrentSetPoint.SetPoint;
 
             // 获取前一个点的控制点
-            var adjacentPointIndex = currStroke == TestStroke.Ascending ? PointIndex - 1 : PointIndex + 1;
+            var adjacentPointIndex = currStroke == TestStroke.Asc ? PointIndex - 1 : PointIndex + 1;
             if (adjacentPointIndex < 0 || adjacentPointIndex >= PointCount)
             {
                 // Without a usable neighbour, the set point is scaled by Kp. Example: 1.0 x 1.02 =
@@ -2118,7 +2117,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             var uutData = uutPanel.UUTTestData as UUTTestData.JJG52_2013_TestIemData;
             var adjacentResult = uutData.PressureDataFinalResult[adjacentPointIndex][CycleIndex - 1];
 
-            var adjacentRefValue = currStroke == TestStroke.Ascending ? adjacentResult.AscRefValue : adjacentResult.DescRefValue;
+            var adjacentRefValue = currStroke == TestStroke.Asc ? adjacentResult.AscRefValue : adjacentResult.DescRefValue;
             if (double.IsNaN(adjacentRefValue))
             {
                 // 没有参考值则按设定值估算
@@ -2148,7 +2147,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
 
             double adjacentSetPoint = 0;
-            var adjacentPointIndex = currStroke == TestStroke.Ascending ? PointIndex - 1 : PointIndex + 1;
+            var adjacentPointIndex = currStroke == TestStroke.Asc ? PointIndex - 1 : PointIndex + 1;
             // If there is no neighbour, adjacentSetPoint stays 0, so the step is measured from
             // zero.
             if (adjacentPointIndex >= 0 && adjacentPointIndex < calibrationProfile.Points.Count)
@@ -2219,7 +2218,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             catch (PressureControllerSetPressureException ex)
             {
-                if (ex.ExceptionType != PressureControllerSetPressureException.ControlExceptionType.OutFlow)
+                if (ex.ExceptionType != PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                     throw;
                 MessageBoxResult msgResult = MessageBoxResult.None;
                 DispatcherInvoke(() =>
@@ -2269,7 +2268,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     continue;
                 }
 
-                if (RealControllerValue.ControlMode == PressureControlMode.Local || RealControllerValue.ControlMode == PressureControlMode.Remote)
+                if (RealControllerValue.ControlMode == PressureControlMode.Control || RealControllerValue.ControlMode == PressureControlMode.Control)
                     this.PressureControllerControlState = true;
                 this.PressureControllerStableState = RealControllerValue.StableState;
 
@@ -2342,8 +2341,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // Every poll requests a multiple-reading recognition. Only results with a newer
                 // timestamp are fed to the collector, so a repeated frame is not counted twice.
                 var recognizeResult = AutoReaderValueOptimizer.GetRecognizeResult(recognizer, testPanel?.UUTInfo,
-                    AutoCamera.MeterType.DialPressureGauge,
-                    true, ReadingModeOfIntelligentRecognizer.Multiple, TestConfiguration.IntegratedTapperProfile.CollectCount, CurrentSetPoint?.SetPoint);
+                    Cal2.Device.Base.AutoCamera.MeterType.DialPressureGauge,
+                    true, ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount, CurrentSetPoint?.SetPoint);
                 double value = double.NaN;
                 var isNewTimeStamp = false;
                 if (recognizeResult != null)
@@ -2412,9 +2411,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             var minPressure = new Pressure(calibrationProfile.Range.Down.P, calibrationProfile.Range.Unit.Name);
             var maxPressure = new Pressure(calibrationProfile.Range.Up.P, calibrationProfile.Range.Unit.Name);
 
-            if (calibrationProfile.Range.RangeType == PressureRangeType.Vacuum)
+            if (calibrationProfile.Range.RangeType == PressureRangeType.Positive)
             {
-                // For vacuum ranges the floor is fixed at -20 kPa and the ceiling is Up x 1.1.
+                // For positive ranges the floor is fixed at -20 kPa and the ceiling is Up x 1.1.
                 minPressure = new Pressure(-20, "kPa");
                 maxPressure = new Pressure(calibrationProfile.Range.Up.P * 1.1, calibrationProfile.Range.Unit.Name);
             }
@@ -2427,7 +2426,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 minPressure = adjustedMin > safeFloor ? adjustedMin : safeFloor;
                 maxPressure = new Pressure(0, calibrationProfile.Range.Unit.Name);
             }
-            else if (calibrationProfile.Range.RangeType == PressureRangeType.Combine)
+            else if (calibrationProfile.Range.RangeType == PressureRangeType.Compound)
             {
                 var adjustedMin = new Pressure(calibrationProfile.Range.Down.P * 1.1, calibrationProfile.Range.Unit.Name);
                 var safeFloor = new Pressure(-95, "kPa");
@@ -2506,7 +2505,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         DispatcherInvoke(() =>
                         {
                             ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"),
-                                string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DUTTARGETING_RECOGNIZER_VERSION_NOTSUPPORT"), Environment.NewLine, testPanel.PanelName));
+                                string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DUTTARGETING_RECOGNIZER_VERSION_NOTSUPPORT"), System.Environment.NewLine, testPanel.PanelName));
                         });
                         StopCalibration(false);
                         return false;
@@ -2565,7 +2564,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 && (UUTTestPanels[uutIndex].OtherItemTestData as UUTTestData.JJG52_2013_TestIemData).TestItemOfIndicatorSmothness != CalibrationRecordTestItemStatus.NotCalibration
                 && (UUTTestPanels[uutIndex].OtherItemTestData as UUTTestData.JJG52_2013_TestIemData).TestItemOfIndicatorSmothness != CalibrationRecordTestItemStatus.UnPass)
             {
-                var currTapped = currStroke == TestStroke.Ascending ? dpgData.AscTappedValue : dpgData.DescTappedValue;
+                var currTapped = currStroke == TestStroke.Asc ? dpgData.AscTappedValue : dpgData.DescTappedValue;
                 RoundTripDialPressureGaugeSetPointData beforeData = null, afterData = null;
                 if (PointIndex > 0)
                     beforeData = (UUTTestPanels[uutIndex].UUTTestData as UUTTestData.JJG52_2013_TestIemData).PressureDataFinalResult[PointIndex - 1][CycleIndex - 1];
@@ -2574,8 +2573,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
                 if (beforeData != null)
                 {
-                    var beforeRef = currStroke == TestStroke.Ascending ? beforeData.AscRefValue : beforeData.DescRefValue;
-                    var beforeTapped = currStroke == TestStroke.Ascending ? beforeData.AscTappedValue : beforeData.DescTappedValue;
+                    var beforeRef = currStroke == TestStroke.Asc ? beforeData.AscRefValue : beforeData.DescRefValue;
+                    var beforeTapped = currStroke == TestStroke.Asc ? beforeData.AscTappedValue : beforeData.DescTappedValue;
                     if (!double.IsNaN(beforeRef) && !double.IsNaN(beforeTapped) && !double.IsNaN(currTapped))
                     {
                         // If the neighbour has the higher set point, it is treated as the
@@ -2606,8 +2605,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 if (afterData != null)
                 {
-                    var afterRef = currStroke == TestStroke.Ascending ? afterData.AscRefValue : afterData.DescRefValue;
-                    var afterTapped = currStroke == TestStroke.Ascending ? afterData.AscTappedValue : afterData.DescTappedValue;
+                    var afterRef = currStroke == TestStroke.Asc ? afterData.AscRefValue : afterData.DescRefValue;
+                    var afterTapped = currStroke == TestStroke.Asc ? afterData.AscTappedValue : afterData.DescTappedValue;
                     if (!double.IsNaN(afterRef) && !double.IsNaN(afterTapped) && !double.IsNaN(currTapped))
                     {
                         if (dpgData.SetPoint < afterData.SetPoint)// 基于降程
@@ -2996,18 +2995,18 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     {
                         if (!double.IsNaN(finalResult.DescNotTappedValue))
                             panel.NotTappedUUTValue = finalResult.DescNotTappedValue;
-                        else if (!double.IsNaN(finalResult.AscNotTappedValue) && currStroke == TestStroke.Descending)
+                        else if (!double.IsNaN(finalResult.AscNotTappedValue) && currStroke == TestStroke.Desc)
                             panel.NotTappedUUTValue = finalResult.AscNotTappedValue;
                         if (!double.IsNaN(finalResult.DescTappedValue))
                             panel.TappedUUTValue = finalResult.DescTappedValue;
-                        else if (!double.IsNaN(finalResult.AscTappedValue) && currStroke == TestStroke.Descending)
+                        else if (!double.IsNaN(finalResult.AscTappedValue) && currStroke == TestStroke.Desc)
                             panel.TappedUUTValue = finalResult.AscTappedValue;
                     }
                     else
                     {
                         if (!double.IsNaN(finalResult.DescTappedValue))
                             panel.UUTValue = finalResult.DescTappedValue;
-                        else if (!double.IsNaN(finalResult.AscTappedValue) && currStroke == TestStroke.Descending)
+                        else if (!double.IsNaN(finalResult.AscTappedValue) && currStroke == TestStroke.Desc)
                             panel.UUTValue = finalResult.AscTappedValue;
                     }
                 }
@@ -3089,7 +3088,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         {
                             var uutInfo = item.UUTInfo as DPG.DialPressureGaugeInfo;
                             var setPoint = PointUnitTransfer(CurrentSetPoint.SetPoint, CalibrationProfile.Range.Unit, uutInfo?.Range?.Unit, out var isUnitTransfer);
-                            var limit = Math.Abs(uutInfo.GetTolerance(setPoint));
+                            var limit = Math.Abs(uutInfo.GetTolerance(setPoint, setPoint));
                             if (isUnitTransfer)
                             {
                                 limit = Math.Round(UnitConverter.TransferUnit(limit, uutInfo?.Range?.Unit, CalibrationProfile.Range.Unit), 7);
@@ -3154,7 +3153,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             {
                 for (int uutIndex = 0; uutIndex < uutPanelList.Count; uutIndex++)
                 {
-                    (uutPanelList[uutIndex] as DialPressureGaugeTestPanelViewModel).AutoReadValue(CalibrationProfile.IsTapping);
+                    (uutPanelList[uutIndex] as DialPressureGaugeTestPanelViewModel).AutoReadValue(CalibrationProfile.IsTapping, true);
                 }
             }
         }
@@ -3165,7 +3164,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             dialPressureGaugeTestPanelViewModel.AutoReadValue(CalibrationProfile.IsTapping,false);
             dialPressureGaugeTestPanelViewModel.AutoTapping();
             Thread.Sleep(TestConfiguration.IntegratedTapperProfile.ReadingDelay * 1000);
-            dialPressureGaugeTestPanelViewModel.AutoReadValue(CalibrationProfile.IsTapping);
+            dialPressureGaugeTestPanelViewModel.AutoReadValue(CalibrationProfile.IsTapping, true);
         }
 
         protected override bool IsUUTValid(Cal2.DomainModel.UUT uut, out string messageresxName, out ObservableCollection<string> unValidString)
@@ -3257,7 +3256,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 if (i == 0)
                 {
                     firstRangeSpan = currentPanelRangeSpan;
-                    if (GlobalParam.Instance.DialPressureGauge.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.SameAccuracy)
+                    if (GlobalParam.Instance.DialPressureGauge.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.MatchTheDigitCountOfTheReference)
                     {
                         uutTestPanel.UUTTestData.ReferenceDecimalDigits = this.PressureReferenceDigitDecimals;
                     }
@@ -3265,7 +3264,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 else
                 {
-                    if (GlobalParam.Instance.DialPressureGauge.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.SameAccuracy)
+                    if (GlobalParam.Instance.DialPressureGauge.ReferenceValueRoundMehtod == ReferenceValueRoundingMethod.MatchTheDigitCountOfTheReference)
                     {
                         if (currentPanelRangeSpan == firstRangeSpan)
                         {
@@ -3498,14 +3497,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             if (ls.Count == 0)
                 return true;
-            string content = string.Join(Environment.NewLine, ls);
+            string content = string.Join(System.Environment.NewLine, ls);
             var buttons = new List<ACalMessageBoxButton>()
             {
                 new ACalMessageBoxButton(){Content = LanguageHelper.Instance.GetString("LANG_UICOMMAND_YES"),ClickResult = MessageBoxResult.Yes},
                 new ACalMessageBoxButton(){Content = LanguageHelper.Instance.GetString("LANG_UICOMMAND_NO"),ClickResult = MessageBoxResult.No},
             };
             MessageBoxResult result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
-                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + Environment.NewLine + content, buttons, MessageBoxResult.No);
+                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + content, buttons, MessageBoxResult.No, 0);
             return result != MessageBoxResult.No;
         }
 

@@ -685,7 +685,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // Up to three recognition attempts; the first non-NaN value ends the loop.
             for (int i = 0; i < 3; i++)
             {
-                value = AutoReaderValueOptimizer.GetRecognizeValue(ir, UUTInfo, MeterType.Analog, true, ReadingModeOfIntelligentRecognizer.ReadAverage, TestConfiguration.IntegratedTapperProfile.CollectCount);
+                value = AutoReaderValueOptimizer.GetRecognizeValue(ir, UUTInfo, MeterType.DialPressureGauge, true, ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount);
                 if (!double.IsNaN(value))
                 {
                     break;
@@ -756,7 +756,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // not end.
             while (i < 3)
             {
-                var result = AutoReaderValueOptimizer.GetRecognizeResult(ir, UUTInfo, MeterType.Analog, true, ReadingModeOfIntelligentRecognizer.ReadAverage, TestConfiguration.IntegratedTapperProfile.CollectCount);
+                var result = AutoReaderValueOptimizer.GetRecognizeResult(ir, UUTInfo, MeterType.DialPressureGauge, true, ReadingModeOfIntelligentRecognizer.Analysis, TestConfiguration.IntegratedTapperProfile.CollectCount);
                 DateTime? newTime = result.TimeStamp;
                 if (newTime != null && timeStamp != null && newTime <= timeStamp)
                     continue;
@@ -863,7 +863,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 DialPressureGaugeInfo uutInfo = UUTInfo as DialPressureGaugeInfo;
                 if (uutInfo != null)
                 {
-                    double tolerance = uutInfo.GetTolerance(setPoint);
+                    double tolerance = uutInfo.GetTolerance(setPoint, setPoint);
                     // Correction is applied only when the raw value is out of tolerance and
                     // recognizer estimated accuracy is enabled. The step passed in is estimated
                     // accuracy times resolution.
@@ -888,7 +888,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 DialPressureGaugeInfo uutInfo = UUTInfo as DialPressureGaugeInfo;
                 if (uutInfo != null)
                 {
-                    double tolerance = uutInfo.GetTolerance(setPoint);
+                    double tolerance = uutInfo.GetTolerance(setPoint, setPoint);
                     ret = IsWithinTolerance(value, setPoint, tolerance, toleranceMultiple);
                     // After correction the tolerance test is run again with the corrected value,
                     // which is also returned through the ref parameter.
@@ -924,7 +924,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // 0.2.
             if (double.IsNaN(toleranceOfTapped))
             {
-                double tolerance = uutInfo.GetTolerance(setPoint);
+                double tolerance = uutInfo.GetTolerance(setPoint, setPoint);
                 toleranceOfTapped = Math.Round(Math.Abs(tolerance) / 2d, 8);
             }
 

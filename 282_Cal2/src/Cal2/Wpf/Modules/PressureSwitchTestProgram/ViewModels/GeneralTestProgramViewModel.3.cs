@@ -12,7 +12,6 @@ using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
-using Cal2.MetrologyBase.Communication;
 using Cal2.MetrologyBase.Electricity;
 using Cal2.UserPlugin;
 using Cal2.Util;
@@ -72,7 +71,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
             // first driven fast toward zero until it leaves that range. This way the first stroke
             // starts outside the band and approaches the setpoint from one side.
             if (calibRange.Contains(RealReferencePressure)) {
-                if (!SetSlewrate(SlewRateMode.Fast))
+                if (!SetSlewrate(SlewRateMode.High))
                     return false;
 
                 targetPressure = ZERO_PRESSURE;
@@ -112,12 +111,12 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                 do {
                     shouldRetryCurrentPoint = false;
 
-                    if (!SetSlewrate(SlewRateMode.Fast))
+                    if (!SetSlewrate(SlewRateMode.High))
                         return false;
 
                     // The fast approach stops short of the setpoint by twice the tolerance, so the
                     // switch is not reached at fast rate.
-                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, stroke, highSetpoint, controlDiff * 2.0, CalibrationProfile.Range);
+                    _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, stroke, highSetpoint, controlDiff * 2.0, CalibrationProfile.Range);
 
                     {
                         //如果开关支持自定义特殊的速率变化范围，则重新获取
@@ -127,7 +126,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                             var range = pointInfo.HighSetPointChangeRateRange;
                             var targetPressure2 = MetrologyBase.Pressure.Empty;
 
-                            if (_StrokeHelper.TryGetStrokeNearEndPressure(ref targetPressure2, stroke, range)) {
+                            if (_StrokeHelper.TryGetStrokeNearEndPressure(out targetPressure2, stroke, range)) {
                                 targetPressure = targetPressure2;
                             }
                         }
@@ -162,7 +161,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
 
                     // The slow target lies beyond the setpoint on the stroke's far side; the
                     // lowerBounds candidates limit how far it can go.
-                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref targetPressure, stroke, RealReferencePressure.P, lowerBounds, controlUnit, controlDiff * 0.1);
+                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out targetPressure, stroke, RealReferencePressure.P, lowerBounds, controlUnit, controlDiff * 0.1);
 
                     {
                         //如果开关支持自定义特殊的速率变化范围，则重新获取
@@ -170,7 +169,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                             var range = pointInfo.HighSetPointChangeRateRange;
                             var targetPressure2 = MetrologyBase.Pressure.Empty;
 
-                            if (_StrokeHelper.TryGetStrokeFarEndPressure(ref targetPressure2, stroke, range)) {
+                            if (_StrokeHelper.TryGetStrokeFarEndPressure(out targetPressure2, stroke, range)) {
                                 targetPressure = targetPressure2;
                             }
                         }
@@ -241,10 +240,10 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                 do {
                     shouldRetryCurrentPoint = false;
 
-                    if (!SetSlewrate(SlewRateMode.Fast))
+                    if (!SetSlewrate(SlewRateMode.High))
                         return false;
 
-                    _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure, stroke, lowSetpoint, controlDiff * 2.0, CalibrationProfile.Range);
+                    _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure, stroke, lowSetpoint, controlDiff * 2.0, CalibrationProfile.Range);
 
                     {
                         //如果开关支持自定义特殊的速率变化范围，则重新获取
@@ -252,7 +251,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                             var range = pointInfo.LowSetPointChangeRateRange;
                             var targetPressure2 = MetrologyBase.Pressure.Empty;
 
-                            if (_StrokeHelper.TryGetStrokeNearEndPressure(ref targetPressure2, stroke, range)) {
+                            if (_StrokeHelper.TryGetStrokeNearEndPressure(out targetPressure2, stroke, range)) {
                                 targetPressure = targetPressure2;
                             }
                         }
@@ -281,7 +280,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                     if (!SetSlewrate(SlewRateMode.Middle))
                         return false;
 
-                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref targetPressure, stroke, RealReferencePressure.P, lowerBounds, controlUnit, controlDiff * 0.1);
+                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out targetPressure, stroke, RealReferencePressure.P, lowerBounds, controlUnit, controlDiff * 0.1);
 
                     {
                         //如果开关支持自定义特殊的速率变化范围，则重新获取
@@ -289,7 +288,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                             var range = pointInfo.LowSetPointChangeRateRange;
                             var targetPressure2 = MetrologyBase.Pressure.Empty;
 
-                            if (_StrokeHelper.TryGetStrokeFarEndPressure(ref targetPressure2, stroke, range)) {
+                            if (_StrokeHelper.TryGetStrokeFarEndPressure(out targetPressure2, stroke, range)) {
                                 targetPressure = targetPressure2;
                             }
                         }
@@ -308,8 +307,8 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels {
                         return false;
                     }
 
-                    var isAllSwitchActioned = new DomainModel.Calibration.Profiles.ReferenceTuple<IsAllSwitchActionedWithSwitchValueAntiShakeHandleHandle, bool>(this.IsAllSwitchActionedAntiShake, false);
-                    var isRealPressureWentThroughTarget = new DomainModel.Calibration.Profiles.ReferenceTuple<Func<MetrologyBase.Pressure, MetrologyBase.Pressure, bool>, bool>(this._SwitchHelper.IsRealReferencePressureWentThroughTarget, false);
+                    var isAllSwitchActioned = new DomainModel.Calibration.CalibrationPoint.ReferenceTuple<IsAllSwitchActionedWithSwitchValueAntiShakeHandleHandle, bool>(this.IsAllSwitchActionedAntiShake, false);
+                    var isRealPressureWentThroughTarget = new DomainModel.Calibration.CalibrationPoint.ReferenceTuple<Func<MetrologyBase.Pressure, MetrologyBase.Pressure, bool>, bool>(this._SwitchHelper.IsRealReferencePressureWentThroughTarget, false);
 
                     // Same stop rule as the ascending stroke; the debounced values go to the
                     // descending result set.

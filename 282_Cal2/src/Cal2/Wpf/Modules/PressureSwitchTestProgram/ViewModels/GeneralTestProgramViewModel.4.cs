@@ -59,8 +59,8 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             /// 记录测试值。
             var actions = new Dictionary<TestStroke, List<Pressure>>
             {
-                {TestStroke.Ascending, null},
-                {TestStroke.Descending, null}
+                {TestStroke.Asc, null},
+                {TestStroke.Desc, null}
             };
 
             for (int c_index = 0; c_index < CycleCount; c_index++)
@@ -79,7 +79,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     // The first cycle has no recorded Ascending trips, so the set points are used
                     // instead. Later cycles use the previous cycle's trip pressures to bound the
                     // band that must be cleared.
-                    if (actions.TryGetValue(TestStroke.Ascending, out datalist) && datalist != null)
+                    if (actions.TryGetValue(TestStroke.Asc, out datalist) && datalist != null)
                     {
                         pTempList.AddRange(datalist.Select(p => p.P));
                     }
@@ -106,6 +106,13 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     }
                 }
 
+                // 第一次爬坡的运动目标更改为设定值，第二次爬坡运动使用改值进行控制。
+                var asc_diffList = new List<double>();
+                for (int i = 0; i < CalibrationProfile.TestProgramPoints.Count; i++)
+                {
+                    asc_diffList.Add(double.NaN);
+                }
+
                 {
                     // 计算开始的变量。
                     var realPressure = RealReferencePressure;
@@ -113,7 +120,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     // reference pressure. It is then advanced once more to the Ascending stroke
                     // below.
                     var setPoints = new List<double>() { _StrokeHelper.GetTheNearestOne(realPressure.P, pTempList) };
-                    PressureSwitchTestStroke currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Ascending, realPressure.P, setPoints);
+                    PressureSwitchTestStroke currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, realPressure.P, setPoints);
                     CurrentStroke = currentStroke;
 
                     // 暂停处理。
@@ -125,14 +132,8 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     {
                         return false;
                     }
-                    // 第一次爬坡的运动目标更改为设定值，第二次爬坡运动使用改值进行控制。
-                    var asc_diffList = new List<double>();
-                    for (int i = 0; i < CalibrationProfile.TestProgramPoints.Count; i++)
-                    {
-                        asc_diffList.Add(double.NaN);
-                    }
 
-                    currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Ascending, currentStroke);
+                    currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke);
                     CurrentStroke = currentStroke;
 
 
@@ -220,7 +221,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 // The near-side target is placed within twice the set-point
                                 // tolerance of the set point. The controller can run at low rate
                                 // close to the switch without overshooting it.
-                                _StrokeHelper.TryGetSlewRateLowNearPressure(ref targetPressure,
+                                _StrokeHelper.TryGetSlewRateLowNearPressure(out targetPressure,
                                     currentStroke,
                                     CurrentSetPoint.SetPoint,
                                     controlDiff * 2,
@@ -238,7 +239,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         // With a custom change-rate range, that range's near end
                                         // replaces the computed target. If it cannot be resolved
                                         // for this stroke, the tolerance-based target stays.
-                                        if (_StrokeHelper.TryGetStrokeNearEndPressure(ref temp, currentStroke, pRange))
+                                        if (_StrokeHelper.TryGetStrokeNearEndPressure(out temp, currentStroke, pRange))
                                         {
                                             targetPressure = temp;
                                         }
@@ -308,7 +309,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         // The far target is chosen from the range ends and the
                                         // limit, moving away from the current reference by at
                                         // least 10% of the tolerance.
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref targetPressure,
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out targetPressure,
                                             currentStroke, RealReferencePressure.P, setPList,
                                             CalibrationProfile.Range.Unit.Name, controlDiff * 0.1);
                                         // The far target is passed through the vacuum handling
@@ -333,7 +334,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                         // 1、此设定值不能远离设定切换范围;
                                         // 2、切换接近的时候也不能远离设定切换范围。
                                         // 那么就应该取两个所需动作点之间的作为极限点。
-                                        _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref targetPressure,
+                                        _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out targetPressure,
                                             currentStroke, RealReferencePressure.P, setPList,
                                             CalibrationProfile.Range.Unit.Name, controlDiff * 0.1);
                                     }
@@ -352,7 +353,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             // With a custom change-rate range, its far end
                                             // replaces the target for the sweep.
                                             if (
-                                                _StrokeHelper.TryGetStrokeFarEndPressure(ref temp, currentStroke, pRange)
+                                                _StrokeHelper.TryGetStrokeFarEndPressure(out temp, currentStroke, pRange)
                                                 )
                                             {
                                                 targetPressure = temp;
@@ -460,7 +461,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         var switchActionPressures = GetSwitchActionPressures();
                         // Only the latest point's trips are kept per stroke. The next cycle's
                         // venting band is built from the last ascending point.
-                        actions[TestStroke.Ascending] = switchActionPressures;
+                        actions[TestStroke.Asc] = switchActionPressures;
                         // 平均值差值。
                         asc_diffList[i_set] =
                             PressureDataCalculator.GetAbsMaxValue(switchActionPressures.Select(p => p.P).ToList());
@@ -483,7 +484,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     // 计算开始的变量。
                     var currentStroke = CurrentStroke;
                     // Descent starts from the stroke state left by the final ascending point.
-                    currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Descending, currentStroke);
+                    currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke);
                     CurrentStroke = currentStroke;
 
                     // Points are visited from highest to lowest index, mirroring the ascending
@@ -553,7 +554,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 // The stroke is temporarily marked Ascending while pressure rises
                                 // to the work pressure, then restored to Descending after it
                                 // settles.
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Ascending, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Asc, currentStroke);
                                 CurrentStroke = currentStroke;
                                 // 默认的动作之前压力值。
                                 targetPressure =
@@ -603,7 +604,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                 }
 
                                 // 调压完毕，开始试验时的流程。
-                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Descending, currentStroke);
+                                currentStroke = _StrokeHelper.CalculateStrokeInfo(TestStroke.Desc, currentStroke);
                                 CurrentStroke = currentStroke;
                             }
                         }
@@ -693,7 +694,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     CalibrationProfile.Range.Up.P, 
                                     tempP.P
                                 };
-                                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref targetPressure,
+                                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out targetPressure,
                                         currentStroke, RealReferencePressure.P, setPList,
                                         CalibrationProfile.Range.Unit.Name, controlDiff*0.1);
                                     targetPressure = VacuumTargetPressureHandle(targetPressure);
@@ -716,7 +717,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                     // 1、此设定值不能远离设定切换范围;
                                     // 2、切换接近的时候也不能远离设定切换范围。
                                     // 那么就应该取两个所需动作点之间的作为极限点。
-                                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(ref targetPressure,
+                                    _StrokeHelper.TryGetSlewRateLowFarPressure_FarFromCurrent(out targetPressure,
                                         currentStroke, RealReferencePressure.P, setPList,
                                         CalibrationProfile.Range.Unit.Name, controlDiff*0.1);
                                 }
@@ -732,7 +733,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                                             setPointInfo.ChangeRateHigh,
                                             pUnit);
                                         var temp = Pressure.Empty;
-                                        if (_StrokeHelper.TryGetStrokeFarEndPressure(ref temp, currentStroke, pRange))
+                                        if (_StrokeHelper.TryGetStrokeFarEndPressure(out temp, currentStroke, pRange))
                                         {
                                             targetPressure = temp;
                                         }
@@ -815,7 +816,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                         // 获取切换前和切换后的压力值。
                         var switchActionPressures = GetSwitchActionPressures();
-                        actions[TestStroke.Descending] = switchActionPressures;
+                        actions[TestStroke.Desc] = switchActionPressures;
 
                         // 暂停处理。
                         if (ProgramStatus == TestProgramStatus.Pausing)

@@ -7,6 +7,7 @@ using System.ComponentModel.Composition;
 
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Electricity;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 using Cal2.Windows.Mvvm;
 
@@ -22,8 +23,6 @@ using Cal2.Wpf.Modules.TestProgramBase.Utils;
 
 namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 {
-    [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewModel("Cal2PressureSwitchTestProgramVM")]
     public partial class GeneralTestProgramViewModel : PressureTestProgramBaseViewModel
     {
         #region 成员变量
@@ -401,7 +400,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             {
                 isRetryControl = true;
                 double ratio = 1.5;
-                if (currentStroke.Stroke == TestStroke.High)
+                if (currentStroke.Stroke == TestStroke.Asc)
                 {
                     // Widening keeps each bound's side of the setpoint and scales its distance by
                     // ratio. Example: setpoint 10, Up.P 9, Down.P 11 gives distances 1 and -1, so
@@ -411,7 +410,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                     pointInfo.HighSetPointChangeRateRange.Up.P = pointInfo.HighSetPoint - maxDVector * ratio;
                     pointInfo.HighSetPointChangeRateRange.Down.P = pointInfo.HighSetPoint - minDVector * ratio;
                 }
-                else if (currentStroke.Stroke == TestStroke.Low)
+                else if (currentStroke.Stroke == TestStroke.Desc)
                 {
                     double maxDVector = pointInfo.LowSetPoint - pointInfo.LowSetPointChangeRateRange.Up.P;
                     double minDVector = pointInfo.LowSetPoint - pointInfo.LowSetPointChangeRateRange.Down.P;

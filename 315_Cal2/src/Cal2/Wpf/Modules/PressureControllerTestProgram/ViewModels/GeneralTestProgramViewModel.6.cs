@@ -12,9 +12,6 @@ using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.Modules.PressureTestConfiguration.MeasurablePara.State;
-using Cal2.Wpf.Modules.PressureTestConfiguration.Reference;
-using Cal2.Wpf.Modules.PressureTestConfiguration.ViewRegions;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using System;
@@ -289,7 +286,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                 }
                 catch (PressureControllerSetPressureException ex)
                 {
-                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.ControllerOutSet)
+                    if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                     {
                         MessageBoxResult result = System.Windows.MessageBoxResult.None;
                         DispatcherInvoke(() =>
@@ -298,9 +295,9 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             result = ACalMessageBox.ShowQuestion(ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), promptInfo);
                         });
                         if (result == MessageBoxResult.Yes)
-                            return ControlPressureStatus.ControlOutError;
+                            return ControlPressureStatus.Skip;
                         else
-                            return ControlPressureStatus.Fail;
+                            return ControlPressureStatus.Error;
                     }
                     else
                         throw ex;
@@ -311,9 +308,9 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                 var pcmv = (DUTPressureController.CommInstance as IPressureController).GetPressureControllerLiveData();
                 pcmv.CurrentPressure = new Pressure(UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, CalibrationProfile.Range.Unit),CalibrationProfile.Range.Unit.Name);
                 DUTRealControllerValue = pcmv;
-                return ControlPressureStatus.Success;
+                return ControlPressureStatus.OK;
             }
-            return ControlPressureStatus.Success;
+            return ControlPressureStatus.OK;
         }
 
         /// <summary>
@@ -334,7 +331,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                     {
                         if (!(DUTPressureController.CommInstance as IPressureController).SetTargetPressure(targetPressure))
                         {
-                            throw new PressureControllerSetPressureException(PressureControllerSetPressureException.ControlExceptionType.SetPoint);
+                            throw new PressureControllerSetPressureException(PressureControllerSetPressureException.ControlExceptionType.Communication);
                         }
                         else
                         {
@@ -345,7 +342,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                     {
                         if (!IsTestProgramFinishedOrStoppingOrStopped)
                         {
-                            if (pcEx.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.SetPoint)
+                            if (pcEx.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.Communication)
                             {
                                 MessageBoxResult result = System.Windows.MessageBoxResult.None;
                                 DispatcherInvoke(() =>
@@ -361,7 +358,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                             }
                             else
                             {
-                                if (pcEx.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.ControllerOutSet)
+                                if (pcEx.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                                 {
                                     throw pcEx;
                                 }
@@ -423,8 +420,8 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 
                         if (this.DUTRealControllerValue == null || this.DUTRealControllerValue.IsFault) continue;
 
-                        if (this.DUTRealControllerValue.ControlMode == PressureControlMode.ControlMode
-                            || this.DUTRealControllerValue.ControlMode == PressureControlMode.SealedControlMode)
+                        if (this.DUTRealControllerValue.ControlMode == PressureControlMode.Control
+                            || this.DUTRealControllerValue.ControlMode == PressureControlMode.Control)
                         {
                             this.DUTPressureControllerControlState = true;
                         }

@@ -18,10 +18,8 @@ using Cal2.DomainModel.TestConfiguration;
 
 using Cal2.Wpf.Helpers;
 using Cal2.Wpf.Business.Base;
-using Cal2.Wpf.Business.Base.Serial;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
-using Cal2.Wpf.ModuleBase.ModuleInfo;
 using Cal2.Wpf.Modules.PressureTestConfiguration.Views;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
@@ -122,7 +120,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
         /// <summary>
         /// Tests start on the rising stroke.
         /// </summary>
-        private TestStroke _CurrStroke = TestStroke.Rising;
+        private TestStroke _CurrStroke = TestStroke.Asc;
 
         /// <summary>
         /// Collection starts after a 20 second delay unless this is changed.

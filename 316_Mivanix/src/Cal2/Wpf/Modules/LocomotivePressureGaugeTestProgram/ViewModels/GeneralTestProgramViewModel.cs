@@ -18,7 +18,6 @@ using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Util;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Business.Calibration;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.DataCenter.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
@@ -90,7 +89,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
         #region Public
 
         #region 属性
-        private TestStroke _CurrStroke = TestStroke.ASC;
+        private TestStroke _CurrStroke = TestStroke.Asc;
         public TestStroke CurrStroke
         {
             get
@@ -205,7 +204,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 // reader source was chosen above.
                 for (int i = 0; i < this.UUTTestPanels.Count; i++)
                 {
-                    (this.UUTTestPanels[i] as LocomotivePressureGaugeTestPanelViewModel).AutoReadValue(this.CalibrationProfile.IsTapping);
+                    (this.UUTTestPanels[i] as LocomotivePressureGaugeTestPanelViewModel).AutoReadValue(this.CalibrationProfile.IsTapping, true);
                 }
             }
         }
@@ -216,10 +215,10 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
         /// </summary>
         private void ReadingAndTapping(LocomotivePressureGaugeTestPanelViewModel locomotivePressureGaugeTestPanelViewModel) 
         {
-            locomotivePressureGaugeTestPanelViewModel.AutoReadValue(this.CalibrationProfile.IsTapping, takeSaveData:false);
+            locomotivePressureGaugeTestPanelViewModel.AutoReadValue(this.CalibrationProfile.IsTapping, isTappedValue:false);
             locomotivePressureGaugeTestPanelViewModel.AutoTapping();
             Thread.Sleep(base.TestConfiguration.IntegratedTapperProfile.ReadingDelay * 1000);
-            locomotivePressureGaugeTestPanelViewModel.AutoReadValue(this.CalibrationProfile.IsTapping);
+            locomotivePressureGaugeTestPanelViewModel.AutoReadValue(this.CalibrationProfile.IsTapping, true);
         }
 
         /// <summary>
@@ -324,7 +323,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     // NegativeSetPointNumber - 1 up to the last point. For example, with
                     // NegativeSetPointNumber 3 and 6 points, the runs are 1..0 and then 2..5. A
                     // NegativeSetPointNumber of 1 or less takes the single full-range run instead.
-                    if (profile.Range.RangeType == PressureRangeType.VacuumBoth && profile.isPointsInAscOrder() &&
+                    if (profile.Range.RangeType == PressureRangeType.Compound && profile.isPointsInAscOrder() &&
                         profile.NegativeSetPointNumber > 1)
                     {
                         // Clears the calibrating and completed flags on every set point before the
@@ -415,7 +414,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
             if (points == null) return;
 
             //NOTE 两个循环，一个是ASC一个是DESC
-            TestStroke[] strokeList = new TestStroke[] { TestStroke.ASC, TestStroke.DESC };
+            TestStroke[] strokeList = new TestStroke[] { TestStroke.Asc, TestStroke.Desc };
             for (int stroke = 0; stroke < strokeList.Length; stroke++)
             {
                 TestStroke currStroke = strokeList[stroke];
@@ -424,7 +423,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 // ASC starts at -1 and DESC starts at points.Count, so the first pre-increment or
                 // pre-decrement lands on the first or the last entry.
                 int pointNum = 0, pointIndex = -1;
-                if (currStroke == TestStroke.DESC)
+                if (currStroke == TestStroke.Desc)
                 {
                     pointIndex = points.Count;
                 }
@@ -433,7 +432,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 while (++pointNum <= points.Count)
                 {
                     #region 向前指点
-                    if (currStroke == TestStroke.ASC)
+                    if (currStroke == TestStroke.Asc)
                     {
                         ++pointIndex;
                         this._CanCalPreviousPoint = pointIndex > 0 ? true : false;
@@ -487,7 +486,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     // descending data is copied from the ascending data instead of being measured
                     // again. This does not happen for a positive top point when the profile runs
                     // an overpressure step, or when the user is stepping back to a previous point.
-                    if (currStroke == TestStroke.DESC && pointNum == 1 &&
+                    if (currStroke == TestStroke.Desc && pointNum == 1 &&
                        (!profile.IsOverPressure || points[pointIndex].SetPoint < 0) &&
                        this.ProgramStatus != TestProgramStatus.CalPreviousPoint)
                     {
@@ -619,9 +618,9 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                                     if (points.FirstOrDefault(t => t.SetPoint == finalResult.SetPoint) != null)
                                     {
                                         finalResult.IsCalibrating = i == this.PointIndex;
-                                        if (this.CurrStroke == TestStroke.ASC)
+                                        if (this.CurrStroke == TestStroke.Asc)
                                             finalResult.IsCompletedCalibrationInCurrentCycleAndCurrentStroke = i > this.PointIndex;
-                                        else if (this.CurrStroke == TestStroke.DESC)
+                                        else if (this.CurrStroke == TestStroke.Desc)
                                             finalResult.IsCompletedCalibrationInCurrentCycleAndCurrentStroke = i < this.PointIndex;
                                         else
                                             finalResult.IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
@@ -648,9 +647,9 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                                     else
                                     {
                                         finalResult.IsCalibrating = i == this.PointIndex;
-                                        if (this.CurrStroke == TestStroke.ASC)
+                                        if (this.CurrStroke == TestStroke.Asc)
                                             finalResult.IsCompletedCalibrationInCurrentCycleAndCurrentStroke = i < this.PointIndex;
-                                        else if (this.CurrStroke == TestStroke.DESC)
+                                        else if (this.CurrStroke == TestStroke.Desc)
                                             finalResult.IsCompletedCalibrationInCurrentCycleAndCurrentStroke = i > this.PointIndex;
                                         else
                                             finalResult.IsCompletedCalibrationInCurrentCycleAndCurrentStroke = false;
@@ -664,7 +663,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                         this.UUTTestPanels[p].SelectedPressureSetPointData = testData.SetPointResult[this.PointIndex][this.CycleIndex - 1];
                         // The start time is stamped only on ASC, so a point's recorded duration
                         // runs from its first ascending visit.
-                        if (currStroke == TestStroke.ASC)
+                        if (currStroke == TestStroke.Asc)
                         {
                             this.UUTTestPanels[p].SelectedPressureSetPointData.StartTestDate = DateTime.Now;
                             this.UUTTestPanels[p].SelectedPressureSetPointData.FinishTestDate = null;
@@ -674,14 +673,14 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
 
                     //NOTE 跳过零点校准时，直接以设定值记录
                     if (profile.IsZeroPointCalSkipped &&
-                        (this.CurrStroke == TestStroke.ASC || !profile.IsZeroPointParticipateDESCCal) &&
+                        (this.CurrStroke == TestStroke.Asc || !profile.IsZeroPointParticipateDESCCal) &&
                         this.CurrentSetPoint.SetPoint == 0)
                     {
                         for (int p = 0; p < this.UUTTestPanels.Count; p++)
                         {
                             RoundTripLocomotivePressureGaugeSetPointData sp = (this.UUTTestPanels[p].UUTTestData as JJG193_2007_TestData).SetPointResult[this.PointIndex][this.CycleIndex - 1];
                             LocomotivePressureGaugeTestPanelViewModel gaugePanel = this.UUTTestPanels[p] as LocomotivePressureGaugeTestPanelViewModel;
-                            if (currStroke == TestStroke.ASC)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 sp.AscRefValue = this.CurrentSetPoint.SetPoint;
                                 if (base.CalibrationProfile.IsTapping)
@@ -787,7 +786,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                             // An out-of-range target asks the user whether to skip. Yes moves on
                             // to the next point. Any other answer ends this run of points, and
                             // CalibrationProcess then goes on to its next cycle.
-                            if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.OutOfRange)
+                            if (ex.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange)
                             {
                                 MessageBoxResult result = MessageBoxResult.None;
                                 this.DispatcherInvoke(() =>
@@ -825,7 +824,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     {
                         LocomotivePressureGaugeInfo uutInfo = this.UUTTestPanels[p].UUTInfo as LocomotivePressureGaugeInfo;
                         currRange = uutInfo.Range;
-                        double tol = uutInfo.GetTolerance(this.CurrentSetPoint.SetPoint);
+                        double tol = uutInfo.GetTolerance(this.CurrentSetPoint.SetPoint, this.CurrentSetPoint.SetPoint);
                         if (double.IsNaN(tolMin) || tolMin > tol)
                             tolMin = tol;
                         if (double.IsNaN(tolMax) || tolMax < tol)
@@ -869,8 +868,8 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
 
                                     if (this.RealControllerValue != null && !this.RealControllerValue.IsFault)
                                     {
-                                        if (this.RealControllerValue.ControlMode == PressureControlMode.Local ||
-                                            this.RealControllerValue.ControlMode == PressureControlMode.Remote)
+                                        if (this.RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                            this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             this.PressureControllerControlState = true;
                                         }
@@ -918,8 +917,8 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
 
                                     if (this.RealControllerValue != null && !this.RealControllerValue.IsFault)
                                     {
-                                        if (this.RealControllerValue.ControlMode == PressureControlMode.Local ||
-                                            this.RealControllerValue.ControlMode == PressureControlMode.Remote)
+                                        if (this.RealControllerValue.ControlMode == PressureControlMode.Control ||
+                                            this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                         {
                                             this.PressureControllerControlState = true;
                                         }
@@ -1043,7 +1042,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     {
                         // Pause or redo: the index step and the loop counter are undone, so the
                         // same point is calibrated again on the next pass.
-                        if (currStroke == TestStroke.ASC) --pointIndex;
+                        if (currStroke == TestStroke.Asc) --pointIndex;
                         else ++pointIndex;
                         --pointNum;
                         continue;
@@ -1054,7 +1053,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     }
                     else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (currStroke == TestStroke.ASC)
+                        if (currStroke == TestStroke.Asc)
                         {
                             // Stepping back moves two places, because the loop top adds one back.
                             // For example, pointIndex 3 becomes 1 here and then 2 at the top. On
@@ -1104,7 +1103,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                         gaugePanel.UUTValueBlack = realSetPointValue;
 
                         //NOTE 将已录入的仪表示值再次显示
-                        if (currStroke == TestStroke.ASC)
+                        if (currStroke == TestStroke.Asc)
                         {
                             // With a virtual reference, the reference shown is the stored value if
                             // one exists, otherwise the set point. It is set only once, for the
@@ -1189,7 +1188,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                         if (this.IsAutoReaderOnLine())
                         {
                             //校0
-                            if (currStroke == TestStroke.DESC && this.CurrentSetPoint?.SetPoint == 0)
+                            if (currStroke == TestStroke.Desc && this.CurrentSetPoint?.SetPoint == 0)
                             {
                                 this.IsZero();
                             }
@@ -1224,7 +1223,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                             {
                                 if (this.RealControllerValue != null && !this.RealControllerValue.IsFault)
                                 {
-                                    if (this.RealControllerValue.ControlMode == PressureControlMode.Local)
+                                    if (this.RealControllerValue.ControlMode == PressureControlMode.Control)
                                     {
                                         this.PressureControllerControlState = true;
                                     }
@@ -1264,7 +1263,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     if (this.ProgramStatus == TestProgramStatus.Pausing ||
                         this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                     {
-                        if (currStroke == TestStroke.ASC) --pointIndex;
+                        if (currStroke == TestStroke.Asc) --pointIndex;
                         else ++pointIndex;
                         --pointNum;
                         continue;
@@ -1277,7 +1276,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     }
                     else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                     {
-                        if (currStroke == TestStroke.ASC)
+                        if (currStroke == TestStroke.Asc)
                         {
                             if (pointIndex > 0)
                             {
@@ -1301,7 +1300,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     for (int p = 0; p < this.UUTTestPanels.Count; p++)
                     {
                         RoundTripLocomotivePressureGaugeSetPointData sp = (this.UUTTestPanels[p].UUTTestData as JJG193_2007_TestData).SetPointResult[this.PointIndex][this.CycleIndex - 1];
-                        if (currStroke == TestStroke.ASC)
+                        if (currStroke == TestStroke.Asc)
                         {
                             // With reverse calibration without the Gen2 recognizer, the gauge is
                             // set to the nominal value and the reference is read. The nominal set
@@ -1389,13 +1388,13 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     #endregion
 
                     //NOTE 执行过载保护
-                    if (currStroke == TestStroke.ASC && profile.RequiredExecuteOverPressureOfJJG(this.PointIndex))
+                    if (currStroke == TestStroke.Asc && profile.RequiredExecuteOverPressureOfJJG(this.PointIndex))
                     {
                         OverPressureInfo record = this.ExecuteOverPressure();
                         if (this.ProgramStatus == TestProgramStatus.Pausing ||
                         this.ProgramStatus == TestProgramStatus.RedoCalCurrentPoint)
                         {
-                            if (currStroke == TestStroke.ASC) --pointIndex;
+                            if (currStroke == TestStroke.Asc) --pointIndex;
                             else ++pointIndex;
                             --pointNum;
                             continue;
@@ -1406,7 +1405,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                         }
                         else if (this.ProgramStatus == TestProgramStatus.CalPreviousPoint)
                         {
-                            if (currStroke == TestStroke.ASC)
+                            if (currStroke == TestStroke.Asc)
                             {
                                 if (pointIndex > 0)
                                 {
@@ -1554,7 +1553,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     (this.UUTTestPanels[uutIndex].OtherItemTestData as JJG193_2007_TestData).TestItemOfIndicatorSmothness
                     != CalibrationRecordTestItemStatus.UnPass)
                 {
-                    double value = currStroke == TestStroke.ASC ? dpgData.AscTappedValue : dpgData.DescTappedValue;
+                    double value = currStroke == TestStroke.Asc ? dpgData.AscTappedValue : dpgData.DescTappedValue;
                     RoundTripLocomotivePressureGaugeSetPointData previousFinalResult = null;
                     RoundTripLocomotivePressureGaugeSetPointData nextFinalResult = null;
                     if (this.PointIndex > 0)
@@ -1564,8 +1563,8 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
 
                     if (previousFinalResult != null)
                     {
-                        double ppv = currStroke == TestStroke.ASC ? previousFinalResult.AscRefValue : previousFinalResult.DescRefValue;
-                        double ppvValue = currStroke == TestStroke.ASC ? previousFinalResult.AscTappedValue : previousFinalResult.DescTappedValue;
+                        double ppv = currStroke == TestStroke.Asc ? previousFinalResult.AscRefValue : previousFinalResult.DescRefValue;
+                        double ppvValue = currStroke == TestStroke.Asc ? previousFinalResult.AscTappedValue : previousFinalResult.DescTappedValue;
                         if (!double.IsNaN(ppv) && !double.IsNaN(ppvValue) && !double.IsNaN(value))
                         {
                             // When this point lies below the previous one, it fails if both the
@@ -1594,8 +1593,8 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     }
                     if (nextFinalResult != null)
                     {
-                        double pnv = currStroke == TestStroke.ASC ? nextFinalResult.AscRefValue : nextFinalResult.DescRefValue;
-                        double pnvValue = currStroke == TestStroke.ASC ? nextFinalResult.AscTappedValue : nextFinalResult.DescTappedValue;
+                        double pnv = currStroke == TestStroke.Asc ? nextFinalResult.AscRefValue : nextFinalResult.DescRefValue;
+                        double pnvValue = currStroke == TestStroke.Asc ? nextFinalResult.AscTappedValue : nextFinalResult.DescTappedValue;
                         if (!double.IsNaN(pnv) && !double.IsNaN(pnvValue) && !double.IsNaN(value))
                         {
                             // The same rule is applied against the following point. The item stays
@@ -1708,7 +1707,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 ExceptionHelper.HandleException(ex);
             }
         }
-        protected override void BatchNewUUT(ObservableCollection<UUT> uutList)
+        protected override void BatchNewUUT(ObservableCollection<Cal2.DomainModel.UUT> uutList)
         {
             try
             {
@@ -1729,7 +1728,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
         {
             try
             {
-                AddUUTViewModel vm = new AddUUTViewModel(uutMsg.UUTList, uutMsg.UniqueNoList, isSatisfedOnlyFieldThenAdd: true);
+                AddUUTViewModel vm = new AddUUTViewModel(uutMsg.UUTList, uutMsg.UniqueNoList, isTestProgramEntry: true);
                 bool? dialogResult = this._uiVisualizer.ShowDialog("Cal2UI_UUT_AddUUTView", vm);
                 if (dialogResult.HasValue && dialogResult.Value)
                 {
@@ -1747,7 +1746,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
         /// </summary>
         /// <param name="uut"></param>
         /// <returns></returns>
-        public override bool AddUUT(UUT uut)
+        public override bool AddUUT(Cal2.DomainModel.UUT uut)
         {
             RefreshUUTHandler refreshUUTHandler = new RefreshUUTHandler(AddUUTPanel);
             EditUUTViewModel vm = new EditUUTViewModel(uut, refreshUUTHandler, base.TestConfiguration.Configuration, false)
@@ -1772,7 +1771,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 {
                     if (vm.BatchUUTList != null && vm.BatchUUTList.Count > 0)
                     {
-                        foreach (UUT uutItem in vm.BatchUUTList)
+                        foreach (Cal2.DomainModel.UUT uutItem in vm.BatchUUTList)
                         {
                             this.AddUUTPanel(uutItem);
                         }
@@ -1872,7 +1871,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
 
                                 // ReSharper disable once PossibleInvalidCastException
                                 LocomotivePressureGaugeInfo info = panel.UUTInfo as LocomotivePressureGaugeInfo;
-                                double tolerance = Math.Abs(info.GetTolerance(base.CurrentSetPoint.SetPoint));
+                                double tolerance = Math.Abs(info.GetTolerance(base.CurrentSetPoint.SetPoint, base.CurrentSetPoint.SetPoint));
                                 double realErrorValue = base.RealReferencePressure.P - base.CurrentSetPoint.SetPoint;
                                 double indicationValue = base.CurrentSetPoint.SetPoint - realErrorValue;
 
@@ -2317,7 +2316,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
             if (abnormalNames.Count == 0)
                 return true;
 
-            var namesString = string.Join(Environment.NewLine, abnormalNames);
+            var namesString = string.Join(System.Environment.NewLine, abnormalNames);
             var buttons = new List<ACalMessageBoxButton> {new ACalMessageBoxButton
             {
                 Content = LanguageHelper.Instance.GetString("LANG_UICOMMAND_YES"),
@@ -2328,7 +2327,7 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 ClickResult = MessageBoxResult.No,
             } };
             var ret = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"),
-                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + Environment.NewLine + namesString, buttons, MessageBoxResult.No);
+                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DIFFERENTRANGWITHWRITEANDREC") + System.Environment.NewLine + namesString, buttons, MessageBoxResult.No, 0);
             return ret != MessageBoxResult.No;
         }
        

@@ -8,12 +8,10 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using Telveria.FW.ApplicationData.DataModel.TEST;
 using Telveria.FW.Common;
 using Telveria.FW.Machine.IXVOTRA;
 using Telveria.FW.Machine.Base;
 using Telveria.FW.Machine.ConST811;
-using Telveria.FW.Machine.UnifyDataInterFace700;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
@@ -35,12 +33,11 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Windows.Mvvm;
-using Cal2.Wpf.Modules.DataMigrationModule;
 using Newtonsoft.Json;
-using Selbera.Domain.Model;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
         /// <summary>
@@ -63,7 +60,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             {
                 CalibrationRecord cr = new CalibrationRecord();
                 cr.UUTInfo = new Cal2.DomainModel.Calibration.UUTInfo.Process.LOOPLimitSwitchesAlarmsGaugeInfo(u);
-                cr.DataSource = CalRecordDataSource.ConST311;
+                cr.DataSource = CalRecordDataSource.Calibrator;
                 cr.CalibrationInfo = new CalibrationInfo();
                 cr.CalibrationInfo.CalibrationDate = SetDatetimeValueValid(task.CalDateAsFound, task.CalDateAsLeft);
                 cr.CalibrationInfo.Temperature = task.TemperatureValue.ToString();
@@ -114,8 +111,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
 
                 // As-found and as-left are each usable only when the calibrator reports Success;
                 // every later branch keys off these two flags.
-                bool isAsFoundValid = task.IsCalibratedAsFound == TaskExecuteState.Success;
-                bool isAsLeftValid = task.IsCalibratedAsLeft == TaskExecuteState.Success;
+                bool isAsFoundValid = task.IsCalibratedAsFound == TaskExecuteState.Executed;
+                bool isAsLeftValid = task.IsCalibratedAsLeft == TaskExecuteState.Executed;
 
                 ObservableCollection<CalibrationPointInfo> points = new ObservableCollection<CalibrationPointInfo>();
                 int maxPoints = 0;
@@ -156,8 +153,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                         Unit = task.UUTData.InputUnitName,
                         DeadBandMin = DecimalDigitsRound.RoundDouble45(task.SwitchDeadbandMin, (int)task.ToleranceDecimals),
                         DeadBandMax = DecimalDigitsRound.RoundDouble45(task.SwitchDeadbandMax, (int)task.ToleranceDecimals),
-                        Type = task.SwitchTripType == ADT22XSwitchTripType.MaxDetect ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low,
-                        SwitchState = task.SwitchSetState == SwitchState.Close ? SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose
+                        Type = task.SwitchTripType == ADT22XSwitchTripType.High ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low,
+                        SwitchState = task.SwitchSetState == SwitchState.Open ? SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose
                     });
                 }
                 // The profile points must exist before the test data is built, because each cycle

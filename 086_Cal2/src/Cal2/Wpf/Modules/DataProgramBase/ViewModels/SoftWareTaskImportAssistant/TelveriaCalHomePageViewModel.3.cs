@@ -7,20 +7,18 @@ using Cal2.DomainModel;
 using System.Media;
 using Cal2.DomainModel.Calibration;
 using Newtonsoft.Json;
-using Telveria.FW.DAO.Dao;
 using System.Windows.Threading;
 using System.Xml.Serialization;
 using System.Windows;
 using Telveria.FW.Controller;
-using Telveria.FW.Controller.CalibrationDataAO;
 using Telveria.FW.Machine.Base;
-using Telveria.FW.Controller.CalibrationDataAO.SpecificMachine;
 using Telveria.FW.Machine.ConST811;
 using Telveria.FW.Machine.IXVOTRA;
 using Selbera.Domain;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistant
 {
+    using UUT = Cal2.DomainModel.UUT;
     public partial class TelveriaCalHomePageViewModel : EmbedToolViewModel
     {
 
