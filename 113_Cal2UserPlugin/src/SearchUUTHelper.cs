@@ -405,7 +405,7 @@ namespace Cal2.UserPlugin
                             }
                             else
                             {
-                                if (DataConverter.ICStringToDouble(URVAttribute.Value, ref urv)) uut.InputSignalURV = urv;
+                                if (DataConverter.ICStringToDouble(URVAttribute.Value, out urv)) uut.InputSignalURV = urv;
                             }
 
                             Double lrv = 0;
@@ -415,7 +415,7 @@ namespace Cal2.UserPlugin
                             }
                             else
                             {
-                                if (DataConverter.ICStringToDouble(LRVAttribute.Value, ref lrv)) uut.InputSignalLRV = lrv;
+                                if (DataConverter.ICStringToDouble(LRVAttribute.Value, out lrv)) uut.InputSignalLRV = lrv;
                             }
 
                             if (!isUseDefault)
@@ -481,7 +481,7 @@ namespace Cal2.UserPlugin
                         else
                         {
                             double tol = 0;
-                            if (DataConverter.ICStringToDouble(toleranceNode.InnerText, ref tol))
+                            if (DataConverter.ICStringToDouble(toleranceNode.InnerText, out tol))
                             {
                                 // A parseable Tolerance value overrides whatever ToleranceType was
                                 // read above and forces the Suit type, even when the value is zero
@@ -499,7 +499,7 @@ namespace Cal2.UserPlugin
                         else
                         {
                             Double resolution = 0;
-                            if (DataConverter.ICStringToDouble(resolutionNode.InnerText, ref resolution)) uut.Resolution = resolution;
+                            if (DataConverter.ICStringToDouble(resolutionNode.InnerText, out resolution)) uut.Resolution = resolution;
                         }
 
                         //工作介质
@@ -699,7 +699,7 @@ namespace Cal2.UserPlugin
                                     }
                                     else
                                     {
-                                        if (DataConverter.ICStringToDouble(uRVAttribute.Value, ref uRV)) uut.OutputSignalURV = uRV;
+                                        if (DataConverter.ICStringToDouble(uRVAttribute.Value, out uRV)) uut.OutputSignalURV = uRV;
                                         else
                                         {
                                             isUseDefaultOutputSignal = true;
@@ -714,7 +714,7 @@ namespace Cal2.UserPlugin
                                     }
                                     else
                                     {
-                                        if (DataConverter.ICStringToDouble(LRVAttribute.Value, ref lRV)) uut.OutputSignalLRV = lRV;
+                                        if (DataConverter.ICStringToDouble(LRVAttribute.Value, out lRV)) uut.OutputSignalLRV = lRV;
                                         else
                                         {
                                             isUseDefaultOutputSignal = true;
@@ -1049,7 +1049,7 @@ namespace Cal2.UserPlugin
                                 }
                                 else
                                 {
-                                    if (DataConverter.ICStringToDouble(URVAttribute.Value, ref urv)) uut.InputSignalURV2 = urv;
+                                    if (DataConverter.ICStringToDouble(URVAttribute.Value, out urv)) uut.InputSignalURV2 = urv;
                                 }
 
                                 Double lrv = 0;
@@ -1059,7 +1059,7 @@ namespace Cal2.UserPlugin
                                 }
                                 else
                                 {
-                                    if (DataConverter.ICStringToDouble(LRVAttribute.Value, ref lrv)) uut.InputSignalLRV2 = lrv;
+                                    if (DataConverter.ICStringToDouble(LRVAttribute.Value, out lrv)) uut.InputSignalLRV2 = lrv;
                                 }
 
                                 // Like the first channel, this flag is never set to true. The type
@@ -1118,7 +1118,7 @@ namespace Cal2.UserPlugin
                             else
                             {
                                 double tol = 0;
-                                if (DataConverter.ICStringToDouble(tolerance2Node.InnerText, ref tol))
+                                if (DataConverter.ICStringToDouble(tolerance2Node.InnerText, out tol))
                                 {
                                     // Same override for the second channel: a parseable Tolerance2
                                     // forces Suit for ToleranceType2, and only a positive value
@@ -1136,7 +1136,7 @@ namespace Cal2.UserPlugin
                             else
                             {
                                 Double resolution = 0;
-                                if (DataConverter.ICStringToDouble(resolution2Node.InnerText, ref resolution)) uut.Resolution2 = resolution;
+                                if (DataConverter.ICStringToDouble(resolution2Node.InnerText, out resolution)) uut.Resolution2 = resolution;
                             }
 
 

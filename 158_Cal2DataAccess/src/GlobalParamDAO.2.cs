@@ -125,7 +125,7 @@ namespace Cal2.DataAccess
                 // the default is 0.2 whatever the company. The seed remains the result only if the
                 // conversion leaves xc untouched.
                 xc = (ACalProductInfo.Company == CompanyName.IC) ? 0.2 : 1;
-                DataConverter.ICStringToDouble(set.Value, ref xc);
+                DataConverter.ICStringToDouble(set.Value, out xc);
                 GlobalParam.Instance.DialPressureGauge.DefaultEstimatedAccuracy = xc;
             }
             else
@@ -242,7 +242,7 @@ namespace Cal2.DataAccess
             var recognizerDialPressureGaugeEstimatedAccuracyResult = 0.2;
             // The stored value is taken only when the conversion reports success. Otherwise 0.2 is
             // written, so a bad value and a missing row end the same way.
-            if (set != null && DataConverter.ICStringToDouble(set.Value, ref recognizerDialPressureGaugeEstimatedAccuracyResult))
+            if (set != null && DataConverter.ICStringToDouble(set.Value, out recognizerDialPressureGaugeEstimatedAccuracyResult))
             {
                 GlobalParam.Instance.DialPressureGauge.RecognizerEstimatedAccuracy.EstimatedAccuracy = recognizerDialPressureGaugeEstimatedAccuracyResult;
             }
@@ -338,7 +338,7 @@ namespace Cal2.DataAccess
             // The stored value goes through
             // NormalizeVacuumDirectionCheckPositiveUpperLimitThreshold. The 0.3 used for a missing
             // or unconvertible value is assigned as is.
-            if (set != null && DataConverter.ICStringToDouble(set.Value, ref vacuumPositiveUpperLimitThreshold))
+            if (set != null && DataConverter.ICStringToDouble(set.Value, out vacuumPositiveUpperLimitThreshold))
             {
                 GlobalParam.Instance.DialPressureGauge.VacuumDirectionCheckPositiveUpperLimitThreshold =
                     NormalizeVacuumDirectionCheckPositiveUpperLimitThreshold(vacuumPositiveUpperLimitThreshold);
@@ -352,7 +352,7 @@ namespace Cal2.DataAccess
             double vacuumControlPressure = 0;
             // The stored value is normalized. The -0.07 fallback for a missing or unconvertible
             // value is assigned directly.
-            if (set != null && DataConverter.ICStringToDouble(set.Value, ref vacuumControlPressure))
+            if (set != null && DataConverter.ICStringToDouble(set.Value, out vacuumControlPressure))
             {
                 GlobalParam.Instance.DialPressureGauge.VacuumDirectionCheckControlPressure =
                     NormalizeVacuumDirectionCheckControlPressure(vacuumControlPressure);
@@ -412,7 +412,7 @@ namespace Cal2.DataAccess
                 // Same seed rule as for the dial gauge: 0.2 or 1 depending on company when a row
                 // exists. The missing-row default here is 0.1 instead.
                 var xc = ACalProductInfo.Company == CompanyName.IC ? 0.2 : 1;
-                DataConverter.ICStringToDouble(set.Value, ref xc);
+                DataConverter.ICStringToDouble(set.Value, out xc);
 
                 GlobalParam.Instance.PrecisionPressureGauge.DefaultEstimatedAccuracy = xc;
             }
@@ -533,7 +533,7 @@ namespace Cal2.DataAccess
 
             set = dao.GetValue(string.Empty, CategoryKind.CalSettingsStr, CategoryCalSettingsKind.PrecisionPressureGauge, KeyKindPrecisionPressureGauge.RecognizerEstimatedAccuracy);
             var recognizerPrecisionPressureGaugeEstimatedAccuracyResult = 0.2;
-            if (set != null && DataConverter.ICStringToDouble(set.Value, ref recognizerPrecisionPressureGaugeEstimatedAccuracyResult))
+            if (set != null && DataConverter.ICStringToDouble(set.Value, out recognizerPrecisionPressureGaugeEstimatedAccuracyResult))
             {
                 GlobalParam.Instance.PrecisionPressureGauge.RecognizerEstimatedAccuracy.EstimatedAccuracy = recognizerPrecisionPressureGaugeEstimatedAccuracyResult;
             }
@@ -978,7 +978,7 @@ namespace Cal2.DataAccess
             if (set != null)
             {
                 var xc = ACalProductInfo.Company == CompanyName.IC ? 0.2 : 1;
-                DataConverter.ICStringToDouble(set.Value, ref xc);
+                DataConverter.ICStringToDouble(set.Value, out xc);
                 GlobalParam.Instance.Sphygmomanometer.DefaultEstimatedAccuracy = xc;
             }
             else
@@ -1051,7 +1051,7 @@ namespace Cal2.DataAccess
             if (set != null)
             {
                 var xc = ACalProductInfo.Company == CompanyName.IC ? 0.2 : 1;
-                DataConverter.ICStringToDouble(set.Value, ref xc);
+                DataConverter.ICStringToDouble(set.Value, out xc);
                 GlobalParam.Instance.PressureRegulator.DefaultEstimatedAccuracy = xc;
             }
             else
@@ -1145,7 +1145,7 @@ namespace Cal2.DataAccess
             if (set != null)
             {
                 var xc = ACalProductInfo.Company == CompanyName.IC ? 0.2 : 1;
-                DataConverter.ICStringToDouble(set.Value, ref xc);
+                DataConverter.ICStringToDouble(set.Value, out xc);
                 GlobalParam.Instance.PressureRegulatorWithFlowmeter.DefaultEstimatedAccuracy = xc;
             }
             else
@@ -1159,7 +1159,7 @@ namespace Cal2.DataAccess
             if (set != null)
             {
                 var xc = ACalProductInfo.Company == CompanyName.IC ? 0.2 : 1;
-                DataConverter.ICStringToDouble(set.Value, ref xc);
+                DataConverter.ICStringToDouble(set.Value, out xc);
                 GlobalParam.Instance.PressureRegulatorWithFlowmeter.DefaultFlowmeterEstimatedAccuracy = xc;
             }
             else
@@ -1308,7 +1308,7 @@ namespace Cal2.DataAccess
             if (set != null)
             {
                 var xc = ACalProductInfo.Company == CompanyName.IC ? 0.2 : 1;
-                DataConverter.ICStringToDouble(set.Value, ref xc);
+                DataConverter.ICStringToDouble(set.Value, out xc);
 
                 GlobalParam.Instance.LocomotivePressureGauge.DefaultEstimatedAccuracy = xc;
             }
@@ -1412,7 +1412,7 @@ namespace Cal2.DataAccess
             // gauges.
             var recognizerLocomotivePressureGaugeEstimatedAccuracyResult = 0.1;
             // A failed conversion or a missing row both fall back to 0.1.
-            if (set != null && DataConverter.ICStringToDouble(set.Value, ref recognizerLocomotivePressureGaugeEstimatedAccuracyResult))
+            if (set != null && DataConverter.ICStringToDouble(set.Value, out recognizerLocomotivePressureGaugeEstimatedAccuracyResult))
             {
                 GlobalParam.Instance.LocomotivePressureGauge.RecognizerEstimatedAccuracy.EstimatedAccuracy = recognizerLocomotivePressureGaugeEstimatedAccuracyResult;
             }
@@ -1501,7 +1501,7 @@ namespace Cal2.DataAccess
                 // For the barometer the seed is 0.1 or 1 depending on company. The missing-row
                 // default is 0.1.
                 var xc = ACalProductInfo.Company == CompanyName.IC ? 0.1 : 1;
-                DataConverter.ICStringToDouble(set.Value, ref xc);
+                DataConverter.ICStringToDouble(set.Value, out xc);
                 GlobalParam.Instance.AneroidBarometer.DefaultEstimatedAccuracy = xc;
             }
             else

@@ -91,25 +91,25 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels {
         double d1 = double.NaN;
         // d1 starts as NaN but is assigned only when the parse succeeds, so OverDuration never
         // receives NaN from here.
-        if (DataConverter.ICStringToDouble(val, ref d1)) OverDuration = d1;
+        if (DataConverter.ICStringToDouble(val, out d1)) OverDuration = d1;
       }
 
       val = INIFile.ReadINIValue(absFile, "CalibritionProcessParam", "OverDuration2");
       if (!string.IsNullOrEmpty(val)) {
         double d2 = double.NaN;
-        if (DataConverter.ICStringToDouble(val, ref d2)) OverDuration2 = d2;
+        if (DataConverter.ICStringToDouble(val, out d2)) OverDuration2 = d2;
       }
 
       val = INIFile.ReadINIValue(absFile, "CalibritionProcessParam", "OverPercent");
       if (!string.IsNullOrEmpty(val)) {
         double p1 = double.NaN;
-        if (DataConverter.ICStringToDouble(val, ref p1)) OverPercent = p1;
+        if (DataConverter.ICStringToDouble(val, out p1)) OverPercent = p1;
       }
 
       val = INIFile.ReadINIValue(absFile, "CalibritionProcessParam", "OverPercent2");
       if (!string.IsNullOrEmpty(val)) {
         double p2 = double.NaN;
-        if (DataConverter.ICStringToDouble(val, ref p2)) OverPercent2 = p2;
+        if (DataConverter.ICStringToDouble(val, out p2)) OverPercent2 = p2;
       }
 
       val = INIFile.ReadINIValue(absFile, "CalibritionProcessParam", "IsDefaultDescEqualAsc");
@@ -125,17 +125,17 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels {
       val = INIFile.ReadINIValue(absFile, "AltitudeCorrection", "DeltaH");
       if (!string.IsNullOrEmpty(val)) {
         double dH = double.NaN;
-        if (DataConverter.ICStringToDouble(val, ref dH)) DeltaH = dH;
+        if (DataConverter.ICStringToDouble(val, out dH)) DeltaH = dH;
       }
       val = INIFile.ReadINIValue(absFile, "AltitudeCorrection", "GravityAcceleration");
       if (!string.IsNullOrEmpty(val)) {
         double g = double.NaN;
-        if (DataConverter.ICStringToDouble(val, ref g)) GravityAcceleration = g;
+        if (DataConverter.ICStringToDouble(val, out g)) GravityAcceleration = g;
       }
       val = INIFile.ReadINIValue(absFile, "AltitudeCorrection", "MediumDensity");
       if (!string.IsNullOrEmpty(val)) {
         double md = double.NaN;
-        if (DataConverter.ICStringToDouble(val, ref md)) MediumDensity = md;
+        if (DataConverter.ICStringToDouble(val, out md)) MediumDensity = md;
       }
       val = INIFile.ReadINIValue(absFile, "AltitudeCorrection", "RelativeMolecularMass");
       if (!string.IsNullOrEmpty(val)) {
@@ -189,14 +189,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels {
       // temperature limits below.
       if (!string.IsNullOrEmpty(val)) {
         double l = double.NaN;
-        if (DataConverter.ICStringToDouble(val, ref l)) AtmosphereAlarmLower = l;
+        if (DataConverter.ICStringToDouble(val, out l)) AtmosphereAlarmLower = l;
       } else {
         AtmosphereAlarmLower = 50.0; ;
       }
       val = INIFile.ReadINIValue(absFile, "EnvironmentOverRangeAlarm", "AtmosphereAlarmUpper");
       if (!string.IsNullOrEmpty(val)) {
         double u = double.NaN;
-        if (DataConverter.ICStringToDouble(val, ref u)) AtmosphereAlarmUpper = u;
+        if (DataConverter.ICStringToDouble(val, out u)) AtmosphereAlarmUpper = u;
       } else {
         AtmosphereAlarmUpper = 110.0; ;
       }
@@ -205,14 +205,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels {
       val = INIFile.ReadINIValue(absFile, "EnvironmentOverRangeAlarm", "HumidityAlarmLower");
       if (!string.IsNullOrEmpty(val)) {
         double hal = double.NaN;
-        if (DataConverter.ICStringToDouble(val, ref hal)) HumidityAlarmLower = hal;
+        if (DataConverter.ICStringToDouble(val, out hal)) HumidityAlarmLower = hal;
       } else {
         HumidityAlarmLower = 0.0; ;
       }
       val = INIFile.ReadINIValue(absFile, "EnvironmentOverRangeAlarm", "HumidityAlarmUpper");
       if (!string.IsNullOrEmpty(val)) {
         double hau = double.NaN;
-        if (DataConverter.ICStringToDouble(val, ref hau)) HumidityAlarmUpper = hau;
+        if (DataConverter.ICStringToDouble(val, out hau)) HumidityAlarmUpper = hau;
       } else {
         HumidityAlarmUpper = 85.0; ;
       }
@@ -221,14 +221,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels {
       val = INIFile.ReadINIValue(absFile, "EnvironmentOverRangeAlarm", "TemperatureAlarmLower");
       if (!string.IsNullOrEmpty(val)) {
         double tal = double.NaN;
-        if (DataConverter.ICStringToDouble(val, ref tal)) TemperatureAlarmLower = tal;
+        if (DataConverter.ICStringToDouble(val, out tal)) TemperatureAlarmLower = tal;
       } else {
         TemperatureAlarmLower = 19.0; ;
       }
       val = INIFile.ReadINIValue(absFile, "EnvironmentOverRangeAlarm", "TemperatureAlarmUpper");
       if (!string.IsNullOrEmpty(val)) {
         double tau = double.NaN;
-        if (DataConverter.ICStringToDouble(val, ref tau)) TemperatureAlarmUpper = tau;
+        if (DataConverter.ICStringToDouble(val, out tau)) TemperatureAlarmUpper = tau;
       } else {
         TemperatureAlarmUpper = 21.0;
       }

@@ -3722,28 +3722,28 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 double overDuration = double.NaN;
                 // Numbers are parsed with the DataConverter helper; a value that fails to parse
                 // leaves the property as it was.
-                if (DataConverter.ICStringToDouble(exercise, ref overDuration)) OverDuration = overDuration;
+                if (DataConverter.ICStringToDouble(exercise, out overDuration)) OverDuration = overDuration;
             }
 
             exercise = INIFile.ReadINIValue(iniPath, "CalibritionProcessParam", "OverDuration2");
             if (!string.IsNullOrEmpty(exercise))
             {
                 double overDuration2 = double.NaN;
-                if (DataConverter.ICStringToDouble(exercise, ref overDuration2)) OverDuration2 = overDuration2;
+                if (DataConverter.ICStringToDouble(exercise, out overDuration2)) OverDuration2 = overDuration2;
             }
 
             exercise = INIFile.ReadINIValue(iniPath, "CalibritionProcessParam", "OverPercent");
             if (!string.IsNullOrEmpty(exercise))
             {
                 double overPercent = double.NaN;
-                if (DataConverter.ICStringToDouble(exercise, ref overPercent)) OverPercent = overPercent;
+                if (DataConverter.ICStringToDouble(exercise, out overPercent)) OverPercent = overPercent;
             }
 
             exercise = INIFile.ReadINIValue(iniPath, "CalibritionProcessParam", "OverPercent2");
             if (!string.IsNullOrEmpty(exercise))
             {
                 double overPercent2 = double.NaN;
-                if (DataConverter.ICStringToDouble(exercise, ref overPercent2)) OverPercent2 = overPercent2;
+                if (DataConverter.ICStringToDouble(exercise, out overPercent2)) OverPercent2 = overPercent2;
             }
 
             exercise = INIFile.ReadINIValue(iniPath, "CalibritionProcessParam", "IsDefaultDescEqualAsc");
@@ -3762,21 +3762,21 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (!string.IsNullOrEmpty(exercise))
             {
                 double deltaH = double.NaN;
-                if (DataConverter.ICStringToDouble(exercise, ref deltaH)) DeltaH = deltaH;
+                if (DataConverter.ICStringToDouble(exercise, out deltaH)) DeltaH = deltaH;
             }
 
             exercise = INIFile.ReadINIValue(iniPath, "AltitudeCorrection", "GravityAcceleration");
             if (!string.IsNullOrEmpty(exercise))
             {
                 double gravityAcceleration = double.NaN;
-                if (DataConverter.ICStringToDouble(exercise, ref gravityAcceleration)) GravityAcceleration = gravityAcceleration;
+                if (DataConverter.ICStringToDouble(exercise, out gravityAcceleration)) GravityAcceleration = gravityAcceleration;
             }
 
             exercise = INIFile.ReadINIValue(iniPath, "AltitudeCorrection", "MediumDensity");
             if (!string.IsNullOrEmpty(exercise))
             {
                 double mediumDensity = double.NaN;
-                if (DataConverter.ICStringToDouble(exercise, ref mediumDensity)) MediumDensity = mediumDensity;
+                if (DataConverter.ICStringToDouble(exercise, out mediumDensity)) MediumDensity = mediumDensity;
             }
 
             exercise = INIFile.ReadINIValue(iniPath, "AltitudeCorrection", "RelativeMolecularMass");
@@ -3845,7 +3845,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (!string.IsNullOrEmpty(exercise))
             {
                 double alarmLower = double.NaN;
-                if (DataConverter.ICStringToDouble(exercise, ref alarmLower)) AtmosphereAlarmLower = alarmLower;
+                if (DataConverter.ICStringToDouble(exercise, out alarmLower)) AtmosphereAlarmLower = alarmLower;
             }
             else
             {
@@ -3856,7 +3856,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (!string.IsNullOrEmpty(exercise))
             {
                 double alarmUpper = double.NaN;
-                if (DataConverter.ICStringToDouble(exercise, ref alarmUpper)) AtmosphereAlarmUpper = alarmUpper;
+                if (DataConverter.ICStringToDouble(exercise, out alarmUpper)) AtmosphereAlarmUpper = alarmUpper;
             }
             else
             {
@@ -3867,7 +3867,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (!string.IsNullOrEmpty(exercise))
             {
                 double alarmLower = double.NaN;
-                if (DataConverter.ICStringToDouble(exercise, ref alarmLower)) HumidityAlarmLower = alarmLower;
+                if (DataConverter.ICStringToDouble(exercise, out alarmLower)) HumidityAlarmLower = alarmLower;
             }
             else
             {
@@ -3878,7 +3878,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (!string.IsNullOrEmpty(exercise))
             {
                 double alarmUpper = double.NaN;
-                if (DataConverter.ICStringToDouble(exercise, ref alarmUpper)) HumidityAlarmUpper = alarmUpper;
+                if (DataConverter.ICStringToDouble(exercise, out alarmUpper)) HumidityAlarmUpper = alarmUpper;
             }
             else
             {
@@ -3889,7 +3889,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (!string.IsNullOrEmpty(exercise))
             {
                 double alarmLower = double.NaN;
-                if (DataConverter.ICStringToDouble(exercise, ref alarmLower)) TemperatureAlarmLower = alarmLower;
+                if (DataConverter.ICStringToDouble(exercise, out alarmLower)) TemperatureAlarmLower = alarmLower;
             }
             else
             {
@@ -3900,7 +3900,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (!string.IsNullOrEmpty(exercise))
             {
                 double alarmUpper = double.NaN;
-                if (DataConverter.ICStringToDouble(exercise, ref alarmUpper)) TemperatureAlarmUpper = alarmUpper;
+                if (DataConverter.ICStringToDouble(exercise, out alarmUpper)) TemperatureAlarmUpper = alarmUpper;
             }
             else
             {
