@@ -8,6 +8,7 @@ using Selbera.Comm.Core;
 using Selbera.Comm.Data.DPGW;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Commander;
+using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.Mechanics;
 using Selbera.Comm.Commander.ConST;

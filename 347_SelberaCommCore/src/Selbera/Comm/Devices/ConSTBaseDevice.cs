@@ -6,6 +6,8 @@ using System.Net;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Commander.ConST;
 using Selbera.Comm.Core;
+using Selbera.Comm.Data.Common;
+using Selbera.Domain.Mechanics;
 
 namespace Selbera.Comm.Devices
 {
@@ -35,6 +37,11 @@ namespace Selbera.Comm.Devices
 
         public ConSTBaseDevice(string serialPortName, DefaultDeviceCommSettings defaultSettings)
             : base(serialPortName, defaultSettings)
+        {
+        }
+
+        public ConSTBaseDevice(ushort vid, ushort pid)
+            : base(vid, pid, null)
         {
         }
 
@@ -95,13 +102,36 @@ namespace Selbera.Comm.Devices
             return Execute(Policy, address, mark, command, arguments);
         }
 
+        /// <summary>
+        /// As <see cref="Execute(int, RWMark, string, string[])"/>, ended by the given characters
+        /// instead of <see cref="CmdPostfixs"/>.
+        /// </summary>
+        public iResult Execute(int address, RWMark mark, string command, char[] cmdPostfixs, params string[] arguments)
+        {
+            return Execute(Policy, address, mark, command, cmdPostfixs, arguments);
+        }
+
         private iResult Execute(iPolicy policy, int address, RWMark mark, string command, string[] arguments)
         {
-            iConSTCommand frame = new iConSTCommand(Prefix, IsOneCharAddress, address, mark, command, CmdPostfixs,
+            return Execute(policy, address, mark, command, CmdPostfixs, arguments);
+        }
+
+        private iResult Execute(iPolicy policy, int address, RWMark mark, string command, char[] cmdPostfixs, string[] arguments)
+        {
+            iConSTCommand frame = new iConSTCommand(Prefix, IsOneCharAddress, address, mark, command, cmdPostfixs,
                 CommInstance == null ? null : CommInstance.Settings.Encoding, arguments);
             if (mark == RWMark.SetNoReturn)
                 return ExetuteNonQuery(frame);
             return Execute(frame, policy);
+        }
+
+        /// <summary>
+        /// Sends a command given as whole text, ended by <see cref="CmdPostfixs"/>, without waiting
+        /// for a reply.
+        /// </summary>
+        public iResult ExetuteNonQuery(string command)
+        {
+            return ExetuteNonQuery(new iTextCommand(command, CmdPostfixs, CommInstance == null ? null : CommInstance.Settings.Encoding));
         }
 
         /// <summary>
@@ -295,6 +325,89 @@ namespace Selbera.Comm.Devices
                 }
                 return new iResponse<T>(results, errorCode);
             }
+        }
+
+        /// <summary>
+        /// Calibrates the lower point of the pressure range at the given standard pressure. The
+        /// ConST base holds no command for it: a gauge that can be calibrated overrides it.
+        /// </summary>
+        public virtual iResponse PCal_CalLower(Pressure p)
+        {
+            return NoCommand();
+        }
+
+        /// <summary>
+        /// Calibrates the middle point of the pressure range; see <see cref="PCal_CalLower"/>.
+        /// </summary>
+        public virtual iResponse PCal_CalMiddle(Pressure p)
+        {
+            return NoCommand();
+        }
+
+        /// <summary>
+        /// Calibrates the upper point of the pressure range; see <see cref="PCal_CalLower"/>.
+        /// </summary>
+        public virtual iResponse PCal_CalUpper(Pressure p)
+        {
+            return NoCommand();
+        }
+
+        /// <summary>
+        /// Writes and saves a whole set of calibration points; the ConST base holds no command
+        /// for it.
+        /// </summary>
+        public virtual iResponse PCal_SetAllCal(List<Data.DPGW.PressureCalData> calDataList)
+        {
+            return NoCommand();
+        }
+
+        /// <summary>
+        /// Reads the calibration data of one point; the ConST base holds no command for it.
+        /// </summary>
+        public virtual iResponse<Data.DPGW.PressureCalData> PCal_GetOneData(PressureCalItem item)
+        {
+            return new iResponse<Data.DPGW.PressureCalData>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Moves the device to another pressure range; the ConST base holds no command for it.
+        /// </summary>
+        public virtual iResponse ChangeToNewPressureRange(PressureRange range)
+        {
+            return NoCommand();
+        }
+
+        /// <summary>
+        /// Turns on an offset of the given value on the reading; the ConST base holds no command
+        /// for it.
+        /// </summary>
+        public virtual iResponse SetOffset(double value)
+        {
+            return NoCommand();
+        }
+
+        /// <summary>
+        /// Turns the offset off; the ConST base holds no command for it.
+        /// </summary>
+        public virtual iResponse CloseOffset()
+        {
+            return NoCommand();
+        }
+
+        /// <summary>
+        /// Correct when the offset is on; the ConST base holds no command for it.
+        /// </summary>
+        public virtual iResponse GetOffsetState()
+        {
+            return NoCommand();
+        }
+
+        /// <summary>
+        /// The answer of a call this device holds no command for: nothing is sent (Fault6000).
+        /// </summary>
+        private static iResponse NoCommand()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 using System;
 
-namespace Selbera.Comm.Data.LPC
+namespace Selbera.Comm.Data.Common
 {
     /// <summary>
     /// Whether an electrical calibration step is of a measuring or a sourcing function; its name
