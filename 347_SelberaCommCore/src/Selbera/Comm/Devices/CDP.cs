@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
+using Selbera.Comm.Data.Common;
+using Selbera.Domain;
 
 namespace Selbera.Comm.Devices
 {
@@ -16,6 +20,31 @@ namespace Selbera.Comm.Devices
         public CDP(ICommClient commInstance)
             : base(commInstance)
         {
+        }
+
+        /// <summary>
+        /// Sets the module's pressure unit. The module's command for it is not in the code base,
+        /// so the call is refused before anything is sent (Fault6000).
+        /// </summary>
+        public iResponse SetPressureUnit(Unit unit)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's range and pressure type; refused as <see cref="SetPressureUnit"/>.
+        /// </summary>
+        public iResponse<PressureRangeDetailedInfo> GetPressureRangeDetailedInfo()
+        {
+            return new iResponse<PressureRangeDetailedInfo>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Zeroes the module; refused as <see cref="SetPressureUnit"/>.
+        /// </summary>
+        public iResponse PressureZero()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
         }
     }
 }

@@ -26,5 +26,7 @@ namespace Selbera.Comm.Data.Common
         Unknown = UnKnown,
         /// <summary>Same as <see cref="OnLine"/>.</summary>
         On = OnLine,
+        /// <summary>Same as <see cref="OffLine"/>.</summary>
+        Off = OffLine,
     }
 }

@@ -35,5 +35,7 @@ namespace Selbera.Comm.Data.Common
         On = Open,
         /// <summary>Same as <see cref="Close"/>.</summary>
         Off = Close,
+        /// <summary>Same as <see cref="UnChecked"/>.</summary>
+        UnKnown = UnChecked,
     }
 }

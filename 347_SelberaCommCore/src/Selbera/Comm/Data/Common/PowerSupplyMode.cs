@@ -21,5 +21,9 @@ namespace Selbera.Comm.Data.Common
         ExternalPower = External,
         /// <summary>Same as <see cref="External"/>.</summary>
         Extern = External,
+        /// <summary>Same as <see cref="Inner"/>: the DPC's own loop supply.</summary>
+        DPCPowerSupply = Inner,
+        /// <summary>Same as <see cref="External"/>.</summary>
+        ExternalPowerSupply = External,
     }
 }
