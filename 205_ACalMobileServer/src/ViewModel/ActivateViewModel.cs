@@ -1,4 +1,5 @@
 using Cal2.DomainModel.Common;
+using Cal2.SpreadSheet.Utils;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Windows.Mvvm;
@@ -59,7 +60,7 @@ namespace ACalMobileServer.ViewModel
         {
             SelectedTabIndex = 0;
             InitializeCommands();
-            if (ACalProductInfo.Company == CompanyName.Const)
+            if (ACalProductInfo.Company == CompanyName.ConST)
             {
                 string isBuildmMap = INIFile.ReadINIValue(Cal2FileSystem.Instance.APIServiceSettingsFile, "MAPSetting", "IsBuild");
                 if (!string.IsNullOrEmpty(isBuildmMap))

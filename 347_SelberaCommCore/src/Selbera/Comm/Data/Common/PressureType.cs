@@ -38,9 +38,9 @@ namespace Selbera.Comm.Data.Common
         G = Gauge,
         /// <summary>Same as <see cref="Absolute"/>.</summary>
         A = Absolute,
-        Invalid = 5,
-        NullType = 6,
-        Anolicon = 8,
+        Invalid = 7,
+        NullType = 8,
+        Anolicon = 9,
         /// <summary>Same as <see cref="Gauge"/>.</summary>
         GAUGE = Gauge,
         /// <summary>Same as <see cref="Gauge"/>.</summary>

@@ -357,7 +357,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             // without a device type or class gets no number at all.
             if (UserPluginProfile.EnabledGetRecordNo)
             {
-                UUTInfo.UUTBaseInfo uinfo = calibrationRecord.UUTInfo;
+                DomainModel.Calibration.UUTInfo.UUTBaseInfo uinfo = calibrationRecord.UUTInfo;
                 if (uinfo == null || uinfo.UUTType == null || uinfo.UUTType.ClassID == null)
                 {
                     return;
@@ -369,7 +369,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 }
                 else
                 {
-                    calibrationRecord.CalibrationInfo.RecordNo = TextFunctionAssist.EvaluateTextFunction(calibrationRecord, number.SerialNumberString);
+                    calibrationRecord.CalibrationInfo.RecordNo = TextFunctionAssist.EvaluateTextFunction(calibrationRecord, number.CurrentSerialNumberString);
                 }
             }
             else
@@ -470,7 +470,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
             #region Import DUT and Data
             // Called even when references only were chosen; the two flags decide what it actually
             // imports.
-            ImportDUTAndData(SettingViewModel.IsDUT, SettingViewModel.IsTaskData, out uutCount, out datasuccessCount, out datafailedCount);
+            ImportDUTAndData(SettingViewModel.IsDUT, SettingViewModel.IsTaskData, ref uutCount, ref datasuccessCount, ref datafailedCount);
             #endregion
 
 
