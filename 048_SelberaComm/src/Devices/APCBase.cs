@@ -7,7 +7,6 @@ using Selbera.Comm.Data.APC;
 using Selbera.Domain.Mechanics;
 using Selbera.Domain.DataProcessing;
 using Selbera.Comm.Commander;
-using ConST = Selbera.Comm.Commander.ConST;
 using Selbera.Comm.Devices.Interface;
 
 namespace Selbera.Comm.Devices

@@ -55,7 +55,7 @@ namespace Selbera.Comm.Devices
         /// the APC\'s own are not in the code base).
         /// </summary>
         public APC(string serialPortName)
-            : base(serialPortName, new DefaultDeviceCommSettings(false, false, true, 9600, 8, StopBits.Two, Parity.None))
+            : base(serialPortName)
         {
         }
 
