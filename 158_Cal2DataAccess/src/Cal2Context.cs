@@ -11,6 +11,7 @@ using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.DomainModel.Uncertainty.Models;
 using Cal2.MetrologyBase;
 using Cal2.ServiceRef;
+using BaseServiceReference = Cal2.ServiceRef.BaseServiceReference;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Installer;
@@ -217,7 +218,7 @@ namespace Cal2.DataAccess
             return false;
         }
 
-        public static Cal2Context CreateInstance(bool LazyLoadingEnabled)
+        public static Cal2Context CreateInstance(bool LazyLoadingEnabled = false)
         {
             Cal2Context context = null;
             // An empty connection string also makes it reload the settings, so a configuration set
@@ -487,7 +488,7 @@ namespace Cal2.DataAccess
         /// <summary>
         /// The temperature log is always a local file, whatever the edition or offline mode.
         /// </summary>
-        public static Cal2Context CreateTemperatureCalLogDbInstance(bool LazyLoadingEnabled)
+        public static Cal2Context CreateTemperatureCalLogDbInstance(bool LazyLoadingEnabled = false)
         {
             Cal2Context context = null;
             context = new Cal2Context("ACalTemperatureCalLog");
@@ -677,7 +678,7 @@ namespace Cal2.DataAccess
         /// </summary>
         public static DatabaseType GetDbType(BaseServiceReference.DatabaseSystemType dbType)
         {
-            if (dbType == BaseServiceReference.DatabaseSystemType.MSSQL)
+            if (dbType == BaseServiceReference.DatabaseSystemType.MSSQLServer)
                 return DatabaseType.MSSQL;
             else if (dbType == BaseServiceReference.DatabaseSystemType.MySQL)
                 return DatabaseType.MySQL;

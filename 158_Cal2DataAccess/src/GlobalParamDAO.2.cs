@@ -259,7 +259,7 @@ namespace Cal2.DataAccess
             {
                 // Rejected IDs leave Preserve in place. tempDecimalDigitsRoundingOffMode is
                 // written only by the parse.
-                if (DecimalDigitsRoundingOffMode.TryParseByID(set.Value, ref tempDecimalDigitsRoundingOffMode))
+                if (DecimalDigitsRoundingOffMode.TryParseByID(set.Value, out tempDecimalDigitsRoundingOffMode))
                 {
                     GlobalParam.Instance.DialPressureGauge.ToleranceDecimalDigitsRoundingOffMode = tempDecimalDigitsRoundingOffMode;
                 }
@@ -1907,7 +1907,7 @@ namespace Cal2.DataAccess
             if (set != null)
             {
                 DecimalDigitsRoundingOffMode setPointDecimalDigitsRoundingOffMode = default(DecimalDigitsRoundingOffMode);
-                if (DecimalDigitsRoundingOffMode.TryParseByID(set.Value, ref setPointDecimalDigitsRoundingOffMode))
+                if (DecimalDigitsRoundingOffMode.TryParseByID(set.Value, out setPointDecimalDigitsRoundingOffMode))
                 {
                     GlobalParam.Instance.SetPointDecimalDigitsRoundingOffMode = setPointDecimalDigitsRoundingOffMode;
                 }
@@ -1919,7 +1919,7 @@ namespace Cal2.DataAccess
             if (set != null)
             {
                 NumericalSymbolType tempNumericalSymbolType = default(NumericalSymbolType);
-                if (NumericalSymbolType.TryParseByID(set.Value, ref tempNumericalSymbolType))
+                if (NumericalSymbolType.TryParseByID(set.Value, out tempNumericalSymbolType))
                 {
                     GlobalParam.Instance.SetIndicationErrorNumericalSymbolType = tempNumericalSymbolType;
                 }
@@ -2038,12 +2038,12 @@ namespace Cal2.DataAccess
                 // FactoryNo field.
                 if (kNeedCheckFactoryNo)
                 {
-                    RecognizerDutInfoFieldConfigHelper.GetRecognizerDutInfoFieldConfig(GlobalParam.Instance.RecognizerDutInfoFieldConfigs, RecognizerDutInfoField.FactoryNo).DifferentResultAction = FieldDifferentResultAction.UseRecognizedValue;
+                    RecognizerDutInfoFieldConfigHelper.GetRecognizerDutInfoFieldConfig(GlobalParam.Instance.RecognizerDutInfoFieldConfigs, RecognizerDutInfoField.FactoryNo).DifferentResultAction = FieldDifferentResultAction.Replace;
                 }
 
                 if (kNeedCheckManufacturerName)
                 {
-                    RecognizerDutInfoFieldConfigHelper.GetRecognizerDutInfoFieldConfig(GlobalParam.Instance.RecognizerDutInfoFieldConfigs, RecognizerDutInfoField.ManufacturerName).DifferentResultAction = FieldDifferentResultAction.UseRecognizedValue;
+                    RecognizerDutInfoFieldConfigHelper.GetRecognizerDutInfoFieldConfig(GlobalParam.Instance.RecognizerDutInfoFieldConfigs, RecognizerDutInfoField.ManufacturerName).DifferentResultAction = FieldDifferentResultAction.Replace;
                 }
             }
             GlobalParam.Instance.AutoIdentifyDialInfoOnDeviceChange = false;

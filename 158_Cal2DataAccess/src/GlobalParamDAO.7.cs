@@ -504,7 +504,7 @@ namespace Cal2.DataAccess
                     // and the instrument type's DefaultName as tag. This is only tried when the
                     // configuration has a current type.
                     systemSet = systemSetList.FirstOrDefault(t => string.IsNullOrEmpty(t.ClientID) && t.Type == "CalItemsSetting"
-                        && t.SubType == configuration.Name.KickOffChinese().Trim() && t.Tag == configuration.CurrentUUTType.DefaultName);
+                        && t.SubType == StringHelper.KickOffChinese(configuration.Name).Trim() && t.Tag == configuration.CurrentUUTType.DefaultName);
                 }
                 if (systemSet != null)
                 {

@@ -17,7 +17,7 @@ namespace Cal2.DataAccess
             return source.TurnToPage<TSource, object>(pagingConfig, null, false);
         }
 
-        public static IQueryable<TSource> TurnToPage<TSource, TKey>(this IQueryable<TSource> source, PagingConfig pagingConfig, Expression<Func<TSource, TKey>> defaultOrderExpr, bool isAscOrDesc)
+        public static IQueryable<TSource> TurnToPage<TSource, TKey>(this IQueryable<TSource> source, PagingConfig pagingConfig, Expression<Func<TSource, TKey>> defaultOrderExpr, bool isAscOrDesc = false)
         {
             IQueryable<TSource> query = source;
 

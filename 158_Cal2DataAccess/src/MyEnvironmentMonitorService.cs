@@ -426,12 +426,12 @@ namespace Cal2.DataAccess
                                 if (environmentDeviceInfo.CommInstance is ITHBPGauge)
                                 {
                                     //TH and BP
-                                    getTHResult = (environmentDeviceInfo.CommInstance as ITHBPGauge).GetTHBPData(ref temperature, ref humidity, ref barometricPressure);
+                                    getTHResult = (environmentDeviceInfo.CommInstance as ITHBPGauge).GetTHBPData(out temperature, out humidity, out barometricPressure);
                                 }
                                 else
                                 {
                                     //TH
-                                    getTHResult = (environmentDeviceInfo.CommInstance as IHygrothermogroph).GetTemperatureHumidityData(ref temperature, ref humidity);
+                                    getTHResult = (environmentDeviceInfo.CommInstance as IHygrothermogroph).GetTemperatureHumidityData(out temperature, out humidity);
                                 }
 
                                 if (getTHResult)
@@ -479,7 +479,7 @@ namespace Cal2.DataAccess
                             else if (environmentDeviceInfo.CommInstance is IBarometricPressureGauge)
                             {
                                 //BP
-                                if ((environmentDeviceInfo.CommInstance as IBarometricPressureGauge).GetBarometricPressure(ref barometricPressure))
+                                if ((environmentDeviceInfo.CommInstance as IBarometricPressureGauge).GetBarometricPressure(out barometricPressure))
                                 {
                                     // For a pressure-only gauge, a read that returns zero or
                                     // negative pressure counts as a failure, so the interval wait
@@ -627,7 +627,7 @@ namespace Cal2.DataAccess
                     var pressure = new Pressure(liveData.BarometricPressureValue, PressureUnit.Parse(liveData.BarometricPressureUnit));
                     if (result.IsEmpty())
                         result = pressure;
-                    else result += pressure;
+                    else result = (Pressure)(result + pressure);
                 }
 
                 // Divides by the number of configured device IDs, not by how many were found in
@@ -728,12 +728,12 @@ namespace Cal2.DataAccess
                     var t1 = new Temperature(liveData.Temperature, TemperatureUnit.Parse(liveData.TempertureUnit));
                     if (resultTemperature.IsEmpty())
                         resultTemperature = t1;
-                    else resultTemperature += t1;
+                    else resultTemperature = (Temperature)(resultTemperature + t1);
 
                     var t2 = new Humidity(liveData.Humidity);
                     if (resultHumidity.IsEmpty())
                         resultHumidity = t2;
-                    else resultHumidity += t2;
+                    else resultHumidity = (Humidity)(resultHumidity + t2);
                 }
 
                 if (!resultTemperature.IsEmpty())

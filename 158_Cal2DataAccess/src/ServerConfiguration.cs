@@ -29,7 +29,7 @@ namespace Cal2.DataAccess
 
         public ServerConfiguration()
         {
-            DbSystemType = DatabaseSystemType.MSSqlServer;
+            DbSystemType = DatabaseSystemType.MSSQLServer;
         }
 
         public ServerConfiguration(DatabaseSystemType dbSystemType, string serverName, string serverUri, string dbserver, string database, string userid, string password, string port)
@@ -51,7 +51,7 @@ namespace Cal2.DataAccess
             set { SetPropertyValue(ref _Port, value, "Port"); }
         }
 
-        DatabaseSystemType _DbSystemType = DatabaseSystemType.MSSqlServer;
+        DatabaseSystemType _DbSystemType = DatabaseSystemType.MSSQLServer;
         public DatabaseSystemType DbSystemType
         {
             get { return _DbSystemType; }
@@ -176,7 +176,7 @@ namespace Cal2.DataAccess
         {
             get
             {
-                if (DbSystemType == DatabaseSystemType.MSSqlServer)
+                if (DbSystemType == DatabaseSystemType.MSSQLServer)
                 {
                     if (!string.IsNullOrEmpty(DbServer)
                         && !string.IsNullOrEmpty(Database)
@@ -223,7 +223,7 @@ namespace Cal2.DataAccess
         {
             get
             {
-                if (DbSystemType == DatabaseSystemType.MSSqlServer)
+                if (DbSystemType == DatabaseSystemType.MSSQLServer)
                 {
                     if (!string.IsNullOrEmpty(DbServer)
                         && !string.IsNullOrEmpty(Database)
@@ -267,7 +267,7 @@ namespace Cal2.DataAccess
         {
             get
             {
-                if (DbSystemType == DatabaseSystemType.MSSqlServer)
+                if (DbSystemType == DatabaseSystemType.MSSQLServer)
                 {
                     if (!string.IsNullOrEmpty(DbServer)
                         && !string.IsNullOrEmpty(Database)

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using Cal2.ServiceRef;
+using BaseServiceReference = Cal2.ServiceRef.BaseServiceReference;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase;
 
@@ -11,11 +12,11 @@ namespace Cal2.DataAccess
         public static ServerConfiguration GetServerConfigurationFromDBConfigFile()
         {
             string systemTypeStr = Cal2.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.DBConfigFile, "DBConfig", "DbSystemType");
-            BaseServiceReference.DatabaseSystemType systemType = BaseServiceReference.DatabaseSystemType.MSSQL;
+            BaseServiceReference.DatabaseSystemType systemType = BaseServiceReference.DatabaseSystemType.MSSQLServer;
             string port = "";
             if (!Enum.TryParse<BaseServiceReference.DatabaseSystemType>(systemTypeStr, out systemType))
-                systemType = BaseServiceReference.DatabaseSystemType.MSSQL;
-            if (systemType == BaseServiceReference.DatabaseSystemType.MYSQL)
+                systemType = BaseServiceReference.DatabaseSystemType.MSSQLServer;
+            if (systemType == BaseServiceReference.DatabaseSystemType.MySQL)
                 port = Cal2.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.DBConfigFile, "DBConfig", "port");
 
             string serverUri = Cal2.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.DBConfigFile, "DBConfig", "ServerUri");
@@ -50,7 +51,7 @@ namespace Cal2.DataAccess
             config.UserID = Cal2.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.DBConfigFile, section, "UserID");
             config.TableName = Cal2.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.DBConfigFile, section, "TableName");
             config.Port = Cal2.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.DBConfigFile, section, "Port");
-            BaseServiceReference.DatabaseSystemType dbSystemType = BaseServiceReference.DatabaseSystemType.MSSQL;
+            BaseServiceReference.DatabaseSystemType dbSystemType = BaseServiceReference.DatabaseSystemType.MSSQLServer;
             Enum.TryParse<BaseServiceReference.DatabaseSystemType>(Cal2.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.DBConfigFile, section, "DbSystemType"), out dbSystemType);
             config.DbSystemType = dbSystemType;
             string temp = Cal2.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.DBConfigFile, section, "Password");

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel;
-using DTO = Cal2.SpreadSheet.DTO;
 
 namespace Cal2.DataAccess.Config
 {

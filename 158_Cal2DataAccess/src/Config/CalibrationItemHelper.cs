@@ -6,6 +6,7 @@ using Cal2.DomainModel.Common;
 using Cal2.LabelComponent;
 using Cal2.MetrologyBase;
 using Cal2.Util;
+using Cal2.Wpf.ModuleBase;
 
 namespace Cal2.DataAccess.Config
 {
@@ -76,6 +77,14 @@ namespace Cal2.DataAccess.Config
         #endregion 在此文件中已经存在实现的校准项，不可再次定义
 
         /// <summary>
+        /// The process pressure indicator and process pressure transmitter types: the product
+        /// (UUTTypeConstant, Configs/UUTType.xml) has no type ID for them, so no configuration is
+        /// of them and their branches below are never taken.
+        /// </summary>
+        private static readonly int? PRO_PRESSURE_INDICATOR = null;
+        private static readonly int? PRO_PRESSURE_TRANSMITTER = null;
+
+        /// <summary>
         /// Assigns each configuration's CalibrationItemList from its StandardType and UUTTypeID. A
         /// JJG configuration whose type matches no branch, or whose sub-configuration id matches no
         /// inner IsConfigurationOf check, keeps whatever list it already had. Only JJG and ISO17025
@@ -94,13 +103,13 @@ namespace Cal2.DataAccess.Config
                         continue;
                     }
                     //压力类计量器具
-                    if (uutConfig.UUTTypeID == UUTType.POINTER_PRESSURE_GAUGE)
+                    if (uutConfig.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE)
                         uutConfig.CalibrationItemList = GetDialPressureGaugeCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.ELECTRIC_CONTACT_POINTER_PRESSURE_GAUGE)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                         uutConfig.CalibrationItemList = GetElectricDialPressureGaugeCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRECISION_POINTER_PRESSURE_GAUGE)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)
                         uutConfig.CalibrationItemList = GetPreciseDialPressureGaugeCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.DIGITAL_PRESSURE_GAUGE)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE)
                     {
                         // The configuration id picks the standard revision: a match gets the 2019
                         // item set, anything else falls back to the 2005 set.
@@ -109,7 +118,7 @@ namespace Cal2.DataAccess.Config
                         else
                             uutConfig.CalibrationItemList = GetJJG875_2005DigitalPressureGaugeCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.PRESSURE_TRANSMITTER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_TRANSMITTER)
                     {
                         // Same pattern as the digital pressure gauge: one configuration id selects
                         // the 2019 item set, and every other transmitter configuration gets the
@@ -119,35 +128,35 @@ namespace Cal2.DataAccess.Config
                         else
                             uutConfig.CalibrationItemList = GetJJG882_2004PressureTransmitterCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.PRESSURE_SWITCH)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_SWITCHES)
                         uutConfig.CalibrationItemList = GetPressureSwitchCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRESSURE_SENSOR)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_SENSOR)
                         uutConfig.CalibrationItemList = GetPressureSensorCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRESSURE_CONTROLLER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_CONTROLLER)
                         uutConfig.CalibrationItemList = GetPressureControllerCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.SPHYGMOMANOMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_SPHYGMOMANOMETER)
                         uutConfig.CalibrationItemList = GetSphygmomanometerCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRESSURE_REGULATOR)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATOR)
                         uutConfig.CalibrationItemList = GetPressureRegulatorCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRESSURE_REGULATOR_WITH_FLOWMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER)
                         uutConfig.CalibrationItemList = GetPressureRegulatorWithFlowmeterCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.LOCOMOTIVE_PRESSURE_GAUGE)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
                         uutConfig.CalibrationItemList = GetLocomotivePressureGaugeCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.IP_Converters)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)
                         uutConfig.CalibrationItemList = GetIPConvertersCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.ANEROID_BAROMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_ANEROID_BAROMETER)
                         uutConfig.CalibrationItemList = GetAneroidBarometerCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.DIGITAL_BAROMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_DIGITAL_BAROMETER)
                         uutConfig.CalibrationItemList = GetDigitalBarometerCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.ATMOSPHERIC_PRESSURE_SENSOR)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR)
                         uutConfig.CalibrationItemList = GetAtmosphericPressureSensorCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRESSURE_SCANNER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_PRESSURE_SCANNER)
                         uutConfig.CalibrationItemList = GetPressureScannerCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.BLOOD_PRESSURE_SIMULATOR)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR)
                         uutConfig.CalibrationItemList = GetBloodPressureSimulatorCalibrationItems();
 
                     //温度类计量器具
-                    else if (uutConfig.UUTTypeID == UUTType.NOBLE_METAL_THERMOCOUPLE)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_TC)
                     {
                         // This noble metal thermocouple configuration is given the cheap metal GB
                         // item set rather than the noble metal one, so a change to
@@ -158,7 +167,7 @@ namespace Cal2.DataAccess.Config
                             uutConfig.CalibrationItemList = GetNobleMetalTCCalibrationItems();
                     }
 
-                    else if (uutConfig.UUTTypeID == UUTType.CHEAP_METAL_THERMOCOUPLE)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_CHEAP_METAL_TC)
                     {
                         // The ids are tested in order and the first match wins. Two different ids
                         // both map to the sheathed thermocouple set, and an unmatched
@@ -181,7 +190,7 @@ namespace Cal2.DataAccess.Config
                             uutConfig.CalibrationItemList = GetCheapMetalTCCalibrationItems();
                     }
 
-                    else if (uutConfig.UUTTypeID == UUTType.RTD)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_RTD)
                     {
                         // GetMETRTDCalibrationItems is shared with one TRANSMITTER configuration
                         // further down, so edits to it affect both types.
@@ -192,9 +201,9 @@ namespace Cal2.DataAccess.Config
                         else
                             uutConfig.CalibrationItemList = GetRTDCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.SPRT)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_SPRT)
                         uutConfig.CalibrationItemList = GetSPRTCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.THERMOELECTRIC_STD_THERMOMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_NOBLE_METAL_STDS)
                     {
                         // There is no else branch. A standard thermocouple configuration matching
                         // neither id keeps its previous item list.
@@ -203,12 +212,12 @@ namespace Cal2.DataAccess.Config
                         else if (uutConfig.IsConfigurationOf("6C943AA1C52C436799FD29155A0C9A65"))
                             uutConfig.CalibrationItemList = GetSTDS2022TCCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.THERMISTOR)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_THERMISTOR)
                         uutConfig.CalibrationItemList = GetThermistorCalibrationItems();
 
-                    else if (uutConfig.UUTTypeID == UUTType.INDICATION_CONTROLLER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_INDICATOR)
                         uutConfig.CalibrationItemList = GetIndicationControllerCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.TEMPERATURE_TRANSMITTER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_TRANSMITTER)
                     {
                         // One configuration id selects the 2025 item set; every other temperature
                         // transmitter configuration uses the older set.
@@ -217,7 +226,7 @@ namespace Cal2.DataAccess.Config
                         else
                             uutConfig.CalibrationItemList = GetTemperatureTransmitterCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.TEMPERATURE_SWITCH)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_SWITCHES)
                     {
                         // One configuration id selects the 2017 item set; every other temperature
                         // switch configuration uses the older set.
@@ -226,9 +235,9 @@ namespace Cal2.DataAccess.Config
                         else
                             uutConfig.CalibrationItemList = GetTemperatureSwitchCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.POINTER_GLASS_LIQUID_THERMOMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER)
                         uutConfig.CalibrationItemList = GetGlassLiquidThermometerCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.POINTER_PRESSURE_FILLED_THERMOMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER)
                     {
                         // There is no fallback, so a configuration matching neither id keeps its
                         // previous list.
@@ -237,7 +246,7 @@ namespace Cal2.DataAccess.Config
                         else if (uutConfig.IsConfigurationOf("312066230C7C4820831ABD7436F4A259"))
                             uutConfig.CalibrationItemList = GetPressureFilledThermometer2021CalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.POINTER_BIMETALLIC_THERMOMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_BIMETAL_THERMOMETER)
                     {
                         // There is no fallback, so a configuration matching neither id keeps its
                         // previous list.
@@ -246,11 +255,11 @@ namespace Cal2.DataAccess.Config
                         else if (uutConfig.IsConfigurationOf("FA903F126F7B4F1DA97A4548987D5137"))
                             uutConfig.CalibrationItemList = GetBimetalThermometer2021CalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.POINTER_SURFACE_THERMOMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_SURFACE_THERMOMETER)
                         uutConfig.CalibrationItemList = GetSurfaceThermometerCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.POINTER_CLINICAL_THERMOMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_GLASS_BODY_THERMOMETER)
                         uutConfig.CalibrationItemList = GetClinicalThermometerCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.POINTER_TRANSFORMER_THERMOMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER)
                     {
                         // There are three configurations, winding, winding 2016 and oil, with no
                         // fallback. An unmatched configuration keeps its previous list.
@@ -261,7 +270,7 @@ namespace Cal2.DataAccess.Config
                         else if(uutConfig.IsConfigurationOf("A613E339B43643D38331920390454680"))
                             uutConfig.CalibrationItemList = GetTransformerOilThermometerCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.IR_THERMOMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_INFRARED_THERMOMETER)
                     {
                         // Only ear and body infrared configurations are handled, and any other id
                         // leaves the list unchanged.
@@ -270,9 +279,9 @@ namespace Cal2.DataAccess.Config
                         else if(uutConfig.IsConfigurationOf("6D0F6EB4B7104B5EA320FC5317FD0488"))
                             uutConfig.CalibrationItemList = GetInfraredBodyThermometerCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.MEDICAL_ELECTRONIC_THERMOMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_MEDICAL_ELECTRONIC_THERMOMETER)
                         uutConfig.CalibrationItemList = GetMedicalElectronicThermometerCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.TRANSMITTER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.T_DIGITAL_THERMOMETER)
                     {
                         // The TRANSMITTER type is routed to thermometer item sets. One id gets the
                         // MET RTD set, one gets the JJF1171 set, and the rest get the digital
@@ -285,11 +294,11 @@ namespace Cal2.DataAccess.Config
                             uutConfig.CalibrationItemList = GetDigitalThermometerCalibrationItems();
                     }
 
-                    else if (uutConfig.UUTTypeID == UUTType.PRO_RTD_INDICATOR)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.PRO_RTD_INDICATOR)
                         uutConfig.CalibrationItemList = Get_ProRTDIndicator_CalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRO_TC_INDICATOR)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.PRO_TC_INDICATOR)
                         uutConfig.CalibrationItemList = Get_ProTCIndicator_CalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRO_ELECTRICITY)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.PRO_TRANSMITTER)
                     {
                         // One configuration id selects the JJF1183-2025 item set; every other
                         // configuration uses the older pro transmitter set.
@@ -298,25 +307,25 @@ namespace Cal2.DataAccess.Config
                         else
                             uutConfig.CalibrationItemList = GetProTransmitterCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.PRO_DIGITAL_INDICATOR)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.PRO_DIGITAL_INDICATOR)
                         uutConfig.CalibrationItemList = Get_ProDigitalIndicator_CalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRO_TEMPERATURE_SWITCH)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.PRO_TEMPERATURE_SWITCH)
                         uutConfig.CalibrationItemList = Get_ProTemperatureSwitch_CalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRO_CIRCUIT_DETECTOR) // [回路检测器]
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.PRO_TEMPERATURECIRCUITDETECTOR) // [回路检测器]
                         uutConfig.CalibrationItemList = GetProCircuitDetectorCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRO_MEASUREMENT_RECORDER) // [测量巡检记录仪]
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.PRO_MEASUREMENTRECORDER) // [测量巡检记录仪]
                         uutConfig.CalibrationItemList = GetProMeasurementRecorderCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRO_TEMPERATURE_DISPLAY)  // [温度显示表]
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.PRO_TEMPERATURE_DISPLAY)  // [温度显示表]
                         uutConfig.CalibrationItemList = GetProTemperatureDisplayCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRO_MOVINGCOIL_INDICATOR)  // [动圈表]
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.PRO_MOVINGCOIL_INDIATOR)  // [动圈表]
                         uutConfig.CalibrationItemList = GetProMovingCoilIndicatorCalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRO_ANALOGUE_INDICATOR)  // [模拟量显示报警仪器]
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.PRO_ANALOGUE_INDICATOR)  // [模拟量显示报警仪器]
                         uutConfig.CalibrationItemList = Get_ProAnalogueIndicator_CalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRO_TEMPERATURE_CONTROLLER)  // [温度控制表]
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.PRO_TEMPERATURE_CONTROLLER)  // [温度控制表]
                         uutConfig.CalibrationItemList = Get_ProTemperatureController_CalibrationItems();
-                    else if (uutConfig.UUTTypeID == UUTType.PRO_PRESSURE_INDICATOR)  // [压力显示表]
+                    else if (uutConfig.UUTTypeID == PRO_PRESSURE_INDICATOR)  // [压力显示表]
                         uutConfig.CalibrationItemList = new ObservableCollection<CalibrationItem>();
-                    else if (uutConfig.UUTTypeID == UUTType.PRO_PRESSURE_TRANSMITTER)  // [压力变送器]
+                    else if (uutConfig.UUTTypeID == PRO_PRESSURE_TRANSMITTER)  // [压力变送器]
                         uutConfig.CalibrationItemList = new ObservableCollection<CalibrationItem>();
 
                     //温湿度类计量器具
@@ -334,44 +343,44 @@ namespace Cal2.DataAccess.Config
                 else if (uutConfig.StandardType == IndustryStandardType.ISO17025)
                 {
                     //压力类计量器具
-                    if (uutConfig.UUTTypeID == UUTType.POINTER_PRESSURE_GAUGE)
+                    if (uutConfig.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE)
                     {
                         // Under ISO17025 only the pressure types below are mapped. Temperature and
                         // humidity types, and the remaining pressure types, keep their previous
                         // list.
                         uutConfig.CalibrationItemList = Get17025DialPressureGaugeCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.ELECTRIC_CONTACT_POINTER_PRESSURE_GAUGE)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                     {
                         uutConfig.CalibrationItemList = Get17025ElectricDialPressureGaugeCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.DIGITAL_PRESSURE_GAUGE)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE)
                     {
                         uutConfig.CalibrationItemList = Get17025DigitalPressureGaugeCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.PRESSURE_TRANSMITTER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_TRANSMITTER)
                     {
                         uutConfig.CalibrationItemList = Get17025PressureTransmitterCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.DIGITAL_BAROMETER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_DIGITAL_BAROMETER)
                     {
                         uutConfig.CalibrationItemList = Get17025DigitalBarometerCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.PRESSURE_SENSOR)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_SENSOR)
                     {
                         // PRESSURE_SENSOR reuses the digital barometer item set under ISO17025, so
                         // changes to that set apply to both types.
                         uutConfig.CalibrationItemList = Get17025DigitalBarometerCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.IP_Converters)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_IPCONVERTERS)
                     {
                         uutConfig.CalibrationItemList = Get17025IPConvertersCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.ATMOSPHERIC_PRESSURE_SENSOR)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR)
                     {
                         uutConfig.CalibrationItemList = Get17025AtmosphericPressureSensorCalibrationItems();
                     }
-                    else if (uutConfig.UUTTypeID == UUTType.PRESSURE_SCANNER)
+                    else if (uutConfig.UUTTypeID == UUTTypeConstant.P_PRESSURE_SCANNER)
                     {
                         uutConfig.CalibrationItemList = Get17025PressureScannerCalibrationItems();
                     }

@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using Cal2.DomainModel.Uncertainty.Components;
 using Cal2.DomainModel.Uncertainty;
 using Cal2.Util;
-using Cal2.DataAccess.DAO.Xmas2k11;
-using Cal2.DataAccess.DAO.Xmas2k11.Uncertainty.Components;
-using Cal2.DataAccess.DAO.Xmas2k11.WPF.Laser;
 
 
 namespace Cal2.DataAccess.Config

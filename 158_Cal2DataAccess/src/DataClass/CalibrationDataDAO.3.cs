@@ -7,7 +7,6 @@ using Cal2.MetrologyBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Configuration.Paging;
 using System.Collections;
-using Selbera.CommonSytem.Common.Logging;
 
 
 namespace Cal2.DataAccess.DataClass

@@ -8,7 +8,6 @@ using System.Data.Entity;
 using System.Security.Cryptography;
 using System.Xml.XPath;
 
-using Dalvato.Metrology.Devices;
 using Cal2.Device.Base;
 using Cal2.DomainModel.Calibration;
 using Cal2.Wpf.ModuleBase;
@@ -20,7 +19,6 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.Device.Interfaces;
-using Cal2DBModel;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.MetrologyBase;
 using System.Xml;

@@ -18,7 +18,6 @@ using System.Transactions;
 using Cal2.Device.Interfaces;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Proxies;
-using IsolationLevel = Cal2.DataAccess.UnitOfWork.IsolationLevel;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.Device.Base;
 using Cal2.Wpf.CommonResx.Treeview;

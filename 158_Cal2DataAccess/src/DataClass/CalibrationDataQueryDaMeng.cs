@@ -306,7 +306,7 @@ namespace Cal2.DataAccess.DataClass
                 var _resultlist = _result.ToList();
                 // Rows are numbered from SkipCount + 1, so the second page of 20 starts at 21.
                 // pagingConfig has already been used above, so it is not null here.
-                var _sequenceList = _resultlist.SetSequence(pagingConfig?.SkipCount + 1, step: 1);
+                var _sequenceList = _resultlist.SetSequence(pagingConfig?.SkipCount + 1, sequenceNumberInterval: 1);
                 return new ObservableCollection<CalibrationDataView>(_sequenceList);
             }
         }
@@ -596,7 +596,7 @@ namespace Cal2.DataAccess.DataClass
                 sbsqlPage.Append(string.Format(" select * from CertificateDataView WHERE  DataID IN ({0}) ", sbsqlidtabel));
                 var _result = cconDb.Database.SqlQuery<CertificateDataView>(sbsqlPage.ToString());
                 var _resultlist = _result.ToList();
-                var _sequenceList = _resultlist.SetSequence(pagingConfig?.SkipCount + 1, step: 1);
+                var _sequenceList = _resultlist.SetSequence(pagingConfig?.SkipCount + 1, sequenceNumberInterval: 1);
                 return new ObservableCollection<CertificateDataView>(_sequenceList);
             }
         }
@@ -735,7 +735,7 @@ namespace Cal2.DataAccess.DataClass
                 sbsqlPage.Append(string.Format(" select * from CalibrationDataView WHERE  DataID IN ({0}) ", sbsqlidtabel));
                 var _result = cconDb.Database.SqlQuery<CalibrationDataView>(sbsqlPage.ToString());
                 var _resultlist = _result.ToList();
-                var _sequenceList = _resultlist.SetSequence(pagingConfig?.SkipCount + 1, step: 1);
+                var _sequenceList = _resultlist.SetSequence(pagingConfig?.SkipCount + 1, sequenceNumberInterval: 1);
                 return new ObservableCollection<CalibrationDataView>(_sequenceList);
             }
         }
@@ -867,7 +867,7 @@ namespace Cal2.DataAccess.DataClass
                 sbsqlPage.Append(string.Format(" select * from CalibrationData WHERE  DataID IN ({0}) ", sbsqlidtabel));
                 var _result = cconDb.Database.SqlQuery<CalibrationData>(sbsqlPage.ToString());
                 var _resultlist = _result.ToList();
-                var _sequenceList = _resultlist.SetSequence(pagingConfig?.SkipCount + 1, step: 1);
+                var _sequenceList = _resultlist.SetSequence(pagingConfig?.SkipCount + 1, sequenceNumberInterval: 1);
                 return new ObservableCollection<CalibrationData>(_sequenceList);
             }
         }

@@ -398,12 +398,12 @@ namespace Cal2.DataAccess.DataClass
                     // The three range types are checked independently. For any other range type,
                     // the positive and negative counts keep their previous values on an update, or
                     // their defaults on a new row.
-                    if (range.RangeType == PressureRangeType.ZeroToNegative)
+                    if (range.RangeType == PressureRangeType.Negative)
                     {
                         point.PositivePointCount = 0;
                         point.NegativePointCount = profile.SetPointNumber;
                     }
-                    if (range.RangeType == PressureRangeType.ZeroToPositive)
+                    if (range.RangeType == PressureRangeType.Positive)
                     {
                         point.PositivePointCount = profile.SetPointNumber;
                         point.NegativePointCount = 0;
@@ -470,12 +470,12 @@ namespace Cal2.DataAccess.DataClass
                             point.PointData = stream.GetBuffer();
                         }
                     }
-                    if (profile.Range2.RangeType == PressureRangeType.ZeroToNegative)
+                    if (profile.Range2.RangeType == PressureRangeType.Negative)
                     {
                         point.PositivePointCount = 0;
                         point.NegativePointCount = profile.SetPointNumber2;
                     }
-                    if (profile.Range2.RangeType == PressureRangeType.ZeroToPositive)
+                    if (profile.Range2.RangeType == PressureRangeType.Positive)
                     {
                         point.PositivePointCount = profile.SetPointNumber2;
                         point.NegativePointCount = 0;
@@ -540,12 +540,12 @@ namespace Cal2.DataAccess.DataClass
                             point.PointData = stream.GetBuffer();
                         }
                     }
-                    if (profile.Range2.RangeType == PressureRangeType.ZeroToNegative)
+                    if (profile.Range2.RangeType == PressureRangeType.Negative)
                     {
                         point.PositivePointCount = 0;
                         point.NegativePointCount = profile.SetPointNumber2;
                     }
-                    if (profile.Range2.RangeType == PressureRangeType.ZeroToPositive)
+                    if (profile.Range2.RangeType == PressureRangeType.Positive)
                     {
                         point.PositivePointCount = profile.SetPointNumber2;
                         point.NegativePointCount = 0;

@@ -16,11 +16,9 @@ using System.Data.Entity;
 
 using Cal2.Wpf.ModuleBase.Localization;
 
-using Cal2.ServiceRef.Client;
 using Cal2.SpreadSheet;
 using Cal2.SpreadSheet.CertificateTemplate;
 using Cal2.SpreadSheet.Utils;
-using Cal2.TestAlgorithm.HJJ533_2006;
 using Cal2.DomainModel.Calibration.TestData;
 using System.Xml;
 using Cal2.Wpf.ModuleBase;
@@ -29,14 +27,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.DomainModel.Calibration.UUTInfo;
 
 
-using Cal2.TestAlgorithm.JJG52_1999;
-using Cal2.TestAlgorithm.JJG2038_2011;
-using Cal2.TestAlgorithm.JJG1036_2008;
-using Cal2.TestAlgorithm.JJG365_2008;
-using Cal2.TestAlgorithm.JJG49_2002;
-using Cal2.TestAlgorithm.JJG882_2004;
-using Cal2.TestAlgorithm.JJG60_2003;
-using Cal2.TestAlgorithm.JJG2195_2013;
 
 
 namespace Cal2.DataAccess.DataClass

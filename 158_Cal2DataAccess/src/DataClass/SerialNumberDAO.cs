@@ -7,6 +7,7 @@ using Cal2.DomainModel.Proxies;
 using System.Collections.ObjectModel;
 using System.Data.Entity;
 using Cal2.Core;
+using Cal2.Wpf.ModuleBase.Configuration;
 
 namespace Cal2.DataAccess.DataClass
 {
@@ -67,7 +68,7 @@ namespace Cal2.DataAccess.DataClass
                         returnList.Add(null);
                     }
                     var query = from t in ctx.SerialNumberCategories
-                                where t.IsEnable == true && t.SerialTypeID == (int)SerialType.制式序列号
+                                where t.IsEnable == true && t.SerialTypeID == (int)SerialType.UUT
                                 select t;
                     var serialNumberList = query.ToList();
 
@@ -191,7 +192,7 @@ namespace Cal2.DataAccess.DataClass
                 returnList.Add(null);
             }
             var query = from t in ctx.SerialNumberCategories
-                        where t.IsEnable == true && t.SerialTypeID == (int)SerialType.制式序列号
+                        where t.IsEnable == true && t.SerialTypeID == (int)SerialType.UUT
                         select t;
             var serialNumberList = query.ToList();
 
@@ -272,7 +273,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetUUTRecordNo(int classID, int typeID, string uutName, bool isUpdate = false)
         {
-            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)CalFieldType.机台原始记录 }, classID, typeID, uutName, isUpdate).FirstOrDefault();
+            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)SerialField.RecordNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
         }
 
 
@@ -290,7 +291,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetUUTCertNo(int classID, int typeID, string uutName, bool isUpdate = false)
         {
-            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)CalFieldType.检测报告 }, classID, typeID, uutName, isUpdate).FirstOrDefault();
+            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)SerialField.CertNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
         }
 
         /// <summary>
@@ -337,7 +338,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetUUTVerificationCertNo(int classID, int typeID, string uutName, bool isUpdate = false)
         {
-            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)CalFieldType.检测报告200 }, classID, typeID, uutName, isUpdate).FirstOrDefault();
+            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)SerialField.VerificationNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
         }
 
         /// <summary>
@@ -349,7 +350,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetUUTCalibrationCertNo(int classID, int typeID, string uutName, bool isUpdate = false)
         {
-            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)CalFieldType.检测报告300 }, classID, typeID, uutName, isUpdate).FirstOrDefault();
+            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)SerialField.CalibrationNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
         }
 
         /// <summary>
@@ -361,7 +362,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetUUTTestCertNo(int classID, int typeID, string uutName, bool isUpdate = false)
         {
-            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)CalFieldType.检测报告100 }, classID, typeID, uutName, isUpdate).FirstOrDefault();
+            return GetUUTSerialNumber(new ObservableCollection<int>() { (int)SerialField.TestNo }, classID, typeID, uutName, isUpdate).FirstOrDefault();
         }
 
         /// <summary>
@@ -374,7 +375,7 @@ namespace Cal2.DataAccess.DataClass
             {
                 ObservableCollection<SerialNumber> returnList = new ObservableCollection<SerialNumber>();
                 var query = from t in ctx.SerialNumberCategories
-                            where t.IsEnable == true && t.SerialTypeID == (int)SerialType.标准装置序列号
+                            where t.IsEnable == true && t.SerialTypeID == (int)SerialType.LABDEVICE
                             select t;
                 // Reference rules ignore class, type and name. The first enabled rule per field is
                 // taken in database order, and the counter is not advanced here.
@@ -393,7 +394,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetReferenceSampleNo()
         {
-            return GetReferenceSerialNumber(new ObservableCollection<int>() { (int)CalFieldType.样品编号 }).FirstOrDefault();
+            return GetReferenceSerialNumber(new ObservableCollection<int>() { (int)SerialField.SampleNo }).FirstOrDefault();
         }
 
         /// <summary>
@@ -406,7 +407,7 @@ namespace Cal2.DataAccess.DataClass
             {
                 ObservableCollection<SerialNumber> returnList = new ObservableCollection<SerialNumber>();
                 var query = from t in ctx.SerialNumberCategories
-                            where t.IsEnable == true && t.SerialTypeID == (int)SerialType.日程序列号
+                            where t.IsEnable == true && t.SerialTypeID == (int)SerialType.SCHEDULE
                             select t;
                 // Schedule rules are matched by field only, and the first enabled rule is returned
                 // without advancing the counter.
@@ -425,7 +426,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetUUTScheduleNo()
         {
-            return GetScheduleSerialNumber(new ObservableCollection<int>() { (int)CalFieldType.日程计划编号 }).FirstOrDefault();
+            return GetScheduleSerialNumber(new ObservableCollection<int>() { (int)SerialField.UUTScheduleNo }).FirstOrDefault();
         }
 
         /// <summary>
@@ -434,7 +435,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns></returns>
         public static SerialNumber GetReferenceScheduleNo()
         {
-            return GetScheduleSerialNumber(new ObservableCollection<int>() { (int)CalFieldType.日程流水号 }).FirstOrDefault();
+            return GetScheduleSerialNumber(new ObservableCollection<int>() { (int)SerialField.ReferenceScheduleNo }).FirstOrDefault();
         }
 
         /// <summary>
@@ -448,7 +449,7 @@ namespace Cal2.DataAccess.DataClass
             {
                 // Takes global rules (no class) together with rules whose type equals uutTypeID.
                 var query = from t in ctx.SerialNumberCategories
-                            where t.IsEnable == true && t.SerialTypeID == (int)SerialType.日程任务序列号 && (t.ClassID == null || (t.TypeID.HasValue && t.TypeID.Value == uutTypeID))
+                            where t.IsEnable == true && t.SerialTypeID == (int)SerialType.CAL_TASK && (t.ClassID == null || (t.TypeID.HasValue && t.TypeID.Value == uutTypeID))
                             select t;
 
                 ObservableCollection<SerialNumber> returnList = new ObservableCollection<SerialNumber>(query);

@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Cal2.DataAccess.DataClass;
 using UserPlugsBase;
+using UUTUniqueNumberType = UserPlugsBase.UUTUniqueNumberType;
 using Selbera.Domain;
 
 namespace Cal2.DataAccess.DataClass

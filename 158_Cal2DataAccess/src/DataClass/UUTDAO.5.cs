@@ -12,6 +12,7 @@ using Cal2.DomainModel.TestConfiguration;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
 using UserPlugsBase;
+using UUTUniqueNumberType = UserPlugsBase.UUTUniqueNumberType;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.Profiles;
 using System.IO;

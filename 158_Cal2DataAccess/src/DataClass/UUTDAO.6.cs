@@ -4,6 +4,7 @@ using System.Data.Entity;
 using System.Linq;
 using System.Windows;
 using UserPlugsBase;
+using UUTUniqueNumberType = UserPlugsBase.UUTUniqueNumberType;
 using UserPlugsBase.IPC;
 using Cal2.ServiceRef;
 using Cal2.DomainModel;

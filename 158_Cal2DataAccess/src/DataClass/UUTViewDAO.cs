@@ -775,7 +775,7 @@ namespace Cal2.DataAccess.DataClass
         /// <param name="displayBitsType"></param>
         /// <returns></returns>
         public static ObservableCollection<UUTView> GetMultimeterModelByCondition(PagingConfig pagingConfig, string name, string manufacturer, string model,
-            int uutTypeId, UUTType subUUTType, DisplayBitsType displayBitsType = DisplayBitsType.NONE, string modelID = "")
+            int uutTypeId, UUTType subUUTType, DisplayBitsType displayBitsType = DisplayBitsType.Unkown, string modelID = "")
         {
             IApp app = Application.Current as IApp;
             using (Cal2Context ctx = Cal2Context.CreateInstance())
@@ -802,7 +802,7 @@ namespace Cal2.DataAccess.DataClass
                 }
 
                 // The display-bits enum value is compared numerically with Resolution.
-                if (displayBitsType != DisplayBitsType.NONE)
+                if (displayBitsType != DisplayBitsType.Unkown)
                     linq = linq.Where(t => t.Resolution == (double)displayBitsType);
 
                 linq = linq.OrderBy(t => t.Model).OrderByDescending(t => t.CreateDate);
@@ -851,7 +851,7 @@ namespace Cal2.DataAccess.DataClass
         /// <param name="displayBitsType"></param>
         /// <returns></returns>
         public static ObservableCollection<UUTView> GetSysMultimeterModelByCondition(PagingConfig pagingConfig, string name, string manufacturer, string model,
-            int uutTypeId, UUTType subUUTType, DisplayBitsType displayBitsType = DisplayBitsType.NONE, string modelID = "")
+            int uutTypeId, UUTType subUUTType, DisplayBitsType displayBitsType = DisplayBitsType.Unkown, string modelID = "")
         {
             // Reads from the separate multimeter-model database file, not the main database.
             string connectionStr = Cal2Context.GetStandaloneConnectionString(Cal2FileSystem.Instance.USER_MULTIMETERMODEL_PATH);
@@ -876,7 +876,7 @@ namespace Cal2.DataAccess.DataClass
                         linq = linq.Where(t => t.UUTSubTypeID == sub.UUTTypeID);
                 }
 
-                if (displayBitsType != DisplayBitsType.NONE)
+                if (displayBitsType != DisplayBitsType.Unkown)
                     linq = linq.Where(t => t.Resolution == (double)displayBitsType);
 
                 linq = linq.OrderBy(t => t.Model).OrderByDescending(t => t.CreateDate);

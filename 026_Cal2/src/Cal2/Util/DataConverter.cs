@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace Cal2.Util
 {
-    public class DataConverter
+    public static class DataConverter
     {
         #region IC格式轉物件
         /// <summary>
@@ -97,12 +97,12 @@ namespace Cal2.Util
             return valueD.ToString(CultureInfo.InvariantCulture);
         }
 
-        public static string DoubleToICString(double valueD)
+        public static string DoubleToICString(this double valueD)
         {
             return valueD.ToString(CultureInfo.InvariantCulture);
         }
 
-        public static string DoubleToICString(double valueD, int digits)
+        public static string DoubleToICString(this double valueD, int digits)
         {
             return valueD.ToString("F" + digits, CultureInfo.InvariantCulture);
         }
@@ -216,7 +216,7 @@ namespace Cal2.Util
             }
             return dValue;
         }
-        public static string JoinWithIC(double[] data, string split)
+        public static string JoinWithIC(this double[] data, string split)
         {
             if (data.Length == 0) return "";
 

@@ -214,7 +214,7 @@ namespace Cal2.Wpf.ModuleBase
         }
 
 
-        public static MessageBoxResult ShowQuestion(string title, string content, IEnumerable<ACalMessageBoxButton> buttons, MessageBoxResult defaultResult, int countdown)
+        public static MessageBoxResult ShowQuestion(string title, string content, IEnumerable<ACalMessageBoxButton> buttons, MessageBoxResult defaultResult, int countdown = 0)
         {
             var result = MessageBoxResult.None;
             Application.Current.Dispatcher.Invoke(new Action(
