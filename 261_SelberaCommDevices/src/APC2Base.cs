@@ -1,6 +1,5 @@
 using System;
 
-using Selbera.Comm.Devices.Base;
 using System.Collections.Generic;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Devices.DPC2;

@@ -305,7 +305,7 @@ namespace Selbera.Comm.Devices
         /// <summary>
         /// Reads the pressure controller data.
         /// </summary>
-        public iResponse<PressureControllerData_AllData> GetPressureControllerData_AllData()
+        public virtual iResponse<PressureControllerData_AllData> GetPressureControllerData_AllData()
         {
             return UnknownCommand.Response<PressureControllerData_AllData>();
         }
@@ -660,6 +660,45 @@ namespace Selbera.Comm.Devices
         public override bool Test()
         {
             return GetVersion().IsCorrect;
+        }
+
+        /// <summary>
+        /// Sends the command and returns the reply text.
+        /// </summary>
+        private iResponse<string> InnerGetString(params string[] cmd)
+        {
+            return OnExecute(cmd);
+        }
+
+        /// <summary>
+        /// The pressure type of its letter in a reply (G, A, D, S, V, any case); unknown for any
+        /// other text.
+        /// </summary>
+        private static PressureType ParsePressureType(string text)
+        {
+            switch ((text ?? string.Empty).ToUpper())
+            {
+                case "G":
+                    return PressureType.Gauge;
+                case "A":
+                    return PressureType.Absolute;
+                case "D":
+                    return PressureType.Differential;
+                case "S":
+                    return PressureType.Sealed;
+                case "V":
+                    return PressureType.Vacuum;
+                default:
+                    return PressureType.UnKnown;
+            }
+        }
+
+        /// <summary>
+        /// Whether a version prefix is of an APC2 (the scan screens tell it by "APC2" in the text).
+        /// </summary>
+        public virtual bool isAPC2(string versionPrefix)
+        {
+            return versionPrefix != null && versionPrefix.ToUpper().Contains("APC2");
         }
     }
 }

@@ -111,7 +111,7 @@ namespace Selbera.Comm.Devices
         public iResponse<Tuple<String, iVersion>> GetDeviceIDN()
         {
             String cmd = "*IDN?";
-            return OnExecute((returnValue, out result) =>
+            return OnExecute((string[] returnValue, out Tuple<String, iVersion> result) =>
             {
                 result = new Tuple<string, iVersion>(string.Empty, new iVersion());
                 if (!String.IsNullOrWhiteSpace(returnValue[0]) && returnValue[0].Split(new char[] { ',' }).Length > 1)
@@ -270,10 +270,10 @@ namespace Selbera.Comm.Devices
                                     ptype = PressureType.D;
                                     break;
                                 case "S":
-                                    ptype = PressureType.S;
+                                    ptype = PressureType.Sealed;
                                     break;
                                 case "V":
-                                    ptype = PressureType.V;
+                                    ptype = PressureType.Vacuum;
                                     break;
                             }
                             // Only the exact value 1 means auto; any other integer, including 2,
@@ -372,10 +372,10 @@ namespace Selbera.Comm.Devices
                                     ptype = PressureType.D;
                                     break;
                                 case "S":
-                                    ptype = PressureType.S;
+                                    ptype = PressureType.Sealed;
                                     break;
                                 case "V":
-                                    ptype = PressureType.V;
+                                    ptype = PressureType.Vacuum;
                                     break;
                             }
                             bool autoMode = isAuto == 1;
@@ -500,7 +500,7 @@ namespace Selbera.Comm.Devices
         public override iResponse<PressureControllerData_AllData> GetPressureControllerData_AllData()
         {
             String cmd = "DATA?";
-            AnalyseReturnValueHandler<PressureControllerData_AllData> analyse = (values, out data) =>
+            AnalyseReturnValueHandler<PressureControllerData_AllData> analyse = (string[] values, out PressureControllerData_AllData data) =>
             {
                 data = default(PressureControllerData_AllData);
                 // The reply has a pressure section and an electrical section separated by ';'.
