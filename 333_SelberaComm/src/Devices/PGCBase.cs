@@ -15,6 +15,9 @@ namespace Selbera.Comm.Devices
     using System.Linq;
     using System.Net;
     using System.IO.Ports;
+    using FaultIDConverter = Data.DPGW.FaultIDConverter;
+    using SwitchTriggerValue = Data.ValsaRel.SwitchTriggerValue;
+    using UnitIDConverter = Data.DPGW.UnitIDConverter;
         
     /// <summary>
     /// Device driver for the PGC calibrator that talks to the unit in text commands through the
@@ -1339,7 +1342,7 @@ namespace Selbera.Comm.Devices
         /// </summary>
         /// <param name="calData"></param>
         /// <returns></returns>
-        public iResponse PCal_SetOneCal(Data.Common.PressureCalData calData)
+        public iResponse PCal_SetOneCal(Data.DPGW.PressureCalData calData)
         {
             List<iResult> resultList = new List<iResult>();
             iErrorCode errorCode = new iErrorCode();
@@ -1390,7 +1393,7 @@ namespace Selbera.Comm.Devices
         /// session is not saved, and the whole sequence is retried from PCal_Start. An empty list
         /// still starts and saves a session.
         /// </summary>
-        public override iResponse PCal_SetAllCal(List<Data.Common.PressureCalData> calDataList)
+        public override iResponse PCal_SetAllCal(List<Data.DPGW.PressureCalData> calDataList)
         {
             List<iResult> resultList = new List<iResult>();
             iErrorCode errorCode = new iErrorCode();
@@ -1420,7 +1423,7 @@ namespace Selbera.Comm.Devices
                             Thread.Sleep(300);
                             // A fresh PressureCalData is built from the stored value and unit
                             // fields, so PCal_SetOneCal converts from the entry's own unit to kPa.
-                            result = PCal_SetOneCal(new Data.Common.PressureCalData(c.CalItem, c.StandardValue, c.MeasureValue, c.Unit));
+                            result = PCal_SetOneCal(new Data.DPGW.PressureCalData(c.CalItem, c.StandardValue, c.MeasureValue, c.Unit));
                             resultList.AddRange(result.Content);
                             if (!result.IsCorrect)
                             {
@@ -1472,7 +1475,7 @@ namespace Selbera.Comm.Devices
         /// different index is rejected as Fault3001, and so is any unparsable standard, measure or
         /// unit.
         /// </summary>
-        public override iResponse<Data.Common.PressureCalData> PCal_GetOneData(PressureCalItem item)
+        public override iResponse<Data.DPGW.PressureCalData> PCal_GetOneData(PressureCalItem item)
         {
             List<iResult> resultList = new List<iResult>();
             iErrorCode errorCode = new iErrorCode();
@@ -1494,7 +1497,7 @@ namespace Selbera.Comm.Devices
                         Unit unit = Unit.unknown;
 
                         if (iAnalyzer.ICStringToDouble(value[1], out standard) && iAnalyzer.ICStringToDouble(value[2], out measure) && PressureUnit.TryParse(value[3], out unit))
-                            return new iResponse<Data.Common.PressureCalData>(resultList, new Data.Common.PressureCalData(item, standard, measure, unit));
+                            return new iResponse<Data.DPGW.PressureCalData>(resultList, new Data.DPGW.PressureCalData(item, standard, measure, unit));
                     }
                     errorCode = iErrorCode.Fault3001;
                 }
@@ -1510,7 +1513,7 @@ namespace Selbera.Comm.Devices
                 }
                 Thread.Sleep(RetryTimeSpan);
             }
-            return new iResponse<Data.Common.PressureCalData>(resultList, errorCode);
+            return new iResponse<Data.DPGW.PressureCalData>(resultList, errorCode);
         }
 
         public iResponse PCal_Stop(bool isSave)
@@ -3278,11 +3281,11 @@ namespace Selbera.Comm.Devices
         /// 读取HART仪器值及外接表值
         /// </summary>
         /// <returns></returns>
-        public iResponse<Data.PGC.HartFunctionValue> GetHartFunctionValue()
+        public iResponse<Data.ValsaRel.HartFunctionValue> GetHartFunctionValue()
         {
             List<iResult> resultList = new List<iResult>();
             iErrorCode errorCode = new iErrorCode();
-            Data.PGC.HartFunctionValue value = Data.PGC.HartFunctionValue.Empty;
+            Data.ValsaRel.HartFunctionValue value = Data.ValsaRel.HartFunctionValue.Empty;
 
             string id = "MVAL";
             int info = 0;
@@ -3304,7 +3307,7 @@ namespace Selbera.Comm.Devices
                     {
                         value.Transmitter = new ValueAndUnit(doubleTemp1, str[1]);
                         value.Calibration = new ValueAndUnit(doubleTemp2, str[3]);
-                        return new iResponse<Data.PGC.HartFunctionValue>(resultList, value);
+                        return new iResponse<Data.ValsaRel.HartFunctionValue>(resultList, value);
                     }
                     errorCode = iErrorCode.Fault3001;
                 }
@@ -3326,7 +3329,7 @@ namespace Selbera.Comm.Devices
                             {
                                 value.Transmitter = new ValueAndUnit(doubleTemp1, temp[1]);
                                 value.Calibration = new ValueAndUnit(doubleTemp2, temp[3]);
-                                return new iResponse<Data.PGC.HartFunctionValue>(resultList, value);
+                                return new iResponse<Data.ValsaRel.HartFunctionValue>(resultList, value);
                             }
                             errorCode = iErrorCode.Fault3001;
                         }
@@ -3339,7 +3342,7 @@ namespace Selbera.Comm.Devices
                 }
                 Thread.Sleep(RetryTimeSpan);
             }
-            return new iResponse<Data.PGC.HartFunctionValue>(resultList, errorCode);
+            return new iResponse<Data.ValsaRel.HartFunctionValue>(resultList, errorCode);
         }
 
         public iResponse<OpenCloseState> GetHartConnState()

@@ -8,10 +8,10 @@ using System.Threading;
 using Selbera.Domain.DataProcessing;
 using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
-using Selbera.Comm.CostManage;
 using Selbera.Comm.Data.PGC;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Devices.Interface;
+using UnitIDConverter = Selbera.Comm.Data.DPGW.UnitIDConverter;
 
 namespace Selbera.Comm.Devices
 {
@@ -90,9 +90,9 @@ namespace Selbera.Comm.Devices
             List<iResult> content = new List<iResult>();
             iErrorCode err = new iErrorCode();
 
-            // A sample count of NULL cannot be written, so the call is rejected before the device
+            // A sample count of unknown cannot be written, so the call is rejected before the device
             // is touched.
-            if (data.Times == ADTimes.NULL)
+            if (data.Times == ADTimes.unknown)
                 return new iResponse(content, iErrorCode.Fault4000);
 
             // The power mode follows the stored input value: below 6.0 it is External, otherwise
@@ -895,8 +895,8 @@ namespace Selbera.Comm.Devices
             iErrorCode err = new iErrorCode();
             string apiName = "OAV";
 
-            // NULL has no count value to send, so the call is rejected.
-            if (times == ADTimes.NULL)
+            // unknown has no count value to send, so the call is rejected.
+            if (times == ADTimes.unknown)
                 return new iResponse(content, iErrorCode.Fault4000);
 
             for (int i = 0; i <= RetryCount; i++)
@@ -963,14 +963,14 @@ namespace Selbera.Comm.Devices
                         // retried.
                         switch (times)
                         {
-                            case 1: { rtnADData.Times = ADTimes.Once; break; }
-                            case 2: { rtnADData.Times = ADTimes.Twice; break; }
-                            case 4: { rtnADData.Times = ADTimes.Fouresme; break; }
-                            case 8: { rtnADData.Times = ADTimes.Eightth; break; }
-                            case 16: { rtnADData.Times = ADTimes.Sixteenth; break; }
-                            case 32: { rtnADData.Times = ADTimes.Tried; break; }
-                            case 64: { rtnADData.Times = ADTimes.Sixtyfour; break; }
-                            case 128: { rtnADData.Times = ADTimes.Hundred; break; }
+                            case 1: { rtnADData.Times = ADTimes.AD1; break; }
+                            case 2: { rtnADData.Times = ADTimes.AD2; break; }
+                            case 4: { rtnADData.Times = ADTimes.AD4; break; }
+                            case 8: { rtnADData.Times = ADTimes.AD8; break; }
+                            case 16: { rtnADData.Times = ADTimes.AD16; break; }
+                            case 32: { rtnADData.Times = ADTimes.AD32; break; }
+                            case 64: { rtnADData.Times = ADTimes.AD64; break; }
+                            case 128: { rtnADData.Times = ADTimes.AD128; break; }
                             default: { bFlag = false; break; }
                         }
                     }
@@ -1026,14 +1026,14 @@ namespace Selbera.Comm.Devices
                     {
                         switch (times)
                         {
-                            case 1: { return new iResponse<ADTimes>(content, ADTimes.Once); }
-                            case 2: { return new iResponse<ADTimes>(content, ADTimes.Twice); }
-                            case 4: { return new iResponse<ADTimes>(content, ADTimes.Fouresme); }
-                            case 8: { return new iResponse<ADTimes>(content, ADTimes.Eightth); }
-                            case 16: { return new iResponse<ADTimes>(content, ADTimes.Sixteenth); }
-                            case 32: { return new iResponse<ADTimes>(content, ADTimes.Tried); }
-                            case 64: { return new iResponse<ADTimes>(content, ADTimes.Sixtyfour); }
-                            case 128: { return new iResponse<ADTimes>(content, ADTimes.Hundred); }
+                            case 1: { return new iResponse<ADTimes>(content, ADTimes.AD1); }
+                            case 2: { return new iResponse<ADTimes>(content, ADTimes.AD2); }
+                            case 4: { return new iResponse<ADTimes>(content, ADTimes.AD4); }
+                            case 8: { return new iResponse<ADTimes>(content, ADTimes.AD8); }
+                            case 16: { return new iResponse<ADTimes>(content, ADTimes.AD16); }
+                            case 32: { return new iResponse<ADTimes>(content, ADTimes.AD32); }
+                            case 64: { return new iResponse<ADTimes>(content, ADTimes.AD64); }
+                            case 128: { return new iResponse<ADTimes>(content, ADTimes.AD128); }
                         }
                     }
                     // Reached when the count will not parse or is not one of the mapped values.
@@ -1042,8 +1042,8 @@ namespace Selbera.Comm.Devices
                 if (i < RetryCount)
                     Thread.Sleep(this.RetryTimeSpan);
             }
-            // On failure the result is NULL, which AD_ResumeAD and AD_SetAD reject as input.
-            return new iResponse<ADTimes>(content, err, ADTimes.NULL);
+            // On failure the result is unknown, which AD_ResumeAD and AD_SetAD reject as input.
+            return new iResponse<ADTimes>(content, err, ADTimes.unknown);
         }
         /// <summary>
         /// 结束AD校准

@@ -14,6 +14,7 @@ using Selbera.Domain;
 using Selbera.Domain.DataProcessing;
 using Selbera.Domain.Electricity;
 using Selbera.Domain.Mechanics;
+using UnitIDConverter = Selbera.Comm.Data.DPGW.UnitIDConverter;
 
 namespace Selbera.Comm.Devices
 {
@@ -1704,7 +1705,7 @@ namespace Selbera.Comm.Devices
 					if (!isBreak)
 					{
 						return new iResponse<RangeSettingData>(list, 
-							new RangeSettingData(new PressureRange(pLower, pUpper, pUnit), new VoltageRange(vLower, vUpper, VoltageUnit.V)));
+							new RangeSettingData(new PressureRange(pLower, pUpper, pUnit), new Selbera.Domain.Electricity.VoltageRange(vLower, vUpper, VoltageUnit.V)));
 					}
 					else
 						errorCode = iErrorCode.Fault3001;

@@ -42,6 +42,20 @@ namespace Selbera.Comm.Data.Common
         /// </summary>
         public string Version { get; private set; }
 
+        /// <summary>
+        /// The whole-number part of <see cref="Version"/> (4 of "4.1", 1 of "01"); -1 when it
+        /// does not begin with a number.
+        /// </summary>
+        public int MajorVersion
+        {
+            get
+            {
+                string major = Version.Split('.')[0].Trim();
+                int value;
+                return int.TryParse(major, out value) ? value : -1;
+            }
+        }
+
         public override string ToString()
         {
             return Text;
