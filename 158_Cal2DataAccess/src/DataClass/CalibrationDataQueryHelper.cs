@@ -30,7 +30,7 @@ namespace Cal2.DataAccess.DataClass
                             return _Instance;
                         }
 
-                        if (Cal2Context.ServerConfiguration.DbSystemType == DatabaseSystemType.MySql)
+                        if (Cal2Context.ServerConfiguration.DbSystemType == DatabaseSystemType.MySQL)
                         {
                             _Instance = new CalibrationDataQueryMysql();
                             return _Instance;
@@ -40,7 +40,7 @@ namespace Cal2.DataAccess.DataClass
                             _Instance = new CalibrationDataQueryDaMeng();
                             return _Instance;
                         }
-                        if (Cal2Context.ServerConfiguration.DbSystemType == DatabaseSystemType.SqlServer)
+                        if (Cal2Context.ServerConfiguration.DbSystemType == DatabaseSystemType.MSSQLServer)
                         {
                             _Instance = new CalibrationDataQuerySqlServer();
                             return _Instance;

@@ -546,11 +546,11 @@ namespace Cal2.DataAccess.DataClass
 
                     // If uniqueNoType matches none of these branches, target stays unfiltered and
                     // the newest live device of any kind is matched.
-                    if (uniqueNoType == UUTUniqueNumberType.FactoryNumber) target = target.Where(t => t.FactoryNo.Equals(uut.FactoryNo));
-                    else if (uniqueNoType == UUTUniqueNumberType.InventoryNumber) target = target.Where(t => t.SampleNo.Equals(uut.SampleNo));
-                    else if (uniqueNoType == UUTUniqueNumberType.ConsignationNumber) target = target.Where(t => t.ConsignationNo.Equals(uut.ConsignationNo));
-                    else if (uniqueNoType == UUTUniqueNumberType.ReservedNumberOne) target = target.Where(t => t.ReserveNoOne.Equals(uut.ReserveNoOne));
-                    else if (uniqueNoType == UUTUniqueNumberType.ReservedNumberTwo) target = target.Where(t => t.ReserveNoTwo.Equals(uut.ReserveNoTwo));
+                    if (uniqueNoType == UUTUniqueNumberType.FactoryNo) target = target.Where(t => t.FactoryNo.Equals(uut.FactoryNo));
+                    else if (uniqueNoType == UUTUniqueNumberType.SampleNo) target = target.Where(t => t.SampleNo.Equals(uut.SampleNo));
+                    else if (uniqueNoType == UUTUniqueNumberType.ConsignationNo) target = target.Where(t => t.ConsignationNo.Equals(uut.ConsignationNo));
+                    else if (uniqueNoType == UUTUniqueNumberType.ReserveNoOne) target = target.Where(t => t.ReserveNoOne.Equals(uut.ReserveNoOne));
+                    else if (uniqueNoType == UUTUniqueNumberType.ReserveNoTwo) target = target.Where(t => t.ReserveNoTwo.Equals(uut.ReserveNoTwo));
                     else if (uniqueNoType == UUTUniqueNumberType.UUTID) target = target.Where(t => t.UUTID.Equals(uut.UUTID));
 
                     // When several live records share the chosen number, the most recently updated
