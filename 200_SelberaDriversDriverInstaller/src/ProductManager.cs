@@ -177,6 +177,19 @@ namespace Selbera.Drivers.DriverInstaller
         public UInt16 Pid { get; set; }
         public bool isHasCommonDriver { get; set; }
 
+        /// <summary>
+        /// The resource key of the device's display name.
+        /// </summary>
+        public string ResxName { get; set; }
+
+        /// <summary>
+        /// Whether the device connects through an aviation-plug-to-USB (FTDI) adapter.
+        /// </summary>
+        public bool IsFTDI
+        {
+            get { return Datas.Enums.AviationPlugToUSBInfo.Devices.Exists(t => t.DeviceName == DeviceName); }
+        }
+
         public string HardwareID
         {
             get

@@ -8,6 +8,7 @@ namespace Cal2.DomainModel.PresetData
     using Cal2.MetrologyBase;
     using Cal2.MetrologyBase.Temperatures;
     using Cal2.Wpf.ModuleBase.Configuration;
+    using Cal2.Wpf.ModuleBase;
 
     using Selbera.Domain;
     using Selbera.Domain.Electricity;

@@ -72,7 +72,7 @@ namespace Cal2.DomainModel.TestConfiguration
                 labDeviceClassification.DeviceTypes.Add(DeviceType.CalibrationFurnace);
                 // Temperature chambers are left out of this group when the product company is
                 // Fluke.
-                if (ACalProductInfo.Company != EnumCompany.Fluke) labDeviceClassification.DeviceTypes.Add(DeviceType.TemperatureChamber);
+                if (ACalProductInfo.Company != CompanyName.Fluke) labDeviceClassification.DeviceTypes.Add(DeviceType.TemperatureChamber);
                 labDeviceClassification.DeviceTypes.Add(DeviceType.MultiChannelTemperatureCollector);
                 labDeviceClassification.DeviceTypes.Add(DeviceType.TemperatureInstrumentRecognizer);
                 list.Add(labDeviceClassification);

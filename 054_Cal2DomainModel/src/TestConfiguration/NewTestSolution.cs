@@ -918,7 +918,7 @@ namespace Cal2.DomainModel.TestConfiguration
         /// </summary>
         private static void DetectFTDIDevice(Dictionary<string, ConfigurableDevice> needInstallResolveFTDDriversDevices, bool isAddInstalledDevice = false)
         {
-            USBDriverInstaller.GetDetectedDeviceDrivers()
+            USBDriverInstaller.GetDetectedDeviceDrivers(TelveriaSoftwareName.Unknown)
                 .ForEach((t) =>
                 {
                     if (t.IsFTDI

@@ -747,7 +747,7 @@ namespace Cal2.DomainModel.ViewModels
                         // parsing fails, TryParse leaves the value at 0.
                         uint.TryParse(node.Attributes["Vid"].Value.Substring(2).ToUpper(), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out vid);
                         uint.TryParse(node.Attributes["Pid"].Value.Substring(2).ToUpper(), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out pid);
-                        USBVidPid vidpid = new USBVidPid(vid, pid);
+                        USBVidPid vidpid = new USBVidPid((ushort)vid, (ushort)pid);
                         if (!vidPids.Any(vp => vp.VID == vidpid.VID && vp.PID == vidpid.PID))
                         {
                             vidPids.Add(vidpid);

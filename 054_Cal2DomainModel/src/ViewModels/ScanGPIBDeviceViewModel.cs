@@ -174,7 +174,7 @@ namespace Cal2.DomainModel.ViewModels
                                 Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_ERROR"),
                                 Localization.LanguageHelper.Instance.GetString("LANG_DRIVERPROGRAM_GPIB_ERROR"),
                                 MessageBoxImage.Error,
-                                btns);
+                                btns, MessageBoxResult.None, 0);
 
                                 if (result == MessageBoxResult.Yes)
                                 {
@@ -198,7 +198,7 @@ namespace Cal2.DomainModel.ViewModels
                                 Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_ERROR"),
                                 Localization.LanguageHelper.Instance.GetString("LANG_DRIVERPROGRAM_GPIB_NODRIVER"),
                                 MessageBoxImage.Error,
-                                btns);
+                                btns, MessageBoxResult.None, 0);
 
                                 if (result == MessageBoxResult.Yes)
                                 {
@@ -284,7 +284,7 @@ namespace Cal2.DomainModel.ViewModels
                     InitScanChannels(false);
                     for (int i = 0; i < this.ScanedDeviceList.Count; i++)
                     {
-                        using (GPIBClient client = new GPIBClient(ScanedDeviceList[i].GPIBAddress))
+                        using (GPIBClient client = new GPIBClient(new GPIBCommSettings(ScanedDeviceList[i].GPIBAddress)))
                         {
                             // Sends the SCPI "*IDN?" query, terminated by a newline, to each
                             // address.

@@ -986,11 +986,11 @@ namespace Cal2.DomainModel.Calibration.TestData
                 var us =from p in items where p.SetPointUncertainty != null select p.SetPointUncertainty;
                 var up =from p in items where p.DifferentialGapUncertainty != null select p.DifferentialGapUncertainty;
                 var u1=us.OrderByDescending(x => x.Uncertainty.Value).FirstOrDefault();
-                var u2=up.OrderByDescending(x =>x.Uncertainty.Value).FirstOrDefault();
+                var u2Max=up.OrderByDescending(x =>x.Uncertainty.Value).FirstOrDefault();
 
                 // The largest uncertainty of either kind is written to UUTInfo. If neither kind
                 // exists, UUTInfo is left unchanged.
-                SetPointUncertainty ru = (new List<SetPointUncertainty>() { u1, u2 }).Where(p => p != null).OrderByDescending(p => p.Uncertainty.Value).FirstOrDefault();
+                SetPointUncertainty ru = (new List<SetPointUncertainty>() { u1, u2Max }).Where(p => p != null).OrderByDescending(p => p.Uncertainty.Value).FirstOrDefault();
                 if (ru != null)
                 {
                     this.UUTInfo.Uncertainty = ru.UncertaintyString;

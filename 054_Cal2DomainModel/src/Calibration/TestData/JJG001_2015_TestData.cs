@@ -842,7 +842,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             if (current.OutputSignal.Type == SignalType.Pressure)
                 UUTDecimalDigits = DecimalDigitsRound.GetDataDigits(current.Resolution);
             else
-                UUTDecimalDigits = current.Range.GetRoundDigits();
+                UUTDecimalDigits = current.Range.GetRoundDigits(6);
 
             if (current.OutputSignal.Type == SignalType.Pressure)
             {
@@ -850,7 +850,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
             else if (current.Range != null && !current.Range.IsEmpty())
             {
-                ReferenceDecimalDigits = current.Range.GetRoundDigits();
+                ReferenceDecimalDigits = current.Range.GetRoundDigits(6);
             }
 
             // A global method other than Unknown overrides the sensor-specific default.

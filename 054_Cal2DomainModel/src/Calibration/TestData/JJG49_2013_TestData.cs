@@ -1289,7 +1289,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
                 // Runs only after every set point has been calculated, because it edits strings
                 // that Calculate produced.
-                if (info.StopPin && info.Range.RangeType == PrecisionDial300ScaleRange.ScaleNegativeValue)
+                if (info.StopPin && info.Range.RangeType == PressureRangeType.Negative)
                 {
                     PressureData.Where(t => t.CalibrationPoint.SetPoint == 0).All(t =>
                     {

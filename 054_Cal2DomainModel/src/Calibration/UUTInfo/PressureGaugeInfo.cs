@@ -251,7 +251,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
 
             this.UUT.Shotpin = this.StopPin;
             // Always written as electronic, whatever the gauge is.
-            this.UUT.InputSignalTypeID = (long)InputSignalType.Electronic;
+            this.UUT.InputSignalTypeID = (long)SignalType.ElectricSignal.ID;
 
             if (this.Range != null && !this.Range.IsEmpty())
             {

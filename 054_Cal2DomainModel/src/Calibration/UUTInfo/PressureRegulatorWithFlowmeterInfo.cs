@@ -271,7 +271,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             if (this.Range2 != null)
             {
                 this.UUT.Shotpin2 = this.StopPin2;
-                this.UUT.InputSignalTypeID2 = (long)InputSignalType.Electronic;
+                this.UUT.InputSignalTypeID2 = (long)SignalType.ElectricSignal.ID;
                 this.UUT.InputSignalLRV2 = this.Range2.Down.P;
                 this.UUT.InputSignalURV2 = this.Range2.Up.P;
                 this.UUT.InputSignalUnit2 = this.Range2.Down.SUnit;

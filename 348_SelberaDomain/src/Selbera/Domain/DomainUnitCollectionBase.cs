@@ -27,6 +27,19 @@ namespace Selbera.Domain
         }
 
         /// <summary>
+        /// The kelvin, Celsius and Fahrenheit units among the collection's units (none for a
+        /// quantity that is no temperature).
+        /// </summary>
+        public Unit[] UnitsArrayKCF
+        {
+            get
+            {
+                return _units.Where(u => u == Thermology.TemperatureUnit.K || u == Thermology.TemperatureUnit.C
+                    || u == Thermology.TemperatureUnit.F).ToArray();
+            }
+        }
+
+        /// <summary>
         /// The units a user picks from in the program's lists; all built-in units unless a
         /// quantity narrows them.
         /// </summary>

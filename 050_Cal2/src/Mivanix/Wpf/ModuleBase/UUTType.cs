@@ -26,6 +26,18 @@ public class UUTType : SimpleViewModel, ISequencedObject
     public const int PressureController = UUTTypeConstant.P_CONTROLLER;
     public const int PressureRegulator = UUTTypeConstant.P_PRESSURE_REGULATOR;
     public const int PressureSwitch = UUTTypeConstant.P_SWITCHES;
+    /// <summary>
+    /// Type IDs the pressure regulator profile names, for which the code base knows no ID
+    /// (UUTTypeConstant and UUTType.xml have none): values no configured type has, so those
+    /// branches wait for the real IDs.
+    /// </summary>
+    public const int AirBoosterPositioner = int.MinValue;
+    public const int PegPositioner = int.MinValue + 1;
+    /// <summary>
+    /// Sub-type ID of the infrared thermometer the temperature preset data names; the code base
+    /// knows no ID for it either (a value no configured sub-type has).
+    /// </summary>
+    public const int JNInfraredThermometer_NEC_EL6641EN = int.MinValue + 2;
 
     private int _UUTTypeID;
     private int _ClassID;

@@ -399,7 +399,7 @@ namespace Cal2.DomainModel.Calibration.Profiles.Process
             // visited.
             uutTypeIDArray.All((uutTypeID) =>
             {
-                UUTConfig config = UUTTypeHelper.GetTemperatureUUTType(uutTypeID);
+                UUTType config = UUTTypeHelper.GetTemperatureUUTType(uutTypeID);
                 config.SubUUTTypeList.All((graduationType) =>
                 {
                     TCUUTTypesList.Add(graduationType);

@@ -921,7 +921,7 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
                 var certData = new TemperatureDUTCertificateData(Selbera.Domain.Thermology.TemperatureUnit.C, outputUnit);
                 for (int i = 0; i < values.Count; i++)
                 {
-                    certData.Points.Add(new TemperatureCertificateSetPointData(values[i]));
+                    certData.Points.Add(new TemperatureCertificateSetPointData(values[i], null));
                 }
                 SequencingService.SetCollectionSequence(certData.Points);
                 return certData;

@@ -678,7 +678,7 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
         {
             return calibrationItemType switch
             {
-                UncertaintyCalibrationItemType.IndicationErrorOfLow => LowTestData?.SetPointResult?.Select(t => (SetPointDataBase)t).ToList(),
+                _ when calibrationItemType == UncertaintyCalibrationItemType.IndicationErrorOfLow => LowTestData?.SetPointResult?.Select(t => (SetPointDataBase)t).ToList(),
                 _ => HighTestData?.SetPointResult?.Select(t => (SetPointDataBase)t).ToList(),
             };
         }

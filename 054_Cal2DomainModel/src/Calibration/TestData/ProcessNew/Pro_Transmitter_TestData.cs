@@ -54,7 +54,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
             {
                 if (SetPropertyValue<CalibrationRecordTestItemStatus>(ref _TestItemOfAppearanceCheck, value, ()=>TestItemOfAppearanceCheck))
                 {
-                    Notify(() => IsUnPassedTestItemOfApperance);//是否有不合格的测试项
+                    RaisePropertyChanged(() => IsUnPassedTestItemOfApperance);//是否有不合格的测试项
                 }
                 // The coded item is updated even when the value has not changed, so the two never
                 // drift apart.

@@ -370,7 +370,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                                 // set point's unit using the reference sensor's indicator, so Ref1
                                 // and Ref2 at the same point can use different sensor
                                 // coefficients.
-                                temp.Value = (decimal)TSensorConverterHelper.GetReferenceSensorTemperature(
+                                temp.Value = (double)TSensorConverterHelper.GetReferenceSensorTemperature(
                                                 technicalIndicator, new PhysicalQuantity(value.Value, setPointData.Reference.ElectricUnit),
                                                 setPointData.TemperatureSetPoint.Unit).Value;
                                 // Converted values take the set point's uniformity digits for
@@ -392,7 +392,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                             {
                                 temp = new SetPointDataValue();
 
-                                temp.Value = (decimal)TSensorConverterHelper.GetReferenceSensorTemperature(
+                                temp.Value = (double)TSensorConverterHelper.GetReferenceSensorTemperature(
                                                 technicalIndicator, new PhysicalQuantity(value.Value, setPointData.Reference2.ElectricUnit),
                                                 setPointData.TemperatureSetPoint.Unit).Value;
                                 temp.DecimalDigits = setPointData.UniformityDecimalDigits_T;

@@ -11,6 +11,7 @@ using Cal2.DomainModel.Uncertainty.Components.RepeatabilityData;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 using Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures;
+using Cal2.DomainModel.Calibration.TestItem.TestDataItem;
 using Cal2.MetrologyBase;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.HistoricalError;
@@ -901,7 +902,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                 list.Add(TestItemType.SetPointError);
                 // The switch gap is recorded as DeadBand for that manufacturer and as Deviation
                 // for all others. GetErrorToleranceByType treats both types alike.
-                if (ACalProductInfo.Company == Device.Base.DevicesManufactures.AG) list.Add(TestItemType.DeadBand);
+                if (ACalProductInfo.Company == CompanyName.AG) list.Add(TestItemType.DeadBand);
                 else list.Add(TestItemType.Deviation);
             }
 

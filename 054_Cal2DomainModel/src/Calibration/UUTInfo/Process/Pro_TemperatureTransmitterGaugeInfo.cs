@@ -264,7 +264,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
         {
             // InputSignalType must be a thermocouple type that is known to the converter helper.
             TCConverterBase convt = TSensorConverterHelper.GetTCConversion(InputSignalType.UUTTypeID);
-            var dtemp = convt.DC(new Temperature(setpoint, InputSignalUnit));
+            var dtemp = convt.DC(new MetrologyBase.Temperatures.Temperature(setpoint, InputSignalUnit));
             double setpoint2 = setpoint;
             double t = 0;
             // A zero sensitivity leaves the offset at 0, which avoids a division by zero.
@@ -275,7 +275,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
                 t = e / dtemp;
                 // The offset is treated as Celsius and converted to the input unit. This assumes
                 // DC is per degree Celsius.
-                t = new Temperature(t, TemperatureUnit.C).ToUnit(InputSignalUnit).Value;
+                t = new MetrologyBase.Temperatures.Temperature(t, TemperatureUnit.C).ToUnit(InputSignalUnit).Value;
             }
             var temp2 = InputSignalURV - InputSignalLRV;
 

@@ -350,7 +350,7 @@ namespace Cal2.DomainModel.Views
 
             if (device == null)
             {
-                owner.VideoResolutions = new ObservableCollection<ResolutionInfo>();
+                owner.VideoResolutions = new ObservableCollection<Cal2.Device.Interfaces.MultiMedia.ResolutionInfo>();
                 owner.SelectedVideoResolution = null;
             }
             else
@@ -360,7 +360,7 @@ namespace Cal2.DomainModel.Views
                 owner.VideoCapture.Initialize(device); 
                 owner.VideoCapture.StartLive();
 
-                owner.VideoResolutions = new ObservableCollection<ResolutionInfo>(device.Resolutions);
+                owner.VideoResolutions = new ObservableCollection<Cal2.Device.Interfaces.MultiMedia.ResolutionInfo>(device.Resolutions);
                 // Picking the first resolution starts SelectedVideoResolutionPropertyChanged,
                 // which restarts live capture at that resolution.
                 owner.SelectedVideoResolution = owner.VideoResolutions.FirstOrDefault();
@@ -388,37 +388,37 @@ namespace Cal2.DomainModel.Views
 
 
 
-        public ObservableCollection<ResolutionInfo> VideoResolutions
+        public ObservableCollection<Cal2.Device.Interfaces.MultiMedia.ResolutionInfo> VideoResolutions
         {
-            get { return (ObservableCollection<ResolutionInfo>)GetValue(VideoResolutionsProperty); }
+            get { return (ObservableCollection<Cal2.Device.Interfaces.MultiMedia.ResolutionInfo>)GetValue(VideoResolutionsProperty); }
             set { SetValue(VideoResolutionsProperty, value); }
         }
 
         // Using a DependencyProperty as the backing store for VideoResolutions.
         public static readonly DependencyProperty VideoResolutionsProperty =
-            DependencyProperty.Register("VideoResolutions", typeof(ObservableCollection<ResolutionInfo>), typeof(UcVideoCaptureDeviceSettings),
+            DependencyProperty.Register("VideoResolutions", typeof(ObservableCollection<Cal2.Device.Interfaces.MultiMedia.ResolutionInfo>), typeof(UcVideoCaptureDeviceSettings),
                 new PropertyMetadata(null));
 
 
 
 
-        public ResolutionInfo SelectedVideoResolution
+        public Cal2.Device.Interfaces.MultiMedia.ResolutionInfo SelectedVideoResolution
         {
-            get { return (ResolutionInfo)GetValue(SelectedVideoResolutionProperty); }
+            get { return (Cal2.Device.Interfaces.MultiMedia.ResolutionInfo)GetValue(SelectedVideoResolutionProperty); }
             set { SetValue(SelectedVideoResolutionProperty, value); }
         }
 
         // Using a DependencyProperty as the backing store for SelectedVideoResolution.
         public static readonly DependencyProperty SelectedVideoResolutionProperty =
-            DependencyProperty.Register("SelectedVideoResolution", typeof(ResolutionInfo), typeof(UcVideoCaptureDeviceSettings),
+            DependencyProperty.Register("SelectedVideoResolution", typeof(Cal2.Device.Interfaces.MultiMedia.ResolutionInfo), typeof(UcVideoCaptureDeviceSettings),
                  new PropertyMetadata(null, new PropertyChangedCallback(SelectedVideoResolutionPropertyChanged)));
         private static void SelectedVideoResolutionPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             UcVideoCaptureDeviceSettings owner = d as UcVideoCaptureDeviceSettings;
-            ResolutionInfo resolution = null;
-            if (e.NewValue is ResolutionInfo)
+            Cal2.Device.Interfaces.MultiMedia.ResolutionInfo resolution = null;
+            if (e.NewValue is Cal2.Device.Interfaces.MultiMedia.ResolutionInfo)
             {
-                resolution = e.NewValue as ResolutionInfo;
+                resolution = e.NewValue as Cal2.Device.Interfaces.MultiMedia.ResolutionInfo;
             }
 
             if (resolution != null)

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
+using Selbera.Comm.Commander;
 
 namespace Selbera.Comm.Core
 {
@@ -61,6 +62,26 @@ namespace Selbera.Comm.Core
             // A GPIB instrument answers only when it is addressed to talk, so the reply is read
             // right after the command.
             ReadReply();
+        }
+
+        /// <summary>
+        /// Sends the command and returns the instrument's reply, opening the link if needed; the
+        /// command goes out up to <see cref="iPolicy.TryCount"/> times until a reply comes.
+        /// </summary>
+        public iResult Execute(iCommand command, iPolicy policy)
+        {
+            if (command == null || command.Data == null || (!IsOpen && !Connect()))
+                return new iResult(this, command, policy);
+            int tries = Math.Max(1, policy == null ? 1 : policy.TryCount);
+            for (int i = 0; i < tries; i++)
+            {
+                ClearAllBuffer();
+                Write(command.Data);
+                byte[] reply;
+                if (Read(out reply) > 0)
+                    return new iResult(this, command, policy, reply);
+            }
+            return new iResult(this, command, policy);
         }
 
         protected override bool Open()

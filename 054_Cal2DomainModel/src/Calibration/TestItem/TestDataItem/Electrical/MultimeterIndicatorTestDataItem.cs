@@ -18,7 +18,7 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Electrical
         /// <summary>
         /// 测试项。
         /// </summary>
-        private MultimeterTestItem _TestItem = null;
+        private MultimeterTestItem _TestItem = default(MultimeterTestItem);
 
         /// <summary>
         /// 指定计量项的设定点数据。

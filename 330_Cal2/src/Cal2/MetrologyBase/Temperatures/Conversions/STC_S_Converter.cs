@@ -59,6 +59,29 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         }
 
         /// <summary>
+        /// The constants a, b and c of the deviation quadratic E(t) − E_ref(t) = a + b·t + c·t²
+        /// (mV, t in ℃) through the fixed points; null when the points give none.
+        /// </summary>
+        public double[] GetEA()
+        {
+            if (_SensorParameter == null)
+                return null;
+            double[] ts = _SensorParameter.GetTArgs();
+            double[] es = _SensorParameter.GetEArgs();
+            double[,] a = new double[ts.Length, 3];
+            double[] y = new double[ts.Length];
+            for (int i = 0; i < ts.Length; i++)
+            {
+                a[i, 0] = 1;
+                a[i, 1] = ts[i];
+                a[i, 2] = ts[i] * ts[i];
+                y[i] = es[i] - _Reference.TtoE(ts[i]);
+            }
+            double[] c;
+            return OverdeterminedEquation.ITest(a, y, out c) && !double.IsNaN(c[0]) ? c : null;
+        }
+
+        /// <summary>
         /// The quadratic (Lagrange) through the deviations of the measured fixed-point EMFs from
         /// the reference function, evaluated at t.
         /// </summary>
