@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO.Ports;
 using System.Net;
 using System.Text;
@@ -95,6 +96,15 @@ namespace Selbera.Comm.Common.Device.BaseDevicePlus
                 ok = true;
                 return true;
             }, iCPPICommand.Build(Address, Control, command, data ?? new byte[0]), command, policy);
+        }
+
+        /// <summary>
+        /// Resets the instrument. The code base knows no CPPI command code for a reset, so nothing
+        /// is sent and the reply is <see cref="iErrorCode.Fault6000"/> (no command).
+        /// </summary>
+        public iResponse RST()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
         }
     }
 }
