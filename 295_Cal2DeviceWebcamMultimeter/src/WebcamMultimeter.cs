@@ -317,7 +317,7 @@ namespace Cal2.Device.WebcamMultimeter
         /// readingMode and collectCount are not used here. Each call recognizes just the newest
         /// frame and returns the module's result as a double.
         /// </summary>
-        double IInstrumentRecognizer.ReadValue(ReadingModeOfIntelligentRecognizer readingMode, int collectCount)
+        double IInstrumentRecognizer.ReadValue(ReadingModeOfIntelligentRecognizer readingMode, int collectCount, double? setPoint)
         {
             // LatestFrame is cloned for the same reason as the preview frame: recognition works on
             // a fixed copy.
@@ -326,6 +326,20 @@ namespace Cal2.Device.WebcamMultimeter
             var rv = ImageRecognition.Recognize<System.Drawing.Bitmap, double>(bmp);
             return rv;
         }
+
+        /// <summary>
+        /// The value of <see cref="IInstrumentRecognizer.ReadValue"/>, as the raw value too.
+        /// </summary>
+        RecognizeResult IInstrumentRecognizer.ReadResult(ReadingModeOfIntelligentRecognizer readingMode, int collectCount, double? setPoint)
+        {
+            double value = ((IInstrumentRecognizer)this).ReadValue(readingMode, collectCount, setPoint);
+            return new RecognizeResult() { Value = value, RawValue = value, StrValue = String.Empty };
+        }
+
+        /// <summary>
+        /// The recognition here gives only a number, no image of the analysed value: null.
+        /// </summary>
+        byte[] IInstrumentRecognizer.ValueMapData => null;
 
         /// <summary>
         /// The image format follows the extension rules of Bitmap.Save(string).

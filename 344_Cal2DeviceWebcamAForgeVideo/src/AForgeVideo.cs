@@ -425,6 +425,20 @@ namespace Cal2.Device.Webcam.AForgeVideo
             }
         }
 
+        int ISolutionDevice.SyncReceiveInterval { get; set; }
+
+        /// <summary>
+        /// The camera hands on its frames through RegisterAsyncReceivedHandler, not on a timer:
+        /// nothing to start or stop here.
+        /// </summary>
+        void ISolutionDevice.StartPostbackData()
+        {
+        }
+
+        void ISolutionDevice.StopDataRecieve()
+        {
+        }
+
         void IDevice.SetDeviceAddress(int deviceAddress)
         {
 
@@ -556,7 +570,7 @@ namespace Cal2.Device.Webcam.AForgeVideo
                 // lookup error is swallowed by the empty catch.
                 if (!string.IsNullOrEmpty(monikerStr))
                 {
-                    _ISolutionDevice.CommSettings = new UsbCommSettings(null, monikerStr, resolutionHashCode, null, 0, 0, 0);
+                    _ISolutionDevice.CommSettings = new UsbCommSettings(0, 0, resolutionHashCode) { SerialNumber = monikerStr };
                     _DeviceCommInstance = new VideoCaptureDeviceInfo(_ISolutionDevice.CommSettings);
                 }
             }
