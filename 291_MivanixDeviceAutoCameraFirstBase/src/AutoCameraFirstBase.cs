@@ -6,6 +6,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.InteropServices;
 using OpenCV;
+using Cal2.Device.Base.AutoCamera;
 
 namespace Cal2.Device.AutoCameraFirstBase
 {

@@ -1,4 +1,5 @@
 using System;
+using Cal2.Device.Base.AutoCamera;
 
 namespace Cal2.Device.AutoCameraFirstBase
 {

@@ -36,6 +36,14 @@ namespace OpenCV
 
         /// <summary>The pixel data.</summary>
         public IntPtr imageData;
+
+        /// <summary>
+        /// A copy of the image as a bitmap.
+        /// </summary>
+        public static explicit operator Bitmap(IplImage image)
+        {
+            return cvlib.ToBitmap(image);
+        }
     }
 
     /// <summary>
@@ -158,35 +166,44 @@ namespace OpenCV
         /// </summary>
         public static int CvSaveImage(string filename, ref IplImage image)
         {
-            PixelFormat format = image.nChannels == 1 ? PixelFormat.Format8bppIndexed : PixelFormat.Format24bppRgb;
-            using (var bitmap = new Bitmap(image.width, image.height, format))
+            using (var bitmap = ToBitmap(image))
             {
-                if (image.nChannels == 1)
-                {
-                    ColorPalette palette = bitmap.Palette;
-                    for (int i = 0; i < 256; i++)
-                    {
-                        palette.Entries[i] = Color.FromArgb(i, i, i);
-                    }
-                    bitmap.Palette = palette;
-                }
-                BitmapData data = bitmap.LockBits(new Rectangle(0, 0, image.width, image.height), ImageLockMode.WriteOnly, format);
-                try
-                {
-                    var row = new byte[image.width * image.nChannels];
-                    for (int y = 0; y < image.height; y++)
-                    {
-                        Marshal.Copy(image.imageData + y * image.widthStep, row, 0, row.Length);
-                        Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, row.Length);
-                    }
-                }
-                finally
-                {
-                    bitmap.UnlockBits(data);
-                }
                 bitmap.Save(filename, FormatOf(filename));
             }
             return 1;
+        }
+
+        /// <summary>
+        /// A copy of the image as a bitmap; a grey image gets a grey palette.
+        /// </summary>
+        internal static Bitmap ToBitmap(IplImage image)
+        {
+            PixelFormat format = image.nChannels == 1 ? PixelFormat.Format8bppIndexed : PixelFormat.Format24bppRgb;
+            var bitmap = new Bitmap(image.width, image.height, format);
+            if (image.nChannels == 1)
+            {
+                ColorPalette palette = bitmap.Palette;
+                for (int i = 0; i < 256; i++)
+                {
+                    palette.Entries[i] = Color.FromArgb(i, i, i);
+                }
+                bitmap.Palette = palette;
+            }
+            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, image.width, image.height), ImageLockMode.WriteOnly, format);
+            try
+            {
+                var row = new byte[image.width * image.nChannels];
+                for (int y = 0; y < image.height; y++)
+                {
+                    Marshal.Copy(image.imageData + y * image.widthStep, row, 0, row.Length);
+                    Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, row.Length);
+                }
+            }
+            finally
+            {
+                bitmap.UnlockBits(data);
+            }
+            return bitmap;
         }
 
         /// <summary>
