@@ -657,7 +657,7 @@ namespace Cal2.Device.P02822
                             pressureRate.P = rateRange.Result.UpperValue;
                             pressureRate.Unit = Cal2.MetrologyBase.Unit.GetUnit(rateRange.Result.Unit.ToString());
                         }
-                        return pressureRate as T;
+                        return pressureRate is T ? (T)(object)pressureRate : default(T);
                     }
                 }
                 var result = _DeviceCommInstance.GetPressureRate();
@@ -666,7 +666,7 @@ namespace Cal2.Device.P02822
                     pressureRate.P = result.Result.Value;
                     pressureRate.Unit = Cal2.MetrologyBase.Unit.GetUnit(result.Result.Unit.Display);
                 }
-                return pressureRate as T;
+                return pressureRate is T ? (T)(object)pressureRate : default(T);
             }
         }
 
