@@ -1262,7 +1262,7 @@ namespace Cal2.Device.DAQ970A
                         {
                             var CJCResult = _DeviceCommInstance.GetCJCTemperature(channelIndex);
                             CJCValue = CJCResult.Result;
-                            if (channel.CJCType == CJCType.Fixed)
+                            if (channel.CJCType == Selbera.Comm.Data.Common.CJCType.FixCJC)
                                 CJCValue.TemperatureValue = channel.CJCFixedValue;
                         }
                         DataAcquisitionChannelData result = new DataAcquisitionChannelData();

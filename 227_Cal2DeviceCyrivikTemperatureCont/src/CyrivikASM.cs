@@ -214,7 +214,7 @@ namespace Cal2.Device.CyrivikTemperatureController
         {
             lock (_lock)
             {
-                iResponse response = _DeviceCommInstance.RST();
+                iResponse response = _DeviceCommInstance.ProgramReset();
                 if (response.IsCorrect)
                 {
                     return true;
