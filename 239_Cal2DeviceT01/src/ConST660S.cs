@@ -5,7 +5,7 @@ namespace Cal2.Device.T01
     /// <summary>
     /// CE-ST660S
     /// </summary>
-    [ConfigurableDeviceAttribute(typeCode:"6550")]
+    [ConfigurableDeviceAttribute("6550")]
     public class ConST660S : T01WithRefBase
     {
         /// <summary>

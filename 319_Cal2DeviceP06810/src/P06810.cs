@@ -2360,7 +2360,7 @@ namespace Cal2.Device.P06810
                             resultPresussureModuleInfo.Position = PressureModulePosition.Pressure0;
                             resultPresussureModuleInfo.SerialNumber = item0.SN;
                             resultPresussureModuleInfo.Name = item0.ModuleVersion;
-                            resultPresussureModuleInfo.Range = new PressureRange(item0.Down, item0.Up, item0.Unit);
+                            resultPresussureModuleInfo.Range = new PressureRange(item0.Down, item0.Up, item0.Unit.Display);
                             result.Add(resultPresussureModuleInfo);
                         }
                         var item1 = infoList[3];
@@ -2370,7 +2370,7 @@ namespace Cal2.Device.P06810
                             resultPresussureModuleInfo.Position = PressureModulePosition.Pressure1;
                             resultPresussureModuleInfo.SerialNumber = item1.SN;
                             resultPresussureModuleInfo.Name = item1.ModuleVersion;
-                            resultPresussureModuleInfo.Range = new PressureRange(item1.Down, item1.Up, item1.Unit);
+                            resultPresussureModuleInfo.Range = new PressureRange(item1.Down, item1.Up, item1.Unit.Display);
                             result.Add(resultPresussureModuleInfo);
                         }
                     }
@@ -2946,7 +2946,7 @@ namespace Cal2.Device.P06810
                         && UUT.SegmentAccuracy.AccuracyItems.Count > 0
                         && UUT.SegmentAccuracy.AccuracyItems.FirstOrDefault() != null)
                     {
-                        List<Cal2.MetrologyBase.SegmentAccuracyItem> sai = UUT.SegmentAccuracy.AccuracyItems;
+                        List<Cal2.MetrologyBase.SegmentAccuracyItem> sai = UUT.SegmentAccuracy.AccuracyItems.ToList();
 
                         Cal2.MetrologyBase.SegmentAccuracyItem minAccItem = null,
                             maxAccItem = null;
