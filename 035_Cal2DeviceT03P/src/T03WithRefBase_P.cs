@@ -7,6 +7,7 @@ using Cal2.Device.Interfaces.Temperatures;
 using Cal2.Device.Base;
 using Selbera.Comm.Devices.TCB_P;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
+using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 
 namespace Cal2.Device.T03_P
 {
@@ -74,7 +75,7 @@ namespace Cal2.Device.T03_P
         TemperatureSensorInfo IExternalReferenceTemperatureSensor.GetExternalReferenceSensorInfo()
         {
             var r = this._DeviceCommInstance.GetExternalReferenceSensorInfo();
-            if (r.IsCorrect) return ConvertSensorInfo(r.Result);
+            if (r.IsCorrect) return Cal2.Device.CF41.CF41Base.ConvertSensorInfo(r.Result);
             return null;
         }
         /// <summary>
