@@ -1,6 +1,12 @@
 // Load-only shim of PresentationFramework for the tests under Mono (see the project file).
 namespace System.Windows
 {
+    /// <summary>
+    /// Serializable only because Mono's BinaryFormatter refuses a class whose field is declared of a
+    /// type that is not (SimpleViewModel.MyViewWindow, always null when a profile is copied), where
+    /// .NET copies the null field.
+    /// </summary>
+    [Serializable]
     public class Window
     {
     }

@@ -211,7 +211,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
             }
             else
             {
-                result.FormulaType = Cal2.DomainModel.Temperatures.TemperatureToleranceFormulaType.Advanced;
+                result.FormulaType = Cal2.DomainModel.Temperatures.TemperatureToleranceFormulaType.Default;
                 result.IsDifferenceFormula = ((Selbera.ACal.Dto.Data.AdvancedToleranceFormula)dtoDeltaA).Engine == Selbera.ACal.Dto.Data.AdvancedToleranceFormulaEngine.None;
                 result.DownToleranceFormula = ((Selbera.ACal.Dto.Data.AdvancedToleranceFormula)dtoDeltaA).LowerLimitFormula;
                 result.UpToleranceFormula = ((Selbera.ACal.Dto.Data.AdvancedToleranceFormula)dtoDeltaA).UpperLimitFormula;

@@ -198,19 +198,19 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                                 // unmatched ID leaves ValueType at its default.
                                 switch (tolerance.Type.ID)
                                 {
-                                    case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Unknow:
+                                    case int id when id == Cal2.DomainModel.Temperatures.TemperatureToleranceType.Unknow.ID:
                                         formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Unkown;
                                         break;
-                                    case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Temperature:
+                                    case int id when id == Cal2.DomainModel.Temperatures.TemperatureToleranceType.Temperature.ID:
                                         formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Temperature;
                                         break;
-                                    case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Voltage:
+                                    case int id when id == Cal2.DomainModel.Temperatures.TemperatureToleranceType.Voltage.ID:
                                         formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Voltage;
                                         break;
-                                    case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Current:
+                                    case int id when id == Cal2.DomainModel.Temperatures.TemperatureToleranceType.Current.ID:
                                         formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Current;
                                         break;
-                                    case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Resistance:
+                                    case int id when id == Cal2.DomainModel.Temperatures.TemperatureToleranceType.Resistance.ID:
                                         formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Resistance;
                                         break;
                                     default:
@@ -234,19 +234,19 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
 
                                 switch (tolerance.Type.ID)
                                 {
-                                    case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Unknow:
+                                    case int id when id == Cal2.DomainModel.Temperatures.TemperatureToleranceType.Unknow.ID:
                                         formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Unkown;
                                         break;
-                                    case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Temperature:
+                                    case int id when id == Cal2.DomainModel.Temperatures.TemperatureToleranceType.Temperature.ID:
                                         formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Temperature;
                                         break;
-                                    case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Voltage:
+                                    case int id when id == Cal2.DomainModel.Temperatures.TemperatureToleranceType.Voltage.ID:
                                         formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Voltage;
                                         break;
-                                    case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Current:
+                                    case int id when id == Cal2.DomainModel.Temperatures.TemperatureToleranceType.Current.ID:
                                         formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Current;
                                         break;
-                                    case (int)Cal2.DomainModel.Temperatures.TemperatureToleranceType.Resistance:
+                                    case int id when id == Cal2.DomainModel.Temperatures.TemperatureToleranceType.Resistance.ID:
                                         formula.ValueType = Selbera.ACal.Dto.Data.TemperatureToleranceType.Resistance;
                                         break;
                                     default:
@@ -375,7 +375,7 @@ namespace ACalAPIService.DtoConverters.Instruments.Temperatures
                         }
                         else
                         {
-                            tolerance.FormulaType = TemperatureToleranceFormulaType.Advanced;
+                            tolerance.FormulaType = TemperatureToleranceFormulaType.Default;
                             tolerance.IsDifferenceFormula = (formula as AdvancedToleranceFormula).Engine == AdvancedToleranceFormulaEngine.None;
                             tolerance.DownToleranceFormula = (formula as AdvancedToleranceFormula).LowerLimitFormula;
                             tolerance.UpToleranceFormula = (formula as AdvancedToleranceFormula).UpperLimitFormula;

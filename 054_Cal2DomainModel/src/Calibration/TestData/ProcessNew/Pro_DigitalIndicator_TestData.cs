@@ -236,13 +236,20 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
 
         /// <summary>
         /// Does nothing until UUTInfo is set, so the parameterless constructor leaves the object
-        /// empty.
+        /// empty. Readings keep the digits of the indicator's resolution, references the gauge
+        /// info's reference digits.
         /// </summary>
         public override void Initialize()
         {
             if (this.UUTInfo == null)
                 return;
             Clear();
+            Pro_TemperatureIndicatorGaugeInfo uutInfo = this.UUTInfo as Pro_TemperatureIndicatorGaugeInfo;
+            if (uutInfo != null)
+            {
+                UUTDecimalDigits = DecimalDigitsRound.GetDataDigits(uutInfo.Resolution);
+                ReferenceDecimalDigits = uutInfo.ReferenceDecimalDigits;
+            }
             InitilizeProfile(true);
             CalculateTolerance();
         }
