@@ -316,7 +316,7 @@ namespace Cal2.Wpf.Business.ExportData
                             // When CalculationMethod is Manual, zero-point readings are judged
                             // against the set point itself. Otherwise they are judged against the
                             // ascending or descending reference value measured at that point.
-                            bool isCompressRelative = testDataTemp.CalculationMethod == DomainModel.CalculationMethod.Manual;
+                            bool isCompressRelative = testDataTemp.CalculationMethod == DomainModel.CalculationMethod.WithoutReference;
                             double refValue = isCompressRelative ? PressureData.SetPoint : PressureData.AscRefValue;
                             double refValue2 = isCompressRelative ? PressureData.SetPoint : PressureData.DescRefValue;
                             // A reading is written as a fail remark only when its deviation

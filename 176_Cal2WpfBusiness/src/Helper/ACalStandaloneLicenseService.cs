@@ -339,7 +339,7 @@ namespace Cal2.Wpf.Business.Helper
                     status = CheckActivationFile(ai);
                 }
 
-                if (ACalInstallerProfile.Current.InstallerParameter.EvaluationVersionType != EvaluationVersionTypeOfACalInstaller.TRIAL)
+                if (ACalInstallerProfile.Current.InstallerParameter.EvaluationVersionType != EvaluationVersionTypeOfACalInstaller.TrialVersion)
                 {
                     #region 非试用模版激活方式包括:1.从序列号激活 2.从授权文件激活
 
@@ -387,7 +387,7 @@ namespace Cal2.Wpf.Business.Helper
 
                                         if (!license.BoolProperties1)
                                         {
-                                            ModuleBase.Configuration.UUTTypeHelper.UUTClassificationList.Where(x => x.ClassID == (int)UUTClassificationType.AlarmTrigger).LastOrDefault().UUTTypeList.ToList().ForEach(t => LicenseModuleHelper.UpdateModuleTrialData(
+                                            ModuleBase.Configuration.UUTTypeHelper.UUTClassificationList.Where(x => x.ClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS).LastOrDefault().UUTTypeList.ToList().ForEach(t => LicenseModuleHelper.UpdateModuleTrialData(
                                                     LicenseModuleHelper.SoftModules.Where(t1 => (t.UUTTypeID == t1.UUTTypeID)).LastOrDefault(), data));
                                         }
                                     }

@@ -444,7 +444,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     // ModuleType None is always skipped.
                     if (license.GetModuleAuthurizationValue((byte)t.ModuleType)
                         || ACalProductInfo.Company == CompanyName.Telveria)
-                        if (!(t.ModuleType == LicenseModuleType.None))
+                        if (!(t.ModuleType == LicenseModuleType.Func_None))
                         {
                             LicenseModuleHelper.UpdateModuleTrialData(t,
                                 data);

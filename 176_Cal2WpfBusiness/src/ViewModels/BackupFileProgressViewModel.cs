@@ -41,7 +41,7 @@ namespace Cal2.Wpf.Business.ViewModels
         {
             get
             {
-                return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Cal2.Dongles.Client.Interfaces.WelteNixwareVersion.xCal;
+                return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Cal2.Dongles.Client.Interfaces.WelteNixwareVersion.XCal;
             }
         }
 

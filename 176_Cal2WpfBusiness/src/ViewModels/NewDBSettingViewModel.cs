@@ -245,7 +245,7 @@ namespace Cal2.Wpf.Business.ViewModels
         public NewDBSettingViewModel(DBModelInstance db, DBManagerViewModel dbmVM,bool isNew,bool isCreateDb = true,string title = null)
         {
             //是否演示版
-            IsDemoVersion = ACalInstallerProfile.Current.InstallerParameter.EvaluationVersionType == EvaluationVersionTypeOfACalInstaller.METRO;
+            IsDemoVersion = ACalInstallerProfile.Current.InstallerParameter.EvaluationVersionType == EvaluationVersionTypeOfACalInstaller.Demo;
             dbmVM.DBList.ForEach(t => DBList.Add(t));
             SourceConfDb = DBList.Where(t => t.IsCurrentDB).FirstOrDefault();
             DBvm = dbmVM;

@@ -191,6 +191,12 @@ namespace Cal2.ServiceRef.DongleServiceReference
     {
         [DataMember]
         public TenantConfig Config { get; set; }
+
+        /// <summary>
+        /// The tenant's licence profile: Base64 text of the bytes of a LicenseInfo block.
+        /// </summary>
+        [DataMember]
+        public string LicenseInfo { get; set; }
     }
 
     [DataContract(Name = "TenantResponse", Namespace = "http://schemas.datacontract.org/2004/07/ACalCoreServiceLib")]

@@ -427,7 +427,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
         {
             get
             {
-                return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.XCAL;
+                return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.XCal;
             }
         }
 

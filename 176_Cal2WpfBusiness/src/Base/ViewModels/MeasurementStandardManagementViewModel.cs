@@ -122,7 +122,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
             }
         }
 
-        public bool IsXCal { get { return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Dongles.Client.Interfaces.WelteNixwareVersion.Xcalxqb; } }
+        public bool IsXCal { get { return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Dongles.Client.Interfaces.WelteNixwareVersion.XCal; } }
         public bool IsPlatformUser { get { return GlobalParam.Instance.IsPlatformUser; } }
         public bool CanDoNext { get { return SelectedMStandarInfo != null; } }
 

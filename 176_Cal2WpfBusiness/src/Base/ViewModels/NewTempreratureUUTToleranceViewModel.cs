@@ -53,7 +53,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
     
     public static TemperatureToleranceFormulaType StandardFormulaType
     {
-      get { return TemperatureToleranceFormulaType.DifferenceFormula; }
+      get { return TemperatureToleranceFormulaType.Standard; }
     }
     
     private TemperatureTolerance _ToleranceInstance;
@@ -214,7 +214,7 @@ namespace Cal2.Wpf.Business.Base.ViewModels
     {
       //According by businesss discussion:fill Up-Formula with Down-Formula's string since we currently don't support separate up/down function
       //copy formula string into up formula (down formula is the same)
-      if (this.ToleranceInstance.FormulaType == TemperatureToleranceFormulaType.AbsoluteFormula && !this.ToleranceInstance.IsDifferenceFormula)
+      if (this.ToleranceInstance.FormulaType == TemperatureToleranceFormulaType.Default && !this.ToleranceInstance.IsDifferenceFormula)
         this.ToleranceInstance.UpToleranceFormula = this.ToleranceInstance.DownToleranceFormula;
 
       //Tolerance Unit is set according temperature unit if type is Temperature

@@ -367,11 +367,11 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                     WelteNixwareVersion softVerion;
                     if (Enum.TryParse(license.IntProperties3.ToString(), out softVerion))
                         // 當機台開放該模式，就不隱藏
-                        if (softVerion == WelteNixwareVersion.ACalXCalVersion) { IsHideXCal = false; }
+                        if (softVerion == WelteNixwareVersion.XCal) { IsHideXCal = false; }
                 }
             }
 
-            IsChangeToXCal = ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalXCalVersion;
+            IsChangeToXCal = ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.XCal;
             // If X-Cal mode is already active, its option must stay visible so that the user can
             // see the current selection.
             if (IsChangeToXCal) { IsHideXCal = false; }
@@ -410,9 +410,9 @@ namespace Cal2.Wpf.Business.Base.ViewModels
                 // Standalone only requests a downgrade when the running product or the installed
                 // profile is currently X-Cal or network; otherwise all three flags are cleared so
                 // that nothing changes.
-                if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.ACalXCalVersion ||
+                if (ACalProductInfo.SoftwareVersion == WelteNixwareVersion.XCal ||
                     ACalProductInfo.SoftwareVersion == WelteNixwareVersion.ACalNetwork ||
-                    ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalXCalVersion ||
+                    ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.XCal ||
                     ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalNetwork)
                 {
                     INIFile.WriteINIValue(Cal2FileSystem.Instance.MySettingsFile, "Installer", "UpgradeNetworkVersion", "0");

@@ -618,7 +618,7 @@ namespace Cal2.Wpf.Business.ViewModels
 
                 SoftwareVersion = ACalProductInfo.GetSoftwareVersionName(LicenseModuleHelper.VerifySoftwareVersion(ACalInstallerProfile.Current.InstallerParameter.SoftVersion));
 
-                if (ACalInstallerProfile.Current.InstallerParameter.EvaluationVersionType == EvaluationVersionTypeOfACalInstaller.Trial
+                if (ACalInstallerProfile.Current.InstallerParameter.EvaluationVersionType == EvaluationVersionTypeOfACalInstaller.TrialVersion
                    && licenseService.GetTrialData().IsEmpty())
                 {
                 }

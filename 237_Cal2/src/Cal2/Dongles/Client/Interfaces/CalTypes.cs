@@ -281,6 +281,12 @@ namespace Cal2.Dongles.Client.Interfaces
 		Thermohygrometer_HumidityThermometer = 147,
 		Thermohygrometer_SoilMoistureThermometer = 148,
 		Thermohygrometer_StandardHumidityMeter = 149,
+		ALARM_TRIGGER = 150,
+		RunCheck = 151,
+		TemperatureCheck = 152,
+		PFModule = 153,
+		ACal500Family_CT2_Series = 154,
+		ProModuleBase = 155,
 	}
 
 	public enum LicenseType : ushort
@@ -302,5 +308,13 @@ namespace Cal2.Dongles.Client.Interfaces
 		License,
 		/// <summary>A name the callers use; next free value.</summary>
 		CAL = 2,
-}
+		/// <summary>A name the callers use; next free value.</summary>
+		Device = 3,
+		/// <summary>A name the callers use; next free value.</summary>
+		Standard = 4,
+		/// <summary>A name the callers use; next free value.</summary>
+		Processes = 5,
+		/// <summary>A name the callers use; next free value.</summary>
+		AutoTest = 6,
+	}
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace Cal2.Dongles.Client.Interfaces
@@ -61,6 +63,14 @@ namespace Cal2.Dongles.Client.Interfaces
 
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 128)]
         private byte[] _LicensedTo;
+
+        private int _IntProperties1;
+
+        private int _FactoryLicensePoints;
+
+        private LicenseType _LicenseType;
+
+        private int _ProfileVersion;
 
         /// <summary>
         /// The first option flag of the licence.
@@ -138,6 +148,44 @@ namespace Cal2.Dongles.Client.Interfaces
         {
             get { return _IsTrailVersion; }
             set { _IsTrailVersion = value; }
+        }
+
+        /// <summary>
+        /// The first number option of the licence (read by its callers as how many times the
+        /// activation may move to another computer).
+        /// </summary>
+        public int IntProperties1
+        {
+            get { return _IntProperties1; }
+            set { _IntProperties1 = value; }
+        }
+
+        /// <summary>
+        /// The number of parallel sessions the licence grants (-1 and 0 are read by the callers
+        /// as special values).
+        /// </summary>
+        public int FactoryLicensePoints
+        {
+            get { return _FactoryLicensePoints; }
+            set { _FactoryLicensePoints = value; }
+        }
+
+        /// <summary>
+        /// What the licence was issued as (a dongle, a licence file).
+        /// </summary>
+        public LicenseType LicenseType
+        {
+            get { return _LicenseType; }
+            set { _LicenseType = value; }
+        }
+
+        /// <summary>
+        /// The layout version of the licence block.
+        /// </summary>
+        public int ProfileVersion
+        {
+            get { return _ProfileVersion; }
+            set { _ProfileVersion = value; }
         }
 
         /// <summary>
@@ -230,6 +278,67 @@ namespace Cal2.Dongles.Client.Interfaces
         public bool CheckSubSystemVersion(WelteNixwareVersion softwareVersion, LicenseModuleType subSystem, WelteNixwareVersion version)
         {
             return softwareVersion == version && GetModuleAuthurizationValue((byte)subSystem);
+        }
+
+        /// <summary>
+        /// Whether the software runs as the given edition.
+        /// </summary>
+        public bool IsContainSoftwareVersion(WelteNixwareVersion softwareVersion, WelteNixwareVersion version)
+        {
+            return softwareVersion == version;
+        }
+
+        /// <summary>
+        /// Makes this a trial licence for the installer's edition and industry line, running
+        /// the installer's trial days and granting only the given modules that are marked true.
+        /// </summary>
+        public void CreateTrialLicense(ACalInstallerParameter parameter, Dictionary<LicenseModuleType, bool> modules)
+        {
+            _SoftwareVersion = (int)parameter.SoftVersion;
+            _IndustryVersion = (int)parameter.IndustryVersion;
+            _IsTrailVersion = true;
+            _NumberOfDaysAvailable = parameter.TRIAL_MAX_DAYS;
+            _ModuleAuthorizations = new byte[32];
+            foreach (var module in modules.Where(m => m.Value))
+            {
+                var moduleType = (byte)module.Key;
+                _ModuleAuthorizations[moduleType / 8] |= (byte)(1 << (moduleType % 8));
+            }
+        }
+
+        /// <summary>
+        /// The subsystems a licence can grant: the module types that carry a SubSystemLicense
+        /// attribute, each with its module type number as SubSystemId.
+        /// </summary>
+        public List<SubSystemLicenseAttribute> GetSubSystemInfo()
+        {
+            var result = new List<SubSystemLicenseAttribute>();
+            foreach (var field in typeof(LicenseModuleType).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+            {
+                var attribute = field.GetCustomAttributes(typeof(SubSystemLicenseAttribute), false).OfType<SubSystemLicenseAttribute>().FirstOrDefault();
+                if (attribute != null && result.All(r => r.Index != attribute.Index))
+                {
+                    result.Add(new SubSystemLicenseAttribute(attribute.Index, attribute.Name, (byte)field.GetValue(null)));
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The edition a subsystem runs as: the licence keeps one edition for all, so the
+        /// software's own.
+        /// </summary>
+        public WelteNixwareVersion GetSubSystemSoftVersion(WelteNixwareVersion softwareVersion, int subSystemId)
+        {
+            return softwareVersion;
+        }
+
+        /// <summary>
+        /// The subsystem with this id (its index and name), or null when none has it.
+        /// </summary>
+        public SubSystemLicenseAttribute GetSubSystemVersionFunctionIndex(int subSystemId)
+        {
+            return GetSubSystemInfo().FirstOrDefault(s => s.SubSystemId == subSystemId);
         }
 
         public WelteNixwareVersion GetSoftwareVersion()

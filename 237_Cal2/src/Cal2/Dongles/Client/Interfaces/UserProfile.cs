@@ -23,6 +23,38 @@ namespace Cal2.Dongles.Client.Interfaces
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
         private string _MainboardInfo;
 
+        [MarshalAs(UnmanagedType.I1)]
+        private bool _IsBindingComputer;
+
+        private int _ChangePCCount;
+
+        /// <summary>
+        /// Whether the activation is bound to the computer described by the four hardware fields.
+        /// </summary>
+        public bool IsBindingComputer
+        {
+            get { return _IsBindingComputer; }
+            set { _IsBindingComputer = value; }
+        }
+
+        /// <summary>
+        /// How many times the activation moved to another computer.
+        /// </summary>
+        public int ChangePCCount
+        {
+            get { return _ChangePCCount; }
+            set { _ChangePCCount = value; }
+        }
+
+        /// <summary>
+        /// True for a profile that names no computer.
+        /// </summary>
+        public bool IsEmpty()
+        {
+            return string.IsNullOrEmpty(_MacAddressInfo) && string.IsNullOrEmpty(_MainHarddiskInfo)
+                && string.IsNullOrEmpty(_CPUInfo) && string.IsNullOrEmpty(_MainboardInfo);
+        }
+
         public string MacAddressInfo
         {
             get { return _MacAddressInfo ?? string.Empty; }

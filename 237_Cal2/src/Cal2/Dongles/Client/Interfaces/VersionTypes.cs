@@ -73,6 +73,9 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>A name the callers use; next free value.</summary>
         [EnumMember]
         ACal_1902S = 116,
+        /// <summary>A name the callers use; next free value.</summary>
+        [EnumMember]
+        ServiceCenter = 117,
     }
 
     /// <summary>
@@ -99,6 +102,11 @@ namespace Cal2.Dongles.Client.Interfaces
     {
         TrialVersion = 0,
         Unlimited = 1,
+        /// <summary>
+        /// The demo edition (limited by the DEMO_* numbers of the installer parameters); a name
+        /// the callers use, next free value.
+        /// </summary>
+        Demo = 2,
     }
 
     /// <summary>

@@ -1,0 +1,43 @@
+using System;
+using System.Speech.Synthesis;
+
+namespace Cal2.Wpf.Business.Helper
+{
+    /// <summary>
+    /// Speaks prompts aloud through the system's speech synthesizer. One instance serves the whole
+    /// program, so a new prompt can cut off the one still being spoken.
+    /// </summary>
+    public class ACalSpeechHelper
+    {
+        private static readonly ACalSpeechHelper _Instance = new ACalSpeechHelper();
+
+        private SpeechSynthesizer _Synthesizer;
+
+        public static ACalSpeechHelper Instance
+        {
+            get { return _Instance; }
+        }
+
+        /// <summary>
+        /// Starts speaking the text and returns at once.
+        /// </summary>
+        /// <param name="text">What to say.</param>
+        /// <param name="isInterrupt">Whether the prompt still being spoken stops first.</param>
+        /// <param name="volume">The volume, 0 to 100.</param>
+        /// <param name="rate">The speaking rate, -10 to 10.</param>
+        public void StartInstantSpeak(string text, bool isInterrupt, int volume, int rate)
+        {
+            if (_Synthesizer == null)
+            {
+                _Synthesizer = new SpeechSynthesizer();
+            }
+            if (isInterrupt)
+            {
+                _Synthesizer.SpeakAsyncCancelAll();
+            }
+            _Synthesizer.Volume = volume;
+            _Synthesizer.Rate = rate;
+            _Synthesizer.SpeakAsync(text);
+        }
+    }
+}
