@@ -83,7 +83,7 @@ namespace Cal2.DataAccess
             string enabledAsposePrinting = INIFile.ReadINIValue(Cal2FileSystem.Instance.MySettingsFile, "Printing", "EnabledAsposePrinting");
             if (enabledAsposePrinting.Equals("1")) GlobalParam.Instance.EnabledAsposePrinting = true;
 
-            GlobalParam.Instance.ExcelFileReadComponentType = ExcelComponentType.OleDB;
+            GlobalParam.Instance.ExcelFileReadComponentType = ExcelComponentType.Default;
             string excelFileReadComponentType = INIFile.ReadINIValue(Cal2FileSystem.Instance.MySettingsFile, "Common", "ExcelFileReadComponentType");
             ExcelComponentType type;
             if(Enum.TryParse<ExcelComponentType>(excelFileReadComponentType, out type))

@@ -92,7 +92,7 @@ namespace Cal2.DataAccess
         public static void LoadSelectTemplateSetting()
         {
             var systemSetDAO = new SystemSetDAO();
-            GlobalParam.Instance.SelectCertificateTemplateMode = SelectTemplateMode.CertificateTemplateList;
+            GlobalParam.Instance.SelectCertificateTemplateMode = SelectTemplateMode.Unknown;
             SystemSet value = null;
             value = systemSetDAO.GetValue("", "UserTemplateSettings", "Global", "SelectCertificateTemplateMode");
             if (value != null)
@@ -122,10 +122,10 @@ namespace Cal2.DataAccess
                 GlobalParam.Instance.IsEnableDataCenterESignature = iEnableDataCenterESignature == 1;
             }
 
-            if (ACalProductInfo.Company == CompanyName.Company100)
-                GlobalParam.Instance.SealPolicy = ESealPolicy.ESeal;
+            if (ACalProductInfo.Company == CompanyName.ConST)
+                GlobalParam.Instance.SealPolicy = ESealPolicy.AfterApproval;
             else
-                GlobalParam.Instance.SealPolicy = ESealPolicy.Stamp;
+                GlobalParam.Instance.SealPolicy = ESealPolicy.Disable;
 
             value = systemSetDAO.GetValue("", "UserTemplateSettings", "Global", "SealPolicy");
             if (value != null)
@@ -389,12 +389,12 @@ namespace Cal2.DataAccess
                 GlobalParam.Instance.AutoSaveTextCalData = systemSet.Value.Equals("1");
             }
 
-            GlobalParam.Instance.SelectedCertificateMsgFormat = CertficateMessageFormat.InternetEmail;
+            GlobalParam.Instance.SelectedCertificateMsgFormat = CertficateMessageFormat.Json;
             systemSet = dao.GetValue("", "CalSettings", "Global", "SelectedCertificateMsgFormat");
             if (systemSet != null)
             {
                 if (systemSet.Value.Equals("1"))
-                    GlobalParam.Instance.SelectedCertificateMsgFormat = CertficateMessageFormat.InternetFax;
+                    GlobalParam.Instance.SelectedCertificateMsgFormat = CertficateMessageFormat.Hybrid;
             }
 
             GlobalParam.Instance.IsCalibrationMode = false;
@@ -427,7 +427,7 @@ namespace Cal2.DataAccess
                 GlobalParam.Instance.IsEnableEditCalDataInDataCenter = isEnableEditCalDataInDataCenter == 1;
             }
 
-            GlobalParam.Instance.ApprovalModel = ApprovalModel.EveryUUT;
+            GlobalParam.Instance.ApprovalModel = ApprovalModel.Default;
             systemSet = dao.GetValue("", "CalSettings", "Global", "ApprovalModel");
             if (systemSet != null)
             {
@@ -623,6 +623,37 @@ namespace Cal2.DataAccess
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// Reads whether the database settings are protected by a password, and that password,
+        /// kept beside the system log protection in the "CalSettings" section. A missing flag
+        /// reads as off, a missing password as empty.
+        /// </summary>
+        public static void LoadDBConfigProtectedSetting()
+        {
+            var dao = new SystemSetDAO();
+            SystemSet systemSet = dao.GetValue("", "CalSettings", "Global", "IsDBConfigProtectEnabled");
+            GlobalParam.Instance.IsDBConfigProtectEnabled = systemSet != null && systemSet.Value.Equals("1");
+
+            GlobalParam.Instance.DBConfigProtectPassWord = string.Empty;
+            systemSet = dao.GetValue("", "CalSettings", "Global", "DBConfigProtectPassWord");
+            if (systemSet != null && !string.IsNullOrEmpty(systemSet.Value))
+            {
+                GlobalParam.Instance.DBConfigProtectPassWord = systemSet.Value;
+            }
+        }
+
+        /// <summary>
+        /// Stores the database settings protection flag ("1"/"0") and its password, as
+        /// LoadDBConfigProtectedSetting reads them.
+        /// </summary>
+        public static bool SaveDBConfigProtectedSetting()
+        {
+            var dao = new SystemSetDAO("", "CalSettings");
+            dao.SetValue("", "CalSettings", "IsDBConfigProtectEnabled", "Global", GlobalParam.Instance.IsDBConfigProtectEnabled ? "1" : "0");
+            dao.SetValue("", "CalSettings", "DBConfigProtectPassWord", "Global", GlobalParam.Instance.DBConfigProtectPassWord);
+            return dao.Save();
         }
     }
 }

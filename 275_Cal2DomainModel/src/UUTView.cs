@@ -364,6 +364,18 @@ namespace Cal2.DomainModel
 		#endregion
 		#endregion
 
+		/// <summary>
+		/// The UUT type's name, filled in for display by the UUT list query; not stored.
+		/// </summary>
+		[NotMapped]
+		public string UUTTypeName { get; set; }
+
+		/// <summary>
+		/// The tester's name, filled in for display by the UUT list query; not stored.
+		/// </summary>
+		[NotMapped]
+		public string TesterName { get; set; }
+
 		#region Private Property
 		/// <summary>
 		/// 排序编号

@@ -9,6 +9,7 @@ using Cal2.Core;
 using Cal2.DomainModel;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.Util;
+using Cal2.SpreadSheet.Utils;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Base;
 using System.Data.Entity.SqlServer;

@@ -84,11 +84,11 @@ namespace Cal2.DataAccess.Config
                     }
                     // Lab and System are checked separately, so any other SolutionType value
                     // leaves lab and system solutions mixed.
-                    if (calibrationSolutionCondition.SolutionType == CalSolutionType.Lab)
+                    if (calibrationSolutionCondition.SolutionType == CalSolutionType.UserType)
                     {
                         query = query.Where(t => t.IsLabSolution == true);
                     }
-                    if (calibrationSolutionCondition.SolutionType == CalSolutionType.System)
+                    if (calibrationSolutionCondition.SolutionType == CalSolutionType.PresetType)
                     {
                         query = query.Where(t => t.IsLabSolution == false);
                     }

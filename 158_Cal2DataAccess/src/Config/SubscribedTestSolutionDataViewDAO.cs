@@ -269,11 +269,11 @@ namespace Cal2.DataAccess.Config
                         }
                         // Lab and user selections filter on IsLabSolution. Any other SolutionType
                         // applies no filter on it.
-                        if (calibrationSolutionCondition.SolutionType == CalSolutionType.LabSolution)
+                        if (calibrationSolutionCondition.SolutionType == CalSolutionType.UserType)
                         {
                             subsQuery = subsQuery.Where(t => t.IsLabSolution == true);
                         }
-                        if (calibrationSolutionCondition.SolutionType == CalSolutionType.UserSolution)
+                        if (calibrationSolutionCondition.SolutionType == CalSolutionType.PresetType)
                         {
                             subsQuery = subsQuery.Where(t => t.IsLabSolution == false);
                         }

@@ -74,7 +74,7 @@ namespace Cal2.DataAccess.DataClass
                     if (!GlobalParam.Instance.IsCertIndependentAudit)
                     {
                         //判断是否设置审核流程
-                        if (GlobalParam.Instance.ApprovalModel == ApprovalModel.BothAuditAndApproval
+                        if (GlobalParam.Instance.ApprovalModel == ApprovalModel.Standard
                             && !newCalData.AuditStatus.HasValue
                             && !string.IsNullOrEmpty(cert.CalRecord.CalibrationInfo.Verifier)
                             && cert.CalRecord.CalibrationInfo.Verifier != GlobalParam.Instance.LoginUser.FullName)

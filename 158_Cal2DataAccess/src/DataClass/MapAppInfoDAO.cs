@@ -98,7 +98,7 @@ namespace Cal2.DataAccess.DataClass
         /// <returns>
         /// the map app after saved.
         /// </returns>
-        public static MapAppClientInfo SaveOrUpdate(MapAppClientInfo mapAppInfo, ref bool isAdd, bool isACal = false, MapAppClientInfoState state = MapAppClientInfoState.MapAppInstall | MapAppClientInfoState.UserAllow)
+        public static MapAppClientInfo SaveOrUpdate(MapAppClientInfo mapAppInfo, ref bool isAdd, bool isACal = false, MapAppClientInfoState state = MapAppClientInfoState.Enable)
         {
             // Lock, because several devices may be inserted at the same time.
             lock (locker)

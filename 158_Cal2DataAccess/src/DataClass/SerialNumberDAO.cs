@@ -309,13 +309,13 @@ namespace Cal2.DataAccess.DataClass
                 int typeID = (int)data.UUTTypeID;
                 switch (data.BusinessTypeID)
                 {
-                    case (int)BusinessType.检测:
+                    case int id when id == BusinessType.Test.TypeID:
                         sn = GetUUTTestCertNo(classID, typeID, uutName, true);
                         break;
-                    case (int)BusinessType.比对:
+                    case int id when id == BusinessType.Verification.TypeID:
                         sn = GetUUTVerificationCertNo(classID, typeID, uutName, true);
                         break;
-                    case (int)BusinessType.校准:
+                    case int id when id == BusinessType.Calibration.TypeID:
                         sn = GetUUTCalibrationCertNo(classID, typeID, uutName, true);
                         break;
                 }

@@ -372,8 +372,8 @@ namespace Cal2.DataAccess.DataClass
                 }
             }
 
-            // The approver station group is added only when the product's Company is not GALDERO.
-            if (ACalProductInfo.Company != Company.GALDERO)
+            // The approver station group is added only when the product's Company is not Telveria.
+            if (ACalProductInfo.Company != CompanyName.Telveria)
             {
                 UserGroup approverStationUserGroup = CreateUserGroup(approverStationUserGroupID, allModuleAuthorities);
                 if (approverStationUserGroup != null)

@@ -523,6 +523,15 @@ namespace Cal2.Wpf.ModuleBase.Configuration
             return re.Length == 0 ? null : re[0];
         }
         /// <summary>
+        /// The display name of a top-level UUT type (as GetUUTType finds it), or an empty string
+        /// when the ID is unknown.
+        /// </summary>
+        public static string GetUUTTypeChineseName(int uutTypeID)
+        {
+            UUTType uutType = GetUUTType(uutTypeID);
+            return uutType == null ? string.Empty : uutType.Name;
+        }
+        /// <summary>
         /// This searches the temperature-only list, whose objects are separate instances from the
         /// ones returned by GetUUTType.
         /// </summary>
