@@ -172,7 +172,7 @@ namespace Cal2.DataAccess
         /// </summary>
         public static bool IsLoginNetworkVersion()
         {
-            if (ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Dongles.Client.Interfaces.WelteNixwareVersion.ACalNetwork)
+            if (ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Dongles.Client.Interfaces.WelteNixwareVersion.Metrology)
                 return !EnableOfflineMode;
             else if (!DomainModel.TestConfiguration.GlobalParam.Instance.SupportStandaloneVersion)
                 return true;
@@ -271,7 +271,7 @@ namespace Cal2.DataAccess
             {
                 // In services mode, only the Metrology edition reads the server settings; every
                 // other edition stays on the local SQLite file.
-                if (ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Dongles.Client.Interfaces.WelteNixwareVersion.ACalNetwork)
+                if (ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Dongles.Client.Interfaces.WelteNixwareVersion.Metrology)
                 {
                     context = CreateInstance(ServerConfiguration, LazyLoadingEnabled);
                 }

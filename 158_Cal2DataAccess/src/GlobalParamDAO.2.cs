@@ -91,9 +91,9 @@ namespace Cal2.DataAccess
             }
             else
             {
-                // With no stored unit, the default unit depends on the company. CompanyName.ConST
+                // With no stored unit, the default unit depends on the company. CompanyName.IC
                 // gets MPa; all others get psi.
-                if (ACalProductInfo.Company == CompanyName.ConST)
+                if (ACalProductInfo.Company == CompanyName.IC)
                 {
                     GlobalParam.Instance.DefaultPressureUnit = Unit.GetUnit("MPa");
                 }
@@ -124,7 +124,7 @@ namespace Cal2.DataAccess
                 // The company-based seed (0.2 or 1) applies only when a row exists. With no row
                 // the default is 0.2 whatever the company. The seed remains the result only if the
                 // conversion leaves xc untouched.
-                xc = (ACalProductInfo.Company == CompanyName.ConST) ? 0.2 : 1;
+                xc = (ACalProductInfo.Company == CompanyName.IC) ? 0.2 : 1;
                 DataConverter.ICStringToDouble(set.Value, out xc);
                 GlobalParam.Instance.DialPressureGauge.DefaultEstimatedAccuracy = xc;
             }
@@ -411,7 +411,7 @@ namespace Cal2.DataAccess
             {
                 // Same seed rule as for the dial gauge: 0.2 or 1 depending on company when a row
                 // exists. The missing-row default here is 0.1 instead.
-                var xc = ACalProductInfo.Company == CompanyName.ConST ? 0.2 : 1;
+                var xc = ACalProductInfo.Company == CompanyName.IC ? 0.2 : 1;
                 DataConverter.ICStringToDouble(set.Value, out xc);
 
                 GlobalParam.Instance.PrecisionPressureGauge.DefaultEstimatedAccuracy = xc;
@@ -977,7 +977,7 @@ namespace Cal2.DataAccess
                 KeyKindSphygmomanometer.EstimatedAccuracy);
             if (set != null)
             {
-                var xc = ACalProductInfo.Company == CompanyName.ConST ? 0.2 : 1;
+                var xc = ACalProductInfo.Company == CompanyName.IC ? 0.2 : 1;
                 DataConverter.ICStringToDouble(set.Value, out xc);
                 GlobalParam.Instance.Sphygmomanometer.DefaultEstimatedAccuracy = xc;
             }
@@ -1050,7 +1050,7 @@ namespace Cal2.DataAccess
                 KeyKindPressureRegulator.EstimatedAccuracy);
             if (set != null)
             {
-                var xc = ACalProductInfo.Company == CompanyName.ConST ? 0.2 : 1;
+                var xc = ACalProductInfo.Company == CompanyName.IC ? 0.2 : 1;
                 DataConverter.ICStringToDouble(set.Value, out xc);
                 GlobalParam.Instance.PressureRegulator.DefaultEstimatedAccuracy = xc;
             }
@@ -1144,7 +1144,7 @@ namespace Cal2.DataAccess
                 KeyKindPressureRegulatorWithFlowmeter.EstimatedAccuracy);
             if (set != null)
             {
-                var xc = ACalProductInfo.Company == CompanyName.ConST ? 0.2 : 1;
+                var xc = ACalProductInfo.Company == CompanyName.IC ? 0.2 : 1;
                 DataConverter.ICStringToDouble(set.Value, out xc);
                 GlobalParam.Instance.PressureRegulatorWithFlowmeter.DefaultEstimatedAccuracy = xc;
             }
@@ -1158,7 +1158,7 @@ namespace Cal2.DataAccess
                 KeyKindPressureRegulatorWithFlowmeter.FlowmeterEstimatedAccuracy);
             if (set != null)
             {
-                var xc = ACalProductInfo.Company == CompanyName.ConST ? 0.2 : 1;
+                var xc = ACalProductInfo.Company == CompanyName.IC ? 0.2 : 1;
                 DataConverter.ICStringToDouble(set.Value, out xc);
                 GlobalParam.Instance.PressureRegulatorWithFlowmeter.DefaultFlowmeterEstimatedAccuracy = xc;
             }
@@ -1307,7 +1307,7 @@ namespace Cal2.DataAccess
                 KeyKindLocomotivePressureGauge.EstimatedAccuracy);
             if (set != null)
             {
-                var xc = ACalProductInfo.Company == CompanyName.ConST ? 0.2 : 1;
+                var xc = ACalProductInfo.Company == CompanyName.IC ? 0.2 : 1;
                 DataConverter.ICStringToDouble(set.Value, out xc);
 
                 GlobalParam.Instance.LocomotivePressureGauge.DefaultEstimatedAccuracy = xc;
@@ -1500,7 +1500,7 @@ namespace Cal2.DataAccess
             {
                 // For the barometer the seed is 0.1 or 1 depending on company. The missing-row
                 // default is 0.1.
-                var xc = ACalProductInfo.Company == CompanyName.ConST ? 0.1 : 1;
+                var xc = ACalProductInfo.Company == CompanyName.IC ? 0.1 : 1;
                 DataConverter.ICStringToDouble(set.Value, out xc);
                 GlobalParam.Instance.AneroidBarometer.DefaultEstimatedAccuracy = xc;
             }
@@ -1995,9 +1995,9 @@ namespace Cal2.DataAccess
             }
             else
             {
-                // With no stored row, the prompt defaults to off for CompanyName.ConST and on for
+                // With no stored row, the prompt defaults to off for CompanyName.IC and on for
                 // every other company.
-                GlobalParam.Instance.IsPromptAfterAutoRecognize = ACalProductInfo.Company == CompanyName.ConST ? false : true;
+                GlobalParam.Instance.IsPromptAfterAutoRecognize = ACalProductInfo.Company == CompanyName.IC ? false : true;
             }
 
             // These locals hold the legacy "show info when different" switches. They reach
@@ -2144,9 +2144,9 @@ namespace Cal2.DataAccess
                 GlobalParam.Instance.IsAutoGetReferenceParameters = (set.Value.Equals("1"));
             }
             GlobalParam.Instance.IsFoolCalibrationMode = false;
-            // For CompanyName.ConST the stored value is never read and the mode stays false. For any
+            // For CompanyName.IC the stored value is never read and the mode stays false. For any
             // other company a missing row turns the mode on.
-            if (ACalProductInfo.Company != CompanyName.ConST)
+            if (ACalProductInfo.Company != CompanyName.IC)
             {
                 set = dao.GetValue(string.Empty, CategoryKind.CalSettingsStr, CategoryCalSettingsKind.Global,
                     KeyKindGlobal.IsFoolCalibrationMode);

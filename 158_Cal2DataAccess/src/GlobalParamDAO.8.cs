@@ -122,7 +122,7 @@ namespace Cal2.DataAccess
                 GlobalParam.Instance.IsEnableDataCenterESignature = iEnableDataCenterESignature == 1;
             }
 
-            if (ACalProductInfo.Company == CompanyName.ConST)
+            if (ACalProductInfo.Company == CompanyName.Company100)
                 GlobalParam.Instance.SealPolicy = ESealPolicy.AfterApproval;
             else
                 GlobalParam.Instance.SealPolicy = ESealPolicy.Disable;

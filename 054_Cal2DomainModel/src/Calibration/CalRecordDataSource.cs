@@ -29,6 +29,14 @@ namespace Cal2.DomainModel.Calibration
         /// <summary>
         /// 来自ACalMobile  CalRecord Info From ACalMobile
         /// </summary>
-        ACalMobile = 50
+        ACalMobile = 50,
+        /// <summary>
+        /// A source the data access names (imported from the calibration bank); the next free value in the steps of 10.
+        /// </summary>
+        ImportByCalBank = 60,
+        /// <summary>
+        /// A source the data access names (simulated records, left out of a task's records); the next free value in the steps of 10.
+        /// </summary>
+        Simulation = 70
     }
 }

@@ -593,7 +593,7 @@ namespace Cal2.DataAccess.Config
                 {
                     // Under the Normal software version licence, or for one specific company
                     // value, repeatability and uncertainty profiles are hidden.
-                    if (Cal2.Wpf.ModuleBase.ACalProductInfo.SoftLicense.IsContainSoftwareVersion(Cal2.Wpf.ModuleBase.ACalProductInfo.SoftwareVersion, Dongles.Client.Interfaces.WelteNixwareVersion.ACalStandard) || Cal2.Wpf.ModuleBase.ACalProductInfo.Company == CompanyName.XMAS)
+                    if (Cal2.Wpf.ModuleBase.ACalProductInfo.SoftLicense.IsContainSoftwareVersion(Cal2.Wpf.ModuleBase.ACalProductInfo.SoftwareVersion, Dongles.Client.Interfaces.WelteNixwareVersion.Normal) || Cal2.Wpf.ModuleBase.ACalProductInfo.Company == CompanyName.XMAS)
                         if (UUTConfigurationIDManager.IsRepeatabilityConfiguration(item.ID) || UUTConfigurationIDManager.IsUncertaintyConfiguration(item.ID))
                             continue;
 

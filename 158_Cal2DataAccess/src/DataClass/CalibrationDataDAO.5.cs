@@ -207,7 +207,7 @@ namespace Cal2.DataAccess.DataClass
                     DateTime ct, ut;
                     // Imported records keep their original timestamps; records entered here are
                     // stamped with the current time.
-                    if (record.DataSource == CalRecordDataSource.DataFiles || record.DataSource == CalRecordDataSource.DataProgram)
+                    if (record.DataSource == CalRecordDataSource.DataFiles || record.DataSource == CalRecordDataSource.ImportByCalBank)
                     {
                         ct = record.CreateDate;
                         ut = record.UpdateDate;

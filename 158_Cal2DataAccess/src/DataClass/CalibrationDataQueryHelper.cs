@@ -22,7 +22,7 @@ namespace Cal2.DataAccess.DataClass
             {
                 if (_Instance == null)
                 {
-                    if (Wpf.ModuleBase.Installer.ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Cal2.Dongles.Client.Interfaces.WelteNixwareVersion.ACalNetwork)
+                    if (Wpf.ModuleBase.Installer.ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Cal2.Dongles.Client.Interfaces.WelteNixwareVersion.SIGNAL)
                     {
                         if (Cal2Context.EnableOfflineMode)
                         {

@@ -43,7 +43,7 @@ namespace Cal2.DataAccess.DataClass
                         task.CalConfiguration = config;
                     }
                     task.DUTRecords = new Dictionary<string, CalibrationRecord>();
-                    var records = ctx.CalibrationDatas.Where(t => t.CalTaskID == task.TaskID && t.DataSource != (int)CalRecordDataSource.DataProgram).ToArray();
+                    var records = ctx.CalibrationDatas.Where(t => t.CalTaskID == task.TaskID && t.DataSource != (int)CalRecordDataSource.Simulation).ToArray();
                     foreach (var rec in records)
                     {
                         var record = CalibrationDataDAO.CreateCalibrationRecord(rec);
@@ -240,7 +240,7 @@ namespace Cal2.DataAccess.DataClass
 
                 task.DUTRecords = new Dictionary<string, CalibrationRecord>();
                 var records = new ObservableCollection<CalibrationRecord>();
-                var dataIDs = ctx.CalibrationDataViews.Where(t => t.CalTaskID == taskID && t.DataSource != (int)CalRecordDataSource.DataProgram).Select(t => t.DataID).ToArray();
+                var dataIDs = ctx.CalibrationDataViews.Where(t => t.CalTaskID == taskID && t.DataSource != (int)CalRecordDataSource.Simulation).Select(t => t.DataID).ToArray();
                 if (dataIDs != null)
                 {
                     foreach (var dataID in dataIDs)
@@ -591,7 +591,7 @@ namespace Cal2.DataAccess.DataClass
                     {
                         task.DUTRecords = new Dictionary<string, CalibrationRecord>();
                         var records = new ObservableCollection<CalibrationRecord>();
-                        var dataIDs = ctx.CalibrationDataViews.Where(t => t.CalTaskID == taskID && t.DataSource != (int)CalRecordDataSource.DataProgram).Select(t => t.DataID).ToArray();
+                        var dataIDs = ctx.CalibrationDataViews.Where(t => t.CalTaskID == taskID && t.DataSource != (int)CalRecordDataSource.Simulation).Select(t => t.DataID).ToArray();
                         if (dataIDs != null)
                         {
                             foreach (var dataID in dataIDs)

@@ -297,8 +297,8 @@ namespace Cal2.DataAccess.DataClass
                     }
 
                     //Repeatability and uncertainty configurations are left out for the AP version and for this company
-                    if ((ACalProductInfo.SoftLicense.IsContainSoftwareVersion(ACalProductInfo.SoftwareVersion, Dongles.Client.Interfaces.WelteNixwareVersion.ACalStandard) ||
-                        ACalProductInfo.Company == Cal2.Wpf.ModuleBase.CompanyName.Telveria) && 
+                    if ((ACalProductInfo.SoftLicense.IsContainSoftwareVersion(ACalProductInfo.SoftwareVersion, Dongles.Client.Interfaces.WelteNixwareVersion.AP) ||
+                        ACalProductInfo.Company == Cal2.Wpf.ModuleBase.CompanyName.BRIBETOR) && 
                         (UUTConfigurationIDManager.IsRepeatabilityConfiguration(item.UUTConfigurationID) || UUTConfigurationIDManager.IsUncertaintyConfiguration(item.UUTConfigurationID)))
                     {
                         continue;
@@ -309,7 +309,7 @@ namespace Cal2.DataAccess.DataClass
                     {
                         // The Met check always passes this company's ID, whatever company is
                         // licensed.
-                        if (UUTConfigurationIDManager.IsMetConfiguration((int)CompanyName.Telveria, item.UUTConfigurationID))
+                        if (UUTConfigurationIDManager.IsMetConfiguration((int)CompanyName.BRIBETOR, item.UUTConfigurationID))
                         {
                             continue;
                         }

@@ -237,7 +237,7 @@ namespace Cal2.DataAccess.DataClass
                     {
                         // Under the CalAdv license or for the CalP company, repeatability and
                         // uncertainty configurations are hidden from every list.
-                        if ((ACalProductInfo.SoftLicense.IsContainSoftwareVersion(ACalProductInfo.SoftwareVersion, WelteNixwareVersion.ACalStandard)) || ACalProductInfo.Company == CompanyName.Telveria)
+                        if ((ACalProductInfo.SoftLicense.IsContainSoftwareVersion(ACalProductInfo.SoftwareVersion, WelteNixwareVersion.CalAdv)) || ACalProductInfo.Company == CompanyName.CalP)
                         {
                             if (UUTConfigurationIDManager.IsRepeatabilityConfiguration(p.UUTConfigurationID) ||
                                 UUTConfigurationIDManager.IsUncertaintyConfiguration(p.UUTConfigurationID))

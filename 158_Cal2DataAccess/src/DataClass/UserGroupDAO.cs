@@ -373,7 +373,7 @@ namespace Cal2.DataAccess.DataClass
             }
 
             // The approver station group is added only when the product's Company is not Telveria.
-            if (ACalProductInfo.Company != CompanyName.Telveria)
+            if (ACalProductInfo.Company != CompanyName.GALDERO)
             {
                 UserGroup approverStationUserGroup = CreateUserGroup(approverStationUserGroupID, allModuleAuthorities);
                 if (approverStationUserGroup != null)

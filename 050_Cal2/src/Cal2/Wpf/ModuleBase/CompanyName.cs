@@ -44,5 +44,15 @@ namespace Cal2.Wpf.ModuleBase
         AG = 2200,
         /// <summary>A company the domain model names (LabDeviceClassification); a value of its own (from 1000 on, in steps of 100).</summary>
         Fluke = 2300,
+        /// <summary>A company the data access names; a value of its own (from 1000 on, in steps of 100).</summary>
+        IC = 2400,
+        /// <summary>A company the data access names; a value of its own (from 1000 on, in steps of 100).</summary>
+        Company100 = 2500,
+        /// <summary>A company the data access names; a value of its own (from 1000 on, in steps of 100).</summary>
+        GALDERO = 2600,
+        /// <summary>A company the data access names; a value of its own (from 1000 on, in steps of 100).</summary>
+        BRIBETOR = 2700,
+        /// <summary>A company the data access names; a value of its own (from 1000 on, in steps of 100).</summary>
+        CalP = 2800,
     }
 }

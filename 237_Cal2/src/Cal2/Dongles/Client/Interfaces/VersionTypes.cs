@@ -76,6 +76,21 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>A name the callers use; next free value.</summary>
         [EnumMember]
         ServiceCenter = 117,
+        /// <summary>An edition the data access names; the next free value.</summary>
+        [EnumMember]
+        Metrology = 118,
+        /// <summary>An edition the data access names; the next free value.</summary>
+        [EnumMember]
+        Normal = 119,
+        /// <summary>An edition the data access names; the next free value.</summary>
+        [EnumMember]
+        SIGNAL = 120,
+        /// <summary>An edition the data access names; the next free value.</summary>
+        [EnumMember]
+        AP = 121,
+        /// <summary>An edition the data access names; the next free value.</summary>
+        [EnumMember]
+        CalAdv = 122,
     }
 
     /// <summary>
