@@ -1853,7 +1853,7 @@ namespace Cal2.DataAccess
 
             // The default is set before reading, so a missing row or an unparsable value both
             // leave the fixed-decimal method.
-            GlobalParam.Instance.CalculationMethod = CalculationMethod.PreserveDecimalDigitsDecimalDigitsFixedOnly;
+            GlobalParam.Instance.CalculationMethod = CalculationMethod.Unknown;
             set = dao.GetValue(string.Empty, CategoryKind.CalSettingsStr, CategoryCalSettingsKind.Global, KeyKindGlobal.CalculationMethodSetting);
             if (set != null)
             {
@@ -1864,7 +1864,7 @@ namespace Cal2.DataAccess
                 }
             }
 
-            GlobalParam.Instance.CalculationMethodAboutNotTappedValue = CalculationMethodAboutNotTappedReadingError.PreserveDecimalDigitsDecimalDigitsFixedOnly;
+            GlobalParam.Instance.CalculationMethodAboutNotTappedValue = CalculationMethodAboutNotTappedReadingError.Unknown;
             set = dao.GetValue(string.Empty, CategoryKind.CalSettingsStr, CategoryCalSettingsKind.Global, KeyKindGlobal.CalculationMethodAboutNotTappedValueSetting);
             if (set != null)
             {
@@ -1875,7 +1875,7 @@ namespace Cal2.DataAccess
                 }
             }
 
-            GlobalParam.Instance.CalculationMethodOfDiffRange = CalculationMethodOfDifferentRanges.OnlyTwoDecimalPlaces;
+            GlobalParam.Instance.CalculationMethodOfDiffRange = CalculationMethodOfDifferentRanges.Unknown;
             set = dao.GetValue(string.Empty, CategoryKind.CalSettingsStr, CategoryCalSettingsKind.Global, KeyKindGlobal.CalculationMethodOfDiffRangeSetting);
             if (set != null)
             {
@@ -2043,7 +2043,7 @@ namespace Cal2.DataAccess
 
                 if (kNeedCheckManufacturerName)
                 {
-                    RecognizerDutInfoFieldConfigHelper.GetRecognizerDutInfoFieldConfig(GlobalParam.Instance.RecognizerDutInfoFieldConfigs, RecognizerDutInfoField.ManufacturerName).DifferentResultAction = FieldDifferentResultAction.Replace;
+                    RecognizerDutInfoFieldConfigHelper.GetRecognizerDutInfoFieldConfig(GlobalParam.Instance.RecognizerDutInfoFieldConfigs, RecognizerDutInfoField.Manufacturer).DifferentResultAction = FieldDifferentResultAction.Replace;
                 }
             }
             GlobalParam.Instance.AutoIdentifyDialInfoOnDeviceChange = false;
