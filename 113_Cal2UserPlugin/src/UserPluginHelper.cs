@@ -17,6 +17,7 @@ using Cal2.DomainModel.TestConfiguration;
 using System.Windows.Media.Imaging;
 using System.Linq;
 using System.Collections.ObjectModel;
+using FileSysHelper = Cal2.Util.FileSysHelper;
 
 namespace Cal2.UserPlugin
 {
