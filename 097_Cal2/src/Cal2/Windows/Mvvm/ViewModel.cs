@@ -63,6 +63,22 @@ namespace Cal2.Windows.Mvvm
         }
 
         /// <summary>
+        /// Raised when the view model asks its view to move the keyboard focus to its input.
+        /// </summary>
+        [field: NonSerialized]
+        public event EventHandler SetFocusRequest;
+
+        /// <summary>
+        /// Asks the view to set the focus.
+        /// </summary>
+        public void RaiseSetFocusRequest()
+        {
+            var handler = SetFocusRequest;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
+        }
+
+        /// <summary>
         /// Resolves a service exported to the service locator.
         /// </summary>
         public T Resolve<T>()

@@ -579,6 +579,12 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         /// </summary>
         public virtual void FormLoad()
         {
+            // Bindings of an earlier load are released first, so a second activation binds once.
+            this.UnBindingTestItemStatus(this.CalRecord.AsFoundData);
+            this.UnBindingTestItemStatus(this.CalRecord.AsLeftData);
+            this.BindingTestItemWithCode(this.CalRecord.AsFoundData);
+            this.BindingTestItemWithCode(this.CalRecord.AsLeftData);
+
             this.InitialBindingPressureData(this.CalRecord.AsFoundData);
             this.InitialBindingPressureData(this.CalRecord.AsLeftData);
 
@@ -1106,6 +1112,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
                         }
                     }
                 }
+
+                OnSaving();
 
                 if (CalibrationDataDAO.SaveForDataCenter(CalRecord))
                 {
@@ -2003,6 +2011,131 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
                 }
             }
         }
+        private bool _IsClearCacheImage;
+        /// <summary>
+        /// Set by the opener when the images cached for the record are to be cleared
+        /// </summary>
+        public bool IsClearCacheImage
+        {
+            get { return _IsClearCacheImage; }
+            set { SetPropertyValue(ref _IsClearCacheImage, value, () => this.IsClearCacheImage); }
+        }
+
+        private bool _IsShowRecordDataFeedback;
+        /// <summary>
+        /// Whether the record-data feedback (reading image export) is shown
+        /// </summary>
+        public bool IsShowRecordDataFeedback
+        {
+            get { return _IsShowRecordDataFeedback; }
+            set { SetPropertyValue(ref _IsShowRecordDataFeedback, value, () => this.IsShowRecordDataFeedback); }
+        }
+
+        /// <summary>
+        /// Shows the reading images of the selected as-found point; nothing when there are none
+        /// </summary>
+        public void ShowAsFoundReadingImage()
+        {
+            ShowReadingImage(PrepareAsFoundShowReadingImage());
+        }
+
+        /// <summary>
+        /// Shows the reading images of the selected as-left point; nothing when there are none
+        /// </summary>
+        public void ShowAsLeftReadingImage()
+        {
+            ShowReadingImage(PrepareAsLeftShowReadingImage());
+        }
+
+        private void ShowReadingImage(List<ImageOfReading> images)
+        {
+            if (images == null || images.Count == 0)
+                return;
+            _uiVisualizer.ShowDialog("Cal2UI_SoftwareBusiness_ShowReadingImageView", new Cal2.Wpf.Modules.TestProgramBase.Camera.ShowReadingImageViewModel(images));
+        }
+
+        /// <summary>
+        /// Exports the reading images of the as-found data into a folder the user chooses
+        /// </summary>
+        public void ExportAsFoundReadingImage()
+        {
+            ExportReadingImage(TestDataType.AsFound, CalRecord.AsFoundData);
+        }
+
+        /// <summary>
+        /// Exports the reading images of the as-left data into a folder the user chooses
+        /// </summary>
+        public void ExportAsLeftReadingImage()
+        {
+            ExportReadingImage(TestDataType.AsLeft, CalRecord.AsLeftData);
+        }
+
+        private void ExportReadingImage(TestDataType dataType, TestDataBase testData)
+        {
+            // A cancelled or failed folder choice skips the export without a message.
+            string folderPath = CreateCalRecordFolder(dataType);
+            if (string.IsNullOrEmpty(folderPath))
+                return;
+            if (DoExportReadingImage(folderPath, testData))
+                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFILESUCCESS"));
+            else
+                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFAILED"));
+        }
+        #endregion
+
+        #region 检定项目绑定
+        /// <summary>
+        /// Whether the record was opened as a copy of another record
+        /// </summary>
+        public bool IsCopy { get; set; }
+
+        /// <summary>
+        /// Binds the coded test items of the data to their plain status items; false when the
+        /// program has none
+        /// </summary>
+        public virtual bool BindingTestItemWithCode(TestDataBase testDataBase)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Releases the bindings made by BindingTestItemWithCode
+        /// </summary>
+        protected virtual void UnBindingTestItemStatus(TestDataBase testDataBase)
+        {
+        }
+
+        /// <summary>
+        /// Runs just before the record is stored; the base does nothing
+        /// </summary>
+        protected virtual void OnSaving()
+        {
+        }
+        #endregion
+
+        #region 标准器准确度
+        private ReferenceAccuracy _PressureReferenceAccuracy;
+
+        /// <summary>
+        /// Takes the pressure reference accuracy from the first reference device of the record;
+        /// null when the record has none
+        /// </summary>
+        protected void InitReferenceAccuracy()
+        {
+            LabDevice reference = CalRecord == null || CalRecord.CalibrationInfo == null || CalRecord.CalibrationInfo.CalibrationDeviceList == null
+                ? null
+                : CalRecord.CalibrationInfo.CalibrationDeviceList.FirstOrDefault();
+            _PressureReferenceAccuracy = reference == null ? null : reference.PressureGauge_AccuracyObject;
+        }
+
+        /// <summary>
+        /// Gives the as-found or as-left data the reference accuracy taken by InitReferenceAccuracy
+        /// </summary>
+        protected void SetAsFoundOrAsLeftTestData(TestDataBase testData)
+        {
+            if (testData != null)
+                testData.ReferenceAccuracy = _PressureReferenceAccuracy;
+        }
         #endregion
 
         #region 绑定曲线图的基础数据
@@ -2197,6 +2330,45 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
                 HorizontalRange = new Range<double>(down - space, up + space);
             else
                 HorizontalRange = new Range<double>(up - space, down + space);
+        }
+
+        /// <summary>
+        /// Sets the horizontal range from the pressure gauge's range, with 10% of the span added at each end
+        /// </summary>
+        public virtual void SetHorizontalByPressureGaugeRange(PressureGaugeInfo pressureGaugeInfo)
+        {
+            if (pressureGaugeInfo == null || pressureGaugeInfo.Range == null)
+                return;
+            SetHorizontalByRange(pressureGaugeInfo.Range.Up.P, pressureGaugeInfo.Range.Down.P);
+        }
+
+        /// <summary>
+        /// Sets the vertical range (in %) from the gauge's tolerance, widened 2.2 times, or from the
+        /// largest error to show (maxValue, in %) with 10% added, whichever is wider; -1 to 1 when
+        /// there is neither
+        /// </summary>
+        public virtual void SetVerticalRangeByAccuracy(PressureGaugeInfo pressureGaugeInfo, double maxValue)
+        {
+            ChartVerticalAxisType = VerticalAxisType.Percent;
+            double limit = Math.Abs(maxValue) * 1.1;
+            if (pressureGaugeInfo != null && pressureGaugeInfo.Accuracy != null &&
+                (pressureGaugeInfo.Accuracy.Type == AccuracyType.FullSpan ||
+                 pressureGaugeInfo.Accuracy.Type == AccuracyType.VerificationLevel ||
+                 pressureGaugeInfo.Accuracy.Type == AccuracyType.Grade))
+            {
+                double tolerance = Math.Abs(pressureGaugeInfo.GetTolerancePercent(pressureGaugeInfo.Range.Down.P, pressureGaugeInfo.Range.Down.P));
+                limit = Math.Max(limit, tolerance * 2.2);
+            }
+            if (double.IsNaN(limit) || limit == 0)
+            {
+                VerticalRange = new Range<double>(-1, 1);
+                MinVerticalRange = null;
+                MaxVerticalRange = null;
+                return;
+            }
+            VerticalRange = new Range<double>(-limit, limit);
+            MinVerticalRange = new Range<double>(-limit, limit);
+            MaxVerticalRange = new Range<double>(-limit, limit);
         }
 
         /// <summary>

@@ -427,6 +427,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         return false;
                     }
 
+                    //判断压控器类型 是否可切换控制/测量模块/量程
+                    IsAllowControllerSwitchRangeMode = WorkingPressureController.CommInstance is IManualSwitchPressureControllerRangeMode;
+                    IsAllowControllerSwitchControlModule = WorkingPressureController.CommInstance is IManualSwitchControlPressureModule;
+                    IsAllowSwitchMeasureModule = WorkingPressureController.CommInstance is IManualSwitchMeasurePressureModule;
+
                     var manualSwitchController = WorkingPressureController.CommInstance as IManualSwitchControlPressureModule;
                     // A new list is made on every run, so modules from an earlier initialisation
                     // never carry over.

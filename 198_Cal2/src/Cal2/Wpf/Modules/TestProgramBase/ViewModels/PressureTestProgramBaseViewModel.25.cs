@@ -389,7 +389,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                 {
                                     // Stepping is allowed only while calibrating or adjusting; any
                                     // other status turns stepping off rather than issuing a step.
-                                    if (ProgramStatus == TestProgramStatus.Calibrating || ProgramStatus == TestProgramStatus.Calibration || ProgramStatus == TestProgramStatus.Adjusting)
+                                    if (ProgramStatus == TestProgramStatus.Calibrating || ProgramStatus == TestProgramStatus.Calibrating || ProgramStatus == TestProgramStatus.Adjusting)
                                     {
                                         stepController.StepUp();
                                     }
@@ -400,7 +400,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                 }
                                 else
                                 {
-                                    if (ProgramStatus == TestProgramStatus.Calibrating || ProgramStatus == TestProgramStatus.Calibration || ProgramStatus == TestProgramStatus.Adjusting)
+                                    if (ProgramStatus == TestProgramStatus.Calibrating || ProgramStatus == TestProgramStatus.Calibrating || ProgramStatus == TestProgramStatus.Adjusting)
                                     {
                                         stepController.StepDown();
                                     }
