@@ -1038,7 +1038,7 @@ namespace Cal2.Wpf.Modules.CalibratorBase
                         // the value is parsed as hex. A value that fails to parse leaves 0.
                         uint.TryParse(node.Attributes["Vid"].Value.Substring(2).ToUpper(), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out vid);
                         uint.TryParse(node.Attributes["Pid"].Value.Substring(2).ToUpper(), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out pid);
-                        USBVidPid vidpid = new USBVidPid(vid, pid);
+                        USBVidPid vidpid = new USBVidPid((ushort)vid, (ushort)pid);
                         if (!vidPids.Any(vp => vp.VID == vidpid.VID && vp.PID == vidpid.PID))
                         {
                             vidPids.Add(vidpid);
