@@ -18,7 +18,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Core;
 using Selbera.Comm.Core;
-using Selbera.Comm.Core.Commands;
 using Selbera.Comm.Devices;
 using Selbera.Comm.Common;
 using Cal2.Core.Extensions;

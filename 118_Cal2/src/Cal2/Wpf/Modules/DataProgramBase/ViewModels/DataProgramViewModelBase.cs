@@ -9,6 +9,7 @@ using Cal2.Windows.Mvvm;
 
 using Cal2.DomainModel;
 using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.Accuracy;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.Calibration;
@@ -697,7 +698,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
             }
 
-            DateTime duedate = this.CalRecord.CalibrationInfo.DueDate;
+            DateTime? duedate = this.CalRecord.CalibrationInfo.DueDate;
 
             // Reference devices are required unless the global setting allows them to be left out.
             // A null list and an empty list are treated the same.

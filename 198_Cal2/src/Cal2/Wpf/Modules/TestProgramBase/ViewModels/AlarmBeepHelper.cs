@@ -54,7 +54,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         }
                         catch (Exception ex)
                         {
-                            Instance.Exception(ex);
+                            Cal2Logger.Instance.Exception(ex);
                         }
                     }));
                     t.IsBackground = true;
@@ -64,7 +64,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             catch (Exception ex)
             {
-                Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
         }
 
@@ -89,7 +89,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             catch (Exception exception)
 	        {
-                Instance.Exception(exception);
+                Cal2Logger.Instance.Exception(exception);
 	        }
 
         }
@@ -114,7 +114,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         }
                         catch (Exception ex)
                         {
-                            Instance.Exception(ex);
+                            Cal2Logger.Instance.Exception(ex);
                         }
                     }));
             t.IsBackground = true;

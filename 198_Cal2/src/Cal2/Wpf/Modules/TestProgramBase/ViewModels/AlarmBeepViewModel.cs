@@ -109,7 +109,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         }
                         catch (Exception ex)
                         {
-                            Instance.Exception(ex);
+                            Cal2Logger.Instance.Exception(ex);
                         }
                     }));
                     t.IsBackground = true;
@@ -125,7 +125,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             catch (Exception ex)
             {
-                Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
         }
 
@@ -140,7 +140,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             catch (Exception ex)
             {
-                Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
         }
 
@@ -155,7 +155,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             catch (Exception ex)
             {
-                Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
         }
     }

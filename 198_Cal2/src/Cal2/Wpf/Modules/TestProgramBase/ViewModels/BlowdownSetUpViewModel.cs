@@ -57,7 +57,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             catch (Exception ex)
             {
-                Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }
         }
 
@@ -70,7 +70,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             catch (Exception ex)
             {
-                Instance.Exception(ex);
+                Cal2Logger.Instance.Exception(ex);
             }            
         }
     }

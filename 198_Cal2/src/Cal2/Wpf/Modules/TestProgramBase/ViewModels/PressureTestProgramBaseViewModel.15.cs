@@ -761,7 +761,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         /// 获取方案选中的设备
         /// </summary>
         /// <param name="pointInfo">当前校准点</param>
-        public virtual void GetWorkingSolutionDevice(CalibrationPointInfo pointInfo)
+        public virtual void GetWorkingSolutionDevice(CalibrationPointInfo pointInfo = null)
         {
             // All controller state flags are reset before the devices change.
             PressureControllerStableState = PressureControllerMeasureState = PressureControllerControlState = false;
@@ -864,7 +864,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         /// </summary>
         /// <param name="calPoint"></param>
         /// <returns></returns>
-        public virtual ConfigurableDevice GetWorkingMultimeter(CalibrationPointInfo calPoint)
+        public virtual ConfigurableDevice GetWorkingMultimeter(CalibrationPointInfo calPoint = null)
         {
             //依据接口匹配
             foreach (InterfaceDeviceConfigViewModel interfaceDeviceConfigViewModel in TestConfiguration.TestSolution.SolutionConfigs)

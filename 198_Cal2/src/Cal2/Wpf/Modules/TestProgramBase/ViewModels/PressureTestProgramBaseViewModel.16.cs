@@ -151,7 +151,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         /// stops at the first matching config, even when that config has no devices, in which case
         /// the result is null. calPoint is not used here.
         /// </summary>
-        public virtual ConfigurableDevice GetWorkingPressureController(CalibrationPointInfo calPoint)
+        public virtual ConfigurableDevice GetWorkingPressureController(CalibrationPointInfo calPoint = null)
         {
             // taken the first as working device
             foreach (var config in TestConfiguration.TestSolution.SolutionConfigs)

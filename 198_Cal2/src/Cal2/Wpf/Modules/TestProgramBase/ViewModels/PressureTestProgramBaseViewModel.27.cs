@@ -182,9 +182,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     StepPressureControlException errorInfo = null;
                     bool isSucceeded;
                     if (this._IsUp)
-                        isSucceeded = stepController.StepAddPressure(ref errorInfo);
+                        isSucceeded = stepController.StepAddPressure(out errorInfo);
                     else
-                        isSucceeded = stepController.StepLessPressure(ref errorInfo);
+                        isSucceeded = stepController.StepLessPressure(out errorInfo);
 
                     if (!isSucceeded)
                     {

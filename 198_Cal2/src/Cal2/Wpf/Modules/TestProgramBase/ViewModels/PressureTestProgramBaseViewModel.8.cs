@@ -888,13 +888,13 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
 
             // 被检表型号厂家
-            UUTDAO.GetUUTManufacturerNameList(ref _UUTManufacturerNameListCache);
+            UUTDAO.GetUUTManufacturerNameList(out _UUTManufacturerNameListCache);
 
             // 安装地点
-            UUTDAO.GetInstallLocationList(ref _UUTInstallLocationListCache);
+            UUTDAO.GetInstallLocationList(out _UUTInstallLocationListCache);
 
             // 安装类型
-            UUTDAO.GetInstallModeList(ref _UUTInstallModeListCache);
+            UUTDAO.GetInstallModeList(out _UUTInstallModeListCache);
 
             // 被检表型号名称
             UUTNameListCache = UUTDAO.GetUUTNameList(TestConfiguration.Configuration.UUTTypeID);

@@ -522,7 +522,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             // errMsgs comes from IsUUTValid. The uniqueness check then appends to the same list.
             if (IsUUTValid(uut, out errKey, out errMsgs))
             {
-                if (UUTDAO.IsUniqueCheck(uut, ref errMsgs))
+                if (UUTDAO.IsUniqueCheck(uut, out errMsgs))
                 {
                     // The panel is bound only after a successful save.
                     if (SaveUUT(uut))

@@ -2844,7 +2844,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _RangeReplaceState, value, () => RangeReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _StopPinReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.StopPinFlag);
+        private DutInfoFieldReplaceInfo _StopPinReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.StopPin);
         public DutInfoFieldReplaceInfo StopPinReplaceState
         {
             get { return _StopPinReplaceState; }
@@ -2879,98 +2879,98 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             set { SetPropertyValue(ref _SampleNoReplaceState, value, () => SampleNoReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _DUTNoReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.DUTNoReplaceState);
+        private DutInfoFieldReplaceInfo _DUTNoReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.DUTNo);
         public DutInfoFieldReplaceInfo DUTNoReplaceState
         {
             get { return _DUTNoReplaceState; }
             set { SetPropertyValue(ref _DUTNoReplaceState, value, () => DUTNoReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _CustomerReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.CustomerReplaceState);
+        private DutInfoFieldReplaceInfo _CustomerReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.Customer);
         public DutInfoFieldReplaceInfo CustomerReplaceState
         {
             get { return _CustomerReplaceState; }
             set { SetPropertyValue(ref _CustomerReplaceState, value, () => CustomerReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _UUTNameReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.UUTNameReplaceState);
+        private DutInfoFieldReplaceInfo _UUTNameReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.UUTName);
         public DutInfoFieldReplaceInfo UUTNameReplaceState
         {
             get { return _UUTNameReplaceState; }
             set { SetPropertyValue(ref _UUTNameReplaceState, value, () => UUTNameReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _ManufacturerReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.ManufacturerReplaceState);
+        private DutInfoFieldReplaceInfo _ManufacturerReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.Manufacturer);
         public DutInfoFieldReplaceInfo ManufacturerReplaceState
         {
             get { return _ManufacturerReplaceState; }
             set { SetPropertyValue(ref _ManufacturerReplaceState, value, () => ManufacturerReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _FactoryNoReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.FactoryNoReplaceState);
+        private DutInfoFieldReplaceInfo _FactoryNoReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.FactoryNo);
         public DutInfoFieldReplaceInfo FactoryNoReplaceState
         {
             get { return _FactoryNoReplaceState; }
             set { SetPropertyValue(ref _FactoryNoReplaceState, value, () => FactoryNoReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _DUTModelReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.DUTModelReplaceState);
+        private DutInfoFieldReplaceInfo _DUTModelReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.DUTModel);
         public DutInfoFieldReplaceInfo DUTModelReplaceState
         {
             get { return _DUTModelReplaceState; }
             set { SetPropertyValue(ref _DUTModelReplaceState, value, () => DUTModelReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _ReserveNoOneReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.ReserveNoOneReplaceState);
+        private DutInfoFieldReplaceInfo _ReserveNoOneReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.ReserveNoOne);
         public DutInfoFieldReplaceInfo ReserveNoOneReplaceState
         {
             get { return _ReserveNoOneReplaceState; }
             set { SetPropertyValue(ref _ReserveNoOneReplaceState, value, () => ReserveNoOneReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _ReserveNoTwoReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.ReserveNoTwoReplaceState);
+        private DutInfoFieldReplaceInfo _ReserveNoTwoReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.ReserveNoTwo);
         public DutInfoFieldReplaceInfo ReserveNoTwoReplaceState
         {
             get { return _ReserveNoTwoReplaceState; }
             set { SetPropertyValue(ref _ReserveNoTwoReplaceState, value, () => ReserveNoTwoReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _ServiceConditionReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.ServiceConditionReplaceState);
+        private DutInfoFieldReplaceInfo _ServiceConditionReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.ServiceCondition);
         public DutInfoFieldReplaceInfo ServiceConditionReplaceState
         {
             get { return _ServiceConditionReplaceState; }
             set { SetPropertyValue(ref _ServiceConditionReplaceState, value, () => ServiceConditionReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _CalFeeReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.CalFeeReplaceState);
+        private DutInfoFieldReplaceInfo _CalFeeReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.CalFee);
         public DutInfoFieldReplaceInfo CalFeeReplaceState
         {
             get { return _CalFeeReplaceState; }
             set { SetPropertyValue(ref _CalFeeReplaceState, value, () => CalFeeReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _DUTInstallLocationReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.DUTInstallLocationReplaceState);
+        private DutInfoFieldReplaceInfo _DUTInstallLocationReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.DUTInstallLocation);
         public DutInfoFieldReplaceInfo DUTInstallLocationReplaceState
         {
             get { return _DUTInstallLocationReplaceState; }
             set { SetPropertyValue(ref _DUTInstallLocationReplaceState, value, () => DUTInstallLocationReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _DUTInstallModeReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.DUTInstallModeReplaceState);
+        private DutInfoFieldReplaceInfo _DUTInstallModeReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.DUTInstallMode);
         public DutInfoFieldReplaceInfo DUTInstallModeReplaceState
         {
             get { return _DUTInstallModeReplaceState; }
             set { SetPropertyValue(ref _DUTInstallModeReplaceState, value, () => DUTInstallModeReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _ConnectionTypeReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.ConnectionTypeReplaceState);
+        private DutInfoFieldReplaceInfo _ConnectionTypeReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.ConnectionType);
         public DutInfoFieldReplaceInfo ConnectionTypeReplaceState
         {
             get { return _ConnectionTypeReplaceState; }
             set { SetPropertyValue(ref _ConnectionTypeReplaceState, value, () => ConnectionTypeReplaceState); }
         }
 
-        private DutInfoFieldReplaceInfo _OtherInformationReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.OtherInformationReplaceState);
+        private DutInfoFieldReplaceInfo _OtherInformationReplaceState = new DutInfoFieldReplaceInfo(DutInfoReplaceField.OtherInformation);
         public DutInfoFieldReplaceInfo OtherInformationReplaceState
         {
             get { return _OtherInformationReplaceState; }
@@ -3271,39 +3271,39 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             switch (field)
             {
                 case QueryFieldItem.RangeAccuracyStopPin:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.Range, DutInfoReplaceField.StopPinFlag, DutInfoReplaceField.Accuracy, DutInfoReplaceField.Resolution };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.Range, DutInfoReplaceField.StopPin, DutInfoReplaceField.Accuracy, DutInfoReplaceField.Resolution };
                 case QueryFieldItem.ConsignationNo:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.ConsignationNo };
                 case QueryFieldItem.SampleNo:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.SampleNo };
                 case QueryFieldItem.DutNo:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.DUTNoReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.DUTNo };
                 case QueryFieldItem.Customer:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.CustomerReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.Customer };
                 case QueryFieldItem.Name:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.UUTNameReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.UUTName };
                 case QueryFieldItem.Manufacturer:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.ManufacturerReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.Manufacturer };
                 case QueryFieldItem.FactoryNo:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.FactoryNoReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.FactoryNo };
                 case QueryFieldItem.Model:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.DUTModelReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.DUTModel };
                 case QueryFieldItem.ReserveNoOne:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.ReserveNoOneReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.ReserveNoOne };
                 case QueryFieldItem.ReserveNoTwo:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.ReserveNoTwoReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.ReserveNoTwo };
                 case QueryFieldItem.ServiceCondition:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.ServiceConditionReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.ServiceCondition };
                 case QueryFieldItem.CalFee:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.CalFeeReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.CalFee };
                 case QueryFieldItem.InstallLocation:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.DUTInstallLocationReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.DUTInstallLocation };
                 case QueryFieldItem.InstallMode:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.DUTInstallModeReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.DUTInstallMode };
                 case QueryFieldItem.ConnectionType:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.ConnectionTypeReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.ConnectionType };
                 case QueryFieldItem.OtherInformation:
-                    return new List<DutInfoReplaceField> { DutInfoReplaceField.OtherInformationReplaceState };
+                    return new List<DutInfoReplaceField> { DutInfoReplaceField.OtherInformation };
                 default:
                     return new List<DutInfoReplaceField>();
             }
@@ -3447,11 +3447,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 case RecognizerDutInfoField.FullScaleValue:
                     return DutInfoReplaceField.Range;
                 case RecognizerDutInfoField.ManufacturerName:
-                    return DutInfoReplaceField.ManufacturerReplaceState;
+                    return DutInfoReplaceField.Manufacturer;
                 case RecognizerDutInfoField.UUTName:
-                    return DutInfoReplaceField.UUTNameReplaceState;
+                    return DutInfoReplaceField.UUTName;
                 case RecognizerDutInfoField.FactoryNo:
-                    return DutInfoReplaceField.FactoryNoReplaceState;
+                    return DutInfoReplaceField.FactoryNo;
                 case RecognizerDutInfoField.Accuracy:
                     return DutInfoReplaceField.Accuracy;
                 case RecognizerDutInfoField.Resolution:
@@ -3501,7 +3501,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 case DutInfoReplaceField.Range:
                     return sourceUUT.InputSignalLRV.HasValue && !double.IsNaN(sourceUUT.InputSignalLRV.Value)
                         && sourceUUT.InputSignalURV.HasValue && !double.IsNaN(sourceUUT.InputSignalURV.Value) && sourceUUT.InputSignalUnitObject != null;
-                case DutInfoReplaceField.StopPinFlag:
+                case DutInfoReplaceField.StopPin:
                     return sourceUUT.Shotpin.HasValue;
                 case DutInfoReplaceField.Accuracy:
                     return sourceUUT.SelectedToleranceType == AccuracyType.VerificationLevel
@@ -3513,33 +3513,33 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     return !string.IsNullOrEmpty(sourceUUT.ConsignationNo);
                 case DutInfoReplaceField.SampleNo:
                     return !string.IsNullOrEmpty(sourceUUT.SampleNo);
-                case DutInfoReplaceField.DUTNoReplaceState:
+                case DutInfoReplaceField.DUTNo:
                     return !string.IsNullOrEmpty(sourceUUT.DUTNo);
-                case DutInfoReplaceField.CustomerReplaceState:
+                case DutInfoReplaceField.Customer:
                     return sourceUUT.Customer != null || !string.IsNullOrEmpty(sourceUUT.CustomerText);
-                case DutInfoReplaceField.UUTNameReplaceState:
+                case DutInfoReplaceField.UUTName:
                     return !string.IsNullOrEmpty(sourceUUT.Name);
-                case DutInfoReplaceField.ManufacturerReplaceState:
+                case DutInfoReplaceField.Manufacturer:
                     return !string.IsNullOrEmpty(sourceUUT.ManufacturerName);
-                case DutInfoReplaceField.FactoryNoReplaceState:
+                case DutInfoReplaceField.FactoryNo:
                     return !string.IsNullOrEmpty(sourceUUT.FactoryNo);
-                case DutInfoReplaceField.DUTModelReplaceState:
+                case DutInfoReplaceField.DUTModel:
                     return !string.IsNullOrEmpty(sourceUUT.Model);
-                case DutInfoReplaceField.ReserveNoOneReplaceState:
+                case DutInfoReplaceField.ReserveNoOne:
                     return !string.IsNullOrEmpty(sourceUUT.ReserveNoOne);
-                case DutInfoReplaceField.ReserveNoTwoReplaceState:
+                case DutInfoReplaceField.ReserveNoTwo:
                     return !string.IsNullOrEmpty(sourceUUT.ReserveNoTwo);
-                case DutInfoReplaceField.ServiceConditionReplaceState:
+                case DutInfoReplaceField.ServiceCondition:
                     return sourceUUT.ServiceCondition != ServiceConditionType.Unknown;
-                case DutInfoReplaceField.CalFeeReplaceState:
+                case DutInfoReplaceField.CalFee:
                     return !string.IsNullOrEmpty(sourceUUT.CalFee);
-                case DutInfoReplaceField.DUTInstallLocationReplaceState:
+                case DutInfoReplaceField.DUTInstallLocation:
                     return !string.IsNullOrEmpty(sourceUUT.InstallLocation);
-                case DutInfoReplaceField.DUTInstallModeReplaceState:
+                case DutInfoReplaceField.DUTInstallMode:
                     return !string.IsNullOrEmpty(sourceUUT.InstallMode);
-                case DutInfoReplaceField.ConnectionTypeReplaceState:
+                case DutInfoReplaceField.ConnectionType:
                     return !string.IsNullOrEmpty(sourceUUT.ConnectionType);
-                case DutInfoReplaceField.OtherInformationReplaceState:
+                case DutInfoReplaceField.OtherInformation:
                     return !string.IsNullOrEmpty(sourceUUT.OtherInformation);
             }
 
@@ -3559,7 +3559,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     return (UUT.InputSignalLRV.HasValue && sourceUUT.InputSignalLRV.HasValue && UUT.InputSignalLRV.Value != sourceUUT.InputSignalLRV.Value)
                         || (UUT.InputSignalURV.HasValue && sourceUUT.InputSignalURV.HasValue && UUT.InputSignalURV.Value != sourceUUT.InputSignalURV.Value)
                         || (UUT.InputSignalUnitObject != null && sourceUUT.InputSignalUnitObject != null && UUT.InputSignalUnitObject.Name != sourceUUT.InputSignalUnitObject.Name);
-                case DutInfoReplaceField.StopPinFlag:
+                case DutInfoReplaceField.StopPin:
                     return UUT.Shotpin.HasValue && sourceUUT.Shotpin.HasValue && UUT.Shotpin.Value != sourceUUT.Shotpin.Value;
                 case DutInfoReplaceField.Accuracy:
                     return IsAccuracyDifferent(UUT, sourceUUT);
@@ -3569,37 +3569,37 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     return !string.IsNullOrEmpty(sourceUUT.ConsignationNo) && UUT.ConsignationNo != sourceUUT.ConsignationNo;
                 case DutInfoReplaceField.SampleNo:
                     return !string.IsNullOrEmpty(sourceUUT.SampleNo) && UUT.SampleNo != sourceUUT.SampleNo;
-                case DutInfoReplaceField.DUTNoReplaceState:
+                case DutInfoReplaceField.DUTNo:
                     return !string.IsNullOrEmpty(sourceUUT.DUTNo) && UUT.DUTNo != sourceUUT.DUTNo;
-                case DutInfoReplaceField.CustomerReplaceState:
+                case DutInfoReplaceField.Customer:
                     // This fills the source's CustomerText from its Customer as a side effect, so
                     // later display and replace use the name.
                     if (string.IsNullOrEmpty(sourceUUT.CustomerText) && sourceUUT.Customer != null)
                         sourceUUT.CustomerText = sourceUUT.Customer.Name;
                     return !string.IsNullOrEmpty(sourceUUT.CustomerText) && UUT.CustomerText != sourceUUT.CustomerText;
-                case DutInfoReplaceField.UUTNameReplaceState:
+                case DutInfoReplaceField.UUTName:
                     return !string.IsNullOrEmpty(sourceUUT.Name) && UUT.Name != sourceUUT.Name;
-                case DutInfoReplaceField.ManufacturerReplaceState:
+                case DutInfoReplaceField.Manufacturer:
                     return !string.IsNullOrEmpty(sourceUUT.ManufacturerName) && UUT.ManufacturerName != sourceUUT.ManufacturerName;
-                case DutInfoReplaceField.FactoryNoReplaceState:
+                case DutInfoReplaceField.FactoryNo:
                     return !string.IsNullOrEmpty(sourceUUT.FactoryNo) && UUT.FactoryNo != sourceUUT.FactoryNo;
-                case DutInfoReplaceField.DUTModelReplaceState:
+                case DutInfoReplaceField.DUTModel:
                     return !string.IsNullOrEmpty(sourceUUT.Model) && UUT.Model != sourceUUT.Model;
-                case DutInfoReplaceField.ReserveNoOneReplaceState:
+                case DutInfoReplaceField.ReserveNoOne:
                     return !string.IsNullOrEmpty(sourceUUT.ReserveNoOne) && UUT.ReserveNoOne != sourceUUT.ReserveNoOne;
-                case DutInfoReplaceField.ReserveNoTwoReplaceState:
+                case DutInfoReplaceField.ReserveNoTwo:
                     return !string.IsNullOrEmpty(sourceUUT.ReserveNoTwo) && UUT.ReserveNoTwo != sourceUUT.ReserveNoTwo;
-                case DutInfoReplaceField.ServiceConditionReplaceState:
+                case DutInfoReplaceField.ServiceCondition:
                     return UUT.ServiceCondition != ServiceConditionType.Unknown && sourceUUT.ServiceCondition != ServiceConditionType.Unknown && UUT.ServiceCondition != sourceUUT.ServiceCondition;
-                case DutInfoReplaceField.CalFeeReplaceState:
+                case DutInfoReplaceField.CalFee:
                     return !string.IsNullOrEmpty(sourceUUT.CalFee) && UUT.CalFee != sourceUUT.CalFee;
-                case DutInfoReplaceField.DUTInstallLocationReplaceState:
+                case DutInfoReplaceField.DUTInstallLocation:
                     return !string.IsNullOrEmpty(sourceUUT.InstallLocation) && UUT.InstallLocation != sourceUUT.InstallLocation;
-                case DutInfoReplaceField.DUTInstallModeReplaceState:
+                case DutInfoReplaceField.DUTInstallMode:
                     return !string.IsNullOrEmpty(sourceUUT.InstallMode) && UUT.InstallMode != sourceUUT.InstallMode;
-                case DutInfoReplaceField.ConnectionTypeReplaceState:
+                case DutInfoReplaceField.ConnectionType:
                     return !string.IsNullOrEmpty(sourceUUT.ConnectionType) && UUT.ConnectionType != sourceUUT.ConnectionType;
-                case DutInfoReplaceField.OtherInformationReplaceState:
+                case DutInfoReplaceField.OtherInformation:
                     return !string.IsNullOrEmpty(sourceUUT.OtherInformation) && UUT.OtherInformation != sourceUUT.OtherInformation;
             }
 
@@ -3617,7 +3617,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 case DutInfoReplaceField.Range:
                     return !UUT.InputSignalLRV.HasValue || !UUT.InputSignalURV.HasValue || UUT.InputSignalUnitObject == null;
-                case DutInfoReplaceField.StopPinFlag:
+                case DutInfoReplaceField.StopPin:
                     return !UUT.Shotpin.HasValue;
                 case DutInfoReplaceField.Accuracy:
                     if (UUT.SelectedToleranceType == AccuracyType.VerificationLevel)
@@ -3638,33 +3638,33 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     return string.IsNullOrEmpty(UUT.ConsignationNo);
                 case DutInfoReplaceField.SampleNo:
                     return string.IsNullOrEmpty(UUT.SampleNo);
-                case DutInfoReplaceField.DUTNoReplaceState:
+                case DutInfoReplaceField.DUTNo:
                     return string.IsNullOrEmpty(UUT.DUTNo);
-                case DutInfoReplaceField.CustomerReplaceState:
+                case DutInfoReplaceField.Customer:
                     return string.IsNullOrEmpty(UUT.CustomerText);
-                case DutInfoReplaceField.UUTNameReplaceState:
+                case DutInfoReplaceField.UUTName:
                     return string.IsNullOrEmpty(UUT.Name);
-                case DutInfoReplaceField.ManufacturerReplaceState:
+                case DutInfoReplaceField.Manufacturer:
                     return string.IsNullOrEmpty(UUT.ManufacturerName);
-                case DutInfoReplaceField.FactoryNoReplaceState:
+                case DutInfoReplaceField.FactoryNo:
                     return string.IsNullOrEmpty(UUT.FactoryNo);
-                case DutInfoReplaceField.DUTModelReplaceState:
+                case DutInfoReplaceField.DUTModel:
                     return string.IsNullOrEmpty(UUT.Model);
-                case DutInfoReplaceField.ReserveNoOneReplaceState:
+                case DutInfoReplaceField.ReserveNoOne:
                     return string.IsNullOrEmpty(UUT.ReserveNoOne);
-                case DutInfoReplaceField.ReserveNoTwoReplaceState:
+                case DutInfoReplaceField.ReserveNoTwo:
                     return string.IsNullOrEmpty(UUT.ReserveNoTwo);
-                case DutInfoReplaceField.ServiceConditionReplaceState:
+                case DutInfoReplaceField.ServiceCondition:
                     return UUT.ServiceCondition == ServiceConditionType.Unknown;
-                case DutInfoReplaceField.CalFeeReplaceState:
+                case DutInfoReplaceField.CalFee:
                     return string.IsNullOrEmpty(UUT.CalFee);
-                case DutInfoReplaceField.DUTInstallLocationReplaceState:
+                case DutInfoReplaceField.DUTInstallLocation:
                     return string.IsNullOrEmpty(UUT.InstallLocation);
-                case DutInfoReplaceField.DUTInstallModeReplaceState:
+                case DutInfoReplaceField.DUTInstallMode:
                     return string.IsNullOrEmpty(UUT.InstallMode);
-                case DutInfoReplaceField.ConnectionTypeReplaceState:
+                case DutInfoReplaceField.ConnectionType:
                     return string.IsNullOrEmpty(UUT.ConnectionType);
-                case DutInfoReplaceField.OtherInformationReplaceState:
+                case DutInfoReplaceField.OtherInformation:
                     return string.IsNullOrEmpty(UUT.OtherInformation);
             }
 
@@ -3705,7 +3705,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         return string.Format("({0}~{1}){2}", sourceUUT.InputSignalLRV.Value, sourceUUT.InputSignalURV.Value, sourceUUT.InputSignalUnit);
                     }
                     return string.Empty;
-                case DutInfoReplaceField.StopPinFlag:
+                case DutInfoReplaceField.StopPin:
                     return (sourceUUT.Shotpin == true).ToString();
                 case DutInfoReplaceField.Accuracy:
                     if (sourceUUT.SelectedToleranceType == AccuracyType.VerificationLevel && !double.IsNaN(sourceUUT.ToleranceLevelSelectedItem))
@@ -3723,33 +3723,33 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     return sourceUUT.ConsignationNo;
                 case DutInfoReplaceField.SampleNo:
                     return sourceUUT.SampleNo;
-                case DutInfoReplaceField.DUTNoReplaceState:
+                case DutInfoReplaceField.DUTNo:
                     return sourceUUT.DUTNo;
-                case DutInfoReplaceField.CustomerReplaceState:
+                case DutInfoReplaceField.Customer:
                     return sourceUUT.CustomerText;
-                case DutInfoReplaceField.UUTNameReplaceState:
+                case DutInfoReplaceField.UUTName:
                     return sourceUUT.Name;
-                case DutInfoReplaceField.ManufacturerReplaceState:
+                case DutInfoReplaceField.Manufacturer:
                     return sourceUUT.ManufacturerName;
-                case DutInfoReplaceField.FactoryNoReplaceState:
+                case DutInfoReplaceField.FactoryNo:
                     return sourceUUT.FactoryNo;
-                case DutInfoReplaceField.DUTModelReplaceState:
+                case DutInfoReplaceField.DUTModel:
                     return sourceUUT.Model;
-                case DutInfoReplaceField.ReserveNoOneReplaceState:
+                case DutInfoReplaceField.ReserveNoOne:
                     return sourceUUT.ReserveNoOne;
-                case DutInfoReplaceField.ReserveNoTwoReplaceState:
+                case DutInfoReplaceField.ReserveNoTwo:
                     return sourceUUT.ReserveNoTwo;
-                case DutInfoReplaceField.ServiceConditionReplaceState:
+                case DutInfoReplaceField.ServiceCondition:
                     return sourceUUT.ServiceCondition.ToString();
-                case DutInfoReplaceField.CalFeeReplaceState:
+                case DutInfoReplaceField.CalFee:
                     return sourceUUT.CalFee;
-                case DutInfoReplaceField.DUTInstallLocationReplaceState:
+                case DutInfoReplaceField.DUTInstallLocation:
                     return sourceUUT.InstallLocation;
-                case DutInfoReplaceField.DUTInstallModeReplaceState:
+                case DutInfoReplaceField.DUTInstallMode:
                     return sourceUUT.InstallMode;
-                case DutInfoReplaceField.ConnectionTypeReplaceState:
+                case DutInfoReplaceField.ConnectionType:
                     return sourceUUT.ConnectionType;
-                case DutInfoReplaceField.OtherInformationReplaceState:
+                case DutInfoReplaceField.OtherInformation:
                     return sourceUUT.OtherInformation;
             }
 
@@ -3778,7 +3778,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     SetMatchedPressureUnit(sourceUUT.InputSignalUnitObject);
                     RangeTextChangedCommand.Execute(null);
                     break;
-                case DutInfoReplaceField.StopPinFlag:
+                case DutInfoReplaceField.StopPin:
                     UUT.Shotpin = sourceUUT.Shotpin;
                     UUTFeatureInfoChangedCommand.Execute(null);
                     break;
@@ -3813,53 +3813,53 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     UUT.SampleNo = sourceUUT.SampleNo;
                     OnUUTConsignationInfoChangedCommand.Execute(null);
                     break;
-                case DutInfoReplaceField.DUTNoReplaceState:
+                case DutInfoReplaceField.DUTNo:
                     UUT.DUTNo = sourceUUT.DUTNo;
                     OnUUTConsignationInfoChangedCommand.Execute(null);
                     break;
-                case DutInfoReplaceField.CustomerReplaceState:
+                case DutInfoReplaceField.Customer:
                     UUT.CustomerText = sourceUUT.CustomerText;
                     UUT.Customer = sourceUUT.Customer;
                     CustomerTextChangedCommand.Execute(null);
                     break;
-                case DutInfoReplaceField.UUTNameReplaceState:
+                case DutInfoReplaceField.UUTName:
                     UUT.Name = sourceUUT.Name;
                     break;
-                case DutInfoReplaceField.ManufacturerReplaceState:
+                case DutInfoReplaceField.Manufacturer:
                     UUT.ManufacturerName = sourceUUT.ManufacturerName;
                     break;
-                case DutInfoReplaceField.FactoryNoReplaceState:
+                case DutInfoReplaceField.FactoryNo:
                     UUT.FactoryNo = sourceUUT.FactoryNo;
                     OnUUTConsignationInfoChangedCommand.Execute(null);
                     break;
-                case DutInfoReplaceField.DUTModelReplaceState:
+                case DutInfoReplaceField.DUTModel:
                     UUT.Model = sourceUUT.Model;
                     break;
-                case DutInfoReplaceField.ReserveNoOneReplaceState:
+                case DutInfoReplaceField.ReserveNoOne:
                     UUT.ReserveNoOne = sourceUUT.ReserveNoOne;
                     OnUUTConsignationInfoChangedCommand.Execute(null);
                     break;
-                case DutInfoReplaceField.ReserveNoTwoReplaceState:
+                case DutInfoReplaceField.ReserveNoTwo:
                     UUT.ReserveNoTwo = sourceUUT.ReserveNoTwo;
                     OnUUTConsignationInfoChangedCommand.Execute(null);
                     break;
-                case DutInfoReplaceField.ServiceConditionReplaceState:
+                case DutInfoReplaceField.ServiceCondition:
                     UUT.ServiceCondition = sourceUUT.ServiceCondition;
                     OnServiceConditionChangedCommand.Execute(null);
                     break;
-                case DutInfoReplaceField.CalFeeReplaceState:
+                case DutInfoReplaceField.CalFee:
                     UUT.CalFee = sourceUUT.CalFee;
                     break;
-                case DutInfoReplaceField.DUTInstallLocationReplaceState:
+                case DutInfoReplaceField.DUTInstallLocation:
                     UUT.InstallLocation = sourceUUT.InstallLocation;
                     break;
-                case DutInfoReplaceField.DUTInstallModeReplaceState:
+                case DutInfoReplaceField.DUTInstallMode:
                     UUT.InstallMode = sourceUUT.InstallMode;
                     break;
-                case DutInfoReplaceField.ConnectionTypeReplaceState:
+                case DutInfoReplaceField.ConnectionType:
                     UUT.ConnectionType = sourceUUT.ConnectionType;
                     break;
-                case DutInfoReplaceField.OtherInformationReplaceState:
+                case DutInfoReplaceField.OtherInformation:
                     UUT.OtherInformation = sourceUUT.OtherInformation;
                     break;
             }
@@ -3881,7 +3881,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     UUT.InputSignalURVNoMultiplier = null;
                     UUT.InputSignalUnit = string.Empty;
                     break;
-                case DutInfoReplaceField.StopPinFlag:
+                case DutInfoReplaceField.StopPin:
                     UUT.Shotpin = null;
                     break;
                 case DutInfoReplaceField.Accuracy:
@@ -3899,47 +3899,47 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 case DutInfoReplaceField.SampleNo:
                     UUT.SampleNo = string.Empty;
                     break;
-                case DutInfoReplaceField.DUTNoReplaceState:
+                case DutInfoReplaceField.DUTNo:
                     UUT.DUTNo = string.Empty;
                     break;
-                case DutInfoReplaceField.CustomerReplaceState:
+                case DutInfoReplaceField.Customer:
                     UUT.Customer = null;
                     UUT.CustomerText = string.Empty;
                     break;
-                case DutInfoReplaceField.UUTNameReplaceState:
+                case DutInfoReplaceField.UUTName:
                     UUT.Name = string.Empty;
                     break;
-                case DutInfoReplaceField.ManufacturerReplaceState:
+                case DutInfoReplaceField.Manufacturer:
                     UUT.ManufacturerName = string.Empty;
                     break;
-                case DutInfoReplaceField.FactoryNoReplaceState:
+                case DutInfoReplaceField.FactoryNo:
                     UUT.FactoryNo = string.Empty;
                     break;
-                case DutInfoReplaceField.DUTModelReplaceState:
+                case DutInfoReplaceField.DUTModel:
                     UUT.Model = string.Empty;
                     break;
-                case DutInfoReplaceField.ReserveNoOneReplaceState:
+                case DutInfoReplaceField.ReserveNoOne:
                     UUT.ReserveNoOne = string.Empty;
                     break;
-                case DutInfoReplaceField.ReserveNoTwoReplaceState:
+                case DutInfoReplaceField.ReserveNoTwo:
                     UUT.ReserveNoTwo = string.Empty;
                     break;
-                case DutInfoReplaceField.ServiceConditionReplaceState:
+                case DutInfoReplaceField.ServiceCondition:
                     UUT.ServiceCondition = ServiceConditionType.Unknown;
                     break;
-                case DutInfoReplaceField.CalFeeReplaceState:
+                case DutInfoReplaceField.CalFee:
                     UUT.CalFee = string.Empty;
                     break;
-                case DutInfoReplaceField.DUTInstallLocationReplaceState:
+                case DutInfoReplaceField.DUTInstallLocation:
                     UUT.InstallLocation = string.Empty;
                     break;
-                case DutInfoReplaceField.DUTInstallModeReplaceState:
+                case DutInfoReplaceField.DUTInstallMode:
                     UUT.InstallMode = string.Empty;
                     break;
-                case DutInfoReplaceField.ConnectionTypeReplaceState:
+                case DutInfoReplaceField.ConnectionType:
                     UUT.ConnectionType = string.Empty;
                     break;
-                case DutInfoReplaceField.OtherInformationReplaceState:
+                case DutInfoReplaceField.OtherInformation:
                     UUT.OtherInformation = string.Empty;
                     break;
             }

@@ -634,9 +634,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             // second attach would double the events.
             UnRegisterDictionaryCache();
 
-            UUTDAO.GetUUTManufacturerNameList(ref _UUTManufacturerNameListCache);
-            UUTDAO.GetInstallLocationList(ref _UUTInstallLocationListCache);
-            UUTDAO.GetInstallModeList(ref _UUTInstallModeListCache);
+            UUTDAO.GetUUTManufacturerNameList(out _UUTManufacturerNameListCache);
+            UUTDAO.GetInstallLocationList(out _UUTInstallLocationListCache);
+            UUTDAO.GetInstallModeList(out _UUTInstallModeListCache);
             UUTNameListCache = UUTDAO.GetUUTNameList(new Nullable<int>(TestConfiguration.Configuration.UUTTypeID));
             UUTModelListCache = UUTDAO.GetUUTModelList(TestConfiguration.UUTType.UUTTypeID);
             CustomerListCache = CustomerDAO.GetData();

@@ -4288,11 +4288,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
             {
                 UUTNameListCache.CollectionChanged -= _StationListCache_CollectionChanged;
             }
-            UUTDAO.GetUUTManufacturerNameList(ref _UUTManufacturerNameListCache);
+            UUTDAO.GetUUTManufacturerNameList(out _UUTManufacturerNameListCache);
             UUTNameListCache = UUTDAO.GetUUTNameList(TestConfiguration.Configuration.UUTTypeID);
             UUTModelListCache = UUTDAO.GetUUTModelList(TestConfiguration.UUTType.UUTTypeID);
-            UUTDAO.GetInstallLocationList(ref _UUTInstallLocationListCache);
-            UUTDAO.GetInstallModeList(ref _UUTInstallModeListCache);
+            UUTDAO.GetInstallLocationList(out _UUTInstallLocationListCache);
+            UUTDAO.GetInstallModeList(out _UUTInstallModeListCache);
             UUTConnectionTypeListCache = UUTDAO.GetConnectionTypeList(TestConfiguration.UUTType.UUTTypeID);
             UUTOtherInformationListCache = UUTDAO.GetOtherInformationList(TestConfiguration.UUTType.UUTTypeID);
             CustomerListCache = CustomerDAO.GetData();
