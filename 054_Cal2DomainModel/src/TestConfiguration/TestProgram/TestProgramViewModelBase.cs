@@ -94,6 +94,14 @@ namespace Cal2.DomainModel.TestConfiguration.TestProgram
                 return "";
             }
         }
+
+        /// <summary>
+        /// Prepares the program (commands, devices, panels) before its view is shown; the base
+        /// does nothing, each kind of test program overrides it.
+        /// </summary>
+        public virtual void InitializeTestProgram()
+        {
+        }
         private bool _IsListView;
         public bool IsListView
         {

@@ -451,7 +451,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     // The lowest pressure the manual control range may go to is -100 kPa,
                     // converted into the unit of the range's lower end. For example, with MPa it
                     // becomes -0.1, so no computed minimum can ask for more vacuum than that.
-                    Pressure absoluteVacuum = new Pressure(UnitConverter.TransferUnit(-100, PressureUnit.kPa, tmpPressureRang.Down.Unit), tmpPressureRang.Down.SUnit);
+                    Pressure absoluteVacuum = new Pressure(UnitConverter.TransferUnit(-100.0, PressureUnit.kPa, tmpPressureRang.Down.Unit), tmpPressureRang.Down.SUnit);
                     if (tmpPressureRang.RangeType == PressureRangeType.Gauge)
                     {
                         // For a gauge range the manual window runs from -5% to +105% of the upper
@@ -499,7 +499,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     // In adjustment, or when there is no profile, the window comes from the
                     // adjustment range instead of the profile set points.
                     PressureRange tmpPressureRang = GetAdjustmentRange();
-                    Pressure absoluteVacuum = new Pressure(UnitConverter.TransferUnit(-100, PressureUnit.kPa, tmpPressureRang.Down.Unit), tmpPressureRang.Down.SUnit);
+                    Pressure absoluteVacuum = new Pressure(UnitConverter.TransferUnit(-100.0, PressureUnit.kPa, tmpPressureRang.Down.Unit), tmpPressureRang.Down.SUnit);
                     if (tmpPressureRang.RangeType == PressureRangeType.Gauge)
                     {
                         // During adjustment the gauge window starts at 0, not at -5% of the upper

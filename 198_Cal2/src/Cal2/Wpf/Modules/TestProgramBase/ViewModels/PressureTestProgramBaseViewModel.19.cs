@@ -59,7 +59,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // Sets the floor at -100 kPa, converted into the target's unit and rounded to the
                 // controller's decimals. The floor then matches what the controller displays, and
                 // a rounded target is not pushed just past it.
-                var min2 = new Pressure(DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(-100, PressureUnit.kPa, newTarget.Unit), this.PressureControllerDigitDecimals), newTarget.Unit.Name);
+                var min2 = new Pressure(DecimalDigitsRound.RoundDouble(UnitConverter.TransferUnit(-100.0, PressureUnit.kPa, newTarget.Unit), this.PressureControllerDigitDecimals), newTarget.Unit.Name);
                 if (newTarget < min2)
                 {
                     newTarget = min2;

@@ -9,6 +9,7 @@ using Cal2.Windows.Interfaces;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Scanner;
 using Cal2.MetrologyBase.BarcodeMaker;
+using MakerType = Cal2.MetrologyBase.BarcodeMaker.MakerType;
 using Cal2.Device.Base;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Pressure;

@@ -72,6 +72,7 @@ using Cal2.DataAccess.DataClass;
 using Cal2.MetrologyBase.Scanner;
 using Cal2.DomainModel;
 using Cal2.MetrologyBase.BarcodeMaker;
+using MakerType = Cal2.MetrologyBase.BarcodeMaker.MakerType;
 using Cal2.DataAccess;
 using Cal2.Wpf.Business.Helper;
 using System.Data.Entity.Validation;
@@ -3682,7 +3683,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
             MakerProvider.MakerInstance.DataType = ScannerDataType.UUT;
             BarCodePrintData barCodePrintData = new BarCodePrintData();
             //配置通道的标签打印，并初始化这个数据
-            if (MakerProvider.MakerInstance.MakerType == MakerType.DalreRexLabelPlus)
+            if (MakerProvider.MakerInstance.MakerType == MakerType.ACalLabelPlus)
             {
                 LabelPrintJob<CertificateExcelInfo> labelInfo = new LabelPrintJob<CertificateExcelInfo>();
                 labelInfo.LabelDataSources = uUTBaseInfos?.Select(d =>
