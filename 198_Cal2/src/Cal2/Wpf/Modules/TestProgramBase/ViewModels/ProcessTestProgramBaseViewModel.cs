@@ -758,6 +758,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         private bool _IsShowBrowserEntry;
 
         private bool _IsStartCalibration;
+        /// <summary>
+        /// The property name IsStartCalibration notifies under.
+        /// </summary>
+        private const string IsStartCalibrationField = "IsStartCalibration";
 
         private ConfigurableDevice _WorkingCheckSource;
 
