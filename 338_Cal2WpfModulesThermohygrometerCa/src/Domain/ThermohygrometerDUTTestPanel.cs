@@ -692,7 +692,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
                     channel.RTDWireType = 4;
 
                 // Assigning a channel of the same type again replaces the earlier one.
-                if (inputType == ThermohygroInputType.Temperature)
+                if (inputType == ThermohygroInputType.T)
                 {
                     TemperatureChannelInfo = channel;
                     TemperatureChannelInfo.Instrument = UUTInfo;
@@ -700,7 +700,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
                     TemperatureChannelInfo.UUTType = UUTInfo.UUTType;
                     TemperatureChannelInfo.SubUUTType = UUTInfo.SubUUTType;
                 }
-                else if (inputType == ThermohygroInputType.Humidity)
+                else if (inputType == ThermohygroInputType.H)
                 {
                     HumidityChannelInfo = channel;
                     HumidityChannelInfo.Instrument = UUTInfo;
@@ -732,9 +732,9 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
                 // check.
                 foreach (DUTRequiredChannelInfo requiredChannel in UUTInfo.MeasuringGears)
                 {
-                    if (requiredChannel.InputType == ThermohygroInputType.Temperature && TemperatureChannelInfo == null)
+                    if (requiredChannel.InputType == ThermohygroInputType.T && TemperatureChannelInfo == null)
                         return false;
-                    if (requiredChannel.InputType == ThermohygroInputType.Humidity && HumidityChannelInfo == null)
+                    if (requiredChannel.InputType == ThermohygroInputType.H && HumidityChannelInfo == null)
                         return false;
                 }
             }

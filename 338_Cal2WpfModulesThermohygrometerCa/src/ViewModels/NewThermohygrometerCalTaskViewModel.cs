@@ -10,6 +10,7 @@
   using System.Windows.Input;
   using DomainModel = Cal2.DomainModel;
   using Cal2.Core;
+  using Cal2.Core.Extensions;
   using Cal2.DataAccess;
   using Cal2.DataAccess.Config;
   using Cal2.DataAccess.DataClass;
@@ -47,6 +48,7 @@
   using Microsoft.Research.DynamicDataDisplay;
   using Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items;
 using Unit = Selbera.Domain.Unit;
+using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
 
   namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels
   {
@@ -223,7 +225,7 @@ using Unit = Selbera.Domain.Unit;
           {
               // This switches device search and barcode handling between the platform flow and the
               // plugin flow.
-              get { return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Cal2.Dongles.Client.Interfaces.WelteNixwareVersion.XCalSoft; }
+              get { return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Cal2.Dongles.Client.Interfaces.WelteNixwareVersion.XCal; }
           }
 
           private bool _IsShowSearchUserUUT;
@@ -1217,11 +1219,11 @@ using Unit = Selbera.Domain.Unit;
               this.TestItemOfIndicator.TestItem.IsEnable = true;
               this.TestItemViewModels.Add(TestItemOfIndicator);
 
-              var hysteresisItem = this.Task.CalProfile.TestItems.FirstOrDefault(t => t.Type == ThermohygrometerCalItemType.Hysteresis);
+              var hysteresisItem = this.Task.CalProfile.TestItems.FirstOrDefault(t => t.Type == ThermohygrometerCalItemType.Hysterisis);
               if (hysteresisItem == null)
               {
                   hysteresisItem = new ThermohygrometerCalItem();
-                  hysteresisItem.Type = ThermohygrometerCalItemType.Hysteresis;
+                  hysteresisItem.Type = ThermohygrometerCalItemType.Hysterisis;
               }
               this.TestItemOfHysteresis = new TestItemViewModel(hysteresisItem, 1, this.Task.CalProfile);
               this.TestItemViewModels.Add(TestItemOfHysteresis);
@@ -1719,7 +1721,7 @@ using Unit = Selbera.Domain.Unit;
                           if (this.Task.CalProfile.DivisionMethod == CalibrationPointDivisionMethod.OneWay)
                               point.TestProcessList.Add(new CalibrationPointStatus(false));
                           else
-                              point.TestProcessList.AddMany(new CalibrationPointStatus[2] { new CalibrationPointStatus(false), new CalibrationPointStatus(false) });
+                              point.TestProcessList.AddRange(new CalibrationPointStatus[2] { new CalibrationPointStatus(false), new CalibrationPointStatus(false) });
                       }
                   }
               }
@@ -1909,7 +1911,7 @@ using Unit = Selbera.Domain.Unit;
                   if (SetPropertyValue(ref _SelectedUUTType, value, "SelectedUUTType"))
                   {
                       this.UUTConfigurationList = new ObservableCollection<UUTConfiguration>(UUTProfileDAO.GetDifferentialUUTProfile(value, this.IsNew,
-                          ref firstConfiguration));
+                          out firstConfiguration));
                       if (this.UUTConfigurationList != null && this.UUTConfigurationList.Count > 0)
                       {
                           // The configuration the DAO reports through the ref argument wins. The
@@ -1979,7 +1981,7 @@ using Unit = Selbera.Domain.Unit;
                           // An ISO17025 configuration forces the Calibration business type and
                           // calibration mode. This applies to new tasks and to tasks whose type is
                           // still None; an edited task with a type already set keeps it.
-                          if (value.StandardType == IndustryStandardType.ISO17025 && (this.IsNew || this.Task.BusinessType == BusinessType.None))
+                          if (value.StandardType == IndustryStandardType.ISO17025 && (this.IsNew || this.Task.BusinessType == BusinessType.Unknow))
                           {
                               //如果具有ISO17025资质，只能使用校准业务
                               this.Task.BusinessType = BusinessType.Calibration;
@@ -1989,7 +1991,7 @@ using Unit = Selbera.Domain.Unit;
                           {
                               this.IsCalibrationMode = GlobalParam.Instance.IsCalibrationMode;
                               this.IsShowBusinessType = true;
-                              if (this.IsNew || (this.Task.BusinessType == BusinessType.None))
+                              if (this.IsNew || (this.Task.BusinessType == BusinessType.Unknow))
                               {
                                   // The business type falls back in this order: the
                                   // configuration's own BusinessTypeID, then Verification for
@@ -2377,7 +2379,7 @@ using Unit = Selbera.Domain.Unit;
                               {
                                   TestItemOfIndicator.TestItem = item;
                               }
-                              else if (item.Type == ThermohygrometerCalItemType.Hysteresis)
+                              else if (item.Type == ThermohygrometerCalItemType.Hysterisis)
                               {
                                   TestItemOfHysteresis.TestItem = item;
                               }
@@ -2680,7 +2682,7 @@ using Unit = Selbera.Domain.Unit;
 
                   if(isOutRange)
                   {
-                      ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + Environment.NewLine + string.Join(",", isOutRangeSetPoints));
+                      ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + System.Environment.NewLine + string.Join(",", isOutRangeSetPoints));
                       return;
                   }
               }
@@ -2738,7 +2740,7 @@ using Unit = Selbera.Domain.Unit;
 
                   if (isOutRange)
                   {
-                      ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + Environment.NewLine + string.Join(",", isOutRangeSetPoints));
+                      ACalMessageBox.ShowError(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTLISTOUTRANGE") + System.Environment.NewLine + string.Join(",", isOutRangeSetPoints));
                       return;
                   }
               }

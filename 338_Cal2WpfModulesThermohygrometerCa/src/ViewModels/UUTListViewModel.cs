@@ -8,7 +8,6 @@ using Cal2.MetrologyBase;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
-using Selbera.Comm.Core.API;
 
 namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels
 {

@@ -27,7 +27,6 @@ using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.Enum;
 using Cal2.Windows.Mvvm;
-using Selbera.Comm.Common.Devices;
 using Cal2.Windows.Interfaces;
 
 
@@ -409,7 +408,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                         // The chart axis is always in degrees Celsius whatever unit the reading
                         // uses. The original unit is added to the label only when it differs. For
                         // example, 77 F shows as "25.00C,77.00F".
-                        tempPoint.YValue = CurrentTemperature.ToUnit(TemperatureUnit.C).Value;
+                        tempPoint.YValue = CurrentTemperature.ToUnit(Selbera.Domain.Thermology.TemperatureUnit.C).Value;
                         tempPoint.TimeAt = now;
                         tempPoint.TimeLong = now - _ChartStartTime;
                         humPoint.YValue = this.CurrentHumidity.Value;
@@ -417,9 +416,9 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                         humPoint.TimeLong = now - _ChartStartTime;
                         DispatcherInvoke(new Action(() =>
                         {
-                            BoxTemperatureLine.LastPointText = CurrentTemperature.ToUnit(TemperatureUnit.C).Value.ToString(string.Format("F{0}", RefTemperatureDigits)) + TemperatureUnit.C;
+                            BoxTemperatureLine.LastPointText = CurrentTemperature.ToUnit(Selbera.Domain.Thermology.TemperatureUnit.C).Value.ToString(string.Format("F{0}", RefTemperatureDigits)) + Selbera.Domain.Thermology.TemperatureUnit.C;
                             BoxTemperatureLine.AppendPoints(new List<TimeAxisLineChartPoint> { tempPoint });
-                            if (CurrentTemperature.Unit != TemperatureUnit.C)
+                            if (CurrentTemperature.Unit != Selbera.Domain.Thermology.TemperatureUnit.C)
                                 BoxTemperatureLine.LastPointText += "," + CurrentTemperature.Value.ToString(string.Format("F{0}", RefTemperatureDigits)) + CurrentTemperature.Unit;
                             BoxHumidityLine.LastPointText = CurrentHumidity.Value.ToString(string.Format("F{0}", RefHumidityDigits)) + CurrentHumidity.Unit;
                             BoxHumidityLine.AppendPoints(new List<TimeAxisLineChartPoint> { humPoint });
@@ -436,13 +435,13 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                         {
                             DateTime now = DateTime.Now;
                             TimeAxisLineChartPoint tempPoint = new TimeAxisLineChartPoint();
-                            tempPoint.YValue = ReferenceTemperature.ToUnit(TemperatureUnit.C).Value;
+                            tempPoint.YValue = ReferenceTemperature.ToUnit(Selbera.Domain.Thermology.TemperatureUnit.C).Value;
                             tempPoint.TimeAt = now;
                             tempPoint.TimeLong = now - _ChartStartTime;
                             DispatcherInvoke(new Action(() =>
                             {
-                                StandardTemperatureLine.LastPointText = ReferenceTemperature.ToUnit(TemperatureUnit.C).Value.ToString(string.Format("F{0}", RefTemperatureDigits)) + TemperatureUnit.C;
-                                if (ReferenceTemperature.Unit != TemperatureUnit.C)
+                                StandardTemperatureLine.LastPointText = ReferenceTemperature.ToUnit(Selbera.Domain.Thermology.TemperatureUnit.C).Value.ToString(string.Format("F{0}", RefTemperatureDigits)) + Selbera.Domain.Thermology.TemperatureUnit.C;
+                                if (ReferenceTemperature.Unit != Selbera.Domain.Thermology.TemperatureUnit.C)
                                     StandardTemperatureLine.LastPointText += "," + ReferenceTemperature.Value.ToString(string.Format("F{0}", RefTemperatureDigits)) + ReferenceTemperature.Unit;
                                 StandardTemperatureLine.AppendPoints(new List<TimeAxisLineChartPoint> { tempPoint });
                             }));
@@ -490,9 +489,9 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
             // Temperature units are limited to K, C and F, and humidity to %RH. The defaults are
             // set to C and RH.
             TemperatureUnitList = new List<Selbera.Domain.Unit>(TemperatureUnitCollection.Units.UnitsArrayKCF);
-            HumidityUnitList = new List<Selbera.Domain.Unit>() { HumidityUnit.RH };
-            this.TemperatureUnit = TemperatureUnit.C;
-            this.HumidityUnit = HumidityUnit.RH;
+            HumidityUnitList = new List<Selbera.Domain.Unit>() { Selbera.Domain.Thermology.HumidityUnit.RH };
+            this.TemperatureUnit = Selbera.Domain.Thermology.TemperatureUnit.C;
+            this.HumidityUnit = Selbera.Domain.Thermology.HumidityUnit.RH;
             this.CurrentUUTType = uutType;
             // Only the handler is attached here. The timer is not started in the constructor, so
             // RunTime does not count until something calls timer.Start.
@@ -530,7 +529,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
         bool _ControllerModel = true;
         double _ManualTargetTemperature = 0;
         double _ManualTargetDewpoint = 0;
-        Selbera.Domain.Unit _HumidityUnit = HumidityUnit.RH;
+        Selbera.Domain.Unit _HumidityUnit = Selbera.Domain.Thermology.HumidityUnit.RH;
         string _RunTimeString = "00:00:00";
 
         #region 时间相关

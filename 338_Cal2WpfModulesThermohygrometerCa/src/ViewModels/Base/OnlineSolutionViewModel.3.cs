@@ -382,11 +382,11 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
 
                 IsAscCal = this.CurrentTestItem.IsAsc;
                 GroupIndex = this.CurrentTestItem.GroupIndex;
-                if (CurrentTestItem.Type == ThermohygrometerCalItemType.Accuracy)
+                if (CurrentTestItem.Type == ThermohygrometerCalItemType.Indicator)
                 {
                     CurrentTestItemProcessBindingString = IsAscCal ? "上行程" : "下行程";
                 }
-                else if (CurrentTestItem.Type == ThermohygrometerCalItemType.Precision)
+                else if (CurrentTestItem.Type == ThermohygrometerCalItemType.Repeatability)
                 {
                     CurrentTestItemProcessBindingString = string.Format("循环{0}", GroupIndex);
                 }

@@ -165,7 +165,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                                     WorkingTemperatureReference.LabDeviceInfo.SetTSensorChannelInfo(curChannelInfo);
                                     // The reference sensor channel is set up without cold-junction
                                     // compensation.
-                                    curChannelInfo.CJCType = CJCType.No;
+                                    curChannelInfo.CJCType = CJCType.None;
                                     curChannelInfo.ChannelProfile = channelProfile;
                                     TemperatureReferenceSensorChannel = curChannelInfo;
                                     // Only the first profile entry that matches the reference
@@ -194,7 +194,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                                                 FirstOrDefault();
 
                                             WorkingTemperatureReference.LabDeviceInfo.SetTSensorChannelInfo(curChannelInfo);
-                                            curChannelInfo.CJCType = CJCType.No;
+                                            curChannelInfo.CJCType = CJCType.None;
                                             curChannelInfo.ChannelProfile = channelProfile;
                                             TemperatureReferenceSensorChannel = curChannelInfo;
                                             // This break leaves only the sub-channel loop, so

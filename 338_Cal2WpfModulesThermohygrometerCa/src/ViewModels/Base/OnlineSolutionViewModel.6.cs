@@ -36,10 +36,10 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
       {
         // The label always shows Celsius first, with RefTemperatureDigits decimals; for example, 2
         // digits gives "25.00C".
-        BoxTemperatureLine.LastPointText = CurrentTemperature?.ToUnit(TemperatureUnit.C).Value.ToString(string.Format("F{0}", RefTemperatureDigits)) + TemperatureUnit.C.ToString();
+        BoxTemperatureLine.LastPointText = CurrentTemperature?.ToUnit(Selbera.Domain.Thermology.TemperatureUnit.C).Value.ToString(string.Format("F{0}", RefTemperatureDigits)) + Selbera.Domain.Thermology.TemperatureUnit.C.ToString();
         // When the reading is in another unit, its own value is added after a comma, such as
         // "25.00C,77.00F".
-        if (CurrentTemperature?.Unit != TemperatureUnit.C)
+        if (CurrentTemperature?.Unit != Selbera.Domain.Thermology.TemperatureUnit.C)
         {
           BoxTemperatureLine.LastPointText += "," + CurrentTemperature?.Value.ToString(string.Format("F{0}", RefTemperatureDigits)) + CurrentTemperature?.Unit;
         }

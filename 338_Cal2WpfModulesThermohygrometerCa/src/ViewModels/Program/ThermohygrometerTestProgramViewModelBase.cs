@@ -1298,7 +1298,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program
                     dutPanel.CalRecord.JJGCalibrationMode = false;
                 }
                 var _CalRecord = dutPanel.CalRecord;
-                _CalRecord.DataSource = CalRecordDataSource.Local;
+                _CalRecord.DataSource = CalRecordDataSource.TestProgram;
                 _CalRecord.UUTConfiguration = CalibrationTask.CalConfiguration;
                 _CalRecord.UUTInfo = dutPanel.UUTInfo;
 

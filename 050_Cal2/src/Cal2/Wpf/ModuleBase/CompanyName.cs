@@ -40,5 +40,9 @@ namespace Cal2.Wpf.ModuleBase
         tortafen = 2000,
         /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
         中文 = 2100,
+        /// <summary>A company the temperature and thermohygrometer modules name; the next value in the steps of 100.</summary>
+        Brarovel = 2200,
+        /// <summary>A company the temperature and thermohygrometer modules name; the next value in the steps of 100.</summary>
+        lorbenix = 2300,
     }
 }
