@@ -518,7 +518,7 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
                       }
                   }
               }
-              catch (System.Data.EntityException ex)
+              catch (System.Data.Entity.Core.EntityException ex)
               {
                   ExceptionHelper.HandleException(ex);
               }

@@ -15,6 +15,7 @@ using Selbera.Comm.Data.Common;
 using System.Threading;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
+using TemperatureControllerProcessValue = Cal2.MetrologyBase.Temperatures.TemperatureControllerProcessValue;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -241,18 +241,18 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             if (solutionCoolend.IsSeniorCJCConfigModel)
             {
                 ChannelInfo.CJCType = ChannelInfo.ChannelProfile.SelectedCJCType.Type;
-                if (ChannelInfo.CJCType == CJCType.FixedValue)
+                if (ChannelInfo.CJCType == CJCType.FixCJC)
                     ChannelInfo.CJCFixedValue = solutionCoolend.FixedCoolTemperature.ToOtherUnit(TemperatureUnit.C).Value;
             }
             else
             {
                 if (solutionCoolend.AutoMeasure)
                 {
-                    ChannelInfo.CJCType = solutionCoolend.EnableInnerCoolend ? CJCType.InnerCoolend : CJCType.OuterCoolend;
+                    ChannelInfo.CJCType = solutionCoolend.EnableInnerCoolend ? CJCType.InnerCJC : CJCType.OuterCJC;
                 }
                 else
                 {
-                    ChannelInfo.CJCType = CJCType.FixedValue;
+                    ChannelInfo.CJCType = CJCType.FixCJC;
                     ChannelInfo.CJCFixedValue = solutionCoolend.FixedCoolTemperature.ToOtherUnit(TemperatureUnit.C).Value;
                 }
 

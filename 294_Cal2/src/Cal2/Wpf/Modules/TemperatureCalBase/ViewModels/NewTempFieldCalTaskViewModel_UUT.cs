@@ -225,7 +225,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // environmental equipment flag.
                 OnDUTInfoChanged();
             }
-            catch (System.Data.EntityException ex)
+            catch (System.Data.Entity.Core.EntityException ex)
             {
                 ExceptionHelper.HandleException(ex);
             }

@@ -262,7 +262,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 {
                     DispatcherBeginInvoke(() =>
                             ACalMessageboxView.Show(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"),
-                                String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_TESTSOLUTION_REFERENCE_RANGE_ERROR"), Environment.NewLine, String.Join("  ,  ", errorSetPoints)),
+                                String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_TESTSOLUTION_REFERENCE_RANGE_ERROR"), System.Environment.NewLine, String.Join("  ,  ", errorSetPoints)),
                                 MessageBoxButton.OK,
                                 MessageBoxImage.Information));
                     return false;

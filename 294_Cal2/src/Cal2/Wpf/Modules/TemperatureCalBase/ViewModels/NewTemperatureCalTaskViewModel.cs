@@ -232,7 +232,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 }
 
                 SmartSetCalSettingParameter();            }
-            catch (System.Data.EntityException ex)
+            catch (System.Data.Entity.Core.EntityException ex)
             {
                 ExceptionHelper.HandleException(ex);
             }

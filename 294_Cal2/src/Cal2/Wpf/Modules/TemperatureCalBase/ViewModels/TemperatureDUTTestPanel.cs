@@ -55,6 +55,7 @@ using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Line;
 using Cal2.DynamicDataDisplay.Cal2Chart2D.Point;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 #endregion
 

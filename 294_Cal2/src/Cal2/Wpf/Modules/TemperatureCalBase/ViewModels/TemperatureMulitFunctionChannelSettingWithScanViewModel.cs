@@ -604,7 +604,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 CurrentChannelConfig.InstrumentSampleInfo = isRefenence ? LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_REFERENCE") : LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_COLDJUNCTION");
                 StandardEndInfo endInfo = new StandardEndInfo(labInfo);
                 CurrentChannelConfig.WireType = endInfo.WireType;
-                CurrentChannelConfig.SensorType = isRefenence ? ChannelSensorType.STANDARD : ChannelSensorType.COL;
+                CurrentChannelConfig.SensorType = isRefenence ? ChannelSensorType.Reference : ChannelSensorType.Cool;
             }
             else
             {
@@ -634,7 +634,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 switch (configInfo.SensorType)
                 {
-                   case ChannelSensorType.STANDARD:
+                   case ChannelSensorType.Reference:
 
                         entityInfo = new StandardEndInfo(configInfo.LabDevice);
 
@@ -644,7 +644,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         entityInfo = new DUTEndInfo(configInfo.UUTInfo);
                         
                         break;
-                    case ChannelSensorType.COL:
+                    case ChannelSensorType.Cool:
 
                         // For a cold-junction channel, the requirements come from the test
                         // solution's cold-end profile and not from the device.
@@ -718,11 +718,11 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 TemperatureDUTTestPanel dutInfo = _TaskProgramViewModel.DUTTestPanelList.Where(t => t.UUTInfo.UUTID == configInfo.UUTInfo.UUTID).FirstOrDefault();
                 dutInfo.SetChannelInfo(configInfo.ChannelInfo);
             }
-            else if (configInfo.SensorType == ChannelSensorType.STANDARD)
+            else if (configInfo.SensorType == ChannelSensorType.Reference)
             {
                 TaskProgramViewModel.StandardTestDataPanel.SetChannelInfo(configInfo.ChannelInfo);
             }
-            else if (configInfo.SensorType == ChannelSensorType.COL)
+            else if (configInfo.SensorType == ChannelSensorType.Cool)
             {
                 TaskProgramViewModel.CoolTestDataPanel.SetChannelInfo(configInfo.ChannelInfo);
             }

@@ -381,7 +381,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 SetPropertyValue(ref _CurrentTemperatureDataSource, value, () => CurrentTemperatureDataSource);
                 // The standard panel is visible only when the live temperature comes from the
                 // standard.
-                if (value == Cal2.MetrologyBase.Temperatures.TemperatureDataSource.Standard) IsShowTemperatureStandardPanel = true;
+                if (value == Cal2.MetrologyBase.Temperatures.TemperatureDataSource.Reference) IsShowTemperatureStandardPanel = true;
                 else IsShowTemperatureStandardPanel = false;
             }
         }
@@ -399,7 +399,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 {
                     // With the standard as data source, a changed standard reading is forwarded as
                     // the current temperature, which also refreshes its display strings.
-                    if (CurrentTemperatureDataSource == Cal2.MetrologyBase.Temperatures.TemperatureDataSource.Standard) CurrentTemperature = value;
+                    if (CurrentTemperatureDataSource == Cal2.MetrologyBase.Temperatures.TemperatureDataSource.Reference) CurrentTemperature = value;
                 }
             }
         }

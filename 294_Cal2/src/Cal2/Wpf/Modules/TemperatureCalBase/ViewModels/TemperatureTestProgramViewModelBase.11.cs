@@ -51,7 +51,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             bool firstSetPoint = true;
             bool isAsc = false;
             bool hasStopCompressor = false;
-            CurrentTemperatureDataSource = TemperatureDataSource.None;
+            CurrentTemperatureDataSource = TemperatureDataSource.Unkown;
 
             //清空标准温度
             StandardTemperature = null;

@@ -206,7 +206,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // The reference line is fed only while the data source is the standard device.
                 // This is a separate condition from the one that decides in InitializeChart
                 // whether the reference line exists at all.
-                bool isShowReferenceValue = this.CurrentTemperatureDataSource == TemperatureDataSource.StandardDevice &&
+                bool isShowReferenceValue = this.CurrentTemperatureDataSource == TemperatureDataSource.Reference &&
                     this.StandardTemperature != null && !this.StandardTemperature.IsEmpty() && !Double.IsInfinity(this.StandardTemperature.Value);
 
                 Cal2Chart2DPoint newPoint = new Cal2Chart2DPoint();

@@ -129,12 +129,12 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     CoolendFixedCJCTypeBingString = string.Empty;
                     foreach (StandardDeviceTestPanel t in StdTestPanelList)
                     {
-                        if(t.IsTC && t.ChannelInfo != null && t.ChannelInfo.CJCType == CJCType.FixedValue)
+                        if(t.IsTC && t.ChannelInfo != null && t.ChannelInfo.CJCType == CJCType.FixCJC)
                             mulSWTCList.Add(t.ChannelInfo.BindingDescription);
                     }
                     foreach (var t in DUTTestPanelList)
                     {
-                        if (t.UUTInfo is TCInfo && t.ChannelInfo != null && t.ChannelInfo.CJCType == CJCType.FixedValue)
+                        if (t.UUTInfo is TCInfo && t.ChannelInfo != null && t.ChannelInfo.CJCType == CJCType.FixCJC)
                             mulSWTCList.Add(t.ChannelInfo.BindingDescription);
                     }
 

@@ -237,7 +237,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             if (CurrentControlDeviationHistoryInfo == TemperatureControlDeviationStatus.WaitingDetection.ToString())
                 CurrentControlDeviationHistoryInfo = controlDeviationLine;
             else
-                CurrentControlDeviationHistoryInfo = string.Format("{0}{1}{2}", controlDeviationLine, Environment.NewLine, CurrentControlDeviationHistoryInfo);
+                CurrentControlDeviationHistoryInfo = string.Format("{0}{1}{2}", controlDeviationLine, System.Environment.NewLine, CurrentControlDeviationHistoryInfo);
         }
 
         private void InitTestPanelPointCalParameter(GeneralTemperatureTaskCalPointInfo point)

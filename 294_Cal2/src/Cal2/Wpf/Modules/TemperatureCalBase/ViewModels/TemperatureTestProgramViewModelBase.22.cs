@@ -395,7 +395,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     {
                         AddReScanChannelCalProcessInfo(
                             string.Format("{0}：{1}", LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_CALSETTING_CURRENT")+ LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_COLLECTIONTIMES_SHORT"), CurrentCycle)
-                            + Environment.NewLine + LanguageHelper.Instance.GetString("LANG_MODULT_TESTCENTER_HISTORYLOG_EXISTCOLLECTIONEXCEPTION"),
+                            + System.Environment.NewLine + LanguageHelper.Instance.GetString("LANG_MODULT_TESTCENTER_HISTORYLOG_EXISTCOLLECTIONEXCEPTION"),
                             string.Format(LanguageHelper.Instance.GetString("LANG_MODULT_TESTCENTER_TRYCOLLECTDATAFAIL"), channelInfo.Description, tryGetCount + 1),
                             analysis.Description,
                             commContent,

@@ -27,6 +27,8 @@ using Cal2.Wpf.Modules.TemperatureCalBase.CollectionData;
 using ResistanceUnit = Selbera.Domain.Electricity.ResistanceUnit;
 using Unit = Selbera.Domain.Unit;
 using Math = System.Math;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
+using Switch = Cal2.MetrologyBase.Electricity.Switch.Switch;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
@@ -595,7 +597,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // The standard is read first so that the switch state below is paired with a
                 // current reference temperature.
                 ReadStandardValue(false);
-                if (CurrentTemperatureDataSource == TemperatureDataSource.StandardDevice)
+                if (CurrentTemperatureDataSource == TemperatureDataSource.Reference)
                     AddChartPoint();
             }
 

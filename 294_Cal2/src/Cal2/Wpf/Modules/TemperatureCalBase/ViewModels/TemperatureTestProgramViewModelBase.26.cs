@@ -14,6 +14,7 @@ using Cal2.MetrologyBase.Electricity;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.ModuleBase.Localization;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

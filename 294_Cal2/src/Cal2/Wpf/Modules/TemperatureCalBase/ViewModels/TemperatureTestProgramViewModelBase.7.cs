@@ -45,6 +45,8 @@ using Selbera.ACal.Dto;
 using Selbera.Common.Utility;
 using Selbera.DynamicDataDisplay;
 using Cal2.DomainModel.TestConfiguration;
+using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
+using Cal2.Core.Extensions;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
@@ -193,7 +195,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             if (CalibrationTask.CalStrategySettings != null)
             {
                 //应用温度策略方案附加属性上的配置值到校准策略上
-                CalibrationTask.CalStrategySettings.OperationAfterTestFinished = CurrentSetPoint.SubscribedTestSolution.TemperatureSolutionOtherProfile.IsContinueControlTemperatureAfterTaskStop ? TemperatureCalStrategyOperationAfterTestFinished.ContinueControlTemperature : TemperatureCalStrategyOperationAfterTestFinished.StopControlTemperature;
+                CalibrationTask.CalStrategySettings.OperationAfterTestFinished = CurrentSetPoint.SubscribedTestSolution.TemperatureSolutionOtherProfile.IsContinueControlTemperatureAfterTaskStop ? TemperatureCalStrategyOperationAfterTestFinished.KeepStability : TemperatureCalStrategyOperationAfterTestFinished.Stop;
                 CalibrationTask.CalStrategySettings.IsEnableAutoSecondControlTemperature = CurrentSetPoint.SubscribedTestSolution.TemperatureSolutionOtherProfile.IsEnableAutoSecondControlTemperature;
                 CalibrationTask.CalStrategySettings.AutoSecondControlTemperatureLimitValue = CurrentSetPoint.SubscribedTestSolution.TemperatureSolutionOtherProfile.AutoSecondControlTemperatureLimitValue.Value;
                 // A null waiting time or duration limit leaves the strategy's own value unchanged.
@@ -464,12 +466,15 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         /// <summary>
         /// Adds a process entry built by one of the Create…ProcessInfo methods to the task log;
-        /// a null entry (the builder failed) or a missing log adds nothing.
+        /// a null entry (the builder failed) or a missing log adds nothing. With saveLog (a new
+        /// program status) the log and its pending entries are written to the log database.
         /// </summary>
-        public void AddProcessInfo(TemperatureTaskLogProcessInfo info)
+        public void AddProcessInfo(TemperatureTaskLogProcessInfo info, bool saveLog)
         {
             if (info == null || CalibrationTaskLog == null) return;
             CalibrationTaskLog.AddInfo(info);
+            if (saveLog)
+                Cal2.DataAccess.DataClass.TemperatureTaskLogHeaderDataDAO.Save(CalibrationTaskLog);
         }
 
         protected string GetCollectionDescription(bool success, string name, int cycle)
@@ -523,7 +528,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             try
             {
                 // 添加日志到队列
-                var logToAdd = string.IsNullOrEmpty(logCacheContent) ? GetCalProcessLogInfo() : logCacheContent + Environment.NewLine + GetCalProcessLogInfo();
+                var logToAdd = string.IsNullOrEmpty(logCacheContent) ? GetCalProcessLogInfo() : logCacheContent + System.Environment.NewLine + GetCalProcessLogInfo();
                 logCacheContent = string.Empty;
                 _logQueue.Enqueue(logToAdd);
                 
@@ -608,13 +613,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             // apart in the appended file.
             if (CurrentCalibrateProcessInfo.CalProcessStateType == CalProcessStateType.Start)
             {
-                calProcessLogInfo += Environment.NewLine;
+                calProcessLogInfo += System.Environment.NewLine;
                 calProcessLogInfo += "****************************************";
             }
 
-            calProcessLogInfo += Environment.NewLine;
+            calProcessLogInfo += System.Environment.NewLine;
             calProcessLogInfo += $"{CurrentCalibrateProcessInfo.RecordTimeString}";
-            calProcessLogInfo += Environment.NewLine;
+            calProcessLogInfo += System.Environment.NewLine;
             // Each record is two lines: the time, then "state description：message". Remark is not
             // written to the file.
             calProcessLogInfo += $"{CurrentCalibrateProcessInfo.CalProcessStateType.Description}：{CurrentCalibrateProcessInfo.Message}";

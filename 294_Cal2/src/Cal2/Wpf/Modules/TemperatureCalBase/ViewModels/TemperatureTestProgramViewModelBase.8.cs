@@ -352,7 +352,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 {
                     // Each calibrating panel starts on its own line, keyed by its bound sequence
                     // number.
-                    info += string.Format("{0}{1}:", Environment.NewLine, t.UUTInfo.BindingSequenceNumber);
+                    info += string.Format("{0}{1}:", System.Environment.NewLine, t.UUTInfo.BindingSequenceNumber);
                     info += string.Format("{0}({1}), ", LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_SWITCH_STATUS"), t.SwitchStatus.Description);
                     if (t.IsSwitchAction)
                     {

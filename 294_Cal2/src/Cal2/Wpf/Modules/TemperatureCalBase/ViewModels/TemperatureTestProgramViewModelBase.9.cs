@@ -248,7 +248,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 message += "," + LanguageHelper.Instance.GetString("LANG_MODULT_TESTCENTER_HISTORYLOG_EXISTCOLLECTIONEXCEPTION");
                 // The newline is added only when the unqualified group follows, keeping the two
                 // groups on separate lines.
-                if (unQualified) message += Environment.NewLine;
+                if (unQualified) message += System.Environment.NewLine;
             }
             if (unQualified)
             {
@@ -476,7 +476,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // The format order is: unit numbers, the not-connected text, a newline, then the
                 // continue question.
                 var result = ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_VERIFICATIONDEVICE"),
-                    string.Format("{0}{1}{3}{2}", text, LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_DEVICEUNCONNECTED"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DO_YOU_WANT_TO_CONTINUE"), Environment.NewLine));
+                    string.Format("{0}{1}{3}{2}", text, LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_DEVICEUNCONNECTED"), LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DO_YOU_WANT_TO_CONTINUE"), System.Environment.NewLine));
                 // Answering No reopens the configuration panel and stops the start. Any other
                 // answer continues with the units that failed.
                 if (result == System.Windows.MessageBoxResult.No)

@@ -20,6 +20,18 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
     public abstract partial class TemperatureTestProgramViewModelBase : TestProgramViewModelBase, ILockSharingDeviceViewModel
     {
         /// <summary>
+        /// Rebuilds the channel assignment for the current set point from the channel profile the
+        /// task keeps for the set point's subscribed solution on the multiplexer switch this
+        /// program works on.
+        /// </summary>
+        public void RecoverCurrentSetPointChannelConfig()
+        {
+            RecoverCurrentSetPointChannelConfig(CalibrationTask.GetChannelProfile(
+                CurrentSetPoint.SubscribedTestSolution.SolutionID,
+                GetMyWorkingMultiSwitch().CommInstance.DeviceID));
+        }
+
+        /// <summary>
         /// Rebuilds the channel assignment of every panel for the current set point. Each panel is
         /// cleared first, so a device that gets no match below keeps no channel from the previous
         /// set point. The assignments come from the scanned channel configuration when scan-based
@@ -64,7 +76,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 {
                     foreach (ChannelConfigInfo configInfo in CalibrationTask.ChannelConfigInfo)
                     {
-                        if (configInfo.SensorType == ChannelSensorType.UUT)
+                        if (configInfo.SensorType == ChannelSensorType.DUT)
                         {
                             // A scanned UUT entry whose UUT has no panel in the current list is
                             // skipped.
@@ -78,13 +90,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
                             panel.SetChannelInfo(configInfo.ChannelInfo);
                         }
-                        else if (configInfo.SensorType == ChannelSensorType.StandardDevice)
+                        else if (configInfo.SensorType == ChannelSensorType.Reference)
                         {
                             // Only one standard panel receives the scanned channel; if several
                             // StandardDevice entries exist, the last one wins.
                             this.StandardTestDataPanel.SetChannelInfo(configInfo.ChannelInfo);
                         }
-                        else if (configInfo.SensorType == ChannelSensorType.CoolEnd)
+                        else if (configInfo.SensorType == ChannelSensorType.Cool)
                         {
                             this.CoolTestDataPanel.SetChannelInfo(configInfo.ChannelInfo);
                         }

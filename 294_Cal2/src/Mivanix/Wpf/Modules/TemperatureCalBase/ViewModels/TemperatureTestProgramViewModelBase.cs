@@ -428,7 +428,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
                                             }
                                         }
-                                        else if (CalibrationTask.CalStrategySettings.OperationAfterTestFinished == TCalSettings.TemperatureCalStrategyOperationAfterTestFinished.SetToTargetTemperature)
+                                        else if (CalibrationTask.CalStrategySettings.OperationAfterTestFinished == TCalSettings.TemperatureCalStrategyOperationAfterTestFinished.SetTargetTemperature)
                                         {
                                             // The final hold temperature is built from the
                                             // strategy value in the set point unit, so a value of

@@ -41,7 +41,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
                 var count = 0;
                 // An item counts as shown only when GetTestItem finds it and IsEnable is true; an
                 // absent item hides its panel.
-                var testItem1 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.IndicationError);
+                var testItem1 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.Indicator);
                 if (testItem1 != null && testItem1.IsEnable)
                 {
 
@@ -53,7 +53,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
                 {
                     control.IsShowIndicatorData = false;
                 }
-                var testItem2 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.SwitchError);
+                var testItem2 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.Switch);
                 if (testItem2 != null && testItem2.IsEnable)
                 {
 

@@ -40,7 +40,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
                 var count = 0;
                 // A panel is shown only when the profile both returns the test item and has it
                 // enabled; a missing item hides the panel.
-                var testItem1 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.IndicationError);
+                var testItem1 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.Indicator);
                 if (testItem1 != null && testItem1.IsEnable)
                 {
 
@@ -52,7 +52,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
                 {
                     control.IsShowIndicatorData = false;
                 }
-                var testItem2 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.SwitchError);
+                var testItem2 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.Switch);
                 if (testItem2 != null && testItem2.IsEnable)
                 {
 

@@ -64,7 +64,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
             uutName = string.Format("{0}:{1}", LanguageHelper.Instance.GetString("LANG_UUT_UUTNAME"), uut.UUTName);
             // Two lines, for example "Factory No:123" then "Name:Pt100", with the labels taken
             // from the language resources.
-            ToolTip = string.Format("{0}{1}{2}", factoryNo, Environment.NewLine, uutName);
+            ToolTip = string.Format("{0}{1}{2}", factoryNo, System.Environment.NewLine, uutName);
         }
     }
 }
