@@ -18,5 +18,31 @@ namespace Cal2.Device.Base
         Thermometer = TemperatureGauge,
         /// <summary>An electrical reference (a calibrator, no sensor).</summary>
         Electrical = 0x02,
+        /// <summary>A resistance thermometer reference.</summary>
+        RTD = 0x10,
+        /// <summary>A resistance thermometer reference read through an external source.</summary>
+        RTDExternalSource = 0x20,
+        /// <summary>A standard thermocouple reference (STS).</summary>
+        STS = 0x40,
+        /// <summary>A standard thermocouple reference (STC).</summary>
+        STC = 0x80,
+        /// <summary>The reference is a furnace.</summary>
+        Furnace = 0x100,
+        /// <summary>The reference is a fluid bath.</summary>
+        Fluid = 0x200,
+        /// <summary>The reference is a dry block.</summary>
+        Block = 0x400,
+        /// <summary>With the internal ice box as cold junction.</summary>
+        InternalIceBox = 0x800,
+        /// <summary>With an external ice box as cold junction.</summary>
+        ExternalIceBox = 0x1000,
+        /// <summary>The reference value is read in real time.</summary>
+        Realtime = 0x2000,
+        /// <summary>The reference is read from an indicator.</summary>
+        Indicator = 0x4000,
+        /// <summary>A calibration point with a simple reference.</summary>
+        Simple = 0x8000,
+        /// <summary>A calibration point calibrated by comparison.</summary>
+        Comparison = 0x10000,
     }
 }

@@ -84,6 +84,14 @@ namespace Cal2.Device.Base.TemperatureMultipexSwitch
             get { return _IsExistExpection; }
             set { SetPropertyValue(ref _IsExistExpection, value, (() => IsExistException)); }
         }
+
+        /// <summary>
+        /// The channel's reading as text for display; empty while nothing has been read.
+        /// </summary>
+        public string GetChannelDataString()
+        {
+            return ChannelData == null ? string.Empty : ChannelData.ToString();
+        }
     }
 
 }

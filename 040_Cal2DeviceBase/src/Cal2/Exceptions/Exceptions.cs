@@ -53,7 +53,17 @@ namespace Cal2.Exceptions
         public enum TemperatureControlExceptionType
         {
             BeyondSetPointRange,
-            Communication
+            Communication,
+            /// <summary>The controller refused the target temperature.</summary>
+            SetTemperature,
+            /// <summary>The controller refused the target temperature or rate.</summary>
+            ControllerError,
+            /// <summary>The controller could not be driven to the temperature.</summary>
+            ControlTemperatureError,
+            /// <summary>A refused target that stops the control loop until the operator decides.</summary>
+            FatalError,
+            /// <summary>The controller did not reach the target in time.</summary>
+            TimeOutException
         }
     }
 

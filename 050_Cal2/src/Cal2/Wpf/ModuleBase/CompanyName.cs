@@ -44,5 +44,9 @@ namespace Cal2.Wpf.ModuleBase
         Brarovel = 2200,
         /// <summary>A company the temperature and thermohygrometer modules name; the next value in the steps of 100.</summary>
         lorbenix = 2300,
+        /// <summary>A company the temperature modules name; the next value in the steps of 100.</summary>
+        GARVANOR = 2400,
+        /// <summary>A company the temperature modules name; the next value in the steps of 100.</summary>
+        Tellelin = 2500,
     }
 }

@@ -12,6 +12,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
         TC = 1,
         OtherTemperatureSensor = 2,
         TemperatureGauge = 3,
+        /// <summary>A dry block reference.</summary>
+        Block = 4,
         /// <summary>Same as <see cref="TC"/>.</summary>
         TCReference = TC,
         /// <summary>Same as <see cref="OtherTemperatureSensor"/>.</summary>

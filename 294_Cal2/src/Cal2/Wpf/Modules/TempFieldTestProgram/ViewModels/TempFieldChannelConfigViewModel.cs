@@ -614,7 +614,7 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram.ViewModels
                 probe.ChannelProfile.RTDWireType = (byte)probe.WireType;
                 probe.ChannelProfile.SensorSN = string.Format("{0}-{1}", probe.ChannelProfile.Description, probe.SubTypeName);
                 probe.ChannelProfile.SensorName = probe.SubTypeName;
-                probe.ChannelProfile.CJCType = CJCType.AutoTemperature;
+                probe.ChannelProfile.CJCType = CJCType.InnerCJC;
                 // Virtual probes pick their gear and measuring range by device type ID. Any other
                 // type ID keeps the gear and range from the cloned channel.
                 if (probe.SystemDeviceTypeID == "743E8BE3262545B780B17E054A417358") //CJC
@@ -647,7 +647,7 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram.ViewModels
                     probe.ChannelProfile.SensorSN = device.DeviceNo;
                     probe.ChannelProfile.SensorName = probe.SubTypeName;
                     //线路补偿方式
-                    probe.ChannelProfile.CJCType = CJCType.AutoTemperature;
+                    probe.ChannelProfile.CJCType = CJCType.InnerCJC;
                 }
                 else if (indicatorbase is WiredRTDProbeTechnicalIndicator)
                 {

@@ -564,7 +564,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.TemperatureController
                         // The reading is converted to the target unit so that new chart points
                         // match the existing ones.
                         CurrentTemperature = processValue.MeasureTemperature.ToOtherUnit(TargetTemperature.Unit) as Temperature;
-                        IsControlling = processValue.ControlState == ControllingTemperatureState.Controlling || processValue.ControlState == ControllingTemperatureState.Controlled;
+                        IsControlling = processValue.ControlState == ControllingTemperatureState.Controlling || processValue.ControlState == ControllingTemperatureState.ConstantControlling;
                         // The device is reported as stable only while it is also controlling.
                         IsStable = IsControlling && processValue.IsStable;
 

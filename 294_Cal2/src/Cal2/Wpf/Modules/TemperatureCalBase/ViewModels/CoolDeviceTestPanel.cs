@@ -64,7 +64,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         /// override runs with CoolendProfile still null during construction.
         /// </summary>
         public CoolDeviceTestPanel(TemperatureTestProgramViewModelBase tpViewModel, SolutionCoolendProfile profile,
-            Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionChannelInfo channelInfo)
+            Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionChannelInfo channelInfo = null)
             : base(tpViewModel,channelInfo)
 	    {
             CoolendProfile = profile;

@@ -194,7 +194,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         public NewTemperatureCalStrategyViewModel()
         {
             // CalProcedure is the default stage; UpdateCalStrategyStage may switch it.
-            CalStrategyStage = TemperatureCalStrategyStage.CalProcedure;
+            CalStrategyStage = TemperatureCalStrategyStage.Start;
 
             ApplyCommand = new Cal2.Windows.Mvvm.DelegateCommand(SaveStrategySettings);
             ApplyAsDefaultCommand = new Cal2.Windows.Mvvm.DelegateCommand(SaveStrategySettingsAsDefault);
@@ -257,7 +257,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // The profile stores a single flag, so every after-test option except
                 // ReturnToRoomTemperature is saved as "continue controlling temperature". The
                 // exact option is kept only in the INI file and the task settings.
-                SubscribedTestSolution.TemperatureSolutionOtherProfile.IsContinueControlTemperatureAfterTaskStop = OperationAfterTestFinished != TemperatureCalStrategyOperationAfterTestFinished.ReturnToRoomTemperature;
+                SubscribedTestSolution.TemperatureSolutionOtherProfile.IsContinueControlTemperatureAfterTaskStop = OperationAfterTestFinished != TemperatureCalStrategyOperationAfterTestFinished.Stop;
                 // The XML is rebuilt only after the profile fields above are set, so that the
                 // serialized config carries the new values. Moving these two lines earlier would
                 // save the old values.
@@ -412,7 +412,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
             TemperatureCalStrategySaveDataMethod saveCollectedDataMethod;
             if (!Enum.TryParse(strSaveCollectedDataMethod, out saveCollectedDataMethod))
-                saveCollectedDataMethod = TemperatureCalStrategySaveDataMethod.ReceiveData;
+                saveCollectedDataMethod = TemperatureCalStrategySaveDataMethod.Directly;
             newSettings.SaveCollectedDataMethod = saveCollectedDataMethod;
             // 同步设备时间
             newSettings.IsCheckedTaskSync = strTaskSync == "1";
@@ -421,7 +421,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             //测试完成后操作
             TemperatureCalStrategyOperationAfterTestFinished operationAfterTestFinished;
             if (!Enum.TryParse(strOperationAfterTestFinished, out operationAfterTestFinished))
-                operationAfterTestFinished = TemperatureCalStrategyOperationAfterTestFinished.ReturnToRoomTemperature;
+                operationAfterTestFinished = TemperatureCalStrategyOperationAfterTestFinished.Stop;
             newSettings.OperationAfterTestFinished = operationAfterTestFinished;
 
             ushort countdownSeconds;
@@ -502,7 +502,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 TestProgramBase.ProgramStatus == TemperatureTestProgramStatus.WaittingCollectionDevice
                 || TestProgramBase.ProgramStatus == TemperatureTestProgramStatus.CollectingData
                )
-                CalStrategyStage = TemperatureCalStrategyStage.CalDataCollection;
+                CalStrategyStage = TemperatureCalStrategyStage.CollectingData;
         }
 
 

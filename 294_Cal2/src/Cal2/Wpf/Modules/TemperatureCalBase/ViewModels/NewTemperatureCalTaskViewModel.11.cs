@@ -47,7 +47,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         {
             var result = true;
             var info = new StringBuilder();
-            foreach (var testItemVM in this.TestItemList)
+            foreach (var testItemVM in this.TestItemViewModels)
             {
                 // A fresh task is filled from the screen's current values on each pass, so
                 // non-hysteresis items are refreshed against the latest input rather than the

@@ -322,7 +322,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             Task.CalProfile.PointDivisionMethod = Task.CalSetting.PointDivisionMethod;
             Task.CalProfile.EnabledExcludeDownTripLowerPoint = Task.CalSetting.EnabledExcludeDownTripLowerPoint;
             Task.CalProfile.EnabledExcludeDownTripUpperPoint = Task.CalSetting.EnabledExcludeDownTripUpperPoint;
-            var indicatorTestItem = TestItemViewModels.FirstOrDefault(t => t.TestItem.Type == TemperatureCalibrationItemType.TemperatureIndicatorTestItem);
+            var indicatorTestItem = TestItemViewModels.FirstOrDefault(t => t.TestItem.Type == TemperatureCalibrationItemType.Indicator);
             if (indicatorTestItem != null)
             {
                 indicatorTestItem.TestItem.Cycles = Task.CalSetting.NumberOfDataAcquistion;
@@ -337,7 +337,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // group count is forced to 0 whatever the setting holds.
                 indicatorTestItem.TestItem.DownTripGroups = Task.CalSetting.PointDivisionMethod == CalibrationPointDivisionMethod.OneWay ? 0 : Task.CalSetting.DownTripTestGroupsOfIndicatorItem;
             }
-            var switchTestItem = TestItemViewModels.FirstOrDefault(t => t.TestItem.Type == TemperatureCalibrationItemType.TemperatureSwitchTestItem);
+            var switchTestItem = TestItemViewModels.FirstOrDefault(t => t.TestItem.Type == TemperatureCalibrationItemType.Switch);
             if (switchTestItem != null)
             {
                 switchTestItem.TestItem.Cycles = Task.CalSetting.NumberOfSwitchDataAcquistion;
@@ -404,7 +404,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 // Only runs for the Symmetric division method. Assumes an indicator test item
                 // exists with non-null Points; FirstOrDefault returning null would throw here.
-                calPointInfoList = new ObservableCollection<GeneralTemperatureTaskCalPointInfo>(TestItemViewModels.FirstOrDefault(t => t.TestItem.Type == TemperatureCalibrationItemType.TemperatureIndicatorTestItem).TestItem.Points.OrderBy((cpInfo) =>
+                calPointInfoList = new ObservableCollection<GeneralTemperatureTaskCalPointInfo>(TestItemViewModels.FirstOrDefault(t => t.TestItem.Type == TemperatureCalibrationItemType.Indicator).TestItem.Points.OrderBy((cpInfo) =>
                    {
                        double parsedData;
                        // Set points that don't parse as numbers get double.MinValue, so they sort
@@ -418,7 +418,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
             else
             {
-                calPointInfoList = TestItemViewModels.FirstOrDefault(t => t.TestItem.Type == TemperatureCalibrationItemType.TemperatureIndicatorTestItem).TestItem.Points;
+                calPointInfoList = TestItemViewModels.FirstOrDefault(t => t.TestItem.Type == TemperatureCalibrationItemType.Indicator).TestItem.Points;
             }
             // The first point in order follows the lower-point exclusion flag and the last follows
             // the upper one. Every middle point is reset to false, so old flags never survive. A

@@ -274,13 +274,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
             TestItemOfChannelCollectDifference = new TemperatureCalibrationItemViewModel(channelCollectDifferenceItem, 6);
             //因传送信号需求添加多一个测试类型，分别命名为传送指示仪和现场指示仪，个数等其他属性相同
-            TemperatureCalibrationItem teletransmissionSignalItem = Task.CalProfile.GetTestItem(TemperatureCalibrationItemType.TeletransmissionSignalIndicator);
+            TemperatureCalibrationItem teletransmissionSignalItem = Task.CalProfile.GetTestItem(TemperatureCalibrationItemType.TeletransmissionSignal);
             if (teletransmissionSignalItem == null)
             {
                 // This item reuses the indicator item class and only changes its Type. That is how
                 // it is told apart when points are looked up by Type in the DUT profile.
                 teletransmissionSignalItem = new TemperatureIndicatorCalibrationItem();
-                teletransmissionSignalItem.Type = TemperatureCalibrationItemType.TeletransmissionSignalIndicator;
+                teletransmissionSignalItem.Type = TemperatureCalibrationItemType.TeletransmissionSignal;
             }
             TestItemOfTeletransmissionSignal = new TemperatureCalibrationItemViewModel(teletransmissionSignalItem, 0);
 

@@ -102,7 +102,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             point = testItemVM.NewPoint(sourcePoint.SetPoint, this.SelectedSetPointUnit.Display);
                         }
 
-                        if (testItemVM.TestItem.Type == TemperatureCalibrationItemType.TemperatureSwitch)
+                        if (testItemVM.TestItem.Type == TemperatureCalibrationItemType.Switch)
                         {
                             var pointTargetSwitch = point as TemperatureSwitchCalPointInfo;
                             var pointSourceSwitch = sourcePoint as TemperatureSwitchCalPointInfo;

@@ -452,7 +452,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         {
             // The browser lists sensors or gauges according to the point's reference feature.
             DeviceType std = DeviceType.Unknown;
-            if (currCalPoint.ReferenceFeature == TemperatureReferenceFeature.TemperatureSensor)
+            if (currCalPoint.ReferenceFeature == TemperatureReferenceFeature.GeneralTemperatureSensor)
             {
                 std = DeviceType.TemperatureSensor;
             }
@@ -506,7 +506,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // With symmetric division each group gets an up run, and also a down run while
                     // its number is within DownTripGroups. For example, Groups = 3 and
                     // DownTripGroups = 2 gives down runs on groups 1 and 2 only.
-                    if (testItemViewModel.TestItem.Type == TemperatureCalibrationItemType.Accuracy && Task.CalProfile.PointDivisionMethod == Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric)
+                    if (testItemViewModel.TestItem.Type == TemperatureCalibrationItemType.Indicator && Task.CalProfile.PointDivisionMethod == Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric)
                     {
                         // The excluded end points never get a down run, whatever DownTripGroups
                         // is.
@@ -523,7 +523,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             cpInfo.TestGroupProgress.Add(new TestGroupProgress((byte)group, group <= testItemViewModel.TestItem.DownTripGroups));
                         }
                     }
-                    else if (testItemViewModel.TestItem.Type == TemperatureCalibrationItemType.Accuracy && Task.CalProfile.PointDivisionMethod == Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay)
+                    else if (testItemViewModel.TestItem.Type == TemperatureCalibrationItemType.Indicator && Task.CalProfile.PointDivisionMethod == Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay)
                     {
                         cpInfo.TestGroupProgress.Add(new TestGroupProgress((byte)group, false));
                     }

@@ -364,7 +364,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         continue;
 
                     //炉温均匀性校验暂不考虑
-                    if (item.TestItem.Type == TemperatureCalibrationItemType.FurnaceTemperatureUniformity)
+                    if (item.TestItem.Type == TemperatureCalibrationItemType.CalibrationFurnace)
                         continue;
 
                     // For a 巡回检测仪 type, the first enabled, non-uniformity item decides the result
@@ -390,7 +390,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             return false;
                         }
 
-                        if (item.TestItem.Type == TemperatureCalibrationItemType.TemperatureSwitch)
+                        if (item.TestItem.Type == TemperatureCalibrationItemType.Switch)
                         {
                             // A temperature-switch item is assumed to hold only
                             // TemperatureSwitchCalPointInfo points. Any other point type makes the

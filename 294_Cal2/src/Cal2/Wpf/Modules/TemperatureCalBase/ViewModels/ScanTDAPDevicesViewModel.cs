@@ -609,12 +609,12 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     {
                         (uutInfo as TemperatureTransmitterInfo).OutputSignal = new Signal() { Type = SignalType.Temperature };
                     }
-                    else if (dut.OutputType == TdapDataType.Current_4mA_20mA)
+                    else if (dut.OutputType == TdapDataType.Current)
                     {
                         (uutInfo as TemperatureTransmitterInfo).OutputSignal = new Signal()
                         { LRV = 4, URV = 20, Unit = "mA", Type = SignalType.ElectricSignal };
                     }
-                    else if (dut.OutputType == TdapDataType.Voltage_1V_5V)
+                    else if (dut.OutputType == TdapDataType.Voltage)
                     {
                         (uutInfo as TemperatureTransmitterInfo).OutputSignal = new Signal()
                         { LRV = 1, URV = 5, Unit = "V", Type = SignalType.ElectricSignal };

@@ -103,7 +103,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _SupportAutoReadingReference, value, () => SupportAutoReadingReference); }
         }
 
-        public StandardDeviceTestPanel(TemperatureTestProgramViewModelBase tpViewModel, LabDevice labDevice, DataAcquisitionChannelInfo channelInfo)
+        public StandardDeviceTestPanel(TemperatureTestProgramViewModelBase tpViewModel, LabDevice labDevice, DataAcquisitionChannelInfo channelInfo = null)
             : base(tpViewModel, channelInfo)
         {
             // Assigned after the base constructor, because the setter reads TestProgramVM for the

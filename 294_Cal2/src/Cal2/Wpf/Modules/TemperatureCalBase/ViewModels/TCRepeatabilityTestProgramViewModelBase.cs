@@ -64,14 +64,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         if (CurrentSetPoint.SubscribedTestSolution.CoolendProfile.IsSeniorCJCConfigModel)
                         {
                             /*高级的热电偶2型的设置为：冷端补偿温度和自由段热电偶都为内部，这时取冷端温度仪表的值返回显示和保存。*/
-                            if (dutPanel.ChannelInfo.ChannelProfile.SelectedCJCType.Type == CJCType.SeniorInternalCJC)
+                            if (dutPanel.ChannelInfo.ChannelProfile.SelectedCJCType.Type == CJCType.InnerCJC)
                             {
                                     (collectData as CollectionDataTC).CoolTempValue = CoolendTemperature;
                             }
                             /*否则取设置的冷端补偿温度返回显示和保存*/
                             else if (
                                 StandardTestDataPanel.ChannelInfo.ChannelProfile.SelectedCJCType.Type ==
-                                CJCType.SeniorConstCoolTemp)
+                                CJCType.FixCJC)
                             {
                                 (collectData as CollectionDataTC).CoolTempValue =
                                     CurrentSetPoint.SubscribedTestSolution.CoolendProfile.FixedCoolTemperature;
@@ -106,7 +106,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 {
                     collectData = new CollectionDataTC(dutPanel);
                     (collectData as CollectionDataTC).OriginalElectricalValue = lastElectricalValueObj as PhysicalQuantity;
-                    (collectData as CollectionDataTC).CoolTempValue = dutPanel.ChannelInfo.CJCType == CJCType.SeniorInternalCJC ? CoolendTemperature : CurrentSetPoint.SubscribedTestSolution.CoolendProfile.FixedCoolTemperature;
+                    (collectData as CollectionDataTC).CoolTempValue = dutPanel.ChannelInfo.CJCType == CJCType.InnerCJC ? CoolendTemperature : CurrentSetPoint.SubscribedTestSolution.CoolendProfile.FixedCoolTemperature;
                 }
             }
             if ((collectData is CollectionDataTC) && (collectData as CollectionDataTC).OriginalElectricalValue != null)
@@ -174,7 +174,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     {
                         // Developer mode only: the reference reading is the converter's EMF at the
                         // set point plus up to 0.0009 of noise.
-                        var tc = new STC_S_Converter(StandardTestDataPanel.Reference.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator(), 1e-07);
+                        var tc = new STC_S_Converter((STCTechnicalIndicator)StandardTestDataPanel.Reference.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator(), 1e-07);
                         data = new CollectionDataTC(
                             StandardTestDataPanel, currentCycle,
                             PhysicalQuantity.CreateRightInstance(
@@ -263,7 +263,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     if (StandardTestDataPanel.IsTC)
                     {
 
-                        var tc = new STC_S_Converter(StandardTestDataPanel.Reference.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator(), 1e-07);
+                        var tc = new STC_S_Converter((STCTechnicalIndicator)StandardTestDataPanel.Reference.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator(), 1e-07);
                         data = new CollectionDataTC(
                             StandardTestDataPanel, currentCycle,
                             PhysicalQuantity.CreateRightInstance(

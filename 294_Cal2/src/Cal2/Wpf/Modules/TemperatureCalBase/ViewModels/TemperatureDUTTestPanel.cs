@@ -386,7 +386,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             set { SetPropertyValue(ref _PanelWith, value, () => PanelWith); }
         }
         #endregion
-        public TemperatureDUTTestPanel(TemperatureUUTInfo uut, TemperatureTestProgramViewModelBase tpViewModel, TestDataType tdType, DataAcquisitionChannelInfo channelInfo)
+        public TemperatureDUTTestPanel(TemperatureUUTInfo uut, TemperatureTestProgramViewModelBase tpViewModel, TestDataType tdType, DataAcquisitionChannelInfo channelInfo = null)
             : base(tpViewModel, channelInfo)
         {
             TestPanelClickCommand = new DelegateCommand(EditUUTInfo);
@@ -422,7 +422,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // The reflected type needs a constructor taking (UUT info, profile,
                     // calibration item list) in that order. A type that is not TemperatureTestData
                     // leaves TestData null.
-                    TestData = Activator.CreateInstance(tpViewModel.TestDataReflectionType, new[] { UUTInfo, CalTask.CalProfile, CalTask.CalConfiguration.CalibrationItemList }) as TemperatureTestData;
+                    TestData = Activator.CreateInstance(tpViewModel.TestDataReflectionType, new object[] { UUTInfo, CalTask.CalProfile, CalTask.CalConfiguration.CalibrationItemList }) as TemperatureTestData;
                 }
             }
             else

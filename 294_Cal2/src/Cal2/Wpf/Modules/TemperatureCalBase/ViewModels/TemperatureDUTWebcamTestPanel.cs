@@ -157,7 +157,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         #endregion
 
         public TemperatureDUTWebcamTestPanel(TemperatureUUTInfo uut, TemperatureTestProgramViewModelBase tpViewModel,
-            TestDataType tdType, Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionChannelInfo channelInfo)
+            TestDataType tdType, Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionChannelInfo channelInfo = null)
             : base(uut, tpViewModel, tdType,channelInfo)
         {
             OpenRecognizerConfigCommand = new DelegateCommand(OpenRecognizerConfig);

@@ -409,7 +409,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
             this._TaskProgramViewModel = taskViewModel;
             CalibrationTask = taskViewModel.CalibrationTask;
-            TemperatureCalibrationItem SwitchItem = CalibrationTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.Temperature);
+            TemperatureCalibrationItem SwitchItem = CalibrationTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.Switch);
 
             SubscribedTestSolution = subscribedTestSolution;
             Title = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_BOARDSETTINGS") + " - " + subscribedTestSolution.Name;
@@ -441,7 +441,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             UUTList = new ObservableCollection<EndInfoBase>();
             if (CalibrationTask.UUTList != null && CalibrationTask.UUTList.Count > 0)
             {
-                TemperatureCalibrationItem SwitchItem = CalibrationTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.Temperature);
+                TemperatureCalibrationItem SwitchItem = CalibrationTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.Switch);
                 TemperatureCalibrationItem DUTItem = CalibrationTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.THMetrology);
 
                 foreach (TemperatureUUTInfo UUTInfo in CalibrationTask.UUTList)
@@ -963,7 +963,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 if (SubscribedTestSolution.CoolendProfile.IsSeniorCJCConfigModel)
                 {
                     if (!item.ChannelInfo.HasAutoColdJunctionCompensation
-                        && item.SelectedCJCType.Type == CJCType.CJC_AUTO)
+                        && item.SelectedCJCType.Type == CJCType.InnerCJC)
                         numbers.Add(item.ChannelInfo.Description);
                 }
                 else if (SubscribedTestSolution.CoolendProfile.EnabledAutoInnerCoolend)

@@ -76,7 +76,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         public bool IsSwitchItem
         {
-            get { return (CurrentCalibrationItem != null && CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Gear); }
+            get { return (CurrentCalibrationItem != null && CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Switch); }
         }
 
         private GeneralTemperatureTaskCalPointInfo _CurrentSetPoint;

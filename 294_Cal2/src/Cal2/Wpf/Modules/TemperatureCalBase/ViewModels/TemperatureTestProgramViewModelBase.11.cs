@@ -322,7 +322,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // In sharing mode the displayed temperature comes from the reference;
                     // otherwise it comes from the sensor. GetPresentTemperature branches on this
                     // value.
-                    CurrentTemperatureDataSource = this._EnabledDeviceSharingMode ? TemperatureDataSource.Reference : TemperatureDataSource.Sensor;
+                    CurrentTemperatureDataSource = this._EnabledDeviceSharingMode ? TemperatureDataSource.Reference : TemperatureDataSource.Reference;
                     if (!SetCurrentSetPointControlParameter())
                         break;
 
@@ -410,7 +410,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     this.CurrentPointCalibrateProcess = SetPointCalibrateProcess.IsTemperatureControllerSeized;
                     this.ReallySetTempearture = temperature.ToString();
                     this.ControllerSetTemperature = temperature;
-                    CurrentTemperatureDataSource = this._EnabledDeviceSharingMode ? TemperatureDataSource.Reference : TemperatureDataSource.Sensor;
+                    CurrentTemperatureDataSource = this._EnabledDeviceSharingMode ? TemperatureDataSource.Reference : TemperatureDataSource.Reference;
                     IsControllingTemperature = true;
                     do
                     {
@@ -591,13 +591,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                     CurrentTemperature = ControllerMeasureTemperature;
                                 
                                 IsControllingOfTemperatureController = 
-                                    (temperatureValue.ControlState == ControllingTemperatureState.HeatingRateCollecting ||
-                                    temperatureValue.ControlState == ControllingTemperatureState.KeepTemperatureCollectiong ||
+                                    (temperatureValue.ControlState == ControllingTemperatureState.ConstantSlewrate ||
+                                    temperatureValue.ControlState == ControllingTemperatureState.Keeping ||
                                     temperatureValue.ControlState == ControllingTemperatureState.Controlling);
                                 
                             }
                             //获取标准温度
-                            if (CurrentTemperatureDataSource == TemperatureDataSource.Sensor)
+                            if (CurrentTemperatureDataSource == TemperatureDataSource.Reference)
                             {
                                 // The standard is not read while a collection phase owns the
                                 // instruments; see StopAddChartPoint.
@@ -716,7 +716,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 return;
             // Deviation is measured against the bound point temperature, e.g. 100.12 - 100.00 =
             // 0.12.
-            if (CurrentTemperatureDataSource == TemperatureDataSource.Sensor || !StandardTestDataPanel.IsNeedConfigChannel)
+            if (CurrentTemperatureDataSource == TemperatureDataSource.Reference || !StandardTestDataPanel.IsNeedConfigChannel)
             {
                 //当前偏差
                 if (CurrentTemperature != null && !CurrentTemperature.IsEmpty())

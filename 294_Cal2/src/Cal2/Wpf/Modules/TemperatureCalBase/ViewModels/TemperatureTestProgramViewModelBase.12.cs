@@ -63,7 +63,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         {
             if (EnabledStateTime)
             {
-                if (ProgramStatus == Modules.TestProgramBase.TemperatureTestProgramStatus.KeepTemperature)
+                if (ProgramStatus == Modules.TemperatureCalBase.TemperatureTestProgramStatus.KeepTemperature)
                 {
                     // Counts down the heat-soak from HeatPreservationTimeSpan. The expand span
                     // adds time back. With 10 min soak, 4 min gone and 3 min expand, 9 min remain.
@@ -92,7 +92,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
                     HeatPreservationCountdown = StateTimeSpan;
                 }
-                else if (ProgramStatus == Modules.TestProgramBase.TemperatureTestProgramStatus.WaiteTimeBeforeReading)
+                else if (ProgramStatus == Modules.TemperatureCalBase.TemperatureTestProgramStatus.WaiteTimeBeforeReading)
                 {
                     // The wait before a reading reuses HeatPreservationTimeSpan as its length and
                     // takes no expand span. It only caps the value at the full length, which

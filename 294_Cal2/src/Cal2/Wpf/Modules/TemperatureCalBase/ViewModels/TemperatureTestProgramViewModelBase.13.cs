@@ -98,6 +98,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
 
 
+        /// <summary>
+        /// Names of the two collect steps of an indicator point, as SinglePointCollectProcessMethodOfIndicator
+        /// gives them to IndicatorCollectDataProcess.
+        /// </summary>
+        protected const string AUTO_COLLECT_DATA_PROCESS_OF_INDICATOR = "AutoCollectDataProcessOfIndicator";
+        protected const string MANUAL_COLLECT_DATA_PROCESS_OF_INDICATOR = "ManualCollectDataProcessOfIndicator";
+
         public virtual string SinglePointCollectProcessMethodOfIndicator
         {
             get { return ""; }
@@ -837,9 +844,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         /// <summary>
         /// Compares the reference with the set point against AllowableControlDeviation. Developer
         /// mode always passes. isReleaseMeter releases the shared device after each reference
-        /// reading and locks it again before a retry.
+        /// reading and locks it again before a retry; by default the device stays locked.
         /// </summary>
-        public bool IsWithinAllowableControlDeviation(Temperature setPoint, bool isReleaseMeter)
+        public bool IsWithinAllowableControlDeviation(Temperature setPoint, bool isReleaseMeter = false)
         {
             bool rst;
 
@@ -886,7 +893,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     }
 
                     //如果温度源为外部温度源
-                    if (CurrentTemperatureDataSource != TemperatureDataSource.Sensor)
+                    if (CurrentTemperatureDataSource != TemperatureDataSource.Reference)
                     {
                         if (!StandardTestDataPanel.IsNeedConfigChannel)
                         {
@@ -974,7 +981,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             // Only a Sensor reference is retried: up to three more readings, four
                             // in all. Any other reference fails on the first reading out of
                             // tolerance.
-                            if (delayIndex >= 3 || this.StandardTestDataPanel.ReferenceFeature != TemperatureReferenceFeature.Sensor)
+                            if (delayIndex >= 3 || this.StandardTestDataPanel.ReferenceFeature != TemperatureReferenceFeature.GeneralTemperatureSensor)
                             {
                                 rst = false;
                                 break;

@@ -53,7 +53,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // When the multiplex switch supports current commutation, the current
                     // direction is set to positive before any reading.
                     if ((WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation) != null && (WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation).IsSupportCurrentCommutationCommand)
-                        (WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation).CurrentCommunicate(DirectionOfCurrent.Postive);
+                        (WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation).CurrentCommunicate(DirectionOfCurrent.Positive);
                 }
                 SetStandartPanelValueWhenNotSupportAutoReadingReference();
                 while (true)
@@ -591,7 +591,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 if (HasCommunicationCapability(WorkingMultiplexChannelSwitch))
                 {
                     if ((WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation) != null && (WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation).IsSupportCurrentCommutationCommand)
-                        (WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation).CurrentCommunicate(DirectionOfCurrent.Postive);
+                        (WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation).CurrentCommunicate(DirectionOfCurrent.Positive);
                 }
                 SetStandartPanelValueWhenNotSupportAutoReadingReference();
                 while (true)
@@ -752,7 +752,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 if (HasCommunicationCapability(WorkingMultiplexChannelSwitch))
                 {
                     if ((WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation) != null && (WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation).IsSupportCurrentCommutationCommand)
-                        (WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation).CurrentCommunicate(DirectionOfCurrent.Postive);
+                        (WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation).CurrentCommunicate(DirectionOfCurrent.Positive);
                 }
                 SetStandartPanelValueWhenNotSupportAutoReadingReference();
 

@@ -237,7 +237,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         #region 添加每次实际温度到图表
                         // Chart points are added only on falling cycles, and only when the
                         // reference device is the temperature source.
-                        if (CurrentTemperatureDataSource == TemperatureDataSource.ReferenceDevice)
+                        if (CurrentTemperatureDataSource == TemperatureDataSource.Reference)
                             AddChartPoint();
                         #endregion
                     }
@@ -461,7 +461,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                             RefTemperatureString = StandardTemperature.ToString(ControllerDisplayDecimals),
                                             ControlDeviationString = (StandardTemperature - point.BindingCalPointTemperature).ToString(ControllerDisplayDecimals),
                                             ToleranceOfControlDeviationString = "±" + CurrentCalibrationParameter.AllowableControlDeviation,
-                                            Value = needControlTemp.Value.RoundDouble(ControllerDisplayDecimals),
+                                            Value = Selbera.ACal.Dto.Base.Rounds.DecimalDigitsRound.RoundDouble(needControlTemp.Value, ControllerDisplayDecimals),
                                             Unit = needControlTemp.Unit.Display,
                                             Decimals = ControllerDisplayDecimals
                                         };

@@ -358,7 +358,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
           //May should check whether set point data has accept then decided if save it.
           if (this.CalibrationTask.CalStrategySettings == null ||
-            this.CalibrationTask.CalStrategySettings.SaveCollectedDataMethod == TemperatureCalStrategySaveDataMethod.Automatically)
+            this.CalibrationTask.CalStrategySettings.SaveCollectedDataMethod == TemperatureCalStrategySaveDataMethod.Directly)
           {
             //Auto save if every thing is OK.
             if (this.SaveCurrentPointData() && this.RefreshCalPointStatus())
@@ -384,7 +384,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             // CalStrategySettings is non-null in this branch because the null case took the
             // automatic path above.
             if (this.CalibrationTask.CalStrategySettings.SaveCollectedDataMethod ==
-              TemperatureCalStrategySaveDataMethod.AskAfterSuccess)
+              TemperatureCalStrategySaveDataMethod.ValidateIncompleteDataManually)
             {
               //No exception collect data can be auto finished.
               this.IsStartCollectDataFinishedCountDown = !hasException;
@@ -395,7 +395,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
               }
             }
             else if (this.CalibrationTask.CalStrategySettings.SaveCollectedDataMethod ==
-                TemperatureCalStrategySaveDataMethod.AskAfterSuccessOrPass)
+                TemperatureCalStrategySaveDataMethod.ValidateUnqualifiedManually)
             {
               //No exception and one of the calibration result pass then auto finish collect data.
               bool hasPassResult = this.DUTTestPanelList.Any(t => t.CurrentSetPointData?.Passed == false);
@@ -410,13 +410,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
               }
             }
             else if (this.CalibrationTask.CalStrategySettings.SaveCollectedDataMethod ==
-                TemperatureCalStrategySaveDataMethod.AskEveryPoint)
+                TemperatureCalStrategySaveDataMethod.Countdown)
             {
               //One point no restriction.
               this.IsStartCollectDataFinishedCountDown = true;
             }
             else if (this.CalibrationTask.CalStrategySettings.SaveCollectedDataMethod ==
-                     TemperatureCalStrategySaveDataMethod.AskEveryPointWithVoice)
+                     TemperatureCalStrategySaveDataMethod.Manually)
             {
               this.CollectFinishedVoiceBroadcast();
             }

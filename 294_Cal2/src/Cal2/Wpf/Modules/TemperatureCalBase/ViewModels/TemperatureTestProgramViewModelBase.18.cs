@@ -40,7 +40,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 }
 
                 var cr = dutPanel.CalRecord;
-                cr.DataSource = CalRecordDataSource.ThisComputer;
+                cr.DataSource = CalRecordDataSource.TestProgram;
                 cr.UUTConfiguration = CalibrationTask.CalConfiguration;
                 cr.UUTInfo = dutPanel.UUTInfo;
                 // These defaults are applied only the first time CalibrationInfo is created. A
@@ -229,7 +229,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     }
                     else
                     {
-                        spData.ReferenceType = TSetPointReferenceType.Electricity;
+                        spData.ReferenceType = TSetPointReferenceType.OtherTemperatureSensor;
                     }
                 }
                 else if (StandardTestDataPanel.ReferenceFeature == TemperatureReferenceFeature.Block)

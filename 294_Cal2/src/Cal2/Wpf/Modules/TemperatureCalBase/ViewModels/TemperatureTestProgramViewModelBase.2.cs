@@ -91,9 +91,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // once. This return comes before the missing-channel result and the occupancy
                 // check.
                 if (StdTestPanelList.Any(
-                    t => t.IsTC && t.ChannelInfo != null && !t.ChannelInfo.HasAutoColdJunctionCompensation && t.ChannelInfo.CJCType == CJCType.AutoCJCCompensation) ||
+                    t => t.IsTC && t.ChannelInfo != null && !t.ChannelInfo.HasAutoColdJunctionCompensation && t.ChannelInfo.CJCType == CJCType.InnerCJC) ||
                     DUTTestPanelList.Any(
-                            t => t.UUTInfo is TCInfo && t.ChannelInfo != null && !t.ChannelInfo.HasAutoColdJunctionCompensation && t.ChannelInfo.CJCType == CJCType.AutoCJCCompensation))
+                            t => t.UUTInfo is TCInfo && t.ChannelInfo != null && !t.ChannelInfo.HasAutoColdJunctionCompensation && t.ChannelInfo.CJCType == CJCType.InnerCJC))
                 {
                     return false;
                 }

@@ -352,7 +352,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         do
                         {
 
-                            result_data = (collector as IReadingMultiChannelData).GetChannelData(channelInfo, ref analysis);
+                            result_data = (collector as IReadingMultiChannelData).GetChannelData(channelInfo, out analysis);
 
                             if (!IsContinueRunningTask())
                                 return null;
@@ -441,7 +441,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         // The guard tests IReadingMultiChannelData but the call casts to
                         // IParallelReadingMultiChannelData, so a collector needs both interfaces
                         // for this cast to give a usable instance.
-                        result_datas = (collector as IParallelReadingMultiChannelData).GetReferencesData(channelInfos, ref analysis);
+                        result_datas = (collector as IParallelReadingMultiChannelData).GetReferencesData(channelInfos, out analysis);
 
                         if (!IsContinueRunningTask())
                             return null;
@@ -706,7 +706,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     {
                         (WorkingMultiplexChannelSwitch.CommInstance
                             as ICurrentCommutation)
-                                .CurrentCommunicate(DirectionOfCurrent.invert);
+                                .CurrentCommunicate(DirectionOfCurrent.Negative);
                     }
                 }
             }

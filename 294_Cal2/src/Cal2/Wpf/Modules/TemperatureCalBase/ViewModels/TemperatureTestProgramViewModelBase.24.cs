@@ -99,12 +99,12 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         // sensor's TtoE conversion.
                         ctrtd.ElectricalValue =
                             PhysicalQuantity.CreateRightInstance(
-                                ti.GetReferenceSensorConversion().TtoE(StandardTemperature),
+                                TSensorConverterHelper.GetReferenceSensorConversion(ti).TtoE(StandardTemperature),
                                 Unit.Parse(CurrentSetPoint.Unit));
                         ctrtd.TemperatureValue = StandardTemperature;
                         cd = ctrtd;
                     }
-                    else if (StandardTestDataPanel.ReferenceFeature == TemperatureReferenceFeature.GaugeTemperature)
+                    else if (StandardTestDataPanel.ReferenceFeature == TemperatureReferenceFeature.TemperatureGauge)
                     {
                         var ctrtd = new CollectionDataBase(StandardTestDataPanel);
                         ctrtd.TemperatureValue = StandardTemperature;
@@ -116,7 +116,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         ctrtc.TemperatureValue = StandardTemperature;
                         ctrtc.OriginalElectricalValue =
                         PhysicalQuantity.CreateRightInstance(
-                                ti.GetReferenceSensorConversion().TtoE(StandardTemperature),
+                                TSensorConverterHelper.GetReferenceSensorConversion(ti).TtoE(StandardTemperature),
                                 Unit.Parse(CurrentSetPoint.Unit));
                         // The simulated thermocouple reading uses the current CoolendTemperature
                         // as its cold-junction value, which may be null.
@@ -183,7 +183,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             // The resistance is converted to ohms before EtoT, so the conversion
                             // always receives ohms whatever unit the channel reports.
                             cd.TemperatureValue =
-                                ti.GetReferenceSensorConversion().EtoT(
+                                TSensorConverterHelper.GetReferenceSensorConversion(ti).EtoT(
                                     dac.ChannelData.ToOtherUnit(ResistanceUnit.Ohm).Value,
                                     CurrentSetPoint.BindingCalPointTemperature.Unit);
                             StandardTemperature = cd.TemperatureValue as Temperature;
@@ -193,7 +193,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             cd = new CollectionDataTC(StandardTestDataPanel);
                             ((CollectionDataTC) cd).OriginalElectricalValue = dac.ChannelData;
                             ((CollectionDataTC) cd).CoolTempValue = dac.CJCTemperature;
-                            TCConverterBase cvt = ti.GetReferenceSensorConversion() as TCConverterBase;
+                            TCConverterBase cvt = TSensorConverterHelper.GetReferenceSensorConversion(ti) as TCConverterBase;
                             // The cold-junction temperature is first converted to the calibration
                             // point's unit, so EtoT gets both temperatures in the same unit.
                             cd.TemperatureValue = cvt.EtoT(
@@ -205,7 +205,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         }
                         StandardTestDataPanel.TestPanelData = cd;
                     }
-                    else if (StandardTestDataPanel.ReferenceFeature == TemperatureReferenceFeature.GaugeTemperature)
+                    else if (StandardTestDataPanel.ReferenceFeature == TemperatureReferenceFeature.TemperatureGauge)
                     {
                         if (CurrentPointCalibrateProcess == SetPointCalibrateProcess.CollectingData ||
                             CurrentPointCalibrateProcess == SetPointCalibrateProcess.ForceCollectingData)
@@ -361,10 +361,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                     cd = new CollectionDataTC(StandardTestDataPanel);
                                     ((CollectionDataTC)cd).OriginalElectricalValue = measuredValue;
                                     ((CollectionDataTC)cd).CoolTempValue =
-                                        StandardTestDataPanel.ChannelInfo.CJCType == CJCType.Auto_
+                                        StandardTestDataPanel.ChannelInfo.CJCType == CJCType.InnerCJC
                                             ? CoolendTemperature
                                             : CurrentSetPoint.SubscribedTestSolution.CoolendProfile.FixedCoolTemperature;
-                                    cd.TemperatureValue = ti.GetReferenceSensorTemperature(measuredValue,((CollectionDataTC)cd).CoolTempValue, CurrentSetPoint.BindingCalPointTemperature.Unit);
+                                    cd.TemperatureValue = TSensorConverterHelper.GetReferenceSensorTemperature(ti, measuredValue,((CollectionDataTC)cd).CoolTempValue, CurrentSetPoint.BindingCalPointTemperature.Unit);
                                     StandardTemperature = cd.TemperatureValue as Temperature;
                                 }
                                 else if (StandardTestDataPanel.IsRTD)
@@ -409,10 +409,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                         return null;
                                     cd = new CollectionDataBase(StandardTestDataPanel);
                                     TSensorConverterBase cvt =
-                                        ti.GetReferenceSensorConversion();
+                                        TSensorConverterHelper.GetReferenceSensorConversion(ti);
                                     cd.ElectricalValue = measuredValue;
                                     cd.TemperatureValue = cd.TemperatureValue =
-                                        ti.GetReferenceSensorTemperature(cd.ElectricalValue, CurrentSetPoint.BindingCalPointTemperature.Unit);
+                                        TSensorConverterHelper.GetReferenceSensorTemperature(ti, cd.ElectricalValue, CurrentSetPoint.BindingCalPointTemperature.Unit);
 
                                     StandardTemperature = cd.TemperatureValue as Temperature;
                                 }
@@ -432,7 +432,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 {
                     if (StandardTestDataPanel.IsTC)
                     {
-                        TSensorConverterBase cvt = ti.GetReferenceSensorConversion();
+                        TSensorConverterBase cvt = TSensorConverterHelper.GetReferenceSensorConversion(ti);
                         if (cvt != null)
                         {
                             // The general STC view shows the raw electrical value. Other views add
@@ -524,12 +524,12 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     if (CurrentSetPoint.SubscribedTestSolution.CoolendProfile.IsSeniorCJCConfigModel)
                     {
                         if (standardTestDataPanel.ChannelInfo.ChannelProfile.SelectedCJCType.Type ==
-                            CJCType.Auto_)
+                            CJCType.InnerCJC)
                         {
                             ((CollectionDataTC)cd).CoolTempValue = CoolendTemperature;
                         }
                         else if (standardTestDataPanel.ChannelInfo.ChannelProfile.SelectedCJCType.Type ==
-                            CJCType.CTP_)
+                            CJCType.FixCJC)
                         {
                             ((CollectionDataTC)cd).CoolTempValue = CurrentSetPoint.SubscribedTestSolution.
                                 CoolendProfile.FixedCoolTemperature;
@@ -571,7 +571,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 }
                 else
                 {
-                    cd.TemperatureValue = ti.GetReferenceSensorTemperature(dac.ChannelData,((CollectionDataTC)cd).CoolTempValue, CurrentSetPoint.BindingCalPointTemperature.Unit);
+                    cd.TemperatureValue = TSensorConverterHelper.GetReferenceSensorTemperature(ti, dac.ChannelData,((CollectionDataTC)cd).CoolTempValue, CurrentSetPoint.BindingCalPointTemperature.Unit);
                     standardTestDataPanel.TestPanelData = cd;
                     if (standardTestDataPanel.ChannelInfo.ChannelNumber == StandardTestDataPanel.ChannelInfo.ChannelNumber)
                         StandardTemperature = cd.TemperatureValue as Temperature;
@@ -581,7 +581,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 cd = new CollectionDataRTD(standardTestDataPanel);
                 cd.ElectricalValue = dac.ChannelData.ToOtherUnit(ResistanceUnit.Ohm);
-                cd.TemperatureValue = ti.GetReferenceSensorTemperature(dac.ChannelData, CurrentSetPoint.BindingCalPointTemperature.Unit);
+                cd.TemperatureValue = TSensorConverterHelper.GetReferenceSensorTemperature(ti, dac.ChannelData, CurrentSetPoint.BindingCalPointTemperature.Unit);
                 standardTestDataPanel.TestPanelData = cd;
                 if (standardTestDataPanel.ChannelInfo.ChannelNumber == StandardTestDataPanel.ChannelInfo.ChannelNumber)
                     StandardTemperature = cd.TemperatureValue as Temperature;

@@ -36,8 +36,6 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Device.Base.Communications;
 using Cal2.Wpf.Business.Base;
-using Selbera.Comm.Common.ServiceFramework.ESAM;
-using Selbera.Comm.Common.Caches;
 using Cal2.Windows.Interfaces;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
@@ -214,7 +212,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         string _CoolendTemperatureString = "---";
 
-        TemperatureDataSource _CurrentTemperatureDataSource = TemperatureDataSource.StandardDeviceA;
+        TemperatureDataSource _CurrentTemperatureDataSource = TemperatureDataSource.Reference;
 
         bool _EnabledDeviceSharingMode = true;
 

@@ -368,6 +368,12 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             return channelInfos;
         }
 
+        /// <summary>
+        /// The channels of the cascade box, gathered by GetCascadeBoxChannelsInfo and handed to the
+        /// cascade switch for its profile and scans.
+        /// </summary>
+        public List<DataAcquisitionChannelInfo> SwitchCascadeChannelsInfo { get; private set; }
+
         public List<DataAcquisitionChannelInfo> GetCascadeBoxChannelsInfo()
         {
             DataAcquisitionChannelInfo channelInfo;

@@ -36,7 +36,6 @@ using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.UUT.Views;
 using Cal2.Util;
 using Cal2.Wpf.Modules.TestSolutions.ViewModels;
-using Selbera.Comm.Common.Exceptions;
 using Cal2.Device.Interfaces;
 using System.Diagnostics;
 
@@ -52,7 +51,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 // The task is reloaded with its workbook and configuration so the edit dialog
                 // works on a copy, not on the live CalibrationTask.
-                var calTask = CalibrationTaskDataDAO.GetTaskByID(CalibrationTask.TaskID, canGetWorkBook: true, canGetCalConfiguration: true);
+                var calTask = CalibrationTaskDataDAO.GetTaskByID(CalibrationTask.TaskID, loadTestSolutionConfig: true, loadDUTRecords: true);
                 var viewModel = new NewTemperatureCalTaskViewModel(calTask, false, IsContinueRunningTask(), IsCollectProgram());
                 var result = ShowSubWindow(_uiVisualizer, "Cal2UINewTemperatureCalTaskView", viewModel);
 
@@ -67,8 +66,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         // over from the old object because the reload replaces CalibrationTask.
                         ReleaseSharingDevice();
                         var newTask = CalibrationTaskDataDAO.GetTaskByID(CalibrationTask.TaskID,
-                                                                      canGetWorkBook: true,
-                                                                      canGetCalConfiguration: true);
+                                                                      loadTestSolutionConfig: true,
+                                                                      loadDUTRecords: true);
                         // ChannelConfigInfo is captured before CalibrationTask is replaced.
                         // Reading it afterwards would give the reloaded task's value instead of
                         // the current one.
@@ -81,7 +80,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     }
                     else
                     {
-                        var newTask = CalibrationTaskDataDAO.GetTaskByID(CalibrationTask.TaskID, canGetWorkBook: true, canGetCalConfiguration: true);
+                        var newTask = CalibrationTaskDataDAO.GetTaskByID(CalibrationTask.TaskID, loadTestSolutionConfig: true, loadDUTRecords: true);
 
                         // Reuses the channel profile of the current set point's subscribed
                         // solution on the multiplexer switch this program works on, so a live task

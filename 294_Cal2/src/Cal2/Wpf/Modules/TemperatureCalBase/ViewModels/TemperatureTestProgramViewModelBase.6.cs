@@ -274,7 +274,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                                 labdevice.UpdateTemperatureSensorInfo(sensorInfo);
                                             }
                                             LabDeviceDAO.Save(labdevice);
-                                            this.StandardTestDataPanel.ReferenceFeature = TemperatureReferenceFeature.ExternalSensor;
+                                            this.StandardTestDataPanel.ReferenceFeature = TemperatureReferenceFeature.ExternalReferenceTemperatureSensor;
                                             this.StandardTestDataPanel.IsNeedConfigChannel = false;
                                             this.StandardTestDataPanel.SupportAutoReadingReference = true;
                                             // The external sensor becomes the reference of both
@@ -297,7 +297,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // This is checked on the panel's feature rather than on the device interface.
                     // A feature set by an earlier set point still leads to the reference being
                     // detected and added here.
-                    if (this.StandardTestDataPanel.ReferenceFeature == TemperatureReferenceFeature.ExternalSensor)
+                    if (this.StandardTestDataPanel.ReferenceFeature == TemperatureReferenceFeature.ExternalReferenceTemperatureSensor)
                     {
                         this.WorkingTemperatureReference.LabDeviceInfo = this.DetectAndAddReference(this.WorkingTemperatureReference);
                         this.StandardTestDataPanel.SupportAutoReadingReference = true;
@@ -308,7 +308,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     }
                     else if (gauge != null)
                     {
-                        this.StandardTestDataPanel.ReferenceFeature = TemperatureReferenceFeature.Gauge;
+                        this.StandardTestDataPanel.ReferenceFeature = TemperatureReferenceFeature.TemperatureGauge;
                         this.StandardTestDataPanel.IsNeedConfigChannel = false; 
 
                         if (this.IsShowSecondReference)
@@ -549,14 +549,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             }
                             else
                             {
-                                StandardTestDataPanel.ReferenceFeature = TemperatureReferenceFeature.InternalSensor;
+                                StandardTestDataPanel.ReferenceFeature = TemperatureReferenceFeature.GeneralTemperatureSensor;
                                 StandardTestDataPanel.IsNeedConfigChannel = true; 
                                 StandardTestDataPanel.SupportAutoReadingReference = true;
                             }
                         }
                         else if (gauge != null)
                         {
-                            StandardTestDataPanel.ReferenceFeature = TemperatureReferenceFeature.Gauge;
+                            StandardTestDataPanel.ReferenceFeature = TemperatureReferenceFeature.TemperatureGauge;
                             // A virtual gauge is not read automatically.
                             StandardTestDataPanel.SupportAutoReadingReference = !WorkingTemperatureReference.CommInstance.IsVirtualed;
                         }
@@ -611,7 +611,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 LabDevice item = labDevices[i];
                 StandardDeviceTestPanel stdPanel = new StandardDeviceTestPanel(this, item);
-                stdPanel.ReferenceFeature = TemperatureReferenceFeature.InternalSensor;
+                stdPanel.ReferenceFeature = TemperatureReferenceFeature.GeneralTemperatureSensor;
                 stdPanel.IsNeedConfigChannel = true;
                 DispatcherInvoke(new Action(() =>
                 {

@@ -42,7 +42,6 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.Wpf.ModuleBase.Localization;
 using ACalAPIService.DtoConverters;
 using Selbera.ACal.Dto;
-using Selbera.Common.Utility;
 using Selbera.DynamicDataDisplay;
 using Cal2.DomainModel.TestConfiguration;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
@@ -493,7 +492,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         /// <param name="calProType"></param>
         /// <param name="message"></param>
         /// <param name="remark"></param>
-        public void AddProcessRecordInfo(CalProcessStateType calProType, string message, string remark, bool verifyTime, double intervalTime = 60)
+        public void AddProcessRecordInfo(CalProcessStateType calProType, string message, string remark = "", bool verifyTime = false, double intervalTime = 60)
         {
             if (verifyTime)
             {

@@ -62,7 +62,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         // The cast holds only for switch items, whose set point is expected to be
                         // a TemperatureSwitchCalPointInfo; any other set point type throws and is
                         // swallowed by the catch below.
-                        if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.SwitchCalibrationItem)
+                        if (CurrentCalibrationItem.Type == TemperatureCalibrationItemType.Switch)
                         {
                             info += string.Format(
                                 "{0} {1}, ",

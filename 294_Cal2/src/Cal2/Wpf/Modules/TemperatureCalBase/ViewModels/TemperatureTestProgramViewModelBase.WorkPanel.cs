@@ -3,7 +3,6 @@ using System.Windows;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.MetrologyBase;
 using Cal2.Util;
-using Temperature = Cal2.DomainModel.TestConfiguration.Temperature;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {
@@ -203,6 +202,12 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     RaisePropertyChanged(() => IsShowVerifyChannelButton);
             }
         }
+
+        /// <summary>
+        /// True when the current set point needs no acquisition channels (every DUT is read by eye
+        /// and the solution has no temperature sensor), so the channel devices are not checked.
+        /// </summary>
+        public bool IsNotNeedChannels { get; set; }
 
         private int _SelectedListViewTabIndex;
         /// <summary>

@@ -5,7 +5,6 @@ using System.Windows.Threading;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Device.Interfaces;
-using Selbera.Comm.Common.Interface;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel;

@@ -96,7 +96,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             // list, if any, supplies the reference. With no solution, no reference is required.
             if (cpInfo.SelectedTestSolution == null)
             {
-                cpInfo.ReferenceFeature = TemperatureReferenceFeature.NotRequired;
+                cpInfo.ReferenceFeature = TemperatureReferenceFeature.None;
             }
             else
             {
@@ -498,7 +498,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
             else
             {
-                cpInfo.ReferenceFeature = TemperatureReferenceFeature.NotRequired;
+                cpInfo.ReferenceFeature = TemperatureReferenceFeature.None;
             }
         }
 

@@ -186,7 +186,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     {
                         // The second argument is passed to the standard thermocouple converter
                         // alongside the sensor's technical indicator.
-                        STC_S_Converter converter = new STC_S_Converter(StandardTestDataPanel.Reference.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator(), 0.0000001);
+                        STC_S_Converter converter = new STC_S_Converter((STCTechnicalIndicator)StandardTestDataPanel.Reference.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator(), 0.0000001);
 
                         collect = new CollectionDataTC(StandardTestDataPanel, currentCycle,
                             PhysicalQuantity.CreateRightInstance(converter.TtoE(CurrentSetPoint.BindingCalPointTemperature)
@@ -301,7 +301,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     CollectionDataBase collect = null;
                     if (StandardTestDataPanel.IsTC)
                     {
-                        STC_S_Converter converter = new STC_S_Converter(StandardTestDataPanel.Reference.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator(), 0.0000001);
+                        STC_S_Converter converter = new STC_S_Converter((STCTechnicalIndicator)StandardTestDataPanel.Reference.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator(), 0.0000001);
 
                         collect = new CollectionDataTC(StandardTestDataPanel, currentCycle,
                             PhysicalQuantity.CreateRightInstance(converter.TtoE(CurrentSetPoint.BindingCalPointTemperature)

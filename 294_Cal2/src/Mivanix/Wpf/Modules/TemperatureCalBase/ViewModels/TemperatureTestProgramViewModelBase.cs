@@ -265,7 +265,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         /// <param name="isFinishStop">是否结束停止</param>
         /// <param name="abortReadingTemperatureThread">是否停止显示温度线程</param>
         /// <param name="abortCalibrationMainThread">是否停止主线程</param>
-        protected virtual void StopCalibration(bool isFinishStop, bool abortReadingTemperatureThread, bool abortCalibrationMainThread)
+        protected virtual void StopCalibration(bool isFinishStop, bool abortReadingTemperatureThread, bool abortCalibrationMainThread = false)
         {
             // Re-entry guard: a stop that arrives while one is already in progress returns at
             // once, so devices are not closed twice and the status does not flip back from
@@ -414,7 +414,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                 {
                                     if (CalibrationTask.CalStrategySettings != null)
                                     {
-                                        if (CalibrationTask.CalStrategySettings.OperationAfterTestFinished == TCalSettings.TemperatureCalStrategyOperationAfterTestFinished.CoolDown)
+                                        if (CalibrationTask.CalStrategySettings.OperationAfterTestFinished == TCalSettings.TemperatureCalStrategyOperationAfterTestFinished.Stop)
                                         {
                                             (WorkingTemperatureController.CommInstance as ITemperatureController).SetMeasureMode();
                                             if (WorkingTemperatureController.CommInstance is ISupportRapidCooling)

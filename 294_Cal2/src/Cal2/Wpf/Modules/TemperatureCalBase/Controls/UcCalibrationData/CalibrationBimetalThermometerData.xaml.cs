@@ -66,7 +66,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
                 }
                 // The thermal simulation panel is keyed to the WindingThermometer item type, not a
                 // separately named simulation type.
-                var testItem3 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.WindingThermometer);
+                var testItem3 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.ThermalSimulation);
                 if (testItem3 != null && testItem3.IsEnable)
                 {
 

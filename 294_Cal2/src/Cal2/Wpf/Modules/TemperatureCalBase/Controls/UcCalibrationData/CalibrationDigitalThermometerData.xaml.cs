@@ -61,7 +61,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
                 // count ranges from 0 to 3.
                 int totalTimes = 0;
                 //显示关
-                TemperatureCalibrationItem indicatorItem = profile.GetTestItem(TemperatureCalibrationItemType.IndicatorData);
+                TemperatureCalibrationItem indicatorItem = profile.GetTestItem(TemperatureCalibrationItemType.Indicator);
                 // A test item that is missing from the profile is treated like a disabled one, and
                 // its tab is hidden.
                 if (indicatorItem != null && indicatorItem.IsEnable)
@@ -74,7 +74,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
                     calibrationData.IsShowIndicatorData = false;
                 }
                 //开关
-                TemperatureCalibrationItem switchItem = profile.GetTestItem(TemperatureCalibrationItemType.SwitchJudge);
+                TemperatureCalibrationItem switchItem = profile.GetTestItem(TemperatureCalibrationItemType.Switch);
                 if (switchItem != null && switchItem.IsEnable)
                 {
                     calibrationData.IsShowSwitchData = true;

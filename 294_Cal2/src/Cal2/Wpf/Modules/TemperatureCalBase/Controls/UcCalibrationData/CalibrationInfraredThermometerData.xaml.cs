@@ -60,7 +60,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
                 // Counts the enabled test items, from 0 to 3. A missing item counts as disabled.
                 int totalTimes = 0;
                 //显示关
-                TemperatureCalibrationItem indicatorItem = profile.GetTestItem(TemperatureCalibrationItemType.IndicatorData);
+                TemperatureCalibrationItem indicatorItem = profile.GetTestItem(TemperatureCalibrationItemType.Indicator);
                 if (indicatorItem != null && indicatorItem.IsEnable)
                 {
                     calibrationData.IsShowIndicatorData = true;
@@ -71,7 +71,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
                     calibrationData.IsShowIndicatorData = false;
                 }
                 //开关
-                TemperatureCalibrationItem switchItem = profile.GetTestItem(TemperatureCalibrationItemType.SwitchJudge);
+                TemperatureCalibrationItem switchItem = profile.GetTestItem(TemperatureCalibrationItemType.Switch);
                 if (switchItem != null && switchItem.IsEnable)
                 {
                     calibrationData.IsShowSwitchData = true;

@@ -73,7 +73,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
                     control.IsShowSwitchData = false;
                 }
                 // The thermal simulation panel is tied to the WindingThermometer item type.
-                var testItem3 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.WindingThermometer);
+                var testItem3 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.ThermalSimulation);
                 if (testItem3 != null && testItem3.IsEnable)
                 {
 

@@ -66,7 +66,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData
                 }
                 // The thermal simulation panel follows the WindingThermometer item, the test type
                 // this device is named for.
-                var testItem3 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.WindingThermometer);
+                var testItem3 = profile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.ThermalSimulation);
                 if (testItem3 != null && testItem3.IsEnable)
                 {
 

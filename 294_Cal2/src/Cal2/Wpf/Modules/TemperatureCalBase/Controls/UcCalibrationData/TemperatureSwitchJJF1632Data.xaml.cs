@@ -87,7 +87,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData {
             if (profile != null) {
                 // Sets the item first, because RefreshCycleInfoViewModel reads
                 // TestSwitchItem.Points and TestSwitchItem.Groups.
-                ctrl.TestSwitchItem = profile.GetTestItem(TemperatureCalibrationItemType.TemperatureSwitch);
+                ctrl.TestSwitchItem = profile.GetTestItem(TemperatureCalibrationItemType.Switch);
                 ctrl.RefreshCycleInfoViewModel();
             }
 

@@ -68,7 +68,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData.Indicat
             var calProfile = temIndicatorData.CalTask.CalProfile;
             if (calProfile != null)
             {
-                temIndicatorData.TestIndicatorItem = calProfile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.TestIndicator);
+                temIndicatorData.TestIndicatorItem = calProfile.GetTestItem(Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.Indicator);
                 temIndicatorData.RefreshCycleInfoViewModel();
             }
         }

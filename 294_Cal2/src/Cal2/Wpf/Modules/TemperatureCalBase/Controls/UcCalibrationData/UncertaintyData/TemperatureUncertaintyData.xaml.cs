@@ -55,7 +55,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCalibrationData.Uncerta
             {
                 // TestIndicatorItem must be assigned before the rebuild, because
                 // RefreshCycleInfoViewModel reads it and not the profile.
-                obj.TestIndicatorItem = calProfile.GetTestItem(TemperatureCalibrationItemType.TestIndicator);
+                obj.TestIndicatorItem = calProfile.GetTestItem(TemperatureCalibrationItemType.Indicator);
 
                 obj.RefreshCycleInfoViewModel();
             }
