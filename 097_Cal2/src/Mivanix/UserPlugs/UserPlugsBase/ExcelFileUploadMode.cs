@@ -6,7 +6,9 @@ namespace Cal2.UserPlugs.UserPlugsBase
     public enum ExcelFileUploadMode
     {
         ACalServer,
-        UserPlugin
+        UserPlugin,
+        /// <summary>All records of a task uploaded as one file.</summary>
+        FreePage
 
     }
 }

@@ -903,7 +903,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                     if (line != null)
                     {
                         if (line.TemperatureValue != null)
-                            transformerWindingSetPointData.UUTData[cycleIndex].Value = line.TemperatureValue.Value.RoundDoubleDataByResolution(dutPanel.UUTInfo.Resolution);
+                            transformerWindingSetPointData.UUTData[cycleIndex].Value = line.TemperatureValue.Value.RoundDoubleDataByResolution(dutPanel.UUTInfo.Resolution, 0.1);
                     }
 
                     foreach (var signalSetPointData in transformerWindingSetPointData.SignalSetPointDataList)
@@ -927,7 +927,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels
                     if (collectionData != null)
                     {
                         if (collectionData.TemperatureValue != null)
-                            transformerWindingSetPointData.UUTData[cycleIndex].Value = collectionData.TemperatureValue.Value.RoundDoubleDataByResolution(dutPanel.UUTInfo.Resolution);
+                            transformerWindingSetPointData.UUTData[cycleIndex].Value = collectionData.TemperatureValue.Value.RoundDoubleDataByResolution(dutPanel.UUTInfo.Resolution, 0.1);
                         if (collectionData.ElectricalValue != null)
                             transformerWindingSetPointData.TeletransmissionSignalRawData[cycleIndex].Value = collectionData.ElectricalValue.Value;
                     }

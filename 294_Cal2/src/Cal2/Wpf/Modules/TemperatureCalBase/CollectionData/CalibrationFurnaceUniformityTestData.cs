@@ -68,7 +68,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.CollectionData
         {
             // An axial-centre point is shown by its axial number; off-axis points show a localised
             // side name.
-            if (RadialPoint == RadialTestPoint.Axis)
+            if (RadialPoint == RadialTestPoint.Center)
             {
                 DisplayName = AxialPoint.ToString();
             }

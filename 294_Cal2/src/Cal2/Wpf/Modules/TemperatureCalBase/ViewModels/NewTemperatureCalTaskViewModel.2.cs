@@ -33,6 +33,7 @@ using MimeZo.Dto.Account;
 using MimeZo.Services;
 using Cal2.Device.Interfaces.MultiMedia;
 using UUTInfo = Cal2.DomainModel.Calibration.UUTInfo;
+using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -30,6 +30,7 @@ using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Selbera.Domain;
+using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

@@ -28,5 +28,16 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJG1162_2019 {
         public JJG1162_2019_MedicalElectronicThermometerDataDisplay() {
             this.InitializeComponent();
         }
+
+        /// <summary>
+        /// The name passed to Register must match the CLR wrapper for bindings to work.
+        /// </summary>
+        public static readonly DependencyProperty SwitchTestDataProperty = DependencyProperty.Register("SwitchTestData", typeof(TemperatureTestDataViewModel), typeof(JJG1162_2019_MedicalElectronicThermometerDataDisplay));
+
+        public TemperatureTestDataViewModel SwitchTestData
+        {
+            get { return (TemperatureTestDataViewModel)GetValue(SwitchTestDataProperty); }
+            set { SetValue(SwitchTestDataProperty, value); }
+        }
     }
 }

@@ -223,7 +223,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.RTD
         /// <returns></returns>
         public override bool BeforeCalibratingFirstSetPoint()
         {
-            if (CurrentSetPoint.ReferenceFeature == TemperatureReferenceFeature.HasInternalSensor)
+            if (CurrentSetPoint.ReferenceFeature == TemperatureReferenceFeature.GeneralTemperatureSensor)
             {
                 LabDevice deviceInfo = CurrentSetPoint.Reference;
                 // 此处判断一下是不是恒温锅900C或700C外筒，并且标准温度等级是B87D7985C8C34A5AAEA6CA334B4D53F9,并且没有这台设备的缓存，才出现这样的提示。

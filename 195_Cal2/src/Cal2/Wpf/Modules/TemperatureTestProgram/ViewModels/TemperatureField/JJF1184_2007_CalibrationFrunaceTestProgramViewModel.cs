@@ -532,7 +532,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                     // The radial section always has these five positions in this order, with
                     // Centre last. The descending list is built the same way and walked in
                     // reverse.
-                    List<RadialTestPoint> radialPoints = new List<RadialTestPoint>() { RadialTestPoint.I, RadialTestPoint.II, RadialTestPoint.III, RadialTestPoint.IV, RadialTestPoint.Centre };
+                    List<RadialTestPoint> radialPoints = new List<RadialTestPoint>() { RadialTestPoint.Upper, RadialTestPoint.Right, RadialTestPoint.Lower, RadialTestPoint.Left, RadialTestPoint.Center };
                     foreach (var item in radialPoints)
                     {
                         RadialUniformityTestData_Asc.Add(new CalibrationFurnaceUniformityTestData(0, item, this) { IsJJF1184 = true });
@@ -805,7 +805,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
 
                             // Before the centre position, the operator gets a prompt. Centre is
                             // the last of the five radial positions.
-                            if (NextRadialUniformityTestPoint.RadialPoint == RadialTestPoint.Centre)
+                            if (NextRadialUniformityTestPoint.RadialPoint == RadialTestPoint.Center)
                                 ShowModalInfo(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_OTATETHESLIDER"));
                         }
                         else
@@ -831,7 +831,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                         var selectTestPoints = RadialUniformityTestData_Desc?.Where(t => !t.IsCompleted).Reverse();
                         if (selectTestPoints != null && selectTestPoints.Count() > 0)
                         {
-                            if (NextRadialUniformityTestPoint != null && NextRadialUniformityTestPoint.RadialPoint == RadialTestPoint.Centre && !NextRadialUniformityTestPoint.IsAsc)
+                            if (NextRadialUniformityTestPoint != null && NextRadialUniformityTestPoint.RadialPoint == RadialTestPoint.Center && !NextRadialUniformityTestPoint.IsAsc)
                                 ShowModalInfo(LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_OTATETHESLIDER"));
 
                             // All radial entries are built with AxialPoint 0, so ordering by

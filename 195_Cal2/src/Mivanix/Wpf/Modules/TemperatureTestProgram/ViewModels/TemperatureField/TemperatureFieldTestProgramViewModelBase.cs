@@ -437,7 +437,7 @@ namespace Cal2.Wpf.Modules.TemperatureTestProgram.ViewModels.TemperatureField
                     labDevice.SortNumber = i + 1;
 
                 var stdPanel = new StandardDeviceTestPanel(this, labDevice);
-                stdPanel.ReferenceFeature = TemperatureReferenceFeature.通道三线制;
+                stdPanel.ReferenceFeature = TemperatureReferenceFeature.GeneralTemperatureSensor;
                 //通道需要设置
                 stdPanel.IsNeedConfigChannel = true;
                 stdPanel.SupportAutoReadingReference = true;
