@@ -40,13 +40,17 @@ namespace Cal2.Wpf.ModuleBase
         tortafen = 2000,
         /// <summary>A company the pressure modules name; a value of its own (from 1000 on, in steps of 100).</summary>
         中文 = 2100,
+        /// <summary>A company the domain model names (TemperatureTestData); a value of its own (from 1000 on, in steps of 100).</summary>
+        AG = 2200,
+        /// <summary>A company the domain model names (LabDeviceClassification); a value of its own (from 1000 on, in steps of 100).</summary>
+        Fluke = 2300,
         /// <summary>A company the temperature and thermohygrometer modules name; the next value in the steps of 100.</summary>
-        Brarovel = 2200,
+        Brarovel = 2400,
         /// <summary>A company the temperature and thermohygrometer modules name; the next value in the steps of 100.</summary>
-        lorbenix = 2300,
+        lorbenix = 2500,
         /// <summary>A company the temperature modules name; the next value in the steps of 100.</summary>
-        GARVANOR = 2400,
+        GARVANOR = 2600,
         /// <summary>A company the temperature modules name; the next value in the steps of 100.</summary>
-        Tellelin = 2500,
+        Tellelin = 2700,
     }
 }
