@@ -200,7 +200,7 @@ namespace Cal2.DomainModel.TestConfiguration.TestProgram
         /// <param name="content">消息内容</param>
         /// <param name="defaultbutton">默认按钮</param>
         /// <param name="countdownSeconds">倒计时时长（单位：秒）</param>
-        public MessageBoxResult ShowModalQuestion(string content, MessageBoxResult defaultbutton, int countdownSeconds)
+        public MessageBoxResult ShowModalQuestion(string content, MessageBoxResult defaultbutton, int countdownSeconds = 0)
         {
             return ShowModalQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), content,
                 defaultbutton, countdownSeconds);
@@ -209,7 +209,7 @@ namespace Cal2.DomainModel.TestConfiguration.TestProgram
         /// <summary>
         /// 弹出消息框（询问），在线程等待弹框的结果 - 带倒计时
         /// </summary>
-        public MessageBoxResult ShowModalQuestion(string title, string content, int countdownSeconds)
+        public MessageBoxResult ShowModalQuestion(string title, string content, int countdownSeconds = 0)
         {
             if (MyViewWindow.Dispatcher.Thread.ManagedThreadId == System.Threading.Thread.CurrentThread.ManagedThreadId)
             {
@@ -245,7 +245,7 @@ namespace Cal2.DomainModel.TestConfiguration.TestProgram
         /// <summary>
         /// 弹出消息框（询问），在线程等待弹框的结果 - 带倒计时
         /// </summary>
-        public MessageBoxResult ShowModalQuestion(string title, string content, ACalMessageBoxButton btn1, ACalMessageBoxButton btn2, ACalMessageBoxButton btn3, MessageBoxResult defaultbutton, int countdownSeconds)
+        public MessageBoxResult ShowModalQuestion(string title, string content, ACalMessageBoxButton btn1, ACalMessageBoxButton btn2, ACalMessageBoxButton btn3, MessageBoxResult defaultbutton = MessageBoxResult.None, int countdownSeconds = 0)
         {
             if (MyViewWindow.Dispatcher.Thread.ManagedThreadId == System.Threading.Thread.CurrentThread.ManagedThreadId)
             {
@@ -283,7 +283,7 @@ namespace Cal2.DomainModel.TestConfiguration.TestProgram
         /// <summary>
         /// 弹出消息框（询问），在线程等待弹框的结果 - 带倒计时
         /// </summary>
-        public MessageBoxResult ShowModalQuestion(string title, ModalDialogContentViewModelBase contentViewModel, ACalMessageBoxButton btn1, ACalMessageBoxButton btn2, ACalMessageBoxButton btn3, MessageBoxResult defaultbutton, int countdownSeconds)
+        public MessageBoxResult ShowModalQuestion(string title, ModalDialogContentViewModelBase contentViewModel, ACalMessageBoxButton btn1, ACalMessageBoxButton btn2, ACalMessageBoxButton btn3, MessageBoxResult defaultbutton, int countdownSeconds = 0)
         {
             ModalDialog = ModalDialogViewModel.GetQuestionDialog(title, contentViewModel, btn1, btn2, btn3, defaultbutton);
             return WaitDialogResult(countdownSeconds);

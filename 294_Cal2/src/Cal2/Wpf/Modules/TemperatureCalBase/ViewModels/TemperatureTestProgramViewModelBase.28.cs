@@ -25,7 +25,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Localization;
 
 using Selbera.Domain;
-using Selbera.Comm.Core.Data.DataDescriptor;
 using System.ComponentModel.Composition;
 using Selbera.Comm.Data.Common;
 
@@ -65,7 +64,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             // is started.
             if (point == null)
             {
-                ShowModalInformation(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DAQCALIBRATION_NOT_FOUND_PT_DATA"),  10);
+                ShowModalInfo(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DAQCALIBRATION_NOT_FOUND_PT_DATA"),  10);
                 return;
             }
             CalibrationPoint = point.BindingCalPointTemperature;
