@@ -23,9 +23,9 @@ namespace Cal2.Wpf.Business.Helper
         /// </summary>
         /// <param name="text">What to say.</param>
         /// <param name="isInterrupt">Whether the prompt still being spoken stops first.</param>
-        /// <param name="volume">The volume, 0 to 100.</param>
-        /// <param name="rate">The speaking rate, -10 to 10.</param>
-        public void StartInstantSpeak(string text, bool isInterrupt, int volume, int rate)
+        /// <param name="volume">The volume, 0 to 100 (the synthesizer's default 100 when left out).</param>
+        /// <param name="rate">The speaking rate, -10 to 10 (the synthesizer's default 0 when left out).</param>
+        public void StartInstantSpeak(string text, bool isInterrupt = false, int volume = 100, int rate = 0)
         {
             if (_Synthesizer == null)
             {
