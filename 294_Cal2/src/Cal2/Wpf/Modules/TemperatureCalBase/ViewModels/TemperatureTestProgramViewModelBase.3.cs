@@ -253,7 +253,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             if (CorrectProcessHelper.IsNeedCorrect(CurrentCalibrationItem))
                 refreshMeasuring = true;
 
-            if (WorkingMultiChannelTemperatureCollector.CommInstance.IsNeedLockDevice)
+            if (setter.IsNeedLockDevice)
             {
                 string promopt = LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_COLLECTOR_CONFLICT_MSG");
                 // Only this one collector ID gets the V80 conflict prompt, which includes the
