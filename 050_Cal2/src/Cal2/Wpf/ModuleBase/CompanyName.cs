@@ -54,5 +54,13 @@ namespace Cal2.Wpf.ModuleBase
         BRIBETOR = 2700,
         /// <summary>A company the data access names; a value of its own (from 1000 on, in steps of 100).</summary>
         CalP = 2800,
+        /// <summary>A company the temperature and thermohygrometer modules name; the next value in the steps of 100.</summary>
+        Brarovel = 2900,
+        /// <summary>A company the temperature and thermohygrometer modules name; the next value in the steps of 100.</summary>
+        lorbenix = 3000,
+        /// <summary>A company the temperature modules name; the next value in the steps of 100.</summary>
+        GARVANOR = 3100,
+        /// <summary>A company the temperature modules name; the next value in the steps of 100.</summary>
+        Tellelin = 3200,
     }
 }

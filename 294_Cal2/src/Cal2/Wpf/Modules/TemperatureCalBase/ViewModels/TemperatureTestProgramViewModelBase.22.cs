@@ -352,7 +352,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         do
                         {
 
-                            result_data = (collector as IReadingMultiChannelData).GetChannelData(channelInfo, ref analysis);
+                            result_data = (collector as IReadingMultiChannelData).GetChannelData(channelInfo, out analysis);
 
                             if (!IsContinueRunningTask())
                                 return null;
@@ -395,7 +395,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     {
                         AddReScanChannelCalProcessInfo(
                             string.Format("{0}：{1}", LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_CALSETTING_CURRENT")+ LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_COLLECTIONTIMES_SHORT"), CurrentCycle)
-                            + Environment.NewLine + LanguageHelper.Instance.GetString("LANG_MODULT_TESTCENTER_HISTORYLOG_EXISTCOLLECTIONEXCEPTION"),
+                            + System.Environment.NewLine + LanguageHelper.Instance.GetString("LANG_MODULT_TESTCENTER_HISTORYLOG_EXISTCOLLECTIONEXCEPTION"),
                             string.Format(LanguageHelper.Instance.GetString("LANG_MODULT_TESTCENTER_TRYCOLLECTDATAFAIL"), channelInfo.Description, tryGetCount + 1),
                             analysis.Description,
                             commContent,
@@ -441,7 +441,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         // The guard tests IReadingMultiChannelData but the call casts to
                         // IParallelReadingMultiChannelData, so a collector needs both interfaces
                         // for this cast to give a usable instance.
-                        result_datas = (collector as IParallelReadingMultiChannelData).GetReferencesData(channelInfos, ref analysis);
+                        result_datas = (collector as IParallelReadingMultiChannelData).GetReferencesData(channelInfos, out analysis);
 
                         if (!IsContinueRunningTask())
                             return null;
@@ -706,7 +706,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     {
                         (WorkingMultiplexChannelSwitch.CommInstance
                             as ICurrentCommutation)
-                                .CurrentCommunicate(DirectionOfCurrent.invert);
+                                .CurrentCommunicate(DirectionOfCurrent.Negative);
                     }
                 }
             }
