@@ -30,7 +30,7 @@ namespace Selbera.Comm.Devices
         public iResponse<DateTime> GetSystemDate()
         {
             string read = "SYSTem:DATE?";
-            return OnExecute<DateTime>(AnalyseReturnValueHandler.CreateDate, read);
+            return OnExecute<DateTime>(Parsers.ParseDate, read);
         }
 
         public iResponse SetSystemDate(DateTime date)
@@ -44,7 +44,7 @@ namespace Selbera.Comm.Devices
         public iResponse<DateTime> GetSystemTime()
         {
             string c = "SYSTem:TIME?";
-            return OnExecute<DateTime>(AnalyseReturnValueHandler.CreateTime, c);
+            return OnExecute<DateTime>(Parsers.ParseTime, c);
         }
 
         public iResponse SetSystemTime(DateTime time)
@@ -154,7 +154,7 @@ namespace Selbera.Comm.Devices
             string read2 = "DIAGnostic:MULTimeter:ENABle?";
             // Both replies are handed to CreateMultimeterEnable together, so the version reply is
             // available when it decides the enable state.
-            return OnExecute<bool>(AnalyseReturnValueHandler.CreateMultimeterEnable, read1, read2);
+            return OnExecute<bool>(Parsers.ParseMultimeterEnable, 2, read1, read2);
         }
 
         public iResponse<string> GetDeviceType()
@@ -176,7 +176,7 @@ namespace Selbera.Comm.Devices
         public iResponse<double> GetDisplayBrightness()
         {
             string c = "DISPlay:BRIGhtness?";
-            return this.OnExecute<double>(AnalyseReturnValueHandler.CreateDouble, c);
+            return this.OnExecute<double>(Parsers.ParseDouble, c);
         }
 
         #endregion
@@ -239,7 +239,7 @@ namespace Selbera.Comm.Devices
         public iResponse<OpenCloseState> GetBuzzerState()
         {
             string read = "OUTPut:GPIO14?";
-            return OnExecute<OpenCloseState>(AnalyseReturnValueHandler.CreateBuzzerOpenCloseState, read);
+            return OnExecute<OpenCloseState>(Parsers.ParseOpenCloseState, read);
         }
 
         public iResponse IsBuzzerOpen()
@@ -322,7 +322,7 @@ namespace Selbera.Comm.Devices
         public iResponse<bool> GetDeviceIsShowMainForm()
         {
             string display = string.Format("DISPlay:HOME?");
-            iResponse<bool> resp = OnExecute<bool>(AnalyseReturnValueHandler.CreateOK, display);
+            iResponse<bool> resp = OnExecute<bool>(Parsers.ParseOK, display);
             if (!resp.IsCorrect)
             {
                 return new iResponse<bool>(resp.Content, resp.ErrorCode);
@@ -394,14 +394,14 @@ namespace Selbera.Comm.Devices
             // A reply whose key starts with ":" is taken as the device echoing the command's
             // syntax, so the command counts as supported. Otherwise the first reply's text is
             // judged by checkSupported.
-            AnalyseReturnValueHandler<bool> createSupportRet = delegate (List<iResult> result)
+            Func<List<iResult>, iResponse<bool>> createSupportRet = delegate (List<iResult> result)
             {
-                if (!result.Exists(r => r.Key.StartsWith(":")))
+                if (!result.Exists(r => r.GetResultString().StartsWith(":")))
                 {
                     // First() throws on an empty list; this assumes OnExecute always supplies at
                     // least one result.
                     iResult r = result.First();
-                    string ret = r.Result;
+                    string ret = r.GetResultString();
                     return new iResponse<bool>(result, checkSupported(ret));
                 }
                 else
@@ -410,7 +410,7 @@ namespace Selbera.Comm.Devices
                 }
             };
 
-            iResponse<bool> rr = OnExecute(createSupportRet, com);
+            iResponse<bool> rr = createSupportRet(new List<iResult> { Execute(com) });
             return rr;
         }
 
@@ -555,7 +555,7 @@ namespace Selbera.Comm.Devices
         public iResponse<bool> GetPressureControlSettingRangeEnableState()
         {
             string read = "CALCulate:PRESsure:LIMit:STATe?";
-            return OnExecute<bool>(AnalyseReturnValueHandler.CreateEnableState, read);
+            return OnExecute<bool>(Parsers.ParseBoolean, read);
         }
 
         /// <summary>
@@ -616,16 +616,16 @@ namespace Selbera.Comm.Devices
             // The first successful reply that parses to 0 or 1 decides the state: 0 is High, 1 is
             // Low. Other integers are skipped. A non-numeric reply gives Fault3001, and no usable
             // reply gives UnKnown.
-            AnalyseReturnValueHandler<PressureRangeState> createRangeState =
+            Func<List<iResult>, iResponse<PressureRangeState>> createRangeState =
                 delegate (List<iResult> result)
                 {
                     foreach (iResult r in result)
                     {
-                        if (r is iResultSuccess)
+                        if (r.IsCorrect)
                         {
                             try
                             {
-                                string ris = r.Result;
+                                string ris = r.GetResultString().Trim('\0', '\r', '\n');
                                 int i = int.Parse(ris);
                                 switch (i)
                                 {
@@ -646,7 +646,7 @@ namespace Selbera.Comm.Devices
                     return new iResponse<PressureRangeState>(result, PressureRangeState.UnKnown);
                 };
             string read = "DIAGnostic:CONTROLLer:MODule?";
-            return OnExecute<PressureRangeState>(createRangeState, read);
+            return createRangeState(new List<iResult> { Execute(read) });
         }
 
         /// <summary>
@@ -772,8 +772,8 @@ namespace Selbera.Comm.Devices
         {
             // The range is forwarded to whichever module driver FW_IPM is. Any other type,
             // including null, gives Fault2003 without contacting the device.
-            if (FW_IPM is CDPBase)
-                return (FW_IPM as CDPBase).GetPressureRange();
+            if (FW_IPM is CDP)
+                return (FW_IPM as CDP).GetPressureRange();
             else if (FW_IPM is DPSBase)
                 return (FW_IPM as DPSBase).GetPressureRange();
             else if (FW_IPM is DPSEXBase)
@@ -789,8 +789,8 @@ namespace Selbera.Comm.Devices
         public iResponse<PressureRange> GetPressureRange_LPM()
         {
             // The same dispatch applies to FW_EPM, with Fault2003 for any unsupported module type.
-            if (FW_EPM is CDPBase)
-                return (FW_EPM as CDPBase).GetPressureRange();
+            if (FW_EPM is CDP)
+                return (FW_EPM as CDP).GetPressureRange();
             else if (FW_EPM is DPSBase)
                 return (FW_EPM as DPSBase).GetPressureRange();
             else if (FW_EPM is DPSEXBase)

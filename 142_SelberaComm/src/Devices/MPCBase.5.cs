@@ -115,7 +115,7 @@ namespace Selbera.Comm.Devices
         public iResponse<PressureRateType> GetPressureRateType()
         {
             string command = "SOURce:PRESsure:SLEW:TYPE?";
-            AnalyseReturnValueHandler<PressureRateType> analyseHandler = DC.AnalyseReturnValue.Pressure_GetRateType;
+            AnalyseReturnValueHandler<PressureRateType> analyseHandler = Parsers.ParseEnumName<PressureRateType>;
             return this.OnExecute<PressureRateType>(analyseHandler, command);
         }
         #endregion
@@ -124,7 +124,7 @@ namespace Selbera.Comm.Devices
         public iResponse<PressureStabilityType> GetPressureStabilityType()
         {
             string command = "DIAGnostic:TOLerance:OPTimized?";
-            AnalyseReturnValueHandler<PressureStabilityType> analyseHandler = DC.AnalyseReturnValue.Pressure_GetStabilityType;
+            AnalyseReturnValueHandler<PressureStabilityType> analyseHandler = Parsers.ParseEnumNumber<PressureStabilityType>;
             return this.OnExecute<PressureStabilityType>(analyseHandler, command);
         }
 
@@ -155,7 +155,7 @@ namespace Selbera.Comm.Devices
         public iResponse<double> GetPressureStability()
         {
             string command = "SOURce:PRESsure:TOLerance?";
-            AnalyseReturnValueHandler<double> analyseHandler = DC.AnalyseReturnValue.NumberResultWithDigit;
+            AnalyseReturnValueHandler<double> analyseHandler = Parsers.ParseDouble;
             return this.OnExecute<double>(analyseHandler, command);
         }
         #endregion
@@ -241,7 +241,7 @@ namespace Selbera.Comm.Devices
         public iResponse<WorkMode> GetWorkMode()
         {
             string command = "OUTPut:WMODe?";
-            AnalyseReturnValueHandler<WorkMode> analyseHandler = DC.AnalyseReturnValue.Pressure_GetWorkMode;
+            AnalyseReturnValueHandler<WorkMode> analyseHandler = Parsers.ParseEnumName<WorkMode>;
             return this.OnExecute<WorkMode>(analyseHandler, command);
         }
         #endregion
@@ -287,7 +287,7 @@ namespace Selbera.Comm.Devices
         public iResponse<BarometerCalData> BPCal_GetCalData()
         {
             string command = "CALibration:MULTimeter:DATA? 3721";
-            AnalyseReturnValueHandler<BarometerCalData> analyseHandler = DC.AnalyseReturnValue.CalDataSource;
+            AnalyseReturnValueHandler<BarometerCalData> analyseHandler = Parsers.ParseBarometerCalData;
             return this.OnExecute<BarometerCalData>(analyseHandler, command);
         }
 
@@ -371,7 +371,7 @@ namespace Selbera.Comm.Devices
         public iResponse<string> GetAutomSN()
         {
             string command = "133:R:OTYPE";
-            AnalyseReturnValueHandler<string> analyseHandler = DC.AnalyseReturnValue.MPC_GetSN;
+            AnalyseReturnValueHandler<string> analyseHandler = Parsers.ParseText;
             return this.OnExecute<string>(analyseHandler, command);
         }
         #endregion
@@ -385,14 +385,14 @@ namespace Selbera.Comm.Devices
         public iResponse<TestState> GetPumpTestState()
         {
             string command = "DIAGnostic:CONTROLLer:PUMP:STATus?";
-            AnalyseReturnValueHandler<TestState> analyseHandler = DC.AnalyseReturnValue.MPC_GetTestState;
+            AnalyseReturnValueHandler<TestState> analyseHandler = Parsers.ParseTestState;
             return this.OnExecute<TestState>(analyseHandler, command);
         }
 
         public iResponse<double> GetPumpCurrent()
         {
             string command = "DIAGnostic:CONTROLLer:PUMP:AMPHERE?";
-            AnalyseReturnValueHandler<double> analyseHandler = DC.AnalyseReturnValue.NumberResultWithDigit;
+            AnalyseReturnValueHandler<double> analyseHandler = Parsers.ParseDouble;
             return this.OnExecute<double>(analyseHandler, command);
         }
 
@@ -495,7 +495,7 @@ namespace Selbera.Comm.Devices
         public iResponse<DateTime> GetSelfTuningDate()
         {
             string command = "CALibration:AUTO:DATE? 3721";
-            AnalyseReturnValueHandler<DateTime> analyseHandler = DC.AnalyseReturnValue.CalDataSource_Date;
+            AnalyseReturnValueHandler<DateTime> analyseHandler = Parsers.ParseDate;
             return this.OnExecute<DateTime>(analyseHandler, command);
         }
 
@@ -590,7 +590,7 @@ namespace Selbera.Comm.Devices
         public iResponse IsExternalBAroOnLine()
         {
             string command = "DIAGnostic:EXTernalBAro:ONLine?";
-            AnalyseReturnValueHandler<OnOFFLineState> analyseHandler = DC.AnalyseReturnValue.MPC_GetOnOffLineState;
+            AnalyseReturnValueHandler<OnOFFLineState> analyseHandler = Parsers.ParseOnOffLineState;
             iResponse<OnOFFLineState> res = this.OnExecute<OnOFFLineState>(analyseHandler, command);
             // Success only when the external barometer reports OnLine. Offline gives Fault3003,
             // and a failed read passes its own error code through.
@@ -646,14 +646,14 @@ namespace Selbera.Comm.Devices
         public iResponse<VerifyMode> GetVerifyMode()
         {
             string command = "OUTPut:VERify:MODE?";
-            AnalyseReturnValueHandler<VerifyMode> analyser = DC.AnalyseReturnValue.MPC_GetVerifyMode;
+            AnalyseReturnValueHandler<VerifyMode> analyser = Parsers.ParseEnumNumber<VerifyMode>;
             return this.OnExecute<VerifyMode>(analyser, command);
         }
 
         public iResponse<OpenCloseState> GetDHICommunicationState()
         {
             string command = "DIAGnostic:COMPatibility:CMDEnable?";
-            AnalyseReturnValueHandler<OpenCloseState> analyseHandler = DC.AnalyseReturnValue.MPC_GetDHICommunicationState;
+            AnalyseReturnValueHandler<OpenCloseState> analyseHandler = Parsers.ParseOpenCloseState;
             return this.OnExecute<OpenCloseState>(analyseHandler, command);
         }
 
@@ -684,7 +684,7 @@ namespace Selbera.Comm.Devices
         public iResponse<DO3Mode> GetControllerDO3Mode()
         {
             string command = "DIAGnostic:CONTROLLer:DO3Mode?";
-            AnalyseReturnValueHandler<DO3Mode> analyseHandler = DC.AnalyseReturnValue.MPC_GetDO3Mode;
+            AnalyseReturnValueHandler<DO3Mode> analyseHandler = Parsers.ParseEnumName<DO3Mode>;
             return this.OnExecute<DO3Mode>(analyseHandler, command);
         }
 
@@ -703,7 +703,7 @@ namespace Selbera.Comm.Devices
         public iResponse<DOType> GetOutputDOType(int pass)
         {
             string command = "OUTPut:DO" + pass.ToString() + ":TYPE?";
-            AnalyseReturnValueHandler<DOType> analyseHandler = DC.AnalyseReturnValue.MPC_GetDOType;
+            AnalyseReturnValueHandler<DOType> analyseHandler = Parsers.ParseDOType;
             return this.OnExecute<DOType>(analyseHandler, command);
         }
 

@@ -28,7 +28,7 @@ namespace Selbera.Comm.Devices
             string cmd = "SENSe:FUNCtion?";
             // Maps the SENSe:FUNCtion? reply to a MeasureItem by substring, defaulting to mA when
             // nothing matches, so any unrecognised reply reads as current.
-            return OnExecute(delegate(string[] returnValue)
+            return OnExecute(delegate(string[] returnValue, out MeasureItem value)
             {
                 MeasureItem result = MeasureItem.mA;
                 // "VOLT:DC 30" is checked before "VOLT:DC 0.3" because the reply text is matched
@@ -46,7 +46,8 @@ namespace Selbera.Comm.Devices
                 {
                     result = MeasureItem.Switch;
                 }
-                return result;
+                value = result;
+                return true;
             }, cmd);
         }
         /// <summary>
@@ -90,7 +91,7 @@ namespace Selbera.Comm.Devices
         {
             string cmd = "DIAGnostic:MULTimeter:MEASureEx?";
             return OnExecute<Current>(
-                delegate(string[] returnValue)
+                delegate(string[] returnValue, out Current value)
                 {
                     // The reply is "<value><ComplexSplitChar><overflag>"; NUL, CR and LF are
                     // stripped first so trailing terminators do not end up in the flag field.
@@ -100,7 +101,7 @@ namespace Selbera.Comm.Devices
                     // Fewer than two fields means the reply cannot be read, and NaN is returned
                     // instead of an error code.
                     if (infors.Count < 2)
-                        return double.NaN;
+                        { value = new Current(double.NaN, CurrentUnit.mA); return true; }
 
                     string precise = infors[0];
                     bool isOverCurrent = false;
@@ -108,14 +109,15 @@ namespace Selbera.Comm.Devices
                     // treated as not over range and the value is still parsed.
                     bool.TryParse(infors[1], out isOverCurrent);
                     if (isOverCurrent)
-                    { return Current.OverCurrent; }
-                    double result = Current.Invalid;
+                    { value = Current.OverCurrent; return true; }
+                    double result = double.NaN;
 
                     if (!iAnalyzer.ICStringToDouble(precise, out result))
-                        return double.NaN;
+                        { value = new Current(double.NaN, CurrentUnit.mA); return true; }
                     // The instrument reports amperes; multiplying by 1000 gives mA, e.g. 0.0125
                     // becomes 12.5.
-                    return result * 1000;                    
+                    value = new Current(result * 1000, CurrentUnit.mA);
+                    return true;
                 }
                 , cmd);
         }
@@ -126,7 +128,7 @@ namespace Selbera.Comm.Devices
         public iResponse<Voltage> GetOriginalMeasure_mV()
         {
             string cmd = "DIAGnostic:MULTimeter:MEASureEx?";
-            return OnExecute<Voltage>(this.AnalyseReturnValue_mV, cmd);
+            return OnExecute<Voltage>(Parsers.ParseMilliVoltage, cmd);
         }
         /// <summary>
         /// 获取直接测量值，未经过算法处理（V）
@@ -136,7 +138,7 @@ namespace Selbera.Comm.Devices
         {
             string cmd = "DIAGnostic:MULTimeter:MEASureEx?";
             return OnExecute<Voltage>(
-                delegate(string[] returnValue)
+                delegate(string[] returnValue, out Voltage value)
                 {
                     // Same reply layout as the mA read, but the value is passed through unscaled
                     // because it is already in volts.
@@ -144,18 +146,19 @@ namespace Selbera.Comm.Devices
                         returnValue[0].Replace("\0", "").Replace("\r", "").Replace("\n", "").Split(
                         new char[] { iConst.ComplexSplitChar }));
                     if (infors.Count < 2)
-                        return double.NaN;
+                        { value = new Voltage(double.NaN, VoltageUnit.V); return true; }
 
                     string precise = infors[0];
                     bool isOverVoltage = false;
                     bool.TryParse(infors[1], out isOverVoltage);
                     if (isOverVoltage)
-                    { return Voltage.OverVoltage; }
-                    double result = Voltage.Invalid;
+                    { value = Voltage.OverVoltage; return true; }
+                    double result = double.NaN;
 
                     if (!iAnalyzer.ICStringToDouble(precise, out result))
-                        return double.NaN;
-                    return result;
+                        { value = new Voltage(double.NaN, VoltageUnit.V); return true; }
+                    value = new Voltage(result, VoltageUnit.V);
+                    return true;
                 }
                 , cmd);
         }
@@ -166,28 +169,34 @@ namespace Selbera.Comm.Devices
         public iResponse<Power24VState> Get24VState()
         {
             string cmd = "OUTPut:24V:STATe?";
-            return OnExecute(delegate(string[] ret)
+            return OnExecute(delegate(string[] ret, out Power24VState value)
             {
                 // The reply is a single digit, trimmed of whitespace; any code outside 0 to 4 is
                 // reported as Off rather than as an error.
                 switch (ret[0].Trim())
                 {
                     case "0":
-                        return Power24VState.Off;
+                        value = Power24VState.Off;
+                        return true;
                     case "1":
-                        return Power24VState.On;
+                        value = Power24VState.On;
+                        return true;
 
                     case "2":
-                        return Power24VState.ILOver;
+                        value = Power24VState.ILOver;
+                        return true;
 
                     case "3":
-                        return Power24VState.Short;
+                        value = Power24VState.Short;
+                        return true;
 
                     case "4":
-                        return Power24VState.OverHeat;
+                        value = Power24VState.OverHeat;
+                        return true;
 
                     default:
-                        return Power24VState.Off;
+                        value = Power24VState.Off;
+                        return true;
                 }
             }
             , cmd);
@@ -261,7 +270,7 @@ namespace Selbera.Comm.Devices
         {
             string cmd = "READ:SWITch:VALue?";
             return OnExecute<SwitchActionValue>(
-                delegate(string[] returnValue)
+                delegate(string[] returnValue, out SwitchActionValue value)
                 {
                     int Count = 0;
                     SwitchActionValue result = SwitchActionValue.OFF;
@@ -276,11 +285,13 @@ namespace Selbera.Comm.Devices
                             case 2: result = SwitchActionValue.INVALID; break;
                         }
 
-                        return result;
+                        value = result;
+                        return true;
                     }
                     else
                     {
-                        return SwitchActionValue.INVALID;
+                        value = SwitchActionValue.INVALID;
+                        return true;
                     }
                 }, cmd);
         }
@@ -404,7 +415,7 @@ namespace Selbera.Comm.Devices
             iErrorCode errorCode = new iErrorCode();
             string cmd = "CALibration:MULTimeter:DATA? 3721," + item.ToString();
             AnalyseReturnValueHandler<MultimeterCalData> AnalyseReturnValue = 
-                delegate(string[] returnValue)
+                delegate(string[] returnValue, out MultimeterCalData value)
                 {
                     string[] strArray = returnValue[0].Split(',');
                     // This reply is read as x0, y0, x1, y1, k, year, month, day from fields 0 to
@@ -431,12 +442,14 @@ namespace Selbera.Comm.Devices
                         {
                             // Unlike the write check, k is parsed but not stored, so each point
                             // list holds two values.
-                            return new MultimeterCalData(item, 3, new List<double>() { x0, y0 }, new List<double>() { x1, y1 }, new DateTime(year, month, day));
+                            value = new MultimeterCalData(item, 3, new List<double>() { x0, y0 }, new List<double>() { x1, y1 }, new DateTime(year, month, day));
+                            return true;
                         }
                     }
-                    // A short or unparsable reply is raised as Fault9000, carrying the command and
-                    // the raw reply, instead of returning an invalid value.
-                    throw new iProcessException(iErrorCode.Fault9000, new iResult(cmd, returnValue[0]));
+                    // A short or unparsable reply is refused (Fault3001) instead of returning an
+                    // invalid value.
+                    value = MultimeterCalData.Empty;
+                    return false;
                 };
 
             return OnExecute<MultimeterCalData>(AnalyseReturnValue, cmd);
@@ -500,9 +513,9 @@ namespace Selbera.Comm.Devices
         public iResponse<PowerSupplyMode> GetHartSupplyMode()
         {
             string cmd = "APP:HART:SUPPLYMODE?";
-            return OnExecute(delegate(string[] returnValue)
+            return OnExecute(delegate(string[] returnValue, out PowerSupplyMode value)
             {
-                PowerSupplyMode result = PowerSupplyMode.None;
+                PowerSupplyMode result = PowerSupplyMode.UnKnown;
                 if (returnValue[0].Contains("1"))
                 {
                     result = PowerSupplyMode.Auto;
@@ -515,7 +528,8 @@ namespace Selbera.Comm.Devices
                 {
                     result = PowerSupplyMode.Inner;
                 }
-                return result;
+                value = result;
+                return true;
             }, cmd);
             
         }
@@ -679,18 +693,20 @@ namespace Selbera.Comm.Devices
             // The process item is sent as its integer enum value.
             string cmd = "APP:HART:ONLDEVice:PROCess? " + ((int)item).ToString();
 
-            AnalyseReturnValueHandler<ValueAndUnit> handler = delegate(string[] returnValue) 
+            AnalyseReturnValueHandler<ValueAndUnit> handler = delegate(string[] returnValue, out ValueAndUnit vau) 
             {
                 string[] infor = returnValue[0].Split(',');
                 if (infor.Length < 2)
                 {
-                    return new ValueAndUnit(ValueAndUnit.Invalid, Unit.no);
+                    vau = new ValueAndUnit(ValueAndUnit.Invalid, string.Empty);
+                    return true;
                 }
 
                 double value = double.NaN;
                 if (!iAnalyzer.ICStringToDouble(infor[0], out value))
                 {
-                    return new ValueAndUnit(ValueAndUnit.Invalid, Unit.no);
+                    vau = new ValueAndUnit(ValueAndUnit.Invalid, string.Empty);
+                    return true;
                 }
 
                 HartUnit hartUnit = HartUnit.INVALID;
@@ -698,11 +714,13 @@ namespace Selbera.Comm.Devices
                 // with no unit rather than an error response.
                 if (!iAnalyzer.ICStringToHartUnit(infor[1], out hartUnit))
                 {
-                    return new ValueAndUnit(ValueAndUnit.Invalid, Unit.no);
+                    vau = new ValueAndUnit(ValueAndUnit.Invalid, string.Empty);
+                    return true;
                 }
 
                 ValueAndUnit vu = new ValueAndUnit(value, hartUnit.ToDevice());
-                return vu; 
+                vau = vu;
+                return true;
             };
             return OnExecute<ValueAndUnit>(handler, new iPolicy(4000, 50, 1,  
                 Policy.Eof), cmd);
@@ -742,7 +760,7 @@ namespace Selbera.Comm.Devices
         {
             string cmd = "DIAGnostic:Features:PROFIBUS?";
             return OnExecute<bool>(
-                delegate(string[] returnValue)
+                delegate(string[] returnValue, out bool value)
                 {
                     int result = -1;
                     // Only the first comma field is read. "1" means enabled; "0", any other number
@@ -751,14 +769,17 @@ namespace Selbera.Comm.Devices
                     {
                         if (result==0)
                         {
-                            return false;
+                            value = false;
+                            return true;
                         }
                         else if (result ==1)
                         {
+                            value = true;
                             return true;
                         }
                     }
-                    return false;
+                    value = false;
+                    return true;
                 }
                 , cmd);
         }
@@ -805,9 +826,9 @@ namespace Selbera.Comm.Devices
         public iResponse<PASupplyMode> GetPASupplyMode()
         {
             string cmd = "APP:PROFIBUS:SUPPLYMODE?";
-            return OnExecute(delegate(string[] returnValue)
+            return OnExecute(delegate(string[] returnValue, out PASupplyMode value)
             {
-                PASupplyMode result = PASupplyMode.None;
+                PASupplyMode result = PASupplyMode.UnKnown;
                 if (returnValue[0].Contains("1"))
                 {
                     result = PASupplyMode.PA;
@@ -816,7 +837,8 @@ namespace Selbera.Comm.Devices
                 {
                     result = PASupplyMode.Normal;
                 }
-                return result;
+                value = result;
+                return true;
             }, cmd);
         }
         /// <summary>
@@ -946,16 +968,18 @@ namespace Selbera.Comm.Devices
         {
             string cmd = "APP:PROFIBUS:ONLDEVice:PROCess? " + item.ToString();
 
-            AnalyseReturnValueHandler<ValueAndUnit> handler = delegate(string[] returnValue)
+            AnalyseReturnValueHandler<ValueAndUnit> handler = delegate(string[] returnValue, out ValueAndUnit value)
             {
                 // Returns an Invalid value when fewer than two fields arrive; otherwise it returns
                 // a default ValueAndUnit.
                 string[] infor = returnValue[0].Split(',');
                 if (infor.Length < 2)
                 {
-                    return new ValueAndUnit(ValueAndUnit.Invalid, DeviceUnit.no);
+                    value = new ValueAndUnit(ValueAndUnit.Invalid, string.Empty);
+                    return true;
                 }
-                return new ValueAndUnit();
+                value = new ValueAndUnit();
+                return true;
             };
             return OnExecute<ValueAndUnit>(handler, new iPolicy(4000, 50, 1,  
                 Policy.Eof), cmd);

@@ -1,3 +1,4 @@
+using System.Net;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -11,6 +12,8 @@ using Selbera.Domain.Electricity;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.Mechanics;
 using Selbera.Comm.HartProtocal;
+using Selbera.Comm.Common;
+using NLog;
 using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 
 namespace Selbera.Comm.Devices {
@@ -479,5 +482,101 @@ namespace Selbera.Comm.Devices {
             return this.OnExecute(handle, cmd);
         }
 
+    
+
+        /// <summary>
+        /// The separator of the fields of one SCPI answer (IEEE 488.2 separates data elements
+        /// with commas).
+        /// </summary>
+        private static readonly char[] Splitter = { ',' };
+
+        /// <summary>
+        /// Returns a whole number.
+        /// </summary>
+        private iResponse<int> InnerGetInt(string cmd) {
+            AnalyseReturnValueHandler<int> handle = (string[] returnValue, out int result) => int.TryParse(returnValue[0], out result);
+            return this.OnExecute(handle, cmd);
+        }
+
+        /// <summary>
+        /// The booster's firmware version, e.g. "02-20-00-R01S02" (quotes around it are dropped).
+        /// </summary>
+        private static bool GetVersionFormat(string[] returnValue, out iVersion result) {
+            result = iAnalyzer.SELVENOVersionToiVersion(returnValue[0].Trim('"'));
+            return result != null;
+        }
+
+        /// <summary>
+        /// The booster's hardware version, in the same form as its firmware version.
+        /// </summary>
+        private static bool GetHardVersionFormat(string[] returnValue, out iVersion result) {
+            return GetVersionFormat(returnValue, out result);
+        }
+
+        /// <summary>
+        /// The networks the WLAN sees: quoted "name:security" pairs separated by commas.
+        /// </summary>
+        private static bool GetWifiListFormat(string[] returnValue, out List<WifiNameAndConnector> result) {
+            result = new List<WifiNameAndConnector>();
+            foreach (string entry in returnValue[0].Split(',')) {
+                string[] parts = entry.Replace("\"", "").Split(':');
+                if (parts.Length < 2)
+                    return false;
+                WIFIConnector connector = WIFIConnector.Unknow;
+                if (parts[1].Contains("Open"))
+                    connector = WIFIConnector.OPEN;
+                else if (parts[1].Equals("WPA"))
+                    connector = WIFIConnector.WPA;
+                else if (parts[1].Equals("WPA2"))
+                    connector = WIFIConnector.WPA2;
+                result.Add(new WifiNameAndConnector(parts[0], connector));
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// 1 when the WLAN is connected, 0 when not.
+        /// </summary>
+        private static bool GetWIFIConnectStateFormat(string[] returnValue, out OnOFFLineState result) {
+            return Parsers.ParseOnOffLineState(returnValue, out result);
+        }
+
+        /// <summary>
+        /// The WLAN's IP address (quotes around it are dropped).
+        /// </summary>
+        private static bool GetWifiIPAddressFormat(string[] returnValue, out IPAddress result) {
+            return IPAddress.TryParse(returnValue[0].Trim('"'), out result);
+        }
+
+        /// <summary>
+        /// The free bytes of the memory: the second number of the MMEMory:FREE answer
+        /// ("used,free").
+        /// </summary>
+        private static bool GetMemorySizeFormat(string[] returnValue, out long result) {
+            result = 0;
+            string[] fields = returnValue[0].Split(Splitter);
+            return fields.Length > 1 && long.TryParse(fields[1], out result);
+        }
+
+        /// <summary>
+        /// The used bytes of the memory: the first number of the MMEMory:FREE answer.
+        /// </summary>
+        private static bool GetMemoryUsingSizeFormat(string[] returnValue, out long result) {
+            return long.TryParse(returnValue[0].Split(Splitter)[0], out result);
+        }
+
+        /// <summary>
+        /// 1 when the file is there, 0 when not.
+        /// </summary>
+        private static bool IsFileExistInMemoryFormat(string[] returnValue, out bool result) {
+            return Parsers.ParseBoolean(returnValue, out result);
+        }
+
+        /// <summary>
+        /// 1 when the directory is there, 0 when not.
+        /// </summary>
+        private static bool IsDirectoryExistInMemoryFormat(string[] returnValue, out bool result) {
+            return Parsers.ParseBoolean(returnValue, out result);
+        }
     }
 }

@@ -9,6 +9,7 @@ namespace Selbera.Comm.Devices
     using Selbera.Domain;
     using Selbera.Domain.Electricity;
     using Selbera.Domain.Mechanics;
+    using DataProcessing = Selbera.Domain.DataProcessing;
 
     public partial class MPCBase : SCPIBaseDevice, IVersionReadable,
        IVersionStringReadable, IDevTypeModifiable, ISerialNumberModifiable, IManufactureDateModifiable, ISystemDateTimeModifiable,
@@ -21,6 +22,11 @@ namespace Selbera.Comm.Devices
        IMeasureItemChangable_Switch, IMeasureValueReadable, IMeasureValueReadable_mA, IMeasureValueReadable_V, IMeasureValueReadable_mV,
        IMeasureValueReadable_Switch, I24VStateChangable
     {
+        /// <summary>
+        /// The parsers of the MPC's answers.
+        /// </summary>
+        private static readonly ResponseParsers Parsers = new ResponseParsers();
+
         private sealed partial class ResponseParsers
         {
             /// <summary>
@@ -171,17 +177,17 @@ namespace Selbera.Comm.Devices
             {
                 if (returnValue[0].ToUpper().Equals("ON"))
                 {
-                    result = Power24VState.ON;
+                    result = Power24VState.On;
                     return true;
                 }
                 if (returnValue[0].ToUpper().Equals("OFF"))
                 {
-                    result = Power24VState.OFF;
+                    result = Power24VState.Off;
                     return true;
                 }
                 if (returnValue[0].ToUpper().Equals("BUS"))
                 {
-                    result = Power24VState.OFF;
+                    result = Power24VState.Off;
                     return true;
                 }
                 result = Power24VState.UnKnown;
@@ -452,6 +458,149 @@ namespace Selbera.Comm.Devices
                     return true;
                 }
                 result = OpenCloseState.UnKnown;
+                return false;
+            }
+
+            /// <summary>
+            /// A date as year,month,day, e.g. "2024,3,5" (the form SYSTem:DATE is sent in).
+            /// </summary>
+            internal bool ParseDate(string[] returnValue, out DateTime result)
+            {
+                result = DateTime.MinValue;
+                string[] strArray = returnValue[0].Split(new char[] { ',' });
+                int year, month, day;
+                if (strArray.Length > 2 && int.TryParse(strArray[0], out year) && int.TryParse(strArray[1], out month) && int.TryParse(strArray[2], out day))
+                {
+                    result = new DateTime(year, month, day);
+                    return true;
+                }
+                return false;
+            }
+
+            /// <summary>
+            /// A time of day as hour,minute,second, e.g. "8,7,9", on today's date.
+            /// </summary>
+            internal bool ParseTime(string[] returnValue, out DateTime result)
+            {
+                result = DateTime.MinValue;
+                string[] strArray = returnValue[0].Split(new char[] { ',' });
+                int hour, minute, second;
+                if (strArray.Length > 2 && int.TryParse(strArray[0], out hour) && int.TryParse(strArray[1], out minute) && int.TryParse(strArray[2], out second))
+                {
+                    result = DateTime.Today.Add(new TimeSpan(hour, minute, second));
+                    return true;
+                }
+                return false;
+            }
+
+            /// <summary>
+            /// The version answer and the multimeter's enable answer; the second ("1" or "0")
+            /// decides.
+            /// </summary>
+            internal bool ParseMultimeterEnable(string[] returnValue, out bool result)
+            {
+                result = false;
+                return returnValue.Length > 1 && this.ParseBoolean(new string[] { returnValue[1] }, out result);
+            }
+
+            internal bool ParseDouble(string[] returnValue, out double result)
+            {
+                return iAnalyzer.ICStringToDouble(returnValue[0], out result);
+            }
+
+            /// <summary>
+            /// True when the answer is "OK".
+            /// </summary>
+            internal bool ParseOK(string[] returnValue, out bool result)
+            {
+                result = returnValue[0].Trim().Equals("OK", StringComparison.OrdinalIgnoreCase);
+                return true;
+            }
+
+            /// <summary>
+            /// The text of the answer as it came.
+            /// </summary>
+            internal bool ParseText(string[] returnValue, out string result)
+            {
+                result = returnValue[0];
+                return true;
+            }
+
+            /// <summary>
+            /// An enum member the instrument names, as the matching setter sends it
+            /// (<c>ToString()</c> of the member); case does not matter.
+            /// </summary>
+            internal bool ParseEnumName<T>(string[] returnValue, out T result) where T : struct
+            {
+                string text = returnValue[0].Trim();
+                int number;
+                if (!int.TryParse(text, out number) && Enum.TryParse(text, true, out result))
+                    return true;
+                return Fail(out result);
+            }
+
+            /// <summary>
+            /// An enum member the instrument gives by its number, as the matching setter sends it.
+            /// </summary>
+            internal bool ParseEnumNumber<T>(string[] returnValue, out T result) where T : struct
+            {
+                int number;
+                if (int.TryParse(returnValue[0].Trim(), out number) && Enum.IsDefined(typeof(T), number))
+                {
+                    result = (T)Enum.ToObject(typeof(T), number);
+                    return true;
+                }
+                return Fail(out result);
+            }
+
+            private static bool Fail<T>(out T result)
+            {
+                result = default(T);
+                return false;
+            }
+
+            /// <summary>
+            /// The state word of a test (InProgress, Completed or Exception), as the self-tuning
+            /// state reports it.
+            /// </summary>
+            internal bool ParseTestState(string[] returnValue, out TestState result)
+            {
+                result = TestState.UnKnown;
+                if (returnValue[0].Contains("InProgress")) result = TestState.InProgress;
+                else if (returnValue[0].Contains("Completed")) result = TestState.Completed;
+                else if (returnValue[0].Contains("Exception")) result = TestState.Exception;
+                return result != TestState.UnKnown;
+            }
+
+            /// <summary>
+            /// "1" is on line, "0" off line.
+            /// </summary>
+            internal bool ParseOnOffLineState(string[] returnValue, out OnOFFLineState result)
+            {
+                bool online;
+                result = OnOFFLineState.UnKnown;
+                if (!this.ParseBoolean(returnValue, out online))
+                    return false;
+                result = online ? OnOFFLineState.OnLine : OnOFFLineState.OffLine;
+                return true;
+            }
+
+            /// <summary>
+            /// The barometer's calibration: two pressures in hPa, then year, month and day (the
+            /// form the calibration write reads back).
+            /// </summary>
+            internal bool ParseBarometerCalData(string[] returnValue, out BarometerCalData result)
+            {
+                result = null;
+                string[] fArray = returnValue[0].Split(',');
+                double f1, f2;
+                int y, m, d;
+                if (fArray.Length > 4 && iAnalyzer.ICStringToDouble(fArray[0], out f1) && iAnalyzer.ICStringToDouble(fArray[1], out f2)
+                    && int.TryParse(fArray[2], out y) && int.TryParse(fArray[3], out m) && int.TryParse(fArray[4], out d))
+                {
+                    result = new BarometerCalData(new Pressure(f1, PressureUnit.hPa), new Pressure(f2, PressureUnit.hPa), new DateTime(y, m, d));
+                    return true;
+                }
                 return false;
             }
         }

@@ -151,7 +151,7 @@ namespace Selbera.Comm.Devices
         private object _BPMLock = new object();
         private PressureModuleType _BPMType = PressureModuleType.UnKnown;
 
-        private AnalyseReturnValueHandler<OpenCloseState> analyseReturnOpenCloseStateHandler = AnalyseReturnToOpenCloseState;
+        private AnalyseReturnValueHandler<OpenCloseState> analyseReturnOpenCloseStateHandler = Parsers.ParseOpenCloseState;
 
         #endregion Filed.
 
@@ -184,7 +184,7 @@ namespace Selbera.Comm.Devices
             this._BPMLock = new object();
             this._BPMType = PressureModuleType.UnKnown;
 
-            this.analyseReturnOpenCloseStateHandler = AnalyseReturnToOpenCloseState;
+            this.analyseReturnOpenCloseStateHandler = Parsers.ParseOpenCloseState;
 
             ConstructDefaultInfo();
         }
@@ -207,7 +207,7 @@ namespace Selbera.Comm.Devices
             this._BPMLock = new object();
             this._BPMType = PressureModuleType.UnKnown;
 
-            this.analyseReturnOpenCloseStateHandler = AnalyseReturnToOpenCloseState;
+            this.analyseReturnOpenCloseStateHandler = Parsers.ParseOpenCloseState;
 
             ConstructDefaultInfo();
         }
@@ -238,7 +238,7 @@ namespace Selbera.Comm.Devices
             this._BPMLock = new object();
             this._BPMType = PressureModuleType.UnKnown;
 
-            this.analyseReturnOpenCloseStateHandler = AnalyseReturnToOpenCloseState;
+            this.analyseReturnOpenCloseStateHandler = Parsers.ParseOpenCloseState;
 
             ConstructDefaultInfo();
         }
@@ -261,7 +261,7 @@ namespace Selbera.Comm.Devices
             this._BPMLock = new object();
             this._BPMType = PressureModuleType.UnKnown;
 
-            this.analyseReturnOpenCloseStateHandler = AnalyseReturnToOpenCloseState;
+            this.analyseReturnOpenCloseStateHandler = Parsers.ParseOpenCloseState;
 
             ConstructDefaultInfo();
         }
@@ -355,13 +355,13 @@ namespace Selbera.Comm.Devices
                             if (this.IPMType == PressureModuleType.CDP)
                                 this._IPM = new CDP(base.CommInstance);
                             else if (this.IPMType == PressureModuleType.CDPH)
-                                this._IPM = new CDPV03(base.CommInstance);
+                                this._IPM = new CDP(base.CommInstance);
                             else if (this.IPMType == PressureModuleType.DPS100)
-                                this._IPM = new DPS100(base.CommInstance);
+                                this._IPM = new DPSBase(base.CommInstance);
                             else if (this.IPMType == PressureModuleType.CDPR)
-                                this._IPM = new CDPV08(base.CommInstance);
+                                this._IPM = new CDP(base.CommInstance);
                             else if (this.IPMType == PressureModuleType.DPSEX)
-                                this._IPM = new DPSEXTradCalBase(base.CommInstance);
+                                this._IPM = new DPSEXBase(base.CommInstance);
                             else
                                 this._IPM = new Devices.ConSTBaseDevice(base.CommInstance);
 
@@ -381,9 +381,9 @@ namespace Selbera.Comm.Devices
         // an empty response rather than an exception.
         public iResponse<string> GetIPMSerialNumber()
         {
-            if (this.FW_IPM is CDPBase)
+            if (this.FW_IPM is CDP)
             {
-                return (this.FW_IPM as CDPBase).GetSerialNumber();
+                return (this.FW_IPM as CDP).GetSerialNumber();
             }
             else if (this.FW_IPM is DPSBase)
             {
@@ -401,9 +401,9 @@ namespace Selbera.Comm.Devices
 
         public iResponse<double> GetIPMSensorPowerSupplyValue()
         {
-            if (this.FW_IPM is CDPBase)
+            if (this.FW_IPM is CDP)
             {
-                return (this.FW_IPM as CDPBase).GetSensorPowerSupplyValue();
+                return (this.FW_IPM as CDP).GetSensorPowerSupplyValue();
             }
             else if (this.FW_IPM is DPSBase)
             {
@@ -467,13 +467,13 @@ namespace Selbera.Comm.Devices
                             if (this.EPMType == PressureModuleType.CDP)
                                 this._EPM = new CDP(base.CommInstance);
                             else if (this.EPMType == PressureModuleType.CDPH)
-                                this._EPM = new CDPV03(base.CommInstance);
+                                this._EPM = new CDP(base.CommInstance);
                             else if (this.EPMType == PressureModuleType.DPS100)
-                                this._EPM = new DPS100(base.CommInstance);
+                                this._EPM = new DPSBase(base.CommInstance);
                             else if (this.EPMType == PressureModuleType.CDPR)
-                                this._EPM = new CDPV08(base.CommInstance);
+                                this._EPM = new CDP(base.CommInstance);
                             else if (this.EPMType == PressureModuleType.DPSEX)
-                                this._EPM = new DPSEXTradCalBase(base.CommInstance);
+                                this._EPM = new DPSEXBase(base.CommInstance);
                             else
                                 this._EPM = new Devices.ConSTBaseDevice(base.CommInstance);
                             this._EPM.Prefix = @"DIAGnostic:FW:PRESsure:MODule ";
@@ -487,9 +487,9 @@ namespace Selbera.Comm.Devices
 
         public iResponse<string> GetEPMSerialNumber()
         {
-            if (this.FW_EPM is CDPBase)
+            if (this.FW_EPM is CDP)
             {
-                return (this.FW_EPM as CDPBase).GetSerialNumber();
+                return (this.FW_EPM as CDP).GetSerialNumber();
             }
             else if (this.FW_EPM is DPSBase)
             {
@@ -507,9 +507,9 @@ namespace Selbera.Comm.Devices
 
         public iResponse<double> GetEPMSensorPowerSupplyValue()
         {
-            if (this.FW_EPM is CDPBase)
+            if (this.FW_EPM is CDP)
             {
-                return (this.FW_EPM as CDPBase).GetSensorPowerSupplyValue();
+                return (this.FW_EPM as CDP).GetSensorPowerSupplyValue();
             }
             else if (this.FW_EPM is DPSBase)
             {
@@ -573,11 +573,11 @@ namespace Selbera.Comm.Devices
                             if (this.SPMType == PressureModuleType.CDP)
                                 this._SPM = new CDP(base.CommInstance);
                             else if (this.SPMType == PressureModuleType.CDPH)
-                                this._SPM = new CDPV03(base.CommInstance);
+                                this._SPM = new CDP(base.CommInstance);
                             else if (this.SPMType == PressureModuleType.DPS100)
-                                this._SPM = new DPS100(base.CommInstance);
+                                this._SPM = new DPSBase(base.CommInstance);
                             else if (this.SPMType == PressureModuleType.DPSEX)
-                                this._SPM = new DPSEXTradCalBase(base.CommInstance);
+                                this._SPM = new DPSEXBase(base.CommInstance);
                             else
                                 this._SPM = new Devices.ConSTBaseDevice(base.CommInstance);
 
@@ -637,11 +637,11 @@ namespace Selbera.Comm.Devices
                             if (this.VPMType == PressureModuleType.CDP)
                                 this._VPM = new CDP(base.CommInstance);
                             else if (this.VPMType == PressureModuleType.CDPH)
-                                this._VPM = new CDPV03(base.CommInstance);
+                                this._VPM = new CDP(base.CommInstance);
                             else if (this.VPMType == PressureModuleType.DPS100)
-                                this._VPM = new DPS100(base.CommInstance);
+                                this._VPM = new DPSBase(base.CommInstance);
                             else if (this.VPMType == PressureModuleType.DPSEX)
-                                this._VPM = new DPSEXTradCalBase(base.CommInstance);
+                                this._VPM = new DPSEXBase(base.CommInstance);
                             else
                                 this._VPM = new Devices.ConSTBaseDevice(base.CommInstance);
 
@@ -690,13 +690,13 @@ namespace Selbera.Comm.Devices
                             if (this.BPMType == PressureModuleType.CDP)
                                 this._BPM = new CDP(base.CommInstance);
                             else if (this.BPMType == PressureModuleType.CDPH)
-                                this._BPM = new CDPV03(base.CommInstance);
+                                this._BPM = new CDP(base.CommInstance);
                             else if (this.BPMType == PressureModuleType.DPS100)
-                                this._BPM = new DPS100(base.CommInstance);
+                                this._BPM = new DPSBase(base.CommInstance);
                             else if (this.BPMType == PressureModuleType.CDPR)
-                                this._BPM = new CDPV08(base.CommInstance);
+                                this._BPM = new CDP(base.CommInstance);
                             else if (this.BPMType == PressureModuleType.DPSEX)
-                                this._BPM = new DPSEXTradCalBase(base.CommInstance);
+                                this._BPM = new DPSEXBase(base.CommInstance);
                             else
                                 this._BPM = new Devices.ConSTBaseDevice(base.CommInstance);
 
@@ -753,10 +753,11 @@ namespace Selbera.Comm.Devices
         public iResponse<Guid> GetDevGuid()
         {
             var guidcmd = "DIAGnostic:GUID?";
-            AnalyseReturnValueHandler<Guid> handler = delegate(iResponse ir, iResult<string> rs)
+            AnalyseReturnValueHandler<Guid> handler = delegate(string[] returnValue, out Guid value)
                 {
                     // A reply that is not a GUID makes the Guid constructor throw.
-                    return new Guid(rs.Content);
+                    value = new Guid(returnValue[0]);
+                    return true;
                 };
 
             return this.OnExecute<Guid>(handler, guidcmd);
@@ -771,11 +772,12 @@ namespace Selbera.Comm.Devices
         public iResponse<System.DateTime> GetManufactureDate()
         {
             var mfrdatecmd = "DIAGnostic:HOST? MfrDate"; //2008/06/24
-            AnalyseReturnValueHandler<DateTime> handler = delegate(iResponse ir, iResult<string> rs)
+            AnalyseReturnValueHandler<DateTime> handler = delegate(string[] returnValue, out DateTime value)
                 {
                     // DateTime.Parse uses the current culture, so how the reply is read depends on
                     // the host's locale settings.
-                    return DateTime.Parse(rs.Content);
+                    value = DateTime.Parse(returnValue[0]);
+                    return true;
                 };
 
             return this.OnExecute<DateTime>(handler, mfrdatecmd);
@@ -796,15 +798,15 @@ namespace Selbera.Comm.Devices
             // Both queries are sent and their combined reply is parsed, with each echoed command
             // text stripped. Dates and times are comma-separated as year,month,day and
             // hour,minute,second. A short field list throws out of the parse.
-            AnalyseReturnValueHandler<DateTime> handler = delegate(iResponse ir, iResult<string> rs)
+            AnalyseReturnValueHandler<DateTime> handler = delegate(string[] returnValue, out DateTime value)
                 {
                     var cmd = "SYSTem:DATE?";
-                    var line1 = rs.Content.Replace(cmd, string.Empty).Trim().Trim('\r', '\n').Trim();
+                    var line1 = returnValue[0].Replace(cmd, string.Empty).Trim().Trim('\r', '\n').Trim();
 
                     var dates = line1.Split(',');
 
                     cmd = "SYSTem:TIME?";
-                    var line2 = rs.Content.Replace(cmd, string.Empty).Trim().Trim('\r', '\n').Trim();
+                    var line2 = returnValue[1].Replace(cmd, string.Empty).Trim().Trim('\r', '\n').Trim();
                     var times = line2.Split(',');
                     var result = new DateTime(
                         int.Parse(dates[0]),
@@ -813,7 +815,8 @@ namespace Selbera.Comm.Devices
                         int.Parse(times[0]),
                         int.Parse(times[1]),
                         int.Parse(times[2]));
-                    return result;
+                    value = result;
+                    return true;
                 };
             // The count of 2 matches the two commands that follow.
             return this.OnExecute<DateTime>(handler, 2, cmd_rdate, cmd_rtime);
@@ -946,11 +949,12 @@ namespace Selbera.Comm.Devices
         public iResponse<Data.Common.Languages> GetLanguage()
         {
             var cmd = "DISPlay:LANGuage?";
-            AnalyseReturnValueHandler<Languages> handler = delegate(iResponse ir, iResult<string> rs)
+            AnalyseReturnValueHandler<Languages> handler = delegate(string[] returnValue, out Languages value)
                 {
                     // Only the first comma-separated field is used. Enum.Parse throws if it does
                     // not match a Languages member name exactly.
-                    return (Languages)Enum.Parse(typeof(Languages), rs.Content.Split(',')[0]);
+                    value = (Languages)Enum.Parse(typeof(Languages), returnValue[0].Split(',')[0]);
+                    return true;
                 };
 
             return this.OnExecute<Languages>(handler, cmd);

@@ -1,4 +1,6 @@
+using System;
 using Selbera.Comm.Common;
+using Selbera.Domain;
 
 namespace Selbera.Comm.Data.MPC
 {
@@ -114,5 +116,61 @@ namespace Selbera.Comm.Data.MPC
             get { return currentRangeInfo; }
             set { currentRangeInfo = value; }
         }
+    
+
+        /// <summary>
+        /// The controller's clock (UTC) when the run data was taken.
+        /// </summary>
+        public DateTime ControllerRunDateTime { get; set; }
+
+        /// <summary>
+        /// The same moment in microseconds since 1970-01-01 (UTC), as the controller sent it.
+        /// </summary>
+        public long MicroSamplingTime { get; set; }
+
+        /// <summary>
+        /// True when the controller's task has started up.
+        /// </summary>
+        public bool StartUp { get; set; }
+
+        /// <summary>
+        /// The link the controller takes CPPI commands on.
+        /// </summary>
+        public CommunicationProtocol CommunicationProtocol { get; set; }
+
+        /// <summary>
+        /// The controller's pressure unit.
+        /// </summary>
+        public Unit PressureUnit { get; set; }
+
+        /// <summary>
+        /// The firmware's build version, four hex digits.
+        /// </summary>
+        public string CompiledVersion { get; set; }
+
+        /// <summary>
+        /// How long the controller's job has run, in microseconds.
+        /// </summary>
+        public ulong JobRunTimeInMicroSeconds { get; set; }
+
+        /// <summary>
+        /// Whether the GPS is on.
+        /// </summary>
+        public EnabledState GPSEnabled { get; set; }
+
+        /// <summary>
+        /// The length of the timing pulse.
+        /// </summary>
+        public TimeSpan PulseDuration { get; set; }
+
+        /// <summary>
+        /// Whether the pulse-per-second output is on.
+        /// </summary>
+        public EnabledState PulsePerSecondEnabled { get; set; }
+
+        /// <summary>
+        /// When the firmware was built.
+        /// </summary>
+        public DateTime CompiledDateTime { get; set; }
     }
 }

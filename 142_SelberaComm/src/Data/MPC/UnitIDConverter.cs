@@ -124,6 +124,24 @@ namespace Selbera.Comm.Data.MPC
 
         }
 
+        /// <summary>
+        /// 单位码与单位集合: <see cref="UnitCodeDictionary"/> read backwards. Where two units share a
+        /// code (mmHg and mmHg_0C are both 7), the code gives the one listed first.
+        /// </summary>
+        public static Dictionary<int, Unit> CodeUnitDictionary
+        {
+            get
+            {
+                Dictionary<int, Unit> codeUnits = new Dictionary<int, Unit>();
+                foreach (KeyValuePair<Unit, int> pair in UnitCodeDictionary)
+                {
+                    if (!codeUnits.ContainsKey(pair.Value))
+                        codeUnits.Add(pair.Value, pair.Key);
+                }
+                return codeUnits;
+            }
+        }
+
         #region ---私有
 
         /// <summary>

@@ -236,6 +236,20 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// Writes a message of the driver to the program's log (<see cref="Cal2Logger"/>): Warn and
+        /// above as warnings, Info as information, the rest as debug lines.
+        /// </summary>
+        protected void Log(NLog.LogLevel level, string message)
+        {
+            if (level >= NLog.LogLevel.Warn)
+                Cal2Logger.Instance.Warn(message);
+            else if (level == NLog.LogLevel.Info)
+                Cal2Logger.Instance.Info(message);
+            else
+                Cal2Logger.Instance.Debug(message);
+        }
+
+        /// <summary>
         /// The error a device error code stands for; drivers with a table of their codes give the
         /// description.
         /// </summary>

@@ -1,4 +1,7 @@
 using System;
+using Selbera.Domain.Mechanics;
+using Selbera.Comm.Commander;
+using System.Collections.Generic;
 using Selbera.Comm.Core;
 
 namespace Selbera.Comm.Devices
@@ -16,6 +19,31 @@ namespace Selbera.Comm.Devices
         public DPSEXBase(ICommClient commInstance)
             : base(commInstance)
         {
+        }
+
+        /// <summary>
+        /// Reads the module's serial number. The module's command for it is not in the code base,
+        /// so the call is refused before anything is sent (Fault6000).
+        /// </summary>
+        public iResponse<string> GetSerialNumber()
+        {
+            return new iResponse<string>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the voltage of the module's sensor supply; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<double> GetSensorPowerSupplyValue()
+        {
+            return new iResponse<double>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's pressure range; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<PressureRange> GetPressureRange()
+        {
+            return new iResponse<PressureRange>(new List<iResult>(), iErrorCode.Fault6000);
         }
     }
 }

@@ -50,6 +50,18 @@ namespace Selbera.Domain.DataProcessing
         }
 
         /// <summary>
+        /// A reading and its unit as the instrument gives them, e.g. "12.5|kPa"; the value is NaN
+        /// when the text holds no number, the unit empty when there is none.
+        /// </summary>
+        public static Selbera.Comm.Data.Common.ValueAndUnit ICToValueAndUnit(string icStr)
+        {
+            string[] parts = (icStr ?? string.Empty).Split(Selbera.Comm.Commander.iConst.ComplexSplitChar);
+            double value;
+            ICStringToDouble(parts[0], out value);
+            return new Selbera.Comm.Data.Common.ValueAndUnit(value, parts.Length > 1 ? parts[1].Trim() : string.Empty);
+        }
+
+        /// <summary>
         /// The 16-bit integer in invariant-culture text; 0 when the text holds none.
         /// </summary>
         public static short ToInt16(string icStr)

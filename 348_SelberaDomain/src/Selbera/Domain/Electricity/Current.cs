@@ -25,6 +25,14 @@ namespace Selbera.Domain.Electricity
             get { return new Current(double.NaN, Unit.unknown); }
         }
 
+        /// <summary>
+        /// A reading the instrument flags as beyond its range (positive infinity, in mA).
+        /// </summary>
+        public static Current OverCurrent
+        {
+            get { return new Current(double.PositiveInfinity, CurrentUnit.mA); }
+        }
+
         public override DomainUnitCollectionBase UnitCollection
         {
             get { return CurrentUnitCollection.Units; }

@@ -25,6 +25,14 @@ namespace Selbera.Domain.Electricity
             get { return new Voltage(double.NaN, Unit.unknown); }
         }
 
+        /// <summary>
+        /// A reading the instrument flags as beyond its range (positive infinity, in V).
+        /// </summary>
+        public static Voltage OverVoltage
+        {
+            get { return new Voltage(double.PositiveInfinity, VoltageUnit.V); }
+        }
+
         public override DomainUnitCollectionBase UnitCollection
         {
             get { return VoltageUnitCollection.Units; }

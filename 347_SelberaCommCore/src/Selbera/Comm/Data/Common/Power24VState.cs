@@ -37,5 +37,11 @@ namespace Selbera.Comm.Data.Common
         Off = Close,
         /// <summary>Same as <see cref="UnChecked"/>.</summary>
         UnKnown = UnChecked,
+        /// <summary>Switched off: the current limit was exceeded (MPC state 2).</summary>
+        ILOver = 8,
+        /// <summary>Switched off: the output is shorted (MPC state 3).</summary>
+        Short = 9,
+        /// <summary>Switched off: the supply overheated (MPC state 4).</summary>
+        OverHeat = 10,
     }
 }

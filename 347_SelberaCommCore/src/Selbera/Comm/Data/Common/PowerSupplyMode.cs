@@ -25,5 +25,13 @@ namespace Selbera.Comm.Data.Common
         DPCPowerSupply = Inner,
         /// <summary>Same as <see cref="External"/>.</summary>
         ExternalPowerSupply = External,
+        /// <summary>The MPC picks the supply itself.</summary>
+        Auto = 5,
+        /// <summary>The supply is off.</summary>
+        Close = 6,
+        /// <summary>The MPC's ALC supply.</summary>
+        ALC = 7,
+        /// <summary>Not read, or a mode the instrument did not name.</summary>
+        UnKnown = -1,
     }
 }

@@ -29,6 +29,30 @@ namespace Selbera.Comm.Data.Common
         }
 
         /// <summary>
+        /// The switch reads off (open), without an action pressure.
+        /// </summary>
+        public static SwitchActionValue OFF
+        {
+            get { return new SwitchActionValue(OpenCloseState.Open, Pressure.Empty); }
+        }
+
+        /// <summary>
+        /// The switch reads on (closed), without an action pressure.
+        /// </summary>
+        public static SwitchActionValue ON
+        {
+            get { return new SwitchActionValue(OpenCloseState.Close, Pressure.Empty); }
+        }
+
+        /// <summary>
+        /// The switch state could not be read.
+        /// </summary>
+        public static SwitchActionValue INVALID
+        {
+            get { return new SwitchActionValue(OpenCloseState.UnKnown, Pressure.Empty); }
+        }
+
+        /// <summary>
         /// True when <paramref name="value"/> is no action: null or without a pressure.
         /// </summary>
         public static bool IsEmpty(SwitchActionValue value)

@@ -28,6 +28,16 @@ namespace Selbera.Comm.Data.Common
         }
 
         /// <summary>
+        /// Reads a HART unit code such as the MPC gives after a process value. The HART unit
+        /// codes are not in the code base, so no text is read as a unit (false, INVALID).
+        /// </summary>
+        public static bool ICStringToHartUnit(string text, out Selbera.Comm.HartProtocal.HartUnit unit)
+        {
+            unit = Selbera.Comm.HartProtocal.HartUnit.INVALID;
+            return false;
+        }
+
+        /// <summary>
         /// Writes a number with '.' as the decimal point.
         /// </summary>
         public static string DoubleToICString(double value)
