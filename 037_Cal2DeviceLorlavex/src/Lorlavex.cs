@@ -2373,6 +2373,46 @@ namespace Cal2.Device.Lorlavex
                 }
             }
         }
+
+        /// <summary>
+        /// The device's task list, record import and record removal are not offered through this
+        /// adapter; callers get <see cref="NotSupportedException"/> and handle it as a failed call.
+        /// </summary>
+        void ICalibratorTask.GetTasks(ref List<CalibratorTaskInfo> taskIdInfoList)
+        {
+            throw new NotSupportedException();
+        }
+
+        void ICalibratorTask.RemoveTasks(ref List<CalibratorTaskInfo> taskIdInfoList)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Deletes every task on the device; true when the device confirms.
+        /// </summary>
+        bool ICalibratorTask.RemoveAllTasks()
+        {
+            lock (_lock)
+            {
+                return this._DeviceCommInstance.DeleteAllTasks().IsCorrect;
+            }
+        }
+
+        void ICalibratorTask.ImportRecords(ref List<CalibratorCalDataInfo> calDataInfoList)
+        {
+            throw new NotSupportedException();
+        }
+
+        void ICalibratorTask.RemoveRecords(ref List<CalibratorCalDataInfo> calDataInfoList)
+        {
+            throw new NotSupportedException();
+        }
+
+        bool ICalibratorTask.RemoveAllRecords()
+        {
+            throw new NotSupportedException();
+        }
         #endregion ICalibratorTask
         #region IHartTransmit
         bool IHARTTransmitter.SetHARTParameter(string parameterID, string parameterValue)

@@ -23,8 +23,6 @@ using Selbera.Comm.Devices;
 using Selbera.Comm.Devices.ATC.Data;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
-using Selbera.Comm.Devices.Multimeters;
-using Selbera.Comm.Devices.TemperatureBases;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
 using Unit = Selbera.Domain.Unit;
@@ -369,7 +367,7 @@ namespace Cal2.Device.T01
                 if (dacInfo.MeasuringItem is RTDMeasuringGear || dacInfo.MeasuringItem is ThermistorMeasuringGear)
                 {
                     //电阻
-                    if (dacInfo.RTDWireType == RTDWireType.Wire3)
+                    if (dacInfo.RTDWireType == RTDWireType.Wire3.GetWireTypeValue())
                     {
                         var re = GetWire3ResistanceValue(dacInfo, eDataList);
                         if (re != null && re.Length == 3)

@@ -1818,6 +1818,35 @@ namespace Cal2.Device.PCB
             }
         }
 
+        /// <summary>
+        /// The device's task list, record import and record removal are not offered through this
+        /// adapter; callers get <see cref="NotSupportedException"/> and handle it as a failed call.
+        /// </summary>
+        void ICalibratorTask.GetTasks(ref List<CalibratorTaskInfo> taskIdInfoList)
+        {
+            throw new NotSupportedException();
+        }
+
+        bool ICalibratorTask.RemoveAllTasks()
+        {
+            throw new NotSupportedException();
+        }
+
+        void ICalibratorTask.ImportRecords(ref List<CalibratorCalDataInfo> calDataInfoList)
+        {
+            throw new NotSupportedException();
+        }
+
+        void ICalibratorTask.RemoveRecords(ref List<CalibratorCalDataInfo> calDataInfoList)
+        {
+            throw new NotSupportedException();
+        }
+
+        bool ICalibratorTask.RemoveAllRecords()
+        {
+            throw new NotSupportedException();
+        }
+
         void ITemperatureCalibrator.CreateReference(ref List<CalibratorReferenceInfo> taskInfoList)
         {
             if (taskInfoList == null || taskInfoList.Count <= 0) return;
