@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text;
 using Cal2.Device.Base;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Communications;
@@ -70,7 +71,7 @@ namespace Cal2.Tests.Devices
         public void MultimeterReadsThroughTheHP34401ADriver()
         {
             // SCPI: the meter answers its identity and each READ?; settings get no reply.
-            using (StandInInstrument instrument = new StandInInstrument(c =>
+            using (StandInInstrument instrument = StandInInstrument.Lines(c =>
                 c == "*IDN?" ? "HEWLETT-PACKARD,34401A,3146A12345,11-5-2" : c == "READ?" ? "+1.25000000E-02" : null))
             {
                 Type type = TypeLoader.GetTypeWithCache("Cal2.Device.Agilent3458A.Agilent34401A, Cal2.Device.Agilent3458A");
@@ -93,8 +94,8 @@ namespace Cal2.Tests.Devices
                 {
                     ((IDevice)device).Close();
                 }
-                Assert.Contains("CONFigure:VOLTage:DC DEF,DEF", instrument.Received);
-                Assert.Contains("READ?", instrument.Received);
+                Assert.Contains("CONFigure:VOLTage:DC DEF,DEF", instrument.TextRequests(Encoding.ASCII));
+                Assert.Contains("READ?", instrument.TextRequests(Encoding.ASCII));
             }
         }
 
@@ -102,7 +103,7 @@ namespace Cal2.Tests.Devices
         public void PressureGaugeReadsThroughTheParoscientificDriver()
         {
             // The barometer answers its unit (1 = psi) and its reading after the address prefix.
-            using (StandInInstrument instrument = new StandInInstrument(c =>
+            using (StandInInstrument instrument = StandInInstrument.Lines(c =>
                 c == "*0100UN" ? "*0001UN=1" : c == "*0100P3" ? "*000114.6959" : null))
             {
                 ISolutionDevice device = CreateAndOpen("Cal2.Device.Paroscientific745.Paroscientific745, Cal2.Device.Paroscientific745", instrument.Port);
@@ -117,7 +118,7 @@ namespace Cal2.Tests.Devices
                 {
                     ((IDevice)device).Close();
                 }
-                Assert.Contains("*0100P3", instrument.Received);
+                Assert.Contains("*0100P3", instrument.TextRequests(Encoding.ASCII));
             }
         }
 
@@ -125,7 +126,7 @@ namespace Cal2.Tests.Devices
         public void PressureControllerReadsThroughTheFlukePG7000Driver()
         {
             // "PR" is answered as flag, value and unit.
-            using (StandInInstrument instrument = new StandInInstrument(c => c == "PR" ? "R 100.0250 kPa" : null))
+            using (StandInInstrument instrument = StandInInstrument.Lines(c => c == "PR" ? "R 100.0250 kPa" : null))
             {
                 ISolutionDevice device = CreateAndOpen("Cal2.Device.FlukePG760X.FlukePG7601, Cal2.Device.FlukePG760X", instrument.Port);
                 try
@@ -147,7 +148,7 @@ namespace Cal2.Tests.Devices
         {
             // The 6015T sends its reading unprompted, once a second; the value stands between the
             // first two of three unit letters.
-            using (StandInInstrument instrument = new StandInInstrument(c => null) { Streamed = "C+23.456C0C", StreamPeriod = 1000 })
+            using (StandInInstrument instrument = StandInInstrument.Streaming("C+23.456C0C", 1000))
             {
                 ISolutionDevice device = CreateAndOpen("Cal2.Device.MI.MI6015T, Cal2.Device.MI", instrument.Port);
                 try
@@ -166,7 +167,7 @@ namespace Cal2.Tests.Devices
         [Fact]
         public void TemperatureControllerReadsAndSetsThroughTheBelnoRioDriver()
         {
-            using (StandInInstrument instrument = new StandInInstrument(c =>
+            using (StandInInstrument instrument = StandInInstrument.Lines(c =>
                 c == "FETC? (@tc)" ? "TC=36.52" : c.StartsWith("TARGET:TC=") ? "OK" : null))
             {
                 ISolutionDevice device = CreateAndOpen("Cal2.Device.BelnoRio.BelnoRio, Cal2.Device.BelnoRio", instrument.Port);
@@ -183,7 +184,7 @@ namespace Cal2.Tests.Devices
                 {
                     ((IDevice)device).Close();
                 }
-                Assert.Contains("TARGET:TC=50", instrument.Received);
+                Assert.Contains("TARGET:TC=50", instrument.TextRequests(Encoding.ASCII));
             }
         }
     }

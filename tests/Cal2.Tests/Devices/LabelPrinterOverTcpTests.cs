@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.BarCodeMaker;
 using Cal2.MetrologyBase.BarcodeMaker;
@@ -23,7 +24,7 @@ namespace Cal2.Tests.Devices
         public void LabelPrinterChecksAndPrintsThroughTheIntermecDriver()
         {
             // The printer answers its status query with a number and takes the label silently.
-            using (StandInInstrument instrument = new StandInInstrument(c => c == "^D" ? "0" : null))
+            using (StandInInstrument instrument = StandInInstrument.Lines(c => c == "^D" ? "0" : null))
             {
                 // The settings page creates the printer by its class and hands it its link.
                 IMaker maker = new Cal2.Device.IntermecPC43t.IntermecPC43t();
@@ -40,8 +41,8 @@ namespace Cal2.Tests.Devices
                     ((IDevice)maker).Close();
                 }
                 System.Threading.Thread.Sleep(200);
-                Assert.Contains("b70,25,Q,3,SN-0042", instrument.Received);
-                Assert.Contains("A0,0,0,2,1,1,N,Gauge 0042", instrument.Received);
+                Assert.Contains("b70,25,Q,3,SN-0042", instrument.TextRequests(Encoding.ASCII));
+                Assert.Contains("A0,0,0,2,1,1,N,Gauge 0042", instrument.TextRequests(Encoding.ASCII));
             }
         }
     }

@@ -52,6 +52,8 @@ namespace Cal2.Tests.Programs
             Assert.True(File.Exists(_Log));
         }
 
+        // The argument checks (no argument, too few fields, bad Base64) are the same lines at the
+        // top of each program: tested once, on the helper the main program starts (069).
         [Theory]
         [InlineData(Brother, "scan", 0)]
         [InlineData(Brother, "noArgument", -1001)]
@@ -60,15 +62,9 @@ namespace Cal2.Tests.Programs
         [InlineData(Brother, "noPrinter", -2002)]
         [InlineData(Brother, "noTemplate", -2005)]
         [InlineData(BPac157, "scan", 0)]
-        [InlineData(BPac157, "noArgument", -1001)]
-        [InlineData(BPac157, "fewFields", -1002)]
-        [InlineData(BPac157, "badBase64", -1003)]
         [InlineData(BPac157, "noPrinter", -2001)]
         [InlineData(BPac157, "noTemplate", -2005)]
         [InlineData(BarTender242, "scan", 0)]
-        [InlineData(BarTender242, "noArgument", -1001)]
-        [InlineData(BarTender242, "fewFields", -1002)]
-        [InlineData(BarTender242, "badBase64", -1003)]
         [InlineData(BarTender242, "noPrinter", -2002)]
         [InlineData(BarTender242, "noTemplate", -2003)]
         public void ExitCodes(string program, string situation, int expected)

@@ -6,25 +6,31 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-namespace Cal2.Tests.Comm
+namespace Cal2.Tests
 {
     /// <summary>
-    /// A plain instrument on 127.0.0.1 for the driver tests: it takes one connection, cuts what
-    /// arrives into requests (at a terminator byte, or each received block for binary
-    /// protocols), records them and writes back what the test's answer function gives (nothing
-    /// when it gives null).
+    /// A plain instrument on 127.0.0.1 for the driver and adapter tests: it takes one connection,
+    /// cuts what arrives into requests (at a terminator byte, a carriage return before a line feed
+    /// dropped too, or each received block for binary protocols), records them and writes back
+    /// what the test's answer function gives (nothing when it gives null). A streaming instrument
+    /// sends one line again and again instead, unprompted.
     /// </summary>
     internal sealed class StandInInstrument : IDisposable
     {
         private readonly TcpListener _listener;
         private readonly Func<byte[], byte[]> _answer;
         private readonly int _terminator;
+        private readonly byte[] _streamed;
+        private readonly int _streamPeriod;
         private readonly List<byte[]> _requests = new List<byte[]>();
+        private volatile bool _stopped;
 
-        private StandInInstrument(int terminator, Func<byte[], byte[]> answer)
+        private StandInInstrument(int terminator, Func<byte[], byte[]> answer, byte[] streamed = null, int streamPeriod = 0)
         {
             _terminator = terminator;
             _answer = answer;
+            _streamed = streamed;
+            _streamPeriod = streamPeriod;
             _listener = new TcpListener(IPAddress.Loopback, 0);
             _listener.Start();
             Thread serve = new Thread(Serve) { IsBackground = true };
@@ -42,6 +48,27 @@ namespace Cal2.Tests.Comm
                 string reply = answer(encoding.GetString(request));
                 return reply == null ? null : encoding.GetBytes(reply);
             });
+        }
+
+        /// <summary>
+        /// An ASCII line instrument: commands end with a line feed, replies get CR LF.
+        /// </summary>
+        public static StandInInstrument Lines(Func<string, string> answer)
+        {
+            return Text('\n', Encoding.ASCII, command =>
+            {
+                string reply = answer(command);
+                return reply == null ? null : reply + "\r\n";
+            });
+        }
+
+        /// <summary>
+        /// An instrument that sends <paramref name="line"/> (with CR LF) every
+        /// <paramref name="period"/> milliseconds, 30 times at most.
+        /// </summary>
+        public static StandInInstrument Streaming(string line, int period)
+        {
+            return new StandInInstrument('\n', request => null, Encoding.ASCII.GetBytes(line + "\r\n"), period);
         }
 
         /// <summary>
@@ -84,10 +111,15 @@ namespace Cal2.Tests.Comm
                 using (TcpClient client = _listener.AcceptTcpClient())
                 using (NetworkStream stream = client.GetStream())
                 {
+                    for (int i = 0; _streamed != null && i < 30 && !_stopped; i++)
+                    {
+                        stream.Write(_streamed, 0, _streamed.Length);
+                        Thread.Sleep(_streamPeriod);
+                    }
                     byte[] buffer = new byte[4096];
                     List<byte> pending = new List<byte>();
                     int read;
-                    while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    while (_streamed == null && (read = stream.Read(buffer, 0, buffer.Length)) > 0)
                     {
                         if (_terminator < 0)
                         {
@@ -103,6 +135,8 @@ namespace Cal2.Tests.Comm
                                 pending.Add(buffer[i]);
                                 continue;
                             }
+                            if (_terminator == '\n' && pending.Count > 0 && pending[pending.Count - 1] == '\r')
+                                pending.RemoveAt(pending.Count - 1);
                             byte[] request = pending.ToArray();
                             pending.Clear();
                             Answer(stream, request);
@@ -132,6 +166,7 @@ namespace Cal2.Tests.Comm
 
         public void Dispose()
         {
+            _stopped = true;
             _listener.Stop();
         }
     }
