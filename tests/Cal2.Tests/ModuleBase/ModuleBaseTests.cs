@@ -15,7 +15,10 @@ namespace Cal2.Tests.ModuleBase
     /// beside the library (Configs/): the module list and the edition's module filter, the
     /// instrument types, the installer profile and the language packages. No WPF application runs,
     /// so no language text is found and the names stay those of the files.
+    /// They run alone, after the others: the module base's singletons and static caches are
+    /// not built for concurrent first use.
     /// </summary>
+    [Collection("ModuleBase")]
     public class ModuleBaseTests
     {
         [Fact]
@@ -127,5 +130,10 @@ namespace Cal2.Tests.ModuleBase
             File.WriteAllText(Path.Combine(folder, "langpack.ini"),
                 "[lang]\r\nname=" + name + "\r\ndesc=" + desc + "\r\ntempleteName=" + template + "\r\n");
         }
+    }
+
+    [CollectionDefinition("ModuleBase", DisableParallelization = true)]
+    public class ModuleBaseCollection
+    {
     }
 }
