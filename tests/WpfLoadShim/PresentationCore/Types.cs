@@ -17,6 +17,7 @@ namespace System.Windows.Input
 
 namespace System.Windows.Media
 {
+    public class TransformGroup { }
     public class Brush : Animation.Animatable { }
     public class Pen : Animation.Animatable { }
     public class ImageSource : Animation.Animatable { }

@@ -4,6 +4,7 @@
 // adapter registry does) works under Mono.
 namespace System.Windows
 {
+    public class DataTemplate { }
     public class FrameworkElement : UIElement { }
     /// <summary>
     /// Serializable only because Mono's BinaryFormatter refuses a class whose field is declared of a
@@ -11,7 +12,7 @@ namespace System.Windows
     /// .NET copies the null field.
     /// </summary>
     [Serializable]
-    public class Window : Controls.ContentControl { }
+    public class Window { }
     public class ResourceDictionary { }
     public enum HorizontalAlignment { Left, Center, Right, Stretch }
     public enum VerticalAlignment { Top, Center, Bottom, Stretch }
@@ -39,6 +40,7 @@ namespace System.Windows
 
 namespace System.Windows.Controls
 {
+    public class Viewbox { }
     public class Control : FrameworkElement { }
     public class ContentControl : Control { }
     public class UserControl : ContentControl { }
@@ -53,6 +55,7 @@ namespace System.Windows.Controls
     public class TreeView : ItemsControl { }
     public class TextBox : Control { }
     public class TextChange { }
+    public class DataTemplateSelector { }
     public class ListBox : ItemsControl { }
     public class ToolBar : ItemsControl { }
     public class Expander : ContentControl { }
@@ -76,6 +79,7 @@ namespace System.Windows.Controls.Primitives
 
 namespace System.Windows.Data
 {
+    public class ListCollectionView { }
     public interface IValueConverter { }
     public interface IMultiValueConverter { }
 }
