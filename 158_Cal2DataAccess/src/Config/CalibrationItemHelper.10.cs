@@ -538,5 +538,188 @@ namespace Cal2.DataAccess.Config
                 .All(p => { p.SelectedStatus = CalibrationItemConfig.NeverCalibration; return true; });
             return source;
         }
+
+        /// <summary>
+        /// Digital thermometer list (DigitalThermometerTestData): appearance, the indicator's reading
+        /// error, hysteresis and repeatability, the switch's set point deviation, differential gap
+        /// and switch repeatability, then the function check and the two insulation checks, one
+        /// set per service condition.
+        /// </summary>
+        public static ObservableCollection<CalibrationItem> GetDigitalThermometerCalibrationItems()
+        {
+            ObservableCollection<CalibrationItem> items = new ObservableCollection<CalibrationItem>();
+            CalibrationItem item;
+
+            foreach (ServiceConditionType condition in ServiceConditionType.GetServiceConditionType())
+            {
+                //外观检查
+                item = new CalibrationItem()
+                {
+                    Code = APPEARANCE_CHECK,
+                    Name = "外观检查",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_APPEARANCE",
+                    ResourceName = "appbar_box",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //示值误差
+                item = new CalibrationItem()
+                {
+                    Code = READINGERROR_CHECK,
+                    Name = "示值误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_INDICATORERROR",
+                    ResourceName = "appbar_scale",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //回程误差
+                item = new CalibrationItem()
+                {
+                    Code = HYSTERESIS_ERROR,
+                    Name = "回程误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_HYSTERESISERROR",
+                    ResourceName = "appbar_reset",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //重复性
+                item = new CalibrationItem()
+                {
+                    Code = REPEATABILITY_ERROR,
+                    Name = "重复性",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_REPEATABILITY",
+                    ResourceName = "appbar_transform_flip_horizontal",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //设定点偏差
+                item = new CalibrationItem()
+                {
+                    Code = SET_POINT_DEVIATION,
+                    Name = "设定点偏差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_SETPOINTERROR",
+                    ResourceName = "appbar_gauge_0",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //切换差
+                item = new CalibrationItem()
+                {
+                    Code = DIFFERENTIAL_GAP,
+                    Name = "切换差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_DIFFERENTIALGAP",
+                    ResourceName = "appbar_gauge_0",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //切换重复性
+                item = new CalibrationItem()
+                {
+                    Code = SWITCH_REPEATABILITY_ERROR,
+                    Name = "切换重复性",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_SWITCHREPEATABILITY",
+                    ResourceName = "appbar_transform_flip_horizontal",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //功能检查
+                item = new CalibrationItem()
+                {
+                    Code = FUNCTION_CHECK,
+                    Name = "功能检查",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_FUNCTION",
+                    ResourceName = "appbar_gauge_0",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //绝缘电阻
+                item = new CalibrationItem()
+                {
+                    Code = INSULATION_RESISTANCE,
+                    Name = "绝缘电阻",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_INSULATIONRESISTANCE",
+                    ResourceName = "appbar_code_xml",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //绝缘强度
+                item = new CalibrationItem()
+                {
+                    Code = INSULATION_STRENGTH,
+                    Name = "绝缘强度",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_INSULATIONSTRENGTH",
+                    ResourceName = "appbar_crop",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+            }
+            items.All(p =>
+            {
+                p.SelectedStatus = CalibrationItemConfig.JoinCalibration;
+                return true;
+            });
+            return items;
+        }
     }
 }

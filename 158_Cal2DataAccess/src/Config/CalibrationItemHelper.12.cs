@@ -443,5 +443,308 @@ namespace Cal2.DataAccess.Config
 
             return calibrationItemList;
         }
+
+        /// <summary>
+        /// Surface thermometer list (JJG1409_2013_TestData): the appearance check and the
+        /// indicator's reading error, hysteresis and repeatability, one set per service condition.
+        /// </summary>
+        public static ObservableCollection<CalibrationItem> GetSurfaceThermometerCalibrationItems()
+        {
+            ObservableCollection<CalibrationItem> items = new ObservableCollection<CalibrationItem>();
+            CalibrationItem item;
+
+            foreach (ServiceConditionType condition in ServiceConditionType.GetServiceConditionType())
+            {
+                //外观检查
+                item = new CalibrationItem()
+                {
+                    Code = APPEARANCE_CHECK,
+                    Name = "外观检查",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_APPEARANCE",
+                    ResourceName = "appbar_box",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //示值误差
+                item = new CalibrationItem()
+                {
+                    Code = READINGERROR_CHECK,
+                    Name = "示值误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_INDICATORERROR",
+                    ResourceName = "appbar_scale",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //回程误差
+                item = new CalibrationItem()
+                {
+                    Code = HYSTERESIS_ERROR,
+                    Name = "回程误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_HYSTERESISERROR",
+                    ResourceName = "appbar_reset",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //重复性
+                item = new CalibrationItem()
+                {
+                    Code = REPEATABILITY_ERROR,
+                    Name = "重复性",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_REPEATABILITY",
+                    ResourceName = "appbar_transform_flip_horizontal",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+            }
+            items.All(p =>
+            {
+                p.SelectedStatus = CalibrationItemConfig.JoinCalibration;
+                return true;
+            });
+            return items;
+        }
+
+        /// <summary>
+        /// Clinical (glass body) thermometer list (JJG111_2003_TestData), in the order of its
+        /// TestItems: six visual checks, the indicator's reading error, hysteresis and
+        /// repeatability, then the three liquid column checks, one set per service condition.
+        /// </summary>
+        public static ObservableCollection<CalibrationItem> GetClinicalThermometerCalibrationItems()
+        {
+            ObservableCollection<CalibrationItem> items = new ObservableCollection<CalibrationItem>();
+            CalibrationItem item;
+
+            foreach (ServiceConditionType condition in ServiceConditionType.GetServiceConditionType())
+            {
+                //刻度和刻线目测检查
+                item = new CalibrationItem()
+                {
+                    Code = SCALE_AND_MARK,
+                    Name = "刻度和刻线目测检查",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_SCALEANDMARK",
+                    ResourceName = "appbar_box",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //感温玻璃杆目测检查
+                item = new CalibrationItem()
+                {
+                    Code = GLASS_ROD,
+                    Name = "感温玻璃杆目测检查",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_GLASSROD",
+                    ResourceName = "appbar_box",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //内标尺和外壳目测检查
+                item = new CalibrationItem()
+                {
+                    Code = INTERNALSCALE_AND_CASING,
+                    Name = "内标尺和外壳目测检查",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_INTERNALSCALEANDCASING",
+                    ResourceName = "appbar_box",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //体温计顶端的目测检查
+                item = new CalibrationItem()
+                {
+                    Code = TOPOFCLINICAL_THERMOMETER,
+                    Name = "体温计顶端的目测检查",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_TOPOFCLINICALTHERMOMETER",
+                    ResourceName = "appbar_box",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //玻璃泡和连接处的目测检查
+                item = new CalibrationItem()
+                {
+                    Code = BULB,
+                    Name = "玻璃泡和连接处的目测检查",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_BULB",
+                    ResourceName = "appbar_box",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //温度计内液体目测检查
+                item = new CalibrationItem()
+                {
+                    Code = TEMPERATURE_FLUID,
+                    Name = "温度计内液体目测检查",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_TEMPERATUREFLUID",
+                    ResourceName = "appbar_box",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //示值误差
+                item = new CalibrationItem()
+                {
+                    Code = READINGERROR_CHECK,
+                    Name = "示值误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_INDICATORERROR",
+                    ResourceName = "appbar_scale",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //回程误差
+                item = new CalibrationItem()
+                {
+                    Code = HYSTERESIS_ERROR,
+                    Name = "回程误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_HYSTERESISERROR",
+                    ResourceName = "appbar_reset",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //重复性
+                item = new CalibrationItem()
+                {
+                    Code = REPEATABILITY_ERROR,
+                    Name = "重复性",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_REPEATABILITY",
+                    ResourceName = "appbar_transform_flip_horizontal",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //示值液柱断开
+                item = new CalibrationItem()
+                {
+                    Code = "LiquidBreak",
+                    Name = "示值液柱断开",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_TEMPERATUREFLUID_BREAK",
+                    ResourceName = "appbar_box",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //感温液滴情况
+                item = new CalibrationItem()
+                {
+                    Code = "LiquidDrop",
+                    Name = "感温液滴情况",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_TEMPERATUREFLUID_DROP",
+                    ResourceName = "appbar_box",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+
+                //感温液是否固定
+                item = new CalibrationItem()
+                {
+                    Code = "LiquidFixed",
+                    Name = "感温液是否固定",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_TEMPERATUREFLUID_FIXED",
+                    ResourceName = "appbar_box",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = condition
+                };
+                items.Add(item);
+            }
+            items.All(p =>
+            {
+                p.SelectedStatus = CalibrationItemConfig.JoinCalibration;
+                return true;
+            });
+            return items;
+        }
     }
 }

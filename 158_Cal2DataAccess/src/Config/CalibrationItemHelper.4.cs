@@ -676,5 +676,423 @@ namespace Cal2.DataAccess.Config
             // calls.
             return items;
         }
+
+        /// <summary>
+        /// Builds the default check list for precise dial pressure gauges (JJG49-2013), one set per
+        /// service condition, in the order of JJG49_2013_TestData.TestItemStatusList. The
+        /// non-linearity setting is read only for 300-scale gauges; JJG49_2013_TestData forces it
+        /// off for the other types.
+        /// </summary>
+        public static ObservableCollection<CalibrationItem> GetPreciseDialPressureGaugeCalibrationItems()
+        {
+            ObservableCollection<CalibrationItem> items = new ObservableCollection<CalibrationItem>();
+            CalibrationItem item;
+
+            foreach (ServiceConditionType item2 in ServiceConditionType.GetServiceConditionType())
+            {
+                //外观检查
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.APPEARANCE_CHECK,
+                    Name = "外观检查",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_APPEARANCE",
+                    ResourceName = "appbar_box",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //指针偏转平稳性
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.INDICATOR_SMOTHNESS,
+                    Name = "指针偏转平稳性",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_INDICATORSMOTHNESS",
+                    ResourceName = "appbar_transform_flip_horizontal",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //零位误差
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.ZERO_ERROR,
+                    Name = "零位误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_ZEROERROR",
+                    ResourceName = "appbar_gauge_0",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //示值误差
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.READINGERROR_CHECK,
+                    Name = "示值误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_INDICATORERROR",
+                    ResourceName = "appbar_scale",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //轻敲位移
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.TAPPED_CHANGES,
+                    Name = "轻敲位移",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_TAPPEDCHANGES",
+                    ResourceName = "appbar_medical_pulse",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //回程误差
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.HYSTERESIS_ERROR,
+                    Name = "回程误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_HYSTERESISERROR",
+                    ResourceName = "appbar_reset",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //非线性
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.NON_LINEAR,
+                    Name = "非线性",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_NONLINEAR",
+                    ResourceName = "appbar_medical_pulse",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+            }
+            items.All(p =>
+            {
+                p.SelectedStatus = CalibrationItemConfig.JoinCalibration;
+                return true;
+            });
+            return items;
+        }
+
+        /// <summary>
+        /// Builds the default check list for digital pressure gauges verified after JJG875-2005,
+        /// one set per service condition, in the order of JJG875_2005_TestData.TestItemStatusList.
+        /// A first calibration starts without the stability check (JJG875_2005_TestData then
+        /// takes the first-calibration stability note).
+        /// </summary>
+        public static ObservableCollection<CalibrationItem> GetJJG875_2005DigitalPressureGaugeCalibrationItems()
+        {
+            ObservableCollection<CalibrationItem> items = new ObservableCollection<CalibrationItem>();
+            CalibrationItem item;
+
+            foreach (ServiceConditionType item2 in ServiceConditionType.GetServiceConditionType())
+            {
+                //外观检查
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.APPEARANCE_CHECK,
+                    Name = "外观检查",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_APPEARANCE",
+                    ResourceName = "appbar_box",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //绝缘电阻
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.INSULATION_RESISTANCE,
+                    Name = "绝缘电阻",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_INSULATIONRESISTANCE",
+                    ResourceName = "appbar_code_xml",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.AlwaysPass,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //零点漂移
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.ZERO_SHIFT,
+                    Name = "零点漂移",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_ZEROSHIFT",
+                    ResourceName = "appbar_gauge_0",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //稳定性
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.STABILITY_CHECK,
+                    Name = "稳定性",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_STABILITY",
+                    ResourceName = "appbar_transform_flip_horizontal",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //静态零位误差
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.STATIC_PRESSURE_ZERO,
+                    Name = "静态零位误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_STATICPRESSUREZERO",
+                    ResourceName = "appbar_gauge_0",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //示值误差
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.READINGERROR_CHECK,
+                    Name = "示值误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_INDICATORERROR",
+                    ResourceName = "appbar_scale",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //回程误差
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.HYSTERESIS_ERROR,
+                    Name = "回程误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_HYSTERESISERROR",
+                    ResourceName = "appbar_reset",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+            }
+            items.All(p =>
+            {
+                p.SelectedStatus = CalibrationItemConfig.JoinCalibration;
+                return true;
+            });
+            items.Where(t => t.ServiceCondition == ServiceConditionType.FirstCalibration
+                && t.Code == CalibrationItemHelper.STABILITY_CHECK).All(p =>
+                {
+                    p.SelectedStatus = CalibrationItemConfig.NeverCalibration;
+                    return true;
+                });
+            return items;
+        }
+
+        /// <summary>
+        /// JJG875-2019 digital pressure gauges: JJG875_2019_TestData reads the same items as
+        /// JJG875_2005_TestData, so the list is the JJG875-2005 one.
+        /// </summary>
+        public static ObservableCollection<CalibrationItem> GetJJG875_2019DigitalPressureGaugeCalibrationItems()
+        {
+            return GetJJG875_2005DigitalPressureGaugeCalibrationItems();
+        }
+
+        /// <summary>
+        /// ISO17025 list for electric-contact dial pressure gauges: the ISO17025 dial gauge checks
+        /// plus the electric contact check (ISO17025_DialPressureGauge_TestData sets both contact
+        /// results from that one entry), over Get17025ServiceConditionType.
+        /// </summary>
+        public static ObservableCollection<CalibrationItem> Get17025ElectricDialPressureGaugeCalibrationItems()
+        {
+            ObservableCollection<CalibrationItem> items = new ObservableCollection<CalibrationItem>();
+            CalibrationItem item;
+
+            foreach (ServiceConditionType item2 in ServiceConditionType.Get17025ServiceConditionType())
+            {
+                //示值误差
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.READINGERROR_CHECK,
+                    Name = "示值误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_INDICATORERROR",
+                    ResourceName = "appbar_scale",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //轻敲位移
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.TAPPED_CHANGES,
+                    Name = "轻敲位移",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_TAPPEDCHANGES",
+                    ResourceName = "appbar_medical_pulse",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //回程误差
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.HYSTERESIS_ERROR,
+                    Name = "回程误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_HYSTERESISERROR",
+                    ResourceName = "appbar_reset",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //电接点示值
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.ELECTIC_CONTACT_READING_ERROR,
+                    Name = "电接点误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_ELECTRICCONTACTINDICATORERROR",
+                    ResourceName = "appbar_scale",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+            }
+            items.All(p =>
+            {
+                p.SelectedStatus = CalibrationItemConfig.JoinCalibration;
+                return true;
+            });
+            return items;
+        }
+
+        /// <summary>
+        /// ISO17025 list for digital pressure gauges over Get17025ServiceConditionType: the two
+        /// items ISO17025_DigitalPressureGauge_TestData reads from the settings, reading error and
+        /// hysteresis (its atmospheric item follows the barometer, not a setting).
+        /// </summary>
+        public static ObservableCollection<CalibrationItem> Get17025DigitalPressureGaugeCalibrationItems()
+        {
+            ObservableCollection<CalibrationItem> items = new ObservableCollection<CalibrationItem>();
+            CalibrationItem item;
+
+            foreach (ServiceConditionType item2 in ServiceConditionType.Get17025ServiceConditionType())
+            {
+                //示值误差
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.READINGERROR_CHECK,
+                    Name = "示值误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_INDICATORERROR",
+                    ResourceName = "appbar_scale",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+
+                //回程误差
+                item = new CalibrationItem()
+                {
+                    Code = CalibrationItemHelper.HYSTERESIS_ERROR,
+                    Name = "回程误差",
+                    ResxName = "LANG_MODULE_DATACENTER_TESTITEM_HYSTERESISERROR",
+                    ResourceName = "appbar_reset",
+                    Status = new ObservableCollection<CalibrationItemConfig>()
+                        {
+                            CalibrationItemConfig.NeverCalibration,
+                            CalibrationItemConfig.JoinCalibration
+                        },
+                    ServiceCondition = item2
+                };
+                items.Add(item);
+            }
+            items.All(p =>
+            {
+                p.SelectedStatus = CalibrationItemConfig.JoinCalibration;
+                return true;
+            });
+            return items;
+        }
     }
 }
