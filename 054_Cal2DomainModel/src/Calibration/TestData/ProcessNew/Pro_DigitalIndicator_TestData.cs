@@ -7,11 +7,13 @@ using Cal2.Core.Services;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.Calibration.Profiles.Process;
 using Cal2.DomainModel.Calibration.SetPointData;
+using Cal2.DomainModel.Calibration.TestItem.TestResultItem;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.UUTInfo.Process;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Cal2.Wpf.ModuleBase.Localization;
+using Cal2Chart.Helper;
 
 namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
 {
@@ -209,6 +211,196 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
         }
 
         /// <summary>
+        /// The permitted set-point error with its sign (±), empty while it is not a number.
+        /// </summary>
+        public string ToleranceOfSetPointStr
+        {
+            get { return double.IsNaN(ToleranceOfSetPoint) ? "" : string.Format("±{0}", ToleranceOfSetPoint.TailComplementZeroToCertainDigits(this.UUTDecimalDigits)); }
+        }
+
+        /// <summary>
+        /// The permitted switching differential with its sign (±), empty while it is not a number.
+        /// </summary>
+        public string ToleranceOfSwitchStr
+        {
+            get { return double.IsNaN(ToleranceOfSwitch) ? "" : string.Format("±{0}", ToleranceOfSwitch.TailComplementZeroToCertainDigits(this.UUTDecimalDigits)); }
+        }
+
+        /// <summary>
+        /// The largest set-point error in the indicator's digits, empty while it is not a number.
+        /// </summary>
+        public string MaxSetPointErrorStr
+        {
+            get { return double.IsNaN(MaxSetPointError) ? "" : DecimalDigitsRound.Round(MaxSetPointError, this.UUTDecimalDigits); }
+        }
+
+        /// <summary>
+        /// The largest switching error in the indicator's digits, empty while it is not a number.
+        /// </summary>
+        public string MaxSwitchErrorStr
+        {
+            get { return double.IsNaN(MaxSwitchError) ? "" : DecimalDigitsRound.Round(MaxSwitchError, this.UUTDecimalDigits); }
+        }
+
+        private string _ZeroErrorStr;
+        /// <summary>
+        /// The reading error of the lowest point (zero of the range), set by Calculate.
+        /// </summary>
+        public string ZeroErrorStr
+        {
+            get { return _ZeroErrorStr; }
+            set { SetPropertyValue(ref _ZeroErrorStr, value, () => ZeroErrorStr); }
+        }
+
+        private string _FullErrorStr;
+        /// <summary>
+        /// The reading error of the highest point (full scale), set by Calculate.
+        /// </summary>
+        public string FullErrorStr
+        {
+            get { return _FullErrorStr; }
+            set { SetPropertyValue(ref _FullErrorStr, value, () => FullErrorStr); }
+        }
+
+        /// <summary>
+        /// The fluctuation of the indication in the indicator's digits, empty while it is not a
+        /// number.
+        /// </summary>
+        public string IndicationFluValueStr
+        {
+            get { return double.IsNaN(IndicationFluValue) ? "" : DecimalDigitsRound.Round(IndicationFluValue, this.UUTDecimalDigits); }
+        }
+
+        private double _IndicationFluTolance = double.NaN;
+        /// <summary>
+        /// The permitted fluctuation of the indication (±).
+        /// </summary>
+        public double IndicationFluTolance
+        {
+            get { return _IndicationFluTolance; }
+            set { SetPropertyValue(ref _IndicationFluTolance, value, () => IndicationFluTolance); }
+        }
+
+        public string IndicationFluTolanceStr
+        {
+            get { return double.IsNaN(IndicationFluTolance) ? "" : string.Format("±{0}", IndicationFluTolance.TailComplementZeroToCertainDigits(this.UUTDecimalDigits)); }
+        }
+
+        private CalibrationRecordTestItemStatus _IsPassIndicationFlu = CalibrationRecordTestItemStatus.InCalibration;
+        /// <summary>
+        /// Whether the fluctuation of the indication passed; kept as set, not derived from the
+        /// value and its limit.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassIndicationFlu
+        {
+            get { return _IsPassIndicationFlu; }
+            set { SetPropertyValue(ref _IsPassIndicationFlu, value, () => IsPassIndicationFlu); }
+        }
+
+        private double _ShiftValue = double.NaN;
+        /// <summary>
+        /// The shift (drift) of the output found in the stability check.
+        /// </summary>
+        public double ShiftValue
+        {
+            get { return _ShiftValue; }
+            set { SetPropertyValue(ref _ShiftValue, value, () => ShiftValue); }
+        }
+
+        public string ShiftValueStr
+        {
+            get { return double.IsNaN(ShiftValue) ? "" : DecimalDigitsRound.Round(ShiftValue, this.UUTDecimalDigits); }
+        }
+
+        private double _ShiftTolance = double.NaN;
+        /// <summary>
+        /// The permitted shift (±).
+        /// </summary>
+        public double ShiftTolance
+        {
+            get { return _ShiftTolance; }
+            set { SetPropertyValue(ref _ShiftTolance, value, () => ShiftTolance); }
+        }
+
+        public string ShiftTolanceStr
+        {
+            get { return double.IsNaN(ShiftTolance) ? "" : string.Format("±{0}", ShiftTolance.TailComplementZeroToCertainDigits(this.UUTDecimalDigits)); }
+        }
+
+        private CalibrationRecordTestItemStatus _IsPassIndicationShift = CalibrationRecordTestItemStatus.InCalibration;
+        /// <summary>
+        /// Whether the shift passed; kept as set, not derived from the value and its limit.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassIndicationShift
+        {
+            get { return _IsPassIndicationShift; }
+            set { SetPropertyValue(ref _IsPassIndicationShift, value, () => IsPassIndicationShift); }
+        }
+
+        private bool _IsConverselyCalibration = false;
+        /// <summary>
+        /// Whether the profile calibrates conversely; taken from the profile, as the profile says.
+        /// </summary>
+        public bool IsConverselyCalibration
+        {
+            get { return _IsConverselyCalibration; }
+            set { SetPropertyValue(ref _IsConverselyCalibration, value, () => IsConverselyCalibration); }
+        }
+
+        #region Items with their calibration item codes
+
+        // Each read builds a new result from the current status, as TestItemOfReadingErrorWithCode
+        // does, with the codes of the digital indicator's calibration items. The fluctuation and
+        // the shift are the two parts of the stability item, so they carry its code.
+
+        public TestResultItemWithBool TestItemOfAppearanceCheckWithCode
+        {
+            get { return new TestResultItemWithBool("AppearanceCheck") { TestItemStatus = this.TestItemOfAppearanceCheck }; }
+        }
+
+        public TestResultItemWithBool TestItemOfSetPointWithCode
+        {
+            get { return new TestResultItemWithBool("SetPointDeviation") { TestItemStatus = this.TestItemOfSetPoint }; }
+        }
+
+        public TestResultItemWithBool TestItemOfSwitchWithCode
+        {
+            get { return new TestResultItemWithBool("DifferentialGap") { TestItemStatus = this.TestItemOfSwitch }; }
+        }
+
+        public TestResultItemWithBool TestItemOfInsulationResistanceWithCode
+        {
+            get { return new TestResultItemWithBool("InsulationResistance") { TestItemStatus = this.TestItemOfInsulationResistance }; }
+        }
+
+        public TestResultItemWithBool TestItemOfInsulationStrengthWithCode
+        {
+            get { return new TestResultItemWithBool("InsulationStrength") { TestItemStatus = this.TestItemOfInsulationStrength }; }
+        }
+
+        public TestResultItemWithBool TestItemOfStabilityWithCode
+        {
+            get { return new TestResultItemWithBool("StabilityError") { TestItemStatus = this.TestItemOfStability }; }
+        }
+
+        public TestResultItemWithBool IsPassIndicationFluWithCode
+        {
+            get { return new TestResultItemWithBool("StabilityError") { TestItemStatus = this.IsPassIndicationFlu }; }
+        }
+
+        public TestResultItemWithBool IsPassIndicationShiftWithCode
+        {
+            get { return new TestResultItemWithBool("StabilityError") { TestItemStatus = this.IsPassIndicationShift }; }
+        }
+
+        public TestResultItemWithBool TestItemOfKeepWorkingWithCode
+        {
+            get { return new TestResultItemWithBool("KeepWorking") { TestItemStatus = this.TestItemOfKeepWorking }; }
+        }
+
+        #endregion
+
+        /// <summary>
         /// The items whose states make the overall result.
         /// </summary>
         public override List<CalibrationRecordTestItemStatus> TestItemStatusList
@@ -286,6 +478,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
             Pro_Digital_IndicatorCalibrationProfile profile = Profile as Pro_Digital_IndicatorCalibrationProfile;
             if (profile == null)
                 return;
+            IsConverselyCalibration = profile.IsConverselyCalibration;
             if (profile.IsCheckSwitchValue && profile.SwitchPoints != null)
             {
                 for (int i = 0; i < profile.SwitchPoints.Count; i++)
@@ -411,6 +604,8 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                 readingErrors.Add(setPointData.UUTValueError);
                 hysteresisErrors.Add(setPointData.UUTHysteresisError);
             }
+            ZeroErrorStr = DecimalDigitsRound.Round(SourceProcessData.OrderBy(t => t.SetPoint).First().UUTValueError, UUTDecimalDigits);
+            FullErrorStr = DecimalDigitsRound.Round(SourceProcessData.OrderByDescending(t => t.SetPoint).First().UUTValueError, UUTDecimalDigits);
             MaxReadingError = readingErrors.OrderByDescending(t => Math.Abs(t)).First();
             MaxHysteresisError = hysteresisErrors.OrderByDescending(t => Math.Abs(t)).First();
             if (TestItemOfReadingError != CalibrationRecordTestItemStatus.NotCalibration)
@@ -460,6 +655,34 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
         public override string GetNoPassItem()
         {
             return NoPassContent;
+        }
+
+        #endregion
+
+        #region Chart
+
+        /// <summary>
+        /// The reading errors of cycle 1 for the error chart: the rising pass from the first point
+        /// to the last, then the falling pass back; errors that are not numbers are left out.
+        /// </summary>
+        public static ObservableCollection<ChartPoint> GetChartPointList(Pro_DigitalIndicator_TestData testData)
+        {
+            ObservableCollection<ChartPoint> chartPointList = new ObservableCollection<ChartPoint>();
+            if (testData == null || testData.SourceProcessData == null)
+                return chartPointList;
+            foreach (Pro_SetPointData_Base setPointData in testData.SourceProcessData)
+            {
+                Pro_SingleCyclePointData_Base cyclePoint = setPointData.SetPointDataList != null && setPointData.SetPointDataList.Count > 0 ? setPointData.DataCycle1 : null;
+                if (cyclePoint != null && !double.IsNaN(cyclePoint.AscReadingError))
+                    chartPointList.Add(new ChartPoint() { SetPoint = cyclePoint.SetPoint, Error = cyclePoint.AscReadingError, ErrorPercent = cyclePoint.AscReadingErrorPercent, Tolerance = testData.ToleranceOfReading, DecimalDigits = testData.UUTDecimalDigits, Stroke = Stroke.Up });
+            }
+            foreach (Pro_SetPointData_Base setPointData in testData.SourceProcessData.Reverse())
+            {
+                Pro_SingleCyclePointData_Base cyclePoint = setPointData.SetPointDataList != null && setPointData.SetPointDataList.Count > 0 ? setPointData.DataCycle1 : null;
+                if (cyclePoint != null && !double.IsNaN(cyclePoint.DescReadingError))
+                    chartPointList.Add(new ChartPoint() { SetPoint = cyclePoint.SetPoint, Error = cyclePoint.DescReadingError, ErrorPercent = cyclePoint.DescReadingErrorPencent, Tolerance = testData.ToleranceOfReading, DecimalDigits = testData.UUTDecimalDigits, Stroke = Stroke.Down });
+            }
+            return chartPointList;
         }
 
         #endregion
