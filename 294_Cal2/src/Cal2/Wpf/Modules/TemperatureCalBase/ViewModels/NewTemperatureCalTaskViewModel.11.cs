@@ -171,19 +171,4 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             return result;
         }
     }
-
-    [ExportViewModel("Cal2_QuickNavigatorNewTemperatureCalTaskViewModel")]
-    public class QuickNavigatorNewTemperatureCalTaskViewModel : NewTemperatureCalTaskViewModel
-    {
-        /// <summary>
-        /// Starts the screen with a new task whose unit type is the first entry of classification
-        /// 200; true is passed through to the base constructor.
-        /// </summary>
-        public QuickNavigatorNewTemperatureCalTaskViewModel()
-            :
-            base(new TemperatureCalTask { UUTType = UUTTypeHelper.GetUUTClassification(200).UUTTypeList[0] }, true)
-        {
-
-        }
-    }
 }
