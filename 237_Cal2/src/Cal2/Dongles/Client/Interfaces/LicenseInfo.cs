@@ -307,6 +307,27 @@ namespace Cal2.Dongles.Client.Interfaces
         }
 
         /// <summary>
+        /// Makes this the local trial licence of the network edition that the dongle service
+        /// creates when the dongle holds none: the trial rule's days, no module granted and no
+        /// session points.
+        /// </summary>
+        public void CreateACalNetworkTrailLicense()
+        {
+            _SoftwareVersion = (int)WelteNixwareVersion.ACalNetwork;
+            _IsTrailVersion = true;
+            _NumberOfDaysAvailable = new ACalInstallerParameter().TRIAL_MAX_DAYS;
+        }
+
+        /// <summary>
+        /// Whether this is a sales demo licence (the second number option is 10, as
+        /// ACalProductInfo.IsSalesDemoVersion reads it).
+        /// </summary>
+        public bool IsDemoLicense()
+        {
+            return _IntProperties2 == 10;
+        }
+
+        /// <summary>
         /// The subsystems a licence can grant: the module types that carry a SubSystemLicense
         /// attribute, each with its module type number as SubSystemId.
         /// </summary>
