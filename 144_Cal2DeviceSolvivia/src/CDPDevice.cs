@@ -56,11 +56,11 @@ using ZeroType = Selbera.Comm.Data.ConST976.ZeroType;
             }
             set
             {
-                _DeviceCommInstance = value as CDPBase;
+                _DeviceCommInstance = value as CDP;
             }
         }
 
-        private CDPBase _DeviceCommInstance = null;
+        private CDP _DeviceCommInstance = null;
         SerialPortConfig _SerialPortConfig = new SerialPortConfig();
         object _lock = new object();
         object _lock2 = new object();
@@ -96,7 +96,7 @@ using ZeroType = Selbera.Comm.Data.ConST976.ZeroType;
             IPressureGauge pressureModuleDeviceInterface = pressureModuleDevice as IPressureGauge;
             ISolutionDeviceInterface.CommSettings = pressureModuleDeviceInterface.CommSettings;
             ISolutionDeviceInterface.HostDevice = pressureModuleDeviceInterface.HostDevice;
-            this._DeviceCommInstance = pressureModuleDevice.CommInstance as CDPBase;
+            this._DeviceCommInstance = pressureModuleDevice.CommInstance as CDP;
         }
         #endregion
 

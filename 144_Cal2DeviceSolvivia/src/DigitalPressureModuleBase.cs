@@ -58,7 +58,7 @@ namespace Cal2.Device.Solvivia
             // DPSEXBase yields DPSEXDevice. Any other type, or null, returns null and nothing is
             // copied.
             DigitalPressureModuleBase instance = null;
-            if (deviceCommInstance is CDPBase)
+            if (deviceCommInstance is CDP)
             {
                 instance = new CDPDevice();
             }

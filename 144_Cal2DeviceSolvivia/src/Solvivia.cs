@@ -463,7 +463,7 @@ namespace Cal2.Device.Solvivia
                     // A failed probe is closed before the next one opens on the same CommSettings,
                     // so two instances do not hold the link at once.
                     dpsexBase.Close();
-                    CDPBase cdpBase = new CDPBase(((IDevice)_IPressureGauge).CommSettings);
+                    CDP cdpBase = new CDP(((IDevice)_IPressureGauge).CommSettings);
                     SetScanPolicy(dpsexBase);
                     if (cdpBase.IsExist())
                     {

@@ -22,6 +22,14 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// A module reached on its own link, opened from the given settings.
+        /// </summary>
+        public DPSEXBase(CommSettings settings)
+            : base(settings)
+        {
+        }
+
+        /// <summary>
         /// Reads the module's serial number. The module's command for it is not in the code base,
         /// so the call is refused before anything is sent (Fault6000).
         /// </summary>
