@@ -249,7 +249,7 @@ namespace Cal2.Device.P25
                 {
                     if (argument.SubUUTType.UUTTypeID == 10040010)
                     {
-                        _DeviceCommInstance.SetPressureSwitchType(SwitchType.Contacts);
+                        _DeviceCommInstance.SetPressureSwitchType(SwitchType.Mechanical);
                     }
                     else if (argument.SubUUTType.UUTTypeID == 10040020)
                     {
@@ -846,7 +846,7 @@ namespace Cal2.Device.P25
                 iResponse<PressureControlState> iRes = _DeviceCommInstance.GetPressureControlState();
                 if (iRes.IsCorrect)
                 {
-                    return iRes.Result == PressureControlState.CONTROL;
+                    return iRes.Result == PressureControlState.Control;
                 }
                 return false;
             }
@@ -856,7 +856,7 @@ namespace Cal2.Device.P25
         {
             lock (_lock)
             {
-                iResponse iRes = _DeviceCommInstance.SetPressureControlState(PressureControlState.HOLD);
+                iResponse iRes = _DeviceCommInstance.SetPressureControlState(PressureControlState.Measure);
                 return iRes.IsCorrect;
             }
         }
@@ -865,7 +865,7 @@ namespace Cal2.Device.P25
         {
             lock (_lock)
             {
-                iResponse iRes = _DeviceCommInstance.SetPressureControlState(PressureControlState.CONTROL);
+                iResponse iRes = _DeviceCommInstance.SetPressureControlState(PressureControlState.Control);
                 return iRes.IsCorrect;
             }
         }
@@ -875,7 +875,7 @@ namespace Cal2.Device.P25
             lock (_lock)
             {
                 ((IPressureController)this).SetMaxSlewrateValue();
-                iResponse iRes = _DeviceCommInstance.SetPressureControlState(PressureControlState.VENT);
+                iResponse iRes = _DeviceCommInstance.SetPressureControlState(PressureControlState.Vent);
                 return iRes.IsCorrect;
             }
         }
@@ -1117,7 +1117,7 @@ namespace Cal2.Device.P25
                     // In max mode the device reports no value, so the range's upper bound stands
                     // in for it. If anything fails, an empty Pressure is returned, cast to T. T
                     // must therefore be Pressure or a type it converts to by cast.
-                    if (iRes1.Result.Mode == ControlSlewrateMode.MaxValue)
+                    if (iRes1.Result.Mode == ControlSlewrateMode.NoLimit)
                     {
                         iResponse<Selbera.Domain.Mechanics.PressureRange> iRes2 = _DeviceCommInstance.GetControlSlewrateRange();
                         if (iRes2.IsCorrect)
@@ -1127,7 +1127,7 @@ namespace Cal2.Device.P25
                             return (T)(object)tmp;
                         }
                     }
-                    else if (iRes1.Result.Mode == ControlSlewrateMode.PresentValue)
+                    else if (iRes1.Result.Mode == ControlSlewrateMode.Limit)
                     {
                         tmp.P = iRes1.Result.Value;
                         tmp.Unit = MetrologyBase.Unit.GetUnit(iRes1.Result.Unit.ToString());
@@ -1400,18 +1400,18 @@ namespace Cal2.Device.P25
                 if (gear is VoltageMeasuringGear)
                 {
                     if (gear == VoltageMeasuringGear.U1V)
-                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.U1V).IsCorrect;
+                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._1V).IsCorrect;
                     else if (gear == VoltageMeasuringGear.U10V)
-                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.U10V).IsCorrect;
+                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._10V).IsCorrect;
                     else if (gear == VoltageMeasuringGear.U100mV)
-                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.U100mV).IsCorrect;
+                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._100mV).IsCorrect;
                     else
-                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.U10V).IsCorrect;
+                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._10V).IsCorrect;
 
                 }
 
                 if (gear is CurrentMeasuringGear)
-                    flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.I).IsCorrect;
+                    flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._22mA).IsCorrect;
 
                 if (flag) _PresentMeasuringGear = gear;
 
@@ -1534,7 +1534,7 @@ namespace Cal2.Device.P25
                 iResponse iRes1 = _DeviceCommInstance.SetSwitchMeasure(SwitchWorkState.Waitting, _rangeDown, _rangeUp, SwitchWorkMode.PressureSwicth);
                 if (!iRes1.IsCorrect) return false;
                 
-                iRes1 = _DeviceCommInstance.SetPressureControlState(PressureControlState.HOLD);
+                iRes1 = _DeviceCommInstance.SetPressureControlState(PressureControlState.Measure);
                 if (!iRes1.IsCorrect) return false;
 
                 iRes1 = _DeviceCommInstance.SetSwitchMeasure(SwitchWorkState.Scaning, _rangeDown, _rangeUp, SwitchWorkMode.PressureSwicth);
@@ -2132,11 +2132,11 @@ namespace Cal2.Device.P25
             lock (_lock)
             {
                 if (open)
-                    return _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.I4).IsCorrect; //这个接口要求将万用表设置为功能时调用
+                    return _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._22mA_24V).IsCorrect; //这个接口要求将万用表设置为功能时调用
                 else if (_PresentMeasuringGear is CurrentMeasuringGear)
-                    return _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.I).IsCorrect;
+                    return _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._22mA).IsCorrect;
                 else
-                    return _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.U10V).IsCorrect;
+                    return _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._10V).IsCorrect;
             }
         }
 
@@ -2191,13 +2191,13 @@ namespace Cal2.Device.P25
                 if (gear is VoltageMeasuringGear)
                 {
                     if (gear == VoltageMeasuringGear.U1V)
-                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.U1V).IsCorrect;
+                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._1V).IsCorrect;
                     else if (gear == VoltageMeasuringGear.U10V)
-                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.U10V).IsCorrect;
+                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._10V).IsCorrect;
                     else if (gear == VoltageMeasuringGear.U100mV)
-                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.U100mV).IsCorrect;
+                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._100mV).IsCorrect;
                     else
-                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.U10V).IsCorrect;
+                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._10V).IsCorrect;
                 }
                 
                 if (gear is CurrentMeasuringGear)
@@ -2206,11 +2206,11 @@ namespace Cal2.Device.P25
                     // GetLoopPowerState reports loop power as on only while I4 is active.
                     if (openLoop)
                     {
-                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.I4).IsCorrect;
+                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._22mA_24V).IsCorrect;
                     }
                     else
                     {
-                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType.I).IsCorrect;
+                        flag = _DeviceCommInstance.SetElectricMeasureFunction(MeasureType._22mA).IsCorrect;
                     }
                 }
 
@@ -2225,7 +2225,7 @@ namespace Cal2.Device.P25
             lock (_lock)
             {
                 iResponse<MeasureType> ires = _DeviceCommInstance.GetElectricMeasureFunction();
-                if (ires.IsCorrect && ires.Result==MeasureType.I4)
+                if (ires.IsCorrect && ires.Result==MeasureType._22mA_24V)
                 {
                     return true;
                 }
