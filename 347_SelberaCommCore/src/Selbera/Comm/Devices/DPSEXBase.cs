@@ -3,6 +3,8 @@ using Selbera.Domain.Mechanics;
 using Selbera.Comm.Commander;
 using System.Collections.Generic;
 using Selbera.Comm.Core;
+using Selbera.Domain;
+using Selbera.Comm.Data.Common;
 
 namespace Selbera.Comm.Devices
 {
@@ -52,6 +54,166 @@ namespace Selbera.Comm.Devices
         public iResponse<PressureRange> GetPressureRange()
         {
             return new iResponse<PressureRange>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's pressure; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<Pressure> GetPressure()
+        {
+            return new iResponse<Pressure>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's firmware version as its parts; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<iVersion> GetiVersion()
+        {
+            return new iResponse<iVersion>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's firmware version; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<string> GetVersion()
+        {
+            return new iResponse<string>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Starts or stops the module's continuous upload of readings; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse SetContinuousUploadState(OpenCloseState state)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Resets the user calibration to the factory one; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_UserReset()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Cancels the module's zero offset; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse CanclePressureZero()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Starts a user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_UserStart()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Cancels the user calibration in progress; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_UserCancel()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Saves the user calibration in progress; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_UserSave()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the date of the last user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<string> PCal_GetUserDate()
+        {
+            return new iResponse<string>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Writes the date of the last user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_SetUserDate(string date)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Sets the module's pressure unit; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse SetPressureUnit(Unit unit)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's range and pressure type; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<PressureRangeDetailedInfo> GetPressureRangeDetailedInfo()
+        {
+            return new iResponse<PressureRangeDetailedInfo>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads how many ranges the module holds; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<int> GetManyRangeCount()
+        {
+            return new iResponse<int>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads one of the module's ranges (from 1); refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<PressureRangeDetailedInfo> GetManyRangeInfoByID(int id)
+        {
+            return new iResponse<PressureRangeDetailedInfo>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Starts a user calibration of the module's several ranges; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse StartUserManyRangeCalibration()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Stops the user calibration of the several ranges; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse StopUserManyRangeCalibration()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Saves the user calibration of the several ranges; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse SaveUserManyRangeCalibration()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the point count of the several-range user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<int> GetUserManyRangeCalibrationPointCount()
+        {
+            return new iResponse<int>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Writes the point count of the several-range user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse SetUserManyRangeCalibrationPointCount(int count)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
         }
     }
 }
