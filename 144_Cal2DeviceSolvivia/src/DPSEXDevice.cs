@@ -946,10 +946,10 @@ namespace Cal2.Device.Solvivia
                                     switch (i)
                                     {
                                         case 1:
-                                            en = PressureCalItem.底点;
+                                            en = PressureCalItem.CalItem2;
                                             break;
                                         case 2:
-                                            en = PressureCalItem.高点;
+                                            en = PressureCalItem.CalItem3;
                                             break;
                                     }
                                 }
@@ -958,13 +958,13 @@ namespace Cal2.Device.Solvivia
                                     switch (i)
                                     {
                                         case 1:
-                                            en = PressureCalItem.零点;
+                                            en = PressureCalItem.CalItem1;
                                             break;
                                         case 2:
-                                            en = PressureCalItem.底点;
+                                            en = PressureCalItem.CalItem2;
                                             break;
                                         case 3:
-                                            en = PressureCalItem.高点;
+                                            en = PressureCalItem.CalItem3;
                                             break;
                                     }
                                 }
@@ -1220,10 +1220,10 @@ namespace Cal2.Device.Solvivia
                             switch (calData.Index)
                             {
                                 case 1:
-                                    pressureCalItem = PressureCalItem.底点;
+                                    pressureCalItem = PressureCalItem.CalItem2;
                                     break;
                                 case 2:
-                                    pressureCalItem = PressureCalItem.高点;
+                                    pressureCalItem = PressureCalItem.CalItem3;
                                     break;
                                 default:
                                     return false;
@@ -1234,13 +1234,13 @@ namespace Cal2.Device.Solvivia
                             switch (calData.Index)
                             {
                                 case 1:
-                                    pressureCalItem = PressureCalItem.零点;
+                                    pressureCalItem = PressureCalItem.CalItem1;
                                     break;
                                 case 2:
-                                    pressureCalItem = PressureCalItem.底点;
+                                    pressureCalItem = PressureCalItem.CalItem2;
                                     break;
                                 case 3:
-                                    pressureCalItem = PressureCalItem.高点;
+                                    pressureCalItem = PressureCalItem.CalItem3;
                                     break;
                                 default:
                                     return false;
@@ -1386,7 +1386,7 @@ namespace Cal2.Device.Solvivia
                         // The module is switched to 38400 baud first. Only then is the local port
                         // setting changed and the link reopened, so the command still goes out at
                         // the old rate.
-                        var cRes = _DeviceCommInstance.SetBaudRate(BaudRateEnum.Baud38400);
+                        var cRes = _DeviceCommInstance.SetBaudRate(BaudRateEnum.Baudrate_38400);
                         if (!cRes.IsCorrect)
                             return false;
 
@@ -1414,7 +1414,7 @@ namespace Cal2.Device.Solvivia
                     (this as ISolutionDevice).StopDataRecieve();
                     (this as IDevice).UnRegisiterAsyncReceivedHandler();
                     // Disabling ignores every command result and always returns true.
-                    _DeviceCommInstance.SetBaudRate(BaudRateEnum.Baud4800);
+                    _DeviceCommInstance.SetBaudRate(BaudRateEnum.Baudrate_4800);
                     if (commSettings != null)
                         commSettings.Baudrate = 4800;
                     //重开模块

@@ -5,6 +5,8 @@ using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Data.Common;
 using Selbera.Domain;
+using Selbera.Comm.Common.Data.DataEnumeration;
+using PressureCalData = Selbera.Comm.Data.DPGW.PressureCalData;
 
 namespace Selbera.Comm.Devices
 {
@@ -199,6 +201,54 @@ namespace Selbera.Comm.Devices
         public iResponse EnableFiltering(OpenCloseState state, double coefficient)
         {
             return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's calibration state (user calibration, point count); refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<PressureCalState> PCAL_GetState()
+        {
+            return new iResponse<PressureCalState>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads one point of the user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<PressureCalData> PCal_GetUserPoint(PressureCalItem item)
+        {
+            return new iResponse<PressureCalData>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Writes one point of the user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_SetUserPoint(PressureCalData data)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Switches the module's baud rate; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse SetBaudRate(BaudRateEnum baudRate)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Takes one point of the three-point user calibration at the given reference pressure; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_GetUserThreePoint(PressureCalItem item, Pressure reference)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's reading before the user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<Pressure> PCal_GetValidateBeforeData()
+        {
+            return new iResponse<Pressure>(new List<iResult>(), iErrorCode.Fault6000);
         }
     }
 }

@@ -5,6 +5,9 @@ using System.Collections.Generic;
 using Selbera.Comm.Core;
 using Selbera.Domain;
 using Selbera.Comm.Data.Common;
+using Selbera.Comm.Common.Data.DataEnumeration;
+using PressureCalData = Selbera.Comm.Data.DPGW.PressureCalData;
+using Selbera.Comm.Data.DPSEX;
 
 namespace Selbera.Comm.Devices
 {
@@ -212,6 +215,70 @@ namespace Selbera.Comm.Devices
         /// Writes the point count of the several-range user calibration; refused as <see cref="GetSerialNumber"/>.
         /// </summary>
         public iResponse SetUserManyRangeCalibrationPointCount(int count)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's calibration state (user calibration, point count); refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<PressureCalState> PCAL_GetState()
+        {
+            return new iResponse<PressureCalState>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads one point of the user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<PressureCalData> PCal_GetUserPoint(PressureCalItem item)
+        {
+            return new iResponse<PressureCalData>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Writes one point of the user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_SetUserPoint(PressureCalData data)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Switches the module's baud rate; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse SetBaudRate(BaudRateEnum baudRate)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's reading before the user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<DPS_EXPressureData> PCal_GetValidateBeforeData()
+        {
+            return new iResponse<DPS_EXPressureData>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Zeroes an absolute module against the given reference pressure; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse AbsolutePressureZero(DPS_EXPressureData reference)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads one point of the several-range user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<LinearCorrectionData> GetUserManyRangeCalibrationPointData(int index)
+        {
+            return new iResponse<LinearCorrectionData>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Writes one point of the several-range user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse SetUserManyRangeCalibrationPointData(LinearCorrectionData data)
         {
             return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
         }
