@@ -3,6 +3,11 @@ using Selbera.Domain.Mechanics;
 using Selbera.Comm.Commander;
 using System.Collections.Generic;
 using Selbera.Comm.Core;
+using Selbera.Domain;
+using Selbera.Comm.Data.Common;
+using Selbera.Comm.Common.Data.DataEnumeration;
+using PressureCalData = Selbera.Comm.Data.DPGW.PressureCalData;
+using Selbera.Comm.Data.DPSEX;
 
 namespace Selbera.Comm.Devices
 {
@@ -18,6 +23,14 @@ namespace Selbera.Comm.Devices
         /// </summary>
         public DPSEXBase(ICommClient commInstance)
             : base(commInstance)
+        {
+        }
+
+        /// <summary>
+        /// A module reached on its own link, opened from the given settings.
+        /// </summary>
+        public DPSEXBase(CommSettings settings)
+            : base(settings)
         {
         }
 
@@ -44,6 +57,230 @@ namespace Selbera.Comm.Devices
         public iResponse<PressureRange> GetPressureRange()
         {
             return new iResponse<PressureRange>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's pressure; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<Pressure> GetPressure()
+        {
+            return new iResponse<Pressure>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's firmware version as its parts; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<iVersion> GetiVersion()
+        {
+            return new iResponse<iVersion>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's firmware version; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<string> GetVersion()
+        {
+            return new iResponse<string>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Starts or stops the module's continuous upload of readings; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse SetContinuousUploadState(OpenCloseState state)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Resets the user calibration to the factory one; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_UserReset()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Cancels the module's zero offset; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse CanclePressureZero()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Starts a user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_UserStart()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Cancels the user calibration in progress; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_UserCancel()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Saves the user calibration in progress; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_UserSave()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the date of the last user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<string> PCal_GetUserDate()
+        {
+            return new iResponse<string>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Writes the date of the last user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_SetUserDate(string date)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Sets the module's pressure unit; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse SetPressureUnit(Unit unit)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's range and pressure type; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<PressureRangeDetailedInfo> GetPressureRangeDetailedInfo()
+        {
+            return new iResponse<PressureRangeDetailedInfo>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads how many ranges the module holds; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<int> GetManyRangeCount()
+        {
+            return new iResponse<int>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads one of the module's ranges (from 1); refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<PressureRangeDetailedInfo> GetManyRangeInfoByID(int id)
+        {
+            return new iResponse<PressureRangeDetailedInfo>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Starts a user calibration of the module's several ranges; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse StartUserManyRangeCalibration()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Stops the user calibration of the several ranges; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse StopUserManyRangeCalibration()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Saves the user calibration of the several ranges; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse SaveUserManyRangeCalibration()
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the point count of the several-range user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<int> GetUserManyRangeCalibrationPointCount()
+        {
+            return new iResponse<int>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Writes the point count of the several-range user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse SetUserManyRangeCalibrationPointCount(int count)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's calibration state (user calibration, point count); refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<PressureCalState> PCAL_GetState()
+        {
+            return new iResponse<PressureCalState>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads one point of the user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<PressureCalData> PCal_GetUserPoint(PressureCalItem item)
+        {
+            return new iResponse<PressureCalData>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Writes one point of the user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse PCal_SetUserPoint(PressureCalData data)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Switches the module's baud rate; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse SetBaudRate(BaudRateEnum baudRate)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads the module's reading before the user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<DPS_EXPressureData> PCal_GetValidateBeforeData()
+        {
+            return new iResponse<DPS_EXPressureData>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Zeroes an absolute module against the given reference pressure; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse AbsolutePressureZero(DPS_EXPressureData reference)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Reads one point of the several-range user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse<LinearCorrectionData> GetUserManyRangeCalibrationPointData(int index)
+        {
+            return new iResponse<LinearCorrectionData>(new List<iResult>(), iErrorCode.Fault6000);
+        }
+
+        /// <summary>
+        /// Writes one point of the several-range user calibration; refused as <see cref="GetSerialNumber"/>.
+        /// </summary>
+        public iResponse SetUserManyRangeCalibrationPointData(LinearCorrectionData data)
+        {
+            return new iResponse(new List<iResult>(), iErrorCode.Fault6000);
         }
     }
 }
