@@ -665,6 +665,10 @@ namespace Cal2.DataAccess
             modelBuilder.Configurations.Add(new Cal2.DomainModel.Mapping.SystemDictionaryMap());
             modelBuilder.Configurations.Add(new Cal2.DomainModel.Mapping.MapAppInfoMap());
 
+            // MimeZo.Dto.DUT (247) derives from UUT. In its own assembly Entity Framework never saw it;
+            // in the one Cal2 assembly it would join UUT's hierarchy with its DTO members.
+            modelBuilder.Ignore<MimeZo.Dto.DUT>();
+
         }
         #endregion
 

@@ -10,10 +10,7 @@ namespace Cal2.Tests.DataAccess
 {
     public class Cal2ContextSqliteTests
     {
-        // Cal2Context's model does not build yet: the entity maps of 054 leave navigation properties to
-        // classes without a key (InstrumentTestProfileBase, Accuracy, ToleranceFormula, the set point and
-        // test item lists of Cal2.DataAccess...), which Entity Framework then takes for entities.
-        [Fact(Skip = "Cal2Context's model: the entity maps leave keyless classes reachable (see above)")]
+        [Fact]
         public void ARecordStoredThroughCal2ContextReadsBackFromTheSqliteFile()
         {
             string folder = Path.Combine(Path.GetTempPath(), "Cal2ContextSqliteTests_" + Guid.NewGuid().ToString("N"));
