@@ -1,5 +1,7 @@
-// Generated from the net48 reference assemblies: the PresentationCore type names that the test output's
-// assemblies (Cal2 and the stand-ins) name, bare, each with its kind and nearest base (see the project file).
+// Load-only names, generated from the net48 reference assemblies: every PresentationCore type that the
+// test output's assemblies (Cal2 and the stand-ins) name, bare, with its kind (enums with their
+// underlying type) and its nearest base that is named here or lies outside WPF. Entity Framework
+// loads every type of Cal2 when it builds Cal2Context's model, so under Mono each of them must load.
 namespace System.Windows
 {
     public class Clipboard

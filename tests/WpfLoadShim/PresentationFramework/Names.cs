@@ -1,5 +1,7 @@
-// Generated from the net48 reference assemblies: the PresentationFramework type names that the test output's
-// assemblies (Cal2 and the stand-ins) name, bare, each with its kind and nearest base (see the project file).
+// Load-only names, generated from the net48 reference assemblies: every PresentationFramework type that the
+// test output's assemblies (Cal2 and the stand-ins) name, bare, with its kind (enums with their
+// underlying type) and its nearest base that is named here or lies outside WPF. Entity Framework
+// loads every type of Cal2 when it builds Cal2Context's model, so under Mono each of them must load.
 namespace Microsoft.Win32
 {
     public class CommonDialog
@@ -116,19 +118,10 @@ namespace System.Windows
 
     public abstract class TemplatePartAttribute : System.Attribute
     {
-        public TemplatePartAttribute()
-        {
-        }
     }
 
     public abstract class ThemeInfoAttribute : System.Attribute
     {
-        public ThemeInfoAttribute(System.Windows.ResourceDictionaryLocation themeDictionaryLocation, System.Windows.ResourceDictionaryLocation genericDictionaryLocation)
-        {
-        }
-        public ThemeInfoAttribute()
-        {
-        }
     }
 
     public struct Thickness
@@ -453,12 +446,6 @@ namespace System.Windows.Data
 
     public abstract class ValueConversionAttribute : System.Attribute
     {
-        public ValueConversionAttribute(System.Type sourceType, System.Type targetType)
-        {
-        }
-        public ValueConversionAttribute()
-        {
-        }
     }
 
 }

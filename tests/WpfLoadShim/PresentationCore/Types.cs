@@ -1,2 +1,0 @@
-// Load-only shim of PresentationCore for the tests under Mono (see the project file); its type
-// names are in Names.cs.
