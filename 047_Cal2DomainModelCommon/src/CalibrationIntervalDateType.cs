@@ -17,6 +17,7 @@ namespace Cal2.DomainModel.Common
         private static CalibrationIntervalDateType _Months;
         private static CalibrationIntervalDateType _Quarter;
         private static CalibrationIntervalDateType _Year;
+        private static CalibrationIntervalDateType _Hours;
         private int _ID;
 
 
@@ -28,6 +29,9 @@ namespace Cal2.DomainModel.Common
             _Months = new CalibrationIntervalDateType(30, "Months", "LANG_DOMAIN_CALINTERVALDATETYPE_MONTHS");
             _Quarter = new CalibrationIntervalDateType(40, "Quarter", "LANG_DOMAIN_CALINTERVALDATETYPE_QUARTER");
             _Year = new CalibrationIntervalDateType(50, "Year", "LANG_DOMAIN_CALINTERVALDATETYPE_YEAR");
+            // Hours is the unit the UUT import of the user plug-in (113) names; the next free ID in the
+            // steps of 10. It is in no list, so Parse and the due-date count don't know it.
+            _Hours = new CalibrationIntervalDateType(60, "Hours", "LANG_DOMAIN_CALINTERVALDATETYPE_HOURS");
         }
 
         private string _xKey = "";
@@ -71,6 +75,7 @@ namespace Cal2.DomainModel.Common
         public static CalibrationIntervalDateType Months { get { return _Months; } }
         public static CalibrationIntervalDateType Quarter { get { return _Quarter; } }
         public static CalibrationIntervalDateType Year { get { return _Year; } }
+        public static CalibrationIntervalDateType Hours { get { return _Hours; } }
 
         public int ID
         {

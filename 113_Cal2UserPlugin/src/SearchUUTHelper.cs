@@ -20,6 +20,10 @@ using ACalAPIService.DtoConverters.Json;
 using ACalAPIService.DtoConverters.Instruments;
 using BrasaVo.Common;
 using BrasaVo.DataConverter;
+using Cal2.DomainModel.Common;
+using UUTUniqueNumberType = UserPlugsBase.UUTUniqueNumberType;
+using SignalType = Cal2.DomainModel.SignalType;
+using TransferFunction = Cal2.DomainModel.TransferFunction;
 
 namespace Cal2.UserPlugin
 {
@@ -87,7 +91,7 @@ namespace Cal2.UserPlugin
                     try
                     {
                         ////开始默认填写系统属性
-                        uut.UUTClassID = (int)UUTClassType.Unknow;
+                        uut.UUTClassID = (int)UUTClassificationConstant.UNKNOWN;
                         //设备类型
                         XmlNode uutTypeIDNode = node.SelectSingleNode("UUTTypeID");
                         if (uutTypeIDNode == null)
@@ -114,59 +118,59 @@ namespace Cal2.UserPlugin
 
                             //0=压力表 1=电接点压力表 2=精密压力表 3=数字压力表 4=压力变送器 5=压力开关 压力控制器(默认RegulateType.Unknow 0) 压力校验仪(未填充示值部分)
 
-                            if (type == "0") { uut.UUTTypeID = (int)UUTTypeTree.PressureGauge; }
-                            else if (type == "1") { uut.UUTTypeID = (int)UUTTypeTree.ElectricContactPressureGauge; }
+                            if (type == "0") { uut.UUTTypeID = (int)UUTTypeConstant.P_DIAL_PRESSURE_GAUGE; }
+                            else if (type == "1") { uut.UUTTypeID = (int)UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE; }
                             else if (type == "2")
                             {
-                                uut.UUTTypeID = (int)UUTTypeTree.InstrumentalPrecisionPressureGauge;
+                                uut.UUTTypeID = (int)UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE;
                                 //0=精密压力表 1=普通真空压力表 2=负压表 3=真空度测量仪
-                                if (subtype == "1") uut.UUTSubTypeID = (int)InstrumentalPrecisionPressureGaugeType.StandardVacuumGauge.ID;
-                                else uut.UUTSubTypeID = (int)InstrumentalPrecisionPressureGaugeType.StandardPressureGauge.ID;
+                                if (subtype == "1") uut.UUTSubTypeID = (int)UUTType.StandardVacuumGauge;
+                                else uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE_GENERAL;
                             }
-                            else if (type == "3") { uut.UUTTypeID = (int)UUTTypeTree.DigitalPressureGauge; }
+                            else if (type == "3") { uut.UUTTypeID = (int)UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE; }
                             else if (type == "4")
                             {
-                                uut.UUTTypeID = (int)UUTTypeTree.PressureTransmitter;
+                                uut.UUTTypeID = (int)UUTTypeConstant.P_TRANSMITTER;
                                 //0=压力变送器 1=智能压力变送器 2=网络压力变送器 3= 差压变送器 4=RTK压力变送器
-                                if (subtype == "0") uut.UUTSubTypeID = (int)PressureTransmitterType.PressureTransmitter.ID;
-                                else if (subtype == "1") uut.UUTSubTypeID = (int)PressureTransmitterType.IntelligentPressureTransmitter.ID;
-                                else if (subtype == "2") uut.UUTSubTypeID = (int)PressureTransmitterType.NetworkPressureTransmitter.ID;
-                                else if (subtype == "3") uut.UUTSubTypeID = (int)PressureTransmitterType.DifferentialPressureTransmitter.ID;
-                                else { uut.UUTSubTypeID = (int)PressureTransmitterType.PressureTransmitter.ID; }
+                                if (subtype == "0") uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL;
+                                else if (subtype == "1") uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_TRANSMITTER_HART;
+                                else if (subtype == "2") uut.UUTSubTypeID = (int)UUTType.NetworkPressureTransmitter;
+                                else if (subtype == "3") uut.UUTSubTypeID = (int)UUTType.DifferentialPressureTransmitter;
+                                else { uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL; }
                             }
                             else if (type == "5")
                             {
-                                uut.UUTTypeID = (int)UUTTypeTree.PressureSwitch;
+                                uut.UUTTypeID = (int)UUTTypeConstant.P_SWITCHES;
                                 //0=机械压力开关 1=微动压力开关 2=电子压力开关 3=远传力开关 4=低压控制器
-                                if (subtype == "0") uut.UUTSubTypeID = (int)PressureSwitchType.MechanicalPressureSwitch.ID;
-                                else if (subtype == "1") uut.UUTSubTypeID = (int)PressureSwitchType.LowVoltageMicroPressureSwitch.ID;
-                                else if (subtype == "2") uut.UUTSubTypeID = (int)PressureSwitchType.ElectronicPressureSwitch.ID;
-                                else { uut.UUTSubTypeID = (int)PressureSwitchType.MechanicalPressureSwitch.ID; }
+                                if (subtype == "0") uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_SWITCH_MECH;
+                                else if (subtype == "1") uut.UUTSubTypeID = (int)UUTType.LowVoltageMicroPressureSwitch;
+                                else if (subtype == "2") uut.UUTSubTypeID = (int)UUTType.ElectronicPressureSwitch;
+                                else { uut.UUTSubTypeID = (int)SubUUTTypeConstant.P_SWITCH_MECH; }
                             }
                             else if (type == "6") //SlaveControllerPressure
                             {
-                                uut.UUTTypeID = (int)UUTTypeTree.SlaveControllerPressure;
+                                uut.UUTTypeID = (int)UUTType.SlaveControllerPressure;
                                 //0=从表功能 1=感压控制表功能
-                                if (subtype == "0") uut.UUTSubTypeID = (int)SlaveControllerPressureType.SlaveTableFunction.ID;
-                                else uut.UUTSubTypeID = (int)SlaveControllerPressureType.PressureControlMeterFunction.ID;
+                                if (subtype == "0") uut.UUTSubTypeID = (int)UUTType.SlaveTableFunction;
+                                else uut.UUTSubTypeID = (int)UUTType.PressureControlMeterFunction;
                             }
                             else if (type == "7") //CalibrationResetAccount
                             {
-                                uut.UUTTypeID = (int)UUTTypeTree.CalibrationResetAccount;
+                                uut.UUTTypeID = (int)UUTTypeConstant.P_CONTROLLER;
                             }
                             else if (type == "8") //TankGauge
                             {
-                                uut.UUTTypeID = (int)UUTTypeTree.TankGauge;
+                                uut.UUTTypeID = (int)UUTType.TankGauge;
                                 //0=SENTRONIC伺服液位计 1=SAAB VISLONIC液位计 2 = Satake SIMS2000常规液位计 3  = Enraf伺服液位计 4 = Honeywell伺服液位计
-                                if (subtype == "0") uut.UUTSubTypeID = (int)TankGaugeType.Sentronic.ID;
-                                else if (subtype == "1") uut.UUTSubTypeID = (int)TankGaugeType.SontayVislonic.ID;
-                                else if (subtype == "2") uut.UUTSubTypeID = (int)TankGaugeType.SatakeSims2000.ID;
-                                else if (subtype == "3") uut.UUTSubTypeID = (int)TankGaugeType.Enraf.ID;
-                                else uut.UUTSubTypeID = (int)TankGaugeType.HoneywellServo.ID;
+                                if (subtype == "0") uut.UUTSubTypeID = (int)UUTType.Sentronic;
+                                else if (subtype == "1") uut.UUTSubTypeID = (int)UUTType.SontayVislonic;
+                                else if (subtype == "2") uut.UUTSubTypeID = (int)UUTType.SatakeSims2000;
+                                else if (subtype == "3") uut.UUTSubTypeID = (int)UUTType.Enraf;
+                                else uut.UUTSubTypeID = (int)UUTType.HoneywellServo;
                             }
                             else if (type == "9") //级Scientific_Printer
                             {
-                                uut.UUTTypeID = (int)UUTTypeTree.Scientific_Printer;
+                                uut.UUTTypeID = (int)UUTType.Scientific_Printer;
                             }
                             else
                             {
@@ -420,7 +424,7 @@ namespace Cal2.UserPlugin
 
                             if (!isUseDefault)
                             {
-                                uut.InputSignalTypeID = InputSignalType.Press.TypeID;
+                                uut.InputSignalTypeID = SignalType.Pressure.ID;
                                 // The text is built only when both ends parsed. Example: Low 0,
                                 // High 1.6, unit MPa gives "(0~1.6)MPa". A missing unit leaves an
                                 // empty suffix.
@@ -515,12 +519,12 @@ namespace Cal2.UserPlugin
                             if (workMediumNode.InnerText == "0")
                             {
                                 //判断设备类型，设备类型为压力表、压力传感器取workMedium相对应值
-                                if (uut.UUTTypeID == (int)UUTTypeTree.PressureGauge || uut.UUTTypeID == (int)UUTTypeTree.ElectricContactPressureGauge
-                                    || uut.UUTTypeID == (int)UUTTypeTree.InstrumentalPrecisionPressureGauge)
+                                if (uut.UUTTypeID == (int)UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || uut.UUTTypeID == (int)UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE
+                                    || uut.UUTTypeID == (int)UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_AIR");
                                 }
-                                else if (uut.UUTTypeID == (int)UUTTypeTree.PressureTransmitter || uut.UUTTypeID == (int)UUTTypeTree.PressureSwitch || uut.UUTTypeID == (int)UUTTypeTree.SlaveControllerPressure)
+                                else if (uut.UUTTypeID == (int)UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == (int)UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == (int)UUTType.SlaveControllerPressure)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_GAS");
                                 }
@@ -528,12 +532,12 @@ namespace Cal2.UserPlugin
                             else if (workMediumNode.InnerText == "1")
                             {
                                 //判断设备类型，设备类型为压力表、压力传感器取workMedium相对应值
-                                if (uut.UUTTypeID == (int)UUTTypeTree.PressureGauge || uut.UUTTypeID == (int)UUTTypeTree.ElectricContactPressureGauge
-                                    || uut.UUTTypeID == (int)UUTTypeTree.InstrumentalPrecisionPressureGauge)
+                                if (uut.UUTTypeID == (int)UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || uut.UUTTypeID == (int)UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE
+                                    || uut.UUTTypeID == (int)UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_OIL");
                                 }
-                                else if (uut.UUTTypeID == (int)UUTTypeTree.PressureTransmitter || uut.UUTTypeID == (int)UUTTypeTree.PressureSwitch || uut.UUTTypeID == (int)UUTTypeTree.SlaveControllerPressure)
+                                else if (uut.UUTTypeID == (int)UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == (int)UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == (int)UUTType.SlaveControllerPressure)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_WATER");
                                 }
@@ -541,12 +545,12 @@ namespace Cal2.UserPlugin
                             else if (workMediumNode.InnerText == "2")
                             {
                                 //判断设备类型，设备类型为压力表、压力传感器取workMedium相对应值
-                                if (uut.UUTTypeID == (int)UUTTypeTree.PressureGauge || uut.UUTTypeID == (int)UUTTypeTree.ElectricContactPressureGauge
-                                    || uut.UUTTypeID == (int)UUTTypeTree.InstrumentalPrecisionPressureGauge)
+                                if (uut.UUTTypeID == (int)UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || uut.UUTTypeID == (int)UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE
+                                    || uut.UUTTypeID == (int)UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_TRANSFORMEROIL");
                                 }
-                                else if (uut.UUTTypeID == (int)UUTTypeTree.PressureTransmitter || uut.UUTTypeID == (int)UUTTypeTree.PressureSwitch || uut.UUTTypeID == (int)UUTTypeTree.SlaveControllerPressure)
+                                else if (uut.UUTTypeID == (int)UUTTypeConstant.P_TRANSMITTER || uut.UUTTypeID == (int)UUTTypeConstant.P_SWITCHES || uut.UUTTypeID == (int)UUTType.SlaveControllerPressure)
                                 {
                                     uut.WorkMedium = LanguageHelper.Instance.GetString("LANG_WORKMEDIUMS_LIQUID");
                                 }
@@ -637,7 +641,7 @@ namespace Cal2.UserPlugin
 
 
                         //输出信号
-                        if (uut.UUTSubTypeID == (int)PressureTransmitterType.PressureTransmitter.ID)
+                        if (uut.UUTSubTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_GENERAL)
                         {
                             //异常信号传属性
                             XmlNode outputSignalTypeIDNode = node.SelectSingleNode("OutputSignalTypeID");
@@ -645,7 +649,7 @@ namespace Cal2.UserPlugin
                             // text as the output, yet still marks the output as a current signal.
                             if (outputSignalTypeIDNode != null && outputSignalTypeIDNode.InnerText == "1")
                             {
-                                uut.OutputSignalTypeID = OutputSignalType.Current.TypeID;
+                                uut.OutputSignalTypeID = SignalType.ElectricSignal.ID;
                                 uut.OutputSignalLRV = uut.InputSignalLRV;
                                 uut.OutputSignalURV = uut.InputSignalURV;
                                 uut.OutputSignalUnit = uut.InputSignalUnit;
@@ -730,7 +734,7 @@ namespace Cal2.UserPlugin
                                         uut.OutputSignalURV = 20D;
                                         uut.OutputSignalUnit = "mA";
                                     }
-                                    uut.OutputSignalTypeID = OutputSignalType.Current.TypeID;
+                                    uut.OutputSignalTypeID = SignalType.ElectricSignal.ID;
                                     // Both range values are non-null at this point. Either both
                                     // were parsed or both were set by the default, so .Value is
                                     // safe to read. Example text: "(4~20)mA".
@@ -738,20 +742,20 @@ namespace Cal2.UserPlugin
                                 }//end if
                             }
                         }
-                        else if (uut.UUTSubTypeID == (int)PressureTransmitterType.IntelligentPressureTransmitter.ID)
+                        else if (uut.UUTSubTypeID == (int)SubUUTTypeConstant.P_TRANSMITTER_HART)
                         {
                             //固定为(4=mA～20mA)
-                            uut.OutputSignalTypeID = OutputSignalType.Current.TypeID;
+                            uut.OutputSignalTypeID = SignalType.ElectricSignal.ID;
                             uut.OutputSignalLRV = 4D;
                             uut.OutputSignalURV = 20D;
                             uut.OutputSignalUnit = "mA";
                             uut.OutputSignalString = "(4~20)mA";
                         }
-                        else if (uut.UUTSubTypeID == (int)PressureTransmitterType.NetworkPressureTransmitter.ID || uut.UUTSubTypeID == (int)PressureTransmitterType.DifferentialPressureTransmitter.ID)
+                        else if (uut.UUTSubTypeID == (int)UUTType.NetworkPressureTransmitter || uut.UUTSubTypeID == (int)UUTType.DifferentialPressureTransmitter)
                         {
                             //同示值
 
-                            uut.OutputSignalTypeID = OutputSignalType.Value.TypeID;
+                            uut.OutputSignalTypeID = SignalType.Pressure.ID;
                             uut.OutputSignalLRV = uut.InputSignalLRV;
                             uut.OutputSignalURV = uut.InputSignalURV;
                             uut.OutputSignalUnit = uut.InputSignalUnit;
@@ -759,12 +763,12 @@ namespace Cal2.UserPlugin
                         }
 
                         //传函
-                        if (uut.UUTTypeID == (int)UUTTypeTree.PressureSwitch)
+                        if (uut.UUTTypeID == (int)UUTTypeConstant.P_SWITCHES)
                         {
                             XmlNode transferFuncationNode = node.SelectSingleNode("TransferFuncation");
                             //1=Linear 2=Square
-                            if (transferFuncationNode != null && transferFuncationNode.InnerText == "2") uut.TransferFuncation = TransferFuncationType.Square.TypeID;
-                            else uut.TransferFuncation = TransferFuncationType.Linear.TypeID;
+                            if (transferFuncationNode != null && transferFuncationNode.InnerText == "2") uut.TransferFuncation = (byte)TransferFunction.Square.ID;
+                            else uut.TransferFuncation = (byte)TransferFunction.Linear.ID;
                         }
 
                         //填充校准部分
@@ -814,7 +818,7 @@ namespace Cal2.UserPlugin
                         if (uut.CalInterval == null || uut.CalIntervalDateType == null)
                         {
                             uut.CalInterval = (byte)12;
-                            uut.CalIntervalDateType = (byte)CalibratingPeriodDateType.Month.ID;
+                            uut.CalIntervalDateType = (byte)CalibrationIntervalDateType.Months.ID;
                         }
 
                         //开启周期检定属性
@@ -845,11 +849,11 @@ namespace Cal2.UserPlugin
                             if (CalIntervalDateTypeAttribute != null)
                             {
                                 //0=Day 1=Month 2=Year 3=Week 4=Hour
-                                if (CalIntervalDateTypeAttribute.Value == "0") uut.CalIntervalDateType = (byte)CalibratingPeriodDateType.Day.ID;
-                                else if (CalIntervalDateTypeAttribute.Value == "1") uut.CalIntervalDateType = (byte)CalibratingPeriodDateType.Month.ID;
-                                else if (CalIntervalDateTypeAttribute.Value == "2") uut.CalIntervalDateType = (byte)CalibratingPeriodDateType.Year.ID;
-                                else if (CalIntervalDateTypeAttribute.Value == "3") uut.CalIntervalDateType = (byte)CalibratingPeriodDateType.Week.ID;
-                                else if (CalIntervalDateTypeAttribute.Value == "4") uut.CalIntervalDateType = (byte)CalibratingPeriodDateType.Hour.ID;
+                                if (CalIntervalDateTypeAttribute.Value == "0") uut.CalIntervalDateType = (byte)CalibrationIntervalDateType.Days.ID;
+                                else if (CalIntervalDateTypeAttribute.Value == "1") uut.CalIntervalDateType = (byte)CalibrationIntervalDateType.Months.ID;
+                                else if (CalIntervalDateTypeAttribute.Value == "2") uut.CalIntervalDateType = (byte)CalibrationIntervalDateType.Year.ID;
+                                else if (CalIntervalDateTypeAttribute.Value == "3") uut.CalIntervalDateType = (byte)CalibrationIntervalDateType.Weeks.ID;
+                                else if (CalIntervalDateTypeAttribute.Value == "4") uut.CalIntervalDateType = (byte)CalibrationIntervalDateType.Hours.ID;
                             }
                         }
 
@@ -971,7 +975,7 @@ namespace Cal2.UserPlugin
                         }
 
                         //EUT24181-压力控制器的前置选项增加第二路压力参数  (RegulatedUUT)
-                        if (uut.UUTTypeID.HasValue && uut.UUTTypeID == (int)UUTTypeTree.CalibrationResetAccount)
+                        if (uut.UUTTypeID.HasValue && uut.UUTTypeID == (int)UUTTypeConstant.P_CONTROLLER)
                         {
                             XmlNode inputSignal2Node = node.SelectSingleNode("InputSignal2");
                             bool isUseDefault2 = false;
@@ -1066,7 +1070,7 @@ namespace Cal2.UserPlugin
                                 // and text depend only on InputSignal2 being present.
                                 if (!isUseDefault2)
                                 {
-                                    uut.InputSignalTypeID2 = InputSignalType.Press.TypeID;
+                                    uut.InputSignalTypeID2 = SignalType.Pressure.ID;
                                     if (uut.InputSignalLRV2.HasValue && uut.InputSignalURV2.HasValue) uut.InputSignalString2 = string.Format("({0}~{1}){2}", uut.InputSignalLRV2.Value, uut.InputSignalURV2.Value, uut.InputSignalUnit2);
                                 }
 

@@ -182,8 +182,8 @@ namespace Cal2.UserPlugin
                     cert.CertResult = cert.CalRecord.AsLeftData.TestResult;
                 }
                 cert.CertNo = "";
-                bool needSaveCertCal;
-                XmlElement xeCalibrationInfo = CertificateDAO.BuildCertificateXmlElement(doc, "", "", cert, out needSaveCertCal, false);
+                bool needSaveCertCal = false;
+                XmlElement xeCalibrationInfo = CertificateDAO.BuildCertificateXmlElement(doc, "", "", cert, ref needSaveCertCal, false);
                 calibrationDataInfo.AppendChild(xeCalibrationInfo);
             }
 
@@ -216,7 +216,7 @@ namespace Cal2.UserPlugin
 
                 try
                 {
-                    CalibrationDataDAO.Save(new ObservableCollection<CalibrationRecord>(recordList));
+                    Cal2.Wpf.Business.Base.DataClass.CalibrationDataBAO.Save(new ObservableCollection<CalibrationRecord>(recordList));
                 }
                 catch (Exception ex)
                 {
@@ -275,7 +275,7 @@ namespace Cal2.UserPlugin
                             item.CalibrationInfo.UploadDate = DateTime.Now;
                             item.CalibrationInfo.UploadStatus = true;
                         }
-                        CalibrationDataDAO.Save(new ObservableCollection<CalibrationRecord>(recordList));
+                        Cal2.Wpf.Business.Base.DataClass.CalibrationDataBAO.Save(new ObservableCollection<CalibrationRecord>(recordList));
                     }
                 }
                 catch (Exception ex)
@@ -351,7 +351,7 @@ namespace Cal2.UserPlugin
                 // Certificate_Base_Information/CertificateFilePath. If it does not, the lookup
                 // returns null and the assignment throws. The wrapper is only used to parse the
                 // fragment, and its inner Certificate node is moved into the list.
-                certInfo.InnerXml = item.CertDataXml;
+                certInfo.InnerXml = item.CertificateReference.CertDataXml;
                 certInfo.SelectSingleNode("Certificate/Certificate_Base_Information/CertificateFilePath").InnerText = item.CertificateFilePath;
                 doct.AppendChild(certInfo.SelectSingleNode("Certificate"));
             }

@@ -275,6 +275,7 @@ namespace Cal2.MetrologyBase
         private static AccuracyType _Grade;
         private static AccuracyType _Custom;
         private static AccuracyType _FixedValue;
+        private static AccuracyType _Suit;
 
         /// <summary>
         /// Descriptions are read from LanguageHelper once, when the type is first used.
@@ -289,6 +290,9 @@ namespace Cal2.MetrologyBase
             _Custom = new AccuracyType(30, LanguageHelper.Instance.GetString("LANG_DOMAIN_PRESSUREACCURACYTYPE_CUSTOM"));
             _VerificationLevel = new AccuracyType(40, LanguageHelper.Instance.GetString("LANG_DOMAIN_PRESSUREACCURACYTYPE_VERIFICATIONLEVEL"));
             _FixedValue = new AccuracyType(50, LanguageHelper.Instance.GetString("LANG_DOMAIN_PRESSUREACCURACYTYPE_FIXEDVALUE"));
+            // Suit is the type the UUT import of the user plug-in (113) names for a tolerance given as a
+            // value; the next free ID in the steps of 10. No list, Parse nor text of this type knows it.
+            _Suit = new AccuracyType(60, "Suit");
         }
 
         private AccuracyType(byte typeID, string desc)
@@ -355,6 +359,14 @@ namespace Cal2.MetrologyBase
         public static AccuracyType FixedValue
         {
             get { return _FixedValue; }
+        }
+
+        /// <summary>
+        /// A tolerance given as a value (the UUT import of the user plug-in)
+        /// </summary>
+        public static AccuracyType Suit
+        {
+            get { return _Suit; }
         }
         #endregion
 

@@ -62,5 +62,7 @@ namespace Cal2.Wpf.ModuleBase
         GARVANOR = 3100,
         /// <summary>A company the temperature modules name; the next value in the steps of 100.</summary>
         Tellelin = 3200,
+        /// <summary>A company the UUT import of the user plug-in (113) names; the next value in the steps of 100.</summary>
+        BriraTix = 3300,
     }
 }

@@ -19,6 +19,11 @@ namespace Cal2.Wpf.ModuleBase
         public const int TEMP_FEILD_TEST = 500;
         public const int THERMOHYGROMETER_INSTRUMENTS = 600; //温湿度
         public const int ELECTRICAL_INSTRUMENTS = 700;  //电学
+        /// <summary>
+        /// The class the UUT import of the user plug-in (113) fills in before the class is known; the
+        /// code base knows no ID for it, so it is a value no configured class has.
+        /// </summary>
+        public const int UNKNOWN = int.MinValue;
 
         /// <summary>
         /// 所有过程仪表仪表的ClassificationsIDS

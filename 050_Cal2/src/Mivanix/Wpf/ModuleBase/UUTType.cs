@@ -38,6 +38,30 @@ public class UUTType : SimpleViewModel, ISequencedObject
     /// knows no ID for it either (a value no configured sub-type has).
     /// </summary>
     public const int JNInfraredThermometer_NEC_EL6641EN = int.MinValue + 2;
+    /// <summary>
+    /// Type IDs the UUT import of the user plug-in (113) names, for which the code base knows no ID
+    /// (UUTTypeConstant and UUTType.xml have none): values no configured type has, so those
+    /// branches wait for the real IDs.
+    /// </summary>
+    public const int SlaveControllerPressure = int.MinValue + 3;
+    public const int TankGauge = int.MinValue + 4;
+    public const int Scientific_Printer = int.MinValue + 5;
+    /// <summary>
+    /// Sub-type IDs the UUT import of the user plug-in (113) names, for which the code base knows no
+    /// ID (SubUUTTypeConstant has none): values no configured sub-type has.
+    /// </summary>
+    public const int StandardVacuumGauge = int.MinValue + 6;
+    public const int NetworkPressureTransmitter = int.MinValue + 7;
+    public const int DifferentialPressureTransmitter = int.MinValue + 8;
+    public const int LowVoltageMicroPressureSwitch = int.MinValue + 9;
+    public const int ElectronicPressureSwitch = int.MinValue + 10;
+    public const int SlaveTableFunction = int.MinValue + 11;
+    public const int PressureControlMeterFunction = int.MinValue + 12;
+    public const int Sentronic = int.MinValue + 13;
+    public const int SontayVislonic = int.MinValue + 14;
+    public const int SatakeSims2000 = int.MinValue + 15;
+    public const int Enraf = int.MinValue + 16;
+    public const int HoneywellServo = int.MinValue + 17;
 
     private int _UUTTypeID;
     private int _ClassID;
