@@ -68,6 +68,7 @@ namespace System.Windows.Controls
     public class StackPanel : FrameworkElement { }
     public class DataGridColumn : DependencyObject { }
     public struct DataGridLength { }
+    public class WebBrowser : FrameworkElement { }
     public enum Orientation { Horizontal, Vertical }
 }
 
