@@ -152,6 +152,8 @@ namespace System.Windows
 
 namespace System.Windows.Controls
 {
+    public class WebBrowser { }
+    public class RadioButton { }
     public class Border : System.Windows.Controls.Decorator
     {
     }
