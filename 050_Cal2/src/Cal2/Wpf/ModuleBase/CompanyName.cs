@@ -62,5 +62,7 @@ namespace Cal2.Wpf.ModuleBase
         GARVANOR = 3100,
         /// <summary>A company the temperature modules name; the next value in the steps of 100.</summary>
         Tellelin = 3200,
+        /// <summary>A company the calibrator scan names (811 asset prefix); the next value in the steps of 100.</summary>
+        TelveRiaorronoOEM = 3300,
     }
 }

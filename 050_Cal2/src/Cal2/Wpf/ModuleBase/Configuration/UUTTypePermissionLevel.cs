@@ -10,6 +10,8 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         DataManagement,
         TaskManagement,
         UUTManagement,
-        ACalStandaloneAndOnlineNotOnlySinTranCal
+        ACalStandaloneAndOnlineNotOnlySinTranCal,
+        /// <summary>The level the send-DUT-to-calibrator list asks for; a member of its own, next value.</summary>
+        Enable
     }
 }
