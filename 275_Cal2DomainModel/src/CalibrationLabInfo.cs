@@ -1,4 +1,6 @@
 using System;
+using System.ComponentModel.DataAnnotations.Schema;
+using Cal2.Core.Interfaces;
 
 namespace Cal2.DomainModel
 {
@@ -7,8 +9,14 @@ namespace Cal2.DomainModel
     /// row with IsDelete set; at most one live lab is the default.
     /// </summary>
     [Serializable]
-    public class CalibrationLabInfo
+    public class CalibrationLabInfo : ISequencedObject
     {
+        /// <summary>
+        /// The row's place in a shown list (1, 2, 3, ...), set by the sequencing service; not stored.
+        /// </summary>
+        [NotMapped]
+        public int SequenceNumber { get; set; }
+
         /// <summary>
         /// 实验室ID
         /// </summary>

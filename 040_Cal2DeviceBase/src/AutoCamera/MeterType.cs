@@ -30,6 +30,12 @@ namespace Cal2.Device.Base.AutoCamera
         Industrial = 9,
         Precision = 10,
         Number = 11,
+        /// <summary>Kinds the test programs send to the reader (a pressure gauge of no other kind,
+        /// a process meter, a temperature display, a transmitter); members of their own, the next values.</summary>
+        Simulate = 12,
+        Process = 13,
+        Temperature = 14,
+        Transducer = 15,
         /// <summary>Same as <see cref="None"/>.</summary>
         Unknow = None,
     }

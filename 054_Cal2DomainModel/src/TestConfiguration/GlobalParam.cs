@@ -1023,6 +1023,18 @@ namespace Cal2.DomainModel.TestConfiguration
         }
 
         private bool _AllowAuditorSame = false;
+
+        /// <summary>
+        /// Whether the data center, on saving a calculated record that has an auditor and an audit
+        /// date, marks it audited when its result is Pass.
+        /// </summary>
+        public bool IsAutoVerifyWhileVerifierAndDateAreNouNull
+        {
+            get { return _IsAutoVerifyWhileVerifierAndDateAreNouNull; }
+            set { SetPropertyValue(ref _IsAutoVerifyWhileVerifierAndDateAreNouNull, value, () => IsAutoVerifyWhileVerifierAndDateAreNouNull); }
+        }
+
+        private bool _IsAutoVerifyWhileVerifierAndDateAreNouNull;
         #endregion
         #endregion
 

@@ -64,5 +64,9 @@ namespace Cal2.Wpf.ModuleBase
         Tellelin = 3200,
         /// <summary>A company the calibrator scan names (811 asset prefix); the next value in the steps of 100.</summary>
         TelveRiaorronoOEM = 3300,
+        /// <summary>A company the data programs name (the audit button); the next value in the steps of 100.</summary>
+        EVNONEX = 3400,
+        /// <summary>A company the batch audit names (the approval button); the next value in the steps of 100.</summary>
+        DRARONO = 3500,
     }
 }

@@ -289,7 +289,7 @@ namespace Cal2.Wpf.Business.ViewModels
                     return;
                 // A multi-channel record is edited together with every record sharing its
                 // CalTaskID and TestBatchNo, in reversed order.
-                if (calibrationData.UUTClassID == (long)UUTClass.UUT_TYPE_MULTI)//多通道
+                if (calibrationData.UUTClassID == (long)UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)//多通道
                 {
                     var multiViewModel = viewModel as DataProgramViewModelBase;
                     ObservableCollection<CalibrationDataView> calibrationDataViewList = null;
@@ -386,7 +386,7 @@ namespace Cal2.Wpf.Business.ViewModels
                 var certificates = CertificateDAO.GetCertificateByCertificateDataViewList(certViewCol);
 
                 // Previews a single certificate through the batch helper.
-                CertificatePreviewHelper.BatchPreviewCert(certificates, true);
+                CertificatePreviewHelper.BatchPreviewCert(certificates, true, false);
             }
             catch (Exception ex)
             {

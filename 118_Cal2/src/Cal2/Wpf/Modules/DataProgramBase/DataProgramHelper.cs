@@ -70,7 +70,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase
                 CalibrationRecord record = new DomainModel.Calibration.CalibrationRecord();
                 record.UUTConfiguration = SelectedCalProfile;               
                 record.JJGCalibrationMode = isJJGCalMode;
-                record.DataSource = CalRecordDataSource.CalibrationConsole;
+                record.DataSource = CalRecordDataSource.DataProgram;
 
                 // The record must be initialized by the view model before it is audited and shown,
                 // so the audit sees the initialized state.

@@ -53,7 +53,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
             testProgramConfiguration.UUTType = uutType;
             testProgramConfiguration.Configuration = uutConfiguration;
             testProgramConfiguration.UUTObjects = new System.Collections.ObjectModel.ObservableCollection<Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo>();
-            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.FromModule;
+            testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.UUTType;
 
             return StartCalibration(testProgramConfiguration);
         }
@@ -154,7 +154,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
                     testProgramConfiguration.IsUsingSpecifiedReference = true;
                 }
 
-                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.NotFromModuleHasData;
+                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
 
                 return StartCalibration(testProgramConfiguration);
             }
@@ -254,7 +254,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
                     testProgramConfiguration.IsUsingSpecifiedReference = true;
                 }
 
-                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.NotFromModuleHasData;
+                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
 
                 return StartCalibration(testProgramConfiguration);
             }
@@ -341,7 +341,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
                 testProgramConfiguration.UUTType = uutInfoList[0].UUTType;
                 testProgramConfiguration.Configuration = uutConfiguration;
                 testProgramConfiguration.UUTObjects = uutInfoList;
-                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.NotFromModuleUUTObject;
+                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.UUT;
 
                 return StartCalibration(testProgramConfiguration);
             }
@@ -362,7 +362,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
                 testProgramConfiguration.UUTType = uutInfoList[0].UUTType;
                 testProgramConfiguration.Configuration = uutConfiguration;
                 testProgramConfiguration.UUTObjects = uutInfoList;
-                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.NotFromModuleUUTObject;
+                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.UUT;
 
                 return StartCalibration(testProgramConfiguration);
             }
@@ -413,7 +413,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
                 testProgramConfiguration.UUTType = uutInfoList[0].UUTType;
                 testProgramConfiguration.Configuration = uutConfiguration;
                 testProgramConfiguration.UUTObjects = uutInfoList;
-                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.NotFromModuleUUTTestQueue;
+                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.MyUUTTestQueue;
 
                 return StartCalibration(testProgramConfiguration);
             }
@@ -433,7 +433,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
                 testProgramConfiguration.UUTType = uutInfoList[0].UUTType;
                 testProgramConfiguration.Configuration = uutConfiguration;
                 testProgramConfiguration.UUTObjects = uutInfoList;
-                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.NotFromModuleUUTTestQueue;
+                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.MyUUTTestQueue;
 
                 return StartCalibration(testProgramConfiguration);
             }
@@ -519,7 +519,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
                 testProgramConfiguration.UUTType = uutInfoList[0].UUTType;
                 testProgramConfiguration.Configuration = uutConfiguration;
                 testProgramConfiguration.UUTObjects = uutInfoList;
-                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.NotFromModuleUUTScheduleDetail;
+                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.UUTSchedule;
 
                 return StartCalibration(testProgramConfiguration);
             }
@@ -545,7 +545,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
                 testProgramConfiguration.UUTType = uutInfoList[0].UUTType;
                 testProgramConfiguration.Configuration = uutConfiguration;
                 testProgramConfiguration.UUTObjects = uutInfoList;
-                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.NotFromModuleUUTScheduleDetail;
+                testProgramConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.UUTSchedule;
 
                 return StartCalibration(testProgramConfiguration);
             }
@@ -750,7 +750,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
             tp.TestConfiguration = tpConfig;
 
             // 有数据且已绑定设备的情况，仅获取集成敲击器配置与静默模式
-            if ((tpConfig.CallEntry == TestProgramConfiguration.TestProgramCallEntry.NotFromModuleHasData && tpConfig.UsingReferences != null && tpConfig.UsingReferences.Count > 0))
+            if ((tpConfig.CallEntry == TestProgramConfiguration.TestProgramCallEntry.DataCenter && tpConfig.UsingReferences != null && tpConfig.UsingReferences.Count > 0))
             {
                 if (!string.IsNullOrEmpty(selectedTestSolution.ReferenceConfigXML))
                 {

@@ -47,6 +47,7 @@ using Microsoft.Research.DynamicDataDisplay.Charts;
 namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 {
     using UUT = Cal2.DomainModel.UUT;
+    using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
     /// <summary>
     /// Shared base for screens where lab staff enter and calculate calibration data, then save or
     /// issue a record. Subclasses supply the view key, the test data set-up and the chart data. The
@@ -1116,7 +1117,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
 
                 OnSaving();
 
-                if (CalibrationDataDAO.SaveForDataCenter(CalRecord))
+                if (Cal2.Wpf.Business.Base.DataClass.CalibrationDataBAO.SaveForDataCenter(CalRecord))
                 {
                     this.IsNew = false;
                     if (isShowMessage)
@@ -1167,7 +1168,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         protected void Audit()
         {
 
-            RecordPreviewHelper.PreviewRecord(CalRecord, true, true);
+            RecordPreviewHelper.PreviewRecord(CalRecord, true);
 
             //重新加载审核日期和审核人
             using (Cal2Context context = Cal2Context.CreateInstance(false))
@@ -1200,7 +1201,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
             if (!Save(false))
                 return;
 
-            RecordPreviewHelper.PreviewRecord(CalRecord, IsShowAudit, true);
+            RecordPreviewHelper.PreviewRecord(CalRecord, IsShowAudit);
             if (reload)
             {
                 using (Cal2Context context = Cal2Context.CreateInstance(false))
@@ -1262,7 +1263,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
                     {
                         // In DB mode the record file is uploaded from the stored data view, and
                         // the resulting path is copied onto the record before the plugin upload.
-                        if (UserPluginProfile.RecordFileUploadModel == ExcelFileUploadMode.DB)
+                        if (UserPluginProfile.RecordFileUploadModel == ExcelFileUploadMode.ACalServer)
                         {
                             generateOk = CalibrationRecordHelper.UploadRecordFile(dataView);
                             CalRecord.RecordFilePath = dataView.RecordFilePath;
@@ -1449,7 +1450,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
             {
                 try
                 {
-                    SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, false);
+                    SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, null, false);
                 }
                 catch
                 {

@@ -2034,14 +2034,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 case ApplicationUUTTypes.DialGauge:
                 case 100105:
                 case 1001000:
-                    type = MeterType.Dial;
+                    type = MeterType.DialPressureGauge;
                     break;
                 case 100110:
-                    type = MeterType.Universal;
+                    type = MeterType.PrecisionPressureGauge;
                     break;
                 case 100200:
                 case 100300:
-                    type = MeterType.Digital;
+                    type = MeterType.DigitalPressureGauge;
                     break;
                 case ApplicationUUTTypes.DigitalMultimeter:
                     type = MeterType.DigitalMultimeter;
@@ -2085,7 +2085,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     var scal = reader.RecognizeScalArcs?.FirstOrDefault(t => t.IsSelect);
                     // The arc is drawn only for dial meters that report more than one scale arc,
                     // so the user can see which one is selected.
-                    if (MeterType == MeterType.Dial && reader.RecognizeScalArcs?.Count > 1 && scal != null)
+                    if (MeterType == MeterType.DialPressureGauge && reader.RecognizeScalArcs?.Count > 1 && scal != null)
                     {
                         using (Graphics graph = Graphics.FromImage(bmp))
                         {
@@ -2128,7 +2128,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         }
                         // 默认按照原来的逻辑：根据图片高度进行裁剪
                         Rectangle srcRect = new Rectangle(0, _TopCutHeigth, bmp.Width, bmp.Width);
-                        if (MeterType == MeterType.Dial || MeterType == MeterType.Universal || MeterType == MeterType.Digital || MeterType == MeterType.Process) 
+                        if (MeterType == MeterType.DialPressureGauge || MeterType == MeterType.PrecisionPressureGauge || MeterType == MeterType.DigitalPressureGauge || MeterType == MeterType.Process) 
                         {
                             // When the reader knows where the dial is, the square is centered on
                             // it. If the computed rectangle throws, the default center crop is
@@ -2609,7 +2609,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        public bool IsSupportShowAdorner => MeterType == MeterType.Dial || MeterType == MeterType.Universal;
+        public bool IsSupportShowAdorner => MeterType == MeterType.DialPressureGauge || MeterType == MeterType.PrecisionPressureGauge;
 
         private bool _IsShowAdorner = true;
         /// <summary>
@@ -3618,7 +3618,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // block.
                 return true;
             }
-            if (!(this.MeterType == MeterType.Dial || this.MeterType == MeterType.Universal))
+            if (!(this.MeterType == MeterType.DialPressureGauge || this.MeterType == MeterType.PrecisionPressureGauge))
             {
                 return true;
             }
@@ -3642,7 +3642,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 return true;
             }
-            if (this.MeterType != MeterType.Digital)
+            if (this.MeterType != MeterType.DigitalPressureGauge)
             {
                 return true;
             }

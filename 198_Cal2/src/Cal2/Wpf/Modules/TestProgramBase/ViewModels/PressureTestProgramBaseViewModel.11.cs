@@ -481,7 +481,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // Raised on every exit path, including early returns and exceptions, so listeners
                 // always see the stop.
                 if (NotifyAIRTestStatusChanged != null)
-                    NotifyAIRTestStatusChanged(null, new AIRTaskEventArgs(AIRTestStatus.Stop));
+                    NotifyAIRTestStatusChanged(null, new AIRTaskEventArgs(AIRTestStatus.Stopped));
             }
         }
 

@@ -94,13 +94,13 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
             switch (autoReaderDutInfo.Usage)
             {
-                case UsageType.FirstCal:
+                case UsageType.FirstCalibration:
                     uut.ServiceCondition = ServiceConditionType.FirstCalibration;
                     break;
-                case UsageType.InService:
+                case UsageType.InServiceCalibration:
                     uut.ServiceCondition = ServiceConditionType.InServiceCalibration;
                     break;
-                case UsageType.Followup:
+                case UsageType.FollowUpCalibration:
                     uut.ServiceCondition = ServiceConditionType.FollowUpCalibration;
                     break;
                 default:

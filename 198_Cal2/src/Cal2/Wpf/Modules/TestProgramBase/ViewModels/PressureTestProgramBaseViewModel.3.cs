@@ -73,7 +73,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 var dialGaugeInfo = uutRealInfo as DialPressureGaugeInfo;
                 if (dialGaugeInfo != null)
                 {
-                    gaugeType = MeterType.Dial;
+                    gaugeType = MeterType.DialPressureGauge;
                     isStopPin = uutRealInfo.StopPin;
                     // With a multiplier the reader gets dial-face values. For example, a span of
                     // 10 with a multiplier of 10 is sent as Urv 1, rounded to 7 decimals.
@@ -81,19 +81,19 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 }
                 else if (uutInfo as PrecisionPressureGaugeInfo != null)
                 {
-                    gaugeType = MeterType.PPG;
+                    gaugeType = MeterType.PrecisionPressureGauge;
                     isStopPin = (uutInfo as PrecisionPressureGaugeInfo).StopPin;
                 }
                 else if (uutInfo as DigitalPressureGaugeInfo != null)
                 {
-                    gaugeType = MeterType.Digital;
+                    gaugeType = MeterType.DigitalPressureGauge;
                 }
                 else
                 {
                     var pressureTransInfo = uutInfo as PressureTransmitterInfo;
                     if (pressureTransInfo != null)
                     {
-                        gaugeType = MeterType.Digital;
+                        gaugeType = MeterType.DigitalPressureGauge;
                         if (pressureTransInfo.IsElectricSignalData)
                         {
                             zero = pressureTransInfo.OutputSignal.LRV;
@@ -126,18 +126,18 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
                 // Any service condition other than first, in-service or follow-up calibration is
                 // sent as Normal.
-                var usageType = UsageType.Normal;
+                var usageType = UsageType.Unknown;
                 if (uutRealInfo.ServiceCondition.ID == ServiceConditionType.FirstCalibration.ID)
                 {
-                    usageType = UsageType.FirstUse;
+                    usageType = UsageType.FirstCalibration;
                 }
                 else if (uutRealInfo.ServiceCondition.ID == ServiceConditionType.InServiceCalibration.ID)
                 {
-                    usageType = UsageType.Usage;
+                    usageType = UsageType.InServiceCalibration;
                 }
                 else if (uutRealInfo.ServiceCondition.ID == ServiceConditionType.FollowUpCalibration.ID)
                 {
-                    usageType = UsageType.FollowUpVerification;
+                    usageType = UsageType.FollowUpCalibration;
                 }
 
                 var adi = new AutoReaderDutInfo

@@ -432,7 +432,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (taskReceivedOperation?.Status == DispatcherOperationStatus.Executing) return;
             // A start request is dropped if calibration is already running. An end request only
             // acts while calibration is running. This keeps repeated camera requests idempotent.
-            if (e.TaskStatus == AIRTestStatus.Start)
+            if (e.TaskStatus == AIRTestStatus.Starting)
             {
                 if (IsCalibratingStatus())
                     //如果已开始则返回

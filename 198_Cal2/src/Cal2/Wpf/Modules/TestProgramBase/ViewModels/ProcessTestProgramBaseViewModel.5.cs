@@ -287,7 +287,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 				return null;
 			}
 
-			var meterType = MeterType.Unknown;
+			var meterType = MeterType.None;
 			var temperatureDisplayGaugeInfo = gaugeInfo as Pro_TemperatureDisplayGaugeInfo;
 			if (temperatureDisplayGaugeInfo != null)
 			{
@@ -307,15 +307,15 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			var useage = UsageType.Unknown;
 			if (gaugeInfo.ServiceCondition.ID == ServiceConditionType.FirstCalibration.ID)
 			{
-				useage = UsageType.Level1;
+				useage = UsageType.FirstCalibration;
 			}
 			else if (gaugeInfo.ServiceCondition.ID == ServiceConditionType.InServiceCalibration.ID)
 			{
-				useage = UsageType.Level2;
+				useage = UsageType.InServiceCalibration;
 			}
 			else if (gaugeInfo.ServiceCondition.ID == ServiceConditionType.FollowUpCalibration.ID)
 			{
-				useage = UsageType.Level3;
+				useage = UsageType.FollowUpCalibration;
 			}
 
 			AutoReaderDutInfo autoReaderDutInfo = new AutoReaderDutInfo

@@ -611,7 +611,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     if(IsAutoReader)
                     {
                         var testStatus = GetAIRTestStatus();
-                        if(testStatus != AIRTestStatus.NoTask)
+                        if(testStatus != AIRTestStatus.NoTestTask)
                         {
                             if(NotifyAIRTestStatusChanged != null)
                             {
@@ -1091,7 +1091,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 {
                     // NoTask tells the auto reader that no task is running, whatever the outcome
                     // was.
-                    NotifyAIRTestStatusChanged(null, new AIRTaskEventArgs(AIRTestStatus.NoTask));
+                    NotifyAIRTestStatusChanged(null, new AIRTaskEventArgs(AIRTestStatus.NoTestTask));
                 }
             }
         }
@@ -1667,7 +1667,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                             dao.AddLog(log);
                         }
 
-                        NotifyAIRTestStatusChanged?.Invoke(null, new AIRTaskEventArgs(AIRTestStatus.NoTask));
+                        NotifyAIRTestStatusChanged?.Invoke(null, new AIRTaskEventArgs(AIRTestStatus.NoTestTask));
                     } else
                     {
                         isSuccess = false;
@@ -1748,7 +1748,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         private AIRTestStatus GetAIRTestStatus()
         {
-            AIRTestStatus status = AIRTestStatus.NoTask;
+            AIRTestStatus status = AIRTestStatus.NoTestTask;
             if(_ProgramStatus == TestProgramStatus.Initializing)
             {
                 status = AIRTestStatus.StartTask;
@@ -1765,13 +1765,13 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             else if(_ProgramStatus == TestProgramStatus.Stopping)
             {
-                status = AIRTestStatus.Stop;
+                status = AIRTestStatus.Stopped;
             }
             else if(_ProgramStatus == TestProgramStatus.Finished ||
                 _ProgramStatus == TestProgramStatus.Stopped ||
                 _ProgramStatus == TestProgramStatus.NoStartup)
             {
-                status = AIRTestStatus.NoTask;
+                status = AIRTestStatus.NoTestTask;
             }
             return status;
         }

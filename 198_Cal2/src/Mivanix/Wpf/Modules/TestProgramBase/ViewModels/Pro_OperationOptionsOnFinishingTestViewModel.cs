@@ -229,11 +229,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // The preview opens only when the build reports success. A failed build shows
                 // nothing further here.
                 if (CertificateFileHelper.BuildCertificate(certificates, TestProgramViewModel.MyWindow))
-                    CertificatePreviewHelper.BatchPreviewCert(certificates, false);
+                    CertificatePreviewHelper.BatchPreviewCert(certificates, false, true);
             }
             else if (coType == CertificateOperationType.Preview)
             {
-                CertificatePreviewHelper.BatchPreviewCert(certificates, true);
+                CertificatePreviewHelper.BatchPreviewCert(certificates, true, true);
             }
             else if (coType == CertificateOperationType.Print)
             {

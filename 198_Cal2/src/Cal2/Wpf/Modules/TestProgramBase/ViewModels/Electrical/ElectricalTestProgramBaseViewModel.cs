@@ -3133,19 +3133,19 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
             {
                 return null;
             }
-            var type = MeterType.AutoCamera;
-            var usageType = UsageType.Undisclosed;
+            var type = MeterType.DigitalMultimeter;
+            var usageType = UsageType.Unknown;
             if (dmmInfo.ServiceCondition.ID == ServiceConditionType.FirstCalibration.ID)
             {
-                usageType = UsageType.LabCheck;
+                usageType = UsageType.FirstCalibration;
             }
             else if (dmmInfo.ServiceCondition.ID == ServiceConditionType.InServiceCalibration.ID)
             {
-                usageType = UsageType.ClientCheck;
+                usageType = UsageType.InServiceCalibration;
             }
             else if (dmmInfo.ServiceCondition.ID == ServiceConditionType.FollowUpCalibration.ID)
             {
-                usageType = UsageType.ReCheck;
+                usageType = UsageType.FollowUpCalibration;
             }
 
             var displayDigits = 0;
