@@ -74,7 +74,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
             List<string> _uutConfigIDList = new List<string>();
 
             // Class 700 is handled exactly like pressure in every entry point of this helper.
-            if (classID == UUTClassificationConstant.Pressure || classID == 700)
+            if (classID == UUTClassificationConstant.PRESSURE_INSTRUMENTS || classID == 700)
             {// 对于气压表和压力开关
                 // 获取校准数据
                 var calibrationRecords = new System.Collections.ObjectModel.ObservableCollection<CalibrationRecord>();
@@ -158,7 +158,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
                 return StartCalibration(testProgramConfiguration);
             }
-            else if (classID == UUTClassificationConstant.Temperature)
+            else if (classID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
             {// 温度
                 // 检查是否不支持校准器
                 if (calDataList.FirstOrDefault().DataSource == 20)
@@ -258,7 +258,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
                 return StartCalibration(testProgramConfiguration);
             }
-            else if (classID == UUTClassificationConstant.TemperatureFieldCalibrator)
+            else if (classID == UUTClassificationConstant.TEMP_FEILD_TEST)
             {// 便携式参考仪表
                 // 检查是否不支持校准器
                 if (calDataList.FirstOrDefault().DataSource == 20)
@@ -279,7 +279,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
                 SendMessage<StartTempFieldTaskMessage>("TEMPFIELD_START_CALTASK_MESSAGE", new StartTempFieldTaskMessage(task.TaskID));
                 return true;
             }
-            else if (classID == UUTClassificationConstant.ThermoHygrometer)
+            else if (classID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
             {// 温湿度计
                 // 检查是否不支持校准器
                 if (calDataList.FirstOrDefault().DataSource == 20)
@@ -330,7 +330,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
             // Pressure, class 700 and process instruments use the type's default profile;
             // temperature-type classes send the UUT list to the matching task manager.
-            if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.Pressure || uutInfoList[0].UUTType.ClassID == 700)
+            if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS || uutInfoList[0].UUTType.ClassID == 700)
             {// 气压表和压力开关
                 // 构造校准配置参数
                 // 获取UUTConfiguration
@@ -345,7 +345,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
                 return StartCalibration(testProgramConfiguration);
             }
-            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.Temperature)
+            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
             {// 温度校准
                 // 通知校准任务管理器，创建校准任务并启动校准
                 SendMessage<TemperatureNewTaskMessage>("TEMPERATURE_NEW_TASK_MESSAGE", new TemperatureNewTaskMessage(uutInfoList));
@@ -366,13 +366,13 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
                 return StartCalibration(testProgramConfiguration);
             }
-            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.TemperatureFieldCalibrator)
+            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.TEMP_FEILD_TEST)
             {// 便携式温度校准器
                 // 通知温度便携式校准任务管理器
                 SendMessage<TempFieldTaskMessage>("TEMPFIELD_NEW_TASK_MESSAGE", new TempFieldTaskMessage(uutInfoList.FirstOrDefault()));
                 return true;
             }
-            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.ThermoHygrometer)
+            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
             {//温湿度计
                 // 通知校准任务管理器，创建校准任务并启动校准
                 SendMessage<ThermohygrometerTaskMessage>("THERMOHYGROMETER_NEW_TASK_MESSAGE", new ThermohygrometerTaskMessage(uutInfoList));
@@ -403,7 +403,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
             if (!IsSupportCalibration(uutInfoList[0].UUTType.UUTTypeID)) return false; // 未启用对应测试类别
 
-            if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.Pressure || uutInfoList[0].UUTType.ClassID == 700)
+            if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS || uutInfoList[0].UUTType.ClassID == 700)
             {
                 // 获取UUTConfiguration
                 UUTConfiguration uutConfiguration = UUTProfileDAO.GetDefaultUUTProfile(uutInfoList[0].UUTType);
@@ -417,7 +417,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
                 return StartCalibration(testProgramConfiguration);
             }
-            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.Temperature)
+            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
             {//温度校准
                 // 通知校准任务管理器，创建校准任务并启动校准
                 SendMessage<TemperatureNewTaskMessage>("TEMPERATURE_NEW_TASK_MESSAGE", new TemperatureNewTaskMessage(uutInfoList));
@@ -437,13 +437,13 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
                 return StartCalibration(testProgramConfiguration);
             }
-            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.TemperatureFieldCalibrator)
+            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.TEMP_FEILD_TEST)
             {//便携式温度校准器
                 // 通知温度便携式校准任务管理器
                 SendMessage<TempFieldTaskMessage>("TEMPFIELD_NEW_TASK_MESSAGE", new TempFieldTaskMessage(uutInfoList.FirstOrDefault()));
                 return true;
             }
-            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.ThermoHygrometer)
+            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
             {//温湿度计
                 // 通知校准任务管理器，创建校准任务并启动校准
                 SendMessage<ThermohygrometerTaskMessage>("THERMOHYGROMETER_NEW_TASK_MESSAGE", new ThermohygrometerTaskMessage(uutInfoList));
@@ -509,7 +509,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
             if (!IsSupportCalibration(uutInfoList[0].UUTType.UUTTypeID)) return false; // 未启用对应测试类别
 
-            if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.Pressure || uutInfoList[0].UUTType.ClassID == 700)
+            if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS || uutInfoList[0].UUTType.ClassID == 700)
             {
                 // 获取UUTConfiguration
                 UUTConfiguration uutConfiguration = UUTProfileDAO.GetDefaultUUTProfile(uutInfoList[0].UUTType);
@@ -523,13 +523,13 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
                 return StartCalibration(testProgramConfiguration);
             }
-            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.Temperature)
+            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.TEMPERATURE_INSTRUMENTS)
             {//温度校准
                 // 通知校准任务管理器，创建校准任务并启动校准
                 SendMessage<TemperatureNewTaskMessage>("TEMPERATURE_NEW_TASK_MESSAGE", new TemperatureNewTaskMessage(uutInfoList));
                 return true;
             }
-            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.ThermoHygrometer)
+            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS)
             {//温湿度计
                 // 通知校准任务管理器，创建校准任务并启动校准
                 SendMessage<ThermohygrometerTaskMessage>("THERMOHYGROMETER_NEW_TASK_MESSAGE", new ThermohygrometerTaskMessage(uutInfoList));
@@ -549,7 +549,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
                 return StartCalibration(testProgramConfiguration);
             }
-            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.TemperatureFieldCalibrator)
+            else if (uutInfoList[0].UUTType.ClassID == UUTClassificationConstant.TEMP_FEILD_TEST)
             {//便携式温度校准器
                 // 通知温度便携式校准任务管理器
                 SendMessage<TempFieldTaskMessage>("TEMPFIELD_NEW_TASK_MESSAGE", new TempFieldTaskMessage(uutInfoList.FirstOrDefault()));
@@ -891,7 +891,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
             ConfigurableDevice instrumentRecognizer = TestSolutionAuthorityHelper.GetFirstInterfaceDevice(testSolution, typeof(IInstrumentRecognizer));
             if (instrumentRecognizer != null)
             {
-                if (uutClassID == UUTClassificationConstant.Pressure)
+                if (uutClassID == UUTClassificationConstant.PRESSURE_INSTRUMENTS)
                 {
                     return VerifyIntelligent(instrumentRecognizer, LicenseModuleType.PressureGaugeWithIntelligentSensor);
                 }

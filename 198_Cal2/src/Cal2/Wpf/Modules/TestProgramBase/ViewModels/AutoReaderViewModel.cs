@@ -2031,7 +2031,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             MeterType type = MeterType.None;
             switch (id)
             {
-                case ApplicationUUTTypes.DialGauge:
+                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
                 case 100105:
                 case 1001000:
                     type = MeterType.DialPressureGauge;
@@ -3740,7 +3740,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             //全量程界面额外处理
             switch (TestProgramViewModel.TestConfiguration.UUTType.UUTTypeID)
             {
-                case ApplicationUUTTypes.DialGauge:
+                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
                     // Dial types round by the recognized division and the configured estimated
                     // accuracy. Each type reads its accuracy from its own global setting.
                     ReadingValueString = DecimalDigitsRound.RoundDataByResolution(

@@ -216,13 +216,13 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         public virtual void OnActivatedWindow()
         {
             // Auto-start needs at least one panel. firstActivated is cleared only on the
-            // non-auto-start entry path, so activations reached through the ActivatedAutoStart
+            // other entry paths, so activations reached through the data center or shortcut
             // entries leave it set.
             if (TestConfiguration == null || UUTTestPanels == null || UUTTestPanels.Count == 0)
                 return;
             if (!firstActivated)
                 return;
-            if (TestConfiguration.CallEntry != TestProgramCallEntry.ActivatedAutoStart && TestConfiguration.CallEntry != TestProgramCallEntry.BusinessActivatedAutoStart)
+            if (TestConfiguration.CallEntry != TestProgramCallEntry.DataCenter && TestConfiguration.CallEntry != TestProgramCallEntry.MyShortcut)
             {
                 firstActivated = false;
                 // The global auto-start applies only to single-station benches, meaning the

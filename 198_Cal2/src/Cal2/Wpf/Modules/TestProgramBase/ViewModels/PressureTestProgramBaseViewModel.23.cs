@@ -299,7 +299,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 						}
 					}
 				}
-				else if (workMedium == VentValveType.Oil)
+				else if (workMedium == VentValveType.Liquid)
 				{
 					TimeSpan tsTimeout = TimeSpan.FromMilliseconds(5000);
 					TimeSpan delay = TimeSpan.FromMilliseconds(_CheckPeriod);
@@ -541,7 +541,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			workMedium = VentValveType.None;
 			// Null boards, including those from failed casts below, are filtered out here.
 			Func<IPressureJunctionBoard, bool> canVentGasPressureJunctionBoard = b => b != null && b.WorkVentValveType == VentValveType.Gas;
-			Func<IPressureJunctionBoard, bool> canVentOilPressureJunctionBoard = b => b != null && b.WorkVentValveType == VentValveType.Oil;
+			Func<IPressureJunctionBoard, bool> canVentOilPressureJunctionBoard = b => b != null && b.WorkVentValveType == VentValveType.Liquid;
 
 			List<IPressureJunctionBoard> boards = new List<IPressureJunctionBoard>();
 
@@ -572,7 +572,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			if (canVentPressureJunctionBoards.Count == 0)
 			{
 				canVentPressureJunctionBoards = boards.Where(canVentOilPressureJunctionBoard).ToList();
-				workMedium = VentValveType.Oil;
+				workMedium = VentValveType.Liquid;
 			}
 
 			if (canVentPressureJunctionBoards.Count == 0)

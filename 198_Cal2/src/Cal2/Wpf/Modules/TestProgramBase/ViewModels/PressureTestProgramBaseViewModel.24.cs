@@ -71,7 +71,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // only when the profile enables custom low rates. A high/low set point picks its
                 // rate by stroke direction: the high value on the up stroke, the low value on the
                 // down stroke.
-                if (TestConfiguration.UUTType.UUTTypeID == UUTTypes.Switch)
+                if (TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES)
                 {
                     SwitchCalibrationPointInfo pressureSwitchSetPoint = CurrentSetPoint as SwitchCalibrationPointInfo;
                     PressureSwitchCalibrationProfile pressureSwitchProfile = TestConfiguration.Profile as PressureSwitchCalibrationProfile;
@@ -644,7 +644,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             bool showAdvancedSetting = false;
             // The advanced settings view opens only for step controllers on switch or level
             // gauges. It needs the step controller instance passed in.
-            if (WorkingPressureController != null && WorkingPressureController.CommInstance != null && WorkingPressureController.CommInstance is IStepPressureController && TestConfiguration != null && (TestConfiguration.UUTType.UUTTypeID == UUTTypes.Switch || TestConfiguration.UUTType.UUTTypeID == UUTTypes.Level))
+            if (WorkingPressureController != null && WorkingPressureController.CommInstance != null && WorkingPressureController.CommInstance is IStepPressureController && TestConfiguration != null && (TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_SWITCHES || TestConfiguration.UUTType.UUTTypeID == UUTTypes.Level))
                 showAdvancedSetting = true;
 
             if (showAdvancedSetting)
@@ -753,12 +753,12 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
             UUT _UUT = CreateUUTObject(TestConfiguration.UsingTraditionalModel || !IsSupportStation);
 
-            if (dutInfoFromRecognizer != null && _UUT.UUTTypeID == UUTTypes.Dial)
+            if (dutInfoFromRecognizer != null && _UUT.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE)
             {
                 // The scale multiplier is used only when globally enabled for dial gauges. It is
                 // reset to 1 only when a previous gauge was copied, so a stale multiplier is not
                 // carried over.
-                _UUT.EnableScaleMultiplier = Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier && (_UUT != null ? _UUT.UUTTypeID == UUTTypes.Dial : false);
+                _UUT.EnableScaleMultiplier = Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier && (_UUT != null ? _UUT.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE : false);
 
                 if(TestConfiguration.UsingTraditionalModel || !IsSupportStation)
                     if (_UUT.EnableScaleMultiplier) _UUT.ScaleMultiplier = 1;
@@ -796,9 +796,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
             if (dutInfoFromRecognizer != null)
             {
-                if (tempUUT.CurrentUUTType.UUTTypeID == UUTTypes.Dial ||
-                    tempUUT.CurrentUUTType.UUTTypeID == UUTTypes.Precision200 ||
-                    tempUUT.CurrentUUTType.UUTTypeID == UUTTypes.Locomotive)
+                if (tempUUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE ||
+                    tempUUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE ||
+                    tempUUT.CurrentUUTType.UUTTypeID == UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE)
                 {
                     if (checkDutInfo)
                     {
@@ -846,10 +846,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         {
                             switch (tempUUT.CurrentUUTType.UUTTypeID)
                             {
-                                case UUTTypes.Dial:
+                                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
                                     tempAccuracy = Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.DialPressureGauge.Accuracy.DefaultAccuracy;
                                     break;
-                                case UUTTypes.Precision200:
+                                case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:
                                     // Precision gauges choose between the two default tables by
                                     // subtype. Any other subtype gets no default.
                                     if (tempUUT.UUTSubType.UUTTypeID == UUTTypes.Precision200_Back)
@@ -861,7 +861,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                         tempAccuracy = Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300.DefaultAccuracy;
                                     }
                                     break;
-                                case UUTTypes.Locomotive:
+                                case UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE:
                                     tempAccuracy = Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.LocomotivePressureGauge.Accuracy.DefaultAccuracy;
                                     break;
                                 default:
@@ -933,10 +933,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         {
                             switch (tempUUT.CurrentUUTType.UUTTypeID)
                             {
-                                case UUTTypes.Dial:
+                                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
                                     tempAccuracy = Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.DialPressureGauge.Accuracy.DefaultAccuracy;
                                     break;
-                                case UUTTypes.Precision200:
+                                case UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE:
                                     if(tempUUT.UUTSubType.UUTTypeID == UUTTypes.Precision200_Back)
                                     {
                                         tempAccuracy = Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.PrecisionPressureGauge.Accuracy.DefaultAccuracy;
@@ -946,7 +946,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                         tempAccuracy = Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300.DefaultAccuracy;
                                     }
                                     break;
-                                case UUTTypes.Locomotive:
+                                case UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE:
                                     tempAccuracy = Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.LocomotivePressureGauge.Accuracy.DefaultAccuracy;
                                     break;
                                 default:

@@ -3051,10 +3051,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
             switch (field)
             {
-                case RecognizerDutInfoField.FullScaleValue:
+                case RecognizerDutInfoField.Range:
                     return recognizedUUT.InputSignalLRV.HasValue && !double.IsNaN(recognizedUUT.InputSignalLRV.Value)
                         && recognizedUUT.InputSignalURV.HasValue && !double.IsNaN(recognizedUUT.InputSignalURV.Value);
-                case RecognizerDutInfoField.ManufacturerName:
+                case RecognizerDutInfoField.Manufacturer:
                     return !string.IsNullOrEmpty(recognizedUUT.ManufacturerName);
                 case RecognizerDutInfoField.UUTName:
                     return !string.IsNullOrEmpty(recognizedUUT.Name);
@@ -3078,11 +3078,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
             switch (field)
             {
-                case RecognizerDutInfoField.FullScaleValue:
+                case RecognizerDutInfoField.Range:
                     return (UUT.InputSignalLRV.HasValue && recognizedUUT.InputSignalLRV.HasValue && UUT.InputSignalLRV.Value != recognizedUUT.InputSignalLRV.Value)
                         || (UUT.InputSignalURV.HasValue && recognizedUUT.InputSignalURV.HasValue && UUT.InputSignalURV.Value != recognizedUUT.InputSignalURV.Value)
                         || (UUT.InputSignalUnitObject != null && recognizedUUT.InputSignalUnitObject != null && UUT.InputSignalUnitObject.Name != recognizedUUT.InputSignalUnitObject.Name);
-                case RecognizerDutInfoField.ManufacturerName:
+                case RecognizerDutInfoField.Manufacturer:
                     return !string.IsNullOrEmpty(UUT.ManufacturerName) && !string.IsNullOrEmpty(recognizedUUT.ManufacturerName)
                         && UUT.ManufacturerName != recognizedUUT.ManufacturerName;
                 case RecognizerDutInfoField.UUTName:
@@ -3107,14 +3107,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
             switch (field)
             {
-                case RecognizerDutInfoField.FullScaleValue:
+                case RecognizerDutInfoField.Range:
                     recognizedUUT.InputSignalLRV = UUT.InputSignalLRV;
                     recognizedUUT.InputSignalLRVNoMultiplier = UUT.InputSignalLRVNoMultiplier;
                     recognizedUUT.InputSignalURV = UUT.InputSignalURV;
                     recognizedUUT.InputSignalURVNoMultiplier = UUT.InputSignalURVNoMultiplier;
                     recognizedUUT.InputSignalUnitObject = UUT.InputSignalUnitObject;
                     break;
-                case RecognizerDutInfoField.ManufacturerName:
+                case RecognizerDutInfoField.Manufacturer:
                     recognizedUUT.ManufacturerName = UUT.ManufacturerName;
                     break;
                 case RecognizerDutInfoField.UUTName:
@@ -3146,14 +3146,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 switch (field)
                 {
-                    case RecognizerDutInfoField.FullScaleValue:
+                    case RecognizerDutInfoField.Range:
                         UUT.InputSignalLRV = null;
                         UUT.InputSignalLRVNoMultiplier = null;
                         UUT.InputSignalURV = null;
                         UUT.InputSignalURVNoMultiplier = null;
                         UUT.InputSignalUnit = string.Empty;
                         break;
-                    case RecognizerDutInfoField.ManufacturerName:
+                    case RecognizerDutInfoField.Manufacturer:
                         UUT.ManufacturerName = string.Empty;
                         break;
                     case RecognizerDutInfoField.UUTName:
@@ -3444,9 +3444,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
             switch (field)
             {
-                case RecognizerDutInfoField.FullScaleValue:
+                case RecognizerDutInfoField.Range:
                     return DutInfoReplaceField.Range;
-                case RecognizerDutInfoField.ManufacturerName:
+                case RecognizerDutInfoField.Manufacturer:
                     return DutInfoReplaceField.Manufacturer;
                 case RecognizerDutInfoField.UUTName:
                     return DutInfoReplaceField.UUTName;

@@ -609,9 +609,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                             uut = containsStationInfo.UUTInfo.ConvertToUUT();
                         }
                     }
-                    // Outside the status and statement entry points, and outside a reload,
+                    // Outside the data center and shortcut entry points, and outside a reload,
                     // stations start disabled, even when the saved info says they were enabled.
-                    if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.CalibrationStatus && TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.CalibrationStatementGenerate && !isReload)
+                    if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.DataCenter && TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.MyShortcut && !isReload)
                     {
                         isEnabled = false;
                     }                    

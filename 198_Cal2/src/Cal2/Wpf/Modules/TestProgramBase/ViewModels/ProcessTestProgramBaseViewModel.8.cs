@@ -284,11 +284,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
             if (TestConfiguration == null || UUTTestPanels == null || UUTTestPanels.Count == 0) return;
 
-            // Auto-start happens at most once per window and never for batch entry; the flag is
+            // Auto-start happens at most once per window and never for data center entry; the flag is
             // cleared only when auto-start actually runs.
             if (!firstActivated) return;
 
-            if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.CallFromUUTBatch)
+            if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.DataCenter)
             {
                 firstActivated = false;
 
