@@ -1,5 +1,5 @@
 // Stand-in for DynamicDataDisplay's Plotter, Plotter2D, ChartPlotter and IPlotterElement: a control
-// that holds its plotter elements (graphs, axes, markers), lays them out around and over its
+// that holds its plotter elements (graphs, axes, markers, mouse navigation), lays them out around and over its
 // central plot area, and keeps one viewport for them.
 using System;
 using System.Collections.ObjectModel;
@@ -190,7 +190,28 @@ namespace Microsoft.Research.DynamicDataDisplay
             KeyboardNavigation = new KeyboardNavigation(this);
             MainHorizontalAxis = new HorizontalAxis();
             MainVerticalAxis = new VerticalAxis();
+            MouseNavigation = new MouseNavigation();
+            HorizontalAxisNavigation = new AxisNavigation(Orientation.Horizontal);
+            VerticalAxisNavigation = new AxisNavigation(Orientation.Vertical);
+            Children.Add(MouseNavigation);
+            Children.Add(HorizontalAxisNavigation);
+            Children.Add(VerticalAxisNavigation);
         }
+
+        /// <summary>
+        /// Wheel zoom and drag pan over the plot area; removing it from the children turns them off.
+        /// </summary>
+        public MouseNavigation MouseNavigation { get; private set; }
+
+        /// <summary>
+        /// Wheel zoom along the horizontal axis; removing it from the children turns it off.
+        /// </summary>
+        public AxisNavigation HorizontalAxisNavigation { get; private set; }
+
+        /// <summary>
+        /// Wheel zoom along the vertical axis; removing it from the children turns it off.
+        /// </summary>
+        public AxisNavigation VerticalAxisNavigation { get; private set; }
 
         /// <summary>
         /// The axis under the plot area; setting it replaces the old one.

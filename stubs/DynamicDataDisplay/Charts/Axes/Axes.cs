@@ -1,6 +1,6 @@
 // Stand-in for DynamicDataDisplay's axes: GeneralAxis and the numeric, time-span and date-time
-// axes, their tick label provider and LabelTickInfo. An axis sits beside the plot area and draws
-// ticks at round values of the visible range, labelled through its label provider.
+// axes, their tick label provider, LabelTickInfo and AxisControl. An axis sits beside the plot area and draws
+// ticks at round values of the visible range (with minor ticks between them), labelled through its label provider.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -60,6 +60,34 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Axes
     }
 
     /// <summary>
+    /// How an axis draws its ticks: minor ticks between the labelled ones, and whether a label
+    /// that would overlap the one before it is left out.
+    /// </summary>
+    public class AxisControl
+    {
+        private readonly UIElement _owner;
+        private bool _showMinorTicks = true;
+        private bool _isCheckLabelsArrangementEnable = true;
+
+        internal AxisControl(UIElement owner)
+        {
+            _owner = owner;
+        }
+
+        public bool ShowMinorTicks
+        {
+            get { return _showMinorTicks; }
+            set { _showMinorTicks = value; _owner.InvalidateVisual(); }
+        }
+
+        public bool IsCheckLabelsArrangementEnable
+        {
+            get { return _isCheckLabelsArrangementEnable; }
+            set { _isCheckLabelsArrangementEnable = value; _owner.InvalidateVisual(); }
+        }
+    }
+
+    /// <summary>
     /// An axis of a plotter.
     /// </summary>
     public abstract class GeneralAxis : FrameworkElement, IPlotterElement
@@ -68,6 +96,7 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Axes
 
         protected GeneralAxis(AxisPlacement placement)
         {
+            AxisControl = new AxisControl(this);
             Placement = placement;
             if (IsHorizontal)
                 Height = 26;
@@ -76,6 +105,8 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Axes
         }
 
         public AxisPlacement Placement { get; private set; }
+
+        public AxisControl AxisControl { get; private set; }
 
         public Plotter Plotter
         {
@@ -138,24 +169,37 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Axes
             double max = IsHorizontal ? visible.XMax : visible.YMax;
             var pen = new Pen(Brushes.Black, 1);
             int index = 0;
+            double? previousTick = null;
+            double lastLabelEnd = double.NegativeInfinity;
             foreach (double tick in GetTicks(min, max, IsHorizontal ? screen.Width / 90 : screen.Height / 40))
             {
+                if (AxisControl.ShowMinorTicks && previousTick != null)
+                {
+                    // Four minor ticks split the gap to the previous labelled tick into fifths.
+                    double minorStep = (tick - previousTick.Value) / 5;
+                    for (int i = 1; i < 5; i++)
+                    {
+                        double minor = previousTick.Value + minorStep * i;
+                        DrawTick(drawingContext, pen, transform.DataToScreen(new Point(minor, minor)), 2);
+                    }
+                }
+                previousTick = tick;
                 var formatted = new FormattedText(GetLabel(tick, index++), CultureInfo.CurrentCulture, FlowDirection.LeftToRight,
                     new Typeface("Segoe UI"), 11, Brushes.Black);
                 Point onScreen = transform.DataToScreen(new Point(tick, tick));
+                DrawTick(drawingContext, pen, onScreen, 4);
+                // Labels are met in rising value order: left to right, or bottom to top.
+                double labelStart = IsHorizontal ? onScreen.X - formatted.Width / 2 : -(onScreen.Y + formatted.Height / 2);
+                if (AxisControl.IsCheckLabelsArrangementEnable && labelStart < lastLabelEnd)
+                    continue;
+                lastLabelEnd = labelStart + (IsHorizontal ? formatted.Width : formatted.Height);
                 if (IsHorizontal)
                 {
-                    double y = Placement == AxisPlacement.Bottom ? 0 : ActualHeight;
-                    double direction = Placement == AxisPlacement.Bottom ? 1 : -1;
-                    drawingContext.DrawLine(pen, new Point(onScreen.X, y), new Point(onScreen.X, y + 4 * direction));
                     double textY = Placement == AxisPlacement.Bottom ? 6 : ActualHeight - 6 - formatted.Height;
                     drawingContext.DrawText(formatted, new Point(onScreen.X - formatted.Width / 2, textY));
                 }
                 else
                 {
-                    double x = Placement == AxisPlacement.Left ? ActualWidth : 0;
-                    double direction = Placement == AxisPlacement.Left ? -1 : 1;
-                    drawingContext.DrawLine(pen, new Point(x, onScreen.Y), new Point(x + 4 * direction, onScreen.Y));
                     double textX = Placement == AxisPlacement.Left ? ActualWidth - 6 - formatted.Width : 6;
                     drawingContext.DrawText(formatted, new Point(textX, onScreen.Y - formatted.Height / 2));
                 }
@@ -169,6 +213,25 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Axes
             {
                 double x = Placement == AxisPlacement.Left ? ActualWidth : 0;
                 drawingContext.DrawLine(pen, new Point(x, 0), new Point(x, ActualHeight));
+            }
+        }
+
+        /// <summary>
+        /// Draws a tick of the given length from the axis line towards the labels.
+        /// </summary>
+        private void DrawTick(DrawingContext drawingContext, Pen pen, Point onScreen, double length)
+        {
+            if (IsHorizontal)
+            {
+                double y = Placement == AxisPlacement.Bottom ? 0 : ActualHeight;
+                double direction = Placement == AxisPlacement.Bottom ? 1 : -1;
+                drawingContext.DrawLine(pen, new Point(onScreen.X, y), new Point(onScreen.X, y + length * direction));
+            }
+            else
+            {
+                double x = Placement == AxisPlacement.Left ? ActualWidth : 0;
+                double direction = Placement == AxisPlacement.Left ? -1 : 1;
+                drawingContext.DrawLine(pen, new Point(x, onScreen.Y), new Point(x + length * direction, onScreen.Y));
             }
         }
 

@@ -1,4 +1,5 @@
 using Microsoft.Research.DynamicDataDisplay.Charts;
+using Microsoft.Research.DynamicDataDisplay.Charts.Axes;
 using Cal2Chart.Helper;
 using System;
 using System.Collections.Generic;
