@@ -926,7 +926,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
 
                 // Outside the demo version, anything other than full permission or trial period
                 // blocks the start and shows the licence tip.
-                if (!ACalProductInfo.IsSalesDemoVersion && (result != LicenseModulePermission.Permission && result != LicenseModulePermission.TrialPeriod))
+                if (!ACalProductInfo.IsSalesDemoVersion && (result != LicenseModulePermission.Granted && result != LicenseModulePermission.Trialing))
                 {
                     DispatcherInvoke(new Action(() =>
                     {
@@ -940,7 +940,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase
                 {
                     // A trial-period notice is shown once per module for each time the program
                     // runs; the module ID is recorded so later starts skip it.
-                    if (result == LicenseModulePermission.TrialPeriod
+                    if (result == LicenseModulePermission.Trialing
                         && !LicenseModuleHelper.RemindedModules.Any(t => t.Equals((int)licenseModuleType)))
                     {
                         LicenseModuleHelper.RemindedModules.Add((int)licenseModuleType);

@@ -57,14 +57,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 new QueryNoResultActionOption
                 {
-                    Value = FieldNoResultAction.Default,
+                    Value = FieldNoResultAction.KeepExisting,
                         DisplayName = LanguageHelper.Instance.GetString(
                             "LANG_AUTOMATICCOLLECTION_KEEP_EXISTING")
                 }
                 ,
                 new QueryNoResultActionOption
                 {
-                    Value = FieldNoResultAction.SetToNull,
+                    Value = FieldNoResultAction.ClearField,
                         DisplayName = LanguageHelper.Instance.GetString(
                             "LANG_AUTOMATICCOLLECTION_CLEAR_FIELD")
                 }

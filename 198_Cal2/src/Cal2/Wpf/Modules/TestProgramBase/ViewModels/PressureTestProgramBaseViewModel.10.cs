@@ -222,7 +222,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 return;
             if (!firstActivated)
                 return;
-            if (TestConfiguration.CallEntry != TestProgramCallEntry.DataCenter && TestConfiguration.CallEntry != TestProgramCallEntry.MyShortcut)
+            if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.DataCenter && TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.MyShortcut)
             {
                 firstActivated = false;
                 // The global auto-start applies only to single-station benches, meaning the

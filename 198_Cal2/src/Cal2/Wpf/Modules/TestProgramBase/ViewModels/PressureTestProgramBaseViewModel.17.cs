@@ -735,7 +735,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         {
                             // This reads station.UUTPanel without a null check, so every station
                             // reaching this point must have a panel assigned.
-                            if (!(station.Enabled && !station.UUTPanel.IsRetest) || (TestConfiguration.CallEntry == TestProgramCallEntry.DataCenter && station.UUTPanel.CalRecord != null))
+                            if (!(station.Enabled && !station.UUTPanel.IsRetest) || (TestConfiguration.CallEntry == TestProgramConfiguration.TestProgramCallEntry.DataCenter && station.UUTPanel.CalRecord != null))
                             {
                                 ;
                             }
@@ -751,7 +751,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         {
                             // Retest panels and panels with a record under the data center entry
                             // keep their record; all others are reset to start clean.
-                            if (viewModel.IsRetest || (TestConfiguration.CallEntry == TestProgramCallEntry.DataCenter && viewModel.CalRecord != null)) { ; }
+                            if (viewModel.IsRetest || (TestConfiguration.CallEntry == TestProgramConfiguration.TestProgramCallEntry.DataCenter && viewModel.CalRecord != null)) { ; }
                             else
                             {
                                 // A panel whose as-found data is still InCalibration keeps its

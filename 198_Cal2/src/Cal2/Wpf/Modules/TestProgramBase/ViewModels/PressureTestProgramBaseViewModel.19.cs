@@ -686,11 +686,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 if (TestProgramStations?.Count > 0)
                 {
-                    if (TestConfiguration.StationLayoutMethod == LayoutMethod.HorizontalLayout)
+                    if (TestConfiguration.StationLayoutMethod == LayoutMethod.Horizontal)
                     {
                         SetUUTPanelWithInStationHorizontalLayout(standardOnePanelWidth);
                     }
-                    else if (TestConfiguration.StationLayoutMethod == LayoutMethod.VerticalLayout)
+                    else if (TestConfiguration.StationLayoutMethod == LayoutMethod.Vertical)
                     {
                         SetUUTPanelWithInStationVerticalLayout(standardOnePanelWidth);
                     }

@@ -528,7 +528,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             try
             {
                 //站位移动快捷键
-                if (TestConfiguration.StationLayoutMethod == LayoutMethod.Bigger)
+                if (TestConfiguration.StationLayoutMethod == LayoutMethod.Horizontal)
                 {
                     if (GlobalParam.Instance.IsEnableStationMoveRightShortcutKey)
                     {
@@ -558,7 +558,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             try
             {
                 //站位移动快捷键
-                if (TestConfiguration.StationLayoutMethod == LayoutMethod.Bigger)
+                if (TestConfiguration.StationLayoutMethod == LayoutMethod.Horizontal)
                 {
                     if (GlobalParam.Instance.IsEnableStationMoveLeftShortcutKey)
                     {
@@ -586,7 +586,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             try
             {
                 //站位移动快捷键
-                if (TestConfiguration.StationLayoutMethod == LayoutMethod.Portrait)
+                if (TestConfiguration.StationLayoutMethod == LayoutMethod.Vertical)
                 {
                     if (GlobalParam.Instance.IsEnableStationMoveDownShortcutKey)
                     {
@@ -614,7 +614,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             try
             {
                 //站位移动快捷键
-                if (TestConfiguration.StationLayoutMethod == LayoutMethod.Portrait)
+                if (TestConfiguration.StationLayoutMethod == LayoutMethod.Vertical)
                 {
                     if (GlobalParam.Instance.IsEnableStationMoveUpShortcutKey)
                     {

@@ -811,8 +811,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
                     // Unless the program was opened from the data center or a shortcut,
                     // stations loaded from stored info start disabled on a first load.
-                    if (TestConfiguration.CallEntry != TestProgramCallEntry.DataCenter &&
-                        TestConfiguration.CallEntry != TestProgramCallEntry.MyShortcut &&
+                    if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.DataCenter &&
+                        TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.MyShortcut &&
                         isReload == false) //保养程序或自动分站成功
                     {
                         enabled = false;

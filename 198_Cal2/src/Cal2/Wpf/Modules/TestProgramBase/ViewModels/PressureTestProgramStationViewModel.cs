@@ -1336,7 +1336,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     AutoReaderInfo = autoReaderInfo
                 };
                 string OnlineFeedbackDescription = NewtonsoftJsonHelper.ObjectToJson(hostInfo);
-                OnlineFeedbackViewModel uievVm = new OnlineFeedbackViewModel(FeedbackFilePaths, FeedbackType.Calibration, OnlineFeedbackDescription);
+                OnlineFeedbackViewModel uievVm = new OnlineFeedbackViewModel(FeedbackFilePaths, FeedbackType.RecognitionIssue, OnlineFeedbackDescription);
                 bool? dialogresult = _uiVisualizer.ShowDialog("Cal2UI_App_OnlineFeedbackView", uievVm, TestProgramViewModel.MyViewWindow);
             }
         }
@@ -1465,7 +1465,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     AutoReaderInfo = autoReaderInfo
                 };
                 string OnlineFeedbackDescription = NewtonsoftJsonHelper.ObjectToJson(hostInfo);
-                OnlineFeedbackViewModel uievVm = new OnlineFeedbackViewModel(new List<string>() { FeedbackFilePath }, FeedbackType.Calibration, OnlineFeedbackDescription);
+                OnlineFeedbackViewModel uievVm = new OnlineFeedbackViewModel(new List<string>() { FeedbackFilePath }, FeedbackType.RecognitionIssue, OnlineFeedbackDescription);
                 bool? dialogresult = _uiVisualizer.ShowDialog("Cal2UI_App_OnlineFeedbackView", uievVm, TestProgramViewModel.MyViewWindow);
             }
         }
@@ -3026,7 +3026,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             if (!hasRecognizeResult)
             {
-                if (config.NoResultAction == FieldNoResultAction.Clear)
+                if (config.NoResultAction == FieldNoResultAction.ClearField)
                 {
                     return true;
                 }
@@ -3220,7 +3220,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             ClearDutInfoFieldReplaceInfos();
             foreach (QueryFieldSetting config in queryFieldSettings ?? new List<QueryFieldSetting>())
             {
-                if (config == null || !config.IsParticipateQuery || config.NoQueryResultAction != FieldNoResultAction.Clear)
+                if (config == null || !config.IsParticipateQuery || config.NoQueryResultAction != FieldNoResultAction.ClearField)
                 {
                     continue;
                 }
@@ -3246,7 +3246,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 if (!HasDutInfoFieldResult(queryUUT, field))
                 {
-                    if (config.NoQueryResultAction == FieldNoResultAction.Clear)
+                    if (config.NoQueryResultAction == FieldNoResultAction.ClearField)
                     {
                         ClearDutInfoField(field);
                     }

@@ -135,11 +135,11 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // horizontal nor vertical leaves the widths unchanged.
                 if (TestProgramStations?.Count > 0)
                 {
-                    if (this.TestConfiguration.StationLayoutMethod == LayoutMethod.HorizontalLayout)
+                    if (this.TestConfiguration.StationLayoutMethod == LayoutMethod.Horizontal)
                     {
                         this.SetUUTPanelWithInStationHorizontalLayout(miniWidth);
                     }
-                    else if (this.TestConfiguration.StationLayoutMethod == LayoutMethod.VerticalLayout)
+                    else if (this.TestConfiguration.StationLayoutMethod == LayoutMethod.Vertical)
                     {
                         this.SetUUTPanelWithInStationVerticalLayout(miniWidth);
                     }

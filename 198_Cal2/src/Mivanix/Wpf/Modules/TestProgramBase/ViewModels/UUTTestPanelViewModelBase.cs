@@ -3292,7 +3292,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 dataJson = Cal2.Util.NewtonsoftJsonHelper.ObjectToJson(feedbackInfo);
             }
 
-            var vm =new OnlineFeedbackViewModel(new List<string> { filePath }, FeedbackType.ImageRecognition, dataJson);            
+            var vm =new OnlineFeedbackViewModel(new List<string> { filePath }, FeedbackType.RecognitionIssue, dataJson);            
             var result = ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_App_OnlineFeedbackView", vm, TestProgramViewModel.View, TestProgramViewModel.MyWindow);
         }
 

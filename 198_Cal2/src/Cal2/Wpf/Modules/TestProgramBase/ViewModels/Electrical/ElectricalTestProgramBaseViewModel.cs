@@ -1606,8 +1606,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
         {
             if (!(this.TestConfiguration != null && UUTTestPanels != null) || UUTTestPanels.Count <= 0) return;
             if (!firstActivated) return;
-            if (TestConfiguration.CallEntry != TestProgramCallEntry.DataCenter
-                && !(TestConfiguration.CallEntry == TestProgramCallEntry.MyShortcut))
+            if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.DataCenter
+                && !(TestConfiguration.CallEntry == TestProgramConfiguration.TestProgramCallEntry.MyShortcut))
             {
                 /* 根据全局变量是否自动开始启动控制 */
                 firstActivated = false;
@@ -4247,7 +4247,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                             uut = stationInfo.UUTInfo.ConvertToUUT();
                         }
                     }
-                    if (TestConfiguration.CallEntry != TestProgramCallEntry.DataCenter && TestConfiguration.CallEntry != TestProgramCallEntry.MyShortcut && !isReload)
+                    if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.DataCenter && TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.MyShortcut && !isReload)
                     {
                         isEnable = false;
                     }
