@@ -62,5 +62,13 @@ namespace Cal2.Wpf.ModuleBase
         GARVANOR = 3100,
         /// <summary>A company the temperature modules name; the next value in the steps of 100.</summary>
         Tellelin = 3200,
+        /// <summary>A company the UUT import of the user plug-in (113) names; the next value in the steps of 100.</summary>
+        BriraTix = 3300,
+        /// <summary>A company the calibrator scan names (811 asset prefix); the next value in the steps of 100.</summary>
+        TelveRiaorronoOEM = 3400,
+        /// <summary>A company the data programs name (the audit button); the next value in the steps of 100.</summary>
+        EVNONEX = 3500,
+        /// <summary>A company the batch audit names (the approval button); the next value in the steps of 100.</summary>
+        DRARONO = 3600,
     }
 }

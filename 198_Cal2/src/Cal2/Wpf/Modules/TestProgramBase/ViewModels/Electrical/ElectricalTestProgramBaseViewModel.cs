@@ -1606,8 +1606,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
         {
             if (!(this.TestConfiguration != null && UUTTestPanels != null) || UUTTestPanels.Count <= 0) return;
             if (!firstActivated) return;
-            if (TestConfiguration.CallEntry != TestProgramCallEntry.Metering
-                && !(TestConfiguration.CallEntry == TestProgramCallEntry.ComponentTest))
+            if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.DataCenter
+                && !(TestConfiguration.CallEntry == TestProgramConfiguration.TestProgramCallEntry.MyShortcut))
             {
                 /* 根据全局变量是否自动开始启动控制 */
                 firstActivated = false;
@@ -3133,19 +3133,19 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
             {
                 return null;
             }
-            var type = MeterType.AutoCamera;
-            var usageType = UsageType.Undisclosed;
+            var type = MeterType.DigitalMultimeter;
+            var usageType = UsageType.Unknown;
             if (dmmInfo.ServiceCondition.ID == ServiceConditionType.FirstCalibration.ID)
             {
-                usageType = UsageType.LabCheck;
+                usageType = UsageType.FirstCalibration;
             }
             else if (dmmInfo.ServiceCondition.ID == ServiceConditionType.InServiceCalibration.ID)
             {
-                usageType = UsageType.ClientCheck;
+                usageType = UsageType.InServiceCalibration;
             }
             else if (dmmInfo.ServiceCondition.ID == ServiceConditionType.FollowUpCalibration.ID)
             {
-                usageType = UsageType.ReCheck;
+                usageType = UsageType.FollowUpCalibration;
             }
 
             var displayDigits = 0;
@@ -4247,7 +4247,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
                             uut = stationInfo.UUTInfo.ConvertToUUT();
                         }
                     }
-                    if (TestConfiguration.CallEntry != TestProgramCallEntry.Metering && TestConfiguration.CallEntry != TestProgramCallEntry.ComponentTest && !isReload)
+                    if (TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.DataCenter && TestConfiguration.CallEntry != TestProgramConfiguration.TestProgramCallEntry.MyShortcut && !isReload)
                     {
                         isEnable = false;
                     }
