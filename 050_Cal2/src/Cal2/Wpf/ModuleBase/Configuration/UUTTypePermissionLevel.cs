@@ -12,6 +12,8 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         UUTManagement,
         ACalStandaloneAndOnlineNotOnlySinTranCal,
         /// <summary>The level the send-DUT-to-calibrator list asks for; a member of its own, next value.</summary>
-        Enable
+        Enable,
+        /// <summary>The level the new-reminder dialog's UUT type tree asks for (no filter by area); a member of its own, next value.</summary>
+        Edit
     }
 }
