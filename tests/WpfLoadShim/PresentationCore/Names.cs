@@ -490,3 +490,44 @@ namespace System.Windows.Media.Imaging
 
 }
 
+
+// Names the joined WPF modules (162, 264, 281, ...) added; same form as above.
+namespace System.Windows.Input
+{
+    public class InputEventArgs : System.Windows.RoutedEventArgs
+    {
+    }
+
+    public abstract class KeyboardDevice
+    {
+    }
+
+    public class KeyboardEventArgs : System.Windows.Input.InputEventArgs
+    {
+    }
+
+    public enum MouseButton : int
+    {
+    }
+
+    public abstract class MouseDevice
+    {
+    }
+
+    public class MouseWheelEventArgs : System.Windows.Input.MouseEventArgs
+    {
+    }
+
+    public abstract class MouseWheelEventHandler
+    {
+    }
+
+}
+
+namespace System.Windows.Media
+{
+    public enum TextFormattingMode : int
+    {
+    }
+
+}

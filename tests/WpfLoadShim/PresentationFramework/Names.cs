@@ -310,6 +310,10 @@ namespace System.Windows.Controls
     {
     }
 
+    public class StyleSelector
+    {
+    }
+
     public class TabItem : System.Windows.Controls.HeaderedContentControl
     {
     }
@@ -552,3 +556,56 @@ namespace System.Windows.Shapes
 
 }
 
+
+// Names the joined WPF modules (162, 264, 281, ...) added; same form as above.
+namespace System.Windows
+{
+    public class StartupEventArgs : System.EventArgs
+    {
+    }
+
+}
+
+namespace System.Windows.Controls
+{
+    public class DataGridCellEditEndingEventArgs : System.EventArgs
+    {
+    }
+
+    public struct DataGridCellInfo
+    {
+    }
+
+    public class DataGridRowEventArgs : System.EventArgs
+    {
+    }
+
+    public class DatePicker : System.Windows.Controls.Control
+    {
+    }
+
+}
+
+namespace System.Windows.Controls.Primitives
+{
+    public class DataGridColumnHeader : System.Windows.Controls.Primitives.ButtonBase
+    {
+    }
+
+}
+
+namespace System.Windows.Data
+{
+    public class CollectionViewSource : System.Windows.DependencyObject
+    {
+    }
+
+}
+
+namespace System.Windows.Media
+{
+    public abstract class TextOptions
+    {
+    }
+
+}
