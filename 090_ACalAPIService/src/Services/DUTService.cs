@@ -14,6 +14,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UserPlugsBase;
+using UUTUniqueNumberType = UserPlugsBase.UUTUniqueNumberType;
 using Selbera.ACal.Dto.Instruments;
 
 namespace ACalAPIService.Services

@@ -24,6 +24,7 @@ using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Business.Helper;
 
 using UserPlugsBase;
+using UUTUniqueNumberType = UserPlugsBase.UUTUniqueNumberType;
 
 using ACalAPIService.DataContracts;
 using ACalAPIService.DataContracts.Calibrators;
@@ -87,7 +88,7 @@ namespace ACalAPIService.Services
       switch(type)
       {
         case DUTIdentityIDType.ID:
-          return UUTUniqueNumberType.UUTNo;
+          return UUTUniqueNumberType.UUTID;
         case DUTIdentityIDType.FactoryNo:
           return UUTUniqueNumberType.FactoryNo;
         case DUTIdentityIDType.SampleNo:
@@ -101,7 +102,7 @@ namespace ACalAPIService.Services
         case DUTIdentityIDType.DUTNo:
           return UUTUniqueNumberType.DUTNo;
         default:
-          return UUTUniqueNumberType.Unknown;
+          return UUTUniqueNumberType.Null;
       }
     }
 

@@ -12,6 +12,7 @@ namespace UserPlugsBase
         ReserveNoOne,
         ReserveNoTwo,
         UUTID,
-        DUTNo
+        DUTNo,
+        MAC
     }
 }

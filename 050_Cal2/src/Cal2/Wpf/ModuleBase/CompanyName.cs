@@ -64,5 +64,10 @@ namespace Cal2.Wpf.ModuleBase
         Tellelin = 3200,
         /// <summary>A company the UUT import of the user plug-in (113) names; the next value in the steps of 100.</summary>
         BriraTix = 3300,
+        /// <summary>A company the API service (090) names; the next value in the steps of 100.</summary>
+        DORNENIX = 3400,
+        /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
+        /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
+        UnDefined = 0,
     }
 }

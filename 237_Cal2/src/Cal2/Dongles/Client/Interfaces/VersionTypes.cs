@@ -91,6 +91,12 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>An edition the data access names; the next free value.</summary>
         [EnumMember]
         CalAdv = 122,
+        /// <summary>An edition the API service (090) names (a lab edition); the next free value.</summary>
+        [EnumMember]
+        ACalLab = 123,
+        /// <summary>An edition the API service (090) names (a lab edition); the next free value.</summary>
+        [EnumMember]
+        AMeterLab = 124,
     }
 
     /// <summary>
