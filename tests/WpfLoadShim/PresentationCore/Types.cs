@@ -37,4 +37,5 @@ namespace System.Windows.Media.Imaging
 {
     public class BitmapFrame : ImageSource { }
     public class BitmapImage : ImageSource { }
+    public class BitmapSource : ImageSource { }
 }

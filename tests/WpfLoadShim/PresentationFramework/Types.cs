@@ -69,6 +69,8 @@ namespace System.Windows.Controls
     public class DataGridColumn : DependencyObject { }
     public struct DataGridLength { }
     public class WebBrowser : FrameworkElement { }
+    public class ScrollViewer : ContentControl { }
+    public class RadioButton : Primitives.ToggleButton { }
     public enum Orientation { Horizontal, Vertical }
 }
 
@@ -113,4 +115,9 @@ namespace System.Windows.Shapes
     public class Line : FrameworkElement { }
     public class Path : FrameworkElement { }
     public class Rectangle : FrameworkElement { }
+}
+
+namespace Microsoft.Win32
+{
+    public class SaveFileDialog { }
 }
