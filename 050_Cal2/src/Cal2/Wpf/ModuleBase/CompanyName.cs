@@ -70,5 +70,10 @@ namespace Cal2.Wpf.ModuleBase
         EVNONEX = 3500,
         /// <summary>A company the batch audit names (the approval button); the next value in the steps of 100.</summary>
         DRARONO = 3600,
+        /// <summary>A company the API service (090) names; the next value in the steps of 100.</summary>
+        DORNENIX = 3700,
+        /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
+        /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
+        UnDefined = 0,
     }
 }
