@@ -127,7 +127,7 @@ namespace Cal2.Device.CommonLabelPrinter
                     if (labelpj.MakerType == MakerType.ACalLabelPlus)
                     {
                         var win = PrintHelper.ShowLabelPrintSettingsDialog();
-                        if (!win.PrintDialogResult.HasFlag(PrintDialogResult.IsOK))
+                        if (!win.PrintDialogResult.HasFlag(PrintDialogResult.OK))
                             return false;
 
                         labelpj.PrintSettings = win.PrintSettings;
