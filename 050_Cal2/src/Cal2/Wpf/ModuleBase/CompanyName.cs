@@ -72,6 +72,10 @@ namespace Cal2.Wpf.ModuleBase
         DRARONO = 3600,
         /// <summary>A company the API service (090) names; the next value in the steps of 100.</summary>
         DORNENIX = 3700,
+        /// <summary>A company the base data dialogs name (the service conditions of the UUT queue and station selection); the next value in the steps of 100.</summary>
+        ServiceSpecific = 3800,
+        /// <summary>A company the laboratory dialog names (seals by business type); the next value in the steps of 100.</summary>
+        PelleVoMeasure = 3900,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,

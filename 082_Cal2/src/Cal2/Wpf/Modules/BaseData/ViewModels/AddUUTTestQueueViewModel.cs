@@ -535,7 +535,7 @@ namespace Cal2.Wpf.Modules.BaseData.ViewModels
                 NoSelectedItem = NoList[0];                
             }
 
-            this.IsShowServiceCondition = ACalProductInfo.Company == CompanyName.SER;
+            this.IsShowServiceCondition = ACalProductInfo.Company == CompanyName.ServiceSpecific;
 
             this.InitializeCalStatusFilterList();
 
