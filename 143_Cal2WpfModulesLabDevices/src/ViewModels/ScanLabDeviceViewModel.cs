@@ -508,16 +508,16 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                             USBDeviceStatus status = _ScanLabDevice.GetDeviceStatus();
                             // The scanned device itself is offered for driver installation only
                             // when its status is OK and auto-install is enabled.
-                            if (status == USBDeviceStatus.OK && _ScanLabDevice.EnableAutoInstallDriver)
+                            if (status == USBDeviceStatus.OnlineAndInstalledDriver && _ScanLabDevice.EnableAutoInstallDriver)
                             {
                                 drivers.Add(_ScanLabDevice);
                             }
 
-                            USBDriverInstaller.GetDetectedDeviceDrivers().ForEach((DeviceInfo t) =>
+                            USBDriverInstaller.GetDetectedDeviceDrivers(TelveriaSoftwareName.Unknown).ForEach((DeviceInfo t) =>
                             {
                                 // Adds each detected FTDI driver once by name, skipping one
                                 // already in the list.
-                                if (t.IsFTDI && t.Status == USBDeviceStatus.OK
+                                if (t.IsFTDI && t.Status == USBDeviceStatus.OnlineAndInstalledDriver
                                 && !drivers.Any((ConfigurableDevice t1) => t1.DeviceName == t.DeviceName))
                                 {
                                     drivers.Add(new ConfigurableDevice()
@@ -705,11 +705,11 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                     // repeated dialogs.
                     if (rescanMode && ex is GPIBException gpibException)
                     {
-                        if (gpibException.Message == GPIBExceptionMessage.libraryNotFound.ToString())
+                        if (gpibException.Message == GPIBExceptionMessage.Unknown.ToString())
                         {
                             ACalMessageBox.ShowResxError("LANG_DRIVERPROGRAM_GPIB_UNKNOWN");
                         }
-                        if (gpibException.Message == GPIBExceptionMessage.libraryNotInstalled.ToString())
+                        if (gpibException.Message == GPIBExceptionMessage.BadLibrary.ToString())
                         {
                             ACalMessageBoxButton yes = new ACalMessageBoxButton()
                             {
@@ -733,7 +733,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                                 Process.Start(LanguageHelper.Instance.GetString("LANG_DRIVERPROGRAM_GPIB_DOWNDRIVERLINK"));
                             }
                         }
-                        if (gpibException.Message == GPIBExceptionMessage.driverNotFound.ToString())
+                        if (gpibException.Message == GPIBExceptionMessage.NoLibrary.ToString())
                         {
                             ACalMessageBoxButton yes = new ACalMessageBoxButton()
                             {
@@ -757,7 +757,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                                 Process.Start(LanguageHelper.Instance.GetString("LANG_DRIVERPROGRAM_GPIB_DOWNDRIVERLINK"));
                             }
                         }
-                        if (gpibException.Message == GPIBExceptionMessage.noInstruments.ToString())
+                        if (gpibException.Message == GPIBExceptionMessage.NoBoard.ToString())
                         {
                             ACalMessageBox.ShowResxError("LANG_DRIVERPROGRAM_GPIB_NOTFOUND");
                         }

@@ -28,10 +28,10 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
         /// These are the sub-range choices offered in the LR and HR selectors. The selection
         /// handlers below handle these values.
         /// </summary>
-        private List<SPRT_LR_Type> _LRTypeList = new List<SPRT_LR_Type>() { SPRT_LR_Type.LRT_1, SPRT_LR_Type.LRT_2, SPRT_LR_Type.LRT_3_8_9 };
+        private List<SPRT_LR_Type> _LRTypeList = new List<SPRT_LR_Type>() { SPRT_LR_Type.A4B4, SPRT_LR_Type.A5B5, SPRT_LR_Type.None };
         public List<SPRT_LR_Type> LRTypeList { get { return _LRTypeList; } }
 
-        private List<SPRT_HR_Type> _HRTypeList = new List<SPRT_HR_Type>() { SPRT_HR_Type.HRT_0, SPRT_HR_Type.HRT_1, SPRT_HR_Type.HRT_2, SPRT_HR_Type.HRT_3, SPRT_HR_Type.HRT_4, SPRT_HR_Type.HRT_5 };
+        private List<SPRT_HR_Type> _HRTypeList = new List<SPRT_HR_Type>() { SPRT_HR_Type.A6B6C6D6W660_323, SPRT_HR_Type.A7B7C7, SPRT_HR_Type.A8B8, SPRT_HR_Type.A9B9, SPRT_HR_Type.A10, SPRT_HR_Type.A11 };
         public List<SPRT_HR_Type> HRTypeList { get { return _HRTypeList; } }
 
 
@@ -67,8 +67,8 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
                 ti.Range = new TemperatureRange(-200, 420, TemperatureUnit.C);
                 ti.WireType = RTDWireType.Wire4;
 
-                ti.LRType = SPRT_LR_Type.LRT_1;
-                ti.HRType = SPRT_HR_Type.HRT_2;
+                ti.LRType = SPRT_LR_Type.A4B4;
+                ti.HRType = SPRT_HR_Type.A8B8;
             }
             else
             {
@@ -313,9 +313,9 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
                 return;
 
             Temperature t = Temperature.Empty;
-            if (ti.LRType == SPRT_LR_Type.LRT_1 || ti.LRType == SPRT_LR_Type.LRT_2)
+            if (ti.LRType == SPRT_LR_Type.A4B4 || ti.LRType == SPRT_LR_Type.A5B5)
             {
-                if (ti.LRType == SPRT_LR_Type.LRT_1)
+                if (ti.LRType == SPRT_LR_Type.A4B4)
                 {
                     a4 = "a4";
                     b4 = "b4";
@@ -375,7 +375,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
             aVisibility = bVisibility = cVisibility = dVisibility = W660_323Visibility = Visibility.Collapsed;
 
             Temperature t = Temperature.Empty;
-            if (ti.HRType == SPRT_HR_Type.HRT_0)
+            if (ti.HRType == SPRT_HR_Type.A6B6C6D6W660_323)
             {
                 aVisibility = bVisibility = cVisibility = dVisibility = W660_323Visibility = Visibility.Visible;
                 a = "a6";
@@ -384,7 +384,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
 
                 t = new Temperature(960, TemperatureUnit.C);
             }
-            else if(ti.HRType == SPRT_HR_Type.HRT_1)
+            else if(ti.HRType == SPRT_HR_Type.A7B7C7)
             {
                 aVisibility = bVisibility = cVisibility = Visibility.Visible;
                 a = "a7";
@@ -395,7 +395,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
                 ti.W660_323 = ti.d = 0;
                 t = new Temperature(660, TemperatureUnit.C);
             }
-            else if(ti.HRType == SPRT_HR_Type.HRT_2)
+            else if(ti.HRType == SPRT_HR_Type.A8B8)
             {
                 aVisibility = bVisibility = Visibility.Visible;
                 a = "a8";
@@ -404,7 +404,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
                 ti.W660_323 = ti.d = ti.c = 0;
                 t = new Temperature(420, TemperatureUnit.C);
             }
-            else if (ti.HRType == SPRT_HR_Type.HRT_3)
+            else if (ti.HRType == SPRT_HR_Type.A9B9)
             {
                 aVisibility = bVisibility = Visibility.Visible;
                 a = "a9";
@@ -413,7 +413,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
                 ti.W660_323 = ti.d = ti.c = 0;
                 t = new Temperature(232, TemperatureUnit.C);
             }
-            else if (ti.HRType == SPRT_HR_Type.HRT_4)
+            else if (ti.HRType == SPRT_HR_Type.A10)
             {
                 aVisibility = Visibility.Visible;
                 a = "a10";
@@ -423,7 +423,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TechnicalIndicators
                 ti.W660_323 = ti.d = ti.c = ti.b = 0;
                 t = new Temperature(157, TemperatureUnit.C);
             }
-            else if (ti.HRType == SPRT_HR_Type.HRT_5)
+            else if (ti.HRType == SPRT_HR_Type.A11)
             {
                 aVisibility = Visibility.Visible;
                 a = "a11";

@@ -233,7 +233,7 @@ namespace Cal2.Wpf.ModuleBase
         /// <summary>
         /// The general form: any icon, custom buttons, a default result and a countdown.
         /// </summary>
-        public static MessageBoxResult Show(string title, string content, MessageBoxImage image, IEnumerable<ACalMessageBoxButton> buttons, MessageBoxResult defaultResult, int countdown)
+        public static MessageBoxResult Show(string title, string content, MessageBoxImage image, IEnumerable<ACalMessageBoxButton> buttons, MessageBoxResult defaultResult = MessageBoxResult.None, int countdown = 0)
         {
             var result = MessageBoxResult.None;
             Application.Current.Dispatcher.Invoke(new Action(
