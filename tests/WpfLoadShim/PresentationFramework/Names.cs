@@ -152,6 +152,7 @@ namespace System.Windows
 
 namespace System.Windows.Controls
 {
+    public class RowDefinition { }
     public class WebBrowser { }
     public class RadioButton { }
     public class Border : System.Windows.Controls.Decorator
