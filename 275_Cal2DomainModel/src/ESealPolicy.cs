@@ -62,6 +62,12 @@ namespace Cal2.DomainModel
         /// The underlying type is byte, so the values must stay within 0 to 255. Stored values map
         /// to these numbers, and renumbering changes the meaning of saved settings.
         /// </summary>
-        AfterApproval = 3  // 审核后
+        AfterApproval = 3, // 审核后
+
+        /// <summary>
+        /// A policy the template settings dialog starts from (the default of using both the e-seal and
+        /// the e-stamp picture) before it reads the stored one; the next free value.
+        /// </summary>
+        DefaultUsingBothESealAndEStampPicture = 4
     }
 }

@@ -419,8 +419,8 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
             GroupedUUTConfigurationList.GroupDescriptions.Add(new PropertyGroupDescription("CurrentUUTClassification.Name"));
             // The ADT product shows ISO17025 profiles in the calibration item section, and every
             // other product shows JJG profiles; the JJG names are kept either way.
-            IsADTMode = ACalProductInfo.Company == ACalProductCompany.ADT;
-            if (ACalProductInfo.Company == ACalProductCompany.ADT)
+            IsADTMode = ACalProductInfo.Company == CompanyName.ADT;
+            if (ACalProductInfo.Company == CompanyName.ADT)
             {
                 var iso17025 = MetrologyBase.IndustryStandardType.ISO17025.TypeID;
                 JJGUUTConfigurationList = new ObservableCollection<UUTConfiguration>(UUTConfigurationList.Where(t => t.StandardType.TypeID == iso17025));

@@ -242,7 +242,7 @@ namespace Cal2.Wpf.Modules.UUTProfiles.ViewModels
         /// </summary>
         public bool IsXCal
         {
-            get { return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.XCAL; }
+            get { return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.XCal; }
         }
 
         #region Commands

@@ -72,6 +72,10 @@ namespace Cal2.Wpf.ModuleBase
         DRARONO = 3600,
         /// <summary>A company the API service (090) names; the next value in the steps of 100.</summary>
         DORNENIX = 3700,
+        /// <summary>A company the UUT profiles module (183) names (ISO 17025 profiles in the calibration item section); the next value in the steps of 100.</summary>
+        ADT = 3800,
+        /// <summary>A company the UUT profiles module (183) names (template settings hide some components); the next value in the steps of 100.</summary>
+        Company123 = 3900,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,
