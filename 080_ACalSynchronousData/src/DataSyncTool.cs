@@ -262,7 +262,7 @@ namespace ACalSynchronousData
                 var certList = CalibrationRecordHelper.ConvertRecord2Certificate(
                     new System.Collections.ObjectModel.ObservableCollection<CalibrationRecord>() { record });
 
-                if (GlobalParam.Instance.SelectedCertificateMsgFormat == CertficateMessageFormat.JsonFormat)
+                if (GlobalParam.Instance.SelectedCertificateMsgFormat == CertficateMessageFormat.Json)
                 {
                     helper.BuildCertificateJson(certList, false);
                 }
@@ -273,7 +273,7 @@ namespace ACalSynchronousData
 
                 // In Both mode each certificate is sorted by whether its plugin supports XML
                 // messages; certificates without that support go through the JSON builder.
-                if (GlobalParam.Instance.SelectedCertificateMsgFormat == CertficateMessageFormat.Both)
+                if (GlobalParam.Instance.SelectedCertificateMsgFormat == CertficateMessageFormat.Hybrid)
                 {
                     List<Certificate> xmlCertList = new List<Certificate>();
                     List<Certificate> jsonCertList = new List<Certificate>();

@@ -14,6 +14,8 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         /// <summary>The level the send-DUT-to-calibrator list asks for; a member of its own, next value.</summary>
         Enable,
         /// <summary>The level the new-reminder dialog's UUT type tree asks for (no filter by area); a member of its own, next value.</summary>
-        Edit
+        Edit,
+        /// <summary>The level the data sync tool's UUT type tree asks for; a member of its own, next value.</summary>
+        PermissionNode
     }
 }
