@@ -76,6 +76,10 @@ namespace Cal2.Wpf.ModuleBase
         ServiceSpecific = 3800,
         /// <summary>A company the laboratory dialog names (seals by business type); the next value in the steps of 100.</summary>
         PelleVoMeasure = 3900,
+        /// <summary>A company the UUT profiles module (183) names (ISO 17025 profiles in the calibration item section); the next value in the steps of 100.</summary>
+        ADT = 4000,
+        /// <summary>A company the UUT profiles module (183) names (template settings hide some components); the next value in the steps of 100.</summary>
+        Company123 = 4100,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,

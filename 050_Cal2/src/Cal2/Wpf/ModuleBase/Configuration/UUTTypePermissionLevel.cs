@@ -16,6 +16,8 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         /// <summary>The level the new-reminder dialog's UUT type tree asks for (no filter by area); a member of its own, next value.</summary>
         Edit,
         /// <summary>The level the UUT search's type tree asks for (conditional view access; no filter by area); a member of its own, next value.</summary>
-        UUTTypeViewAccessConditional
+        UUTTypeViewAccessConditional,
+        /// <summary>The level the data sync tool's UUT type tree asks for; a member of its own, next value.</summary>
+        PermissionNode
     }
 }
