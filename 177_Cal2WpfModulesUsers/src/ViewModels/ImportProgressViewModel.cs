@@ -107,7 +107,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                 List<SystemLog> list = null;
                 using (Cal2Context context = Cal2Context.CreateSharedSystemLogDbInstance(false))
                 {
-                    list = context.GetPagingData(t => t.ID != null, t => t.CreateDate, page, pagingSize, out totalRows);
+                    list = context.GetPagingData<SystemLog, DateTime>(t => t.ID != null, t => t.CreateDate, page, pagingSize, out totalRows);
                     pageCount = GetPageCount(totalRows, pagingSize);
                 }
                 if (list != null)

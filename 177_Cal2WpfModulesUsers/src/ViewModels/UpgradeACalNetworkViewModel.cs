@@ -136,7 +136,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
             string port = INIFile.ReadINIValue(path, "Settings", "ACalServicePort");
             if (string.IsNullOrEmpty(port))
             {
-                if(ACalProductInfo.Company == CompanyName.Calibration)
+                if(ACalProductInfo.Company == CompanyName.ConST)
                     return "8400";
                 else
                     return "8500";

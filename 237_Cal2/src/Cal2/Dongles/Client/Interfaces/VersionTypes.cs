@@ -97,6 +97,9 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>An edition the API service (090) names (a lab edition); the next free value.</summary>
         [EnumMember]
         AMeterLab = 124,
+        /// <summary>The runtime edition, whose user groups get a reduced permission tree (177); the next free value.</summary>
+        [EnumMember]
+        RunTime = 125,
     }
 
     /// <summary>
