@@ -8,7 +8,7 @@ using System.Windows.Controls;
 
 using Cal2.Core.Extensions;
 using Cal2.Core.Services;
-using Cal2.DataAccess.MakerProvider;
+using Cal2.DataAccess;
 using Cal2.Device.Base.Communications;
 using Cal2.Device.Communications;
 using Cal2.MetrologyBase.BarcodeMaker;
