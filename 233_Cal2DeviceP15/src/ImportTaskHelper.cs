@@ -18,6 +18,7 @@ using Selbera.Comm.Common;
 using Selbera.Comm.Data.Common;
 using Selbera.Comm.Core;
 using Cal2.MetrologyBase;
+using CJCType = Selbera.Comm.Devices.DPC2.CJCType;
 
 namespace Cal2.Device.P15
 {

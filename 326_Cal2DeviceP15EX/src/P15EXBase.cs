@@ -35,6 +35,7 @@ namespace Cal2.Device.P15EX
     using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
     using PhysicalQuantityRange = Cal2.MetrologyBase.PhysicalQuantityRange;
     using UnitConverter = Cal2.MetrologyBase.UnitConverter;
+    using RangeType = Selbera.Comm.Devices.DPCEX.RangeType;
 
     /// <summary>
     /// P15x系列的控制类：

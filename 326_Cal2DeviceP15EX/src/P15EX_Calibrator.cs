@@ -19,6 +19,7 @@ using Pressure = Cal2.MetrologyBase.Pressure;
 using PressureRange = Cal2.MetrologyBase.PressureRange;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
+using RangeType = Selbera.Comm.Devices.DPCEX.RangeType;
 
 namespace Cal2.Device.P15EX
 {

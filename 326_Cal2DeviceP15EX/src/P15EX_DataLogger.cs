@@ -20,6 +20,7 @@ using PressureRange = Cal2.MetrologyBase.PressureRange;
 using PressureUnit = Selbera.Domain.Mechanics.PressureUnit;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
+using RangeType = Selbera.Comm.Devices.DPCEX.RangeType;
 
 namespace Cal2.Device.P15EX
 {
