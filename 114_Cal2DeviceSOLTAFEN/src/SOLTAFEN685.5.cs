@@ -49,6 +49,8 @@ using DISwitchTCReading = Selbera.Comm.Devices.DMM.Data.DISwitchTCReading;
 using DITCReading = Selbera.Comm.Devices.DMM.Data.DITCReading;
 using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
 using ChannelNumber = Selbera.Comm.Devices.TAU.ChannelNumber;
+using ResistanceRange = Cal2.MetrologyBase.Electricity.ResistanceRange;
+using Switch = Cal2.MetrologyBase.Electricity.Switch.Switch;
 
 namespace Cal2.Device.SOLTAFEN
 {

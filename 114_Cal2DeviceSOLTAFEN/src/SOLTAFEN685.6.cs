@@ -34,6 +34,7 @@ using DISwitchRTDReading = Selbera.Comm.Devices.DMM.Data.DISwitchRTDReading;
 using DISwitchTCReading = Selbera.Comm.Devices.DMM.Data.DISwitchTCReading;
 using DITCReading = Selbera.Comm.Devices.DMM.Data.DITCReading;
 using UIFunctionType = Selbera.Comm.Devices.DMM.Data.UIFunctionType;
+using Switch = Cal2.MetrologyBase.Electricity.Switch.Switch;
 
 
 namespace Cal2.Device.SOLTAFEN

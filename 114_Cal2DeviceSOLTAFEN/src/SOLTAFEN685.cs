@@ -40,6 +40,7 @@ using NPLCType = Selbera.Comm.Devices.DMM.Data.NPLCType;
 using SwitchValue = Cal2.MetrologyBase.Electricity.SwitchValue;
 using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 using DeviceInitializationArgument = Cal2.Device.Base.DeviceInitializationArgument;
+using ResistanceRange = Cal2.MetrologyBase.Electricity.ResistanceRange;
 namespace Cal2.Device.SOLTAFEN
 {
     /// <summary>

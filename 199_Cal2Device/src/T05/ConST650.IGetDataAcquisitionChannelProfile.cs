@@ -30,6 +30,7 @@ using Unit = Selbera.Domain.Unit;
 using RTDSensorTypeList = Selbera.Comm.Devices.ATCU.Data.RTDSensorTypeList;
 using VoltageType = Selbera.Comm.Devices.ATC.Data.VoltageType;
 using Wire = Selbera.Comm.Devices.ATC.Task.Types.Wire;
+using TemperatureSensorInfo = Cal2.Device.Base.TemperatureSensorInfo;
 
 namespace Cal2.Device.T05
 {
