@@ -80,6 +80,8 @@ namespace Cal2.Wpf.ModuleBase
         ADT = 4000,
         /// <summary>A company the UUT profiles module (183) names (template settings hide some components); the next value in the steps of 100.</summary>
         Company123 = 4100,
+        /// <summary>A company the certificates-to-upload list names (its business type column); the next value in the steps of 100.</summary>
+        AlbeRa = 4200,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,

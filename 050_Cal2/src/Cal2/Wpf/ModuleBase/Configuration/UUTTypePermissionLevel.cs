@@ -18,6 +18,10 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         /// <summary>The level the UUT search's type tree asks for (conditional view access; no filter by area); a member of its own, next value.</summary>
         UUTTypeViewAccessConditional,
         /// <summary>The level the data sync tool's UUT type tree asks for; a member of its own, next value.</summary>
-        PermissionNode
+        PermissionNode,
+        /// <summary>The level the certificate list's UUT type trees ask for (the types the user may read); a member of its own, next value.</summary>
+        ReadAllowed,
+        /// <summary>The level the certificates-to-upload list's UUT type tree asks for; a member of its own, next value.</summary>
+        Hard
     }
 }
