@@ -191,13 +191,13 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
             DetectAndInitMyLabServer();
           
 
-            if (mode == DataSyncMode.DownToLocalDB)
+            if (mode == DataSyncMode.Download2Localhost)
             {
                 Title = LanguageHelper.Instance.GetString("LANG_MODULE_TOOLBOX_SYNCTOOL_DOWNLOADBASICDATATOLOCALDB");
                 ConfirmText = LanguageHelper.Instance.GetString("LANG_COMMON_STARTTODOWNLOAD");
                 ProgressPrefixText = LanguageHelper.Instance.GetString("LANG_COMMON_DOWNLOADING");
             }
-            else if (mode == DataSyncMode.UpToLab)
+            else if (mode == DataSyncMode.Upload2Server)
             {
                 Title = LanguageHelper.Instance.GetString("LANG_MODULE_TOOLBOX_SYNCTOOL_UPLOADDATATOLAB");
                 ConfirmText = LanguageHelper.Instance.GetString("LANG_COMMON_STARTTOUPLOAD");
@@ -361,14 +361,14 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                 bool isDownToServer = false;
                 string sourceDBConnString = "";
                 string targetDBConnString = "";
-                if (_Mode == DataSyncMode.DownToLocalDB)
+                if (_Mode == DataSyncMode.Download2Localhost)
                 {
                     sourceDBConnString = this.MyLabServer.ConnectionString;
                     targetDBConnString = Cal2Context.ACalStandaloneConnectionString;
                     isUpToLocal = false;
                     isDownToServer = true;
                 }
-                else if (_Mode == DataSyncMode.UpToLab)
+                else if (_Mode == DataSyncMode.Upload2Server)
                 {
                     sourceDBConnString = Cal2Context.ACalStandaloneConnectionString;
                     targetDBConnString = this.MyLabServer.ConnectionString;
@@ -379,7 +379,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                 // A confirmed migration replaces the mode passed to the tool, while the connection
                 // strings still follow _Mode.
                 SyncTool = new ACalDataSyncTool(sourceDBConnString, targetDBConnString, isUpToLocal, isDownToServer,
-                    IsDataMagration ? DataSyncMode.DataMagration : _Mode);
+                    IsDataMagration ? DataSyncMode.DataMigration : _Mode);
 
                 // Each CurrentItem change rewrites the progress line, for example "Downloading
                 // Item : Child".

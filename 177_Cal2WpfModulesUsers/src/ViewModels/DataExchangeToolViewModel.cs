@@ -41,7 +41,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
 
         void Download2Localhost()
         {
-            DataExchangeExecutorViewModel vm = new DataExchangeExecutorViewModel(DataSyncMode.Download);
+            DataExchangeExecutorViewModel vm = new DataExchangeExecutorViewModel(DataSyncMode.Download2Localhost);
             if (_uiVisualizer.ShowDialog("Cal2UI_DataExchangeExecutorView", vm) == true)
             {
                 ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_COMMON_DOWNLOADSUCCESSFUL");
@@ -50,7 +50,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
 
         void Upload2LabServer()
         {
-            DataExchangeExecutorViewModel vm = new DataExchangeExecutorViewModel(DataSyncMode.Upload);
+            DataExchangeExecutorViewModel vm = new DataExchangeExecutorViewModel(DataSyncMode.Upload2Server);
             if (_uiVisualizer.ShowDialog("Cal2UI_DataExchangeExecutorView", vm) == true)
             {
                 ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION", "LANG_COMMON_UPLOADSUCCESSFUL");
