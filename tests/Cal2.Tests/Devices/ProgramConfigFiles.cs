@@ -16,11 +16,17 @@ namespace Cal2.Tests.Devices
         public static void EnsureSerialPortDefaults()
         {
             string file = Cal2.Wpf.ModuleBase.Cal2FileSystem.Instance.DevicesSerialPortFile.Replace('\\', Path.DirectorySeparatorChar);
-            if (!File.Exists(file))
+            lock (Lock)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(file));
-                File.WriteAllText(file, "<SerialPortConfig />");
+                if (!File.Exists(file))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(file));
+                    File.WriteAllText(file, "<SerialPortConfig />");
+                }
             }
         }
+
+        /// <summary>Test classes run side by side; one of them writes the file.</summary>
+        private static readonly object Lock = new object();
     }
 }
