@@ -9,16 +9,22 @@ namespace Selbera.IO.USB
     /// <summary>
     /// Finds the HID-class devices (keys, dongles, scanners in keyboard mode) plugged into the host,
     /// through the Windows device list (WMI). Where that list cannot be read nothing is found.
+    /// An instance stands for one HID device (see <see cref="USBDevice"/>: none opens here).
     /// </summary>
-    public class HIDDevice
+    public class HIDDevice : USBDevice
     {
+        public HIDDevice(ushort vid, ushort pid)
+            : base(vid, pid)
+        {
+        }
+
         private static readonly Regex DeviceIdPattern = new Regex(@"^HID\\VID_([0-9A-F]{4})&PID_([0-9A-F]{4})(?:&[^\\]*)?\\(.+)$", RegexOptions.IgnoreCase);
 
         /// <summary>
         /// Adds the HID devices with the vendor and product id to <paramref name="devices"/>; true
         /// when any was found. A device with several HID interfaces is listed once per interface.
         /// </summary>
-        public static bool Find(int vid, int pid, ref List<DeviceProperties> devices)
+        public static new bool Find(int vid, int pid, ref List<DeviceProperties> devices)
         {
             if (devices == null)
                 devices = new List<DeviceProperties>();

@@ -8,10 +8,63 @@ namespace Selbera.IO.USB
 {
     /// <summary>
     /// Finds the USB devices plugged into the host, through the Windows device list (WMI).
-    /// Where that list cannot be read nothing is found.
+    /// Where that list cannot be read nothing is found. An instance stands for one device, opened
+    /// for the data it sends; this build has no raw USB access, so no device opens and none sends
+    /// data.
     /// </summary>
-    public static class USBDevice
+    public class USBDevice : IDisposable
     {
+        public USBDevice(ushort vid, ushort pid)
+        {
+            VID = vid;
+            PID = pid;
+        }
+
+        public ushort VID { get; private set; }
+
+        public ushort PID { get; private set; }
+
+        /// <summary>
+        /// Raised, with this device as sender, when data has come in; read it with
+        /// <see cref="Read"/>. Never raised here: no device opens.
+        /// </summary>
+        public event EventHandler<USBDataReceivedEventArgs> OnDataReceived
+        {
+            add { }
+            remove { }
+        }
+
+        /// <summary>
+        /// The number of bytes received and not read yet; none here.
+        /// </summary>
+        public int Available => 0;
+
+        /// <summary>
+        /// Opens the device for its data; false when it cannot be opened (always here: no raw USB
+        /// access).
+        /// </summary>
+        public virtual bool Open()
+        {
+            return false;
+        }
+
+        public virtual void Close()
+        {
+        }
+
+        /// <summary>
+        /// Takes the bytes received since the last read (an empty array when none).
+        /// </summary>
+        public void Read(out byte[] data)
+        {
+            data = new byte[0];
+        }
+
+        public void Dispose()
+        {
+            Close();
+        }
+
         private static readonly Regex DeviceIdPattern = new Regex(@"^USB\\VID_([0-9A-F]{4})&PID_([0-9A-F]{4})(?:&[^\\]*)?\\(.+)$", RegexOptions.IgnoreCase);
 
         /// <summary>
