@@ -41,11 +41,13 @@ using Cal2.ServiceRef.DongleServiceReference;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.CommonLabelPrinter;
 using Cal2.Device.Xenon1900;
+using Cal2.Device.MS1690;
 using Cal2.Device.USBKeyboard;
 using Cal2.Device.SerialPortScanner;
 using Cal2.Device.WebCamScanner;
 using Cal2.Device.XenonHID;
 using Cal2.Device.BrotherLabelPrint;
+using Cal2.Device.IntermecPF8t;
 using Cal2.Device.IntermecPC43t;
 using Cal2.Device.GodexEZ1100Plus;
 using Cal2.Dongles.Client.Interfaces;
@@ -55,6 +57,8 @@ using Cal2.UserPlugs.UserPlugsBase;
 
 using Cal2.Util;
 using BarcodeMaker = Cal2.MetrologyBase.BarcodeMaker;
+using UpgradeACalNetworkViewModel = Cal2.Wpf.Business.Base.ViewModels.UpgradeACalNetworkViewModel;
+using ACalDataMigrationViewModel = Cal2.Wpf.Business.Base.ViewModels.ACalDataMigrationViewModel;
 namespace Cal2.Wpf.App.ViewModel
 {
     /// <summary>
@@ -1214,7 +1218,7 @@ namespace Cal2.Wpf.App.ViewModel
         /// </summary>
         private void UpgradeNetworkVersion()
         {
-            var upgradeNetwork = new UpgradeACalNetworkViewModel();
+            var upgradeNetwork = new UpgradeACalNetworkViewModel(true);
             var dialogResult = ModuleManager.Instance.ShowView(_uiVisualizer, upgradeNetwork.View, upgradeNetwork);
 
             if (dialogResult.HasValue&&dialogResult.Value)
@@ -1852,6 +1856,27 @@ namespace Cal2.Wpf.App.ViewModel
         [System.ComponentModel.Composition.ImportingConstructor]
         public MainWindowViewModel( )
         {
+            FormLoadCommand = new DelegateCommand(FormLoad);
+            ClosingCommand = new DelegateCommand<CancelEventArgs>(OnClosing);
+            RebootCommand = new DelegateCommand(Reboot);
+            OpenSessionListWindowCommand = new DelegateCommand(OpenSessionListWindow);
+            QRCodeSettingCommand = new DelegateCommand(QRCodeSetting);
+            HelpCommand = new DelegateCommand(Help);
+            AboutCommand = new DelegateCommand(About);
+            OpenBeginnerGuideCommand = new DelegateCommand(OpenBeginnerGuide);
+            OpenScannerMenuCommand = new DelegateCommand(OpenScannerMenu);
+            ConnectScannerCommand = new DelegateCommand(ConnectScanner);
+            CloseScannerCommand = new DelegateCommand(CloseScanner);
+            OpenMakerMenuCommand = new DelegateCommand(OpenMakerMenu);
+            ConnectMakerCommand = new DelegateCommand(ConnectMaker);
+            CloseMakerCommand = new DelegateCommand(CloseMaker);
+            SetLanguageCommand = new DelegateCommand(SetLanguage);
+            SysLogCommand = new DelegateCommand(OpenSysLogDir);
+            FeedbackCommand = new DelegateCommand(Feedback);
+            RegisterSoftCommand = new DelegateCommand(RegisterSoft);
+            UpgradeNetworkVersionCommand = new DelegateCommand(UpgradeNetworkVersion);
+            UpgradeProfessionalCommand = new DelegateCommand(UpgradeProfessionalVersion);
+            CheckUpdateCommand = new DelegateCommand(CheckUpdate);
         }
 
         /// <summary>

@@ -23,6 +23,7 @@ using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.ViewModels;
 using Cal2.Device.Xenon1900;
+using Cal2.Device.MS1690;
 using Cal2.Device.Interfaces.BarCodeScanner;
 using Cal2.Device.SerialPortScanner;
 using Cal2.Device.WebCamScanner;
@@ -42,6 +43,7 @@ using Cal2.Device.USBKeyboard;
 using Cal2.Device.XenonHID;
 using ComboBox = System.Windows.Controls.ComboBox;
 using System.Xml.XPath;
+using Cal2.Device.IntermecPF8t;
 using Cal2.Device.IntermecPC43t;
 using Selbera.IO.USB;
 
