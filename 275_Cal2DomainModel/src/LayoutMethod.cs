@@ -16,5 +16,6 @@ namespace Cal2.DomainModel
         Vertical = 2,
         /// <summary>Same as <see cref="Vertical"/>.</summary>
         ColumnMajor = Vertical,
+        Default = 3,
     }
 }

@@ -15,5 +15,7 @@ namespace Cal2.DomainModel
         ReserveNoOne = 4,
         ReserveNoTwo = 5,
         DUTNo = 6,
+        ConsignationNo = 7,
+        CalFee = 8,
     }
 }

@@ -9,6 +9,8 @@ namespace Cal2.Device.Base.InstrumentRecognizer
         VentValve = 3,
         PressureSwitchValve = 4,
         Tapper = 5,
+        ExternalScannerEnabled = 6,
+        VentJunctionBoardV2 = 7,
         /// <summary>Same as <see cref="Unkonwn"/>.</summary>
         Unkonw = Unkonwn,
     }

@@ -6,5 +6,6 @@ namespace Cal2.Device.Base.InstrumentRecognizer
         Analysis,
         Normalize = 2,
         Normal = 3,
+        Voting = 4,
     }
 }

@@ -187,6 +187,10 @@ namespace Cal2.Exceptions
             /// <summary>Same as <see cref="Communication"/>.</summary>
             [System.ComponentModel.Description("LANG_MODULE_TESTPROGRAME_CONTROLEXCEPTIONTYPE_COMMUNICATION")]
             PRESSURECONTROLLER_SET_FAILED = Communication,
+            /// <summary>A failure the test-program base (198) names; the next free value.</summary>
+            SetPointFlowOut = 4,
+            /// <summary>A failure the test-program base (198) names; the next free value.</summary>
+            OtherError = 5,
         }
 
         public ControlExceptionType ExceptionType { get; set; }

@@ -14,5 +14,6 @@ namespace Cal2.MetrologyBase
         [Description("LANG_AUTOMATICCOLLECTION_GAUGECONNECTORSTYPEAXIAL")]
         Axial = 2,
         Unknow = 3,
+        AG3 = 4,
     }
 }

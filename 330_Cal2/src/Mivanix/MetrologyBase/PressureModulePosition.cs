@@ -21,6 +21,8 @@ namespace Cal2.MetrologyBase
         OuterPump = 13,
         Pressure0 = 14,
         Pressure1 = 15,
+        Electrical = 16,
+        Optional = 17,
         /// <summary>Same as <see cref="ExternalA"/>.</summary>
         ExternalModuleA = ExternalA,
         /// <summary>Same as <see cref="ExternalB"/>.</summary>

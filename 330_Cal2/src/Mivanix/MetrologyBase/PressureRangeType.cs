@@ -77,6 +77,16 @@ namespace Cal2.MetrologyBase
         Absolute = Compound,
         /// <summary>Same as <see cref="Compound"/>.</summary>
         V负压表和压力真空表量程 = Compound,
+        /// <summary>A range type the test-program base (198) names; the next free value in the steps of the others.</summary>
+        ClosedRange = 16,
+        /// <summary>A range type the test-program base (198) names; the next free value in the steps of the others.</summary>
+        NegtiveClosedRange = 32,
+        /// <summary>A range type the test-program base (198) names; the next free value in the steps of the others.</summary>
+        BackPressure = 64,
+        /// <summary>A range type the test-program base (198) names; the next free value in the steps of the others.</summary>
+        DifferentialBarometer = 128,
+        /// <summary>A range type the test-program base (198) names; the next free value in the steps of the others.</summary>
+        LAVirtualDown = 256,
     }
 
     /// <summary>

@@ -22,5 +22,21 @@ namespace Cal2.MetrologyBase
         DUTInstallMode,    //安装方式
         ConnectionType,    //引压接头螺纹方式
         OtherInformation, //其他信息
+        RangeAccuracyStopPin, //the test-program base (198) names these last ones
+        CustomName,
+        ReceivedGoodsTime,
+        OrderInfo,
+        InnerOrderInfo,
+        UUTTypeID,
+        ManufacturerName,
+        Range,
+        RangeString,
+        Unit,
+        Precision,
+        Ttype,
+        ModelName,
+        Ktype,
+        Vtype,
+        Etype,
     }
 }

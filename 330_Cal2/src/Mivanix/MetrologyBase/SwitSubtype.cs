@@ -20,5 +20,6 @@ namespace Cal2.MetrologyBase
         Dual = 7,
         NormallyOpen = 8,
         Passive = 9,
+        Single = 10,
     }
 }

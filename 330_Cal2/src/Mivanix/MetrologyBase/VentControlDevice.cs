@@ -25,5 +25,6 @@ namespace Cal2.MetrologyBase
         CPS = Controller,
         /// <summary>Same as <see cref="PressureJunctionBoard"/>.</summary>
         JunctionBoard = PressureJunctionBoard,
+        V_AUTOMATIC_VALVE = 3,
     }
 }

@@ -51,6 +51,9 @@ namespace Cal2.MetrologyBase
         MinSlewRate = 16,
         Upper = 17,
         Lower = 18,
+        Default = 19,
+        AsController = 20,
+        LowSpeedControl = 21,
         /// <summary>Same as <see cref="High"/>.</summary>
         HIGH = High,
         /// <summary>Same as <see cref="Middle"/>.</summary>
@@ -95,6 +98,7 @@ namespace Cal2.MetrologyBase
         PressureOutput = 14,
         PhysicalValueMode = 15,
         FixedRate = 16,
+        DiffSetpointByPressure = 17,
     }
 
     /// <summary>
@@ -177,6 +181,7 @@ namespace Cal2.MetrologyBase
         /// 保存模式
         /// </summary>
         SaveMode,
+        TransferImageData = 2,
        
     }
 

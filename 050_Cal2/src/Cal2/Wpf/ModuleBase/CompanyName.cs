@@ -80,6 +80,16 @@ namespace Cal2.Wpf.ModuleBase
         ADT = 4000,
         /// <summary>A company the UUT profiles module (183) names (template settings hide some components); the next value in the steps of 100.</summary>
         Company123 = 4100,
+        /// <summary>A company the test-program base (198) names; the next value in the steps of 100.</summary>
+        Mivanix = 4200,
+        /// <summary>A company the test-program base (198) names; the next value in the steps of 100.</summary>
+        CON = 4300,
+        /// <summary>A company the test-program base (198) names; the next value in the steps of 100.</summary>
+        mimenex = 4400,
+        /// <summary>A company the test-program base (198) names; the next value in the steps of 100.</summary>
+        信久 = 4500,
+        /// <summary>A company the test-program base (198) names; the next value in the steps of 100.</summary>
+        Default = 4600,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,

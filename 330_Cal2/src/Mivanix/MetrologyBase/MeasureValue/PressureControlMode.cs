@@ -45,6 +45,15 @@ namespace Cal2.MetrologyBase.MeasureValue
         SHUNT = 17,
         STOP = 18,
         AntiVacuum = 19,
+        STAB = 20,
+        FILL = 21,
+        Negative = 22,
+        Vacuum = 23,
+        SlewRate = 24,
+        Manometer = 25,
+        NA = 26,
+        SP_Mode = 27,
+        TR_Mode = 28,
         /// <summary>Same as <see cref="UnKnown"/>.</summary>
         Unknown = UnKnown,
         /// <summary>Same as <see cref="UnKnown"/>.</summary>

@@ -97,6 +97,15 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>An edition the API service (090) names (a lab edition); the next free value.</summary>
         [EnumMember]
         AMeterLab = 124,
+        /// <summary>An edition the test-program base (198) names; the next free value.</summary>
+        [EnumMember]
+        ConST = 125,
+        /// <summary>An edition the test-program base (198) names; the next free value.</summary>
+        [EnumMember]
+        Custom = 126,
+        /// <summary>An edition the test-program base (198) names; the next free value.</summary>
+        [EnumMember]
+        ACal3 = 127,
     }
 
     /// <summary>

@@ -643,15 +643,15 @@ namespace Cal2.Wpf.Modules.TestProgramBase.PressureController
 
             if (objectName == "setHighSpeedButton")
             {
-                (this.PressureController.CommInstance as IPressureController).SetSlewrate(SlewRateMode.RateHigh);
+                (this.PressureController.CommInstance as IPressureController).SetSlewrate(SlewRateMode.High);
             }
             else if (objectName == "setMidSpeedButton")
             {
-                (this.PressureController.CommInstance as IPressureController).SetSlewrate(SlewRateMode.RateMiddle);
+                (this.PressureController.CommInstance as IPressureController).SetSlewrate(SlewRateMode.Middle);
             }
             else
             {
-                (this.PressureController.CommInstance as IPressureController).SetSlewrate(SlewRateMode.RateLow);
+                (this.PressureController.CommInstance as IPressureController).SetSlewrate(SlewRateMode.Low);
             }
 
         }

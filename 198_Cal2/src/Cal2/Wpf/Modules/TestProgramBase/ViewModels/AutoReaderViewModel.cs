@@ -1300,7 +1300,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 else
                 {
                     var tansferMode = TestProgramViewModel.TestConfiguration?.IntegratedTapperProfile?.ImageTransferMode;
-                    if (tansferMode == ImageTransferMode.SaveImageFile)
+                    if (tansferMode == ImageTransferMode.SaveMode)
                     {
                         intelligentReader.SpecifyImageRefreshRateAndQuality(1000, 30, false);
                         ImageTransferModeInfo = LanguageHelper.Instance.GetString("LANG_AUTOMATICCOLLECTION_IMAGETRANSMISSIONMODESAVEDATA");
@@ -3447,7 +3447,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     {
                         switch (License.State)
                         {
-                            case LicenseState.Valid:
+                            case LicenseState.OK:
                                 isInfo = false;
                                 // Stations sharing the same licence number are counted across the
                                 // program. Example: 3 stations on a licence with Count 2 gives no

@@ -73,14 +73,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 new QueryDifferentResultActionOption
                 {
-                    Value = FieldDifferentResultAction.Default,
+                    Value = FieldDifferentResultAction.Replace,
                         DisplayName = LanguageHelper.Instance.GetString(
                             "LANG_AUTOMATICCOLLECTION_REPLACE_DIRECTLY")
                 }
                 ,
                 new QueryDifferentResultActionOption
                 {
-                    Value = FieldDifferentResultAction.Confirm,
+                    Value = FieldDifferentResultAction.Ask,
                         DisplayName = LanguageHelper.Instance.GetString(
                             "LANG_AUTOMATICCOLLECTION_ASK_BEFORE_REPLACE")
                 }

@@ -553,7 +553,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             var tmpListValidateDeviceMessageFragments = validateDeviceMessageFragments.ToList();
             var tmpContinousFragment = new StringBuilder(LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DO_YOU_WANT_TO_CONTINUE"));
             tmpListValidateDeviceMessageFragments.Add(tmpContinousFragment);
-            var message = String.Join(Environment.NewLine, tmpListValidateDeviceMessageFragments);
+            var message = String.Join(System.Environment.NewLine, tmpListValidateDeviceMessageFragments);
             var msgResult = MessageBoxResult.None;
             // The question is shown on the UI thread and this waits for the answer. If the dialog
             // leaves the result at None, that counts as a refusal.

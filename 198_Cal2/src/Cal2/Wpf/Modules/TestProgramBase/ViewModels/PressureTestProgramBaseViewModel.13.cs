@@ -222,7 +222,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             // vacuum ranges get no check at all when overpressure is on.
             if (CalibrationProfile.IsOverPressure)
             {
-                if (calibrationProfilePointsRange.RangeType == PressureRangeType.Plus ||
+                if (calibrationProfilePointsRange.RangeType == PressureRangeType.Positive ||
                     calibrationProfilePointsRange.RangeType == PressureRangeType.Bidirectional)
                 {
                     // The upper bound is raised by OverPercent percent: for 0 to 10 with
@@ -514,10 +514,10 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         string deviceDisplayName = deviceArgument.InitializeException == null
                             ? null
                             : deviceArgument.InitializeException.AsHierarchical(e => e.Children)
-                            .ToString(e => WorkingPressureController.DeviceNameWithSequenceNumber + Environment.NewLine + e.Message, false);
+                            .ToString(e => WorkingPressureController.DeviceNameWithSequenceNumber + System.Environment.NewLine + e.Message, false);
 
                         string errorMessage = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED")
-                            + Environment.NewLine + deviceDisplayName;
+                            + System.Environment.NewLine + deviceDisplayName;
 
                         DispatcherInvoke(() =>
                         {

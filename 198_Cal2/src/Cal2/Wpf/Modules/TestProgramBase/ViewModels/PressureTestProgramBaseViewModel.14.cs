@@ -419,9 +419,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         // When no exception was recorded, initErrmessage is null, and the message
                         // is just the localised text plus a newline.
                         string initErrmessage = initializationArgument.InitializeException?.AsHierarchical(e => e.Children)
-                         .ToString(e => $"{WorkingPressureController.DeviceNameWithSequenceNumber}{Environment.NewLine}{e.Message}");
+                         .ToString(e => $"{WorkingPressureController.DeviceNameWithSequenceNumber}{System.Environment.NewLine}{e.Message}");
 
-                        string errorMessage = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + Environment.NewLine + initErrmessage;
+                        string errorMessage = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + System.Environment.NewLine + initErrmessage;
 
                         DispatcherInvoke(() => ACalMessageBox.ShowError(errorMessage));
                         return false;
@@ -699,9 +699,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         // The error prefix uses the pressure controller's name, not the
                         // collector's.
                         string initErrmessage = initArgs.InitializeException?.AsHierarchical(e => e.Children)
-                         .ToString(e => $"{WorkingPressureController.DeviceNameWithSequenceNumber}{Environment.NewLine}{e.Message}");
+                         .ToString(e => $"{WorkingPressureController.DeviceNameWithSequenceNumber}{System.Environment.NewLine}{e.Message}");
 
-                        string errorMessage = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + Environment.NewLine + initErrmessage;
+                        string errorMessage = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + System.Environment.NewLine + initErrmessage;
 
                         DispatcherInvoke(() => ACalMessageBox.ShowError(errorMessage));
                         return false;

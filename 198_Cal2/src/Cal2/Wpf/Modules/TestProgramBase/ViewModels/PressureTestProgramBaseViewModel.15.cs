@@ -714,9 +714,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                     // on a second duplicate key. That exception is caught and
                                     // logged, and the partial dictionary is returned.
                                     string modulePosition = string.Empty;
-                                    if (externalModuleInfo.Position == PressureModulePosition.EXTERNAL1)
+                                    if (externalModuleInfo.Position == PressureModulePosition.External1)
                                         modulePosition = "A";
-                                    else if (externalModuleInfo.Position == PressureModulePosition.EXTERNAL2)
+                                    else if (externalModuleInfo.Position == PressureModulePosition.External2)
                                         modulePosition = "B";
 
                                     outRangeDict.Add(modulePosition, externalModuleTotalRange);

@@ -836,9 +836,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         // line, prefixed with the module's name and sequence number. A null
                         // InitializeException leaves this part empty.
                         string message = argue.InitializeException?.AsHierarchical(e => e.Children).ToString(
-                            e => WorkingDynamicPressureHighSpeedAcquisitionModule.DeviceNameWithSequenceNumber + Environment.NewLine + e.Message, false);
+                            e => WorkingDynamicPressureHighSpeedAcquisitionModule.DeviceNameWithSequenceNumber + System.Environment.NewLine + e.Message, false);
 
-                        string errorMessage = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + Environment.NewLine + message;
+                        string errorMessage = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + System.Environment.NewLine + message;
                         DispatcherInvoke(new Action(() =>
                         {
                             ACalMessageBox.ShowError(errorMessage);

@@ -9,6 +9,7 @@ using Cal2.Core.Extensions;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.MetrologyBase;
 using Cal2.UserPlugin;
+using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
 using Cal2.UserPlugs.UserPlugsBase;
 
 using Cal2.DataAccess.Config;
@@ -835,7 +836,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
                     if (workingControllerUsingRange != null && workingControllerUsingRange.Count > 0)
                     {
-                        device.LabDeviceInfo.PressureGauge_Range = string.Join(Environment.NewLine, workingControllerUsingRange);
+                        device.LabDeviceInfo.PressureGauge_Range = string.Join(System.Environment.NewLine, workingControllerUsingRange);
                         device.LabDeviceInfo.TechnicalSpecification = device.LabDeviceInfo.TechnicalIndicatorManager.BuildXml();
                     }
 

@@ -766,7 +766,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                     string targetPre = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_TARGETPRESSURE");
                                     string currentValue = (RealReferencePressure == null || Double.IsNaN(RealReferencePressure.P)) ? "---" : RealReferencePressure.ToString();
                                     string preValue = string.Format("{0}: {1}; {2}: {3}", messagePressure, currentValue, targetPre, targetPressure);
-                                    message = message + Environment.NewLine + preValue;
+                                    message = message + System.Environment.NewLine + preValue;
                                     ACalMessageBoxButton retry = new ACalMessageBoxButton { Content = LanguageHelper.Instance.GetString("LANG_BUTTON_RETRY"), ClickResult = MessageBoxResult.Yes };
                                     ACalMessageBoxButton skip = new ACalMessageBoxButton { Content = LanguageHelper.Instance.GetString("LANG_BUTTON_SKIP"), ClickResult = MessageBoxResult.No };
                                     ACalMessageBoxButton pause = new ACalMessageBoxButton { Content = LanguageHelper.Instance.GetString("LANG_BUTTON_PAUSE"), ClickResult = MessageBoxResult.Cancel, IsDefault = true };

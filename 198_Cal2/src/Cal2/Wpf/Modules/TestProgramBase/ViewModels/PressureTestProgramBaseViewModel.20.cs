@@ -10,6 +10,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using Cal2.Core;
 using Cal2.UserPlugin;
+using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
@@ -356,7 +357,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // The plugin's own error text is shown when there is one. Otherwise a generic
                 // search error is shown.
                 if (queryResult != null && !string.IsNullOrEmpty(queryResult.ErrorMsg))
-                    ACalMessageBox.ShowInfoWithCountDown(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_USERPLUGIN_TITLE") + ":" + Environment.NewLine + queryResult.ErrorMsg, 3);
+                    ACalMessageBox.ShowInfoWithCountDown(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_USERPLUGIN_TITLE") + ":" + System.Environment.NewLine + queryResult.ErrorMsg, 3);
                 else
                     ACalMessageBox.ShowInfoWithCountDown(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_STATION_CODE_SEARCH_ERROR"), 3);
 

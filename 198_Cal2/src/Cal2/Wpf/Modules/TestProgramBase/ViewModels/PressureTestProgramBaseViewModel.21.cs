@@ -82,7 +82,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // The platform message is prefixed with the plugin title so the operator can tell
                 // it came from the platform and not from this station.
                 if (result != null && !string.IsNullOrEmpty(result.Message))
-                    ACalMessageBox.ShowInfoWithCountDown(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_USERPLUGIN_TITLE") + ":" + Environment.NewLine + result.Message, 3);
+                    ACalMessageBox.ShowInfoWithCountDown(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_USERPLUGIN_TITLE") + ":" + System.Environment.NewLine + result.Message, 3);
                 else
                     ACalMessageBox.ShowInfoWithCountDown(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_STATION_CODE_SEARCH_ERROR"), 3);
             }

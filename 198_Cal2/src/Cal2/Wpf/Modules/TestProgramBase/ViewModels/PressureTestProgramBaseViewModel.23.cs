@@ -28,7 +28,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 				return true;
 			}
 
-			if (TestConfiguration.VentControlDevice == VentControlDevice.PressureController)
+			if (TestConfiguration.VentControlDevice == VentControlDevice.Controller)
 			{
 				// The controller is vented by itself unless its driver is an IPressureController
 				// and an INewHardwareSupportDriveCPS that reports no CPS drive support. Only that
@@ -553,7 +553,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			{
 				// If any reader has an external device, only the VentJunctionBoardV2 readers are
 				// used as boards. Otherwise every reader with a panel is tried.
-				bool existHasExternalDevice = AutoReaderVmList.Any(t => t.ExternalDeviceType != ExternalDeviceType.NA);
+				bool existHasExternalDevice = AutoReaderVmList.Any(t => t.ExternalDeviceType != ExternalDeviceType.None);
 
 				if (existHasExternalDevice)
 				{
@@ -675,7 +675,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 		private void SetLowRateControl()
 		{
-			IAsyncResult iarSetSlewrate = StartCommunicateAction(() => SetSlewrate(SlewRateMode.Down, null));
+			IAsyncResult iarSetSlewrate = StartCommunicateAction(() => SetSlewrate(SlewRateMode.Lower, null));
 			// Waits for the rate change, up to CloseSolutionDevicesWaitTimeout, so the new target
 			// is sent after the new rate.
 			iarSetSlewrate.AsyncWaitHandle.WaitOne(CloseSolutionDevicesWaitTimeout);
@@ -684,7 +684,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 		private void SetHighRateControl()
 		{
-			IAsyncResult iarSetSlewrate = StartCommunicateAction(() => SetSlewrate(SlewRateMode.Up, null));
+			IAsyncResult iarSetSlewrate = StartCommunicateAction(() => SetSlewrate(SlewRateMode.Upper, null));
 			iarSetSlewrate.AsyncWaitHandle.WaitOne(CloseSolutionDevicesWaitTimeout);
 			ExecuteAdjustmentControlPressure();
 		}

@@ -192,7 +192,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             IPressureController InstrumentPressureController = WorkingPressureController.CommInstance as IPressureController;
 
             // Step controllers still pass through even when they report no slew-rate support.
-            if (InstrumentPressureController.SlewRateType == SlewRateType.NotSupport && !(InstrumentPressureController is IStepPressureController))
+            if (InstrumentPressureController.SlewRateType == SlewRateType.None && !(InstrumentPressureController is IStepPressureController))
             {
                 return isSuccess;
             }
@@ -207,14 +207,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // Multi-level controllers take only the mode, so any numeric rate is ignored.
                 // Numeric controllers take Fast as "maximum" and otherwise take the computed
                 // value, which may be null.
-                if (InstrumentPressureController.SlewRateType == SlewRateType.MultiLevel)
+                if (InstrumentPressureController.SlewRateType == SlewRateType.Level)
                 {
                     if (!InstrumentPressureController.SetSlewrate(mode))
                     {
                         isSuccess = false;
                     }
                 }
-                else if (InstrumentPressureController.SlewRateType == SlewRateType.NumericValue)
+                else if (InstrumentPressureController.SlewRateType == SlewRateType.Value)
                 {
                     if (mode == SlewRateMode.Fast)
                     {
@@ -258,7 +258,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                 slewrateMsg = String.Format("{0}: {1}", targetValueMsg, slewrate);
                             }
 
-                            message = message + Environment.NewLine + slewrateMsg;
+                            message = message + System.Environment.NewLine + slewrateMsg;
 
                             ACalMessageBox.ShowWarningAndError(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), message);
                         }));
@@ -283,7 +283,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                             slewrateMsg = String.Format("{0}: {1}", targetValueMsg, slewrate);
                         }
 
-                        message = message + Environment.NewLine + slewrateMsg + Environment.NewLine + exc.Message;
+                        message = message + System.Environment.NewLine + slewrateMsg + System.Environment.NewLine + exc.Message;
 
                         ACalMessageBox.ShowError(message);
                     }));

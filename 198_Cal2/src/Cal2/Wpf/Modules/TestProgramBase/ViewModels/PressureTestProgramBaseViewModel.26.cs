@@ -76,7 +76,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         // answers once. Only an explicit Yes continues.
                         if (sb.Length > 0)
                         {
-                            sb.Append(Environment.NewLine);
+                            sb.Append(System.Environment.NewLine);
                             sb.Append(LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_DO_YOU_WANT_TO_CONTINUE"));
                             if (ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), sb.ToString()) != MessageBoxResult.Yes)
                                 return false;

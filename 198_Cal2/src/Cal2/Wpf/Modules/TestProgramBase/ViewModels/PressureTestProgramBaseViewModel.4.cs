@@ -140,7 +140,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         // The default failure text names the switch by its host device index. A
                         // device that opens but fails InitializeDevice gets the detailed text
                         // built below instead.
-                        var fiailedMessage = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + Environment.NewLine + pressureMultiplexSwitch.CurrentCommunicationConfig.HostDeviceIndex;
+                        var fiailedMessage = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + System.Environment.NewLine + pressureMultiplexSwitch.CurrentCommunicationConfig.HostDeviceIndex;
                         if (!pressureMultiplexSwitch.CreateCommInstance() || pressureMultiplexSwitch.CommInstance.IsVirtualed || pressureMultiplexSwitch.CurrentCommunicationConfig == null)
                         {
                             errorMessages.Add(fiailedMessage);
@@ -156,8 +156,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         {
                             // Each nested initialization error is written as one entry, prefixed
                             // with the device name and sequence number.
-                            var errorMessage = args.InitializeException?.AsHierarchical(e => e.Children).ToString(e => pressureMultiplexSwitch.DeviceNameWithSequenceNumber + Environment.NewLine + e.Message);
-                            fiailedMessage = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + Environment.NewLine + errorMessage;
+                            var errorMessage = args.InitializeException?.AsHierarchical(e => e.Children).ToString(e => pressureMultiplexSwitch.DeviceNameWithSequenceNumber + System.Environment.NewLine + e.Message);
+                            fiailedMessage = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + System.Environment.NewLine + errorMessage;
                             errorMessages.Add(fiailedMessage);
                         }
                         else
@@ -174,7 +174,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // dialog through the dispatcher, because this code can run off the UI thread.
                 if (errorMessages.Count > 0)
                 {
-                    var errorMessage = string.Join(Environment.NewLine, errorMessages);
+                    var errorMessage = string.Join(System.Environment.NewLine, errorMessages);
                     DispatcherInvoke(() =>
                     {
                         ACalMessageBox.ShowError(errorMessage);

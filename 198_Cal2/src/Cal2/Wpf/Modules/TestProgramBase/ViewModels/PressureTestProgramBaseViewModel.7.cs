@@ -779,7 +779,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 				new QueryFieldSetting() { FieldItem = QueryFieldItem.OrderInfo },
 				new QueryFieldSetting() { FieldItem = QueryFieldItem.InnerOrderInfo },
 				new QueryFieldSetting() { FieldItem = QueryFieldItem.UUTTypeID },
-				new QueryFieldSetting() { FieldItem = QueryFieldItem.FactoryNumber },
+				new QueryFieldSetting() { FieldItem = QueryFieldItem.FactoryNo },
 				new QueryFieldSetting() { FieldItem = QueryFieldItem.Manufacturer },
 				new QueryFieldSetting() { FieldItem = QueryFieldItem.ManufacturerName },
 				new QueryFieldSetting() { FieldItem = QueryFieldItem.Range },

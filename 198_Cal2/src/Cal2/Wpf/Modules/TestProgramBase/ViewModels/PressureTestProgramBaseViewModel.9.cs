@@ -714,8 +714,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (uniqueFieldSampleNameList != null && uniqueFieldSampleNameList.Count > 0)
             {
                 isCheckFail = true;
-                var message = string.Join(Environment.NewLine, uniqueFieldSampleNameList);
-                ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_CONFIG_STATION_UUT_UNIQUENESS_CHECK_FAIL") + Environment.NewLine + message);
+                var message = string.Join(System.Environment.NewLine, uniqueFieldSampleNameList);
+                ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_CONFIG_STATION_UUT_UNIQUENESS_CHECK_FAIL") + System.Environment.NewLine + message);
             }
 
             return isCheckFail;

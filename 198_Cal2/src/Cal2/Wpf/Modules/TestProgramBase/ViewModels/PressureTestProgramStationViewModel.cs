@@ -43,6 +43,7 @@ using Cal2.DomainModel.Common;
 using Cal2.Core;
 using System.Runtime;
 using Cal2.UserPlugin;
+using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
 using System.Windows;
 using PlatformUUTSearch.ViewModels;
 using Cal2.UserPlugs.UserPlugsBase;
@@ -1156,7 +1157,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 else if (MakerProvider.MakerInstance.SubDataType == Scanner.ScannerDataSubType.DUTNo)
                 {
                     if (!string.IsNullOrEmpty(nUut.DUTNo))
-                        condition.Parameters.Add(new PluginUUTQueryParameter(PluginUUTQueryFieldType.DutNo, nUut.DUTNo));
+                        condition.Parameters.Add(new PluginUUTQueryParameter(PluginUUTQueryFieldType.DUTNo, nUut.DUTNo));
                 }
                 if (condition.Parameters.Count > 0)
                 {
@@ -3276,17 +3277,17 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.ConsignationNo };
                 case QueryFieldItem.SampleNo:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.SampleNo };
-                case QueryFieldItem.DutNo:
+                case QueryFieldItem.DUTNo:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.DUTNo };
                 case QueryFieldItem.Customer:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.Customer };
-                case QueryFieldItem.Name:
+                case QueryFieldItem.UUTName:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.UUTName };
                 case QueryFieldItem.Manufacturer:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.Manufacturer };
                 case QueryFieldItem.FactoryNo:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.FactoryNo };
-                case QueryFieldItem.Model:
+                case QueryFieldItem.DUTModel:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.DUTModel };
                 case QueryFieldItem.ReserveNoOne:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.ReserveNoOne };
@@ -3296,9 +3297,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.ServiceCondition };
                 case QueryFieldItem.CalFee:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.CalFee };
-                case QueryFieldItem.InstallLocation:
+                case QueryFieldItem.DUTInstallLocation:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.DUTInstallLocation };
-                case QueryFieldItem.InstallMode:
+                case QueryFieldItem.DUTInstallMode:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.DUTInstallMode };
                 case QueryFieldItem.ConnectionType:
                     return new List<DutInfoReplaceField> { DutInfoReplaceField.ConnectionType };

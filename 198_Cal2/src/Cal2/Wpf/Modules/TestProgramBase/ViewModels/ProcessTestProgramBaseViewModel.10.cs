@@ -36,6 +36,7 @@ using Cal2.Device.Base.Multimeters;
 using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.UserPlugin;
+using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
 using Cal2.UserPlugs.UserPlugsBase;
 using System.ComponentModel.Composition;
 using Cal2.Device.Interfaces.Electrics;
@@ -92,14 +93,14 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels {
                                     // For thermocouples the label is "TC-" plus the subtype, and
                                     // the CJC text reads mode, value and the temperature's unit,
                                     // e.g. mode ". 23.5" followed by the unit display.
-                                    if (result.SourceItem == TemperatureSourceItem.ThermoCouple) {
+                                    if (result.SourceItem == TemperatureSourceItem.TC) {
                                         RealOutputSourceItemStr = string.Format("TC-{0}", result.SourceItemSubType);
                                         RealOutputSourceCJC = result.CJCTemperatureValue;
                                         RealOutputSourceCJCStr = string.Format("{0}. {1}{2}",
                                             result.CJCMode,
                                             result.CJCTemperatureValue,
                                             result.Temperature.Unit.Display);
-                                    } else if (result.SourceItem == TemperatureSourceItem.Resistance) {
+                                    } else if (result.SourceItem == TemperatureSourceItem.RTD) {
                                         RealOutputSourceItemStr = result.SourceItemSubType;
                                         RealOutputSourceCJCStr = string.Empty;
                                         // NaN marks that no cold-junction compensation applies to

@@ -446,7 +446,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 if (GlobalParam.Instance.EnabledScannedPromptSound && !this.TestConfiguration.UsingTraditionalModel && this.IsSupportStation)
                     ACalSpeechHelper.Instance.StartInstantSpeak(LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_STATION_CODE_SEARCH_ERROR"),true,100,1);
                 if (res != null && !string.IsNullOrEmpty(res.ErrorMsg))
-                    ACalMessageBox.ShowInfoWithCountDown(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_USERPLUGIN_TITLE") + ":" + Environment.NewLine + res.ErrorMsg, 3);
+                    ACalMessageBox.ShowInfoWithCountDown(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_USERPLUGIN_TITLE") + ":" + System.Environment.NewLine + res.ErrorMsg, 3);
                 else
                     ACalMessageBox.ShowInfoWithCountDown(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_STATION_CODE_SEARCH_ERROR"), 3);
             }

@@ -629,9 +629,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			if (conflictedStationNames != null && conflictedStationNames.Count > 0)
 			{
 				ret = true;
-				string msgOut = string.Join(Environment.NewLine, conflictedStationNames);
+				string msgOut = string.Join(System.Environment.NewLine, conflictedStationNames);
 				ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"),
-				LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_CONFIG_STATION_UUT_UNIQUENESS_CHECK_FAIL") + Environment.NewLine + msgOut);
+				LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_CONFIG_STATION_UUT_UNIQUENESS_CHECK_FAIL") + System.Environment.NewLine + msgOut);
 			}
 			return ret;
 		}

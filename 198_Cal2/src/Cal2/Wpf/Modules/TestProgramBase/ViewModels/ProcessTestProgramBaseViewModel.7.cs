@@ -10,6 +10,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
 using Cal2.UserPlugin;
+using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Util;
 using Cal2.Windows.Interfaces;

@@ -132,7 +132,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 ProcessCalibrationProfile calibrationProfile = this.CalibrationProfile as ProcessCalibrationProfile;
                 // Any cold-junction mode other than inner maps to the outer mode; with no process
                 // profile, inner is used and the CJC value is 0.
-                var _jcType = calibrationProfile != null && (calibrationProfile.CJCModeSelected.CJCModeType != CJCMode.CJCMode_Inner.CJCModeType) ? TemperatureSourceCJCMode.CJCMode_Outer : TemperatureSourceCJCMode.CJCMode_Inner;
+                var _jcType = calibrationProfile != null && (calibrationProfile.CJCModeSelected.CJCModeType != CJCMode.CJCMode_Inner.CJCModeType) ? TemperatureSourceCJCMode.FixCompensation : TemperatureSourceCJCMode.InternalCompensation;
                 double CjcValue = calibrationProfile != null ? calibrationProfile.CJCValue : 0;
                 ITemperatureMultiSource multiSourceTemperature = WorkingCheckSource.CommInstance as ITemperatureMultiSource;
                 IMultiSource multiSource = WorkingCheckSource.CommInstance as IMultiSource;
@@ -301,7 +301,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 if (!WorkingCheckSource.CommInstance.IsVirtualed)
                 {
                     ProcessCalibrationProfile calibrationProfile = this.CalibrationProfile as ProcessCalibrationProfile;
-                    var _jcType = calibrationProfile != null && (calibrationProfile.CJCModeSelected.CJCModeType != CJCMode.CJCMode_Inner.CJCModeType) ? TemperatureSourceCJCMode.CJCMode_Outer : TemperatureSourceCJCMode.CJCMode_Inner;
+                    var _jcType = calibrationProfile != null && (calibrationProfile.CJCModeSelected.CJCModeType != CJCMode.CJCMode_Inner.CJCModeType) ? TemperatureSourceCJCMode.FixCompensation : TemperatureSourceCJCMode.InternalCompensation;
                     double CjcValue = calibrationProfile != null ? calibrationProfile.CJCValue : 0;
                     ITemperatureMultiSource multiSourceTemperature = WorkingCheckSource.CommInstance as ITemperatureMultiSource;
                     IMultiSource multiSource = WorkingCheckSource.CommInstance as IMultiSource;
@@ -561,7 +561,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             // without initializing.
             if (SubUUTTypeConstant.IsTc(_argument.SubUUTType.UUTTypeID))
             {
-                _argument.CJCType = (TestConfiguration.Profile as ProcessCalibrationProfile).CJCModeSelected.CJCModeType == CJCMode.CJCMode_Inner.CJCModeType ? Selbera.Comm.Data.Common.CJCType.Inner : Selbera.Comm.Data.Common.CJCType.Outer; //CJCType.Inner固定为内部冷端补偿,其他任何值为外部冷端补偿
+                _argument.CJCType = (TestConfiguration.Profile as ProcessCalibrationProfile).CJCModeSelected.CJCModeType == CJCMode.CJCMode_Inner.CJCModeType ? Selbera.Comm.Data.Common.CJCType.InnerCJC : Selbera.Comm.Data.Common.CJCType.OuterCJC; //CJCType.Inner固定为内部冷端补偿,其他任何值为外部冷端补偿
                 _argument.FixedValue = (TestConfiguration.Profile as ProcessCalibrationProfile).CJCValue; //指定冷端补偿的固定温度值
             }
             else if (SubUUTTypeConstant.IsRTD(_argument.SubUUTType.UUTTypeID))
@@ -576,9 +576,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // Nested device exceptions are flattened into one message, with each line prefixed
                 // by the device name, for the error box.
                 string exceptionMessages = _argument.InitializeException?.AsHierarchical((DeviceException e) => e.Children)
-                    .ToString((DeviceException e) => WorkingCheckSource.DeviceNameWithSequenceNumber + Environment.NewLine + e.Message, false);
+                    .ToString((DeviceException e) => WorkingCheckSource.DeviceNameWithSequenceNumber + System.Environment.NewLine + e.Message, false);
 
-                string errorMessage = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + Environment.NewLine + exceptionMessages;
+                string errorMessage = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + System.Environment.NewLine + exceptionMessages;
                 DispatcherInvoke(() => { ACalMessageBox.ShowError(errorMessage); });
                 return false;
             }

@@ -14,6 +14,7 @@ using Cal2.DomainModel.Common;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.UserPlugin;
+using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.UserPlugs.UserPlugsBase.Entities;
 using Cal2.Util;

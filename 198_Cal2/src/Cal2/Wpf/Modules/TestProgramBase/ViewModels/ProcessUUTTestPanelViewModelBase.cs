@@ -48,6 +48,7 @@ using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Device.Interfaces.Base;
 using Selbera.Comm.Data.Common;
 using Cal2.UserPlugin;
+using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
 using Cal2.UserPlugs.UserPlugsBase;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
@@ -1325,7 +1326,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 // any other signal type is not initialised here.
                 if(SubUUTTypeConstant.IsTc(argment.SubUUTType.UUTTypeID))
                 {
-                    argment.CJCType = profile.CJCModeSelected.CJCModeType == CJCTypeEnum.InnerCJC ? CJCType.InnerCJC : CJCType.OuterCJC;
+                    argment.CJCType = profile.CJCModeSelected.CJCModeType == CJCTypeEnum.Int_Ref ? CJCType.InnerCJC : CJCType.OuterCJC;
                     argment.FixedValue = profile.CJCValue;
                 } else if(SubUUTTypeConstant.IsRTD(argment.SubUUTType.UUTTypeID))
                 {
@@ -1336,8 +1337,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 {
                     // Flattens the nested initialisation exceptions into one text, each prefixed
                     // with the device name.
-                    string results = argment.InitializeException?.AsHierarchical(e => e.Children).ToString(e => MultifunctionSource.DeviceNameWithSequenceNumber + Environment.NewLine + e.Message);
-                    string errorMsg = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + Environment.NewLine + results;
+                    string results = argment.InitializeException?.AsHierarchical(e => e.Children).ToString(e => MultifunctionSource.DeviceNameWithSequenceNumber + System.Environment.NewLine + e.Message);
+                    string errorMsg = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + System.Environment.NewLine + results;
                     this.ShowModalError(errorMsg);
                     return false;
                 }
@@ -1356,7 +1357,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if(MultifunctionSource != null && !MultifunctionSource.CommInstance.IsVirtualed)
             {
                 var profile = UUTInfo.DUTProfile as ProcessCalibrationProfile;
-                var cjModeType = profile != null ? (profile.CJCModeSelected.CJCModeType != CJCMode.CJCMode_Inner.CJCModeType ? TemperatureSourceCJCMode.Temperature : TemperatureSourceCJCMode.Inner) : TemperatureSourceCJCMode.Inner;
+                var cjModeType = profile != null ? (profile.CJCModeSelected.CJCModeType != CJCMode.CJCMode_Inner.CJCModeType ? TemperatureSourceCJCMode.FixCompensation : TemperatureSourceCJCMode.InternalCompensation) : TemperatureSourceCJCMode.InternalCompensation;
                 double cjTemperature = profile != null ? profile.CJCValue : 0.0f;
 
                 var temperatureMultiSource = MultifunctionSource.CommInstance as Cal2.Device.Interfaces.Electrics.ITemperatureMultiSource;
@@ -1452,7 +1453,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 return;
 
             var profile = UUTInfo.DUTProfile as ProcessCalibrationProfile;
-            var cjModeType = profile != null ? (profile.CJCModeSelected.CJCModeType != CJCMode.CJCMode_Inner.CJCModeType ? TemperatureSourceCJCMode.Temperature : TemperatureSourceCJCMode.Inner) : TemperatureSourceCJCMode.Inner;
+            var cjModeType = profile != null ? (profile.CJCModeSelected.CJCModeType != CJCMode.CJCMode_Inner.CJCModeType ? TemperatureSourceCJCMode.FixCompensation : TemperatureSourceCJCMode.InternalCompensation) : TemperatureSourceCJCMode.InternalCompensation;
             double cjTemperature = profile != null ? profile.CJCValue : 0.0f;
 
             // profile is dereferenced here without a null check, so this method requires a
@@ -1501,7 +1502,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                 };
                                 // With the internal cold junction there is no fixed CJC value to
                                 // show.
-                                if(cjModeType == TemperatureSourceCJCMode.Inner)
+                                if(cjModeType == TemperatureSourceCJCMode.InternalCompensation)
                                     outputInfo.CJCTemperatureValue = Cal2.MetrologyBase.Temperatures.Temperature.Empty.Value;
                             }
 

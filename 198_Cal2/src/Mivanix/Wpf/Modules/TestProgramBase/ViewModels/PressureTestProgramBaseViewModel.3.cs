@@ -367,7 +367,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 		{
 			// The device name and sequence number go on the first line and the exception text on
 			// the next, so the user can tell which controller failed.
-			return $"{WorkingPressureController.DeviceNameWithSequenceNumber}{Environment.NewLine}{e.Message}";
+			return $"{WorkingPressureController.DeviceNameWithSequenceNumber}{System.Environment.NewLine}{e.Message}";
 		}
 
 		private bool IsSameAsMeasurementReferenceDevice(ConfigurableDevice t)
@@ -385,7 +385,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 		{
 			// This builds the same message as the controller error, using the working pressure
 			// controller's name rather than a separate module name.
-			return $"{WorkingPressureController.DeviceNameWithSequenceNumber}{Environment.NewLine}{e.Message}";
+			return $"{WorkingPressureController.DeviceNameWithSequenceNumber}{System.Environment.NewLine}{e.Message}";
 		}
 
 		/// <summary>

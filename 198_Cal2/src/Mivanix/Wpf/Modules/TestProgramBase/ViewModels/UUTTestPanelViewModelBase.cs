@@ -830,7 +830,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 }
                 // Only the follow-reference method copies the reference decimal digits, which
                 // needs TestProgramViewModel to be set.
-                if (roundingMethod == ReferenceValueRoundingMethod.FollowReferenceDecimalDigits)
+                if (roundingMethod == ReferenceValueRoundingMethod.MatchTheDigitCountOfTheReference)
                 {
                     UUTTestData.ReferenceDecimalDigits = TestProgramViewModel.PressureReferenceDigitDecimals;
                 }

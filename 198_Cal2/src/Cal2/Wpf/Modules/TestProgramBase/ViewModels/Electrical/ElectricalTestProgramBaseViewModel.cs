@@ -30,6 +30,7 @@ using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.Dongles.Client.Interfaces;
 using Cal2.Metro.Controls;
 using Cal2.UserPlugin;
+using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
 using Cal2.Wpf.Business;
 using Cal2.Wpf.Business.Base.DataClass;
 using Cal2.Wpf.Business.Base.InstrumentRecognizer;
@@ -2682,8 +2683,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
 
             if (!WorkingMultiSource.CommInstance.InitializeDevice(arg1))
             {
-                string message = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + Environment.NewLine +
-                                arg1.InitializeException?.AsHierarchical(e => e.Children).ToString(e => WorkingMultiSource.DeviceNameWithSequenceNumber + Environment.NewLine + e.Message, false);
+                string message = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_INITIALIZEDEVICEFAILED") + System.Environment.NewLine +
+                                arg1.InitializeException?.AsHierarchical(e => e.Children).ToString(e => WorkingMultiSource.DeviceNameWithSequenceNumber + System.Environment.NewLine + e.Message, false);
 
                 DispatcherInvoke(() =>
                 {
