@@ -11,6 +11,7 @@ namespace Cal2.Device.Base.InstrumentRecognizer
         Tapper = 5,
         ExternalScannerEnabled = 6,
         VentJunctionBoardV2 = 7,
+        PowerSupply = 8,
         /// <summary>Same as <see cref="Unkonwn"/>.</summary>
         Unkonw = Unkonwn,
     }

@@ -28,6 +28,12 @@ namespace Cal2.Device.Base.InstrumentRecognizer
         /// </summary>
         public bool IsRecommended { get; set; }
 
+        /// <summary>
+        /// The colour the auto reader outlines the area with on its snapshot; red, the colour of
+        /// its pen, until set.
+        /// </summary>
+        public System.Drawing.Color BorderColor { get; set; } = System.Drawing.Color.Red;
+
         public override bool Equals(object obj)
         {
             var other = obj as RecognizeAreaInfo;

@@ -1655,7 +1655,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
             // 获取网络状态监控的IP地址
             if (Reader.CommSettings is Selbera.Comm.Core.SocketCommSettings setting)
-                ipAddress = setting.IPAddress;
+                ipAddress = setting.IPAddress.ToString();
             // Each monitor gets a fresh token source, so a restart after StopMonitor does not
             // inherit a cancelled token.
             _MonitorTaskCancel = new CancellationTokenSource();

@@ -373,7 +373,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             else if (coType == CertificateOperationType.Export)
             {
-                new CertificateFileHelper().ExportCertificate(new ObservableCollection<Certificate>(certList));
+                new CertificateFileHelper().ExportCertificate(new ObservableCollection<Certificate>(certList), ExcelOperationType.Export);
             }
         }
         private void PrintCertificate()

@@ -140,7 +140,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                     // Only the first slot of the reference's external devices is
                                     // replaced, and only when that slot is already filled. With an
                                     // empty list, the reference is taken unchanged.
-                                    var pressureReference = GetWorkingPressureReferences();
+                                    var pressureReference = GetWorkingPressureReferences(null);
                                     if (pressureReference != null && pressureReference.ExternalDevices != null
                                         && pressureReference.ExternalDevices.Count > 0
                                         && pressureReference.ExternalDevices[0] != null)
@@ -207,7 +207,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                             // the device in that slot.
                             if (__externalModuleLabDevice != null)
                             {
-                                var pressureReference = GetWorkingPressureReferences();
+                                var pressureReference = GetWorkingPressureReferences(null);
                                 if (pressureReference != null && pressureReference.ExternalDevices != null
                                     && pressureReference.ExternalDevices.Count > 0
                                     && pressureReference.ExternalDevices[0] != null)
@@ -274,7 +274,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                         // The working reference is refreshed for each newly added
                                         // inner module. The refresh after the last one is what
                                         // remains.
-                                        WorkingReference = GetWorkingPressureReferences();
+                                        WorkingReference = GetWorkingPressureReferences(null);
                                     }
                                 }
                             }
@@ -289,7 +289,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         // leaves any other holder of the old list unchanged.
                         WorkingPressureController.InnerDevices = new List<LabDevice>();
                         InitializeUsingSolutionDevices();
-                        WorkingReference = GetWorkingPressureReferences();
+                        WorkingReference = GetWorkingPressureReferences(null);
                     }
                     // The same cleanup for external devices, when neither the module nor the
                     // standard device reported a serial number.
@@ -298,7 +298,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     {
                         WorkingPressureController.ExternalDevices = new List<LabDevice>();
                         InitializeUsingSolutionDevices();
-                        WorkingReference = GetWorkingPressureReferences();
+                        WorkingReference = GetWorkingPressureReferences(null);
                     }
                 }
                 #endregion

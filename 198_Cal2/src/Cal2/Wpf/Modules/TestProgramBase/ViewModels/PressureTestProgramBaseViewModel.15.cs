@@ -211,7 +211,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                     {
                                         PressureStringValue = currentPres.ToString()
                                     },
-                                isStable: isStable);
+                                null, null, isStable, PressureControlMode.Control, false, false);
 
                             }
 

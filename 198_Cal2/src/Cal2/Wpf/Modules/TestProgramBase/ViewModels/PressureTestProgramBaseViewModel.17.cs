@@ -30,7 +30,7 @@ using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.Business.Base.UserPlugin;
 using Cal2.Wpf.Modules.BaseData.ViewModels;
 using Cal2.Wpf.Modules.LabDevices.ViewModels;
-using PlatformSearchUUTViewModel = Cal2.Wpf.Modules.PlatformUUTSearch.ViewModels.PlatformSearchUUTViewModel;
+using PlatformSearchUUTViewModel = PlatformUUTSearch.ViewModels.PlatformSearchUUTViewModel;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {

@@ -622,7 +622,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     {uutType,uUTTestPanels[0].UUTValue.ToString()},
                     {time,"\"  "+ pressureData.Timestamp.ToString("yyyy/MM/dd HH:mm:ss.fff") + "\""},
                 });
-                if (strDicList.Count > 0) CsvHelper.WriteCsv(processFilePath, strDicList, true, ',');
+                if (strDicList.Count > 0) Cal2.Util.CsvHelper.WriteCsv(processFilePath, strDicList, true, ',');
             }
             catch
             {

@@ -46,7 +46,6 @@ using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.Wpf.Modules.DataProgramBase.Views;
 
-using Exceptioner = Cal2.ExPlugin.Exceptioner;
 
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

@@ -190,7 +190,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 						double threshold = p0.P * 0.9;
 						vents.AsParallel().ForAll(b =>
 							{
-								b.OpenVentValvePressureControllerVent();
+								b.OpenVentValvePressureControllerVent(new PressureControllerVentArgs());
 							});
 
 						bool ventContinue = true;
@@ -267,7 +267,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 							vents.AsParallel().ForAll(b =>
 								{
-									b.OpenVentValvePressureControllerVent();
+									b.OpenVentValvePressureControllerVent(new PressureControllerVentArgs());
 								});
 						}
 					}
@@ -422,7 +422,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 						vents.AsParallel().ForAll(b =>
 							{
-								b.OpenVentValvePressureControllerVent();
+								b.OpenVentValvePressureControllerVent(new PressureControllerVentArgs());
 							});
 
 						if (piston != null)
@@ -467,7 +467,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 				// method.
 				vents.AsParallel().ForAll(b =>
 					{
-						b.CloseVentValvePressureControllerVent();
+						b.CloseVentValvePressureControllerVent(new PressureControllerVentArgs());
 					});
 
 				if (piston != null)

@@ -391,7 +391,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                     // other status turns stepping off rather than issuing a step.
                                     if (ProgramStatus == TestProgramStatus.Calibrating || ProgramStatus == TestProgramStatus.Calibrating || ProgramStatus == TestProgramStatus.Adjusting)
                                     {
-                                        stepController.StepUp();
+                                        stepController.StepAddPressure(out _);
                                     }
                                     else
                                     {
@@ -402,7 +402,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                 {
                                     if (ProgramStatus == TestProgramStatus.Calibrating || ProgramStatus == TestProgramStatus.Calibrating || ProgramStatus == TestProgramStatus.Adjusting)
                                     {
-                                        stepController.StepDown();
+                                        stepController.StepLessPressure(out _);
                                     }
                                     else
                                     {

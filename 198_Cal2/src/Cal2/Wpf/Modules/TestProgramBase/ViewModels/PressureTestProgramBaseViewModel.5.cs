@@ -409,7 +409,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     // as applied.
                     try
                     {
-                        DispatcherSleeper.Sleep();
+                        DispatcherSleeper.Sleep(0);
                     }
                     catch { }
                     

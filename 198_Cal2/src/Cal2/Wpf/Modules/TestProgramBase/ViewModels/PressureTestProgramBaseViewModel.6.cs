@@ -12,7 +12,6 @@ using Cal2.MetrologyBase.MeasureValue;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Business.Base;
 using Cal2.Wpf.Helpers;
-using SizeConverter = Cal2.Wpf.ViewModels.Common.SizeConverter;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -27,12 +26,9 @@ using System.Windows.Shell;
 using System.Windows.Threading;
 using System.Xml.Serialization;
 using AForge.Video.DirectShow;
-using Selbera.Comm.Transport;
-using Selbera.Comm.Protocol.Common.Identifier;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using Cal2.Wpf.Modules.TestSolutions;
 using Cal2.Util;
-using SuggestBox = Cal2.Wpf.Controls.SuggestBox;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {
@@ -618,7 +614,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 					// Fewer than two points leaves nowhere to step to, so next is disabled. A null
 					// profile or a null point list is treated the same way.
 					if (CalibrationProfile == null || CalibrationProfile.Points == null || CalibrationProfile.Points.Count < 2) return false;
-					if (CalibrationProfile.DivisionMethod == CalibrationPoint.CalibrationPointDivisionMethod.Symmetric)
+					if (CalibrationProfile.DivisionMethod == Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric)
 					{
 						// In symmetric division every profile point is visited twice, once each
 						// way, so the last index is Count * 2 - 1. For example, 5 points give

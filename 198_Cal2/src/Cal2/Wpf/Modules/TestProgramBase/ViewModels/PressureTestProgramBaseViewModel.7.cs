@@ -36,7 +36,6 @@ using Cal2.Wpf.Modules.DataProgramBase;
 using Cal2.DataAccess;
 using Cal2.Dongles.Client.Interfaces;
 using Selbera.Domain;
-using PlatformService = Cal2.DataAccess.PlatformService;
 using System.Collections.Concurrent;
 using Selbera.Comm.Device;
 using ExceptionHelper = Cal2.Wpf.ModuleBase.ExceptionHelper;
@@ -1085,7 +1084,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 							// a stored record. New instruments only receive the profile in memory.
 							if (uutRes != null)//如果找到相应的UUTID信息则更新
 							{
-								uut.CalProfileData = profile.BinarySerialize().GetBuffer();
+								uut.CalProfileData = SerializerFactory.BinarySerialize(profile).GetBuffer();
 								uut.UpdateDate = DateTime.Now;
 
 								bool result = UUTDAO.Save(uut);
@@ -1107,7 +1106,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 					if (!station.Enabled)
 						continue;
 					profile = UpdateUUTProfilePoints(profile, station.UUT);
-					station.UUT.CalProfileData = profile.BinarySerialize().GetBuffer();
+					station.UUT.CalProfileData = SerializerFactory.BinarySerialize(profile).GetBuffer();
 					station.UUTPanel.UUTInfo.DUTProfile = profile;
 				}
 			}

@@ -18,12 +18,8 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.DataAccess;
 using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Util;
-using Selbera.Common.Constants;
-using Selbera.Comm.Interfaces;
-using Selbera.Comm.Result;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.Pressure;
-using Cal2.Devices;
 using Cal2.Wpf.Modules.PressureTestConfiguration;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels

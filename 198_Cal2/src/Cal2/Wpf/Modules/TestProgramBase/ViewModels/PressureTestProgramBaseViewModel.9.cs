@@ -48,7 +48,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             // electric-contact gauges, and never for the CALTorroLin company build.
             if (StationSetting != null && ACalProductInfo.Company != (int)ProductCompanyType.CALTorroLin)
             {
-                if (TestConfiguration.UUTType.UUTTypeID == (int)PressureUUTTypeEnum.PressureGauge || TestConfiguration.UUTType.UUTTypeID == (int)PressureUUTTypeEnum.ElectricContactGauge)
+                if (TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                 {
                     if (StationSetting.GlobalConfigBusinessType)
                     {

@@ -52,7 +52,6 @@ using Selbera.Comm.Core;
 using AForge;
 using AForge.Imaging;
 
-using LinqHelper = Cal2.DomainModel.Common.LinqHelper;
 using Cal2.Wpf.ModuleBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase.Views;
 using TDAP;
@@ -401,7 +400,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
                 if (station != null)
                 {
-                    station.UpdateUUTInfo(uut, updateUUTId: true, checkSN: true, checkCopy: true);
+                    station.UpdateUUTInfo(uut, true, true, true);
                     station.SetUUTCustomerText();
 
                     // 如果之前是手工输入设备,则删除手工输入的设备并增加扫描的设备

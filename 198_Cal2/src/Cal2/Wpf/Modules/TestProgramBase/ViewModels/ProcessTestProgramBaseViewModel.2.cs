@@ -157,7 +157,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
             if (BusinessTypeList?.Contains(BusinessType) == false)
             {
-                BusinessType = BusinessTypeList?.FirstOrDefault();
+                BusinessType = BusinessTypeList.FirstOrDefault();
             }
             //加载其他命令设置参数
             LoadWindowCommandSettings();

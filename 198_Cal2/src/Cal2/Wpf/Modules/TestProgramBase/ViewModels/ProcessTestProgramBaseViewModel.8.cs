@@ -40,7 +40,6 @@ using Cal2.Core.Services;
 using ACalAPIService;
 using System;
 using System.Collections.Generic;
-using System.Collections.Generic.Extensions;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
@@ -409,7 +408,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 {
                     ACalMessageBox.ShowResxInfo("LANG_MESSAGE_INFORMATION",
                         "LANG_MODULE_TESTPROGRAME_CONFIG_REFERENCES_BEFORE_STARTCAL");
-                    UsingReferences = TesSolutionLabDeviceViewModel.SelectReferences(_uiVisualizer, ref refID);
+                    UsingReferences = TesSolutionLabDeviceViewModel.SelectReferences(_uiVisualizer, out refID);
                     if (UsingReferences == null || UsingReferences.Count == 0) return;
                     MeasurementReferenceDeviceID = refID;
                 }

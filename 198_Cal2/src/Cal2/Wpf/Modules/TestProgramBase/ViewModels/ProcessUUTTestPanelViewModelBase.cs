@@ -541,7 +541,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                         var dbUut = UUTDAO.GetDataByUUTID(model.UUTID);
                         if(dbUut != null)
                         {
-                            model.CalProfileData = viewModel.ProfileData.Profile.BinarySerialize().GetBuffer();
+                            model.CalProfileData = SerializerFactory.BinarySerialize(viewModel.ProfileData.Profile).GetBuffer();
                             model.UpdateDate = DateTime.Now;
                             var isSuccess = UUTDAO.Save(model);
                         }
@@ -899,7 +899,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 if(UsingReferences == null || UsingReferences.Count == 0)
                 {
                     ACalMessageBox.ShowInfo(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_CONFIG_STATION_REFERENCES_BEFORE_STARTCAL"), PanelName));
-                    UsingReferences = TesSolutionLabDeviceViewModel.SelectReferences(_uiVisualizer, ref uiHeader);
+                    UsingReferences = TesSolutionLabDeviceViewModel.SelectReferences(_uiVisualizer, out uiHeader);
                     if(UsingReferences == null || UsingReferences.Count == 0)
                         valid = false;
                 }

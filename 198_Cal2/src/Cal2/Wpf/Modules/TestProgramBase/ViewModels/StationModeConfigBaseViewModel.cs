@@ -754,7 +754,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             }
         }
 
-        private ScannerSoftModuleType _CurrentScanResultModule = null;
+        private ScannerSoftModuleType _CurrentScanResultModule;
         /// <summary>
         /// 当前扫描结果处理模块
         /// </summary>
@@ -927,7 +927,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         #endregion
 
-        private BusinessType _BusinessType = null;
+        private BusinessType _BusinessType;
         /// <summary>
         /// 当前业务类型
         /// </summary>
@@ -1893,7 +1893,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			set { SetPropertyValue<ObservableCollection<ServiceConditionType>>(ref _ServiceConditionList, value, () => ServiceConditionList); }
 		}
 
-		private ServiceConditionType _SelectedServiceCondition = null;
+		private ServiceConditionType _SelectedServiceCondition;
 		/// <summary>
 		/// 服务条件
 		/// </summary>

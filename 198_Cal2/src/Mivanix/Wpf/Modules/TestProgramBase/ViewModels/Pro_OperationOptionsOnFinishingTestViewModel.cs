@@ -243,7 +243,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             else if (coType == CertificateOperationType.Export)
             {
                 CertificateFileHelper fileHelper = new CertificateFileHelper();
-                fileHelper.ExportCertificate(new ObservableCollection<Certificate>(certificates));
+                fileHelper.ExportCertificate(new ObservableCollection<Certificate>(certificates), ExcelOperationType.Export);
             }
         }
         
@@ -255,7 +255,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (SelectedUUTPanel == null)
                 return;
             Certificate certificate = CertificateFileHelper.CreateCertificate(SelectedUUTPanel.CalRecord);
-            CertificatePreviewHelper.PreviewCert(certificate);
+            CertificatePreviewHelper.PreviewCert(certificate, true, true);
         }
 
         private void PreviewRecord()

@@ -1,3 +1,4 @@
+using Cal2.Core;
 using Cal2.Core.Interfaces;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;

@@ -3153,7 +3153,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels.Electrical
             var dmmProfile = dmmInfo.DUTProfile as DigitalMultimeterCalibrationProfile;
             if (dmmProfile != null && dmmProfile?.Model?.DisplayBits != null)
             {
-                displayDigits = dmmProfile.Model.DisplayBits.Value + 3;
+                displayDigits = dmmProfile.Model.DisplayBits + 3;
             }
             var autoCamera = new AutoReaderDutInfo
             {
