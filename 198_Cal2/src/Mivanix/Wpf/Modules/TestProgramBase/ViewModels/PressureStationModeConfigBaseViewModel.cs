@@ -194,7 +194,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 // This is read again on each get, so the value follows the current installer
                 // profile rather than one taken when the view model was created.
-                return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.XCAL;
+                return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.XCal;
             }
         }
         public bool EnabledAutoUploadCalDataVisibility
