@@ -1739,7 +1739,7 @@ namespace Cal2.Wpf.Modules.PressureSensorTestProgram.ViewModels
                 IsTestProgramEntry = true,
                 IsEnableEditUUTType = false
             };
-            bool? result = base.MyCalAppServices.ModuleManager.ShowView(this._uiVisualizer, "EditUUTView", ac, this.View, base.MyWindow);
+            bool? result = ModuleManager.Instance.ShowView(this._uiVisualizer, "EditUUTView", ac, this.View, base.MyWindow);
             if (result == true)
             {
                 //判断resolution是否为空。如果为空则直接提示用户
