@@ -9,6 +9,9 @@ namespace Cal2.Device.Base.InstrumentRecognizer
         VentValve = 3,
         PressureSwitchValve = 4,
         Tapper = 5,
+        ExternalScannerEnabled = 6,
+        VentJunctionBoardV2 = 7,
+        PowerSupply = 8,
         /// <summary>Same as <see cref="Unkonwn"/>.</summary>
         Unkonw = Unkonwn,
     }

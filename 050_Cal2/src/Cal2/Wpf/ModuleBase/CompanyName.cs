@@ -82,6 +82,16 @@ namespace Cal2.Wpf.ModuleBase
         Company123 = 4100,
         /// <summary>A company the certificates-to-upload list names (its business type column); the next value in the steps of 100.</summary>
         AlbeRa = 4200,
+        /// <summary>A company the test-program base (198) names; the next value in the steps of 100.</summary>
+        Mivanix = 4300,
+        /// <summary>A company the test-program base (198) names; the next value in the steps of 100.</summary>
+        CON = 4400,
+        /// <summary>A company the test-program base (198) names; the next value in the steps of 100.</summary>
+        mimenex = 4500,
+        /// <summary>A company the test-program base (198) names; the next value in the steps of 100.</summary>
+        信久 = 4600,
+        /// <summary>A company the test-program base (198) names; the next value in the steps of 100.</summary>
+        Default = 4700,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,

@@ -100,6 +100,15 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>The runtime edition, whose user groups get a reduced permission tree (177); the next free value.</summary>
         [EnumMember]
         RunTime = 125,
+        /// <summary>An edition the test-program base (198) names; the next free value.</summary>
+        [EnumMember]
+        ConST = 126,
+        /// <summary>An edition the test-program base (198) names; the next free value.</summary>
+        [EnumMember]
+        Custom = 127,
+        /// <summary>An edition the test-program base (198) names; the next free value.</summary>
+        [EnumMember]
+        ACal3 = 128,
     }
 
     /// <summary>

@@ -48,7 +48,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             // electric-contact gauges, and never for the CALTorroLin company build.
             if (StationSetting != null && ACalProductInfo.Company != (int)ProductCompanyType.CALTorroLin)
             {
-                if (TestConfiguration.UUTType.UUTTypeID == (int)PressureUUTTypeEnum.PressureGauge || TestConfiguration.UUTType.UUTTypeID == (int)PressureUUTTypeEnum.ElectricContactGauge)
+                if (TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                 {
                     if (StationSetting.GlobalConfigBusinessType)
                     {
@@ -714,8 +714,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (uniqueFieldSampleNameList != null && uniqueFieldSampleNameList.Count > 0)
             {
                 isCheckFail = true;
-                var message = string.Join(Environment.NewLine, uniqueFieldSampleNameList);
-                ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_CONFIG_STATION_UUT_UNIQUENESS_CHECK_FAIL") + Environment.NewLine + message);
+                var message = string.Join(System.Environment.NewLine, uniqueFieldSampleNameList);
+                ACalMessageBox.ShowWarning(LanguageHelper.Instance.GetString("LANG_MESSAGE_WARNING"), LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_CONFIG_STATION_UUT_UNIQUENESS_CHECK_FAIL") + System.Environment.NewLine + message);
             }
 
             return isCheckFail;
