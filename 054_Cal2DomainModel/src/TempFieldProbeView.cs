@@ -3,7 +3,9 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Cal2.Core.Interfaces;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
+using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Configuration;
@@ -219,6 +221,49 @@ namespace Cal2.DomainModel
 
         #endregion 属性
 
+        public TempFieldProbeView()
+        {
+        }
+
+        /// <summary>
+        /// A probe made from a registered lab device, placed on a channel of a box: the device's ID
+        /// and system device type and, from its probe technical indicator, the correction value,
+        /// the unit, the sub-type (-9999 for a humidity probe) and the wire type (an RTD probe's
+        /// own, two-wire for the others, as the virtual probes are stored).
+        /// </summary>
+        public TempFieldProbeView(LabDevice labDevice, string channelInfo, string supportBoxID)
+        {
+            ID = labDevice.DeviceID;
+            SystemDeviceTypeID = labDevice.SystemDeviceID;
+            ChannelInfo = channelInfo;
+            SupportBoxID = supportBoxID;
+            ProbeTechnicalIndicatorBase ti = labDevice.TechnicalIndicatorManager.GetTempFieldProbeIndicator();
+            if (ti == null)
+            {
+                return;
+            }
+            CorrectionValue = ti.CorrectionValue;
+            if (ti is WiredHumidityProbeTechnicalIndicator)
+            {
+                Unit = "%RH";
+                SubTypeID = -9999;
+                return;
+            }
+            SensorProbeTechnicalIndicator sensor = ti as SensorProbeTechnicalIndicator;
+            if (sensor != null)
+            {
+                if (sensor.Range != null)
+                {
+                    Unit = sensor.Range.Unit.Display;
+                }
+                if (sensor.GraduationType != null)
+                {
+                    SubTypeID = sensor.GraduationType.UUTTypeID;
+                }
+            }
+            WiredRTDProbeTechnicalIndicator rtd = ti as WiredRTDProbeTechnicalIndicator;
+            WireType = rtd != null ? rtd.WireType.Value : 2;
+        }
 
         public virtual TempFieldProbeView Copy()
         {

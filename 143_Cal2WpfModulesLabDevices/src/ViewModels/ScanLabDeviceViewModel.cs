@@ -1169,7 +1169,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                         }
                         else if (device.CommConfig.CommunicationMode == CommunicationMode.GPIB)
                         {
-                            using (var gpibClient = new GPIBClient(device.CommConfig.GPIBAddress))
+                            using (var gpibClient = new GPIBClient(new GPIBCommSettings(device.CommConfig.GPIBAddress)))
                             {
                                 // Sends the SCPI identification query terminated by a newline.
                                 var scpi = new iSCPICommand(new[] { '\n' }, Encoding.UTF8, "*IDN?");
@@ -1264,7 +1264,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                             // hex; a failed parse gives 0.
                             uint.TryParse(node.Attributes["Vid"].Value.Substring(2).ToUpper(), System.Globalization.NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out vid);
                             uint.TryParse(node.Attributes["Pid"].Value.Substring(2).ToUpper(), System.Globalization.NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out pid);
-                            USBVidPid vidpid = new USBVidPid(vid, pid);
+                            USBVidPid vidpid = new USBVidPid((ushort)vid, (ushort)pid);
                             // Duplicate Vid/Pid pairs in the file are added only once.
                             if (!vidPids.Any(vp => vp.VID == vidpid.VID && vp.PID == vidpid.PID))
                             {
@@ -1282,7 +1282,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
                         {
                             uint.TryParse(node.Attributes["Vid"].Value.Substring(2).ToUpper(), System.Globalization.NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out vid);
                             uint.TryParse(node.Attributes["Pid"].Value.Substring(2).ToUpper(), System.Globalization.NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out pid);
-                            USBVidPid vidpid = new USBVidPid(vid, pid);
+                            USBVidPid vidpid = new USBVidPid((ushort)vid, (ushort)pid);
                             if (!vidPids.Any(vp => vp.VID == vidpid.VID && vp.PID == vidpid.PID))
                             {
                                 vidPids.Add(vidpid);

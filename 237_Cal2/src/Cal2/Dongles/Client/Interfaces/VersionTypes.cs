@@ -97,6 +97,9 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>An edition the API service (090) names (a lab edition); the next free value.</summary>
         [EnumMember]
         AMeterLab = 124,
+        /// <summary>An edition the lab devices module (143) names (the installs that query the lab platform); the next free value.</summary>
+        [EnumMember]
+        V4 = 125,
     }
 
     /// <summary>
