@@ -12,6 +12,7 @@ using Cal2.Windows.Mvvm;
 using System;
 using System.Linq;
 using Cal2.DataAccess.Config;
+using ManageStandardViewModel = Cal2.Wpf.Modules.DataCenter.Controls.ManageStandardViewModel;
 
 namespace Cal2.Wpf.Modules.DataProgramBase.DataStruct
 {
