@@ -152,6 +152,8 @@ namespace System.Windows
 
 namespace System.Windows.Controls
 {
+    public class MenuItem { }
+    public class ContextMenu { }
     public class RowDefinition { }
     public class WebBrowser { }
     public class RadioButton { }
