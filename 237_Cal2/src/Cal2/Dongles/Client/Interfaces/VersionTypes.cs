@@ -97,9 +97,12 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>An edition the API service (090) names (a lab edition); the next free value.</summary>
         [EnumMember]
         AMeterLab = 124,
+        /// <summary>The runtime edition, whose user groups get a reduced permission tree (177); the next free value.</summary>
+        [EnumMember]
+        RunTime = 125,
         /// <summary>An edition the lab devices module (143) names (the installs that query the lab platform); the next free value.</summary>
         [EnumMember]
-        V4 = 125,
+        V4 = 126,
     }
 
     /// <summary>
