@@ -109,6 +109,9 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>An edition the test-program base (198) names; the next free value.</summary>
         [EnumMember]
         ACal3 = 128,
+        /// <summary>An edition the lab devices module (143) names (the installs that query the lab platform); the next free value.</summary>
+        [EnumMember]
+        V4 = 129,
     }
 
     /// <summary>
