@@ -22,5 +22,9 @@ namespace Cal2.DomainModel
         RDDigit = RDG_DGT,
         /// <summary>Same as <see cref="RDG_DGT"/>.</summary>
         TYPE1 = RDG_DGT,
+        /// <summary>Specified accuracy, which the UUT module (130) offers for a multimeter model; the next free value.</summary>
+        Specification = 2,
+        /// <summary>Typical accuracy, which the UUT module (130) offers for a multimeter model; the next free value.</summary>
+        Typicaly = 3,
     }
 }

@@ -88,6 +88,13 @@ namespace Cal2.DomainModel
         {
             get { return SensorLinearType._NonFixedPointNonlinear; }
         }
+        /// <summary>
+        /// No linearity chosen: the default value, ID 0, which equals none of the three types.
+        /// </summary>
+        public static SensorLinearType Unknow
+        {
+            get { return default(SensorLinearType); }
+        }
         #endregion
 
         private SensorLinearType(byte id, string typeName, string desc)

@@ -50,6 +50,13 @@ namespace Cal2.DomainModel
         {
             get { return _LeastSquareLine; }
         }
+        /// <summary>
+        /// No work line chosen: the default value, ID 0, which equals neither line.
+        /// </summary>
+        public static SensorWorkLine Unknow
+        {
+            get { return default(SensorWorkLine); }
+        }
 
         private SensorWorkLine(byte id, string typeName,string desc)
         {

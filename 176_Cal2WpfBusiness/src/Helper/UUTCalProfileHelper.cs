@@ -47,7 +47,7 @@ namespace Cal2.Wpf.Business.Helper
         /// Same as the full constructor with isAutoSetPoints false, so an earlier profile's cycle
         /// count is carried over instead of recalculating points.
         /// </summary>
-        public UUTCalProfileHelper(UUT uut, CalibrationProfileBase profile, bool isShowProfileWindow, bool isCanSave, Window parentWindow, string title = "")
+        public UUTCalProfileHelper(UUT uut, CalibrationProfileBase profile, bool isShowProfileWindow = false, bool isCanSave = true, Window parentWindow = null, string title = "")
             : this(uut, profile, isShowProfileWindow, false, isCanSave, parentWindow, title)
         {
 
@@ -82,7 +82,7 @@ namespace Cal2.Wpf.Business.Helper
 
             // The type is resolved by its full name inside the UUT module assembly; a name with no
             // match returns null from CreateInstance.
-            CalibrationProfileBaseViewModel ppVM = Assembly.Load("Cal2.Wpf.Modules.UUT").CreateInstance(key, false, BindingFlags.Default, null, parameters, null, null) as CalibrationProfileBaseViewModel;
+            CalibrationProfileBaseViewModel ppVM = Assembly.Load("Cal2").CreateInstance(key, false, BindingFlags.Default, null, parameters, null, null) as CalibrationProfileBaseViewModel;
 
             // Automatic mode rebuilds the points from scratch: point mode first, then positive and
             // negative point counts, then a reset of every point's shown value. Profile is taken

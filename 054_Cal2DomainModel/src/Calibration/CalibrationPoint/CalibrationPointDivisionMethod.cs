@@ -106,6 +106,14 @@ namespace Cal2.DomainModel.Calibration.CalibrationPoint
             get { return _Symmetric; }
         }
 
+        /// <summary>
+        /// No method chosen: the default value, ID 0, which equals none of the three methods.
+        /// </summary>
+        public static CalibrationPointDivisionMethod Empty
+        {
+            get { return default(CalibrationPointDivisionMethod); }
+        }
+
         public int ID
         {
             get

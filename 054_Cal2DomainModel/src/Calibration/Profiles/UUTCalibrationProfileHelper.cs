@@ -54,7 +54,7 @@ namespace Cal2.DomainModel.Calibration.Profiles
             // Argument order must match a constructor taking (UUT, profile, bool) on every view
             // model type named in GetViewModelKey, or CreateInstance throws.
             object[] Paras ={ uut, tmp, isCanSave };
-           var listAssemblies = System.Reflection.Assembly.Load("Cal2.Wpf.Modules.UUT");
+           var listAssemblies = System.Reflection.Assembly.Load("Cal2");
             // The type is created by its full name from the UUT module assembly and used through
             // dynamic, so every member called below is bound at run time; a missing member throws
             // only when that line runs. Passing false makes the name match case sensitive.

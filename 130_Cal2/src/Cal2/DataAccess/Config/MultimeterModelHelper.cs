@@ -51,8 +51,8 @@ namespace Cal2.DataAccess.Config
             }
             else
             {
-                var factoryModelVersionStr = Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.FACTORY_MULTIMETERMODEL_VERSION_PATH, "Version", "ModelVersion");
-                var userModelVersionStr = Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.USER_MULTIMETERMODEL_VERSION_PATH, "Version", "ModelVersion");
+                var factoryModelVersionStr = Cal2.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.FACTORY_MULTIMETERMODEL_VERSION_PATH, "Version", "ModelVersion");
+                var userModelVersionStr = Cal2.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.USER_MULTIMETERMODEL_VERSION_PATH, "Version", "ModelVersion");
 
                 // 如果工厂数据库MultimeterModelVersion.ini文件 与 用户数据库MultimeterModelVersion.ini文件，统一获取版本号失败， 则需复制文件 2017/08/24
                 System.Version factoryModelVersion;
@@ -103,7 +103,7 @@ namespace Cal2.DataAccess.Config
         public static ObservableCollection<UUTView> GetMultimeterModels(int uutTypeId, bool isRefresh = false)
         {
             // Read on every call, but only used when the cache is rebuilt.
-            var isShowSystemModel = Util.INIFile.ReadINIValue(StationConfigFilePath, "Common", "IsShowSystemModel");
+            var isShowSystemModel = Cal2.Util.INIFile.ReadINIValue(StationConfigFilePath, "Common", "IsShowSystemModel");
 
             if (isRefresh)
             {

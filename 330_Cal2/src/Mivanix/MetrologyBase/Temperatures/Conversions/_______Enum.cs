@@ -63,6 +63,30 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         Hr25_25_Ohms = None,
         /// <summary>Same as <see cref="None"/>.</summary>
         Undefined = None,
+        /// <summary>A probe type the UUT module (130) offers for the high range; the next free value.</summary>
+        HRT_259 = 6,
+        /// <summary>A probe type the UUT module (130) offers for the high range; the next free value.</summary>
+        HRT_420 = 7,
+        /// <summary>A probe type the UUT module (130) offers for the high range; the next free value.</summary>
+        HRT_804_15 = 8,
+        /// <summary>A probe type the UUT module (130) offers for the high range; the next free value.</summary>
+        HRT_419_527_15 = 9,
+        /// <summary>A probe type the UUT module (130) offers for the high range; the next free value.</summary>
+        HRIPI_419_527_15 = 10,
+        /// <summary>A probe type the UUT module (130) offers for the high range; the next free value.</summary>
+        HRT_230_00 = 11,
+        /// <summary>A probe type the UUT module (130) offers for the high range; the next free value.</summary>
+        HRBlack = 12,
+        /// <summary>A probe type the UUT module (130) offers for the high range; the next free value.</summary>
+        HRCrimson = 13,
+        /// <summary>A probe type the UUT module (130) offers for the high range; the next free value.</summary>
+        HRGrey = 14,
+        /// <summary>A probe type the UUT module (130) offers for the high range; the next free value.</summary>
+        HRPink = 15,
+        /// <summary>A probe type the UUT module (130) offers for the high range; the next free value.</summary>
+        HRPurple = 16,
+        /// <summary>A probe type the UUT module (130) offers for the high range; the next free value.</summary>
+        HRRed = 17,
     }
 
     /// <summary>
@@ -103,5 +127,17 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         Custom = 2,
         /// <summary>Same as <see cref="None"/>.</summary>
         Undefined = None,
+        /// <summary>A probe type the UUT module (130) offers for the low range; the next free value.</summary>
+        HRO__5_85_1_1_0925 = 3,
+        /// <summary>A probe type the UUT module (130) offers for the low range; the next free value.</summary>
+        PRT_25 = 4,
+        /// <summary>A probe type the UUT module (130) offers for the low range; the next free value.</summary>
+        PRT_100 = 5,
+        /// <summary>A probe type the UUT module (130) offers for the low range; the next free value.</summary>
+        LR659_4Probe = 6,
+        /// <summary>A probe type the UUT module (130) offers for the low range; the next free value.</summary>
+        LR659KProbe = 7,
+        /// <summary>A probe type the UUT module (130) offers for the low range; the next free value.</summary>
+        STP100_420 = 8,
     }
 }

@@ -758,15 +758,15 @@ namespace Cal2.Wpf.Modules.UUT.Utils
 
             NPOIValue dutTypeKeyRangeStart = default(NPOIValue);
             NPOIValue dutTypeKeyRangeEnd = default(NPOIValue);
-            if (!NPOIValue.TryParseCellRange(dutTypeKeyRange.Value, ref dutTypeKeyRangeStart, ref dutTypeKeyRangeEnd))
+            if (!NPOIValue.TryParseCellRange(dutTypeKeyRange.Value, out dutTypeKeyRangeStart, out dutTypeKeyRangeEnd))
                 return dutConfigInfos;
             NPOIValue dutTypeValueRangeStart = default(NPOIValue);
             NPOIValue dutTypeValueRangeEnd = default(NPOIValue);
-            if (!NPOIValue.TryParseCellRange(dutTypeValueRange.Value, ref dutTypeValueRangeStart, ref dutTypeValueRangeEnd))
+            if (!NPOIValue.TryParseCellRange(dutTypeValueRange.Value, out dutTypeValueRangeStart, out dutTypeValueRangeEnd))
                 return dutConfigInfos;
             NPOIValue dutKeyRangeStart = default(NPOIValue);
             NPOIValue dutKeyRangeEnd = default(NPOIValue);
-            if (!NPOIValue.TryParseCellRange(dutKeyRange.Value, ref dutKeyRangeStart, ref dutKeyRangeEnd))
+            if (!NPOIValue.TryParseCellRange(dutKeyRange.Value, out dutKeyRangeStart, out dutKeyRangeEnd))
                 return dutConfigInfos;
 
             List<DutFieldConfig> dutTypeConfigs = new List<DutFieldConfig>();
@@ -850,7 +850,7 @@ namespace Cal2.Wpf.Modules.UUT.Utils
                 if (dutValueRangeConfig == null) continue;
                 NPOIValue dutValueRangeStart = default(NPOIValue);
                 NPOIValue dutValueRangeEnd = default(NPOIValue);
-                if (!NPOIValue.TryParseCellRange(dutValueRangeConfig.Value, ref dutValueRangeStart, ref dutValueRangeEnd))
+                if (!NPOIValue.TryParseCellRange(dutValueRangeConfig.Value, out dutValueRangeStart, out dutValueRangeEnd))
                     continue;
 
                 // The whole field-name block is shifted by the distance from the DUTKEY_RANGE
@@ -911,7 +911,7 @@ namespace Cal2.Wpf.Modules.UUT.Utils
 
                 string firstValueAddress = conf.DutTypeConfigs.FirstOrDefault(c => c.FieldKey.DutKey == KEY_FIRSTADDRESS).Value;
                 NPOIValue firstCellAddress = default(NPOIValue);
-                if (!NPOIValue.TryParseCellReference(firstValueAddress, null, ref firstCellAddress)) continue;
+                if (!NPOIValue.TryParseCellReference(firstValueAddress, null, out firstCellAddress)) continue;
 
                 string rowOffsetStr = conf.DutTypeConfigs.FirstOrDefault(c => c.FieldKey.DutKey == KEY_ROWOFFSET).Value;
                 int rowOffset;

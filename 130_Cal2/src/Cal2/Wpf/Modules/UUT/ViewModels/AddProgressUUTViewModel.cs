@@ -519,7 +519,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 			ObservableCollection<string> installMode = new ObservableCollection<string>();
 			ObservableCollection<string> installLocation = new ObservableCollection<string>();
 			ObservableCollection<string> manufacturer = new ObservableCollection<string>();
-			UUTDAO.GetUUTInstallModeAndManufacturerNameList(ref installMode, ref installLocation, ref manufacturer);
+			UUTDAO.GetUUTInstallModeAndManufacturerNameList(out installMode, out installLocation, out manufacturer);
 			UUTInstallModeList = installMode;
 			UUTManufacturerNameList = manufacturer;
 			UUTInstallLocationList = installLocation;
@@ -924,8 +924,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 																			  today,
 																			  true,
 																			  today == null,
-																			  isShowWindow: true,
-																			  thisWindow: MyViewWindow);
+																			  isCanSave: true,
+																			  parentWindow: MyViewWindow);
 
 					// GetBuffer returns the stream's whole internal buffer, which can be longer
 					// than the serialized data.
@@ -1685,7 +1685,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 				// Draft entries are excluded from the database uniqueness check.
 				if (item.IsTemporaryUUT) continue;//草稿跳过唯一性检查
 				ObservableCollection<string> nonUnique = new ObservableCollection<string>();
-				bool unique = UUTDAO.IsUniqueCheck(item, ref nonUnique);
+				bool unique = UUTDAO.IsUniqueCheck(item, out nonUnique);
 				if (!unique)
 				{
 					if (nonUnique.Count > 0)
@@ -1712,7 +1712,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 			bool flag = true;
 			string msg = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TESTDATAUNIQUEINVALIDINFO") + "\r\n";
 			ObservableCollection<string> nonUnique = new ObservableCollection<string>();
-			bool unique = UUTDAO.IsUniqueList(this.UUTList, ref nonUnique);
+			bool unique = UUTDAO.IsUniqueList(this.UUTList, out nonUnique);
 			if (!unique)
 			{
 				if (nonUnique.Count > 0)
@@ -1780,8 +1780,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 																			  null,
 																			  false,
 																			  true,
-																			  isShowWindow: true,
-																			  thisWindow: MyViewWindow);
+																			  isCanSave: true,
+																			  parentWindow: MyViewWindow);
 
 					u.CalProfileData = SerializerFactory.BinarySerialize(vm.Profile).GetBuffer();
 				}
@@ -1844,8 +1844,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 																			  today,
 																			  false,
 																			  true,
-																			  isShowWindow: true,
-																			  thisWindow: MyViewWindow);
+																			  isCanSave: true,
+																			  parentWindow: MyViewWindow);
 					u.CalProfileData = SerializerFactory.BinarySerialize(vm.Profile).GetBuffer();
 				}
 			}

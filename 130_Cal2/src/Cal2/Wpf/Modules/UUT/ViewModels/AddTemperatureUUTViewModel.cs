@@ -381,7 +381,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
         {
             get
             {
-                return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.ACalVersionX;
+                return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.XCal;
             }
         }
 

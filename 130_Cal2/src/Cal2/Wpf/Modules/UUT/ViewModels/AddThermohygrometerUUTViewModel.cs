@@ -162,7 +162,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             {                 
                 // True only for the WixCal software version of the current installer profile. The
                 // value is read fresh on every access and raises no change notification.
-                return Wpf.ModuleBase.Installer.ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.WixCal;
+                return Wpf.ModuleBase.Installer.ACalInstallerProfile.Current.InstallerParameter.SoftVersion == WelteNixwareVersion.XCal;
             }
         }
 

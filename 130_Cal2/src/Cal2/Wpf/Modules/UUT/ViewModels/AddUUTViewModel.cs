@@ -119,7 +119,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 		}
 
 		public bool IsXCal {
-			get { return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Dongles.Client.Interfaces.WelteNixwareVersion.X; }
+			get { return ACalInstallerProfile.Current.InstallerParameter.SoftVersion == Dongles.Client.Interfaces.WelteNixwareVersion.XCal; }
 		}
 
 		private ObservableCollection<UUT> _UUTList;
@@ -921,7 +921,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 			ObservableCollection<string> installModeList = new ObservableCollection<string>( );
 			ObservableCollection<string> installLocationList = new ObservableCollection<string>( );
 			ObservableCollection<string> manufacturerNameList = new ObservableCollection<string>();
-			UUTDAO.GetUUTInstallModeAndManufacturerNameList(ref installModeList, ref installLocationList, ref manufacturerNameList);
+			UUTDAO.GetUUTInstallModeAndManufacturerNameList(out installModeList, out installLocationList, out manufacturerNameList);
 
 			UUTInstallModeList = installModeList;
 			UUTManufacturerNameList = manufacturerNameList;
@@ -1542,7 +1542,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 
 					// A missing history profile forces a fresh profile; the result is stored back
 					// serialized on the row.
-					UUTCalProfileHelper profileHelper = new UUTCalProfileHelper(uut, isLoadHistory: profile, windowShow: false, forceShow: (profile == null), isFirst: true, window: MyViewWindow);
+					UUTCalProfileHelper profileHelper = new UUTCalProfileHelper(uut, profile: profile, isShowProfileWindow: false, isAutoSetPoints: (profile == null), isCanSave: true, parentWindow: MyViewWindow);
 					// GetBuffer returns the stream's whole internal buffer, which can be longer
 					// than the written data.
 					uut.CalProfileData = SerializerFactory.BinarySerialize(profileHelper.Profile).GetBuffer();
@@ -1592,7 +1592,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 					if (uut.CalProfileData != null && uut.CalProfileData.Length > 0) {
 						profile = SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData) as CalibrationProfileBase;
 					}
-					UUTCalProfileHelper profileHelper = new UUTCalProfileHelper(uut, isLoadHistory: profile, windowShow: true, forceShow: (profile == null), isFirst: true, window: MyViewWindow);
+					UUTCalProfileHelper profileHelper = new UUTCalProfileHelper(uut, profile: profile, isShowProfileWindow: true, isAutoSetPoints: (profile == null), isCanSave: true, parentWindow: MyViewWindow);
 					uut.CalProfileData = SerializerFactory.BinarySerialize(profileHelper.Profile).GetBuffer();
 				}
 			}
@@ -2364,7 +2364,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 					continue;
 
 				ObservableCollection<string> errorUUTType = new ObservableCollection<string>();
-				bool result = UUTDAO.IsUniqueCheck(uut, ref errorUUTType);
+				bool result = UUTDAO.IsUniqueCheck(uut, out errorUUTType);
 				if (!result) {
 					if (errorUUTType.Count > 0) {
 						foreach (string str in errorUUTType) {
@@ -2433,7 +2433,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 			string validString = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TESTDATAUNIQUEINVALIDINFO") + "\r\n";
 
 			ObservableCollection<string> errorUUTType = new ObservableCollection<string>();
-			bool result = UUTDAO.IsUniqueList(UUTList, ref errorUUTType);
+			bool result = UUTDAO.IsUniqueList(UUTList, out errorUUTType);
 			if (!result) {
 				if (errorUUTType.Count > 0) {
 					foreach (string str in errorUUTType) {

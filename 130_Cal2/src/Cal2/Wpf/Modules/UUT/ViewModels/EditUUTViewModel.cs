@@ -883,7 +883,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             if (UUTNameList == null)
             {
                 UUTNameList = UUTDAO.GetUUTNameList(UUT.UUTTypeID.Value);
-                UUTDAO.GetUUTInstallModeAndManufacturerNameList(ref installModeList, ref installLocationList, ref manufacturerNameList);
+                UUTDAO.GetUUTInstallModeAndManufacturerNameList(out installModeList, out installLocationList, out manufacturerNameList);
                 UUTInstallModeList = installModeList;
                 UUTManufacturerNameList = manufacturerNameList;
                 UUTInstallLocationList = installLocationList;
@@ -1172,7 +1172,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
         protected virtual bool CheckUnique()
         {
             ObservableCollection<string> messages = new ObservableCollection<string>();
-            bool isUnique = UUTDAO.IsUniqueCheck(UUT, ref messages);
+            bool isUnique = UUTDAO.IsUniqueCheck(UUT, out messages);
             if (isUnique) return true;
 
             string info = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TESTDATAUNIQUEINVALIDINFO") + "\r\n";

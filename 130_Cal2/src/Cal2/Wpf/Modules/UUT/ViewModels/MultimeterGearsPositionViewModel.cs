@@ -48,7 +48,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 GearProfiles.Add(model);
             }
 
-            if (multimeterCategory == MultimeterCategory.Automatic)
+            if (multimeterCategory == MultimeterCategory.Auto)
             {
                 this.StartGearImagePath = Cal2FileSystem.Instance.AutoStartGearImagePath;
                 this.EndGearImagePath = Cal2FileSystem.Instance.AutoEndGearImagePath;

@@ -199,7 +199,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             // Any value other than "0", including a missing key, shows system models.
             IsShowSystemModel = INIFile.ReadINIValue(StationConfigFilePath, "Common", "IsShowSystemModel") == "0" ? false : true;
 
-            DisplayBitsTypes = new ObservableCollection<DisplayBitsType>() { DisplayBitsType.NA, DisplayBitsType.Bits2, DisplayBitsType.Bits3, DisplayBitsType.Bits4, DisplayBitsType.Bits5, DisplayBitsType.Bits6 };
+            DisplayBitsTypes = new ObservableCollection<DisplayBitsType>() { DisplayBitsType.Unkown, DisplayBitsType.ThreePointFiveBits, DisplayBitsType.FourPointFiveBits, DisplayBitsType.FivePointFiveBits, DisplayBitsType.SixPointFiveBits, DisplayBitsType.SevenPointFiveBits };
 
             // Search fields are cleared before the first load so it starts with no filter.
             ResetSearch();
@@ -769,7 +769,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             // Clearing the fields and setting DisplayBitsType to NA leaves no search filter.
             UUTSearchViewModel.Manufacturer = UUTSearchViewModel.Model = UUTSearchViewModel.Name = string.Empty;
             UUTSearchViewModel.UUTTypeSelectedItem = null;
-            UUTSearchViewModel.DisplayBitsType = DisplayBitsType.NA;
+            UUTSearchViewModel.DisplayBitsType = DisplayBitsType.Unkown;
         }
 
         private bool _IsShowSearch;

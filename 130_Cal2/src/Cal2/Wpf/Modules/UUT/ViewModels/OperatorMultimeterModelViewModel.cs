@@ -63,14 +63,14 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
         private double _PointValue;
         private bool _IsShowFrequence;
         private bool _IsShowTestItem;
-        private MultimeterCategory _SelectedCategory = MultimeterCategory.DMM;
+        private MultimeterCategory _SelectedCategory = MultimeterCategory.Auto;
         private MultimeterAccuracyType _SelectedAccuracyType = MultimeterAccuracyType.Specification;
         /// <summary>
         /// These are the only accuracy types the user can pick. Every range is kept on the selected
         /// one.
         /// </summary>
         private ObservableCollection<MultimeterAccuracyType> _MultimeterAccuracyTypes = new ObservableCollection<MultimeterAccuracyType>() { MultimeterAccuracyType.Typicaly, MultimeterAccuracyType.Specification };
-        private DisplayBitsType _SelectedDisplayBits = DisplayBitsType.Three_Half;
+        private DisplayBitsType _SelectedDisplayBits = DisplayBitsType.ThreePointFiveBits;
         private ObservableCollection<MultimeterPortModel> _Ports;
         private ObservableCollection<CommunicableModelInfo> _CommunicableModels;
         private CommunicableModelInfo _SelectedCommunicableModel;
@@ -870,14 +870,14 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 
             switch (SelectedDisplayBits)
             {
-                case DisplayBitsType.Three_Half:
-                case DisplayBitsType.Four_Half:
+                case DisplayBitsType.ThreePointFiveBits:
+                case DisplayBitsType.FourPointFiveBits:
                     if (gearRange.IsDCTestItem) gearRange.Points.Add(-gearRange.Range.Value + addition);
                     gearRange.Points.Add(gearRange.Range.Value - addition);
                     break;
-                case DisplayBitsType.Five_Half:
-                case DisplayBitsType.Six_Half:
-                case DisplayBitsType.Seven_Half:
+                case DisplayBitsType.FivePointFiveBits:
+                case DisplayBitsType.SixPointFiveBits:
+                case DisplayBitsType.SevenPointFiveBits:
                     if (gearRange.IsDCTestItem) gearRange.Points.Add(-gearRange.Range.Value);
                     gearRange.Points.Add(gearRange.Range.Value * 0.1);
                     gearRange.Points.Add(gearRange.Range.Value * 0.5);
@@ -947,7 +947,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                 MultimeterModel.CommunicableInterfaceType = UUTTypeID == 700020 ? ComunicationInterfaceType.Exist : ComunicationInterfaceType.None;
                 if (MultimeterModel.CommunicableInterfaceType == ComunicationInterfaceType.Exist)
                 {
-                    MultimeterModel.Category = MultimeterCategory.DMM;
+                    MultimeterModel.Category = MultimeterCategory.Auto;
                     MultimeterModel.CommunicableModel = SelectedCommunicableModel;
 
                 }
@@ -1084,11 +1084,11 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             // Unknown categories are stored as DMM.
             switch (category)
             {
-                case MultimeterCategory.DMM:
+                case MultimeterCategory.Auto:
                     return 70001010;
                 case MultimeterCategory.Manual:
                     return 70001020;
-                case MultimeterCategory.SCOPE:
+                case MultimeterCategory.FullAuto:
                     return 70001030;
                 default:
                     return 70001010;
@@ -1105,8 +1105,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             // This is the inverse of GetUUTSubTypeIDByCategory. Any ID it doesn't recognise maps
             // to DMM.
             if (uutTypeID == 70001020) return MultimeterCategory.Manual;
-            else if (uutTypeID == 70001030) return MultimeterCategory.SCOPE;
-            return MultimeterCategory.DMM;
+            else if (uutTypeID == 70001030) return MultimeterCategory.FullAuto;
+            return MultimeterCategory.Auto;
         }
         #endregion
     }

@@ -159,7 +159,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
         {
             UUTSearchViewModel.Manufacturer = UUTSearchViewModel.Model = UUTSearchViewModel.Name = String.Empty;
             UUTSearchViewModel.UUTTypeSelectedItem = null;
-            UUTSearchViewModel.DisplayBitsType = DomainModel.Multimeter.DisplayBitsType.None;
+            UUTSearchViewModel.DisplayBitsType = DomainModel.Multimeter.DisplayBitsType.Unkown;
         }
 
         private void MaskOperation(bool isMaskOrCancel)

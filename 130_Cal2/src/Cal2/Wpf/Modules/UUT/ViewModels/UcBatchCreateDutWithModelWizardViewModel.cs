@@ -654,7 +654,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                     if (dataColumnMappingInfos.TryGetValue(dataColumn, out dataColumnMappingInfo))
                     {
                         var targetControlColumnIndex = dataColumnMappingInfo.TargetControlColumnIndex;
-                        targetDataGridCell = dataGrid.GetCell(controlRowIndex, targetControlColumnIndex);
+                        targetDataGridCell = DataGridHelper.GetCell(dataGrid, controlRowIndex, targetControlColumnIndex);
                     }
                     // Read-only cells are skipped, but the column position still advances, so
                     // later values keep their place.
@@ -671,7 +671,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                             /* 源数据值 */
                             var sourcePropertyValue = dataRow[dataColumn];
                             /* 绑定通道的属性路径，属性路径支持点运算符 */
-                            modelObject.SetPropertyValue(binding.Path.Path, sourcePropertyValue);
+                            DotOperatorHelper.SetPropertyValue(modelObject, binding.Path.Path, sourcePropertyValue);
                             // Refresh the displayed text from the model after writing the value.
                             bindingExpression.UpdateTarget();
                         }
@@ -742,7 +742,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 
                 // The mapping is decided from the anchor row only and then reused for every pasted
                 // row.
-                var targetDataGridCell = targetDataGridControl.GetCell(targetDataGridControlRowIndex, targetDataGridControlColumnIndex);
+                var targetDataGridCell = DataGridHelper.GetCell(targetDataGridControl, targetDataGridControlRowIndex, targetDataGridControlColumnIndex);
                 if (targetDataGridCell == null)
                 {
                     relativeColIndex++;
@@ -781,7 +781,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
         {
             _IsUIChangeBatchEditValue = false;
 
-            var dutModelWizardSettingsText = Cal2FileSystem.Instance.MySettingsFile.ReadINIValue(SECTION_USERHABITS, KEY_DUTMODELWIZARDSETTINGS);
+            var dutModelWizardSettingsText = Cal2.Util.INIFile.ReadINIValue(Cal2FileSystem.Instance.MySettingsFile, SECTION_USERHABITS, KEY_DUTMODELWIZARDSETTINGS);
             if (string.IsNullOrEmpty(dutModelWizardSettingsText))
             {
                 // Suppress the setter side effects while loading. Otherwise assigning
@@ -841,7 +841,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             var dutModelWizardSettingValue = _DutModelWizardSettings.ToString(Formatting.None);
             // The JSON is written unindented because the whole document lives in a single INI
             // value.
-            Cal2FileSystem.Instance.MySettingsFile.WriteINIValue(SECTION_USERHABITS, KEY_DUTMODELWIZARDSETTINGS, dutModelWizardSettingValue);
+            Cal2.Util.INIFile.WriteINIValue(Cal2FileSystem.Instance.MySettingsFile, SECTION_USERHABITS, KEY_DUTMODELWIZARDSETTINGS, dutModelWizardSettingValue);
 
         }
         #endregion
@@ -1033,7 +1033,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             {
                 foreach (var dut in this.ResultDuts)
                 {
-                    dut.SetPropertyValue(propertyPath, propertyValue);
+                    DotOperatorHelper.SetPropertyValue(dut, propertyPath, propertyValue);
                 }
                 if (forceNotify)
                 {
@@ -1121,7 +1121,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                     {
                         var dut = this.ResultDuts[i];
                         var value = resultSerialNumbersStringFragments[i];
-                        dut.SetPropertyValue(fieldName, value);
+                        DotOperatorHelper.SetPropertyValue(dut, fieldName, value);
                     }
                 }
             }

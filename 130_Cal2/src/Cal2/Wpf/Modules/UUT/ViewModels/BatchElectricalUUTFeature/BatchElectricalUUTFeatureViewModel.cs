@@ -262,7 +262,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchElectricalUUTFeature
             ObservableCollection<string> locationList = new ObservableCollection<string>();
             ObservableCollection<string> manuList = new ObservableCollection<string>();
             //get the manufacturer and installation location data
-            UUTDAO.GetUUTInstallModeAndManufacturerNameList(ref modeList, ref locationList, ref manuList);
+            UUTDAO.GetUUTInstallModeAndManufacturerNameList(out modeList, out locationList, out manuList);
             //update the  install mode list
             UUTInstallModeList = modeList;
             //update the manufacturer list
@@ -613,7 +613,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchElectricalUUTFeature
             bool res = true;
             string warnning = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TESTDATAUNIQUEINVALIDINFO") + "\r\n";
             ObservableCollection<string> msgLst = new ObservableCollection<string>();
-            bool isUnique = Cal2.DataAccess.DataClass.UUTDAO.IsUniqueList(UUTList, ref msgLst);
+            bool isUnique = Cal2.DataAccess.DataClass.UUTDAO.IsUniqueList(UUTList, out msgLst);
             if (!isUnique)
             {
                 if (msgLst.Count > 0)
@@ -648,7 +648,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchElectricalUUTFeature
                     continue;
 
                 ObservableCollection<string> msgLst = new ObservableCollection<string>();
-                bool isUnique = Cal2.DataAccess.DataClass.UUTDAO.IsUniqueCheck(uut, ref msgLst);
+                bool isUnique = Cal2.DataAccess.DataClass.UUTDAO.IsUniqueCheck(uut, out msgLst);
                 if (!isUnique)
                 {
                     if (msgLst.Count > 0)

@@ -428,7 +428,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchNewProcessUUTFeature
             ObservableCollection<string> installLocation = new ObservableCollection<string>();
             ObservableCollection<string> manufacturer = new ObservableCollection<string>();
             // One call fills the three shared lists through ref arguments.
-            UUTDAO.GetUUTInstallModeAndManufacturerNameList(ref installMode, ref installLocation, ref manufacturer);
+            UUTDAO.GetUUTInstallModeAndManufacturerNameList(out installMode, out installLocation, out manufacturer);
 
             this.UUTInstallModeList =installMode;
             this.UUTManufacturerNameList = manufacturer;
@@ -933,7 +933,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchNewProcessUUTFeature
             ObservableCollection<string> errrorList = new ObservableCollection<string>();
             // Checks the rows against each other. Every duplicate found is listed under one header
             // in an info box.
-            bool isRepeated = !UUTDAO.IsUniqueList(UUTList, ref errrorList);
+            bool isRepeated = !UUTDAO.IsUniqueList(UUTList, out errrorList);
             if (isRepeated)
             {
                 if (errrorList.Count > 0)
@@ -972,7 +972,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchNewProcessUUTFeature
                 }
 
                 ObservableCollection<string> errorList = new ObservableCollection<string>();
-                bool isRepeated = !UUTDAO.IsUniqueCheck(uut, ref errorList);
+                bool isRepeated = !UUTDAO.IsUniqueCheck(uut, out errorList);
                 if (isRepeated)
                 {
                     if (errorList.Count > 0)

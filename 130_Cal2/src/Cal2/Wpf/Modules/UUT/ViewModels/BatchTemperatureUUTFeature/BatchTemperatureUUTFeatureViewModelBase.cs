@@ -435,7 +435,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
             ObservableCollection<string> UUTManufacturerNameList = new ObservableCollection<string>();
             // The DAO fills all three lists through ref parameters, so the locals must be created
             // before the call.
-            UUTDAO.GetUUTInstallModeAndManufacturerNameList(ref uutInstallMode, ref UUTInstallLocation, ref UUTManufacturerNameList);
+            UUTDAO.GetUUTInstallModeAndManufacturerNameList(out uutInstallMode, out UUTInstallLocation, out UUTManufacturerNameList);
             UUTInstallModeList = uutInstallMode;
             this.UUTManufacturerNameList = UUTManufacturerNameList;
             this.UUTInstallLocationList = UUTInstallLocation;
@@ -841,7 +841,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
             bool ret = true;
             string message = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TESTDATAUNIQUEINVALIDINFO") + "\r\n";
             ObservableCollection<string> invalidMessages = new ObservableCollection<string>();
-            bool isUnique = UUTDAO.IsUniqueList(UUTList, ref invalidMessages);
+            bool isUnique = UUTDAO.IsUniqueList(UUTList, out invalidMessages);
             if (!isUnique)
             {
                 if (invalidMessages.Count > 0)
@@ -868,7 +868,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
                 if (uut.IsTemporaryUUT) continue;
 
                 ObservableCollection<string> invalidMessage = new ObservableCollection<string>();
-                bool isUnique = UUTDAO.IsUniqueCheck(uut, ref invalidMessage);
+                bool isUnique = UUTDAO.IsUniqueCheck(uut, out invalidMessage);
                 if (!isUnique)
                 {
                     if (invalidMessage.Count > 0)

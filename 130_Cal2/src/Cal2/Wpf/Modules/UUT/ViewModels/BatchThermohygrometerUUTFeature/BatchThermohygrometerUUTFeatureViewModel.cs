@@ -204,7 +204,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchThermohygrometerUUTFeature
             var installLocationList = new ObservableCollection<string>();
             var manufactureNameList = new ObservableCollection<string>();
 
-            Cal2.DataAccess.DataClass.UUTDAO.GetUUTInstallModeAndManufacturerNameList(ref installModeList, ref installLocationList, ref manufactureNameList);
+            Cal2.DataAccess.DataClass.UUTDAO.GetUUTInstallModeAndManufacturerNameList(out installModeList, out installLocationList, out manufactureNameList);
             UUTInstallModeList = installModeList;
             UUTManufacturerNameList = manufactureNameList;
             UUTInstallLocationList = installLocationList;
@@ -554,7 +554,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchThermohygrometerUUTFeature
             string errorMessage = LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TESTDATAUNIQUEINVALIDINFO") + "\r\n";
 
             var sbFieldError = new ObservableCollection<string>();
-            bool isUnique = UUTDAO.IsUniqueList(this.UUTList, ref sbFieldError);
+            bool isUnique = UUTDAO.IsUniqueList(this.UUTList, out sbFieldError);
             if (!isUnique)
             {
                 if (sbFieldError.Count > 0)
@@ -580,7 +580,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchThermohygrometerUUTFeature
                 // data.
                 if (u.IsTemporaryUUT) continue;
                 var sbFieldError = new ObservableCollection<string>();
-                bool isUnique = UUTDAO.IsUniqueCheck(u, ref sbFieldError);
+                bool isUnique = UUTDAO.IsUniqueCheck(u, out sbFieldError);
                 if (!isUnique)
                 {
                     if (sbFieldError.Count > 0)

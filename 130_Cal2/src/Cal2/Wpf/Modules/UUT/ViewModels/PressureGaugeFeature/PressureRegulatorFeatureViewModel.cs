@@ -206,7 +206,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
 
                 // One call fills three lists through ref parameters; these three are not filtered
                 // by instrument type.
-                UUTDAO.GetUUTInstallModeAndManufacturerNameList(ref installMode, ref installLocation, ref manufacturer);
+                UUTDAO.GetUUTInstallModeAndManufacturerNameList(out installMode, out installLocation, out manufacturer);
                 UUTInstallModeList = installMode;
                 UUTManufacturerNameList = manufacturer;
                 UUTInstallLocationList = installLocation;

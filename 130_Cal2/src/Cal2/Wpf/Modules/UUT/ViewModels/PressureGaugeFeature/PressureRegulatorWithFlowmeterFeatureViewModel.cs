@@ -432,8 +432,8 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature
             if (UUTNameList == null)
             {
                 UUTNameList = UUTDAO.GetUUTNameList(UUT.UUTTypeID.Value);
-                UUTDAO.GetUUTInstallModeAndManufacturerNameList(ref UUTInstallModeList, ref UUTInstallLocationList,
-                                                               ref UUTManufacturerNameList);
+                UUTDAO.GetUUTInstallModeAndManufacturerNameList(out UUTInstallModeList, out UUTInstallLocationList,
+                                                               out UUTManufacturerNameList);
                 this.UUTInstallModeList = UUTInstallModeList;
                 this.UUTManufacturerNameList = UUTManufacturerNameList;
                 this.UUTInstallLocationList = UUTInstallLocationList;

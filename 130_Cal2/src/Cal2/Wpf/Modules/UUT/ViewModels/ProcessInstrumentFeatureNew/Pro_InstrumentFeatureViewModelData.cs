@@ -269,7 +269,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
                 // helper runs, so the new profile is built from the UUT fields alone.
                 DUTWindowVM.UUTProfile = null;
                 UUT.CalProfileData = null;
-                var profileHelper = new UUTCalProfileHelper(UUT, null, false, true, dialogOwner: null, selectedStandard: "");
+                var profileHelper = new UUTCalProfileHelper(UUT, null, false, true, parentWindow: null, title: "");
                 DUTWindowVM.UUTProfile = profileHelper.Profile;
             }
         }

@@ -183,7 +183,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // On a range spanning negative and positive, the negative side takes
             // NegativeSetPointNumber points and zero is shared, so with 6 points the positive side
             // gets 6 - 3 + 1 = 4.
-            if (range.RangeType == PressureRangeType.NegativeAndPositiveRange) profile.SetPointNumber = profile.SetPointNumber - (profile as PressureCalibrationProfile).NegativeSetPointNumber + 1;
+            if (range.RangeType == PressureRangeType.Compound) profile.SetPointNumber = profile.SetPointNumber - (profile as PressureCalibrationProfile).NegativeSetPointNumber + 1;
             
             #region 标准器配置
             var config = UUTProfileDAO.GetDefaultUUTProfile(UUT.CurrentUUTType);
@@ -225,7 +225,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // With no points, they are generated now; otherwise, with a single point, the confirm
             // button had no effect.
             if (Profile.Points == null || !(Profile.Points.Count > 0)) OnSetPointModeChanged(); //此分支用于解决：当校准点数为1时，点确定按钮无效的bug
-            IsNegRangeAndPosRangeExist = profile.Range.RangeType == PressureRangeType.NegativeAndPositiveRange;
+            IsNegRangeAndPosRangeExist = profile.Range.RangeType == PressureRangeType.Compound;
             // The tapped option is shown only when a configuration was found.
             if (Configuration != null) IsShowTapped = true;
             Profile.RoundSetPoint(Profile.Points);

@@ -124,7 +124,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             }
             (profile as DomainModel.Calibration.Profiles.PressureCalibrationProfile).NegativeSetPointNumber = 3;
             profile.SetPointNumber = GlobalParam.Instance.DialPressureGauge.SetPointNumber;
-            if (range.RangeType == PressureRangeType.NegativeAndPositive)
+            if (range.RangeType == PressureRangeType.Compound)
                 profile.SetPointNumber = GlobalParam.Instance.DialPressureGauge.SetPointNumber - (profile as DomainModel.Calibration.Profiles.PressureCalibrationProfile).NegativeSetPointNumber + 1;
             // A verification-level tolerance picks the JJG configuration and any other picks
             // ISO17025. FirstOrDefault gives null when no match exists, and
@@ -214,7 +214,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
               || !((Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactSetPoints.Count > 0)))  //如果电接点为空,则自动进行划分
                 OnElectricContactSetPointNumberChanged();
             // Set after division so that the view reflects the range the points were built on.
-            IsNegRangeAndPosRangeExist = profile.Range.RangeType == PressureRangeType.NegativeAndPositive;
+            IsNegRangeAndPosRangeExist = profile.Range.RangeType == PressureRangeType.Compound;
             
             // Rounding comes last so it covers points from every division above.
             Profile.RoundSetPoint(Profile.Points);

@@ -115,7 +115,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // For a full range the set-point count is reduced by the negative-side points and
             // increased by one, presumably the shared zero. For example, 11 set points with 3
             // negative ones leave 11 - 3 + 1 = 9.
-            if (range.RangeType == PressureRangeType.FullRange)//全量程，需要去掉负量程部分点数，默认为3
+            if (range.RangeType == PressureRangeType.Compound)//全量程，需要去掉负量程部分点数，默认为3
                 profile.SetPointNumber = profile.SetPointNumber - (profile as PressureCalibrationProfile).NegativeSetPointNumber + 1;
             // Verification level selects the JJG configuration and every other tolerance type
             // selects ISO17025. FirstOrDefault leaves UUTConfiguration null when no profile of
@@ -164,7 +164,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // profile are kept.
             if (Profile.Points == null || Profile.Points.Count <= 0)
                 OnSetPointModeChanged();
-            IsNegRangeAndPosRangeExist = profile.Range.RangeType == PressureRangeType.FullRange;
+            IsNegRangeAndPosRangeExist = profile.Range.RangeType == PressureRangeType.Compound;
             if (Configuration != null)
             {
                 // The tapped option is shown only for this fixed set of UUT type IDs.

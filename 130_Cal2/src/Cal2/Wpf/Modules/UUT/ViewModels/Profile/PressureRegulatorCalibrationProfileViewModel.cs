@@ -201,7 +201,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
 				pressureRegulatorCalibrationProfile.UUTConfiguration = UUTProfileDAO.GetDifferentialUUTProfile(UUT.CurrentUUTType, true).Where((UUTConfiguration t) => t.StandardType == IndustryStandardType.ISO17025).FirstOrDefault();
 			}
 			pressureRegulatorCalibrationProfile.IsIgnoreLowPressureGauge = (UUT.IsIgnoreLowPressureGauge.HasValue && UUT.IsIgnoreLowPressureGauge.Value);
-			InitNewCalibrationProfileViewModel(pressureRegulatorCalibrationProfile, pressureRange.RangeType == PressureRangeType.PositiveAndNegativeRange, range != null && range.RangeType == PressureRangeType.PositiveAndNegativeRange, UUT);
+			InitNewCalibrationProfileViewModel(pressureRegulatorCalibrationProfile, pressureRange.RangeType == PressureRangeType.Compound, range != null && range.RangeType == PressureRangeType.Compound, UUT);
 		}
 
 		public void InitNewCalibrationProfileViewModel(PressureRegulatorCalibrationProfile profile, bool isCompoundRange, bool isCompoundRange2, UUT UUT)

@@ -108,7 +108,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // For a range spanning negative and positive, the negative set points are taken off
             // the count and one point is added back, e.g. 9 set points with 4 negative ones gives
             // 6.
-            if (range.RangeType == PressureRangeType.PositiveAndNegative)
+            if (range.RangeType == PressureRangeType.Compound)
             {
                 //正负量程比正量程仅多一个设定点 
                 profile.SetPointNumber = profile.SetPointNumber - ((PressureCalibrationProfile)profile).NegativeSetPointNumber + 1;
@@ -166,7 +166,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // reopening.
             if (Profile.Points == null || Profile.Points.Count <= 0)
                 this.OnSetPointModeChanged();
-            IsNegRangeAndPosRangeExist = ((PressureCalibrationProfile)profile).Range.RangeType == PressureRangeType.PositiveAndNegative;
+            IsNegRangeAndPosRangeExist = ((PressureCalibrationProfile)profile).Range.RangeType == PressureRangeType.Compound;
 
             HARTList = HART.GetHARTProcessTypeItems();
             (Profile as PressureTransmitterCalibrationProfile).PressureTransmitterType = uut.UUTSubType;

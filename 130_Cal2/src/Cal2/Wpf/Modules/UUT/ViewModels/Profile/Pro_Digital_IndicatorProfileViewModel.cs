@@ -167,7 +167,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             this.Profile = profile;
             // True only for a two-range profile, which shows negative and positive ranges
             // separately.
-            IsNegRangeAndPosRangeExist = profile.RangeType == Pro_RangeType.TwoRange;
+            IsNegRangeAndPosRangeExist = profile.RangeType == Pro_RangeType.Compound;
         }
 
         #region ICJCChanged

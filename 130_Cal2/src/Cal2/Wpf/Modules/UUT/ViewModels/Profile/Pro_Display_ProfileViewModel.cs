@@ -89,7 +89,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             Configuration = config;
 
             Profile = profile;
-            IsNegRangeAndPosRangeExist = profile.RangeType == Pro_RangeType.TwoRange;//单击路线，编辑路线，所以这里还不是新的页面
+            IsNegRangeAndPosRangeExist = profile.RangeType == Pro_RangeType.Compound;//单击路线，编辑路线，所以这里还不是新的页面
         }
         #endregion
     }

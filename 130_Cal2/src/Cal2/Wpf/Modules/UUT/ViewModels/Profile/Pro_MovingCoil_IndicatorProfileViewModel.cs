@@ -188,7 +188,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             Configuration = config;
             Profile = profile;
             // Only the Standard range type counts as having both a negative and a positive range.
-            IsNegRangeAndPosRangeExist = profile.RangeType == Cal2.MetrologyBase.Pro_RangeType.Standard;
+            IsNegRangeAndPosRangeExist = profile.RangeType == Cal2.MetrologyBase.Pro_RangeType.Compound;
 
         }
 

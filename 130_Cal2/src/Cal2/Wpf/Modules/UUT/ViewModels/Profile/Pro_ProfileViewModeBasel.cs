@@ -42,7 +42,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
         #region filed/property
 
         /// <summary>
-        /// Derived editors set this from the profile's range type; only Pro_RangeType.Standard
+        /// Derived editors set this from the profile's range type; only Pro_RangeType.Compound
         /// makes it true.
         /// </summary>
         private bool _IsNegRangeAndPosRangeExist;

@@ -110,7 +110,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             this.Configuration = config;
             this.Profile = profile;
             // This flag is set only here, so changing RangeType later does not update it.
-            IsNegRangeAndPosRangeExist = profile.RangeType == MetrologyBase.Pro_RangeType.NegRangeAndPosRange;
+            IsNegRangeAndPosRangeExist = profile.RangeType == MetrologyBase.Pro_RangeType.Compound;
         }
         #endregion
         public System.Windows.Visibility IsCJCVlaueVisible

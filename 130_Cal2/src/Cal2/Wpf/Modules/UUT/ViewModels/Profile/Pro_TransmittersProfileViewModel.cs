@@ -145,7 +145,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // A two-range profile stores the full count. The shown count becomes total minus
             // negative points plus one, so the shared zero point is counted once. Example: 9 total
             // with 4 negative gives 6.
-            if ((thisP as Pro_TransmittersCalibrationProfile).RangeType == Pro_RangeType.TwoRange)
+            if ((thisP as Pro_TransmittersCalibrationProfile).RangeType == Pro_RangeType.Compound)
             {//2019-10-8 量程点数-负量程点数+1
                 thisP.SetPointNumber = thisP.SetPointNumber - (thisP as Pro_TransmittersCalibrationProfile).NegativeSetPointNumber + 1;
             }
@@ -237,7 +237,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             { 
                 OnSetPointModeChanged();
             }
-            IsNegRangeAndPosRangeExist = profile.RangeType == Pro_RangeType.TwoRange;//单击路线，编辑路线，所以这里还不是新的页面
+            IsNegRangeAndPosRangeExist = profile.RangeType == Pro_RangeType.Compound;//单击路线，编辑路线，所以这里还不是新的页面
             // Rounds set points whether or not they were regenerated above.
             Profile.RoundSetPoint(Profile.Points);
         }

@@ -119,7 +119,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             p.Cycles = 2;
             // For a mixed negative/positive range one point is added. NegativeSetPointNumber is 0
             // here, so a setting of 5 becomes 6.
-            if (range.RangeType == PressureRangeType.PosPos_NegNeg)
+            if (range.RangeType == PressureRangeType.Compound)
                 p.SetPointNumber = p.SetPointNumber - p.NegativeSetPointNumber + 1;
 
 
@@ -150,7 +150,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             if (Profile.Points == null || !(Profile.Points.Count > 0))
                 this.OnSetPointModeChanged();
             //如果是负压+正压，用户有选取检定点个数，供测试程序自动分点。其他两种模式不可选。SetPointNumber从测试程序获取。
-            this.IsNegRangeAndPosRangeExist = (profile.Range.RangeType == PressureRangeType.PosPos_NegNeg);
+            this.IsNegRangeAndPosRangeExist = (profile.Range.RangeType == PressureRangeType.Compound);
 
             // With a null configuration the tapped flag stays at its default of false.
             if (Configuration != null)

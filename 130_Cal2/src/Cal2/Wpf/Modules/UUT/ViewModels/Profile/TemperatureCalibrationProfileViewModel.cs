@@ -668,7 +668,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                 {
                     if (tiVM.TestItem.IsEnable)
                     {
-                        if (tiVM.TestItem.Type == TemperatureCalibrationItemType.CurrentSimulation)
+                        if (tiVM.TestItem.Type == TemperatureCalibrationItemType.ThermalSimulation)
                         {
                             SynCurrentPoints(tiVM);
                         }
@@ -731,7 +731,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // always exist.
             TestItemOfIndicator = new TemperatureCalibrationItemViewModel(profile.TestItems.FirstOrDefault(t => t != null && t.Type == TemperatureCalibrationItemType.Indicator) ?? new TemperatureIndicatorCalibrationItem(), 0);
             TestItemOfSwitch = new TemperatureCalibrationItemViewModel(profile.TestItems.FirstOrDefault(t => t != null && t.Type == TemperatureCalibrationItemType.Switch) ?? new TemperatureSwitchCalibrationItem(), 1);
-            TestItemOfThermalSimulation = new TemperatureCalibrationItemViewModel(profile.TestItems.FirstOrDefault(t => t != null && t.Type == TemperatureCalibrationItemType.CurrentSimulation) ?? new ThermalSimulationCalibrationItem(), 2);
+            TestItemOfThermalSimulation = new TemperatureCalibrationItemViewModel(profile.TestItems.FirstOrDefault(t => t != null && t.Type == TemperatureCalibrationItemType.ThermalSimulation) ?? new ThermalSimulationCalibrationItem(), 2);
 
             TestItemViewModels = new ObservableCollection<TemperatureCalibrationItemViewModel>
             {

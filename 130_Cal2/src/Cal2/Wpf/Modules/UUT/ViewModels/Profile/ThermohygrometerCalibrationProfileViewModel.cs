@@ -286,33 +286,33 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             // A profile without an item of this type still gets a fresh, empty one. Each tab
             // therefore always has a TestItem to bind to, and null checks are not needed below.
             ThermohygrometerCalItem tempItem =
-                profile.TestItems.FirstOrDefault(t => t.Type == ThermohygrometerCalItemType.IndicatorTest);
+                profile.TestItems.FirstOrDefault(t => t.Type == ThermohygrometerCalItemType.Indicator);
             if (tempItem == null)
             {
                 tempItem = new ThermohygrometerCalItem();
-                tempItem.Type = ThermohygrometerCalItemType.IndicatorTest;
+                tempItem.Type = ThermohygrometerCalItemType.Indicator;
             }
 
             this.TestItemOfIndicator = new TestItemViewModel(tempItem, 0, profile);
             this.TestItemViewModels.Add(TestItemOfIndicator);
 
             tempItem =
-                profile.TestItems.FirstOrDefault(t => t.Type == ThermohygrometerCalItemType.HysteresisErrorTest);
+                profile.TestItems.FirstOrDefault(t => t.Type == ThermohygrometerCalItemType.Hysterisis);
             if (tempItem == null)
             {
                 tempItem = new ThermohygrometerCalItem();
-                tempItem.Type = ThermohygrometerCalItemType.HysteresisErrorTest;
+                tempItem.Type = ThermohygrometerCalItemType.Hysterisis;
             }
 
             TestItemOfHysteresis = new TestItemViewModel(tempItem, 1, profile);
             this.TestItemViewModels.Add(TestItemOfHysteresis);
 
             tempItem =
-                profile.TestItems.FirstOrDefault(t => t.Type == ThermohygrometerCalItemType.RepeatabilityTest);
+                profile.TestItems.FirstOrDefault(t => t.Type == ThermohygrometerCalItemType.Repeatability);
             if (tempItem == null)
             {
                 tempItem = new ThermohygrometerCalItem();
-                tempItem.Type = ThermohygrometerCalItemType.RepeatabilityTest;
+                tempItem.Type = ThermohygrometerCalItemType.Repeatability;
             }
 
             TestItemOfRepeatability = new TestItemViewModel(tempItem, 2, profile);
@@ -580,7 +580,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
             {
                 testItemVM.TestItem.Points.Clear();
 
-                if (testItemVM.TestItem.Type == ThermohygrometerCalItemType.IndicatorTest)
+                if (testItemVM.TestItem.Type == ThermohygrometerCalItemType.Indicator)
                 {
                     // Type 600020 gets three temperature points and three humidity points at 20
                     // degrees.
@@ -624,7 +624,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                         testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(20, TemperatureUnit, 90, HumidityUnit, ThermohygroCalibrationPointType.HumidityPoint));
                     }
                 }
-                else if (testItemVM.TestItem.Type == ThermohygrometerCalItemType.HysteresisErrorTest)
+                else if (testItemVM.TestItem.Type == ThermohygrometerCalItemType.Hysterisis)
                 {
                     testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(10, TemperatureUnit, ThermohygroCalibrationPointType.TemperaturePoint));
                     testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(20, TemperatureUnit, ThermohygroCalibrationPointType.TemperaturePoint));
@@ -634,7 +634,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                     testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(20, TemperatureUnit, 60, HumidityUnit, ThermohygroCalibrationPointType.HumidityPoint));
                     testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(20, TemperatureUnit, 80, HumidityUnit, ThermohygroCalibrationPointType.HumidityPoint));
                 }
-                else if (testItemVM.TestItem.Type == ThermohygrometerCalItemType.RepeatabilityTest)
+                else if (testItemVM.TestItem.Type == ThermohygrometerCalItemType.Repeatability)
                 {
                     testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(10, TemperatureUnit, ThermohygroCalibrationPointType.TemperaturePoint));
                     testItemVM.TestItem.Points.Add(new ThermohygroGeneralCalibrationPoint(20, TemperatureUnit, ThermohygroCalibrationPointType.TemperaturePoint));

@@ -127,7 +127,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
             {
                 TemperatureDUTCalibrationProfile tProfile = DUTWindowVM.UUTProfile as TemperatureDUTCalibrationProfile;
 
-                TemperatureCalibrationItem analogOutputItem = tProfile.TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.AnalogOutput
+                TemperatureCalibrationItem analogOutputItem = tProfile.TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.TeletransmissionSignal
                                                                                                             && t.IsEnable);
                 if (analogOutputItem != null)
                 {

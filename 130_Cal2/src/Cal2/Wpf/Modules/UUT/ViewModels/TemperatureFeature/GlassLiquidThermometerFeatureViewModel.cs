@@ -200,7 +200,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
                         profile = new TemperatureDUTCalibrationProfile();
                         profile.DivisionMethod = CalibrationPointDivisionMethod.OneWay;
                     }
-                    TemperatureCalibrationItem calItem = profile.TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Indication);
+                    TemperatureCalibrationItem calItem = profile.TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Indicator);
                     if (calItem == null)
                     {
                         calItem = new TemperatureIndicatorCalibrationItem();

@@ -174,14 +174,14 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
             {
                 return;
             }
-            if (!profile.TestItems.Any(t => t.Type == TemperatureCalibrationItemType.EachPointCalibration)
+            if (!profile.TestItems.Any(t => t.Type == TemperatureCalibrationItemType.Indicator)
                 || this.UUT.TemperatureCalibrationLevel == null
                 )
             {
                 return;
             }
             
-            var pointList = profile.TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.EachPointCalibration)
+            var pointList = profile.TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Indicator)
                 .Points;
             
 

@@ -64,7 +64,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
             ObservableCollection<string> locList = new ObservableCollection<string>();
             ObservableCollection<string> manufList = new ObservableCollection<string>();
 
-            Cal2.DataAccess.DataClass.UUTDAO.GetUUTInstallModeAndManufacturerNameList(ref modeList, ref locList, ref manufList);
+            Cal2.DataAccess.DataClass.UUTDAO.GetUUTInstallModeAndManufacturerNameList(out modeList, out locList, out manufList);
             // Assigned through the property setters so the bindings are notified.
             UUTInstallModeList = modeList;
             UUTManufacturerNameList = manufList;

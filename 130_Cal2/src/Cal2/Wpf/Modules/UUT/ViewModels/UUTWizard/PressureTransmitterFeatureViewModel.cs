@@ -95,14 +95,14 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
             get { return _PressureUnitList; }
             set
             {
-                SetPropertyValue(ref _PressureUnitList, value, p => PressureUnitList);
+                SetPropertyValue(ref _PressureUnitList, value, () => PressureUnitList);
             }
         }
 
         public List<ElectricSignalUnit> OutputSignalUnitList
         {
             get { return _OutputSignalUnitList; }
-            set { SetPropertyValue(ref _OutputSignalUnitList, value, p => OutputSignalUnitList); }
+            set { SetPropertyValue(ref _OutputSignalUnitList, value, () => OutputSignalUnitList); }
         }
 
         public ElectricSignalUnit OutputSignalUnitSelectedItem
@@ -110,7 +110,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
             get { return _OutputSignalUnitSelectedItem; }
             set
             {
-                SetPropertyValue(ref _OutputSignalUnitSelectedItem, value, p => OutputSignalUnitSelectedItem);
+                SetPropertyValue(ref _OutputSignalUnitSelectedItem, value, () => OutputSignalUnitSelectedItem);
 
                 // The resolution unit follows the selected output unit.
                 ResolutionUnit = OutputSignalUnitSelectedItem.Name;
@@ -120,85 +120,85 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
         public ObservableCollection<UUTType> TransmitterTypeList
         {
             get { return _TransmitterTypeList; }
-            set { SetPropertyValue(ref _TransmitterTypeList, value, p => TransmitterTypeList); }
+            set { SetPropertyValue(ref _TransmitterTypeList, value, () => TransmitterTypeList); }
         }
 
         public ObservableCollection<double> ResolutionList
         {
             get { return _ResolutionList; }
-            set { SetPropertyValue(ref _ResolutionList, value, p => ResolutionList); }
+            set { SetPropertyValue(ref _ResolutionList, value, () => ResolutionList); }
         }
 
         public string ResolutionUnit
         {
             get { return _ResolutionUnit; }
-            set { SetPropertyValue(ref _ResolutionUnit, value, p => ResolutionUnit); }
+            set { SetPropertyValue(ref _ResolutionUnit, value, () => ResolutionUnit); }
         }
 
         public bool IsEnable
         {
             get { return _IsEnable; }
-            set { SetPropertyValue(ref _IsEnable, value, p => IsEnable); }
+            set { SetPropertyValue(ref _IsEnable, value, () => IsEnable); }
         }
 
         public double CustomerLRV
         {
             get { return _CustomerLRV; }
-            set { SetPropertyValue(ref _CustomerLRV, value, p => CustomerLRV); }
+            set { SetPropertyValue(ref _CustomerLRV, value, () => CustomerLRV); }
         }
 
         public double CustomerURV
         {
             get { return _CustomerURV; }
-            set { SetPropertyValue(ref _CustomerURV, value, p => CustomerURV); }
+            set { SetPropertyValue(ref _CustomerURV, value, () => CustomerURV); }
         }
 
         public List<PressureSensorType> PressureSensorTypeList
         {
             get { return _PressureSensorTypeList; }
-            set { SetPropertyValue(ref _PressureSensorTypeList, value, p => PressureSensorTypeList); }
+            set { SetPropertyValue(ref _PressureSensorTypeList, value, () => PressureSensorTypeList); }
         }
 
         public List<ServiceConditionType> ServiceConditionTypeList
         {
             get { return _ServiceConditionTypeList; }
-            set { SetPropertyValue(ref _ServiceConditionTypeList, value, p => ServiceConditionTypeList); }
+            set { SetPropertyValue(ref _ServiceConditionTypeList, value, () => ServiceConditionTypeList); }
         }
 
         public List<SignalType> GeneralPressureTransmitterTypeList
         {
             get { return _GeneralPressureTransmitterTypeList; }
-            set { SetPropertyValue(ref _GeneralPressureTransmitterTypeList, value, p => GeneralPressureTransmitterTypeList); }
+            set { SetPropertyValue(ref _GeneralPressureTransmitterTypeList, value, () => GeneralPressureTransmitterTypeList); }
         }
 
         public SignalType GeneralPressureTransmitterTypeSelectedItem
         {
             get { return _GeneralPressureTransmitterTypeSelectedItem; }
-            set { SetPropertyValue(ref _GeneralPressureTransmitterTypeSelectedItem, value, p => GeneralPressureTransmitterTypeSelectedItem); }
+            set { SetPropertyValue(ref _GeneralPressureTransmitterTypeSelectedItem, value, () => GeneralPressureTransmitterTypeSelectedItem); }
         }
 
         public List<TransferFunction> TransferFunctionList
         {
             get { return _TransferFunctionList; }
-            set { SetPropertyValue(ref _TransferFunctionList, value, p => TransferFunctionList); }
+            set { SetPropertyValue(ref _TransferFunctionList, value, () => TransferFunctionList); }
         }
 
         public Visibility IsOutputSignalVisibility
         {
             get { return _IsOutputSignalVisibility; }
-            set { SetPropertyValue(ref _IsOutputSignalVisibility, value, p => this.IsOutputSignalVisibility); }
+            set { SetPropertyValue(ref _IsOutputSignalVisibility, value, () => this.IsOutputSignalVisibility); }
         }
 
         public List<AccuracyType> AccuracyTypeList
         {
             get { return _AccuracyTypeList; }
-            set { SetPropertyValue(ref _AccuracyTypeList, value, p => AccuracyTypeList); }
+            set { SetPropertyValue(ref _AccuracyTypeList, value, () => AccuracyTypeList); }
         }
 
         public List<ASMEGradeType> AccuracyGradeList
         {
             get { return _AccuracyGradeList; }
-            set { SetPropertyValue(ref _AccuracyGradeList, value, p => AccuracyGradeList); }
+            set { SetPropertyValue(ref _AccuracyGradeList, value, () => AccuracyGradeList); }
         }
 
         public ObservableCollection<double> AccuracyGradeCN
@@ -210,73 +210,73 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.UUTWizard
         public Visibility AccuracyCN
         {
             get { return _AccuracyCN; }
-            set { SetPropertyValue(ref _AccuracyCN, value, p => AccuracyCN); }
+            set { SetPropertyValue(ref _AccuracyCN, value, () => AccuracyCN); }
         }
 
         public Visibility AccuracyOne
         {
             get { return _AccuracyOne; }
-            set { SetPropertyValue(ref _AccuracyOne, value, p => AccuracyOne); }
+            set { SetPropertyValue(ref _AccuracyOne, value, () => AccuracyOne); }
         }
 
         public Visibility AccuracyTwo
         {
             get { return _AccuracyTwo; }
-            set { SetPropertyValue(ref _AccuracyTwo, value, p => AccuracyTwo); }
+            set { SetPropertyValue(ref _AccuracyTwo, value, () => AccuracyTwo); }
         }
 
         public Visibility AccuracyThree
         {
             get { return _AccuracyThree; }
-            set { SetPropertyValue(ref _AccuracyThree, value, p => AccuracyThree); }
+            set { SetPropertyValue(ref _AccuracyThree, value, () => AccuracyThree); }
         }
 
         public bool IsEnableCustom
         {
             get { return _IsEnableCustom; }
-            set { SetPropertyValue(ref _IsEnableCustom, value, p => IsEnableCustom); }
+            set { SetPropertyValue(ref _IsEnableCustom, value, () => IsEnableCustom); }
         }
 
         public bool OpenCustomFlyout
         {
             get { return _OpenCustomFlyout; }
-            set { SetPropertyValue(ref _OpenCustomFlyout, value, p => OpenCustomFlyout); }
+            set { SetPropertyValue(ref _OpenCustomFlyout, value, () => OpenCustomFlyout); }
         }
 
         public bool IsWaitingForDataInputLRV
         {
             get { return _IsWaitingForDataInputLRV; }
-            set { SetPropertyValue(ref _IsWaitingForDataInputLRV, value, p => IsWaitingForDataInputLRV); }
+            set { SetPropertyValue(ref _IsWaitingForDataInputLRV, value, () => IsWaitingForDataInputLRV); }
         }
 
         public bool IsWaitingForDataInputURV
         {
             get { return _IsWaitingForDataInputURV; }
-            set { SetPropertyValue(ref _IsWaitingForDataInputURV, value, p => IsWaitingForDataInputURV); }
+            set { SetPropertyValue(ref _IsWaitingForDataInputURV, value, () => IsWaitingForDataInputURV); }
         }
 
         public bool IsWaitingForDataOutputLRV
         {
             get { return _IsWaitingForDataOutputLRV; }
-            set { SetPropertyValue(ref _IsWaitingForDataOutputLRV, value, p => IsWaitingForDataOutputLRV); }
+            set { SetPropertyValue(ref _IsWaitingForDataOutputLRV, value, () => IsWaitingForDataOutputLRV); }
         }
 
         public bool IsWaitingForDataOutputURV
         {
             get { return _IsWaitingForDataOutputURV; }
-            set { SetPropertyValue(ref _IsWaitingForDataOutputURV, value, p => IsWaitingForDataOutputURV); }
+            set { SetPropertyValue(ref _IsWaitingForDataOutputURV, value, () => IsWaitingForDataOutputURV); }
         }
 
         public bool IsWaitingForDataAccuracy
         {
             get { return _IsWaitingForDataAccuracy; }
-            set { SetPropertyValue(ref _IsWaitingForDataAccuracy, value, p => IsWaitingForDataAccuracy); }
+            set { SetPropertyValue(ref _IsWaitingForDataAccuracy, value, () => IsWaitingForDataAccuracy); }
         }
 
         public bool IsWaitingForDataResolution
         {
             get { return _IsWaitingForDataResolution; }
-            set { SetPropertyValue(ref _IsWaitingForDataResolution, value, p => IsWaitingForDataResolution); }
+            set { SetPropertyValue(ref _IsWaitingForDataResolution, value, () => IsWaitingForDataResolution); }
         }
 
 
