@@ -370,12 +370,12 @@ namespace CalroLix
             ((ISheetBuilder) this.ExcelBuilder).InsertColumn(sheetName, cellInsertIndex, list);
         }
 
-        public void InsertEmptyRows(string sheetName, int insertRowIndex, int insertRowCount, bool? isTopOrBottomStyle)
+        public void InsertEmptyRows(string sheetName, int insertRowIndex, int insertRowCount, bool? isTopOrBottomStyle = null)
         {
             ((ISheetBuilder) this.ExcelBuilder).InsertEmptyRows(sheetName, insertRowIndex, insertRowCount, isTopOrBottomStyle);
         }
 
-        public void InsertEmptyColumns(string sheetName, int insertColumnIndex, int insertColumnCount, bool? isLeftOrRightStyle)
+        public void InsertEmptyColumns(string sheetName, int insertColumnIndex, int insertColumnCount, bool? isLeftOrRightStyle = null)
         {
             ((ISheetBuilder) this.ExcelBuilder).InsertEmptyColumns(sheetName, insertColumnIndex, insertColumnCount, isLeftOrRightStyle);
         }

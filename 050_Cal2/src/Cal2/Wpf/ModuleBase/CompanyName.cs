@@ -102,6 +102,8 @@ namespace Cal2.Wpf.ModuleBase
         Cyrivik = 5100,
         /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
         GALBERA = 5200,
+        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
+        DALVEVIK = 5300,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,

@@ -620,7 +620,7 @@ namespace Cal2.Wpf.Modules.UUT.Utils
                     InstanceValidateResult r = new InstanceValidateResult { Instance = dut };
                     try
                     {
-                        FeatureDataViewModelBase featureDataViewModel = FeatureDataViewModelBase.Create(null, dut);
+                        FeatureDataViewModelBase featureDataViewModel = FeatureDataViewModelBase.Create(null, dut, null);
                         StringBuilder sb = new StringBuilder();
                         // The StringBuilder is passed only for the verification-instrument class;
                         // other classes get no detailed text, so their Message stays empty.

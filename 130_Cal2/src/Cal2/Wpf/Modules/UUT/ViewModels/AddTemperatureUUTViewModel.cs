@@ -564,7 +564,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
             // A fresh tree node chain is built from the type's class so that the tool shows this
             // type as both the selected node and the first node.
             var classification = UUTTypeHelper.GetUUTClassification(dutType.ClassID);
-            var uutClassificationNode = new UUTClassificationsTreeviewNode(classification);
+            var uutClassificationNode = new UUTClassificationsTreeviewNode(classification, null);
 
             var uutTypeTreeviewNode = new UUTTypeTreeviewNode(dutType, uutClassificationNode);
             ucDutModelManagementToolViewModel.SelectedUUTTypeNode = uutTypeTreeviewNode;

@@ -1095,9 +1095,9 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 				}
 				// The null-conditional guards cover lists that may not be loaded yet;
 				// AccuracyGradeCN falls back to 0 when unset.
-				uut.SelectedToleranceType = AccuracyTypeList?.FirstOrDefault();
+				uut.SelectedToleranceType = (AccuracyTypeList?.FirstOrDefault()).GetValueOrDefault();
                 uut.SelectedToleranceType2 = uut.SelectedToleranceType;
-                uut.ASMEGrade = AccuracyGradeList?.FirstOrDefault();
+                uut.ASMEGrade = (AccuracyGradeList?.FirstOrDefault()).GetValueOrDefault();
                 uut.ASMEGrade2 = uut.ASMEGrade;
 				uut.ToleranceLevelSelectedItem = AccuracyGradeCN?.FirstOrDefault() ?? 0;
                 uut.ToleranceLevelSelectedItem2 = uut.ToleranceLevelSelectedItem;
@@ -2507,7 +2507,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 			try {
 				if (!DataProcessBeforeSave()) return;
 				UUTResponseMsg msg = new UUTResponseMsg() { UUTList = UUTList, UniqueNoList = _UniqueNoList };
-				if (UserPlugin.SearchUUTHelper.SaveUUT(msg, GlobalParam.Instance.LoginUser.NewUserID, forceAdd: true)) {
+				if (UserPlugin.SearchUUTHelper.SaveUUT(msg, GlobalParam.Instance.LoginUser.NewUserID, showMsg: true)) {
 					RaiseCloseRequest(true);
 				}
 			}
@@ -2523,7 +2523,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels {
 			try {
 				if (!DataProcessBeforeSave()) return;
 				UUTResponseMsg msg = new UUTResponseMsg() { UUTList = UUTList, UniqueNoList = _UniqueNoList };
-				if (UserPlugin.SearchUUTHelper.AddToCalList(msg, GlobalParam.Instance.LoginUser.NewUserID, forceAdd: true)) {
+				if (UserPlugin.SearchUUTHelper.AddToCalList(msg, GlobalParam.Instance.LoginUser.NewUserID, showMsg: true)) {
 					RaiseCloseRequest(true);
 				}
 			}

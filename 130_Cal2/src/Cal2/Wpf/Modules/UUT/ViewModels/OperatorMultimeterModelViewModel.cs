@@ -218,7 +218,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                         // same offset used wherever digits are derived here. Every range is
                         // re-initialised, so a change of display type resets the resolution chosen
                         // for each range.
-                        r.InitMultimeterDigits(ResolutionList, r.Range.Value.GetDigits((byte)value + 3));
+                        r.InitMultimeterDigits(ResolutionList, DataLengthRound.GetDigits(r.Range.Value, (byte)value + 3));
                     });
                 });
             }
@@ -736,7 +736,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
                     SetDefaultPointOfGearRange(r);
 
                     r.InitMultimeterPorts(Ports, gearProfile.GearID);
-                    r.InitMultimeterDigits(ResolutionList, r.Range.Value.GetDigits((byte)SelectedDisplayBits + 3));
+                    r.InitMultimeterDigits(ResolutionList, DataLengthRound.GetDigits(r.Range.Value, (byte)SelectedDisplayBits + 3));
                     r.InitBindingPoints();
                     r.InitMultimeterPosition(GearPositionInfo, gearProfile.GearID, r.Range, SelectedCategory);
 
@@ -892,7 +892,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels
 
             // The digits are re-derived here because a new range value changes the resolution,
             // using the same +3 offset as elsewhere.
-            gearRange.InitMultimeterDigits(ResolutionList, gearRange.Range.Value.GetDigits((byte)SelectedDisplayBits + 3));
+            gearRange.InitMultimeterDigits(ResolutionList, DataLengthRound.GetDigits(gearRange.Range.Value, (byte)SelectedDisplayBits + 3));
             gearRange.InitBindingPoints();
             gearRange.RefreshUI();
 

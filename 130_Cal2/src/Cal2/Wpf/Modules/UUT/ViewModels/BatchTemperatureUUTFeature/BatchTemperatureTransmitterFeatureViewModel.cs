@@ -133,7 +133,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
                // Levels are read before the null check on currentUUTType, so GetData receives null
                // when the ID has no type.
                ObservableCollection<TemperatureUUTCalibrationLevel> calLevels =
-                   TemperatureUUTCalibrationLevelDAO.GetData(currentUUTType);
+                   TemperatureUUTCalibrationLevelDAO.GetData(currentUUTType, null);
                if (currentUUTType != null)
                {
                    currentUUTType.SubUUTTypeList.All(graduationType =>
@@ -318,7 +318,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.BatchTemperatureUUTFeature
                 new Dictionary<int, ObservableCollection<TemperatureUUTCalibrationLevel>>();
             foreach (int uutTypeID in temperatureUUTGraduationTypeArray)
             {
-                var calLevels = TemperatureUUTCalibrationLevelDAO.GetData(UUTTypeHelper.GetUUTType(uutTypeID));
+                var calLevels = TemperatureUUTCalibrationLevelDAO.GetData(UUTTypeHelper.GetUUTType(uutTypeID), null);
                 allCalLevelCacheDic.Add(uutTypeID, calLevels);
             }
 

@@ -124,7 +124,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
 
         private void SetSimulationTypleVisibility()
         {
-            if (this.UUT.UUTSubTypeID == (int)DomainModel.UUTHelper.UUTBaseTypeEnum.Pro_DisplayGaugeSubTypeEnum.HalfHalfHalf)
+            if (this.UUT.UUTSubTypeID == SubUUTTypeConstant.PROCESS_TMPERATURE_DISPLAY_DIGITAL)
             {
                 this.IsSimulationTypeVisibility = Visibility.Visible;
             }
@@ -142,7 +142,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
         {
             // Deviation fields appear only when both the subtype is HalfHalfHalf and the
             // simulation type is Deviation; every other case collapses them.
-            if (this.UUT.UUTSubTypeID == (int)DomainModel.UUTHelper.UUTBaseTypeEnum.Pro_DisplayGaugeSubTypeEnum.HalfHalfHalf)
+            if (this.UUT.UUTSubTypeID == SubUUTTypeConstant.PROCESS_TMPERATURE_DISPLAY_DIGITAL)
             {
                 if (this.UUT.SimulationType == DomainModel.SimulationType.Deviation)
                 {
@@ -193,7 +193,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
 
                 // Analog gauges hide the collection-times and reverse-calibration options; every
                 // other subtype shows them.
-                if (this.UUT.UUTSubTypeID == (int)DomainModel.UUTHelper.UUTBaseTypeEnum.Pro_DisplayGaugeSubTypeEnum.ANALOG_GAUGE)
+                if (this.UUT.UUTSubTypeID == SubUUTTypeConstant.PROCESS_TMPERATURE_DISPLAY_SIMULATION)
                 {
                     caliProfile.IsShowCollectionTimes = false;
                     caliProfile.IsShowConverselyCal = false;
@@ -223,7 +223,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
 
             // This compares the type ID of the subtype object, not UUTSubTypeID as the visibility
             // methods do.
-            if (this.UUT != null && this.UUT.UUTSubType != null && this.UUT.UUTSubType.UUTTypeID == (int)UUTHelper.UUTBaseTypeEnum.Pro_DisplayGaugeSubTypeEnum.HalfHalfHalf)
+            if (this.UUT != null && this.UUT.UUTSubType != null && this.UUT.UUTSubType.UUTTypeID == SubUUTTypeConstant.PROCESS_TMPERATURE_DISPLAY_DIGITAL)
             {
                 if (this.UUT.IsValialAccuracy() && this.UUT.IsValialRange())
                 {

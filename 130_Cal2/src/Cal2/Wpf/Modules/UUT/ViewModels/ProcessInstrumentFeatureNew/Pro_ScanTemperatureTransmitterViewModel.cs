@@ -894,7 +894,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
             /// </summary>
             internal string GetDataWithConSTCommand(string command)
             {
-                iConSTCommand cmd = new iConSTCommand(0xFF, Selbera.Comm.Commander.ConST.RWMark.DataWrite, command, new char[] { '\0' }, Encoding.ASCII);
+                Selbera.Comm.Commander.ConST.iConSTCommand cmd = new Selbera.Comm.Commander.ConST.iConSTCommand(0xFF, Selbera.Comm.Commander.ConST.RWMark.DataWrite, command, new char[] { '\0' }, Encoding.ASCII);
                 iResult res = client.Execute(cmd);
                 string data = res.GetResultString().ToUpper();
 
@@ -1106,7 +1106,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.ProcessInstrumentFeatureNew
                         uint.TryParse(item.Attributes["Vid"].Value.Substring(2).ToUpper(), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out vid);
                         uint.TryParse(item.Attributes["Pid"].Value.Substring(2).ToUpper(), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out pid);
 
-                        USBVidPid vidpid = new USBVidPid(vid, pid);
+                        USBVidPid vidpid = new USBVidPid((ushort)vid, (ushort)pid);
                         if (!usbVidPids.Any(vp => vp.VID == vidpid.VID && vp.PID == vidpid.PID))
                         {
                             usbVidPids.Add(vidpid);

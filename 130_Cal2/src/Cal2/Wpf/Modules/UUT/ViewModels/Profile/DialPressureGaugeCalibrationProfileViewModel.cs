@@ -196,7 +196,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
         public void InitNewCalibrationProfileViewModel(PressureCalibrationProfile profile, UUTConfiguration config)
         {
             PointDivisionMethodList = new ObservableCollection<CalibrationPointDivisionMethod>(CalibrationPointDivisionMethod.GetDataNew());
-            if (ACalProductInfo.Company == Enumerations.CalCompany.DALVEVIK)
+            if (ACalProductInfo.Company == CompanyName.DALVEVIK)
             {
                 CalibrationMethodList = new ObservableCollection<PressureCalibrationMethod>() { PressureCalibrationMethod.StandardTargeting, PressureCalibrationMethod.DUTTargeting };
             }

@@ -844,7 +844,7 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.TemperatureFeature
                                 // characters throws. A value that fails to parse gives 0.
                                 uint.TryParse(node.Attributes["Vid"].Value.Substring(2).ToUpper(), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out i);
                                 uint.TryParse(node.Attributes["Pid"].Value.Substring(2).ToUpper(), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out j);
-                                USBVidPid vidpid = new USBVidPid(i, j);
+                                USBVidPid vidpid = new USBVidPid((ushort)i, (ushort)j);
                                 // Duplicate pairs are skipped, so each one is searched only once.
                                 if (!vidNPidSerial.Any((vp) => { return vp.VID == vidpid.VID && vp.PID == vidpid.PID; }))
                                 {
