@@ -136,7 +136,7 @@ namespace Cal2.Wpf.Modules.UUT.Views
     private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
             var vm = this.DataContext as AddUUTViewModel;
-      if (vm.SelectedUUTType.UUTTypeID == (int)UUTTypeHelper.PressureTransimitter)
+      if (vm.SelectedUUTType.UUTTypeID == Cal2.Wpf.ModuleBase.UUTTypeConstant.P_TRANSMITTER)
       {
         bool isPressureOutputSignalTypes = true;
         bool isTwoWithPowerSuppluy = false;
@@ -203,12 +203,12 @@ namespace Cal2.Wpf.Modules.UUT.Views
     private void AutoGetDialResoulation()
     {
             AddUUTViewModel vm = this.DataContext as AddUUTViewModel;
-      var isRrure = vm.SelectedUUTType.UUTTypeID == (int)UUTTypeHelper.PressureGuage ||
-                        vm.SelectedUUTType.UUTTypeID == (int)UUTTypeHelper.PrecisionPressureGuage ||
+      var isRrure = vm.SelectedUUTType.UUTTypeID == Cal2.Wpf.ModuleBase.UUTTypeConstant.P_DIAL_PRESSURE_GAUGE ||
+                        vm.SelectedUUTType.UUTTypeID == Cal2.Wpf.ModuleBase.UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE ||
                         vm.SelectedUUTType.UUTTypeID == (int)UUTTypeHelper.VacuumGuage ||
                         vm.SelectedUUTType.UUTTypeID == (int)UUTTypeHelper.VacuumAbsolute ||
                         vm.SelectedUUTType.UUTTypeID == (int)UUTTypeHelper.AverageAtmosphericBarometer ||
-                        vm.SelectedUUTType.UUTTypeID == (int)UUTTypeHelper.ElectricContactPressureGuage;
+                        vm.SelectedUUTType.UUTTypeID == Cal2.Wpf.ModuleBase.UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE;
       var isRrureRange = vm.UUTList[vm.UUTSelectedIndex].InputSignalLRV != null && vm.UUTList[vm.UUTSelectedIndex].InputSignalURV != null;
       var isHasAccuracy = !Double.IsNaN(vm.UUTList[vm.UUTSelectedIndex].ToleranceLevelSelectedItem);
 
