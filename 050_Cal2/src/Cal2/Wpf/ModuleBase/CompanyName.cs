@@ -80,30 +80,28 @@ namespace Cal2.Wpf.ModuleBase
         ADT = 4000,
         /// <summary>A company the UUT profiles module (183) names (template settings hide some components); the next value in the steps of 100.</summary>
         Company123 = 4100,
-        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
-        Eldelix = 4200,
-        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
-        Mivanix = 4300,
-        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
-        BEIJING = 4400,
-        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
-        calleno = 4500,
-        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
-        TelteNor = 4600,
-        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
-        Elite = 4700,
-        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
-        Cal = 4800,
-        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
-        Solvalin = 4900,
-        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
-        synonix = 5000,
-        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
-        Cyrivik = 5100,
-        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
-        GALBERA = 5200,
-        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
-        DALVEVIK = 5300,
+        /// <summary>A company the UUT module (130) names; a value of its own (from 7000 on, in steps of 100).</summary>
+        Eldelix = 7000,
+        /// <summary>A company the UUT module (130) names; a value of its own (from 7000 on, in steps of 100).</summary>
+        BEIJING = 7100,
+        /// <summary>A company the UUT module (130) names; a value of its own (from 7000 on, in steps of 100).</summary>
+        calleno = 7200,
+        /// <summary>A company the UUT module (130) names; a value of its own (from 7000 on, in steps of 100).</summary>
+        TelteNor = 7300,
+        /// <summary>A company the UUT module (130) names; a value of its own (from 7000 on, in steps of 100).</summary>
+        Elite = 7400,
+        /// <summary>A company the UUT module (130) names; a value of its own (from 7000 on, in steps of 100).</summary>
+        Cal = 7500,
+        /// <summary>A company the UUT module (130) names; a value of its own (from 7000 on, in steps of 100).</summary>
+        Solvalin = 7600,
+        /// <summary>A company the UUT module (130) names; a value of its own (from 7000 on, in steps of 100).</summary>
+        synonix = 7700,
+        /// <summary>A company the UUT module (130) names; a value of its own (from 7000 on, in steps of 100).</summary>
+        Cyrivik = 7800,
+        /// <summary>A company the UUT module (130) names; a value of its own (from 7000 on, in steps of 100).</summary>
+        GALBERA = 7900,
+        /// <summary>A company the UUT module (130) names; a value of its own (from 7000 on, in steps of 100).</summary>
+        DALVEVIK = 8000,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,
