@@ -92,6 +92,28 @@ namespace Cal2.Wpf.ModuleBase
         信久 = 4600,
         /// <summary>A company the test-program base (198) names; the next value in the steps of 100.</summary>
         Default = 4700,
+        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
+        Eldelix = 4800,
+        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
+        BEIJING = 4900,
+        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
+        calleno = 5000,
+        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
+        TelteNor = 5100,
+        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
+        Elite = 5200,
+        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
+        Cal = 5300,
+        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
+        Solvalin = 5400,
+        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
+        synonix = 5500,
+        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
+        Cyrivik = 5600,
+        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
+        GALBERA = 5700,
+        /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
+        DALVEVIK = 5800,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,
