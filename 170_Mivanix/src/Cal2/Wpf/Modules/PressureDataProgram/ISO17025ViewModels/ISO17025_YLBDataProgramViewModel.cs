@@ -510,8 +510,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             var pInfo = CalRecord.UUTInfo as PressureTransmitterInfo;
             // Units are stored as strings and rebuilt into unit objects here. The range unit
             // follows the lower bound's unit.
-            pInfo.Range.Down.Unit = PressureUnit.GetUnit(pInfo.Range.Down.SUnit);
-            pInfo.Range.Up.Unit = PressureUnit.GetUnit(pInfo.Range.Up.SUnit);
+            pInfo.Range.Down.Unit = Unit.GetUnit(pInfo.Range.Down.SUnit);
+            pInfo.Range.Up.Unit = Unit.GetUnit(pInfo.Range.Up.SUnit);
             pInfo.Range.Unit = pInfo.Range.Down.Unit;
 
             if (string.IsNullOrEmpty(pInfo.WorkMeidum))
@@ -1102,7 +1102,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
         {
             var pInfo = CalRecord.UUTInfo as PressureTransmitterInfo;
             // The range unit is taken from the lower bound's unit string.
-            pInfo.Range.Unit = PressureUnit.GetUnit(pInfo.Range.Down.SUnit);
+            pInfo.Range.Unit = Unit.GetUnit(pInfo.Range.Down.SUnit);
             // Assigning the resolution to itself raises its change notification so bound views
             // refresh.
             pInfo.Resolution = pInfo.Resolution;

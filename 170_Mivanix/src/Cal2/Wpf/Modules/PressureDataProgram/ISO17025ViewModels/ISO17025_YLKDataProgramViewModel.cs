@@ -530,8 +530,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             PressureSwitchInfo ptInfo = CalRecord.UUTInfo as PressureSwitchInfo;
             // Units are stored as strings in the saved record and are turned back into unit
             // objects here, before any calculation uses the range.
-            ptInfo.Range.Down.Unit = PressureUnit.GetUnit(ptInfo.Range.Down.SUnit);
-            ptInfo.Range.Up.Unit = PressureUnit.GetUnit(ptInfo.Range.Up.SUnit);
+            ptInfo.Range.Down.Unit = Unit.GetUnit(ptInfo.Range.Down.SUnit);
+            ptInfo.Range.Up.Unit = Unit.GetUnit(ptInfo.Range.Up.SUnit);
             ptInfo.Range.Unit = ptInfo.Range.Down.Unit;
             if (string.IsNullOrEmpty(ptInfo.WorkMeidum))
                 ptInfo.WorkMeidum = WorkMediumList[0];
@@ -1164,7 +1164,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             PressureSwitchInfo ptInfo = base.CalRecord.UUTInfo as PressureSwitchInfo;
             // Reassigning Resolution to itself raises its change notice again, so values tied to
             // it are refreshed after the unit changes.
-            ptInfo.Range.Unit = PressureUnit.GetUnit(ptInfo.Range.Down.SUnit);
+            ptInfo.Range.Unit = Unit.GetUnit(ptInfo.Range.Down.SUnit);
             ptInfo.Resolution = ptInfo.Resolution;
         }
 

@@ -506,8 +506,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 
 			// Units are stored as strings and turned back into unit objects here; the range unit
 			// follows the lower bound.
-			pInfo.Range.Down.Unit = PressureUnit.GetUnit(pInfo.Range.Down.SUnit);
-			pInfo.Range.Up.Unit = PressureUnit.GetUnit(pInfo.Range.Up.SUnit);
+			pInfo.Range.Down.Unit = Unit.GetUnit(pInfo.Range.Down.SUnit);
+			pInfo.Range.Up.Unit = Unit.GetUnit(pInfo.Range.Up.SUnit);
 			pInfo.Range.Unit = pInfo.Range.Down.Unit;
 
 			for (int i = 0; i < AccuracyList.Count; i++)
@@ -1184,7 +1184,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 		private void RangeUnitSelectionChanged()
 		{
             PressureControllerInfo pressureInfo = CalRecord.UUTInfo as PressureControllerInfo;
-            pressureInfo.Range.Unit = PressureUnit.GetUnit(pressureInfo.Range.Down.SUnit);
+            pressureInfo.Range.Unit = Unit.GetUnit(pressureInfo.Range.Down.SUnit);
 			RedoInitializeTestData(false);
 		}
 

@@ -11,6 +11,7 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel.Uncertainty.Models;
 using Cal2.DomainModel.Uncertainty.EvaluationDatas;
 using Cal2.DomainModel.Uncertainty.Components;
+using ComponentDataSources = Cal2.DomainModel.Uncertainty.Components.ComponentDataSources;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
