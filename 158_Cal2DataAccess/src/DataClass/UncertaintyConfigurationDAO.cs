@@ -64,8 +64,7 @@ namespace Cal2.DataAccess.DataClass
                 }
                 else if (uutTypeNode is UUTTypeGroupTreeviewNode)
                 {
-                    List<long> uutTypeIDList = new List<long>();
-                    UUTTypeGroupTreeviewNode.GetUUTTypeIDList(uutTypeNode as UUTTypeGroupTreeviewNode, uutTypeIDList);
+                    List<int> uutTypeIDList = UncertaintyModelDAO.GetUUTTypeIDList(uutTypeNode);
                     result = result.Where(t => uutTypeIDList.Contains(t.UUTTypeID));
                 }
 
