@@ -48,7 +48,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 
         private List<DistributionTypeEnum> _DistributionTypeEnumList = new List<DistributionTypeEnum>()
         { 
-            DistributionTypeEnum.Triangular, DistributionTypeEnum.Uniform, DistributionTypeEnum.TwoPoint, DistributionTypeEnum.Trapezium, DistributionTypeEnum.Arcsine, DistributionTypeEnum.Normal
+            DistributionTypeEnum.Trapezium, DistributionTypeEnum.Uniform, DistributionTypeEnum.TwoPoint, DistributionTypeEnum.Triangular, DistributionTypeEnum.Arcsine, DistributionTypeEnum.Normal
         };
 
         private bool _IsEnabledChangedEvaluationType;
@@ -394,7 +394,7 @@ namespace Cal2.Wpf.Modules.UncertaintyCenter.ViewModels
 
             _DistributionTypeEnumList = new List<DistributionTypeEnum>()
             { 
-             DistributionTypeEnum.Triangular, DistributionTypeEnum.Uniform, DistributionTypeEnum.TwoPoint, DistributionTypeEnum.Trapezium,DistributionTypeEnum.Arcsine,DistributionTypeEnum.Normal
+             DistributionTypeEnum.Trapezium, DistributionTypeEnum.Uniform, DistributionTypeEnum.TwoPoint, DistributionTypeEnum.Triangular,DistributionTypeEnum.Arcsine,DistributionTypeEnum.Normal
             };
             _TypeBDataSourceList = new ObservableCollection<TypeBDataSource>()
             {
