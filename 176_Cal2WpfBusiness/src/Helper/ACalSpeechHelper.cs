@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Speech.AudioFormat;
 using System.Speech.Synthesis;
 
 namespace Cal2.Wpf.Business.Helper
@@ -38,6 +40,34 @@ namespace Cal2.Wpf.Business.Helper
             _Synthesizer.Volume = volume;
             _Synthesizer.Rate = rate;
             _Synthesizer.SpeakAsync(text);
+        }
+
+        /// <summary>
+        /// Drops the prompts still waiting to be spoken, and the one being spoken.
+        /// </summary>
+        public void ClearQueue()
+        {
+            if (_Synthesizer != null)
+            {
+                _Synthesizer.SpeakAsyncCancelAll();
+            }
+        }
+
+        /// <summary>
+        /// How long the text takes to speak at the synthesizer's default rate: the text is spoken
+        /// into an audio stream, whose length gives the time.
+        /// </summary>
+        /// <param name="text">What would be said.</param>
+        public static TimeSpan CalculateSpeechDuration(string text)
+        {
+            var format = new SpeechAudioFormatInfo(16000, AudioBitsPerSample.Sixteen, AudioChannel.Mono);
+            using (var synthesizer = new SpeechSynthesizer())
+            using (var stream = new MemoryStream())
+            {
+                synthesizer.SetOutputToAudioStream(stream, format);
+                synthesizer.Speak(text);
+                return TimeSpan.FromSeconds((double)stream.Length / format.AverageBytesPerSecond);
+            }
         }
     }
 }

@@ -189,12 +189,12 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // interval. Example: an HT chamber gets 15 cycles at an interval of 120.
                     if (Task != null && IsNew)
                     {
-                        if (value.UUTTypeID == (int)UUTTypePredefine.HT_Chamber)
+                        if (value.UUTTypeID == UUTTypeConstant.TF_ENVIRONMENTAL_TEST_EQUIPMENT)
                         {
                             Task.CalProfile.Cycles = 15;
                             Task.CalProfile.Interval = 120;
                         }
-                        else if (value.UUTTypeID == (int)UUTTypePredefine.TemperatureGenerator)
+                        else if (value.UUTTypeID == UUTTypeConstant.TF_HEATING_TREATMENT_FUNACE)
                         {
                             Task.CalProfile.Cycles = 10;
                             Task.CalProfile.Interval = 30;
@@ -202,12 +202,12 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     }
                     // Types other than HT chamber and temperature generator keep the previous
                     // humidity and center-point values.
-                    if (value.UUTTypeID == (int)UUTTypePredefine.HT_Chamber)
+                    if (value.UUTTypeID == UUTTypeConstant.TF_ENVIRONMENTAL_TEST_EQUIPMENT)
                     {
                         IsNeedHumidity = true;
                         this.IsNeedCenterPoint = true;
                     }
-                    else if (value.UUTTypeID == (int)UUTTypePredefine.TemperatureGenerator)
+                    else if (value.UUTTypeID == UUTTypeConstant.TF_HEATING_TREATMENT_FUNACE)
                     {
                         IsNeedHumidity = false;
                         this.IsNeedCenterPoint = false;
@@ -464,7 +464,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         {
             // IsNew is checked before Task is assigned, so _Task is null and this always holds;
             // the prompt is deferred to the dispatcher so it opens after construction.
-            if (IsNew && !SubscribedTestSolutionDataViewDAO.IsSubscribeTestSolution(TestConfigurationGlobal.ClientID, (int)UUTTypeClassification.TemperatureFieldUUT))
+            if (IsNew && !SubscribedTestSolutionDataViewDAO.IsSubscribeTestSolution(TestConfigurationGlobal.ClientID, UUTClassificationConstant.TEMP_FEILD_TEST))
             {
                 base.DispatcherBeginInvoke(() =>
                 {
@@ -484,7 +484,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             IsShowAddUUTTestQueue = (Application.Current as IApp).HasAuthority("Auth_Module_Class_TestCenter_UUTTestQueue") && ACalProductInfo.IsShowCalibrationFunction && (!ACalProductInfo.OnlyAccessTaskManagement);
 
             FieldModelList = FieldModelDAO.GetData();
-            TemperatureUUTTypeList = UUTTypeHelper.GetUUTClassification(UUTTypeClassification.TemperatureFieldUUT).UUTTypeList;
+            TemperatureUUTTypeList = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMP_FEILD_TEST).UUTTypeList;
             TemperatureUnitList = new List<Unit>(TemperatureUnitCollection.Units.UnitsArrayKCF);
             BusinessTypeList = BusinessType.GetAllTypes();
             // Places are stored as one newline-separated string; carriage returns are dropped so
@@ -559,7 +559,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 {
                     // Unlike OnDUTInfoChanged, this flag is also tied to the company check when
                     // loading a saved task.
-                    IsAddedEnvironmentalEquipment = this.Task.DUTInfo.UUTType.UUTTypeID == (int)UUTTypePredefine.HT_Chamber && ACalProductInfo.Company == CompanyName.lorbenix;
+                    IsAddedEnvironmentalEquipment = this.Task.DUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TF_ENVIRONMENTAL_TEST_EQUIPMENT && ACalProductInfo.Company == CompanyName.lorbenix;
                 }
             }
 

@@ -171,7 +171,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         private void NewUUT()
         {
             Cal2.DomainModel.UUT uut = new Cal2.DomainModel.UUT();
-            uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTTypeClassification.TemperatureFieldUUT);
+            uut.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMP_FEILD_TEST);
             uut.CurrentUUTType = SelectedUUTType;
             EditUUTViewModel vm = new EditUUTViewModel(uut, new RefreshUUTHandler(HandleNewUUT), SelectedUUTConfiguration, false)
             { Title = LanguageHelper.Instance.GetString("LANG_UUT_NEWUUT"), IsEnableEditUUTType = false, IsShowOnlyAddBtn = true };
@@ -300,7 +300,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     this.SelectedFieldModel = FieldModelList.FirstOrDefault(t => t.ID == (Task.DUTInfo.DUTProfile as TempFieldDUTCalibrationProfile).TempFieldModelID);
                 }
                 // Only HT chambers add environmental equipment.
-                IsAddedEnvironmentalEquipment = Task.DUTInfo.UUTType.UUTTypeID == (int)UUTTypePredefine.HT_Chamber;
+                IsAddedEnvironmentalEquipment = Task.DUTInfo.UUTType.UUTTypeID == UUTTypeConstant.TF_ENVIRONMENTAL_TEST_EQUIPMENT;
                 ObservableCollection<CalibrationPointInfo> points = new ObservableCollection<CalibrationPointInfo>();
                 if (Task.DUTInfo.DUTProfile != null)
                 {
@@ -395,7 +395,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 string oldSolutionID = string.Empty;
                 if (SelectedTestSolution != null) oldSolutionID = SelectedTestSolution.ID;
-                TestSolutionSubScriptionViewModel vm = new TestSolutionSubScriptionViewModel((int)UUTTypeClassification.TemperatureFieldUUT);
+                TestSolutionSubScriptionViewModel vm = new TestSolutionSubScriptionViewModel(UUTClassificationConstant.TEMP_FEILD_TEST);
                 ModuleManager.Instance.ShowView(this._uiVisualizer, "Cal2UI_SystemProfiles_TestSolutionSubScriptionView", vm, null);
 
                 AvailableTestSolutionList = NewTestSolutionDAO.GetTempFieldTestSolution();

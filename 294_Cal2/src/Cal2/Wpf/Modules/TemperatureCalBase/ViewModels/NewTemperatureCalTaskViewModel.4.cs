@@ -111,7 +111,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 else if (sourceCalParameterListByChild.Count > 1)
                 {
                     // 玻璃温度计按等级过滤计量参数
-                    if (((TemperatureUUTInfo)Task.UUTList[0]).UUTType.UUTTypeID == (int)UUTCategory.GlassLiquidThermometer)
+                    if (((TemperatureUUTInfo)Task.UUTList[0]).UUTType.UUTTypeID == (int)UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER)
                     {
                         // The category check alone does not guarantee this type, so the cast is
                         // guarded. A different runtime type skips grade filtering.
@@ -440,8 +440,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     if (Task != null && Task.UUTType != null && Task.CalProfile != null)
                     {
                         //for 包扎换热器
-                        if (Task.UUTType.UUTTypeID == (int)UUTCategory.GlassLiquidThermometer
-                            || Task.UUTType.UUTTypeID == (int)UUTCategory.SurfaceThermometer
+                        if (Task.UUTType.UUTTypeID == (int)UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER
+                            || Task.UUTType.UUTTypeID == (int)UUTTypeConstant.T_SURFACE_THERMOMETER
                             || Task.UUTType.UUTTypeID == (int)UUTCategory.SurfaceSensor
                             || Task.UUTType.UUTTypeID == (int)UUTCategory.WorkPieceThermocouple
                             || Task.UUTType.UUTTypeID == (int)UUTCategory.ThermocoupleBatch)

@@ -239,7 +239,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // All serves as a loop here; returning true keeps it going over every point.
                     testItemVM.TestItem.Points.All(cpInfo =>
                         {
-                            ManageTestGroupProgress(cpInfo);
+                            InitializeTestGroupProgress(cpInfo);
 
                             return true;
                         });

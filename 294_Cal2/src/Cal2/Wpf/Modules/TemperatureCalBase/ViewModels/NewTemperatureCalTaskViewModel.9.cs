@@ -588,7 +588,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             // including edits.
             if (IsNew)
             {
-                if (!SubscribedTestSolutionDataViewDAO.IsSubscribeTestSolution(TestConfigurationGlobal.ClientID, (int)TestSolutionFunctionType.温度计量))
+                if (!SubscribedTestSolutionDataViewDAO.IsSubscribeTestSolution(TestConfigurationGlobal.ClientID, UUTClassificationConstant.TEMPERATURE_INSTRUMENTS))
                 {
                     // Posted to the dispatcher so that the message box and solution dialog open
                     // after construction, not in the middle of it.
@@ -626,7 +626,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 Task = new TemperatureCalTask();
 
             this.Title = IsNew ? LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_NEWTEMPERATURECALTASK") : LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_EDITTEMPERATURECALTASK");
-            TemperatureUUTTypeList = UUTTypeHelper.GetUUTClassification((int)UUTClassificationEnum.温度).UUTTypeList;
+            TemperatureUUTTypeList = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS).UUTTypeList;
 
             TemperatureUnitList = new List<Unit>(Selbera.Domain.Thermology.TemperatureUnitCollection.Units.UnitsArrayKCF);
 

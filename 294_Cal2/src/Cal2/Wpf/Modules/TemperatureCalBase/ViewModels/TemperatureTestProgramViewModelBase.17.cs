@@ -450,7 +450,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
                 //Clear queue strings if exists.
                 if (this.CalibrationTask.CalStrategySettings.IsCheckedVoiceBroadcast)
-                  SpeechAssistant.Instance?.ClearQueue();
+                  ACalSpeechHelper.Instance?.ClearQueue();
 
                 break;
               }
@@ -463,7 +463,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
                 //Clear queue strings if exists.
                 if (this.CalibrationTask.CalStrategySettings.IsCheckedVoiceBroadcast)
-                  SpeechAssistant.Instance?.ClearQueue();
+                  ACalSpeechHelper.Instance?.ClearQueue();
 
                 break;
               }

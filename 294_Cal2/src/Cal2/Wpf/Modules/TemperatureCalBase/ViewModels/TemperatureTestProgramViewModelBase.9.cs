@@ -211,7 +211,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             // or until the task stops running.
             while (IsContinueRunningTask() && !IsCollectionPanelClickOk && !IsCollectionPanelClickRedo)
             {
-                SpeechAssistant.Instance.Speak(task + msg);
+                ACalSpeechHelper.Instance.StartInstantSpeak(task + msg);
                 var start = DateTime.Now;
                 while (DateTime.Now - start < broadcastInterval)
                 {
@@ -223,7 +223,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
             // Announcements still queued are dropped, so nothing more is spoken after
             // confirmation.
-            SpeechAssistant.Instance.ClearQueue();
+            ACalSpeechHelper.Instance.ClearQueue();
         }
 
         /// <summary>
@@ -280,7 +280,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 if (!IsContinueRunningTask()) break;
                 if (msgResult == System.Windows.MessageBoxResult.Yes || msgResult == System.Windows.MessageBoxResult.OK) break;
-                SpeechAssistant.Instance.Speak(task + msg);
+                ACalSpeechHelper.Instance.StartInstantSpeak(task + msg);
                 var start = DateTime.Now;
                 while (DateTime.Now - start < broadcastInterval)
                 {
@@ -291,11 +291,11 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     if (msgResult == System.Windows.MessageBoxResult.Yes || msgResult == System.Windows.MessageBoxResult.OK) break;
                 }
             }
-            SpeechAssistant.Instance.ClearQueue();
+            ACalSpeechHelper.Instance.ClearQueue();
         }
         TimeSpan GetSpeechDuration(string msg)
         {
-            return SpeechAssistant.CalculateSpeechDuration(msg);
+            return ACalSpeechHelper.CalculateSpeechDuration(msg);
         }
 
         #endregion

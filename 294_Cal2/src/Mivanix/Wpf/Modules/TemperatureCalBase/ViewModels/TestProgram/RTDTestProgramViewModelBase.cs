@@ -134,7 +134,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TestProgram
             {
                 // Reading is converted to resistance before conversion, because the converter
                 // expects ohms.
-                collectDataInfo.ElectricalValue = collectDataInfo.ElectricalValue.ToOtherUnit(Unit.Parse(BasicUnit.RESISTANCE));
+                collectDataInfo.ElectricalValue = collectDataInfo.ElectricalValue.ToOtherUnit(ResistanceUnit.Ohm);
 
                 var converts = (dutPanel.UUTInfo as RTDInfo).GetConverter();
                 if (converts != null)
