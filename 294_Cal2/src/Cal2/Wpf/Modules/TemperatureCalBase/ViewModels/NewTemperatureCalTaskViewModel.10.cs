@@ -53,11 +53,11 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         // Every entry in the list is treated as an SPRTInfo when the type matches
                         // this branch.
                         var uutSprt = uut as SPRTInfo;
-                        if (uutSprt.HRType == SPRT_HR_Type.Platinum)
+                        if (uutSprt.HRType == SPRT_HR_Type.A6B6C6D6W660_323)
                         {
                             // The number of set points at or above zero that is needed depends on
-                            // the high-range type: Platinum needs 4, Silver or NotSpecified needs
-                            // 3, and HighPlatinum or Platinum_Or_Silver needs 2. A zero set point
+                            // the high-range type: A6B6C6D6W660_323 needs 4, A7B7C7 or None needs
+                            // 3, and A8B8 or A9B9 needs 2. A zero set point
                             // counts toward the high range.
                             if (testPoints.Points.Count(t => t.SetPoint >= 0) < 4)
                             {
@@ -72,7 +72,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                 return false;
                             }
                         }
-                        else if (uutSprt.HRType == SPRT_HR_Type.Silver || uutSprt.HRType == SPRT_HR_Type.NotSpecified)
+                        else if (uutSprt.HRType == SPRT_HR_Type.A7B7C7 || uutSprt.HRType == SPRT_HR_Type.None)
                         {
                             if (testPoints.Points.Count(t => t.SetPoint >= 0) < 3)
                             {
@@ -85,7 +85,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                 return false;
                             }
                         }
-                        else if (uutSprt.HRType == SPRT_HR_Type.HighPlatinum || uutSprt.HRType == SPRT_HR_Type.Platinum_Or_Silver) 
+                        else if (uutSprt.HRType == SPRT_HR_Type.A8B8 || uutSprt.HRType == SPRT_HR_Type.A9B9) 
                         {
                             if (testPoints.Points.Count(t => t.SetPoint >= 0) < 2)
                             {
@@ -102,7 +102,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         // The low-range type is checked separately from the high-range type, so
                         // one instrument can fail either check. Only set points below zero count
                         // here.
-                        if (uutSprt.LRType == SPRT_LR_Type.Platinum)
+                        if (uutSprt.LRType == SPRT_LR_Type.A4B4)
                         {
                             if (testPoints.Points.Count(t => t.SetPoint < 0) < 2)
                             {
@@ -115,7 +115,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                 return false;
                             }
                         }
-                        else if (uutSprt.LRType == SPRT_LR_Type.Platinum_Or_Silver)
+                        else if (uutSprt.LRType == SPRT_LR_Type.A5B5)
                         {
                             // The task is rejected only when both counts fall short: no point
                             // below zero and fewer than two points at or above zero. One point
