@@ -1300,7 +1300,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 else
                 {
                     var tansferMode = TestProgramViewModel.TestConfiguration?.IntegratedTapperProfile?.ImageTransferMode;
-                    if (tansferMode == ImageTransferMode.SaveImageFile)
+                    if (tansferMode == ImageTransferMode.SaveMode)
                     {
                         intelligentReader.SpecifyImageRefreshRateAndQuality(1000, 30, false);
                         ImageTransferModeInfo = LanguageHelper.Instance.GetString("LANG_AUTOMATICCOLLECTION_IMAGETRANSMISSIONMODESAVEDATA");
@@ -1655,7 +1655,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
             // 获取网络状态监控的IP地址
             if (Reader.CommSettings is Selbera.Comm.Core.SocketCommSettings setting)
-                ipAddress = setting.IPAddress;
+                ipAddress = setting.IPAddress.ToString();
             // Each monitor gets a fresh token source, so a restart after StopMonitor does not
             // inherit a cancelled token.
             _MonitorTaskCancel = new CancellationTokenSource();
@@ -3447,7 +3447,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     {
                         switch (License.State)
                         {
-                            case LicenseState.Valid:
+                            case LicenseState.OK:
                                 isInfo = false;
                                 // Stations sharing the same licence number are counted across the
                                 // program. Example: 3 stations on a licence with Count 2 gives no

@@ -1,3 +1,4 @@
+using Cal2.Core;
 using Cal2.Core.Interfaces;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
@@ -830,7 +831,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 }
                 // Only the follow-reference method copies the reference decimal digits, which
                 // needs TestProgramViewModel to be set.
-                if (roundingMethod == ReferenceValueRoundingMethod.FollowReferenceDecimalDigits)
+                if (roundingMethod == ReferenceValueRoundingMethod.MatchTheDigitCountOfTheReference)
                 {
                     UUTTestData.ReferenceDecimalDigits = TestProgramViewModel.PressureReferenceDigitDecimals;
                 }
