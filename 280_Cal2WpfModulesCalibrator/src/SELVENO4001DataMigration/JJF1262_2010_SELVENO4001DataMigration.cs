@@ -14,6 +14,7 @@ using Cal2.DomainModel.Calibration.SetPointData;
 using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TestData;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using Selbera.Domain.DataProcessing;
 
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
 {

@@ -15,6 +15,7 @@ using Cal2.DomainModel.Calibration.Profiles.Temperature;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using Selbera.Domain.DataProcessing;
 
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
 {

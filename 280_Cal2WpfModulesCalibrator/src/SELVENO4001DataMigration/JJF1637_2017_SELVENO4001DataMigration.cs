@@ -21,6 +21,7 @@ using Cal2.Wpf.Modules.Calibrator.ViewModels;
 
 using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
+using Selbera.Domain.DataProcessing;
 
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
 {

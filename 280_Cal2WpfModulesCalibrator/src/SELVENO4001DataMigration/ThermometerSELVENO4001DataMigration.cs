@@ -14,6 +14,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using UnitDefinition = Selbera.Domain.Thermology.TemperatureUnit;
+using Selbera.Domain.DataProcessing;
 namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
 {
     public class ThermometerSELVENO4001DataMigration : SELVENO4001DataMigrationBase

@@ -183,7 +183,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             else
                 (calibrationRecord.UUTInfo as PressureGaugeInfo).Accuracy.Type = AccuracyType.FullSpan;
 
-            (calibrationRecord.UUTInfo as PressureGaugeInfo).Accuracy.FSPercent = DecimalDigitsRound.RoundDouble45(fsAccuracy, sig: 7);
+            (calibrationRecord.UUTInfo as PressureGaugeInfo).Accuracy.FSPercent = DecimalDigitsRound.RoundDouble45(fsAccuracy, 7);
             // Built from the accuracy object after FSPercent is set, so the text reflects the
             // rounded value, whereas the other instrument types store the unrounded fsAccuracy
             // text.
@@ -280,7 +280,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                 else
                     (calibrationRecord.UUTInfo as Pro_TemperatureGaugeInfoBase).Accuracy.Type = AccuracyType.FullSpan;
 
-                (calibrationRecord.UUTInfo as Pro_TemperatureGaugeInfoBase).FullScaleAccuracy = DecimalDigitsRound.RoundDouble45(fsAccuracy, sig: 7);
+                (calibrationRecord.UUTInfo as Pro_TemperatureGaugeInfoBase).FullScaleAccuracy = DecimalDigitsRound.RoundDouble45(fsAccuracy, 7);
                 // Uses the raw tolerance value, not the value rounded to 7 significant digits that
                 // is stored in FullScaleAccuracy.
                 calibrationRecord.UUTInfo.AccuracyStr = fsAccuracy.ToString();
@@ -364,7 +364,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             // 赋值检定项目
             calibrationRecord.CalibrationInfo.CalibrationItemConfig = calibrationRecord.UUTConfiguration.CalibrationItemList;
 
-            (calibrationRecord.UUTInfo as ProcessGaugeInfo).FullScaleAccuracy = DecimalDigitsRound.RoundDouble45(fsAccuracy, sig: 7);
+            (calibrationRecord.UUTInfo as ProcessGaugeInfo).FullScaleAccuracy = DecimalDigitsRound.RoundDouble45(fsAccuracy, 7);
             // Uses the raw tolerance value, not the value rounded to 7 significant digits.
             calibrationRecord.UUTInfo.AccuracyStr = fsAccuracy.ToString();
 
@@ -447,7 +447,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             // 赋值检定项目
             calibrationRecord.CalibrationInfo.CalibrationItemConfig = calibrationRecord.UUTConfiguration.CalibrationItemList;
 
-            (calibrationRecord.UUTInfo as FlowGaugeParaBase).FullScaleAccuracy = DecimalDigitsRound.RoundDouble45(fsAccuracy, sig: 7);
+            (calibrationRecord.UUTInfo as FlowGaugeParaBase).FullScaleAccuracy = DecimalDigitsRound.RoundDouble45(fsAccuracy, 7);
             // Uses the raw tolerance value, not the value rounded to 7 significant digits.
             calibrationRecord.UUTInfo.AccuracyStr = fsAccuracy.ToString();
 

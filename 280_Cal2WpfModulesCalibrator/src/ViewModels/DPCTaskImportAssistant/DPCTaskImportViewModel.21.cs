@@ -175,8 +175,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 SetPointNumber = pn,
                 Cycles = 1,//PARAM测量周期
                 //过程TC开关
-                CJCModeSelected = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode == CJCModeEnum.CJCMode_Inner ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed,
-                CJCValue = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode != CJCModeEnum.CJCMode_Inner ? scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Value : 0F
+                CJCModeSelected = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode == CJCModeEnum.Int_Ref ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed,
+                CJCValue = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode != CJCModeEnum.Int_Ref ? scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Value : 0F
             };
             calibrationRecord.TestConfiguration.Profile.Points = new ObservableCollection<CalibrationPointInfo>();
             // One switch point is made for each set point counted by GetSingleBNoNaNCount,

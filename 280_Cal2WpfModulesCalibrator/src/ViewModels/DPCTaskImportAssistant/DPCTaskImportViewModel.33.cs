@@ -167,7 +167,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             ThermoParameter thermoParameter = task22PSpecialParameter.Special_ThermoParam;
             // 冷接点补偿模式  0内部，其他固定
             recorderProfile.CJCModeSelected =
-                thermoParameter.TCCJC_Mode == CJCModeEnum.CJCMode_0 ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed;
+                thermoParameter.TCCJC_Mode == CJCModeEnum.Int_Ref ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed;
             // The special parameter and thermo parameter are read again from the same task fields,
             // so CJCValue sees the same mode as CJCModeSelected above.
             task22PSpecialParameter = scanedTask.TaskCalInfo.TaskSpecialParameter;
@@ -175,7 +175,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             // Inner compensation carries no fixed temperature, so the value is forced to 0; any
             // other mode takes the task's TCCJC_Value.
             recorderProfile.CJCValue =
-                thermoParameter.TCCJC_Mode == CJCModeEnum.CJCMode_0 ? 0 : thermoParameter.TCCJC_Value;
+                thermoParameter.TCCJC_Mode == CJCModeEnum.Int_Ref ? 0 : thermoParameter.TCCJC_Value;
 
             // The profile is assigned before AutoDivideSetPoints runs, because set point division
             // works on TestConfiguration.Profile and needs the range and set point count filled in

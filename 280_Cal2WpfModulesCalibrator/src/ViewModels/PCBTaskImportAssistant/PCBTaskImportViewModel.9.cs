@@ -40,6 +40,7 @@ using Cal2.Wpf.Modules.Calibrator.Views.TaskImportAssistant;
 using Selbera.Comm.Core;
 using Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant;
 using Cal2.Wpf.Modules.CalibratorBase.ViewModels;
+using Selbera.Domain.DataProcessing;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
 {

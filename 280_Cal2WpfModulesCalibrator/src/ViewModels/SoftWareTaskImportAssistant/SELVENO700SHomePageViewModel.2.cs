@@ -684,7 +684,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     {
                         calibrationRecord.AsFoundData.UUTInfo = calibrationRecord.UUTInfo;
                         string info = string.Empty;
-                        calibrationRecord.AsFoundData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref info);
+                        calibrationRecord.AsFoundData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, out info);
                         if (isPassAppearance)
                         {
                             if (a) (calibrationRecord.AsFoundData as JJG49_2013_TestData).TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Pass;
@@ -703,7 +703,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         // AsLeftData is rebuilt from AsFoundData, not from its own rows. Only the
                         // appearance, zero and indicator overrides set after this make it differ
                         // before Calculate.
-                        calibrationRecord.AsLeftData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref info);
+                        calibrationRecord.AsLeftData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, out info);
                         if (isPassAppearance)
                         {
                             if (a) (calibrationRecord.AsLeftData as JJG49_2013_TestData).TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Pass;

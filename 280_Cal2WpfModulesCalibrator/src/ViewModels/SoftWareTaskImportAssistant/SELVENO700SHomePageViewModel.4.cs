@@ -759,7 +759,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         // to JJG875_2005_TestData depends on it. If the conversion returns another
                         // type, the cast gives null and the inner catch logs the resulting
                         // exception.
-                        calibrationRecord.AsFoundData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref errorMsg);
+                        calibrationRecord.AsFoundData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, out errorMsg);
                         if (Appearance)//首先判断有无此测试项
                         {
                             if (appear)
@@ -841,7 +841,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         string errorMsg = string.Empty;
                         // Left data is converted from the found data, which by this point has
                         // already been converted and calculated.
-                        calibrationRecord.AsLeftData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref errorMsg);
+                        calibrationRecord.AsLeftData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, out errorMsg);
                         if (Appearance)//首先判断有无此测试项
                         {
                             if (appear)

@@ -754,7 +754,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         // The test data is replaced by its regulation-specific form. The casts to
                         // JJG882_2004_TestData below rely on this conversion returning that type,
                         // and a different type would throw and be caught below.
-                        calibrationRecord.AsFoundData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref ret);
+                        calibrationRecord.AsFoundData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, out ret);
 
                         if (bIsPassAppearanceCheck)
                         {
@@ -817,7 +817,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     {
                         calibrationRecord.AsLeftData.UUTInfo = calibrationRecord.UUTInfo;
                         string ret = string.Empty;
-                        calibrationRecord.AsLeftData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsLeftData, calibrationRecord.UUTConfiguration, ref ret);
+                        calibrationRecord.AsLeftData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsLeftData, calibrationRecord.UUTConfiguration, out ret);
 
                         if (bIsPassAppearanceCheck)
                         {

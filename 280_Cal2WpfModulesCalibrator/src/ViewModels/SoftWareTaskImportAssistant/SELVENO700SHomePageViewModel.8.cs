@@ -631,7 +631,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         calibrationRecord.AsFoundData =
                             (TestDataBase)TestDataToJJGDataTransferHelper.GetTransformTestData(
                                 calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration,
-                                ref strError);
+                                out strError);
                         if (isPerformInsulationMeasure)
                         {
                             double IMR = double.NaN;
@@ -683,7 +683,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         calibrationRecord.AsLeftData =
                             (TestDataBase)TestDataToJJGDataTransferHelper.GetTransformTestData(
                                 calibrationRecord.AsLeftData, calibrationRecord.UUTConfiguration,
-                                ref strError);
+                                out strError);
                         if (isPerformInsulationMeasure)
                         {
                             double IMR = double.NaN;

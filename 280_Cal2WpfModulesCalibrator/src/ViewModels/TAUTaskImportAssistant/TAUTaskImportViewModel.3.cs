@@ -308,7 +308,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                     SPRT_LR_Type lrType = SPRT_LR_Type.TPW_0;
 
                     //find and replace type
-                    DomainModel.Calibration.UUTInfo.SPRTInfo.GetSPRTType((pbSaveData as PBDataSaveModel_SE).SetPointsValue, ref hrType, ref lrType);
+                    DomainModel.Calibration.UUTInfo.SPRTInfo.GetSPRTType((pbSaveData as PBDataSaveModel_SE).SetPointsValue, out hrType, out lrType);
                     uut.HRType = hrType;
                     uut.LRType = lrType;
 

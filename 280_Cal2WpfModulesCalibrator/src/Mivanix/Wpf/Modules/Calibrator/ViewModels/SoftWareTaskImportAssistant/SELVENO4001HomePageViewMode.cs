@@ -1262,7 +1262,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         string info = string.Empty;
                         // The transform replaces AsFoundData with JJG52 test data. The casts below
                         // depend on that type, and a null from them is caught and logged below.
-                        calibrationRecord.AsFoundData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref info);
+                        calibrationRecord.AsFoundData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, out info);
 
                         if (isCheckAppearance)
                         {
@@ -1295,7 +1295,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         calibrationRecord.AsLeftData.UUTInfo = calibrationRecord.UUTInfo;
 
                         string info = string.Empty;
-                        calibrationRecord.AsLeftData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref info);
+                        calibrationRecord.AsLeftData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, out info);
 
                         if (isCheckAppearance)
                         {

@@ -803,7 +803,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         // The transform returns a new test data object that replaces AsFoundData.
                         // Verdicts must therefore be written after this call, or they would be
                         // lost. The error text is not checked here.
-                        calibrationRecord.AsFoundData = Cal2.DomainModel.Calibration.TestData.TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref AsFoundTrasnformError);
+                        calibrationRecord.AsFoundData = Cal2.DomainModel.Calibration.TestData.TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, out AsFoundTrasnformError);
 
                         //修改检定项对应的试验结果
                         DomainModel.Calibration.TestData.JJG52_2013_TestIemData asFoundTestItemData = calibrationRecord.AsFoundData as DomainModel.Calibration.TestData.JJG52_2013_TestIemData;
@@ -990,7 +990,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         string AsLeftTrasnformError = string.Empty;
                         // AsLeft is transformed the same way as AsFound, and the verdicts must
                         // follow the transform for the same reason.
-                        calibrationRecord.AsLeftData = Cal2.DomainModel.Calibration.TestData.TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsLeftData, calibrationRecord.UUTConfiguration, ref AsLeftTrasnformError);
+                        calibrationRecord.AsLeftData = Cal2.DomainModel.Calibration.TestData.TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsLeftData, calibrationRecord.UUTConfiguration, out AsLeftTrasnformError);
 
                         //修改检定项对应的试验结果
                         DomainModel.Calibration.TestData.JJG52_2013_TestIemData asLeftTestItemData = calibrationRecord.AsLeftData as DomainModel.Calibration.TestData.JJG52_2013_TestIemData;

@@ -615,7 +615,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         // casts below assume that type, and a failed cast is caught by the
                         // enclosing handler.
                         calibrationRecord.AsFoundData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData,
-                            calibrationRecord.UUTConfiguration, ref transformErrMsg);
+                            calibrationRecord.UUTConfiguration, out transformErrMsg);
 
                         if (isAppearanceCheck)
                         {
@@ -674,7 +674,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                         string transformErrMsg = string.Empty;
                         calibrationRecord.AsLeftData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData,
-                            calibrationRecord.UUTConfiguration, ref transformErrMsg);
+                            calibrationRecord.UUTConfiguration, out transformErrMsg);
 
                         if (isAppearanceCheck)
                         {
