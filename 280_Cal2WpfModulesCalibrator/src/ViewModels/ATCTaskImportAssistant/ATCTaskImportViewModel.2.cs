@@ -34,6 +34,7 @@ using Selbera.Domain;
 using Cal2.Wpf.Business.Base;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 using Unit = Selbera.Domain.Unit;
+using SensorType = Selbera.Comm.Devices.ATC.Data.SensorType;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 {

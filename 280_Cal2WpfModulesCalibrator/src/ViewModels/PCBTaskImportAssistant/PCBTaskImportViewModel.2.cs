@@ -25,6 +25,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
     using Cal2.Wpf.Business.Base.DataClass;
     using Selbera.Comm.Devices.PCB;
     using Selbera.Comm.Devices.PCB.Data;
+    using SensorType = Selbera.Comm.Devices.PCB.Data.SensorType;
     using Selbera.Comm.Devices.ATC.Task.Serialization;
     using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 using System.Threading;

@@ -22,6 +22,7 @@ using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.ModuleBase;
 using Cal2.DataAccess;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
+using TestDataType = Selbera.Comm.Common.Data.DataEnumeration.TestDataType;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 {
@@ -214,11 +215,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // Other statuses leave the profile default in place.
                 switch (scanedTask.TaskData.Status)
                 {
-                    case TestDataType.InitialData:
+                    case TestDataType.AsFound:
                         profile.Cycles = scanedTask.TaskData.AsFoundCycles;
                         break;
                     case TestDataType.AsLeft:
-                    case TestDataType.AsLeft1:
+                    case TestDataType.AsFoundAsLeft:
                         profile.Cycles = scanedTask.TaskData.AsLeftCycles;
                         break;
                     default:
@@ -244,7 +245,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 ((JJG23_1989_TestData)calibrationRecord.AsFoundData).PressureData = new ObservableCollection<RoundTripIPConvertersSetPointData>();
                 // As-found points are built in calibration mode, under ISO17025, or for initial
                 // data. Otherwise, an as-left status fills AsFoundData from the as-left readings.
-                if (GlobalParam.Instance.IsCalibrationMode || calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 || scanedTask.TaskData.Status == TestDataType.InitialData)
+                if (GlobalParam.Instance.IsCalibrationMode || calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 || scanedTask.TaskData.Status == TestDataType.AsFound)
                 {
                     for (int iCycle = 0; iCycle < scanedTask.TaskData.AsFoundCycles; iCycle++)
                     {
@@ -332,7 +333,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     calibrationRecord.AsFoundData.UUTDecimalDigits = scanedTask.TaskData.AsFoundStandardBit;
                     calibrationRecord.AsFoundData.ReferenceDecimalDigits = scanedTask.TaskData.AsFoundStandardBit;
                 }
-                else if (scanedTask.TaskData.Status == TestDataType.AsLeft || scanedTask.TaskData.Status == TestDataType.AsLeft1)
+                else if (scanedTask.TaskData.Status == TestDataType.AsLeft || scanedTask.TaskData.Status == TestDataType.AsFoundAsLeft)
                 {
                     for (int iCycle = 0; iCycle < scanedTask.TaskData.AsLeftCycles; iCycle++)
                     {
@@ -505,7 +506,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // mode keeps only as-found; otherwise it keeps both.
                 switch (scanedTask.TaskData.Status)
                 {
-                    case TestDataType.InitialData:
+                    case TestDataType.AsFound:
                         calibrationRecord.AsLeftData = null;
                         break;
                     case TestDataType.AsLeft:
@@ -516,7 +517,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         else
                             calibrationRecord.AsFoundData = null;
                         break;
-                    case TestDataType.AsLeft1:
+                    case TestDataType.AsFoundAsLeft:
                         if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)//检定模式
                         {
                             calibrationRecord.AsLeftData = null;

@@ -222,7 +222,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         }
                         break;
                     case TestDataType.AsLeft:
-                    case TestDataType.AsFound_AsLeft:
+                    case TestDataType.AsFoundAsLeft:
                         {
                             profile.Cycles = scanedTask.TaskData.AsLeftCycles;
                         }
@@ -332,7 +332,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     calibrationRecord.AsFoundData.UUTDecimalDigits = scanedTask.TaskData.AsFoundStandardBit;
                     calibrationRecord.AsFoundData.ReferenceDecimalDigits = scanedTask.TaskData.AsFoundStandardBit;
                 }
-                else if (scanedTask.TaskData.Status == TestDataType.AsLeft || scanedTask.TaskData.Status == TestDataType.AsFound_AsLeft)
+                else if (scanedTask.TaskData.Status == TestDataType.AsLeft || scanedTask.TaskData.Status == TestDataType.AsFoundAsLeft)
                 {
                     for (int s = 0; s < scanedTask.TaskData.AsLeftCycles; s++)
                     {
@@ -494,7 +494,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         else
                             calibrationRecord.AsFoundData = null;
                         break;
-                    case TestDataType.AsFound_AsLeft:
+                    case TestDataType.AsFoundAsLeft:
                         if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                         {
                             calibrationRecord.AsLeftData = null;

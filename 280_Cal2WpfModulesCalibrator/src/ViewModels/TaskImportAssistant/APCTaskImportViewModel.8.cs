@@ -143,13 +143,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 {
                     // The resolution is 10 to the power of minus (digits - 2). For example, 5
                     // digits gives 1/10^3 = 0.001, rounded to 7 decimals.
-                    case TestDataType.AsReceived:
+                    case TestDataType.AsFound:
                         ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, scanedTask.TaskData.AsFoundCouloMBitNum - 2), 7);
                         break;
                     // AsLeftAsReceived takes its digit count from the as-left data, the same as
                     // AsLeft.
                     case TestDataType.AsLeft:
-                    case TestDataType.AsLeftAsReceived:
+                    case TestDataType.AsFoundAsLeft:
                         ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, scanedTask.TaskData.AsLeftCouloMBitNum - 2), 7);
                         break;
                     default:
@@ -176,12 +176,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                             (calibrationRecord.UUTInfo as PressureTransmitterInfo).HARTProcessItem = HART.PV;
                             switch (scanedTask.TaskData.Status)
                             {
-                                case TestDataType.AsReceived:
+                                case TestDataType.AsFound:
                                     ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, scanedTask.TaskData.AsFoundStandardBit), 7);
 
                                     break;
                                 case TestDataType.AsLeft:
-                                case TestDataType.AsLeftAsReceived:
+                                case TestDataType.AsFoundAsLeft:
                                     ((PressureGaugeInfo)(calibrationRecord.UUTInfo as PressureTransmitterInfo)).Resolution = DecimalDigitsRound.RoundDouble45(1 / Math.Pow(10, scanedTask.TaskData.AsLeftStandardBit), 7);
                                     break;
                                 default:
@@ -315,11 +315,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // other status leaves Cycles at its default.
                 switch (scanedTask.TaskData.Status)
                 {
-                    case TestDataType.AsReceived:
+                    case TestDataType.AsFound:
                         profile.Cycles = scanedTask.TaskData.AsFoundCycles;
                         break;
                     case TestDataType.AsLeft:
-                    case TestDataType.AsLeftAsReceived:
+                    case TestDataType.AsFoundAsLeft:
                         profile.Cycles = scanedTask.TaskData.AsLeftCycles;
                         break;
                 }
@@ -345,7 +345,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // AsFoundData in the branch below.
                 if (!GlobalParam.Instance.IsCalibrationMode
                     || calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025
-                    || scanedTask.TaskData.Status == TestDataType.AsReceived)
+                    || scanedTask.TaskData.Status == TestDataType.AsFound)
                 {
 
                     calibrationRecord.AsFoundData.UUTDecimalDigits = scanedTask.TaskData.AsFoundStandardBit;
@@ -503,7 +503,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     }
 
                 }
-                else if (scanedTask.TaskData.Status == TestDataType.AsLeft || scanedTask.TaskData.Status == TestDataType.AsLeftAsReceived)
+                else if (scanedTask.TaskData.Status == TestDataType.AsLeft || scanedTask.TaskData.Status == TestDataType.AsFoundAsLeft)
                 {
                     // In this branch the as-left readings are stored in AsFoundData, using the
                     // as-left digits, cycles and process mode.
@@ -784,7 +784,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // case.
                 switch (scanedTask.TaskData.Status)
                 {
-                    case TestDataType.AsReceived:
+                    case TestDataType.AsFound:
                         calibrationRecord.AsLeftData = null;
                         break;
                     case TestDataType.AsLeft:
@@ -796,7 +796,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         else
                             calibrationRecord.AsFoundData = null;
                         break;
-                    case TestDataType.AsLeftAsReceived:
+                    case TestDataType.AsFoundAsLeft:
                         if (!GlobalParam.Instance.IsCalibrationMode
                             && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                         {

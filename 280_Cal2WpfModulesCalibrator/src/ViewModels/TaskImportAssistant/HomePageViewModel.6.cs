@@ -240,7 +240,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         profile.Cycles = scanedTask.TaskData.AsFoundCycles;
                         break;
                     case TestDataType.AsLeft:
-                    case TestDataType.AsFoundToAsLeft:
+                    case TestDataType.AsFoundAsLeft:
                         profile.Cycles = scanedTask.TaskData.AsLeftCycles;
                         break;
                 }
@@ -386,7 +386,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     calibrationRecord.AsFoundData.ReferenceDecimalDigits = scanedTask.TaskData.AsFoundStandardBit;
                 }
                 else if (scanedTask.TaskData.Status == TestDataType.AsLeft ||
-                         scanedTask.TaskData.Status == TestDataType.AsFoundToAsLeft)
+                         scanedTask.TaskData.Status == TestDataType.AsFoundAsLeft)
                 {
                     for (int i = 0; i < scanedTask.TaskData.AsLeftCycles; i++)
                     {
@@ -609,7 +609,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         else
                             calibrationRecord.AsFoundData = null;
                         break;
-                    case TestDataType.AsFoundToAsLeft:
+                    case TestDataType.AsFoundAsLeft:
                         // AsFoundToAsLeft keeps both sets unless JJG verification mode applies.
                         if (!calibrationRecord.JJGCalibrationMode &&
                             calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)

@@ -131,7 +131,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureTransmitterInfo).Resolution = DecimalDigitsRound.RoundDouble45((1 / Math.Pow(10, scanedTask.TaskData.AsFoundCouloMBitNum - 2)), 7);
                         break;
                     case TestDataType.AsLeft:
-                    case TestDataType.DCalibration://数据中心校准应该做和AsLeft相同处理
+                    case TestDataType.AsFoundAsLeft://数据中心校准应该做和AsLeft相同处理
                         (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureTransmitterInfo).Resolution = DecimalDigitsRound.RoundDouble45((1 / Math.Pow(10, scanedTask.TaskData.AsLeftCouloMBitNum - 2)), 7);
                         break;
                     default:
@@ -171,7 +171,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                     (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureTransmitterInfo).Resolution = DecimalDigitsRound.RoundDouble45((1 / Math.Pow(10, scanedTask.TaskData.AsFoundStandardBit)), 7);
                                     break;
                                 case TestDataType.AsLeft:
-                                case TestDataType.DCalibration://数据中心校准应该做和AsLeft相同处理
+                                case TestDataType.AsFoundAsLeft://数据中心校准应该做和AsLeft相同处理
                                     (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureTransmitterInfo).Resolution = DecimalDigitsRound.RoundDouble45((1 / Math.Pow(10, scanedTask.TaskData.AsLeftStandardBit)), 7);
                                     break;
                                 default:
@@ -278,7 +278,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         pressurePro.Cycles = scanedTask.TaskData.AsFoundCycles;
                         break;
                     case TestDataType.AsLeft:
-                    case TestDataType.DCalibration://数据中心校准应该做和AsLeft相同处理
+                    case TestDataType.AsFoundAsLeft://数据中心校准应该做和AsLeft相同处理
                         pressurePro.Cycles = scanedTask.TaskData.AsLeftCycles;
                         break;
                     default:
@@ -414,7 +414,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     // In verification mode an AsLeft or data-centre task has its AsLeft readings
                     // imported into AsFoundData. This uses the AsLeft digits, cycles and process
                     // mode. The switch further down then keeps only AsFoundData.
-                    if (scanedTask.TaskData.Status == TestDataType.AsLeft || scanedTask.TaskData.Status == TestDataType.DCalibration)//检验方式则把AsLeft数据导入到AsFound
+                    if (scanedTask.TaskData.Status == TestDataType.AsLeft || scanedTask.TaskData.Status == TestDataType.AsFoundAsLeft)//检验方式则把AsLeft数据导入到AsFound
                     {
                         //AsFoundData
                         calibrationRecord.AsFoundData.UUTDecimalDigits = scanedTask.TaskData.AsLeftStandardBit;
@@ -609,7 +609,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         else
                             calibrationRecord.AsFoundData = null;
                         break;
-                    case TestDataType.DCalibration://数据中心校准应该做和AsLeft相同处理
+                    case TestDataType.AsFoundAsLeft://数据中心校准应该做和AsLeft相同处理
                         if (!GlobalParam.Instance.IsCalibrationMode && calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.JJG)
                         {
                             calibrationRecord.AsLeftData = null;
