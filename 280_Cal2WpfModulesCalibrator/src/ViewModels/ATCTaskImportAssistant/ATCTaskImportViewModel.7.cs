@@ -90,30 +90,30 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
         {
             switch (uutType.UUTTypeID)
             {
-                case UUTType.WorkingBaseMetalThermocouple:
-                case UUTType.WorkingBaseMetalThermocouple1:
+                case UUTTypeConstant.T_NOBLE_METAL_TC:
+                case UUTTypeConstant.T_CHEAP_METAL_TC:
                     return InstrumentCategory.DSCatThermocouple;
-                case UUTType.IndustryPlatinumAndCopperResistanceThermometers:
+                case UUTTypeConstant.T_RTD:
                     return InstrumentCategory.DSCatRTD;
-                case UUTType.Thermistors:
+                case UUTTypeConstant.T_THERMISTOR:
                     return InstrumentCategory.DSCatThermistor;
-                case UUTType.BimetallicThermometers:
+                case UUTTypeConstant.T_BIMETAL_THERMOMETER:
                     return InstrumentCategory.DSCatThermometerBimetallic;
-                case UUTType.DigitalThermometers:
+                case UUTTypeConstant.T_DIGITAL_THERMOMETER:
                     return InstrumentCategory.DSCatThermometerElectronic;
-                case UUTType.TemperatureTransmitter:
+                case UUTTypeConstant.T_TRANSMITTER:
                     return InstrumentCategory.DSCatLoopPowered;
-                case UUTType.FilledSystemThermometers:
+                case UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER:
                     return InstrumentCategory.DSCatThermometerFilledSystem;
-                case UUTType.Liquid_in_Glass_Thermometers:
+                case UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER:
                     return InstrumentCategory.DSCatThermometerLiquidInGlass;
-                case UUTType.SurfaceThermometers:
+                case UUTTypeConstant.T_SURFACE_THERMOMETER:
                     return InstrumentCategory.DSCatThermometer;
-                case UUTType.TemperatureSwitch:
+                case UUTTypeConstant.T_SWITCHES:
                     return InstrumentCategory.DSCatMechanicalSwitch;
-                case UUTType.TemperatureIndicationController:
+                case UUTTypeConstant.T_INDICATOR:
                     return InstrumentCategory.DSCatCustom;
-                case UUTType.ThermometersForTransformerWindings:
+                case UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER:
                     return InstrumentCategory.DSCatThermometerTransformer;
             }
 
@@ -127,7 +127,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             // The category-based mapping only yields the generic Thermocouples type; the
             // thermocouple subtype then decides which working-thermocouple type is used.
             UUTType acalUUTType = ATCTaskImportViewModel.GetACalUUTType(dIInstrument.Category);
-            if (acalUUTType.UUTTypeID == UUTType.Thermocouples)
+            if (acalUUTType.UUTTypeID == UUTTypeConstant.T_TC)
             {
                 DIInstrumentTC tc = dIInstrument as DIInstrumentTC;
                 List<TCType> noBlemetal = new List<TCType>() { TCType.DSTCTypeC, TCType.DSTCTypeG, TCType.DSTCTypeW };
@@ -138,12 +138,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                 if (tc != null && noBlemetal.Contains(tc.TCType))
                 {
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_WORKINGNOBLEMETALTHERMOCOUPLES");
-                    acalUUTType.UUTTypeID = UUTType.WorkingBaseMetalThermocouple;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_NOBLE_METAL_TC;
                 }
                 else
                 {
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_WORKINGBASEMETALTHERMOCOUPLES");
-                    acalUUTType.UUTTypeID = UUTType.WorkingBaseMetalThermocouple1;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_CHEAP_METAL_TC;
                 }
             }
             return acalUUTType;
@@ -155,59 +155,59 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 
             // Every result is classed as a temperature type; an unmapped category gets the Unknown
             // id and a localized unknown name.
-            UUTType acalUUTType = new UUTType() { ClassID = UUTType.Temperature };
+            UUTType acalUUTType = new UUTType() { ClassID = UUTClassificationConstant.TEMPERATURE_INSTRUMENTS };
             switch (category)
             {
                 case InstrumentCategory.DSCatThermocouple:
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_THERMOCOUPLES");
-                    acalUUTType.UUTTypeID = UUTType.Thermocouples;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_TC;
                     break;
                 case InstrumentCategory.DSCatRTD:
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_INDUSTRYPLATINUMANDCOPPERRESISTANCETHERMOMETERS");
-                    acalUUTType.UUTTypeID = UUTType.IndustryPlatinumAndCopperResistanceThermometers;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_RTD;
                     break;
                 case InstrumentCategory.DSCatThermistor:
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_THERMISTORS");
-                    acalUUTType.UUTTypeID = UUTType.Thermistors;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_THERMISTOR;
                     break;
                 case InstrumentCategory.DSCatThermometerBimetallic:
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_BIMETALLICTHERMOMETERS");
-                    acalUUTType.UUTTypeID = UUTType.BimetallicThermometers;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_BIMETAL_THERMOMETER;
                     break;
                 case InstrumentCategory.DSCatThermometerElectronic:
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITAL_THERMOMETER");
-                    acalUUTType.UUTTypeID = UUTType.DigitalThermometers;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_DIGITAL_THERMOMETER;
                     break;
                 case InstrumentCategory.DSCatLoopPowered:
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATURETRANSMITTER");
-                    acalUUTType.UUTTypeID = UUTType.TemperatureTransmitter;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_TRANSMITTER;
                     break;
                 case InstrumentCategory.DSCatThermometerFilledSystem:
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_FILLEDSYSTEMTHERMOMETERS");
-                    acalUUTType.UUTTypeID = UUTType.FilledSystemThermometers;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_PRESSURE_FILLED_THERMOMETER;
                     break;
                 case InstrumentCategory.DSCatThermometerLiquidInGlass:
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_LIQUID-IN-GLASSTHERMOMETERS");
-                    acalUUTType.UUTTypeID = UUTType.Liquid_in_Glass_Thermometers;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_GLASS_LIQUID_THERMOMETER;
                     break;
                 case InstrumentCategory.DSCatThermometer:
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_SURFACETHERMOMETERS");
-                    acalUUTType.UUTTypeID = UUTType.SurfaceThermometers;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_SURFACE_THERMOMETER;
                     break;
                 case InstrumentCategory.DSCatMechanicalSwitch:
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATURESWITCH");
-                    acalUUTType.UUTTypeID = UUTType.TemperatureSwitch;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_SWITCHES;
                     break;
                 case InstrumentCategory.DSCatCustom:
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATUREINDICATIONCONTROLLER");
-                    acalUUTType.UUTTypeID = UUTType.TemperatureIndicationController;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_INDICATOR;
                     break;
                 case InstrumentCategory.DSCatThermometerTransformer:
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_THERMOMETERSFORTRANSFORMERWINDINGS");
-                    acalUUTType.UUTTypeID = UUTType.ThermometersForTransformerWindings;
+                    acalUUTType.UUTTypeID = UUTTypeConstant.T_TRANSFORMER_WINDING_THERMOMETER;
                     break;
                 default:
-                    acalUUTType.UUTTypeID = UUTType.Unknown;
+                    acalUUTType.UUTTypeID = 0;
                     acalUUTType.Name = LanguageHelper.Instance.GetString("LANG_COMMONTYPE_UNKNOWN");
                     break;
             }

@@ -39,7 +39,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             {
                 calibrationRecord.UUTInfo = new DialPressureGaugeInfo();
                 calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeID.DIAL).FirstOrDefault();
-                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTType.PressureGauge);
+                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                 calibrationRecord.UUTInfo.UUTName = scanedTask.TaskCalInfo.UUTName;
                 // The customer is resolved before the UUT lookup, and the lookup can replace the
                 // record instance, so the reassigned value is used from here on.
@@ -210,7 +210,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             {
                 calibrationRecord.UUTInfo = new PrecisionPressureGaugeInfo();
                 calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE).FirstOrDefault();
-                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTType.PressureGauge);
+                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                 calibrationRecord.UUTInfo.UUTName = scanedTask.TaskCalInfo.UUTName;
                 calibrationRecord = phaseUUTCustomer(calibrationRecord, scanedTask.TaskCalInfo.UUTCustomer);
                 Cal2.DomainModel.UUT foundUUT = null;

@@ -45,7 +45,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                 // on this assignment.
                 calibrationRecord.UUTInfo = new PressureTransmitterInfo();
                 //设备类型
-                calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == (int)(Cal2.Wpf.ModuleBase.UUTType.UUTGroup.PressureTransmitter)).FirstOrDefault();
+                calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == (int)(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_TRANSMITTER)).FirstOrDefault();
                 calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification((int)Cal2.Wpf.ModuleBase.UUTClassification.ElectronicPressureTransmitter);
                 // UUTType comes from FirstOrDefault, so if the pressure transmitter type is
                 // missing from uutTypeList this line throws and the outer catch reports the record

@@ -80,6 +80,56 @@ namespace Cal2.Wpf.ModuleBase
         ADT = 4000,
         /// <summary>A company the UUT profiles module (183) names (template settings hide some components); the next value in the steps of 100.</summary>
         Company123 = 4100,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        ZALVOVEX = 4200,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        Selbera = 4300,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        welrinor = 4400,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        Calibration_International = 4500,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        ValdeLio = 4600,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        OriginCompany = 4700,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        OEM = 4800,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        DORVILIN = 4900,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        APPLIED = 5000,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        上川8000 = 5100,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        velviza = 5200,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        Zenlebex = 5300,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        Vellelia = 5400,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        TELVITEC = 5500,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        TALTERIO = 5600,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        PRIVARA = 5700,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        NIM_CHINA = 5800,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        Meltezo = 5900,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        LorleMex = 6000,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        LANDADOR = 6100,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        DravoTro = 6200,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        Drareria = 6300,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        DalsaRixUSA = 6400,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        CON = 6500,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        ALNETRA = 6600,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,
