@@ -26,7 +26,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
             switch (scanedTaskTemp.TaskData.Status)
             {
                 //只有AsFound
-                case CalibratorTaskState.TaskFinished:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFound:
                     {
                         ReadDialDataFoundLeft(scanedTaskTemp, true);
                         // Rows are grouped by the property named "CycleIndex", passed as a string.
@@ -37,14 +37,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         break;
                     }
                 //只有AsLeft
-                case CalibratorTaskState.LeftFinished:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsLeft:
                     {
                         ReadDialDataFoundLeft(scanedTaskTemp, false);
                         scanedTaskTemp.AsLeftGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsLeftCalibrationDataList, "CycleIndex");
                         break;
                     }
                 //二者都有
-                case CalibratorTaskState.FoundLeftFinished:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFoundAsLeft:
                     {
 
                         ReadDialDataFoundLeft(scanedTaskTemp, true);

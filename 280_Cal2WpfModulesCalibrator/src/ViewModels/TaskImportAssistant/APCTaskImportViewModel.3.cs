@@ -27,18 +27,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
         /// </summary>
         public ScanedTask ReadDigitalData(ScanedTask scanedTaskTemp)
         {
-            // The integer values of TaskData.Status are compared against CalibrateStateEnum, so
-            // both enums must keep matching numeric values for a status to land in the right
-            // branch.
+            // TaskData.Status holds a TestDataType code: which tests of the task were run.
             switch ((int)scanedTaskTemp.TaskData.Status)
             {
-                case (int)CalibrateStateEnum.Succeed:
+                case (int)Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFound:
                     this.ReadDigitalDataFoundLeft(scanedTaskTemp, true);
                     // Rows are grouped by the property named "CycleIndex", passed as a string.
                     // Renaming SingleCalibrationData.CycleIndex would silently break the grouping.
                     scanedTaskTemp.AsFoundGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsFoundCalibrationDataList, "CycleIndex");
                     break;
-                case (int)CalibrateStateEnum.Left:
+                case (int)Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsLeft:
                     this.ReadDigitalDataFoundLeft(scanedTaskTemp, false);
                     scanedTaskTemp.AsLeftGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsLeftCalibrationDataList, "CycleIndex");
                     break;
@@ -48,7 +46,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // after this case those fields show the as-left values. Only the two row lists and
                 // their grouped lists keep both sets. Swapping the two calls would leave the
                 // as-found header values in place instead.
-                case (int)CalibrateStateEnum.Out:
+                case (int)Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFoundAsLeft:
                     this.ReadDigitalDataFoundLeft(scanedTaskTemp, true);
                     scanedTaskTemp.AsFoundGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsFoundCalibrationDataList, "CycleIndex");
                     this.ReadDigitalDataFoundLeft(scanedTaskTemp, false);
@@ -133,10 +131,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // value, including unknown ones, is shown as OneWay.
                 switch ((int)scanedTaskTemp.TaskData.AsFoundProcessMode)
                 {
-                    case (int)TestModeEnum.RoundTrip:
+                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.RoundTrip:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.RoundTrip;
                         break;
-                    case (int)TestModeEnum.Symmetric:
+                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.Symmetric:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.Symmetric;
                         break;
                     default:
@@ -229,10 +227,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 scanedTaskTemp.CalDateBinding = scanedTaskTemp.CalDate.ToString("yyyy-MM-dd");
                 switch ((int)scanedTaskTemp.TaskData.AsLeftProcessMode)
                 {
-                    case (int)TestModeEnum.RoundTrip:
+                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.RoundTrip:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.RoundTrip;
                         break;
-                    case (int)TestModeEnum.Symmetric:
+                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.Symmetric:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.Symmetric;
                         break;
                     default:
@@ -304,17 +302,17 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
         {
             switch ((int)scanedTaskTemp.TaskData.Status)
             {
-                case (int)CalibrateStateEnum.Succeed:
+                case (int)Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFound:
                     this.ReadTransmitterDataFoundLeft(scanedTaskTemp, true);
                     scanedTaskTemp.AsFoundGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsFoundCalibrationDataList, "CycleIndex");
                     break;
-                case (int)CalibrateStateEnum.Left:
+                case (int)Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsLeft:
                     this.ReadTransmitterDataFoundLeft(scanedTaskTemp, false);
                     scanedTaskTemp.AsLeftGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsLeftCalibrationDataList, "CycleIndex");
                     break;
                 // The order matters here as in the digital case. The as-left pass runs last, so
                 // its conditions, date and mode remain in the shared fields.
-                case (int)CalibrateStateEnum.Out:
+                case (int)Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFoundAsLeft:
                     this.ReadTransmitterDataFoundLeft(scanedTaskTemp, true);
                     scanedTaskTemp.AsFoundGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsFoundCalibrationDataList, "CycleIndex");
                     this.ReadTransmitterDataFoundLeft(scanedTaskTemp, false);
@@ -352,10 +350,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // Unmapped process modes default to OneWay, as in the digital version.
                 switch ((int)scanedTaskTemp.TaskData.AsFoundProcessMode)
                 {
-                    case (int)TestModeEnum.RoundTrip:
+                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.RoundTrip:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.RoundTrip;
                         break;
-                    case (int)TestModeEnum.Symmetric:
+                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.Symmetric:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.Symmetric;
                         break;
                     default:
@@ -433,10 +431,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 scanedTaskTemp.CalDateBinding = scanedTaskTemp.CalDate.ToString("yyyy-MM-dd");
                 switch ((int)scanedTaskTemp.TaskData.AsLeftProcessMode)
                 {
-                    case (int)TestModeEnum.RoundTrip:
+                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.RoundTrip:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.RoundTrip;
                         break;
-                    case (int)TestModeEnum.Symmetric:
+                    case (int)Selbera.Comm.Data.APC.TaskProcessMode.Symmetric:
                         scanedTaskTemp.ProcessModeBinding = CalibrationPointDivisionMethod.Symmetric;
                         break;
                     default:

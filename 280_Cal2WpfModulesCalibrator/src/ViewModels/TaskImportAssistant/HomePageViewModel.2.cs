@@ -323,7 +323,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
             {             
                 // An AsFound status reads and groups only the as-found data, so the as-left
                 // grouped list is left untouched.
-                case CalibrationStatus.AsFound:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFound:
                     {
                         ReadDigitalDataFoundLeft(scanedTaskTemp, true);
                         // The grouping must run after the rows are read, because it is built from
@@ -332,7 +332,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         break;
                     }
                 // A Passed status reads only the as-left side.
-                case CalibrationStatus.Passed:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsLeft:
                     {
                         ReadDigitalDataFoundLeft(scanedTaskTemp, false);
                         scanedTaskTemp.AsLeftGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsLeftCalibrationDataList, "CycleIndex");
@@ -341,7 +341,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // The order matters: as-found is read first and as-left second, so the shared
                 // condition and date fields show the as-left values. Swapping the two reads would
                 // make them show the as-found values instead.
-                case CalibrationStatus.Both:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFoundAsLeft:
                     {
                         ReadDigitalDataFoundLeft(scanedTaskTemp, true);
                         scanedTaskTemp.AsFoundGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsFoundCalibrationDataList, "CycleIndex");
