@@ -68,16 +68,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
                         // the instrument SN. Any unlisted setting compares FactoryNo.
                         switch (GlobalParam.Instance.SelectedTaskNameNoSetting.ID)
                         {
-                            case (int)PresetTaskNameType.InstrumentRegistrationNo:
+                            case (int)Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant.TaskNameNo.No10:
                                 queryUUT = queryUUT.Where(t => t.ConsignationNo == dIInstrument.SN);
                                 break;
-                            case (int)PresetTaskNameType.PassportNo:
+                            case (int)Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant.TaskNameNo.No30:
                                 queryUUT = queryUUT.Where(t => t.SampleNo == dIInstrument.SN);
                                 break;
-                            case (int)PresetTaskNameType.BillNo:
+                            case (int)Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant.TaskNameNo.No40:
                                 queryUUT = queryUUT.Where(t => t.ReserveNoOne == dIInstrument.SN);
                                 break;
-                            case (int)PresetTaskNameType.ContractNo:
+                            case (int)Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant.TaskNameNo.No50:
                                 queryUUT = queryUUT.Where(t => t.ReserveNoTwo == dIInstrument.SN);
                                 break;
                             default:

@@ -43,7 +43,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             {
                 // Each branch runs only when taskName is not null. A null taskName leaves
                 // calibrationRecord unchanged and runs no query.
-                if (TaskNameChoose == (int)TaskImportDNCenterParam.ConsignationNo)
+                if (TaskNameChoose == (int)Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant.TaskNameNo.No10)
                 {
                     if (taskName != null)
                     {
@@ -90,7 +90,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         }
                     }
                 }
-                else if (TaskNameChoose == (int)TaskImportDNCenterParam.SampleNo)
+                else if (TaskNameChoose == (int)Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant.TaskNameNo.No30)
                 {
                     if (taskName != null)
                     {
@@ -126,7 +126,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         }
                     }
                 }
-                else if (TaskNameChoose == (int)TaskImportDNCenterParam.RM1)
+                else if (TaskNameChoose == (int)Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant.TaskNameNo.No40)
                 {
                     if (taskName != null)
                     {
@@ -162,7 +162,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         }
                     }
                 }
-                else if (TaskNameChoose == (int)TaskImportDNCenterParam.RM2)
+                else if (TaskNameChoose == (int)Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant.TaskNameNo.No50)
                 {
                     if (taskName != null)
                     {
