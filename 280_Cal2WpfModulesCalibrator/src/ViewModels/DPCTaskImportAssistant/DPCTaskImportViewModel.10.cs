@@ -132,7 +132,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     {
                         (calibrationRecord.AsFoundData as PressureTransmitter_TestData).SourcePressureData.Add(UpPointList[y]);
                     }
-                    if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == Selbera.Comm.Data.DPC.TaskCalPointMode.Asymmetric)
+                    if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == Selbera.Comm.Data.DPC.TaskCalPointMode.Dissymmetric)
                     {
                         // 解决双向校准下合格判定时不计算数据中数据量程最大点出现两次的情况。
                         calibrationRecord.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.RoundTrip;
@@ -284,7 +284,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     {
                         (calibrationRecord.AsLeftData as PressureTransmitter_TestData).SourcePressureData.Add(UpPointList[y]);
                     }
-                    if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == Selbera.Comm.Data.DPC.TaskCalPointMode.Asymmetric)
+                    if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == Selbera.Comm.Data.DPC.TaskCalPointMode.Dissymmetric)
                     {
                         // 解决双向校准下合格判定时不计算数据中数据量程最大点出现两次的情况。
                         calibrationRecord.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.RoundTrip;

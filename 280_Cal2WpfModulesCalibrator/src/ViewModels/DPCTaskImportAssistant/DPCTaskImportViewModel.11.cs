@@ -100,7 +100,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant {
             (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureSwitchInfo).ServiceCondition = GlobalParam.Instance.DefaultServiceCondition;
   (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureSwitchInfo).RegulateSetPoint = RegulateType.UnRegulate;
   (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureSwitchInfo).RegulateDifferentGap = RegulateType.UnRegulate;
-            (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureSwitchInfo).TripType = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.Resistance ? PressureSwitchTripType.High : PressureSwitchTripType.Low;
+            (calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureSwitchInfo).TripType = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.High ? PressureSwitchTripType.High : PressureSwitchTripType.Low;
             this.SetRecordNo(calibrationRecord);
             // When SetRecordNo leaves the record number empty, it falls back to the prefix
             // followed by the device name from the task.

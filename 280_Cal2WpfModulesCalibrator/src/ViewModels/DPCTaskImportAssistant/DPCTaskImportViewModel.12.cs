@@ -49,7 +49,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                  // lands in the catch below, as do empty output lists.
                  point.SetPoint = (double)scanedTask.TaskCalInfo.TaskCalPointList[0];
                  point.SetPoint = DecimalDigitsRound.RoundDouble45(point.SetPoint, 7);
-                 point.Type = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.Rise ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
+                 point.Type = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.High ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
 
                  // Deadband limits are only taken for ISO17025; under JJG they stay at their
                  // defaults.
@@ -104,7 +104,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 
                          // For a rising trip the up-stroke reading is the high switching value;
                          // for a falling trip the roles swap, so up-stroke becomes the low value.
-                         if (scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.Rise)
+                         if (scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.High)
                          {
                              point.Type = PressureSwitchSetPointControlType.High;
                              setpoint.HighSwitchingValue = (double)scanedTask.TaskCalData.CalDataAsFound.UpProcessOutputPointList[0];
@@ -152,7 +152,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                          setpoint.SetPoint = DecimalDigitsRound.RoundDouble45(point.SetPoint, 7);
                          setpoint.CalibrationPoint = point;
 
-                         if (scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.Rise)
+                         if (scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.High)
                          {
                              point.Type = PressureSwitchSetPointControlType.High;
                              setpoint.HighSwitchingValue = (double)scanedTask.TaskCalData.CalDataAsLeft.UpProcessOutputPointList[0];
@@ -202,7 +202,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                              setpoint.SetPoint = DecimalDigitsRound.RoundDouble45(point.SetPoint, 7);
                              setpoint.CalibrationPoint = point;
 
-                             if (scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.Rise)
+                             if (scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.High)
                              {
                                  point.Type = PressureSwitchSetPointControlType.High;
                                  setpoint.HighSwitchingValue = (double)scanedTask.TaskCalData.CalDataAsLeft.UpProcessOutputPointList[0];

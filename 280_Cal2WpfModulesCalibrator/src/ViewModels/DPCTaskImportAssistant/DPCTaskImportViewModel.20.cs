@@ -156,9 +156,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 // i. Only SequenceNumber changes from one point to the next.
                 pro_switchCalibrationPointInfo.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[0];
                 // Only AlwaysOpen maps to AlwaysOpen. Any other state becomes AlwaysClose.
-                pro_switchCalibrationPointInfo.SwitchState = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchSetState == Selbera.Comm.Data.DPC.SwitchState.AlwaysOpen ? DomainModel.Calibration.CalibrationPoint.SwitchSettingState.AlwaysOpen : DomainModel.Calibration.CalibrationPoint.SwitchSettingState.AlwaysClose;
+                pro_switchCalibrationPointInfo.SwitchState = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchSetState == Selbera.Comm.Data.DPC.SwitchState.Open ? DomainModel.Calibration.CalibrationPoint.SwitchSettingState.AlwaysOpen : DomainModel.Calibration.CalibrationPoint.SwitchSettingState.AlwaysClose;
                 // A trip type of Pressure maps to High. Any other trip type maps to Low.
-                pro_switchCalibrationPointInfo.Type = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == Selbera.Comm.Data.DPC.SwitchTripType.Pressure ? DomainModel.PressureSwitchSetPointControlType.High : DomainModel.PressureSwitchSetPointControlType.Low;
+                pro_switchCalibrationPointInfo.Type = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == Selbera.Comm.Data.DPC.SwitchTripType.High ? DomainModel.PressureSwitchSetPointControlType.High : DomainModel.PressureSwitchSetPointControlType.Low;
                 // Only the maximum deadband goes through SetDecimalCount. The minimum is copied as
                 // read.
                 pro_switchCalibrationPointInfo.DeadBandMax = SetDecimalCount(scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchDeadbandMax);

@@ -187,10 +187,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 p.SequenceNumber = j + 1;
                 p.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[0];
                 //HTA优先接点设置 
-                p.SwitchState = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchSetState == SwitchState.NormallyOpened ?
+                p.SwitchState = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchSetState == SwitchState.Open ?
                 SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose;
                 // H_Cut maps to High, and every other trip type maps to Low.
-                p.Type = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.H_Cut ?
+                p.Type = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.High ?
                     PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
                 //死区上限 
                 p.DeadBandMax = SetDecimalCount(scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchDeadbandMax);

@@ -162,9 +162,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 item.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[0];//设置点*
                 // Only AlwaysOpen is mapped directly. Any other device state is treated as always
                 // closed.
-                item.SwitchState = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchSetState == Selbera.Comm.Data.DPC.SwitchState.AlwaysOpen ? SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose;
+                item.SwitchState = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchSetState == Selbera.Comm.Data.DPC.SwitchState.Open ? SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose;
                 // Only HighLimit_Close maps to High. Every other trip type becomes Low.
-                item.Type = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == Selbera.Comm.Data.DPC.SwitchTripType.HighLimit_Close ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
+                item.Type = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == Selbera.Comm.Data.DPC.SwitchTripType.High ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
                 // The device does not carry the number of decimals for the deadband, so the
                 // printed float text sets the rounding precision. The minimum deadband below is
                 // taken as it comes, without this rounding.

@@ -171,7 +171,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     SwitchOptions switchOptions = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt;
                     // A trip type of TC_SWITCH_MODE_HUISHEN maps to a High control type. Every
                     // other trip type maps to Low.
-                    item.Type = switchOptions.SwitchTripType == SwitchTripType.TC_SWITCH_MODE_HUISHEN ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
+                    item.Type = switchOptions.SwitchTripType == SwitchTripType.High ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
                     item.MinSwitchingValue = switchOptions.SwitchDeadbandMin;
                     item.MaxSwitchingValue = switchOptions.SwitchDeadbandMax;
                     switchProcessData.Add(item);
@@ -197,7 +197,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         item.SetPointDataList.Add(singleCyclePointData);
                     }
                     SwitchOptions switchOptions = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt;
-                    item.Type = switchOptions.SwitchTripType == SwitchTripType.TC_SWITCH_MODE_HUISHEN ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
+                    item.Type = switchOptions.SwitchTripType == SwitchTripType.High ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
                     item.MinSwitchingValue = switchOptions.SwitchDeadbandMin;
                     item.MaxSwitchingValue = switchOptions.SwitchDeadbandMax;
                     switchProcessData.Add(item);

@@ -76,7 +76,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         // Both entries share the same SourceData object, so rising and falling
                         // points of one index refer to one calibration point.
                         DialPressureGaugeSetPointData rignt = new DialPressureGaugeSetPointData(calibrationRecord.AsFoundData, SourceData);
-                        if (scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Point)
+                        if (scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Symmetric)
                         {
                             left.SequenceNumber = i + 1;
                             // Point mode numbers the falling points after the rising ones, in
@@ -129,7 +129,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         {
                             (calibrationRecord.AsFoundData as DialPressureGauge_TestData).SourcePressureData.Add(SelSetPointDataList[i]);
                         }
-                        if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Circuit)
+                        if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Dissymmetric)
                         {
                             calibrationRecord.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.RoundTrip;
                             // This starts at Count-2 so the falling entry at the top point, which
@@ -160,7 +160,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         {
                             (calibrationRecord.AsFoundData as PrecisePressureGauge_TestData).SourcePressureData.Add(SelSetPointDataList[i]);
                         }
-                        if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Circuit)
+                        if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Dissymmetric)
                         {
                             calibrationRecord.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.RoundTrip;
                             for (int i = RevSetPointDataList.Count - 2; i > -1; i--)
@@ -258,7 +258,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         SourceData.SetPoint = DecimalDigitsRound.RoundDouble45(SourceData.SetPoint, 7);
                         DialPressureGaugeSetPointData left = new DialPressureGaugeSetPointData(calibrationRecord.AsLeftData, SourceData);
                         DialPressureGaugeSetPointData rignt = new DialPressureGaugeSetPointData(calibrationRecord.AsLeftData, SourceData);
-                        if (scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Point)
+                        if (scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Symmetric)
                         {
                             left.SequenceNumber = i + 1;
                             rignt.SequenceNumber = 2 * scanedTask.TaskCalInfo.TaskCalPoints - i;
@@ -298,7 +298,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         {
                             (calibrationRecord.AsLeftData as DialPressureGauge_TestData).SourcePressureData.Add(SelSetPointDataList[i]);
                         }
-                        if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Circuit)
+                        if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Dissymmetric)
                         {
                             calibrationRecord.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.RoundTrip;
                             // Skips the duplicate top point for ISO17025 circuit mode, as in the
@@ -324,7 +324,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         {
                             (calibrationRecord.AsLeftData as PrecisePressureGauge_TestData).SourcePressureData.Add(SelSetPointDataList[i]);
                         }
-                        if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Circuit)
+                        if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Dissymmetric)
                         {
                             calibrationRecord.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.RoundTrip;
                             for (int i = RevSetPointDataList.Count - 2; i > -1; i--)

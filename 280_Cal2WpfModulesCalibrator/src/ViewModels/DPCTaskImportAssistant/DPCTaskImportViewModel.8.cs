@@ -67,7 +67,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         DigitalPressureGaugeSetPointData up = new DigitalPressureGaugeSetPointData(calibrationRecord.AsFoundData, sourcePressureSetPoint);
                         DigitalPressureGaugeSetPointData down = new DigitalPressureGaugeSetPointData(calibrationRecord.AsFoundData, sourcePressureSetPoint);
 
-                        if (scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.PerAll)
+                        if (scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Symmetric)
                         {
                             up.SequenceNumber = i + 1;
                             // With N = TaskCalPoints, the falling point for index i gets 2N - i.
@@ -122,7 +122,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         (calibrationRecord.AsFoundData as DigitalPressureGauge_TestData).SourcePressureData.Add(asfoundTestDatas_up[i]);
                     }
 
-                    if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.PerNotAll)
+                    if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Dissymmetric)
                     {
                         calibrationRecord.AsFoundData.Profile.DivisionMethod = CalibrationPointDivisionMethod.RoundTrip;
 
@@ -221,7 +221,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         DigitalPressureGaugeSetPointData up = new DigitalPressureGaugeSetPointData(calibrationRecord.AsLeftData, sourcePressureSetPoint);
                         DigitalPressureGaugeSetPointData down = new DigitalPressureGaugeSetPointData(calibrationRecord.AsLeftData, sourcePressureSetPoint);
 
-                        if (scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.PerAll)
+                        if (scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Symmetric)
                         {
                             up.SequenceNumber = i + 1;
                             down.SequenceNumber = scanedTask.TaskCalInfo.TaskCalPoints * 2 - i;
@@ -264,7 +264,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     }
 
 
-                    if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.PerNotAll)
+                    if (calibrationRecord.UUTConfiguration.StandardType == IndustryStandardType.ISO17025 && scanedTask.TaskCalInfo.TaskPointMode == TaskCalPointMode.Dissymmetric)
                     {
                         calibrationRecord.AsLeftData.Profile.DivisionMethod = CalibrationPointDivisionMethod.RoundTrip;
 
