@@ -338,19 +338,19 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 
                                 switch (t.TaskCalInfo.UUTType)
                                 {
-                                    case InstrumentType.Pgauge:
+                                    case InstrumentType.PGauge:
                                         ImportPgauge(t, record, ref importRecordNos);
                                         break;
 
-                                    case InstrumentType.P_Transmitter:
+                                    case InstrumentType.PTransmitter:
                                         ImportP_TransmitterData(t, record, ref importRecordNos);
                                         break;
 
-                                    case InstrumentType.P_Switch:
+                                    case InstrumentType.PSwitch:
                                         ImportP_SwitchData(t, record, ref importRecordNos);
                                         break;
 
-                                    case InstrumentType.P_IPConverter:
+                                    case InstrumentType.PConverter:
                                         ImportP_IPConverterData(t, record, ref importRecordNos);
                                         break;
 
@@ -359,7 +359,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                                     // imports nothing, and no message is given for that task. The
                                     // shared importers get false in the P_ cases and true in the
                                     // matching TC_ cases.
-                                    case InstrumentType.P_Universal:
+                                    case InstrumentType.RTDIndictaor:
                                         if (t.SelectImportUUTType.UUTTypeID == 300010)
                                         {
                                             ImportP_RTDIndicator(t, record, ref importRecordNos);
@@ -396,7 +396,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                                         }
                                         break;
 
-                                    case InstrumentType.P_Hart:
+                                    case InstrumentType.RTDTransmitter:
                                         if (t.SelectImportUUTType.UUTTypeID == 300020)
                                         {
                                             ImportP_RTDTransmitters(t, record, ref importRecordNos);
@@ -408,7 +408,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                                         }
                                         break;
 
-                                    case InstrumentType.P_Switch_Hart:
+                                    case InstrumentType.RTDSwitch:
                                         if (t.SelectImportUUTType.UUTTypeID == 300030)
                                         {
                                             ImportP_RTDSwitches(t, record, ref importRecordNos);
@@ -420,7 +420,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                                         }
                                         break;
 
-                                    case InstrumentType.TC_UNIVERSAL:
+                                    case InstrumentType.TCIndictaor:
                                         if (t.SelectImportUUTType.UUTTypeID == 310010)
                                         {
                                             ImportP_TCIndicator(t, record, ref importRecordNos);
@@ -457,7 +457,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                                         }
                                         break;
 
-                                    case InstrumentType.TC_HART:
+                                    case InstrumentType.TCTransmitter:
                                         if (t.SelectImportUUTType.UUTTypeID == 310020)
                                         {
                                             ImportP_TCTransmitters(t, record, ref importRecordNos);
@@ -469,7 +469,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                                         }
                                         break;
 
-                                    case InstrumentType.TC_SWITCH_HART:
+                                    case InstrumentType.TCSwitch:
                                         if (t.SelectImportUUTType.UUTTypeID == 310030)
                                         {
                                             ImportP_TCSwitches(t, record, ref importRecordNos);
@@ -481,35 +481,35 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                                         }
                                         break;
 
-                                    case InstrumentType.AP_DPPRESS:
+                                    case InstrumentType.FlowDP:
                                         ImportP_FlowDelta(t, record, ref importRecordNos);
                                         break;
 
-                                    case InstrumentType.AP_INPRESS:
+                                    case InstrumentType.FlowInstant:
                                         ImportP_FlowInstant(t, record, ref importRecordNos);
                                         break;
 
-                                    case InstrumentType.LOOP_TV:
+                                    case InstrumentType.FlowVortexmeter:
                                         ImportP_FlowTV(t, record, ref importRecordNos);
                                         break;
 
-                                    case InstrumentType.LOOP_VT:
+                                    case InstrumentType.FlowTotalizer:
                                         ImportP_FlowVT(t, record, ref importRecordNos);
                                         break;
 
-                                    case InstrumentType.Loop_Indicator:
+                                    case InstrumentType.LoopIndicator:
                                         ImportP_LoopIndicator(t, record, ref importRecordNos);
                                         break;
 
-                                    case InstrumentType.Loop_Convertors:
+                                    case InstrumentType.LoopSignal:
                                         ImportP_LoopConvertors(t, record, ref importRecordNos);
                                         break;
 
-                                    case InstrumentType.Loop_Switches:
+                                    case InstrumentType.LoopSwitch:
                                         ImportP_LoopSwitches(t, record, ref importRecordNos);
                                         break;
 
-                                    case InstrumentType.Loopback_LSw:
+                                    case InstrumentType.LoopTransmitter:
                                         ImportP_LoopTransmitters(t, record, ref importRecordNos);
                                         break;
 

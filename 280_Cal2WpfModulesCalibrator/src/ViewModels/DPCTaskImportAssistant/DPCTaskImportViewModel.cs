@@ -627,92 +627,92 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             List<InstrumentType> catergory = new List<InstrumentType>();
             if (IsSelectedGeneral)
             {
-                catergory.Add(InstrumentType.M4);
+                catergory.Add(InstrumentType.PGauge);
             }
 
             if (IsSelectedTransmitter)
             {
-                catergory.Add(InstrumentType.M5);
+                catergory.Add(InstrumentType.PTransmitter);
             }
 
             if (IsSelectedSwitch)
             {
-                catergory.Add(InstrumentType.M7);
+                catergory.Add(InstrumentType.PSwitch);
             }
 
             if (IsSelectedIPConverter)
             {
-                catergory.Add(InstrumentType.M6);
+                catergory.Add(InstrumentType.PConverter);
             }
 
             if (IsSelectedRTDIndicator)
             {
-                catergory.Add(InstrumentType.T0);
+                catergory.Add(InstrumentType.RTDIndictaor);
             }
 
             if (IsSelectedRTDTransmitters)
             {
-                catergory.Add(InstrumentType.T1);
+                catergory.Add(InstrumentType.RTDTransmitter);
             }
 
             if (IsSelectedRTDSwitchesThermostats)
             {
-                catergory.Add(InstrumentType.T2);
+                catergory.Add(InstrumentType.RTDSwitch);
             }
 
             if (IsSelectedTCIndicatorsRecorders)
             {
-                catergory.Add(InstrumentType.T10);
+                catergory.Add(InstrumentType.TCIndictaor);
             }
 
             if (IsSelectedTCSwitchesThermostats)
             {
-                catergory.Add(InstrumentType.T12);
+                catergory.Add(InstrumentType.TCSwitch);
             }
 
             if (IsSelectedTCTransmitters)
             {
-                catergory.Add(InstrumentType.T11);
+                catergory.Add(InstrumentType.TCTransmitter);
             }
 
             if (IsSelectedLimitSwitchesAlarms)
             {
-                catergory.Add(InstrumentType.P3);
+                catergory.Add(InstrumentType.LoopSwitch);
             }
 
             if (IsSelectedLoopIndicators)
             {
-                catergory.Add(InstrumentType.P0);
+                catergory.Add(InstrumentType.LoopIndicator);
             }
 
             if (IsSelectedSensorsTransmitters)
             {
-                catergory.Add(InstrumentType.P2);
+                catergory.Add(InstrumentType.LoopTransmitter);
             }
 
             if (IsSelectedSignalIsolatorConverters)
             {
-                catergory.Add(InstrumentType.P1);
+                catergory.Add(InstrumentType.LoopSignal);
             }
 
             if (IsSelectedDeltaPressureFlowmeters)
             {
-                catergory.Add(InstrumentType.F0);
+                catergory.Add(InstrumentType.FlowDP);
             }
 
             if (IsSelectedFlowVolumeTotalizers)
             {
-                catergory.Add(InstrumentType.F2);
+                catergory.Add(InstrumentType.FlowTotalizer);
             }
 
             if (IsSelectedInstantaneousFlowmeters)
             {
-                catergory.Add(InstrumentType.F1);
+                catergory.Add(InstrumentType.FlowInstant);
             }
 
             if (IsSelectedTachometersVortexMeters)
             {
-                catergory.Add(InstrumentType.F3);
+                catergory.Add(InstrumentType.FlowVortexmeter);
             }
 
             // Non-short-circuit | is fine here because every operand is a plain bool with no side
