@@ -67,7 +67,7 @@ namespace Cal2.Wpf.Modules.Calibrator.SELVENO4001DataMigration
         /// The first record of a main task registers its task ID and point IDs. Later records reuse
         /// them, so every instrument in one task shares point identifiers.
         /// </summary>
-        public void SetTaskID(MigrationDataResultBase migrationDataResult, TestDataItemBase<TemperatureDUTSetPointDataFinalResultBase> TestItem, TestDataItemBase<TemperatureSwitchSetPointDataBase> TestItem2)
+        public void SetTaskID(MigrationDataResultBase migrationDataResult, TestDataItemBase<TemperatureDUTSetPointDataFinalResultBase> TestItem, TestDataItemBase<TemperatureSwitchSetPointDataBase> TestItem2 = null)
         {
             if (temperatureTaskIDs.Keys.Contains(migrationDataResult.tastMainID))
             {

@@ -190,7 +190,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                 try
                 {
                     var sysCodes = new ObservableCollection<int>() { 100 };
-                    serNo = SerialNumberDAO.GetUUTSerialNumber(sysCodes, yourUUT.CurrentUUTClassification.ClassID, yourUUT.CurrentUUTType.UUTTypeID, yourUUT.Name);
+                    serNo = SerialNumberDAO.GetUUTSerialNumber(sysCodes, yourUUT.CurrentUUTClassification.ClassID, yourUUT.CurrentUUTType.UUTTypeID, yourUUT.Name, false);
                     FillInSerialNumbers(serNo,  yourUUT);
                 }
                 catch

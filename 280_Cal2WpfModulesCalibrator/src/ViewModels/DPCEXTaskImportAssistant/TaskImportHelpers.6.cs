@@ -112,7 +112,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
                         
                     for (int j = 0; j < circle; j++)
                   {
-                      DomainModel.Calibration.SetPointData.RoundTripPressureSensorSetPointData singleSetPoint = new DomainModel.Calibration.SetPointData.RoundTripPressureSensorSetPointData(testData);               
+                      DomainModel.Calibration.SetPointData.RoundTripPressureSensorSetPointData singleSetPoint = new DomainModel.Calibration.SetPointData.RoundTripPressureSensorSetPointData(testData, null, null);               
                       singleSetPoint.SequenceNumber = i + 1;
                         singleSetPoint.CycleIndex = j + 1;
                         singleSetPoint.CalibrationPoint = point;
@@ -159,7 +159,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 
                     for (int j = 0; j < circle; j++)
                     {
-                        DomainModel.Calibration.SetPointData.RoundTripPressureSensorSetPointData singleSetPoint = new DomainModel.Calibration.SetPointData.RoundTripPressureSensorSetPointData(testData);
+                        DomainModel.Calibration.SetPointData.RoundTripPressureSensorSetPointData singleSetPoint = new DomainModel.Calibration.SetPointData.RoundTripPressureSensorSetPointData(testData, null, null);
                         singleSetPoint.SequenceNumber = i + 1;
                         singleSetPoint.CycleIndex = j + 1;
                         singleSetPoint.CalibrationPoint = point;

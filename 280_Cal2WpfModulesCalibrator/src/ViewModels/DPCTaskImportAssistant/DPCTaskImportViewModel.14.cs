@@ -28,6 +28,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     using UUT = Cal2.DomainModel.UUT;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {

@@ -33,6 +33,7 @@ using Cal2.DomainModel.Calibration.Uncertainty;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         private CalibrationRecord SetRTDTransmittersUUTInfo(CalibrationRecord calibrationRecord, Task22X scanedTask)

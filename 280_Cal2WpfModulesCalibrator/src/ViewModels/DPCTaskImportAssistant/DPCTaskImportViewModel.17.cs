@@ -23,6 +23,7 @@ using Selbera.Comm.Data.DPC;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>

@@ -20,6 +20,7 @@ using Selbera.Comm.Data.DPC;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     using UUT = Cal2.DomainModel.UUT;
     /// <summary>
     /// DPC标签向导数据类

@@ -150,7 +150,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                     // Serial numbers are requested for source 100. Any failure here is swallowed
                     // so the import still continues without a serial number.
                     var sources = new ObservableCollection<int>() { 100 };
-                    serialNumbers = SerialNumberDAO.GetUUTSerialNumber(sources, result.CurrentUUTClassification.ClassID, result.CurrentUUTType.UUTTypeID, result.Name);
+                    serialNumbers = SerialNumberDAO.GetUUTSerialNumber(sources, result.CurrentUUTClassification.ClassID, result.CurrentUUTType.UUTTypeID, result.Name, false);
                     FillInSerialNumbers(serialNumbers, result);
                 }
                 catch { serialNumbers = null; }
