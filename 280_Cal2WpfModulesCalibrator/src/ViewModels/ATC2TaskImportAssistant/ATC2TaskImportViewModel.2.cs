@@ -298,17 +298,17 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                             if (data is ATC2TestResult)
                             {
                                 ATC2TestResult result = data as ATC2TestResult;
-                                ATC2deviceInstance.DeleteTestResult(result.ResultID);
+                                ATC2deviceInstance.DeleteResults(new[] { result.ResultID });
                             }
                             else if (data is ATC2DutData)
                             {
                                 ATC2DutData dut = data as ATC2DutData;
-                                ATC2deviceInstance.DeleteDut(dut.DUTHeader.ID);
+                                ATC2deviceInstance.DeleteInstruments(new[] { dut.DeviceID });
                             }
                             else if (data is ATC2RefTempSensor)
                             {
                                 ATC2RefTempSensor sensor = data as ATC2RefTempSensor;
-                                ATC2deviceInstance.DeleteRefSensor(sensor.DeviceID);
+                                ATC2deviceInstance.SensorInfoDelete(sensor.DeviceID);
                             }
                         }
                     }

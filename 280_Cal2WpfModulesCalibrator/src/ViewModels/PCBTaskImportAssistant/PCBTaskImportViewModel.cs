@@ -641,7 +641,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                 }
                 else if (searchVM.QueryAsLeftData)
                 {
-                    candition.ResultType = TResultType.AsLefted;
+                    candition.ResultType = TResultType.AsLeft;
                 }
             }
             #endregion

@@ -818,16 +818,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         if (ReadingError)//示值误差
                         {
                             if (reading)
-                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfBasicError = CalibrationRecordTestItemStatus.Pass;
+                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfReadingError = CalibrationRecordTestItemStatus.Pass;
                             else
-                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfBasicError = CalibrationRecordTestItemStatus.UnPass;
+                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfReadingError = CalibrationRecordTestItemStatus.UnPass;
                         }
                         if (HysteresisError)//回程误差
                         {
                             if (hystere)
-                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfBackhoeReading = CalibrationRecordTestItemStatus.Pass;
+                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Pass;
                             else
-                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfBackhoeReading = CalibrationRecordTestItemStatus.UnPass;
+                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfHysteresisError = CalibrationRecordTestItemStatus.UnPass;
                         }
                         (calibrationRecord.AsFoundData as JJG875_2005_TestData).Calculate();
                         // The record's overall result is taken from the found data after
@@ -892,16 +892,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         if (ReadingError)//示值误差
                         {
                             if (reading)
-                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfBasicError = CalibrationRecordTestItemStatus.Pass;
+                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfReadingError = CalibrationRecordTestItemStatus.Pass;
                             else
-                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfBasicError = CalibrationRecordTestItemStatus.UnPass;
+                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfReadingError = CalibrationRecordTestItemStatus.UnPass;
                         }
                         if (HysteresisError)//回程误差
                         {
                             if (hystere)
-                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfBackhoeReading = CalibrationRecordTestItemStatus.Pass;
+                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Pass;
                             else
-                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfBackhoeReading = CalibrationRecordTestItemStatus.UnPass;
+                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfHysteresisError = CalibrationRecordTestItemStatus.UnPass;
                         }
                         (calibrationRecord.AsLeftData as JJG875_2005_TestData).Calculate();
                         // In calibration mode this result overrides the one taken from found data.

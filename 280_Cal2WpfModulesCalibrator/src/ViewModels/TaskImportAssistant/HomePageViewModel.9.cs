@@ -729,7 +729,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                             // A write command with address 255 and the text "OVER" serves as a
                             // probe. Any device whose reply contains "APC" (compared upper-case)
                             // is treated as a calibrator.
-                            Selbera.Comm.Commander.iConSTCommand cmd = new Selbera.Comm.Commander.iConSTCommand(255, Selbera.Comm.Commander.ConST.RWMark.Write, "OVER",
+                            Selbera.Comm.Commander.ConST.iConSTCommand cmd = new Selbera.Comm.Commander.ConST.iConSTCommand(255, Selbera.Comm.Commander.ConST.RWMark.Write, "OVER",
                                                                                                                new char[1], System.Text.Encoding.ASCII, new string[0]);
                             try
                             {
