@@ -48,7 +48,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
             {
                 InliCommonRecord(task);
 
-                var instrumentInfo = task.Instrument as DIPressureTransducer;
+                var instrumentInfo = task.Instrument as DIPressureSensor;
                 var asLeftRestultInfo = task.AsLeftResultInfo;
                 var asFoundRestultInfo = task.AsFoundResultInfo;
                 var isOneWay = false;
@@ -156,7 +156,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
             }
         }
 
-        private PressureSensor_TestData InitPressureTransducerTestData(DITResultInfo instrumentResultData, DIPressureTransducer instrumentInfo, bool isOneWay)
+        private PressureSensor_TestData InitPressureTransducerTestData(DITResultInfo instrumentResultData, DIPressureSensor instrumentInfo, bool isOneWay)
         {
             #region Init TestData Common Info
 

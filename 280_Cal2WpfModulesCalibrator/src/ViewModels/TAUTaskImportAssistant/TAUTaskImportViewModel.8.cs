@@ -313,7 +313,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                     // Parameters are read by position: 0 is zinc, 1 is aluminum for R type and
                     // antimony otherwise, 2 is copper. The metal not read is set to 0. Fewer than
                     // three parameters, or a null list, ends in the catch and gives null.
-                    var paraCol = ((TCStandardSensor)tcsStandardXmasSensor).SensorParameter.ToList();
+                    var paraCol = ((TCSStandardSensor)tcsStandardXmasSensor).SensorParameter.ToList();
                     technicalIndicator.Zinc = paraCol[0].Value;
                     technicalIndicator.Aluminum = tcsStandardXmasSensor.ParamType == StandardTCType.RType ? paraCol[1].Value : 0;
                     technicalIndicator.Antimony = tcsStandardXmasSensor.ParamType == StandardTCType.RType ? 0 : paraCol[1].Value;
@@ -342,7 +342,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                 {
                     // Five values are read in order as the 1100 to 1500 points. Fewer than five
                     // gives null.
-                    var paraCol = ((TCStandardSensor)tcbStandardXmasSensor).SensorParameter.ToList();
+                    var paraCol = ((TCBStandardSensor)tcbStandardXmasSensor).SensorParameter.ToList();
                     technicalIndicator.C1100 = paraCol[0].Value;
                     technicalIndicator.C1200 = paraCol[1].Value;
                     technicalIndicator.C1300 = paraCol[2].Value;
