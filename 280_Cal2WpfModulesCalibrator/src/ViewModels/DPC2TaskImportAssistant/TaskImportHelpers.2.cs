@@ -25,6 +25,7 @@ using Unit = Selbera.Domain.Unit;
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
     using UUT = Cal2.DomainModel.UUT;
+    using TestConfiguration = Cal2.DomainModel.TestConfiguration;
     public partial class TaskImportHelpers : DPC2TaskImportViewModel
     {
         private void Initialize_IPConverterUUT(DIInstrument dIInstrument, ref UUT uut)

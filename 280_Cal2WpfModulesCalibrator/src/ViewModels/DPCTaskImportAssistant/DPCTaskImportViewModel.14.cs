@@ -52,8 +52,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 
             #region 基本信息
             calibrationRecord.UUTInfo = new RTDIndicatorGaugeInfo();
-            calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == (int)ProcessUUTTypeEnum.PI_ProcessIndicator_RTD).FirstOrDefault(); //热电阻指示器
-            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassification.Process);
+            calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.PRO_RTD_INDICATOR).FirstOrDefault(); //热电阻指示器
+            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PROCESS_INSTRUMENTS);
             calibrationRecord.UUTInfo.UUTName = scanedTask.TaskCalInfo.UUTName;
             // 客户
             calibrationRecord = phaseUUTCustomer(calibrationRecord, scanedTask.TaskCalInfo.UUTCustomer);
@@ -232,8 +232,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 
             #region 基本信息
             calibrationRecord.UUTInfo = new TCIndicatorGaugeInfo();
-            calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == (int)ProcessUUTTypeEnum.PI_ProcessIndicator_TC).FirstOrDefault(); //pi热电偶指示器
-            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassification.Process);
+            calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.PRO_TC_INDICATOR).FirstOrDefault(); //pi热电偶指示器
+            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PROCESS_INSTRUMENTS);
             calibrationRecord.UUTInfo.UUTName = scanedTask.TaskCalInfo.UUTName;
 
             // 客户

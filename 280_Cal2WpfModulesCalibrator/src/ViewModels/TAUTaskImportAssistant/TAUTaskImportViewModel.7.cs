@@ -305,7 +305,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                         // query, so closing or cancelling the dialog does nothing.
                         if (isOk != null && isOk == true)
                         {
-                            StatusFlag = (int)CalibrateStatus.Calibrating;
+                            StatusFlag = 0;
                             IsShowInitUI = false;
                             CoursorFlag = true;
                             QueryTestResult = true;
@@ -327,7 +327,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                                 }
                                 finally
                                 {
-                                    this.StatusFlag = (int)CalibrateStatus.CalibrateEnd;
+                                    this.StatusFlag = 1;
                                     CoursorFlag = false;
                                     try
                                     {

@@ -711,17 +711,17 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
         {
             switch (scanedTaskTemp.TaskData.Status)
             {
-                case TaskStatus.FoundOnly:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFound:
                     ReadDialDataFoundLeft(scanedTaskTemp, true);
                     scanedTaskTemp.AsFoundGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsFoundCalibrationDataList, "CycleIndex");
                     break;
-                case TaskStatus.LeftOnly:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsLeft:
                     ReadDialDataFoundLeft(scanedTaskTemp, false);
                     scanedTaskTemp.AsLeftGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsLeftCalibrationDataList, "CycleIndex");
                     break;
                 // As-found is read before as-left, and each list is grouped straight after it is
                 // read.
-                case TaskStatus.FoundLeft:
+                case Selbera.Comm.Common.Data.DataEnumeration.TestDataType.AsFoundAsLeft:
                     ReadDialDataFoundLeft(scanedTaskTemp, true);
                     scanedTaskTemp.AsFoundGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(scanedTaskTemp.AsFoundCalibrationDataList, "CycleIndex");
                     ReadDialDataFoundLeft(scanedTaskTemp, false);
