@@ -560,11 +560,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels
             }
             else if (modelID == CalibratorType.APC2Gas.ID || modelID == CalibratorType.APC2Liquid.ID)
             {
-                MyselectView = new Calibrator.ViewModels.APC2TaskImportAssistant.APC2TaskImportViewModel(CalibratorDevice.CommInstance.CommSettings, CalibratorDevice.DeviceFolderName);
+                MyselectView = new Calibrator.ViewModels.APC2TaskImportAssistant.APC2TaskImportViewModel(CalibratorDevice.CommInstance.CommSettings, CalibratorDevice.DeviceFolderName, false);
             }
             else if (modelID == CalibratorType.HPC.ID || modelID == CalibratorType.HPC_A.ID || modelID == CalibratorType.HPC_A_E.ID)
             {
-                MyselectView = new Calibrator.ViewModels.HPCTaskImportAssistant.HPCTaskImportViewModel(CalibratorDevice.CommInstance.CommSettings, CalibratorDevice.CommInstance.DeviceID);
+                MyselectView = new Calibrator.ViewModels.HPCTaskImportAssistant.HPCTaskImportViewModel(CalibratorDevice.CommInstance.CommSettings, CalibratorDevice.CommInstance.DeviceID, false);
             }
             else if (modelID == CalibratorType.DPC.ID)
             {
@@ -572,11 +572,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels
             }
             else if (modelID == CalibratorType.DPC2.ID)
             {
-                MyselectView = new Calibrator.ViewModels.DPC2TaskImportAssistant.DPC2TaskImportViewModel(CalibratorDevice.CommInstance.CommSettings, CalibratorDevice.DeviceFolderName);
+                MyselectView = new Calibrator.ViewModels.DPC2TaskImportAssistant.DPC2TaskImportViewModel(CalibratorDevice.CommInstance.CommSettings, CalibratorDevice.DeviceFolderName, false);
             }
             else if (modelID == CalibratorType.DPC2_EX.ID)
             {
-                MyselectView = new Calibrator.ViewModels.DPCEXTaskImportAssistant.DPCEXTaskImportViewModel(CalibratorDevice.CommInstance.CommSettings);
+                MyselectView = new Calibrator.ViewModels.DPCEXTaskImportAssistant.DPCEXTaskImportViewModel(CalibratorDevice.CommInstance.CommSettings, false);
             }
             else if (modelID == CalibratorType.ATC.ID)
             {

@@ -1793,7 +1793,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
 
                                             bool updateByUUTID = false;
 
-                                            var newUUT = TaskImportHelpers.Instance.TaskInstrumentToUUT(task, out updateByUUTID);
+                                            var newUUT = TaskImportHelpers.Instance.TaskInstrumentToUUT(task, ref updateByUUTID);
 
                                             if (newUUT != null)
 
