@@ -641,9 +641,9 @@ namespace Selbera.Comm.Devices
         /// <summary>
         /// Deletes a task.
         /// </summary>
-        public iResponse ClearTask(string taskId)
+        public iResponse<int> ClearTask(string taskId)
         {
-            return UnknownCommand.Response();
+            return UnknownCommand.Response<int>();
         }
 
         /// <summary>
@@ -652,6 +652,70 @@ namespace Selbera.Comm.Devices
         public iResponse<List<DITTaskHeader>> GetTaskHeaderOfFolder(string folderId, int start, int count)
         {
             return UnknownCommand.Response<List<DITTaskHeader>>();
+        }
+
+        /// <summary>
+        /// Reads the serial number.
+        /// </summary>
+        public iResponse<string> GetSerialNumber()
+        {
+            return UnknownCommand.Response<string>();
+        }
+
+        /// <summary>
+        /// Reads the number of tasks that meet the conditions.
+        /// </summary>
+        public iResponse<int> GetQueryTaskCount(Dictionary<int, string> conditions)
+        {
+            return UnknownCommand.Response<int>();
+        }
+
+        /// <summary>
+        /// Reads the headers of the tasks that meet the conditions.
+        /// </summary>
+        public iResponse<List<DITTaskHeader>> GetQueryTaskHeader(Dictionary<int, string> conditions, int start, int count)
+        {
+            return UnknownCommand.Response<List<DITTaskHeader>>();
+        }
+
+        /// <summary>
+        /// Reads the instrument of a task.
+        /// </summary>
+        public iResponse<DIInstrument> GetTaskInstrument(string taskId)
+        {
+            return UnknownCommand.Response<DIInstrument>();
+        }
+
+        /// <summary>
+        /// Reads the number of results that meet the conditions.
+        /// </summary>
+        public iResponse<int> GetQueryResultCount(Dictionary<int, string> conditions)
+        {
+            return UnknownCommand.Response<int>();
+        }
+
+        /// <summary>
+        /// Reads the headers of the results that meet the conditions.
+        /// </summary>
+        public iResponse<List<DITRsultInfoHeader>> GetQueryResultHeader(Dictionary<int, string> conditions, int start, int count)
+        {
+            return UnknownCommand.Response<List<DITRsultInfoHeader>>();
+        }
+
+        /// <summary>
+        /// Reads a result.
+        /// </summary>
+        public iResponse<DITResultInfo> GetTaskResult(string resultId)
+        {
+            return UnknownCommand.Response<DITResultInfo>();
+        }
+
+        /// <summary>
+        /// Deletes results (one ID, or several IDs joined by commas).
+        /// </summary>
+        public iResponse<int> ClearResult(string resultId)
+        {
+            return UnknownCommand.Response<int>();
         }
 
         /// <summary>

@@ -86,7 +86,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case Selbera.Comm.Data.DPC.HARTProcess.AO:
                         UUTInfo.HARTProcessItem = DomainModel.HART.AO;
                         break;
-                    case Selbera.Comm.Data.DPC.HARTProcess.Percentage:
+                    case Selbera.Comm.Data.DPC.HARTProcess.Percent:
                         UUTInfo.HARTProcessItem = DomainModel.HART.Percent;
                         // Percentage readings use a fixed 0.001 resolution instead of the task's
                         // input decimals. Rounding to 7 digits removes any floating-point tail
@@ -97,7 +97,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case Selbera.Comm.Data.DPC.HARTProcess.PV:
                         UUTInfo.HARTProcessItem = DomainModel.HART.PV;
                         break;
-                    case Selbera.Comm.Data.DPC.HARTProcess.LOOP:
+                    case Selbera.Comm.Data.DPC.HARTProcess.LoopCurrent:
                         UUTInfo.HARTProcessItem = DomainModel.HART.LOOP;
                         break;
                 }

@@ -148,7 +148,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case HARTProcess.PV:
                         tmpCalType.HARTProcessItem = Cal2.DomainModel.HART.PV;
                         break;
-                    case HARTProcess.LOOP:
+                    case HARTProcess.LoopCurrent:
                         tmpCalType.HARTProcessItem = Cal2.DomainModel.HART.LOOP;
                         break;
                     default:

@@ -129,14 +129,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         (calibrationRecord.UUTInfo as PressureTransmitterInfo).HARTProcessItem = DomainModel.HART.AO;
                         break;
                     // Percent output is read to 0.001, overriding the span-based resolution.
-                    case Selbera.Comm.Data.DPC.HARTProcess.Percent4_20mA:
+                    case Selbera.Comm.Data.DPC.HARTProcess.Percent:
                         (calibrationRecord.UUTInfo as PressureTransmitterInfo).HARTProcessItem = DomainModel.HART.Percent;
                         (calibrationRecord.UUTInfo as PressureTransmitterInfo).Resolution = DecimalDigitsRound.RoundDouble45(1d / Math.Pow(10, 3), 7);
                         break;
                     case Selbera.Comm.Data.DPC.HARTProcess.PV:
                         (calibrationRecord.UUTInfo as PressureTransmitterInfo).HARTProcessItem = DomainModel.HART.PV;
                         break;
-                    case Selbera.Comm.Data.DPC.HARTProcess.LOOP:
+                    case Selbera.Comm.Data.DPC.HARTProcess.LoopCurrent:
                         (calibrationRecord.UUTInfo as PressureTransmitterInfo).HARTProcessItem = DomainModel.HART.LOOP;
                         break;
                 }

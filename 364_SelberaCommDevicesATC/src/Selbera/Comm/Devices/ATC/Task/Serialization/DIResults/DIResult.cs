@@ -49,7 +49,7 @@ namespace Selbera.Comm.Devices.ATC.Task.Serialization.DIResults
         /// <summary>
         /// Gets or sets the result type.
         /// </summary>
-        public ResultType ResultType { get; set; }
+        public TResultType ResultType { get; set; }
 
         /// <summary>
         /// Gets or sets the result data.
