@@ -435,7 +435,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                     TemperatureDUTCalibrationProfile existDutProfile = SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), result.CalProfileData) as TemperatureDUTCalibrationProfile;
                     if (existDutProfile != null)
                     {
-                        TemperatureSwitchCalibrationItem existSwitchDevice = existDutProfile.TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.TemperatureSwitch) as TemperatureSwitchCalibrationItem;
+                        TemperatureSwitchCalibrationItem existSwitchDevice = existDutProfile.TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
                         if (existSwitchDevice != null)
                         {
                             //如果存在开关，则不更新 -- 就是需要删除已经存在的开关

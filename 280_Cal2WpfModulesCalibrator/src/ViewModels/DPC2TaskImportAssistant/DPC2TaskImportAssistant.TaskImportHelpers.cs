@@ -200,7 +200,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         profile.PointDivisionMethod = testSetting.ProcessMode == DIStroke.OneWay ? CalibrationPointDivisionMethod.OneWay : CalibrationPointDivisionMethod.Symmetric;
                         var ti = new TemperatureIndicatorCalibrationItem()
                         {
-                            Type = TemperatureCalibrationItemType.温度示值,
+                            Type = TemperatureCalibrationItemType.Indicator,
                             IsEnable = true,
                             Cycles = (int)testSetting.ReadingTimes,
                             Groups = (int)testSetting.Repeats,

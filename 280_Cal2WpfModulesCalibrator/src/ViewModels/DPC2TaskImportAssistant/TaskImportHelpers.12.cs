@@ -72,7 +72,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                         prof.PointDivisionMethod = processSetting.ProcessMode == DIStroke.OneWay ? CalibrationPointDivisionMethod.OneWay : CalibrationPointDivisionMethod.Symmetric;
 
                         var item = new TemperatureIndicatorCalibrationItem();
-                        item.Type = TemperatureCalibrationItemType.TemperatureIndicator;
+                        item.Type = TemperatureCalibrationItemType.Indicator;
                         item.IsEnable = true;
                         item.Cycles = (int)processSetting.ReadingTimes;
                         // Up and down trips use the same number of repeat groups, taken from the

@@ -76,7 +76,7 @@ public partial class TaskImportHelpers : DPC2TaskImportViewModel
             TemperatureDUTCalibrationProfile profile = SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData) as TemperatureDUTCalibrationProfile;
             if (profile != null)
             {
-                TemperatureSwitchCalibrationItem ii = profile.TestItems.FirstOrDefault(t => (t.Type == TemperatureCalibrationItemType.TemperatureSwitch)) as TemperatureSwitchCalibrationItem;
+                TemperatureSwitchCalibrationItem ii = profile.TestItems.FirstOrDefault(t => (t.Type == TemperatureCalibrationItemType.Switch)) as TemperatureSwitchCalibrationItem;
                 if (ii != null)
                 {
                     // Only the first switch item is removed before the new one is added, so a
@@ -105,7 +105,7 @@ public partial class TaskImportHelpers : DPC2TaskImportViewModel
         /// </summary>
         public TemperatureSwitchCalibrationItem GetSwitchCalibrationItemProfile(DITemperatureSwitchWithSensor dIInstrument, int cycles, LabDevice labDevice)
         {
-            TemperatureSwitchCalibrationItem temperatureSwitchCalibrationItem = new TemperatureSwitchCalibrationItem() { Type = TemperatureCalibrationItemType.TemperatureSwitch };
+            TemperatureSwitchCalibrationItem temperatureSwitchCalibrationItem = new TemperatureSwitchCalibrationItem() { Type = TemperatureCalibrationItemType.Switch };
             temperatureSwitchCalibrationItem.IsEnable = true;
             temperatureSwitchCalibrationItem.Points = new ObservableCollection<GeneralTemperatureTaskCalPointInfo>();
              temperatureSwitchCalibrationItem.SetPointConfigDicts = new Dictionary<string, List<string>>();

@@ -290,7 +290,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
                 profile.TestItems = new List<TemperatureCalibrationItem>();
 
                 TemperatureSwitchCalibrationItem switchItem = new TemperatureSwitchCalibrationItem();
-                switchItem.Type = TemperatureCalibrationItemType.温度开关;
+                switchItem.Type = TemperatureCalibrationItemType.Switch;
                 switchItem.IsEnable = true;
                 // A single enabled item with one cycle is created, because a temperature switch
                 // has only one action point.
