@@ -111,7 +111,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant {
             calibrationRecord.TestConfiguration.CalibrationRecords = new ObservableCollection<CalibrationRecord>() { calibrationRecord };
             calibrationRecord.TestConfiguration.Configuration = calibrationRecord.UUTConfiguration;
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
-            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.CalibratorMainWindow;
+            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { calibrationRecord.UUTInfo };
             calibrationRecord.TestConfiguration.Profile = new Cal2.DomainModel.Calibration.Profiles.Process.LOOPIndicatorsCalibrationProfile() {
                 Cycles = 1,
@@ -229,7 +229,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant {
             calibrationRecord.TestConfiguration.CalibrationRecords = new ObservableCollection<CalibrationRecord>() { calibrationRecord };
             calibrationRecord.TestConfiguration.Configuration = calibrationRecord.UUTConfiguration;
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
-            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.CalibratorMainWindow;
+            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { calibrationRecord.UUTInfo };
             calibrationRecord.TestConfiguration.Profile = new Cal2.DomainModel.Calibration.Profiles.Process.LOOPSignalIsolatorConvertersCalibrationProfile() {
                 Cycles = 1,

@@ -162,7 +162,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.TestConfiguration.CalibrationRecords = new ObservableCollection<CalibrationRecord>() { calibrationRecord };
             calibrationRecord.TestConfiguration.Configuration = calibrationRecord.UUTConfiguration;
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
-            calibrationRecord.TestConfiguration.CallEntry = TestProgram.TestProgramConfiguration.TestProgramCallEntry.Calibration;
+            calibrationRecord.TestConfiguration.CallEntry = TestProgram.TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new ObservableCollection<UUTInfo.UUTBaseInfo>() { calibrationRecord.UUTInfo };
             // The transmitter profile takes the unconverted task input range and unit. The number
             // of set points equals the GetSingleBNoNaNCount result over the as-found upward output
@@ -313,7 +313,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.TestConfiguration.CalibrationRecords = new ObservableCollection<CalibrationRecord>() { calibrationRecord };
             calibrationRecord.TestConfiguration.Configuration = calibrationRecord.UUTConfiguration;
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
-            calibrationRecord.TestConfiguration.CallEntry = TestProgram.TestProgramConfiguration.TestProgramCallEntry.Calibration;
+            calibrationRecord.TestConfiguration.CallEntry = TestProgram.TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new ObservableCollection<UUTInfo.UUTBaseInfo>() { calibrationRecord.UUTInfo };
             // The set-point count comes from the as-found upward output list, as in the
             // temperature transmitter method.

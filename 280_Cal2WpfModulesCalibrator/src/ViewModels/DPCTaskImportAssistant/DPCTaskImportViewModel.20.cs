@@ -136,7 +136,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.TestConfiguration.CalibrationRecords = new System.Collections.ObjectModel.ObservableCollection<C.CalibrationRecord>() { calibrationRecord };
             calibrationRecord.TestConfiguration.Configuration = calibrationRecord.UUTConfiguration;
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
-            calibrationRecord.TestConfiguration.CallEntry = DomainModel.TestConfiguration.TestProgram.TestProgramConfiguration.TestProgramCallEntry.CalibratorCalibrationTask;
+            calibrationRecord.TestConfiguration.CallEntry = DomainModel.TestConfiguration.TestProgram.TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new System.Collections.ObjectModel.ObservableCollection<UUTBaseInfo>() { calibrationRecord.UUTInfo };
             // The number of switch set points comes from the task's point list. Zero means the
             // loop below adds no points.

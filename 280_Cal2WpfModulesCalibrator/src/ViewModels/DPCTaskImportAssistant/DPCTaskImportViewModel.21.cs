@@ -163,7 +163,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
             // This entry is shared with pressure switches. The point type below uses the
             // pressure-switch control types too.
-            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.PressureSwitch;
+            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { calibrationRecord.UUTInfo };
             int pn = GetSingleBNoNaNCount(scanedTask.TaskCalInfo.TaskCalPointList);
             calibrationRecord.TestConfiguration.Profile.SetPointNumber = pn;

@@ -229,7 +229,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.TestConfiguration.CalibrationRecords = new ObservableCollection<CalibrationRecord> { calibrationRecord };
             calibrationRecord.TestConfiguration.Configuration = calibrationRecord.UUTConfiguration;
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
-            calibrationRecord.TestConfiguration.CallEntry = DomainModel.TestConfiguration.TestProgram.TestProgramConfiguration.TestProgramCallEntry.FullTest;
+            calibrationRecord.TestConfiguration.CallEntry = DomainModel.TestConfiguration.TestProgram.TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new ObservableCollection<DomainModel.Calibration.UUTInfo.UUTBaseInfo> { calibrationRecord.UUTInfo };
             // When the calibrator task has no operator, the logged-in user becomes the verifier.
             if (string.IsNullOrEmpty(calibrationRecord.CalibrationInfo.Verifier))
