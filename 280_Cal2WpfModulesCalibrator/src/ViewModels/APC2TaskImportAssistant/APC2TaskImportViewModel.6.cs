@@ -83,7 +83,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.APC2TaskImportAssistant
 
             this.calibrationRecord = new Cal2.DomainModel.Calibration.CalibrationRecord()
             {
-                DataSource = CalRecordDataSource.APC2TASK,
+                DataSource = CalRecordDataSource.Calibrator,
                 CalibrationInfo = new Cal2.DomainModel.Calibration.CalibrationInfo()
                 {
                     Atmosphere = GlobalDAO.GetAtmosphereValue(),

@@ -482,7 +482,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
             calRecord.RecordID = ATC2DataBase.GetACalGUID(atcResult.DIResult.Id);
             calRecord.TestBatchNo = ATC2DataBase.GetACalGUID(atcResult.DIResult.ExecutionId);
             calRecord.IsCalibratorImportingData = true;
-            calRecord.DataSource = CalRecordDataSource.DigitalInstrumentData;
+            calRecord.DataSource = CalRecordDataSource.Calibrator;
             calRecord.CreateDate = calRecord.UpdateDate = DateTime.Now;
             calRecord.Operator = GlobalParam.Instance.LoginUser.FullName;
 

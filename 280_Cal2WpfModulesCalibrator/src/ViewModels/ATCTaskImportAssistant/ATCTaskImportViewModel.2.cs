@@ -527,7 +527,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             // share a batch.
             calRecord.TestBatchNo = ATCDataBase.GetACalGUID(atcResult.DIResult.ExecutionId);
             calRecord.IsCalibratorImportingData = true;
-            calRecord.DataSource = CalRecordDataSource.ATCToolkit;
+            calRecord.DataSource = CalRecordDataSource.Calibrator;
             calRecord.CreateDate = calRecord.UpdateDate = DateTime.Now;
             calRecord.Operator = GlobalParam.Instance.LoginUser.FullName;
             SetUUTBaseInfo(calRecord, atcResult);

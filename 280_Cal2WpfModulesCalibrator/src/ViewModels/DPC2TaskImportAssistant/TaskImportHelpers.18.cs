@@ -300,7 +300,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             calibrationRecord.CalibrationInfo = calibrationInfo;
             #endregion
 
-            calibrationRecord.DataSource = CalRecordDataSource.ImportFromTaskJsonFile;
+            calibrationRecord.DataSource = CalRecordDataSource.Calibrator;
             calibrationRecord.IsCalibratorImportingData = true;
             // The device list is created fresh before the standards are added, so the duplicate
             // check in AddLabDevices only compares against devices from this record.

@@ -429,7 +429,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCEXTaskImportAssistant
             c.ReceivedDate = null;
             c.CalIntervalDateTypeObject = CalibrationIntervalDateType.Months;
             calibrationRecord.CalibrationInfo = c;
-            calibrationRecord.DataSource = CalRecordDataSource.CalibratorApp;
+            calibrationRecord.DataSource = CalRecordDataSource.Calibrator;
             calibrationRecord.IsCalibratorImportingData = true;
             // A fresh device list is created for every record. The selected LabDevice, if any,
             // goes in first, and the calibrator's modules follow.

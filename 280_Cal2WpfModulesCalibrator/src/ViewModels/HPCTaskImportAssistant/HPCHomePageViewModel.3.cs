@@ -755,7 +755,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             CalibrationLabInfo lab = LaboratoryDAO.GetDefaultLaboratoryByVerifier(GlobalParam.Instance.LoginUser.NewUserID);
             CalibrationRecord calRecord = new CalibrationRecord();
             // All records built here are tagged with the same data source.
-            calRecord.DataSource = CalRecordDataSource.DeDiOkToCal2ForFinger;
+            calRecord.DataSource = CalRecordDataSource.Calibrator;
             calRecord.CalibrationInfo = new CalibrationInfo();
             calRecord.CalibrationInfo.Atmosphere = GlobalDAO.GetAtmosphereValue();
             calRecord.CalibrationInfo.AtmosphereUnit = GlobalDAO.GetAtmosphereUnit();

@@ -201,7 +201,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             {
                 calibrationRecord = new CalibrationRecord()
                 {
-                    DataSource = CalRecordDataSource.HPCTaskImport, //数据来源
+                    DataSource = CalRecordDataSource.Calibrator, //数据来源
                     CalibrationInfo = new CalibrationInfo()
                     {
                         Atmosphere = GlobalDAO.GetAtmosphereValue(), // 大气压值

@@ -518,7 +518,7 @@ using System.Threading;
             calRecord.TestBatchNo = PCBDataBase.GetACalGUID(atcResult.DIResult.ExecutionId);
 
             calRecord.IsCalibratorImportingData = true;
-            calRecord.DataSource = Cal2.DomainModel.Calibration.CalRecordDataSource.Calibrator_PCB;
+            calRecord.DataSource = Cal2.DomainModel.Calibration.CalRecordDataSource.Calibrator;
             calRecord.CreateDate = calRecord.UpdateDate = DateTime.Now;
             calRecord.Operator = GlobalParam.Instance.LoginUser.FullName;
 

@@ -41,7 +41,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     SELVENO2000HashTable datax = new SELVENO2000HashTable(datai);
                     CalibrationRecord record = new CalibrationRecord();
                     #region 第一步：系统 START
-                    record.DataSource = CalRecordDataSource.SELVENO;
+                    record.DataSource = CalRecordDataSource.Calibrator;
                     record.CalibrationInfo = new CalibrationInfo();
                     #region 校准日期
                     // DateTime.Parse throws on a blank or malformed date. Since this is outside

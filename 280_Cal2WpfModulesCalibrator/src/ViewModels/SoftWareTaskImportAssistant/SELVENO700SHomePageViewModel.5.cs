@@ -47,7 +47,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     // is passed on unchanged to ImportTransmitterTask at the end.
                     SELVENO2000HashTable hb = new SELVENO2000HashTable(tb01);
                     CalibrationRecord record = new CalibrationRecord();
-                    record.DataSource = CalRecordDataSource.ImporPressureMonitor2;
+                    record.DataSource = CalRecordDataSource.Calibrator;
                     record.CalibrationInfo = new CalibrationInfo();
                     record.CalibrationInfo.CalibrationDate = DateTime.Parse(hb[SELVENO2000Sensor_YLB.校验日期].ToString());
                     record.CalibrationInfo.Temperature = hb[SELVENO2000Sensor_YLB.环境温度];

@@ -40,7 +40,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                 {
                     SELVENO2000HashTable selveno = new SELVENO2000HashTable(cstt);
                     CalibrationRecord cr = new CalibrationRecord();
-                    cr.DataSource = CalRecordDataSource.SELVENO;
+                    cr.DataSource = CalRecordDataSource.Calibrator;
                     cr.CalibrationInfo = new CalibrationInfo();
                     cr.CalibrationInfo.CalibrationDate = DateTime.Parse(selveno[fdCalibrationDate].ToString());
                     cr.CalibrationInfo.Temperature = selveno[fdTemperature];

@@ -541,7 +541,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                 {
                     SELVENO2000HashTable ht = new SELVENO2000HashTable(table);
                     CalibrationRecord record = new CalibrationRecord();
-                    record.DataSource = CalRecordDataSource.SELVENO2000;
+                    record.DataSource = CalRecordDataSource.Calibrator;
                     var info = new CalibrationInfo();
                     record.CalibrationInfo = info;
 

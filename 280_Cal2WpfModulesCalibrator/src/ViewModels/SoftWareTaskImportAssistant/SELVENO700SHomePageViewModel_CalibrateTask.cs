@@ -44,7 +44,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     SELVENO2000HashTable taskHashTable = new SELVENO2000HashTable(item);
                     CalibrationRecord calRecord = new CalibrationRecord();
                     //数据来源记录：
-                    calRecord.DataSource = CalRecordDataSource.软件任务导入助手;
+                    calRecord.DataSource = CalRecordDataSource.Calibrator;
 
                     calRecord.CalibrationInfo = new CalibrationInfo();
                     // These date parses sit outside any try. Unparsable text throws out of the

@@ -468,7 +468,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         CalibrationRecord rec = new CalibrationRecord
                         {
                             IsCalibratorImportingData = true,
-                            DataSource = CalRecordDataSource.ImportedFromApplication,
+                            DataSource = CalRecordDataSource.Calibrator,
                             CalibrationInfo = new CalibrationInfo
                             {
                                 CalibrationDate = itemise.CalDate,
