@@ -560,9 +560,9 @@ namespace Selbera.Comm.Devices
         /// <summary>
         /// Reads the headers of the sensors that meet the condition.
         /// </summary>
-        public iResponse<List<SensorHeader>> GetSensorHeaders(SearchCondition condition)
+        public iResponse<List<PCB.Data.SensorHeader>> GetSensorHeaders(PCB.Data.SearchCondition condition)
         {
-            return UnknownCommand.Response<List<SensorHeader>>();
+            return UnknownCommand.Response<List<PCB.Data.SensorHeader>>();
         }
 
         /// <summary>

@@ -85,7 +85,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             
             ((IPConvertersInfo)calibrationRecord.UUTInfo).Resolution = resolution;
             ((IPConvertersInfo)calibrationRecord.UUTInfo).TransferFunction =
-                scanedTask.TaskCalInfo.UUTTransferFunc == XmTransferFunction.LINEAR ? TransferFunction.Linear : TransferFunction.Square;
+                scanedTask.TaskCalInfo.UUTTransferFunc == XmTransferFunction.Linear ? TransferFunction.Linear : TransferFunction.Square;
 
 
             ((UUTBaseInfo)calibrationRecord.UUTInfo).ServiceCondition = GlobalParam.Instance.DefaultServiceCondition;

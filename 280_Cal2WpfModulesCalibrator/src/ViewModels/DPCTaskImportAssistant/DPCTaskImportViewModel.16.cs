@@ -115,7 +115,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             pGauge.SubUUTType.SubUUTTypeList.Add(UUTTypeHelper.GetUUTSubType(30002030));
 
             // Every transfer function other than linear is mapped to square.
-            if (scanedTask.TaskCalInfo.UUTTransferFunc  == Selbera.Comm.Data.DPC.TransferFunction.UUT_LINEAR)
+            if (scanedTask.TaskCalInfo.UUTTransferFunc  == Selbera.Comm.Data.DPC.TransferFunction.Linear)
             {
                 pGauge.TransferFunctionSeletedItem = Cal2.DomainModel.TransferFunction.Linear;
             }

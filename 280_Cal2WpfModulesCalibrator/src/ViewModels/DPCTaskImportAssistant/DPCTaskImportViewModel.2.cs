@@ -77,11 +77,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             {
                 switch (myTask.TaskCalInfo.UUTTransferFunc)
                 {
-                    case TransferFunction.TransferFunction_Linear:
+                    case TransferFunction.Linear:
                         myTask.TransferFunc = LanguageHelper.Instance.GetString("LANG_DOMAIN_TRANSFERFUNCTION_LINEAR");
                         break;
 
-                    case TransferFunction.TransferFunction_SquareRoot:
+                    case TransferFunction.SquareRoot:
                         myTask.TransferFunc = LanguageHelper.Instance.GetString("LANG_DOMAIN_TRANSFERFUNCTION_SQUAREROOT");
                         break;
 
