@@ -66,7 +66,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     );
                 switch (scanedTask.TaskData.PressureType)
                 {
-                    case PressureType.Absolute_PasscalGauge:
+                    case PressureType.Absolute:
                         (calibrationRecord.UUTInfo as PressureSwitchInfo).SensorType = PressureSensorType.A;
                         break;
 

@@ -63,7 +63,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         case PressureType.Absolute:
                             ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).SensorType = PressureSensorType.A;
                             break;
-                        case PressureType.Diferential:
+                        case PressureType.Differential:
                             ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo)).SensorType = PressureSensorType.D;
                             break;
                         case PressureType.Gauge:
@@ -216,7 +216,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         case PressureType.Absolute:
                             ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).SensorType = PressureSensorType.A;
                             break;
-                        case PressureType.Diferential:
+                        case PressureType.Differential:
                             ((DomainModel.Calibration.UUTInfo.PressureGaugeInfo)(calibrationRecord.UUTInfo as DomainModel.Calibration.UUTInfo.PrecisionPressureGaugeInfo)).SensorType = PressureSensorType.D;
                             break;
                         case PressureType.Gauge:
