@@ -228,7 +228,7 @@ namespace Cal2.Device.P23
 
         private void CreateDIPressureTransducerTask(CalibratorTaskInfo calTask, out DIInstrument instrument)
         {
-            instrument = new DIPressureTransducer { Category = InstrumentCategory.TYPE_PRESSURE_TRANSDUCER };
+            instrument = new DIPressureSensor { Category = InstrumentCategory.TYPE_PRESSURE_TRANSDUCER };
             // This flag decides both the output range source and whether any supply is configured
             // further down.
             bool isExternal = (int)ACalProductInfo.Company == 200;
@@ -239,10 +239,10 @@ namespace Cal2.Device.P23
             // linear.
             if (isExternal)
             {
-                (instrument as DIPressureTransducer).OutputRange =
+                (instrument as DIPressureSensor).OutputRange =
                     GetOutputDITRange(calTask.UUT.OutputSignalLRV, calTask.UUT.OutputSignalURV,
                         calTask.UUT.OutputSignalUnit);
-                (instrument as DIPressureTransducer).XferFunction =
+                (instrument as DIPressureSensor).XferFunction =
                     GetDIXferFunction(calTask.UUT.TransferFunctionObject);
             }
             else
@@ -255,7 +255,7 @@ namespace Cal2.Device.P23
                     case "MA":
                         calTask.UUT.OutputSignalLRV = 4;
                         calTask.UUT.OutputSignalURV = 20;
-                        (instrument as DIPressureTransducer).OutputRange =
+                        (instrument as DIPressureSensor).OutputRange =
                                     GetOutputDITRange(calTask.UUT.OutputSignalLRV, calTask.UUT.OutputSignalURV,
                                                       calTask.UUT.OutputSignalUnit);
                         break;
@@ -264,7 +264,7 @@ namespace Cal2.Device.P23
                         calTask.UUT.OutputSignalLRV = 0;
                         calTask.UUT.OutputSignalURV = 100;
 
-                        (instrument as DIPressureTransducer).OutputRange =
+                        (instrument as DIPressureSensor).OutputRange =
                                     GetOutputDITRange(calTask.UUT.OutputSignalLRV, calTask.UUT.OutputSignalURV,
                                                       calTask.UUT.OutputSignalUnit);
                         break;
@@ -273,7 +273,7 @@ namespace Cal2.Device.P23
                         calTask.UUT.OutputSignalLRV = 1;
                         calTask.UUT.OutputSignalURV = 5;
 
-                        (instrument as DIPressureTransducer).OutputRange =
+                        (instrument as DIPressureSensor).OutputRange =
                                     GetOutputDITRange(calTask.UUT.OutputSignalLRV, calTask.UUT.OutputSignalURV,
                                                       calTask.UUT.OutputSignalUnit);
                         break;
@@ -283,25 +283,25 @@ namespace Cal2.Device.P23
                         calTask.UUT.OutputSignalLRV = 0;
                         calTask.UUT.OutputSignalURV = 0;
 
-                        (instrument as DIPressureTransducer).OutputRange =
+                        (instrument as DIPressureSensor).OutputRange =
                                     GetOutputDITRange(calTask.UUT.OutputSignalLRV, calTask.UUT.OutputSignalURV,
                                                       calTask.UUT.OutputSignalUnit);
                         break;
                 }
 
-                (instrument as DIPressureTransducer).XferFunction =
+                (instrument as DIPressureSensor).XferFunction =
                         GetDIXferFunction(TransferFunction.Linear);
             }
 
             // This copy has to come after OutputRange is assigned in both branches above, or the
             // transfer function would carry a stale range. Transfer functions that are not
             // DIStandardXferFunction get no input or output info here.
-            if ((instrument as DIPressureTransducer).XferFunction is DIStandardXferFunction)
+            if ((instrument as DIPressureSensor).XferFunction is DIStandardXferFunction)
             {
-                ((instrument as DIPressureTransducer).XferFunction as DIStandardXferFunction).InputInfo =
-                    (instrument as DIPressureTransducer).InputRange;
-                ((instrument as DIPressureTransducer).XferFunction as DIStandardXferFunction).OutputInfo =
-                    (instrument as DIPressureTransducer).OutputRange;
+                ((instrument as DIPressureSensor).XferFunction as DIStandardXferFunction).InputInfo =
+                    (instrument as DIPressureSensor).InputRange;
+                ((instrument as DIPressureSensor).XferFunction as DIStandardXferFunction).OutputInfo =
+                    (instrument as DIPressureSensor).OutputRange;
             }
 
             // This profile is read only after the output range is fixed, and it is used only for

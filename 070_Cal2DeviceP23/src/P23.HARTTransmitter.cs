@@ -11,6 +11,7 @@ using DomainModel_Unit = Cal2.MetrologyBase.Unit;
 using Cal2.DomainModel;
 using Selbera.Comm.Data.Common;
 using ResistancePowerSupplyMode = Selbera.Comm.Devices.DPC2.ResistancePowerSupplyMode;
+using SearchState = Selbera.Comm.Devices.DPC2.SearchState;
 
 namespace Cal2.Device.P23
 {
@@ -34,7 +35,7 @@ namespace Cal2.Device.P23
                 {
                     result = true;
                 }
-                else if (transmitterTypeID == Cal2.DomainModel.Hart.ID)
+                else if (transmitterTypeID == Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_TRANSMITTER_HART)
                 {
                     iResponse<ElectricMeasureFunction> response = _DeviceCommInstance.GetElectricMeasureFunction();
 
@@ -69,8 +70,8 @@ namespace Cal2.Device.P23
                         }
                         else //没有设备的情况下需要重新搜索
                         {
-                            // The search starts with the resistance power supply mode set to No.
-                            _DeviceCommInstance.SetHartSupplyMode(ResistancePowerSupplyMode.No);
+                            // The search starts with the resistance power supply mode set to Off.
+                            _DeviceCommInstance.SetHartSupplyMode(ResistancePowerSupplyMode.Off);
                             _DeviceCommInstance.SearchHart(SearchState.Start);
 
                             // The counter starts at -1, so the loop polls up to 12 times, 3 s
@@ -123,7 +124,7 @@ namespace Cal2.Device.P23
                         result = false;
                     }
                 }
-                else if (transmitterTypeID == Cal2.DomainModel.Profibus.ID)
+                else if (transmitterTypeID == Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS)
                 {
                     iResponse<ElectricMeasureFunction> response = _DeviceCommInstance.GetElectricMeasureFunction();
 
@@ -201,13 +202,13 @@ namespace Cal2.Device.P23
                 {
                     result = true;
                 }
-                else if (transmitterTypeID == Cal2.DomainModel.Hart.ID)
+                else if (transmitterTypeID == Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_TRANSMITTER_HART)
                 {
                     iResponse<bool> response = _DeviceCommInstance.IsHartDeviceConnected();
 
                     result = response.IsCorrect;
                 }
-                else if (transmitterTypeID == Cal2.DomainModel.Profibus.ID)
+                else if (transmitterTypeID == Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS)
                 {
                     iResponse<string> response = _DeviceCommInstance.GetPADeviceSerialNumber();
 

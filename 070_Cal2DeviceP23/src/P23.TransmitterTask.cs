@@ -10,6 +10,7 @@ using DomainModel_Unit = Cal2.MetrologyBase.Unit;
 using Cal2.DomainModel;
 using Selbera.Comm.Data.Common;
 using Cal2.Device.Interfaces.Pressure.Transmitter;
+using PAProcessItem = Selbera.Comm.Devices.DPC2.PAProcessItem;
 
 namespace Cal2.Device.P23
 {
@@ -32,31 +33,31 @@ namespace Cal2.Device.P23
             {
                 PhysicalQuantity result = PhysicalQuantity.Empty;
 
-                PAProcessItem processType = PAProcessItem.PAPrimaryValue;
+                PAProcessItem processType = PAProcessItem.TRANS1_PRIMARY_VALUE;
 
                 if (profibusProcessTypeID == Cal2.DomainModel.Profibus.TRANS1_PRIMARY_VALUE.ID)
                 {
-                    processType = PAProcessItem.PAPrimaryValue;
+                    processType = PAProcessItem.TRANS1_PRIMARY_VALUE;
                 }
                 else if (profibusProcessTypeID == Cal2.DomainModel.Profibus.TRANS1_SENSOR_VALUE.ID)
                 {
-                    processType = PAProcessItem.PASensorValue;
+                    processType = PAProcessItem.TRANS1_SENSOR_VALUE;
                 }
                 else if (profibusProcessTypeID == Cal2.DomainModel.Profibus.TRANS1_SECONDARY_VALUE_1.ID)
                 {
-                    processType = PAProcessItem.PASecondaryValue1;
+                    processType = PAProcessItem.TRANS1_SECONDARY_VALUE_1;
                 }
                 else if (profibusProcessTypeID == Cal2.DomainModel.Profibus.TRANS1_TRIMMED_VALUE.ID)
                 {
-                    processType = PAProcessItem.PATrimmedValue;
+                    processType = PAProcessItem.TRANS1_TRIMMED_VALUE;
                 }
                 else if (profibusProcessTypeID == Cal2.DomainModel.Profibus.TRANS1_SECONDARY_VALUE_2.ID)
                 {
-                    processType = PAProcessItem.PASecondaryValue2;
+                    processType = PAProcessItem.TRANS1_SECONDARY_VALUE_2;
                 }
                 else if (profibusProcessTypeID == Cal2.DomainModel.Profibus.TRANS1_STATIC_PRESS_VALUE.ID)
                 {
-                    processType = PAProcessItem.PAStaticPressureValue;
+                    processType = PAProcessItem.TRANS1_STATIC_PRESS_VALUE;
                 }
                 
                 // The read stays inside the lock so it cannot interleave with other commands on

@@ -565,9 +565,9 @@ namespace Cal2.Device.P23
                 }
                 ((IDevice)ISolutionDeviceInterface).CommSettings = new Selbera.Comm.Core.SerialPortCommSettings(config.SerialPort
                     , _SerialPortConfig.Baudrate
-                    , (Selbera.Comm.Core.DataBits)_SerialPortConfig.DataBits
-                    , (Selbera.Comm.Core.StopBits)_SerialPortConfig.StopBits
-                    , (Selbera.Comm.Core.Parity)_SerialPortConfig.Parity);
+                    , (int)_SerialPortConfig.DataBits
+                    , (System.IO.Ports.StopBits)_SerialPortConfig.StopBits
+                    , (System.IO.Ports.Parity)_SerialPortConfig.Parity);
             }
             else if (config.CommunicationMode == CommunicationMode.Network)
             {

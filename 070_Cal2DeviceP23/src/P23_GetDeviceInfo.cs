@@ -30,7 +30,7 @@ namespace Cal2.Device.P23
 
                 if ((ISolutionDeviceInterface as IHARTTransmitter).ConnectTransmitter(transmitterTypeID, false, null))
                 {
-                    if (transmitterTypeID == Cal2.DomainModel.Hart.ID)
+                    if (transmitterTypeID == Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_TRANSMITTER_HART)
                     {
                         iResponse<string> dtarreponse = _DeviceCommInstance.GetHartDeviceAllInfo();
                         if (dtarreponse.IsCorrect)
@@ -84,7 +84,7 @@ namespace Cal2.Device.P23
                             }
                         }
                     }
-                    else if (transmitterTypeID == Cal2.DomainModel.Profibus.ID)
+                    else if (transmitterTypeID == Cal2.Wpf.ModuleBase.SubUUTTypeConstant.P_TRANSMITTER_PROFIBUS)
                     {
                         iResponse<string> dtarreponse = _DeviceCommInstance.GetPADeviceAllInfo();
                         if (dtarreponse.IsCorrect)

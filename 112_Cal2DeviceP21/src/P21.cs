@@ -1321,6 +1321,38 @@ namespace Cal2.Device.P21
         }
         #endregion
 
+        #region Implementation of IPressureControlRate
+
+        /// <summary>
+        /// Reads the pressure control rate, as a change per second (null when the read fails), as P23 reads it.
+        /// </summary>
+        ChangeRate<Pressure> IPressureControlRate.GetPressureControlRate()
+        {
+            lock (_lock)
+            {
+                var ret = _DeviceCommInstance.GetPressureControlRate();
+                if (ret.IsCorrect)
+                {
+                    return new ChangeRate<Pressure>()
+                    {
+                        Value = ret.Result.ToACal(),
+                        Period = TimeSpan.FromSeconds(1)
+                    };
+                }
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Sets the pressure control rate: its value goes on as the slew rate (a per-second value), as P23 sets it.
+        /// </summary>
+        bool IPressureControlRate.SetPressureControlRate(ChangeRate<Pressure> pressureChangeRate)
+        {
+            return ((IPressureController)this).SetSlewrateValue(pressureChangeRate.Value);
+        }
+
+        #endregion
+
         #region Snaps As IPressureGauge
 
         /// <inheritdoc/>
@@ -3028,7 +3060,7 @@ namespace Cal2.Device.P21
 
         private void CreateDIPressureTransducerTask(CalibratorTaskInfo calTask, out DIInstrument instrument)
         {
-            instrument = new DIPressureTransducer()
+            instrument = new DIPressureSensor()
             {
                 Category = InstrumentCategory.PressureTransducer
             };
