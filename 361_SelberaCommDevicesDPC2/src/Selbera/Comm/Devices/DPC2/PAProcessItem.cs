@@ -70,6 +70,11 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Sensor pv.
         /// </summary>
-        SensorPV
+        SensorPV,
+        /// <summary>
+        /// The static pressure value of transducer block 1 (the P23 adapter reads it for the
+        /// Profibus TRANS1_STATIC_PRESS_VALUE process).
+        /// </summary>
+        TRANS1_STATIC_PRESS_VALUE
     }
 }
