@@ -24,6 +24,6 @@ namespace Selbera.Comm.Devices.DPC2
         /// <summary>
         /// Gets or sets the running supply value.
         /// </summary>
-        public int RunningSupplyValue { get; set; }
+        public double RunningSupplyValue { get; set; }
     }
 }
