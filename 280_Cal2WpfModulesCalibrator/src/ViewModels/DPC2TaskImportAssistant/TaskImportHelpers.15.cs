@@ -12,6 +12,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
 using Cal2.Util;
 using Selbera.Comm.Devices.DPC2;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
 {
