@@ -3067,7 +3067,7 @@ namespace Cal2.Device.P21
             // APC builds use the UUT's own output range and transfer function. Other builds force
             // a standard range per unit (4..20 mA, 0..100 mV, 1..5 V) with a linear transfer
             // function, and write it back into the UUT.
-            bool isAPC = ACalProductInfo.Company == CompanyType.TorverioAPC;
+            bool isAPC = ACalProductInfo.Company == CompanyName.TorverioAPC;
             instrument = CreateDIPressureInstrumentTask(calTask, instrument);
             if (isAPC)
             {

@@ -130,6 +130,8 @@ namespace Cal2.Wpf.ModuleBase
         CON = 6500,
         /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
         ALNETRA = 6600,
+        /// <summary>A company the APC2 adapter (112, P21) names for its own output range of transducer tasks; the next value in the steps of 100.</summary>
+        TorverioAPC = 6700,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,
