@@ -97,6 +97,21 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>An edition the API service (090) names (a lab edition); the next free value.</summary>
         [EnumMember]
         AMeterLab = 124,
+        /// <summary>The runtime edition, whose user groups get a reduced permission tree (177); the next free value.</summary>
+        [EnumMember]
+        RunTime = 125,
+        /// <summary>An edition the test-program base (198) names; the next free value.</summary>
+        [EnumMember]
+        ConST = 126,
+        /// <summary>An edition the test-program base (198) names; the next free value.</summary>
+        [EnumMember]
+        Custom = 127,
+        /// <summary>An edition the test-program base (198) names; the next free value.</summary>
+        [EnumMember]
+        ACal3 = 128,
+        /// <summary>An edition the lab devices module (143) names (the installs that query the lab platform); the next free value.</summary>
+        [EnumMember]
+        V4 = 129,
     }
 
     /// <summary>

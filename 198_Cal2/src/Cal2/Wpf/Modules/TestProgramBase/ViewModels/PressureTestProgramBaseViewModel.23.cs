@@ -28,7 +28,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 				return true;
 			}
 
-			if (TestConfiguration.VentControlDevice == VentControlDevice.PressureController)
+			if (TestConfiguration.VentControlDevice == VentControlDevice.Controller)
 			{
 				// The controller is vented by itself unless its driver is an IPressureController
 				// and an INewHardwareSupportDriveCPS that reports no CPS drive support. Only that
@@ -190,7 +190,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 						double threshold = p0.P * 0.9;
 						vents.AsParallel().ForAll(b =>
 							{
-								b.OpenVentValvePressureControllerVent();
+								b.OpenVentValvePressureControllerVent(new PressureControllerVentArgs());
 							});
 
 						bool ventContinue = true;
@@ -267,7 +267,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 							vents.AsParallel().ForAll(b =>
 								{
-									b.OpenVentValvePressureControllerVent();
+									b.OpenVentValvePressureControllerVent(new PressureControllerVentArgs());
 								});
 						}
 					}
@@ -422,7 +422,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 						vents.AsParallel().ForAll(b =>
 							{
-								b.OpenVentValvePressureControllerVent();
+								b.OpenVentValvePressureControllerVent(new PressureControllerVentArgs());
 							});
 
 						if (piston != null)
@@ -467,7 +467,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 				// method.
 				vents.AsParallel().ForAll(b =>
 					{
-						b.CloseVentValvePressureControllerVent();
+						b.CloseVentValvePressureControllerVent(new PressureControllerVentArgs());
 					});
 
 				if (piston != null)
@@ -553,7 +553,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 			{
 				// If any reader has an external device, only the VentJunctionBoardV2 readers are
 				// used as boards. Otherwise every reader with a panel is tried.
-				bool existHasExternalDevice = AutoReaderVmList.Any(t => t.ExternalDeviceType != ExternalDeviceType.NA);
+				bool existHasExternalDevice = AutoReaderVmList.Any(t => t.ExternalDeviceType != ExternalDeviceType.None);
 
 				if (existHasExternalDevice)
 				{
@@ -675,7 +675,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 		private void SetLowRateControl()
 		{
-			IAsyncResult iarSetSlewrate = StartCommunicateAction(() => SetSlewrate(SlewRateMode.Down, null));
+			IAsyncResult iarSetSlewrate = StartCommunicateAction(() => SetSlewrate(SlewRateMode.Lower, null));
 			// Waits for the rate change, up to CloseSolutionDevicesWaitTimeout, so the new target
 			// is sent after the new rate.
 			iarSetSlewrate.AsyncWaitHandle.WaitOne(CloseSolutionDevicesWaitTimeout);
@@ -684,7 +684,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
 		private void SetHighRateControl()
 		{
-			IAsyncResult iarSetSlewrate = StartCommunicateAction(() => SetSlewrate(SlewRateMode.Up, null));
+			IAsyncResult iarSetSlewrate = StartCommunicateAction(() => SetSlewrate(SlewRateMode.Upper, null));
 			iarSetSlewrate.AsyncWaitHandle.WaitOne(CloseSolutionDevicesWaitTimeout);
 			ExecuteAdjustmentControlPressure();
 		}
