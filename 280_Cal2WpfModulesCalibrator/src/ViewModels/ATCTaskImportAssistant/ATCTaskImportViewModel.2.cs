@@ -249,7 +249,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             if (ATCdeviceInstance != null)
             {
                 this.EnableToolbar = false;
-                this.StatusFlag = (int)BarShow.ImportingData;
+                this.StatusFlag = 2;
                 this.CoursorFlag = true;
                 this.BarCurrentValue = 0;
                 // The progress maximum is the number of items selected when the import starts.
@@ -344,7 +344,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                     // The toolbar is re-enabled only after the whole loop and the summary are
                     // finished.
                     EnableToolbar = true;
-                    StatusFlag = (int)BarShow.ImportFinished;
+                    StatusFlag = 3;
                     IsBarVisibleFlag = false;
                 });
                 

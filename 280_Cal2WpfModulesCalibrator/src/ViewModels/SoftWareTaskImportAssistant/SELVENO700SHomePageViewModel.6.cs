@@ -46,7 +46,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                 calibrationRecord.UUTInfo = new PressureTransmitterInfo();
                 //设备类型
                 calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == (int)(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_TRANSMITTER)).FirstOrDefault();
-                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification((int)Cal2.Wpf.ModuleBase.UUTClassification.ElectronicPressureTransmitter);
+                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                 // UUTType comes from FirstOrDefault, so if the pressure transmitter type is
                 // missing from uutTypeList this line throws and the outer catch reports the record
                 // as failed.

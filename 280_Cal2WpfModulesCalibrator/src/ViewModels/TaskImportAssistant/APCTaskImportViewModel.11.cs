@@ -54,7 +54,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 
                 //输入信号
                 ((IPConvertersInfo)calibrationRecord.UUTInfo).InputSignal = new DomainModel.Signal();
-                ((IPConvertersInfo)calibrationRecord.UUTInfo).InputSignal.Type = SignalType.ElectricSignal;
+                ((IPConvertersInfo)calibrationRecord.UUTInfo).InputSignal.Type = DomainModel.SignalType.ElectricSignal;
                 ((IPConvertersInfo)calibrationRecord.UUTInfo).InputSignal.LRV = scanedTask.TaskData.OutputingLow;
                 ((IPConvertersInfo)calibrationRecord.UUTInfo).InputSignal.URV = scanedTask.TaskData.OutputingHigh;
                 ((IPConvertersInfo) calibrationRecord.UUTInfo).InputSignal.Unit = GetValidOutputUnit(scanedTask.TaskData);
@@ -64,7 +64,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 //输出信号
                 ((IPConvertersInfo)calibrationRecord.UUTInfo).Range = new PressureRange(scanedTask.TaskData.InputingLow, scanedTask.TaskData.InputingHigh, scanedTask.TaskData.InputingUnit);
                 ((IPConvertersInfo)calibrationRecord.UUTInfo).Resolution = GetValidResolution(scanedTask);
-                ((IPConvertersInfo)(calibrationRecord.UUTInfo)).TransferFunction = scanedTask.TaskData.XmittransferFuncion == Selbera.Comm.Common.Data.DataEnumeration.TransferFunction.LinearOut ? TransferFunction.Linear : TransferFunction.Square;
+                ((IPConvertersInfo)(calibrationRecord.UUTInfo)).TransferFunction = scanedTask.TaskData.XmittransferFuncion == Selbera.Comm.Common.Data.DataEnumeration.TransferFunction.LinearOut ? DomainModel.TransferFunction.Linear : DomainModel.TransferFunction.Square;
                 //设备工作条件
                 ((UUTBaseInfo)calibrationRecord.UUTInfo).ServiceCondition = GlobalParam.Instance.DefaultServiceCondition;
 
