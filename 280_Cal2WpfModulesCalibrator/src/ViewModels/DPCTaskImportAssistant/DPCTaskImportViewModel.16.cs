@@ -33,6 +33,7 @@ using Cal2.DomainModel.Calibration.Uncertainty;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         private CalibrationRecord SetRTDTransmittersUUTInfo(CalibrationRecord calibrationRecord, Task22X scanedTask)
@@ -114,7 +115,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             pGauge.SubUUTType.SubUUTTypeList.Add(UUTTypeHelper.GetUUTSubType(30002030));
 
             // Every transfer function other than linear is mapped to square.
-            if (scanedTask.TaskCalInfo.UUTTransferFunc  == Selbera.Comm.Data.DPC.TransferFunction.UUT_LINEAR)
+            if (scanedTask.TaskCalInfo.UUTTransferFunc  == Selbera.Comm.Data.DPC.TransferFunction.Linear)
             {
                 pGauge.TransferFunctionSeletedItem = Cal2.DomainModel.TransferFunction.Linear;
             }
@@ -186,7 +187,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.TestConfiguration.CalibrationRecords = new ObservableCollection<CalibrationRecord>() { calibrationRecord };
             calibrationRecord.TestConfiguration.Configuration = calibrationRecord.UUTConfiguration;
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
-            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.RecordViewManually;
+            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { calibrationRecord.UUTInfo };
             // The profile takes the raw task input range and unit string. pGauge holds the
             // converted doubles and the matched Unit object.

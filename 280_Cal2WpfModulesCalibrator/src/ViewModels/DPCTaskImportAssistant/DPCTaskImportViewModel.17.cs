@@ -23,6 +23,7 @@ using Selbera.Comm.Data.DPC;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
         /// <summary>
@@ -85,7 +86,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case Selbera.Comm.Data.DPC.HARTProcess.AO:
                         UUTInfo.HARTProcessItem = DomainModel.HART.AO;
                         break;
-                    case Selbera.Comm.Data.DPC.HARTProcess.Percentage:
+                    case Selbera.Comm.Data.DPC.HARTProcess.Percent:
                         UUTInfo.HARTProcessItem = DomainModel.HART.Percent;
                         // Percentage readings use a fixed 0.001 resolution instead of the task's
                         // input decimals. Rounding to 7 digits removes any floating-point tail
@@ -96,7 +97,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     case Selbera.Comm.Data.DPC.HARTProcess.PV:
                         UUTInfo.HARTProcessItem = DomainModel.HART.PV;
                         break;
-                    case Selbera.Comm.Data.DPC.HARTProcess.LOOP:
+                    case Selbera.Comm.Data.DPC.HARTProcess.LoopCurrent:
                         UUTInfo.HARTProcessItem = DomainModel.HART.LOOP;
                         break;
                 }
@@ -176,7 +177,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.TestConfiguration.CalibrationRecords = new ObservableCollection<CalibrationRecord>() { calibrationRecord };
             calibrationRecord.TestConfiguration.Configuration = calibrationRecord.UUTConfiguration;
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
-            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.TaskToRecord;
+            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new ObservableCollection<Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo>() { calibrationRecord.UUTInfo };
             // The set-point count is the number of non-NaN as-found upward output points. Points
             // are split symmetrically between the task's input limits and run in one cycle.

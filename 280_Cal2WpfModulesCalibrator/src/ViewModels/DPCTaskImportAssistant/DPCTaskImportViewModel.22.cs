@@ -135,7 +135,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.TestConfiguration.CalibrationRecords = new System.Collections.ObjectModel.ObservableCollection<CalibrationRecord>() { calibrationRecord };
             calibrationRecord.TestConfiguration.Configuration = calibrationRecord.UUTConfiguration;
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
-            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.独立软件;
+            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new System.Collections.ObjectModel.ObservableCollection<UUTBaseInfo> { calibrationRecord.UUTInfo };
             // The number of points is the count of non-NaN set points. When no set point is valid,
             // the count is 0 and the profile gets no points.
@@ -162,9 +162,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 item.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[0];//设置点*
                 // Only AlwaysOpen is mapped directly. Any other device state is treated as always
                 // closed.
-                item.SwitchState = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchSetState == Selbera.Comm.Data.DPC.SwitchState.AlwaysOpen ? SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose;
+                item.SwitchState = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchSetState == Selbera.Comm.Data.DPC.SwitchState.Open ? SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose;
                 // Only HighLimit_Close maps to High. Every other trip type becomes Low.
-                item.Type = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == Selbera.Comm.Data.DPC.SwitchTripType.HighLimit_Close ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
+                item.Type = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == Selbera.Comm.Data.DPC.SwitchTripType.High ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
                 // The device does not carry the number of decimals for the deadband, so the
                 // printed float text sets the rounding precision. The minimum deadband below is
                 // taken as it comes, without this rounding.
@@ -287,7 +287,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.TestConfiguration.CalibrationRecords = new System.Collections.ObjectModel.ObservableCollection<CalibrationRecord>() { calibrationRecord };
             calibrationRecord.TestConfiguration.Configuration = calibrationRecord.UUTConfiguration;
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
-            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.独立软件;
+            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new System.Collections.ObjectModel.ObservableCollection<UUTBaseInfo> { calibrationRecord.UUTInfo };
             #endregion
             calibrationRecord.TestConfiguration.Profile = new FLOWVolumeTotalizersCalibrationProfile()

@@ -114,6 +114,56 @@ namespace Cal2.Wpf.ModuleBase
         GALBERA = 5700,
         /// <summary>A company the UUT module (130) names; the next value in the steps of 100.</summary>
         DALVEVIK = 5800,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        ZALVOVEX = 5900,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        Selbera = 6000,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        welrinor = 6100,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        Calibration_International = 6200,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        ValdeLio = 6300,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        OriginCompany = 6400,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        OEM = 6500,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        DORVILIN = 6600,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        APPLIED = 6700,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        上川8000 = 6800,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        velviza = 6900,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        Zenlebex = 7000,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        Vellelia = 7100,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        TELVITEC = 7200,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        TALTERIO = 7300,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        PRIVARA = 7400,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        NIM_CHINA = 7500,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        Meltezo = 7600,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        LorleMex = 7700,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        LANDADOR = 7800,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        DravoTro = 7900,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        Drareria = 8000,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        DalsaRixUSA = 8100,
+        /// <summary>A company the calibrator task import (280) names; the next value in the steps of 100.</summary>
+        ALNETRA = 8200,
+        /// <summary>A company the APC2 adapter (112, P21) names for its own output range of transducer tasks; the next value in the steps of 100.</summary>
+        TorverioAPC = 8300,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,
