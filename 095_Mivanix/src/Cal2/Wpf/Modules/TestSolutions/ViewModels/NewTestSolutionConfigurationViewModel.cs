@@ -1458,43 +1458,43 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 PressureStationInfomation = TestSolution.PressureStationInfomation;
                 StationLayoutMethod = TestSolution.StationLayoutMethod;
                 List<String> supportDUTTypeList = new List<string>();
-                if (UUTTypeHelper.IsContain((long)UUTTypeEnum.DialPressureGauge))
+                if (UUTTypeHelper.IsContain(UUTTypeConstant.P_DIAL_PRESSURE_GAUGE))
                 {
                     supportDUTTypeList.Add(LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIALPRESSUREGAUGE"));
                 }
-                if (UUTTypeHelper.IsContain((long)UUTTypeEnum.PreciseDialPressureGauge) && ACalProductInfo.Company == CompanyName.ConST)
+                if (UUTTypeHelper.IsContain(UUTTypeConstant.P_PRECISE_DIAL_PRESSURE_GAUGE) && ACalProductInfo.Company == CompanyName.ConST)
                 {
                     supportDUTTypeList.Add(LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRECISEDIALPRESSUREGAUGE"));
                 }
-                if (UUTTypeHelper.IsContain((long)UUTTypeEnum.DigitalPressureGauge))
+                if (UUTTypeHelper.IsContain(UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE))
                 {
                     supportDUTTypeList.Add(LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITALPRESSUREGAUGE"));
                 }
-                if (UUTTypeHelper.IsContain((long)UUTTypeEnum.PressureTransmitter) && SystemStationSetting.EnablePressureTransmitter)
+                if (UUTTypeHelper.IsContain(UUTTypeConstant.P_TRANSMITTER) && SystemStationSetting.EnablePressureTransmitter)
                 {
                     supportDUTTypeList.Add(LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURETRANSMITTER"));
                 }
-                if (UUTTypeHelper.IsContain((long)UUTTypeEnum.DigitalBarometer) && ACalProductInfo.Company == CompanyName.ConST)
+                if (UUTTypeHelper.IsContain(UUTTypeConstant.P_DIGITAL_BAROMETER) && ACalProductInfo.Company == CompanyName.ConST)
                 {
                     supportDUTTypeList.Add(LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_DIGITAL_BAROMETER"));
                 }
-                if (UUTTypeHelper.IsContain((long)UUTTypeEnum.AtmosphericPressureSensor) && ACalProductInfo.Company == CompanyName.ConST)
+                if (UUTTypeHelper.IsContain(UUTTypeConstant.P_ATMOSPHERIC_PRESSURE_SENSOR) && ACalProductInfo.Company == CompanyName.ConST)
                 {
                     supportDUTTypeList.Add(LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_ATMOSPHERIC_PRESSURE_SENSOR"));
                 }
-                if (UUTTypeHelper.IsContain((long)UUTTypeEnum.LocomotivePressureGauge) && ACalProductInfo.Company == CompanyName.ConST)
+                if (UUTTypeHelper.IsContain(UUTTypeConstant.P_LOCOMOTIVEPRESSUREGAUGE) && ACalProductInfo.Company == CompanyName.ConST)
                 {
                     supportDUTTypeList.Add(LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_LOCOMOTIVEPRESSUREGAUGE"));
                 }
-                if (UUTTypeHelper.IsContain((long)UUTTypeEnum.PressureScanner) && ACalProductInfo.Company == CompanyName.ConST)
+                if (UUTTypeHelper.IsContain(UUTTypeConstant.P_PRESSURE_SCANNER) && ACalProductInfo.Company == CompanyName.ConST)
                 {
                     supportDUTTypeList.Add(LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSURE_SCANNER"));
                 }
-                if (UUTTypeHelper.IsContain((long)UUTTypeEnum.NIBP_Simulators) && ACalProductInfo.Company == CompanyName.ConST)
+                if (UUTTypeHelper.IsContain(UUTTypeConstant.P_BLOOD_PRESSURE_SIMULATOR) && ACalProductInfo.Company == CompanyName.ConST)
                 {
                     supportDUTTypeList.Add(LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_NIBP_SIMULATORS"));
                 }
-                if (UUTTypeHelper.IsContain((long)UUTTypeEnum.PressureRegulatorWithFlowMeter) && ACalProductInfo.Company == CompanyName.ConST)
+                if (UUTTypeHelper.IsContain(UUTTypeConstant.P_PRESSURE_REGULATORS_WITH_FLOWMETER) && ACalProductInfo.Company == CompanyName.ConST)
                 {
                     supportDUTTypeList.Add(LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_PRESSUREREGULATORSWITHFLOWMETER"));
                 }
@@ -1561,7 +1561,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 {
                     if (_TestSolution.PressureControlRateProfile == null)
                         _TestSolution.PressureControlRateProfile = new PressureControlRateProfile();
-                    _TestSolution.PressureControlRateProfile.SlewRateValueType = ControlerSlewRateType == SlewRateType.Pa;
+                    _TestSolution.PressureControlRateProfile.SlewRateValueType = ControlerSlewRateType == SlewRateType.Value;
                     PressureControlRateProfile = _TestSolution.PressureControlRateProfile;
                 }
             }
@@ -1973,7 +1973,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 StationLayoutMethod = TestSolution.StationLayoutMethod;
 
                 List<String> supportDUTTypeList = new List<string>();
-                if (UUTTypeHelper.IsContain((long)UUTTypeEnum.TemperatureIndicationController))
+                if (UUTTypeHelper.IsContain(UUTTypeConstant.T_INDICATOR))
                 {
                     supportDUTTypeList.Add(LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATUREINDICATIONCONTROLLER"));
                 }

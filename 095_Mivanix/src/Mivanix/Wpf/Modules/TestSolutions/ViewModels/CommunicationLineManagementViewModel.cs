@@ -165,7 +165,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 // change No.
                 if (CommunicationLineList.Any(t => t.No == SelectedCommunicationLine.No))
                 {
-                    ACalMessageBox.ShowInfoWithCountDown(Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_DONOTASKMEAGAIN"), string.Format(Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_TEMPERATURE_REPEATED_ADD_COMMLINE"), SelectedCommunicationLine.No));
+                    ACalMessageBox.ShowInfo(Localization.LanguageHelper.Instance.GetString("LANG_MESSAGE_DONOTASKMEAGAIN"), string.Format(Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_TEMPERATURE_REPEATED_ADD_COMMLINE"), SelectedCommunicationLine.No));
                     return;
                 }
                 CommunicationLineList.Add(SelectedCommunicationLine);
@@ -219,7 +219,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 // When no maker exists or it is not online, a tip is shown and nothing is printed.
                 if (MakerProvider.MakerInstance.Maker == null || !MakerProvider.MakerInstance.Online())
                 {
-                    ACalMessageBox.ShowInfoWithCountDown(Localization.LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_TEMPERATURE_PRINTER_OFFLINE_INFO"));
+                    ACalMessageBox.ShowInfo(Localization.LanguageHelper.Instance.GetString("LANG_COMMON_TIP"), Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_TEMPERATURE_PRINTER_OFFLINE_INFO"));
                 }
                 else
                 {
