@@ -31,7 +31,6 @@ using System.Threading;
 using Selbera.Domain.Electricity;
 using Cal2.Device.TDAPDevice;
 using Cal2.Device.Interfaces.Base;
-using HumidityRange = Cal2.MetrologyBase.Humiditys.HumidityRange;
 
 namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 {

@@ -46,12 +46,12 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Views
                     // customBusiness.
                     case 100100:    //指针式压力表
                     case 100110:    //最小压力表（专用）
-                        this.stackPanelVerificationProfile.Children.Add(new DialPressureGaugeProfileStationView { DataContext = base.DataContext });
+                        this.stackPanelVerificationProfile.Children.Add(new DialPressureGaugeProfileView { DataContext = base.DataContext });
                         this.grdVisibilityConfig.Children.Add(new DialPressureGaugeStationSettingView { DataContext = base.DataContext });
                         this.customBusiness.Children.Add(new DialPressureGaugeStationCustomBusinessSettingView { DataContext = base.DataContext });
                         break;
                     case 100200:    //数显式压力表
-                        this.stackPanelVerificationProfile.Children.Add(new DigitalPressureGaugeProfileStationView { DataContext = base.DataContext });
+                        this.stackPanelVerificationProfile.Children.Add(new DigitalPressureGaugeProfileView { DataContext = base.DataContext });
                         this.grdVisibilityConfig.Children.Add(new DigitalPressureGaugeStationSettingView { DataContext = base.DataContext });
                         break;
                     case 1001000:    //机车压力表
@@ -67,7 +67,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.Views
                         this.grdVisibilityConfig.Children.Add(new AtmosphericPressureSensorStationSettingView { DataContext = base.DataContext });
                         break;
                     case 100300:    //压力变送器
-                        this.stackPanelVerificationProfile.Children.Add(new PressureTransmitterProfileStationView { DataContext = base.DataContext });
+                        this.stackPanelVerificationProfile.Children.Add(new PressureTransmitterProfileView { DataContext = base.DataContext });
                         this.grdVisibilityConfig.Children.Add(new PressureTransmitterStationSettingView { DataContext = base.DataContext });
                         break;
                     case 1001500:    //电子式压力扫描阀
