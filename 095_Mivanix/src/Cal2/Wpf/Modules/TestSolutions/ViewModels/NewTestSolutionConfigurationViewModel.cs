@@ -105,7 +105,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
         private ObservableCollection<PressureStationInfo> _PressureStationInfomation;
         private LayoutMethod _StationLayoutMethod = LayoutMethod.Default;
         private bool _IsShowVentControlDeviceConfig = false;
-        private VentControlDevice _VentControlDevice = VentControlDevice.DriveCPS;
+        private VentControlDevice _VentControlDevice = VentControlDevice.Controller;
         private string _SupportStationModeDUTType;
         private ObservableCollection<String> _WorkMediumList;
         private string _WorkMedium;
@@ -1973,11 +1973,11 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 StationLayoutMethod = TestSolution.StationLayoutMethod;
 
                 List<String> supportDUTTypeList = new List<string>();
-                if (UUTTypeHelper.IsContain(UUTTypeConstant.T_INDICATOR))
+                if (UUTTypeHelper.IsContain(UUTTypeConstant.PRO_DIGITAL_INDICATOR))
                 {
                     supportDUTTypeList.Add(LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATUREINDICATIONCONTROLLER"));
                 }
-                if (UUTTypeHelper.IsContain((long)UUTTypeEnum.TemperatureIndicators))
+                if (UUTTypeHelper.IsContain(UUTTypeConstant.PRO_TEMPERATURE_DISPLAY))
                 {
                     supportDUTTypeList.Add(LanguageHelper.Instance.GetString("LANG_UUTTYPE_NAME_TEMPERATUREINDICATORS"));
                 }
