@@ -8,9 +8,8 @@ namespace Cal2.DomainModel
     public static class ApplicationUUTTypes
     {
         public const int CommonGauge = int.MinValue + 25;
-        public const int DigitalMultimeter = int.MinValue + 26;
-        public const int PressureProcess = int.MinValue + 27;
-        public const int TemperatureProcess = int.MinValue + 28;
-        public const int ProNew = int.MinValue + 29;
+        public const int PressureProcess = int.MinValue + 26;
+        public const int TemperatureProcess = int.MinValue + 27;
+        public const int ProNew = int.MinValue + 28;
     }
 }

@@ -2043,7 +2043,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                 case 100300:
                     type = MeterType.DigitalPressureGauge;
                     break;
-                case ApplicationUUTTypes.DigitalMultimeter:
+                case UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD:
                     type = MeterType.DigitalMultimeter;
                     break;
                 case ApplicationUUTTypes.PressureProcess:
@@ -3755,7 +3755,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     // resolution of 0.01 gives 2 digits.
                     ReadingValueString = DecimalDigitsRound.Round(value, DecimalDigitsRound.GetDataDigits(dutInfoFromRecognizer.Resolution));
                     break;
-                case ApplicationUUTTypes.DigitalMultimeter:
+                case UUTTypeConstant.E_DIGITAL_MULTIMETER_HANDHELD:
                     // During electrical calibration, the digits follow the active range. Otherwise
                     // the raw value is shown.
                     if (TestProgramViewModel is ElectricalTestProgramBaseViewModel electricalProgramVm
