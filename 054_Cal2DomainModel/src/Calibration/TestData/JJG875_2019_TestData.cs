@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.DomainModel.TestConfiguration;
@@ -20,6 +21,20 @@ namespace Cal2.DomainModel.Calibration.TestData
         public JJG875_2019_TestData(UUTBaseInfo uutInfo, CalibrationProfileBase profile, AccuracyGradesSetting accuracy)
             : base(uutInfo, profile, accuracy)
         {
+        }
+
+        /// <summary>
+        /// The indication errors read at the stability points (rising and falling, this time) all
+        /// lie within the reading tolerance. False while there are no stability points.
+        /// </summary>
+        public bool IsReadingErrorOfStabilityPass
+        {
+            get
+            {
+                return this.StabilitySetPointDataList != null && this.StabilitySetPointDataList.Count > 0
+                    && this.StabilitySetPointDataList.All(spData => Math.Abs(spData.AscReadingError) <= spData.ToleranceOfReading
+                        && Math.Abs(spData.DescReadingError) <= spData.ToleranceOfReading);
+            }
         }
     }
 }

@@ -33,6 +33,7 @@ using Cal2.Windows.Mvvm;
 using Selbera.Comm.Commander;
 using Selbera.IO.USB;
 using Selbera.Comm.Core;
+using Selbera.Comm.Core.Data;
 using Selbera.Comm.Devices;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Interfaces.Base;

@@ -52,8 +52,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     testData.FinishTestDate = null;
                     // The results of these two All calls are discarded, so these lines change no
                     // state.
-                    testData.PressureDataFinalResult.All(tsd => tsd.PressureDataResult == DataCalculateResult.Pass);
-                    testData.ElectricContactPressureData.All(tsd => tsd.IsDataCalcPass);
+                    testData.PressureDataFinalResult.All(tsd => tsd.IsPass);
+                    testData.ElectricContactPressureData.All(tsd => tsd.IsPass);
                 }
 
                 var eCalProfile = CalibrationProfile as ElectricContactPressureGaugeCalibrationProfile;
@@ -367,7 +367,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                         }
                         else
                         {
-                            PressureTestPanelViewModelBase walPressureTestPanelViewModelBase =
+                            UUTTestPanelViewModelBase walPressureTestPanelViewModelBase =
                                 UUTTestPanels.Where(utp =>
                                     utp.UUTTestData.GroupedTestDataList.Count > 0 &&
                                     utp.UUTTestData.GroupedTestDataList[0].TestDataList.Count > 0 &&

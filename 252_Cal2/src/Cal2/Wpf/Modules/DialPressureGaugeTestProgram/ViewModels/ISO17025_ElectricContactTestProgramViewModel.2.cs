@@ -48,8 +48,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     testData.StartTestDate = System.DateTime.Now;
                     testData.FinishTestDate = null;
 
-                    testData.PressureDataFinalResult.All(x => x.IsDataCalcPass != false);
-                    testData.ElectricContactPressureData.All(x => x.IsDataCalcPass != false);
+                    testData.PressureDataFinalResult.All(x => x.IsPass != false);
+                    testData.ElectricContactPressureData.All(x => x.IsPass != false);
                 }
                 ElectricContactPressureGaugeCalibrationProfile eCalProfile = this.CalibrationProfile as ElectricContactPressureGaugeCalibrationProfile;
                 ElectricContactPressureGaugeInfo pgInfo = this.UUTTestPanels[0].UUTInfo as ElectricContactPressureGaugeInfo;
