@@ -16,6 +16,16 @@ namespace Cal2.Wpf.ModuleBase.Configuration
     /// </summary>
     public class UUTTypeHelper
     {
+        /// <summary>
+        /// Type IDs the add-UUT view (130) compares with, for which the code base knows no ID
+        /// (UUTTypeConstant, SubUUTTypeConstant and UUTType.xml have none): values no configured
+        /// type has, so those branches wait for the real IDs.
+        /// </summary>
+        public const int VacuumGuage = int.MinValue + 18;
+        public const int VacuumAbsolute = int.MinValue + 19;
+        public const int AverageAtmosphericBarometer = int.MinValue + 20;
+        public const int DigitalPressureTransimitter = int.MinValue + 21;
+
         #region 器具分类列表
 
         private static List<UUTClassification> _UUTClassificationList;
