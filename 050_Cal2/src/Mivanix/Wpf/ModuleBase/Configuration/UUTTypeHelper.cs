@@ -21,10 +21,10 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         /// (UUTTypeConstant, SubUUTTypeConstant and UUTType.xml have none): values no configured
         /// type has, so those branches wait for the real IDs.
         /// </summary>
-        public const int VacuumGuage = int.MinValue + 18;
-        public const int VacuumAbsolute = int.MinValue + 19;
-        public const int AverageAtmosphericBarometer = int.MinValue + 20;
-        public const int DigitalPressureTransimitter = int.MinValue + 21;
+        public const int VacuumGuage = int.MinValue + 29;
+        public const int VacuumAbsolute = int.MinValue + 30;
+        public const int AverageAtmosphericBarometer = int.MinValue + 31;
+        public const int DigitalPressureTransimitter = int.MinValue + 32;
 
         #region 器具分类列表
 
