@@ -820,6 +820,15 @@ namespace Cal2.DomainModel.TestConfiguration
             }
         }
 
+        /// <summary>
+        /// True when the device has a communication instance and it is online.
+        /// </summary>
+        [NotMapped]
+        public bool IsCommunicationChannelValid
+        {
+            get { return CommInstance != null && CommInstance.Online; }
+        }
+
 
         /// <summary>
         /// The is contain device interfaces.

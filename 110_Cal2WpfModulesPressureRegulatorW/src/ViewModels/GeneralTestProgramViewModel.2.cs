@@ -359,7 +359,7 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                     Cal2.MetrologyBase.Pressure ventingPressure = (WorkingPressureController.CommInstance as IPressureController).GetVentPressure();
                     // Measure mode is only entered once venting is judged finished. If not, the
                     // controller stays as it is and the flow stage still goes ahead.
-                    if (base.JudgeVentFinish(ventingPressure))
+                    if (this.JudgeVentFinish(ventingPressure))
                         controller.SetMeasureMode();
                 }
 

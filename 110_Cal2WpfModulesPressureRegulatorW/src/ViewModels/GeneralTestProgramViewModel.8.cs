@@ -338,9 +338,9 @@ namespace Cal2.Wpf.Modules.PressureRegulatorWithFlowmeterTestProgram.ViewModels
                 }
                 else
                 {
-                    var range = Rows[0].PressurePoint.CommandRange;
-                    // The controller reading is converted into the unit of the first row's command
-                    // range so that both are shown in the same unit.
+                    var range = GetCurrentProfileRangeOnReadReferenceLiveData();
+                    // The controller reading is converted into the unit of the range the live
+                    // reference data is read in, so that both are shown in the same unit.
                     pcmv.CurrentPressure = new Pressure(Cal2.MetrologyBase.UnitConverter.TransferUnit(pcmv.CurrentPressure.P, pcmv.CurrentPressure.Unit, range.Unit), range.Unit.Name);
                     this.RealControllerValue = pcmv;
                     this.PressureControllerControlState = pcmv.ControlMode == PressureControlMode.Control || pcmv.ControlMode == PressureControlMode.Control;
