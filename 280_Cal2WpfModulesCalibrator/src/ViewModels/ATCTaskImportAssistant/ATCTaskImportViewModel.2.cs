@@ -34,6 +34,7 @@ using Selbera.Domain;
 using Cal2.Wpf.Business.Base;
 using Selbera.Comm.Devices.ATC.Task.Serialization.DIResults;
 using Unit = Selbera.Domain.Unit;
+using SensorType = Selbera.Comm.Devices.ATC.Data.SensorType;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 {
@@ -248,7 +249,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             if (ATCdeviceInstance != null)
             {
                 this.EnableToolbar = false;
-                this.StatusFlag = (int)BarShow.ImportingData;
+                this.StatusFlag = 2;
                 this.CoursorFlag = true;
                 this.BarCurrentValue = 0;
                 // The progress maximum is the number of items selected when the import starts.
@@ -343,7 +344,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                     // The toolbar is re-enabled only after the whole loop and the summary are
                     // finished.
                     EnableToolbar = true;
-                    StatusFlag = (int)BarShow.ImportFinished;
+                    StatusFlag = 3;
                     IsBarVisibleFlag = false;
                 });
                 
@@ -526,7 +527,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
             // share a batch.
             calRecord.TestBatchNo = ATCDataBase.GetACalGUID(atcResult.DIResult.ExecutionId);
             calRecord.IsCalibratorImportingData = true;
-            calRecord.DataSource = CalRecordDataSource.ATCToolkit;
+            calRecord.DataSource = CalRecordDataSource.Calibrator;
             calRecord.CreateDate = calRecord.UpdateDate = DateTime.Now;
             calRecord.Operator = GlobalParam.Instance.LoginUser.FullName;
             SetUUTBaseInfo(calRecord, atcResult);

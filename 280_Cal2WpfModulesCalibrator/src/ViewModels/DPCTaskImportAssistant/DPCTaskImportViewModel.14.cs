@@ -28,6 +28,7 @@ using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 {
+    using CalibrationPoint = Cal2.DomainModel.Calibration.CalibrationPoint;
     using UUT = Cal2.DomainModel.UUT;
     public partial class DPCTaskImportViewModel : TaskImportBaseViewModel
     {
@@ -51,8 +52,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 
             #region 基本信息
             calibrationRecord.UUTInfo = new RTDIndicatorGaugeInfo();
-            calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == (int)ProcessUUTTypeEnum.PI_ProcessIndicator_RTD).FirstOrDefault(); //热电阻指示器
-            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassification.Process);
+            calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.PRO_RTD_INDICATOR).FirstOrDefault(); //热电阻指示器
+            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PROCESS_INSTRUMENTS);
             calibrationRecord.UUTInfo.UUTName = scanedTask.TaskCalInfo.UUTName;
             // 客户
             calibrationRecord = phaseUUTCustomer(calibrationRecord, scanedTask.TaskCalInfo.UUTCustomer);
@@ -162,7 +163,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.TestConfiguration.CalibrationRecords = new ObservableCollection<CalibrationRecord>() { calibrationRecord };
             calibrationRecord.TestConfiguration.Configuration = calibrationRecord.UUTConfiguration;
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
-            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.FromCalibratorModule;
+            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { calibrationRecord.UUTInfo };
             // This profile replaces the empty one set at the start. The meter carries the input
             // range, while the profile takes the task's output range and unit.
@@ -231,8 +232,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
 
             #region 基本信息
             calibrationRecord.UUTInfo = new TCIndicatorGaugeInfo();
-            calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == (int)ProcessUUTTypeEnum.PI_ProcessIndicator_TC).FirstOrDefault(); //pi热电偶指示器
-            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification((int)UUTClassification.Process);
+            calibrationRecord.UUTInfo.UUTType = P_uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == UUTTypeConstant.PRO_TC_INDICATOR).FirstOrDefault(); //pi热电偶指示器
+            calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PROCESS_INSTRUMENTS);
             calibrationRecord.UUTInfo.UUTName = scanedTask.TaskCalInfo.UUTName;
 
             // 客户
@@ -332,7 +333,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.TestConfiguration.CalibrationRecords = new ObservableCollection<CalibrationRecord>() { calibrationRecord };
             calibrationRecord.TestConfiguration.Configuration = calibrationRecord.UUTConfiguration;
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
-            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.FromCalibratorModule;
+            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { calibrationRecord.UUTInfo };
             // This replaces the empty starting profile. It uses the output range, while the meter
             // holds the input range.
@@ -344,8 +345,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 ValueUnit = scanedTask.TaskCalInfo.UUTOutputUnit,
                 SetPointNumber = GetSingleBNoNaNCount(scanedTask.TaskCalData.CalDataAsFound.UpProcessOutputPointList),
                 DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
-                CJCModeSelected = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode == CJCModeEnum.CJCMode_Inner ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed,
-                CJCValue = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode == CJCModeEnum.CJCMode_Inner ? 0 : scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Value,
+                CJCModeSelected = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode == CJCModeEnum.Int_Ref ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed,
+                CJCValue = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode == CJCModeEnum.Int_Ref ? 0 : scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Value,
             };
             // Point division needs the finished profile and the UUT configuration loaded above.
             calibrationRecord.TestConfiguration.Profile.Points = calibrationRecord.TestConfiguration.Profile.AutoDivideSetPoints(calibrationRecord.UUTConfiguration);

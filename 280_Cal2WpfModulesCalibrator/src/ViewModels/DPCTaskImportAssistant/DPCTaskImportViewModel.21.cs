@@ -163,7 +163,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             calibrationRecord.TestConfiguration.UUTType = calibrationRecord.UUTConfiguration.CurrentUUTType;
             // This entry is shared with pressure switches. The point type below uses the
             // pressure-switch control types too.
-            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.PressureSwitch;
+            calibrationRecord.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.DataCenter;
             calibrationRecord.TestConfiguration.UUTObjects = new ObservableCollection<UUTBaseInfo>() { calibrationRecord.UUTInfo };
             int pn = GetSingleBNoNaNCount(scanedTask.TaskCalInfo.TaskCalPointList);
             calibrationRecord.TestConfiguration.Profile.SetPointNumber = pn;
@@ -175,8 +175,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 SetPointNumber = pn,
                 Cycles = 1,//PARAM测量周期
                 //过程TC开关
-                CJCModeSelected = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode == CJCModeEnum.CJCMode_Inner ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed,
-                CJCValue = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode != CJCModeEnum.CJCMode_Inner ? scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Value : 0F
+                CJCModeSelected = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode == CJCModeEnum.Int_Ref ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed,
+                CJCValue = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode != CJCModeEnum.Int_Ref ? scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Value : 0F
             };
             calibrationRecord.TestConfiguration.Profile.Points = new ObservableCollection<CalibrationPointInfo>();
             // One switch point is made for each set point counted by GetSingleBNoNaNCount,
@@ -187,10 +187,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 p.SequenceNumber = j + 1;
                 p.SetPoint = scanedTask.TaskCalInfo.TaskCalPointList[0];
                 //HTA优先接点设置 
-                p.SwitchState = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchSetState == SwitchState.NormallyOpened ?
+                p.SwitchState = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchSetState == SwitchState.Open ?
                 SwitchSettingState.AlwaysOpen : SwitchSettingState.AlwaysClose;
                 // H_Cut maps to High, and every other trip type maps to Low.
-                p.Type = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.H_Cut ?
+                p.Type = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchTripType == SwitchTripType.High ?
                     PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
                 //死区上限 
                 p.DeadBandMax = SetDecimalCount(scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt.SwitchDeadbandMax);

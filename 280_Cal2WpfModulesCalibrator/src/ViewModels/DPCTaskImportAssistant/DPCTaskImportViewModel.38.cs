@@ -111,8 +111,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 InputSignalUnit = scanedTask.TaskCalInfo.UUTInputUnit,
                 SetPointNumber = GetSingleBNoNaNCount(scanedTask.TaskCalData.CalDataAsFound.UpProcessOutputPointList),
                 DivisionMethod = CalibrationPointDivisionMethod.Symmetric,
-                CJCModeSelected = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode == CJCModeEnum.TC_CJC_Mode_InnerRTD ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed,
-                CJCValue = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode == CJCModeEnum.TC_CJC_Mode_InnerRTD ? 0 : scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Value
+                CJCModeSelected = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode == CJCModeEnum.Int_Ref ? CJCMode.CJCMode_Inner : CJCMode.CJCMode_Fixed,
+                CJCValue = scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Mode == CJCModeEnum.Int_Ref ? 0 : scanedTask.TaskCalInfo.TaskSpecialParameter.Special_ThermoParam.TCCJC_Value
             };
             // Points must be divided after the profile is assigned, because they come from that
             // profile and from the UUT configuration just set up.
@@ -171,7 +171,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                     SwitchOptions switchOptions = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt;
                     // A trip type of TC_SWITCH_MODE_HUISHEN maps to a High control type. Every
                     // other trip type maps to Low.
-                    item.Type = switchOptions.SwitchTripType == SwitchTripType.TC_SWITCH_MODE_HUISHEN ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
+                    item.Type = switchOptions.SwitchTripType == SwitchTripType.High ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
                     item.MinSwitchingValue = switchOptions.SwitchDeadbandMin;
                     item.MaxSwitchingValue = switchOptions.SwitchDeadbandMax;
                     switchProcessData.Add(item);
@@ -197,7 +197,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                         item.SetPointDataList.Add(singleCyclePointData);
                     }
                     SwitchOptions switchOptions = scanedTask.TaskCalInfo.TaskSpecialOption.Special_SwitchOpt;
-                    item.Type = switchOptions.SwitchTripType == SwitchTripType.TC_SWITCH_MODE_HUISHEN ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
+                    item.Type = switchOptions.SwitchTripType == SwitchTripType.High ? PressureSwitchSetPointControlType.High : PressureSwitchSetPointControlType.Low;
                     item.MinSwitchingValue = switchOptions.SwitchDeadbandMin;
                     item.MaxSwitchingValue = switchOptions.SwitchDeadbandMax;
                     switchProcessData.Add(item);

@@ -759,7 +759,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         // to JJG875_2005_TestData depends on it. If the conversion returns another
                         // type, the cast gives null and the inner catch logs the resulting
                         // exception.
-                        calibrationRecord.AsFoundData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref errorMsg);
+                        calibrationRecord.AsFoundData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, out errorMsg);
                         if (Appearance)//首先判断有无此测试项
                         {
                             if (appear)
@@ -818,16 +818,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         if (ReadingError)//示值误差
                         {
                             if (reading)
-                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfBasicError = CalibrationRecordTestItemStatus.Pass;
+                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfReadingError = CalibrationRecordTestItemStatus.Pass;
                             else
-                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfBasicError = CalibrationRecordTestItemStatus.UnPass;
+                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfReadingError = CalibrationRecordTestItemStatus.UnPass;
                         }
                         if (HysteresisError)//回程误差
                         {
                             if (hystere)
-                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfBackhoeReading = CalibrationRecordTestItemStatus.Pass;
+                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Pass;
                             else
-                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfBackhoeReading = CalibrationRecordTestItemStatus.UnPass;
+                                (calibrationRecord.AsFoundData as JJG875_2005_TestData).TestItemOfHysteresisError = CalibrationRecordTestItemStatus.UnPass;
                         }
                         (calibrationRecord.AsFoundData as JJG875_2005_TestData).Calculate();
                         // The record's overall result is taken from the found data after
@@ -841,7 +841,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         string errorMsg = string.Empty;
                         // Left data is converted from the found data, which by this point has
                         // already been converted and calculated.
-                        calibrationRecord.AsLeftData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref errorMsg);
+                        calibrationRecord.AsLeftData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, out errorMsg);
                         if (Appearance)//首先判断有无此测试项
                         {
                             if (appear)
@@ -892,16 +892,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         if (ReadingError)//示值误差
                         {
                             if (reading)
-                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfBasicError = CalibrationRecordTestItemStatus.Pass;
+                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfReadingError = CalibrationRecordTestItemStatus.Pass;
                             else
-                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfBasicError = CalibrationRecordTestItemStatus.UnPass;
+                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfReadingError = CalibrationRecordTestItemStatus.UnPass;
                         }
                         if (HysteresisError)//回程误差
                         {
                             if (hystere)
-                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfBackhoeReading = CalibrationRecordTestItemStatus.Pass;
+                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Pass;
                             else
-                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfBackhoeReading = CalibrationRecordTestItemStatus.UnPass;
+                                (calibrationRecord.AsLeftData as JJG875_2005_TestData).TestItemOfHysteresisError = CalibrationRecordTestItemStatus.UnPass;
                         }
                         (calibrationRecord.AsLeftData as JJG875_2005_TestData).Calculate();
                         // In calibration mode this result overrides the one taken from found data.

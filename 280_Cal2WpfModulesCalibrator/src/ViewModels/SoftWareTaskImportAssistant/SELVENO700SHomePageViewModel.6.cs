@@ -45,8 +45,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                 // on this assignment.
                 calibrationRecord.UUTInfo = new PressureTransmitterInfo();
                 //设备类型
-                calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == (int)(Cal2.Wpf.ModuleBase.UUTType.UUTGroup.PressureTransmitter)).FirstOrDefault();
-                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification((int)Cal2.Wpf.ModuleBase.UUTClassification.ElectronicPressureTransmitter);
+                calibrationRecord.UUTInfo.UUTType = uutTypeList.AsEnumerable().Where(t => t.UUTTypeID == (int)(Cal2.Wpf.ModuleBase.UUTTypeConstant.P_TRANSMITTER)).FirstOrDefault();
+                calibrationRecord.UUTInfo.UUTClassification = UUTTypeHelper.GetUUTClassification(Cal2.Wpf.ModuleBase.UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                 // UUTType comes from FirstOrDefault, so if the pressure transmitter type is
                 // missing from uutTypeList this line throws and the outer catch reports the record
                 // as failed.
@@ -754,7 +754,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         // The test data is replaced by its regulation-specific form. The casts to
                         // JJG882_2004_TestData below rely on this conversion returning that type,
                         // and a different type would throw and be caught below.
-                        calibrationRecord.AsFoundData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, ref ret);
+                        calibrationRecord.AsFoundData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsFoundData, calibrationRecord.UUTConfiguration, out ret);
 
                         if (bIsPassAppearanceCheck)
                         {
@@ -817,7 +817,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     {
                         calibrationRecord.AsLeftData.UUTInfo = calibrationRecord.UUTInfo;
                         string ret = string.Empty;
-                        calibrationRecord.AsLeftData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsLeftData, calibrationRecord.UUTConfiguration, ref ret);
+                        calibrationRecord.AsLeftData = TestDataToJJGDataTransferHelper.GetTransformTestData(calibrationRecord.AsLeftData, calibrationRecord.UUTConfiguration, out ret);
 
                         if (bIsPassAppearanceCheck)
                         {
