@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using Cal2.Device.Base;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Common;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.Modules.LabDevices.ViewModels;
+using Xunit;
+
+namespace Cal2.Tests.Modules
+{
+    /// <summary>
+    /// A row of the lab devices' batch entry (143): a due date entered for a device on cyclic
+    /// calibration gives back its calibration date.
+    /// </summary>
+    public class LabDeviceBatchInputTests
+    {
+        [Fact]
+        public void DueDateGivesTheCalibrationDateOneIntervalEarlierPlusADay()
+        {
+            // The pick lists the batch screen loads from the database: none here.
+            BatchCreateLabDeviceViewModel.DeviceTypeList = new List<DeviceType>();
+            BatchCreateLabDeviceViewModel.ManageCategoryList = new List<ReferenceCategory>();
+            BatchCreateLabDeviceViewModel.CalIntervalTypes = new List<CalibrationIntervalDateType>();
+
+            LabDevice device = new LabDevice { CalIntervalValue = 12 };
+            device.CalIntervalDateTypeObject = CalibrationIntervalDateType.Months;
+            BatchLabDeviceInput row = new BatchLabDeviceInput(device);
+
+            device.DueDate = new DateTime(2025, 3, 10);
+            row.DueDateChangedCommand.Execute(null);
+            Assert.Equal(new DateTime(2024, 3, 11), device.CalDate);
+
+            device.CalIntervalDateTypeObject = CalibrationIntervalDateType.Days;
+            device.CalIntervalValue = 30;
+            device.DueDate = new DateTime(2025, 1, 31);
+            row.DueDateChangedCommand.Execute(null);
+            Assert.Equal(new DateTime(2025, 1, 2), device.CalDate);
+        }
+    }
+}
