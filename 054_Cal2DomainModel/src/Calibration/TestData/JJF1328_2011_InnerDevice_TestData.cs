@@ -1682,5 +1682,27 @@ namespace Cal2.DomainModel.Calibration.TestData
             // Returns null when there are no results.
             return SetPointResult?.FirstOrDefault()?.UncertaintyModelID;
         }
+
+        #region verdicts of the data program's items
+
+        private CalibrationRecordTestItemStatus _IsPassIndicatorSmothnessItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the indicator smoothness item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassIndicatorSmothnessItem
+        {
+            get { return _IsPassIndicatorSmothnessItem; }
+            set { SetPropertyValue(ref _IsPassIndicatorSmothnessItem, value, "IsPassIndicatorSmothnessItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassZeroError = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the zero error item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassZeroError
+        {
+            get { return _IsPassZeroError; }
+            set { SetPropertyValue(ref _IsPassZeroError, value, "IsPassZeroError"); }
+        }
+        #endregion
     }
 }

@@ -837,5 +837,36 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
 
         #endregion Public Functions
+
+        #region verdicts of the data program's items
+
+        private CalibrationRecordTestItemStatus _IsPassFirstItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the first appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassFirstItem
+        {
+            get { return _IsPassFirstItem; }
+            set { SetPropertyValue(ref _IsPassFirstItem, value, "IsPassFirstItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassSecondItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the second appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassSecondItem
+        {
+            get { return _IsPassSecondItem; }
+            set { SetPropertyValue(ref _IsPassSecondItem, value, "IsPassSecondItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassSafetyValve = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the safety valve item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassSafetyValve
+        {
+            get { return _IsPassSafetyValve; }
+            set { SetPropertyValue(ref _IsPassSafetyValve, value, "IsPassSafetyValve"); }
+        }
+        #endregion
     }
 }

@@ -1203,6 +1203,91 @@ namespace Cal2.DomainModel.Calibration.TestData
                 return null;
         }
         #endregion
+
+        #region verdicts of the data program's items
+
+        private CalibrationRecordTestItemStatus _IsPassFirstItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the first appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassFirstItem
+        {
+            get { return _IsPassFirstItem; }
+            set { SetPropertyValue(ref _IsPassFirstItem, value, "IsPassFirstItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassSecondItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the second appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassSecondItem
+        {
+            get { return _IsPassSecondItem; }
+            set { SetPropertyValue(ref _IsPassSecondItem, value, "IsPassSecondItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassThirdItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the third appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassThirdItem
+        {
+            get { return _IsPassThirdItem; }
+            set { SetPropertyValue(ref _IsPassThirdItem, value, "IsPassThirdItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassForthItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the fourth appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassForthItem
+        {
+            get { return _IsPassForthItem; }
+            set { SetPropertyValue(ref _IsPassForthItem, value, "IsPassForthItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassFifthItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the fifth appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassFifthItem
+        {
+            get { return _IsPassFifthItem; }
+            set { SetPropertyValue(ref _IsPassFifthItem, value, "IsPassFifthItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassZeroError = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the zero error item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassZeroError
+        {
+            get { return _IsPassZeroError; }
+            set { SetPropertyValue(ref _IsPassZeroError, value, "IsPassZeroError"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassIndicatorSmothnessItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the indicator smoothness item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassIndicatorSmothnessItem
+        {
+            get { return _IsPassIndicatorSmothnessItem; }
+            set { SetPropertyValue(ref _IsPassIndicatorSmothnessItem, value, "IsPassIndicatorSmothnessItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassSensitivityItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the sensitivity item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassSensitivityItem
+        {
+            get { return _IsPassSensitivityItem; }
+            set { SetPropertyValue(ref _IsPassSensitivityItem, value, "IsPassSensitivityItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassLeakproofnessItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the leakproofness item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassLeakproofnessItem
+        {
+            get { return _IsPassLeakproofnessItem; }
+            set { SetPropertyValue(ref _IsPassLeakproofnessItem, value, "IsPassLeakproofnessItem"); }
+        }
+        #endregion
     }
     #endregion
 }

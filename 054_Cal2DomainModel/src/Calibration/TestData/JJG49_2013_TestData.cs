@@ -1983,5 +1983,45 @@ namespace Cal2.DomainModel.Calibration.TestData
             _TestItemOfNonLinearWithCode?.TestItemStatusUnBinding();
         }
         #endregion
+
+        #region verdicts of the data program's items
+
+        private CalibrationRecordTestItemStatus _IsPassFirstItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the first appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassFirstItem
+        {
+            get { return _IsPassFirstItem; }
+            set { SetPropertyValue(ref _IsPassFirstItem, value, "IsPassFirstItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassSecondItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the second appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassSecondItem
+        {
+            get { return _IsPassSecondItem; }
+            set { SetPropertyValue(ref _IsPassSecondItem, value, "IsPassSecondItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassThirdItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the third appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassThirdItem
+        {
+            get { return _IsPassThirdItem; }
+            set { SetPropertyValue(ref _IsPassThirdItem, value, "IsPassThirdItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassIndicatorSmothnessItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the indicator smoothness item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassIndicatorSmothnessItem
+        {
+            get { return _IsPassIndicatorSmothnessItem; }
+            set { SetPropertyValue(ref _IsPassIndicatorSmothnessItem, value, "IsPassIndicatorSmothnessItem"); }
+        }
+        #endregion
     }
 }

@@ -612,5 +612,72 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
         }
         #endregion
+
+        #region verdicts of the data program's items
+
+        private CalibrationRecordTestItemStatus _IsPassFirstItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the first appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassFirstItem
+        {
+            get { return _IsPassFirstItem; }
+            set { SetPropertyValue(ref _IsPassFirstItem, value, "IsPassFirstItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassSecondItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the second appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassSecondItem
+        {
+            get { return _IsPassSecondItem; }
+            set { SetPropertyValue(ref _IsPassSecondItem, value, "IsPassSecondItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassThirdItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the third appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassThirdItem
+        {
+            get { return _IsPassThirdItem; }
+            set { SetPropertyValue(ref _IsPassThirdItem, value, "IsPassThirdItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassZeroError = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the zero error item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassZeroError
+        {
+            get { return _IsPassZeroError; }
+            set { SetPropertyValue(ref _IsPassZeroError, value, "IsPassZeroError"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassIndicatorSmothnessItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the indicator smoothness item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassIndicatorSmothnessItem
+        {
+            get { return _IsPassIndicatorSmothnessItem; }
+            set { SetPropertyValue(ref _IsPassIndicatorSmothnessItem, value, "IsPassIndicatorSmothnessItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassInsulationResistanceItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the insulation resistance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassInsulationResistanceItem
+        {
+            get { return _IsPassInsulationResistanceItem; }
+            set { SetPropertyValue(ref _IsPassInsulationResistanceItem, value, "IsPassInsulationResistanceItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassInsulationStrengthItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the insulation strength item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassInsulationStrengthItem
+        {
+            get { return _IsPassInsulationStrengthItem; }
+            set { SetPropertyValue(ref _IsPassInsulationStrengthItem, value, "IsPassInsulationStrengthItem"); }
+        }
+        #endregion
     }
 }

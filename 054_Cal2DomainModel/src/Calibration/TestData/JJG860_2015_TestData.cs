@@ -3163,5 +3163,54 @@ namespace Cal2.DomainModel.Calibration.TestData
         {
             return new ErrorResult(this.RepeatabilityError, this.RepeatabilityErrorPercent);
         }
+
+        #region verdicts of the data program's items
+
+        private CalibrationRecordTestItemStatus _IsPassFirstItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the first appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassFirstItem
+        {
+            get { return _IsPassFirstItem; }
+            set { SetPropertyValue(ref _IsPassFirstItem, value, "IsPassFirstItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassSecondItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the second appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassSecondItem
+        {
+            get { return _IsPassSecondItem; }
+            set { SetPropertyValue(ref _IsPassSecondItem, value, "IsPassSecondItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassThirdItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the third appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassThirdItem
+        {
+            get { return _IsPassThirdItem; }
+            set { SetPropertyValue(ref _IsPassThirdItem, value, "IsPassThirdItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassFourthItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the fourth appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassFourthItem
+        {
+            get { return _IsPassFourthItem; }
+            set { SetPropertyValue(ref _IsPassFourthItem, value, "IsPassFourthItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassLeakproofnessItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the leakproofness item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassLeakproofnessItem
+        {
+            get { return _IsPassLeakproofnessItem; }
+            set { SetPropertyValue(ref _IsPassLeakproofnessItem, value, "IsPassLeakproofnessItem"); }
+        }
+        #endregion
     }
 }

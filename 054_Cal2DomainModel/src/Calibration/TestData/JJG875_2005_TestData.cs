@@ -2858,5 +2858,63 @@ namespace Cal2.DomainModel.Calibration.TestData
 
             return testItems;
         }
+
+        #region verdicts of the data program's items
+
+        private CalibrationRecordTestItemStatus _IsPassFirstItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the first appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassFirstItem
+        {
+            get { return _IsPassFirstItem; }
+            set { SetPropertyValue(ref _IsPassFirstItem, value, "IsPassFirstItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassSecondItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the second appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassSecondItem
+        {
+            get { return _IsPassSecondItem; }
+            set { SetPropertyValue(ref _IsPassSecondItem, value, "IsPassSecondItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassThirdItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the third appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassThirdItem
+        {
+            get { return _IsPassThirdItem; }
+            set { SetPropertyValue(ref _IsPassThirdItem, value, "IsPassThirdItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassFourthItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the fourth appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassFourthItem
+        {
+            get { return _IsPassFourthItem; }
+            set { SetPropertyValue(ref _IsPassFourthItem, value, "IsPassFourthItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassFifthItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the fifth appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassFifthItem
+        {
+            get { return _IsPassFifthItem; }
+            set { SetPropertyValue(ref _IsPassFifthItem, value, "IsPassFifthItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassInsulationResistanceItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the insulation resistance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassInsulationResistanceItem
+        {
+            get { return _IsPassInsulationResistanceItem; }
+            set { SetPropertyValue(ref _IsPassInsulationResistanceItem, value, "IsPassInsulationResistanceItem"); }
+        }
+        #endregion
     }
 }

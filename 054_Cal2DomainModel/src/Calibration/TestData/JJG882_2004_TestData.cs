@@ -1922,5 +1922,54 @@ namespace Cal2.DomainModel.Calibration.TestData
             return typeList;
         }
         #endregion
+
+        #region verdicts of the data program's items
+
+        private CalibrationRecordTestItemStatus _IsPassFirstItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the first appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassFirstItem
+        {
+            get { return _IsPassFirstItem; }
+            set { SetPropertyValue(ref _IsPassFirstItem, value, "IsPassFirstItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassSecondItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the second appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassSecondItem
+        {
+            get { return _IsPassSecondItem; }
+            set { SetPropertyValue(ref _IsPassSecondItem, value, "IsPassSecondItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassThirdItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the third appearance guidance item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassThirdItem
+        {
+            get { return _IsPassThirdItem; }
+            set { SetPropertyValue(ref _IsPassThirdItem, value, "IsPassThirdItem"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassTightness = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the tightness item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassTightness
+        {
+            get { return _IsPassTightness; }
+            set { SetPropertyValue(ref _IsPassTightness, value, "IsPassTightness"); }
+        }
+        private CalibrationRecordTestItemStatus _IsPassInsulationStrengthItem = CalibrationRecordTestItemStatus.Pass;
+        /// <summary>
+        /// Whether the insulation strength item passed.
+        /// </summary>
+        public CalibrationRecordTestItemStatus IsPassInsulationStrengthItem
+        {
+            get { return _IsPassInsulationStrengthItem; }
+            set { SetPropertyValue(ref _IsPassInsulationStrengthItem, value, "IsPassInsulationStrengthItem"); }
+        }
+        #endregion
     }
 }

@@ -7,11 +7,11 @@ namespace Cal2.Wpf.Modules.DataCenter.Views.ExcelCalDataImport
     /// <summary>
     /// Interaction logic for ExcelCalDataImportView.xaml.
     /// </summary>
-    [Cal2.Windows.UI.ExportUIVisualizer("Mivanix_EmbedToolViewModel_ExcelCalDataImportTool")]
+    [Cal2.Windows.UI.ExportUIVisualizer("Cal2_EmbedToolViewModel_ExcelCalDataImportTool")]
     public partial class ExcelCalDataImportView : MetroWindow
     {
         /// <summary>
-        /// Window registered under "Mivanix_EmbedToolViewModel_ExcelCalDataImportTool"; callers
+        /// Window registered under "Cal2_EmbedToolViewModel_ExcelCalDataImportTool"; callers
         /// find the import view only through that key.
         /// </summary>
         public ExcelCalDataImportView()
