@@ -1154,7 +1154,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             {
                 if (string.IsNullOrEmpty(cr.CalibrationInfo.CertificateNo))
                 {
-                    if (!CalibrationDataDAO.SaveForDataCenter(cr))
+                    if (!Cal2.Wpf.Business.Base.DataClass.CalibrationDataBAO.SaveForDataCenter(cr))
                         return;
                 }
             }
@@ -1177,7 +1177,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                     {
                         // Same rule as certificate preview: an unnumbered record must save
                         // successfully before its record preview opens.
-                        if (!CalibrationDataDAO.SaveForDataCenter(cr))
+                        if (!Cal2.Wpf.Business.Base.DataClass.CalibrationDataBAO.SaveForDataCenter(cr))
                             return;
                     }
                 }

@@ -910,7 +910,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                     if (!Cal2.UserPlugs.UserPlugsBase.UserPluginProfile.EnabledGetRecordNo)
                     {
                         //记录编号
-                        SerialNumber serialNumber = Cal2.DataAccess.DataClass.SerialNumberDAO.GetUUTRecordNo(calRecord.UUTConfiguration.CurrentUUTType.ClassID, calRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                        SerialNumber serialNumber = Cal2.DataAccess.DataClass.SerialNumberDAO.GetUUTRecordNo(calRecord.UUTConfiguration.CurrentUUTType.ClassID, calRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, calRecord.UUTInfo.UUTName, true);
                         if (serialNumber != null)
                         {
                             calRecord.CalibrationInfo.RecordNo = serialNumber.CurrentSerialNumberString;
@@ -1166,7 +1166,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                 if (string.IsNullOrEmpty(calRecord.CalibrationInfo.CertificateNo))
                 {
                     //保存记录保存编号
-                    if (!Cal2.DataAccess.DataClass.CalibrationDataDAO.SaveForDataCenter(calRecord)) return;
+                    if (!Cal2.Wpf.Business.Base.DataClass.CalibrationDataBAO.SaveForDataCenter(calRecord)) return;
                 }
             }
             Certificate certificate = Cal2.Wpf.Business.CertificateFileHelper.CreateCertificate(calRecord);

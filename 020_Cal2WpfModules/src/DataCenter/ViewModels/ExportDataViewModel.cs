@@ -587,7 +587,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                     MaskOperation(true);
                     if (firstLoad)
                     {
-                        Cal2.DataAccess.GlobalDAO.Initialize();
+                        Cal2.DataAccess.GlobalDAO.Initialize(false);
                         firstLoad = false;
                     }
                     // The current selection's ID is captured so it can be re-selected after the

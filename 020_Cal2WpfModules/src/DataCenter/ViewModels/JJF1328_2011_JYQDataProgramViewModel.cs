@@ -341,7 +341,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                                          Cycles = 1,
                                          SetPointNumber = GlobalParam.Instance.PressureRegulator.SetPointNumber,
                                          Range = range,
-                                         DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
+                                         DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric,
                                          Cycles2 = 1,
                                          SetPointNumber2 = GlobalParam.Instance.PressureRegulator.SetPointNumber,
                                          Range2 = range2
@@ -412,7 +412,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             // null result leaves the record number empty.
             if (!UserPluginProfile.EnabledGetRecordNo)
             {
-                SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, CalRecord.UUTInfo.UUTName, true);
                 if (SerialNumber != null)
                     CalRecord.CalibrationInfo.RecordNo = SerialNumber.CurrentSerialNumberString;
                 else
@@ -1276,7 +1276,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             {
                 profile.Range = info.Range;
                 profile.Range2 = info.Range2;
-                profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                 profile.SetPointNumber = GlobalParam.Instance.PressureRegulator.SetPointNumber;
                 profile.SetPointNumber2 = GlobalParam.Instance.PressureRegulator.SetPointNumber;
                 profile.NegativeSetPointNumber = 3;

@@ -564,7 +564,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             // it. A null serial number leaves the record number empty.
             if (UserPluginProfile.EnabledGetRecordNo == false)
             {
-                SerialNumber = Cal2.DataAccess.DataClass.SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                SerialNumber = Cal2.DataAccess.DataClass.SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, CalRecord.UUTInfo.UUTName, true);
                 if (SerialNumber != null)
                     base.CalRecord.CalibrationInfo.RecordNo = SerialNumber.CurrentSerialNumberString;
                 else

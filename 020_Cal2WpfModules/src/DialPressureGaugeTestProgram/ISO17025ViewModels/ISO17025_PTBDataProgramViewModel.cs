@@ -279,7 +279,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
             // from the serial number store, and it is left empty when no serial is returned.
             if (!UserPlugs.UserPlugsBase.UserPluginProfile.EnabledGetRecordNo)
             {
-                SerialNumber = SerialNumberDAO.GetUUTRecordNo(this.CalRecord.UUTConfiguration.CurrentUUTType.ClassID, this.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                SerialNumber = SerialNumberDAO.GetUUTRecordNo(this.CalRecord.UUTConfiguration.CurrentUUTType.ClassID, this.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, this.CalRecord.UUTInfo.UUTName, true);
                 if (SerialNumber != null)
                     this.CalRecord.CalibrationInfo.RecordNo = SerialNumber.CurrentSerialNumberString;
                 else

@@ -180,7 +180,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
             if (!UserPluginProfile.EnabledGetRecordNo)
             {
                 SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID,
-                    CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                    CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, CalRecord.UUTInfo.UUTName, true);
                 if(SerialNumber != null)
                     CalRecord.CalibrationInfo.RecordNo = SerialNumber.CurrentSerialNumberString;
                 else

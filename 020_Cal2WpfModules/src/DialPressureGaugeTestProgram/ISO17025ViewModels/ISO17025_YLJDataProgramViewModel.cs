@@ -384,7 +384,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
             if (!UserPluginProfile.EnabledGetRecordNo)  //如果不采用担保自动生成证书号/记录号/报告号的规则
             {
                 //生成记录号/报告号(此方法根据UUT配置的功能属性 LogReportFlag  CertificateFlag ConflictCheckFlag决定是否去获取编号,也决定获取是哪种编号序列)
-                SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, CalRecord.UUTInfo.UUTName, true);
                 if (SerialNumber != null)
                     CalRecord.CalibrationInfo.RecordNo = SerialNumber.CurrentSerialNumberString;
                 else

@@ -385,7 +385,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // serial number table. It is empty when no serial number is returned.
             if (!UserPluginProfile.EnabledGetRecordNo)
             {
-                this.SerialNumber = SerialNumberDAO.GetUUTRecordNo(this.CalRecord.UUTConfiguration.CurrentUUTType.ClassID, this.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                this.SerialNumber = SerialNumberDAO.GetUUTRecordNo(this.CalRecord.UUTConfiguration.CurrentUUTType.ClassID, this.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, this.CalRecord.UUTInfo.UUTName, true);
 
                 if (this.SerialNumber != null)
                     CalRecord.CalibrationInfo.RecordNo = this.SerialNumber.CurrentSerialNumberString;

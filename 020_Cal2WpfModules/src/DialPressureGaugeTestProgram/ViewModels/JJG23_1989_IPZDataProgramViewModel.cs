@@ -499,7 +499,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             {
                 // With the record-number plugin off, the next number comes from the serial-number
                 // table; if none is found the number stays empty.
-                SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, CalRecord.UUTInfo.UUTName, true);
                 if (SerialNumber != null)
                     CalRecord.CalibrationInfo.RecordNo = SerialNumber.CurrentSerialNumberString;
                 else

@@ -467,7 +467,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 Cycles = 2, //hysteresis test default Cycles=2
                 SetPointNumber = GlobalParam.Instance.Sphygmomanometer.SetPointNumber,
                 Range = range,
-                DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric
+                DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric
             };
             if (!range.IsEmpty())
                 CalRecord.TestConfiguration.Profile.AutoDivideSetPoints();
@@ -531,7 +531,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // it. A missing serial number leaves the number empty rather than null.
             if (UserPlugs.UserPlugsBase.UserPluginProfile.EnabledGetRecordNo == false)
             {
-                SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, CalRecord.UUTInfo.UUTName, true);
 
                 if (SerialNumber != null)
                     CalRecord.CalibrationInfo.RecordNo = SerialNumber.CurrentSerialNumberString;
@@ -1034,7 +1034,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // Without existing test data, the profile uses symmetric division and the global
                 // point count, with two cycles.
                 profile.Range = pInfo.Range;
-                profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                 profile.SetPointNumber = GlobalParam.Instance.Sphygmomanometer.SetPointNumber;
                 profile.Points = profile.AutoDivideSetPoints(CalRecord.UUTConfiguration);
             }

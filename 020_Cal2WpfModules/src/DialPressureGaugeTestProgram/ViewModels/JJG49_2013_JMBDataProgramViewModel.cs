@@ -615,7 +615,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // returns nothing, the record number is left empty rather than null.
                 if (!UserPluginProfile.EnabledGetRecordNo)
                 {
-                    this.SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                    this.SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, CalRecord.UUTInfo.UUTName, true);
                     if (SerialNumber != null)
                         CalRecord.CalibrationInfo.RecordNo = SerialNumber.CurrentSerialNumberString;
                     else

@@ -762,7 +762,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (!UserPluginProfile.EnabledGetRecordNo)
             {
                 SerialNumber = SerialNumberDAO.GetUUTRecordNo(base.CalRecord.UUTConfiguration.CurrentUUTType.ClassID,
-                    base.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                    base.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, base.CalRecord.UUTInfo.UUTName, true);
 
                 if (SerialNumber != null)
                     base.CalRecord.CalibrationInfo.RecordNo = SerialNumber.CurrentSerialNumberString;

@@ -609,7 +609,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // empty string is used when none is issued.
             if (!UserPluginProfile.EnabledGetRecordNo)
             {
-                base.SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                base.SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, CalRecord.UUTInfo.UUTName, true);
                 if (SerialNumber != null)
                     this.CalRecord.CalibrationInfo.RecordNo = base.SerialNumber.CurrentSerialNumberString;
                 else

@@ -683,7 +683,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (!UserPlugs.UserPlugsBase.UserPluginProfile.EnabledGetRecordNo)
             {
                 this.SerialNumber = SerialNumberDAO.GetUUTRecordNo(this.CalRecord.UUTConfiguration.CurrentUUTType.ClassID,
-                  this.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                  this.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, this.CalRecord.UUTInfo.UUTName, true);
                 if (this.SerialNumber != null)
                     this.CalRecord.CalibrationInfo.RecordNo = this.SerialNumber.CurrentSerialNumberString;
                 else

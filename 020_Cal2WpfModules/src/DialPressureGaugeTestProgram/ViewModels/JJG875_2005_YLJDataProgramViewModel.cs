@@ -550,7 +550,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             //序号
             if (!UserPluginProfile.EnabledGetRecordNo)
             {
-                SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                SerialNumber = SerialNumberDAO.GetUUTRecordNo(CalRecord.UUTConfiguration.CurrentUUTType.ClassID, CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, CalRecord.UUTInfo.UUTName, true);
                 if (SerialNumber != null)
                     CalRecord.CalibrationInfo.RecordNo = SerialNumber.CurrentSerialNumberString;
                 else
@@ -694,7 +694,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 CalRecord.AsFoundData.UUTInfo = this.CalRecord.UUTInfo;
                 // Stored data is converted back into working JJG875_2005_TestData. IsCalculation
                 // is then set because the record already has results.
-                CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG875_2005_TransformTestData(CalRecord.AsFoundData, CalRecord.UUTConfiguration, ref message);
+                CalRecord.AsFoundData = TransformTestDataProvider.Instance.JJG875_2005_TransformTestData(CalRecord.AsFoundData, CalRecord.UUTConfiguration, out message);
                 CalRecord.CalibrationInfo.IsCalculation = true;
 
                 JJG875_2005_TestData d = CalRecord.AsFoundData as JJG875_2005_TestData;
@@ -736,7 +736,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (CalRecord.AsLeftData != null)
             {
                 CalRecord.AsLeftData.UUTInfo = this.CalRecord.UUTInfo;
-                CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG875_2005_TransformTestData(CalRecord.AsLeftData, CalRecord.UUTConfiguration, ref message);
+                CalRecord.AsLeftData = TransformTestDataProvider.Instance.JJG875_2005_TransformTestData(CalRecord.AsLeftData, CalRecord.UUTConfiguration, out message);
                 CalRecord.CalibrationInfo.IsCalculation = true;
 
                 JJG875_2005_TestData d = CalRecord.AsLeftData as JJG875_2005_TestData;

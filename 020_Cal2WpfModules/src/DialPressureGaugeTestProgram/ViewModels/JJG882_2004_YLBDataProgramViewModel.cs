@@ -562,7 +562,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             //记录编号
             if (!UserPluginProfile.EnabledGetRecordNo)
             {
-                base.SerialNumber = SerialNumberDAO.GetUUTRecordNo(base.CalRecord.UUTConfiguration.CurrentUUTType.ClassID, base.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                base.SerialNumber = SerialNumberDAO.GetUUTRecordNo(base.CalRecord.UUTConfiguration.CurrentUUTType.ClassID, base.CalRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, base.CalRecord.UUTInfo.UUTName, true);
                 if (base.SerialNumber != null)
                     base.CalRecord.CalibrationInfo.RecordNo = base.SerialNumber.CurrentSerialNumberString;
                 else
@@ -733,7 +733,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 // The stored data are converted with the current UUT configuration and marked as
                 // calculated. The HART choice is taken from the data, and AsLeft overrides AsFound
                 // when both exist.
-                base.CalRecord.AsFoundData = Cal2.DomainModel.Calibration.TestData.TransformTestDataProvider.Instance.JJG882_2004_TransformTestData(this.CalRecord.AsFoundData, base.CalRecord.UUTConfiguration, ref calMsg);
+                base.CalRecord.AsFoundData = Cal2.DomainModel.Calibration.TestData.TransformTestDataProvider.Instance.JJG882_2004_TransformTestData(this.CalRecord.AsFoundData, base.CalRecord.UUTConfiguration, out calMsg);
                 base.CalRecord.CalibrationInfo.IsCalculation = true;
                 JJG882_2004_TestData data = this.CalRecord.AsFoundData as JJG882_2004_TestData;
                 HARTProcessItem = data.SelectedHARTProcessItem;
@@ -743,7 +743,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (this.CalRecord.AsLeftData != null)
             {
                 this.CalRecord.AsLeftData.UUTInfo = this.CalRecord.UUTInfo;
-                base.CalRecord.AsLeftData = Cal2.DomainModel.Calibration.TestData.TransformTestDataProvider.Instance.JJG882_2004_TransformTestData(this.CalRecord.AsLeftData, base.CalRecord.UUTConfiguration, ref calMsg);
+                base.CalRecord.AsLeftData = Cal2.DomainModel.Calibration.TestData.TransformTestDataProvider.Instance.JJG882_2004_TransformTestData(this.CalRecord.AsLeftData, base.CalRecord.UUTConfiguration, out calMsg);
                 base.CalRecord.CalibrationInfo.IsCalculation = true;
                 JJG882_2004_TestData data = this.CalRecord.AsLeftData as JJG882_2004_TestData;
                 HARTProcessItem = data.SelectedHARTProcessItem;

@@ -554,7 +554,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG49_2013_JMBDataProgramItemsV
             }
             PressureCalibrationProfile testProfile = Profile as PressureCalibrationProfile;
             testProfile.Range = PressureGaugeInfo.Range;
-            testProfile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+            testProfile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
             // Zero negative points are replaced with 3 before the dialog opens. The same default
             // is used in New*TestData, while InitialTestData uses 2.
             if (testProfile.NegativeSetPointNumber == 0)
@@ -872,7 +872,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG49_2013_JMBDataProgramItemsV
                     p.Profile = new PressureCalibrationProfile();
                     PressureCalibrationProfile profile = p.Profile as PressureCalibrationProfile;
                     profile.Range = uutInfo.Range;
-                    profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                    profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                     profile.SetPointNumber = GlobalParam.Instance.PrecisionPressureGauge.SetPointNumber;
                     // Defaults to 2 negative points here, while the New* commands and
                     // NewCalibrationProfile use 3.
@@ -946,7 +946,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG49_2013_JMBDataProgramItemsV
                 jJG49_2013_TestData1.Profile = new PressureCalibrationProfile();
                 PressureCalibrationProfile profile = jJG49_2013_TestData1.Profile as PressureCalibrationProfile;
                 profile.Range = uutInfo.Range;
-                profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                 profile.SetPointNumber = GlobalParam.Instance.PrecisionPressureGauge.SetPointNumber; 
                 profile.NegativeSetPointNumber = 3;
                 profile.Points = profile.AutoDivideSetPoints(new UUTConfiguration { StandardType = IndustryStandardType.JJG });
@@ -1068,7 +1068,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG49_2013_JMBDataProgramItemsV
                 jJG49_2013_TestData1.Profile = new PressureCalibrationProfile();
                 PressureCalibrationProfile profile = jJG49_2013_TestData1.Profile as PressureCalibrationProfile;
                 profile.Range = uutInfo.Range;
-                profile.DivisionMethod = CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
+                profile.DivisionMethod = Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.Symmetric;
                 profile.SetPointNumber = GlobalParam.Instance.PrecisionPressureGauge.SetPointNumber;
                 profile.NegativeSetPointNumber = 3;
                 profile.Points = profile.AutoDivideSetPoints(new UUTConfiguration { StandardType = IndustryStandardType.JJG });

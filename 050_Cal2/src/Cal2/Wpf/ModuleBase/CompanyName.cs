@@ -164,6 +164,12 @@ namespace Cal2.Wpf.ModuleBase
         ALNETRA = 8200,
         /// <summary>A company the APC2 adapter (112, P21) names for its own output range of transducer tasks; the next value in the steps of 100.</summary>
         TorverioAPC = 8300,
+        /// <summary>A company the data center (020) names (preview, print, export and backup of records); the next value in the steps of 100.</summary>
+        Routine = 8400,
+        /// <summary>A company the data center (020) names (preview, print and export in the audit list); the next value in the steps of 100.</summary>
+        galrobex = 8500,
+        /// <summary>A company the data center (020) names (the calibrator scan names the 811/810); the next value in the steps of 100.</summary>
+        ZENROLOR = 8600,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,

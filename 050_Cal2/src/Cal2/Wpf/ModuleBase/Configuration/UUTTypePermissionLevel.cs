@@ -22,6 +22,12 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         /// <summary>The level the certificate list's UUT type trees ask for (the types the user may read); a member of its own, next value.</summary>
         ReadAllowed,
         /// <summary>The level the certificates-to-upload list's UUT type tree asks for; a member of its own, next value.</summary>
-        Hard
+        Hard,
+        /// <summary>The level the data center's UUT type tree asks for; a member of its own, next value.</summary>
+        Module,
+        /// <summary>The level the audit list's UUT type tree asks for; a member of its own, next value.</summary>
+        Solution,
+        /// <summary>The level the records-to-upload list's and the test center's UUT type trees ask for; a member of its own, next value.</summary>
+        Test
     }
 }

@@ -919,7 +919,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                         // the preview is abandoned.
                         if (string.IsNullOrEmpty(calibrationRecord.CalibrationInfo.CertificateNo))
                         {
-                            if (!CalibrationDataDAO.SaveForDataCenter(calibrationRecord))
+                            if (!Cal2.Wpf.Business.Base.DataClass.CalibrationDataBAO.SaveForDataCenter(calibrationRecord))
                                 return;
                         }
                     }
