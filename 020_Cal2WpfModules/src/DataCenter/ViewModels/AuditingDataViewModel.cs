@@ -48,7 +48,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
         private string _SearchOrderNo = null;
         private string _SearchUUTName = null;
         private List<CalibrationRecordTestItemStatus> _ResultStatusList = null;
-        private CalibrationRecordTestItemStatus _ResultStatusSelectedItem = null;
+        private CalibrationRecordTestItemStatus _ResultStatusSelectedItem;
 
         private string _SearchUUTFactoryNo = null;
         private string _SearchUUTCustomN = null;

@@ -727,7 +727,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                     Cal2.DomainModel.Calibration.CalibrationRecord calRecord = new Cal2.DomainModel.Calibration.CalibrationRecord();
                     calRecord.UUTConfiguration = this.SelectedCalProfile;
                     calRecord.JJGCalibrationMode = isCalibrationMode;
-                    calRecord.DataSource = Cal2.DomainModel.Calibration.CalRecordDataSource.CalibrationSoftware;
+                    calRecord.DataSource = Cal2.DomainModel.Calibration.CalRecordDataSource.DataProgram;
                     viewModel.InitializeCalibrationRecord(calRecord);;
 
                     // The new record is audited before the editor is shown; the refresh runs only

@@ -958,7 +958,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             if (CalRecord.CalibrationInfo.CalibrationItemConfig == null)
             {
                 calItems = new ObservableCollection<CalibrationItem>(CalRecord.UUTConfiguration.CalibrationItemList.Where(t => t.ServiceCondition == prInfo.ServiceCondition));
-                CalRecord.CalibrationInfo.CalibrationItemConfig = calItems.SerializeCopy();
+                CalRecord.CalibrationInfo.CalibrationItemConfig = calItems.CloneSerialiableObject();
             }
             else
                 calItems = new ObservableCollection<CalibrationItem>(CalRecord.CalibrationInfo.CalibrationItemConfig.Where(t => t.ServiceCondition == prInfo.ServiceCondition));

@@ -854,8 +854,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
 
             // Units are saved as strings, so the unit objects are rebuilt from them.
-            pInfo.Range.Down.Unit = PressureUnit.GetUnit(pInfo.Range.Down.SUnit);
-            pInfo.Range.Up.Unit = PressureUnit.GetUnit(pInfo.Range.Up.SUnit);
+            pInfo.Range.Down.Unit = PressureUnit.Parse(pInfo.Range.Down.SUnit);
+            pInfo.Range.Up.Unit = PressureUnit.Parse(pInfo.Range.Up.SUnit);
             pInfo.Range.Unit = pInfo.Range.Down.Unit;
 
             for (int i = 0; i < AccuracyList.Count; i++)

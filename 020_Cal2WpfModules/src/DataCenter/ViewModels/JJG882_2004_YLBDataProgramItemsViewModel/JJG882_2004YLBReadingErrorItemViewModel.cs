@@ -592,7 +592,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG882_2004_YLBDataProgramItems
             if (tempProfile.NegativeSetPointNumber == 0)
                 tempProfile.NegativeSetPointNumber = 3;
 
-            NewCalibrationProfileViewModel createCalibrationProfilevm = new NewCalibrationProfileViewModel(tempProfile, zeroCalibration, false);
+            NewCalibrationProfileViewModel createCalibrationProfilevm = new NewCalibrationProfileViewModel(tempProfile, zeroCalibration, false, null);
 
             bool? result = _uiVisualizer.ShowDialog("Cal2UI_SystemConfiguration_DataCenter_NewCalibrationProfileView", createCalibrationProfilevm);
             // A false or null dialog result keeps the old profile and leaves all readings

@@ -634,7 +634,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.TaskManagement
                         // parsing; if parsing fails the value is 0 and that pair is still added.
                         uint.TryParse(node.Attributes["Vid"].Value.Substring(2).ToUpper(), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out vid);
                         uint.TryParse(node.Attributes["Pid"].Value.Substring(2).ToUpper(), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out pid);
-                        var vidpid = new USBVidPid(vid, pid);
+                        var vidpid = new USBVidPid((ushort)vid, (ushort)pid);
                         if (!_List.Any(vp => vp.VID == vidpid.VID && vp.PID == vidpid.PID))
                         {
                             _List.Add(vidpid);
@@ -681,7 +681,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.TaskManagement
                         testDevice.RetryTimeSpan = 200;
                         if (!testDevice.Open()) return;
 
-                        iConSTCommand commandDeviceName = new iConSTCommand(255, Selbera.Comm.Commander.ConST.RWMark.Read, "OVER", new char[1], Encoding.ASCII, new string[] { });
+                        Selbera.Comm.Commander.ConST.iConSTCommand commandDeviceName = new Selbera.Comm.Commander.ConST.iConSTCommand(255, Selbera.Comm.Commander.ConST.RWMark.Read, "OVER", new char[1], Encoding.ASCII, new string[] { });
                         Selbera.Comm.Commander.iResult result = testDevice.Execute(commandDeviceName);
                         String devName = null;
                         if (result.IsCorrect)
