@@ -878,7 +878,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                         // as raw positions in their drop-down lists. Reordering those lists
                         // changes what is queried.
                         CalibrationDataList = CalibrationDataViewDAO.GetCalibrationDataViewByCondition(
-                            SelectedUUTTypeNode,
+                            Cal2.Wpf.ModuleBase.Configuration.Paging.PagingConfig.NoPaging, SelectedUUTTypeNode,
                             SearchOrderNo,
                             ResultStatusSelectedItem,
                             SearchUUTName,

@@ -579,7 +579,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                         // The end date is moved to the start of the next day, so records from any
                         // time on the chosen end day are included. Example: an end of 10:15 on the
                         // 5th becomes 00:00 on the 6th.
-                        CalibrationDataList = Cal2.DataAccess.DataClass.CalibrationDataViewDAO.GetCalibrationDataViewByCondition(SelectedUUTTypeNode, SearchOrderNo, ResultStatusSelectedItem, SearchUUTName, SearchUUTFactoryNo, SearchUUTCustomN, SearchUUTSampleNo, SearchUUTReserveNoOne, SearchUUTReserveNoTwo, SearchCustomer, SearchCertGenerated, SearchUUTModel, DateSelectedIndex, SearchCalDateBegin, SearchCalDateEnd.AddDays(1).Date, AuditStatusSelectedIndex, IsUploadRecordSelectedIndex, false);
+                        CalibrationDataList = Cal2.DataAccess.DataClass.CalibrationDataViewDAO.GetCalibrationDataViewByCondition(Cal2.Wpf.ModuleBase.Configuration.Paging.PagingConfig.NoPaging, SelectedUUTTypeNode, SearchOrderNo, ResultStatusSelectedItem, SearchUUTName, SearchUUTFactoryNo, SearchUUTCustomN, SearchUUTSampleNo, SearchUUTReserveNoOne, SearchUUTReserveNoTwo, SearchCustomer, SearchCertGenerated, SearchUUTModel, DateSelectedIndex, SearchCalDateBegin, SearchCalDateEnd.AddDays(1).Date, AuditStatusSelectedIndex, IsUploadRecordSelectedIndex, false);
 
                         // The list is reassigned after sequencing, so any binding on
                         // CalibrationDataList can see two change notifications per refresh.

@@ -475,7 +475,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                         // 14:30 on the 10th becomes 00:00 on the 11th. The final true argument is
                         // passed as given to the query.
                         CalibrationDataList = CalibrationDataViewDAO.GetCalibrationDataViewByCondition(
-                            SelectedUUTTypeNode, SearchOrderNo, ResultStatusSelectedItem
+                            Cal2.Wpf.ModuleBase.Configuration.Paging.PagingConfig.NoPaging, SelectedUUTTypeNode, SearchOrderNo, ResultStatusSelectedItem
                             , SearchUUTName, SearchUUTFactoryNo, SearchUUTCustomN, SearchUUTSampleNo , SearchUUTReserveNoOne, SearchUUTReserveNoTwo, SearchCustomer, SearchCertGenerated, SearchUUTModel
                             , DateSelectedIndex, SearchCalDateBegin, SearchCalDateEnd.AddDays(1).Date, AuditStatusSelectedIndex
                             , IsUploadRecordSelectedIndex, true);
