@@ -48,7 +48,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
         private string _SearchOrderNo = null;
         private string _SearchUUTName = null;
         private List<CalibrationRecordTestItemStatus> _ResultStatusList = null;
-        private CalibrationRecordTestItemStatus _ResultStatusSelectedItem = null;
+        private CalibrationRecordTestItemStatus _ResultStatusSelectedItem;
 
         private string _SearchUUTFactoryNo = null;
         private string _SearchUUTCustomN = null;
@@ -878,7 +878,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                         // as raw positions in their drop-down lists. Reordering those lists
                         // changes what is queried.
                         CalibrationDataList = CalibrationDataViewDAO.GetCalibrationDataViewByCondition(
-                            SelectedUUTTypeNode,
+                            Cal2.Wpf.ModuleBase.Configuration.Paging.PagingConfig.NoPaging, SelectedUUTTypeNode,
                             SearchOrderNo,
                             ResultStatusSelectedItem,
                             SearchUUTName,
@@ -1154,7 +1154,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             {
                 if (string.IsNullOrEmpty(cr.CalibrationInfo.CertificateNo))
                 {
-                    if (!CalibrationDataDAO.SaveForDataCenter(cr))
+                    if (!Cal2.Wpf.Business.Base.DataClass.CalibrationDataBAO.SaveForDataCenter(cr))
                         return;
                 }
             }
@@ -1177,7 +1177,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                     {
                         // Same rule as certificate preview: an unnumbered record must save
                         // successfully before its record preview opens.
-                        if (!CalibrationDataDAO.SaveForDataCenter(cr))
+                        if (!Cal2.Wpf.Business.Base.DataClass.CalibrationDataBAO.SaveForDataCenter(cr))
                             return;
                     }
                 }

@@ -579,7 +579,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                         // The end date is moved to the start of the next day, so records from any
                         // time on the chosen end day are included. Example: an end of 10:15 on the
                         // 5th becomes 00:00 on the 6th.
-                        CalibrationDataList = Cal2.DataAccess.DataClass.CalibrationDataViewDAO.GetCalibrationDataViewByCondition(SelectedUUTTypeNode, SearchOrderNo, ResultStatusSelectedItem, SearchUUTName, SearchUUTFactoryNo, SearchUUTCustomN, SearchUUTSampleNo, SearchUUTReserveNoOne, SearchUUTReserveNoTwo, SearchCustomer, SearchCertGenerated, SearchUUTModel, DateSelectedIndex, SearchCalDateBegin, SearchCalDateEnd.AddDays(1).Date, AuditStatusSelectedIndex, IsUploadRecordSelectedIndex, false);
+                        CalibrationDataList = Cal2.DataAccess.DataClass.CalibrationDataViewDAO.GetCalibrationDataViewByCondition(Cal2.Wpf.ModuleBase.Configuration.Paging.PagingConfig.NoPaging, SelectedUUTTypeNode, SearchOrderNo, ResultStatusSelectedItem, SearchUUTName, SearchUUTFactoryNo, SearchUUTCustomN, SearchUUTSampleNo, SearchUUTReserveNoOne, SearchUUTReserveNoTwo, SearchCustomer, SearchCertGenerated, SearchUUTModel, DateSelectedIndex, SearchCalDateBegin, SearchCalDateEnd.AddDays(1).Date, AuditStatusSelectedIndex, IsUploadRecordSelectedIndex, false);
 
                         // The list is reassigned after sequencing, so any binding on
                         // CalibrationDataList can see two change notifications per refresh.
@@ -727,7 +727,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                     Cal2.DomainModel.Calibration.CalibrationRecord calRecord = new Cal2.DomainModel.Calibration.CalibrationRecord();
                     calRecord.UUTConfiguration = this.SelectedCalProfile;
                     calRecord.JJGCalibrationMode = isCalibrationMode;
-                    calRecord.DataSource = Cal2.DomainModel.Calibration.CalRecordDataSource.CalibrationSoftware;
+                    calRecord.DataSource = Cal2.DomainModel.Calibration.CalRecordDataSource.DataProgram;
                     viewModel.InitializeCalibrationRecord(calRecord);;
 
                     // The new record is audited before the editor is shown; the refresh runs only
@@ -910,7 +910,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                     if (!Cal2.UserPlugs.UserPlugsBase.UserPluginProfile.EnabledGetRecordNo)
                     {
                         //记录编号
-                        SerialNumber serialNumber = Cal2.DataAccess.DataClass.SerialNumberDAO.GetUUTRecordNo(calRecord.UUTConfiguration.CurrentUUTType.ClassID, calRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, true);
+                        SerialNumber serialNumber = Cal2.DataAccess.DataClass.SerialNumberDAO.GetUUTRecordNo(calRecord.UUTConfiguration.CurrentUUTType.ClassID, calRecord.UUTConfiguration.CurrentUUTType.UUTTypeID, calRecord.UUTInfo.UUTName, true);
                         if (serialNumber != null)
                         {
                             calRecord.CalibrationInfo.RecordNo = serialNumber.CurrentSerialNumberString;
@@ -1166,7 +1166,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                 if (string.IsNullOrEmpty(calRecord.CalibrationInfo.CertificateNo))
                 {
                     //保存记录保存编号
-                    if (!Cal2.DataAccess.DataClass.CalibrationDataDAO.SaveForDataCenter(calRecord)) return;
+                    if (!Cal2.Wpf.Business.Base.DataClass.CalibrationDataBAO.SaveForDataCenter(calRecord)) return;
                 }
             }
             Certificate certificate = Cal2.Wpf.Business.CertificateFileHelper.CreateCertificate(calRecord);
