@@ -505,7 +505,7 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels
 
                     #region 数字压力计稳定性修约配置
 
-                    DigitalStablilityIsStandardTestMethod = DomainModel.Cal2Configuration.Instance.DigitalStablilityIsStandardTestMethod;//数字压力稳定性是否测量三次
+                    DigitalStabliltyIsStandardTestMethod = DomainModel.Cal2Configuration.Instance.DigitalStablilityIsStandardTestMethod;//数字压力稳定性是否测量三次
 
                     DigitalIsCheckStabilityBelowZeroPointZeroFive = DomainModel.Cal2Configuration.Instance.IsCheckStabilityBelowZeroPointZeroFive;//压力示值为0.05%FS以下时不检查
 
