@@ -864,7 +864,7 @@ namespace Cal2.Wpf.Modules.TestCenter.ViewModels
                 testProgramVm.TestConfiguration.Configuration = SelectedCalProfile;
                 testProgramVm.TestConfiguration.TestSolution = this.SelectedCalibrationSolution.TestSolution;
                 testProgramVm.TestConfiguration.UUTType = checkUUTType;
-                testProgramVm.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.Testing;
+                testProgramVm.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.UUTType;
 
                 //设置参考标准器
                 if (!string.IsNullOrEmpty(SelectedCalibrationSolution.ReferenceConfigXML))

@@ -3131,7 +3131,7 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
                 config.UUTType = shortcut.DUTType;
                 config.Configuration = (shortcut as PressureCalShortcut).DUTConfiguration;
                 config.SubscribedTestSolutionID = (shortcut as PressureCalShortcut).TestSolution.SolutionID;
-                config.CallEntry = TestProgramConfiguration.TestProgramCallEntry.Other;
+                config.CallEntry = TestProgramConfiguration.TestProgramCallEntry.MyShortcut;
                 helper.StartCalibration(config);
                 return true;
             }
