@@ -16,6 +16,7 @@ using Cal2.MetrologyBase.Temperatures;
 using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.Wpf.Business.Base;
 using Cal2.Core.Extensions;
+using Cal2.Enums;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 {

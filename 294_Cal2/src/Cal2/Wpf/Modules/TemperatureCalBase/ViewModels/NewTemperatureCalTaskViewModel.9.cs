@@ -30,6 +30,7 @@ using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Metro;
 using Cal2.Device.Base;
 using Selbera.Domain;
+using Cal2.Enums;
 using Unit = Selbera.Domain.Unit;
 
 namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels

@@ -72,7 +72,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
                     if (uutInfo == null) return;
                     // This unit type always shows "S" regardless of its sub type; for other types
                     // the label keeps its previous text when SubUUTType is null.
-                    if (uutInfo.UUTType != null && uutInfo.UUTType.UUTTypeID == Cal2.Enums.UUTTypeEnum.温度巡检仪)
+                    if (uutInfo.UUTType != null && uutInfo.UUTType.UUTTypeID == Cal2.Enums.UUTTypeEnum.巡回检测仪)
                     {
                         txtSensorName.Text = "S";
                     }
