@@ -1021,6 +1021,149 @@ namespace Cal2.Wpf.Modules.ProcessTestProgram.ViewModels
         }
 
         /// <summary>
+        /// Station (client/server) collection of the current point: drives the source to the set
+        /// point, then takes the reading typed by the user or, with a camera reader, the first
+        /// stable reading within the allowed deviation, and stores it with its image in the
+        /// ascending or descending slot of this cycle.
+        /// </summary>
+        public void AutoStationCalibration()
+        {
+            ProgramStatus = TestProgramStatus.SettingSource;
+            if (!AutoControlSourceOutput(UUTInfo, CurrentSetPoint, true))
+            {
+                string message = LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_PRONEW_AUTOCONTROLPROCESSOUTPUTERROR_MESSAGE");
+                if (ACalMessageBox.ShowQuestion(LanguageHelper.Instance.GetString("LANG_MESSAGE_QUESTION"), message) == MessageBoxResult.Yes)
+                {
+                    StopCalibration(false);
+                    return;
+                }
+            }
+            Thread.Sleep(100);
+
+            UUTDisplayValue = double.NaN;
+            SelectedSourceProcessData = (UUTTestData as Pro_DigitalIndicator_TestData).SourceProcessData[PointIndex];
+            var uutInfo = UUTInfo as Pro_TemperatureIndicatorGaugeInfo;
+            var spdata = (SelectedSourceProcessData as Pro_SetPointData_Base).GetSetPointData(CycleIndex - 1);
+            var setPoint = CurrentSetPoint.SetPoint;
+
+            var allowDeviation = PROTestProgramViewModel.StationSetting.AllowDeviationParameter;
+            allowDeviation = allowDeviation * Math.Abs(uutInfo.InputSignalURV - uutInfo.InputSignalLRV) / 100;
+            var center = setPoint == 0 ? 1 : setPoint;
+            var stability = (PROTestProgramViewModel.StationSetting.StabilityParameter / 100 * center);
+            if (stability < uutInfo.Resolution)
+            {
+                stability = uutInfo.Resolution;
+            }
+
+            dataCollector = new Cal2.MetrologyBase.DataCollector(stability, PROTestProgramViewModel.StationSetting.LimitDataSize, new TimeSpan(0, 0, 1));
+            var maxDelayTime = PROTestProgramViewModel.StationSetting.LimitCollectionTime;
+            if (!IsMultifunctionSourceValid)
+                maxDelayTime = PROTestProgramViewModel.StationSetting.MaxDelayTimeOfManualControl;
+            CountdownTSpan = new TimeSpan(0, 0, maxDelayTime);
+            maxDelayTimeSpan = new TimeSpan(0, 0, maxDelayTime);
+            if (AutoReader == null)
+            {
+                spdata.IsAscCollecting = CurrentTestStroke == TestStroke.Asc;
+                spdata.IsDescCollecting = CurrentTestStroke == TestStroke.Desc;
+                ProgramStatus = TestProgramStatus.WaitForManualCollectingData;
+                IsClickSaveValueCommand = false;
+                do
+                {
+                    ButtonEvent();
+                    Thread.Sleep(10);
+                    DispatcherHelper.DoEvents();
+                    if (!IsContinueRunning())
+                    {
+                        break;
+                    }
+                } while (!IsClickSaveValueCommand);
+            }
+            else
+            {
+                if (!IsAutoReaderOnLine())
+                {
+                    PauseStationCalibration();
+                }
+                ButtonEvent();
+
+                Cal2.Device.Interfaces.Pressure.IInstrumentRecognizer recognizer = null;
+                if (AutoReader != null && AutoReader.Reader != null)
+                {
+                    recognizer = AutoReader.Reader;
+                }
+                if (recognizer != null)
+                {
+                    if (recognizer.IsStartReading)
+                    {
+                        StartCountdown = DateTime.Now;
+                        while (true)
+                        {
+                            ButtonEvent();
+                            if (!IsContinueRunning())
+                            {
+                                break;
+                            }
+                            ProgramStatus = TestProgramStatus.WaitForStable;
+                            double v = recognizer.ReadValue(Cal2.Device.Base.InstrumentRecognizer.ReadingModeOfIntelligentRecognizer.Analysis,
+                                TestConfiguration.IntegratedTapperProfile.CollectCount);
+                            if (!double.IsNaN(v))
+                            {
+                                if (Math.Abs(v - setPoint) <= allowDeviation)
+                                {
+                                    dataCollector.Add(v);
+                                }
+                                if (dataCollector.IsStable)
+                                {
+                                    UUTDisplayValue = v;
+                                    break;
+                                }
+                            }
+                            if (CountdownTSpan.TotalSeconds <= 0)
+                            {
+                                if (!IsAutoReaderOnLine())
+                                {
+                                    PauseStationCalibration();
+                                }
+                                else
+                                {
+                                    UUTDisplayValue = v;
+                                    break;
+                                }
+                            }
+                            else
+                            {
+                                if (!IsAutoReaderOnLine())
+                                {
+                                    PauseStationCalibration();
+                                }
+                            }
+                        }
+                        ButtonEvent();
+                        NotTappedUUTValueImageFileID = SaveCameraImage(recognizer);
+                    }
+                }
+                if (!IsContinueRunning())
+                {
+                    return;
+                }
+                ProgramStatus = TestProgramStatus.CollectingData;
+                Thread.Sleep(200);
+                if (CurrentTestStroke == TestStroke.Asc)
+                {
+                    spdata.AscUUTValue = UUTDisplayValue;
+                    spdata.AscImageFileID = NotTappedUUTValueImageFileID;
+                }
+                else
+                {
+                    spdata.DescUUTValue = UUTDisplayValue;
+                    spdata.DescImageFileID = NotTappedUUTValueImageFileID;
+                }
+            }
+            spdata.IsAscCollecting = spdata.IsDescCollecting = false;
+            RaisePropertyChanged("UUTTestData");
+        }
+
+        /// <summary>
         /// 判断读表值是否处于同一个误差范围之内
         /// </summary>
         /// <param name="value"></param>
