@@ -25,6 +25,10 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views.JJG1162_2019 {
         public static readonly DependencyProperty TestDataProperty =
             DependencyProperty.Register("TestData", typeof(TemperatureTestDataViewModel), typeof(JJG1162_2019_MedicalElectronicThermometerDataDisplay));
 
+        /// <summary>
+        /// Shows medical electronic thermometer data through the TestData and SwitchTestData slots.
+        /// Both properties default to null and are filled by the host window's binding.
+        /// </summary>
         public JJG1162_2019_MedicalElectronicThermometerDataDisplay() {
             this.InitializeComponent();
         }
