@@ -201,6 +201,19 @@ namespace Cal2.DataAccess
                 ScannerDataSubType.DUTNo.SetDescription(GlobalParam.Instance.DUTNoSetting.Name);
         }
 
+        /// <summary>
+        /// Keeps of the given number types those whose number setting is in use: the DUT number and
+        /// the two reserve numbers drop out when their setting is off; the others always stay.
+        /// </summary>
+        public static List<ScannerDataSubType> GetAllNumber(List<ScannerDataSubType> numberTypes)
+        {
+            if (numberTypes == null)
+                return null;
+            return numberTypes.Where(t => (t != ScannerDataSubType.DUTNo || GlobalParam.Instance.DUTNoSetting.IsUsing))
+                .Where(t => (t != ScannerDataSubType.ReserveNoOne || GlobalParam.Instance.ReserveNoOneSetting.IsUsing))
+                .Where(t => (t != ScannerDataSubType.ReserveNoTwo || GlobalParam.Instance.ReserveNoTwoSetting.IsUsing)).ToList();
+        }
+
 
 #region "utilities"
         /// <summary>

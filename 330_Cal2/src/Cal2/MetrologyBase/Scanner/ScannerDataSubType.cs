@@ -116,6 +116,14 @@ namespace Cal2.MetrologyBase.Scanner
             };
         }
 
+        /// <summary>
+        /// The number types a user types or scans as text to find a DUT (no Guid).
+        /// </summary>
+        public static List<ScannerDataSubType> GetTextScannerDataSubType()
+        {
+            return GetDUTScannerTextSubTypeList();
+        }
+
         public int SubTypeID
         {
             get { return _SubTypeID; }
