@@ -20,6 +20,7 @@ using Selbera.Domain.Thermology;
 using Cal2.MetrologyBase.Temperatures;
 using Cal2.MetrologyBase.Humiditys;
 using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
+using HumidityRange = Cal2.MetrologyBase.Humiditys.HumidityRange;
 
 namespace Cal2.Device.CF31
 {

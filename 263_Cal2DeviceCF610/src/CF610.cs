@@ -22,6 +22,7 @@ using Selbera.Domain.Thermology;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
+using HumidityRange = Cal2.MetrologyBase.Humiditys.HumidityRange;
 
 namespace Cal2.Device.CF610
 {

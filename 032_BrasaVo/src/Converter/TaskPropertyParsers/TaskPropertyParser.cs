@@ -25,6 +25,7 @@ using SPRT_HR_Type = Cal2.MetrologyBase.Temperatures.Conversions.SPRT_HR_Type;
 using SPRT_LR_Type = Cal2.MetrologyBase.Temperatures.Conversions.SPRT_LR_Type;
 using SignalType = Cal2.DomainModel.SignalType;
 using TransferFunction = Cal2.DomainModel.TransferFunction;
+using HumidityRange = Cal2.MetrologyBase.Humiditys.HumidityRange;
 
 namespace BrasaVo.Converter.TaskPropertyParsers
 {

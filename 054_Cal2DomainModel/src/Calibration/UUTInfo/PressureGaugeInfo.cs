@@ -301,6 +301,15 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         }
 
         /// <summary>
+        /// The gauge's tolerance, taken at the top of its range (for span-based accuracy the same
+        /// at every point); the slew rate of the test programs is derived from it.
+        /// </summary>
+        public double GetTolerance()
+        {
+            return GetTolerance(this.Range.Up.P, this.Range.Up.P);
+        }
+
+        /// <summary>
         /// 取得點的準度
         /// </summary>
         /// <param name="setPoint"></param>

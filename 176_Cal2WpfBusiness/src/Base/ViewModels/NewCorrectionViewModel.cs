@@ -16,6 +16,7 @@ using Cal2.Windows.Mvvm;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
+using HumidityRange = Cal2.MetrologyBase.Humiditys.HumidityRange;
 using Voltage = Cal2.MetrologyBase.Electricity.Voltage;
 using Current = Cal2.MetrologyBase.Electricity.Current;
 using Resistance = Cal2.MetrologyBase.Electricity.Resistance;

@@ -54,6 +54,31 @@ namespace Cal2.Wpf.ModuleBase
                 ShowExceptionMessageBox(exception);
         }
 
+        /// <summary>
+        /// The messages of the exception and of each inner exception, one a line, outermost first;
+        /// an empty text for a null exception.
+        /// </summary>
+        public static string GetExceptionMessages(Exception exception)
+        {
+            StringBuilder messages = new StringBuilder();
+            for (Exception current = exception; current != null; current = current.InnerException)
+            {
+                if (messages.Length > 0)
+                    messages.AppendLine();
+                messages.Append(current.Message);
+            }
+            return messages.ToString();
+        }
+
+        /// <summary>
+        /// The log level of a caught exception: Error (Off for a null exception, which is ignored
+        /// as in <see cref="HandleException(Exception)"/>).
+        /// </summary>
+        public static NLog.LogLevel GetExceptionLevel(Exception exception)
+        {
+            return exception == null ? NLog.LogLevel.Off : NLog.LogLevel.Error;
+        }
+
         private static void ShowExceptionMessageBox(Exception exception)
         {
             // Runs on the dispatcher of the calling thread, so a call from a worker thread runs on

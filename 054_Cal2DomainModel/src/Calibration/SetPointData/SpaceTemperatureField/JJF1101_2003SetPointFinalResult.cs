@@ -15,6 +15,7 @@ using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.SpaceTemperatureField;
 using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
+using HumidityRange = Cal2.MetrologyBase.SpaceTemperatureField.HumidityRange;
 
 namespace Cal2.DomainModel.Calibration.SetPointData.SpaceTemperatureField
 {

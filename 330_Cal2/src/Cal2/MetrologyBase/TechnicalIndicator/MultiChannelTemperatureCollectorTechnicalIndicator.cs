@@ -19,6 +19,7 @@ namespace Cal2.MetrologyBase.TechnicalIndicator
     using Unit = Selbera.Domain.Unit;
     using Current = Cal2.MetrologyBase.Electricity.Current;
     using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
+    using HumidityRange = Cal2.MetrologyBase.Humiditys.HumidityRange;
     using Resistance = Cal2.MetrologyBase.Electricity.Resistance;
     using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
     using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;

@@ -6,6 +6,7 @@ using Selbera.Domain.Thermology;
 namespace Cal2.MetrologyBase.TechnicalIndicator
 {
     using Humidity = Cal2.MetrologyBase.Humiditys.Humidity;
+    using HumidityRange = Cal2.MetrologyBase.Humiditys.HumidityRange;
     using Temperature = Cal2.MetrologyBase.Temperatures.Temperature;
     using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
 

@@ -205,7 +205,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (NoList!=null&&NoList.Count>0)
                 NoSelectedItem = NoList[0];
 
-            IsShowServiceCondition = ACalProductInfo.Company == CompanyName.A8104;
+            IsShowServiceCondition = ACalProductInfo.Company == CompanyName.ServiceSpecific;
 
             // Sets the default date window, the last six months up to now, before the first search
             // runs on load.
@@ -301,7 +301,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     DispatcherBeginInvoke(() =>
                         {
                             UUTList = new ObservableCollection<UUTView>();
-                            UUTList = UUTViewDAO.GetData(NoSelectedItem, NoValue, uUTType);
+                            UUTList = UUTViewDAO.GetData(null, NoSelectedItem, NoValue, uUTType, new UUTView() { IsTemplate = false });
                             if (UUTList != null && UUTList.Count > 0)
                             {
                                 UUTList = SequencingService.SetCollectionSequence(UUTList);
@@ -383,7 +383,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             if (uUTType != null)
                 UUTSearchViewModel.UUTTypeSelectedItem = uUTType;
 
-                UUTList = UUTViewDAO.GetDataByCondition(UUTSearchViewModel.DateSelectedIndex,//入库日期
+                UUTList = UUTViewDAO.GetDataByCondition(null, UUTSearchViewModel.DateSelectedIndex,//入库日期
                                                                   UUTSearchViewModel.UUTTypeSelectedItem, //仪器类型
                                                             UUTSearchViewModel.CustomerText, //客户名称
                                                             UUTSearchViewModel.Name, //名称
@@ -401,7 +401,8 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                                                             UUTSearchViewModel.IsOverdue, //校准已过期
                                                             UUTSearchViewModel.IsNullDueDate, //截止日期无
                                                             UUTSearchViewModel.CycleCalSelectedIndex,
-                                                            UUTSearchViewModel.InstallLocation);
+                                                            UUTSearchViewModel.InstallLocation,
+                                                            false);
                 
                 //筛选UUT类别
                 UUTList = UUTViewDAO.FilterByUUTCategory(UUTList, UUTSearchViewModel.UUTCategoryList);

@@ -135,7 +135,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         private void AddUUTTestQueue()
         {
-            AddUUTTestQueueViewModel vm = new AddUUTTestQueueViewModel(this.TestConfiguration.UUTType, true)
+            BaseData.ViewModels.AddUUTTestQueueViewModel vm = new BaseData.ViewModels.AddUUTTestQueueViewModel(this.TestConfiguration.UUTType, true)
                                               {IsSingleSelect = this.IsGen2Recognizer, IsShowAddUUTTestQueue = IsShowAddUUTTestQueue};
             bool? isOk = Cal2.Wpf.ModuleBase.ModuleManager.Instance.ShowView(_uiVisualizer, "Cal2UI_TestProgram_AddUUTTestQueueView", vm, this.View, MyWindow);
             if (isOk.HasValue && isOk.Value)
@@ -146,7 +146,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
 
         public UUTTestPanelViewModelBase QueryAndAddOneUUT()
         {
-            AddUUTTestQueueViewModel vm = new AddUUTTestQueueViewModel(this.TestConfiguration.UUTType, true)
+            BaseData.ViewModels.AddUUTTestQueueViewModel vm = new BaseData.ViewModels.AddUUTTestQueueViewModel(this.TestConfiguration.UUTType, true)
             {
                 IsSingleSelect = this.IsGen2Recognizer,
                 IsShowAddUUTTestQueue = this.IsShowAddUUTTestQueue

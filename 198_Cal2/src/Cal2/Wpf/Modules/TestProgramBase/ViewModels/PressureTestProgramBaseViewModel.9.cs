@@ -46,7 +46,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         {
             // Tapping and skip-step-down defaults are derived only for pressure and
             // electric-contact gauges, and never for the CALTorroLin company build.
-            if (StationSetting != null && ACalProductInfo.Company != (int)ProductCompanyType.CALTorroLin)
+            if (StationSetting != null && ACalProductInfo.Company != CompanyName.CALTorroLin)
             {
                 if (TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_DIAL_PRESSURE_GAUGE || TestConfiguration.UUTType.UUTTypeID == UUTTypeConstant.P_ELECTRIC_CONTACT_DIAL_PRESSURE_GAUGE)
                 {

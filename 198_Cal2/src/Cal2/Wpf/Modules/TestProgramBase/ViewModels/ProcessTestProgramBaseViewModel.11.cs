@@ -174,7 +174,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
         private void AddUUTTestQueue()
         {
             //using show view ,and using _uiVisualizer 
-            var selectDeviceBoxViewModel = new AddUUTTestQueueViewModel(this.TestConfiguration.UUTType,true)
+            var selectDeviceBoxViewModel = new BaseData.ViewModels.AddUUTTestQueueViewModel(this.TestConfiguration.UUTType,true)
             {
                 IsShowAddUUTTestQueue = this.IsShowAddUUTTestQueue
             };

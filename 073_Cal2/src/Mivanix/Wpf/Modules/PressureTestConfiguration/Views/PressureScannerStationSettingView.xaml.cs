@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Cal2.Wpf.Modules.PressureTestConfiguration.Views
+{
+    /// <summary>
+    /// The station settings panel of the pressure scanner station (its code and XAML stand nowhere; plainest form).
+    /// </summary>
+    public partial class PressureScannerStationSettingView : UserControl
+    {
+        public PressureScannerStationSettingView()
+        {
+            InitializeComponent();
+        }
+    }
+}

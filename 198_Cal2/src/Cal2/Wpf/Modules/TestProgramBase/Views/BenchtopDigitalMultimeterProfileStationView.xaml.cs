@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Cal2.Wpf.Modules.TestProgramBase.Views
+{
+    /// <summary>
+    /// The verification profile panel of the benchtop digital multimeter station (its code and XAML stand nowhere; plainest form).
+    /// </summary>
+    public partial class BenchtopDigitalMultimeterProfileStationView : UserControl
+    {
+        public BenchtopDigitalMultimeterProfileStationView()
+        {
+            InitializeComponent();
+        }
+    }
+}
