@@ -44,5 +44,7 @@ namespace Cal2.Device.Base
         Simple = 0x8000,
         /// <summary>A calibration point calibrated by comparison.</summary>
         Comparison = 0x10000,
+        /// <summary>The reference supports inner cold-junction compensation; the next free flag.</summary>
+        SupportInnerCJC = 0x20000,
     }
 }

@@ -287,6 +287,12 @@ namespace Cal2.Dongles.Client.Interfaces
 		PFModule = 153,
 		ACal500Family_CT2_Series = 154,
 		ProModuleBase = 155,
+		/// <summary>The temperature system module (the portable temperature system's licence, 095).</summary>
+		温度系统 = 170,
+		/// <summary>The thermo-hygrometer module, which offers humidity generators in test solutions (095).</summary>
+		温湿度仪 = 171,
+		/// <summary>The module under which test-solution slots hide the filtered device interfaces (095).</summary>
+		L08461D22 = 172,
 	}
 
 	public enum LicenseType : ushort

@@ -112,6 +112,12 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>An edition the lab devices module (143) names (the installs that query the lab platform); the next free value.</summary>
         [EnumMember]
         V4 = 129,
+        /// <summary>The portable temperature system the test solutions (095) name; the next free value.</summary>
+        [EnumMember]
+        便携式温度系统 = 130,
+        /// <summary>An edition the test-solution definition view (095) names; the next free value.</summary>
+        [EnumMember]
+        ACalV2P4 = 131,
     }
 
     /// <summary>

@@ -19,6 +19,7 @@ using Cal2.DomainModel.TestConfiguration.ViewModels;
 using Cal2.DataAccess;
 using System.Collections.ObjectModel;
 using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.Modules.UUT.Constants;
 
 namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
 {
@@ -267,7 +268,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
             }
             // Temperature calibrators use a separate query that also takes the set point and the
             // device list. A null or empty set point is passed through unchanged.
-            if (SelectedUUTType.ClassID == (int)UUTTypeClass.TemperatureCalibrator)
+            if (SelectedUUTType.ClassID == (int)UUTClassEnum.TemperatureCalibrator)
             {
                 
                 CalibrationSolutionList = TestSolutionAuthorityHelper.GetUserTemperatureTestSolutionDataViewsByUUTType(TestConfigurationGlobal.ClientID,
@@ -345,7 +346,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
             if (SelectedCalibrationSolution == null)
                 return;
             e.Handled = true;
-            if (SelectedUUTType.ClassID == (int)UUTTypeClass.Meter)
+            if (SelectedUUTType.ClassID == (int)UUTClassEnum.Meter)
             {
                 Confirm();
             }

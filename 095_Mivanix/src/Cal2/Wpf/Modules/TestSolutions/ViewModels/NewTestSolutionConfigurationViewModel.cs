@@ -38,6 +38,7 @@ using Cal2.Windows.Mvvm;
 using Cal2.Windows.Interfaces;
 using Cal2.Wpf.Modules.LabDevices.Views;
 using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.Modules.UUT.Constants;
 using System.Diagnostics;
 using Cal2.Device.Interfaces;
 using Cal2.Device.Interfaces.Others;
@@ -1937,7 +1938,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                     }
                 }
 
-                UUTTypeList = new List<UUTType>() { UUTTypeHelper.GetUUTType((long)UUTTypeEnum.RecognitionTemperatureCalibrator) };
+                UUTTypeList = new List<UUTType>() { UUTTypeHelper.GetUUTType((int)UUTTypeEnum.RecognitionTemperatureCalibrator) };
                 CommunicationLines = _TestSolution.CommunicationLines;
                 CurrrentUUTTypeModelPrimaryKeyList = _TestSolution.CurrrentUUTTypeModelPrimaryKeyList;
                 // The saved UUT type is matched by ID against the one-item list. When there is no
@@ -2048,11 +2049,11 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
                 //更新UUTTypeList
                 if (IsHumidityGeneratorTestSolution)
                 {
-                    UUTTypeList = new List<UUTType>() { UUTTypeHelper.GetUUTType((long)UUTTypeEnum.HumidityGenerator) };
+                    UUTTypeList = new List<UUTType>() { UUTTypeHelper.GetUUTType((int)UUTTypeEnum.HumidityGenerator) };
                 }
                 else
                 {
-                    UUTTypeList = new List<UUTType>() { UUTTypeHelper.GetUUTType((long)UUTTypeEnum.DewPointTransmitterVerificationDevice) };
+                    UUTTypeList = new List<UUTType>() { UUTTypeHelper.GetUUTType((int)UUTTypeEnum.DewPointTransmitterVerificationDevice) };
                 }
                 CommunicationLines = _TestSolution.CommunicationLines;
                 CurrrentUUTTypeModelPrimaryKeyList = _TestSolution.CurrrentUUTTypeModelPrimaryKeyList;

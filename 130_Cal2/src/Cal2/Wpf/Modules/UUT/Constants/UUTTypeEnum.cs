@@ -39,6 +39,13 @@ namespace Cal2.Wpf.Modules.UUT.Constants
         TempTransducerInstrment_Zero = -12,
         TempTransducerInstrment_Zero_extend = -13,
         TempSwitchInstrment_zero = -14,
-        TempSwitchInstrment_zero_extend = -15
+        TempSwitchInstrment_zero_extend = -15,
+        /// <summary>
+        /// Types the test solutions (095) name, for which the code base knows no ID (UUTTypeConstant
+        /// and UUTType.xml have none): values no configured type has.
+        /// </summary>
+        RecognitionTemperatureCalibrator = int.MinValue + 60,
+        HumidityGenerator = int.MinValue + 61,
+        DewPointTransmitterVerificationDevice = int.MinValue + 62
     }
 }
