@@ -1182,7 +1182,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                     }
                 }
 
-                RecordPreviewHelper.PreviewRecord(cr, true, true);
+                RecordPreviewHelper.PreviewRecord(cr, true);
                 RefreshCalibrationRecords();
             }
             catch (Exception ex)

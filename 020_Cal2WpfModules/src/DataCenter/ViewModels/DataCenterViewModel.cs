@@ -1711,7 +1711,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                             SelectedCalibrationData);
                     DomainModel.Calibration.CalibrationRecord calRecord =
                         DataAccess.DataClass.CalibrationDataDAO.CreateCalibrationRecord(calData);
-                    Wpf.Business.RecordPreviewHelper.PreviewRecord(calRecord, IsShowAudit, false);
+                    Wpf.Business.RecordPreviewHelper.PreviewRecord(calRecord, IsShowAudit);
                     Wpf.Business.CalibrationRecordHelper.AddCalRecordLog(this.SelectedCalibrationData, "LANG_MODULE_CERTIFICATE_PREVIEWRECORD");
                 }));
 

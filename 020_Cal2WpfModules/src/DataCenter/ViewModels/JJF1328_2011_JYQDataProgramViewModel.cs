@@ -425,10 +425,9 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             CalRecord.CalibrationInfo.CertificateNo = "";
 
             CalRecord.CalibrationInfo.CalibrationDate = DateTime.Now;
-            CalRecord.CalibrationInfo.CalIntervalValue = GlobalParam.Instance.PressureRegulator.CalIntervalValue;
+            InitializeCalibrationInterval();
 
             CalRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-            CalRecord.CalibrationInfo.CalIntervalDateType = GlobalParam.Instance.PressureRegulator.CalIntervalDateTypeID;
 
             // The due date derives from the calibration date plus the interval in the configured
             // unit. This assumes CalIntervalValue has a value.

@@ -545,9 +545,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             CalRecord.CalibrationInfo.CertificateNo = "";
             CalRecord.CalibrationInfo.CalibrationDate = DateTime.Now;
-            CalRecord.CalibrationInfo.CalIntervalValue = GlobalParam.Instance.Sphygmomanometer.CalIntervalValue;
+            InitializeCalibrationInterval();
             CalRecord.CalibrationInfo.CalIntervalTypes = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetData();
-            CalRecord.CalibrationInfo.CalIntervalDateType = GlobalParam.Instance.Sphygmomanometer.CalIntervalDateTypeID;
             // The due date is computed from today's date plus the configured interval.
             // CalIntervalValue must have a value, or .Value throws.
             CalRecord.CalibrationInfo.DueDate = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(CalRecord.CalibrationInfo.CalibrationDate, CalRecord.CalibrationInfo.CalIntervalValue.Value, CalRecord.CalibrationInfo.CalIntervalDateTypeObject);

@@ -776,9 +776,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             base.CalRecord.CalibrationInfo.CertificateNo = "";
             base.CalRecord.CalibrationInfo.CalibrationDate = DateTime.Now;
-            base.CalRecord.CalibrationInfo.CalIntervalValue = GlobalParam.Instance.DialPressureGauge.CalIntervalValue;
+            InitializeCalibrationInterval();
             base.CalRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-            base.CalRecord.CalibrationInfo.CalIntervalDateType = GlobalParam.Instance.DialPressureGauge.CalIntervalDateTypeID;
             // The due date is worked out from now plus the configured interval;
             // CalIntervalValue.Value throws if no interval is configured.
             base.CalRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(

@@ -697,9 +697,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             this.CalRecord.CalibrationInfo.CertificateNo = "";
             this.CalRecord.CalibrationInfo.CalibrationDate = DateTime.Now;
-            CalRecord.CalibrationInfo.CalIntervalValue = Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.DialPressureGauge.CalIntervalValue;
+            InitializeCalibrationInterval();
             CalRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-            CalRecord.CalibrationInfo.CalIntervalDateType = Cal2.DomainModel.TestConfiguration.GlobalParam.Instance.DialPressureGauge.CalIntervalDateTypeID;
             // The due date is worked out from today's calibration date plus the configured
             // interval value and unit. CalIntervalValue must have a value here.
             this.CalRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(this.CalRecord.CalibrationInfo.CalibrationDate,

@@ -578,9 +578,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             
             //检定设置
             base.CalRecord.CalibrationInfo.CalibrationDate = DateTime.Now;
-            base.CalRecord.CalibrationInfo.CalIntervalValue = TestConfiguration.GlobalParam.Instance.DialPressureGauge.CalIntervalValue;
+            InitializeCalibrationInterval();
             base.CalRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
-            base.CalRecord.CalibrationInfo.CalIntervalDateType = TestConfiguration.GlobalParam.Instance.DialPressureGauge.CalIntervalDateTypeID;
             // The due date is the calibration date plus the configured interval. For example, an
             // interval of 1 with a year type gives today plus one year.
             base.CalRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(base.CalRecord.CalibrationInfo.CalibrationDate, base.CalRecord.CalibrationInfo.CalIntervalValue.Value, base.CalRecord.CalibrationInfo.CalIntervalDateTypeObject);

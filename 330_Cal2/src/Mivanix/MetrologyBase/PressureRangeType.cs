@@ -87,6 +87,12 @@ namespace Cal2.MetrologyBase
         DifferentialBarometer = 128,
         /// <summary>A range type the test-program base (198) names; the next free value in the steps of the others.</summary>
         LAVirtualDown = 256,
+        /// <summary>A range type the data center (020) names; the next free value in the steps of the others.</summary>
+        AA = 512,
+        /// <summary>A range type the data center (020) names; the next free value in the steps of the others.</summary>
+        MechanicalMV = 1024,
+        /// <summary>A range type the data center (020) names; the next free value in the steps of the others.</summary>
+        FrontZero = 2048,
     }
 
     /// <summary>

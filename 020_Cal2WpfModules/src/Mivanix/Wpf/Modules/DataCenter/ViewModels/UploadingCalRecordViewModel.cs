@@ -923,7 +923,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                                 return;
                         }
                     }
-                    RecordPreviewHelper.PreviewRecord(calibrationRecord, false, false);
+                    RecordPreviewHelper.PreviewRecord(calibrationRecord, false);
                 }));
             }
             catch (Exception e)
