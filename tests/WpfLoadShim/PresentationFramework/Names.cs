@@ -454,8 +454,15 @@ namespace System.Windows.Data
     {
     }
 
-    public abstract class ValueConversionAttribute : System.Attribute
+    /// <summary>
+    /// With the constructor the library's converters use, since Mono resolves it when a view model's
+    /// service locator reads the attributes of the library's types; it does nothing.
+    /// </summary>
+    public sealed class ValueConversionAttribute : System.Attribute
     {
+        public ValueConversionAttribute(System.Type sourceType, System.Type targetType)
+        {
+        }
     }
 
 }
