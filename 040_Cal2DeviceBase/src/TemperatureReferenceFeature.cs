@@ -44,5 +44,15 @@ namespace Cal2.Device.Base
         Simple = 0x8000,
         /// <summary>A calibration point calibrated by comparison.</summary>
         Comparison = 0x10000,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        TAU = 0x20000,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        TAU_869 = 0x40000,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        SPRTCoefs = 0x80000,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        EReference = 0x100000,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        USERSETTING = 0x200000,
     }
 }

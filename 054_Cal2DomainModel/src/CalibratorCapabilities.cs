@@ -39,6 +39,8 @@ namespace Cal2.DomainModel
         /// <summary>
         /// 发送 TestTask.
         /// </summary>
-        SendTestTask = 128
+        SendTestTask = 128,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        SetUUTError = 256
     }
 }

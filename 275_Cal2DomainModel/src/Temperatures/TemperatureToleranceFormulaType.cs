@@ -10,6 +10,12 @@ namespace Cal2.DomainModel.Temperatures
         [Description("LANG_UUT_TOLERANCEFORMULATYPE_DEFAULT")]
         Default,
         [Description("LANG_UUT_TOLERANCEFORMULATYPE_STANDARD")]
-        Standard
+        Standard,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        UpAndDown,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        AbsoluteSymmetric,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        Formula
     }
 }

@@ -465,7 +465,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                 Cal2.MetrologyBase.Temperatures.STCTechnicalIndicator tc = new Cal2.MetrologyBase.Temperatures.STCTechnicalIndicator();
                 // An undefined thermocouple parameter type cannot be mapped, so the caller treats
                 // this sensor as unmatched.
-                if (tcData.ParamType == StandardTCType.Undefine)
+                if (tcData.ParamType == StandardTCType.Unknow)
                     return null;
                 try
                 {
@@ -475,8 +475,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
                     // entries throws, which is caught and gives null.
                     var values = tcData.SensorParameter.ToList();
                     tc.Zinc = values[0].Value;
-                    tc.Aluminum = tcData.ParamType == StandardTCType.PalladiumVsPlatinum ? values[1].Value : 0;
-                    tc.Antimony = tcData.ParamType == StandardTCType.PalladiumVsPlatinum ? 0 : values[1].Value;
+                    tc.Aluminum = tcData.ParamType == StandardTCType.Alu ? values[1].Value : 0;
+                    tc.Antimony = tcData.ParamType == StandardTCType.Alu ? 0 : values[1].Value;
                     tc.Copper = values[2].Value;
                 }
                 catch

@@ -220,11 +220,11 @@ public partial class TaskImportHelpers : DPC2TaskImportViewModel
             {
                 // Only looks for an accuracy within 0.00001 of a configured one; First throws when
                 // none matches, and the catch then stores the value as a custom accuracy.
-                double ra = AppSettingsFactory.AppSettings.PressureTransmitter.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - toleranceLevelSelectedItem) < 0.00001).First();
+                double ra = GlobalParam.Instance.PressureTransmitter.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - toleranceLevelSelectedItem) < 0.00001).First();
             }
             catch
             {
-                SaveCustomAccuracy(AppSettingsFactory.AppSettings.PressureTransmitter.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "PressureTransmitter");
+                SaveCustomAccuracy(GlobalParam.Instance.PressureTransmitter.Accuracy.CustomAccuracyList, uut.ToleranceLevelSelectedItem, "PressureTransmitter");
             }
             int indexN = 0;
             int indexP = 0;

@@ -70,7 +70,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             {
                 ((PressureGaugeInfo)calibrationRecord.UUTInfo).Accuracy=new PressureAccuracy();
                 ((PressureGaugeInfo)calibrationRecord.UUTInfo).Accuracy.Type = AccuracyType.VerificationLevel;
-                ((PressureGaugeInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent = DecimalDigitsRound.RoundDouble45((double) scanedTask.TaskCalInfo.UUTFSError);
+                ((PressureGaugeInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent = DecimalDigitsRound.RoundDouble45((double) scanedTask.TaskCalInfo.UUTFSError, 7);
                 ((PressureGaugeInfo) calibrationRecord.UUTInfo).AccuracyStr =
                     ((PressureGaugeInfo) calibrationRecord.UUTInfo).Accuracy.ToString();
 
@@ -98,10 +98,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 // The breakpoint between the two accuracy segments is span times UUTFSPercent /
                 // 100, so a 0 to 10 range with UUTFSPercent 20 splits at 2. Below it the
                 // full-scale error applies, above it the reading error.
-                double middle = DecimalDigitsRound.RoundDouble45((minus * scanedTask.TaskCalInfo.UUTFSPercent / 100));
+                double middle = DecimalDigitsRound.RoundDouble45((minus * scanedTask.TaskCalInfo.UUTFSPercent / 100), 7);
                 //精度的处理
-                double fse = DecimalDigitsRound.RoundDouble45(scanedTask.TaskCalInfo.UUTFSError);
-                double rde = DecimalDigitsRound.RoundDouble45(scanedTask.TaskCalInfo.UUTRDError);
+                double fse = DecimalDigitsRound.RoundDouble45(scanedTask.TaskCalInfo.UUTFSError, 7);
+                double rde = DecimalDigitsRound.RoundDouble45(scanedTask.TaskCalInfo.UUTRDError, 7);
                 //范围精度（SegmentAccuracyItem）的处理
                     ((PressureGaugeInfo) calibrationRecord.UUTInfo).Accuracy =new PressureAccuracy();
                     ((PressureGaugeInfo) calibrationRecord.UUTInfo).Accuracy.Type = AccuracyType.Custom;
@@ -222,7 +222,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             for (int i = 0; i < scanedTask.TaskCalInfo.TaskCalPointList.Count; i++)
             {
                 // Points are numbered from 1 in task order and rounded half-up.
-                var point = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45((double)scanedTask.TaskCalInfo.TaskCalPointList[i]));
+                var point = new CalibrationPointInfo(DecimalDigitsRound.RoundDouble45((double)scanedTask.TaskCalInfo.TaskCalPointList[i], 7));
                 point.SequenceNumber = i + 1;
                 profile.Points.Add(point);
             }

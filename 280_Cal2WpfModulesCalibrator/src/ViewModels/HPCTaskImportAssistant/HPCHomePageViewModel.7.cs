@@ -306,7 +306,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant {
             #region 检定校准条件
             calibrationRecord.CalibrationInfo.Temperature = TestInfo.Temperature.ToString();
             calibrationRecord.CalibrationInfo.TemperatureUnit =
-                    AmbientTemperatureDefault.Unit.Display;
+                    CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
             calibrationRecord.CalibrationInfo.Humidity = TestInfo.Humidity.ToString();
             #endregion
             #region 检定校准数据

@@ -24,6 +24,63 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
     /// </summary>
     public partial class SELVENO700SHomePageViewModel : EmbedToolViewModel
     {
+        // The field numbers of a SELVENO-700S switch record (its keys are these numbers as text):
+        // the ones the data-program base's import (118, SWHomePageViewModel_WH_Run) reads for the same fields.
+        private const int fdLabName = 5;
+        private const int fdName = 43;
+        private const int fdAudit = 44;
+        private const int fdCalibrationDate = 46;
+        private const int fdLabTelePhone = 49;
+        private const int fdLabContacts = 50;
+        private const int fdDeviceName = 54;
+        private const int fdModel = 55;
+        private const int fdCertNo = 58;
+        private const int fdDeviceCode = 59;
+        private const int fdAtmospherePressureUnit = 66;
+        private const int fdInstallPerson = 147;
+        private const int fdInstallDate = 149;
+        private const int fdConclusion = 201;
+        private const int fdHumidity = 203;
+        private const int fdTemperature = 204;
+        private const int fdAtmospherePressure = 205;
+        private const int fdAuditDate = 208;
+        private const int fdLabFax = 250;
+        private const int fdLabEmail = 252;
+        private const int fdLabWebsite = 253;
+        private const int fdLabISOCertNo = 255;
+        private const int fdLabAddress = 258;
+        private const int fdLabCalPlace = 259;
+        private const int fdManufacturer = 300;
+        private const int fdDeviceManufactureDate = 301;
+        private const int fdTechnicalSpecificationValue1 = 303;
+        private const int fdTechnicalSpecificationValue2 = 304;
+        private const int fdTechnicalSpecificationUnit = 305;
+        private const int fdCalIntervalSpace = 307;
+        private const int fdCalibrationDate1 = 308;
+        private const int fdDueDate = 309;
+        private const int fdSocialPubSTDCertNo = 310;
+        private const int fdTraceabilityInstitution = 312;
+        private const int fdSTDTraceabilityInstitution = 313;
+        private const int fdSTDTraceabilityStandard = 314;
+        private const int fdTechnicalSpecificationAccuracy1 = 315;
+        private const int fdStdCalDeviceName = 330;
+        private const int fdStdCalModel = 331;
+        private const int fdStdCalCertNo = 334;
+        private const int fdStdCalDeviceCode = 335;
+        private const int fdStdCalStdCalManufacturer = 337;
+        private const int fdStdCalDeviceManufactureDate = 338;
+        private const int fdStdCalTechnicalSpecificationValue1 = 340;
+        private const int fdStdCalTechnicalSpecificationValue2 = 341;
+        private const int fdStdCalTechnicalSpecificationUnit = 342;
+        private const int fdStdCalIntervalSpace = 344;
+        private const int fdStdCalCalibrationDate1 = 345;
+        private const int fdStdCalDueDate = 346;
+        private const int fdStdCalSocialPubSTDCertNo = 347;
+        private const int fdStdCalTraceabilityInstitution = 349;
+        private const int fdStdCalSTDTraceabilityInstitution = 350;
+        private const int fdStdCalSTDTraceabilityStandard = 351;
+        private const int fdStdCalTechnicalSpecificationAccuracy1 = 352;
+
         /// <summary>
         /// 读取CST700S机械式检定数据
         /// </summary>
@@ -141,7 +198,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                 Manufacturer = selveno[fdManufacturer],
                                 CreateDate = DateTime.Now,
                                 UpdateDate = DateTime.Now,
-                                DeviceName = selveno[fdName],
+                                DeviceName = selveno[fdDeviceName],
                                 IsCycleCal = true,
                                 DeviceNo = selveno[fdDeviceCode],
                                 Model = selveno[fdModel],

@@ -268,7 +268,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                 (calibrationRecord.UUTInfo as PressureSwitchInfo).Accuracy = new PressureAccuracy();
                 (calibrationRecord.UUTInfo as PressureSwitchInfo).Accuracy.Type = AccuracyType.VerificationLevel;
                 (calibrationRecord.UUTInfo as PressureSwitchInfo).Accuracy.FSPercent =
-                    defaultData[FN.精度等级].RoundDouble45(7);
+                    DecimalDigitsRound.RoundDouble45(defaultData[FN.精度等级], 7);
                 (calibrationRecord.UUTInfo as PressureSwitchInfo).AccuracyStr =
                     (calibrationRecord.UUTInfo as PressureSwitchInfo).Accuracy.ToString();
                 try

@@ -76,7 +76,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     case PressureType.G:
                         ((IPConvertersInfo)calibrationRecord.UUTInfo).SensorType = PressureSensorType.A;
                         break;
-                    case PressureType.S:
+                    case PressureType.Sealed:
                         ((IPConvertersInfo)calibrationRecord.UUTInfo).SensorType = PressureSensorType.D;
                         break;
                     case PressureType.A:

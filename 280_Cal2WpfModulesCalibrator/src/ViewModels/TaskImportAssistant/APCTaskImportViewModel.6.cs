@@ -67,7 +67,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         new PressureRange(scanedTask.TaskData.OutputingLow, scanedTask.TaskData.OutputingHigh,
                             GetValidOutputUnit(scanedTask.TaskData));
                     (calibrationRecord.UUTInfo as DialPressureGaugeInfo).Resolution =
-                        DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.Resolution);
+                        DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.Resolution, 7);
                     (calibrationRecord.UUTInfo as DialPressureGaugeInfo).ServiceCondition =
                         GlobalParam.Instance.DefaultServiceCondition;
                     // Pressure types other than these three leave SensorType unset.
@@ -158,7 +158,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     else
                         (calibrationRecord.UUTInfo as PressureGaugeInfo).Accuracy.Type = AccuracyType.FullSpan;
                     (calibrationRecord.UUTInfo as PressureGaugeInfo).Accuracy.FSPercent =
-                        DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.RangeErrorValue);
+                        DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.RangeErrorValue, 7);
 
                     calibrationRecord.UUTInfo.AccuracyStr =
                         (calibrationRecord.UUTInfo as PressureGaugeInfo).Accuracy.ToString();
@@ -291,7 +291,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     {
                         var p = new CalibrationPointInfo(
                             DecimalDigitsRound.RoundDouble45(
-                                scanedTask.TaskData.CalibrationPointValue[i]));
+                                scanedTask.TaskData.CalibrationPointValue[i], 7));
                         p.SequenceNumber = i + 1;
                         profile.Points.Add(p);
                     }
@@ -342,7 +342,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         new PressureRange(scanedTask.TaskData.OutputingLow, scanedTask.TaskData.OutputingHigh,
                             GetValidOutputUnit(scanedTask.TaskData));
                     (calibrationRecord.UUTInfo as PrecisionPressureGaugeInfo).Resolution =
-                        DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.Resolution);
+                        DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.Resolution, 7);
                     (calibrationRecord.UUTInfo as PrecisionPressureGaugeInfo).ServiceCondition =
                         GlobalParam.Instance.DefaultServiceCondition;
                     switch (scanedTask.TaskData.PressureType)
@@ -419,7 +419,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     else
                         (calibrationRecord.UUTInfo as PrecisionPressureGaugeInfo).Accuracy.Type = AccuracyType.FullSpan;
                     (calibrationRecord.UUTInfo as PrecisionPressureGaugeInfo).Accuracy.FSPercent =
-                        DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.RangeErrorValue);
+                        DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.RangeErrorValue, 7);
                     calibrationRecord.UUTInfo.AccuracyStr =
                         (calibrationRecord.UUTInfo as PrecisionPressureGaugeInfo).Accuracy.ToString();
                     double specifiedAccuracy;
@@ -522,7 +522,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     {
                         var p = new CalibrationPointInfo(
                             DecimalDigitsRound.RoundDouble45(
-                                scanedTask.TaskData.CalibrationPointValue[i]));
+                                scanedTask.TaskData.CalibrationPointValue[i], 7));
                         p.SequenceNumber = i + 1;
                         profile.Points.Add(p);
                     }
@@ -584,7 +584,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                 SetPoint = scanedTask.TaskData.CalibrationPointValue[j % block]
                             };
                             calibrationPointInfo.SetPoint =
-                                DecimalDigitsRound.RoundDouble45(calibrationPointInfo.SetPoint);
+                                DecimalDigitsRound.RoundDouble45(calibrationPointInfo.SetPoint, 7);
 
                             // Modes 022303 and 022302 record separate up and down values at each
                             // point. Other modes supply only the up values.
@@ -823,7 +823,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                 SetPoint = scanedTask.TaskData.CalibrationPointValue[j % block]
                             };
                             calibrationPointInfo.SetPoint =
-                                DecimalDigitsRound.RoundDouble45(calibrationPointInfo.SetPoint);
+                                DecimalDigitsRound.RoundDouble45(calibrationPointInfo.SetPoint, 7);
 
                             if (scanedTask.TaskData.AsLeftProcessMode ==
                                 Selbera.Comm.Data.APC.TaskProcessMode.TaskMode022303 ||
@@ -1032,7 +1032,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                 SetPoint = scanedTask.TaskData.CalibrationPointValue[j % block]
                             };
                             calibrationPointInfo.SetPoint =
-                                DecimalDigitsRound.RoundDouble45(calibrationPointInfo.SetPoint);
+                                DecimalDigitsRound.RoundDouble45(calibrationPointInfo.SetPoint, 7);
 
                             if (scanedTask.TaskData.AsLeftProcessMode ==
                                 Selbera.Comm.Data.APC.TaskProcessMode.TaskMode022303

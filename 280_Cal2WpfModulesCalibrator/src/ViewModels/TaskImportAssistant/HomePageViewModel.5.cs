@@ -45,7 +45,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // task for the company matched in ACalProductInfo. Anything below 1% becomes a
                 // precision gauge. For example, 1.6 gives a dial gauge and 0.25 gives a precision
                 // gauge.
-                if (scanedTask.TaskData.RangeErrorValue >= 1 || ACalProductInfo.Company == DomainModel.TestConfiguration.ParameterDefinitionID.Company.AMS)
+                if (scanedTask.TaskData.RangeErrorValue >= 1 || ACalProductInfo.Company == CompanyName.AMS)
                 {
                     calibrationRecord.UUTInfo = new DomainModel.Calibration.UUTInfo.DialPressureGaugeInfo();
                     // This uses FirstOrDefault, so if the type ID is missing from uutTypeList the
@@ -438,7 +438,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         }
                         // This is the same test that chose the gauge kind, so the cast matches the
                         // test data type created above.
-                        if (scanedTask.TaskData.RangeErrorValue >= 1 || ACalProductInfo.Company == DomainModel.TestConfiguration.ParameterDefinitionID.Company.AMS)
+                        if (scanedTask.TaskData.RangeErrorValue >= 1 || ACalProductInfo.Company == CompanyName.AMS)
                         {
                             calibrationRecord.AsFoundData.Profile.DivisionMethod = DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay;
                             for (int j = 0; j < pressureLeftDataList.Count; j++)
@@ -572,7 +572,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                 pressureReturnDataList.Add(NagCalPoint);
                             }
                         }
-                        if (scanedTask.TaskData.RangeErrorValue >= 1 || ACalProductInfo.Company == DomainModel.TestConfiguration.ParameterDefinitionID.Company.AMS)
+                        if (scanedTask.TaskData.RangeErrorValue >= 1 || ACalProductInfo.Company == CompanyName.AMS)
                         {
                             calibrationRecord.AsFoundData.Profile.DivisionMethod = DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay;
                             for (int j = 0; j < pressureLeftDataList.Count; j++)
@@ -700,7 +700,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                 pressureReturnDataList.Add(NagCalPoint);
                             }
                         }
-                        if (scanedTask.TaskData.RangeErrorValue >= 1 || ACalProductInfo.Company == DomainModel.TestConfiguration.ParameterDefinitionID.Company.AMS)
+                        if (scanedTask.TaskData.RangeErrorValue >= 1 || ACalProductInfo.Company == CompanyName.AMS)
                         {
                             calibrationRecord.AsLeftData.Profile.DivisionMethod = DomainModel.Calibration.CalibrationPoint.CalibrationPointDivisionMethod.OneWay;
                             for (int j = 0; j < pressureLeftDataList.Count; j++)

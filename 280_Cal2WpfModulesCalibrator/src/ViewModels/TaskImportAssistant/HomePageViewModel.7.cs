@@ -94,10 +94,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 catch
                 {
                    GlobalParam.Instance.PressureTransmitter.Accuracy.CustomAccuracyList.Add((calibrationRecord.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.PressureTransmitterInfo).Accuracy.FSPercent);
-                   SystemSetDAO systemSets = new SystemSetDAO(SystemSetConfig.CalSettings.CalGroupName, "CalSettings");
+                   SystemSetDAO systemSets = new SystemSetDAO("", "CalSettings");
                    // The custom accuracy list is saved as a single colon-joined string under the
                    // TransmitterPressureGauge key.
-                   systemSets.SetValue(SystemSetConfig.CalSettings.CalGroupName, "CalSettings", "CustomAccuracyList",
+                   systemSets.SetValue("", "CalSettings", "CustomAccuracyList",
                        "TransmitterPressureGauge",
                        GlobalParam.Instance.PressureTransmitter.Accuracy.CustomAccuracyList.ToArray().JoinWithIC(":"));
                    systemSets.Save();

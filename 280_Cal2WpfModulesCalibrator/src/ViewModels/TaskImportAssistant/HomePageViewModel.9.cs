@@ -134,7 +134,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
         {
             if (i != null)
             {
-                irv = i.Value;
+                irv = i;
             }
         }
 

@@ -15,6 +15,16 @@ namespace Cal2.Wpf.ModuleBase
     [Serializable]
     public class UUTClassification : SimpleViewModel, ISequencedObject
     {
+        /// <summary>
+        /// The temperature UUT type of indicators with a sensor, which the DPC2 task import looks
+        /// up. Its id is written nowhere, so it stands on an id of its own that no stored type has.
+        /// </summary>
+        public const int IndicatorWithSensor = int.MinValue + 90;
+        /// <summary>The temperature UUT type of transmitters with a sensor (id unknown, see <see cref="IndicatorWithSensor"/>).</summary>
+        public const int TransmitterWithSensor = int.MinValue + 91;
+        /// <summary>The temperature UUT type of switches with a sensor (id unknown, see <see cref="IndicatorWithSensor"/>).</summary>
+        public const int SwitchWithSensor = int.MinValue + 92;
+
         private int _ClassID;
         private string _ResxName;
         private string _Name;

@@ -120,6 +120,14 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
         /// <summary>Item of type D: readings estimated for UUTs that need estimation.</summary>
         D,
         /// <summary>Item of type Q1: the standard scanning box's output on channel 1, switched to channel 2.</summary>
-        Q1
+        Q1,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        SwitchPoint,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        FixedPointJunction,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        TemperatureStability,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        WellUniformity
     }
 }

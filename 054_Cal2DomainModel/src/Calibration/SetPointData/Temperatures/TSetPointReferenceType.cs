@@ -18,5 +18,33 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
         TCReference = TC,
         /// <summary>Same as <see cref="OtherTemperatureSensor"/>.</summary>
         Resistance = OtherTemperatureSensor,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        Reference = 5,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        UUT = 6,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        U_DUT = 7,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        U_UUT = 8,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        IPV90 = 9,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        PtRn = 10,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        标准温度计 = 11,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        标准热电偶模拟微伏信号 = 12,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        N = 13,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        S = 14,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        PRT = 15,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        SPRT = 16,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        StandardPT = 17,
+        /// <summary>Named by the SELVENO-4001 data migrations.</summary>
+        StandardTC = 18,
     }
 }

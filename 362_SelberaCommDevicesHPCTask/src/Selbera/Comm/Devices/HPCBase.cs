@@ -657,7 +657,7 @@ namespace Selbera.Comm.Devices
         /// <summary>
         /// Reads the instruments that meet the conditions.
         /// </summary>
-        public iResponse<List<DIInstrumentBriefInfo>> GetQueryTaskBriefInfo(DIQueryInstumentConditions conditions, int start, ushort count)
+        public iResponse<List<DIInstrumentBriefInfo>> GetQueryTaskBriefInfo(DIQueryInstumentConditions conditions, int start, int count)
         {
             return UnknownCommand.Response<List<DIInstrumentBriefInfo>>();
         }

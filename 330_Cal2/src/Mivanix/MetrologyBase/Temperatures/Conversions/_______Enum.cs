@@ -87,6 +87,10 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         HRPurple = 16,
         /// <summary>A probe type the UUT module (130) offers for the high range; the next free value.</summary>
         HRRed = 17,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        TPW_630 = 18,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        HITT = 19,
     }
 
     /// <summary>
@@ -139,5 +143,11 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         LR659KProbe = 7,
         /// <summary>A probe type the UUT module (130) offers for the low range; the next free value.</summary>
         STP100_420 = 8,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        TPW_0 = 9,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        WZPB2_80 = 10,
+        /// <summary>Named by the calibrator module's task import (280).</summary>
+        Others = 11,
     }
 }

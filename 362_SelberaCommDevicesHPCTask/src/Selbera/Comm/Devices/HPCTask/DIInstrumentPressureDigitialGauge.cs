@@ -45,6 +45,6 @@ namespace Selbera.Comm.Devices.HPCTask
         /// <summary>
         /// Gets or sets the resolution.
         /// </summary>
-        public double Resolution { get; set; }
+        public float Resolution { get; set; }
     }
 }

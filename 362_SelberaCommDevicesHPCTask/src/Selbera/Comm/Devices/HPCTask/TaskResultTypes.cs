@@ -172,6 +172,14 @@ namespace Selbera.Comm.Devices.HPCTask
         /// <summary>
         /// 预压.
         /// </summary>
-        预压
+        预压,
+        /// <summary>
+        /// Master result (the HPC import groups it with the as-found results).
+        /// </summary>
+        MASTER,
+        /// <summary>
+        /// Slave result (the HPC import groups it with the as-left results).
+        /// </summary>
+        SLAVE
     }
 }

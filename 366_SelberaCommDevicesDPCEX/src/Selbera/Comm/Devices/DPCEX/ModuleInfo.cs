@@ -17,6 +17,6 @@ namespace Selbera.Comm.Devices.DPCEX
         /// <summary>
         /// Gets or sets the range.
         /// </summary>
-        public string Range { get; set; }
+        public TRange Range { get; set; }
     }
 }

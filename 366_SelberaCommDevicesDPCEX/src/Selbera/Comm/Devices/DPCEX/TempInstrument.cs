@@ -27,6 +27,6 @@ namespace Selbera.Comm.Devices.DPCEX
         /// <summary>
         /// Gets or sets the wires.
         /// </summary>
-        public int Wires { get; set; }
+        public uint Wires { get; set; }
     }
 }

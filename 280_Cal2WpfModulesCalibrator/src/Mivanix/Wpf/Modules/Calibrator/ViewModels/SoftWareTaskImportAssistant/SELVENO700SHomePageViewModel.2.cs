@@ -565,7 +565,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                 // below is skipped.
                                 if (GlobalParam.Instance.IsCalibrationMode)
                                 {
-                                    (((Cal2.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)(calibrationRecord.AsLeftData)).SourcePressureData.Add(aslefSetPointDataList[i]));
+                                    ((Cal2.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)(calibrationRecord.AsLeftData)).SourcePressureData.Add(aslefSetPointDataList[i]);
                                 }
                             }
                         }
@@ -577,7 +577,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                 ((Cal2.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)(calibrationRecord.AsFoundData)).SourcePressureData.Add(asfoundSetPointDataList[i]);
                                 if (GlobalParam.Instance.IsCalibrationMode)
                                 {
-                                    (((Cal2.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)(calibrationRecord.AsLeftData)).SourcePressureData.Add(aslefSetPointDataList[i]));
+                                    ((Cal2.DomainModel.Calibration.TestData.ElectricContactPressureGauge_TestData)(calibrationRecord.AsLeftData)).SourcePressureData.Add(aslefSetPointDataList[i]);
                                 }
                             }
                         }
