@@ -172,6 +172,8 @@ namespace Cal2.Wpf.ModuleBase
         ZENROLOR = 8600,
         /// <summary>A company the pressure test-program base (198) names (its build takes no tapping defaults from the business configuration); the next value in the steps of 100.</summary>
         CALTorroLin = 8700,
+        /// <summary>A company the calibrator module's APC task import (280) names; the next value in the steps of 100.</summary>
+        AMS = 8800,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,
