@@ -287,6 +287,11 @@ namespace Cal2.Dongles.Client.Interfaces
 		PFModule = 153,
 		ACal500Family_CT2_Series = 154,
 		ProModuleBase = 155,
+		ACALAutoOutputSourceControl = 160,
+		ElectricalPressureCalibration = 161,
+		PressureGaugeWithIntelligentSensor = 162,
+		PressureSwitchWithIntelligentSensor = 163,
+		PressureTransmitterIntelligentSensor = 164,
 	}
 
 	public enum LicenseType : ushort

@@ -588,12 +588,12 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     var uutp = item?.UUTPanel as ProcessUUTTestPanelViewModelBase; 
                     if (uutp != null)
                     {
-                        if(uutp.UUT != null)
+                        if(uutp.UUTInfo?.UUT != null)
                         {
-                            var uutDto = ExampleConverter.ToDto(uutp.UUT);
+                            var uutDto = ACalAPIService.DtoConverters.Instruments.UUTDtoConverter.GetDtoObject(uutp.UUTInfo.UUT);
                             if (uutDto != null)
                             {
-                                sb1.Append("\n UUTPanel USN:" + uutDto.USN + ",FacotryID:" + uutDto.UUTType.FactoryID);
+                                sb1.Append("\n UUTPanel USN:" + uutDto.ID + ",FacotryID:" + uutDto.FactoryNo);
                             }
                             else
                             {
