@@ -287,12 +287,17 @@ namespace Cal2.Dongles.Client.Interfaces
 		PFModule = 153,
 		ACal500Family_CT2_Series = 154,
 		ProModuleBase = 155,
+		ACALAutoOutputSourceControl = 156,
+		ElectricalPressureCalibration = 157,
+		PressureGaugeWithIntelligentSensor = 158,
+		PressureSwitchWithIntelligentSensor = 159,
+		PressureTransmitterIntelligentSensor = 160,
 		/// <summary>The temperature system module (the portable temperature system's licence, 095).</summary>
-		温度系统 = 170,
+		温度系统 = 161,
 		/// <summary>The thermo-hygrometer module, which offers humidity generators in test solutions (095).</summary>
-		温湿度仪 = 171,
+		温湿度仪 = 162,
 		/// <summary>The module under which test-solution slots hide the filtered device interfaces (095).</summary>
-		L08461D22 = 172,
+		L08461D22 = 163,
 	}
 
 	public enum LicenseType : ushort
