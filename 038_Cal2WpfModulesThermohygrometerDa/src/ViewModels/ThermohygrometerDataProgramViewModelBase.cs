@@ -25,6 +25,7 @@ using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UncertaintyCenter.ViewModels;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
+using HumidityRange = Cal2.MetrologyBase.Humiditys.HumidityRange;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
