@@ -428,6 +428,8 @@ namespace System.Windows.Media.Animation
 
 namespace System.Windows.Media.Imaging
 {
+    public class WriteableBitmap { }
+
     public enum BitmapCacheOption : int
     {
     }
