@@ -488,6 +488,10 @@ namespace System.Windows.Media.Imaging
     {
     }
 
+    public abstract class WriteableBitmap : System.Windows.Media.Imaging.BitmapSource
+    {
+    }
+
 }
 
 

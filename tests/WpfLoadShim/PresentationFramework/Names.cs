@@ -153,6 +153,8 @@ namespace System.Windows
 namespace System.Windows.Controls
 {
     public class DataGridTemplateColumn { }
+    public class ProgressBar { }
+    public class WrapPanel { }
     public class Slider { }
     public class MenuItem { }
     public class ContextMenu { }
