@@ -19,6 +19,10 @@ namespace Cal2.DomainModel
         /// Without Reference
         /// </summary>
         WithoutReference = 2,
+        /// <summary>
+        /// No global method: each instrument's own setting applies (the calibration settings, 169); the next free value.
+        /// </summary>
+        DoNot = 3,
         /// <summary>Same as <see cref="Unknown"/>.</summary>
         None = Unknown,
         /// <summary>Same as <see cref="Unknown"/>.</summary>

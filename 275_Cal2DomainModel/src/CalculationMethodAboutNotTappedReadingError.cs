@@ -19,6 +19,10 @@ namespace Cal2.DomainModel
         /// 不作为评定标准
         /// </summary>
         NotAsJudgmentBasis = 2,
+        /// <summary>
+        /// No global rule: each instrument's own setting applies (the calibration settings, 169); the next free value.
+        /// </summary>
+        DoNot = 3,
         /// <summary>Same as <see cref="Unknown"/>.</summary>
         Unknow = Unknown,
         /// <summary>Same as <see cref="Unknown"/>.</summary>

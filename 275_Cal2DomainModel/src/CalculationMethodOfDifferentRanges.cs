@@ -19,6 +19,10 @@ namespace Cal2.DomainModel
         ///     小于100%
         /// </summary>
         With100PercentOfRange = 2,
+        /// <summary>
+        ///     Combined calculation (the calibration settings, 169, name it; it clears the 90%～100% options); the next free value.
+        /// </summary>
+        CombineCalculation = 3,
         /// <summary>Same as <see cref="With90PercentOfRange"/>.</summary>
         Method1 = With90PercentOfRange,
     }

@@ -513,11 +513,11 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels
                     // FormatData reports through its return value whether note content exists for
                     // the current uncertainty level. That result is shown as the text "有" or "无",
                     // and the detail in message is discarded.
-                    UncertaintyDigitalStabilityNoteFirst = DomainModel.Uncertainty.UncertaintyCostomizeConfiguration.FormatData(DomainModel.Uncertainty.UncertaintyCostomizeConfiguration.GetNote(string.Format(@"<DigitalStabilityNode Standard=""{0}"">"), @"</DigitalStabilityNode>$", DomainModel.TestConfiguration.GlobalParam.UncertaintyCurrentLevel), false, out message) ? "有" : "无";//注释部分显示
+                    DigitalStabilityNoteFirst = DomainModel.Uncertainty.UncertaintyCostomizeConfiguration.FormatData(DomainModel.Uncertainty.UncertaintyCostomizeConfiguration.GetNote(string.Format(@"<DigitalStabilityNode Standard=""{0}"">"), @"</DigitalStabilityNode>$", DomainModel.TestConfiguration.GlobalParam.UncertaintyCurrentLevel), false, out message) ? "有" : "无";//注释部分显示
 
                     // The message variable is reused here, so only the result of this second call
                     // is left in it.
-                    UncertaintyDigitalStabilityNoteAdjusted = DomainModel.Uncertainty.UncertaintyCostomizeConfiguration.FormatData(DomainModel.Uncertainty.UncertaintyCostomizeConfiguration.GetNote(string.Format(@"<DigitalStabilityNode Adjusted=""{0}"">"), @"</DigitalStabilityNode>$", DomainModel.TestConfiguration.GlobalParam.UncertaintyCurrentLevel), false, out message) ? "有" : "无";
+                    DigitalStabilityNoteAdjusted = DomainModel.Uncertainty.UncertaintyCostomizeConfiguration.FormatData(DomainModel.Uncertainty.UncertaintyCostomizeConfiguration.GetNote(string.Format(@"<DigitalStabilityNode Adjusted=""{0}"">"), @"</DigitalStabilityNode>$", DomainModel.TestConfiguration.GlobalParam.UncertaintyCurrentLevel), false, out message) ? "有" : "无";
 
                     #endregion
 

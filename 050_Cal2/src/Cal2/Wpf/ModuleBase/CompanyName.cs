@@ -170,6 +170,12 @@ namespace Cal2.Wpf.ModuleBase
         galrobex = 8500,
         /// <summary>A company the data center (020) names (the calibrator scan names the 811/810); the next value in the steps of 100.</summary>
         ZENROLOR = 8600,
+        /// <summary>A company the system policy screen (169) names; the next value in the steps of 100.</summary>
+        巽航 = 8700,
+        /// <summary>A company the calibration settings (169) name; the next value in the steps of 100.</summary>
+        Pelnorel = 8800,
+        /// <summary>A company the serial number wizard (169) names; the next value in the steps of 100.</summary>
+        ACalFrame = 8900,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,

@@ -62,6 +62,11 @@ public class UUTType : SimpleViewModel, ISequencedObject
     public const int SatakeSims2000 = int.MinValue + 15;
     public const int Enraf = int.MinValue + 16;
     public const int HoneywellServo = int.MinValue + 17;
+    /// <summary>
+    /// The thermocouple type the calibration settings (169) show the compensating cable editor for; no
+    /// file gives its ID, so no configured type has this value.
+    /// </summary>
+    public const int TempThermalCouple = int.MinValue + 100;
 
     private int _UUTTypeID;
     private int _ClassID;

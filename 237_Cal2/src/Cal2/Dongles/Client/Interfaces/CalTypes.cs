@@ -287,6 +287,8 @@ namespace Cal2.Dongles.Client.Interfaces
 		PFModule = 153,
 		ACal500Family_CT2_Series = 154,
 		ProModuleBase = 155,
+		/// <summary>The intelligent recognizer row of the calibration settings (169); the next free value.</summary>
+		CalibrationSettings_IntelligentRecognizer = 195,
 	}
 
 	public enum LicenseType : ushort

@@ -112,6 +112,12 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>An edition the lab devices module (143) names (the installs that query the lab platform); the next free value.</summary>
         [EnumMember]
         V4 = 129,
+        /// <summary>The standalone edition the system policy screen (169) names; the next free value.</summary>
+        [EnumMember]
+        单机版 = 130,
+        /// <summary>The XCal15 edition the calibration settings (169) name; the next free value.</summary>
+        [EnumMember]
+        XCal15 = 131,
     }
 
     /// <summary>
@@ -196,5 +202,9 @@ namespace Cal2.Dongles.Client.Interfaces
         AuthorizationExpired = GrantedExpired,
         /// <summary>A name the callers use; next free value.</summary>
         AboutExpired = 5,
+        /// <summary>Licensed with editing disabled (the calibration settings, 169, name it); the next free value.</summary>
+        DisableEditor = 6,
+        /// <summary>Licensed read-only (the calibration settings, 169, name it); the next free value.</summary>
+        Readonly = 7,
     }
 }
