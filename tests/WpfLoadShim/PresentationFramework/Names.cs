@@ -226,6 +226,10 @@ namespace System.Windows.Controls
     {
     }
 
+    public class DataGridTemplateColumn : System.Windows.Controls.DataGridColumn
+    {
+    }
+
     public class DataTemplateSelector
     {
     }
