@@ -259,6 +259,73 @@ namespace Cal2.DataAccess
             }
         }
 
+        /// <summary>
+        /// Stores the system policy held in <see cref="GlobalParam"/> under the keys and in the forms
+        /// <see cref="LoadSystemPolicy"/> reads (flags as "1"/"0", units by name, the service condition
+        /// by its ID, the profile parameter display serialized), and the password rules through
+        /// <see cref="SavePasswordSecurity"/>.
+        /// </summary>
+        public static bool SaveSystemPolicy()
+        {
+            using (var setDAO = new SystemSetDAO("", "CalSettings"))
+            {
+                setDAO.SetValue("", "CalSettings", "AmbientTemperatureUnit", "Global", GlobalParam.Instance.AmbientTemperatureUnit == null ? string.Empty : GlobalParam.Instance.AmbientTemperatureUnit.Name);
+                setDAO.SetValue("", "CalSettings", "DefaultServiceCondition", "Global", GlobalParam.Instance.DefaultServiceCondition.ID.ToString());
+                setDAO.SetValue("", "CalSettings", "IsUseSpecificFieldAsRecordNo", "Global", GlobalParam.Instance.IsUseSpecificFieldAsRecordNo ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "SelectedRecordNoFieldID", "Global", GlobalParam.Instance.SelectedRecordNoFieldID.ToString());
+                setDAO.SetValue("", "CalSettings", "IsOnlyNewTempUUTInTestCenter", "Global", GlobalParam.Instance.IsOnlyNewTempUUTInTestCenter ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsUseRecordNoAsCertNo", "Global", GlobalParam.Instance.IsUseRecordNoAsCertNo ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsEnableReferenceUnnecessary", "Global", GlobalParam.Instance.IsEnableReferenceUnnecessary ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsNoSupportMultiIndustryStandard", "Global", GlobalParam.Instance.IsNoSupportMultiIndustryStandard ? "1" : "0");
+                using (var stream = SerializerFactory.BinarySerialize(GlobalParam.Instance.ProfileParameterDisplay))
+                {
+                    if (stream != null && stream.Length > 0)
+                    {
+                        setDAO.SetValue("", "CalSettings", "", "ProfileParameterDisplay", Convert.ToBase64String(stream.GetBuffer()));
+                    }
+                }
+                setDAO.SetValue("", "CalSettings", "IsShowCalDataCalibratorButton", "Global", GlobalParam.Instance.IsShowCalDataCalibratorButton ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "CalDateOnlyToadyOrLater", "Global", GlobalParam.Instance.CalDateOnlyToadyOrLater ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsCurrentDateAsReciveDate", "Global", GlobalParam.Instance.IsCurrentDateAsReciveDate ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsSameAsAddedDutList", "Global", GlobalParam.Instance.IsSameAsAddedDutList ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "AutoSaveTextCalData", "Global", GlobalParam.Instance.AutoSaveTextCalData ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "SelectedCertificateMsgFormat", "Global", GlobalParam.Instance.SelectedCertificateMsgFormat == CertficateMessageFormat.Hybrid ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsSupportJJGCalibrationMode", "Global", GlobalParam.Instance.IsCalibrationMode ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsEnableEditCalDataInDataCenter", "Global", GlobalParam.Instance.IsEnableEditCalDataInDataCenter ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "ApprovalModel", "Global", GlobalParam.Instance.ApprovalModel.ToString());
+                setDAO.SetValue("", "CalSettings", "IsEnableBlankTemplate", "Global", GlobalParam.Instance.IsEnableBlankTemplate ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsEnableRePrintingRecord", "Global", GlobalParam.Instance.IsEnableRePrintingRecord ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsEnableRePrintingCert", "Global", GlobalParam.Instance.IsEnableRePrintingCert ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsProtectExcelWorksheet", "Global", GlobalParam.Instance.IsProtectExcelWorksheet ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "PasswordOfProtectingExcelWorksheet", "Global", GlobalParam.Instance.PasswordOfProtectingExcelWorksheet);
+                setDAO.SetValue("", "CalSettings", "IsEnableSelfLogs", "Global", GlobalParam.Instance.IsEnableSelfLogs ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsEnableLockWindows", "Global", GlobalParam.Instance.IsEnableLockWindows ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "AutoLockTimer", "Global", GlobalParam.Instance.AutoLockTimer.ToString());
+                setDAO.SetValue("", "CalSettings", "UserDataIsolation", "Global", GlobalParam.Instance.UserDataIsolation ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsPermitRevokeAudit", "Global", GlobalParam.Instance.IsPermitRevokeAudit ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsPermitRevokeApprove", "Global", GlobalParam.Instance.IsPermitRevokeApprove ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsAllowSelectAuditUser", "Global", GlobalParam.Instance.IsAllowSelectAuditUser ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsOnlyExporPDF", "Global", GlobalParam.Instance.IsOnlyExporPDF ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsOnlyAdminManageDatabase", "Global", GlobalParam.Instance.IsOnlyAdminManageDatabase ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "NotAllowOprExportPrintReport", "Global", GlobalParam.Instance.NotAllowOprExportPrintReport ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "OnlyAuditedReportCanExportPrint", "Global", GlobalParam.Instance.OnlyAuditedReportCanExportPrint ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "AllowNotCalculateCalibrationCycle", "Global", GlobalParam.Instance.AllowNotCalculateCalibrationCycle ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "AllowEmptyRecordNumber", "Global", GlobalParam.Instance.AllowEmptyRecordNumber ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsEnableRecordID", "Global", GlobalParam.Instance.IsEnableRecordID ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "CalibrationFinishStatusEditable", "Global", GlobalParam.Instance.CalibrationFinishStatusEditable ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsShowSupplyBlowdownConfig", "Global", GlobalParam.Instance.IsShowSupplyBlowdownConfig ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsBackupTimeOnlyDisplayDate", "Global", GlobalParam.Instance.IsBackupTimeOnlyDisplayDate ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsCertIndependentAudit", "Global", GlobalParam.Instance.IsCertIndependentAudit ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "AllowAuditorSame", "Global", GlobalParam.Instance.AllowAuditorSame ? "1" : "0");
+                setDAO.SetValue("", "CalSettings", "IsFaceRecognitionEnabled", "Global", GlobalParam.Instance.IsFaceRecognitionEnabled ? "1" : "0");
+                if (!setDAO.Save())
+                {
+                    return false;
+                }
+            }
+            return SavePasswordSecurity(GlobalParam.Instance.PasswordSecurity);
+        }
+
         public static bool LoadSystemPolicy(SystemSetDAO dao = null)
         {
             if (dao == null)

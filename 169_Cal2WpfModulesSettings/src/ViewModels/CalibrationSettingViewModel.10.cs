@@ -360,6 +360,168 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels
                 isFirstLoad = false;
             }
         }
+        /// <summary>
+        /// Saves the calibration settings: writes the values on the screen back into <see cref="GlobalParam"/> (the
+        /// settings <see cref="LoadAllSettings"/> reads) and stores them through
+        /// <see cref="GlobalParamDAO.SaveCalibrationSettings"/>.
+        /// </summary>
+        private void Save()
+        {
+            try
+            {
+                GlobalParam.Instance.IsPreviewCalibrationDataFirst = IsPreviewCalibrationDataFirst;
+                GlobalParam.Instance.IsOneWayCalRoundTrip = IsOneWayCalRoundTrip;
+                GlobalParam.Instance.IsEnableNewUncertaintySystem = IsEnableNewUncertaintySystem;
+                GlobalParam.Instance.IsAutoUploadRecordAfterCalibration = IsAutoUploadRecordAfterCalibration;
+                GlobalParam.Instance.DefaultPressureUnit = DefaultPressureUnit;
+                GlobalParam.Instance.DefaultTemperatureUnit = DefaultTemperatureUnit;
+                GlobalParam.Instance.ConsignationNoSetting = ConsignationNoSetting;
+                GlobalParam.Instance.FactoryNoSetting = FactoryNoSetting;
+                GlobalParam.Instance.SampleNoSetting = SampleNoSetting;
+                GlobalParam.Instance.ReserveNoOneSetting = ReserveNoOneSetting;
+                GlobalParam.Instance.ReserveNoTwoSetting = ReserveNoTwoSetting;
+                GlobalParam.Instance.DUTNoSetting = DUTNoSetting;
+                GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList = DialAccuracyList;
+                GlobalParam.Instance.DialPressureGauge.Accuracy.CustomAccuracyList = DialCustomAccuracyList;
+                GlobalParam.Instance.DialPressureGauge.WordsOfCertificate = DialWordsOfCertificate;
+                GlobalParam.Instance.DialPressureGauge.SetPointNumber = DialSetPointNumber;
+                GlobalParam.Instance.DialPressureGauge.EstimatedAccuracyList = DialEstimatedAccuracyList;
+                GlobalParam.Instance.DialPressureGauge.DefaultEstimatedAccuracy = DialSelectedEstimatedAccuracy;
+                GlobalParam.Instance.DialPressureGauge.ToleranceDecimalDigitsRoundingOffMode = SelectedDialGaugeToleranceDecimalDigitsRoundingOffMode;
+                GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier = EnableScaleMultiplier;
+                GlobalParam.Instance.DialPressureGauge.ZeroPointDisplayAsText = DialGaugeZeroPointDisplayAsText;
+                GlobalParam.Instance.DialPressureGauge.HasShotpinZeroPointPassRemark = DialGaugeHasShotpinZeroPointPassRemark;
+                GlobalParam.Instance.DialPressureGauge.HasShotpinZeroPointFailRemark = DialGaugeHasShotpinZeroPointFailRemark;
+                GlobalParam.Instance.DialPressureGauge.NoShotpinZeroPointPassRemark = DialGaugeNoShotpinZeroPointPassRemark;
+                GlobalParam.Instance.DialPressureGauge.NoShotpinZeroPointFailRemark = DialGaugeNoShotpinZeroPointFailRemark;
+                GlobalParam.Instance.DialPressureGauge.IsEnableVacuumDirectionCheck = IsEnableVacuumDirectionCheck;
+                GlobalParam.Instance.DialPressureGauge.VacuumDirectionCheckPositiveUpperLimitThreshold = VacuumDirectionCheckPositiveUpperLimitThreshold;
+                GlobalParam.Instance.DialPressureGauge.VacuumDirectionCheckControlPressure = VacuumDirectionCheckControlPressure;
+                GlobalParam.Instance.DialPressureGauge.VacuumDirectionCheckPassRemark = VacuumDirectionCheckPassRemark;
+                GlobalParam.Instance.DialPressureGauge.VacuumDirectionCheckFailRemark = VacuumDirectionCheckFailRemark;
+                GlobalParam.Instance.PrecisionPressureGauge.Accuracy.AccuracyList = PrecisionAccuracyList;
+                GlobalParam.Instance.PrecisionPressureGauge.Accuracy.CustomAccuracyList = PrecisionCustomAccuracyList;
+                GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300.AccuracyList = Precision300AccuracyList;
+                GlobalParam.Instance.PrecisionPressureGauge.Accuracy_300.CustomAccuracyList = Precision300CustomAccuracyList;
+                GlobalParam.Instance.PrecisionPressureGauge.WordsOfCertificate = PrecisionWordsOfCertificate;
+                GlobalParam.Instance.PrecisionPressureGauge.SetPointNumber = PrecisionSetPointNumber;
+                GlobalParam.Instance.PrecisionPressureGauge.EstimatedAccuracyList = PrecisionEstimatedAccuracyList;
+                GlobalParam.Instance.PrecisionPressureGauge.DefaultEstimatedAccuracy = PrecisionSelectedEstimatedAccuracy;
+                GlobalParam.Instance.PressureTransmitter.Accuracy.AccuracyList = TransmitterAccuracyList;
+                GlobalParam.Instance.PressureTransmitter.Accuracy.CustomAccuracyList = TransmitterCustomAccuracyList;
+                GlobalParam.Instance.PressureTransmitter.WordsOfCertificate = TransmitterWordsOfCertificate;
+                GlobalParam.Instance.PressureTransmitter.ZeroPointOneAccuracySetPointNumber = TransmitterZeroPointOneAccuracySetPointNumber;
+                GlobalParam.Instance.PressureTransmitter.ZeroPointTwoAccuracySetPointNumber = TransmitterZeroPointTwoAccuracySetPointNumber;
+                GlobalParam.Instance.DigitalPressureGauge.Accuracy.AccuracyList = DigitalAccuracyList;
+                GlobalParam.Instance.DigitalPressureGauge.Accuracy.CustomAccuracyList = DigitalCustomAccuracyList;
+                GlobalParam.Instance.DigitalPressureGauge.WordsOfCertificate = DigitalWordsOfCertificate;
+                GlobalParam.Instance.DigitalPressureGauge.ZeroPointZeroFiveAccuracySetPointNumber = DigitalZeroPointZeroFiveAccuracySetPointNumber;
+                GlobalParam.Instance.DigitalPressureGauge.ZeroPointOneAccuracySetPointNumber = DigitalZeroPointOneAccuracySetPointNumber;
+                GlobalParam.Instance.DigitalPressureGauge.ZeroPointZeroFiveAccuracyCycles = DigitalZeroPointZeroFiveAccuracyCycles;
+                GlobalParam.Instance.DigitalPressureGauge.ZeroPointOneAccuracyCycles = DigitalZeroPointOneAccuracyCycles;
+                GlobalParam.Instance.DigitalPressureGauge.IsCheckStabilityBelowZeroPointZeroFive = DigitalIsCheckStabilityBelowZeroPointZeroFive;
+                GlobalParam.Instance.DigitalPressureGauge.DigitalStabliltyIsStandardTestMethod = DigitalStabliltyIsStandardTestMethod;
+                GlobalParam.Instance.DigitalPressureGauge.StabilityNoteFirst = DigitalStabilityNoteFirst;
+                GlobalParam.Instance.DigitalPressureGauge.StabilityNoteAdjusted = DigitalStabilityNoteAdjusted;
+                GlobalParam.Instance.DigitalPressureGauge.DigitalEnableBarometerCalibrationAndAdjustment = DigitalEnableBarometerCalibrationAndAdjustment;
+                GlobalParam.Instance.PressureSwitch.Accuracy.AccuracyList = SwitchAccuracyList;
+                GlobalParam.Instance.PressureSwitch.Accuracy.CustomAccuracyList = SwitchCustomAccuracyList;
+                GlobalParam.Instance.PressureSwitch.WordsOfCertificate = SwitchWordsOfCertificate;
+                GlobalParam.Instance.PressureSwitch.IsControlWorkPressure = IsControlWorkPressure;
+                GlobalParam.Instance.PressureSwitch.IsOnlyShowOriginalData = IsOnlyShowOriginalData;
+                GlobalParam.Instance.PressureSensor.Accuracy.AccuracyList = PressureSensorAccuracyList;
+                GlobalParam.Instance.PressureSensor.Accuracy.CustomAccuracyList = PressureSensorCustomAccuracyList;
+                GlobalParam.Instance.PressureSensor.WordsOfCertificate = PressureSensorWordsOfCertificate;
+                GlobalParam.Instance.PressureSensor.ZeroPointZeroFiveAccuracySetPointNumber = PressureSensorZeroPointZeroFiveAccuracySetPointNumber;
+                GlobalParam.Instance.PressureSensor.ZeroPointOneAccuracySetPointNumber = PressureSensorZeroPointOneAccuracySetPointNumber;
+                GlobalParam.Instance.PressureController.Accuracy.AccuracyList = PressureControllerAccuracyList;
+                GlobalParam.Instance.PressureController.Accuracy.CustomAccuracyList = PressureControllerCustomAccuracyList;
+                GlobalParam.Instance.PressureController.WordsOfCertificate = PressureControllerWordsOfCertificate;
+                GlobalParam.Instance.PressureController.ZeroPointZeroFiveAccuracySetPointNumber = PressureControllerZeroPointZeroFiveAccuracySetPointNumber;
+                GlobalParam.Instance.PressureController.ZeroPointOneAccuracySetPointNumber = PressureControllerZeroPointOneAccuracySetPointNumber;
+                GlobalParam.Instance.Sphygmomanometer.Accuracy.AccuracyList = SphygmomanometerAccuracyList;
+                GlobalParam.Instance.Sphygmomanometer.Accuracy.CustomAccuracyList = SphygmomanometerCustomAccuracyList;
+                GlobalParam.Instance.Sphygmomanometer.WordsOfCertificate = SphygmomanometerWordsOfCertificate;
+                GlobalParam.Instance.Sphygmomanometer.SetPointNumber = SphygmomanometerSetPointNumber;
+                GlobalParam.Instance.Sphygmomanometer.EstimatedAccuracyList = SphygmomanometerEstimatedAccuracyList;
+                GlobalParam.Instance.Sphygmomanometer.DefaultEstimatedAccuracy = SphygmomanometerSelectedEstimatedAccuracy;
+                GlobalParam.Instance.LocomotivePressureGauge.Accuracy.AccuracyList = LocomotivePressureGaugeAccuracyList;
+                GlobalParam.Instance.LocomotivePressureGauge.Accuracy.CustomAccuracyList = LocomotivePressureGaugeCustomAccuracyList;
+                GlobalParam.Instance.LocomotivePressureGauge.WordsOfCertificate = LocomotivePressureGaugeWordsOfCertificate;
+                GlobalParam.Instance.LocomotivePressureGauge.SetPointNumber = LocomotivePressureGaugeSetPointNumber;
+                GlobalParam.Instance.LocomotivePressureGauge.EstimatedAccuracyList = LocomotivePressureGaugeEstimatedAccuracyList;
+                GlobalParam.Instance.LocomotivePressureGauge.DefaultEstimatedAccuracy = LocomotivePressureGaugeSelectedEstimatedAccuracy;
+                GlobalParam.Instance.IPConverters.Accuracy.AccuracyList = IPConvertersAccuracyList;
+                GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList = IPConvertersCustomAccuracyList;
+                GlobalParam.Instance.IPConverters.WordsOfCertificate = IPConvertersWordsOfCertificate;
+                GlobalParam.Instance.IPConverters.SetPointNumber = IPConvertersSetPointNumber;
+                GlobalParam.Instance.PressureRegulator.Accuracy.AccuracyList = RegulatorAccuracyList;
+                GlobalParam.Instance.PressureRegulator.Accuracy.CustomAccuracyList = RegulatorCustomAccuracyList;
+                GlobalParam.Instance.PressureRegulator.WordsOfCertificate = RegulatorWordsOfCertificate;
+                GlobalParam.Instance.PressureRegulator.SetPointNumber = RegulatorSetPointNumber;
+                GlobalParam.Instance.PressureRegulator.EstimatedAccuracyList = RegulatorEstimatedAccuracyList;
+                GlobalParam.Instance.PressureRegulator.DefaultEstimatedAccuracy = RegulatorSelectedEstimatedAccuracy;
+                GlobalParam.Instance.PressureRegulatorWithFlowmeter.Accuracy.AccuracyList = RegulatorWithFlowmeterAccuracyList;
+                GlobalParam.Instance.PressureRegulatorWithFlowmeter.Accuracy.CustomAccuracyList = RegulatorWithFlowmeterCustomAccuracyList;
+                GlobalParam.Instance.PressureRegulatorWithFlowmeter.AccuracyFlowmeter.AccuracyList = FlowmeterAccuracyList;
+                GlobalParam.Instance.PressureRegulatorWithFlowmeter.AccuracyFlowmeter.CustomAccuracyList = FlowmeterCustomAccuracyList;
+                GlobalParam.Instance.PressureRegulatorWithFlowmeter.WordsOfCertificate = RegulatorWithFlowmeterWordsOfCertificate;
+                GlobalParam.Instance.PressureRegulatorWithFlowmeter.SetPointNumber = RegulatorWithFlowmeterSetPointNumber;
+                GlobalParam.Instance.PressureRegulatorWithFlowmeter.SetPointNumberFlowmeter = FlowmeterSetPointNumber;
+                GlobalParam.Instance.PressureRegulatorWithFlowmeter.EstimatedAccuracyList = RegulatorWithFlowmeterEstimatedAccuracyList;
+                GlobalParam.Instance.PressureRegulatorWithFlowmeter.DefaultEstimatedAccuracy = RegulatorWithFlowmeterSelectedEstimatedAccuracy;
+                GlobalParam.Instance.PressureRegulatorWithFlowmeter.FlowmeterEstimatedAccuracyList = FlowmeterEstimatedAccuracyList;
+                GlobalParam.Instance.PressureRegulatorWithFlowmeter.DefaultFlowmeterEstimatedAccuracy = FlowmeterSelectedEstimatedAccuracy;
+                GlobalParam.Instance.PressureRegulatorWithFlowmeter.FlowMediumDensity.MediumDensityList = MediumDensityList;
+                GlobalParam.Instance.PressureRegulatorWithFlowmeter.FlowMediumDensity.CustomMediumDensityList = MediumDensityCustomList;
+                GlobalParam.Instance.AneroidBarometer.SetPointNumber = AneroidBarometerSetPointNumber;
+                GlobalParam.Instance.AneroidBarometer.WordsOfCertificate = AneroidBarometerWordsOfCertificate;
+                GlobalParam.Instance.AneroidBarometer.EstimatedAccuracyList = AneroidBarometerEstimatedAccuracyList;
+                GlobalParam.Instance.AneroidBarometer.DefaultEstimatedAccuracy = AneroidBarometerSelectedEstimatedAccuracy;
+                GlobalParam.Instance.DigitalBarometer.Accuracy.AccuracyList = DigitalBarometerAccuracyList;
+                GlobalParam.Instance.DigitalBarometer.Accuracy.CustomAccuracyList = DigitalBarometerCustomAccuracyList;
+                GlobalParam.Instance.DigitalBarometer.WordsOfCertificate = DigitalBarometerWordsOfCertificate;
+                GlobalParam.Instance.DigitalBarometer.SetPointNumber = DigitalBarometerSetPointNumber;
+                GlobalParam.Instance.AtmosphericPressureSensor.Accuracy.AccuracyList = AtmosphericPressureSensorAccuracyList;
+                GlobalParam.Instance.AtmosphericPressureSensor.Accuracy.CustomAccuracyList = AtmosphericPressureSensorCustomAccuracyList;
+                GlobalParam.Instance.AtmosphericPressureSensor.WordsOfCertificate = AtmosphericPressureSensorOfCertificate;
+                GlobalParam.Instance.AtmosphericPressureSensor.SetPointNumber = AtmosphericPressureSensorSetPointNumber;
+                GlobalParam.Instance.PressureScanner.Accuracy.AccuracyList = PressureScannerAccuracyList;
+                GlobalParam.Instance.PressureScanner.Accuracy.CustomAccuracyList = PressureScannerCustomAccuracyList;
+                GlobalParam.Instance.PressureScanner.WordsOfCertificate = PressureScannerWordsOfCertificate;
+                GlobalParam.Instance.PressureScanner.ZeroPointZeroFiveAccuracySetPointNumber = PressureScannerZeroPointZeroFiveAccuracySetPointNumber;
+                GlobalParam.Instance.PressureScanner.ZeroPointOneAccuracySetPointNumber = PressureScannerZeroPointOneAccuracySetPointNumber;
+                GlobalParam.Instance.PressureScanner.ZeroPointZeroFiveAccuracyCycles = PressureScannerZeroPointZeroFiveAccuracyCycles;
+                GlobalParam.Instance.PressureScanner.ZeroPointOneAccuracyCycles = PressureScannerZeroPointOneAccuracyCycles;
+                GlobalParam.Instance.BloodPressureSimulator.WordsOfCertificate = BloodPressureSimulatorOfCertificate;
+                GlobalParam.Instance.BloodPressureSimulator.SetPointNumber = BloodPressureSimulatorSetPointNumber;
+                GlobalParam.Instance.CalculationMethod = CalculationMethod;
+                GlobalParam.Instance.CalculationMethodAboutNotTappedValue = CalculationMethodAboutNotTappedValue;
+                GlobalParam.Instance.CalculationMethodOfDiffRange = CalculationMethodOfDiffRange;
+                GlobalParam.Instance.RangeOf90To100PercentNotDownGradeCalculate = RangeOf90To100PercentNotDownGradeCalculate;
+                GlobalParam.Instance.PointAt90PercentWithinRangeOf90To100Percent = PointAt90PercentWithinRangeOf90To100Percent;
+                GlobalParam.Instance.SetPointDecimalDigitsRoundingOffMode = SelectedSetPointDecimalDigitsRoundingOffMode;
+                GlobalParam.Instance.SetIndicationErrorNumericalSymbolType = SelectedNumericalSymbolType;
+                GlobalParam.Instance.EnableAbsoluteValueOfTappedChang = EnableAbsoluteValueOfTappedChang;
+                GlobalParam.Instance.EnablePositiveErrorWithPlusSign = EnablePositiveErrorWithPlusSign;
+                GlobalParam.Instance.IsAutoStartTestProgram = IsAutoStartTestProgram;
+                GlobalParam.Instance.AutoSetPressureCalProfile = AutoSetPressureCalProfile;
+                GlobalParam.Instance.IsSupportExportCalculationProcess = IsSupportExportCalculationProcess;
+                GlobalParam.Instance.IsEnableSharedREFAndCJC = IsEnableSharedREFAndCJC;
+                GlobalParam.Instance.IsFoolCalibrationMode = IsFoolCalibrationMode;
+                GlobalParam.Instance.IsEnableCoefficient = IsEnableCoefficient;
+                GlobalParam.Instance.IsGroupByTask = IsGroupByTask;
+                GlobalParam.Instance.IsAutoGetReferenceParameters = IsAutoGetReferenceParameters;
+                GlobalParam.Instance.IsEnableTemperatureRecordResetDefault = IsEnableTemperatureRecordResetDefault;
+                GlobalParam.Instance.IsEnableTaskSync = IsEnableTaskSync;
+
+                GlobalParamDAO.SaveCalibrationSettings();
+            }
+            catch (Exception ex)
+            {
+                ExceptionHelper.HandleException(ex);
+            }
+        }
         #endregion
     }
 }
