@@ -39,6 +39,11 @@ namespace Cal2.Wpf.Modules.UUT.Constants
         TempTransducerInstrment_Zero = -12,
         TempTransducerInstrment_Zero_extend = -13,
         TempSwitchInstrment_zero = -14,
-        TempSwitchInstrment_zero_extend = -15
+        TempSwitchInstrment_zero_extend = -15,
+        /// <summary>
+        /// The temperature input sub-type the process transmitter program (154) gives a scanned HART
+        /// transmitter; no file gives its ID, so no configured sub-type has this value.
+        /// </summary>
+        Temperature_IndicatorOrSwitch = int.MinValue + 101
     }
 }
