@@ -174,6 +174,12 @@ namespace Cal2.Wpf.ModuleBase
         CALTorroLin = 8700,
         /// <summary>A company the calibrator module's APC task import (280) names; the next value in the steps of 100.</summary>
         AMS = 8800,
+        /// <summary>A company the system policy screen (169) names; the next value in the steps of 100.</summary>
+        巽航 = 8900,
+        /// <summary>A company the calibration settings (169) name; the next value in the steps of 100.</summary>
+        Pelnorel = 9000,
+        /// <summary>A company the serial number wizard (169) names; the next value in the steps of 100.</summary>
+        ACalFrame = 9100,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,
