@@ -428,6 +428,8 @@ namespace System.Windows.Media.Animation
 
 namespace System.Windows.Media.Imaging
 {
+    public class WriteableBitmap { }
+
     public enum BitmapCacheOption : int
     {
     }
@@ -485,10 +487,6 @@ namespace System.Windows.Media.Imaging
     }
 
     public abstract class RenderTargetBitmap : System.Windows.Media.Imaging.BitmapSource
-    {
-    }
-
-    public abstract class WriteableBitmap : System.Windows.Media.Imaging.BitmapSource
     {
     }
 
