@@ -298,6 +298,8 @@ namespace Cal2.Dongles.Client.Interfaces
 		温湿度仪 = 162,
 		/// <summary>The module under which test-solution slots hide the filtered device interfaces (095).</summary>
 		L08461D22 = 163,
+		/// <summary>The intelligent recognizer row of the calibration settings (169); the next free value.</summary>
+		CalibrationSettings_IntelligentRecognizer = 164,
 	}
 
 	public enum LicenseType : ushort
