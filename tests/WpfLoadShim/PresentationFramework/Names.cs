@@ -152,6 +152,7 @@ namespace System.Windows
 
 namespace System.Windows.Controls
 {
+    public class DataGridTemplateColumn { }
     public class Slider { }
     public class MenuItem { }
     public class ContextMenu { }
