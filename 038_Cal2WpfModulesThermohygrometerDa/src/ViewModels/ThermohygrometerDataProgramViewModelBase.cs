@@ -34,7 +34,6 @@ using System;
 using Selbera.Domain;
 using Selbera.Domain.Thermology;
 using TemperatureRange = Cal2.MetrologyBase.Temperatures.TemperatureRange;
-using HumidityRange = Cal2.MetrologyBase.Humiditys.HumidityRange;
 using Unit = Selbera.Domain.Unit;
 
 

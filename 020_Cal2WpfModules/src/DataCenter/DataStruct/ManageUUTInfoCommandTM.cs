@@ -37,7 +37,7 @@ namespace Cal2.Wpf.Modules.DataCenter.DataStruct
         /// </summary>
         public void ManageUUTInfo()
         {
-            var vm = new BaseData.ViewModels.AddUUTTestQueueViewModel(this.calRecord.UUTConfiguration.CurrentUUTType, true);
+            var vm = new AddUUTTestQueueViewModel(this.calRecord.UUTConfiguration.CurrentUUTType, true);
             var x = ModuleManager.Instance.ShowView(uiVisualizer, "Cal2UI_TestProgram_AddUUTTestQueueView", vm, View);
             if (x.HasValue && x.Value)
             {
