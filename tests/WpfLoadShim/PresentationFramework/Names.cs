@@ -152,7 +152,6 @@ namespace System.Windows
 
 namespace System.Windows.Controls
 {
-    public class DataGridTemplateColumn { }
     public class ProgressBar { }
     public class WrapPanel { }
     public class Slider { }
@@ -226,6 +225,10 @@ namespace System.Windows.Controls
     }
 
     public class DataGridTextColumn : System.Windows.Controls.DataGridColumn
+    {
+    }
+
+    public class DataGridTemplateColumn : System.Windows.Controls.DataGridColumn
     {
     }
 
