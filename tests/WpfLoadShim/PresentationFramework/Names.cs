@@ -626,3 +626,20 @@ namespace System.Windows.Media
     }
 
 }
+
+// Names the temperature bases (294, 338) added; same form as above.
+namespace System.Windows.Controls
+{
+    public class ListBoxItem : System.Windows.Controls.ContentControl
+    {
+    }
+
+}
+
+namespace System.Windows.Documents
+{
+    public class AdornerLayer : System.Windows.Controls.Decorator
+    {
+    }
+
+}
