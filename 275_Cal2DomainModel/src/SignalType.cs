@@ -101,6 +101,19 @@ namespace Cal2.DomainModel
                 Description = LanguageHelper.Instance.GetString("LANG_DOMAIN_SIGNALTYPE_HUMIDITY")
             };
 
+        /// <summary>
+        /// A voltage input (the APC2 task import names it for I/P converters driven by voltage); the
+        /// next free ID in the steps of 10, with a range like <see cref="ElectricSignal"/>.
+        /// </summary>
+        private static SignalType _VoltageSignal =
+            new SignalType()
+            {
+                ID = 50,
+                TypeName = "Voltage Signal",
+                ParameterCount = 2,
+                Description = LanguageHelper.Instance.GetString("LANG_DOMAIN_SIGNALTYPE_VOLTAGESIGNAL")
+            };
+
 
 
         public static SignalType Unknow
@@ -126,6 +139,11 @@ namespace Cal2.DomainModel
         public static SignalType Humidity
         {
             get { return _Humidity; }
+        }
+
+        public static SignalType VoltageSignal
+        {
+            get { return _VoltageSignal; }
         }
 
 
