@@ -152,7 +152,6 @@ namespace System.Windows
 
 namespace System.Windows.Controls
 {
-    public class DataGridTemplateColumn { }
     public class ProgressBar { }
     public class WrapPanel { }
     public class Slider { }
@@ -226,6 +225,10 @@ namespace System.Windows.Controls
     }
 
     public class DataGridTextColumn : System.Windows.Controls.DataGridColumn
+    {
+    }
+
+    public class DataGridTemplateColumn : System.Windows.Controls.DataGridColumn
     {
     }
 
@@ -377,6 +380,7 @@ namespace System.Windows.Controls
 
 namespace System.Windows.Controls.Primitives
 {
+    public class UniformGrid { }
     public class ButtonBase : System.Windows.Controls.ContentControl
     {
     }
@@ -619,6 +623,23 @@ namespace System.Windows.Data
 namespace System.Windows.Media
 {
     public abstract class TextOptions
+    {
+    }
+
+}
+
+// Names the temperature bases (294, 338) added; same form as above.
+namespace System.Windows.Controls
+{
+    public class ListBoxItem : System.Windows.Controls.ContentControl
+    {
+    }
+
+}
+
+namespace System.Windows.Documents
+{
+    public class AdornerLayer : System.Windows.Controls.Decorator
     {
     }
 

@@ -46,6 +46,11 @@ namespace Cal2.Wpf.Modules.UUT.Constants
         /// </summary>
         RecognitionTemperatureCalibrator = int.MinValue + 60,
         HumidityGenerator = int.MinValue + 61,
-        DewPointTransmitterVerificationDevice = int.MinValue + 62
+        DewPointTransmitterVerificationDevice = int.MinValue + 62,
+        /// <summary>
+        /// The temperature input sub-type the process transmitter program (154) gives a scanned HART
+        /// transmitter; no file gives its ID, so no configured sub-type has this value.
+        /// </summary>
+        Temperature_IndicatorOrSwitch = int.MinValue + 101
     }
 }
