@@ -175,7 +175,7 @@ namespace Cal2.DataAccess
         /// </summary>
         /// <param name="dao">系统设置Dao</param>
         /// <returns>true:加载成功 false:失败</returns>
-        public static bool LoadSystemLog(SystemSetDAO dao)
+        public static bool LoadSystemLog(SystemSetDAO dao = null)
         {
             // A null dao is replaced by a fresh read of "CalSettings", so callers may pass null.
             if (dao == null)

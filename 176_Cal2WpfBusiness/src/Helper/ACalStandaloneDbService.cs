@@ -543,7 +543,7 @@ namespace Cal2.Wpf.Business.Helper
         /// 检查代码库，如果代码点找不到，则提示出错
         /// </summary>
         /// <returns></returns>
-        public bool CheckDatabase(SplashScreen splashScreen)
+        public bool CheckDatabase(SplashScreen splashScreen = null)
         {
             string customerDBPath = Cal2FileSystem.Instance.CustomDbPath;
             // The prompt appears only when a custom path is stored but the database file is

@@ -12,6 +12,14 @@ namespace Cal2.Wpf.Business.Helper
         /// <summary>
         /// 所有密钥
         /// </summary>
-        ALL_SERECT=1
+        ALL_SERECT=1,
+        /// <summary>
+        /// 到期 (the payment term's renewal code of the sales-limit dialog); a name the callers use, next free value.
+        /// </summary>
+        DaoQi=2,
+        /// <summary>
+        /// 永久 (the sales limit's permanent unlock code); a name the callers use, next free value.
+        /// </summary>
+        YongJiu=3
     }
 }

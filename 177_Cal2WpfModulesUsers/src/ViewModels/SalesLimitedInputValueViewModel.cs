@@ -16,6 +16,7 @@ using Cal2.Dongles.Client.Interfaces;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Business;
 using Cal2.DomainModel.TestConfiguration;
+using ACalSalesConfiguration.Base;
 using System.Xml.Serialization;
 using Cal2.Wpf.Helpers;
 using Cal2.Windows.Interfaces;

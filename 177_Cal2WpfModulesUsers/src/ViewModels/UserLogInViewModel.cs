@@ -1776,8 +1776,8 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                                     try
                                     {
                                         LicenseModuleHelper.SoftModules.Where(
-                                        (LicenseModuleInfo t) => t.Permission == LicenseModulePermission.Trial
-                                        ).ForEach(t => t.Permission = LicenseModulePermission.Denied);
+                                        (LicenseModuleInfo t) => t.Permission == LicenseModulePermission.Trialing
+                                        ).ForEach(t => t.Permission = LicenseModulePermission.None);
 
                                     }
                                     catch (Exception ex)
@@ -1863,7 +1863,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                     IsLoading = false;
                     return false;
                 }
-                if (response.Status != CoreServiceResponseStatus.Success &&
+                if (response.Status != CoreServiceResponseStatus.OK &&
                     response.Status != CoreServiceResponseStatus.WarningOldLocalData
                     && response.Status != CoreServiceResponseStatus.DemoFirst) //Demo And OldLocalData
                 {
@@ -1945,7 +1945,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                     }
                 }
                 catch { }
-                if (LicenseModuleHelper.SoftModules.All(t => t.Permission == LicenseModulePermission.Unregistered))
+                if (LicenseModuleHelper.SoftModules.All(t => t.Permission == LicenseModulePermission.None))
                 {
                     bool isDisableTrial = (SerializerFactory.XmlDeserialize(typeof(ACalInstallerParameter), System.Text.Encoding.UTF8.GetBytes(dongleServiceClient.GetInstallerProfile().InstallerProfileFile)) as ACalInstallerParameter).DISABLE_TRIAL.GetValueOrDefault();
                     DispatcherInvoke(
@@ -1970,7 +1970,7 @@ namespace Cal2.Wpf.Modules.Users.ViewModels
                 ACalProductInfo.SoftwareVersion = WelteNixwareVersion.Client;
 
                 foreach (LicenseModuleInfo licenseModule in LicenseModuleHelper.SoftModules.Where(
-                    (LicenseModuleInfo t) => t.Permission == LicenseModulePermission.Limited
+                    (LicenseModuleInfo t) => t.Permission == LicenseModulePermission.Trialing
                     ))
                 {
                     LicenseModuleHelper.UpdateModuleTrialData(licenseModule, licenseModule.TrialData);

@@ -72,5 +72,13 @@ namespace Cal2.ServiceRef.DongleServiceReference {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         DeleteFILE_NOFOUND_PATH = 22001,
+        
+        /// <summary>Accepted, with a warning that the local data is old (the login, 177, names it); the next free value.</summary>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        WarningOldLocalData = 22002,
+        
+        /// <summary>Accepted as the demo's first run (the login, 177, names it); the next free value.</summary>
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        DemoFirst = 22003,
     }
 }

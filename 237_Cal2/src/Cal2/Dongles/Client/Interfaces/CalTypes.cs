@@ -300,6 +300,24 @@ namespace Cal2.Dongles.Client.Interfaces
 		L08461D22 = 163,
 		/// <summary>The intelligent recognizer row of the calibration settings (169); the next free value.</summary>
 		CalibrationSettings_IntelligentRecognizer = 164,
+		/// <summary>The pressure meter recognition module the login (177) names; a free value (215 on).</summary>
+		PressureMeterRecognition = 215,
+		/// <summary>A recognition module the login (177) names; a free value (215 on).</summary>
+		DemoRecognition = 216,
+		/// <summary>The electrical recognition module the login (177) names; a free value (215 on).</summary>
+		ElectricRecognition = 217,
+		/// <summary>A recognition module the login (177) names; a free value (215 on).</summary>
+		RecognitionDemo = 218,
+		/// <summary>A recognition module the login (177) names; a free value (215 on).</summary>
+		RecognitionDemoEnhanced = 219,
+		/// <summary>A MET module the login (177) names; a free value (215 on).</summary>
+		MET = 220,
+		/// <summary>A MET module the login (177) names; a free value (215 on).</summary>
+		METDemo = 221,
+		/// <summary>A MET module the login (177) names; a free value (215 on).</summary>
+		MetEdition = 222,
+		/// <summary>The multi-impact test system module 3 the login (177) names; a free value (215 on).</summary>
+		多冲测试系统模块3 = 223,
 	}
 
 	public enum LicenseType : ushort

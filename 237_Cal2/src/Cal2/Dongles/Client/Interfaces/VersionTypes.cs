@@ -124,6 +124,24 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>The XCal15 edition the calibration settings (169) name; the next free value.</summary>
         [EnumMember]
         XCal15 = 133,
+        /// <summary>The network edition's client, as the login (177) names it; the next free value.</summary>
+        [EnumMember]
+        Client = 134,
+        /// <summary>The network edition's server, as the login (177) names it; the next free value.</summary>
+        [EnumMember]
+        Server = 135,
+        /// <summary>The network edition's client logged in offline, as the login (177) names it; the next free value.</summary>
+        [EnumMember]
+        OfflineClient = 136,
+        /// <summary>The network edition, as the sales-limit dialog (177) names it; the next free value.</summary>
+        [EnumMember]
+        Network = 137,
+        /// <summary>The standalone edition, as the login (177) names it; the next free value.</summary>
+        [EnumMember]
+        Standalone = 138,
+        /// <summary>The demonstration edition (no sales limit), as the sales-limit dialog (177) names it; the next free value.</summary>
+        [EnumMember]
+        Testing = 139,
     }
 
     /// <summary>
@@ -141,6 +159,12 @@ namespace Cal2.Dongles.Client.Interfaces
         ACalMeteorology = 2,
         [EnumMember]
         ACalEducation = 3,
+        /// <summary>An industry line the login (177) names (it keeps the MET modules); the next free value.</summary>
+        [EnumMember]
+        II = 4,
+        /// <summary>An industry line the login (177) names (only the multi-impact test module 3); the next free value.</summary>
+        [EnumMember]
+        III = 5,
     }
 
     /// <summary>
