@@ -428,7 +428,6 @@ namespace System.Windows.Media.Animation
 
 namespace System.Windows.Media.Imaging
 {
-    public class WriteableBitmap { }
 
     public enum BitmapCacheOption : int
     {
