@@ -380,7 +380,6 @@ namespace System.Windows.Controls
 
 namespace System.Windows.Controls.Primitives
 {
-    public class UniformGrid { }
     public class ButtonBase : System.Windows.Controls.ContentControl
     {
     }
@@ -410,6 +409,10 @@ namespace System.Windows.Controls.Primitives
     }
 
     public class ToggleButton : System.Windows.Controls.Primitives.ButtonBase
+    {
+    }
+
+    public class UniformGrid : System.Windows.Controls.Panel
     {
     }
 
