@@ -27,6 +27,7 @@ using Cal2.DomainModel.TestConfiguration;
 using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Base;
 using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.Wpf.Modules.UUT.Constants;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Exceptions;
 using PhysicalQuantity = Cal2.MetrologyBase.PhysicalQuantity;
