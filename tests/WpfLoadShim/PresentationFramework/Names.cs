@@ -152,7 +152,6 @@ namespace System.Windows
 
 namespace System.Windows.Controls
 {
-    public class DataGridTemplateColumn { }
     public class ProgressBar { }
     public class WrapPanel { }
     public class Slider { }
