@@ -428,6 +428,7 @@ namespace System.Windows.Media.Animation
 
 namespace System.Windows.Media.Imaging
 {
+    public class WriteableBitmap { }
 
     public enum BitmapCacheOption : int
     {

@@ -380,7 +380,6 @@ namespace System.Windows.Controls
 
 namespace System.Windows.Controls.Primitives
 {
-    public class UniformGrid { }
     public class ButtonBase : System.Windows.Controls.ContentControl
     {
     }
