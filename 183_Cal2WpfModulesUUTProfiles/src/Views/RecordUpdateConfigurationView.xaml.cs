@@ -1,0 +1,19 @@
+using Cal2.Metro.Controls;
+using Cal2.Windows.UI;
+
+namespace Cal2.Wpf.Modules.UUTProfiles.Views
+{
+    /// <summary>
+    /// The record upload settings dialog the calibration settings (169) open under this key with a
+    /// <see cref="ViewModels.RecordUpdateConfigurationViewModel"/>; it only loads its XAML, the view
+    /// model loads and saves the settings.
+    /// </summary>
+    [ExportUIVisualizer("Cal2ModuleRecordUpdateConfigurationView")]
+    public partial class RecordUpdateConfigurationView : MetroWindow
+    {
+        public RecordUpdateConfigurationView()
+        {
+            InitializeComponent();
+        }
+    }
+}
