@@ -180,6 +180,8 @@ namespace Cal2.Wpf.ModuleBase
         Pelnorel = 9000,
         /// <summary>A company the serial number wizard (169) names; the next value in the steps of 100.</summary>
         ACalFrame = 9100,
+        /// <summary>A company the test center (148) names (it alone sees the UUT configuration column); the next value in the steps of 100.</summary>
+        HY = 9200,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,

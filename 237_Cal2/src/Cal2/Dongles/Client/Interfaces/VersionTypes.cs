@@ -124,6 +124,9 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>The XCal15 edition the calibration settings (169) name; the next free value.</summary>
         [EnumMember]
         XCal15 = 133,
+        /// <summary>The cloud edition the home page (343) names; the next free value.</summary>
+        [EnumMember]
+        CloudVersion = 134,
     }
 
     /// <summary>
