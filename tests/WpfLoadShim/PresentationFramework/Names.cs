@@ -412,6 +412,10 @@ namespace System.Windows.Controls.Primitives
     {
     }
 
+    public class UniformGrid : System.Windows.Controls.Panel
+    {
+    }
+
 }
 
 namespace System.Windows.Data
