@@ -142,6 +142,9 @@ namespace Cal2.Dongles.Client.Interfaces
         /// <summary>The demonstration edition (no sales limit), as the sales-limit dialog (177) names it; the next free value.</summary>
         [EnumMember]
         Testing = 139,
+        /// <summary>The cloud edition the home page (343) names; the next free value.</summary>
+        [EnumMember]
+        CloudVersion = 140,
     }
 
     /// <summary>
