@@ -301,23 +301,23 @@ namespace Cal2.Dongles.Client.Interfaces
 		/// <summary>The intelligent recognizer row of the calibration settings (169); the next free value.</summary>
 		CalibrationSettings_IntelligentRecognizer = 164,
 		/// <summary>The pressure meter recognition module the login (177) names; a free value (215 on).</summary>
-		PressureMeterRecognition = 215,
+		PressureMeterRecognition = 165,
 		/// <summary>A recognition module the login (177) names; a free value (215 on).</summary>
-		DemoRecognition = 216,
+		DemoRecognition = 166,
 		/// <summary>The electrical recognition module the login (177) names; a free value (215 on).</summary>
-		ElectricRecognition = 217,
+		ElectricRecognition = 167,
 		/// <summary>A recognition module the login (177) names; a free value (215 on).</summary>
-		RecognitionDemo = 218,
+		RecognitionDemo = 168,
 		/// <summary>A recognition module the login (177) names; a free value (215 on).</summary>
-		RecognitionDemoEnhanced = 219,
+		RecognitionDemoEnhanced = 169,
 		/// <summary>A MET module the login (177) names; a free value (215 on).</summary>
-		MET = 220,
+		MET = 170,
 		/// <summary>A MET module the login (177) names; a free value (215 on).</summary>
-		METDemo = 221,
+		METDemo = 171,
 		/// <summary>A MET module the login (177) names; a free value (215 on).</summary>
-		MetEdition = 222,
+		MetEdition = 172,
 		/// <summary>The multi-impact test system module 3 the login (177) names; a free value (215 on).</summary>
-		多冲测试系统模块3 = 223,
+		多冲测试系统模块3 = 173,
 	}
 
 	public enum LicenseType : ushort
