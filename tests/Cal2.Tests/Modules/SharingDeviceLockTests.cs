@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using Cal2.Device.Communications;
+using Cal2.Device.KeithleyMultimeter;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.Wpf.Modules.TemperatureCalBase;
+using Cal2.Wpf.Modules.TestProgramBase;
+using Xunit;
+
+namespace Cal2.Tests.Modules
+{
+    /// <summary>
+    /// The temperature base's shared instruments (294's SharingDeviceManager): two test programs
+    /// on one meter share one instance; while one holds the lock the other can neither take nor
+    /// release it, and once the holder unlocks, the other can lock it.
+    /// </summary>
+    public class SharingDeviceLockTests
+    {
+        private sealed class Task : ILockSharingDeviceViewModel
+        {
+            public bool IsRunning() { return true; }
+            public bool IsContinueRunning() { return false; }
+            public bool IsEnabledDeviceSharingMode() { return true; }
+        }
+
+        private static ConfigurableDevice MeterOn(string port)
+        {
+            return new ConfigurableDevice
+            {
+                CommInstance = new Kel2000(),
+                CurrentCommunicationConfig = new CommunicationConfiguration { CommunicationMode = CommunicationMode.SerialPort, SerialPort = port },
+            };
+        }
+
+        [Fact]
+        public void ASecondProgramWaitsUntilTheHolderUnlocks()
+        {
+            SharingDeviceManager manager = SharingDeviceManager.Instance;
+            Task first = new Task();
+            Task second = new Task();
+            ConfigurableDevice meter = manager.AddSharingDevice(MeterOn("COM87"), first);
+            ConfigurableDevice same = manager.AddSharingDevice(MeterOn("COM87"), second);
+            List<ConfigurableDevice> devices = new List<ConfigurableDevice> { meter };
+            try
+            {
+                Assert.Same(meter, same);
+                Assert.True(manager.LockSharingDevice(devices, first));
+                Assert.False(manager.LockSharingDevice(devices, second));
+                Assert.Same(SharingDeviceState.OccupiedState, manager.GetSharingDeviceState(meter, second));
+                Assert.False(manager.UnLockSharingDevice(devices, second));
+
+                Assert.True(manager.UnLockSharingDevice(devices, first));
+                Assert.True(manager.LockSharingDevice(devices, second));
+                Assert.Same(SharingDeviceState.EmployState, manager.GetSharingDeviceState(meter, second));
+            }
+            finally
+            {
+                manager.ReleaseSharingDeviceTask(devices, first);
+                manager.ReleaseSharingDeviceTask(devices, second);
+            }
+            Assert.Null(manager.FindSharingDevice(meter));
+        }
+    }
+}
