@@ -73,7 +73,7 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels
                 // The pressure panel is hidden when the pressure group has no classification, no
                 // type list, or an empty type list. Any one of these three cases collapses the
                 // panel.
-                UUTClassification pressureClassification = UUTTypeHelper.GetUUTClassification(MajorType.PressureGroup);
+                UUTClassification pressureClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.PRESSURE_INSTRUMENTS);
                 if (pressureClassification == null || pressureClassification.UUTTypeList == null || pressureClassification.UUTTypeList.Count == 0)
                     return Visibility.Collapsed;
                 return Visibility.Visible;
@@ -86,7 +86,7 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels
             {
                 // Same rule as the pressure panel: the panel is shown only when the temperature
                 // group has at least one instrument type.
-                UUTClassification temperatureClassification = UUTTypeHelper.GetUUTClassification(MajorType.TemperatureGroup);
+                UUTClassification temperatureClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMPERATURE_INSTRUMENTS);
                 if (temperatureClassification == null || temperatureClassification.UUTTypeList == null || temperatureClassification.UUTTypeList.Count == 0)
                     return Visibility.Collapsed;
                 return Visibility.Visible;
@@ -98,7 +98,7 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels
             {
                 // Same rule as the pressure panel: the panel is shown only when the temperature
                 // field-test group has at least one instrument type.
-                UUTClassification tempFieldTestClassification = UUTTypeHelper.GetUUTClassification(MajorType.TemperatureFieldTest);
+                UUTClassification tempFieldTestClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.TEMP_FEILD_TEST);
                 if (tempFieldTestClassification == null || tempFieldTestClassification.UUTTypeList == null || tempFieldTestClassification.UUTTypeList.Count == 0)
                     return Visibility.Collapsed;
                 return Visibility.Visible;
@@ -110,7 +110,7 @@ namespace Cal2.Wpf.Modules.Settings.ViewModels
             {
                 // Same rule as the pressure panel: the panel is shown only when the humiture group
                 // has at least one instrument type.
-                UUTClassification thermohygrometerClassification = UUTTypeHelper.GetUUTClassification(MajorType.HumitureGroup);
+                UUTClassification thermohygrometerClassification = UUTTypeHelper.GetUUTClassification(UUTClassificationConstant.THERMOHYGROMETER_INSTRUMENTS);
                 if (thermohygrometerClassification == null || thermohygrometerClassification.UUTTypeList == null || thermohygrometerClassification.UUTTypeList.Count == 0)
                     return Visibility.Collapsed;
                 return Visibility.Visible;

@@ -55,19 +55,13 @@ namespace Cal2.Wpf.ModuleBase
         }
 
         /// <summary>
-        /// The messages of the exception and of each inner exception, one a line, outermost first;
+        /// The messages of the exception and of each inner exception, outermost first, with the
+        /// innermost one's stack trace (the user plug-in's <see cref="Cal2.UserPlugin.SearchUUTHelper.GetInnerExceptionMessage"/>);
         /// an empty text for a null exception.
         /// </summary>
         public static string GetExceptionMessages(Exception exception)
         {
-            StringBuilder messages = new StringBuilder();
-            for (Exception current = exception; current != null; current = current.InnerException)
-            {
-                if (messages.Length > 0)
-                    messages.AppendLine();
-                messages.Append(current.Message);
-            }
-            return messages.ToString();
+            return Cal2.UserPlugin.SearchUUTHelper.GetInnerExceptionMessage(exception);
         }
 
         /// <summary>

@@ -600,7 +600,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.ViewModels
             var isConst = ACalProductInfo.Company == CompanyName.ConST;
             if (!hasHygrometer || !isConst)
             {
-                var hums = SystemDeviceList.Where(d => d.DeviceTypeID == (int)ProductModelTypeID.湿度发生器).ToList();
+                var hums = SystemDeviceList.Where(d => d.DeviceTypeID == DeviceType.HumidityGenerator.ID).ToList();
                 foreach (ConfigurableDevice dev in hums)
                 {
                     SystemDeviceList.Remove(dev);
