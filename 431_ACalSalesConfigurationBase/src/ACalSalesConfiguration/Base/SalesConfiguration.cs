@@ -73,11 +73,14 @@ namespace ACalSalesConfiguration.Base
         }
 
         /// <summary>
-        /// The first default copy that exists and reads; null when there is none.
+        /// The first default copy that exists and reads; null when there is none. When copies exist
+        /// but none reads, the last read error is thrown: an unreadable copy must not read as no
+        /// sales limit.
         /// </summary>
         public static SalesConfiguration ReadFilesFromDefaultPaths()
         {
             XmlSerializer serializer = new XmlSerializer(typeof(SalesConfiguration));
+            Exception readError = null;
             foreach (string path in CfgPathList)
             {
                 if (!File.Exists(path))
@@ -90,11 +93,14 @@ namespace ACalSalesConfiguration.Base
                             return cfg;
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
                     // An unreadable copy: the next one is tried.
+                    readError = ex;
                 }
             }
+            if (readError != null)
+                throw readError;
             return null;
         }
 
