@@ -393,11 +393,11 @@ namespace Cal2.Device.Fluke7526A
                     // DCHV. Any other voltage gear leaves result null, which returns false.
                     if (gear1 == VoltageMeasuringGear.U100mV || gear1 == VoltageMeasuringGear.U1V || gear1 == VoltageMeasuringGear.U10V)
                     {
-                        result = _DeviceCommInstance.SetMeasurementType(MeasurementType.DCV);
+                        result = _DeviceCommInstance.SetMeasurementType(Selbera.Comm.Devices.Fluke7526.MeasurementType.DC10V);
                     }
                     else if (gear1 == VoltageMeasuringGear.U50V || gear1 == VoltageMeasuringGear.U100V)
                     {
-                        result = _DeviceCommInstance.SetMeasurementType(MeasurementType.DCHV);
+                        result = _DeviceCommInstance.SetMeasurementType(Selbera.Comm.Devices.Fluke7526.MeasurementType.DC100V);
                     }
                 }
                 else if (gear is SwitchMeasuringGear)
@@ -703,7 +703,7 @@ namespace Cal2.Device.Fluke7526A
                 var type = GetTCSensorType(sensorType.UUTTypeID);
                 result= _DeviceCommInstance.ChangeToSource_TC(
                     type,
-                    ColdJunctionCompensation.Internal,
+                    ColdJunctionCompensation.INT,
                     temperature.ToXmasValue()
                     ).IsCorrect;
             }
@@ -735,10 +735,10 @@ namespace Cal2.Device.Fluke7526A
                 info.SourceItemSubType = result.Result.SourceItemSubType;
                 // A mode other than EMF or RTD returns info with SourceItem and CJC fields left at
                 // their defaults.
-                if(result.Result.Mode == TemperatureMode.EMFType)
+                if(result.Result.Mode == TemperatureMode.TC)
                 {
                     info.SourceItem = TemperatureSourceItem.TC;
-                    if(result.Result.ColdJunctionCompensation == ColdJunctionCompensation.Internal)
+                    if(result.Result.ColdJunctionCompensation == ColdJunctionCompensation.INT)
                     {
                         info.CJCMode = TemperatureSourceCJCMode.InternalCompensation.ToString();
                     }
@@ -750,7 +750,7 @@ namespace Cal2.Device.Fluke7526A
                     // back.
                     info.CJCTemperatureValue = double.NaN;
                 }
-                else if(result.Result.Mode == TemperatureMode.RTDType)
+                else if(result.Result.Mode == TemperatureMode.RTD)
                 {
                     info.CJCMode = string.Empty;
                     info.CJCTemperatureValue = double.NaN;
@@ -769,34 +769,34 @@ namespace Cal2.Device.Fluke7526A
             var type = TC_Types.K;
             switch (uutTypeId)
             {
-                case SubUUTTypeConstant.B:
+                case SubUUTTypeConstant.T_NOBLE_METAL_TC_B:
                     type = TC_Types.B;
                     break;
-                case SubUUTTypeConstant.C:
+                case SubUUTTypeConstant.T_CHEAP_METAL_TC_C:
                     type = TC_Types.C;
                     break;
-                case SubUUTTypeConstant.E:
+                case SubUUTTypeConstant.T_CHEAP_METAL_TC_E:
                     type = TC_Types.E;
                     break;
-                case SubUUTTypeConstant.J:
+                case SubUUTTypeConstant.T_CHEAP_METAL_TC_J:
                     type = TC_Types.J;
                     break;
-                case SubUUTTypeConstant.L:
+                case SubUUTTypeConstant.T_CHEAP_METAL_TC_L:
                     type = TC_Types.L;
                     break;
-                case SubUUTTypeConstant.N:
+                case SubUUTTypeConstant.T_CHEAP_METAL_TC_N:
                     type = TC_Types.N;
                     break;
-                case SubUUTTypeConstant.R:
+                case SubUUTTypeConstant.T_NOBLE_METAL_TC_R:
                     type = TC_Types.R;
                     break;
-                case SubUUTTypeConstant.S:
+                case SubUUTTypeConstant.T_NOBLE_METAL_TC_S:
                     type = TC_Types.S;
                     break;
-                case SubUUTTypeConstant.T:
+                case SubUUTTypeConstant.T_CHEAP_METAL_TC_T:
                     type = TC_Types.T;
                     break;
-                case SubUUTTypeConstant.U:
+                case SubUUTTypeConstant.T_CHEAP_METAL_TC_U:
                     type = TC_Types.U;
                     break;
                 case SubUUTTypeConstant.XK:
@@ -815,10 +815,10 @@ namespace Cal2.Device.Fluke7526A
                 case SubUUTTypeConstant.PT100_3851:
                     type = RTD_Types.PT3851;
                     break;
-                case SubUUTTypeConstant.PT100_385:
-                    type = RTD_Types.PT385;
+                case SubUUTTypeConstant.T_RTD_PT100_385:
+                    type = RTD_Types.PT385_100;
                     break;
-                case SubUUTTypeConstant.PT100_3916:
+                case SubUUTTypeConstant.T_RTD_PT100_3916:
                     type = RTD_Types.PT3916;
                     break;
                 case SubUUTTypeConstant.JPT100_385:
@@ -827,11 +827,11 @@ namespace Cal2.Device.Fluke7526A
                 case SubUUTTypeConstant.JPT100_426:
                     type = RTD_Types.JPT100_O;
                     break;
-                case SubUUTTypeConstant.Ni100_617:
+                case SubUUTTypeConstant.T_RTD_NI100_617:
                     type = RTD_Types.Ni100;
                     break;
-                case SubUUTTypeConstant.Ni120_672:
-                    type = RTD_Types.Ni120;
+                case SubUUTTypeConstant.T_RTD_NI120_672:
+                    type = RTD_Types.NI120;
                     break;
                 case SubUUTTypeConstant.Cu100_427:
                     type = RTD_Types.Cu100;

@@ -16,6 +16,8 @@ namespace Cal2.DomainModel.Temperatures
         /// <summary>Named by the calibrator module's task import (280).</summary>
         AbsoluteSymmetric,
         /// <summary>Named by the calibrator module's task import (280).</summary>
-        Formula
+        Formula,
+        /// <summary>Named by the T01 adapter's task import (239).</summary>
+        Custom
     }
 }
