@@ -470,7 +470,7 @@ namespace Cal2.Device.T01_U
                     {
                         Selbera.Domain.Thermology.TemperatureRange resultRegion = new Selbera.Domain.Thermology.TemperatureRange();
 
-                        var response = _DeviceCommInstance.GetSetTemperatureRange(out resultRegion);
+                        var response = _DeviceCommInstance.GetSetTemperatureRange(ref resultRegion);
 
                         if (response.IsCorrect && response.Result == true)
                         {
@@ -701,9 +701,9 @@ namespace Cal2.Device.T01_U
             }
             else if (_DeviceCommInstance != null)
             {
-                Selbera.Domain.Thermology.TemperatureRange xmasTemperatureRange;
+                Selbera.Domain.Thermology.TemperatureRange xmasTemperatureRange = new Selbera.Domain.Thermology.TemperatureRange();
 
-                var response = _DeviceCommInstance.GetSetTemperatureRange(out xmasTemperatureRange);
+                var response = _DeviceCommInstance.GetSetTemperatureRange(ref xmasTemperatureRange);
 
                 if (response.IsCorrect && response.Result)
                 {
@@ -1017,7 +1017,7 @@ namespace Cal2.Device.T01_U
                     dIInstrument = new DIInstrumentBimetallicThermometer();
                     (dIInstrument as DIInstrumentBimetallicThermometer).ScaleInterval = (double)uut.UUTResolution.Value;
                     CalibrationProfileBase caliProfile = SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData) as CalibrationProfileBase;
-                    TemperatureSwitchCalibrationItem calibrationItem = (caliProfile as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.SwitchAction) as TemperatureSwitchCalibrationItem;
+                    TemperatureSwitchCalibrationItem calibrationItem = (caliProfile as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
                     if (calibrationItem != null && calibrationItem.IsEnable)
                     {
                         // At most two contacts are transferred; points beyond the second are
@@ -1046,7 +1046,7 @@ namespace Cal2.Device.T01_U
                     dIInstrument = new DIInstrumentFilledSystemThermometer();
                     (dIInstrument as DIInstrumentFilledSystemThermometer).ScaleInterval = (double)uut.UUTResolution.Value;
                     CalibrationProfileBase temp = SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData) as CalibrationProfileBase;
-                    TemperatureSwitchCalibrationItem item = (temp as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.SwitchAction) as TemperatureSwitchCalibrationItem;
+                    TemperatureSwitchCalibrationItem item = (temp as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
                     if (item != null && item.IsEnable)
                     {
                         int pointCount = item.Points.Count() >= 2 ? 2 : item.Points.Count();
@@ -1075,7 +1075,7 @@ namespace Cal2.Device.T01_U
                     dIInstrument = new DIInstrumentDigitGauge();
                     (dIInstrument as DIInstrumentDigitGauge).ScaleInterval = (double)uut.UUTResolution.Value;
                     Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase cp = SerializerFactory.BinaryDeserialize(typeof(Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase), uut.CalProfileData) as Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase;
-                    TemperatureSwitchCalibrationItem item10 = (cp as Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.SwitchAction) as TemperatureSwitchCalibrationItem;
+                    TemperatureSwitchCalibrationItem item10 = (cp as Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
                     (dIInstrument as DIInstrumentDigitGauge).IsOutEnable = uut.IsDigitalThermometerOutputEnable;
                     if (item10 != null && item10.IsEnable)
                     {
@@ -1140,7 +1140,7 @@ namespace Cal2.Device.T01_U
                     dIInstrument = new DIInstrumentThermometersForTransformerWindings();
                     (dIInstrument as DIInstrumentThermometersForTransformerWindings).ScaleInterval = (double)uut.UUTResolution.Value;
                     Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase cp1 = SerializerFactory.BinaryDeserialize(typeof(Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase), uut.CalProfileData) as Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase;
-                    TemperatureSwitchCalibrationItem item1 = (cp1 as Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.SwitchAction) as TemperatureSwitchCalibrationItem;
+                    TemperatureSwitchCalibrationItem item1 = (cp1 as Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
                     if (item1 != null && item1.IsEnable)
                     {
                         int pointCount = item1.Points.Count() >= 2 ? 2 : item1.Points.Count();
@@ -1165,7 +1165,7 @@ namespace Cal2.Device.T01_U
                     dIInstrument = new DIInstrumentTemperatureController();
                     (dIInstrument as DIInstrumentTemperatureController).ScaleInterval = (double)uut.UUTResolution.Value;
                     CalibrationProfileBase caliProfile2 = SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData) as CalibrationProfileBase;
-                    TemperatureSwitchCalibrationItem calibrationItem2 = (caliProfile2 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.SwitchAction) as TemperatureSwitchCalibrationItem;
+                    TemperatureSwitchCalibrationItem calibrationItem2 = (caliProfile2 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
                     if (calibrationItem2 != null && calibrationItem2.IsEnable)
                     {
                         int pointCount = calibrationItem2.Points.Count() >= 2 ? 2 : calibrationItem2.Points.Count();
@@ -1210,7 +1210,7 @@ namespace Cal2.Device.T01_U
                     Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase cp2 = SerializerFactory.BinaryDeserialize(typeof(Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase), uut.CalProfileData) as Cal2.DomainModel.Calibration.Profiles.CalibrationProfileBase;
                     if (cp2 != null)
                     {
-                        TemperatureSwitchCalibrationItem item2 = (cp2 as Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.SwitchAction) as TemperatureSwitchCalibrationItem;
+                        TemperatureSwitchCalibrationItem item2 = (cp2 as Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == Cal2.DomainModel.Calibration.Profiles.Temperature.TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
                         // Only the first switch point is used as the switch setpoint.
                         if (item2 != null && item2.IsEnable)
                         {
@@ -1955,7 +1955,7 @@ namespace Cal2.Device.T01_U
             dITask.TestInfo.ProcessTestSetting.FourthTestPoints = uuts.Count > 3 ? new List<DIPoint>() : null;
 
             //指示
-            var testGroup = calTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.Indication);
+            var testGroup = calTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.Indicator);
             if (testGroup != null && testGroup.IsEnable && testGroup.Points != null)
             {
                 dITask.TestInfo.IndicationEnable = true;
@@ -1998,7 +1998,7 @@ namespace Cal2.Device.T01_U
             //接点
             dITask.TestInfo.ContactTestSettingList = new List<DIContactTestSettings>();
 
-            var testGroup2 = calTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.SwitchAction);
+            var testGroup2 = calTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.Switch);
             if (testGroup2 != null && testGroup2.IsEnable && testGroup2.Points != null)
             {
                 dITask.TestInfo.ContactEnable = true;

@@ -27,7 +27,8 @@ using AllElectricityData = Selbera.Comm.Devices.PCB.Data.AllElectricityData;
 using ChannelEnum = Selbera.Comm.Devices.PCB.Data.ChannelEnum;
 using ElectricityItemType = Selbera.Comm.Devices.PCB.Data.ElectricityItemType;
 using VoltageType = Selbera.Comm.Devices.ATC.Data.VoltageType;
-using Percent = Cal2.MetrologyBase.Percents.Percent;
+using static Cal2.DomainModel.HART;
+using SearchState = Selbera.Comm.Devices.ATC.Data.SearchState;
 using Wire = Selbera.Comm.Devices.ATC.Task.Types.Wire;
 
 namespace Cal2.Device.T01_U
@@ -505,7 +506,7 @@ namespace Cal2.Device.T01_U
                             // The loop is powered from the 24 V supply, so it is switched on
                             // before searching; Open24V is called only when the state query itself
                             // fails, not when it reports the supply as off.
-                            iResponse<bool> rIs24VState = _DeviceCommInstance.Is24VOpen();
+                            iResponse rIs24VState = _DeviceCommInstance.Is24VOpen();
                             if (!rIs24VState.IsCorrect)
                                 _DeviceCommInstance.Open24V();
 
