@@ -25,6 +25,12 @@ namespace Selbera.Drivers.DriverInstaller
         Exception = OnlineAndException,
         /// <summary>A name the callers use; next free value.</summary>
         NeedUpdate = 5,
+        /// <summary>The GalneTor adapter's answer when its HID master is present; next free value.</summary>
+        STU_DRIVER_EXIST = 6,
+        /// <summary>The GalneTor adapter's answer when only its COM master is present (the wrong driver is bound); next free value.</summary>
+        STU_DRIVER_NOT_MATCH = 7,
+        /// <summary>The GalneTor adapter's answer when no master is plugged in; next free value.</summary>
+        STU_DEVICE_NOTFIND = 8,
     }
 
     /// <summary>

@@ -18,7 +18,6 @@ using Selbera.Comm.Data.Common;
 using Selbera.Comm.Data.DPGW;
 using Cal2.Device.Base.ErrorMessage;
 using Selbera.Comm.Devices;
-using Selbera.Comm.Devices.DPGW;
 using Selbera.Drivers.DriverInstaller;
 using System.Linq;
 using ToastNotification.ViewModel;
@@ -799,7 +798,7 @@ namespace Cal2.Device.GalneTor
                 return USBDeviceStatus.STU_DEVICE_NOTFIND;
             }
             else
-                return USBDeviceStatus.STU_UNKNOWN;
+                return USBDeviceStatus.Unknown;
         }
         /// <summary>
         /// Returns true once the update has been started, not once it has finished. The notice is

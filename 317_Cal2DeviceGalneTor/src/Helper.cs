@@ -132,14 +132,14 @@ namespace Cal2.Device.GalneTor
         {
             // Only HID devices with this VID/PID and a manufacturer string matching
             // case-insensitively are accepted; a null manufacturer would throw here.
-            var deviceList = HIDDevice.Enumerate().Where(x => x.Vid == 0x1fc9 && x.Pid == 0x9003 && x.Manufacturer.Trim().Equals("Telveria", StringComparison.InvariantCultureIgnoreCase));
+            var deviceList = HIDDevice.Enumerate().Where(x => x.VID == 0x1fc9 && x.PID == 0x9003 && x.Manufacturer.Trim().Equals("Telveria", StringComparison.InvariantCultureIgnoreCase));
             if (deviceList.Count() == 0)
             {
                 return null;
             }
             // Returns a new HIDDevice opened by VID/PID, not the enumerated object, so with
             // several matches which one is used depends on HIDDevice.
-            return new HIDDevice((int)deviceList.First().Vid, (int)deviceList.First().Pid);
+            return new HIDDevice((int)deviceList.First().VID, (int)deviceList.First().PID);
 
         }
 

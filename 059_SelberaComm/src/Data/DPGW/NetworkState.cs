@@ -19,5 +19,11 @@ namespace Selbera.Comm.Data.DPGW
         OFFLINE,
         ERROR,
         PANID_CONFLICK,
+        /// <summary>ORPHANING to CONNECTED: the states the GalneTor adapter reads; next free values (GetNetworkState maps no device text to them).</summary>
+        ORPHANING = 11,
+        REJOINING = 12,
+        SCAN = 13,
+        FAILED = 14,
+        CONNECTED = 15,
     }
 }

@@ -23,5 +23,10 @@ namespace Selbera.IO.USB
         public string FriendlyName { get; set; }
 
         public string SerialNumber { get; set; }
+
+        /// <summary>
+        /// The maker the host lists for the device.
+        /// </summary>
+        public string Manufacturer { get; set; }
     }
 }

@@ -13,8 +13,8 @@ namespace Selbera.IO.USB
     /// </summary>
     public class HIDDevice : USBDevice
     {
-        public HIDDevice(ushort vid, ushort pid)
-            : base(vid, pid)
+        public HIDDevice(int vid, int pid)
+            : base((ushort)vid, (ushort)pid)
         {
         }
 
@@ -40,13 +40,16 @@ namespace Selbera.IO.USB
             return found;
         }
 
-        private static List<DeviceProperties> Enumerate()
+        /// <summary>
+        /// Every HID device plugged in, one entry per HID interface.
+        /// </summary>
+        public static List<DeviceProperties> Enumerate()
         {
             List<DeviceProperties> result = new List<DeviceProperties>();
             try
             {
                 using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(
-                    "SELECT DeviceID, Name FROM Win32_PnPEntity WHERE DeviceID LIKE 'HID%'"))
+                    "SELECT DeviceID, Name, Manufacturer FROM Win32_PnPEntity WHERE DeviceID LIKE 'HID%'"))
                 {
                     foreach (ManagementBaseObject entity in searcher.Get())
                     {
@@ -60,6 +63,7 @@ namespace Selbera.IO.USB
                             DeviceLocation = match.Groups[3].Value,
                             FriendlyName = Convert.ToString(entity["Name"]),
                             SerialNumber = string.Empty,
+                            Manufacturer = Convert.ToString(entity["Manufacturer"]),
                         });
                     }
                 }
