@@ -1123,13 +1123,13 @@ namespace Cal2.Device.P15
                 // CJC value is sent in every case and is only used when FixedCJC is selected.
                 switch (channel.CJCType)
                 {
-                    case Selbera.Comm.Data.Common.CJCType.No:
+                    case Selbera.Comm.Data.Common.CJCType.None:
                         config.CJCType = CJCType.No;
                         break;
-                    case Selbera.Comm.Data.Common.CJCType.AutoCJC:
+                    case Selbera.Comm.Data.Common.CJCType.InnerCJC:
                         config.CJCType = Selbera.Comm.Devices.DPC2.CJCType.AutoCJC;
                         break;
-                    case Selbera.Comm.Data.Common.CJCType.FixedCJC:
+                    case Selbera.Comm.Data.Common.CJCType.FixCJC:
                         config.CJCType = Selbera.Comm.Devices.DPC2.CJCType.FixedCJC;
                         break;
                 }

@@ -192,7 +192,7 @@ namespace Cal2.Device.P15
             return base.GetMeasureValue_V();
         }
 
-        protected override bool ChangeToMeasure_OHM(MeasuringGearBase gear, RTDWireType wireType = RTDWireType.Wire4)
+        protected override bool ChangeToMeasure_OHM(MeasuringGearBase gear, RTDWireType wireType)
         {
             return base.ChangeToMeasure_OHM(gear, wireType);
         }
@@ -531,24 +531,24 @@ namespace Cal2.Device.P15
             bool result = false;
             if (gear is CurrentMeasuringGear)
             {
-                result = (this.DeviceCommInstance as DPC2Device).SetCalibratorEMMeasureFunction(MeasureChannelType.IDC).IsCorrect;
+                result = (this.DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetCalibratorEMMeasureFunction(MeasureChannelType.IDC).IsCorrect;
             }
             else if (gear is VoltageMeasuringGear)
             {
                 // Compared by `ID` here rather than by reference, so an equal gear built elsewhere
                 // still selects the millivolt channel.
                 if (gear.ID == VoltageMeasuringGear.U100mV.ID)
-                    result = (this.DeviceCommInstance as DPC2Device).SetCalibratorEMMeasureFunction(MeasureChannelType.MVDC).IsCorrect;
+                    result = (this.DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetCalibratorEMMeasureFunction(MeasureChannelType.MVDC).IsCorrect;
                 else
-                    result = (this.DeviceCommInstance as DPC2Device).SetCalibratorEMMeasureFunction(MeasureChannelType.VDC).IsCorrect;
+                    result = (this.DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetCalibratorEMMeasureFunction(MeasureChannelType.VDC).IsCorrect;
             }
             else if (gear is SwitchMeasuringGear)
             {
-                result = (this.DeviceCommInstance as DPC2Device).SetCalibratorEMMeasureFunction(MeasureChannelType.FrqCycleDutyWidthSwitch).IsCorrect;
+                result = (this.DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetCalibratorEMMeasureFunction(MeasureChannelType.FrqCycleDutyWidthSwitch).IsCorrect;
             }
             else if (gear is FrequencyMeasuringGear)
             {
-                result = (this.DeviceCommInstance as DPC2Device).SetCalibratorEMMeasureFunction(MeasureChannelType.Frequency).IsCorrect;
+                result = (this.DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetCalibratorEMMeasureFunction(MeasureChannelType.Frequency).IsCorrect;
             }
             if (result)
             {
@@ -566,7 +566,7 @@ namespace Cal2.Device.P15
         {
             lock (locker)
             {
-                iResponse<MeasureStruct> iResponse = (this.DeviceCommInstance as DPC2Device).GetCalibratorEMMeasureValue();
+                iResponse<MeasureStruct> iResponse = (this.DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).GetCalibratorEMMeasureValue();
                 if (iResponse.IsCorrect)
                 {
                     return PhysicalQuantity.CreateRightInstance(iResponse.Result.ValueAndUnit.Value, iResponse.Result.ValueAndUnit.Unit);
@@ -607,12 +607,12 @@ namespace Cal2.Device.P15
 
         bool IMultiZero.OpenZero()
         {
-            return (this.DeviceCommInstance as DPC2Device).SetCalibrationMeasureZero().IsCorrect;
+            return (this.DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetCalibrationMeasureZero().IsCorrect;
         }
 
         bool IMultiZero.CloseZero()
         {
-            return (this.DeviceCommInstance as DPC2Device).SetCalibrationMeasureCZERo().IsCorrect;
+            return (this.DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).SetCalibrationMeasureCZERo().IsCorrect;
         }
 
         /// <summary>
@@ -1759,7 +1759,7 @@ namespace Cal2.Device.P15
         /// </summary>
         bool I24VPower.Open24V(bool open)
         {
-            iResponse response = (this.DeviceCommInstance as DPC2Device).Set24VState(open?Power24VState.On:Power24VState.Off);
+            iResponse response = (this.DeviceCommInstance as Selbera.Comm.Devices.DPC2Device).Set24VState(open?Power24VState.On:Power24VState.Off);
             if (response.IsCorrect)
             {
                 return true;

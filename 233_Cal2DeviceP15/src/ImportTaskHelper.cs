@@ -207,7 +207,7 @@ namespace Cal2.Device.P15
                     // This company check decides whether the sensor's output range and transfer
                     // function come from the UUT record. The alternative is a fixed standard span
                     // chosen by output unit with a linear function.
-                    var iscco = Cal2.Wpf.ModuleBase.ACalProductInfo.Company == Cal2.DomainModel.Company.CCC;
+                    var iscco = Cal2.Wpf.ModuleBase.ACalProductInfo.Company == Cal2.Wpf.ModuleBase.CompanyName.CCC;
                     instrument.InputRange = GetDIPressureRange(calTask.UUT.InputSignalLRV,
                                                                     calTask.UUT.InputSignalURV,
                                                                     calTask.UUT.PressureSensorType,
@@ -662,7 +662,7 @@ namespace Cal2.Device.P15
             {
                 // The company flag is read before the base build so that it matches the one the
                 // helper uses for the output range.
-                var iscco = Cal2.Wpf.ModuleBase.ACalProductInfo.Company == Cal2.DomainModel.Company.CCC;
+                var iscco = Cal2.Wpf.ModuleBase.ACalProductInfo.Company == Cal2.Wpf.ModuleBase.CompanyName.CCC;
                 instrument = this.CreateDIPressureInstrumentTask(calTask, instrument);
                 var error = instrument.TError;
                 if ((error?.Errors?.Count() ?? 0) > 0)
@@ -925,11 +925,11 @@ namespace Cal2.Device.P15
                 // shared helper.
                 switch (currentProfile.CJCModeSelected.CJCModeType)
                 {
-                    case CJCTypeEnum.InnerCJC:
+                    case CJCTypeEnum.Int_Ref:
                         (instrument as DITemperatureIndicator).CJCType = CJCType.Inner;
                         break;
 
-                    case CJCTypeEnum.OuterCJC:
+                    case CJCTypeEnum.Ext_Ref:
                         (instrument as DITemperatureIndicator).CJCType = CJCType.Outer;
                         break;
                 }
@@ -990,11 +990,11 @@ namespace Cal2.Device.P15
 
                 switch (currentProfile.CJCModeSelected.CJCModeType)
                 {
-                    case CJCTypeEnum.InnerCJC:
+                    case CJCTypeEnum.Int_Ref:
                         (instrument as DITemperatureTransmitter).CJCType = CJCType.Inner;
                         break;
 
-                    case CJCTypeEnum.OuterCJC:
+                    case CJCTypeEnum.Ext_Ref:
                         (instrument as DITemperatureTransmitter).CJCType = CJCType.Outer;
                         break;
                 }
@@ -1199,11 +1199,11 @@ namespace Cal2.Device.P15
                 // here and TestInfo stays unset.
                 switch (currentProfile.CJCModeSelected.CJCModeType)
                 {
-                    case CJCTypeEnum.InnerCJC:
+                    case CJCTypeEnum.Int_Ref:
                         (instrument as DITemperatureSwitch).CJCType = CJCType.Inner;
                         break;
 
-                    case CJCTypeEnum.OuterCJC:
+                    case CJCTypeEnum.Ext_Ref:
                         (instrument as DITemperatureSwitch).CJCType = CJCType.Outer;
                         break;
                 }

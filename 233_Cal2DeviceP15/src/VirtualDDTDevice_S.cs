@@ -27,7 +27,7 @@ using Selbera.Comm.Core;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Selbera.Comm.Devices;
 using Cal2.Device.Interfaces;
-using Flukedpc2 = Selbera.Comm.Devices.DPC2;
+using Flukedpc2 = Selbera.Comm.Devices.TCB_P;
 using Selbera.Domain;
 using Cal2.DomainModel.Calibration.UUTInfo;
 using Unit = Selbera.Domain.Unit;
@@ -548,7 +548,7 @@ namespace Cal2.Device.P15
                     // copper, and index 1 is aluminium for Std_S_K but antimony for every other
                     // type. The field that index 1 does not fill is set to 0, so exactly one of
                     // the two is non-zero.
-                    var vs = ((Flukedpc2.TCStandardSensor)tcs).SensorParameter.ToList();
+                    var vs = ((Flukedpc2.TCSStandardSensor)tcs).SensorParameter.ToList();
 
                     sti.Zinc = vs[0].Value;
                     sti.Aluminum = tcs.ParamType == Flukedpc2.StandardTCType.Std_S_K ? vs[1].Value : 0;
@@ -585,7 +585,7 @@ namespace Cal2.Device.P15
                     // Type B standards store five coefficients in fixed order, mapped one-to-one
                     // onto the 1100 to 1500 points. The list needs at least five entries;
                     // otherwise the record is rejected by the catch below.
-                    var vs = ((Flukedpc2.TCStandardSensor)tcs).SensorParameter.ToList();
+                    var vs = ((Flukedpc2.TCBStandardSensor)tcs).SensorParameter.ToList();
 
                     sti.C1100 = vs[0].Value;
                     sti.C1200 = vs[1].Value;

@@ -75,6 +75,10 @@ namespace Selbera.Comm.Devices.TCB_P
         /// <summary>
         /// 某经复核合格的热电偶丝1套.
         /// </summary>
-        某经复核合格的热电偶丝1套
+        某经复核合格的热电偶丝1套,
+        /// <summary>
+        /// Standard type S or K thermocouple, as the P15 sensor reading (233) names it (the next free value).
+        /// </summary>
+        Std_S_K
     }
 }

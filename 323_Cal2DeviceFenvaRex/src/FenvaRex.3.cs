@@ -195,5 +195,40 @@ namespace Cal2.Device.FenvaRex
             }
         }
         #endregion
+
+        /// <summary>
+        /// -1: the device does not report a task count; task listing, removal and record import
+        /// below are no-ops that report success, as on the other calibrators that only take tasks.
+        /// </summary>
+        int ICalibratorTask.GetTaskCount(UUTType taskType)
+        {
+            return -1;
+        }
+
+        void ICalibratorTask.GetTasks(ref List<CalibratorTaskInfo> taskIdInfoList)
+        {
+        }
+
+        void ICalibratorTask.RemoveTasks(ref List<CalibratorTaskInfo> taskIdInfoList)
+        {
+        }
+
+        bool ICalibratorTask.RemoveAllTasks()
+        {
+            return true;
+        }
+
+        void ICalibratorTask.ImportRecords(ref List<CalibratorCalDataInfo> calDataInfoList)
+        {
+        }
+
+        void ICalibratorTask.RemoveRecords(ref List<CalibratorCalDataInfo> calDataInfoList)
+        {
+        }
+
+        bool ICalibratorTask.RemoveAllRecords()
+        {
+            return true;
+        }
     }
 }

@@ -216,21 +216,21 @@ namespace Cal2.Device.FenvaRex
         /// </summary>
         /// <param name="controlType">Type of the control.</param>
         /// <returns>The pressure switch action type</returns>
-        private SwitchTripType GetPressureSwitchActionType(PressureSwitchSetPointControlType controlType)
+        private Selbera.Comm.Data.DPC.SwitchTripType GetPressureSwitchActionType(PressureSwitchSetPointControlType controlType)
         {
             // Any ID other than High or Low keeps SwitchAction, the same result as High.
-            SwitchTripType switchTripType = SwitchTripType.SwitchAction;
+            Selbera.Comm.Data.DPC.SwitchTripType switchTripType = Selbera.Comm.Data.DPC.SwitchTripType.SwitchAction;
             int typeId = controlType.ID;
             if (typeId.Equals(PressureSwitchSetPointControlType.High.ID))
             {
-                switchTripType = SwitchTripType.SwitchAction;
+                switchTripType = Selbera.Comm.Data.DPC.SwitchTripType.SwitchAction;
             }
             else
             {
                 typeId = controlType.ID;
                 if (typeId.Equals(PressureSwitchSetPointControlType.Low.ID))
                 {
-                    switchTripType = SwitchTripType.SwitchReset;
+                    switchTripType = Selbera.Comm.Data.DPC.SwitchTripType.SwitchReset;
                 }
             }
 

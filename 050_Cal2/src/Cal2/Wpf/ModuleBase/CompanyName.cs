@@ -182,6 +182,8 @@ namespace Cal2.Wpf.ModuleBase
         ACalFrame = 9100,
         /// <summary>A company the test center (148) names (it alone sees the UUT configuration column); the next value in the steps of 100.</summary>
         HY = 9200,
+        /// <summary>A company the P15 task import (233) names (its pressure sensors' output range); the next value in the steps of 100.</summary>
+        CCC = 9300,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,

@@ -128,6 +128,8 @@ namespace Cal2.DomainModel.Calibration.Profiles.Temperature
         /// <summary>Named by the calibrator module's task import (280).</summary>
         TemperatureStability,
         /// <summary>Named by the calibrator module's task import (280).</summary>
-        WellUniformity
+        WellUniformity,
+        /// <summary>Set points in degrees, as the P15 task import (233) takes them.</summary>
+        Degree
     }
 }

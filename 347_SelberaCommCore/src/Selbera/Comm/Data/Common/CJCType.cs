@@ -27,5 +27,7 @@ namespace Selbera.Comm.Data.Common
         Fixed = FixCJC,
         /// <summary>Same as <see cref="OuterCJC"/>.</summary>
         External = OuterCJC,
+        /// <summary>Automatic, as the P15 source setup (233) names it beside Internal and External; the next free value.</summary>
+        Auto = 4,
     }
 }

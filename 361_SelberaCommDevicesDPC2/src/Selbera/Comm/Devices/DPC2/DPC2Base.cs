@@ -210,6 +210,14 @@ namespace Selbera.Comm.Devices.DPC2
         }
 
         /// <summary>
+        /// Reads the value of the electrical measure function.
+        /// </summary>
+        public iResponse<MeasureStruct> GetCalibratorEMMeasureValue()
+        {
+            return UnknownCommand.Response<MeasureStruct>();
+        }
+
+        /// <summary>
         /// Reads the measure function and the measured value.
         /// </summary>
         public iResponse<CalibratorMeasureValue> GetCalibratorMeasureValue()
