@@ -1098,7 +1098,7 @@ namespace Cal2.Device.PCB
                     // TestItems throws.
                     CalibrationProfileBase dutProfile210010 = SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData) as CalibrationProfileBase;
 
-                    var switchItem210010 = (dutProfile210010 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.ActionRecognition) as TemperatureSwitchCalibrationItem;
+                    var switchItem210010 = (dutProfile210010 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
                     if (switchItem210010 != null && switchItem210010.IsEnable)
                     {
                         // The device stores at most two contacts, so only the first two switch
@@ -1130,7 +1130,7 @@ namespace Cal2.Device.PCB
                     };
                     CalibrationProfileBase dutProfile210020 = SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData) as CalibrationProfileBase;
 
-                    var switchItem210020 = (dutProfile210020 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.ActionRecognition) as TemperatureSwitchCalibrationItem;
+                    var switchItem210020 = (dutProfile210020 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
                     if (switchItem210020 != null && switchItem210020.IsEnable)
                     {
                         int standardCount = switchItem210020.Points.Count() >= 2 ? 2 : switchItem210020.Points.Count();
@@ -1163,7 +1163,7 @@ namespace Cal2.Device.PCB
                     };
                     CalibrationProfileBase dutProfile210040 = SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData) as CalibrationProfileBase;
 
-                    var switchItem210040 = (dutProfile210040 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.ActionRecognition) as TemperatureSwitchCalibrationItem;
+                    var switchItem210040 = (dutProfile210040 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
 
                     ((DIInstrumentDigitGauge)dIInstrument).IsOutEnable = uut.IsDigitalThermometerOutputEnable;
 
@@ -1201,13 +1201,13 @@ namespace Cal2.Device.PCB
                     ((DIInstrumentDigitGauge)dIInstrument).AnalogAccuracy = uut.ToleranceFullSpan2.ToString();
                     ((DIInstrumentDigitGauge)dIInstrument).AnalogOutputInfo = new DIRange
                     {
-                        LowValue = (double)uut.OutputSignalLRV.Value,
-                        UpValue = (double)uut.OutputSignalURV.Value,
-                        Decimal = DecimalDigitsRound.GetDataDigits((double)uut.Resolution2.Value),
-                        IOType = IOType.DigitalVoltage,
-                        ScaleInterval = (double)uut.Resolution2.Value,
-                        NumOfDigits = 6,
-                        UnitInfo = new DIUnit
+                        Lrv = (double)uut.OutputSignalLRV.Value,
+                        Urv = (double)uut.OutputSignalURV.Value,
+                        Decimals = DecimalDigitsRound.GetDataDigits((double)uut.Resolution2.Value),
+                        Type = IOType.DigitalVoltage,
+                        Resolution = (double)uut.Resolution2.Value,
+                        Digits = 6,
+                        Unit = new DIUnit
                         {
                             Unit = digitDisplayUnit.Value,
                             UnitString = digitDisplayUnit.Display,
@@ -1246,7 +1246,7 @@ namespace Cal2.Device.PCB
                     };
                     CalibrationProfileBase dutProfile210060 = SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData) as CalibrationProfileBase;
 
-                    var switchItem210060 = (dutProfile210060 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.ActionRecognition) as TemperatureSwitchCalibrationItem;
+                    var switchItem210060 = (dutProfile210060 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
                     if (switchItem210060 != null && switchItem210060.IsEnable)
                     {
                         int standardCount = switchItem210060.Points.Count() >= 2 ? 2 : switchItem210060.Points.Count();
@@ -1273,7 +1273,7 @@ namespace Cal2.Device.PCB
                     };
                     CalibrationProfileBase dutProfile220000 = SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData) as CalibrationProfileBase;
 
-                    var switchItem220000 = (dutProfile220000 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.ActionRecognition) as TemperatureSwitchCalibrationItem;
+                    var switchItem220000 = (dutProfile220000 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
                     if (switchItem220000 != null && switchItem220000.IsEnable)
                     {
                         int standardCount = switchItem220000.Points.Count() >= 2 ? 2 : switchItem220000.Points.Count();
@@ -1318,7 +1318,7 @@ namespace Cal2.Device.PCB
                         ((DIInstrumentSwitch)dIInstrument).DeadBandMax = (double)uut.ToleranceReading2.Value;
                     }
                     CalibrationProfileBase dutProfile220020 = SerializerFactory.BinaryDeserialize(typeof(CalibrationProfileBase), uut.CalProfileData) as CalibrationProfileBase;
-                    var switchItem220020 = (dutProfile220020 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.ActionRecognition) as TemperatureSwitchCalibrationItem;
+                    var switchItem220020 = (dutProfile220020 as TemperatureDUTCalibrationProfile).TestItems.FirstOrDefault(t => t.Type == TemperatureCalibrationItemType.Switch) as TemperatureSwitchCalibrationItem;
                     if (switchItem220020 != null && switchItem220020.IsEnable)
                     {
                         ((DIInstrumentSwitch)dIInstrument).SetPoint = switchItem220020.Points[0].SetPoint;
@@ -1387,13 +1387,13 @@ namespace Cal2.Device.PCB
 
             dIInstrument.InputInfo = new DIRange
             {
-                IOType = ioType,
-                LowValue = lowInput,
-                UpValue = highInput,
-                Decimal = decimalLoc,
-                NumOfDigits = 4,
-                ScaleInterval = inputSignalResolution,
-                UnitInfo = diunit
+                Type = ioType,
+                Lrv = lowInput,
+                Urv = highInput,
+                Decimals = decimalLoc,
+                Digits = 4,
+                Resolution = inputSignalResolution,
+                Unit = diunit
             };
             if (uut.UUTTypeID == 210040)
                 ((DIStandardXferFunction)((DIInstrumentDigitGauge)dIInstrument).AnalogXferFunction).InputInfo = dIInstrument.InputInfo;
@@ -1426,13 +1426,13 @@ namespace Cal2.Device.PCB
                 };
                 dIInstrument.OutputInfo = new DIRange
                 {
-                    IOType = ioType,
-                    LowValue = lowOutput,
-                    UpValue = highOutput,
-                    Decimal = decimalLoc,
-                    NumOfDigits = 4,
-                    ScaleInterval = outputSignalResolution,
-                    UnitInfo = outputdiunit
+                    Type = ioType,
+                    Lrv = lowOutput,
+                    Urv = highOutput,
+                    Decimals = decimalLoc,
+                    Digits = 4,
+                    Resolution = outputSignalResolution,
+                    Unit = outputdiunit
                 };
             }
             // Switches keep the DISwitchXferFunction set in their case; all other types get a
@@ -1653,7 +1653,7 @@ namespace Cal2.Device.PCB
                 dITErrorDataInfo.SegmentPoints[uut.CustomTemperatureTolerance.Tolerances.Count] = (double)uut.InputSignalURV.Value;
                 for (int i = 0; i < uut.CustomTemperatureTolerance.Tolerances.Count; i++)
                 {
-                    if (uut.CustomTemperatureTolerance.Tolerances[i].FormulaType == TemperatureToleranceFormulaType.Number)
+                    if (uut.CustomTemperatureTolerance.Tolerances[i].FormulaType == TemperatureToleranceFormulaType.Default)
                         return null;
                     dITErrorDataInfo.SegmentErrorStrs[i] = uut.CustomTemperatureTolerance.Tolerances[i].BindingToleranceText;
                     // Segment boundaries are the lower input limit, then each tolerance's upper
@@ -2069,7 +2069,7 @@ namespace Cal2.Device.PCB
 
                 // Indication points are only emitted when the DigitalOutput item is present,
                 // enabled and has points; otherwise IndicationEnable stays at its default.
-                var item = calTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.DigitalOutput);
+                var item = calTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.Indicator);
                 if (item != null && item.IsEnable && item.Points != null)
                 {
                     dITask.TestInfo.IndicationEnable = true;
@@ -2096,7 +2096,7 @@ namespace Cal2.Device.PCB
 
             #region 接点参数
             dITask.TestInfo.ContactTestSettingList = new List<DIContactTestSettings>();
-            var contactItem = calTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.ActionRecognition);
+            var contactItem = calTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.Switch);
             if (contactItem != null && contactItem.IsEnable && contactItem.Points != null)
             {
                 dITask.TestInfo.ContactEnable = true;
@@ -2185,7 +2185,7 @@ namespace Cal2.Device.PCB
             dITask.TestInfo.ProcessTestSetting.FirstTestPoints = firstUUT != null ? new List<DIPoint>() : null;
             dITask.TestInfo.ProcessTestSetting.SecondTestPoints = secondtUUT != null ? new List<DIPoint>() : null;
 
-                var item = calTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.DigitalOutput);
+                var item = calTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.Indicator);
                 if (item != null && item.IsEnable && item.Points != null)
                 {
                     dITask.TestInfo.IndicationEnable = true;
@@ -2219,7 +2219,7 @@ namespace Cal2.Device.PCB
 
             #region 接点参数
             dITask.TestInfo.ContactTestSettingList = new List<DIContactTestSettings>();
-            var contactItem = calTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.ActionRecognition);
+            var contactItem = calTask.CalProfile.GetTestItem(TemperatureCalibrationItemType.Switch);
             if (contactItem != null && contactItem.IsEnable && contactItem.Points != null)
             {
                 dITask.TestInfo.ContactEnable = true;

@@ -152,23 +152,23 @@ namespace Cal2.Device.T05
                     if (rDRatio > 400)
                     {
                         chInfo.SensorName = "R4k";
-                        rtdSensorType = RTDSensorTypeList.R4k;
+                        rtdSensorType = RTDSensorTypeList.R4K;
                     }
                     else
                     {
                         chInfo.SensorName = "R400";
                         rtdSensorType = RTDSensorTypeList.R400;
                     }
-                    command = _DeviceCommInstance.CreateSetRTDChannelProfileCommand((ChannelEnum)chInfo.ChannelNumber, rtdSensorType,
+                    command = _DeviceCommInstance.CreateSetRTDChannelProfileCommand((ChannelEnum)chInfo.ChannelNumber, chInfo.SensorName,
                         chInfo.SensorSN, (Wire)(int)chInfo.RTDWireType);
                 }
                 else if (chInfo.MeasuringItem is ThermistorMeasuringGear)
                 {
                     // A thermistor has no range choice and always uses the R4k resistance profile.
                     chInfo.SensorName = "R4k";
-                    RTDSensorTypeList rtdSensorType = RTDSensorTypeList.R4k;
+                    RTDSensorTypeList rtdSensorType = RTDSensorTypeList.R4K;
 
-                    command = _DeviceCommInstance.CreateSetRTDChannelProfileCommand((ChannelEnum)chInfo.ChannelNumber, rtdSensorType,
+                    command = _DeviceCommInstance.CreateSetRTDChannelProfileCommand((ChannelEnum)chInfo.ChannelNumber, chInfo.SensorName,
                         chInfo.SensorSN, (Wire)(int)chInfo.RTDWireType);
                 }
                 else if (chInfo.Gear is CurrentMeasuringGear)

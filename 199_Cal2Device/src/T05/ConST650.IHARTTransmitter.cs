@@ -128,23 +128,23 @@ namespace Cal2.Device.T05
             lock (_lock)
             {
                 PhysicalQuantity value = PhysicalQuantity.Empty;
-                Selbera.Comm.Devices.PCB.Data.HartProcessItem item = Selbera.Comm.Devices.PCB.Data.HartProcessItem.PV;
+                Selbera.Comm.HartProtocal.HartProcessItem item = Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 // An unknown process type ID falls back to PV.
                 if (hartProcessTypeID == HART.PV.ID)
                 {
-                    item = Selbera.Comm.Devices.PCB.Data.HartProcessItem.PV;
+                    item = Selbera.Comm.HartProtocal.HartProcessItem.PV;
                 }
                 else if (hartProcessTypeID == HART.AO.ID)
                 {
-                    item = Selbera.Comm.Devices.PCB.Data.HartProcessItem.AO;
+                    item = Selbera.Comm.HartProtocal.HartProcessItem.AO;
                 }
                 else if (hartProcessTypeID == HART.Percent.ID)
                 {
-                    item = Selbera.Comm.Devices.PCB.Data.HartProcessItem.Percent;
+                    item = Selbera.Comm.HartProtocal.HartProcessItem.Percent;
                 }
                 else if (hartProcessTypeID == HART.LOOP.ID)
                 {
-                    item = Selbera.Comm.Devices.PCB.Data.HartProcessItem.LOOP;
+                    item = Selbera.Comm.HartProtocal.HartProcessItem.LOOP;
                 }
 
                 var resCommand = _DeviceCommInstance.GetHartDeviceProcessInfo(item);

@@ -690,6 +690,14 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
+        /// Reads all electrical readings of the channels. Its command is not in the code base.
+        /// </summary>
+        public iResponse<AllElectricityData> GetAllElectricityData()
+        {
+            return UnknownCommand.Response<AllElectricityData>();
+        }
+
+        /// <summary>
         /// Sets the default information of the device; the board drivers add theirs.
         /// </summary>
         protected virtual void ConstructDefaultInfo()

@@ -8,16 +8,11 @@ namespace Selbera.Comm.Devices.PCB.Data
     /// <summary>
     /// A standard type B thermocouple.
     /// </summary>
-    public class TCBStandardSensor : TemperatureSensorInfo
+    public class TCBStandardSensor : TCStandardSensor
     {
         /// <summary>
         /// Gets or sets the base tc name.
         /// </summary>
         public string BaseTCName { get; set; }
-
-        /// <summary>
-        /// Gets or sets the sensor parameter.
-        /// </summary>
-        public Dictionary<double, double> SensorParameter { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace Selbera.Comm.Devices.PCB.Data
     /// <summary>
     /// A standard type S thermocouple.
     /// </summary>
-    public class TCSStandardSensor : TemperatureSensorInfo
+    public class TCSStandardSensor : TCStandardSensor
     {
         /// <summary>
         /// Gets or sets the param type.
@@ -19,10 +19,5 @@ namespace Selbera.Comm.Devices.PCB.Data
         /// Gets or sets the base tc name.
         /// </summary>
         public string BaseTCName { get; set; }
-
-        /// <summary>
-        /// Gets or sets the sensor parameter.
-        /// </summary>
-        public Dictionary<double, double> SensorParameter { get; set; }
     }
 }

@@ -43,7 +43,7 @@ namespace Selbera.Comm.Devices.PCB.Data
         /// <summary>
         /// Gets or sets the calibrate date.
         /// </summary>
-        public DateTime? CalibrateDate { get; set; }
+        public DateTime CalibrateDate { get; set; }
 
         /// <summary>
         /// Gets or sets the next cal date.

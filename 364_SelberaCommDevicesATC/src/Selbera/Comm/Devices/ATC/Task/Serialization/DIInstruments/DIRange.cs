@@ -74,48 +74,5 @@ namespace Selbera.Comm.Devices.ATC.Task.Serialization.DIInstruments
         /// Gets or sets the unit.
         /// </summary>
         public DIUnit Unit { get; set; }
-
-        /// <summary>
-        /// Gets or sets the decimal.
-        /// </summary>
-        public int Decimal { get; set; }
-
-        /// <summary>
-        /// Gets or sets the IOType; another name of <see cref="Type"/>.
-        /// </summary>
-        public IOType IOType
-        {
-            get { return Type; }
-            set { Type = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the low value.
-        /// </summary>
-        public float LowValue { get; set; }
-
-        /// <summary>
-        /// Gets or sets the num of digits.
-        /// </summary>
-        public int NumOfDigits { get; set; }
-
-        /// <summary>
-        /// Gets or sets the scale interval.
-        /// </summary>
-        public double ScaleInterval { get; set; }
-
-        /// <summary>
-        /// Gets or sets the UnitInfo; another name of <see cref="Unit"/>.
-        /// </summary>
-        public DIUnit UnitInfo
-        {
-            get { return Unit; }
-            set { Unit = value; }
-        }
-
-        /// <summary>
-        /// Gets or sets the up value.
-        /// </summary>
-        public float UpValue { get; set; }
     }
 }
