@@ -18,6 +18,7 @@ using Cal2.Device.Interfaces.Electrics;
 using Cal2.Device.Base.Attributes;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Base.DeviceInfo;
+using Electricity = Cal2.MetrologyBase.Electricity;
 using System.Collections.ObjectModel;
 
 
