@@ -797,7 +797,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             MyselectView = new APCTaskImportViewModel(CalibratorDevice.CommInstance.CommSettings);
             break;
           case "HPC":
-            MyselectView = new HPCTaskImportViewModel(CalibratorDevice.CommInstance.CommSettings);
+            MyselectView = new HPCTaskImportViewModel(CalibratorDevice.CommInstance.CommSettings, CalibratorDevice.CommInstance.DeviceID, false);
             break;
           default:
             MyselectView = new TaskImportBaseViewModel();

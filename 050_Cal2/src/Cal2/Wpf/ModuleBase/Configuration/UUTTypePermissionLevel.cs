@@ -28,6 +28,8 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         /// <summary>The level the audit list's UUT type tree asks for; a member of its own, next value.</summary>
         Solution,
         /// <summary>The level the records-to-upload list's and the test center's UUT type trees ask for; a member of its own, next value.</summary>
-        Test
+        Test,
+        /// <summary>The level the calibrator task management's UUT type tree asks for; a member of its own, next value.</summary>
+        Write
     }
 }
