@@ -112,7 +112,7 @@ namespace Cal2.Device.Solroro
                     {
                         // The accuracy type depends on the product brand: full-span for Telveria
                         // builds, verification-level for all others.
-                        Cal2.MetrologyBase.AccuracyType accuracyType = ACalProductInfo.Company == Cal.CalBusinessBase.ManufacturerType.Telveria ?
+                        Cal2.MetrologyBase.AccuracyType accuracyType = ACalProductInfo.Company == CompanyName.Telveria ?
                             Cal2.MetrologyBase.AccuracyType.FullSpan : Cal2.MetrologyBase.AccuracyType.VerificationLevel;
                         return new MetrologyBase.PressureAccuracy()
                         {
@@ -251,7 +251,7 @@ namespace Cal2.Device.Solroro
                 // Multi-point data is read first, and single-point data only when that read gives
                 // nothing. A device holding both always reports the multi-point set. A failed read
                 // gives a null Result, so the next step handles it.
-                DPG2.UserCalibrationData calData = _DeviceCommInstance.GetATMMultiPointUserCalibrationData().Result;
+                Selbera.Comm.Devices.DPC2.UserCalibrationData calData = _DeviceCommInstance.GetATMMultiPointUserCalibrationData().Result;
                 if (calData == null)
                 {
                     //多点没有读取 读取单点
@@ -266,7 +266,7 @@ namespace Cal2.Device.Solroro
                     data.Datas = new System.Collections.ObjectModel.ObservableCollection<PressureCalibrationPointData>();
                     for (int i = 0; i < calData.CalDatas.Count; i++)
                     {
-                        DPG2.UserCalibrationPoint calPoint = calData.CalDatas[i];
+                        Selbera.Comm.Devices.DPC2.UserCalibrationPoint calPoint = calData.CalDatas[i];
                         data.Datas.Add(new PressureCalibrationPointData()
                         {
                             Index = calPoint.Index,
@@ -352,19 +352,19 @@ namespace Cal2.Device.Solroro
 
                 _DeviceCommInstance.RestoreATMUserCalibrationData();
 
-                DPG2.UserCalibrationData calD = new DPG2.UserCalibrationData();
+                Selbera.Comm.Devices.DPC2.UserCalibrationData calD = new Selbera.Comm.Devices.DPC2.UserCalibrationData();
                 if (calData.CalibrationDate.HasValue)
                     calD.CalDate = calData.CalibrationDate.Value;
                 else
                     calD.CalDate = DateTime.Now;
 
-                calD.CalDatas = new List<Selbera.Comm.Devices.DPG2.UserCalibrationPoint>();
+                calD.CalDatas = new List<Selbera.Comm.Devices.DPC2.UserCalibrationPoint>();
                 for (int i = 0; i < calData.Datas.Count; i++)
                 {
                     PressureCalibrationPointData d = calData.Datas[i];
                     if (d.ReferenceValue.HasValue && d.ActualValue.HasValue)
                     {
-                        calD.CalDatas.Add(new Selbera.Comm.Devices.DPG2.UserCalibrationPoint()
+                        calD.CalDatas.Add(new Selbera.Comm.Devices.DPC2.UserCalibrationPoint()
                         {
                             Index = i + 1,
                             ReferencePressure = new Selbera.Domain.Mechanics.Pressure(d.ReferenceValue.Value, Selbera.Domain.Unit.Parse(d.StrUnit)),
@@ -449,7 +449,7 @@ namespace Cal2.Device.Solroro
 
         Cal2.Device.Base.ErrorMessage.DeviceErrorMessageCollection ISolutionDevice.ErrorMsgList
         {
-            get { return new Base.ErrorMessage.DeviceErrorMessageCollection(DeviceStatus.NoError); }
+            get { return new Base.ErrorMessage.DeviceErrorMessageCollection(1); }
         }
 
         string ISolutionDevice.GetDeviceCode()
@@ -1233,7 +1233,7 @@ namespace Cal2.Device.Solroro
                                         break;
                                 }
                             }
-                            iResponse<Selbera.Comm.Data.Common.PressureCalData> datas = _DeviceCommInstance.FW_IPM.PCal_GetUserPoint(cal);
+                            iResponse<Selbera.Comm.Data.DPGW.PressureCalData> datas = _DeviceCommInstance.FW_IPM.PCal_GetUserPoint(cal);
                             if (datas.IsCorrect)
                             {
                                 calData.Datas.Add(new PressureCalibrationPointData()
@@ -1434,7 +1434,7 @@ namespace Cal2.Device.Solroro
                         }
                     }
 
-                    Selbera.Comm.Data.Common.PressureCalData data = new Selbera.Comm.Data.Common.PressureCalData()
+                    Selbera.Comm.Data.DPGW.PressureCalData data = new Selbera.Comm.Data.DPGW.PressureCalData()
                     {
                         CalItem = item,
                         MeasureValue = calData.ActualValue.Value,

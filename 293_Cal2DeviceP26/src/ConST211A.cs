@@ -213,7 +213,7 @@ namespace Cal2.Device.P26
             lock (_lock)
             {
                 // Any type other than SinglePoint reads the raw value for multi-point calibration.
-                var action = _DeviceCommInstance.GetAtmRawValue(type == ATMCalibrationType.SinglePoint ? AtmCalType.Single : AtmCalType.Multi);
+                var action = _DeviceCommInstance.GetAtmRawValue(type == ATMCalibrationType.SinglePoint ? AtmCalType.SinglePoint : AtmCalType.MultiPoint);
                 if (action.IsCorrect)
                 {
                     double value = action.Result.Value;

@@ -30,7 +30,6 @@ using Cal2.Device.Interfaces.Pressure;
 using Cal2.Device.Base;
 using Selbera.Comm.Data.DPSEX;
 using Selbera.Comm.Devices.DPG2;
-using Selbera.Comm.Devices.DPSEX;
 using PressureCalData = Selbera.Comm.Data.DPGW.PressureCalData;
 
 namespace Cal2.Device.P26.Base
@@ -906,7 +905,7 @@ namespace Cal2.Device.P26.Base
                             }
 
                             // calibratin point data
-                            iResponse<Selbera.Comm.Data.Common.PressureCalData> point = _DeviceCommInstance.FW_IPM.PCal_GetUserPoint(calItem);
+                            iResponse<PressureCalData> point = _DeviceCommInstance.FW_IPM.PCal_GetUserPoint(calItem);
                             if (point.IsCorrect)
                             {
                                 calData.Datas.Add(new Cal2.MetrologyBase.PressureCalibrationPointData()
@@ -986,7 +985,7 @@ namespace Cal2.Device.P26.Base
                         {
                             // Single point defaults to 100 kPa expressed in the range unit,
                             // matching the absolute-zero reference.
-                            double value = Cal2.MetrologyBase.UnitConverter.TransferUnit(100, Cal2.MetrologyBase.PressureUnit.kPa, range.Unit.ToACal());
+                            double value = Cal2.MetrologyBase.UnitConverter.TransferUnit(100.0, Cal2.MetrologyBase.PressureUnit.kPa, range.Unit.ToACal());
                             return new List<Cal2.MetrologyBase.PressureCalibrationPointData>() { new Cal2.MetrologyBase.PressureCalibrationPointData() { Index = 1, SetPointValue = value, ReferenceValue = value, StrUnit = range.Unit.Display } };
                         }
                     }

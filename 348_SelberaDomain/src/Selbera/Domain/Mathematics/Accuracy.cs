@@ -15,5 +15,10 @@ namespace Selbera.Domain.Mathematics
         {
             get { return new Accuracy(); }
         }
+
+        /// <summary>
+        /// The value of the accuracy (the pressure modules give it in % of full span); NaN when none is given.
+        /// </summary>
+        public double Value { get; set; } = double.NaN;
     }
 }
