@@ -53,7 +53,7 @@ namespace Cal2.Device.PGC2
         /// Gets or sets the device comm instance.
         /// </summary>
         /// <value>The device comm instance.</value>
-        public PGC2Device DeviceCommInstance { get; set; }
+        public Selbera.Comm.Devices.PGC2Device DeviceCommInstance { get; set; }
         private SerialPortConfig _SerialPortConfig;
         public PressureChannelType PressureChannelType { get; set; }
         
@@ -222,7 +222,7 @@ namespace Cal2.Device.PGC2
                         // Accuracy is reported as full span for one company build and at
                         // verification level for every other build; the percentage value is the
                         // same in both cases.
-                        AccuracyType type = ACalProductInfo.Company == Cal2.CompanyEnum.BRIVOLOR ? AccuracyType.FullSpan : AccuracyType.VerificationLevel;
+                        AccuracyType type = ACalProductInfo.Company == CompanyName.BRIVOLOR ? AccuracyType.FullSpan : AccuracyType.VerificationLevel;
                         acc.Type = type;
                         acc.FSPercent = r.Result.Accuracy.Value;
                         return acc;
@@ -408,12 +408,12 @@ namespace Cal2.Device.PGC2
                     // data.
                     this.DeviceCommInstance.RestoreATMUserCalibrationData();
 
-                    Selbera.Comm.Devices.PGC2.UserCalibrationData c = new Selbera.Comm.Devices.PGC2.UserCalibrationData();
+                    Selbera.Comm.Devices.DPC2.UserCalibrationData c = new Selbera.Comm.Devices.DPC2.UserCalibrationData();
                     if (calData.CalibrationDate != null)
                         c.CalDate = calData.CalibrationDate.Value;
                     else
                         c.CalDate = DateTime.Now;
-                    c.CalDatas = new List<Selbera.Comm.Devices.PGC2.UserCalibrationPoint>();
+                    c.CalDatas = new List<Selbera.Comm.Devices.DPC2.UserCalibrationPoint>();
                     for(int i=0;i<calData.Datas.Count;i++)
                     {
                         var p = calData.Datas[i];
@@ -423,7 +423,7 @@ namespace Cal2.Device.PGC2
                             // Index. Points missing a reference or actual value are dropped, and
                             // because renumbering uses the list position, dropping a point leaves
                             // a gap in the numbers.
-                            c.CalDatas.Add(new Selbera.Comm.Devices.PGC2.UserCalibrationPoint()
+                            c.CalDatas.Add(new Selbera.Comm.Devices.DPC2.UserCalibrationPoint()
                             {
                                 Index = i + 1,
                                 ReferencePressure = new Selbera.Domain.Mechanics.Pressure(p.ReferenceValue.Value, Selbera.Domain.Unit.Parse(p.StrUnit)),
@@ -678,9 +678,9 @@ namespace Cal2.Device.PGC2
             // the DC or AC subtypes. Every other request passes.
             if (args.ContainInterface(typeof(Cal2.Device.Interfaces.Electrics.IMultimeter)))
             {
-                if (args.UUTType.UUTTypeID == Cal2.Devices.UUTType.DMM.UUTTypeID && args.SubUUTType != null)
+                if (args.UUTType.UUTTypeID == Cal2.Wpf.ModuleBase.UUTType.DMM && args.SubUUTType != null)
                 {
-                    if(args.SubUUTType.UUTTypeID == Cal2.Devices.UUTType.DMM_DC.UUTTypeID || args.SubUUTType.UUTTypeID == Cal2.Devices.UUTType.DMM_AC.UUTTypeID)
+                    if(args.SubUUTType.UUTTypeID == Cal2.Wpf.ModuleBase.UUTType.DMM_DC || args.SubUUTType.UUTTypeID == Cal2.Wpf.ModuleBase.UUTType.DMM_AC)
                         isMeetRequirement = true;
                     else
                         isMeetRequirement= false;
@@ -796,7 +796,7 @@ namespace Cal2.Device.PGC2
                 {
                     this.DeviceCommInstance.Close();
                 }
-                this.DeviceCommInstance = new PGC2Device(this.ISolutionDeviceInterface.CommSettings);
+                this.DeviceCommInstance = new Selbera.Comm.Devices.PGC2Device(this.ISolutionDeviceInterface.CommSettings);
                 // Bluetooth work modes get a 500 ms receive idle timeout and a 2000 ms request
                 // timeout; other modes keep the device defaults.
                 if (this.DeviceCommInstance.CommInstance.Settings.WorkMode == CommMode.HighDistance)
@@ -1326,7 +1326,7 @@ namespace Cal2.Device.PGC2
                                 }
                         }
                     }
-                    var data = new Selbera.Comm.Data.Common.PressureCalData()
+                    var data = new Selbera.Comm.Data.DPGW.PressureCalData()
                     {
                         CalItem = item,
                         MeasureValue = calData.ActualValue.Value,

@@ -21,7 +21,6 @@ using System.Collections.Generic;
 using Selbera.Comm.Core;
 using System.Threading;
 using Selbera.Comm.Devices.Common;
-using Selbera.Comm.Devices.DPSEX;
 using Selbera.Comm.Devices.PGC2;
 using HartProcessItem = Selbera.Comm.HartProtocal.HartProcessItem;
 using PowerSupplyMode = Selbera.Comm.HartProtocal.PowerSupplyMode;

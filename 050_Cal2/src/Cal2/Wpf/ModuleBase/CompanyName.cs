@@ -184,6 +184,8 @@ namespace Cal2.Wpf.ModuleBase
         HY = 9200,
         /// <summary>A company the P15 task import (233) names (its pressure sensors' output range); the next value in the steps of 100.</summary>
         CCC = 9300,
+        /// <summary>A company the PGC2 adapter (136) names (its pressure accuracy as full span); the next value in the steps of 100.</summary>
+        BRIVOLOR = 9400,
         /// <summary>No company: what the API service (090) reads when its CompanyName setting is missing or unknown
         /// (0, the value <c>Enum.TryParse</c> leaves when the name is unknown).</summary>
         UnDefined = 0,

@@ -67,6 +67,13 @@ public class UUTType : SimpleViewModel, ISequencedObject
     /// file gives its ID, so no configured type has this value.
     /// </summary>
     public const int TempThermalCouple = int.MinValue + 100;
+    /// <summary>
+    /// The multimeter type and its DC and AC sub-types the PGC2 adapter (136) checks a multimeter
+    /// request against; no file gives their IDs, so no configured type has these values.
+    /// </summary>
+    public const int DMM = int.MinValue + 140;
+    public const int DMM_DC = int.MinValue + 141;
+    public const int DMM_AC = int.MinValue + 142;
 
     private int _UUTTypeID;
     private int _ClassID;
