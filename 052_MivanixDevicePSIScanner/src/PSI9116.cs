@@ -16,6 +16,7 @@ using Cal2.Device.Base.ErrorMessage;
 using Cal2.Device.Communications;
 using System.Collections.ObjectModel;
 using Selbera.Comm.Devices.PSIScanner;
+using CalCoefficient = Selbera.Comm.Devices.ScannerLibraries.CalCoefficient;
 
 namespace Cal2.Device.PSIScanner
 {
