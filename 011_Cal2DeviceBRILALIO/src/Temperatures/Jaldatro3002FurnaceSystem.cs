@@ -22,7 +22,7 @@ namespace Cal2.Device.BRILALIO.Temperatures
         protected override TemperatureControllerType TempControllerType
         {
             // Every standby and set-point command from the base class carries this furnace type.
-            get { return TemperatureControllerType.Furnace_300C_1200C; }
+            get { return TemperatureControllerType.Furnace; }
         }
 
         #region ITemperatureField 成员
