@@ -24,7 +24,6 @@ using Selbera.Comm.Devices.TCF;
 
 using Selbera.Drivers.DriverInstaller;
 
-using CommControl = Selbera.Comm.Devices.Control;
 using CommData = Selbera.Comm.Data.Common;
 using CommDevice = Selbera.Comm.Devices;
 using CommTCF_Data = Selbera.Comm.Devices.TCF.Data;
