@@ -5,7 +5,6 @@ using Selbera.Comm.Common;
 using Selbera.Comm.Common.Data;
 using Selbera.Comm.Core;
 using Selbera.Domain;
-using Selbera.Comm.Devices.MensorCPC6000;
 
 namespace Cal2.Device.MensorCPC6000
 {
