@@ -161,7 +161,7 @@ namespace Cal2.Device.P15EX
         private TaskInstrument InitPressureTask(CalibratorTaskInfo taskInfo, TaskInstrument newTask)
         {
             //Pressure
-            if (taskInfo.UUT.UUTTypeID == (int)UUTType.压力 && taskInfo.UUT.UUTSubType.UUTTypeID == (int)UUTSubType.压力_HART)
+            if (taskInfo.UUT.UUTTypeID == (int)UUTType.压力 && taskInfo.UUT.UUTSubType.UUTTypeID == SubUUTTypeConstant.压力_HART)
             {
                 // Only HART pressure devices are marked as HART; hartMainValue defaults to 0 (PV)
                 // and any other process item also leaves it at 0.
@@ -276,7 +276,7 @@ namespace Cal2.Device.P15EX
             newTask.PressureInstrument.pressureType = (uint)pressureType; 
             #endregion
             //pressureswitch
-            if (taskInfo.UUT.UUTTypeID == (int)UUTType.压力开关)
+            if (taskInfo.UUT.UUTTypeID == UUTTypeConstant.P_SWITCHES)
             {
                 CalibrationProfileBase calPro = CalibrationProfileBase.GetUUTCalibrationProfile(taskInfo.UUT.CalProfileData);
                 PressureSwitchCalibrationProfile profile = calPro as PressureSwitchCalibrationProfile;
@@ -554,11 +554,11 @@ namespace Cal2.Device.P15EX
 
                 newTask.TempInstrument.actionType = (uint)(taskInfo.UUT.SwitchTripType == PressureSwitchTripType.High ? 0 : 1);
             }
-            else if (taskInfo.UUT.UUTTypeID == (int)UUTType.温度开关)
+            else if (taskInfo.UUT.UUTTypeID == UUTTypeConstant.T_SWITCHES)
             {
                 #region 设置温度开关的设定点和动作回差
                 TemperatureDUTCalibrationProfile temperatureUUTCalProfile = CalibrationProfileBase.GetUUTCalibrationProfile(taskInfo.UUT.CalProfileData) as TemperatureDUTCalibrationProfile;
-                TemperatureCalibrationItem testItem = temperatureUUTCalProfile.TestItems.Where(t => t.Type == TemperatureCalibrationItemType.Tripping_back).FirstOrDefault();
+                TemperatureCalibrationItem testItem = temperatureUUTCalProfile.TestItems.Where(t => t.Type == TemperatureCalibrationItemType.Switch).FirstOrDefault();
                 // Temperature switches take the set point and dead band from the first point of
                 // the tripping-back test item; a missing item or point gives a NaN dead band
                 // instead.
@@ -602,7 +602,7 @@ namespace Cal2.Device.P15EX
             #region 电阻&热电偶
             // Temperature switches and temperature calibrators have no sensor or cold-junction
             // setup; they get a fixed sensor code and two wires below.
-            if (taskInfo.UUT.UUTTypeID != (int)UUTType.温度开关 && taskInfo.UUT.UUTTypeID != (int)UUTType.温度校准仪)
+            if (taskInfo.UUT.UUTTypeID != UUTTypeConstant.T_SWITCHES && taskInfo.UUT.UUTTypeID != (int)UUTType.温度校准仪)
             {
                 newTask.TempInstrument.Sensor = taskInfo.UUT.SelectedTemperatureSensorType.Name;
                 // The profile must be a ProcessCalibrationProfile with a selected CJC mode; any
@@ -736,20 +736,20 @@ namespace Cal2.Device.P15EX
             {
                 // Dial gauges and digital pressure gauges share one category and so the same
                 // decimal rule.
-                case (int)UUTType.压力表:
-                case (int)UUTType.数字压力计:
+                case UUTTypeConstant.P_DIAL_PRESSURE_GAUGE:
+                case UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE:
                     return InstrumentCategory.DialGauge;
                 case (int)UUTType.恒压源:
                     return InstrumentCategory.Target;
                 case (int)UUTType.压力:
                     return InstrumentCategory.Process_I2P;
-                case (int)UUTType.压力开关:
+                case UUTTypeConstant.P_SWITCHES:
                     return InstrumentCategory.Switch;
                 case (int)UUTType.过程仪表_电气转换器:
                     return InstrumentCategory.Convertor;
                 case (int)UUTType.过程仪表_压力变送器:
                     return InstrumentCategory.Process_P2I;
-                case (int)UUTType.温度开关:
+                case UUTTypeConstant.T_SWITCHES:
                     return InstrumentCategory.Temperature_Switch;
                 case (int)UUTType.温度校准仪:
                     return InstrumentCategory.Simulated_Display;

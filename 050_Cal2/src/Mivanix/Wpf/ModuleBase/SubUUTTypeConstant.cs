@@ -276,6 +276,12 @@ namespace Cal2.Wpf.ModuleBase
         /// 全自动数字万用表
         /// </summary>
         public const int E_DIGITAL_MULTIMETER_FULLAUTO = 70001030;
+
+        /// <summary>
+        /// HART sub-type of the pressure type the P15EX task download (326) names; no file gives its
+        /// ID, so no configured sub-type has this value.
+        /// </summary>
+        public const int 压力_HART = int.MinValue + 166;
         
 
         /// <summary>

@@ -74,6 +74,26 @@ public class UUTType : SimpleViewModel, ISequencedObject
     public const int DMM = int.MinValue + 140;
     public const int DMM_DC = int.MinValue + 141;
     public const int DMM_AC = int.MinValue + 142;
+    /// <summary>
+    /// Type IDs the P15EX task download (326) maps to its calibrator's instrument categories; no file
+    /// gives their IDs, so no configured type has these values.
+    /// </summary>
+    public const int 压力 = int.MinValue + 150;
+    public const int 恒压源 = int.MinValue + 151;
+    public const int 过程仪表_电气转换器 = int.MinValue + 152;
+    public const int 过程仪表_压力变送器 = int.MinValue + 153;
+    public const int 温度校准仪 = int.MinValue + 154;
+    public const int 温度表 = int.MinValue + 155;
+    public const int 温度转换器 = int.MinValue + 156;
+    public const int 温度变送器 = int.MinValue + 157;
+    public const int 回路控制器 = int.MinValue + 158;
+    public const int 回路电流表 = int.MinValue + 159;
+    public const int 配电器 = int.MinValue + 160;
+    public const int 回路继电器 = int.MinValue + 161;
+    public const int 流量计_电学量 = int.MinValue + 162;
+    public const int 流量计_流量显示 = int.MinValue + 163;
+    public const int 流量计_脉冲 = int.MinValue + 164;
+    public const int 流量计_流量开关 = int.MinValue + 165;
 
     private int _UUTTypeID;
     private int _ClassID;

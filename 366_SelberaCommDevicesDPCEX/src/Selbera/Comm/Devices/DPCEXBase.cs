@@ -461,9 +461,9 @@ namespace Selbera.Comm.Devices
         /// <summary>
         /// Reads all information of the connected HART device.
         /// </summary>
-        public iResponse<string> GetFullHartDeviceInfo()
+        public iResponse<Selbera.Comm.Data.DPC.FullHartDeviceInfo> GetFullHartDeviceInfo()
         {
-            return UnknownCommand.Response<string>();
+            return UnknownCommand.Response<Selbera.Comm.Data.DPC.FullHartDeviceInfo>();
         }
 
         /// <summary>

@@ -41,11 +41,11 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
-        /// Reads the tasks of a category.
+        /// Reads the tasks of a category; nothing is sent (no command set), so no task is read.
         /// </summary>
-        public iResponse<List<TTask>> GetTaskCatalogList(InstrumentCategory category, int start, int count)
+        public List<TTask> GetTaskCatalogList(InstrumentCategory category, int start, int count)
         {
-            return UnknownCommand.Response<List<TTask>>();
+            return new List<TTask>();
         }
 
         /// <summary>

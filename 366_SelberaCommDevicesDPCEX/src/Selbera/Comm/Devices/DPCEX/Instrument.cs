@@ -67,7 +67,7 @@ namespace Selbera.Comm.Devices.DPCEX
         /// <summary>
         /// Gets or sets the action type.
         /// </summary>
-        public int actionType { get; set; }
+        public uint actionType { get; set; }
 
         /// <summary>
         /// Gets or sets the is hart.

@@ -22,6 +22,6 @@ namespace Selbera.Comm.Devices.DPCEX
         /// <summary>
         /// Gets or sets the temperature unit.
         /// </summary>
-        public Selbera.Domain.Unit TemperatureUnit { get; set; }
+        public string TemperatureUnit { get; set; }
     }
 }

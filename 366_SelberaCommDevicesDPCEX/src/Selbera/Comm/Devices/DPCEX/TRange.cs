@@ -20,9 +20,9 @@ namespace Selbera.Comm.Devices.DPCEX
         public double uRV { get; set; }
 
         /// <summary>
-        /// Gets or sets the unit.
+        /// Gets or sets the unit (the id of a Selbera.Domain.Unit).
         /// </summary>
-        public string Unit { get; set; }
+        public int Unit { get; set; }
 
         /// <summary>
         /// Gets or sets the decimals.
