@@ -41,11 +41,12 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
-        /// Reads the tasks of a category; nothing is sent (no command set), so no task is read.
+        /// Reads the tasks of a category; refused before anything is sent (no command set). Its callers
+        /// take the list itself, so the refusal is thrown, where they log it and report the failure.
         /// </summary>
         public List<TTask> GetTaskCatalogList(InstrumentCategory category, int start, int count)
         {
-            return new List<TTask>();
+            throw new NotSupportedException("The DPCEX command set is not in this code base.");
         }
 
         /// <summary>
