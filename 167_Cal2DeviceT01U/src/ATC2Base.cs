@@ -61,7 +61,7 @@ using StandardTCType = Selbera.Comm.Devices.TCB_P.StandardTCType;
 using TCBStandardSensor = Selbera.Comm.Devices.TCB_P.TCBStandardSensor;
 using TCSStandardSensor = Selbera.Comm.Devices.TCB_P.TCSStandardSensor;
 using TemperatureSensorInfoData = Selbera.Comm.Devices.TCB_P.TemperatureSensorInfoData;
-using SensorType = Selbera.Comm.Devices.ATC.Data.SensorType;
+using SensorType = Selbera.Comm.Devices.TCB_P.SensorType;
 using ControllingTemperatureState = Cal2.MetrologyBase.Temperatures.ControllingTemperatureState;
 
 namespace Cal2.Device.T01_U
@@ -824,6 +824,55 @@ namespace Cal2.Device.T01_U
             return response.IsCorrect;
         }
         #endregion
+
+        /// <summary>
+        /// Reads the switch channels (from PV) with the standard sensor and the temperature, as the
+        /// T01 (ConST660) does; null when three reads fail.
+        /// </summary>
+        protected TemperatureMultipexSwitch.MultiSwitchCalibrationData GetT01SwitchChannelData(TemperatureMultipexSwitch.DataAcquisitionChannelInfoBase standardChannel, List<TemperatureMultipexSwitch.DataAcquisitionChannelInfoBase> dutChannels)
+        {
+            TemperatureMultipexSwitch.MultiSwitchCalibrationData data = new TemperatureMultipexSwitch.MultiSwitchCalibrationData();
+            data.TemperatureGaugeValue = ((ITemperatureGauge)this).GetTemperature();
+
+            Selbera.Comm.Devices.PCB.Data.AllElectricityData eData = null;
+            int errorTimes = 0;
+            do
+            {
+                var ae = _DeviceCommInstance.GetAllElectricityData();
+                if (ae.IsCorrect)
+                {
+                    eData = ae.Result;
+                    break;
+                }
+                errorTimes++;
+            } while (errorTimes < 3);
+            if (errorTimes >= 3) return null;
+            if (eData.IsOnlineOfExternalStandardSensor)
+            {
+                if (eData.StandardSensorData == null || !eData.StandardSensorData.SV.HasValue || eData.StandardSensorData.SVUnit.IsEmpty())
+                    return null;
+                data.StandardSensorChannelData = new TemperatureMultipexSwitch.DataAcquisitionChannelData() { ChannelInfo = standardChannel };
+                data.StandardSensorChannelData.ChannelData = Cal2.MetrologyBase.PhysicalQuantity.CreateRightInstance(eData.StandardSensorData.SV.Value, eData.StandardSensorData.SVUnit);
+            }
+            foreach (var item in dutChannels)
+            {
+                TemperatureMultipexSwitch.DataAcquisitionChannelInfo channel = item as TemperatureMultipexSwitch.DataAcquisitionChannelInfo;
+                if (channel.Gear is Cal2.Device.Base.Multimeters.SwitchMeasuringGear)
+                {
+                    TemperatureMultipexSwitch.DataAcquisitionChannelData channelData = new TemperatureMultipexSwitch.DataAcquisitionChannelData() { ChannelInfo = channel };
+                    if (channel.ChannelNumber == 1 && eData.CH1.PV.HasValue)
+                    {
+                        channelData.ChannelData = new Cal2.MetrologyBase.Electricity.Switch.Switch(eData.CH1.PV.Value == 1f);
+                    }
+                    else if (channel.ChannelNumber == 2 && eData.CH2.PV.HasValue)
+                    {
+                        channelData.ChannelData = new Cal2.MetrologyBase.Electricity.Switch.Switch(eData.CH2.PV.Value == 1f);
+                    }
+                    data.SwitchChannelData.Add(channelData);
+                }
+            }
+            return data;
+        }
 
         #region ICalibratorTask Implement
 
@@ -2348,7 +2397,7 @@ namespace Cal2.Device.T01_U
 
                 rtdInfo.TMin = range.Lower.Value;
                 rtdInfo.TMax = range.Upper.Value;
-                rtdInfo.Type = SensorType.RTD;
+                rtdInfo.Type = SensorType.RTDCVDSensor;
 
                 data.MeasureRange = new Selbera.Domain.Thermology.TemperatureRange(range.Lower.Value, range.Upper.Value, range.Unit);
                 data.Base64Data = rtdInfo;
@@ -2384,7 +2433,7 @@ namespace Cal2.Device.T01_U
 
                 rtdInfo.TMin = range.Lower.Value;
                 rtdInfo.TMax = range.Upper.Value;
-                rtdInfo.Type = SensorType.SPRT;
+                rtdInfo.Type = SensorType.SPRTSensor;
 
                 data.MeasureRange = new Selbera.Domain.Thermology.TemperatureRange(range.Lower.Value, range.Upper.Value, range.Unit);
                 data.Base64Data = rtdInfo;

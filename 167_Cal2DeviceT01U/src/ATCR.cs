@@ -239,13 +239,13 @@ namespace Cal2.Device.T01_U
                     }
                     // The wire type is passed by its numeric value, so RTDWireType and Wire must
                     // keep matching values.
-                    setCommand = _DeviceCommInstance.CreateSetRTDChannelProfileCommand((ChannelEnum)chInfo.ChannelNumber, rTDSensorType, chInfo.SensorSN, (Wire)((int)chInfo.RTDWireType));
+                    setCommand = _DeviceCommInstance.CreateSetRTDChannelProfileCommand((ChannelEnum)chInfo.ChannelNumber, chInfo.SensorName, chInfo.SensorSN, (Wire)((int)chInfo.RTDWireType));
                 }
                 else if (chInfo.MeasuringItem is ThermistorMeasuringGear)
                 {
                     chInfo.SensorName = "R4k";
                     RTDSensorTypeList rTDSensorType = RTDSensorTypeList.R4K;
-                    setCommand = _DeviceCommInstance.CreateSetRTDChannelProfileCommand((ChannelEnum)chInfo.ChannelNumber, rTDSensorType, chInfo.SensorSN, (Wire)((int)chInfo.RTDWireType));
+                    setCommand = _DeviceCommInstance.CreateSetRTDChannelProfileCommand((ChannelEnum)chInfo.ChannelNumber, chInfo.SensorName, chInfo.SensorSN, (Wire)((int)chInfo.RTDWireType));
                 }
                 else if (chInfo.Gear is CurrentMeasuringGear)
                 {
@@ -328,6 +328,82 @@ namespace Cal2.Device.T01_U
                 return null;
 
             return datas[0];
+        }
+
+        /// <summary>
+        /// Reads the channels as the T01 (ConST660) does: channels[0].Times snapshots of all
+        /// channels, reduced per channel by its filter; null when more than three reads in a row
+        /// fail.
+        /// </summary>
+        private List<DataAcquisitionChannelData> GetT01ChannelData(List<DataAcquisitionChannelInfoBase> channels)
+        {
+            List<AllElectricityData> eDataList = new List<AllElectricityData>();
+            int errorTimes = 0;
+            do
+            {
+                var response = _DeviceCommInstance.GetAllElectricityData();
+                if (!response.IsCorrect)
+                {
+                    errorTimes++;
+                    if (errorTimes > 3) return null;
+                    continue;
+                }
+                errorTimes = 0;
+                eDataList.Add(response.Result);
+            } while (eDataList.Count < channels[0].Times);
+
+            List<DataAcquisitionChannelData> channelDatas = new List<DataAcquisitionChannelData>();
+            foreach (DataAcquisitionChannelInfoBase item in channels)
+            {
+                DataAcquisitionChannelInfo dacInfo = item as DataAcquisitionChannelInfo;
+                DataAcquisitionChannelData channelData = new DataAcquisitionChannelData() { ChannelInfo = dacInfo };
+                if (dacInfo.MeasuringItem is RTDMeasuringGear || dacInfo.MeasuringItem is ThermistorMeasuringGear)
+                {
+                    if (dacInfo.RTDWireType == RTDWireType.Wire3.GetWireTypeValue())
+                    {
+                        var re = GetWire3ResistanceValue(dacInfo, eDataList);
+                        if (re != null && re.Length == 3)
+                        {
+                            channelData.ChannelData = re[0];
+                            channelData.Ra = re[1];
+                            channelData.Rb = re[2];
+                        }
+                    }
+                    else
+                    {
+                        channelData.ChannelData = GetSV(dacInfo, eDataList);
+                    }
+                }
+                if (dacInfo.MeasuringItem is TCMeasuringGear)
+                {
+                    channelData.ChannelData = GetSV(dacInfo, eDataList);
+                    channelData.CJCTemperature = GetCJCTemperature(dacInfo, eDataList);
+                }
+                else if (dacInfo.Gear is CurrentMeasuringGear || dacInfo.Gear is VoltageMeasuringGear)
+                {
+                    channelData.ChannelData = GetSV(dacInfo, eDataList);
+                }
+                else if (dacInfo.Gear is SwitchMeasuringGear)
+                {
+                    int state = 0;
+                    if (dacInfo.ChannelNumber == 1)
+                    {
+                        state = (int)eDataList[eDataList.Count - 1].CH1.SV.Value;
+                    }
+                    else if (dacInfo.ChannelNumber == 2)
+                    {
+                        state = (int)eDataList[eDataList.Count - 1].CH2.SV.Value;
+                    }
+                    channelData.ChannelData = new Cal2.MetrologyBase.Electricity.Switch.Switch(state == 1);
+                }
+                else if (dacInfo.Gear is HARTMeasuringGear)
+                {
+                    // HART values are read through GetHARTProcessValue.
+                    throw new NotSupportedException();
+                }
+                channelDatas.Add(channelData);
+            }
+            return channelDatas;
         }
 
         PhysicalQuantity GetSV(DataAcquisitionChannelInfo chInfo, List<AllElectricityData> eDataList)

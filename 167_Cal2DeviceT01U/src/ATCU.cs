@@ -243,6 +243,66 @@ namespace Cal2.Device.T01_U
             return datas[0];
         }
 
+        /// <summary>
+        /// Reads the channels as the T01 (ConST660) does: channels[0].Times snapshots of all
+        /// channels, reduced per channel by its filter; null when more than three reads in a row
+        /// fail. The channels offer no resistance measuring (see GetChannelProfile), so there is
+        /// no resistance branch.
+        /// </summary>
+        private List<TemperatureMultipexSwitch.DataAcquisitionChannelData> GetT01ChannelData(List<TemperatureMultipexSwitch.DataAcquisitionChannelInfoBase> channels)
+        {
+            var eDataList = new List<Selbera.Comm.Devices.PCB.Data.AllElectricityData>();
+            int errorTimes = 0;
+            do
+            {
+                var response = _DeviceCommInstance.GetAllElectricityData();
+                if (!response.IsCorrect)
+                {
+                    errorTimes++;
+                    if (errorTimes > 3) return null;
+                    continue;
+                }
+                errorTimes = 0;
+                eDataList.Add(response.Result);
+            } while (eDataList.Count < channels[0].Times);
+
+            var channelDatas = new List<TemperatureMultipexSwitch.DataAcquisitionChannelData>();
+            foreach (var item in channels)
+            {
+                var dacInfo = item as TemperatureMultipexSwitch.DataAcquisitionChannelInfo;
+                var channelData = new TemperatureMultipexSwitch.DataAcquisitionChannelData() { ChannelInfo = dacInfo };
+                if (dacInfo.MeasuringItem is Base.Multimeters.TCMeasuringGear)
+                {
+                    channelData.ChannelData = GetSV(dacInfo, eDataList);
+                    channelData.CJCTemperature = GetCJCTemperature(dacInfo, eDataList);
+                }
+                else if (dacInfo.Gear is Base.Multimeters.CurrentMeasuringGear || dacInfo.Gear is Base.Multimeters.VoltageMeasuringGear)
+                {
+                    channelData.ChannelData = GetSV(dacInfo, eDataList);
+                }
+                else if (dacInfo.Gear is Base.Multimeters.SwitchMeasuringGear)
+                {
+                    int state = 0;
+                    if (dacInfo.ChannelNumber == (int)ChannelEnum.CH1)
+                    {
+                        state = (int)eDataList[eDataList.Count - 1].CH1.SV.Value;
+                    }
+                    else if (dacInfo.ChannelNumber == (int)ChannelEnum.CH2)
+                    {
+                        state = (int)eDataList[eDataList.Count - 1].CH2.SV.Value;
+                    }
+                    channelData.ChannelData = new Cal2.MetrologyBase.Electricity.Switch.Switch(state == 1);
+                }
+                else if (dacInfo.Gear is Base.Multimeters.HARTMeasuringGear)
+                {
+                    // HART values are read through GetHARTProcessValue.
+                    throw new NotSupportedException();
+                }
+                channelDatas.Add(channelData);
+            }
+            return channelDatas;
+        }
+
         private PhysicalQuantity GetSV(TemperatureMultipexSwitch.DataAcquisitionChannelInfo chInfo, List<Selbera.Comm.Devices.PCB.Data.AllElectricityData> eDataList)
         {
             IEnumerable<double> values = null;

@@ -18,6 +18,10 @@ namespace Cal2.DomainModel.Temperatures
         /// <summary>Named by the calibrator module's task import (280).</summary>
         Formula,
         /// <summary>Named by the T01 adapter's task import (239).</summary>
-        Custom
+        Custom,
+        /// <summary>Named by the T01U adapter's task import (167).</summary>
+        DownFormula_UpFormula,
+        /// <summary>Named by the T01U adapter's task export (167).</summary>
+        NotSet
     }
 }

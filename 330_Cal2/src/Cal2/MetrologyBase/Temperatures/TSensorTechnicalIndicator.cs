@@ -83,6 +83,17 @@ namespace Cal2.MetrologyBase.Temperatures
             }
         }
 
+        private readonly System.Collections.Generic.Dictionary<string, string> _Attributes = new System.Collections.Generic.Dictionary<string, string>();
+        /// <summary>
+        /// Named texts of the indicator, e.g. "IsSmart" with "True" or "False" (kept as the
+        /// strings its parser reads).
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public System.Collections.Generic.Dictionary<string, string> Attributes
+        {
+            get { return _Attributes; }
+        }
+
         #endregion //Properties
 
         #region 压制3501新增
