@@ -144,6 +144,32 @@ namespace Cal2.Tests.Devices
         }
 
         [Fact]
+        public void MensorCPC6000ControllerReadsItsLiveDataThroughTheCPC6000Driver()
+        {
+            // The CPC6000 echoes each query before its value.
+            using (StandInInstrument instrument = StandInInstrument.Lines(c =>
+                c == "Units?" ? "Units? KPA" : c == "A?" ? "A? 99.9870" : c == "Setpt?" ? "Setpt? 100.0000" :
+                c == "Stable?" ? "Stable? NO" : c == "Mode?" ? "Mode? CONTROL" : null))
+            {
+                ISolutionDevice device = CreateAndOpen("Cal2.Device.MensorCPC6000.MensorCPC6000, Cal2.Device.MensorCPC6000", instrument.Port);
+                try
+                {
+                    Assert.Equal(DeviceType.PressureController, BelongDeviceType(device.GetType()));
+                    var live = ((IPressureController)device).GetPressureControllerLiveData();
+                    Assert.Equal(99.987, live.CurrentPressure.P, 6);
+                    Assert.Equal(100.0, live.TargetPressure.P, 6);
+                    Assert.Equal("kPa", live.TargetPressure.SUnit);
+                    Assert.False(live.StableState);
+                    Assert.Equal(Cal2.MetrologyBase.MeasureValue.PressureControlMode.SetPoint, live.ControlMode);
+                }
+                finally
+                {
+                    ((IDevice)device).Close();
+                }
+            }
+        }
+
+        [Fact]
         public void ThermometerReadsWhatTheMIDriverReceives()
         {
             // The 6015T sends its reading unprompted, once a second; the value stands between the
