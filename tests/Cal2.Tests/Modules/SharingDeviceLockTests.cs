@@ -15,6 +15,12 @@ namespace Cal2.Tests.Modules
     /// </summary>
     public class SharingDeviceLockTests
     {
+        public SharingDeviceLockTests()
+        {
+            // The meter adapter reads its serial defaults when it is created.
+            Cal2.Tests.Devices.ProgramConfigFiles.EnsureSerialPortDefaults();
+        }
+
         private sealed class Task : ILockSharingDeviceViewModel
         {
             public bool IsRunning() { return true; }
