@@ -66,6 +66,24 @@ namespace Cal2.Tests.ModuleBase
         }
 
         [Fact]
+        public void SerialNumberJoinsTextDateAndSeparatorBeforeTheZeroPaddedCounter()
+        {
+            // Text + Date + Separator, the month identifier in its yyyyMM style, as the serial
+            // number wizard stores a rule; the numbered field belongs to the UUT kind.
+            var rule = new Cal2.DomainModel.SerialNumber
+            {
+                SerialFieldID = SerialField.FactoryNo, PrefixID = 500, Prefix = "C", PreIndentifierID = 200, PreStyleID = 201,
+                DateSeparator = "-", PreSeparator = "/", DataDigit = 3, DataBegin = 41, DataIncrement = 1
+            };
+            string month = DateTime.Now.ToString("yyyy-MM");
+
+            Assert.Equal("C" + month + "/041", rule.CurrentSerialNumberString);
+            Assert.Equal("C" + month + "/042", rule.PeekNextSerialNumber.CurrentSerialNumberString);
+            Assert.Equal(41, rule.DataBegin);
+            Assert.Equal(SerialType.UUT, SerialNumberHelper.GetSerialField(SerialField.FactoryNo).SerialTypeID);
+        }
+
+        [Fact]
         public void WithoutInstallerFileTheNetworkEditionPointsTheApiServiceAtTheDatabaseServer()
         {
             ACalInstallerProfile profile = ACalInstallerProfile.Current;
