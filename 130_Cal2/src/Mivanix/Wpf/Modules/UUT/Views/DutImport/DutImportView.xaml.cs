@@ -9,7 +9,7 @@ namespace Cal2.Wpf.Modules.UUT.Views.DutImport
     /// <summary>
     /// DutImportView.xaml
     /// </summary>
-    [ExportUIVisualizer("Mivanix_EmbedToolView_DutImport")]
+    [ExportUIVisualizer("Cal2_EmbedToolView_DutImport")]
     public partial class DutImportView : MetroWindow
     {
         /// <summary>
