@@ -1,53 +1,53 @@
 using System;
+using System.Data.Entity;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using Cal2.DataAccess;
 using Cal2.DomainModel;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase;
 using Xunit;
 
 namespace Cal2.Tests.DataAccess
 {
+    /// <summary>
+    /// Runs with the module base's tests, alone: it points the user data folder at a temporary one.
+    /// </summary>
+    [Collection("ModuleBase")]
     public class Cal2ContextSqliteTests
     {
         [Fact]
-        public void ARecordStoredThroughCal2ContextReadsBackFromTheSqliteFile()
+        public void TheFactoryDatabaseCopiedAtFirstStartIsValidAndStoresAUUTOfACustomer()
         {
             string folder = Path.Combine(Path.GetTempPath(), "Cal2ContextSqliteTests_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            string connString = Cal2Context.GetStandaloneConnectionString(Path.Combine(folder, "Cal2.sl3"));
+            Directory.CreateDirectory(Path.Combine(folder, "Configs"));
+            Cal2FileSystem.Instance.ClientDataBasePath = folder;
             try
             {
-                // Cal2Context makes no schema (its initializer is null): the program copies a factory
-                // database and its database check (ACalStandaloneDbService.CheckDBVersionTable) makes
-                // the version table with this statement when it is missing.
-                using (SQLiteConnection conn = new SQLiteConnection(connString))
+                // The user's database folder (MySettings.ini's CustomDBPath) is the temporary one;
+                // the program's first start copies the factory database (Database/Cal2.sl3) there.
+                Cal2FileSystem.Instance.SaveCustomDbPath(folder);
+                Assert.True(ACalStandaloneDbService.Instance.CreateDatabase());
+                string connString = Cal2Context.ACalStandaloneConnectionString;
+                using (Cal2Context context = Cal2Context.CreateSqliteInstance(connString))
                 {
-                    conn.Open();
-                    using (SQLiteCommand cmd = conn.CreateCommand())
-                    {
-                        cmd.CommandText = "CREATE TABLE ServerInfo (Name text,Value text)";
-                        cmd.ExecuteNonQuery();
-                    }
+                    Assert.True(ACalStandaloneDbService.Instance.DetectDBIsValid(context.Database.Connection));
+                    Customer customer = new Customer { NewCustomerID = Guid.NewGuid().ToString("N"), Name = "Lab A" };
+                    context.UUTs.Add(new UUT { UUTID = "U-1", Name = "Gauge", FactoryNo = "F-7", Customer = customer });
+                    Assert.Equal(2, context.SaveChanges());
                 }
 
                 using (Cal2Context context = Cal2Context.CreateSqliteInstance(connString))
                 {
-                    context.ServerInfos.Add(new ServerInfo { Name = "DbVersion", Value = "7" });
-                    Assert.Equal(1, context.SaveChanges());
-                }
-
-                // A new context reads it from the file, with the query Cal2Context.Test makes.
-                using (Cal2Context context = Cal2Context.CreateSqliteInstance(connString))
-                {
-                    ServerInfo serverInfo = context.ServerInfos.FirstOrDefault(t => t.Name.ToUpper() == "DBVERSION");
-                    Assert.NotNull(serverInfo);
-                    Assert.Equal("DbVersion", serverInfo.Name);
-                    Assert.Equal("7", serverInfo.Value);
+                    UUT uut = context.UUTs.Include(t => t.Customer).Single(t => t.UUTID == "U-1");
+                    Assert.Equal("F-7", uut.FactoryNo);
+                    Assert.Equal("Lab A", uut.Customer.Name);
                 }
             }
             finally
             {
+                Cal2FileSystem.Instance.ClientDataBasePath = null;
                 SQLiteConnection.ClearAllPools();
                 Directory.Delete(folder, true);
             }
