@@ -10,6 +10,15 @@
 -- are mapped to tables of those names, and are made so here.
 -- ServerInfo holds DbVersion, which ACalStandaloneDbService.DetectDBIsValid requires to be non-zero;
 -- no script or setting of the tree names a number, so it is 1.
+-- User holds the system administrator the first-start login screen offers (UserLogInViewModel:
+-- user "admin", password "admin"; UserHelper.IsSystemAdmin: IsSystemUser and UserName "admin"):
+-- NewUserID a new GUID in Cal2Guid.NewGuid's form, Password the login's MD5_16Encrypt("admin")
+-- (MD5 bytes 4..11 as upper-case hex), not deleted, enabled, no policy data (the default policy),
+-- and CreateDate/UpdateDate/CreateUser as UserGroupDAO.CreateUserGroup gives its built-in groups
+-- (the login reads CreateDate as the last login time before the first one). No user group and no
+-- ModuleAuthority row: the tree holds no authority table (ids, tags, tree), and the main window
+-- shows a module only for an authority tag of the user's groups (CalApp.HasAuthority; a system
+-- user gets no exemption), so this admin logs in and sees no module entries yet.
 
 CREATE TABLE "Attachment" (
     "ID" nvarchar(128) NOT NULL,
@@ -2024,3 +2033,6 @@ CREATE TABLE "UserUserGroups" (
 );
 
 INSERT INTO "ServerInfo" ("Name", "Value") VALUES ('DbVersion', '1');
+
+INSERT INTO "User" ("NewUserID", "UserName", "Password", "IsDelete", "IsEnable", "CreateDate", "UpdateDate", "CreateUser", "IsSystemUser")
+VALUES ('6AD372B80D144DA3AFEE3B2564014BFF', 'admin', '7A57A5A743894A0E', 0, 1, '2023-12-01 09:00:00', '2023-12-01 09:00:00', 'admin', 1);

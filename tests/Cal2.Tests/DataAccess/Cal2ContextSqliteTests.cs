@@ -4,7 +4,9 @@ using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using Cal2.DataAccess;
+using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
+using Cal2.UserPlugs.UserPlugsBase;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Xunit;
@@ -18,7 +20,7 @@ namespace Cal2.Tests.DataAccess
     public class Cal2ContextSqliteTests
     {
         [Fact]
-        public void TheFactoryDatabaseCopiedAtFirstStartIsValidAndStoresAUUTOfACustomer()
+        public void TheFactoryDatabaseCopiedAtFirstStartIsValidHoldsTheAdminAndStoresAUUTOfACustomer()
         {
             string folder = Path.Combine(Path.GetTempPath(), "Cal2ContextSqliteTests_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(folder, "Configs"));
@@ -29,6 +31,13 @@ namespace Cal2.Tests.DataAccess
                 // the program's first start copies the factory database (Database/Cal2.sl3) there.
                 Cal2FileSystem.Instance.SaveCustomDbPath(folder);
                 Assert.True(ACalStandaloneDbService.Instance.CreateDatabase());
+                // The login screen's first-start user "admin" / "admin" is the system administrator.
+                using (UserDAO userDao = new UserDAO())
+                {
+                    User admin = userDao.GetUser("admin");
+                    Assert.True(UserHelper.IsSystemAdmin(admin));
+                    Assert.Equal(MD5Helper.MD5_16Encrypt("admin"), admin.Password);
+                }
                 string connString = Cal2Context.ACalStandaloneConnectionString;
                 using (Cal2Context context = Cal2Context.CreateSqliteInstance(connString))
                 {
