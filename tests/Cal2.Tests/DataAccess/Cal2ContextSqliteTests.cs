@@ -43,6 +43,9 @@ namespace Cal2.Tests.DataAccess
                     UUT uut = context.UUTs.Include(t => t.Customer).Single(t => t.UUTID == "U-1");
                     Assert.Equal("F-7", uut.FactoryNo);
                     Assert.Equal("Lab A", uut.Customer.Name);
+                    // The UUT list reads the UUTView view, which names the UUT's customer.
+                    UUTView uutView = context.UUTViews.Single(t => t.UUTID == "U-1");
+                    Assert.Equal("Lab A", uutView.CustomerName);
                 }
             }
             finally
