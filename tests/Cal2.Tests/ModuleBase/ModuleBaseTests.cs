@@ -2,18 +2,21 @@ using System;
 using System.IO;
 using System.Linq;
 using Cal2.Dongles.Client.Interfaces;
+using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.ModuleBase.EmbedTools;
 using Cal2.Wpf.ModuleBase.Installer;
 using Cal2.Wpf.ModuleBase.Localization;
+using Cal2.Wpf.Modules.UUT.ViewModels.DutImport;
 using Xunit;
 
 namespace Cal2.Tests.ModuleBase
 {
     /// <summary>
     /// The module base (050) as the program reads it at start, from the configuration shipped
-    /// beside the library (Configs/): the module list and the edition's module filter, the
-    /// instrument types, the installer profile and the language packages. No WPF application runs,
+    /// beside the library (Configs/, EmbedTools/): the module list and the edition's module filter, the
+    /// instrument types, the installer profile, the language packages and the toolbox. No WPF application runs,
     /// so no language text is found and the names stay those of the files.
     /// They run alone, after the others: the module base's singletons and static caches are
     /// not built for concurrent first use.
@@ -134,6 +137,24 @@ namespace Cal2.Tests.ModuleBase
             {
                 Directory.Delete(dir, true);
             }
+        }
+
+        [Fact]
+        public void ToolboxOffersTheShippedToolsAndTheExcelUutImportByItsExportedViewModel()
+        {
+            var tools = EmbedToolManager.Instance.LoadConfigs();
+
+            // Sorted by category, then tool index: the import and migration tools, then the calculator.
+            Assert.Equal(new[] { "Cal2_EmbedToolViewModel_DUTImport", "EMBEDTOOL_TOOL_EXCEL_PRESSURE_CALDATA_IMPORT",
+                "EmbedTool_Tool_ACal_Data_Migration_Tool", "EMBEDTOOL_TOOL_PROCESS_DATAMIGRATION",
+                "Cal2_ACalSynchronousData_ViewModel", "EMBEDTOOL_TOOL_ACCURACYTOTOLERENCE" }, tools.Select(t => t.ToolID));
+            EmbedToolInfo dutImport = EmbedToolManager.Instance.GetToolInfo("Cal2_EmbedToolViewModel_DUTImport");
+            Assert.Equal("Excel UUT Import", dutImport.ToolName);
+            Assert.Empty(dutImport.ExeFile);
+            var export = (ExportViewModelAttribute)Attribute.GetCustomAttribute(typeof(DutImportViewModel), typeof(ExportViewModelAttribute));
+            Assert.Equal(dutImport.InnerProgramID, export.Key);
+            Assert.True(typeof(EmbedToolViewModel).IsAssignableFrom(typeof(DutImportViewModel)));
+            Assert.Equal("AccuracyToTolerence.exe", EmbedToolManager.Instance.GetToolInfo("EMBEDTOOL_TOOL_ACCURACYTOTOLERENCE").ExeFile);
         }
 
         /// <summary>
