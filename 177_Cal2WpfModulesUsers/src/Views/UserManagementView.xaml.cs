@@ -22,6 +22,7 @@ namespace Cal2.Wpf.Modules.Users.Views
             InitializeComponent();
             listbox.SelectionChanged += ListItem_SelectionChanged;
             viewmodel = new UserManagementViewModel();
+            Cal2.Core.Services.ServiceLocator.Instance.SatisfyImports(viewmodel);
             this.DataContext = viewmodel;
         } 
         /// <summary>
