@@ -1973,8 +1973,8 @@ namespace Cal2.Device.P02822
         public int VentWaitSeconds { get { return 3; } }
         private List<TappingMode> _SupportTapingMode = new List<TappingMode>()
         {
-            new TappingMode(TappingMode.PrimaryTapMode.ID, TappingMode.PrimaryTapMode.Name){ Description= LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_CONFIG_TAPINGDEVICECONFIG_FRONTPANEL"), ImageURI="pack://application:,,,/Cal2.Device.P02822;component/PowerSupplyMode/frontPanel.png"},
-            new TappingMode(TappingMode.SecondaryTapMode.ID, TappingMode.SecondaryTapMode.Name){ Description= LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_CONFIG_TAPINGDEVICECONFIG_REARPANEL"), ImageURI="pack://application:,,,/Cal2.Device.P02822;component/PowerSupplyMode/rearPanel.png"}
+            new TappingMode(TappingMode.PrimaryTapMode.ID, TappingMode.PrimaryTapMode.Name){ Description= LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_CONFIG_TAPINGDEVICECONFIG_FRONTPANEL"), ImageURI="pack://application:,,,/Cal2;component/PowerSupplyMode/frontPanel.png"},
+            new TappingMode(TappingMode.SecondaryTapMode.ID, TappingMode.SecondaryTapMode.Name){ Description= LanguageHelper.Instance.GetString("LANG_MODULES_TESTSOLUTION_CONFIG_TAPINGDEVICECONFIG_REARPANEL"), ImageURI="pack://application:,,,/Cal2;component/PowerSupplyMode/rearPanel.png"}
         };
 
         /// <summary>

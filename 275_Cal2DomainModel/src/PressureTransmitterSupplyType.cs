@@ -63,33 +63,33 @@ namespace Cal2.DomainModel
             _TwoWithoutPowerSuppluy =
                 new PressureTransmitterSupplyType(10, "Two without loop",
                     LanguageHelper.Instance.GetString("LANG_UUT_TWOWITHOUTLOOP"),
-                    new BitmapImage(new Uri("/Cal2.DomainModel;component/Resources/Transmitter_TwoWires_Inner.png", UriKind.RelativeOrAbsolute)), string.Empty);
+                    new BitmapImage(new Uri("/Cal2;component/Resources/Transmitter_TwoWires_Inner.png", UriKind.RelativeOrAbsolute)), string.Empty);
             _TwoWithPowerSuppluy =
                 new PressureTransmitterSupplyType(20, "Two wiht loop",
                     LanguageHelper.Instance.GetString("LANG_UUT_TWOWITHLOOP"),
-                    new BitmapImage(new Uri("/Cal2.DomainModel;component/Resources/Transmitter_TwoWires_Outer.png", UriKind.RelativeOrAbsolute)), string.Empty);
+                    new BitmapImage(new Uri("/Cal2;component/Resources/Transmitter_TwoWires_Outer.png", UriKind.RelativeOrAbsolute)), string.Empty);
             _Three =
                 new PressureTransmitterSupplyType(30, "Three",
                     LanguageHelper.Instance.GetString("LANG_UUT_THREEWIRE"),
-                    new BitmapImage(new Uri("/Cal2.DomainModel;component/Resources/Transmitter_ThreeWires.png", UriKind.RelativeOrAbsolute)), string.Empty);
+                    new BitmapImage(new Uri("/Cal2;component/Resources/Transmitter_ThreeWires.png", UriKind.RelativeOrAbsolute)), string.Empty);
             _Four =
                 new PressureTransmitterSupplyType(40, "Four",
                     LanguageHelper.Instance.GetString("LANG_UUT_FOURWIRE"),
-                    new BitmapImage(new Uri("/Cal2.DomainModel;component/Resources/Transmitter_FourWires.png", UriKind.RelativeOrAbsolute)), string.Empty);
+                    new BitmapImage(new Uri("/Cal2;component/Resources/Transmitter_FourWires.png", UriKind.RelativeOrAbsolute)), string.Empty);
             _24VPowerSupply =
                 new PressureTransmitterSupplyType(50, "24V power supply",
                     LanguageHelper.Instance.GetString("LANG_UUT_24VPOWERSUPPLY"),
-                    new BitmapImage(new Uri("/Cal2.DomainModel;component/Resources/PowerSupply_24V.png", UriKind.RelativeOrAbsolute)),
+                    new BitmapImage(new Uri("/Cal2;component/Resources/PowerSupply_24V.png", UriKind.RelativeOrAbsolute)),
                     LanguageHelper.Instance.GetString("LANG_UUT_24VPOWERSUPPLY_REMARK"));
             _VoltageOutputSupply =
                 new PressureTransmitterSupplyType(60, "Voltage output power supply",
                     LanguageHelper.Instance.GetString("LANG_UUT_VOLTAGEOUTPUTPOWERSUPPLY"),
-                    new BitmapImage(new Uri("/Cal2.DomainModel;component/Resources/PowerSupply_VoltageOutput.png", UriKind.RelativeOrAbsolute)),
+                    new BitmapImage(new Uri("/Cal2;component/Resources/PowerSupply_VoltageOutput.png", UriKind.RelativeOrAbsolute)),
                     LanguageHelper.Instance.GetString("LANG_UUT_VOLTAGEOUTPUTPOWERSUPPLY_REMARK"));
             _ManualPowerSupply =
                new PressureTransmitterSupplyType(70, "Manual power supply",
                     LanguageHelper.Instance.GetString("LANG_UUT_MANUALPOWERSUPPLY"),
-                    new BitmapImage(new Uri("/Cal2.DomainModel;component/Resources/PowerSupply_Manual.png", UriKind.RelativeOrAbsolute)),
+                    new BitmapImage(new Uri("/Cal2;component/Resources/PowerSupply_Manual.png", UriKind.RelativeOrAbsolute)),
                     LanguageHelper.Instance.GetString("LANG_UUT_MANUALPOWERSUPPLY_REMARK"));
         }
         static PressureTransmitterSupplyType _TwoWithPowerSuppluy;

@@ -2591,7 +2591,7 @@ namespace Cal2.DomainModel.TestConfiguration
                 // The default logo is an embedded resource.
                 return IsCustomizedVersion ?
                 string.Format(@"pack://siteoforigin:,,,/Configs/CustomizedVersion/Logo.png") :
-                string.Format(@"pack://application:,,,/ Cal2.Wpf.CommonResx;component/Images/ACal.png");
+                string.Format(@"pack://application:,,,/ Cal2;component/Images/ACal.png");
             }
         }
 

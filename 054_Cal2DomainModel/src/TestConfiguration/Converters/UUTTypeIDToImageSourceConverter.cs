@@ -13,7 +13,7 @@ namespace Cal2.DomainModel.TestConfiguration.Converters
 
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			string url = "/Cal2.DomainModel.TestConfiguration;component/Images/{0}.png";
+			string url = "/Cal2;component/Images/{0}.png";
 			// Null, empty or "0" picks the generic instrument picture; for example 12 gives
 			// ".../Images/12.png".
 			if ((null != value) && (value.ToString() != string.Empty) && !value.ToString().Equals("0"))
@@ -51,7 +51,7 @@ namespace Cal2.DomainModel.TestConfiguration.Converters
 				}
 			}
 
-			string url = "/Cal2.DomainModel.TestConfiguration;component/Images/{0}.png";
+			string url = "/Cal2;component/Images/{0}.png";
 			if ((null != typeId) && (typeId.ToString() != string.Empty) && !typeId.ToString().Equals("0"))
 			{
 				url = string.Format(url, typeId.ToString());

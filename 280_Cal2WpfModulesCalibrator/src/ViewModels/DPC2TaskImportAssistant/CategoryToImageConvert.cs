@@ -18,32 +18,32 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPC2TaskImportAssistant
             switch (category)
             {
                 case InstrumentCategory.DialPressureGauge:
-                    imgUri="/Cal2.DomainModel.TestConfiguration;component/Images/100100.png";
+                    imgUri="/Cal2;component/Images/100100.png";
             
                     break;
                 case InstrumentCategory.DigitalPressureGauge:
-                    imgUri = "/Cal2.DomainModel.TestConfiguration;component/Images/100200.png";
+                    imgUri = "/Cal2;component/Images/100200.png";
                     
                     break;
                 case InstrumentCategory.PressureTransmitter:
-                    imgUri = "/Cal2.DomainModel.TestConfiguration;component/Images/100300.png";
+                    imgUri = "/Cal2;component/Images/100300.png";
                     
                     break;
                 case InstrumentCategory.PressureSwitches:
-                    imgUri = "/Cal2.DomainModel.TestConfiguration;component/Images/100400.png";
+                    imgUri = "/Cal2;component/Images/100400.png";
                    
                     break;
                 case InstrumentCategory.IPConverters:
                     // The picture name follows the type ID of the type, so IP converters use
                     // 1001100 and not a 100500-style name.
-                    imgUri = "/Cal2.DomainModel.TestConfiguration;component/Images/1001100.png";
+                    imgUri = "/Cal2;component/Images/1001100.png";
                    
                     break;
              
                 // Any other category falls back to the dial gauge picture rather than returning
                 // null.
                 default:
-                    imgUri = "/Cal2.DomainModel.TestConfiguration;component/Images/100100.png";
+                    imgUri = "/Cal2;component/Images/100100.png";
                 
                     break;
             }

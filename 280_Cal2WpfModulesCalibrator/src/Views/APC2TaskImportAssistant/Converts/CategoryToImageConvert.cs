@@ -17,22 +17,22 @@ namespace Cal2.Wpf.Modules.Calibrator.Views.APC2TaskImportAssistant.Converts
             switch (cate)
             {
                 case InstrumentCategory.D:
-                    return "/Cal2.DomainModel.TestConfiguration;component/Images/100100.png";
+                    return "/Cal2;component/Images/100100.png";
                 case InstrumentCategory.Q:
-                    return "/Cal2.DomainModel.TestConfiguration;component/Images/100200.png";
+                    return "/Cal2;component/Images/100200.png";
                 case InstrumentCategory.AC:
-                    return "/Cal2.DomainModel.TestConfiguration;component/Images/100300.png";
+                    return "/Cal2;component/Images/100300.png";
                 case InstrumentCategory.Z:
-                    return "/Cal2.DomainModel.TestConfiguration;component/Images/100400.png";
+                    return "/Cal2;component/Images/100400.png";
                 case InstrumentCategory.DQ:
-                    return "/Cal2.DomainModel.TestConfiguration;component/Images/1001100.png";
+                    return "/Cal2;component/Images/1001100.png";
                 case InstrumentCategory.QZ:
-                    return "/Cal2.DomainModel.TestConfiguration;component/Images/1001000.png";
+                    return "/Cal2;component/Images/1001000.png";
                 case InstrumentCategory.EE:
-                    return "/Cal2.DomainModel.TestConfiguration;component/Images/100600.png";
+                    return "/Cal2;component/Images/100600.png";
                 // Any category not listed gets the same image as D.
                 default:
-                    return "/Cal2.DomainModel.TestConfiguration;component/Images/100100.png";
+                    return "/Cal2;component/Images/100100.png";
             }
         }
 

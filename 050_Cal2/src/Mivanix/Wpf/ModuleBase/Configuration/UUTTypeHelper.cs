@@ -711,7 +711,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration
 
         public static string GetUUTTypeIconString(int uutIndex)
         {
-            string baseUri = @"pack://application:,,,/Cal2.DomainModel.TestConfiguration;component/Images/{0}.png";
+            string baseUri = @"pack://application:,,,/Cal2;component/Images/{0}.png";
             // Index 0 maps to the "instrument" image. Any other value, including a negative one,
             // is inserted as its decimal text, for example 200000 gives "200000.png".
             if (uutIndex.ToString().Equals("0"))

@@ -145,7 +145,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration.UserTemplate
 
         public virtual string FileType { get { return TYPE_NAME; } }
 
-        public virtual string IconSourceUri { get { return @"pack://application:,,,/Cal2.DomainModel.TestConfiguration;component/Images/calProfile.png"; } }
+        public virtual string IconSourceUri { get { return @"pack://application:,,,/Cal2;component/Images/calProfile.png"; } }
 
         #region Property field.
 
