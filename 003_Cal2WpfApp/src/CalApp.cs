@@ -42,13 +42,13 @@ namespace Cal2.Wpf.App
 
 
             //private resources
-            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/LeftTab.xaml"));
-            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/ButtonStyle.xaml"));
-            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/SysButtonStyle.xaml"));
-            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/MenuItemStyle.xaml"));
-            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/ButtonResource.xaml")); 
-            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/TabControlStyle.xaml"));
-            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/BrushStyle.xaml"));
+            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2;component/Styles/LeftTab.xaml"));
+            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2;component/Styles/ButtonStyle.xaml"));
+            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2;component/Styles/SysButtonStyle.xaml"));
+            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2;component/Styles/MenuItemStyle.xaml"));
+            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2;component/Styles/ButtonResource.xaml")); 
+            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2;component/Styles/TabControlStyle.xaml"));
+            uriListToLoad.Add(new Uri("pack://application:,,,/Cal2;component/Styles/BrushStyle.xaml"));
 
             uriListToLoad.Add(new Uri("pack://application:,,,/Cal2.Metro.Resources;component/Icons.xaml"));
             uriListToLoad.Add(new Uri("pack://application:,,,/Cal2;component/Controls/DraggableDataGridResourse.xaml"));
