@@ -78,6 +78,9 @@ namespace Cal2.Wpf.App
         public MainWindow()
         {
             InitializeComponent();
+            // As ModuleManager does for a module view: the view model takes the app and sets the
+            // entries the user's rights allow.
+            (DataContext as ModuleViewModel).Initialize(System.Windows.Application.Current as IApp, null);
             // Registered before InitializeModuleClass, so module views created from here can reach
             // the main window through ModuleManager.
             ModuleManager.Instance.MainWindow = this;
