@@ -43,5 +43,12 @@ namespace Cal2.Wpf.Modules.Users.Views
 
         }
 
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            // PasswordBox.Password cannot be bound, so every change is copied to the view model.
+            if (DataContext is Cal2.Wpf.Modules.Users.ViewModels.UserLogInViewModel viewModel && sender is PasswordBox passwordBox)
+                viewModel.Password = passwordBox.Password;
+        }
+
     }
 }
