@@ -19,10 +19,20 @@
 -- NewUserID a new GUID in Cal2Guid.NewGuid's form, Password the login's MD5_16Encrypt("admin")
 -- (MD5 bytes 4..11 as upper-case hex), not deleted, enabled, no policy data (the default policy),
 -- and CreateDate/UpdateDate/CreateUser as UserGroupDAO.CreateUserGroup gives its built-in groups
--- (the login reads CreateDate as the last login time before the first one). No user group and no
--- ModuleAuthority row: the tree holds no authority table (ids, tags, tree), and the main window
--- shows a module only for an authority tag of the user's groups (CalApp.HasAuthority; a system
--- user gets no exemption), so this admin logs in and sees no module entries yet.
+-- (the login reads CreateDate as the last login time before the first one).
+-- The main window shows a module only for an authority tag of the user's groups (CalApp.HasAuthority
+-- and UserHelper.HasAuthority: any group's ModuleAuthorities, tag compared without case; no
+-- exemption for a system user), and the API service answers PermissionDenied without one, so the
+-- admin is in one group, Administrators, that holds every ModuleAuthority row. The tree holds no
+-- authority table, so the rows are ours: the tag "Auth_" + ModuleID of each module of
+-- Configs/Modules.xml (CalApp.CanAccessModule), and each other Auth_* tag the code checks, under the
+-- module whose tag it extends (e.g. Auth_Module_UUT_Search under Auth_Module_UUT); the three
+-- Auth_Module_BizFlag_* tags stand alone. The tree is Modules.xml's: a top module is a root
+-- (ParentID -1, as UserGroupDAO.GetModuleAuthorityData reads roots), each other row names its parent
+-- in ParentID and in the model's ParentModuleAuthority link. AuthorityIDs 1001.. avoid every ID the
+-- code names (the station groups' lists in UserGroupDAO, the top node 66, -1, the X-Cal removals);
+-- no language key (LangResxName) is in the tree. The group's ID is in Cal2Guid.NewGuid's form, its
+-- dates/creator as the admin's, a system group (IsSystemGroup) with its name stored as text.
 
 CREATE TABLE "Attachment" (
     "ID" nvarchar(128) NOT NULL,
@@ -2083,3 +2093,135 @@ INSERT INTO "ServerInfo" ("Name", "Value") VALUES ('DbVersion', '1');
 
 INSERT INTO "User" ("NewUserID", "UserName", "Password", "IsDelete", "IsEnable", "CreateDate", "UpdateDate", "CreateUser", "IsSystemUser")
 VALUES ('6AD372B80D144DA3AFEE3B2564014BFF', 'admin', '7A57A5A743894A0E', 0, 1, '2023-12-01 09:00:00', '2023-12-01 09:00:00', 'admin', 1);
+
+INSERT INTO "ModuleAuthority" ("AuthorityID", "ModuleID", "AuthorityTag", "IsEnable", "ParentID", "ParentModuleAuthority_AuthorityID") VALUES
+(1001, 'Module_Class_Home', 'Auth_Module_Class_Home', 1, -1, NULL),
+(1002, 'Module_Class_TestCenter', 'Auth_Module_Class_TestCenter', 1, -1, NULL),
+(1003, 'Module_Class_TestCenter', 'Auth_Module_Class_TestCenter_CalProfile', 1, 1002, 1002),
+(1004, 'Module_Class_TestCenter', 'Auth_Module_Class_TestCenter_Remove', 1, 1002, 1002),
+(1005, 'Module_Class_TestCenter', 'Auth_Module_Class_TestCenter_SetDefault', 1, 1002, 1002),
+(1006, 'Module_Class_TestCenter', 'Auth_Module_Class_TestCenter_SolutionConfiguration', 1, 1002, 1002),
+(1007, 'Module_Class_TestCenter', 'Auth_Module_Class_TestCenter_StartCalibration', 1, 1002, 1002),
+(1008, 'Module_Class_TestCenter', 'Auth_Module_Class_TestCenter_SubScription', 1, 1002, 1002),
+(1009, 'Module_Class_TestCenter', 'Auth_Module_Class_TestCenter_UUTTestQueue', 1, 1002, 1002),
+(1010, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter', 1, -1, NULL),
+(1011, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter_Audit', 1, 1010, 1010),
+(1012, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter_BackupRecord', 1, 1010, 1010),
+(1013, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter_BuildCert', 1, 1010, 1010),
+(1014, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter_CalProfile', 1, 1010, 1010),
+(1015, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter_Copy', 1, 1010, 1010),
+(1016, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter_Delete', 1, 1010, 1010),
+(1017, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter_Edit', 1, 1010, 1010),
+(1018, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter_ExportRecord', 1, 1010, 1010),
+(1019, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter_New', 1, 1010, 1010),
+(1020, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter_PreviewRecord', 1, 1010, 1010),
+(1021, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter_PrintRecord', 1, 1010, 1010),
+(1022, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter_Search', 1, 1010, 1010),
+(1023, 'Module_Class_DataCenter', 'Auth_Module_Class_DataCenter_StartCalibration', 1, 1010, 1010),
+(1024, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates', 1, -1, NULL),
+(1025, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_Attachment', 1, 1024, 1024),
+(1026, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_Audit', 1, 1024, 1024),
+(1027, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_BackCert', 1, 1024, 1024),
+(1028, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_BarCode', 1, 1024, 1024),
+(1029, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_BatchExport', 1, 1024, 1024),
+(1030, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_Delete', 1, 1024, 1024),
+(1031, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_EditRemark', 1, 1024, 1024),
+(1032, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_ExportCertificate', 1, 1024, 1024),
+(1033, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_ExportRecord', 1, 1024, 1024),
+(1034, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_Journal', 1, 1024, 1024),
+(1035, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_PreviewCertificate', 1, 1024, 1024),
+(1036, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_PreviewRecord', 1, 1024, 1024),
+(1037, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_PrintCertificate', 1, 1024, 1024),
+(1038, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_PrintRecord', 1, 1024, 1024),
+(1039, 'Module_Class_CalCertificates', 'Auth_Module_Class_CalCertificates_Search', 1, 1024, 1024),
+(1040, 'Module_Class_Instruments', 'Auth_Module_Class_Instruments', 1, -1, NULL),
+(1041, 'Module_UUT', 'Auth_Module_UUT', 1, 1040, 1040),
+(1042, 'Module_UUT', 'Auth_Module_UUT_Delete', 1, 1041, 1041),
+(1043, 'Module_UUT', 'Auth_Module_UUT_Edit', 1, 1041, 1041),
+(1044, 'Module_UUT', 'Auth_Module_UUT_New', 1, 1041, 1041),
+(1045, 'Module_UUT', 'Auth_Module_UUT_QRCode', 1, 1041, 1041),
+(1046, 'Module_UUT', 'Auth_Module_UUT_Search', 1, 1041, 1041),
+(1047, 'MODULE_MYUUTTESTQUEUE', 'Auth_MODULE_MYUUTTESTQUEUE', 1, 1040, 1040),
+(1048, 'Module_UUTSchedule', 'Auth_Module_UUTSchedule', 1, 1040, 1040),
+(1049, 'Module_UUTSchedule', 'Auth_Module_UUTSchedule_AddUUTTestQueue', 1, 1048, 1048),
+(1050, 'Module_UUTSchedule', 'Auth_Module_UUTSchedule_Delete', 1, 1048, 1048),
+(1051, 'Module_UUTSchedule', 'Auth_Module_UUTSchedule_Edit', 1, 1048, 1048),
+(1052, 'Module_UUTSchedule', 'Auth_Module_UUTSchedule_Excel', 1, 1048, 1048),
+(1053, 'Module_UUTSchedule', 'Auth_Module_UUTSchedule_New', 1, 1048, 1048),
+(1054, 'Module_UUTSchedule', 'Auth_Module_UUTSchedule_Search', 1, 1048, 1048),
+(1055, 'Module_UUTSchedule', 'Auth_Module_UUTSchedule_StartCalibration', 1, 1048, 1048),
+(1056, 'Module_UUTReminder', 'Auth_Module_UUTReminder', 1, 1040, 1040),
+(1057, 'Module_UUTReminder', 'Auth_Module_UUTReminder_AddUUTTestQueue', 1, 1056, 1056),
+(1058, 'Module_UUTReminder', 'Auth_Module_UUTReminder_BulidSchedule', 1, 1056, 1056),
+(1059, 'Module_UUTReminder', 'Auth_Module_UUTReminder_Delete', 1, 1056, 1056),
+(1060, 'Module_UUTReminder', 'Auth_Module_UUTReminder_Edit', 1, 1056, 1056),
+(1061, 'Module_UUTReminder', 'Auth_Module_UUTReminder_Export', 1, 1056, 1056),
+(1062, 'Module_UUTReminder', 'Auth_Module_UUTReminder_Filter', 1, 1056, 1056),
+(1063, 'Module_UUTReminder', 'Auth_Module_UUTReminder_New', 1, 1056, 1056),
+(1064, 'Module_UUTReminder', 'Auth_Module_UUTReminder_StartCalibration', 1, 1056, 1056),
+(1065, 'Module_Customer', 'Auth_Module_Customer', 1, 1040, 1040),
+(1066, 'Module_Customer', 'Auth_Module_Customer_Delete', 1, 1065, 1065),
+(1067, 'Module_Customer', 'Auth_Module_Customer_Edit', 1, 1065, 1065),
+(1068, 'Module_Customer', 'Auth_Module_Customer_New', 1, 1065, 1065),
+(1069, 'Module_Customer', 'Auth_Module_Customer_Search', 1, 1065, 1065),
+(1070, 'Module_DutModelManagement', 'Auth_Module_DutModelManagement', 1, 1040, 1040),
+(1071, 'Module_Class_SystemProfiles', 'Auth_Module_Class_SystemProfiles', 1, -1, NULL),
+(1072, 'Module_SystemProfiles_SystemDevice', 'Auth_Module_SystemProfiles_SystemDevice', 1, 1071, 1071),
+(1073, 'Module_SystemProfiles_UUTProfiles', 'Auth_Module_SystemProfiles_UUTProfiles', 1, 1071, 1071),
+(1074, 'Module_SystemProfiles_IndustryNorms_Definitions', 'Auth_Module_SystemProfiles_IndustryNorms_Definitions', 1, 1071, 1071),
+(1075, 'Module_SystemProfiles_TestProgramDefinitions', 'Auth_Module_SystemProfiles_TestProgramDefinitions', 1, 1071, 1071),
+(1076, 'Module_SystemProfiles_DataProcessorDefinitions', 'Auth_Module_SystemProfiles_DataProcessorDefinitions', 1, 1071, 1071),
+(1077, 'Module_Class_LabManagement', 'Auth_Module_Class_LabManagement', 1, -1, NULL),
+(1078, 'Module_CalibrationLaboratory', 'Auth_Module_CalibrationLaboratory', 1, 1077, 1077),
+(1079, 'MODULE_LABPROFILES_LABDEVICE', 'Auth_MODULE_LABPROFILES_LABDEVICE', 1, 1077, 1077),
+(1080, 'MODULE_LABPROFILES_LABDEVICE', 'Auth_MODULE_LABPROFILES_LABDEVICE_BarCode', 1, 1079, 1079),
+(1081, 'MODULE_LABPROFILES_LABDEVICE', 'Auth_MODULE_LABPROFILES_LABDEVICE_BuildSchedule', 1, 1079, 1079),
+(1082, 'MODULE_LABPROFILES_LABDEVICE', 'Auth_MODULE_LABPROFILES_LABDEVICE_Copy', 1, 1079, 1079),
+(1083, 'MODULE_LABPROFILES_LABDEVICE', 'Auth_MODULE_LABPROFILES_LABDEVICE_Delete', 1, 1079, 1079),
+(1084, 'MODULE_LABPROFILES_LABDEVICE', 'Auth_MODULE_LABPROFILES_LABDEVICE_Edit', 1, 1079, 1079),
+(1085, 'MODULE_LABPROFILES_LABDEVICE', 'Auth_MODULE_LABPROFILES_LABDEVICE_Export', 1, 1079, 1079),
+(1086, 'MODULE_LABPROFILES_LABDEVICE', 'Auth_MODULE_LABPROFILES_LABDEVICE_New', 1, 1079, 1079),
+(1087, 'MODULE_LABPROFILES_LABDEVICE', 'Auth_MODULE_LABPROFILES_LABDEVICE_Search', 1, 1079, 1079),
+(1088, 'MODULE_LABPROFILES_LABSOLUTIONS', 'Auth_MODULE_LABPROFILES_LABSOLUTIONS', 1, 1077, 1077),
+(1089, 'Module_ReferenceSchedule', 'Auth_Module_ReferenceSchedule', 1, 1077, 1077),
+(1090, 'Module_ReferenceSchedule', 'Auth_Module_ReferenceSchedule_Delete', 1, 1089, 1089),
+(1091, 'Module_ReferenceSchedule', 'Auth_Module_ReferenceSchedule_Edit', 1, 1089, 1089),
+(1092, 'Module_ReferenceSchedule', 'Auth_Module_ReferenceSchedule_Export', 1, 1089, 1089),
+(1093, 'Module_ReferenceSchedule', 'Auth_Module_ReferenceSchedule_New', 1, 1089, 1089),
+(1094, 'Module_ReferenceSchedule', 'Auth_Module_ReferenceSchedule_Search', 1, 1089, 1089),
+(1095, 'Module_LabDeviceReminder', 'Auth_Module_LabDeviceReminder', 1, 1077, 1077),
+(1096, 'Module_LabDeviceReminder', 'Auth_Module_LabDeviceReminder_BulidSchedule', 1, 1095, 1095),
+(1097, 'Module_LabDeviceReminder', 'Auth_Module_LabDeviceReminder_Delete', 1, 1095, 1095),
+(1098, 'Module_LabDeviceReminder', 'Auth_Module_LabDeviceReminder_Edit', 1, 1095, 1095),
+(1099, 'Module_LabDeviceReminder', 'Auth_Module_LabDeviceReminder_Export', 1, 1095, 1095),
+(1100, 'Module_LabDeviceReminder', 'Auth_Module_LabDeviceReminder_Filter', 1, 1095, 1095),
+(1101, 'Module_LabDeviceReminder', 'Auth_Module_LabDeviceReminder_New', 1, 1095, 1095),
+(1102, 'Module_InstrumentManageCategories', 'Auth_Module_InstrumentManageCategories', 1, 1077, 1077),
+(1103, 'Module_EnvironmentDevice', 'Auth_Module_EnvironmentDevice', 1, 1077, 1077),
+(1104, 'Module_MyLabMonitoringDevice', 'Auth_Module_MyLabMonitoringDevice', 1, 1077, 1077),
+(1105, 'Module_RealMonitoringEnvironmentInfo', 'Auth_Module_RealMonitoringEnvironmentInfo', 1, 1077, 1077),
+(1106, 'Module_EnvironmentMonitoringDataView', 'Auth_Module_EnvironmentMonitoringDataView', 1, 1077, 1077),
+(1107, 'Module_Class_Settings', 'Auth_Module_Class_Settings', 1, -1, NULL),
+(1108, 'Module_Settings_Calibration', 'Auth_Module_Settings_Calibration', 1, 1107, 1107),
+(1109, 'Module_Settings_DBCode', 'Auth_Module_Settings_DBCode', 1, 1107, 1107),
+(1110, 'Module_Settings_SerialNumber', 'Auth_Module_Settings_SerialNumber', 1, 1107, 1107),
+(1111, 'Module_CustomCertTemplate', 'Auth_Module_CustomCertTemplate', 1, 1107, 1107),
+(1112, 'Module_MyProfileSettingsView', 'Auth_Module_MyProfileSettingsView', 1, 1107, 1107),
+(1113, 'Module_Class_System', 'Auth_Module_Class_System', 1, -1, NULL),
+(1114, 'Module_System_Users', 'Auth_Module_System_Users', 1, 1113, 1113),
+(1115, 'Module_System_MyInformation', 'Auth_Module_System_MyInformation', 1, 1113, 1113),
+(1116, 'MODULE_MYTASKS_PENDINGUPLOADCALREOCRD', 'Auth_MODULE_MYTASKS_PENDINGUPLOADCALREOCRD', 1, 1113, 1113),
+(1117, 'MODULE_MYTASKS_PENDINGUPLOADCERTIFICATE', 'Auth_MODULE_MYTASKS_PENDINGUPLOADCERTIFICATE', 1, 1113, 1113),
+(1118, 'MODULE_MYTASKS_CALIBRATORTASK', 'Auth_MODULE_MYTASKS_CALIBRATORTASK', 1, 1113, 1113),
+(1119, NULL, 'Auth_Module_BizFlag_Approver', 1, -1, NULL),
+(1120, NULL, 'Auth_Module_BizFlag_Auditor', 1, -1, NULL),
+(1121, NULL, 'Auth_Module_BizFlag_Operator', 1, -1, NULL);
+
+INSERT INTO "UserGroup" ("NewGroupID", "GroupName", "Description", "IsDelete", "IsEnable", "CreateDate", "UpdateDate", "CreateUser", "IsSystemGroup")
+VALUES ('D0F74B3EB2494C88973E086024E81692', 'Administrators', 'Every authority of the program', 0, 1, '2023-12-01 09:00:00', '2023-12-01 09:00:00', 'admin', 1);
+
+INSERT INTO "UserGroupModuleAuthorities" ("UserGroup_NewGroupID", "ModuleAuthority_AuthorityID")
+SELECT 'D0F74B3EB2494C88973E086024E81692', "AuthorityID" FROM "ModuleAuthority";
+
+INSERT INTO "UserUserGroups" ("User_NewUserID", "UserGroup_NewGroupID")
+VALUES ('6AD372B80D144DA3AFEE3B2564014BFF', 'D0F74B3EB2494C88973E086024E81692');

@@ -20,7 +20,7 @@ namespace Cal2.Tests.DataAccess
     public class Cal2ContextSqliteTests
     {
         [Fact]
-        public void TheFactoryDatabaseCopiedAtFirstStartIsValidHoldsTheAdminAndStoresAUUTOfACustomer()
+        public void TheFactoryDatabaseCopiedAtFirstStartIsValidHoldsTheAdminWithHisRightsAndStoresAUUTOfACustomer()
         {
             string folder = Path.Combine(Path.GetTempPath(), "Cal2ContextSqliteTests_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(folder, "Configs"));
@@ -32,11 +32,20 @@ namespace Cal2.Tests.DataAccess
                 Cal2FileSystem.Instance.SaveCustomDbPath(folder);
                 Assert.True(ACalStandaloneDbService.Instance.CreateDatabase());
                 // The login screen's first-start user "admin" / "admin" is the system administrator.
+                User admin;
                 using (UserDAO userDao = new UserDAO())
                 {
-                    User admin = userDao.GetUser("admin");
+                    admin = userDao.GetUser("admin");
                     Assert.True(UserHelper.IsSystemAdmin(admin));
                     Assert.Equal(MD5Helper.MD5_16Encrypt("admin"), admin.Password);
+                }
+                // The logged-in user's groups give the main window its tabs (CalApp.HasAuthority,
+                // "Auth_" + module ID, as UserHelper.HasAuthority), the user management and the API's
+                // instrument query.
+                foreach (string tag in new[] { "Auth_Module_Class_Home", "Auth_Module_Class_TestCenter", "Auth_Module_Class_Instruments",
+                                               "Auth_Module_UUT", "Auth_Module_System_Users", "Auth_Module_UUT_Search" })
+                {
+                    Assert.True(UserHelper.HasAuthority(admin, tag), tag);
                 }
                 string connString = Cal2Context.ACalStandaloneConnectionString;
                 using (Cal2Context context = Cal2Context.CreateSqliteInstance(connString))
