@@ -625,7 +625,7 @@ namespace Cal2.Wpf.Business.Helper
                     // off-screen.
                     ResourceDictionary resource = new ResourceDictionary()
                     {
-                        Source = new Uri("pack://application:,,,/Cal2.Wpf.Business.Base;Component/Views/SpaceTemperatureField/TempFieldModelResource.xaml", UriKind.Absolute)
+                        Source = new Uri("pack://application:,,,/Cal2;component/Views/SpaceTemperatureField/TempFieldModelResource.xaml", UriKind.Absolute)
                     };
                     SpaceModel.SpaceModel viewModelFieldModel = ConceptualFieldModelDiagramHelper.GetSpaceModel(fieldModel.FieldModelConfig as Cal2.DomainModel.TestConfiguration.FieldModelConfig.ConceptualFieldModelConfig);
                     // A layout pass is made before rendering so the diagram has its sizes. Without
