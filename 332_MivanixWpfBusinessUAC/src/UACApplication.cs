@@ -30,13 +30,13 @@ namespace Cal2.Wpf.Business.UAC
             uriList.Add(new Uri("pack://application:,,,/Cal2.Metro;component/Styles/Accents/Blue.xaml", UriKind.RelativeOrAbsolute));
             uriList.Add(new Uri("pack://application:,,,/Cal2.Metro;component/Styles/Accents/BaseLight.xaml", UriKind.RelativeOrAbsolute));
             //For resource
-            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/LeftTab.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/ButtonStyle.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/SysButtonStyle.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/MenuItemStyle.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/ButtonResource.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/TabControlStyle.xaml", UriKind.RelativeOrAbsolute));
-            uriList.Add(new Uri("pack://application:,,,/Cal2.Wpf.CommonResx;Component/Styles/BrushStyle.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2;component/Styles/LeftTab.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2;component/Styles/ButtonStyle.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2;component/Styles/SysButtonStyle.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2;component/Styles/MenuItemStyle.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2;component/Styles/ButtonResource.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2;component/Styles/TabControlStyle.xaml", UriKind.RelativeOrAbsolute));
+            uriList.Add(new Uri("pack://application:,,,/Cal2;component/Styles/BrushStyle.xaml", UriKind.RelativeOrAbsolute));
             uriList.Add(new Uri("pack://application:,,,/Cal2.Metro.Resources;component/Icons.xaml", UriKind.RelativeOrAbsolute));
             if (LanguageHelper.Instance.CurrentCulture == "zh-CHS")
             {
