@@ -110,7 +110,8 @@ namespace ACalAPIService
             {
                 string Txt = System.IO.File.ReadAllText(Cal2FileSystem.Instance.MAPServiceSettingsFile);
                 Txt = AES.AESDecrypt(Txt);
-                var config = JsonConvert.DeserializeObject<Cal2.DomainModel.Common.MapServiceInfoConfig>(Txt);
+                // AES answers null for a failed read: then no entry is read (config stays null).
+                var config = Txt == null ? null : JsonConvert.DeserializeObject<Cal2.DomainModel.Common.MapServiceInfoConfig>(Txt);
                 // The port is cleared first, so when no entry matches this instance the port stays
                 // empty.
                 AppServiceHelper.Port = "";
@@ -119,7 +120,7 @@ namespace ACalAPIService
                 {
                     string ServiceNumber = serviceNamesArray[1];
                     AppServiceHelper.ServerNumber = ServiceNumber;
-                    var multiServiceNumber = config.MultiServiceNumbers.FirstOrDefault(x => x.ServerNumber == ServiceNumber);
+                    var multiServiceNumber = config?.MultiServiceNumbers.FirstOrDefault(x => x.ServerNumber == ServiceNumber);
                     if (multiServiceNumber != null)
                     {
                         // The database connection is only switched when the entry names a
