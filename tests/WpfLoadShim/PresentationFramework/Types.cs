@@ -13,14 +13,18 @@ namespace System.Windows
     }
 
     /// <summary>
-    /// No WPF application is hosted in the tests, so there is no current one.
+    /// No WPF application is hosted in the tests; as in WPF, the first one created (the API service's,
+    /// on which its login sets the user) is the current one of its application domain.
     /// </summary>
     public class Application
     {
-        public static Application Current
+        public Application()
         {
-            get { return null; }
+            if (Current == null)
+                Current = this;
         }
+
+        public static Application Current { get; private set; }
 
         public object TryFindResource(object resourceKey)
         {
