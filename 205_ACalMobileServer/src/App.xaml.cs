@@ -176,10 +176,10 @@ public partial class App : Application
 
     public static void LoadMapServiceInfoConfig()
     {
-        if (File.Exists(Cal2FileSystem.Instance.MAPServiceSettingsFile))
+        // AES answers null for a failed read: the file then counts as absent.
+        string configJson = File.Exists(Cal2FileSystem.Instance.MAPServiceSettingsFile) ? AES.AESDecrypt(File.ReadAllText(Cal2FileSystem.Instance.MAPServiceSettingsFile)) : null;
+        if (configJson != null)
         {
-            string configJson = File.ReadAllText(Cal2FileSystem.Instance.MAPServiceSettingsFile);
-            configJson = AES.AESDecrypt(configJson);
             MapServiceInfoConfig = JsonConvert.DeserializeObject<MapServiceInfoConfig>(configJson);
             APIServiceIPAddress = ACalInstallerProfile.Current.APIServiceIPAddress;
             if (MapServiceInfoConfig.MultiServiceNumbers != null)
