@@ -30,6 +30,20 @@ namespace Cal2.Wpf.Modules.TestSolutions.Views
         public NewTestSolutionDefinitionView()
         {
             InitializeComponent();
+            // The drop handlers are hooked in code: the XAML compiler connects no event set on a type of this same assembly.
+            System.Windows.Interactivity.Interaction.GetBehaviors(solutionListbox).OfType<ItemsControlDragDropBehavior>().First().DropInitiated += SolutionItemsControlDragDropBehavior_DropInitiated;
+        }
+
+        /// <summary>
+        /// Hooks the drop handler of an interface slot's drag-drop behaviour (once, however often the list loads).
+        /// </summary>
+        private void configListbox_Loaded(object sender, RoutedEventArgs e)
+        {
+            foreach (ItemsControlDragDropBehavior behavior in System.Windows.Interactivity.Interaction.GetBehaviors((ListBox)sender).OfType<ItemsControlDragDropBehavior>())
+            {
+                behavior.DropInitiated -= ConfigItemsControlDragDropBehavior_DropInitiated;
+                behavior.DropInitiated += ConfigItemsControlDragDropBehavior_DropInitiated;
+            }
         }
 
         /// <summary>
