@@ -16,6 +16,8 @@ namespace Cal2.Tests.ACalAPIService
     /// The API service's login against its database, in an application domain that runs under the
     /// service's own configuration file (ACalAPIService.exe.config, its App.config as built).
     /// </summary>
+    // Not beside the other EF tests: Mono can crash when two domains build EF models at once.
+    [Collection("ModuleBase")]
     public class AccountServiceLoginTests
     {
         [Fact]
