@@ -1862,10 +1862,14 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels
         }
 
         /// <summary>
-        /// Sets the record number (an existing number stays)
+        /// Sets the record number (an existing number stays). The process data programs (029) call
+        /// it while building a new record, before its instrument info is set: without instrument
+        /// info no number is made.
         /// </summary>
         protected void SetRecordNo(CalibrationInfo calibrationInfo, UUTBaseInfo uutInfo)
         {
+            if (uutInfo == null)
+                return;
             SnHelper.SetRecordNo(new CalibrationRecord { CalibrationInfo = calibrationInfo, UUTInfo = uutInfo, UUTConfiguration = CalRecord?.UUTConfiguration });
         }
 
