@@ -17,9 +17,9 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
         public static readonly DependencyProperty SetPointDataProperty = DependencyProperty.Register("SetPointData", typeof(TemperatureDUTSetPointDataBase), typeof(OriginalUUTData_SPRT), new PropertyMetadata(null));
         /// <summary>
         /// FistBorderThickness is used under this exact name by the bindings. Its registered
-        /// default is null for a struct type, so set it explicitly.
+        /// default is a zero Thickness (a struct takes no null default).
         /// </summary>
-        public static readonly DependencyProperty FistBorderThicknessProperty = DependencyProperty.Register("FistBorderThickness", typeof(Thickness), typeof(OriginalUUTData_SPRT), new PropertyMetadata(null));
+        public static readonly DependencyProperty FistBorderThicknessProperty = DependencyProperty.Register("FistBorderThickness", typeof(Thickness), typeof(OriginalUUTData_SPRT), new PropertyMetadata(new Thickness()));
         /// <summary>
         /// The default of 110.0 matches DataBorderWidth in TCRDataDisplay, so the columns line up
         /// when neither is overridden.

@@ -17,10 +17,10 @@ namespace Cal2.Wpf.Modules.TemperatureDataProgram.Views
         /// </summary>
         public static readonly DependencyProperty SetPointDataValuesProperty = DependencyProperty.Register("SetPointDataValues", typeof(ObservableCollection<SetPointDataValue>), typeof(SetPointDataValueShow), new PropertyMetadata(null));
         /// <summary>
-        /// The registered default is null even though the type is a struct; setting Thickness from
-        /// the parent avoids relying on that default.
+        /// Defaults to a zero Thickness (a struct takes no null default), so the values show without
+        /// a border unless the parent sets one.
         /// </summary>
-        public static readonly DependencyProperty ThicknessProperty = DependencyProperty.Register("Thickness", typeof(Thickness), typeof(SetPointDataValueShow), new PropertyMetadata(null));
+        public static readonly DependencyProperty ThicknessProperty = DependencyProperty.Register("Thickness", typeof(Thickness), typeof(SetPointDataValueShow), new PropertyMetadata(new Thickness()));
         /// <summary>
         /// Defaults to false, so values can be edited unless the parent sets this to true.
         /// </summary>
