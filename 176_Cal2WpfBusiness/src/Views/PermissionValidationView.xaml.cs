@@ -58,5 +58,12 @@ namespace Cal2.Wpf.Business.Views
                 Cal2Logger.Instance.Exception(exception);
             }
         }
+
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            // PasswordBox.Password cannot be bound, so every change is copied to the view model.
+            if (DataContext is PermissionValidationViewModel viewModel && sender is System.Windows.Controls.PasswordBox passwordBox)
+                viewModel.Password = passwordBox.Password;
+        }
     }
 }
