@@ -1,3 +1,5 @@
+using System.Collections.ObjectModel;
+using Cal2.MetrologyBase;
 using Cal2.MetrologyBase.Accuracy;
 using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
@@ -14,6 +16,9 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels
         public NewReferenceAccuracyViewModel(ReferenceAccuracy refAccuracy)
         {
             RefAccuracy = refAccuracy ?? new ReferenceAccuracy();
+            // A new accuracy holds no segment lists; the dialog's segment grid needs one to add to.
+            if (RefAccuracy.AccuracyItems == null) RefAccuracy.AccuracyItems = new ObservableCollection<SegmentAccuracyItem>();
+            if (RefAccuracy.UncertaintyItems == null) RefAccuracy.UncertaintyItems = new ObservableCollection<double>();
             OKCommand = new DelegateCommand(() => RaiseCloseRequest(true));
         }
 
