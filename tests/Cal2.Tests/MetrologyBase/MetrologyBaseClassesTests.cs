@@ -7,8 +7,10 @@ namespace Cal2.Tests.MetrologyBase
     /// <summary>
     /// Unit conversion and the range rule through Cal2.MetrologyBase's own classes (330): units as
     /// the program loads them from its unit table (each with its base unit and the coefficient
-    /// that gives the base unit), UnitConverter, Pressure and PressureRange.
+    /// that gives the base unit), UnitConverter, Pressure and PressureRange. With the database tests,
+    /// which load the program's unit list, as the list is shared.
     /// </summary>
+    [Collection("ModuleBase")]
     public class MetrologyBaseClassesTests
     {
         private static Unit PressureUnitOf(long id, string name, string coefficient, Unit baseUnit)
