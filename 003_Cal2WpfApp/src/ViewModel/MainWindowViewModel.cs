@@ -1877,6 +1877,7 @@ namespace Cal2.Wpf.App.ViewModel
             UpgradeNetworkVersionCommand = new DelegateCommand(UpgradeNetworkVersion);
             UpgradeProfessionalCommand = new DelegateCommand(UpgradeProfessionalVersion);
             CheckUpdateCommand = new DelegateCommand(CheckUpdate);
+            DBStandaloneManagerCommand = new DelegateCommand(DBStandaloneManage);
         }
 
         /// <summary>
