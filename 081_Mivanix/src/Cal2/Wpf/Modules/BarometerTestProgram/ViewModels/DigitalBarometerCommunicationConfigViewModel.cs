@@ -5,6 +5,7 @@ using Cal2.Windows.Mvvm;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.ModuleBase.Localization;
 using Cal2.Wpf.Modules.BarometerTestProgram.Domain;
+using Cal2.Windows.Interfaces;
 
 namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
 {
@@ -27,6 +28,7 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
             ObservableCollection<CommunicableDUTDeviceInfo> scopeOfCommunicableDigitalBarometer,
             ObservableCollection<PressureStationInfo> pressureStationInfomation)
         {
+            ConfirmCommand = new DelegateCommand(Confirm);
             StationConfigList = new ObservableCollection<DigitalBarometerCommunicationConfig>();
             var i = 1;
             foreach (PressureStationInfo item in pressureStationInfomation)
@@ -67,6 +69,16 @@ namespace Cal2.Wpf.Modules.BarometerTestProgram.ViewModels
         {
             get { return _StationConfigList; }
             set { SetPropertyValue(ref _StationConfigList, value, () => StationConfigList); }
+        }
+
+        /// <summary>
+        /// Closes the dialog with a true result; the callers then apply StationConfigList.
+        /// </summary>
+        public IDelegateCommand ConfirmCommand { get; private set; }
+
+        private void Confirm()
+        {
+            RaiseCloseRequest(true);
         }
     }
 }

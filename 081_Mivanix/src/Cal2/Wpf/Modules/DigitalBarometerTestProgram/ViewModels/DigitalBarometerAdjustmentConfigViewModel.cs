@@ -5,6 +5,7 @@ using System.Linq;
 using Cal2.Device.Interfaces.Pressure;
 using Cal2.MetrologyBase;
 using Cal2.Util;
+using Cal2.Windows.Interfaces;
 using Cal2.Windows.Mvvm;
 
 namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
@@ -26,6 +27,7 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
         /// </summary>
         public DigitalBarometerAdjustmentConfigViewModel(List<ATMCalibrationType> calibrationTypes, IATMUserCalibration userCalibrationCommInstance, PressureRange dutRange, double resolution)
         {
+            OKCommand = new DelegateCommand(OK);
             DefaultCalibrationPoints = new ObservableCollection<PressureCalibrationPointData>();
             int roundDigits = DecimalDigitsRound.GetDataDigits(resolution) + 1;
             var defaultCalibrationPoints = calibrationTypes.Count > 0
@@ -63,6 +65,17 @@ namespace Cal2.Wpf.Modules.DigitalBarometerTestProgram.ViewModels
         {
             get { return _SelectedCalibrationWay; }
             set { SetPropertyValue(ref _SelectedCalibrationWay, value, () => SelectedCalibrationWay); }
+        }
+
+        /// <summary>
+        /// Closes the dialog with a true result; the caller then reads SelectedCalibrationWay and
+        /// DefaultCalibrationPoints.
+        /// </summary>
+        public IDelegateCommand OKCommand { get; private set; }
+
+        private void OK()
+        {
+            RaiseCloseRequest(true);
         }
     }
 }
