@@ -427,7 +427,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TempFieldProbe
                     }
                 }
                 var viewmodel = new ManageProbeViewModel(_checkedProbe, _DeviceTypeIDList);
-                var ret = _uiVisualizer.ShowDialog("Cal2UI_SystemConfiguration_DataCenter_ManageStandardView", viewmodel, this.MyViewWindow);
+                var ret = _uiVisualizer.ShowDialog("Cal2UI_SpaceTemperatureField_ManageProbeView", viewmodel, this.MyViewWindow);
                 // Confirming rebuilds all channels, so the placement comes only from the new
                 // selection.
                 if (ret.HasValue && ret.Value)

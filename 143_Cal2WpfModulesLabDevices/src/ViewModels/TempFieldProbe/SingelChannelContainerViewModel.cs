@@ -316,7 +316,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TempFieldProbe
                     categoryIdList = new List<string>() { "CD5530E035D6464EB07084CB23A2DEBD" };
                 ManageProbeViewModel managevm = new ManageProbeViewModel(d, categoryIdList);
                 // The current probe, if any, is passed in as the preselected entry.
-                bool? result = _uiVisualizer.ShowDialog("Cal2UI_SystemConfiguration_DataCenter_ManageStandardView", managevm, MyViewWindow);
+                bool? result = _uiVisualizer.ShowDialog("Cal2UI_SpaceTemperatureField_ManageProbeView", managevm, MyViewWindow);
                 if (result.HasValue && result.Value)
                 {
                     var xx = LabDeviceDAO.GetLabDeviceByDeviceID(managevm.SelectedLabDevice.DeviceID);
@@ -361,7 +361,7 @@ namespace Cal2.Wpf.Modules.LabDevices.ViewModels.TempFieldProbe
                 else if (SupportBoxID == DataCollectionBox.ProcessBox.ID)
                     categoryIdList = new List<string>() { "CD5530E035D6464EB07084CB23A2DEBD" };
                 ManageProbeViewModel managevm = new ManageProbeViewModel(d, categoryIdList);
-                bool? result = _uiVisualizer.ShowDialog("Cal2UI_SystemConfiguration_DataCenter_ManageStandardView", managevm, MyViewWindow);
+                bool? result = _uiVisualizer.ShowDialog("Cal2UI_SpaceTemperatureField_ManageProbeView", managevm, MyViewWindow);
                 if (result.HasValue && result.Value)
                 {
                     var xx = LabDeviceDAO.GetLabDeviceByDeviceID(managevm.SelectedLabDevice.DeviceID);
