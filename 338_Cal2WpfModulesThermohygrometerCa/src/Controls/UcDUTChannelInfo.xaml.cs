@@ -19,6 +19,8 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Controls
         public UcDUTChannelInfo()
         {
             InitializeComponent();
+            // The root is this assembly's own base type, whose XAML events the markup compiler does not wire.
+            DataContextChanged += UserControl_DataContextChanged;
         }
 
         /// <summary>

@@ -18,6 +18,8 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Controls
         public UcREFChannelInfo()
         {
             InitializeComponent();
+            // The root is this assembly's own base type, whose XAML events the markup compiler does not wire.
+            DataContextChanged += UcDeviceChannelInfo_DataContextChanged;
         }
 
         /// <summary>

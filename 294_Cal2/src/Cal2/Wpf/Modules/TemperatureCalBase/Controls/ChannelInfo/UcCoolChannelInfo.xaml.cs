@@ -22,6 +22,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
         public UcCoolChannelInfo()
         {
             InitializeComponent();
+            // The root is this assembly's own base type, whose XAML events the markup compiler does not wire.
+            DataContextChanged += UcDeviceChannelInfo_DataContextChanged;
         }
 
         /// <summary>

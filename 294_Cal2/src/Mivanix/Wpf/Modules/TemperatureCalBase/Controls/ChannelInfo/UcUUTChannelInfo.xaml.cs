@@ -12,6 +12,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
         public UcUUTChannelInfo()
         {
             InitializeComponent();
+            // The root is this assembly's own base type, whose XAML events the markup compiler does not wire.
+            DataContextChanged += UserControl_DataContextChanged;
         }
 
         /// <summary>
