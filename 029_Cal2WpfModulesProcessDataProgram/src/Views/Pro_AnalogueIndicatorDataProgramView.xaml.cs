@@ -1,0 +1,42 @@
+using System.Windows;
+using System.Windows.Input;
+
+using Cal2.Util;
+
+namespace Cal2.Wpf.Modules.ProcessDataProgram.Views
+{
+    /// <summary>
+    /// The analogue indicator data program's window: the key is the one its view model's View names, so the Data Center and the test
+    /// programs show it for such a record.
+    /// </summary>
+    [Cal2.Windows.UI.ExportUIVisualizer("Cal2UI_ProcessDataProgram_AnalogueIndicator_DataProgramView")]
+    public partial class Pro_AnalogueIndicatorDataProgramView : Cal2.Metro.Controls.MetroWindow
+    {
+        public Pro_AnalogueIndicatorDataProgramView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Raises the wheel again on the sender, so the scroll viewer it sits in scrolls.
+        /// </summary>
+        private void MouseWheel(object sender, MouseWheelEventArgs e)
+        {
+            MouseWheelEventArgs eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+            eventArg.RoutedEvent = UIElement.MouseWheelEvent;
+            eventArg.Source = sender;
+            (sender as UIElement).RaiseEvent(eventArg);
+        }
+
+        /// <summary>
+        /// The panel's children follow its hit-test visibility (the record open for editing or not).
+        /// </summary>
+        private void IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (e.NewValue is bool)
+            {
+                UIHelper.SetUIElementChildrenEnable(sender, (bool)e.NewValue);
+            }
+        }
+    }
+}
