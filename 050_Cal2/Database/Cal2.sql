@@ -42,6 +42,13 @@
 -- (no language key: ResxProgramName/ResxDescription NULL), no code pairs a test program with a
 -- configuration program (ConfigurationProgram NULL); ProgramID in Cal2Guid.NewGuid's form, enabled, not
 -- deleted, operator admin, CreateDate one second apart in the listed order (the DAOs order by it).
+-- Units holds the pressure units the code names (Cal2.MetrologyBase.PressureUnit's Pa, HPa, kPa, MPa,
+-- psi, bar, mbar, inH2O, mmH2O, inHg, mmHg and kgf), which UnitDAO.LoadUnits reads at start and
+-- Unit.GetUnit/PressureUnit.Parse look up (an instrument's range unit, the profile editors' unit lists;
+-- the tree holds no unit rows): Type "Pressure", no sub type, Pa the base of each, the coefficient to
+-- Pa that Selbera.Domain.Mechanics.PressureUnit gives the same unit, its name as Selbera's parser
+-- writes it with the code's other spellings as aliases, convertible, not custom; UnitID 1.. in this
+-- order (the first 25 keep ID order in the lists), NewUnitID a name-based GUID in Cal2Guid's form.
 
 CREATE TABLE "Attachment" (
     "ID" nvarchar(128) NOT NULL,
@@ -2450,3 +2457,17 @@ INSERT INTO "DataProcessorDefinition" ("ProgramID", "ProgramName", "DataProgram"
 ('20C246F8162D5CF7B2A7A2ADB2A0BBE0', 'Humidity sensor (JJG 003-2011)', 'Cal2DataProgram_JJG003_2011_DataProgramViewModel', '2023-12-01 09:01:46', '2023-12-01 09:01:46', 'admin', 1, 0),
 ('CAD3EB4D49505BBE858BA5269C2498A1', 'Mechanical hygrometer (JJG 205-2005)', 'Cal2DataProgram_JJG205_2005_DataProgramViewModel', '2023-12-01 09:01:47', '2023-12-01 09:01:47', 'admin', 1, 0),
 ('453C3E82CFDA5D45B17656DEB041E190', 'Dew point hygrometer (JJG 499-2021)', 'Cal2DataProgram_JJG499_2021_DataProgramViewModel', '2023-12-01 09:01:48', '2023-12-01 09:01:48', 'admin', 1, 0);
+
+INSERT INTO "Units" ("NewUnitID", "NewBaseUnitID", "Type", "SubType", "Name", "AliasName", "Coefficient", "IsCustom", "IsDelete", "SupportConvert", "UnitID") VALUES
+('FDE1D4B5825A537093A369D22A49000F', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'Pa', '', '1', 0, 0, 1, 1),
+('3678389B15255D259E8A4A2A8E48093F', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'hPa', 'HPa', '100', 0, 0, 1, 2),
+('207A2EB3A77C5669B7A260C67228C304', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'kPa', '', '1000', 0, 0, 1, 3),
+('C71F7821DD595E82A0C56E5F3328D8BF', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'MPa', '', '1000000', 0, 0, 1, 4),
+('AFAE8F9403BE55758AE0B2337A08FD3C', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'psi', 'lbf/in2', '6894.757293168', 0, 0, 1, 5),
+('1B40B5D13EA750F0BF48EA1F59BA7EE6', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'bar', '', '100000', 0, 0, 1, 6),
+('3E55814F802F57D584EA44D317EB2C45', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'mbar', '', '100', 0, 0, 1, 7),
+('D5A4E1A8AA7251C99CEFDD013D77558A', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'inH2O', '', '249.08891', 0, 0, 1, 8),
+('099684056A705F1AA452F50006ABD86E', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'mmH2O', '', '9.80665', 0, 0, 1, 9),
+('70A8C630B49756959F0D39E2EA22C36F', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'inHg', '', '3386.389', 0, 0, 1, 10),
+('E02C75DD4F7F5BFFA6A252C308F36BAE', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'mmHg', '', '133.322387415', 0, 0, 1, 11),
+('D4152336C2185FBEAB41D0EEE77B0EF8', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'kgf/cm2', 'kgf,kg/cm2,kgf/cm²', '98066.5', 0, 0, 1, 12);
