@@ -42,13 +42,26 @@
 -- (no language key: ResxProgramName/ResxDescription NULL), no code pairs a test program with a
 -- configuration program (ConfigurationProgram NULL); ProgramID in Cal2Guid.NewGuid's form, enabled, not
 -- deleted, operator admin, CreateDate one second apart in the listed order (the DAOs order by it).
--- Units holds the pressure units the code names (Cal2.MetrologyBase.PressureUnit's Pa, HPa, kPa, MPa,
--- psi, bar, mbar, inH2O, mmH2O, inHg, mmHg and kgf), which UnitDAO.LoadUnits reads at start and
--- Unit.GetUnit/PressureUnit.Parse look up (an instrument's range unit, the profile editors' unit lists;
--- the tree holds no unit rows): Type "Pressure", no sub type, Pa the base of each, the coefficient to
--- Pa that Selbera.Domain.Mechanics.PressureUnit gives the same unit, its name as Selbera's parser
--- writes it with the code's other spellings as aliases, convertible, not custom; UnitID 1.. in this
--- order (the first 25 keep ID order in the lists), NewUnitID a name-based GUID in Cal2Guid's form.
+-- Units holds the units of the three types the code reads from it (Cal2.MetrologyBase.Unit's
+-- GetPressureUnits "Pressure", GetTemperatureUnits "TEMP", GetFlowUnits "FLOW"; the code takes no
+-- other type from this table: electrical signals are ElectricSignalUnit's own list, humidity "%RH" a
+-- literal), which UnitDAO.LoadUnits reads at start and Unit.GetUnit/PressureUnit.Parse look up (an
+-- instrument's range unit, the profile editors' and instrument dialogs' unit lists, the ambient
+-- temperature unit GlobalParamDAO sets; the tree holds no unit rows). All: no sub type, not custom,
+-- UnitID 1.. in this order (the first 25 keep ID order in the lists), NewUnitID a name-based GUID in
+-- Cal2Guid's form. Pressure: Cal2.MetrologyBase.PressureUnit's Pa, HPa, kPa, MPa, psi, bar, mbar,
+-- inH2O, mmH2O, inHg, mmHg and kgf, Pa the base of each, the coefficient to Pa that
+-- Selbera.Domain.Mechanics.PressureUnit gives the same unit, its name as Selbera's parser writes it
+-- with the code's other spellings as aliases, convertible. TEMP: ℃, K, ℉ (TemperatureUnitEnum's
+-- order; ℃ is CalibrationInfo's default ambient unit, the name its Display gives, which GlobalDAO
+-- compares with the unit's name), °C/°F as aliases, K the base; a temperature converts by an offset
+-- that one coefficient can't hold (Selbera's TemperatureUnit converts them), so not convertible here,
+-- no coefficient but K's own 1. FLOW: the flowmeters' output units the code lists (TelveriaFW's
+-- FLOW_INSTANTANEOUS_FLOWMETERS_OUTPUT_ITEM, the same nine fieldbus codes as
+-- FlowMeterSignalType.GetFlowInstantaneousOutputSignalList, in that order), convertible: the volume
+-- flows with L/min as their base (UUT's default flow unit; m3/h as Selbera's VolFlowUnit gives it,
+-- the others by their SI definitions: ft3 28.316846592 L, US gal 3.785411784 L, UK gal 4.54609 L, US
+-- barrel 42 US gal), the mass flows with kg/h as theirs (t 1000 kg, lb 0.45359237 kg).
 
 CREATE TABLE "Attachment" (
     "ID" nvarchar(128) NOT NULL,
@@ -2470,4 +2483,16 @@ INSERT INTO "Units" ("NewUnitID", "NewBaseUnitID", "Type", "SubType", "Name", "A
 ('099684056A705F1AA452F50006ABD86E', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'mmH2O', '', '9.80665', 0, 0, 1, 9),
 ('70A8C630B49756959F0D39E2EA22C36F', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'inHg', '', '3386.389', 0, 0, 1, 10),
 ('E02C75DD4F7F5BFFA6A252C308F36BAE', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'mmHg', '', '133.322387415', 0, 0, 1, 11),
-('D4152336C2185FBEAB41D0EEE77B0EF8', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'kgf/cm2', 'kgf,kg/cm2,kgf/cm²', '98066.5', 0, 0, 1, 12);
+('D4152336C2185FBEAB41D0EEE77B0EF8', 'FDE1D4B5825A537093A369D22A49000F', 'Pressure', NULL, 'kgf/cm2', 'kgf,kg/cm2,kgf/cm²', '98066.5', 0, 0, 1, 12),
+('77F4874867E15FBCBC6C1690E702BFEB', '9C2983A44BBA56AAB23DCF011D5C6975', 'TEMP', NULL, '℃', '°C', NULL, 0, 0, 0, 13),
+('9C2983A44BBA56AAB23DCF011D5C6975', '9C2983A44BBA56AAB23DCF011D5C6975', 'TEMP', NULL, 'K', '', '1', 0, 0, 0, 14),
+('5320CD09D27255C09494716822D5A08C', '9C2983A44BBA56AAB23DCF011D5C6975', 'TEMP', NULL, '℉', '°F', NULL, 0, 0, 0, 15),
+('99B7784793E25450BD8D92F5B945E765', '99B7784793E25450BD8D92F5B945E765', 'FLOW', NULL, 'L/min', '', '1', 0, 0, 1, 16),
+('522B9D5687AB5DB9B6412687AF6C2958', '99B7784793E25450BD8D92F5B945E765', 'FLOW', NULL, 'm3/h', 'm³/h', '16.666666666666666666666666667', 0, 0, 1, 17),
+('4E00CFB0FEBE5EF184D34C09BEDA0170', '99B7784793E25450BD8D92F5B945E765', 'FLOW', NULL, 'ft3/min', '', '28.316846592', 0, 0, 1, 18),
+('B7EB7A879D7A5C36A398D234A53081C4', '99B7784793E25450BD8D92F5B945E765', 'FLOW', NULL, 'USgal/s', '', '227.12470704', 0, 0, 1, 19),
+('19FB33C53182534DB006486C5AE6CE87', '99B7784793E25450BD8D92F5B945E765', 'FLOW', NULL, 'UKgal/s', '', '272.7654', 0, 0, 1, 20),
+('11C2CA107D7258089ECA6AD9A7012603', '99B7784793E25450BD8D92F5B945E765', 'FLOW', NULL, 'USbbl/s', '', '9539.23769568', 0, 0, 1, 21),
+('1B9147793D865E04AD507FC744EA342B', '1B9147793D865E04AD507FC744EA342B', 'FLOW', NULL, 'kg/h', '', '1', 0, 0, 1, 22),
+('8B198A17039F5B2EBE5616E495B63925', '1B9147793D865E04AD507FC744EA342B', 'FLOW', NULL, 't/h', '', '1000', 0, 0, 1, 23),
+('73D2492088E75248AD195548FEE6433D', '1B9147793D865E04AD507FC744EA342B', 'FLOW', NULL, 'lb/h', '', '0.45359237', 0, 0, 1, 24);
