@@ -636,7 +636,6 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             base.InitializeCalibrationRecord(record);
 
             base.CalRecord.UUTInfo = new DialPressureGaugeInfo();
-            base.CalRecord.TestConfiguration.Profile = new PressureCalibrationProfile();
             // A first AsFound data set is made now so InitializeData near the end has a non-null
             // object to rebuild.
             base.CalRecord.AsFoundData = new JJG52_2013_TestIemData(base.CalRecord.UUTInfo, base.CalRecord.TestConfiguration.Profile,

@@ -160,6 +160,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         }
 
       
+        [NonSerialized]
         private ListCollectionView _GroupedTestDataList;
         /// <summary>
         /// A grouped view for the UI. Replacing it raises a change notice, so bindings pick up the

@@ -32,7 +32,52 @@ namespace Cal2.DomainModel.Calibration.TestData
 
         private CalibrationRecordTestItemStatus _isCalibrationDataPassStatus;
 
-        public List<CalibrationRecordTestItemStatus> TestItemStatusList { get; }
+        /// <summary>
+        /// The statuses of the record's test items, which its validity, result and pass checks read:
+        /// the visual checks, the reading, tapping and hysteresis errors and the other checks, and
+        /// for an electric-contact gauge the contact reading error and the insulation items (as the
+        /// JJG 49 and ISO 17025 dial gauge records list theirs).
+        /// </summary>
+        public List<CalibrationRecordTestItemStatus> TestItemStatusList
+        {
+            get
+            {
+                List<CalibrationRecordTestItemStatus> statusList = new List<CalibrationRecordTestItemStatus>()
+                {
+                    TestItemOfAppearanceCheck,
+                    TestItemOfIndicatorSmothness,
+                    TestItemOfIsPassZeroError,
+                    TestItemOfReadingError,
+                    TestItemOfTappedChanges,
+                    TestItemOfHysteresisError,
+                    TestItemOfOtherCheck
+                };
+                if (UUTInfo.UUTType != null && UUTInfo.UUTType.UUTTypeID == (int)EnumPresSensorUUTType.ElectricContactPressureGauge)
+                {
+                    statusList.Add(TestItemOfElectricContactReadingError);
+                    statusList.Add(TestItemOfInsulationResistance);
+                    statusList.Add(TestItemOfInsulationStrength);
+                }
+                return statusList;
+            }
+        }
+
+        /// <summary>
+        /// The visual checks (appearance, pointer smoothness, zero error), which decide whether the
+        /// readings need checking at all.
+        /// </summary>
+        public override List<CalibrationRecordTestItemStatus> VisualTestItemStatusList
+        {
+            get
+            {
+                return new List<CalibrationRecordTestItemStatus>()
+                {
+                    TestItemOfAppearanceCheck,
+                    TestItemOfIndicatorSmothness,
+                    TestItemOfIsPassZeroError
+                };
+            }
+        }
 
         /// <summary>
         /// 決定誤差計算小數位進位
