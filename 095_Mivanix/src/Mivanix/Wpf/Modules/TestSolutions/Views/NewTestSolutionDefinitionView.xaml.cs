@@ -30,7 +30,7 @@ namespace Cal2.Wpf.Modules.TestSolutions.Views
         public NewTestSolutionDefinitionView()
         {
             InitializeComponent();
-            // The drop handlers are hooked in code: the XAML compiler connects no event set on a type of this same assembly.
+            // The drop handlers are hooked in code (the behaviours' DropInitiated is not written in the XAML).
             System.Windows.Interactivity.Interaction.GetBehaviors(solutionListbox).OfType<ItemsControlDragDropBehavior>().First().DropInitiated += SolutionItemsControlDragDropBehavior_DropInitiated;
         }
 

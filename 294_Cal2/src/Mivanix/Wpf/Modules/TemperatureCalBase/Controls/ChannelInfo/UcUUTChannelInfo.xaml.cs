@@ -12,7 +12,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
         public UcUUTChannelInfo()
         {
             InitializeComponent();
-            // The root is this assembly's own base type, whose XAML events the markup compiler does not wire.
+            // Hooked here rather than in the XAML (not both: it would run twice).
             DataContextChanged += UserControl_DataContextChanged;
         }
 
