@@ -27,5 +27,15 @@ namespace Cal2.Tests.MetrologyBase
             Assert.True(boiling.ToUnit(PressureUnit.kPa).IsEmpty());
             Assert.False(UnitConverter.HasBridge(TemperatureUnit.C, PressureUnit.kPa));
         }
+
+        [Fact]
+        public void TheFlowmetersFieldbusCodesResolveToFlowUnitsThatConvert()
+        {
+            // FlowMeterSignalType's output list names its units by these codes (1349 m3/h, 1332 lb/h).
+            Assert.Equal(1000.0 / 60.0, UnitConverter.Transfer(1.0, Unit.Parse(1349), VolFlowUnit.L_min), 9);
+            Assert.Equal(0.45359237, UnitConverter.Transfer(1.0, Unit.Parse(1332), Unit.Parse(1324)), 9);
+            // A mass flow does not convert into a volume flow.
+            Assert.False(UnitConverter.HasBridge(VolFlowUnit.kg_h, VolFlowUnit.L_min));
+        }
     }
 }

@@ -3,16 +3,22 @@ using System;
 namespace Selbera.Domain.Mechanics
 {
     /// <summary>
-    /// The volume flow units. Litre per minute is the base unit. Flow is a flow reading whose unit the instrument does not tell; it converts into nothing.
+    /// The flow units the flowmeters' output lists name, ids from the fieldbus unit codes. Litre per
+    /// minute is the base of the volume flows, kilogram per hour of the mass flows (so a mass flow
+    /// does not convert into a volume flow). Flow is a flow reading whose unit the instrument does
+    /// not tell; it converts into nothing.
     /// </summary>
     public static class VolFlowUnit
     {
-        public static readonly Unit L_min = UnitBuilder.Base(1901, "L/min", "Litre per minute", "l/min", "LPM");
-        public static readonly Unit mL_min = UnitBuilder.Scaled(1902, "mL/min", "Millilitre per minute", 1901, 0.001M, "ml/min");
-        public static readonly Unit L_h = UnitBuilder.Scaled(1903, "L/h", "Litre per hour", 1901, 1M / 60M, "l/h");
-        public static readonly Unit L_s = UnitBuilder.Scaled(1904, "L/s", "Litre per second", 1901, 60M, "l/s");
-        public static readonly Unit m3_h = UnitBuilder.Scaled(1905, "m3/h", "Cubic metre per hour", 1901, 1000M / 60M, "m³/h");
-        public static readonly Unit m3_min = UnitBuilder.Scaled(1906, "m3/min", "Cubic metre per minute", 1901, 1000M, "m³/min");
+        public static readonly Unit L_min = UnitBuilder.Base(1352, "L/min", "Litre per minute", "l/min", "LPM");
+        public static readonly Unit m3_h = UnitBuilder.Scaled(1349, "m3/h", "Cubic metre per hour", 1352, 1000M / 60M, "m³/h");
+        public static readonly Unit ft3_min = UnitBuilder.Scaled(1357, "ft3/min", "Cubic foot per minute", 1352, 28.316846592M);
+        public static readonly Unit USgal_s = UnitBuilder.Scaled(1362, "USgal/s", "US gallon per second", 1352, 3.785411784M * 60M);
+        public static readonly Unit UKgal_s = UnitBuilder.Scaled(1367, "UKgal/s", "Imperial gallon per second", 1352, 4.54609M * 60M);
+        public static readonly Unit USbbl_s = UnitBuilder.Scaled(1371, "USbbl/s", "US barrel (42 US gallons) per second", 1352, 42M * 3.785411784M * 60M);
+        public static readonly Unit kg_h = UnitBuilder.Base(1324, "kg/h", "Kilogram per hour");
+        public static readonly Unit t_h = UnitBuilder.Scaled(1328, "t/h", "Tonne per hour", 1324, 1000M);
+        public static readonly Unit lb_h = UnitBuilder.Scaled(1332, "lb/h", "Pound per hour", 1324, 0.45359237M);
         public static readonly Unit Flow = UnitBuilder.Base(1999, "Flow", "Flow");
 
 

@@ -3,7 +3,7 @@ using System;
 namespace Selbera.Domain.Mechanics
 {
     /// <summary>
-    /// The units a volume flow accepts.
+    /// The units a flow accepts (volume and mass flows).
     /// </summary>
     [Serializable]
     public class VolFlowUnitCollection : DomainUnitCollectionBase
@@ -11,7 +11,8 @@ namespace Selbera.Domain.Mechanics
         private static VolFlowUnitCollection _Units;
 
         private VolFlowUnitCollection()
-            : base(new[] { VolFlowUnit.L_min, VolFlowUnit.mL_min, VolFlowUnit.L_h, VolFlowUnit.L_s, VolFlowUnit.m3_h, VolFlowUnit.m3_min, VolFlowUnit.Flow })
+            : base(new[] { VolFlowUnit.L_min, VolFlowUnit.m3_h, VolFlowUnit.ft3_min, VolFlowUnit.USgal_s, VolFlowUnit.UKgal_s, VolFlowUnit.USbbl_s,
+                VolFlowUnit.kg_h, VolFlowUnit.t_h, VolFlowUnit.lb_h, VolFlowUnit.Flow })
         {
         }
 
