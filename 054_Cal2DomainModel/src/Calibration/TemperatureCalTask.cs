@@ -206,7 +206,9 @@ namespace Cal2.DomainModel.Calibration
             set { SetPropertyValue(ref _UUTList, value, "UUTList"); }
         }
 
-        private Unit _OutputSingalUnit;
+        // Starts as the empty unit, whose Display the getter reads to work the unit out
+        // (Selbera.Domain.Unit is a class here).
+        private Unit _OutputSingalUnit = new Unit();
         public Unit OutputSingalUnit
         {
             get

@@ -380,7 +380,9 @@ namespace Cal2.DomainModel.Calibration.TCalSettings
         }
 
         #region 强制站点
-        private Selbera.Domain.Unit _SetPointUnit;
+        // Starts as the empty unit, which the profile texts print before a unit is set
+        // (Selbera.Domain.Unit is a class here).
+        private Selbera.Domain.Unit _SetPointUnit = new Selbera.Domain.Unit();
         public Selbera.Domain.Unit SetPointUnit
         {
             get { return _SetPointUnit; }

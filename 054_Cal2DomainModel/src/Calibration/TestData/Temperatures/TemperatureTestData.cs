@@ -299,7 +299,9 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
         }
 
 
-        private Unit _DUTOutputSingalUnit;
+        // Starts as the empty unit, which the getter's IsEmpty() check reads to work the unit out
+        // (Selbera.Domain.Unit is a class here).
+        private Unit _DUTOutputSingalUnit = new Unit();
         public Unit DUTOutputSingalUnit
         {
             get

@@ -102,7 +102,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
         }
 
-        private Unit _SelectedSetPointUnit;
+        // Starts as the empty unit, as the constructor's IsEmpty() check expects before a unit is
+        // chosen (Selbera.Domain.Unit is a class here).
+        private Unit _SelectedSetPointUnit = new Unit();
         public Unit SelectedSetPointUnit
         {
             get

@@ -425,7 +425,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             get { return Task != null ; }
         }
 
-        Unit _SelectedSetPointUnit;
+        // Starts as the empty unit, as the IsEmpty() checks of the constructor and
+        // AutoChooseCalParameter expect before a unit is chosen (Selbera.Domain.Unit is a class here).
+        Unit _SelectedSetPointUnit = new Unit();
 
         public Unit SelectedSetPointUnit
         {
