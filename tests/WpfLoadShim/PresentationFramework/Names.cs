@@ -268,10 +268,6 @@ namespace System.Windows.Controls
     {
     }
 
-    public abstract class ItemCollection : System.Windows.Data.CollectionView
-    {
-    }
-
     public class ItemContainerGenerator
     {
     }
@@ -440,23 +436,11 @@ namespace System.Windows.Data
     {
     }
 
-    public abstract class CollectionView : System.Windows.Threading.DispatcherObject
-    {
-    }
-
     public interface IMultiValueConverter
     {
     }
 
     public interface IValueConverter
-    {
-    }
-
-    public abstract class ListCollectionView : System.Windows.Data.CollectionView
-    {
-    }
-
-    public abstract class PropertyGroupDescription : System.ComponentModel.GroupDescription
     {
     }
 

@@ -14,9 +14,12 @@ namespace System.Windows
 
     /// <summary>
     /// No WPF application is hosted in the tests; as in WPF, the first one created (the API service's,
-    /// on which its login sets the user) is the current one of its application domain.
+    /// on which its login sets the user) is the current one of its application domain. It is a
+    /// DispatcherObject as in WPF, so the library's Application.Current.Dispatcher reads Mono's: no
+    /// dispatcher runs on the thread that created it, so that is null and the library's view models
+    /// run what they hand to the dispatcher at once, on the calling thread.
     /// </summary>
-    public class Application
+    public class Application : System.Windows.Threading.DispatcherObject
     {
         public Application()
         {

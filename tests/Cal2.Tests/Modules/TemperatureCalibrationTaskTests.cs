@@ -1,0 +1,146 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ACalAPIService;
+using Cal2.Core;
+using Cal2.Core.Services;
+using Cal2.DataAccess;
+using Cal2.DataAccess.Config;
+using Cal2.DataAccess.DataClass;
+using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.SetPointData.Temperatures;
+using Cal2.DomainModel.Calibration.TestData.Temperatures;
+using Cal2.DomainModel.Calibration.UUTInfo;
+using Cal2.DomainModel.Temperatures;
+using Cal2.DomainModel.TestConfiguration;
+using Cal2.MetrologyBase;
+using Cal2.Windows.Interfaces;
+using Cal2.Wpf.Business.Helper;
+using Cal2.Wpf.ModuleBase;
+using Cal2.Wpf.ModuleBase.Configuration;
+using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
+using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
+using Cal2.Wpf.Modules.UUTProfiles.ViewModels;
+using Xunit;
+
+namespace Cal2.Tests.Modules
+{
+    /// <summary>
+    /// A Pt100 task from the Calibration Center's new temperature task dialog (294) on a copy of the
+    /// factory database, to the record the profile's data program (093, JJG 229-2010) stores from
+    /// the Center's task data, with the readings typed in (reference ℃, the Pt100's Ω). The run
+    /// (TemperatureCalTaskManager's dashboard and devices) is WPF and stays out.
+    /// </summary>
+    [Collection("ModuleBase")]
+    public class TemperatureCalibrationTaskTests
+    {
+        [Fact]
+        public void ANewRtdTaskGetsItsRecordCorrectionsAndResultStored()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "TemperatureCalibrationTaskTests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "Configs"));
+            Cal2FileSystem.Instance.ClientDataBasePath = folder;
+            try
+            {
+                Cal2FileSystem.Instance.SaveCustomDbPath(folder);
+                Assert.True(ACalStandaloneDbService.Instance.CreateDatabase());
+                using (UserDAO userDao = new UserDAO())
+                    GlobalParam.Instance.LoginUser = userDao.GetUser("admin");
+                new ACalServiceWpfApplication { UserInfo = GlobalParam.Instance.LoginUser };
+                GlobalParamDAO.LoadSettings();
+
+                // The RTD profile (183's editor). The factory database has no system device: the
+                // virtual switch is saved as device management saves one (162) and put in a
+                // temperature solution as the solution center does; an RTD needs a multi-channel one.
+                UUTConfiguration profile = new UUTConfiguration();
+                var profileEditor = new NewUUTProfileViewModel(profile);
+                profileEditor.SelectedUUTClassification = profileEditor.UUTClassifications.First(t => t.ClassID == 200);
+                profileEditor.SelectedUUTType = profileEditor.SelectedUUTClassification.UUTTypeList.First(t => t.UUTTypeID == 200200);
+                profileEditor.SelectedTestProgramDefinition = profileEditor.TestProgramDefinitionList.First(t => t.TestProgram == "Cal2Temperature_RTDTestProgramVM");
+                profileEditor.SelectedDataProcessorDefinition = profileEditor.DataProcessorDefinitionList.First(t => t.DataProgram == "Cal2DataProgram_JJG229_2010_RTDDataProgramViewModel");
+                profileEditor.ProfileName = "RTD";
+                profileEditor.OKCommand.Execute(null);
+                Assert.True(DeviceDAO.Save(new ConfigurableDevice { DeviceName = "Switch", Manufacturer = "-", DeviceTypeID = 6520, IsEnable = true, CreateDate = DateTime.Now, UpdateDate = DateTime.Now,
+                    AssemblyEntry = "Cal2.Device.VirtualMultiplexChannelSwitch.VirtualMultiplexChannelSwitch, Cal2" }, true));
+                TestConfigurationGlobal.AllConfigurableDeviceList = DeviceDAO.GetAllDevices();
+                var solution = new NewTestSolution { Code = "T-1", Name = "Bath", SolutionType = 200, IsEnable = true, IsLabSolution = true, Scopes = "", CreateDate = DateTime.Now, UpdateDate = DateTime.Now };
+                solution.LoadConfig(TestConfigurationGlobal.AllConfigurableDeviceList);
+                var solutionSwitch = (ConfigurableDevice)TestConfigurationGlobal.AllConfigurableDeviceList.Single().Clone();
+                solutionSwitch.InnerConfigID = Cal2Guid.NewGuid();
+                solution.SolutionDeviceList.Add(solutionSwitch);
+                solution.SolutionConfigs.Single(t => t.InterfaceInfo.InterfaceID == "IMultiplexChannelSwitch").InterfaceSolutionDevices.Add(solutionSwitch);
+                solution.SaveConfig();
+                Assert.True(NewTestSolutionDAO.Save(solution));
+                Assert.True(TestSolutionSubScriptionDAO.Save(new TestSolutionSubScription { ClientID = TestConfigurationGlobal.ClientID, SolutionID = solution.ID, CreateDate = DateTime.Now, UpdateDate = DateTime.Now, UUTClassID = 200 }));
+
+                // The dialog as the Center opens it for the RTD type; the Pt100 as the UUT editor
+                // fills it in (graduation, range, ±0.3 ℃, digits, its default α tolerance).
+                UUTType rtd = UUTTypeHelper.GetUUTType(200200);
+                var dialog = new NewTemperatureCalTaskViewModel(new TemperatureCalTask { UUTType = rtd }, true);
+                Assert.Equal(profile.ID, dialog.SelectedUUTConfiguration.ID);
+                Assert.Equal("℃", dialog.SelectedSetPointUnit.Display);
+                var uut = new UUT { CurrentUUTClassification = UUTTypeHelper.GetUUTClassification(200), CurrentUUTType = rtd, Name = "Pt100", FactoryNo = "P-1" };
+                Assert.Equal("Pt100(385)", uut.UUTSubType.Name);
+                uut.InputSignalLRV = -50;
+                uut.InputSignalURV = 150;
+                uut.SelectedTemperatureAccuracyType = TemperatureAccuracyType.FixedValue;
+                uut.ToleranceSpan = 0.3;
+                uut.UUTResolution = 2;
+                uut.UUTResolution2 = 3;
+                RTDInfo.SetDefaultDeltaTCRTolerance(uut);
+                dialog.HandleNewUUT(new[] { (RTDInfo)UUTBaseInfo.CreateInstance(uut) });
+                dialog.Task.TaskName = "Pt100 P-1";
+                Assert.Equal(new[] { 0d, 100d }, dialog.TestItemOfIndicator.TestItem.Points.Select(t => t.SetPoint));
+                Assert.All(dialog.TestItemOfIndicator.TestItem.Points, t => Assert.Equal(solution.ID, t.SelectedTestSolution.ID));
+                Assert.True(dialog.OKCommand.CanExecute(null));
+                dialog.OKCommand.Execute(null);
+
+                // The Center's task data (148 OpenTemperatureTaskData): the data program stores the
+                // task's record.
+                TemperatureCalTask task = CalibrationTaskDataDAO.GetTaskByID(dialog.Task.TaskID, true, false);
+                Assert.Equal(TemperatureCalTaskStatus.Pending, task.Status);
+                object located;
+                Assert.True(ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(task.CalConfiguration.DataProcessorDefinition.DataProgram, out located));
+                var dataProgram = Assert.IsType<JJG229_2010_RTDDataProgramViewModel>(located);
+                var record = new CalibrationRecord { UUTConfiguration = task.CalConfiguration };
+                record.JJGCalibrationMode = (task.CalConfiguration.StandardType == IndustryStandardType.JJG) ? GlobalParam.Instance.IsCalibrationMode : true;
+                Assert.True(dataProgram.InitializeCalibrationRecordByCalTask(record, task));
+                Assert.Single(CalibrationDataDAO.GetCalibrationRecordByTemperatureTaskID(task.TaskID));
+
+                // The reference at 0.02 and 100.05 ℃, the Pt100 at 100.050 and 138.600 Ω; saved as
+                // the save command saves before its message box (a dispatcher call Mono lacks).
+                string[,] readings = { { "0.02", "100.050" }, { "100.05", "138.600" } };
+                for (int i = 0; i < 2; i++)
+                {
+                    var point = (TemperatureDUTSetPointDataFinalResultBase)dataProgram.AsFoundTestDataViewModel.SetPointDatas[i].UUTSetPointDataList[0];
+                    var data = (RTDSetPointData)point.RoundTripSetPointData[0].AscSetPointData;
+                    data.RefTemperatureData.ToList().ForEach(t => t.BindingString = readings[i, 0]);
+                    data.UUTData.ToList().ForEach(t => t.BindingString = readings[i, 1]);
+                }
+                MethodInfo save = typeof(TemperatureDataProgramViewModelBase).GetMethod("Save", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(bool) }, null);
+                Assert.True((bool)save.Invoke(dataProgram, new object[] { false }));
+
+                // Read back: the resistance brought to the set point, the error and its correction,
+                // α from R(100)/R(0), the result; the task is finished.
+                CalibrationRecord stored = Assert.Single(CalibrationDataDAO.GetCalibrationRecordByTemperatureTaskID(task.TaskID));
+                Assert.Equal(CalibrationRecordTestItemStatus.Pass, stored.CalibrationInfo.CalibrationResult);
+                var testData = Assert.IsType<JJG229_2010_TestData>(stored.AsFoundData);
+                var points = testData.TestItemOfIndicator.SetPointDatas.Select(t => (RTDSetPointData)t.RoundTripSetPointData[0].AscSetPointData).ToArray();
+                Assert.Equal(new[] { 100.042, 138.581 }, points.Select(t => Math.Round(t.e, 3)));
+                Assert.Equal(new[] { 0.11, 0.20 }, points.Select(t => Math.Round(t.Delta_t, 2)));
+                Assert.Equal(new[] { "-0.11", "-0.20" }, points.Select(t => t.CorrectedString_t));
+                Assert.Equal("0.003852", testData.TestItemOfIndicator.TestItemOfDeltaTCR.TCRStr);
+                Assert.Equal(TemperatureCalTaskStatus.Finished, CalibrationTaskDataDAO.GetTaskByID(task.TaskID, false, false).Status);
+            }
+            finally
+            {
+                Cal2FileSystem.Instance.ClientDataBasePath = null;
+                SQLiteConnection.ClearAllPools();
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
