@@ -1846,7 +1846,9 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
           /// <summary>
           /// 设定点温度单位
           /// </summary>
-          private Unit _SetPointTemperatureUnit;
+          // Starts as the empty unit, which the constructor's IsEmpty() check reads before a unit
+          // is chosen (Selbera.Domain.Unit is a class here).
+          private Unit _SetPointTemperatureUnit = new Unit();
           public Unit SetPointTemperatureUnit
           {
               get { return _SetPointTemperatureUnit; }
@@ -1859,7 +1861,9 @@ using UserPluginHelper = Cal2.Wpf.Business.Base.UserPlugin.UserPluginHelper;
           /// <summary>
           /// 设定点湿度单位
           /// </summary>
-          private Unit _SetPointHumidityUnit;
+          // Starts as the empty unit, which the constructor's IsEmpty() check reads before a unit
+          // is chosen (Selbera.Domain.Unit is a class here).
+          private Unit _SetPointHumidityUnit = new Unit();
           public Unit SetPointHumidityUnit
           {
               get { return _SetPointHumidityUnit; }
