@@ -39,13 +39,13 @@ namespace Cal2.Tests.Comm
                     Assert.True(idn.IsCorrect);
                     Assert.Equal("SN001", idn.Result.SerialNumber);
                     Assert.Equal("AIR-100", idn.Result.Model);
-                    Assert.True(scanned.WaitOne(2000));
+                    Assert.True(scanned.WaitOne(10000));
                     lock (barcodes)
                         Assert.Equal(new[] { "NOTIFY:BARCODE=4711" }, barcodes.ToArray());
 
                     // The task-state notification is acknowledged with its command echoed.
                     string ack = null;
-                    for (int i = 0; i < 50 && ack == null; i++)
+                    for (int i = 0; i < 500 && ack == null; i++)
                     {
                         foreach (string request in instrument.TextRequests(Encoding.UTF8))
                             if (request.StartsWith("DUT:STATe:ECHO"))

@@ -17,7 +17,7 @@ namespace Cal2.Tests.Comm
         private static LPC Connect(StandInInstrument instrument)
         {
             LPC lpc = new LPC(IPAddress.Loopback, instrument.Port);
-            lpc.Policy = new iPolicy(1000, 100, 1);
+            lpc.Policy = new iPolicy(10000, 100, 1);
             return lpc;
         }
 

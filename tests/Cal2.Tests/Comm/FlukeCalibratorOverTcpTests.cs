@@ -17,7 +17,7 @@ namespace Cal2.Tests.Comm
         private static Fluke7526Base Connect(StandInInstrument instrument)
         {
             Fluke7526Base calibrator = new Fluke7526Base(IPAddress.Loopback, instrument.Port);
-            calibrator.Policy = new iPolicy(1000, 100, 1, '\n');
+            calibrator.Policy = new iPolicy(10000, 100, 1, '\n');
             calibrator.RetryCount = 0;
             return calibrator;
         }

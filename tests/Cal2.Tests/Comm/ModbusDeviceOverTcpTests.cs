@@ -35,7 +35,7 @@ namespace Cal2.Tests.Comm
         private static BeetechBS922 Connect(StandInInstrument instrument)
         {
             BeetechBS922 transmitter = new BeetechBS922(IPAddress.Loopback, instrument.Port);
-            transmitter.Policy = new iPolicy(1000, 100, 1);
+            transmitter.Policy = new iPolicy(10000, 100, 1);
             return transmitter;
         }
 

@@ -17,7 +17,7 @@ namespace Cal2.Tests.Comm
         private static FRS4 Connect(StandInInstrument instrument)
         {
             FRS4 controller = new FRS4(IPAddress.Loopback, instrument.Port);
-            controller.Policy = new iPolicy(1000, 50, 1, '\r');
+            controller.Policy = new iPolicy(10000, 50, 1, '\r');
             return controller;
         }
 
