@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using Cal2.Device.Interfaces.Base;
 using Cal2.Device.Interfaces.BarCodeMaker;
@@ -40,7 +41,9 @@ namespace Cal2.Tests.Devices
                 {
                     ((IDevice)maker).Close();
                 }
-                System.Threading.Thread.Sleep(200);
+                // What the printer received may still be on its way: up to 10 s.
+                for (int i = 0; i < 500 && instrument.TextRequests(Encoding.ASCII).Intersect(new[] { "b70,25,Q,3,SN-0042", "A0,0,0,2,1,1,N,Gauge 0042" }).Count() < 2; i++)
+                    System.Threading.Thread.Sleep(20);
                 Assert.Contains("b70,25,Q,3,SN-0042", instrument.TextRequests(Encoding.ASCII));
                 Assert.Contains("A0,0,0,2,1,1,N,Gauge 0042", instrument.TextRequests(Encoding.ASCII));
             }
