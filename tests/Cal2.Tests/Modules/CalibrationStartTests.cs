@@ -1,30 +1,45 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Data.SQLite;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
 using ACalAPIService;
 using Cal2.Core.Services;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
+using Cal2.DomainModel.Calibration;
+using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
+using Cal2.MetrologyBase;
 using Cal2.Windows.Interfaces;
+using Cal2.Windows.Mvvm;
 using Cal2.Wpf.Business.Helper;
 using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
+using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
+using Cal2.Wpf.Modules.UUT.ViewModels;
 using Cal2.Wpf.Modules.UUTProfiles.ViewModels;
 using Xunit;
 
 namespace Cal2.Tests.Modules
 {
     /// <summary>
-    /// A dial gauge calibration from a copy of the factory database, as far as it runs without WPF: a
-    /// new profile (183's editor) picks the programs the database lists, and the Calibration Center's
-    /// start (148 StartPressureCalibration) reads it back and finds its test and data programs by
-    /// their keys. Creating the program's instrument panel (a Brush) or the gauge's test data (a
-    /// ListCollectionView) needs WPF, so the run stops there under Mono.
+    /// Calibrations from the Calibration Center on a copy of the factory database, the admin logged
+    /// in (GlobalDAO.Initialize). A new profile (183's editor) picks the programs the database
+    /// lists, and the start (148 StartPressureCalibration) reads it back, finds its test and data
+    /// programs by their keys and initializes the test program with the configuration it builds.
+    /// A digital pressure gauge's run goes on as the user drives the program's window: the gauge is
+    /// added (New Instrument's dialog), the run started (with the factory setting that takes the
+    /// gauge's profile without its window), a reading typed and confirmed in the data input at each
+    /// point; the program computes the errors and at the end stores the record. The windows do not run here: a stand-in of the program's window
+    /// service answers the dialogs as the user does (the load shim's dispatcher runs at once).
     /// </summary>
     [Collection("ModuleBase")]
     public class CalibrationStartTests
@@ -32,22 +47,8 @@ namespace Cal2.Tests.Modules
         [Fact]
         public void ANewDialGaugeProfilePicksTheFactoryProgramsAndStartFindsThem()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "CalibrationStartTests_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(folder, "Configs"));
-            Cal2FileSystem.Instance.ClientDataBasePath = folder;
-            try
+            using (new FactoryCopy())
             {
-                Cal2FileSystem.Instance.SaveCustomDbPath(folder);
-                Assert.True(ACalStandaloneDbService.Instance.CreateDatabase());
-                // The login: the admin is the application's user, and the calibration settings are
-                // loaded (GlobalDAO.Initialize's last step; its user list builds WPF images).
-                using (UserDAO userDao = new UserDAO())
-                {
-                    GlobalParam.Instance.LoginUser = userDao.GetUser("admin");
-                }
-                new ACalServiceWpfApplication { UserInfo = GlobalParam.Instance.LoginUser };
-                GlobalParamDAO.LoadSettings();
-
                 // A new profile is for the first instrument type, the dial gauge, and offers first
                 // its test program and its JJG 52-2013 data program.
                 UUTConfiguration profile = new UUTConfiguration();
@@ -58,25 +59,217 @@ namespace Cal2.Tests.Modules
                 editor.ProfileName = "Dial gauges";
                 editor.OKCommand.Execute(null);
 
-                // The start reads the profile again and locates its test program, a pressure program
-                // (which the start initializes); the data program opens the profile's records.
-                UUTConfiguration startProfile = UUTProfileDAO.GetUUTProfile(profile.ID);
-                IViewModelLocator locator = ServiceLocator.Instance.Resolve<IViewModelLocator>();
-                object testProgram, dataProgram;
-                Assert.True(locator.TryLocate(startProfile.TestProgramDefinition.TestProgram, out testProgram));
-                Assert.Equal("Cal2UI_PressureTestProgram_DialPressureGaugeTestProgramView",
-                    Assert.IsAssignableFrom<PressureTestProgramBaseViewModel>(testProgram).View);
-                Assert.True(locator.TryLocate(startProfile.DataProcessorDefinition.DataProgram, out dataProgram));
+                // The start locates the profile's test program, a pressure program; the data
+                // program opens the profile's records.
+                PressureTestProgramBaseViewModel testProgram = StartPressureCalibration(profile.ID);
+                Assert.Equal("Cal2UI_PressureTestProgram_DialPressureGaugeTestProgramView", testProgram.View);
+                object dataProgram;
+                Assert.True(ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(testProgram.TestConfiguration.Configuration.DataProcessorDefinition.DataProgram, out dataProgram));
                 Assert.IsAssignableFrom<DataProgramViewModelBase>(dataProgram);
                 // A new record of the data program starts from the profile's last one: the query,
                 // through the indexes it names, finds none yet.
-                Assert.Null(CalibrationDataDAO.GetLastCalibrationDataByUUTTypeID(UUTTypeConstant.P_DIAL_PRESSURE_GAUGE, startProfile.ID));
+                Assert.Null(CalibrationDataDAO.GetLastCalibrationDataByUUTTypeID(UUTTypeConstant.P_DIAL_PRESSURE_GAUGE, profile.ID));
             }
-            finally
+        }
+
+        [Fact]
+        public void ADigitalGaugeRunStoresTheReadingsConfirmedAtEachPointWithTheirErrors()
+        {
+            using (new FactoryCopy())
+            {
+                UUTConfiguration profile = new UUTConfiguration();
+                NewUUTProfileViewModel editor = new NewUUTProfileViewModel(profile);
+                editor.SelectedUUTType = editor.SelectedUUTClassification.UUTTypeList.First(t => t.UUTTypeID == UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE);
+                editor.SelectedTestProgramDefinition = editor.TestProgramDefinitionList.First(t => t.TestProgram == "Cal2DigitalPressureGaugeTestProgramVM");
+                editor.SelectedDataProcessorDefinition = editor.DataProcessorDefinitionList.First(t => t.DataProgram == "Cal2DataProgram_JJG875_2005_YLJDataProgramViewModel");
+                editor.ProfileName = "Digital gauges";
+                editor.OKCommand.Execute(null);
+                // The laboratory calibrates without a reference instrument (a calibration setting):
+                // the reference of each point is its set point.
+                GlobalParam.Instance.IsEnableReferenceUnnecessary = true;
+
+                PressureTestProgramBaseViewModel program = StartPressureCalibration(profile.ID);
+                StandInUser user = new StandInUser();
+                typeof(PressureTestProgramBaseViewModel).GetField("_uiVisualizer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(program, user);
+
+                // New Instrument: a 0-1.6 MPa gauge of class 0.05 with its profile's points.
+                user.Answer("EditUUTView", (EditUUTViewModel dialog) =>
+                {
+                    dialog.UUT.Name = "Digital pressure gauge";
+                    dialog.UUT.FactoryNo = "D-0815";
+                    dialog.UUT.InputSignalLRV = 0;
+                    dialog.UUT.InputSignalURV = 1.6;
+                    dialog.UUT.InputSignalUnitObject = Unit.GetUnit("MPa");
+                    dialog.UUT.SelectedToleranceType = AccuracyType.VerificationLevel;
+                    dialog.UUT.ToleranceLevelSelectedItem = 0.05;
+                    dialog.UUT.Resolution = 0.0001;
+                    dialog.AddCommand.Execute(null);
+                });
+                program.AddUUTCommand.Execute(null);
+                UUTTestPanelViewModelBase panel = Assert.Single(program.UUTTestPanels);
+                program.StartCalibrationCommand.Execute(null);
+
+                // At each point the data input shows the set point as the reading; the user types
+                // the gauge's reading (up, then down) and confirms. 1.12 MPa reads 0.0011 MPa high on
+                // the way up, beyond the 0.0008 MPa the class permits.
+                HashSet<double> readUp = new HashSet<double>();
+                while (WaitFor(() => program.ProgramStatus == TestProgramStatus.Finished
+                    || program.ProgramStatus == TestProgramStatus.CollectingData && !panel.IsConfirmUUTValue)
+                    && program.ProgramStatus != TestProgramStatus.Finished)
+                {
+                    Thread.Sleep(100);
+                    double setPoint = program.CurrentSetPoint.SetPoint;
+                    panel.UUTValue = setPoint + (!readUp.Add(setPoint) ? 0.0005 : setPoint == 1.12 ? 0.0011 : 0.0003);
+                    program.ConfirmDataInputCommand.Execute(null);
+                }
+                Assert.True(WaitFor(() => user.WasShown("OperationOptionsOnFinishingTestView")), "The run ended without storing its record.");
+
+                // The record the Data Center lists for the profile, with what was read and computed.
+                CalibrationRecord stored = CalibrationDataDAO.GetLastCalibrationDataByUUTTypeID(UUTTypeConstant.P_DIGITAL_PREESURE_GAUGE, profile.ID);
+                Assert.Equal("D-0815", stored.UUTInfo.FactoryNo);
+                JJG875_2005_TestData data = Assert.IsType<JJG875_2005_TestData>(stored.AsFoundData);
+                Assert.Equal(new[] { 0, 0.16, 0.32, 0.48, 0.64, 0.8, 0.96, 1.12, 1.28, 1.44, 1.6 }, data.PressureData.Select(p => p.SetPoint));
+                Assert.Equal("1.1211", data.PressureData[7].AscUUTValueString);
+                Assert.Equal("1.1205", data.PressureData[7].DescUUTValueString);
+                Assert.Equal(new[] { "0.0005", "0.0005", "0.0005", "0.0005", "0.0005", "0.0005", "0.0005", "0.0011", "0.0005", "0.0005", "0.0003" },
+                    data.PressureData.Select(p => p.ReadingErrorString));
+                Assert.Equal(data.PressureData.Select(p => p.SetPoint != 1.12), data.PressureData.Select(p => p.IsPass));
+                Assert.Equal(CalibrationRecordTestItemStatus.UnPass, stored.CalibrationInfo.CalibrationResult);
+            }
+        }
+
+        /// <summary>
+        /// 148 StartPressureCalibration's set-up of the profile's test program: the profile read
+        /// again with its item settings, the program found by its key, its configuration (the
+        /// profile, the subscribed solution: a pressure solution without instruments in its
+        /// traditional layout, the type) and its initialization.
+        /// </summary>
+        private static PressureTestProgramBaseViewModel StartPressureCalibration(string profileID)
+        {
+            UUTConfiguration profile = UUTProfileDAO.GetUUTProfile(profileID);
+            GlobalParamDAO.LoadCalibrationItemsSetting(new ObservableCollection<UUTConfiguration> { profile }, null);
+            NewTestSolution solution = new NewTestSolution { ID = "Manual", Name = "Manual", SolutionType = TestSolutionType.Pressure.ID, IsEnable = true };
+            solution.LoadConfig(TestConfigurationGlobal.AllConfigurableDeviceList);
+            object located;
+            Assert.True(ServiceLocator.Instance.Resolve<IViewModelLocator>().TryLocate(profile.TestProgramDefinition.TestProgram, out located));
+            PressureTestProgramBaseViewModel program = Assert.IsAssignableFrom<PressureTestProgramBaseViewModel>(located);
+            program.TestConfiguration = new TestProgramConfiguration();
+            program.TestConfiguration.Configuration = profile;
+            program.TestConfiguration.TestSolution = solution;
+            program.TestConfiguration.UUTType = profile.CurrentUUTType;
+            program.TestConfiguration.CallEntry = TestProgramConfiguration.TestProgramCallEntry.UUTType;
+            program.TestConfiguration.UsingTraditionalModel = true;
+            program.InitializeTestProgram();
+            return program;
+        }
+
+        /// <summary>Waits up to 30 s for the condition; true when it holds.</summary>
+        private static bool WaitFor(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                    return false;
+                Thread.Sleep(20);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// A copy of the factory database as the client's database, the admin logged in and the
+        /// start's caches loaded (GlobalDAO.Initialize); deleted at the end.
+        /// </summary>
+        private sealed class FactoryCopy : IDisposable
+        {
+            private readonly string folder = Path.Combine(Path.GetTempPath(), "CalibrationStartTests_" + Guid.NewGuid().ToString("N"));
+
+            public FactoryCopy()
+            {
+                Directory.CreateDirectory(Path.Combine(folder, "Configs"));
+                Cal2FileSystem.Instance.ClientDataBasePath = folder;
+                Cal2FileSystem.Instance.SaveCustomDbPath(folder);
+                Assert.True(ACalStandaloneDbService.Instance.CreateDatabase());
+                using (UserDAO userDao = new UserDAO())
+                {
+                    GlobalParam.Instance.LoginUser = userDao.GetUser("admin");
+                }
+                new ACalServiceWpfApplication { UserInfo = GlobalParam.Instance.LoginUser };
+                GlobalDAO.Initialize(true);
+            }
+
+            public void Dispose()
             {
                 Cal2FileSystem.Instance.ClientDataBasePath = null;
                 SQLiteConnection.ClearAllPools();
                 Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// The user at the program's windows: a dialog with an answer is answered (the view model's
+        /// commands, as the user clicks them) and closes with the result its view model asks for;
+        /// any other window is closed by the user at once.
+        /// </summary>
+        private sealed class StandInUser : IUIVisualizer
+        {
+            private readonly Dictionary<string, Action<object>> answers = new Dictionary<string, Action<object>>();
+
+            private readonly List<string> shown = new List<string>();
+
+            /// <summary>Whether the window of the key was shown (the finishing options follow a stored record).</summary>
+            public bool WasShown(string key)
+            {
+                lock (shown)
+                    return shown.Contains(key);
+            }
+
+            public void Answer<T>(string key, Action<T> answer)
+            {
+                answers[key] = state => answer((T)state);
+            }
+
+            public bool? ShowDialog(string key, object state)
+            {
+                lock (shown)
+                    shown.Add(key);
+                Action<object> answer;
+                if (!answers.TryGetValue(key, out answer))
+                    return null;
+                bool? result = null;
+                EventHandler<CloseRequestEventArgs> close = (sender, e) => result = e.Result;
+                ViewModel viewModel = state as ViewModel;
+                if (viewModel != null)
+                    viewModel.CloseRequest += close;
+                answer(state);
+                if (viewModel != null)
+                    viewModel.CloseRequest -= close;
+                return result;
+            }
+
+            public bool? ShowDialog(string key, object state, object owner)
+            {
+                return ShowDialog(key, state);
+            }
+
+            public bool Show(string key, object state)
+            {
+                return ShowDialog(key, state) != null;
+            }
+
+            public bool Show(string key, object state, bool setOwner, EventHandler<UICompletedEventArgs> completedProc)
+            {
+                return Show(key, state);
+            }
+
+            public bool Show(string key, object state, bool setOwner, EventHandler<UICompletedEventArgs> completedProc, string windowId)
+            {
+                return Show(key, state);
+            }
+
+            public bool Show(string key, object state, object owner, EventHandler<UICompletedEventArgs> completedProc)
+            {
+                return Show(key, state);
             }
         }
     }

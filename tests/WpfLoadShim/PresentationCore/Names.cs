@@ -108,10 +108,6 @@ namespace System.Windows.Input
     {
     }
 
-    public class CommandManager
-    {
-    }
-
     public class Cursor
     {
     }
@@ -224,15 +220,7 @@ namespace System.Windows.Media
     {
     }
 
-    public class Brushes
-    {
-    }
-
     public enum BrushMappingMode : int
-    {
-    }
-
-    public struct Color
     {
     }
 
@@ -309,10 +297,6 @@ namespace System.Windows.Media
     }
 
     public abstract class ScaleTransform : System.Windows.Media.Transform
-    {
-    }
-
-    public abstract class SolidColorBrush : System.Windows.Media.Brush
     {
     }
 
@@ -442,18 +426,6 @@ namespace System.Windows.Media.Imaging
     {
     }
 
-    public abstract class BitmapEncoder : System.Windows.Threading.DispatcherObject
-    {
-    }
-
-    public abstract class BitmapFrame : System.Windows.Media.Imaging.BitmapSource
-    {
-    }
-
-    public abstract class BitmapImage : System.Windows.Media.Imaging.BitmapSource
-    {
-    }
-
     public abstract class BitmapMetadata : System.Windows.Media.ImageMetadata
     {
     }
@@ -466,23 +438,7 @@ namespace System.Windows.Media.Imaging
     {
     }
 
-    public abstract class BmpBitmapEncoder : System.Windows.Media.Imaging.BitmapEncoder
-    {
-    }
-
     public abstract class GifBitmapDecoder : System.Windows.Media.Imaging.BitmapDecoder
-    {
-    }
-
-    public abstract class GifBitmapEncoder : System.Windows.Media.Imaging.BitmapEncoder
-    {
-    }
-
-    public abstract class JpegBitmapEncoder : System.Windows.Media.Imaging.BitmapEncoder
-    {
-    }
-
-    public abstract class PngBitmapEncoder : System.Windows.Media.Imaging.BitmapEncoder
     {
     }
 

@@ -92,14 +92,6 @@ namespace System.Windows
     {
     }
 
-    public class RoutedPropertyChangedEventArgs<T> : System.EventArgs
-    {
-    }
-
-    public abstract class RoutedPropertyChangedEventHandler<T>
-    {
-    }
-
     public class SizeChangedEventArgs : System.EventArgs
     {
     }
@@ -265,10 +257,6 @@ namespace System.Windows.Controls
     }
 
     public class Image : System.Windows.FrameworkElement
-    {
-    }
-
-    public abstract class ItemCollection : System.Windows.Data.CollectionView
     {
     }
 
@@ -440,23 +428,11 @@ namespace System.Windows.Data
     {
     }
 
-    public abstract class CollectionView : System.Windows.Threading.DispatcherObject
-    {
-    }
-
     public interface IMultiValueConverter
     {
     }
 
     public interface IValueConverter
-    {
-    }
-
-    public abstract class ListCollectionView : System.Windows.Data.CollectionView
-    {
-    }
-
-    public abstract class PropertyGroupDescription : System.ComponentModel.GroupDescription
     {
     }
 

@@ -16,7 +16,7 @@ namespace System.Windows
     /// No WPF application is hosted in the tests; as in WPF, the first one created (the API service's,
     /// on which its login sets the user) is the current one of its application domain.
     /// </summary>
-    public class Application
+    public class Application : System.Windows.Threading.DispatcherObject
     {
         public Application()
         {
