@@ -111,11 +111,11 @@ namespace Cal2.Tests.Modules
 
                 // At each point the data input shows the set point as the reading; the user types
                 // the gauge's reading (up, then down) and confirms. 1.12 MPa reads 0.0011 MPa high on
-                // the way up, beyond the 0.0008 MPa the class permits.
+                // the way up, beyond the 0.0008 MPa the class permits. 11 points, 22 readings.
                 HashSet<double> readUp = new HashSet<double>();
-                while (WaitFor(() => program.ProgramStatus == TestProgramStatus.Finished
+                for (int reading = 0; reading < 22 && WaitFor(() => program.ProgramStatus == TestProgramStatus.Finished
                     || program.ProgramStatus == TestProgramStatus.CollectingData && !panel.IsConfirmUUTValue)
-                    && program.ProgramStatus != TestProgramStatus.Finished)
+                    && program.ProgramStatus != TestProgramStatus.Finished; reading++)
                 {
                     Thread.Sleep(100);
                     double setPoint = program.CurrentSetPoint.SetPoint;
@@ -178,7 +178,8 @@ namespace Cal2.Tests.Modules
 
         /// <summary>
         /// A copy of the factory database as the client's database, the admin logged in and the
-        /// start's caches loaded (GlobalDAO.Initialize); deleted at the end.
+        /// start's caches loaded (GlobalDAO.Initialize); deleted at the end, the reference setting
+        /// back to the factory's (no reference needed: off).
         /// </summary>
         private sealed class FactoryCopy : IDisposable
         {
@@ -200,6 +201,7 @@ namespace Cal2.Tests.Modules
 
             public void Dispose()
             {
+                GlobalParam.Instance.IsEnableReferenceUnnecessary = false;
                 Cal2FileSystem.Instance.ClientDataBasePath = null;
                 SQLiteConnection.ClearAllPools();
                 Directory.Delete(folder, true);

@@ -1,6 +1,7 @@
 using System;
 using System.Data.SQLite;
 using System.IO;
+using ACalAPIService;
 using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.UserPlugs.UserPlugsBase;
@@ -16,8 +17,8 @@ namespace Cal2.Tests.Modules
     /// Information and the login open) on a copy of the factory database: the new password is what
     /// the login reads and compares at the next start (UserDAO.GetUser, the MD5 of what is typed),
     /// and a wrong old password changes nothing. The dialog's message box afterwards (success or
-    /// refusal, ACalMessageBox) needs WPF's Dispatcher.Invoke(Action), which Mono's WindowsBase lacks,
-    /// so under Mono the command ends there.
+    /// refusal, ACalMessageBox, on the application's dispatcher) shows a WPF window (ShowDialog),
+    /// which Mono lacks, so under Mono the command ends there.
     /// </summary>
     [Collection("ModuleBase")]
     public class ChangePasswordTests
@@ -32,6 +33,7 @@ namespace Cal2.Tests.Modules
             {
                 Cal2FileSystem.Instance.SaveCustomDbPath(folder);
                 Assert.True(ACalStandaloneDbService.Instance.CreateDatabase());
+                new ACalServiceWpfApplication();
 
                 ChangePassword("wrong", "Lab-2024");
                 Assert.Equal(MD5Helper.MD5_16Encrypt("admin"), StoredPassword());
@@ -62,7 +64,7 @@ namespace Cal2.Tests.Modules
                 ConfirmNewPassword = newPassword,
             };
             Exception messageBox = Record.Exception(() => dialog.OKCommand.Execute(null));
-            Assert.IsType<MissingMethodException>(messageBox);
+            Assert.Contains("Window.ShowDialog", Assert.IsType<MissingMethodException>(messageBox).Message);
         }
 
         /// <summary>

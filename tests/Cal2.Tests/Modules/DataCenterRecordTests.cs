@@ -84,9 +84,9 @@ namespace Cal2.Tests.Modules
                     point.DescTappedValueString = (setPoint + 1.0).ToString();
                 }
 
-                // Save computes and stores, then confirms in a WPF message box, which needs the dispatcher's
-                // Invoke(Action) that Mono's WindowsBase lacks: the command ends there, the record stored.
-                Assert.Throws<MissingMethodException>(() => program.SaveCommand.Execute(null));
+                // Save computes and stores, then confirms in a message box, a WPF window (ShowDialog) that
+                // Mono lacks: the command ends there, the record stored.
+                Assert.Contains("Window.ShowDialog", Assert.Throws<MissingMethodException>(() => program.SaveCommand.Execute(null)).Message);
                 Assert.False(program.IsNew);
                 string[] errors = { "0.80", "1.00", "1.20", "1.00", "0.80" };
                 Assert.Equal(errors, data.PressureData.Select(p => p.ReadingErrorString));

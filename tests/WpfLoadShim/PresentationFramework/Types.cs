@@ -15,14 +15,16 @@ namespace System.Windows
     /// <summary>
     /// No WPF application is hosted in the tests; as in WPF, the first one created (the API service's,
     /// on which its login sets the user) is the current one of its application domain. It is a
-    /// DispatcherObject as in WPF, so the library's Application.Current.Dispatcher reads Mono's: no
-    /// dispatcher runs on the thread that created it, so that is null and the library's view models
-    /// run what they hand to the dispatcher at once, on the calling thread.
+    /// DispatcherObject as in WPF, whose dispatcher is that of the thread that created it (Mono's
+    /// Dispatcher, which the tests' copy of WindowsBase runs at once on the calling thread: see
+    /// WindowsBase/WindowsBasePatch.csproj), so Application.Current.Dispatcher is never null.
     /// </summary>
     public class Application : System.Windows.Threading.DispatcherObject
     {
         public Application()
         {
+            // WPF's DispatcherObject takes its thread's dispatcher when created; Mono's reads it later.
+            _ = System.Windows.Threading.Dispatcher.CurrentDispatcher;
             if (Current == null)
                 Current = this;
         }
