@@ -92,14 +92,6 @@ namespace System.Windows
     {
     }
 
-    public class RoutedPropertyChangedEventArgs<T> : System.EventArgs
-    {
-    }
-
-    public abstract class RoutedPropertyChangedEventHandler<T>
-    {
-    }
-
     public class SizeChangedEventArgs : System.EventArgs
     {
     }
