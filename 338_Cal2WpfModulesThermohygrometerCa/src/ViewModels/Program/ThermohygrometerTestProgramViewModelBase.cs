@@ -986,20 +986,20 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program
 
             ThermohygroGeneralCalibrationPoint targetSetPoint = null;
 
-            // An unfinished point that matches counts as contained. For deviation items, process 0
-            // is the ascending pass and process 1 the descending. For uniformity, groupIndex
+            // An unfinished point that matches counts as contained. For hysteresis items, process 0
+            // is the ascending pass and process 1 the descending. For repeatability, groupIndex
             // starts at 1.
-            if (itemType == ThermohygrometerCalItemType.TemperatureControlStability)
+            if (itemType == ThermohygrometerCalItemType.Indicator)
             {
                 targetSetPoint = calItem.Points.FirstOrDefault(t => t.IsCalCompleted == false && t == setPoint);
             }
-            // This is a separate if, not else if, so for a stability item the else-if branch below
+            // This is a separate if, not else if, so for an indicator item the else-if branch below
             // is never reached.
-            if (itemType == ThermohygrometerCalItemType.TemperatureControlDeviation)
+            if (itemType == ThermohygrometerCalItemType.Hysterisis)
             {
                 targetSetPoint = calItem.Points.FirstOrDefault(t => t.TestProcessList[isAsc ? 0 : 1].IsFinished == false && t == setPoint);
             }
-            else if (itemType == ThermohygrometerCalItemType.TemperatureControlUniformity)
+            else if (itemType == ThermohygrometerCalItemType.Repeatability)
             {
                 targetSetPoint = calItem.Points.FirstOrDefault(t => t.TestProcessList.Count > groupIndex - 1 && t.TestProcessList[groupIndex - 1].IsFinished == false && t == setPoint);
             }

@@ -9,12 +9,6 @@ namespace Cal2.DomainModel.Calibration.Profiles.Thermohygrometer.Items
         None = 0,
         Indicator = 1,
         Hysterisis = 2,
-        Repeatability = 3,
-        /// <summary>Temperature control deviation of a chamber (ascending and descending passes).</summary>
-        TemperatureControlDeviation,
-        /// <summary>Temperature control stability of a chamber.</summary>
-        TemperatureControlStability,
-        /// <summary>Temperature control uniformity of a chamber (groups).</summary>
-        TemperatureControlUniformity
+        Repeatability = 3
     }
 }
