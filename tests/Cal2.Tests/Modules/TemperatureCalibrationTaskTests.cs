@@ -1,9 +1,6 @@
 using System;
-using System.Data.SQLite;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using ACalAPIService;
 using Cal2.Core;
 using Cal2.Core.Services;
 using Cal2.DataAccess;
@@ -23,7 +20,6 @@ using Cal2.Wpf.ModuleBase;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Modules.TemperatureCalBase.ViewModels;
 using Cal2.Wpf.Modules.TemperatureDataProgram.ViewModels;
-using Cal2.Wpf.Modules.UUTProfiles.ViewModels;
 using Xunit;
 
 namespace Cal2.Tests.Modules
@@ -40,29 +36,13 @@ namespace Cal2.Tests.Modules
         [Fact]
         public void ANewRtdTaskGetsItsRecordCorrectionsAndResultStored()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "TemperatureCalibrationTaskTests_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(folder, "Configs"));
-            Cal2FileSystem.Instance.ClientDataBasePath = folder;
-            try
+            using (new FactoryDatabaseCopy("TemperatureCalibrationTaskTests"))
             {
-                Cal2FileSystem.Instance.SaveCustomDbPath(folder);
-                Assert.True(ACalStandaloneDbService.Instance.CreateDatabase());
-                using (UserDAO userDao = new UserDAO())
-                    GlobalParam.Instance.LoginUser = userDao.GetUser("admin");
-                new ACalServiceWpfApplication { UserInfo = GlobalParam.Instance.LoginUser };
-                GlobalParamDAO.LoadSettings();
-
                 // The RTD profile (183's editor). The factory database has no system device: the
                 // virtual switch is saved as device management saves one (162) and put in a
                 // temperature solution as the solution center does; an RTD needs a multi-channel one.
-                UUTConfiguration profile = new UUTConfiguration();
-                var profileEditor = new NewUUTProfileViewModel(profile);
-                profileEditor.SelectedUUTClassification = profileEditor.UUTClassifications.First(t => t.ClassID == 200);
-                profileEditor.SelectedUUTType = profileEditor.SelectedUUTClassification.UUTTypeList.First(t => t.UUTTypeID == 200200);
-                profileEditor.SelectedTestProgramDefinition = profileEditor.TestProgramDefinitionList.First(t => t.TestProgram == "Cal2Temperature_RTDTestProgramVM");
-                profileEditor.SelectedDataProcessorDefinition = profileEditor.DataProcessorDefinitionList.First(t => t.DataProgram == "Cal2DataProgram_JJG229_2010_RTDDataProgramViewModel");
-                profileEditor.ProfileName = "RTD";
-                profileEditor.OKCommand.Execute(null);
+                UUTConfiguration profile = FactoryDatabaseCopy.NewProfile(200, 200200, "Cal2Temperature_RTDTestProgramVM",
+                    "Cal2DataProgram_JJG229_2010_RTDDataProgramViewModel", "RTD");
                 Assert.True(DeviceDAO.Save(new ConfigurableDevice { DeviceName = "Switch", Manufacturer = "-", DeviceTypeID = 6520, IsEnable = true, CreateDate = DateTime.Now, UpdateDate = DateTime.Now,
                     AssemblyEntry = "Cal2.Device.VirtualMultiplexChannelSwitch.VirtualMultiplexChannelSwitch, Cal2" }, true));
                 TestConfigurationGlobal.AllConfigurableDeviceList = DeviceDAO.GetAllDevices();
@@ -73,8 +53,7 @@ namespace Cal2.Tests.Modules
                 solution.SolutionDeviceList.Add(solutionSwitch);
                 solution.SolutionConfigs.Single(t => t.InterfaceInfo.InterfaceID == "IMultiplexChannelSwitch").InterfaceSolutionDevices.Add(solutionSwitch);
                 solution.SaveConfig();
-                Assert.True(NewTestSolutionDAO.Save(solution));
-                Assert.True(TestSolutionSubScriptionDAO.Save(new TestSolutionSubScription { ClientID = TestConfigurationGlobal.ClientID, SolutionID = solution.ID, CreateDate = DateTime.Now, UpdateDate = DateTime.Now, UUTClassID = 200 }));
+                FactoryDatabaseCopy.SaveSubscribed(solution);
 
                 // The dialog as the Center opens it for the RTD type; the Pt100 as the UUT editor
                 // fills it in (graduation, range, ±0.3 ℃, digits, its default α tolerance).
@@ -134,12 +113,6 @@ namespace Cal2.Tests.Modules
                 Assert.Equal(new[] { "-0.11", "-0.20" }, points.Select(t => t.CorrectedString_t));
                 Assert.Equal("0.003852", testData.TestItemOfIndicator.TestItemOfDeltaTCR.TCRStr);
                 Assert.Equal(TemperatureCalTaskStatus.Finished, CalibrationTaskDataDAO.GetTaskByID(task.TaskID, false, false).Status);
-            }
-            finally
-            {
-                Cal2FileSystem.Instance.ClientDataBasePath = null;
-                SQLiteConnection.ClearAllPools();
-                Directory.Delete(folder, true);
             }
         }
     }
