@@ -14,6 +14,7 @@ using Cal2.DataAccess.DataClass;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
 using Cal2.DomainModel.Calibration.TestData;
+using Cal2.DomainModel.Calibration.UUTInfo;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.DomainModel.TestConfiguration.TestProgram;
 using Cal2.MetrologyBase;
@@ -25,6 +26,7 @@ using Cal2.Wpf.Modules.DataProgramBase.ViewModels;
 using Cal2.Wpf.Modules.TestProgramBase;
 using Cal2.Wpf.Modules.TestProgramBase.ViewModels;
 using Cal2.Wpf.Modules.UUT.ViewModels;
+using Cal2.Wpf.Modules.UUT.ViewModels.PressureGaugeFeature;
 using Cal2.Wpf.Modules.UUTProfiles.ViewModels;
 using Xunit;
 
@@ -32,14 +34,17 @@ namespace Cal2.Tests.Modules
 {
     /// <summary>
     /// Calibrations from the Calibration Center on a copy of the factory database, the admin logged
-    /// in (GlobalDAO.Initialize). A new profile (183's editor) picks the programs the database
+    /// in (FactoryDatabaseCopy). A new profile (183's editor) picks the programs the database
     /// lists, and the start (148 StartPressureCalibration) reads it back, finds its test and data
     /// programs by their keys and initializes the test program with the configuration it builds.
     /// A digital pressure gauge's run goes on as the user drives the program's window: the gauge is
     /// added (New Instrument's dialog), the run started (with the factory setting that takes the
     /// gauge's profile without its window), a reading typed and confirmed in the data input at each
-    /// point; the program computes the errors and at the end stores the record. The windows do not run here: a stand-in of the program's window
-    /// service answers the dialogs as the user does (the load shim's dispatcher runs at once).
+    /// point; the program computes the errors and at the end stores the record. A pressure
+    /// transmitter's run (259's program, JJG 882-2004) takes its own path: the data input offers
+    /// the output expected at each point, and the errors are of the output signal. The windows do
+    /// not run here: a stand-in of the program's window service answers the dialogs as the user
+    /// does (the load shim's dispatcher runs at once).
     /// </summary>
     [Collection("ModuleBase")]
     public class CalibrationStartTests
@@ -47,7 +52,7 @@ namespace Cal2.Tests.Modules
         [Fact]
         public void ANewDialGaugeProfilePicksTheFactoryProgramsAndStartFindsThem()
         {
-            using (new FactoryCopy())
+            using (new FactoryDatabaseCopy("CalibrationStartTests"))
             {
                 // A new profile is for the first instrument type, the dial gauge, and offers first
                 // its test program and its JJG 52-2013 data program.
@@ -75,7 +80,7 @@ namespace Cal2.Tests.Modules
         [Fact]
         public void ADigitalGaugeRunStoresTheReadingsConfirmedAtEachPointWithTheirErrors()
         {
-            using (new FactoryCopy())
+            using (new FactoryDatabaseCopy("CalibrationStartTests"))
             {
                 UUTConfiguration profile = new UUTConfiguration();
                 NewUUTProfileViewModel editor = new NewUUTProfileViewModel(profile);
@@ -138,6 +143,82 @@ namespace Cal2.Tests.Modules
             }
         }
 
+        [Fact]
+        public void APressureTransmitterRunStoresTheOutputTypedAtEachPointWithItsJJG882Errors()
+        {
+            using (new FactoryDatabaseCopy("CalibrationStartTests"))
+            {
+                UUTConfiguration profile = FactoryDatabaseCopy.NewProfile(100, UUTTypeConstant.P_TRANSMITTER, "Cal2PressureTransmitterTestProgramVM",
+                    "Cal2DataProgram_JJG882_2004_YLBDataProgramViewModel", "Pressure transmitters");
+                GlobalParam.Instance.IsEnableReferenceUnnecessary = true;
+                PressureTestProgramBaseViewModel program = StartPressureCalibration(profile.ID);
+                StandInUser user = new StandInUser();
+                typeof(PressureTestProgramBaseViewModel).GetField("_uiVisualizer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(program, user);
+
+                // New Instrument: a general 0-100 kPa transmitter with a 4-20 mA output, class 0.2.
+                user.Answer("EditUUTView", (EditUUTViewModel dialog) =>
+                {
+                    PressureTransmitterFeatureViewModel feature = Assert.IsType<PressureTransmitterFeatureViewModel>(dialog.UUTFeatureData);
+                    dialog.UUT.Name = "Pressure transmitter";
+                    dialog.UUT.FactoryNo = "T-0816";
+                    dialog.UUT.UUTSubType = dialog.UUT.CurrentUUTType.SubUUTTypeList.First(t => t.UUTTypeID == SubUUTTypeConstant.P_TRANSMITTER_GENERAL);
+                    feature.UUTSubTypeSelectionChanged();
+                    dialog.UUT.PressureTransimitterOutputSignalTypeObject = SignalType.ElectricSignal;
+                    feature.OutputSignalUnitSelectedItem = feature.OutputSignalUnitList.First(u => u.Name == "mA");
+                    dialog.UUT.OutputSignalLRV = 4;
+                    dialog.UUT.OutputSignalURV = 20;
+                    dialog.UUT.InputSignalLRV = 0;
+                    dialog.UUT.InputSignalURV = 100;
+                    dialog.UUT.InputSignalUnitObject = Unit.GetUnit("kPa");
+                    dialog.UUT.SelectedToleranceType = AccuracyType.VerificationLevel;
+                    dialog.UUT.ToleranceLevelSelectedItem = feature.AccuracyGradeCN.First(level => level == 0.2);
+                    dialog.AddCommand.Execute(null);
+                });
+                program.AddUUTCommand.Execute(null);
+                UUTTestPanelViewModelBase panel = Assert.Single(program.UUTTestPanels);
+                program.StartCalibrationCommand.Execute(null);
+
+                // Without a multimeter the data input shows the output expected at the point (4-20 mA
+                // over 0-100 kPa) on the way up, and the reading up on the way down; the user types
+                // the transmitter's output and confirms. 12.040 mA at 50 kPa is 0.040 mA high, beyond
+                // the 0.032 mA (0.2 % of 16 mA) the class permits. The top point is read once.
+                double[] up = { 4.004, 8.004, 12.040, 16.004, 20.004 }, down = { 4.012, 8.012, 12.030, 16.012 };
+                List<double> shown = new List<double>();
+                for (int reading = 0; reading < 10 && WaitFor(() => program.ProgramStatus == TestProgramStatus.Finished
+                    || program.ProgramStatus == TestProgramStatus.CollectingData && !panel.IsConfirmUUTValue)
+                    && program.ProgramStatus != TestProgramStatus.Finished; reading++)
+                {
+                    Thread.Sleep(100);
+                    shown.Add(panel.UUTValue);
+                    int point = (int)(program.CurrentSetPoint.SetPoint / 25);
+                    panel.UUTValue = reading < up.Length ? up[point] : down[point];
+                    program.ConfirmDataInputCommand.Execute(null);
+                }
+                Assert.Equal(new[] { 4, 8, 12, 16, 20, 16.004, 12.04, 8.004, 4.004 }, shown);
+                Assert.True(WaitFor(() => user.WasShown("OperationOptionsOnFinishingTestView")), "The run ended without storing its record.");
+
+                // JJG 882-2004: the error is the output less the expected output, up and down, the
+                // larger kept; the hysteresis the difference of the two, within 0.16 % of 16 mA at a
+                // first calibration.
+                CalibrationRecord stored = CalibrationDataDAO.GetLastCalibrationDataByUUTTypeID(UUTTypeConstant.P_TRANSMITTER, profile.ID);
+                PressureTransmitterInfo transmitter = Assert.IsType<PressureTransmitterInfo>(stored.UUTInfo);
+                Assert.Equal("T-0816", transmitter.FactoryNo);
+                Assert.Equal(SubUUTTypeConstant.P_TRANSMITTER_GENERAL, transmitter.TransmitterType.UUTTypeID);
+                Assert.Equal(ServiceConditionType.FirstCalibration, transmitter.ServiceCondition);
+                JJG882_2004_TestData data = Assert.IsType<JJG882_2004_TestData>(stored.AsFoundData);
+                Assert.Equal(new double[] { 0, 25, 50, 75, 100 }, data.PressureData.Select(p => p.CalibrationPoint.SetPoint));
+                Assert.Equal(new[] { "4.0120", "8.0120", "12.0300", "16.0120", "20.0040" }, data.PressureData.Select(p => p.DescUUTValueString));
+                Assert.Equal(new[] { "0.0120", "0.0120", "0.0400", "0.0120", "0.0040" }, data.PressureData.Select(p => p.ReadingErrorString));
+                Assert.Equal(new[] { "0.0080", "0.0080", "0.0100", "0.0080", "0.0000" }, data.PressureData.Select(p => p.HysteresisErrorString));
+                Assert.Equal("±0.0320mA", data.ToleranceOfReadingStr);
+                Assert.Equal("0.0256mA", data.ToleranceOfHysteresisErrorStr);
+                Assert.Equal(new[] { true, true, false, true, true }, data.PressureData.Select(p => p.IsPass));
+                Assert.Equal(CalibrationRecordTestItemStatus.UnPass, data.TestItemOfReadingError);
+                Assert.Equal(CalibrationRecordTestItemStatus.Pass, data.TestItemOfHysteresisError);
+                Assert.Equal(CalibrationRecordTestItemStatus.UnPass, stored.CalibrationInfo.CalibrationResult);
+            }
+        }
+
         /// <summary>
         /// 148 StartPressureCalibration's set-up of the profile's test program: the profile read
         /// again with its item settings, the program found by its key, its configuration (the
@@ -174,38 +255,6 @@ namespace Cal2.Tests.Modules
                 Thread.Sleep(20);
             }
             return true;
-        }
-
-        /// <summary>
-        /// A copy of the factory database as the client's database, the admin logged in and the
-        /// start's caches loaded (GlobalDAO.Initialize); deleted at the end, the reference setting
-        /// back to the factory's (no reference needed: off).
-        /// </summary>
-        private sealed class FactoryCopy : IDisposable
-        {
-            private readonly string folder = Path.Combine(Path.GetTempPath(), "CalibrationStartTests_" + Guid.NewGuid().ToString("N"));
-
-            public FactoryCopy()
-            {
-                Directory.CreateDirectory(Path.Combine(folder, "Configs"));
-                Cal2FileSystem.Instance.ClientDataBasePath = folder;
-                Cal2FileSystem.Instance.SaveCustomDbPath(folder);
-                Assert.True(ACalStandaloneDbService.Instance.CreateDatabase());
-                using (UserDAO userDao = new UserDAO())
-                {
-                    GlobalParam.Instance.LoginUser = userDao.GetUser("admin");
-                }
-                new ACalServiceWpfApplication { UserInfo = GlobalParam.Instance.LoginUser };
-                GlobalDAO.Initialize(true);
-            }
-
-            public void Dispose()
-            {
-                GlobalParam.Instance.IsEnableReferenceUnnecessary = false;
-                Cal2FileSystem.Instance.ClientDataBasePath = null;
-                SQLiteConnection.ClearAllPools();
-                Directory.Delete(folder, true);
-            }
         }
 
         /// <summary>

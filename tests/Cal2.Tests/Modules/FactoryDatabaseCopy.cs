@@ -18,9 +18,10 @@ namespace Cal2.Tests.Modules
 {
     /// <summary>
     /// The calibration task tests' start: a copy of the factory database in a new folder, the admin
-    /// logged in as the application's user and the calibration settings loaded (the login's last
-    /// step); disposing drops the copy. Its helpers save what the tasks need as the program's
-    /// editors save it.
+    /// logged in as the application's user and the start's caches and calibration settings loaded
+    /// (GlobalDAO.Initialize, the login's last step); disposing drops the copy and sets the reference
+    /// setting back to the factory's (no reference needed: off). Its helpers save what the tasks need
+    /// as the program's editors save it.
     /// </summary>
     internal sealed class FactoryDatabaseCopy : IDisposable
     {
@@ -36,7 +37,7 @@ namespace Cal2.Tests.Modules
             using (UserDAO userDao = new UserDAO())
                 GlobalParam.Instance.LoginUser = userDao.GetUser("admin");
             new ACalServiceWpfApplication { UserInfo = GlobalParam.Instance.LoginUser };
-            GlobalParamDAO.LoadSettings();
+            GlobalDAO.Initialize(true);
         }
 
         /// <summary>A profile of the type with the two programs, saved by 183's editor.</summary>
@@ -63,6 +64,7 @@ namespace Cal2.Tests.Modules
 
         public void Dispose()
         {
+            GlobalParam.Instance.IsEnableReferenceUnnecessary = false;
             Cal2FileSystem.Instance.ClientDataBasePath = null;
             SQLiteConnection.ClearAllPools();
             Directory.Delete(folder, true);

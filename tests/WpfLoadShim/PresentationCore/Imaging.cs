@@ -2,7 +2,10 @@
 // saves each user's e-signature through an encoder; User.ESignaturePicture reads it as a
 // BitmapImage), with those members, so that the login's set-up (GlobalDAO.Initialize) runs under
 // Mono. No image is decoded or encoded here: those members throw, as WPF's imaging is absent;
-// a user without an e-signature (the factory database's admin) never reaches them.
+// a user without an e-signature (the factory database's admin) never reaches them. A pressure
+// transmitter's power supply kinds (PressureTransmitterSupplyType, which New Instrument's dialog
+// lists) each hold their wiring picture, a BitmapImage of a resource URI: the URI is kept, and
+// nothing is read from it (WPF reads it when the picture is shown).
 using System.Collections.Generic;
 using System.IO;
 
@@ -11,6 +14,19 @@ namespace System.Windows.Media.Imaging
     /// <summary>WPF's image read from a stream between BeginInit and EndInit.</summary>
     public class BitmapImage : BitmapSource
     {
+        public BitmapImage()
+        {
+        }
+
+        /// <summary>WPF's image of the resource or file at the URI.</summary>
+        public BitmapImage(Uri uriSource)
+        {
+            UriSource = uriSource;
+        }
+
+        /// <summary>The URI the image is read from.</summary>
+        public Uri UriSource { get; set; }
+
         /// <summary>The stream the image is read from.</summary>
         public Stream StreamSource { get; set; }
 
