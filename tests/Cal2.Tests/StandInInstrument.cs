@@ -9,6 +9,16 @@ using System.Threading;
 namespace Cal2.Tests
 {
     /// <summary>
+    /// The tests that talk to a stand-in instrument run one at a time, after the parallel ones: a
+    /// driver's first connect of a run takes most of a second under Mono, and beside the program
+    /// tests' processes it outlasted the drivers' 3 s connect timeout.
+    /// </summary>
+    [Xunit.CollectionDefinition("Instruments", DisableParallelization = true)]
+    public class InstrumentsCollection
+    {
+    }
+
+    /// <summary>
     /// A plain instrument on 127.0.0.1 for the driver and adapter tests: it takes one connection,
     /// cuts what arrives into requests (at a terminator byte, a carriage return before a line feed
     /// dropped too, or each received block for binary protocols), records them and writes back

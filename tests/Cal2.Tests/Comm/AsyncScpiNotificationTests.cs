@@ -15,6 +15,7 @@ namespace Cal2.Tests.Comm
     /// queries; the asynchronous SCPI base hands each to its handler and keeps the replies for
     /// the queries.
     /// </summary>
+    [Collection("Instruments")]
     public class AsyncScpiNotificationTests
     {
         [Fact]

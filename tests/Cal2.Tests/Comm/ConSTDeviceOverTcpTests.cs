@@ -12,6 +12,7 @@ namespace Cal2.Tests.Comm
     /// The LPC calibrator driver (ConST) against a stand-in that answers ConST frames
     /// "address:mark:command" with "address:F:command:values" or "address:E:command:code".
     /// </summary>
+    [Collection("Instruments")]
     public class ConSTDeviceOverTcpTests
     {
         private static LPC Connect(StandInInstrument instrument)

@@ -12,6 +12,7 @@ namespace Cal2.Tests.Comm
     /// The Fluke 7526A process calibrator driver against a stand-in that answers its text
     /// queries line by line.
     /// </summary>
+    [Collection("Instruments")]
     public class FlukeCalibratorOverTcpTests
     {
         private static Fluke7526Base Connect(StandInInstrument instrument)

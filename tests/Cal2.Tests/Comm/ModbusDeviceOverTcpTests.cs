@@ -14,6 +14,7 @@ namespace Cal2.Tests.Comm
     /// The Beetech BS922 driver (Modbus RTU frames over TCP) against a stand-in that answers
     /// holding-register reads.
     /// </summary>
+    [Collection("Instruments")]
     public class ModbusDeviceOverTcpTests
     {
         /// <summary>

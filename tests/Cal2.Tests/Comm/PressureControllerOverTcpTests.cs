@@ -12,6 +12,7 @@ namespace Cal2.Tests.Comm
     /// <summary>
     /// The FRS4 pressure controller driver (SCPI lines ended by CR) against a stand-in.
     /// </summary>
+    [Collection("Instruments")]
     public class PressureControllerOverTcpTests
     {
         private static FRS4 Connect(StandInInstrument instrument)

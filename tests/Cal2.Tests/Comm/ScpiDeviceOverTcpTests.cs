@@ -10,6 +10,7 @@ namespace Cal2.Tests.Comm
     /// The HP 34401A driver (a SCPIBaseDevice) talks over TCP to a plain stand-in instrument on
     /// 127.0.0.1 that answers SCPI queries line by line.
     /// </summary>
+    [Collection("Instruments")]
     public class ScpiDeviceOverTcpTests
     {
         /// <summary>

@@ -19,6 +19,7 @@ namespace Cal2.Tests.Devices
     /// Activator.CreateInstance, InitializeCommunication and Open), reading through its
     /// Selbera.Comm driver from a stand-in instrument on 127.0.0.1.
     /// </summary>
+    [Collection("Instruments")]
     public class AdapterOverTcpTests
     {
         public AdapterOverTcpTests()

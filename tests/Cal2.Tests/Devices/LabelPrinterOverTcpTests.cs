@@ -14,6 +14,7 @@ namespace Cal2.Tests.Devices
     /// a stand-in printer on 127.0.0.1, checking for the printer and printing a label through its
     /// Selbera.Comm driver.
     /// </summary>
+    [Collection("Instruments")]
     public class LabelPrinterOverTcpTests
     {
         public LabelPrinterOverTcpTests()

@@ -1,6 +1,4 @@
 using System;
-using System.Data.SQLite;
-using System.IO;
 using System.Linq;
 using ACalAPIService;
 using Cal2.Core.Services;
@@ -36,19 +34,8 @@ namespace Cal2.Tests.Modules
         [Fact]
         public void ALoopTransmitterRecordTypedIntoItsDataProgramIsComputedStoredAndOpensWithTheSameValues()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "DataCenterLoopTransmitterRecordTests_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(folder, "Configs"));
-            Cal2FileSystem.Instance.ClientDataBasePath = folder;
-            try
+            using (new FactoryDatabaseCopy("DataCenterLoopTransmitterRecordTests"))
             {
-                Cal2FileSystem.Instance.SaveCustomDbPath(folder);
-                Assert.True(ACalStandaloneDbService.Instance.CreateDatabase());
-                using (UserDAO userDao = new UserDAO())
-                    GlobalParam.Instance.LoginUser = userDao.GetUser("admin");
-                new ACalServiceWpfApplication { UserInfo = GlobalParam.Instance.LoginUser };
-                using (Cal2Context context = Cal2Context.CreateInstance(false))
-                    UnitDAO.LoadUnits(context);
-                GlobalParamDAO.LoadSettings();
                 UUTConfiguration profile = new UUTConfiguration();
                 NewUUTProfileViewModel editor = new NewUUTProfileViewModel(profile);
                 editor.SelectedUUTClassification = editor.UUTClassifications.First(t => t.ClassID == 430);
@@ -107,12 +94,6 @@ namespace Cal2.Tests.Modules
                 Assert.Equal(falling, storedData.SourceProcessData.Select(p => p.DataCycle1.DescUUTValueStr));
                 Assert.Equal(errors, storedData.SourceProcessData.Select(p => p.DataCycle1.ReadingErrorStr));
                 Assert.Equal(CalibrationRecordTestItemStatus.UnPass, stored.CalibrationInfo.CalibrationResult);
-            }
-            finally
-            {
-                Cal2FileSystem.Instance.ClientDataBasePath = null;
-                SQLiteConnection.ClearAllPools();
-                Directory.Delete(folder, true);
             }
         }
 

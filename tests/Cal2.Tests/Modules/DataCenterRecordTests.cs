@@ -1,6 +1,4 @@
 using System;
-using System.Data.SQLite;
-using System.IO;
 using System.Linq;
 using ACalAPIService;
 using Cal2.Core.Services;
@@ -33,24 +31,8 @@ namespace Cal2.Tests.Modules
         [Fact]
         public void ADialGaugeRecordTypedIntoItsDataProgramIsComputedStoredAndOpensWithTheSameValues()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "DataCenterRecordTests_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(folder, "Configs"));
-            Cal2FileSystem.Instance.ClientDataBasePath = folder;
-            try
+            using (new FactoryDatabaseCopy("DataCenterRecordTests"))
             {
-                Cal2FileSystem.Instance.SaveCustomDbPath(folder);
-                Assert.True(ACalStandaloneDbService.Instance.CreateDatabase());
-                // The login: the admin, the units (GlobalDAO.Initialize's first step) and the settings (its last).
-                using (UserDAO userDao = new UserDAO())
-                {
-                    GlobalParam.Instance.LoginUser = userDao.GetUser("admin");
-                }
-                new ACalServiceWpfApplication { UserInfo = GlobalParam.Instance.LoginUser };
-                using (Cal2Context context = Cal2Context.CreateInstance(false))
-                {
-                    UnitDAO.LoadUnits(context);
-                }
-                GlobalParamDAO.LoadSettings();
                 UUTConfiguration profile = new UUTConfiguration();
                 NewUUTProfileViewModel editor = new NewUUTProfileViewModel(profile);
                 editor.ProfileName = "Dial gauges";
@@ -105,12 +87,6 @@ namespace Cal2.Tests.Modules
                 Assert.Equal(data.PressureData.Select(p => p.AscTappedValueString), storedData.PressureData.Select(p => p.AscTappedValueString));
                 Assert.Equal(errors, storedData.PressureData.Select(p => p.ReadingErrorString));
                 Assert.Equal(CalibrationRecordTestItemStatus.UnPass, stored.CalibrationInfo.CalibrationResult);
-            }
-            finally
-            {
-                Cal2FileSystem.Instance.ClientDataBasePath = null;
-                SQLiteConnection.ClearAllPools();
-                Directory.Delete(folder, true);
             }
         }
 

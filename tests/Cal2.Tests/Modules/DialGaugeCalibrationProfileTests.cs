@@ -1,6 +1,4 @@
 using System;
-using System.Data.SQLite;
-using System.IO;
 using System.Linq;
 using Cal2.DataAccess;
 using Cal2.DataAccess.Config;
@@ -31,21 +29,8 @@ namespace Cal2.Tests.Modules
         [Fact]
         public void ADialGaugeProfileIsStoredWithItsEditedPointsAndReadBackForTheSameGauge()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "DialGaugeCalibrationProfileTests_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(folder, "Configs"));
-            Cal2FileSystem.Instance.ClientDataBasePath = folder;
-            try
+            using (new FactoryDatabaseCopy("DialGaugeCalibrationProfileTests"))
             {
-                Cal2FileSystem.Instance.SaveCustomDbPath(folder);
-                Assert.True(ACalStandaloneDbService.Instance.CreateDatabase());
-                using (UserDAO userDao = new UserDAO())
-                {
-                    GlobalParam.Instance.LoginUser = userDao.GetUser("admin");
-                }
-                new ACalServiceWpfApplication { UserInfo = GlobalParam.Instance.LoginUser };
-                // The start's first step (GlobalDAO.Initialize) loads the units, its last the settings.
-                UnitDAO.LoadUnits();
-                GlobalParamDAO.LoadSettings();
 
                 // The dial gauge's profile: refused without a name, stored with one, with the
                 // factory database's first test and data program.
@@ -77,12 +62,6 @@ namespace Cal2.Tests.Modules
                 PressureCalibrationProfile stored = Assert.IsAssignableFrom<PressureCalibrationProfile>(helper.Profile);
                 Assert.Equal(new[] { 0, 0.5, 0.8, 1.2, 1.6 }, stored.Points.Select(t => t.SetPoint));
                 Assert.Equal(configuration.ID, stored.UUTConfiguration.ID);
-            }
-            finally
-            {
-                Cal2FileSystem.Instance.ClientDataBasePath = null;
-                SQLiteConnection.ClearAllPools();
-                Directory.Delete(folder, true);
             }
         }
     }
