@@ -3,13 +3,19 @@
 namespace System.Windows
 {
     /// <summary>
-    /// Serializable, with no base, only because Mono's BinaryFormatter refuses a class whose field is
-    /// declared of a type that is not (SimpleViewModel.MyViewWindow, always null when a profile is
-    /// copied), where .NET copies the null field.
+    /// Serializable only because Mono's BinaryFormatter refuses a class whose field is declared of a
+    /// type that is not (SimpleViewModel.MyViewWindow, always null when a profile is copied), where
+    /// .NET copies the null field; the tests' WindowsBase marks DispatcherObject so too. A
+    /// DispatcherObject as in WPF, whose dispatcher is that of the thread that created it (a test
+    /// program's ShowModalInfo compares it with the calling thread).
     /// </summary>
     [Serializable]
-    public class Window
+    public class Window : System.Windows.Threading.DispatcherObject
     {
+        public Window()
+        {
+            _ = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+        }
     }
 
     /// <summary>

@@ -26,6 +26,7 @@ namespace WindowsBasePatch
                 RunDelegateOverloadsAtOnce(module, dispatcher);
                 AddInvokeAction(module, dispatcher);
                 AddInvokeFunc(module, dispatcher);
+                SerializableDispatcherObject(module);
                 module.Write(target);
             }
             return 0;
@@ -79,6 +80,19 @@ namespace WindowsBasePatch
             il.Emit(OpCodes.Callvirt, new MethodReference("Invoke", module.TypeSystem.Void, action) { HasThis = true });
             il.Emit(OpCodes.Ret);
             dispatcher.Methods.Add(invoke);
+        }
+
+        /// <summary>
+        /// DispatcherObject marked serializable, its creating thread not serialized: Mono's
+        /// BinaryFormatter refuses a class with a field declared of a type whose bases are not
+        /// (SimpleViewModel.MyViewWindow, of the shim's Window, a DispatcherObject as in WPF).
+        /// </summary>
+        private static void SerializableDispatcherObject(ModuleDefinition module)
+        {
+            TypeDefinition dispatcherObject = module.GetType("System.Windows.Threading.DispatcherObject");
+            dispatcherObject.IsSerializable = true;
+            foreach (FieldDefinition field in dispatcherObject.Fields)
+                field.IsNotSerialized = true;
         }
 
         /// <summary>WPF's TResult Invoke&lt;TResult&gt;(Func&lt;TResult&gt; callback): here, callback().</summary>
