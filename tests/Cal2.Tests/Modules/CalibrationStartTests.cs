@@ -262,7 +262,7 @@ namespace Cal2.Tests.Modules
         /// commands, as the user clicks them) and closes with the result its view model asks for;
         /// any other window is closed by the user at once.
         /// </summary>
-        private sealed class StandInUser : IUIVisualizer
+        internal sealed class StandInUser : IUIVisualizer
         {
             private readonly Dictionary<string, Action<object>> answers = new Dictionary<string, Action<object>>();
 
