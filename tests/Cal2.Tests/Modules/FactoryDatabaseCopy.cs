@@ -55,11 +55,11 @@ namespace Cal2.Tests.Modules
         }
 
         /// <summary>A solution saved and subscribed by this client for its class, as the solution center does.</summary>
-        public static void SaveSubscribed(NewTestSolution solution)
+        public static void SaveSubscribed(NewTestSolution solution, string deviceConfigXML = null)
         {
             Assert.True(NewTestSolutionDAO.Save(solution));
             Assert.True(TestSolutionSubScriptionDAO.Save(new TestSolutionSubScription { ClientID = TestConfigurationGlobal.ClientID, SolutionID = solution.ID,
-                CreateDate = DateTime.Now, UpdateDate = DateTime.Now, UUTClassID = solution.SolutionType }));
+                CreateDate = DateTime.Now, UpdateDate = DateTime.Now, UUTClassID = solution.SolutionType, SolutionDeviceConfigXML = deviceConfigXML }));
         }
 
         public void Dispose()

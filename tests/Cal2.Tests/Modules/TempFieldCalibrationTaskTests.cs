@@ -2,13 +2,13 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Threading;
 using System.Windows;
 using Cal2.Core;
 using Cal2.Core.Services;
 using Cal2.DataAccess.Config;
 using Cal2.DataAccess.DataClass;
+using Cal2.Device.Communications;
 using Cal2.Device.Base.TemperatureMultipexSwitch;
 using Cal2.DomainModel;
 using Cal2.DomainModel.Calibration;
@@ -37,8 +37,9 @@ namespace Cal2.Tests.Modules
     /// task dialog (294) on a copy of the factory database, run by the profile's program (250, JJF
     /// 1101-2003) as TempFieldCalTaskManager.StartTempFieldCalibration hands it on, the readings
     /// scanned by a stand-in acquisition device that the program creates from the solution's
-    /// device, to the record it stores. WPF pieces Mono lacks are left out where they stand: the
-    /// dashboard window, the field model's drawing, the channel-setting window and the chart.
+    /// device, to the record it stores, started by its command. WPF pieces Mono lacks are left out
+    /// where they stand: the dashboard window, the field model's drawing, the channel-setting
+    /// window; the chart's lines run on the tests' WPF shim.
     /// </summary>
     [Collection("ModuleBase")]
     public class TempFieldCalibrationTaskTests
@@ -63,7 +64,11 @@ namespace Cal2.Tests.Modules
                 solution.SolutionDeviceList.Add(solutionDevice);
                 solution.SolutionConfigs.Single(t => t.InterfaceInfo.InterfaceID == "ITempFieldTestDevice").InterfaceSolutionDevices.Add(solutionDevice);
                 solution.SaveConfig();
-                FactoryDatabaseCopy.SaveSubscribed(solution);
+                // Its communication set in the solution center, saved with the subscription (a
+                // device without one stops the run's start with a request to configure it).
+                solutionDevice.CurrentCommunicationConfig = new CommunicationConfiguration { CommunicationMode = CommunicationMode.Network, IPAddress = "127.0.0.1", Port = "5025" };
+                var configured = new SubscribedTestSolutionDataView { NonVirtualDeviceList = new ObservableCollection<ConfigurableDevice> { solutionDevice } };
+                FactoryDatabaseCopy.SaveSubscribed(solution, configured.BuildConfigXML());
 
                 // A field model of three temperature points (the model editor's Insert) and a
                 // probe set of three virtual 4-wire Pt100s on box channels 1-3, the second
@@ -145,41 +150,30 @@ namespace Cal2.Tests.Modules
                     program.TemperatureChannelViews = new ObservableCollection<SpacePointView>(program.ChannelViews);
                     program.HumidityChannelViews = new ObservableCollection<SpacePointView>();
 
-                    // Calibrate's start but for its chart (InitializeChart: lines of WPF pens):
-                    // the device opened and registered, the channels written, the scan started,
-                    // the program's reading thread, then the point's run on a thread of its own.
-                    program.IsRunning = true;
-                    program.ProgramStatus = TemperatureTestProgramStatus.Initializing;
-                    StringBuilder message;
-                    Assert.True(program.ValidateAndInitializeTestSolution(out message), message.ToString());
+                    // The program's start (no password asked, as set by default): Calibrate on its
+                    // thread opens and registers the device, writes the channels, starts the scan,
+                    // the chart and the reading thread, then runs the point.
+                    Assert.False(GlobalParam.Instance.ProfileParameterDisplay.IsPasswordRequiredInCalibration);
+                    program.StartCalibrationCommand.Execute(null);
+                    Assert.True(WaitFor(() => program.WorkingTempFieldTestDevice != null && program.WorkingTempFieldTestDevice.CommInstance != null));
                     var device = Assert.IsType<StandInTempFieldDevice>(program.WorkingTempFieldTestDevice.CommInstance);
-                    Assert.True(program.InitializeCurrentSetPointChannelProfile());
-                    Assert.Equal(new[] { "CH1-01A", "CH1-02A", "CH1-03A" }, device.Channels);
-                    Assert.True(program.BeforeCalibratingFirstSetPoint());
-                    TempFieldCalTaskManager.Instance.BlendTaskDictionary[program.WorkingTempFieldTestDevice].StartGetProcessTemperature();
-                    new Thread(program.GetAllChannelData) { IsBackground = true }.Start();
-                    object result = null;
-                    var run = new Thread(() =>
-                    {
-                        try { result = Invoke(program, "ExecuteSinglePointCalibrationProcess", program.CurrentSetPoint); }
-                        catch (Exception ex) { result = ex; }
-                    });
-                    run.Start();
 
                     // The start's notice in the program's window, closed with its OK; the first
                     // scan, collection forced once it shows; each cycle forced once its scan shows
                     // (the dialog's interval for chambers, 120 s, cut short).
                     Assert.True(WaitFor(() => program.ModalDialog.IsOpen));
+                    Assert.Equal(new[] { "CH1-01A", "CH1-02A", "CH1-03A" }, device.Channels);
                     program.ModalDialog.Result = program.ModalDialog.Button3.ClickResult;
                     program.ModalDialog.IsOpen = false;
                     Assert.True(WaitFor(() => program.ProgramStatus == TemperatureTestProgramStatus.BalancingTemperature));
                     double[][] scans = { new[] { 40.12, 39.95, 40.31 }, new[] { 40.20, 39.81, 40.27 } };
                     var positions = program.DUTPanel.TestData.SetPointDatas.Single().TemperaturePositionPointDatas;
+                    double[] shown = null;
                     for (int cycle = 0; cycle < 2; cycle++)
                     {
                         double[] scan = scans[cycle];
                         device.Scan(Enumerable.Range(0, 3).ToDictionary(i => string.Format("CH1-{0:D2}A", i + 1), i => (PhysicalQuantity)new Temperature(scan[i], dialog.SelectedSetPointUnit)));
-                        double[] shown = { scan[0], Math.Round(scan[1] + 0.1, 2), scan[2] };
+                        shown = new[] { scan[0], Math.Round(scan[1] + 0.1, 2), scan[2] };
                         Assert.True(WaitFor(() => program.ChannelViews.All(t => t.CurrentChannelData != null) && program.ChannelViews.Select(t => t.CurrentChannelData.Value).SequenceEqual(shown)));
                         if (cycle == 0)
                             program.CollectDataCommand.Execute(null);
@@ -187,14 +181,12 @@ namespace Cal2.Tests.Modules
                         program.ForceCollectCurrentDataCommand.Execute(null);
                         Assert.True(WaitFor(() => positions.All(t => !double.IsNaN(t.Datas[cycle].Value))));
                     }
-                    Assert.True(run.Join(30000));
-                    Assert.Equal(SetPointCalibrationReturnType.Save, result);
 
-                    // Calibrate's end: the point finished, the task's status saved, the run stopped.
-                    program.CurrentSetPoint.Status = TemperatureCalTaskStatus.Finished;
-                    Assert.True((bool)Invoke(program, "RefreshCalTaskStatus"));
-                    Invoke(program, "StopCalibration", true, true, false);
-                    Assert.Equal(TemperatureTestProgramStatus.Finished, program.ProgramStatus);
+                    // Calibrate's end: the point saved, the task's status saved, the run stopped;
+                    // the chart's line of each probe ends on its last reading.
+                    Assert.True(WaitFor(() => program.ProgramStatus == TemperatureTestProgramStatus.Finished));
+                    Assert.Equal(new[] { "T1", "T2", "T3" }, program.TemperatureLines.Select(t => t.Name));
+                    Assert.Equal(shown, program.TemperatureLines.Select(t => t.DataSource.Collection.Last().YValue));
                 }
                 finally
                 {

@@ -39,6 +39,12 @@ namespace System.Windows.Media
 
         public Color Color { get; set; }
 
+        /// <summary>As WPF writes it, #AARRGGBB (InitializeChart keeps a channel's colour so).</summary>
+        public override string ToString()
+        {
+            return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", Color.A, Color.R, Color.G, Color.B);
+        }
+
         protected override Freezable CreateInstanceCore()
         {
             return new SolidColorBrush();
@@ -53,6 +59,12 @@ namespace System.Windows.Media
     {
         private static readonly SolidColorBrush white = new SolidColorBrush(Color.FromRgb(0xFF, 0xFF, 0xFF));
         private static readonly SolidColorBrush darkSeaGreen = new SolidColorBrush(Color.FromRgb(0x8F, 0xBC, 0x8F));
+
+        public static SolidColorBrush Black { get; } = new SolidColorBrush(Color.FromRgb(0, 0, 0));
+        public static SolidColorBrush Blue { get; } = new SolidColorBrush(Color.FromRgb(0, 0, 0xFF));
+        public static SolidColorBrush Green { get; } = new SolidColorBrush(Color.FromRgb(0, 0x80, 0));
+        public static SolidColorBrush LightGreen { get; } = new SolidColorBrush(Color.FromRgb(0x90, 0xEE, 0x90));
+        public static SolidColorBrush Red { get; } = new SolidColorBrush(Color.FromRgb(0xFF, 0, 0));
 
         public static SolidColorBrush White
         {

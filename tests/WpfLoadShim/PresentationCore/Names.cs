@@ -76,10 +76,6 @@ namespace System.Windows
     {
     }
 
-    public class UIElement : System.Windows.Media.Visual
-    {
-    }
-
     public class UIPropertyMetadata : System.Windows.PropertyMetadata
     {
     }
@@ -280,10 +276,6 @@ namespace System.Windows.Media
     {
     }
 
-    public abstract class Pen : System.Windows.Media.Animation.Animatable
-    {
-    }
-
     public struct PixelFormat
     {
     }
@@ -333,10 +325,6 @@ namespace System.Windows.Media
     }
 
     public abstract class TranslateTransform : System.Windows.Media.Transform
-    {
-    }
-
-    public class Typeface
     {
     }
 

@@ -32,15 +32,7 @@ namespace System.Windows
     {
     }
 
-    public class FrameworkElement : System.Windows.DependencyObject
-    {
-    }
-
     public class FrameworkElementFactory
-    {
-    }
-
-    public class FrameworkPropertyMetadata : System.Windows.PropertyMetadata
     {
     }
 
