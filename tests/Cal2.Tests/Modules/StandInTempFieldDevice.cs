@@ -20,7 +20,7 @@ namespace Cal2.Tests.Modules
     /// <summary>
     /// A temperature-field acquisition device for the temperature-field test, created by the program
     /// from its configured device's AssemblyEntry: each reading the test hands it (by the probes'
-    /// channel names) is stamped with the time it was handed and served to a scan read asking for
+    /// channel names) is stamped with the time it was handed and served, while its scan runs, to a read asking for
     /// readings after an earlier time. Not virtual, as the program registers only real devices.
     /// </summary>
     public class StandInTempFieldDevice : ISolutionDevice, ITempFieldTestDevice
@@ -36,10 +36,11 @@ namespace Cal2.Tests.Modules
                 scans.Add(new ChannelDatasWithTimeTick { AllChannelData = readings, Time = DateTime.Now });
         }
 
+        /// <summary>The scans after the time, while the scan runs (none before StartDAQScan or after a stop).</summary>
         public List<ChannelDatasWithTimeTick> GetAllMeasureValue(DateTime time)
         {
             lock (scans)
-                return scans.Where(t => t.Time > time).ToList();
+                return scanning ? scans.Where(t => t.Time > time).ToList() : new List<ChannelDatasWithTimeTick>();
         }
 
         public bool SetChannelProfile(List<DataAcquisitionChannelInfoBase> boardProfile, bool isCloseOtherChannel)
@@ -48,14 +49,17 @@ namespace Cal2.Tests.Modules
             return true;
         }
 
+        private bool scanning;
+        private DAQScanConfig scanConfig = new DAQScanConfig();
+
         public List<string> GetDAQScanChanels() { return Channels; }
         public bool IsSupportDAQScan() { return true; }
         public bool SetDAQModel() { return true; }
-        public bool StartDAQScan() { return true; }
-        public bool PauseDQAScan() { return true; }
-        public bool StopDAQScan() { return true; }
-        public DAQScanConfig GetDAQScanConfig() { return new DAQScanConfig(); }
-        public bool SetDAQScanConfig(DAQScanConfig config) { return true; }
+        public bool StartDAQScan() { return scanning = true; }
+        public bool PauseDQAScan() { scanning = false; return true; }
+        public bool StopDAQScan() { scanning = false; return true; }
+        public DAQScanConfig GetDAQScanConfig() { return scanConfig; }
+        public bool SetDAQScanConfig(DAQScanConfig config) { scanConfig = config; return true; }
         public bool SetSystemDateTiem(DateTime time) { return true; }
 
         public bool IsVirtualed { get { return false; } }
