@@ -794,6 +794,7 @@ namespace Selbera.CommTool.ADATool
             else strLang = "en-US";
             LanguageHelper.Manager.Lang = strLang;
             //save user select language
+            SaveLanguageProfile();
             var dictionary = new ResourceDictionary()
             {
                 Source = new Uri(string.Format(@"pack://application:,,,/Lang/{0}.xaml", strLang), UriKind.RelativeOrAbsolute)

@@ -37,9 +37,9 @@ namespace Selbera.CommTool.ADATool.DeviceComm.ViewModel
             UDPServerIndexList = new ObservableCollection<ServerInstanceIndex>();
             TCPServerIndexList = new ObservableCollection<ServerInstanceIndex>();
             IPHostEntry IP = Dns.GetHostEntry(Dns.GetHostName());
-            // Uses the second address the host resolves to. This throws if the host has only one
-            // address.
-            this.IP = IP.AddressList[1].ToString();
+            // The servers' sockets are IPv4 (InterNetwork), so the first IPv4 address the host
+            // resolves to.
+            this.IP = IP.AddressList.First(a => a.AddressFamily == AddressFamily.InterNetwork).ToString();
         }
         #endregion
 
