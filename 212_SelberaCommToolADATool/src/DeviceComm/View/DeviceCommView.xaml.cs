@@ -62,6 +62,8 @@ namespace Selbera.CommTool.ADATool.DeviceComm.View
             // the send area.
             this.DataContext = dcbvm;
             dcbvm.view = this;
+            // Enter sends the command typed, Ctrl+Enter starts a new line in it.
+            txtSendCommand.KeyDown += dcbvm.CtrlAndEnterKeyDown;
             // Places the caret at the end of the receive area.
             txtReceiveArea.SelectionStart = txtReceiveArea.Text.Length;
         }

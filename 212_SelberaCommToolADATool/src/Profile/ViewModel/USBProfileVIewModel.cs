@@ -397,17 +397,17 @@ namespace Selbera.CommTool.ADATool.Profile.ViewModel
             { }
         }
         /// <summary>
-        /// The file path is relative to the working directory. When the file is missing the list
-        /// simply stays empty.
+        /// The IDs that a USB connection saved on opening (USBDeviceCommViewModel) and that the
+        /// list's delete and clear remove. When the file is missing the list simply stays empty.
         /// </summary>
         private void LoadVidPidXml()
         {
-            if (System.IO.File.Exists(".\\VIDPID.xml"))
+            if (System.IO.File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Common ComTool Profiles/VIDPID.xml"))
             {
                 XmlDocument xmlDoc = new XmlDocument();
                 // With no resolver, loading the file does not fetch external DTDs or entities.
                 xmlDoc.XmlResolver = null;
-                xmlDoc.Load(".\\VIDPID.xml");
+                xmlDoc.Load(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Common ComTool Profiles/VIDPID.xml");
 
                 XmlNodeList xmlNodeList = xmlDoc.GetElementsByTagName("ID");
 
