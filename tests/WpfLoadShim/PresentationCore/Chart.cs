@@ -32,7 +32,7 @@ namespace System.Windows.Media
 namespace System.Windows
 {
     /// <summary>WPF's element: whether it shows (a last-point marker); InvalidateVisual draws nothing.</summary>
-    public class UIElement : System.Windows.Media.Visual
+    public partial class UIElement : System.Windows.Media.Visual
     {
         public Visibility Visibility { get; set; }
 

@@ -4,7 +4,7 @@
 // properties with framework metadata, whose options are not read here.
 namespace System.Windows
 {
-    public class FrameworkElement : System.Windows.UIElement
+    public partial class FrameworkElement : System.Windows.UIElement
     {
     }
 

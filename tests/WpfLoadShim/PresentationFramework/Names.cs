@@ -312,10 +312,6 @@ namespace System.Windows.Controls
     {
     }
 
-    public class TextBox : System.Windows.Controls.Primitives.TextBoxBase
-    {
-    }
-
     public class TextChange
     {
     }
@@ -381,10 +377,6 @@ namespace System.Windows.Controls.Primitives
     }
 
     public class Selector : System.Windows.Controls.ItemsControl
-    {
-    }
-
-    public class TextBoxBase : System.Windows.Controls.Control
     {
     }
 
