@@ -458,7 +458,8 @@ namespace Cal2.Device.KeithleyMultimeter
 
         void IDisposable.Dispose()
         {
-            ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+            if (_DeviceCommInstance != null)
+                ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
         }
 
         #endregion
@@ -1069,7 +1070,11 @@ namespace Cal2.Device.KeithleyMultimeter
             double r = 1.05;
             if (rg != null)
             {
-                if (rg > new Current(0.2*r, Selbera.Domain.Electricity.CurrentUnit.A))
+                if (rg > new Current(2.0 * r, Selbera.Domain.Electricity.CurrentUnit.A))
+                {
+                    cr = CurrentRange.I3A;
+                }
+                else if (rg > new Current(0.2*r, Selbera.Domain.Electricity.CurrentUnit.A))
                 {
                     cr = CurrentRange.I1A;
                 }
