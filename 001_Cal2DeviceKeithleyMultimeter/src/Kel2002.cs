@@ -429,7 +429,8 @@ namespace Cal2.Device.KeithleyMultimeter
 
         void IDisposable.Dispose()
         {
-            (_DeviceCommInstance.CommInstance as IDisposable).Dispose();          
+            if (_DeviceCommInstance != null)
+                (_DeviceCommInstance.CommInstance as IDisposable).Dispose();          
         }
 
         List<MeasuringGearBase> _SupportMeasureingGearList;
