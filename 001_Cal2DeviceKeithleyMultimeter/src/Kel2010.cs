@@ -450,7 +450,8 @@ namespace Cal2.Device.KeithleyMultimeter
 
             void IDisposable.Dispose()
             {
-                _DeviceCommInstance.CommInstance.Dispose();
+                if (_DeviceCommInstance != null)
+                    _DeviceCommInstance.CommInstance.Dispose();
             }
 
         #region IMultimeter implement
