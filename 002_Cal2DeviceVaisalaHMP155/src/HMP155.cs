@@ -343,6 +343,7 @@ namespace Cal2.Device.VaisalaHMP155
             }
             set
             {
+                if (SystemTestDevice.IsTestMode) return;
                 this._DeviceCommInstance.Enabled = value;
             }
         }
@@ -469,6 +470,7 @@ namespace Cal2.Device.VaisalaHMP155
         void IDisposable.Dispose()
         {
             if (SystemTestDevice.IsTestMode) return;
+            if (_DeviceCommInstance == null) return;
             _DeviceCommInstance.CommInstance.Dispose();
         }
         protected Cal2.Device.Communications.SerialPortConfig _SerialPortConfig = new SerialPortConfig();
