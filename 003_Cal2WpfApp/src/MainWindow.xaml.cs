@@ -231,7 +231,7 @@ namespace Cal2.Wpf.App
                 TabControl tc = e.OriginalSource as TabControl;
                 // Only the top-level module tab control changes the current module. Nested tab
                 // controls are still marked handled below, so they do not bubble further.
-                if (tc.Name.Equals("tab"))
+                if (tc.Name.Equals("tab") && tc.SelectedItem is TabItem)
                 {
                     TabItem ti = tc.SelectedItem as TabItem;
                     // CurrentModuleID must be set before LoadModule. For a classification view
