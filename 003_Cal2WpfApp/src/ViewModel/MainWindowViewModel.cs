@@ -823,6 +823,8 @@ namespace Cal2.Wpf.App.ViewModel
             Thread loadConfiguration = new Thread(
                 () =>
                 {
+                    try
+                    {
                     //更新本地脚本文件
                     Business.Helper.ScriptHelper.UpdateLocalAppDataScirptFiles();
 
@@ -1087,6 +1089,11 @@ namespace Cal2.Wpf.App.ViewModel
                     MakerProvider.MakerInstance.CalibrationRecordTextType = GetBarCodeSetting_Content(new SystemSet() { Type = "BarCodeSetting", SubType = ScannerDataType.CalibrationRecord.TypeName, Tag = "DataTextType" }, ScannerDataSubType.CalibrationRecordNo);
 
                     #endregion    //加载条码设置
+                    }
+                    catch (Exception ex)
+                    {
+                        DispatcherBeginInvoke(new Action(() => ExceptionHelper.HandleException(ex, false, true)));
+                    }
                 }
                 );
 
@@ -1103,7 +1110,7 @@ namespace Cal2.Wpf.App.ViewModel
             catch (Exception ex)
             {
                 // This catch covers only the code on the UI thread, up to loadConfiguration.Start.
-                // Exceptions thrown inside the worker are not caught here.
+                // Exceptions thrown inside the worker are caught by the worker's own catch.
                 ExceptionHelper.HandleException(ex, false, true);
             }
         }
@@ -1388,11 +1395,13 @@ namespace Cal2.Wpf.App.ViewModel
                     return;
                 }
 
-                // Service calls run on a worker thread. Exceptions thrown inside it are not caught
-                // by the surrounding try.
+                // Service calls run on a worker thread. Exceptions thrown inside it are caught and
+                // logged by the worker's own try, not by the surrounding one.
                 Thread loadSessions = new Thread(
                     () =>
                     {
+                        try
+                        {
                         var serviceHelper = new DongleServiceHelper(Cal2Context.ServerConfiguration.ServerUri);
                         var sessions = serviceHelper.GetAllSessions();
                         var licenseResponse = serviceHelper.GetLicenseInfo();
@@ -1434,6 +1443,11 @@ namespace Cal2.Wpf.App.ViewModel
                         {
                             uiVisualizer.ShowDialog("Cal2UI_SoftwareBusiness_SessionListView", vm, MyViewWindow);
                         }));
+                        }
+                        catch (Exception ex)
+                        {
+                            Cal2Logger.Instance.Exception(ex);
+                        }
                     });
 
                 loadSessions.IsBackground = true;
