@@ -1048,14 +1048,8 @@ namespace Cal2.Wpf.App.ViewModel
 
             string usbCurrentDevice = INIFile.ReadINIValue(Cal2FileSystem.Instance.MySettingsFile, "DefaultUSBDeviceSetting", "UsbDeviceTypeName");
             ScannerType parsedInstance = ScannerType.Parse(usbCurrentDevice);
-            // If the INI has no valid USB device name, ScannerTypeSet is cleared. The screen then
-            // starts on the first entry of ScannerTypeList, whatever the database or INI scanner
-            // type was.
-            if (parsedInstance == ScannerType.Unknown)
-            {
-                ScannerTypeSet = null;
-            }
-            else
+            // If the INI has no valid USB device name, CurrentUSBType keeps its default.
+            if (parsedInstance != ScannerType.Unknown)
             {
                 CurrentUSBType = parsedInstance;
             }
@@ -1589,7 +1583,8 @@ namespace Cal2.Wpf.App.ViewModel
 
                 #region 设置Brother的打印机
                 // Only the half-cut flag goes to the INI here. Chain print and hide manual-cut tip
-                // go to GlobalParam above, while the constructor reads all three from the INI.
+                // go to GlobalParam above, and GlobalParamDAO.SaveMySettings writes them to the INI
+                // keys the constructor reads.
                 INIFile.WriteINIValue(Cal2FileSystem.Instance.MySettingsFile, "Brother", "IsHalfCut",
                     IsCheckedBrotherHalfCut
                         ? "1"
@@ -2028,6 +2023,8 @@ namespace Cal2.Wpf.App.ViewModel
         {
             // The table is keyed on the pair of HID model and USB type. When no entry matches, Vid
             // and Pid keep the values they already had.
+            if (_UsbScannerConfigs == null)
+                return;
             var targetUsbConfig = _UsbScannerConfigs.FirstOrDefault(c => c.Item1 == scannerModel && c.Item2 == usbType);
             if (targetUsbConfig != null)
             {
