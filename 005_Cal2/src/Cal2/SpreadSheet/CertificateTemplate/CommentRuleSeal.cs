@@ -81,9 +81,9 @@ namespace Cal2.SpreadSheet.CertificateTemplate
             if (isMatch)
             {
                 // Parts 1 and 2 are read as the 1-based row and column. They are used only when
-                // the split yields more than three parts.
+                // the split yields at least three parts.
                 var cellAddress = EndCell.ToUpper().Split('R', 'C');
-                if (cellAddress.Count() > 3)
+                if (cellAddress.Count() >= 3)
                 {
                     // int.Parse throws if the digits exceed the Int32 range.
                     this.EndRowIndex = int.Parse(cellAddress[1]) - 1;
