@@ -258,12 +258,12 @@ namespace Cal2.SpreadSheet.Utils
                     matched = true;
                 }
                 //頁碼
-                else if (Regex.IsMatch(originalFunc, PageIndexTextPattern))
+                else if (Regex.IsMatch(originalFunc, "^(?:" + PageIndexTextPattern + ")$"))
                 {
                     matched = true;
                 }
                 //總頁數
-                else if (Regex.IsMatch(originalFunc, PageCountTextPattern))
+                else if (Regex.IsMatch(originalFunc, "^(?:" + PageCountTextPattern + ")$"))
                 {
                     matched = true;
                 }
@@ -808,9 +808,9 @@ namespace Cal2.SpreadSheet.Utils
                             // Sheets get a short alias made from the first letter, numbered by how
                             // many aliases already start with that letter. For example, "Data"
                             // gives "D", then "Detail" gives "D2". This assumes a non-empty sheet
-                            // name, and the count compares the raw first letter with upper-cased
-                            // aliases.
-                            int SheetCountIndex = SheetDicts.Values.Count(t => t.StartsWith(tempNpoiValue.SheetName.Substring(0, 1)));
+                            // name; the count compares the upper-cased first letter with the
+                            // upper-cased aliases.
+                            int SheetCountIndex = SheetDicts.Values.Count(t => t.StartsWith(tempNpoiValue.SheetName.Substring(0, 1).ToUpper()));
                             if (SheetCountIndex == 0) SheetDicts.Add(tempNpoiValue.SheetName, tempNpoiValue.SheetName.Substring(0, 1).ToUpper());
                             else SheetDicts.Add(tempNpoiValue.SheetName, tempNpoiValue.SheetName.Substring(0, 1).ToUpper() + (SheetCountIndex + 1).ToString());
                         }
@@ -874,7 +874,7 @@ namespace Cal2.SpreadSheet.Utils
 
                         if (!SheetDicts.ContainsKey(value.SheetName))
                         {
-                            int SheetCountIndex = SheetDicts.Values.Count(t => t.StartsWith(value.SheetName.Substring(0, 1)));
+                            int SheetCountIndex = SheetDicts.Values.Count(t => t.StartsWith(value.SheetName.Substring(0, 1).ToUpper()));
                             if (SheetCountIndex == 0) SheetDicts.Add(value.SheetName, value.SheetName.Substring(0, 1).ToUpper());
                             else SheetDicts.Add(value.SheetName, value.SheetName.Substring(0, 1).ToUpper() + (SheetCountIndex + 1).ToString());
                         }
