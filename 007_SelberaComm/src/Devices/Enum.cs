@@ -6,6 +6,7 @@ namespace Selbera.Comm.Devices
     {
         static object _FunctionTypeLock = new object();
         static Dictionary<FunctionType_Fluke8588A, string> _FunctionTypeDictionary;
+        static volatile bool _FunctionTypeReady;
         /// <summary>
         /// Only the enum members listed below are present. Reading any other member through the
         /// indexer throws KeyNotFoundException, so use TryGetValue when a function may be missing.
@@ -16,7 +17,7 @@ namespace Selbera.Comm.Devices
             {
                 // This outer check lets every call after the first build return without taking the
                 // lock.
-                if (_FunctionTypeDictionary == null)
+                if (!_FunctionTypeReady)
                 {
                     lock (_FunctionTypeLock)
                     {
@@ -34,8 +35,8 @@ namespace Selbera.Comm.Devices
                             _FunctionTypeDictionary.Add(FunctionType_Fluke8588A.DCI, "CURRent");
                             _FunctionTypeDictionary.Add(FunctionType_Fluke8588A.ACI, "CURRent:AC");
                             _FunctionTypeDictionary.Add(FunctionType_Fluke8588A.Capacitance, "CAPacitance");
-                            _FunctionTypeDictionary.Add(FunctionType_Fluke8588A.DigitizeCurrent, "DIGitze:CURRent");
-                            _FunctionTypeDictionary.Add(FunctionType_Fluke8588A.DigitizeVoltage, "DIGitze:VOLTage");
+                            _FunctionTypeDictionary.Add(FunctionType_Fluke8588A.DigitizeCurrent, "DIGitize:CURRent");
+                            _FunctionTypeDictionary.Add(FunctionType_Fluke8588A.DigitizeVoltage, "DIGitize:VOLTage");
                             _FunctionTypeDictionary.Add(FunctionType_Fluke8588A.Frequency, "FREQuency");
                             _FunctionTypeDictionary.Add(FunctionType_Fluke8588A.Fresistance, "FRESistance");
                             _FunctionTypeDictionary.Add(FunctionType_Fluke8588A.Period, "PERiod");
@@ -49,6 +50,7 @@ namespace Selbera.Comm.Devices
                             _FunctionTypeDictionary.Add(FunctionType_Fluke8588A.ACV, "VOLTage:AC");
                             _FunctionTypeDictionary.Add(FunctionType_Fluke8588A.XDCI, "XCURRent");
                             _FunctionTypeDictionary.Add(FunctionType_Fluke8588A.XACI, "XCURRent:AC");
+                            _FunctionTypeReady = true;
                         }
                     }
                 }
@@ -68,11 +70,12 @@ namespace Selbera.Comm.Devices
         /// </summary>
         static object _VoltageRangeLock = new object();
         static Dictionary<VoltageRange_Fluke8588A, double> _VoltageRangeDictionary;
+        static volatile bool _VoltageRangeReady;
         public static Dictionary<VoltageRange_Fluke8588A, double> VoltageRangeDictionary
         {
             get
             {
-                if (_VoltageRangeDictionary == null)
+                if (!_VoltageRangeReady)
                 {
                     lock (_VoltageRangeLock)
                     {
@@ -85,6 +88,7 @@ namespace Selbera.Comm.Devices
                             _VoltageRangeDictionary.Add(VoltageRange_Fluke8588A._10V, 10);
                             _VoltageRangeDictionary.Add(VoltageRange_Fluke8588A._100V, 100);
                             _VoltageRangeDictionary.Add(VoltageRange_Fluke8588A._1KV, 1000);
+                            _VoltageRangeReady = true;
                         }
                     }
                 }
@@ -94,11 +98,12 @@ namespace Selbera.Comm.Devices
 
         static object _ResistanceRangeLock = new object();
         static Dictionary<ResistanceRange_Fluke8588A, double> _ResistanceRangeDictionary;
+        static volatile bool _ResistanceRangeReady;
         public static Dictionary<ResistanceRange_Fluke8588A, double> ResistanceRangeDictionary
         {
             get
             {
-                if (_ResistanceRangeDictionary == null)
+                if (!_ResistanceRangeReady)
                 {
                     lock (_ResistanceRangeLock)
                     {
@@ -120,6 +125,7 @@ namespace Selbera.Comm.Devices
                             // larger entry written as an integer literal would need a double
                             // suffix to avoid int overflow.
                             _ResistanceRangeDictionary.Add(ResistanceRange_Fluke8588A._1Gohm, 1000000000);
+                            _ResistanceRangeReady = true;
                         }
                     }
                 }
@@ -129,11 +135,12 @@ namespace Selbera.Comm.Devices
 
         static object _CurrentRangeLock = new object();
         static Dictionary<CurrentRange_Fluke8588A, double> _CurrentRangeDictionary;
+        static volatile bool _CurrentRangeReady;
         public static Dictionary<CurrentRange_Fluke8588A, double> CurrentRangeDictionary
         {
             get
             {
-                if (_CurrentRangeDictionary == null)
+                if (!_CurrentRangeReady)
                 {
                     lock (_CurrentRangeLock)
                     {
@@ -152,6 +159,7 @@ namespace Selbera.Comm.Devices
                             // The top current step goes from 10 A to 30 A rather than to 100 A, so
                             // the decade pattern does not hold here.
                             _CurrentRangeDictionary.Add(CurrentRange_Fluke8588A._30A, 30);
+                            _CurrentRangeReady = true;
                         }
                     }
                 }
