@@ -831,9 +831,9 @@ namespace Selbera.Comm.Devices
 
             //设置积分时间
             var nplcCmd = "CURRent:DC:NPLC ";
-            // The NPLC value is formatted with the current culture, so the decimal separator
-            // depends on the machine's locale.
-            nplcCmd += nplc.ToString();
+            // The NPLC value is formatted with the invariant culture, so the decimal separator
+            // does not depend on the machine's locale.
+            nplcCmd += nplc.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             var counter = 0;
             while (true)
@@ -925,7 +925,7 @@ namespace Selbera.Comm.Devices
             }
 
             //设置分辨率
-            var reslCmd = "CURRent:DC:RESolution " + digits.ToString();
+            var reslCmd = "CURRent:DC:RESolution " + digits.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             var counter = 0;
             while (true)
@@ -1015,11 +1015,11 @@ namespace Selbera.Comm.Devices
                 rangeCmd = "CURRent:DC:RANGe " + RangeInfo_Fluke8588A.CurrentRangeDictionary[nrf].ToString();
 
             //设置分辨率
-            var reslCmd = "CURRent:DC:RESolution " + Math.Pow(10, -((int)resl - 5)).ToString();
+            var reslCmd = "CURRent:DC:RESolution " + Math.Pow(10, -((int)resl - 5)).ToString(System.Globalization.CultureInfo.InvariantCulture);
             //设置APERture:MODE MANual
             var modeCmd = "CURRent:DC:APERture:MODE MANual";
             //设置积分时间
-            var nplcCmd = "CURRent:DC:NPLC " + nplc.ToString();
+            var nplcCmd = "CURRent:DC:NPLC " + nplc.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             // All five commands are sent with no pause and no read-back. The result is true only
             // if every single command reports success.
@@ -1156,7 +1156,7 @@ namespace Selbera.Comm.Devices
 
             //设置积分时间
             var nplcCmd = "Voltage:DC:NPLC ";
-            nplcCmd += nplc.ToString();
+            nplcCmd += nplc.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             var counter = 0;
             while (true)
@@ -1245,7 +1245,7 @@ namespace Selbera.Comm.Devices
             }
 
             //设置分辨率
-            var reslCmd = "Voltage:RESolution " + digits.ToString();
+            var reslCmd = "Voltage:RESolution " + digits.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             var counter = 0;
             while (true)
@@ -1331,11 +1331,11 @@ namespace Selbera.Comm.Devices
                 rangeCmd = "VOLTage:DC:RANGe " + RangeInfo_Fluke8588A.VoltageRangeDictionary[nrf].ToString();
 
             //设置分辨率
-            var reslCmd = "Voltage:RESolution " + Math.Pow(10, -((int)resl - 5)).ToString();
+            var reslCmd = "Voltage:RESolution " + Math.Pow(10, -((int)resl - 5)).ToString(System.Globalization.CultureInfo.InvariantCulture);
             //设置APERture:MODE MANual
             var modeCmd = "Voltage:DC:APERture:MODE MANual";
             //设置积分时间
-            var nplcCmd = "Voltage:DC:NPLC " + nplc.ToString();
+            var nplcCmd = "Voltage:DC:NPLC " + nplc.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             // The commands are sent back to back with no read. Success requires every command to
             // have succeeded.
@@ -1722,7 +1722,7 @@ namespace Selbera.Comm.Devices
             }
 
             //设置分辨率
-            selectFunctionCmd += digits.ToString();
+            selectFunctionCmd += digits.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             var counter = 0;
             while (true)
@@ -1775,7 +1775,7 @@ namespace Selbera.Comm.Devices
             }
 
             //设置积分时间
-            selectFunctionCmd += nplc.ToString();
+            selectFunctionCmd += nplc.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             var counter = 0;
             while (true)
@@ -1865,7 +1865,7 @@ namespace Selbera.Comm.Devices
                 rangeCmd = func + ":RANGe " + RangeInfo_Fluke8588A.ResistanceRangeDictionary[nrf].ToString();
 
             //Resl 设置必须先于NPLC设置；
-            var reslCmd = func + ":RESolution " + Math.Pow(10, -((int)resl - 5)).ToString();
+            var reslCmd = func + ":RESolution " + Math.Pow(10, -((int)resl - 5)).ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             //设置 FILTer
             //OFF|ON|1|0
@@ -1875,7 +1875,7 @@ namespace Selbera.Comm.Devices
             var modeCmd1 = func + ":MODE " + resistanceWireMode.ToString();
 
             //设置 NPLC
-            var nplcCmd = func + ":NPLC " + nplc.ToString();
+            var nplcCmd = func + ":NPLC " + nplc.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             // The commands go out in this order: function, aperture mode, range, resolution,
             // filter, wire mode, NPLC. Success requires every command to have succeeded.
