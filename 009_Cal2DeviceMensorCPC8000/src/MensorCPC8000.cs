@@ -232,7 +232,7 @@ namespace Cal2.Device.MensorCPC8000
             var srange = (this as IPressureController).SetPointRange;
             if (srange != null)
             {
-                if (pressure.P != 0 && pressure < srange.Down && pressure > srange.Up)
+                if (pressure.P != 0 && (pressure < srange.Down || pressure > srange.Up))
                 {
                     throw new Exceptions.PressureControllerSetPressureException(Exceptions.PressureControllerSetPressureException.ControlExceptionType.TargetPressureOutofControllerRange);
                 }
@@ -680,12 +680,15 @@ namespace Cal2.Device.MensorCPC8000
                                 // takes effect on the next cycle.
                                 System.Threading.Thread.Sleep(_SyncReceiveInterval);
                                 var p = (this as IPressureGauge).GetPressure();
-                                var m = (this as IMultimeter).GetMeasurementValue();
+                                var multimeter = this as IMultimeter;
+                                var values = new List<MeasureValueBase> { p };
+                                if (multimeter != null)
+                                    values.Add(multimeter.GetMeasurementValue());
                                 // Without a subscriber the values are still read from the device
                                 // but are not passed on.
                                 if (_OnInstrumentComm != null)
                                 {
-                                    _OnInstrumentComm((ISolutionDevice)this, new List<MeasureValueBase> { p,m });
+                                    _OnInstrumentComm((ISolutionDevice)this, values);
                                 }
                             }
                         });
