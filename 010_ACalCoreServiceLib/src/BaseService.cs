@@ -41,7 +41,7 @@ namespace ACalCoreServiceLib
 
                 for (int i = 0; i < attrList.Length; ++i)
                 {
-                    string[] pair = attrList[i].Split(new[] { '=' });
+                    string[] pair = attrList[i].Split(new[] { '=' }, 2);
                     if (pair.Length == 2)
                     {
                         dataDict.Add(pair[0], pair[1]);
