@@ -132,6 +132,8 @@ namespace ACalCoreServiceLib
 
             if (!rootSavePath.EndsWith("\\"))
                 rootSavePath += "\\";
+            if (localPath == null)
+                localPath = "Default\\";
             if (!localPath.EndsWith("\\"))
                 localPath += "\\";
             string rootBasePath = rootSavePath;
@@ -183,6 +185,8 @@ namespace ACalCoreServiceLib
 
             if (!rootSavePath.EndsWith("\\"))
                 rootSavePath += "\\";
+            if (localPath == null)
+                localPath = "Default\\";
             if (!localPath.EndsWith("\\"))
                 localPath += "\\";
 
