@@ -545,7 +545,8 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
         /// </summary>
         void IDisposable.Dispose()
         {
-            ((IDisposable)this._DeviceCommInstance.CommInstance).Dispose();
+            if (this._DeviceCommInstance != null)
+                ((IDisposable)this._DeviceCommInstance.CommInstance).Dispose();
         }
 
         #endregion
