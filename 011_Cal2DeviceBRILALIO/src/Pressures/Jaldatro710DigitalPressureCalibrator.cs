@@ -211,7 +211,7 @@ namespace Cal2.Device.BRILALIO.Pressures
         bool ISolutionDevice.InitializeDevice(DeviceInitializationArgument argument)
         {
             // Initialization only resets the present gear; it does not contact the device.
-            _PresentMeasuringGear = PluseMeasuringGear.AutoRange;
+            _PresentMeasuringGear = CurrentMeasuringGear.AutoRange;
             return true;
         }
 
