@@ -174,7 +174,7 @@ namespace Cal2.Device.GodexEZ1100Plus
           // been sent.
           lock (_lock)
           {
-              if (printData.BarcodeData == null)
+              if (printData.BarcodeData == null || _DeviceCommInstance == null)
                   return false;
 
               // DUT is the default, so any data type not listed below prints with the DUT
@@ -328,7 +328,8 @@ namespace Cal2.Device.GodexEZ1100Plus
 
       void IDisposable.Dispose()
       {
-          _DeviceCommInstance.CommInstance.Dispose();
+          if (_DeviceCommInstance != null)
+              _DeviceCommInstance.CommInstance.Dispose();
       }
       private class FindUsablePort:IDisposable
       {
