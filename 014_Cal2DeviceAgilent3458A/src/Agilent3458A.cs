@@ -390,6 +390,7 @@ namespace Cal2.Device.Agilent3458A
                                 _OnInstrumentComm(this, new List<MeasureValueBase> { response });
                         }
                     });
+                    SyncDataUploadThread.IsBackground = true;
                     SyncDataUploadThread.Start();
                 }
             }
@@ -636,6 +637,7 @@ namespace Cal2.Device.Agilent3458A
         /// </summary>
         void IDisposable.Dispose()
         {
+            (this as ISolutionDevice).StopDataRecieve();
             ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
         }
         #endregion
