@@ -131,13 +131,22 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 		{
 			int count = switchValues.Count;
 			List<BELLEMEXSwitchProcessValue> processValues = this.GetSwitchProcessValue();
+			if (processValues == null)
+			{
+				return;
+			}
 			for (int index = 0; index < count; index++)
 			{
 				SwitchValue sv = switchValues[index];
 
-				// Assumes every requested channel is present in the process values. A missing
-				// channel or a failed read (null list) throws here.
-				OpenCloseState highState = processValues.Where(t => t.Channel == sv.ChannelNum).FirstOrDefault().HighActionState;
+				// A channel missing from the process values is skipped; a failed read (null list)
+				// returns above.
+				BELLEMEXSwitchProcessValue processValue = processValues.Where(t => t.Channel == sv.ChannelNum).FirstOrDefault();
+				if (processValue == null)
+				{
+					continue;
+				}
+				OpenCloseState highState = processValue.HighActionState;
 				if (sv.CurrentStatus == SwitchStatus.Unknown)
 				{
 					sv.CurrentStatus = this.GetSwitchAction(highState);
