@@ -2579,7 +2579,7 @@ namespace Cal2.Device.AutoCamera.Gen2
 		}
 
 		/// <summary>
-		/// Only the three basic gauge types map back; the rest become Unknow.
+		/// Every gauge type that the forward mapping sends maps back; the rest become Unknow.
 		/// </summary>
 		private MeterType ConvertMeterType(Selbera.Comm.Devices.AIR.Data.MeterType meterType)
 		{
@@ -2591,6 +2591,10 @@ namespace Cal2.Device.AutoCamera.Gen2
 					return MeterType.DigitalPressureGauge;
 				case Selbera.Comm.Devices.AIR.Data.MeterType.PrecisionPressureGauge:
 					return MeterType.PrecisionPressureGauge;
+				case Selbera.Comm.Devices.AIR.Data.MeterType.DialDigitalPressureGauge:
+					return MeterType.DialDigitalPressureGauge;
+				case Selbera.Comm.Devices.AIR.Data.MeterType.PressureController:
+					return MeterType.PressureController;
 				default:
 					return MeterType.Unknow;
 			}
