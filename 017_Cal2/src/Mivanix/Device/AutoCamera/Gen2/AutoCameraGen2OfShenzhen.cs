@@ -193,7 +193,7 @@ namespace Cal2.Device.AutoCamera.Gen2
             {
                 // Counts as present once the device has reported a positive frame size, which only
                 // happens after a successful open.
-                return _CameraInstance.DeviceInfo.height > 0 && _CameraInstance.DeviceInfo.width > 0;
+                return _CameraInstance != null && _CameraInstance.DeviceInfo.height > 0 && _CameraInstance.DeviceInfo.width > 0;
             }
         }
         #endregion
@@ -416,7 +416,7 @@ namespace Cal2.Device.AutoCamera.Gen2
         #endregion
 
         #region Online
-        public bool Online { get { return _CameraInstance.IsOpen; } }
+        public bool Online { get { return _CameraInstance != null && _CameraInstance.IsOpen; } }
         #endregion
 
         #region Enabled
