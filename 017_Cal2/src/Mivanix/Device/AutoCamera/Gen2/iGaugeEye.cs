@@ -269,6 +269,7 @@ namespace Cal2.Device.AutoCamera.Gen2
                 try
                 {
                     recognizeThread.Abort();
+                    recognizeThread.Join();
                 }
                 catch
                 { 
@@ -382,7 +383,8 @@ namespace Cal2.Device.AutoCamera.Gen2
                                     nLastInitialStatus = nStatus;
                                     if (OnInitialStatusChanged != null)
                                     {
-                                        OnInitialStatusChanged.BeginInvoke(this, nLastInitialStatus, null, null);
+                                        foreach (OnInitialStatusChangedEventHandler statusHandler in OnInitialStatusChanged.GetInvocationList())
+                                            statusHandler.BeginInvoke(this, nLastInitialStatus, null, null);
                                     }
                                 }
                             }
@@ -405,7 +407,8 @@ namespace Cal2.Device.AutoCamera.Gen2
                                     {
                                         // BeginInvoke runs handlers on the thread pool. They may
                                         // overlap and must not assume the capture thread.
-                                        OnPressureChanged.BeginInvoke(this, result, null, null);
+                                        foreach (OnPressureChangedEventHandler pressureHandler in OnPressureChanged.GetInvocationList())
+                                            pressureHandler.BeginInvoke(this, result, null, null);
                                     } 
                                 }
                                 Result = result;
@@ -416,7 +419,8 @@ namespace Cal2.Device.AutoCamera.Gen2
                                     {
                                         // Handlers get their own clone, so they can keep or
                                         // dispose it without touching the frame.
-                                        OnImageSaved.BeginInvoke((Bitmap)image2.Clone(), null, null);
+                                        foreach (OnImageSavedEventHandler savedHandler in OnImageSaved.GetInvocationList())
+                                            savedHandler.BeginInvoke((Bitmap)image2.Clone(), null, null);
                                     } 
                                 } 
                             } 
@@ -439,11 +443,17 @@ namespace Cal2.Device.AutoCamera.Gen2
                             g.DrawLine(new Pen(Color.Lime, 2), m / 2 - 20, m / 2, m / 2 + 20, m / 2);
                         }
  
+                        image2.Dispose();
                         _ShowingImageData = BitmapToBytes(newBitmap);
 
                         if (OnImageReceived != null)
                         {
-                            OnImageReceived.BeginInvoke(newBitmap, null, null);
+                            foreach (OnImageReceivedEventHandler imageHandler in OnImageReceived.GetInvocationList())
+                                imageHandler.BeginInvoke(newBitmap, null, null);
+                        }
+                        else
+                        {
+                            newBitmap.Dispose();
                         }
 
                         if (OnSpanTimeReceived != null)
@@ -452,7 +462,8 @@ namespace Cal2.Device.AutoCamera.Gen2
                             // the total span.
                             string szMilliSecond = Convert.ToString((DateTime.Now - timeStart).Milliseconds);
 
-                            OnSpanTimeReceived.BeginInvoke(this, szMilliSecond, null, null);
+                            foreach (OnSpanTimeReceivedEventHandler spanHandler in OnSpanTimeReceived.GetInvocationList())
+                                spanHandler.BeginInvoke(this, szMilliSecond, null, null);
                         }  
                     }
                 }
