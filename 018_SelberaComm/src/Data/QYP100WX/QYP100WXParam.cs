@@ -80,6 +80,7 @@ namespace Selbera.Comm.Data.QYP100WX
             private set { _RFData = value; }
         }
 
+        private readonly object _CurrentPressureLock = new object();
         private List<double> _CurrentPressureList = new List<double>();
         public List<double> CurrentPressureList
         {
@@ -103,26 +104,38 @@ namespace Selbera.Comm.Data.QYP100WX
 
         internal void _Add_CurrentPressureList(double value)
         {
-            CurrentPressureList.Add(value);
-            if (CurrentPressureList.Count > 1) CurrentPressureList.RemoveAt(0);
+            lock (_CurrentPressureLock)
+            {
+                CurrentPressureList.Add(value);
+                if (CurrentPressureList.Count > 1) CurrentPressureList.RemoveAt(0);
+            }
         }
 
         internal double _Get_CurrentPressureList()
         {
             DateTime now = DateTime.Now;
-            while (CurrentPressureList.Count == 0)
+            while (true)
             {
+                lock (_CurrentPressureLock)
+                {
+                    if (CurrentPressureList.Count > 0)
+                    {
+                        double value = CurrentPressureList[0];
+                        CurrentPressureList.RemoveAt(0);
+                        return value;
+                    }
+                }
                 System.Threading.Thread.Sleep(100);
                 if ((DateTime.Now - now).TotalSeconds > 2) return double.NaN;
             }
-            double value = CurrentPressureList[0];
-            CurrentPressureList.RemoveAt(0);
-            return value;
         }
 
         internal void ClearCurrentPressureList()
         {
-            CurrentPressureList.Clear();
+            lock (_CurrentPressureLock)
+            {
+                CurrentPressureList.Clear();
+            }
         }
     }
 }
