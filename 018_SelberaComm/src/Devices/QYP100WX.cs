@@ -114,6 +114,8 @@ namespace Selbera.Comm.Devices
 
                     if (length > 0) buffer.AddRange(datagram);
 
+                    while (true)
+                    {
                     while (buffer.Count > 0)
                     {
                         if (buffer[0] == 0x7E) break;
@@ -135,7 +137,7 @@ namespace Selbera.Comm.Devices
                     {
                         test += bytes[i];
                     }
-                    if (unchecked((byte)(255 - test)) != bytes[bytes.Length - 1]) return;
+                    if (unchecked((byte)(255 - test)) != bytes[bytes.Length - 1]) continue;
 
                     switch (type)
                     {
@@ -184,12 +186,13 @@ namespace Selbera.Comm.Devices
                                     if (!DicContainsMac(rx.Address64, out transmitter))
                                     {
                                         QYP100WXParam x = new QYP100WXParam(rx.RFData,rx.Address64);
-                                        WLPressureTransmitterList.Add(rx.Address64, x);
+                                        lock (_lockCurrentValueList) WLPressureTransmitterList.Add(rx.Address64, x);
                                     }
                                 }
                             }
                             break;
 
+                    }
                     }
                 }
             }
@@ -436,7 +439,7 @@ namespace Selbera.Comm.Devices
 
                 if (DateTime.Now - value.RecvTime > a11Parameter.SleepTimeout)
                 {
-                    WLPressureTransmitterList.Remove(value.Address64);
+                    lock (_lockCurrentValueList) WLPressureTransmitterList.Remove(value.Address64);
                     return false;
                 }
                 return true;
@@ -485,6 +488,8 @@ namespace Selbera.Comm.Devices
 
         private bool DicContainsMac(byte[] address64,out QYP100WXParam value)
         {
+            lock (_lockCurrentValueList)
+            {
             foreach (byte[] key in WLPressureTransmitterList.Keys)
             {
                 if (SameArray(key, address64))
@@ -493,6 +498,7 @@ namespace Selbera.Comm.Devices
                     value = WLPressureTransmitterList[address64];
                     return true;
                 }
+            }
             }
             value = default(QYP100WXParam);
             return false;
