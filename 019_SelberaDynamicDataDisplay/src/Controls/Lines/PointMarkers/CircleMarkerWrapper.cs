@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 using Selbera.DynamicDataDisplay.Controls.ElementData;
@@ -44,7 +45,7 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines.PointMarkers
             circleMarkerData.BorderPen_Thickness = BorderPen.Thickness;
             if (BorderPen.DashStyle.Dashes != null)
             {
-                   circleMarkerData.BorderPen_DashStyle_Dashes_String = BorderPen.DashStyle.Dashes.ToString();
+                   circleMarkerData.BorderPen_DashStyle_Dashes_String = BorderPen.DashStyle.Dashes.ToString(CultureInfo.InvariantCulture);
             }
             circleMarkerData.BorderPen_DashStyle_Offset = BorderPen.DashStyle.Offset;
             circleMarkerData.FillBrush_String = FillBrush.ToString();
