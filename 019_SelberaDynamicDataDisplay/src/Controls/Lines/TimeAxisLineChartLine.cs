@@ -55,7 +55,7 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
         /// <param name="dataSource">A ObservableDataSource</param>
         /// <param name="linePen">Pen with which polyline will draw</param>
         public TimeAxisLineChartLine(string name, ObservableDataSource<TPoint> dataSource, Pen linePen)
-            : this(name, dataSource as IEnumerable<TPoint>, linePen)
+            : this(name, dataSource?.Collection, linePen)
         {
         }
 
@@ -103,8 +103,8 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
             // throw.
             this._DataSource = useExistDataSourceInstance
                 ? dataSource as ObservableDataSource<TPoint>
-                : dataSource is IEnumerable<TPoint>
-                    ? new ObservableDataSource<TPoint>(dataSource as IEnumerable<TPoint>)
+                : dataSource?.Collection is IEnumerable<TPoint>
+                    ? new ObservableDataSource<TPoint>(dataSource.Collection as IEnumerable<TPoint>)
                     : new ObservableDataSource<TPoint>();
 
             this.LinePen = (linePen != null && linePen.Brush != null)
@@ -287,10 +287,10 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
             // Only TimeAxisLineChart is supported; any other plotter leaves the cast null and the
             // next line throws.
             var timeAxisLineChart = chartPlotter as TimeAxisLineChart;
+            this.UnsubscribeChartPlotter();
             this._ChartPlotter = timeAxisLineChart;
 
-            // The handlers added here are not removed in OnChartPlotterDetaching, so the line
-            // stays subscribed to the chart.
+            // The handlers added here are removed in OnChartPlotterDetaching.
             this._ChartPlotter.PlotterChildrenPropertyChanged += this.UpdatePropertyValue;
             this.RequireRefreshViewportProperty += timeAxisLineChart.RefreshViewportProperty;
 
@@ -310,7 +310,17 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
         public virtual void OnChartPlotterDetaching(IChartPlotter chartPlotter)
         {
             var timeAxisLineChart = chartPlotter as TimeAxisLineChart;
+            this.UnsubscribeChartPlotter();
             this._ChartPlotter = null;
+        }
+
+        private void UnsubscribeChartPlotter()
+        {
+            if (this._ChartPlotter != null)
+            {
+                this._ChartPlotter.PlotterChildrenPropertyChanged -= this.UpdatePropertyValue;
+                this.RequireRefreshViewportProperty -= this._ChartPlotter.RefreshViewportProperty;
+            }
         }
 
         #endregion Implements IChartPlotterElement
