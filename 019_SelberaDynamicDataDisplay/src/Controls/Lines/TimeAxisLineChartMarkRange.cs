@@ -6,6 +6,7 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Data;
+    using System.Windows.Markup;
     using System.Windows.Media;
     using Microsoft.Research.DynamicDataDisplay;
     using Microsoft.Research.DynamicDataDisplay.Charts;
@@ -679,18 +680,18 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
             chartElementData.MarkRange_Data = markRange_Data;
 
             // this.RangeStrokePen:
-            chartElementData.RangeStrokePen_Brush_String = this.RangeStrokePen.Brush.ToString();
+            chartElementData.RangeStrokePen_Brush_String = BrushToString(this.RangeStrokePen.Brush);
             chartElementData.RangeStrokePen_Thickness = this.RangeStrokePen.Thickness;
             // Without a DashStyle, the dash text stays null; on import, the offset then falls back
             // to 0.
             if (null != this.RangeStrokePen.DashStyle)
             {
-                chartElementData.RangeStrokePen_DashStyle_Dashes_String = this.RangeStrokePen.DashStyle.Dashes?.ToString();
+                chartElementData.RangeStrokePen_DashStyle_Dashes_String = this.RangeStrokePen.DashStyle.Dashes?.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 chartElementData.RangeStrokePen_DashStyle_Offset = this.RangeStrokePen.DashStyle.Offset;
             }
 
             // this.RangeFill:
-            chartElementData.RangeFill_String = this.RangeFill.ToString();
+            chartElementData.RangeFill_String = BrushToString(this.RangeFill);
 
             // this.MarkText:
             chartElementData.MarkText = this.MarkText;
@@ -718,7 +719,7 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
                 this.MarkRange = markRange;
 
                 // this.RangeStrokePen:
-                Brush brush = (Brush)new BrushConverter().ConvertFromString(markRangeData.RangeStrokePen_Brush_String);
+                Brush brush = BrushFromString(markRangeData.RangeStrokePen_Brush_String);
                 double thickness = markRangeData.RangeStrokePen_Thickness;
                 DoubleCollection dashes = null;
                 double offset = 0;
@@ -736,7 +737,7 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
                 this.RangeStrokePen = rangeStrokePen;
 
                 // this.RangeFill:
-                Brush rangeFill = (Brush)new BrushConverter().ConvertFromString(markRangeData.RangeFill_String);
+                Brush rangeFill = BrushFromString(markRangeData.RangeFill_String);
                 this.RangeFill = rangeFill;
 
                 // this.MarkText:
@@ -745,6 +746,15 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
                 // this.MarkTextLocationShift:
                 this.MarkTextLocationShift = markRangeData.MarkTextLocationShift;
             }
+        }
+
+        private static string BrushToString(Brush brush)
+        {
+            return (brush is SolidColorBrush) ? (brush.ToString()) : (XamlWriter.Save(brush));
+        }
+        private static Brush BrushFromString(string text)
+        {
+            return (null != text && text.TrimStart().StartsWith("<")) ? ((Brush)XamlReader.Parse(text)) : ((Brush)new BrushConverter().ConvertFromString(text));
         }
 
         #endregion IDataExportable
