@@ -59,7 +59,7 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
         /// <param name="name">名称.</param>
         /// <param name="dataSource">数据源.</param>
         public TimeAxisLineChartScatterLine(string name, ObservableDataSource<TPoint> dataSource)
-            : this(name, dataSource as IEnumerable<TPoint>)
+            : this(name, dataSource?.Collection)
         {
         }
 
@@ -74,9 +74,9 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
 
             _DataSource = dataSource == null ? new ObservableDataSource<TPoint>() : new ObservableDataSource<TPoint>(dataSource);
 
-            // The text mapping casts each point to TimeAxisLineChartTextPoint, so a TPoint of any
-            // other type yields null here and BuildText would fail when markers read the text.
-            _DataSource.AddMapping(CenteredTextMarker.TextProperty, p => (p as TimeAxisLineChartTextPoint).BuildText());
+            // The text mapping casts each point to TimeAxisLineChartTextPoint; a TPoint of any
+            // other type gets no text.
+            _DataSource.AddMapping(CenteredTextMarker.TextProperty, p => p is TimeAxisLineChartTextPoint ? (p as TimeAxisLineChartTextPoint).BuildText() : null);
 
             IniChartLine();
         }
@@ -93,9 +93,9 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
             // With useExistDataSourceInstance the caller's source object is shared, so appends
             // through either reference show up in this series; the cast gives null unless TPoint
             // matches the source's point type.
-            _DataSource = useExistDataSourceInstance ?  dataSource as ObservableDataSource<TPoint> : (dataSource is IEnumerable<TPoint> ? new ObservableDataSource<TPoint>(dataSource as IEnumerable<TPoint>) : (new ObservableDataSource<TPoint>()));
+            _DataSource = useExistDataSourceInstance ?  dataSource as ObservableDataSource<TPoint> : (dataSource?.Collection is IEnumerable<TPoint> ? new ObservableDataSource<TPoint>(dataSource.Collection as IEnumerable<TPoint>) : (new ObservableDataSource<TPoint>()));
 
-            _DataSource.AddMapping(CenteredTextMarker.TextProperty, p => (p as TimeAxisLineChartTextPoint).BuildText());
+            _DataSource.AddMapping(CenteredTextMarker.TextProperty, p => p is TimeAxisLineChartTextPoint ? (p as TimeAxisLineChartTextPoint).BuildText() : null);
 
             IniChartLine();
         }
