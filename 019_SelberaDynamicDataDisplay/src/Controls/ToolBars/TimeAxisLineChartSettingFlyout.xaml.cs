@@ -155,7 +155,8 @@ namespace Selbera.DynamicDataDisplay.Controls.ToolBars
         public void OnChartPlotterDetaching(IChartPlotter chartPlotter)
         {
             TimeAxisLineChart _chartPlotter = chartPlotter as TimeAxisLineChart;
-            // Unlike the toolbar, detaching does not remove the flyout from the central grid.
+            // Like the toolbar, detaching removes the flyout from the central grid.
+            this._ChartPlotter.plotter.CentralGrid.Children.Remove(this);
             this._ChartPlotter = null;
         }
         #endregion
