@@ -38,8 +38,8 @@ namespace Selbera.DynamicDataDisplay.Controls.ToolTips {
     private ContentControl _toolTipContainer;
     private TranslateTransform _toolTipTransform;
     /// <summary>
-    /// Points are cached per data source and never refreshed until detach, so edits to a source
-    /// after the first hover are not seen.
+    /// Points are cached per data source and dropped when the source raises DataChanged or on
+    /// detach.
     /// </summary>
     private Dictionary<IPointDataSource, List<Point>> _dataCache = new Dictionary<IPointDataSource, List<Point>>();
 
@@ -102,7 +102,10 @@ namespace Selbera.DynamicDataDisplay.Controls.ToolTips {
           _plotter.CentralGrid.Children.Remove(this);
         }
         _plotter = null;
-        // Clearing here is the only point where cached points are dropped.
+        // Cached points are dropped here as well as when a source reports a change.
+        foreach(var source in _dataCache.Keys) {
+          source.DataChanged -= OnDataSourceChanged;
+        }
         _dataCache.Clear();
       }
     }
@@ -274,8 +277,17 @@ namespace Selbera.DynamicDataDisplay.Controls.ToolTips {
 
       // 缓存结果
       _dataCache[dataSource] = sortedPoints;
+      dataSource.DataChanged -= OnDataSourceChanged;
+      dataSource.DataChanged += OnDataSourceChanged;
 
       return sortedPoints;
+    }
+
+    private void OnDataSourceChanged(object sender, EventArgs e) {
+      if(sender is IPointDataSource source) {
+        source.DataChanged -= OnDataSourceChanged;
+        _dataCache.Remove(source);
+      }
     }
 
     // 比较器用于二分查找
