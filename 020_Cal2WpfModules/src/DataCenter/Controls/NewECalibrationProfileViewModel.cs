@@ -271,9 +271,15 @@ namespace Cal2.Wpf.Modules.DataCenter.Controls
                     else
                         s = s + "," + Profile.ElectricContactSetPoints[j].BindingSetPoint.ToString();
 
-                    // Unlike the main points, contact values go through Double.Parse. Text that
-                    // does not parse throws instead of showing the set-point error.
-                    Profile.ElectricContactSetPoints[j].SetPoint = Double.Parse(Profile.ElectricContactSetPoints[j].BindingSetPoint.ToString());
+                    // Like the main points, contact values are checked before use. Text that
+                    // does not parse shows the set-point error.
+                    double contactPoint;
+                    if (!double.TryParse(Profile.ElectricContactSetPoints[j].BindingSetPoint.ToString(), out contactPoint))
+                    {
+                        ACalMessageBox.ShowError(string.Format(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTERROR"), Profile.ElectricContactSetPoints[j].BindingSetPoint));
+                        return;
+                    }
+                    Profile.ElectricContactSetPoints[j].SetPoint = contactPoint;
                 }
 
                 // With three-way adjustment, each upper limit is shown right after its contact
@@ -283,7 +289,13 @@ namespace Cal2.Wpf.Modules.DataCenter.Controls
                     if (Profile.ElectricContactUpperLimitSetPoints.Count - 1 >= j)
                     {
                         s = s + "," + Profile.ElectricContactUpperLimitSetPoints[j].BindingSetPoint.ToString();
-                        Profile.ElectricContactUpperLimitSetPoints[j].SetPoint = Double.Parse(Profile.ElectricContactUpperLimitSetPoints[j].BindingSetPoint.ToString());
+                        double upperPoint;
+                        if (!double.TryParse(Profile.ElectricContactUpperLimitSetPoints[j].BindingSetPoint.ToString(), out upperPoint))
+                        {
+                            ACalMessageBox.ShowError(string.Format(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTERROR"), Profile.ElectricContactUpperLimitSetPoints[j].BindingSetPoint));
+                            return;
+                        }
+                        Profile.ElectricContactUpperLimitSetPoints[j].SetPoint = upperPoint;
                     }
                 }
             }
