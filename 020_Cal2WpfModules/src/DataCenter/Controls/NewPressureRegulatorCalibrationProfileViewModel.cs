@@ -223,11 +223,11 @@ namespace Cal2.Wpf.Modules.DataCenter.Controls {
                 this.IsShowDivisionMethodList = true;
 
             this.Profile = profile as PressureRegulatorCalibrationProfile;
-            // If either list is empty, only Points is regenerated here, and Points2 keeps its
-            // empty or null state. The Points2 loops in Save then throw on null.
+            // If either list is empty, both Points and Points2 are regenerated here.
             if (this.Profile.Points == null || this.Profile.Points.Count == 0 || Profile.Points2 == null || Profile.Points2.Count == 0)
             {
                 this.OnSetPointModeChanged();
+                this.OnSetPointModeChangedLow();
             }
             IsNegRangeAndPosRangeExist = isCompoundRange;
             IsNegRangeAndPosRangeExist2 = isCompoundRange2;
