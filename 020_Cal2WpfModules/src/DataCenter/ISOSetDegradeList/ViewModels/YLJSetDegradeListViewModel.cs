@@ -33,6 +33,9 @@ namespace Cal2.Wpf.Modules.DataCenter.ISOSetDegradeList.ViewModels
 
             #region 初始化查寻的精度值，精度预点值
             this.DigitalAccuracyList = GlobalParam.Instance.DigitalPressureGauge.Accuracy.AccuracyList;
+            var storedCustomList = GlobalParam.Instance.DigitalPressureGauge.Accuracy.CustomAccuracyList;
+            if (storedCustomList != null)
+                this.DigitalCustomAccuracyList = new ObservableCollection<double>(storedCustomList);
             // NaN, not 0, means "nothing selected" when the list is null or empty, because
             // CanDeleteDigitalAccuracy tests for NaN.
             DigitalSelectedAccuracy = DigitalAccuracyList != null && DigitalAccuracyList.Count > 0
