@@ -31,6 +31,9 @@ namespace Cal2.Wpf.Modules.DataCenter.ISOSetDegradeList.ViewModels
 
             #region 初始化查寻的精度值，精度预点值
             this.SwitchAccuracyList = GlobalParam.Instance.PressureSwitch.Accuracy.AccuracyList;
+            var storedCustomList = GlobalParam.Instance.PressureSwitch.Accuracy.CustomAccuracyList;
+            if (storedCustomList != null)
+                SwitchCustomAccuracyList = new ObservableCollection<double>(storedCustomList);
             // NaN, not 0, means "nothing selected" when the list is null or empty, because
             // CanDeleteSwitchAccuracy tests for NaN.
             SwitchSelectedAccuracy = SwitchAccuracyList != null && SwitchAccuracyList.Count > 0
