@@ -554,7 +554,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                                 var isSettings = DomainModel.TestConfiguration.GlobalParam.Instance.IndustryStandardSettings.FirstOrDefault(t => t.UUTTypeID == uutTypeID);
 
                                 //默认选中第一个
-                                SelectedCalProfile = CurrentUUTTypeCalProfileList[0];
+                                SelectedCalProfile = CurrentUUTTypeCalProfileList.FirstOrDefault();
 
                                 // When an industry standard setting exists for this instrument
                                 // type, its default profile replaces the first one, but only if
@@ -569,7 +569,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                         }
                         else
                         {
-                            SelectedCalProfile = CurrentUUTTypeCalProfileList[0];
+                            SelectedCalProfile = CurrentUUTTypeCalProfileList.FirstOrDefault();
                         }
 
                         // The current selection's DataID is remembered before the list is
@@ -1367,6 +1367,8 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
 
                 this.DispatcherBeginInvoke(new Action(() =>
                 {
+                    try
+                    {
                     foreach (CalibrationDataView calibrationData in this.SelectedCalibrationDataes)
                     {
                         string filePath = "";
@@ -1380,12 +1382,15 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                     {
                         System.IO.File.Copy(file, System.IO.Path.Combine(fbd.SelectedPath, System.IO.Path.GetFileName(file)), true);                       
                     }
+                    // The success message and log entry run only after the copy completes.
+                    ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFILESUCCESS"));
+                    Cal2.Wpf.Business.CalibrationRecordHelper.AddCalRecordLog(this.SelectedCalibrationDataes.ToList(), "LANG_MODULE_CERTIFICATE_BACKUPEXPORTRECORD");
+                    }
+                    catch (Exception ex)
+                    {
+                        ExceptionHelper.HandleException(ex);
+                    }
                 }));
-                // The success message and log entry run before the queued copy executes, so they
-                // appear even if the copy later fails. Exceptions thrown inside the queued action
-                // are not caught by this try block.
-                ACalMessageBox.ShowInfo(LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION"), LanguageHelper.Instance.GetString("LANG_MODULE_CERTIFICATE_EXPORTFILESUCCESS"));
-                Cal2.Wpf.Business.CalibrationRecordHelper.AddCalRecordLog(this.SelectedCalibrationDataes.ToList(), "LANG_MODULE_CERTIFICATE_BACKUPEXPORTRECORD");
             }
             catch (Exception ex)
             {
