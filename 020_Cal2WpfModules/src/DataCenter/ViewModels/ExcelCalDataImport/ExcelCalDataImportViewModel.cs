@@ -226,6 +226,8 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.ExcelCalDataImport
             {
                 Thread t = new Thread(() =>
                 {
+                    try
+                    {
                     // The importer receives the paths as they are when the thread starts; later
                     // edits in the view do not reach it.
                     ImportRecordByExcel importRecord = new ImportRecordByExcel(CalRecordFilePath, CalRecordConfigFilePath);
@@ -330,6 +332,18 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.ExcelCalDataImport
                         SECTION_REPORTIMPORT, KEY_IMPORTCONFIGPATH, CalRecordConfigFilePath);
 
                     IsStartImport = false;
+                    }
+                    catch (Exception ex)
+                    {
+                        IsStartImport = false;
+
+                        Cal2Logger.Instance.Exception(ex);
+
+                        DispatcherInvoke(() =>
+                        {
+                            ACalMessageBox.ShowError(ex.Message);
+                        });
+                    }
                 });
 
                 // A background thread does not keep the process alive if the application exits
