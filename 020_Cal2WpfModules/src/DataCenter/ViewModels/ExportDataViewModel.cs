@@ -449,7 +449,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                 // WizardSettings.
                 string serialFieldName = _ExportDataWizardSettings.SelectToken("$..SelectedSerialField")?.Value<string>();
                 if (!string.IsNullOrEmpty(serialFieldName))
-                    SelectedSerialField = SerialFieldList.FirstOrDefault(t => t.Name == serialFieldName);
+                    SelectedSerialField = SerialFieldList.FirstOrDefault(t => t.Name == serialFieldName) ?? SelectedSerialField;
 
                 string isLatestOne = _ExportDataWizardSettings.SelectToken("$..IsLatestOne")?.Value<string>();
                 if (!string.IsNullOrEmpty(isLatestOne))
