@@ -872,14 +872,14 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
 
                 data.DataType = _dataType;
                 // Display digits derive from resolution times the estimated-accuracy factor,
-                // rounded to 7 places to drop floating noise. Both gauges use the high-pressure
-                // Resolution here. The reference value always shows one digit more than the gauge.
+                // rounded to 7 places to drop floating noise. Each gauge uses its own
+                // resolution here. The reference value always shows one digit more than the gauge.
                 newData.HighTestData.UUTDecimalDigits =
                     DecimalDigitsRound.GetDataDigits(Math.Round(pInfo.Resolution*
                                                                 GlobalParam.Instance.PressureRegulator.
                                                                     DefaultEstimatedAccuracy, 7));
                 newData.LowTestData.UUTDecimalDigits =
-                    DecimalDigitsRound.GetDataDigits(Math.Round(pInfo.Resolution*
+                    DecimalDigitsRound.GetDataDigits(Math.Round(pInfo.Resolution2*
                                                                 GlobalParam.Instance.PressureRegulator.
                                                                     DefaultEstimatedAccuracy, 7));
                 newData.HighTestData.ReferenceDecimalDigits = newData.HighTestData.UUTDecimalDigits + 1;
@@ -909,7 +909,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             JJF1328_2011_TestData newData = data as JJF1328_2011_TestData;
             data.DataType = dataType;
             newData.HighTestData.UUTDecimalDigits = DecimalDigitsRound.GetDataDigits(Math.Round(pInfo.Resolution * GlobalParam.Instance.PressureRegulator.DefaultEstimatedAccuracy, 7));
-            newData.LowTestData.UUTDecimalDigits = DecimalDigitsRound.GetDataDigits(Math.Round(pInfo.Resolution * GlobalParam.Instance.PressureRegulator.DefaultEstimatedAccuracy, 7));
+            newData.LowTestData.UUTDecimalDigits = DecimalDigitsRound.GetDataDigits(Math.Round(pInfo.Resolution2 * GlobalParam.Instance.PressureRegulator.DefaultEstimatedAccuracy, 7));
             newData.HighTestData.ReferenceDecimalDigits = newData.HighTestData.UUTDecimalDigits + 1;
             newData.LowTestData.ReferenceDecimalDigits = newData.LowTestData.UUTDecimalDigits + 1;
             data.TestResult = CalibrationRecordTestItemStatus.InCalibration;
@@ -988,7 +988,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
                 IsShowTightnessCheck = System.Windows.Visibility.Collapsed;
                 // The else branch also runs when no item with this code exists. In that case item
                 // is null here.
-                data.TestItemOfTightnessCheck = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.TestItemOfTightnessCheck = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             //安全阀检查：气体减压器应做安全阀检查。
@@ -1008,7 +1008,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             else
             {
                 IsShowSafetyValveCheck = System.Windows.Visibility.Collapsed;
-                data.TestItemOfSafetyValveCheck = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.TestItemOfSafetyValveCheck = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             //缩格误差：1.带有止销的压力表,在通大气的条件下,指针应紧靠止销,"缩格"应不超过规定的允许误差绝对值.
@@ -1027,7 +1027,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             else
             {
                 IsShowZeroError = System.Windows.Visibility.Collapsed;
-                data.HighTestData.TestItemOfIsPassZeroError = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.HighTestData.TestItemOfIsPassZeroError = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             //指针平稳性： 在测量范围内,指针偏转应平稳,无跳动或卡针现象
@@ -1045,7 +1045,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             else
             {
                 IsShowIndicatorSmothness = System.Windows.Visibility.Collapsed;
-                data.HighTestData.TestItemOfIndicatorSmothness = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.HighTestData.TestItemOfIndicatorSmothness = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             #region 高压压力表
@@ -1070,7 +1070,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             else
             {
                 IsShowTappedError = false;
-                data.HighTestData.TestItemOfTappedChanges = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.HighTestData.TestItemOfTappedChanges = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
 
@@ -1089,7 +1089,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             else
             {
                 IsShowHysteresisError = false;
-                data.HighTestData.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.HighTestData.TestItemOfHysteresisError = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             #endregion
@@ -1112,7 +1112,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             else
             {
                 IsShowZeroError = System.Windows.Visibility.Collapsed;
-                data.LowTestData.TestItemOfIsPassZeroError = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.LowTestData.TestItemOfIsPassZeroError = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             //指针平稳性： 在测量范围内,指针偏转应平稳,无跳动或卡针现象
@@ -1130,7 +1130,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             else
             {
                 IsShowIndicatorSmothness = System.Windows.Visibility.Collapsed;
-                data.LowTestData.TestItemOfIndicatorSmothness = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.LowTestData.TestItemOfIndicatorSmothness = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             //示值误差
@@ -1151,7 +1151,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             else
             {
                 IsShowTappedError = false;
-                data.LowTestData.TestItemOfTappedChanges = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.LowTestData.TestItemOfTappedChanges = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             //回程误差
@@ -1168,7 +1168,7 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
             else
             {
                 IsShowHysteresisError = false;
-                data.LowTestData.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.LowTestData.TestItemOfHysteresisError = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             #endregion
