@@ -1344,6 +1344,8 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels
 
             info.LocomotivePressureInstrumentType = IsGeneralGaugeType ? LocomotivePressureGaugeType.GeneralGauge : LocomotivePressureGaugeType.DoublePipe;
             RedoInitializeTestData(false);
+            InitialTestItem(CalRecord.AsLeftData);
+            InitialTestItem(CalRecord.AsFoundData);
         }
 
 
