@@ -779,8 +779,8 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG52_2013_EPTBDataProgramItems
                     PressureGaugeInfo uutInfo = AsLeftTestData.UUTInfo as PressureGaugeInfo;
                     PressureGaugeInfo = uutInfo;
                     JJG52_2013_TestIemData testItemData = AsLeftTestData as JJG52_2013_TestIemData;
-                    // As-left follows the same rules as as-found, except that no zero-count
-                    // default is applied here and each row gets a digit count.
+                    // As-left follows the same rules as as-found, except that each row gets a
+                    // digit count.
                     testItemData.CalculateToleranceOfElectricContactPressureData();
                     if (testItemData.ElectricContactPressureData != null && testItemData.ElectricContactPressureData.Count > 0)
                     {
@@ -810,6 +810,12 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG52_2013_EPTBDataProgramItems
                         }
                         var profile1 = testItemData.Profile as ElectricContactPressureGaugeCalibrationProfile;
                         profile1.Range = uutInfo.Range;
+                        if (profile1.ElectricContactSetPointNumber == 0)
+                        {
+                            profile1.ElectricContactSetPointNumber = 3;
+                            if (profile1.ElectricContactAdjustType == ElectricContactPressureGaugeAdjustType.ThreeAdjustment)
+                                profile1.ElectricContactSetPointNumber = 2;
+                        }
                         profile1.AutoDivideElectricContactSetPoints();
                         testItemData.ElectricContactPressureData = new ObservableCollection<ElectricContactPressureGaugeSetPointData>();
                         int temp = 0;
@@ -890,6 +896,12 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG52_2013_EPTBDataProgramItems
                         }
                         var profile1 = testItemData.Profile as ElectricContactPressureGaugeCalibrationProfile;
                         profile1.Range = uutInfo.Range;
+                        if (profile1.ElectricContactSetPointNumber == 0)
+                        {
+                            profile1.ElectricContactSetPointNumber = 3;
+                            if (profile1.ElectricContactAdjustType == ElectricContactPressureGaugeAdjustType.ThreeAdjustment)
+                                profile1.ElectricContactSetPointNumber = 2;
+                        }
                         profile1.AutoDivideElectricContactSetPoints();
                         testItemData.ElectricContactPressureData = new ObservableCollection<ElectricContactPressureGaugeSetPointData>();
                         int temp = 0;
