@@ -970,9 +970,9 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.JJG875_2005_YLJDataProgramItems
                     PressureCalibrationProfile profile = testData1.Profile as PressureCalibrationProfile;
                     profile.Range = pressureData.Range;
                     profile.DivisionMethod = CalibrationPointDivisionMethod.Symmetric;
-                    // Here an accuracy below 0.05 %FS uses the 0.05 setting, so exactly 0.05 gets
-                    // the 0.1 setting. The other creation paths use <= instead.
-                    if (pressureData.Accuracy.FSPercent < 0.05)
+                    // Here an accuracy of 0.05 %FS or better uses the 0.05 setting, the same as
+                    // the other creation paths.
+                    if (pressureData.Accuracy.FSPercent <= 0.05)
                         profile.SetPointNumber = GlobalParam.Instance.DigitalPressureGauge.ZeroPointZeroFiveAccuracySetPointNumber;
                     else
                         profile.SetPointNumber = GlobalParam.Instance.DigitalPressureGauge.ZeroPointOneAccuracySetPointNumber;
