@@ -379,6 +379,10 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.Temperatures.DataMerge
                 {
                     var matchAf = asFoundRecirds.FirstOrDefault(af => af.UUTInfo.UUTID == uutID);
                     var matchAl = asLeftRecirds.FirstOrDefault(al => al.UUTInfo.UUTID == uutID);
+                    // The as-left side has no record left with this UUTID; the as-found one stays
+                    // unmatched.
+                    if (matchAl == null)
+                        continue;
                     // Removing matched records from the working lists leaves only unmatched ones
                     // for the loops below. These lists are the caller's collections, so they are
                     // changed in place.
@@ -499,9 +503,16 @@ namespace Cal2.Wpf.Modules.DataCenter.ViewModels.Temperatures.DataMerge
                 this.RaiseCloseRequest(true);
             }
             else
+            {
                 ACalMessageBox.ShowResxInfo(
                     "LANG_MESSAGE_INFORMATION",
                     "LANG_MODULE_DATACENTER_DATAMERGE_FAILEDMERGER");
+                // The records were changed above, so both sides are loaded again before another try.
+                if (MergeType == MergeType.Task)
+                    InitializeMergeTaskInfo();
+                else
+                    InitializeMergeRecordInfo();
+            }
         }
     }
 
