@@ -24,13 +24,15 @@ namespace Cal2.Wpf.Modules.DataCenter.Views
         }
         /// <summary>
         /// Handles PreviewMouseWheel on both ScrollViewers and raises a bubbling MouseWheel from
-        /// the scroll viewer itself, so the wheel movement is passed on to the enclosing area.
+        /// the scroll viewer itself, so the wheel movement is passed on to the enclosing area. The
+        /// preview is marked handled, so the viewer scrolls once, not again for the original event.
         /// </summary>
         private void MouseWheel(object sender, MouseWheelEventArgs e)
         {
             // A new args object is built because the incoming one is tied to the preview event.
             // Copying the device, timestamp and delta keeps the scroll distance and direction,
             // e.g. Delta 120 stays 120.
+            e.Handled = true;
             var e2 = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
             e2.RoutedEvent = MouseWheelEvent;
             // Source is set to the scroll viewer so the raised event appears to come from it
