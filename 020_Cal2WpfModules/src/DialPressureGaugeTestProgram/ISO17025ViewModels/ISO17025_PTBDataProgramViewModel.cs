@@ -529,6 +529,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                     if (pgInfo.Accuracy.Grade == AccuracyGradeList[i])
                     {
                         pgInfo.Accuracy.Grade = AccuracyGradeList[i + 1];
+                        break;
                     }
                 }
 
@@ -701,8 +702,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
         }
 
         /// <summary>
-        /// Opens the custom accuracy editor. Cancelling clears the segment table, so Calculate will
-        /// then have no segments to match against the range.
+        /// Opens the custom accuracy editor. Cancelling keeps the segment table the record had
+        /// before the editor was opened.
         /// </summary>
         private void CustomAccuracy()
         {
@@ -711,6 +712,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                 title = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_NEWCUSTOMACCURACY");
             else
                 title = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_EDITCUSTOMACCURACY");
+            var originalSegmentAccuracy = (this.CalRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.SegmentAccuracy;
             var customAccuracyVM = new NewCustomAccuracyViewModel(this.CalRecord.UUTInfo as DialPressureGaugeInfo)
             {
                 Title = title
@@ -718,7 +720,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
             bool? result = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", customAccuracyVM);
             if (!result.HasValue || !result.Value)
             {
-                (this.CalRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.SegmentAccuracy = null;
+                (this.CalRecord.UUTInfo as DialPressureGaugeInfo).Accuracy.SegmentAccuracy = originalSegmentAccuracy;
             }
             else
             {
@@ -742,14 +744,15 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
             DialPressureGaugeInfo dpgInfo = this.CalRecord.UUTInfo as DialPressureGaugeInfo;
 
             PressureCalibrationProfile profile = InitializeProfile(dpgInfo);
+            bool isAsLeft = data == this.CalRecord.AsLeftData;
 
             if (initialAllInfo)
             {
                 data = new DialPressureGauge_TestData(dpgInfo, profile, GlobalParam.Instance.DialPressureGauge.Accuracy);
             }
-            // The data type is decided by object identity. A freshly created object is never the
-            // as-left instance, so with initialAllInfo true it is always marked as found.
-            if (data == this.CalRecord.AsLeftData)
+            // The data type is decided by the identity of the passed object, taken before it is
+            // replaced, so a rebuilt as-left set stays as-left.
+            if (isAsLeft)
             {
                 data.DataType = TestDataType.AsLeft;
             }
