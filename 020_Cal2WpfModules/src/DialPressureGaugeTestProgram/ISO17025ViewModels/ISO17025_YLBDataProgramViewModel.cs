@@ -746,6 +746,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
             Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels.NewCustomAccuracyViewModel viewModel =
                  new Cal2.Wpf.Modules.PressureTestConfiguration.ViewModels.NewCustomAccuracyViewModel(CalRecord.UUTInfo as PressureTransmitterInfo);
             viewModel.Title = title;
+            var originalSegmentAccuracy = (CalRecord.UUTInfo as PressureTransmitterInfo).Accuracy.SegmentAccuracy;
             bool? result = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", viewModel);
             if (result != null && result == true)
             {
@@ -759,7 +760,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
             }
             else
             {
-                (CalRecord.UUTInfo as PressureTransmitterInfo).Accuracy.SegmentAccuracy = null;
+                (CalRecord.UUTInfo as PressureTransmitterInfo).Accuracy.SegmentAccuracy = originalSegmentAccuracy;
             }
         }
 
@@ -775,6 +776,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
 
             var gaugeProfile = InitializeProfile(pInfo);
 
+            bool isAsLeft = data == CalRecord.AsLeftData;
+
             if(initialAllInfo)
             {
                 // true discards the passed data and builds a new set on the shared profile; false
@@ -783,9 +786,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
             }
 
     
-            // Compares by reference: when true is passed, data is a new object and never equals
-            // AsLeftData, so it is always marked as found.
-            if(data == CalRecord.AsLeftData)
+            // Compares by reference the data passed in, before any rebuild, with AsLeftData.
+            if(isAsLeft)
             {
                 data.DataType = TestDataType.AsLeft;
             }
