@@ -617,8 +617,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                 // With custom accuracy, the segments must cover exactly the gauge range. The
                 // lowest RangeMin must equal Range.Down.P and the highest RangeMax must equal
                 // Range.Up.P, compared as exact doubles. Otherwise nothing is calculated and false
-                // is returned. SegmentAccuracy becomes null when the custom dialog is cancelled,
-                // and an empty item list makes Min throw.
+                // is returned. SegmentAccuracy stays null if the custom dialog is cancelled before
+                // any segments exist, and an empty item list makes Min throw.
                 if (pInfo.Range.Down.P != pInfo.Accuracy.SegmentAccuracy.AccuracyItems.Min(item => item.RangeMin)
                     || pInfo.Range.Up.P != pInfo.Accuracy.SegmentAccuracy.AccuracyItems.Max(item => item.RangeMax))
                 {
@@ -661,14 +661,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                 pti.OriginalAccuracy.Grade = pti.Accuracy.Grade;
 
                 // Steps through every grade except the last. When a grade matches, the accuracy
-                // moves to the next grade in AccuracyGradeList. On the next pass the new grade
-                // matches again, so the loop keeps advancing. A single Degrade call therefore ends
-                // on the last grade in the list, not one step down.
+                // moves to the next grade in AccuracyGradeList. The loop then stops, so a single
+                // Degrade call moves one step down.
                 for (int i = 0; i < (AccuracyGradeList.Count - 1); i++)
                 {
                     if (pti.Accuracy.Grade == AccuracyGradeList[i])
                     {
                         pti.Accuracy.Grade = AccuracyGradeList[i + 1];
+                        break;
                     }
                 }
                 Calculate(false);
@@ -859,14 +859,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
             else
                 title = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_EDITCUSTOMACCURACY");
 
+            var oldSegmentAccuracy = (CalRecord.UUTInfo as DigitalPressureGaugeInfo).Accuracy.SegmentAccuracy;
             var vm = new NewCustomAccuracyViewModel(CalRecord.UUTInfo as DigitalPressureGaugeInfo);
             vm.Title = title;
             var result = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", vm);
-            // A cancelled or closed dialog clears the custom segments instead of keeping the old
-            // ones.
+            // A cancelled or closed dialog keeps the old custom segments.
             if (result == false || result == null)
             {
-                (CalRecord.UUTInfo as DigitalPressureGaugeInfo).Accuracy.SegmentAccuracy = null;
+                (CalRecord.UUTInfo as DigitalPressureGaugeInfo).Accuracy.SegmentAccuracy = oldSegmentAccuracy;
             }
             else
             {
@@ -887,14 +887,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
             PressureCalibrationProfile profile = new PressureCalibrationProfile();
             profile = InitializeProfile(pti);
             
+            bool isAsLeftData = data != null && data == CalRecord.AsLeftData;
             if (initialAllInfo)
             {
                 data = new DigitalPressureGauge_TestData(pti, profile,GlobalParam.Instance.DigitalPressureGauge.Accuracy);
             }
-            // The data type is decided by reference identity. When initialAllInfo is true, data
-            // has just been replaced by a new object, so it never equals AsLeftData and is always
-            // marked AsFound.
-            if (data == CalRecord.AsLeftData)
+            // The data type is decided by reference identity, checked before data may be
+            // replaced by a new object.
+            if (isAsLeftData)
             {
                 data.DataType = TestDataType.AsLeft;
             }
