@@ -476,6 +476,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                     if (pti.Accuracy.Grade == AccuracyGradeList[i])
                     {
                         pti.Accuracy.Grade = AccuracyGradeList[i + 1];
+                        break;
                     }
                 }
                 Calculate(false);
@@ -647,13 +648,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
         {
             PressureSwitchInfo pti = CalRecord.UUTInfo as PressureSwitchInfo;
             PressureSwitchCalibrationProfile profile = InitializeProfile(pti);
+            bool isAsLeft = data == CalRecord.AsLeftData;
             if (initialAllInfo)
             {
                 data = new ISO17025_PressureSwitch_TestData(pti, profile, GlobalParam.Instance.PressureSwitch.Accuracy);
             }
             // The test data's type is set by a reference comparison, so only the object held as
             // AsLeftData is marked AsLeft.
-            if (data == CalRecord.AsLeftData)
+            if (isAsLeft)
             {
                 data.DataType = TestDataType.AsLeft;
             }
