@@ -804,7 +804,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowApperanceCheck = System.Windows.Visibility.Collapsed;
-                jjg1107.TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                jjg1107.TestItemOfAppearanceCheck = item == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
 
             //气压密封性检查
@@ -821,7 +821,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowTightness = System.Windows.Visibility.Collapsed;
-                jjg1107.TestItemOfTightness = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                jjg1107.TestItemOfTightness = item == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
 
 
@@ -839,7 +839,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowInsulationResistance = System.Windows.Visibility.Collapsed;
-                jjg1107.TestItemOfInsulationResistance = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                jjg1107.TestItemOfInsulationResistance = item == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
 
             //绝缘强度检查
@@ -856,7 +856,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowInsulationStrength = System.Windows.Visibility.Collapsed;
-                jjg1107.TestItemOfInsulationStrength = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                jjg1107.TestItemOfInsulationStrength = item == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
 
             // Zero shift is never tested for sensor type A, whatever the item configuration says.
@@ -877,7 +877,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 else
                 {
-                    jjg1107.TestItemOfZeroShift = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                    jjg1107.TestItemOfZeroShift = item == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
                 }
             }
 
@@ -895,7 +895,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else
             {
-                jjg1107.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                jjg1107.TestItemOfHysteresisError = item == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
 
             //输出稳定度
@@ -916,7 +916,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else
             {
-                jjg1107.TestItemOfStability = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                jjg1107.TestItemOfStability = item == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
 
             //控制稳定度
@@ -930,7 +930,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else
             {
-                jjg1107.TestItemOfControlStability = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                jjg1107.TestItemOfControlStability = item == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
 
             //超调量
@@ -944,7 +944,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else
             {
-                jjg1107.TestItemOfOverUnderShoot = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                jjg1107.TestItemOfOverUnderShoot = item == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
 
             //稳定持续时间
@@ -958,7 +958,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else
             {
-                jjg1107.TestItemOfStableDurationTime = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                jjg1107.TestItemOfStableDurationTime = item == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
 
             //控制响应时间
@@ -972,7 +972,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else
             {
-                jjg1107.TestItemOfControlResponseTime = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                jjg1107.TestItemOfControlResponseTime = item == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
         }
 
