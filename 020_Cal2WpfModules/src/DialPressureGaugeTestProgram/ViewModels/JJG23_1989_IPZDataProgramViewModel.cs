@@ -998,7 +998,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             {
                 IsShowApperanceCheck = Visibility.Collapsed;
                 // A hidden item takes the status chosen in the configuration.
-                data.TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                if (item != null) data.TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
 
             item = l.Where(t => t.Code == "InsulationResistance").FirstOrDefault();
@@ -1014,7 +1014,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowInsulationResistance = Visibility.Collapsed;
-                data.TestItemOfInsulationResistance = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                if (item != null) data.TestItemOfInsulationResistance = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
 
 
@@ -1032,7 +1032,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowHysteresisError = false;
-                data.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                if (item != null) data.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
          
 
@@ -1051,7 +1051,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowAirPressureChange = Visibility.Collapsed;
-                data.TestItemOfAirPressureChange = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                if (item != null) data.TestItemOfAirPressureChange = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
             }
 
         }
