@@ -1267,9 +1267,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 info.Range.Up.P = 300;
             }
 
-            // Passing false keeps the existing test data objects. Only decimal digits, accuracy
-            // grades and the profile are recomputed, and only while the record is new.
-            RedoInitializeTestData(false);
+            // Passing true rebuilds the test data and its set point rows for the new range, and
+            // only while the record is new.
+            RedoInitializeTestData(true);
         }
 
         private void AccuracySelectionChanged()
@@ -1312,9 +1312,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 info.Range.Up.P = 300;
             }
 
-            // The point list is rebuilt from the new upper limit without recreating the test data,
-            // and only for a new record.
-            RedoInitializeTestData(false);
+            // The test data and its point list are rebuilt from the new upper limit, and only for
+            // a new record.
+            RedoInitializeTestData(true);
         }
 
         #endregion
