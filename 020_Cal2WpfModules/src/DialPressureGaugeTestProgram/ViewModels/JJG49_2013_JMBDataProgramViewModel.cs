@@ -726,15 +726,16 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             
             ///获得精度等级
+            PressureAccuracy savedAccuracy = pinfo.Accuracy;
             InitializeAccuracyList();
-            // Where never returns null, so this branch never runs; a percentage that is not in the
-            // list is therefore not added.
-            if (AccuracyList.Where(t => t.FSPercent == pinfo.Accuracy.FSPercent) == null)
+            // A saved percentage that is not in the list is added to it and selected.
+            if (savedAccuracy != null && AccuracyList.Where(t => t.FSPercent == savedAccuracy.FSPercent).FirstOrDefault() == null)
             {
                 PressureAccuracy pa = new PressureAccuracy();
-                pa.FSPercent = pinfo.Accuracy.FSPercent;
+                pa.FSPercent = savedAccuracy.FSPercent;
                 pa.Type = AccuracyType.VerificationLevel;
                 AccuracyList.Add(pa);
+                pinfo.Accuracy = pa;
             }
 
             ///获得量程单位
@@ -1175,9 +1176,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowApperanceCheck = Visibility.Collapsed;
-                // The else branch also runs when the item is missing, and then reads cismif while
-                // it is null; each inspection item below follows the same pattern.
-                temp.TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Parse(cismif.SelectedStatus.StatusID);
+                // The else branch also runs when the item is missing, and the item is then treated
+                // as not calibrated; each inspection item below follows the same pattern.
+                temp.TestItemOfAppearanceCheck = cismif != null ? CalibrationRecordTestItemStatus.Parse(cismif.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             #endregion
 
@@ -1195,7 +1196,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowIndicatorSmothness = Visibility.Collapsed;
-                temp.TestItemOfIndicatorSmothness = CalibrationRecordTestItemStatus.Parse(cisri.SelectedStatus.StatusID);
+                temp.TestItemOfIndicatorSmothness = cisri != null ? CalibrationRecordTestItemStatus.Parse(cisri.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             #endregion
 
@@ -1214,7 +1215,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             {
                 IsShowZeroError = Visibility.Collapsed;
 
-                temp.TestItemOfIsPassZeroError = CalibrationRecordTestItemStatus.Parse(cispe.SelectedStatus.StatusID);
+                temp.TestItemOfIsPassZeroError = cispe != null ? CalibrationRecordTestItemStatus.Parse(cispe.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             #endregion
 
@@ -1238,7 +1239,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowTappedError = false;
-                temp.TestItemOfTappedChanges = CalibrationRecordTestItemStatus.Parse(cistc.SelectedStatus.StatusID);
+                temp.TestItemOfTappedChanges = cistc != null ? CalibrationRecordTestItemStatus.Parse(cistc.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             #endregion
 
@@ -1255,7 +1256,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowHysteresisError = false;
-                temp.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Parse(cishe.SelectedStatus.StatusID);
+                temp.TestItemOfHysteresisError = cishe != null ? CalibrationRecordTestItemStatus.Parse(cishe.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             #endregion
 
@@ -1272,7 +1273,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 else
                 {
-                    temp.TestItemOfNonLinear = CalibrationRecordTestItemStatus.Parse(cisn.SelectedStatus.StatusID);
+                    temp.TestItemOfNonLinear = cisn != null ? CalibrationRecordTestItemStatus.Parse(cisn.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
                 }
             }
             else temp.TestItemOfNonLinear = CalibrationRecordTestItemStatus.NotCalibration;
