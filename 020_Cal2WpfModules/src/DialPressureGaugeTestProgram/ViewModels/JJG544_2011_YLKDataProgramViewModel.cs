@@ -695,7 +695,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
             // A saved class that is not in the configured list is appended, so older records keep
             // a selectable class and the lookup below can find it.
-            if (!GlobalParam.Instance.DialPressureGauge.Accuracy.AccuracyList.Contains(pInfo.Accuracy.FSPercent))
+            if (!this.AccuracyList.Any(t => t.FSPercent == pInfo.Accuracy.FSPercent))
             {
                 PressureAccuracy pA = new Cal2.MetrologyBase.PressureAccuracy();
                 pA.FSPercent = pInfo.Accuracy.FSPercent;
@@ -1405,11 +1405,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
         private void RangeTextChanged()
         {
-            // A range change rebuilds all points. The resolution is recomputed afterwards, so the
-            // rebuilt data still uses the earlier resolution for its digits.
-            this.RedoInitializeTestData(true);
+            // A range change recomputes the resolution first, then rebuilds all points, so the
+            // rebuilt data uses the new resolution for its digits.
             PressureSwitchInfo p = this.CalRecord.UUTInfo as PressureSwitchInfo;
             p.GetResolution();
+            this.RedoInitializeTestData(true);
         }
 
         private void RangeUnitSelectionChanged()
