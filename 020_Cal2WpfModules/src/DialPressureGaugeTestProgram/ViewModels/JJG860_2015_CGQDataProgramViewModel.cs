@@ -872,13 +872,15 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             if (info != null)
             {
                 // Each lookup needs a match in its list. FirstOrDefault().Name throws when the
-                // output signal name or the power supply list has no match.
+                // power supply list has no match. An unmatched output signal name is kept as it is.
                 info.ServiceCondition = ServiceConditionList.Where(t => t.ID == info.ServiceCondition.ID).FirstOrDefault();
                 info.Accuracy = AccuracyList.Where(t => t.FSPercent == info.Accuracy.FSPercent).FirstOrDefault();
                 info.SensorType = PressureSensorTypeList.Where(t => t.TypeID == info.SensorType.TypeID).FirstOrDefault();
                 if (string.IsNullOrEmpty(info.PowerSupplyUnit))
                     info.PowerSupplyUnit = PowerSupplyUnitList.FirstOrDefault().Name;
-                info.OutputSignalUnit = OutputSignalUnitList.Where(t => t.Name == info.OutputSignalUnit).FirstOrDefault().Name;
+                var outputUnit = OutputSignalUnitList.Where(t => t.Name == info.OutputSignalUnit).FirstOrDefault();
+                if (outputUnit != null)
+                    info.OutputSignalUnit = outputUnit.Name;
             }
             base.FormLoad();
 
@@ -1185,8 +1187,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             {
                 IsShowApperanceCheck = Visibility.Collapsed;
                 // Reached when item is null as well as when it is not "in calibration". A missing
-                // AppearanceCheck item therefore throws on item.SelectedStatus.
-                data.TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                // AppearanceCheck item is treated as not calibrated.
+                data.TestItemOfAppearanceCheck = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             #endregion
 
@@ -1205,7 +1207,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else 
             {
                 IsShowTightness = Visibility.Collapsed;
-                data.TestItemOfLeakproofness = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.TestItemOfLeakproofness = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             #endregion
 
@@ -1225,7 +1227,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowInsulationResistance = Visibility.Collapsed;
-                data.TestItemOfInsulationResistance = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.TestItemOfInsulationResistance = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             #endregion
@@ -1252,7 +1254,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 else
                 {
-                    data.TestItemOfZeroShift = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                    data.TestItemOfZeroShift = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
                 }
             }
             #endregion
@@ -1280,7 +1282,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 else
                 {
-                    data.TestItemOfStaticPressureInfluence = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                    data.TestItemOfStaticPressureInfluence = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
                 }
             }
             #endregion
@@ -1308,7 +1310,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowHysteresisError = false;
-                data.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.TestItemOfHysteresisError = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             #endregion
 
@@ -1325,7 +1327,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else
             {
-                data.TestItemOfRepeatabilityError = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.TestItemOfRepeatabilityError = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             #endregion
 
@@ -1351,7 +1353,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 else
                 {
-                    data.TestItemOfLinearityError = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                    data.TestItemOfLinearityError = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
                 }
             }
             #endregion
@@ -1369,7 +1371,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             }
             else
             {
-                data.TestItemOfCycleStability = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.TestItemOfCycleStability = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             #endregion
 
@@ -1389,7 +1391,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 else
                 {
-                    data.TestItemOfCurveConformity = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                    data.TestItemOfCurveConformity = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
                 }
             }
             else
