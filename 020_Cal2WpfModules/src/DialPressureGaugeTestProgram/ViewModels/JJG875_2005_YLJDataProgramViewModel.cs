@@ -1113,7 +1113,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowApperanceCheck = Visibility.Collapsed;
-                d.TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Parse(ai.SelectedStatus.StatusID);
+                d.TestItemOfAppearanceCheck = ai == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(ai.SelectedStatus.StatusID);
             }
 
             //绝缘电阻和耐压处理
@@ -1131,7 +1131,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowInsulationResistance = Visibility.Collapsed;
-                d.TestItemOfInsulationResistance = CalibrationRecordTestItemStatus.Parse(ai.SelectedStatus.StatusID);
+                d.TestItemOfInsulationResistance = ai == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(ai.SelectedStatus.StatusID);
             }
 
             // Sensor type A never takes the zero-shift test. The item is marked NotCalibration
@@ -1157,7 +1157,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 else
                 {
                     IsShowZeroShift = Visibility.Collapsed;
-                    d.TestItemOfZeroShift = CalibrationRecordTestItemStatus.Parse(ai.SelectedStatus.StatusID);
+                    d.TestItemOfZeroShift = ai == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(ai.SelectedStatus.StatusID);
                 }
             }
 
@@ -1184,7 +1184,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 else
                 {
                     IsShowStaticPressureZero = Visibility.Collapsed;
-                    d.TestItemOfStaticPressureZero = CalibrationRecordTestItemStatus.Parse(ai.SelectedStatus.StatusID);
+                    d.TestItemOfStaticPressureZero = ai == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(ai.SelectedStatus.StatusID);
                 }
             }
             #endregion
@@ -1210,7 +1210,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowHysteresisError = false;
-                d.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Parse(ai.SelectedStatus.StatusID);
+                d.TestItemOfHysteresisError = ai == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(ai.SelectedStatus.StatusID);
             }
             #endregion
 
@@ -1229,7 +1229,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowStabilityError = false;
-                d.TestItemOfStability = CalibrationRecordTestItemStatus.Parse(ai.SelectedStatus.StatusID);
+                d.TestItemOfStability = ai == null ? CalibrationRecordTestItemStatus.NotCalibration : CalibrationRecordTestItemStatus.Parse(ai.SelectedStatus.StatusID);
             }
             #endregion
         }
@@ -1643,11 +1643,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
         private void RangeTextChanged()
         {
-            // A range change rebuilds all test data first, then derives the resolution from the
-            // new range.
-            RedoInitializeTestData(true);
+            // A range change derives the resolution from the new range first, then rebuilds all
+            // test data.
             DigitalPressureGaugeInfo dinfo = CalRecord.UUTInfo as DigitalPressureGaugeInfo;
             dinfo.GetResolution();
+            RedoInitializeTestData(true);
         }
 
         private void RangeUnitSelectionChanged()
