@@ -1124,9 +1124,8 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             {
                 IsShowApperanceCheck = Visibility.Collapsed;
                 // When the item is not tested, the record takes the configured status instead.
-                // This line reads ent_ApperanceCheck, which is null when the item code is absent
-                // from the list.
-                jJG882_2004_TestData.TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Parse(ent_ApperanceCheck.SelectedStatus.StatusID);
+                // When the item code is absent from the list, the item is not calibrated.
+                jJG882_2004_TestData.TestItemOfAppearanceCheck = ent_ApperanceCheck != null ? CalibrationRecordTestItemStatus.Parse(ent_ApperanceCheck.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             //密封性检查
             ent_ApperanceCheck = selectedCalibrationItemList.Where(t => t.Code == "Tightness").FirstOrDefault();
@@ -1142,7 +1141,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowTightness = Visibility.Collapsed;
-                jJG882_2004_TestData.TestItemOfTightness = CalibrationRecordTestItemStatus.Parse(ent_ApperanceCheck.SelectedStatus.StatusID);
+                jJG882_2004_TestData.TestItemOfTightness = ent_ApperanceCheck != null ? CalibrationRecordTestItemStatus.Parse(ent_ApperanceCheck.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             //绝缘电阻
             ent_ApperanceCheck = selectedCalibrationItemList.Where(t => t.Code == "InsulationResistance").FirstOrDefault();
@@ -1158,7 +1157,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowInsulationResistance = Visibility.Collapsed;
-                jJG882_2004_TestData.TestItemOfInsulationResistance = CalibrationRecordTestItemStatus.Parse(ent_ApperanceCheck.SelectedStatus.StatusID);
+                jJG882_2004_TestData.TestItemOfInsulationResistance = ent_ApperanceCheck != null ? CalibrationRecordTestItemStatus.Parse(ent_ApperanceCheck.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             //绝缘强度
             ent_ApperanceCheck = selectedCalibrationItemList.Where(t => t.Code == "InsulationStrength").FirstOrDefault();
@@ -1174,7 +1173,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowInsulationStrength = Visibility.Collapsed;
-                jJG882_2004_TestData.TestItemOfInsulationStrength = CalibrationRecordTestItemStatus.Parse(ent_ApperanceCheck.SelectedStatus.StatusID);
+                jJG882_2004_TestData.TestItemOfInsulationStrength = ent_ApperanceCheck != null ? CalibrationRecordTestItemStatus.Parse(ent_ApperanceCheck.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             //示值误差
             jJG882_2004_TestData.TestItemOfReadingError = CalibrationRecordTestItemStatus.InCalibration;
@@ -1194,7 +1193,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowHysteresisError = false;
-                jJG882_2004_TestData.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Parse(ent_ApperanceCheck.SelectedStatus.StatusID);
+                jJG882_2004_TestData.TestItemOfHysteresisError = ent_ApperanceCheck != null ? CalibrationRecordTestItemStatus.Parse(ent_ApperanceCheck.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
             //静压影响（只有变送器的压力传感器类型为差压时显示改项）
             if (dialInfo.SensorType != PressureSensorType.D)
@@ -1216,7 +1215,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 else
                 {
                     IsShowStaticPressure = Visibility.Collapsed;
-                    jJG882_2004_TestData.TestItemOfStaticPressure = CalibrationRecordTestItemStatus.Parse(ent_ApperanceCheck.SelectedStatus.StatusID);
+                    jJG882_2004_TestData.TestItemOfStaticPressure = ent_ApperanceCheck != null ? CalibrationRecordTestItemStatus.Parse(ent_ApperanceCheck.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
                 }
             }
         }
@@ -1394,12 +1393,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
         private void RangeTextChanged()
         {
-            // Set points depend on the range, so unsaved data are rebuilt first and the resolution
-            // is derived from the new range afterwards.
-            RedoInitializeTestData(true);
+            // The resolution is derived from the new range first, then unsaved data are rebuilt,
+            // since set points depend on the range.
             PressureTransmitterInfo pInfo = base.CalRecord.UUTInfo as PressureTransmitterInfo;
             pInfo.GetResolution();
+            RedoInitializeTestData(true);
         }
+
 
         private void RangeUnitSelectionChanged()
         {
