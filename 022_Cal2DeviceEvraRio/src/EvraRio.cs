@@ -326,6 +326,7 @@ namespace Cal2.Device.EvraRio
             }
             set
             {
+                if (SystemTestDevice.IsTestMode) return;
                 _DeviceCommInstance.Enabled = value;
             }
         }
@@ -560,8 +561,8 @@ namespace Cal2.Device.EvraRio
         {
             lock (_lock)
             {
-                // Unlike GetTemperature, this has no test-mode branch, so it needs an opened
-                // device instance.
+                // Like GetTemperature, test mode returns a simulated reading around the last target.
+                if (SystemTestDevice.IsTestMode) return new TemperatureControllerProcessValue { ControlState = ControllingTemperatureState.Controlling, MeasureTemperature = new Temperature(Math.Round(temperatureValue + ran.NextDouble() - 0.5, 3), temperatureUnit), IsStable = false };
                 var temp = _DeviceCommInstance.GetControllerDataStatus_CurrentTemperature();
                 if (temp.IsCorrect)
                 {
@@ -583,8 +584,9 @@ namespace Cal2.Device.EvraRio
             {
                 if (SystemTestDevice.IsTestMode) return new Temperature(temperatureValue, temperatureUnit);
                 var result = _DeviceCommInstance.GetTargetTemperature();
-                // IsCorrect is not checked here, so a failed read still produces a Temperature
-                // built from whatever Result holds.
+                // A failed read returns an empty temperature instead of one built from an invalid
+                // Result.
+                if (!result.IsCorrect) return Temperature.Empty;
                 return new Temperature(result.Result, TemperatureUnit.C).ToUnit(temperatureUnit);
             }
         }
@@ -642,8 +644,9 @@ namespace Cal2.Device.EvraRio
             if (_DeviceCommInstance != null)
             {
                 // The device supplies its own range and unit string. The range is converted to the
-                // current display unit. Result is used without checking IsCorrect.
+                // current display unit. A failed read returns an empty range.
                 var resRange = _DeviceCommInstance.GetRange();
+                if (!resRange.IsCorrect) return TemperatureRange.Empty;
                 return new TemperatureRange(resRange.Result.TemperatureLower, resRange.Result.TemperatureUpper, Selbera.Domain.Unit.Parse(resRange.Result.TemperatureUnit))
                     .ToUnit(temperatureUnit);
             }
@@ -660,6 +663,7 @@ namespace Cal2.Device.EvraRio
                 // This returns the same device range as the rated range, so the set-point range
                 // and the rated range are always equal.
                 var resRange = _DeviceCommInstance.GetRange();
+                if (!resRange.IsCorrect) return TemperatureRange.Empty;
                 return new TemperatureRange(resRange.Result.TemperatureLower, resRange.Result.TemperatureUpper, Selbera.Domain.Unit.Parse(resRange.Result.TemperatureUnit))
                     .ToUnit(temperatureUnit);
             }
