@@ -415,11 +415,12 @@ namespace Cal2.Device.EvraRio
             {
                 if (SystemTestDevice.IsTestMode) return true;
                 // Both the getter and the setter outside test mode need an instance created by
-                // Open. The setter has no test-mode guard.
+                // Open. In test mode the setter does nothing.
                 return _DeviceCommInstance.Enabled;
             }
             set
             {
+                if (SystemTestDevice.IsTestMode) return;
                 _DeviceCommInstance.Enabled = value;
             }
         }
@@ -681,9 +682,18 @@ namespace Cal2.Device.EvraRio
         {
             lock (_lock)
             {
-                // Unlike GetTemperature, there is no test-mode branch here, so _DeviceCommInstance
+                // Test mode reports the simulated set point. Otherwise _DeviceCommInstance
                 // must already be open. IsStable is always reported false and ControlState always
                 // Controlling.
+                if (SystemTestDevice.IsTestMode)
+                {
+                    return new TemperatureControllerProcessValue
+                    {
+                        ControlState = ControllingTemperatureState.Controlling,
+                        MeasureTemperature = new Temperature(temperatureValue, temperatureUnit),
+                        IsStable = false
+                    };
+                }
                 iResponse<double> response = _DeviceCommInstance.GetControllerDataStatus_CurrentTemperature();
                 if (response.IsCorrect)
                 {
