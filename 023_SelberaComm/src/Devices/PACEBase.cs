@@ -1127,7 +1127,7 @@ namespace Selbera.Comm.Devices
             Match match = reg.Match(returnValue[0]);
             if (!match.Success)
             {
-                return true;
+                return false;
             }
 
             try
