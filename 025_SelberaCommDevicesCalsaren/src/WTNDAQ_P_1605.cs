@@ -506,9 +506,9 @@ public class WTNDAQ_P_1605 : SCPIBaseDevice
         }
 
         var pressureInPsi = calPoint.ToUnit(PressureUnit.psi);
-        // The calibration pressure is sent in psi, using the default number formatting of the
+        // The calibration pressure is sent in psi, using invariant number formatting of the
         // double.
-        string cmd = $"h{channelHex} {pressureInPsi.Value}";
+        string cmd = FormattableString.Invariant($"h{channelHex} {pressureInPsi.Value}");
 
         AnalyseReturnValueHandler<List<double>> analyseReturnValueHandler = (string[] returnValue, out List<double> result) =>
         {
@@ -554,7 +554,7 @@ public class WTNDAQ_P_1605 : SCPIBaseDevice
         }
 
         var pressureInPsi = calPoint.ToUnit(PressureUnit.psi);
-        string cmd = $"Z{channelHex} {pressureInPsi.Value}";
+        string cmd = FormattableString.Invariant($"Z{channelHex} {pressureInPsi.Value}");
         
         AnalyseReturnValueHandler<List<double>> analyseReturnValueHandler = (string[] returnValue, out List<double> result) =>
         {
@@ -627,7 +627,7 @@ public class WTNDAQ_P_1605 : SCPIBaseDevice
         }
 
         var psiPressure = calPoint.ToUnit(PressureUnit.psi);
-        string cmd = $"C 01 {pointIndex} {psiPressure.Value}";
+        string cmd = FormattableString.Invariant($"C 01 {pointIndex} {psiPressure.Value}");
         
         AnalyseReturnValueHandler<List<Pressure>> analyseReturnValueHandler = (string[] returnValue, out List<Pressure> result) =>
         {
@@ -806,7 +806,7 @@ public class WTNDAQ_P_1605 : SCPIBaseDevice
         }
 
         // Writes the offset, then the slope, in the same order the read returns them.
-        string cmd = $"v0{channelHex}00-01 {coefficient.Offset} {coefficient.Slope}";
+        string cmd = FormattableString.Invariant($"v0{channelHex}00-01 {coefficient.Offset} {coefficient.Slope}");
         AnalyseReturnValueHandler analyseReturnValueHandler = (returnValue) =>
         {
             if (returnValue.Length > 0 && !string.IsNullOrEmpty(returnValue[0]))
