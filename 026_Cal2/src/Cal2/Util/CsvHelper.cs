@@ -64,7 +64,7 @@ namespace Cal2.Util
                             DataRow dr = dt.NewRow();
                             for (int i = 0; i < colCount; i++)
                             {
-                                dr[i] = csvReader[i];
+                                dr[i] = i < curRecord.Length ? curRecord[i] : string.Empty;
                             }
                             dt.Rows.Add(dr);
                         } while (csvReader.Read());
@@ -113,7 +113,7 @@ namespace Cal2.Util
                         // keep the later column's value.
                         for (int i = 0; i < headers.Length; i++)
                         {
-                            rowData[headers[i]] = values[i];
+                            rowData[headers[i]] = i < values.Length ? values[i] : string.Empty;
                         }
                     }
                     else
