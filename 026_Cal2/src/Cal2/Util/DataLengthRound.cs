@@ -19,7 +19,7 @@ namespace Cal2.Util
                 return value;
             }
             //四舍五入后的小数点位数
-            int digit = GetDigits(value, length);
+            int digit = GetRoundDigits(value, length);
             // Math.Round uses banker's rounding by default, so a tie such as 2.5 rounded to 0
             // places gives 2.
             return Math.Round(value, digit);
@@ -37,12 +37,27 @@ namespace Cal2.Util
                 return value.ToString();
             }
             //四舍五入后的小数点位数
-            int digit = GetDigits(value, length);
+            int digit = GetRoundDigits(value, length);
             //四舍五入后的结果固化小数点
             double roundValue=Math.Round(value, digit);
             //固化显示的字符串           
             string valueStr = roundValue.ToString("F"+digit.ToString());
             return valueStr;
+        }
+
+        /// <summary>
+        /// Decimals that keep length significant digits. Below 1 the leading zeros are not
+        /// significant, e.g. 0.00123 with 3 keeps 5 decimals, where GetDigits counts "0." as a digit.
+        /// </summary>
+        private static int GetRoundDigits(double value, int length)
+        {
+            var absValue = Math.Abs(value);
+            if (absValue > 0 && absValue < 1)
+            {
+                // Math.Round accepts at most 15 decimals.
+                return Math.Min(15, length - (int)Math.Floor(Math.Log10(absValue)) - 1);
+            }
+            return GetDigits(value, length);
         }
 
         /// <summary>
