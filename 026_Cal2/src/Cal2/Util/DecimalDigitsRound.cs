@@ -887,7 +887,7 @@ namespace Cal2.Util
             if (!double.IsNaN(numericValue))
             { 
                 double tenPowered =Math.Pow(10,roundDigits);
-                var tmp = Math.Round(numericValue*tenPowered,0);
+                var tmp = Math.Round(numericValue*tenPowered,9);
                 return Math.Round(Math.Truncate(tmp) / tenPowered,roundDigits);
             }
             return numericValue;
@@ -911,7 +911,7 @@ namespace Cal2.Util
             }
             else
             {
-                result = (Math.Truncate(value * tenPowered) + 1) / tenPowered;
+                result = Math.Ceiling(value * tenPowered) / tenPowered;
             }
 
             return result;
