@@ -270,8 +270,8 @@ namespace Cal2.Util
             string fullDir = FtpParseDirectory(destFilePath);
             string[] dirs = fullDir.Split('/');
             if (dirs.Length < 3) return;
-            string curDir = "/";
-            for (int i = 0; i < dirs.Length; i++)
+            string curDir = dirs[0] + "//" + dirs[2] + "/";
+            for (int i = 3; i < dirs.Length; i++)
             {
                 string dir = dirs[i];
                 //如果是以/开始的路径,第一个为空   
