@@ -17,8 +17,8 @@ namespace Cal2.Util
         /// <param name="aimPath">新文件夹路径</param>
         public static void CopyDir(string srcPath, string aimPath)
         {
-            // Any failure here, including an empty or null path, is swallowed and only printed, so
-            // the copy may be partial and the caller is not told.
+            // Any failure here, including an empty or null path, is printed and rethrown, so
+            // the copy may be partial but the caller is told.
             try
             {
                 // 检查目标目录是否以目录分割字符结束如果不是则添加之
@@ -42,9 +42,10 @@ namespace Cal2.Util
             }
             catch
             {
-                // Errors from nested calls are caught there, so a failed subfolder does not stop
-                // its sibling entries.
+                // Errors from nested calls are rethrown there, so a failed subfolder stops
+                // the copy of its sibling entries.
                 Console.WriteLine("无法复制!");
+                throw;
             }
         }
         #endregion
