@@ -182,7 +182,7 @@ namespace Cal2.Util
             try
             {
                 // A file or folder that does not exist counts as already deleted.
-                if (!Directory.Exists(Path.GetDirectoryName(file)) || !File.Exists(file))
+                if ((!string.IsNullOrEmpty(Path.GetDirectoryName(file)) && !Directory.Exists(Path.GetDirectoryName(file))) || !File.Exists(file))
                 {
                     return true;
                 }
@@ -261,9 +261,10 @@ namespace Cal2.Util
             if (file.Exists)
             {
                 //查找"("的下标  
-                int firstIndex = fileName.IndexOf("(");
+                int nameStart = fileName.Length - Path.GetFileName(fileName).Length;
+                int firstIndex = fileName.IndexOf("(", nameStart);
                 //查找")"的下标  
-                int secondIndex = fileName.IndexOf(")");
+                int secondIndex = fileName.IndexOf(")", nameStart);
                 //存储"()"中的数字  
                 int suffix = -1;
                 //如果括号存在，并且有效  
