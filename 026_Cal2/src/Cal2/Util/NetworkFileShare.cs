@@ -50,7 +50,7 @@ namespace Cal2.Util
                 proc.StandardInput.WriteLine(delCmd);
                 proc.StandardInput.WriteLine("exit");
                 string errormsg = proc.StandardError.ReadToEnd();
-                string sEcho = "net use " + dosLine + " /user:" + (string.IsNullOrEmpty(userName) ? userName : QuoteArgument(userName)) + " " + (string.IsNullOrEmpty(passWord) ? passWord : QuoteArgument(passWord)) + " /persistent:no";
+                string sEcho = "net use " + dosLine + (string.IsNullOrEmpty(userName) ? "" : " /user:" + QuoteArgument(userName)) + " " + (string.IsNullOrEmpty(passWord) ? passWord : QuoteArgument(passWord)) + " /persistent:no";
                 proc.Start();
                 proc.StandardInput.WriteLine(sEcho);
                 proc.StandardInput.WriteLine("exit");
