@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 
 namespace Cal2.Util
 {
     public class PropertyAutoMapping
     {
+        [ThreadStatic]
+        private static List<object> _mappingSources;
         /// <summary>
         /// Apply auto mapping
         /// </summary>
@@ -92,8 +95,20 @@ namespace Cal2.Util
                         && !tPropertyType.IsInterface && !tPropertyType.IsAbstract)
                     {
                         //复杂类型
+                        if (_mappingSources == null)
+                            _mappingSources = new List<object>();
+                        if (_mappingSources.Exists(x => ReferenceEquals(x, sValue)))
+                            continue;
                         var obj = Activator.CreateInstance(tPropertyType);
-                        AutoMappingV2(sValue, obj);
+                        _mappingSources.Add(sValue);
+                        try
+                        {
+                            AutoMappingV2(sValue, obj);
+                        }
+                        finally
+                        {
+                            _mappingSources.RemoveAt(_mappingSources.Count - 1);
+                        }
                         targetProp.SetValue(t, obj, null);
                     }
                 }
