@@ -30,7 +30,7 @@ namespace Cal2.Util
                 return false;
             }
             string dir = Path.GetDirectoryName(strPath);
-            if (!System.IO.Directory.Exists(dir))
+            if (!string.IsNullOrEmpty(dir) && !System.IO.Directory.Exists(dir))
             {
                 System.IO.Directory.CreateDirectory(dir);
             }
@@ -313,7 +313,7 @@ namespace Cal2.Util
                 {
                     Attribute attr = attributes[i] as Attribute;
                     var type = ignoreAttributes.FirstOrDefault(t => t == attr.GetType());
-                    if (type == null)
+                    if (type != null)
                     {
                         funged = true;
                         break;
