@@ -43,7 +43,7 @@ namespace Cal2.Util
                 }
                 else if (uiControl is Button)
                 {
-                    (uiControl as Button).IsHitTestVisible = !value;
+                    (uiControl as Button).IsHitTestVisible = value;
                 }
                 else if (uiControl is UserControl)
                 {
@@ -51,9 +51,9 @@ namespace Cal2.Util
                     if (userGrid != null)
                         SetNotEditable(userGrid.Children, value);
                 }
-                else if (uiControl is ContentControl)
+                else if (uiControl is ContentControl && !(uiControl is GroupBox) && !(uiControl is Expander) && !(uiControl is ScrollViewer))
                 {
-                    (uiControl as ContentControl).IsHitTestVisible = !value;
+                    (uiControl as ContentControl).IsHitTestVisible = value;
                 }
                 else if (uiControl is Grid)
                 {
