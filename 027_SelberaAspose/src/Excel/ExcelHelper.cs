@@ -280,7 +280,7 @@ namespace Selbera.Aspose.Excel
                                             //"(2)" = 得到#2#格子的值，进行格式化小数位数 
                                             string returnformat2 = "";
                                             if (obj.Format.Length > 1)
-                                                returnformat2 = obj.Format.Substring(1, 1);
+                                                returnformat2 = obj.Format[1] == '(' ? obj.Format.Substring(1) : obj.Format.Substring(1, 1);
                                             // Parse failures below throw, and the outer catch then
                                             // turns the whole text into the empty fill text.
                                             string val22 = GetDictionaryValue(data, obj.Key).ToString();
