@@ -68,10 +68,11 @@ namespace Selbera.Aspose.Excel
             int mIndex = this.Column;
             List<string> vs = new List<string>();
             if (mIndex == 0) vs.Add("A");
+            mIndex = mIndex > 0 ? mIndex + 1 : 0;
             while (mIndex > 0)
             {
-                int cIndex = mIndex % 26;
-                vs.Add(((char)(65 + cIndex)).ToString());
+                int cIndex = --mIndex % 26;
+                vs.Insert(0, ((char)(65 + cIndex)).ToString());
                 mIndex = mIndex / 26;
             }
             string strIndex = string.Join("", vs.ToArray());
