@@ -19,12 +19,11 @@ namespace Selbera.Aspose.Word
         public Document document;
 
         /// <summary>
-        /// These lists are static, so every instance shares them. The file constructor resets them,
-        /// and a later instance replaces the keys of an earlier one.
+        /// Each instance holds its own key lists. The file constructor resets them.
         /// </summary>
-        private static List<WordPictureModel> _allPicturesKeys = new List<WordPictureModel>();
+        private List<WordPictureModel> _allPicturesKeys = new List<WordPictureModel>();
 
-        private static List<WordStrKeyModel> _allStringKeys = new List<WordStrKeyModel>();
+        private List<WordStrKeyModel> _allStringKeys = new List<WordStrKeyModel>();
 
         /// <summary>
         /// Aspose.Word授权文件的路径
@@ -42,7 +41,7 @@ namespace Selbera.Aspose.Word
             }
         }
         /// <summary>
-        /// This constructor leaves the shared key lists as they are.
+        /// This constructor starts with empty key lists.
         /// </summary>
         public AsposeWord()
         {
@@ -180,8 +179,8 @@ namespace Selbera.Aspose.Word
         /// <returns></returns>
         public void ReplaceAllPicture()
         {
-            // The picture file depends on the key Name. For any other name fileName is empty, so
-            // the folder path itself is passed to Image.FromFile.
+            // The picture file depends on the key Name. For any other name fileName is empty, and
+            // that key is skipped.
             foreach (var picture in _allPicturesKeys)
             {
                 string fillPicPath = string.Empty;
@@ -202,6 +201,8 @@ namespace Selbera.Aspose.Word
                     default: break;
 
                 }
+                if (string.IsNullOrEmpty(fileName))
+                    continue;
                 fillPicPath = Path.Combine(picDir, fileName);
 
 
@@ -412,7 +413,7 @@ namespace Selbera.Aspose.Word
                             if (copySheet != null && repeat != null)
                             {
                                 //计算当前行是否可以克隆出更多行
-                                int count = data.Where(x => Regex.IsMatch(x.Key.ToString(), "^" + copySheet + "[1-9]+$")).Count();
+                                int count = data.Where(x => Regex.IsMatch(x.Key.ToString(), "^" + copySheet + "[0-9]+$")).Count();
                                 // Number of row groups: data keys matching copySheet followed by
                                 // digits, divided by the PR rows per group and rounded up.
                                 // Example: 7 matching keys with PR "3" gives 3 groups; 0 matching
@@ -499,7 +500,7 @@ namespace Selbera.Aspose.Word
                                         copySheetDocList.Add(clonePages[a]);
                                     }
                                     //需要生成多少组列（页)
-                                    int ccount = data.Where(x => Regex.IsMatch(x.Key.ToString(), "^" + copyCopySheet + "[1-9]+$")).Count();
+                                    int ccount = data.Where(x => Regex.IsMatch(x.Key.ToString(), "^" + copyCopySheet + "[0-9]+$")).Count();
                                     // Number of column or page groups, from keys matching CCPS,
                                     // divided by CCP and rounded up. The loop starts at i=1
                                     // because group 0 is the existing pages.
