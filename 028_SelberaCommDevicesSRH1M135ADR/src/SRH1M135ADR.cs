@@ -2,6 +2,7 @@ namespace Selbera.Comm.Devices.SRH1M135ADR
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Threading;
     using Selbera.Comm.Commander;
     using Selbera.Comm.Common;
@@ -184,7 +185,7 @@ namespace Selbera.Comm.Devices.SRH1M135ADR
                         // The reply must hold a "=" with a number after it. For example, "tc=45.2"
                         // gives 45.2 RH, while a reply with no "=" or with text after it counts as
                         // a failed attempt and is retried.
-                        if (arr.Length > 1 && double.TryParse(arr[1], out d))
+                        if (arr.Length > 1 && double.TryParse(arr[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d))
                         {
                             Humidity humidity = new Humidity(d, HumidityUnit.RH);
                             return new iResponse<Humidity>(executionStates, humidity);
@@ -227,7 +228,7 @@ namespace Selbera.Comm.Devices.SRH1M135ADR
                         double d;
                         // The reply is parsed the same way as the measured humidity: a number must
                         // follow the first "=", or the attempt is retried.
-                        if (arr.Length > 1 && double.TryParse(arr[1], out d))
+                        if (arr.Length > 1 && double.TryParse(arr[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d))
                         {
                             Humidity humidity = new Humidity(d, HumidityUnit.RH);
                             return new iResponse<Humidity>(executionStates, humidity);
@@ -261,9 +262,9 @@ namespace Selbera.Comm.Devices.SRH1M135ADR
             int tryingCount = 0;
             while (true)
             {
-                // The value is formatted with the current culture. Only hum.Value is sent, so the
+                // The value is formatted with the invariant culture. Only hum.Value is sent, so the
                 // caller must already supply it in RH.
-                string setCmd = string.Format("TARGET:TC={0}", hum.Value);
+                string setCmd = string.Format(CultureInfo.InvariantCulture, "TARGET:TC={0}", hum.Value);
                 iResult execution = base.Execute(setCmd);
                 executionStates.Add(execution);
 
