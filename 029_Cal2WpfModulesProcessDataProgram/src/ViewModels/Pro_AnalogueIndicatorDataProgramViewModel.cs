@@ -1171,9 +1171,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 
 
             SetHorizontalByRange(commInfo.InputSignalURV, commInfo.InputSignalLRV);
-            // Called with up equal to down (1, 1, 1), so the vertical range is computed from a
-            // zero span.
-            SetVerticalRangeByAccuracy(1, 1, 1);
+            SetVerticalRangeByAccuracy(1, 0, 1);
 
             if (this.CalRecord.AsFoundData != null)
             {
