@@ -377,7 +377,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
                 dialInfo.IndustryNormCode = dialInfo.IndustryNormList[0].Code;
                 dialInfo.IndustryNormName = dialInfo.IndustryNormList[0].Name;
             }
-            SetRecordNo(CalRecord.CalibrationInfo, CalRecord.UUTInfo);
+            SetRecordNo(dialInfo, uutBaseInfo);
 
             dialInfo.CertificateNo = "";
             InitializeCalibrationInterval(dialInfo, uutBaseInfo);
