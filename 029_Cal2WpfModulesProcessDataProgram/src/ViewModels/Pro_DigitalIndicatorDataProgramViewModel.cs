@@ -399,10 +399,10 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 				calibrationInfo.IndustryNormCode = calibrationInfo.IndustryNormList[0].Code;
 				calibrationInfo.IndustryNormName = calibrationInfo.IndustryNormList[0].Name;
 			}
-			// This uses CalRecord, not the new calibrationInfo. At this point CalRecord still
+			// This uses the new calibrationInfo, not CalRecord. At this point CalRecord still
 			// holds whatever the base class left, because the new record is assigned only after
 			// this method returns.
-			SetRecordNo(CalRecord.CalibrationInfo, CalRecord.UUTInfo);
+			SetRecordNo(calibrationInfo, uutBaseInfo);
 			calibrationInfo.CertificateNo = "";
 			InitializeCalibrationInterval(calibrationInfo, uutBaseInfo);
 			calibrationInfo.CalibrationDate = DateTime.Now;
@@ -752,13 +752,14 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 		public void GetMaxWaveError()
 		{
 			// With only one data set there is nothing to compare, so the value is shown as zero
-			// and hidden. The rounding below reads CalRecord.AsFoundData, so it needs as-found
-			// data to exist even on this path.
+			// and hidden. The rounding below reads the digits of whichever data set exists.
 			if (CalRecord.AsFoundData == null || CalRecord.AsLeftData == null)
 			{
 				IsShowWaveError = false;
 				MaxWaveError = 0;
-				MaxWaveErrorStr = DecimalDigitsRound.Round(MaxWaveError, CalRecord.AsFoundData.UUTDecimalDigits);
+				var digitsData = CalRecord.AsFoundData ?? CalRecord.AsLeftData;
+				if (digitsData != null)
+					MaxWaveErrorStr = DecimalDigitsRound.Round(MaxWaveError, digitsData.UUTDecimalDigits);
 				return;
 			}
 			var AsFoundData = CalRecord.AsFoundData as Pro_DigitalIndicator_TestData;
