@@ -396,9 +396,9 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
                 calibrationInfoReal.IndustryNormCode = calibrationInfoReal.IndustryNormList[0].Code;
                 calibrationInfoReal.IndustryNormName = calibrationInfoReal.IndustryNormList[0].Name;
             }
-            // This runs against this.CalRecord, which at this point still holds its previous
-            // value. The new record is only set on CalRecord after this method returns.
-            this.SetRecordNo(this.CalRecord.CalibrationInfo, this.CalRecord.UUTInfo);
+            // This runs against the new calibration info and UUT info: CalRecord still holds the
+            // placeholders the base class set, which are replaced after this method returns.
+            this.SetRecordNo(calibrationInfoReal, uutBaseInfo);
             calibrationInfoReal.CertificateNo = "";
             this.InitializeCalibrationInterval(calibrationInfoReal, uutBaseInfo);
             calibrationInfoReal.CalibrationDate = DateTime.Now;
@@ -535,7 +535,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 
             for (int i = 0; i < ServiceConditionList.Count; i++)
             {
-                if (pInfo.ServiceCondition.ID == ServiceConditionList[i].ID)
+                if (pInfo.ServiceCondition != null && pInfo.ServiceCondition.ID == ServiceConditionList[i].ID)
                 {
                     pInfo.ServiceCondition = ServiceConditionList[i];
                     break;
