@@ -433,7 +433,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
                 _CalibrationInfo.IndustryNormName = _CalibrationInfo.IndustryNormList[0].Name;
             }
 
-            SetRecordNo(this.CalRecord.CalibrationInfo, this.CalRecord.UUTInfo);
+            SetRecordNo(_CalibrationInfo, uutBaseInfo);
 
             _CalibrationInfo.CertificateNo = "";
             InitializeCalibrationInterval(_CalibrationInfo, uutBaseInfo);
@@ -1195,7 +1195,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 
             // The horizontal axis spans the device's input signal range.
             SetHorizontalByRange(uutinfo.InputSignalURV, uutinfo.InputSignalLRV);
-            SetVerticalRangeByAccuracy(1, 1, 1);
+            SetVerticalRangeByAccuracy(1, 0, 1);
 
             if (CalRecord.AsFoundData != null)
             {
