@@ -393,7 +393,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
                 calInfo.IndustryNormName = calInfo.IndustryNormList[0].Name;
             }
 
-            SetRecordNo(base.CalRecord.CalibrationInfo, base.CalRecord.UUTInfo);
+            SetRecordNo(calInfo, uutBaseInfo);
 
             // A new record starts with an empty certificate number. Audit, upload and verification
             // fields are cleared below, so nothing carries over from a reused record.
