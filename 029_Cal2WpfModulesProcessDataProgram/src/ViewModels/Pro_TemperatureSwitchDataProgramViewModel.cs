@@ -247,9 +247,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
                 cInfo.IndustryNormName = cInfo.IndustryNormList[0].Name;
             }
 
-            // The record number is set from the record's current info, not from cInfo, which is
-            // only put on the record after this method returns.
-            this.SetRecordNo(this.CalRecord.CalibrationInfo, this.CalRecord.UUTInfo);
+            this.SetRecordNo(cInfo, uutBaseInfo);
             cInfo.CertificateNo = "";
 
             this.InitializeCalibrationInterval(cInfo, uutBaseInfo);
@@ -887,7 +885,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 
             // The arguments are constants, not the device accuracy, so the vertical band does not
             // change with the record.
-            this.SetVerticalRangeByAccuracy(1, 1, 1);
+            this.SetVerticalRangeByAccuracy(1, 0, 1);
 
             if (this.CalRecord.AsFoundData != null)
             {
@@ -951,7 +949,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
 
         public void SetVerticalRangeByAccuracy(double up, double down, double resolution)
         {
-            // With the fixed call (1, 1, 1), up - down is zero, so tol is 0 and tol / (up - down)
+            // When up equals down, up - down is zero, so tol is 0 and tol / (up - down)
             // is 0 / 0, which is NaN; Math.Abs keeps NaN, so per and both range ends come out NaN.
             // With up 100, down 0 and resolution 1, tol is 1, per is 1, and the range is -2.2 to
             // 2.2.
