@@ -457,7 +457,7 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.ViewModels
             }
 
             //证书编号
-            this.SetRecordNo(this.CalRecord.CalibrationInfo, this.CalRecord.UUTInfo);
+            this.SetRecordNo(cInfo, uutBaseInfo);
             cInfo.CertificateNo = "";
 
             //周期
