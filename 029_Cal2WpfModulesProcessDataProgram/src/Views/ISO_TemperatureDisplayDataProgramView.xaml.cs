@@ -42,6 +42,8 @@ namespace Cal2.Wpf.Modules.ProcessDataProgram.Views
             // consume it.
             eventArg.Source = sender;
 
+            e.Handled = true;
+
             //最后，由sender重新激发该消息
             (sender as UIElement).RaiseEvent(eventArg);
 
