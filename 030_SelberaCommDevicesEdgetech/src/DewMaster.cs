@@ -10,6 +10,7 @@ using System.IO.Ports;
 
 using Selbera.Domain.Thermology;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 
 namespace Selbera.Comm.Devices.Edgetech
@@ -174,8 +175,8 @@ namespace Selbera.Comm.Devices.Edgetech
             if (match.Success && match.Groups.Count > 1)
             {
                 double numericValue;
-                // Parses with the current culture, so a decimal comma culture may misread "12.34".
-                if (double.TryParse(match.Groups[1].Value, out numericValue))
+                // Parses with the invariant culture so the device's dot decimal separator is read correctly.
+                if (double.TryParse(match.Groups[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out numericValue))
                 {
                     return numericValue;
                 }
