@@ -300,7 +300,7 @@ namespace Cal2.Device.P02822
             PressureRange setPointRange = (this as IPressureController).SetPointRange;
             if (setPointRange != null)
             {
-                if ((pressure.P != 0.0) && ((pressure < setPointRange.Down) && (pressure > setPointRange.Up)))
+                if ((pressure.P != 0.0) && ((pressure < setPointRange.Down) || (pressure > setPointRange.Up)))
                 {
                     throw new PressureControllerSetPressureException(
                         PressureControllerSetPressureException.ControlExceptionType.OverRanage);
@@ -1713,7 +1713,8 @@ namespace Cal2.Device.P02822
 
         bool IProfibusTransmitter.IsProfibusEnabled()
         {
-            var diff = _DeviceVersion.CompareTo(_IsProfibusEnable_SupportedVersion);
+            (this as ISolutionDevice).GetDeviceVersion();
+            var diff = _DeviceVersion == null ? 0 : _DeviceVersion.CompareTo(_IsProfibusEnable_SupportedVersion);
             if (diff<0)
             {
                 return true;
