@@ -46,7 +46,7 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (TryParseRange(rangeString, out low, out high, out unit))
             {
                 double lower, upper;
-                if (double.TryParse(low, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out lower) && double.TryParse(high, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out upper))
+                if (double.TryParse(low.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out lower) && double.TryParse(high.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out upper))
                 {
                     // The unit text may be empty when the string has no unit; Unit.Parse receives
                     // it as it is.
@@ -75,7 +75,7 @@ namespace BrasaVo.Converter.TaskPropertyParsers
                 if (TryParseRange(task.TestProperties[testPropertyCode], out low, out high, out unit))
                 {
                     double lower, upper;
-                    if (double.TryParse(low, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out lower) && double.TryParse(high, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out upper))
+                    if (double.TryParse(low.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out lower) && double.TryParse(high.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out upper))
                     {
                         singal.LRV = lower;
                         singal.URV = upper;
@@ -403,7 +403,7 @@ namespace BrasaVo.Converter.TaskPropertyParsers
                     if (TryParseRange(task.TestProperties[testPropertyCode], out low, out high, out unit))
                     {
                         double lower, upper;
-                        if (double.TryParse(low, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out lower) && double.TryParse(high, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out upper))
+                        if (double.TryParse(low.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out lower) && double.TryParse(high.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out upper))
                         {
                             singal.LRV = lower;
                             singal.URV = upper;
@@ -648,7 +648,7 @@ namespace BrasaVo.Converter.TaskPropertyParsers
                 if (TryParseRange(task.TestProperties["OutputSignalRange"], out low, out high, out unit))
                 {
                     double lower, upper;
-                    if (double.TryParse(low, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out lower) && double.TryParse(high, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out upper))
+                    if (double.TryParse(low.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out lower) && double.TryParse(high.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out upper))
                     {               
                         singal.LRV = lower;
                         singal.URV = upper;
@@ -1102,7 +1102,7 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             if (match.Success)
             {
                 string tmpAccuracy = match.Groups["accuracy"].Value;
-                bool succeedAccuracyParse = double.TryParse(tmpAccuracy, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out accuracy);
+                bool succeedAccuracyParse = double.TryParse(tmpAccuracy.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out accuracy);
                 if (succeedAccuracyParse)
                 {
                     return true;
@@ -1134,7 +1134,7 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             // string like "0-1.6MPa 0.4" the range is consumed first and the trailing number is
             // captured as the accuracy. Without that prefix the first digits of the range would be
             // taken as the accuracy.
-            return string.Format(@"({0})?\s*{1}", GetRegexRangePattern(), accuracyPattern);
+            return string.Format(@"({0})?\s*(?<![\d.,\-－~～]){1}(?![\d.,]|\s*[\-－~～])", GetRegexRangePattern(), accuracyPattern);
         }
 
         static bool TryParseAccuracyValue(string accuracyStr, out double value)
@@ -1142,9 +1142,10 @@ namespace BrasaVo.Converter.TaskPropertyParsers
             value = 0;
             if (!string.IsNullOrEmpty(accuracyStr))
             {
-                // Strips every character except digits and '.', so a value like "±0.5%" becomes
-                // "0.5"; signs, commas and units are removed before the format check below.
-                accuracyStr = Regex.Replace(accuracyStr, @"[^\d.\d]", "");
+                // A comma decimal mark is read as '.', then every character except digits and '.'
+                // is stripped, so a value like "±0.5%" becomes "0.5"; signs and units are removed
+                // before the format check below.
+                accuracyStr = Regex.Replace(accuracyStr.Replace(',', '.'), @"[^\d.\d]", "");
                 // Accepts only an optional sign, digits and one optional '.'; after the strip
                 // above, text with two or more dots such as "0.5.1" fails here and the method
                 // returns false with value 0.
@@ -1152,7 +1153,7 @@ namespace BrasaVo.Converter.TaskPropertyParsers
                 {
                     // The result can still fail to parse, for example when the strip leaves an
                     // empty string or a lone "."; the caller then sees false and value 0.
-                    return double.TryParse(accuracyStr, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out value);
+                    return double.TryParse(accuracyStr, NumberStyles.Any, CultureInfo.InvariantCulture, out value);
                 }
             }
             return false;
