@@ -44,7 +44,7 @@ namespace BrasaVo.Converters.TodoTaskInfoConverters.Pressures
             // The power supply value and unit are also constants, independent of the task's
             // properties.
             uutinfo.PowerSupplyValue = 24;
-            uutinfo.PowerSupplyUnit = "mA";
+            uutinfo.PowerSupplyUnit = "V";
         }
     }
 }
