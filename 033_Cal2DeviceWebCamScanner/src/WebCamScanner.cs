@@ -31,6 +31,7 @@ namespace Cal2.Device.WebCamScanner
         private bool _IsCapturingSnapshot = false;
         private FrameData _VideoNewFrameData = null;
         private FrameData _SnapshotNewFrameData = null;
+        private readonly object _FrameLock = new object();
 
         class FrameData
         {
@@ -411,16 +412,27 @@ namespace Cal2.Device.WebCamScanner
 
         private void CaptureVideo(FrameData newFrameData)
         {
-            _VideoNewFrameData = newFrameData;
+            Bitmap listenerFrame;
+            lock (_FrameLock)
+            {
+                _VideoNewFrameData?.Frame.Dispose();
+                _VideoNewFrameData = newFrameData;
+                listenerFrame = newFrameData.Frame.Clone() as Bitmap;
+            }
             // Each listener gets its own clone, so disposing or drawing on it cannot affect the
             // stored frame the decode task reads.
-            VideoNewFrame?.Invoke(_VideoNewFrameData.Frame.Clone() as Bitmap);
+            VideoNewFrame?.Invoke(listenerFrame);
         }
 
         private void CaptureSnapshot(FrameData newFrameData)
         {
-            _SnapshotNewFrameData = newFrameData;
-            SnapshotNewFrame?.Invoke(_SnapshotNewFrameData.Frame.Clone() as Bitmap);
+            Bitmap listenerFrame;
+            lock (_FrameLock)
+            {
+                _SnapshotNewFrameData = newFrameData;
+                listenerFrame = newFrameData.Frame.Clone() as Bitmap;
+            }
+            SnapshotNewFrame?.Invoke(listenerFrame);
             // Snapshot capture is one-shot: the flag is cleared after the first frame, so
             // CaptureSnapshot must be called again for another one.
             _IsCapturingSnapshot = false;
@@ -429,13 +441,22 @@ namespace Cal2.Device.WebCamScanner
         private string Decode(Bitmap oneFrame)
         {
             byte[] data = null;
-            using (var mem = new MemoryStream())
+            BitmapData bits = oneFrame.LockBits(new Rectangle(0, 0, oneFrame.Width, oneFrame.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+            try
             {
-                oneFrame.Save(mem, ImageFormat.Bmp);
-                data = mem.GetBuffer();
+                int rowBytes = oneFrame.Width * 4;
+                data = new byte[rowBytes * oneFrame.Height];
+                for (int y = 0; y < oneFrame.Height; y++)
+                {
+                    System.Runtime.InteropServices.Marshal.Copy(IntPtr.Add(bits.Scan0, y * bits.Stride), data, y * rowBytes, rowBytes);
+                }
+            }
+            finally
+            {
+                oneFrame.UnlockBits(bits);
             }
 
-            LuminanceSource p = new RGBLuminanceSource(data, oneFrame.Width, oneFrame.Height);
+            LuminanceSource p = new RGBLuminanceSource(data, oneFrame.Width, oneFrame.Height, RGBLuminanceSource.BitmapFormat.BGRA32);
             var r = new BinaryBitmap(new ZXing.Common.HybridBinarizer(p));
             var qrCodeScanTool = new MultiFormatReader();
             // With no hints, MultiFormatReader tries all supported barcode and QR formats on the
@@ -461,11 +482,15 @@ namespace Cal2.Device.WebCamScanner
                 // A frame is decoded only when its timestamp differs from the last one decoded.
                 // Because prev starts as default DateTime, the first stored frame always counts as
                 // new.
-                if (_VideoNewFrameData != null && _VideoNewFrameData.TimeStamp != prev)
+                lock (_FrameLock)
                 {
-                    oneFrame = _VideoNewFrameData.Frame.Clone() as Bitmap;
-                    prev = _VideoNewFrameData.TimeStamp;
-                    newFrame = true;
+                    FrameData frameData = _VideoNewFrameData;
+                    if (frameData != null && frameData.TimeStamp != prev)
+                    {
+                        oneFrame = frameData.Frame.Clone() as Bitmap;
+                        prev = frameData.TimeStamp;
+                        newFrame = true;
+                    }
                 }
 
                 if (newFrame)
@@ -499,11 +524,15 @@ namespace Cal2.Device.WebCamScanner
             {
                 bool newFrame = false;
                 string decodeText = null;
-                if (_VideoNewFrameData != null && _VideoNewFrameData.TimeStamp != prev)
+                lock (_FrameLock)
                 {
-                    oneFrame = _VideoNewFrameData.Frame.Clone() as Bitmap;
-                    prev = _VideoNewFrameData.TimeStamp;
-                    newFrame = true;
+                    FrameData frameData = _VideoNewFrameData;
+                    if (frameData != null && frameData.TimeStamp != prev)
+                    {
+                        oneFrame = frameData.Frame.Clone() as Bitmap;
+                        prev = frameData.TimeStamp;
+                        newFrame = true;
+                    }
                 }
 
                 if (newFrame)
@@ -534,11 +563,15 @@ namespace Cal2.Device.WebCamScanner
             {
                 bool newFrame = false;
                 string decodeText = null;
-                if (_SnapshotNewFrameData != null && _SnapshotNewFrameData.TimeStamp != prev)
+                lock (_FrameLock)
                 {
-                    oneFrame = _SnapshotNewFrameData.Frame.Clone() as Bitmap;
-                    prev = _SnapshotNewFrameData.TimeStamp;
-                    newFrame = true;
+                    FrameData frameData = _SnapshotNewFrameData;
+                    if (frameData != null && frameData.TimeStamp != prev)
+                    {
+                        oneFrame = frameData.Frame.Clone() as Bitmap;
+                        prev = frameData.TimeStamp;
+                        newFrame = true;
+                    }
                 }
 
                 if (newFrame)
@@ -604,6 +637,8 @@ namespace Cal2.Device.WebCamScanner
             {
                 // The previous selection is dropped before re-enumeration, because its device
                 // object belongs to the old list.
+                _Scanner.UnRegisiterAsyncReceivedHandler();
+                _Scanner.Close();
                 this.UsingVideoCaptureDevice = null;
                 this.SystemVideoCaptureDevices = new List<VideoCaptureDeviceInfo>();
                 foreach (FilterInfo filterInfo in this.SystemVideoDeviceFilterInfos)
