@@ -448,7 +448,7 @@ namespace Cal2.Device.Fluke5500
 
         void IDisposable.Dispose()
         {
-            ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+            ((IDisposable)_DeviceCommInstance?.CommInstance)?.Dispose();
         }
 
         #endregion Interface ISolutionDevice
