@@ -235,6 +235,7 @@ namespace Cal2.Device.Fluke5500
         {
             this._CurrentSourceType = SourceType.Unknown;
             this._CurrentSensorType = null;
+            this._IsCJCModeSet = false;
             return true;
 
         }
@@ -483,6 +484,7 @@ namespace Cal2.Device.Fluke5500
                     this._DeviceCommInstance = new Fluke552XA_ACal(this.ISolutionDeviceInterface.CommSettings);
                     // Each command is retried twice by the comm layer.
                     this._DeviceCommInstance.RetryCount = 2;
+                    this._IsCJCModeSet = false;
                     return this._DeviceCommInstance.Open();
                 }
                 catch (Exception ex)
@@ -582,7 +584,7 @@ namespace Cal2.Device.Fluke5500
         /// </summary>
         void IDisposable.Dispose()
         {
-            this._DeviceCommInstance.CommInstance.Dispose();
+            this._DeviceCommInstance?.CommInstance?.Dispose();
         }
         #endregion
 
@@ -639,6 +641,8 @@ namespace Cal2.Device.Fluke5500
                     // This avoids sending a redundant wire command on every point.
                     if (response.IsCorrect && this._SourceType == SourceType.Resistance_4Wire && this._SourceType != this._CurrentSourceType)
                         response = _DeviceCommInstance.SetOHMWires(WiresType.FOUR);
+                    else if (response.IsCorrect && this._SourceType == SourceType.Resistance && this._CurrentSourceType == SourceType.Resistance_4Wire)
+                        response = _DeviceCommInstance.SetOHMWires(WiresType.TWO);
                     // The current type follows the requested type only once every command has
                     // succeeded, so a failure leaves the previous state in place.
                     if (response.IsCorrect)
@@ -1397,6 +1401,7 @@ namespace Cal2.Device.Fluke5500
 
         private UUTType _CurrentSensorType = null;
         private TemperatureSourceCJCMode _CurrentCJCMode = TemperatureSourceCJCMode.Uncompensated;
+        private bool _IsCJCModeSet = false;
 
         bool ITemperatureMultiSource.SetSourceOutput(UUTType sensorType, MetrologyBase.Temperatures.Temperature temperature, TemperatureSourceCJCMode cjcMode, double fixValue)
         {
@@ -1427,10 +1432,11 @@ namespace Cal2.Device.Fluke5500
 
                 }
 
-                // CJC mode applies only to thermocouple types and is sent only when it changes.
+                // CJC mode applies only to thermocouple types and is sent only when it changes or
+                // has not yet been sent since connect or initialization.
                 // The fixed reference uses fixValue in the unit of the requested temperature, so
                 // 25 with a °C request sets a 25 °C junction.
-                if (SubUUTTypeConstant.IsTc(sensorType.UUTTypeID) && this._CurrentCJCMode != cjcMode)
+                if (SubUUTTypeConstant.IsTc(sensorType.UUTTypeID) && (!this._IsCJCModeSet || this._CurrentCJCMode != cjcMode))
                 {
                     if(cjcMode==TemperatureSourceCJCMode.Compensated)
                         response = _DeviceCommInstance.SetCJCType_TC(CJCType.FIX, new Selbera.Domain.Thermology.Temperature(fixValue, temperature.Unit));
@@ -1443,6 +1449,7 @@ namespace Cal2.Device.Fluke5500
                     // not reset this cache, so a mode cached before standby is not re-sent
                     // afterwards.
                     this._CurrentCJCMode = cjcMode;
+                    this._IsCJCModeSet = true;
                 }
 
                 // The requested temperature is always sent last, after the sensor type and CJC
