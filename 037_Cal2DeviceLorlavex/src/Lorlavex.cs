@@ -284,6 +284,7 @@ namespace Cal2.Device.Lorlavex
                     rangeString, argument.UUTPressureRange.ToString());
                 Cal2Logger.Instance.Info(exceptionInfo);
                 argument.InitializeException = new DeviceException(this, exceptionInfo);
+                return false;
             }
             _PresentMeasuringGear = PluseMeasuringGear.AutoRange;
             return true;
@@ -2161,9 +2162,9 @@ namespace Cal2.Device.Lorlavex
             if (pressureSensorType.TypeID.Equals(PressureSensorType.Unknow.TypeID))
                 result = -1;
             else if (pressureSensorType.TypeID.Equals(PressureSensorType.G.TypeID))
-                result = 0;
-            else if (pressureSensorType.TypeID.Equals(PressureSensorType.A.TypeID))
                 result = 1;
+            else if (pressureSensorType.TypeID.Equals(PressureSensorType.A.TypeID))
+                result = 0;
             else if (pressureSensorType.TypeID.Equals(PressureSensorType.D.TypeID))
                 result = 2;
             return result;
