@@ -164,9 +164,9 @@ namespace Cal2.Wpf.Modules.ThermohygrometerDataProgram.ViewModels
             // made to the UUT info are used for this calibration.
             data.UUTInfo = CalRecord.UUTInfo;//必须实时赋值，因为UUT信息被认为修改了之后，在这里被放到下次的计量里面了,showroom项目含此问题
             data.InitializeDecimalDigits();
-            // Unlike IsShowOutputSignal, this reads SubUUTType without a null check and throws if
-            // no sub-type is selected.
-            if (data.UUTInfo.SubUUTType.UUTTypeID == 60004001)
+            // Like IsShowOutputSignal, this treats a missing sub-type as neither case, so no
+            // defaults are set when no sub-type is selected.
+            if (data.UUTInfo.SubUUTType?.UUTTypeID == 60004001)
             {
                 // For 60004001 the last argument is false, and the readings are then filled below
                 // from the set point.
@@ -187,7 +187,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerDataProgram.ViewModels
                     }
                 }
             }
-            else if (data.UUTInfo.SubUUTType.UUTTypeID == 60004002)
+            else if (data.UUTInfo.SubUUTType?.UUTTypeID == 60004002)
             {
                 SetPointsDefualtValue(data.TestItemOfIndication.HumidityBindingCollection, ThermohygroCalibrationPointType.SingleHumidityPoint, true);
             }
