@@ -47,6 +47,10 @@ namespace Cal2.Device.Communications
                 string szParity = INIFile.ReadINIValue(filePath, section, "Parity");
                 string szIsSpecifiedDeviceAddress = INIFile.ReadINIValue(filePath, section, "IsSpecifiedDeviceAddress");
                 serialPortConfig.IsSpecifiedDeviceAddress = szIsSpecifiedDeviceAddress.Equals("1");
+                if (serialPortConfig.IsSpecifiedDeviceAddress)
+                    serialPortConfig.SpecifiedDeviceAddress = INIFile.ReadINIValue(filePath, section, "SpecifiedDeviceAddress");
+                serialPortConfig.DtrEnable = INIFile.ReadINIValue(filePath, section, "DtrEnable") == "1";
+                serialPortConfig.RtsEnable = INIFile.ReadINIValue(filePath, section, "RtsEnable") == "1";
 
                 if (!string.IsNullOrEmpty(szBaudrate))
                 {
@@ -121,6 +125,9 @@ namespace Cal2.Device.Communications
                 INIFile.WriteINIValue(filePath, section, "StopBits", serialPortConfig.StopBits.ToString());
                 INIFile.WriteINIValue(filePath, section, "Parity", serialPortConfig.Parity.ToString());
                 INIFile.WriteINIValue(filePath, section, "IsSpecifiedDeviceAddress", serialPortConfig.IsSpecifiedDeviceAddress ? "1" : "0");
+                INIFile.WriteINIValue(filePath, section, "SpecifiedDeviceAddress", serialPortConfig.SpecifiedDeviceAddress ?? string.Empty);
+                INIFile.WriteINIValue(filePath, section, "DtrEnable", serialPortConfig.DtrEnable ? "1" : "0");
+                INIFile.WriteINIValue(filePath, section, "RtsEnable", serialPortConfig.RtsEnable ? "1" : "0");
             }
         }
 
