@@ -222,6 +222,8 @@ namespace Cal2.Device.Base
                             // token is cancelled.
                             while (!_discoveryTask.IsCanceled && _discoveryTask.Status != TaskStatus.RanToCompletion)
                             {
+                                try
+                                {
                                 // Client.Client becomes null once the UdpClient is disposed, so
                                 // this ends the loop after sending finishes.
                                 if (_discoveryTaskCancel.Token.IsCancellationRequested || client.Client == null)
@@ -261,6 +263,10 @@ namespace Cal2.Device.Base
                                     // cancellation checks above keep running.
                                     Thread.Sleep(100);
                                 }
+                                }
+                                catch (ObjectDisposedException) { return; }
+                                catch (SocketException) { return; }
+                                catch (NullReferenceException) { return; }
                             }
                         });
                     thReceive.IsBackground = true;
