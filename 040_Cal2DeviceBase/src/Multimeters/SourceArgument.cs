@@ -129,6 +129,7 @@ namespace Cal2.Device.Base.Multimeters
                 , ACMillVolt
                 ,Pluse
                 ,Resistance
+                ,Resistance_4Wire
 
                 ,Voltage24
                 ,Voltage
