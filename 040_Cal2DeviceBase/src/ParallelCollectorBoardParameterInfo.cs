@@ -212,7 +212,7 @@ namespace Cal2.Device.Base
         private ParallelCollectorChannelInfo _ChannelDataInfo = new ParallelCollectorChannelInfo();
         public ParallelCollectorChannelInfo ChannelDataInfo
         {
-            get { return _ChannelDataInfo; }
+            get { if (_ChannelDataInfo == null) { _ChannelDataInfo = new ParallelCollectorChannelInfo(); _ChannelDataInfo.Positioin = _Positioin; } return _ChannelDataInfo; }
             set { SetPropertyValue(ref _ChannelDataInfo, value, "ChannelDataInfo"); }
         }
 
