@@ -394,12 +394,12 @@ namespace Cal2.Device.Base
                 // match.
                 if (nameItem == null || nameItem.Length < 2)
                     return -9999;
-                if (nameItem[1].ToUpper().Equals(deviceID.ToUpper()))
+                if (nameItem[0].ToUpper().Equals(deviceID.ToUpper()))
                 {
                     int destType;
-                    // The number comes from the matching value itself, so "ConST976:3" with
-                    // deviceID "3" gives 3; a value that is not a number skips on to the next
-                    // pair.
+                    // The number comes from the value of the pair whose name matches, so
+                    // "ConST976:3" with deviceID "ConST976" gives 3; a value that is not a number
+                    // skips on to the next pair.
                     if (int.TryParse(nameItem[1], out destType))
                         return destType;
                 }
