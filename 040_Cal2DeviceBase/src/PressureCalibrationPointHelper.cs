@@ -18,7 +18,7 @@ namespace Cal2.Device.Base
                     var pressure = range.Lower;
                     pressure = pressure.ToUnit(PressureUnit.kPa);
                     double LowValue = pressure.Value;
-                    if (LowValue < 10)
+                    if (LowValue < 10 && range.Upper.ToUnit(PressureUnit.kPa).Value > 60)
                     {
                         LowValue = 60;
                     }
