@@ -131,13 +131,13 @@ namespace Cal2.Device.Base.TemperatureMultipexSwitch
         #region public static methods
 
         /// <summary>
-        /// The DAQ module entries are not listed here, so Parse(70), Parse(80) and Parse(90) return
-        /// Unknown.
+        /// The DAQ module entries are listed here too, so Parse(70), Parse(80) and Parse(90) return
+        /// the DAQ module kinds.
         /// </summary>
         public static List<DataAcquisitionBoardType> GetAllModes()
         {
             List<DataAcquisitionBoardType> list = new List<DataAcquisitionBoardType>() {
-             Unknown,Standalone,FrontPanel,PrimaryBox,SecondaryBox};
+             Unknown,Standalone,FrontPanel,PrimaryBox,SecondaryBox,DAQM900A,DAQM901A,DAQM902A};
 
             return list;
         }
