@@ -15,9 +15,9 @@ namespace Cal2.Device.Base.TemperatureMultipexSwitch
         {
             get
             {
-                // BoardInfo must be set before reading this, or it throws; the parameterless and
-                // channel-number constructors leave it null.
-                if (BoardInfo.BoardNumber != null)
+                // The parameterless and channel-number constructors leave BoardInfo null; that
+                // gives the no-board label.
+                if (BoardInfo != null && BoardInfo.BoardNumber != null)
                     if (BoardInfo.BoardType.IsDAQ970())
                         return string.Format("CH{0}-{1}", BoardInfo.BoardNumber, ChannelNumber);
                     else if (BoardInfo.BoardNumber == 0)
@@ -54,7 +54,7 @@ namespace Cal2.Device.Base.TemperatureMultipexSwitch
             get
             {
                 var result = string.Empty;
-                if (BoardInfo.BoardNumber != null)
+                if (BoardInfo != null && BoardInfo.BoardNumber != null)
                     if (BoardInfo.BoardNumber == 0)
                         result = string.Format("REF{0}", ChannelNumber);
                     else
