@@ -337,7 +337,7 @@ namespace Cal2.Device.ZoglabTM1000
             {
                 if (SystemTestDevice.IsTestMode)
                     return true;
-                return this._DeviceCommInstance.Connected;
+                return this._DeviceCommInstance != null && this._DeviceCommInstance.Connected;
             }
         }
 
