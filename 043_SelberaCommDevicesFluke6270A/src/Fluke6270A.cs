@@ -1467,22 +1467,22 @@ namespace Selbera.Comm.Devices.Fluke6270A
         /// <returns></returns>
         private PressureStableState ParsePressureStableState(string pressureStableState)
         {
-            // Returns (PressureStableState)(-1) when the reply has fewer than four binary digits
-            // or does not parse; int.TryParse leaves value at 0, which gives "0" and so also
-            // yields -1. GetPressureStableState compares against UnKnown, so -1 only fails there
+            // Returns (PressureStableState)(-1) when the reply does not parse.
+            // GetPressureStableState compares against UnKnown, so -1 only fails there
             // if UnKnown equals -1.
             PressureStableState result = (PressureStableState)(-1);
             int value;
-            int.TryParse(pressureStableState, out value);
+            bool parsed = int.TryParse(pressureStableState, out value);
             string state = null;
-            // Binary text is most-significant bit first, so ss[3] is the fourth character from the
-            // left, not a fixed status bit. Example: reply "16" gives "10000", ss[3] is '0', so
-            // the state is Stable; reply "18" gives "10010", ss[3] is '1', so it is UnStable.
-            string ss = Convert.ToString(value, 2);
-            if (ss.Length > 3)
+            // Binary text is most-significant bit first, so it is padded to two digits and read
+            // from the right; ss[ss.Length - 2] is always status bit 1 (settling). Example: reply
+            // "16" gives "10000", bit 1 is '0', so the state is Stable; reply "18" gives "10010",
+            // bit 1 is '1', so it is UnStable.
+            string ss = Convert.ToString(value, 2).PadLeft(2, '0');
+            if (parsed)
             {
                 // A '1' at this position maps to UnStable and a '0' maps to Stable.
-                state = ss[3] == '1' ? "0" : "1"; //第三位不为1表示稳定
+                state = ss[ss.Length - 2] == '1' ? "0" : "1"; //第三位不为1表示稳定
             }
             switch (state)
             {
