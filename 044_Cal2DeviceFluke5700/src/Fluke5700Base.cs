@@ -576,7 +576,7 @@ namespace Cal2.Device.Fluke5700
         /// </summary>
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            _DeviceCommInstance?.CommInstance?.Dispose();
         }
 
         #region IMultiSource
@@ -1265,6 +1265,8 @@ namespace Cal2.Device.Fluke5700
                         if((response.IsCorrect) &&(_SourceType==SourceType.Resistance_4Wire))
                             if (!(_SourceType == _CurrentSourceType))
                                 response = _DeviceCommInstance.SetExtsenseState(true);
+                        if ((response.IsCorrect) && (_SourceType != SourceType.Resistance_4Wire) && (_CurrentSourceType == SourceType.Resistance_4Wire))
+                            response = _DeviceCommInstance.SetExtsenseState(false);
                         // _CurrentSourceType follows the requested _SourceType only after the
                         // device accepted the value, so a failed set leaves the recorded state
                         // unchanged and the next call retries the sense switch.
