@@ -148,15 +148,16 @@ namespace Selbera.Comm.Devices
                         case "NULL":
                             return new iResponse<KeyValues>(results, KeyValues.NULL);
                     }
+
+                    err = iErrorCode.Fault3001;
                 }
 
                 // No sleep after the last attempt, so a total failure costs RetryCount sleeps, not
                 // RetryCount + 1.
                 if (i < RetryCount) System.Threading.Thread.Sleep(RetryTimeSpan);
             }
-            // err holds the state of the last attempt only; an unlisted key code leaves err as
-            // AnalyseResult set it, which may report no error even though no key value is
-            // returned.
+            // err holds the state of the last attempt only; an unlisted key code sets err to
+            // Fault3001.
             return new iResponse<KeyValues>(results, err);
         }
 
@@ -316,7 +317,7 @@ namespace Selbera.Comm.Devices
                         double v_d = 0d;
                         if (DataConverter.ICStringToDouble(v, out v_d))
                         {
-                            list.Add(Convert.ToDouble(v));
+                            list.Add(v_d);
                         }
                         else
                         {
@@ -530,15 +531,14 @@ namespace Selbera.Comm.Devices
                     iResult result_read = base.Execute(new iPolicy(2000, 300, 1), ConST.RWMark.R, commandText_read, "10");                    
                     results.Add(result_read);
 
-                    // The probe is expected at byte offsets 10 to 13 of the raw reply; a reply
-                    // shorter than 14 bytes makes the indexing below throw rather than count as a
-                    // failed attempt.
-                    byte[] b = result_read.GetResultBytes();
-                    byte[] readB1 = new byte[] { b[10], b[11], b[12], b[13] };
+                    // The probe is expected at byte offsets 10 to 13 of the raw reply; a failed read
+                    // or a reply shorter than 14 bytes counts as a failed attempt.
+                    byte[] b = result_read.IsCorrect ? result_read.GetResultBytes() : null;
+                    byte[] readB1 = (b != null && b.Length >= 14) ? new byte[] { b[10], b[11], b[12], b[13] } : new byte[0];
+                    if (readB1.Length == 0) err = iErrorCode.Fault3001;
                     bool correct = true;
-                    // Both arrays are always 4 bytes long here, so this guard never rejects; if it
-                    // ever did, the attempt would fall through to a retry with err left as set by
-                    // the previous attempt.
+                    // The guard rejects an empty read-back, and the attempt then falls through to a
+                    // retry with err set to Fault3001.
                     if (idWriteB.Length>0 && idWriteB.Length == readB1.Length)
                     {
                         for (int j = 0; j < idWriteB.Length; j++)
