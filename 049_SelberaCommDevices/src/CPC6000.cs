@@ -619,7 +619,7 @@ namespace Selbera.Comm.Devices
 
             {
 
-                return new iResponse<Pressure>(results, errorCode, Pressure.Empty);
+                return new iResponse<Pressure>(results, unit_res.ErrorCode, Pressure.Empty);
 
             }
 
@@ -681,6 +681,8 @@ namespace Selbera.Comm.Devices
                             return new iResponse<Pressure>(results, new Pressure(value, unit_res.Result));
 
                         }
+
+                        errorCode = iErrorCode.Fault2001;
 
                     }
 
@@ -878,7 +880,7 @@ namespace Selbera.Comm.Devices
 
             {
 
-                return new iResponse<PressureRange>(results, errorCode, PressureRange.Empty);
+                return new iResponse<PressureRange>(results, res_maxRange.ErrorCode, PressureRange.Empty);
 
             }
 
@@ -892,7 +894,7 @@ namespace Selbera.Comm.Devices
 
             {
 
-                return new iResponse<PressureRange>(results, errorCode, PressureRange.Empty);
+                return new iResponse<PressureRange>(results, res_minRange.ErrorCode, PressureRange.Empty);
 
             }
 
@@ -928,7 +930,7 @@ namespace Selbera.Comm.Devices
 
             {
 
-                return new iResponse<Pressure>(results, errorCode, Pressure.Empty);
+                return new iResponse<Pressure>(results, unit_res.ErrorCode, Pressure.Empty);
 
             }
 
@@ -985,6 +987,8 @@ namespace Selbera.Comm.Devices
 
                         }
 
+                        errorCode = iErrorCode.Fault2001;
+
                     }
 
                 }
@@ -1030,7 +1034,7 @@ namespace Selbera.Comm.Devices
 
             {
 
-                return new iResponse<Pressure>(results, errorCode, Pressure.Empty);
+                return new iResponse<Pressure>(results, unit_res.ErrorCode, Pressure.Empty);
 
             }
 
@@ -1086,6 +1090,8 @@ namespace Selbera.Comm.Devices
                             return new iResponse<Pressure>(results, new Pressure(min, unit_res.Result));
 
                         }
+
+                        errorCode = iErrorCode.Fault2001;
 
                     }
 
@@ -1276,7 +1282,7 @@ namespace Selbera.Comm.Devices
 
             {
 
-                return new iResponse<Pressure>(results, errorCode, Pressure.Empty);
+                return new iResponse<Pressure>(results, unit_res.ErrorCode, Pressure.Empty);
 
             }
 
@@ -1333,6 +1339,8 @@ namespace Selbera.Comm.Devices
                             return new iResponse<Pressure>(results, new Pressure(value, unit_res.Result));
 
                         }
+
+                        errorCode = iErrorCode.Fault2001;
 
                     }
 
@@ -1895,7 +1903,7 @@ namespace Selbera.Comm.Devices
 
             {
 
-                return new iResponse<PressureRange>(results, errorCode, PressureRange.Empty);
+                return new iResponse<PressureRange>(results, res_maxRange.ErrorCode, PressureRange.Empty);
 
             }
 
@@ -1909,7 +1917,7 @@ namespace Selbera.Comm.Devices
 
             {
 
-                return new iResponse<PressureRange>(results, errorCode, PressureRange.Empty);
+                return new iResponse<PressureRange>(results, res_minRange.ErrorCode, PressureRange.Empty);
 
             }
 
@@ -1945,7 +1953,7 @@ namespace Selbera.Comm.Devices
 
             {
 
-                return new iResponse<Pressure>(results, errorCode, Pressure.Empty);
+                return new iResponse<Pressure>(results, unit_res.ErrorCode, Pressure.Empty);
 
             }
 
@@ -2002,6 +2010,8 @@ namespace Selbera.Comm.Devices
 
                         }
 
+                        errorCode = iErrorCode.Fault2001;
+
                     }
 
                 }
@@ -2047,7 +2057,7 @@ namespace Selbera.Comm.Devices
 
             {
 
-                return new iResponse<Pressure>(results, errorCode, Pressure.Empty);
+                return new iResponse<Pressure>(results, unit_res.ErrorCode, Pressure.Empty);
 
             }
 
@@ -2103,6 +2113,8 @@ namespace Selbera.Comm.Devices
                             return new iResponse<Pressure>(results, new Pressure(min, unit_res.Result));
 
                         }
+
+                        errorCode = iErrorCode.Fault2001;
 
                     }
 
