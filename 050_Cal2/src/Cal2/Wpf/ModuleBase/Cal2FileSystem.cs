@@ -2089,10 +2089,9 @@ namespace Cal2.Wpf.ModuleBase
         {
             get
             {
-                // The folder is built from CustomDbPath directly, not from USER_DATABASE_DIR. When
-                // no custom path is set, Path.Combine starts from an empty string and yields the
-                // relative path "FileServer\CalProcessLogs".
-                return Path.Combine(Instance.CustomDbPath, Instance.StandaloneFileServerName, "CalProcessLogs");
+                // The folder is built from USER_DATABASE_DIR, so it follows CustomDbPath when one
+                // is set and the default database folder otherwise.
+                return Path.Combine(Instance.USER_DATABASE_DIR, Instance.StandaloneFileServerName, "CalProcessLogs");
             }
         }
         /// <summary>
@@ -2102,9 +2101,8 @@ namespace Cal2.Wpf.ModuleBase
         {
             get
             {
-                // Like USER_CALPROCESSLOGS_DIR, this depends on CustomDbPath alone. An empty
-                // setting gives a relative path.
-                return Path.Combine(Instance.CustomDbPath, Instance.StandaloneFileServerName, "PressureControllerProcessData");
+                // Like USER_CALPROCESSLOGS_DIR, this follows USER_DATABASE_DIR.
+                return Path.Combine(Instance.USER_DATABASE_DIR, Instance.StandaloneFileServerName, "PressureControllerProcessData");
             }
         }
         /// <summary>
@@ -2114,9 +2112,8 @@ namespace Cal2.Wpf.ModuleBase
         {
             get
             {
-                // Like USER_CALPROCESSLOGS_DIR, this depends on CustomDbPath alone. An empty
-                // setting gives a relative path.
-                return Path.Combine(Instance.CustomDbPath, Instance.StandaloneFileServerName, "BloodPressureSimulatorProcessData");
+                // Like USER_CALPROCESSLOGS_DIR, this follows USER_DATABASE_DIR.
+                return Path.Combine(Instance.USER_DATABASE_DIR, Instance.StandaloneFileServerName, "BloodPressureSimulatorProcessData");
             }
         }
         /// <summary>
@@ -2265,9 +2262,9 @@ namespace Cal2.Wpf.ModuleBase
         {
             get
             {
-                // Built from CustomDbPath only. With no custom path this yields the relative
-                // "Images".
-                return Path.Combine(CustomDbPath, StandloneImageDirectoryName);
+                // Built from USER_DATABASE_DIR, so it follows CustomDbPath when one is set and the
+                // default database folder otherwise.
+                return Path.Combine(USER_DATABASE_DIR, StandloneImageDirectoryName);
             }
         }
 
