@@ -125,7 +125,12 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         /// </summary>
         public bool IsUnknownDevice
         {
-            get { return this.PrimaryKey == MeteorologicalDeviceHelper.UnknownDevice.PrimaryKey; }
+            get
+            {
+                // Without an unknown-device entry in the file no device counts as unknown.
+                CommunicableDUTDeviceInfo unknown = MeteorologicalDeviceHelper.UnknownDevice;
+                return (unknown != null && this.PrimaryKey == unknown.PrimaryKey);
+            }
         }
 
         public override string ToString()
@@ -148,7 +153,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.PrimaryKey == null ? 0 : this.PrimaryKey.GetHashCode();
         }
 
         /// <summary>
