@@ -239,8 +239,9 @@ namespace Cal2.Wpf.ModuleBase.Configuration
             get
             {
                 // Reading this loads UnknownDevice. If the XML has no unknown entry, that is null
-                // and this line throws.
-                return (PrimaryKey == CommunicatibleDeviceHelper.UnknownDevice.PrimaryKey);
+                // and no device counts as unknown.
+                CommunicatibleDeviceInfo unknown = CommunicatibleDeviceHelper.UnknownDevice;
+                return (unknown != null && PrimaryKey == unknown.PrimaryKey);
             }
         }
 
@@ -264,9 +265,9 @@ namespace Cal2.Wpf.ModuleBase.Configuration
 
         public override int GetHashCode()
         {
-            // The hash comes from the reference while Equals goes by PrimaryKey, so equal devices
-            // can land in different buckets in hash collections.
-            return base.GetHashCode();
+            // The hash comes from PrimaryKey, as Equals does, so equal devices land in the same
+            // bucket in hash collections.
+            return PrimaryKey == null ? 0 : PrimaryKey.GetHashCode();
         }
 
         /// <summary>
