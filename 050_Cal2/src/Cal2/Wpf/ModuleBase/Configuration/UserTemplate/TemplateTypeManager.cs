@@ -161,7 +161,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration.UserTemplate
                 // then rests on the category alone.
                 ids = TemplateTypeManager.SelectIDWithAllTags(category, printerModel);
             }
-            else
+            else if (tagCalibration != null || tagBusiness != null || tagCertificateElement != null)
             {
                 ids = TemplateTypeManager.SelectIDWithAllTags(tagCalibration, tagBusiness, tagCertificateElement);
             }
