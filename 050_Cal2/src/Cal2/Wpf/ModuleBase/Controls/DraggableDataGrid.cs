@@ -79,6 +79,16 @@ namespace Cal2.Wpf.ModuleBase.Controls
             {
                 if (isLoaded == true)
                 {
+                    // A grid loaded again after Unloaded takes back the listeners that Unloaded removed.
+                    this.ColumnReordered -= new EventHandler<DataGridColumnEventArgs>(DraggableDataGrid_ColumnReordered);
+                    this.ColumnReordered += new EventHandler<DataGridColumnEventArgs>(DraggableDataGrid_ColumnReordered);
+                    this.Unloaded -= new RoutedEventHandler(DraggableDataGrid_Unloaded);
+                    this.Unloaded += new RoutedEventHandler(DraggableDataGrid_Unloaded);
+                    foreach (DataGridColumn col in this.Columns)
+                    {
+                        _DescriptorDataGridColWidth.RemoveValueChanged(col, new EventHandler(this.ColumnWidth_Changed));
+                        _DescriptorDataGridColWidth.AddValueChanged(col, new EventHandler(this.ColumnWidth_Changed));
+                    }
                     return;
                 }
                 // Columns hidden at design time are captured before any saved settings are
@@ -174,10 +184,10 @@ namespace Cal2.Wpf.ModuleBase.Controls
             {
                 timer.Stop();
                 timer.Close();
+                timer = null;
             }
-            // Unloaded detaches every handler, so a grid that is later loaded again will not
-            // restore columns or save changes.
-            this.Loaded -= new RoutedEventHandler(DraggableDataGrid_Loaded);
+            // Unloaded detaches the reorder, unload and width handlers. Loaded stays attached and
+            // attaches them again when the grid is loaded again.
             this.ColumnReordered -= new EventHandler<DataGridColumnEventArgs>(DraggableDataGrid_ColumnReordered);
             this.Unloaded -= new RoutedEventHandler(DraggableDataGrid_Unloaded);
             foreach (DataGridColumn col in this.Columns)
@@ -275,10 +285,10 @@ namespace Cal2.Wpf.ModuleBase.Controls
                     {
                         string columnHeader = dataGridColumn.Header != null ? dataGridColumn.Header.ToString() : columnMark;
                         bool customColumnWidth = true;
-                        // Auto and star widths are reported as not custom, with a placeholder of
+                        // Auto, star and size-to widths are reported as not custom, with a placeholder of
                         // 100 that is used only if the user switches to a custom width.
                         double columnWidth = 100;
-                        if (dataGridColumn.Width.IsAuto || dataGridColumn.Width.IsStar)
+                        if (dataGridColumn.Width.IsAuto || dataGridColumn.Width.IsStar || dataGridColumn.Width.IsSizeToHeader || dataGridColumn.Width.IsSizeToCells)
                             customColumnWidth = false;
                         else
                             columnWidth = dataGridColumn.Width.Value;
@@ -404,6 +414,14 @@ namespace Cal2.Wpf.ModuleBase.Controls
                         {
                             columnConfig.Width = DataGridLength.Auto;
                         }
+                        else if (individalColumnConfigInfos[2] == "SizeToHeader")
+                        {
+                            columnConfig.Width = DataGridLength.SizeToHeader;
+                        }
+                        else if (individalColumnConfigInfos[2] == "SizeToCells")
+                        {
+                            columnConfig.Width = DataGridLength.SizeToCells;
+                        }
                         else if (Cal2.Util.DataConverter.ICStringToDouble(individalColumnConfigInfos[2], out columnData))
                         {
                             columnConfig.Width = columnData;
@@ -504,8 +522,8 @@ namespace Cal2.Wpf.ModuleBase.Controls
                     int visibility = (byte)tempEntity.Visibility;
                     string visibilityStr = visibility.ToString();    //0  visible  1 hidden  2 collapsed
                     // The width is written with DataGridLength.ToString, which gives "Auto", a
-                    // number or a star form such as "2*". These are the three forms the reader
-                    // accepts.
+                    // number, a star form such as "2*", "SizeToHeader" or "SizeToCells". The
+                    // reader accepts all of these forms.
                     strTemp = strTemp + tempEntity.DisplayIndex + "-" + tempEntity.Name + "-" + tempEntity.Width.ToString() + "-" + visibilityStr + " ";
                 }
                 // Drops the trailing space. With no columns to save, strTemp is empty and this
