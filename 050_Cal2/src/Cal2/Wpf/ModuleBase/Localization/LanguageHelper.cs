@@ -24,9 +24,10 @@ namespace Cal2.Wpf.ModuleBase.Localization
         private bool isCustomCulture = false;
 
         private static Dictionary<string, ACalCultureInfo> langFileNames;
+        private static bool _languageMetadataOverridden = false;
         /// <summary>
-        /// Runs once per AppDomain before any member is used; Add throws on a duplicate ACalUID, so
-        /// two packages sharing an id stop the type from loading at all.
+        /// Runs once per AppDomain before any member is used; when two packages share an ACalUID,
+        /// the first one listed is kept.
         /// </summary>
         static LanguageHelper()
         {
@@ -34,7 +35,8 @@ namespace Cal2.Wpf.ModuleBase.Localization
             var allLangs = GetAllLanguagePackages();
 
             foreach (var culture in allLangs)
-                langFileNames.Add(culture.ACalUID, culture);
+                if (!langFileNames.ContainsKey(culture.ACalUID))
+                    langFileNames.Add(culture.ACalUID, culture);
         }
 
         #region Singleton Members
@@ -197,11 +199,12 @@ namespace Cal2.Wpf.ModuleBase.Localization
                 resxCurrent = LoadLanguageFile(langFileNames[culture].Url);
             }
 
-            if (!string.IsNullOrEmpty(FormatCulture))
+            if (!string.IsNullOrEmpty(FormatCulture) && !_languageMetadataOverridden)
             {
-                // OverrideMetadata on FrameworkElement may be done only once per process; a second
-                // SetCulture call with a non-empty FormatCulture reaches it again.
+                // OverrideMetadata on FrameworkElement may be done only once per process; later
+                // SetCulture calls skip it.
                 FrameworkElement.LanguageProperty.OverrideMetadata(typeof(FrameworkElement), new FrameworkPropertyMetadata(XmlLanguage.GetLanguage(System.Threading.Thread.CurrentThread.CurrentCulture.IetfLanguageTag)));
+                _languageMetadataOverridden = true;
             }
         }
 
@@ -235,9 +238,9 @@ namespace Cal2.Wpf.ModuleBase.Localization
                         Directory.CreateDirectory(newDir);
 
                     var templeteName = IniFunc.GetString("lang", "templeteName", "en-US", langpackIni, 1024, "utf-8");
-                    // The template name must be a loaded culture id, otherwise the indexer throws;
-                    // when langpack.ini has no entry it defaults to en-US.
-                    var templeteCultureInfo = langFileNames[templeteName];
+                    // When the template name is not a loaded culture id, the pack's BasedOn culture
+                    // is used; when langpack.ini has no entry it defaults to en-US.
+                    var templeteCultureInfo = langFileNames.ContainsKey(templeteName) ? langFileNames[templeteName] : cultureInfo.BasedOn;
 
                     var templeteResx = new ResourceDictionary() { Source = new Uri(templeteCultureInfo.Url, UriKind.RelativeOrAbsolute) };
                     var langCorex = new ResourceDictionary() { Source = new Uri(cultureInfo.Url, UriKind.RelativeOrAbsolute) };
@@ -267,9 +270,10 @@ namespace Cal2.Wpf.ModuleBase.Localization
 
                     foreach (var key in customLangRes.Keys)
                     {
-                        // Add throws if a key already exists in the current dictionary, which
-                        // holds when a cached file still lists keys the pack has since gained.
-                        resxCurrent.Add(key, customLangRes[key]);
+                        // Keys the pack already has keep the pack's value, which holds when a
+                        // cached file still lists keys the pack has since gained.
+                        if (!resxCurrent.Contains(key))
+                            resxCurrent.Add(key, customLangRes[key]);
                     }
                 }
             }
@@ -459,7 +463,7 @@ namespace Cal2.Wpf.ModuleBase.Localization
                 allLangs = ACalCultureInfo.GetTelveriaCultures();
 
             // External packs are appended after the built-in ones, so one that reuses a built-in
-            // id makes the static constructor throw.
+            // id is ignored by the static constructor.
             var customLangs = LanguageHelper.GetExternalLangPackages(allLangs);
 
             if (customLangs != null && customLangs.Count > 0)
