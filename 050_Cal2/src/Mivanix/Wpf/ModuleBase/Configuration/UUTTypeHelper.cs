@@ -470,7 +470,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         /// <returns></returns>
         public static ObservableCollection<UUTType> GetSupportUUTManagementTemperatureUUTTypes()
         {
-            var uutList = GetUUTTypes(200);  //所有温度相关器具
+            var uutList = GetUUTTypes(200) ?? new ObservableCollection<UUTType>();  //所有温度相关器具
             return new ObservableCollection<UUTType>(uutList.Where(t => t.SupportUUTManagement));
         }
 
@@ -480,7 +480,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         /// <returns></returns>
         public static ObservableCollection<UUTType> GetSupportUUTManagementThermohygrometerUUTTypes()
         {
-            var uutList = GetUUTTypes(600);  //所有温湿度相关器具 Thermohygrometer
+            var uutList = GetUUTTypes(600) ?? new ObservableCollection<UUTType>();  //所有温湿度相关器具 Thermohygrometer
             return new ObservableCollection<UUTType>(uutList.Where(t => t.SupportUUTManagement));
         }
 
@@ -490,7 +490,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         /// <returns></returns>
         public static ObservableCollection<UUTType> GetSupportUUTManagementElectricalUUTTypes()
         {
-            var uutList = GetUUTTypes(700);  //所有电学相关器具
+            var uutList = GetUUTTypes(700) ?? new ObservableCollection<UUTType>();  //所有电学相关器具
             return new ObservableCollection<UUTType>(uutList.Where(t => t.SupportUUTManagement));
         }
 
@@ -500,7 +500,7 @@ namespace Cal2.Wpf.ModuleBase.Configuration
         /// <returns></returns>
         public static ObservableCollection<UUTType> GetTemperatureSensorLevelUUTTypes()
         {
-            var uutList = GetUUTTypes(200);  //所有温度相关器具
+            var uutList = GetUUTTypes(200) ?? new ObservableCollection<UUTType>();  //所有温度相关器具
             // Results follow the order of the configuration file, not the order in which the IDs
             // are written here. Type IDs not present in the loaded list are simply absent from the
             // result.
