@@ -693,10 +693,14 @@ namespace Cal2.Wpf.ModuleBase.Controls
                 else
                 {
                     // Otherwise an ObservableCollection with the same generic arguments is built
-                    // so the shown list notifies the UI; this assumes the source type has exactly
-                    // one generic argument.
+                    // so the shown list notifies the UI; a source without exactly one generic
+                    // argument gets an ObservableCollection<object>.
                     var icGeneric = typeof(ObservableCollection<>).GetGenericTypeDefinition();
                     var icTypeArgs = newValueType.GetGenericArguments();
+                    if (icTypeArgs.Length != 1)
+                    {
+                        icTypeArgs = new[] { typeof(object) };
+                    }
                     var constructedType =
                     icGeneric.MakeGenericType(icTypeArgs); //生成ObservableCollection<T>泛型类型
                     resultItemsSource = Activator.CreateInstance(constructedType) as IList;
@@ -844,7 +848,7 @@ namespace Cal2.Wpf.ModuleBase.Controls
                     {
                         // A lone null or empty entry is the placeholder, which means there are no
                         // real results.
-                        if (string.IsNullOrEmpty(ilist[0] as string))
+                        if (ilist[0] == null || string.Empty.Equals(ilist[0]))
                         {
                             IsShowZeroResult = true;
                         }
