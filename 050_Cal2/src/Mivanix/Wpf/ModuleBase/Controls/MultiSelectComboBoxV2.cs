@@ -67,8 +67,8 @@ namespace Cal2.Wpf.ModuleBase.Controls
 
         private ObservableCollection<MultiSelectComboBoxItem> _cboDataSource;
         /// <summary>
-        /// One instance per control, reused on every rebind, so its IsSelected carries over between
-        /// ItemsSource changes.
+        /// One instance per control, reused on every rebind; its IsSelected is cleared on each
+        /// ItemsSource change and then derived from the new items.
         /// </summary>
         private MultiSelectComboBoxItem allItem = new MultiSelectComboBoxItem(AllTypeID, LanguageHelper.Instance.GetString("LANG_COMMON_ALL"), null);
 
@@ -88,6 +88,7 @@ namespace Cal2.Wpf.ModuleBase.Controls
             _cboDataSource.Clear();
             if (ItemsSource != null && ItemsSource.Count > 0)
             {
+                allItem.IsSelected = false;
                 _cboDataSource.Add(allItem);
 
                 foreach (var item in ItemsSource)
