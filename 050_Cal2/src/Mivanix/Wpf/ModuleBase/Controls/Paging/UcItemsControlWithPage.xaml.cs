@@ -90,6 +90,7 @@ namespace Cal2.Wpf.ModuleBase.Controls.Paging
             // Every page bar button and the Enter key binding use this one command and pass one of
             // the static keys as the parameter.
             ExecuteJumpPageCommand = new DelegateCommand(ExecuteJumpPage);
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ExecuteJumpPageCommand"));
         }
 
         #region 属性
@@ -114,10 +115,9 @@ namespace Cal2.Wpf.ModuleBase.Controls.Paging
             newConfig.PropertyChanged -= ccTemp.PageSizeChanged;
             newConfig.PropertyChanged += ccTemp.PageSizeChanged;
 
-            // The Can* properties return false while PagingInfo is null, so they are re-raised
-            // when the first config arrives.
-            if (e.OldValue == null)
-                ccTemp.RefreshCanJumpPage();
+            // The Can* properties depend on the current config, so they are re-raised
+            // whenever a config arrives.
+            ccTemp.RefreshCanJumpPage();
         }
 
         #region -RefreshCommandParameter-
