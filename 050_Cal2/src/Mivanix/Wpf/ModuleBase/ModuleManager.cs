@@ -33,13 +33,13 @@ namespace Cal2.Wpf.ModuleBase
         public System.Windows.Window MainWindow { get; set; }
 
         /// <summary>
-        /// Returns the cached list once it holds any module; an empty load is not cached and the
+        /// Returns a sorted copy of the cached list once it holds any module; an empty load is not cached and the
         /// file is read again on the next call.
         /// </summary>
         public List<ModuleInfo> LoadModuleConfigs()
         {
             if (moduleClassList != null && moduleClassList.Count > 0)
-                return moduleClassList;
+                return moduleClassList.OrderBy(ml => ml.ModuleIndex).ToList();
             // The cache is replaced before the file is read, so a failed Load leaves an empty list
             // that the next call will retry.
             moduleClassList = new List<ModuleInfo>();
