@@ -63,9 +63,8 @@ namespace Cal2.Wpf.ModuleBase.Views
             {
                 img.Source = (new System.Windows.Media.Imaging.BitmapImage(
                     new Uri("/Cal2;component/Resources/Warning.png", UriKind.RelativeOrAbsolute)));
-                // For warning and error images btn3 is made default here, but the button block
-                // below can also set btn1 or btn2 as default, so the focus order at the end
-                // decides.
+                // For warning and error images btn3 is made default here; the YesNoCancel block
+                // below clears it before applying the requested default.
                 btn3.IsDefault = true;
             }
             else if (image == MessageBoxImage.Hand)
@@ -114,6 +113,7 @@ namespace Cal2.Wpf.ModuleBase.Views
                 btn3.Content = LanguageHelper.Instance.GetString("LANG_UICOMMAND_CANCEL");
                 btn1.Visibility = btn2.Visibility = Visibility.Visible;
                 btn3.Visibility = Visibility.Visible;
+                btn3.IsDefault = false;
                 if(defaultResult == MessageBoxResult.Yes)
                     btn1.IsDefault = true;
                 else if(defaultResult == MessageBoxResult.No)
