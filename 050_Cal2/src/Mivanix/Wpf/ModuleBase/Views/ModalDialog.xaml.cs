@@ -63,6 +63,10 @@ namespace Cal2.Wpf.ModuleBase.Views
             var vm = this.DataContext as ModalDialogViewModel;
             if (vm == null)
                 return;
+
+            this.btn1.IsDefault = false;
+            this.btn2.IsDefault = false;
+            this.btn3.IsDefault = false;
             
             if (vm.Button1 != null && vm.Button1.Visibility == Visibility.Visible && vm.Button1.IsDefault)
             {
