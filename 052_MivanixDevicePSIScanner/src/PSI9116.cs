@@ -79,7 +79,7 @@ namespace Cal2.Device.PSIScanner
 
         bool IDevice.Online
         {
-            get { return _DeviceCommInstance.Connected; }
+            get { return _DeviceCommInstance != null && _DeviceCommInstance.Connected; }
         }
 
         bool IDevice.Enabled
@@ -166,7 +166,7 @@ namespace Cal2.Device.PSIScanner
 
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            _DeviceCommInstance?.CommInstance.Dispose();
         }
 
         #endregion
