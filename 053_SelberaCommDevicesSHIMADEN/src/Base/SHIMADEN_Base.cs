@@ -679,6 +679,8 @@ namespace Selbera.Comm.Devices.SHIMADEN.Base
         public virtual iResponse<Temperature> GetCurrentSetTemperature()// 现在设定温度
         {
             this.CheckModeToCommunicationMode();
+            if (!this.HasDecimals())
+                return new iResponse<Temperature>(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
             byte[] cmd = this.GetCommandStr(true, this.ComParam.GetCurrentSetTemperatureAddress);
             AnalyseReturnValueHandler_Byte<Temperature> handler = (byte[] returnValue, out Temperature result) =>
             {
@@ -699,6 +701,8 @@ namespace Selbera.Comm.Devices.SHIMADEN.Base
         public virtual iResponse<Temperature> GetSetTargetTemperatureLow()//目标温度下限值
         {
             this.CheckModeToCommunicationMode();
+            if (!this.HasDecimals())
+                return new iResponse<Temperature>(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
             byte[] cmd = this.GetCommandStr(true, this.ComParam.SetTargetTemperatureLowAddress);
             AnalyseReturnValueHandler_Byte<Temperature> handler = (byte[] returnValue, out Temperature result) =>
             {
@@ -716,6 +720,8 @@ namespace Selbera.Comm.Devices.SHIMADEN.Base
         public virtual iResponse<Temperature> GetSetTargetTemperatureHign()//目标温度上限值
         {
             this.CheckModeToCommunicationMode();
+            if (!this.HasDecimals())
+                return new iResponse<Temperature>(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
             byte[] cmd = this.GetCommandStr(true, this.ComParam.SetTargetTemperatureHignAddress);
             AnalyseReturnValueHandler_Byte<Temperature> handler = (byte[] returnValue, out Temperature result) =>
             {
@@ -738,6 +744,8 @@ namespace Selbera.Comm.Devices.SHIMADEN.Base
         public virtual iResponse SetTargetTemperature(Temperature targetT)
         {
             this.CheckModeToCommunicationMode();
+            if (!this.HasDecimals())
+                return new iResponse(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
             // Converts to the device unit and scales up, e.g. 25.5 with Decimals 1 sends 255;
             // values beyond the Int16 range throw OverflowException.
             Int16 t = Convert.ToInt16(targetT.ToUnit(this.CurrentUnit).Value * Math.Pow(10, this.Decimals));
@@ -749,6 +757,8 @@ namespace Selbera.Comm.Devices.SHIMADEN.Base
         public virtual iResponse<Temperature> GetCurrentTemperature()//温度测量值
         {
             this.CheckModeToCommunicationMode();
+            if (!this.HasDecimals())
+                return new iResponse<Temperature>(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
             byte[] cmd = this.GetCommandStr(true, this.ComParam.GetCurrentTemperatureAddress);
             AnalyseReturnValueHandler_Byte<Temperature> handler = (byte[] returnValue, out Temperature result) =>
             {
@@ -846,6 +856,17 @@ namespace Selbera.Comm.Devices.SHIMADEN.Base
             iResponse<Unit> response = this.OnExecute(handler, cmd);
             return response;
         }
+        protected bool HasDecimals()
+        {
+            if (this.Decimals < 0)
+            {
+                iResponse<int> iDecimals = this.GetDecimals();
+                if (iDecimals.IsCorrect)
+                    this.Decimals = iDecimals.Result;
+            }
+            return this.Decimals >= 0;
+        }
+
         public virtual iResponse<int> GetDecimals()
         {
             this.CheckModeToCommunicationMode();
