@@ -1,8 +1,10 @@
 using Selbera.Comm.Devices.SHIMADEN.Base;
 using Selbera.Comm.Devices.SHIMADEN.Data;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using System.Net;
 using System.IO.Ports;
@@ -119,8 +121,8 @@ namespace Selbera.Comm.Devices.SHIMADEN
         }
         /// <summary>
         /// Any value outside 0–3 counts as unloaded and triggers a device query each time the
-        /// property is read. Exceptions are swallowed, so a failure returns -1 and scaling then
-        /// multiplies by 10.
+        /// property is read. Exceptions are swallowed, so a failure returns -1, which the
+        /// temperature methods refuse with an error instead of scaling by it.
         /// </summary>
         private int _Decimals = -1;
         public override int Decimals
@@ -215,6 +217,8 @@ namespace Selbera.Comm.Devices.SHIMADEN
         {
 
             CheckModeToCommunicationMode();
+            if (Decimals < 0)
+                return new iResponse<Temperature>(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
             byte[] comd = GetCommandStr(true, 257);
 
             AnalyseReturnValueHandler_Byte<Temperature> ah = delegate(byte[] returnValue, out Temperature result)
@@ -240,10 +244,11 @@ namespace Selbera.Comm.Devices.SHIMADEN
         public override iResponse SetTargetTemperature(Temperature targetT)
         {
             CheckModeToCommunicationMode();
+            if (Decimals < 0)
+                return new iResponse(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
 
             // With Decimals 1, a target of 25.3 becomes 253. Convert.ToInt16 throws
-            // OverflowException beyond the Int16 range and rounds halves to even. If Decimals is
-            // -1, this divides by ten instead.
+            // OverflowException beyond the Int16 range and rounds halves to even.
             short value = Convert.ToInt16(targetT.ToUnit(CurrentUnit).Value * Math.Pow(10, Decimals));
 
             byte[] comd = GetCommandStr(false, 0x300, this.GetDataBytes(false, 1, Convert.ToInt16(value)));
@@ -257,6 +262,8 @@ namespace Selbera.Comm.Devices.SHIMADEN
         {
 
             CheckModeToCommunicationMode();
+            if (Decimals < 0)
+                return new iResponse<Temperature>(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
             byte[] comd = GetCommandStr(true, 256);
 
             AnalyseReturnValueHandler_Byte<Temperature> ah = delegate(byte[] returnValue, out Temperature result)
