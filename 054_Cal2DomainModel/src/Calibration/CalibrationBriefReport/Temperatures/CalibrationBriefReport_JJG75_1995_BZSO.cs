@@ -109,7 +109,7 @@ namespace Cal2.DomainModel.Calibration.CalibrationBriefReport.Temperatures
                 copper + (copper.Equals("---") ? string.Empty : outputSignal),
                 GlobalParam.Instance.ClientVersion.ToString(),
                 currentTestData.UUTInfo.ServiceCondition.ID.ToString(),
-                currentTestData.TestItemOfIndicator.TestItemOfStability.TestItemStatus.ToString(),
+                DefaultValue.CheckItemStatus(currentTestData.TestItemOfIndicator.TestItemOfStability.TestItemStatus.ToString()),
                 currentTestData.TestItemOfIndicator.TestItemOfReadingError.Zinc.AllowableValueString,
                 currentTestData.TestItemOfIndicator.TestItemOfReadingError.Aluminum.AllowableValueString,
                 currentTestData.TestItemOfIndicator.TestItemOfReadingError.Antimony.AllowableValueString,
