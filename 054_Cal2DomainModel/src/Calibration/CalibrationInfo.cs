@@ -101,12 +101,13 @@ namespace Cal2.DomainModel.Calibration
                 {
                     if (EnvitonmentTemperatureRange == null)
                     {
-                        if (Temperature != null)
+                        double temperatureValue;
+                        if (Temperature != null && double.TryParse(Temperature, out temperatureValue))
                         {
                             EnvitonmentTemperatureRange = new EnvironmentRange
                             {
-                                Up = double.Parse(Temperature),
-                                Down = double.Parse(Temperature),
+                                Up = temperatureValue,
+                                Down = temperatureValue,
                             };
                         }
                     }
