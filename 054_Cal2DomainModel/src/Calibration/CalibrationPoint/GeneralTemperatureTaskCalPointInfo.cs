@@ -718,6 +718,7 @@ namespace Cal2.DomainModel.Calibration.CalibrationPoint
             // source.
             cp.TestGroupProgress = new ObservableCollection<Calibration.CalibrationPoint.TestGroupProgress>();
             // All is used as a loop. The lambda always returns true so every group is visited.
+            if (this.TestGroupProgress != null)
             this.TestGroupProgress.All(t =>
             {
                 cp.TestGroupProgress.Add(new Calibration.CalibrationPoint.TestGroupProgress(t.GroupNo, t.IsVisibleDesc));
