@@ -206,9 +206,9 @@ namespace Cal2.DomainModel.Calibration.CalibrationPoint
             else
             {
                 displayString = SetPoint.ToString() + Unit;
-                // The combined form reads HumiditySetPoint.Value, so it throws when a combined
-                // point has no humidity.
-                displayString += "," + HumiditySetPoint.Value.ToString() + HumidityUnit;
+                // The combined form shows an empty humidity when a combined point has no
+                // humidity.
+                displayString += "," + HumiditySetPoint.ToString() + HumidityUnit;
             }
 
             return displayString;
@@ -371,13 +371,14 @@ namespace Cal2.DomainModel.Calibration.CalibrationPoint
                 {
                     return -1;
                 }
-                else if (this == otherObject)
+                else if (this > otherObject)
                 {
-                    return 0;
+                    return 1;
                 }
+                // Points that cannot be ordered either way count as equal.
+                return 0;
             }
-            // Returns 1 both for "greater" and for an object of another type, as well as when the
-            // two points cannot be ordered.
+            // Returns 1 for an object of another type.
             return 1;
         }
 
