@@ -377,7 +377,7 @@ namespace Selbera.Comm.Devices.ScannerLibraries
             var calPressure = calPoint.ToUnit(PressureUnit.psi);
 
             // The value is always sent in psi, whatever unit the caller passed in.
-            string requestMessage = $"h{channelStr} {calPressure.Value}";
+            string requestMessage = FormattableString.Invariant($"h{channelStr} {calPressure.Value}");
 
             AnalyseReturnValueHandler<List<double>> returnHandler = (string[] returnValue, out List<double> result) =>
             {
@@ -424,7 +424,7 @@ namespace Selbera.Comm.Devices.ScannerLibraries
 
             // This uses the same layout as zero calibration but with the command letter "Z": mask,
             // a space, then the psi value.
-            string requestMessage = $"Z{channelStr} {calPressure.Value}";
+            string requestMessage = FormattableString.Invariant($"Z{channelStr} {calPressure.Value}");
 
             AnalyseReturnValueHandler<List<double>> returnHandler = (string[] returnValue, out List<double> result) =>
             {
@@ -484,7 +484,7 @@ namespace Selbera.Comm.Devices.ScannerLibraries
             Pressure fixCalPoint = calPoint.ToUnit(PressureUnit.psi);
             // The point index and psi value are sent as decimal text after the fixed "C 01"
             // prefix.
-            string requestMessage = $"C 01 {pointIndex} {fixCalPoint.Value}";
+            string requestMessage = FormattableString.Invariant($"C 01 {pointIndex} {fixCalPoint.Value}");
 
             AnalyseReturnValueHandler<List<Pressure>> returnHandler = ParsePointCalResult;
 
@@ -649,8 +649,8 @@ namespace Selbera.Comm.Devices.ScannerLibraries
             if (coefficient == null || coefficient.ChannelNumber <= 0 || coefficient.ChannelNumber > 16 || !GetChannelHexAA(coefficient.ChannelNumber, out channelStr))
                 return new iResponse<CalCoefficient>(new List<iResult>(), iErrorCode.Fault4000);
 
-            // Offset and slope are formatted with the current culture's ToString.
-            string requestMessage = $"v0{channelStr}00-01 {coefficient.Offset} {coefficient.Slope}";
+            // Offset and slope are formatted with the invariant culture.
+            string requestMessage = FormattableString.Invariant($"v0{channelStr}00-01 {coefficient.Offset} {coefficient.Slope}");
 
             AnalyseReturnValueHandler returnHandler = (string[] returnValue) =>
             {
