@@ -436,7 +436,8 @@ namespace Cal2.Device.KeithleyMultimeter
         /// </summary>
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
