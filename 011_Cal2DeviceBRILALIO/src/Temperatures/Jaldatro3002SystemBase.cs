@@ -548,8 +548,9 @@ namespace Cal2.Device.BRILALIO.Temperatures
 
         void IDisposable.Dispose()
         {
-            // Disposes only the transport; throws if Open never created the comm instance.
-            this._DeviceCommInstance.CommInstance.Dispose();
+            // Disposes only the transport, and only when Open has created the comm instance.
+            if (this._DeviceCommInstance != null)
+                this._DeviceCommInstance.CommInstance.Dispose();
         }
 
         string ISolutionDevice.GetDeviceCode()
