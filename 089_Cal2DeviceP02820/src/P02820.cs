@@ -294,7 +294,7 @@ namespace Cal2.Device.P02820
             // throws instead of sending an unchecked target.
             if (setPointRange != null)
             {
-                if (pressure.P != 0.0 && (pressure < setPointRange.Down && pressure > setPointRange.Up))
+                if (pressure.P != 0.0 && (pressure < setPointRange.Down || pressure > setPointRange.Up))
                 {
                     throw new PressureControllerSetPressureException(PressureControllerSetPressureException.ControlExceptionType.OverRange);
                 }
