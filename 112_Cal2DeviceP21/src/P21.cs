@@ -861,7 +861,7 @@ namespace Cal2.Device.P21
                 // A zero set point skips the range check, so the controller can always be driven
                 // to 0.
                 if(pressure.P!=0)
-                if (pressure < settingRange.Down && pressure > settingRange.Up)
+                if (pressure < settingRange.Down || pressure > settingRange.Up)
                 {
                     throw new PressureControllerSetPressureException(PressureControllerSetPressureException.ControlExceptionType.PressureValueIsOutOfRange);
                 }
