@@ -932,7 +932,7 @@ namespace Cal2.Device.P25
                 PressureRange tmp = ((IPressureController)this).SetPointRange;
                 if (tmp != null)
                 {
-                    if (pressure.P != 0 && pressure < tmp.Down && pressure > tmp.Up)
+                    if (pressure.P != 0 && (pressure < tmp.Down || pressure > tmp.Up))
                     {
                         //返回一个范围超出的异常类
                         throw new PressureControllerSetPressureException(PressureControllerSetPressureException.ControlExceptionType.ExceedMaxRange);
