@@ -778,9 +778,8 @@ namespace Cal2.Device.ConST735
             PressureRange setPointRange = (this as IPressureController).SetPointRange;
             if (null != setPointRange)
             {
-                // Both comparisons must hold at once for this to throw, so a pressure below Down
-                // and above Up together. A zero target always skips the check.
-                if (pressure.P != 0 && pressure < setPointRange.Down && pressure > setPointRange.Up)
+                // A target below Down or above Up throws. A zero target always skips the check.
+                if (pressure.P != 0 && (pressure < setPointRange.Down || pressure > setPointRange.Up))
                 {
                     throw new PressureControllerSetPressureException(PressureControllerSetPressureException.ControlExceptionType.PRESSURECONTROLLER_SET_FAILED);
                 }
