@@ -277,7 +277,7 @@ namespace Cal2.Device.Fluke6270A
             Cal2.MetrologyBase.PressureRange range = (this as IPressureController).SetPointRange;
             if (range != null)
             {
-                if (pressure.P != 0 && (pressure < range.Down && pressure > range.Up))
+                if (pressure.P != 0 && (pressure < range.Down || pressure > range.Up))
                 {
                     throw new Exceptions.PressureControllerSetPressureException(Exceptions.PressureControllerSetPressureException.ControlExceptionType.SetPointNotInSetPointRange);
                 }
