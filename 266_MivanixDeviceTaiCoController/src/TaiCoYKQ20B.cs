@@ -718,7 +718,7 @@ namespace Cal2.Device.TaiCoController
             PressureRange presetPointRange = ((IPressureController)this).SetPointRange;
             if (presetPointRange != null)
             {
-                if (pressure.P != 0 && (pressure < presetPointRange.Down && pressure > presetPointRange.Up))
+                if (pressure.P != 0 && (pressure < presetPointRange.Down || pressure > presetPointRange.Up))
                 {
                     throw new PressureControllerSetPressureException(PressureControllerSetPressureException.ControlExceptionType.OutOfRange);
                 }
