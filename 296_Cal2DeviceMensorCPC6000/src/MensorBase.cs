@@ -188,7 +188,7 @@ namespace Cal2.Device.MensorCPC6000
             var srange = (this as IPressureController).SetPointRange;
             if (srange != null)
             {
-                if (pressure.P != 0 && pressure < srange.Down && pressure > srange.Up)
+                if (pressure.P != 0 && (pressure < srange.Down || pressure > srange.Up))
                 {
                     throw new Exceptions.PressureControllerSetPressureException(Exceptions.PressureControllerSetPressureException.ControlExceptionType.TargetPressureOutofControllerRange);
                 }
