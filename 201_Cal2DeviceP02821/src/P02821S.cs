@@ -358,12 +358,11 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
                             {
                                 Thread.Sleep(_SyncReceiveInterval);
                                 var ret = (this as IPressureGauge).GetPressure();
-                                var ret3 = (this as IMultimeter).GetMeasurementValue();
                                 if (_OnInstrumentComm != null)
                                 {
-                                    // Each event carries the gauge pressure and the multimeter
-                                    // reading in that order, even when a read has failed.
-                                    _OnInstrumentComm(this, new List<MeasureValueBase>() { ret, ret3 });
+                                    // Each event carries the gauge pressure, even when the read
+                                    // has failed.
+                                    _OnInstrumentComm(this, new List<MeasureValueBase>() { ret });
                                 }
                             }
                         }));
@@ -832,7 +831,7 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
             if (pointRange != null)
             {
                 // A zero set point always skips this check.
-                if (pressure.P != 0 && pressure < pointRange.Down && pressure > pointRange.Up)
+                if (pressure.P != 0 && (pressure < pointRange.Down || pressure > pointRange.Up))
                 {
                     throw new PressureControllerSetPressureException(PressureControllerSetPressureException.ControlExceptionType.SetPointOutOfRange);
                 }
