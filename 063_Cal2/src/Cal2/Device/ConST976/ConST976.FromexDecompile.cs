@@ -245,9 +245,9 @@ namespace Cal2.Device.ConST976
                         {
                             Thread.Sleep(_SyncReceiveInterval);
                             // Reads through IMultimeter outside _lock, so polling does not block
-                            // the command methods.
-                            PhysicalQuantity measured_val = (this as IMultimeter).GetMeasurementValue();
-                            if (_OnInstrumentComm != null)
+                            // the command methods. A device that is no multimeter reads nothing.
+                            PhysicalQuantity measured_val = (this as IMultimeter)?.GetMeasurementValue();
+                            if (_OnInstrumentComm != null && measured_val != null)
                                 _OnInstrumentComm(this, new List<MeasureValueBase>() { measured_val });
                         }
                     });
