@@ -179,7 +179,7 @@ namespace Cal2.Device.IntermecPC43t
             // being sent.
             lock (_lock)
             {
-                if (printData.BarcodeData == null)
+                if (printData.BarcodeData == null || _DeviceCommInstance == null)
                     return false;
 
                 foreach (Dictionary<string, string> barcodeLine in printData.BarcodeData)
@@ -298,7 +298,8 @@ namespace Cal2.Device.IntermecPC43t
 
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
