@@ -171,6 +171,28 @@ namespace Cal2.Tests.Devices
         }
 
         [Fact]
+        public void MensorCPC8000RefusesATargetAboveItsSetPointRange()
+        {
+            // The set-point range comes back as unit code (7 = kPa), lower and upper limit.
+            using (StandInInstrument instrument = StandInInstrument.Lines(c =>
+                c == "UNIT:INDEX?;CALCulate:LIMit:LOWer?;CALCulate:LIMit:UPPer?" ? "7;0;700" : null))
+            {
+                ISolutionDevice device = CreateAndOpen("Cal2.Device.MensorCPC8000.MensorCPC8000, Cal2.Device.MensorCPC8000", instrument.Port);
+                try
+                {
+                    Cal2.Exceptions.PressureControllerSetPressureException refused = Assert.Throws<Cal2.Exceptions.PressureControllerSetPressureException>(
+                        () => ((IPressureController)device).SetTargetPressure(new Cal2.MetrologyBase.Pressure(800, "kPa")));
+                    Assert.Equal(Cal2.Exceptions.PressureControllerSetPressureException.ControlExceptionType.BeyondSetPointRange, refused.ExceptionType);
+                }
+                finally
+                {
+                    ((IDevice)device).Close();
+                }
+                Assert.DoesNotContain(instrument.TextRequests(Encoding.ASCII), c => c.Contains("SOURce:PRESsure 800"));
+            }
+        }
+
+        [Fact]
         public void ThermometerReadsWhatTheMIDriverReceives()
         {
             // The 6015T sends its reading unprompted, once a second; the value stands between the
