@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using System.IO.Ports;
 using System.Threading;
@@ -101,7 +102,7 @@ namespace Selbera.Comm.Devices.BelnoRio
                         // a failed attempt and retried.
                         string[] strs = response.Split(new char[] { '=' });
                         double t;
-                        if (strs.Length > 1 && double.TryParse(strs[1], out t))
+                        if (strs.Length > 1 && double.TryParse(strs[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out t))
                         {
                             Temperature temperature = new Temperature(t, TemperatureUnit.C);
                             return new iResponse<Temperature>(results, temperature);
@@ -135,7 +136,7 @@ namespace Selbera.Comm.Devices.BelnoRio
                     {
                         string[] strs = response.Split(new char[] { '=' });
                         double t;
-                        if (strs.Length > 1 && double.TryParse(strs[1], out t))
+                        if (strs.Length > 1 && double.TryParse(strs[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out t))
                         {
                             Temperature temperature = new Temperature(t, TemperatureUnit.C);
                             return new iResponse<Temperature>(results, temperature);
@@ -159,9 +160,9 @@ namespace Selbera.Comm.Devices.BelnoRio
             while (true)
             {
                 // t.Value is sent as it is, with no unit conversion, so a Temperature in another
-                // unit is passed through unchanged. string.Format uses the current culture, so the
-                // decimal separator follows the machine's locale.
-                string cmd = string.Format("TARGET:TC={0}", t.Value);
+                // unit is passed through unchanged. The value is formatted with the invariant
+                // culture.
+                string cmd = string.Format(CultureInfo.InvariantCulture, "TARGET:TC={0}", t.Value);
                 iResult result = this.Execute(cmd);
                 results.Add(result);
 
