@@ -912,7 +912,7 @@ namespace Cal2.Device.P06810
 
             if (setPointRange != null)
             {
-                if (pressure.P != 0 && (pressure < setPointRange.Down) && (pressure > setPointRange.Up))
+                if (pressure.P != 0 && ((pressure < setPointRange.Down) || (pressure > setPointRange.Up)))
                 {
                     throw new PressureControllerSetPressureException(PressureControllerSetPressureException.ControlExceptionType.NotInSetRange);
                 }
