@@ -137,14 +137,17 @@ namespace Selbera.Comm.Devices
         /// same instance, so they must not modify it.
         /// </summary>
         static Dictionary<VoltageRange, string> _VoltageRangeDictionary;
+        static volatile bool _VoltageRangeReady;
         static Dictionary<ResistanceRange, string> _ResistanceRangeDictionary;
+        static volatile bool _ResistanceRangeReady;
         static Dictionary<CurrentRange, string> _CurrentRangeDictionary;
+        static volatile bool _CurrentRangeReady;
 
         public static Dictionary<VoltageRange, string> VoltageRangeDictionary
         {
             get
             {
-                if (_VoltageRangeDictionary == null)
+                if (!_VoltageRangeReady)
                 {
                     lock (_VoltageRangeLock)
                     {
@@ -161,6 +164,7 @@ namespace Selbera.Comm.Devices
                             _VoltageRangeDictionary.Add(VoltageRange._20V, " 19");
                             _VoltageRangeDictionary.Add(VoltageRange._200V, " 199");
                             _VoltageRangeDictionary.Add(VoltageRange._1KV, " 999");
+                            _VoltageRangeReady = true;
                         }
                     }
                 }
@@ -171,7 +175,7 @@ namespace Selbera.Comm.Devices
         {
             get
             {
-                if (_ResistanceRangeDictionary == null)
+                if (!_ResistanceRangeReady)
                 {
                     lock (_ResistanceRangeLock)
                     {
@@ -191,6 +195,7 @@ namespace Selbera.Comm.Devices
                             _ResistanceRangeDictionary.Add(ResistanceRange._20Mohm, " 19999999");
                             _ResistanceRangeDictionary.Add(ResistanceRange._200Mohm, " 199999999");
                             _ResistanceRangeDictionary.Add(ResistanceRange._2Gohm, " 1999999999");
+                            _ResistanceRangeReady = true;
                         }
                     }
                 }
@@ -201,7 +206,7 @@ namespace Selbera.Comm.Devices
         {
             get
             {
-                if (_CurrentRangeDictionary == null)
+                if (!_CurrentRangeReady)
                 {
                     lock (_CurrentRangeLock)
                     {
@@ -218,6 +223,7 @@ namespace Selbera.Comm.Devices
                             _CurrentRangeDictionary.Add(CurrentRange._200mA, "0.19");
                             _CurrentRangeDictionary.Add(CurrentRange._2A, "1.9");
                             _CurrentRangeDictionary.Add(CurrentRange._20A, "19");
+                            _CurrentRangeReady = true;
                         }
                     }
                 }
