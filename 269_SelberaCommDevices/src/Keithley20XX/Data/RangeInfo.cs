@@ -13,13 +13,14 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
         /// </summary>
         private static object _VoltageRangeLock = new object();
         private static Dictionary<VoltageRange, string> _VoltageRangeDictionary;
+        private static volatile bool _VoltageRangeReady;
         public static Dictionary<VoltageRange, string> VoltageRangeDictionary
         {
             get
             {
-                // The outer null check skips the lock once the table exists; the inner check stops
+                // The outer check skips the lock once the table is filled; the inner check stops
                 // a second thread that waited on the lock from building it again.
-                if (_VoltageRangeDictionary == null)
+                if (!_VoltageRangeReady)
                 { 
                     lock(_VoltageRangeLock)
                     {
@@ -38,6 +39,7 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
                             _VoltageRangeDictionary.Add(VoltageRange._10V, " 10");
                             _VoltageRangeDictionary.Add(VoltageRange._100V, " 100");
                             _VoltageRangeDictionary.Add(VoltageRange._1000V, " 1000");
+                            _VoltageRangeReady = true;
                         }
                     }
                 }
@@ -49,11 +51,12 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
         #region 电阻范围词典
         private static object _ResistanceRangeLock = new object();
         private static Dictionary<ResistanceRange, string> _ResistanceRangeDictionary;
+        private static volatile bool _ResistanceRangeReady;
         public static Dictionary<ResistanceRange, string> ResistanceRangeDictionary
         {
             get
             {
-                if (_ResistanceRangeDictionary == null)
+                if (!_ResistanceRangeReady)
                 {
                     lock (_ResistanceRangeLock)
                     {
@@ -69,6 +72,7 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
                             _ResistanceRangeDictionary.Add(ResistanceRange._1Mohm, " 1000000");
                             _ResistanceRangeDictionary.Add(ResistanceRange._10Mohm, " 10000000");
                             _ResistanceRangeDictionary.Add(ResistanceRange._100Mohm, " 100000000");
+                            _ResistanceRangeReady = true;
                         }
                     }
                 }
@@ -80,11 +84,12 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
         #region 电流范围词典
         private static object _CurrentRangeLock = new object();
         private static Dictionary<CurrentRange, string> _CurrentRangeDictionary;
+        private static volatile bool _CurrentRangeReady;
         public static Dictionary<CurrentRange, string> CurrentRangeDictionary
         {
             get
             {
-                if (_CurrentRangeDictionary == null)
+                if (!_CurrentRangeReady)
                 {
                     lock (_CurrentRangeLock)
                     {
@@ -97,6 +102,7 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
                             _CurrentRangeDictionary.Add(CurrentRange._100mA, " 0.1");
                             _CurrentRangeDictionary.Add(CurrentRange._1A, " 1");
                             _CurrentRangeDictionary.Add(CurrentRange._3A, " 3");
+                            _CurrentRangeReady = true;
                         }
                     }
                 }
