@@ -12,6 +12,7 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
 		/// 电压档位字典集合：是否自动值，与量程设置界面的不匹配，是否为自动档位是针对于固定量程而言的
 		/// </summary>
 		private static Dictionary<Kel2002VoltageRange, string> _VoltageRangeDictionary;
+		private static volatile bool _VoltageRangeReady;
 		private static object _VoltageRangeLock = new object();
 		public static Dictionary<Kel2002VoltageRange, string> VoltageRangeDictionary
 		{
@@ -20,7 +21,7 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
 				// Double-checked locking builds the table only once, even if several threads ask
 				// for it at the same time. The inner null test stops a second thread from building
 				// it again after it waits on the lock.
-				if (_VoltageRangeDictionary == null)
+				if (!_VoltageRangeReady)
 				{
 					lock (_VoltageRangeLock)
 					{
@@ -36,6 +37,7 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
 							_VoltageRangeDictionary.Add(Kel2002VoltageRange._20V, " 20");
 							_VoltageRangeDictionary.Add(Kel2002VoltageRange._200V, " 200");
 							_VoltageRangeDictionary.Add(Kel2002VoltageRange._1100V, " 1100");
+							_VoltageRangeReady = true;
 						}
 					}
 				}
@@ -48,12 +50,13 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
 		/// 电阻档位字典集合：是否自动值，与量程设置界面的不匹配，是否为自动档位是针对于固定量程而言的
 		/// </summary>
 		private static Dictionary<Kel2002ResistanceRange, string> _ResistanceRangeDictionary;
+		private static volatile bool _ResistanceRangeReady;
 		private static object _ResistanceRangeLock = new object();
 		public static Dictionary<Kel2002ResistanceRange, string> ResistanceRangeDictionary
 		{
 			get
 			{
-				if (_ResistanceRangeDictionary == null)
+				if (!_ResistanceRangeReady)
 				{
 					lock (_ResistanceRangeLock)
 					{
@@ -72,6 +75,7 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
 							_ResistanceRangeDictionary.Add(Kel2002ResistanceRange._20Mohm, " 20000000");
 							_ResistanceRangeDictionary.Add(Kel2002ResistanceRange._200Mohm, " 200000000");
 							_ResistanceRangeDictionary.Add(Kel2002ResistanceRange._1050Mohm, " 1050000000");
+							_ResistanceRangeReady = true;
 						}
 					}
 				}
@@ -83,12 +87,13 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
 		/// 电流档位字典集合：是否自动值，与量程设置界面的不匹配，是否为自动档位是针对于固定量程而言的
 		/// </summary>
 		private static Dictionary<Kel2002CurrentRange, string> _CurrentRangeDictionary;
+		private static volatile bool _CurrentRangeReady;
 		private static object _CurrentRangeLock = new object();
 		public static Dictionary<Kel2002CurrentRange, string> CurrentRangeDictionary
 		{
 			get
 			{
-				if (_CurrentRangeDictionary == null)
+				if (!_CurrentRangeReady)
 				{
 					lock (_CurrentRangeLock)
 					{
@@ -104,6 +109,7 @@ namespace Selbera.Comm.Devices.Keithley20XX.Data
 							_CurrentRangeDictionary.Add(Kel2002CurrentRange._20mA, " 0.02");
 							_CurrentRangeDictionary.Add(Kel2002CurrentRange._200mA, " 0.2");
 							_CurrentRangeDictionary.Add(Kel2002CurrentRange._2A, " 2.1");
+							_CurrentRangeReady = true;
 						}
 					}
 				}
