@@ -1,0 +1,40 @@
+using System.Globalization;
+using System.Net;
+using System.Threading;
+using Selbera.Comm.Devices.Edgetech;
+using Xunit;
+
+namespace Cal2.Tests.Comm
+{
+    /// <summary>
+    /// The Edgetech DewMaster driver (a meter that streams its readings) against a stand-in.
+    /// </summary>
+    [Collection("Instruments")]
+    public class DewPointMeterOverTcpTests
+    {
+        [Fact]
+        public void ReadingsAreTakenWithThePointDecimalUnderACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            using (StandInInstrument instrument = StandInInstrument.Streaming("DP = 12.34 C   AT = 23.45 C   RH = 45.67 %", 200))
+            {
+                DewMaster meter = new DewMaster(IPAddress.Loopback, instrument.Port);
+                try
+                {
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                    DeviceCurrentInfo data = meter.GetCurrentData();
+
+                    Assert.NotNull(data);
+                    Assert.Equal(12.34, data.DewPointTemperature.Value, 6);
+                    Assert.Equal(23.45, data.CurrentTemperature.Value, 6);
+                    Assert.Equal(45.67, data.RelativeHumidity.Value, 6);
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                    meter.Close();
+                }
+            }
+        }
+    }
+}
