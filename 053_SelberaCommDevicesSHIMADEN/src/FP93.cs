@@ -1,8 +1,10 @@
 using Selbera.Comm.Devices.SHIMADEN.Base;
 using Selbera.Comm.Devices.SHIMADEN.Data;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using System.Net;
 using System.IO.Ports;
@@ -110,9 +112,8 @@ namespace Selbera.Comm.Devices.SHIMADEN
             set { _CurrentUnit = value; }
         }
         /// <summary>
-        /// This is the power of ten that scales raw register values. At -1 a raw 253 becomes 2530
-        /// rather than 25.3, so Decimals should be set from GetDecimals before temperatures are
-        /// read or written.
+        /// This is the power of ten that scales raw register values. While it is -1 the temperature
+        /// methods read it again from the device, and refuse with an error if that fails.
         /// </summary>
         private int _Decimals = -1;
         public override int Decimals
@@ -198,6 +199,8 @@ namespace Selbera.Comm.Devices.SHIMADEN
         {
 
             CheckModeToCommunicationMode();
+            if (!HasDecimals())
+                return new iResponse<Temperature>(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
             byte[] comd = GetCommandStr(true, 257);
 
             AnalyseReturnValueHandler_Byte<Temperature> ah = delegate(byte[] returnValue, out Temperature result)
@@ -223,6 +226,8 @@ namespace Selbera.Comm.Devices.SHIMADEN
         public override iResponse SetTargetTemperature(Temperature targetT)
         {
             CheckModeToCommunicationMode();
+            if (!HasDecimals())
+                return new iResponse(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
 
             // The target is converted to the device's unit and scaled up by Decimals. For example,
             // 25.3 °C with Decimals 1 gives 253. Convert.ToInt16 throws OverflowException above
@@ -240,6 +245,8 @@ namespace Selbera.Comm.Devices.SHIMADEN
         {
 
             CheckModeToCommunicationMode();
+            if (!HasDecimals())
+                return new iResponse<Temperature>(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
             byte[] comd = GetCommandStr(true, 256);
 
             AnalyseReturnValueHandler_Byte<Temperature> ah = delegate(byte[] returnValue, out Temperature result)
