@@ -754,12 +754,12 @@ namespace CalroLix
                     }
                     tryEvaluateExpression = true;
                 }
-                else if (System.Text.RegularExpressions.Regex.IsMatch(strKey, PageIndexTextPattern))
+                else if (System.Text.RegularExpressions.Regex.IsMatch(strKey, "^(?:" + PageIndexTextPattern + ")$"))
                 {
                     // 页码
                     tryEvaluateExpression = true;
                 }
-                else if (System.Text.RegularExpressions.Regex.IsMatch(strKey, PageCountTextPattern))
+                else if (System.Text.RegularExpressions.Regex.IsMatch(strKey, "^(?:" + PageCountTextPattern + ")$"))
                 {
                     // 页数
                     tryEvaluateExpression = true;
@@ -1258,7 +1258,7 @@ namespace CalroLix
                             // A sheet gets its first letter as abbreviation; later sheets sharing
                             // that letter get a number. For example, "Data" then "Detail" become
                             // "D" and "D2".
-                            int conflictCount = sheetDictionary.Values.Count(t => t.StartsWith(tempNpoiValue.SheetName.Substring(0, 1)));
+                            int conflictCount = sheetDictionary.Values.Count(t => t.StartsWith(tempNpoiValue.SheetName.Substring(0, 1).ToUpper()));
                             if (conflictCount == 0)
                                 sheetDictionary.Add(tempNpoiValue.SheetName, tempNpoiValue.SheetName.Substring(0, 1).ToUpper());
                             else
@@ -1458,7 +1458,7 @@ namespace CalroLix
                     // 优先重载工作表缩写词。
                     if (!SheetDicts.ContainsKey(value.SheetName))
                     {
-                        int conflictCount = SheetDicts.Values.Count(t => t.StartsWith(value.SheetName.Substring(0, 1)));
+                        int conflictCount = SheetDicts.Values.Count(t => t.StartsWith(value.SheetName.Substring(0, 1).ToUpper()));
                         if (conflictCount == 0)
                             SheetDicts.Add(value.SheetName, value.SheetName.Substring(0, 1).ToUpper());
                         else
