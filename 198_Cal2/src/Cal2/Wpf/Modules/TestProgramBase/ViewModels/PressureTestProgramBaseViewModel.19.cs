@@ -594,7 +594,7 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
             {
                 if (string.IsNullOrEmpty(processFilePath))
                 {
-                    var dataFolder = Path.Combine(Cal2FileSystem.Instance.CustomDbPath, Cal2FileSystem.Instance.StandaloneFileServerName, "PressureProcessData");
+                    var dataFolder = Path.Combine(Cal2FileSystem.Instance.USER_DATABASE_DIR, Cal2FileSystem.Instance.StandaloneFileServerName, "PressureProcessData");
                     processFilePath = Path.Combine(dataFolder, "ProcessData.csv");
 
                     if (File.Exists(processFilePath)) File.Delete(processFilePath);
