@@ -159,6 +159,27 @@ namespace Cal2.Tests.SpreadSheet
         }
 
         [Fact]
+        public void FormattedFieldWhoseNameHoldsPageLettersIsEvaluated()
+        {
+            // "TYPICALERROR" holds the letters PI but is no page number field.
+            Dictionary<object, object> fields = ExcelBuildingTool.Convert(new List<NPOIValue>() { new NPOIValue("TYPICALERROR", "-0.250") });
+
+            Assert.Equal("Typical error 0.250", ExcelBuildingTool.ParseTextFunction(fields, "Typical error #TYPICALERROR:NA#"));
+        }
+
+        [Fact]
+        public void SheetsWithTheSameLowercaseInitialKeepTheirOwnCellValues()
+        {
+            Dictionary<object, object> fields = ExcelBuildingTool.Convert(new List<NPOIValue>()
+            {
+                new NPOIValue("data", 0, 0, "1.5"),
+                new NPOIValue("detail", 0, 0, "2.5"),
+            });
+
+            Assert.Equal("1.5 / 2.5", ExcelBuildingTool.ParseTextFunction(fields, "#DA1# / #D2A1#"));
+        }
+
+        [Fact]
         public void CellAddressesParseAndFormat()
         {
             NPOIValue leftTop;
