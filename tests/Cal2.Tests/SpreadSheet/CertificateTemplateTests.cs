@@ -180,6 +180,23 @@ namespace Cal2.Tests.SpreadSheet
         }
 
         [Fact]
+        public void SealEndCellInR1C1FormGivesTheSameAreaAsInA1Form()
+        {
+            CommentRuleSeal seal = (CommentRuleSeal)CommentRuleBase.LoadComment(new CommentInfo()
+            {
+                SheetName = SheetName,
+                RowIndex = 0,
+                ColumnIndex = 0,
+                Note = "{\"Type\":\"Seal\",\"Value\":\"Seal\",\"EndCell\":\"R3C2\"}"
+            });
+
+            seal.GetCellIndex();
+
+            // "B3" gives 3 and 2 (one past the named cell).
+            Assert.Equal(new[] { 3, 2 }, new[] { seal.EndRowIndex, seal.EndColumnIndex });
+        }
+
+        [Fact]
         public void CellAddressesParseAndFormat()
         {
             NPOIValue leftTop;
