@@ -134,6 +134,16 @@ namespace Cal2.UserPlugs.UserPlugsBase.Controls
                 // settings would be reapplied and a second settings column added.
                 if (isLoaded)
                 {
+                    // A grid loaded again after Unloaded takes back the listeners that Unloaded removed.
+                    ColumnReordered -= DraggableDataGrid_ColumnReordered;
+                    ColumnReordered += DraggableDataGrid_ColumnReordered;
+                    Unloaded -= DraggableDataGrid_Unloaded;
+                    Unloaded += DraggableDataGrid_Unloaded;
+                    foreach (var column in Columns)
+                    {
+                        descriptor.RemoveValueChanged(column, ColumnWidth_Changed);
+                        descriptor.AddValueChanged(column, ColumnWidth_Changed);
+                    }
                     return;
                 }
 
@@ -250,9 +260,10 @@ namespace Cal2.UserPlugs.UserPlugsBase.Controls
                 // grid no longer shown, so it is stopped before the handlers are detached.
                 timer.Stop();
                 timer.Close();
+                timer = null;
             }
 
-            Loaded -= DraggableDataGrid_Loaded;
+            // Loaded stays attached and attaches the other handlers again when the grid is loaded again.
             ColumnReordered -= DraggableDataGrid_ColumnReordered;
             Unloaded -= DraggableDataGrid_Unloaded;
             foreach (var column in Columns)
@@ -339,11 +350,11 @@ namespace Cal2.UserPlugs.UserPlugsBase.Controls
 
                     string itemDisplay = item.Header != null ? item.Header.ToString() : string.Empty;
                     bool customColumnWidth = true;
-                    // Auto and star widths have no fixed pixel value; the dialog is shown 100 and
+                    // Auto, star and size-to widths have no fixed pixel value; the dialog is shown 100 and
                     // told the width is not custom.
                     double columnWidth = 100;
 
-                    if (item.Width.IsAuto || item.Width.IsStar)
+                    if (item.Width.IsAuto || item.Width.IsStar || item.Width.IsSizeToHeader || item.Width.IsSizeToCells)
                         customColumnWidth = false;
                     else
                         columnWidth = item.Width.Value;
