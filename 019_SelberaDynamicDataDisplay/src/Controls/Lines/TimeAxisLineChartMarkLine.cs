@@ -240,7 +240,7 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines {
             // Dashes are optional; when they are absent the string field is left at its default
             // and import then creates a DashStyle with null dashes.
             if (this.LinePen.DashStyle.Dashes != null) {
-                data.LinePen_DashStyle_Dashes_String = this.LinePen.DashStyle.Dashes.ToString();
+                data.LinePen_DashStyle_Dashes_String = this.LinePen.DashStyle.Dashes.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
             data.LinePen_DashStyle_Offset = this.LinePen.DashStyle.Offset;
             data.MarkText = this.MarkText;
