@@ -242,7 +242,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D.Line
             markLineData.LinePen_Thickness = LinePen.Thickness;
             // DoubleCollection.ToString gives a form that DoubleCollection.Parse reads back on
             // import.
-            if (LinePen.DashStyle.Dashes != null) markLineData.LinePen_DashStyle_Dashes_String = LinePen.DashStyle.Dashes.ToString();
+            if (LinePen.DashStyle.Dashes != null) markLineData.LinePen_DashStyle_Dashes_String = LinePen.DashStyle.Dashes.ToString(System.Globalization.CultureInfo.InvariantCulture);
             markLineData.LinePen_DashStyle_Offset = LinePen.DashStyle.Offset;
             markLineData.MarkText = MarkText;
             markLineData.MarkTextLocationShift = MarkTextLocationShift;
