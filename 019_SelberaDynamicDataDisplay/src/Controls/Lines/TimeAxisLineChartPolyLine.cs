@@ -140,7 +140,7 @@ namespace Selbera.DynamicDataDisplay.Controls.Lines
         /// <param name="dataSource">数据源.</param>
         /// <param name="linePen">Line Pen.</param>
         public TimeAxisLineChartPolyLine(string name, ObservableDataSource<TPoint> dataSource, Pen linePen)
-            : this(name, dataSource as IEnumerable<TPoint>, linePen)
+            : this(name, dataSource?.Collection, linePen)
         {
 
         }
