@@ -152,8 +152,9 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D.ToolBar
         {
             UcCal2Chart2DPlotter ucChartPlotter = chartPlotter as UcCal2Chart2DPlotter;
 
-            // Only the reference is cleared; the flyout stays in CentralGrid.
+            // Like the toolbar, detaching removes the flyout from the central grid.
             _ChartPlotter = null;
+            ucChartPlotter.plotter.CentralGrid.Children.Remove(this);
         }
 
         #endregion
