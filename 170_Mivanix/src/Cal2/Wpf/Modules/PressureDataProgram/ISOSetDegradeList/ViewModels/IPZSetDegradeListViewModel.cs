@@ -28,8 +28,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
         #region 变量
         private ObservableCollection<double> _IPConverterAccuracyList;
         /// <summary>
-        /// This starts empty rather than loaded from settings, so Save replaces the stored custom
-        /// grades with only those added in this session.
+        /// The constructor fills this from the stored custom grades, so Save keeps them along with
+        /// those added in this session.
         /// </summary>
         private ObservableCollection<double> _IPConverterCustomAccuracyList = new ObservableCollection<double>();
         private double _IPConverterSelectedAccuracy;
@@ -54,6 +54,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
             // This is the settings object's own collection, not a copy, so removals made here
             // change the global list even if the dialog is later cancelled.
             IPConverterAccuracyList = ((AccuracyGradesSetting)TestConfiguration.GlobalParam.Instance.IPConverters.Accuracy).AccuracyList;
+            var storedCustomList = ((AccuracyGradesSetting)TestConfiguration.GlobalParam.Instance.IPConverters.Accuracy).CustomAccuracyList;
+            if (storedCustomList != null)
+                IPConverterCustomAccuracyList = new ObservableCollection<double>(storedCustomList);
             // NaN marks "nothing selected" when the list is null or empty. NaN never equals any
             // stored grade, so Contains checks against it always fail.
             IPConverterSelectedAccuracy = (IPConverterAccuracyList != null && IPConverterAccuracyList.Count > 0)
