@@ -28,8 +28,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
         #region 变量
         private ObservableCollection<double> _TransmitterAccuracyList;
         /// <summary>
-        /// This starts empty, so Save replaces the stored custom grades with only those added in
-        /// this session.
+        /// The constructor fills this from the stored custom grades, so Save keeps them along with
+        /// those added in this session.
         /// </summary>
         private ObservableCollection<double> _TransmitterCustomAccuracyList = new ObservableCollection<double>();
         private double _TransmitterSelectedAccuracy;
@@ -54,6 +54,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
 			// This is the settings object's own collection, so removals made here change the
 			// global list even if the dialog is later cancelled.
 			TransmitterAccuracyList = ((AccuracyGradesSetting)TestConfiguration.GlobalParam.Instance.PressureTransmitter.Accuracy).AccuracyList; ;
+            var storedCustomList = ((AccuracyGradesSetting)TestConfiguration.GlobalParam.Instance.PressureTransmitter.Accuracy).CustomAccuracyList;
+            if (storedCustomList != null)
+                TransmitterCustomAccuracyList = new ObservableCollection<double>(storedCustomList);
             // NaN marks "nothing selected" when the list is null or empty. NaN never equals any
             // stored grade.
             TransmitterSelectedAccuracy = (TransmitterAccuracyList != null && TransmitterAccuracyList.Count > 0)
