@@ -28,8 +28,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
         #region 变量
         private ObservableCollection<double> _DigitalAccuracyList;
         /// <summary>
-        /// This starts empty, so Save replaces the stored custom grades with only those added in
-        /// this session.
+        /// The constructor fills this from the stored custom grades, so Save keeps them along with
+        /// those added in this session.
         /// </summary>
         private ObservableCollection<double> _DigitalCustomAccuracyList = new ObservableCollection<double>();
         private double _DigitalSelectedAccuracy;
@@ -54,6 +54,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
 			// This is the settings object's own collection, so removals made here change the
 			// global list even on cancel.
 			DigitalAccuracyList = TestConfiguration.GlobalParam.Instance.DigitalPressureGauge.Accuracy.AccuracyList;
+            var storedCustomList = TestConfiguration.GlobalParam.Instance.DigitalPressureGauge.Accuracy.CustomAccuracyList;
+            if (storedCustomList != null)
+                DigitalCustomAccuracyList = new ObservableCollection<double>(storedCustomList);
             // NaN marks "nothing selected" when the list is null or empty.
             DigitalSelectedAccuracy = (DigitalAccuracyList != null && DigitalAccuracyList.Count > 0)
                 ? DigitalAccuracyList[0]
