@@ -47,6 +47,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
             // The global list instance is bound directly, so additions and removals alter the
             // global list at once, even if the dialog is later cancelled.
             this.SwitchAccuracyList = GlobalParam.Instance.PressureSwitch.Accuracy.AccuracyList;
+            var storedCustomList = GlobalParam.Instance.PressureSwitch.Accuracy.CustomAccuracyList;
+            if (storedCustomList != null)
+                this.SwitchCustomAccuracyList = new ObservableCollection<double>(storedCustomList);
             // NaN marks "no selection" when the list is null or empty, because a double cannot be
             // null.
             this.SwitchSelectedAccuracy = (this.SwitchAccuracyList != null && this.SwitchAccuracyList.Count > 0) ? this.SwitchAccuracyList[0] : Double.NaN;
