@@ -36,6 +36,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
             // This binds the global list instance directly. Removals happen in place on the shared
             // collection, while adding replaces the property with a new, sorted collection.
             this.PressureSensorAccuracyList = GlobalParam.Instance.PressureSensor.Accuracy.AccuracyList;
+            var storedCustomList = GlobalParam.Instance.PressureSensor.Accuracy.CustomAccuracyList;
+            if (storedCustomList != null)
+                this.PressureSensorCustomAccuracyList = new ObservableCollection<double>(storedCustomList);
             // The first entry is preselected so that Remove has a target. An empty or missing list
             // yields NaN instead.
             this.PressureSensorSelectedAccuracy = (this.PressureSensorAccuracyList != null && this.PressureSensorAccuracyList.Count > 0) ? this.PressureSensorAccuracyList[0] : double.NaN;
@@ -57,8 +60,8 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
         }
 
         /// <summary>
-        /// This collection holds only the grades the user added or removed in this dialog session.
-        /// It starts empty rather than loaded from the global settings.
+        /// This collection holds the stored custom grades, loaded in the constructor, and the
+        /// grades the user added or removed in this dialog session.
         /// </summary>
         private ObservableCollection<double> _PressureSensorCustomAccuracyList = new ObservableCollection<double>();
         public ObservableCollection<double> PressureSensorCustomAccuracyList
