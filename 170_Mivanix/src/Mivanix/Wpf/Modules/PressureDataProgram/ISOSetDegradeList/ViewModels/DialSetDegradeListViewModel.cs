@@ -33,6 +33,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISOSetDegradeList.ViewModels
             // The gauge accuracy setting is cast to AccuracyGradesSetting to reach its lists. The
             // cast throws if the setting is of another type.
             this.DialAccuracyList = ((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).AccuracyList;
+            var storedCustomList = ((AccuracyGradesSetting)GlobalParam.Instance.DialPressureGauge.Accuracy).CustomAccuracyList;
+            if (storedCustomList != null)
+                this.DialCustomAccuracyList = new ObservableCollection<double>(storedCustomList);
             // The first grade is preselected. An empty or missing list yields NaN.
             this.DialSelectedAccuracy = (this.DialAccuracyList != null && this.DialAccuracyList.Count > 0) ? this.DialAccuracyList[0] : double.NaN;
         }
