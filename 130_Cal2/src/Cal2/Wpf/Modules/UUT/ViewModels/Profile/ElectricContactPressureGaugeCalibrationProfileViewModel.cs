@@ -345,7 +345,13 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                 {
                     if (!((Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactSetPoints.Count - 1 < i))
                     {
-                        (Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactSetPoints[i].SetPoint = double.Parse((Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactSetPoints[i].BindingSetPoint.ToString());
+                        double contactPoint;
+                        if (!double.TryParse((Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactSetPoints[i].BindingSetPoint.ToString(), out contactPoint))
+                        {
+                            ACalMessageBox.ShowError(string.Format(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTERROR"), (Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactSetPoints[i].BindingSetPoint));
+                            return;
+                        }
+                        (Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactSetPoints[i].SetPoint = contactPoint;
                         var pressurUnit = (Profile as PressureCalibrationProfile).Range.Unit.ToString();
                         if (!(Profile as PressureCalibrationProfile).Range.Contains(new Pressure((Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactSetPoints[i].SetPoint, pressurUnit)))
                             ElectricContactSetPointList.Add((Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactSetPoints[i].BindingSetPoint);
@@ -356,7 +362,13 @@ namespace Cal2.Wpf.Modules.UUT.ViewModels.Profile
                     {
                         if (!((Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactUpperLimitSetPoints.Count - 1 < i))
                         {
-                            (Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactUpperLimitSetPoints[i].SetPoint = double.Parse((Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactUpperLimitSetPoints[i].BindingSetPoint.ToString());
+                            double upperPoint;
+                            if (!double.TryParse((Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactUpperLimitSetPoints[i].BindingSetPoint.ToString(), out upperPoint))
+                            {
+                                ACalMessageBox.ShowError(string.Format(LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINTERROR"), (Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactUpperLimitSetPoints[i].BindingSetPoint));
+                                return;
+                            }
+                            (Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactUpperLimitSetPoints[i].SetPoint = upperPoint;
                             var pressurUnit = (Profile as PressureCalibrationProfile).Range.Unit.ToString();
                             if (!(Profile as PressureCalibrationProfile).Range.Contains(new Pressure((Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactUpperLimitSetPoints[i].SetPoint, pressurUnit)))
                                 ElectricContactSetPointList.Add((Profile as ElectricContactPressureGaugeCalibrationProfile).ElectricContactUpperLimitSetPoints[i].BindingSetPoint);
