@@ -1374,10 +1374,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowApperanceCheck = Visibility.Collapsed;
-                // Reaches this branch also when the item is missing (item null), and then
-                // item.SelectedStatus throws, so every item code checked here must exist in the
-                // configuration for the service condition.
-                data.TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                // Reaches this branch also when the item is missing (item null); the item then
+                // records NotCalibration.
+                data.TestItemOfAppearanceCheck = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             item = newItems.Where(t => t.Code == "IndicatorSmothness").FirstOrDefault();
@@ -1393,7 +1392,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowIndicatorSmothness = Visibility.Collapsed;
-                data.TestItemOfIndicatorSmothness = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.TestItemOfIndicatorSmothness = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             item = newItems.Where(t => t.Code == "ZeroError").FirstOrDefault();
@@ -1409,7 +1408,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowZeroError = Visibility.Collapsed;
-                data.TestItemOfIsPassZeroError = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.TestItemOfIsPassZeroError = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             // The reading error is always tested, whatever the configuration says.
@@ -1430,7 +1429,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowTappedError = false;
-                data.TestItemOfTappedChanges = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.TestItemOfTappedChanges = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             item = newItems.Where(t => t.Code == "HysteresisError").FirstOrDefault();
@@ -1445,7 +1444,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowHysteresisError = false;
-                data.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.TestItemOfHysteresisError = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             item = newItems.Where(t => t.Code == "OtherCheck").FirstOrDefault();
@@ -1463,7 +1462,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             else
             {
                 IsShowOtherCheck = Visibility.Collapsed;
-                data.TestItemOfOtherCheck = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                data.TestItemOfOtherCheck = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
             }
 
             if (IsShowElectricType)
@@ -1480,7 +1479,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 else
                 {
                     IsShowElectricContactReadingError = Visibility.Collapsed;
-                    data.TestItemOfElectricContactReadingError = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                    data.TestItemOfElectricContactReadingError = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
                 }
 
                 item = newItems.Where(t => t.Code == "InsulationResistance").FirstOrDefault();
@@ -1499,7 +1498,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 else
                 {
                     IsShowInsulationResistance = Visibility.Collapsed;
-                    data.TestItemOfInsulationResistance = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                    data.TestItemOfInsulationResistance = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
                 }
 
                 item = newItems.Where(t => t.Code == "InsulationStrength").FirstOrDefault();
@@ -1515,7 +1514,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 else
                 {
                     IsShowInsulationStrength = Visibility.Collapsed;
-                    data.TestItemOfInsulationStrength = CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID);
+                    data.TestItemOfInsulationStrength = item != null ? CalibrationRecordTestItemStatus.Parse(item.SelectedStatus.StatusID) : CalibrationRecordTestItemStatus.NotCalibration;
                 }
             }
             else
