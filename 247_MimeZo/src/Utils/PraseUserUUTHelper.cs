@@ -124,11 +124,11 @@ namespace MimeZo.Utils
                 string rangeLowStr = null, rangeHighStr = null, rangeUnit = null;
                 haveParsed = TryParseRange(rangeString, out rangeLowStr, out rangeHighStr, out rangeUnit);
                 double value;
-                // Numbers use the current culture. A failed conversion simply leaves the bound
+                // A comma decimal mark is read as '.'. A failed conversion simply leaves the bound
                 // unset.
-                if (double.TryParse(rangeLowStr, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out value))
+                if (double.TryParse(rangeLowStr.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out value))
                     parsedRange.RangeDown = value;
-                if (double.TryParse(rangeHighStr, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out value))
+                if (double.TryParse(rangeHighStr.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out value))
                     parsedRange.RangeUp = value;
                 parsedRange.RangeUnit = rangeUnit;
                 return haveParsed;
@@ -175,9 +175,9 @@ namespace MimeZo.Utils
             if (match.Success)
             {
                 double value;
-                if (double.TryParse(match.Groups["low"].Value, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out value))
+                if (double.TryParse(match.Groups["low"].Value.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out value))
                     parsedRange.RangeDown = value;
-                if (double.TryParse(match.Groups["high"].Value, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out value))
+                if (double.TryParse(match.Groups["high"].Value.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out value))
                     parsedRange.RangeUp = value;
                 parsedRange.RangeUnit = match.Groups["unit"].Value;
                 return true;
@@ -197,13 +197,13 @@ namespace MimeZo.Utils
             string rgxUnit = @"(?<unit>[·•/°℃℉A-Za-z0-9]*)";
             string rgxAccuracy = @"(?<accuracy>((-|\+|±)?\d+)([.,]\d+)?)";
             string rgxRange = $@"[(（]?\s*{rgxLow}\s*[\-－~～]\s*{rgxHigh}\s*[)）]?\s*{rgxUnit}";
-            string rgx = $@"({rgxRange})?\s*{rgxAccuracy}";
+            string rgx = $@"({rgxRange})?\s*(?<![\d.,\-－~～]){rgxAccuracy}(?![\d.,]|\s*[\-－~～])";
             var regex = new Regex(rgx);
             var match = regex.Match(modelString);
             if (match.Success)
             {
                 string accuracyStr = match.Groups["accuracy"].Value;
-                bool ok = double.TryParse(accuracyStr, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out accuracy);
+                bool ok = double.TryParse(accuracyStr.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out accuracy);
                 if (ok)
                 {
                     return true;

@@ -207,12 +207,9 @@ namespace Cal2.UserPlugs.UserPlugsBase
                 // A null option uses the plain pattern above; on failure RangeUnit ends up null.
                 isSccessed = TryParseRange(rangeString, out rangeLow, out rangeHigh, out rangeUnit);
                 // 转换解析结果
-                if (double.TryParse(rangeLow, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out double lowValue))
+                if (double.TryParse(rangeLow.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out double lowValue))
                     parsedRange.RangeDown = lowValue;
-                // Numbers are read with the current culture and NumberStyles.Any, which allows
-                // group separators. Under a culture using '.' as decimal mark, a captured "1,5"
-                // reads as 15.
-                if (double.TryParse(rangeHigh, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out double highValue))
+                if (double.TryParse(rangeHigh.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out double highValue))
                     parsedRange.RangeUp = highValue;
                 parsedRange.RangeUnit = rangeUnit;
 
@@ -277,9 +274,9 @@ namespace Cal2.UserPlugs.UserPlugsBase
             if (match.Success)
             {
                 // 转换解析结果
-                if (double.TryParse(match.Groups["low"].Value, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out double lowValue))
+                if (double.TryParse(match.Groups["low"].Value.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out double lowValue))
                     parsedRange.RangeDown = lowValue;
-                if (double.TryParse(match.Groups["high"].Value, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out double highValue))
+                if (double.TryParse(match.Groups["high"].Value.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out double highValue))
                     parsedRange.RangeUp = highValue;
                 parsedRange.RangeUnit = match.Groups["unit"].Value;
 
@@ -304,13 +301,13 @@ namespace Cal2.UserPlugs.UserPlugsBase
             // the range and unit, e.g. "0-10V 0.5%" gives 0.5. Without one, the first number in
             // the text is used, e.g. "class 0.2" gives 0.2. A leading '-' is kept, and accuracy is
             // 0 on failure.
-            string pattern = $@"({sRangeUnitPa}.*?)?{sAccuracy}";
+            string pattern = $@"({sRangeUnitPa}.*?)?(?<![\d.,\-－~～]){sAccuracy}(?![\d.,]|\s*[\-－~～])";
             Regex regex = new Regex(pattern);
             Match match = regex.Match(modelString);
             if (match.Success)
             {
                 string acc = match.Groups["accuracy"].Value;
-                bool flag = double.TryParse(acc, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out accuracy);
+                bool flag = double.TryParse(acc.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out accuracy);
                 if (flag)
                 {
                     return true;
