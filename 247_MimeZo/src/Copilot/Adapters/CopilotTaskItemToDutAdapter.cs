@@ -210,8 +210,8 @@ namespace MimeZo.Copilot.Adapters
 			{
 				range = new MimeZo.Dto.Range();
 				//#region 转换成双精度浮点数
-				if(double.TryParse(rangeDownString, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out double valRes)) range.RangeDown = valRes;	//支持浮点数负数
-				if (double.TryParse(rangeUpString, NumberStyles.Any, NumberFormatInfo.CurrentInfo, out valRes)) range.RangeUp = valRes;	//支持浮点数负数
+				if(double.TryParse(rangeDownString.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out double valRes)) range.RangeDown = valRes;	//支持浮点数负数
+				if (double.TryParse(rangeUpString.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out valRes)) range.RangeUp = valRes;	//支持浮点数负数
 				if (Selbera.Domain.Unit.TryParse(unitDisplayString, out Selbera.Domain.Unit del))
 				{
 					var der = del;
