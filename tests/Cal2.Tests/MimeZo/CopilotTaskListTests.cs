@@ -60,5 +60,17 @@ namespace Cal2.Tests.MimeZo
             Assert.Equal(PreciseDialPressureGaugesType.General, gauge.GuageType);
             Assert.Null(result.Duts[1].Instrument);
         }
+
+        [Fact]
+        public void ARangeWithACommaDecimalMarkAndAModelWithoutAccuracyAreReadAsWritten()
+        {
+            Result_Lims_GetTaskList result = Read(@"{ ""instrumentClassifyId"": ""pid_unknown"", ""model"": ""10-65MPa"", ""indicator"": { } },
+                { ""instrumentClassifyId"": ""pid_unknown"", ""range"": ""0~1,6MPa"", ""accuracy"": ""0,25"", ""indicator"": { } }");
+
+            Assert.Equal(65, result.Duts[0].InputRange.RangeUp);
+            Assert.Equal(0, result.Duts[0].AccurateValue);
+            Assert.Equal(1.6, result.Duts[1].InputRange.RangeUp);
+            Assert.Equal(0.25, result.Duts[1].AccurateValue);
+        }
     }
 }
