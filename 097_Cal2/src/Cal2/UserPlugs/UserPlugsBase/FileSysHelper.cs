@@ -159,7 +159,7 @@ namespace Cal2.UserPlugs.UserPlugsBase
             try
             {
                 // A missing folder or file counts as success.
-                if (!Directory.Exists(Path.GetDirectoryName(file)) || File.Exists(file) == false)
+                if ((!string.IsNullOrEmpty(Path.GetDirectoryName(file)) && !Directory.Exists(Path.GetDirectoryName(file))) || File.Exists(file) == false)
                 {
                     return true;
                 }
@@ -228,7 +228,7 @@ namespace Cal2.UserPlugs.UserPlugsBase
         public static string ChangeConflictFileName(string fileName)
         {
             // Recurses until a free name is found: "a.txt", then "a (2).txt", then "a (3).txt".
-            // The number comes from the last "(" and ")" in the whole path.
+            // The number comes from the last "(" and ")" in the file name, not in the folders.
             string newFileName = string.Empty;
 
             FileInfo fileInfo = new FileInfo(fileName);
@@ -237,12 +237,13 @@ namespace Cal2.UserPlugs.UserPlugsBase
             if (fileInfo.Exists)
             {
                 //查询是否以"(数字)"结尾
+                int nameStart = fileName.Length - Path.GetFileName(fileName).Length;
                 int startIndex = fileName.LastIndexOf("(");
                 int endIndex = fileName.LastIndexOf(")");
 
                 int number = -1;
                 //若以"(数字)"结尾,则加1返回
-                if (startIndex != -1 && endIndex != -1 && endIndex > startIndex && int.TryParse(fileName.Substring(startIndex + 1, endIndex - startIndex - 1), out number))
+                if (startIndex >= nameStart && endIndex != -1 && endIndex > startIndex && int.TryParse(fileName.Substring(startIndex + 1, endIndex - startIndex - 1), out number))
                 {
                     // Keeps everything from ")" onward so the extension survives: "a (2).txt"
                     // becomes "a (3).txt".
