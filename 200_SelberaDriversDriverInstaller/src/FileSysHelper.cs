@@ -177,7 +177,7 @@ namespace Selbera.Drivers.DriverInstaller
 
                 // A missing file or folder is reported as deleted. Any exception, including a null
                 // path, returns false.
-                if (!System.IO.Directory.Exists(directoryName) || !System.IO.File.Exists(file))//If file not exists, then delete success and return
+                if ((!string.IsNullOrEmpty(directoryName) && !System.IO.Directory.Exists(directoryName)) || !System.IO.File.Exists(file))//If file not exists, then delete success and return
                 {
                     return true;
                 }
