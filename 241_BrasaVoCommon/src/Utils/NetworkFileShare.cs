@@ -69,7 +69,7 @@ namespace BrasaVo.Common.Utils
                 // connection does not make the call fail.
                 string sErrInfo = proc.StandardError.ReadToEnd();
 
-                string sInput = "net use " + path1 + " /user:" + userName + " " + passWord + " /persistent:no";
+                string sInput = "net use " + path1 + (string.IsNullOrEmpty(userName) ? "" : " /user:" + userName) + " " + passWord + " /persistent:no";
                 // The same Process object is started a second time for the connect command,
                 // reusing the redirection settings set above.
                 proc.Start();
