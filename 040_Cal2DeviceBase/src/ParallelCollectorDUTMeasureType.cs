@@ -255,8 +255,8 @@ namespace Cal2.Device.Base
         }
 
         /// <summary>
-        /// Matches deviceID against the text after ':' case-insensitively and returns it as a
-        /// number, e.g. "ConST976:1" with "1" gives 1; otherwise -9999.
+        /// Matches deviceID against the text before ':' case-insensitively and returns the number
+        /// after it, e.g. "ConST976:1" with "ConST976" gives 1; otherwise -9999.
         /// </summary>
         public int GetMeasureTypeID(string deviceID)
         {
@@ -268,7 +268,7 @@ namespace Cal2.Device.Base
                 string[] modelStr = modelStrs[i].Split(new char[] { ':' });
                 if (null == modelStr || modelStr.Length < 2)
                     return -9999;
-                if (modelStr[1].ToUpper().Equals(deviceID.ToUpper()))
+                if (modelStr[0].ToUpper().Equals(deviceID.ToUpper()))
                 {
                     int newID;
                     if (int.TryParse(modelStr[1], out newID))
