@@ -179,8 +179,8 @@ namespace Cal2.Device.Base
         }
 
         /// <summary>
-        /// Case-insensitive match on the text after ':'; a null deviceID throws once an entry is
-        /// reached.
+        /// Case-insensitive match on the text before ':', returning the number after it; a null
+        /// deviceID throws once an entry is reached.
         /// </summary>
         public int GetSupplyTypeID(string deviceID)
         {
@@ -192,7 +192,7 @@ namespace Cal2.Device.Base
                 string[] modelStr = modelStrs[i].Split(new char[] { ':' });
                 if (null == modelStr || modelStr.Length < 2)
                     return -9999;
-                if (modelStr[1].ToUpper().Equals(deviceID.ToUpper()))
+                if (modelStr[0].ToUpper().Equals(deviceID.ToUpper()))
                 {
                     int newID;
                     if (int.TryParse(modelStr[1], out newID))
