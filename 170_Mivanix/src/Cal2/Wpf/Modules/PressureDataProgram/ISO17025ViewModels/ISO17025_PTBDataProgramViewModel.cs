@@ -851,6 +851,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
                     if (pinfo.Accuracy.Grade == AccuracyGradeList[i])
                     {
                         pinfo.Accuracy.Grade = AccuracyGradeList[i + 1];
+                        break;
                     }
                 }
 
@@ -1114,16 +1115,16 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             // The profile is rebuilt from the current range every time. Set points are re-divided
             // from the range, so range edits change the test points.
             PressureCalibrationProfile profile = InitializeProfile(pInfo);
+            bool isAsLeft = data == CalRecord.AsLeftData;
 
             if (initialAllInfo)
             {
                 data = new ISO17025_DialPressureGauge_TestData(pInfo, profile, GlobalParam.Instance.DialPressureGauge.Accuracy);
             }
 
-            // The data type is decided by reference identity with AsLeftData. When initialAllInfo
-            // has just replaced data with a new object, this comparison always fails, so a rebuilt
-            // set is marked AsFound.
-            if (data == CalRecord.AsLeftData)
+            // The data type is decided by reference identity with AsLeftData, taken before
+            // initialAllInfo may replace data, so a rebuilt as-left set stays as-left.
+            if (isAsLeft)
             {
                 data.DataType = TestDataType.AsLeft;
             }
@@ -1506,12 +1507,12 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
                 uutInfo.ResolutionNoMultiplier = null;
             }
 
-            RedoInitializeTestData(true);
-
             var pinfo = CalRecord.UUTInfo as DialPressureGaugeInfo;
 
-            // The resolution is derived from the new range once the test data is rebuilt.
+            // The resolution is derived from the new range before the test data is rebuilt.
             pinfo.GetResolution();
+
+            RedoInitializeTestData(true);
         }
 
         /// <summary>
