@@ -920,16 +920,17 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
                 title = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_NEWCUSTOMACCURACY");
             else
                 title = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_EDITCUSTOMACCURACY");
+            var oldSegmentAccuracy = (base.CalRecord.UUTInfo as DigitalPressureGaugeInfo).Accuracy.SegmentAccuracy;
             var newCustomVM = new NewCustomAccuracyViewModel(base.CalRecord.UUTInfo as DigitalPressureGaugeInfo)
             {
                 Title = title
             };
 
             var result = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", newCustomVM);
-            // A cancelled dialog clears the segment accuracy rather than keeping the old one.
+            // A cancelled dialog keeps the old segment accuracy.
             if (!result.HasValue || !result.Value)
             {
-                (base.CalRecord.UUTInfo as DigitalPressureGaugeInfo).Accuracy.SegmentAccuracy = null;
+                (base.CalRecord.UUTInfo as DigitalPressureGaugeInfo).Accuracy.SegmentAccuracy = oldSegmentAccuracy;
                 return;
             }
             (base.CalRecord.UUTInfo as DigitalPressureGaugeInfo).Accuracy.SegmentAccuracy = newCustomVM.UUT.Accuracy.SegmentAccuracy;
@@ -947,14 +948,15 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
         {
             var pressureInfo = base.CalRecord.UUTInfo as DigitalPressureGaugeInfo;
             PressureCalibrationProfile profile = InitializeProfile(pressureInfo);
+            bool isAsLeftData = data == base.CalRecord.AsLeftData;
 
             if (initialAllInfo)
             {
                 data = new ISO17025_DigitalPressureGauge_TestData(pressureInfo, profile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
             }
-            // The type is decided by reference to AsLeftData. A newly built object never equals
-            // it, so a fresh object passed in is always marked AsFound.
-            if (data == base.CalRecord.AsLeftData)
+            // The type is decided by reference to AsLeftData, checked before data may be replaced
+            // by a new object.
+            if (isAsLeftData)
             {
                 data.DataType = TestDataType.AsLeft;
             }
