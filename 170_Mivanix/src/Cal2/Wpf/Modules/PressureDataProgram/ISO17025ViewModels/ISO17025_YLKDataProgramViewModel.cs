@@ -702,7 +702,10 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
                 for (int i = 0; i < AccuracyGradeList.Count - 1; i++)
                 {
                     if (autoCollectionPT.Accuracy.Grade == AccuracyGradeList[i])
+                    {
                         autoCollectionPT.Accuracy.Grade = AccuracyGradeList[i + 1];
+                        break;
+                    }
                 }
                 // Recalculation with no message decides the outcome: Calculate sets IsShowDegrade
                 // again when the result is still a fail, so a cleared flag means the lowered grade
@@ -927,6 +930,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
         {
             PressureSwitchInfo pInfo = CalRecord.UUTInfo as PressureSwitchInfo;
             PressureSwitchCalibrationProfile profile = InitializeProfile(pInfo);
+            bool isAsLeft = data == CalRecord.AsLeftData;
             // With initialAllInfo false, the existing data object is kept and only its digits,
             // type and result are reset.
             if (initialAllInfo)
@@ -936,9 +940,9 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
             }
 
 
-            // The data type is decided by reference: only the object held as AsLeftData is marked
-            // as-left.
-            if (data == CalRecord.AsLeftData)
+            // The data type is decided by reference, before data may be replaced: only the object
+            // held as AsLeftData is marked as-left.
+            if (isAsLeft)
             {
                 data.DataType = TestDataType.AsLeft;
             }
@@ -1146,12 +1150,12 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
         /// </summary>
         private void RangeTextChanged()
         {
-            //重新初始化
-            RedoInitializeTestData(true);
-
             PressureSwitchInfo autoCollectionPT = CalRecord.UUTInfo as PressureSwitchInfo;
             //更新分辨率为相应压力下的分辨率
             autoCollectionPT.GetResolution();
+
+            //重新初始化
+            RedoInitializeTestData(true);
         }
 
         /// <summary>
