@@ -573,6 +573,7 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
                     if (pgi.Accuracy.Grade == AccuracyGradeList[i])
                     {
                         pgi.Accuracy.Grade = AccuracyGradeList[i + 1];
+                        break;
                     }
                 }
                 // Calculate(false) updates IsShowDegrade without a message. false afterwards means
@@ -796,13 +797,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
             else
                 title = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_EDITCUSTOMACCURACY");
 
+            var oldSegmentAccuracy = (CalRecord.UUTInfo as DigitalBarometerInfo).Accuracy.SegmentAccuracy;
             NewCustomAccuracyViewModel vm = new NewCustomAccuracyViewModel(CalRecord.UUTInfo as DigitalBarometerInfo) { Title = title };
             var result = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", vm);
-            // Cancelling the dialog clears the segment table. Calculate will then not get past the
-            // segment check for a custom accuracy.
+            // Cancelling the dialog keeps the segment table the record had before.
             if (result == null || result.Value == false)
             {
-                (CalRecord.UUTInfo as DigitalBarometerInfo).Accuracy.SegmentAccuracy = null;
+                (CalRecord.UUTInfo as DigitalBarometerInfo).Accuracy.SegmentAccuracy = oldSegmentAccuracy;
             }
             else
             {
@@ -825,13 +826,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ISO17025ViewModels
         {
             var pti = CalRecord.UUTInfo as DigitalBarometerInfo;
             var profile = this.InitializeProfile(pti);
+            bool isAsLeft = data == CalRecord.AsLeftData;
             if (initialAllInfo)
             {
                 data = new JJG1084_2013_TestData(pti, profile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
             }
-            // This is a reference comparison. The data is tagged AsLeft only when it is the same
-            // object as CalRecord.AsLeftData.
-            if (data == CalRecord.AsLeftData)
+            // This is a reference comparison, made before data may be replaced. The data is tagged
+            // AsLeft only when the passed object is CalRecord.AsLeftData.
+            if (isAsLeft)
             {
                 data.DataType = TestDataType.AsLeft;
             }
