@@ -587,6 +587,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                     if (uutInfo.Accuracy.Grade == AccuracyGradeList[i])
                     {
                         uutInfo.Accuracy.Grade = AccuracyGradeList[i + 1];
+                        break;
                     }
                 }
                 // Calculate sets IsShowDegrade, and false there means the degraded accuracy now
@@ -771,6 +772,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             string title = string.Empty;
             if (CalRecord.UUTInfo.IsNew) title = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_NEWCUSTOMACCURACY");
             else title = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_EDITCUSTOMACCURACY");
+            var oldSegmentAccuracy = (CalRecord.UUTInfo as PressureGaugeInfo).Accuracy.SegmentAccuracy;
             NewCustomAccuracyViewModel model = new NewCustomAccuracyViewModel(CalRecord.UUTInfo as AtmosphericPressureSensorInfo);
             model.Title = title;
             bool? result = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", model);
@@ -782,7 +784,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             }
             else
             {
-                (CalRecord.UUTInfo as PressureGaugeInfo).Accuracy.SegmentAccuracy = null;
+                (CalRecord.UUTInfo as PressureGaugeInfo).Accuracy.SegmentAccuracy = oldSegmentAccuracy;
             }
 
         }
@@ -795,13 +797,14 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             var pInfo = CalRecord.UUTInfo as AtmosphericPressureSensorInfo;
             // The profile is rebuilt first because its set points depend on the current range.
             var profile = InitializeProfile(pInfo);
+            bool isAsLeft = data == CalRecord.AsLeftData;
             if (initialAllInfo)
             {
                 data = new JJG001_2015_TestData(pInfo, profile, GlobalParam.Instance.AtmosphericPressureSensor.Accuracy);
             }
-            // This reference comparison picks the type. It only recognises as-left data when the
-            // same object that is stored in the record is passed in.
-            if (data == CalRecord.AsLeftData)
+            // This reference comparison, made before data may be replaced, picks the type. It
+            // recognises as-left data when the object stored in the record is passed in.
+            if (isAsLeft)
             {
                 data.DataType = TestDataType.AsLeft;
             }
@@ -1027,14 +1030,14 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
         }
 
         /// <summary>
-        /// The data is rebuilt before the resolution is derived from the new range. The rebuilt
-        /// data therefore still uses the resolution from before the range change.
+        /// The resolution is derived from the new range before the data is rebuilt, so the
+        /// rebuilt data uses the new resolution.
         /// </summary>
         private void RangeTextChanged()
         {
-            RedoInitializeTestData(true);
             var pti = CalRecord.UUTInfo as AtmosphericPressureSensorInfo;
             pti.GetResolution();
+            RedoInitializeTestData(true);
         }
 
         private void RangeUnitSelectionChanged()
