@@ -699,6 +699,7 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
                     if (info.Accuracy.Grade == AccuracyGradeList[i])
                     {
                         info.Accuracy.Grade = AccuracyGradeList[i + 1];
+                        break;
                     }
                 }
                 // Calculate(false) sets IsShowDegrade again, so a false value afterwards means the
@@ -921,13 +922,13 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ISO17025ViewModels
                 title = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_NEWCUSTOMACCURACY");
             else
                 title = LanguageHelper.Instance.GetString("LANG_UUT_TESTCONFIGURATION_EDITCUSTOMACCURACY");
+            var oldSegmentAccuracy = (CalRecord.UUTInfo as IPConvertersInfo).Accuracy.SegmentAccuracy;
             NewCustomAccuracyViewModel viewModel = new NewCustomAccuracyViewModel(CalRecord.UUTInfo as IPConvertersInfo) { Title = title };
             bool? flag = _uiVisualizer.ShowDialog("Cal2UI_TestConfiguration_NewCustomAccuracyView", viewModel);
-            // Cancelling the custom accuracy dialog clears the segment accuracy instead of keeping
-            // the earlier one.
+            // Cancelling the custom accuracy dialog keeps the earlier segment accuracy.
             if (flag == null || ((bool)!flag))
             {
-                (CalRecord.UUTInfo as IPConvertersInfo).Accuracy.SegmentAccuracy = null;
+                (CalRecord.UUTInfo as IPConvertersInfo).Accuracy.SegmentAccuracy = oldSegmentAccuracy;
                 return;
             }
             (CalRecord.UUTInfo as IPConvertersInfo).Accuracy.SegmentAccuracy = viewModel.UUT.Accuracy.SegmentAccuracy;
