@@ -297,16 +297,18 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
                     break;
                 }
             }
+            PressureAccuracy savedAccuracy = pinfo.Accuracy;
             InitializeAccuracyList();
             // If the stored class is not in the configured grade set, it is added to the list so
             // the stored value can still be selected and shown.
-            if (AccuracyList.Where(t => t.FSPercent == pinfo.Accuracy.FSPercent).FirstOrDefault() == null)
+            if (savedAccuracy != null && AccuracyList.Where(t => t.FSPercent == savedAccuracy.FSPercent).FirstOrDefault() == null)
             {
                 //如果与DB中数据不相符合，则重新初始化列表
                 PressureAccuracy accuracy = new PressureAccuracy();
-                accuracy.FSPercent = pinfo.Accuracy.FSPercent;
+                accuracy.FSPercent = savedAccuracy.FSPercent;
                 accuracy.Type = AccuracyType.VerificationLevel;
                 AccuracyList.Add(accuracy);
+                pinfo.Accuracy = accuracy;
             }
             // The range units are rebuilt from their stored strings, because only the string form
             // is kept in the record.
