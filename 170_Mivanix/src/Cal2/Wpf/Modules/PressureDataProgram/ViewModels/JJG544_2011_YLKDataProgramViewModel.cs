@@ -1399,12 +1399,12 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
         /// </summary>
         private void RangeTextChanged()
         {
-            // A full reinitialization runs because the range drives the set points. The resolution
-            // is derived again from the UUT afterwards.
-            RedoInitializeTestData(true);
-
+            // The resolution is derived again from the UUT first, then a full reinitialization
+            // runs because the range drives the set points.
             PressureSwitchInfo uutInfo = CalRecord.UUTInfo as PressureSwitchInfo;
             uutInfo.GetResolution();
+
+            RedoInitializeTestData(true);
         }
 
         /// <summary>
