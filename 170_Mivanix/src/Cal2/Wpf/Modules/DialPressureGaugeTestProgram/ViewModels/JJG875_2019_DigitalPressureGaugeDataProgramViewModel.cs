@@ -1469,12 +1469,13 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
         private void RangeTextChanged()
         {
-            // A range change rebuilds all points first. The resolution is then derived again from
-            // the new range.
-            RedoInitializeTestData(true);
+            // A range change derives the resolution again from the new range first, then
+            // rebuilds all points.
             DigitalPressureGaugeInfo pti = CalRecord.UUTInfo as DigitalPressureGaugeInfo;
             pti.GetResolution();
+            RedoInitializeTestData(true);
         }
+
 
         private void RangeUnitSelectionChanged()
         {
