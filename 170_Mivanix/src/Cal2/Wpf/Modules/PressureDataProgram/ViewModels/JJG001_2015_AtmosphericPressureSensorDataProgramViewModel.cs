@@ -1124,12 +1124,13 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
 		}
 		private void RangeTextChanged()
 		{
-			RedoInitializeTestData(true);
-
 			AtmosphericPressureSensorInfo info = CalRecord.UUTInfo as AtmosphericPressureSensorInfo;
 
 			info.GetResolution();
+
+			RedoInitializeTestData(true);
 		}
+
 		private void RangeUnitSelectionChanged()
 		{
 			var abInfo = CalRecord.UUTInfo as AtmosphericPressureSensorInfo;
