@@ -1139,13 +1139,14 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
         /// </summary>
         private void RangeTextChanged()
         {
-            // A range change rebuilds all test data and set points, and the resolution is
-            // re-derived from the new range afterwards.
-            RedoInitializeTestData(true);
+            // A range change re-derives the resolution from the new range first, then rebuilds
+            // all test data and set points.
             //量程改变重新需要计算分辨率
             var uutInfo = CalRecord.UUTInfo as DigitalBarometerInfo;
             uutInfo.GetResolution();
+            RedoInitializeTestData(true);
         }
+
 
         /// <summary>
         /// 量程单位发生变化
