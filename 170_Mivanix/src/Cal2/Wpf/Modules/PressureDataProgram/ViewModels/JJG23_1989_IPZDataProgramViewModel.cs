@@ -1123,10 +1123,11 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
             // then is the resolution re-derived from the new span.
             if ((base.CalRecord.UUTInfo as IPConvertersInfo).OutputSignal.Down.P < (base.CalRecord.UUTInfo as IPConvertersInfo).OutputSignal.Up.P)
             {
-                RedoInitializeTestData(true);
                 IPConvertersInfo info = base.CalRecord.UUTInfo as IPConvertersInfo;
                 info.GetResolution();
+                RedoInitializeTestData(true);
             }
+
 
         }
 
