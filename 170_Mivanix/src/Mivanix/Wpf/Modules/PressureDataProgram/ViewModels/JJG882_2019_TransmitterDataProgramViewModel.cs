@@ -1216,12 +1216,13 @@ namespace Cal2.Wpf.Modules.PressureDataProgram.ViewModels
         /// </summary>
         private void RangeTextChanged()
         {
-            RedoInitializeTestData(true);
             PressureTransmitterInfo info = this.CalRecord.UUTInfo as PressureTransmitterInfo;
-            // The resolution is derived after the data is rebuilt. The rebuilt data's digits
-            // therefore come from the previous resolution.
+            // The resolution is derived before the data is rebuilt, so the rebuilt data's digits
+            // come from the new resolution.
             info.GetResolution();
+            RedoInitializeTestData(true);
         }
+
         /// <summary>
         /// 量程单位下拉框选择LRV或URV时触发
         /// </summary>
