@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO.Ports;
 using System.Linq;
 using System.Text;
@@ -7,6 +8,7 @@ using System.Net;
 using System.Security.Cryptography;
 
 
+using Selbera.Comm.Commander;
 using Selbera.Comm.Core;
 using Selbera.Comm.Devices.SHIMADEN.Data;
 using Selbera.Comm.Device.Interface;
@@ -219,6 +221,8 @@ namespace Selbera.Comm.Devices.SHIMADEN
 
         public override iResponse<Temperature> GetCurrentSetTemperature()
         {
+            if (Decimals < 0)
+                return new iResponse<Temperature>(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
             byte[] queryBuffer = this.GetCommandStr(true, 0x0101);
             AnalyseReturnValueHandler_Byte<Temperature> handler = new AnalyseReturnValueHandler_Byte<Temperature>(GetCurrentSetTemperature);
 
@@ -228,6 +232,8 @@ namespace Selbera.Comm.Devices.SHIMADEN
 
         public override iResponse SetTargetTemperature(Temperature targetT)
         {
+            if (Decimals < 0)
+                return new iResponse(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
             // Target is converted to the controller's unit and scaled by its decimals: 25.5
             // degrees with 1 decimal is sent as 255. Values beyond the Int16 range make
             // Convert.ToInt16 throw OverflowException.
@@ -238,6 +244,8 @@ namespace Selbera.Comm.Devices.SHIMADEN
 
         public override iResponse<Temperature> GetCurrentTemperature()
         {
+            if (Decimals < 0)
+                return new iResponse<Temperature>(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
             byte[] queryBuffer = this.GetCommandStr(true, 0x0100);
             AnalyseReturnValueHandler_Byte<Temperature> handler = new AnalyseReturnValueHandler_Byte<Temperature>(GetCurrentTemperature);
 
@@ -388,6 +396,8 @@ namespace Selbera.Comm.Devices.SHIMADEN
         public override iResponse SetPWM(double speed)
         {
             CheckModeToCommunicationMode();
+            if (Decimals < 0)
+                return new iResponse(new List<iResult>(), new iErrorCode("1", "小数位数未知"));
 
             // Output is clamped to 0..100 before scaling; with 1 decimal, 55.5 is sent as 555.
             if (speed < 0)
