@@ -470,6 +470,23 @@ namespace Cal2.Device.WebCamScanner
             return data1;
         }
 
+        /// <summary>
+        /// Under the frame lock, clones the stored video (or snapshot) frame when its timestamp
+        /// differs from prev, the last one decoded.
+        /// </summary>
+        private bool TryCloneNewFrame(bool snapshot, ref DateTime prev, ref Bitmap oneFrame)
+        {
+            lock (_FrameLock)
+            {
+                FrameData frameData = snapshot ? _SnapshotNewFrameData : _VideoNewFrameData;
+                if (frameData == null || frameData.TimeStamp == prev)
+                    return false;
+                oneFrame = frameData.Frame.Clone() as Bitmap;
+                prev = frameData.TimeStamp;
+                return true;
+            }
+        }
+
         private void FirstValid(object state)
         {
             DecodeTaskState decodeTaskState = state as DecodeTaskState;
@@ -482,16 +499,7 @@ namespace Cal2.Device.WebCamScanner
                 // A frame is decoded only when its timestamp differs from the last one decoded.
                 // Because prev starts as default DateTime, the first stored frame always counts as
                 // new.
-                lock (_FrameLock)
-                {
-                    FrameData frameData = _VideoNewFrameData;
-                    if (frameData != null && frameData.TimeStamp != prev)
-                    {
-                        oneFrame = frameData.Frame.Clone() as Bitmap;
-                        prev = frameData.TimeStamp;
-                        newFrame = true;
-                    }
-                }
+                newFrame = TryCloneNewFrame(false, ref prev, ref oneFrame);
 
                 if (newFrame)
                 {
@@ -524,16 +532,7 @@ namespace Cal2.Device.WebCamScanner
             {
                 bool newFrame = false;
                 string decodeText = null;
-                lock (_FrameLock)
-                {
-                    FrameData frameData = _VideoNewFrameData;
-                    if (frameData != null && frameData.TimeStamp != prev)
-                    {
-                        oneFrame = frameData.Frame.Clone() as Bitmap;
-                        prev = frameData.TimeStamp;
-                        newFrame = true;
-                    }
-                }
+                newFrame = TryCloneNewFrame(false, ref prev, ref oneFrame);
 
                 if (newFrame)
                 {
@@ -563,16 +562,7 @@ namespace Cal2.Device.WebCamScanner
             {
                 bool newFrame = false;
                 string decodeText = null;
-                lock (_FrameLock)
-                {
-                    FrameData frameData = _SnapshotNewFrameData;
-                    if (frameData != null && frameData.TimeStamp != prev)
-                    {
-                        oneFrame = frameData.Frame.Clone() as Bitmap;
-                        prev = frameData.TimeStamp;
-                        newFrame = true;
-                    }
-                }
+                newFrame = TryCloneNewFrame(true, ref prev, ref oneFrame);
 
                 if (newFrame)
                 {
