@@ -111,7 +111,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                 // span. For example, a range of 0 to 10 with AccuracyDividedPercent 20 gives RA =
                 // 2, so the segments are 0–2 and 2–10.
                 double diff = urv - lrv;
-                double RA = DecimalDigitsRound.RoundDouble45((diff) * taskCommonInfo.AccuracyDividedPercent / 100.0, 7);
+                double RA = DecimalDigitsRound.RoundDouble45(lrv + (diff) * taskCommonInfo.AccuracyDividedPercent / 100.0, 7);
                 double FSPercent = DecimalDigitsRound.RoundDouble45(taskCommonInfo.AccuracyFS, 7);
                 double RD = DecimalDigitsRound.RoundDouble45(taskCommonInfo.AccuracyRD, 7);
 
@@ -228,9 +228,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             calibrationRecord.CalibrationInfo.ReceivedDate = TestInfo.ExecuteDateTime.AddDays(-1);
             calibrationRecord.CalibrationInfo.VerificationDate = null;
 
-            // CalIntervalValue.Value throws when neither the matched UUT nor the period lookup
-            // supplied an interval, so the record needs one of those two sources before this line.
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            // The due date is computed only when the matched UUT or the period lookup supplied an
+            // interval.
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             calibrationRecord.CalibrationInfo.Temperature = TestInfo.Temperature.ToString();
             calibrationRecord.CalibrationInfo.TemperatureUnit = CalibrationInfo.AmbientTemperatureDefault.Unit.Display;            
             calibrationRecord.CalibrationInfo.Humidity = TestInfo.Humidity.ToString();
