@@ -273,7 +273,16 @@ using System.Threading;
                            // The counter is bumped before the item is processed, so the text shown
                            // for item n reads "n/total" while that item is being imported.
                            BarCurrentValue++;
-                            ImportResultType importResultType = importDataFunction(data);
+                            ImportResultType importResultType;
+                            try
+                            {
+                                importResultType = importDataFunction(data);
+                            }
+                            catch (Exception ex)
+                            {
+                                Cal2Logger.Instance.Exception(ex);
+                                importResultType = ImportResultType.Failed;
+                            }
                             switch (importResultType)
                             {
                                 // Items already in the database are counted with the failures in
@@ -302,11 +311,11 @@ using System.Threading;
 
                             // Delete from the device happens only after the import attempt. Items
                             // found already existing are kept on the device. Failed imports are
-                            // still deleted when deletion is enabled, and a failed delete is only
+                            // kept on the device too, and a failed delete is only
                             // logged, never shown in the summary.
                             if (isEnableDelete)
                             {
-                                if (importResultType != ImportResultType.AlreadyExisting)
+                                if (importResultType == ImportResultType.Success)
                                 {
                                     var deleteResonpose = data.Delete(DeviceInstance);
                                     if (!deleteResonpose.IsCorrect)
