@@ -404,6 +404,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
             }
             bool isNew;
             var result = SensorInfoToLabDevice(sensorInfo.Result, out isNew);
+            if (result == null) return ImportResultType.Failed;
             if (!isNew)
             {
                 // A soft-deleted sensor is restored and saved as an update, and this counts as a

@@ -22,7 +22,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
         /// <summary>
         /// Finds the lab device for a calibrator sensor or builds a new one, and sets isNew to say
         /// which. The context is disposed before returning, so nothing is saved here and the caller
-        /// must persist the returned entity.
+        /// must persist the returned entity. A sensor that cannot be converted gives null.
         /// </summary>
         public LabDevice SensorInfoToLabDevice(Selbera.Comm.Devices.PCB.Data.TemperatureSensorInfo sensorInfo, out bool isNew)
         {
@@ -31,6 +31,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                 isNew = false;
                 //TemperatureSensorInfo to LabDevice
                 TemperatureSensorInfo devSensor = ConvertSensorInfo(sensorInfo);
+                if (devSensor == null)
+                    return null;
                 // A stored DeviceID may hold either the plain Guid text or the ACal form, so both
                 // are tried. New devices are always given the ACal form.
                 string atcsSensorGUID = sensorInfo.Id.ToString();
