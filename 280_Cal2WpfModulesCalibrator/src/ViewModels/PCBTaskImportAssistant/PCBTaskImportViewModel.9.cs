@@ -308,6 +308,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
             // goes through DispatcherInvoke.
             Task importTask = new Task(() =>
                 {
+                  try
+                  {
                     if (dataList.Any())
                     {
                         var importSuccessDatas = new List<PCBDataBase>();
@@ -508,14 +510,29 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.PCBTaskImportAssistant
                                 ACalMessageBox.ShowInfo(info, msg);
                             });
                         }
-                        // The toolbar, cursor and progress are reset on both outcomes before the
+                    }
+                  }
+                  catch (Exception)
+                  {
+                        DispatcherInvoke(() => { IsBarVisibleFlag = false; });
+                        StatusFlag = 4;
+                        var info = LanguageHelper.Instance.GetString("LANG_MESSAGE_INFORMATION");
+                        var msg = LanguageHelper.Instance.GetString("HPCTASKIMPORTASSISTANT_IMPORTFAILED");
+                        DispatcherInvoke(() =>
+                        {
+                            ACalMessageBox.ShowInfo(info, msg);
+                        });
+                  }
+                  finally
+                  {
+                        // The toolbar, cursor and progress are reset on every outcome before the
                         // device connection is closed.
                         EnableToolbar = true;
                         CoursorFlag = false;
                         BarMaxValue = 0;
                         BarCurrentValue = 0;
                         DeviceInstance.Close();
-                    }
+                  }
             });
             importTask.Start();
         }
