@@ -690,6 +690,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                             if (a) (calibrationRecord.AsFoundData as JJG49_2013_TestData).TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Pass;
                             else (calibrationRecord.AsFoundData as JJG49_2013_TestData).TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.UnPass;
                         }
+                        if (calibrationRecord.AsLeftData == null)
+                        {
+                            if (isPassZero && e) (calibrationRecord.AsFoundData as JJG49_2013_TestData).TestItemOfIsPassZeroError = CalibrationRecordTestItemStatus.Pass;
+                            if (isPassZero && !e) (calibrationRecord.AsFoundData as JJG49_2013_TestData).TestItemOfIsPassZeroError = CalibrationRecordTestItemStatus.UnPass;
+
+                            if (isPassInditor && f) (calibrationRecord.AsFoundData as JJG49_2013_TestData).TestItemOfIndicatorSmothness = CalibrationRecordTestItemStatus.Pass;
+                            if (isPassInditor && !f) (calibrationRecord.AsFoundData as JJG49_2013_TestData).TestItemOfIndicatorSmothness = CalibrationRecordTestItemStatus.UnPass;
+                        }
                         // Calculate runs after the appearance override so the verdict includes it.
                         // When AsLeftData exists, its result replaces this one.
                         calibrationRecord.AsFoundData.Calculate();
