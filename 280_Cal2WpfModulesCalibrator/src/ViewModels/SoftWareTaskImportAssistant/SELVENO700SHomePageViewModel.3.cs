@@ -44,9 +44,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     record.DataSource = CalRecordDataSource.Calibrator;
                     record.CalibrationInfo = new CalibrationInfo();
                     #region 校准日期
-                    // DateTime.Parse throws on a blank or malformed date. Since this is outside
-                    // any try, one bad row ends the import of all rows after it.
-                    record.CalibrationInfo.CalibrationDate = DateTime.Parse(datax[46].ToString());
+                    // A row with a blank or malformed calibration date is skipped, so the rows
+                    // after it are still imported.
+                    DateTime calDate, verDate, instDate;
+                    if (!DateTime.TryParse(datax[46].ToString(), out calDate))
+                        continue;
+                    record.CalibrationInfo.CalibrationDate = calDate;
                     #endregion
                     #region 温度
                     record.CalibrationInfo.Temperature
@@ -72,11 +75,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     record.CalibrationInfo.AtmosphereUnit = GlobalDAO.GetAtmosphereUnit();
                     record.CalibrationInfo.Verifier = datax[43];
                     record.CalibrationInfo.Auditor = datax[44];
-                    // Outside any try as well, so an unparseable verification or install date
-                    // stops the loop.
-                    record.CalibrationInfo.VerificationDate = DateTime.Parse(datax[208]);
+                    // A blank or malformed verification or install date keeps its default.
+                    if (DateTime.TryParse(datax[208].ToString(), out verDate))
+                        record.CalibrationInfo.VerificationDate = verDate;
                     record.CalibrationInfo.WordsOfCertificate = datax[201];
-                    record.CalibrationInfo.InstallDate = DateTime.Parse(datax[149]);
+                    if (DateTime.TryParse(datax[149].ToString(), out instDate))
+                        record.CalibrationInfo.InstallDate = instDate;
                     record.CalibrationInfo.InstallPerson = datax[147];
                     LabDevice LabDiXing;
                     // A failure while looking up or creating the lab is swallowed. The record then
@@ -136,8 +140,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                 ghuj = CalibrationIntervalDateType.Year;
                             IApp app = Application.Current as IApp;
                             // The device object is assigned before the dates below are parsed. If
-                            // a later DateTime.Parse throws, the empty catch leaves this unsaved
-                            // object in place, and it is still added to the record.
+                            // a later DateTime.Parse throws, the catch clears this unsaved object,
+                            // so it is not added to the record.
                             LabDiXing = new LabDevice()
                             {
                                 IsDelete = false,
@@ -185,6 +189,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     }
                     catch
                     {
+                        LabDiXing = null;
                     }
 
                     if (LabDiXing != null)
@@ -268,9 +273,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         }
                         catch
                         {
+                            LabWenYaZhu = null;
                         }
                         if (LabWenYaZhu != null)
                         {
+                            if (record.CalibrationInfo.CalibrationDeviceList == null)
+                                record.CalibrationInfo.CalibrationDeviceList = new System.Collections.ObjectModel.ObservableCollection<LabDevice>();
                             record.CalibrationInfo.CalibrationDeviceList.Add(LabWenYaZhu);
                         }
                     }
