@@ -663,31 +663,31 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         else
                             appear = true;
                         //外观及功能检查
-                        if (defaultData[SELVENO700SAssistantMappingHelper.CheckItem_MechanicalZero].Equals("不合格"))//机械零位
+                        if (!appear || defaultData[SELVENO700SAssistantMappingHelper.CheckItem_MechanicalZero].Equals("不合格"))//机械零位
                             appear = false;
                         else
                             appear = true;
-                        if (defaultData[SELVENO700SAssistantMappingHelper.CheckItem_ElectricalZero].Equals("不合格"))//电气零位
+                        if (!appear || defaultData[SELVENO700SAssistantMappingHelper.CheckItem_ElectricalZero].Equals("不合格"))//电气零位
                             appear = false;
                         else
                             appear = true;
-                        if (defaultData[SELVENO700SAssistantMappingHelper.CheckItem_InternalLeakage].Equals("不合格"))//内部泄漏量
+                        if (!appear || defaultData[SELVENO700SAssistantMappingHelper.CheckItem_InternalLeakage].Equals("不合格"))//内部泄漏量
                             appear = false;
                         else
                             appear = true;
-                        if (defaultData[SELVENO700SAssistantMappingHelper.CheckItem_PositiveSaturationPressureUni].Equals("不合格"))//单向过压性能-正向
+                        if (!appear || defaultData[SELVENO700SAssistantMappingHelper.CheckItem_PositiveSaturationPressureUni].Equals("不合格"))//单向过压性能-正向
                             appear = false;
                         else
                             appear = true;
-                        if (defaultData[SELVENO700SAssistantMappingHelper.CheckItem_ReverseSaturationPressureUni].Equals("不合格"))//单向过压性能-反向
+                        if (!appear || defaultData[SELVENO700SAssistantMappingHelper.CheckItem_ReverseSaturationPressureUni].Equals("不合格"))//单向过压性能-反向
                             appear = false;
                         else
                             appear = true;
-                        if (defaultData[SELVENO700SAssistantMappingHelper.CheckItem_PositiveSaturationPressureUni].Equals("不合格"))//单向过压性能-正向
+                        if (!appear || defaultData[SELVENO700SAssistantMappingHelper.CheckItem_PositiveSaturationPressureUni].Equals("不合格"))//单向过压性能-正向
                             appear = false;
                         else
                             appear = true;
-                        if (defaultData[SELVENO700SAssistantMappingHelper.CheckItem_Comprehensivecommunication].Equals("不合格"))//综合通讯能力检查
+                        if (!appear || defaultData[SELVENO700SAssistantMappingHelper.CheckItem_Comprehensivecommunication].Equals("不合格"))//综合通讯能力检查
                             appear = false;
                         else
                             appear = true;
@@ -728,7 +728,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                     reading = false;
                                 else
                                     reading = true;
-                                if (defaultData[SELVENO700SAssistantMappingHelper.CheckItem_RangeValue].Equals("不合格"))//满点
+                                if (!reading || defaultData[SELVENO700SAssistantMappingHelper.CheckItem_RangeValue].Equals("不合格"))//满点
                                     reading = false;
                                 else
                                     reading = true;
@@ -740,7 +740,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         int count = ((calibrationRecord.AsFoundData as DigitalPressureGauge_TestData).Profile as PressureCalibrationProfile).SetPointNumber;
                         for (int i = 0; i < count; i++)
                         {
-                            if ((calibrationRecord.AsFoundData as DigitalPressureGauge_TestData).SourcePressureData[i].ForwardError > calibrationRecord.UUTInfo.Accuracy.AccuracyValue.Value)//判断合格与否
+                            if ((i > 0 && !hystere) || (calibrationRecord.AsFoundData as DigitalPressureGauge_TestData).SourcePressureData[i].ForwardError > calibrationRecord.UUTInfo.Accuracy.AccuracyValue.Value)//判断合格与否
                             {
                                 hystere = false;
                             }
