@@ -65,9 +65,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     record.CalibrationInfo.AtmosphereUnit = GlobalDAO.GetAtmosphereUnit();
                     record.CalibrationInfo.Verifier = hb[SELVENO2000Sensor_YLB.检验员];
                     record.CalibrationInfo.Auditor = hb[SELVENO2000Sensor_YLB.核验员];
-                    record.CalibrationInfo.VerificationDate = DateTime.Parse(hb[SELVENO2000Sensor_YLB.核验日期]);
+                    DateTime verificationDate;
+                    if (DateTime.TryParse(hb[SELVENO2000Sensor_YLB.核验日期], out verificationDate))
+                        record.CalibrationInfo.VerificationDate = verificationDate;
                     record.CalibrationInfo.WordsOfCertificate = hb[SELVENO2000Sensor_YLB.证书编号];
-                    record.CalibrationInfo.InstallDate = DateTime.Parse(hb[SELVENO2000Sensor_YLB.安装日期]);
+                    DateTime installDate;
+                    if (DateTime.TryParse(hb[SELVENO2000Sensor_YLB.安装日期], out installDate))
+                        record.CalibrationInfo.InstallDate = installDate;
                     record.CalibrationInfo.InstallPerson = hb[SELVENO2000Sensor_YLB.安装人员];
                     // Labs are matched by name. A new lab is saved only when no lab of that name
                     // exists, and it is never made the default. Any exception here leaves LabInfo
@@ -119,8 +123,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                             // Operator reads LoginUser from it without a null check.
                             var app = System.Windows.Application.Current as IApp;
                             // YLQ is assigned here, before the date parsing below. If a later step
-                            // throws, YLQ still holds the unsaved device and is attached to the
-                            // record further down.
+                            // throws, YLQ is reset to null in the catch and no device is attached
+                            // to the record.
                             YLQ = new LabDevice()
                             {
                                 IsDelete = false,
@@ -165,9 +169,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     //将校验装置信息插入到校验装置设备基本信息表中End
                     catch
                     {
+                        YLQ = null;
                     }
-                    // The device list is created only here, together with the first standard. The
-                    // second standard is appended to this same list.
+                    // The device list is created here, together with the first standard. The
+                    // second standard is appended to this same list, which it creates if needed.
                     if (YLQ != null)
                     {
                         record.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<LabDevice>();
@@ -230,11 +235,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         //将校验装置信息插入到校验装置设备基本信息表中End
                         catch
                         {
+                            YLQInfo = null;
                         }
-                        // A device found, or built before an exception, is appended after the
-                        // first standard, so list order is standard 1 then standard 2.
+                        // A device found or saved is appended after the first standard, so list
+                        // order is standard 1 then standard 2.
                         if (YLQInfo != null)
                         {
+                            if (record.CalibrationInfo.CalibrationDeviceList == null)
+                                record.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<LabDevice>();
                             record.CalibrationInfo.CalibrationDeviceList.Add(YLQInfo);
                         }
                     }
