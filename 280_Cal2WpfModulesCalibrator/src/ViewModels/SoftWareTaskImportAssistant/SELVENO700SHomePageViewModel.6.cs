@@ -758,7 +758,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                         if (bIsPassAppearanceCheck)
                         {
-                            if (status1)
+                            if (status1 && status2 && status3 && status4)
                                 (calibrationRecord.AsFoundData as JJG882_2004_TestData).TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Pass;
                             else
                                 (calibrationRecord.AsFoundData as JJG882_2004_TestData).TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.UnPass;
@@ -821,7 +821,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                         if (bIsPassAppearanceCheck)
                         {
-                            if (status1)
+                            if (status1 && status2 && status3 && status4)
                                 (calibrationRecord.AsLeftData as JJG882_2004_TestData).TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Pass;
                             else
                                 (calibrationRecord.AsLeftData as JJG882_2004_TestData).TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.UnPass;
