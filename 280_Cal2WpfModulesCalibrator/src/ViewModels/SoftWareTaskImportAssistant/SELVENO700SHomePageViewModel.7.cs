@@ -119,9 +119,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     cr.CalibrationInfo.AtmosphereUnit = GlobalDAO.GetAtmosphereUnit();
                     cr.CalibrationInfo.Verifier = selveno[fdName];
                     cr.CalibrationInfo.Auditor = selveno[fdAudit];
-                    cr.CalibrationInfo.VerificationDate = DateTime.Parse(selveno[fdAuditDate]);
+                    DateTime parsedDate;
+                    if (DateTime.TryParse(selveno[fdAuditDate], out parsedDate))
+                        cr.CalibrationInfo.VerificationDate = parsedDate;
                     cr.CalibrationInfo.WordsOfCertificate = selveno[fdConclusion];
-                    cr.CalibrationInfo.InstallDate = DateTime.Parse(selveno[fdInstallDate]);
+                    if (DateTime.TryParse(selveno[fdInstallDate], out parsedDate))
+                        cr.CalibrationInfo.InstallDate = parsedDate;
                     cr.CalibrationInfo.InstallPerson = selveno[fdInstallPerson];
 
                     //labInfo
@@ -179,7 +182,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                             int value = 12;
                             // The year, month and day characters are blanked and trimmed before
                             // parsing, so "3年" parses as 3 and "6月" parses as 6.
-                            int.TryParse(selveno[fdCalIntervalSpace].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out value);
+                            if (!int.TryParse(selveno[fdCalIntervalSpace].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out value))
+                                value = 12;
                             CalibrationIntervalDateType ds = CalibrationIntervalDateType.Months;
                             // The day character is checked before the year character, and months
                             // is the default when neither appears. "6月" therefore gives 6 months
@@ -263,7 +267,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                             if (newStdLaborDevice == null)
                             {
                                 int value = 12;
-                                int.TryParse(selveno[fdStdCalIntervalSpace].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out value);
+                                if (!int.TryParse(selveno[fdStdCalIntervalSpace].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out value))
+                                    value = 12;
                                 CalibrationIntervalDateType ds = CalibrationIntervalDateType.Months;
                                 if (selveno[fdStdCalIntervalSpace].ToString().Contains("日"))
                                     ds = CalibrationIntervalDateType.Days;
