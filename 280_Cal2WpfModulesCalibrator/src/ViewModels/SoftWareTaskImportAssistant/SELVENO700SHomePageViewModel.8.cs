@@ -429,15 +429,15 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                 // the fa49Start block is ignored.
                 if (isPerformDifferentCurrent)
                 {
-                    //6个定值点
-                    for (int i = 0; i < 6; i++)
+                    //5个定值点
+                    for (int i = 0; i < 5; i++)
                     {
                         SwitchCalibrationPointInfo point = new SwitchCalibrationPointInfo();
                         point.Unit = defaultData[FN.压力单位];
                         double SCP;
                         // Set points are read from consecutive fields starting at the block base.
                         // The first field that does not parse ends the list, so a gap leaves fewer
-                        // than six points and drops any later ones.
+                        // than five points and drops any later ones.
                         if (double.TryParse(defaultData[fa49End + i], out SCP))
                         {
                             point.SetPoint = SCP;
