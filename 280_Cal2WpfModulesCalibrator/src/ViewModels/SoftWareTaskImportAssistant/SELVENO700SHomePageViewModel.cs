@@ -457,7 +457,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
             {
                 // The temp folders are deleted again in finally, so exported records never outlive
                 // the run, even after an error.
-                DeleteDataFile();
+                try
+                {
+                    DeleteDataFile();
+                }
+                catch (Exception ex)
+                {
+                    ExceptionHelper.HandleException(ex);
+                }
             }
         }
 
@@ -565,9 +572,17 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     info.AtmosphereUnit = GlobalDAO.GetAtmosphereUnit();
                     info.Verifier = ht[SELVENO2000Property.jaccess];
                     info.Auditor = ht[SELVENO2000Property.hedui];
-                    info.VerificationDate = DateTime.Parse(ht[SELVENO2000Property.hedate]);
+                    DateTime verificationDate;
+                    if (DateTime.TryParse(ht[SELVENO2000Property.hedate], out verificationDate))
+                    {
+                        info.VerificationDate = verificationDate;
+                    }
                     info.WordsOfCertificate = ht[SELVENO2000Property.zhengshu];
-                    info.InstallDate = DateTime.Parse(ht[SELVENO2000Property.anzhuangrq]);
+                    DateTime installDate;
+                    if (DateTime.TryParse(ht[SELVENO2000Property.anzhuangrq], out installDate))
+                    {
+                        info.InstallDate = installDate;
+                    }
                     info.InstallPerson = ht[SELVENO2000Property.anzhuangry];
 
                     try
@@ -663,9 +678,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     }
                     catch
                     {
+                        ptbLabDevice = null;
                     }
 
-                    // The device list exists only when the first check device was found or built.
+                    // The device list is created here when the first check device was found or saved.
                     if (ptbLabDevice != null)
                     {
                         info.CalibrationDeviceList = new ObservableCollection<LabDevice>();
@@ -732,10 +748,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         }
                         catch
                         {
+                            ptbLabDevice1 = null;
                         }
 
                         if (ptbLabDevice1 != null)
                         {
+                            if (info.CalibrationDeviceList == null)
+                                info.CalibrationDeviceList = new ObservableCollection<LabDevice>();
                             info.CalibrationDeviceList.Add(ptbLabDevice1);
                         }
                     }
