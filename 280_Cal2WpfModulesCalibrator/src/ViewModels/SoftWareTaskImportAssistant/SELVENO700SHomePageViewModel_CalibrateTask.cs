@@ -69,12 +69,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     calRecord.CalibrationInfo.Verifier = taskHashTable[HashName.校准员];//校准员
                     calRecord.CalibrationInfo.Auditor = taskHashTable[HashName.审核员];//审核员
 
-                    // The verification, install and calibration dates all throw on text that
-                    // DateTime.Parse cannot read.
-                    calRecord.CalibrationInfo.VerificationDate = new DateTime?(DateTime.Parse(taskHashTable[HashName.检定日期]));//检定日期
+                    // The calibration date throws on text that DateTime.Parse cannot read. The
+                    // verification and install dates are left unset when they cannot be read.
+                    DateTime verificationDate;
+                    if (DateTime.TryParse(taskHashTable[HashName.检定日期], out verificationDate))
+                        calRecord.CalibrationInfo.VerificationDate = new DateTime?(verificationDate);//检定日期
                     calRecord.CalibrationInfo.WordsOfCertificate = taskHashTable[HashName.证书上限文字说明];//证书上限文字说明
 
-                    calRecord.CalibrationInfo.InstallDate = DateTime.Parse(taskHashTable[HashName.安装日期]);//安装日期
+                    DateTime installDate;
+                    if (DateTime.TryParse(taskHashTable[HashName.安装日期], out installDate))
+                        calRecord.CalibrationInfo.InstallDate = installDate;//安装日期
                     calRecord.CalibrationInfo.InstallPerson = taskHashTable[HashName.安装人员];//安装人员
 
 
@@ -213,6 +217,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     }
                     catch
                     {
+                        lab = null;
                     }
                     // 添加到校准设备的列表中
                     if (lab != null)
@@ -315,12 +320,15 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         }
                         catch
                         {
+                            lab2 = null;
                         }
                         // 添加到校准设备的列表中
                         if (lab2 != null)
                         {
                             // Adds to the list created for the first standard, so this entry comes
-                            // second.
+                            // second; the list is created here when the first standard is missing.
+                            if (calRecord.CalibrationInfo.CalibrationDeviceList == null)
+                                calRecord.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<LabDevice>();
                             calRecord.CalibrationInfo.CalibrationDeviceList.Add(lab2);
                         }
                     }
