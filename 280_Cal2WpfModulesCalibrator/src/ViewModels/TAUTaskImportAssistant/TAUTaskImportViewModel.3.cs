@@ -173,11 +173,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                     lab.DeviceNo = string.IsNullOrEmpty(thisContext.TemperatureSourceSN) ? thisContext.TestName : thisContext.TemperatureSourceSN;
                     
 
-                    var device = Cal2.DataAccess.Config.DeviceDAO.GetEnableDevices().FirstOrDefault(t => t.ID == "FCA20F1E4A1F45E8A569F1B79BCF0933");
-                    lab.DeviceName = device.DeviceName;
-                    lab.DeviceName = device.DeviceName;
-                    lab.Manufacturer = device.Manufacturer;
-                    lab.Model = device.DeviceModel;
+                    var device = Cal2.DataAccess.Config.DeviceDAO.GetEnableDevices().FirstOrDefault(t => t.ID == lab.SystemDeviceID);
+                    if (device != null)
+                    {
+                        lab.DeviceName = device.DeviceName;
+                        lab.DeviceName = device.DeviceName;
+                        lab.Manufacturer = device.Manufacturer;
+                        lab.Model = device.DeviceModel;
+                    }
 
                     lab.CalIntervalDateTypeObject =DomainModel.Common.CalibrationIntervalDateType.Months;
                     lab.CalIntervalValue = 12;
