@@ -165,7 +165,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                             // the sensor info stays null and is passed on as null.
                             if (tchIndicator != null)
                             {
-                                tchIndicator.InterfaceID = typeof(ISThermocouple).Name;
+                                tchIndicator.InterfaceID = tchIndicator is SPRTTechnicalIndicator ? typeof(IPlatinumThermalResistance).Name : tchIndicator is RTDTechnicalIndicator ? typeof(ICVDSensor).Name : typeof(ISThermocouple).Name;
                                 sensorInfoEntity = new TemperatureSensorInfo
                                 {
                                     TechnicalIndicator = tchIndicator
@@ -290,8 +290,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                 technicalIndicator.b4 = sprtXmasSensor.b4;
                 // A low-range code of 2 maps to Others.
                 if (sprtXmasSensor.LRType == 2) technicalIndicator.LRType = SPRT_LR_Type.Others;
-                else technicalIndicator.LRType = (SPRT_LR_Type)Enum.Parse(typeof(SPRT_LR_Type), technicalIndicator.LRType.ToString());
-                technicalIndicator.HRType = (SPRT_HR_Type)Enum.Parse(typeof(SPRT_HR_Type), technicalIndicator.HRType.ToString());
+                else technicalIndicator.LRType = (SPRT_LR_Type)Enum.Parse(typeof(SPRT_LR_Type), sprtXmasSensor.LRType.ToString());
+                technicalIndicator.HRType = (SPRT_HR_Type)Enum.Parse(typeof(SPRT_HR_Type), sprtXmasSensor.HRType.ToString());
                 technicalIndicator.Range = new TemperatureRange(xmasSensorInfo.TMin, xmasSensorInfo.TMax, Unit.Parse(xmasSensorInfo.TemperatureUnitId));
                 // SPRTs use a different interface id from the RTD branches.
                 technicalIndicator.InterfaceID = typeof(IPlatinumThermalResistance).Name;
