@@ -147,9 +147,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                         }
                         else
                         {
-                            // A failed overwrite still raises importSuccessedCount but is not
-                            // added to importSuccessInfos, so its source data is not deleted.
-                            importSuccessedCount++;
+                            // A failed overwrite is listed as a failure and is not added to
+                            // importSuccessInfos, so its source data is not deleted.
+                            importFailInfos.Add(ImportShowDetail);
                         }
                     }
                 }
@@ -159,8 +159,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
             this.AlreadyExistingDataInfos.Clear();
             this.AlreadyExistingDatas.Clear();
 
-            // Any single success (including a failed overwrite, see above) selects the finished
-            // branch; only when nothing counted does the run report failure.
+            // Any single success selects the finished branch; only when nothing counted does
+            // the run report failure.
             if (importSuccessedCount > 0)
             {
                 if (isEnableDelete)
