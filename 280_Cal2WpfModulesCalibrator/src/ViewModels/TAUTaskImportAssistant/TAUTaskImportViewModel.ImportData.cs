@@ -160,9 +160,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TAUTaskImportAssistant
                             double setpoint = roundTripSetPointData.TemperatureSetPoint.Value;
                             // Take the first recorded set point within 1 below this one (setpoint
                             // - 1 <= t <= setpoint), e.g. 100.0 matches a recorded 99.5 or 100.0
-                            // but not 100.2. With no match FirstOrDefault yields 0.0, so the index
-                            // is that of a recorded 0 or -1, and the indexing below then throws.
-                            int t1 = pbSaveData.SetPointsValue.IndexOf(pbSaveData.SetPointsValue.FirstOrDefault(t => t <= setpoint && t >= setpoint - 1));//依据设定点数字确定索引.
+                            // but not 100.2. With no match the index is -1 and this set point is
+                            // skipped.
+                            int t1 = pbSaveData.SetPointsValue.Select((t, n) => new { t, n }).Where(x => x.t <= setpoint && x.t >= setpoint - 1).Select(x => x.n).DefaultIfEmpty(-1).First();//依据设定点数字确定索引.
+                            if (t1 < 0) continue;
 
                             for (int k = 0; k < sprtSetPointData.UUTData.Count; k++)
                             {
