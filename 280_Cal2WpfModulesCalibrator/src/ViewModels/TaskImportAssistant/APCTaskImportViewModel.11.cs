@@ -123,11 +123,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     // First throws when no configured accuracy is within 0.00001 of FSPercent. The
                     // catch treats that as a new value: it adds the value to the custom list and
                     // persists the IPConverters custom list as a ":"-joined string.
-                    accuracy3 = GlobalParam.Instance.PrecisionPressureGauge.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - ((IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent) < 0.00001).First();
+                    accuracy3 = ((AccuracyGradesSetting)(GlobalParam.Instance.IPConverters.Accuracy)).AccuracyList.AsEnumerable().Where(t => Math.Abs(t - ((IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent) < 0.00001).First();
                 }
                 catch
                 {
-                    GlobalParam.Instance.PrecisionPressureGauge.Accuracy.CustomAccuracyList.Add(((IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent);
+                    ((AccuracyGradesSetting)(GlobalParam.Instance.IPConverters.Accuracy)).CustomAccuracyList.Add(((IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent);
                     SystemSetDAO systemSetDAO = new SystemSetDAO("", "CalSettings");
                     systemSetDAO.SetValue("", "CalSettings", "CustomAccuracyList", "IPConverters", DataConverter.JoinWithIC(((AccuracyGradesSetting)(GlobalParam.Instance.IPConverters.Accuracy)).CustomAccuracyList.ToArray(), ":"));
                     systemSetDAO.Save();
