@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Globalization;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -96,10 +97,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
             double.TryParse(stemp, out dRes);
 
             // Counts the digits after the decimal point of the parsed value, e.g. "12.345" gives 6
-            // - 2 - 1 = 3 and a step of 0.001. With no point IndexOf is -1, the count equals the
-            // string length and the branch below still runs, so "12" gives 0.01.
-            int decimalCount = dRes.ToString().Length -  dRes.ToString().IndexOf(".") - 1;
-            if (decimalCount > 0)
+            // - 2 - 1 = 3 and a step of 0.001. With no point the count is 0, so a non-zero whole
+            // number such as "12" gives a step of 1.
+            string sRes = dRes.ToString(CultureInfo.InvariantCulture);
+            int decimalCount = sRes.IndexOf(".") < 0 ? 0 : sRes.Length - sRes.IndexOf(".") - 1;
+            if (decimalCount > 0 || dRes != 0)
             {
                 // Rounding to decimalCount digits removes floating-point noise from 1/10^n.
                 return Math.Round(1.0 /(Math.Pow(10, decimalCount)), decimalCount);
