@@ -452,13 +452,22 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         calibrationRecord.CalibrationInfo.RecordNo = RecordNoPrefix + scanedTask.TaskData.TaskName;
                     #region CalibratingPeriod
 
-                    // This branch always takes the interval from the period table and never from
-                    // tempUUT. If the table has no entry, the existing interval stays.
-                    var cp = CalibratingPeriodDAO.GetData(calibrationRecord.UUTInfo);
-                    if (cp != null)
+                    // An interval stored on the matched UUT takes priority, as in the dial branch.
+                    // Otherwise the period table is used. If the table has no entry, the existing
+                    // interval stays.
+                    if (tempUUT != null && tempUUT.CalInterval != null && tempUUT.CalIntervalDateType != null)
                     {
-                        calibrationRecord.CalibrationInfo.CalIntervalValue = cp.Value;
-                        calibrationRecord.CalibrationInfo.CalIntervalDateType = cp.DateType.ID;
+                        calibrationRecord.CalibrationInfo.CalIntervalValue = tempUUT.CalInterval;
+                        calibrationRecord.CalibrationInfo.CalIntervalDateType = tempUUT.CalIntervalDateType;
+                    }
+                    else
+                    {
+                        var cp = CalibratingPeriodDAO.GetData(calibrationRecord.UUTInfo);
+                        if (cp != null)
+                        {
+                            calibrationRecord.CalibrationInfo.CalIntervalValue = cp.Value;
+                            calibrationRecord.CalibrationInfo.CalIntervalDateType = cp.DateType.ID;
+                        }
                     }
 
                     calibrationRecord.CalibrationInfo.CalIntervalTypes = CalibrationIntervalDateType.GetData();
