@@ -106,11 +106,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 }
                 else//ISO
                 {
-                    // For ISO the accuracy is split in two segments at span * FSPercent / 100 of
-                    // the range. For example, range 0..10 with FSPercent 20 puts the boundary at
+                    // For ISO the accuracy is split in two segments at span * FSPercent / 100 above
+                    // the low end of the range. For example, range 0..10 with FSPercent 20 puts the boundary at
                     // 2.
                     double temp = scanedTask.TaskData.OutputingHigh - scanedTask.TaskData.OutputingLow;
-                    double temp1 = DecimalDigitsRound.RoundDouble45(temp * scanedTask.TaskData.FSPercent / 100, 7);
+                    double temp1 = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.OutputingLow + temp * scanedTask.TaskData.FSPercent / 100, 7);
                     double temp2 = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.RangeErrorValue, 7);
                     double temp3 = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.ReadErrorValue, 7);
                     (calibrationRecord.UUTInfo as DigitalPressureGaugeInfo).Accuracy = new PressureAccuracy();
