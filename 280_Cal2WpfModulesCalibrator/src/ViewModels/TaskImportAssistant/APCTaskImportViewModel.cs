@@ -283,7 +283,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
             {
                 // The port is closed and the flags are reset even if the abort failed. This leaves
                 // the screen ready for a new selection.
-                ScanedDevice.Close();
+                if (ScanedDevice != null)
+                    ScanedDevice.Close();
                 IsReadingData = false;
                 IsEnableSelect = IsSelectedDevice && !IsReadingData;
                 IsEnableImport = !IsReadingData && IsSelectedTask;
@@ -577,6 +578,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         //開啟線程讀取Task中數據          
                         thrReadData = new Thread(new ThreadStart(() =>
                         {
+                            try
+                            {
                             // A few retries are allowed for each request during the long run of
                             // serial reads.
                             ScanedDevice.RetryCount = 3;
@@ -789,13 +792,24 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                 }
                             }
                             #endregion
-                            // These steps run on the reader thread once every type has been read.
+                            }
+                            catch (ThreadAbortException)
+                            {
+                            }
+                            catch (Exception ex)
+                            {
+                                Cal2Logger.Instance.Exception(ex);
+                            }
+                            finally
+                            {
+                            // These steps run on the reader thread when the read ends.
                             // Releasing the port and the flags here lets the user select again or
                             // import.
                             ScanedDevice.Close();
                             IsReadingData = false;
                             IsEnableSelect = IsSelectedDevice && !IsReadingData;
                             IsEnableImport = !IsReadingData && IsSelectedTask;
+                            }
                         }));
                         // The thread is a background thread, so an unfinished read never keeps the
                         // application running on exit.
