@@ -609,6 +609,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     calibrationRecord.AsFoundData.ReferenceDecimalDigits = scanedTask.TaskData.AsLeftStandardBit;
                     #endregion
                 }
+                var asFoundDivisionMethod = calibrationRecord.AsFoundData.Profile.DivisionMethod;
                 //左时补做右
                 if (GlobalParam.Instance.IsCalibrationMode || calibrationRecord.UUTConfiguration.StandardType == MetrologyBase.IndustryStandardType.ISO17025)
                 {
@@ -741,6 +742,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 // as-found data only when the record is a JJG verification outside calibration
                 // mode, and keeps as-left data otherwise. LeftVerify drops as-left data in that
                 // same JJG case and otherwise keeps both sets.
+                var asLeftDivisionMethod = calibrationRecord.AsLeftData.Profile.DivisionMethod;
                 switch (scanedTask.TaskData.Status)
                 {
                     case TestDataType.Calibration:
@@ -766,6 +768,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     if (calibrationRecord.AsFoundData != null)
                     {
                         calibrationRecord.AsFoundData.UUTInfo = calibrationRecord.UUTInfo;
+                        calibrationRecord.AsFoundData.Profile.DivisionMethod = asFoundDivisionMethod;
                         // AsLeftData is calculated after AsFoundData, so when both sets remain,
                         // the as-left result is the CalibrationResult that is kept.
                         calibrationRecord.AsFoundData.Calculate();
@@ -774,6 +777,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                     if (calibrationRecord.AsLeftData != null)
                     {
                         calibrationRecord.AsLeftData.UUTInfo = calibrationRecord.UUTInfo;
+                        calibrationRecord.AsLeftData.Profile.DivisionMethod = asLeftDivisionMethod;
                         calibrationRecord.AsLeftData.Calculate();
                         calibrationRecord.CalibrationInfo.CalibrationResult = calibrationRecord.AsLeftData.TestResult;
                     }
