@@ -244,13 +244,20 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         profile.Cycles = scanedTask.TaskData.AsLeftCycles;
                         break;
                 }
-                // AsFound and AsLeft share the same profile instance, so changes to DivisionMethod
-                // through either one affect both.
+                // AsFound and AsLeft each get their own profile instance, so DivisionMethod can
+                // differ between them.
+                PressureCalibrationProfile asLeftProfile = new PressureCalibrationProfile();
+                asLeftProfile.Range = profile.Range;
+                asLeftProfile.IsTapping = profile.IsTapping;
+                asLeftProfile.SetPointNumber = profile.SetPointNumber;
+                asLeftProfile.NegativeSetPointNumber = profile.NegativeSetPointNumber;
+                asLeftProfile.Points = new ObservableCollection<CalibrationPointInfo>(profile.Points);
+                asLeftProfile.Cycles = profile.Cycles;
                 calibrationRecord.AsFoundData = new DigitalPressureGauge_TestData(calibrationRecord.UUTInfo as DigitalPressureGaugeInfo,
                                                          profile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
 
                 calibrationRecord.AsLeftData = new DigitalPressureGauge_TestData(calibrationRecord.UUTInfo as DigitalPressureGaugeInfo,
-                                                         profile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
+                                                         asLeftProfile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
                 ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData> listUp = null;
                 ObservableCollection<Cal2.DomainModel.Calibration.SetPointData.DigitalPressureGaugeSetPointData> listDown = null;
                 // In calibration mode, under ISO17025, or for an as-found task, the cycles go into
