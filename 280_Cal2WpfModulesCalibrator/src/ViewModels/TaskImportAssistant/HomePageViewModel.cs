@@ -412,7 +412,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 
         /// <summary>
         /// result1 is the dialog outcome. When false, nothing changes. Exceptions on the calling
-        /// thread are logged, but exceptions inside the reader thread are not caught here.
+        /// thread are logged, and exceptions inside the reader thread are logged by that thread.
         /// </summary>
         public void GetCalibratorTaskData(bool result1)
         {
@@ -420,13 +420,6 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
             {
                 if (result1)
                 {
-                    // The version structure is kept only when the response is valid. Otherwise Ivs
-                    // keeps its earlier value, and new ScanedTask objects are built with it.
-                    iResponse<iVersion> iiVersion = (this.ScanedDevice as APCBase).GetiVersion();
-                    if (iiVersion.IsCorrect)
-                    {
-                        this.Ivs = iiVersion.Result;
-                    }
                     // An empty port name means no device was chosen in the dialog. The else branch
                     // then returns the screen to the no-device state.
                     if (!string.IsNullOrEmpty(GlobalParam.Instance.SerialPortName))
@@ -470,6 +463,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                         thrReadData = new Thread(new ThreadStart(
                             delegate
                             {
+                                try
+                                {
                                 CommSettings commSettings = null;
                                 commSettings = new SerialPortCommSettings(GlobalParam.Instance.SerialPortName, GlobalParam.Instance.Baudrate, GlobalParam.Instance.DataByte, GlobalParam.Instance.StopByte, GlobalParam.Instance.Parity);
 
@@ -477,6 +472,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                 // holds the new connection only after this line runs. StopScan and
                                 // SelecteGauge depend on it being set here.
                                 this.ScanedDevice = new APCBase(commSettings);
+                                // The version structure is kept only when the response is valid. Otherwise Ivs
+                                // keeps its earlier value, and new ScanedTask objects are built with it.
+                                iResponse<iVersion> iiVersion = (this.ScanedDevice as APCBase).GetiVersion();
+                                if (iiVersion.IsCorrect)
+                                {
+                                    this.Ivs = iiVersion.Result;
+                                }
                                 this.Name = (this.ScanedDevice as APCBase).GetName();
                                 this.SN = (this.ScanedDevice as APCBase).GetSN();
                                 this.Version = (this.ScanedDevice as APCBase).GetVersion().Result;
@@ -679,6 +681,24 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                                 // Keep every such place in step.
                                 IsEnableSelect = IsSelectedDevice && !IsReadingData;
                                 IsEnableImport = !IsReadingData && IsSelectedTask;
+                                }
+                                catch (Exception ex)
+                                {
+                                    Cal2Logger.Instance.Exception(ex);
+                                    try
+                                    {
+                                        if (this.ScanedDevice != null)
+                                        {
+                                            this.ScanedDevice.Close();
+                                        }
+                                    }
+                                    catch
+                                    {
+                                    }
+                                    IsReadingData = false;
+                                    IsEnableSelect = IsSelectedDevice && !IsReadingData;
+                                    IsEnableImport = !IsReadingData && IsSelectedTask;
+                                }
                             }
                         ));
 
