@@ -118,7 +118,11 @@ namespace Cal2.Wpf.Modules.Environment.ViewModels
 
                     // Runs on the background thread; list replacement is marshalled to the
                     // dispatcher inside Query(), but the live-value updates are not.
-                    Query();
+                    try
+                    {
+                        Query();
+                    }
+                    catch (System.Exception) { }
                     preTime = DateTime.Now;
                 }
             }
@@ -146,9 +150,9 @@ namespace Cal2.Wpf.Modules.Environment.ViewModels
             else if (_QueryType == EnvironmentQueryType.Week)
             {
                 // DayOfWeek "d" gives Sunday=0 ... Saturday=6, so this goes back to Monday. E.g.
-                // Wednesday the 10th: 1 - 3 = -2, start Monday the 8th, end Sunday the 14th. On a
-                // Sunday, 1 - 0 = +1 gives the following Monday.
-                StartTime = dtToday.AddDays(1 - Convert.ToInt32(dtToday.DayOfWeek.ToString("d"))).Date;
+                // Wednesday the 10th: (3 + 6) % 7 = 2, start Monday the 8th, end Sunday the 14th. On a
+                // Sunday, (0 + 6) % 7 = 6 gives the preceding Monday.
+                StartTime = dtToday.AddDays(-((Convert.ToInt32(dtToday.DayOfWeek.ToString("d")) + 6) % 7)).Date;
                 EndTime = StartTime.AddDays(6);
             }
             else if (_QueryType == EnvironmentQueryType.Month)
@@ -187,15 +191,16 @@ namespace Cal2.Wpf.Modules.Environment.ViewModels
             {
                 // A new collection replaces the old one, so each query starts from an empty list
                 // and the binding sees one property change.
-                this.EnvironmentGaugeList = new ObservableCollection<EnvironmentDeviceInfo>();
+                var newList = new ObservableCollection<EnvironmentDeviceInfo>();
 
                 foreach (var edi in ediList)
                 {
                     // Gauges that have data but are not watched for either reading type stay out
                     // of the list.
                     if (edi.IsWatchingTemperatureHumidityGauge || edi.IsWatchingBarometricPressureGauge)
-                        this.EnvironmentGaugeList.Add(edi);
+                        newList.Add(edi);
                 }
+                this.EnvironmentGaugeList = newList;
             }));
 
             //更緩實時數據
