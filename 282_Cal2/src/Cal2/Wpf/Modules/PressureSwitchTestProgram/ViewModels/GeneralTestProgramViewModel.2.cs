@@ -87,15 +87,15 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             // is converted, so the stored number is always in the calibration point's unit.
             if (viewModel.SwitchingValue.ActionPressure2 == MetrologyBase.Pressure.Empty)
             {
-                // The dialog is seeded from a calibration point taken from the computed point
-                // index, while the missing entry itself sits at the flat index.
-                var pressurePoint = data.PressureData[roundTripIndex];
+                // The dialog is seeded from the calibration point of the point that holds the
+                // missing entry.
+                var pressurePoint = data.PressureData[roundTripIndex * CycleCount];
                 Pressure actionPressure2 = new Pressure(pressurePoint.CalibrationPoint.SetPoint, pressurePoint.CalibrationPoint.Unit);
                 viewModel.SwitchingValue.ActionPressure2 = actionPressure2;
             }
             else
             {
-                var pressurePoint = data.PressureData[roundTripIndex];
+                var pressurePoint = data.PressureData[roundTripIndex * CycleCount];
                 Pressure actionPressure2 = viewModel.SwitchingValue.ActionPressure2;
                 if (!actionPressure2.Unit.IsEquals(pressurePoint.CalibrationPoint.Unit))
                 {
