@@ -727,10 +727,10 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                             } while (isRetryControl);
                             //读取开关动作时的值
                             var actionedValues = GetSwitchActionValues();
-                            // Stores the largest absolute action pressure seen on the rise for
-                            // this point. The falling pass (line 790) uses it as the starting
+                            // Stores the action pressure of largest magnitude seen on the rise for this
+                            // point, sign kept. The falling pass (line 790) uses it as the starting
                             // target, so the descent begins just past where the switches tripped.
-                            diagnoseCalbratePoint[index] = actionedValues.Max(Math.Abs);
+                            diagnoseCalbratePoint[index] = actionedValues.OrderByDescending(v => Math.Abs(v)).First();
 
                             if (ProgramStatus == TestProgramStatus.Pausing)
                             {
@@ -3037,7 +3037,8 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
         protected override bool BeforeCalibrationProcess()
         {
-            base.BeforeCalibrationProcess();
+            if (!base.BeforeCalibrationProcess())
+                return false;
             // ZERO_PRESSURE and VACUUM_PRESSURE are set only here. They must exist before any
             // calibration routine targets them.
             ZERO_PRESSURE = new Pressure(0, CalibrationProfile.Range.Unit.Name);
@@ -3552,8 +3553,14 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
         private void InvokeHandleCalibrationEvent(CalibrationEventHandler method, CalibrationEventArgs e)
         {
-            _CalibrationEventQueue.Enqueue(method);
-            _CalibrationEventArgsQueue.Enqueue(e);
+            lock (_CalibrationEventQueue)
+            {
+                lock (_CalibrationEventArgsQueue)
+                {
+                    _CalibrationEventQueue.Enqueue(method);
+                    _CalibrationEventArgsQueue.Enqueue(e);
+                }
+            }
             _WaitHandleCalibrationEvent.Set();
         }
 
