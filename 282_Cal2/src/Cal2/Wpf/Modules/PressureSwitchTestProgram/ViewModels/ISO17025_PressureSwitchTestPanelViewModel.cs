@@ -368,11 +368,11 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             bool result = false;
             actionedSwitchValue = new SwitchValue();
 
-            // No reading yet (for example right after ResetSwitchStatus) is reported as tripped,
-            // with an empty SwitchValue in actionedSwitchValue.
+            // No reading yet (for example right after ResetSwitchStatus) is reported as not
+            // tripped, with an empty SwitchValue in actionedSwitchValue.
             if (SwitchValue == null)
             {
-                return true;
+                return false;
             }
 
             #region 触点多路开关
