@@ -674,9 +674,10 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             bool rtn = false;
             actionedSwitchValue = new SwitchValue();
 
-            // A null SwitchValue, which is the state right after ResetSwitchStatus, returns true.
-            // actionedSwitchValue is then a fresh SwitchValue carrying no pressures, not a null.
-            if (this.SwitchValue ==null)  return true;
+            // A null SwitchValue, which is the state right after ResetSwitchStatus, returns false,
+            // because no reading has arrived yet. actionedSwitchValue is then a fresh SwitchValue
+            // carrying no pressures, not a null.
+            if (this.SwitchValue ==null)  return false;
             if (TestProgramViewModel.EnabledPressureMultiplexSwitch)
             {
                 int i = -1;
