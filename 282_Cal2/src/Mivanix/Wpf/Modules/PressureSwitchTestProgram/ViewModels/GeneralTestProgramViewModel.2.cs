@@ -72,8 +72,8 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         || !sptpvm.SwitchValue.IsOccurred)
                     {
                         // Panels are skipped when there is no new action, unless a parallel
-                        // collector or multiplex switch is in use.
-                        if (!this.EnabledParallelCollector && !this.EnabledPressureMultiplexSwitch)
+                        // collector or multiplex switch is in use and a switch value exists.
+                        if ((!this.EnabledParallelCollector && !this.EnabledPressureMultiplexSwitch) || sptpvm.SwitchValue == null)
                             continue;
                     }
                     //根据开关动作状态判断是否是重复的输入
@@ -215,11 +215,13 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
 
                     pstpvm.SwitchValue = null;
                     pstpvm.FirstSwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus.Unknown;
-                    // This blocks until the panel receives a switch value. That value's current
-                    // status becomes the reference original status for the point.
+                    // This blocks until the panel receives a switch value or calibration stops.
+                    // That value's current status becomes the reference original status for the point.
                     while (true)
                     {
                         System.Threading.Thread.Sleep(200);
+                        if (!_IsHandleCalibrationEvent)
+                            break;
                         if (pstpvm.SwitchValue != null)
                         {
                             e.OriginalStatus = pstpvm.SwitchValue.CurrentStatus;
@@ -399,8 +401,14 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
         /// </summary>
         void InvokeHandleCalibrationEvent(CalibrationEventHandler method, Cal2.Wpf.Modules.TestProgramBase.Entities.CalibrationEventArgs e)
         {
-            _CalibrationEventQueue.Enqueue(method);
-            _CalibrationEventArgsQueue.Enqueue(e);
+            lock (_CalibrationEventQueue)
+            {
+                lock (_CalibrationEventArgsQueue)
+                {
+                    _CalibrationEventQueue.Enqueue(method);
+                    _CalibrationEventArgsQueue.Enqueue(e);
+                }
+            }
 
             // The handler thread is woken if it is blocked waiting on an empty queue.
             _WaitHandleCalibrationEvent.Set();
