@@ -144,14 +144,14 @@ namespace Selbera.Comm.Devices.TORRANIA5931
                     {
                         string[] msgsArray = message.Split('_');//m=58.00_c=19.30_p=5070.99_h=53.51_a=0.25_n=1024.10_t=20.01_s=-1975014.61_d=9.60■
                         double temp1, temp2, temp3;
-                        // The reply must split into more than 10 underscore-separated fields, and
-                        // fields 2, 3 and 9 must parse as numbers; otherwise this attempt counts
-                        // as failed and is retried.
-                        if (msgsArray.Length > 10 && double.TryParse(msgsArray[2], out temp1) && double.TryParse(msgsArray[3], out temp2) && double.TryParse(msgsArray[9], out temp3))
+                        // The reply must split into at least 9 underscore-separated key=value fields, and
+                        // the values of the d, t and h fields must parse as numbers; otherwise this
+                        // attempt counts as failed and is retried.
+                        if (msgsArray.Length >= 9 && TryParseField(msgsArray[8], out temp1) && TryParseField(msgsArray[6], out temp2) && TryParseField(msgsArray[3], out temp3))
                         {
                             DeviceCurrentInfo info = new DeviceCurrentInfo();
-                            // Field 2 is taken as dew point and field 3 as current temperature,
-                            // both in degrees Celsius; field 9 becomes relative humidity.
+                            // The d field is taken as dew point and the t field as current temperature,
+                            // both in degrees Celsius; the h field becomes relative humidity.
                             info.DewPointTemperature = new Temperature(temp1, TemperatureUnit.C);
                             info.CurrentTemperature = new Temperature(temp2, TemperatureUnit.C);
                             info.RelativeHumidity = new Humidity(temp3, HumidityUnit.RH);
@@ -178,6 +178,11 @@ namespace Selbera.Comm.Devices.TORRANIA5931
             // On failure, the response still carries every attempt's result, together with a
             // default error code.
             return new iResponse<DeviceCurrentInfo>(results, new iErrorCode());
+        }
+
+        private static bool TryParseField(string field, out double value)
+        {
+            return double.TryParse(field.Substring(field.IndexOf('=') + 1), out value);
         }
 
         /// <summary>
