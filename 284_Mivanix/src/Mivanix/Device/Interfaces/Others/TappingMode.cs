@@ -146,7 +146,7 @@ namespace Cal2.Device.Interfaces.Others
             using (MemoryStream stream = SerializerFactory.BinarySerialize(this))
             {
                 if (stream == null || stream.Length == 0) return "";
-                return Convert.ToBase64String(stream.GetBuffer());
+                return Convert.ToBase64String(stream.GetBuffer(), 0, (int)stream.Length);
             }
         }
 
