@@ -39,7 +39,7 @@ namespace Cal2.Device.BeetechBS922
         {
             ISolutionDeviceInterface = this;
             // The parameterless constructor leaves _DeviceCommInstance null. Every member that
-            // uses it then throws until this constructor is used.
+            // uses it then throws until this constructor or InitializeCommunication is used.
             _DeviceCommInstance = new Selbera.Comm.Devices.BeetechBS922.BeetechBS922(IPAddress.Parse(ip),port);
         }
         public BeetechBS922()
@@ -127,7 +127,9 @@ namespace Cal2.Device.BeetechBS922
             {
                 TransmitterDeviceInfo returnValue = new TransmitterDeviceInfo();
                 iResponse<BasicInstrumentInfo> DeviceInfo = _DeviceCommInstance.GetInstrumentInfo(GetTransmitterType());
-                // Result is read without checking IsCorrect, unlike GetA11MeasurementValue.
+                // A failed read returns an empty TransmitterDeviceInfo.
+                if (DeviceInfo == null || !DeviceInfo.IsCorrect || DeviceInfo.Result == null)
+                    return returnValue;
                 returnValue.Manufacturer = DeviceInfo.Result.VendorCode.ToString();
                 returnValue.SerialNumber = DeviceInfo.Result.InstrumentNumber.ToString();
                 return returnValue;
@@ -372,6 +374,8 @@ namespace Cal2.Device.BeetechBS922
                 // Only Network mode sets CommSettings; any other mode leaves them unchanged.
                 // IPAddress.Parse and int.Parse throw on malformed input.
                 ISolutionDeviceInterface.CommSettings = new SocketCommSettings(IPAddress.Parse(config.IPAddress), int.Parse(config.Port), true, 500);
+                if (_DeviceCommInstance == null)
+                    _DeviceCommInstance = new Selbera.Comm.Devices.BeetechBS922.BeetechBS922(IPAddress.Parse(config.IPAddress), int.Parse(config.Port));
             }
         }
 
