@@ -1485,12 +1485,11 @@ namespace Selbera.Comm.Devices
         }
 
         /// <summary>
-        /// Theory values are joined with ':' using the current culture's ToString, not
-        /// DataConverter.
+        /// Theory values are formatted with DataConverter and joined with ':'.
         /// </summary>
         public iResponse ECal_1_SetMeasurePoints(ElectricalCalItem_Measure calItemIndex, List<double> theoryValues)
         {
-            string[] commandParams = new string[] { "31678", CalType.Measure.ToString(), ((int)calItemIndex).ToString(), string.Join(":", theoryValues.Select<double, string>(v => v.ToString()).ToArray<string>()) };
+            string[] commandParams = new string[] { "31678", CalType.Measure.ToString(), ((int)calItemIndex).ToString(), string.Join(":", theoryValues.Select<double, string>(v => DataConverter.DoubleToICString(v)).ToArray<string>()) };
             return this.InnerSetParams("CALPOINTS", commandParams);
         }
 
