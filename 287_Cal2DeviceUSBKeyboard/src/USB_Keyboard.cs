@@ -5,6 +5,7 @@ using Cal2.MetrologyBase.Scanner;
 using Cal2.Util;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Threading;
 using System.Windows;
@@ -133,16 +134,26 @@ namespace Cal2.Device.USBKeyboard
             ushort VID = 0xE72;
             ushort PID = 0x30F;
 
-            // Settings are parsed as decimal by ushort.TryParse, so a hex value such as "0E72" or
-            // "0x30F" fails. A failed parse still sets the out variable to 0, so the default is
-            // lost and 0 is used.
+            // Settings are read as decimal, or as hex when prefixed with "0x" or not valid decimal,
+            // e.g. "0E72". A value that cannot be parsed keeps the default.
             if (!string.IsNullOrEmpty(USB_VID))
-                ushort.TryParse(USB_VID, out VID);
+                VID = ParseId(USB_VID, VID);
             if (!string.IsNullOrEmpty(USB_PID))
-                ushort.TryParse(USB_PID, out PID);
+                PID = ParseId(USB_PID, PID);
 
             Vid = VID;
             Pid = PID;
+        }
+
+        private static ushort ParseId(string text, ushort fallback)
+        {
+            ushort value;
+            text = text.Trim();
+            if (text.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+                return ushort.TryParse(text.Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value) ? value : fallback;
+            if (ushort.TryParse(text, out value))
+                return value;
+            return ushort.TryParse(text, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value) ? value : fallback;
         }
 
         /// <summary>
