@@ -331,10 +331,10 @@ namespace Cal2.Device.XenonHID
                 var Finds = allHIDs.Where((x) => { return x.Vid == Vid && x.Pid == Pid; });
 
                 // When a device is already held and a match is present, no second handle is opened
-                // and the call reports false. If nothing matches, First() throws and the catch
-                // logs it and returns false.
+                // and the held device's Open result is reported. If nothing matches, First() throws
+                // and the catch logs it and returns false.
                 if (_DeviceInstance != null && Finds.Count() > 0)
-                   return false;
+                   return _DeviceInstance.Open();
 
                 _DeviceInstance = new HidDevice(Finds.First());
                 return _DeviceInstance.Open();
