@@ -248,9 +248,13 @@ namespace AutoUpgradeInstaller
                     }
                     catch (UnauthorizedAccessException unEx)
                     {
-                        // Only access errors are logged per file and skipped. Any other exception
+                        // Access and I/O errors are logged per file and skipped. Any other exception
                         // leaves the loop and is logged once by the outer catch.
                         sw.WriteLine(string.Format("=={0}\t\tUpgrade fail.\n{1}\n", gDestFile, unEx.Message));
+                    }
+                    catch (IOException ioEx)
+                    {
+                        sw.WriteLine(string.Format("=={0}\t\tUpgrade fail.\n{1}\n", gDestFile, ioEx.Message));
                     }
                 }
             }
