@@ -355,9 +355,9 @@ namespace Cal2.Device.AutoCameraFirstBase
                                     _Ellipse.X = px;
                                     _Ellipse.Y = py;
                                     _Left_FS_Nip_Angle = (float)(angleStart * 180.0 / System.Math.PI % 360);
-                                    // The start angle is taken modulo 360 but the end angle modulo
-                                    // 270, so the two are not wrapped the same way.
-                                    _Right_FS_Nip_Angle = (float)(angleEnd * 180.0 / System.Math.PI % 270);
+                                    // The start angle and the end angle are both taken modulo
+                                    // 360, so the two are wrapped the same way.
+                                    _Right_FS_Nip_Angle = (float)(angleEnd * 180.0 / System.Math.PI % 360);
                                     _Half_FS_Nip_Angle = (_Left_FS_Nip_Angle + 180 + _Right_FS_Nip_Angle) / 2 - _Left_FS_Nip_Angle;
                                 }
 
