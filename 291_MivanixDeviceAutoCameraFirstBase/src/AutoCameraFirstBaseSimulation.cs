@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using System.Xml.Serialization;
@@ -86,7 +87,7 @@ namespace Cal2.Device.AutoCameraFirstBase
 
 
             double doubleValue;
-            if (!double.TryParse(result.MetaData.Real_Value, out doubleValue))
+            if (!double.TryParse(result.MetaData.Real_Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out doubleValue))
             {
                 return;
             }
@@ -202,17 +203,18 @@ namespace Cal2.Device.AutoCameraFirstBase
                         case IMAGE_EXTENSION:
                             info.FileName = fileName;
                             info.ImageFileName = imageFile;
-                            // The bitmap is built from a stream that is closed straight after;
-                            // GDI+ may need that stream to stay open for later use of the image.
-                            using (var fsImage = new FileStream(imageFile, FileMode.Open))
+                            // The bitmap is copied from one built on a stream that is closed straight
+                            // after, so later use of the image does not depend on that stream.
+                            using (var fsImage = new FileStream(imageFile, FileMode.Open, FileAccess.Read))
+                            using (var loadedImage = new Bitmap(fsImage))
                             {
-                                info.Image = new Bitmap(fsImage);
+                                info.Image = new Bitmap(loadedImage);
                             }
                             break;
                         case IMAGE_META_DATA_EXTENSION:
                             info.FileName = fileName;
                             info.MetaDataFileName = imageFile;
-                            using (var fsImage = new FileStream(imageFile, FileMode.Open))
+                            using (var fsImage = new FileStream(imageFile, FileMode.Open, FileAccess.Read))
                             {
                                 info.MetaData = (DialPressureGaugeImageMetaData)(xmlSerializer.Deserialize(fsImage));
                             }
