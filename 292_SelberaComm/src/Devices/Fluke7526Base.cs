@@ -998,7 +998,7 @@ namespace Selbera.Comm.Devices
                         // Temperature is cleared. The temperature units clear Electric instead, so
                         // only one of the two is ever set by a recognised unit.
                         case "OHM":
-                            temperatureSourceInfo.Electric = PhysicalQuantity.Parse(value, TemperatureUnit.C);
+                            temperatureSourceInfo.Electric = PhysicalQuantity.Parse(value, ResistanceUnit.Ohm);
                             temperatureSourceInfo.Temperature = Temperature.Empty;
                             break;
                         default:
@@ -1606,7 +1606,7 @@ namespace Selbera.Comm.Devices
                     return true;
                 }
                 errorCode = iErrorCode.Fault2003;
-                return true;
+                return false;
             }
             else
             {
