@@ -597,8 +597,8 @@ namespace Cal2.Device.P26.Base
                 try
                 {
                     _IsHandlingAsyncMessage = true;
-                    string str = string.Empty;
-                    // When nothing is available, str stays empty and MemoryStr keeps its tail, so
+                    string str = MemoryStr;
+                    // When nothing is available, str starts from MemoryStr and keeps its tail, so
                     // a spurious event neither drops nor duplicates buffered text.
                     if (ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Available > 0)
                     {
@@ -642,10 +642,10 @@ namespace Cal2.Device.P26.Base
                             // not start with "*P" is still raised, as Pressure.Empty.
                             if (data.StartsWith("*P"))
                             {
-                                // double.Parse uses the current culture, so a decimal point in the
-                                // value depends on the machine's locale. A parse failure is caught
-                                // below and drops the rest of this buffer.
-                                pressure.P = double.Parse(data.Substring(2, 9).Replace(" ", ""));
+                                // double.Parse uses the invariant culture, so a decimal point in the
+                                // value does not depend on the machine's locale. A parse failure is
+                                // caught below and drops the rest of this buffer.
+                                pressure.P = double.Parse(data.Substring(2, 9).Replace(" ", ""), CultureInfo.InvariantCulture);
                                 pressure.SUnit = data.Substring(11, 5).Replace(" ", "");
                             }
 
@@ -687,11 +687,16 @@ namespace Cal2.Device.P26.Base
 
         #region IDisposable impletement
         /// <summary>
-        /// Only the underlying comm instance is disposed. A running polling thread is not stopped
-        /// here.
+        /// A running polling thread is stopped, then the underlying comm instance is disposed.
         /// </summary>
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             if (_DeviceCommInstance != null)
             {
                 _DeviceCommInstance.CommInstance.Dispose();
@@ -931,19 +936,22 @@ namespace Cal2.Device.P26.Base
         }
 
         /// <summary>
-        /// Single-point calibration is offered only for absolute modules. The call runs without
+        /// Single-point calibration is offered only for absolute modules. The call runs under
         /// _lock and throws if range info is null.
         /// </summary>
         List<Cal2.MetrologyBase.PressureModuleCalibrationType> IPressureModuleUserCalibration.GetSupportedCalibrationType()
         {
-            iResponse<Selbera.Comm.Data.Common.PressureRangeDetailedInfo> info = _DeviceCommInstance.FW_IPM.GetPressureRangeDetailedInfo();
-            if (info.IsCorrect && info.Result.Type == Selbera.Comm.Data.Common.PressureType.Absolute)
+            lock (_lock)
             {
-                return new List<Cal2.MetrologyBase.PressureModuleCalibrationType>() { Cal2.MetrologyBase.PressureModuleCalibrationType.MultiPoint, Cal2.MetrologyBase.PressureModuleCalibrationType.SinglePoint };
-            }
-            else
-            {
-                return new List<Cal2.MetrologyBase.PressureModuleCalibrationType>() { Cal2.MetrologyBase.PressureModuleCalibrationType.MultiPoint };
+                iResponse<Selbera.Comm.Data.Common.PressureRangeDetailedInfo> info = _DeviceCommInstance.FW_IPM.GetPressureRangeDetailedInfo();
+                if (info.IsCorrect && info.Result.Type == Selbera.Comm.Data.Common.PressureType.Absolute)
+                {
+                    return new List<Cal2.MetrologyBase.PressureModuleCalibrationType>() { Cal2.MetrologyBase.PressureModuleCalibrationType.MultiPoint, Cal2.MetrologyBase.PressureModuleCalibrationType.SinglePoint };
+                }
+                else
+                {
+                    return new List<Cal2.MetrologyBase.PressureModuleCalibrationType>() { Cal2.MetrologyBase.PressureModuleCalibrationType.MultiPoint };
+                }
             }
         }
 
@@ -1128,7 +1136,7 @@ namespace Cal2.Device.P26.Base
                     iResponse result = _DeviceCommInstance.FW_IPM.PCal_UserSave();
                     if (result.IsCorrect)
                     {
-                        _DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd"));
+                        _DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 
                         if (_IsSupportCalibrationReminder)
                         {
@@ -1170,7 +1178,7 @@ namespace Cal2.Device.P26.Base
         {
             lock (_lock)
             {
-                _DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd"));
+                _DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
                 return _DeviceCommInstance.SetCalReminderInfo(lastCalDate, nextCalDate).IsCorrect;
             }
         }
