@@ -68,8 +68,8 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
         protected Thread getAllChannelDataThread;
         protected DateTime lastDatetime;
         /// <summary>
-        /// Cleared only by StopGetProcessTemperature; the poll loop checks it once per pass, so a
-        /// stop takes effect after the current sleep and read.
+        /// Cleared by StopGetProcessTemperature and set again when polling restarts; the poll loop
+        /// checks it once per pass, so a stop takes effect after the current sleep and read.
         /// </summary>
         protected bool isRunningGetAllChannelDataThread = true;
         protected int channelCount = 0;
@@ -113,6 +113,13 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
                 device.StartDAQScan();
                 // Sets the poll interval used by GetAllChannelData.
                 channelCount = device.GetDAQScanChanels().Count;
+                isRunningGetAllChannelDataThread = true;
+                if (getAllChannelDataThread.ThreadState != System.Threading.ThreadState.Unstarted)
+                {
+                    getAllChannelDataThread = new Thread(GetAllChannelData);
+                    getAllChannelDataThread.IsBackground = true;
+                    getAllChannelDataThread.Name = "getAllChannelDataThread";
+                }
                 getAllChannelDataThread.Start();
             }
         }
