@@ -670,6 +670,11 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
                 // Channels are loaded lazily from the profile's serialized data when they are not
                 // already in memory.
                 ChannelViews = SerializerFactory.BinaryDeserialize(typeof(ObservableCollection<SpacePointView>), CalibrationTask.CalProfile.ChannelConfigData) as ObservableCollection<SpacePointView>;
+                if (ChannelViews != null)
+                {
+                    TemperatureChannelViews = new ObservableCollection<SpacePointView>(ChannelViews.Where(t => t.IsTemperaturePoint));
+                    HumidityChannelViews = new ObservableCollection<SpacePointView>(ChannelViews.Where(t => !t.IsTemperaturePoint));
+                }
             }
             ConceptualFieldModelConfig config = CalibrationTask.CalProfile.TempFieldModel.FieldModelConfig as ConceptualFieldModelConfig;
             int count = 0;
@@ -689,9 +694,8 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
         public virtual bool WriteChannelProfile()
         {
             List<DataAcquisitionChannelInfoBase> profiles = ChannelViews.Select(t => t.Probe.ChannelProfile).Where(t=>t!=null).ToList();
-            // The indexer throws when there is no entry for this device, so the null check covers
-            // only an entry whose value is null.
-            BlendTempFieldCalTakManager blendManager = TempFieldCalTaskManager.Instance.BlendTaskDictionary[WorkingTempFieldTestDevice];
+            // With no entry for this device, or an entry whose value is null, nothing is written.
+            BlendTempFieldCalTakManager blendManager = WorkingTempFieldTestDevice != null && TempFieldCalTaskManager.Instance.BlendTaskDictionary.ContainsKey(WorkingTempFieldTestDevice) ? TempFieldCalTaskManager.Instance.BlendTaskDictionary[WorkingTempFieldTestDevice] : null;
             if(blendManager == null) return false;
 
             StringBuilder message = new StringBuilder();
@@ -1249,17 +1253,15 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
                 // stop.
                 if (SetPropertyValue(ref _ProgramStatus, value, "ProgramStatus"))
                 {
-                    // Operator precedence makes this "(not Initializing and not Calibrating) or
-                    // Stopping". Every state except Initializing and Calibrating therefore shows
-                    // Stop and hides Start, including Finished, Stopped and NoStartup.
-                    if (_ProgramStatus != TemperatureTestProgramStatus.Initializing && _ProgramStatus != TemperatureTestProgramStatus.Calibrating
-                        || _ProgramStatus == TemperatureTestProgramStatus.Stopping)
+                    // Running states, including Stopping, show Stop and hide Start. Finished,
+                    // Stopped, NoStartup and ProgramException show Start and hide Stop.
+                    if (_ProgramStatus != TemperatureTestProgramStatus.Finished && _ProgramStatus != TemperatureTestProgramStatus.Stopped
+                        && _ProgramStatus != TemperatureTestProgramStatus.NoStartup && _ProgramStatus != TemperatureTestProgramStatus.ProgramException)
                     {
                         StartButtonVisibility = Visibility.Collapsed;
                         StopButtonVisibility = Visibility.Visible;
                     }
-                    else if (_ProgramStatus != TemperatureTestProgramStatus.Finished && _ProgramStatus != TemperatureTestProgramStatus.Stopped
-                        || _ProgramStatus == TemperatureTestProgramStatus.NoStartup)
+                    else
                     {
                         StartButtonVisibility = Visibility.Visible;
                         StopButtonVisibility = Visibility.Collapsed;
@@ -1724,7 +1726,7 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
             catch (Exception ex)
             {
                 Cal2Logger.Instance.Exception(ex);
-
+                StopCalibration(false, true, false);
             }
 
         }
@@ -1899,18 +1901,18 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
                             SetPointData(collectTime, cycle);
                              
                         });
-                        // Collection runs on a new thread that nobody waits for. The loop
-                        // continues, and SaveCurrentPointData can run before the last cycle's
-                        // thread has written its values.
+                        // Collection runs on a new thread, which is waited for so that its values
+                        // are written before the next cycle and before SaveCurrentPointData runs.
                         totalThread.Start();
+                        totalThread.Join();
                         #endregion
                     }
                     CollectTimeSpan = TimeSpan.Zero;
                     CollectProcessString = "";
-                    // A point counts as saved once every cycle has been started, so the caller
+                    // A point counts as saved only when its data is stored; the caller then
                     // marks it Finished.
-                    SaveCurrentPointData();
-                    result = SetPointCalibrationReturnType.Save;
+                    if (SaveCurrentPointData())
+                        result = SetPointCalibrationReturnType.Save;
                 }
 
             }
@@ -2044,7 +2046,7 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
             // same second share one number.
             string BatchNO = DateTime.Now.ToString("yyyyMMddHHmmss");
             ObservableCollection<CalibrationRecord> needSave = new ObservableCollection<CalibrationRecord>();
-            // If the record fails to build, an empty list is still passed to Save.
+            // If the record fails to build, nothing is saved.
             if (BuildCalibrationRecord(DUTPanel, TestDataType.AsFound))
             {
                 DUTPanel.CalRecord.TemperatureTaskID = CalibrationTask.TaskID;
@@ -2054,6 +2056,8 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
                 needSave.Add(DUTPanel.CalRecord);
                 recordsCount++;
             }
+            else
+                return false;
             if (!CalibrationDataBAO.Save(needSave))
                 return false;
             else
