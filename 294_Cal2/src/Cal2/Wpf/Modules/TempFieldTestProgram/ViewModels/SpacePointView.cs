@@ -215,6 +215,7 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram.ViewModels
                 // when the probe really changes.
                 if (SetPropertyValue(ref _Probe, value, () => this.Probe))
                 {
+                    _Sensor = null;
                     this.RaisePropertyChanged("BindingString");
                 }
             }
