@@ -395,12 +395,9 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram.ViewModels
                                         {
                                             if (probe.Probe != null && allDatas.Any(t => t.AllChannelData.ContainsKey(probe.Probe.ChannelInfoWithBoxNo)))
                                             {
-                                                // The value comes from the first record only, while
-                                                // the check above accepts the key in any record. If
-                                                // only a later record holds the channel, this lookup
-                                                // can throw. The empty catch below turns that into
-                                                // one more retry.
-                                                var detectValue = data.AllChannelData[probe.Probe.ChannelInfoWithBoxNo];
+                                                // The value comes from the first record that holds
+                                                // the channel, matching the check above.
+                                                var detectValue = allDatas.First(t => t.AllChannelData.ContainsKey(probe.Probe.ChannelInfoWithBoxNo)).AllChannelData[probe.Probe.ChannelInfoWithBoxNo];
                                                 if (!detectValue.IsEmpty())
                                                 {
                                                     if (detectValue is Temperature)
