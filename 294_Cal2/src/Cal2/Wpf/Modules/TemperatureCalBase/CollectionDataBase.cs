@@ -284,8 +284,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase
 
         public virtual void Clear()
         {
-            // Both values share the same Empty instance after this.
-            TemperatureValue = ElectricalValue = PhysicalQuantity.Empty;
+            // Each value gets its own Empty instance, so AssignmentData writes them apart.
+            TemperatureValue = PhysicalQuantity.Empty;
+            ElectricalValue = PhysicalQuantity.Empty;
         }
         #endregion
     }
@@ -323,8 +324,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase
         {
             get
             {
-                // Empty readings are excluded by reference comparison with PhysicalQuantity.Empty.
-                var validValues = this.Where(x => x.TemperatureValue != PhysicalQuantity.Empty);
+                // Empty readings are excluded; a NaN Temperature does not compare equal to
+                // PhysicalQuantity.Empty (a different type), so NaN is excluded by value too.
+                var validValues = this.Where(x => x.TemperatureValue != PhysicalQuantity.Empty && !double.IsNaN(x.TemperatureValue.Value));
 
                 if (validValues == null || validValues.Count() == 0)
                     return 0;
@@ -568,7 +570,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase
         public override void Clear()
         {
             base.Clear();
-            CoolTempValue = OriginalElectricalValue = PhysicalQuantity.Empty;
+            CoolTempValue = PhysicalQuantity.Empty;
+            OriginalElectricalValue = PhysicalQuantity.Empty;
         }
         #endregion
     }
