@@ -47,8 +47,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
 
         /// <summary>
         /// A non-null binding refreshes labels and head diagrams; null or another type clears the
-        /// text and hides the note and measured values. Neither path restores gridMeasureValue or
-        /// txtNote to visible, so once hidden they stay hidden.
+        /// text and hides the note and measured values. A non-null binding makes gridMeasureValue
+        /// and txtNote visible again.
         /// </summary>
         private static void ChannelInfoPropertyChanged(Object sender, DependencyPropertyChangedEventArgs e)
         {
@@ -77,6 +77,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.ChannelInfo
                 }
 
                 control.txtBoardNumber.Text = item.ChannelInfo.BindingDescription;
+                control.txtNote.Visibility = Visibility.Visible;
+                control.gridMeasureValue.Visibility = Visibility.Visible;
                 control.txtSubChannelA.Text = item.SubChannelInfoA == null ? String.Empty : GetSubChannelNumber(item.SubChannelInfoA.ChannelInfo);
                 control.txtSubChannelB.Text = item.SubChannelInfoB == null ? String.Empty : GetSubChannelNumber(item.SubChannelInfoB.ChannelInfo);
                 // Each border is bound to its own sub-channel, or null when that sub-channel is
