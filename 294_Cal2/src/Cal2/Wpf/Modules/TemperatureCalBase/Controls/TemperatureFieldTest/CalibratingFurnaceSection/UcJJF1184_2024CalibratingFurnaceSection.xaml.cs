@@ -337,8 +337,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.Cali
         public void cb_RadialExecuted(object sender, ExecutedRoutedEventArgs e)
         {
 
-            if (SelectedRadialSection == null) return;
-            // This assumes the selected section's UniformityTestData is not null. RadialPoint is
+            if (SelectedRadialSection == null || SelectedRadialSection.UniformityTestData == null) return;
+            // A section without UniformityTestData is ignored above. RadialPoint is
             // compared after truncating it to int.
             var d = this.SelectedRadialSection.UniformityTestData.FirstOrDefault(td => (int)td.RadialPoint == Convert.ToInt32(e.Parameter));
             if (d == null) return;
