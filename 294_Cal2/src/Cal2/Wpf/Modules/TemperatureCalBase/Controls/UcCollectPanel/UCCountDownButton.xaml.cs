@@ -78,6 +78,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
         /// </summary>
         private int _Count;
         /// <summary>
+        /// Incremented each time a countdown starts; a thread only acts while it still holds the latest value.
+        /// </summary>
+        private volatile int _CountDownGeneration;
+        /// <summary>
         /// Remaining seconds shown by the button. It is a plain notifying property, so the
         /// countdown thread changes it only through the dispatcher.
         /// </summary>
@@ -123,6 +127,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
             // Resets the display to the full CountDown each time a countdown starts, including
             // when an earlier run was cancelled partway.
             mUcCountDownButton.Count = mUcCountDownButton.CountDown;
+            int generation = ++mUcCountDownButton._CountDownGeneration;
             Thread th = new Thread(new ThreadStart(() =>
             {
                 try
@@ -134,14 +139,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
                     {
                         // Cancellation is checked before each sleep, not during it, so stopping
                         // can take up to one second to have an effect.
-                        if (!mUcCountDownButton.IsCanCountDown) { break; }
+                        if (!mUcCountDownButton.IsCanCountDown || generation != mUcCountDownButton._CountDownGeneration) { break; }
                         Thread.Sleep(1000);
                         // Count raises PropertyChanged for bindings, so it is changed on the UI
                         // thread. Invoke blocks this thread until the decrement is done, so the
                         // while test reads the new value.
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                        {
-                           mUcCountDownButton.Count--;
+                           if (generation == mUcCountDownButton._CountDownGeneration) mUcCountDownButton.Count--;
                        }));
                     }
                     while (mUcCountDownButton.Count > 0);
@@ -153,7 +158,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
                         // the finally block still resets the start flag.
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                        {
-                           mUcCountDownButton.ButtonCommand.Execute(null);
+                           if (mUcCountDownButton.IsCanCountDown && generation == mUcCountDownButton._CountDownGeneration) mUcCountDownButton.ButtonCommand.Execute(null);
                        }));
                     }
                 }
@@ -164,7 +169,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
                     // to false through StartCountDown.
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
-                        mUcCountDownButton.IsStartCountDown = false;
+                        if (generation == mUcCountDownButton._CountDownGeneration) mUcCountDownButton.IsStartCountDown = false;
                     }));
                 }
             }));
