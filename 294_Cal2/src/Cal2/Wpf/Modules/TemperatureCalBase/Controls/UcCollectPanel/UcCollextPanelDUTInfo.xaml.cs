@@ -54,15 +54,15 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
             DependencyProperty.Register("DUTInfo", typeof(Cal2.DomainModel.Calibration.UUTInfo.UUTBaseInfo), typeof(UcCollextPanelDUTInfo), new PropertyMetadata(null, DUTInfoChangedCallback));
 
         /// <summary>
-        /// Refreshes the DUT tooltip whenever a new DUTInfo is assigned. GetUUTToolTip is called
-        /// without a null check, so DUTInfo must not be set to null.
+        /// Refreshes the DUT tooltip whenever a new DUTInfo is assigned. A null DUTInfo clears
+        /// the tooltip.
         /// </summary>
         private static void DUTInfoChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             UcCollextPanelDUTInfo uc = d as UcCollextPanelDUTInfo;
             if (uc == null)
                 return;
-            uc.DUTToolTip = uc.DUTInfo.GetUUTToolTip();
+            uc.DUTToolTip = uc.DUTInfo == null ? null : uc.DUTInfo.GetUUTToolTip();
         }
 
         public bool CollectDataFinished
