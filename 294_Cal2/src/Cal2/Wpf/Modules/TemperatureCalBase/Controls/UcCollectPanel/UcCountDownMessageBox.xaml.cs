@@ -16,6 +16,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
         }
 
         private int _Count;
+        private int _countDownGeneration;
         public int Count
         {
             get { return this._Count; }
@@ -51,6 +52,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
                 return;
 
             countDownButton.Count = countDownButton.CountDown;
+            int generation = ++countDownButton._countDownGeneration;
 
             // Runs on a worker thread so the one-second sleeps do not block the UI. Count is
             // changed only through the Dispatcher because views bind to it.
@@ -62,7 +64,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
                     {
                         // The stop flag is checked before each sleep, so a stop takes effect
                         // within about one second.
-                        if (!countDownButton.IsCanCountDown)
+                        if (!countDownButton.IsCanCountDown || generation != Volatile.Read(ref countDownButton._countDownGeneration))
                         {
                             break;
                         }
@@ -72,7 +74,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
 
                         Application.Current.Dispatcher.Invoke((Action)(() =>
                         {
-                            countDownButton.Count--;
+                            if (generation == countDownButton._countDownGeneration)
+                                countDownButton.Count--;
                         }));
                         
                     } while (countDownButton.Count > 0);
@@ -83,18 +86,19 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.UcCollectPanel
                     {
                         Application.Current.Dispatcher.Invoke((Action)(() =>
                         {
-                            if (countDownButton.FinishedCommand != null)
+                            if (generation == countDownButton._countDownGeneration && countDownButton.FinishedCommand != null)
                                 countDownButton.FinishedCommand.Execute(null);
                         }));
                     }
                 }
                 finally
                 {
-                    // IsStartCountDown is always reset, even when stopped or on an exception, so
-                    // the next true value starts a new countdown.
+                    // IsStartCountDown is reset, even when stopped or on an exception, unless a newer
+                    // countdown has started, so the next true value starts a new countdown.
                     Application.Current.Dispatcher.Invoke((Action)(() =>
                     {
-                        countDownButton.IsStartCountDown = false;
+                        if (generation == countDownButton._countDownGeneration)
+                            countDownButton.IsStartCountDown = false;
                     }));
                 }
             });
