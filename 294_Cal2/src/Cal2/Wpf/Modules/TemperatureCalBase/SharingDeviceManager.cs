@@ -119,20 +119,26 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase
                 if (!bResult)
                 {
                     List<SharingDevice> sharingDevices = new List<SharingDevice>();
-                    // Devices are taken one by one and there is no rollback: if a later device is
-                    // held by another task or is unpooled, the earlier ones stay assigned to this
-                    // task while the method returns false.
+                    List<SharingDevice> newlyTakenDevices = new List<SharingDevice>();
+                    // Devices are taken one by one: if a later device is held by another task or
+                    // is unpooled, the ones taken by this call are released again and the method
+                    // returns false.
                     foreach (ConfigurableDevice device in deviceList)
                     {
                         SharingDevice sharingDevice = FindSharingDevice(device);
                         if (sharingDevice != null && (sharingDevice.CurrentTaskViewModel == null || sharingDevice.CurrentTaskViewModel == viewModel))
                         {
+                            if (sharingDevice.CurrentTaskViewModel == null) newlyTakenDevices.Add(sharingDevice);
                             sharingDevice.CurrentTaskViewModel = viewModel;
                             sharingDevices.Add(sharingDevice);
                             bResult = true;
                         }
                         else
                         {
+                            foreach (SharingDevice taken in newlyTakenDevices)
+                            {
+                                taken.CurrentTaskViewModel = null;
+                            }
                             bResult = false;
                             break;
                         }
@@ -197,8 +203,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase
                 foreach (ConfigurableDevice device in deviceList)
                 {
                     SharingDevice sharingDevice = FindSharingDevice(device);
-                    // Only the holding task can release a device. The first device it does not
-                    // hold stops the loop, and the devices released before it stay released.
+                    // Only the holding task can release a device. A device it does not hold is
+                    // skipped and makes the result false; the other devices are still released.
                     if (sharingDevice != null && sharingDevice.CurrentTaskViewModel == viewModel)
                     {
                         sharingDevice.CurrentTaskViewModel = null;
@@ -207,7 +213,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase
                     else
                     {
                         bResult = false;
-                        break;
                     }
                 }
                 // A change message goes out only when the whole list was released; an empty list
