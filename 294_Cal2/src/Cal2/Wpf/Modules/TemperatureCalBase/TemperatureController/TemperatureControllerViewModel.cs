@@ -750,9 +750,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.TemperatureController
 
                         // The target fields are seeded from the device's current set point, so the
                         // screen starts from what the device is already doing.
-                        TargetTemperature = destDevice.GetCurrentSetTemperature();
-                        if (TargetTemperature != null && !TargetTemperature.IsEmpty())
+                        Temperature currentSetTemperature = destDevice.GetCurrentSetTemperature();
+                        if (currentSetTemperature != null && !currentSetTemperature.IsEmpty())
                         {
+                            TargetTemperature = currentSetTemperature;
                             TargetValue = TargetTemperature.Value;
                             TargetUnit = TargetTemperature.Unit;
                         }
@@ -800,9 +801,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.TemperatureController
 
                         //控制范围
                         TemperatureRange range = tempField.GetTemperatureFieldRatedRange();
-                        ControlTemperatureRange = range.ToOtherUnit(TargetTemperature.Unit) as TemperatureRange;
+                        ControlTemperatureRange = range == null ? null : range.ToOtherUnit(TargetTemperature.Unit) as TemperatureRange;
                         range = tempField.GetTemperatureFieldSetPointRange();
-                        ControlSetPointTemperatureRange = range.ToOtherUnit(TargetTemperature.Unit) as TemperatureRange;
+                        ControlSetPointTemperatureRange = range == null ? null : range.ToOtherUnit(TargetTemperature.Unit) as TemperatureRange;
 
                         // The rate range is reset first. Its setter also zeroes the bound values.
                         ControlTemperatureRate_Range = null;
