@@ -253,9 +253,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         }
 
         /// <summary>
-        /// Sends t with a limited slew rate and marks every run as rate-limited. Any exception is
-        /// swallowed and the command is resent, so this returns only after the controller accepts
-        /// it and can loop indefinitely.
+        /// Sends t with a limited slew rate and marks every run as rate-limited. Controller errors
+        /// are logged and rethrown.
         /// </summary>
         public bool CustomControlTemperature(Temperature t, Temperature slew, TemperatureTestProgramViewModelBase vm)
         {
@@ -280,8 +279,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     }
                     return true;
                 }
-                catch
+                catch (Exception ex)
                 {
+                    Cal2Logger.Instance.Exception(ex);
+                    throw;
                     
                 }
             }
@@ -360,10 +361,11 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         /// <summary>
         /// Starts the poll thread if it is not already running. A Thread that has finished cannot
-        /// be restarted, so calling this again after a stop relies on the thread still being alive.
+        /// be restarted, so a finished thread is replaced by a new one.
         /// </summary>
         public void StartGetProcessTemperature()
         {
+            isRunningGetTemperatureThread = true;
             if (getTemperatureThread == null)
             {
                 getTemperatureThread = new Thread(GetPresentTemperature);
@@ -374,7 +376,15 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             else
             {
                 if (!getTemperatureThread.IsAlive)
+                {
+                    if (getTemperatureThread.ThreadState != ThreadState.Unstarted)
+                    {
+                        getTemperatureThread = new Thread(GetPresentTemperature);
+                        getTemperatureThread.IsBackground = true;
+                        getTemperatureThread.Name = "GetTemperatureThread";
+                    }
                     getTemperatureThread.Start();
+                }
             }
         }
 
