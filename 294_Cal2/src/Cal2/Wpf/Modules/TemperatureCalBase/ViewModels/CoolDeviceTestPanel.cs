@@ -61,7 +61,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         /// <summary>
         /// The base constructor calls SetChannelInfo before CoolendProfile is assigned here, so the
-        /// override runs with CoolendProfile still null during construction.
+        /// override runs with CoolendProfile still null; the body calls it again afterwards.
         /// </summary>
         public CoolDeviceTestPanel(TemperatureTestProgramViewModelBase tpViewModel, SolutionCoolendProfile profile,
             Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionChannelInfo channelInfo = null)
@@ -74,6 +74,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 CJCInstrument=Cal2.DataAccess.Config.LabDeviceDAO.GetLabDeviceByDeviceID(CoolendProfile.ReferenceTemperatureSensorID);
             }
+            // The channel is set up again now that the profile and reference are known.
+            if (channelInfo != null)
+                SetChannelInfo(channelInfo);
         }
 
         public override void SetChannelInfo(Cal2.Device.Base.TemperatureMultipexSwitch.DataAcquisitionChannelInfoBase channel)
@@ -87,7 +90,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 ChannelInfo.MeasuringItem = RTDMeasuringGear.AutoRange;
                 ChannelInfo.Gear = ResistanceMeasuringGear.AutoRange;
 
-                if (CoolendProfile.UsingIndustrySensor)
+                if (CoolendProfile != null && CoolendProfile.UsingIndustrySensor)
                 {
                     // The industry path fixes the sensor as Pt100(385) on the 1 kΩ range, with the
                     // wire type taken from the profile.
@@ -97,7 +100,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     ChannelInfo.InstrumentInfo2 = "";
                     ChannelInfo.InstrumentInfo3 = ChannelInfo.SensorName;
                 }
-                else if (!CoolendProfile.UsingIndustrySensor && CJCInstrument != null)
+                else if (CoolendProfile != null && !CoolendProfile.UsingIndustrySensor && CJCInstrument != null)
                 {
                     ChannelInfo.InstrumentInfo2 = "CJC:" + CJCInstrument.DeviceNo;
                     ChannelInfo.Instrument= CJCInstrument.GetTemperatureSensorInfo();
