@@ -104,6 +104,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     // reference is missing; only the warning text records the gap.
                     tcpInfo.EnabledTaskReference = true;
                     tcpInfo.Reference = null;
+                    tcpInfo.Reference2 = null;
                     if (Reference != null)
                     {
                         tcpInfo.AvailableTemperatureSensorList = new ObservableCollection<LabDevice>();
@@ -122,9 +123,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         if (selItem != null)
                         {
                             tcpInfo.Reference = selItem;
-                            // Reference2 of the point is not cleared beforehand, so when the task
-                            // has no second reference the point keeps whatever second reference it
-                            // already held.
+                            // Reference2 of the point is cleared beforehand, so when the task has
+                            // no second reference, or it is not found, the point holds none.
                             if (Reference2 != null)
                             {
                                 var selItem2 = tcpInfo.AvailableTemperatureSensorList.FirstOrDefault(t => t.DeviceID == Reference2.DeviceID);
