@@ -399,11 +399,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         {
             if (Task.CalProfile.PointDivisionMethod != CalibrationPointDivisionMethod.Symmetric)
                 return;
+            if (TestItemViewModels.FirstOrDefault(t => t.TestItem.Type == TemperatureCalibrationItemType.Indicator) == null)
+                return;
             ObservableCollection<GeneralTemperatureTaskCalPointInfo> calPointInfoList = null;
             if (Task.CalSetting.AutoSortingSetPoint)
             {
-                // Only runs for the Symmetric division method. Assumes an indicator test item
-                // exists with non-null Points; FirstOrDefault returning null would throw here.
+                // Only runs for the Symmetric division method when an indicator test item
+                // exists. Assumes its Points is non-null.
                 calPointInfoList = new ObservableCollection<GeneralTemperatureTaskCalPointInfo>(TestItemViewModels.FirstOrDefault(t => t.TestItem.Type == TemperatureCalibrationItemType.Indicator).TestItem.Points.OrderBy((cpInfo) =>
                    {
                        double parsedData;
