@@ -93,7 +93,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         // compared in upper case so "rtd" and "RTD" both match. Parameters with an
                         // empty description stay in for either kind. If nothing survives, the
                         // fallback further down picks the first entry of the full source list.
-                        sourceCalParameterListByChild = sourceCalParameterListByChild.Where(t => t.Description.ToUpper().Contains(sensorType) || string.IsNullOrEmpty(t.Description)).ToList();
+                        sourceCalParameterListByChild = sourceCalParameterListByChild.Where(t => string.IsNullOrEmpty(t.Description) || t.Description.ToUpper().Contains(sensorType)).ToList();
                     }
                 }
 
@@ -454,8 +454,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             Task.OutputSingalUnit = value;
                         }
                         // Pushes the unit's display text to every test item in the profile. A null
-                        // value passes the guard above and would fail here.
-                        Task.CalProfile.UpdateAllTestItemUnit(value.Display);
+                        // value is stored but not pushed.
+                        if (value != null)
+                            Task.CalProfile.UpdateAllTestItemUnit(value.Display);
                     }
                 }
             }
