@@ -360,7 +360,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 if (IsNew)
                     TestItemOfSwitch.TestItem.IsEnable = true;
-                TestItemOfSwitch.IsVisible = TestItemOfIndicator.IsNecessary = true;
+                TestItemOfSwitch.IsVisible = TestItemOfSwitch.IsNecessary = true;
 
             }
             else if (uutType.UUTTypeID == 210060)//模拟仪
