@@ -151,10 +151,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 TestItemOfIndicator.TestItem.Points = new ObservableCollection<GeneralTemperatureTaskCalPointInfo>();
 
-                // The divided points are not used here; the call only decides whether the glass
-                // thermometer's points are loaded, which requires a nonempty result.
+                // The divided points are not used here; the glass thermometer's points are loaded
+                // whenever it has any.
                 var CalPoints = TestItemOfIndicator.AutoDevisionIndicatorSetPoint(AutoDivideSetPointRange, NumbersOfIndicatorSetPoint, PostiveNumbersOfIndicatorSetPoint, NegativeNumbersOfIndicatorSetPoint);
-                if (CalPoints.Count > 0)
+                if (getDefaultGlassLiquidThermometerInfoViewModel.SelectedThermometer.CalibrationPoints != null)
                 {
                     foreach (double i in getDefaultGlassLiquidThermometerInfoViewModel.SelectedThermometer.CalibrationPoints)
                     {
@@ -261,9 +261,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     }
                 }
             };
-            // This throws if no test item is enabled, because FirstOrDefault returns null before
-            // Index is read.
-            SelectedTestIndex = TestItemViewModels.FirstOrDefault(t => t.TestItem.IsEnable).Index;
+            // If no test item is enabled, the selected index keeps its old value.
+            var firstEnabledTestItem = TestItemViewModels.FirstOrDefault(t => t.TestItem.IsEnable);
+            if (firstEnabledTestItem != null)
+                SelectedTestIndex = firstEnabledTestItem.Index;
         }
 
         private void RemoveUUTForEachCalPoint(TemperatureUUTInfo uutInfo)
