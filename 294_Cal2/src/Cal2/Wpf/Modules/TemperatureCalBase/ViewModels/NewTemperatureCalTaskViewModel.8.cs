@@ -261,8 +261,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         public void GetTestSolutionInterface()
         {
             // Only UUT types 290000 and 290010 can read reference data from channel sensors; for
-            // others the flag keeps its previous value. SelectedUUTType must be non-null here.
-            if (SelectedUUTType.UUTTypeID != 290000 && SelectedUUTType.UUTTypeID != 290010)
+            // others, or when no type is selected, the flag keeps its previous value.
+            if (SelectedUUTType == null || (SelectedUUTType.UUTTypeID != 290000 && SelectedUUTType.UUTTypeID != 290010))
                 return;
 
             if (SelectedTestSolution != null && SelectedTestSolution.SolutionDeviceList != null)
@@ -305,12 +305,6 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             get { return _SelectedUUTType; }
             set
             {
-                // Type-dependent options are hidden first, so a null type or a cancelled switch
-                // leaves them hidden.
-                IsShowRTDWireType = IsShowTCDiameter = false;
-                IsShowSetDefaultSetPointButton = false;
-                IsShowLabDeviceRange = false;
-
                 // Changing the type of a new task that already has instruments under test needs
                 // confirmation, because accepting clears the whole instrument list.
                 if (IsNew && Task != null && Task.UUTList != null && Task.UUTList.Count > 0)
@@ -340,6 +334,11 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // The dependent setup runs only when the value actually changed.
                 if (SetPropertyValue(ref _SelectedUUTType, value, "SelectedUUTType"))
                 {
+                    // Type-dependent options are hidden first, so a null type leaves them hidden.
+                    IsShowRTDWireType = IsShowTCDiameter = false;
+                    IsShowSetDefaultSetPointButton = false;
+                    IsShowLabDeviceRange = false;
+
                     #region 根据不同的UUT类型,载入不同的参数
 
                     UUTConfiguration config;
