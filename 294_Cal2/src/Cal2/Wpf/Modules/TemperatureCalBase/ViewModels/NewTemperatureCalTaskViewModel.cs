@@ -340,10 +340,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         var defaultCacheId = GetDefaultCableID(cheapMetalTCInfo);
                         seletedCableTemp =
                             cheapMetalTCInfo.CompensatingCableSetting.CableList.FirstOrDefault(
-                                t => t.ID == defaultCacheId);
+                                t => t.ID == defaultCacheId) ?? cheapMetalTCInfo.CompensatingCableSetting.CableList.FirstOrDefault();
                         // Runs only when the stored cable ID is not in this UUT's list. If the
-                        // default ID is not in the list either, seletedCableTemp is null here, so
-                        // reading .ID throws.
+                        // default ID is not in the list either, the empty first entry is used.
                         Task.TemperatureCompensatingCablesDic[uut.UUTID] = seletedCableTemp.ID;
                     }
                 }
@@ -356,7 +355,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     {
                         seletedCableTemp =
                             cheapMetalTCInfo.CompensatingCableSetting.CableList.FirstOrDefault(
-                                t => t.ID == defaultCacheId);
+                                t => t.ID == defaultCacheId) ?? seletedCableTemp;
 
                         // Uses Add, not the indexer, because this branch runs only when the UUTID
                         // key is absent. An empty UUTID also reaches this branch.
