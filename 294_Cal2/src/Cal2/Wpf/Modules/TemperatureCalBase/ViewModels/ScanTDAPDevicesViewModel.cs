@@ -590,7 +590,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 scanedDevice.UUTInfo.UUT.IsTDAPUUT = true;
                 scanedDevice.UUTInfo.TdapDCInfo = deviceLiveData.DCInfo;
                 scanedDevice.UUTInfo.DeviceAddress = dut.DeviceAddress;
-                scanedDevice.IsChecked = true;
+                if (isNotExist)
+                    scanedDevice.IsChecked = true;
             }
             else
             {
@@ -664,16 +665,18 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     uutInfo.UUT.CalIntervalObject = 12;
                     uutInfo.UUT.CalIntervalDateTypeObject = CalibrationIntervalDateType.Months;
                 }
-                scanedDevice.UUTInfo = uutInfo;
+                if (isNotExist)
+                    scanedDevice.UUTInfo = uutInfo;
                 scanedDevice.UUTInfo.TdapDCInfo = deviceLiveData.DCInfo;
                 scanedDevice.UUTInfo.DeviceAddress = dut.DeviceAddress;
                 // The temporary unit gets a fresh ID on every scan event, even when the device is
-                // already listed, so its UUTInfo is replaced with a new object each time.
+                // already listed.
                 scanedDevice.UUTInfo.UUT.UUTID = Cal2Guid.NewGuid();//每次必须强制重新生成UUTID，防止由于内存缓存导致UUTID一直停留在第一次打开模块时自动创建的ID上
                 scanedDevice.UUTInfo.UUTID = scanedDevice.UUTInfo.UUT.UUTID;
                 scanedDevice.UUTInfo.UUT.IsTemporaryUUT = true;
                 scanedDevice.UUTInfo.IsTempUUT = true;
-                scanedDevice.IsChecked = true;
+                if (isNotExist)
+                    scanedDevice.IsChecked = true;
             }
 
             DispatcherInvoke(() =>
