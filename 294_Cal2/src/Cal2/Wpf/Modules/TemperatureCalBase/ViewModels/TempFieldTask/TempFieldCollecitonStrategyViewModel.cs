@@ -62,6 +62,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels.TempFieldTask
                 CollectionParameter = new TempFieldCollectionParameter();
                 CollectionParameter.IsEnabledConfig = true;
                 CollectionParameter.RangeCollectionParameters = new System.Collections.ObjectModel.ObservableCollection<TemperatureRangeCollectionParameter>() { new TemperatureRangeCollectionParameter() };
+                CollectionParameter.RangeCollectionParameters[0].ProbeNumTypeList = new System.Collections.ObjectModel.ObservableCollection<ProbeNumType>(isNeedCenter ? ProbeNumType.GetThreeTypes() : ProbeNumType.GetTwoTypes());
                 CollectionParameter.SelectedParameter = CollectionParameter.RangeCollectionParameters.FirstOrDefault();
             }
         }
