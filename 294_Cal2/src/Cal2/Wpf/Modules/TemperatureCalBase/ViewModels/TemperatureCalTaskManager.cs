@@ -157,6 +157,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
                 this.DashboardViewModel.IsOpenTaskManager = false;
                 this.DashboardViewModel.Dispose();
+                this.DashboardViewModel = new TestProgramDashboardViewModel(true);
+                this.DashboardViewModel.OnClosingWindowCommand =
+                    new Cal2.Windows.Mvvm.DelegateCommand<CancelEventArgs>(OnClosingWindow);
+                this.DashboardViewModel.IsDeveloperMode = this._IsDeveloperMode;
                 // Dropping the view reference makes the next start build a new dashboard window.
                 testProgramDashboard = null;
                 this.AudioHelper.PlayerClose();
