@@ -485,7 +485,16 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                 continue;
                             if (!SwitchItem.SetPointConfigDicts[points.InnerID].Contains(UUTInfo.UUTID))
                                 continue;
-                            if (IsEqualMultiChannelDeviceInstance(SubscribedTestSolution, points.SubscribedTestSolution))
+                            bool isSameDevice = false;
+                            try
+                            {
+                                isSameDevice = IsEqualMultiChannelDeviceInstance(SubscribedTestSolution, points.SubscribedTestSolution);
+                            }
+                            catch (ArgumentNullException ex)
+                            {
+                                Cal2Logger.Instance.Exception(ex);
+                            }
+                            if (isSameDevice)
                             {
                                 UUTList.Add(new DUTEndInfo(UUTInfo, points));
                             }
@@ -527,7 +536,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
         {
             // Two solutions share a device when device ID, communication mode and binding config
             // all match; if either device or its communication data is missing,
-            // ArgumentNullException is thrown, and InitializeDUTList does not catch it.
+            // ArgumentNullException is thrown, which InitializeDUTList catches and logs.
             ConfigurableDevice currentSetPointDevice = TestSolutionAuthorityHelper.GetFirstInterfaceDevice(currentSetPointTs.TestSolution, new Type[] { typeof(IMultiplexChannelSwitch), typeof(IMultiChannelTemperatureCollector) });
             ConfigurableDevice targetSetPointDevice = TestSolutionAuthorityHelper.GetFirstInterfaceDevice(targetSetPointTs.TestSolution, new Type[] { typeof(IMultiplexChannelSwitch), typeof(IMultiChannelTemperatureCollector) });
 
