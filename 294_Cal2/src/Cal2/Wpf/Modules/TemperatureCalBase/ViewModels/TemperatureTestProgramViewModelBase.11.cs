@@ -81,7 +81,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     nextCalPoint = GetNextCalibrationPoint(out isAsc) != null;
                     calibratingCount = DUTTestPanelList.Count(t => t.UUTInfo.IsCalibrating);
                     if (!nextCalPoint || calibratingCount == 0)
+                    {
+                        StopCalibration(false, true);
                         return;
+                    }
                 }
                 bool isCompleted = false;
                 bool isRerun = false;
@@ -182,6 +185,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                     {
                                         if (LockSharingDevice())
                                             break;
+                                        Thread.Sleep(1000);
+                                        reRunCount++;
                                     }
                                 }
                                 else
@@ -473,7 +478,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 int reConnTimes = 0;
                 _ChartStartTime = DateTime.Now;
                 double originalSeconds = double.NaN;
-                var blendTask = TemperatureCalTaskManager.Instance.BlendTaskDictionary[WorkingTemperatureController];
+                var blendTask = TemperatureCalTaskManager.Instance.BlendTaskDictionary.ContainsKey(WorkingTemperatureController)
+                    ? TemperatureCalTaskManager.Instance.BlendTaskDictionary[WorkingTemperatureController]
+                    : null;
                 if(this.MeteorologicalDeviceFunctionEnable)
                 {
                     DUTTestPanelList.ForEach(t => t.ChartStartTime = _ChartStartTime);
