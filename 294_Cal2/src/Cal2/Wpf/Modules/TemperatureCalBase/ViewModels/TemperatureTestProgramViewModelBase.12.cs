@@ -232,12 +232,11 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             continue;
                         }
 
-                        // Hitting an item with fewer groups ends the item scan for this group
-                        // index. Items after it are not looked at, even if they have more groups,
-                        // so this relies on item order.
+                        // An item with fewer groups is skipped for this group index. Items after it
+                        // are still looked at, so this does not rely on item order.
                         if (item.Groups < groupIndex)
                         {
-                            break;
+                            continue;
                         }
 
                         // A copy, so Reverse does not reorder the item's own Points list.
