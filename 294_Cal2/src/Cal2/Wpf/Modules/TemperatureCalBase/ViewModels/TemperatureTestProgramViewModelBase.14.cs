@@ -673,7 +673,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     if (MeteorologicalDeviceFunctionEnable)
                     {
                         //5通道联动时采取这个策略.所有通道数据都已读到时就结束读数.
-                        if (DUTTestPanelList.All(t => t.CollectDataList.All(x => !x.TemperatureValue.IsEmpty() || !x.ElectricalValue.IsEmpty())) && StandardTestDataPanel.CollectDataList.All(t => !t.TemperatureValue.IsEmpty() || t.ElectricalValue.IsEmpty()))
+                        if (DUTTestPanelList.All(t => t.CollectDataList.All(x => !x.TemperatureValue.IsEmpty() || !x.ElectricalValue.IsEmpty())) && StandardTestDataPanel.CollectDataList.All(t => !t.TemperatureValue.IsEmpty() || !t.ElectricalValue.IsEmpty()))
                         {
                             IsSaveManualCollectData = true;
                             CurrentPointCalibrateProcess = SetPointCalibrateProcess.Over;
