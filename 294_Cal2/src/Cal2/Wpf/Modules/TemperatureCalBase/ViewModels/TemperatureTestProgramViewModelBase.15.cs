@@ -274,9 +274,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 if (CalibrationTask.CalSetting.DescOrderPriority)
                 {
                     // In descending order the setpoint goes below the point instead of above it.
-                    // This branch uses CurrentSetPoint rather than the point argument, and it does
-                    // no unit conversion.
-                    overTemperatureSetPoint = CurrentSetPoint.BindingCalPointTemperature - CurrentCalibrationParameter.OverTemperatureValue as Temperature;
+                    // The span is converted to the point's unit, as for the default target.
+                    overTemperatureSetPoint = point.BindingCalPointTemperature - CurrentCalibrationParameter.OverTemperatureValue.ToOtherUnit_Span(point.BindingCalPointTemperature.Unit) as Temperature;
                 }
                 #region 判断是否超过温度控制器的最大范围
                 // A target outside the control range is allowed only if it lies inside the
