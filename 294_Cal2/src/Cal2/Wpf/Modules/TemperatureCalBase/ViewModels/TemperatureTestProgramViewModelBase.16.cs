@@ -406,16 +406,22 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels {
         /// </summary>
         private void WaitHeatComplete(GeneralTemperatureTaskCalPointInfo point, Temperature autoTargetTemperature) {
             // Waits a fixed delay, then waits until the data collector reports stable, then counts
-            // down heat preservation. Neither wait checks for task cancellation.
+            // down heat preservation. All three waits end early when the task is stopped.
             PointCalDelayBeginTime = DateTime.Now;
             DelayMinutesBeforeJudgeBalance = DelayMinutesBeforeJudegBalance(CurrentCalibrationParameter.FluctuateMinutes);
 
             // DelayMinutesBeforeJudgeBalance is read again on each check, so a change made
             // elsewhere takes effect during the wait.
             while (DateTime.Now - PointCalDelayBeginTime < TimeSpan.FromMinutes(DelayMinutesBeforeJudgeBalance)) {
+                if (!IsContinueRunningTask()) {
+                    return;
+                }
                 Thread.Sleep(100);
             }
             while (!dataCollector.IsStable) {
+                if (!IsContinueRunningTask()) {
+                    return;
+                }
                 Thread.Sleep(100);
             }
 
@@ -431,6 +437,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels {
             var previousTime = DateTime.Now;
             AddCalProcessInfo(CalProcessStateType.TemperatureKeeping, "", true);
             while (!isFinishedHeatPreservation) {
+                if (!IsContinueRunningTask()) {
+                    break;
+                }
                 //Control target temperature to stabilize, open countdown
                 Util.DispatcherSleeper.Sleep(0.9);
                 // Only the HeatPreservationTime step is handled here; if another thread changes
