@@ -369,12 +369,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             }
             else
             {
-              // Overwritten by the Save assignment below.
+              // Saving failed; the point is rolled back below.
               result = SetPointCalibrationReturnType.Exception;
             }
 
             //Will continue next point calibration.
-            result = SetPointCalibrationReturnType.Save;
+            if (result != SetPointCalibrationReturnType.Exception)
+              result = SetPointCalibrationReturnType.Save;
           }
           else
           {
