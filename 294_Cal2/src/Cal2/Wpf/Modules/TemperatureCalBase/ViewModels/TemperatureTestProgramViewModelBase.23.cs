@@ -103,7 +103,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     if (sharingDevice.CurrMeasuringGear == null
                         || sharingDevice.CurrMeasuringGear.GetType().Name != measuringGear.GetType().Name)
                     {
-                        (WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation).CurrentCommunicate(DirectionOfCurrent.Negative);
+                        (WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation).CurrentCommunicate(DirectionOfCurrent.Positive);
                     }
                 }
             }
