@@ -333,10 +333,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                     // loop it holds the last panel's indicator, and the
                                     // thermocouple step below uses it.
                                     ti = panel.Reference.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator();
-                                    SetStandardTestPanelData(panel, _dac, ti);
-                                    // What is added here is cd, the value before the loop, and not
-                                    // the result of SetStandardTestPanelData. That call stores its
-                                    // result on the panel and updates StandardTemperature itself.
+                                    cd = SetStandardTestPanelData(panel, _dac, ti);
+                                    // What is added here is the result of SetStandardTestPanelData.
+                                    // That call also stores its result on the panel and updates
+                                    // StandardTemperature itself.
                                     tmpCds.Add(cd);
                                 }
                                 cd = tmpCds.FirstOrDefault();
@@ -369,8 +369,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                 }
                                 else if (StandardTestDataPanel.IsRTD)
                                 {
-                                    var multChanCurrentSwitchCom =
-                                        WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation;
+                                    var multChanCurrentSwitchCom = WorkingMultiplexChannelSwitch != null
+                                        ? WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation
+                                        : null;
                                     var meterCurrentCommutationCom =
                                         WorkingMultimeter.CommInstance as ICurrentCommutation;
                                     // Current reversal is considered only when the device under
@@ -384,7 +385,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                         // the reading.
                                         var isHardwareCommutation = meterCurrentCommutationCom!=null
                                                                     && meterCurrentCommutationCom.HardwareCurrentCommutation;
-                                        var isSupportCommutate = !isHardwareCommutation &&
+                                        var isSupportCommutate = !isHardwareCommutation && multChanCurrentSwitchCom != null &&
                                             multChanCurrentSwitchCom.IsCompatibleWithSpecifiedMultimeter(
                                                 WorkingMultimeter.CommInstance) &&multChanCurrentSwitchCom.IsSupportCurrentCommutationCommand;
                                         // A reversing delay of 0 turns software commutation off.
