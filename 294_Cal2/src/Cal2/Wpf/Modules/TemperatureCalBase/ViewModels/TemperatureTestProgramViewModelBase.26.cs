@@ -265,7 +265,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         } 
                     }
 
-                    device.DelayOfMultiTemperatureCollector(item);
+                    device?.DelayOfMultiTemperatureCollector(item);
                     // There is a fixed 100 ms settle on top of the collector delay before the
                     // channel is read.
                     Thread.Sleep(100);
@@ -295,8 +295,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // The cascade channel info is refreshed before every scan. Scanning is started and
                 // stopped around a single read.
                 GetCascadeBoxChannelsInfo();
-                var temSwitch =
-                    (device.WorkingDevice.CommInstance as IReadingCascadeChannelTemperatureSwitchValue);
+                var temSwitch = device != null
+                    ? (device.WorkingDevice.CommInstance as IReadingCascadeChannelTemperatureSwitchValue)
+                    : (WorkingMultiChannelTemperatureCollector.CommInstance as IReadingCascadeChannelTemperatureSwitchValue);
                 temSwitch.StartScanSwitchChannels(SwitchCascadeChannelsInfo);
                 // The cascade read is given every calibrating channel, not only the secondary-box
                 // ones.
