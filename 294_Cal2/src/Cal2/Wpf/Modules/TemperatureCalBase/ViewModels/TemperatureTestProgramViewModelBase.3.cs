@@ -343,10 +343,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 return (switchDevice.CommInstance as IGetDataAcquisitionChannelProfile).GetChannelProfile();
             }
             SharingDevice shareDevice = SharingDeviceManager.Instance.FindSharingDevice(switchDevice);
-            // The first caller registers the switch as shared. shareDevice stays null on that
-            // call, so the method returns null until a later call finds the registration.
+            // The first caller registers the switch as shared and then looks the registration up
+            // again, so the first call already uses it.
             if (shareDevice == null)
+            {
                 SharingDeviceManager.Instance.AddSharingDevice(switchDevice, this);
+                shareDevice = SharingDeviceManager.Instance.FindSharingDevice(switchDevice);
+            }
             if (!HasCommunicationCapability(switchDevice) || shareDevice == null)
             {
                 return null;
