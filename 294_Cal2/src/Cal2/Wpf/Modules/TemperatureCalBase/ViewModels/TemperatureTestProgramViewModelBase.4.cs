@@ -96,11 +96,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
                         foreach (var id in newTask.UUTList.Select(t1 => t1.UUTID))
                         {
-                            // This lookup assumes every UUT ID in the edited task also exists in
-                            // the running task. An ID added by the edit gives a null uut here, and
-                            // reading uut.UUTID then throws, which the outer catch handles.
+                            // An ID added by the edit does not exist in the running task, so it
+                            // gives a null uut here and removes nothing from currentUUtList.
                             var uut = CalibrationTask.UUTList.Where(t => t.UUTID == id).FirstOrDefault();
-                            currentUUtList.Remove(currentUUtList.Where(t => t.UUTID == uut.UUTID).FirstOrDefault());
+                            currentUUtList.Remove(currentUUtList.Where(t => t.UUTID == id).FirstOrDefault());
                         }
 
                         // A channel bound to a dropped UUT is unbound here. Sub-channels are
@@ -578,6 +577,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     }
                     AddCollectionDataInfo(electricy);
                 }
+                catch (Exception ex)
+                {
+                    ExceptionHelper.HandleException(ex);
+                }
                 finally
                 {
                     CurrentPointCalibrateProcess = _currentCalProcess;
@@ -622,6 +625,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                             }));
                         }
                     }
+                }
+                catch (Exception ex)
+                {
+                    ExceptionHelper.HandleException(ex);
                 }
                 finally
                 {
