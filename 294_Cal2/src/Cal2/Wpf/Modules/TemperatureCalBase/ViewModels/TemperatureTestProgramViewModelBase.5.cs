@@ -184,8 +184,13 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // is still added.
                 try
                 {
-                    WorkingTemperatureController.CommInstance.Close();
-                    WorkingTemperatureController.CommInstance.Dispose();
+                    var blendTasks = TemperatureCalTaskManager.Instance.BlendTaskDictionary;
+                    if (blendTasks == null || !blendTasks.ContainsKey(WorkingTemperatureController) ||
+                        !blendTasks[WorkingTemperatureController].BlendTestProgramViewModelList.Any(p => p != this))
+                    {
+                        WorkingTemperatureController.CommInstance.Close();
+                        WorkingTemperatureController.CommInstance.Dispose();
+                    }
                 }
                 catch (Exception ex)
                 {
