@@ -93,9 +93,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                     newTechnical.KofUncertainty = storeTechnicalIndicator.KofUncertainty;
                                 }
                                 // This is tested apart from the null check above, so an SPRT W100
-                                // value is carried over whenever the stored indicator is an SPRT
-                                // indicator.
-                                if (storeTechnicalIndicator is SPRTTechnicalIndicator)
+                                // value is carried over whenever both the stored and the reported
+                                // indicator are SPRT indicators.
+                                if (storeTechnicalIndicator is SPRTTechnicalIndicator && newTechnical is SPRTTechnicalIndicator)
                                 {
                                     (newTechnical as SPRTTechnicalIndicator).W100 = (storeTechnicalIndicator as SPRTTechnicalIndicator).W100;
                                 }
@@ -395,13 +395,14 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     if (!initializedDevices.Contains(WorkingThermostat))
                     {
                         WorkingThermostat.CommInstance.InitializeCommunication(WorkingThermostat.CurrentCommunicationConfig);
-                        // When the bath does not open or answer, only an error is shown. The
-                        // method then still locks the keyboard and marks the bath as initialized,
-                        // so the error does not stop the run here.
+                        // When the bath does not open or answer, an error is shown and false is
+                        // returned, so the keyboard is not locked and the bath is not marked as
+                        // initialized.
                         if (WorkingThermostat.CommInstance.Open() == false || WorkingThermostat.CommInstance.IsExist() == false)
                         {
                             //Communication is not on.                 
                             ShowModalError(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_DEVICE_COMMUNICATION_ERROR") + ":" + WorkingThermostat.DeviceNameWithSequenceNumber);
+                            return false;
                         }
                         WorkingThermostat.CommInstance.LockKeyboard(true);
                         initializedDevices.Add(WorkingThermostat);
