@@ -142,6 +142,10 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                                         continue;
                                                     }
                                                 }
+                                                else if (!string.IsNullOrEmpty((subChannelProfile.AssociateInstrument as DataAcquisitionChannelAssociatedDUT).SetPointID))
+                                                {
+                                                    continue;
+                                                }
                                                 var panel = this.DUTTestPanelList.Where(t => t.UUTInfo.UUTID == subChannelProfile.AssociateInstrument.InstrumentID)
                                                         .FirstOrDefault();
 
