@@ -2477,7 +2477,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
                             {
                                 // Busy is hidden only on a successful relock. A timeout leaves it
                                 // to the finally block.
-                                if (lblBusyState.Visibility == Visibility.Visible)
+                                if ((bool)base.Dispatcher.Invoke(new Func<bool>(() => lblBusyState.Visibility == Visibility.Visible)))
                                 {
                                     base.Dispatcher.Invoke(new Action(() =>
                                     {
@@ -2653,7 +2653,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
             {
                 this.IsLockingFailure = false;
                 this.IsSmartConnectionMode = false;
-                if (lblBusyState.Visibility == Visibility.Visible)
+                if ((bool)base.Dispatcher.Invoke(new Func<bool>(() => lblBusyState.Visibility == Visibility.Visible)))
                 {
                     base.Dispatcher.Invoke(new Action(() =>
                     {
@@ -2984,6 +2984,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Views
                         solutionChannelProfile = viewModel.CalibrationTask.GetChannelProfile(viewModel.SubscribedTestSolution.SolutionID, viewModel.MultiplexChannelDevice.CommInstance.DeviceID);
                     else
                         solutionChannelProfile = viewModel.SubscribedTestSolution.DefaultChannelProfile;
+
+                    if (solutionChannelProfile == null)
+                        return;
 
                     var recognizerChannelProfiles = solutionChannelProfile.RecognizerChannelProfiles;
                     var recognizerInfoList = (this.DataContext as TemperatureMulitFunctionChannelSettingViewModel).TaskProgramViewModel.WorkingInstrumentRecognizerList;
