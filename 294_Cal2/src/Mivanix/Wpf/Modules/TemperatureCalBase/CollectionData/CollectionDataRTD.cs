@@ -121,8 +121,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.CollectionData
         public override void Clear()
         {
             base.Clear();
-            // Resets both to Empty, which also refreshes their text forms only if the values
-            // differed.
+            // Resets both to Empty. The setters force the change, so their text forms are
+            // refreshed even when the values were already Empty.
             Ra = Rb = PhysicalQuantity.Empty;
         }
     }
