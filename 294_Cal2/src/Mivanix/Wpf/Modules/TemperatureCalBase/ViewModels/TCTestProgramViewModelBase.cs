@@ -421,9 +421,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         }
                     }
 
-                    // IsEmpty is called directly, so a null cold end throws. The catch below then
-                    // returns false, which means no retry.
-                    if (curCoolendTemperature.IsEmpty()) //如果冷端是空的，则需要重测.
+                    // A null cold end is treated like an empty one and also leads to a retry.
+                    if (curCoolendTemperature == null || curCoolendTemperature.IsEmpty()) //如果冷端是空的，则需要重测.
                         return true;
 
                     //2.电势转换成温度.
@@ -529,7 +528,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                         }
                     }
 
-                    if (curCoolendTemperature.IsEmpty()) //如果冷端是空的，则认为数据异常.
+                    if (curCoolendTemperature == null || curCoolendTemperature.IsEmpty()) //如果冷端是空的，则认为数据异常.
                     {
                         data.IsExistException = true;
                         return;
