@@ -147,6 +147,7 @@ namespace Cal2.Device.WebcamMultimeter
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -537,9 +538,8 @@ namespace Cal2.Device.WebcamMultimeter
         #region ...IInitializeWithString
         /// <summary>
         /// Expects JSON with "VideoCapture" and "ImageRecognition" objects, each naming an
-        /// "Assembly" path and a "Type" to create. Any failure is swallowed, so the properties stay
-        /// null or hold whatever was built before the failing step, and later calls that use them
-        /// throw.
+        /// "Assembly" path and a "Type" to create. Any failure is passed on to the caller, and the
+        /// properties may then stay null or hold whatever was built before the failing step.
         /// </summary>
         void IInitializeWithString.LoadInitializeString(string initializeString, InitializeStringArgs args)
         {
@@ -573,6 +573,7 @@ namespace Cal2.Device.WebcamMultimeter
             }
             catch (Exception)
             {
+                throw;
             }
 
         }
