@@ -12,6 +12,7 @@ using Selbera.Comm.Devices.Interface;
 using Selbera.Comm.Core;
 using Selbera.Domain.Electricity;
 using System.Text;
+using System.Globalization;
 namespace Selbera.Comm.Devices
 {
     /// <summary>
@@ -151,9 +152,12 @@ namespace Selbera.Comm.Devices
             if (!Enabled) return;
 
 
-            currentValueList.Add(value);
+            lock (_lockCurrentValueList)
+            {
+                currentValueList.Add(value);
 
-            if (currentValueList.Count > 5) currentValueList.RemoveAt(0);
+                if (currentValueList.Count > 5) currentValueList.RemoveAt(0);
+            }
         }
         /// <summary>
         /// Polls every 100 ms until a reading is queued. It gives up after 5 s when NPLC is 100,
@@ -186,11 +190,16 @@ namespace Selbera.Comm.Devices
 	    }
 	    
 // Readings are consumed oldest first and removed, so each reading is returned once.
-double value = currentValueList[0];
+            lock (_lockCurrentValueList)
+            {
+                if (currentValueList.Count == 0) return double.NaN;
 
-            currentValueList.RemoveAt(0);
+                double value = currentValueList[0];
 
-            return value;
+                currentValueList.RemoveAt(0);
+
+                return value;
+            }
         }
         /// <summary>
         /// Runs for every data event. While a query is in flight, incoming bytes are left for the
@@ -317,7 +326,19 @@ double value = currentValueList[0];
         /// </summary>
         public void ClearCurrentValueList()
         {
-            currentValueList.Clear();
+            lock (_lockCurrentValueList)
+            {
+                currentValueList.Clear();
+            }
+        }
+
+        private static bool IsSameRange(string reply, string range)
+        {
+            double r, a;
+            string text = reply.Replace("\0", "").Trim();
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out r) && double.TryParse(range, NumberStyles.Float, CultureInfo.InvariantCulture, out a))
+                return r == a;
+            return reply.Contains(range);
         }
         #endregion
 
@@ -583,7 +604,7 @@ double value = currentValueList[0];
                         if (scpi.IsCorrect)
                         {
                             // Same mode, different range: falls through and reconfigures.
-                            if (scpi.Result.Contains(VoltageAccuracyDictionary[acc]))
+                            if (IsSameRange(scpi.Result, VoltageAccuracyDictionary[acc]))
                             {
                                 list.AddRange(TrigAuto());
                                 return new iResponse(list);
