@@ -163,13 +163,11 @@ namespace Cal2.Device.VirtualPressureMultiplexSwitch
         }
 
         /// <summary>
-        /// Only IPressureController matches. Every other type, including IPressureMultiplexSwitch
-        /// itself, returns false, so lookups by type through this method will not find this device
-        /// as a switch.
+        /// Only IPressureMultiplexSwitch matches. Every other type returns false.
         /// </summary>
         bool ISolutionDevice.AsOneTypeOf( Type type )
         {
-            if ( type == typeof (IPressureController) )
+            if ( type == typeof (IPressureMultiplexSwitch) )
                 return true;
             return false;
         }
