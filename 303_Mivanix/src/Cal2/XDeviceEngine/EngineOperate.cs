@@ -30,7 +30,7 @@ namespace Cal2.XDeviceEngine
             // reading the configuration.
             XMLDeviceConfigurationDoc.LoadXml(xmlDeviceConfiguration);
 
-            XmlNode commonNode = XMLDeviceConfigurationDoc.FirstChild.SelectSingleNode("Common");
+            XmlNode commonNode = XMLDeviceConfigurationDoc.DocumentElement.SelectSingleNode("Common");
             if (commonNode != null)
             {
                 //CommandFormat of Root Common Node
@@ -88,7 +88,7 @@ namespace Cal2.XDeviceEngine
            Command = string.Empty;
            ReturnValue = string.Empty;
            ResoveName = string.Empty;
-            XmlNode userInterfaceNode = XMLDeviceConfigurationDoc.FirstChild.SelectSingleNode(interfaceName);
+            XmlNode userInterfaceNode = XMLDeviceConfigurationDoc.DocumentElement.SelectSingleNode(interfaceName);
             if (userInterfaceNode == null)
                 return null;
             XmlNode methodDefinationsNode = userInterfaceNode.SelectSingleNode(methodName);
