@@ -527,7 +527,7 @@ namespace Selbera.Comm.Devices.TCB_P
                         try
                         {
                             sensorInfo = new SmartReferenceSensorInfo();
-                            sensorInfo.CrcCode=DataConverter.ToUInt32(data, CrcOffset, false);
+                            sensorInfo.CrcCode=DataConverter.ToUInt32(data, index, false);
                             // Only type 1 (CVD) and type 2 (SPRT) are accepted. Any other byte
                             // rejects the whole record.
                             sensorInfo.SensorType = data[index + SensorTypeOffset];
