@@ -59,6 +59,7 @@ namespace Selbera.Comm.Devices.Michell
         private iResponse<T> GetCurData<T>(String address, UInt16 length)
         {
             var bcmd = BuildReadRegisterCommand(address.ToString(), length);
+            var unitResp = typeof(Temperature) == typeof(T) ? GetTemperatureUnit() : null;
             // A length mismatch leaves val at 0.0 and returns false, but a result object is still
             // built so the out parameter is always assigned.
             AnalyseReturnValueHandler_Byte<T> analyseHdl = delegate(Byte[] returnValue, out T TRHVal)
@@ -76,11 +77,12 @@ namespace Selbera.Comm.Devices.Michell
                     val = BitConverter.ToSingle(returnValue, 0);
                     if2 = true;
                 }
-                // Only Temperature and Humidity are supported; Temperature is always tagged
-                // Celsius here, ignoring the instrument's unit setting.
+                // Only Temperature and Humidity are supported; Temperature is tagged with the
+                // instrument's unit setting.
                 if (typeof(Temperature) == typeof(T))
                 {
-                    TRHVal = (T)Activator.CreateInstance(typeof(T), new object[] { val, TemperatureUnit.C });
+                    if2 = if2 && unitResp.IsCorrect;
+                    TRHVal = (T)Activator.CreateInstance(typeof(T), new object[] { val, unitResp.IsCorrect ? unitResp.Result : TemperatureUnit.C });
                 }
                 else if (typeof(Humidity) == typeof(T))
                 {
