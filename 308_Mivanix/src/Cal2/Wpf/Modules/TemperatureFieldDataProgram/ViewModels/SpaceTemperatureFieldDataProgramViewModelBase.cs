@@ -395,6 +395,8 @@ namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.ViewModels
                 }
             }
 
+            CalRecord.CalibrationInfo.IsCalculation = true;
+
             //重大改变，计算完重新计算下格子中计算结果的误差.
             RefreshErrorLineData();
 
@@ -440,7 +442,10 @@ namespace Cal2.Wpf.Modules.TemperatureFieldDataProgram.ViewModels
                 // in place.
                 var selectedUUTList = tempVM.SelectedTodoUUTList;
                 if (selectedUUTList != null && selectedUUTList.Count > 0)
+                {
                     CalRecord.UUTInfo = selectedUUTList[0];
+                    UUTInfoChange(CalRecord);
+                }
             }
         }
 
