@@ -51,9 +51,9 @@ namespace Selbera.Comm.Devices.ObreFen.Base
             // pass Policy to Execute.
             RetryCount = 3;
             
-            // ASCII is set on the settings object and then reapplied, so the client actually uses
-            // it for text commands.
-            CommInstance.Settings.Encoding = Encoding.ASCII;
+            // Latin-1 is set on the settings object and then reapplied, so the client actually uses
+            // it for text commands. It matches ASCII for text and carries raw bytes up to 0xFF.
+            CommInstance.Settings.Encoding = Encoding.GetEncoding(28591);
             CommInstance.SetCommSettings(CommInstance.Settings); 
             Policy.RequestTimeOut = 2000;
             Policy.TryCount = 3;
@@ -172,7 +172,7 @@ namespace Selbera.Comm.Devices.ObreFen.Base
                         string s = s_targetT.Substring(i, 2);
                         s = Hex_Int(s).ToString();
                         bSteps[0] = byte.Parse(s);
-                        string sp3 = Encoding.UTF8.GetString(bSteps);
+                        string sp3 = Encoding.GetEncoding(28591).GetString(bSteps);
                         if (!OnExecute<bool>((byte[] returnValue, out bool result) => ReturnValueToCommand(returnValue, "!\r", out result), sp3).Result)
                             return new iResponse(responseResult, iErrorCode.Fault2005);
                         Thread.Sleep(300);                        
