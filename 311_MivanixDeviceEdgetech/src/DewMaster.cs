@@ -464,7 +464,8 @@ namespace Cal2.Device.Edgetech
 
         void IDisposable.Dispose()
         {
-            ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+            if (_DeviceCommInstance != null && _DeviceCommInstance.CommInstance != null)
+                ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
         }
         #endregion IDevice
 
