@@ -258,11 +258,11 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D.Line
         /// </summary>
         private void DataSourceCollectionChanged(object sender, EventArgs e)
         {
-            // For an empty series LastOrDefault gives default(TPoint), which is still added, so
-            // the marker source always holds exactly one item after this runs.
+            // For an empty series the marker source is left empty; otherwise it holds exactly one
+            // item after this runs.
             TPoint lastPoint = _DataSource.Collection.LastOrDefault();
             _LastPointDataSource.Collection.Clear();
-            _LastPointDataSource.Collection.Add(lastPoint);
+            if (_DataSource.Collection.Any()) _LastPointDataSource.Collection.Add(lastPoint);
         }
 
         /// <summary>
@@ -359,7 +359,8 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D.Line
             if (lineData != null)
             {
                 //Cal2Chart2DLine --> 
-                _Name = lineData.Name;
+                _Name = lineData.Name ?? string.Empty;
+                _LineGraph.Description = new PenDescription(_Name);
 
                 //LineGraph --> 
                 if (lineData.DataSource_DataCollection != null)
