@@ -125,11 +125,11 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D.Line
             get { return _XMapping; }
             set
             {
-                // Setting a mapping does not move the marker; the point is recomputed only at
-                // attach or when MarkPoint changes.
+                // Setting a mapping recomputes the marker point from the current MarkPoint.
                 if (_XMapping != value)
                 {
                     _XMapping = value;
+                    SetMarkLinePoint(_MarkPoint);
                 }
             }
         }
@@ -143,6 +143,7 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D.Line
                 if (_YMapping != value)
                 {
                     _YMapping = value;
+                    SetMarkLinePoint(_MarkPoint);
                 }
             }
         }
