@@ -256,6 +256,8 @@ namespace Cal2.DynamicDataDisplay.Cal2Chart2D
         private String HorizontalTimeSpanAxisValueToTimeLongString(TimeSpan horizontalTimeSpanAxisValue)
         {
             DateTime dtValue = TimeSpanToDateTime(horizontalTimeSpanAxisValue);
+            if (horizontalTimeSpanAxisValue.Days > 0)
+                return horizontalTimeSpanAxisValue.Days.ToString(System.Globalization.CultureInfo.InvariantCulture) + "." + HorizontalTimeSpanAxisValueToTimeLongString(dtValue);
             return HorizontalTimeSpanAxisValueToTimeLongString(dtValue);
         }
 
