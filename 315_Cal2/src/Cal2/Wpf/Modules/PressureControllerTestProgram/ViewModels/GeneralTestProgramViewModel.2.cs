@@ -415,7 +415,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                 if (pointIndex < data.Count - 1)
                                 {
                                     pointIndex += 2;
-                                    counter += 2;
+                                    counter -= 2;
 
                                     continue;
                                 }
@@ -484,7 +484,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                                     if (pointIndex < data.Count - 1)
                                     {
                                         pointIndex += 2;
-                                        counter += 2;
+                                        counter -= 2;
                                         continue;
                                     }
                                 }
