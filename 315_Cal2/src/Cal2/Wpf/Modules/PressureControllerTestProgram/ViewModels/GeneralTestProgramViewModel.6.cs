@@ -340,6 +340,8 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                     }
                     catch (PressureControllerSetPressureException pcEx)
                     {
+                        if (IsTestProgramFinishedOrStoppingOrStopped)
+                            return false;
                         if (!IsTestProgramFinishedOrStoppingOrStopped)
                         {
                             if (pcEx.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.Communication)
