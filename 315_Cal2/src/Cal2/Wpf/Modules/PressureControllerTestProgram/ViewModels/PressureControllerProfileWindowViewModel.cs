@@ -782,6 +782,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 						// The result is formatted to two decimals, for example 20.004 becomes
 						// "20.00".
 						Profile.Temperature = double.Parse(t1).ToString("#0.00");
+						string newUnit = u1;
 						u1 = Profile.TemperatureUnit;
 						if (CalibrationInfo.TryParseAmbientTemperatureToUnit(curUnit, ref t2, ref u1))
 						{
@@ -793,7 +794,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 							Profile.EnvitonmentTemperatureRange.Up = Math.Round(double.Parse(t3), 2);
 							Profile.TemperatureUnit = u1;
 						}
-						Profile.TemperatureUnit = u1;
+						Profile.TemperatureUnit = newUnit;
 					}
 				}
 			}
@@ -921,6 +922,8 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "BusinessType", "Type", BusinessType.TypeID.ToString());
 				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "StabilityParameter", ((PressureCalibrationProfile)Profile).StabilityParameter.ToString());
 				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "AllowDeviationParameter", ((PressureCalibrationProfile)Profile).AllowDeviationParameter.ToString());
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "IsEnableNegativeAllowDeviationParameter", ((PressureCalibrationProfile)Profile).IsEnableNegativeAllowDeviationParameter ? "1" : "0");
+				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "NegativeAllowDeviationParameter", DataConverter.DoubleToICString(((PressureCalibrationProfile)Profile).NegativeAllowDeviationParameter));
 				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "LimitDataSize", ((PressureCalibrationProfile)Profile).LimitDataSize.ToString());
 				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "JudgeStable", "LimitCollectionTime", ((PressureCalibrationProfile)Profile).LimitCollectionTime.ToString());
 				INIFile.WriteINIValue(Cal2FileSystem.Instance.CalibrationConfigPath + "JJG1107PressureControllerCalibrationConfig.ini", "ControlTestItemParam", "ControlTestItemDelayCollectSecond", Profile.ControlTestItemDelayCollectSecond.ToString());
@@ -1024,7 +1027,7 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
 				prof.IsEnableAltitudeCorrection = vm.IsEnableAltitudeCorrection;
 				prof.DeltaH = vm.DeltaH;
 				prof.GravityAcceleration = vm.GravityAcceleration;
-				prof.RelativeMolecularMass = prof.RelativeMolecularMass;
+				prof.RelativeMolecularMass = vm.RelativeMolecularMass;
 				prof.IsGasMediume = vm.IsGasMediume;
 				prof.MediumDensity = vm.MediumDensity;
 				Profile = prof;
