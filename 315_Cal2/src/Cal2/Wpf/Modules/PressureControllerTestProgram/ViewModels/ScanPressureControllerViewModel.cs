@@ -958,14 +958,14 @@ namespace Cal2.Wpf.Modules.PressureControllerTestProgram.ViewModels
                         }
 
                         client.ExetuteNonQuery(new iTextCommand("\r\n"));
-                        // Any non-empty reply to this query is taken as the TaiCo controller,
-                        // whatever the text says.
+                        // When no driver was chosen yet, any non-empty reply to this query is
+                        // taken as the TaiCo controller, whatever the text says.
                         iSCPICommand pressureQuery = new iSCPICommand(new char[] { '\r' }, Encoding.ASCII, "*Ps=?");
                         var result2 = client.Execute(pressureQuery);
                         if (result2.IsCorrect)
                         {
                             string pressureInfo = result2.GetResultString();
-                            if (!string.IsNullOrEmpty(pressureInfo))
+                            if (!string.IsNullOrEmpty(pressureInfo) && string.IsNullOrEmpty(AssemblyEntry))
                             {
                                 AssemblyEntry = "Cal2.Device.TaiCoController.TaiCoYKQ20B, Cal2.Device.TaiCoController";
                             }
