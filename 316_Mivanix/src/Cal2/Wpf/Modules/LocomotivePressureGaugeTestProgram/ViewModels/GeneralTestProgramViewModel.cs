@@ -758,11 +758,13 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                         this.RealReferencePressure = new Pressure(this.CurrentSetPoint.SetPoint, this.CurrentSetPoint.Unit);
                     }
 
-                    // Resumes the same point on the next pass by undoing the coming increment of
-                    // pointIndex.
+                    // Resumes the same point on the next pass by undoing the index step and the
+                    // loop counter.
                     if (this.ProgramStatus == TestProgramStatus.Pausing)
                     {
-                        --pointIndex;
+                        if (currStroke == TestStroke.Asc) --pointIndex;
+                        else ++pointIndex;
+                        --pointNum;
                         continue;
                     }
 
