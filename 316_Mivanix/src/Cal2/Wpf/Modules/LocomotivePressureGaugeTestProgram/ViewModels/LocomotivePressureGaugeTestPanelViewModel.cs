@@ -711,9 +711,9 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                 }
                 else
                 {
-                    // Without tapping, no null or IsStartReading check is made here.
-                    // RetryWhenAbnormalReading returns NaN for a null reader, so UUTValue can
-                    // become NaN.
+                    // Without tapping, the set point is used when no reader is reading.
+                    if (ir != null && ir.IsStartReading)
+                    {
                     var value = RetryWhenAbnormalReading(ir);
                     this.UUTValue = GetRecognizerCorrectionValue(value, this.TestProgramViewModel.CurrentSetPoint.SetPoint);
 
@@ -729,6 +729,11 @@ namespace Cal2.Wpf.Modules.LocomotivePressureGaugeTestProgram.ViewModels
                     // The image ID is stored in NotTappedUUTValueImageFileID even though the value
                     // goes to UUTValue. The non-tapping paths all use that field.
                     this.NotTappedUUTValueImageFileID = this.SaveCameraImage(ir as IInstrumentRecognizer);
+                    }
+                    else
+                    {
+                        this.UUTValue = (this.UUTTestData as JJG193_2007_TestData).SetPointResult[this.TestProgramViewModel.PointIndex].SetPointDataList[this.TestProgramViewModel.CycleIndex - 1].SetPoint;
+                    }
                     this.IsConfirmUUTValue = true;
                 }
             }
