@@ -329,6 +329,7 @@ namespace Cal2.Device.GalneTor
                                 }
                             }
                         });
+                        SyncDataUploadThread.IsBackground = true;
                         SyncDataUploadThread.Start();
                     }
                 }
@@ -608,10 +609,10 @@ namespace Cal2.Device.GalneTor
                                 // Pressure.Empty.
                                 if (szdata[1].Length >= 12 && szdata[1].StartsWith(PRESSURE_PACK_START_CHARACTORS))
                                 {
-                                    // double.Parse uses the current culture and throws on text it
+                                    // double.Parse uses the invariant culture and throws on text it
                                     // cannot read. The catch below logs it, and frames later in
                                     // the same buffer are then lost for this read.
-                                    pressure.P = double.Parse(szdata[1].Substring(2, 9).Replace(" ", ""));
+                                    pressure.P = double.Parse(szdata[1].Substring(2, 9).Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture);
                                     pressure.SUnit = szdata[1].Substring(11, szdata[1].Length - 11).Replace(" ", "");
                                 }
 
@@ -652,6 +653,14 @@ namespace Cal2.Device.GalneTor
         #region IDisposable
         void IDisposable.Dispose()
         {
+            lock (_lock)
+            {
+                if (SyncDataUploadThread != null)
+                {
+                    SyncDataUploadThread.Abort();
+                    SyncDataUploadThread = null;
+                }
+            }
             _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion
@@ -696,12 +705,19 @@ namespace Cal2.Device.GalneTor
             }
 
             //为了稳定，轮询检测是否连接成功
+            int netTimes = 0;
             while (true)
             {
                 var nw = _DeviceCommInstance.GetNetworkState().Result;
                 if (nw == NetworkState.ORPHANING || nw == NetworkState.REJOINING ||
                     nw == NetworkState.SCAN || nw == NetworkState.FAILED)
                 {
+                    if (netTimes >= ISolutionDeviceInterface.DeviceInfo.DeviceConnectScanNumber)
+                    {
+                        Cal2Logger.Instance.Info("入网失败");
+                        return false;
+                    }
+                    ++netTimes;
                     Thread.Sleep(ISolutionDeviceInterface.DeviceInfo.WirelessMasterCreatNetworkScanInterval);
                 }
                 else if (nw == NetworkState.CONNECTED)
