@@ -994,17 +994,17 @@ namespace Selbera.UserControls.Messages
                         if (_AbortRetryIgnore == null)
                         {
                             _AbortRetryIgnore =
-                            new MessageBoxButton(new[] { MessageBoxResult.Abort, MessageBoxResult.Retry, MessageBoxResult.Stop })
+                            new MessageBoxButton(new[] { MessageBoxResult.Abort, MessageBoxResult.Retry, MessageBoxResult.Ignore })
                             {
                                 Button1Visible = true,
                                 Button2Visible = true,
                                 Button3Visible = true,
                                 Button1Key = Key.A,
                                 Button2Key = Key.R,
-                                Button3Key = Key.S,
+                                Button3Key = Key.I,
                                 Button1Text = @"中断",
                                 Button2Text = @"重试",
-                                Button3Text = @"停止"
+                                Button3Text = @"忽略"
                             };
                         }
                     }
