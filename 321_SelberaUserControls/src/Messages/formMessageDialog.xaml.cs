@@ -130,6 +130,7 @@ namespace Selbera.UserControls.Messages
             // Closing with no choice made, such as from the title bar, falls back to the default
             // button.
             if (DataContext.Result == Messages.MessageBoxResult.None) DataContext.ButtonDefault_Click();
+            if (timer != null) { timer.Stop(); timer.Dispose(); }
         }
 
         private void btnClick(MessageDialog msg, int index = 0)
