@@ -305,7 +305,8 @@ namespace Cal2.Device.FenvaRex
 
         void IDisposable.Dispose()
         {
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
@@ -567,6 +568,7 @@ namespace Cal2.Device.FenvaRex
                                     iResponse<Selbera.Domain.Electricity.Resistance> TempSap = _DeviceCommInstance.GetMeasureValue_OHMOrkOHM();
                                     if (!TempSap.IsCorrect)
                                     {
+                                        ChangeToMeasure_RTD(channel, OhmWires.Wire3);
                                         if (++repeatCount > 3)
                                             return null;
                                         continue;
@@ -605,8 +607,14 @@ namespace Cal2.Device.FenvaRex
                                 PhysicalQuantity MeaValue = GetMeasureValueInner();
                                 if (MeaValue != PhysicalQuantity.Empty)
                                 {
+                                    repeatCount = 0;
                                     GetValues.Add(MeaValue.Value);
                                     GetUnit = MeaValue.Unit;
+                                }
+                                else
+                                {
+                                    if (++repeatCount > 3)
+                                        return null;
                                 }
                             }
                         #endregion
