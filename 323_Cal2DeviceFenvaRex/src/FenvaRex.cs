@@ -278,7 +278,10 @@ namespace Cal2.Device.FenvaRex
         /// </summary>
         bool IMultiZero.OpenZero()
         {
-            return _DeviceCommInstance.MeasureZero().IsCorrect;
+            lock (locker)
+            {
+                return _DeviceCommInstance.MeasureZero().IsCorrect;
+            }
         }
 
         bool IMultiZero.CloseZero()
@@ -491,16 +494,19 @@ namespace Cal2.Device.FenvaRex
 
         #region I24VPower 24V功能
         /// <summary>
-        /// This call does not take the lock, unlike most other instrument commands here.
+        /// This call takes the lock, like the other instrument commands here.
         /// </summary>
         bool I24VPower.Open24V(bool open)
         {
-            iResponse response = _DeviceCommInstance.Set24VState(open ? Power24VState.Open : Power24VState.Close);
-            if (response.IsCorrect)
+            lock (locker)
             {
-                return true;
+                iResponse response = _DeviceCommInstance.Set24VState(open ? Power24VState.Open : Power24VState.Close);
+                if (response.IsCorrect)
+                {
+                    return true;
+                }
+                return false;
             }
-            return false;
         }
         #endregion
 
