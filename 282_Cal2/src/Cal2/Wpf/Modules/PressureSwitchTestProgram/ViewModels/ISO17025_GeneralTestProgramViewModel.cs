@@ -2326,7 +2326,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
             // its default value.
             if (pointInfo.SwitchingValue.ActionPressure2 == Pressure.Empty)
             {
-                var calibrationPointData = testData.SourcePressureData[index];
+                var calibrationPointData = testData.SourcePressureData[index * CycleCount];
                 var defaultPressure = new Pressure(calibrationPointData.CalibrationPoint.SetPoint, calibrationPointData.CalibrationPoint.Unit);
                 pointInfo.SwitchingValue.ActionPressure2 = defaultPressure;
             }
