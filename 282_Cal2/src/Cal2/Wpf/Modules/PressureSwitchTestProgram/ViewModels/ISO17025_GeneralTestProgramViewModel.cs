@@ -1581,7 +1581,7 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                 for (int i = 0; i < UUTTestPanels.Count; i++)
                 {
                     var pstpvm = UUTTestPanels[i] as ISO17025_PressureSwitchTestPanelViewModel;
-                    if ((pstpvm.WorkingMultimeter == null || pstpvm.SwitchValue == null || !pstpvm.SwitchValue.IsOccurred) && !EnabledParallelCollector)
+                    if (((pstpvm.WorkingMultimeter == null || pstpvm.SwitchValue == null || !pstpvm.SwitchValue.IsOccurred) && !EnabledParallelCollector) || pstpvm.SwitchValue == null)
                         continue;
                     // A new row is added only when the status differs from the last row, so each
                     // transition is listed once.
