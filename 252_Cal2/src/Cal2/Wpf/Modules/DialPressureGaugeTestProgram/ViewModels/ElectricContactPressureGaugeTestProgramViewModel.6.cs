@@ -711,8 +711,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
             // The handler and its arguments go into two separate queues and are dequeued in pairs.
             // Both must always be enqueued together, in this order, or handlers will receive the
             // wrong arguments.
-            _CalibrationEventQueue.Enqueue(method);
-            _CalibrationEventArgsQueue.Enqueue(e);
+            lock (_CalibrationEventQueue)
+            {
+                lock (_CalibrationEventArgsQueue)
+                {
+                    _CalibrationEventQueue.Enqueue(method);
+                    _CalibrationEventArgsQueue.Enqueue(e);
+                }
+            }
             _WaitHandleCalibrationEvent.Set();
         }
         private void HandleCalibrationEvent()
