@@ -626,8 +626,14 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
 
         private void InvokeHandleCalibrationEvent(CalibrationEventHandler method, CalibrationEventArgs e)
         {
-            _CalibrationEventQueue.Enqueue(method);
-            _CalibrationEventArgsQueue.Enqueue(e);
+            lock (_CalibrationEventQueue)
+            {
+                lock (_CalibrationEventArgsQueue)
+                {
+                    _CalibrationEventQueue.Enqueue(method);
+                    _CalibrationEventArgsQueue.Enqueue(e);
+                }
+            }
             _WaitHandleCalibrationEvent.Set();
         }
 
