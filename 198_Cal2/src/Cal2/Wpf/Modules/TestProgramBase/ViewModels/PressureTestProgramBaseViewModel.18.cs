@@ -752,7 +752,9 @@ namespace Cal2.Wpf.Modules.TestProgramBase.ViewModels
                     catch (PressureControllerSetPressureException pcEx)
                     {
                         // Once the program is finished, stopping or stopped, a control error shows
-                        // no prompt. The outer loop then resends the same target.
+                        // no prompt and the target is not sent again.
+                        if (IsTestProgramFinishedOrStoppingOrStopped)
+                            return false;
                         if (!IsTestProgramFinishedOrStoppingOrStopped)
                         {
                             if (pcEx.ExceptionType == PressureControllerSetPressureException.ControlExceptionType.OtherError)
