@@ -498,17 +498,17 @@ namespace MES.WPF.Windows
                     {
                         // All three slots are visible and non-None. The rightmost result is what
                         // the default-button path returns.
-                        _AbortRetryIgnore = new MessageBoxButton(new MessageBoxResult[] { MessageBoxResult.Abort, MessageBoxResult.Retry, MessageBoxResult.Stop})
+                        _AbortRetryIgnore = new MessageBoxButton(new MessageBoxResult[] { MessageBoxResult.Abort, MessageBoxResult.Retry, MessageBoxResult.Ignore})
                         {
                             Button1Visible = true,
                             Button2Visible = true,
                             Button3Visible = true,
                             Button1Key = Key.A,
                             Button2Key = Key.R,
-                            Button3Key = Key.S,
+                            Button3Key = Key.I,
                             Button1Text = "中断",
                             Button2Text = "重试",
-                            Button3Text = "停止",
+                            Button3Text = "忽略",
                         };
                     }
                 }
