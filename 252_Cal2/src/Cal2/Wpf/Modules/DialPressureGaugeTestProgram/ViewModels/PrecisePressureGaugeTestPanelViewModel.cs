@@ -513,9 +513,9 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 }
                 else
                 {
-                    // There is no null or IsStartReading check on this path.
-                    // RetryWhenAbnormalReading returns NaN for a null recognizer, and
-                    // GetRecognizerCorrectionValue passes NaN through unchanged.
+                    // Without tapping, the set point is used when no reader is reading.
+                    if (ir != null && ir.IsStartReading)
+                    {
                     var val = RetryWhenAbnormalReading(ir);
                     UUTValue = GetRecognizerCorrectionValue(val, TestProgramViewModel.CurrentSetPoint.SetPoint);
 
@@ -531,6 +531,11 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                     // Without tapping there is only one reading per point, and its image is stored
                     // under the not-tapped ID.
                     NotTappedUUTValueImageFileID = SaveCameraImage(ir);
+                    }
+                    else
+                    {
+                        UUTValue = (UUTTestData as JJG49_2013_TestData).PressureDataFinalResult[TestProgramViewModel.PointIndex].SetPointDataList[TestProgramViewModel.CycleIndex - 1].SetPoint;
+                    }
 
                     IsConfirmUUTValue = true;
                 }
