@@ -581,12 +581,20 @@ namespace Cal2.Wpf.Modules.DialPressureGaugeTestProgram.ViewModels
                 else
                 {
                     // With no tapping, one reading fills UUTValue and its image is filed under the
-                    // not-tapped image id, which serves as the single image slot.
+                    // not-tapped image id, which serves as the single image slot. With no reader
+                    // reading, the set point stands in.
+                    if (ir != null && ir.IsStartReading)
+                    {
                     var qb = RetryWhenAbnormalReading(ir);
                     UUTValue = GetRecognizerCorrectionValue(qb, setPoint);
 
                     ImageFileName = (qb == UUTValue) ? string.Empty : string.Format("{0}_{1}", qb, UUTValue);
                     NotTappedUUTValueImageFileID = SaveCameraImage(ir);
+                    }
+                    else
+                    {
+                        UUTValue = (UUTTestData as TestData.ISO17025_DialPressureGauge_TestData).PressureDataFinalResult[TestProgramViewModel.PointIndex].SetPointDataList[TestProgramViewModel.CycleIndex - 1].SetPoint;
+                    }
 
                     IsConfirmUUTValue = true;
                 }
