@@ -189,6 +189,11 @@ namespace Cal2.Wpf.Modules.PressureSwitchTestProgram.ViewModels
                         {
                             Thread.Sleep(200);
 
+                            if (ProgramStatus == TestProgramStatus.Stopping)
+                            {
+                                return false;
+                            }
+
                             // Waits until the panel has a SwitchValue, since the loops below read
                             // IsOccurred on it without a null check.
                             if ((UUTTestPanels[index] as PressureSwitchTestPanelViewModel).SwitchValue == null)
