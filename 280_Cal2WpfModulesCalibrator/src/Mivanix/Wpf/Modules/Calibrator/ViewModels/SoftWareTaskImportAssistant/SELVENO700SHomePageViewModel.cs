@@ -620,7 +620,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         if (isAppearanceCheck)
                         {
                             //外观
-                            if (isPass)
+                            if (isPass && isPass1 && isPass2 && isPass3)
                                 (calibrationRecord.AsFoundData as JJG52_2013_TestIemData).TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Pass;
                             else
                                 (calibrationRecord.AsFoundData as JJG52_2013_TestIemData).TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.UnPass;
@@ -679,7 +679,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         if (isAppearanceCheck)
                         {
                             //外观
-                            if (isPass)
+                            if (isPass && isPass1 && isPass2 && isPass3)
                                 (calibrationRecord.AsLeftData as JJG52_2013_TestIemData).TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.Pass;
                             else
                                 (calibrationRecord.AsLeftData as JJG52_2013_TestIemData).TestItemOfAppearanceCheck = CalibrationRecordTestItemStatus.UnPass;
