@@ -121,16 +121,16 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         // not refreshed from the row.
                         if (LabDiXing == null)
                         {
-                            // The 12 is not kept as a fallback. int.TryParse sets its out value to
-                            // 0 when parsing fails, so an unreadable interval becomes 0.
+                            // An unreadable interval falls back to 12.
                             int gcao = 12;
 
                             // The unit characters are replaced with spaces and trimmed, so "2年"
                             // parses as 2. Text that holds more than one number does not parse.
-                            int.TryParse(datax[307].ToString()
+                            if (!int.TryParse(datax[307].ToString()
                                 .Replace('年', ' ')
                                 .Replace('月', ' ')
-                                .Replace('日', ' ').Trim(), out gcao);
+                                .Replace('日', ' ').Trim(), out gcao))
+                                gcao = 12;
                             // Days is checked before Year, and text with neither character is
                             // treated as Months. A value holding both characters counts as Days.
                             CalibrationIntervalDateType ghuj = CalibrationIntervalDateType.Months;
@@ -210,14 +210,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                             if (LabWenYaZhu == null)
                             {
-                                // As with the first device, a failed parse yields 0 rather than
-                                // 12.
+                                // As with the first device, a failed parse falls back to 12.
                                 int gcao = 12;
 
-                                int.TryParse(datax[344].ToString()
+                                if (!int.TryParse(datax[344].ToString()
                                     .Replace('年', ' ')
                                     .Replace('月', ' ')
-                                    .Replace('日', ' ').Trim(), out gcao);
+                                    .Replace('日', ' ').Trim(), out gcao))
+                                    gcao = 12;
                                 CalibrationIntervalDateType ghuj = CalibrationIntervalDateType.Months;
                                 // The same precedence applies here: Days, then Year, else Months.
                                 if (datax[344].ToString().Contains("日"))
