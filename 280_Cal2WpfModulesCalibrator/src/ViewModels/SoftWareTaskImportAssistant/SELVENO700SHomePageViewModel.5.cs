@@ -107,11 +107,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     {
                         if (YLQ == null)
                         {
-                            // int.TryParse always assigns yz, so the 12 is overwritten. Unparsable
-                            // text gives 0. The Chinese unit characters are stripped first, e.g.
-                            // "2年" gives 2, and "6月" gives 6.
+                            // Unparsable text falls back to 12. The Chinese unit characters are
+                            // stripped first, e.g. "2年" gives 2, and "6月" gives 6.
                             int yz = 12;
-                            int.TryParse(hb[SELVENO2000Sensor_YLB.标准器_1检定周期].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out yz);
+                            if (!int.TryParse(hb[SELVENO2000Sensor_YLB.标准器_1检定周期].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out yz))
+                                yz = 12;
                             // The unit defaults to months. A day marker wins over a year marker
                             // when both appear, because it is tested first.
                             CalibrationIntervalDateType ss = CalibrationIntervalDateType.Months;
@@ -192,7 +192,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                             if (YLQInfo == null)
                             {
                                 int yz = 12;
-                                int.TryParse(hb[SELVENO2000Sensor_YLB.标准器_2检定周期].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out yz);
+                                if (!int.TryParse(hb[SELVENO2000Sensor_YLB.标准器_2检定周期].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out yz))
+                                    yz = 12;
                                 CalibrationIntervalDateType ss = CalibrationIntervalDateType.Months;
                                 if (hb[SELVENO2000Sensor_YLB.标准器_2检定周期].ToString().Contains("日"))
                                     ss = CalibrationIntervalDateType.Days;
