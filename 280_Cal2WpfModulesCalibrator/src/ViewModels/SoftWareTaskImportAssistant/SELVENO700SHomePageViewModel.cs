@@ -622,7 +622,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                             int year = 12;
                             // The interval text has its 年, 月 and 日 markers blanked out before
                             // parsing, e.g. "12月" gives 12 and "1年" gives 1.
-                            int.TryParse(ht[SELVENO2000Property.heyanjiangefu].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out year);
+                            if (!int.TryParse(ht[SELVENO2000Property.heyanjiangefu].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out year))
+                                year = 12;
                             CalibrationIntervalDateType calTypeDate = CalibrationIntervalDateType.Months;
                             // The unit follows the marker in the text: 日 means days, otherwise 年
                             // means years, and anything else, including no marker, counts as
@@ -699,7 +700,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                             if (ptbLabDevice1 == null)
                             {
                                 int year = 12;
-                                int.TryParse(ht[SELVENO2000Property.heyanjiangefu1].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out year);
+                                if (!int.TryParse(ht[SELVENO2000Property.heyanjiangefu1].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out year))
+                                    year = 12;
                                 CalibrationIntervalDateType calTypeDate = CalibrationIntervalDateType.Months;
                                 if (ht[SELVENO2000Property.heyanjiangefu1].ToString().Contains("日"))
                                 {
