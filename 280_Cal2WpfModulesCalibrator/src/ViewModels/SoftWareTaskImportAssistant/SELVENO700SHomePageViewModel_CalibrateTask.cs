@@ -135,7 +135,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                             // Strips the 年/月/日 unit characters, leaving only the number. For
                             // example "2年" becomes "2" with Year, and "6月" becomes "6" with
                             // Months.
-                            int.TryParse(taskHashTable[HashName.检定周期].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out calInter);
+                            if (!int.TryParse(taskHashTable[HashName.检定周期].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out calInter))
+                                calInter = 12;
 
                             CalibrationIntervalDateType dateType = CalibrationIntervalDateType.Months;
 
@@ -243,7 +244,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                                 int calInter = 12;
                                 // Same interval parsing as the first standard, applied to the
                                 // second standard's period field.
-                                int.TryParse(taskHashTable[HashName.标准二校准周期].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out calInter);
+                                if (!int.TryParse(taskHashTable[HashName.标准二校准周期].ToString().Replace('年', ' ').Replace('月', ' ').Replace('日', ' ').Trim(), out calInter))
+                                    calInter = 12;
 
                                 CalibrationIntervalDateType dateType = CalibrationIntervalDateType.Months;
 
