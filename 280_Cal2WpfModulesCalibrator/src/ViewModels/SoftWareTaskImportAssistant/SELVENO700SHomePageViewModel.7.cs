@@ -99,7 +99,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     CalibrationRecord cr = new CalibrationRecord();
                     cr.DataSource = CalRecordDataSource.Calibrator;
                     cr.CalibrationInfo = new CalibrationInfo();
-                    cr.CalibrationInfo.CalibrationDate = DateTime.Parse(selveno[fdCalibrationDate].ToString());
+                    // A row with a blank or malformed calibration date is skipped, so the rows
+                    // after it are still imported.
+                    DateTime calDate;
+                    if (!DateTime.TryParse(selveno[fdCalibrationDate].ToString(), out calDate))
+                        continue;
+                    cr.CalibrationInfo.CalibrationDate = calDate;
                     cr.CalibrationInfo.Temperature = selveno[fdTemperature];
                     cr.CalibrationInfo.TemperatureUnit = CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                     cr.CalibrationInfo.Humidity = selveno[fdHumidity];
