@@ -244,6 +244,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     }
                     catch
                     {
+                        newLaborDevice = null;
                     }
 
                     // The device is placed first in a new list. That list is created only when
@@ -324,6 +325,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         }
                         catch
                         {
+                            newStdLaborDevice = null;
                         }
 
 
@@ -333,6 +335,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                         {
                             // The reference instrument is added after the device, so it appears
                             // second in the list.
+                            if (cr.CalibrationInfo.CalibrationDeviceList == null)
+                                cr.CalibrationInfo.CalibrationDeviceList = new ObservableCollection<LabDevice>();
                             cr.CalibrationInfo.CalibrationDeviceList.Add(newStdLaborDevice);
                         }
                     }
