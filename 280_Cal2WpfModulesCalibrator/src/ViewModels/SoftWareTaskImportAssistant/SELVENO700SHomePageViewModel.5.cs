@@ -32,8 +32,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
         /// <summary>
         /// Reads every row of the "selvenoYLB" table and builds one calibration record per row. A null
-        /// or empty result imports nothing. DateTime.Parse calls outside the try blocks throw on a
-        /// bad date, which ends the whole loop, not just the current row.
+        /// or empty result imports nothing. A row with a blank or malformed calibration date is
+        /// skipped, so the rows after it are still imported.
         /// </summary>
         public void ReadTransmitterTask()
         {
@@ -49,7 +49,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     CalibrationRecord record = new CalibrationRecord();
                     record.DataSource = CalRecordDataSource.Calibrator;
                     record.CalibrationInfo = new CalibrationInfo();
-                    record.CalibrationInfo.CalibrationDate = DateTime.Parse(hb[SELVENO2000Sensor_YLB.校验日期].ToString());
+                    DateTime calibrationDate;
+                    if (!DateTime.TryParse(hb[SELVENO2000Sensor_YLB.校验日期].ToString(), out calibrationDate))
+                        continue;
+                    record.CalibrationInfo.CalibrationDate = calibrationDate;
                     record.CalibrationInfo.Temperature = hb[SELVENO2000Sensor_YLB.环境温度];
                     // Temperature is stored as read and always labelled with the default ambient
                     // unit, whatever the source used.
