@@ -554,7 +554,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
 
                     #region 校准信息
 
-                    info.CalibrationDate = DateTime.Parse(ht[SELVENO2000Property.riqi].ToString());
+                    // A record with a blank or malformed calibration date is skipped, so the
+                    // records after it are still imported.
+                    DateTime calibrationDate;
+                    if (!DateTime.TryParse(ht[SELVENO2000Property.riqi].ToString(), out calibrationDate))
+                        continue;
+                    info.CalibrationDate = calibrationDate;
                     info.Temperature = ht[SELVENO2000Property.wendu1];
                     info.TemperatureUnit = CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                     info.Humidity = ht[SELVENO2000Property.shidu];
