@@ -47,9 +47,12 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     calRecord.DataSource = CalRecordDataSource.Calibrator;
 
                     calRecord.CalibrationInfo = new CalibrationInfo();
-                    // These date parses sit outside any try. Unparsable text throws out of the
-                    // loop and stops the remaining tasks.
-                    calRecord.CalibrationInfo.CalibrationDate = DateTime.Parse(taskHashTable[HashName.日期].ToString());//校准日期
+                    // A task with a blank or malformed calibration date is skipped, so the
+                    // remaining tasks are still imported.
+                    DateTime calibrationDate;
+                    if (!DateTime.TryParse(taskHashTable[HashName.日期].ToString(), out calibrationDate))
+                        continue;
+                    calRecord.CalibrationInfo.CalibrationDate = calibrationDate;//校准日期
                     // Temperature and humidity are copied as text. The temperature unit is always
                     // the default ambient unit, whatever the source used.
                     calRecord.CalibrationInfo.Temperature = taskHashTable[HashName.校准环境温度];//校准环境温度
@@ -69,8 +72,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
                     calRecord.CalibrationInfo.Verifier = taskHashTable[HashName.校准员];//校准员
                     calRecord.CalibrationInfo.Auditor = taskHashTable[HashName.审核员];//审核员
 
-                    // The calibration date throws on text that DateTime.Parse cannot read. The
-                    // verification and install dates are left unset when they cannot be read.
+                    // The verification and install dates are left unset when they cannot be read.
                     DateTime verificationDate;
                     if (DateTime.TryParse(taskHashTable[HashName.检定日期], out verificationDate))
                         calRecord.CalibrationInfo.VerificationDate = new DateTime?(verificationDate);//检定日期
