@@ -387,7 +387,14 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.SoftWareTaskImportAssistant
             }
             finally
             {
-                DeleteDataFile();
+                try
+                {
+                    DeleteDataFile();
+                }
+                catch (Exception ex)
+                {
+                    ExceptionHelper.HandleException(ex);
+                }
             }
         }
 
