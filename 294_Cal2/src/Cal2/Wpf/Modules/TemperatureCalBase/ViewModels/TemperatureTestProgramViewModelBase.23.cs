@@ -91,7 +91,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 }
 
                 //超大量程电流
-                ICurrentCommutation currentCommSwitch = WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation;
+                ICurrentCommutation currentCommSwitch = WorkingMultiplexChannelSwitch?.CommInstance as ICurrentCommutation;
                 // Commutation is only driven when the switch both accepts the command and is
                 // compatible with the working multimeter. Otherwise the current direction is left
                 // alone.
@@ -170,7 +170,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
 
         public virtual MetrologyBase.PhysicalQuantity GetMultimeterMeasuringValue(bool checkPositive)
         {
-            ICurrentCommutation currentSwitch = WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation;
+            ICurrentCommutation currentSwitch = WorkingMultiplexChannelSwitch?.CommInstance as ICurrentCommutation;
             bool isCommuter = false;
             if (currentSwitch != null)
             {
