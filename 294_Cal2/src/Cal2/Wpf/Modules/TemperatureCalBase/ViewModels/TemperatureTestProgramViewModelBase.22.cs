@@ -693,7 +693,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                 // The current is reversed only when the measuring item changes or nothing is
                 // cached yet, and only on a switch that supports commutation for this multimeter.
                 // This check has a side effect even though its name reads as a query.
-                var additionalCommunicateDevice = WorkingMultiplexChannelSwitch.CommInstance as ICurrentCommutation;
+                var additionalCommunicateDevice = WorkingMultiplexChannelSwitch?.CommInstance as ICurrentCommutation;
 
                 if (additionalCommunicateDevice != null
                     && additionalCommunicateDevice.IsSupportCurrentCommutationCommand
