@@ -690,8 +690,9 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
             {
                 if (instrument.IsSameMeasureGearByChannelInfo(device.CurrMultimeterMeasuringChannelInfo, channelInfo)) return false;
 
-                // The current is reversed only when the measuring item changes or nothing is
-                // cached yet, and only on a switch that supports commutation for this multimeter.
+                // The current is set to its initial direction only when the measuring item
+                // changes or nothing is cached yet, and only on a switch that supports commutation
+                // for this multimeter.
                 // This check has a side effect even though its name reads as a query.
                 var additionalCommunicateDevice = WorkingMultiplexChannelSwitch?.CommInstance as ICurrentCommutation;
 
@@ -706,7 +707,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                     {
                         (WorkingMultiplexChannelSwitch.CommInstance
                             as ICurrentCommutation)
-                                .CurrentCommunicate(DirectionOfCurrent.Negative);
+                                .CurrentCommunicate(DirectionOfCurrent.Positive);
                     }
                 }
             }
