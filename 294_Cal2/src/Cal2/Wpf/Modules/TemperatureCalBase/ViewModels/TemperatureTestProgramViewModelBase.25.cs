@@ -209,7 +209,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.ViewModels
                                 if (CalibrationTask.UUTType.IsRTD())
                                 {
                                     bool isMeasDeviceSupportCmd = commRtdTmd != null && commRtdTmd.HardwareCurrentCommutation;
-                                    bool isUsingMultplexSwitchCmd = !isMeasDeviceSupportCmd && commRtdmc.IsCompatibleWithSpecifiedMultimeter(WorkingMultimeter.CommInstance) && commRtdmc.IsSupportCurrentCommutationCommand;
+                                    bool isUsingMultplexSwitchCmd = !isMeasDeviceSupportCmd && commRtdmc != null && commRtdmc.IsCompatibleWithSpecifiedMultimeter(WorkingMultimeter.CommInstance) && commRtdmc.IsSupportCurrentCommutationCommand;
                                     // A zero reversal delay turns off switch-driven reversal,
                                     // falling back to a single reading.
                                     if (CurrentSetPoint.SubscribedTestSolution.DataCollectProfile.DelayOfReversingCurrent == 0)
