@@ -313,6 +313,7 @@ namespace Cal2.Device.P06810
                 // ranges are read again for the new configuration.
                 _ControllerRanges = null;
                 _SetPointRange = null;
+                _RatedRange = null;
 
                 // The device is returned to its main screen before any settings are sent.
                 _DeviceCommInstance.SetDeviceGoBackToMainForm();
@@ -455,6 +456,7 @@ namespace Cal2.Device.P06810
                                 }
                             }
                         });
+                        SyncDataUploadThread.IsBackground = true;
                         SyncDataUploadThread.Start();
                     }
                 }
@@ -952,9 +954,10 @@ namespace Cal2.Device.P06810
                     if (string.IsNullOrEmpty(uutPressureUnitStr)) 
                         uutPressureUnitStr=unit;
                     // The controller range and set point range are reported in the active unit, so
-                    // both caches are cleared after a unit change.
+                    // the range caches are cleared after a unit change.
                     _ControllerRanges = null;
                     _SetPointRange = null;
+                    _RatedRange = null;
                     return true;
                 }
                 return false;
@@ -1087,6 +1090,7 @@ namespace Cal2.Device.P06810
                     // read again from the device on next access.
                     _ControllerRanges = null;
                     _SetPointRange = null;  //传感器类型改变，则量程重新读取
+                    _RatedRange = null;
                     return true;
                 }
                 return false;
@@ -2264,7 +2268,7 @@ namespace Cal2.Device.P06810
         {
             lock (_lock)
             {
-                if (calData == null || calData.Datas == null || calData.Datas.Count < 0) return false;
+                if (calData == null || calData.Datas == null || calData.Datas.Count < 2) return false;
 
                 // Any existing user calibration is cancelled before the new one is written, so the
                 // new two-point correction is not applied on top of an old one.
@@ -2272,8 +2276,8 @@ namespace Cal2.Device.P06810
 
                 DateTime time = DateTime.Now;
                 // Only the first two points are used. All values are converted to kPa, and today's
-                // date is stored with them. With fewer than two points nothing is written, but the
-                // old calibration has already been cancelled.
+                // date is stored with them. With fewer than two points the method has already
+                // returned without cancelling or writing anything.
                 if (calData.Datas.Count > 1)
                 {
                     var point1 = calData.Datas[0];
@@ -2868,9 +2872,8 @@ namespace Cal2.Device.P06810
             string d = UUT.UUTResolution.ToString();
 
             // The number of decimals is the count of characters after the first '.' in the
-            // resolution text. Example: "0.05" gives 2. With no '.', IndexOf returns -1 and the
-            // whole string length is used.
-            int decimals = d.Substring(d.IndexOf('.') + 1).Length;
+            // resolution text. Example: "0.05" gives 2. With no '.', the count is 0.
+            int decimals = d.IndexOf('.') < 0 ? 0 : d.Substring(d.IndexOf('.') + 1).Length;
 
             IOType ioType;
 
