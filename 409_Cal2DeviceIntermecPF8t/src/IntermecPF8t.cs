@@ -260,6 +260,8 @@ namespace Cal2.Device.IntermecPF8t
                     whPorts[i].WaitOne();
                 }
 
+                _DeviceCommInstance = null;
+
                 for (int i = 0; i < findPort.Length; i++)
                 {
                     // When several ports answer, the last usable one in port-name order wins;
