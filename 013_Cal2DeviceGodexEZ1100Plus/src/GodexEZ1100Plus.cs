@@ -293,6 +293,8 @@ namespace Cal2.Device.GodexEZ1100Plus
                   handles[i].WaitOne();
               }
 
+              _DeviceCommInstance = null;
+
               // If several ports answer, the last usable one in port-name order wins; each earlier
               // instance is replaced without being opened.
               for (int i = 0; i < fuse.Length; i++)
@@ -306,8 +308,7 @@ namespace Cal2.Device.GodexEZ1100Plus
                   fuse[i].Dispose();
               }
 
-              // Only reached as null when no probe succeeded and no instance existed before the
-              // search.
+              // Null when no probe succeeded.
               if (_DeviceCommInstance == null)
               {
                   return false;
