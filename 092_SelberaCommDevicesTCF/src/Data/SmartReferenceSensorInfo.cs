@@ -369,9 +369,8 @@ namespace Selbera.Comm.Devices.TCF.Data
                         try
                         {
                             sensorInfo = new SmartReferenceSensorInfo();
-                            // The CRC is read at a fixed position 16 of the array, independent of
-                            // index.
-                            sensorInfo.CrcCode = Domain.DataProcessing.DataConverter.ToUInt32(data, 16, false);
+                            // The CRC is read at the start of the record, at index.
+                            sensorInfo.CrcCode = Domain.DataProcessing.DataConverter.ToUInt32(data, index, false);
                             // Offsets are relative to index: the CRC occupies index to index+3,
                             // and the payload begins at index+4 in the same order
                             // GetDatagramWithoutCRC writes it.
