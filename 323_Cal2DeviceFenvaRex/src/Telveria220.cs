@@ -560,7 +560,8 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
         #region IDisposable 成员
 
         void IDisposable.Dispose() {
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
