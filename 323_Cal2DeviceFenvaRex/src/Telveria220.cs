@@ -123,7 +123,9 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
         bool IMultiZero.OpenZero() {
             // Zeroing is a single command; CloseZero has no counterpart and IsNeedCloseZero is
             // false.
-            return _DeviceCommInstance.MeasureZero().IsCorrect;
+            lock (_lock) {
+                return _DeviceCommInstance.MeasureZero().IsCorrect;
+            }
         }
 
         /// <summary>
@@ -269,12 +271,14 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
         #region ISingle24V 成员 
 
         bool I24VPower.Open24V(bool open) {
-            iResponse iResult = _DeviceCommInstance.Set24VState(
-                open ? Power24VState.On : Power24VState.Off);
-            if (iResult.IsCorrect) {
-                return true;
-            } else {
-                return false;
+            lock (_lock) {
+                iResponse iResult = _DeviceCommInstance.Set24VState(
+                    open ? Power24VState.On : Power24VState.Off);
+                if (iResult.IsCorrect) {
+                    return true;
+                } else {
+                    return false;
+                }
             }
         }
         #endregion
