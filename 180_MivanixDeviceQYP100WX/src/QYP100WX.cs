@@ -799,7 +799,7 @@ namespace Cal2.Device.QYP100WX
                                     // are removed before parsing. Characters 11 to 15 hold the
                                     // unit. A piece that does not start with "*P" is still
                                     // forwarded, as Pressure.Empty.
-                                    p.P = double.Parse(part.Substring(2, 9).Replace(" ", ""));
+                                    p.P = double.Parse(part.Substring(2, 9).Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture);
                                     p.SUnit = part.Substring(11, 5).Replace(" ", "");
                                 }
                                 if (null != _OnInstrumentComm)
