@@ -703,9 +703,9 @@ using ZeroType = Selbera.Comm.Data.ConST976.ZeroType;
                             {
                                 // Fixed layout after "*P": characters 2 to 10 hold the value and
                                 // characters 11 to 15 the unit, padded with spaces. double.Parse
-                                // uses the current culture, and a bad number throws into the catch
+                                // uses the invariant culture, and a bad number throws into the catch
                                 // below, which drops the rest of this read.
-                                p.P = double.Parse(item.Substring(2, 9).Replace(" ", ""));
+                                p.P = double.Parse(item.Substring(2, 9).Replace(" ", ""), CultureInfo.InvariantCulture);
                                 p.SUnit = item.Substring(11, 5).Replace(" ", "");
 
                                 if (double.IsInfinity(p.P) || double.IsNaN(p.P))
