@@ -782,7 +782,7 @@ namespace Cal2.Device.Syredex
                             if (result.StartsWith("*P"))
                             {
                                 //解析压力
-                                InnerPrs.P = double.Parse(result.Substring(2, 9).Replace(" ", ""));
+                                InnerPrs.P = double.Parse(result.Substring(2, 9).Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture);
                                 InnerPrs.SUnit = result.Substring(11, 5).Replace(" ", "");
                                 // For a switch frame only the single character at 26 is parsed, as
                                 // a number with the unit "SW". Voltage and current frames both
@@ -816,11 +816,11 @@ namespace Cal2.Device.Syredex
                                 }
                                 else if (result[1] == 'V')
                                 {
-                                    voltage = new PhysicalQuantity(double.Parse(result.Substring(2, 9).Replace(" ", "")), result.Substring(11, 5).Replace(" ", ""));
+                                    voltage = new PhysicalQuantity(double.Parse(result.Substring(2, 9).Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture), result.Substring(11, 5).Replace(" ", ""));
                                 }
                                 else if (result[1] == 'I')
                                 {
-                                    voltage = new PhysicalQuantity(double.Parse(result.Substring(2, 9).Replace(" ", "")), result.Substring(11, 5).Replace(" ", ""));
+                                    voltage = new PhysicalQuantity(double.Parse(result.Substring(2, 9).Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture), result.Substring(11, 5).Replace(" ", ""));
                                 }
                             }
                             #endregion
