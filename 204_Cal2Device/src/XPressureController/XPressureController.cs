@@ -804,11 +804,11 @@ namespace Cal2.Device.XPressureController
                             {
                                 // The fixed layout is "*P", then 9 characters of value at index 2,
                                 // then 5 characters of unit at index 11. Spaces are stripped from
-                                // both. double.Parse uses the current culture, and a value that
+                                // both. double.Parse uses the invariant culture, and a value that
                                 // fails to parse throws into the catch below. That drops every
                                 // frame still left in this batch, because MemoryStr has already
                                 // been reset.
-                                liveData.P = double.Parse(v.Substring(2, 9).Replace(" ", ""));
+                                liveData.P = double.Parse(v.Substring(2, 9).Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture);
                                 liveData.SUnit = v.Substring(11, 5).Replace(" ", "");
                             }
 
