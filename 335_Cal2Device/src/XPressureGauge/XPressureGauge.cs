@@ -659,7 +659,7 @@ namespace Cal2.Device.XPressureGauge
                                 // characters. Spaces are removed before parsing. A parse failure
                                 // is caught below, and the rest of that read is dropped, while
                                 // MemoryStr has already been updated.
-                                presure.P = double.Parse(subResult.Substring(2, 9).Replace(" ", ""));
+                                presure.P = double.Parse(subResult.Substring(2, 9).Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture);
 
                                 presure.SUnit = subResult.Substring(11, 5).Replace(" ", "");
                             }
