@@ -558,7 +558,7 @@ namespace Cal2.Device.XTemperatureSource
                             // Pressure.
                             if (singleMeesage.StartsWith("*P"))
                             {
-                                p.P = double.Parse(singleMeesage.Substring(2, 9).Replace(" ", ""));
+                                p.P = double.Parse(singleMeesage.Substring(2, 9).Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture);
                                 p.SUnit = singleMeesage.Substring(11, 5).Replace(" ", "");
                             }
 
