@@ -918,7 +918,7 @@ namespace Cal2.Device.Solroro
                             // parse throws, and the catch below then drops the rest of the batch.
                             if (tmp.StartsWith("*P"))
                             {
-                                aa.P = double.Parse(tmp.Substring(2, 9).Replace(" ", ""));
+                                aa.P = double.Parse(tmp.Substring(2, 9).Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture);
                                 aa.SUnit = tmp.Substring(11, 5).Replace(" ", "");
                             }
                             if (this._OnInstrumentComm != null)
