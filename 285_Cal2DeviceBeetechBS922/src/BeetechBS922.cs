@@ -592,7 +592,7 @@ namespace Cal2.Device.BeetechBS922
                                 // characters 11–15 hold the unit, both space-padded. A value field
                                 // that is not a number throws, which is caught below, and any
                                 // frames still unhandled in this buffer are dropped.
-                                pressure.P = double.Parse(strReceived.Substring(2, 9).Replace(" ", ""));
+                                pressure.P = double.Parse(strReceived.Substring(2, 9).Replace(" ", ""), System.Globalization.CultureInfo.InvariantCulture);
                                 pressure.SUnit = strReceived.Substring(11, 5).Replace(" ", "");
                             }
 
