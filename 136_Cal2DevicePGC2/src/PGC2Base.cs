@@ -1355,7 +1355,7 @@ namespace Cal2.Device.PGC2
                     var ack = this.DeviceCommInstance.FW_IPM.PCal_UserSave();
                     if (ack.IsCorrect)
                     {
-                        this.DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd"));
+                        this.DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                         return true;
                     }
                 }
@@ -1389,7 +1389,7 @@ namespace Cal2.Device.PGC2
             {
                 // Only the last calibration date is sent, formatted yyyy/MM/dd; nextCalDate is not
                 // used.
-                return this.DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd")).IsCorrect;
+                return this.DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture)).IsCorrect;
             }
         }
 
