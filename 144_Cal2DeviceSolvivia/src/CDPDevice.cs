@@ -1229,9 +1229,8 @@ using ZeroType = Selbera.Comm.Data.ConST976.ZeroType;
                     var resp = _DeviceCommInstance.PCal_UserSave();
                     if (resp.IsCorrect)
                     {
-                        // The date is stored as yyyy/MM/dd using the current culture's date
-                        // separator.
-                        _DeviceCommInstance.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd"));
+                        // The date is stored as yyyy/MM/dd with a slash whatever the culture.
+                        _DeviceCommInstance.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
                         return true;
                     }
                     return false;
@@ -1265,7 +1264,7 @@ using ZeroType = Selbera.Comm.Data.ConST976.ZeroType;
         {
             lock (_lock)
             {
-                var res = _DeviceCommInstance.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd"));
+                var res = _DeviceCommInstance.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
                 return res.IsCorrect;
             }
         }
