@@ -1295,7 +1295,7 @@ namespace Cal2.Device.Solvivia
                             // The date is written only after a successful save, and a failed date
                             // write still returns true. The date is written as "yyyy/MM/dd", and
                             // nextCalDate is not used.
-                            _DeviceCommInstance.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd"));
+                            _DeviceCommInstance.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                             return true;
                         }
                     }
@@ -1304,7 +1304,7 @@ namespace Cal2.Device.Solvivia
                         var res = _DeviceCommInstance.SaveUserManyRangeCalibration();
                         if (res.IsCorrect)
                         {
-                            _DeviceCommInstance.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd"));
+                            _DeviceCommInstance.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                             return true;
                         }
                     }
@@ -1355,7 +1355,7 @@ namespace Cal2.Device.Solvivia
         {
             lock (locker)
             {
-                return _DeviceCommInstance.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd")).IsCorrect;
+                return _DeviceCommInstance.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture)).IsCorrect;
             }
         }
 
