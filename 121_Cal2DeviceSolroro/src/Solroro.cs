@@ -1466,7 +1466,7 @@ namespace Cal2.Device.Solroro
 
                     if (result.IsCorrect)
                     {
-                        _DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd"));
+                        _DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                         if (_IsSupportCalibrationReminder)
                         {
                             _DeviceCommInstance.SetCalReminderInfo(lastCalDate, nextCalDate);
@@ -1529,13 +1529,13 @@ namespace Cal2.Device.Solroro
 
                 if (isSupportCalibrationReminder)
                 {
-                    _DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd"));
+                    _DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
 
                     return _DeviceCommInstance.SetCalReminderInfo(lastCalDate, nextCalDate).IsCorrect;
                 }
                 else
                 {
-                    return _DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd")).IsCorrect;
+                    return _DeviceCommInstance.FW_IPM.PCal_SetUserDate(lastCalDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture)).IsCorrect;
                 }
             }
         }
