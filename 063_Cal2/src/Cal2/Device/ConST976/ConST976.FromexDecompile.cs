@@ -487,7 +487,7 @@ namespace Cal2.Device.ConST976
                 {
                     _IsHandlingAsyncMessage = true;
 
-                    string str = string.Empty;
+                    string str = MemoryStr;
                     if(ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Available > 0)
                     {
                         byte[] buff;
@@ -502,9 +502,8 @@ namespace Cal2.Device.ConST976
                         }
                         else
                         {
-                            // A zero-byte read still reprocesses the stored remainder; when
-                            // Available is zero str stays empty and the stored remainder is
-                            // overwritten below, so MemoryStr ends empty.
+                            // A zero-byte read still reprocesses the stored remainder, as does
+                            // an event with nothing available.
                             str = MemoryStr;
                         }
                     }
