@@ -768,7 +768,7 @@ namespace Cal2.Device.P15
             try
             {
                 IsHandlingAsyncMessage = true;
-                string str = string.Empty;
+                string str = MemoryStr;
                 if (ISolutionDeviceInterface.DeviceCommInstance.CommInstance.Available > 0)
                 {
                     byte[] buffer;
@@ -787,8 +787,7 @@ namespace Cal2.Device.P15
                     }
                 }
                 // With no NUL in the text, the whole string is kept and waits for its terminator.
-                // When nothing was available to read, str stays empty, and this branch replaces
-                // MemoryStr with that empty string.
+                // When nothing was available to read, str is MemoryStr, which is kept as it was.
                 if (str.Contains("\0"))
                 {
                     // Split always yields one more piece than there are NULs, so the last piece is
