@@ -692,6 +692,7 @@ namespace Cal2.Device.MensorCPC8000
                                 }
                             }
                         });
+                        SyncDataUploadThread.IsBackground = true;
                         SyncDataUploadThread.Start();
                     }
                 }
@@ -958,6 +959,12 @@ namespace Cal2.Device.MensorCPC8000
 
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             (_DeviceCommInstance.CommInstance as IDisposable).Dispose();
         }
 
