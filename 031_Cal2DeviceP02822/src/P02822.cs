@@ -1002,6 +1002,7 @@ namespace Cal2.Device.P02822
                             }
                         }
                     });
+                    SyncDataUploadThread.IsBackground = true;
                     SyncDataUploadThread.Start();
                 }
             }
@@ -1231,6 +1232,12 @@ namespace Cal2.Device.P02822
         }
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             _DeviceCommInstance.CommInstance.Dispose();
         }
 
