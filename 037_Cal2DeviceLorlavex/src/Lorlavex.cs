@@ -380,6 +380,7 @@ namespace Cal2.Device.Lorlavex
                             }
                         }
                     });
+                    SyncDataUploadThread.IsBackground = true;
                     SyncDataUploadThread.Start();
                 }
 
@@ -611,6 +612,12 @@ namespace Cal2.Device.Lorlavex
 
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion
