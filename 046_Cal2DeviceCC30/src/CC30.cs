@@ -217,6 +217,12 @@ namespace Cal2.Device.CC30
 
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion
@@ -431,6 +437,7 @@ namespace Cal2.Device.CC30
                             }
                         }
                     });
+                    SyncDataUploadThread.IsBackground = true;
                     SyncDataUploadThread.Start();
                 }
             }
