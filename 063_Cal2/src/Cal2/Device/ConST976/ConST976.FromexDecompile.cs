@@ -251,6 +251,7 @@ namespace Cal2.Device.ConST976
                                 _OnInstrumentComm(this, new List<MeasureValueBase>() { measured_val });
                         }
                     });
+                    SyncDataUploadThread.IsBackground = true;
                     SyncDataUploadThread.Start();
                 }
             }
@@ -571,6 +572,12 @@ namespace Cal2.Device.ConST976
 
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             _DeviceCommInstance.CommInstance.Dispose();
         }
 
