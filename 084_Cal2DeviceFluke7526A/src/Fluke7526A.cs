@@ -166,6 +166,7 @@ namespace Cal2.Device.Fluke7526A
                         }
 
                     });
+                    SyncDataUploadThread.IsBackground = true;
                     SyncDataUploadThread.Start();
                 }
             }
@@ -321,6 +322,12 @@ namespace Cal2.Device.Fluke7526A
         }
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             _DeviceCommInstance.CommInstance.Dispose();
         }
         #region IPressureGauge
