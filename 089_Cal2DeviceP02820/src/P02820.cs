@@ -1129,6 +1129,7 @@ namespace Cal2.Device.P02820
                                 }
                             }
                         });
+                        this.SyncDataUploadThread.IsBackground = true;
                         this.SyncDataUploadThread.Start();
                     }
                 }
@@ -1389,6 +1390,12 @@ namespace Cal2.Device.P02820
         /// </summary>
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             this._DeviceCommInstance.CommInstance.Dispose();
         }
 
