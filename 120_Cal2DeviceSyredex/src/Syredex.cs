@@ -464,6 +464,7 @@ namespace Cal2.Device.Syredex
                                 _OnInstrumentComm(this, new List<Cal2.MetrologyBase.MeasureValue.MeasureValueBase>() { RealPrs, Voltage });
                         }
                     }));
+                    SyncDataUploadThread.IsBackground = true;
                     SyncDataUploadThread.Start();
                 }
             }
@@ -868,6 +869,12 @@ namespace Cal2.Device.Syredex
 
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
         }
 
