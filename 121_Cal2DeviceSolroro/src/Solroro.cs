@@ -580,10 +580,10 @@ namespace Cal2.Device.Solroro
                 {
                     if (SyncDataUploadThread == null)
                     {
-                        // The loop never ends by itself; only StopDataRecieve stops it, by
+                        // The loop never ends by itself; StopDataRecieve or Dispose stops it, by
                         // aborting the thread. Each poll takes _lock inside GetPressure, so it
-                        // waits while other device calls run. The thread is not a background
-                        // thread, so it keeps the process alive until it is stopped.
+                        // waits while other device calls run. It is a background thread, so it
+                        // does not keep the process alive.
                         SyncDataUploadThread = new System.Threading.Thread(() =>
                         {
                             while (true)
@@ -598,6 +598,7 @@ namespace Cal2.Device.Solroro
                                 }
                             }
                         });
+                        SyncDataUploadThread.IsBackground = true;
                         SyncDataUploadThread.Start();
                     }
                 }
@@ -958,11 +959,16 @@ namespace Cal2.Device.Solroro
         }
 
         /// <summary>
-        /// Disposes only the current comm channel. A polling thread that is still running is not
-        /// stopped here.
+        /// Stops a polling thread that is still running, then disposes the current comm channel.
         /// </summary>
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             if (_DeviceCommInstance != null)
             {
                 _DeviceCommInstance.CommInstance.Dispose();
