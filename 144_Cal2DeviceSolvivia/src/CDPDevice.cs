@@ -368,8 +368,8 @@ using ZeroType = Selbera.Comm.Data.ConST976.ZeroType;
                 {
                     if (SyncDataUploadThread == null)
                     {
-                        // The thread is not a background thread, so until StopDataRecieve aborts
-                        // it, it keeps the process alive.
+                        // It is a background thread, so it does not keep the process alive;
+                        // StopDataRecieve or Dispose aborts it.
                         SyncDataUploadThread = new Thread(() =>
                         {
                             while (true)
@@ -382,6 +382,7 @@ using ZeroType = Selbera.Comm.Data.ConST976.ZeroType;
                                 }
                             }
                         });
+                        SyncDataUploadThread.IsBackground = true;
                         SyncDataUploadThread.Start();
                     }
                 }
@@ -777,6 +778,12 @@ using ZeroType = Selbera.Comm.Data.ConST976.ZeroType;
 
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             this._DeviceCommInstance.CommInstance.Dispose();
 
         }
