@@ -449,6 +449,7 @@ namespace Cal2.Device.Solvivia
                                 }
                             }
                         });
+                        SyncDataUploadThread.IsBackground = true;
                         SyncDataUploadThread.Start();
                     }
                 }
@@ -749,6 +750,12 @@ namespace Cal2.Device.Solvivia
         /// </summary>
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion
