@@ -281,6 +281,12 @@ namespace Cal2.Device.Paroscientific745
 
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             this._DeviceCommInstance.CommInstance.Dispose();
         }
 
@@ -464,6 +470,7 @@ namespace Cal2.Device.Paroscientific745
                             }
                         });
 
+                        this.SyncDataUploadThread.IsBackground = true;
                         this.SyncDataUploadThread.Start();
                     }
                 }
