@@ -277,6 +277,7 @@ namespace Cal2.Device.XTemperatureSource
                             Thread.Sleep(_SyncReceiveInterval);
                         }
                     }));
+                    this.SyncDataUploadThread.IsBackground = true;
                     this.SyncDataUploadThread.Start();
                 }
             }
@@ -594,8 +595,12 @@ namespace Cal2.Device.XTemperatureSource
 
         void IDisposable.Dispose()
         {
-            // Only the underlying comm object is disposed; the postback thread is not stopped
-            // here.
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             if (this._DeviceCommInstance != null && this._DeviceCommInstance.CommInstance != null)
                 this._DeviceCommInstance.CommInstance.Dispose();
         }
