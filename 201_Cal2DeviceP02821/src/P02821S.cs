@@ -366,6 +366,7 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
                                 }
                             }
                         }));
+                    SyncDataUploadThread.IsBackground = true;
                     SyncDataUploadThread.Start();
                 }
             }
@@ -607,6 +608,12 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
 
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             (_DeviceCommInstance.CommInstance as IDisposable).Dispose();
         }
 
