@@ -506,6 +506,7 @@ namespace Cal2.Device.XPressureController
                             }
                         }
                     });
+                    SyncDataUploadThread.IsBackground = true;
                     SyncDataUploadThread.Start();
                 }
             }
@@ -517,8 +518,7 @@ namespace Cal2.Device.XPressureController
             {
                 if (SyncDataUploadThread != null)
                 {
-                    // The thread only ends by Abort. It is not a background thread, so it keeps
-                    // running until this is called.
+                    // The thread only ends by Abort, here or in Dispose.
                     SyncDataUploadThread.Abort();
                     SyncDataUploadThread = null;
                 }
@@ -852,11 +852,17 @@ namespace Cal2.Device.XPressureController
         #endregion
 
         /// <summary>
-        /// Only the underlying comm object is disposed. The polling thread and the script contract
-        /// are not stopped here.
+        /// The polling thread is stopped and the underlying comm object disposed. The script
+        /// contract is not stopped here.
         /// </summary>
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             if (_DeviceCommInstance != null && _DeviceCommInstance.CommInstance != null)
                 _DeviceCommInstance.CommInstance.Dispose();
         }
