@@ -886,6 +886,7 @@ namespace Cal2.Device.Fluke6270A
                             }
                         }
                     });
+                    SyncDataUploadThread.IsBackground = true;
                     SyncDataUploadThread.Start();
                 }
             }
@@ -1101,6 +1102,12 @@ namespace Cal2.Device.Fluke6270A
 
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             _DeviceCommInstance.CommInstance.Dispose();
         }
         /// <summary>
