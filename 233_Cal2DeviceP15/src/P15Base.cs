@@ -273,6 +273,7 @@ namespace Cal2.Device.P15
                             }
 
                         });
+                        SyncDataUploadThread.IsBackground = true;
                         SyncDataUploadThread.Start();
                     }
                 }
@@ -540,6 +541,12 @@ namespace Cal2.Device.P15
 
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             DeviceCommInstance.CommInstance.Dispose();
         }
 
