@@ -523,6 +523,7 @@ namespace Cal2.Device.MensorCPC6000
                             }
                         }
                     });
+                    SyncDataUploadThread.IsBackground = true;
                     SyncDataUploadThread.Start();
                 }
             }
@@ -727,6 +728,12 @@ namespace Cal2.Device.MensorCPC6000
         #region IDisposable
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             (_DeviceCommInstance.CommInstance as IDisposable).Dispose();
         }
         #endregion
