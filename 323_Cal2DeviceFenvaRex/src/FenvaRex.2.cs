@@ -85,6 +85,7 @@ namespace Cal2.Device.FenvaRex
                                         _OnInstrumentComm(this, new System.Collections.Generic.List<MetrologyBase.MeasureValue.MeasureValueBase>() { PRate });
                                 }
                             }));
+                        SyncDataUploadThread.IsBackground = true;
                         SyncDataUploadThread.Start();
                     }
                 }
@@ -305,6 +306,12 @@ namespace Cal2.Device.FenvaRex
 
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             if (_DeviceCommInstance != null)
                 _DeviceCommInstance.CommInstance.Dispose();
         }
