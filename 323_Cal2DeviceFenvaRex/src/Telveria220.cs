@@ -405,6 +405,7 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
                                 }
                             }
                         });
+                        SyncDataUploadThread.IsBackground = true;
                         SyncDataUploadThread.Start();
                     }
                 }
@@ -564,6 +565,12 @@ using SwitchStatus = Cal2.MetrologyBase.Electricity.SwitchStatus;
         #region IDisposable 成员
 
         void IDisposable.Dispose() {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             if (_DeviceCommInstance != null)
                 _DeviceCommInstance.CommInstance.Dispose();
         }
