@@ -392,6 +392,7 @@ namespace Cal2.Device.Fluke8508A
                             }
                         }
                     });
+                    SyncDataUploadThread.IsBackground = true;
                     SyncDataUploadThread.Start();
                 }
             }
@@ -669,8 +670,12 @@ namespace Cal2.Device.Fluke8508A
 
         void IDisposable.Dispose()
         {
-            // This disposes only the underlying comm object. The polling thread, if one is
-            // running, is not stopped here.
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion
