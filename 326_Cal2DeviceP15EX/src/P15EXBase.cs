@@ -451,6 +451,7 @@ namespace Cal2.Device.P15EX
                             }
                         }
                     });
+                    this.SyncDataUploadThread.IsBackground = true;
                     this.SyncDataUploadThread.Start();
                 }
             }
@@ -1087,10 +1088,17 @@ namespace Cal2.Device.P15EX
         #region IDisposable Members
 
         /// <summary>
-        /// Only the underlying comm channel is released, and only when a connection was created.
+        /// The polling thread is stopped; the underlying comm channel is released only when a
+        /// connection was created.
         /// </summary>
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             if (this.DeviceCommInstance != null)
             {
                 this.DeviceCommInstance.CommInstance.Dispose();
