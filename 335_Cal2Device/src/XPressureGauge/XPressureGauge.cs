@@ -373,6 +373,7 @@ namespace Cal2.Device.XPressureGauge
                         }
                     });
 
+                    SyncDataUploadThread.IsBackground = true;
                     SyncDataUploadThread.Start();
                 }
             }
@@ -702,11 +703,17 @@ namespace Cal2.Device.XPressureGauge
         #region IDisposable Members
 
         /// <summary>
-        /// Only the underlying comm instance is disposed here. The polling thread and the script
-        /// contract are left as they are.
+        /// The polling thread is stopped and the underlying comm instance disposed. The script
+        /// contract is left as it is.
         /// </summary>
         void IDisposable.Dispose()
         {
+            if (SyncDataUploadThread != null)
+            {
+                SyncDataUploadThread.Abort();
+                SyncDataUploadThread = null;
+            }
+
             if (_DeviceCommInstance != null && _DeviceCommInstance.CommInstance != null)
                 _DeviceCommInstance.CommInstance.Dispose();
         }
