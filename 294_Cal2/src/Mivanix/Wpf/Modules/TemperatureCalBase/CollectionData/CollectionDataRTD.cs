@@ -109,8 +109,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.CollectionData
         {
             base.AssignmentData();
             double value = double.NaN;
-            // Mutates the existing quantity in place; when it is the shared Empty instance, every
-            // holder still pointing at Empty sees the change.
+            // Mutates the existing quantity in place; Clear gives Ra and Rb separate instances.
             if (Ra != null) Ra.Value = double.TryParse(RaString, out value) ? value : double.NaN;
             if (Rb != null) Rb.Value = double.TryParse(RbString, out value) ? value : double.NaN;
         }
@@ -123,7 +122,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.CollectionData
             base.Clear();
             // Resets both to Empty. The setters force the change, so their text forms are
             // refreshed even when the values were already Empty.
-            Ra = Rb = PhysicalQuantity.Empty;
+            Ra = PhysicalQuantity.Empty;
+            Rb = PhysicalQuantity.Empty;
         }
     }
 }
