@@ -89,8 +89,7 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.CollectionData
         {
             base.AssignmentData();
             double value = double.NaN;
-            // Writes into the existing quantity object, which may be the shared Empty instance set
-            // at construction or by Clear.
+            // Writes into the existing quantity object; Clear gives each value its own instance.
             if (AscSwitchValue != null) AscSwitchValue.Value = double.TryParse(AscSwitchValueString, out value) ? value : double.NaN;
             if (DescSwitchValue != null) DescSwitchValue.Value = double.TryParse(DescSwitchValueString, out value) ? value : double.NaN;
         }
@@ -103,7 +102,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.CollectionData
             base.Clear();
             // Both readings return to Empty; their strings update only if the values actually
             // changed.
-            AscSwitchValue = DescSwitchValue = PhysicalQuantity.Empty;
+            AscSwitchValue = PhysicalQuantity.Empty;
+            DescSwitchValue = PhysicalQuantity.Empty;
         }
     }
 }
