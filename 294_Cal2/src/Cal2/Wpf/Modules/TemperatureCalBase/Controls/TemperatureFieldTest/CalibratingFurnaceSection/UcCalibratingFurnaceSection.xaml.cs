@@ -394,8 +394,8 @@ namespace Cal2.Wpf.Modules.TemperatureCalBase.Controls.TemperatureFieldTest.Cali
         /// </summary>
         public void cb_RadialExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            // Radial clicks do nothing until a section has been chosen.
-            if (SelectedRadialSection == null) return;
+            // Radial clicks do nothing until a section with radial points has been chosen.
+            if (SelectedRadialSection == null || SelectedRadialSection.UniformityTestData == null) return;
 
             // CommandParameter is compared with (int)RadialPoint, so it must use the same 0..4
             // numbering as the colour list.
