@@ -65,5 +65,57 @@ namespace Cal2.Tests.Modules
             }
             Assert.Null(manager.FindSharingDevice(meter));
         }
+
+        [Fact]
+        public void AFailedLockLeavesTheFreeDevicesFree()
+        {
+            SharingDeviceManager manager = SharingDeviceManager.Instance;
+            Task first = new Task();
+            Task second = new Task();
+            ConfigurableDevice meterA = manager.AddSharingDevice(MeterOn("COM88"), first);
+            manager.AddSharingDevice(MeterOn("COM88"), second);
+            ConfigurableDevice meterB = manager.AddSharingDevice(MeterOn("COM89"), first);
+            manager.AddSharingDevice(MeterOn("COM89"), second);
+            List<ConfigurableDevice> both = new List<ConfigurableDevice> { meterA, meterB };
+            try
+            {
+                // The second program asks for both while the first holds the second meter; the
+                // first meter is not kept by the failed lock, so the first program can take both.
+                Assert.True(manager.LockSharingDevice(new List<ConfigurableDevice> { meterB }, first));
+                Assert.False(manager.LockSharingDevice(both, second));
+                Assert.True(manager.LockSharingDevice(both, first));
+            }
+            finally
+            {
+                manager.ReleaseSharingDeviceTask(both, first);
+                manager.ReleaseSharingDeviceTask(both, second);
+            }
+        }
+
+        [Fact]
+        public void UnlockingAListReleasesTheHeldDeviceAfterOneNotHeld()
+        {
+            SharingDeviceManager manager = SharingDeviceManager.Instance;
+            Task first = new Task();
+            Task second = new Task();
+            ConfigurableDevice meterA = manager.AddSharingDevice(MeterOn("COM90"), first);
+            manager.AddSharingDevice(MeterOn("COM90"), second);
+            ConfigurableDevice meterB = manager.AddSharingDevice(MeterOn("COM91"), first);
+            manager.AddSharingDevice(MeterOn("COM91"), second);
+            List<ConfigurableDevice> both = new List<ConfigurableDevice> { meterA, meterB };
+            List<ConfigurableDevice> onlyB = new List<ConfigurableDevice> { meterB };
+            try
+            {
+                // The first program holds only the second meter and unlocks both.
+                Assert.True(manager.LockSharingDevice(onlyB, first));
+                Assert.False(manager.UnLockSharingDevice(both, first));
+                Assert.True(manager.LockSharingDevice(onlyB, second));
+            }
+            finally
+            {
+                manager.ReleaseSharingDeviceTask(both, first);
+                manager.ReleaseSharingDeviceTask(both, second);
+            }
+        }
     }
 }
