@@ -117,6 +117,8 @@ namespace Cal2.Wpf.Modules.TempFieldTestProgram
                 DashboardViewModel.RaiseCloseRequest();
                 DashboardViewModel.IsOpenTaskManager = false;
                 DashboardViewModel.Dispose();
+                DashboardViewModel = new TestProgramDashboardViewModel(false);
+                DashboardViewModel.OnClosingWindowCommand = new DelegateCommand<CancelEventArgs>(OnClosingWindow);
                 // Clearing the reference makes StartTempFieldCalibration create a new view next
                 // time.
                 testProgramDashboard = null;
