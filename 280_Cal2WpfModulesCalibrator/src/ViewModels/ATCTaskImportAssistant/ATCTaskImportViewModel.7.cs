@@ -53,8 +53,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
                 isNew = false;
 
                 // ConvertSensorInfo returns null for sensor types other than CVD and SPRT, and
-                // that null is then passed on to the update or create call.
+                // such a sensor gives null here.
                 ATCTemperatureSensorInfo acalSensorInfo = ConvertSensorInfo(sensorInfo);
+                if (acalSensorInfo == null)
+                    return null;
                 string atcsSensorGUID = sensorInfo.Id.ToString();
                 string atcsSensorIDStr = ATCDataBase.GetACalGUID(sensorInfo.Id);
                 LabDevice matchDevice = db.LabDevices.FirstOrDefault(t => t.DeviceID.Equals(atcsSensorGUID) || t.DeviceID.Equals(atcsSensorIDStr));
