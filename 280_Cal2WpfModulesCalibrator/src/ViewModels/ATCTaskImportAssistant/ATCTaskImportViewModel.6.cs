@@ -485,6 +485,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATCTaskImportAssistant
 
             bool isnew;
             LabDevice newlabdevice = SensorInfoToLabDevice(response.Result, out isnew);
+            if (newlabdevice == null) return ImportResultType.Failed;
             // A sensor that is already known is listed in both collections and never saved again.
             if (isnew == false)
             {
