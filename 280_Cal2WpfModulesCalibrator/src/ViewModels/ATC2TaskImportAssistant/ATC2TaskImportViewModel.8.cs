@@ -35,6 +35,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
             {
                 isNew = false;
                 Cal2.Device.Base.TemperatureSensorInfo calSensorInfo = ConvertSensorInfo(sensorInfo);
+                if (calSensorInfo == null)
+                    return null;
                 var atcsSensorGUID = sensorInfo.Id.ToString();//atcs的标识
                 var atcsSensorIDStr = ATC2DataBase.GetACalGUID(sensorInfo.Id);//带-格式
                 // The calibrator id may have been stored in either of two text forms, the raw
@@ -537,8 +539,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
                 return calSensorInfo;
             }
             // Sensor kinds other than RTD-CVD, SPRT, S and B thermocouple fall through to here.
-            // Callers such as SensorInfoToLabDevice pass the result on, so they receive null for
-            // those kinds and for the early returns above.
+            // Callers such as SensorInfoToLabDevice then give null for those kinds and for the
+            // early returns above.
             return null;
         }
 
