@@ -523,6 +523,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.ATC2TaskImportAssistant
 
             bool isNew;
             LabDevice labDevice = SensorInfoToLabDevice(result.Result, out isNew);
+            if (labDevice == null) return ImportResultType.Failed;
             
 
             //不是新的且非删除的当已经存在
