@@ -117,9 +117,9 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             {   //计量精度
                 double range = urv - lrv;
 
-                // The split point between the two accuracy segments is a percentage of the span,
+                // The split point between the two accuracy segments lies a percentage of the span above LRV,
                 // rounded to 7 digits; e.g. range 0..10 with AccuracyDividedPercent 20 gives 2.
-                var rangeDivided = Cal2.Util.DecimalDigitsRound.RoundDouble45(range * taskCommonInfo.AccuracyDividedPercent / 100, 7);
+                var rangeDivided = Cal2.Util.DecimalDigitsRound.RoundDouble45(lrv + range * taskCommonInfo.AccuracyDividedPercent / 100, 7);
                 var fsValue = Cal2.Util.DecimalDigitsRound.RoundDouble45(taskCommonInfo.AccuracyFS, 7);
                 var rdValue = Cal2.Util.DecimalDigitsRound.RoundDouble45(taskCommonInfo.AccuracyRD, 7);
 
