@@ -128,7 +128,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                 // applies, and above it the reading-based term applies. For example, LRV 0, URV 10
                 // and AccuracyDividedPercent 20 give a split at 2.
                 double range = URV - LRV;
-                double num = DecimalDigitsRound.RoundDouble45((double)range * (double)taskCommonInfo.AccuracyDividedPercent / 100.0, 7);
+                double num = DecimalDigitsRound.RoundDouble45(LRV + (double)range * (double)taskCommonInfo.AccuracyDividedPercent / 100.0, 7);
 
                 double moveaccuracy = DecimalDigitsRound.RoundDouble45((double)taskCommonInfo.AccuracyFS, 7);
                 double rangeAccuracy = DecimalDigitsRound.RoundDouble45((double)taskCommonInfo.AccuracyRD, 7);
