@@ -112,7 +112,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.HPCTaskImportAssistant
                 // AccuracyDividedPercent 10 give a boundary of 10: FS error applies from 0 to 10
                 // and RD error from 10 to 100.
                 double rangeAdd = URV - LRV;
-                double addPercent = DecimalDigitsRound.RoundDouble45(rangeAdd * taskCommonInfo.AccuracyDividedPercent / 100, 7);
+                double addPercent = DecimalDigitsRound.RoundDouble45(LRV + rangeAdd * taskCommonInfo.AccuracyDividedPercent / 100, 7);
                 double FSPercent = DecimalDigitsRound.RoundDouble45(taskCommonInfo.AccuracyFS, 7);
                 double RDPercent = DecimalDigitsRound.RoundDouble45(taskCommonInfo.AccuracyRD, 7);
 
