@@ -263,11 +263,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     xmlTemp.CalibrationInfo.Temperature = commonTaskResult.Temperature.ToString();
                                     xmlTemp.CalibrationInfo.TemperatureUnit = Cal2.DomainModel.Calibration.CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                                     xmlTemp.CalibrationInfo.Humidity = commonTaskResult.Humidity.ToString();
-                                    // CalIntervalValue must have a value at this point, either
-                                    // from the period definition above or from the default record.
-                                    // If it has none, .Value throws and the whole task import
-                                    // falls into the catch below.
-                                    xmlTemp.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(xmlTemp.CalibrationInfo.CalibrationDate, xmlTemp.CalibrationInfo.CalIntervalValue.Value, xmlTemp.CalibrationInfo.CalIntervalDateTypeObject);
+                                    // The due date is computed only when CalIntervalValue has a
+                                    // value, from the period definition above or the default record.
+                                    if (xmlTemp.CalibrationInfo.CalIntervalValue.HasValue)
+                                        xmlTemp.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(xmlTemp.CalibrationInfo.CalibrationDate, xmlTemp.CalibrationInfo.CalIntervalValue.Value, xmlTemp.CalibrationInfo.CalIntervalDateTypeObject);
                                     PressureCalibrationProfile plfTemp = new PressureCalibrationProfile();
                                     plfTemp.Range = ((Cal2.DomainModel.Calibration.UUTInfo.PressureGaugeInfo)xmlTemp.UUTInfo).Range;
                                     plfTemp.IsTapping = tappedChange;
@@ -862,7 +861,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     // Here the due date is computed before temperature and
                                     // humidity are set. It depends only on the calibration date
                                     // and interval set above.
-                                    xmlTemp.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(xmlTemp.CalibrationInfo.CalibrationDate, xmlTemp.CalibrationInfo.CalIntervalValue.Value, xmlTemp.CalibrationInfo.CalIntervalDateTypeObject);
+                                    if (xmlTemp.CalibrationInfo.CalIntervalValue.HasValue)
+                                        xmlTemp.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(xmlTemp.CalibrationInfo.CalibrationDate, xmlTemp.CalibrationInfo.CalIntervalValue.Value, xmlTemp.CalibrationInfo.CalIntervalDateTypeObject);
                                     xmlTemp.CalibrationInfo.Temperature = commonTaskResult.Temperature.ToString();
                                     xmlTemp.CalibrationInfo.TemperatureUnit = Cal2.DomainModel.Calibration.CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                                     xmlTemp.CalibrationInfo.Humidity = commonTaskResult.Humidity.ToString();
@@ -1543,7 +1543,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                         if (foundReady && leftReady || foundReady && !leftReady)
                         {
                             xmlTemp.CalibrationInfo.CalibrationDate = foundTaskResult.ExecuteDateTime;
-                            xmlTemp.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(xmlTemp.CalibrationInfo.CalibrationDate, xmlTemp.CalibrationInfo.CalIntervalValue.Value, xmlTemp.CalibrationInfo.CalIntervalDateTypeObject);
+                            if (xmlTemp.CalibrationInfo.CalIntervalValue.HasValue)
+                                xmlTemp.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(xmlTemp.CalibrationInfo.CalibrationDate, xmlTemp.CalibrationInfo.CalIntervalValue.Value, xmlTemp.CalibrationInfo.CalIntervalDateTypeObject);
                             xmlTemp.CalibrationInfo.Temperature = foundTaskResult.Temperature.ToString();
                             xmlTemp.CalibrationInfo.TemperatureUnit = Cal2.DomainModel.Calibration.CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                             xmlTemp.CalibrationInfo.Humidity = foundTaskResult.Humidity.ToString();
@@ -1774,7 +1775,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             // environment and profile. Its readings go into AsLeftData, and
                             // AsFoundData gets empty set points.
                             xmlTemp.CalibrationInfo.CalibrationDate = leftTaskResult.ExecuteDateTime;
-                            xmlTemp.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(xmlTemp.CalibrationInfo.CalibrationDate, xmlTemp.CalibrationInfo.CalIntervalValue.Value, xmlTemp.CalibrationInfo.CalIntervalDateTypeObject);
+                            if (xmlTemp.CalibrationInfo.CalIntervalValue.HasValue)
+                                xmlTemp.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(xmlTemp.CalibrationInfo.CalibrationDate, xmlTemp.CalibrationInfo.CalIntervalValue.Value, xmlTemp.CalibrationInfo.CalIntervalDateTypeObject);
                             xmlTemp.CalibrationInfo.Temperature = leftTaskResult.Temperature.ToString();
                             xmlTemp.CalibrationInfo.TemperatureUnit = Cal2.DomainModel.Calibration.CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                             xmlTemp.CalibrationInfo.Humidity = leftTaskResult.Humidity.ToString();
@@ -2076,7 +2078,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             // The as-found side defines the record whenever it exists, matching
                             // the dial-gauge branch.
                             xmlTemp.CalibrationInfo.CalibrationDate = foundTaskResult.ExecuteDateTime;
-                            xmlTemp.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(xmlTemp.CalibrationInfo.CalibrationDate, xmlTemp.CalibrationInfo.CalIntervalValue.Value, xmlTemp.CalibrationInfo.CalIntervalDateTypeObject);
+                            if (xmlTemp.CalibrationInfo.CalIntervalValue.HasValue)
+                                xmlTemp.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(xmlTemp.CalibrationInfo.CalibrationDate, xmlTemp.CalibrationInfo.CalIntervalValue.Value, xmlTemp.CalibrationInfo.CalIntervalDateTypeObject);
                             xmlTemp.CalibrationInfo.Temperature = foundTaskResult.Temperature.ToString();
                             xmlTemp.CalibrationInfo.TemperatureUnit = Cal2.DomainModel.Calibration.CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                             xmlTemp.CalibrationInfo.Humidity = foundTaskResult.Humidity.ToString();
@@ -2299,7 +2302,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             // AsLeftData, and AsFoundData gets matching set points with no
                             // readings.
                             xmlTemp.CalibrationInfo.CalibrationDate = leftTaskResult.ExecuteDateTime;
-                            xmlTemp.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(xmlTemp.CalibrationInfo.CalibrationDate, xmlTemp.CalibrationInfo.CalIntervalValue.Value, xmlTemp.CalibrationInfo.CalIntervalDateTypeObject);
+                            if (xmlTemp.CalibrationInfo.CalIntervalValue.HasValue)
+                                xmlTemp.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(xmlTemp.CalibrationInfo.CalibrationDate, xmlTemp.CalibrationInfo.CalIntervalValue.Value, xmlTemp.CalibrationInfo.CalIntervalDateTypeObject);
                             xmlTemp.CalibrationInfo.Temperature = leftTaskResult.Temperature.ToString();
                             xmlTemp.CalibrationInfo.TemperatureUnit = Cal2.DomainModel.Calibration.CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                             xmlTemp.CalibrationInfo.Humidity = leftTaskResult.Humidity.ToString();
