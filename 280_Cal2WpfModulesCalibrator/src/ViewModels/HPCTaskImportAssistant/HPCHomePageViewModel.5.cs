@@ -160,8 +160,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             CalibratingPeriodDefinition calibratingPeriodDefinition;
             calibratingPeriodDefinition = CalibratingPeriodDAO.GetData(calibrationRecord.UUTInfo);
 
-            // Without a period definition the interval keeps its prior value, yet the due date
-            // below reads CalIntervalValue.Value and throws if that is still null.
+            // Without a period definition the interval keeps its prior value; the due date below
+            // is computed only when it has one.
             if (calibratingPeriodDefinition != null)
             {
                 calibrationRecord.CalibrationInfo.CalIntervalValue = calibratingPeriodDefinition.Value;
@@ -230,7 +230,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             calibrationRecord.CalibrationInfo.CalibrationDate = TestInfo.ExecuteDateTime;
 
             //到期
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
             //环境条件
             calibrationRecord.CalibrationInfo.Temperature = TestInfo.Temperature.ToString();
