@@ -206,8 +206,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant {
             (calibrationRecord.UUTInfo as PressureTransmitterInfo).ServiceCondition = GlobalParam.Instance.DefaultServiceCondition;
 
             // When no period definition matches, the interval fields keep whatever value they had.
-            // The due-date step later reads CalIntervalValue.Value, which throws if it is still
-            // null.
+            // The due-date step later is skipped if CalIntervalValue is still null.
             CalibratingPeriodDefinition calibratingPeriodDefinition = CalibratingPeriodDAO.GetData(calibrationRecord.UUTInfo);
             if (calibratingPeriodDefinition != null)
             {
@@ -299,9 +298,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant {
             calibrationRecord.CreateDate = taskCommonInfo.CreateTime;
             calibrationRecord.CalibrationInfo.CalibrationDate = TestInfo.ExecuteDateTime;
             // The due date is derived from the execution date and the interval set in step 9.
-            calibrationRecord.CalibrationInfo.DueDate =
-                        CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate,
-                        calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate =
+                            CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate,
+                            calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             #endregion
             #region 检定校准条件
             calibrationRecord.CalibrationInfo.Temperature = TestInfo.Temperature.ToString();
