@@ -157,9 +157,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             // The calibration date comes from the test execution time, not from task creation, and
             // the due date is counted from it.
             calibrationRecord.CalibrationInfo.CalibrationDate = TestInfo.ExecuteDateTime;
-            // CalIntervalValue.Value throws when no interval is set. That happens if no period
+            // The due date is computed only when an interval is set, which it is not if no period
             // definition matched above and the record had no value to begin with.
-            calibrationRecord.CalibrationInfo.DueDate = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             calibrationRecord.CalibrationInfo.Temperature = TestInfo.Temperature.ToString();
             calibrationRecord.CalibrationInfo.TemperatureUnit = CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
             calibrationRecord.CalibrationInfo.Humidity = TestInfo.Humidity.ToString();
