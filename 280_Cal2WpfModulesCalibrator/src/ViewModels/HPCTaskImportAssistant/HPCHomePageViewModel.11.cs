@@ -143,10 +143,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             // when it was executed.
             calibrationRecord.CreateDate = taskCommonInfo.CreateTime;
             calibrationRecord.CalibrationInfo.CalibrationDate = TestInfo.ExecuteDateTime;
-            // The due date needs CalIntervalValue to have a value, either from the period
-            // definition above or one already on the record. The calibration date must also be set
+            // The due date is computed only when CalIntervalValue has a value, either from the
+            // period definition above or one already on the record. The calibration date must also be set
             // first, because the due date is computed from it.
-            calibrationRecord.CalibrationInfo.DueDate = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             // Temperature and humidity are stored as text in the default string form. The
             // temperature unit is taken from the default ambient setting, not from the task.
             calibrationRecord.CalibrationInfo.Temperature = TestInfo.Temperature.ToString();
