@@ -268,10 +268,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     // the device reading.
                                     calibrationRecord.CalibrationInfo.TemperatureUnit = CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                                     calibrationRecord.CalibrationInfo.Humidity = notTappedTestResultInfo.Humidity.ToString();
-                                    // .Value throws when neither the UUT nor the period table gave
-                                    // an interval. The outer catch then reports the import as
-                                    // failed.
-                                    calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                                    // The due date is computed only when the UUT or the period
+                                    // table gave an interval.
+                                    if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                                        calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
                                     PressureCalibrationProfile calibrationProfile = new PressureCalibrationProfile();
                                     calibrationProfile.Range = (calibrationRecord.UUTInfo as DialPressureGaugeInfo).Range;
@@ -898,9 +898,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                                     calibrationRecord.CalibrationInfo.ReceivedDate = notTappedTestResultInfo.ExecuteDateTime.AddDays(-1);
                                     calibrationRecord.CalibrationInfo.VerificationDate = null;
                                     // Here DueDate is computed before the environment fields,
-                                    // unlike the dial branch. Both still need CalIntervalValue to
-                                    // be set.
-                                    calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                                    // unlike the dial branch. Both compute it only when
+                                    // CalIntervalValue is set.
+                                    if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                                        calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
                                     calibrationRecord.CalibrationInfo.Temperature = notTappedTestResultInfo.Temperature.ToString();
                                     calibrationRecord.CalibrationInfo.TemperatureUnit = CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                                     calibrationRecord.CalibrationInfo.Humidity = notTappedTestResultInfo.Humidity.ToString();
@@ -1616,7 +1617,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             calibrationRecord.CalibrationInfo.CalibrationDate = tempUpDownTestResultInfo.ExecuteDateTime;
                             calibrationRecord.CalibrationInfo.ReceivedDate = tempUpDownTestResultInfo.ExecuteDateTime.AddDays(-1);
                             calibrationRecord.CalibrationInfo.VerificationDate = null;
-                            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
                             calibrationRecord.CalibrationInfo.Temperature = tempUpDownTestResultInfo.Temperature.ToString();
                             calibrationRecord.CalibrationInfo.TemperatureUnit = CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                             calibrationRecord.CalibrationInfo.Humidity = tempUpDownTestResultInfo.Humidity.ToString();
@@ -1882,7 +1884,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             calibrationRecord.CalibrationInfo.CalibrationDate = decreaseTestResultInfo.ExecuteDateTime;
                             calibrationRecord.CalibrationInfo.ReceivedDate = decreaseTestResultInfo.ExecuteDateTime.AddDays(-1);
                             calibrationRecord.CalibrationInfo.VerificationDate = null;
-                            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
                             calibrationRecord.CalibrationInfo.Temperature = decreaseTestResultInfo.Temperature.ToString();
                             calibrationRecord.CalibrationInfo.TemperatureUnit = CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                             calibrationRecord.CalibrationInfo.Humidity = decreaseTestResultInfo.Humidity.ToString();
@@ -2217,7 +2220,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             calibrationRecord.CalibrationInfo.CalibrationDate = tempUpDownTestResultInfo.ExecuteDateTime;
                             calibrationRecord.CalibrationInfo.ReceivedDate = tempUpDownTestResultInfo.ExecuteDateTime.AddDays(-1);
                             calibrationRecord.CalibrationInfo.VerificationDate = null;
-                            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
                             calibrationRecord.CalibrationInfo.Temperature = tempUpDownTestResultInfo.Temperature.ToString();
                             calibrationRecord.CalibrationInfo.TemperatureUnit = CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                             calibrationRecord.CalibrationInfo.Humidity = tempUpDownTestResultInfo.Humidity.ToString();
@@ -2463,7 +2467,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                             calibrationRecord.CalibrationInfo.CalibrationDate = decreaseTestResultInfo.ExecuteDateTime;
                             calibrationRecord.CalibrationInfo.ReceivedDate = decreaseTestResultInfo.ExecuteDateTime.AddDays(-1);
                             calibrationRecord.CalibrationInfo.VerificationDate = null;
-                            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+                            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
                             calibrationRecord.CalibrationInfo.Temperature = decreaseTestResultInfo.Temperature.ToString();
                             calibrationRecord.CalibrationInfo.TemperatureUnit = CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
                             calibrationRecord.CalibrationInfo.Humidity = decreaseTestResultInfo.Humidity.ToString();
