@@ -239,9 +239,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             // receipt date.
             calibrationRecord.CalibrationInfo.ReceivedDate = TestInfo.ExecuteDateTime.AddDays(-1);
             calibrationRecord.CalibrationInfo.VerificationDate = null;
-            // Due date needs CalIntervalValue set; .Value throws if neither the UUT nor
-            // CalibratingPeriodDAO supplied an interval.
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            // The due date is computed only when the UUT or CalibratingPeriodDAO supplied an
+            // interval.
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
             calibrationRecord.CalibrationInfo.Temperature = TestInfo.Temperature.ToString();
             calibrationRecord.CalibrationInfo.TemperatureUnit = CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
             calibrationRecord.CalibrationInfo.Humidity = TestInfo.Humidity.ToString();
