@@ -200,10 +200,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             // day 5 gives 10:00 on day 4.
             calibrationRecord.CalibrationInfo.ReceivedDate = TestInfo.ExecuteDateTime.AddDays(-1);//收到日期，设置为执行任务单时间的前一天
             calibrationRecord.CalibrationInfo.VerificationDate = null;
-            // CalIntervalValue is cast to int here, so it must have been set above, either from
-            // the looked-up UUT or from the period definition; if neither supplied one, this cast
-            // throws.
-            calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, (int)calibrationRecord.CalibrationInfo.CalIntervalValue, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject); ;
+            // The due date is computed only when CalIntervalValue was set above, either from the
+            // looked-up UUT or from the period definition.
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, (int)calibrationRecord.CalibrationInfo.CalIntervalValue, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject); ;
             calibrationRecord.CalibrationInfo.Temperature = TestInfo.Temperature.ToString();
             calibrationRecord.CalibrationInfo.TemperatureUnit = CalibrationInfo.AmbientTemperatureDefault.Unit.Display;
             calibrationRecord.CalibrationInfo.Humidity = TestInfo.Humidity.ToString();
