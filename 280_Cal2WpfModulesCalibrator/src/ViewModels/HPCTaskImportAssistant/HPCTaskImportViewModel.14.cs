@@ -139,8 +139,7 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
                 //校准有效期
                 var calPeriod = CalibratingPeriodDAO.GetData(calibrationRecord.UUTInfo);
                 // If neither the UUT nor CalibratingPeriodDAO gives an interval, CalIntervalValue
-                // keeps whatever it had. The DueDate line reads .Value, which throws if it is
-                // still null.
+                // keeps whatever it had, and the DueDate line is skipped if it is still null.
                 if (calPeriod != null)
                 {
                     calibrationRecord.CalibrationInfo.CalIntervalValue = calPeriod.Value;
@@ -196,7 +195,8 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.HPCTaskImportAssistant
             calibrationRecord.CalibrationInfo.VerificationDate = null;
             // The due date is worked out from the calibration date and the interval. For example,
             // an interval of 12 in month units counts forward 12 units from that date.
-            calibrationRecord.CalibrationInfo.DueDate = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
+            if (calibrationRecord.CalibrationInfo.CalIntervalValue.HasValue)
+                calibrationRecord.CalibrationInfo.DueDate = Cal2.DomainModel.Common.CalibrationIntervalDateType.GetCalRecordDueDatetime(calibrationRecord.CalibrationInfo.CalibrationDate, calibrationRecord.CalibrationInfo.CalIntervalValue.Value, calibrationRecord.CalibrationInfo.CalIntervalDateTypeObject);
 
             //环境条件
             calibrationRecord.CalibrationInfo.Temperature = TestInfo.Temperature.ToString();
