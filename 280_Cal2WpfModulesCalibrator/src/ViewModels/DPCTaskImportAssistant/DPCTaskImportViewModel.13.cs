@@ -114,11 +114,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
                 // First throws when the accuracy matches no configured value within 0.00001. The
                 // catch treats that as a new custom accuracy, adds it to the list and saves the
                 // settings.
-                accuracy = GlobalParam.Instance.PrecisionPressureGauge.Accuracy.AccuracyList.Where<double>(t => Math.Abs(t - ((IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent) < 0.00001).First<double>();
+                accuracy = GlobalParam.Instance.IPConverters.Accuracy.AccuracyList.Where<double>(t => Math.Abs(t - ((IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent) < 0.00001).First<double>();
             }
             catch
             {
-                GlobalParam.Instance.PrecisionPressureGauge.Accuracy.CustomAccuracyList.Add(((IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent);
+                GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList.Add(((IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent);
                 var dao = new SystemSetDAO("", "CalSettings");
                 dao.SetValue("", "CalSettings",
                  "CustomAccuracyList", "IPConverters",
