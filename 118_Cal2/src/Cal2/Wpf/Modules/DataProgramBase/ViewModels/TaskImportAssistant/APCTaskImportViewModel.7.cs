@@ -137,12 +137,12 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                     // First throws when no listed accuracy lies within 0.00001 of the imported
                     // one. The catch then registers it as a custom accuracy and persists the list,
                     // so the same value is found on the next import.
-                    double temp = GlobalParam.Instance.PrecisionPressureGauge.Accuracy.AccuracyList.AsEnumerable()
+                    double temp = GlobalParam.Instance.IPConverters.Accuracy.AccuracyList.AsEnumerable()
                         .Where(t => Math.Abs(t - ((PressureGaugeInfo)(IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent) < 0.00001).First();
                 }
                 catch
                 {
-                    GlobalParam.Instance.PrecisionPressureGauge.Accuracy.CustomAccuracyList.Add(((PressureGaugeInfo)(IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent);
+                    GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList.Add(((PressureGaugeInfo)(IPConvertersInfo)calibrationRecord.UUTInfo).Accuracy.FSPercent);
                     SystemSetDAO oSystemSetDAO = new SystemSetDAO(string.Empty, "CalSettings");
                     oSystemSetDAO.SetValue(string.Empty, "CalSettings", "CustomAccuracyList", "IPConverters", DataConverter.JoinWithIC(GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList.ToArray(), ":"));
                     oSystemSetDAO.Save();
