@@ -111,11 +111,11 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                     // First throws when no stored accuracy lies within 1e-05 of the imported one,
                     // and the catch treats that as "not found". An accuracy already on the list is
                     // never added twice.
-                    var value = GlobalParam.Instance.PrecisionPressureGauge.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - (calibrationRecord.UUTInfo as IPConvertersInfo).Accuracy.FSPercent) < 1e-05).First();
+                    var value = GlobalParam.Instance.IPConverters.Accuracy.AccuracyList.AsEnumerable().Where(t => Math.Abs(t - (calibrationRecord.UUTInfo as IPConvertersInfo).Accuracy.FSPercent) < 1e-05).First();
                 }
                 catch
                 {
-                    GlobalParam.Instance.PrecisionPressureGauge.Accuracy.CustomAccuracyList.Add((calibrationRecord.UUTInfo as IPConvertersInfo).Accuracy.FSPercent);
+                    GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList.Add((calibrationRecord.UUTInfo as IPConvertersInfo).Accuracy.FSPercent);
                     var dao = new SystemSetDAO("", "CalSettings");
                     dao.SetValue("", "CalSettings", "CustomAccuracyList", "IPConverters", DataConverter.JoinWithIC(GlobalParam.Instance.IPConverters.Accuracy.CustomAccuracyList.ToArray(), ":"));
                     dao.Save();
