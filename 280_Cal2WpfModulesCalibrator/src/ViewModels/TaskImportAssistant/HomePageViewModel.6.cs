@@ -115,11 +115,11 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
                 {
                     double range = scanedTask.TaskData.OutputingHigh - scanedTask.TaskData.OutputingLow;
 
-                    // The custom accuracy splits the range at a percentage of the span. For
+                    // The custom accuracy splits the range at a percentage of the span above the low end. For
                     // example, 0 to 10 with FSPercent 20 gives a split at 2. The segment below 2
                     // takes the range error, and the segment above it takes the reading error.
                     double rangeOut =
-                        DecimalDigitsRound.RoundDouble45(range * scanedTask.TaskData.FSPercent / 100, 7);
+                        DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.OutputingLow + range * scanedTask.TaskData.FSPercent / 100, 7);
                     double errorRange =
                         DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.RangeErrorValue, 7);
                     double errorRead =
