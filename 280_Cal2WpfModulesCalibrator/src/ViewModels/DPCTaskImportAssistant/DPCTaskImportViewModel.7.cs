@@ -95,10 +95,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.DPCTaskImportAssistant
             {
                 //DPC2类型的内容处理
                 double minus = scanedTask.TaskCalInfo.UUTInputMax - scanedTask.TaskCalInfo.UUTInputMin;
-                // The breakpoint between the two accuracy segments is span times UUTFSPercent /
+                // The breakpoint between the two accuracy segments is the low end plus span times UUTFSPercent /
                 // 100, so a 0 to 10 range with UUTFSPercent 20 splits at 2. Below it the
                 // full-scale error applies, above it the reading error.
-                double middle = DecimalDigitsRound.RoundDouble45((minus * scanedTask.TaskCalInfo.UUTFSPercent / 100), 7);
+                double middle = DecimalDigitsRound.RoundDouble45((scanedTask.TaskCalInfo.UUTInputMin + minus * scanedTask.TaskCalInfo.UUTFSPercent / 100), 7);
                 //精度的处理
                 double fse = DecimalDigitsRound.RoundDouble45(scanedTask.TaskCalInfo.UUTFSError, 7);
                 double rde = DecimalDigitsRound.RoundDouble45(scanedTask.TaskCalInfo.UUTRDError, 7);
