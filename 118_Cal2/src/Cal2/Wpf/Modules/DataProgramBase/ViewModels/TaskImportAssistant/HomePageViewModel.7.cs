@@ -124,7 +124,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                     // Outside JJG, accuracy is split into two segments at FS, a percentage of the
                     // span. For example, low 0, high 10 and FSPercent 20 give span 10 and FS 2.
                     double span = scanedTask.TaskData.OutputingHigh - scanedTask.TaskData.OutputingLow;
-                    double FS = (span * scanedTask.TaskData.FSPercent / 100).RoundDouble45();
+                    double FS = (scanedTask.TaskData.OutputingLow + span * scanedTask.TaskData.FSPercent / 100).RoundDouble45();
                     double rangeError = scanedTask.TaskData.RangeErrorValue.RoundDouble45();
                     double readError = scanedTask.TaskData.ReadErrorValue.RoundDouble45();
 
