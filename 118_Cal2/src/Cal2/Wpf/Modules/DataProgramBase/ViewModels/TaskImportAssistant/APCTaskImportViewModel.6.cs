@@ -114,7 +114,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                     // the span. For example, low 0, high 10 and FSPercent 20 give a split at 2:
                     // segment 0..2 uses the range error and segment 2..10 uses the reading error.
                     double range = scanedTask.TaskData.OutputingHigh - scanedTask.TaskData.OutputingLow;
-                    double mediumValue = DecimalDigitsRound.RoundDouble45(range * scanedTask.TaskData.FSPercent / 100, 7);
+                    double mediumValue = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.OutputingLow + range * scanedTask.TaskData.FSPercent / 100, 7);
                     double performance1 = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.RangeErrorValue, 7);
                     double performance2 = DecimalDigitsRound.RoundDouble45(scanedTask.TaskData.ReadErrorValue, 7);
                     (calibrationRecord.UUTInfo as DigitalPressureGaugeInfo).Accuracy = new PressureAccuracy();
