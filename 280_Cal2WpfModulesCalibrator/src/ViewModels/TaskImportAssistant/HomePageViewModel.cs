@@ -314,9 +314,10 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
             finally
             {
                 // Closing and clearing the flags in finally ensures the port is released and the
-                // buttons re-enabled even if Abort throws. ScanedDevice must already be set, or
-                // this throws.
-                ScanedDevice.Close();
+                // buttons re-enabled even if Abort throws. ScanedDevice is still null when the
+                // reader thread has not created it yet.
+                if (ScanedDevice != null)
+                    ScanedDevice.Close();
                 IsReadingData = false;
                 IsEnableSelect = IsSelectedDevice && !IsReadingData;
                 IsEnableImport = !IsReadingData && IsSelectedTask;
