@@ -307,7 +307,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
             }
             finally
             {
-                this.ScanedDevice.Close();
+                if (this.ScanedDevice != null)
+                    this.ScanedDevice.Close();
                 IsReadingData = false;
                 IsEnableSelect = IsSelectedDevice && !IsReadingData;
                 // Import stays enabled after stopping only if some task was already selected from
@@ -567,6 +568,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                         catch { }
                         thrReadData = new Thread(delegate ()
                         {
+                            try
+                            {
                             // Each device command inside the reader is retried up to 3 times.
                             ScanedDevice.RetryCount = 3;
                             //读取指针压力表
@@ -744,12 +747,23 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                                     }
                                 }
                             }
-                            // The device is closed only after all enabled types have been read,
-                            // which is why SelecteGauge leaves it open on success.
+                            }
+                            catch (ThreadAbortException)
+                            {
+                            }
+                            catch (Exception ex)
+                            {
+                                Cal2Logger.Instance.Exception(ex);
+                            }
+                            finally
+                            {
+                            // The device is closed when the read ends, which is why SelecteGauge
+                            // leaves it open on success.
                             ScanedDevice.Close();
                             IsReadingData = false;
                             IsEnableSelect = IsSelectedDevice && !IsReadingData;
                             IsEnableImport = !IsReadingData && IsSelectedTask;
+                            }
                         });
                         // Running as a background thread means an unfinished read does not keep
                         // the process alive after the window closes.
