@@ -496,7 +496,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
             {
                 // Closing the device and recomputing both button flags happens whether or not the
                 // abort threw. This leaves Select and Import enabled only when no read is running.
-                ScanedDevice.Close();
+                if (ScanedDevice != null)
+                    ScanedDevice.Close();
                 IsReadingData = false;
                 IsEnableSelect = IsSelectedDevice && !IsReadingData;
                 IsEnableImport = !IsReadingData && IsSelectedTask;
@@ -675,6 +676,8 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                         // starts.
                         thrReadData = new Thread(() =>
                         {
+                            try
+                            {
                             CommSettings commSetting = null;
                             commSetting = new Selbera.Comm.Core.SerialPortCommSettings
                                                (
@@ -880,13 +883,24 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                                     }
                                 }
                             }
-                            // Runs only after every enabled category has been read. Clearing the
-                            // reading flag resets the status text and cursor and re-enables Select
-                            // and Import as appropriate.
-                            ScanedDevice.Close();
+                            }
+                            catch (ThreadAbortException)
+                            {
+                            }
+                            catch (Exception ex)
+                            {
+                                Cal2Logger.Instance.Exception(ex);
+                            }
+                            finally
+                            {
+                            // Runs when the read ends. Clearing the reading flag resets the status
+                            // text and cursor and re-enables Select and Import as appropriate.
+                            if (ScanedDevice != null)
+                                ScanedDevice.Close();
                             IsReadingData = false;
                             IsEnableSelect = IsSelectedDevice && !IsReadingData;
                             IsEnableImport = !IsReadingData && IsSelectedTask;
+                            }
                         });
                         // As a background thread it does not keep the process alive if the
                         // application exits during a read.
