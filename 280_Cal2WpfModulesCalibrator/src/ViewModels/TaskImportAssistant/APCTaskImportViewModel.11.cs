@@ -231,13 +231,13 @@ namespace Cal2.Wpf.Modules.Calibrator.ViewModels.TaskImportAssistant
 
 
                 //APC里传来的有效数字是标准器的，这里动态配置为设备本身
-                string displayResolution = ((IPConvertersInfo)calibrationRecord.UUTInfo).Resolution.ToString();
+                string displayResolution = ((IPConvertersInfo)calibrationRecord.UUTInfo).Resolution.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                 // Both runs take their decimal digits from the places after the point in the
-                // resolution text. "0.001" gives 5 - 1 - 1 = 3. With no point, IndexOf is -1, so
-                // "1" gives 1 - (-1) - 1 = 1. The as-found and as-left blocks below overwrite
+                // resolution text. "0.001" gives 5 - 1 - 1 = 3. With no point, such as "1", the
+                // count is 0. The as-found and as-left blocks below overwrite
                 // these values with the scanned standard bits whenever they run.
-                calibrationRecord.AsLeftData.UUTDecimalDigits = calibrationRecord.AsLeftData.ReferenceDecimalDigits = calibrationRecord.AsFoundData.UUTDecimalDigits = calibrationRecord.AsFoundData.ReferenceDecimalDigits = displayResolution.Length - displayResolution.IndexOf(".") - 1;
+                calibrationRecord.AsLeftData.UUTDecimalDigits = calibrationRecord.AsLeftData.ReferenceDecimalDigits = calibrationRecord.AsFoundData.UUTDecimalDigits = calibrationRecord.AsFoundData.ReferenceDecimalDigits = displayResolution.IndexOf(".") < 0 ? 0 : displayResolution.Length - displayResolution.IndexOf(".") - 1;
 
                 ObservableCollection<DigitalPressureGaugeSetPointData> ascDatas = new ObservableCollection<DigitalPressureGaugeSetPointData>();
                 ObservableCollection<DigitalPressureGaugeSetPointData> descDatas = new ObservableCollection<DigitalPressureGaugeSetPointData>();
