@@ -646,6 +646,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                     calibrationRecord.AsFoundData.ReferenceDecimalDigits = scanedTask.TaskData.AsLeftStandardBit;
                 }
                 #endregion
+                var asFoundDivisionMethod = calibrationRecord.AsFoundData.Profile.DivisionMethod;
                 #region as left
                 // A separate as-left set is kept only in calibration mode or under ISO17025. It is
                 // built from the as-left rows even when the task also had as-found data.
@@ -785,6 +786,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                 // keeps AsFoundData (which holds the as-left readings) only when verifying under
                 // JJG, and otherwise keeps AsLeftData. Adjust-left keeps both, except when
                 // verifying under JJG, where as-left is dropped.
+                var asLeftDivisionMethod = calibrationRecord.AsLeftData.Profile.DivisionMethod;
                 switch (scanedTask.TaskData.Status)
                 {
                     case TestDataType.AsFound:
@@ -817,6 +819,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                         // UUTInfo is attached again just before Calculate so the calculation uses
                         // the final accuracy, range and resolution set above.
                         calibrationRecord.AsFoundData.UUTInfo = calibrationRecord.UUTInfo;
+                        calibrationRecord.AsFoundData.Profile.DivisionMethod = asFoundDivisionMethod;
                         calibrationRecord.AsFoundData.Calculate();
                         calibrationRecord.CalibrationInfo.CalibrationResult = calibrationRecord.AsFoundData.TestResult;
                     }
@@ -824,6 +827,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                     if (calibrationRecord.AsLeftData != null)
                     {
                         calibrationRecord.AsLeftData.UUTInfo = calibrationRecord.UUTInfo;
+                        calibrationRecord.AsLeftData.Profile.DivisionMethod = asLeftDivisionMethod;
                         calibrationRecord.AsLeftData.Calculate();
                         calibrationRecord.CalibrationInfo.CalibrationResult = calibrationRecord.AsLeftData.TestResult;
                     }
