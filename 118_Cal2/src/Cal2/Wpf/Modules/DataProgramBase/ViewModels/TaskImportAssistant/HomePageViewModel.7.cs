@@ -266,10 +266,17 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.TaskImportAssistant
                 #endregion
 
                 #region 检测数据实例化
-                // Both test data sets are built from the same profile object and the global
-                // accuracy settings.
+                // Each test data set gets its own profile instance, so DivisionMethod can differ
+                // between them; both use the global accuracy settings.
+                var as_left_FlowProfile = new PressureCalibrationProfile();
+                as_left_FlowProfile.Range = as_found_FlowProfile.Range;
+                as_left_FlowProfile.IsTapping = as_found_FlowProfile.IsTapping;
+                as_left_FlowProfile.SetPointNumber = as_found_FlowProfile.SetPointNumber;
+                as_left_FlowProfile.NegativeSetPointNumber = as_found_FlowProfile.NegativeSetPointNumber;
+                as_left_FlowProfile.Points = new ObservableCollection<CalibrationPointInfo>(as_found_FlowProfile.Points);
+                as_left_FlowProfile.Cycles = as_found_FlowProfile.Cycles;
                 calibrationRecord.AsFoundData = new DigitalPressureGauge_TestData((calibrationRecord.UUTInfo as DigitalPressureGaugeInfo), as_found_FlowProfile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
-                calibrationRecord.AsLeftData = new DigitalPressureGauge_TestData((calibrationRecord.UUTInfo as DigitalPressureGaugeInfo), as_found_FlowProfile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
+                calibrationRecord.AsLeftData = new DigitalPressureGauge_TestData((calibrationRecord.UUTInfo as DigitalPressureGaugeInfo), as_left_FlowProfile, GlobalParam.Instance.DigitalPressureGauge.Accuracy);
                 #endregion
 
                 #region 导入数据
