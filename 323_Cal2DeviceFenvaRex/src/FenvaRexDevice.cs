@@ -83,14 +83,14 @@ namespace Cal2.Device.FenvaRex
         public static int GetDataDecimals(string data)
         {
             // Counts digits after the first character that is not a single decimal digit, so a
-            // minus sign or a leading point counts as that separator. Examples: "12.345" gives 3,
-            // "-1.5" gives 3 (the sign is at index 0), "123" gives 0.
+            // leading point counts as that separator; a leading minus sign is skipped. Examples:
+            // "12.345" gives 3, "-1.5" gives 1, "123" gives 0.
             char[] chs = data.ToCharArray();
             int pointIndex = -1;
             for (int i = 0; i < chs.Length; i++)
             {
                 int index = 0;
-                if (!int.TryParse(chs[i].ToString(), out index))
+                if (!int.TryParse(chs[i].ToString(), out index) && !(i == 0 && chs[i] == '-'))
                 {
                     pointIndex = i;
                     break;
