@@ -332,7 +332,7 @@ namespace Cal2.Device.FRS4
 					t=new Thread(delegate()
 					{
 						DateTime startTime = DateTime.Now;
-						while (DateTime.Now - startTime < new TimeSpan(0, 0, 10))
+						while (isVentPoint && DateTime.Now - startTime < new TimeSpan(0, 0, 10))
 						{
 							if (!isVentStable)
 							{
@@ -342,12 +342,13 @@ namespace Cal2.Device.FRS4
 						}
 						isVentFinished = true;
 					});
+					t.IsBackground = true;
 					t.Start();
 				}
 				else
 				{
 					// Leaving the vent point stops live data from overriding stability. Any timer
-					// still running keeps going but is no longer consulted.
+					// still running ends at its next check and is no longer consulted.
 					isVentPoint = false;
 				}
                 #endregion
@@ -426,11 +427,13 @@ namespace Cal2.Device.FRS4
 		{
 			lock (_lock)
 			{
-				// Any sensor type other than G is sent as the cast value -1. Only gauge has a
-				// named mapping here.
+				// Any sensor type other than G or A is sent as the cast value -1. Only gauge and
+				// absolute have named mappings here.
 				PressureType type = (PressureType)(-1);
 				if (sensorType == PressureSensorType.G)
 					type = PressureType.Gauge;
+				else if (sensorType == PressureSensorType.A)
+					type = PressureType.Absolut;
 				iResponse code = _DeviceCommInstance.SetPressureType(type);
 				if (code.IsCorrect)
 				{
