@@ -698,12 +698,12 @@ namespace Cal2.Device.P15EX
 
         bool IDevice.IsASyncReceived
         {
-            get;
+            get { return this.IsASyncReceived; }
         }
 
         bool IDevice.IsHandlingAsyncMessage
         {
-            get;
+            get { return this.IsHandlingAsyncMessage; }
         }
 
         /// <summary>
@@ -937,6 +937,9 @@ namespace Cal2.Device.P15EX
                                     {
                                         Thread.Sleep(2000);
                                         var iRes0 = this.DeviceCommInstance.GetMeasureValue_OHM();
+                                        // The 3-wire mode must be restored here, or the next
+                                        // loop pass would read 2-wire resistance into values.
+                                        this.ChangeToMeasure_RTD(channel, OhmWires.W3);
                                         if (!iRes0.IsCorrect)
                                         {
                                             if (++times > 3) return null;
@@ -945,9 +948,6 @@ namespace Cal2.Device.P15EX
                                         {
                                             times = 0;
                                             cjcValues.Add(iRes0.Result.Value);
-                                            // The 3-wire mode must be restored here, or the next
-                                            // loop pass would read 2-wire resistance into values.
-                                            this.ChangeToMeasure_RTD(channel, OhmWires.W3);
                                         }
                                     }
                                 }
