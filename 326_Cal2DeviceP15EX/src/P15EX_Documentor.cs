@@ -428,8 +428,8 @@ namespace Cal2.Device.P15EX
         /// </summary>
         public SourceType CurrentSourceType { get; set; }=SourceType.Unknown;
         /// <summary>
-        /// IMultiSource.CurrentSourceType reads this field, but SetSourceType writes the public
-        /// CurrentSourceType property. The two can therefore differ.
+        /// IMultiSource.CurrentSourceType reads this field. SetSourceType writes both this field
+        /// and the public CurrentSourceType property.
         /// </summary>
         private SourceType _CurrentSourceType = SourceType.Unknown;
         SourceType IMultiSource.CurrentSourceType
@@ -508,7 +508,7 @@ namespace Cal2.Device.P15EX
 
                 if (ret.IsCorrect)
                 {
-                    CurrentSourceType = type;
+                    CurrentSourceType = _CurrentSourceType = type;
                     return true;
                 }
                 return false;
@@ -522,8 +522,8 @@ namespace Cal2.Device.P15EX
         /// <returns>是否设置成功</returns>
         bool IMultiSource.SetSourceValue(PhysicalQuantity value)
         {
-            // The pulse check reads IMultiSource.CurrentSourceType, which is the backing field,
-            // not the property SetSourceType assigns.
+            // The pulse check reads IMultiSource.CurrentSourceType, which is the backing field
+            // that SetSourceType also assigns.
             if (((IMultiSource)this).CurrentSourceType == SourceType.Pluse)
             {
                 // A running pulse train is stopped before a new value is written. The instrument
@@ -710,9 +710,10 @@ namespace Cal2.Device.P15EX
 
         void IDataAcquisitionRate.SetPresentRate(DataAcquisitionRate rate)
         {
-            // This writes the class's PresentDataAcquisitionRate member, while the getter above
-            // returns _PresentRate.
+            // This writes the class's PresentDataAcquisitionRate member and _PresentRate, which
+            // the getter above returns.
             this.PresentDataAcquisitionRate = rate;
+            this._PresentRate = rate;
         }
 
         int IDataAcquisitionRate.GetIntegrationTimeMilliseconds()
@@ -911,6 +912,9 @@ namespace Cal2.Device.P15EX
                 // of that switch is not checked.
                 if (!(responseChannel.IsCorrect && responseChannel.Result == ChannelType.Pulse))
                 {
+                    // The channel changes here without SetSourceType, so the recorded type is
+                    // cleared and the next SetSourceValue selects its source again.
+                    _CurrentSourceType = SourceType.Unknown;
                     DeviceCommInstance.SetSourceChannel(ChannelType.Pulse);
                 }
 
@@ -981,6 +985,9 @@ namespace Cal2.Device.P15EX
 
         bool ITemperatureMultiSource.SetSourceOutput(Cal2.Wpf.ModuleBase.UUTType sensorType, Temperature temperature, TemperatureSourceCJCMode cjcMode, double fixValue)
         {
+            // The TC and RTD channels are selected here without SetSourceType, so the recorded
+            // type is cleared and the next SetSourceValue selects its source again.
+            _CurrentSourceType = SourceType.Unknown;
             if (Cal2.Wpf.ModuleBase.SubUUTTypeConstant.IsTc(sensorType.UUTTypeID))
             {
                 #region 输出TC
