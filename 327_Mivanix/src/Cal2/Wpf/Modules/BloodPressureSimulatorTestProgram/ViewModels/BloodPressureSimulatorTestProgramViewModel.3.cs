@@ -57,6 +57,12 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels {
             // both by 2, so the ++ at the top lands on the same or the earlier point. Next leaves
             // them unchanged, so the loop moves on.
             while (++count <= point.Count) {
+                if (ProgramStatus == TestProgramStatus.Pausing) {
+                    SetPauseStatus();
+                }
+                if (ProgramStatus == TestProgramStatus.Stopping) {
+                    return false;
+                }
                 ProgramStatus = TestProgramStatus.Calibrating;
                 EnableCollection = true;
                 IsReadingPulseRateErrorWaveFormData = false;
