@@ -67,8 +67,8 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
 
         public override void ReadReferenceLiveData()
         {
-            // Created once and reused across iterations. Only the fast reading branch replaces it,
-            // so the waveform steps below work on whatever list that branch last returned.
+            // Reset to an empty list at the start of each reading cycle. Only the fast reading branch
+            // replaces it, so the waveform steps below work on the batch read in this cycle.
             var tmpReferencePressureData = new List<PressureWithTimestamp>();
             // Seconds between polls in fast reading mode. Normal mode polls every 0.1 s.
             var fastReadingInterval = 0.5;
@@ -125,6 +125,7 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
                             }
 
                             DateTime st = DateTime.Now;
+                            tmpReferencePressureData = new List<PressureWithTimestamp>();
 
                             if (!SystemTestDevice.IsTestMode)
                             {
