@@ -307,7 +307,7 @@ namespace Cal2.MetrologyBase.Accuracy
         /// <returns></returns>
         public string GetUncertaintyString()
         {
-            if (UncertaintyItems == null)
+            if (UncertaintyItems == null || UncertaintyItems.Count == 0)
             {
                 return string.Empty;
             }
@@ -366,13 +366,13 @@ namespace Cal2.MetrologyBase.Accuracy
         public double Lower
         {
             get { return _Lower; }
-            // The strings are rebuilt before the new value is stored, so they reflect the previous
+            // The strings are rebuilt after the new value is stored, so they reflect the current
             // Lower and Upper. SetValue writes the fields directly and then rebuilds, so its
             // strings are current.
             set
             {
-                SetBindingString();
                 SetPropertyValue(ref _Lower, value, () => Lower);
+                SetBindingString();
                 
             }
         }
@@ -390,8 +390,8 @@ namespace Cal2.MetrologyBase.Accuracy
             get { return _Upper; }
             set
             {
-                SetBindingString();
                 SetPropertyValue(ref _Upper, value, () => Upper);
+                SetBindingString();
             }
         }
 
