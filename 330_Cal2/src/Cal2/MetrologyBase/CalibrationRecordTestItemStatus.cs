@@ -141,8 +141,10 @@ namespace Cal2.MetrologyBase
 				return _Pass;
 			else if (_Completed.IsEquals(value))
 			    return _Completed;
+			else if (_UnPass.IsEquals(value))
+				return _UnPass;
 
-			return _UnPass;
+			return _Unknown;
 		}
 
 		public bool IsCalibrationStatus
