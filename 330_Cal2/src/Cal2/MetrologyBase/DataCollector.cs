@@ -382,9 +382,11 @@ namespace Cal2.MetrologyBase {
         /// </summary>
         public void RemoveEarliestData(TimeSpan ts) {
             // Removes every reading stamped within ts of the first one, the first included.
-            if (DataList == null || DataList.Count == 0) return;
-            DateTime maxDateTime = DataList[0].Time.AddSeconds(ts.TotalSeconds);
-            DataList.RemoveAll(item => item.Time <= maxDateTime);
+            lock (lockobj) {
+                if (DataList == null || DataList.Count == 0) return;
+                DateTime maxDateTime = DataList[0].Time.AddSeconds(ts.TotalSeconds);
+                DataList.RemoveAll(item => item.Time <= maxDateTime);
+            }
         }
 
         /// <summary>
