@@ -116,6 +116,7 @@ namespace Cal2.MetrologyBase
             // NaN.
             if (!double.TryParse(gString, out value))
             {
+                value = double.NaN;
                 foreach (var item in Instans)
                 {
                     if (gString == item.ToString())
