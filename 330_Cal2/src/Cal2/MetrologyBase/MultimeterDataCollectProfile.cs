@@ -75,7 +75,7 @@ namespace Cal2.MetrologyBase
             {
                 if (stream == null || stream.Length == 0)
                     return "";
-                return Convert.ToBase64String(stream.GetBuffer());
+                return Convert.ToBase64String(stream.GetBuffer(), 0, (int)stream.Length);
             }
         }
     }
