@@ -54,6 +54,8 @@ namespace Cal2.MetrologyBase
 				tempUnit = UnitCollection.UnitsArray.FirstOrDefault(t => t.Display == unit);
 			}
 			Initialize(value, tempUnit, false);
+			if (UnitCollection == null && !string.IsNullOrEmpty(value))
+				this.Unit = tempUnit;
 		}
 
 		public PhysicalQuantity(string value, Selbera.Domain.Unit unit)
