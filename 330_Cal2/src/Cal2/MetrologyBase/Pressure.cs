@@ -137,10 +137,10 @@ namespace Cal2.MetrologyBase
                 if (p1.IsEmpty() && p2.IsEmpty())
                     return false;
 
-                // A missing unit makes != return false as well, so == and != can both be false for
+                // A missing unit makes != return true, matching == which returns false for
                 // the same pair.
                 if (string.IsNullOrEmpty(p1.SUnit) || string.IsNullOrEmpty(p2.SUnit))
-                    return false;
+                    return true;
 
                 double refValue = UnitConverter.TransferUnit(p2.P, p2.Unit, p1.Unit);
                 return !(p1._p == refValue);
