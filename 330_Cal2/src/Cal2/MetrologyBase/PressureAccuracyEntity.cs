@@ -57,7 +57,7 @@ namespace Cal2.MetrologyBase
         }
 
         /// <summary>
-        /// Only the FixedValue text in ToString reads this unit.
+        /// Only FixedValue reads this unit, in ToString and in the equality operators.
         /// </summary>
         string _RangeUnit;
         /// <summary>
@@ -172,7 +172,7 @@ namespace Cal2.MetrologyBase
                 {
                     // This is an exact double comparison, so 0.1 and 0.1000000001 differ.
                     if (p1.Type == AccuracyType.VerificationLevel || p1.Type == AccuracyType.FullSpan || p1.Type==AccuracyType.FixedValue)
-                        return p1.FSPercent == p2.FSPercent;
+                        return p1.FSPercent == p2.FSPercent && (p1.Type != AccuracyType.FixedValue || p1.RangeUnit == p2.RangeUnit);
                     else if (p1.Type == AccuracyType.Grade)
                         return p1.Grade.TypeID == p2.Grade.TypeID;
                     else if (p1.Type == AccuracyType.Custom)
@@ -202,7 +202,7 @@ namespace Cal2.MetrologyBase
                 if (p1.Type.TypeID == p2.Type.TypeID)
                 {
                     if (p1.Type == AccuracyType.VerificationLevel || p1.Type == AccuracyType.FullSpan || p1.Type == AccuracyType.FixedValue)
-                        return p1.FSPercent != p2.FSPercent;
+                        return p1.FSPercent != p2.FSPercent || (p1.Type == AccuracyType.FixedValue && p1.RangeUnit != p2.RangeUnit);
                     else if (p1.Type == AccuracyType.Grade)
                         return p1.Grade.TypeID != p2.Grade.TypeID;
                     else if (p1.Type == AccuracyType.Custom)
