@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics.Contracts;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Cal2.Util;
 
@@ -184,11 +185,11 @@ namespace Cal2.MetrologyBase
                 string unit = match.Groups["unit"].Value;
                 bool v = true;
                 double low1;
-                // A comma decimal passes the pattern, but double.TryParse reads it with the
-                // current culture.
-                v &= double.TryParse(low, out low1);
+                // A comma decimal passes the pattern, so it is read as a dot decimal with the
+                // invariant culture.
+                v &= double.TryParse(low.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out low1);
                 double high1;
-                v &= double.TryParse(high, out high1);
+                v &= double.TryParse(high.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out high1);
                 if (v)
                 {
 
