@@ -66,9 +66,8 @@ namespace Cal2.MetrologyBase
         }
         public override string ToString()
         {
-            // Range is dereferenced without a null check. An empty range falls back to the base
-            // text.
-            if(!Range.IsEmpty())
+            // A null or empty range falls back to the base text.
+            if(Range != null && !Range.IsEmpty())
             {
                 // For example, ExternalA with auto switching and a 0–100 kPa range gives "ExtA -
                 // Auto:" followed by the range text.
