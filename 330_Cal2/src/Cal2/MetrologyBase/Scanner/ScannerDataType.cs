@@ -48,7 +48,8 @@ namespace Cal2.MetrologyBase.Scanner
                 CalibrationRecord, 
                 Certificate,
                 LaBDevice,
-                Channel
+                Channel,
+                CommLine
             };
         }
 
