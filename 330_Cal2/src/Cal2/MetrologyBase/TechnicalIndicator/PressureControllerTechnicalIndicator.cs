@@ -64,11 +64,10 @@ namespace Cal2.MetrologyBase.TechnicalIndicator
         public string ControlStabilityStr
         {
             // Builds the text as stability/time plus minutes, for example "0.01kPa/10" followed by
-            // the minute word. ControlStability must be set first, because calling ToString on
-            // null throws.
+            // the minute word. An unset ControlStability is shown as empty text.
             get
             {
-                return string.Format("{0}/{1}{2}", this.ControlStability.ToString(), this.ControlStabilityTime, 
+                return string.Format("{0}/{1}{2}", this.ControlStability, this.ControlStabilityTime, 
                     Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_COMMON_MINUTE"));//分钟
             }
         }
