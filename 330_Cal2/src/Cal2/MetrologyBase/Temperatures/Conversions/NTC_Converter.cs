@@ -133,6 +133,8 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
                             coefficient.Parameters.Add(new KeyValuePair<int, double>(i, rFactors[i]));
                     }
                 }
+                else
+                    return false;
             }
             else
             {
@@ -166,7 +168,7 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
                 else
                     return false;
             }
-            // Polynomial path returns true even when the fit fails, leaving Parameters empty.
+            // Polynomial path reaches here only when the fit succeeds.
             return true;
         }
         
