@@ -38,8 +38,8 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
             double a1 = 1.641145;
             double A1 = RTD_CA[2, 0];
             double B1 = RTD_CA[2, 1];
-            double split1 = 7.1041;
-            double split2 = 14.8277;
+            double split1 = R0 * (1 + C * -50);
+            double split2 = R0 * (1 + C * 150);
 
             if (r < split1)
             {
