@@ -124,9 +124,9 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
                     e += CoeTtoE_PT3916[i] * System.Math.Pow(t, i);
                 }
 
-                // This branch scales by R0, while the positive branch uses R0Value. The two agree
-                // only when those values match.
-                e = R0 * e;
+                // This branch scales by R0Value, as the positive branch does, so the two meet at
+                // t = 0.
+                e = R0Value * e;
 
                 return e;
             }
@@ -148,7 +148,7 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
                 // negative infinity rather than an extrapolated value.
                 double minRvalue = TtoE(-205);
 
-                if (R0 <= minRvalue || r < minRvalue) {
+                if (R0Value <= minRvalue || r < minRvalue) {
                     return double.NegativeInfinity;
                 }
                 else {
