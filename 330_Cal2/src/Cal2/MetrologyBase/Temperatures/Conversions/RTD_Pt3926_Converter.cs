@@ -85,12 +85,11 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         }
 
         /// <summary>
-        /// The inverse passes R0, not R0Value, unlike TtoE. Round trips match only while the two
-        /// are equal.
+        /// The inverse passes R0Value, like TtoE.
         /// </summary>
         public override double EtoT(double r)
         {
-            return Pt_RtoT(r, R0, A, B, C);
+            return Pt_RtoT(r, R0Value, A, B, C);
         }
 
         #region TSensorConverterBase Members
