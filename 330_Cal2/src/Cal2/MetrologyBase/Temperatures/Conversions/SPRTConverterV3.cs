@@ -159,12 +159,12 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
         public static void Geta7b7c7(double Wsn, double Wzn, double Wal, out double? a7, out double? b7, out double? c7)
         {
             //公共分母
-            double denominator = Math.Pow((Wal - 1), 3) * (Wsn - 1) * (Wzn - 1) * (Wzn - Wsn) + Math.Pow((Wzn - 1), 3) * (Wsn - 1) * (Wal - 1) * (Wsn - Wal) + Math.Pow((Wsn - 1), 3) * (Wzn - 1) * (Wal - 1) * (Wal - Wsn);
+            double denominator = Math.Pow((Wal - 1), 3) * (Wsn - 1) * (Wzn - 1) * (Wzn - Wsn) + Math.Pow((Wzn - 1), 3) * (Wsn - 1) * (Wal - 1) * (Wsn - Wal) + Math.Pow((Wsn - 1), 3) * (Wzn - 1) * (Wal - 1) * (Wal - Wzn);
             // Closed-form solve of three equations in a, b, c using the Sn, Zn and Al points. The
             // denominator is zero when any W equals 1 or two W values are equal, which gives
             // infinity or NaN.
             a7 = ((Wsn - Wr_Sn) * Math.Pow((Wzn - 1) * (Wal - 1), 2) * (Wal - Wzn) + (Wzn - Wr_Zn) * Math.Pow((Wsn - 1) * (Wal - 1), 2) * (Wsn - Wal) + (Wal - Wr_Al) * Math.Pow((Wzn - 1) * (Wsn - 1), 2) * (Wzn - Wsn)) / denominator;
-            b7 = ((Wsn - Wr_Sn) * (Wzn - 1) * (Wal - 1) * (Wal - Wsn) * (Wal + Wsn - 2) + (Wzn - Wr_Zn) * (Wsn - 1) * (Wal - 1) * (Wal - Wsn) * (Wal + Wsn - 2) + (Wal - Wr_Al) * (Wzn - 1) * (Wsn - 1) * (Wsn - Wzn) * (Wsn + Wzn - 2)) / denominator;
+            b7 = ((Wsn - Wr_Sn) * (Wzn - 1) * (Wal - 1) * (Wzn - Wal) * (Wal + Wzn - 2) + (Wzn - Wr_Zn) * (Wsn - 1) * (Wal - 1) * (Wal - Wsn) * (Wal + Wsn - 2) + (Wal - Wr_Al) * (Wzn - 1) * (Wsn - 1) * (Wsn - Wzn) * (Wsn + Wzn - 2)) / denominator;
             c7 = ((Wsn - Wr_Sn) * (Wzn - 1) * (Wal - 1) * (Wal - Wzn) + (Wzn - Wr_Zn) * (Wal - 1) * (Wsn - 1) * (Wsn - Wal) + (Wal - Wr_Al) * (Wsn - 1) * (Wzn - 1) * (Wzn - Wsn)) / denominator;
         }
 
@@ -419,9 +419,9 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
 
                     double Wjb = tw[tw.Keys.Max()];
                     double Wjb_input = GetWr_Hr(tw.Keys.Max());
-                    // d is the residual at the highest temperature, divided by (W - Wr_Al); it is
+                    // d is the residual at the highest temperature, divided by (W - Wr_Al) squared; it is
                     // singular if that W equals the Al reference value.
-                    double d = (Wjb - Wjb_input - B[0] * (Wjb - 1) - B[1] * Math.Pow(Wjb - 1, 2) - B[2] * Math.Pow(Wjb - 1, 3)) / (Wjb - Wr_Al);
+                    double d = (Wjb - Wjb_input - B[0] * (Wjb - 1) - B[1] * Math.Pow(Wjb - 1, 2) - B[2] * Math.Pow(Wjb - 1, 3)) / Math.Pow(Wjb - Wr_Al, 2);
 
                     itt.Add(new KeyValuePair<string, double>("d", d));
 
