@@ -67,7 +67,7 @@ namespace Cal2.MetrologyBase.Temperatures.Conversions
 
 
             rtdConversionList.Add(new RTD_Pt3850_Converter(subUUTTypeIDStart + 21010, "Pt10(385)", "Pt10(385)", 1.8088, 39.0774, Selbera.Domain.Electricity.ResistanceUnit.Ohm, -200, 850, Selbera.Domain.Thermology.TemperatureUnit.C, 10, true));
-            rtdConversionList.Add(new RTD_Pt3850_Converter(subUUTTypeIDStart + 21015, "Pt25(385)", "Pt50(385)", 11, 100, Selbera.Domain.Electricity.ResistanceUnit.Ohm, -200, 850, Selbera.Domain.Thermology.TemperatureUnit.C, 25, true));
+            rtdConversionList.Add(new RTD_Pt3850_Converter(subUUTTypeIDStart + 21015, "Pt25(385)", "Pt25(385)", 4.522, 97.6935, Selbera.Domain.Electricity.ResistanceUnit.Ohm, -200, 850, Selbera.Domain.Thermology.TemperatureUnit.C, 25, true));
             rtdConversionList.Add(new RTD_Pt3850_Converter(subUUTTypeIDStart + 21020, "Pt50(385)", "Pt50(385)", 9.044, 195.387, Selbera.Domain.Electricity.ResistanceUnit.Ohm, -200, 850, Selbera.Domain.Thermology.TemperatureUnit.C, 50, true));
             rtdConversionList.Add(new RTD_Pt3850_Converter(subUUTTypeIDStart + 21030, "Pt200(385)", "Pt200(385)", 36.176, 781.548, Selbera.Domain.Electricity.ResistanceUnit.Ohm, -200, 850, Selbera.Domain.Thermology.TemperatureUnit.C, 200, true));
             rtdConversionList.Add(new RTD_Pt3770_Converter(subUUTTypeIDStart + 21035, "Pt200(3770)", "Pt200(3770)", 169.1799, 848.7099, Selbera.Domain.Electricity.ResistanceUnit.Ohm, -40, 1000, Selbera.Domain.Thermology.TemperatureUnit.C, 200, true));
