@@ -149,10 +149,9 @@ namespace Cal2.MetrologyBase.Temperatures
         public static GlassLiquidThermometerCalibrationLevel Parse(byte id)
         {
             List<GlassLiquidThermometerCalibrationLevel> allTypes = GetAllTypes();
-            // An ID with no match gives default(T): ID 0, a null TypeName and a null list. It
-            // compares equal to Unknow but has no resolution list. For example, Parse(0x0a)
-            // returns General.
-            return allTypes.FirstOrDefault(t => t.ID == id);
+            // An ID with no match gives Unknow, with its name and resolution list. For example,
+            // Parse(0x0a) returns General.
+            return allTypes.Where(t => t.ID == id).DefaultIfEmpty(Unknow).First();
         }
     }
 }
