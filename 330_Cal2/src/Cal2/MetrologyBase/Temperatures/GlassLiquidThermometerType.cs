@@ -305,7 +305,7 @@ namespace Cal2.MetrologyBase.Temperatures
                 new GlassLiquidThermometerType(1, "GB-1", "℃", -30, 170, 1, 55, new double[] { -20, 0, 50, 100, 150 }, new double[] { 1, 2 }, new double[] { 125 }),
                 new GlassLiquidThermometerType(2, "GB-2", "℃", 100, 300, 1, 55, new double[] { 100, 150, 200, 250, 300}, new double[] { 2, 3 }, new double[] { 225 }),
                 new GlassLiquidThermometerType(3, "GB-3", "℃", 0, 360, 1, 45, new double[] { 0, 100, 200, 300 }, new double[] { 1, 2, 3 }, new double[] { 150, 250 }),
-                new GlassLiquidThermometerType(4, "GB-4", "℃", 0, 30, 1, 45, new double[] { 0, 100, 200, 300 }, new double[] { 1, 2, 3 }, new double[] { 150, 250 }),
+                new GlassLiquidThermometerType(4, "GB-4", "℃", 0, 360, 1, 45, new double[] { 0, 100, 200, 300 }, new double[] { 1, 2, 3 }, new double[] { 150, 250 }),
                 new GlassLiquidThermometerType(5, "GB-5", "℃", -6, 400, 2, 25, new double[] { 0, 100, 200, 300, 370 }, new double[] { 2, 4 }, new double[] { 250 }),
                 new GlassLiquidThermometerType(6, "GB-6", "℃", 0, 60, 0.5, 90, new double[] { 0, 20, 40, 50 }, new double[] { 1 }, new double[] { }),
                 new GlassLiquidThermometerType(7, "GB-7", "℃", 50, 110, 0.5, 90, new double[] { 50, 80, 100 }, new double[] { 1 }, new double[] { }),
