@@ -77,8 +77,8 @@ namespace Cal2.MetrologyBase.Temperatures
         private string _ReferenceTemperatureSensorID;
 
         /// <summary>
-        /// Built lazily in CJCTypeList from SupportInnerCoolend, so it is not kept in step with
-        /// that flag on its own.
+        /// Built lazily in CJCTypeList from SupportInnerCoolend; the SupportInnerCoolend setter
+        /// clears it when the flag changes.
         /// </summary>
         private List<CJCModeType> _CJCTypeList;
 
@@ -88,9 +88,9 @@ namespace Cal2.MetrologyBase.Temperatures
         public bool SupportInnerCoolend
         {
             get { return _SupportInnerCoolend; }
-            // Raises CJCTypeList when support changes, but the cached non-empty list is not
-            // cleared, so the getter goes on returning the old list.
-            set { if (SetPropertyValue(ref _SupportInnerCoolend, value, "SupportInnerCoolend")) { RaisePropertyChanged("CJCTypeList"); } }
+            // Clears the cached list and raises CJCTypeList when support changes, so the getter
+            // rebuilds it.
+            set { if (SetPropertyValue(ref _SupportInnerCoolend, value, "SupportInnerCoolend")) { _CJCTypeList = null; RaisePropertyChanged("CJCTypeList"); } }
         }
 
         /// <summary>
