@@ -159,7 +159,8 @@ namespace Cal2.MetrologyBase.Temperatures
             get { return _OutputUnit; }
             set
             {
-                this.SetPropertyValue<Unit>(ref this._OutputUnit, value, () => this.OutputUnit);
+                if (this.SetPropertyValue<Unit>(ref this._OutputUnit, value, () => this.OutputUnit))
+                    this.Refresh();
             }
         }
 
@@ -242,6 +243,7 @@ namespace Cal2.MetrologyBase.Temperatures
             // Each instance gets a new ID, including instances created by deserialization before
             // fields are restored.
             this.ID = Cal2Guid.NewGuid();
+            this.Refresh();
         }
         #endregion
         #region Public Methods
