@@ -106,8 +106,7 @@ namespace Cal2.MetrologyBase
                 return;
 
             DataCollectorItem item;
-            // The first sample, and the first one after a reset, only records its time as the
-            // reference for the gap check.
+            // The first sample only records its time as the reference for the gap check.
             if (_lastAddTime == DateTime.MinValue)
             {
                 _lastAddTime = dateTime;
@@ -120,9 +119,8 @@ namespace Cal2.MetrologyBase
                 if (timeSpan > _limitTimeCapacity)
                 {
                     Clear();
-                    // Resetting the reference time makes the next sample behave like the first one
-                    // again.
-                    _lastAddTime = DateTime.MinValue;
+                    // This sample becomes the reference time for the next gap check.
+                    _lastAddTime = dateTime;
                 }
                 else
                 {
