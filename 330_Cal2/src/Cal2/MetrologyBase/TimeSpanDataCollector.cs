@@ -152,17 +152,17 @@ namespace Cal2.MetrologyBase {
         public void Add(double value) {
             if (Double.IsNaN(value)) return;
 
-            // First reading, or first after a reset, only starts the gap timer.
+            // The first reading only starts the gap timer.
             if (_lastAddTime == DateTime.MinValue) {
                 _lastAddTime = DateTime.Now;
             }
             else {
                 TimeSpan continueTime = DateTime.Now - _lastAddTime;
                 // A pause longer than the time limit discards all earlier readings, and the timer
-                // is reset so the next Add starts timing afresh.
+                // restarts from this reading so the next Add measures its gap from here.
                 if (continueTime > _limitTimeCapacity) {
                     Clear();
-                    _lastAddTime = DateTime.MinValue;
+                    _lastAddTime = DateTime.Now;
                 }
                 else {
                     _lastAddTime = DateTime.Now;
