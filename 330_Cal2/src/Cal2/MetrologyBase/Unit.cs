@@ -199,9 +199,9 @@ namespace Cal2.MetrologyBase
 			if (temp == UnitStringToUpper(Name))
 				return true;
 
-			// Aliases are compared with the same case rules as the name. A null AliasName throws
-			// here.
-			string[] aliasNames = AliasName.Split(',');
+			// Aliases are compared with the same case rules as the name. A null AliasName means no
+			// aliases.
+			string[] aliasNames = (AliasName ?? string.Empty).Split(',');
 			if (aliasNames != null && aliasNames.Length > 0)
 			{
 				foreach (var alias in aliasNames)
@@ -255,8 +255,15 @@ namespace Cal2.MetrologyBase
 
 		public override int GetHashCode()
 		{
-			// This is reference based, unlike ==.
-			return base.GetHashCode();
+			// Based on the same fields as ==.
+			unchecked
+			{
+				int hash = 17;
+				hash = hash * 31 + (Type == null ? 0 : Type.GetHashCode());
+				hash = hash * 31 + (Name == null ? 0 : Name.GetHashCode());
+				hash = hash * 31 + (SubType == null ? 0 : SubType.GetHashCode());
+				return hash;
+			}
 		}
 
 		public static bool IsEmpty(Unit unit)
