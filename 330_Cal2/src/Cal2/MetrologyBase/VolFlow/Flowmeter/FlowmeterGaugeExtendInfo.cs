@@ -20,8 +20,8 @@ namespace Cal2.MetrologyBase.VolFlow.Flowmeter
         private AccuracyType _SelectedToleranceType;
         private double _ToleranceLevelSelectedItem;
         /// <summary>
-        /// The range unit. It is null until it is set, and the methods below that read Display then
-        /// throw.
+        /// The range unit. It is null until it is set, and the methods below that read Display allow
+        /// for that.
         /// </summary>
         Unit _InputSignalUnitObject;
         private double _Resolution;
@@ -125,7 +125,7 @@ namespace Cal2.MetrologyBase.VolFlow.Flowmeter
         {
             if (!InputSignalL.HasValue || double.IsNaN(InputSignalL.Value)
                 || !InputSignalU.HasValue || double.IsNaN(InputSignalU.Value)
-                || string.IsNullOrEmpty(InputSignalUnitObject.Display))
+                || InputSignalUnitObject == null || string.IsNullOrEmpty(InputSignalUnitObject.Display))
             {
                 return false;
             }
@@ -140,7 +140,7 @@ namespace Cal2.MetrologyBase.VolFlow.Flowmeter
         {
             double lv = _InputSignalL ?? 0.0;
             double uv = _InputSignalU ?? 0.0;
-            return string.Format("({0}～{1}){2}", lv, uv, InputSignalUnitObject.Display);
+            return string.Format("({0}～{1}){2}", lv, uv, InputSignalUnitObject == null ? string.Empty : InputSignalUnitObject.Display);
         }
 
         /// <summary>
