@@ -66,16 +66,18 @@ namespace Cal2.MetrologyBase.VolFlow
         }
 
         /// <summary>
-        /// The unit argument is not used, so the value comes back in L/min.
+        /// The value comes back in the given unit.
         /// </summary>
         public override PhysicalQuantity CreatePhysicalQuantity(double lowerValue, Unit unit)
         {
-            return new VolFlow(lowerValue);
+            return new VolFlow(lowerValue, unit);
         }
 
         public override PhysicalQuantityRange CreatePhysicalQuantityRange(PhysicalQuantity lower, PhysicalQuantity upper)
         {
-            return new VolFlowRange(lower.Value, upper.Value);
+            VolFlowRange range = new VolFlowRange(lower.Value, upper.Value, lower.Unit);
+            range.Upper = new VolFlow(upper.Value, upper.Unit);
+            return range;
         }
 
         /// <summary>
