@@ -10,7 +10,7 @@ namespace Cal2.MetrologyBase
         /// <summary>
         /// 空
         /// </summary>
-        None = 0,
+        None = -1,
         /// <summary>
         /// 电流
         /// </summary>
