@@ -1968,10 +1968,9 @@ namespace Selbera.Comm.Devices
                 if (fault)
                 {
                     Thread.Sleep(300);
-                    // The bounds are formatted with the current culture's double format, not
-                    // DoubleToICString. On a host that uses a comma as decimal separator, the
-                    // value text changes.
-                    iResult hartResult2 = Execute(ConST.RWMark.Write, id2, string.Format("{0}:{1}:{2}",range.LowerValue,range.UpperValue,unit));
+                    // The bounds are formatted with DoubleToICString, so the value text does not
+                    // depend on the host's decimal separator.
+                    iResult hartResult2 = Execute(ConST.RWMark.Write, id2, string.Format("{0}:{1}:{2}",Domain.DataProcessing.DataConverter.DoubleToICString(range.LowerValue),Domain.DataProcessing.DataConverter.DoubleToICString(range.UpperValue),unit));
                     allResult.Add(hartResult2);
                     string str2 = string.Empty;
                     if (AnalyseResult(out str2, out errorCode, hartResult2, id2, 4, 3))
@@ -2889,9 +2888,9 @@ namespace Selbera.Comm.Devices
             int info = 0;
             while (true)
             {
-                // The value is formatted with the current culture, with a trailing ':'. A reply of
+                // The value is formatted with DoubleToICString, with a trailing ':'. A reply of
                 // OK, or any reply that parses as a double, counts as success.
-                iResult result = Execute(ConST.RWMark.Write, id,string.Format("{0}:{1}:",sn,value));
+                iResult result = Execute(ConST.RWMark.Write, id,string.Format("{0}:{1}:",sn,Domain.DataProcessing.DataConverter.DoubleToICString(value)));
                 resultList.Add(result);
 
                 string str = string.Empty;
@@ -3038,7 +3037,7 @@ namespace Selbera.Comm.Devices
 
             while (true)
             {
-                iResult result = Execute(ConST.RWMark.Write,id, string.Format("{0}:{1}:", sn, value));
+                iResult result = Execute(ConST.RWMark.Write,id, string.Format("{0}:{1}:", sn, Domain.DataProcessing.DataConverter.DoubleToICString(value)));
                 resultList.Add(result);
 
                 string str = string.Empty;
