@@ -120,7 +120,7 @@ namespace Selbera.Comm.Devices
                         // If the reading cannot be taken, External is the fallback mode.
                         mode = SensorPowerSupplyMode.External;
                     }
-                    if (adDataResponse.Result.Input < 6.0)
+                    else if (adDataResponse.Result.Input < 6.0)
                         mode = SensorPowerSupplyMode.External;
                     else
                         mode = SensorPowerSupplyMode.Battery;
@@ -2118,10 +2118,16 @@ namespace Selbera.Comm.Devices
                 iResult result = this.Execute(ConST.RWMark.Read, apiName, new string[] { firstIndex.ToString(), count.ToString() });
                 content.Add(result);
                 string[] rtnValue = new string[] { };
-                // The reply's fields 2, 3 and 4 are returned as they stand. Each can hold a joined
-                // pair of entries, so the caller gets three strings, not count entries.
+                // The reply's fields 2, 3 and 4 can each hold a joined pair of entries, so they
+                // are split into single 8-character entries before they are returned.
                 if (AnalyseResult(out rtnValue, out err, result, apiName, 8, 3, 5))
-                    return new iResponse<string[]>(content, new string[] { rtnValue[2], rtnValue[3], rtnValue[4] });
+                {
+                    List<string> coes = new List<string>();
+                    for (int k = 2; k <= 4; k++)
+                        for (int p = 0; rtnValue[k] != null && p + 8 <= rtnValue[k].Length; p += 8)
+                            coes.Add(rtnValue[k].Substring(p, 8));
+                    return new iResponse<string[]>(content, coes.ToArray());
+                }
                 if (i < RetryCount)
                     Thread.Sleep(this.RetryTimeSpan);
             }
@@ -2235,8 +2241,7 @@ namespace Selbera.Comm.Devices
 
                 if (rsw.IsCorrect)
                 {
-                    // Each successful chunk appends three strings, which may hold joined pairs, in
-                    // table order.
+                    // Each successful chunk appends its single entries in table order.
                     matrix.AddRange(rsw.Result);
                     bFlag = true;
                     index += 6;
