@@ -681,10 +681,10 @@ namespace Cal2.Device.T06
 
         bool ITemperatureController.SetTargetTemperature(Temperature t)
         {
-            // The upper limit of 1000 is in the caller's own unit. With Fahrenheit or Kelvin this
-            // is a different physical bound than with Celsius.
+            // The upper limit of 1000 is always in Celsius, whatever unit the caller uses for the
+            // target.
             var res = this._DeviceCommInstance.SetTargetTemperatureWithinLimit(
-                new Selbera.Domain.Thermology.Temperature(t.Value, t.Unit), new Selbera.Domain.Thermology.Temperature(1000, t.Unit));
+                new Selbera.Domain.Thermology.Temperature(t.Value, t.Unit), new Selbera.Domain.Thermology.Temperature(1000, Selbera.Domain.Unit.Parse("℃")));
             return res.IsCorrect;
         }
 
