@@ -364,11 +364,22 @@ namespace Cal2.Device.XPressureGauge
                         {
                             Thread.Sleep(_SyncReceiveInterval);
 
-                            var value = (this as IPressureGauge).GetPressure();
-
-                            if (_OnInstrumentComm != null)
+                            try
                             {
-                                _OnInstrumentComm(this, new List<MeasureValueBase> { value });
+                                var value = (this as IPressureGauge).GetPressure();
+
+                                if (_OnInstrumentComm != null)
+                                {
+                                    _OnInstrumentComm(this, new List<MeasureValueBase> { value });
+                                }
+                            }
+                            catch (ThreadAbortException)
+                            {
+                                throw;
+                            }
+                            catch (Exception ex)
+                            {
+                                Cal2Logger.Instance.Exception(ex);
                             }
                         }
                     });
