@@ -206,6 +206,7 @@ namespace Cal2.Wpf.Modules.DataProgramBase.ViewModels.SoftWareTaskImportAssistan
                 }
                 #endregion
 
+                result = errorUUTs.Count == 0 && errorCalibrationDatas.Count == 0 && errorCerts.Count == 0;
                 return result;
             }
             catch (Exception exc)
