@@ -221,7 +221,7 @@ namespace Selbera.Comm.Devices.BELLEMEX
         /// <returns></returns>
         public iResponse<DateTime> GetProductionDate()
         {
-            const ushort command = 0x0A;
+            const ushort command = 0x0E;
 
             return this.OnExecute<DateTime>((byte[] returnvalue, out DateTime result) =>
             {
