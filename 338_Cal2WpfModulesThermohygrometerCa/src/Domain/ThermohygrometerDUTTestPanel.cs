@@ -540,8 +540,9 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
                         }
                     }
                 }
+            } catch (ThreadAbortException) {
             } catch (Exception ex) {
-                
+                Cal2Logger.Instance.Exception(ex);
             }
             
         }
@@ -625,6 +626,8 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.Domain
         public void InitializeCollectDataList()
         {
             IsShowElectricalValue = false;
+            if (UUTInfo == null)
+                return;
             // Dew-point hygrometers show humidity with the same digits as temperature.
             if (UUTInfo is DewPointHygrometerInfo)
             {
