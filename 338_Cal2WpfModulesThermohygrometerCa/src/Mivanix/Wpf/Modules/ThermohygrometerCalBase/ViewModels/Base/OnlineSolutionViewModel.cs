@@ -161,7 +161,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                     // The digits come from the thermometer indicator first, and fall back to the
                     // temperature sensor indicator. If neither is found, RefTemperatureDigits
                     // keeps its previous value.
-                    if (!string.IsNullOrEmpty(WorkingSolution.DefaultReferenceTemperatureSensorID))
+                    if (!string.IsNullOrEmpty(WorkingSolution.DefaultReferenceTemperatureSensorID) && WorkingTemperatureReference != null)
                     {
                         WorkingTemperatureReference.LabDeviceInfo = LabDeviceDAO.GetLabDeviceByDeviceID(WorkingSolution.DefaultReferenceTemperatureSensorID);
 
@@ -176,9 +176,9 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                         }
                     }
                 }
-                // The dewpoint meter is skipped when it is the same device ID as the temperature
-                // sensor. Without this check, that device's lab info would be loaded twice.
-                if (!string.IsNullOrEmpty(WorkingSolution.DefaultReferenceDewPointMeterID) && WorkingSolution.DefaultReferenceDewPointMeterID != WorkingSolution.DefaultReferenceTemperatureSensorID)
+                // The dewpoint meter's lab info is loaded here even when it is the same device ID
+                // as the temperature sensor, so the humidity reference and digits are always set.
+                if (!string.IsNullOrEmpty(WorkingSolution.DefaultReferenceDewPointMeterID))
                 {
                     LabDevice refDewPointMeterDevice = LabDeviceDAO.GetLabDeviceByDeviceID(WorkingSolution.DefaultReferenceDewPointMeterID);
 
