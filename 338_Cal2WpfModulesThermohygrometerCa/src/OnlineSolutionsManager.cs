@@ -211,10 +211,12 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase
                 TestProgramDashboard.Activate();
                 TestProgramDashboard.Focus();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 //When there is any error occured on creating test program, delete the incompelted dashboard.
+                ACalMessageBox.ShowError(ex.Message);
                 TestProgramDashboard.DeleteOnlineSolution(existedOnlineSolutionViewModel);
+                DashboardViewModel.OnlineSolutionViewModelList.Remove(existedOnlineSolutionViewModel);
                 return false;
             }
             return true;
