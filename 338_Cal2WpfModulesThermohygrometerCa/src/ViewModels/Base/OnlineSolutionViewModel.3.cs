@@ -105,6 +105,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
 
         protected bool AutoScanConfigurableDevices(bool isShowMsg)
         {
+            var scanDone = new System.Threading.ManualResetEvent(false);
             this.DispatcherInvoke(() =>
             {
                 var thread = new System.Threading.Thread(() =>
@@ -121,6 +122,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                             }
                             tpModel.VerifyCommunication(false);
                         }
+                        scanDone.Set();
                         // Panels that have a device and have not passed are listed by binding
                         // sequence number and joined with a full-width comma for the message.
                         string failedConnectedDevices = string.Join("，",
@@ -148,18 +150,20 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Base
                         // The flag is cleared in finally, so a thrown verification cannot leave
                         // the panel looking busy.
                         this.IsAutoVerifyingCommunication = false;
+                        scanDone.Set();
                     }
                 });
                 thread.IsBackground = true;
                 thread.Start();
             });
-            // This waits on the calling thread until no panel is still verifying. The check runs
-            // every 100 ms, and the result only counts panels that have a device.
+            // This waits on the calling thread until the scan has passed every panel and no panel
+            // is still verifying. The check runs every 100 ms, and the result only counts panels
+            // that have a device.
             do
             {
                 System.Threading.Thread.Sleep(100);
             }
-            while (DigitalDUTPanelList.Any(t => t.VerifyingCommunication));
+            while (!scanDone.WaitOne(0) || DigitalDUTPanelList.Any(t => t.VerifyingCommunication));
             // A panel counts as passed only when VerifyPassed is true. A panel with no result yet
             // counts as failed.
             return DigitalDUTPanelList.Where(t => t.CommunicableDUTDevice != null).All(t => t.VerifyPassed.HasValue && t.VerifyPassed.Value);
