@@ -208,8 +208,8 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels
         #region Load Device Profile
         #region Method RecoverChannelConfig
         /// <summary>
-        /// Exceptions are logged and swallowed, so a failure midway leaves BoardInfoList and
-        /// SelectedChannels partly filled without setting ReadingChannelProfileError.
+        /// Exceptions are logged and swallowed; a failure midway leaves BoardInfoList and
+        /// SelectedChannels partly filled and sets ReadingChannelProfileError.
         /// </summary>
         public void RecoverChannelConfig()
         {
@@ -235,10 +235,16 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels
                     this.MultiplexChannelDevice.CommInstance.Open();
 
                 IGetDataAcquisitionChannelProfile getDataAcquisitionChannelProfile = this.MultiplexChannelDevice.CommInstance as IGetDataAcquisitionChannelProfile;
-                List<DataAcquisitionBoardInfo> boardInfoList = getDataAcquisitionChannelProfile.GetChannelProfile();
-
-                if (!this.OnlineSolutionVM.IsRunning)
-                    this.MultiplexChannelDevice.CommInstance.Close();
+                List<DataAcquisitionBoardInfo> boardInfoList;
+                try
+                {
+                    boardInfoList = getDataAcquisitionChannelProfile.GetChannelProfile();
+                }
+                finally
+                {
+                    if (!this.OnlineSolutionVM.IsRunning)
+                        this.MultiplexChannelDevice.CommInstance.Close();
+                }
 
                 // Only boards that report at least one channel are added to BoardInfoList. A board
                 // with a null or empty channel list is dropped.
@@ -314,6 +320,7 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels
             }
             catch (Exception ex)
             {
+                this.ReadingChannelProfileError = true;
                 Cal2Logger.Instance.Exception(ex);
             }
         }
