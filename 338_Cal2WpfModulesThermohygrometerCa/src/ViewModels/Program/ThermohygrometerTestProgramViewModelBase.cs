@@ -1921,6 +1921,10 @@ namespace Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels.Program
                         }
                     }
                 }
+                catch (Exception ex)
+                {
+                    Cal2Logger.Instance.Exception(ex);
+                }
                 finally
                 {
                     DispatcherBeginInvoke(new Action(() =>
