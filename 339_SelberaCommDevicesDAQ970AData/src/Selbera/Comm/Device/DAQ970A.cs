@@ -676,9 +676,9 @@ namespace Selbera.Comm.Device
                         if (returnValue != null && returnValue.Length !=0)
                         {
                             r = new CJCValue();
-                            // The whole reply string is parsed as one number, and the channel is
+                            // The first field of the reply is parsed as the number, and the channel is
                             // taken from the argument rather than from the reply.
-                            r.TemperatureValue = DataConverter.ICStringToDouble(returnValue[0]);
+                            r.TemperatureValue = DataConverter.ICStringToDouble(returnValue[0].Split(',')[0]);
                             r.ChannelIndex = ch;
                             aa = true;
                         }
@@ -733,14 +733,16 @@ namespace Selbera.Comm.Device
                                     {
                                         list = new List<CJCValue>();
                                         aa = true;
-                                        for (int i = 0; i < tmpArry.Length; i++)
+                                        var step = tmpArry.Length == 2 * ch_list.Count ? 2 : 1;
+                                        for (int i = 0; i < tmpArry.Length / step; i++)
                                         {
                                             r = new CJCValue();
                                             // Reply values are matched to channels by position, so
-                                            // the reply must hold exactly one value per scanned
-                                            // channel; extra values throw and end in the catch.
+                                            // the reply must hold exactly one value, or one value and
+                                            // channel pair, per scanned channel; extra values throw
+                                            // and end in the catch.
                                             r.ChannelIndex = ch_list[i];
-                                            r.TemperatureValue = DataConverter.ICStringToDouble(tmpArry[i]);
+                                            r.TemperatureValue = DataConverter.ICStringToDouble(tmpArry[i * step]);
                                             list.Add(r);
                                         }
                                     }
