@@ -176,7 +176,8 @@ namespace Cal2.Device.T4P
 
         void IDisposable.Dispose()
         {
-            ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
+            if (_DeviceCommInstance != null)
+                ((IDisposable)_DeviceCommInstance.CommInstance).Dispose();
         }
 
         #endregion
