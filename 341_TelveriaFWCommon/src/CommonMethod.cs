@@ -816,7 +816,7 @@ namespace Telveria.FW.Common
             }
             else
             {
-                result = ConvertToDoubleFromZHCNString(dr[colName].ToString());
+                result = ConvertToDoubleFromZHCNString(Convert.ToString(dr[colName], CultureInfo.InvariantCulture));
             }
 
             return result;
