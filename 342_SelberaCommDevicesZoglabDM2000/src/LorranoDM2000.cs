@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Selbera.Comm.Commander;
 using System.Net;
 using System.IO.Ports;
@@ -149,9 +150,14 @@ namespace Selbera.Comm.Devices.ZoglabDM2000
 							// Field 1 is the dry-bulb temperature, the same field GetCurrentData
 							// reads into CurrentTemperature; the text before '℃' is parsed.
 							string t2 = infoArr2[1].Split(new char[] { '℃' })[0];
-							// double.Parse uses the current culture and throws on malformed text;
-							// that exception is not turned into an error code.
-							temp = new Temperature(double.Parse(t2), TemperatureUnit.C);
+							// The text is parsed with the invariant culture; malformed text is
+							// reported as a faulty reply.
+							double value;
+							if (!double.TryParse(t2, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+							{
+								return new iResponse<Temperature>(new List<iResult> { res }, iErrorCode.Fault2001);
+							}
+							temp = new Temperature(value, TemperatureUnit.C);
 						}
 					}
 
@@ -201,9 +207,9 @@ namespace Selbera.Comm.Devices.ZoglabDM2000
 							string t2 = infoArr2[2].Split(new char[] { '℃' })[0];
 							string h = infoArr2[3].Split(new char[] { '%' })[0];
 
-							info.CurrentTemperature = new Temperature(double.Parse(t1), TemperatureUnit.C);
-							info.DewPointTemperature = new Temperature(double.Parse(t2), TemperatureUnit.C);
-							info.RelativeHumidity = new Humidity(double.Parse(h), HumidityUnit.RH);
+							info.CurrentTemperature = new Temperature(double.Parse(t1, CultureInfo.InvariantCulture), TemperatureUnit.C);
+							info.DewPointTemperature = new Temperature(double.Parse(t2, CultureInfo.InvariantCulture), TemperatureUnit.C);
+							info.RelativeHumidity = new Humidity(double.Parse(h, CultureInfo.InvariantCulture), HumidityUnit.RH);
 						}
 					}
 
