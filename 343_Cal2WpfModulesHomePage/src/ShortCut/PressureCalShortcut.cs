@@ -90,8 +90,8 @@ namespace Cal2.Wpf.Modules.HomePage.ShortCut
                 {
                     DUTConfigurationID = value.ID;
                     // Takes the first industry norm's code in book-title brackets; a configuration
-                    // with no norms makes FirstOrDefault return null and the .Code access throws.
-                    ConfigrationDesc = string.Format("《{0}》", value.IndustryNorms.FirstOrDefault().Code);
+                    // with no norms gives empty brackets.
+                    ConfigrationDesc = string.Format("《{0}》", value.IndustryNorms.Select(n => n.Code).FirstOrDefault());
                 }
             }
         }
@@ -147,8 +147,8 @@ namespace Cal2.Wpf.Modules.HomePage.ShortCut
         }
 
         /// <summary>
-        /// Requires all four fields; an older three-field value causes an out-of-range error on
-        /// strList[3]. Empty fields are skipped and their properties stay unset.
+        /// Missing trailing fields, as in an older three-field value, are skipped.
+        /// Empty fields are skipped and their properties stay unset.
         /// </summary>
         protected override bool Load(string shortcutValue)
         {
@@ -165,12 +165,12 @@ namespace Cal2.Wpf.Modules.HomePage.ShortCut
                     DUTType = Wpf.ModuleBase.Configuration.UUTTypeHelper.GetUUTType(int.Parse(strList[1]));
                 }
 
-                if (!string.IsNullOrEmpty(strList[2]))
+                if (strList.Count > 2 && !string.IsNullOrEmpty(strList[2]))
                 {
                     TestSolution = SubscribedTestSolutionDataViewDAO.GetSubscribedTestSolutionView(TestConfigurationGlobal.ClientID, strList[2]);
                 }
 
-                if (!string.IsNullOrEmpty(strList[3]))
+                if (strList.Count > 3 && !string.IsNullOrEmpty(strList[3]))
                 {
                     DUTConfiguration = UUTProfileDAO.GetUUTProfile(strList[3]);
                 }
