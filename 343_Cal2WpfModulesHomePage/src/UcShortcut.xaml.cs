@@ -42,12 +42,12 @@ namespace Cal2.Wpf.Modules.HomePage
         }
 
         /// <summary>
-        /// The registered name differs from the CLR wrapper name. XAML bindings that use the path
-        /// "CanvasImageVisibility" still go through this field, because the wrapper reads and
+        /// The registered name matches the CLR wrapper name. XAML bindings that use the path
+        /// "CanvasImageVisibility" resolve to this field, and the wrapper reads and
         /// writes it directly.
         /// </summary>
         public static readonly DependencyProperty CanvasImageVisibilityProperty =
-            DependencyProperty.Register("CanvasImageVisibilityProperty", typeof(Visibility), typeof(UcShortcut), new PropertyMetadata(Visibility.Visible));
+            DependencyProperty.Register("CanvasImageVisibility", typeof(Visibility), typeof(UcShortcut), new PropertyMetadata(Visibility.Visible));
 
         public Visibility CanvasImageVisibility
         {
