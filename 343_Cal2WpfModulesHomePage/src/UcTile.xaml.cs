@@ -56,7 +56,7 @@ namespace Cal2.Wpf.Modules.HomePage
                 var brush = new VisualBrush { Stretch = Stretch.Fill };
 
                 int logo;
-                if (int.TryParse(e.NewValue.ToString(), out logo))
+                if (e.NewValue == null || int.TryParse(e.NewValue.ToString(), out logo))
                 {
                     tile.ico.OpacityMask = brush;
                 }
@@ -181,7 +181,7 @@ namespace Cal2.Wpf.Modules.HomePage
                 var brush = new VisualBrush { Stretch = Stretch.Fill };
 
                 int logo;
-                if (int.TryParse(e.NewValue.ToString(), out logo))
+                if (e.NewValue == null || int.TryParse(e.NewValue.ToString(), out logo))
                 {
                     tile.ico.OpacityMask = brush;
                 }
@@ -278,7 +278,13 @@ namespace Cal2.Wpf.Modules.HomePage
                     info.UseShellExecute = true;
                 }
               
-                System.Diagnostics.Process.Start(info);
+                try
+                {
+                    System.Diagnostics.Process.Start(info);
+                }
+                catch (System.ComponentModel.Win32Exception)
+                {
+                }
             }
             else if (!string.IsNullOrEmpty(embedTool.InnerProgramID)) //內建C#工具,直接開啟WPF Window
             {
