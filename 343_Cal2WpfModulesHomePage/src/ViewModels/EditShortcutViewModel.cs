@@ -297,6 +297,7 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
             // those shortcuts.
             if (uutClass == null || uutClass.ClassID == 200 || uutClass.ClassID == 300 || uutClass.ClassID == 500)
             {
+                _SelectedUUTType = shortcut.DUTType;
                 return;
             }
             foreach (UUTType uutType in uutClass.UUTTypeList)
