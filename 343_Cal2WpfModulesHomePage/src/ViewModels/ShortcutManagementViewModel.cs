@@ -275,8 +275,8 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
         /// </summary>
         private void Delete()
         {
-            // Any failure while deleting or re-saving is swallowed, so the list on screen can
-            // differ from what is stored.
+            // Any failure while deleting or re-saving is reported to the user; the list on screen
+            // can then differ from what is stored.
             try
             {
                 if (ACalMessageBox.ShowQuestion(
@@ -307,9 +307,9 @@ namespace Cal2.Wpf.Modules.HomePage.ViewModels
                 }
                 systemSetDAO.Save();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                ACalMessageBox.ShowError(ex.Message);
             }
         }
 
