@@ -102,6 +102,14 @@ namespace Cal2.Wpf.Modules.HomePage.Views
             }
 
             Shortcut shortcut = e.Data.GetData(typeof (Shortcut)) as Shortcut;
+            foreach (var format in e.Data.GetFormats())
+            {
+                if (shortcut != null)
+                {
+                    break;
+                }
+                shortcut = e.Data.GetData(format) as Shortcut;
+            }
             if (shortcut == null)
             {
                 // Dropping on empty space or on the dragged item itself changes nothing.
