@@ -182,6 +182,7 @@ namespace Cal2.Device.Webcam.AForgeVideo
                     }
                     catch(TaskCanceledException) { }
                     catch(OperationCanceledException) { }
+                    catch(AggregateException) { }
                 }
             }
             _ISolutionDevice.Close();
