@@ -600,7 +600,7 @@ namespace Selbera.Comm.Devices
                 if (count > this.RetryCount) break;
                 Thread.Sleep(RetryTimeSpan);
             }
-            return new iResponse<bool>(result, false);
+            return new iResponse<bool>(result, ic, false);
         }
         /// <summary>
         /// Unlike GetMeasureValue_mA, this reads with no 1000 ms pre-wait. The same 2.0E+35 rule
@@ -650,7 +650,7 @@ namespace Selbera.Comm.Devices
                 if (count > this.RetryCount) break;
                 Thread.Sleep(RetryTimeSpan);
             }
-            return new iResponse<bool>(result, false);
+            return new iResponse<bool>(result, ic, false);
         }
         /// <summary>
         /// This reads with no pre-delay. A reading equal to 2.0E+35 yields the default Voltage.
