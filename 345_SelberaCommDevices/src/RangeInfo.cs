@@ -136,35 +136,32 @@ namespace Selbera.Comm.Devices
         /// Each table is built once on first read, using a double-checked lock. Callers share the
         /// same instance, so they must not modify it.
         /// </summary>
-        static Dictionary<VoltageRange, string> _VoltageRangeDictionary;
-        static volatile bool _VoltageRangeReady;
-        static Dictionary<ResistanceRange, string> _ResistanceRangeDictionary;
-        static volatile bool _ResistanceRangeReady;
-        static Dictionary<CurrentRange, string> _CurrentRangeDictionary;
-        static volatile bool _CurrentRangeReady;
+        static volatile Dictionary<VoltageRange, string> _VoltageRangeDictionary;
+        static volatile Dictionary<ResistanceRange, string> _ResistanceRangeDictionary;
+        static volatile Dictionary<CurrentRange, string> _CurrentRangeDictionary;
 
         public static Dictionary<VoltageRange, string> VoltageRangeDictionary
         {
             get
             {
-                if (!_VoltageRangeReady)
+                if (_VoltageRangeDictionary == null)
                 {
                     lock (_VoltageRangeLock)
                     {
                         if (_VoltageRangeDictionary == null)
                         {
-                            _VoltageRangeDictionary = new Dictionary<VoltageRange, string>();
+                            var dictionary = new Dictionary<VoltageRange, string>();
                             // These strings are concatenated straight after "OUTPUT 722;DCV ", so
                             // the leading ':' or space is part of the wire text. For example, _2V
                             // yields "OUTPUT 722;DCV  1.9,FILT_OFF,RESL_7,FAST_ON". Each range
                             // value sits just under the nominal full scale, such as 1.9 for 2 V.
-                            _VoltageRangeDictionary.Add(VoltageRange._AutoRange, ":AUTO");
-                            _VoltageRangeDictionary.Add(VoltageRange._200mV, " 0.19");
-                            _VoltageRangeDictionary.Add(VoltageRange._2V, " 1.9");
-                            _VoltageRangeDictionary.Add(VoltageRange._20V, " 19");
-                            _VoltageRangeDictionary.Add(VoltageRange._200V, " 199");
-                            _VoltageRangeDictionary.Add(VoltageRange._1KV, " 999");
-                            _VoltageRangeReady = true;
+                            dictionary.Add(VoltageRange._AutoRange, ":AUTO");
+                            dictionary.Add(VoltageRange._200mV, " 0.19");
+                            dictionary.Add(VoltageRange._2V, " 1.9");
+                            dictionary.Add(VoltageRange._20V, " 19");
+                            dictionary.Add(VoltageRange._200V, " 199");
+                            dictionary.Add(VoltageRange._1KV, " 999");
+                            _VoltageRangeDictionary = dictionary;
                         }
                     }
                 }
@@ -175,27 +172,27 @@ namespace Selbera.Comm.Devices
         {
             get
             {
-                if (!_ResistanceRangeReady)
+                if (_ResistanceRangeDictionary == null)
                 {
                     lock (_ResistanceRangeLock)
                     {
                         if (_ResistanceRangeDictionary == null)
                         {
-                            _ResistanceRangeDictionary = new Dictionary<ResistanceRange, string>();
+                            var dictionary = new Dictionary<ResistanceRange, string>();
                             // The same prefix rule applies after "OHMS " and "TRUE_OHMS ". For
                             // example, _2Kohm appends " 1999", giving a double space.
-                            _ResistanceRangeDictionary.Add(ResistanceRange._AutoRange, ":AUTO");
-                            _ResistanceRangeDictionary.Add(ResistanceRange._2ohm, " 1.9");
-                            _ResistanceRangeDictionary.Add(ResistanceRange._20ohm, " 19");
-                            _ResistanceRangeDictionary.Add(ResistanceRange._200ohm, " 199");
-                            _ResistanceRangeDictionary.Add(ResistanceRange._2Kohm, " 1999");
-                            _ResistanceRangeDictionary.Add(ResistanceRange._20Kohm, " 19999");
-                            _ResistanceRangeDictionary.Add(ResistanceRange._200Kohm, " 199999");
-                            _ResistanceRangeDictionary.Add(ResistanceRange._2Mohm, " 1999999");
-                            _ResistanceRangeDictionary.Add(ResistanceRange._20Mohm, " 19999999");
-                            _ResistanceRangeDictionary.Add(ResistanceRange._200Mohm, " 199999999");
-                            _ResistanceRangeDictionary.Add(ResistanceRange._2Gohm, " 1999999999");
-                            _ResistanceRangeReady = true;
+                            dictionary.Add(ResistanceRange._AutoRange, ":AUTO");
+                            dictionary.Add(ResistanceRange._2ohm, " 1.9");
+                            dictionary.Add(ResistanceRange._20ohm, " 19");
+                            dictionary.Add(ResistanceRange._200ohm, " 199");
+                            dictionary.Add(ResistanceRange._2Kohm, " 1999");
+                            dictionary.Add(ResistanceRange._20Kohm, " 19999");
+                            dictionary.Add(ResistanceRange._200Kohm, " 199999");
+                            dictionary.Add(ResistanceRange._2Mohm, " 1999999");
+                            dictionary.Add(ResistanceRange._20Mohm, " 19999999");
+                            dictionary.Add(ResistanceRange._200Mohm, " 199999999");
+                            dictionary.Add(ResistanceRange._2Gohm, " 1999999999");
+                            _ResistanceRangeDictionary = dictionary;
                         }
                     }
                 }
@@ -206,24 +203,24 @@ namespace Selbera.Comm.Devices
         {
             get
             {
-                if (!_CurrentRangeReady)
+                if (_CurrentRangeDictionary == null)
                 {
                     lock (_CurrentRangeLock)
                     {
                         if (_CurrentRangeDictionary == null)
                         {
-                            _CurrentRangeDictionary = new Dictionary<CurrentRange, string>();
+                            var dictionary = new Dictionary<CurrentRange, string>();
                             // Unlike the voltage and resistance tables, these entries have no
                             // leading space or colon. So _2mA yields "OUTPUT 722;DCI 0.0019,...",
                             // and auto range yields "DCI AUTO,...".
-                            _CurrentRangeDictionary.Add(CurrentRange._AutoRange, "AUTO");
-                            _CurrentRangeDictionary.Add(CurrentRange._200μA, "0.00019");
-                            _CurrentRangeDictionary.Add(CurrentRange._2mA, "0.0019");
-                            _CurrentRangeDictionary.Add(CurrentRange._20mA, "0.019");
-                            _CurrentRangeDictionary.Add(CurrentRange._200mA, "0.19");
-                            _CurrentRangeDictionary.Add(CurrentRange._2A, "1.9");
-                            _CurrentRangeDictionary.Add(CurrentRange._20A, "19");
-                            _CurrentRangeReady = true;
+                            dictionary.Add(CurrentRange._AutoRange, "AUTO");
+                            dictionary.Add(CurrentRange._200μA, "0.00019");
+                            dictionary.Add(CurrentRange._2mA, "0.0019");
+                            dictionary.Add(CurrentRange._20mA, "0.019");
+                            dictionary.Add(CurrentRange._200mA, "0.19");
+                            dictionary.Add(CurrentRange._2A, "1.9");
+                            dictionary.Add(CurrentRange._20A, "19");
+                            _CurrentRangeDictionary = dictionary;
                         }
                     }
                 }
