@@ -837,22 +837,31 @@ namespace CalneVia.Windows.Drawing
                     Bitmap b = new Bitmap(_Palette.Width, _Palette.Height);
                     Graphics g = Graphics.FromImage(b);
 
-                    //处理行锯齿
-                    g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+                    try
+                    {
+                        //处理行锯齿
+                        g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 
-                    //处理像素进位
-                    g.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
+                        //处理像素进位
+                        g.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
 
-                    g.FillRectangle(Brushes.White, 0, 0, b.Width, b.Height);
+                        g.FillRectangle(Brushes.White, 0, 0, b.Width, b.Height);
 
-                    _Palette.Draw(g);
-                    _Palette.DrawLines(g, _LineCollection);
+                        _Palette.Draw(g);
+                        _Palette.DrawLines(g, _LineCollection);
 
-                    b.Save(filename, format);
-
-                    b.Dispose();
-                    g.Dispose();
-                    f.Dispose();
+                        b.Save(filename, format);
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.Message);
+                    }
+                    finally
+                    {
+                        g.Dispose();
+                        b.Dispose();
+                        f.Dispose();
+                    }
                 }
             }
         }
