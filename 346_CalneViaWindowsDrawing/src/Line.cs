@@ -290,7 +290,7 @@ namespace CalneVia.Windows.Drawing
                 if (limitPoint.Left.X == float.MinValue) limitPoint.Left = _Points[0];
                 if (limitPoint.Right.X == float.MinValue) limitPoint.Right = _Points[0];
                 if (limitPoint.Top.X == float.MinValue) limitPoint.Top = _Points[0];
-                for (int i = 1; i < this._Points.Count; i++)
+                for (int i = 0; i < this._Points.Count; i++)
                 {
                     if (_Points[i].X < limitPoint.Left.X)//X坐标的极限点
                         limitPoint.Left = this._Points[i];
