@@ -13,7 +13,7 @@ namespace CalneVia.Windows.Drawing
     /// </summary>
     class MyCursors
     {
-        [DllImport("user32.dll")]
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
         private static extern IntPtr LoadCursorFromFile(String path);
         [DllImport("user32.dll")]
         private static extern IntPtr SetCursor(IntPtr h);
@@ -105,27 +105,53 @@ namespace CalneVia.Windows.Drawing
                 // Windows Forms has no public way to build a Cursor from an animated cursor file.
                 // A Cursor is created from the current handle, and its private handle field is
                 // then replaced by reflection with the loaded handle.
-                _MovingCurosr = new Cursor(Cursor.Current.Handle);
+                bool allLoaded = true;
                 IntPtr cursorHandle = LoadCursorFromFile(cursorName);  //Assuming that the file path is already set; 
-                _MovingCurosr.GetType().InvokeMember("handle", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, _MovingCurosr, new object[] { cursorHandle });
+                if (cursorHandle == IntPtr.Zero)
+                    allLoaded = false;
+                else
+                {
+                    _MovingCurosr = new Cursor(Cursor.Current.Handle);
+                    _MovingCurosr.GetType().InvokeMember("handle", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, _MovingCurosr, new object[] { cursorHandle });
+                }
 
-                _Arrow = new Cursor(Cursor.Current.Handle);
                 IntPtr ArrowHandle = LoadCursorFromFile(arrowName);  //Assuming that the file path is already set; 
-                _Arrow.GetType().InvokeMember("handle", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, _Arrow, new object[] { ArrowHandle });
+                if (ArrowHandle == IntPtr.Zero)
+                    allLoaded = false;
+                else
+                {
+                    _Arrow = new Cursor(Cursor.Current.Handle);
+                    _Arrow.GetType().InvokeMember("handle", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, _Arrow, new object[] { ArrowHandle });
+                }
 
-                _Clockwise = new Cursor(Cursor.Current.Handle);
                 IntPtr ClockwiseHandle = LoadCursorFromFile(clockwiseName);  //Assuming that the file path is already set; 
-                _Clockwise.GetType().InvokeMember("handle", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, _Clockwise, new object[] { ClockwiseHandle });
+                if (ClockwiseHandle == IntPtr.Zero)
+                    allLoaded = false;
+                else
+                {
+                    _Clockwise = new Cursor(Cursor.Current.Handle);
+                    _Clockwise.GetType().InvokeMember("handle", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, _Clockwise, new object[] { ClockwiseHandle });
+                }
 
-                _AntiClockwise = new Cursor(Cursor.Current.Handle);
                 IntPtr AntiClockwiseHandle = LoadCursorFromFile(anticlockwiseName);  //Assuming that the file path is already set; 
-                _AntiClockwise.GetType().InvokeMember("handle", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, _AntiClockwise, new object[] { AntiClockwiseHandle });
+                if (AntiClockwiseHandle == IntPtr.Zero)
+                    allLoaded = false;
+                else
+                {
+                    _AntiClockwise = new Cursor(Cursor.Current.Handle);
+                    _AntiClockwise.GetType().InvokeMember("handle", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, _AntiClockwise, new object[] { AntiClockwiseHandle });
+                }
 
-                _MouseRightKey = new Cursor(Cursor.Current.Handle);
                 IntPtr MouseRightKeyHandle = LoadCursorFromFile(mouseRightName);  //Assuming that the file path is already set; 
-                _MouseRightKey.GetType().InvokeMember("handle", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, _MouseRightKey, new object[] { MouseRightKeyHandle });
+                if (MouseRightKeyHandle == IntPtr.Zero)
+                    allLoaded = false;
+                else
+                {
+                    _MouseRightKey = new Cursor(Cursor.Current.Handle);
+                    _MouseRightKey.GetType().InvokeMember("handle", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.SetField, null, _MouseRightKey, new object[] { MouseRightKeyHandle });
+                }
                 #endregion
-                return true;
+                return allLoaded;
             }
             catch
             {
