@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace CalneVia.Windows.Drawing
 {
@@ -113,12 +114,11 @@ namespace CalneVia.Windows.Drawing
             {
                 s = value.ToString();
             }
-            int tempDecimals = s.IndexOf(".");
+            int tempDecimals = s.IndexOf(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
 
 
-            // With no decimal point, IndexOf returns −1 and decimals becomes the string's full
-            // length.
-            decimals = s.Length - tempDecimals - 1;
+            // With no decimal separator, IndexOf returns −1 and decimals becomes 0.
+            decimals = tempDecimals < 0 ? 0 : s.Length - tempDecimals - NumberFormatInfo.CurrentInfo.NumberDecimalSeparator.Length;
 
             return s;
         }
@@ -151,10 +151,10 @@ namespace CalneVia.Windows.Drawing
             {
                 s = value.ToString();
             }
-            int tempDecimals = s.IndexOf(".");
+            int tempDecimals = s.IndexOf(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
 
 
-            decimals = s.Length - tempDecimals - 1;
+            decimals = tempDecimals < 0 ? 0 : s.Length - tempDecimals - NumberFormatInfo.CurrentInfo.NumberDecimalSeparator.Length;
 
             return s;
         }
