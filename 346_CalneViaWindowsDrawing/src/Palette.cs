@@ -1548,7 +1548,7 @@ namespace CalneVia.Windows.Drawing
             {
                 // The crossing with the bottom edge, found by solving for x. In the next steps the
                 // same variable holds a Y value when crossing the left and right edges.
-                x = (MiniY - xc) / xg;
+                x = (p1.X == p2.X) ? p1.X : (MiniY - xc) / xg;
                 if (x >= MiniX && x <= MaxiX)
                 {
                     // A crossing on the infinite line only counts if it lies within the segment's
@@ -1575,7 +1575,7 @@ namespace CalneVia.Windows.Drawing
                     }
                 }
 
-                x = (MaxiY - xc) / xg;
+                x = (p1.X == p2.X) ? p1.X : (MaxiY - xc) / xg;
                 if (x >= MiniX && x <= MaxiX)
                 {
                     if (x <= Math.Max(p1.X, p2.X) && x >= Math.Min(p1.X, p2.X) &&
@@ -1604,7 +1604,7 @@ namespace CalneVia.Windows.Drawing
             // the same edge order.
             if (IsInVisualWindow(p1) && !IsInVisualWindow(p2))
             {
-                x = (MiniY - xc) / xg;
+                x = (p1.X == p2.X) ? p1.X : (MiniY - xc) / xg;
                 if (x >= MiniX && x <= MaxiX)
                 {
                     if (x <= Math.Max(p1.X, p2.X) && x >= Math.Min(p1.X, p2.X) &&
@@ -1629,7 +1629,7 @@ namespace CalneVia.Windows.Drawing
                     }
                 }
 
-                x = (MaxiY - xc) / xg;
+                x = (p1.X == p2.X) ? p1.X : (MaxiY - xc) / xg;
                 if (x >= MiniX && x <= MaxiX)
                 {
                     if (x <= Math.Max(p1.X, p2.X) && x >= Math.Min(p1.X, p2.X) &&
@@ -1660,7 +1660,7 @@ namespace CalneVia.Windows.Drawing
             if (!IsInVisualWindow(p1) && !IsInVisualWindow(p2))
             {
                 #region 
-                x = (MiniY - xc) / xg;
+                x = (p1.X == p2.X) ? p1.X : (MiniY - xc) / xg;
                 if (x >= MiniX && x <= MaxiX)
                 {
                     if (x <= Math.Max(p1.X, p2.X) && x >= Math.Min(p1.X, p2.X) &&
@@ -1679,7 +1679,7 @@ namespace CalneVia.Windows.Drawing
                     }
                 }
 
-                x = (MaxiY - xc) / xg;
+                x = (p1.X == p2.X) ? p1.X : (MaxiY - xc) / xg;
                 if (x >= MiniX && x <= MaxiX)
                 {
                     if (x <= Math.Max(p1.X, p2.X) && x >= Math.Min(p1.X, p2.X) &&
