@@ -93,13 +93,13 @@ namespace Telveria.FW.Machine.IXVOTRA
         {
             // Counts the digits after the first non-digit character. For "12.345" the separator is
             // at index 2, so the result is 6 - 1 - 2 = 3. A string with no non-digit gives 0. A
-            // leading sign counts as the separator, so "-5" gives 1.
+            // leading minus sign is skipped, so "-5" gives 0 and "-1.5" gives 1.
             char[] datas = data.ToCharArray();
             int flag = -1;
             for (int i = 0; i < datas.Length; i++)
             {
                 int value = 0;
-                if (!int.TryParse(datas[i].ToString(), out value))
+                if (!int.TryParse(datas[i].ToString(), out value) && !(i == 0 && datas[i] == '-'))
                 {
                     flag = i;
                     break;
