@@ -60,6 +60,14 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             // subtracts 2 so the next pass lands one point back. Next just continues.
             for (int step = 0, pointIndex = -1; step < calPoints.Count; step++)
             {
+                if (ProgramStatus == TestProgramStatus.Pausing)
+                {
+                    SetPauseStatus();
+                }
+                if (ProgramStatus == TestProgramStatus.Stopping)
+                {
+                    return false;
+                }
                 ProgramStatus = TestProgramStatus.Calibrating;
                 //↑↓不可用
                 EnableCollection = true;
@@ -360,6 +368,14 @@ namespace Cal2.Wpf.Modules.BloodPressureSimulatorTestProgram.ViewModels
             // previous subtracts 2.
             for (int step = 0, pointIndex = -1; step < calPoints.Count; step++)
             {
+                if (ProgramStatus == TestProgramStatus.Pausing)
+                {
+                    SetPauseStatus();
+                }
+                if (ProgramStatus == TestProgramStatus.Stopping)
+                {
+                    return false;
+                }
                 ProgramStatus = TestProgramStatus.Calibrating;
                 //↑↓不可用
                 EnableCollection = true;
