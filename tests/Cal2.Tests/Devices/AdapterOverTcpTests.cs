@@ -145,6 +145,34 @@ namespace Cal2.Tests.Devices
         }
 
         [Fact]
+        public void FRS4VentTimerEndsWhenTheNextTargetLeavesTheVentPoint()
+        {
+            // Every setting is taken: the error queue answers "no error".
+            using (StandInInstrument instrument = StandInInstrument.Text('\r', Encoding.UTF8,
+                c => c == "SYST:ERR?" ? "0,\"No error\"\r" : null))
+            {
+                ISolutionDevice device = CreateAndOpen("Cal2.Device.FRS4.FRS4Device, Cal2.Device.FRS4", instrument.Port);
+                System.Threading.Thread ventTimer = null;
+                try
+                {
+                    IPressureController controller = (IPressureController)device;
+                    Assert.True(controller.SetTargetPressure(new Cal2.MetrologyBase.Pressure(0, "kPa")));
+                    ventTimer = (System.Threading.Thread)device.GetType()
+                        .GetField("t", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(device);
+                    Assert.True(controller.SetTargetPressure(new Cal2.MetrologyBase.Pressure(100, "kPa")));
+                    // The vent timer checks every 100 ms; once the vent point is left it must end.
+                    Assert.True(ventTimer.Join(2000));
+                }
+                finally
+                {
+                    if (ventTimer != null && ventTimer.IsAlive)
+                        ventTimer.Abort();
+                    ((IDevice)device).Close();
+                }
+            }
+        }
+
+        [Fact]
         public void MensorCPC6000ControllerReadsItsLiveDataThroughTheCPC6000Driver()
         {
             // The CPC6000 echoes each query before its value.
