@@ -76,5 +76,15 @@ namespace Cal2.Tests.MetrologyBase
             // The order of the ends does not matter.
             Assert.True(new PressureRange(100, 0, "kPa").Contains(new Pressure(50, "kPa")));
         }
+
+        [Fact]
+        public void RangeTextWithACommaDecimalMark()
+        {
+            LoadUnits();
+            PressureRange range;
+
+            Assert.True(PressureRange.TryParse("(0～1,6)kPa", out range));
+            Assert.Equal(1.6, range.Up.P, 9);
+        }
     }
 }
