@@ -286,11 +286,12 @@ namespace Cal2.MetrologyBase {
                 }
                 else {
                     TimeSpan continueTime = DateTime.Now - _lastAddTime;
-                    // A pause longer than the time limit discards everything, and the timer is
-                    // reset so the next reading starts a new series.
+                    // A pause longer than the time limit discards everything, and this reading
+                    // starts a new series: the next reading measures its gap from here.
                     if (continueTime > _limitTimeCapacity) {
                         Clear();
-                        _lastAddTime = DateTime.MinValue;
+                        _lastAddTime = DateTime.Now;
+                        AddRateSecond = 0;
                     }
                     else {
                     _lastAddTime = DateTime.Now;
