@@ -322,12 +322,12 @@ namespace MES.WPF.Data
             {
                 TimeSpan span = DateTime.Now - _lastAddTime;
                 // A gap longer than the time limit discards all data, and the new reading starts a
-                // fresh run; the timer is reset so the next Add behaves like the very first one
-                // and sets the rate to 0.
+                // fresh run with the rate at 0; the next Add measures its gap from this reading.
                 if (span > _limitTimeCapacity)
                 {
                     Clear();
-                    _lastAddTime = DateTime.MinValue;
+                    _lastAddTime = DateTime.Now;
+                    AddRateSecond = 0;
                 }
                 else
                 {
