@@ -498,11 +498,22 @@ namespace Cal2.Device.XPressureController
                             // the loop poll without pause.
                             Thread.Sleep(_SyncReceiveInterval);
 
-                            var liveData = (this as IPressureGauge).GetPressure();
-
-                            if (_OnInstrumentComm != null)
+                            try
                             {
-                                _OnInstrumentComm(this, new List<MeasureValueBase>() { liveData });
+                                var liveData = (this as IPressureGauge).GetPressure();
+
+                                if (_OnInstrumentComm != null)
+                                {
+                                    _OnInstrumentComm(this, new List<MeasureValueBase>() { liveData });
+                                }
+                            }
+                            catch (ThreadAbortException)
+                            {
+                                throw;
+                            }
+                            catch (Exception exc)
+                            {
+                                Cal2Logger.Instance.Exception(exc);
                             }
                         }
                     });
