@@ -9,6 +9,7 @@ using Cal2.DomainModel.Calibration.CalibrationPoint;
 using Cal2.DomainModel.Calibration.TestData.Thermohygrometer;
 using Cal2.DomainModel.TestConfiguration;
 using Cal2.MetrologyBase;
+using Cal2.MetrologyBase.TechnicalIndicator;
 using Cal2.Wpf.ModuleBase.Configuration;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase;
 using Cal2.Wpf.Modules.ThermohygrometerCalBase.ViewModels;
@@ -106,6 +107,32 @@ namespace Cal2.Tests.Modules
                 {
                     OnlineSolutionsManager.Instance.DashboardViewModel.OnlineSolutionViewModelList.Remove(tab);
                 }
+            }
+        }
+
+        [Fact]
+        public void OneReferenceForTemperatureAndHumidityGivesTheHumidityDigits()
+        {
+            using (new FactoryDatabaseCopy("ThermohygrometerReferenceDigitsTests"))
+            {
+                // A reference thermohygrometer (humidity to one digit) named in the solution as both
+                // its temperature sensor and its dew-point meter; the solution has no devices.
+                var reference = new LabDevice { DeviceName = "Reference thermohygrometer" };
+                reference.TechnicalIndicatorManager.SetTechnicalIndicator(new HygroGaugeTechnicalIndicator { DecimalDigits = 1 });
+                reference.TechnicalSpecification = reference.TechnicalIndicatorManager.BuildXml();
+                Assert.True(LabDeviceDAO.Save(reference));
+                TestConfigurationGlobal.AllConfigurableDeviceList = DeviceDAO.GetAllDevices();
+                var solution = new NewTestSolution { Code = "H-2", Name = "Chamber", SolutionType = 600, IsEnable = true, IsLabSolution = true, Scopes = "", CreateDate = DateTime.Now, UpdateDate = DateTime.Now };
+                solution.LoadConfig(TestConfigurationGlobal.AllConfigurableDeviceList);
+                solution.SaveConfig();
+                FactoryDatabaseCopy.SaveSubscribed(solution);
+                SubscribedTestSolutionDataView subscribed = SubscribedTestSolutionDataViewDAO.GetSubscribedTestSolutionView(TestConfigurationGlobal.ClientID, solution.ID);
+                subscribed.DefaultReferenceTemperatureSensorID = subscribed.DefaultReferenceDewPointMeterID = reference.DeviceID;
+                subscribed.ReferenceConfigXML = subscribed.BuildReferenceConfigXML();
+
+                var tab = new OnlineSolutionViewModel(subscribed, UUTTypeHelper.GetUUTType(600010));
+                tab.InitializeWorkingSolution();
+                Assert.Equal(1, tab.RefHumidityDigits);
             }
         }
     }
