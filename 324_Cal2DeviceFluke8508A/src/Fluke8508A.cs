@@ -358,9 +358,9 @@ namespace Cal2.Device.Fluke8508A
         {
             lock (_lock)
             {
-                // This mirrors StartPostbackData. While async receive is registered, nothing is
-                // stopped.
-                if (((IDevice)this).IsASyncReceived)
+                // This mirrors StartPostbackData. While async receive is registered and no polling
+                // thread exists, nothing is stopped.
+                if (((IDevice)this).IsASyncReceived && SyncDataUploadThread == null)
                 {
                     return;
                 }
@@ -604,7 +604,8 @@ namespace Cal2.Device.Fluke8508A
                 SyncDataUploadThread = null;
             }
 
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
 
         #endregion
@@ -912,12 +913,18 @@ namespace Cal2.Device.Fluke8508A
 
         public bool OpenZero()
         {
-            return _DeviceCommInstance.OpenZero().IsCorrect;
+            lock (_lock)
+            {
+                return _DeviceCommInstance.OpenZero().IsCorrect;
+            }
         }
 
         public bool CloseZero()
         {
-            return _DeviceCommInstance.CloseZero().IsCorrect;
+            lock (_lock)
+            {
+                return _DeviceCommInstance.CloseZero().IsCorrect;
+            }
         }
         #endregion
 
