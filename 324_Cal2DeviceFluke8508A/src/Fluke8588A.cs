@@ -402,10 +402,8 @@ namespace Cal2.Device.Fluke8508A
         {
             lock (_lock)
             {
-                // While async receive is active the early return also skips stopping the polling
-                // thread. Register or unregister the async handler only while no polling thread is
-                // running.
-                if ((this as IDevice).IsASyncReceived)
+                // While async receive is active and no polling thread exists, nothing is stopped.
+                if ((this as IDevice).IsASyncReceived && SyncDataUploadThread == null)
                 {
                     return;
                 }
@@ -676,7 +674,8 @@ namespace Cal2.Device.Fluke8508A
                 SyncDataUploadThread = null;
             }
 
-            _DeviceCommInstance.CommInstance.Dispose();
+            if (_DeviceCommInstance != null)
+                _DeviceCommInstance.CommInstance.Dispose();
         }
         #endregion
 
@@ -1094,9 +1093,10 @@ namespace Cal2.Device.Fluke8508A
 
         public bool OpenZero()
         {
-            // Zeroing is sent directly to the instrument without taking the lock, so it can
-            // interleave with a poll or a gear change.
-            return _DeviceCommInstance.ClearZero().IsCorrect;
+            lock (_lock)
+            {
+                return _DeviceCommInstance.ClearZero().IsCorrect;
+            }
         }
 
         public bool CloseZero()
