@@ -160,11 +160,8 @@ namespace Cal2.Wpf.Modules.HomePage
             }
         }
 
-        /// <summary>
-        /// The registered name differs from the wrapper name, as in UcShortcut.
-        /// </summary>
         public static readonly DependencyProperty CanvasImageVisibilityProperty =
-            DependencyProperty.Register("CanvasImageVisibilityProperty", typeof(Visibility), typeof(UcTool), new PropertyMetadata(Visibility.Visible));
+            DependencyProperty.Register("CanvasImageVisibility", typeof(Visibility), typeof(UcTool), new PropertyMetadata(Visibility.Visible));
 
         public Visibility CanvasImageVisibility
         {
