@@ -69,8 +69,7 @@ namespace Cal2.Wpf.Modules.HomePage
                 var brush = new VisualBrush { Stretch = Stretch.Fill };
 
                 int logo;
-                // ToString is called on the new value, so this expects a non-null string.
-                if (int.TryParse(e.NewValue.ToString(), out logo))
+                if (e.NewValue == null || int.TryParse(e.NewValue.ToString(), out logo))
                 {
                     tile.ico.OpacityMask = brush;
                 }
