@@ -275,7 +275,7 @@ namespace Cal2.DomainModel.Calibration.CalibrationPointProfile
                     // Both the negative and the positive counts include a zero set point, so when
                     // the points hold a zero the summed total is one too high. Example: 3 negative
                     // (-100, -50, 0) and 3 positive (0, 50, 100) give 6, cut to 5 distinct points.
-                    setPointNumberOfPos = pro.Points.Any(t => t.SetPoint == 0) ? --setPointNumberOfPos : setPointNumberOfPos;
+                    setPointNumberOfPos = pro.Points != null && pro.Points.Any(t => t.SetPoint == 0) ? --setPointNumberOfPos : setPointNumberOfPos;
                 }
                 PointProfile.AutoDividRangeInfos.Add(new AutoDividRangeInfo(pro.Range.Down.P, pro.Range.Up.P, setPointNumberOfPos, pro.Range.Unit.Name, pro.Range.Up.P, pro.Range.Down.P, true));
             }
