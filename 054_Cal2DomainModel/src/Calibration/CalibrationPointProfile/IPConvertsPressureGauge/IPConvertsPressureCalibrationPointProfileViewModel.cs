@@ -71,9 +71,9 @@ namespace Cal2.DomainModel.Calibration.CalibrationPointProfile.IPConvertsPressur
             int setPointNum = (ipProfile.Points != null && ipProfile.Points.Count > 0) ?
                 ipProfile.Points.Where(t => t.SetPoint >= 0).Count() : ipProfile.SetPointNumber;
             // One entry spanning LRV to URV of the electric range, in its unit, divided by the
-            // profile's set-point number.
+            // count of valid set points, or the profile's set-point number when it has no points.
             PointProfile.AutoDividRangeInfos.Add(new AutoDividRangeInfo(ipProfile.ElectricRange.LRV, ipProfile.ElectricRange.URV,
-                ipProfile.SetPointNumber, ipProfile.ElectricRange.Unit, ipProfile.ElectricRange.URV, ipProfile.ElectricRange.LRV, true));
+                setPointNum, ipProfile.ElectricRange.Unit, ipProfile.ElectricRange.URV, ipProfile.ElectricRange.LRV, true));
             AutoDividRangeToolChanged();
         }
 
