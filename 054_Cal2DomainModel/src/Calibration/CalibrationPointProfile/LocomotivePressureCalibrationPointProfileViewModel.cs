@@ -163,14 +163,6 @@ namespace Cal2.DomainModel.Calibration.CalibrationPointProfile
                 }
                 else
                 {
-                    commonPoint = Pressure.ConvertTo(commonPoint, LocomotivePointProfile.Range.Unit);
-                    if (!LocomotivePointProfile.CommonPoints.Any(t => t.SetPoint == commonPoint.P))
-                    {
-                        var point = new CalibrationPointInfo(commonPoint);
-                        point.BindingSetPoint = point.SetPoint.ToString();
-                        LocomotivePointProfile.CommonPoints.Add(point);
-                        CommonPointsChanged();
-                    }
                     this.IsShowAddCommonPointDialog = this.IsShowErrorInfo = true;
                     this.ErrorInfo = LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_OVERRANGE");
                 }
