@@ -279,7 +279,7 @@ namespace Cal2.DomainModel.Calibration.CalibrationPointProfile
                     PointProfile2.Points.Add(info.Clone() as CalibrationPointInfo);
                 }
             }
-            else if (p.Points2 != null)
+            else if (p != null && p.Points2 != null)
             {
                 foreach (CalibrationPointInfo info in p.Points2)
                 {
@@ -481,7 +481,7 @@ namespace Cal2.DomainModel.Calibration.CalibrationPointProfile
                 }
                 if (string.IsNullOrEmpty(unit))
                 {
-                    if (PointProfile2.Range.Unit != null)
+                    if (PointProfile2.Range != null && PointProfile2.Range.Unit != null)
                     {
                         unit = PointProfile2.Range.Unit.Name;
                     }
