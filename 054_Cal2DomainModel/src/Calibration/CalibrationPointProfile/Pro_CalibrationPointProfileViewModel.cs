@@ -100,7 +100,7 @@ namespace Cal2.DomainModel.Calibration.CalibrationPointProfile
             // A new split range covers the whole input range with no point count, leaving the
             // count for the user to enter.
             PointProfile.AutoDividRangeInfos.Add(new AutoDividRangeInfo(
-                   point.InputSignalLRV, point.InputSignalURV, null, point.InputSignalUnit, point.InputSignalLRV, point.InputSignalURV));
+                   point.InputSignalLRV, point.InputSignalURV, null, point.InputSignalUnit, point.InputSignalURV, point.InputSignalLRV));
             AutoDividRangeToolChanged();
             GetPoints();
         }
