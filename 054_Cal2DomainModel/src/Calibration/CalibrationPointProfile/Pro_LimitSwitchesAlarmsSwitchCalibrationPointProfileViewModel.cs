@@ -68,9 +68,9 @@ namespace Cal2.DomainModel.Calibration.CalibrationPointProfile
 
                     // A NaN switch interval defaults to five resolution steps either side of the
                     // set point. Example: set point 50, resolution 0.1 gives 49.5 to 50.5.
-                    if (double.IsNaN(sp.SwitchIntervalLower))
+                    if (sp != null && double.IsNaN(sp.SwitchIntervalLower))
                         sp.SwitchIntervalLower = sp.SetPoint - sp.Resolution * 5;
-                    if (double.IsNaN(sp.SwitchIntervalUpper))
+                    if (sp != null && double.IsNaN(sp.SwitchIntervalUpper))
                         sp.SwitchIntervalUpper = sp.SetPoint + sp.Resolution * 5;
 
                     // The saved point is copied, so editing the list does not change the profile's
