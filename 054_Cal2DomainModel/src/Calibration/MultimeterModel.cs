@@ -87,7 +87,18 @@ namespace Cal2.DomainModel.Calibration
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 23 + (this.ID == null ? 0 : this.ID.GetHashCode());
+                hash = hash * 23 + (this.Name == null ? 0 : this.Name.GetHashCode());
+                hash = hash * 23 + (this.Manufacturer == null ? 0 : this.Manufacturer.GetHashCode());
+                hash = hash * 23 + (this.DeviceModel == null ? 0 : this.DeviceModel.GetHashCode());
+                hash = hash * 23 + EqualityComparer<MultimeterCategory>.Default.GetHashCode(this.Category);
+                hash = hash * 23 + this.DisplayBits.GetHashCode();
+                hash = hash * 23 + (this.Note == null ? 0 : this.Note.GetHashCode());
+                return hash;
+            }
         }
     }
 }
