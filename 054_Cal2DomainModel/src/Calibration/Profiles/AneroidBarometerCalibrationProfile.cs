@@ -727,9 +727,9 @@ namespace Cal2.DomainModel.Calibration.Profiles
 				}
 				if (includeOutStepInfo)
 				{
-					// The middle-based points are computed in hPa widths but added to middle.P in
-					// the range unit. So the step is in hPa only when the range unit is hPa.
-					pointInfoHolder = MiddleBasedDivideSetPoints(middle.P, middle.SUnit, minStep, highNumber, lowNumber);
+					// The middle-based points are computed in hPa widths; the step is converted to
+					// the range unit before it is added to middle.P.
+					pointInfoHolder = MiddleBasedDivideSetPoints(middle.P, middle.SUnit, Pressure.ConvertTo(new Pressure(minStep, PressureUnit.HPa.Name), Range.Unit).P, highNumber, lowNumber);
 					// add down and up.
                     pointInfoHolder.Add(new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo(Range.Down));
                     pointInfoHolder.Add(new Cal2.DomainModel.Calibration.CalibrationPoint.CalibrationPointInfo(Range.Up));
