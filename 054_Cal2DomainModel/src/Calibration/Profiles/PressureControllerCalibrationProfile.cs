@@ -815,9 +815,9 @@ namespace Cal2.DomainModel.Calibration.Profiles
             var triggerDistance = (pressureMax - pressureMin) * 0.1;
             if (pointCount == 1)
             {
-                // A single step is centered on half the span. For example, 0..100 gives down 40
+                // A single step is centered on the range midpoint. For example, 0..100 gives down 40
                 // and up 60.
-                var tmp = (pressureMax - pressureMin) / 2;
+                var tmp = (pressureMax + pressureMin) / 2;
                 var StepRangeUp = Math.Round(tmp + triggerDistance, 4);
                 var StepRangeDown = Math.Round(tmp - triggerDistance, 4);
                 retVal.Add(new StepRangeCalbrationPointInfo(StepRangeUp, StepRangeDown, unit));
