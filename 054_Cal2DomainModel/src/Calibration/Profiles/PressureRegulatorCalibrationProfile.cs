@@ -670,9 +670,9 @@ namespace Cal2.DomainModel.Calibration.Profiles
                 {
                     for (int i = 0; i < points.Count; i++)
                     {
-                        // A pair counts as different only when both the set point and the unit
-                        // differ. A change in just one of them still passes as equal.
-                        if (points[i].SetPoint != this.Points2[i].SetPoint && points[i].Unit != this.Points2[i].Unit)
+                        // A pair counts as different when either the set point or the unit
+                        // differs.
+                        if (points[i].SetPoint != this.Points2[i].SetPoint || points[i].Unit != this.Points2[i].Unit)
                         {
                             return false;
                         }
@@ -727,10 +727,10 @@ namespace Cal2.DomainModel.Calibration.Profiles
                 }
                 else
                 {
-                    // On a range that is not negative-to-positive, a Positive range type always
-                    // returns false here. Only the other range types go on to the rising-maximum
-                    // test.
-                    if (this.Range.RangeType == PressureRangeType.Positive)
+                    // On a range that is not negative-to-positive, any range type other than
+                    // Positive returns false here. Only a Positive range goes on to the
+                    // rising-maximum test.
+                    if (this.Range.RangeType != PressureRangeType.Positive)
                     {
                         return false;
                     }
@@ -788,7 +788,7 @@ namespace Cal2.DomainModel.Calibration.Profiles
                 }
                 else
                 {
-                    if (this.Range2.RangeType == PressureRangeType.Positive)
+                    if (this.Range2.RangeType != PressureRangeType.Positive)
                     {
                         return false;
                     }
@@ -837,10 +837,10 @@ namespace Cal2.DomainModel.Calibration.Profiles
                 }
             }
             string pointsLow=string.Empty ;
-            if (!IsIgnoreLowPressureGauge)
+            if (!IsIgnoreLowPressureGauge && this.Points2 != null)
             {
-                // Points2 is enumerated without a null check whenever the low gauge is not
-                // ignored, so it must be non-null by then.
+                // Points2 is enumerated only when it is set and the low gauge is not
+                // ignored.
                 for (int i = 0; i < this.Points2.Count; i++)
                 {
                     if (i == 0)
