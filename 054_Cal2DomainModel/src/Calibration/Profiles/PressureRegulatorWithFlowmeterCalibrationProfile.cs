@@ -975,7 +975,9 @@ namespace Cal2.DomainModel.Calibration.Profiles
                 || this.DivisionMethod == CalibrationPointDivisionMethod.Symmetric && config != null
                 && config.StandardType != IndustryStandardType.JJG)
             {
-                return AutoDivideLowPressureGaugeSetPoints();
+                TestProgramPointsFlowmeter1 = new ObservableCollection<CalibrationPointInfo>();
+                this.FlowPoints1 = DivideFlowSetPoints(FlowRange1, SetPointNumberFlowmeter1, TestProgramPointsFlowmeter1);
+                return this.FlowPoints1;
             }
 
             var flowPoints = new ObservableCollection<CalibrationPointInfo>();
@@ -1043,7 +1045,9 @@ namespace Cal2.DomainModel.Calibration.Profiles
                 || this.DivisionMethod == CalibrationPointDivisionMethod.Symmetric && config != null
                 && config.StandardType != IndustryStandardType.JJG)
             {
-                return AutoDivideLowPressureGaugeSetPoints();
+                TestProgramPointsFlowmeter2 = new ObservableCollection<CalibrationPointInfo>();
+                this.FlowPoints2 = DivideFlowSetPoints(FlowRange2, SetPointNumberFlowmeter2, TestProgramPointsFlowmeter2);
+                return this.FlowPoints2;
             }
 
             var flowPoints = new ObservableCollection<CalibrationPointInfo>();
@@ -1089,6 +1093,46 @@ namespace Cal2.DomainModel.Calibration.Profiles
             // The rounded ascending points are stored as FlowPoints2.
             RoundSetPoint(flowPoints);
             this.FlowPoints2 = flowPoints;
+            return flowPoints;
+        }
+
+        /// <summary>
+        /// Divides flow set points for OneWay, RoundTrip and Symmetric sequences, filling the given test program.
+        /// </summary>
+        private ObservableCollection<CalibrationPointInfo> DivideFlowSetPoints(VolFlowRange flowRange, int setPointNumber, ObservableCollection<CalibrationPointInfo> testProgram)
+        {
+            var flowPoints = new ObservableCollection<CalibrationPointInfo>();
+            var downPointsToUpper = GetOneWayCalibrationPoints(flowRange.Lower.Value, flowRange.Upper.Value,
+                        flowRange.Lower.Unit.Display, setPointNumber);
+            foreach (var offeredPoint in downPointsToUpper)
+            {
+                flowPoints.Add(offeredPoint);
+                testProgram.Add(offeredPoint);
+            }
+
+            if (DivisionMethod != CalibrationPointDivisionMethod.OneWay)
+            {
+                var upperPointsToDown = GetOneWayCalibrationPoints(flowRange.Lower.Value, flowRange.Upper.Value,
+                            flowRange.Lower.Unit.Display, setPointNumber);
+                int start = DivisionMethod == CalibrationPointDivisionMethod.RoundTrip ? upperPointsToDown.Count - 2 : upperPointsToDown.Count - 1;
+                for (int i = start; i >= 0; i--)
+                {
+                    flowPoints.Add(upperPointsToDown[i]);
+                    testProgram.Add(upperPointsToDown[i]);
+                }
+            }
+
+            for (int i = 0; i < testProgram.Count; i++)
+            {
+                testProgram[i].SequenceNumber = i + 1;
+            }
+
+            for (int i = 0; i < flowPoints.Count; i++)
+            {
+                flowPoints[i].SequenceNumber = i + 1;
+            }
+
+            RoundSetPoint(flowPoints);
             return flowPoints;
         }
 
