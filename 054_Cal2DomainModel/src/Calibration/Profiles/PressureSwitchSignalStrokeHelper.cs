@@ -245,7 +245,7 @@ namespace Cal2.DomainModel.Calibration.Profiles
             {
                 // Clamps into [min, max]; both branches report success, the target being clamped
                 // or not.
-                double adjustResult = Math.Min(Math.Max(adjustedTargetValue, min), Math.Max(adjustedTargetValue, max));
+                double adjustResult = Math.Min(Math.Max(adjustedTargetValue, min), max);
                 if (adjustedTargetValue != adjustResult)
                 {
                     adjustedTargetValue = adjustResult;
@@ -287,9 +287,9 @@ namespace Cal2.DomainModel.Calibration.Profiles
             {
                 List<double> orderedPoints = midwayPoints.OrderBy(_ => Math.Abs(_ - current)).ToList();
                 // With two or more points, the nearest below and nearest above are chosen; a
-                // missing side becomes 0, not NaN.
-                less = orderedPoints.FirstOrDefault(_ => _ < current);
-                great = orderedPoints.FirstOrDefault(_ => _ > current);
+                // missing side becomes the current pressure, so it is never chosen.
+                less = orderedPoints.Where(_ => _ < current).DefaultIfEmpty(current).First();
+                great = orderedPoints.Where(_ => _ > current).DefaultIfEmpty(current).First();
             }
             int lessSign = Math.Sign(RepairZeroDouble(less - current));
             int greatSign = Math.Sign(RepairZeroDouble(great - current));
