@@ -73,16 +73,16 @@ namespace Cal2.DomainModel.Calibration.Profiles.Process
             if (min < 0)
             {
                 double range2 = Math.Min(max, 0);
-                // A range that crosses zero uses a fixed step of 100 on the negative side; a
+                // A range that crosses zero picks one step from its whole span for both sides; a
                 // wholly negative range picks its step from its span.
-                var step = isCross ? 100 : DetermineStep(range2 - min);
+                var step = isCross ? DetermineStep(max - min) : DetermineStep(range2 - min);
                 var points = DivideRange(min, range2, step);
                 points.ForEach(p => list.Add(new CalibrationPointInfo(p, unit)));
             }
             if (max > 0)
             {
                 var range1 = Math.Max(min, 0);
-                var step = DetermineStep(max - range1);
+                var step = isCross ? DetermineStep(max - min) : DetermineStep(max - range1);
                 var points = DivideRange(range1, max, step);
                 foreach (var pPoint in points)
                 {
