@@ -708,9 +708,10 @@ namespace Cal2.DomainModel.Calibration.Profiles.Process
         /// </summary>
         public override ObservableCollection<CalibrationPointInfo> AutoDivideSetPoints()
         {
-            // Unlike the base, this appends to the existing Points without resetting it, so
-            // repeated calls keep adding points. The descending pass goes into Points as well,
+            // Points is reset on each call. The descending pass goes into Points as well,
             // giving 2 × count points with the top value repeated.
+            this.Points = new ObservableCollection<CalibrationPointInfo>();
+
             ObservableCollection<CalibrationPointInfo> up = GetOneWayCalibrationPoints(DownValue, UpValue, ValueUnit, SetPointNumber);
             ObservableCollection<CalibrationPointInfo> down = GetOneWayCalibrationPoints(DownValue, UpValue, ValueUnit, SetPointNumber);
             foreach (CalibrationPointInfo item in up)
