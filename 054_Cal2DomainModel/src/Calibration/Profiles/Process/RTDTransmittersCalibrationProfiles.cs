@@ -85,12 +85,13 @@ namespace Cal2.DomainModel.Calibration.Profiles.Process
         {
             // Both calls use the same arguments, so the two lists match. Adding the second one in
             // reverse makes an up-then-down run, for example 0, 50, 100, 100, 50, 0.
+            this.Points.Clear();
             ObservableCollection<CalibrationPointInfo> positivePoint = GetOneWayCalibrationPoints(this.DownValue, this.UpValue, this.ValueUnit, this.SetPointNumber);
             ObservableCollection<CalibrationPointInfo> upnegativePoint = GetOneWayCalibrationPoints(this.DownValue, this.UpValue, this.ValueUnit, this.SetPointNumber);
             foreach (CalibrationPointInfo point in positivePoint)
             {
-                // Appends to the existing Points without clearing, so repeated calls grow the
-                // list. Points must not be null.
+                // Points is cleared first, so repeated calls do not grow the list. Points must
+                // not be null.
                 this.Points.Add(point);
             }
             for (int i = upnegativePoint.Count - 1; i >= 0; i--)
