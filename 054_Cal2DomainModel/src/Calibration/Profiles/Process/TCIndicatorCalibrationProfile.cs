@@ -87,9 +87,10 @@ namespace Cal2.DomainModel.Calibration.Profiles.Process
             // for example 0, 50, 100, 100, 50, 0.
             ObservableCollection<CalibrationPointInfo> positivePoint = GetOneWayCalibrationPoints(this.DownValue, this.UpValue, this.ValueUnit, this.SetPointNumber);
             ObservableCollection<CalibrationPointInfo> upnegativePoint = GetOneWayCalibrationPoints(this.DownValue, this.UpValue, this.ValueUnit, this.SetPointNumber);
+            this.Points = new ObservableCollection<CalibrationPointInfo>();
             foreach (CalibrationPointInfo point in positivePoint)
             {
-                // Points is extended, not replaced, so calling this again duplicates entries.
+                // Points is rebuilt on each call, so earlier entries are not kept.
                 this.Points.Add(point);
             }
             for (int i = upnegativePoint.Count - 1; i >= 0; i--)
