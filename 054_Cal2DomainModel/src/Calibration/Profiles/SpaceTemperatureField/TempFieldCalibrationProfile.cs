@@ -220,9 +220,11 @@ namespace Cal2.DomainModel.Calibration.Profiles.SpaceTemperatureField
                     {
                         // Only the first range is described, even if more than one exists.
                         var item = CollectionParameter.RangeCollectionParameters.FirstOrDefault();
-                        // item is null when RangeCollectionParameters is empty, so this relies on
-                        // at least one range existing while configuration is enabled.
-                        if (item.IsEnabledHoldingTime)
+                        // item is null when RangeCollectionParameters is empty, which is described
+                        // as having no acquisition strategy.
+                        if (item == null)
+                            _CollectionParameterBindingString = Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TF_TESTCENTER_NOACQUISITIONSTRATEGY");
+                        else if (item.IsEnabledHoldingTime)
                             _CollectionParameterBindingString = string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TF_TESTCENTER_STRATEGYDESCRIPTIONWITHHOLDINGTIME"), item.ProbeNumType.Name, item.Fluctuation, item.Unit, item.HoldingTime);
                         else
                             _CollectionParameterBindingString = string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_TF_TESTCENTER_STRATEGYDESCRIPTIONWITHOUTHOLDINGTIME"), item.ProbeNumType.Name, item.Fluctuation, item.Unit);
