@@ -66,8 +66,8 @@ namespace Cal2.DomainModel.Calibration.Profiles.SpaceTemperatureField
         public override string ToString()
         {
             StringBuilder strBuild = new StringBuilder();
-            // TempFieldModel must be set before calling this, otherwise the access to Name throws.
-            strBuild.Append(string.Format("{0}:{1}", Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_FIELDTEST_MODEL"), this.TempFieldModel.Name));
+            // When TempFieldModel is not set yet, the model name is left empty.
+            strBuild.Append(string.Format("{0}:{1}", Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULESETTINGS_FIELDTEST_MODEL"), this.TempFieldModel != null ? this.TempFieldModel.Name : string.Empty));
             strBuild.AppendLine();
             strBuild.Append(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_PROFILE_SETPOINT") + ":");
             // With no points, the set-point label is followed by nothing.
