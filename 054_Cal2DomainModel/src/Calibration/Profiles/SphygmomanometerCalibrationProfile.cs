@@ -105,27 +105,31 @@ namespace Cal2.DomainModel.Calibration.Profiles
                         ObservableCollection<CalibrationPointInfo> calibrationPoints_Absolute0Pos = GetOneWayCalibrationPoints(0, Range.Up.P, Range.Up.SUnit, SetPointNumber);
                         ObservableCollection<CalibrationPointInfo> upCalibrationPoints_Absolute0Neg = GetOneWayCalibrationPoints(0, Range.Up.P, Range.Up.SUnit, SetPointNumber);
 
-                        // Drops the first point of each negative run; given the swap above this is
-                        // the range's negative end, so zero is not taken twice.
-                        calibrationPoints_Absolute0Neg.RemoveAt(0);
-                        downCalibrationPoints_Absolute0Neg.RemoveAt(0);
+                        ObservableCollection<CalibrationPointInfo> calDownPoints_Absolute0Neg = GetOneWayCalibrationPoints(Range.Down.P, 0, Range.Down.SUnit, NegativeSetPointNumber);
+                        ObservableCollection<CalibrationPointInfo> calUpPoints_Absolute0Pos = GetOneWayCalibrationPoints(0, Range.Up.P, Range.Up.SUnit, SetPointNumber);
+
+                        // Drops the last point of each negative run; given the swap above this is
+                        // zero, so zero is not taken twice.
+                        calibrationPoints_Absolute0Neg.RemoveAt(calibrationPoints_Absolute0Neg.Count - 1);
+                        downCalibrationPoints_Absolute0Neg.RemoveAt(downCalibrationPoints_Absolute0Neg.Count - 1);
+                        calDownPoints_Absolute0Neg.RemoveAt(calDownPoints_Absolute0Neg.Count - 1);
 
                         for (int i = 0; i < calibrationPoints_Absolute0Neg.Count; i++)
                         {
                             TestProgramPoints.Add(calibrationPoints_Absolute0Neg[i]);
                         }
-                        // The calibration list runs from 0 out to the negative end, then 0 up to
+                        // The calibration list runs from next to 0 out to the negative end, then 0 up to
                         // the positive end; the test program wraps that with the outward and
                         // return legs.
                         for (int i = downCalibrationPoints_Absolute0Neg.Count - 1; i >= 0; i--)
                         {
-                            calibrationPoints.Add(downCalibrationPoints_Absolute0Neg[i]);
+                            calibrationPoints.Add(calDownPoints_Absolute0Neg[i]);
                             TestProgramPoints.Add(downCalibrationPoints_Absolute0Neg[i]);
                         }
 
                         for (int i = 0; i < calibrationPoints_Absolute0Pos.Count; i++)
                         {
-                            calibrationPoints.Add(calibrationPoints_Absolute0Pos[i]);
+                            calibrationPoints.Add(calUpPoints_Absolute0Pos[i]);
                             TestProgramPoints.Add(calibrationPoints_Absolute0Pos[i]);
                         }
                         for (int i = upCalibrationPoints_Absolute0Neg.Count - 1; i >= 0; i--)
