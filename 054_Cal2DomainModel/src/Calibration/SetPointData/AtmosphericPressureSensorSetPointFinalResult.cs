@@ -246,13 +246,14 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             #region 計算上升&下降 平均值 EMF
           
             // Values already recorded as electric signals are averaged as they are; otherwise each
-            // pressure reading is converted to EMF first. The falling side is averaged even
-            // without a round trip.
+            // pressure reading is converted to EMF first. Without a round trip the rising average
+            // stands for both sides.
             double resultAvgEMF1
                 = this.SetPointDataList.Average(pData => pGauge.IsElectricSignalData ? pData.AscUUTValue
                                                                             : pGauge.PressureToEMF(pData.AscUUTValue));
             double resultAvgEMF2
-                = this.SetPointDataList.Average(pData => pGauge.IsElectricSignalData ? pData.DescUUTValue
+                = !testData.IsRoundTrip ? resultAvgEMF1
+                : this.SetPointDataList.Average(pData => pGauge.IsElectricSignalData ? pData.DescUUTValue
                                                                             : pGauge.PressureToEMF(pData.DescUUTValue));
 
             this.AverageEMFValueOfAscDescAverage
@@ -368,8 +369,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             }
             else
             {
-                // Without a round trip the averaged error is the rising average only, and the
-                // altitude correction is not added on this path.
+                // Without a round trip the averaged error is the rising average only; each
+                // cycle's error already carries its altitude correction.
                 this.AverageReadingError
                         = DecimalDigitsRound.RoundDouble(
                             AscAverageReadingError,
@@ -477,13 +478,14 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             if (!double.IsNaN(MaxReadingError)) IsReadingErrorPass = Math.Abs(MaxReadingError) <= testData.ToleranceOfReading;
 
             #region Ver:2014.07.21.03 遲滯誤差分開計算  取MaxHysteresisError
-            // The overall pass flag is already fixed above from the averaged hysteresis; this
-            // overwrite replaces the displayed hysteresis with the largest per-cycle value and
-            // re-judges only IsHysteresisErrorPass, so Passed and this flag can disagree.
+            // The overall pass flag is first set above from the averaged hysteresis; this
+            // overwrite replaces the displayed hysteresis with the largest per-cycle value,
+            // re-judges IsHysteresisErrorPass and, when hysteresis is checked, fails Passed on it.
             MaxHysteresisError = this.SetPointDataList.Max(pData => pData.HysteresisError);
             this.MaxHysteresisErrorString = DecimalDigitsRound.Round45(MaxHysteresisError, testData.UUTDecimalDigits);
 
             if (!double.IsNaN(MaxHysteresisError)) IsHysteresisErrorPass = Math.Abs(MaxHysteresisError) <= testData.ToleranceOfHysteresisError;
+            if (testData.TestItemOfHysteresisError != CalibrationRecordTestItemStatus.NotCalibration && !IsHysteresisErrorPass) this.Passed = false;
 
             #endregion
 
