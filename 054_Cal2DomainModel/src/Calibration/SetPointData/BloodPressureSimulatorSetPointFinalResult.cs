@@ -58,7 +58,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 			// Results are cleared first so that a failed validation leaves NaN and empty strings
 			// rather than values from an earlier run.
 			this.ClearResultData();
-			if (!this.ValidData())
+			if (!this.ValidData() || SetPointDataList.Count == 0)
 				return false;
 
 			var td = this.TestData as JJF1626_2017_TestData;
