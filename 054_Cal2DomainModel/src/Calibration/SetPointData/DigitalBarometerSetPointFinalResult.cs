@@ -362,10 +362,13 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 
             if (testData.TestItemOfStability != CalibrationRecordTestItemStatus.NotCalibration)
             {
-                double avgAscDescAverage = SetPointDataList.Average(pData => (pData.AscReadingError + pData.DescReadingError) / 2);
+                double avgAscDescAverage = (testData.IsRoundTrip && testData.TestItemOfHysteresisError != CalibrationRecordTestItemStatus.NotCalibration)
+                    ? SetPointDataList.Average(pData => (pData.AscReadingError + pData.DescReadingError) / 2)
+                    : SetPointDataList.Average(pData => pData.AscReadingError);
                 double maxStabilityError = DecimalDigitsRound.RoundDouble(avgAscDescAverage, TestData.UUTDecimalDigits);
                 // Stability is the gap between the latest-cycle error and the rounded mean of each
-                // cycle's asc/desc average. For example, a latest value of 0.12 and a mean of 0.10
+                // cycle's asc/desc average (ascending only when descending values are not used).
+                // For example, a latest value of 0.12 and a mean of 0.10
                 // gives 0.02. It relies on ValidData having rejected a NaN
                 // LatestCycleAverageReadingError when stability is checked.
                 MaxStabilityError = Math.Abs(LatestCycleAverageReadingError - maxStabilityError);
