@@ -124,10 +124,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         /// </summary>
         public override void ClearResultData()
         {
-            foreach (var setpointdate in SetPointDataList)
-            {
-                setpointdate.DescRefValue = setpointdate.DescUUTValue = setpointdate.AscRefValue = setpointdate.AscUUTValue = double.NaN;
-            }
+            ThisSetPointMaxValueEoor = ThisSetPointMaxHysteresisError = ThisSetPointAscMaxErrorValue = double.NaN;
+            ThisSetPointMaxValueEoorStr = ThisSetPointMaxHysteresisErrorStr = string.Empty;
             IsReadingErrorPass = IsStabilityErrorPass = IsHysteresisErrorPass = false;
 
         }
