@@ -108,10 +108,11 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 }
                 if (!double.IsNaN(AscUUTValue) && !double.IsNaN(AscRefEMFValue))
                 {
-                    // This stores the absolute difference straight into the field, skipping the
-                    // AscReadingError setter. As a result, ReadingError is not refreshed from this
-                    // path.
-                    SetPropertyValue(ref _AscReadingError, System.Math.Abs(AscUUTValue - AscRefEMFValue), "AscReadingError");
+                    // This stores the signed difference through the AscReadingError setter, so
+                    // ReadingError is refreshed from this path too.
+                    AscReadingError = AscUUTValue - AscRefEMFValue;
+                    if (!double.IsNaN(DescReadingError))
+                        HysterisisError = System.Math.Abs(DescReadingError - AscReadingError);
                 }
             }
         }
@@ -134,9 +135,11 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 }
                 if (!double.IsNaN(_DescRefEMFValue) && !double.IsNaN(_DescUUTValue))
                 {
-                    // This is the absolute difference, written to the field without updating
-                    // ReadingError. The DescUUTValue path stores the signed difference instead.
-                    SetPropertyValue(ref _DescReadingError, System.Math.Abs(_DescUUTValue - _DescRefEMFValue), "DescReadingError");
+                    // This is the signed difference, set through DescReadingError so ReadingError
+                    // is updated, as on the DescUUTValue path.
+                    DescReadingError = _DescUUTValue - _DescRefEMFValue;
+                    if (!double.IsNaN(AscReadingError))
+                        HysterisisError = System.Math.Abs(DescReadingError - AscReadingError);
                 }
             }
         }
