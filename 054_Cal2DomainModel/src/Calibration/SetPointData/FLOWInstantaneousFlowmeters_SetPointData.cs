@@ -206,7 +206,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 if (Math.Abs(datasetpoint.HysterisisError) > hysteresisError)
                     datasetpoint.Passed = false;
                 else
-                    datasetpoint.Passed = datasetpoint.Passed.Value;
+                    datasetpoint.Passed = datasetpoint.Passed.GetValueOrDefault();
             }
             // The point passes only when every cycle passed; a null flag counts as failed.
             Passed = SetPointDataList.All(t => t.Passed.GetValueOrDefault() == true);
