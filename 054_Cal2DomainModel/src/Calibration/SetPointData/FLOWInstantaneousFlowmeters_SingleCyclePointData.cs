@@ -44,9 +44,13 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 // The cast returns null if UUTInfo lacks ISingalConverterLikeTransmitter, and
                 // TestData must already be assigned, or the next line throws.
                 ISingalConverterLikeTransmitter e = TestData.UUTInfo as ISingalConverterLikeTransmitter;
-                // The field is set directly, so the AscRefEMFValue setter logic, including the
-                // error update, is skipped.
+                // The field is set directly, so the AscRefEMFValue setter logic is skipped and
+                // the errors are updated below.
                 SetPropertyValue(ref _AscRefEMFValue, e.PressureToEMF(value), "AscRefEMFValue");
+                if (!double.IsNaN(_AscUUTValue) && !double.IsNaN(_AscRefEMFValue))
+                    AscReadingError = _AscUUTValue - _AscRefEMFValue;
+                if (!double.IsNaN(DescReadingError) && !double.IsNaN(AscReadingError))
+                    HysterisisError = System.Math.Abs(DescReadingError - AscReadingError);
             }
         }
         public string AscRefValueStr
@@ -72,9 +76,12 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             {
                 SetPropertyValue(ref _DescRefValue, value, "DescRefValue");
                 ISingalConverterLikeTransmitter e = TestData.UUTInfo as ISingalConverterLikeTransmitter;
-                // This bypasses the DescRefEMFValue setter, so DescReadingError is not
-                // recalculated here.
+                // This bypasses the DescRefEMFValue setter; the errors are updated below.
                 SetPropertyValue(ref _DescRefEMFValue, e.PressureToEMF(value), "DescRefEMFValue");
+                if (!double.IsNaN(_DescUUTValue) && !double.IsNaN(_DescRefEMFValue))
+                    DescReadingError = _DescUUTValue - _DescRefEMFValue;
+                if (!double.IsNaN(DescReadingError) && !double.IsNaN(AscReadingError))
+                    HysterisisError = System.Math.Abs(DescReadingError - AscReadingError);
             }
         }
         public string DescRefValueStr
