@@ -176,10 +176,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         public void GetThisSetPintMaxValueError(int digit)
         {
             ThisSetPointMaxValueEoor = 0;
-            // Stores the magnitude, so the sign is lost: errors of 0.3 and -0.5 give 0.5. Max
-            // throws on an empty list, so the setting to 0 just before is overwritten or never
-            // seen.
-            ThisSetPointMaxValueEoor = SetPointDataList.Max((t => Math.Abs(t.ReadingError)));
+            // Stores the magnitude, so the sign is lost: errors of 0.3 and -0.5 give 0.5. With no
+            // cycles the setting to 0 just before is kept.
+            if (SetPointDataList.Count > 0)
+                ThisSetPointMaxValueEoor = SetPointDataList.Max((t => Math.Abs(t.ReadingError)));
             ThisSetPointMaxValueEoorStr = Util.DecimalDigitsRound.Round(ThisSetPointMaxValueEoor, digit);
         }
 
