@@ -47,9 +47,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 // the cast gives null and the conversion throws.
                 this.SetPropertyValue(ref this._AscRefValue, value, () => this.AscRefValue);                
                 ISingalConverterLikeTransmitter test = this.TestData.UUTInfo as ISingalConverterLikeTransmitter;
-                // The EMF field is written directly here, not through the AscRefEMFValue setter,
-                // so setting AscRefValue never recomputes AscReadingError.
-                this.SetPropertyValue(ref this._AscRefEMFValue, test.PressureToEMF(value), () => this.AscRefEMFValue);
+                // The EMF value goes through the AscRefEMFValue setter, so AscReadingError is
+                // recomputed as well.
+                this.AscRefEMFValue = test.PressureToEMF(value);
             }
         }
 
@@ -80,9 +80,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             {
                 this.SetPropertyValue(ref this._DescRefValue, value, () => this.DescRefValue);
                 ISingalConverterLikeTransmitter test = this.TestData.UUTInfo as ISingalConverterLikeTransmitter;
-                // As with the rising run, the field is written directly, so DescReadingError is
-                // not refreshed here.
-                this.SetPropertyValue(ref this._DescRefEMFValue, test.PressureToEMF(value), () => this.DescRefEMFValue);
+                // As with the rising run, the value goes through the setter, so DescReadingError
+                // is refreshed here.
+                this.DescRefEMFValue = test.PressureToEMF(value);
             }
         }
 
@@ -110,21 +110,24 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             set
             {
                 this.SetPropertyValue(ref this._AscRefEMFValue, value, () => this.AscRefEMFValue);
-                // This branch runs only when the value is NaN, so the EMF text is rebuilt only for
-                // a NaN input.
-                if (double.IsNaN(this._AscRefEMFValue))
+                // This branch runs only when the value is not NaN, so the EMF text is rebuilt for
+                // a valid input.
+                if (!double.IsNaN(this._AscRefEMFValue))
                 {
                     ISingalConverterLikeTransmitter test = this.TestData.UUTInfo as ISingalConverterLikeTransmitter;
-                    this.AscRefEMFValueStr = Cal2.Util.DecimalDigitsRound.Round(test.PressureToEMF(this._AscRefEMFValue), this.TestData.ReferenceDecimalDigits);
+                    this.AscRefEMFValueStr = Cal2.Util.DecimalDigitsRound.Round(this._AscRefEMFValue, this.TestData.ReferenceDecimalDigits);
                 }
 
                 //-- 误差
                 if (!double.IsNaN(this.AscUUTValue) && !double.IsNaN(this.AscRefEMFValue))
                 {
-                    // The field is written directly, so ReadingError and the hysteresis are not
-                    // recomputed from here. The value is absolute, while the AscUUTValue path
-                    // stores a signed error.
-                    this.SetPropertyValue(ref this._AscReadingError, Math.Abs(this.AscUUTValue - this.AscRefEMFValue), () => this.AscReadingError);
+                    // Signed error through the setter, so ReadingError is recomputed as in the
+                    // AscUUTValue path.
+                    this.AscReadingError = this.AscUUTValue - this.AscRefEMFValue;
+                }
+                if (!double.IsNaN(this.DescReadingError) && !double.IsNaN(this.AscReadingError))
+                {
+                    this.HysterisisError = Math.Abs(this.DescReadingError - this.AscReadingError);
                 }
             }
         }
@@ -146,17 +149,21 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             set
             {
                 this.SetPropertyValue(ref this._DescRefEMFValue, value, () => this.DescRefEMFValue);
-                if (double.IsNaN(this._DescRefEMFValue))
+                if (!double.IsNaN(this._DescRefEMFValue))
                 {
-                    this.DescRefEMFValueStr = this._DescRefEMFValue.ToString();
+                    this.DescRefEMFValueStr = Cal2.Util.DecimalDigitsRound.Round(this._DescRefEMFValue, this.TestData.ReferenceDecimalDigits);
                 }
 
                 //-- 误差
                 if (!double.IsNaN(this._DescRefEMFValue) && !double.IsNaN(this._DescUUTValue))
                 {
-                    // Absolute error, written without going through the DescReadingError setter,
-                    // so ReadingError is not refreshed here.
-                    this.SetPropertyValue(ref this._DescReadingError, Math.Abs(this._DescUUTValue - this._DescRefEMFValue), () => this.DescReadingError);
+                    // Signed error through the DescReadingError setter, so ReadingError is
+                    // refreshed here.
+                    this.DescReadingError = this._DescUUTValue - this._DescRefEMFValue;
+                }
+                if (!double.IsNaN(this.DescReadingError) && !double.IsNaN(this.AscReadingError))
+                {
+                    this.HysterisisError = Math.Abs(this.DescReadingError - this.AscReadingError);
                 }
             }
         }
