@@ -165,11 +165,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         {
             ThisSetPointMaxValueEoor = 0;
             // Sorts by magnitude but stores the signed value, unlike the tachometer version:
-            // errors of 0.3 and -0.5 give -0.5. On an empty list FirstOrDefault returns null and
-            // reading AscReadingError throws.
+            // errors of 0.3 and -0.5 give -0.5. On an empty list the maximum is NaN.
             var orderSetpoints=
                 SetPointDataList.OrderByDescending(data => Math.Abs(data.AscReadingError));
-            ThisSetPointMaxValueEoor = orderSetpoints.FirstOrDefault().AscReadingError;
+            ThisSetPointMaxValueEoor = orderSetpoints.Select(data => data.AscReadingError).DefaultIfEmpty(Double.NaN).First();
             ThisSetPointMaxValueEoorStr = Util.DecimalDigitsRound.Round(ThisSetPointMaxValueEoor, digit);
         }
 
