@@ -36,10 +36,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             {
                 this.SetPropertyValue(ref this._AscRefValue, value, () => this.AscRefValue);
 
-                // The field is written directly, so AscReadingErrorStr is not refreshed here. The
-                // value is the absolute difference against AscRefValue.
+                // The error is measured against the configured TotalFlow of the UUTInfo, as in the
+                // AscUUTValue setter, and AscReadingErrorStr is refreshed through the property.
                 if (!double.IsNaN(this.AscRefValue) && !double.IsNaN(this.AscUUTValue))
-                    this.SetPropertyValue(ref this._AscReadingError, Math.Abs(this.AscUUTValue - this.AscRefValue), () => this.AscReadingError);
+                    this.AscReadingError = this.AscUUTValue - ((FLOWVolumeTotalizersGaugeInfo)this.TestData.UUTInfo).TotalFlow;
 
                 // AscRefValue starts at 0, so the text is filled even when no reference has been
                 // entered.
