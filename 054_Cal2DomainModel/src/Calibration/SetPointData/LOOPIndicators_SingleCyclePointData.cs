@@ -165,12 +165,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             get { return this._AscReadingError; }
             set
             {
-                // The text is rebuilt only when SetPropertyValue returns true, meaning the value
-                // actually changed.
-                if (this.SetPropertyValue(ref this._AscReadingError, value, () => this.AscReadingError))
-                {
-                    this.AscReadingErrorStr = DecimalDigitsRound.Round(value, this.TestData.UUTDecimalDigits);
-                }
+                // The text is rebuilt on every set, since the field may already hold this value
+                // without matching text.
+                this.SetPropertyValue(ref this._AscReadingError, value, () => this.AscReadingError);
+                this.AscReadingErrorStr = DecimalDigitsRound.Round(value, this.TestData.UUTDecimalDigits);
 
                 // ReadingError is updated only once both runs have an error. It keeps the error
                 // with the larger magnitude, with its sign.
@@ -222,10 +220,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             get { return this._DescReadingError; }
             set
             {
-                if (this.SetPropertyValue(ref this._DescReadingError, value, () => this.DescReadingError))
-                {
-                    this.DescReadingErrorStr = DecimalDigitsRound.Round(value, this.TestData.UUTDecimalDigits);
-                }
+                this.SetPropertyValue(ref this._DescReadingError, value, () => this.DescReadingError);
+                this.DescReadingErrorStr = DecimalDigitsRound.Round(value, this.TestData.UUTDecimalDigits);
 
                 if (!double.IsNaN(this._AscReadingError) && !double.IsNaN(this._DescReadingError))
                 {
