@@ -51,10 +51,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                     base.SetPropertyValue(ref _SetValueStr, value.ToString(), "SetValueStr");
                 }
                 // The difference is only worked out once both readings exist. Here it is the
-                // absolute value, e.g. set 10.5 and reset 9.8 give 0.7. Writing the field directly
-                // leaves SetResetDiffValueStr unchanged.
+                // absolute value, e.g. set 10.5 and reset 9.8 give 0.7. Writing through the property
+                // also refreshes SetResetDiffValueStr.
                 if (!Double.IsNaN(_SetValue) && !Double.IsNaN(ResetValue))
-                { base.SetPropertyValue(ref _SetResetDiffValue, Math.Abs(_SetValue - ResetValue), "SetResetDiffValue"); }
+                { SetResetDiffValue = Math.Abs(_SetValue - ResetValue); }
             }
         }
 
@@ -76,9 +76,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 }
                 if (!Double.IsNaN(_SetValue) && !Double.IsNaN(ResetValue))
                 {
-                    // This path keeps the sign, so set 10.5 and reset 9.8 give 0.7, but set 9.8
-                    // and reset 10.5 give -0.7. The SetValue setter would give 0.7 for both.
-                    base.SetPropertyValue(ref _SetResetDiffValue, _SetValue - ResetValue, "SetResetDiffValue");
+                    // This path also takes the absolute value, so set 10.5 and reset 9.8 give 0.7,
+                    // and set 9.8 and reset 10.5 give 0.7 as well, matching the SetValue setter.
+                    SetResetDiffValue = Math.Abs(_SetValue - ResetValue);
                 }
             }
         }
