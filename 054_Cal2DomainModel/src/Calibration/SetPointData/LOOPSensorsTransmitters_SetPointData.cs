@@ -207,9 +207,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 
             foreach (var datacycle in this.SetPointDataList)
             {
-                // Only the reading error is compared by magnitude here; the hysteresis error is
-                // compared by its signed value.
-                if (Math.Abs(datacycle.ReadingError) > baseError || datacycle.HysterisisError > baseError)
+                // Both the reading error and the hysteresis error are compared by magnitude here.
+                if (Math.Abs(datacycle.ReadingError) > baseError || Math.Abs(datacycle.HysterisisError) > baseError)
                 {
                     datacycle.Passed = false;
                 }
