@@ -119,6 +119,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             // averages.
             this.ClearResultData();
             if (!ValidData()) return false;
+            if (this.SetPointDataList.Count == 0) return false;
             var jjg1107_2015_TestData = TestData as JJG1107_2015_TestData;
             // In Float mode each cycle is compared with the nominal set point instead of the
             // recorded reference readings.
