@@ -171,7 +171,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.PressureRegulatorWithFlowmet
                 if (pData.IsInvalidData)
                 {
                     pData.ReadingError = pData.HysteresisError = pData.TappedChanges = 0;
-                    pData.ReadingErrorString = pData.HysteresisErrorString = pData.TappedChangesString = "";
+                    pData.AscReadingError = pData.DescReadingError = 0;
+                    pData.ReadingErrorString = pData.HysteresisErrorString = pData.TappedChangesString = pData.AscReadingErrorString = pData.DescReadingErrorString = "";
                     continue;
                 }
                 pData.Calculate();
