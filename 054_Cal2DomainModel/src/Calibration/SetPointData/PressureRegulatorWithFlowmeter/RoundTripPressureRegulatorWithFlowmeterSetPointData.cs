@@ -650,9 +650,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.PressureRegulatorWithFlowmet
         {
             get
             {
-                // Compares the signed value with no absolute value. For example, -0.5 against a
-                // tolerance of 0.2 passes.
-                return HysteresisError <= ToleranceOfHysteresisError;
+                // Compares the magnitude, so -0.5 against a tolerance of 0.2 fails.
+                return Math.Abs(HysteresisError) <= ToleranceOfHysteresisError;
             }
         }
 
