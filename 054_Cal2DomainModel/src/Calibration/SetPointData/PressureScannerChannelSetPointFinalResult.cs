@@ -218,7 +218,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 			this.MaxUUTValue = this.SetPointDataList.SelectMany(pData => new List<double> { pData.AscUUTValue, pData.DescUUTValue }).Max();
 			this.MaxUUTValueString = DecimalDigitsRound.Round(this.MaxUUTValue, TestData.UUTDecimalDigits);
 			
-			this.MinUUTValue = this.SetPointDataList.SelectMany(pData => new List<double> { pData.AscUUTValue, pData.DescUUTValue }).Min();
+			this.MinUUTValue = this.SetPointDataList.SelectMany(pData => new List<double> { pData.AscUUTValue, pData.DescUUTValue }).Where(v => !double.IsNaN(v)).Min();
 			this.MinUUTValueString = DecimalDigitsRound.Round(this.MinUUTValue, TestData.UUTDecimalDigits);
 
 			// The set point is added after averaging, giving the same result as averaging
