@@ -447,7 +447,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             StringBuilder sb = new StringBuilder();
 
             #region 读数误差计算
-            if (testData.TestItemOfReadingError != CalibrationRecordTestItemStatus.NotCalibration)
+            if (testData.TestItemOfReadingError != CalibrationRecordTestItemStatus.NotCalibration || testData.TestItemOfHysteresisError != CalibrationRecordTestItemStatus.NotCalibration)
             {
                 // Reasons for failure go into the shared builder; NoPassContent is set even when
                 // nothing failed, which leaves it empty.
@@ -475,7 +475,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 
             // Returning true with nothing computed lets a skipped item count as not failing;
             // IsPass then leaves it out.
-            if (testData.TestItemOfReadingError == CalibrationRecordTestItemStatus.NotCalibration || testData.TestItemOfReadingError == CalibrationRecordTestItemStatus.Unknown) return true;
+            if ((testData.TestItemOfReadingError == CalibrationRecordTestItemStatus.NotCalibration || testData.TestItemOfReadingError == CalibrationRecordTestItemStatus.Unknown)
+                && (testData.TestItemOfHysteresisError == CalibrationRecordTestItemStatus.NotCalibration || testData.TestItemOfHysteresisError == CalibrationRecordTestItemStatus.Unknown)) return true;
 
             // Resetting to NaN first means an early return leaves "/" rather than the previous
             // run's numbers.
