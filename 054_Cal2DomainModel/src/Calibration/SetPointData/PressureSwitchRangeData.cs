@@ -177,11 +177,11 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 && !string.IsNullOrEmpty(HighSwitchingOfMaxSetPointValueString) 
                 && !string.IsNullOrEmpty(LowSwitchingOfMinSetPointValueString))
             {
-                // The span carries a sign: positive for a negative-pressure range and negative for
-                // all others. For example, a span from 0 to 100 that is not Negative gives -100,
-                // so a reading of 20 becomes -20 percent. A zero-width span gives infinities or
+                // The span carries a sign: negative for a negative-pressure range and positive for
+                // all others. For example, a span from 0 to 100 that is not Negative gives 100,
+                // so a reading of 20 becomes 20 percent. A zero-width span gives infinities or
                 // NaN.
-                double Range = (UUTPressureRange.RangeType == PressureRangeType.Negative ? 1 : -1)
+                double Range = (UUTPressureRange.RangeType == PressureRangeType.Negative ? -1 : 1)
                     * Math.Abs(UUTPressureRange.Up.P - UUTPressureRange.Down.P);
 
                 //控制点1设定压力值（最小值）
