@@ -258,7 +258,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         {
             bool succeed = ValidData();
 
-            if (succeed)
+            if (succeed && this.SetPointDataList.Count > 0)
             {
                 foreach (ProSwitch_MovingCoilIndicator_SingleCyclePointData item in this.SetPointDataList)
                 {
