@@ -342,7 +342,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         /// <summary>
         /// Rebuilds the numeric readings from their display strings, for example after the strings
         /// were restored or edited. Unparsable or empty text becomes NaN, which also clears the
-        /// string and the derived UUT value.
+        /// string and, for set-point readings, the derived UUT value.
         /// </summary>
         public override void AssignmentData()
         {
@@ -364,12 +364,20 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             if (double.TryParse(AscRefSwitchEMFValueStr, out value))
                 this.AscRefSwitchEMFValue = value;
             else
+            {
+                var ascUUT = AscUUTValue;
                 this.AscRefSwitchEMFValue = double.NaN;
+                AscUUTValue = ascUUT;
+            }
 
             if (double.TryParse(DescRefSwitchEMFValueStr, out value))
                 this.DescRefSwitchEMFValue = value;
             else
+            {
+                var descUUT = DescUUTValue;
                 this.DescRefSwitchEMFValue = double.NaN;
+                DescUUTValue = descUUT;
+            }
         }
     }
 }
