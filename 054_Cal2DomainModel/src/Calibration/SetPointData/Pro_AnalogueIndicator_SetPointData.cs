@@ -450,10 +450,14 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             var UUTInfo = TestData.UUTInfo as Pro_AnalogIndicatorGaugeInfo;
 
             var wireTemperature = 0.0;
+            var wireEMF = 0.0;
             // The compensation wire value from the profile is turned into a temperature through
             // the gauge's EMF conversion before it is added to each reference reading below.
             if (UUTInfo.IsTCType && TestData.Profile != null && TestData.Profile is ProcessCalibrationProfile)
-                wireTemperature = UUTInfo.EMFToTemperautre((TestData.Profile as ProcessCalibrationProfile).CompenstationWire);
+            {
+                wireEMF = (TestData.Profile as ProcessCalibrationProfile).CompenstationWire;
+                wireTemperature = UUTInfo.EMFToTemperautre(wireEMF);
+            }
 
             if (UUTInfo.IsLinerProcessType)
             {
@@ -514,7 +518,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 // failure into a pass.
                 if ((TestData as Pro_JJG951_2000_TestData).IsCheckHysteresisError)
                 {
-                    Passed = Math.Abs(UUTHysteresisError) <= (TestData as Pro_TestDataBase).ToleranceOfHysteresis
+                    Passed = Math.Abs(MaxHysteresisError) <= (TestData as Pro_TestDataBase).ToleranceOfHysteresis
                         ? Passed
                         : false;
                 }
@@ -529,8 +533,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                     // In the EMF branch the target is NominalValue, the set point already turned
                     // into EMF in InitilizeProfile, not SetPoint itself. For example, NominalValue
                     // 4.096 and reference 4.090 give an error of 0.006.
-                    analogueCyclePointData.AscEMFZeroDeviationReadingError = NominalValue - (analogueCyclePointData.AscRefEMFZeroDeviationValue + wireTemperature);
-                    analogueCyclePointData.DescEMFZeroDeviationReadingError = NominalValue - (analogueCyclePointData.DescRefEMFZeroDeviationValue + wireTemperature);
+                    analogueCyclePointData.AscEMFZeroDeviationReadingError = NominalValue - (analogueCyclePointData.AscRefEMFZeroDeviationValue + wireEMF);
+                    analogueCyclePointData.DescEMFZeroDeviationReadingError = NominalValue - (analogueCyclePointData.DescRefEMFZeroDeviationValue + wireEMF);
                     analogueCyclePointData.MaxEMFZeroDeviationReadingError =
                         PressureDataCalculator.GetAbsMaxValue(new List<double>
                                                                   {
@@ -544,8 +548,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                         // The deviation targets are the EMF of SetPoint plus each deviation value,
                         // computed in InitilizeProfile. Only the ascending positive and the
                         // descending negative readings are compared here.
-                        analogueCyclePointData.AscEMFPositiveDeviationReadingError = PositiveNominalValue - (analogueCyclePointData.AscRefEMFPositiveDeviationValue + wireTemperature);
-                        analogueCyclePointData.DescEMFNegativeDeviationReadingError = NegativeNominalValue - (analogueCyclePointData.DescRefEMFNegativeDeviationValue + wireTemperature);
+                        analogueCyclePointData.AscEMFPositiveDeviationReadingError = PositiveNominalValue - (analogueCyclePointData.AscRefEMFPositiveDeviationValue + wireEMF);
+                        analogueCyclePointData.DescEMFNegativeDeviationReadingError = NegativeNominalValue - (analogueCyclePointData.DescRefEMFNegativeDeviationValue + wireEMF);
                     }
                 }
 
