@@ -1056,23 +1056,23 @@ namespace Cal2.DomainModel.Calibration.SetPointData {
             // RoundDouble45 before it is assigned, and the setter then rewrites the text with the
             // display rounding. The digit count used here is set per line, so check each line
             // before copying it.
-            if (double.TryParse(AscRefEMFZeroDeviationValueStr, out val)) AscRefEMFZeroDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.UUTDecimalDigits);
-            if (double.TryParse(DescRefEMFZeroDeviationValueStr, out val)) DescRefEMFZeroDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.UUTDecimalDigits);
-            if (double.TryParse(AscRefEMFPositiveDeviationValueStr, out val)) AscRefEMFPositiveDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.UUTDecimalDigits);
+            if (double.TryParse(AscRefEMFZeroDeviationValueStr, out val)) AscRefEMFZeroDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.ReferenceDecimalDigits);
+            if (double.TryParse(DescRefEMFZeroDeviationValueStr, out val)) DescRefEMFZeroDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.ReferenceDecimalDigits);
+            if (double.TryParse(AscRefEMFPositiveDeviationValueStr, out val)) AscRefEMFPositiveDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.ReferenceDecimalDigits);
             if (double.TryParse(DescRefEMFNegativeDeviationValueStr, out val)) DescRefEMFNegativeDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.ReferenceDecimalDigits);
 
             // The reference zero and positive values follow. Each one is only assigned when its
             // text parses.
-            if (double.TryParse(AscRefZeroDeviationValueStr, out val))  AscRefZeroDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.UUTDecimalDigits);
-            if (double.TryParse(DescRefZeroDeviationValueStr, out val))  DescRefZeroDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.UUTDecimalDigits);
-            if (double.TryParse(AscRefPositiveDeviationValueStr, out val)) AscRefPositiveDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.UUTDecimalDigits);
-             if (double.TryParse(DescRefNegativeDeviationValueStr, out val)) DescRefNegativeDeviationValue  = DecimalDigitsRound.RoundDouble45(val, this.TestData.UUTDecimalDigits);
+            if (double.TryParse(AscRefZeroDeviationValueStr, out val))  AscRefZeroDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.ReferenceDecimalDigits);
+            if (double.TryParse(DescRefZeroDeviationValueStr, out val))  DescRefZeroDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.ReferenceDecimalDigits);
+            if (double.TryParse(AscRefPositiveDeviationValueStr, out val)) AscRefPositiveDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.ReferenceDecimalDigits);
+             if (double.TryParse(DescRefNegativeDeviationValueStr, out val)) DescRefNegativeDeviationValue  = DecimalDigitsRound.RoundDouble45(val, this.TestData.ReferenceDecimalDigits);
 
             // The UUT EMF values follow. Each one is only assigned when its text parses.
-            if (double.TryParse(AscUUTEMFZeroDeviationValueStr, out val)) AscUUTEMFZeroDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.ReferenceDecimalDigits);
-            if (double.TryParse(DescUUTEMFZeroDeviationValueStr, out val)) DescUUTEMFZeroDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.ReferenceDecimalDigits);
-            if (double.TryParse(AscUUTEMFPositiveDeviationValueStr, out val)) AscUUTEMFPositiveDeviationValue  = DecimalDigitsRound.RoundDouble45(val, this.TestData.ReferenceDecimalDigits);
-             if (double.TryParse(DescUUTEMFNegativeDeviationValueStr, out val)) DescUUTEMFNegativeDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.ReferenceDecimalDigits);
+            if (double.TryParse(AscUUTEMFZeroDeviationValueStr, out val)) AscUUTEMFZeroDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.UUTDecimalDigits);
+            if (double.TryParse(DescUUTEMFZeroDeviationValueStr, out val)) DescUUTEMFZeroDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.UUTDecimalDigits);
+            if (double.TryParse(AscUUTEMFPositiveDeviationValueStr, out val)) AscUUTEMFPositiveDeviationValue  = DecimalDigitsRound.RoundDouble45(val, this.TestData.UUTDecimalDigits);
+             if (double.TryParse(DescUUTEMFNegativeDeviationValueStr, out val)) DescUUTEMFNegativeDeviationValue = DecimalDigitsRound.RoundDouble45(val, this.TestData.UUTDecimalDigits);
 
             // The UUT zero and deviation values follow. Each one is only assigned when its text
             // parses.
