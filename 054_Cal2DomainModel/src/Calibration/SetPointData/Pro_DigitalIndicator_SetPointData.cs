@@ -51,7 +51,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             {
                 foreach (var item in this.SetPointDataList)
                 {
-                    if ((item as Pro_DigitalIndicator_SingleCyclePointData).Calculate())
+                    if (!(item as Pro_DigitalIndicator_SingleCyclePointData).Calculate())
                         succeed = false;
                 }
             }
