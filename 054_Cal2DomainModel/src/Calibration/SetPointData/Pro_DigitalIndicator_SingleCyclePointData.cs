@@ -75,9 +75,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             }
             double ascError = AscUUTValue - (SetPoint + compentWire);
             double descError = DescUUTValue - (SetPoint + compentWire);
-            // This line dereferences profile without a null check, so a profile of another type
-            // throws here.
-            if (profile.IsConverselyCalibration)
+            // Reverse calibration applies only when a digital indicator profile requests it.
+            if (profile != null && profile.IsConverselyCalibration)
             {
                 ascError = SetPoint - (AscUUTValue + compentWire);
                 descError = SetPoint - (DescUUTValue + compentWire);
