@@ -216,7 +216,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 
             // The larger of the two errors by magnitude decides pass or fail; on a tie the
             // descending error is taken. Example: -0.03 and 0.02 give -0.03.
-            double error = Math.Abs(AscRefEMFError) > Math.Abs(DescRefEMFError) ? AscRefEMFError : DescRefEMFError;
+            double error = double.IsNaN(AscRefEMFError) || Math.Abs(AscRefEMFError) > Math.Abs(DescRefEMFError) ? AscRefEMFError : DescRefEMFError;
             // Assumes TestData is a Pro_JJG186_1997_TestData. A NaN error compares false, so a
             // missing reading fails.
             Passed = Math.Abs(error) <= (TestData as Pro_JJG186_1997_TestData).ToleranceOfReading;
