@@ -216,9 +216,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                     MaxSetPointError = tempDMaxSetPointError;
                 else
                 {
-                    // For any other type, the larger signed error is taken. A large negative error
-                    // can lose to a small positive one.
-                    MaxSetPointError = tempAMaxSetPointError > tempDMaxSetPointError ? tempAMaxSetPointError : tempDMaxSetPointError;
+                    // For any other type, the error of larger magnitude is taken, kept with its
+                    // sign.
+                    MaxSetPointError = Math.Abs(tempAMaxSetPointError) >= Math.Abs(tempDMaxSetPointError) ? tempAMaxSetPointError : tempDMaxSetPointError;
                 }
 
                   
