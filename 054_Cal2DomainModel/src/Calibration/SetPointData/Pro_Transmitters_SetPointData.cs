@@ -479,7 +479,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             {
                 Passed = null;
             }
-            else if (UUTValueError > baseError)
+            else if (Math.Abs(UUTValueError) > baseError)
             {
                 Passed = false;
             }
