@@ -771,10 +771,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData.ProcessNew.SetPointData.Temp
                     DescRefElectricNegativeDeviationAverageValueReadingError = Util.DecimalDigitsRound.RoundDouble45(NegativeNominalValue - DescRefElectricNegativeDeviationAverageValue,
                         TestData.ReferenceDecimalDigits);
 
-                    // These errors are converted from EMF without subtracting tempCompValue,
-                    // unlike the rising and falling set-point errors above.
-                    AscUUTPositiveDeviationAverageValueReadingError = tempUutInfo.EMFToTemperautre(AscRefElectricPositiveDeviationAverageValueReadingError);
-                    DescUUTNegativeDeviationAverageValueReadingError = tempUutInfo.EMFToTemperautre(DescRefElectricNegativeDeviationAverageValueReadingError);
+                    // These errors are converted from EMF and have tempCompValue subtracted,
+                    // like the rising and falling set-point errors above.
+                    AscUUTPositiveDeviationAverageValueReadingError = tempUutInfo.EMFToTemperautre(AscRefElectricPositiveDeviationAverageValueReadingError) - tempCompValue;
+                    DescUUTNegativeDeviationAverageValueReadingError = tempUutInfo.EMFToTemperautre(DescRefElectricNegativeDeviationAverageValueReadingError) - tempCompValue;
                     dataList.AddRange(new List<double>() { AscUUTPositiveDeviationAverageValueReadingError, DescUUTNegativeDeviationAverageValueReadingError });
                 }
             }
