@@ -234,9 +234,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             set
             {
                 SetPropertyValue(ref _AscUUTValue, value, () => this.AscUUTValue);
-                // In this setter the ascending error and hysteresis always use the output value,
-                // even when IsCheckDisplayValue is set; the display-value setters then overwrite
-                // them.
+                // When display values are checked, the ascending error and hysteresis come only
+                // from AscUUTDisplayValue, so this setter leaves them alone.
+                if (!IsCheckDisplayValue)
+                {
                 if (!double.IsNaN(AscUUTValue) && !double.IsNaN(AscRefEMFValue))
                 {
                     SetPropertyValue(ref _AscReadingError, Math.Abs(AscUUTValue - AscRefEMFValue), () => this.AscReadingError);
@@ -247,6 +248,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 if (!double.IsNaN(AscUUTValue) && !double.IsNaN(DescUUTValue))
                 {
                     HysteresisError = Math.Abs(this.AscUUTValue - this.DescUUTValue);
+                }
                 }
             }
         }
