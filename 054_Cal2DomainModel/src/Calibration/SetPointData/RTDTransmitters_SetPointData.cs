@@ -158,8 +158,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         }
 
         /// <summary>
-        /// Uses the signed maximum, unlike the isolator class, which uses the largest magnitude:
-        /// errors of -0.4 and 0.1 give 0.1.
+        /// Takes the value of largest magnitude with its sign, as the caller keeps it:
+        /// errors of -0.4 and 0.1 give -0.4.
         /// </summary>
         public void GetThisSetPintMaxValueError(int digit)
         {
@@ -173,7 +173,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 
             if (Source.Count > 0)
             {
-                ThisSetPointMaxValueEoor = Source.Max();
+                ThisSetPointMaxValueEoor = Source.OrderByDescending(x => Math.Abs(x)).First();
                 ThisSetPointMaxValueEoorStr = DecimalDigitsRound.Round(ThisSetPointMaxValueEoor,digit);
             }
             else
@@ -196,7 +196,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             {
                
             }
-            else if (ThisSetPointMaxValueEoor > baseError)
+            else if (Math.Abs(ThisSetPointMaxValueEoor) > baseError)
             {
                 Passed = false;
             }
