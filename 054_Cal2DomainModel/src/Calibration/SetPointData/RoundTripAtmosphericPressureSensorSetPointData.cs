@@ -146,8 +146,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                     this.AscRefEMF = info.PressureToEMF(value);
                     
                     // This runs after AscRefEMF is set, and the string setter rewrites
-                    // AscRefEMFStr from the rounded text using UUTDecimalDigits. That string
-                    // therefore overrides the one formatted with UUTEMFDecimalDigits just above.
+                    // AscRefEMFStr from the rounded text using UUTEMFDecimalDigits. That string
+                    // therefore overrides the one formatted just above.
                     this.AscRefValueString = DecimalDigitsRound.Round(value, this.TestData.ReferenceDecimalDigits);
                 }
 
@@ -189,7 +189,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 var info = this.TestData.UUTInfo as AtmosphericPressureSensorInfo;
                 double dPressure;
                 if (double.TryParse(value, out dPressure))
-                    this.AscRefEMFStr = DecimalDigitsRound.Round(info.PressureToEMF(dPressure), this.TestData.UUTDecimalDigits);
+                    this.AscRefEMFStr = DecimalDigitsRound.Round(info.PressureToEMF(dPressure), (this.TestData as JJG001_2015_TestData).UUTEMFDecimalDigits);
                 else
                     this.AscRefEMFStr = string.Empty;
 
@@ -206,7 +206,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 var info = this.TestData.UUTInfo as AtmosphericPressureSensorInfo;
                 double dPressure;
                 if (double.TryParse(value, out dPressure))
-                    this.DescRefEMFStr = DecimalDigitsRound.Round(info.PressureToEMF(dPressure), this.TestData.UUTDecimalDigits);
+                    this.DescRefEMFStr = DecimalDigitsRound.Round(info.PressureToEMF(dPressure), (this.TestData as JJG001_2015_TestData).UUTEMFDecimalDigits);
                 else
                     this.DescRefEMFStr = string.Empty;
 
