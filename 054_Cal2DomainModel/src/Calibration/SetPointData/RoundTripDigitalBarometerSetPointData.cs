@@ -261,7 +261,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 
             // The chained assignment goes right to left, so AscReadingError is set first. Order
             // does not matter here because each setter only touches its own string.
-            DescUUTValue = AscUUTValue = DescRefValue = AscRefValue = HysteresisError = ReadingError = DescReadingError = AscReadingError = double.NaN;
+            DescUUTCorrectionValue = AscUUTCorrectionValue = DescUUTValue = AscUUTValue = DescRefValue = AscRefValue = HysteresisError = ReadingError = DescReadingError = AscReadingError = double.NaN;
         }
 
         /// <summary>
