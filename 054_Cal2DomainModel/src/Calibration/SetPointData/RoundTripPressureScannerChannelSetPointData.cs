@@ -601,10 +601,11 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 }
                 else
                 {
-                    // The correction is worked out at the mean of the two reference values. For
+                    // The correction is worked out at the mean of the two reference values, or at
+                    // the upstroke reference alone when the downstroke one is missing. For
                     // example, with 100.2 up and 99.8 down it is evaluated at 100.0, in the unit
                     // of the gauge range.
-                    AltitudeCorrection = profile.CalAltitudeDiffCorrectionValue((ascRefValue + descRefValue) / 2,
+                    AltitudeCorrection = profile.CalAltitudeDiffCorrectionValue(double.IsNaN(descRefValue) ? ascRefValue : (ascRefValue + descRefValue) / 2,
                         ((this.TestData.UUTInfo as PressureGaugeInfo).Range.Unit.Name));
                 }
                 // Error = reading − reference + altitude correction. For example, reading 100.05,
