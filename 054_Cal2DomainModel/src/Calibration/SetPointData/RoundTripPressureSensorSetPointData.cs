@@ -466,9 +466,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 
             if (descData != null)
             {
+                if (ascData == null) this.CalibrationPoint = descData.CalibrationPoint;
                 this.DescRefValue = descData.RefValue;
-                // CalibrationPoint is only taken from the rising stroke, so a falling-only pair
-                // throws here unless CalibrationPoint was set by other means.
+                // CalibrationPoint is taken from the rising stroke, or from the falling stroke
+                // when the rising stroke is missing.
                 this.DescRefEMF = utInfo.PressureToEMF(this.CalibrationPoint.SetPoint);
                 this.DescUUTValue = descData.UUTValue;
             }
