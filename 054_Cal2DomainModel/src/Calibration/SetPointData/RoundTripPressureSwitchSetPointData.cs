@@ -761,7 +761,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 
         /// <summary>
         /// Fills any tolerance that is NaN or 0 from the device under test. Each filled value is
-        /// written both here and on the calibration point, so the two stay equal. This method
+        /// written both here and on a switch calibration point, so the two stay equal. This method
         /// always returns true.
         /// </summary>
         public override bool TryMakeDataValid()
@@ -777,7 +777,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 double tempTolerance =
                     uut.GetTolerance(SetPoint, SetPoint);
                 this.SetPointTolerance = tempTolerance;
-                cp.SetPointTolerance = tempTolerance;
+                if (cp != null)
+                    cp.SetPointTolerance = tempTolerance;
             }
 
             // High and low tolerances are filled only for high/low points. Those points expect the
