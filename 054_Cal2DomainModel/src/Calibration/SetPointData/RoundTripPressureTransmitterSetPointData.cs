@@ -103,6 +103,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         private double _PressureReadingError = Double.NaN;
         [OptionalField]
         private string _PressureReadingErrorString = String.Empty;
+        [OptionalField]
         private double _PressureHysteresisError = Double.NaN;
         [OptionalField]
         private string _PressureHysteresisErrorString = String.Empty;
