@@ -156,7 +156,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.SpaceTemperatureField
 
 
             TestItemOfUniformity.ErrorStr = DecimalDigitsRound.Round(TestItemOfUniformity.Error, testDataGBT9452.UUTDecimalDigits);
-            TestItemOfUniformity.IsPassed();
+            Passed = TestItemOfUniformity.IsPassed();
             IsShowResult = true;
             return true;
         }
