@@ -291,8 +291,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData.SpaceTemperatureField
 
         public virtual void ClearResult()
         {
-            // Only Average is reset here; Max, Min and their strings keep their old values.
+            // Average, Max, Min and their strings are all reset here.
             this.Average = double.NaN;
+            this.Max = double.NaN;
+            this.Min = double.NaN;
         }
 
         /// <summary>
