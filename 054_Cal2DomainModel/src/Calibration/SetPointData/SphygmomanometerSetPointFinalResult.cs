@@ -119,7 +119,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             // Results are reset first so that an early return on incomplete data leaves Passed and
             // IsValidData null rather than stale values from an earlier run.
             Passed = IsValidData = null;
-            if (!ValidData())
+            if (SetPointDataList.Count == 0 || !ValidData())
             {
                 return false;
             }
@@ -153,8 +153,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             var devUUTValue = new List<double>();
             devUUTValue.AddRange(SetPointDataList.Select(pData => pData.UUTValue).ToList());
             // Spread of the gauge readings across the cycles, e.g. 120.0, 120.5 and 119.5 give 1.0
-            // before rounding to the gauge resolution. Max and Min throw on an empty list, and
-            // ValidData does not stop an empty list from reaching this line.
+            // before rounding to the gauge resolution. Max and Min throw on an empty list, so an
+            // empty list returns early above.
             MaxDifference =  DecimalDigitsRound.RoundDoubleDataByResolution( devUUTValue.Max() - devUUTValue.Min() , gaugeInfo.Resolution, gaugeInfo.EstimatedAccuracy);
             MaxDifferenceString = DecimalDigitsRound.RoundDataByResolution(MaxDifference , gaugeInfo.Resolution, gaugeInfo.EstimatedAccuracy);
 
