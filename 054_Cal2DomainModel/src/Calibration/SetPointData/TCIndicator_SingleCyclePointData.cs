@@ -26,10 +26,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             this.TestData = testData;
         }
         /// <summary>
-        /// This starts at 0 rather than NaN, so ValidData passes for the reference values even
-        /// before they are read.
+        /// This starts at NaN, so ValidData fails for the reference values until they are
+        /// read.
         /// </summary>
-        double _AscRefValue = default(double);
+        double _AscRefValue = double.NaN;
         public double AscRefValue
         {
             get { return _AscRefValue; }
@@ -50,7 +50,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 SetPropertyValue(ref _AscRefValueStr, value, () => AscRefValueStr);
             }
         }
-        double _DescRefValue = default(double);
+        double _DescRefValue = double.NaN;
         public double DescRefValue
         {
             get { return _DescRefValue; }
