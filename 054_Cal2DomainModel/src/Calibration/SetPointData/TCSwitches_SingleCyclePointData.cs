@@ -27,17 +27,16 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 {
                     SetPropertyValue(ref _SetValueStr, value.ToString(), "SetValueStr");
                 }
-                // Written to the field, so SetPointErrorStr is only updated when SetPointError is
-                // assigned directly.
+                // Assigned through the property, so SetPointErrorStr is updated as well.
                 if (!double.IsNaN(value) && !double.IsNaN(SetPoint))
                 {
-                    SetPropertyValue(ref _SetPointError, value - SetPoint, "SetPointError");
+                    SetPointError = value - SetPoint;
                 }
                 if (!double.IsNaN(_SetValue) && !double.IsNaN(ResetValue))
                 {
                     // Signed as set minus reset. For example, set 101.5 and reset 98.0 give 3.5,
                     // and the values swapped give -3.5.
-                    SetPropertyValue(ref _SetResetDiffValue, _SetValue - ResetValue, "SetResetDiffValue");
+                    SetResetDiffValue = _SetValue - ResetValue;
                 }
             }
         }
@@ -63,7 +62,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 }
                 if (!double.IsNaN(_SetValue) && !double.IsNaN(ResetValue))
                 {
-                    SetPropertyValue(ref _SetResetDiffValue, _SetValue - ResetValue, "SetResetDiffValue");
+                    SetResetDiffValue = _SetValue - ResetValue;
                 }
             }
         }
