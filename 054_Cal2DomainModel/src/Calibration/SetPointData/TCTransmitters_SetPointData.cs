@@ -94,10 +94,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         /// </summary>
         public override void ClearResultData()
         {
-            foreach (var every in SetPointDataList)
-            {
-                every.DescUUTValue = every.AscRefValue = every.DescRefValue = every.AscUUTValue = double.NaN;
-            }
+            ThisSetPointMaxValueEoor = ThisSetPointMaxHysteresisError = ThisSetPointAscMaxErrorValue = double.NaN;
+            ThisSetPointMaxValueEoorStr = ThisSetPointMaxHysteresisErrorStr = "";
 
             IsHysteresisErrorPass = IsStabilityErrorPass = IsReadingErrorPass = false;
         }
@@ -158,8 +156,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         /// </summary>
         public void GetThisSetPintMaxValueError(int digit)
         {
-            // Takes the largest signed value, not the largest magnitude. For example, errors of
-            // -0.3 and 0.1 give 0.1.
+            // Takes the value of largest magnitude with its sign. For example, errors of -0.3 and
+            // 0.1 give -0.3.
             List<double> errorValue = new List<double>();
             for (int i = 0; i < SetPointDataList.Count; i++)
             {
@@ -170,7 +168,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             // An empty cycle list gives NaN. GetThisSetPointIsPassed then leaves Passed unchanged.
             if (errorValue.Count > 0)
             {
-                ThisSetPointMaxValueEoor = errorValue.Max();
+                ThisSetPointMaxValueEoor = errorValue.OrderByDescending(e => Math.Abs(e)).First();
                 ThisSetPointMaxValueEoorStr = DecimalDigitsRound.Round(ThisSetPointMaxValueEoor, digit);
             }
             else
@@ -191,7 +189,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             if (double.IsNaN(this.ThisSetPointMaxValueEoor))
             {
             }
-            else if (this.ThisSetPointMaxValueEoor > baseError)
+            else if (Math.Abs(this.ThisSetPointMaxValueEoor) > baseError)
             {
                 Passed = false;
             }
@@ -242,7 +240,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             {
                 // Always shown with two decimals, for example 1.5 becomes "1.50". The empty case
                 // gives an empty string rather than a formatted NaN.
-                ThisSetPointMaxValueEoorPercent = errorValuePercent.Max();
+                ThisSetPointMaxValueEoorPercent = errorValuePercent.OrderByDescending(e => Math.Abs(e)).First();
                 ThisSetPointMaxValueEoorPercentStr = ThisSetPointMaxValueEoorPercent.ToString("F2");
             }
             else
