@@ -211,7 +211,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                     if (data == null || !data.Calculate()) result = false;
                 }
                
-                if (result)
+                if (result && ChannelSetPointDatas.Count > 0)
                 {
                     // Ties keep collection order, so the first channel with the top or bottom
                     // average is chosen.
