@@ -175,9 +175,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 
         public override bool Calculate()
         {
-            // Any NaN reading stops the average; with no readings at all Average throws, because
-            // the sequence is empty.
-            if (ChannelCollectDatas == null || ChannelCollectDatas.Any(t => double.IsNaN(t.Value))) return false;
+            // Any NaN reading stops the average; with no readings at all there is nothing
+            // to average either.
+            if (ChannelCollectDatas == null || ChannelCollectDatas.Count == 0 || ChannelCollectDatas.Any(t => double.IsNaN(t.Value))) return false;
 
             // Example: readings 1.0, 1.2 and 1.4 average to 1.2.
             ChannelCollectAverageValue = ChannelCollectDatas.Average(t => t.Value);
