@@ -625,8 +625,15 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             EUUTCorrectionValue = 0;
             if (EReference != null)
             {
-                // The correction lookup uses UUTData from the previous pass, not this one. After a
-                // clear, those values are NaN.
+                // The correction lookup uses this pass's readings plus cold-junction EMF, so
+                // UUTData is filled from the current readings first.
+                for (int i = 0; i < UUTElectricityData.Count; i++)
+                {
+                    double eCRef = temperatureSetPoint.Unit == TemperatureUnit.C
+                        ? tcConverter.TtoE(CoolEndUUTTemperatureData[i].Value)
+                        : tcConverter.TtoE(new Temperature(CoolEndUUTTemperatureData[i].Value, temperatureSetPoint.Unit).ToUnit(TemperatureUnit.C).Value);
+                    UUTData[i].Value = CalculatorWithDigitsRound.AddWithDigitsRound(UUTElectricityData[i].Value, eCRef, tDigits);
+                }
                 UUTAverage = CalculatorWithDigitsRound.RoundDouble(UUTData.Average(t => t.Value), tDigits);
                 var correction = EReference.GetECorrection(UUTAverage, (TestData as Cal2.DomainModel.Calibration.TestData.Temperatures.TemperatureTestData).DUTOutputSingalUnit);
                 // A correction whose value is missing or NaN is ignored, and the zero correction
