@@ -77,9 +77,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 MaxLabError = (SetPointDataFinalConvexSurvey as InfraredBodyThermometerRoundTripSetPointData).MaxLabError;
             }
 
-            // An undetermined result counts as a failure. With no round trips, All returns true,
-            // so the point passes.
-            IsLabErrorPassed = RoundTripSetPointData.All(t => (t as InfraredBodyThermometerRoundTripSetPointData).IsLabErrorPassed.HasValue && (t as InfraredBodyThermometerRoundTripSetPointData).IsLabErrorPassed.Value);
+            // An undetermined result counts as a failure. With no round trips, the result is
+            // undetermined, so the point fails.
+            IsLabErrorPassed = RoundTripSetPointData.Any() && RoundTripSetPointData.All(t => (t as InfraredBodyThermometerRoundTripSetPointData).IsLabErrorPassed.HasValue && (t as InfraredBodyThermometerRoundTripSetPointData).IsLabErrorPassed.Value);
 
             // The overall verdict here rests only on the lab error check.
             Passed = IsLabErrorPassed;
