@@ -173,6 +173,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 
                                 var sensorTec = Reference.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator();
                                 var converter = TSensorConverterHelper.GetReferenceSensorConversion(sensorTec);
+                                if (converter == null)
+                                    return false;
 
                                 var _eCorrectionValue_Float = converter.DC(RealTemperature).RoundDouble(ReferenceDecimalDigits);
                                 var _eCorrectionValue = ERefCorrectionValue.RoundDouble(ReferenceDecimalDigits);
@@ -370,13 +372,12 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             {
                 if (!IsUseTemperatureShowRefValue && !GlobalParam.Instance.IsFoolCalibrationMode)
                 {
-                    // Assumes a non-null Reference, even though the lines below allow it to be
-                    // null.
+                    // Reference may be null here, as the lines below also allow.
                     sb.AppendLine(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_REAL_TEMPERATURE") + String.Format("：{0} {1}", RealTemperatureString, ((TemperatureTestData)TestData).SetPointUnitString));
                     if (ReferenceType == TSetPointReferenceType.TC)
                     {
-                        sb.AppendLine(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_REFERENCE_NOMINAL") + String.Format("：{0} {1}", NominalRefEValueString, Reference.ElectricUnitString));
-                        sb.AppendLine(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_REFERENCE_DIFFERENTIALCURRENT") + String.Format("：{0} {1}", RefDCValueString, Reference.ElectricUnitString + "/" + ((TemperatureTestData)TestData).SetPointUnitString));
+                        sb.AppendLine(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_REFERENCE_NOMINAL") + String.Format("：{0} {1}", NominalRefEValueString, Reference?.ElectricUnitString));
+                        sb.AppendLine(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_REFERENCE_DIFFERENTIALCURRENT") + String.Format("：{0} {1}", RefDCValueString, Reference?.ElectricUnitString + "/" + ((TemperatureTestData)TestData).SetPointUnitString));
                     }
                     else
                     {
