@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Cal2.DomainModel.Calibration.TestData;
 using Cal2.DomainModel.Calibration.TestData.Temperatures;
@@ -178,6 +179,16 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 return _RefDifference_EMF;
             }
             set { SetPropertyValue(ref _RefDifference_EMF, value, () => RefDifference_EMF); }
+        }
+
+        [OnDeserialized]
+        private void FillRefDifferenceEmfAfterLoad(StreamingContext context)
+        {
+            if (_RefDifference_EMF == null || RefDifference == null) return;
+            while (_RefDifference_EMF.Count < RefDifference.Count)
+            {
+                _RefDifference_EMF.Add(new SetPointDataValue());
+            }
         }
 
         [JsonProperty(PropertyName = "RefDifferenceAverage_EMF")]
