@@ -255,9 +255,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
         /// <returns></returns>
         public override bool Calculate()
         {
-            // When a channel fails, the box stores a NaN maximum and a null name list but still
-            // returns true. The point therefore treats an incomplete box as a success whose NaN
-            // never wins the maximum.
+            // When a channel fails, the box stores a NaN maximum and a null name list and
+            // returns false. The point therefore sees an incomplete box as a failed
+            // calculation.
             bool allSuccess = this.ChannelSetPointDatas != null;
             // The names list is reset before the loop so a recalculation does not add to earlier
             // results.
@@ -287,7 +287,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             }
             this.ParasiticPotentialDataMax = double.NaN;
             this.ChannelsName = null;
-            return true;
+            return false;
         }
         #endregion
     }
