@@ -22,8 +22,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
     {
         /// <summary>
         /// With a null point or test data the constructor returns early, leaving an empty box list
-        /// and default tolerance. ValidData then returns true, and DataCalculate fails when Max
-        /// meets the empty list.
+        /// and default tolerance. ValidData then returns true, and DataCalculate returns false for
+        /// the empty list.
         /// </summary>
         public ParasiticPotentialSetPointData(GeneralTemperatureTaskCalPointInfo point, TestDataBase testData)
         {
@@ -282,7 +282,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
         {
             // Every box is calculated even after one fails, so each box keeps its own result or
             // NaN.
-            bool allSuccess = BoxSetPointDatas != null;
+            bool allSuccess = BoxSetPointDatas != null && BoxSetPointDatas.Count > 0;
             if (allSuccess)
             {
                 foreach (ParasiticPotentialBoxSetPointData band in BoxSetPointDatas)
@@ -292,10 +292,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 }
                 if (allSuccess)
                 {
-                    // Boxes that fail report success with a NaN maximum, and Max over doubles
-                    // ranks NaN below any number. A box that did not compute therefore never
-                    // becomes the overall maximum unless every box is NaN. Max throws on an empty
-                    // list.
+                    // A box that fails returns false, so every box here has a numeric maximum.
+                    // The empty list is stopped above.
                     this.ParasiticPotentialDataMax = BoxSetPointDatas.Max(t => t.ParasiticPotentialDataMax);
                     // The limit is inclusive: a maximum of 0.5 against a tolerance of 0.5 passes.
                     this.IsParasiticPotentialPassed = this.ParasiticPotentialDataMax <= this.ToleranceValue.Value;
