@@ -788,11 +788,13 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             this.EUUTCorrectionValue = 0;
             // When an electrical reference is present, UUTAverage is computed here before the
             // three-wire branch, because the correction lookup is keyed on the averaged reading.
-            // In the three-wire case it is then overwritten from the recombined 2·Ra − Rb values,
-            // so the lookup used the stored UUTData values as they were before recombination.
+            // In the three-wire case the key is built from the recombined 2·Ra − Rb values, the
+            // same way the three-wire branch below recomputes UUTAverage.
             if (EReference != null)
             {
-                this.UUTAverage = CalculatorWithDigitsRound.RoundDouble(UUTData.Average(t => t.Value), digits);
+                this.UUTAverage = isThreeWire
+                    ? CalculatorWithDigitsRound.RoundDouble(Ra.Select((r, k) => 2 * CalculatorWithDigitsRound.RoundDouble(r.Value, digits) - CalculatorWithDigitsRound.RoundDouble(Rb[k].Value, digits)).Average(), digits)
+                    : CalculatorWithDigitsRound.RoundDouble(UUTData.Average(t => t.Value), digits);
                 CorrectionBase e = this.EReference.GetECorrection(this.UUTAverage, (this.TestData as TemperatureTestData).DUTOutputSingalUnit);
                 if (e != null && e.CorrectionValue != null && !double.IsNaN(e.CorrectionValue.Value))
                 {
