@@ -671,6 +671,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 }
                 else
                 {
+                    if (Rtp == null)
+                        Rtp = Rtp2;
                     R = UUTElectricityAverage + Rtp.Value * HydrostaticCorrectionParameter * HydrostaticCorrectionValue + EUUTCorrectionValue;
                 }
             }
@@ -696,6 +698,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 }
                 else
                 {
+                    if (Rtp == null)
+                        Rtp = Rtp2;
                     double udoRemainCaculateRtp2 = UUTElectricityAverage;
                     R = udoRemainCaculateRtp2 + Rtp.Value * HydrostaticCorrectionParameter * HydrostaticCorrectionValue + EUUTCorrectionValue;
                 }
@@ -715,7 +719,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             UUTAverageString = DecimalDigitsRound.Round((UUTData).Select(t => t.Value).Average(), (TestData as TemperatureTestData).UUTDecimalDigits);
 
             // 自熱影響
-            if (SelfHeatingEffectUnder1mA == null && SelfHeatingEffectUnder2mA == null)
+            if (SelfHeatingEffectUnder1mA == null || SelfHeatingEffectUnder2mA == null)
             {
                 IsSelfHeatingEffectPassed = true;
             }
@@ -805,7 +809,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 UUTTemperatureAverage = UUTTemperatureData.Select(t => t.Value).Average();
                 Delta_t = UUTTemperatureAverage - RealTemperature;
 
-                Passed = toleranceOfVolatility.Contains_Span(new Temperature(Math.Abs((double)Delta_t), calSetPoint.Unit));
+                Passed = toleranceOfVolatility == null ? true : toleranceOfVolatility.Contains_Span(new Temperature(Math.Abs((double)Delta_t), calSetPoint.Unit));
             }
             else
             {
