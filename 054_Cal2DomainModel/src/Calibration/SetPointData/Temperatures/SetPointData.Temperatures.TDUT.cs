@@ -276,9 +276,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 if (!string.IsNullOrEmpty(ReferenceID) && null != testData.TemperatureReferences)
                 {
                     // FirstOrDefault can give null when the stored ID is not in the list. The
-                    // setter then writes "" into ReferenceID, so the ID is lost and a later call
-                    // cannot restore it.
-                    Reference = testData.TemperatureReferences.FirstOrDefault(t => t.DeviceID == ReferenceID);
+                    // stored ID is then put back, so a later call can still restore the device.
+                    string storedReferenceID = ReferenceID;
+                    Reference = testData.TemperatureReferences.FirstOrDefault(t => t.DeviceID == storedReferenceID);
+                    if (null == Reference) ReferenceID = storedReferenceID;
 
                     // Indicator set points keep two sub-records of their own. Each device is
                     // pushed to both only when both exist; if either is null, neither is updated.
@@ -294,7 +295,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 }
                 if (!string.IsNullOrEmpty(EReferenceID) && null != testData.ElectricalReferences)
                 {
-                    EReference = testData.ElectricalReferences.FirstOrDefault(t => t.DeviceID == EReferenceID);
+                    string storedEReferenceID = EReferenceID;
+                    EReference = testData.ElectricalReferences.FirstOrDefault(t => t.DeviceID == storedEReferenceID);
+                    if (null == EReference) EReferenceID = storedEReferenceID;
 
                     if (this is TemperatureIndicatorSetPointDataBase)
                     {
@@ -308,7 +311,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 }
                 if (!string.IsNullOrEmpty(TemperatureControllerID) && null != testData.TemperatureControllers)
                 {
-                    TemperatureController = testData.TemperatureControllers.FirstOrDefault(t => t.DeviceID == TemperatureControllerID);
+                    string storedControllerID = TemperatureControllerID;
+                    TemperatureController = testData.TemperatureControllers.FirstOrDefault(t => t.DeviceID == storedControllerID);
+                    if (null == TemperatureController) TemperatureControllerID = storedControllerID;
 
                     if (this is TemperatureIndicatorSetPointDataBase)
                     {
@@ -322,7 +327,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 }
                 if (!string.IsNullOrEmpty(TemperatureFieldID) && null != testData.TemperatureFields)
                 {
-                    TemperatureField = testData.TemperatureFields.FirstOrDefault(t => t.DeviceID == TemperatureFieldID);
+                    string storedFieldID = TemperatureFieldID;
+                    TemperatureField = testData.TemperatureFields.FirstOrDefault(t => t.DeviceID == storedFieldID);
+                    if (null == TemperatureField) TemperatureFieldID = storedFieldID;
 
                     if (this is TemperatureIndicatorSetPointDataBase)
                     {
