@@ -479,7 +479,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             bool allResult = true;
             foreach (TemperatureDUTRoundTripSetPointDataBase roundTripSetPointDataBase in RoundTripSetPointData)
             {
-                allResult = roundTripSetPointDataBase.Calculate();
+                allResult &= roundTripSetPointDataBase.Calculate();
             }
 
             return allResult;
