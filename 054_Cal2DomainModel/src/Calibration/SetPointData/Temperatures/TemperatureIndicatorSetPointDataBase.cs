@@ -995,11 +995,11 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 			{
 				CalculateOneRefDataAverage(RefData1);
 				CalculateOneRefDataAverage(RefData2);
-				// Here the two averages are added, not averaged. CalculateRefData later overwrites
+				// Here the two averages are combined as their mean. CalculateRefData later overwrites
 				// RefTemperatureAverage with the mean.
-				RefElectricityAverage = CalculatorWithDigitsRound.AddWithDigitsRound(RefData1.RefElectricityAverage, RefData2.RefElectricityAverage, ReferenceDecimalDigits);
-				RefTemperatureAverage = CalculatorWithDigitsRound.AddWithDigitsRound(RefData1.RefTemperatureAverage, RefData2.RefTemperatureAverage, ReferenceDecimalDigits_T);
-				CoolEndRefTemperature = CalculatorWithDigitsRound.AddWithDigitsRound(RefData1.CoolEndRefTemperature, RefData2.CoolEndRefTemperature, ReferenceDecimalDigits_T);
+				RefElectricityAverage = CalculatorWithDigitsRound.RoundDouble((RefData1.RefElectricityAverage + RefData2.RefElectricityAverage) / 2, ReferenceDecimalDigits);
+				RefTemperatureAverage = CalculatorWithDigitsRound.RoundDouble((RefData1.RefTemperatureAverage + RefData2.RefTemperatureAverage) / 2, ReferenceDecimalDigits_T);
+				CoolEndRefTemperature = CalculatorWithDigitsRound.RoundDouble((RefData1.CoolEndRefTemperature + RefData2.CoolEndRefTemperature) / 2, ReferenceDecimalDigits_T);
 			}
 		}
 
@@ -1067,22 +1067,22 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 
 					if (ReferenceType == TSetPointReferenceType.TC || ReferenceType == TSetPointReferenceType.OtherTemperatureSensor)
 					{
-						var av1 = CalculatorWithDigitsRound.RoundDouble(RefData1.RefData.Average(t => t.Value), ReferenceDecimalDigits);
-						var av2 = CalculatorWithDigitsRound.RoundDouble(RefData2.RefData.Average(t => t.Value), ReferenceDecimalDigits);
-						// The displayed breakdown strings add the two references' values rather
-						// than averaging them, unlike RefAverage above.
-						RefAverageStringWithouteCool = DecimalDigitsRound.Round(av1 + av2, ReferenceDecimalDigits);
+						var av1 = CalculatorWithDigitsRound.RoundDouble(RefData1.RefElectricityData.Average(t => t.Value), ReferenceDecimalDigits);
+						var av2 = CalculatorWithDigitsRound.RoundDouble(RefData2.RefElectricityData.Average(t => t.Value), ReferenceDecimalDigits);
+						// The displayed breakdown strings average the two references' values,
+						// like RefAverage above.
+						RefAverageStringWithouteCool = DecimalDigitsRound.Round((av1 + av2) / 2, ReferenceDecimalDigits);
 						if (ReferenceType == TSetPointReferenceType.TC)
 						{
 							var re1 = RefData1.RefAverage - av1;
 							var re2 = RefData2.RefAverage - av2;
-							RefeCoolAverageString = DecimalDigitsRound.Round(re1 + re2, ReferenceDecimalDigits);
+							RefeCoolAverageString = DecimalDigitsRound.Round((re1 + re2) / 2, ReferenceDecimalDigits);
 						}
 						var re5 = RefData1.RefAverage;
 						var re6 = RefData2.RefAverage;
 						re5 += CalculatorWithDigitsRound.RoundDouble(RefData1.ERefCorrectionValue, ReferenceDecimalDigits);
 						re6 += CalculatorWithDigitsRound.RoundDouble(RefData2.ERefCorrectionValue, ReferenceDecimalDigits);
-						RefAverageStringWithCorrection = DecimalDigitsRound.Round(re5 + re6, ReferenceDecimalDigits);
+						RefAverageStringWithCorrection = DecimalDigitsRound.Round((re5 + re6) / 2, ReferenceDecimalDigits);
 					}
 				}
 
@@ -1156,13 +1156,16 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 
 								var tSensorTechnolodyIndicator = Reference.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator();
 								TSensorConverterBase converter = TSensorConverterHelper.GetReferenceSensorConversion(tSensorTechnolodyIndicator);
-								var dc = CalculatorWithDigitsRound.RoundDouble(converter.DC(spIndicatorData.RealTemperature), ReferenceDecimalDigits);
-								var ER = CalculatorWithDigitsRound.RoundDouble(ERefCorrectionValue, ReferenceDecimalDigits);
-								// An E correction is turned into a temperature by dividing it by
-								// the sensor slope at the current true temperature. For example,
-								// 0.004 / 0.040 gives a 0.1 degree shift.
-								var rt = CalculatorWithDigitsRound.RoundDouble((ER / dc), ReferenceDecimalDigits_T);
-								spIndicatorData.RealTemperature += rt;
+								if (converter != null)
+								{
+									var dc = CalculatorWithDigitsRound.RoundDouble(converter.DC(spIndicatorData.RealTemperature), ReferenceDecimalDigits);
+									var ER = CalculatorWithDigitsRound.RoundDouble(ERefCorrectionValue, ReferenceDecimalDigits);
+									// An E correction is turned into a temperature by dividing it by
+									// the sensor slope at the current true temperature. For example,
+									// 0.004 / 0.040 gives a 0.1 degree shift.
+									var rt = CalculatorWithDigitsRound.RoundDouble((ER / dc), ReferenceDecimalDigits_T);
+									spIndicatorData.RealTemperature += rt;
+								}
 							}
 						}
 					}
@@ -1180,9 +1183,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 				//随插随用 or 带有e值远传数据集持久化后的情况 e值测试使用RefAverage而不是RefTemperatureAverage
 				if (EReference != null)
 				{
-					// The E correction is looked up with the mean of RefData as it stands before
-					// the cold-end compensation below changes it.
-					spIndicatorData.RefAverage = CalculatorWithDigitsRound.RoundDouble(spIndicatorData.RefData.Average(t => t.Value), ReferenceDecimalDigits);
+					// The E correction is looked up with the mean of the measured electrical
+					// readings, before the cold-end compensation below is added.
+					spIndicatorData.RefAverage = CalculatorWithDigitsRound.RoundDouble(spIndicatorData.RefElectricityData.Average(t => t.Value), ReferenceDecimalDigits);
 					CorrectionBase eCorrection = EReference.GetECorrection(spIndicatorData.RefAverage, Reference.ElectricUnit);
 					if (eCorrection != null && eCorrection.CorrectionValue != null && !double.IsNaN(eCorrection.CorrectionValue.Value))
 					{
@@ -1191,9 +1194,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 					}
 				}
 
-				// t1a is the mean of RefData before this pass refills it. The cold-end share shown
-				// later is the new mean minus t1a.
-				var t1a = CalculatorWithDigitsRound.RoundDouble(spIndicatorData.RefData.Average(t => t.Value), ReferenceDecimalDigits);
+				// t1a is the mean of the measured electrical readings without cold-end compensation.
+				// The cold-end share shown later is the new mean minus t1a.
+				var t1a = CalculatorWithDigitsRound.RoundDouble(spIndicatorData.RefElectricityData.Average(t => t.Value), ReferenceDecimalDigits);
 				spIndicatorData.RefAverageStringWithouteCool = DecimalDigitsRound.Round(t1a, ReferenceDecimalDigits);
 				//计算设定温度下的参考标准值
 				if (ReferenceType == TSetPointReferenceType.TC)
