@@ -120,7 +120,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
         public Nullable<bool> IsHysteresisErrorPassed_AnalogOutput
         {
             get { return _IsHysteresisErrorPassed_AnalogOutput; }
-            set { SetPropertyValue(ref _IsHysteresisErrorPassed_AnalogOutput, value, "IsHysteresisErrorPassed"); }
+            set { SetPropertyValue(ref _IsHysteresisErrorPassed_AnalogOutput, value, "IsHysteresisErrorPassed_AnalogOutput"); }
         }
 
         private double _HysteresisError_AnalogOutput = double.NaN;
