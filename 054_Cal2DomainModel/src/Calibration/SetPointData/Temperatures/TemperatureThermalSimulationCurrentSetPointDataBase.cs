@@ -298,7 +298,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 
         /// <summary>
         /// Clears the readings in both sub set points, then their results. The results held on this
-        /// object itself (errors, ratio, pass flags) are not reset here.
+        /// object itself (errors, ratio, pass flags) are reset as well.
         /// </summary>
         public override void ClearTestData()
         {
@@ -313,6 +313,14 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             
             SubSetPointData9Mins.ClearResultData();
             SubSetPointData45Mins.ClearResultData();
+            IsThermalSimulationErrorPassed = null;
+            ThermalSimulationError = double.NaN;
+            IsTimeConstantPassed = null;
+            SetPropertyValue(ref _addTActual9Mins, 0, () => addTActual9Mins);
+            addTActual9MinsString = null;
+            SetPropertyValue(ref _AdditionalTemperatureRiseRatio, 0, () => AdditionalTemperatureRiseRatio);
+            AdditionalTemperatureRiseRatioString = null;
+            Passed = null;
         }
 
         public override void SetDataDecimalDigits()
