@@ -226,9 +226,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                     item.ClearResultData();
                 }
             }
-            // Setting NaN also blanks RefDeviationString through the setter, while RefDeviation_T
-            // is left unchanged.
+            // Setting NaN also blanks RefDeviationString and RefDeviationString_T through the setters.
             RefDeviation = double.NaN;
+            RefDeviation_T = double.NaN;
         }
 
         /// <summary>
