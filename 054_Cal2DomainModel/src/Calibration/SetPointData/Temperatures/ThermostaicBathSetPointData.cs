@@ -925,6 +925,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                     var v = Math.Abs(HeatingRateTestDatas[i].Value - HeatingRateTestDatas[i - 1].Value);
                     list.Add(v);
                 }
+                if (list.Count == 0)
+                    return false;
                 MaxHeatingRate = list.Max();
                 // The deviation is signed. A positive value means the fastest step exceeded the
                 // set rate. For example, 1.2 against a set value of 1 gives 0.2.
@@ -951,6 +953,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                     var v = Math.Abs(CollingRateTestDatas[i].Value - CollingRateTestDatas[i - 1].Value);
                     list.Add(v);
                 }
+                if (list.Count == 0)
+                    return false;
                 MaxCollingRate = list.Max();
                 // A positive value means the bath cooled faster than the set rate in at least one
                 // interval.
