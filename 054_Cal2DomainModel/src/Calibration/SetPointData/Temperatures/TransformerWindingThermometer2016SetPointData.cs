@@ -333,7 +333,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 
             var testItem = testData.UUTInfo as Cal2.DomainModel.Calibration.UUTInfo.TransformerWindingThermometerInfo;
             // SignalSetPointDataList is created only in multi-channel mode and stays null
-            // otherwise. ClearTestData calls ForEach on it without a null check.
+            // otherwise. ClearTestData skips it when it is null.
             this.IsMultiChannelTeletransmissionSignal = false;
             if (testItem != null)
             {
@@ -373,7 +373,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
             base.ClearTestData();
             SetPointDataValue.ClearSetPointDataValue(TeletransmissionSignalData);
             SetPointDataValue.ClearSetPointDataValue(TeletransmissionSignalRawData);
-            this.SignalSetPointDataList.ForEach(
+            this.SignalSetPointDataList?.ForEach(
                 t =>
                 {
                     SetPointDataValue.ClearSetPointDataValue(t.TeletransmissionSignalData);
