@@ -168,7 +168,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
         public bool? IsHysteresisErrorPassed_TeletransmissionSignal
         {
             get { return _IsHysteresisErrorPassed_TeletransmissionSignal; }
-            set { SetPropertyValue(ref _IsHysteresisErrorPassed_TeletransmissionSignal, value, "IsHysteresisErrorPassed"); }
+            set { SetPropertyValue(ref _IsHysteresisErrorPassed_TeletransmissionSignal, value, "IsHysteresisErrorPassed_TeletransmissionSignal"); }
         }
 
 
@@ -339,7 +339,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                     }
                     // Channel averages are taken over every reading of that channel, across all
                     // round trips and both directions.
-                    calResult.Average_TeletransmissionSignal = temp.Average();
+                    calResult.Average_TeletransmissionSignal = temp.Count > 0 ? temp.Average() : double.NaN;
                 }
 
             }
