@@ -530,8 +530,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Thermohygrometer
 
 			DataDigits = (TestData as ThermohygrometerTestData).TemperatureDigits;
 			RefDataDigits = DataDigits;
-			if ((TestData as ThermohygrometerTestData).TemperatureDigits != 0)
-				RefDataDigits = (TestData as ThermohygrometerTestData).TemperatureDigits;
+			if ((TestData as ThermohygrometerTestData).RefTemperatureDigits != 0)
+				RefDataDigits = (TestData as ThermohygrometerTestData).RefTemperatureDigits;
 			// Reference-side values take the Ref digit counts and UUT-side values take the UUT
 			// counts; dew point shares the temperature digits on both sides.
 			foreach (var sp in StandardReadingValues)
