@@ -866,9 +866,9 @@ namespace Cal2.DomainModel.Calibration.TCalSettings
                         if (item.EnableHeatPreservation && heatPreservation)
                             returnInfo += string.Format("{0}({1})", LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_HOLDINGTIME"), LanguageHelper.Instance.GetString("LANG_TEMPERATURE_TESTITEMTYPE_INDICATOR")) + ":" + item.HeatPreservationMinutes.ToString() + "min\r\n";
 
-                        // EnableSwitchHeatPreservation is nullable and is read with .Value, so it
-                        // must hold a value here.
-                        if (item.EnableSwitchHeatPreservation.Value && switchHeatPreservation)
+                        // EnableSwitchHeatPreservation is nullable; a missing value counts as
+                        // disabled.
+                        if (item.EnableSwitchHeatPreservation.GetValueOrDefault() && switchHeatPreservation)
                             returnInfo += string.Format("{0}({1})", LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_HOLDINGTIME"), LanguageHelper.Instance.GetString("LANG_TEMPERATURE_TESTITEMTYPE_SWITCHS")) + ":" + item.SwitchHeatPreservationMinutes.ToString() + "min\r\n";
 
                         // Field-test programs show fluctuation-test and displacement holding
@@ -912,7 +912,7 @@ namespace Cal2.DomainModel.Calibration.TCalSettings
 
                     if (Parameters[0].EnableHeatPreservation && heatPreservation)
                         returnInfo += string.Format("{0}({1})", LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_HOLDINGTIME"), LanguageHelper.Instance.GetString("LANG_TEMPERATURE_TESTITEMTYPE_INDICATOR")) + ":" + Parameters[0].HeatPreservationMinutes.ToString() + "min\r\n";
-                    if (Parameters[0].EnableSwitchHeatPreservation.Value && switchHeatPreservation)
+                    if (Parameters[0].EnableSwitchHeatPreservation.GetValueOrDefault() && switchHeatPreservation)
                         returnInfo += string.Format("{0}({1})", LanguageHelper.Instance.GetString("LANG_MODULE_TESTCENTER_HOLDINGTIME"), LanguageHelper.Instance.GetString("LANG_TEMPERATURE_TESTITEMTYPE_SWITCHS")) + ":" + Parameters[0].SwitchHeatPreservationMinutes.ToString() + "min\r\n";
 
                     if (!IsContainTemperatureFieldTestItem)
