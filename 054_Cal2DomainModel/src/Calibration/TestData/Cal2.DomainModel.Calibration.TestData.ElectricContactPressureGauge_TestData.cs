@@ -298,7 +298,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     ObservableCollection<RoundTripDialPressureGaugeSetPointData> bufData =
                         new ObservableCollection<RoundTripDialPressureGaugeSetPointData>();
                     //绝压表
-                    if ((Profile as ElectricContactPressureGaugeCalibrationProfile).Range.RangeType == PressureRangeType.Absolute)
+                    if (Profile is ElectricContactPressureGaugeCalibrationProfile && (Profile as ElectricContactPressureGaugeCalibrationProfile).Range.RangeType == PressureRangeType.Absolute)
                     {
                         ObservableCollection<DialPressureGaugeSetPointData> negativeList = new ObservableCollection<DialPressureGaugeSetPointData>();
                         ObservableCollection<DialPressureGaugeSetPointData> positiveList = new ObservableCollection<DialPressureGaugeSetPointData>();
@@ -380,7 +380,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
                     ObservableCollection<RoundTripDialPressureGaugeSetPointData> bufData =
                         new ObservableCollection<RoundTripDialPressureGaugeSetPointData>();
-                    if ((Profile as ElectricContactPressureGaugeCalibrationProfile).Range.RangeType == PressureRangeType.Absolute)
+                    if (Profile is ElectricContactPressureGaugeCalibrationProfile && (Profile as ElectricContactPressureGaugeCalibrationProfile).Range.RangeType == PressureRangeType.Absolute)
                     {
                         ObservableCollection<DialPressureGaugeSetPointData> negativeList = new ObservableCollection<DialPressureGaugeSetPointData>();
                         ObservableCollection<DialPressureGaugeSetPointData> positiveList = new ObservableCollection<DialPressureGaugeSetPointData>();
@@ -453,7 +453,8 @@ namespace Cal2.DomainModel.Calibration.TestData
         /// </summary>
         public override void Clear()
         {
-            BindingPressureData.Clear();
+            if (BindingPressureData != null)
+                BindingPressureData.Clear();
             SourcePressureData.Clear();
             SourceElectricContactData.Clear();
             SelectedElectricContactData = null;
@@ -859,7 +860,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     // and 3 are the descending margins, and the IndexOf test below depends on
                     // this.
                     var buf = new List<double>() { ascLrvDevation, ascUrvDevation, descLrvDevation, descUrvDevation };
-                    var absMinValue = PressureDataCalculator.GetAbsMinValue(buf);
+                    var absMinValue = buf.Min();
                     // If the chosen margin is one of the descending ones, the descending deviation
                     // is reported. Otherwise the ascending deviation is reported.
                     eSetPointData.SetPointDeviation = buf.IndexOf(absMinValue) > 1 ? eSetPointData.DescSetPointDeviation : eSetPointData.AscSetPointDeviation;
