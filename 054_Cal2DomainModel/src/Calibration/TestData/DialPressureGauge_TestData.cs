@@ -341,14 +341,15 @@ namespace Cal2.DomainModel.Calibration.TestData
 
             TestItemOfReadingError = CalibrationRecordTestItemStatus.InCalibration;
 
-            // Tapping is only ever lowered to NotCalibration here and never set back to
-            // InCalibration. A status left over from an earlier profile with tapping off stays in
-            // place.
+            // Tapping is set to NotCalibration when the profile has tapping off, and back to
+            // InCalibration when it has tapping on.
             PressureCalibrationProfile pProfile = Profile as PressureCalibrationProfile;
             if (pProfile != null)
             {
                 if (!pProfile.IsTapping)
                     TestItemOfTappingChanges = CalibrationRecordTestItemStatus.NotCalibration;
+                else
+                    TestItemOfTappingChanges = CalibrationRecordTestItemStatus.InCalibration;
             }
 
             // Both collections are rebuilt from scratch. SourcePressureData ends up ordered cycle
