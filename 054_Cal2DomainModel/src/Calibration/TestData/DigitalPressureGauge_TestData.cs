@@ -317,8 +317,8 @@ namespace Cal2.DomainModel.Calibration.TestData
             if (Profile != null)
             {
                 // The first tab is selected only when at least one cycle was built. Cycles > 0
-                // with null TestProgramPoints would index an empty collection.
-                if (Profile.Cycles > 0)
+                // alone is not enough, because null TestProgramPoints builds no tabs.
+                if (BindingPressureData != null && BindingPressureData.Count > 0)
                     SelectedCycleItem = BindingPressureData[0];
             }
 
