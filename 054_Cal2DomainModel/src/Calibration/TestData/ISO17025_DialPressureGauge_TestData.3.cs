@@ -120,7 +120,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                         double dmminMaxValue = tolerantList.GetAbsMinValue();
                         // Example: tolerances 0.4 and 0.05 with deviations 0.38 and 0.06 give 0.02
                         // against 0.01, so 0.06 is reported as the worst point.
-                        if (((ToleranceOfElectricContactSetPointDeviation - Math.Abs(dmMaxValue)) > (Math.Abs(dmminMaxValue) - ToleranceOfElectricContactSetPointDeviationMegnetic)))
+                        if (((ToleranceOfElectricContactSetPointDeviation - Math.Abs(dmMaxValue)) < (Math.Abs(dmminMaxValue) - ToleranceOfElectricContactSetPointDeviationMegnetic)))
                             MaxElectricContactSetPointDeviation = dmMaxValue;
                         else
                             MaxElectricContactSetPointDeviation = dmminMaxValue;
