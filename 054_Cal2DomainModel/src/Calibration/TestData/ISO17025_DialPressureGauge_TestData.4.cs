@@ -141,10 +141,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                     //计算滞后误差及其百分比
                     if (this.TestItemOfHysteresisError != CalibrationRecordTestItemStatus.NotCalibration)
                     {
-                        // This takes the signed Max rather than the absolute maximum used for the
-                        // other errors, so a negative hysteresis with a larger magnitude is not
-                        // chosen.
-                        result.MaxHysteresisError = PressureData.Where(pData => pData.SequenceNumber == result.SequenceNumber).Max(pData => pData.HysteresisError);
+                        // This takes the absolute maximum, as for the other errors, keeping the
+                        // sign of the value with the largest magnitude.
+                        result.MaxHysteresisError = PressureDataCalculator.GetAbsMaxValue(PressureData.Where(pData => pData.SequenceNumber == result.SequenceNumber).Select(pData => pData.HysteresisError).ToList());
                         result.MaxHysteresisErrorString = DecimalDigitsRound.Round(result.MaxHysteresisError, ErrorDecimalDigits);
                         result.MaxHysteresisErrorPercent = PressureDataCalculator.GetAbsMaxValue(PressureData.Where(pData => pData.SequenceNumber == result.SequenceNumber).Select(pData => pData.HysteresisErrorPercent).ToList());
                         result.IsHysteresisErrorPass = Math.Abs(result.MaxHysteresisError) <= ToleranceOfHysteresisError;
