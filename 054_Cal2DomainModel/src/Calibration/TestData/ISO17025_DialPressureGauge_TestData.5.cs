@@ -114,7 +114,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             // unchanged. Example: a MaxReadingError of -0.3 against a tolerance of 0.25 gives
             // false.
             if (!double.IsNaN(this.MaxReadingError))
-                IsReadingErrorPass = (Math.Abs(this.MaxReadingError) <= this.ToleranceOfReading);
+                IsReadingErrorPass = (Math.Abs(this.MaxReadingError) <= Math.Abs(this.ToleranceOfReading));
             if (!double.IsNaN(this.MaxHysteresisError))
                 IsHysteresisErrorPass = (Math.Abs(this.MaxHysteresisError) <= this.ToleranceOfHysteresisError);
             if (!double.IsNaN(this.MaxTappedChanges))
