@@ -168,8 +168,8 @@ namespace Cal2.DomainModel.Calibration.TestData
         protected override ErrorResult GetRepeatabilityError(SetPointDataBase dataBase)
         {
             var ecData = dataBase as ElectricContactPressureGaugeSetPointData;
-            JJG52_2013_TestIemData data;
-            if (ecData != null && (data = ecData.TestData as JJG52_2013_TestIemData)?.ElectricContactPressureData != null)
+            ISO17025_DialPressureGauge_TestData data;
+            if (ecData != null && (data = ecData.TestData as ISO17025_DialPressureGauge_TestData)?.ElectricContactPressureData != null)
             {
                 // Repeatability is taken over every reading at the same nominal set point,
                 // compared with exact double equality.
