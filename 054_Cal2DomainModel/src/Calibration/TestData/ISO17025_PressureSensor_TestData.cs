@@ -471,10 +471,8 @@ namespace Cal2.DomainModel.Calibration.TestData
         {
             get
             {
-                // Compares the result's own SetPoint, whereas the maximum above compares
-                // CalibrationPoint.SetPoint. Both are set from the same profile value in
-                // InitilizeProfile.
-                var setPointData = SetPointResult.FirstOrDefault(t => t.SetPoint == MinSetPoint);
+                // Compares CalibrationPoint.SetPoint, as the maximum above does.
+                var setPointData = SetPointResult.FirstOrDefault(t => t.CalibrationPoint.SetPoint == MinSetPoint);
                 if (setPointData == null)
                     return double.NaN;
                 return setPointData.AverageValueOfAscDescAverage;
