@@ -656,9 +656,6 @@ namespace Cal2.DomainModel.Calibration.TestData
             setpointData.SetPointDeadBand = GetDeadBandValue(spData);//设定点死区
             setpointData.SetPointDeadBandDeviation = GetDeanBandDeviation(spData);//设定点死区偏差
 
-            if(setpointData.Passed.HasValue)setpointData.CalibrationState = setpointData.Passed.Value ?
-                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_PASS") :
-                LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_UNPASS");
             // The reference accuracy is evaluated against the tolerance at this set point.
             CalcReferenceAccuracy(setpointData, pGuageInfo.Range.Unit, setpointData.SetPoint, pGuageInfo.GetTolerance(setpointData.SetPoint, setpointData.SetPoint));
 
@@ -677,6 +674,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                 // lies inside [DeadBandMin, DeadBandMax]. A NaN tolerance or deviation makes the
                 // comparison false, so such a point fails.
                 setpointData.Passed = Math.Abs(setpointData.SetPointDeviation) <= setpointData.SetPointTolerance && setpointData.SetPointDeadBandDeviation == 0;
+                if(setpointData.Passed.HasValue)setpointData.CalibrationState = setpointData.Passed.Value ?
+                    LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_PASS") :
+                    LanguageHelper.Instance.GetString("LANG_MODULE_TESTPROGRAME_UNPASS");
                 return setpointData.Passed.Value;
             }
         }
@@ -753,16 +753,16 @@ namespace Cal2.DomainModel.Calibration.TestData
         {
             get
             {
-                if (cycleIndex <= Profile.Cycles && pointIndex < Profile.TestProgramPoints.Count)
-                    return SourcePressureData[pointIndex * cycleIndex + cycleIndex];
+                if (cycleIndex < Profile.Cycles && pointIndex < Profile.TestProgramPoints.Count)
+                    return SourcePressureData[pointIndex * Profile.Cycles + cycleIndex];
                 else
                     return null;
 
             }
             set
             {
-                if (cycleIndex <= Profile.Cycles && pointIndex < Profile.TestProgramPoints.Count)
-                    SourcePressureData[pointIndex * cycleIndex + cycleIndex] = value;
+                if (cycleIndex < Profile.Cycles && pointIndex < Profile.TestProgramPoints.Count)
+                    SourcePressureData[pointIndex * Profile.Cycles + cycleIndex] = value;
             }
         }
         #endregion
