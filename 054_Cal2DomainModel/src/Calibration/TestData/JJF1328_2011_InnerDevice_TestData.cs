@@ -1615,8 +1615,8 @@ namespace Cal2.DomainModel.Calibration.TestData
             var unit = IsHigh ? uut.Range.Unit.ToString() : uut.Range2.Unit.ToString();
             bool ignoreNotTappedData = (CalculationMethodAboutNotTappedValue == CalculationMethodAboutNotTappedReadingError.Method2);
 
-            // The count uses the first range's cycles even when the low range is selected.
-            int count = Profile.Cycles * 2;
+            // The count uses the cycles of the selected range.
+            int count = (IsHigh ? Profile.Cycles : (Profile as PressureRegulatorCalibrationProfile).Cycles2) * 2;
             var dataSourceType = TypeAComponentDataSource.Parse(dataSourceTypeID);
             if (dataSourceType == TypeAComponentDataSource.FromData)
             {
