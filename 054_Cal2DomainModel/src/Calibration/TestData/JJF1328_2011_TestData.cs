@@ -603,8 +603,9 @@ namespace Cal2.DomainModel.Calibration.TestData
         public override bool CalculateSingleSetPoint(SetPointData.SetPointDataBase spData)
         {
             bool facthigh = false, factlow = false;
+            // Each point is calculated only by the gauge that owns it; the other gauge only checks it.
             if (HighTestData != null)
-                facthigh = HighTestData.ValidSingleSetPoint(spData);
+                facthigh = spData.TestData == LowTestData ? HighTestData.ValidSingleSetPoint(spData) : HighTestData.CalculateSingleSetPoint(spData);
             if (IsIgnoreLowPressureGauge)
             {
                 factlow = true;
@@ -612,7 +613,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             else
             {
                 if (LowTestData != null)
-                    factlow = LowTestData.ValidSingleSetPoint(spData);
+                    factlow = spData.TestData == LowTestData ? LowTestData.CalculateSingleSetPoint(spData) : LowTestData.ValidSingleSetPoint(spData);
             }
             return facthigh && factlow;
         }
