@@ -844,9 +844,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                 return string.Empty;
             }
             bool validResult = false;
-            // Duration defaults to 0 after Clear, not NaN, so this check still lets a zero
-            // duration through.
-            if (!String.IsNullOrEmpty(InitialPressureValueOfAirTighness) && !String.IsNullOrEmpty(EndPressureValueOfAirTighness) && !double.IsNaN(AirTighnessTestDuration))
+            // Duration defaults to 0 after Clear, not NaN, so a zero duration is also treated as
+            // not entered.
+            if (!String.IsNullOrEmpty(InitialPressureValueOfAirTighness) && !String.IsNullOrEmpty(EndPressureValueOfAirTighness) && !double.IsNaN(AirTighnessTestDuration) && AirTighnessTestDuration != 0)
                 validResult = true;
 
             if (validResult)
@@ -860,8 +860,8 @@ namespace Cal2.DomainModel.Calibration.TestData
                 double initialPressureValueOfAirTighness;
                 double.TryParse(InitialPressureValueOfAirTighness, out initialPressureValueOfAirTighness);
                 // The rate is the absolute pressure change divided by the duration, for example
-                // (150 - 147) / 2 = 1.5 per minute. Unparsable text reads as 0, and a duration of
-                // 0 gives infinity or NaN.
+                // (150 - 147) / 2 = 1.5 per minute. Unparsable text reads as 0; a duration of 0
+                // never reaches here.
                 AirTightnessValue = Math.Abs((endPressureValueOfAirTighness - initialPressureValueOfAirTighness) / AirTighnessTestDuration);
                 if (AirTightnessValue <= AirTightnessTolerance)
                 {
@@ -906,7 +906,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         /// <summary>
         /// 模拟血压范围是否合格
         /// </summary>
-        private bool _IsSimulatedBloodPressureRangePass;
+        private bool _IsSimulatedBloodPressureRangePass = true;
 
         /// <summary>
         /// 模拟血压范围是否合格
@@ -920,7 +920,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         /// <summary>
         /// 重复性是否合格
         /// </summary>
-        private bool _IsRepeatabilityPass;
+        private bool _IsRepeatabilityPass = true;
 
         /// <summary>
         /// 重复性是否合格
@@ -934,7 +934,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         /// <summary>
         /// 脉率误差是否合格
         /// </summary>
-        private bool _IsPulseRateErrorPass;
+        private bool _IsPulseRateErrorPass = true;
 
         /// <summary>
         /// 脉率误差是否合格
@@ -1649,6 +1649,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
                 // A point whose Passed is still null counts as not passed.
                 bool isAllSetPointPass = RangeSetPointData.All(a => a.Passed.GetValueOrDefault());
+                IsSimulatedBloodPressureRangePass = isAllSetPointPass;
                 if (isAllSetPointPass)
                 {
                     this.TestItemOfSimulateBloodPressureRange = CalibrationRecordTestItemStatus.Pass;
@@ -1712,6 +1713,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 // invalid above.
                 MaxRepeatability = RepeatabilitySetPointData.Max(a => a.Variability);
                 bool isAllSetPointPass = RepeatabilitySetPointData.All(a => a.Passed.GetValueOrDefault());
+                IsRepeatabilityPass = isAllSetPointPass;
                 if (isAllSetPointPass)
                 {
                     this.TestItemOfRepeatability = CalibrationRecordTestItemStatus.Pass;
@@ -1760,6 +1762,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
 
                 bool isAllPassed = this.PulseRateErrorSetPointData.All(a => a.Passed.GetValueOrDefault());
+                IsPulseRateErrorPass = isAllPassed;
                 if (isAllPassed)
                 {
                     this.TestItemOfPulseRateError = CalibrationRecordTestItemStatus.Pass;
