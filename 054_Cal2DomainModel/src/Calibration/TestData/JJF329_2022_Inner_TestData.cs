@@ -875,9 +875,9 @@ namespace Cal2.DomainModel.Calibration.TestData
         {
             if (IsValidData())
             {
-                // The overall verdict requires all three item flags to be true. A flag stays at
-                // its last value when its item is skipped.
-                this.IsCalibrationDataPass = IsHysteresisErrorPass && IsReadingErrorPass && IsUniformityOfDifferentChannelsPass;
+                // The overall verdict requires all three item flags to be true. An item set to
+                // NotCalibration is not counted, whatever its flag holds.
+                this.IsCalibrationDataPass = (IsHysteresisErrorPass || TestItemOfHysteresisError == CalibrationRecordTestItemStatus.NotCalibration) && (IsReadingErrorPass || TestItemOfReadingError == CalibrationRecordTestItemStatus.NotCalibration) && (IsUniformityOfDifferentChannelsPass || TestItemOfUniformityOfDifferentChannels == CalibrationRecordTestItemStatus.NotCalibration);
                 if (this.IsCalibrationDataPass)
                     IsCalibrationDataPassStatus = CalibrationRecordTestItemStatus.Pass;
                 else
@@ -1482,10 +1482,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                         var min = lucData.Min();
 
                         // Uniformity is the spread between the highest and lowest channel reading
-                        // at this set point, divided by the span. Example: max 10.02, min 9.98,
-                        // span 0-100 gives (10.04-9.98... ) here (10.02-9.98)/100 = 0.0004, a
-                        // fraction of span rather than a pressure value.
-                        double uoc = (max - min) / Math.Abs(ChannelGroupInfo.InputSignalURV.Value - ChannelGroupInfo.InputSignalLRV.Value);
+                        // at this set point, in input-signal units. Example: max 10.02, min 9.98
+                        // gives 10.02-9.98 = 0.04.
+                        double uoc = max - min;
                         // The result is compared with ToleranceOfUniformityOfDifferentChannels,
                         // which CalculateToleranceOfPressureData sets in input-signal units. The
                         // comparison is strict, so a spread exactly at the limit does not pass.
