@@ -431,9 +431,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                 // A single point that fails to calculate aborts the whole stability evaluation.
                 // The item status is left as it was and the failure text is not appended.
                 if (item.Calculate() == false) return false;
-                // The largest signed per-point stability error is kept, not the largest magnitude.
+                // The per-point stability error with the largest magnitude is kept, with its sign.
                 // A NaN start lets the first point seed the value.
-                if (double.IsNaN(MaxStabilityValueError) || MaxStabilityValueError < item.MaxStabilityError) MaxStabilityValueError = item.MaxStabilityError;
+                if (double.IsNaN(MaxStabilityValueError) || Math.Abs(MaxStabilityValueError) < Math.Abs(item.MaxStabilityError)) MaxStabilityValueError = item.MaxStabilityError;
             }
 
             // The maximum is rounded to 7 places before the comparison so floating residue cannot
@@ -1222,7 +1222,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 // 进行完整性检查
                 if (this.DoAppearanceCheck() == false)
                 {
-                    tmpBuilder.AppendLine(String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_APPEARANCEANDIDENTIFY_WITHTEXT") + this.TestItemOfAppearanceCheckWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)));
+                    tmpBuilder.AppendLine(String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_APPEARANCEANDIDENTIFY_WITHTEXT"), GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)) + this.TestItemOfAppearanceCheckWithCode.AdditionalNote);
                 }
             }
 
