@@ -200,7 +200,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
 
             // 示值误差
-            TestItemOfReadingError = CalibrationRecordTestItemStatus.InCalibration;
+            if (isNew) TestItemOfReadingError = CalibrationRecordTestItemStatus.InCalibration;
             item = calItemsSetting.FirstOrDefault(t => t.Code == "ReadingError");
             if (item != null)
             {
@@ -1168,7 +1168,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 return true;
             }
 
-            MaxStabilityValueError = double.NaN;
+            _MaxStabilityValueError = MaxStabilityValueError = double.NaN;
             foreach (RoundTripPressureControllerStabilitySetPointData item in StabilitySetPointDataList)
             {
                 if (!item.Calculate()) return false;
@@ -2400,10 +2400,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                     ControlStabilitySetPointResult.Add(final);
                 }
                 SequencingService.SetCollectionSequence(ControlStabilitySetPointResult);
-                // This replaces the grouped list of reading-error data built above with the
-                // control-stability data. GroupedTestDataList holds whichever of the two was built
-                // last.
-                GroupedTestDataList = TestDataBase.CreateGroupedTestDataList(controlstabilitydatas, "CycleIndex");
+                // This builds the grouped list of control-stability data, kept apart from the
+                // grouped list of reading-error data built above.
+                ControlStabilityGroupedTestDataList = TestDataBase.CreateGroupedTestDataList(controlstabilitydatas, "CycleIndex");
             }
 
             OverUnderShootSetPointDataList = new ObservableCollection<RoundTripPCOverUnderShootSetPointData>();
