@@ -362,11 +362,11 @@ namespace Cal2.DomainModel.Calibration.TestData
                     MaxHysteresisError0Str = "/";
                 else
                 {
-                    // The 0 position hysteresis is formatted with UUTDecimalDigits through
-                    // GetBindingValue, with no plus sign. The 90 position and combined hysteresis
-                    // values below use resolution rounding instead, so the same number can be
-                    // shown with different digits in different columns.
-                    MaxHysteresisError0Str = DecimalDigitsRound.GetBindingValue(value, this.UUTDecimalDigits, string.Empty);
+                    LocomotivePressureGaugeInfo info = this.UUTInfo as LocomotivePressureGaugeInfo;
+                    // The 0 position hysteresis is rounded by Resolution and EstimatedAccuracy,
+                    // with no plus sign, like the 90 position and combined hysteresis values
+                    // below, so the same number shows the same digits in every column.
+                    MaxHysteresisError0Str = DecimalDigitsRound.RoundDataByResolution(value, info.Resolution, info.EstimatedAccuracy);
                 }
                 this.SetPropertyValue(ref _MaxHysteresisError0, value, () => MaxHysteresisError0);
             }
