@@ -276,10 +276,9 @@ namespace Cal2.DomainModel.Calibration.TestData
             //机车互示
             if (this.UUTInfo.UUTType != null && this.UUTInfo.SubUUTType.UUTTypeID == 100100020)//机车互示
             {
-                // The second condition tests the reading-error item's status, not the two-pointer
-                // item's own status.
+                // Both conditions test the two-pointer item's own status.
                 if (this.TestItemOfTwoPointerReadingError != CalibrationRecordTestItemStatus.Unknown &&
-                    this.TestItemOfReadingError != CalibrationRecordTestItemStatus.NotCalibration)
+                    this.TestItemOfTwoPointerReadingError != CalibrationRecordTestItemStatus.NotCalibration)
                 {
                     // The two-pointer limits copy the reading-error limits. The values must
                     // therefore be computed after the reading block above.
@@ -528,8 +527,10 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
                 // An item still in calibration outranks every other status. After that, all-Pass
                 // gives Pass and anything else gives UnPass. If both sub-items are left out, the
-                // list is empty, All returns true, and the result is Pass.
-                if (testItems.Any(i => i == CalibrationRecordTestItemStatus.InCalibration))
+                // list is empty and the result is NotCalibration.
+                if (testItems.Count == 0)
+                    ret = CalibrationRecordTestItemStatus.NotCalibration;
+                else if (testItems.Any(i => i == CalibrationRecordTestItemStatus.InCalibration))
                     ret = CalibrationRecordTestItemStatus.InCalibration;
                 else if (testItems.All(i => i == CalibrationRecordTestItemStatus.Pass))
                     ret = CalibrationRecordTestItemStatus.Pass;
