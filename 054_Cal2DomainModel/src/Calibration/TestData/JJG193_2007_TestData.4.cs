@@ -197,7 +197,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 if (!DoAppearanceCheck())
                 {
                     NoPassContentText.AppendLine(
-                        string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") + TestItemOfAppearanceCheckWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)));
+                        string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)) + TestItemOfAppearanceCheckWithCode.AdditionalNote);
                 }
             }
             if (TestItemOfIsPassZeroError != CalibrationRecordTestItemStatus.NotCalibration)
@@ -205,7 +205,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 if (!DoIsPassZeroError())
                 {
                     NoPassContentText.AppendLine(
-                        string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ZEROERRORUNQUALIFIED_WITHTEXT") + TestItemOfIsPassZeroErrorWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfIsPassZeroErrorWithCode, true)));
+                        string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ZEROERRORUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfIsPassZeroErrorWithCode, true)) + TestItemOfIsPassZeroErrorWithCode.AdditionalNote);
                 }
             }
             if (TestItemOfIndicatorSmothness != CalibrationRecordTestItemStatus.NotCalibration)
@@ -213,7 +213,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 if (!DoIndicatorSmothness())
                 {
                     NoPassContentText.AppendLine(
-                        string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INDICATORSMOTHNESSUNQUALIFIED_WITHTEXT") + TestItemOfIndicatorSmothnessWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfIndicatorSmothnessWithCode, true)));
+                        string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INDICATORSMOTHNESSUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfIndicatorSmothnessWithCode, true)) + TestItemOfIndicatorSmothnessWithCode.AdditionalNote);
                 }
             }
             if (TestItemOfDoublePipeConnectivity != CalibrationRecordTestItemStatus.NotCalibration)
@@ -221,7 +221,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 if (!DoDoublePipeConnectivity())
                 {
                     NoPassContentText.AppendLine(
-                        string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_DOUBLEPIPECONNECTIVITYUNQUALIFIED_WITHTEXT") + TestItemOfDoublePipeConnectivityWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfDoublePipeConnectivityWithCode, true)));
+                        string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_DOUBLEPIPECONNECTIVITYUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfDoublePipeConnectivityWithCode, true)) + TestItemOfDoublePipeConnectivityWithCode.AdditionalNote);
                 }
             }
             if (TestItemOfVibrationDurability != CalibrationRecordTestItemStatus.NotCalibration)
@@ -229,7 +229,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 if (!DoVibrationDurability())
                 {
                     NoPassContentText.AppendLine(
-                        string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_VIBRATIONDURABILITYUNQUALIFIED_WITHTEXT") + TestItemOfVibrationDurabilityWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfVibrationDurabilityWithCode, true)));
+                        string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_VIBRATIONDURABILITYUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfVibrationDurabilityWithCode, true)) + TestItemOfVibrationDurabilityWithCode.AdditionalNote);
                 }
             }
             // Readings are evaluated only when the reading error item is calibrated. The returned
