@@ -356,24 +356,23 @@ namespace Cal2.DomainModel.Calibration.TestData
                         MaxTwoPointerReadingError = MaxTwoPointerReadingError0;
                         ToleranceOfTwoPointerReading = ToleranceOfTwoPointerReading0;
                     }
-                    // This block reassigns the hysteresis maximum and tolerance, not the
-                    // two-pointer ones, so the values already chosen for hysteresis above can be
-                    // replaced by the common-group pair here.
+                    // This block can replace the two-pointer maximum and tolerance chosen above
+                    // by the common-group pair.
                     if (Math.Abs(MaxTwoPointerReadingErrorCommon) > Math.Abs(MaxTwoPointerReadingError))
                     {
                         if (MaxTwoPointerReadingErrorCommon > ToleranceOfTwoPointerReadingCommon
                             || (MaxTwoPointerReadingErrorCommon <= ToleranceOfTwoPointerReadingCommon && MaxTwoPointerReadingError <= ToleranceOfTwoPointerReading))
                         {
-                            MaxHysteresisError = MaxHysteresisErrorCommon;
-                            ToleranceOfHysteresisError = ToleranceOfHysteresisErrorCommon;
+                            MaxTwoPointerReadingError = MaxTwoPointerReadingErrorCommon;
+                            ToleranceOfTwoPointerReading = ToleranceOfTwoPointerReadingCommon;
                         }
                     }
                     else
                     {
-                        if (MaxHysteresisError > ToleranceOfHysteresisErrorCommon && MaxHysteresisError <= ToleranceOfHysteresisError)
+                        if (MaxTwoPointerReadingError > ToleranceOfTwoPointerReadingCommon && MaxTwoPointerReadingError <= ToleranceOfTwoPointerReading)
                         {
-                            MaxHysteresisError = MaxHysteresisErrorCommon;
-                            ToleranceOfHysteresisError = ToleranceOfHysteresisErrorCommon;
+                            MaxTwoPointerReadingError = MaxTwoPointerReadingErrorCommon;
+                            ToleranceOfTwoPointerReading = ToleranceOfTwoPointerReadingCommon;
                         }
                     }
                     // As for the other checks, the item status comes from every set point's own
