@@ -769,6 +769,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
             //flush pressureData List
             PressureData = new ObservableCollection<RoundTripIPConvertersSetPointData>();
+            PressureDataFinalResult.Clear();
             if (this.Profile != null && this.Profile.Points != null)
             {
                 // Points are laid out cycle by cycle, with all profile points in each cycle,
