@@ -168,11 +168,11 @@ namespace Cal2.DomainModel.Calibration.TestData
 
 			if (!bPass && noPassContentStringBuilder != null)
 			{
-				// The item's additional note is appended to the format string itself, so any
-				// braces in the note would be read as format placeholders.
-				string info = string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ANEROIDBAROMETER_FORMAT_UNQUALIFIED") + this.TestItemOfAppearanceCheckWithCode.AdditionalNote,
+				// The item's additional note is appended to the formatted text, so it is shown
+				// as entered.
+				string info = string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ANEROIDBAROMETER_FORMAT_UNQUALIFIED"),
                     LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TESTITEM_APPEARANCE"),
-                    this.GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true));
+                    this.GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)) + this.TestItemOfAppearanceCheckWithCode.AdditionalNote;
 
 				noPassContentStringBuilder.AppendLine(info);
 			}
@@ -229,9 +229,9 @@ namespace Cal2.DomainModel.Calibration.TestData
 
 			if (!bPass && noPassContentStringBuilder != null)
 			{
-				string info = string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ANEROIDBAROMETER_FORMAT_UNQUALIFIED") + this.TestItemOfOtherCheckWithCode.AdditionalNote,
+				string info = string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ANEROIDBAROMETER_FORMAT_UNQUALIFIED"),
                     LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TESTITEM_OTHERS"),
-                    this.GetCalItemSettingTxt(TestItemOfOtherCheckWithCode, true));
+                    this.GetCalItemSettingTxt(TestItemOfOtherCheckWithCode, true)) + this.TestItemOfOtherCheckWithCode.AdditionalNote;
 
 				noPassContentStringBuilder.AppendLine(info);
 			}
