@@ -1214,8 +1214,8 @@ namespace Cal2.DomainModel.Calibration.TestData
         {
             var sp = new StringBuilder();
             // Summary values are reset so that skipped items show "/" instead of stale numbers.
-            MaxReadingError = MaxHysteresisError = MaxTappedChanges = Double.NaN;
-            ToleranceOfReading = ToleranceOfTappedChanges = ToleranceOfHysteresisError = Double.NaN;
+            MaxReadingError = MaxHysteresisError = MaxTappedChanges = MaxNonLinearError = Double.NaN;
+            ToleranceOfReading = ToleranceOfTappedChanges = ToleranceOfHysteresisError = ToleranceOfNonLinearError = Double.NaN;
             if (TestItemOfAppearanceCheck != CalibrationRecordTestItemStatus.NotCalibration)
             {
                 if (!DoAppearanceCheck())
@@ -1374,7 +1374,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     var values = new List<double>();
                     values.AddRange(PressureData.Where(pData => pData.SequenceNumber == result.SequenceNumber).Select(pData => pData.AscTappedValue).ToList());
                     values.AddRange(PressureData.Where(pData => pData.SequenceNumber == result.SequenceNumber).Select(pData => pData.DescTappedValue).ToList());
-                    if (!canNotUseNonTappedValue)
+                    if (!canNotUseNonTappedValue && TestItemOfTappedChanges != CalibrationRecordTestItemStatus.NotCalibration)
                     {
                         values.AddRange(PressureData.Where(pData => pData.SequenceNumber == result.SequenceNumber).Select(pData => pData.AscNotTappedValue).ToList());
                         values.AddRange(PressureData.Where(pData => pData.SequenceNumber == result.SequenceNumber).Select(pData => pData.DescNotTappedValue).ToList());
@@ -1543,12 +1543,12 @@ namespace Cal2.DomainModel.Calibration.TestData
                 TestItemOfNonLinearWithCode.IsPass = TestResultItemWithBool.TestItemStatusToIsPass(TestItemOfNonLinear);
             }
 
-            // These summary flags are set only for maxima that were actually calculated. A NaN
-            // maximum leaves the previous flag, which starts as true.
-            if (!Double.IsNaN(MaxReadingError)) IsReadingErrorPass = Math.Abs(MaxReadingError) <= ToleranceOfReading;
-            if (!Double.IsNaN(MaxHysteresisError)) IsHysteresisErrorPass = Math.Abs(MaxHysteresisError) <= ToleranceOfHysteresisError;
-            if (!Double.IsNaN(MaxTappedChanges)) IsTappedErrorPass = Math.Abs(MaxTappedChanges) <= ToleranceOfTappedChanges;
-            if (!Double.IsNaN(MaxNonLinearError)) IsNonLinearErrorPass = Math.Abs(MaxNonLinearError) <= ToleranceOfNonLinearError;
+            // These summary flags compare each maximum with its tolerance. A NaN
+            // maximum counts as passed.
+            IsReadingErrorPass = Double.IsNaN(MaxReadingError) || Math.Abs(MaxReadingError) <= ToleranceOfReading;
+            IsHysteresisErrorPass = Double.IsNaN(MaxHysteresisError) || Math.Abs(MaxHysteresisError) <= ToleranceOfHysteresisError;
+            IsTappedErrorPass = Double.IsNaN(MaxTappedChanges) || Math.Abs(MaxTappedChanges) <= ToleranceOfTappedChanges;
+            IsNonLinearErrorPass = Double.IsNaN(MaxNonLinearError) || Math.Abs(MaxNonLinearError) <= ToleranceOfNonLinearError;
 
             return sp.ToString();
         }
@@ -1800,7 +1800,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                         var columns = new List<double>();
                         double ascT_pre = testdata.AscTappedValue; columns.Add(dspData.AscTappedValue - ascT_pre);
                         double descT_pre = testdata.DescTappedValue; columns.Add(dspData.DescTappedValue - descT_pre);
-                        if (!canNotUseNonTappedValue)
+                        if (!canNotUseNonTappedValue && TestItemOfTappedChanges != CalibrationRecordTestItemStatus.NotCalibration)
                         {
                             double ascC_pre = testdata.AscNotTappedValue; columns.Add(dspData.AscNotTappedValue - ascC_pre);
                             double descC_pre = testdata.DescNotTappedValue; columns.Add(dspData.DescNotTappedValue - descC_pre);
