@@ -285,7 +285,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                         // at least one set point.
                         double realMaxElectricContactSetPointDeviationMegnetic1 = PressureDataCalculator.GetAbsMaxValue(filterDistList3);
                         double realMinElectricContactSetPointDeviation1 = PressureDataCalculator.GetAbsMinValue(filterDistList3);
-                        if (ToleranceOfElectricContactSetPointDeviation - Math.Abs(realMaxElectricContactSetPointDeviationMegnetic1) - (Math.Abs(realMinElectricContactSetPointDeviation1) - ToleranceOfElectricContactSetPointDeviationMegnetic) > 0)
+                        if (ToleranceOfElectricContactSetPointDeviation - Math.Abs(realMaxElectricContactSetPointDeviationMegnetic1) - (Math.Abs(realMinElectricContactSetPointDeviation1) - ToleranceOfElectricContactSetPointDeviationMegnetic) < 0)
                             MaxElectricContactSetPointDeviation = realMaxElectricContactSetPointDeviationMegnetic1;
                         else
                             MaxElectricContactSetPointDeviation = realMinElectricContactSetPointDeviation1;
