@@ -121,10 +121,10 @@ namespace Cal2.DomainModel.Calibration.TestData
                 // Sequence restarts at each cycle, so numbers run 1..2×countPerCycle inside every
                 // cycle.
                 int sequence = 0;
-                // The profile is cast to the electric-contact type and used without a null check,
-                // so a plain dial profile reaching this point would fail here.
-                var eProfile = this.Profile as ElectricContactPressureGaugeCalibrationProfile;
-                if (eProfile.Range.RangeType == PressureRangeType.VacuumAndPositive)
+                // The profile is read as a pressure profile, so plain dial and
+                // electric-contact profiles both reach the range check.
+                var eProfile = this.Profile as PressureCalibrationProfile;
+                if (eProfile?.Range?.RangeType == PressureRangeType.VacuumAndPositive)
                 {
                     var vacuum = new ObservableCollection<RoundTripDialPressureGaugeSetPointData>();
                     var positive = new ObservableCollection<RoundTripDialPressureGaugeSetPointData>();
