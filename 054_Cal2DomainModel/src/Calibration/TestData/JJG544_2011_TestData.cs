@@ -2177,7 +2177,8 @@ namespace Cal2.DomainModel.Calibration.TestData
             }
             else
             {
-                this.TestItemOfSetPointDeviation = CalibrationRecordTestItemStatus.InCalibration;
+                if (this.TestItemOfSetPointDeviation != CalibrationRecordTestItemStatus.NotCalibration)
+                    this.TestItemOfSetPointDeviation = CalibrationRecordTestItemStatus.InCalibration;
                  // Items that are not calibrated keep that status, so they still count as passing
                  // in Calculate.
                  if (this.TestItemOfRepeatabilityError != CalibrationRecordTestItemStatus.NotCalibration)
@@ -2901,8 +2902,8 @@ namespace Cal2.DomainModel.Calibration.TestData
                        : Math.Abs(pSpData.HighSetPointDeviation) <= pointInfo.SetPointTolerance);
                 else
                     deviBool.Add(uut.TripType == PressureSwitchTripType.Low
-                       ? Math.Abs(pSpData.LowSetPointDeviation) <= pointInfo.SetPointTolerance
-                       : Math.Abs(pSpData.HighSetPointDeviation) <= pointInfo.SetPointTolerance);
+                       ? Math.Abs(pSpData.LowSetPointDeviation) <= pSpData.SetPointTolerance
+                       : Math.Abs(pSpData.HighSetPointDeviation) <= pSpData.SetPointTolerance);
             }
 
             if (this.TestItemOfDifferentialGap != CalibrationRecordTestItemStatus.NotCalibration)
