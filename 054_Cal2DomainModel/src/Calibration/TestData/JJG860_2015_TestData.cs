@@ -1965,9 +1965,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                     if (this.yFS != 0) this.NoFixNoLinearitySystemError = this.MaxDeltaYc / this.yFS * 100;
                     else this.NoFixNoLinearitySystemErrorString = "∞";
 
-                    // The verdict reads LinearityErrorPercent and not NoFixNoLinearitySystemError,
-                    // so it takes whatever value the linearity step left behind.
-                    double notLinearProductLinearityError = DecimalDigitsRound.RoundDouble(this.LinearityErrorPercent, 3);
+                    // The verdict reads NoFixNoLinearitySystemError, the curve error computed
+                    // above.
+                    double notLinearProductLinearityError = DecimalDigitsRound.RoundDouble(this.NoFixNoLinearitySystemError, 3);
 
                     if (Math.Abs(notLinearProductLinearityError) <= Math.Abs(this.ToleranceOfBase))
                     {
