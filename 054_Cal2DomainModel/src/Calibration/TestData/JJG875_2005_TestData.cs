@@ -2066,8 +2066,8 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!this.DoAppearanceCheck())
                 {
-                    // The item's additional note is appended to the format text before formatting.
-                    NoPassContent.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") + this.TestItemOfAppearanceCheckWithCode.AdditionalNote, GetCalItemSettingTxt(this.TestItemOfAppearanceCheckWithCode, true)));
+                    // The item's additional note is appended to the formatted text.
+                    NoPassContent.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(this.TestItemOfAppearanceCheckWithCode, true)) + this.TestItemOfAppearanceCheckWithCode.AdditionalNote);
 
                 }
             }
