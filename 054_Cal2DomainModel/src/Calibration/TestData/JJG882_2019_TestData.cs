@@ -2260,12 +2260,12 @@ namespace Cal2.DomainModel.Calibration.TestData
                 return string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_STSTICZEROUNQUALIFIED"));
             }
             // StaticPressureValue must be set at this point when the item is verified. The
-            // comparison below uses the signed error, so a negative shift always passes.
+            // comparison below uses the magnitude of the error, so shifts of either sign are judged.
             MaxStaticPressureError = DecimalDigitsRound.RoundDouble(StaticPressureValue.LowerOrRangeChangeValue, UUTDecimalDigits);
 
             if (!double.IsNaN(MaxStaticPressureError))
             {
-                if (MaxStaticPressureError <= ToleranceOfStaticPressure)
+                if (Math.Abs(MaxStaticPressureError) <= ToleranceOfStaticPressure)
                 {
                     TestItemOfStaticPressure = CalibrationRecordTestItemStatus.Pass;
                     IsStaticPressureErrorPass = true;
