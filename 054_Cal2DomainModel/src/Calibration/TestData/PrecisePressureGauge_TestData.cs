@@ -442,11 +442,11 @@ namespace Cal2.DomainModel.Calibration.TestData
 
         /// <summary>
         /// Points lose their back-reference to this test data when deserialized, so it is set again
-        /// here. The check on BindingPressureData only decides whether any relinking happens.
+        /// here. The check on SourcePressureData only decides whether any relinking happens.
         /// </summary>
         public override void DataMapping()
         {
-            if (BindingPressureData != null)
+            if (SourcePressureData != null)
             {
                 foreach (DialPressureGaugeSetPointData spData in SourcePressureData)
                 {
