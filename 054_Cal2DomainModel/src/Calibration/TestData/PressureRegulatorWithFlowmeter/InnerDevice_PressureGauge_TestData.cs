@@ -102,9 +102,8 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
                     double res = IsHigh ? ti.Resolution : ti.Resolution2;
                     PressureRange range = IsHigh ? ti.Range : ti.Range2;
                     MaxReadingErrorStr = GetBindingValueWithPlusSign(value, UUTDecimalDigits, range.Unit.ToString());
-                    // The percentage always uses the first range's span, even for the second
-                    // range.
-                    MaxReadingErrorPercentStr = (value / Math.Abs(ti.Range.Up.P - ti.Range.Down.P) * 100).Round(2);
+                    // The percentage uses the span of the selected range.
+                    MaxReadingErrorPercentStr = (value / Math.Abs(range.Up.P - range.Down.P) * 100).Round(2);
                 }
                 SetPropertyValue(ref _MaxReadingError, value, "MaxReadingError");
             }
@@ -158,7 +157,7 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
                     PressureRange range = IsHigh ? ti.Range : ti.Range2;
                     string str = DecimalDigitsRound.RoundDataByResolution(value, res, ti.EstimatedAccuracy);
                     MaxTappedChangesStr = String.Format("{0}{1}", str, range.Unit);
-                    MaxTappedChangesPercentStr = (value / Math.Abs(ti.Range.Up.P - ti.Range.Down.P) * 100).Round(2);
+                    MaxTappedChangesPercentStr = (value / Math.Abs(range.Up.P - range.Down.P) * 100).Round(2);
                 }
                 SetPropertyValue(ref _MaxTappedChanges, value, "MaxTappedChanges");
             }
@@ -191,7 +190,7 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
                     PressureRange range = IsHigh ? ti.Range : ti.Range2;
                     string str = DecimalDigitsRound.RoundDataByResolution(value, res, ti.EstimatedAccuracy);
                     MaxHysteresisErrorStr = String.Format("{0}{1}", str, range.Unit);
-                    MaxHysteresisErrorPercentStr = (value / Math.Abs(ti.Range.Up.P - ti.Range.Down.P) * 100).Round(2);
+                    MaxHysteresisErrorPercentStr = (value / Math.Abs(range.Up.P - range.Down.P) * 100).Round(2);
                 }
                 SetPropertyValue(ref _MaxHysteresisError, value, "MaxHysteresisError");
             }
@@ -1438,7 +1437,7 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
               this.CalculationMethodAboutNotTappedValue == CalculationMethodAboutNotTappedReadingError.CalibratorValue;
             // The count is two values per cycle, ascending and descending tapped. With measured
             // data and not-tapped values included it doubles to four per cycle.
-            int count = Profile.Cycles * 2;
+            int count = (IsHigh ? Profile.Cycles : (Profile as PressureRegulatorWithFlowmeterCalibrationProfile).Cycles2) * 2;
             var sourceType = TypeAComponentDataSource.Parse(dataSourceTypeID);
             if (sourceType == TypeAComponentDataSource.FromData)
             {
