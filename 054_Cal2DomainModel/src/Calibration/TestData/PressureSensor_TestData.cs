@@ -345,7 +345,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 t.Delta_EPLy_LHD = t.DescAverageValue - t.yEP;
             }
             //求出標準差
-            StandardDeviation = Math.Sqrt((temp / 2) * Profile.Points.Count);
+            StandardDeviation = Math.Sqrt((temp / 2) / Profile.Points.Count);
             //FSO,p−min=Yfs.p
 
             //max ( Δi,1i ) ; max( Δi,2d)：
