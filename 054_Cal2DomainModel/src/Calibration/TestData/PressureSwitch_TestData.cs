@@ -347,24 +347,24 @@ namespace Cal2.DomainModel.Calibration.TestData
                 if (!spData.Calculate())
                     isAllValid = false;
 
-                // For each reading, the maxima are taken across all cycles of the same program
-                // point, grouped by SequenceNumber. When the differential gap is regulated, the
+                // The largest and smallest high switching values are taken across all cycles of the
+                // same program point, grouped by SequenceNumber. When the differential gap is regulated, the
                 // minimum-gap readings are used instead of the plain ones. NaN readings propagate
                 // into the result.
                 double maxHSV = SourcePressureData.Where(spData1 => spData1.SequenceNumber == spData.SequenceNumber).Max(spdata =>
                     {
-                        return pGaugeInfo.RegulateDifferentGap == RegulateType.UnRegulate ? spdata.HighSwitchingValue : spdata.HighSwitchingValueOfMinDifferentialGap;
+                        return !IsUseRegulateDiferentialGap ? spdata.HighSwitchingValue : spdata.HighSwitchingValueOfMinDifferentialGap;
                     });
-                double maxLSV = SourcePressureData.Where(spData1 => spData1.SequenceNumber == spData.SequenceNumber).Max(spdata =>
+                double minHSV = SourcePressureData.Where(spData1 => spData1.SequenceNumber == spData.SequenceNumber).Min(spdata =>
                     {
-                        return pGaugeInfo.RegulateDifferentGap == RegulateType.UnRegulate ? spdata.LowSwitchingValue : spdata.LowSwitchingValueOfMinDifferentialGap;
+                        return !IsUseRegulateDiferentialGap ? spdata.HighSwitchingValue : spdata.HighSwitchingValueOfMinDifferentialGap;
                     });
 
-                // Repeatability is the largest high switching value minus the largest low
+                // Repeatability is the largest high switching value minus the smallest high
                 // switching value over the cycles of one point. The same result is written to
                 // every cycle of that point, and it is rounded to UUT digits rather than reference
                 // digits.
-                spData.RepeatabilityError = DecimalDigitsRound.RoundDouble45(maxHSV - maxLSV, this.UUTDecimalDigits);//Round to UUT digits
+                spData.RepeatabilityError = DecimalDigitsRound.RoundDouble45(maxHSV - minHSV, this.UUTDecimalDigits);//Round to UUT digits
                 // This is a percentage of full scale to two places. For example, 0.05 on a 0 to 10
                 // range gives 0.50. A zero-width range divides by zero and yields Infinity or NaN.
                 spData.RepeatabilityErrorPercent = DecimalDigitsRound.RoundDouble45(spData.RepeatabilityError / fullScale * 100, 2);
@@ -442,7 +442,15 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
             }
 
-            // Only the selected range item gets its owner back after deserialization.
+            if (this.SourcePressureRangeData != null)
+            {
+                foreach (PressureSwitchRangeData rangeData in this.SourcePressureRangeData)
+                {
+                    rangeData.TestData = this;
+                }
+            }
+
+            // Every range item gets its owner back after deserialization.
             // SelectedPressureRangeItem is not serialized, so after loading it is normally null.
             if (this.SourcePressureRangeData != null && this.SelectedPressureRangeItem != null)
             {
@@ -560,7 +568,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                     swInfo.Type = PressureSwitchSetPointControlType.Low;
             }
 
-            if (pGaugeInfo.RegulateDifferentGap == RegulateType.Regulate)
+            if (IsUseRegulateDiferentialGap)
             {
                 // A Low control type measures deviation on the falling (low) switch, and otherwise
                 // on the rising (high) switch. The minimum-gap readings serve as the reference in
@@ -618,15 +626,15 @@ namespace Cal2.DomainModel.Calibration.TestData
         {
             get 
             {
-                if (cycleIndex <= Profile.Cycles && pointIndex < Profile.TestProgramPoints.Count)
-                    return SourcePressureData[pointIndex * cycleIndex + cycleIndex];
+                if (cycleIndex < Profile.Cycles && pointIndex < Profile.TestProgramPoints.Count)
+                    return SourcePressureData[pointIndex * Profile.Cycles + cycleIndex];
                 else
                     return null;
             }
             set
             {
-                if (cycleIndex <= Profile.Cycles && pointIndex < Profile.TestProgramPoints.Count)
-                    SourcePressureData[pointIndex * cycleIndex + cycleIndex] = value;
+                if (cycleIndex < Profile.Cycles && pointIndex < Profile.TestProgramPoints.Count)
+                    SourcePressureData[pointIndex * Profile.Cycles + cycleIndex] = value;
             }
         }
     }
