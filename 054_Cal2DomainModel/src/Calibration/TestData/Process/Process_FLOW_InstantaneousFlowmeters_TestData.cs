@@ -707,6 +707,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                       this.BaseErrorTestItemPass = true;
                   }
           
+                  if (this.TestItemOfHysteresisError != CalibrationRecordTestItemStatus.NotCalibration)
                   if (Math.Abs(MaxHysterisisError) > this.ToleranceOfHysteresis)
                   {
                       // “滞差项目”被标记为不合格
