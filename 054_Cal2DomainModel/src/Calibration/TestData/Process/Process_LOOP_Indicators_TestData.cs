@@ -446,11 +446,11 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                         spData.HysterisisErrorStr = DecimalDigitsRound.Round(spData.HysterisisError, UUTDecimalDigits);
                     }
 
-                    // Span comes from the input range, while ToleranceOfBase uses the output
-                    // range, so percent errors and tolerance are on different bases. Example:
-                    // input 0 to 250 and an ascending error of 0.5 gives 0.5 / 250 * 100 = 0.2. A
+                    // Span comes from the output range, the same range ToleranceOfBase uses, so
+                    // percent errors and tolerance share one base. Example:
+                    // output 4 to 20 and an ascending error of 0.08 gives 0.08 / 16 * 100 = 0.5. A
                     // zero span yields infinity or NaN, not an exception.
-                    double span = Math.Abs((UUTInfo as LOOPIndicatorsGaugeInfo).InputUpValue - (UUTInfo as LOOPIndicatorsGaugeInfo).InputDownValue);
+                    double span = Math.Abs((UUTInfo as LOOPIndicatorsGaugeInfo).OutputUpValue - (UUTInfo as LOOPIndicatorsGaugeInfo).OutputDownValue);
 
                     if ( !double.IsNaN( spData.AscReadingError ) )
                     {
