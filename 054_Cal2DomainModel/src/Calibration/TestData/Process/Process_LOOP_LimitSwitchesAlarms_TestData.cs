@@ -665,10 +665,16 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
 
         public void CalculateError(StringBuilder NoPassContentStringBuilder)
         {
-            // Invalid cycle data stops all error work, leaving the item statuses and strings from
-            // the previous run in place, while Calculate still grades with them.
+            // Invalid cycle data stops all error work, leaving the strings from the previous run
+            // in place; items graded Pass before go back to InCalibration so they do not grade Pass.
             if (!IsValidSensorData())
+            {
+                if (TestItemOfBaseError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
+                if (TestItemOfHysteresisError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfHysteresisError = CalibrationRecordTestItemStatus.InCalibration;
                 return;
+            }
 
             LOOPLimitSwitchesAlarmsGaugeInfo gageInfo = this.UUTInfo as LOOPLimitSwitchesAlarmsGaugeInfo;
             var maxOfReadingErrorPerTest = new List<double>();
