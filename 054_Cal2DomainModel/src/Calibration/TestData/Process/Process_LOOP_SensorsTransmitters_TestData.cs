@@ -681,6 +681,8 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
             {
                 TestItemOfBaseError = CalibrationRecordTestItemStatus.Pass;
             }
+            if (TestItemOfHysteresisError == CalibrationRecordTestItemStatus.NotCalibration)
+                return;
             // This compares against ToleranceOfHysteresis as stored, without Abs. The limit is
             // non-negative whenever CalculateTolerance has run.
             if (Math.Abs(MaxHysterisisError) > ToleranceOfHysteresis)
