@@ -809,13 +809,13 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
             //使用需求中的公式计算公差            
             this.ToleranceOfBase = loopPedInfo.FullScaleAccuracy * Math.Abs(loopPedInfo.OutputUpValue - loopPedInfo.OutputDownValue) / 100; //LOOPSignalIsolatorConverters的公差，保证计算的精度
             // The tolerance is a percentage of full scale applied to the output span. For example,
-            // 0.5% on a span of 16 gives 0.08, shown as "±0.080%" by rounding to 3 digits. The
+            // 0.5% on a span of 16 gives 0.08, shown as "±0.080" by rounding to 3 digits. The
             // number itself is in output units.
-            this.ToleranceOfBaseStr = string.Format("±{0}%", DecimalDigitsRound.Round(ToleranceOfBase, 3));
+            this.ToleranceOfBaseStr = string.Format("±{0}", DecimalDigitsRound.Round(ToleranceOfBase, 3));
 
             //使用需求中的公式计算公差            
             this.ToleranceOfHysteresis = ToleranceOfBase;
-            this.ToleranceOfHysteresisStr = string.Format("{0}%", DecimalDigitsRound.Round(ToleranceOfBase, 3));
+            this.ToleranceOfHysteresisStr = string.Format("{0}", DecimalDigitsRound.Round(ToleranceOfBase, 3));
 
             return true;
             #endregion
@@ -896,17 +896,19 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
             }
 
 
-            // Hysteresis is judged even when its item is NotCalibration, which can overwrite that
-            // status with Pass or UnPass.
-            if (Math.Abs(MaxHysterisisError) > ToleranceOfHysteresis)
+            // Hysteresis is judged only when its item is not NotCalibration.
+            if (TestItemOfHysteresisError != CalibrationRecordTestItemStatus.NotCalibration)
             {
-                TestItemOfHysteresisError = CalibrationRecordTestItemStatus.UnPass;
-                HysteresisErrorTestItemPass = false;
-            }
-            else
-            {
-                TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Pass;
-                HysteresisErrorTestItemPass = true;
+                if (Math.Abs(MaxHysterisisError) > ToleranceOfHysteresis)
+                {
+                    TestItemOfHysteresisError = CalibrationRecordTestItemStatus.UnPass;
+                    HysteresisErrorTestItemPass = false;
+                }
+                else
+                {
+                    TestItemOfHysteresisError = CalibrationRecordTestItemStatus.Pass;
+                    HysteresisErrorTestItemPass = true;
+                }
             }
             #endregion
         }
