@@ -1047,9 +1047,8 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                 // Any BaseErrorCalType other than the two above takes FixedErrorValue as it is.
                 ToleranceOfBase = tmpUUTInfo.FixedErrorValue;
             }
-            // The text is always shown with a percent sign, even though the two span-based
-            // branches give a value in reading units.
-            ToleranceOfBaseStr = string.Format("±{0}%", DecimalDigitsRound.Round(ToleranceOfBase,3));
+            // Every branch gives a value in reading units, so the text has no percent sign.
+            ToleranceOfBaseStr = string.Format("±{0}", DecimalDigitsRound.Round(ToleranceOfBase,3));
             #endregion
 
             return true;
@@ -1062,9 +1061,14 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
         /// <returns></returns>
         public void CalculateError(StringBuilder NoPassContentStringBuilder)
         {
-            // If any cycle data is invalid, all the error values and statuses keep their earlier
-            // values, and no message is added.
-            if (!IsValidSensorData()) return;
+            // If any cycle data is invalid, all the error values keep their earlier values and no
+            // message is added. A judged base error status goes back to InCalibration.
+            if (!IsValidSensorData())
+            {
+                if (TestItemOfBaseError != CalibrationRecordTestItemStatus.NotCalibration)
+                    TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
+                return;
+            }
 
             var tmpUUTInfo = this.UUTInfo as RTDIndicatorGaugeInfo;
             List<double> errors = new List<double>();
