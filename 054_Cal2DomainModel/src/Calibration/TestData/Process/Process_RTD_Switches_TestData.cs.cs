@@ -574,6 +574,10 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                 else if (this.SourceProcessData.Where(t=>t.Passed==false) != null &&
                     this.SourceProcessData.Where(t => t.Passed == false).ToList().Count > 0)
                 {
+                    this.TestItemOfBaseError = CalibrationRecordTestItemStatus.UnPass;
+                }
+                else
+                {
                     this.TestItemOfBaseError = CalibrationRecordTestItemStatus.Pass;
                 }
             }
