@@ -370,7 +370,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
             // example, 0.5 on a span of 150 gives 0.75, in the units of the readings.
             this.ToleranceOfBase = Math.Abs(rtdTransmittersGaugeInfo.FullScaleAccuracy * Math.Abs(rtdTransmittersGaugeInfo.TransMitterUpValue - rtdTransmittersGaugeInfo.TransMitterDownValue) / 100d);
             // The displayed tolerance is rounded to 3 decimals, independent of the UUT digits.
-            this.ToleranceOfBaseStr = string.Format("±{0}%", DecimalDigitsRound.Round(this.ToleranceOfBase, 3));
+            this.ToleranceOfBaseStr = string.Format("±{0}", DecimalDigitsRound.Round(this.ToleranceOfBase, 3));
 
             return true;
         }
