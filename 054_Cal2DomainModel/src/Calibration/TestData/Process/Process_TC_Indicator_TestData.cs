@@ -212,6 +212,8 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                     IsPassFirstItem = newTestData.IsPassFirstItem;
                     IsPassSecondItem = newTestData.IsPassSecondItem;
                     IsPassThirdItem = newTestData.IsPassThirdItem;
+                    IsPassFourthItem = newTestData.IsPassFourthItem;
+                    IsPassFifthItem = newTestData.IsPassFifthItem;
                     IsPassInsulationStrengthItem = newTestData.IsPassInsulationStrengthItem;
                     InsulationResistanceValue = newTestData.InsulationResistanceValue;
                 }
@@ -816,7 +818,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
 
             // The string is rounded to 3 digits for display only; comparisons use the unrounded
             // ToleranceOfBase.
-            ToleranceOfBaseStr = string.Format("±{0}%", DecimalDigitsRound.Round(ToleranceOfBase, 3));
+            ToleranceOfBaseStr = string.Format("±{0}", DecimalDigitsRound.Round(ToleranceOfBase, 3));
 
             return true;
         }
