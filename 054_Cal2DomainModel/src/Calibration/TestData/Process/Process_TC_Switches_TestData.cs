@@ -465,7 +465,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
             ToleranceOfBase = uut.FullScaleAccuracy * Math.Abs(uut.UpValue - uut.DownValue) / 100.00;
             // The string is rounded to three digits for display; ToleranceOfBase itself keeps full
             // precision and is what the pass checks use.
-            ToleranceOfBaseStr = string.Format("±{0}%", DecimalDigitsRound.Round(ToleranceOfBase, 3));
+            ToleranceOfBaseStr = string.Format("±{0}", DecimalDigitsRound.Round(ToleranceOfBase, 3));
 
             return true;
         }
