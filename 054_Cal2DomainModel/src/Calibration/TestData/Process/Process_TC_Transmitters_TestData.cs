@@ -476,9 +476,9 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
             // readings. For example, 0.5 accuracy on a 0 to 200 range gives 0.5 * 200 / 100 = 1.0.
             // The outer Abs keeps it positive even if the accuracy is entered negative.
             this.ToleranceOfBase = Math.Abs(pInfo.FullScaleAccuracy * Math.Abs(pInfo.TransMitterUpValue - pInfo.TransMitterDownValue) / 100);
-            // The displayed text is rounded to 3 digits and carries a "%" suffix, but the value it
-            // shows is the absolute tolerance computed above, not a percentage.
-            ToleranceOfBaseStr = string.Format("±{0}%", DecimalDigitsRound.Round(this.ToleranceOfBase, 3));
+            // The displayed text is the absolute tolerance above, rounded to 3 digits, without a
+            // "%" suffix.
+            ToleranceOfBaseStr = string.Format("±{0}", DecimalDigitsRound.Round(this.ToleranceOfBase, 3));
             return true;
         }
 
