@@ -1433,13 +1433,13 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
             // × 16 × 0.01 = 0.08. Both the absolute value and the span's absolute value are taken,
             // so a reversed span still gives a positive tolerance.
             ToleranceOfReading = Math.Abs( pgi.FullScaleAccuracy * Math.Abs( pgi.TransMitterUpValue - pgi.TransMitterDownValue) * 0.01);
-            ToleranceOfReadingStr = string.Format("±{0}%",ToleranceOfReading);
+            ToleranceOfReadingStr = string.Format("±{0}",ToleranceOfReading);
 
             // The display tolerance uses the same accuracy but applies it to the display range
             // (UpValue to DownValue), not the transmitter output. For example, 0.5 on a 0 to 100
             // range gives 0.5.
             ToleranceOfDisplayReading = Math.Abs(pgi.FullScaleAccuracy * Math.Abs(pgi.UpValue - pgi.DownValue) * 0.01);
-            ToleranceOfDisplayReadingStr = string.Format("±{0}%", ToleranceOfDisplayReading);
+            ToleranceOfDisplayReadingStr = string.Format("±{0}", ToleranceOfDisplayReading);
 
             return true;
         }
