@@ -164,8 +164,8 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
         public void InitialCalibrationItems(bool isNew, ObservableCollection<CalibrationItem> calItemsSetting)
         {
             // Outside JJG mode the five check items are never created or initialised. Calculate
-            // and the status lists do not touch them in that mode, but ImportOtherItemTestData
-            // still reads them without a null check.
+            // and the status lists do not touch them in that mode, and ImportOtherItemTestData
+            // copies nothing while they are missing.
             if (this.IsJJGMode == false)
                 return;
             var configsettings = GetCurrentCalItemsSetting(calItemsSetting);
@@ -204,11 +204,11 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
             if (testdata != null)
             {
                 Pro_JJF1171_2007_TestData item = testdata as Pro_JJF1171_2007_TestData;
-                if (item != null)
+                if (item != null && this.TestItemOfAppearanceCheck != null && item.TestItemOfAppearanceCheck != null)
                 {
                     // Only pass flags, notes and the insulation-resistance value are copied. Both
                     // this object and the source must already have initialised check items,
-                    // otherwise a null reference is raised.
+                    // otherwise nothing is copied.
                     this.TestItemOfAppearanceCheck.IsPass = item.TestItemOfAppearanceCheck.IsPass;
                     this.TestItemOfAppearanceCheck.Note = item.TestItemOfAppearanceCheck.Note;
                     this.TestItemOfDisplayFunction.IsPass = item.TestItemOfDisplayFunction.IsPass;
