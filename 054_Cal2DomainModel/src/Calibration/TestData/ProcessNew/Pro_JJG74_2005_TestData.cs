@@ -1096,7 +1096,7 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                 return (this.TestItemOfHysteresisError != CalibrationRecordTestItemStatus.UnPass)
                        && (this.TestItemOfReadingError != CalibrationRecordTestItemStatus.UnPass)
                        && (this.TestItemOfRepeatability != null && this.TestItemOfRepeatability.IsPass)
-                       && (this.TestItemOfRecordError != CalibrationRecordTestItemStatus.Unknown)
+                       && (this.TestItemOfRecordError != CalibrationRecordTestItemStatus.UnPass)
                        ;
             }
         }
