@@ -1422,9 +1422,9 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
 
                     this.TestItemOfInsulationResistanceWithCode.Note = tmp.TestItemOfInsulationResistanceWithCode.Note;
 
-                    this.IsPassInsulationStrengthItem = tmp.IsPassInsulationStrengthItem;
+                    this.IsPassStabilityErrorItem = tmp.IsPassStabilityErrorItem;
 
-                    // The stability check flag is copied here, but the stability pass item is not.
+                    // The stability check flag and the stability pass item are both copied here.
                     this.IsCheckStabilityError = tmp.IsCheckStabilityError;
                     this.TestItemOfStabilityErrorWithCode.Note = tmp.TestItemOfStabilityErrorWithCode.Note;
                 }
@@ -1991,11 +1991,10 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                         this.TestItemOfSetPoint = CalibrationRecordTestItemStatus.Pass;
                     }
 
-                    // This assignment replaces the validity flag instead of combining it, so a NaN
-                    // in the reading or hysteresis maxima no longer counts once set-point checking
-                    // runs. The same holds for the switch check below, which overrides the
-                    // set-point result.
-                    this.IsAllValueCalculatedValid = !double.IsNaN(MaxSetPointError);//当数据记录中存在无效的写入值（即无法计算）那么整批数据全部置无效
+                    // Combined with the earlier results, so a NaN in the reading, hysteresis or
+                    // set-point maxima leaves the flag false. The switch check below combines
+                    // in the same way.
+                    this.IsAllValueCalculatedValid &= !double.IsNaN(MaxSetPointError);//当数据记录中存在无效的写入值（即无法计算）那么整批数据全部置无效
                 }
 
 
@@ -2012,9 +2011,9 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                     {
                         this.TestItemOfSwitch = CalibrationRecordTestItemStatus.Pass;
                     }
-                    // After this line the flag reflects only the switch maximum whenever switch
-                    // checking is enabled.
-                    this.IsAllValueCalculatedValid = !double.IsNaN(MaxSwitchError);//当数据记录中存在无效的写入值（即无法计算）那么整批数据全部置无效
+                    // Combined with the earlier results, so a NaN in any checked maximum leaves
+                    // the flag false.
+                    this.IsAllValueCalculatedValid &= !double.IsNaN(MaxSwitchError);//当数据记录中存在无效的写入值（即无法计算）那么整批数据全部置无效
                 }
             }
         }
