@@ -574,9 +574,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
             TestResult = CalibrationRecordTestItemStatus.InCalibration;
 
             NoPassContent = string.Empty;
-            // R0 is not reset here, unlike A, B and C, so its last fitted value stays until the
-            // next fit.
-            ParameterA = ParameterB = ParameterC = double.NaN;
+            R0 = ParameterA = ParameterB = ParameterC = double.NaN;
 
             // Indicator data is cleared only when the indicator is checked; otherwise its contents
             // stay untouched.
@@ -594,7 +592,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
             TestResult = CalibrationRecordTestItemStatus.InCalibration;
 
             NoPassContent = string.Empty;
-            ParameterA = ParameterB = ParameterC = double.NaN;
+            R0 = ParameterA = ParameterB = ParameterC = double.NaN;
 
             if (TestItemOfIndicator != null && TestItemOfIndicator.IsCheck)
             {
