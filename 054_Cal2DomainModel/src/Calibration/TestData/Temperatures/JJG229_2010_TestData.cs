@@ -568,8 +568,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
         {
             this.TestResult = CalibrationRecordTestItemStatus.InCalibration;
             this.NoPassContent = string.Empty;
-            // Unlike the coefficients, R0 is not reset here, so its last value and string remain.
-            this.ParameterA = this.ParameterB = this.ParameterC = Double.NaN;
+            this.R0 = this.ParameterA = this.ParameterB = this.ParameterC = Double.NaN;
             if (this.TestItemOfIndicator != null && this.TestItemOfIndicator.IsCheck)
             {
                 this.TestItemOfIndicator.ClearData();
@@ -583,7 +582,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
         {
             this.TestResult = CalibrationRecordTestItemStatus.InCalibration;
             this.NoPassContent = string.Empty;
-            this.ParameterA = this.ParameterB = this.ParameterC = Double.NaN;
+            this.R0 = this.ParameterA = this.ParameterB = this.ParameterC = Double.NaN;
             if (this.TestItemOfIndicator != null && this.TestItemOfIndicator.IsCheck)
             {
                 this.TestItemOfIndicator.ClearResultData();
