@@ -843,6 +843,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Temperatures
                 {
                     DecimalDigits = UUTDecimalDigits,
                     Value = Selbera.Domain.PhysicalQuantity.Parse(dt, ((PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit).Value
+                            - Selbera.Domain.PhysicalQuantity.Parse(0.0, ((PhysicalQuantity)setPointData.TemperatureSetPoint).Unit).ToUnit(targetUnit).Value
                 });
             }
             repeatabiletyDatas.Add(data);
