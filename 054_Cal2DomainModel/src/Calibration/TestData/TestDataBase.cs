@@ -575,7 +575,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         public string GetCalItemSettingTxt(CalibrationRecordTestItemStatus calItemStatus, string code,bool isGetTxt)
         {
             string result=string.Empty;
-            if (GlobalParam.Instance.CertResultSettting != null && Profile.UUTConfiguration != null)
+            if (GlobalParam.Instance.CertResultSettting != null && Profile != null && Profile.UUTConfiguration != null && UUTInfo != null)
             {
                 var set = GlobalParam.Instance.CertResultSettting.Where(t => t.SubType == Profile.UUTConfiguration.ID && t.Tag == UUTInfo.UUTType.UUTTypeID.ToString()).FirstOrDefault();
                 if (set != null)
