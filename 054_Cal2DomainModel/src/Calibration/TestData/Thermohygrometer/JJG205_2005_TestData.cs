@@ -334,7 +334,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Thermohygrometer
         public void InitilizeGroupedTestDataList()
         {
             //重复性
-            if (TestItemOfRepeatability.TestItemStatus != CalibrationRecordTestItemStatus.NotCalibration)
+            if (TestItemOfRepeatability != null && TestItemOfRepeatability.TestItemStatus != CalibrationRecordTestItemStatus.NotCalibration)
             {
                 if (TestItemOfRepeatability.TemperatureBindingCollection != null)
                 {
