@@ -362,6 +362,9 @@ namespace Cal2.DomainModel.Calibration.TestData.Thermohygrometer
                 indicationTestItem.HumidityBindingCollection.FirstOrDefault(t => t.HumiditySetPoint == setpoint);
             }
 
+            if (spData == null)
+                return retDatas;
+
             // The reading count comes from the UUT readings alone. The reference and difference
             // branches index StandardReadingValues with the same i, so that list must be at least
             // as long.
