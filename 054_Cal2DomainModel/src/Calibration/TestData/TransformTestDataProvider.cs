@@ -239,7 +239,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
                 // The test item flags are copied from the source after the regulation rule above.
                 neData.TestItemOfDifferentialGap = sourceTestData.TestItemOfDifferentialGap;
-                neData.TestItemOfPressureControlRange = sourceTestData.TestItemOfPressureControlRange;
+                neData.TestItemOfPressureControlRange = uutInfo.RegulateSetPoint == RegulateType.UnRegulate ? CalibrationRecordTestItemStatus.NotCalibration : sourceTestData.TestItemOfPressureControlRange;
                 neData.TestItemOfRepeatabilityError = sourceTestData.TestItemOfRepeatabilityError;
                 neData.TestItemOfSetPointDeviation = sourceTestData.TestItemOfSetPointDeviation;
                 // The control range reads only the first source range entry. This needs
