@@ -47,8 +47,8 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.SpaceTemperatureFie
         /// </summary>
         protected virtual ObservableCollection<TestResultItemBase> InnerTestItem
         {
-            // Empty by default, so ClearResult does nothing for subclasses that do not override
-            // this.
+            // Empty by default, so ClearResult clears no inner items for subclasses that do not
+            // override this.
             get { return new ObservableCollection<TestResultItemBase>(); }
         }
 
@@ -67,8 +67,8 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.SpaceTemperatureFie
         /// </summary>
         public virtual void ClearResult()
         {
-            // Returning here also leaves IsShowResult unchanged when there are no inner items.
-            if (InnerTestItem.Count == 0) return;
+            // Returning here still resets IsShowResult when there are no inner items.
+            if (InnerTestItem.Count == 0) { IsShowResult = false; return; }
 
             foreach (var item in InnerTestItem)
             {
