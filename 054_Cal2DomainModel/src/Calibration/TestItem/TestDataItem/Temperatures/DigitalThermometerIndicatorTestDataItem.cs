@@ -175,9 +175,10 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
                 }
 
                 #region 計算狀態
-                // NotCalibration leaves the method at once, so the temperature-difference check
-                // below is not evaluated on this path.
-                if (this.TestItemOfHysteresisError_AnalogOutput.TestItemStatus == CalibrationRecordTestItemStatus.NotCalibration) return;
+                // NotCalibration skips the pass or fail judgement, and the temperature-difference
+                // check below is still evaluated on this path.
+                if (this.TestItemOfHysteresisError_AnalogOutput.TestItemStatus != CalibrationRecordTestItemStatus.NotCalibration)
+                {
 
                 this.TestItemOfHysteresisError_AnalogOutput.TestItemStatus = CalibrationRecordTestItemStatus.Pass;
 
@@ -195,6 +196,7 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
                     noPassContentStringBuilder.AppendLine(LanguageHelper.Instance.GetString("LANG_UUT_ANALOG_OUTPUT") +
                         string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_HYSTERESIS_UNQUALIFIED_MSG"),
                             this.TestItemOfHysteresisError_AnalogOutput.ErrorStr, this.TestItemOfHysteresisError_AnalogOutput.Tolerance.BindingString, indicatorReadingError.MaxReadingErrorUnitStr_AnalogOutput));
+                }
                 }
 
                 #endregion
