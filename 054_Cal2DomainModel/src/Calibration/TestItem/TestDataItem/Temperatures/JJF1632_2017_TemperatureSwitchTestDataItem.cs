@@ -90,16 +90,16 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
                     TestItemOfSetPointError.Tolerance = maxErrTemp.ToleranceOfSetPointError;
                 }
 
-                // An item marked as not calibrated keeps that status. This return also ends the
-                // whole method, so the differential gap item below is not evaluated in that case.
-                if (TestItemOfSetPointError.TestItemStatus == CalibrationRecordTestItemStatus.NotCalibration)
-                    return;
+                // An item marked as not calibrated keeps that status and is not judged; the
+                // differential gap item below is still evaluated in that case.
+                bool isSetPointErrorNotCalibration = TestItemOfSetPointError.TestItemStatus == CalibrationRecordTestItemStatus.NotCalibration;
 
-                TestItemOfSetPointError.TestItemStatus = CalibrationRecordTestItemStatus.Pass;
+                if (!isSetPointErrorNotCalibration)
+                    TestItemOfSetPointError.TestItemStatus = CalibrationRecordTestItemStatus.Pass;
                 // The item passes only if every point has a pass flag that is set and true. An
                 // unjudged (null) point counts as a failure. An empty list passes, because All on
                 // no elements is true.
-                if (!SetPointDatas.All(t => t.IsSetPointErrorPassed.HasValue && t.IsSetPointErrorPassed.Value))
+                if (!isSetPointErrorNotCalibration && !SetPointDatas.All(t => t.IsSetPointErrorPassed.HasValue && t.IsSetPointErrorPassed.Value))
                 {
                     TestItemOfSetPointError.TestItemStatus = CalibrationRecordTestItemStatus.UnPass;
 
