@@ -670,7 +670,7 @@ namespace Cal2.DomainModel.Calibration.CalibrationPointProfile.PressureRegulator
                         PointProfile2.Points.Add(item.Clone() as CalibrationPointInfo);
                     }
                 }
-                else if (pressureRegulatorWithFlowmeterCalibrationProfile.Points2 != null)
+                else if (pressureRegulatorWithFlowmeterCalibrationProfile != null && pressureRegulatorWithFlowmeterCalibrationProfile.Points2 != null)
                 {
                     foreach (var item in pressureRegulatorWithFlowmeterCalibrationProfile.Points2)
                     {
@@ -845,7 +845,7 @@ namespace Cal2.DomainModel.Calibration.CalibrationPointProfile.PressureRegulator
                 {
                     unitName = (PointProfile2 as Pro_CalibrationPointProfileBase).InputSignalUnit;
                 }
-                if (string.IsNullOrEmpty(unitName) && PointProfile2.Range.Unit != null)
+                if (string.IsNullOrEmpty(unitName) && PointProfile2.Range != null && PointProfile2.Range.Unit != null)
                 {
                     unitName = PointProfile2.Range.Unit.Name;
                 }
