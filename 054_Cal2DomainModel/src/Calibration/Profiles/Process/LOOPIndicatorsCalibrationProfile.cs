@@ -57,12 +57,13 @@ namespace Cal2.DomainModel.Calibration.Profiles.Process
         }
 
         /// <summary>
-        /// Appends to the existing Points without clearing it, so a second call doubles the list.
+        /// Replaces Points on each call.
         /// The result runs up and back down, e.g. 0..100 with 3 points gives 0, 50, 100, 100, 50,
         /// 0, numbered 1 to 6.
         /// </summary>
         public override ObservableCollection<CalibrationPointInfo> AutoDivideSetPoints()
         {
+            Points = new ObservableCollection<CalibrationPointInfo>();
             ObservableCollection<CalibrationPointInfo> OneWayCalibrationPoints = GetOneWayCalibrationPoints(DownValue, UpValue, ValueUnit, SetPointNumber);
             ObservableCollection<CalibrationPointInfo> TwoWayCalibrationPoints = GetOneWayCalibrationPoints(DownValue, UpValue, ValueUnit, SetPointNumber);
             foreach (CalibrationPointInfo calibrationPointInfo in OneWayCalibrationPoints)
