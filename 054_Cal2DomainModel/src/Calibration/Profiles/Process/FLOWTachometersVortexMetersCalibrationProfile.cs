@@ -52,9 +52,9 @@ namespace Cal2.DomainModel.Calibration.Profiles.Process {
         /// </summary>
         /// <returns></returns>
         public override ObservableCollection<CalibrationPointInfo> AutoDivideSetPoints() {
-            // New points are appended to the current Points, first the up leg and then a separate
-            // reversed down leg. With 3 points over 0..10 this adds 0,5,10,10,5,0, and the
-            // numbering covers the whole collection.
+            // Points is replaced, first the up leg and then a separate reversed down leg. With 3
+            // points over 0..10 this gives 0,5,10,10,5,0, numbered 1 to 6.
+            Points = new ObservableCollection<CalibrationPointInfo>();
             var upPoints = GetOneWayCalibrationPoints(DownValue, UpValue, ValueUnit, SetPointNumber);
             var downPoints = GetOneWayCalibrationPoints(DownValue, UpValue, ValueUnit, SetPointNumber);
             foreach (var item in upPoints) {
