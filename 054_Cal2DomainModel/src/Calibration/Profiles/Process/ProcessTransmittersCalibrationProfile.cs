@@ -126,9 +126,10 @@ namespace Cal2.DomainModel.Calibration.Profiles.Process
         /// <returns></returns>
         public override ObservableCollection<CalibrationPointInfo> AutoDivideSetPoints()
         {
-            // Builds a full up-and-down cycle and appends it to the existing Points. The ascending
+            // Builds a full up-and-down cycle and replaces Points with it. The ascending
             // pass comes first, then the same values in reverse. Example: range 0 to 100 with 3
             // points gives 0, 50, 100, 100, 50, 0, numbered 1 to 6.
+            this.Points = new ObservableCollection<CalibrationPointInfo>();
             ObservableCollection<CalibrationPointInfo> pressuresG1 = this.GetOneWayCalibrationPoints(this.DownValue, this.UpValue, this.ValueUnit, this.SetPointNumber);
             ObservableCollection<CalibrationPointInfo> pressuresG2 = this.GetOneWayCalibrationPoints(this.DownValue, this.UpValue, this.ValueUnit, this.SetPointNumber);
 
@@ -144,8 +145,7 @@ namespace Cal2.DomainModel.Calibration.Profiles.Process
                 this.Points.Add(pressuresG2[i]);
             }
 
-            // Sequence numbers start at 1 and run over everything in Points, including points that
-            // were there before this call.
+            // Sequence numbers start at 1 and run over everything in Points.
             for (int i = 0; i < this.Points.Count; i++)
             {
                 this.Points[i].SequenceNumber = i + 1;
