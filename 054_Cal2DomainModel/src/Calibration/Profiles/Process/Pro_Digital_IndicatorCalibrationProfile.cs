@@ -55,16 +55,15 @@ namespace Cal2.DomainModel.Calibration.Profiles.Process
             if (min < 0)
             {
                 double negativeMax = Math.Min(max, 0);
-                // A range crossing zero uses a fixed step of 100 on the negative side, while the
-                // positive side still gets its own step.
-                double stepHest = IsZeroTurningPoint ? 100 : DetermineStep(negativeMax - min);
+                // A range crossing zero picks one step from its whole span for both sides.
+                double stepHest = IsZeroTurningPoint ? DetermineStep(max - min) : DetermineStep(negativeMax - min);
                 List<double> negativePoints = DivideRange(min, negativeMax, stepHest);
                 negativePoints.ForEach(p => points.Add(new CalibrationPointInfo(p,unit)));
             }
             if (max > 0)
             {
                 double positiveMin = Math.Max(min, 0);
-                double stepHest = DetermineStep(max - positiveMin);
+                double stepHest = IsZeroTurningPoint ? DetermineStep(max - min) : DetermineStep(max - positiveMin);
                 List<double> positivePoints = DivideRange(positiveMin, max, stepHest);
                 foreach (double pPoint in positivePoints)
                 {
