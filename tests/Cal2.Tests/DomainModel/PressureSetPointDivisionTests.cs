@@ -46,5 +46,17 @@ namespace Cal2.Tests.DomainModel
 
             Assert.Equal(new double[] { -100, -50, 0, 5, 10 }, points);
         }
+
+        [Fact]
+        public void ASingleControlStepIsCentredOnTheRangeMiddle()
+        {
+            // 100~200 kPa: one step 10% of the span either side of 150.
+            PressureControllerCalibrationProfile profile = new PressureControllerCalibrationProfile();
+
+            var step = (StepRangeCalbrationPointInfo)profile.GetControlResponseTimeCalbrationPoints(100, 200, "kPa", 1).Single();
+
+            Assert.Equal(140, step.StepRangeDown);
+            Assert.Equal(160, step.StepRangeUp);
+        }
     }
 }
