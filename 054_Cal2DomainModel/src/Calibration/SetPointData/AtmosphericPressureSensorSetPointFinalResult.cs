@@ -450,11 +450,12 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 #region 計算最大穩定性誤差 MaxDurabilityError
 
                 // Each cycle's rising and falling errors are averaged, then averaged over cycles
-                // and rounded, without the altitude correction. With stability checked, the
-                // falling values are read even when the point is not round-trip.
+                // and rounded, without the altitude correction. Without a round trip only the
+                // rising errors are averaged.
                 double PVAverage
                     = DecimalDigitsRound.RoundDouble(
-                        this.SetPointDataList.Average(pData => (pData.AscReadingError + pData.DescReadingError) / 2.0),
+                        testData.IsRoundTrip ? this.SetPointDataList.Average(pData => (pData.AscReadingError + pData.DescReadingError) / 2.0)
+                                             : this.SetPointDataList.Average(pData => pData.AscReadingError),
                          testData.UUTDecimalDigits
                         );
 
