@@ -115,9 +115,11 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 }
                 if (!double.IsNaN(AscUUTValue) && !double.IsNaN(AscRefEMFValue))
                 {
-                    // The absolute error is written to the field, bypassing the AscReadingError
-                    // setter and therefore ReadingError.
-                    SetPropertyValue(ref _AscReadingError, System.Math.Abs(AscUUTValue - AscRefEMFValue), "AscReadingError");
+                    // The signed error goes through the AscReadingError setter, so ReadingError
+                    // is refreshed as on the AscUUTValue path.
+                    AscReadingError = AscUUTValue - AscRefEMFValue;
+                    if (!double.IsNaN(DescReadingError))
+                        HysterisisError = System.Math.Abs(DescReadingError - AscReadingError);
                 }
             }
         }
@@ -140,9 +142,11 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 }
                 if (!double.IsNaN(_DescRefEMFValue) && !double.IsNaN(_DescUUTValue))
                 {
-                    // Stores the absolute error without refreshing ReadingError. The DescUUTValue
-                    // path stores the signed difference instead.
-                    SetPropertyValue(ref _DescReadingError, System.Math.Abs(_DescUUTValue - _DescRefEMFValue), "DescReadingError");
+                    // The signed error, set through DescReadingError so ReadingError is updated,
+                    // as on the DescUUTValue path.
+                    DescReadingError = _DescUUTValue - _DescRefEMFValue;
+                    if (!double.IsNaN(AscReadingError))
+                        HysterisisError = System.Math.Abs(DescReadingError - AscReadingError);
                 }
             }
         }
