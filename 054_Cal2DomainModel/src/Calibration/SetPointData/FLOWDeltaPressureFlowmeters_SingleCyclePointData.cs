@@ -45,9 +45,13 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 // ISingalConverterLikeTransmitter, so the next call would throw. TestData must be
                 // set before this setter runs.
                 ISingalConverterLikeTransmitter e = TestData.UUTInfo as ISingalConverterLikeTransmitter;
-                // This writes the field directly, so the AscRefEMFValue setter and its
-                // reading-error update do not run here.
+                // This writes the field directly, so the AscRefEMFValue setter does not run;
+                // the errors are updated below.
                 SetPropertyValue(ref _AscRefEMFValue, e.PressureToEMF(value), "AscRefEMFValue");
+                if (!double.IsNaN(_AscUUTValue) && !double.IsNaN(_AscRefEMFValue))
+                    AscReadingError = _AscUUTValue - _AscRefEMFValue;
+                if (!double.IsNaN(DescReadingError) && !double.IsNaN(AscReadingError))
+                    HysterisisError = System.Math.Abs(DescReadingError - AscReadingError);
             }
         }
         public string AscRefValueStr
@@ -73,9 +77,13 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             {
                 SetPropertyValue(ref _DescRefValue, value, "DescRefValue");
                 ISingalConverterLikeTransmitter e = TestData.UUTInfo as ISingalConverterLikeTransmitter;
-                // Like the ascending case, this bypasses the DescRefEMFValue setter, so
-                // DescReadingError is not recalculated.
+                // Like the ascending case, this bypasses the DescRefEMFValue setter; the errors
+                // are updated below.
                 SetPropertyValue(ref _DescRefEMFValue, e.PressureToEMF(value), "DescRefEMFValue");
+                if (!double.IsNaN(_DescUUTValue) && !double.IsNaN(_DescRefEMFValue))
+                    DescReadingError = _DescUUTValue - _DescRefEMFValue;
+                if (!double.IsNaN(DescReadingError) && !double.IsNaN(AscReadingError))
+                    HysterisisError = System.Math.Abs(DescReadingError - AscReadingError);
             }
         }
         public string DescRefValueStr
