@@ -143,10 +143,11 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 base.SetPropertyValue(ref _AscRefEMFValue,value, "AscRefEMFValue");
                 if (!Double.IsNaN(AscUUTValue) && !Double.IsNaN(AscRefEMFValue))
                 {
-                    // The absolute error is written straight to the field, so its text and
-                    // ReadingError are not updated. The UUT setter stores the signed error
-                    // instead.
-                    base.SetPropertyValue(ref _AscReadingError, Math.Abs(AscUUTValue - AscRefEMFValue), "AscReadingError");
+                    // The signed error goes through the property so its text and ReadingError
+                    // follow, as in the UUT setter.
+                    this.AscReadingError = AscUUTValue - AscRefEMFValue;
+                    if (!Double.IsNaN(this.DescReadingError))
+                        this.HysterisisError = Math.Abs(this.DescReadingError - this.AscReadingError);
                 }
             }
         }
@@ -169,9 +170,11 @@ namespace Cal2.DomainModel.Calibration.SetPointData
 
                 if (!Double.IsNaN(_DescRefEMFValue) && !Double.IsNaN(_DescUUTValue))
                 {
-                    // This stores an absolute value without updating the text or the overall
-                    // error. The DescUUTValue setter stores the signed value.
-                    base.SetPropertyValue(ref _DescReadingError, Math.Abs(_DescUUTValue - _DescRefEMFValue), "DescReadingError");
+                    // The signed value goes through the property so the text and the overall
+                    // error refresh, as in the DescUUTValue setter.
+                    this.DescReadingError = _DescUUTValue - _DescRefEMFValue;
+                    if (!Double.IsNaN(this.AscReadingError))
+                        this.HysterisisError = Math.Abs(this.DescReadingError - this.AscReadingError);
                 }
             }
         }
