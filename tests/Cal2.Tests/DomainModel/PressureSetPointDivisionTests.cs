@@ -58,5 +58,24 @@ namespace Cal2.Tests.DomainModel
             Assert.Equal(140, step.StepRangeDown);
             Assert.Equal(160, step.StepRangeUp);
         }
+
+        [Fact]
+        public void ASphygmomanometerSymmetricDifferentialRangeKeepsTheNegativeEnd()
+        {
+            // -40~300 kPa, JJG symmetric: the negative end is calibrated and zero is listed once.
+            SphygmomanometerCalibrationProfile profile = new SphygmomanometerCalibrationProfile()
+            {
+                Range = new PressureRange(-40, 300, "kPa"),
+                DivisionMethod = CalibrationPointDivisionMethod.Symmetric,
+                NegativeSetPointNumber = 3,
+                SetPointNumber = 4,
+            };
+
+            double[] points = profile.AutoDivideSetPoints(null).Select(p => p.SetPoint).ToArray();
+
+            Assert.Equal(new double[] { -20, -40, 300, 200, 100, 0 }, points);
+            // The test program numbers its own points, whatever the calibration list does.
+            Assert.Equal(Enumerable.Range(1, profile.TestProgramPoints.Count), profile.TestProgramPoints.Select(p => p.SequenceNumber));
+        }
     }
 }
