@@ -36,10 +36,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         { }
 
         /// <summary>
-        /// Unlike the UUT readings, this starts at 0 rather than NaN, so ValidData cannot treat it
-        /// as missing until NaN is assigned explicitly.
+        /// Like the UUT readings, this starts at NaN, so ValidData treats it as missing until a
+        /// value is assigned.
         /// </summary>
-        double _AscRefValue;
+        double _AscRefValue = double.NaN;
         public double AscRefValue
         {
             get { return _AscRefValue; }
@@ -49,9 +49,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 // The cast result is used without a null check. TestData.UUTInfo must be a
                 // TransmitterGaugeParaBase, or the next line throws.
                 var gauge = TestData.UUTInfo as UUTInfo.Process.TransmitterGaugeParaBase;
-                // The EMF field is written directly, so AscReadingError is not recomputed here. It
-                // is only refreshed when AscUUTValue or AscRefEMFValue is set.
-                SetPropertyValue(ref _AscRefEMFValue, gauge.PressureToEMF(value), "AscRefEMFValue");
+                // The EMF value is set through its property, so AscReadingError and the
+                // hysteresis are recomputed here as well.
+                AscRefEMFValue = gauge.PressureToEMF(value);
             }
         }
 
@@ -74,7 +74,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
         }
 
 
-        double _DescRefValue;
+        double _DescRefValue = double.NaN;
         public double DescRefValue
         {
             get { return _DescRefValue; }
@@ -82,7 +82,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
             {
                 SetPropertyValue(ref _DescRefValue, value, "DescRefValue");
                 var gauge = TestData.UUTInfo as UUTInfo.Process.TransmitterGaugeParaBase;
-                SetPropertyValue(ref _DescRefEMFValue, gauge.PressureToEMF(value), "DescRefEMFValue");
+                DescRefEMFValue = gauge.PressureToEMF(value);
             }
         }
 
@@ -120,6 +120,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 {
                     SetPropertyValue(ref _AscReadingError, Math.Abs(AscUUTValue - AscRefEMFValue), "AscReadingError");
                 }
+                if (!double.IsNaN(DescReadingError) && !double.IsNaN(AscReadingError))
+                {
+                    HysterisisError = Math.Abs(DescReadingError - AscReadingError);
+                }
             }
         }
         string _AscRefEMFValueStr = string.Empty;
@@ -145,6 +149,10 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 if (!double.IsNaN(_DescRefEMFValue) && !double.IsNaN(_DescUUTValue))
                 {
                     SetPropertyValue(ref _DescReadingError, Math.Abs(_DescUUTValue - _DescRefEMFValue), "DescReadingError");
+                }
+                if (!double.IsNaN(DescReadingError) && !double.IsNaN(AscReadingError))
+                {
+                    HysterisisError = Math.Abs(DescReadingError - AscReadingError);
                 }
             }
         }
