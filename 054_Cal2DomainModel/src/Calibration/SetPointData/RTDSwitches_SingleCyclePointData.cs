@@ -32,20 +32,17 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 {
                     SetPropertyValue(ref _SetValueStr, value.ToString(), "SetValueStr");
                 }
-                // Stored directly in the field, so the SetPointError setter is skipped and
-                // SetPointErrorStr is not refreshed here. For example, with SetPoint 100 and
-                // SetValue 101.5 the error becomes 1.5.
+                // Assigned through the property, so SetPointErrorStr is updated as well. For
+                // example, with SetPoint 100 and SetValue 101.5 the error becomes 1.5.
                 if (!double.IsNaN(value) && !double.IsNaN(SetPoint))
                 {
-                    SetPropertyValue(ref _SetPointError, value - SetPoint, "SetPointError");
+                    SetPointError = value - SetPoint;
                 }
                 // The absolute value makes the difference order-independent: set 101.5 and reset
                 // 98.0 give 3.5 either way. The TC switch class keeps the sign instead.
                 if (!double.IsNaN(_SetValue) && !double.IsNaN(ResetValue))
                 {
-                    // This writes the field, not the property, so SetResetDiffValueStr stays as it
-                    // was.
-                    SetPropertyValue(ref _SetResetDiffValue, Math.Abs(_SetValue - ResetValue), "SetResetDiffValue");
+                    SetResetDiffValue = Math.Abs(_SetValue - ResetValue);
                 }
             }
         }
@@ -75,7 +72,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData
                 }
                 if (!double.IsNaN(_SetValue) && !double.IsNaN(ResetValue))
                 {
-                    SetPropertyValue(ref _SetResetDiffValue, Math.Abs(_SetValue - ResetValue), "SetResetDiffValue");
+                    SetResetDiffValue = Math.Abs(_SetValue - ResetValue);
                 }
             }
         }
