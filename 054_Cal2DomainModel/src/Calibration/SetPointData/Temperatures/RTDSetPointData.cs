@@ -948,13 +948,16 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
 
                                 Cal2.MetrologyBase.Temperatures.TSensorTechnicalIndicator ti = Reference.TechnicalIndicatorManager.GetTemperatureSensorTechnicalIndicator();
                                 Cal2.MetrologyBase.Temperatures.Conversions.TSensorConverterBase converter = Cal2.MetrologyBase.Temperatures.Conversions.TSensorConverterHelper.GetReferenceSensorConversion(ti);
-                                // Electrical correction turned into temperature by dividing by the
-                                // sensitivity at the real temperature. Example: correction 0.002 Ω
-                                // over dc 0.4 Ω/°C gives dT 0.005 °C.
-                                var dc = CalculatorWithDigitsRound.RoundDouble(converter.DC(this.RealTemperature), this.ReferenceDecimalDigits);
-                                var correct = CalculatorWithDigitsRound.RoundDouble(this.ERefCorrectionValue, this.ReferenceDecimalDigits);
-                                var dT = CalculatorWithDigitsRound.RoundDouble(correct / dc, this.ReferenceDecimalDigits_T);
-                                this.RealTemperature += dT;
+                                if (converter != null)
+                                {
+                                    // Electrical correction turned into temperature by dividing by the
+                                    // sensitivity at the real temperature. Example: correction 0.002 Ω
+                                    // over dc 0.4 Ω/°C gives dT 0.005 °C.
+                                    var dc = CalculatorWithDigitsRound.RoundDouble(converter.DC(this.RealTemperature), this.ReferenceDecimalDigits);
+                                    var correct = CalculatorWithDigitsRound.RoundDouble(this.ERefCorrectionValue, this.ReferenceDecimalDigits);
+                                    var dT = CalculatorWithDigitsRound.RoundDouble(correct / dc, this.ReferenceDecimalDigits_T);
+                                    this.RealTemperature += dT;
+                                }
                             }
                         }
                     }
@@ -984,9 +987,9 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 }
                 if (this.EReference != null)
                 {
-                    // The correction lookup is keyed on the raw reference average, before
-                    // cold-junction compensation.
-                    this.RefAverage = CalculatorWithDigitsRound.RoundDouble(RefData.Average(t => t.Value), this.ReferenceDecimalDigits);
+                    // The correction lookup is keyed on the mean of the measured electrical
+                    // readings, before cold-junction compensation.
+                    this.RefAverage = CalculatorWithDigitsRound.RoundDouble(RefElectricityData.Average(t => t.Value), this.ReferenceDecimalDigits);
                     Cal2.MetrologyBase.CorrectionBase e = this.EReference.GetECorrection(this.RefAverage, this.Reference.ElectricUnit);
                     if (e != null && e.CorrectionValue != null && !double.IsNaN(e.CorrectionValue.Value))
                     {
@@ -998,7 +1001,7 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 // The average before cold-junction compensation is kept so that, for TC
                 // references, the cold-junction contribution can be shown as the difference from
                 // it.
-                var tempValue = CalculatorWithDigitsRound.RoundDouble(RefData.Average(t => t.Value), this.ReferenceDecimalDigits);
+                var tempValue = CalculatorWithDigitsRound.RoundDouble(RefElectricityData.Average(t => t.Value), this.ReferenceDecimalDigits);
                 this.RefAverageStringWithouteCool = DecimalDigitsRound.Round(tempValue, this.ReferenceDecimalDigits);
                 if (ReferenceType == TSetPointReferenceType.TC)
                 {
