@@ -520,8 +520,8 @@ namespace Cal2.DomainModel.Calibration.SetPointData.Temperatures
                 ToleranceOfMaxReadingError = rtspData.ToleranceOfMaxReadingError;
             }
             // A cycle whose reading error flag is null counts as failed. An empty collection
-            // yields true, because All over no items is true.
-            IsReadingErrorPassed = RoundTripSetPointData.All(t => t.IsReadingErrorPassed.HasValue && t.IsReadingErrorPassed.Value);
+            // is undetermined and fails as well.
+            IsReadingErrorPassed = RoundTripSetPointData.Any() && RoundTripSetPointData.All(t => t.IsReadingErrorPassed.HasValue && t.IsReadingErrorPassed.Value);
         }
 
         #endregion
