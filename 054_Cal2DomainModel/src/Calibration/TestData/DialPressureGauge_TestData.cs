@@ -390,7 +390,7 @@ namespace Cal2.DomainModel.Calibration.TestData
 
             // The first cycle tab is selected only when at least one cycle exists. Indexing
             // BindingPressureData[0] on an empty list would throw.
-            if (Profile != null && Profile.Cycles > 0)
+            if (Profile != null && BindingPressureData.Count > 0)
                 SelectedCycleItem = BindingPressureData[0];
 
             // The grouped view is built over SourcePressureData itself, grouped by CycleIndex.
