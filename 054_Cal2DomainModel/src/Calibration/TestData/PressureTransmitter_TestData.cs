@@ -295,9 +295,8 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
             }
 
-            // Indexing [0] relies on TestProgramPoints being non-null whenever Cycles > 0;
-            // otherwise no tabs were added.
-            if (Profile != null && Profile.Cycles > 0)
+            // Null TestProgramPoints adds no tabs even when Cycles > 0, so the count is checked.
+            if (Profile != null && BindingPressureData.Count > 0)
                 SelectedCycleItem = BindingPressureData[0];
             #endregion
 
