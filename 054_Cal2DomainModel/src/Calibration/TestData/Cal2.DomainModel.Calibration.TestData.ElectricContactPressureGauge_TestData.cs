@@ -250,9 +250,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
             }
 
-            // This selects the first cycle tab whenever at least one cycle is configured.
+            // This selects the first cycle tab whenever at least one cycle tab was built.
             if (Profile != null)
-                if (Profile.Cycles > 0) SelectedCycleItem = BindingPressureData[0];
+                if (BindingPressureData.Count > 0) SelectedCycleItem = BindingPressureData[0];
             GroupedTestDataList = CreateGroupedTestDataList(SourcePressureData, "CycleIndex");
         }
 
