@@ -343,13 +343,13 @@ namespace Selbera.Metrology.Calculators.Pressures
                     else
                     {
                         // All set points are within the band here. The max is reported when its
-                        // margin below the high limit is larger than the min's margin above the
+                        // margin below the high limit is smaller than the min's margin above the
                         // low limit; otherwise the min is reported.
                         var existMaxValue = DataCalculator.GetAbsMaxValue(
                         existValues);
                         var existMinValue = DataCalculator.GetAbsMinValue(
                         existValues);
-                        if ((dpgTestData.ToleranceOfElectricContactSetPointDeviation - Math.Abs(existMaxValue)) >
+                        if ((dpgTestData.ToleranceOfElectricContactSetPointDeviation - Math.Abs(existMaxValue)) <
                              (Math.Abs(existMinValue) - dpgTestData.ToleranceOfElectricContactSetPointDeviationMegnetic))
                         {
                             dpgTestData.MaxElectricContactSetPointDeviation = existMaxValue;
