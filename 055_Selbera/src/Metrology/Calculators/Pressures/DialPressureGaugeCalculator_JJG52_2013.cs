@@ -837,7 +837,7 @@ namespace Selbera.Metrology.Calculators.Pressures
                         double minValue = DataCalculator.GetAbsMinValue(errors);
 
                         if ((dialData.ToleranceOfElectricContactSetPointDeviation - Math.Abs(maxValue))
-                            > (Math.Abs(minValue) - dialData.ToleranceOfElectricContactSetPointDeviationMegnetic))
+                            < (Math.Abs(minValue) - dialData.ToleranceOfElectricContactSetPointDeviationMegnetic))
                             dialData.MaxElectricContactSetPointDeviation = maxValue;
                         else
                             dialData.MaxElectricContactSetPointDeviation = minValue;
