@@ -984,8 +984,8 @@ namespace Cal2.DomainModel.Calibration.TestData
                 {
                     sb.AppendLine(
                         String.Format(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ZEROERRORUNQUALIFIED_WITHTEXT"
-                        ) + TestItemOfIsPassZeroErrorWithCode.AdditionalNote,
-                                 GetCalItemSettingTxt(TestItemOfIsPassZeroErrorWithCode, true)));
+                        ),
+                                 GetCalItemSettingTxt(TestItemOfIsPassZeroErrorWithCode, true)) + TestItemOfIsPassZeroErrorWithCode.AdditionalNote);
                 }
             }
             //endregion
@@ -998,8 +998,8 @@ namespace Cal2.DomainModel.Calibration.TestData
                     sb.AppendLine(
                         String.Format(Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString(
                                  "LANG_MODULE_DATACENTER_INDICATORSMOTHNESSUNQUALIFIED_WITHTEXT"
-                        ) + TestItemOfIndicatorSmothnessWithCode.AdditionalNote,
-                                 GetCalItemSettingTxt(TestItemOfIndicatorSmothnessWithCode, true)));
+                        ),
+                                 GetCalItemSettingTxt(TestItemOfIndicatorSmothnessWithCode, true)) + TestItemOfIndicatorSmothnessWithCode.AdditionalNote);
                 }
             }
             //endregion
