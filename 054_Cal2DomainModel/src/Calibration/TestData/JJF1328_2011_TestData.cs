@@ -449,14 +449,14 @@ namespace Cal2.DomainModel.Calibration.TestData
                 {
                     // The localized format text is joined with the wrapper's additional note, and
                     // then filled with the calibration-item setting text.
-                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TIGHTNESSUNQUALIFIED_WITHTEXT") + TestItemOfTightnessCheckWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfTightnessCheckWithCode, true)));
+                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TIGHTNESSUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfTightnessCheckWithCode, true)) + TestItemOfTightnessCheckWithCode.AdditionalNote);
                 }
             }
             if (TestItemOfSafetyValveCheck != CalibrationRecordTestItemStatus.NotCalibration)
             {
                 if (!DoSafetyValveCheck())
                 {
-                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SAFETYVALVEUNQUALIFIED_WITHTEXT") + TestItemOfSafetyValveCheckWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfSafetyValveCheckWithCode, true)));
+                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SAFETYVALVEUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfSafetyValveCheckWithCode, true)) + TestItemOfSafetyValveCheckWithCode.AdditionalNote);
                 }
             }
             // A gauge heading is added only when that gauge failed and produced a reason. A
