@@ -1957,7 +1957,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 // items before judging it.
                 if (!DoAppearanceCheck())
                 {
-                    NoPassContentStringBuilder.AppendLine(String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") + TestItemOfAppearanceCheckWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)));
+                    NoPassContentStringBuilder.AppendLine(String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)) + TestItemOfAppearanceCheckWithCode.AdditionalNote);
                 }
             }
             #endregion
@@ -1967,7 +1967,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!DoStaticRangeCheck())
                 {
-                    NoPassContentStringBuilder.AppendLine(String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_STATICPRESSURERANGE_WITHTEXT") + TestItemOfStaticRangeCheckWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfStaticRangeCheckWithCode, true)));
+                    NoPassContentStringBuilder.AppendLine(String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_STATICPRESSURERANGE_WITHTEXT"), GetCalItemSettingTxt(TestItemOfStaticRangeCheckWithCode, true)) + TestItemOfStaticRangeCheckWithCode.AdditionalNote);
                 }
             }
             #endregion
