@@ -1226,8 +1226,8 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!DoAppearanceCheck())
                 {
-                    NoPassContentStringBuilder.AppendLine(String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") + TestItemOfAppearanceCheckWithCode.AdditionalNote,
-                        GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)));
+                    NoPassContentStringBuilder.AppendLine(String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"),
+                        GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)) + TestItemOfAppearanceCheckWithCode.AdditionalNote);
                 }
             }
 
@@ -1236,9 +1236,9 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!DoFunction())
                 {
-                    var tmp = String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ANEROIDBAROMETER_FORMAT_UNQUALIFIED") + TestItemOfFunctionWithCode.AdditionalNote,
+                    var tmp = String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ANEROIDBAROMETER_FORMAT_UNQUALIFIED"),
                         LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TESTITEM_FUNCTION"),
-                        GetCalItemSettingTxt(TestItemOfFunctionWithCode, true));
+                        GetCalItemSettingTxt(TestItemOfFunctionWithCode, true)) + TestItemOfFunctionWithCode.AdditionalNote;
                     NoPassContentStringBuilder.AppendLine(tmp);
                 }
             }
