@@ -2605,7 +2605,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 //外观检查
                 if (!DoAppearanceCheck())
                 {
-                    stringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") + TestItemOfAppearanceCheckWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)));
+                    stringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)) + TestItemOfAppearanceCheckWithCode.AdditionalNote);
                 }
             }
             //密封性
@@ -2613,7 +2613,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!DoLeakproofness())
                 {
-                    stringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TIGHTNESSUNQUALIFIED_WITHTEXT") + TestItemOfTightnessWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfTightnessWithCode, true)));
+                    stringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TIGHTNESSUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfTightnessWithCode, true)) + TestItemOfTightnessWithCode.AdditionalNote);
                 }
             }
 
@@ -2622,7 +2622,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 //绝缘电阻
                 if (!DoInsulationResistance())
                 {
-                    stringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATEDRESUNQUALIFIED_WITHTEXT") + TestItemOfInsulationResistanceWithCode.AdditionalNote, TOLERANCE_OF_INSULATION_RESISTANCE_VALUE, InsulationResistanceValue, GetCalItemSettingTxt(TestItemOfInsulationResistanceWithCode, true)));
+                    stringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATEDRESUNQUALIFIED_WITHTEXT"), TOLERANCE_OF_INSULATION_RESISTANCE_VALUE, InsulationResistanceValue, GetCalItemSettingTxt(TestItemOfInsulationResistanceWithCode, true)) + TestItemOfInsulationResistanceWithCode.AdditionalNote);
                 }
             }
             if (TestItemOfInsulationStrength != CalibrationRecordTestItemStatus.NotCalibration)
@@ -2630,7 +2630,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 //绝缘强度
                 if (!DoIsPassInsulationStrength())
                 {
-                    stringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATIONSTRENGTHUNQUALIFIED_WITHTEXT") + TestItemOfInsulationStrengthWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfInsulationStrengthWithCode, true)));
+                    stringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATIONSTRENGTHUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfInsulationStrengthWithCode, true)) + TestItemOfInsulationStrengthWithCode.AdditionalNote);
                 }
             }
             if (TestItemOfZeroShift != CalibrationRecordTestItemStatus.NotCalibration)
