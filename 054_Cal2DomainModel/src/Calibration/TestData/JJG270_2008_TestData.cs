@@ -711,23 +711,23 @@ namespace Cal2.DomainModel.Calibration.TestData
             this.ToleranceOfReading = double.NaN;
             if (this.TestItemOfAppearanceCheck != CalibrationRecordTestItemStatus.NotCalibration)
             {//目测检查
-                if (!this.DoAppearanceCheck()) failInfo.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") + this.TestItemOfAppearanceCheckWithCode.AdditionalNote, this.GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)));
+                if (!this.DoAppearanceCheck()) failInfo.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"), this.GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)) + this.TestItemOfAppearanceCheckWithCode.AdditionalNote);
             }
             if (this.TestItemOfIndicatorSmothness != CalibrationRecordTestItemStatus.NotCalibration)
             {//指针运动平稳性试验
-                if (!this.DoIndicatorSmothness()) failInfo.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INDICATORSMOTHNESSUNQUALIFIED_WITHTEXT") + this.TestItemOfIndicatorSmothnessWithCode.AdditionalNote, this.GetCalItemSettingTxt(TestItemOfIndicatorSmothnessWithCode, true)));
+                if (!this.DoIndicatorSmothness()) failInfo.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INDICATORSMOTHNESSUNQUALIFIED_WITHTEXT"), this.GetCalItemSettingTxt(TestItemOfIndicatorSmothnessWithCode, true)) + this.TestItemOfIndicatorSmothnessWithCode.AdditionalNote);
             }
             if (this.TestItemOfIsPassZeroError != CalibrationRecordTestItemStatus.NotCalibration)
             {//零值误差
-                if (!this.DoIsPassZeroError()) failInfo.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ZEROERRORUNQUALIFIED_WITHTEXT") + this.TestItemOfIsPassZeroErrorWithCode.AdditionalNote, this.GetCalItemSettingTxt(TestItemOfIsPassZeroErrorWithCode, true)));
+                if (!this.DoIsPassZeroError()) failInfo.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ZEROERRORUNQUALIFIED_WITHTEXT"), this.GetCalItemSettingTxt(TestItemOfIsPassZeroErrorWithCode, true)) + this.TestItemOfIsPassZeroErrorWithCode.AdditionalNote);
             }
             if (this.TestItemOfSensitivity != CalibrationRecordTestItemStatus.NotCalibration)
             {//水银型血压计灵敏性
-                if (!this.DoSensitivity()) failInfo.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SENSITIVITYUNQUALIFIED_WITHTEXT") + this.TestItemOfSensitivityWithCode.AdditionalNote, this.GetCalItemSettingTxt(TestItemOfSensitivityWithCode, true)));
+                if (!this.DoSensitivity()) failInfo.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SENSITIVITYUNQUALIFIED_WITHTEXT"), this.GetCalItemSettingTxt(TestItemOfSensitivityWithCode, true)) + this.TestItemOfSensitivityWithCode.AdditionalNote);
             }
             if (this.TestItemOfLeakproofness != CalibrationRecordTestItemStatus.NotCalibration)
             {//气密性
-                if (!this.DoLeakproofness()) failInfo.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_AIRTIGHTNESSUNQUALIFIED_WITHTEXT") + this.TestItemOfLeakproofnessWithCode.AdditionalNote, this.GetCalItemSettingTxt(TestItemOfLeakproofnessWithCode, true)));
+                if (!this.DoLeakproofness()) failInfo.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_AIRTIGHTNESSUNQUALIFIED_WITHTEXT"), this.GetCalItemSettingTxt(TestItemOfLeakproofnessWithCode, true)) + this.TestItemOfLeakproofnessWithCode.AdditionalNote);
             }
             // The per-point failure text is appended without a line break, because
             // CalculateAllSetpointsError already ends its own lines.
