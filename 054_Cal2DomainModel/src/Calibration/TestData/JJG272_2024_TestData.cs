@@ -204,9 +204,9 @@ namespace Cal2.DomainModel.Calibration.TestData
             isPass = TestItemOfAppearanceCheck == CalibrationRecordTestItemStatus.Pass;
             if (!isPass && noPassContentStringBuilder != null)
             {
-                string str = String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ANEROIDBAROMETER_FORMAT_UNQUALIFIED") + TestItemOfAppearanceCheckWithCode.AdditionalNote,
+                string str = String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ANEROIDBAROMETER_FORMAT_UNQUALIFIED"),
                                            LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TESTITEM_APPEARANCE"),
-                                           GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true));
+                                           GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)) + TestItemOfAppearanceCheckWithCode.AdditionalNote;
                 noPassContentStringBuilder.AppendLine(str);
             }
 
@@ -279,9 +279,9 @@ namespace Cal2.DomainModel.Calibration.TestData
             isPass = TestItemOfOtherCheck == CalibrationRecordTestItemStatus.Pass;
             if (!isPass && noPassContentStringBuilder != null)
             {
-                string str = String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ANEROIDBAROMETER_FORMAT_UNQUALIFIED") + TestItemOfOtherCheckWithCode.AdditionalNote,
+                string str = String.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ANEROIDBAROMETER_FORMAT_UNQUALIFIED"),
                                            LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TESTITEM_OTHERS"),
-                                           GetCalItemSettingTxt(TestItemOfOtherCheckWithCode, true));
+                                           GetCalItemSettingTxt(TestItemOfOtherCheckWithCode, true)) + TestItemOfOtherCheckWithCode.AdditionalNote;
                 noPassContentStringBuilder.AppendLine(str);
             }
 
