@@ -1390,7 +1390,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 bool DoAppearanceCheckResult = this.DoAppearanceCheck();
                 if (!DoAppearanceCheckResult)
                 {
-                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") + TestItemOfAppearanceCheckWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)));
+                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)) + TestItemOfAppearanceCheckWithCode.AdditionalNote);
                 }
             }
 
@@ -1399,7 +1399,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 bool DoIsPassTightnessResult = this.DoIsPassTightness();
                 if (!DoIsPassTightnessResult)
                 {
-                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TIGHTNESSUNQUALIFIED_WITHTEXT") + this.TestItemOfTightnessWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfTightnessWithCode, true)));
+                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TIGHTNESSUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfTightnessWithCode, true)) + this.TestItemOfTightnessWithCode.AdditionalNote);
                 }
             }
 
@@ -1417,7 +1417,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 bool DoIsPassInsulationStrengthResult = this.DoIsPassInsulationStrength();
                 if (!DoIsPassInsulationStrengthResult)
                 {
-                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATIONSTRENGTHUNQUALIFIED") + this.TestItemOfInsulationStrengthWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfInsulationStrengthWithCode, true)));
+                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATIONSTRENGTHUNQUALIFIED"), GetCalItemSettingTxt(TestItemOfInsulationStrengthWithCode, true)) + this.TestItemOfInsulationStrengthWithCode.AdditionalNote);
                 }
             }
             if (this.TestItemOfReadingError != CalibrationRecordTestItemStatus.NotCalibration)
