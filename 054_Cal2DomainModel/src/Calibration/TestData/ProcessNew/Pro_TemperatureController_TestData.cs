@@ -593,21 +593,21 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
                 {
                     if (!DoAppearanceCheck())
                     {
-                        NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") + TestItemOfAppearanceCheckWithCode.AdditionalNote, this.GetCalItemSettingTxt(this.TestItemOfAppearanceCheckWithCode, true)));
+                        NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"), this.GetCalItemSettingTxt(this.TestItemOfAppearanceCheckWithCode, true)) + TestItemOfAppearanceCheckWithCode.AdditionalNote);
                     }
                 }
                 if (TestItemOfInsulationResistance !=CalibrationRecordTestItemStatus.NotCalibration)
                 {
                     if (!DoIsPassInsulationResistance())
                     {
-                        NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSOLUTEDRESUNQUALIFIED_WITHTEXT") + TestItemOfInsulationResistanceWithCode.AdditionalNote, this.GetCalItemSettingTxt(this.TestItemOfInsulationResistanceWithCode, true)));
+                        NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSOLUTEDRESUNQUALIFIED_WITHTEXT"), this.GetCalItemSettingTxt(this.TestItemOfInsulationResistanceWithCode, true)) + TestItemOfInsulationResistanceWithCode.AdditionalNote);
                     }
                 }
                 if (TestItemOfInsulationStrength  != CalibrationRecordTestItemStatus.NotCalibration)
                 {
                     if (!DoIsPassInsulationStrength())
                     {
-                        NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATIONSTRENGTHUNQUALIFIED_WITHTEXT") + TestItemOfInsulationStrengthWithCode.AdditionalNote, this.GetCalItemSettingTxt(this.TestItemOfInsulationStrengthWithCode, true)));
+                        NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATIONSTRENGTHUNQUALIFIED_WITHTEXT"), this.GetCalItemSettingTxt(this.TestItemOfInsulationStrengthWithCode, true)) + TestItemOfInsulationStrengthWithCode.AdditionalNote);
                     }
                 }
             }
