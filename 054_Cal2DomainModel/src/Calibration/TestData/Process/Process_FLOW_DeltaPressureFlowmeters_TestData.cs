@@ -595,6 +595,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                 this.BaseErrorTestItemPass = true;
             }
 
+            if (this.TestItemOfHysteresisError != CalibrationRecordTestItemStatus.NotCalibration)
             if (Math.Abs(this.MaxHysterisisError) > ToleranceOfHysteresis)
             {
                 this.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.UnPass;
