@@ -628,6 +628,7 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                 BaseErrorTestItemPass = true;
             }
 
+            if (TestItemOfHysteresisError != CalibrationRecordTestItemStatus.NotCalibration)
             if (Math.Abs(MaxHysterisisError) > ToleranceOfHysteresis)
             {
                 TestItemOfHysteresisError = CalibrationRecordTestItemStatus.UnPass;
