@@ -2572,7 +2572,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!this.DoAppearanceCheck())
                 {
-                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") + this.TestItemOfAppearanceCheckWithCode.AdditionalNote, this.GetCalItemSettingTxt(this.TestItemOfAppearanceCheckWithCode, true)));
+                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"), this.GetCalItemSettingTxt(this.TestItemOfAppearanceCheckWithCode, true)) + this.TestItemOfAppearanceCheckWithCode.AdditionalNote);
                 }
             }
 
@@ -2580,7 +2580,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!this.DoLeakproofness())
                 {
-                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TIGHTNESSUNQUALIFIED_WITHTEXT") + this.TestItemOfLeakproofnessWithCode.AdditionalNote, this.GetCalItemSettingTxt(this.TestItemOfLeakproofnessWithCode, true)));
+                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TIGHTNESSUNQUALIFIED_WITHTEXT"), this.GetCalItemSettingTxt(this.TestItemOfLeakproofnessWithCode, true)) + this.TestItemOfLeakproofnessWithCode.AdditionalNote);
                 }
             }
 
@@ -2588,7 +2588,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!this.DoInsulationResistance())
                 {
-                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATEDRESUNQUALIFIED_WITHTEXT") + this.TestItemOfInsulationResistanceWithCode.AdditionalNote, TOLERANCE_OF_INSULATION_RESISTANCE_VALUE, this.InsulationResistanceValue, this.GetCalItemSettingTxt(this.TestItemOfInsulationResistanceWithCode, true)));
+                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATEDRESUNQUALIFIED_WITHTEXT"), TOLERANCE_OF_INSULATION_RESISTANCE_VALUE, this.InsulationResistanceValue, this.GetCalItemSettingTxt(this.TestItemOfInsulationResistanceWithCode, true)) + this.TestItemOfInsulationResistanceWithCode.AdditionalNote);
                 }
             }
 
