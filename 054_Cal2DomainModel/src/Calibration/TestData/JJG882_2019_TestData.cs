@@ -1683,8 +1683,8 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!DoAppearanceCheck())
                 {
-                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") + TestItemOfAppearanceCheckWithCode.AdditionalNote,
-                        GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)));
+                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"),
+                        GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)) + TestItemOfAppearanceCheckWithCode.AdditionalNote);
                 }
             }
 
@@ -1692,8 +1692,8 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!DoIsPassTightness())
                 {
-                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TIGHTNESSUNQUALIFIED_WITHTEXT") + TestItemOfTightnessWithCode.AdditionalNote,
-                      GetCalItemSettingTxt(TestItemOfTightnessWithCode, true)));
+                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_TIGHTNESSUNQUALIFIED_WITHTEXT"),
+                      GetCalItemSettingTxt(TestItemOfTightnessWithCode, true)) + TestItemOfTightnessWithCode.AdditionalNote);
                 }
             }
 
@@ -1710,8 +1710,8 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!DoIsPassInsulationStrength())
                 {
-                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATIONSTRENGTHUNQUALIFIED_WITHTEXT") + TestItemOfInsulationStrengthWithCode.AdditionalNote,
-                      GetCalItemSettingTxt(TestItemOfInsulationStrengthWithCode, true)));
+                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATIONSTRENGTHUNQUALIFIED_WITHTEXT"),
+                      GetCalItemSettingTxt(TestItemOfInsulationStrengthWithCode, true)) + TestItemOfInsulationStrengthWithCode.AdditionalNote);
                 }
             }
 
