@@ -27,7 +27,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!DoAppearanceCheck())
                 {
-                    resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") + TestItemOfAppearanceCheckWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)));
+                    resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)) + TestItemOfAppearanceCheckWithCode.AdditionalNote);
                 }
             }
 
@@ -35,7 +35,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!DoIndicatorSmothness())
                 {
-                    resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INDICATORSMOTHNESSUNQUALIFIED_WITHTEXT") + TestItemOfIndicatorSmothnessWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfIndicatorSmothnessWithCode, true)));
+                    resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INDICATORSMOTHNESSUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfIndicatorSmothnessWithCode, true)) + TestItemOfIndicatorSmothnessWithCode.AdditionalNote);
                 }
             }
 
@@ -43,7 +43,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!DoIsPassZeroError())
                 {
-                    resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ZEROERRORUNQUALIFIED_WITHTEXT") + TestItemOfIsPassZeroErrorWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfIsPassZeroErrorWithCode, true)));
+                    resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ZEROERRORUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfIsPassZeroErrorWithCode, true)) + TestItemOfIsPassZeroErrorWithCode.AdditionalNote);
                 }
             }
 
@@ -59,19 +59,19 @@ namespace Cal2.DomainModel.Calibration.TestData
                     if (IsPassOxygenPressureGaugeItem != CalibrationRecordTestItemStatus.NotCalibration &&
                         IsPassOxygenPressureGaugeItem != CalibrationRecordTestItemStatus.Pass)
                     {
-                        resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_OXYGENPRESSUREGAUGETESTUNQUALIFIED_WITHTEXT") + TestItemOfOxygenPressureGaugeWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfOtherCheckWithCode, true)));
+                        resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_OXYGENPRESSUREGAUGETESTUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfOtherCheckWithCode, true)) + TestItemOfOxygenPressureGaugeWithCode.AdditionalNote);
                     }
 
                     if (IsPassTestIndicatorGaugeItem != CalibrationRecordTestItemStatus.NotCalibration &&
                         IsPassTestIndicatorGaugeItem != CalibrationRecordTestItemStatus.Pass)
                     {
-                        resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSPECTPOINTERPRESSUREGAUGETESTUNQUALIFIED_WITHTEXT") + TestItemOfTestIndicatorGaugeWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfOtherCheckWithCode, true)));
+                        resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSPECTPOINTERPRESSUREGAUGETESTUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfOtherCheckWithCode, true)) + TestItemOfTestIndicatorGaugeWithCode.AdditionalNote);
                     }
 
                     if (IsPassDoubleIndicatorItem != CalibrationRecordTestItemStatus.NotCalibration &&
                         IsPassDoubleIndicatorItem != CalibrationRecordTestItemStatus.Pass)
                     {
-                        resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_DOUBLEPOINTERPRESSUREGAUGETESTUNQUALIFIED_WITHTEXT") + TestItemOfDoubleIndicatorWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfOtherCheckWithCode, true)));
+                        resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_DOUBLEPOINTERPRESSUREGAUGETESTUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfOtherCheckWithCode, true)) + TestItemOfDoubleIndicatorWithCode.AdditionalNote);
                     }
                 }
             }
@@ -116,7 +116,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 {
                     if (!DoIsPassInsulationResistance())
                     {
-                        resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ELECTRICCONTACTINSOLUTEDRESUNQUALIFIED_WITHTEXT") + TestItemOfInsulationResistanceWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfInsulationResistanceWithCode, true)));
+                        resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ELECTRICCONTACTINSOLUTEDRESUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfInsulationResistanceWithCode, true)) + TestItemOfInsulationResistanceWithCode.AdditionalNote);
                     }
                 }
 
@@ -124,7 +124,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 {
                     if (!DoIsPassInsulationStrength())
                     {
-                        resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ELECTRICCONTACTINSULATIONSTRENGTHUNQUALIFIED_WITHTEXT") + TestItemOfInsulationStrengthWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfInsulationStrengthWithCode, true)));
+                        resultMessage.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ELECTRICCONTACTINSULATIONSTRENGTHUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfInsulationStrengthWithCode, true)) + TestItemOfInsulationStrengthWithCode.AdditionalNote);
                     }
                 }
             }
