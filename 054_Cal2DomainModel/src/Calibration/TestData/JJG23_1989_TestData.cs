@@ -1061,8 +1061,8 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!this.DoAppearanceCheck())
                 {
-                    passMsgBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") + this.TestItemOfAppearanceCheckWithCode.AdditionalNote,
-                                                             GetCalItemSettingTxt(this.TestItemOfAppearanceCheckWithCode, true)));
+                    passMsgBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"),
+                                                             GetCalItemSettingTxt(this.TestItemOfAppearanceCheckWithCode, true)) + this.TestItemOfAppearanceCheckWithCode.AdditionalNote);
                 }
             }
 
@@ -1070,8 +1070,8 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!this.DoIsPassInsulationResistance())
                 {
-                    passMsgBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSOLUTEDRESUNQUALIFIED_WITHTEXT") + this.TestItemOfInsulationResistanceWithCode.AdditionalNote,
-                         GetCalItemSettingTxt(this.TestItemOfInsulationResistanceWithCode, true)));
+                    passMsgBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSOLUTEDRESUNQUALIFIED_WITHTEXT"),
+                         GetCalItemSettingTxt(this.TestItemOfInsulationResistanceWithCode, true)) + this.TestItemOfInsulationResistanceWithCode.AdditionalNote);
                 }
             }
 
@@ -1086,8 +1086,8 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!this.DoIsPassAirPressureChange())
                 {
-                    passMsgBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_AIRPRESSURECHANGE_WITHTEXT") + this.TestItemOfAirPressureChangeWithCode.AdditionalNote,
-                        GetCalItemSettingTxt(this.TestItemOfAirPressureChangeWithCode, true)));
+                    passMsgBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_AIRPRESSURECHANGE_WITHTEXT"),
+                        GetCalItemSettingTxt(this.TestItemOfAirPressureChangeWithCode, true)) + this.TestItemOfAirPressureChangeWithCode.AdditionalNote);
                 }
             }
 
