@@ -1997,8 +1997,7 @@ namespace Cal2.DomainModel.Calibration.TestData
             {
                 if (!DoAppearanceCheck())
                 {
-                    strInfos.AppendLine(string.Format(Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") 
-                        + TestItemOfAppearanceCheckWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)));
+                    strInfos.AppendLine(string.Format(Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)) + TestItemOfAppearanceCheckWithCode.AdditionalNote);
                 }
             }
 
@@ -2036,8 +2035,8 @@ namespace Cal2.DomainModel.Calibration.TestData
             if (TestItemOfInsulationStrength != CalibrationRecordTestItemStatus.NotCalibration
                 && !IsPassInsulationStrength())
             {
-                strInfos.AppendLine(string.Format(Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATIONSTRENGTHUNQUALIFIED_WITHTEXT") + TestItemOfInsulationStrengthWithCode.AdditionalNote,
-                    GetCalItemSettingTxt(TestItemOfInsulationStrengthWithCode, true)));
+                strInfos.AppendLine(string.Format(Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATIONSTRENGTHUNQUALIFIED_WITHTEXT"),
+                    GetCalItemSettingTxt(TestItemOfInsulationStrengthWithCode, true)) + TestItemOfInsulationStrengthWithCode.AdditionalNote);
             }
 
             this.NoPassContent = strInfos.ToString();
