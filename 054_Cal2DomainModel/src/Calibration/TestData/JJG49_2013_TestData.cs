@@ -1221,8 +1221,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 if (!DoAppearanceCheck())
                 {
                     sp.AppendLine(String.Format(
-                        LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") +
-                        TestItemOfAppearanceCheckWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)));
+                        LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfAppearanceCheckWithCode, true)) + TestItemOfAppearanceCheckWithCode.AdditionalNote);
                 }
             }
             if (TestItemOfIsPassZeroError != CalibrationRecordTestItemStatus.NotCalibration)
@@ -1230,8 +1229,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 if (!DoIsPassZeroError())
                 {
                     sp.AppendLine(String.Format(
-                        LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ZEROERRORUNQUALIFIED_WITHTEXT") +
-                        TestItemOfIsPassZeroErrorWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfIsPassZeroErrorWithCode, true)));
+                        LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ZEROERRORUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfIsPassZeroErrorWithCode, true)) + TestItemOfIsPassZeroErrorWithCode.AdditionalNote);
                 }
             }
             if (TestItemOfReadingError != CalibrationRecordTestItemStatus.NotCalibration)
@@ -1243,8 +1241,7 @@ namespace Cal2.DomainModel.Calibration.TestData
                 if (!DoIndicatorSmothness())
                 {
                     sp.AppendLine(String.Format(
-                        LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INDICATORSMOTHNESSUNQUALIFIED_WITHTEXT") +
-                        TestItemOfIndicatorSmothnessWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfIndicatorSmothnessWithCode, true)));
+                        LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INDICATORSMOTHNESSUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfIndicatorSmothnessWithCode, true)) + TestItemOfIndicatorSmothnessWithCode.AdditionalNote);
                 }
             }
             SetIsCalibrationDataPass();
