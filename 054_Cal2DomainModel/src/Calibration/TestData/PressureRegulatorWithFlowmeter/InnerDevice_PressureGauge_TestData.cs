@@ -850,16 +850,14 @@ namespace Cal2.DomainModel.Calibration.TestData.PressureRegulatorWithFlowmeter
             {
                 if (!DoIsPassZeroError())
                 {
-                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ZEROERRORUNQUALIFIED_WITHTEXT")
-                        + TestItemOfIsPassZeroErrorWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfIsPassZeroErrorWithCode, true)));
+                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_ZEROERRORUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfIsPassZeroErrorWithCode, true)) + TestItemOfIsPassZeroErrorWithCode.AdditionalNote);
                 }
             }
             if (TestItemOfIndicatorSmothness != CalibrationRecordTestItemStatus.NotCalibration)
             {
                 if (!DoIndicatorSmothness())
                 {
-                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INDICATORSMOTHNESSUNQUALIFIED_WITHTEXT")
-                        + TestItemOfIndicatorSmothnessWithCode.AdditionalNote, GetCalItemSettingTxt(TestItemOfIndicatorSmothnessWithCode, true)));
+                    sb.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INDICATORSMOTHNESSUNQUALIFIED_WITHTEXT"), GetCalItemSettingTxt(TestItemOfIndicatorSmothnessWithCode, true)) + TestItemOfIndicatorSmothnessWithCode.AdditionalNote);
                 }
             }
             if (TestItemOfReadingError != CalibrationRecordTestItemStatus.NotCalibration)
