@@ -518,10 +518,16 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
 
         public void CalculateError(StringBuilder NoPassContentStringBuilder)
         {
-            // If any reading is invalid, nothing is computed. The previous maxima and test item
-            // statuses are left as they were.
+            // If any reading is invalid, nothing is computed. The previous maxima are left as they
+            // were, and a Pass status goes back to InCalibration.
             if (!IsValidSensorData())
+            {
+                if (TestItemOfBaseError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
+                if (TestItemOfHysteresisError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfHysteresisError = CalibrationRecordTestItemStatus.InCalibration;
                 return;
+            }
 
             var uutInfoT = UUTInfo as RTDTransmittersGaugeInfo;
 
