@@ -381,10 +381,14 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
 
         public void CalculateError(StringBuilder NoPassContentStringBuilder)
         {
-            // Invalid readings leave MaxReadingError, its string and TestItemOfBaseError unchanged
-            // from the previous run. The caller's Calculate still takes its pass or fail result
-            // from that status.
-            if (!this.IsValidSensorData()) return;
+            // Invalid readings leave MaxReadingError and its string unchanged from the previous
+            // run. A Pass status goes back to InCalibration, so Calculate does not grade Pass.
+            if (!this.IsValidSensorData())
+            {
+                if (TestItemOfBaseError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
+                return;
+            }
             foreach (var prop in SourceProcessData)
             {
                 prop.Calculate();
