@@ -560,9 +560,15 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
 
         public void CalculateError(StringBuilder NoPassContentStringBuilder)
         {
-            // On any invalid reading nothing is computed and the item statuses stay as they were.
+            // On any invalid reading nothing is computed; a Pass status goes back to InCalibration.
             if (!IsValidSensorData())
+            {
+                if (TestItemOfBaseError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
+                if (TestItemOfHysteresisError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfHysteresisError = CalibrationRecordTestItemStatus.InCalibration;
                 return;
+            }
 
             foreach (FLOWTachometersVortexMeters_SetPointData setPoint in SourceProcessData)
             {
