@@ -634,8 +634,15 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
         public void CalculateError(StringBuilder NoPassContentStringBuilder)
         {
             // Any invalid or missing reading stops the whole calculation, so maxima and pass flags
-            // keep their earlier values.
-            if (!this.IsValidSensorData()) return;
+            // keep their earlier values; a Pass status goes back to InCalibration.
+            if (!this.IsValidSensorData())
+            {
+                if (TestItemOfBaseError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
+                if (TestItemOfHysteresisError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfHysteresisError = CalibrationRecordTestItemStatus.InCalibration;
+                return;
+            }
 
             foreach (FLOWInstantaneousFlowmeters_SetPointData spd in SourceProcessData)
             {
