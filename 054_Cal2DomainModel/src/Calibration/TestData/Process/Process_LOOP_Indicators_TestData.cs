@@ -674,7 +674,13 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
             // IsValidSensorData guarantees SourceProcessData is non-empty, which Max, Min and
             // First below rely on; without it they would throw on an empty sequence.
             if ( !IsValidSensorData() )
+            {
+                if (TestItemOfBaseError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
+                if (TestItemOfHysteresisError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfHysteresisError = CalibrationRecordTestItemStatus.InCalibration;
                 return;
+            }
 
             LOOPIndicatorsGaugeInfo ptuut = UUTInfo as LOOPIndicatorsGaugeInfo;
 
