@@ -625,7 +625,13 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
 
             // 计算读数误差 Step 1:计算单点误差 Step 2:找出最大误差，确定是否通过
             if (!IsValidSensorData())
+            {
+                if (TestItemOfBaseError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
+                if (TestItemOfHysteresisError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfHysteresisError = CalibrationRecordTestItemStatus.InCalibration;
                 return;
+            }
             LOOPSensorsTransmittersGaugeInfo loopInfo = this.UUTInfo as LOOPSensorsTransmittersGaugeInfo;
             List<double> absReadingError = new List<double>();
             foreach (LOOPSensorsTransmitters_SetPointData singleSP in SourceProcessData)
