@@ -829,9 +829,16 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
         {
             #region CalculateError
 
-            // CalculateError leaves every result unchanged when any cycle point fails validation.
-            // Calculate still goes on to judge pass or fail from the previous statuses.
-            if (!IsValidSensorData()) return;
+            // CalculateError leaves the results unchanged when any cycle point fails validation,
+            // except that a Pass status goes back to InCalibration.
+            if (!IsValidSensorData())
+            {
+                if (TestItemOfBaseError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
+                if (TestItemOfHysteresisError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfHysteresisError = CalibrationRecordTestItemStatus.InCalibration;
+                return;
+            }
 
             //FullError/ZeroError
             foreach (var setPointData in this.SourceProcessData)
