@@ -500,8 +500,8 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
             // Math.Abs.
             ToleranceOfBase = tInfo.FullScaleAccuracy * Math.Abs(tInfo.UpValue - tInfo.DownValue) / 100d;
             // The display string is rounded to three places no matter what the resolution is, and
-            // the "%" suffix is appended to the converted value as it stands.
-            ToleranceOfBaseStr = String.Format("±{0}%", DecimalDigitsRound.Round(ToleranceOfBase,3));
+            // shows the absolute value without a "%" suffix.
+            ToleranceOfBaseStr = String.Format("±{0}", DecimalDigitsRound.Round(ToleranceOfBase,3));
             return true;
         }
 
