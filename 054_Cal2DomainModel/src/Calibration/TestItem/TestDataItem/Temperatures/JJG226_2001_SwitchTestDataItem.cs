@@ -68,8 +68,7 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
 		/// <param name="noPassContentStringBuilder">若有不合格项则加入此字符串</param>
 		public override void CalculateFinalError(StringBuilder noPassContentStringBuilder)
 		{
-			// The base method can return early on a not-calibrated item; that does not stop this
-			// one, so repeatability is still judged.
+			// Repeatability is judged after the base items, whatever they gave.
 			base.CalculateFinalError(noPassContentStringBuilder);
 			//结果判定
 			if (this.TestItemOfSwitchRepeatabilityError.IsCheck)

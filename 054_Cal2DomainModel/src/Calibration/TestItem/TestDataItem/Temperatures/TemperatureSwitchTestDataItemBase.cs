@@ -89,10 +89,10 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
 					this.TestItemOfSetPointError.ErrorStr = sp.SetPointErrorString;
 					this.TestItemOfSetPointError.Tolerance = sp.ToleranceOfSetPointError;
 				}
-				// An item marked not calibrated keeps that status, but this return also leaves the
-				// whole method, so the differential gap check below is skipped.
-				if (this.TestItemOfSetPointError.TestItemStatus == CalibrationRecordTestItemStatus.NotCalibration)
-					return;
+				// An item marked not calibrated keeps that status and is not judged; the
+				// differential gap check below still runs.
+				if (this.TestItemOfSetPointError.TestItemStatus != CalibrationRecordTestItemStatus.NotCalibration)
+				{
 				// With no rows, All is true and the item passes.
 				this.TestItemOfSetPointError.TestItemStatus = CalibrationRecordTestItemStatus.Pass;
 				// A null pass flag counts as failed, so every row must have been judged and
@@ -101,6 +101,7 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
 				{
 					this.TestItemOfSetPointError.TestItemStatus = CalibrationRecordTestItemStatus.UnPass;
 					noPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SETPOINT_UNQUALIFIED_MSG"), this.TestItemOfSetPointError.ErrorStr, this.TestItemOfSetPointError.Tolerance.BindingString, (this.TestData as TemperatureTestData).SetPointUnitString));
+				}
 				}
 			}
 			else this.TestItemOfSetPointError.ClearResult();
