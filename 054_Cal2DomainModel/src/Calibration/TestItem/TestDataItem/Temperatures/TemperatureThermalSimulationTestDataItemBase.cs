@@ -85,11 +85,10 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
                 TestItemOfThermalSimulationError.ErrorStr = temp.MaxThermalSimulationErrorString;
                 TestItemOfThermalSimulationError.Tolerance = temp.ToleranceOfMaxThermalSimulationError;
             }
-            // Returning here skips the time-constant block below, so a thermal-simulation item
-            // marked NotCalibration leaves the time-constant item unevaluated even when it is
-            // checked.
-            if (this.TestItemOfThermalSimulationError.TestItemStatus == CalibrationRecordTestItemStatus.NotCalibration)
-                return;
+            // A thermal-simulation item marked NotCalibration keeps that status and is not judged;
+            // the time-constant block below still runs.
+            if (this.TestItemOfThermalSimulationError.TestItemStatus != CalibrationRecordTestItemStatus.NotCalibration)
+            {
 
             // Status is reset to Pass on every call, so a result from an earlier run does not
             // stay.
@@ -101,6 +100,7 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
             {
                 this.TestItemOfThermalSimulationError.TestItemStatus = CalibrationRecordTestItemStatus.UnPass;
                 noPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_THERMAL_SIMULATION_UNQUALIFIED_MSG"), this.TestItemOfThermalSimulationError.ErrorStr, this.TestItemOfThermalSimulationError.Tolerance.BindingString, (this.TestData as TestData.Temperatures.TemperatureTestData).SetPointUnitString));
+            }
             }
 
             if (TestItemOfTimeConstant.IsCheck == true)
