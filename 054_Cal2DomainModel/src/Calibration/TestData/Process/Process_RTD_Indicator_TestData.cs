@@ -272,11 +272,12 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                 if (td != null)
                 {
                     // These setters each start DoAppearanceCheck when the value changes. Importing
-                    // can therefore overwrite TestItemOfAppearanceCheck. Items four and five are
-                    // not copied.
+                    // can therefore overwrite TestItemOfAppearanceCheck.
                     this.IsPassFirstItem = td.IsPassFirstItem;
                     this.IsPassSecondItem = td.IsPassSecondItem;
                     this.IsPassThirdItem = td.IsPassThirdItem;
+                    this.IsPassFourthItem = td.IsPassFourthItem;
+                    this.IsPassFifthItem = td.IsPassFifthItem;
 
                     this.IsPassInsulationStrengthItem = td.IsPassInsulationStrengthItem;
 
