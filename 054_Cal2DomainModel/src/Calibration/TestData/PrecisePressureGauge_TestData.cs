@@ -175,9 +175,9 @@ namespace Cal2.DomainModel.Calibration.TestData
                 }
             }
 
-            // Cycles > 0 with no program points still adds empty tab items, so index 0 exists
-            // whenever Cycles > 0 and TestProgramPoints is not null.
-            if (Profile != null && Profile.Cycles > 0)
+            // The first cycle tab is selected only when at least one tab was built; null
+            // TestProgramPoints builds none.
+            if (Profile != null && BindingPressureData.Count > 0)
                 SelectedCycleItem = BindingPressureData[0];
 
             GroupedTestDataList = CreateGroupedTestDataList(SourcePressureData, "CycleIndex");
