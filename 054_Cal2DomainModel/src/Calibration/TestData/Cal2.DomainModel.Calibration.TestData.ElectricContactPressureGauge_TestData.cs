@@ -591,7 +591,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         /// </summary>
         public override void DataMapping()
         {
-            if (BindingPressureData != null)
+            if (SourcePressureData != null)
             {
                 // This restores each row's back-reference to this object, for example after
                 // deserialization.
