@@ -1134,9 +1134,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         {
             get
             {
-                // Looked up through CalibrationPoint.SetPoint, while the minimum uses the result's
-                // own SetPoint. Both must stay equal to the profile value for the lookups to
-                // match.
+                // Looked up through CalibrationPoint.SetPoint, as the minimum is.
                 var spf = SetPointResult.FirstOrDefault(t => t.CalibrationPoint.SetPoint == MaxSetPoint);
                 if (spf == null) return double.NaN;
                 return spf.AverageValueOfAscDescAverage;
@@ -1150,7 +1148,7 @@ namespace Cal2.DomainModel.Calibration.TestData
         {
             get
             {
-                var spf = SetPointResult.FirstOrDefault(t => t.SetPoint == MinSetPoint);
+                var spf = SetPointResult.FirstOrDefault(t => t.CalibrationPoint.SetPoint == MinSetPoint);
                 if (spf == null) return double.NaN;
                 return spf.AverageValueOfAscDescAverage;
             }
