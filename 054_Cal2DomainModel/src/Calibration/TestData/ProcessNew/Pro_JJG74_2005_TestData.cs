@@ -1661,32 +1661,32 @@ namespace Cal2.DomainModel.Calibration.TestData.ProcessNew
             {
                 if (this.TestItemOfAppearanceCheck.TestItemStatus == CalibrationRecordTestItemStatus.UnPass)
                 {
-                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT") + TestItemOfAppearanceCheck.AdditionalNote,
-                      this.GetCalItemSettingTxt(TestItemOfAppearanceCheck, true)));
+                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_SURFACEINSPECTIONUNQUALIFIED_WITHTEXT"),
+                      this.GetCalItemSettingTxt(TestItemOfAppearanceCheck, true)) + TestItemOfAppearanceCheck.AdditionalNote);
                 }
 
                 if (this.TestItemOfStepResponse.TestItemStatus == CalibrationRecordTestItemStatus.UnPass)
                 {
-                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_PRONEW_STEPRESPONSE_QUALIFIED_WITHTEXT") + TestItemOfStepResponse.AdditionalNote,
-                      this.GetCalItemSettingTxt(TestItemOfStepResponse, true)));
+                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_PRONEW_STEPRESPONSE_QUALIFIED_WITHTEXT"),
+                      this.GetCalItemSettingTxt(TestItemOfStepResponse, true)) + TestItemOfStepResponse.AdditionalNote);
                 }
 
                 if (this.TestItemOfRecordingQuality.TestItemStatus == CalibrationRecordTestItemStatus.UnPass)
                 {
-                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_PRONEW_ITINERANTCYCLEUNQUALIFIED_WITHTEXT") + TestItemOfRecordingQuality.AdditionalNote,
-                      this.GetCalItemSettingTxt(TestItemOfRecordingQuality, true)));
+                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_PRONEW_ITINERANTCYCLEUNQUALIFIED_WITHTEXT"),
+                      this.GetCalItemSettingTxt(TestItemOfRecordingQuality, true)) + TestItemOfRecordingQuality.AdditionalNote);
                 }
 
                 if (this.TestItemOfInsulationResistance.TestItemStatus == CalibrationRecordTestItemStatus.UnPass)
                 {
-                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSOLUTEDRESUNQUALIFIED_WITHTEXT") + TestItemOfInsulationResistance.AdditionalNote,
-                      this.GetCalItemSettingTxt(TestItemOfInsulationResistance, true)));
+                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSOLUTEDRESUNQUALIFIED_WITHTEXT"),
+                      this.GetCalItemSettingTxt(TestItemOfInsulationResistance, true)) + TestItemOfInsulationResistance.AdditionalNote);
                 }
 
                 if (this.TestItemOfInsulationStrength.TestItemStatus == CalibrationRecordTestItemStatus.UnPass)
                 {
-                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATIONSTRENGTHUNQUALIFIED_WITHTEXT") + TestItemOfInsulationStrength.AdditionalNote,
-                     this.GetCalItemSettingTxt(TestItemOfInsulationStrength, true)));
+                    NoPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INSULATIONSTRENGTHUNQUALIFIED_WITHTEXT"),
+                     this.GetCalItemSettingTxt(TestItemOfInsulationStrength, true)) + TestItemOfInsulationStrength.AdditionalNote);
                 }
             }
 
