@@ -826,9 +826,11 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
         public void CalculateError(StringBuilder NoPassContentStringBuilder)
         {
             // Any point that fails ValidData stops the whole calculation, and all previous error
-            // values and verdicts are left unchanged.
+            // values are left unchanged; a base error graded Pass goes back to InCalibration.
             if (!IsValidSensorData())
             {
+                if (TestItemOfBaseError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
                 return;
             }
 
