@@ -507,10 +507,14 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
 
         public void CalculateError(StringBuilder NoPassContentStringBuilder)
         {
-            // Invalid or empty readings end the method without changing any result, so the earlier
-            // error values, strings and item statuses stay as they were.
+            // Invalid or empty readings end the method, so the earlier error values and strings
+            // stay as they were; items graded Pass go back to InCalibration.
             if (IsValidSensorData() == false)
             {
+                if (TestItemOfBaseError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
+                if (TestItemOfHysteresisError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfHysteresisError = CalibrationRecordTestItemStatus.InCalibration;
                 return;
             }
 
