@@ -474,9 +474,16 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
         public void CalculateError(StringBuilder NoPassContentStringBuilder)
         {
             // Calculation runs only when every cycle of every set point holds valid data;
-            // otherwise all summary values and item statuses are left unchanged.
+            // otherwise the summary values are left unchanged and items graded Pass go back to
+            // InCalibration.
             if (!IsValidSensorData())
+            {
+                if (TestItemOfBaseError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
+                if (TestItemOfHysteresisError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfHysteresisError = CalibrationRecordTestItemStatus.InCalibration;
                 return;
+            }
 
             var uut = UUTInfo as TCSwitchesGaugeInfo;
             List<double> lst_temp = new List<double>();
