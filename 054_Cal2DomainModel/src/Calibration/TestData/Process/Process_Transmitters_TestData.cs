@@ -1451,6 +1451,8 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
         {
             if (!IsValidSensorData())
             {
+                if (TestItemOfReadingError == CalibrationRecordTestItemStatus.Pass)
+                    TestItemOfReadingError = CalibrationRecordTestItemStatus.InCalibration;
                 return;
             }
 
