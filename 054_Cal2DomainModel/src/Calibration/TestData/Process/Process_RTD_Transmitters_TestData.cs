@@ -249,8 +249,8 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
                 this.CalculateError(NoPassContentStringBuilder);
             }
             this.NoPassContent = NoPassContentStringBuilder.ToString();
-            // TestResult is set even when CalculateError returned early on incomplete data, so it
-            // then reflects the statuses left from before.
+            // TestResult is set even when CalculateError returned early on incomplete data; an
+            // item it put back to InCalibration then makes it UnPass.
             this.TestResult = this.IsPass();
             return this.TestResult == CalibrationRecordTestItemStatus.Pass;
         }
@@ -380,9 +380,13 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
 		/// </summary>
 		/// <param name="NoPassContentStringBuilder"></param>
 		public void CalculateError(StringBuilder NoPassContentStringBuilder) {
-            // Every cycle value must be filled in. Otherwise nothing is recalculated and the
-            // earlier maxima and statuses stay in place.
+            // Every cycle value must be filled in. Otherwise nothing is recalculated, the earlier
+            // maxima stay in place and items graded Pass go back to InCalibration.
             if (!this.IsValidSensorData()) {
+                if (this.TestItemOfBaseError == CalibrationRecordTestItemStatus.Pass)
+                    this.TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
+                if (this.TestItemOfHysteresisError == CalibrationRecordTestItemStatus.Pass)
+                    this.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.InCalibration;
                 return;
             }
 
