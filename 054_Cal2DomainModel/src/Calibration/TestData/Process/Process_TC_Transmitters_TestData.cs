@@ -488,10 +488,14 @@ namespace Cal2.DomainModel.Calibration.TestData.Process
         /// <param name="NoPassContentStringBuilder"></param>
         public void CalculateError(StringBuilder NoPassContentStringBuilder)
         {
-            // If any reading is invalid, nothing is computed, and the previous maxima and statuses
-            // stay as they were.
+            // If any reading is invalid, nothing is computed and the previous maxima stay as they
+            // were; items graded Pass go back to InCalibration.
             if (!this.IsValidSensorData())
             {
+                if (this.TestItemOfBaseError == CalibrationRecordTestItemStatus.Pass)
+                    this.TestItemOfBaseError = CalibrationRecordTestItemStatus.InCalibration;
+                if (this.TestItemOfHysteresisError == CalibrationRecordTestItemStatus.Pass)
+                    this.TestItemOfHysteresisError = CalibrationRecordTestItemStatus.InCalibration;
             }
             else
             {
