@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Cal2.DomainModel.Calibration.Profiles;
 using Cal2.MetrologyBase;
+using Cal2.Tests.MetrologyBase;
 using Xunit;
 
 namespace Cal2.Tests.DomainModel
@@ -15,19 +16,12 @@ namespace Cal2.Tests.DomainModel
     [Collection("ModuleBase")]
     public class AneroidBarometerSetPointTests
     {
-        private static Unit PressureUnitOf(long id, string name, string coefficient, Unit baseUnit)
-        {
-            Unit unit = new Unit() { UnitID = id, NewUnitID = id.ToString(), Type = "Pressure", Name = name, AliasName = "", Coefficient = coefficient, SupportConvert = 1 };
-            unit.BaseUnit = baseUnit ?? unit;
-            return unit;
-        }
-
         [Fact]
         public void ARangeInKPaIsSteppedAroundTheMiddleInKPa()
         {
             List<Unit> programUnits = Unit.AllUnits;
-            Unit pa = PressureUnitOf(1, "Pa", "1", null);
-            Unit.Initialize(new List<Unit> { pa, PressureUnitOf(2, "hPa", "100", pa), PressureUnitOf(3, "kPa", "1000", pa) });
+            Unit pa = MetrologyBaseClassesTests.PressureUnitOf(1, "Pa", "1", null);
+            Unit.Initialize(new List<Unit> { pa, MetrologyBaseClassesTests.PressureUnitOf(2, "hPa", "100", pa), MetrologyBaseClassesTests.PressureUnitOf(3, "kPa", "1000", pa) });
             try
             {
                 // 80~106 kPa, 5 points: the ends, 1010 hPa, and one 20 hPa (2 kPa) step either side.

@@ -13,7 +13,7 @@ namespace Cal2.Tests.MetrologyBase
     [Collection("ModuleBase")]
     public class MetrologyBaseClassesTests
     {
-        private static Unit PressureUnitOf(long id, string name, string coefficient, Unit baseUnit)
+        internal static Unit PressureUnitOf(long id, string name, string coefficient, Unit baseUnit)
         {
             Unit unit = new Unit()
             {
