@@ -185,12 +185,11 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
             {
                 //计算变差
                 SPRTSetPointDataFinalResult setPointItem = SetPointDatas.OrderByDescending(t => Math.Abs((t as SPRTSetPointDataFinalResult).MaxVolatility)).FirstOrDefault() as SPRTSetPointDataFinalResult;
-                TSensorConverterBase converter = TechnicalIndicator.GetConverter();
-                // Resistance ratio W = R(t)/Rtp at two fixed points. Rtp must have a value, which
-                // CalculateParameter only sets when a 0.01 ℃ point exists; otherwise .Value
-                // throws.
-                double slope = converter.TtoE(29.765) / Rtp.Value;
-                double slope2 = converter.TtoE(-38.834) / Rtp.Value;
+                TSensorConverterBase converter = TechnicalIndicator?.GetConverter();
+                // Resistance ratio W = R(t)/Rtp at two fixed points. Rtp and the indicator are only
+                // set when a 0.01 ℃ point exists; otherwise the ratios are NaN.
+                double slope = converter != null && Rtp.HasValue ? converter.TtoE(29.765) / Rtp.Value : double.NaN;
+                double slope2 = converter != null && Rtp.HasValue ? converter.TtoE(-38.834) / Rtp.Value : double.NaN;
                 if (setPointItem != null)
                 {
                     TestItemOfVolatility.Error = setPointItem.MaxVolatility;
@@ -209,16 +208,17 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
                 }
                 // The stability check against the last certificate is skipped for a first
                 // calibration.
-                if (this.TestData.UUTInfo.ServiceCondition != ServiceConditionType.FirstCalibration && !CalculateCertificateValueDifference())
+                if (this.TestData.UUTInfo.ServiceCondition != ServiceConditionType.FirstCalibration && (TechnicalIndicator == null || !CalculateCertificateValueDifference()))
                 {
                     TestItemOfVolatility.TestItemStatus = CalibrationRecordTestItemStatus.UnPass;
                     noPassContentStringBuilder.AppendLine(string.Format(LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_INDICATEDATA_UNQUALIFIED_MSG"), TestItemOfReadingError.ErrorStr, TestItemOfReadingError.Tolerance.BindingString, setPointItem.MaxReadingErrorUnitStr));
                 }
 
-                // Both ratios are taken from the newly fitted converter. The item fails only when
-                // both limits are broken together: W(29.765) below 1.11807 and W(−38.834) above
-                // 0.844235.
-                if (slope < 1.11807 && slope2 > 0.844235)
+                // Both ratios are taken from the newly fitted converter. The element must meet at
+                // least one of the two relations (ITS-90), so the item fails only when both limits
+                // are broken together: W(29.765) below 1.11807 and W(−38.834) above 0.844235. It
+                // also fails when the ratios could not be computed.
+                if (double.IsNaN(slope) || double.IsNaN(slope2) || (slope < 1.11807 && slope2 > 0.844235))
                 {
                     TestItemOfVolatility.TestItemStatus = CalibrationRecordTestItemStatus.UnPass;
                     noPassContentStringBuilder.AppendLine("感温元件技术指标不合格");
