@@ -226,8 +226,8 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
             bool b1 = range2.Contains_Span(new Temperature(RError.Value, ((PhysicalQuantityRange)UUTInfo.MeasureRange).Unit)).Value;
 
             //三相点的中间电阻值
-            double rtp = (RtpAfter4h.Value / (RtpAfter4h.Value + RtpAfter100h.Value)) / 2;
-            double rrtp = (RtpAfter100h.Value / (RtpAfter4h.Value + RtpAfter100h.Value)) / 2;
+            double rtp = RtpAfter4h.Value / ((RtpAfter4h.Value + RtpAfter100h.Value) / 2);
+            double rrtp = RtpAfter100h.Value / ((RtpAfter4h.Value + RtpAfter100h.Value) / 2);
 
             //4小时后的温度
             double T_rtp = SPRTConverterV3.EToT_Hr(rtp);
