@@ -295,9 +295,9 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
             bool readingErrorPassed = TestItemOfReadingError.TestItemStatus == CalibrationRecordTestItemStatus.Pass || TestItemOfReadingError.TestItemStatus == CalibrationRecordTestItemStatus.NotCalibration;
             bool hysteresisErrorPassed = TestItemOfHysteresisError.TestItemStatus == CalibrationRecordTestItemStatus.Pass || TestItemOfHysteresisError.TestItemStatus == CalibrationRecordTestItemStatus.NotCalibration;
 
-            // Both the coefficient and full-scale items are dereferenced here without a null
-            // check.
-            return readingErrorPassed && hysteresisErrorPassed && TestItemOfDeltaTCR.TestItemStatus == CalibrationRecordTestItemStatus.UnPass && TestItemOfUpperLimitPointError.TestItemStatus == CalibrationRecordTestItemStatus.NotCalibration;
+            // Both the coefficient and full-scale items must be configured; if either is null the
+            // result is false.
+            return readingErrorPassed && hysteresisErrorPassed && TestItemOfDeltaTCR != null && TestItemOfUpperLimitPointError != null && TestItemOfDeltaTCR.TestItemStatus == CalibrationRecordTestItemStatus.UnPass && TestItemOfUpperLimitPointError.TestItemStatus == CalibrationRecordTestItemStatus.NotCalibration;
         }
     }
 }
