@@ -107,7 +107,7 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
             if (temp != null)
             {
                 TestItemOfRadialUniformity.Error = temp.MaxRadialDeviation;
-                TestItemOfRadialUniformity.ErrorStr = temp.MaxAxialDeviationString;
+                TestItemOfRadialUniformity.ErrorStr = temp.MaxRadialDeviationString;
             }
 
             // Both results are marked Pass whatever the error values, even with no set points, and
