@@ -239,11 +239,10 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Temperatures
                     if (!TestItemOfReadingError.Aluminum.Passed.Value) noPassContentStringBuilder.AppendLine(string.Format(Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_MODULE_DATACENTER_COPPER_UNQUALIFIED_MSG"), TestItemOfReadingError.Aluminum.CertifiedValue, TestItemOfReadingError.Aluminum.AllowableValueString, (TestData as TemperatureTestData).DUTOutputSingalUnitString));
                     alu.ToleranceOfMaxReadingError = new ToleranceValue();
                     alu.ToleranceOfMaxReadingError.SetSingleToleranceValue(TestItemOfReadingError.Aluminum.AllowableValueDown, TestItemOfReadingError.Aluminum.AllowableValueUp, TestData.UUTDecimalDigits);
-                    // The aluminium tolerance is assigned to the zinc round trips when zinc is
-                    // present.
-                    if (zinc != null)
+                    // The aluminium tolerance is assigned to the aluminium round trips.
+                    if (alu != null)
                     {
-                        foreach (var roundTrip in zinc.RoundTripSetPointData)
+                        foreach (var roundTrip in alu.RoundTripSetPointData)
                         {
                             roundTrip.ToleranceOfMaxReadingError = alu.ToleranceOfMaxReadingError;
                         }
