@@ -308,8 +308,8 @@ namespace Cal2.DomainModel.Calibration.TestItem.TestDataItem.Thermohygrometer.Ba
                 }
             }
             // An empty tolerance string, also the case when there are no humidity points or every
-            // error is 0, adds a failure line even though the pass state is unaffected.
-            if (String.IsNullOrEmpty(humidityToleranceStr))
+            // error is 0, adds a failure line only when humidity does not pass.
+            if (!isHumidityPass && String.IsNullOrEmpty(humidityToleranceStr))
             {
                 noPassContentStringBuilder.AppendLine("湿度示值误差检定不合格，允许误差不能为空!");
             }
