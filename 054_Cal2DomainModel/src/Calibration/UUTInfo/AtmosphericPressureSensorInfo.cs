@@ -375,6 +375,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             }
             else if (Accuracy.Type == Cal2.MetrologyBase.AccuracyType.Custom)//自定义
             {
+                tolerance = double.NaN;
                 // The first segment with RangeMin <= refValue < RangeMax wins; segment bounds are
                 // compared with refValue as a pressure, while the tolerance uses output units.
                 for (int IDx = 0; IDx < Accuracy.SegmentAccuracy.AccuracyItems.Count; IDx++)
@@ -386,18 +387,18 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                         break;
                     }
                 }
-                // tolerance starts at 0 and the segment formula only adds products of finite
-                // inputs, so this fallback is reached only when a segment's values are NaN.
+                // tolerance starts at NaN for custom accuracy, so this fallback is reached when no
+                // segment contains refValue or a segment's values are NaN.
                 if (double.IsNaN(tolerance))
                 {
-                    if (refValue < Accuracy.SegmentAccuracy.AccuracyItems.OrderBy(t => t.RangeMin).FirstOrDefault().RangeMin)
+                    if (refValue < Accuracy.SegmentAccuracy.AccuracyItems.OrderBy(t => t.RangeMin).FirstOrDefault()?.RangeMin)
                     {
                         var accuracyItem = Accuracy.SegmentAccuracy.AccuracyItems.OrderBy(t => t.RangeMin).FirstOrDefault();
                         if (accuracyItem != null)
                             tolerance = refValue * accuracyItem.PercentReading * 0.01 +
                            Math.Abs(Range.Up.P - Range.Down.P) * accuracyItem.PercentRange * 0.01 + accuracyItem.FixedValue;
                     }
-                    else if (refValue > Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMin).FirstOrDefault().RangeMax)
+                    else if (refValue > Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMin).FirstOrDefault()?.RangeMax)
                     {
                         var accuracyItem = Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMax).FirstOrDefault();
                         if (accuracyItem != null)
