@@ -318,6 +318,10 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         public override void ParseUUT(UUT uut)
         {
             base.ParseUUT(uut);
+            _ScaleMultiplier = 1;
+            _RangeDownNoMultiplier = null;
+            _RangeUpNoMultiplier = null;
+            _ResolutionNoMultiplier = null;
             // The record's flag is recomputed from the current settings before the multiplier is
             // applied, matching the constructor.
             uut.EnableScaleMultiplier = GlobalParam.Instance.DialPressureGauge.EnableScaleMultiplier && UUTType?.UUTTypeID == 100100;
