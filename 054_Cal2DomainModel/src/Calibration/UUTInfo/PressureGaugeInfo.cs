@@ -156,9 +156,9 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         {
             get
             {
-                // Throws when Range is null, which can happen after the UUT constructor if the
+                // Empty when Range is null, which can happen after the UUT constructor if the
                 // record has no LRV/URV.
-                return Range.ToString();
+                return Range?.ToString() ?? string.Empty;
             }
         }
 
@@ -371,24 +371,25 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                         && (refValue < this.Accuracy.SegmentAccuracy.AccuracyItems[i].RangeMax
                         || refValue == this.Accuracy.SegmentAccuracy.AccuracyItems[this.Accuracy.SegmentAccuracy.AccuracyItems.Count - 1].RangeMax))
                     {
-                        // Unlike the fallback below, a matched segment adds no FixedValue.
+                        // As in the fallback below, a matched segment adds its FixedValue.
                         tolerance = Math.Abs(refValue) * this.Accuracy.SegmentAccuracy.AccuracyItems[i].PercentReading * 0.01
-                            + Math.Abs(this.Range.Up.P - this.Range.Down.P) * this.Accuracy.SegmentAccuracy.AccuracyItems[i].PercentRange * 0.01;
+                            + Math.Abs(this.Range.Up.P - this.Range.Down.P) * this.Accuracy.SegmentAccuracy.AccuracyItems[i].PercentRange * 0.01
+                            + this.Accuracy.SegmentAccuracy.AccuracyItems[i].FixedValue;
                     }
                 }
                 // A reference outside every segment uses the lowest or highest segment, and
                 // FixedValue is added there.
                 if (double.IsNaN(tolerance))
                 {
-                    // FirstOrDefault on an empty list returns null, and reading RangeMin from it
-                    // throws before the null check below.
-                    if (refValue < this.Accuracy.SegmentAccuracy.AccuracyItems.OrderBy((t) => t.RangeMin).FirstOrDefault().RangeMin)
+                    // FirstOrDefault on an empty list returns null, the comparisons below are then
+                    // false, and the tolerance stays NaN.
+                    if (refValue < this.Accuracy.SegmentAccuracy.AccuracyItems.OrderBy((t) => t.RangeMin).FirstOrDefault()?.RangeMin)
                     {
                         var item = this.Accuracy.SegmentAccuracy.AccuracyItems.OrderBy((t) => t.RangeMin).FirstOrDefault();
                         if (item != null)
                             tolerance = Math.Abs(refValue) * item.PercentReading * 0.01 + Math.Abs(this.Range.Up.P - this.Range.Down.P) * item.PercentRange * 0.01 + item.FixedValue;
                     }
-                    else if (refValue > this.Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending((t) => t.RangeMax).FirstOrDefault().RangeMax)
+                    else if (refValue > this.Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending((t) => t.RangeMax).FirstOrDefault()?.RangeMax)
                     {
                         var item = this.Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending((t) => t.RangeMax).FirstOrDefault();
                         if (item != null)
