@@ -354,9 +354,9 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             // start pin
             this.UUT.Shotpin2 = StopPin2;
             this.UUT.InputSignalTypeID2 = 0;
-            // This checks the flag already on the UUT, not the IsIgnoreLowPressureGauge property,
-            // which is only written to the UUT at the end of this method.
-            if(!this.UUT.IsIgnoreLowPressureGauge.GetValueOrDefault())
+            // This checks the IsIgnoreLowPressureGauge property, which is only written to the UUT
+            // at the end of this method.
+            if(!this.IsIgnoreLowPressureGauge.GetValueOrDefault())
             {
                 // range 2
                 this.UUT.InputSignalLRV2 = Range2.Down.P;
@@ -469,9 +469,8 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 if (double.IsNaN(Tolerace))
                 {
                     // Readings below every segment use the lowest segment and those above use the
-                    // highest; FirstOrDefault is dereferenced before the null check, so an empty
-                    // list throws here.
-                    if (refValue < Accuracy2.SegmentAccuracy.AccuracyItems.OrderBy(t => t.RangeMin).FirstOrDefault().RangeMin)
+                    // highest; an empty list leaves the value NaN.
+                    if (refValue < Accuracy2.SegmentAccuracy.AccuracyItems.OrderBy(t => t.RangeMin).FirstOrDefault()?.RangeMin)
                     {
                         var accuracy = Accuracy2.SegmentAccuracy.AccuracyItems.OrderBy(t => t.RangeMin).FirstOrDefault();
                         if (accuracy != null)
@@ -479,7 +478,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                                                 + Math.Abs(Range2.Up.P - Range2.Down.P) * accuracy.PercentRange * 0.01
                                                 + accuracy.FixedValue;
                     }
-                    else if (refValue > Accuracy2.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMax).FirstOrDefault().RangeMax)
+                    else if (refValue > Accuracy2.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMax).FirstOrDefault()?.RangeMax)
                     {
                         var maxAccuracy = Accuracy2.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMax).FirstOrDefault();
                         if (maxAccuracy != null)
