@@ -170,8 +170,8 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
         {
             get
             {
-                // Throws when Range2 is null, which a record without second bounds leaves it.
-                return Range2.ToString();
+                // Empty when Range2 is null, which a record without second bounds leaves it.
+                return Range2 == null ? "" : Range2.ToString();
             }
         }
 
