@@ -215,6 +215,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             base.ConvertToUUT();
             this.UUT.SwitchSetPointRegulateType = this.RegulateSetPoint;
             this.UUT.SwitchDeadbandRegulateType = this.RegulateDifferentGap;
+            this.UUT.SwitchTripType = this.TripType;
             this.UUT.UUTSubType = this.SubUUTType;
             // Goes through the getters, so only positive tolerances are written.
             this.UUT.ToleranceFullSpan2 = this.DifferentGapToleranceMin;
