@@ -428,16 +428,16 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             double inputSpan = InputUpValue - InputDownValue;
             double outputSpan = OutputUpValue - OutputDownValue;
             double outputValue = output - OutputDownValue;
-            // Only outputs above the lower value take the non-linear inverse; at or below it the
-            // linear inverse is used.
-            if (TransferFunctionSeletedItem == TransferFunction.SquareRoot && output > OutputDownValue)
+            // The non-linear inverses carry the sign separately, so outputs on either side of the
+            // lower value map back through the same function.
+            if (TransferFunctionSeletedItem == TransferFunction.SquareRoot)
             {
                 int symbol = outputValue * outputSpan >= 0 ? 1 : -1;
                 // This is the inverse of the square-root mapping. Example: output 50 on 0~100 with
                 // input 4~20 gives (0.5)^2 * 16 + 4 = 8.
                 result = symbol * Math.Pow(outputValue / outputSpan, 2) * inputSpan + InputDownValue;
             }
-            else if (TransferFunctionSeletedItem == TransferFunction.Square && output > OutputDownValue)
+            else if (TransferFunctionSeletedItem == TransferFunction.Square)
             {
                 int symbol = outputValue * outputSpan >= 0 ? 1 : -1;
                 // This is the inverse of the square mapping. Example: output 25 on 0~100 with
