@@ -127,11 +127,10 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             {
                 this.InputSeletedItem = uut.Pro_InputEleSignalObject;
             }
-            // Reassigns the input signal from the record even when it is null, and that null
-            // assignment throws in the setter.
+            // Reassigns the input signal from the record when it is present.
             if (uut != null && uut.InputSignalLRV != null && uut.InputSignalURV != null)
             {
-                this.InputSeletedItem = uut.Pro_InputEleSignalObject;
+                if (uut.Pro_InputEleSignalObject != null) this.InputSeletedItem = uut.Pro_InputEleSignalObject;
                 this.InputDownValue = (double)uut.InputSignalLRV;
                 this.InputUpValue = (double)uut.InputSignalURV;
             }
@@ -145,9 +144,10 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             this.TemperatureUnitList = new List<Unit>(TemperatureUnitCollection.Units.UnitsArray);
             this.UnitSelected = this.TemperatureUnitList[0];
             this.Resolution = 0.001;
-            // The assignments chain from right to left, so all three properties receive the same
-            // type object.
-            this.IndicatorGaugeType = this.UUTType = this.SubUUTType = UUTTypeHelper.GetUUTType(330040);
+            // The parent type and the sub types are set separately.
+            this.IndicatorGaugeType = UUTTypeHelper.GetUUTSubType(22000010);
+            this.UUTType = UUTTypeHelper.GetUUTType(330040);
+            this.SubUUTType = this.UUTType.SubUUTTypeList.FirstOrDefault(t => t.UUTTypeID == 22000010);
         }
         #region 方法重载
         /// <summary>
