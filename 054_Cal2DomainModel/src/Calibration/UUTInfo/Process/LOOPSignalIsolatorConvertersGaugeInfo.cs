@@ -136,9 +136,12 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             }
 
             // 分辨力，精度
-            if (uut != null && uut.UUTResolution.HasValue && uut.ToleranceSpan.HasValue)
+            if (uut != null && uut.UUTResolution.HasValue)
             {
                 this.Resolution = (double)uut.UUTResolution.Value;
+            }
+            if (uut != null && uut.ToleranceSpan.HasValue)
+            {
                 FullScaleAccuracy = (double)uut.ToleranceSpan.Value;
             }
         }
