@@ -221,8 +221,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
 
         /// <summary>
         /// Analog records use 1 % of span when accuracy is below 1, else 1.5 %; e.g. 0 to 100 with
-        /// 0.5 gives 1.0. Those branches convert on any nonlinear scale, not only simulated
-        /// records.
+        /// 0.5 gives 1.0. Those branches convert only for simulated records on a nonlinear scale.
         /// </summary>
         public double GetRecordErrorTolerance()
         {
@@ -239,13 +238,13 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
                     if (FullScaleAccuracy < 1.0)
                     {
                         z = Math.Abs(1 * Math.Abs(InputSignalURV - InputSignalLRV) * 0.01);
-                        if (ScaleType == ProcessScaleType.NonlinearScale)
+                        if (b)
                             z = 1 * Math.Abs(TemperatureToEMF(InputSignalURV) - TemperatureToEMF(InputSignalLRV)) * 0.01;
                     }                       
                     else
                     {
                         z = Math.Abs(1.5 * Math.Abs(InputSignalURV - InputSignalLRV) * 0.01);
-                        if (ScaleType == ProcessScaleType.NonlinearScale)
+                        if (b)
                             z = 1.5 * Math.Abs(TemperatureToEMF(InputSignalURV) - TemperatureToEMF(InputSignalLRV)) * 0.01;
                     }                        
                 }
@@ -347,9 +346,10 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
                 z = FullScaleAccuracy * Math.Abs(InputSignalURV - InputSignalLRV) / 100 + Resolution;
             }
 
-            // Overwrites the cached reading tolerance with this temperature-unit value, which
-            // later hysteresis and repeatability calls then use.
-            _readingErrorTolerance = z;
+            // Overwrites the cached reading tolerance with this temperature-unit value only when
+            // the indicator is not calibrated in electrical units.
+            if (!IsCalUsingElectricalValue)
+                _readingErrorTolerance = z;
 
             return z;
         }
