@@ -111,8 +111,8 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             this.DownValue = 0;
         }
         /// <summary>
-        /// Copies the common fields directly and writes none of the signal type, unit, range,
-        /// resolution or accuracy to the record.
+        /// Copies the common fields directly and writes the signal type, unit, range,
+        /// resolution and accuracy to the record.
         /// </summary>
         public override UUT ConvertToUUT()
         {
@@ -157,6 +157,12 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process
             this.UUT.IsTemporaryUUT = IsTempUUT;
             this.UUT.IsUserPluinUUT = this.IsUserPluginUUT;
             this.UUT.CalFee = this.CalFee;
+            this.UUT.InputRTDSignalObject = this.RTDSignalTypeSeleted;
+            this.UUT.TemperatureUnitObject = this.UnitSelected;
+            this.UUT.InputSignalLRV = this.DownValue;
+            this.UUT.InputSignalURV = this.UpValue;
+            this.UUT.Resolution = this.Resolution;
+            this.UUT.ToleranceSpan = this.FullScaleAccuracy;
             // An unknown service condition is replaced by the global default.
             if (this.UUT.ServiceCondition == ServiceConditionType.Unknown)
             {
