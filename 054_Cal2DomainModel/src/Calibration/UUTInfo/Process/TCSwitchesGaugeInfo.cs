@@ -122,8 +122,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process {
         /// </summary>
         /// <returns></returns>
         public override UUT ConvertToUUT() {
-            // Only the identity and general fields are written here, so stored sensor, range,
-            // resolution and accuracy values stay as they were.
+            // Identity, general, sensor, range, resolution and accuracy fields are written here.
             if ( UUT == null ) UUT = new UUT();
             UUT.CurrentUUTClassification = UUTTypeHelper.GetUUTClassification( UUTType.ClassID );
             UUT.CurrentUUTType = UUTType;
@@ -166,6 +165,12 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.Process {
             UUT.IsTemporaryUUT = IsTempUUT;
             UUT.IsUserPluinUUT = IsUserPluginUUT;
             UUT.CalFee = CalFee;
+            UUT.InputTCSignalObject = TCSignalTypeSeleted;
+            UUT.TemperatureUnitObject = UnitSelected;
+            UUT.InputSignalLRV = DownValue;
+            UUT.InputSignalURV = UpValue;
+            UUT.Resolution = Resolution;
+            UUT.ToleranceSpan = FullScaleAccuracy;
             // Unknown service condition falls back to the global default.
             if ( UUT.ServiceCondition == ServiceConditionType.Unknown ) {
                 UUT.ServiceCondition = TestConfiguration.GlobalParam.Instance.DefaultServiceCondition;
