@@ -300,9 +300,9 @@ namespace Cal2.DomainModel.Calibration.UUTInfo.ProcessNew
                 return true;
 
             // Exact double comparison, so even a tiny rounding difference counts as a change.
-            // InputSignalUnit.Display throws if the unit is null.
+            // A missing input unit counts as a change.
             if (InputSignalLRV != profile.InputSignalLRV || InputSignalURV != profile.InputSignalURV
-                || InputSignalUnit.Display != profile.InputSignalUnit)
+                || null == InputSignalUnit || InputSignalUnit.Display != profile.InputSignalUnit)
                 return true;
 
             return false;
