@@ -320,7 +320,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                     if (Accuracy != null)
                     {
                         //推斷tolerance
-                        if (Accuracy.Type == TemperatureAccuracyType.ACalLevel)
+                        if (Accuracy.Type == TemperatureAccuracyType.ACalLevel && Accuracy.Level != null)
                         {
                             //20130425
                             switch (this.Accuracy.Level.LevelID)
