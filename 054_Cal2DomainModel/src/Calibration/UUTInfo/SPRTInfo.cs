@@ -551,8 +551,8 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 if (item == 0.01)
                     continue;
                 // Both 29.765 and -38.834 share one table entry, so positive points go to the high
-                // list. This means type B's 29.765 lands in listHR and never in listLR, and the B
-                // pattern check below compares against a list that holds only negative values.
+                // list. This means type B's 29.765 lands in listHR and never in listLR, so the B
+                // pattern check below looks for it in listHR.
                 if (item > 0)
                     listHR.Add(Math.Round(item, 3));
                 else
@@ -577,7 +577,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 hrType = SPRT_HR_Type.V_1;
             if (listLR.Count == 2 && HasFixedCalPoints(listLR, new List<double>() { -38.834, -189.344 }))
                 lrType = SPRT_LR_Type.A;
-            else if (listLR.Count == 2 && HasFixedCalPoints(listLR, new List<double>() { 29.765, -38.834 }))
+            else if (listLR.Count == 1 && HasFixedCalPoints(listLR, new List<double>() { -38.834 }) && HasFixedCalPoints(listHR, new List<double>() { 29.765 }))
                 lrType = SPRT_LR_Type.B;
         }
 
