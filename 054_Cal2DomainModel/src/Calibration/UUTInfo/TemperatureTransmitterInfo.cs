@@ -30,8 +30,8 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
 
         /// <summary>
         /// Bus sub types (HART, PA, FF) are fixed to their own gear; otherwise the gear follows the
-        /// output unit for electric outputs, and temperature output gets null. SubUUTType and
-        /// OutputSignal must be set before this is read.
+        /// output unit for electric outputs, and a temperature or missing output gets null.
+        /// SubUUTType must be set before this is read.
         /// </summary>
         public override List<MeasuringGearBase> MeasuringItem
         {
@@ -50,7 +50,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                     return new List<MeasuringGearBase> {FFMeasuringGear.AutoRange};
                 }
 
-                if (OutputSignal.Type == SignalType.ElectricSignal)
+                if (OutputSignal != null && OutputSignal.Type == SignalType.ElectricSignal)
                 {
                     return new List<MeasuringGearBase> { MeasuringGearBase.ParseByUnit(OutputSignal.Unit) };
                 }
@@ -374,13 +374,17 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
             {
                 var oDelta = MeasureRange.Upper.Value - MeasureRange.Lower.Value;
                 var osDelta = OutputSignal.URV - OutputSignal.LRV;
-                // The square root is undone only above LRV; at or below it the linear formula is
-                // used, so negative offsets are not squared into positive ones. Square outputs are
-                // always inverted linearly.
+                // The square root and square are undone only above LRV; at or below it the linear
+                // formula is used, so negative offsets are not squared into positive ones.
                 if (this.TransferFunction == TransferFunction.SquareRoot && output > OutputSignal.LRV)
                 {
                     // Example: 12 mA gives ((12 − 4) / 16)² × 100 = 25 °C.
                     temperature = Math.Pow((output - OutputSignal.LRV) / osDelta, 2) * oDelta + MeasureRange.Lower.Value;
+                }
+                else if (this.TransferFunction == TransferFunction.Square && output > OutputSignal.LRV)
+                {
+                    // Example: 8 mA gives √((8 − 4) / 16) × 100 = 50 °C.
+                    temperature = Math.Sqrt((output - OutputSignal.LRV) / osDelta) * oDelta + MeasureRange.Lower.Value;
                 }
                 else
                 {
