@@ -1269,6 +1269,9 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                     case 100900:
                         result = new PressureRegulatorInfo();//压力调节器
                         break;
+                    case 100910:
+                        result = new PressureRegulatorWithFlowmeterInfo();
+                        break;
                     case 1001000:
                         result = new LocomotivePressureGaugeInfo();//机车压力表
                         break;
@@ -1359,6 +1362,9 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                     case 400030:
                         result = new Process.Pro_TemperatureSwitchGaugeInfo();
                         break;
+                    case 400090:
+                        result = new Process.Pro_TemperatureControllerInfo();
+                        break;
                     case 320010:
                         result = new Process.FLOWDeltaPressureFlowmetersGaugeInfo();
                         break;
@@ -1397,6 +1403,27 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                         break;
                     case 600030:
                         result = new TemperatureHumidityTransmitterInfo();
+                        break;
+                    case 1001600:
+                        result = new BloodPressureSimulatorInfo();
+                        break;
+                    case 1001500:
+                        result = new PressureScannerInfo();
+                        break;
+                    case 1001400:
+                        result = new AtmosphericPressureSensorInfo();
+                        break;
+                    case 600040:
+                        result = new HumiditySensorInfo();
+                        break;
+                    case 600100:
+                        result = new DewPointHygrometerInfo();
+                        break;
+                    case 700010:
+                        result = new DigitalMultimeterInfo();
+                        break;
+                    case 700020:
+                        result = new BenchtopDigitalMultimeterInfo();
                         break;
                 }
 
