@@ -567,6 +567,7 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                 // matches, so the top of the range is covered. When segments overlap, a later
                 // matching item overwrites an earlier one. Segment limits are compared with the
                 // raw reference value, not the converted pressure.
+                TolerancePercent = double.NaN;
                 for (int i = 0; i < Accuracy.SegmentAccuracy.AccuracyItems.Count; i++)
                 {
                     if (refValue >= Accuracy.SegmentAccuracy.AccuracyItems[i].RangeMin &&
@@ -582,26 +583,27 @@ namespace Cal2.DomainModel.Calibration.UUTInfo
                     }
                 }
 
-                // The out-of-segment fallbacks below run only when the sum above came out NaN.
+                // The out-of-segment fallbacks below run only when no segment matched or the sum
+                // above came out NaN.
                 if (double.IsNaN(TolerancePercent))
                 {
                     // Below the lowest segment, the segment with the smallest RangeMin supplies
-                    // the percentages. Here the reading term uses refValue directly.
-                    if (refValue < Accuracy.SegmentAccuracy.AccuracyItems.OrderBy(t => t.RangeMin).FirstOrDefault().RangeMin)
+                    // the percentages; the reading term uses the converted pressure, as above.
+                    if (refValue < Accuracy.SegmentAccuracy.AccuracyItems.OrderBy(t => t.RangeMin).FirstOrDefault()?.RangeMin)
                     {
                         //小于自定义精度最小范围
                         SegmentAccuracyItem accuracyItem = Accuracy.SegmentAccuracy.AccuracyItems.OrderBy(t => t.RangeMin).FirstOrDefault();
                         if (accuracyItem != null)
-                            TolerancePercent = refValue * accuracyItem.PercentReading * 0.01 +//读数百分比
+                            TolerancePercent = theStandardPressureAfterConversion * accuracyItem.PercentReading * 0.01 +//读数百分比
                                                     Math.Abs(theUpperLimitOfOutputSignal - theLowerLimitPressureOfSignalOutput) * accuracyItem.PercentRange * 0.01 +  //量程百分比
                                                         accuracyItem.FixedValue;//固定值
                     }
-                    else if (refValue > Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMin).FirstOrDefault().RangeMax)
+                    else if (refValue > Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMin).FirstOrDefault()?.RangeMax)
                     {
                         //大于自定义精度最大范围
                         SegmentAccuracyItem accuracyItem2 = Accuracy.SegmentAccuracy.AccuracyItems.OrderByDescending(t => t.RangeMax).FirstOrDefault();
                         if (accuracyItem2 != null)
-                            TolerancePercent = refValue * accuracyItem2.PercentReading * 0.01 +//读数百分比
+                            TolerancePercent = theStandardPressureAfterConversion * accuracyItem2.PercentReading * 0.01 +//读数百分比
                                                     Math.Abs(theUpperLimitOfOutputSignal - theLowerLimitPressureOfSignalOutput) * accuracyItem2.PercentRange * 0.01 +  //量程百分比
                                                         accuracyItem2.FixedValue;//固定值
                     }
