@@ -77,7 +77,7 @@ namespace Cal2.DomainModel.Calibration.Uncertainty
         {
             var item = CalibrationItems.Where(t => t.CalibrationItemType.ID == CalibrationItemID).FirstOrDefault();
             if (item == null || item.IsValid() == false) return null;
-            var setPoints = item.Points.Where(t => t.UncertaintyValue.HasValue).OrderBy(t => t.UncertaintyValue);
+            var setPoints = item.Points.Where(t => t.UncertaintyValue.HasValue).OrderBy(t => t.SetPoint);
             var maxPoint = setPoints.LastOrDefault();
             foreach (var p in setPoints)
             {
@@ -88,9 +88,9 @@ namespace Cal2.DomainModel.Calibration.Uncertainty
                 }
                 if (p.SetPoint == setPoint) return p;
                 // Picks the nearer of the two neighbours; an exact midpoint goes to the upper one.
-                // With neighbours 10 and 20 and a set point of 15, 30 > 30 is false, so the point
+                // With neighbours 10 and 20 and a set point of 15, 30 < 30 is false, so the point
                 // at 20 is returned.
-                if (setPoint * 2 > maxPoint.SetPoint + p.SetPoint)
+                if (maxPoint.SetPoint < setPoint && setPoint * 2 < maxPoint.SetPoint + p.SetPoint)
                 {
                     return maxPoint;
                 }
