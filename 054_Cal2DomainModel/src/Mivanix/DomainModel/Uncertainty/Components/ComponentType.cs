@@ -69,7 +69,7 @@ namespace Cal2.DomainModel.Uncertainty.Components
         }
 
         /// <summary>
-        /// Two nulls compare unequal here, and != returns true when either side is null.
+        /// Two nulls compare equal here, and a null compares unequal to any non-null value.
         /// </summary>
         public static bool operator ==(DataRoundType left, DataRoundType right)
         {
@@ -77,7 +77,7 @@ namespace Cal2.DomainModel.Uncertainty.Components
             {
                 return left.ID == right.ID;
             }
-            return false;
+            return object.ReferenceEquals(left, right);
         }
 
         public static bool operator !=(DataRoundType left, DataRoundType right)
@@ -86,7 +86,7 @@ namespace Cal2.DomainModel.Uncertainty.Components
             {
                 return left.ID != right.ID;
             }
-            return true;
+            return !object.ReferenceEquals(left, right);
         }
 
         public override string ToString()
@@ -115,12 +115,11 @@ namespace Cal2.DomainModel.Uncertainty.Components
         }
 
         /// <summary>
-        /// Hashing uses reference identity while equality uses ID, so two distinct instances with
-        /// the same ID may hash apart; use the static instances as dictionary keys.
+        /// Hashing uses ID, as equality does, so instances with the same ID hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ID.GetHashCode();
         }
 
         /// <summary>
@@ -212,7 +211,7 @@ namespace Cal2.DomainModel.Uncertainty.Components
             {
                 return left.ID == right.ID;
             }
-            return false;
+            return object.ReferenceEquals(left, right);
         }
 
         public static bool operator !=(ComponentType left, ComponentType right)
@@ -221,7 +220,7 @@ namespace Cal2.DomainModel.Uncertainty.Components
             {
                 return left.ID != right.ID;
             }
-            return true;
+            return !object.ReferenceEquals(left, right);
         }
 
         public override string ToString()
@@ -249,11 +248,11 @@ namespace Cal2.DomainModel.Uncertainty.Components
         }
 
         /// <summary>
-        /// As in DataRoundType, the hash is by reference while equality is by ID.
+        /// As in DataRoundType, the hash and equality are both by ID.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ID.GetHashCode();
         }
 
         /// <summary>
