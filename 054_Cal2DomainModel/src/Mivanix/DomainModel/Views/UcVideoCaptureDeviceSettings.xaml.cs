@@ -134,7 +134,7 @@ namespace Cal2.DomainModel.Views
 
         // Using a DependencyProperty as the backing store for HasDevices.
         public static readonly DependencyProperty HasDevicesProperty =
-            DependencyProperty.Register("HasDevices", typeof(bool), typeof(UcVideoCaptureDeviceSettings), new PropertyMetadata(null));
+            DependencyProperty.Register("HasDevices", typeof(bool), typeof(UcVideoCaptureDeviceSettings), new PropertyMetadata(false));
 
         public bool EnableSelectedVideoCaptureDevice
         {
@@ -144,7 +144,7 @@ namespace Cal2.DomainModel.Views
 
         // Using a DependencyProperty as the backing store for EnableSelectedVideoCaptureDevice.
         public static readonly DependencyProperty EnableSelectedVideoCaptureDeviceProperty =
-            DependencyProperty.Register("EnableSelectedVideoCaptureDevice", typeof(bool), typeof(UcVideoCaptureDeviceSettings), new PropertyMetadata(null));
+            DependencyProperty.Register("EnableSelectedVideoCaptureDevice", typeof(bool), typeof(UcVideoCaptureDeviceSettings), new PropertyMetadata(false));
 
 
         public bool IsShowVideoCaptureAdvancedSettings
@@ -155,7 +155,7 @@ namespace Cal2.DomainModel.Views
 
         // Using a DependencyProperty as the backing store for IsShowVideoCaptureAdvancedSettings.
         public static readonly DependencyProperty IsShowVideoCaptureAdvancedSettingsProperty =
-            DependencyProperty.Register("IsShowVideoCaptureAdvancedSettings", typeof(bool), typeof(UcVideoCaptureDeviceSettings), new PropertyMetadata(null));
+            DependencyProperty.Register("IsShowVideoCaptureAdvancedSettings", typeof(bool), typeof(UcVideoCaptureDeviceSettings), new PropertyMetadata(false));
         private void RaisePropertyChanged_IsShowVideoCaptureAdvancedSettings()
         {
             bool isShowAdvancedSettings = false;
@@ -285,6 +285,7 @@ namespace Cal2.DomainModel.Views
                 // Setting VideoCapture also updates _VideoCapture through
                 // VideoCapturePropertyChanged, which the timer thread reads. Detect runs before
                 // SystemDevices is read, so the device list reflects what is attached now.
+                owner.SelectedVideoCaptureDevice = null;
                 owner.VideoCapture = VideoCapture;
                 VideoCapture.Detect();
                 owner.VideoCaptureDevices = new ObservableCollection<VideoCaptureDeviceInfo>(VideoCapture.SystemDevices);
@@ -458,7 +459,7 @@ namespace Cal2.DomainModel.Views
 
         // Using a DependencyProperty as the backing store for IsShowRecognitionAlgorithmAdvancedSettings.
         public static readonly DependencyProperty IsShowRecognitionAlgorithmAdvancedSettingsProperty =
-            DependencyProperty.Register("IsShowRecognitionAlgorithmAdvancedSettings", typeof(bool), typeof(UcVideoCaptureDeviceSettings), new PropertyMetadata(null));
+            DependencyProperty.Register("IsShowRecognitionAlgorithmAdvancedSettings", typeof(bool), typeof(UcVideoCaptureDeviceSettings), new PropertyMetadata(false));
         private void RaisePropertyChanged_IsShowRecognitionAlgorithmAdvancedSettings()
         {
             bool isShowAdvancedSettings = false;
@@ -737,6 +738,10 @@ namespace Cal2.DomainModel.Views
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             Initialize();
+            if (_SelectedRecognitionAlgorithm != null)
+            {
+                _RecognizeImageTimer.Enabled = true;
+            }
         }
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
@@ -749,13 +754,9 @@ namespace Cal2.DomainModel.Views
                 VideoCapture.StopLive();
             }
 
-            // The handler is detached before the timer is disabled, so no later tick reaches this
-            // control. After Dispose the timer cannot be used again, so loading the control a
-            // second time does not restart recognition.
-            _RecognizeImageTimer.Elapsed -= RecognizeImage;
+            // The timer is disabled while the control is unloaded. UserControl_Loaded enables it
+            // again when an algorithm is selected.
             _RecognizeImageTimer.Enabled = false;
-            _RecognizeImageTimer.Close();
-            _RecognizeImageTimer.Dispose();
         }
 
         private void RefreshVideo_Click(object sender, RoutedEventArgs e)
