@@ -91,7 +91,7 @@ namespace Cal2.DomainModel.PresetData
                                 HumidityPoints = new System.Collections.ObjectModel.ObservableCollection<tcFieldModelConfig.ConceptualFieldModelTestPointInfo>
                                 {
                                     new tcFieldModelConfig.ConceptualFieldModelTestPointInfo { Sign=Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_COMMON_ONE"),SequenceNumber=1,
-                                        Id=Cal2Guid.NewGuid(),Position="3Bb",Layer=2,Row=2,Column=2},
+                                        Id=Cal2Guid.NewGuid(),Position="2Bb",Layer=2,Row=2,Column=2},
                                     new tcFieldModelConfig.ConceptualFieldModelTestPointInfo {Sign=Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_COMMON_TWO"),SequenceNumber=2,
                                         Id=Cal2Guid.NewGuid(),Position="1Ac",Layer=1,Row=1,Column=3 },
                                    new tcFieldModelConfig.ConceptualFieldModelTestPointInfo { Sign=Cal2.Wpf.ModuleBase.Localization.LanguageHelper.Instance.GetString("LANG_COMMON_THREE"),SequenceNumber=3,
