@@ -156,7 +156,7 @@ namespace Cal2.DomainModel.TestConfiguration
         }
 
         /// <summary>
-        /// Compares against the localized TypeName, so parsing code names such as "Verification"
+        /// Compares against the localized TypeName, so matching code names such as "Verification"
         /// works only when the localized text matches. A null value throws.
         /// </summary>
         public bool IsEquals(string value)
@@ -183,13 +183,13 @@ namespace Cal2.DomainModel.TestConfiguration
             if (string.IsNullOrEmpty(value))
                 return Unknow;
 
-            if (Verification.IsEquals(value.ToUpper()))
+            if (Verification.IsEquals(value.ToUpper()) || value.ToUpper() == "VERIFICATION")
                 return Verification;
 
-            if (Calibration.IsEquals(value.ToUpper()))
+            if (Calibration.IsEquals(value.ToUpper()) || value.ToUpper() == "CALIBRATION")
                 return Calibration;
 
-            if (Test.IsEquals(value.ToUpper()))
+            if (Test.IsEquals(value.ToUpper()) || value.ToUpper() == "TEST")
                 return Test;
             return Unknow;
         }
