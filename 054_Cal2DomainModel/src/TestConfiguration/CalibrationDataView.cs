@@ -390,6 +390,7 @@ namespace Cal2.DomainModel.TestConfiguration
 
                 UUTClassID = calibrationData.UUTClassID,
                 UUTTypeID = calibrationData.UUTTypeID,
+                UUTSubTypeID = calibrationData.UUTSubTypeID,
                 UUTConfigurationID = calibrationData.UUTConfigurationID,
                 SubScriptionSolutionID = calibrationData.SubScriptionSolutionID,
                 TestSolutionID = calibrationData.TestSolutionID,
