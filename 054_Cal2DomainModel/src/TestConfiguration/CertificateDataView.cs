@@ -244,8 +244,9 @@ namespace Cal2.DomainModel.TestConfiguration
         {
             get
             {
-                // Unlike TestResultStatus there is no HasValue check here, so reading it while
-                // AsFoundResult is null throws InvalidOperationException.
+                // A missing as-found result reads as Unknown, as in TestResultStatus.
+                if (!AsFoundResult.HasValue)
+                    return CalibrationRecordTestItemStatus.Unknown;
                 return CalibrationRecordTestItemStatus.Parse((byte)AsFoundResult.Value);
             }
         }
