@@ -37,14 +37,14 @@ namespace Cal2.DomainModel.TestConfiguration.Converters
 		/// </summary>
 		public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			// The first value must be a string or null; a boxed int makes this cast throw.
-			string typeId = (string)values[0];
+			// The first value may be a string, a boxed int, null or still unresolved.
+			string typeId = ((null == values[0]) || (values[0] == DependencyProperty.UnsetValue)) ? null : values[0].ToString();
 
 			ImageSource defaultImage = null;
 
 			if ((null != values) && (values.Length >= 2))
 			{
-				defaultImage = (ImageSource)values[1];
+				defaultImage = values[1] as ImageSource;
 				if (null != (object)defaultImage)
 				{
 					return defaultImage;
