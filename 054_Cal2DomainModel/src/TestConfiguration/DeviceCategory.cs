@@ -104,7 +104,7 @@ namespace Cal2.DomainModel.TestConfiguration
             {
                 if (result.Value)  //按下OK
                 {
-                    _ImplementInterfaces = vm.SelectedDeviceInterfaceIDList;
+                    ImplementInterfaces = vm.SelectedDeviceInterfaceIDList;
                    
                 }
             }
