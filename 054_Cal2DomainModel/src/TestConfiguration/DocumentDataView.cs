@@ -204,7 +204,7 @@ namespace Cal2.DomainModel.TestConfiguration
         {
             string fileName = Path.GetFileNameWithoutExtension(FileName);
             string extName = Path.GetExtension(FileName);
-            string newFileName = string.Format("{0}{1}{2}", fileName, FileID, extName);
+            string newFileName = string.Format("{0}_{1}{2}", fileName, FileID, extName);
 
             return newFileName;
         }
