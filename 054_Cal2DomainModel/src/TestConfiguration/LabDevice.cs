@@ -286,10 +286,9 @@ namespace Cal2.DomainModel.TestConfiguration
         {
             get
             {
-                // IsCycleCal.Value is read only after both interval fields have values. If
-                // IsCycleCal itself is null while they are set, this throws
-                // InvalidOperationException.
-                if (CalIntervalDateType.HasValue && CalIntervalValue.HasValue && IsCycleCal.Value)
+                // IsCycleCal is read only after both interval fields have values. A null
+                // IsCycleCal counts as not cyclic, so the text is empty.
+                if (CalIntervalDateType.HasValue && CalIntervalValue.HasValue && IsCycleCal == true)
                     return string.Format("{0}{1}", CalIntervalValue.Value.ToString(), CalIntervalDateTypeObject.ToString());
                 return string.Empty;
             }
