@@ -33,11 +33,12 @@ namespace Cal2.DomainModel.TestConfiguration
 
         public object Clone()
         {
-            // CalFinishDate is not copied, so a clone has a null finish date.
+            // CalFinishDate is copied along with CalFinishStatus.
             LabDeviceScheduleDetail result = new LabDeviceScheduleDetail();
             result.DeviceID = this.DeviceID;
             result.ScheduleID = this.ScheduleID;
             result.CalFinishStatus = this.CalFinishStatus;
+            result.CalFinishDate = this.CalFinishDate;
             result.CalDateSnap = this.CalDateSnap;
             result.DueDateSnap = this.DueDateSnap;
             return result;
