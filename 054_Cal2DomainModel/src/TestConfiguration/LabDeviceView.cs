@@ -509,7 +509,7 @@ namespace Cal2.DomainModel.TestConfiguration
 
 				// An entry that does not resolve to a type is logged and skipped, so that device
 				// keeps whatever ImplementInterfaces it had before, which may be null.
-				Type classType = Type.GetType(labDevice[i].AssemblyEntry);
+				Type classType = string.IsNullOrEmpty(labDevice[i].AssemblyEntry) ? null : Type.GetType(labDevice[i].AssemblyEntry);
 				if (classType == null)
 				{
 					Cal2Logger.Instance.Warn("No found assembly:" + labDevice[i].AssemblyEntry);
