@@ -361,11 +361,10 @@ namespace Cal2.DomainModel.TestConfiguration
             get { return _CurrentUUTConfiguration; }
             set
             {
-                // A null configuration reaches value.ID here, so callers pass a non-null
-                // configuration.
+                // A null configuration clears the stored configuration ID.
                 if (SetPropertyValue(ref _CurrentUUTConfiguration, value, "CurrentUUTConfiguration"))
                 {
-                    UUTConfigurationID = value.ID;
+                    UUTConfigurationID = value == null ? null : value.ID;
                 }
             }
         }
