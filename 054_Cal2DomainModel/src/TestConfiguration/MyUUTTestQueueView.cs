@@ -245,9 +245,9 @@ namespace Cal2.DomainModel.TestConfiguration
         {
             get
             {
-                // Only an explicit false returns early; when IsCycleCal is null or true,
-                // CalIntervalDateType and CalInterval are read with .Value.
-                if (IsCycleCal == false) return "";
+                // An explicit false, or a missing CalIntervalDateType or CalInterval, returns early;
+                // otherwise both are read with .Value.
+                if (IsCycleCal == false || !CalIntervalDateType.HasValue || !CalInterval.HasValue) return "";
                 else
                 {
                     var calDateType = CalibrationIntervalDateType.Parse(CalIntervalDateType.Value);
