@@ -595,9 +595,10 @@ namespace Cal2.DomainModel.TestConfiguration
                 {
                     if (i == j)
                         continue;
-                    // This assumes CommInstance is set on every listed device. A device added
-                    // through the catch path above may not have one.
-                    if (this.NonVirtualDeviceList[j].CommInstance.AsDeviceHost(this.NonVirtualDeviceList[i].CommInstance.DeviceID))
+                    // A device added through the catch path above may not have a CommInstance;
+                    // such pairs are not considered as relay candidates.
+                    if (this.NonVirtualDeviceList[j].CommInstance != null && this.NonVirtualDeviceList[i].CommInstance != null
+                        && this.NonVirtualDeviceList[j].CommInstance.AsDeviceHost(this.NonVirtualDeviceList[i].CommInstance.DeviceID))
                         fittedRelayDevices.Add(NonVirtualDeviceList[j]);
                 }
                 this.NonVirtualDeviceList[i].CommunicationConfigViewModel = new ViewModels.CommunicationConfigurationViewModel(this.NonVirtualDeviceList[i], fittedRelayDevices);
@@ -772,7 +773,7 @@ namespace Cal2.DomainModel.TestConfiguration
                 {
                         // 从 选中设备列表 里面找  ,  找不到
                         var has_host = validDevices.FirstOrDefault(t => t.InnerConfigID == device.CommunicationConfigViewModel.SelectedHostToRelayDevice.InnerConfigID);
-                        if (has_host == null)
+                        if (has_host == null && !finalDevice.Any(t => t.InnerConfigID == device.CommunicationConfigViewModel.SelectedHostToRelayDevice.InnerConfigID))
                             finalDevice.Add(device.CommunicationConfigViewModel.SelectedHostToRelayDevice);
 
                         relayDevices.Add(device);
