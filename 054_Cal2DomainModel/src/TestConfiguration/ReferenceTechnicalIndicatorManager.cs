@@ -70,8 +70,8 @@ namespace Cal2.DomainModel.TestConfiguration
             customTypeNames.Add("IDewpointController", typeof(DewpointControllerTechnicalIndicator));
             customTypeNames.Add("IHygroController", typeof(HygroControllerTechnicalIndicator));
             customTypeNames.Add("IThermoController", typeof(ThermoControllerTechnicalIndicator));
-            // ThermohygroBox is registered here but has no interfaceIDMap entry in LoadXml, so on
-            // load its elements go through the text branch.
+            // ThermohygroBox is registered here and its interfaceIDMap entry in LoadXml maps its
+            // element name to itself.
             customTypeNames.Add("IMultiSource", typeof(MultifunctionSourceTechnicalIndicator));
             return customTypeNames;
         }
@@ -105,6 +105,7 @@ namespace Cal2.DomainModel.TestConfiguration
             interfaceIDMap.Add("IWiredTemperatureProbe", typeof(Device.Interfaces.TempFieldTest.ITemperatureProbe).Name);
             interfaceIDMap.Add("ITempFieldTestDevice", typeof(Device.Interfaces.TempFieldTest.ITempFieldTestDevice).Name);
             interfaceIDMap.Add("IParallelCollector", typeof(Device.Interfaces.Electrics.IParallelCollector).Name);
+            interfaceIDMap.Add("IThermohygroBox", "IThermohygroBox");
             interfaceIDMap.Add("IHygroGauge", typeof(Device.Interfaces.Thermohygrometer.IHygroGauge).Name);
             interfaceIDMap.Add("IDewpointMeter", typeof(Device.Interfaces.Thermohygrometer.IDewpointMeter).Name);
             interfaceIDMap.Add("IDewpointController", typeof(Device.Interfaces.Thermohygrometer.IDewpointController).Name);
