@@ -1106,7 +1106,7 @@ namespace Cal2.DomainModel.TestConfiguration
                 if (!string.IsNullOrEmpty(temStr))
                     UUTTypeModel.SetAttributeValue("Value", temStr);
                 #endregion
-                UUTTypeModel.SetAttributeValue("UUTType", SelectedUUTType.UUTTypeID);
+                UUTTypeModel.SetAttributeValue("UUTType", SelectedUUTType != null ? SelectedUUTType.UUTTypeID.ToString() : "");
                 root.Add(UUTTypeModel);
             }
 
@@ -1467,7 +1467,7 @@ namespace Cal2.DomainModel.TestConfiguration
                         else
                             CurrrentUUTTypeModelPrimaryKeyList.Clear();
                         XAttribute valueConfig = UUTTypeModelConfig.Attribute("Value");
-                        string temStr = valueConfig.Value;
+                        string temStr = valueConfig?.Value ?? "";
                         CurrrentUUTTypeModelPrimaryKeyList = new List<string>(temStr.Split(','));
                         XAttribute typeConfig = UUTTypeModelConfig.Attribute("UUTType");
                         string typeStr = typeConfig.Value;
@@ -1526,7 +1526,7 @@ namespace Cal2.DomainModel.TestConfiguration
                         if (item.InterfaceInfo.InterfaceID.Equals(typeof(ITemperatureController).Name))
                         {
                             if (item.InterfaceSolutionDevices == null || item.InterfaceSolutionDevices.Count == 0)
-                                return null;
+                                break;
                             tempChamberDevice = item.InterfaceSolutionDevices[0];
                             break;
                         }
