@@ -283,7 +283,13 @@ namespace Cal2.DomainModel.TestConfiguration
                             }
                             finally
                             {
-                                (instance as Process).Kill();
+                                try
+                                {
+                                    (instance as Process).Kill();
+                                }
+                                catch
+                                {
+                                }
                                 (instance as Process).Dispose();
                             }
                         }   
