@@ -243,7 +243,7 @@ namespace Cal2.DomainModel.TestConfiguration
             {
                 if (SetPropertyValue(ref _CurrentUUTConfiguration, value, "CurrentUUTConfiguration"))
                 {
-                    UUTConfigurationID = value.ID;
+                    UUTConfigurationID = value == null ? null : value.ID;
                 }
             }
         }
