@@ -252,13 +252,13 @@ namespace Cal2.DomainModel.TestConfiguration
                     {
                         string categoryKey = i.Attribute("CategoryKey").Value;
 
-                        // Every CategoryKey must exist in the group's categories, and the
-                        // DeviceIndex attribute must be present, because this loop has no catch.
+                        // Every CategoryKey must exist in the group's categories, because this
+                        // loop has no catch. A missing DeviceIndex attribute means no selection.
                         var category = group.DeviceCategoires.First(dc => dc.Key.Equals(categoryKey));
                         if (category != null)
                         {
                             int id;
-                            if (!int.TryParse(i.Attribute("DeviceIndex").Value, out id))
+                            if (!int.TryParse((string)i.Attribute("DeviceIndex"), out id))
                             {
                                 category.SelectedConfigurableDevice = null;
                             }
