@@ -360,7 +360,7 @@ namespace Cal2.DomainModel.TestConfiguration
 
             //UUT資料擷取來源
             result = "";
-            string[] datafetch = xRoot.Element("UUTDataFetchSchemas").Value.Split(',');
+            string[] datafetch = xRoot.Element("UUTDataFetchSchemas").Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             //準備轉換
             UUTDataFetchSchemas = new List<UUTDataCollectionMethod>();
             for (int i = 0; i < datafetch.Length; i++)
