@@ -155,9 +155,9 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
             InitCascadeDeviceList();
 
             // 如果串口设置参数不存在，则从XML加载默认设置
-            if (device.CurrentCommunicationConfig.SerialPortConfig == null)
+            if (device.CurrentCommunicationConfig != null && device.CurrentCommunicationConfig.SerialPortConfig == null)
             {
-                var devId = device.CommInstance.DeviceID;
+                var devId = device.CommInstance != null ? device.CommInstance.DeviceID : null;
                 device.CurrentCommunicationConfig.SerialPortConfig = Device.Communications.SerialPortConfig.LoadSerialPortConfig(devId);
             }
         }
@@ -401,6 +401,7 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
         {
             // 缓存旧列表
             var oldCascadeDeviceList = new ObservableCollection<CascadeDeviceCommConfig>();
+            bool isFirstInit = CascadeDeviceList == null;
             if (CascadeDeviceList != null)
                 CascadeDeviceList.ToList().ForEach(device =>
                 {
@@ -414,13 +415,17 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
             // 没有配置信息时，默认设置为串口通讯
             if (cascadeCommConfig == null)
             {
-                // With no loaded configuration, the mode is reset to serial and every slot is
-                // replaced by a blank entry, so any values typed earlier are discarded.
-                SelectedCommunicationMode = CommunicationMode.SerialPort;
+                // With no loaded configuration, the mode starts as serial on the first build, and
+                // entries already on screen are kept, with blank entries for any new slots.
+                if (isFirstInit)
+                    SelectedCommunicationMode = CommunicationMode.SerialPort;
                 for (int i = 1; i <= CascadeCount; i++)
                 {
                     // DeviceIndex is 1-based and matches the device's position in the chain.
-                    CascadeDeviceList.Add(new CascadeDeviceCommConfig() { DeviceIndex = i });
+                    if (i <= oldCascadeDeviceList.Count)
+                        CascadeDeviceList.Add(oldCascadeDeviceList[i-1]);
+                    else
+                        CascadeDeviceList.Add(new CascadeDeviceCommConfig() { DeviceIndex = i });
                 }
             }
             else
