@@ -403,7 +403,7 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
             _Device.CurrentCommunicationConfig.GPIBAddress = GPIBAddress;
             _Device.CurrentCommunicationConfig.ChannelNumber = this.ChannelNumber;
             _Device.CurrentCommunicationConfig.SerialPortConfig = _SerialPortConfig;
-            var devicId = _Device.CommInstance.DeviceID;
+            var devicId = _Device.CommInstance != null ? _Device.CommInstance.DeviceID : null;
             // For these device IDs, DTR and RTS are always taken from the stored per-device serial
             // config, so values edited in the dialog are replaced on every save. This assumes the
             // config assigned just above is not null.
@@ -709,7 +709,7 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
             if (_SerialPortConfig == null)
             {
 
-                string deviceID = _Device.CommInstance.DeviceID;
+                string deviceID = _Device.CommInstance != null ? _Device.CommInstance.DeviceID : null;
                 _SerialPortConfig = Cal2.Device.Communications.SerialPortConfig.LoadSerialPortConfig(deviceID);
             }
 
@@ -735,7 +735,7 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
             if (_SerialPortConfig == null)
             {
 
-                string deviceID = _Device.CommInstance.DeviceID;
+                string deviceID = _Device.CommInstance != null ? _Device.CommInstance.DeviceID : null;
                 _SerialPortConfig = Cal2.Device.Communications.SerialPortConfig.LoadSerialPortConfig(deviceID);
             }
 
