@@ -114,8 +114,9 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
         }
 
         /// <summary>
-        /// Does not chain to the parameterless constructor, so commands and the imported visualizer
-        /// are left unset for instances built this way.
+        /// Does not chain to the parameterless constructor, so commands are left unset for
+        /// instances built this way: they only hold a solution's interface devices, and the
+        /// multi-source dialog is shown with an instance of the parameterless constructor.
         /// </summary>
         public InterfaceDeviceConfigViewModel(DeviceInterfaceAttribute interfaceAttr)
         {
@@ -187,8 +188,8 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
         }
 
         /// <summary>
-        /// Looks up the device by ID. Only the first other device in the list is compared: if it
-        /// has the same station number, it is reset to the first entry of StationNumberList, or
+        /// Looks up the device by ID. The other devices are compared until the first one that
+        /// has the same station number, which is reset to the first entry of StationNumberList, or
         /// null if that list is empty.
         /// </summary>
         private void StationIndexSelectChanged(ConfigurableDevice device)
@@ -204,11 +205,11 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
                         {
                             InterfaceSolutionDevices[i].StationIndex = StationNumberList.FirstOrDefault();
                             InterfaceSolutionDevices[i].RefreshFields("StationIndex");
-                        }
 
-                        // The loop stops after checking the first device that is not the changed
-                        // one.
-                        break;
+                            // The loop stops after resetting the first other device with the same
+                            // station number.
+                            break;
+                        }
                     }
                 }
             }
