@@ -30,6 +30,8 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
     public class P24ImageRecognizerCommConfigViewModel : ViewModel
     {
         private CancellationTokenSource _connectionTestCts;
+        // Serialises use of the device's single shared communication instance.
+        private readonly object _commLock = new object();
         /// <summary>
         /// Raw discovery results for the current scan. Every scan replaces this list, and the
         /// completion handler copies entries from it into DeviceList.
@@ -660,6 +662,7 @@ namespace Cal2.DomainModel.TestConfiguration.ViewModels
             msg = string.Empty;
             isCommunicationConfigVerified = true;
 
+            lock (_commLock)
             try
             {
                 #region Communication
